@@ -1,0 +1,47 @@
+using System.IO;
+using Quaneno.Core;
+
+namespace Quaneno.QFile
+{
+    /// <summary>
+    /// Writes bundle files tagged as the preset type.
+    /// </summary>
+    public sealed class QmdFileWriter : AbstractMdFileWriter<QmdFileData, QmdFileInfo>
+    {
+        public QmdFileWriter(Stream outStream) : base(outStream, _info) { }
+
+        public QmdFileWriter(Stream outStream, QmdFile qmdFile) : base(outStream, qmdFile, _info) { }
+
+        public QmdFileWriter(string path) : base(path, FileType.QuanenoPreset, _info) { }
+
+        public QmdFileWriter(string path, QmdFile qmdFile) : base(path, qmdFile, FileType.QuanenoPreset, _info) { }
+
+        /// <summary>
+        /// A new file-info object is built on each access.
+        /// </summary>
+        private static QuanenoRiffFileInfo _info => new QuanenoRiffFileInfo(
+            new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.QuanenoPreset), true, 1, 1, null);
+
+        protected override QmdFileData GenerateFileData(byte[] datas, string fileName, FileType fileType)
+        {
+            return new QmdFileData()
+            {
+                Datas = datas,
+                FileName = fileName,
+                FileType = fileType
+            };
+        }
+
+        /// <summary>
+        /// The default Major of 0 is accepted by the reader, since only Majors from 2 up are
+        /// checked for being too old.
+        /// </summary>
+        protected override QmdFileInfo GenerateFileInfo(ushort qmdFileFormatMajorVer = 0)
+        {
+            return new QmdFileInfo()
+            {
+                FormatVersion = { Major = qmdFileFormatMajorVer }
+            };
+        }
+    }
+}

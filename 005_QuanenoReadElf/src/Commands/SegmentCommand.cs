@@ -1,0 +1,6 @@
+namespace Quaneno.ReadElf.Commands
+{
+    internal partial class SegmentCommand : IElfFileCommand
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Miviria.ValneBex.BuildWorker
+{
+    /// <summary>
+    /// 處理 BuildMessage 事件的函式指標
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    public delegate void BuildMessageEventHandler (object sender, BuildMessageEventArgs e);
+}

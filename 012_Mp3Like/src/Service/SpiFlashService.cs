@@ -1,0 +1,204 @@
+using Mp3Like.Model;
+using Quaneno.Audio.Encode;
+using Quaneno.Mp3Like.Core.Enums;
+using Quaneno.Mp3Like.Core.Utils;
+using Quaneno.QSpeech.Service;
+using Quaneno.Tools;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Mp3Like.Service
+{
+    internal class SpiFlashService
+    {
+        public string GetSpiFlashSizeString(SpiFlashType flashType)
+        {
+            switch (flashType)
+            {
+                case SpiFlashType.TwoMbit:
+                    return "2Mb";
+                case SpiFlashType.FourMbit:
+                // Both 4Mb types share the same label and size, so they cannot be told apart by
+                // these strings or numbers.
+                case SpiFlashType.FourMbEN25Q:
+                    return "4Mb";
+                case SpiFlashType.EightMbit:
+                    return "8Mb";
+                case SpiFlashType.SixteenMbit:
+                    return "16Mb";
+                case SpiFlashType.ThirtyTwoMbit:
+                    return "32Mb";
+                case SpiFlashType.SixtyFourMbit:
+                    return "64Mb";
+                case SpiFlashType.OneTwentyEightMbit:
+                    return "128Mb";
+                case SpiFlashType.NONE:
+                default:
+                    return "--";
+            }
+        }
+
+        /// <summary>
+        /// Capacity in megabits; NONE and unknown values give 0 so callers can treat 0 as no flash.
+        /// </summary>
+        public int GetSpiFlashSize(SpiFlashType flashType)
+        {
+            switch (flashType)
+            {
+                case SpiFlashType.TwoMbit:
+                    return 2;
+                case SpiFlashType.FourMbit:
+                case SpiFlashType.FourMbEN25Q:
+                    return 4;
+                case SpiFlashType.EightMbit:
+                    return 8;
+                case SpiFlashType.SixteenMbit:
+                    return 16;
+                case SpiFlashType.ThirtyTwoMbit:
+                    return 32;
+                case SpiFlashType.SixtyFourMbit:
+                    return 64;
+                case SpiFlashType.OneTwentyEightMbit:
+                    return 128;
+                case SpiFlashType.NONE:
+                default:
+                    return 0;
+            }
+        }
+        /// <summary>
+        /// Converts a capacity in megabits to a type; 4 gives the EN25Q-style 4Mb type, not the
+        /// plain FourMbit, and 2 or any other unlisted value gives NONE.
+        /// </summary>
+        public SpiFlashType GetN25QSpiFlashType(int value)
+        {
+            switch (value)
+            {
+                case 4:
+                    return SpiFlashType.FourMbEN25Q;
+                case 8:
+                    return SpiFlashType.EightMbit;
+                case 16:
+                    return SpiFlashType.SixteenMbit;
+                case 32:
+                    return SpiFlashType.ThirtyTwoMbit;
+                case 64:
+                    return SpiFlashType.SixtyFourMbit;
+                case 128:
+                    return SpiFlashType.OneTwentyEightMbit;
+                default:
+                    return SpiFlashType.NONE;
+            }
+        }
+
+        /// <summary>
+        /// Maps a chip id to a type; ids not listed, including any 64Mb or 128Mb ids, give NONE.
+        /// </summary>
+        public SpiFlashType GetSpiFlashType(NyOtpId value)
+        {
+            switch (value)
+            {
+                case NyOtpId.SizeId2MbWinbond:
+                    return SpiFlashType.TwoMbit;
+                case NyOtpId.SizeId4MbWinbond:
+                    return SpiFlashType.FourMbit;
+                case NyOtpId.SizeId4MbEN25Q40:
+                case NyOtpId.SizeId4MbPY25Q40:
+                case NyOtpId.SizeId4MbXT25F04B:
+                // This 8Mb id is grouped with the 4Mb EN25Q-style type, so GetSpiFlashSize reports
+                // 4 for it.
+                case NyOtpId.SizeId8MbPY25Q80:
+                    return SpiFlashType.FourMbEN25Q;
+                case NyOtpId.SizeId8MBWinbond:
+                case NyOtpId.SizeId8MbEN25Q:
+                    return SpiFlashType.EightMbit;
+                case NyOtpId.SizeId16MbWinbond:
+                case NyOtpId.SizeId16MbEN25Q:
+                case NyOtpId.SizeId16MbPY25Q16:
+                case NyOtpId.SizeId16MbXT25F16B:
+                    return SpiFlashType.SixteenMbit;
+                case NyOtpId.SizeId32MbWinbond:
+                case NyOtpId.SizeId32MbMX25L32:
+                case NyOtpId.SizeId32MbEN25Q:
+                case NyOtpId.SizeId32MbXT25F32B:
+                    return SpiFlashType.ThirtyTwoMbit;
+                default:
+                    return SpiFlashType.NONE;
+            }
+        }
+
+        /// <summary>
+        /// All types except NONE, in the order EnumUtils returns them.
+        /// </summary>
+        public List<SpiFlashType> GetSpiFlashTypeList()
+        {
+            List<SpiFlashType> flashTypeSizes = new List<SpiFlashType>();
+
+            Array flashTypes = EnumUtils.GetValues(typeof(SpiFlashType));
+            if(flashTypes.Length <= 0)
+            {
+                return flashTypeSizes;
+            }
+
+            flashTypeSizes.AddRange(flashTypes.Cast<SpiFlashType>().Where(flash => flash != SpiFlashType.NONE));
+
+            return flashTypeSizes;
+        }
+
+        /// <summary>
+        /// FourMbit and FourMbEN25Q both add 4, so the sorted list holds a duplicate 4.
+        /// </summary>
+        public List<int> GetSpiFlashSizeList()
+        {
+            List<int> flashTypeSizes = new List<int>();
+
+            Array flashTypes = Enum.GetValues(typeof(SpiFlashType));
+            if (flashTypes.Length <= 0)
+            {
+                return flashTypeSizes;
+            }
+
+            foreach (SpiFlashType flashType in flashTypes)
+            {
+                if(flashType == SpiFlashType.NONE)
+                {
+                    continue;
+                }
+                flashTypeSizes.Add(GetSpiFlashSize(flashType));
+            }
+            // Sorted by size because enum order need not follow capacity.
+            flashTypeSizes.Sort();
+            return flashTypeSizes;
+        }
+
+        /// <summary>
+        /// Skips NONE, TwoMbit and FourMbit, but keeps FourMbEN25Q, so a 4Mb entry still appears;
+        /// entries follow enum order and are not sorted.
+        /// </summary>
+        public List<SpiFlashModel> GetSpiFlashSizeModelList()
+        {
+            List<SpiFlashModel> flashTypeSizes = new List<SpiFlashModel>();
+
+            Array flashTypes = Enum.GetValues(typeof(SpiFlashType));
+            if (flashTypes.Length <= 0)
+            {
+                return flashTypeSizes;
+            }
+
+            foreach (SpiFlashType flashType in flashTypes)
+            {
+                if (flashType == SpiFlashType.NONE || flashType == SpiFlashType.TwoMbit || flashType == SpiFlashType.FourMbit)
+                {
+                    continue;
+                }
+                SpiFlashModel model = new SpiFlashModel
+                {
+                    Size = GetSpiFlashSize(flashType),
+                    SpiType = flashType
+                };
+                flashTypeSizes.Add(model);
+            }
+            return flashTypeSizes;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+#pragma warning disable 162;
+namespace QUT.GplexBuffers {
+  /// <summary>
+  /// Fills block from index with up to number characters and returns how many were read.
+  /// </summary>
+  public delegate int BlockReader(char[] block, int index, int number);
+}
+#pragma warning restore 162

@@ -1,0 +1,111 @@
+using Quaneno.BelnoRen.Core.Rule;
+using System.Collections.Generic;
+
+namespace Quaneno.BelnoRen.Core.Collection
+{
+    /// <summary>
+    /// Register-rule tables for converting EM78P153S programs to NY8A056A, keyed by register
+    /// address 0x00 to 0x0F in each of the R, F and S spaces.
+    /// </summary>
+    internal class EM78P153S_NY8A056A : AbstractConversionDefinition
+    {
+        /// <summary>
+        /// All three arguments pass unchanged to the base class, which exposes them to the rules as
+        /// MoveRegisterTable, RegisterStatus and Config.
+        /// </summary>
+        internal EM78P153S_NY8A056A(List<KeyValuePair<RegisterTypes, List<byte>>> moveRegisterTable, Dictionary<RegisterTypes, List<bool>> registerStatus, ConvertConfig config) : base(moveRegisterTable, registerStatus, config) { }
+
+        #region 가상메서드 재정의
+
+        /// <summary>
+        /// Each getter builds a new dictionary and new rule objects on every read, so callers never
+        /// share rule instances through this property.
+        /// </summary>
+        protected override Dictionary<byte, IConvertRule> RegisterR
+        {
+            get
+            {
+                return new Dictionary<byte, IConvertRule>
+                {
+                    [0x00] = new Rule_UnMove(RegisterStatus, Config, 0XFF),//R0相同
+                    [0x01] = new Rule_UnMove(RegisterStatus, Config, 0XFF),//R1相同
+                    [0x02] = new Rule_UnMove(RegisterStatus, Config, 0XFF),//R2相同
+                    [0x03] = new Rule_Elan_R3(RegisterStatus, Config, 0X7F, false),//R3相同
+                    [0x04] = new Rule_Elan_R4(RegisterStatus, Config, 0XFF, false),//R4相同
+                    [0x05] = new Rule_UnMove(RegisterStatus, Config, 0XF),//R5,pseudo output Port相同
+                    [0x06] = new Rule_UnMove(RegisterStatus, Config, 0XFF),//R6
+                    [0x07] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//R7
+                    [0x08] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//R8
+                    [0x09] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//R9
+                    [0x0A] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//RA
+                    [0x0B] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//RB
+                    [0x0C] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//RC
+                    [0x0D] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//RD
+                    [0x0E] = new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config),//RE
+                    [0x0F] = new Rule_Elan_RF(RegisterStatus, Config, 0X87, false),//RF
+                };
+            }
+        }
+
+        /// <summary>
+        /// Unlike the NY8A053A table, F5 is masked to 0xF, FC and FD to 0xF7, and FE to 0xF3, so
+        /// only the bits kept by those masks are treated as carried over here.
+        /// </summary>
+        protected override Dictionary<byte, IConvertRule> RegisterF
+        {
+            get
+            {
+                return new Dictionary<byte, IConvertRule>
+                {
+                    [0x00] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x01] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x02] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x03] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x04] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//F4相同
+                    [0x05] = new Rule_UnMove(RegisterStatus, Config, 0XF),//F5,pseudo input Port相同
+                    [0x06] = new Rule_UnMove(RegisterStatus, Config, 0XFF),//F6相同
+                    [0x07] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//F7,相同
+                    [0x08] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//F8
+                    [0x09] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//F9
+                    [0x0A] = new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x0B] = new Rule_Elan_FB_Second(RegisterStatus, Config, 0X77, false),//FB
+                    [0x0C] = new Rule_UnMove(RegisterStatus, Config, 0XF7),//FC,PWMC相同
+                    [0x0D] = new Rule_Elan_FD_Second(RegisterStatus, Config, 0XF7, false),//FD
+                    [0x0E] = new Rule_Elan_FE_First(RegisterStatus, Config, 0XF3, false),//FE
+                    [0x0F] = new Rule_Elan_FF_First(RegisterStatus, Config),//FF
+                };
+            }
+        }
+
+        /// <summary>
+        /// Every S-space address, 0x00 through 0x0F, goes through Rule_Move_S; none keeps its
+        /// address by a fixed mask.
+        /// </summary>
+        protected override Dictionary<byte, IConvertRule> RegisterS
+        {
+            get
+            {
+                return new Dictionary<byte, IConvertRule>
+                {
+                    [0x00] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x01] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x02] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x03] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//rule
+                    [0x04] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//rule default move
+                    [0x05] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//all move
+                    [0x06] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//all Rule_Move_S
+                    [0x07] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//R7相同
+                    [0x08] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//R8
+                    [0x09] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//R9
+                    [0x0A] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RA
+                    [0x0B] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RB
+                    [0x0C] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RC
+                    [0x0D] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RD
+                    [0x0E] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RE
+                    [0x0F] = new Rule_Move_S(MoveRegisterTable, RegisterStatus, Config),//RF
+                };
+            }
+        }
+        #endregion
+    }
+}

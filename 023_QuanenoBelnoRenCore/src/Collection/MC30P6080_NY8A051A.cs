@@ -1,0 +1,73 @@
+using Quaneno.BelnoRen.Core.Rule;
+using System.Collections.Generic;
+
+namespace Quaneno.BelnoRen.Core.Collection
+{
+    /// <summary>
+    /// Rule table for the NY8A051A target. It inherits everything from MC30P6080_NY8A050D and only
+    /// replaces the register rule table, so any other behaviour comes from the base class.
+    /// </summary>
+    internal class MC30P6080_NY8A051A : MC30P6080_NY8A050D
+    {
+        /// <summary>
+        /// The three arguments are passed straight to the base class. The rules built below read
+        /// them back through MoveRegisterTable, RegisterStatus and Config, so they share the same
+        /// instances.
+        /// </summary>
+        internal MC30P6080_NY8A051A(List<KeyValuePair<RegisterTypes, List<byte>>> moveRegisterTable, Dictionary<RegisterTypes, List<bool>> registerStatus, ConvertConfig config) :
+            base(moveRegisterTable, registerStatus, config)
+        {
+
+        }
+
+        /// <summary>
+        /// A new dictionary and new rule objects are built on every read of this property. State
+        /// kept inside a rule therefore does not carry over between reads.
+        /// </summary>
+        protected override Dictionary<byte, IConvertRule> RegisterR
+        {
+            get
+            {
+                // Keys are source register addresses 0x00 to 0x0f and 0x40 to 0x4f. An address
+                // with no key has no rule in this table. For Rule_UnMove the byte argument is a
+                // bit mask. For example, 0x0b keeps only bits 4 to 6 (0b01110000), while 0x08 here
+                // keeps every bit except bit 3 (0b11110111).
+                return new Dictionary<byte, IConvertRule>
+                {
+                    { 0x00, new Rule_UnMove(RegisterStatus, Config, 0xff)},
+                    { 0x01, new Rule_UnMove(RegisterStatus, Config, 0xff)},
+                    { 0x02, new Rule_UnMove(RegisterStatus, Config, 0xff)},
+                    { 0x03, new Rule_Sinomcu_R3(RegisterStatus, Config, 0b01111111,false)},
+                    { 0x04, new Rule_Sinomcu_R4(RegisterStatus, Config)},
+                    { 0x05, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x06, new Rule_UnMove(RegisterStatus, Config, 0xff)},
+                    { 0x07, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x08, new Rule_UnMove(RegisterStatus, Config, 0b11110111)},
+                    { 0x09, new Rule_UnMove(RegisterStatus, Config, 0b00111111)},
+                    { 0x0a, new Rule_UnMove(RegisterStatus, Config, 0xff)},
+                    { 0x0b, new Rule_UnMove(RegisterStatus, Config, 0b01110000)},
+                    { 0x0c, new Rule_Sinomcu_RC(RegisterStatus, Config, 0b00111111,false)},
+                    { 0x0d, new Rule_Sinomcu_RD(RegisterStatus, Config, 0b00111111,false)},
+                    { 0x0e, new Rule_Sinomcu_RE(RegisterStatus, Config, 0b00110111)},
+                    { 0x0f, new Rule_Sinomcu_RF(RegisterStatus, Config, 0b10110111,false)},
+                    { 0x40, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x41, new Rule_Sinomcu_R41(RegisterStatus, Config)},
+                    { 0x42, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x43, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x44, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x45, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x46, new Rule_Sinomcu_R46(RegisterStatus, Config, 0b11111111,false)},
+                    { 0x47, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x48, new Rule_Sinomcu_R48_First(RegisterStatus, Config)},
+                    { 0x49, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x4a, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config)},
+                    { 0x4b, new Rule_Sinomcu_R4B(RegisterStatus, Config)},
+                    { 0x4c, new Rule_Sinomcu_R4C(RegisterStatus, Config)},
+                    { 0x4d, new Rule_Sinomcu_R4D(RegisterStatus, Config)},
+                    { 0x4e, new Rule_Sinomcu_R4E(RegisterStatus, Config)},
+                    { 0x4f, new Rule_Sinomcu_R4F(RegisterStatus, Config)}
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Quaneno.BelnoRen.Core
+{
+    /// <summary>
+    /// Kinds of labels shown to the user during conversion.
+    /// </summary>
+    internal enum LabelType
+    {
+        Message,
+        ConfigBlockIsGet,
+        NotSupportConfigBlock,
+        HtmCompany,
+    }
+}

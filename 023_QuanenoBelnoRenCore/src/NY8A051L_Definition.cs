@@ -1,0 +1,19 @@
+namespace Quaneno.BelnoRen.Core {
+    using Quaneno.Core;
+
+    /// <summary>
+    /// Use_TMx_HRC is kept only when the source is NY8A052F_2; for any other source it is forced to
+    /// Disable.
+    /// </summary>
+    internal class NY8A051L_Definition : NY8A051K_Definition {
+        
+        public override void OptionSetting(NY8MaskRom sourceMaskRom, NY8MaskRom targetMaskRom) {
+            
+            targetMaskRom.Use_TMx_HRC = (sourceMaskRom.Id != Quaneno.Core.MaskRomId.NY8A052F_2) ? Quaneno.Core.OptionSwitch.Disable : sourceMaskRom.Use_TMx_HRC;
+            // The K base assigns Use_TMx_HRC again from the source, and that assignment overwrites
+            // the value set just above.
+            base.OptionSetting(sourceMaskRom, targetMaskRom);
+            base.AddCompatibleBody(sourceMaskRom, targetMaskRom, Quaneno.Core.MaskRomId.NY8A052F_2);
+        }
+    }
+}

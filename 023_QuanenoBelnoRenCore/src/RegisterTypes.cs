@@ -1,0 +1,12 @@
+namespace Quaneno.BelnoRen.Core
+{
+    /// <summary>
+    /// Register operand kinds.
+    /// </summary>
+    internal enum RegisterTypes
+    {
+        R,
+        F,
+        S,
+    }
+}

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+
+namespace Quaneno.BelnoRen.Core.Rule
+{
+    /// <summary>
+    /// 変換後、常にINDFがアクセスされるようになったことにより影響を受けるR4(FSR)の書き込みルール
+    /// </summary>
+    internal class Rule_Feeling_R4 : Abstract_Rule_FSR
+    {
+        /// <summary>
+        /// 変更対象のビット
+        /// </summary>
+        protected byte Mask { get; }
+        /// <summary>
+        /// 反転フラグ
+        /// </summary>
+        protected bool ComplementSet { get; }
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="registerStatus">レジスタの状態リスト</param>
+        /// <param name="mask">変更対象のビット</param>
+        /// <param name="complementSet">反転フラグ</param>
+        public Rule_Feeling_R4(Dictionary<RegisterTypes, List<bool>> registerStatus, ConvertConfig config, byte mask = 0xFF, bool complementSet = false) : base(registerStatus, config)
+        {
+            // The default mask of 0xFF makes every FSR bit subject to the write.
+            this.Mask = mask;
+            // The flag is passed through unchanged to WriteMaskRRegister for address 0x04.
+            this.ComplementSet = complementSet;
+        }
+
+        /// <summary>
+        /// Excuseメソッド
+        /// </summary>
+        /// <param name="instruction">変換情報</param>
+        /// <returns>ルールの適用結果</returns>
+        public override bool Excuse(Instruction instruction)
+        {
+            try
+            {
+                // The target is register 0x04 (FSR), and only the bits selected by Mask are
+                // affected.
+                return WriteMaskRRegister(instruction, 0x04, this.Mask, this.ComplementSet);
+            }
+            catch
+            {
+                // An exception is turned into a false result, so callers see a failed rule instead
+                // of an exception.
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Quaneno.BelnoRen.Core.Rules{
+	//
+	//Api
+	//
+    public interface IRule 
+	{
+		//
+		//excute.
+		//
+        bool Excuse();
+	}
+}

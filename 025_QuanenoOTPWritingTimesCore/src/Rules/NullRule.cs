@@ -1,0 +1,9 @@
+namespace Quaneno.OTP_Writing_Times.Core.Rules
+{
+    class NullRule : IRule
+    {
+        public void Excuse()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Quaneno.Undo;
+using Quaneno.Gui.Tools;
+using Quaneno.BuisnessLogic.IdleMaster;
+
+namespace Quaneno.NorriTec.Gui.SectionManager
+{
+    /// <summary>
+    /// Base for section editor records; each subclass must supply both Undo and Redo.
+    /// </summary>
+    abstract class AbstractDataUndo : IUndoable
+    {
+        public abstract void Undo();
+
+        public abstract void Redo();
+    }
+
+}

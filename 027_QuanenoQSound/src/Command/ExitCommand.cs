@@ -1,0 +1,19 @@
+using System.Windows.Forms;
+
+namespace Quaneno.QSound.Command
+{
+    /// <summary>
+    /// Closes the main form, which ends the application.
+    /// </summary>
+    internal class ExitCommand : MenuCommand
+    {
+        public override string Text => "E&xit";
+
+        public override bool Enable => this.FormSingleton.MainForm != null;
+
+        public override void Run()
+        {
+            this.FormSingleton.MainForm.Close();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Quaneno.Audio.Wave;
+
+namespace Quaneno.QSound.Gui.Component.WaveComponent
+{
+    /// <summary>
+    /// oldOffset carries the cue's position before the move.
+    /// </summary>
+    internal delegate void MarkMoveEventHandel(WaveCuePoint cue, int oldOffset);
+    internal delegate void MarkRemoveEventHandel(WaveCuePoint cue);
+}

@@ -1,0 +1,35 @@
+namespace Quaneno.QTone.Collection
+{
+    using System;
+    using System.Collections.Generic;
+
+    using Quaneno.Bin.Core.Options;
+
+    using Quaneno.QTone.Core;
+
+    using Tuple_ColumnIsPin = System.Tuple<Quaneno.QTone.Core.ColumnType, Quaneno.Bin.Core.Options.PinType>;
+
+    /// <summary>
+    /// Only NY2C has pairs for this pin type, the same five as under EA_8254.
+    /// </summary>
+    internal class Map_Oky2ColumnToPinTypComparisonListTree : Dictionary<ChipSeries, Object[]>
+    {
+        public Map_Oky2ColumnToPinTypComparisonListTree()
+            : base()
+        {
+            this[ChipSeries.NY2A] = new Object[0];
+
+            this[ChipSeries.NY2B] = new Object[0];
+
+            this[ChipSeries.NY2C] = new Object[] {
+                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.Up_Oky1)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.Down_Oky1)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O3, PinType.O3)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O4, PinType.O4)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O5, PinType.Oky2)
+                                    };
+
+            this[ChipSeries.NY2D] = new Object[0];
+        }
+    }
+}

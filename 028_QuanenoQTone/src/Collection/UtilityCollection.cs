@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Quaneno.QTone.Core;
+using Quaneno.QTone.Factory;
+
+namespace Quaneno.QTone.Collection
+{
+   /// <summary>
+   /// One project utility per chip series, created once when the collection is built; every series
+   /// in the enum shown gets an entry.
+   /// </summary>
+   internal class UtilityCollection : Dictionary<ChipSeries, AbstractProjectUtility>
+   {
+      internal UtilityCollection()
+      {
+         this[ChipSeries.Aa] = new NY2AAProjectUtility();
+         this[ChipSeries.Ba] = new NY2BAProjectUtility();
+         this[ChipSeries.Ca] = new NY2CAProjectUtility();
+         this[ChipSeries.Da] = new NY2DAProjectUtility();
+      }
+   }
+}

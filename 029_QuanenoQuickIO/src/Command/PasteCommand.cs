@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Quaneno.Quick_IO.Core;
+using Quaneno.Quick_IO.Factory;
+using Quaneno.Quick_IO.Gui;
+
+namespace Quaneno.Quick_IO.Command
+{
+    /// <summary>
+    /// PasteCommand
+    /// </summary>
+    class PasteCommand : AbstractMenuItemCommand
+    {
+        #region Constructor
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public PasteCommand(ViewModel viewModel)
+            : base(viewModel, MenuItemType.Paste)
+        {
+        }
+
+        #endregion
+
+        #region Override Command Methods
+
+        /// <summary>
+        /// 実行メソッド
+        /// </summary>
+        /// <param name="parameter"></param>
+        public override void Execute(object parameter)
+        {
+            try
+            {
+                ViewModel.AllowDrop = false;
+                if (ViewModel.Player != null)
+                    ViewModel.Player.Stop();
+                
+                if (!System.Windows.Clipboard.ContainsData("Quick-IO"))
+                    return;
+
+                List<Core.ClipboardData> clipboardSignals = (List<Core.ClipboardData>)System.Windows.Clipboard.GetDataObject()?.GetData("Quick-IO");
+                if (clipboardSignals == null)
+                    return;
+
+                // One clipboard entry is needed for each selected sync; otherwise an error reports
+                // how many entries the clipboard holds.
+                if (clipboardSignals.Count != ViewModel.SelectSyncIndexs.Value.Count)
+                {
+                    MessageFactory.MessageBoxShow(ErrorCode.E000A, FormSingleton.MainForm, MessageBoxButton.OK, new object[] { clipboardSignals.Count });
+                    return;
+                }
+
+                PasteAction action = new PasteAction(ViewModel);
+                if (action.Execute())
+                    ViewModel.UndoManager.Push(action);
+                return;
+            }
+            catch (OutOfMemoryException)
+            {
+                MessageFactory.MessageBoxShow(ErrorCode.E0013, FormSingleton.MainForm, MessageBoxButton.OK);
+                return;
+            }
+            finally
+            {
+                ViewModel.AllowDrop = true;
+            }
+        }
+
+        /// <summary>
+        /// 実行可能判断メソッド(InternalCanExecute)
+        /// </summary>
+        /// <param name="parameter"></param>
+        /// <returns></returns>
+        protected override bool InternalCanExecute(object parameter)
+        {
+            // A plain paste does not need a selection.
+            return ViewModel.TelrevanFile != null &&
+                   ViewModel.TelrevanFile.SampleDatas.Length > 0 &&
+                   System.Windows.Clipboard.ContainsData("Quick-IO");
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,132 @@
+using Quaneno.Tools;
+using Quaneno.Util;
+using Quaneno.VoiceEncoder.Core;
+using Quaneno.VoiceEncoder.Factory;
+using Quaneno.VoiceEncoder.Gui;
+using System;
+using System.Linq;
+
+
+namespace Quaneno.VoiceEncoder.Command
+{
+    /// <summary>
+    /// Shared flow for sending sections and sentence steps to the external SPI encoder. Subclasses
+    /// supply the minimum tool version and the parameters per chip family.
+    /// </summary>
+    internal abstract class Abstract_Menu_SPIEncoderCommand : absMenuItemCommand
+    {
+        /// <summary>
+        /// SPIEncoder最小要求版本
+        /// </summary>
+        protected abstract Quaneno.Core.ProductVersion SPIEncoderMinVersion { get; }
+
+        protected abstract AbstractInvokeParameter GetConfig { get; }
+
+        /// <summary>
+        /// Taken from the first CanExecute parameter that is a DefaultForm and never replaced
+        /// afterwards.
+        /// </summary>
+        internal DefaultForm Window { get; private set; }
+
+        internal Abstract_Menu_SPIEncoderCommand(ViewModel viewModel) : base(viewModel, Core.MenuItemType.SPIEncoder) { }
+
+
+        public override void Execute(object parameter)
+        {
+            try
+            {
+                ViewModel.VoiceSectionViewModel.AllowDrop = false;
+                if (!CanExecute(parameter))
+                    throw new Exception();
+                Window.LoadTimerStop();
+
+                // A missing tool and a version below the minimum show the same error; the message
+                // quotes only the main part of the minimum version.
+                if (!ToolInfoManager.TryGetInfo(ToolId.SPIEncoder, out var git_SPIEncoder) || (git_SPIEncoder.Version.CompareTo(SPIEncoderMinVersion, true) < 0))
+                {
+                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.TOOL_VERSION_TOO_SMALL,
+                                                ToolId.SPIEncoder.GetDescription(),
+                                                SPIEncoderMinVersion.MainVersion);
+                    return;
+                }
+
+                // The demo data must be refreshed before GetConfig reads ViewModel.Demo.Section.
+                GuiFactory.DemoUpdate(ViewModel);
+
+                git_SPIEncoder.Invoke(GetConfig);
+            }
+            catch
+            {
+                // Invocation errors are dropped; the finally still restores drag and drop and
+                // restarts the timer, and also does so after the early version-error return.
+                return;
+            }
+            finally
+            {
+                ViewModel.VoiceSectionViewModel.AllowDrop = true;
+                Window?.LoadTimerStart();
+            }
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            try
+            {
+                if (Window == null)
+                {
+                    Window = parameter as DefaultForm;
+                }
+
+                var voices = ViewModel.VoiceEncoderProject.VoiceSection.Where(section => section.SupportDemo(ViewModel.VoiceSectionViewModel.Project.Info.Chip.Value)).ToList();
+
+                return SetEnabled(ViewModel.Functions.SPIEncoder && voices.Count > 0);
+            }
+            catch
+            {
+                return SetEnabled(false);
+            }
+        }
+
+        /// <summary>
+        /// Maps a repeat setting to its count, 1 to 15; any unlisted value counts as a single play.
+        /// </summary>
+        protected int TimeValue(TimeTypes type)
+        {
+            switch (type)
+            {
+                case TimeTypes.once:
+                    return 1;
+                case TimeTypes.twice:
+                    return 2;
+                case TimeTypes.three_times:
+                    return 3;
+                case TimeTypes.four_times:
+                    return 4;
+                case TimeTypes.five_times:
+                    return 5;
+                case TimeTypes.six_times:
+                    return 6;
+                case TimeTypes.seven_times:
+                    return 7;
+                case TimeTypes.eight_times:
+                    return 8;
+                case TimeTypes.nine_times:
+                    return 9;
+                case TimeTypes.ten_times:
+                    return 10;
+                case TimeTypes.eleven_times:
+                    return 11;
+                case TimeTypes.twelve_times:
+                    return 12;
+                case TimeTypes.thirteen_times:
+                    return 13;
+                case TimeTypes.fourteen_times:
+                    return 14;
+                case TimeTypes.fifteen_times:
+                    return 15;
+                default:
+                    return 1;
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Quaneno.VoiceEncoder.Core
+{
+    /// <summary>
+    /// Feature switches for the NY2 family; encoding is off, and ROM size is counted in samples.
+    /// </summary>
+    class NY2Function : AbstractFunction
+    {
+        internal override bool ConfigureDownload { get { return true; } }
+        internal override bool Demo { get { return true; } }
+        internal override bool RampUpDown { get { return false; } }
+        internal override bool SPIEncoder { get { return false; } }
+        internal override bool ProgramRomSize { get { return false; } }
+        internal override bool Encode { get { return false; } }
+        internal override string TotalRomSizeUnit { get { return "smaples"; } }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: AssemblyProduct(GlobalAssemblyInfo.Product)]
+[assembly: AssemblyDescription(GlobalAssemblyInfo.Description)]
+[assembly: AssemblyCompany(GlobalAssemblyInfo.Company)]
+[assembly: AssemblyCopyright("Copyright © Quaneno Technology Co., Ltd. 2010-2012")]
+[assembly: AssemblyTrademark("")]
+[assembly: AssemblyCulture("")]
+[assembly: CLSCompliant(true)]
+#if !DEBUG
+[assembly: AssemblyVersion(GlobalAssemblyInfo.MainVersion + ".0." + GlobalAssemblyInfo.Revision)]
+[assembly: AssemblyFileVersion(GlobalAssemblyInfo.FullVersion)]
+#else
+[assembly: AssemblyVersion("1.78.0.1523")]
+[assembly: AssemblyFileVersion("1.78.00.1523")]
+#endif

@@ -1,0 +1,52 @@
+using System.ComponentModel;
+using Microsoft.Win32;
+using Quaneno.Assembly.UI.Core;
+using Quaneno.Assembly.UI.ViewModel;
+
+namespace Quaneno.Assembly.UI.Commands;
+
+internal class OpenCommand : CommandBase
+{
+    private readonly ProjectViewModel _context;
+    private readonly Project _project;
+
+    public OpenCommand(ProjectViewModel context, Project project)
+    {
+        _context = context;
+        _project = project;
+        context.PropertyChanged += ContextOnPropertyChanged;
+    }
+
+    private void ContextOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
+    {
+        if (propertyChangedEventArgs.PropertyName.Equals("Status.Executing"))
+            CanExecuteChange();
+    }
+
+    public override bool CanExecute(object parameter)
+    {
+        // Files cannot be added while a build is running.
+        return !_context.Status.Executing;
+    }
+
+    public override void Execute(object parameter)
+    {
+        var dialog = CreateOpenFileDialog();
+
+        // A null or false dialog result means the user cancelled, so nothing is added.
+        if (dialog.ShowDialog() != true)
+            return;
+
+        // Only FileName is used, so with multiple selection just the first chosen file is added.
+        _project.AddFile(dialog.FileName);
+    }
+
+    private static OpenFileDialog CreateOpenFileDialog()
+    {
+        return new OpenFileDialog
+        {
+            Multiselect = true,
+            Filter = "Assembly|*.asm;|All File|*.*"
+        };
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using Quaneno.Action.Gui.ActionComponent.Dialog;
+
+namespace Quaneno.Action.Commands.Menu
+{
+    /// <summary>
+    /// Always enabled, yet running it does nothing.
+    /// </summary>
+    public class ClearAllActionMarkCommand : AbstractMenuCommand
+    {
+        #region ICommand Members
+
+        public override void Run()
+        {
+            
+        }
+        #endregion
+
+        #region IMenuCommand Members
+        public override bool IsEnabled => true;
+        #endregion
+    }
+}

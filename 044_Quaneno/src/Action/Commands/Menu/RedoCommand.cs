@@ -1,0 +1,46 @@
+using Quaneno.Action.Gui.ActionComponent.Dialog;
+
+namespace Quaneno.Action.Commands.Menu
+{
+    /// <summary>
+    /// 重做命令。
+    /// </summary>
+    public class RedoCommand : AbstractMenuCommand
+    {
+        /// <summary>
+        /// 运行处理。
+        /// </summary>
+        public override void Run()
+        {
+            // Only a QColorDialog owner can redo; for any other owner this does nothing.
+            QColorDialog qColorDlg = Owner as QColorDialog;
+            if (null != qColorDlg)
+            {
+                QColorDialog qColorDlgContainer = qColorDlg as QColorDialog;
+                qColorDlgContainer.Redo();
+            }
+            else
+            {
+                return;
+            }
+        }
+
+        /// <summary>
+        /// 是否可用。
+        /// </summary>
+        public override bool IsEnabled
+        {
+            // Follows the dialog's redo state, and is disabled for any other owner.
+            get
+            {
+                QColorDialog qColorDlg = Owner as QColorDialog;
+                if (null != qColorDlg)
+                {
+                    QColorDialog qColorDlgContainer = qColorDlg as QColorDialog;
+                    return qColorDlgContainer.CanRedo;
+                }
+                return false;
+            }
+        }
+    }
+}

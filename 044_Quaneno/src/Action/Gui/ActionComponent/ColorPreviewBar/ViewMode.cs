@@ -1,0 +1,13 @@
+using System;
+
+namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
+{
+  /// <summary>
+  /// Decides whether a mark is drawn as its text or as its color.
+  /// </summary>
+  public enum ViewMode
+  {
+    Text,
+    Color
+  }
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace Quaneno.Action.Gui.ActionComponent.Dialog
+{
+  /// <summary>
+  /// 稼動指令抬頭類型
+  /// </summary>
+  public enum DialogProperties
+  {
+    /// <summary>
+    /// Field keys for the command dialogs. Not every dialog uses every key.
+    /// </summary>
+    InitialLevel,
+
+    FinalLevel,
+
+    Level,
+
+    Frequency,
+
+    DutyCycle,
+
+    Invert,
+
+    Shift,
+
+    ShiftDecimalPlaces,
+
+    Offset,
+
+    Ratio
+  }
+}

@@ -1,0 +1,11 @@
+namespace Quaneno.ActionConverter
+{
+  /// <summary>
+  /// Fail is 0, so an unset result reads as a failure.
+  /// </summary>
+  public enum ConverterResults
+  {
+    Fail,
+    Success
+  }
+}

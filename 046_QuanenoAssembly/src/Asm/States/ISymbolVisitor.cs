@@ -1,0 +1,10 @@
+namespace Quaneno.Assembly.Asm.States
+{
+    /// <summary>
+    /// Visitor over symbols.
+    /// </summary>
+    internal interface ISymbolVisitor
+    {
+        void Visit(ISymbol symbol);
+    }
+}

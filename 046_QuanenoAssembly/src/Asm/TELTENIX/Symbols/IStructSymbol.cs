@@ -1,0 +1,12 @@
+using Quaneno.Assembly.Asm.TELTENIX.Statements;
+
+namespace Quaneno.Assembly.Asm.TELTENIX.Symbols
+{   
+    internal interface IStructSymbol : ISymbol
+    {
+        /// <summary>
+        /// Looks up a named member and gives its offset within the struct as an expression result.
+        /// </summary>
+        EvalResult GetOffset(string item);
+    }
+}

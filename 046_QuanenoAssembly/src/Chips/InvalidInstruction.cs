@@ -1,0 +1,55 @@
+using System;
+using System.Reflection;
+using QUT;
+using Quaneno.Audio.Core;
+using Quaneno.Bin.DataStructure.Arithmetic;
+using Quaneno.Core;
+using Quaneno.QFile.PsFile;
+using Quaneno.Core.Core;
+using Quaneno.Core.Constants;
+using Quaneno.ElfFormat;
+using Quaneno.Assembly.Chips;
+using Quaneno.Tools.Misc;
+using Quaneno.Tools;
+using System.IO.Abstractions;
+using Quaneno.Core.FileIo;
+using Quaneno.Assembly.Asm;
+using Quaneno.Assembly.Processor;
+
+namespace Quaneno.Assembly.Chips
+{
+    /// <summary>
+    /// Placeholder instruction: validation always fails, encoding gives no bytes, and asking for
+    /// relocation info throws.
+    /// </summary>
+    class InvalidInstruction : IInstruction
+    {
+        protected InvalidInstruction() { }
+
+        public static InvalidInstruction Instance = new InvalidInstruction();
+
+        #region IInstruction 成员
+
+        public string Mnemonic
+        {
+            get { return ""; }
+        }
+
+        public bool Validate(IErrorCollect ec, ISrcLoc loc, int[] parameters, bool hasRelocation)
+        {
+            return false;
+        }
+
+        public virtual byte[] CombineOpCode(params int[] parameters)
+        {
+            return new byte[0];
+        }
+
+        public IRelocInfo GetRelocInfo(int operandIndex)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.Assembly.Linker.Script
+{
+  interface IOptionSetter
+  {
+    /// <summary>
+    /// Writes one parsed linker-script option into the target.
+    /// </summary>
+    void Apply(ISetable target);
+  }
+}

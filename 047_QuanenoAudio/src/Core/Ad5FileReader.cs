@@ -1,0 +1,68 @@
+using Quaneno.Core;
+using Quaneno.Util;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Speech.AudioFormat;
+
+namespace Quaneno.Audio.Core
+{
+    /// <summary>
+    /// ad5ファイルリーダ
+    /// </summary>
+    internal class Ad5FileReader 
+        : EncodedSourceReader
+    {
+        /// <summary>
+        /// 内部スケールコレクション
+        /// </summary>
+        internal Dictionary<ScaleType, Scale> Scales { get; private set; }
+        /// <summary>
+        /// ファイル情報
+        /// </summary>
+        internal Ad5FileInfo FileInfo { get; private set; }
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="filePath">ファイルパス</param>
+        internal Ad5FileReader(string filePath) : base(filePath) { }
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="stream">ストリーム</param>
+        /// <param name="releaseStream">ストリーム開放遅延させるための変数。</param>
+        internal Ad5FileReader(System.IO.Stream stream, bool releaseStream = true) : base(stream, releaseStream) { }
+
+        /// <summary>
+        /// 波形データファイル
+        /// </summary>
+        internal override IEncodedSource EncodedSource { get { return new Ad5File(this); } }
+
+        /// <summary>
+        /// 使用されるスケール長取得
+        /// </summary>
+        /// <param name="chunk">Chunk情報</param>
+        protected override void GetChunkScale(RiffChunk chunk)
+        {
+            // The dictionary is created even for a chunk that matches no known id, so Scales can
+            // be non-null yet empty.
+            if (Scales == null) Scales = new Dictionary<ScaleType, Scale>();
+            // Only the first enum value whose description equals the chunk id is handled; the
+            // return ends the loop after it.
+            foreach (var id in Enum.GetValues(typeof(ChunkId)).Cast<ChunkId>().Where(scale => scale.GetDescription() == chunk.IdentifierAsString))
+            {
+                // Ndtb and NdtbHeed3 fill the same key, as do Dtb and DtbHeed3, so a file holding
+                // both of a pair makes Add throw on the duplicate key.
+                if (id == ChunkId.Ndtb || id == ChunkId.NdtbHeed3) Scales.Add(ScaleType.Non_Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
+                else if (id == ChunkId.Dtb || id == ChunkId.DtbHeed3) Scales.Add(ScaleType.Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
+                return;
+            }
+        }
+        /// <summary>
+        /// 情報ファイル
+        /// </summary>
+        /// <param name="chunk">Chunk情報</param>
+        protected override void GetChunkInfo(RiffChunk chunk) { FileInfo = new QuanenoRiffAd5FileInfo(BinaryReader, chunk).FileInfo; }
+    }
+}

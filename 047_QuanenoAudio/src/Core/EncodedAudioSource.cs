@@ -1,0 +1,33 @@
+using Quaneno.Core;
+using System.Collections.Generic;
+
+namespace Quaneno.Audio.Core
+{
+    public interface IEncodedSource : IAudioSource
+    {
+        byte[] GetData();
+        long RomSizeInByte { get; }
+        List<IExternalRiffSerializable> ExternChunk { get; }
+    }
+
+    public interface IEncodedAudioSource : IEncodedSource, IAudioSource
+    {
+        /// <summary>
+        /// With no argument, this asks for ScaleType.Default.
+        /// </summary>
+        Scale GetScale(ScaleType scaleType = ScaleType.Default);
+    }
+
+    /// <summary>
+    /// Values are explicit, so they stay the same as ints when members are added.
+    /// </summary>
+    public enum ScaleType : int
+    {
+        Default = 0,
+        Bit4 = 1,
+        Bit5 = 2,
+        Bit6 = 3,
+        Non_Differential = 4,
+        Differential = 5,
+    }
+}

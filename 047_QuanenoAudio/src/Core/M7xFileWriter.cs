@@ -1,0 +1,32 @@
+using System.IO;
+using Quaneno.Audio;
+using Quaneno.Util;
+
+namespace Quaneno.Audio.Core
+{
+    /// <summary>
+    /// Writes the common chunks plus one info chunk built from the source's FileInfo.
+    /// </summary>
+    internal class M7xFileWriter : EncodedAudioSourceWriter
+    {
+        protected M7xFile AudioFile => EncodedSource as M7xFile;
+
+        public M7xFileWriter(Stream outStream, IEncodedSource encodedSource) : base(outStream, encodedSource)
+        {
+        }
+
+        /// <summary>
+        /// The extension of path is replaced with the source file type's own, and an existing file
+        /// is overwritten.
+        /// </summary>
+        public M7xFileWriter(string path, IEncodedSource encodedSource)
+            : this(new FileStream(Path.ChangeExtension(path, encodedSource.FileType.GetFileTypeExtension()), FileMode.Create), encodedSource)
+        {
+        }
+
+        protected override void TryWrite()
+        {
+            WriteInfoChunk(new QuanenoRiffM7xFileInfo(AudioFile.FileInfo));
+        }
+    }
+}

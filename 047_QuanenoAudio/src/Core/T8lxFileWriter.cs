@@ -1,0 +1,33 @@
+using System.IO;
+using Quaneno.Audio;
+using Quaneno.Util;
+
+namespace Quaneno.Audio.Core
+{
+    /// <summary>
+    /// Writes the common chunks plus one info chunk built from the source's FileInfo.
+    /// </summary>
+    internal class T8lxFileWriter : EncodedAudioSourceWriter
+    {
+        protected T8lxFile AudioFile => EncodedSource as T8lxFile;
+
+        public T8lxFileWriter(Stream outStream, IEncodedSource encodedSource) : base(outStream, encodedSource)
+        {
+        }
+
+        /// <summary>
+        /// The extension of path is replaced with the source file type's own, and an existing file
+        /// is overwritten.
+        /// </summary>
+        public T8lxFileWriter(string path, IEncodedSource encodedSource) 
+            : this(new FileStream(Path.ChangeExtension(path, encodedSource.FileType.GetFileTypeExtension()), FileMode.Create), encodedSource)
+        {
+        }
+
+
+        protected override void TryWrite()
+        {
+            WriteInfoChunk(new QuanenoRiffT8lxFileInfo(AudioFile.FileInfo));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Quaneno.Core;
+using Quaneno.Audio.Encode.Factory;
+using Quaneno.Audio.Encode.Algorithm;
+namespace Quaneno.Audio.Encode
+{
+    /// <summary>
+    /// Adds a TargetFileType that concrete SPI encodings seal, and the CELP constructor uses it for
+    /// its support check.
+    /// </summary>
+    abstract public class AbstractNXPSPIEncodingConfigure : AbstractSPIEncodingConfigure
+    {
+        protected AbstractNXPSPIEncodingConfigure(string filePath, VoiceEncodingFactor factor)
+            : base(filePath, factor)
+        {
+        }
+
+        abstract internal TargetFileType TargetFileType { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Quaneno.Audio.Nyw
+{
+    #region SectionType
+	public enum SectionType : int
+	{
+		/// <summary>
+		/// Voice = 0 and Mute = 1.
+		/// </summary>
+		Voice = 0,
+		Mute = 1,
+	}
+    #endregion
+}

@@ -1,0 +1,20 @@
+using System.ComponentModel;
+
+namespace Quaneno.Audio.Telrevan
+{
+    /// <summary>
+    /// Initialization type enum
+    /// </summary>
+    public enum InitialType : int
+    {
+        /// <summary>
+        /// High = 1 is declared before Low = 0; Enum.GetValues sorts by value, so it lists Low
+        /// first.
+        /// </summary>
+        [Description("High")]
+        High = 1,
+
+        [Description("Low")]
+        Low = 0,
+    }
+}

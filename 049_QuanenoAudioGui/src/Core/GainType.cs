@@ -1,0 +1,94 @@
+using System.ComponentModel;
+
+namespace Quaneno.Audio.Gui.Core
+{
+    /// <summary>
+    /// Names encode tenths of a dB, so Negative35 is -3.5 dB. Numeric values are positions, with
+    /// Positive100 at 0 and Negative100 at 40, not gain amounts.
+    /// </summary>
+    public enum GainType
+    {
+        [Description("+10.0")]
+        Positive100,
+        [Description("+9.5")]
+        Positive95,
+        [Description("+9.0")]
+        Positive90,
+        [Description("+8.5")]
+        Positive85,
+        [Description("+8.0")]
+        Positive80,
+        [Description("+7.5")]
+        Positive75,
+        [Description("+7.0")]
+        Positive70,
+        [Description("+6.5")]
+        Positive65,
+        [Description("+6.0")]
+        Positive60,
+        [Description("+5.5")]
+        Positive55,
+        [Description("+5.0")]
+        Positive50,
+        [Description("+4.5")]
+        Positive45,
+        [Description("+4.0")]
+        Positive40,
+        [Description("+3.5")]
+        Positive35,
+        [Description("+3.0")]
+        Positive30,
+        [Description("+2.5")]
+        Positive25,
+        [Description("+2.0")]
+        Positive20,
+        [Description("+1.5")]
+        Positive15,
+        [Description("+1.0")]
+        Positive10,
+        [Description("+0.5")]
+        Positive5,
+        [Description("+0.0")]
+        Positive0,
+        [Description("-0.5")]
+        Negative5,
+        [Description("-1.0")]
+        Negative10,
+        [Description("-1.5")]
+        Negative15,
+        [Description("-2.0")]
+        Negative20,
+        [Description("-2.5")]
+        Negative25,
+        [Description("-3.0")]
+        Negative30,
+        [Description("-3.5")]
+        Negative35,
+        [Description("-4.0")]
+        Negative40,
+        [Description("-4.5")]
+        Negative45,
+        [Description("-5.0")]
+        Negative50,
+        [Description("-5.5")]
+        Negative55,
+        [Description("-6.0")]
+        Negative60,
+        [Description("-6.5")]
+        Negative65,
+        [Description("-7.0")]
+        Negative70,
+        [Description("-7.5")]
+        Negative75,
+        [Description("-8.0")]
+        Negative80,
+        [Description("-8.5")]
+        Negative85,
+        [Description("-9.0")]
+        Negative90,
+        [Description("-9.5")]
+        Negative95,
+        [Description("-10.0")]
+        Negative100,
+    }
+}

@@ -1,0 +1,25 @@
+using Quaneno.Audio.Gui.Rules;
+using Quaneno.Core;
+
+
+namespace Quaneno.Audio.Gui.Core
+{
+    /// <summary>
+    /// NY2形式のオプションを表す. ※このフォルダ内に移動。
+    /// </summary>
+    public class NY2Option : BaseOption<ItemType>, IOption
+    {
+        /// <summary>
+        /// This format has no sub-options yet, so the section and table are not used.
+        /// </summary>
+        public NY2Option(Section section, RulesTable ruleTable) : base(ItemType.Option, true)
+        {
+        }
+
+
+        // ルールのテーブルを入れ替えて, ルールの動作を変更する
+        public void ChangeRuleTable(RulesTable ruleTable)
+        {
+        }
+    }
+}

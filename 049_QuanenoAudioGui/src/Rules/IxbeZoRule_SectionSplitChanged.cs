@@ -1,0 +1,53 @@
+using Quaneno.Audio.Gui.Core;
+using Quaneno.Audio.Gui.Factory;
+
+namespace Quaneno.Audio.Gui.Rules
+{
+    /// <summary>
+    /// 分割 規則 (NY5-Plus)
+    /// </summary>
+    internal class IxbeZoRule_SectionSplitChanged : AbstractSectionRule<bool>
+    {
+        /// <summary>
+        /// 是否鎖定
+        /// </summary>
+        protected bool Lock { get; private set; }
+
+        /// <summary>
+        /// 實例化 規則
+        /// </summary>
+        /// <param name="project">專案設定</param>
+        public IxbeZoRule_SectionSplitChanged(VoiceSectionProject project) : base(project) { }
+
+        /// <summary>
+        /// 執行規則
+        /// </summary>
+        public override void Excuse()
+        {
+            // 修改規則
+            GlobalRule.Section_MarkRule(Section, Project.Info.Chip.Value, false);
+
+            // Split and mark interact, so both project-level summaries are refreshed after the
+            // section mark rule.
+            GlobalRule.Info_SplitRule(Project.VoiceSection, Project.Info);
+            GlobalRule.Info_MarkRule(Project.VoiceSection, Project.Info);
+            
+
+            // Cleared before propagation; sections changed by the multi-change step below trigger
+            // their own rule runs.
+            GlobalRule.ClearSectionStatus(Section, Project.VoiceSection, Project.Info.Chip.Value);
+
+
+            // 修改規則
+            if (Lock == false && Project.Info.MultiChange.Value == true)
+            {
+                // 加鎖
+                Lock = true;
+                // 修改選取扇區
+                GlobalRule.Sections_SplitRule(Section, Project.VoiceSection, Value);
+                // 解鎖
+                Lock = false;
+            }
+        }
+    }
+}

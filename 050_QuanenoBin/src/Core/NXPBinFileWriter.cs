@@ -1,0 +1,36 @@
+using System.IO;
+using Quaneno.Core;
+using Quaneno.Bin.Info;
+using Quaneno.Bin.Core.Options;
+using Quaneno.Bin.Core.Architecture;
+using Quaneno.Bin.Core.Exceptions;
+
+namespace Quaneno.Bin.Core
+{
+    internal class NXPBinFileWriter : MicronsBinFileWriter
+    {
+        internal NXPBinFileWriter(Stream outStream,BaseBinFile binFile)
+            : base(outStream,binFile)
+        {
+
+        }
+
+        internal NXPBinFileWriter(string path, BaseBinFile binFile)
+            : base(path, binFile)
+        {
+
+        }
+
+        protected override absQuanenoRiffNyasmBinFileInfo QuanenoRiffNyasmBinFile(NyasmBinFileInfo nyasmBinFileInfo)
+        {
+            return new QuanenoRiffNXPBinFileInfo(nyasmBinFileInfo);
+        }
+
+        /// <summary>
+        /// Left empty, so this writer does no extra write step beyond the base writer.
+        /// </summary>
+        protected override void TryMicronsWrite()
+        {
+        }
+    }
+}

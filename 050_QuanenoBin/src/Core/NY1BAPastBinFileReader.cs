@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quaneno.Bin.Core.Options;
+using Quaneno.Bin.Map;
+using Quaneno.Core;
+
+namespace Quaneno.Bin.Core
+{
+	/// <summary>
+	/// Reader for NY1BA files in the older layout, with first and second sentence tables.
+	/// </summary>
+	internal class NY1BAPastBinFileReader : absNY1PastBinFileReader
+	{
+		internal NY1BAPastBinFileReader(string fileName)
+			: this((Stream)File.OpenRead(fileName), (Tuple<BinFileLimitInfo, uint, long>)null)
+		{
+		}
+
+		internal NY1BAPastBinFileReader(Stream inStream, Tuple<BinFileLimitInfo, uint, long> information = null)
+			: base(inStream, information)
+		{
+		}
+
+		protected override NY1BaseStep GetStep => new NY1BAStep();
+
+		protected override void SpecialOptionSetting()
+		{
+			base.SpecialOptionSetting();
+			// Sentence-end marking uses the same rule for both tables: the last step, or the step
+			// before a sentence change.
+			foreach (KeyValuePair<StepTableType, List<IStep>> sentence in Sentences)
+			{
+				NY1BAStep nY1BAStep = null;
+				for (int i = 0; i < sentence.Value.Count; i++)
+				{
+					NY1BAStep nY1BAStep2 = (NY1BAStep)sentence.Value[i];
+					if (i == sentence.Value.Count - 1)
+					{
+						nY1BAStep2.IsEnd = true;
+					}
+					if (nY1BAStep != null && nY1BAStep.Sentence != nY1BAStep2.Sentence)
+					{
+						nY1BAStep.IsEnd = true;
+					}
+					nY1BAStep = nY1BAStep2;
+				}
+			}
+			foreach (KeyValuePair<StepTableType, List<IStep>> item in Sentences_2nd)
+			{
+				NY1BAStep nY1BAStep3 = null;
+				for (int j = 0; j < item.Value.Count; j++)
+				{
+					NY1BAStep nY1BAStep4 = (NY1BAStep)item.Value[j];
+					if (j == item.Value.Count - 1)
+					{
+						nY1BAStep4.IsEnd = true;
+					}
+					if (nY1BAStep3 != null && nY1BAStep3.Sentence != nY1BAStep4.Sentence)
+					{
+						nY1BAStep3.IsEnd = true;
+					}
+					nY1BAStep3 = nY1BAStep4;
+				}
+			}
+			// The IO3 mode must be settled before the output-pin pass, so that an IO3 defaulted to
+			// Output also has its signals shown as "-".
+			if (BaseViewBinFile.Pins.ContainsKey(PinType.IO3) && !((Pin)BaseViewBinFile.Pins[PinType.IO3]).Option.ContainsKey(OptionItem.PinIOMode))
+			{
+				if (BaseViewBinFile.GetOption<SwitchType>(OptionItem.ModeSwitch).Value == SwitchType.Enabled)
+				{
+					((Pin)BaseViewBinFile.Pins[PinType.IO3]).Option.Add(OptionItem.PinIOMode, PinIoModeType.Input, 1L, (string)null);
+				}
+				else
+				{
+					((Pin)BaseViewBinFile.Pins[PinType.IO3]).Option.Add(OptionItem.PinIOMode, PinIoModeType.Output, 0L, (string)null);
+				}
+			}
+			// Output pins show "-" in the steps of both tables.
+			foreach (KeyValuePair<PinType, IOption> pin in BaseViewBinFile.Pins)
+			{
+				if (!((Pin)pin.Value).Option.ContainsKey(OptionItem.PinIOMode) || pin.Value.GetOption<PinIoModeType>(OptionItem.PinIOMode).Value != PinIoModeType.Output)
+				{
+					continue;
+				}
+				foreach (KeyValuePair<StepTableType, List<IStep>> sentence2 in Sentences)
+				{
+					foreach (NY1BAStep item2 in sentence2.Value.Cast<NY1BAStep>())
+					{
+						if (item2.OutputSignal.ContainsKey(pin.Key))
+						{
+							item2.OutputSignal[pin.Key] = "-";
+						}
+					}
+				}
+				foreach (KeyValuePair<StepTableType, List<IStep>> item3 in Sentences_2nd)
+				{
+					foreach (NY1BAStep item4 in item3.Value.Cast<NY1BAStep>())
+					{
+						if (item4.OutputSignal.ContainsKey(pin.Key))
+						{
+							item4.OutputSignal[pin.Key] = "-";
+						}
+					}
+				}
+			}
+		}
+
+		protected override int MaxSignalSectionCount => 32;
+
+		protected override int MaxSentenceCount => 32;
+
+		protected override BaseOptionRegister OptionRegister
+		{
+			get
+			{
+				return new Map_NY1BA_OptionRegister();
+			}
+		}
+
+		protected override Dictionary<PinType, BaseOptionRegister> PinsOptionRegister
+		{
+			get
+			{
+				return new Map_NY1BA_PinsOptionRegister();
+			}
+		}
+	}
+}

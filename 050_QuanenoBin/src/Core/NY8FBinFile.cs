@@ -1,0 +1,17 @@
+using System.Reflection;
+using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
+using Quaneno.Core.Properties;
+
+namespace Quaneno.Bin.Core
+{
+    /// <summary>
+    /// Adds no behaviour of its own. All loading and saving is done by MicronsBinFile.
+    /// </summary>
+    public class NY8FBinFile : MicronsBinFile
+    {
+        public NY8FBinFile(BinFileInfo binFileInfo, AssemblyProductAttribute product = null, QuanenoRiffFileInfo.QuanenoRiffFileVersion version = null)
+            : base(binFileInfo, product, version)
+        { }
+    }
+}

@@ -1,0 +1,131 @@
+namespace Quaneno.Bin.Core.Options
+{
+    // 20150807
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum ExckiToInstClockType
+    {
+        // 20150807
+        [System.ComponentModel.Description("Async")]
+        Async,
+
+        // 20150807
+        [System.ComponentModel.Description("Sync")]
+        Sync,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum OutputCurrentType
+    {
+
+        // 20150807
+        [System.ComponentModel.Description("30%")]
+        C30,
+
+        // 20150807
+        [System.ComponentModel.Description("33%")]
+        C33,
+
+        // 20150807
+        [System.ComponentModel.Description("50%")]
+        C50,
+
+        // 20150807
+        [System.ComponentModel.Description("80%")]
+        C80,
+
+        // 20150807
+        [System.ComponentModel.Description("83%")]
+        C83,
+
+        // 20150807
+        [System.ComponentModel.Description("100%")]
+        C100,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum ConnectedType
+    {
+        // 20150807
+        [System.ComponentModel.Description("Sink")]
+        Sink,
+
+        // 20150807
+        [System.ComponentModel.Description("Constant Sink")]
+        Constant_Sink,
+
+        // 20150807
+        [System.ComponentModel.Description("Drive")]
+        Drive,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum PwmIoFrameRate
+    {
+        // 20150807
+        // 20160229
+        [System.ComponentModel.Description("128 Hz")]
+        Hz128 = 128,
+
+        // 20150807
+        // 20160229
+        [System.ComponentModel.Description("4 KHz")]
+        Hz4000 = 4000,
+
+        // 20150807
+        // 20160229
+        [System.ComponentModel.Description("66 KHz")]
+        Hz66000 = 66000,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum PatchSettingType
+    {
+        // 20150807
+        [System.ComponentModel.Description("16 Node Patch (Oct. 2 ~ 6)")]
+        Node_16_Patch,
+
+        // 20150807
+        [System.ComponentModel.Description("8 Node Patch (Oct. 2 ~ 7)")]
+        Node_8_Patch,
+
+        // 20150807
+        [System.ComponentModel.Description("8 Node Patch (Oct. 3 ~ 8)")]
+        Node_8_Patch_Double,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum TimbreAlgorithmType
+    {
+        // 20150807
+        [System.ComponentModel.Description("PCM")]
+        PCM,
+
+        // 20150807
+        [System.ComponentModel.Description("u-LAW")]
+        U_LAW,
+
+        // 20150807
+        [System.ComponentModel.Description("ADPCM")]
+        ADPCM,
+    }
+
+    // 20160229
+    // 修改Enum名稱及說明文字
+    public enum VoiceAlgorithmType
+    {
+        // 20150807
+        [System.ComponentModel.Description("4-bit")]
+        BIT4,
+
+        // 20150807
+        [System.ComponentModel.Description("5-bit")]
+        BIT5,
+    }
+}

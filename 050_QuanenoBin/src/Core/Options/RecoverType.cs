@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace Quaneno.Bin.Core.Options;
+
+/// <summary>
+/// Zero is Normal, so an unset value reads as Normal.
+/// </summary>
+public enum RecoverType
+{
+    [Description("Normal")]
+    Normal = 0,
+
+    [Description("Recover")]
+    Recover = 1
+}

@@ -1,0 +1,35 @@
+using System.IO;
+using Quaneno.Core;
+
+namespace Quaneno.Bin.Core
+{
+    internal class QuanenoRiffIxbeZoVirtualBinFileInfo : absQuanenoRiffNyasmBinFileInfo
+    {
+        internal QuanenoRiffIxbeZoVirtualBinFileInfo(NyasmBinFileInfo nyasmBinFileInfo) : base(nyasmBinFileInfo)
+        {
+        }
+
+        internal QuanenoRiffIxbeZoVirtualBinFileInfo(BinaryReader reader, RiffChunk infoChunk) : base(reader, infoChunk)
+        {
+        }
+
+        protected override void Load(BinaryReader reader, RiffChunk infoChunk)
+        {
+            // Only format versions above 4 carry the code-size byte; older files leave
+            // CodeSizeOptimization at its prior value and consume nothing from the chunk.
+            if (NyasmBinFileInfo.NyasmBinFileFormatVer > 4)
+                NyasmBinFileInfo.CodeSizeOptimization = reader.ReadByte() != 0;
+        }
+
+        protected override long Write(RiffFileWriter writer)
+        {
+            long length = 0;
+
+            // Write always emits the byte regardless of version, so the chunk grows by one byte
+            // compared with what a version-4 or older load consumed.
+            length += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
+
+            return length;
+        }
+    }
+}

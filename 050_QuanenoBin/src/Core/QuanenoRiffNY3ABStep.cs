@@ -1,0 +1,80 @@
+using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Quaneno.Bin.Core
+{
+    /// <summary>
+    /// Step layout: Int32 sentence, byte section type, Int32 section index, byte end flag, then one
+    /// string per pin type.
+    /// </summary>
+    internal class QuanenoRiffNY3ABStep : QuanenoRiffBaseStep<NY3ABStep>
+    {
+        private QuanenoRiffNY3ABStep() : this(new NY3ABStep())
+        {
+        }
+
+        private readonly FormatException ErrorMessageException = new FormatException("not a ny3ab step format.");
+
+        internal QuanenoRiffNY3ABStep(NY3ABStep step)
+        {
+            Step = step;
+        }
+
+        internal QuanenoRiffNY3ABStep(BinaryReader reader) : this()
+        {
+            try
+            {
+                Step.Sentence = reader.ReadInt32();
+                Step.SectionType = reader.ReadByte();
+                Step.SectionIndex = reader.ReadInt32();
+                Step.IsEnd = reader.ReadByte() == 0 ? false : true;
+
+                // One string is read per pin type to stay in step with the writer, but only pins
+                // already present in OutputSignal are kept.
+                foreach (var pinType in Step.PinTypes)
+                {
+                    var signal = ReadString(reader);
+
+                    if (Step.OutputSignal.ContainsKey(pinType))
+                    {
+                        Step.OutputSignal[pinType] = signal;
+                    }
+                }
+            }
+            catch
+            {
+                throw ErrorMessageException;
+            }
+            finally
+            {
+                if (new object[] { Step.Sentence, Step.SectionType, Step.SectionIndex,
+                    Step.PlaySpeed, Step.IsEnd, Step.OutputSignal}
+                        .Any(obj => obj == null))
+                {
+                    throw ErrorMessageException;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Pins missing from OutputSignal are written as empty strings, so each step always carries
+        /// one string per pin type.
+        /// </summary>
+        public override long Serialize(RiffFileWriter writer)
+        {
+            var size = (long)writer.WriteValue32(Step.Sentence);
+            size += writer.WriteValue8(Step.SectionType);
+            size += writer.WriteValue32(Step.SectionIndex);
+            size += writer.WriteValue8(Step.IsEnd);
+
+            size += Step.PinTypes.Sum(pinType => Step.OutputSignal.ContainsKey(pinType) ?
+                writer.WriteString(Step.OutputSignal[pinType]) :
+                writer.WriteString(string.Empty));
+
+            return size;
+        }
+    }
+}

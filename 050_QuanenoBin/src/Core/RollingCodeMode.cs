@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace Quaneno.Bin.Core
+{
+    /// <summary>
+    /// Choices for rolling-code mode; Preset is 0 and Custom is 1 by declaration order.
+    /// </summary>
+    public enum RollingCodeMode
+    {
+        [Description("Preset")]
+        Preset,
+        [Description("Custom")]
+        Custom,
+    }
+}

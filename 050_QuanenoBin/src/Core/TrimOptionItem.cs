@@ -1,0 +1,24 @@
+using System.ComponentModel;
+
+namespace Quaneno.Bin.Core
+{
+    /// <summary>
+    /// The Description labels differ from the member names, so the shown label never matches the
+    /// member name.
+    /// </summary>
+    public enum TrimOptionItem
+    {
+        [Description("TOV")]
+        Normal,
+        [Description("THS")]
+        Fuse,
+        [Description("THO")]
+        LDO,
+        [Description("THF")]
+        HighFrequency,
+        [Description("TIVHF")]
+        IVFrequency,
+        [Description("TLF")]
+        LowFrequency,
+    }
+}

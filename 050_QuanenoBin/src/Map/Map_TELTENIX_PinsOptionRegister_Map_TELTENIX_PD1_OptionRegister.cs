@@ -1,0 +1,17 @@
+using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
+
+namespace Quaneno.Bin.Map
+{
+    internal partial class Map_TELTENIX_PinsOptionRegister
+    {
+        /// <summary>
+        /// PD1 shares input-type slot 6 with PD0, PD2 and PD3.
+        /// </summary>
+        internal class Map_TELTENIX_PD1_OptionRegister : Abstract_Map_TELTENIX_PD_OptionRegister
+        {
+            protected override int ADDRESS_OFFSET { get; } = 1;
+            protected override int INPUT_TYPE_OFFSET { get; } = 6;
+        }
+    }
+}

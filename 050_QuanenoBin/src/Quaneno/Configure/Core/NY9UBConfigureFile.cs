@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Quaneno.Core;
+
+namespace Quaneno.Configure.Core
+{
+    /// <summary>
+    /// Represents a configure file that contains <see cref="QuanenoRiffNY9UBConfigBlockInfo"/>.
+    /// </summary>
+    public class NY9UBConfigureFile : AbstractConfigureFile
+    {
+        #region Constructors and Destructors
+
+        /// <summary>
+        /// A new file starts with a fresh NY9UB block for the given part, zero size and no path.
+        /// </summary>
+        public NY9UBConfigureFile(MaskRomId maskPartNumber, ConfigBlockConvertResult convertResult, List<IExternalRiffSerializable> externalChunkList = null)
+            : this(maskPartNumber, convertResult, new QuanenoRiffNY9UBConfigBlockInfo(maskPartNumber), 0, string.Empty, externalChunkList)
+        {
+        }
+
+        #endregion
+
+        #region for inherits
+
+        /// <summary>
+        /// Used when loading, so the caller supplies the block already read together with the file
+        /// size and path.
+        /// </summary>
+        internal NY9UBConfigureFile(MaskRomId maskPartNumber, ConfigBlockConvertResult convertResult, QuanenoRiffAbstractConfigBlockInfo info, long fileSize, string filePath, List<IExternalRiffSerializable> externalChunkList = null)
+            : base(maskPartNumber, convertResult, info, fileSize, filePath, externalChunkList)
+        {
+        }
+
+        /// <summary>
+        /// Null when the stored block is not an NY9UB block, because the cast uses "as".
+        /// </summary>
+        public QuanenoRiffNY9UBConfigBlockInfo ConfigBlockInfo => InternalConfigBlockInfo as QuanenoRiffNY9UBConfigBlockInfo;
+
+        internal override ChipFamily DefaultChipFamily => ChipFamily.NY9UB;
+
+        #endregion
+    }
+}

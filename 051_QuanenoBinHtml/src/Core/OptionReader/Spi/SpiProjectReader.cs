@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+namespace Quaneno.Bin.Html.Core.OptionReader.Spi
+{
+    class SpiProjectReader : AbstractProjectReader
+    {
+        private readonly List<IOptionField> _options;
+
+        public SpiProjectReader(IConfigImp config, IOptionGetter opget)
+            : base(config, opget)
+        {
+            _options = new List<IOptionField>();
+            // Code number and null space are left out of the key value document.
+            if (config.DocType != DocType.KeyValueTable) {
+                _options.Add(opget.Get(DP.PI_CodeNo));
+                _options.Add(opget.Get(DP.PI_NullSpace));
+            }
+
+
+            _options.Add(opget.Get(DP.PI_FileName));
+
+            var field = opget.Get(DP.PI_ToolVersion);
+            // The tool version is labelled with the SPI encoder name for this report.
+            field.SetName("SPI_Encoder Version");
+            _options.Add(field);
+
+            _options.Add(opget.Get(DP.PI_FileSize));
+            _options.Add(opget.Get(DP.PI_FileChecksum));
+            _options.Add(opget.Get(DP.PI_BuildDate));
+            _options.Add(opget.Get(DP.PI_CodeChecksum));
+
+            // The coder version is only listed in internal confirmation documents.
+            if (config.DocType == DocType.InternalConfirmTable) {
+                _options.Add(opget.Get(DP.PI_NyCoderVersion));
+            }
+        }
+
+        protected override IList<IOptionField> GetOptions()
+        {
+            return _options;
+        }
+    }
+}

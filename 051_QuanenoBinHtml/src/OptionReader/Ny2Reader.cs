@@ -1,0 +1,52 @@
+using Quaneno.Bin.Core;
+using Quaneno.Bin.Html.OptionFields;
+using Quaneno.Bin.Html.OptionReader.QSpeech;
+using Quaneno.Bin.Html.OptionReader.QTone;
+using Quaneno.Bin.Html.XmlLoader;
+using Quaneno.Bin.Html.Xmls;
+using System.Collections.Generic;
+
+namespace Quaneno.Bin.Html.OptionReader
+{
+    /// <summary>
+    /// 情報ファイルXML から バイナリファイル2 から オプション情報を読み込む
+    /// </summary>
+    class Ny2Reader : AbstractBinfileOptionReader
+    {
+        /// <summary> Modifierリスト </summary>
+        private readonly List<IXmlModifier> _modifiers = new List<IXmlModifier>();
+
+        /// <summary>
+        /// タグ名、表示するオプション
+        /// </summary>
+        public Ny2Reader(ConfigData config, IcOption icOption, IOptionMap optionMap, IRuleMap ruleMap)
+            : base(config, optionMap, ruleMap)
+        {
+            // 共通処理
+            OptionGetter f = new OptionGetter(optionMap, ruleMap);
+
+            // The modifiers are applied in this order; the section reorder comes last, presumably
+            // so it acts on sections the earlier readers have already added.
+            _modifiers.AddRange(new IXmlModifier[]
+                {
+                    new QToneProjectReader(config, f),
+                    new QToneOptionReader(icOption, f),
+                    new QSpeechPinReader(icOption, f),
+                    new QSpeechMode2Reader(icOption, f), // MODE2, PackType, RomSize
+                    new SectionRomSizeReader(config, icOption, f),
+                    new QToneMelodyReader(icOption, f),
+                    new QSpeechVoiceReader(icOption, f),
+                    new SentenceReader(icOption, f, SentenceReader.IoRange.FollowSentence),
+                    new QToneSectionReorder(config),
+                });
+        }
+
+        /// <summary>
+        /// The binfile argument is ignored; the list built in the constructor is always returned.
+        /// </summary>
+        protected override List<IXmlModifier> GetModifiers(IBinFileWrap binfile)
+        {
+            return _modifiers;
+        }
+    }
+}

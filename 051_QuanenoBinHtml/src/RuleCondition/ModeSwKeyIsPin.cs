@@ -1,0 +1,29 @@
+using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
+
+namespace Quaneno.Bin.Html.RuleCondition
+{
+    /// <summary>
+    /// Holds when the mode switch key option names the given pin.
+    /// </summary>
+    internal class ModeSwKeyIsPin : IRuleCondition
+    {
+        private readonly PinType _pin;
+
+        public ModeSwKeyIsPin(PinType pin)
+        {
+            _pin = pin;
+        }
+
+        public bool True(IGetOptionable target, IBinFileWrap binfile)
+        {
+            // The direct cast throws if the option is of another type, and a missing option throws
+            // too.
+            if (((Result<PinType>)binfile.GetOption(OptionItem.MODE_SW_KEY)).Value== _pin)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
+using Quaneno.Bin.Html.OptionFields;
+
+namespace Quaneno.Bin.Html.Rules.Ny3
+{
+    using static OptionItem;
+    using static SwitchType;
+
+    class Ny3AntiNoiseDebounceRule : AbstractRule
+    {
+        protected override IOptionField Execute(IOptionField orig)
+        {
+            return new OptionField(orig);
+        }
+
+        private class OptionField : OptionFieldAdapter
+        {
+            public OptionField(IOptionField other) : base(other)
+            {
+            }
+
+            /// <summary>
+            /// Maps the switch value to the label with its source in brackets: Enable shows
+            /// "Enable(SYSEN)", any other value "Disable(KEY)".
+            /// </summary>
+            public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
+            {
+                // Assumes the underlying option is always a switch result; another type or null
+                // would fail here.
+                var res = base.GetOption(target, binfile) as Result<SwitchType>;
+                if (res.Value == Enable)
+                    return new GeneralResult("Enable(SYSEN)", res.GetValue());
+                return new GeneralResult("Disable(KEY)", res.GetValue());
+            }
+        }
+    }
+}

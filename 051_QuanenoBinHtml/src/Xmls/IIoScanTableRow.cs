@@ -1,0 +1,10 @@
+namespace Quaneno.Bin.Html.Xmls
+{
+    interface IIoScanTableRow
+    {
+        /// <summary>
+        /// class_name holds the style class for the new column.
+        /// </summary>
+        void AddColumn(string text, string class_name);
+    }
+}

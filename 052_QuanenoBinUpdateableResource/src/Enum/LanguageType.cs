@@ -1,0 +1,9 @@
+namespace Quaneno.Bin.UpdateableResource.Enum
+{
+    public enum LanguageType
+    {
+        EnUs = 0,
+        ZhTw = 1,
+        ZhCn = 2
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
+{
+    /// <summary>
+    /// Interaction logic for HwOptionNy8BE62DControl.xaml
+    /// </summary>
+    public partial class HwOptionNy8BE62DControl
+    {
+        /// <summary>
+        /// Gives the noise filter and startup time views a 5 top and 1 bottom margin so their row
+        /// lines up.
+        /// </summary>
+        private void ChangeLayoutHeight()
+        {
+            this.noiseFilter.Margin = new Thickness(5d, 5d, 0d, 1d);
+            this.startupTime.Margin = new Thickness(0d, 5d, 0d, 1d);
+        }
+    }
+}

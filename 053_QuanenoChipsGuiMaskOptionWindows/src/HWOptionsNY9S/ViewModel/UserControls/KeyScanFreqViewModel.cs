@@ -1,0 +1,27 @@
+using Quaneno.Core;
+using Quaneno.Gui.Wpf.Core.Mvvm;
+
+namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9S.ViewModel.UserControls
+{
+    /// <summary>
+    /// Holds the key-scan frequency for binding and raises a change notice only when the value
+    /// actually changes.
+    /// </summary>
+    public class KeyScanFreqViewModel : ViewModelBase
+    {
+        private KeyScanFreq _keyScanFreq;
+
+        public KeyScanFreq KeyScanFreq
+        {
+            get { return _keyScanFreq; }
+            set
+            {
+                if (_keyScanFreq != value)
+                {
+                    _keyScanFreq = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using Quaneno.Chips.Gui.MaskOptionWindows.Common;
+using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.ViewModel;
+using Quaneno.Chips.Gui.Microns;
+using Quaneno.Core;
+using Quaneno.Gui.Wpf.Common.Control.Progress;
+using Quaneno.Gui.Wpf.Core.WpfDatagrid;
+
+namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.View
+{
+    public partial class HwOptionNy4PlusControl
+    {
+        /// <summary>
+        /// The engineer-mode flags are accepted but not used; the control builds its own view model
+        /// with no file path.
+        /// </summary>
+        public HwOptionNy4PlusControl(IMicronMaskRom maskRom, MaskOptionWindowConfig config, bool isEngineerMode, bool isQuanenoEngineerMode)
+        {
+            InitializeComponent();
+            var viewModel = new HwOptionNy4PlusViewModel(maskRom, config);
+            DataContext = viewModel;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Quaneno.Chips.Asics
+{
+    /// <summary>
+    /// I/O port config
+    /// </summary>
+    public enum AsicPortModeType
+    {
+        /// <summary>
+        /// The Description text is the label shown for each mode; the enum value itself is the
+        /// stored config.
+        /// </summary>
+        [System.ComponentModel.Description("Input")]
+        Input,
+        [System.ComponentModel.Description("Output")]
+        Output,
+        [System.ComponentModel.Description("I/O")]
+        InOut,					
+    }
+}

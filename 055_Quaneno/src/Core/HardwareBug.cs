@@ -1,0 +1,16 @@
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// Hardware bug.
+    /// </summary>
+    public enum HardwareBug
+    {
+        /// <summary>
+        /// NONE is 0, while NY8_DAA is 10 and IxbeZo_SRAM is 1. These values are not ordered by
+        /// declaration.
+        /// </summary>
+        NONE = 0,
+        NY8_DAA = 10,
+        IxbeZo_SRAM = 1
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// Voltage level of port—push button or toggle button.
+    /// </summary>
+    public enum InputVoltageLevel
+    {
+        /// <summary>
+        /// 0.5/0.2VDD
+        /// </summary>
+        [Description("0.5/0.2VDD")]
+        TTL = 0,
+        /// <summary>
+        /// 0.7/0.3VDD
+        /// </summary>
+        [Description("0.7/0.3VDD")]
+        CMOS = 1,
+        /// <summary>
+        /// Not set.
+        /// </summary>
+        [Description("Not set")]
+        UNKNOWN = -1
+    }
+}

@@ -1,0 +1,80 @@
+using System.Linq;
+
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// NY5+ virtual variant. It has no XML conversion, and unlike IxbeZoMaskRom it has no
+    /// LvrInHaltMode option.
+    /// </summary>
+    public class IxbeZoVirtualMaskRom : MicronMaskRomBase
+    {
+        #region Constructor
+        internal IxbeZoVirtualMaskRom(MaskRomId id, ChipSeries series, MicronMaskRomProfileBase profile) :
+            base(id, series, profile)
+        {
+            ResetMaskOptions();
+        }
+        #endregion
+
+        #region Properties
+
+        public IrFreq IrFrequency { get; set; }
+
+        public IrCarry IrCarry { get; set; }
+
+        public VddVoltage VddVoltage { get; set; }
+
+        public SystemClock SystemClock { get; set; }
+
+        public PwmCurrent PwmCurrent { get; set; }
+
+        public OptionSwitch DacEnable { get; set; }
+
+        public OptionSwitch LvdEnable { get; set; }
+
+        public OptionSwitch PwmHighQuality { get; set; }
+
+        public OptionSwitch AudioOutputToBuzzer { get; set; }
+
+        #endregion
+
+        #region Base Abstract Members
+        public sealed override void ResetMaskOptions()
+        {
+            IrFrequency = IrFreq.FREQ_37_04;
+            IrCarry = IrCarry.HIGH;
+            VddVoltage = VddVoltage.V3_0;
+            SystemClock = SystemClock.CLOCK_2MHZ;
+            PwmCurrent = PwmCurrent.NORMAL;
+            DacEnable = OptionSwitch.ENABLE;
+            LvdEnable = OptionSwitch.ENABLE;
+            PwmHighQuality = OptionSwitch.DISABLE;
+            AudioOutputToBuzzer = OptionSwitch.DISABLE;
+
+            // Every pin must be an IxbeZoVirtualMicronPin, or the cast gives null and the loop
+            // throws.
+            foreach (var pin in Pins.Select(mp => mp as IxbeZoVirtualMicronPin))
+            {
+                // PWM-capable pins default to MULTIPLE_OUTPUT; all others default to BIDIR.
+                pin.Type = pin.Supports(MicronPinFunction.PWM_OUTPUT) ? MicronPinType.MULTIPLE_OUTPUT : MicronPinType.BIDIR;
+                pin.PullHigh = OptionSwitch.ENABLE;
+                pin.RegisterPH = OptionSwitch.DISABLE;
+                pin.LargeSink = OptionSwitch.DISABLE;
+                pin.ConstantSink = OptionSwitch.DISABLE;
+                pin.PullHighR = PullHighR.WEAK;
+                pin.SlowPad = OptionSwitch.DISABLE;
+            }
+        }
+        #endregion
+
+        #region Base Methods
+
+        public override object Clone()
+        {
+            var romtype = (IxbeZoVirtualMaskRom)base.Clone();
+            return romtype;
+        }
+
+        #endregion
+    }
+}

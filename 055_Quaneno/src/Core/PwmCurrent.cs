@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// NORMAL is 0, LARGE 1, ULTRA 2 and UNKNOWN -1.
+    /// </summary>
+    public enum PwmCurrent
+    {
+        [Description("Normal")]
+        NORMAL,
+        [Description("Large")]
+        LARGE,
+        [Description("Ultra")]
+        ULTRA,
+        [Description("Not set")]
+        UNKNOWN = -1
+    }
+}

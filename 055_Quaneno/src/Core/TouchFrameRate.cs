@@ -1,0 +1,12 @@
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// FRAME_SIZE_32MS is 1 and FRAME_SIZE_16MS is 2.
+    /// </summary>
+    public enum TouchFrameRate
+    {
+        UNKNOWN = -1,
+        FRAME_SIZE_32MS = 0x0001,
+        FRAME_SIZE_16MS = 0x0002
+    }
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// Reset is 0, Interrupt is 1 and UNKNOWN is -1.
+    /// </summary>
+    public enum WdtEvent
+    {
+        [Description("Reset")]
+        Reset,
+        [Description("Interrupt")]
+        Interrupt,
+        [Description("Not set")]
+        UNKNOWN = -1
+    }
+}

@@ -1,0 +1,117 @@
+using System.ComponentModel;
+
+namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
+{
+    /// <summary>
+    /// Mode type.
+    /// </summary>
+    public enum LEDStripMode
+    {
+        /// <summary>
+        /// Single-String.
+        /// </summary>
+        [Description("Single-String")]
+        Single_String,
+
+
+        /// <summary>
+        /// Sync-Play.
+        /// </summary>
+        [Description("Sync-Play")]
+        Sync_Play,
+
+        /// <summary>
+        /// Scrolling-Text.
+        /// </summary>
+        [Description("Scrolling-Text")]
+        Scrolling_Text,
+    }
+
+    /// <summary>
+    /// LED type.
+    /// </summary>
+    public enum LEDType
+    {
+        /// <summary>
+        /// RGB.
+        /// </summary>
+        [Description("RGB")]
+        RGB,
+
+        /// <summary>
+        /// RBG.
+        /// </summary>
+        [Description("RBG")]
+        RBG,
+
+        /// <summary>
+        /// BRG.
+        /// </summary>
+        [Description("BRG")]
+        BRG,
+
+        /// <summary>
+        /// BGR.
+        /// </summary>
+        [Description("BGR")]
+        BGR,
+
+        /// <summary>
+        /// GBR.
+        /// </summary>
+        [Description("GBR")]
+        GBR,
+
+        /// <summary>
+        /// GRB.
+        /// </summary>
+        [Description("GRB")]
+        GRB
+    }
+
+    /// <summary>
+    ///  Sequence mode.
+    /// </summary>
+    [DefaultValue("Normal")]
+    public enum LedSequenceMode
+    {
+        /// <summary>
+        /// Normal.
+        /// </summary>
+        [Description("Normal")]
+        Normal,
+
+        /// <summary>
+        /// Reverse.
+        /// </summary>
+        [Description("Reverse")]
+        Reverse,
+    }
+
+
+    /// <summary>
+    ///  Polarity.
+    /// </summary>
+    [DefaultValue("Positive")]
+    public enum PolarityType
+    {
+        /// <summary>
+        /// Disable.
+        /// </summary>
+        [Description("Disable")]
+        Disable,
+
+        /// <summary>
+        /// Negative.
+        /// </summary>
+        [Description("Negative")]
+        Negative,
+
+        /// <summary>
+        /// Positive.
+        /// </summary>
+        [Description("Positive")]
+        Positive
+
+    }
+}

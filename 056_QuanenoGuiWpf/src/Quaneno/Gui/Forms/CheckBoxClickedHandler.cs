@@ -1,0 +1,7 @@
+namespace Quaneno.Gui.Forms
+{
+    /// <summary>
+    /// Receives the new checked state of a check box.
+    /// </summary>
+    internal delegate void CheckBoxClickedHandler(bool state);
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.Md2FileConverter.Conversions {
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	class StaticConvertToEventCodeStateStratrgy {
+	}
+}

@@ -1,0 +1,9 @@
+namespace Quaneno.Md2FileConverter
+{
+    /// <summary>
+    /// Named list of states; adds no behavior over the base collection.
+    /// </summary>
+    class EventCodeStateCollection : TCollection<IEventCodeState>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+internal class AssemblyInfo
+{
+    public const string Major = "1";
+    public const string Minor = "33";
+    public const string Build = "0";
+    public const string MainVersion = "1.33";
+    public const string FullVersion = "1.33.0.32692";
+    public const string NugetVersion = "1.33.32692";
+    public const string Product = "Quaneno.MIDIConverter";
+    public const string Description = "Quaneno Library";
+    public const string Company = "Quaneno Technology Co., Ltd.";
+}

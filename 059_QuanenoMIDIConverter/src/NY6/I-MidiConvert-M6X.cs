@@ -1,0 +1,3 @@
+namespace Quaneno.MIDIConverter.NY6
+{
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.MIDIConverter.NY2
+{
+    interface IInstrumentProfiler : IProfiler
+    {
+        string InstrumentPath { get; set; }
+    }
+}

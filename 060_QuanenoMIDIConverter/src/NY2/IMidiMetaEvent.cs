@@ -1,0 +1,7 @@
+namespace Quaneno.MIDIConverter.NY2
+{
+    interface IMidiMetaEvent : IMidiEvent
+    {
+        E_MidiMetaSubEvents MetaEventType { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Quaneno.Mp3Like.Core.Enums
+{
+    /// <summary>
+    /// Speaker diaphragm materials.
+    /// </summary>
+    public enum DiaphragmTypes
+    {
+        Mylar,
+        Paper
+    }
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.QCode.Compiler
+{
+	internal interface IBuildEnvironment
+	{
+		IQCodeProgram CurrentProgram { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler
+{
+	internal interface IChannelStep : IQCodeStep
+	{
+		NumberModel Channel
+		{
+			get;
+		}
+	}
+}

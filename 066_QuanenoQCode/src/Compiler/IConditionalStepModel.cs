@@ -1,0 +1,7 @@
+namespace Quaneno.QCode.Compiler
+{
+	internal interface IConditionalStepModel
+	{
+		NameModel TruePath { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.QCode.Compiler
+{
+	internal interface IDoWhileStep : IQCodeStep
+	{
+		IQCodeStep Step { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Quaneno.QCode.Compiler
+{
+	public interface IExtraResult {
+		string Text { get; }
+	}
+}

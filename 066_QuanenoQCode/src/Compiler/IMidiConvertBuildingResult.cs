@@ -1,0 +1,14 @@
+using Quaneno.MIDIConverter.Core;
+using Quaneno.Core.Utilities.Annotation;
+using Quaneno.QCode.Compiler.Misc;
+
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// Extra build result carrying the full outcome of MIDI conversion.
+    /// </summary>
+    public interface IMidiConvertBuildingResult : IExtraResult
+    {
+        IMidiConvertFullResult MidiMxFileResult { get; }
+    }
+}

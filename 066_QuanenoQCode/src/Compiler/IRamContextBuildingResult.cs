@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Quaneno.Core;
+using Quaneno.Core.Utilities.Annotation;
+using Quaneno.QCode.Compiler.Misc;
+
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// RAM contexts for user code, sorted by their integer key.
+    /// </summary>
+    public interface IRamContextBuildingResult : IExtraResult
+    {
+        SortedDictionary<int, UserRamContext> UserRamContexts { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using Quaneno.Core.Utilities.Annotation;
+using Quaneno.QCode.Compiler.Misc;
+
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// SPI flash part suggested for this build.
+    /// </summary>
+    public interface IRecommendedSpiFlashResult : IExtraResult
+    {
+        String SPIFlash { get; }
+    }
+}

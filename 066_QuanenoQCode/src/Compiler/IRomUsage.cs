@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using Quaneno.Core;
+using Quaneno.Core.Utilities.Annotation;
+using Quaneno.QCode.Compiler.Misc;
+
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// One entry in the ROM usage report, which may hold nested entries.
+    /// </summary>
+    public interface IRomUsage
+    {
+        String DisplayName { get; }
+        Int64 RomSizeInWord { get; }
+        Int64 RomSizeInByte { get; }
+        /// <summary>
+        /// Nested entries that break this entry down further.
+        /// </summary>
+        IEnumerable<IRomUsage> DetailUsages { get; }
+        String Text { get; }
+    }
+}

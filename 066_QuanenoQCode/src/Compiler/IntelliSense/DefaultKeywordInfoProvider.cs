@@ -1,0 +1,6 @@
+namespace Quaneno.QCode.Compiler.IntelliSense
+{
+    partial class DefaultKeywordInfoProvider : AbstractKeywordInfoProvider
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using Quaneno.Core;
+using System.Collections.Generic;
+
+namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
+{
+    /// <summary>
+    /// Only declaration labels such as "name:" are recognised; anything else is an ID.
+    /// </summary>
+    class MarkStateSectionKeywordChecker : ISectionKeywordChecker
+    {
+        private List<ITokenTypeChecker> checkers = new List<ITokenTypeChecker>();
+
+        public MarkStateSectionKeywordChecker()
+        {
+            checkers.Add(new DeclarationNameTokenChecker());
+        }
+
+        public IMaskRom Body { get; set; }
+
+        public KeywordType GetKeywordType(string keyword)
+        {
+            foreach (var checker in checkers)
+            {
+                KeywordType type;
+                if (checker.TryCheck(keyword, out type))
+                {
+                    return type;
+                }
+            }
+            return KeywordType.ID;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Supplies a readable stream on demand, so opening can be deferred.
+    /// </summary>
+    internal interface IInputStreamProvider
+    {
+        Stream Open();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Step that targets a MIDI channel given as a number model.
+    /// </summary>
+    internal interface IMidiChannelStep
+    {
+        NumberModel Channel { get; }
+    }
+}

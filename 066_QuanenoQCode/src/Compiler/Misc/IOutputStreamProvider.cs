@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Supplies a writable stream on demand.
+    /// </summary>
+    internal interface IOutputStreamProvider
+    {
+        System.IO.Stream Open();
+    }
+}

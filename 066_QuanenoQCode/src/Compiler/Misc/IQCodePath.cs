@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Quaneno.Core;
+
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Named sequence of steps with a source location.
+    /// </summary>
+    internal interface IQCodePath
+    {
+        ITextLocation Location { get; set; }
+        string Name { get; }
+        IList<IQCodeStep> Steps { get; }
+        void Accept(IQCodeModelVisitor visitor);
+    }
+}

@@ -1,0 +1,14 @@
+using Quaneno.Core;
+
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Single step within a path; ParentPath links it back to its owner.
+    /// </summary>
+    internal interface IQCodeStep
+    {
+        ITextLocation Location { get; }
+        IQCodePath ParentPath { get; set; }
+        void Accept(IQCodeModelVisitor visitor);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Counts how often an element is referenced.
+    /// </summary>
+    internal interface IReferenceable
+    {
+        int RefCount { get; }
+        void AddRefCount();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Step property that can be visited.
+    /// </summary>
+    internal interface IStepProperty
+    {
+        void Accept(IQCodeModelVisitor visitor);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Step that branches to one of several paths.
+    /// </summary>
+    internal interface IStepSwitch : IQCodeStep
+    {
+        IList<StepSwitchPath> Paths { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Element bound to a numbered channel.
+    /// </summary>
+    internal interface IVioChannel
+    {
+        NumberModel Channel { get; }
+    }
+}

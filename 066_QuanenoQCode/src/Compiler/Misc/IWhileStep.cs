@@ -1,0 +1,10 @@
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Loop step wrapping a single body step.
+    /// </summary>
+    internal interface IWhileStep : IQCodeStep
+    {
+        IQCodeStep Step { get; }
+    }
+}

@@ -1,0 +1,19 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode.Compiler.Misc
+{
+    /// <summary>
+    /// Message language options, spelled as locale names in scripts.
+    /// </summary>
+    internal enum Lang
+    {
+        [QcText("en_US")]
+        EN_US,
+
+        [QcText("zh_TW")]
+        ZH_TW,
+
+        [QcText("zh_CN")]
+        ZH_CN
+    }
+}

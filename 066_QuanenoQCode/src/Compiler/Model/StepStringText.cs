@@ -1,0 +1,5 @@
+using Quaneno.QCode.Compiler.Misc;
+
+namespace Quaneno.QCode.Compiler.Model
+{
+}

@@ -1,0 +1,11 @@
+using System;
+namespace Quaneno.QCode.Compiler.Options
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    class OptionObsoleteAttribute : Attribute
+    {
+        public OptionObsoleteAttribute()
+        {
+        }
+    }
+}

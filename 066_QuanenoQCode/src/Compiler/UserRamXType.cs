@@ -1,0 +1,14 @@
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// User RAM X type
+    /// </summary>
+    public enum UserRamXType
+    {
+        /// <summary>
+        /// Declaration order fixes the numeric values: HIGH is 0 and LOW is 1.
+        /// </summary>
+        HIGH,
+        LOW,
+    }
+}

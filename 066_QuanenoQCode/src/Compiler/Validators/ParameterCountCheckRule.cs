@@ -1,0 +1,40 @@
+using System.Linq;
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode.Compiler.Validators
+{
+    /// <summary>
+    /// パラメータ数をカウントします。
+    /// パラメータ数が指定の数でなければエラーを返します。
+    /// </summary>
+    class ParameterCountCheckRule : AbstractParameterCheckRule
+    {
+        private int count = -1;
+
+        /// <summary>
+        /// 初期化します。
+        /// </summary>
+        public ParameterCountCheckRule(int count)
+        {
+            this.count = count;
+        }
+
+        /// <summary>
+        /// パラメータをチェックします。
+        /// </summary>
+        public override IParameterCheckResult Check(params Operand[] parameters)
+        {
+            var ret = new ParameterCheckResult();
+
+            if (parameters.Length != count)
+            {
+                ret.Add(new CheckErrorItem()
+                {
+                    Location = TextLocationUtil.Merge(parameters.First().Location, parameters.Last().Location),
+                    ErrorCode = QCodeErrorId.INVALID_PARAMETER
+                }.AddParameter(string.Format("{0} operand(s)", count)));
+            }
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode
+{
+    /// <summary>
+    /// The script text matches the member name exactly.
+    /// </summary>
+    internal enum LvdSelect
+    {
+        [QcText("LVD1")]
+        LVD1,
+
+        [QcText("LVD2")]
+        LVD2,
+    }
+}

@@ -1,0 +1,51 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode
+{
+    /// <summary>
+    /// Each member's value is its frequency in hertz, rounded for the kilohertz rates: 1.9kHz is
+    /// 1900, 62.5kHz is 62500.
+    /// </summary>
+    internal enum PWMFrameRate
+    {
+        // ソフトウェア PWM
+
+        /// <summary>61Hz (16.4ms 周期)</summary>
+        [QcText("61hz")]
+        SW_61HZ = 61,
+
+        /// <summary>122Hz (8.2ms 周期)</summary>
+        [QcText("122hz")]
+        SW_122HZ = 122,
+
+        /// <summary>244Hz (4.1ms 周期)</summary>
+        [QcText("244hz")]
+        SW_244HZ = 244,
+
+        // ハードウェア PWM
+
+        /// <summary>488Hz (2.05ms 周期)</summary>
+        [QcText("488hz")]
+        HW_488HZ = 488,
+
+        /// <summary>1.9kHz (1ms 周期)</summary>
+        [QcText("1.9khz")]
+        HW_1_9KHZ = 1900,
+
+        /// <summary>3.9kHz (512us 周期)</summary>
+        [QcText("3.9khz")]
+        HW_3_9KHZ = 3900,
+
+        /// <summary>7.8kHz (256us 周期)</summary>
+        [QcText("7.8khz")]
+        HW_7_8KHZ = 7800,
+
+        /// <summary>15.6kHz (128us 周期)</summary>
+        [QcText("15.6khz")]
+        HW_15_6KHZ = 15600,
+
+        /// <summary>62.5kHz (32us 周期)</summary>
+        [QcText("62.5khz")]
+        HW_62_5KHZ = 62500,
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+
+namespace Quaneno.QCode
+{
+    /// <summary>
+    /// Zero value displays as "not set"; the other descriptions give the trigger level.
+    /// </summary>
+    internal enum PinTriggerType
+    {
+        /// <summary>
+        /// not set
+        /// </summary>
+        [Description("not set")]
+        UNKNOWN,
+        /// <summary>
+        /// low
+        /// </summary>
+        [Description("low")]
+        LOW_TRIGGER,
+        /// <summary>
+        /// high
+        /// </summary>
+        [Description("high")]
+        HIGH_TRIGGER
+    }
+}

@@ -1,0 +1,35 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode
+{
+    /// <summary>
+    /// The "p:s" and "p:w" forms are the NY4 strong and weak pull-up settings.
+    /// </summary>
+    internal enum ResetMode
+    {
+        /// <summary>リセット端子の内部プルアップ抵抗を接続します。</summary>
+        [QcText("pull-high")]
+        PULL_HIGH,
+
+        /// <summary>リセット端子の内部プルダウン抵抗を接続します。</summary>
+        [QcText("pull-low")]
+        PULL_LOW,
+
+        /// <summary>リセット端子の内部抵抗を解除します。</summary>
+        [QcText("floating")]
+        FLOATING,
+
+        /// <summary>リセット端子の強プルアップを設定します。</summary>
+        [QcText("p:s")]
+        NY4_PULL_HIGH_STRONG,
+
+        /// <summary>リセット端子の弱プルアップを設定します。</summary>
+        [QcText("p:w")]
+        NY4_PULL_HIGH_WEAK,
+
+        /// <summary>
+        /// Has no script text; marks that no reset mode was chosen.
+        /// </summary>
+        NOT_SET
+    }
+}

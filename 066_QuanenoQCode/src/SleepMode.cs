@@ -1,0 +1,18 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode
+{
+	enum SleepMode
+	{
+		UNKNOWN = 0,
+
+		[QcText("all_off")]
+		HALT = 1,
+
+		[QcText("rtc_only")]
+		STANDBY,
+
+		[QcText("touch")]
+		TOUCH,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Quaneno.QCode.Syntax
+{
+	/// <summary>
+	/// Marks a number literal written in binary; parsing stays in NumberToken.
+	/// </summary>
+	public class BinaryNumberToken : NumberToken
+	{
+		public BinaryNumberToken(string text, Quaneno.Core.CI.Location location) : base(text, location)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using Quaneno.Core;
+
+namespace Quaneno.QCode.Syntax
+{
+    public class NumberToken : Token, INumberToken
+    {
+        public NumberToken(string text, Location location)
+            : base(text, location)
+        {
+            int num;
+            // If parsing fails, Value stays 0.
+            if (StringUtils.TryParseInteger(text, out num)) { 
+                this.Value = num;
+            }
+        }
+
+        public int Value { get; private set; }
+    }
+}

@@ -1,0 +1,33 @@
+using Quaneno.QCode.Compiler.Util;
+
+namespace Quaneno.QCode
+{
+	enum Timer
+	{
+		[QcText ("Timer0")]
+		TIMER0 = 0,
+
+		[QcText ("Timer1")]
+		TIMER1,
+
+		[QcText ("Timer2")]
+		TIMER2,
+
+		[QcText ("Timer3")]
+		TIMER3,
+
+		[QcText ("RTC")]
+		RTC,
+
+		[QcText ("PWMA")]
+		PWMA,
+
+		[QcText ("PWMB")]
+		PWMB,
+
+		/// <summary>
+		/// UNKNOWN is last, so adding a timer before it changes its value.
+		/// </summary>
+		UNKNOWN,
+	}
+}

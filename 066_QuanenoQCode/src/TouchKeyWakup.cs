@@ -1,0 +1,8 @@
+namespace Quaneno.QCode
+{
+	enum TouchKeyWakup
+	{
+		PA0,
+		ALL,
+	}
+}

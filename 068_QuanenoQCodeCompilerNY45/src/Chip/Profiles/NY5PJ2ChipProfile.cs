@@ -1,0 +1,112 @@
+namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
+    using System;
+    using Quaneno.Core;
+    using Quaneno.QCode.Compiler.NY45.Model;
+    using Quaneno.QCode;
+    internal class NY5PJ2ChipProfile : ChipProfile {
+        /// <summary>
+        /// Fills the option block in place for ports P0 to P4, which is 20 pins, then converts it.
+        /// No SystemClock branch exists, so such pins and any unmatched mode keep their earlier
+        /// settings.
+        /// </summary>
+        internal override ConfigBlockConvertResult GenerateOption(QCodeProgramOld prog) {
+            var maskrom = (prog.Option.Body as NY5MaskRom);
+            maskrom.IrCarry=(IrCarry)prog.Option.IrActive;
+            maskrom.IrFreq=(IrFreq) prog.Option.IrFreq;
+            maskrom.PauseResume=prog.hasPauseDown || prog.hasResumeUp?OptionSwitch.Enable:OptionSwitch.Disable;
+            maskrom.PullHighR=(PullHighRValue)prog.IOPinMapping.PullHighResistor;
+            maskrom.PwmCurrent=(PwmCurrent)prog.Option.GetValue(Quaneno.QCode.OptionId.PWM_Current);
+            maskrom.SystemClock=(SystemClock)prog.Option.Clock;
+            maskrom.Vdd=(VddVoltage)prog.Option.Voltage;
+            for (MicronPort port = MicronPort.P0; port <= MicronPort.P4; port++)
+                for (int feet = 0; feet < 4; feet++) {
+                    var pin = prog.getIOPin(port, feet);
+                    // The hard cast throws if GetPin returns a pin that is not an NY5MicronPin.
+                    var maskpin = ((NY5MicronPin)(maskrom.GetPin(port, feet)));
+                    if (pin.Mode == PinMode.Input){
+                        // PullUp and PullHigh map to the same pull-up option.
+                        if (pin.InputMode == PinInputMode.PullUp || pin.InputMode == PinInputMode.PullHigh){
+                            maskpin.Type=MicronPinType.Input;
+                            maskpin.InputType=MicronPinInputType.PullUp;
+                        }else if (pin.InputMode == PinInputMode.Float){
+                            maskpin.Type=MicronPinType.Input;
+                            maskpin.InputType=MicronPinInputType.Float;
+                        }else if (pin.InputMode == PinInputMode.DynamicPull) {
+                            // DynamicPull becomes a floating IO pin.
+                            maskpin.Type = MicronPinType.IOpin;
+                            maskpin.InputType = MicronPinInputType.Float;
+                            // LargeSink is set explicitly either way, so nothing stale from the
+                            // block survives.
+                            if (pin.OutputMode == PinOutputMode.Strong) {
+                                maskpin.LargeSink = OptionSwitch.Enable;
+                            }else {
+                                maskpin.LargeSink=OptionSwitch.Disable;
+                            }
+                        } else if (pin.InputMode == PinInputMode.InputPullUp) {
+                            maskpin.Type = MicronPinType.IOpin;
+                            maskpin.InputType=MicronPinInputType.PullUp;
+                            if (pin.OutputMode==PinOutputMode.Strong){
+                                maskpin.LargeSink=OptionSwitch.Enable;
+                            }else {
+                                maskpin.LargeSink=OptionSwitch.Disable;
+                            }
+                        }else{
+                            maskpin.Type=MicronPinType.Input;
+                            maskpin.InputType = MicronPinInputType.Float;
+                        }
+                    }else if (pin.Mode == PinMode.Output){
+                        // NoPull output is encoded as a floating IO pin.
+                        if (pin.OutputMode == PinOutputMode.NoPull) {
+                            maskpin.Type = MicronPinType.IOpin;
+                            maskpin.InputType = MicronPinInputType.Float;
+                        }else {
+                            maskpin.Type=MicronPinType.Output;
+                            // Type is Output even when the initial state is neither High nor Low.
+                            // In that case OutputInitial keeps its prior value.
+                            if (pin.OutputInitState==OutputInitial.High){
+                                maskpin.OutputInitial=OutputInitial.High;
+                            }else if (pin.OutputInitState==OutputInitial.Low){
+                                maskpin.OutputInitial=OutputInitial.Low;
+                            }
+                            if (pin.OutputMode==PinOutputMode.Strong){
+                                maskpin.LargeSink=OptionSwitch.Enable;
+                            }else {
+                                maskpin.LargeSink = OptionSwitch.Disable;
+                            }
+                        }
+                    }else if (pin.Mode == PinMode.RESET) {
+                        // Only Disable leaves the reset pin floating. Every other mode pulls it
+                        // up.
+                        var m = (ResetMode)prog.Option.GetValue(OptionId.Reset_Function);
+                        maskpin.Type=MicronPinType.RESET;
+                        if (m == ResetMode.Disable ) {
+                            maskpin.InputType=MicronPinInputType.Float;
+                        }else {
+                            maskpin.InputType=MicronPinInputType.PullUp;
+                        }
+                    }else if (pin.Mode == PinMode.VDDAudio || pin.Mode==PinMode.VDD) {
+                        // VDD and VDDAudio pins become floating inputs.
+                        maskpin.Type=MicronPinType.Input;
+                        maskpin.InputType=MicronPinInputType.Float;
+                    }else if (pin.Mode == PinMode.IRTX) {
+                        maskpin.Type=MicronPinType.IRTX ;
+                        // An active carrier starts the IR pin high and an inactive one low, the
+                        // reverse of the NY5C profiles.
+                        if (IrCarry.Enable.Equals(prog.Option.IrActive)){
+                            maskpin.OutputInitial = OutputInitial.High;
+                        }else if (IrCarry.Disable.Equals(prog.Option.IrActive)){
+                            maskpin.OutputInitial = OutputInitial.Low;
+                        }
+                    }else if (pin.Mode == PinMode.PWM || pin.Mode==PinMode.ADC){
+                        maskpin.Type=MicronPinType.Input;
+                        maskpin.InputType=MicronPinInputType.PullUp;
+                    }else if (pin.Mode == PinMode.NC) {
+                        // NC pins are outputs held high.
+                        maskpin.Type=MicronPinType.Output;
+                        maskpin.OutputInitial=OutputInitial.High;
+                    }
+                }
+            return ConfigBlockConverter.ConvertFrom(maskrom);
+        }
+    }
+}

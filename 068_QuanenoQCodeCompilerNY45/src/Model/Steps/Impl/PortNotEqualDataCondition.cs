@@ -1,0 +1,58 @@
+using System;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Exceptions;
+using Quaneno.QCode.Compiler.Model;
+
+namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
+{
+    /// <summary>
+    /// Handles a port compared for inequality with a constant of any bit width.
+    /// </summary>
+    internal class PortNotEqualDataCondition : AbstractBinaryOperandConditionalCommand
+    {
+        protected override bool Supports(IBinaryCompareExpression expr)
+        {
+            if (!(expr is BinaryNotEqualExpression)) return false;
+            var t = expr as BinaryNotEqualExpression;
+            return (t.Op1.Type == SymbolType.Port && t.Op2.Type == SymbolType.Number || t.Op1.Type == SymbolType.Number && t.Op2.Type == SymbolType.Port);
+        }
+
+        /// <summary>
+        /// Normalises the operands so that Op1 holds the port and Op2 holds the constant.
+        /// </summary>
+        public override IOperandCommand CreateInstance(IExpression expr)
+        {
+            var t = expr as BinaryNotEqualExpression;
+            if (t.Op1.Type == SymbolType.Port)
+                return new PortNotEqualDataCondition()
+                {
+                    Op1 = t.Op1,
+                    Op2 = t.Op2
+                };
+            else
+                return new PortNotEqualDataCondition()
+                {
+                    Op1 = t.Op2,
+                    Op2 = t.Op1
+                };
+        }
+
+        public override INyasmCode Codegen(IServiceProvider provider)
+        {
+            // Emits the port and then the constant, which is the order the inequality template
+            // expects.
+            return new NyasmCommand("Px_NE_DATA_Label",
+                CodegenHelper.AsExpression(Op1.PortValue),
+                CodegenHelper.AsExpression(Op2.NumberValue)
+            );
+        }
+
+        #region Overrides of AbstractBinaryOperandConditionalCommand
+
+        public override bool NeedPrecharge
+        {
+            get;
+        } = true;
+        #endregion
+    }
+}

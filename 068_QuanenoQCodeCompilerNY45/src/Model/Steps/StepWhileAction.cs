@@ -1,0 +1,22 @@
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.NY45.Model.Steps
+{
+    /// <summary>
+    /// While loop whose condition tests the given action channel.
+    /// </summary>
+    internal class StepWhileAction : StepWhileBase
+    {
+        public Operand Channel { get; set; }
+
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            return new StepConditionalActionCh()
+            {
+                Channel = this.Channel,
+                TruePath = new NameModel(label, Location.NO_LOCATION)
+            };
+        }
+    }
+}

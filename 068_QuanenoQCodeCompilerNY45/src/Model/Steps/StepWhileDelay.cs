@@ -1,0 +1,22 @@
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.NY45.Model.Steps
+{
+    /// <summary>
+    /// While loop whose condition tests the delay state of the given thread.
+    /// </summary>
+    internal class StepWhileDelay : StepWhileBase
+    {
+        public Operand Thread { get; set; }
+
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            return new StepConditionalDelay
+            {
+                Thread = Thread,
+                TruePath = new NameModel(label, Location.NO_LOCATION)
+            };
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Syntax;
+using Quaneno.QCode.Compiler.Model;
+
+namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+{
+    /// <summary>
+    /// A filename or alias with a channel becomes a voice-name step; without a channel it becomes
+    /// StepUnknown carrying only the name.
+    /// </summary>
+    class DirectPlayCommandHandler : DirectPlayCommandHandlerBase
+    {
+        protected override IQCodeStep FilenameWithChnnel(FileNameToken filename, int channel, IElement channelElement)
+        {
+            return new StepSystemFunctionVoiceName
+            {
+                VoiceName = filename.FileName,
+                Channel = new Operand(channel) { Location = channelElement.Location }
+            };
+        }
+
+        protected override IQCodeStep OnlyFilename(FileNameToken filename)
+        {
+            return new StepUnknown
+            {
+                Name = filename.FileName
+            };
+        }
+
+        protected override IQCodeStep AliasWithChannel(AliasToken alias, int channel, IElement channelElement)
+        {
+            return new StepSystemFunctionVoiceName
+            {
+                VoiceName = alias.Name,
+                Channel = new Operand(channel) { Location = channelElement.Location }
+            };
+        }
+
+        protected override IQCodeStep OnlyAlias(AliasToken alias)
+        {
+            return new StepUnknown
+            {
+                Name = alias.Name
+            };
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Quaneno.QCode.Compiler.Builders;
+
+using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Syntax.Steps;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+{
+    class PauseVCreator : ICommandStepCreator
+    {
+        public IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, CommandStep node)
+        {
+            // No channel is set, unlike the channel and numbered forms, which both fill Channel.
+            return new StepSystemFunctionPauseVn();
+        }
+    }
+}

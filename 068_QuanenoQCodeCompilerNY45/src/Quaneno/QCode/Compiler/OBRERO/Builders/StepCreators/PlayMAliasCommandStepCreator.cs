@@ -1,0 +1,30 @@
+using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Syntax.Steps;
+
+namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+{
+    class PlayMAliasCommandStepCreator : ICommandStepCreator
+    {
+        private readonly bool _sMode;
+
+        public PlayMAliasCommandStepCreator(bool sMode)
+        {
+            _sMode = sMode;
+        }
+
+        public IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, CommandStep node)
+        {
+            var visitor = new PlayParamVisitor();
+            node.Parameter.Accept(visitor);
+
+            return new StepSystemFunctionPlayMRaw(_sMode)
+            {
+                MelodyName = visitor.Name.Text,
+                PlayStar = -1,
+                PlayEnd = -1,
+            };
+        }
+    }
+}

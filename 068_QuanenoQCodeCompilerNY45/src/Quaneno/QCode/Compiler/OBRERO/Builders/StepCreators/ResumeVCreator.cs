@@ -1,0 +1,17 @@
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Syntax.Steps;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+{
+    class ResumeVCreator : ICommandStepCreator
+    {
+        public IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, CommandStep node)
+        {
+            // No channel is set, matching the plain pause step.
+            return new StepSystemFunctionResumeVn(); 
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using System;
+
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
+{
+	/// <summary>
+	/// Emits a jump when a whole port equals a constant. Unlike the pin forms, any constant width
+	/// is accepted here.
+	/// </summary>
+	internal class PortEqualDataCondition : AbstractBinaryOperandCondition
+	{
+		public override bool SupportsNY4plus => true;
+		protected override bool Supports(IBinaryCompareExpression expr)
+		{
+			return expr is BinaryEqualExpression b
+				&& (b.Op1.Type == SymbolType.Port && b.Op2.Type == SymbolType.Num
+					|| b.Op1.Type == SymbolType.Num && b.Op2.Type == SymbolType.Port);
+		}
+		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
+		{
+			var b = expr as BinaryEqualExpression;
+			// The operands are reordered so Op1 is always the port, whichever side the user placed
+			// it on.
+			if (b.Op1.Type == SymbolType.Port)
+				return new PortEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			else
+				return new PortEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+		}
+		public override INyasmCode Codegen(IServiceProvider provider)
+		{
+			// The fixed 15 is passed between the port and the constant. The not-equal form omits
+			// it, so these two macros take different argument counts.
+			return new NyasmCommand("M_QCI_JmpPxEquDat", new NyasmExpressionCollection()
+				.Add(FBG, CodegenHelper.AsExpression(Op1.PortValue), CodegenHelper.AsExpression(15), CodegenHelper.AsExpression(Op2.NumberValue))
+				.Add(PathUtils.ConvertToPathParameter(provider, TruePath)));
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.IxbeZo.Services;
+using System;
+using System.Linq;
+
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
+{
+	/// <summary>
+	/// Copies one bit of an expander pin into a single bit of an 8-bit register.
+	/// </summary>
+	class AssignExpPinToReg8Bit : IOperandCommand
+	{
+		public Operand Lhs;
+		public Operand Rhs;
+
+		public INyasmCode Codegen(IServiceProvider provider)
+		{
+			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
+			int d1, d2;
+			exp.TryGetCodegenParam(Rhs.PinValue.Port, out d1, out d2);
+			// Shares its macro with AssignExpPinToRegBit; the Var8Bit argument selects the 8-bit
+			// register form.
+			return new NyasmCommand(
+				"M_QCI_EXPxbToVarb",
+				FirmwareApi.Var8Bit,
+				CodegenHelper.AsExpression(Lhs.RegisterValue),
+				CodegenHelper.AsExpression(Lhs.RegisterBitValue),
+				CodegenHelper.AsExpression(d1),
+				CodegenHelper.AsExpression(d2),
+				CodegenHelper.AsExpression(Rhs.PinValue.Feet));
+		}
+
+		public void CollectInformation(IServiceProvider provider)
+		{
+			IProgramConfigService srv = provider.GetService<IProgramConfigService>();
+			// Each operand may yield zero or more config ids, and every id is set.
+			foreach (var id in new Operand[] { Lhs, Rhs }.SelectMany(o => TempRegisterHelper.GetConfigId(o)))
+			{
+				srv.Set(id);
+			}
+		}
+
+		public IOperandCommand CreateInstance(IExpression target)
+		{
+			AssignExpression ex = target as AssignExpression;
+			SingleVariableExpression lhs = ex.Lhs as SingleVariableExpression;
+			SingleVariableExpression rhs = ex.Rhs as SingleVariableExpression;
+			return new AssignExpPinToReg8Bit
+			{
+				Lhs = lhs.Op,
+				Rhs = rhs.Op,
+			};
+		}
+
+		public bool Supports(IExpression target)
+		{
+			AssignExpression ex = target as AssignExpression;
+			if (ex == null) return false;
+			SingleVariableExpression lhs = ex.Lhs as SingleVariableExpression;
+			SingleVariableExpression rhs = ex.Rhs as SingleVariableExpression;
+			if (lhs == null || rhs == null) return false;
+			// Only a bit of an 8-bit register qualifies here; a bit of a 4-bit register is handled
+			// by AssignExpPinToRegBit.
+			if (lhs.Op.Type != SymbolType.Register8BitBit) return false;
+			if (rhs.Op.Type != SymbolType.Pin || !IoExpanderHelper.IsExpanderPin(rhs.Op.PinValue)) return false;
+			return true;
+		}
+
+		public void Validate(IErrorCollect ec, IServiceProvider provider)
+		{
+			
+		}
+	}
+}

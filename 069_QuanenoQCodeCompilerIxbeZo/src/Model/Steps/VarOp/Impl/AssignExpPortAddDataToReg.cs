@@ -1,0 +1,89 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.IxbeZo.Services;
+using System;
+using System.Linq;
+
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
+{
+	/// <summary>
+	/// Handles a 4-bit register assigned an expander port plus a constant, with the operands in
+	/// either order.
+	/// </summary>
+	class AssignExpPortAddDataToReg : IOperandCommand
+	{
+		public Operand Target;
+		public Operand Lhs;
+		public Operand Rhs;
+
+		public INyasmCode Codegen(IServiceProvider provider)
+		{
+			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
+			int s1, s2;
+			// Lhs always holds the port after CreateInstance has normalized the order, so only it
+			// needs expander parameters.
+			exp.TryGetCodegenParam(Lhs.PortValue, out s1, out s2);
+			return new NyasmCommand(
+				"M_QCI_EXPxAddDat",
+				FirmwareApi.Var4Bit,
+				CodegenHelper.AsExpression(Target.RegisterValue),
+				CodegenHelper.AsExpression(s1),
+				CodegenHelper.AsExpression(s2),
+				CodegenHelper.AsExpression(Rhs.NumberValue));
+		}
+
+		public void CollectInformation(IServiceProvider provider)
+		{
+			IProgramConfigService srv = provider.GetService<IProgramConfigService>();
+			// Each operand may yield zero or more config ids, including those of the target, and
+			// every id is set.
+			foreach (var id in new Operand[] { Target, Lhs, Rhs }.SelectMany(o => TempRegisterHelper.GetConfigId(o)))
+			{
+				srv.Set(id);
+			}
+		}
+
+		public IOperandCommand CreateInstance(IExpression target)
+		{
+			AssignExpression ex = target as AssignExpression;
+			AssignExpPortAddDataToReg o = new AssignExpPortAddDataToReg()
+			{
+				Target = (ex.Lhs as SingleVariableExpression).Op
+			};
+			// The port is placed in Lhs and the number in Rhs, so that reg = 3 + EXP and reg = EXP
+			// + 3 produce the same macro call.
+			IBinaryOperationExpression bi = ex.Rhs as IBinaryOperationExpression;
+			if (bi.Lhs.Type == SymbolType.Port)
+			{
+				o.Lhs = bi.Lhs;
+				o.Rhs = bi.Rhs;
+			}
+			else
+			{
+				o.Lhs = bi.Rhs;
+				o.Rhs = bi.Lhs;
+			}
+			return o;
+		}
+
+		public bool Supports(IExpression target)
+		{
+			AssignExpression ex = target as AssignExpression;
+			if (ex == null) return false;
+			SingleVariableExpression var = ex.Lhs as SingleVariableExpression;
+			if (var == null) return false;
+			IBinaryOperationExpression bi = ex.Rhs as IBinaryOperationExpression;
+			if (bi == null) return false;
+			if (var.Op.Type != SymbolType.Register4Bit) return false;
+			// Addition is commutative, so the port may appear on either side of the operator.
+			if (IoExpanderHelper.IsExpanderPort(bi.Lhs) && bi.Rhs.Type == SymbolType.Number) return true;
+			if (bi.Lhs.Type == SymbolType.Number && IoExpanderHelper.IsExpanderPort(bi.Rhs)) return true;
+			return false;
+		}
+
+		public void Validate(IErrorCollect ec, IServiceProvider provider)
+		{
+			
+		}
+	}
+}

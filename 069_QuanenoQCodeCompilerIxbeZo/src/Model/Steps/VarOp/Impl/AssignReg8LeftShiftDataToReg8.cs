@@ -1,0 +1,33 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.Model.Steps;
+using Quaneno.QCode.Compiler.Model.Steps.VarOp.Impl;
+using Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl.Helper;
+using System;
+
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
+{
+    /// <summary>
+    /// 8-bit register shifted left by a constant. Matching is done by the base class, using the
+    /// required operand types below.
+    /// </summary>
+    class AssignReg8LeftShiftDataToReg8 : AbstractBinaryOperandAssignCommand, INY4plusOperandCommand
+    {
+        public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Reg8;
+
+        /// <summary>
+        /// This property has no initializer, so it keeps the default value of SymbolType.
+        /// </summary>
+        public override SymbolType RequiredSourceOp2Type { get; }
+
+        public override SymbolType RequiredTargetType { get; } = SymbolType.Reg8;
+
+        public override INyasmCode Codegen(IServiceProvider provider)
+        {
+            return new NyasmCommand("M_QCI_VarLsDat", FirmwareApi.Var8Bit,
+                CodegenHelper.AsExpression(TargetOp.RegisterValue),
+                CodegenHelper.AsExpression(SourceOp1.RegisterValue),
+                CodegenHelper.AsExpression(SourceOp2.NumberValue));
+        }
+    }
+}

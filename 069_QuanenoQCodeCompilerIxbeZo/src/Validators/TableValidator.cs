@@ -1,0 +1,100 @@
+using System;
+using Quaneno.QCode.Compiler.IxbeZo.Services;
+
+namespace Quaneno.QCode.Compiler.IxbeZo.Validators
+{
+    /// <summary>
+    /// Checks table data and also normalises it: every row is padded to the widest row and Col is
+    /// set.
+    /// </summary>
+    class TableValidator : IIxbeZoValidator
+    {
+        public void Validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            var tableService = provider.GetService<ITableService>();
+            foreach (var table in tableService.Items)
+            {
+                ValidateTable(ec, provider, table);
+            }
+        }
+
+        void ValidateTable(IErrorCollect ec, IServiceProvider provider, QCodeTable table)
+        {
+            // An empty table is reported but still processed; the loops below do nothing and Col
+            // becomes 0.
+            if (table.Data.Count == 0)
+            {
+                ec.Add(table.Location, QCodeErrorId.E_QC_24E);
+            }
+            var operandService = provider.GetService<IOperandService>();
+            //data
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                var row = table.Data[i];
+                for (int j = 0; j < row.Count; j++)
+                {
+                    var d = row[j];
+                    if (d.Type != SymbolType.NUMBER)
+                    {
+                        // FindOperand may resolve a symbol in place; the second Type check sees
+                        // the resolved type.
+                        operandService.FindOperand(d);
+                        if (d.Type != SymbolType.NUMBER)
+                        {
+                            ec.Add(table.Location, QCodeErrorId.E_QC_24D);
+                        }
+
+                    }
+                }
+            }
+            //最大列数計算
+            int maxCol = 0;
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                var row = table.Data[i];
+                if (row.Count > maxCol)
+                {
+                    maxCol = row.Count;
+                }
+            }
+            table.Col = maxCol;
+            //列数調整
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                if (table.Data[i].Count != maxCol)
+                {
+                    // Short rows are padded with zeros, e.g. rows of 3 and 5 values both end with
+                    // 5.
+                    for (int j = table.Data[i].Count; j < maxCol; j++)
+                    {
+                        table.Data[i].Add(new Operand(0));
+                    }
+                }
+            }
+
+            // Each value must fit in 10 bits, 0 to 1023.
+            int digitMask = 0x3FF;
+            foreach (var row in table.Data)
+            {
+                foreach (var d in row)
+                {
+                    if (d.Type == SymbolType.NUMBER)
+                    {
+                        if (d.NumberValue < 0 || d.NumberValue > digitMask)
+                        {
+                            ec.Add(table.Location, QCodeErrorId.E_QC_255, "0x3FF");
+                        }
+                    }
+
+
+                }
+            }
+
+            // Limits are checked after padding, so maxCol is the final width.
+            if (table.Data.Count > 256 || maxCol > 256)
+            {
+                ec.Add(table.Location, QCodeErrorId.E_QC_250);
+            }
+        }
+    }
+}

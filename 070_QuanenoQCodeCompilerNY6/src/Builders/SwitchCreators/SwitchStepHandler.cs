@@ -1,0 +1,16 @@
+using Quaneno.QCode.Compiler.Builders;
+
+namespace Quaneno.QCode.Compiler.NY6.Builders.SwitchCreators {
+    class SwitchStepHandler : SwitchStepHandlerBase {
+        protected override QCode.Compiler.Builders.ISwitchStepCreator[] GetCreators() {
+            // Creators are tried in this order; the first one whose TryCreate returns true builds
+            // the switch.
+            return new QCode.Compiler.Builders.ISwitchStepCreator[] { 
+                new SwitchStepOpCreator(),
+                new SwitchStepPortCreator(),
+                new SwitchStepRandomCreator(),
+                new SwitchStepPortMaskCreator(),
+            };
+        }
+    }
+}

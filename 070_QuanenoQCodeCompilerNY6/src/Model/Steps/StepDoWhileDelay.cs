@@ -1,0 +1,35 @@
+using Quaneno.QCode.Syntax;
+using Quaneno.QCode.Compiler.NY6.Services;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.AutoGen;
+using Quaneno.QCode.Compiler.CodeGen;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Localization;
+using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.NY6.Services.CodeGen;
+
+namespace Quaneno.QCode.Compiler.NY6.Model.Steps
+{
+    /// <summary>
+    /// A do-while loop whose condition tests the delay state of Thread.
+    /// </summary>
+    class StepDoWhileDelay : StepDoWhileBase
+    {
+        public Operand Thread
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The condition jumps to label when it holds. A new step is made on each call.
+        /// </summary>
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            return new StepConditionalDelay{
+                Thread = Thread,
+                TruePath = new NameModel(label, Quaneno.QCode.Syntax.Location.NO_LOCATION),
+            };
+        }
+    }
+}

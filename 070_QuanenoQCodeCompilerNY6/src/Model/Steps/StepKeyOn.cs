@@ -1,0 +1,82 @@
+namespace Quaneno.QCode.Compiler.NY6.Model.Steps
+{
+    using System;
+    using System.Collections.Generic;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.NY6.Model.Paths;
+    using Quaneno.QCode.Compiler.NY6.Services;
+
+    /// <summary>
+    /// The stepsystem function key on.
+    /// </summary>
+    internal class StepKeyOn : Step
+    {
+        #region Constructors and Destructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StepKeyOn"/> class.
+        /// </summary>
+        public StepKeyOn()
+        {
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Collect information.
+        /// </summary>
+        /// <param name="provider"> service provider.
+        /// </param>
+        public override void collectInformation(IServiceProvider provider)
+        {
+            IProgramConfigService programConfigService = provider.GetService<IProgramConfigService>();
+            // Records that the program uses the firmware key-on feature.
+            programConfigService.Set(ConfigId.KEY_ON);
+        }
+
+        /// <summary>
+        /// Validate path.
+        /// </summary>
+        /// <param name="ec">
+        /// ec.
+        /// </param>
+        /// <param name="provider">
+        /// provider.
+        /// </param>
+        public override void validate(IErrorCollect ec, IServiceProvider provider)
+        {
+        }
+
+        /// <summary>
+        /// Codegen the text.
+        /// </summary>
+        /// <param name="provider">
+        /// service provider.
+        /// </param>
+        /// <returns>
+        /// nyasm code.
+        /// </returns>
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            // The macro takes no arguments.
+            return new NyasmCommand("M_QCI_KeyOn");
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Gets the forbidden in paths.
+        /// </summary>
+        protected override IEnumerable<PathType> ForbiddenInPaths
+        {
+            get
+            {
+                // Turning keys on is barred from init, restart, wake and sleep paths and from
+                // every interrupt path.
+                return new[] { PathType.Init, PathType.Restart, PathType.Wake, PathType.Sleep, PathType.InterruptBg1, PathType.InterruptBg2, PathType.InterruptFg, PathType.InterruptMDA };
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using Quaneno.QCode.Compiler.CodeGen;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.NY6.Services;
+using Quaneno.QCode.Compiler.NY6.Model.Paths;
+using Quaneno.QCode.Compiler.NY6.Model.Symbols;
+using Quaneno.QCode.Compiler.Validators;
+
+namespace Quaneno.QCode.Compiler.NY6.Model.Steps
+{
+    /// <summary>
+    /// Turns RF control off. This needs the same three RF options as RfcOn and RfcLevel.
+    /// </summary>
+    class StepRfcOff : Step
+    {
+        public override void collectInformation(IServiceProvider provider)
+        {
+        }
+
+        public override void validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            var os = provider.GetService<IOptionService>();
+
+            // All three RF options must be set. Missing any one of them gives a single error.
+            if (!os.IsOptionSet(OptionId.RfInOutMode) || 
+                !os.IsOptionSet(OptionId.RfInBaud) ||
+                !os.IsOptionSet(OptionId.RfModeTimeout))
+            {
+                ec.Add(Location, QCodeErrorId.FunctionRelatedOptionNotSet, "rfc");
+            }
+        }
+
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            return new NyasmCommand("M_QCI_RFCOff", new INyasmExpression[] { });
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Quaneno.QCode.Syntax;
+using Quaneno.QCode.Compiler.NY6.Services;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.AutoGen;
+using Quaneno.QCode.Compiler.CodeGen;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Localization;
+using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.NY6.Services.CodeGen;
+
+namespace Quaneno.QCode.Compiler.NY6.Model.Steps
+{
+    /// <summary>
+    /// A while loop whose condition tests the checksum. It takes no operands.
+    /// </summary>
+    class StepWhileChecksum : StepWhileBase
+    {
+        /// <summary>
+        /// The condition jumps to label when it holds. A new step is made on each call.
+        /// </summary>
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            return new StepConditionalChecksum {
+                TruePath = new NameModel(label, Quaneno.QCode.Syntax.Location.NO_LOCATION),
+            };
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Quaneno.QCode.Compiler.NY6.Services {
+    /// <summary>
+    /// Mark states from melody data, looked up by name.
+    /// </summary>
+    interface IMelodyMarkStateService {
+        bool Exists(string name);
+        IQCodeMarkState Get(string name);
+        IEnumerable<IQCodeMarkState> States { get; }
+    }
+}

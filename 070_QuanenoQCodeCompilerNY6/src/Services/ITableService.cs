@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Quaneno.QCode.Compiler.NY6.Services {
+    /// <summary>
+    /// Tables by name; check with IsTableExists before Get.
+    /// </summary>
+    interface ITableService {
+        bool IsTableExists(string name);
+        QCodeTable Get(string name);
+        IEnumerable<QCodeTable> Tables { get; }
+    }
+}

@@ -1,0 +1,37 @@
+using Quaneno.Core;
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.VALRATRA.Model;
+using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Builders
+{
+    internal class PathSectionBuilder : PathSectionBuilderBase
+    {
+        private readonly PathStepBuilder stepBuilder;
+
+        public PathSectionBuilder(PathStepBuilder builder)
+        {
+            this.stepBuilder = builder;
+        }
+
+        /// <summary>
+        /// Steps come from the shared step builder and are linked to their owning path. The cast
+        /// requires a QCodePath, as CreatePath returns.
+        /// </summary>
+        protected override QCode.Compiler.Model.IQCodeStep BuildStep(IStep step, QCode.Compiler.Model.IQCodePath path)
+        {
+            var s = stepBuilder.BuildStep(step);
+            s.FgPath = (QCodePath)path;
+            return s;
+        }
+
+        /// <summary>
+        /// Only the path's name and location are set here.
+        /// </summary>
+        protected override QCode.Compiler.Model.IQCodePath CreatePath(IToken id, ITextLocation location)
+        {
+            return new QCodePath { Name = id.OriginalText, Location = location };
+        }
+    }
+}

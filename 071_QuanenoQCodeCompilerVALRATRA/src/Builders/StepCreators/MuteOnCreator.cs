@@ -1,0 +1,29 @@
+using System.Linq;
+
+using Quaneno.QCode.Syntax;
+using Quaneno.QCode.Syntax.Steps;
+using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
+{
+    /// <summary>
+    /// The first primitive parameter must be an integer token, or the cast throws. Its location
+    /// goes onto the step.
+    /// </summary>
+    class MuteOnCreator : Quaneno.QCode.Compiler.Builders.ICommandStepCreator
+    {
+        #region ICommandStepCreator Members
+
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, Quaneno.QCode.Syntax.Steps.CommandStep node)
+        {
+            INumberToken num = (INumberToken)(node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken);
+
+            return new StepSystemFunctionMuteOn()
+                {
+                    Channel = new Operand(num.Value) { Location = num.Location }
+                };
+        }
+
+        #endregion
+    }
+}

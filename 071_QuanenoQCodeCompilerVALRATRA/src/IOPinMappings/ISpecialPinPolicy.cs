@@ -1,0 +1,12 @@
+using Quaneno.QCode;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.IOPinMappings
+{
+    /// <summary>
+    /// Gives the pin that a special usage takes when the script names none.
+    /// </summary>
+    internal interface ISpecialPinPolicy
+    {
+        PinName DefaultPinFor(SpecialUsage usage);
+    }
+}

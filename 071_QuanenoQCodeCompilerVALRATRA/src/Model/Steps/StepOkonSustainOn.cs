@@ -1,0 +1,32 @@
+using System;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
+{
+	/// <summary>
+	/// Emits the keyboard-note sustain on command.
+	/// </summary>
+	class StepOkonSustainOn : StepSystemFunction
+	{
+		public override void collectInformation(IServiceProvider provider)
+		{
+			// Records that sustain is used; validate separately demands some OKON config.
+			provider.GetService<IProgramConfig>().Set(ConfigId.OKON_SUSTAIN);
+		}
+
+		public override void validate(IErrorCollect ec, IServiceProvider provider)
+		{
+			// Any OKON config passes; the error names "OKON".
+			if (!provider.GetService<IProgramConfig>().IsAnySet(CompositeConfigId.OKON))
+			{
+				ec.Add(Location, QCodeErrorId.ERR_NEED_CONFIG, "OKON");
+			}
+		}
+
+		public override INyasmCode codegen(IServiceProvider provider)
+		{
+			return new NyasmCommand("M_QCI_KeyNoteSustOn");
+		}
+	}
+}

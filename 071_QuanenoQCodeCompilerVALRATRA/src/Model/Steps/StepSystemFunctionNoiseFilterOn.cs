@@ -1,0 +1,44 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using System;
+using System.Collections.Generic;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
+{
+    /// <summary>
+    /// Noise-filter-on step. It follows the same chip and path rules as NoiseFilterOff and also
+    /// sets no config flag.
+    /// </summary>
+    class StepSystemFunctionNoiseFilterOn : StepSystemFunction
+    {
+        public override void collectInformation(IServiceProvider provider)
+        {
+        }
+
+        public override void validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            // Any chip family other than NY2_NEPTUNE gets VALRATRA_NOT_SUPPORT_ON_CHIP.
+            if (provider.GetService<Services.IOptionService>().ChipFamily != Core.ChipFamily.NY2_NEPTUNE)
+            {
+                ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_ON_CHIP);
+            }
+        }
+
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            return new NyasmCommand("M_QCI_NoiseFilterOn");
+        }
+
+        /// <summary>
+        /// The same six interrupt paths as the other system functions are forbidden.
+        /// </summary>
+        protected override IEnumerable<PathType> ForbiddenInPaths
+        {
+            get
+            {
+                return new PathType[] { PathType.COMMON_INTERRUPT, PathType.COMBO_INTERRUPT, PathType.TIMER0_INTERRUPT,
+                    PathType.TIMER1_INTERRUPT, PathType.XBUS_INTERRUPT, PathType.RTI_INTERRUPT };
+            }
+        }
+    }
+}

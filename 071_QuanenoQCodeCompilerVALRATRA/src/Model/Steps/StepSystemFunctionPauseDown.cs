@@ -1,0 +1,39 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model;
+using System;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
+{
+    /// <summary>
+    /// Pause-down step. It needs the NEMC hardware function and must not run inside an interrupt.
+    /// </summary>
+    class StepSystemFunctionPauseDown : StepSystemFunction
+    {
+        public StepSystemFunctionPauseDown()
+        {
+        }
+
+        public override void collectInformation(IServiceProvider provider)
+        {
+            provider.GetService<Services.IProgramConfig>()
+                .Set(ConfigId.PAUSE_DOWN);
+        }
+
+        public override void validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            // Whether NEMC is supported is decided by the selected flash body, not by the chip
+            // family.
+            if (!provider.GetService<Services.IOptionService>().Body.Supports(Core.HardwareFunction.NEMC))
+            {
+                ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_NEMC);
+            }
+
+            // Interrupt use is rejected here through InInterrupt, and the step name is passed as
+            // the message argument.
+            if (this.InInterrupt)
+            {
+                ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_INTERRUPT, "PauseDown");
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.Model;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
+{
+    /// <summary>
+    /// Tempo up
+    /// </summary>
+    class StepSystemFunctionTempoUpData : StepSystemFunction
+    {
+
+        public StepSystemFunctionTempoUpData()
+        {
+        }
+
+        public Operand Data { get; set; }
+
+        /// <summary>
+        /// TEMPO is set before validation runs, so the flag is present even when this step later
+        /// fails its checks.
+        /// </summary>
+        public override void collectInformation(System.IServiceProvider provider)
+        {
+            IProgramConfig config = provider.GetService<IProgramConfig>();
+
+            config.Set(ConfigId.TEMPO);
+        }
+
+        public override void validate(IErrorCollect ec, System.IServiceProvider provider)
+        {
+            IProgramConfig config = provider.GetService<IProgramConfig>();
+            IOptionService optionService = provider.GetService<IOptionService>();
+
+            // Only the VALRATRA family is accepted. Validation continues afterwards, so range and
+            // config errors still appear.
+            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
+                ec.Add(Location, QCodeErrorId.SupportedOnNy7Only);
+
+            // Data must be exactly one literal from 0 to 50. codegen reads only NumberValue and
+            // relies on this check.
+            QValidate
+                .Of(Data)
+                    .Apply(
+                        r => r.ExactOne().OfType(SymbolType.Literal)
+                        .Range(
+                            0,
+                            50,
+                            ""
+                        )
+                    )
+                .PopulateTo(ec);
+
+            // A tempo change needs some PlayM flag set on at least one lane.
+            if (!config.IsAnySet(CompositeConfigId.PLAYM))
+            {
+                ec.Add(Location, QCodeErrorId.ConfigRequired, "PlayM");
+            }
+        }
+
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            // Example: Data 5 emits M_QCI_TempoUp with 5 as its only argument.
+            return new NyasmCommand(
+                "M_QCI_TempoUp",
+                new NyasmNumberExpression(Data.NumberValue, 16, 4)
+            );
+        }
+
+        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        {
+            get {
+                return new PathType[] {
+                    PathType.EventAnpCtl,
+                    PathType.EventAnpSeq,
+                    PathType.EventAnpVibSeq,
+                    PathType.EventAnpInt,
+                    PathType.EventAnp,
+                    PathType.EventAnpTimer
+                };
+            }
+        }
+    }
+}

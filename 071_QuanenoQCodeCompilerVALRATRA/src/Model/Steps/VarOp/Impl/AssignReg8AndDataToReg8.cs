@@ -1,0 +1,48 @@
+using System;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
+{
+    /// <summary>
+    /// 8-bit register = 8-bit register AND constant, through M_QCI_VarAndDat with Var8Bit.
+    /// </summary>
+    internal class AssignReg8AndDataToReg8 : AbstractCommutativeBinaryOperandAssignCommand
+    {
+        public override SymbolType RequiredSourceOp1Type
+        {
+            get { return SymbolType.Register8Value; }
+        }
+
+        public override SymbolType RequiredSourceOp2Type
+        {
+            get { return SymbolType.Number; }
+        }
+
+        public override SymbolType RequiredTargetType
+        {
+            get { return SymbolType.Register8Value; }
+        }
+
+        public override INyasmCode Codegen(IServiceProvider provider)
+        {
+            var reg = provider.GetService<IRegisterService>();
+            var opt = provider.GetService<IOptionService>();
+
+            // The pages are looked up through the low halves, while the base names are passed to
+            // the macro.
+            var dstReg = reg.GetRegisterByName(TargetOp.RegisterValue + "l");
+            var src1Reg = reg.GetRegisterByName(SourceOp1.RegisterValue + "l");
+
+            return new NyasmCommand("M_QCI_VarAndDat",
+                FirmwareApi.Var8Bit,
+                CodegenHelper.AsExpression(dstReg.Page), // Pointer
+                CodegenHelper.AsExpression(TargetOp.RegisterValue),
+                CodegenHelper.AsExpression(src1Reg.Page), // Pointer
+                CodegenHelper.AsExpression(SourceOp1.RegisterValue),
+                CodegenHelper.AsExpression(SourceOp2.NumberValue))
+                ;
+        }
+
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.VALRATRA.Mr;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Irony.Compiler;
+using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
+using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
+{
+    /// <summary>
+    /// Copies one bit between two 4-bit registers.
+    /// </summary>
+    class AssignRegBitToRegBit : AbstractAssignCommand
+    {
+        public override SymbolType RequiredTargetType
+        {
+            get { return SymbolType.RegBit; }
+        }
+
+        public override SymbolType RequiredSourceType
+        {
+            get { return SymbolType.RegBit; }
+        }
+
+        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        {
+            var regService = provider.GetService<IRegisterService>();
+            var optionsService = provider.GetService<IOptionService>();
+
+            // Each register's page is looked up separately, because source and target may sit on
+            // different pages.
+            var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue);
+            var sourceReg = regService.GetRegisterByName(SourceOp.RegisterValue);
+
+            // Target page, name and bit come first, then the source. Both use Var4Bit.
+            return new CodeGen.Nyasm.NyasmCommand
+            (
+                "M_QCI_VarbToVarb",
+                FirmwareApi.Var4Bit,
+                CodegenHelper.AsExpression(targetReg.Page),
+                CodegenHelper.AsExpression(TargetOp.RegisterValue),
+                CodegenHelper.AsExpression(TargetOp.RegisterBitValue),
+                CodegenHelper.AsExpression(sourceReg.Page),
+                CodegenHelper.AsExpression(SourceOp.RegisterValue),
+                CodegenHelper.AsExpression(SourceOp.RegisterBitValue)
+            );
+        }
+    }
+}

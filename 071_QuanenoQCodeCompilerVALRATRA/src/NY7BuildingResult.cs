@@ -1,0 +1,27 @@
+using System;
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Syntax;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.Core;
+using MXn = Quaneno.MIDIConverter;
+using Quaneno.MIDIConverter.Core;
+
+namespace Quaneno.QCode.Compiler.VALRATRA
+{
+    /// <summary>
+    /// Building result that also carries the MIDI conversion result.
+    /// </summary>
+    internal class NY7BuildingResult : BuildingResultImpl,IMidiConvertBuildingResult,IExtraResult
+    {
+        public NY7BuildingResult()  
+        {
+        }
+        public NY7BuildingResult(ParsingResult result) : base(result)  { }
+        public IMidiConvertFullResult MidiMxFileResult { get; internal set; }
+        /// <summary>
+        /// Fixed summary text with a trailing newline, not built from the stored result.
+        /// </summary>
+        public string Text => "VALRATRA Midi building result" + Environment.NewLine;
+    }
+}

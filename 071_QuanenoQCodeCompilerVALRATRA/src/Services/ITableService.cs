@@ -1,0 +1,11 @@
+namespace Quaneno.QCode.Compiler.VALRATRA.Services
+{
+    /// <summary>
+    /// Table lookup by name.
+    /// </summary>
+    internal interface ITableService
+    {
+        bool Contains( string name );
+        QCodeTable GetTable( string name );
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using Quaneno.QCode.Compiler.VALRATRA.Infos;
+using Quaneno.QCode.Compiler.VALRATRA.Model;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Validators.PathRules
+{
+    /// <summary>
+    /// Dispatches a path to the hook for its concrete type. Subclasses override only the hooks they
+    /// care about, and the rest do nothing.
+    /// </summary>
+    class AbstractPathValidateRule : IPathValidateRule
+    {
+        public void ValidatePath(IQCodePath path, IErrorCollect ec, IServiceProvider provider)
+        {
+            // svc is fetched here but is not used in the dispatch.
+            var svc = provider.GetService<Services.IValidateElementService>();
+
+            // The order of these type tests decides which hook runs. If one path class derives
+            // from another, the more specific type has to be tested first or its hook is never
+            // reached.
+            if (path is Paths.QCodeMacro)
+            {
+                validateMacro(path as Paths.QCodeMacro, ec, provider);
+            }
+            else if (path is Paths.QCodeSentence)
+            {
+                validateSentence(path as Paths.QCodeSentence, ec, provider);
+            }
+            else if (path is Paths.QCodeSubroutine)
+            {
+                validateSubroutine(path as Paths.QCodeSubroutine, ec, provider);
+            }
+            else if (path is Paths.QCodeIrReceivePath)
+            {
+                validateIrReceivePath(path as Paths.QCodeIrReceivePath, ec, provider);
+            }
+            else if (path is Paths.QCodePath)
+            {
+                validatePath(path as Paths.QCodePath, ec, provider);
+            }
+            else if (path is Paths.QCodeBgPath)
+            {
+                validateBgPath(path as Paths.QCodeBgPath, ec, provider);
+            }
+        }
+
+        protected virtual void validatePath(Paths.QCodePath path, IErrorCollect ec, IServiceProvider provider)
+        { }
+
+        protected virtual void validateIrReceivePath(Paths.QCodeIrReceivePath path, IErrorCollect ec, IServiceProvider provider)
+        { }
+
+        protected virtual void validateBgPath(Paths.QCodeBgPath bg1, IErrorCollect ec, IServiceProvider provider)
+        { }
+
+        protected virtual void validateMacro(Paths.QCodeMacro macro, IErrorCollect ec, IServiceProvider provider)
+        { }
+
+        protected virtual void validateSentence(Paths.QCodeSentence sentence, IErrorCollect ec, IServiceProvider provider)
+        { }
+
+        protected virtual void validateSubroutine(Paths.QCodeSubroutine subroutine, IErrorCollect ec, IServiceProvider provider)
+        { }
+    }
+}

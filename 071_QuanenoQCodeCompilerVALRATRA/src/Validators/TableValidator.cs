@@ -1,0 +1,110 @@
+using System;
+using Quaneno.QCode.Compiler.VALRATRA.Services;
+
+namespace Quaneno.QCode.Compiler.VALRATRA.Validators
+{
+    /// <summary>
+    /// Checks each data table and normalizes it in place, so later stages see rectangular, numeric
+    /// rows.
+    /// </summary>
+    internal class TableValidator : INy7Validator
+    {
+
+        #region INy7Validator 成员
+
+        public void Validate(IErrorCollect ec, Model.QCodeProgram prog)
+        {
+            foreach (var tbl in prog.Tables)
+            {
+                ValidateTable(ec, prog, tbl.Value);
+            }
+        }
+
+        private void ValidateTable(IErrorCollect ec, Model.QCodeProgram prog, QCodeTable table)
+        {
+            // An empty table is reported but still runs through the checks below. With no rows,
+            // Col becomes 0.
+            if (table.Data.Count == 0)
+            {
+                ec.Add(table.Location, QCodeErrorId.RCC_TABLE_NO_SOURCE);
+            }
+
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                var row = table.Data[i];
+                for (int j = 0; j < row.Count; j++)
+                {
+                    var item = row[j];
+                    if (item.Type != SymbolType.Number)
+                    {
+                        // findOperand may resolve a symbolic item into a number in place, which is
+                        // why Type is tested again straight after it.
+                        prog.findOperand(item);
+                        if (item.Type != SymbolType.Number)
+                        {
+                            ec.Add(table.Location, QCodeErrorId.RCC_TABLE_SOURCE_NOT_NUM);
+                        }
+                    }
+                }
+            }
+
+            int maxCol = 0;
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                var row = table.Data[i];
+                if (row.Count > maxCol)
+                {
+                    maxCol = row.Count;
+                }
+            }
+            // Short rows are padded with zeros to the widest row. For example, rows of 3, 5 and 4
+            // items all end up with 5 items, and Col is 5.
+            table.Col = maxCol;
+            for (int i = 0; i < table.Data.Count; i++)
+            {
+                if (table.Data[i].Count != maxCol)
+                {
+                    for (int j = table.Data[i].Count; j < maxCol; j++)
+                    {
+                        table.Data[i].Add(new Operand(0));
+                    }
+                }
+            }
+            //检查数据上限
+            int dataLimit = 0;
+            // For any chip family not listed, the limit stays 0, so only zero values pass the
+            // range check below.
+            if (prog.Option.ChipFamily == Core.ChipFamily.BF0098 ||
+                prog.Option.ChipFamily == Core.ChipFamily.BF0069)
+            {
+                dataLimit = 0x3FF;
+            }
+            else if (prog.Option.ChipFamily == Core.ChipFamily.BF0115)
+            {
+                dataLimit = 0xFFF;
+            }
+            foreach (var row in table.Data)
+            {
+                foreach (var item in row)
+                {
+                    if (item.Type == SymbolType.Number)
+                    {
+                        if (item.NumberValue < 0 || item.NumberValue > dataLimit)
+                        {
+                            // The message always quotes 0xFFF, whatever dataLimit is for the chip.
+                            ec.Add(table.Location, QCodeErrorId.RCC_SYMBOL_TABLE_DATA_OVERFLOW, "0xFFF");
+                        }
+                    }
+                }
+            }
+
+            // Each of the two table dimensions is capped at 256 separately: rows and columns.
+            if (table.Data.Count > 256 || maxCol > 256)
+            {
+                ec.Add(table.Location, QCodeErrorId.RCC_SYMBOL_TABLE_AREA_OVERFLOW);
+            }
+        }
+
+        #endregion
+    }
+}

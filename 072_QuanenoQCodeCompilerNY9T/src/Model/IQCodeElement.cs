@@ -1,0 +1,9 @@
+using Quaneno.Core;
+
+namespace Quaneno.QCode.Compiler.NY9T.Model
+{
+    interface IQCodeElement
+    {
+        ITextLocation Location { get; }
+    }
+}

@@ -1,0 +1,26 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
+using Quaneno.QCode.Compiler.NY9T.Model.Types;
+
+namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
+{
+    /// <summary>
+    /// Do-while loop over the PWM IO condition for one thread; a true result jumps back to the
+    /// loop-top label.
+    /// </summary>
+    class StepDoWhilePwmIO : StepDoWhileBase
+    {
+        public NY9TOperand Thread { get; set; }
+
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            // Thread is passed through as set, so the condition step alone checks it and reports
+            // any error.
+            return new StepConditionalPwmIo()
+            {
+                Thread = Thread,
+                TruePath = new NameModel(label, Quaneno.QCode.Syntax.Location.NO_LOCATION) // go to loop-top if true
+            };
+        }
+    }
+}

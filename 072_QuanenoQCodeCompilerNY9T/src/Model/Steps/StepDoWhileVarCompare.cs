@@ -1,0 +1,30 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
+using Quaneno.QCode.Compiler.NY9T.Model.Types;
+
+namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
+{
+    /// <summary>
+    /// Do-while loop comparing two operands with Op; a true comparison jumps back to the loop-top
+    /// label.
+    /// </summary>
+    class StepDoWhileVarCompare : StepDoWhileBase
+    {
+        public NY9TOperand Lhs { get; set; }
+        public NY9TOperand Rhs { get; set; }
+        public ConditionalOpType Op { get; set; }
+
+        protected override StepConditionalBase createConditionStep(string label)
+        {
+            // Lhs becomes Op1 and Rhs becomes Op2, so swapping them reverses ordered comparisons
+            // such as less-than.
+            return new StepConditional()
+            {
+                Op1 = Lhs,
+                Op2 = Rhs,
+                OpType = Op,
+                TruePath = new NameModel(label, Quaneno.QCode.Syntax.Location.NO_LOCATION) // go to loop-top if true
+            };
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
+using Quaneno.QCode.Compiler.NY9T.Services;
+using System;
+using System.Collections.Generic;
+
+namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
+{
+    class StepSystemFunctionStopBg2 : StepSystemFunction
+    {
+        public override void collectInformation(IServiceProvider provider)
+        {
+            var config = provider.GetService<IProgramConfig>();
+            config.Set(ConfigId.STOP_BG2);
+            if (InSubroutine)
+            {
+                if (Subroutine.UsedInFg)
+                    config.Set(ConfigId.STOPD_FG);
+                if (Subroutine.UsedInBg1)
+                    config.Set(ConfigId.STOPD_BG1);
+                if (Subroutine.UsedInBg2)
+                    config.Set(ConfigId.STOPD_BG2);
+            }
+            if (IsFg)
+                config.Set(ConfigId.STOPD_FG);
+            if (IsBg1)
+                config.Set(ConfigId.STOPD_BG1);
+            if (IsBg2)
+                config.Set(ConfigId.STOPD_BG2);
+        }
+        public override void validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            if (InInterrupt)
+            {
+                ec.Add(Location, QCodeErrorId.CannotInsideInterrupt, "StopBG2");
+            }
+        }
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            return new NyasmCommand("StopBg2"
+#if ENABLE_TEST
+                , CodegenHelper.AsExpressionString(this)
+#endif
+               );
+        }
+
+        protected override IEnumerable<PathType> ForbiddenPaths => new PathType[]
+        {
+            PathType.TimeBase, PathType.TimeBaseV, PathType.TimeBaseA, PathType.TimeBaseD, PathType.TimeBaseFg
+        };
+    }
+}

@@ -1,0 +1,43 @@
+namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
+{
+  using System;
+  using System.Collections.Generic;
+  using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+  using Quaneno.QCode.Compiler.NY9T.Services;
+
+  /// <summary>
+  /// Emits the TOUCH_KEY_SCAN_FAST macro. It is supported only on the M04792 series.
+  /// </summary>
+  internal class StepSystemFunctionTouchScanNormal : StepSystemFunction
+  {
+    override public void collectInformation(IServiceProvider provider)
+    {
+    }
+
+    override public void validate(IErrorCollect ec, IServiceProvider provider)
+    {
+      var option = provider.GetService<IOptionService>();
+      if (option.ChipSeries != NY9TSeriesType.M04792)
+      {
+        ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
+      }
+    }
+
+    override public INyasmCode codegen(IServiceProvider provider)
+    {
+      return new NyasmCommand("TOUCH_KEY_SCAN_FAST");
+    }
+
+    /// <summary>
+    /// The step is refused in the interrupt routine and the init subroutine.
+    /// </summary>
+    override protected IEnumerable<PathType> ForbiddenPaths {
+      get {
+        return new PathType[] {
+          PathType.INTERRUPT_ISR,
+          PathType.INIT_SUB_ROUTINE
+        };
+      }
+    }
+  }
+}

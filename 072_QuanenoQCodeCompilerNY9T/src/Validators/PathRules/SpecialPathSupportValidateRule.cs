@@ -1,0 +1,29 @@
+using System;
+
+using Quaneno.Core;
+using Quaneno.Tools.Services;
+using Quaneno.QCode.Compiler.Util;
+using Quaneno.QCode.Compiler.NY9T.Model;
+using Quaneno.QCode.Compiler.NY9T.Model.Paths;
+using Quaneno.QCode.Compiler.NY9T.Services;
+
+namespace Quaneno.QCode.Compiler.NY9T.Validators.PathRules
+{
+	internal class SpecialPathSupportValidateRule : AbstractPathValidateRule
+	{
+		/// <summary>
+		/// Reports path types the selected body does not support, then checks the special path name
+		/// whether or not that check failed.
+		/// </summary>
+		protected override void validatePath(NY9TQCodePath path, IErrorCollect ec, IServiceProvider provider)
+		{
+			var option_svc = provider.GetService<IOptionService>();
+			if (!PathTypeUtil.Supports(path.Type, option_svc.Body.Id))
+			{
+				ec.Add(path.Location, QCodeErrorId.QCE_384_CLASSIC_TYPE_PATH_NOT_SUPPORT_TRAD, path.Type.QcText());
+			}
+
+			PathNameChecker.CheckSpecialPathName(ec, path.Name, path.Location);
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.ComponentModel;
+
+namespace Quaneno.QCode.Core.Service.Chip
+{
+	/// <summary>
+	/// Describes the QCodeFunction enumeration.
+	/// </summary>
+    [DefaultValue(QCodeFunction.None)]
+    [Flags()]
+    public enum QCodeFunction : ulong {
+        /// <summary>
+        /// Flags over ulong: each member is one bit, so several functions combine with bitwise OR;
+        /// None is zero.
+        /// </summary>
+        None = 0x0000000000000000,
+        ALDO = 0x0000000000000001,
+        Debugger = 0x0000000000000004,
+        MatrixOutputGND = 0x0000000000000008,
+        RAM = 0x0000000000000010,
+        RCT_TIMER = 0x0000000000000020,
+        SpiLikeModeActiveLevel = 0x0000000000000040,
+        TouchKey = 0x0000000000000080,
+        UDR = 0x0000000000000100,
+        XIP = 0x0000000000000200,
+        /// <summary>
+        /// IR_Wakeup_SW and IR_Wakeup_HW are separate bits, unlike IrWakeupType, where only one
+        /// value is held.
+        /// </summary>
+        IR_Wakeup_SW = 0x0000000000000400,
+        IR_Wakeup_HW = 0x0000000000000800,
+        Clock_48MHz = 0x0000000000001000,
+        StandbyMode = 0x0000000000002000,
+        /// <summary>
+        /// OnlyReleasePC2 and OnlyReleasePC3 are independent bits and can be set together.
+        /// </summary>
+        OnlyReleasePC2 = 0x0000000000004000,
+        OnlyReleasePC3 = 0x0000000000008000,
+        Enable_M103 = 0x0000000000010000,
+        SPI0_VDD = 0x0000000000020000,
+	}
+}

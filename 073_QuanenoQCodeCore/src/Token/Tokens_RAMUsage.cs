@@ -1,0 +1,13 @@
+using Quaneno.Compiler.Core;
+using System;
+
+namespace Quaneno.QCode.Core.Token
+{
+    /// <summary>
+    /// Single keyword for the RAM usage report.
+    /// </summary>
+    public class Tokens_RAMUsage
+    {
+        public static String RAM_Usage { get { return "RAM_Usage"; } }
+    }
+}

@@ -1,0 +1,18 @@
+using QUT.Gppg;
+using System;
+using System.CodeDom.Compiler;
+
+namespace Quaneno.QCode.Parser
+{
+	[GeneratedCode("Gardens Point Parser Generator", "1.5.2")]
+  public class ScanObj
+  {
+      public int token;
+      public ValueType yylval;
+      public LexLocation yylloc;
+
+      public ScanObj( int t, ValueType val, LexLocation loc ) {
+          this.token = t; this.yylval = val; this.yylloc = loc;
+      }
+  }
+}

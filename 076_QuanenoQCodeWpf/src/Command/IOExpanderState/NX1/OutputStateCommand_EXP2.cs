@@ -1,0 +1,17 @@
+using Quaneno.QCode.Core;
+using Quaneno.QCode.Core.Project;
+using Quaneno.QCode.Wpf.ViewModel.IOState;
+
+namespace Quaneno.QCode.Wpf.Command.IOExpanderState.NX1
+{
+    /// <summary>
+    /// Same as the expander 2 input command, except that it opens on the output tab.
+    /// </summary>
+    class OutputStateCommand_EXP2 : InputStateCommand_EXP2
+    {
+        public OutputStateCommand_EXP2() : base()
+        {
+            this.StateType = IOStateType.OutputState;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using Quaneno.CodeDom.QCode;
+using Quaneno.QCode.Refactor;
+using Quaneno.QCode.Wpf.Editor;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Quaneno.QCode.Wpf.Command.IOExpanderState
+{
+    /// <summary>
+    /// Moves the caret to the section named by the string parameter; it can run only when EXP0 is
+    /// enabled.
+    /// </summary>
+    class StateSectionCommand_EXP0 : SectionCommandBase
+    {
+        public override bool CanExecute(object parameter)
+        {
+            bool flag = false;
+            // The flag is read right after GetData returns, so the result relies on the callback
+            // having run by then.
+            this.Service.GetData((_project, exception) =>
+            {
+                flag = _project?.IoExpander.EXP0.Enable == true;
+            });
+            return flag;
+        }
+        public override void Execute(object parameter)
+        {
+            try
+            {
+                Mouse.OverrideCursor = Cursors.Wait;
+                // Parsing must finish before FindSection can look up the section.
+                WaitParsing();
+                // A non-string parameter or a section that is not found does nothing.
+                if (parameter is string select && RefactoringService.FindSection(select, out CodeSection m_Section))
+                {
+                    LayoutManager.JumpTo(m_Section.StartLocation.Line, m_Section.StartLocation.Column);
+                }
+            }
+            finally
+            {
+                Mouse.OverrideCursor = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Quaneno.QCode.Wpf.ViewModel;
+using Quaneno.QCode.Wpf.ViewModel.MarkState;
+
+namespace Quaneno.QCode.Wpf.Command
+{
+    /// <summary>
+    /// 旋律標準狀態值設定。
+    /// </summary>
+    class NY6MelodyMarkCommand : NY6MarkStateCommand
+    {
+
+        public NY6MelodyMarkCommand()
+        {
+            // Selects the melody mark tab when the editor opens.
+            CurrentType = MarkType.MelodyMark;
+        }
+    }
+}

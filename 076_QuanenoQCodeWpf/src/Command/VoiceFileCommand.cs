@@ -1,0 +1,400 @@
+using Quaneno.CodeDom;
+using Quaneno.CodeDom.QCode;
+using Quaneno.Core;
+using Quaneno.QCode.Refactor;
+using Quaneno.QCode.Wpf.Editor;
+using Quaneno.QCode.Wpf.ViewModel.SingleFile;
+using Quaneno.QCode.Wpf.View.SingleFile;
+using Quaneno.QFile;
+using Quaneno.Util;
+using System;
+using Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1;
+using System.Collections.Generic;
+using Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo;
+using Quaneno.QCode.Wpf.Options;
+
+namespace Quaneno.QCode.Wpf.Command
+{
+	/// <summary>
+	/// Represents a base class with supporting logic for generic VoiceFile related operations.
+	/// </summary>
+	abstract class absVoiceFileCommand : SectionCommand
+	{
+		public static string SectionName { get => "Voice File"; }
+
+		protected absVoiceFileCommand()
+		{
+		}
+
+		/// <summary>
+		/// A true noise filter maps the optimiser level to "i=" plus its strength, for example
+		/// Strong gives "i=-3"; false gives "ni"; null gives no argument.
+		/// </summary>
+		internal static string GetNoiseFilterAndOptimise(bool? noise, NoiseFilterEqOptimizerType optimize)
+		{
+			if (noise == true)
+			{
+				if (optimize == NoiseFilterEqOptimizerType.Extreme)
+					return "i=-1";
+				else if (optimize == NoiseFilterEqOptimizerType.Stronger)
+					return "i=-2";
+				else if (optimize == NoiseFilterEqOptimizerType.Strong)
+					return "i=-3";
+				else if (optimize == NoiseFilterEqOptimizerType.Normal)
+					return "i=0";
+				else if (optimize == NoiseFilterEqOptimizerType.Weak)
+					return "i=1";
+				else if (optimize == NoiseFilterEqOptimizerType.Weaker)
+					return "i=2";
+				else if (optimize == NoiseFilterEqOptimizerType.Weakest)
+					return "i=3";
+			}
+			if (noise == false)
+				return "ni";
+			return null;
+		}
+	}
+
+	class NX1VoiceFileCommand : SectionCommand
+	{
+		public const string SectionName = "Voice File";
+
+		/// <summary>
+		/// Same strength values as GetNoiseFilterAndOptimise, used to build the NX1 "i=" argument.
+		/// </summary>
+		static Dictionary<NoiseFilterEqOptimizerType, string> EqOptimizer { get; } = new Dictionary<NoiseFilterEqOptimizerType, string>()
+		{
+			{ NoiseFilterEqOptimizerType.Extreme,   "-1" },
+			{ NoiseFilterEqOptimizerType.Stronger,  "-2" },
+			{ NoiseFilterEqOptimizerType.Strong,    "-3" },
+			{ NoiseFilterEqOptimizerType.Normal,    "0" },
+			{ NoiseFilterEqOptimizerType.Weak,      "1" },
+			{ NoiseFilterEqOptimizerType.Weaker,    "2" },
+			{ NoiseFilterEqOptimizerType.Weakest,   "3" }
+		};
+		
+		/// <summary>
+		/// PCM is written by name and every other factor as its number; a factor missing here
+		/// throws KeyNotFoundException in GetArgs.
+		/// </summary>
+		static Dictionary<VoiceEncodingFactor, string> VoiceEncodingFactorToString { get; } = new Dictionary<VoiceEncodingFactor, string>()
+		{
+			// 6 Bits
+			{ VoiceEncodingFactor.Factor16_PCM,		"PCM" },
+			{ VoiceEncodingFactor.Factor15_16, "16" },
+			{ VoiceEncodingFactor.Factor14_15, "15" },
+			{ VoiceEncodingFactor.Factor13_14, "14" },
+			{ VoiceEncodingFactor.Factor12_13, "13" },
+			{ VoiceEncodingFactor.Factor11_12, "12" },
+			{ VoiceEncodingFactor.Factor10_11, "11" },
+			{ VoiceEncodingFactor.Factor9_10, "10" },
+			{ VoiceEncodingFactor.Factor8_9, "9" },
+			{ VoiceEncodingFactor.Factor7_8, "8" },
+			{ VoiceEncodingFactor.Factor6_7, "7" },
+			{ VoiceEncodingFactor.Factor5_6, "6" },
+			{ VoiceEncodingFactor.Factor4_5, "5" },
+			{ VoiceEncodingFactor.Factor3_4, "4" },
+			{ VoiceEncodingFactor.Factor2_3, "3" },
+			{ VoiceEncodingFactor.Factor1_2, "2" },
+			{ VoiceEncodingFactor.Factor1_1, "1" },
+			{ VoiceEncodingFactor.Factor0_0, "0" },
+			// 5 Bits
+			{ VoiceEncodingFactor.FactorM1_0, "-1" },
+			// 4 Bits
+			{ VoiceEncodingFactor.FactorM2_0, "-2" }
+		};
+        /// <summary>
+        /// Returns false when no algorithm argument is needed, as for ADPCM; MTPSBCSF is written as
+        /// SBC2 and other algorithms by their description.
+        /// </summary>
+        private static bool GetAlgorithm(VoiceEncodingAlgorithm algorithm, out string arg)
+        {
+			if (algorithm == VoiceEncodingAlgorithm.MTPSBCSF)
+			{
+				arg="algorithm=SBC2";
+				return true;
+			}
+			else if (algorithm == VoiceEncodingAlgorithm.ADPCM)
+			{
+				arg = String.Empty;
+				return false;
+			}
+			else
+			{
+				arg = "algorithm=" + algorithm.GetDescription();
+				return true;
+			}            
+        }
+		private string[] GetArgs(NX1AudioFileViewModel vm)
+		{
+			var args = new List<string>();
+            if(GetAlgorithm(vm.Algorithm.Value, out string algorithm))
+            {
+                LayoutManager.AddArg(args, algorithm);
+            }
+
+            // Only subband algorithms take a bandwidth argument.
+            if (vm.Algorithm.IsSubband)
+                LayoutManager.AddArg(args, $"bandwidth={(int)vm.BandWidth.Value}");
+
+			// SBC and MTPSBCSC take no factor argument.
+			switch (vm.Algorithm.Value)
+			{
+				case VoiceEncodingAlgorithm.SBC:
+				case VoiceEncodingAlgorithm.MTPSBCSC:
+					break;
+				default:
+					LayoutManager.AddArg(args, VoiceEncodingFactorToString[vm.Factor.Value]);
+					break;
+			}
+
+            if (vm.NoiseFilter.Value)
+            {
+                // Normal is written as a bare "i"; other levels as "i=" plus their value, for
+                // example Weak gives "i=1".
+                var noiseFilterOptimize = vm.Optimizer.SelectedItem.Value == NoiseFilterEqOptimizerType.Normal ? $"i" : $"i={EqOptimizer[vm.Optimizer.SelectedItem.Value]}";
+                LayoutManager.AddArg(args, noiseFilterOptimize);
+            }
+            if (!vm.NoiseFilter.Value)
+				LayoutManager.AddArg(args, $"ni");
+			// Empty strings are passed for unset flags, so the argument list relies on AddArg to
+			// skip them.
+			LayoutManager.AddArg(args, vm.Split.Value ? $"s" : String.Empty);
+            LayoutManager.AddArg(args, vm.Mark.Value ? $"m" : String.Empty);
+			LayoutManager.AddArg(args, vm.Loop.Value ? $"loop" : String.Empty);
+			
+            return args.ToArray();
+		}
+	}
+	class NY4VoiceFileCommand : absVoiceFileCommand
+	{
+		/// <summary>
+		/// Converts options to argument string.
+		/// </summary>
+		/// <param name="args">The argument options to convert.</param>
+		/// <returns>The converted argument string.</returns>
+		public static string[] CreateArgs(Dictionary<string, Object> args)
+		{			
+			var list = new List<string>();
+			VoiceEncodingFactor factor;
+			NY4VoiceFrameSize frameSize;
+			bool noiseFilter;
+			NoiseFilterEqOptimizerType optimize;
+			bool split;
+			bool mark;
+            object obj;
+
+			if (args.ContainsKey("FACTOR"))
+			{
+				obj = args["FACTOR"];
+				if(obj is VoiceEncodingFactor)
+				{
+					factor = (VoiceEncodingFactor)obj;
+					// PCM is written by enum name and other factors by integer value.
+					LayoutManager.AddArg(list, factor == VoiceEncodingFactor.Factor16_PCM ? factor.ToString() : String.Format("{0}", (int)factor));
+				}
+			}
+			if (args.ContainsKey("FRAMESIZE"))
+			{
+				obj = args["FRAMESIZE"];
+				if(obj is NY4VoiceFrameSize)
+				{
+					frameSize = (NY4VoiceFrameSize)obj;
+					LayoutManager.AddArg(list, frameSize == NY4VoiceFrameSize.Long ? "fl" : "fs");
+				}
+			}
+			if (args.ContainsKey("NOISEFILTER"))
+			{
+				obj = args["NOISEFILTER"];
+				if(obj is bool)
+				{
+					noiseFilter = (bool)obj;
+			
+					// The noise-filter argument is added only when OPTIMIZER is present too, so
+					// NOISEFILTER alone adds nothing, even "ni".
+					if (args.ContainsKey("OPTIMIZER"))
+					{
+						obj = args["OPTIMIZER"];
+						if(obj is NoiseFilterEqOptimizerType)
+						{
+							optimize = (NoiseFilterEqOptimizerType)obj;
+							LayoutManager.AddArg(list, GetNoiseFilterAndOptimise(noiseFilter, optimize));
+						}
+					}
+				}
+			}
+			if (args.ContainsKey("SPLIT"))
+			{
+				obj = args["SPLIT"];
+				if(obj is bool)
+				{
+					split = (bool)obj;
+					LayoutManager.AddArg(list, split ? "s" : null);
+				}
+			}
+			if (args.ContainsKey("MARK"))
+			{
+				obj = args["MARK"];
+				if(obj is bool)
+				{
+					mark = (bool)obj;
+					LayoutManager.AddArg(list, mark ? "m" : null);
+				}
+			}
+			return list.ToArray();
+		}
+	}
+
+	class IxbeZoVoiceFileCommand : absVoiceFileCommand
+	{
+		private string[] CreateArgs(IxbeZoAudioFileViewModel vm)
+		{
+			var args = new List<string>();
+			// Same factor rule as the NY5 and NY4 commands: PCM by name, others by number.
+			var arg = vm.Factor.Value == VoiceEncodingFactor.Factor16_PCM ? vm.Factor.Value.ToString() : String.Format("{0}", (int)vm.Factor.Value);
+			LayoutManager.AddArg(args, arg);
+			LayoutManager.AddArg(args, vm.Split.Value ? "s" : null);
+			LayoutManager.AddArg(args, vm.Mark.Value ? "m" : null);
+			return args.ToArray();
+		}
+	}
+
+	/// <summary>
+	/// Represents as Command to show VoiceFileWindow.
+	/// </summary>
+	class NY5VoiceFileCommand : absVoiceFileCommand
+	{
+		/// <summary>
+		/// Converts options to argument string.
+		/// </summary>
+		/// <param name="factor">Coding factor.</param>
+		/// <param name="split">For split files or not.</param>
+		/// <param name="mark">For mark files or not.</param>
+		/// <returns>The converted argument string.</returns>
+		public static string[] CreateArgs(VoiceEncodingFactor factor, bool split, bool mark)
+		{
+			var args = new List<string>();			
+			var arg = factor == VoiceEncodingFactor.Factor16_PCM ? factor.ToString() : String.Format("{0}", (int)factor);
+			LayoutManager.AddArg(args, arg);
+			LayoutManager.AddArg(args, split ? "s" : null);
+			LayoutManager.AddArg(args, mark ? "m" : null);
+			return args.ToArray();
+		}
+	}
+
+	class NY6VoiceFileCommand : absVoiceFileCommand
+	{
+		/// <summary>
+		/// Converts options to argument string.
+		/// </summary>
+		/// <param name="args">The argument options to convert.</param>
+		/// <returns>The converted argument string.</returns>
+		public static string[] CreateArgs(Dictionary<string, Object> args)
+		{			
+			var list = new List<string>();
+			VoiceEncodingFactor factor;
+			bool noiseFilter;
+			NoiseFilterEqOptimizerType optimize;
+			bool split;
+            object obj;
+
+			if (args.ContainsKey("FACTOR"))
+			{
+				obj = args["FACTOR"];
+				if(obj is VoiceEncodingFactor)
+				{
+					factor = (VoiceEncodingFactor)obj;
+					// Here the factor is always written by enum name, never by number.
+					LayoutManager.AddArg(list, factor.ToString());
+				}
+			}
+			if (args.ContainsKey("NOISEFILTER"))
+			{
+				obj = args["NOISEFILTER"];
+				if(obj is bool)
+				{
+					noiseFilter = (bool)obj;
+			
+					if (args.ContainsKey("OPTIMIZER"))
+					{
+						obj = args["OPTIMIZER"];
+						if(obj is NoiseFilterEqOptimizerType)
+						{
+							optimize = (NoiseFilterEqOptimizerType)obj;
+							LayoutManager.AddArg(list, GetNoiseFilterAndOptimise(noiseFilter, optimize));
+						}
+					}
+				}
+			}
+			if (args.ContainsKey("SPLIT"))
+			{
+				obj = args["SPLIT"];
+				if(obj is bool)
+				{
+					split = (bool)obj;
+					LayoutManager.AddArg(list, split ? "s" : null);
+				}
+			}
+			return list.ToArray();
+		}
+	}
+
+	class NY7VoiceFileCommand : absVoiceFileCommand
+	{
+		/// <summary>
+		/// Converts options to argument string.
+		/// </summary>
+		/// <param name="options">The argument options to convert.</param>
+		/// <returns>The converted argument string.</returns>
+		public static string[] CreateArgs(Dictionary<string, Object> options)
+		{
+			var args = new List<string>();			
+			VoiceEncodingFactor factor;
+			bool noiseFilter;
+			NoiseFilterEqOptimizerType optimize;
+			bool split;
+            object obj;
+
+			if (options.ContainsKey("FACTOR"))
+			{
+				obj = options["FACTOR"];
+				if(obj is VoiceEncodingFactor)
+				{
+					factor = (VoiceEncodingFactor)obj;
+					// Factor14_15 is passed as null, so no factor argument is written for it.
+					LayoutManager.AddArg(args, factor == VoiceEncodingFactor.Factor14_15 ? null : factor.ToString());
+				}
+			}
+			if (options.ContainsKey("NOISEFILTER"))
+			{
+				obj = options["NOISEFILTER"];
+				if(obj is bool)
+				{
+					noiseFilter = (bool)obj;
+					
+					// As with NY4 and NY6, the noise-filter argument needs both NOISEFILTER and
+					// OPTIMIZER.
+					if (options.ContainsKey("OPTIMIZER"))
+					{
+						obj = options["OPTIMIZER"];
+						if(obj is NoiseFilterEqOptimizerType)
+						{
+							optimize = (NoiseFilterEqOptimizerType)obj;
+							LayoutManager.AddArg(args, GetNoiseFilterAndOptimise(noiseFilter, optimize));
+						}
+					}
+				}
+			}
+			if (options.ContainsKey("SPLIT"))
+			{
+				obj = options["SPLIT"];
+				if(obj is bool)
+				{
+					split = (bool)obj;
+					LayoutManager.AddArg(args, split ? "s" : null);
+				}
+			}
+			return args.ToArray();
+		}
+	}
+}

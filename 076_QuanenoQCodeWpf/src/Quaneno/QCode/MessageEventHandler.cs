@@ -1,0 +1,7 @@
+namespace Quaneno.QCode
+{
+    /// <summary>
+    /// Handler signature for events that carry a MessageEventArgs.
+    /// </summary>
+    public delegate void MessageEventHandler(object sender, MessageEventArgs e);
+}

@@ -1,0 +1,85 @@
+using GalaSoft.MvvmLight;
+using Quaneno.QCode.Core;
+using Quaneno.QCode.Wpf.ViewModel.IoConfigure;
+
+namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
+{
+    /// <summary>
+    /// Option lists for one NY4 pin; initial and busy levels are always offered, whatever the
+    /// direction.
+    /// </summary>
+    class NY4IOViewModel : IoDirectViewModel
+    {
+        public NY4IOViewModel(IoPin pin) : base(pin)
+        {
+            _direct.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == "Current")
+                {
+                    SetInputType();
+                }
+            };
+
+            _inputType.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == "Current")
+                {
+                    SetTrigger();
+                }
+            };
+
+            SetDirect();
+            SetInitial();
+            SetBusy();
+        }
+
+        private void SetDirect()
+        {
+            _direct.Options = new[] {
+                IOPinUsedType.NY4_INPUT,
+                IOPinUsedType.NY4_OUTPUT
+            };
+        }
+
+        private void SetInputType()
+        {
+            // The input-type list is built once; later direction changes only reset the choice.
+            if (_inputType.Options == null)
+                _inputType.Options = new[] { IOArgumentType.PULLUP, IOArgumentType.FLOATING };
+            // Switching direction overwrites the input type: pull-up for inputs, floating for
+            // outputs, which in turn rebuilds the trigger list.
+            _inputType.Current = _direct.Current == IOPinUsedType.NY4_INPUT ? IOArgumentType.PULLUP : IOArgumentType.FLOATING;
+        }
+
+        private void SetTrigger()
+        {
+            // Edge triggers are offered only for a floating pin; a pulled-up pin has none.
+            if (_inputType.Current == IOArgumentType.FLOATING)
+            {
+                _trigger.Options = new[] {IOArgumentType.NEGATIVE, IOArgumentType.POSITIVE};
+            }
+            else
+            {
+                _trigger.Options = null;
+            }
+        }
+
+        private void SetInitial()
+        {
+            _initial.Options = new[]
+            {
+                IOArgumentType.HIGH,
+                IOArgumentType.LOW
+            };
+        }
+
+        private void SetBusy()
+        {
+            _busy.Options = new[]
+            {
+                IOArgumentType.HIGH,
+                IOArgumentType.LOW
+            };
+        }
+    }
+}

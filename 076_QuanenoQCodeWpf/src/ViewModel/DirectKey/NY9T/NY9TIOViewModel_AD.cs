@@ -1,0 +1,126 @@
+using GalaSoft.MvvmLight;
+using Quaneno.QCode.Core;
+using Quaneno.QCode.Core.Project;
+
+namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
+{
+    /// <summary>
+    /// Pin that can be Direct or Touch. Option lists follow the chosen mode and direction through
+    /// the change handlers below.
+    /// </summary>
+    internal class NY9TIOViewModel_AD : IoDirectViewModel
+    {
+
+        public NY9TIOViewModel_AD(IoPin pin) : base(pin)
+        {
+            // Handlers are attached before the options are set, so any Current change caused by
+            // setting the options already refreshes the dependent lists.
+            _mode.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == "Current")
+                {
+                    // SetDirect runs first so that the input type is computed against the
+                    // direction list for the new mode.
+                    SetDirect();
+                    SetInputType();
+                    SetOutputType();
+                    SetCurrentType();
+
+                }
+            };
+            _direct.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == "Current")
+                {
+                    SetInputType();
+                    SetInitial();
+                    SetBusy();
+                }
+            };
+
+            // Mode
+            _mode.Options = new[] { IOPinUsedType.Direct, IOPinUsedType.Touch };
+            _direct.Options = new[] { IOPinUsedType.Output, IOPinUsedType.Input };
+
+
+            // 以下は、modeによるので、決定しない
+            _connectType.Options = null;
+        }
+
+        private void SetDirect()
+        {
+            if (_mode.Current == IOPinUsedType.Touch)
+            {
+                _direct.Options = new[] { IOPinUsedType.Input };
+            }
+            else
+            {
+                _direct.Options = new[] { IOPinUsedType.Output, IOPinUsedType.Input };
+            }
+
+        }
+        private void SetInputType()
+        {
+            if (_mode.Current == IOPinUsedType.Touch)
+            {
+                _inputType.Options = null;
+            }
+            else
+            {
+                _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising };
+                // Current is set every time mode or direction changes, so a user's earlier
+                // input-type choice is replaced. Falling is assigned even though it is not in the
+                // options.
+                _inputType.Current = _direct.Current == IOPinUsedType.Input ? IOArgumentType.Falling : IOArgumentType.Rising;
+            }
+        }
+
+        private void SetOutputType()
+        {
+            if(_mode.Current == IOPinUsedType.Touch)
+            {
+                _outputType.Options = null;
+            }
+            else
+            {
+                _outputType.Options = new[] { IOArgumentType.PushPull, IOArgumentType.OpenDrain };
+            }
+        }
+
+        private void SetCurrentType()
+        {
+            if(_mode.Current == IOPinUsedType.Touch)
+            {
+                _currentType.Options = null;
+            }
+            else
+            {
+                _currentType.Options = new[] { IOArgumentType.VAPullUp};
+            }
+        }
+
+        private void SetInitial()
+        {
+            if (_direct.Current == IOPinUsedType.Input)
+            {
+                _initial.Options = null;
+            }
+            else
+            {
+                _initial.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+            }
+        }
+
+        private void SetBusy()
+        {
+            if (_direct.Current == IOPinUsedType.Input)
+            {
+                _busy.Options = null;
+            }
+            else
+            {
+                _busy.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+            }
+        }
+    }
+}

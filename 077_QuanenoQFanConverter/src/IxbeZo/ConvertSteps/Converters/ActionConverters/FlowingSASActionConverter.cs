@@ -1,0 +1,8 @@
+using Quaneno.Bin.Chip;
+
+namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters.ActionConverters
+{
+    partial class FlowingSASActionConverter : IActionConverter
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Quaneno.QSpeech.Core;
+using Quaneno.Tools;
+using Color = System.Windows.Media.Color;
+using MessageBox = System.Windows.MessageBox;
+using Quaneno.Bin;
+using Quaneno.Tools.Command;
+
+using Quaneno.Gui.Wpf;
+using Quaneno.Gui.Wpf.Input;
+
+namespace Quaneno.QSpeech.Gui
+{
+    public partial class NY3ABVoiceSectionsPanel : IPanel
+    {
+        /// <summary>
+        /// InitializeComponent loads the markup layout for this panel. Named elements from the
+        /// markup stay null until it returns.
+        /// </summary>
+        public NY3ABVoiceSectionsPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using Quaneno.QSpeech.Core;
+using Quaneno.Tools;
+using Color = System.Windows.Media.Color;
+using MessageBox = System.Windows.MessageBox;
+using Quaneno.Bin;
+using Quaneno.Tools.Command;
+
+using Quaneno.Gui.Wpf;
+using Quaneno.Gui.Wpf.Input;
+
+
+namespace Quaneno.QSpeech.Gui
+{
+    public partial class NY3DBOptionsPanel : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent loads the markup layout, so named elements from the markup stay null
+        /// until this call returns.
+        /// </summary>
+        public NY3DBOptionsPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Quaneno.QSpeech.Gui
+{
+	/// <summary>
+	/// Interaction logic for NY3MAOptionsPanel.xaml
+	/// </summary>
+	public partial class NY3MAOptionsPanel: UserControl
+    {
+        public NY3MAOptionsPanel()
+        {
+            // The markup declares no content, so this panel stays empty once the component loads.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Quaneno.Util;
+
+namespace Quaneno.QSpeech.Core
+{
+    public class NY3BinFileReader
+    {
+    }
+}

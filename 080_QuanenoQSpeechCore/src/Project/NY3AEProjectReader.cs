@@ -1,0 +1,33 @@
+using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
+using Quaneno.QSpeech.Core.Rules.NY3;
+using Quaneno.QSpeech.Core.Rules.NY3.Factor;
+using Quaneno.QSpeech.Core.Rules.Chip;
+using Quaneno.QSpeech.Core.Rules;
+using Quaneno.QSpeech.Core.Rules.NY3.Voice;
+using Quaneno.QSpeech.Core.Rules.NY3.AutoTrigger;
+
+namespace Quaneno.QSpeech.Core.Project
+{
+    /// <summary>
+    /// Reader for NY3AE; same file layout as NY3AB with its own series string.
+    /// </summary>
+    internal class NY3AEProjectReader : NY3ABProjectReader
+    {
+        protected override ChipSeries Series
+        {
+            get
+            {
+                return ChipSeries.NY3AE;
+            }
+        }
+
+        protected override string SeriesString
+        {
+            get
+            {
+                return "3AE";
+            }
+        }
+    }
+}

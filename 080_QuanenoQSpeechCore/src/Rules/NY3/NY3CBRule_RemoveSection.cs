@@ -1,0 +1,19 @@
+using Quaneno.Core;
+
+namespace Quaneno.QSpeech.Core.Rules.NY3
+{
+    internal class NY3CBRule_RemoveSection : AbstractSectionRule<NY3Section>
+    {
+        public NY3CBRule_RemoveSection(QSpeechProject project) : base(project)
+        {
+        }
+
+        /// <summary>
+        /// Removing the section and the updates that follow from it are handled by GlobalRule_NY3B.
+        /// </summary>
+        public override void Excuse()
+        {
+            GlobalRule_NY3B.RemoveSection(Project, Section);
+        }
+    }
+}

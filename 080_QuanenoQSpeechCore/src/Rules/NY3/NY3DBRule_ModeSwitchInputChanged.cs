@@ -1,0 +1,58 @@
+using Quaneno.Bin.Core.Options;
+using Quaneno.QSpeech.Core.Factory;
+
+namespace Quaneno.QSpeech.Core.Rules.NY3
+{
+    /// <summary>
+    /// Reacts when the mode-switch input pin moves from ExValue to Value, and only while the mode
+    /// switch is on.
+    /// </summary>
+    internal class NY3DBRule_ModeSwitchInputChanged : AbstractRule<PinType>
+    {
+        public NY3DBRule_ModeSwitchInputChanged(QSpeechProject project) : base(project)
+        {
+        }
+
+        public override void Excuse()
+        {
+            var option = (NY3Option)Project.Option;
+            if (option.ModeSwitch.Value == SwitchType.ON)
+            {
+
+                NY3DBRule.OPTION_MotorRecoverRule(Project);
+                NY3DBRule.OPTION_SpecialSCRule(Project);
+                NY3DBRule.OPTION_ToggleOnOffRule(Project);
+
+                // The previous pin is re-evaluated first, so it loses the mode-switch role before
+                // the new pin takes it; if either pin is absent, the rest is skipped.
+                if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, ExValue, out var pinEx))
+                    return;
+
+                NY3DBRule.PIN_IOModeRule(pinEx, option);
+                NY3DBRule.PIN_TriggerModeRule(pinEx, option);
+                NY3DBRule.PIN_TriggerMode_2ndRule(pinEx, option);
+                NY3DBRule.SENTENCE_PIN_RangeRule(pinEx.PinType, Project);
+
+                if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, Value, out var pin))
+                    return;
+
+                NY3DBRule.PIN_IOModeRule(pin, option);
+
+                // Trigger rules run only when the IO rule left the pin as an input; afterwards it
+                // is forced to input regardless.
+                if (pin.IO.Value == PinIoModeType.Input)
+                {
+                    NY3DBRule.PIN_TriggerModeRule(pin, option);
+                    NY3DBRule.PIN_TriggerMode_2ndRule(pin, option);
+                    NY3DBRule.SENTENCE_PIN_RangeRule(pin.PinType, Project);
+                }
+
+                // Step table and ROM size are recomputed after the pin is fixed as input, because
+                // both may depend on it.
+                pin.IO.Value = PinIoModeType.Input;
+                NY3DBRule.OKYStepTableRule(Project);
+                Project.CaculateTotalRomSize();
+            }
+        }
+    }
+}

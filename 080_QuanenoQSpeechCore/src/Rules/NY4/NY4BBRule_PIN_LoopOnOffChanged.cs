@@ -1,0 +1,28 @@
+using Quaneno.Bin.Core.Options;
+using Quaneno.QSpeech.Core.Factory;
+
+namespace Quaneno.QSpeech.Core.Rules.NY4
+{
+	/// <summary>
+	/// Runs when a pin's loop on/off changes. Only that pin's loop end is re-checked.
+	/// </summary>
+	internal class NY4BBRule_PIN_LoopOnOffChanged : AbstractPinRule<SwitchType>
+	{
+		public NY4BBRule_PIN_LoopOnOffChanged(QSpeechProject project)
+			: base(project)
+		{
+		}
+
+		public override void Excuse()
+		{
+			NY4Option option = (NY4Option)Project.Option;
+			NY4Pin pin;
+			if (!OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Pin, out pin))
+			{
+				return;
+			}
+
+			NY4BBRule.PIN_LoopEndRule(pin, option);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Quaneno.Bin.Core.Options;
+
+namespace Quaneno.QSpeech.Core.Rules.NY4
+{
+    /// <summary>
+    /// Re-checks both trigger modes after a pin's level/sequential setting changes.
+    /// </summary>
+    class NY4PlusRule_PIN_LevelSequentialChanged : AbstractPinRule<SwitchType>
+    {
+        public NY4PlusRule_PIN_LevelSequentialChanged(QSpeechProject project)
+            : base(project)
+        {
+        }
+
+        public override void Excuse()
+        {
+            NY4Option option = (NY4Option)this.Project.Option;
+            NY4Pin pin = (NY4Pin)this.Project.Pins[base.Pin];
+            NY4PlusRule.PIN_TriggerModeRule(this.Project.Chip.Value, pin, option);
+            NY4PlusRule.PIN_TriggerMode_2ndRule(this.Project.Chip.Value, pin, option);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Quaneno.QTone.Core
+{
+    /// <summary>
+    /// The values key the per-family tables, so a new family needs entries in each of them.
+    /// </summary>
+    public enum ChipSeries
+    {
+        NY2A = 0,
+        NY2B = 1,
+        NY2C = 2,
+        NY2D = 3,
+
+    }
+}

@@ -1,0 +1,26 @@
+using Quaneno.Bin;
+using Quaneno.Bin.Core.Options;
+using Quaneno.Bin.Html;
+using Quaneno.Core.IO;
+using Quaneno.QTone.Core.Collection;
+using Quaneno.QTone.Core.Language;
+using System.Xml.Serialization;
+using Quaneno.Audio.Encode;
+using System.Speech.Recognition.SrgsGrammar;
+using Quaneno.MIDIConverter.NY2;
+using Quaneno.Audio.Encode.NY3;
+using Quaneno.Audio.Encode.Type;
+
+namespace Quaneno.QTone.Core
+{
+    /// <summary>
+    /// Reads a saved project file into a QToneProject.
+    /// </summary>
+    internal interface IProjectReader
+    {
+        /// <summary>
+        /// The series defaults to NY2A when the caller passes none.
+        /// </summary>
+        QToneProject Read(string path, ChipSeries series = ChipSeries.NY2A);
+    }
+}

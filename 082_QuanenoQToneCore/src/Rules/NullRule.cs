@@ -1,0 +1,17 @@
+namespace Quaneno.QTone.Core.Rules
+{
+    /// <summary>
+    /// Rule that does nothing when executed, used where some rule is required.
+    /// </summary>
+    class NullRule:IRule
+    {
+        #region IRule 成员
+
+        public void Excuse()
+        {
+            
+        }
+
+        #endregion
+    }
+}

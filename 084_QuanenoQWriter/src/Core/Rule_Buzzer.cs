@@ -1,0 +1,20 @@
+using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
+using Quaneno.CommonLibrary;
+using Quaneno.Core;
+using Quaneno.QWriter.Core.Collection;
+using Quaneno.Util;
+
+namespace Quaneno.QWriter.Core
+{
+    /// <summary>
+    /// Always empty. Buzzer appears only as a suffix in Rule_PinIOMode.
+    /// </summary>
+    internal class Rule_Buzzer : IRule
+    {
+        public string Execute(Abstract_GlobalOptionCollection options, IOptionResult option)
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using Quaneno.Core;
+using Quaneno.Signal.Core;
+using Quaneno.Util;
+
+namespace Quaneno.Signal
+{
+    /// <summary>
+    /// s8lm file reader
+    /// </summary>
+    internal class S8lmFileReader : AbsSignalFileReader
+    {
+        private enum ChunkId
+        {
+            [Description(" dat")]
+            Data = 0,       // no-encrypt version
+
+            [Description("xdat")]
+            Data_Encrypt,
+
+            [Description(" inf")]
+            Info,           // no-encrypt version
+
+            [Description("xinf")]
+            Info_Encrypt,
+
+            [Description(" tvl")]
+            ToolVersionLimit,           // no-encrypt version
+
+            [Description("xtvl")]
+            ToolVersionLimit_Encrypt,
+        }
+
+
+        private readonly FormatException ErrorMessageException = new FormatException(@"not a s8lm file format.");
+
+
+        internal S8lmFileReader(string fileName) :
+            base(fileName)
+        {
+        }
+
+        internal S8lmFileReader(Stream inStream, SignalReadConfigure configure) :
+            base(inStream, configure)
+        {
+        }
+
+        /// <summary>
+        /// The initialization 
+        /// </summary>
+        protected override void Init()
+        {
+            // Info is read before data so that an unsupported version stops the load early.
+            var file = new S8lmFile(Info);
+            foreach (ChunkId chunkid in Enum.GetValues(typeof(ChunkId)))
+            {
+                Chunks.TryGetChunks(chunkid.GetDescription(), out var chunks);
+                if (chunks != null)
+                {
+                    // The filter tests only the enum value, so each chunk under a matching id is
+                    // parsed and the last one wins.
+                    foreach (var chunk in
+                        chunks.Where(chunk => chunkid == ChunkId.Info || chunkid == ChunkId.Info_Encrypt))
+                    {
+                        file.Info = new S8lmFileInfo(BinaryReader, chunk);
+                    }
+                }
+            }
+            // The file constructor always creates an Info, so this only guards against a null set
+            // by the loop.
+            if (file.Info == null)
+            {
+                throw ErrorMessageException;
+            }
+
+            foreach (ChunkId chunkid in Enum.GetValues(typeof(ChunkId)))
+            {
+                Chunks.TryGetChunks(chunkid.GetDescription(), out var chunks);
+                if (chunks != null)
+                {
+                    foreach (var chunk in
+                        chunks.Where(chunk => chunkid == ChunkId.Data || chunkid == ChunkId.Data_Encrypt))
+                    {
+                        // Only the bytes are kept; with several data chunks the last one read is
+                        // used.
+                        file.Datas = new QuanenoRiffBytes(BinaryReader, chunk).Bytes;
+                    }
+                }
+            }
+            // Loading fails if neither " dat" nor "xdat" is present.
+            if (file.Datas == null)
+            {
+                throw ErrorMessageException;
+            }
+
+
+            foreach (ChunkId chunkid in Enum.GetValues(typeof(ChunkId)))
+            {
+                Chunks.TryGetChunks(chunkid.GetDescription(), out var chunks);
+                if (chunks != null)
+                {
+                    foreach (var chunk in
+                        chunks.Where(chunk => chunkid == ChunkId.ToolVersionLimit || chunkid == ChunkId.ToolVersionLimit_Encrypt))
+                    {
+                        // Every tool version limit chunk is kept, in enum order then file order.
+                        file.ExternChunk.Add(new QuanenoRiffToolVersionLimitInfo(BinaryReader, chunk));
+                    }
+                }
+            }
+
+            File = file;
+        }
+
+    }
+}

@@ -1,0 +1,36 @@
+using System.Windows;
+using Quaneno.SpiEncoder.Command;
+using Quaneno.SpiEncoder.Gui;
+using Quaneno.SpiEncoder.Gui.Collection;
+
+namespace Quaneno.SpiEncoder.Command
+{
+  internal class Gui_UserDefinedSectionNew_CancelCommand : ICommands
+  {
+    #region Properties
+    private readonly ViewModel _viewModel;
+    #endregion
+
+    #region Constructor
+
+    public Gui_UserDefinedSectionNew_CancelCommand(ViewModel viewModel) => this._viewModel = viewModel;
+    #endregion
+
+    #region Method
+    public override void Execute(object parameter)
+    {
+      Window window                    = parameter as Window;
+      CommandInformation<System.ComponentModel.CancelEventArgs> cancelCommand = parameter as CommandInformation<System.ComponentModel.CancelEventArgs>;
+
+      if (null == window && null != cancelCommand) window = cancelCommand.Window;
+
+      if (null == _viewModel || null == window) return;
+
+      // Options are rolled back on both the Cancel button and the Closing path.
+      _viewModel.UserDefinedFileGenerateViewModel.OptionCancel();
+
+      if (null == cancelCommand) window.Close();
+    }
+    #endregion
+  }
+}

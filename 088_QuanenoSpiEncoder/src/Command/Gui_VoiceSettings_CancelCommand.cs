@@ -1,0 +1,74 @@
+using System.Windows;
+using Quaneno.SpiEncoder.Command;
+using Quaneno.SpiEncoder.Gui;
+using Quaneno.SpiEncoder.Gui.Collection;
+using Quaneno.SpiEncoder.Core;
+
+namespace Quaneno.SpiEncoder.Command
+{
+  internal class Gui_VoiceSettings_CancelCommand : ICommands
+  {
+    #region Properties
+    protected ViewModel ViewModel { get; }
+    #endregion
+
+    #region Constructor
+
+    public Gui_VoiceSettings_CancelCommand(ViewModel viewModel) => this.ViewModel = viewModel;
+    #endregion
+
+    #region Method
+    /// <summary>
+    /// Handles both a Cancel button, which passes the window, and the window Closing event, which
+    /// passes CommandInformation.
+    /// </summary>
+    public override void Execute(object parameter)
+    {
+      Window window                    = parameter as Window;
+      CommandInformation<System.ComponentModel.CancelEventArgs> cancelCommand = parameter as CommandInformation<System.ComponentModel.CancelEventArgs>;
+
+      if (null == window && null != cancelCommand) window = cancelCommand.Window;
+
+      if (null == ViewModel || null == window) return;
+      // On Closing, the options are rolled back unless Verify already set DialogResult to true, so
+      // OK followed by close keeps the edits.
+      if (null != cancelCommand && window.DialogResult != true)
+      {
+        ViewModel.Project.VoiceSection.OptionCancel();
+        window.DialogResult = false;
+      }
+      // Only the button path closes the window; on Closing the window is already closing.
+      if(null == cancelCommand) window.Close();
+    }
+    #endregion
+  }
+
+  
+  internal class Gui_VoiceSettings_VerifyCommand : ICommands
+  {
+    #region Properties
+    protected ViewModel ViewModel { get; }
+    #endregion
+
+    #region Constructor
+
+    public Gui_VoiceSettings_VerifyCommand(ViewModel viewModel) => this.ViewModel = viewModel;
+    #endregion
+
+    #region Method
+    public override void Execute(object parameter)
+    {
+      // A direct cast: a parameter that is not a Window throws here rather than returning.
+      Window window = (Window) parameter;
+      if (null == this.ViewModel || null == window) return;
+
+      ViewModel.Project.VoiceSection.OptionVerify();
+
+      // DialogResult is set before Close so that the cancel handler, running on Closing, skips the
+      // rollback.
+      window.DialogResult = true;
+      window.Close(); 
+    }
+    #endregion
+  }
+}

@@ -1,0 +1,38 @@
+using Quaneno.Core;
+using Quaneno.SpiEncoder.Core;
+using Quaneno.SpiEncoder.Core.Rules;
+using System.Linq;
+
+namespace Quaneno.SpiEncoder.Rules
+{
+    /// <summary>
+    /// Sets the NY6 factor on the selected real voice sections that have an NY6 option. The others
+    /// are skipped. The change is bracketed by backup and push so it undoes as one step.
+    /// </summary>
+    internal class Rule_NY6FactorChange : AbstractGuiRule<VoiceEncodingFactor>
+    {
+        public Rule_NY6FactorChange(Gui.ViewModel viewModel) : base(viewModel)
+        {
+        }
+
+        public override void Excuse()
+        {
+            Command.IVoiceSection_AddCommand iVoiceSection = this.ViewModel.GetVoiceSection_AddCommand;
+            if (iVoiceSection != null)
+                iVoiceSection.BackupSections();
+
+            if (this.ViewModel.VoiceSectionSelectedItems != null)
+            {
+                foreach (Voice_Section voiceSection in this.ViewModel.VoiceSectionSelectedItems.OfType<Voice_Section>().Where(section => !section.IsVirtualPath))
+                {
+                    NY6Option option = voiceSection.Options.GetOption<NY6Option>();
+                    if (option != null)
+                        option.Factor.Value = this.Value;
+                }
+            }
+
+            if (iVoiceSection != null)
+                iVoiceSection.PushAction(trimEnd: true);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Quaneno.SpiEncoder.Core;
+using Quaneno.SpiEncoder.Gui;
+using Quaneno.Tools;
+
+namespace Quaneno.SpiEncoder
+{
+}

@@ -1,0 +1,616 @@
+using Quaneno.Action.Core;
+using Quaneno.Core;
+using Quaneno.SpiEncoder.Core.Collection;
+using Quaneno.SpiEncoder.Core.Factory;
+using Quaneno.SpiEncoder.Core.Rules;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+
+namespace Quaneno.SpiEncoder.Core;
+
+public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
+{
+	public NY6_Base_ProjectHelper(SpiEncoderProject project): base(project)
+	{
+	}
+
+	protected override void SetVoiceOption(XmlDocument xmlDocument) {
+	}
+
+	protected override void SetLEDStripOption(XmlDocument xmlDocument) {
+	}
+
+	protected override void SetMidiOption(XmlDocument xmlDocument) {
+		Abstract_ProjectHelper.SetValue(Project.ToneFile.MIDIConfig, xmlDocument, "Information", "ToneFileConfig");
+	}
+
+	protected override void SetActionOption(XmlDocument xmlDocument) {
+		Abstract_ProjectHelper.SetValue(Project.ActionSection.TimeBase, xmlDocument, "Information", "TimeBase");
+		string value = GetValue(xmlDocument, "Information", "FrameRate");
+		if (string.IsNullOrEmpty(value) || !int.TryParse(value, out var result)) {
+			return;
+		} else {
+			Project.ActionSection.FrameRate.Value = result;
+		}
+	}
+
+	protected override void SetTone(XmlDocument xmlDocument) {
+		XmlElement xmlElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFile", true);
+		string text = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement) : string.Empty);
+		if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var result))
+		{
+			result = false;
+		}
+		string @string = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
+
+		XmlElement xmlElement2 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileAgeStamp", true);
+		string text2 = ((xmlElement2 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement2) : string.Empty);
+		// The age stamp is stored as DateTime ticks. An empty or zero stamp falls back to now, so
+		// the later modified-time check compares against the load time.
+		DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
+			? new DateTime(Convert.ToInt64(text2))
+			: DateTime.Now);
+
+		bool setMessage = true;
+
+		if (string.IsNullOrEmpty(text))
+		{
+			Project.ToneFile.Value = string.Empty;
+		}
+		else
+		{
+			// An absolute stored path is re-expressed relative to BasePath. It is then re-anchored
+			// at the folder of the loaded XML document, so a project moved together with its files
+			// still resolves.
+			if (!string.IsNullOrEmpty(BasePath) && !result)
+			{
+				var s2 = ProjectFactory.GetRelativePath(BasePath, text); text = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+			}
+
+			string tempPath = string.Empty;
+			bool flag = false;
+			bool showMessage = false;
+			// This retries until a pass completes. ToneErrorAction can also end it by setting flag
+			// through its ref parameter, and can supply a new path through tempPath/text.
+			while (!flag)
+			{
+				SaveMouse();
+				try
+				{
+					// On the first pass tempPath is empty, so the stored path is checked. On later
+					// passes the replacement path from the error hook is checked instead.
+					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text)))
+					{
+						tempPath = text;
+						throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(tempPath)));
+					}
+					SaveMouse();
+					MouseWait();
+
+					string? orgPath = Project.ToneFile.Value;
+					string filePath = ((tempPath != string.Empty) ? tempPath : text);
+
+					bool isSuccess = true;
+					try
+					{
+						EncodeFactory.IsSupportToneFile(filePath, ChipSeries.NY6, false);
+
+						// An empty-key entry stands for "no tone file". It is dropped before the
+						// real file is registered.
+						if (Project.ToneFile.List.ContainsKey(string.Empty))
+						{ Project.ToneFile.List.Remove(string.Empty); }
+
+						if (!Project.ToneFile.List.ContainsKey(filePath))
+						{ Project.ToneFile.List.Add(filePath, new BaseOption<ToneFileInfo>(new ToneFileInfo(filePath), true)); }
+
+						Project.ToneFile.Value = filePath;
+						Project.ToneFile.Sort();
+
+						XmlElement? xmlElement3 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
+						string[] array = ((xmlElement3 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement3) : string.Empty).Split(new char[1] { ',' });
+
+						// Sections are created from the saved ToneFileSort list only when no
+						// value-change rule is registered for ToneFile. Parsing stops at the first
+						// entry that is not an integer.
+						if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ToneFile) ?? new NullRule()) is NullRule)
+						{
+							var tempArray = array;
+							foreach (string text3 in tempArray)
+							{
+								if (!int.TryParse(text3, out var num)) { break; } else {
+									Project.AddMidiSection($"{num}", 0, new byte[0], num);
+								}
+							}
+						}
+
+						// This only runs when the section count matches the saved order list
+						// exactly. Each slot whose OriginalIndex differs is refilled with the
+						// section carrying the saved index. For example, with saved order "2,0,1",
+						// slot 0 gets the section whose OriginalIndex is 2.
+						if (Project.MidiSection.Items.Count == array.Length)
+						{
+							bool flag2 = true;
+							for (int k = 0; k < Project.MidiSection.Items.Count; k++)
+							{
+								if (!int.TryParse(array[k], out var num2)) { break; }
+								if (Project.MidiSection.Items[k].OriginalIndex != num2) { flag2 = false; break; }
+							}
+
+							if (!flag2)
+							{
+								for (int l = 0; l < array.Length; l++)
+								{
+									if (!int.TryParse(array[l], out var num3)) { break; }
+									if (Project.MidiSection.Items[l].OriginalIndex != num3)
+									{
+										foreach (Midi_Section item2 in Project.MidiSection.Items)
+										{
+											if (item2.OriginalIndex == num3)
+											{
+												Project.ModifyMidiSection(l, item2);
+												break;
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+					catch (Exception ex)
+					{
+						isSuccess = false;
+						if (Project.ToneFile.List.ContainsKey(filePath))
+						{ Project.ToneFile.List.Remove(filePath); }
+						// If the previous value was empty, its empty-key placeholder is restored.
+						// This keeps List and Value consistent after the failed entry is removed.
+						if (orgPath == string.Empty && !Project.ToneFile.List.ContainsKey(orgPath)) { Project.ToneFile.List.Add(orgPath, new BaseOption<ToneFileInfo>(new ToneFileInfo(string.Empty), true)); }
+						Project.ToneFile.Value = orgPath;
+						Project.ToneFile.Sort();
+
+						var cs = 0;
+						// Once the user answers No or Cancel, IsNotShowMessageChangePath is set.
+						// Later failures then reuse LastMessageBox instead of prompting again.
+						if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
+						if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox)  ; }
+						LastMessageBox = cs;
+						// If the user cancelled and prompts are suppressed, the MIDI sections are
+						// still built from the saved order, even without a usable tone file.
+						if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { SetMidiSections(xmlDocument); }
+					}
+
+					LoadMouse();
+
+					// The file is reported as changed when its last write time differs from the
+					// stamp by 2 seconds or more. This margin absorbs timestamp rounding.
+					// setMessage limits the prompt so it can be turned off for the rest of this
+					// load.
+					if (setMessage & isSuccess && !string.IsNullOrEmpty(Project.ToneFile.Value) && File.Exists(Project.ToneFile.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(Project.ToneFile.Value).Ticks - t.Ticks).TotalSeconds) >= 2.0)
+					{
+						if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0009, ErrorCode.I0005 })) { setMessage = false; }
+						OnlySave = true;
+					}
+
+					flag = true;
+				}
+				catch (Exception ex)
+				{
+					LoadMouse();
+					var cs = 0;
+					if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
+					ToneErrorAction(xmlDocument, cs, ref tempPath, ref text, ref flag);
+					if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
+					LastMessageBox = cs;
+					if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { SetMidiSections(xmlDocument); }
+				}
+				// Without ShowMessage there is nobody to pick another file, so a single failed
+				// attempt ends the loop.
+				if (showMessage && !ShowMessage) { break; }
+			}
+
+			// If the stored background path differs from the path finally used, the project is
+			// flagged so it will be saved again.
+			if (!string.IsNullOrEmpty(@string) && Project.ToneFile.Value != @string) { OnlySave = true; }
+		}
+	}
+
+	private void SetMidiSections(XmlDocument xmlDocument)
+	{
+		Project.ToneFile.Sort();
+
+		XmlElement? xmlElement3 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
+		string[] map = ((xmlElement3 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement3) : string.Empty).Split(new char[1] { ',' });
+
+		var tempArray = map;
+		foreach (string text3 in tempArray)
+		{
+			if (!int.TryParse(text3, out var num)) { break; } else {
+				// Names are zero-padded to three digits, so index 7 becomes "M007".
+				Project.AddMidiSection($"M{num:D3}", 0, new byte[0], num);
+			}
+		}
+	}
+
+	protected override void SetMidiSection(XmlDocument xmlDocument) {
+		XmlNodeList? nodeList = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Section", "Midi", true)?.SelectNodes("Node");
+		if (nodeList == null || nodeList.Count == 0) { return; }
+		for ( int i = 0; i < nodeList.Count; i++ ) {
+			// Saved nodes beyond the existing section count are ignored. Nodes are matched to
+			// sections by position.
+			if (nodeList[i] is XmlElement xmlNode && Project.MidiSection.Items.Count > i) {
+				SetBeforeMidiOption(Project.MidiSection.Items[i], xmlNode);
+			}
+		}
+	}
+
+	protected override void SetActionSection(XmlDocument xmlDocument) {
+		bool setMessage = true;
+		ActionSource? actionSource = null;
+		XmlElement? xmlElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Section", "Action", true);
+		XmlNodeList? list1 = xmlElement?.SelectNodes("ResourceSource");
+		XmlNodeList? list2 = xmlElement?.SelectNodes("Node");
+		if (list2 == null || list2.Count == 0 || list1 == null || list1.Count == 0) { return; }
+
+		// Each ResourceSource element is paired with the list of (label, alignment, padding)
+		// entries that refer to it.
+		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> sourceList = list1.OfType<XmlElement>().Select(xmlNode => Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(xmlNode, new List<Tuple<string, int, int>>())).ToList();
+		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> list = new List<Tuple<XmlElement, List<Tuple<string, int, int>>>>();
+
+		foreach (XmlElement xmlNode in list2.OfType<XmlElement>()) {
+			// Nodes beyond ActionSection.Max are skipped.
+			if (Project.ActionSection.Max > list.Count) {
+				string? sourceIndex = GetValue("sourceIndex", xmlNode);
+				string? label = GetValue("label", xmlNode);
+				int alignment = 0;
+				string? value = GetValue("alignment", xmlNode);
+				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var n ) ) { alignment = n; }
+				int padding = 0;
+				value = GetValue("padding", xmlNode);
+				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var n2 ) ) { padding = n2; }
+
+				// A node is valid only if it has a parseable sourceIndex within range and a label
+				// not already used for that source. Otherwise a placeholder with a null element is
+				// added, so positions in list still follow node order.
+				if (
+					!(
+						!string.IsNullOrEmpty(sourceIndex) && !string.IsNullOrEmpty(label)
+						&& int.TryParse(sourceIndex, out var i2) && i2 < list1.Count
+						&& !sourceList[i2].Item2.Any((Tuple<string, int, int> item) => item.Item1 == label)
+					)
+					)
+				{
+					list.Add(Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(null, new List<Tuple<string, int, int>>()));
+				}
+				else
+				{
+					list.Add(sourceList[i2]);
+					list[list.Count - 1].Item2.Add(Tuple.Create(label, alignment, padding));
+				}
+			}
+		}
+
+		string text = string.Empty;
+		Tuple<ActionSource, DateTime, bool>[] array = new Tuple<ActionSource, DateTime, bool>[sourceList.Count];
+		for (int index = 0; index < sourceList.Count; index++)
+		{
+			array[index] = Tuple.Create<ActionSource, DateTime, bool>(null, DateTime.Now, false);
+			Tuple<XmlElement, List<Tuple<string, int, int>>> tuple = sourceList[index];
+			// Sources that no node refers to are never loaded.
+			if (tuple.Item2.Count <= 0) { continue; }
+
+			string? text2 = GetValue("ageStamp", tuple.Item1);
+			DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
+				? new DateTime(Convert.ToInt64(text2))
+				: DateTime.Now);
+			string? text3 = GetValue("songFile", tuple.Item1);
+			if (!bool.TryParse(((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", tuple.Item1) : null) ?? "false", out var result))
+			{
+				result = false;
+			}
+			string @string = ((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", tuple.Item1) : null);
+
+
+			if (string.IsNullOrEmpty(text3)) { continue; }
+
+			if (!string.IsNullOrEmpty(BasePath) && !result)
+			{
+				var s2 = ProjectFactory.GetRelativePath(BasePath, text3); text3 = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+			}
+
+			// If the user already accepted another folder for an earlier source, a missing file is
+			// looked for there by file name.
+			if (!File.Exists(text3) && !string.IsNullOrEmpty(text)) { text3 = Path.Combine(Path.GetDirectoryName(text), Path.GetFileName(text3)); }
+
+			string tempPath = string.Empty;
+			bool flag = false;
+			bool isSetNewData = false;
+			string text4 = string.Empty;
+			bool showMessage = false;
+
+			// The source is added with an empty path before the file is checked, so a failed load
+			// still leaves an object to attach sections to.
+			ActionSource? actionSource2 = Project.ActionSection.Add(text4, false);
+
+			if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule && actionSource2 != null && list.Count > index)
+			{
+				actionSource2.ModifyActionSourceData(list[index].Item2.Select(
+					item => new DefaultChannel() { Label = item.Item1 }).Cast<IChannel>().ToList(), 80, 0.256);
+			}
+
+			while (!flag)
+			{
+				SaveMouse();
+				try
+				{
+					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text3)))
+					{
+						tempPath = text3;
+						text4 = tempPath;
+						throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(tempPath)));
+					}
+					SaveMouse();
+					MouseWait();
+
+					text4 = ((tempPath != string.Empty) ? tempPath : text3);
+					actionSource2.Path.Value = text4;
+
+					if (!string.IsNullOrEmpty(actionSource2.Path.Value))
+					{
+						List<string> labels = actionSource2.ActionChannels.Select((IChannel channel) => channel.Label).ToList();
+						// Every label saved for this source must exist among the file's channels.
+						// Otherwise E0012 is raised and the same retry path is taken.
+						if (tuple.Item2.Any((Tuple<string, int, int> item) => !labels.Contains(item.Item1)))
+						{
+							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0012, Path.GetFileName(text4)));
+						}
+					}
+
+					LoadMouse();
+
+					// This applies only after a missing-file error followed by success. The user
+					// may then reuse this file's folder for the remaining sources.
+					if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0009)) { text = text4; }
+
+					flag = true;
+					array[index] = Tuple.Create(actionSource2, t, false);
+				}
+				catch (Exception ex)
+				{
+					LoadMouse();
+					// isSetNewData is true only when the failure was the missing-file message for
+					// this path.
+					isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4));
+					var cs = 0;
+					if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
+					ActionSectionErrorAction(xmlDocument, actionSource2, cs, ref tempPath, ref text3, ref flag);
+					if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
+					LastMessageBox = cs;
+					if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { array[index] = Tuple.Create(actionSource2, t, false); }
+				}
+				if (showMessage && !ShowMessage) { break; }
+			}
+
+			if (!string.IsNullOrEmpty(@string) && actionSource2.Path.Value != @string) { OnlySave = true; }
+		}
+
+		// Sections are added in saved node order. Each entry is linked back to its source by
+		// element identity.
+		foreach (var k in list)
+		{
+			int num = -1;
+			for (int j = 0; j < sourceList.Count; j++)
+			{
+				Tuple<XmlElement, List<Tuple<string, int, int>>> tuple2 = sourceList[j];
+				if (k.Item1 != null && k.Item1.Equals(tuple2.Item1))
+				{
+					num = j;
+					break;
+				}
+			}
+
+			ActionSource? actionSource3;
+			if (num == -1 || array[num].Item1 == null)
+			{
+				// All placeholders and unloaded sources share a single empty-path source, created
+				// the first time it is needed.
+				if (actionSource == null) { actionSource = Project.ActionSection.Add(string.Empty, false); }
+				actionSource3 = actionSource;
+			}
+			else
+			{
+				actionSource3 = array[num].Item1;
+			}
+
+			// A section on a source with no path gets an empty label. Otherwise it takes the next
+			// pending label for that source.
+			Project.AddActionSection(actionSource3, string.IsNullOrEmpty(actionSource3.Path.Value) ? string.Empty : k.Item2[0].Item1);
+			if (k.Item2.Count > 0)
+			{
+				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Alignment.Value = k.Item2[0].Item2;
+				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Padding.Value = k.Item2[0].Item3;
+				// Removing the consumed entry means the next section using the same source takes
+				// that source's next label.
+				k.Item2.RemoveAt(0);
+			}
+
+			if (setMessage && !string.IsNullOrEmpty(actionSource3.Path.Value) && File.Exists(actionSource3.Path.Value) && !array[num].Item3 && Math.Abs(new TimeSpan(File.GetLastWriteTime(actionSource3.Path.Value).Ticks - array[num].Item2.Ticks).TotalSeconds) >= 2.0)
+			{
+				// Item3 marks that the changed-file warning was already shown for this source, so
+				// it appears at most once per source.
+				array[num] = Tuple.Create(array[num].Item1, array[num].Item2, true);
+				if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0000, ErrorCode.I0005 }, Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Label)) { setMessage = false; }
+				OnlySave = true;
+			}
+		}
+
+		// Sources left without any section, such as ones created during failed retries, are
+		// removed. ToList is needed because the collection is modified inside the loop.
+		foreach (ActionSource item in Project.ActionSection.ActionSources.Where(actionSource => !Project.ActionSection.Items.Any(section => actionSource.Equals(section.ActionSource))).ToList())
+		{
+			Project.ActionSection.ActionSources.Remove(item);
+		}
+	}
+
+	protected override void SetUserDefinedSection(XmlDocument xmlDocument) {
+		bool setMessage = true;
+		
+		XmlNodeList? nodeList = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Section", "Resource", true)?.SelectNodes("Node");
+		if (nodeList == null || nodeList.Count == 0) { return; }
+
+		string text = string.Empty;
+
+		for ( int i = 0; i < nodeList.Count; i++ ) {
+			// Loading stops entirely once UserDefinedSection.Max is reached. Later nodes are
+			// dropped.
+			if (Project.UserDefinedSection.Max > Project.UserDefinedSection.Items.Count) {
+				Project.AddUserDefinedSection(null);
+			} else { return; }
+			XmlElement xmlElement = (XmlElement)nodeList[i];
+			var userDefinedSection = Project.UserDefinedSection.Items[Project.UserDefinedSection.Items.Count - 1];
+			// Alignment and padding are applied before the path is resolved.
+			SetBeforeUserDefinedSectionOption(userDefinedSection, xmlElement);
+
+			string? text2 = GetValue("ageStamp", xmlElement);
+			DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
+				? new DateTime(Convert.ToInt64(text2))
+				: DateTime.Now);
+			string? text3 = GetValue("songFile", xmlElement);
+			if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var result))
+			{
+				result = false;
+			}
+			string @string = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
+
+
+			if (!string.IsNullOrEmpty(text3))
+			{
+				if (!string.IsNullOrEmpty(BasePath) && !result)
+				{
+					var s2 = ProjectFactory.GetRelativePath(BasePath, text3); text3 = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+				}
+
+				// As with action sources, an earlier accepted folder is tried for a missing file.
+				if (!File.Exists(text3) && !string.IsNullOrEmpty(text)) { text3 = Path.Combine(Path.GetDirectoryName(text), Path.GetFileName(text3)); }
+
+				string tempPath = string.Empty;
+				bool flag = false;
+				bool isSetNewData = false;
+				string text4 = string.Empty;
+				bool showMessage = false; 
+
+				while (!flag)
+				{
+					SaveMouse();
+					try
+					{
+						if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text3)))
+						{
+							tempPath = text3;
+							text4 = tempPath;
+							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4)));
+						}
+						SaveMouse();
+						MouseWait();
+
+						text4 = ((tempPath != string.Empty) ? tempPath : text3);
+						userDefinedSection.Path.Value = text4;
+						LoadMouse();
+						// A new folder is offered for reuse only after a missing-file error.
+						if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0008)) { text = text4; }
+						if (setMessage && !string.IsNullOrEmpty(userDefinedSection.Path.Value) && File.Exists(userDefinedSection.Path.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(userDefinedSection.Path.Value).Ticks - t.Ticks).TotalSeconds) >= 2.0)
+						{
+							if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0000, ErrorCode.I0005 }, userDefinedSection.Label)) { setMessage = false; }
+							OnlySave = true;
+						}
+
+						flag = true;
+					}
+					catch (Exception ex)
+					{
+						LoadMouse();
+						isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4));
+						var cs = 0;
+						if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
+						UserDefinedSectionErrorAction(xmlDocument, userDefinedSection, cs, ref tempPath, ref text3, ref flag);
+						if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
+						LastMessageBox = cs;
+					}
+					if (showMessage && !ShowMessage) { break; }
+				}
+
+				if (!string.IsNullOrEmpty(@string) && userDefinedSection.Path.Value != @string) { OnlySave = true; }
+			}
+			else { userDefinedSection.Path.Value = string.Empty; }
+		}
+	}
+
+	protected internal void SetBeforeMidiOption(Midi_Section section, XmlElement xmlNode) {
+		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		// Values above the section maximum are ignored, and the current value is kept. Non-numeric
+		// values are ignored too.
+		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result) && result <= section.MaxAlignment.Value) { section.Alignment.Value = result; }
+		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+	}
+
+	protected internal void SetBeforeUserDefinedSectionOption(Abstract_UserDefined_Section<UserDefined_Section> section, XmlElement xmlNode) {
+		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		if ( !string.IsNullOrEmpty( text ) && int.TryParse( text, out var result ) && result <= section.MaxAlignment.Value ) { section.Alignment.Value = result; }
+		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+	}
+	protected override void SetCyberonVoiceRecognitionSection(XmlDocument xmlDocument) {
+	}
+	
+	protected override void SetRecordSection(XmlDocument xmlDocument) {
+	}
+
+	protected override void SetLEDStringSection(XmlDocument xmlDocument) {
+	}
+
+	protected override void SetVoiceTagSection(XmlDocument xmlDocument) {
+	}
+
+	protected override void SetReservedSections(XmlDocument xmlDocument) {
+	}
+
+	protected internal override void AddVoiceSection() {
+		// New voice sections default to NY6_PWM at 7812 Hz.
+		Project.AddVoiceSection(null, VoiceEncodingFactor.NY6_PWM, PlaySpeed.Hz7812);
+	}
+
+	protected internal override void SetBeforeVoiceSectionOption(Voice_Section section, XmlElement xmlNode) {
+		NY6Option? option = section.Options.GetOption<NY6Option>();
+		if (option == null) { return; }
+		// The prior factor is kept so it can be restored if the saved one is not offered for this
+		// chip.
+		VoiceEncodingFactor value = option.Factor.Value;
+		Abstract_ProjectHelper.SetValue(option.Factor, "factor", xmlNode, showMessage: false);
+		// A generic ADPCM value is mapped to the chip's own ADPCM variant.
+		if (option.Factor.Value == VoiceEncodingFactor.ADPCM) { option.Factor.Value = VoiceEncodingFactor.NY6_ADPCM; }
+		// MaximumValue is treated as unset and falls back to NY6_PWM.
+		if (option.Factor.Value == VoiceEncodingFactor.MaximumValue) { option.Factor.Value = VoiceEncodingFactor.NY6_PWM; }
+		if (!option.Factor.List.ContainsKey(option.Factor.Value)) { option.Factor.Value = value; }
+		if (bool.TryParse(Abstract_ProjectHelper.GetValue("noiseFilter", xmlNode), out var result)) { section.NoiseFilter.Value = result; }
+		Abstract_ProjectHelper.SetValue(section.Optimizer, "optimizer", xmlNode, true);
+	}
+	protected internal override void SetAfterVoiceSectionOption(Voice_Section section, XmlElement xmlNode, ProductVersion product) {
+		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result) && result <= section.MaxAlignment.Value) { section.Alignment.Value = result; }
+		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+	}
+
+	/// <summary>
+	/// These hooks are empty here. Derived classes may replace the path through filePath/pathName,
+	/// or end the retry loop through the last ref argument.
+	/// </summary>
+	protected virtual void ActionSectionErrorAction(XmlDocument xmlDocument, ActionSource actionSource, int result, ref string filePath, ref string pathName, ref bool isSetNewData) { }
+	protected virtual void ToneErrorAction(XmlDocument xmlDocument, int result, ref string filePath, ref string pathName, ref bool isSetNewData) { }
+	protected virtual void UserDefinedSectionErrorAction(XmlDocument xmlDocument, Abstract_UserDefined_Section<UserDefined_Section> section, int result, ref string filePath, ref string pathName, ref bool isSetNewData) { }
+
+	protected override void SetLEDStripSection(XmlDocument xmlDocument) {
+	}
+}

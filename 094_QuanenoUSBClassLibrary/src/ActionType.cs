@@ -1,0 +1,29 @@
+using System;
+
+namespace Quaneno.USBClassLibrary
+{
+   /// <summary>
+   /// Bit flags, so actions can be combined; for example BlankCheck | Program | Verify is 0x15. The
+   /// External_ and MTP_ bits start at 0x200.
+   /// </summary>
+   [Flags]
+   public enum ActionType
+   {
+      BlankCheck              = 0x00_01,
+      Download               = 0x00_02,
+      Program                = 0x00_04,
+      Protect                = 0x00_08,
+      Verify                 = 0x00_10,
+      TurnON                 = 0x00_20,
+      RollingCode            = 0x00_40,
+      Program_RollingCode    = 0x00_80,
+      Clear_ProgramConfig    = 0x01_00,
+
+      External_Download      = 0x02_00,
+      External_Erase         = 0x04_00,
+      External_BlankCheck    = 0x08_00,
+      External_Program       = 0x10_00,
+      External_Verify        = 0x20_00,
+      MTP_Erase              = 0x40_00
+   }
+}

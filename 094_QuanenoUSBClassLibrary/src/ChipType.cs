@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Quaneno.USBClassLibrary
+{
+   /// <summary>
+   /// Description strings give the display text for each chip kind.
+   /// </summary>
+   public enum ChipType
+   {
+      [Description("OTP")]
+      OTP = 0,
+      [Description("MTP")]
+      MTP = 1,
+      [Description("EF")]
+      EF  = 2
+   }
+}

@@ -1,0 +1,16 @@
+using Quaneno.Bin.Core;
+using Quaneno.Core.Convert;
+
+namespace Quaneno.USBClassLibrary.Core
+{
+    /// <summary>
+    /// CheckFirmwareUpdate reports whether an update is needed; UpdateFirmwareVersion carries it
+    /// out.
+    /// </summary>
+    public interface IUpdateFirmwareVersion
+    {
+        void UpdateFirmwareVersion();
+
+        bool CheckFirmwareUpdate();
+    }
+}

@@ -1,0 +1,64 @@
+using System.ComponentModel;
+
+namespace Quaneno.USBClassLibrary
+{
+    /// <summary>
+    /// Description strings give the display names; -1 marks UNKNOWN and known devices start at 0.
+    /// </summary>
+    public enum DeviceType
+    {
+        UNKNOWN = -1,
+        [Description("FDB_Writer")]
+        FDB_WRITER = 0,
+        [Description("Q-FDB_Writer")]
+        QFDB_WRITER = 1,
+        [Description("NY_Romter")]
+        ROMTER = 2,
+        [Description("OTP_Writer (Ver. B)")]
+        OTP_WRITER = 3,
+        [Description("OTP_Writer (Ver. C)")]
+        OTP_WRITER_VERC = 4,
+        [Description("Multi-OTP_Writer")]
+        MULTI_OTP_WRITER = 5,
+        [Description("Multi-OTP_Writer (HallMark)")]
+        MULTI_OTP_WRITER_HALLMARK = 6,
+        [Description("NY3L_Romter")]
+        ROMTER_NY3L = 7,
+        [Description("Emulator (Ver.A)")]
+        NY_ICE = 8,
+        [Description("Emulator (Ver.B)")]
+        NY_ICE2 = 9,
+        [Description("NY8_ICE Ver.A")]
+        NY8_ICE = 10,
+        [Description("NY8-OTP_Writer")]
+        NY8_OTP_WRITER = 11,
+        [Description("NY9U_ICE")]
+        NY9U_ICE = 12,
+        [Description("NX_Programmer")]
+        ICE_Man = 13,
+        [Description("TELTENIX_ICE")]
+        TELTENIX_ICE = 14,
+        [Description("Q-Link Ver.A")]
+        QLink = 15,
+        [Description("NY8-OTP_Writer (Ver. B)")]
+        NY8_OTP_WRITER_VERB = 16,
+        [Description("Test_Writer")]
+        LAPIS_OTP_WRITER = 17,
+        [Description("Smart_Writer Ver.A")]
+        SMART_WRITER_VERA = 18,
+        [Description("NY_Romter (Ver. C)")]
+        ROMTER_VERC = 19,
+        [Description("Smart_Writer Ver.A (Old)")]
+        SMART_WRITER_VERA_Old = 20,
+        [Description("Q-Link Ver.B")]
+        QLink_VERB = 21,
+        [Description("MCU_Writer")]
+        MCU_Writer = 22,
+        [Description("TELTENIX_ICE Ver.B")]
+        TELTENIX_ICE_VERB = 23,
+        [Description("NY8_ICE Ver.B")]
+        NY8_ICE_VERB = 24,
+        [Description("NY-Link")]
+        NY_Link = 25,
+    }
+}

@@ -1,0 +1,132 @@
+using System.ComponentModel;
+
+namespace Quaneno.USBClassLibrary
+{
+   /// <summary>
+   /// This class spells out all the possible status conditions for writing to a device.
+   /// </summary>
+   public enum DownloadStatus
+   {
+      /// <summary>
+      /// Preparing to write (default action).  
+      /// </summary>
+      [Description("Prepare")]
+      Prepare,
+
+      /// <summary>
+      /// OTP Erasing.
+      /// </summary>
+      [Description("Erase")]
+      Erase,
+
+      /// <summary>
+      /// OTP is downloading data.
+      /// </summary>
+      [Description("Download")]
+      Download,
+
+      /// <summary>
+      /// OTP Program Verifying.
+      /// </summary>
+      [Description("Verify")]
+      Verify,
+
+      /// <summary>
+      /// OTP Blanking for program check.
+      /// </summary>
+      [Description("Blanking")]
+      Blanking,
+
+      /// <summary>
+      /// OTP programming.
+      /// </summary>
+      [Description("Program")]
+      Program,
+
+      /// <summary>
+      /// OTP programming check.
+      /// </summary>
+      [Description("Protected")]
+      Protected,
+
+      /// <summary>
+      /// Reading Trim value.
+      /// </summary>
+      [Description("Trim")]
+      Trim,
+
+      /// <summary>
+      /// OTP Turn ON.
+      /// </summary>
+      [Description("TurnOn")]
+      TurnOn,
+
+      /// <summary>
+      /// Later members have no explicit numbers, so inserting one shifts every value after it.
+      /// </summary>
+      [Description("Read")]
+      Read,
+
+      [Description("Write")]
+      Write,
+
+      [Description("Write Boot")]
+      Write_Boot,
+
+      [Description("Write Program")]
+      Write_Program,
+
+      [Description("Write Data")]
+      Write_Data,
+
+      [Description("Write XIP")]
+      Write_XIP,
+
+      [Description("Verify Boot")]
+      Verify_Boot,
+
+      [Description("Verify Program")]
+      Verify_Program,
+
+      [Description("Verify Data")]
+      Verify_Data,
+
+      [Description("Verify XIP")]
+      Verify_XIP,
+
+      // SPI Flash
+      [Description("Download SPI Flash")]
+      Download_SPI_Flash,
+
+      [Description("SPI Flash Blank Check")]
+      SPI_Flash_BlankCheck,
+
+      [Description("SPI Flash Erase")]
+      SPI_Flash_Erase,
+
+      [Description("SPI Flash Program")]
+      SPI_Flash_Program,
+
+      [Description("SPI Flash Verify")]
+      SPI_Flash_Verify,
+
+
+      // EEPROM
+      [Description("EEPROM Blank Check")]
+      EEPROM_BlankCheck,
+
+      [Description("EEPROM Erase")]
+      EEPROM_Erase,
+
+      [Description("EEPROM Program")]
+      EEPROM_Program,
+
+      [Description("EEPROM Verify")]
+      EEPROM_Verify,
+      
+      [Description("Download Firmware")]
+      Download_Firmware,
+      [Description("Recall Writing Time")]
+      Recall_WritingTime
+   }
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface IBuzzerSetting
+    {
+        IDeviceResult BuzzerSwitch(bool enable);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading;
+
+namespace Quaneno.USBClassLibrary
+{
+    public interface ICancelConfigData
+    {
+        CancellationToken Token { get; }
+
+        void Cancel();
+    }
+}

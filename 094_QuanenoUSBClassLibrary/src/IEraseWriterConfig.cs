@@ -1,0 +1,7 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface IEraseWriterConfig
+    {
+        bool EraseWriterConfig();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface IFpgaDevice
+    {
+        IDeviceResult ReadFpgaVersion(out int version);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface IGetOtpData
+    {
+        /// <summary>
+        /// vddIndex is 0 by default.
+        /// </summary>
+        IDeviceResult GetOtpData(int dumpDataSize, out byte[] dumpDataBytes, bool engineerMode, byte vddIndex = 0);
+    }
+}

@@ -1,0 +1,9 @@
+using Quaneno.Bin.Core;
+
+namespace Quaneno.USBClassLibrary
+{
+    public interface IRollingCodeDevice
+    {
+        ulong ReadChipRollingCode(ConfigRollingCode rolingCodeSetting);
+    }
+}

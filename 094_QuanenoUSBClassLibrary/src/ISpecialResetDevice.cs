@@ -1,0 +1,8 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface ISpecialResetDevice
+    {
+        bool IsConnected { get; }
+        IDeviceResult Reset();
+    }
+}

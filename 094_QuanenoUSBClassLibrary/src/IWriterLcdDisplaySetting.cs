@@ -1,0 +1,7 @@
+namespace Quaneno.USBClassLibrary
+{
+    public interface IWriterLcdDisplaySetting
+    {
+        IDeviceResult DisplaySwtich(bool enable);
+    }
+}

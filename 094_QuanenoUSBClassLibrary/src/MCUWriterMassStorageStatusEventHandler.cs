@@ -1,0 +1,4 @@
+namespace Quaneno.USBClassLibrary
+{
+    public delegate void MCUWriterMassStorageStatusEventHandler(MCUWriter_MassStorage mcuWriterMassStorage);
+}
