@@ -1,10 +1,5 @@
 using System.Reflection;
 
-[assembly: AssemblyVersion(AssemblyInfo.FullVersion)]
-[assembly: AssemblyFileVersion(AssemblyInfo.FullVersion)]
-[assembly: AssemblyProduct(AssemblyInfo.Product)]
-[assembly: AssemblyTitle(AssemblyInfo.Description)]
-[assembly: AssemblyCompany(AssemblyInfo.Company)]
 
 internal class AssemblyInfo
 {

@@ -5,7 +5,6 @@ using System;
 using System.Reflection;
 #endregion
 
-[assembly: AssemblyVersion("1.33.0.32675")]
 
 namespace Quaneno.Gui.UpdateableResource  
 {

@@ -1,14 +1,6 @@
 using System;
 using System.Reflection;
 
-[assembly: AssemblyVersion(AssemblyInfo.FullVersion)]
-[assembly: AssemblyFileVersion(AssemblyInfo.FullVersion)]
-[assembly: AssemblyProduct(AssemblyInfo.Product)]
-[assembly: AssemblyDescription(AssemblyInfo.Description)]
-[assembly: AssemblyCompany(AssemblyInfo.Company)]
-[assembly: AssemblyCopyright("Copyright © " + AssemblyInfo.Company + " 2024")]
-[assembly: AssemblyCulture("")]
-[assembly: CLSCompliant(false)]
 [assembly: NotTestable("Auto generated file.")]
 [assembly: AssemblyInformationalVersion(AssemblyInfo.FullVersion)]
 

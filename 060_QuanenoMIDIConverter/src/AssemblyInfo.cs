@@ -1,17 +1,7 @@
 using System.Reflection;
 using System.Runtime.InteropServices;
 
-[assembly: AssemblyTitle("Quaneno.MIDIConverter.NY2; Quaneno Library")]
-[assembly: AssemblyDescription("Quaneno Library")]
-[assembly: AssemblyCompany("Quaneno Technology Co., Ltd.")]
-[assembly: AssemblyProduct("Quaneno.MIDIConverter.NY2")]
-[assembly: AssemblyCopyright("Copyright ©  2013")]
-[assembly: AssemblyTrademark("")]
-[assembly: AssemblyCulture("")]
-[assembly: ComVisible(false)]
 
-[assembly: AssemblyVersion("1.3.0.32634")]
-[assembly: AssemblyFileVersion("1.3.0.32634")]
 
 /// <summary>
 /// Build the version number of assembly

@@ -13,11 +13,7 @@ using System.Runtime.InteropServices;
 //      Build Number
 //      Revision
 
-[assembly: AssemblyVersion("1.0.0.134")]
-[assembly: AssemblyFileVersion("1.00")]
 
-[assembly:ComVisible(false)]      // Make not accessible to COM
-[assembly:CLSCompliant(false)]    // Warn when not CLS-compliant
 
 internal class AssemblyInfo {
   // Version information for an assembly consists of the following four values:

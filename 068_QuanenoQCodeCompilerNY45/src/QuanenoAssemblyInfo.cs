@@ -5,11 +5,6 @@ using Quaneno.QCode.Compiler.NY45;
 // 有關組件的一般資訊是以下列的屬性集
 // 控制。變更這些屬性值以修改組件的相關
 // 資訊。
-[assembly: AssemblyTitle(QuanenoAssemblyInfo.Title)]
-[assembly: AssemblyProduct(QuanenoAssemblyInfo.Product)]
-[assembly: AssemblyDescription(QuanenoAssemblyInfo.Description)]
-[assembly: AssemblyCompany(QuanenoAssemblyInfo.Company)]
-[assembly: AssemblyVersion(QuanenoAssemblyInfo.AssemblyVersion)]
 
 namespace Quaneno.QCode.Compiler.NY45
 {

@@ -4,10 +4,6 @@ using System.Security.Permissions;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T;
 
-[assembly: AssemblyTitle(QuanenoAssemblyInfo.Title)]
-[assembly: AssemblyProduct(QuanenoAssemblyInfo.Product)]
-[assembly: AssemblyDescription(QuanenoAssemblyInfo.Description)]
-[assembly: AssemblyCompany(QuanenoAssemblyInfo.Company)]
 
 namespace Quaneno.QCode.Compiler.NY9T
 {

@@ -1,14 +1,8 @@
 using System;
 using System.Reflection;
 
-[assembly: AssemblyVersion("1.00.0.4277")]
-[assembly: AssemblyFileVersion("1.00.0.4277")]
-[assembly: AssemblyTrademark("")]
 [assembly: AssemblyDelaySign(false)]
 [assembly: AssemblyKeyFile("")]
-[assembly: AssemblyCompanyAttribute("Quaneno Technology Co., Ltd.")]
-[assembly: AssemblyProductAttribute("Quaneno.QWriter.Core")]
-[assembly: AssemblyDescriptionAttribute("Quaneno Q-Writer Library")]
 /// <summary>
 /// AssemblyInfo definition.
 /// </summary>

@@ -1,11 +1,6 @@
 using System;
 using System.Reflection;
 
-[assembly: AssemblyTitle(AssemblyInfo.Product)]
-[assembly: AssemblyDescription(AssemblyInfo.Description)]
-[assembly: AssemblyCompany(AssemblyInfo.Company)]
-[assembly: AssemblyProduct(AssemblyInfo.Product)]
-[assembly: AssemblyCopyright("Copyright © 2016, " + AssemblyInfo.Company)]
 
 //
 // Version information for an assembly consists of the following four values:
@@ -16,8 +11,6 @@ using System.Reflection;
 //      Revision
 //
 
-[assembly: AssemblyVersion(AssemblyInfo.FullVersion)]
-[assembly: AssemblyFileVersion(AssemblyInfo.FullVersion)]
 
 class AssemblyInfo
 {

@@ -3,15 +3,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Quaneno.Signal;
 
-[assembly: AssemblyTitle(AssemblyInfo.Product)]
-[assembly: AssemblyDescription(AssemblyInfo.Description)]
-[assembly: AssemblyConfiguration("")]
-[assembly: AssemblyCompany(AssemblyInfo.Company)]
-[assembly: AssemblyProduct(AssemblyInfo.Product)]
-[assembly: AssemblyCopyright("Copyright (c)  2015-2021")]
-[assembly: AssemblyTrademark("")]
-[assembly: AssemblyCulture("")]
-[assembly: ComVisible(false)]
 [assembly: Guid("3550B6DE-464E-4E4D-BA49-F95B405BEDDE")]
 [assembly: AssemblyVersion(AssemblyInfo.Major + "." + AssemblyInfo.Minor + "."           //主、次更改版本
                          + AssemblyInfo.Build + "." + AssemblyInfo.Revision)]           //编次、修订版本

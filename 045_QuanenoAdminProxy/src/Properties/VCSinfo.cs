@@ -9,10 +9,6 @@ using System.Reflection;
 //      Revision
 //
 
-[assembly: AssemblyProduct("AdminProxy")]
-[assembly: AssemblyCopyright("Copyright (C) 2012-2018")]
-[assembly: AssemblyVersion(Properties.VCSinfo.MAIN_VER)]
-[assembly: AssemblyFileVersion(Properties.VCSinfo.MAIN_VER)]
 namespace Quaneno.AdminProxy.Properties {
 	/// <summary>
 	/// Version constants referenced by the assembly attributes above.
