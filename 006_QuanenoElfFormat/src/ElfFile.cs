@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Quaneno.ElfFormat.Util;
 using Quaneno.ElfFormat.Core;
 using Quaneno.ElfFormat.Sections;
 using Quaneno.ElfFormat.DwarfFormat;

@@ -5,6 +5,7 @@ using Quaneno.Assembly.Asm;
 using Quaneno.Assembly.Manager;
 using Quaneno.Assembly.Service;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly
 {

@@ -5,6 +5,7 @@ using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly {
 	/// <summary>

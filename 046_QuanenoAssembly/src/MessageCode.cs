@@ -283,6 +283,9 @@ namespace Quaneno.Assembly
         [ErrorMessage("include a file multiple times.")]
         E11032 = 11032,
 
+        [ErrorMessage("rbank/[rbank] operand is out of range (0 <= operand <= 15)")]
+        E11033 = 11033,
+
         [ErrorMessage("'.endscope' statement does not associate to '.scope' statement")]
         E11101 = 11101,
 

@@ -1,4 +1,4 @@
-namespace Quaneno.Bin
+namespace Quaneno.Bin.Core
 {
     using System.Collections;
     using System.Collections.Generic;

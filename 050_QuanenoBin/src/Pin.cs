@@ -1,4 +1,4 @@
-namespace Quaneno.Bin
+namespace Quaneno.Bin.Core
 {
     using Quaneno.Bin.Core.Options;
     using Quaneno.Core;

@@ -5,7 +5,7 @@ using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Midi;
-using Quaneno.MIDIConverter.NY5;
+using NAudio.Midi;
 using Quaneno.Util;
 
 namespace Quaneno.MIDIConverter

@@ -3,6 +3,7 @@ using System.Linq;
 
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Util;
 
 namespace Quaneno.MIDIConverter

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Quaneno.Audio.Midi;
 using Quaneno.QFile;
-using Quaneno.Audio.Utility;
 using Quaneno.Audio.Idb2;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Quaneno.MIDIConverter.Text;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb2.MetaData;
 using System.Collections.Generic;

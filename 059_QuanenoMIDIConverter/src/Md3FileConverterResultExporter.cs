@@ -7,7 +7,6 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Idb2;
 using Quaneno.QFile;
-using Quaneno.QFile.Md3Converter.Converter;
 
 namespace Quaneno.MIDIConverter
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter
 {

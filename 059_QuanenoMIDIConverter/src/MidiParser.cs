@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.VALRATRA;
 using Quaneno.MIDIConverter.NY6;

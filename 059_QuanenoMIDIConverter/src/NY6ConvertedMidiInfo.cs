@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaneno.Audio.Idb2;
-using Quaneno.MIDIConverter.NY5;
 using Quaneno.MIDIConverter.NY6;
 using Quaneno.Util;
 

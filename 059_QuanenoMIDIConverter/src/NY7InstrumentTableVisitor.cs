@@ -5,7 +5,6 @@ using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Formatter;
-using Quaneno.QFile.Formatters;
 
 namespace Quaneno.MIDIConverter
 {

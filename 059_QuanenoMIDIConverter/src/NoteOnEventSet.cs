@@ -1,6 +1,6 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
-using Quaneno.MIDIConverter.NY5;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.NY6;
 
 namespace Quaneno.MIDIConverter

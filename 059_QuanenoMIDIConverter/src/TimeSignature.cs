@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter
 {

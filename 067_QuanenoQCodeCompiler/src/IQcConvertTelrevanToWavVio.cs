@@ -8,6 +8,6 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Output is written through the provider, so callers choose the destination stream.
         /// </summary>
-        void Convert(string inputFilePath, IOutputStreamProvider outputStreamProvider);
+        void Convert(string inputFilePath, Quaneno.Core.IOutputStreamProvider outputStreamProvider);
     }
 }

@@ -9,6 +9,6 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Writes the converted wave data through the provider instead of returning it.
         /// </summary>
-        void Convert(WavFile wav, IOutputStreamProvider provider);
+        void Convert(WavFile wav, Quaneno.Core.IOutputStreamProvider provider);
     }
 }

@@ -9,6 +9,6 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Writes the converted data through the provider instead of returning it.
         /// </summary>
-        void Convert(V5xFile v5x, IOutputStreamProvider provider);
+        void Convert(V5xFile v5x, Quaneno.Core.IOutputStreamProvider provider);
     }
 }

@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler
     public class QcConvertMd2ToQmdConfig
     {
         public string SourceFileName { get; set; }
-        public IOutputStreamProvider OutputStreamProvider { get; set; }
+        public Quaneno.Core.IOutputStreamProvider OutputStreamProvider { get; set; }
         public ChipFamily TargetFamily { get; set; }
         public int SystemClockInMHz { get; set; }
         public int OutputSampleRate { get; set; }

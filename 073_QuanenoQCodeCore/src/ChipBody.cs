@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.Core.Properties;
 using Quaneno.QCode.Core.Service.Chip;
 using Quaneno.Globalization;
 

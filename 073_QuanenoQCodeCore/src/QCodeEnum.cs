@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Quaneno.Core.Extension;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Core

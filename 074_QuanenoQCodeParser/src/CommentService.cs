@@ -1,5 +1,4 @@
 using Quaneno.CodeDom;
-using Quaneno.QCode.Parser.Exceptions;
 
 using System.Runtime.Serialization.Formatters.Binary;
 

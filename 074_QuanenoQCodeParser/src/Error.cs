@@ -1,5 +1,4 @@
 using Quaneno.CodeDom;
-using Quaneno.QCode.Parser.CodeDom;
 using Quaneno.QCode.Parser.Service;
 using Quaneno.QCode.Parser.Util.Message;
 

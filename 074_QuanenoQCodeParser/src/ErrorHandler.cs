@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaneno.CodeDom;
-using Quaneno.QCode.Parser.CodeDom;
 using Quaneno.QCode.Parser.Service;
 using Quaneno.QCode.Parser.Util.Message;
 

@@ -4,9 +4,7 @@ using System.Data;
 using System.Runtime.Serialization.Formatters.Binary;
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Action;
 
-using Quaneno.QCode.Core.Function;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Parser.Service;
 using Quaneno.QCode.Parser.Util.Message;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
-using Quaneno.QCode.Lexer;
 
 namespace Quaneno.QCode.Parser
 {

@@ -1,5 +1,4 @@
 using System;
-using QUT.ShiftReduceParser;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 

@@ -12,7 +12,7 @@ namespace Quaneno.Signal
     {
         public string FilePath { get; }
 
-        public FileType FileType => FileType.BLNK_FILE;
+        public FileType FileType => FileType.BLNK;
 
         public List<BlnkData> Datas { get; private set; } = new List<BlnkData>();
 

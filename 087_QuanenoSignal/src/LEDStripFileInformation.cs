@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 
 using Quaneno.Util;
-using Quaneno.Core.Languages;
 using Quaneno.Core.Files;
 
 namespace Quaneno.Signal
@@ -45,14 +44,14 @@ namespace Quaneno.Signal
 
                 LEDStripFileFormatMajorVer = reader.ReadInt32();
                 // The major version must equal the supported one: higher means
-                // UNSUPPORTED_VERSION, lower means OUT_OF_DATE. The minor version is not checked.
+                // FILE_FORMAT_NEW, lower means FILE_FORMAT_OLD. The minor version is not checked.
                 if (LEDStripFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.UNSUPPORTED_VERSION);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 else if (LEDStripFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.OUT_OF_DATE);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
                 LEDStripFileFormatMinorVer = reader.ReadInt32();
 

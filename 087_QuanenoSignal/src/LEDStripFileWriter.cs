@@ -16,7 +16,7 @@ namespace Quaneno.Signal
         /// A file whose info carries another file type gets fresh LED strip file info with the flag
         /// true and the numbers 1, 1.
         /// </summary>
-        public LEDStripFileWriter(Stream outStream, LEDStripFile file) : base(outStream, file.QuanenoInfo.FileType.FileType == FileType.LED_STRIP_FILE ? file.QuanenoInfo : new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.LED_STRIP_FILE), true, 1, 1))
+        public LEDStripFileWriter(Stream outStream, LEDStripFile file) : base(outStream, file.QuanenoInfo.FileType.FileType == FileType.LEDSTR ? file.QuanenoInfo : new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.LEDSTR), true, 1, 1))
         {
             try
             {

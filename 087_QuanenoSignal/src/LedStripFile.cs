@@ -16,7 +16,7 @@ namespace Quaneno.Signal
         #region Variable
         public string FilePath { get; }
         public override FileType FileType { get { return fileType; } }
-        private readonly FileType fileType = FileType.LEDStrip;
+        private readonly FileType fileType = FileType.LEDSTR;
         public LEDStripFileInformation Information { get; internal set; } = new LEDStripFileInformation();
         public Dictionary<int, List<byte>> Signals { get; private set; } = new Dictionary<int, List<byte>>();
         #endregion
@@ -32,7 +32,7 @@ namespace Quaneno.Signal
             Signals = reader.Signals;
             Information.Count = reader.Signals.Keys.Count;
             Information.Length = reader.Signals.Sum((KeyValuePair<int, List<byte>> item) => item.Value.Count);
-            fileType = FileType.telrevanLecData;
+            fileType = FileType.CSV;
             // Flattens the channel lists into Datas now so GetData can return bytes without
             // converting again.
             SignalConvertToData();

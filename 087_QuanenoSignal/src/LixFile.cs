@@ -14,7 +14,7 @@ namespace Quaneno.Signal
     public class LixFile : absSignalFile
     {
         #region Variable
-        public override FileType FileType { get { return FileType.LampControl; } }
+        public override FileType FileType { get { return FileType.LIX; } }
         public LixFileInfo Info { get; internal set; }
         #endregion
 
@@ -68,11 +68,11 @@ namespace Quaneno.Signal
                 // minor version is accepted.
                 if (LixFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FileToNewError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 if (LixFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FileToOldError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
                 Count = reader.ReadInt32();
                 Length = reader.ReadInt32();

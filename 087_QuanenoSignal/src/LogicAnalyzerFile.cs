@@ -13,7 +13,7 @@ namespace Quaneno.Signal
     {
         public string FilePath { get; }
 
-        public FileType FileType => FileType.LOGIC_ANALYZER_FILE;
+        public FileType FileType => FileType.CSV_SECOND;
 
         /// <summary>
         /// Channel name to points: X is the sample index and Y is 0 for low or 100 for high.

@@ -10,7 +10,7 @@ namespace Quaneno.Signal
     public class PdxFile : absSignalFile
     {
         #region Variable
-        public override FileType FileType { get { return FileType.PowerDivision; } }
+        public override FileType FileType { get { return FileType.PDX; } }
         public PdxFileInfo Info { get; internal set; }
         #endregion
 

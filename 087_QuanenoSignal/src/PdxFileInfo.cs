@@ -43,11 +43,11 @@ namespace Quaneno.Signal
                 // Only the major version has to match. Any minor version is accepted.
                 if (PdxFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FileToNewError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 if (PdxFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FileToOldError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
                 // The period is read as text and parsed with the current culture, so a value
                 // written under a culture with another decimal separator may fail to parse.

@@ -10,7 +10,7 @@ namespace Quaneno.Signal
     public class PixFile : absSignalFile
     {
         #region Variable
-        public override FileType FileType { get { return FileType.PowerDivisionPortInfo; } }
+        public override FileType FileType { get { return FileType.PIX; } }
         public PixFileInfo Info { get; internal set; }
         #endregion
 

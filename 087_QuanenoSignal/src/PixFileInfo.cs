@@ -61,11 +61,11 @@ namespace Quaneno.Signal
                 // Only the major version must match; any minor version is accepted.
                 if(PixFileFormatMajorVer > Version.Major )
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FutureVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 else if(PixFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.NotLatestVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
 
 

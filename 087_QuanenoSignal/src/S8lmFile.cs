@@ -15,7 +15,7 @@ namespace Quaneno.Signal
             get
             {
                 // Fixed type tag; it does not depend on the file contents.
-                return FileType.TY_S8LM;
+                return FileType.S8LM;
             }
         }
 

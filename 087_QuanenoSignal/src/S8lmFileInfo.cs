@@ -50,15 +50,15 @@ namespace Quaneno.Signal
                 reader.BaseStream.Position = infoChunk.StreamPosition;
                 S8lmFileFormatMinorVer = reader.ReadInt32();
                 S8lmFileFormatMajorVer = reader.ReadInt32();
-                // Only the major version is compared; a newer major gives FutureVer, an older one
-                // NotLatestVer.
+                // Only the major version is compared; a newer major gives FILE_FORMAT_NEW, an older
+                // one FILE_FORMAT_OLD.
                 if (S8lmFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FutureVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 else if (S8lmFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.NotLatestVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
 
                 infoChunk.EndChunk = true;

@@ -55,11 +55,11 @@ namespace Quaneno.Signal
                 // checked.
                 if (S8lxFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FutureVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 else if (S8lxFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.NotLatestVer);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
 
                 infoChunk.EndChunk = true;

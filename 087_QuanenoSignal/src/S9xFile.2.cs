@@ -28,8 +28,9 @@ namespace Quaneno.Signal
 
         /// <summary>
         /// Reads the version from the info chunk and puts the stream back where it found it. A
-        /// major version above the supported one throws Latest, one below throws Old, and the minor
-        /// version is not checked. Any other read failure becomes the FormatException.
+        /// major version above the supported one throws FILE_FORMAT_NEW, one below throws
+        /// FILE_FORMAT_OLD, and the minor version is not checked. Any other read failure becomes
+        /// the FormatException.
         /// </summary>
         internal S9xFileInfo(BinaryReader reader, RiffChunk infoChunk)
             : this()
@@ -44,10 +45,10 @@ namespace Quaneno.Signal
                 // Only the major version decides compatibility, and the supported major here is 0.
                 // Any nonzero major is reported as newer.
                 if ((S9xFileFormatMajorVer > Version.Major))
-                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.Latest);
+                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_NEW);
 
                 if ((S9xFileFormatMajorVer < Version.Major))
-                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.Old);
+                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_OLD);
 
                 // Marks the chunk as fully consumed so the surrounding RIFF reader does not treat
                 // the remaining bytes as unread.
@@ -56,8 +57,8 @@ namespace Quaneno.Signal
             }
             catch (Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode> Exception)
             {
-                // Rethrown with only the code kept, so SignalFileManager.Read can map Old and
-                // Latest to FILE_FORMAT_OLD and FILE_FORMAT_NEW.
+                // Rethrown with only the code kept, so SignalFileManager.Read can map them
+                // to SignalFileErrorCode.FILE_FORMAT_OLD and FILE_FORMAT_NEW.
                 throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Exception.Code);
             }
             catch

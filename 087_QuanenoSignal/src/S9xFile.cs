@@ -15,7 +15,7 @@ namespace Quaneno.Signal
             get
             {
                 // Fixed type tag for this class.
-                return FileType.TY_S9X;
+                return FileType.S9X;
             }
         }
 

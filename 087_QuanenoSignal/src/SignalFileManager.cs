@@ -44,9 +44,9 @@ namespace Quaneno.Signal
                 // to the same codes the stream overload uses.
                 switch (exception.Code)
                 {
-                    case Quaneno.Core.Files.FileFormatErrorCode.Old:
+                    case Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_OLD:
                         return new SignalFileResult(SignalFileErrorCode.FILE_FORMAT_OLD, filePath);
-                    case Quaneno.Core.Files.FileFormatErrorCode.Latest:
+                    case Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_NEW:
                         return new SignalFileResult(SignalFileErrorCode.FILE_FORMAT_NEW, filePath);
                     default:
                         return new SignalFileResult(SignalFileErrorCode.INVALID_FILE, filePath);
@@ -78,9 +78,9 @@ namespace Quaneno.Signal
             {
                 var fileType = configure.FileType;
 
-                // LedString input that starts with "RIFF" is really a saved LED strip project and
-                // is read as LedStrip instead. Any other four bytes are parsed as text.
-                if (fileType == FileType.LedString)
+                // CSV (LED string text) input that starts with "RIFF" is really a saved LED strip
+                // project and is read as LEDSTR instead. Any other four bytes are parsed as text.
+                if (fileType == FileType.CSV)
                 {
                     tempPosition = stream.Position;
                     var buffer = new Byte[4];
@@ -90,13 +90,13 @@ namespace Quaneno.Signal
                     stream.Position = tempPosition;
                     if (Encoding.UTF8.GetString(buffer) != "RIFF")
                         return ReadLEDStringFile(stream, configure, new RangeProgressHandler(configure.TotalProgress, 0, 99));
-                    fileType = FileType.LedStrip;
+                    fileType = FileType.LEDSTR;
                 }
 
-                if (fileType == FileType.LogicAnalyzer)
+                if (fileType == FileType.CSV_SECOND)
                     return ReadLogicAnalyzerFile(stream, configure, new RangeProgressHandler(new OnceProgressHandler(configure.TotalProgress), 0, 99));
 
-                if(fileType == FileType.BlbMatrix)
+                if(fileType == FileType.BLNK)
                     return ReadBlnkFile(stream, configure, new RangeProgressHandler(new OnceProgressHandler(configure.TotalProgress), 0, 99));
 
                 // Saved so that both the typed reader and the legacy fallback in the catch block
@@ -119,31 +119,31 @@ namespace Quaneno.Signal
 
                 switch (signalFileReader.Info.FileType.FileType)
                 {
-                    case FileType.Quaneno:
+                    case FileType.S9X:
                         fileReader = new S9xFileReader(stream, configure);
                         break;
-                    case FileType.RedrawSign:
+                    case FileType.S8LX:
                         fileReader = new S8lxFileReader(stream, configure);
                         break;
-                    case FileType.VirtualSign:
+                    case FileType.VIX:
                         fileReader = new VixFileReader(stream, configure);
                         break;
-                    case FileType.VirtualDigitalSign:
+                    case FileType.VDX:
                         fileReader = new VdxFileReader(stream, configure);
                         break;
-                    case FileType.Matrix:
+                    case FileType.S8LM:
                         fileReader = new S8lmFileReader(stream, configure);
                         break;
-                    case FileType.PointText:
+                    case FileType.PDX:
                         fileReader = new PdxFileReader(stream, configure);
                         break;
-                    case FileType.LedStrip:
+                    case FileType.LEDSTR:
                         fileReader = new LEDStripFileReader(stream, configure);
                         break;
-                    case FileType.Dot:
+                    case FileType.LIX:
                         fileReader = new LixFileReader(stream, configure);
                         break;
-                    case FileType.PixelMatrix:
+                    case FileType.PIX:
                         fileReader = new PixFileReader(stream, configure);
                         break;
                 }
@@ -163,9 +163,9 @@ namespace Quaneno.Signal
                 if (configure.ReleaseStream) stream.Dispose();
                 switch (exception.Code)
                 {
-                    case Quaneno.Core.Files.FileFormatErrorCode.Old:
+                    case Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_OLD:
                         return new SignalFileResult(SignalFileErrorCode.FILE_FORMAT_OLD, filePath);
-                    case Quaneno.Core.Files.FileFormatErrorCode.Latest:
+                    case Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_NEW:
                         return new SignalFileResult(SignalFileErrorCode.FILE_FORMAT_NEW, filePath);
                     default:
                         return new SignalFileResult(SignalFileErrorCode.INVALID_FILE, filePath);
@@ -179,8 +179,7 @@ namespace Quaneno.Signal
             catch
             {
                 // Any other failure, for example a header the current readers cannot parse, falls
-                // back to the legacy readers. Only VirtualSign and VirtualDigitalSign have a
-                // legacy reader.
+                // back to the legacy readers. Only VIX and VDX have a legacy reader.
                 try
                 {
                     stream.Position = tempPosition;
@@ -194,10 +193,10 @@ namespace Quaneno.Signal
                     {
                         switch (fileType)
                         {
-                            case FileType.VirtualSign:
+                            case FileType.VIX:
                                 AbsQuanenoPastRiffFileReader = new VixFilePastReader(stream, configure);
                                 break;
-                            case FileType.VirtualDigitalSign:
+                            case FileType.VDX:
                                 AbsQuanenoPastRiffFileReader = new VdxFilePastReader(stream, configure);
                                 break;
                         }
@@ -239,36 +238,36 @@ namespace Quaneno.Signal
                 QuanenoRiffFileWriter writer = null;
                 switch (signalFile.FileType)
                 {
-                    case FileType.Quaneno:
+                    case FileType.S9X:
                         writer = new S9xFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (S9xFile)signalFile);
                         break;
-                    case FileType.RedrawSign:
+                    case FileType.S8LX:
                         writer = new S8lxFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (S8lxFile)signalFile);
                         break;
-                    case FileType.VirtualSign:
+                    case FileType.VIX:
                         writer = new VixFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (VixFile)signalFile);
                         break;
-                    case FileType.VirtualDigitalSign:
+                    case FileType.VDX:
                         writer = new VdxFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (VdxFile)signalFile);
                         break;
-                    case FileType.Matrix:
+                    case FileType.S8LM:
                         writer = new S8lmFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (S8lmFile)signalFile);
                         break;
-                    case FileType.PointText:
+                    case FileType.PDX:
                         writer = new PdxFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (PdxFile)signalFile);
                         break;
-                    case FileType.LedStrip:
-                        // LedStrip is type-checked rather than cast, so a mismatched object leaves
+                    case FileType.LEDSTR:
+                        // LEDSTR is type-checked rather than cast, so a mismatched object leaves
                         // writer null and the method returns false.
                         if (signalFile is LEDStripFile file)
                         {
                             writer = new LEDStripFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), file);
                         }
                         break;
-                    case FileType.Dot:
+                    case FileType.LIX:
                         writer = new LixFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (LixFile)signalFile);
                         break;
-                    case FileType.PixelMatrix:
+                    case FileType.PIX:
                         writer = new PixFileWriter(new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite), (PixFile)signalFile);
                         break;
                     default:

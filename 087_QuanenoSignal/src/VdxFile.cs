@@ -9,7 +9,7 @@ namespace Quaneno.Signal
         /// Written with VdxFileWriter and read with VdxFileReader, or with VdxFilePastReader as a
         /// fallback.
         /// </summary>
-        public override FileType FileType => FileType.VirtualDigitalSign;
+        public override FileType FileType => FileType.VDX;
 
         public VdxFileInfo Info { get; internal set; }
 

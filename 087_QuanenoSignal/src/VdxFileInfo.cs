@@ -48,10 +48,10 @@ namespace Quaneno.Signal
                 VdxFileFormatMajorVer = reader.ReadUInt16();
 
                 if ((VdxFileFormatMajorVer > Version.Major))
-                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.Latest);
+                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_NEW);
 
                 if ((VdxFileFormatMajorVer < Version.Major))
-                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.Old);
+                    throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_OLD);
 
                 // Numbers are stored as text and parsed with the current culture. A decimal
                 // separator that differs from the one used when writing throws and is reported as

@@ -92,11 +92,11 @@ namespace Quaneno.Signal
                 // layout; both stop the read before any field.
                 if (VixFileFormatMajorVer > Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.UnknownFormatVersionError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_NEW);
                 }
                 else if (VixFileFormatMajorVer < Version.Major)
                 {
-                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.LowFormatVersionError);
+                    throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
 
                 FrameRate = Convert.ToDouble(ReadString(reader));

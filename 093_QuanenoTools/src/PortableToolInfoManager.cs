@@ -59,7 +59,7 @@ namespace Quaneno.Tools
         static string GetToolDir(ToolId id)
         {
             var toolName = EnumEx.GetDescription(id);
-            var assembly = Assembly.GetAssembly(typeof(PortableToolInfoManager));
+            var assembly = System.Reflection.Assembly.GetAssembly(typeof(PortableToolInfoManager));
             if(string.IsNullOrEmpty(assembly.CodeBase))
             {
                 return null;
@@ -96,7 +96,7 @@ namespace Quaneno.Tools
                 // Only "Beta" changes the release type; any other value leaves it unchanged.
                 if(m.Groups[1].Value.Equals("Beta", StringComparison.OrdinalIgnoreCase))
                 {
-                    info.Version.ReleaseType = ProductReleaseType.BETA;
+                    info.Version.ReleaseType = ProductReleaseType.Beta;
                     return;
                 }
             }

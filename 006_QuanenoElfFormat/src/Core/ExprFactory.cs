@@ -75,6 +75,14 @@ namespace Quaneno.ElfFormat.Core
                     return new FloatExpr(data, offset);
                 case ExprType.Symnol:
                     return new SymbolExpr(data, offset);
+                case ExprType.Abs:
+                    return new AbsExpr(data, offset);
+                case ExprType.Ceil:
+                    return new CeilExpr(data, offset);
+                case ExprType.Floor:
+                    return new FloorExpr(data, offset);
+                case ExprType.Round:
+                    return new RoundExpr(data, offset);
                 default:
                     // Unrecognised type codes are rejected rather than producing a placeholder
                     // node.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Quaneno.ElfFormat.DwarfFormat;
-using Quaneno.ElfFormat.Globalization;
 using Quaneno.ElfFormat.Visitors;
 using Quaneno.Util;
 

@@ -154,7 +154,7 @@ namespace Quaneno.ElfFormat.Sections
 
             while (stm.Position < stm.Length)
             {
-                lineReader.Decode(br);
+                lineReader.Decode(br, null);
                 tableList.Add(lineReader.LineNumberTable);
             }
 

@@ -31,7 +31,7 @@ internal class UnknowSection : Section
         _data = data;
         // Encrypted data is decrypted in place, so the caller's array is changed as well.
         if (Header.Flags.HasFlag(SectionFlag.Encrypted))
-            _data.Decrypt();
+            Cryptor.Decrypt(_data);
     }
 
     private byte[] _data;

@@ -19,23 +19,23 @@ namespace Quaneno.Action
         {
             private readonly static Dictionary<ActionEncodingLEDStripFormat, byte> COLLECTION = new Dictionary<ActionEncodingLEDStripFormat, byte>()
             {
-                { ActionEncodingLEDStripFormat.Single_String_LED, 0 },
-                { ActionEncodingLEDStripFormat.Sync_Play, 1 },
-                { ActionEncodingLEDStripFormat.Scrolling_text, 2 },
-                { ActionEncodingLEDStripFormat.POV_Pendulum, 4 },
+                { ActionEncodingLEDStripFormat.SingleString, 0 },
+                { ActionEncodingLEDStripFormat.SyncPlay, 1 },
+                { ActionEncodingLEDStripFormat.ScrollingText, 2 },
+                { ActionEncodingLEDStripFormat.POVPendulum, 4 },
             };
 
 
-            private static ActionEncodingLEDStripFormat DEFAULT_VALUE => ActionEncodingLEDStripFormat.Single_String_LED;
+            private static ActionEncodingLEDStripFormat DEFAULT_VALUE => ActionEncodingLEDStripFormat.SingleString;
 
             /// <summary>
-            /// Unknown formats fall back to Single_String_LED, so this never throws for an enum
+            /// Unknown formats fall back to SingleString, so this never throws for an enum
             /// value missing from the table.
             /// </summary>
             internal static byte Convert(ActionEncodingLEDStripFormat value) => COLLECTION[COLLECTION.ContainsKey(value) ? value : DEFAULT_VALUE];
 
             /// <summary>
-            /// Reverse lookup; a byte with no match, such as 3, decodes as Single_String_LED.
+            /// Reverse lookup; a byte with no match, such as 3, decodes as SingleString.
             /// </summary>
             internal static ActionEncodingLEDStripFormat Convert(byte value)
             {
@@ -56,15 +56,15 @@ namespace Quaneno.Action
             /// </summary>
             readonly static Dictionary<ActionEncodingColorOrder, byte[]> COLLECTION = new Dictionary<ActionEncodingColorOrder, byte[]>()
             {
-                { ActionEncodingColorOrder.DSC, new byte[] { (byte)'D', (byte)'S', (byte)'C'} },
-                { ActionEncodingColorOrder.DCS, new byte[] { (byte)'D', (byte)'C', (byte)'S'} },
-                { ActionEncodingColorOrder.SCD, new byte[] { (byte)'S', (byte)'C', (byte)'D'} },
-                { ActionEncodingColorOrder.SDC, new byte[] { (byte)'S', (byte)'D', (byte)'C'} },
-                { ActionEncodingColorOrder.CSD, new byte[] { (byte)'C', (byte)'S', (byte)'D'} },
-                { ActionEncodingColorOrder.CDS, new byte[] { (byte)'C', (byte)'D', (byte)'S'} },
+                { ActionEncodingColorOrder.RGB, new byte[] { (byte)'D', (byte)'S', (byte)'C'} },
+                { ActionEncodingColorOrder.RBG, new byte[] { (byte)'D', (byte)'C', (byte)'S'} },
+                { ActionEncodingColorOrder.GBR, new byte[] { (byte)'S', (byte)'C', (byte)'D'} },
+                { ActionEncodingColorOrder.GRB, new byte[] { (byte)'S', (byte)'D', (byte)'C'} },
+                { ActionEncodingColorOrder.BGR, new byte[] { (byte)'C', (byte)'S', (byte)'D'} },
+                { ActionEncodingColorOrder.BRG, new byte[] { (byte)'C', (byte)'D', (byte)'S'} },
             };
 
-            static ActionEncodingColorOrder DEFAULT_VALUE => ActionEncodingColorOrder.DSC;
+            static ActionEncodingColorOrder DEFAULT_VALUE => ActionEncodingColorOrder.RGB;
 
             internal static byte[] Convert(ActionEncodingColorOrder value) => COLLECTION[COLLECTION.ContainsKey(value) ? value : DEFAULT_VALUE];
         }
@@ -108,7 +108,7 @@ namespace Quaneno.Action
             if (fileColorOrder != ledColorOrder)
             {
                 // correspondences[k] is the position in the file order of the k-th letter in the
-                // LED order. Example: file DSC, LED SDC gives [1,0,2].
+                // LED order. Example: file RGB, LED GRB gives [1,0,2].
                 var correspondences = new List<int>();
                 var fileOrder = ActionEncodingColorOrderConverter.Convert(fileColorOrder).ToList<byte>();
 

@@ -11,10 +11,10 @@ namespace Quaneno.Action
     {
         Dictionary<ActionEncodingLEDStripFormat, ILEDStripEncoder> ENCODER_COLLECTION = new Dictionary<ActionEncodingLEDStripFormat, ILEDStripEncoder>()
         {
-            { ActionEncodingLEDStripFormat.Single_String_LED, new SingleStringEncoder() },
-            { ActionEncodingLEDStripFormat.Sync_Play, new SyncPlayEncoder() },
-            { ActionEncodingLEDStripFormat.Scrolling_text, new ScrollingTextEncoder() },
-            { ActionEncodingLEDStripFormat.POV_Pendulum, new POVPendulumEncoder() },
+            { ActionEncodingLEDStripFormat.SingleString, new SingleStringEncoder() },
+            { ActionEncodingLEDStripFormat.SyncPlay, new SyncPlayEncoder() },
+            { ActionEncodingLEDStripFormat.ScrollingText, new ScrollingTextEncoder() },
+            { ActionEncodingLEDStripFormat.POVPendulum, new POVPendulumEncoder() },
         };
 
         public IActionEncodingResult Encode(IActionEncodingConfigure iconfigure)

@@ -30,18 +30,18 @@ namespace Quaneno.Action
         /// <summary>
         /// FilePath becomes an empty string when no file is given.
         /// </summary>
-        internal LEDStripEncodingResult(ActionEncodingResultCode code, LEDStripFile file, Exception innerException = null, params object[] parameter)
-            : this(code, file != null ? file.FilePath : string.Empty, innerException, parameter)
+        internal LEDStripEncodingResult(ActionEncodingResultCode code, LEDStripFile file, Exception innerException = null, params object[] additionReplacements)
+            : this(code, file != null ? file.FilePath : string.Empty, innerException, additionReplacements)
         {
             this.File = file;
         }
 
-        internal LEDStripEncodingResult(ActionEncodingResultCode code, string filePath, Exception innerException = null, params object[] parameter)
+        internal LEDStripEncodingResult(ActionEncodingResultCode code, string filePath, Exception innerException = null, params object[] additionReplacements)
         {
             this.Code = code;
             this.FilePath = filePath;
             this.Exception = innerException;
-            this._internalParameter = parameter;
+            this._internalParameter = additionReplacements;
         }
 
         #endregion

@@ -32,7 +32,7 @@ namespace Quaneno.Action
             // Each pin contributes three channels per LED, so the file must match the configured
             // pin sizes exactly.
             if (file.Signals.Count != fullConfigure.LEDPinCounts.Sum() * 3)
-                return new LEDStripEncodingResult(ActionEncodingResultCode.E2001, configure.FilePath, null, Tuple.Create("LED_STRIP_FORMAT", "Sync-Play"));
+                return new LEDStripEncodingResult(ActionEncodingResultCode.E0002, configure.FilePath, null, Tuple.Create("LED_STRIP_FORMAT", "Sync-Play"));
 
             var signals = GenerateSignals(file, configure.FileColorOrder, fullConfigure.LEDColorOrder);
 

@@ -4,6 +4,7 @@ using Quaneno.Assembly.Asm.TELTENIX;
 using Quaneno.Assembly.Chips;
 using Quaneno.Core;
 using System.Threading;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm.NY45.Instructions;
 using Quaneno.Assembly.Asm.Messages;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm
 {

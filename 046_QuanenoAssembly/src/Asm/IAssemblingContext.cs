@@ -2,6 +2,7 @@ using System;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 
 namespace Quaneno.Assembly.Asm

@@ -3,7 +3,6 @@ using Quaneno.Assembly.Asm;
 using Quaneno.Core;
 using Quaneno.Assembly.Asm.Messages;
 using System.IO;
-using Quaneno.Ba;
 using Quaneno.ElfFormat;
 using Quaneno.Assembly.Chips;
 

@@ -1,4 +1,3 @@
-using Quaneno.Ba;
 using Quaneno.ElfFormat;
 
 

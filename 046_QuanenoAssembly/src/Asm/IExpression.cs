@@ -1,7 +1,7 @@
 using System;
-using Quaneno.Ba;
 using Quaneno.Assembly.Asm.Parser;
 using Quaneno.ElfFormat;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm
 {

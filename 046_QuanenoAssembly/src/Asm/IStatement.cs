@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Parser;
-using Quaneno.Ba;
 
 namespace Quaneno.Assembly.Asm
 {

@@ -1,4 +1,5 @@
 using System;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm
 {

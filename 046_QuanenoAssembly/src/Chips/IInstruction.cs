@@ -1,7 +1,6 @@
 namespace Quaneno.Assembly.Chips
 {
     using Asm;
-    using Asm.BinFile.NY86010;
 
     internal interface IInstruction
     {

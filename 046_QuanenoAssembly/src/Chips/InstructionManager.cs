@@ -8,15 +8,8 @@ using Quaneno.Core;
 using Quaneno.Assembly.Chips.Instructions.Fixer;
 using QUT;
 using Quaneno.Audio.Core;
-using Quaneno.Bin.DataStructure.Arithmetic;
-using Quaneno.QFile.PsFile;
-using Quaneno.Core.Core;
-using Quaneno.Core.Constants;
 using Quaneno.ElfFormat;
-using Quaneno.Tools.Misc;
 using Quaneno.Tools;
-using System.IO.Abstractions;
-using Quaneno.Core.FileIo;
 using Quaneno.Assembly.Asm;
 
 namespace Quaneno.Assembly.Chips

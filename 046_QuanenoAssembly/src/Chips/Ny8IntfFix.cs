@@ -2,19 +2,11 @@ using System;
 using System.Reflection;
 using QUT;
 using Quaneno.Audio.Core;
-using Quaneno.Bin.DataStructure.Arithmetic;
 using Quaneno.Core;
-using Quaneno.QFile.PsFile;
-using Quaneno.Core.Core;
-using Quaneno.Core.Constants;
 using Quaneno.ElfFormat;
 using Quaneno.Assembly.Chips;
-using Quaneno.Tools.Misc;
 using Quaneno.Tools;
-using System.IO.Abstractions;
-using Quaneno.Core.FileIo;
 using Quaneno.Assembly.Asm;
-using Quaneno.Assembly.Processor;
 
 namespace Quaneno.Assembly.Chips
 {

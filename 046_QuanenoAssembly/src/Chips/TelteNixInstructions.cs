@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm;
-using Quaneno.Assembly.Messages;
 
 namespace Quaneno.Assembly.Chips
 {

@@ -1,3 +1,4 @@
+using QUT.Gppg;
 using Quaneno.Assembly.Linker.Script.Parser;
 
 namespace Quaneno.Assembly.Linker {

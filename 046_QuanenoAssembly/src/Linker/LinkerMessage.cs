@@ -31,7 +31,7 @@ namespace Quaneno.Assembly.Linker
 
 			mainFile = mainFile.ToUpper();
 
-			if (Id < MessageCode.W20000)
+			if (Id < MessageCode.WarningStart)
 			{
 				sb.Append("[ Error ] ");
 			}
@@ -51,7 +51,7 @@ namespace Quaneno.Assembly.Linker
 				sb.AppendFormat("{0} (1) ", mainFile);
 			}
 
-			if (Id < MessageCode.W20000)
+			if (Id < MessageCode.WarningStart)
 			{
 				sb.AppendFormat("E{0:D}: ", Id);
 			}

@@ -364,7 +364,7 @@ namespace Quaneno.Assembly.Linker
 		        {
 		            foreach (LinkerMessage m in MapImp.GetErrors())
 		            {
-		                if (m.Id < MessageCode.W20000)
+		                if (m.Id < MessageCode.WarningStart)
 		                {
 		                    return false;
 		                }

@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Manager
 {

@@ -6,6 +6,7 @@ using System.Threading;
 using Quaneno.Assembly.Asm;
 using Quaneno.Assembly.Service;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 #endregion
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Core
 {

@@ -6,7 +6,6 @@ using Quaneno.Core;
 using Quaneno.Audio.Wave;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Utils;
 using System.IO;
 
 namespace Quaneno.Audio.Core

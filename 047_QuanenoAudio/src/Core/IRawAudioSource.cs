@@ -2,6 +2,7 @@ using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
 using System;
 using System.Collections.ObjectModel;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Core
 {

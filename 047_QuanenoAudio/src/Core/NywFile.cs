@@ -13,6 +13,7 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using Version = Quaneno.Core.Version;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Core
 {

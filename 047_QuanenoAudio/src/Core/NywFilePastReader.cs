@@ -11,6 +11,8 @@ namespace Quaneno.Audio.Core
     using Quaneno.Audio.Wave;
     using Quaneno.Core;
     using Quaneno.Util;
+    using WaveFormat = NAudio.Wave.WaveFormat;
+    using Quaneno.Audio.Wave.WaveCue;
 
     internal class NywFilePastReader : IDisposable
     {

@@ -45,7 +45,7 @@ namespace Quaneno.Audio.Core
                     throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.TooOldFileFormat);
                 }
 
-                this.Section.SectionType = reader.ReadByte() == (byte)SectionType.Voice ? SectionType.Voice : SectionType.Silent;
+                this.Section.SectionType = reader.ReadByte() == (byte)SectionType.Voice ? SectionType.Voice : SectionType.Mute;
                 this.Section.SampleOffset = reader.ReadInt32();
                 this.Section.Length = reader.ReadInt32();
 

@@ -1,4 +1,3 @@
-using Quaneno.Audio.Util;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;

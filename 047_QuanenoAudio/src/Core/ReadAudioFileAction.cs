@@ -14,6 +14,8 @@ namespace Quaneno.Audio.Core
     using Quaneno.Core;
     using Quaneno.Core.Files;
     using Quaneno.Util;
+    using WaveFileReader = NAudio.Wave.WaveFileReader;
+    using WaveFormatEncoding = NAudio.Wave.WaveFormatEncoding;
 
     /// <summary>
     /// 音源ファイルを読み込むアクションです。

@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Core
 {

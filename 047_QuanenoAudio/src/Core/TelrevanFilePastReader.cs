@@ -10,6 +10,7 @@ using System.Speech.AudioFormat;
 using System.Text;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Core
 {

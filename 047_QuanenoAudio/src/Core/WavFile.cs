@@ -3,6 +3,7 @@ using Quaneno.Core;
 using System;
 using System.Linq;
 using System.Speech.AudioFormat;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Core
 {

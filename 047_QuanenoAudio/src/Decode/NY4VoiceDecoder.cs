@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using FrameData = Quaneno.Audio.Encode.NY4.FrameData;
 
 namespace Quaneno.Audio.Decode
 {

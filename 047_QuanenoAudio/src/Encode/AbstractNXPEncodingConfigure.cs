@@ -6,7 +6,7 @@ namespace Quaneno.Audio.Encode
     /// </summary>
     abstract public class AbstractNXPEncodingConfigure : IEncodingConfigure
     {
-        protected AbstractNXPEncodingConfigure(string filePath, Quaneno.Core.VoiceEncodingFactor factor = Quaneno.Core.VoiceEncodingFactor.Factor6, bool split = false, NoiseFilterEqType noiseFilterEq = NoiseFilterEqType.DB30)
+        protected AbstractNXPEncodingConfigure(string filePath, Quaneno.Core.VoiceEncodingFactor factor = Quaneno.Core.VoiceEncodingFactor.Factor6, bool split = false, string noiseFilterEq = NoiseFilterEqType.DB30)
         {
             this.FilePath = filePath;
             this.Factor = factor;
@@ -22,6 +22,6 @@ namespace Quaneno.Audio.Encode
 
         public bool Split { get; private set; }
 
-        public NoiseFilterEqType NoiseFilterEq { get; private set; }
+        public string NoiseFilterEq { get; private set; }
     }
 }

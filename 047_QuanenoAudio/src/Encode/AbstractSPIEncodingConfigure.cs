@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Idb2;
-using Quaneno.Audio.Io;
 using Quaneno.Audio.Midi;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;

@@ -5,6 +5,7 @@ using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.Audio.Encode
 {

@@ -18,8 +18,8 @@ namespace Quaneno.Audio.Encode
         public Dictionary<ToolId, ProductVersion> MinVersion { get; } = new Dictionary<ToolId, ProductVersion>();
 
         internal EncodingResult(EncodingResultCode code,
-                                Core.IRawAudioSource info,
-                                Dictionary<Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> encodeInfo,
+                                Audio.Core.IRawAudioSource info,
+                                Dictionary<Audio.Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> encodeInfo,
                                 Exception innerException = null,
                                 params object[] parameter)
         {
@@ -59,7 +59,7 @@ namespace Quaneno.Audio.Encode
         public Exception Exception { get; private set; }
 
 
-        public Dictionary<Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> EncodeInfo { get; private set; }
+        public Dictionary<Audio.Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> EncodeInfo { get; private set; }
 
         private object[] _internalParameter;
         /// <summary>

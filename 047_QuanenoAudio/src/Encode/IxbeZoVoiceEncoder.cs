@@ -4,7 +4,6 @@ using Quaneno.Audio.Encode.Factory;
 using Quaneno.Audio.Encode.IxbeZo;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Telrevan;
-using Quaneno.Audio.Utils;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Util;

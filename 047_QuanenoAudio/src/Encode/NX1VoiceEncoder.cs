@@ -4,8 +4,6 @@ using Quaneno.Audio.Encode.NX1;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
-using Quaneno.Core.Util;
-using Quaneno.Log.NLogLogger;
 using Quaneno.Tools;
 using Quaneno.Util;
 using System;

@@ -54,7 +54,7 @@ namespace Quaneno.Audio.Encode
     {
         #region Construction
         public NXPSubbandEncodingConfigure(string filePath, VoiceEncodingFactor factor = VoiceEncodingFactor.F24000,
-            bool split = false, NoiseFilterEqType noiseFilterEq = NoiseFilterEqType.DB30)
+            bool split = false, string noiseFilterEq = NoiseFilterEqType.DB30)
             : base(filePath, factor, split, noiseFilterEq)
         {
             var check = Factory.VoiceEncodingFactorFactory.IsVoiceEncodingFactorSupport(Quaneno.Core.New.ChipSeries.NXP_4096, factor, this.TargetFileType, false);
@@ -100,7 +100,7 @@ namespace Quaneno.Audio.Encode
     public class NXPCelpEncodingConfigure : AbstractNXPEncodingConfigure
     {
         public NXPCelpEncodingConfigure(string filePath, 
-            bool split = false, NoiseFilterEqType noiseFilterEq = NoiseFilterEqType.DB30)
+            bool split = false, string noiseFilterEq = NoiseFilterEqType.DB30)
             : base(filePath, VoiceEncodingFactor.NoneFactor, split, noiseFilterEq)
         {
         }

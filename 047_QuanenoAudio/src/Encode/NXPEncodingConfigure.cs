@@ -1,11 +1,10 @@
 using Quaneno.Core;
 using Quaneno.Audio.Encode.Factory;
-using Quaneno.Audio.Encode.Algorithm;
 namespace Quaneno.Audio.Encode
 {
     public class NXPEncodingConfigure : AbstractNXPEncodingConfigure
     {
-        public NXPEncodingConfigure(string filePath, SmapleBitType smapleBit = (SmapleBitType.Bit4), VoiceEncodingFactor factor = (VoiceEncodingFactor.Factor6), bool split = false, NoiseFilterEqType noiseFilterEq = NoiseFilterEqType.DB30)
+        public NXPEncodingConfigure(string filePath, SmapleBitType smapleBit = (SmapleBitType.Bit4), VoiceEncodingFactor factor = (VoiceEncodingFactor.Factor6), bool split = false, string noiseFilterEq = NoiseFilterEqType.DB30)
             : base(filePath, factor, split, noiseFilterEq)
         {
             // Rejects a factor the chip series cannot encode for VNX before the sample bit type is

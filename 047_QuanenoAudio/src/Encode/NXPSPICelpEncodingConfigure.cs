@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Audio.Encode.Factory;
-using Quaneno.Audio.Encode.Algorithm;
 
 namespace Quaneno.Audio.Encode
 {

@@ -9,6 +9,7 @@ using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Util;
 using Quaneno.Core;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.Encode
 {

@@ -14,7 +14,7 @@ namespace Quaneno.Audio.Encode
                 throw new Exception("set configure not support this function.");
             }
 
-            Core.IRawAudioSource audioSource = null;
+            Audio.Core.IRawAudioSource audioSource = null;
             try
             {
                 audioSource = ReadRawAudioSource(nyConfigure);
@@ -257,7 +257,7 @@ namespace Quaneno.Audio.Encode
                 {
                     listBites.AddRange(qioData);
                 }
-                var result = new EncodingResult(EncodingResultCode.OK, source.OriginalSource, new Dictionary<Core.IRawAudioSource, Core.IEncodedSource>()
+                var result = new EncodingResult(EncodingResultCode.OK, source.OriginalSource, new Dictionary<Audio.Core.IRawAudioSource, Audio.Core.IEncodedSource>()
                 {
                     {source.OriginalSource,Util.FileOutputer.ExportV6X(source,info,listBites.ToArray(),configure)}
                 })
@@ -282,7 +282,7 @@ namespace Quaneno.Audio.Encode
                 throw new Exception("set configure not support this function.");
             }
 
-            Core.IRawAudioSource audioSource = null;
+            Audio.Core.IRawAudioSource audioSource = null;
             try
             {
                 audioSource = ReadRawAudioSource(nyConfigure);
@@ -402,7 +402,7 @@ namespace Quaneno.Audio.Encode
         #region Bundle
         public override int GetTargetROMSize(IFileRomSizeConfig configure)
         {
-            return base.GetTargetROMSize(configure as NY6FileRomSizeConfig, (Core.IRawAudioSource source, NY6FileRomSizeConfig config) =>
+            return base.GetTargetROMSize(configure as NY6FileRomSizeConfig, (Audio.Core.IRawAudioSource source, NY6FileRomSizeConfig config) =>
             {
                 return new NY6FileConfig(source);
             }, (sampleCount, sampleRate, config) => new NY6SampleCountRomSizeConfig(sampleCount, config.Factor, config.HasHeader));
@@ -468,7 +468,7 @@ namespace Quaneno.Audio.Encode
         #region VerifyFileSupport
         public override bool VerifyFileSupport(IFileConfig configure)
         {
-            Core.IRawAudioSource audioSource = null;
+            Audio.Core.IRawAudioSource audioSource = null;
             try
             {
                 audioSource = ReadRawAudioSource(configure);
@@ -490,7 +490,7 @@ namespace Quaneno.Audio.Encode
 
         public override IEncodingResult VerifyFileSupportResult(IFileConfig configure)
         {
-            Core.IRawAudioSource audioSource = null;
+            Audio.Core.IRawAudioSource audioSource = null;
             try
             {
                 audioSource = ReadRawAudioSource(configure);

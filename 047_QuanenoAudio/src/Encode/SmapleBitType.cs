@@ -1,9 +1,6 @@
 #region
 
 using Quaneno.Audio.Encode.NXP;
-using Quaneno.Audio.Idb2.Exceptions;
-using Quaneno.Aux.Common.IO;
-using Quaneno.Aux.Common.Xml;
 using Quaneno.Core.New;
 
 #endregion

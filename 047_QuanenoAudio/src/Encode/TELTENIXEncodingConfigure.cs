@@ -37,7 +37,7 @@ namespace Quaneno.Audio.Encode
         /// <summary>
         /// source must not be null, since its FilePath is read before this body runs.
         /// </summary>
-        public TELTENIXEncodingConfigure(Core.IRawAudioSource source,
+        public TELTENIXEncodingConfigure(Audio.Core.IRawAudioSource source,
                                     VoiceEncodingFactor factor = VoiceEncodingFactor.L048M6_WAV32,
                                     bool split = false,
                                     IOutputStreamProvider outputStreamProvider = null,
@@ -71,7 +71,7 @@ namespace Quaneno.Audio.Encode
         public void Cancel() { CancellationTokenSource.Cancel(); }
 
         public bool IsRawAudioSource { get { return this.RawAudioSource != null; } }
-        public Core.IRawAudioSource RawAudioSource { get; }
+        public Audio.Core.IRawAudioSource RawAudioSource { get; }
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ namespace Quaneno.Audio.Encode
         /// This constructor has no defaults for factor or cancellationToken, unlike the path
         /// constructor.
         /// </summary>
-        public NY8LSPIEncodingConfigure(Core.IRawAudioSource source, VoiceEncodingFactor factor, CancellationToken cancellationToken)
+        public NY8LSPIEncodingConfigure(Audio.Core.IRawAudioSource source, VoiceEncodingFactor factor, CancellationToken cancellationToken)
             : base(source, factor, cancellationToken)
         {
             Verify();

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2
 {

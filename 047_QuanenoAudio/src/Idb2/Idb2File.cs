@@ -24,7 +24,7 @@ namespace Quaneno.Audio.Idb2
         /// <summary>
         /// Only major and minor are compared; build and revision are ignored.
         /// </summary>
-        private static readonly Core.Version CurrentVersion = new Core.Version(1, 3, 0, 0);
+        private static readonly Quaneno.Core.Version CurrentVersion = new Quaneno.Core.Version(1, 3, 0, 0);
 
         internal Idb2XmlFile Idb2XmlFile { get; private set; }
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Quaneno.Core;
+using Version = System.Version;
 
 namespace Quaneno.Audio.Idb2
 {

@@ -84,21 +84,21 @@ namespace Quaneno.Audio.Idb2
         public const String ExtensienName = "idb2";
         public const String FilterString  = "Instrument Database|*idb2";
 
-        public List<Instrument> Instruments
+        public List<MetaData.Instrument> Instruments
         {
             get
             {
                 return _metaData == null ? null : _metaData.InstrumentCollection.Instruments;
             }
         }
-        public List<Percussion> Percussions
+        public List<MetaData.Percussion> Percussions
         {
             get
             {
                 return _metaData == null ? null : _metaData.PercussionCollection.Percussions;
             }
         }
-        public List<SourceFile> SourceFiles
+        public List<MetaData.SourceFile> SourceFiles
         {
             get
             {
@@ -276,7 +276,7 @@ namespace Quaneno.Audio.Idb2
         #endregion
 
         #region Idb2 Edit
-        public Instrument GetInstrument(int instrumentNumber)
+        public MetaData.Instrument GetInstrument(int instrumentNumber)
         {
             return _metaData.InstrumentCollection.Instruments.Find(x => x.Number == instrumentNumber);
         }
@@ -295,7 +295,7 @@ namespace Quaneno.Audio.Idb2
 
         public void AddWaveSourceFile(string wavFile, IsToReplaceExsitFile isToReplaceExsitFile)
         {
-            var wavSourceFile = WavSourceFile.ReadAudioFile(wavFile);
+            var wavSourceFile = MetaData.WavSourceFile.ReadAudioFile(wavFile);
             // File names identify source files, so a duplicate is either replaced or skipped
             // depending on the callback.
             if (_metaData.SourceFileCollection.Any(x => x.FileName == wavSourceFile.FileName))
@@ -318,13 +318,13 @@ namespace Quaneno.Audio.Idb2
             _metaData.SourceFileCollection.Clear();
             foreach(var file in wavFiles)
             {
-                var wavSourceFile = WavSourceFile.ReadAudioFile(file);
+                var wavSourceFile = MetaData.WavSourceFile.ReadAudioFile(file);
                 _metaData.SourceFileCollection.Add(wavSourceFile);
             }
 
             ZipWithEncrpytion.ZipFiles(wavFiles.ToArray(), IdbFilePath);
         }
-        public SourceFile CheckSourceFileIsUsed(string fileName)
+        public MetaData.SourceFile CheckSourceFileIsUsed(string fileName)
         {
             var sourceFile = _metaData.SourceFileCollection.Find(x => x.FileName == fileName);
             if (sourceFile == null) throw new InstanceNotFoundException();
@@ -334,7 +334,7 @@ namespace Quaneno.Audio.Idb2
 
             return sourceFile;
         }
-        public void RemoveSourceFileFromMetaData(SourceFile sourceFile)
+        public void RemoveSourceFileFromMetaData(MetaData.SourceFile sourceFile)
         {
             _metaData.SourceFileCollection.Remove(sourceFile);
         }
@@ -351,9 +351,9 @@ namespace Quaneno.Audio.Idb2
             if (_metaData.PercussionCollection.Percussions.Any(x => x.WaveSourceFileName == sourceFileName)) return true;
             return false;
         }
-        public WavSourceFile GetSourceFile(string fileName)
+        public MetaData.WavSourceFile GetSourceFile(string fileName)
         {
-            var result = _metaData.SourceFileCollection.Find(x => x.FileName == fileName) as WavSourceFile;
+            var result = _metaData.SourceFileCollection.Find(x => x.FileName == fileName) as MetaData.WavSourceFile;
             if (result == null) throw new InstanceNotFoundException();
             return result;
         }
@@ -383,9 +383,9 @@ namespace Quaneno.Audio.Idb2
             return result.FilePathAfterExtract;
         }
 
-        public List<WavSourceFile> GetWavSourceFileCollection()
+        public List<MetaData.WavSourceFile> GetWavSourceFileCollection()
         {
-            return _metaData.SourceFileCollection.OfType<WavSourceFile>().Select(x => x).ToList();
+            return _metaData.SourceFileCollection.OfType<MetaData.WavSourceFile>().Select(x => x).ToList();
         }
         
         public string ExtractAllSourceFiles()
@@ -406,7 +406,7 @@ namespace Quaneno.Audio.Idb2
 
         #endregion
         #region Instrument
-        public void AddWaveFilesToInstrument(IEnumerable<WavSourceFile> waveSourceFiles, int instrumentNumber)
+        public void AddWaveFilesToInstrument(IEnumerable<MetaData.WavSourceFile> waveSourceFiles, int instrumentNumber)
         {
             var targetInstrument = _metaData.InstrumentCollection.Instruments.Find(x => x.Number == instrumentNumber);
 
@@ -432,7 +432,7 @@ namespace Quaneno.Audio.Idb2
 
 
 
-        public void InsertSubPatchToTheFront(IEnumerable<WavSourceFile> waveSourceFiles, int instrumentNumber, SubPatch subPatch, bool isInsertToTheFront)
+        public void InsertSubPatchToTheFront(IEnumerable<MetaData.WavSourceFile> waveSourceFiles, int instrumentNumber, MetaData.SubPatch subPatch, bool isInsertToTheFront)
         {
             int insertStartingPitch;
             var instrument = _metaData.InstrumentCollection.Instruments.Find(x => x.Number == instrumentNumber);
@@ -488,7 +488,7 @@ namespace Quaneno.Audio.Idb2
             // fill the freed range from the top down in list order.
             sourcefiles.ForEach(x =>
                 {
-                    var sp = SubPatch.CreateFromSourceFile(x, insertStartingPitch, insertStartingPitch);
+                    var sp = MetaData.SubPatch.CreateFromSourceFile(x, insertStartingPitch, insertStartingPitch);
                     instrument.SubPatches.Add(sp);
                     insertStartingPitch--;
                 });
@@ -496,7 +496,7 @@ namespace Quaneno.Audio.Idb2
         }
 
 
-        private void AddSubPatchIfInstrumentNotExsit(IEnumerable<WavSourceFile> waveSourceFiles, int instrumentNumber)
+        private void AddSubPatchIfInstrumentNotExsit(IEnumerable<MetaData.WavSourceFile> waveSourceFiles, int instrumentNumber)
         {
             var waveFiles = waveSourceFiles.ToList();
             //Two much sourceFile to Add
@@ -516,7 +516,7 @@ namespace Quaneno.Audio.Idb2
 
             for (var i = 0; i < waveFiles.Count(); i++)
             {
-                var subPatch = SubPatch.CreateFromSourceFile(waveFiles[i], startingPitch, startingPitch + spanPitch - 1);
+                var subPatch = MetaData.SubPatch.CreateFromSourceFile(waveFiles[i], startingPitch, startingPitch + spanPitch - 1);
                 if (i == waveFiles.Count() - 1)
                     subPatch.MaxPitch = startingPitch + taillingSpanPitch - 1;
                 startingPitch += spanPitch;
@@ -530,13 +530,13 @@ namespace Quaneno.Audio.Idb2
             throw new Exception("The maximum number of sub-Patch is " + Constants.NY7MaxSubPatchesNumber);
         }
 
-        public void AddInstrumentSubPatch(SubPatch subPatch, int instrumentNumber)
+        public void AddInstrumentSubPatch(MetaData.SubPatch subPatch, int instrumentNumber)
         {
             var instrument = _metaData.InstrumentCollection.Instruments.Find(x => x.Number == instrumentNumber);
 
             if (instrument == null)
             {
-                var toAddInstrument = new Instrument
+                var toAddInstrument = new MetaData.Instrument
                     {
                         Number = instrumentNumber,
                         Name = Constants.InstrumentPatchNames[instrumentNumber]
@@ -586,22 +586,22 @@ namespace Quaneno.Audio.Idb2
  
         public void AddWaveFileToPercussion(string waveFileName, int percussionNumber)
         {
-            var wavSourceFile = _metaData.SourceFileCollection.Find(x => x.FileName == waveFileName) as WavSourceFile;
+            var wavSourceFile = _metaData.SourceFileCollection.Find(x => x.FileName == waveFileName) as MetaData.WavSourceFile;
             // Unknown source files are ignored silently, unlike GetSourceFile, which throws.
             if (wavSourceFile == null) return;
 
             // Clear the Percussion existing one
             _metaData.PercussionCollection.Percussions.RemoveAll(x => x.Number == percussionNumber);
 
-            var percussion = Percussion.CreateFromWavSourceFile(wavSourceFile, percussionNumber);
+            var percussion = MetaData.Percussion.CreateFromWavSourceFile(wavSourceFile, percussionNumber);
             AddPercussion(percussion);           
         }
 
-        public void AddPercussion(Percussion percussion)
+        public void AddPercussion(MetaData.Percussion percussion)
         {
             _metaData.PercussionCollection.Percussions.Add(percussion);
         }
-        public Percussion GetPercussion(int percussionNumber)
+        public MetaData.Percussion GetPercussion(int percussionNumber)
         {
             return _metaData.PercussionCollection.Percussions.Find(x => x.Number == percussionNumber);
         }
@@ -626,7 +626,7 @@ namespace Quaneno.Audio.Idb2
         /// </summary>
         /// <param name="subPatch"></param>
         /// <returns></returns>
-        public bool Contains(SubPatch subPatch)
+        public bool Contains(MetaData.SubPatch subPatch)
         {
             foreach (var instrument in _metaData.InstrumentCollection.Instruments)
                 if (instrument.SubPatches.Contains(subPatch)) return true;

@@ -5,6 +5,7 @@ using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Idb2.Wave;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2
 {
@@ -13,7 +14,7 @@ namespace Quaneno.Audio.Idb2
     /// </summary>
     internal class NY6MidiWaveEncoder : absMidiWaveEncoder
     {
-        public NY6MidiWaveEncoder(PatchBase patchBase, string idbFilePath) : base(patchBase, idbFilePath) { }
+        public NY6MidiWaveEncoder(MetaData.PatchBase patchBase, string idbFilePath) : base(patchBase, idbFilePath) { }
 
         /// <summary>
         /// Returns the encoded size in words; the temporary source and wav files are deleted even

@@ -5,6 +5,7 @@ using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Idb2.Wave;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2
 {
@@ -15,7 +16,7 @@ namespace Quaneno.Audio.Idb2
         /// </summary>
         private const int NY7LimitedTimes = 4;
 
-        public NY7MidiWaveEncoder(PatchBase patchBase, string idbFilePath) : base(patchBase, idbFilePath)
+        public NY7MidiWaveEncoder(MetaData.PatchBase patchBase, string idbFilePath) : base(patchBase, idbFilePath)
         { }
 
         public override int EncodeAD(string targetFileName)

@@ -47,7 +47,7 @@ namespace Quaneno.Audio.Idb2
 
         public InstrumentDataBase IDB { get; set; }
 
-        public PatchBase PatchBase { get; set; }
+        public MetaData.PatchBase PatchBase { get; set; }
 
         public int AdRomSize { get; private set; }
 

@@ -8,6 +8,7 @@ using Quaneno.Util;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GeneratorEnum = NAudio.SoundFont.GeneratorEnum;
 
 
 namespace Quaneno.Audio.Idb2
@@ -16,7 +17,7 @@ namespace Quaneno.Audio.Idb2
     {
         public const string ExtensienName = ".sf2";
         private readonly string _sf2FilePath;
-        private SoundFont.SoundFont _soundFont;
+        private NAudio.SoundFont.SoundFont _soundFont;
         private List<PatchInfo> _patchInfoList;
         private const int SustainTime = 20;
         private const int MinTimeBase = 15;
@@ -82,7 +83,7 @@ namespace Quaneno.Audio.Idb2
 
         private void SF2Parser()
         {
-            _soundFont = new SoundFont.SoundFont(_sf2FilePath);
+            _soundFont = new NAudio.SoundFont.SoundFont(_sf2FilePath);
             _patchInfoList = new List<PatchInfo>();
             foreach (var preset in _soundFont.Presets)
             {
@@ -114,7 +115,7 @@ namespace Quaneno.Audio.Idb2
             _patchInfoList.Sort((x, y) => x.PatchNumber.CompareTo(y.PatchNumber));
         }
 
-        private bool GetInstrumentGenerator(SoundFont.Generator generator, ref PatchInfo patchInfo)
+        private bool GetInstrumentGenerator(NAudio.SoundFont.Generator generator, ref PatchInfo patchInfo)
         {
             if (generator.GeneratorType != GeneratorEnum.Instrument)
             {

@@ -7,6 +7,7 @@ using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Idb2.Wave;
 using Quaneno.Audio.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2
 {
@@ -38,7 +39,7 @@ namespace Quaneno.Audio.Idb2
         /// nearest lower multiple. Example: a loop of 1000 with multipleN 16 targets 992 samples,
         /// so factor = 0.992.
         /// </summary>
-        public void ChangeLoopMultiple(PatchBase patchBase, int multipleN)
+        public void ChangeLoopMultiple(MetaData.PatchBase patchBase, int multipleN)
         {
             int loopLength = patchBase.LoopEnd - patchBase.LoopStart + 1;
 

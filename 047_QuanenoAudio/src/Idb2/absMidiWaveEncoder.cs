@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2
 {
@@ -11,10 +12,10 @@ namespace Quaneno.Audio.Idb2
     /// </summary>
     internal abstract class absMidiWaveEncoder
     {
-        protected PatchBase PatchBase;
+        protected MetaData.PatchBase PatchBase;
         private readonly string _idbFilePath;
 
-        protected absMidiWaveEncoder(PatchBase patchBase, string idbFilePath)
+        protected absMidiWaveEncoder(MetaData.PatchBase patchBase, string idbFilePath)
         {
             this.PatchBase = patchBase;
             this._idbFilePath = idbFilePath;

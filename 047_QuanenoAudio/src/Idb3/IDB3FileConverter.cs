@@ -1,6 +1,5 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode.Util;
-using Quaneno.Audio.Idb;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 
-using Riff = Quaneno.Audio.Riff;
+using Riff = Quaneno.Core;
 
 namespace Quaneno.Audio.Md2
 {

@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using Quaneno.Audio.Midi;
 
 namespace Quaneno.Audio.Md2

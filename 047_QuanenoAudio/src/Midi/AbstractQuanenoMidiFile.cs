@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Quaneno.Audio.Extension;
-using Quaneno.Audio.Formats;
 using Quaneno.Audio.Idb2;
 using Quaneno.Util;
-using QuanenoMidi;
-using QuanenoMidi.Events;
+using NAudio.Midi;
+using Quaneno.Audio.Md2;
 
 namespace Quaneno.Audio.Midi
 {

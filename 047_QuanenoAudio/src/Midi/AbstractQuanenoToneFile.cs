@@ -1,4 +1,5 @@
-using Quaneno.Audio.Binary;
+using NAudio.Midi;
+using Quaneno.Audio.Md2;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 #region using
 using System.Collections.Generic;
 using Quaneno.Audio.Idb2;
+using Quaneno.Audio.Md2;
 #endregion
 
 namespace Quaneno.Audio.Midi

@@ -1,3 +1,4 @@
+using NAudio.Midi;
 namespace Quaneno.Audio.Midi
 {
     public interface IMidiModify

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QuanenoMidi.Events;
+using NAudio.Midi;
 using System.Linq;
 
 namespace Quaneno.Audio.Midi

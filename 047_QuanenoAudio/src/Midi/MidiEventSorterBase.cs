@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using System;
 using System.Collections.Generic;
 using System.Linq;

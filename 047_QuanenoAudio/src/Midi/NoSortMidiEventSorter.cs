@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using System;
 
 namespace Quaneno.Audio.Midi

@@ -3,7 +3,7 @@ namespace Quaneno.Audio.Midi
     using System.Collections.Generic;
     using System.Linq;
     
-    using IO;
+    using NAudio.Midi;
 
     /// <summary>
     /// 通常のMIDIファイルクラス

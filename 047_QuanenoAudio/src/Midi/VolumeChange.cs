@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using System.Linq;
 
 namespace Quaneno.Audio.Midi

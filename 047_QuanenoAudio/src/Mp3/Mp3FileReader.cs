@@ -1,6 +1,5 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Utils;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
 using Quaneno.Util;
@@ -8,6 +7,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Mp3
 {

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Audio.Nyw.NywSection;
-using Quaneno.Audio.Riff;
 using Quaneno.Audio.Wave.WaveCue;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.IO;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Properties;
 using System.Globalization;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.Split
 {

@@ -5,6 +5,8 @@ using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Wave;
 using Quaneno.Audio.WSK;
 using Quaneno.Audio.WSK.Collection;
+using NAudio.Wave;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.Split
 {

@@ -9,7 +9,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using WaveFormat = Quaneno.Audio.Wave.WaveFormat;
+using WaveFormat = NAudio.Wave.WaveFormat;
+using WaveFileWriter = NAudio.Wave.WaveFileWriter;
 
 namespace Quaneno.Audio.Split
 {

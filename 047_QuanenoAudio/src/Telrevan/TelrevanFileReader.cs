@@ -8,6 +8,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Wave;
 using Quaneno.Util;
 using Quaneno.Core;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Telrevan
 {
@@ -274,7 +275,7 @@ namespace Quaneno.Audio.Telrevan
                 {
                     var StartCnt = BitConverter.ToUInt16(ReadByte(fileStream, 2), 0);
                     var EndCnt = BitConverter.ToUInt16(ReadByte(fileStream, 2), 0);
-                    qioGamma.Datas.Add(new GammaData(StartCnt, EndCnt));
+                    qioGamma.Datas.Add((byte)StartCnt, (byte)EndCnt);
                 }
 
                 if (BitConverter.ToUInt32(ReadByte(fileStream, 4), 0) > 0)

@@ -1,6 +1,4 @@
 using System;
-using Quaneno.Alert.Log;
-using Quaneno.Audio.Localization;
 using Quaneno.Util;
 
 namespace Quaneno.Audio.WSK

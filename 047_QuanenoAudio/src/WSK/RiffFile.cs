@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Quaneno.Alert.Log;
 using Quaneno.Util;
 
 namespace Quaneno.Audio.WSK {

@@ -1,5 +1,4 @@
 using System;
-using Quaneno.Alert.Log;
 using Quaneno.Util;
 
 namespace Quaneno.Audio.WSK {

@@ -8,6 +8,8 @@ using Quaneno.Audio.Nyw;
 using Quaneno.Audio.WSK.Chunk;
 using Quaneno.Audio.WSK.Collection;
 using Quaneno.Audio.WSK.Core;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
+using RiffChunk = Quaneno.Audio.WSK.Chunk.RiffChunk;
 
 namespace Quaneno.Audio.WSK
 {

@@ -1,3 +1,4 @@
+using NAudio.Wave;
 namespace Quaneno.Audio.Wave
 {
     public interface IWaveProvider

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

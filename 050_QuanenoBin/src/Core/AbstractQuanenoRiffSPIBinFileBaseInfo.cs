@@ -4,7 +4,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
 using System.Linq;
-using Quaneno.Bin.Resources;
 
 namespace Quaneno.Bin.Core
 {

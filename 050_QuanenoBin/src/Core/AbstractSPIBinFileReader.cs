@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.Util.Compress;
 
 namespace Quaneno.Bin.Core
 {

@@ -7,7 +7,7 @@ namespace Quaneno.Bin.Core
     /// <summary>
     /// Pairs a buffer error code with parameters that fill in its message text.
     /// </summary>
-    internal class BinBufferErrorMessage : Quaneno.Util.IMessage<BinBufferErrorCode>
+    internal class BinBufferErrorMessage : IMessage<BinBufferErrorCode>
     {
         public Dictionary<string, string> MessageParameter { get; } = new Dictionary<string, string>();
 

@@ -7,7 +7,7 @@ namespace Quaneno.Bin.Core
     /// <summary>
     /// Pairs a file error code with parameters that fill in its message text.
     /// </summary>
-    internal class BinFileErrorCodeMessage : Quaneno.Util.IMessage<BinFileErrorCode>
+    internal class BinFileErrorCodeMessage : IMessage<BinFileErrorCode>
     {
         public Dictionary<string, string> MessageParameter { get; } = new Dictionary<string, string>();
 

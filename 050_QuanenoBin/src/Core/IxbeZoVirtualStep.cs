@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Microns;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 

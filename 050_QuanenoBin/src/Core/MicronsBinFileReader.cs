@@ -3,7 +3,6 @@ using Quaneno.Bin.Factory;
 using Quaneno.Core;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
-using Quaneno.Configure.Core.Extended;
 using Quaneno.Util;
 using System;
 using System.IO;

@@ -1,7 +1,6 @@
 namespace Quaneno.Bin.Core
 {
     using Quaneno.Bin.Core.Options;
-    using Quaneno.Bin.Information;
     using Quaneno.Core;
     using Quaneno.Util;
     using System;

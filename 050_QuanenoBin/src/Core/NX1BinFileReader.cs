@@ -1,7 +1,6 @@
 namespace Quaneno.Bin.Core
 {
     using Quaneno.Bin.Core.Options;
-    using Quaneno.Bin.Information;
     using Quaneno.Configure.Core;
     using Quaneno.Core;
     using Quaneno.Util;
@@ -43,6 +42,7 @@ namespace Quaneno.Bin.Core
             nxView?.Convert(new QuanenoRiffNX1BinFileInfo(this.BinaryReader, infoChunk));
         }
         protected override void QSpeechOptionSetting(BinaryReader reader, RiffChunk infoChunk) { }
+        protected override void SpecialOptionSetting() => this.NYASMOptionSetting();
         protected override void QCodeOptionSetting(BinaryReader reader, RiffChunk infoChunk)
             => this.GetObject<NX1ViewBinFile>(this.BinFile)?.Convert(new QuanenoRiffNX1QCodeInformation(this.BinaryReader, infoChunk));
         protected override IBinFile GetBinFile => new NX1ViewBinFile(this);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Quaneno.Bin.Core.Eterna.Helper.Buffer;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Configure.Core;
 using Quaneno.Core;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.BinOptions;
 using Quaneno.Bin.Factory;
 using Quaneno.Bin.Properties;
 using Quaneno.Core;

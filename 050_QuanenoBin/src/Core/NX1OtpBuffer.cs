@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Exceptions;
 using Quaneno.Core;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.QuanenoRiffFileInfo;
-using Quaneno.Core.QuanenoRiffFileInfo.Chunks;
 using System.Reflection;
 
 namespace Quaneno.Bin.Core

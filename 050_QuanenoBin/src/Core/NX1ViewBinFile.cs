@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.Bin.Core.Configs;
  using Quaneno.Bin.Core.Options;
 using Quaneno.Util;
 using Quaneno.Tools;

@@ -1,5 +1,5 @@
 using System.Reflection;
-using Quaneno.Core.New;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

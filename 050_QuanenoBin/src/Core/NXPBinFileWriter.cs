@@ -1,9 +1,6 @@
 using System.IO;
 using Quaneno.Core;
-using Quaneno.Bin.Info;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Architecture;
-using Quaneno.Bin.Core.Exceptions;
 
 namespace Quaneno.Bin.Core
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
 using System.IO;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

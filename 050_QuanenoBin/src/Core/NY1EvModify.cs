@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.BinOptions;
 using Quaneno.Bin.Properties;
 using Quaneno.Core;
 

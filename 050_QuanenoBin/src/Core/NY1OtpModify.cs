@@ -13,6 +13,12 @@ namespace Quaneno.Bin.Core
         private NY1ViewBinFile ViewBinFile =>
             (base.BinFile as NY1ViewBinFile);
 
+        internal override void Execute()
+        {
+            this.OtpBuffer = new NY1OtpBuffer(this.ViewBinFile.OtpBuffer, OtpManager.GetBody(this.Id, this.Revision));
+            OptionFactory.ChangeTrimOffset(this.OtpBuffer, this.Config);
+        }
+
         /// <summary>
         /// These three helpers all do the same test: the id is not the chip's MaskPN.
         /// </summary>

@@ -238,6 +238,24 @@ namespace Quaneno.Bin.Core
         /// has replaced the buffer.
         /// </summary>
         public  long                                                GetOtpBufferSize                    { get { var otpResult = GetRawData(RawDataType.Otp); return otpResult.Ok ? otpResult.Buffer.Length : 0; } }
+        public  override    BinBufferResult                         GetOtpBuffer(OtpId id, ChipRevision revision, Quaneno.Core.IConfigData config)
+        {
+            // Only bodies of the chip's own family are accepted.
+            if (OtpManager.GetBodies(Chip.ChipFamily).All(otp => otp.Id != id))
+            {
+                return new BinBufferResult(BinBufferErrorCode.OTP_NOT_SUPPORT,
+                                            new Dictionary<string, string> { { "OTP_ID", id.GetDescription() ?? "" } });
+            }
+            if (OtpBuffer == null)          return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
+            var otp                                                                     = OtpManager.GetBody(id, revision);
+            if (otp.RomSizeInByte < OtpBuffer.Length)
+            {
+                return new BinBufferResult(BinBufferErrorCode.BUFFER_OVER_ROMSIZE, null);
+            }
+            var otpModify                                                               = GetOtpModify(id, revision, config);
+            otpModify.Execute();
+            return new BinBufferResult(otpModify.OtpBuffer);
+        }
         public  override    BinBufferResult                         GetEvBuffer(EvId id, ChipRevision revision, Quaneno.Core.IConfigData config)
         {
             // Only the NY2 board id is accepted.

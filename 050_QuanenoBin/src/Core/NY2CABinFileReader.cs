@@ -1,4 +1,3 @@
-using Quaneno.Bin.CLSE;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Map;
 using Quaneno.Core;

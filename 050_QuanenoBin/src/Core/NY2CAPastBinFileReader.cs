@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Data;
 using Quaneno.Bin.Factory;
 using Quaneno.Bin.Map;
 using System;

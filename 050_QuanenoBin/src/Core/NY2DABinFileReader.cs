@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Quaneno.Bin.Core.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Map;
 using Quaneno.Core;

@@ -13,6 +13,12 @@ namespace Quaneno.Bin.Core
         private NY2ViewBinFile ViewBinFile =>
             (base.BinFile as NY2ViewBinFile);
 
+        internal override void Execute()
+        {
+            this.OtpBuffer = new NY2OtpBuffer(this.ViewBinFile.OtpBuffer, OtpManager.GetBody(this.Id, this.Revision));
+            OptionFactory.ChangeTrimOffset(this.OtpBuffer, this.Config);
+        }
+
         /// <summary>
         /// True when the given series matches the chip's series.
         /// </summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Map;
-using Quaneno.Bin.Util;
 using Quaneno.Bin.Factory;
 using Quaneno.Core;
 using Quaneno.Util;

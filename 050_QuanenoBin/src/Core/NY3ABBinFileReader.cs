@@ -5,7 +5,6 @@ using System.Text;
 using Quaneno.Bin.Factory;
 using Quaneno.Bin.Map;
 using Quaneno.Core;
-using Quaneno.Core.Data;
 
 namespace Quaneno.Bin.Core
 {

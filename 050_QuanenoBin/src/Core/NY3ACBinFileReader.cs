@@ -4,7 +4,6 @@ using System.IO;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.Bin.Core.NY3Extend;
 
 namespace Quaneno.Bin.Core
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Languages;
 
 namespace Quaneno.Bin.Core
 {

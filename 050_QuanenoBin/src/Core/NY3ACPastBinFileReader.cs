@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Factory;
 using Quaneno.Core;
-using Quaneno.Core.DataStructure;
 using System;
 using System.Collections.Generic;
 using System.IO;

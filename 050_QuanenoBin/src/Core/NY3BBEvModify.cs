@@ -1,7 +1,6 @@
 using System.Windows;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Languages;
 
 namespace Quaneno.Bin.Core
 {
@@ -28,6 +27,14 @@ namespace Quaneno.Bin.Core
 			{
 				return this.BinFile as NY3BViewBinFile;
 			}
+		}
+
+		/// <summary>
+		/// 以 Bin 档案的 EV 程式产生 EV 缓冲区
+		/// </summary>
+		internal override void Execute()
+		{
+			this.EvBuffer = new ByteBuffer( this.ViewBinFile.EvBuffer );
 		}
 
 		/// <summary>

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Exceptions;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;

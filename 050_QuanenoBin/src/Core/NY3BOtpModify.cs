@@ -12,6 +12,12 @@ namespace Quaneno.Bin.Core
 
         private NY3BViewBinFile ViewBinFile => this.BinFile as NY3BViewBinFile;
 
+        internal override void Execute()
+        {
+            this.OtpBuffer = new NY3BOtpBuffer(this.ViewBinFile.OtpBuffer, 1, 0, OtpManager.GetBody(this.Id, this.Revision));
+            OptionFactory.ChangeTrimOffset(this.OtpBuffer, this.Config);
+        }
+
         /// <summary>
         /// Adds the body's option address offset to address. It returns 0, not address, when there
         /// is no download information or offset.

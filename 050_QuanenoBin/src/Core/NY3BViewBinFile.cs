@@ -78,6 +78,29 @@ namespace Quaneno.Bin.Core
         }
 
         /// <summary>
+        /// Accepts the bodies of the chip's family; the modified image then has to pass the
+        /// mode-switch, fourth- and fifth-generation checks, and the first failure is returned.
+        /// </summary>
+        public override BinBufferResult GetOtpBuffer(OtpId id, ChipRevision revision, IConfigData config)
+        {
+            if (OtpManager.GetBodies(Chip.ChipFamily).All(otp => otp.Id != id))
+                return new BinBufferResult(BinBufferErrorCode.OTP_NOT_SUPPORT, new Dictionary<string, string> { { "OTP_ID", id.GetDescription() ?? "" } });
+            if (OtpBuffer == null) return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
+            Otp body = OtpManager.GetBody(id, revision);
+            if (body.RomSizeInByte < OtpBuffer.Length)
+                return new BinBufferResult(BinBufferErrorCode.BUFFER_OVER_ROMSIZE);
+
+            absOtpModify modify = GetOtpModify(id, revision, config);
+            modify.Execute();
+
+            BinBufferResult result = VerifiyModeSwitch(modify);
+            if (!result.Ok) return result;
+            result = VerifiyFourthBodyFunction(modify, body);
+            if (!result.Ok) return result;
+            return VerifiyFifthBodyFunction(modify, body);
+        }
+
+        /// <summary>
         /// Wraps the data with a 16 and a 0xFF fill; GetOtpBufferSize rounds to the same 16-byte
         /// step.
         /// </summary>

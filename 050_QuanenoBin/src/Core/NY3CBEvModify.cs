@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Languages;
 
 namespace Quaneno.Bin.Core
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using static Quaneno.Core.MaskRomManager;
-using Pin = Quaneno.Bin.Core.NY3POBinFileReader.NY3POBinFileStep.NY3POBinFilePin;
 
 namespace Quaneno.Bin.Core
 {

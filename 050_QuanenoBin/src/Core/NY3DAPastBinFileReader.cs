@@ -1,7 +1,6 @@
 using Quaneno.Bin.Factory;
 using Quaneno.Bin.Map;
 using Quaneno.Core;
-using Quaneno.Core.Data;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

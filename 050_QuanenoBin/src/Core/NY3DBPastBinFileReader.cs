@@ -1,5 +1,4 @@
 using System.IO;
-using Quaneno.Bin.Additional;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Map;
 using Quaneno.Core;
@@ -8,8 +7,6 @@ using System;
 using System.Linq;
 using Quaneno.Util;
 using Quaneno.Bin.Factory;
-using Quaneno.Bin.Exceptions;
-using Quaneno.Bin.TableClasses.NY3;
 
 namespace Quaneno.Bin.Core
 {

@@ -1,5 +1,4 @@
 using System.IO;
-using Quaneno.Bin.Common;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Map;
 using Quaneno.Core;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Quaneno.Bin.Common;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Factory;
 using Quaneno.Bin.Map;

@@ -29,6 +29,14 @@ namespace Quaneno.Bin.Core
 		}
 
 		/// <summary>
+		/// 以 Bin 档案的 EV 程式产生 EV 缓冲区
+		/// </summary>
+		internal override void Execute()
+		{
+			this.EvBuffer = new WordBuffer( this.ViewBinFile.EvBuffer );
+		}
+
+		/// <summary>
 		/// 验证指定系列是否为当前晶片系列
 		/// </summary>
 		/// <param name="series">系列</param>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Exceptions;
 using Quaneno.Core;
 
 namespace Quaneno.Bin.Core

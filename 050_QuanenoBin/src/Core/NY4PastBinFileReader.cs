@@ -24,6 +24,10 @@ namespace Quaneno.Bin.Core
         {
         }
         protected override IBinFile GetIBinFile { get { return new NY4ViewBinFile(this); } }
+        protected override void SpecialOptionSetting()
+        {
+            NYASMOptionSetting();
+        }
         protected override void QCodeOptionSetting()
         {
             var index = 0;

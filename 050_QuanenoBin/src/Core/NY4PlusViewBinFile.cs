@@ -124,7 +124,7 @@ namespace Quaneno.Bin.Core
         /// NY4Plus BIN内部信息转化
         /// </summary>
         /// <param name="configBlockInfo"></param>
-        internal bool Convert(QuanenoRiffNY4PlusConfigBlockInfo configBlockInfo)
+        internal bool Convert(QuanenoRiffNY4ConfigBlockInfo configBlockInfo)
         {
             // Any exception while converting is reported as false instead of being thrown.
             try

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.Bin.Core.Exceptions;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Util;
-using Microns;
 namespace Quaneno.Bin.Core
 {
     internal class NY4ViewBinFile : OTPMicronsViewBinFile, IQSpeechBinFile

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Properties;
-using Quaneno.SDK.Data;
 
 namespace Quaneno.Bin.Core
 {

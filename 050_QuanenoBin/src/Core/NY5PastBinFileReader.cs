@@ -31,6 +31,10 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected override IBinFile GetIBinFile => new Core.NY5ViewBinFile(this);
         /// <summary>
+        /// SpecialOptionSetting
+        /// </summary>
+        protected override void SpecialOptionSetting() => NYASMOptionSetting();
+        /// <summary>
         /// QCodeOptionSetting
         /// </summary>
         protected override void QCodeOptionSetting()

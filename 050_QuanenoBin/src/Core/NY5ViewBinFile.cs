@@ -8,7 +8,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Tools;
 using Quaneno.Util;
-using Quaneno.IO.Invoke;
 
 namespace Quaneno.Bin.Core
 {

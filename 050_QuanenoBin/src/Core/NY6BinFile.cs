@@ -1,6 +1,5 @@
 using System.Reflection;
 using Quaneno.Core;
-using Quaneno.IO.Invoke;
 
 namespace Quaneno.Bin.Core
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Quaneno.IO.Invoke;
 using Quaneno.Core;
 using Quaneno.Configure.Core;
 using Quaneno.Bin.Core;

@@ -1,11 +1,8 @@
 namespace Quaneno.Bin.Core;
 
 using Configure.Core;
-using Exception;
 using Map;
-using Microns.Core;
 using Quaneno.Core;
-using Quaneno.Core.IO.File;
 using Options;
 using System;
 using System.Collections.Generic;

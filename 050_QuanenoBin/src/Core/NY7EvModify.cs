@@ -28,6 +28,14 @@ namespace Quaneno.Bin.Core
 			}
 		}
 
+		/// <summary>
+		/// 以 Bin 档案的 EV 程式产生 EV 缓冲区
+		/// </summary>
+		internal override void Execute()
+		{
+			this.EvBuffer = new WordBuffer( this.ViewBinFile.EvBuffer );
+		}
+
 		#region private
 
 		/// <summary>

@@ -4,9 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Map;
-using Microns.Core;
 using Quaneno.Core;
-using Quaneno.Core.IO.File;
 using Options;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

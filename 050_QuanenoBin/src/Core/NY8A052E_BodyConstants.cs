@@ -1,4 +1,5 @@
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

@@ -6,7 +6,6 @@ using Quaneno.Bin.Utils;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.Util.File;
 
 namespace Quaneno.Bin.Core
 {

@@ -1,6 +1,7 @@
 using Quaneno.Bin.Core.Options;
 using System;
 using System.Linq;
+using Quaneno.Core;
 
 namespace Quaneno.Bin.Core
 {

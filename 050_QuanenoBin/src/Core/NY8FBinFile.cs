@@ -1,7 +1,6 @@
 using System.Reflection;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Properties;
 
 namespace Quaneno.Bin.Core
 {

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.SDK.Data;
 using Quaneno.Util;
 
 namespace Quaneno.Bin.Core

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Option_NY9T_S02A = Quaneno.Bin.Core.Options.Option_NY9T_S02A;
 using MaskRom = Quaneno.Core.MaskRomManager;
 using Otp = Quaneno.Core.OtpManager;
 using Ev = Quaneno.Core.EvManager;

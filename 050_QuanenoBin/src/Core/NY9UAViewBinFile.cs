@@ -1,4 +1,3 @@
-using Option_NY9TDUD = Quaneno.Bin.Core.Options.Option_NY9TDUD;
 using Quaneno.Core;
 using MaskRom = Quaneno.Core.MaskRomManager;
 using Otp = Quaneno.Core.OtpManager;

@@ -1,5 +1,4 @@
 using System.Reflection;
-using Quaneno.Bin.Core.BankInformation;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.Core.New;

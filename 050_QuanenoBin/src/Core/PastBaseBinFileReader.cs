@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Factory;
-using Quaneno.Bin.Interface;
 using Quaneno.Bin.Map;
 using Quaneno.Core;
 using Quaneno.Util;

@@ -3,6 +3,7 @@ using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 
 namespace Quaneno.Bin.Core
 {

@@ -92,6 +92,8 @@ namespace Quaneno.Bin.Core
 
     public class SpiLEDStringSection : AbstractSpiUserDefinedSection
     {
+        public override byte SectionType => 4;
+
         /// <summary>
         /// Only RomSize, SectionType and Alignment are exposed. If T does not match the stored
         /// type, the method returns false with a null result.

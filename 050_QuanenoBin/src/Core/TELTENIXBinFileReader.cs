@@ -11,26 +11,6 @@ using PinType = Quaneno.Bin.Core.Options.PinType;
 
 namespace Quaneno.Bin.Core
 {
-    public interface INY8LBodyConstants
-    {
-        /// <summary>
-        /// 電壓選項暫存器
-        /// </summary>
-        BaseRegister GetVoltageRegister { get; }
-        /// <summary>
-        /// 支援選項
-        /// </summary>
-        OptionItem[] Options { get; }
-        /// <summary>
-        /// 支援音調輸出變奏
-        /// </summary>
-        bool SupportTonePatch { get; }
-        /// <summary>
-        /// 配置資訊位置
-        /// </summary>
-        int OptionAddress { get; }
-    }
-
     internal class TELTENIXBinFileReader : MicronsByteBinFileReader
     {
         #region Constructor

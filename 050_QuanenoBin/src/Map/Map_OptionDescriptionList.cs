@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.DataTypes;
 using Quaneno.Util;
 
 namespace Quaneno.Bin.Map

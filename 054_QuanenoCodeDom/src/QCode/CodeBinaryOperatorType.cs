@@ -76,5 +76,8 @@ namespace Quaneno.CodeDom.QCode
 		
 		/// <summary>QCode 减法运算符</summary>
 		Subtract,
+		
+		/// <summary>QCode 相等运算符 (同 Equal)</summary>
+		Equality,
 	}
 }

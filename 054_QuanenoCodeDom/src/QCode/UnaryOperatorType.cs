@@ -44,5 +44,10 @@ namespace Quaneno.CodeDom.QCode
         /// 后置自减
         /// </summary>
 		PostDecrement = 7,
+		
+        /// <summary>
+        /// 逻辑非
+        /// </summary>
+		BooleanNot = 8,
 	}
 }

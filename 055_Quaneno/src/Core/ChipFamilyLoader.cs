@@ -1,7 +1,5 @@
-using Quaneno.Model;
 using Quaneno.Properties;
 using Quaneno.Util;
-using QuanenoManager.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -220,7 +220,8 @@ namespace Quaneno.Core
         /// UNKNOWN is 0, so a ChipSeries that was never set reads as UNKNOWN. This differs from
         /// ChipFamily, where UNKNOWN is 0xFF.
         /// </summary>
-        UNKNOWN = 0
+        UNKNOWN = 0,
+        NY7BB = 0x7003
     };
 
 

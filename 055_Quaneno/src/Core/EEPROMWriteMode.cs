@@ -16,6 +16,16 @@ namespace Quaneno.Core
         /// <summary>
         /// Unknown.
         /// </summary>
-        Unknown = -1
+        Unknown = -1,
+        Direct = 2,
+        Indirect = 3,
+        Low = 4,
+        High = 5,
+        Normal = 6,
+        Reserved = 7,
+        Enable = 8,
+        Disable = 9,
+        ENABLE = 10,
+        DISABLE = 11
     }
 }

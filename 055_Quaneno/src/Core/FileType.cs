@@ -266,6 +266,11 @@ namespace Quaneno.Core
         /// FileType cannot tell them apart.
         /// </summary>
         [FileExtension("csv ", "csv")]
-        CSV_SECOND = 73
+        CSV_SECOND = 73,
+        /// <summary>
+        /// An XML file in UTF-16; its RIFF info carries a fixed date.
+        /// </summary>
+        [FileExtension("u16x", "xml")]
+        Utf16Xml = 76
     }
 }

@@ -21,6 +21,8 @@ namespace Quaneno.Core
         /// Not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("Schmitt")]
+        Schmitt = 2
     }
 }

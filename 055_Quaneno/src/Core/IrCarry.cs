@@ -21,6 +21,12 @@ namespace Quaneno.Core
         /// Not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN
+        UNKNOWN,
+        [Description("NONE")]
+        NONE = 3,
+        [Description("POS")]
+        POS = 4,
+        [Description("NEG")]
+        NEG = 5
     }
 }

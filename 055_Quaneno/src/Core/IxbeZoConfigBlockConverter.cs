@@ -263,9 +263,8 @@ namespace Quaneno.Core
         /// </summary>
         public byte[] Convert()
         {
-            // The block covers 0x1F through 0x5F. A field value may be up to 0x3FF, which is
-            // enough for the 10-bit password.
-            var converter = new RegisterHelper(0x1F, 0x5F, maxValue: 0x3FF);
+            // The block covers 0x1F through 0x5F; every word starts as 0x3FF.
+            var converter = new RegisterHelper(0x1F, 0x5F, defaultValue: 0x3FF);
 
             var irTx = false;
 

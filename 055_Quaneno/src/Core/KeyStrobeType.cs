@@ -9,6 +9,7 @@ namespace Quaneno.Core {
         /// </summary>
         Unknown = -1,
         Key,
-        Pin
+        Pin,
+        Keypad = 2
     }
 }

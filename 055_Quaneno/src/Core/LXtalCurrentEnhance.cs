@@ -21,6 +21,19 @@ namespace Quaneno.Core
         /// Not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        NORMAL = Normal,
+        [Description("LARGE")]
+        LARGE = 2,
+        [Description("STRONG")]
+        STRONG = 3,
+        [Description("WEAK")]
+        WEAK = 4,
+        [Description("DISABLE")]
+        DISABLE = 5,
+        [Description("ENABLE")]
+        ENABLE = 6,
+        [Description("Disable")]
+        Disable = 7
     }
 }

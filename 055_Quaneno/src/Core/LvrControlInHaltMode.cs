@@ -21,6 +21,12 @@ namespace Quaneno.Core
         /// Not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("AlwaysOn")]
+        AlwaysOn = 2,
+        [Description("AutoOn")]
+        AutoOn = 3,
+        [Description("NoAffect")]
+        NoAffect = 4
     }
 }

@@ -658,5 +658,14 @@ namespace Quaneno.Core
         /// </summary>
         [Description("N/A")]
         UNKNOWN = -1,
+        NY7CA_TGP = 0x7026,
+        NY7CA_TGK = 0x7027,
+        NY7CA_TGL = 0x7028,
+        NY7CA_TGO = 0x7029,
+        NY7CA_TGQ = 0x702a,
+        NY7CA_TGY = 0x702b,
+        NY7CA_TGS = 0x702c,
+        NY7CA_TGW = 0x702d,
+        NY8BM63D = 0x8008
     }
 }

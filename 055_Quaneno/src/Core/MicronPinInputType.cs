@@ -10,7 +10,8 @@ namespace Quaneno.Core
         PULL_HIGH = 1,
         FLOATING = 2,
         PULL_DOWN_WEAK = 3,
-        PULL_DOWN_STRONG = 4
+        PULL_DOWN_STRONG = 4,
+        Undefined = UNKNOWN
     }
 
 }

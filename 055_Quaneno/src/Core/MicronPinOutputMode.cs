@@ -16,6 +16,7 @@ namespace Quaneno.Core
         /// <summary>
         /// Nchオープンドレイン信号出力を表します。
         /// </summary>
-        OPEN_DRAIN = 2
+        OPEN_DRAIN = 2,
+        Undefined = UNKNOWN
     }
 }

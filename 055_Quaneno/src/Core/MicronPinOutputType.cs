@@ -67,5 +67,6 @@ namespace Quaneno.Core
         /// </summary>
         [Description("not set")]
         UNKNOWN = 11,
+        Undefined = UNKNOWN
     }
 }

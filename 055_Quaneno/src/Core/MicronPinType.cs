@@ -61,6 +61,15 @@ namespace Quaneno.Core
         /// The unknown
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        Undefined = UNKNOWN,
+        [Description("OUT")]
+        OUT = 10,
+        [Description("PWM")]
+        PWM = 11,
+        [Description("MULTIPLE_OUTPUT")]
+        MULTIPLE_OUTPUT = 12,
+        [Description("GPIO_PD_50K")]
+        GPIO_PD_50K = 13
     }
 }

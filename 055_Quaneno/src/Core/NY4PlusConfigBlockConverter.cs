@@ -1,4 +1,3 @@
-using Quaneno.Core.Utility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -309,7 +309,7 @@ namespace Quaneno.Core
             MicronPort port = GetPortByName(pinName);
             var pinNameSplit = pinName.Split('.');
             if (pinNameSplit.Length != 2) return null;
-            int feet = Convert.ToInt32(pinNameSplit[1]);
+            int feet = System.Convert.ToInt32(pinNameSplit[1]);
             foreach (var pin in maskRom.Pins)
             {
                 if (!(pin is NY8MicronPin ny8Pin))

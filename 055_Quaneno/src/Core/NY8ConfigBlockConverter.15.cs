@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 namespace Quaneno.Core
 {
-    using R8CConfigControlDic = Dictionary<eR8CConfig_CONFIG, Dictionary<string, byte>>;
-    using CONFIG_IDE = KeyValuePair<eR8CConfig_CONFIG, string>;
     using R8CLvrVoltageAndID = Dictionary<LvrVoltage, byte>;
 
     /// <summary>

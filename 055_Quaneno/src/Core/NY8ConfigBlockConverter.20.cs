@@ -1,4 +1,3 @@
-using Quaneno.Core.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

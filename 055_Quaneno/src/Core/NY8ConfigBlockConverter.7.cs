@@ -599,7 +599,7 @@ namespace Quaneno.Core {
             cbHelper.Set(eeRdT23LReg, 1u);
             cbHelper.Set(freezeOptionReg, 0u);
             cbHelper.Set(rcFuncReg, 0u);
-            cbHelper.Set(eePROMWriteModeReg, maskRom.EEPROMWriteMode == OptionSwitch.ENABLE ? 1u : 0u);
+            cbHelper.Set(eePROMWriteModeReg, maskRom.EEPROMWriteMode == EEPROMWriteMode.ENABLE ? 1u : 0u);
             cbHelper.Set(opccReg, 0u);
             cbHelper.Set(pwmDutyUpdateReg, 0u);
             cbHelper.Set(timer1IHRCInputReg, 1u);

@@ -562,11 +562,12 @@ namespace Quaneno.Core
             }
 
 
-            // Choosing ADC on PB.4/PB.5 clears their I/O function and analog-input bits and sets
-            // rcFunc; any other choice only clears rcFunc.
+            // With the ADC/PWM function at PB.4/PB.5 disabled, their I/O function and
+            // analog-input bits are cleared and rcFunc is set (read back as DISABLE); otherwise
+            // only rcFunc is cleared.
             switch (maskRom.AdcPwmAtPB45)
             {
-                case AdcPwmAtPB45.AdcInput:
+                case OptionSwitch.DISABLE:
                     registerHelper.Set(pb45IoFunctionReg, 0);
                     registerHelper.Set(portBBit4AnalogInputReg, 0);
                     registerHelper.Set(portBBit5AnalogInputReg, 0);

@@ -1,4 +1,3 @@
-using Quaneno.Core.Utility;
 using System;
 
 namespace Quaneno.Core

@@ -22,5 +22,8 @@ namespace Quaneno.Core
         /// </summary>
         [Description("Not set")]
         UNKNOWN = -1,
+        On = ENABLE,
+        Off = DISABLE,
+        Undefined = UNKNOWN
     }
 }

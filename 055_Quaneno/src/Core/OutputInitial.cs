@@ -12,6 +12,7 @@ namespace Quaneno.Core
         [Description("low")]
         LOW,
         [Description("-")]
-        UNKNWON
+        UNKNWON,
+        Undefined = UNKNWON
     }
 }

@@ -8,6 +8,13 @@ namespace Quaneno.Core
         Release,
         Debug,
         Beta,
-        Alpha
+        Alpha,
+        // Other names the callers use for the same four kinds.
+        Official = Release,
+        OfficialRelease = Release,
+        Formal = Release,
+        General = Release,
+        BetaRelease = Beta,
+        AlphaRelease = Alpha
     }
 }

@@ -14,6 +14,10 @@ namespace Quaneno.Core
         [Description("Ultra")]
         ULTRA,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("SMALL")]
+        SMALL = 3,
+        [Description("HIGH")]
+        HIGH = 4
     }
 }

@@ -12,6 +12,8 @@ namespace Quaneno.Core
         [Description("Dump from PD0")]
         DumpFromPD0,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("DumpFromRX")]
+        DumpFromRX = 2
     }
 }

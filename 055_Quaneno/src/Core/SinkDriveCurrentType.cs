@@ -16,6 +16,8 @@ namespace Quaneno.Core
         [Description("Ultra")]
         ULTRA,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("WEAK")]
+        WEAK = 4
     }
 }

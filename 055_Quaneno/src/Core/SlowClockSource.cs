@@ -8,5 +8,6 @@ namespace Quaneno.Core
         Unknown = -1,
         Osc = 0x0000,
         Xtal = 0x0001,
+        Iosc = 2
     }
 }

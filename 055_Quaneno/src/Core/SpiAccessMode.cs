@@ -10,5 +10,6 @@ namespace Quaneno.Core
         QUAD = 0x0002,
         DISABLE = 0x0080,
         UNKNOWN = -1,
+        SPI3_0 = 129
     }
 }

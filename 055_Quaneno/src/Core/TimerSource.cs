@@ -12,6 +12,8 @@ namespace Quaneno.Core
         [Description("External")]
         External,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("InstructionCounter")]
+        InstructionCounter = 2
     }
 }

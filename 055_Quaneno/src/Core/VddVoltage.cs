@@ -17,6 +17,14 @@ namespace Quaneno.Core
         [Description("5.0V")]
         V5_0 = 80,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+        [Description("2.1V")]
+        V2_1 = 81,
+        [Description("3.3V")]
+        V3_3 = 82,
+        [Description("4.8V")]
+        V4_8 = 83,
+        [Description("6.9V")]
+        V6_9 = 84
     }
 }

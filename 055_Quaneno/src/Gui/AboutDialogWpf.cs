@@ -34,7 +34,7 @@ namespace Quaneno.Gui
         /// </summary>
         private const string NyImageString = "/9j/4AAQSkZJRgABAAEAYABgAAD/4QB2RXhpZgAATU0AKgAAAAgAAYdpAAQAAAABAAAAGgAAAAAAAZKGAAcAAABAAAAALAAAAABVTklDT0RFAABMAEUAQQBEACAAVABlAGMAaABuAG8AbABvAGcAaQBlAHMAIABJAG4AYwAuACAAVgAxAC4AMAAxAAD//gAfTEVBRCBUZWNobm9sb2dpZXMgSW5jLiBWMS4wMQD/2wBDAAgGBgcGBQgHBwcKCQgKDRYODQwMDRsTFBAWIBwiIR8cHx4jKDMrIyYwJh4fLD0tMDU2OTo5Iis/Qz44QzM4OTf/2wBDAQkKCg0LDRoODho3JB8kNzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzc3Nzf/wAARCAAqASQDAREAAhEBAxEB/8QAHwAAAQUBAQEBAQEAAAAAAAAAAAECAwQFBgcICQoL/8QAtRAAAgEDAwIEAwUFBAQAAAF9AQIDAAQRBRIhMUEGE1FhByJxFDKBkaEII0KxwRVS0fAkM2JyggkKFhcYGRolJicoKSo0NTY3ODk6Q0RFRkdISUpTVFVWV1hZWmNkZWZnaGlqc3R1dnd4eXqDhIWGh4iJipKTlJWWl5iZmqKjpKWmp6ipqrKztLW2t7i5usLDxMXGx8jJytLT1NXW19jZ2uHi4+Tl5ufo6erx8vP09fb3+Pn6/8QAHwEAAwEBAQEBAQEBAQAAAAAAAAECAwQFBgcICQoL/8QAtREAAgECBAQDBAcFBAQAAQJ3AAECAxEEBSExBhJBUQdhcRMiMoEIFEKRobHBCSMzUvAVYnLRChYkNOEl8RcYGRomJygpKjU2Nzg5OkNERUZHSElKU1RVVldYWVpjZGVmZ2hpanN0dXZ3eHl6goOEhYaHiImKkpOUlZaXmJmaoqOkpaanqKmqsrO0tba3uLm6wsPExcbHyMnK0tPU1dbX2Nna4uPk5ebn6Onq8vP09fb3+Pn6/9oADAMBAAIRAxEAPwD2bxP4lsPCmiy6lqD/ACL8qRr96RuyitKVOVSXLED5+u/F+v8AxA1yW3kupLeAQTSQWsDFVUpGzDOPvHjqf0r1lShQjcex1vwK1mS6l1jSLud5dyLMgdiePut/Na58bC1pIGYHgW/vPDnxfGl3d1M8Rnls2DuSD12nn3C/nW1eKnQ5kvMD3bxS7R+EtZdGKutlMQwOCDsNeXS+Neojxr4efF66s7mHSvEtwZ7RyFju35eI9tx7r79RXo4jCJrmhuOx70CGUFSCDyCK8oQtABQBwvj34kxeBdQ063m01rqO7DMzrLtKAEA8YOevqKQ7F/xZ44tvDnhCLxFbQDULeZkEYWTYGDdDnBpiOi027/tDS7S92bPtEKS7c527gDjP40AWaACgAoAKACgAoAKAKeq6na6LpVzqV65S2tkLyEKSQB7CgCv4d1y38SaDa6vaxyRwXIYosmN2AxXnH0oA1KACgAoAKACgAoAKACgAoAKACgAoAKACgAoAKAPmb4v+JZNc8ZzWSSE2enHyY1B4L/xn654/CvawlPkp36saKvwkUP8AEnTFYZUiUEHv+7aqxX8JjNDwUx8I/GYae52x/aZLM57qxIX9dpqK372hf5iJfizbSaB8UI9UgG0zCK7Q9tynB/Vc/jSwr56PK/QEe4eILmO98BapdRHMc2nSSKfYxkivMpq1RLzEfIlfQFH0h8F/EsmteFH0+5k33GmsIwT1MZHy/lgj8BXjYynyTuuomek1xiCgDxf4w6fDq3jzwbp1wWEN1J5LlTggNIoOPzpMaOC8Q6hqPhvw3qfw/wBXDOba6Sa0lxwUyc49jnI98ikM9A8TSXHhmbwL4uhlkFosMNreIGO3aU4JHToW/IUxGho083i7406jfRzudK0OIQoFc7HkOR06HnefwFAdDC8C6K/xHvta8Q6xql9Fdw3Hl2ogmKfZ+Mgge3Ax7GgNiv4Du7xvhz8QGmvJZpYo5Nshckg+W/I9KANnRbuc/s43Vw1xIZhBP+8LndnzD3o6B1Ob1PxFqkHwu8FaVb3N0o1SSVbiSAkzOolxtU+p3dO+AKANLR7LVNA8aaRN4Y0bxJb6XK4iv4r+IlCCQN/U9iT7YoAyfEem6nbeK9XufF+k6zqFrJIxtbqxmOyBMnGBgjpjgkdKBm1Iun698DdREWvXuojTWMqmZfLkjYDAR+TuX5iev8qBHU/BnQrbT/BVrqkU1w01/H+8R5Mou13A2jt70IGejUxBQAUAFABQAUAFABQAUAFABQAUAFABQAUAFAHxlq0jy6zfSSffady2fUsc19HDSKKOr+EX/JTNK+kv/otq58X/AAWDNb4wWkmh/EmHVYBtM6R3Kn/bU4/9lB/Gowj56XKxI6T4220eq+FtC8Q24ymQuR/dkXcP/Qf1rHBvlnKDBG54U1T+1PgXcEtmS2sJ7ZvbahA/8d21lVjy4heqA+cq9gZ638ApHHiTVYx9xrQE/UOMfzNefjvgQme/V5QgoA5TxJ4Ii8ReJtD1p754H0mUSLGIwRJhg2Cc8fdoAq+PPhvp/jr7LLNcNZ3dvlRMiBiyH+EjjvyPx9aB7GN8T9R0PRfh8fDN/K8t5JaoloixnLsmAGz0HI55pAjV+E3hp/Dnge3FzEY729Y3EwYYYZ+6D9Fx+JNCBlOX4WNb63fXei+JL3SrLUG3XVrAoO7PXa2fl6nscZosFznPgvplveaL4t0udWNtNN5DDPJUqw6/ShAzWtvg9NDo11oj+LL5tJkyY7ZYwqqx5y3Pzc844GaLBc1rn4XadeeCNO8OzXs3m6czPb3iKFdGLE9PTnp7CiwXHaJ8Pbu01+DWNb8TXurz2y7YEZfLRfcgE7qAK118M7u21e9vvDfii70dL1t08CxiRSfbJGOp+lAXNDSPhvpekeDtR8PLPNKNRDfaLlsb2YjGQOgx6UwJfA/g6+8H2r2c2vS6hZhdsELQhBDySccnOc0COuoAKACgAoAKACgAoAKACgAoAKACgAoAKACgAoA+UfiPocmg+OtStypEU0huIT2Kvz+hyPwr3cPPnpplFz4Rf8lM0r6S/wDotqnF/wAFgz0b49aV52gabqir81tOYmP+y4/xUfnXJgZWk4iRDpn/ABVf7Pc9t9+4sYmUeoMTbh/47gU5fusVfuHU5/4W6pnwT4y0l2+7ZvcRj6xsrfyWtcTH95CXmB5RXeM96+A2hvbaTqGtSqR9qcQxZ7qucn8zj/gNeVjp3koLoJnr9eeIKAOX1nx9ouhaqNMvU1AXLHagisZZFkO3dhSqkNx6UAdDBOlxFFIjMvmIHVWG1sH1B5FAyrql1Y6fY3Oo3rr5VjG0sjbAzIoGScYz0FAXJ7W5ivLSK5guC0UiK6nAHBGRn04NId12JOqlhccDqeOKAuuxQvNUs9PvdPtJrtll1GQx24VAQ7BSx5A44BosF12LwRmJC3TEr1AC8fpRYfMuw0KzDK3hI9tv+FFg5l2F8mUkgXb8ey/4UWfcfNHsctbeOtEu9VisItUu8TzGCG5NqRbyyD+BZCu0ng96LPuHNH+X8zpvJkLFRfvuHUYXI/SlZ9w54/y/mN8qTn/iYvx14Tj9KLPuPnj/AC/mDQSqoY6lIAehKpz+lFn3Dnj/ACr8QNtOCAdSlBPQbU/wos+4/aR/lX4/5lLULqHStPlv73XHhtYiA8hVCAScAcL1yQKLPuHtIfyL8f8AMWCV7m6u7dNSu1a0KiRngVVORkbWK4bj06Ucr7j9pD+Rfj/mWPslxtDf2vNtPIO2PH/oNLlfcPaQ/kX4/wCZXv8AfpumXOo3Os3C2ttC00jLGhwigknAXngUcr7h7WH8i/H/ADK810YtCXWf7XvpLRollXyrZXcq2MYUJnuO1HK+4/aw/kX4/wCZeNldA4Otzg+myP8A+Jo5X3D2tP8AkX3v/MpXUr2dxbwy63eDz1dlkW3QooQZJZgmF49etHK+4/a0/wDn2vvf+Y+x3alYW99aeIp5La4UNE4jjAcHpjK0cr7h7an/AM+197/zINZuP7CsWvNQ8RXUcKsiEiGNjlmCjgLnqRRyy7h7an/z7X3v/Mv/ANl3/wD0Hbr/AL9Rf/E0uWX8w/bU/wDn2vvf+Yn9lah/0Hrv/v1F/wDE0csv5g9vS/59r73/AJif2VqH/Qfu/wDv1F/8RRyy/m/Ift6X/Ptfe/8AMP7K1H/oYLv/AL9Rf/EUcsv5vyD29L/n2vvf+ZJHp18i4bWrlznqY4/6LT5X3JdWm9qa+9/5nPfEbwJF400dfJKxanbZNvIejeqH2P6GuzD1/ZS12OY8b+GWnXmk/FrT7K/t3t7mLzQ0bjBH7tv85r0cTJSoNoZ7l8QtK/tjwFrFqFy4gMqD/aT5h/LFeXh5clRMR5r8BtQWVNa0SXBR1WdVPcfdb+a1246NuWaGzhtHkbwt4v1vTJTtU293ZNnv8jbf1Va6p/vIRl6MY3wN4C1HxnqKhEaDTY2/f3JHA/2V9W/lRWrxpLzA+otO0+20rTrews4hFbW6BI1HYCvElJyd2SWakAoA5fxLpN7f+KfCl5bQ74LG6lkuG3AbFMTKDz15I6UAcbL4P19/iRNqElvMytqa3UN/H5eEgCAeWWLbwOo2BcHOc0AQWHhHVovDeq6c/hcjWZNPu4ZtUN0o+1u7EoAAfmzkcvjbjFAEWpfD7VotO1az0rS/Kiu9KsYykcir5lwkuZCefvbe/f1oAuaj4I1O3u9aj0/Sg+ivqdpdfYI5FVbqJY8SqASB97BIOM4oALDwfry3umT29i2n2aarc3MFsZFJsYngKrwCRy/O1c4zQBmQ+Edcs9JzHYHQ7i00i6h1HUHnUi9lZflfKkscEFtzAEZxQBj6fbaZqLa01pDa6Tb2/h+B1kS5R40uEk3IxZSQCWUd8kdeTQB6j8OrW6uvC02s6ipivteka8kA6xowxGo+iBfzoAzvDFr4u0PT9H8MjQrUW1hJsl1KSZWjeEE8ogO4OcjrwDQBjaR4P1y31PTw2ktBqNtcXUl/qxlQi9jcPtUYO45yvDABdtAGQfCcXh218AWd1oBur2Z5mv7QOrNOwhPBLNtOB2zjjFAF638F63a2Gl/2roD6vZR2dzFHpwmQmzkeQtGTuYA4QhcgkrjigC9p/gPWI7/7ZqtnHqN7Z6FFDaySzHYbpd/HBB4BA3e55oA52H4f6/L4e8QwPoDR/arezkgtz5KAyxufMCqrYB2k4JOSOpoA377wjrM1zqlxDor/ANly39jcHTvMRTPbxw7Xixu28NjgnB20AFj4H1K4vdJ+16QItGGr3Fz9gkdWFtbtDtVSASMF+doyBmgDd0fw7qtp8HNQ0CW2K37Wt5DDCXB+8ZPLGc46Fe/FAGZqcHibWvhlceGR4WurS6jsYYkke4hKyOjICBhsjgE8+lAFS8+H95e6zPeT6SsrS+JVuDIzrk2ZQBu/3Seq9/SgBtn4F1hZNOtJdOAsILjVV8supRIpVIhGM9Dnp2oAw38Ba++j6PB/YM6xQ6YbRoE8ktFc7stKCXwu7j5xlhjpQBpa/wCCNcubvU1k0Z9TvZ7izlttSMyfu449gdOSCDkMcAYOc9qAPXrG5ubk3P2iye18qZo49zhvNQYw4x0B9DzxQBboAKACgAoAKAMrUbS2fWdKumt4muEkZVlKAuoKNkA9RWkW+VoDSmAaCQEAgqQQfpULcDyH4bWltb+LS0FvFExgcEogBI49K78Q24ajKPjDT7KTxvfO9pAzmVSSYwSeBV0pNU1qB7PY28FpYwwW0McMKKAqRqFVfoBXmybbuxFikAUAFABQAUAFABQAUAFAARkYPSgCsum2KQPAtlbrE5y6CJQrH1IxzQBZAAAAGAO1ABQAUANaNGdXZFLJ90kcj6UAOoAKACgAoAKACgAoAKACgAoAKACgAoAKACgAoA//2Q==";
 
-        private Assembly _executingAssembly;
+        private System.Reflection.Assembly _executingAssembly;
 
         /// <summary>
         /// -20 is the index of the extended window style for GetWindowLong and SetWindowLong.
@@ -158,11 +158,11 @@ namespace Quaneno.Gui
         /// So if the others dll want to used this dialog should get the executing Assembly(host).
         /// Or default Executing Assembly lib name is has Quaneno...Lib.
         /// </summary>
-        public Assembly ExecutingAssembly
+        public System.Reflection.Assembly ExecutingAssembly
         {
             // The entry assembly is resolved lazily and cached. Set this before the window loads
             // so the attributes are read from a different assembly.
-            get { return _executingAssembly ?? (_executingAssembly = Assembly.GetEntryAssembly()); }
+            get { return _executingAssembly ?? (_executingAssembly = System.Reflection.Assembly.GetEntryAssembly()); }
             set { _executingAssembly = value; }
         }
 
@@ -617,14 +617,14 @@ namespace Quaneno.Gui
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        private Assembly GetAssembly(string dllName)
+        private System.Reflection.Assembly GetAssembly(string dllName)
         {
             try
             {
                 var currentDirectory = Directory.GetCurrentDirectory();
                 // GetEntryAssembly can return null when the process is not started from a managed
                 // exe. The resulting exception is caught below and becomes null.
-                var exeDirectory = IO.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+                var exeDirectory = IO.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
                 if (string.IsNullOrEmpty(exeDirectory) || !Directory.Exists(exeDirectory))
                 {
                     return null;
@@ -663,7 +663,7 @@ namespace Quaneno.Gui
                 // .exe files are loaded with LoadFile and any other extension with LoadFrom. A
                 // path that does not exist yields null, and so does any exception, including a
                 // missing entry assembly. The caller then falls back to ExecutingAssembly.
-                return File.Exists(fullName) ? (IO.GetExtension(fullName).ToLower() == ".exe" ? Assembly.LoadFile(fullName) : Assembly.LoadFrom(fullName)) : null;
+                return File.Exists(fullName) ? (IO.GetExtension(fullName).ToLower() == ".exe" ? System.Reflection.Assembly.LoadFile(fullName) : System.Reflection.Assembly.LoadFrom(fullName)) : null;
             }
             catch (Exception)
             {
@@ -672,7 +672,7 @@ namespace Quaneno.Gui
         }
 
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope", Justification = "No need dispose for ResourceManager.")]
-        private Icon SearchResourcesIcon(Assembly assembly, string logoPictureName, string resourceNames)
+        private Icon SearchResourcesIcon(System.Reflection.Assembly assembly, string logoPictureName, string resourceNames)
         {
             // Matching is an ordinal, case-sensitive substring test. The ".resources" suffix is
             // stripped to get the ResourceManager base name, for example

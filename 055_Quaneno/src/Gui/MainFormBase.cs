@@ -19,7 +19,6 @@ using Quaneno.Util;
 using Binding = System.Windows.Data.Binding;
 using Button = System.Windows.Forms.Button;
 using CommandManager = System.Windows.Input.CommandManager;
-using IDataProvider = System.Windows.Data.IDataProvider;
 using Label = System.Windows.Forms.Label;
 using TextBlock = System.Windows.Controls.TextBlock;
 using TextBox = System.Windows.Forms.TextBox;
@@ -380,7 +379,7 @@ namespace Quaneno.Gui {
 			}
 			string productName = "";
 			ProductVersion version = null;
-			var atts = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+			var atts = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
 			if(atts == null || atts.Length == 0) {
 				throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoProductNameAttribute not set!");
 			}
@@ -389,7 +388,7 @@ namespace Quaneno.Gui {
 				productName = Helper.Replace(att.ProductName);
 			}
 
-			atts = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true);
+			atts = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true);
 			if(atts == null || atts.Length == 0) {
 				throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoProductVersionAttribute not set!");
 			}
@@ -398,7 +397,7 @@ namespace Quaneno.Gui {
 				version = att.Version;
 			}
 
-			atts = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true);
+			atts = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true);
 			if(atts == null || atts.Length == 0) {
 				throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoCopyrightAttribute not set!");
 			}

@@ -49,7 +49,7 @@ namespace Quaneno.Gui {
         public void LoadHistory(Stream content) {
             string copyrightYear = string.Empty;
             try {
-                QuanenoCopyrightAttribute attribute = Assembly.GetEntryAssembly()
+                QuanenoCopyrightAttribute attribute = System.Reflection.Assembly.GetEntryAssembly()
                     .GetCustomAttributes(typeof (QuanenoCopyrightAttribute), true)[0] as QuanenoCopyrightAttribute;
                 if (attribute != null) {
                     copyrightYear = this.Helper.Replace(attribute.YearString);

@@ -13,7 +13,7 @@ namespace Quaneno.Logger {
             // settings.
             if (logger != null) return logger;
 
-            string path = Path.GetDirectoryName( Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName ) +
+            string path = Path.GetDirectoryName( System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName ) +
                 Path.DirectorySeparatorChar + "log.ini";
 
             // With no log.ini, output goes to the console and only errors are written.

@@ -448,5 +448,59 @@ namespace Quaneno.Properties {
                 return ResourceManager.GetString("spi_flash", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Language_en_US {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Language_en_US", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Language_zh_CN {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Language_zh_CN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Language_zh_TW {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Language_zh_TW", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Message_en_US {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Message_en_US", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Message_zh_CN {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Message_zh_CN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Quaneno_Core_Ui_Message_zh_TW {
+            get {
+                return ResourceManager.GetString("Quaneno_Core_Ui_Message_zh_TW", resourceCulture);
+            }
+        }
     }
 }

@@ -83,7 +83,7 @@ namespace Quaneno.Security
         // load the root CA certificate from the embedded resource
         private static byte[] LoadRootCA()
         {
-            Assembly assembly = Assembly.GetAssembly(typeof(MyX509Chain));
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetAssembly(typeof(MyX509Chain));
             string[] names = assembly.GetManifestResourceNames();
 
             string resourceName = null;

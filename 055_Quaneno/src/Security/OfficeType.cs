@@ -19,6 +19,17 @@ namespace Quaneno.Security
         /// <summary>
         /// Research and development center in Taiwan.
         /// </summary>
-        Taiwan_ResearchDevelopment = 8
+        Taiwan_ResearchDevelopment = 8,
+        /// <summary>
+        /// No office.
+        /// </summary>
+        None = 0,
+        Japan = 16,
+        EFun = 32,
+        NX12P48A = 64,
+        NYN2500BBD = 128,
+        AMERICA = 256,
+        CHINA = 512,
+        JAPAN = 1024
     }
 }

@@ -1,4 +1,3 @@
-using Quaneno.Security.X09Extensions.Linq2;
 using System;
 using System.Text;
 using System.Threading.Tasks;
@@ -76,7 +75,7 @@ namespace Quaneno.Security
             }
             logWriter.WriteLine("unlock token expiration date: " +
                 model.UnlockEndDate.ToString());
-            ZennonixX509Chain chain = new ZennonixX509Chain(logWriter);
+            MyX509Chain chain = new MyX509Chain(logWriter);
             foreach (byte[] certByte in model.CertData)
             {
                 var baCert = new System.Security.Cryptography.X509Certificates.X509Certificate2(certByte);
@@ -96,11 +95,11 @@ namespace Quaneno.Security
             {
                 // The signed text is the hardware ID followed directly by the end date as
                 // yyyy-MM-dd.
-                code = HardwareId.GetHardwareIdStr2() + model.UnlockEndDate.ToString("yyyy-MM-dd");
+                code = global::Miviria.Asm.Common.HardwareId.GetHardwareIdStr2() + model.UnlockEndDate.ToString("yyyy-MM-dd");
             }
             else
             {
-                code = HardwareId.GetUIDStr3() + model.UnlockEndDate.ToString("yyyy-MM-dd");
+                code = global::Miviria.Asm.Common.HardwareId.GetUIDStr3() + model.UnlockEndDate.ToString("yyyy-MM-dd");
             }
             
             // UTF-8 without a byte-order mark, so the bytes are exactly the characters of code.

@@ -20,6 +20,17 @@ namespace Quaneno.Windows
         /// <summary>
         /// The root of class.
         /// </summary>
-        ClassRoot
+        ClassRoot,
+        /// <summary>
+        /// The 32-bit view of the local computer.
+        /// </summary>
+        MachineX86,
+        // Other names the callers use for the same locations.
+        HKCU = CurrentUser,
+        User = CurrentUser,
+        HKEY_LOCAL_MACHINE = LocalMachine,
+        LOCAL_MACHINE = LocalMachine,
+        Local = LocalMachine,
+        ClassesRoot = ClassRoot
     }
 }

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Core;
 using System.Collections.Generic;
 

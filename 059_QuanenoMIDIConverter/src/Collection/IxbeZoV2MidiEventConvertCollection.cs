@@ -1,5 +1,6 @@
 using Quaneno.MIDIConverter.Core;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.Collection
 {

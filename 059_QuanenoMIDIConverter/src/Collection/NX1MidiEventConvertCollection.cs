@@ -1,6 +1,7 @@
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.NX1;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.Collection
 {

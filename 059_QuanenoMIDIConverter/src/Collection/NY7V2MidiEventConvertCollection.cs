@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using System.Collections.ObjectModel;
 namespace Quaneno.MIDIConverter.Collection {
     /// <summary>
@@ -6,24 +7,24 @@ namespace Quaneno.MIDIConverter.Collection {
     /// </summary>
     internal class NY7V2MidiEventConvertCollection : AbstractMidiEventConvertCollection {
         internal NY7V2MidiEventConvertCollection() {
-            base[Quaneno.Audio.Midi.MidiCommandCode.NoteOn] = new NoteOn_MidiEventConvertFunctionGenerator();
-            base[Quaneno.Audio.Midi.MidiCommandCode.ControlChange] = new ControlChange_MidiEventConvertFunctionGenerator();
-            base[Quaneno.Audio.Midi.MidiCommandCode.PatchChange] = new PatchChange_MidiEventConvertFunctionGenerator();
-            base[Quaneno.Audio.Midi.MidiCommandCode.PitchWheelChange] = new PitchWheelChange_MidiEventConvertFunctionGenerator();
-            base[Quaneno.Audio.Midi.MidiCommandCode.MetaEvent] = new MetaEvent_MidiEventConvertFunctionGenerator();
+            base[NAudio.Midi.MidiCommandCode.NoteOn] = new NoteOn_MidiEventConvertFunctionGenerator();
+            base[NAudio.Midi.MidiCommandCode.ControlChange] = new ControlChange_MidiEventConvertFunctionGenerator();
+            base[NAudio.Midi.MidiCommandCode.PatchChange] = new PatchChange_MidiEventConvertFunctionGenerator();
+            base[NAudio.Midi.MidiCommandCode.PitchWheelChange] = new PitchWheelChange_MidiEventConvertFunctionGenerator();
+            base[NAudio.Midi.MidiCommandCode.MetaEvent] = new MetaEvent_MidiEventConvertFunctionGenerator();
         }
         /// <summary>
         /// Fallback for command codes that have no generator in this collection, so every event
         /// still gets a converter that emits nothing.
         /// </summary>
-        internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction CreateNullEventDataConvert<T, V>(V conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, T config) { return new NullEvent_MidiEventConvertFunctionGenerator().Create<T, V>(conversion, midiEvent, config); }
+        internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction CreateNullEventDataConvert<T, V>(V conversion, NAudio.Midi.MidiEvent midiEvent, T config) { return new NullEvent_MidiEventConvertFunctionGenerator().Create<T, V>(conversion, midiEvent, config); }
         /// <summary>
         /// Base for NY7V2 generators: narrows the generic conversion data and config to the NY7V2
         /// types before dispatching to the typed Create.
         /// </summary>
         private abstract class AbstractMidiEventConvertFunctionGenerator : Quaneno.MIDIConverter.Core.IMidiEventConvertFunctionGenerator {
-            internal abstract Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config);
-            public Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create<T, V>(V conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, T config) where T : Quaneno.MIDIConverter.Core.AbstractQMidiConfig where V : Quaneno.MIDIConverter.Core.AbstractConvertMidiEventData<T> {
+            internal abstract Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config);
+            public Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create<T, V>(V conversion, NAudio.Midi.MidiEvent midiEvent, T config) where T : Quaneno.MIDIConverter.Core.AbstractQMidiConfig where V : Quaneno.MIDIConverter.Core.AbstractConvertMidiEventData<T> {
                 // An "as" cast yields null instead of throwing, so passing data or a config for
                 // another chip reaches the typed Create as null.
                 var connvertedConversion = conversion as Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData;
@@ -37,7 +38,7 @@ namespace Quaneno.MIDIConverter.Collection {
         /// which converter is built.
         /// </summary>
         private class NoteOn_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
                 var conv = midiEvent as Quaneno.Audio.Midi.NoteOnEvent;
                 // If conv is null because the cast failed, both "is" checks are false and the null
                 // converter is returned.
@@ -58,7 +59,7 @@ namespace Quaneno.MIDIConverter.Collection {
             }
         }
         private class ControlChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
                 var conv = midiEvent as Quaneno.Audio.Midi.ControlChangeEvent;
                 // A failed cast leaves conv null and the converter is still built, so the
                 // converter receives the null.
@@ -66,25 +67,25 @@ namespace Quaneno.MIDIConverter.Collection {
             }
         }
         private class PatchChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
                 var conv = midiEvent as Quaneno.Audio.Midi.PatchChangeEvent;
                 return new Quaneno.MIDIConverter.NY7V2.PatchChangeEventDataConvert(conversion, conv, config);
             }
         }
         private class PitchWheelChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
                 var conv = midiEvent as Quaneno.Audio.Midi.PitchWheelChangeEvent;
                 return new Quaneno.MIDIConverter.NY7V2.PitchWheelChangeEventDataConvert(conversion, conv, config);
             }
         }
         private class MetaEvent_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
                 var conv = midiEvent as Quaneno.Audio.Midi.MetaEvent;
                 return new Quaneno.MIDIConverter.NY7V2.MetaEventDataConvert(conversion, conv, config);
             }
         }
         private class NullEvent_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
-            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, Quaneno.Audio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) { return new Quaneno.MIDIConverter.NY7V2.NullEventDataConvert(conversion, config); }
+            internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) { return new Quaneno.MIDIConverter.NY7V2.NullEventDataConvert(conversion, config); }
         }
     }
 }

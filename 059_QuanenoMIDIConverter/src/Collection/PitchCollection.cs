@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Quaneno.Audio.Midi;
-using Quaneno.Audio.GM1System.Collection;
 using Quaneno.Core;
 using Quaneno.Audio.Idb2;
-using Quaneno.MIDIConverter.Common;
-using Quaneno.Audio.GM1System;
 namespace Quaneno.MIDIConverter.Collection {
     /// <summary>
     /// Key is the pitch class 0 to 11 from C; the value pairs a table number with the note name.

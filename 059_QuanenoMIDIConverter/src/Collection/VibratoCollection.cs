@@ -1,4 +1,3 @@
-using Quaneno.MIDIConverter.Common;
 using Quaneno.MIDIConverter.Core;
 namespace Quaneno.MIDIConverter.Collection {
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Utils;

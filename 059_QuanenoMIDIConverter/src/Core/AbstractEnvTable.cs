@@ -2,7 +2,6 @@ using Quaneno.Audio.Idb2;
 using Quaneno.QFile;
 using Quaneno.Audio.Encode;
 using Quaneno.Core;
-using Quaneno.Audio.Services;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;
 using System;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Quaneno.Audio.Idb3;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 
 namespace Quaneno.MIDIConverter.Core

@@ -2,7 +2,6 @@ using Quaneno.Audio.Encode;
 using Quaneno.QFile;
 using Quaneno.Audio.Idb2;
 using System.IO;
-using Quaneno.Audio.Services;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Quaneno.Audio.Midi;
-using Quaneno.Audio.GM1System.Collection;
 using Quaneno.Audio.Idb2;
-using Quaneno.MIDIConverter.Common;
 using Quaneno.Core;
 using Quaneno.QFile;
 using Quaneno.Tools;

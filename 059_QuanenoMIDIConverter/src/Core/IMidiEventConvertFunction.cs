@@ -14,6 +14,6 @@ namespace Quaneno.MIDIConverter.Core
         /// The conversion object is generic over the same config type, so the function and its
         /// settings always match.
         /// </summary>
-        IMidiEventConvertFunction Create<T, V>(V conversion, Audio.Midi.MidiEvent midiEvent, T config) where T : AbstractQMidiConfig where V : AbstractConvertMidiEventData<T>;
+        IMidiEventConvertFunction Create<T, V>(V conversion, NAudio.Midi.MidiEvent midiEvent, T config) where T : AbstractQMidiConfig where V : AbstractConvertMidiEventData<T>;
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.Audio.Idb3;
-using Quaneno.Audio.Wave.PCM;
 using Quaneno.Core;
 
 namespace Quaneno.MIDIConverter.Core

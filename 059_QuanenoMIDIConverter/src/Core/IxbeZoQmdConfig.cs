@@ -1,6 +1,5 @@
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
-using Quaneno.Core.QFile;
 using System.Collections.Generic;
 
 namespace Quaneno.MIDIConverter.Core

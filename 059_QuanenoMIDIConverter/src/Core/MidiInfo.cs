@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Utils;
 

@@ -1,8 +1,8 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
-using Quaneno.MIDIConverter.Extensions;
 using Quaneno.MIDIConverter.NX1;
 using Quaneno.MIDIConverter.Utils;
 using System;

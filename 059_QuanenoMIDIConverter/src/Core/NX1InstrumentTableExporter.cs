@@ -1,5 +1,4 @@
 using System.IO;
-using Quaneno.Audio.FreqPitch;
 using Quaneno.Core;
 namespace Quaneno.MIDIConverter.Core
 {

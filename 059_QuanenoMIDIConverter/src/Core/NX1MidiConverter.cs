@@ -1,6 +1,5 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Idb3;
-using Quaneno.Audio.Idb3.Utility;
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using System.IO;
 using System.Linq;
 using Quaneno.Audio.Idb3;

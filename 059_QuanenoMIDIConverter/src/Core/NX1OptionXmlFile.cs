@@ -1,3 +1,4 @@
+using NAudio.Midi;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,6 @@ using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb3;
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
-using Quaneno.Data.Frames;
-using Quaneno.Digital.Data.Frames.Voice;
-using Quaneno.Qfile.Xml;
 using System.Collections.Generic;
 using System.Linq;
 

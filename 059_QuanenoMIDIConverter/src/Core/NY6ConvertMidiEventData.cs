@@ -3,6 +3,7 @@ using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb3;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.NY6;
 using Quaneno.MIDIConverter.Collection;

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.Threading;
 using Quaneno.Audio.Encode;
 using Quaneno.Core;
-using Quaneno.MIDIConverter.Param;
 
 namespace Quaneno.MIDIConverter.Core
 {

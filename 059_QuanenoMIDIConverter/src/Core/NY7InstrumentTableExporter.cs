@@ -1,6 +1,5 @@
 using System.IO;
 using Quaneno.Core;
-using Quaneno.Core.Collection;
 
 namespace Quaneno.MIDIConverter.Core
 {

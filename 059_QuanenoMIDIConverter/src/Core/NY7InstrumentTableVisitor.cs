@@ -1,9 +1,6 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
-using Quaneno.Core.BinaryTree;
-using Quaneno.MIDIConverter.Event;
-using Quaneno.MIDIConverter.Properties;
 using Quaneno.MIDIConverter.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Core;
-using Quaneno.MIDIConverter.Event;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.TELTENIX;
 using Quaneno.MIDIConverter.Utils;

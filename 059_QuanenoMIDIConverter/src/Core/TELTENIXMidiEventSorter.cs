@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.Core
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.Core
 {

@@ -1,6 +1,5 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
-using Quaneno.Audio.QFile;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Core;
 

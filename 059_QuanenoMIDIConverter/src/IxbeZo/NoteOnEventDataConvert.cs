@@ -1,9 +1,9 @@
-using Quaneno.Audio.Core.Util;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -2,6 +2,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.IxbeZo
 {

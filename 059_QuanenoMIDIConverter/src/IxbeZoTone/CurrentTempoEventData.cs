@@ -3,6 +3,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using System.Collections.Generic;
 
 namespace Quaneno.MIDIConverter.IxbeZoTone

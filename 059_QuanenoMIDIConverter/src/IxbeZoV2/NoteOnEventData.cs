@@ -5,6 +5,7 @@ using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.IxbeZoV2
 {

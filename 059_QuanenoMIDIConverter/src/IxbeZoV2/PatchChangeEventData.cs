@@ -1,5 +1,6 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;

@@ -1,6 +1,7 @@
 namespace Quaneno.MIDIConverter.NY6
 {
     using Quaneno.Audio.Midi;
+    using NAudio.Midi;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 

@@ -1,5 +1,6 @@
 namespace Quaneno.MIDIConverter.NY6
 {
+    using NAudio.Midi;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -1,6 +1,7 @@
 namespace Quaneno.MIDIConverter.NY6
 {
     using Quaneno.Audio.Midi;
+    using NAudio.Midi;
     internal class NY6MidiConvertDataFactory
     {
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 

@@ -2,6 +2,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.Audio.Idb2;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {

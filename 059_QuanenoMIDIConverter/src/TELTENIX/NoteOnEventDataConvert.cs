@@ -1,6 +1,7 @@
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;

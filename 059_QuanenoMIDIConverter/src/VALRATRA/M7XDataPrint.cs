@@ -4,6 +4,7 @@ using System.Text;
 using System.IO;
 
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Audio.Idb2;
 
 namespace Quaneno.MIDIConverter.VALRATRA

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb2.MetaData;
 

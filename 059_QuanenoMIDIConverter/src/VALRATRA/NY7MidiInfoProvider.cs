@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Audio.Idb2;
 
 namespace Quaneno.MIDIConverter.VALRATRA

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
 	/// <summary>
 	/// Orders converter events by time, then channel, keeping End after other channels at the same

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
 	public interface IMidiEvent
 	{

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
 	/// <summary>
 	/// Maps channel number to its busy flag; a separate map keeps the note event each channel is

@@ -1,6 +1,6 @@
 using Quaneno.Audio.Core;
 using Quaneno.Core;
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
     /// <summary>
     /// Selects encode format 2 for the family; everything else comes from the base converter.

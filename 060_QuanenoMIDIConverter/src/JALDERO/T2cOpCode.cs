@@ -2,9 +2,9 @@ using Quaneno.Audio.Core;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;
-using static Quaneno.MIDIConverter.JALDERO.Utility;
+using static Quaneno.MIDIConverter.NY2.Utility;
 
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
     /// <summary>
     /// Builds the byte codes for the 32-step layout: channel 0 notes take five bytes, channel 1

@@ -1,10 +1,10 @@
-using static Quaneno.MIDIConverter.JALDERO.Utility;
+using static Quaneno.MIDIConverter.NY2.Utility;
 using Quaneno.Audio.Core;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 
-namespace Quaneno.MIDIConverter.JALDERO
+namespace Quaneno.MIDIConverter.NY2
 {
     /// <summary>
     /// Builds 16-bit codes for the 16-step layout: low byte is note, high byte is rhythm and

@@ -132,6 +132,37 @@ namespace Quaneno.MIDIConverter.NY2
         public MidiConverterEvent()
         {
         }
+
+        /// <summary>
+        /// 共通の値を別のイベントへコピーする（イベントの種類はそのまま）
+        /// </summary>
+        /// <param name="iEvent">コピー先</param>
+        public virtual void CopyTo(IMidiConverterEvent iEvent)
+        {
+            iEvent.Time = Time;
+            iEvent.DeltaTime = DeltaTime;
+            iEvent.Channel = Channel;
+            iEvent.Track = Track;
+            iEvent.Sustain = Sustain;
+            iEvent.EnvCount = EnvCount;
+            iEvent.OutputLed = OutputLed;
+            iEvent.OutputLed1 = OutputLed1;
+            iEvent.OutputLed2 = OutputLed2;
+            iEvent.OutputLed3 = OutputLed3;
+            iEvent.OutputLed4 = OutputLed4;
+            iEvent.OutputLed5 = OutputLed5;
+            iEvent.EnvNote = EnvNote;
+            iEvent.Octave = Octave;
+            iEvent.NoteNumber = NoteNumber;
+            iEvent.EndNote = EndNote;
+            iEvent.LedLight = LedLight;
+            iEvent.LedLight1 = LedLight1;
+            iEvent.LedLight2 = LedLight2;
+            iEvent.LedLight3 = LedLight3;
+            iEvent.LedLight4 = LedLight4;
+            iEvent.LedLight5 = LedLight5;
+            iEvent.LedNum = LedNum;
+        }
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Quaneno.MIDIConverter.NY2
 {
-    internal enum E_MidiEvents
+    public enum E_MidiEvents
     {
         eME_NoteOff = 0x80,
         eME_NoteOn = 0x90,
@@ -28,7 +28,7 @@ namespace Quaneno.MIDIConverter.NY2
         eNSysExE_End = 0xF7,
     }
 
-    internal enum E_MidiMetaSubEvents
+    public enum E_MidiMetaSubEvents
     {
         eMME_Marcker = 6,
         eMME_Tempo = 0x51,
@@ -36,7 +36,7 @@ namespace Quaneno.MIDIConverter.NY2
         eMME_KeySignature = 0x59
     }
 
-    internal enum E_MajorMinorSymbol
+    public enum E_MajorMinorSymbol
     {
         eMMS_Major = 0x00,
         eMMS_Minor = 0x01,

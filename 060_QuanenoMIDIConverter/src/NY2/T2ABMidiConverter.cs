@@ -2,7 +2,6 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
-using Quaneno.Core.T2xFile;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

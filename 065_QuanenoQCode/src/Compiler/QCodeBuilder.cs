@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Quaneno.Core;
-using Quaneno.Core.Qpl;
 using Quaneno.QCode.Compiler.Plugins;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;

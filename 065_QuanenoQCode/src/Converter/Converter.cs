@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
-using Quaneno.Core.Qpl;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.Plugins;
 using Quaneno.QCode.Compiler.QcConverter;

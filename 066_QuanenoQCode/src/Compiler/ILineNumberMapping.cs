@@ -1,6 +1,5 @@
 using System;
 using Quaneno.Core;
-using Quaneno.Core.Utilities.Annotation;
 
 namespace Quaneno.QCode.Compiler
 {

@@ -1,6 +1,4 @@
 using Quaneno.MIDIConverter.Core;
-using Quaneno.Core.Utilities.Annotation;
-using Quaneno.QCode.Compiler.Misc;
 
 namespace Quaneno.QCode.Compiler
 {

@@ -1,6 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Utilities.Annotation;
-using Quaneno.QCode.Compiler.Misc;
 namespace Quaneno.QCode.Compiler
 {
 }

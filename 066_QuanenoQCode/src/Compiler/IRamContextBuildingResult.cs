@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.Core.Utilities.Annotation;
-using Quaneno.QCode.Compiler.Misc;
 
 namespace Quaneno.QCode.Compiler
 {

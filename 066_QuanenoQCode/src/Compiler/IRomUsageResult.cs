@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.Core.Utilities.Annotation;
-using Quaneno.QCode.Compiler.Misc;
 
 namespace Quaneno.QCode.Compiler
 {

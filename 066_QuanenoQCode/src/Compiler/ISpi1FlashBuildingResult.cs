@@ -1,5 +1,3 @@
-using Quaneno.Core.Utilities.Annotation;
-using Quaneno.QCode.Compiler.Misc;
 using System.Collections.Generic;
 
 namespace Quaneno.QCode.Compiler

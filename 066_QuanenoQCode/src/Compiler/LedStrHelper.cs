@@ -1,4 +1,5 @@
 using System;
+using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler
 {
     static class LedStrHelper

@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.Util;
-using Action = Quaneno.Action.Action;
 
 
 namespace Quaneno.QCode.Compiler

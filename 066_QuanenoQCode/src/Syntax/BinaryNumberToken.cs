@@ -5,7 +5,7 @@ namespace Quaneno.QCode.Syntax
 	/// </summary>
 	public class BinaryNumberToken : NumberToken
 	{
-		public BinaryNumberToken(string text, Quaneno.Core.CI.Location location) : base(text, location)
+		public BinaryNumberToken(string text, Location location) : base(text, location)
 		{
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 
-using Quaneno.Core.CI;
 using Quaneno.QCode.Compiler;
 
 namespace Quaneno.QCode.Syntax

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Core.Data
         /// Same pin and level defaults as ExternalAmplifierControl, so both features point at PB15
         /// unless one is changed.
         /// </summary>
-        public Quaneno.Core.IoPin ControlPin { get; set; } = new Quaneno.Core.IoPin(Quaneno.Core.MicronPort.PB, 15);
-        public Microchip.QFile.ShutDownLevelType ActiveLevel { get; set; } = Microchip.QFile.ShutDownLevelType.Active_Low;
+        public IoPin ControlPin { get; set; } = new IoPin(Quaneno.Core.MicronPort.PB, 15);
+        public ShutDownLevelType ActiveLevel { get; set; } = ShutDownLevelType.Active_Low;
     }
 }

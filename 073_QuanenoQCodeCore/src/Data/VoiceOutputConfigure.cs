@@ -27,8 +27,8 @@ namespace Quaneno.QCode.Core.Data
 	public class ExternalAmplifierControl
 	{
 		public Boolean Enabled { get; set; } = false;
-		public Quaneno.Core.IoPin Pin { get; set; } = new Quaneno.Core.IoPin(Quaneno.Core.MicronPort.PB, 15);
-		public Microchip.QFile.ShutDownLevelType ShutDownLevel { get; set; } = Microchip.QFile.ShutDownLevelType.Active_Low;
+		public IoPin Pin { get; set; } = new IoPin(Quaneno.Core.MicronPort.PB, 15);
+		public ShutDownLevelType ShutDownLevel { get; set; } = ShutDownLevelType.Active_Low;
 		/// <summary>
 		/// ShutDownWait defaults to 10 and WakeUpWait to 30. No unit is given in this code.
 		/// </summary>
@@ -50,9 +50,9 @@ namespace Quaneno.QCode.Core.Data
 	// PWM 설정
 	public class PWMConfigure
 	{
-		public Microchip.QFile.PwmCurrentMode Current { get; set; } = Microchip.QFile.PwmCurrentMode.Normal;
+		public PwmCurrentMode Current { get; set; } = PwmCurrentMode.Normal;
 		public Int32 SpeakerImpedance { get; set; } = 8;
-		public Microchip.QFile.PwmQualityMode Quality { get; set; } = Microchip.QFile.PwmQualityMode.Normal;
+		public PwmQualityMode Quality { get; set; } = PwmQualityMode.Normal;
 		public Boolean Is10Bit { get; set; } = false;
 		public Boolean VolumeControl { get; set; } = false;
 		public Boolean Buzzer { get; set; } = false;
@@ -61,6 +61,6 @@ namespace Quaneno.QCode.Core.Data
 	// PP 설정
 	public class PPConfigure
 	{
-		public Microchip.QFile.PPGain Gain { get; set; } = Microchip.QFile.PPGain.Gain_83;
+		public PPGain Gain { get; set; } = PPGain.Gain_83;
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Quaneno.Compiler.Core;
 
 namespace Quaneno.QCode.Core.Token
 {

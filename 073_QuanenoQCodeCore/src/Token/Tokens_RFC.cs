@@ -1,4 +1,3 @@
-using Quaneno.Compiler.Core;
 using System;
 
 namespace Quaneno.QCode.Core.Token

@@ -1,12 +1,12 @@
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Service
 {

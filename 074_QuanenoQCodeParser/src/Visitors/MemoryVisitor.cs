@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Parser.Visitors
             Error(MessageId.FilesOverMax, obj);
         }
 
-        public override Quaneno.QCode.Parser.ParseVisitResult Visit(CodeSection section)
+        public override ParseVisitResult Visit(CodeSection section)
         {
             foreach (var stmt in section.Statements)
             {

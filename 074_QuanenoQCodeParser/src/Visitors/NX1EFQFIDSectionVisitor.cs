@@ -5,12 +5,11 @@ using Quaneno.Core;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Chip;
 using Quaneno.QCode.Core.Service.Chip;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID;
 using Quaneno.QCode.Parser.Service;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors
 {

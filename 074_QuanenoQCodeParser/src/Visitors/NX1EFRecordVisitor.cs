@@ -4,23 +4,17 @@ using Quaneno.CodeDom;
 
 using Quaneno.QCode.Core;
 using Quaneno.CodeDom.QCode;
-using Quaneno.Core.Service;
 using Quaneno.QCode.Parser.Service;
-using Quaneno.CodeDom.QCode.Markup;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Core.ApplicationModel;
-using Quaneno.QCode.Parser.Serialization;
 using Quaneno.QCode.Core.Service;
 using System.Text.RegularExpressions;
 using RComp = System.Text.RegularExpressions.Regex;
 using RCompOption = System.Text.RegularExpressions.RegexOptions;
 
-using Quaneno.QCode.Core.Service.Pin;
-using Quaneno.QCode.Parser.Converter;
-using Quaneno.CodeDom.QCode.Markup.Tags;
 
 using Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors
 {

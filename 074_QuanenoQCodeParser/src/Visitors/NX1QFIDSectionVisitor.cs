@@ -4,22 +4,18 @@ using System.Linq;
 using System.Text;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
-using Quaneno.Core.Service;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.InputTags;
 using Quaneno.QCode.Core.Service;
 using Quaneno.QCode.Core.Service.Chip;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
-using Quaneno.QCode.Parser.Serialization.Code;
 using Quaneno.QCode.Parser.Service;
-using Quaneno.QCode.Core.Service.Pin;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Parser.Visitors
 {
     using Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID;
+using Quaneno.QCode.Parser.Converter;
     /// <summary>
     /// Parses the contactless-ID section. Plain assignments go to the token handlers,
     /// QFID_GroupN_Mode and QFID_GroupN_Tags go to the group visitors, and QFIDGroupN_M state

@@ -5,8 +5,8 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Parser.Service;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors
 {

@@ -13,8 +13,8 @@ namespace Quaneno.Signal.Core
         /// </summary>
         public override FileType FileType
         {
-            get => FileType.DL;
-            // The setter ignores its value, so this configuration always reports DL.
+            get => FileType.BLNK;
+            // The setter ignores its value, so this configuration always reports BLNK.
             set { }
         }
 

@@ -13,8 +13,8 @@ namespace Quaneno.Signal.Core
         /// </summary>
         public override FileType FileType
         {
-            // The setter ignores its value, so this configuration always reports LA.
-            get => FileType.LA;
+            // The setter ignores its value, so this configuration always reports CSV_SECOND.
+            get => FileType.CSV_SECOND;
             set { }
         }
 

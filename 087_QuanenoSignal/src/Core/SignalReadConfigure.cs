@@ -20,7 +20,7 @@ namespace Quaneno.Signal.Core
             this.ProgressChange?.Invoke(this, new ProgressChangedEventArgs(progress, state)));
         }
 
-        public virtual FileType FileType { get; set; } = FileType.NotDefine;
+        public virtual FileType FileType { get; set; } = FileType.Unknown;
 
         /// <summary>
         /// When true, the reader closes the source stream on dispose.

@@ -50,7 +50,7 @@ namespace Quaneno.Tools.DALSAFEN
 			{
 				var ic = new Quaneno.Core.IcSupportSituation();
 				ic.MaskId = id;
-				ic.SupportType = IcSupportType.ICSupport;
+				ic.SupportType = IcSupportType.Normal;
 
 				map[ic.MaskId] = ic;
 			}

@@ -52,7 +52,7 @@ namespace Quaneno.Tools.DALSAFEN
 
 				ic.Situation.SupportType = ConvertToSupportType(node.Attributes["type"]);
 
-				if (ic.Situation.SupportType == IcSupportType.ICUnsupport) continue;
+				if (ic.Situation.SupportType == IcSupportType.NotSupport) continue;
 
 				if ((attr = node.Attributes["ms"]) != null)
 					ic.ModelSmall = attr.Value;
@@ -98,15 +98,15 @@ namespace Quaneno.Tools.DALSAFEN
 		{
 			// A missing type attribute means supported, but an unknown type value means
 			// unsupported.
-			if (attr == null) return IcSupportType.ICSupport;
+			if (attr == null) return IcSupportType.Normal;
 
 			var value = attr.Value;
 
-			if (value == "no") return IcSupportType.ICUnsupport;
-			if (value == "experimental") return IcSupportType.ICExperiment;
-			if (value == "deprecate") return IcSupportType.ICDeprecate;
+			if (value == "no") return IcSupportType.NotSupport;
+			if (value == "experimental") return IcSupportType.Experimental;
+			if (value == "deprecate") return IcSupportType.Deprecate;
 
-			return IcSupportType.ICUnsupport;
+			return IcSupportType.NotSupport;
 		}
 
 		public string GetLibraryName(MaskRomId body, bool useBank)

@@ -168,7 +168,7 @@ namespace Quaneno.Tools.Nyasm
 
         private string AutoGetHostToolName()
         {
-            object[] o = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+            object[] o = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
             if (o == null || o.Length == 0)
                 throw new System.ArgumentException(
                     "Quaneno.Applications.ToolInfoManager: QuanenoProductNameAttribute not set!");
@@ -239,7 +239,7 @@ namespace Quaneno.Tools.Nyasm
             // the product name from the entry assembly.
             if (string.IsNullOrEmpty(ApplicationName))
             {
-                object[] o = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+                object[] o = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
                 if (o.Length == 0)
                     throw new System.ArgumentException(
                         "Quaneno.Applications.ToolInfoManager: QuanenoProductNameAttribute not set!");

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Text;
+using Quaneno.Core;
 using Quaneno.Tools.Nyasm;
 using Quaneno.Tools.QCode;
 

@@ -29,7 +29,7 @@ namespace Quaneno.Assembly
         {
             if (logWriter == null)
             {
-                logWriter = new NullLogWriter();
+                logWriter = new Miviria.Asm.Common.NullLogWriter();
             }
             if (ZennonixEngineeringUnlock.CheckX509Unlock(logWriter, new HttpUnlockRequest()))
                 return true;
@@ -78,7 +78,7 @@ namespace Quaneno.Assembly
         {
             if (logWriter == null)
             {
-                logWriter = new NullLogWriter();
+                logWriter = new Miviria.Asm.Common.NullLogWriter();
             }
             HttpUnlockRequest httpRequest = new HttpUnlockRequest();
             return httpRequest.RequestUnlockViaHttp(serverAddr, failoverAddr, logWriter);

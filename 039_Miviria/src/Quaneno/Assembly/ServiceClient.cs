@@ -145,7 +145,7 @@ namespace Quaneno.Assembly
 
         private void StartService()
         {
-            Uri u = new Uri(Assembly.GetExecutingAssembly().CodeBase);
+            Uri u = new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
             // The service executable is looked up next to this assembly's file, not in the working
             // directory.
             System.Diagnostics.ProcessStartInfo procStartInfo = new System.Diagnostics.ProcessStartInfo(Path.Combine(Path.GetDirectoryName(u.LocalPath), "ZENNONIX.Service.exe"));

@@ -20,7 +20,7 @@ namespace Quaneno.Action.ActionConverter
         private const string _minorVersion = "14";
         private const string _buildDate = "250519";
         private const string _revision = "00";
-        private readonly Version _formatVersion = new(1, 0, 0, 0);
+        private readonly System.Version _formatVersion = new(1, 0, 0, 0);
         /// <summary>
         /// Written verbatim as the header line of every listing file.
         /// </summary>
@@ -361,21 +361,21 @@ namespace Quaneno.Action.ActionConverter
                                 switch (ds.Type)
                                 {
                                     case DutySectionType.ActionMark:
-                                        byte actionMarkByte = GetActionDataSliceActionMarkByte(ds.ActionMark.Number);
-                                        ds.Bytes.Add(actionMarkByte);
-                                        converted.Add(actionMarkByte);
+                                        byte sectionMarkByte = GetActionDataSliceActionMarkByte(ds.ActionMark.Number);
+                                        ds.Bytes.Add(sectionMarkByte);
+                                        converted.Add(sectionMarkByte);
                                         break;
                                     case DutySectionType.DutyOff:
-                                        List<byte> dutyOffBytes = GetActionDataSliceDutyOffBytes(ds.Level, ds.Duration, settings.TimeBase, settings.Period);
-                                        ds.Bytes = dutyOffBytes;
-                                        if (dutyOffBytes != null)
-                                            converted.AddRange(dutyOffBytes);
+                                        List<byte> sectionOffBytes = GetActionDataSliceDutyOffBytes(ds.Level, ds.Duration, settings.TimeBase, settings.Period);
+                                        ds.Bytes = sectionOffBytes;
+                                        if (sectionOffBytes != null)
+                                            converted.AddRange(sectionOffBytes);
                                         break;
                                     case DutySectionType.DutyOn:
-                                        List<byte> dutyOnBytes = GetActionDataSliceDutyOnBytes(ds.Level, ds.Duration, settings.TimeBase, settings.Period);
-                                        ds.Bytes = dutyOnBytes;
-                                        if (dutyOnBytes != null)
-                                            converted.AddRange(dutyOnBytes);
+                                        List<byte> sectionOnBytes = GetActionDataSliceDutyOnBytes(ds.Level, ds.Duration, settings.TimeBase, settings.Period);
+                                        ds.Bytes = sectionOnBytes;
+                                        if (sectionOnBytes != null)
+                                            converted.AddRange(sectionOnBytes);
                                         break;
                                 }
                             }
@@ -2450,7 +2450,7 @@ namespace Quaneno.Action.ActionConverter
                             if (totalDuration >= sliceEndTime)
                             {
                                 onDuration = AlignToUnit(sliceEndTime - allocateTime, settings.TimeBase, RoundType.Round);
-                                MultiDutySection multiOnSection = new()
+                                MultiDutySection clippedOnSection = new()
                                 {
                                     Type = DutySectionType.DutyOn,
                                     Time = allocateTime,
@@ -2459,9 +2459,9 @@ namespace Quaneno.Action.ActionConverter
                                 };
                                 foreach (KeyValuePair<string, string> p in pinsState)
                                 {
-                                    multiOnSection.PinsState.Add(p.Key, p.Value);
+                                    clippedOnSection.PinsState.Add(p.Key, p.Value);
                                 }
-                                slice.MultiDutySections.Add(multiOnSection);
+                                slice.MultiDutySections.Add(clippedOnSection);
                                 allocateTime = sliceEndTime;
                                 lastSection = false;
                                 break;

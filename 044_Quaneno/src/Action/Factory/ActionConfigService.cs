@@ -1,5 +1,4 @@
 using Quaneno.Action.Gui.ActionComponent.ColorPreviewBar;
-using Quaneno.Action.Gui.ActionComponent.ScrollingTextBar;
 using Quaneno.Core;
 using System.IO;
 using System.Xml.Linq;

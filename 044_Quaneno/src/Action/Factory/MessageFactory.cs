@@ -44,9 +44,9 @@ namespace Quaneno.Action.Factory
                 case "Quaneno.Action.Collection.ActionEncodingResultCode.":
                     return new Dictionary<string, string>
                     {
-                        { "en-US", Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_en_US},
-                        { "zh-CN", Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_zh_CN},
-                        { "zh-TW", Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_zh_TW}
+                        { "en-US", Properties.Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_en_US},
+                        { "zh-CN", Properties.Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_zh_CN},
+                        { "zh-TW", Properties.Resources.Quaneno_Action_Collection_ActionEncodingResultCode_Message_zh_TW}
                     };
                 // Any other key gets an empty English settings document.
                 default:

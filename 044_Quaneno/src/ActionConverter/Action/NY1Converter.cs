@@ -9,7 +9,6 @@ using Quaneno.Action;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
 using Quaneno.Action.Gui.ActionComponent.Dialog;
-using Quaneno.Action.Gui.Properties;
 
 namespace Quaneno.ActionConverter.Action
 {

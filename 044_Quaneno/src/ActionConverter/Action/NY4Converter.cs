@@ -2,7 +2,7 @@ using Quaneno.Signal.Core;
 using Quaneno.Action;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
-using Quaneno.Action.Services;
+using INode = Quaneno.Action.Core.INode;
 using Quaneno.Core;
 using System;
 using System.IO;

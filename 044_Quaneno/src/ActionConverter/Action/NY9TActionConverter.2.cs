@@ -5,9 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
-using Quaneno.Signal.Model;
-using Quaneno.Signal.Data;
-using Quaneno.Signal.Action;
 
 #endregion
 

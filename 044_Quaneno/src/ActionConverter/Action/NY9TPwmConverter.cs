@@ -5,9 +5,7 @@ using System.Linq;
 using System.Text;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
-using Quaneno.Action.IO;
 using Quaneno.Action;
-using Quaneno.Action.Design;
 using System.Windows.Forms;
 
 namespace Quaneno.ActionConverter.Action

@@ -18,7 +18,7 @@ namespace Quaneno.ActionConverter.Action
 
         private const string _revision = "00";
 
-        private readonly Version _version = new Version(1, 0, 0, 0);
+        private readonly System.Version _version = new System.Version(1, 0, 0, 0);
 
         private readonly string _fullVersion = 
             $"NY9T Action Converter {_majorVersion}.{_minorVersion} [{_buildDate}.{_revision}]";

@@ -12,6 +12,7 @@ using Quaneno.ElfFormat.Core;
 using Quaneno.ElfFormat.Sections;
 using Quaneno.ElfFormat.Sections.Note;
 using Quaneno.Util;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.BinFile
 {

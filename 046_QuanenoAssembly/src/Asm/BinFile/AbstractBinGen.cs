@@ -11,6 +11,8 @@ using Quaneno.ElfFormat.Core.Exprs;
 using Quaneno.ElfFormat.Sections;
 using Quaneno.ElfFormat.Sections.Note;
 using Quaneno.Util;
+using Quaneno.Assembly.Asm.Configs;
+using Quaneno.Assembly.Asm.Util;
 
 namespace Quaneno.Assembly.Asm.BinFile
 {

@@ -1,9 +1,7 @@
 using System.IO;
-using Quaneno.Assembly.Asm.Addresses;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Chips.Micron.Instructions;
 using Quaneno.ElfFormat;
-using Quaneno.ElfFormat.Enums;
 using Quaneno.ElfFormat.Sections;
 
 namespace Quaneno.Assembly.Asm.BinFile

@@ -3,11 +3,11 @@ using Quaneno.Core;
 using Quaneno.ElfFormat;
 using Quaneno.ElfFormat.DwarfFormat;
 using Quaneno.ElfFormat.Sections;
-using Quaneno.Utility;
 using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.BinFile
 {

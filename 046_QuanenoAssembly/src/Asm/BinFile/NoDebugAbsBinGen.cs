@@ -1,6 +1,7 @@
 using Quaneno.Core;
 using System;
 using Quaneno.Assembly.Chips;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.BinFile
 {

@@ -2,7 +2,6 @@ using Quaneno.Assembly.Chips;
 using Quaneno.Core;
 using Quaneno.ElfFormat;
 using Quaneno.ElfFormat.Sections;
-using Quaneno.Utility;
 using System;
 using System.IO;
 

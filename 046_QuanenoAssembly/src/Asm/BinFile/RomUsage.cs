@@ -1,5 +1,6 @@
 using Quaneno.Core;
 using System.IO;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.BinFile
 {

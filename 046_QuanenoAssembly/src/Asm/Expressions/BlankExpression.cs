@@ -49,7 +49,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// Cannot be expressed in an object file, so this returns a zero placeholder flagged as
         /// failed.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
             return new ElfExpr(new Quaneno.ElfFormat.Core.Exprs.NumberExpr(0),false);
         }

@@ -42,10 +42,10 @@ namespace Quaneno.Assembly.Asm.Expressions
             return new EvalResult(rEval.ResultAsBool);
         }
 
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             // Success holds only if both operands produced object-file expressions.
             return new ElfExpr(new xelf.Exprs.BoolAndExpr(lhsExpr.Expr, rhsExpr.Expr), lhsExpr.Success && rhsExpr.Success);
         }

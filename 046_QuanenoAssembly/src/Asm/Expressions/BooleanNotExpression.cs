@@ -28,9 +28,9 @@ namespace Quaneno.Assembly.Asm.Expressions
             return new EvalResult(!exprEval.ResultAsBool);
         }
 
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr exprExpr = _expr.GetElfExpr(context);
+            IElfExpr exprExpr = _expr.GetElfExpr(context);
             // The failure state of the operand carries into the result.
             return new ElfExpr(new xelf.Exprs.BoolNotExpr(exprExpr.Expr), exprExpr.Success);
         }

@@ -42,7 +42,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// Always returns a failed zero placeholder. No relocatable OR is emitted.
         /// </summary>
-        public ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public IElfExpr GetElfExpr(IAssemblingContext context)
         {
             return new ElfExpr(new xelf.Exprs.NumberExpr(0), false);
         }

@@ -46,9 +46,9 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// Rounding is deferred to the object-file expression when the value is not yet known.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr exprExpr = _expr.GetElfExpr(context);
+            IElfExpr exprExpr = _expr.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.CeilExpr(exprExpr.Expr), exprExpr.Success);
         }
     }

@@ -63,10 +63,10 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// Success requires both operands to have succeeded.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.BoolEqualExpr(lhsExpr.Expr, rhsExpr.Expr), lhsExpr.Success && rhsExpr.Success);
         }
 

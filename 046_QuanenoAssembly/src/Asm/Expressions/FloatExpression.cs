@@ -36,7 +36,7 @@ namespace Quaneno.Assembly.Asm.Expressions
             return eval;
         }
 
-        public ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public IElfExpr GetElfExpr(IAssemblingContext context)
         {
             return new ElfExpr(new xelf.Exprs.FloatExpr(Num));
         }

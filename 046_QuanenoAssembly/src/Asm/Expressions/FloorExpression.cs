@@ -46,9 +46,9 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// The object-file expression keeps floor semantics for values that are not yet resolved.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr exprExpr = _expr.GetElfExpr(context);
+            IElfExpr exprExpr = _expr.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.FloorExpr(exprExpr.Expr), exprExpr.Success);
         }
     }

@@ -42,10 +42,10 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// The object form is built as NOT(lhs &lt; rhs), because no dedicated greater-or-equal
         /// node is used.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.BoolNotExpr(new xelf.Exprs.BoolLessExpr(lhsExpr.Expr, rhsExpr.Expr)), lhsExpr.Success && rhsExpr.Success);
         }
 

@@ -38,10 +38,10 @@ namespace Quaneno.Assembly.Asm.Expressions
             return new EvalResult(lEval.ResultAsNumber < rEval.ResultAsNumber);
         }
 
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             // Success requires both operand expressions to have succeeded.
             return new ElfExpr(new xelf.Exprs.BoolLessExpr(lhsExpr.Expr, rhsExpr.Expr), lhsExpr.Success && rhsExpr.Success);
         }

@@ -43,10 +43,10 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// The object form is built as NOT(lhs &gt; rhs), because no dedicated less-or-equal node
         /// is used.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.BoolNotExpr(new xelf.Exprs.BoolGreaterExpr(lhsExpr.Expr, rhsExpr.Expr)), lhsExpr.Success && rhsExpr.Success);
         }
 

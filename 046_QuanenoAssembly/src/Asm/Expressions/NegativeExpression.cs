@@ -43,9 +43,9 @@ namespace Quaneno.Assembly.Asm.Expressions
             return "-" + _expr.ToListingString();
         }
 
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr exprExpr = _expr.GetElfExpr(context);
+            IElfExpr exprExpr = _expr.GetElfExpr(context);
             return new ElfExpr(new xelf.Exprs.NegativeExpr(exprExpr.Expr), exprExpr.Success);
         }
     }

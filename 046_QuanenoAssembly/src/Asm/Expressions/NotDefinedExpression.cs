@@ -44,7 +44,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// Cannot be placed in an object file, so this returns a failed zero placeholder.
         /// </summary>
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
             return new ElfExpr(new xelf.Exprs.NumberExpr(0), false);
         }

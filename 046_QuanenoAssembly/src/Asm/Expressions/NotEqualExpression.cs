@@ -53,10 +53,10 @@ namespace Quaneno.Assembly.Asm.Expressions
             return new EvalResult(lEval.ResultAsNumber != rEval.ResultAsNumber);    
         }
 
-        public override ielf.IElfExpr GetElfExpr(IAssemblingContext context)
+        public override IElfExpr GetElfExpr(IAssemblingContext context)
         {
-            ielf.IElfExpr lhsExpr = _lhs.GetElfExpr(context);
-            ielf.IElfExpr rhsExpr = _rhs.GetElfExpr(context);
+            IElfExpr lhsExpr = _lhs.GetElfExpr(context);
+            IElfExpr rhsExpr = _rhs.GetElfExpr(context);
             // The object form is built as NOT(lhs == rhs).
             return new ElfExpr(new xelf.Exprs.BoolNotExpr(new xelf.Exprs.BoolEqualExpr(lhsExpr.Expr, rhsExpr.Expr)), lhsExpr.Success && rhsExpr.Success);
         }

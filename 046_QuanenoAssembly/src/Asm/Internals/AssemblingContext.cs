@@ -10,6 +10,7 @@ using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Service;
 using Quaneno.Assembly.Service.details;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.Internals
 {
@@ -370,7 +371,7 @@ namespace Quaneno.Assembly.Asm.Internals
         private void CheckBrokenState(IState currentState)
         {
             var msg_code = currentState.GetBrokenStateMessage();
-            if (msg_code != MessageCode.None)
+            if (msg_code != MessageCode.NoError)
             {
                 AddMessage(currentState.StartLocation, msg_code);
             }

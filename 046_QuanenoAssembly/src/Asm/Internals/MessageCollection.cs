@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm.Messages;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.Internals
 {

@@ -1,6 +1,7 @@
 using System.IO;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.Listings
 {

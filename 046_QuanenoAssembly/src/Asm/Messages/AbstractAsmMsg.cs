@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Quaneno.Assembly.Asm.Addresses;
 
 namespace Quaneno.Assembly.Asm.Messages
 {
@@ -20,6 +19,7 @@ namespace Quaneno.Assembly.Asm.Messages
         {
             Code = code;
             Message = MessageStrings.GetString(code, messageParams);
+            Args = messageParams == null ? new string[0] : System.Array.ConvertAll(messageParams, p => System.Convert.ToString(p));
         }
 
         /// <summary>
@@ -30,9 +30,12 @@ namespace Quaneno.Assembly.Asm.Messages
         {
             Code = other.Code;
             Message = other.Message;
+            var impl = other as IAsmMessageImpl;
+            Args = impl != null ? impl.Args : new string[0];
         }
 
         public MessageCode Code { get; private set; }
+        public string[] Args { get; private set; }
         public string FileName { get; private set; }
 
         /// <summary>

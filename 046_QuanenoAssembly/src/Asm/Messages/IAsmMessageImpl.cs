@@ -1,4 +1,3 @@
-using Quaneno.Assembly.Asm.Addresses;
 
 namespace Quaneno.Assembly.Asm.Messages
 {
@@ -8,6 +7,11 @@ namespace Quaneno.Assembly.Asm.Messages
     /// </summary>
     internal interface IAsmMessageImpl : IAsmMessage
     {
+        /// <summary>
+        /// The message parameters as text, for reporting the same code again at another place.
+        /// </summary>
+        string[] Args { get; }
+
         void SetLocation(ISrcLoc srcLoc);
 
         void SetFileName(string filename);

@@ -1,4 +1,3 @@
-using Quaneno.Assembly.Asm.Section;
 
 
 namespace Quaneno.Assembly.Asm.NY45

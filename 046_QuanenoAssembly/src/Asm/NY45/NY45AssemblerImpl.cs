@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Quaneno.Assembly.Asm.BinFile;
-using Quaneno.Assembly.Asm.Checks;
 using Quaneno.Assembly.Asm.Internals;
 using Quaneno.Assembly.Asm.Listings;
 using Quaneno.Assembly.Asm.Messages;
@@ -16,6 +15,7 @@ using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.ResourceConverter.Factorys;
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.NY45
 {

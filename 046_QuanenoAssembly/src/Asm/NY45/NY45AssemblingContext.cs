@@ -6,7 +6,6 @@ using Quaneno.Assembly.Asm.Expressions;
 using Quaneno.Assembly.Asm.Internals;
 using Quaneno.Assembly.Asm.NY45.Parse;
 using Quaneno.Assembly.Asm.NY45.Statements;
-using Quaneno.Assembly.Asm.Operands;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.Service.details;
 using Quaneno.Assembly.Asm.Service.details.AbsInstValidate;
@@ -22,8 +21,8 @@ using Quaneno.Assembly.Asm.NY45.Instructions;
 using Quaneno.Assembly.Asm.NY45.Instructions.FileInclude;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.NY45.Expressions;
-using Quaneno.Assembly.Asm.RiscInstruction;
 using Quaneno.Util;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.NY45
 {

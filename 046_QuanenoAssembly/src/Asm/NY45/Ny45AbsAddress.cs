@@ -1,6 +1,5 @@
 #region Imports
 
-using Quaneno.Assembly.Asm.Section;
 
 #endregion
 

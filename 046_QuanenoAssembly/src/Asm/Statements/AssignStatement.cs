@@ -1,7 +1,7 @@
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Symbols;
-using Quaneno.Assembly.Binary;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.Statements
 {

@@ -9,7 +9,6 @@ using Quaneno.Assembly.Asm.NY45.Exceptions;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.Service;
-using Quaneno.Assembly.Asm.Service.Tables;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.ElfFormat;
@@ -710,7 +709,7 @@ namespace Quaneno.Assembly.Asm.Statements
             if (!(stack.CurrentState is MacroExpansionState))
             {
                 var brokenMsgCode = stack.CurrentState.GetBrokenStateMessage();
-                if (brokenMsgCode != MessageCode.E00000)
+                if (brokenMsgCode != MessageCode.NoError)
                 {
                     ((IErrorCollect)context).AddMessage(stack.CurrentState.StartLocation, brokenMsgCode);
                 }

@@ -1,4 +1,3 @@
-using Quaneno.Assembly.Asm.Directives;
 using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.States;
 

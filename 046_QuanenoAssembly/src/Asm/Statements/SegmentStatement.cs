@@ -1,6 +1,5 @@
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Bin;
-using Quaneno.Core.Mapper;
 
 namespace Quaneno.Assembly.Asm.Statements
 {

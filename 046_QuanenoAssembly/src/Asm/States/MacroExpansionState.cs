@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm.Internals;
 using Quaneno.Assembly.Asm.Symbols;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.States
 {

@@ -1,4 +1,5 @@
 using System.Text;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.Symbols
 {

@@ -1,3 +1,4 @@
+using Quaneno.Assembly.Asm.Expressions;
 namespace Quaneno.Assembly.Asm.Symbols
 {
     internal class Label : AbstractSymbol

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.States;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.Symbols
 {

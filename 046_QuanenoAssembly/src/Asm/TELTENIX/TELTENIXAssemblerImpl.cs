@@ -6,6 +6,7 @@ using Quaneno.Assembly.Asm.TELTENIX.Instructions;
 using Quaneno.Assembly.Asm.TELTENIX.Parse;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.ResourceConverter.Factorys;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.TELTENIX
 {

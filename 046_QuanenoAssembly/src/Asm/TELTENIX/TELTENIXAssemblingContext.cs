@@ -8,6 +8,7 @@ using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.Service.details;
 using Quaneno.Assembly.Asm.Service.TELTENIX;
 using Quaneno.Assembly.ResourceConverter.Factorys;
+using Quaneno.Assembly.Asm.Configs;
 
 namespace Quaneno.Assembly.Asm.TELTENIX
 {

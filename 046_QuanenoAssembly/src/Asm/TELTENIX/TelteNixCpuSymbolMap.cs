@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.TELTENIX
 {

@@ -1,6 +1,6 @@
 using System;
 using Quaneno.Assembly.Chips.Micron.Instructions;
-using Quaneno.ElfFormat.Enums;
+using Quaneno.ElfFormat;
 
 namespace Quaneno.Assembly.Asm.Util
 {

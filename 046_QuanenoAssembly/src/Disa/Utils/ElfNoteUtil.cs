@@ -3,7 +3,6 @@ using System.Xml.Linq;
 
 using Quaneno.Core;
 using Quaneno.ElfFormat;
-using Quaneno.ElfFormat.Enums;
 using Quaneno.ElfFormat.Sections;
 using Quaneno.ElfFormat.Sections.Note;
 

@@ -3,7 +3,6 @@ using System.Reflection;
 
 using Quaneno.Assembly.Linker.Core;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.BinSections;
 using Quaneno.Core;
 using Quaneno.Core.New;
 

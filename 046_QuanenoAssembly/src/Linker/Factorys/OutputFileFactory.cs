@@ -4,7 +4,6 @@ using Quaneno.Assembly.Linker.Core;
 using Quaneno.Assembly.Linker.Core.Output;
 using Quaneno.Assembly.Linker.Core.RomFormaters;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.BinSections;
 using Quaneno.Core;
 
 namespace Quaneno.Assembly.Linker.Factorys

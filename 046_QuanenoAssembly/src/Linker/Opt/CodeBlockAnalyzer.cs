@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Quaneno.Assembly.Linker.Core.Symbols;
-using Quaneno.Assembly.Linker.State;
 using Quaneno.ElfFormat;
 
 namespace Quaneno.Assembly.Linker.Opt

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Assembly.Linker.Core;
 using Quaneno.Assembly.Linker.Core.Mem;
-using Quaneno.Assembly.NY8AddressUtil;
 
 namespace Quaneno.Assembly.Linker.Opt {
     /// <summary>

@@ -20,7 +20,7 @@ namespace Quaneno.Assembly.Service.details
             var em = typeof(MessageCode)
                 .GetMember(code.ToString())[0]
                 .GetCustomAttributes(false)
-                .OfType<ErrorMessageAttribute>()
+                .OfType<ErrorMessage>()
                 .FirstOrDefault();
             if (em != null)
             {

@@ -1,5 +1,4 @@
 using Quaneno.Audio.Encode.Util;
-using Quaneno.Audio.Utils;
 using Quaneno.Core;
 using Quaneno.Util;
 using System;

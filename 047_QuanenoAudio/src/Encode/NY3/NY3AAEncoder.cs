@@ -9,9 +9,9 @@ namespace Quaneno.Audio.Encode.NY3
     internal class NY3AAEncoder : AbstractNY3Encoder
     {
         internal static readonly byte[] Scale = new byte[] { 3, 3, 3, 3, 3, 3, 3, 3, 1, 1, 1, 1, 1, 1, 1, 0, 0, 0, 0, 0, 6, 6, 6, 6, 6, 2, 2, 2, 4, 4, 4, 5, 7, 13, 12, 12, 12, 10, 10, 10, 14, 14, 14, 14, 14, 8, 8, 8, 8, 8, 9, 9, 9, 9, 9, 9, 9, 11, 11, 11, 11, 11, 11, 11 };
-        public NY3AAEncoder(EncodeAudioSource wavInfo) : base(wavInfo, Core.ChipSeries.NCF26H) { }
+        public NY3AAEncoder(EncodeAudioSource wavInfo) : base(wavInfo, Quaneno.Core.ChipSeries.NCF26H) { }
 
-        internal override CompressDataResult CompressData(Core.VoiceEncodingFactor factor = Core.VoiceEncodingFactor.Factor_8, bool isNewScaler = false, QIoType qIoType = QIoType.First, int iPaddedMuteCnt = 0, OptionType optionType = OptionType.Fourth_1nd, bool enableQio = true, Core.IProgressHandler handler = null, CancellationToken cancellationToken = default)
+        internal override CompressDataResult CompressData(Quaneno.Core.VoiceEncodingFactor factor = Quaneno.Core.VoiceEncodingFactor.Factor_8, bool isNewScaler = false, QIoType qIoType = QIoType.First, int iPaddedMuteCnt = 0, OptionType optionType = OptionType.Fourth_1nd, bool enableQio = true, Quaneno.Core.IProgressHandler handler = null, CancellationToken cancellationToken = default)
         {
             this.EnableQio = enableQio;
             // Every cancellation check throws a FaultException carrying CANCEL_ENCODING instead of

@@ -1,4 +1,3 @@
-using Quaneno.Audio.Encode.Scale;
 
 namespace Quaneno.Audio.Encode.NY3
 {

@@ -1,8 +1,6 @@
 using Quaneno.Audio;
-using Quaneno.Audio.Decode.NY3;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.Media;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

@@ -224,7 +224,7 @@ namespace Quaneno.Audio.Encode.NY5
             };
     
             // s.Length / 2 equals EncodedVector.Count.
-            return new Tuple<int, Core.IEncodedSource>(s.Length / 2, FileOutputer.ExportAD5(this.voiceData.EncodeAudioSource, fileInfo, s, configure));
+            return new Tuple<int, Audio.Core.IEncodedSource>(s.Length / 2, FileOutputer.ExportAD5(this.voiceData.EncodeAudioSource, fileInfo, s, configure));
         }
 
         /// <summary>

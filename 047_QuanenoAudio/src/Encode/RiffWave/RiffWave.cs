@@ -3,6 +3,7 @@ using Quaneno.Util;
 using System;
 using System.IO;
 using System.Text;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Encode.RiffWave
 {

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.Audio.Utils;
 
 namespace Quaneno.Audio.Encode.Util
 {

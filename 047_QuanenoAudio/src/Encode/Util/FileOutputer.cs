@@ -1,6 +1,5 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Decode.NX1;
-using Quaneno.Audio.Decoding;
 using Quaneno.Core;
 using Quaneno.Properties;
 using Quaneno.Tools;

@@ -4,6 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 namespace Quaneno.Audio.Idb2.IdbVisitor
 {
+    using Instrument = Quaneno.Audio.Idb2.MetaData.Instrument;
+    using SubPatch = Quaneno.Audio.Idb2.MetaData.SubPatch;
+    using Percussion = Quaneno.Audio.Idb2.MetaData.Percussion;
+    using SourceFile = Quaneno.Audio.Idb2.MetaData.SourceFile;
     //For debug use
     internal class DebugVisitor : IIdbVisitor
     {

@@ -6,6 +6,10 @@ using Quaneno.Audio.Idb2.MetaData;
 
 namespace Quaneno.Audio.Idb2.IdbVisitor
 {
+    using Instrument = Quaneno.Audio.Idb2.MetaData.Instrument;
+    using SubPatch = Quaneno.Audio.Idb2.MetaData.SubPatch;
+    using Percussion = Quaneno.Audio.Idb2.MetaData.Percussion;
+    using SourceFile = Quaneno.Audio.Idb2.MetaData.SourceFile;
     public interface IIdbVisitor
     {
         /// <summary>

@@ -2,6 +2,10 @@ using System;
 using Quaneno.Audio.Idb2.MetaData;
 namespace Quaneno.Audio.Idb2.IdbVisitor
 {
+    using Instrument = Quaneno.Audio.Idb2.MetaData.Instrument;
+    using SubPatch = Quaneno.Audio.Idb2.MetaData.SubPatch;
+    using Percussion = Quaneno.Audio.Idb2.MetaData.Percussion;
+    using SourceFile = Quaneno.Audio.Idb2.MetaData.SourceFile;
     /// <summary>
     /// After deserialization, rebuilds links that are not serialized: sub-patch neighbours and each
     /// patch's SourceFile. It depends on the root being visited before any patch.

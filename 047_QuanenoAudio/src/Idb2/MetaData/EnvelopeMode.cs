@@ -1,7 +1,6 @@
 #region
 
 using System.ComponentModel;
-using Quaneno.Aux.Common;
 
 #endregion
 

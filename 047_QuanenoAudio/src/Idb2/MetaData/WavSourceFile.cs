@@ -1,6 +1,7 @@
 using System;
 using Quaneno.Audio.Idb2.IdbVisitor;
 using Quaneno.Audio.Idb2.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2.MetaData
 {

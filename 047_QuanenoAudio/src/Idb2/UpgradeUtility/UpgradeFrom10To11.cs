@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Core;
+using Version = System.Version;
 
 namespace Quaneno.Audio.Idb2.UpgradeUtility
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using Quaneno.Audio.Wave;
 using Quaneno.Audio.Idb2;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Idb2.Wave
 {

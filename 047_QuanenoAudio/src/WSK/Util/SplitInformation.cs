@@ -1,4 +1,5 @@
 using Quaneno.Audio.Nyw;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.WSK.Util
 {

@@ -7,6 +7,7 @@ using Quaneno.Audio.Nyw;
 using Quaneno.Audio.WSK.Core;
 using Quaneno.Audio.WSK.Collection;
 using Quaneno.Util;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.WSK.Util
 {

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Audio.Nyw;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.WSK.Util
 {

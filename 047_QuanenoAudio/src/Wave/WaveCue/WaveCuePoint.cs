@@ -70,6 +70,14 @@ namespace Quaneno.Audio.Wave.WaveCue
             writer.Write(SampleOffset);
         }
 
+        /// <summary>
+        /// Copy with the same six values.
+        /// </summary>
+        public WaveCuePoint Clone()
+        {
+            return (WaveCuePoint)MemberwiseClone();
+        }
+
         #endregion
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.DataTypes;
 using Quaneno.Bin.Properties;
 
 namespace Quaneno.Bin.Modify.Ev

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.QCode.Core;
 
 namespace Quaneno.CodeDom.QCode.Project
 {

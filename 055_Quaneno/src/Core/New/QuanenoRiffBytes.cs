@@ -1,7 +1,7 @@
 using System.IO;
 using Quaneno.Core.Files;
 
-namespace Quaneno.Core.New
+namespace Quaneno.Core
 {
     public class QuanenoRiffBytes : IRiffFormatSerializable
     {

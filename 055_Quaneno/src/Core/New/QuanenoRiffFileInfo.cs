@@ -5,7 +5,7 @@ using System.Reflection;
 using Quaneno.Util;
 using System.Linq;
 
-namespace Quaneno.Core.New
+namespace Quaneno.Core
 {
     /// <summary>
     /// Header record of a Quaneno RIFF file: three 32-bit fields, a 4-byte checksum, then the file
@@ -148,7 +148,7 @@ namespace Quaneno.Core.New
 
         private void Initialization()
         {
-            FileType = new QuanenoRiffFileType(New.FileType.Unknown);
+            FileType = new QuanenoRiffFileType(global::Quaneno.Core.FileType.Unknown);
             ToolName = string.Empty;
             // New headers default to the current time, unknown type, empty tool name and version
             // 0.0. The serializer replaces the empty name and the 0.0 version with assembly
@@ -277,7 +277,7 @@ namespace Quaneno.Core.New
                 // The date written comes from this call rather than from info.Date. Utf16Xml files
                 // always get a fixed date, which the following comment (驗證需要) ties to
                 // verification.
-                length += WriteDateChunk(writer, info.FileType.FileType == New.FileType.Utf16Xml ? new DateTime(2006, 10, 30) : DateTime.Now); // 驗證需要
+                length += WriteDateChunk(writer, info.FileType.FileType == global::Quaneno.Core.FileType.Utf16Xml ? new DateTime(2006, 10, 30) : DateTime.Now); // 驗證需要
                 // A version at or below 0.0 is replaced by the entry assembly's version.
                 length += info.Version.CompareTo(0, 0) <= 0 ? WriteVersionChunk(writer, GetToolVersion()) : WriteVersionChunk(writer, info.Version);
                 long tempPos = writer.Position;
@@ -302,7 +302,7 @@ namespace Quaneno.Core.New
             {
                 // Falls back to the calling assembly when there is no entry assembly, for example
                 // when hosted by unmanaged code.
-                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var attribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyProductAttribute));
                 if (attribute != null)
                 {
@@ -314,7 +314,7 @@ namespace Quaneno.Core.New
 
             private static QuanenoRiffFileVersion GetToolVersion()
             {
-                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var attribute = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                 if (attribute != null)
                 {

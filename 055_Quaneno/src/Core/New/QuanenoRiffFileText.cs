@@ -1,7 +1,7 @@
 using System.IO;
 using System.Text;
 
-namespace Quaneno.Core.New
+namespace Quaneno.Core
 {
     public class QuanenoRiffFileText : IRiffFormatSerializable
     {

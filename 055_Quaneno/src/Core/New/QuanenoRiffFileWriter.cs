@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Quaneno.Core.New
+namespace Quaneno.Core
 {
     /// <summary>
     /// Base for Quaneno writers. Construction immediately writes a RIFF header of form "MIVIRIA" with

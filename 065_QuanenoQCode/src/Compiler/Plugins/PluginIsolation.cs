@@ -66,26 +66,26 @@ namespace Quaneno.QCode.Compiler.Plugins
         {
             // Plugins are searched for in the directory of this assembly, not the working
             // directory.
-            searchPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+            searchPath = new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath;
             searchPath = Path.GetDirectoryName(searchPath);
             AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += CurrentDomain_ReflectionOnlyAssemblyResolve;
         }
 
-        public Assembly Load(string filename)
+        public System.Reflection.Assembly Load(string filename)
         {
-            return Assembly.LoadFrom(filename);
+            return System.Reflection.Assembly.LoadFrom(filename);
         }
 
-        public Assembly ReflectionOnlyLoad(string filename)
+        public System.Reflection.Assembly ReflectionOnlyLoad(string filename)
         {
-            return Assembly.ReflectionOnlyLoadFrom(filename);
+            return System.Reflection.Assembly.ReflectionOnlyLoadFrom(filename);
         }
 
         /// <summary>
         /// Reflection-only loads do not resolve dependencies themselves, so a matching DLL beside
         /// this assembly is preferred, then the standard lookup by full name.
         /// </summary>
-        private Assembly CurrentDomain_ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args)
+        private System.Reflection.Assembly CurrentDomain_ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args)
         {
             var arg = args.Name.Split(',');
             var shortname = arg[0];
@@ -94,9 +94,9 @@ namespace Quaneno.QCode.Compiler.Plugins
             {
                 var shortFilename = Path.GetFileNameWithoutExtension(file);
                 if (string.Equals(shortFilename, shortname, StringComparison.OrdinalIgnoreCase))
-                    return Assembly.ReflectionOnlyLoadFrom(file);
+                    return System.Reflection.Assembly.ReflectionOnlyLoadFrom(file);
             }
-            return Assembly.ReflectionOnlyLoad(args.Name);
+            return System.Reflection.Assembly.ReflectionOnlyLoad(args.Name);
 
         }
 
@@ -122,7 +122,7 @@ namespace Quaneno.QCode.Compiler.Plugins
         /// </summary>
         private PluginController()
         {
-            var rootAsm = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+            var rootAsm = new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath;
             rootAsm = Path.GetDirectoryName(rootAsm);
             plugins = new Dictionary<ChipFamily, Plugin>();
             using (var loader = new PluginLoader())
@@ -146,6 +146,15 @@ namespace Quaneno.QCode.Compiler.Plugins
                     {
                     }
                 }
+            }
+            // The compilers are built into this library as well; its own plugin attributes count
+            // like those of a plugin file.
+            try
+            {
+                introspectAssembly(System.Reflection.Assembly.GetExecutingAssembly());
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -182,7 +191,7 @@ namespace Quaneno.QCode.Compiler.Plugins
         /// The attribute is matched by type name because reflection-only data cannot be compared
         /// with the loaded attribute type.
         /// </summary>
-        private void introspectAssembly(Assembly assembly)
+        private void introspectAssembly(System.Reflection.Assembly assembly)
         {
             var attrs = assembly.GetCustomAttributesData();
             foreach (var attr in attrs)
@@ -237,14 +246,15 @@ namespace Quaneno.QCode.Compiler.Plugins
                 {
                     var asm = loader.Load(Instance.plugins[family].AssemblyPath);
                     var attrs = asm.GetCustomAttributes(typeof(PluginAttribute), false);
-                    foreach (var attr in attrs.OfType<PluginAttribute>())
+                    foreach (var attr in attrs.OfType<PluginAttribute>().Where(a => a.Family == family))
                     {
                         var manager = (IPluginManager)asm.CreateInstance(attr.FactoryType.FullName);
                         Instance.plugins[family].Manager = manager;
                         instance.plugins[family].Loaded = true;
                     }
                 }
-                // Marked loaded even when no attribute created a manager, so a later call returns
+                // An assembly may register several families; only the manager of the requested
+                // family is taken. Marked loaded even when no attribute created a manager, so a later call returns
                 // a plugin whose Manager is null.
                 Instance.plugins[family].Loaded = true;
                 return Instance.plugins[family];

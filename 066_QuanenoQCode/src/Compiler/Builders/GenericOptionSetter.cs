@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.Builders
 
         Options.OptionIdManager IdManager = new Options.OptionIdManager();
 
-        public void SetValue(IErrorCollect ec,Core.ITextLocation nameLoc, Core.ITextLocation valLoc,Core.ITextLocation stmtLocation, string key, string value)
+        public void SetValue(IErrorCollect ec,Quaneno.Core.ITextLocation nameLoc, Quaneno.Core.ITextLocation valLoc,Quaneno.Core.ITextLocation stmtLocation, string key, string value)
         {
             var manager = new Options.OptionIdManager();
             var optId = manager.FindOptionId(key,currentSection);

@@ -13,9 +13,9 @@ namespace Quaneno.QCode.Compiler.Builders
         public List<Syntax.IKeywordToken> IdPair { get; set; }
         public bool Increment { get; private set; }
 
-        public Model.NameModel Name { get; private set; }
+        public NameModel Name { get; private set; }
 
-        public Model.NumberModel Number { get; private set; }
+        public NumberModel Number { get; private set; }
 
         public ParamType Type { get; private set; }
 
@@ -33,17 +33,17 @@ namespace Quaneno.QCode.Compiler.Builders
             TimeInMs,
         }
 
-        public Model.NameModel BitEnable { get; private set; }
+        public NameModel BitEnable { get; private set; }
 
-        public Model.BooleanModel DontCare { get; private set; }
+        public BooleanModel DontCare { get; private set; }
 
-        public Model.NumberModel Percent { get; private set; }
+        public NumberModel Percent { get; private set; }
 
-        public Model.NumberModel TimeInMs { get; private set; }
+        public NumberModel TimeInMs { get; private set; }
 
         public Model.PinModel Pin { get; private set; }
 
-        public Model.EnumModel<Syntax.ReservedWordId> Reserved { get; private set; }
+        public EnumModel<Syntax.ReservedWordId> Reserved { get; private set; }
 
         public override void AcceptNode(Syntax.INode node)
         {
@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Compiler.Builders
                     var val = op.Expression as Syntax.PrimitiveExpression;
                     if (val?.InnerToken is Syntax.NumberToken)
                     {
-                        BitEnable = new Model.NameModel(val.InnerToken.OriginalText, node.Location);
+                        BitEnable = new NameModel(val.InnerToken.OriginalText, node.Location);
                         return;
                     }
                 }
@@ -73,26 +73,26 @@ namespace Quaneno.QCode.Compiler.Builders
             if (token is Syntax.ChannelToken)
             {
                 var v = ((Syntax.ChannelToken)token).Value;
-                Number = new Model.NumberModel(v, token.Location);
+                Number = new NumberModel(v, token.Location);
                 Type = ParamType.Channel;
             }
             else if (token is Syntax.IFrequencyToken)
             {
                 // Frequencies are truncated to whole hertz by the cast; 440.9 Hz becomes 440.
                 var v = (int)((Syntax.IFrequencyToken)token).ValueInHz;
-                Number = new Model.NumberModel(v, token.Location);
+                Number = new NumberModel(v, token.Location);
                 Type = ParamType.Frequency;
             }
             else if (token is Syntax.FileNameToken)
             {
                 var v = ((Syntax.FileNameToken)token).FileName;
-                Name = new Model.NameModel(v, token.Location);
+                Name = new NameModel(v, token.Location);
                 Type = ParamType.Name;
             }
             else if (token is Syntax.AliasToken)
             {
                 var v = ((Syntax.AliasToken)token).Name;
-                Name = new Model.NameModel(v, token.Location);
+                Name = new NameModel(v, token.Location);
                 Type = ParamType.Name;
             }
             else if (token is Syntax.IdentifierToken || token is Syntax.PortToken)
@@ -108,13 +108,13 @@ namespace Quaneno.QCode.Compiler.Builders
                 var v = (Syntax.ITimeToken)token;
                 // Times are rounded half away from zero to whole milliseconds: 2.5 ms becomes 3,
                 // -2.5 ms becomes -3.
-                TimeInMs = new Model.NumberModel((int)Math.Round(v.TimeInMs, MidpointRounding.AwayFromZero), v.Location);
+                TimeInMs = new NumberModel((int)Math.Round(v.TimeInMs, MidpointRounding.AwayFromZero), v.Location);
                 Type = ParamType.TimeInMs;
             }
             else if (token is Syntax.NumberToken)
             {
                 var v = (Syntax.NumberToken)token;
-                Number = new Model.NumberModel(v.Value, v.Location);
+                Number = new NumberModel(v.Value, v.Location);
                 Type = ParamType.Number;
             }
             else if (token is Syntax.ReservedWordToken)
@@ -124,21 +124,21 @@ namespace Quaneno.QCode.Compiler.Builders
                 switch (v.Id)
                 {
                     case Syntax.ReservedWordId.SWITCH_MASK_X:
-                        DontCare = new Model.BooleanModel(true, token.Location, token.OriginalText);
+                        DontCare = new BooleanModel(true, token.Location, token.OriginalText);
                         Type = ParamType.Reserved;
                         break;
                     case Syntax.ReservedWordId.SPI0:
                     case Syntax.ReservedWordId.SPI1:
                     case Syntax.ReservedWordId.UDR:
                     case Syntax.ReservedWordId.STEP_LOOP:
-                        this.Reserved = new Model.EnumModel<Syntax.ReservedWordId>(v.Id, v.Location);
+                        this.Reserved = new EnumModel<Syntax.ReservedWordId>(v.Id, v.Location);
                         Type = ParamType.Reserved;
                         break;
                 }
             }
             else if (token is Syntax.PercentNumberToken)
             {
-                Percent = new Model.NumberModel(((Syntax.PercentNumberToken)token).Value, token.Location);
+                Percent = new NumberModel(((Syntax.PercentNumberToken)token).Value, token.Location);
                 Type = ParamType.Percent;
             }
             else if (token is Syntax.PinToken)

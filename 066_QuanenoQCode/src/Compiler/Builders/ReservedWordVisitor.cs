@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.Builders
             private set;
         }
 
-        public Core.MicronPort Port
+        public Quaneno.Core.MicronPort Port
         {
             get;
             private set;

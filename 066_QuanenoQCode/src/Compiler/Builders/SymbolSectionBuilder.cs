@@ -1,6 +1,6 @@
-using Quaneno.Bin.QCode;
 using Quaneno.Core;
 using System.Linq;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

@@ -1,4 +1,5 @@
 using System.Linq;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

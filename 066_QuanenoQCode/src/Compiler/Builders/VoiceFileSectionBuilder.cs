@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Quaneno.QCode.Model;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler.Builders.StepCreators;
-using Quaneno.QCode.Compiler.Constants;
 using Quaneno.QCode.Syntax;
 using System.Linq;
 

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Supplies a readable stream on demand, so opening can be deferred.

@@ -1,4 +1,4 @@
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Program model that also carries the messages collected while building it.

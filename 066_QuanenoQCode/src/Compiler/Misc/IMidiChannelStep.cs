@@ -1,4 +1,4 @@
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Step that targets a MIDI channel given as a number model.

@@ -1,4 +1,4 @@
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Supplies a writable stream on demand.

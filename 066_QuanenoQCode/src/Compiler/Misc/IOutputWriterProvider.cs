@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Supplies a text writer on demand for generated output.

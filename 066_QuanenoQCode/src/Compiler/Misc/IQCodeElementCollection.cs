@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// String-keyed collection of model elements, shaped like a dictionary.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Input state with a numeric id, a name and its key paths.

@@ -1,6 +1,6 @@
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Maps a key code to paths taken on press and on release.

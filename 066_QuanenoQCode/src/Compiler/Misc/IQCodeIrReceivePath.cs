@@ -1,7 +1,7 @@
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Path run on IR receive, identified by a numeric id.

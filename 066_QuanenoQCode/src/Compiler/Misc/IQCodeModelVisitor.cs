@@ -1,6 +1,6 @@
 using Quaneno.QCode.Compiler.Model;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Visitor over the program model; each node's Accept calls the matching Visit method.

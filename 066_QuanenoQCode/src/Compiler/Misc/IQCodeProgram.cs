@@ -1,7 +1,7 @@
 using System;
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Root of the script program model: body, client, labels and sections.

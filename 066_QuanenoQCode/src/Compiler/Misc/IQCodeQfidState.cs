@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// State whose paths share the input-state path type.

@@ -1,6 +1,6 @@
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Single step within a path; ParentPath links it back to its owner.

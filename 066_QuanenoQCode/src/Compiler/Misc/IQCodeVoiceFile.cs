@@ -1,6 +1,6 @@
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Voice file settings. Model properties hold the values as written in the script, and their

@@ -1,4 +1,4 @@
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Lets an output be removed or have its contents replaced with text.

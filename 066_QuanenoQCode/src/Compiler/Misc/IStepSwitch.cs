@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Step that branches to one of several paths.

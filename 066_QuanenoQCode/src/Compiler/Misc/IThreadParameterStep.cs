@@ -1,6 +1,6 @@
 using Quaneno.QCode.Compiler.Model;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Step that names a target thread by number.

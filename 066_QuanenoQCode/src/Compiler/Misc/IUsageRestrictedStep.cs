@@ -1,7 +1,6 @@
-using Quaneno.Core.Tools;
 using System;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Step that may be forbidden in some paths.

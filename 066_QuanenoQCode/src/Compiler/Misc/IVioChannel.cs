@@ -1,4 +1,4 @@
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Element bound to a numbered channel.

@@ -1,6 +1,6 @@
 using Quaneno.QCode.Compiler.Util;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Message language options, spelled as locale names in scripts.

@@ -1,6 +1,6 @@
 using Quaneno.QCode.Compiler.Util;
 
-namespace Quaneno.QCode.Compiler.Misc
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Polarity of POV output, or disabled.

@@ -109,22 +109,22 @@ namespace Quaneno.QCode.Compiler.Model
         /// <summary>
         /// Gets or sets the HW PBFrameRate
         /// </summary>
-        public Model.PWMFrameRate HwPwmPBFrameRate { get; set; }
+        public PWMFrameRate HwPwmPBFrameRate { get; set; }
 
         /// <summary>
         /// Gets the HW PDFrameRate.
         /// </summary>
-        public Model.PWMFrameRate HwPwmPDFrameRate { get; set; }
+        public PWMFrameRate HwPwmPDFrameRate { get; set; }
 
         /// <summary>
         /// Gets or sets the SW frame rate.
         /// </summary>
-        public Model.PWMFrameRate SwPwmFrameRate { get; set; }
+        public PWMFrameRate SwPwmFrameRate { get; set; }
 
         /// <summary>
         /// Gets the convert mode.
         /// </summary>
-        public Model.PioConvertMode ConvertMode { get; set; }
+        public PioConvertMode ConvertMode { get; set; }
 
         /// <summary>
         /// Gets the refresh rate.

@@ -77,12 +77,12 @@ namespace Quaneno.QCode.Compiler.Model
         /// <summary>
         /// Gets or sets the HW PBFrameRate
         /// </summary>
-        public Model.PWMFrameRate HwPwmPBFrameRate { get; set; }
+        public PWMFrameRate HwPwmPBFrameRate { get; set; }
 
         /// <summary>
         /// Gets the HW PDFrameRate.
         /// </summary>
-        public Model.PWMFrameRate HwPwmPDFrameRate { get; set; }
+        public PWMFrameRate HwPwmPDFrameRate { get; set; }
 
         /// <summary>
         /// Gets or sets the pin settings.

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Misc;
 
 namespace Quaneno.QCode.Compiler.Model
 {

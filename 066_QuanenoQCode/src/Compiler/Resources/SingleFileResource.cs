@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace Quaneno.QCode.Compiler.Resources
 {
-    class SingleFileResource : Resource
+    class SingleFileResource : Quaneno.Resources.Resource
     {
         public string SourceFileName;
         DateTime SrcLastWriteTime;
@@ -68,12 +68,12 @@ namespace Quaneno.QCode.Compiler.Resources
     }
 
 
-    class MidiResource : Resource
+    class MidiResource : Quaneno.Resources.Resource
     {
         public readonly SingleFileResource Timbre;
-        public readonly List<Resource> Midis = new List<Resource>();
+        public readonly List<Quaneno.Resources.Resource> Midis = new List<Quaneno.Resources.Resource>();
 
-        public MidiResource(SingleFileResource timbre, IEnumerable<Resource> midis)
+        public MidiResource(SingleFileResource timbre, IEnumerable<Quaneno.Resources.Resource> midis)
         {
             this.Timbre = timbre;
             this.Midis.AddRange(midis);

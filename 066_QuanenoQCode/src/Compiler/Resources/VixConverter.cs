@@ -2,9 +2,6 @@ using Quaneno.ActionConverter;
 using Quaneno.ActionConverter.Action;
 using Quaneno.Audio;
 using Quaneno.Core;
-using Quaneno.Core.Audio;
-using Quaneno.Core.Resources;
-using Quaneno.Core.ROM;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
@@ -22,12 +19,12 @@ namespace Quaneno.QCode.Compiler.Resources
 
     class VixConverter : AbstractResourceConverter
     {
-        protected override bool Support(Resource src, ResourceConvertConfig config)
+        protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
         {
             return (src is SingleVioResource) && (config is VixConvertConfig);
         }
 
-        protected override IResourceConvertResult Convert(Resource src, ResourceConvertConfig config, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
         {
             if (!(src is SingleVioResource))
             {

@@ -1,7 +1,8 @@
 using Antlr4.Runtime;
-using Quaneno.QCode.Common;
 
 namespace Quaneno.QCode.Syntax.Parser {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Tests whether a single ANTLR token fits this pattern.
     /// </summary>

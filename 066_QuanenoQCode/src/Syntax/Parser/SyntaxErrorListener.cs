@@ -8,6 +8,8 @@ using System.Text.RegularExpressions;
 
 namespace Quaneno.QCode.Syntax.Parser
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     internal class SyntaxErrorListener : BaseErrorListener
     {
         public SyntaxErrorListener(IErrorCollect ec, CommonTokenStream tokenStream)

@@ -5,6 +5,8 @@ using Antlr4.Runtime;
 
 namespace Quaneno.QCode.Syntax.Parser
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     class TextPattern : ITokenPattern
     {
         private readonly Regex regex;

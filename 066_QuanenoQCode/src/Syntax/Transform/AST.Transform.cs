@@ -1,6 +1,3 @@
-using Quaneno.QCode.Syntax.Analyze;
-using Quaneno.QCode.Compiler.Core;
-using Quaneno.MicronLink.FileFormats;
 using Antlr4.Runtime.Misc;
 
 namespace Quaneno.QCode.Syntax.Transform

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Quaneno.QCode.Common;
 
 namespace Quaneno.QCode.Syntax.Transform {
     /// <summary>

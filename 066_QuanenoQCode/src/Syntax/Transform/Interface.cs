@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Quaneno.Hardware.Awinic.Chipset;
 using Quaneno.Audio.Midi;
-using Quaneno.QCode.Common;
-using Quaneno.QCode.Common.Token;
 
 namespace Quaneno.QCode.Syntax.Transform {
     /// <summary>

@@ -102,7 +102,7 @@ namespace Quaneno.Tools.DALSAFEN_NX1.Details
         {
             // CodeBase is a URI, so it goes through Uri.LocalPath to get a file system path.
             string path = Path.Combine(
-                Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath),
+                Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath),
                 "tool",
                 "DALSAFEN_NX1");
 

@@ -15,9 +15,9 @@ namespace Quaneno.Action.Commands.ToolBar
 	{
 		public static ToolStripItem Create(object caller, MenuCommandType type)
 		{
-			// Resource names are the assembly name plus the folder path, so renaming the assembly
-			// or moving an image breaks the lookup.
-			string AssemblyName = Assembly.GetExecutingAssembly().GetName().Name;
+			// Resource names are this library's root namespace plus the folder path, so moving an
+			// image breaks the lookup.
+			string AssemblyName = "Quaneno.Action";
 			Image image;
 			switch (type)
 			{

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Assembly.Asm.Exceptions;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.NY45.Expressions
 {

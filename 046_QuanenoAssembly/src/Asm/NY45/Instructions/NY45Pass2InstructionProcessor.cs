@@ -9,6 +9,7 @@ using Quaneno.Assembly.Asm.Listings;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Chips;
 using Quaneno.Assembly.Service;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.NY45.Instructions
 {

@@ -5,6 +5,7 @@ using Quaneno.Assembly.Asm.Listings;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Chips;
 using System.Collections.Generic;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.NY45.Instructions {
 

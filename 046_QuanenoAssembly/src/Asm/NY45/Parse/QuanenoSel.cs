@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QUT.ShiftReduceParser;
 using Quaneno.Assembly.Asm.Parser;
-using Quaneno.Ba;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Core;
 using Quaneno.Assembly.Asm.Messages;

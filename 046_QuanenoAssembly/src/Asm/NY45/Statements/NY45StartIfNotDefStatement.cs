@@ -1,3 +1,4 @@
+using Quaneno.Assembly.Asm.Expressions;
 namespace Quaneno.Assembly.Asm.NY45.Statements
 {
     using Quaneno.Assembly.Asm.Statements;

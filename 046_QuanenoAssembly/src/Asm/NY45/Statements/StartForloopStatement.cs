@@ -1,8 +1,6 @@
-using Quaneno.Assembly.Asm.Message;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Statements;
-using Quaneno.Assembly.Enum;
 
 namespace Quaneno.Assembly.Asm.NY45.Statements
 {

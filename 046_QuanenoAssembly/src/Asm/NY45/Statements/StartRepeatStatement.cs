@@ -1,4 +1,3 @@
-using Quaneno.Assembly.Asm.Message;
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Statements;

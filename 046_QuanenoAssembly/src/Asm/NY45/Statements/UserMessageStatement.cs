@@ -1,6 +1,5 @@
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Statements;
-using Quaneno.Assembly.Enum;
 
 namespace Quaneno.Assembly.Asm.NY45.Statements
 {

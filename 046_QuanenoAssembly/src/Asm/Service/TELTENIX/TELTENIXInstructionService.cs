@@ -1,7 +1,5 @@
 using Quaneno.Assembly.Chips;
 using Quaneno.Core;
-using Quaneno.Core.ObjectModel;
-using Quaneno.Core.ObjectModel.Resources;
 
 namespace Quaneno.Assembly.Asm.Service.TELTENIX {
     /// <summary>

@@ -1,6 +1,7 @@
 using Quaneno.Assembly.Chips;
 using Quaneno.Core;
 using System;
+using Quaneno.Assembly.Asm.Configs;
 
 #nullable enable
 namespace Quaneno.Assembly.Asm.Service.details

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Chips;
 using Quaneno.Core;
+using Quaneno.Assembly.Asm.Configs;
 
 #nullable enable
 namespace Quaneno.Assembly.Asm.Service.details

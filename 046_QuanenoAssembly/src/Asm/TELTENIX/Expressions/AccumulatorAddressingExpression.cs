@@ -2,6 +2,7 @@
 
 using System;
 using Quaneno.Assembly.Asm.Parser;
+using Quaneno.Assembly.Asm.Expressions;
 
 #endregion
 

@@ -1,10 +1,8 @@
 #region Imports
 
-using Quaneno.Assembly.Asm.Bank;
 using Quaneno.Assembly.Asm.Expressions;
 using Quaneno.Assembly.Asm.TELTENIX.Statements;
 using Quaneno.Assembly.Asm.Parser;
-using Quaneno.Assembly.Asm.Section;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.Service.TELTENIX;
 using Quaneno.Assembly.Asm.Symbols;

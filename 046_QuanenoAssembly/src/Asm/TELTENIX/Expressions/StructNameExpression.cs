@@ -4,7 +4,6 @@ using System;
 using Quaneno.Assembly.Asm.Expressions;
 using Quaneno.Assembly.Asm.TELTENIX.Symbols;
 using Quaneno.Assembly.Asm.Parser;
-using Quaneno.Assembly.Asm.Section;
 using Quaneno.Assembly.Asm.Service;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Chips;

@@ -2,6 +2,8 @@ using Quaneno.Assembly.Asm.TELTENIX.Expressions;
 using Quaneno.Assembly.Asm.TELTENIX.Symbols;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Chips;
+using Quaneno.Assembly.Asm.Expressions;
+using Quaneno.Assembly.Asm.Util;
 
 #nullable disable
 

@@ -1,5 +1,4 @@
 using Quaneno.Assembly.Asm.Parser;
-using Quaneno.Ba;
 using Quaneno.Core;
 using Quaneno.Assembly.Chips;
 using Quaneno.Assembly.Asm.NY45.Instructions;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaneno.Assembly.Asm.Expressions;
-using Quaneno.Assembly.Asm.ElfGen;
 using Quaneno.Assembly.Asm.Listings;
 using Quaneno.Assembly.Asm.TELTENIX.Expressions;
 using Quaneno.Assembly.Asm.TELTENIX.Statements;
@@ -13,6 +12,7 @@ using Quaneno.Assembly.Asm.Service.TELTENIX;
 using Quaneno.Assembly.Chips;
 
 using Quaneno.ElfFormat.Core.Exprs;
+using Quaneno.Assembly.Asm.Util;
 
 #endregion
 

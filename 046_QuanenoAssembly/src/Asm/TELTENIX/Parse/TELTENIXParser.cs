@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using System.Globalization;
 using Quaneno.Assembly.Asm;
-using Quaneno.Assembly.Asm.Cfg;
 using Quaneno.Assembly.Asm.Expressions;
 using Quaneno.Assembly.Asm.TELTENIX;
 using Quaneno.Assembly.Asm.TELTENIX.Expressions;

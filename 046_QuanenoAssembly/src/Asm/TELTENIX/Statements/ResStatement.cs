@@ -1,5 +1,3 @@
-using Quaneno.Assembly.Asm.Addresses;
-using Quaneno.Assembly.Asm.Context;
 using Quaneno.Assembly.Asm.Expressions;
 using Quaneno.Assembly.Asm.Messages;
 using Quaneno.Assembly.Asm.States;

@@ -4,7 +4,6 @@ using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.TELTENIX.Symbols;
 using Quaneno.ElfFormat;
 using Quaneno.Util;
-using Quaneno.Assembly.Asm.ConstData;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Statements
 {

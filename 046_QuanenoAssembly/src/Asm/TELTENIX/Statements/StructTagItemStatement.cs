@@ -5,8 +5,6 @@ using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.TELTENIX.Symbols;
 using Quaneno.ElfFormat;
 using Quaneno.Util;
-using Quaneno.Assembly.Asm.ConstData;
-using Quaneno.Assembly.Asm.Tokens;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Statements
 {

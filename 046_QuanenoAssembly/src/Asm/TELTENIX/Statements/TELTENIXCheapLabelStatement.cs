@@ -7,6 +7,7 @@ using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Asm.TELTENIX.Instructions;
+using Quaneno.Assembly.Asm.Listings;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Statements
 {

@@ -2,7 +2,6 @@ using Quaneno.Util;
 using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Asm.States;
-using Quaneno.Assembly.Asm.ConstData;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Statements
 {

@@ -1,7 +1,6 @@
 using Quaneno.Util;
 using Quaneno.Assembly.Asm.TELTENIX.ProcessState;
 using Quaneno.Assembly.Asm.Statements;
-using Quaneno.Assembly.Asm.ConstData;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.Listings;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Quaneno.ElfFormat;
-using Quaneno.Assembly.Asm.ConstData;
 using Quaneno.Assembly.Asm.TELTENIX.ProcessState;
 using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.States;

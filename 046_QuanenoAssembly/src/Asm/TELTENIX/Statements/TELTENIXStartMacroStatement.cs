@@ -3,7 +3,6 @@ using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Asm.States;
-using Quaneno.Assembly.Asm.ConstData;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Statements
 {

@@ -2,7 +2,6 @@ using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.Parser;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.TELTENIX.Symbols;
-using Quaneno.Assembly.Asm.Tokens;
 using Quaneno.Assembly.Asm.Service;
 using System.Runtime.CompilerServices;
 

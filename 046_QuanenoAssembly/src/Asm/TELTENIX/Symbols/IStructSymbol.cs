@@ -1,4 +1,5 @@
 using Quaneno.Assembly.Asm.TELTENIX.Statements;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Symbols
 {   

@@ -1,6 +1,6 @@
-using Quaneno.Assembly.Asm.Instructions;
 using Quaneno.Assembly.Asm.Symbols;
 using Quaneno.Assembly.Asm.TELTENIX.Instructions;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Symbols
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Assembly.Asm.Symbols;
+using Quaneno.Assembly.Asm.Expressions;
 
 namespace Quaneno.Assembly.Asm.TELTENIX.Symbols
 {

@@ -1,7 +1,7 @@
 using System;
 
 using Quaneno.Assembly.Chips.Micron.Instructions;
-using Quaneno.ElfFormat.Enums;
+using Quaneno.ElfFormat;
 
 namespace Quaneno.Assembly.Linker.Core.Util
 {

@@ -1,3 +1,4 @@
+using QUT.Gppg;
 using System;
 using System.CodeDom.Compiler;
 

@@ -1,4 +1,3 @@
-using QUT.Gplex;
 
 namespace Quaneno.Assembly.Linker.Script.Parser
 {

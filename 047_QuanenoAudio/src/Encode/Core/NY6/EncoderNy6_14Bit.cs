@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Quaneno.Audio.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.Audio.Encode.Core.NY6
 {

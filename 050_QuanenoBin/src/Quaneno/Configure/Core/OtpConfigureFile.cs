@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using Quaneno.Util;
 using System.Security.Cryptography;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 
 namespace Quaneno.Configure.Core
 {

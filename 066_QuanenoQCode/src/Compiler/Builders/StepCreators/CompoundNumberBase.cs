@@ -1,5 +1,4 @@
 using Quaneno.QCode;
-using Quaneno.QCode.Compiler.Constants;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Syntax;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Build;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
 

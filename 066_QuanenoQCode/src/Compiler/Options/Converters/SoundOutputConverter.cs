@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Build;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.Util;
 

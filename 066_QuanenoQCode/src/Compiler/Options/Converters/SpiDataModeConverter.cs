@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Build;
 
 // ReSharper disable once CheckNamespace
 namespace Quaneno.QCode.Compiler.Options.Converters

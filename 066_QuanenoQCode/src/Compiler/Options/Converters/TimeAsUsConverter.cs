@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Build;
 using Quaneno.QCode.Compiler.Util;
 using System.Text.RegularExpressions;
 

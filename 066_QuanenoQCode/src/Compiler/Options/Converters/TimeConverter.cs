@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Build;
 using Quaneno.QCode.Compiler.Util;
 
 // ReSharper disable once CheckNamespace

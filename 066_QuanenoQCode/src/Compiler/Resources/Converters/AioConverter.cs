@@ -21,12 +21,12 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 	/// </summary>
 	class AioConverter : AbstractResourceConverter
 	{
-		protected override bool Support(Resource src, ResourceConvertConfig config)
+		protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
 		{
 			return src is MultiFileSource && config is AioConvertConfig;
 		}
 
-		protected override IResourceConvertResult Convert(Resource src, ResourceConvertConfig config, ConvertContext context)
+		protected override IResourceConvertResult Convert(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
 		{
 			if(!(src is MultiFileSource))
 			{

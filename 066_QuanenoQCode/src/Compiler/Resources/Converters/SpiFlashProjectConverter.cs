@@ -16,13 +16,13 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 	/// </summary>
 	class SpiFlashProjectConverter : AbstractResourceConverter
 	{
-		protected override IResourceConvertResult Convert(Resource src, ResourceConvertConfig config, ConvertContext context)
+		protected override IResourceConvertResult Convert(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
 		{
 			return DoBuild(src as SpiFlashProjectResource, config, context);
 		}
 
 
-		protected override bool Support(Resource src, ResourceConvertConfig config)
+		protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
 		{
 			return src is SpiFlashProjectResource && config is SpiFlashProjectConvertConfig;
 		}
@@ -146,7 +146,7 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 		/// Maps the compiler's SPI modes onto the core's bus widths. An unlisted mode throws
 		/// ArgumentException.
 		/// </summary>
-		Quaneno.Core.SpiAccessMode convertSpiAccessMode(Quaneno.QCode.Compiler.SpiMode mode)
+		Quaneno.Core.SpiAccessMode convertSpiAccessMode(Quaneno.QCode.SpiMode mode)
 		{
 			switch (mode)
 			{

@@ -14,13 +14,13 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 	/// </summary>
 	class SpiFlashUserProjectConverter : AbstractResourceConverter
 	{
-		protected override IResourceConvertResult Convert(Resource src, ResourceConvertConfig config, ConvertContext context)
+		protected override IResourceConvertResult Convert(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
 		{
 			return DoCloneProject(src as SpiFlashUserProjectResource, context);
 		}
 
 
-		protected override bool Support(Resource src, ResourceConvertConfig config)
+		protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
 		{
 			return src is SpiFlashUserProjectResource && config is SpiFlashProjectConvertConfig;
 		}

@@ -212,13 +212,13 @@ namespace Quaneno.QCode.Syntax.Transform.details
             }
         }
 
-        static string convert(Core.OutputInitial init)
+        static string convert(Quaneno.Core.OutputInitial init)
         {
             switch (init)
             {
-                case Core.OutputInitial.High:
+                case Quaneno.Core.OutputInitial.High:
                     return "high";
-                case Core.OutputInitial.Low:
+                case Quaneno.Core.OutputInitial.Low:
                     return "low";
 
                 default:

@@ -1,7 +1,6 @@
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
 using Antlr4.Runtime.Tree;
-using Quaneno.QCode.Syntax.Antlr4;
 using Quaneno.QCode.Syntax.Parser;
 using System;
 

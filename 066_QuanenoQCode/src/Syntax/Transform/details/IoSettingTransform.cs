@@ -1,6 +1,5 @@
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
-using Quaneno.QCode.Syntax.Antlr4;
 using Quaneno.QCode.Syntax.Parser;
 using System;
 

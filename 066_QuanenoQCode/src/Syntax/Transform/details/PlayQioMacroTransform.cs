@@ -1,7 +1,6 @@
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
 using Quaneno.Core;
-using Quaneno.Logs;
 using Quaneno.QCode.Syntax.Parser;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Quaneno.QCode.Syntax.Transform.details;
 using System.Text.RegularExpressions;
 using System.Text;
 using Antlr4.Runtime;
-using Quaneno.Logs;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {

@@ -1,3 +1,4 @@
+using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.Core;
 using Quaneno.QCode.Core;

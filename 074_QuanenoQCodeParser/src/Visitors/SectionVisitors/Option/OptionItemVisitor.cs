@@ -1,5 +1,4 @@
 using Quaneno.CodeDom.QCode;
-using Quaneno.CodeDom.QCode.Statements;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Parser.Service;
 using System;

@@ -1,14 +1,13 @@
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
-using Quaneno.Core.Properties;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Service;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO
 {

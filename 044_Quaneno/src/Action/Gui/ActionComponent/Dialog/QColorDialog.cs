@@ -14,7 +14,7 @@ using Quaneno.Action.Core;
 using Quaneno.Action.Gui.ActionComponent.ColorPreviewBar;
 using Quaneno.Action.Gui.ColorPlateComponent;
 using Quaneno.Action.Gui.QColor;
-using Quaneno.Action.Gui.QColor.ColorHandler;
+using static Quaneno.Action.Gui.QColor.ColorHandler;
 using Quaneno.Undo;
 using Color = System.Drawing.Color;
 using TextBox = System.Windows.Forms.TextBox;
@@ -569,7 +569,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             InitializeComponent();
             // A missing resource makes GetManifestResourceStream return null and the Icon
             // constructor throw.
-            Icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.Action.Resources.QColorDialog.QColor.ico"));
+            Icon = new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.Action.Resources.QColorDialog.QColor.ico"));
             // Escape clicks cancelButton, whose handler sets the Cancel result and closes.
             CancelButton = cancelButton;
             backgroundBrush = new SolidBrush(SystemColors.Control);
@@ -852,7 +852,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                         {
                             if (qColorWheelControl != null)
                             {
-                                foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                                foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                                 {
                                     colorPoint.Color = new QColorWheelControlColorPointColor(block.Color);
                                 }
@@ -982,7 +982,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                             {
                                 if (qColorWheelControl != null)
                                 {
-                                    foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                                    foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                                     {
                                         colorPoint.Color = new QColorWheelControlColorPointColor(block.Color);
                                     }
@@ -1230,7 +1230,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                     // The flag is held during the assignment, so any numeric refresh caused by the
                     // colour change returns early.
                     condition = RefreCondition.HSBChanged;
-                    foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                    foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                     {
                         colorPoint.Color = new QColorWheelControlColorPointColor(hsv);
                     }
@@ -1252,7 +1252,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                 {
                     HSV hsv = new HSV((int)hueNumericUpDown.Value, (int)saturationNumericUpDown.Value, (int)brightnessNumericUpDown.Value);
                     condition = RefreCondition.HSBChanged;
-                    foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                    foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                     {
                         colorPoint.Color = new QColorWheelControlColorPointColor(hsv);
                     }
@@ -1282,7 +1282,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                 condition = RefreCondition.RGBChanged;
                 if (qColorWheelControl?.SelectedColorPoints.Count > 0)
                 {
-                    foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                    foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                     {
                         colorPoint.Color = new QColorWheelControlColorPointColor(color);
                     }
@@ -1307,7 +1307,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                 condition = RefreCondition.RGBChanged;
                 if (qColorWheelControl?.SelectedColorPoints.Count > 0)
                 {
-                    foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+                    foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
                     {
                         colorPoint.Color = new QColorWheelControlColorPointColor(color);
                     }
@@ -2481,7 +2481,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             blue.Label = bluePinComboBox.SelectedItem.ToString();
             qColorSettings.Pins.BluePin = bluePinComboBox.SelectedItem.ToString();
             qColorSettings.ColorMarks.Clear();
-            foreach (var colorPoint in qColorWheelControl.SelectedColorPoints)
+            foreach (QColorWheelControlColorPoint colorPoint in qColorWheelControl.SelectedColorPoints)
             {
                 IColorMark colorMark = new HexagonColorMark();
                 colorMark.ID = Convert.ToString(colorPoint.Index + 1);

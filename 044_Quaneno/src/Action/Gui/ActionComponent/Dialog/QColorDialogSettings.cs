@@ -3,7 +3,7 @@ using Quaneno.Action.Gui.QColor;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using static Quaneno.Action.Gui.ActionComponent.ColorPreviewBar;
+using Quaneno.Action.Gui.ActionComponent.ColorPreviewBar;
 
 namespace Quaneno.Action.Gui.ActionComponent.Dialog
 {

@@ -5,9 +5,6 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
     using System.Windows.Forms;
     using System.Collections.Generic;
     using Quaneno.Signal;
-    using Quaneno.Core.Percent;
-    using Quaneno.Core.SignalGroup;
-    using Quaneno.Action.Cache;
 
     public class SignalDialog : Form
     {

@@ -1,4 +1,3 @@
-using Quaneno.Assembly.Asm.Instructions;
 using Quaneno.Assembly.ResourceConverter.Files;
 
 namespace Quaneno.Assembly.Asm.NY45.Instructions.FileInclude

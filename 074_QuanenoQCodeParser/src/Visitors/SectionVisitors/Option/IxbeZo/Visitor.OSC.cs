@@ -4,11 +4,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
     using Quaneno.QCode.Core;
     using Quaneno.QCode.Core.Project;
     using Quaneno.CodeDom.QCode;
-    using Quaneno.QCode.Parser.ErrorTable;
     using Quaneno.QCode.Parser.Service;
-    using Quaneno.QCode.Parser.Structure;
     using Core.Token;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the oscillator options: clock frequency, time base and low-voltage reset during halt.

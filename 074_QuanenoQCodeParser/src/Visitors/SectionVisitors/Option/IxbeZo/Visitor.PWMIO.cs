@@ -4,8 +4,6 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
     using Quaneno.CodeDom.QCode;
     using Quaneno.QCode.Parser.Service;
     using Core.Token;
-    using Quaneno.QCode.Parser.Structure;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the PWM I/O frame rates: the software rate and the PB and PD hardware rates. Each

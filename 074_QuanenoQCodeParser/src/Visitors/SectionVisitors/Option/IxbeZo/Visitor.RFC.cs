@@ -2,11 +2,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
 {
     using Quaneno.QCode.Core;
     using Quaneno.CodeDom.QCode;
-    using Quaneno.QCode.Parser.ErrorTable;
     using Quaneno.QCode.Parser.Service;
-    using Quaneno.QCode.Parser.Structure;
     using Core.Token;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the RC oscillator pins CX, RR and RS. A successful pin assignment for any of them

@@ -5,8 +5,6 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
     using Quaneno.CodeDom.QCode;
     using Quaneno.QCode.Parser.Service;
     using Core.Token;
-    using Quaneno.QCode.Parser.Structure;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the serial control mode and its pins. Clock and trigger apply only to SPI_LIKE mode;

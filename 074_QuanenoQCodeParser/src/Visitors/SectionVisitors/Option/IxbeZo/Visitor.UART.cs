@@ -6,8 +6,6 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
     using Quaneno.CodeDom.QCode;
     using Quaneno.QCode.Parser.Service;
     using Core.Token;
-    using Quaneno.QCode.Parser.Structure;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the UART options. Mode must be read first, because every other UART property is

@@ -4,11 +4,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
     using Quaneno.QCode.Core;
     using Quaneno.QCode.Core.Project;
     using Quaneno.CodeDom.QCode;
-    using Quaneno.QCode.Parser.ErrorTable;
     using Quaneno.QCode.Parser.Service;
     using Core.Token;
-    using Quaneno.QCode.Parser.Structure;
-    using Quaneno.QCode.Parser.Visitors.PinVisitors;
 
     /// <summary>
     /// Checks the voice output mode and its PWM settings: current, quality, ramp and buzzer.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Hardware;
 using Quaneno.QCode.Core.Token;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1 {

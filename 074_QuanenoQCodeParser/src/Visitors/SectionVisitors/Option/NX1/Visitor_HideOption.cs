@@ -1,8 +1,8 @@
 using Quaneno.CodeDom.QCode;
 using Quaneno.Core;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 {

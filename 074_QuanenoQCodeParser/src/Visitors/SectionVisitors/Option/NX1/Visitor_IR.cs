@@ -4,7 +4,6 @@ using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Core.Service;
 using Quaneno.QCode.Core.Service.Chip;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Errors.Option;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors.Option;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Quaneno.QCode.Parser.Errors.Option;
 using Quaneno.QCode.Parser.Service;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Token;

@@ -4,7 +4,6 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Service;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Errors.Option;
 using Quaneno.QCode.Parser.Visitors.SectionVisitors.Option;
 using Quaneno.QCode.Core.Project.Option;
 

@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using System.Text.RegularExpressions;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Service;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 {

@@ -5,8 +5,8 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Core.Service.Chip;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Core.Token;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 {

@@ -1,9 +1,7 @@
-using Quaneno.QCode.Core.Parser;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Parser.Construction;
 using Quaneno.QCode.Core.Token;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Project;

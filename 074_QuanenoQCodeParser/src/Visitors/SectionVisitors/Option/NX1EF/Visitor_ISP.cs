@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Core.Project;
-using Quaneno.QCode.Parser.Extensions;
 
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.CodeDom.QCode;
 using Quaneno.Core;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Hardware;
 using Quaneno.QCode.Core.Token;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {

@@ -4,7 +4,6 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Parser.Service;
-using Quaneno.QCode.Parser.Visitors.SectionVisitors.IOPinSection;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 	/// <summary>

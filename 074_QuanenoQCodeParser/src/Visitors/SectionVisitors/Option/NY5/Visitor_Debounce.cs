@@ -1,8 +1,8 @@
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.QCode.Parser.Service;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
 {

@@ -4,7 +4,6 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Parser.Service;
-using Quaneno.QCode.Core.Resource;
 using System.Text.RegularExpressions;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5

@@ -1,7 +1,6 @@
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Core.Exceptions;
 using Quaneno.QCode.Parser.Visitors;
 using Quaneno.QCode.Parser.Service;
 

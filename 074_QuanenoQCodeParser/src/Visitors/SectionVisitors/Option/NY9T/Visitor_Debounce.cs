@@ -1,9 +1,8 @@
 using Quaneno.CodeDom.QCode;
-using Quaneno.CodeDom.QCode.Statements;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Parser.Converter;
 using System.Collections.Generic;
+using Quaneno.QCode.Parser.Converter;
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
 {
     class Visitor_Debounce : OptionItemVisitor

@@ -3,8 +3,8 @@ using Quaneno.QCode.Core.Token;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Core;
 using System;
-using Quaneno.QCode.Parser.Converter;
 using Quaneno.Util;
+using Quaneno.QCode.Parser.Converter;
 
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
 {

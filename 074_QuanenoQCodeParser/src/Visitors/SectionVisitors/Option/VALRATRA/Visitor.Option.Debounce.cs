@@ -1,9 +1,8 @@
-using Quaneno.QCode.Parser.Converter;
-using Quaneno.QCode.Parser.Visitors.Service;
 using Quaneno.QCode.Parser.Service;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Token;
 using System.Text.RegularExpressions;
+using Quaneno.QCode.Parser.Converter;
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
 {
     // PROCESS DEBOUNCE ITEMS

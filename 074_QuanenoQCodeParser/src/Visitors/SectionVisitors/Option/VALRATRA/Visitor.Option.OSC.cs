@@ -1,4 +1,3 @@
-using Quaneno.QCode.Parser.Visitors.Service;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Core;
 using Quaneno.CodeDom.QCode;

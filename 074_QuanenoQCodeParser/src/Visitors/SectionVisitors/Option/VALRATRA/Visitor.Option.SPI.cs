@@ -1,4 +1,3 @@
-using Quaneno.QCode.Parser.Visitors.Service;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;

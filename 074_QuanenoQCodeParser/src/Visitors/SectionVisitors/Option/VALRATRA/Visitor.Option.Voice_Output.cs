@@ -2,7 +2,6 @@ using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Core;
 using Quaneno.CodeDom.QCode;
 using System.Text.RegularExpressions;
-using Quaneno.QCode.Parser.Visitors.Service;
 namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
 {
     // PROCESS Voice_Output ITEMS

@@ -1,5 +1,4 @@
 using Quaneno.CodeDom.QCode;
-using Quaneno.Core.Properties;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Parser.Service;

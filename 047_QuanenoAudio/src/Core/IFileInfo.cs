@@ -1,0 +1,9 @@
+namespace Quaneno.Audio.Core
+{
+    /// <summary>
+    /// Information chunk of a Quaneno audio file.
+    /// </summary>
+    public interface IFileInfo
+    {
+    }
+}

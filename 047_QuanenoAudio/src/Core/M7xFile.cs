@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+using Quaneno.Core;
+
+namespace Quaneno.Audio.Core
+{
+    /// <summary>
+    /// Quaneno m7x (NY7) melody file (.m7x).
+    /// </summary>
+    public class M7xFile : AbstractEncodedSource
+    {
+        public M7xFileInfo FileInfo { get; internal set; } = new M7xFileInfo();
+
+        public M7xFile(List<byte> data, List<IExternalRiffSerializable> externChunk = null)
+            : base(data, externChunk)
+        {
+        }
+
+        internal M7xFile(M7xFileReader reader)
+            : this(reader.Data.ToList(), reader.ExternChunk)
+        {
+            FileInfo = reader.FileInfo;
+            FilePath = reader.FilePath;
+        }
+
+        public override FileType FileType => FileType.M7X;
+    }
+}

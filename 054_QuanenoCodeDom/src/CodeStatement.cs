@@ -1,0 +1,9 @@
+namespace Quaneno.CodeDom
+{
+	/// <summary>
+	/// 语句基类
+	/// </summary>
+	public abstract class CodeStatement : CodeObject
+	{
+	}
+}

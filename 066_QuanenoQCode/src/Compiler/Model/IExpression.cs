@@ -1,0 +1,9 @@
+namespace Quaneno.QCode.Compiler.Model
+{
+    /// <summary>
+    /// Expression of the program model.
+    /// </summary>
+    internal interface IExpression
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using Quaneno.QCode.Compiler.Options;
+using Quaneno.QCode.Compiler.Options.Converters;
+
+namespace Quaneno.QCode.Compiler
+{
+    /// <summary>
+    /// Options of the script. OptionIdManager reads each member's OptionAttribute (name, section,
+    /// converter) and OptionValueAttributes (accepted values and defaults by chip).
+    /// </summary>
+    enum OptionId
+    {
+        UNKNOWN = 0,
+
+        /// <summary>
+        /// No option: the same value as UNKNOWN, which a failed lookup returns.
+        /// </summary>
+        None = UNKNOWN,
+
+        /// <summary>
+        /// IR carrier frequency under its old name "ir_carrier".
+        /// </summary>
+        [Option(Name = "ir_carrier", ConverterType = typeof(IrCarryConverter))]
+        old_IR_CARRY,
+    }
+}

@@ -1,0 +1,273 @@
+using System.ComponentModel;
+
+namespace Quaneno.Tools
+{
+    /// <summary>
+    /// Identifies a tool of the suite. The description is the tool's name: it names the folder of a
+    /// portable copy beside this library, and it is the name that bin files and tool lists carry.
+    /// Members that share a value are the other names callers use for the same tool, so a lookup
+    /// or an invoke parameter made for one accepts them all. Some values are fixed by callers that
+    /// cast numbers: 3 Q-Writer, 8 NYASM, 11 Q-Visio, 12 Quick-IO, 13 Q-MIDI, 20 Q-Touch and 46
+    /// Vixen Lights Converter. -1 is no tool and is not a member.
+    /// </summary>
+    public enum ToolId
+    {
+        [Description("None")] None = 0,
+        [Description("None")] NONE = None,
+
+        [Description("AutoUpdate")] AutoUpdate = 1,
+        [Description("AutoUpdate")] AUTOUPDATE = AutoUpdate,
+        [Description("AutoUpdate")] AutoUpdater = AutoUpdate,
+        [Description("AutoUpdate")] AutoUpdator = AutoUpdate,
+        [Description("AutoUpdate")] AutoUpdates = AutoUpdate,
+        [Description("AutoUpdate")] AutoUpdateLite = AutoUpdate,
+        [Description("AutoUpdate")] AutoUpdateCheckTimer = AutoUpdate,
+        [Description("AutoUpdate")] NyAutoUpdate = AutoUpdate,
+        [Description("AutoUpdate")] QuanenoUpdater = AutoUpdate,
+        [Description("AutoUpdate")] QuanenoAutoUpdateTool = AutoUpdate,
+        [Description("AutoUpdate")] Check_QuanenoAutoUpdateTool = AutoUpdate,
+        [Description("AutoUpdate")] GlobalUpdates = AutoUpdate,
+        [Description("AutoUpdate")] Updater = AutoUpdate,
+        [Description("AutoUpdate")] Update = AutoUpdate,
+        [Description("AutoUpdate")] QIO_Update = AutoUpdate,
+        [Description("AutoUpdate")] Downloader = AutoUpdate,
+
+        [Description("MP3-Like")] MP3Like = 2,
+
+        [Description("Q-Writer")] Q_Writer = 3,
+        [Description("Q-Writer")] QWriter = Q_Writer,
+        [Description("Q-Writer")] Qwriter = Q_Writer,
+        [Description("Q-Writer")] QWRITER = Q_Writer,
+        [Description("Q-Writer")] Writer = Q_Writer,
+
+        [Description("NY8 Code Converter")] NY8CodeConverter = 4,
+        [Description("NY8 Code Converter")] CodeConverter = NY8CodeConverter,
+        [Description("NY8 Code Converter")] ElbeTra = NY8CodeConverter,
+
+        [Description("DALSAFEN_NX1")] DALSAFEN_NX1 = 5,
+        [Description("DALSAFEN_NX1")] Asm_Nx1Series = DALSAFEN_NX1,
+        [Description("DALSAFEN_NX1")] QuanenoToolChain = DALSAFEN_NX1,
+        [Description("DALSAFEN_NX1")] AndesRoot = DALSAFEN_NX1,
+
+        [Description("DALSAFEN_NY8")] DALSAFEN_NY8 = 6,
+        [Description("DALSAFEN_TELTENIX")] DALSAFEN_TELTENIX = 7,
+
+        [Description("NYASM")] NYASM = 8,
+        [Description("NYASM")] Nyasm = NYASM,
+        [Description("NYASM")] NyAsm = NYASM,
+        [Description("NYASM")] NyASM = NYASM,
+        [Description("NYASM")] NYasm = NYASM,
+        [Description("NYASM")] nyasm = NYASM,
+        [Description("NYASM")] Nyasm_4_13 = NYASM,
+        [Description("NYASM")] Nyasm_160 = NYASM,
+        [Description("NYASM")] Compil = NYASM,
+        [Description("NYASM")] ZennonixX2 = NYASM,
+
+        [Description("VALNEBEX")] VALNEBEX = 9,
+        [Description("VALNEBEX")] ValneBex = VALNEBEX,
+        [Description("VALNEBEX")] NYCIDE = VALNEBEX,
+        [Description("VALNEBEX")] V8L = VALNEBEX,
+
+        [Description("OTP_Recorder")] OTP_Recorder = 10,
+
+        [Description("Q-Visio")] Q_Visio = 11,
+        [Description("Q-Visio")] QVisio_A = Q_Visio,
+
+        [Description("Quick-IO")] Quick_IO = 12,
+        [Description("Quick-IO")] QuickIO = Quick_IO,
+        [Description("Quick-IO")] QUICKIO = Quick_IO,
+        [Description("Quick-IO")] QDAC_IO = Quick_IO,
+
+        [Description("Q-MIDI")] Q_MIDI = 13,
+
+        [Description("OTP_Writing-Times")] OTP_WritingTimes = 14,
+        [Description("OTP_Writing-Times")] OTP_Writing_Times = OTP_WritingTimes,
+
+        [Description("Q-Audio")] Q_Audio = 15,
+        [Description("NY4Q-code")] Q_Code4 = 16,
+
+        [Description("Q-Code")] Q_Code5 = 17,
+        [Description("Q-Code")] QCode = Q_Code5,
+        [Description("Q-Code")] Qcode = Q_Code5,
+        [Description("Q-Code")] QCodeCompiler = Q_Code5,
+        [Description("Q-Code")] QuanenoIDE = Q_Code5,
+
+        [Description("Q-Code_NY6")] Q_Code6 = 18,
+        [Description("Q-Code_VALRATRA")] Q_Code7 = 19,
+
+        [Description("Q-Touch")] QTouch = 20,
+
+        [Description("Q-Code_NY9T")] Q_Code9t = 21,
+        [Description("Q-Code_NX1")] Q_CodeNX1 = 22,
+        [Description("Q-Fan")] Q_Fan = 23,
+
+        [Description("Q-LCD")] Q_LCD = 24,
+        [Description("Q-LCD")] QLcd = Q_LCD,
+
+        [Description("Q-Recorder")] Q_Recorder = 25,
+        [Description("Q-Light")] Q_Light = 26,
+        [Description("Q-Melody")] Q_Melody = 27,
+
+        [Description("Q-Sound")] Q_Sound = 28,
+        [Description("Q-Sound")] QSound = Q_Sound,
+
+        [Description("Q-Speech")] Q_Speech = 29,
+        [Description("Q-Speech")] QSpeech = Q_Speech,
+        [Description("Q-Speech")] Qspeech = Q_Speech,
+        [Description("Q-Speech")] QSPEECH = Q_Speech,
+        [Description("Q-Speech")] EnvironmentOption = Q_Speech,
+
+        [Description("Q-Studio")] Q_Studio = 30,
+
+        [Description("Q-Tone")] Q_Tone = 31,
+        [Description("Q-Tone")] QTone = Q_Tone,
+        [Description("Q-Tone")] QToneDialog = Q_Tone,
+
+        [Description("SPI_Encoder")] SPI_Encoder = 32,
+        [Description("SPI_Encoder")] SpiEncoder = SPI_Encoder,
+        [Description("SPI_Encoder")] SPIEncoder = SPI_Encoder,
+        [Description("SPI_Encoder")] SpiEncoder_QCode = SPI_Encoder,
+
+        [Description("Voice_Encoder")] Voice_Encoder = 33,
+        [Description("Voice_Encoder")] VoiceEncoder = Voice_Encoder,
+
+        [Description("Voice Changer")] VoiceChanger = 34,
+        [Description("Voice Changer")] Voice_Changer = VoiceChanger,
+
+        [Description("Quaneno NY8F9 Driver for Keil")] QuanenoNY8F9DriverForKeil = 35,
+
+        [Description("CALVAVO")] CALVAVO = 36,
+        [Description("CALVAVO")] CALVAVOPortable = CALVAVO,
+
+        [Description("Q-Remote")] Q_Remote = 37,
+        [Description("Q-Remote")] QRemote = Q_Remote,
+
+        [Description("NX1_C_Module")] NX1_C_MODULE = 38,
+        [Description("VALRATRA_ASM_MODULE")] VALRATRA_ASM_MODULE = 39,
+        [Description("NY6_ASM_MODULE")] NY6_ASM_MODULE = 40,
+        [Description("NY5_ASM_MODULE")] NY5_ASM_MODULE = 41,
+        [Description("NY4_ASM_MODULE")] NY4_ASM_MODULE = 42,
+        [Description("NY8_Example_Code")] NY8_EXAMPLE_CODE = 43,
+        [Description("NY5+_ASM_Module")] IXBEZO_ASM_MODULE = 44,
+
+        [Description("Q-Code Plus")] QCode_Plus = 45,
+        [Description("Q-Code Plus")] QCode2 = QCode_Plus,
+
+        [Description("Vixen Lights Converter")] VixenLightsConverter = 46,
+
+        [Description("Q-Code 13k")] QCode_13k = 47,
+        [Description("Q-Code 18k")] QCode_18k = 48,
+        [Description("Q-Code Plus 18k")] QCode_Plus_18k = 49,
+
+        [Description("Unknown")] Unknown = 50,
+        [Description("TypeError")] TypeError = 51,
+
+        // Tools named by bin files, tool lists and build checks.
+        [Description("Albatross")] Albatross,
+        [Description("CA1")] CA1,
+        [Description("CFGPRO021RUN")] CFGPRO021RUN,
+        [Description("CMD")] CMD,
+        [Description("CodeGenerator")] CodeGenerator,
+        [Description("Combine")] Combine,
+        [Description("Dac5_1")] Dac5_1,
+        [Description("Edit")] Edit,
+        [Description("Encoder")] Encoder,
+        [Description("EXE_K123C64_V1")] EXE_K123C64_V1,
+        [Description("Hawk")] Hawk,
+        [Description("IC430Series")] IC430Series,
+        [Description("IDE")] IDE,
+        [Description("IntegratedConverter")] IntegratedConverter,
+        [Description("IOLogic")] IOLogic,
+        [Description("IR0")] IR0,
+        [Description("LEDStripTool")] LEDStripTool,
+        [Description("MakeMessage")] MakeMessage,
+        [Description("MICE_NY8B")] MICE_NY8B,
+        [Description("MountTool")] MountTool,
+        [Description("MPTooltwo")] MPTooltwo,
+        [Description("MTK_Audio_Writer")] MTK_Audio_Writer,
+        [Description("NA2571")] NA2571,
+        [Description("NA315")] NA315,
+        [Description("NA510")] NA510,
+        [Description("NAGT")] NAGT,
+        [Description("NQCODE")] NQCODE,
+        [Description("NQS")] NQS,
+        [Description("NT7A30")] NT7A30,
+        [Description("NX1")] NX1,
+        [Description("NX1Bin2Eof")] NX1Bin2Eof,
+        [Description("NX1V3")] NX1V3,
+        [Description("NY2")] NY2,
+        [Description("NY2AFile2Bin")] NY2AFile2Bin,
+        [Description("NY3BFile2Bin")] NY3BFile2Bin,
+        [Description("Ny3_Analyzer")] Ny3_Analyzer,
+        [Description("Ny4AFile2Bin")] Ny4AFile2Bin,
+        [Description("NY45_QSpeech")] NY45_QSpeech,
+        [Description("Ny6_2")] Ny6_2,
+        [Description("Ny6_3")] Ny6_3,
+        [Description("NY8A_ICE")] NY8A_ICE,
+        [Description("NY8A051FF")] NY8A051FF,
+        [Description("NY8B052E")] NY8B052E,
+        [Description("NY8B062D")] NY8B062D,
+        [Description("NY9T_TPS")] NY9T_TPS,
+        [Description("NYASMRUN")] NYASMRUN,
+        [Description("NyCmd")] NyCmd,
+        [Description("NYDK_IDE")] NYDK_IDE,
+        [Description("NYDK_SimulatorIDE")] NYDK_SimulatorIDE,
+        [Description("NyGen")] NyGen,
+        [Description("NYH")] NYH,
+        [Description("NyHtml")] NyHtml,
+        [Description("Nyipc")] Nyipc,
+        [Description("NYL_Compiler")] NYL_Compiler,
+        [Description("NYPastBin")] NYPastBin,
+        [Description("NyPlanEF")] NyPlanEF,
+        [Description("NyPlanG2")] NyPlanG2,
+        [Description("NYUniversalSDK")] NYUniversalSDK,
+        [Description("Optimizer")] Optimizer,
+        [Description("OptimizerCore")] OptimizerCore,
+        [Description("Osprey")] Osprey,
+        [Description("Parrot")] Parrot,
+        [Description("PCM")] PCM,
+        [Description("Pigeon")] Pigeon,
+        [Description("PIO_Editor")] PIO_Editor,
+        [Description("POV_Pendulum")] POV_Pendulum,
+        [Description("Primus")] Primus,
+        [Description("Project")] Project,
+        [Description("QCODE_CONSOLE")] QCODE_CONSOLE,
+        [Description("QCode8bitApplication")] QCode8bitApplication,
+        [Description("QCodeEditor")] QCodeEditor,
+        [Description("QCode工具")] QCode工具,
+        [Description("QComposerForNorriTec")] QComposerForNorriTec,
+        [Description("QLoad")] QLoad,
+        [Description("QS0")] QS0,
+        [Description("QSE")] QSE,
+        [Description("QSinger")] QSinger,
+        [Description("QSPEECH_CONSOLE")] QSPEECH_CONSOLE,
+        [Description("QSPEECH_QD11")] QSPEECH_QD11,
+        [Description("QSpeechStudio")] QSpeechStudio,
+        [Description("QTONE_CONSOLE")] QTONE_CONSOLE,
+        [Description("QTONE_QD08")] QTONE_QD08,
+        [Description("QUANENO")] QUANENO,
+        [Description("Quaneno_6000應用程式_QuanenoConsole_")] Quaneno_6000應用程式_QuanenoConsole_,
+        [Description("Quaneno00TMP")] Quaneno00TMP,
+        [Description("QUANENO_AUDIO_ENCODE")] QUANENO_AUDIO_ENCODE,
+        [Description("Quaneno_PCode")] Quaneno_PCode,
+        [Description("QuanenoBITProgrammer")] QuanenoBITProgrammer,
+        [Description("QuanenoBITViewer")] QuanenoBITViewer,
+        [Description("QuanenoIDE_ST")] QuanenoIDE_ST,
+        [Description("QuanenoQuickCoder")] QuanenoQuickCoder,
+        [Description("QuanenoSoundAnalyze")] QuanenoSoundAnalyze,
+        [Description("QuickSpeechListener")] QuickSpeechListener,
+        [Description("Rider")] Rider,
+        [Description("Runtime_NX1Q")] Runtime_NX1Q,
+        [Description("Seagull")] Seagull,
+        [Description("SPE_HW")] SPE_HW,
+        [Description("SPI_ENCODER_NX")] SPI_ENCODER_NX,
+        [Description("SpiPackTool")] SpiPackTool,
+        [Description("SyntheticSpeechGenerator")] SyntheticSpeechGenerator,
+        [Description("ToneSeriesCommon")] ToneSeriesCommon,
+        [Description("TornadoLiteForQuaneno")] TornadoLiteForQuaneno,
+        [Description("TTSBuilder")] TTSBuilder,
+        [Description("UVLogic")] UVLogic,
+        [Description("VALRATRA")] VALRATRA,
+        [Description("驱动器选项")] 驱动器选项,
+    }
+}
