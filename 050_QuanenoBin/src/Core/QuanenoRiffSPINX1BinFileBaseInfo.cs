@@ -78,6 +78,36 @@ namespace Quaneno.Bin.Core
         #region Override
 
         /// <summary>
+        /// Reads the fields in the order Write stores them.
+        /// </summary>
+        protected override void Load(BinaryReader reader, RiffChunk infoChunk)
+        {
+            BinFileInfo.SystemClock = OscillatorClockTypeConverter.Convert(reader.ReadByte());
+            foreach (var key in BinFileInfo.TimbreAlgorithm.Keys.ToList())
+            {
+                BinFileInfo.TimbreAlgorithm[key] = reader.ReadByte() != 0;
+            }
+            BinFileInfo.ChannelCount = reader.ReadByte();
+            BinFileInfo.OutputSampleRate = reader.ReadInt32();
+            BinFileInfo.FrameRate = reader.ReadByte();
+            BinFileInfo.TimeBase = reader.ReadInt32();
+            BinFileInfo.Alignment = reader.ReadByte() != 0 ? SwitchType.Enabled : SwitchType.Disabled;
+            BinFileInfo.N25QSeriesOnly = reader.ReadByte() != 0 ? SwitchType.Enabled : SwitchType.Disabled;
+            BinFileInfo.AntiCopy = reader.ReadByte() != 0 ? SwitchType.Enabled : SwitchType.Disabled;
+            BinFileInfo.MaxRomSize = reader.ReadUInt16();
+            BinFileInfo.FlashPairing = reader.ReadByte() != 0 ? SwitchType.Enabled : SwitchType.Disabled;
+            BinFileInfo.PitchShiftRange = reader.ReadByte();
+            int length = reader.ReadInt32();
+            BinFileInfo.MidiProgramDecodeDefine = Encoding.UTF8.GetString(reader.ReadBytes(length));
+            BinFileInfo.SPIAccessMode = SPIFlashModeTypeConverter.Convert(reader.ReadByte());
+            BinFileInfo.IsEmbeddedFlash = reader.ReadByte() != 0;
+            foreach (var key in BinFileInfo.TimbreAlgorithm.Keys.Where(key => key == VoiceEncodingAlgorithm.BPMFNoRule).ToList())
+            {
+                BinFileInfo.TimbreAlgorithm[key] = reader.ReadByte() != 0;
+            }
+        }
+
+        /// <summary>
         /// Field order here fixes the on-disk layout; reordering or removing a field breaks files
         /// already written.
         /// </summary>

@@ -74,22 +74,22 @@ namespace Quaneno.Core
         }
 
         /// <summary>
-        /// Reads the chunks from the reader's position up to endPosition. The data of a list
-        /// chunk is read for its inner chunks too, unless its list type marks it encrypted ("x").
-        /// A chunk that runs past endPosition throws FormatException.
+        /// Reads the chunks that start before endPosition, from the reader's position on. The
+        /// data of a list chunk is read for its inner chunks too, unless its list type marks it
+        /// encrypted ("x"). A chunk that runs past the end of the stream throws FormatException.
         /// </summary>
         public static List<RiffChunk> ReadChunks(BinaryReader reader, long endPosition)
         {
             Stream stream = reader.BaseStream;
             var chunks = new List<RiffChunk>();
-            while (stream.Position + CHUNK_HEADER_SIZE <= endPosition)
+            while (stream.Position < endPosition && stream.Position + CHUNK_HEADER_SIZE <= stream.Length)
             {
                 int identifier = reader.ReadInt32();
                 int size = reader.ReadInt32();
                 long dataPosition = stream.Position;
-                if (size < 0 || dataPosition + size > endPosition)
+                if (size < 0 || dataPosition + size > stream.Length)
                 {
-                    throw new FormatException("chunk exceeds its parent.");
+                    throw new FormatException("chunk exceeds the stream.");
                 }
 
                 RiffChunk chunk;
