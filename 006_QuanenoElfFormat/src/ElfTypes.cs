@@ -46,6 +46,10 @@ namespace Quaneno.ElfFormat
     /// </summary>
     public interface IDataSection : ISection
     {
+        /// <summary>
+        /// Appends bytes at the end of the section.
+        /// </summary>
+        void AddData(byte[] data);
     }
 
     /// <summary>

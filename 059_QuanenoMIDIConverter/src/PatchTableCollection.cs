@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Quaneno.Audio.Idb2;
+using Quaneno.MIDIConverter.Core;
 
 namespace Quaneno.MIDIConverter
 {

@@ -9,6 +9,10 @@ namespace Quaneno.QCode
         /// </summary>
         UNKNOWN = 0,
         /// <summary>
+        /// No group given: the same value as UNKNOWN.
+        /// </summary>
+        NIL = UNKNOWN,
+        /// <summary>
         /// Values are numeric codes: the upper nibble follows the series digit, for example 0x5000
         /// for NY5, 0xA000 for NX1.
         /// </summary>

@@ -115,7 +115,21 @@ namespace Quaneno.QCode.Core
         /// this keeps its _input or _output part.
         /// </summary>
         GpioMask = Gpio | Matrix | SerialControl | IR_RX | RFIDEnable | RFID_RX | RFID_Slow | RFC | I2C | LED_String | AMP | IR_Wakeup_GND | EXPANDER | (1ul << 42) | (1ul << 49) | _input | _output,
-        AllMask = SpecialFuncMask | GpioMask
+        AllMask = SpecialFuncMask | GpioMask,
+        GNDReference = 1ul << 10,
+        VDD = 1ul << 19,
+        DevicePowerDetect = 1ul << 20,
+        C_Fraction = 1ul << 21,
+        Stream = 1ul << 22,
+        GA = 1ul << 23,
+        P16 = 1ul << 24,
+        P17 = 1ul << 25,
+        P32 = 1ul << 26,
+        P33 = 1ul << 27,
+        P0_1_弱上拉_下降触发_禁用_高 = 1ul << 28,
+        P1_6_弱上拉_下降触发_无唤醒_高 = 1ul << 29,
+        TM = 1ul << 30,
+        TM1 = 1ul << 31,
     }
 
     [DefaultValue(IOArgumentType.EMPTY)]
@@ -180,7 +194,34 @@ namespace Quaneno.QCode.Core
         CONST_100,
 
         [Description("large")]
-        LARGE
+        LARGE,
+        FALL = 100,
+        Rising = 101,
+        Both = 102,
+        Trigger = 103,
+        LEVEL_SHIFT = 104,
+        BUSY_H = 105,
+        BUSY_L = 106,
+        Initial = 107,
+        KEY_IDLE = 108,
+        KEY_INPUT_NORMAL_OPEN = 109,
+        KEY_SCAN_100MS = 110,
+        FIXED_HT = 111,
+        FIXED_LT = 112,
+        OD_CHK = 113,
+        PULL_CHK = 114,
+        PIN = 115,
+        SMALL = 116,
+        CTMU = 117,
+        FAST_PULL = 118,
+        MOS = 119,
+        施密特 = 120,
+        _4mA = 121,
+        ConnectCmosArbitrary = 122,
+        ConnectCmosNone = 123,
+        CurrentCmosActive = 124,
+        CurrentCmosArbitrary = 125,
+        CurrentCmosNone = 126,
     }
 
     /// <summary>
@@ -222,7 +263,12 @@ namespace Quaneno.QCode.Core
         [Description("1.024ms")]
         F_1_024,
         [Description("4ms")]
-        F_4_000
+        F_4_000,
+        TimeMode_1 = 100,
+        TimeMode_2_8 = 101,
+        TimeMode_3 = 102,
+        Fsub_f0_Div32 = 103,
+        Fsub_f0_Div128 = 104,
     }
 
     /// <summary>
@@ -248,7 +294,8 @@ namespace Quaneno.QCode.Core
         Action,
         Melody,
         QIO,
-        Timer
+        Timer,
+        ACTIVE = 100,
     }
 
     [DefaultValue(VoltageMode.V_3_0)]
@@ -299,7 +346,8 @@ namespace Quaneno.QCode.Core
     {
         F_128 = 128,
         F_66 = 66,
-        F_4096 = 4096
+        F_4096 = 4096,
+        B256 = 256,
     }
     
     [DefaultValue(SleepMode.Halt)]
@@ -310,7 +358,9 @@ namespace Quaneno.QCode.Core
         [Description("RTC_Only")]
         Standby = 2,
         [Description("Touch")]
-        Halt_Touch = 3
+        Halt_Touch = 3,
+        RTC = 100,
+        AllOff = 101,
     }
 
     /// <summary>
@@ -385,7 +435,14 @@ namespace Quaneno.QCode.Core
         [Description("H800_L400")]
         H800_L400 = 5,
         [Description("H900_L300")]
-        H900_L300 = 6
+        H900_L300 = 6,
+        G = 100,
+        R = 101,
+        B = 102,
+        F = 103,
+        O = 104,
+        L = 105,
+        I = 106,
     }
 
     #endregion
@@ -569,7 +626,16 @@ namespace Quaneno.QCode.Core
         [Description("PWMA")]
         PWMA = 6,
         [Description("PWMB")]
-        PWMB = 7
+        PWMB = 7,
+        Timer4 = 100,
+        PWM2 = 101,
+        TIMER4_PWM0 = 102,
+        TIMER4_PWM1 = 103,
+        PIT0 = 104,
+        PIT1 = 105,
+        PIT2 = 106,
+        USB = 107,
+        _8Bit = 108,
     }
 
     /// <summary>
@@ -629,7 +695,8 @@ namespace Quaneno.QCode.Core
         [Description("ID & Input")]
         IDAndInput = 2,
         [Description("ID & Output")]
-        IDAndOutput = 3
+        IDAndOutput = 3,
+        All = 100,
     }
 
     public enum WakeupKey
@@ -751,7 +818,8 @@ namespace Quaneno.QCode.Core
         [Description("SPI0")]
         SPI0 = 1,
         [Description("SPI1")]
-        SPI1 = 2
+        SPI1 = 2,
+        Slim = 100,
     }
 
     /// <summary>
@@ -784,6 +852,9 @@ namespace Quaneno.QCode.Core
         Action = 5,
         [Description("P")]
         PWM = 6,
+        HighZ = 100,
+        LRD = 101,
+        LWK = 102,
     }
 
     /// <summary>

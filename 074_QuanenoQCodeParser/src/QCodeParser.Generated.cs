@@ -32,7 +32,15 @@ public enum Tokens {
   IOMatrix=209,IOModeValue=210,IOOutputMode=211,IOPinOptionName=212,IOPinOptionValue=213,
   IOUseGND=214,OutputStateValue=215,Path_Command_Khz=216,Path_Command_Switch=217,Path_Command_TableH=218,
   Path_Command_TableL=219,Path_Command_TableM=220,QfidLabel=221,QfidStatePathFalling=222,QfidStatePathRising=223,
-  QfidVariableName=224,QfidVariableValue=225,VariableName=226,VariableValue=227};
+  QfidVariableName=224,QfidVariableValue=225,VariableName=226,VariableValue=227,
+  // Token names the scanner returns that the parser tables above do not know yet; they come
+  // after the parser's own codes so that those keep their numbers.
+  ID=228,SWITCH=229,C_CODE=230,COMMENT=231,START_COMMENT=232,LABEL=233,PATH_LABEL=234,
+  TABLE_LABEL=235,STAMENT_LABEL=236,SENTENCE_BANK_LABEL=237,VARIABLE_NAME=238,VARIABLE_TOKEN=239,
+  QUOTED_STRING=240,ALPHA_ONLY=241,TIME_STRING=242,INCLUDE_PATH=243,INPUT_PIN=244,INPUT_PIN_MODE=245,
+  OUTPUT_PIN_MODE=246,MATRIX_NAME=247,STORAGE_VARIABLE=248,QFID_SECTION_OPTION_NAME=249,
+  QFID_SECTION_OPTION_VALUE=250,INVALID_SYMBOL=251,BREAK_LINE=252,C_BRACE_LEFT=253,C_BRACE_RIGHT=254,
+  OP_ADD=255,OP_SUB=256,GE_OP=257,LE_OP=258};
 /// <summary>
 /// Semantic value slot the parser keeps for each stack entry. It is a struct holding every kind of
 /// value in its own field, so a rule reads only the field its token or nonterminal fills. The other

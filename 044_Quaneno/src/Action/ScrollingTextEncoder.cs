@@ -99,8 +99,8 @@ namespace Quaneno.Action
                         step1_OneTurn.Add(j * configure.MatrixUnit + i);
                 }
 
-                // Type0 and Type4 snake: every odd line is reversed.
-                if ((configure.MatrixFormat == MatrixFormat.Type0 || configure.MatrixFormat == MatrixFormat.Type4) &&
+                // Type2 and Type4 snake: every odd line is reversed.
+                if ((configure.MatrixFormat == MatrixFormat.Type2 || configure.MatrixFormat == MatrixFormat.Type4) &&
                     i % 2 == 1)
                     step1_OneTurn.Reverse();
 

@@ -244,7 +244,7 @@ namespace Quaneno.ActionConverter
         protected virtual void EncryptConverterFile(string filePath)
         {
             var tempFilePath = TempFileManager.RequestTempFilePath("tmp");
-            Cryptor.EncryptFile(filePath, tempFilePath, (Version)null);
+            Cryptor.EncryptFile(filePath, tempFilePath, (Quaneno.Core.Version)null);
             File.Delete(filePath);
             File.Move(tempFilePath, filePath);
         }

@@ -6,6 +6,8 @@ namespace Quaneno.ActionConverter
   public enum ConverterResults
   {
     Fail,
-    Success
+    Success,
+    // The other name callers use for a failed conversion.
+    Failure = Fail
   }
 }

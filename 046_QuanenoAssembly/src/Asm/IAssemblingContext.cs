@@ -15,7 +15,11 @@ namespace Quaneno.Assembly.Asm
         PreScanMacro,
         PreScanJumpLabel,
         Pass1,
-        Pass2
+        Pass2,
+        /// <summary>
+        /// No pass has started yet.
+        /// </summary>
+        None = -1
     }
 
     /// <summary>

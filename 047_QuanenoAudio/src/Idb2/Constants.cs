@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace Quaneno.Audio.Idb2
 {
     /// <summary>
@@ -20,6 +22,30 @@ namespace Quaneno.Audio.Idb2
         /// Defines the the maximum piano key range
         /// </summary>
         public const int NyMidiMaxPitch = 119;
+
+        #endregion
+
+        #region VALRATRA pitch range
+
+        /// <summary>
+        /// Defines the VALRATRA lowest and highest pitch of an instrument, and the pitch count between them
+        /// </summary>
+        public const int NY7MinPitch = NyMidiMinPitch;
+
+        public const int NY7MaxPitch = NyMidiMaxPitch;
+
+        public const int NY7PitchNumber = NY7MaxPitch - NY7MinPitch + 1;
+
+        /// <summary>
+        /// Defines the VALRATRA maximum sub-patch count of an instrument: each sub-patch takes at least one pitch
+        /// </summary>
+        public const int NY7MaxSubPatchesNumber = NY7PitchNumber;
+
+        /// <summary>
+        /// Defines the General MIDI instrument names by program number
+        /// </summary>
+        public static readonly string[] InstrumentPatchNames =
+            Enumerable.Range(0, InstrumentCount).Select(NAudio.Midi.PatchChangeEvent.GetPatchName).ToArray();
 
         #endregion
 

@@ -41,6 +41,16 @@ namespace Quaneno.Audio.Idb2
         }
 
         /// <summary>
+        /// A patch of a legacy bank holding one sample, as a percussion (drum) entry has.
+        /// </summary>
+        public IdbFileV2Patch(int id, string name, PatchContent content, bool isPercussion)
+            : this(id, name, isPercussion)
+        {
+            Content = content;
+            SubPatches.Add(content);
+        }
+
+        /// <summary>
         /// 获取或者设置音色名。
         /// </summary>
         public string Name { get; set; }
@@ -59,6 +69,11 @@ namespace Quaneno.Audio.Idb2
         /// 获取当前音色的子音色列表。
         /// </summary>
         public List<SubPatchDataBase> SubPatches { get; }
+
+        /// <summary>
+        /// The one sample of a patch made from a single PatchContent; null otherwise.
+        /// </summary>
+        public PatchContent Content { get; }
 
         /// <summary>
         /// 获取或设置当前音色可用的MIDI音高范围。

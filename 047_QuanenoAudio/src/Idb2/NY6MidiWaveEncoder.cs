@@ -30,7 +30,7 @@ namespace Quaneno.Audio.Idb2
                 switch (PatchBase.UsedWaveMode)
                 {
                     // A head-only patch encodes the whole wave.
-                    case PatchBase.SourceWaveMode.HeadOnly: {
+                    case MetaData.PatchBase.SourceWaveMode.HeadOnly: {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
                         WriteFullWaveToFile(processResult, wavFile);
@@ -38,7 +38,7 @@ namespace Quaneno.Audio.Idb2
                         return InvokeV6XVoiceEncoder(wavFile, PatchBase.HeadAudioSourceEncodeMode);
                     }
 
-                    case PatchBase.SourceWaveMode.HeadTail: {
+                    case MetaData.PatchBase.SourceWaveMode.HeadTail: {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
                         WriteAdSectionToFile(processResult, wavFile);
@@ -47,7 +47,7 @@ namespace Quaneno.Audio.Idb2
                     }
 
                     // A tail-only patch encodes its loop section as the AD part.
-                    case PatchBase.SourceWaveMode.Tail: {
+                    case MetaData.PatchBase.SourceWaveMode.Tail: {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
                         WriteSrSectionToFile(processResult, wavFile);
@@ -79,8 +79,8 @@ namespace Quaneno.Audio.Idb2
             try
             {
                 switch (PatchBase.UsedWaveMode) {
-                    case PatchBase.SourceWaveMode.HeadTail:
-                    case PatchBase.SourceWaveMode.Tail:
+                    case MetaData.PatchBase.SourceWaveMode.HeadTail:
+                    case MetaData.PatchBase.SourceWaveMode.Tail:
                     {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
@@ -90,7 +90,7 @@ namespace Quaneno.Audio.Idb2
                     }
                         break;
 
-                    case PatchBase.SourceWaveMode.HeadOnly: {
+                    case MetaData.PatchBase.SourceWaveMode.HeadOnly: {
                         break;
                     }
 

@@ -27,7 +27,7 @@ namespace Quaneno.Audio.Idb2
             try
             {
                 switch (PatchBase.UsedWaveMode) {
-                    case PatchBase.SourceWaveMode.HeadOnly:
+                    case MetaData.PatchBase.SourceWaveMode.HeadOnly:
                     {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
@@ -37,7 +37,7 @@ namespace Quaneno.Audio.Idb2
                         return CallEncoderWithPadingZeroInTheEnd(wavFile, PatchBase.HeadAudioSourceEncodeMode);
                     }
 
-                    case PatchBase.SourceWaveMode.HeadTail:
+                    case MetaData.PatchBase.SourceWaveMode.HeadTail:
                     {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
@@ -46,7 +46,7 @@ namespace Quaneno.Audio.Idb2
                         return CallEncoderWithoutPadingZero(wavFile, PatchBase.HeadAudioSourceEncodeMode);
                     }
 
-                    case PatchBase.SourceWaveMode.Tail:
+                    case MetaData.PatchBase.SourceWaveMode.Tail:
                     {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
@@ -77,8 +77,8 @@ namespace Quaneno.Audio.Idb2
             int headSize = 0;
             try {
                 switch (PatchBase.UsedWaveMode) {
-                    case PatchBase.SourceWaveMode.HeadTail:
-                    case PatchBase.SourceWaveMode.Tail:
+                    case MetaData.PatchBase.SourceWaveMode.HeadTail:
+                    case MetaData.PatchBase.SourceWaveMode.Tail:
                     {
                         var processResult = EncodeWaveDataProcess(tempSourceFile);
 
@@ -88,7 +88,7 @@ namespace Quaneno.Audio.Idb2
                     }
                         break;
 
-                    case PatchBase.SourceWaveMode.HeadOnly: {
+                    case MetaData.PatchBase.SourceWaveMode.HeadOnly: {
                         break;
                     }
 

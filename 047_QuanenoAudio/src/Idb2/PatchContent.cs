@@ -1,16 +1,19 @@
+using System.Collections.Generic;
+using System.Drawing;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Core;
 
 namespace Quaneno.Audio.Idb2
 {
-    public class PatchContent
+    /// <summary>
+    /// A sub-patch read from a legacy bank: head (AD) and tail (SR) samples with their settings.
+    /// </summary>
+    public class PatchContent : SubPatchDataBase
     {
         public PatchContent(string name)
+            : base(name)
         {
-            Name = name;
         }
-
-        public string Name { get; set; }
 
         public PatchSample AdPatch { get; set; }
 
@@ -24,8 +27,8 @@ namespace Quaneno.Audio.Idb2
 
         public bool HasAdPatch
         {
-            // Throws when AdPatch is null; only its FilePath is tested.
-            get { return AdPatch.FilePath != null; }
+            // A head sample is either a file (FilePath) or bytes in a stream (Length).
+            get { return AdPatch != null && (AdPatch.FilePath != null || AdPatch.Length > 0); }
         }
 
         public bool HasSrPatch
@@ -35,13 +38,24 @@ namespace Quaneno.Audio.Idb2
 
         public int SampleRate { get; set; }
 
+        /// <summary>
+        /// Tail envelope points: X in milliseconds after the tail starts, Y a level from 0 to 255.
+        /// </summary>
+        public List<PointF> EnvList { get; set; } = new List<PointF>();
+
+        /// <summary>
+        /// Number of values the tail envelope is resampled into, and the time between them.
+        /// </summary>
+        public int Step { get; set; }
+
+        public int Interval { get; set; }
+
+        /// <summary>
+        /// The tail envelope resampled to Step values.
+        /// </summary>
+        public List<int> Envelopes { get; } = new List<int>();
+
         public int BitPerSample { get; set; }
-
-        public int BasePitch { get; set; }
-
-        public int MinPitch { get; set; }
-
-        public int MaxPitch { get; set; }
 
         public string IdbFilePath { get; set; }
 
@@ -71,7 +85,7 @@ namespace Quaneno.Audio.Idb2
         public int GetNY7ResampleRate()
         {
             int loopLength = PatchBase.LoopEnd - PatchBase.LoopStart + 1;
-            if (!PatchBase.HasLoop || loopLength % 4 == 0 || PatchBase.UsedWaveMode == PatchBase.SourceWaveMode.HeadOnly)
+            if (!PatchBase.HasLoop || loopLength % 4 == 0 || PatchBase.UsedWaveMode == MetaData.PatchBase.SourceWaveMode.HeadOnly)
                 return -1;
 
             int newLoopLength = loopLength - loopLength % 4;
@@ -101,7 +115,7 @@ namespace Quaneno.Audio.Idb2
             }
 
             // -1 means no loop, an already aligned loop, or head-only.
-            if (!PatchBase.HasLoop || loopLength % multiple == 0 || PatchBase.UsedWaveMode == PatchBase.SourceWaveMode.HeadOnly)
+            if (!PatchBase.HasLoop || loopLength % multiple == 0 || PatchBase.UsedWaveMode == MetaData.PatchBase.SourceWaveMode.HeadOnly)
                 return -1;
 
             int newLoopLength = loopLength - loopLength % multiple;

@@ -297,7 +297,7 @@ namespace Quaneno.Audio.Idb2
             var waveFileList = new List<string>();
             var patchList = new List<Patch>();
             var percussionList = new List<Patch>();
-            var sourceList = new List<SourceFile>();
+            var sourceList = new List<Idb3.SourceFile>();
             foreach (var patchInfo in _patchInfoList)
             {
                 if (patchInfo.IsPercussion)
@@ -312,7 +312,7 @@ namespace Quaneno.Audio.Idb2
                         var waveFile = new WavFile(subPatchInfo.SampleRate, waveBuffer, null);
                         waveFile.ToWaveFile(waveFilePath);
                         waveFileList.Add(waveFilePath);
-                        var sourceFile = new SourceFile
+                        var sourceFile = new Idb3.SourceFile
                         {
                             Name = subPatchInfo.SubPatchName + "." + EnumEx.GetFileTypeExtension(FileType.Wav),
                             SampleRate = subPatchInfo.SampleRate,
@@ -352,7 +352,7 @@ namespace Quaneno.Audio.Idb2
                         var waveFile = new WavFile(subPatchInfo.SampleRate, waveBuffer, null);
                         waveFile.ToWaveFile(waveFilePath);
                         waveFileList.Add(waveFilePath);
-                        var sourceFile = new SourceFile
+                        var sourceFile = new Idb3.SourceFile
                         {
                             Name = subPatchInfo.SubPatchName + "." + EnumEx.GetFileTypeExtension(FileType.Wav),
                             SampleRate = subPatchInfo.SampleRate,
@@ -382,9 +382,9 @@ namespace Quaneno.Audio.Idb2
             IOUtils.SafeDeleteDirectory(tempDirectory);
         }
 
-        private static SubPatch SubPatchConvert(bool isPercussion, Patch patch, SubPatchInfo subPatchInfo, SourceFile sourceFile)
+        private static Idb3.SubPatch SubPatchConvert(bool isPercussion, Patch patch, SubPatchInfo subPatchInfo, Idb3.SourceFile sourceFile)
         {
-            var subPatch = new SubPatch
+            var subPatch = new Idb3.SubPatch
             {
                 Name = isPercussion ? patch.Name : patch.Name + "_" + sourceFile.BasePitch
             };

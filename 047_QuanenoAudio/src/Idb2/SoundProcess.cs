@@ -125,7 +125,7 @@ namespace Quaneno.Audio.Idb2
         /// sample's time. The results are rounded away from zero and clamped to the short range.
         /// Zero samples stay zero and are never divided.
         /// </summary>
-        public void WaveAmplitudeAdjustment(List<AmplitudeNode> amplitudeNodeList, List<AmplitudeNode> defaultOriginalAmplitudePoints)
+        public void WaveAmplitudeAdjustment(List<MetaData.AmplitudeNode> amplitudeNodeList, List<MetaData.AmplitudeNode> defaultOriginalAmplitudePoints)
         {
 
             
@@ -135,14 +135,14 @@ namespace Quaneno.Audio.Idb2
             // lists are changed in place.
             if (amplitudeNodeList.Count == 0)
             {
-                amplitudeNodeList.Add(new AmplitudeNode(0, 100));
-                amplitudeNodeList.Add(new AmplitudeNode(UtilityMethod.SampleToTime((int)_wavIn.SampleCount, _wavIn.WaveFormat.SampleRate - 1), 100));
+                amplitudeNodeList.Add(new MetaData.AmplitudeNode(0, 100));
+                amplitudeNodeList.Add(new MetaData.AmplitudeNode(UtilityMethod.SampleToTime((int)_wavIn.SampleCount, _wavIn.WaveFormat.SampleRate - 1), 100));
             }
 
             if (defaultOriginalAmplitudePoints.Count == 0)
             {
-                defaultOriginalAmplitudePoints.Add(new AmplitudeNode(0, 100));
-                defaultOriginalAmplitudePoints.Add(new AmplitudeNode(UtilityMethod.SampleToTime((int)_wavIn.SampleCount, _wavIn.WaveFormat.SampleRate - 1), 100));
+                defaultOriginalAmplitudePoints.Add(new MetaData.AmplitudeNode(0, 100));
+                defaultOriginalAmplitudePoints.Add(new MetaData.AmplitudeNode(UtilityMethod.SampleToTime((int)_wavIn.SampleCount, _wavIn.WaveFormat.SampleRate - 1), 100));
 
             }
 
@@ -340,10 +340,10 @@ namespace Quaneno.Audio.Idb2
         /// Nodes must be sorted by Time. It returns 0 when time lies past the last node, and the
         /// first node's value when time lies before it.
         /// </summary>
-        private double GetPercentage(List<AmplitudeNode> amplitudePoints, double time)
+        private double GetPercentage(List<MetaData.AmplitudeNode> amplitudePoints, double time)
         {
             double percentage = 0;
-            foreach (AmplitudeNode amplitudePoint in amplitudePoints)
+            foreach (MetaData.AmplitudeNode amplitudePoint in amplitudePoints)
             {
                 if (amplitudePoint.Time >= time)
                 {

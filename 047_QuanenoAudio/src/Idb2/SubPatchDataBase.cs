@@ -15,7 +15,7 @@ namespace Quaneno.Audio.Idb2
             Name = name;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
         public Idb3File Idb2FilePath { get; set; }
         public int BasePitch { get; set; }
 

@@ -14,7 +14,7 @@ namespace Quaneno.Audio.Idb2
         {
             get
             {
-                var findPath = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
+                var findPath = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
                 return Path.GetDirectoryName(Uri.UnescapeDataString(findPath.Path));
             }
         }

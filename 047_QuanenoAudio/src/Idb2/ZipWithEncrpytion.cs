@@ -321,5 +321,90 @@ namespace Quaneno.Audio.Idb2
         }
 
         #endregion
+
+        #region 文件路径操作
+
+        /// <summary>
+        ///     压缩一个或多个指定的文件到压缩文件（不存在时新建）
+        /// </summary>
+        internal static void ZipFiles(string[] sourceFiles, string zipFilePath)
+        {
+            using (var stream = new FileStream(zipFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            {
+                ZipFiles(sourceFiles, stream);
+            }
+        }
+
+        /// <summary>
+        ///     压缩一个指定的文件到压缩文件（不存在时新建）
+        /// </summary>
+        internal static void ZipSingleFile(string sourceFile, string zipFilePath)
+        {
+            ZipFiles(new[] { sourceFile }, zipFilePath);
+        }
+
+        /// <summary>
+        ///     从压缩文件中删除指定文件
+        /// </summary>
+        internal static void RemoveFile(string sourceFile, string zipFilePath)
+        {
+            using (var stream = new FileStream(zipFilePath, FileMode.Open, FileAccess.ReadWrite))
+            {
+                RemoveFile(sourceFile, stream);
+            }
+        }
+
+        /// <summary>
+        ///     从压缩文件中解压一个文件到指定目录
+        /// </summary>
+        internal static void ExtractSingleFile(string fileName, string zipFilePath, string outputPath)
+        {
+            using (var stream = new FileStream(zipFilePath, FileMode.Open, FileAccess.Read))
+            {
+                ExtractSingleFile(fileName, stream, new DirectoryOutputStreamProvider(outputPath));
+            }
+        }
+
+        /// <summary>
+        ///     从压缩文件中解压全部文件到指定目录
+        /// </summary>
+        internal static void ExtractAllFiles(string zipFilePath, string outputPath)
+        {
+            ExtractAllFiles(File.ReadAllBytes(zipFilePath), outputPath);
+        }
+
+        /// <summary>
+        ///     设置压缩文件的注释
+        /// </summary>
+        internal static void CommentFile(string zipFilePath, string comment)
+        {
+            var readOptions = new ReadOptions { Encoding = System.Text.Encoding.UTF8 };
+            using (var zip = ZipFile.Read(new MemoryStream(File.ReadAllBytes(zipFilePath)), readOptions))
+            {
+                zip.Comment = comment;
+                zip.Save(zipFilePath);
+            }
+        }
+
+        /// <summary>
+        ///     解压文件输出到目录（同名文件被覆盖）
+        /// </summary>
+        private class DirectoryOutputStreamProvider : IOutputStreamProvider
+        {
+            private readonly string _directory;
+
+            internal DirectoryOutputStreamProvider(string directory)
+            {
+                _directory = directory;
+            }
+
+            public Stream Open(string fileName)
+            {
+                Directory.CreateDirectory(_directory);
+                return new FileStream(Path.Combine(_directory, fileName), FileMode.Create, FileAccess.Write);
+            }
+        }
+
+        #endregion
     }
 }

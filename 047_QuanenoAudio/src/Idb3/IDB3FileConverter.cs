@@ -122,7 +122,7 @@ namespace Quaneno.Audio.Idb3
 				var wavFileList = new List<string>();
 				var idb3Xml = new Idb3XmlFile();
 
-				var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+				var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
 
 				var assemblyProductAttribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyProductAttribute));
 				var assemblyVersionAttribute = (AssemblyVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyVersionAttribute));
@@ -161,7 +161,7 @@ namespace Quaneno.Audio.Idb3
 				var toolInformation = new ToolInformation
 				{
 					Name = assemblyProductAttribute?.Product ?? string.Empty,
-					Version = new Version(major, minor, build, revision),
+					Version = new System.Version(major, minor, build, revision),
 				};
 
 				idb3Xml.ToolInformation = toolInformation;
@@ -193,7 +193,7 @@ namespace Quaneno.Audio.Idb3
 
 					for (var k = 0; k < subPatch.SubPatches.Count; k++)
 					{
-						var item = subPatch.SubPatches[k];
+						var item = (PatchContent)subPatch.SubPatches[k];
 
 						var fileInfo = ToWaveFile(Directory, item);
 						var sampleCount = fileInfo.Item3;

@@ -623,7 +623,7 @@ namespace Quaneno.Audio.Idb3
                     // exactly as written.
                     var start = Convert.ToInt32(value: startAttribute.Value);
                     var end = Convert.ToInt32(value: endAttbute.Value);
-                    range = new Range(start: start, end: end);
+                    range = new Range(start, end);
                 }
             }
 
@@ -665,15 +665,15 @@ namespace Quaneno.Audio.Idb3
                     // makes amplitudeNode stay null, and that node is dropped from the list.
                     if (typeAttribute == null)
                     {
-                        amplitudeNode = new AmplitudeNode(abscissa: abscissa, ordinate: ordinate, type: AmplitudeNodeType.Line);
+                        amplitudeNode = new AmplitudeNode(abscissa, ordinate, AmplitudeNodeType.Line);
                     }
                     else if (typeAttribute.Value == nameof(AmplitudeNodeType.Line))
                     {
-                        amplitudeNode = new AmplitudeNode(abscissa: abscissa, ordinate: ordinate, type: AmplitudeNodeType.Line);
+                        amplitudeNode = new AmplitudeNode(abscissa, ordinate, AmplitudeNodeType.Line);
                     }
                     else if (typeAttribute.Value == nameof(AmplitudeNodeType.Curve))
                     {
-                        amplitudeNode = new AmplitudeNode(abscissa: abscissa, ordinate: ordinate, type: AmplitudeNodeType.Curve);
+                        amplitudeNode = new AmplitudeNode(abscissa, ordinate, AmplitudeNodeType.Curve);
                     }
 
                     if (amplitudeNode != null)
@@ -755,7 +755,7 @@ namespace Quaneno.Audio.Idb3
                 {
                     var startIndex = Convert.ToInt32(value: startIndexAttribute.Value);
                     var endIndex = Convert.ToInt32(value: endIndexAttribute.Value);
-                    range = new Range(start: startIndex, end: endIndex);
+                    range = new Range(startIndex, endIndex);
                 }
             }
 

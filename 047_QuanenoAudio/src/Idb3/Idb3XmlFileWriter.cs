@@ -647,7 +647,8 @@ namespace Quaneno.Audio.Idb3
                 // still keeps its frequency, depth and delay.
                 result.SetAttributeValue("Enable", vibratoConfig.IsEnabled);
                 result.SetAttributeValue("Frequency", vibratoConfig.Frequency);
-                result.SetAttributeValue("Depth", vibratoConfig.Depth);
+                // The reader takes the depth from the attribute named Range.
+                result.SetAttributeValue("Range", vibratoConfig.Depth);
                 result.SetAttributeValue("Delay", vibratoConfig.Delay);
             }
 

@@ -145,7 +145,7 @@ namespace Quaneno.Bin.Core {
             // Every chip in the same group as this image's chip is tried, so an image built for a
             // sibling part can still be recognised as carrying the ISP routine.
             foreach (OtpId type in OtpManager.GetRealSameGroup(this.BinFile.Chip.OtpPN)) {
-                byte[] ispPrograms = Resources.ResourceManager.GetObject(type.GetDescription() + "_ISP_Program") as byte[];
+                byte[] ispPrograms = Properties.Resources.ResourceManager.GetObject(type.GetDescription() + "_ISP_Program") as byte[];
                 if (ispPrograms != null) {
                     BinBufferResult result = this.BinFile.GetRawData(RawDataType.Ev);
                     if (result.Ok) {

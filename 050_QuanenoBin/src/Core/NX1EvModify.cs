@@ -278,7 +278,7 @@ namespace Quaneno.Bin.Core
 			}
 			// The resource array is patched directly, not copied. The 1024-byte target means the
 			// resource must not be longer than that.
-			byte[] array = Resources.ResourceManager.GetObject(tuple.Item1) as byte[];
+			byte[] array = Properties.Resources.ResourceManager.GetObject(tuple.Item1) as byte[];
 			if (array != null && tuple.Item2)
 			{
 				if (byteMode == 4)

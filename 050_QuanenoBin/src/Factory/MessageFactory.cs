@@ -14,17 +14,17 @@ namespace Quaneno.Bin.Factory
         internal static MessageCollection BIN_BUFFER_ERROR_CODE_COLLECTION = new MessageCollection(
             new Dictionary<string, string>
             {
-                { "en-US", Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_en_US},
-                { "zh-CN", Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_zh_CN},
-                { "zh-TW", Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_zh_TW}
+                { "en-US", Properties.Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_en_US},
+                { "zh-CN", Properties.Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_zh_CN},
+                { "zh-TW", Properties.Resources.Quaneno_Bin_Core_BinBufferErrorCode_Message_zh_TW}
             });
 
         internal static MessageCollection BIN_FILE_ERROR_CODE_COLLECTION = new MessageCollection(
             new Dictionary<string, string>
             {
-                { "en-US", Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_en_US},
-                { "zh-CN", Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_zh_CN},
-                { "zh-TW", Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_zh_TW}
+                { "en-US", Properties.Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_en_US},
+                { "zh-CN", Properties.Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_zh_CN},
+                { "zh-TW", Properties.Resources.Quaneno_Bin_Core_BinFileErrorCode_Message_zh_TW}
             });
 
         private static readonly ResourceModeHelper RESOURCE_MODE_HELPER = new ResourceModeHelper();

@@ -149,7 +149,7 @@ namespace Quaneno.Bin.Utils
 		/// </summary>
 		private static Tuple<bool, List<byte[]>, Dictionary<int, Dictionary<uint, byte[]>>> ReadTestCode(string resourcesName)
 		{
-			var buffer = Resources.ResourceManager.GetObject(resourcesName) as byte[];
+			var buffer = Properties.Resources.ResourceManager.GetObject(resourcesName) as byte[];
 			if (buffer == null)
 				return Tuple.Create(false, (List<byte[]>)null, (Dictionary<int, Dictionary<uint, byte[]>>)null);
 

@@ -26,6 +26,12 @@ namespace Quaneno.Core
         Enable = 8,
         Disable = 9,
         ENABLE = 10,
-        DISABLE = 11
+        DISABLE = 11,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        Continuous = 12,
+        Explicit = 13,
+        HardwareContinuousWrite = 14,
+        Implicit = 15
     }
 }

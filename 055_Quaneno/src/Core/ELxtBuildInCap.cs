@@ -51,6 +51,24 @@ namespace Quaneno.Core
         /// Unknown.
         /// </summary>
         [Description("UNKNOWN")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>DISABLE</summary>
+        [Description("DISABLE")]
+        DISABLE = 8,
+        /// <summary>Default</summary>
+        [Description("Default")]
+        Default = 9,
+        /// <summary>Another name for DISABLE.</summary>
+        Disable = DISABLE,
+        /// <summary>Another name for Pf_0.</summary>
+        Internal0pF = Pf_0,
+        /// <summary>None</summary>
+        [Description("None")]
+        None = 10,
+        /// <summary>OptionBit7IsClear</summary>
+        [Description("OptionBit7IsClear")]
+        OptionBit7IsClear = 11
     }
 }

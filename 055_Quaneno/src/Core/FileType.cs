@@ -271,6 +271,387 @@ namespace Quaneno.Core
         /// An XML file in UTF-16; its RIFF info carries a fixed date.
         /// </summary>
         [FileExtension("u16x", "xml")]
-        Utf16Xml = 76
+        Utf16Xml = 76,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [FileExtension("acti", "action")]
+        ACTION = 77,
+        [FileExtension("ad  ", "ad")]
+        AD = 78,
+        [FileExtension("adwa", "adwav")]
+        AD_WAV = 79,
+        Ad5 = AD5,
+        [FileExtension("anal", "analysis")]
+        Analysis = 80,
+        [FileExtension("anim", "animator")]
+        Animator = 81,
+        AppBin = AppBIN,
+        [FileExtension("bit5", "bit5")]
+        BIT5 = 82,
+        Bin = BIN,
+        BinFile = BIN,
+        Bin_File = BIN,
+        [FileExtension("bina", "binaryfile")]
+        BinaryFile = 83,
+        [FileExtension("bits", "bitstream")]
+        BitStream = 84,
+        [FileExtension("blan", "blank")]
+        Blank = 85,
+        [FileExtension("bmp ", "bmp")]
+        Bmp = 86,
+        [FileExtension("buil", "buildin")]
+        Buildin = 87,
+        C = CCode,
+        [FileExtension("cd  ", "cd")]
+        CD = 88,
+        [FileExtension("czz ", "czz")]
+        CZZ = 89,
+        [FileExtension("cplu", "cplus")]
+        C_Plus = 90,
+        [FileExtension("chan", "channel")]
+        Channel = 91,
+        [FileExtension("chir", "chirpaudiospeechdata")]
+        ChirpAudioSpeechData = 92,
+        [FileExtension("conf", "configfile")]
+        ConfigFile = 93,
+        [FileExtension("conf", "configure")]
+        Configure = 94,
+        Csv = CSV,
+        [FileExtension("debu", "debugbin")]
+        DEBUG_BIN = 95,
+        [FileExtension("dr  ", "dr")]
+        DR = 96,
+        [FileExtension("debu", "debugbinfile")]
+        DebugBinFile = 97,
+        [FileExtension("evot", "evotplibfile")]
+        EV_OTP_LIB_FILE = 98,
+        [FileExtension("embe", "embeddedflashapp")]
+        EmbeddedFlashApp = 99,
+        En7 = Envelope7,
+        Env = Envelope5,
+        [FileExtension("esw ", "esw")]
+        Esw = 100,
+        [FileExtension("exbi", "exbinfile")]
+        Ex_BinFile = 101,
+        [FileExtension("exte", "externalchunk")]
+        ExternalChunk = 102,
+        [FileExtension("file", "filev")]
+        FILE_V = 103,
+        [FileExtension("fact", "fact6")]
+        Fact6 = 104,
+        [FileExtension("file", "file16bit")]
+        File16Bit = 105,
+        [FileExtension("filt", "filtercoefficient")]
+        FilterCoefficient = 106,
+        Geax = G_Plus_Eventor_GEAX,
+        [FileExtension("ghem", "ghemcall")]
+        GhemCall = 107,
+        [FileExtension("gif ", "gif")]
+        Gif = 108,
+        [FileExtension("gphd", "gphdata")]
+        GphData = 109,
+        [FileExtension("ibox", "ibox")]
+        IBox = 110,
+        [FileExtension("idb2", "idb2head")]
+        IDB2Head = 111,
+        [FileExtension("idb4", "idb4head")]
+        IDB4Head = 112,
+        [FileExtension("inc ", "inc")]
+        INC = 113,
+        [FileExtension("ixbe", "ixbezo")]
+        IXBEZO = 114,
+        Idb2 = IDB2,
+        [FileExtension("ille", "illegalfile")]
+        IllegalFile = 115,
+        [FileExtension("irsd", "irsdata")]
+        IrsData = 116,
+        IxbeZo = IXBEZO,
+        [FileExtension("ixbe", "ixbezoplus")]
+        IxbeZoPlus = 117,
+        [FileExtension("ixbe", "ixbezovoiceencodedfile")]
+        IxbeZoVoiceEncodedFile = 118,
+        [FileExtension("izrb", "izrb2codec")]
+        IzrB2CodeC = 119,
+        [FileExtension("json", "json")]
+        Json = 120,
+        [FileExtension("led ", "led")]
+        LED = 121,
+        [FileExtension("leds", "ledstrip")]
+        LEDStrip = 122,
+        Led = LED,
+        [FileExtension("m5dx", "m5dx")]
+        M5DX = 123,
+        [FileExtension("m5xd", "m5xdata")]
+        M5X_DATA = 124,
+        MID = Midi,
+        MIDI = Midi,
+        [FileExtension("mml ", "mml")]
+        MML = 125,
+        [FileExtension("mnq ", "mnq")]
+        MNQ = 126,
+        [FileExtension("msue", "msuextensionlogin")]
+        MSU_Extension_login = 127,
+        [FileExtension("mwav", "mwav")]
+        MWAV = 128,
+        [FileExtension("mani", "manifest")]
+        Manifest = 129,
+        Md2 = MD2,
+        [FileExtension("md2d", "md2data")]
+        Md2Data = 130,
+        Md3 = MD3,
+        [FileExtension("micr", "micronsoption")]
+        MicronsOption = 131,
+        [FileExtension("micr", "microsoftpcm")]
+        MicrosoftPCM = 132,
+        Mid = Midi,
+        [FileExtension("midi", "midieventbin")]
+        MidiEvent_bin = 133,
+        MidiFile = Midi,
+        [FileExtension("midi", "midipc88")]
+        MidiPC88 = 134,
+        Mp3 = MP3,
+        [FileExtension("mult", "multiledstrip")]
+        MultiLEDStrip = 135,
+        [FileExtension("mxx ", "mxx")]
+        Mxx = 136,
+        [FileExtension("none", "none")]
+        NONE = 137,
+        [FileExtension("null", "null")]
+        NULL = 138,
+        [FileExtension("nx1 ", "nx1")]
+        NX1 = 139,
+        [FileExtension("nxp ", "nxp")]
+        NXP = 140,
+        [FileExtension("ny  ", "ny")]
+        NY = 141,
+        [FileExtension("ny2 ", "ny2")]
+        NY2 = 142,
+        [FileExtension("ny2d", "ny2d")]
+        NY2D = 143,
+        [FileExtension("ny2f", "ny2f")]
+        NY2F = 144,
+        [FileExtension("ny4 ", "ny4")]
+        NY4 = 145,
+        [FileExtension("ny5 ", "ny5")]
+        NY5 = 146,
+        [FileExtension("ny5p", "ny5pdt")]
+        NY5_Pdt = 147,
+        [FileExtension("ny6 ", "ny6")]
+        NY6 = 148,
+        [FileExtension("ny7d", "ny7data")]
+        NY7Data = 149,
+        [FileExtension("nyw4", "nyw4")]
+        NYW4 = 150,
+        [FileExtension("nywb", "nywb")]
+        NYWB = 151,
+        None = NONE,
+        [FileExtension("nysc", "nyscenex26")]
+        NySceneX_2_6 = 152,
+        [FileExtension("nywa", "nywave")]
+        NyWave = 153,
+        [FileExtension("nyi ", "nyi")]
+        Nyi = 154,
+        Nyw = NYW,
+        [FileExtension("nyws", "nyws")]
+        Nyws = 155,
+        [FileExtension("opti", "optionxml")]
+        OptionXml = 156,
+        [FileExtension("opti", "optionxmlfile")]
+        OptionXmlFile = 157,
+        [FileExtension("orig", "original")]
+        Original = 158,
+        OtpConfig = OTP_CONFIG,
+        [FileExtension("pcm ", "pcm")]
+        PCM = 159,
+        [FileExtension("past", "pastbin")]
+        PastBin = 160,
+        Pcm = PCM,
+        [FileExtension("play", "playlist")]
+        PlayList = 161,
+        [FileExtension("png ", "png")]
+        Png = 162,
+        [FileExtension("prod", "productdll")]
+        ProductDll = 163,
+        [FileExtension("prog", "program")]
+        Program = 164,
+        [FileExtension("q   ", "q")]
+        Q = 165,
+        [FileExtension("qcd ", "qcd")]
+        QCD = 166,
+        [FileExtension("qcol", "qcolor")]
+        QColor = 167,
+        [FileExtension("qfil", "qfileattachedfile")]
+        QFileAttachedFile = 168,
+        [FileExtension("qmd2", "qmd2")]
+        QMD2 = 169,
+        [FileExtension("qmid", "qmididatabase")]
+        QMIDIDATABASE = 170,
+        [FileExtension("qtm ", "qtm")]
+        QTM = 171,
+        [FileExtension("qtn ", "qtn")]
+        QTN = 172,
+        [FileExtension("qtno", "qtnold")]
+        QTN_OLD = 173,
+        [FileExtension("qwd ", "qwd")]
+        QWd = 174,
+        [FileExtension("qbf ", "qbf")]
+        Qbf = 175,
+        [FileExtension("qc  ", "qc")]
+        Qc = 176,
+        Qcsig = QCSIG,
+        [FileExtension("qem ", "qem")]
+        Qem = 177,
+        Qio = QIO,
+        Qmd = QMD,
+        QmdFile = QMD,
+        [FileExtension("qnyq", "qnyq")]
+        Qnyq = 178,
+        [FileExtension("qpic", "qpic")]
+        Qpic = 179,
+        [FileExtension("quan", "quaneno")]
+        Quaneno = 180,
+        [FileExtension("quan", "quaneno1t")]
+        Quaneno1T = 181,
+        [FileExtension("quan", "quanenopreset")]
+        QuanenoPreset = 182,
+        [FileExtension("quan", "quanenotonescript")]
+        QuanenoToneScript = 183,
+        [FileExtension("quan", "quanenoaudiofile")]
+        Quaneno_AudioFile = 184,
+        [FileExtension("quic", "quickio")]
+        QuickIO = 185,
+        [FileExtension("quic", "quickio1")]
+        QuickIO1 = 186,
+        [FileExtension("raw ", "raw")]
+        RAW = 187,
+        [FileExtension("riff", "riff")]
+        RIFF = 188,
+        [FileExtension("read", "readonmaskfile")]
+        ReadOnMaskFile = 189,
+        [FileExtension("regi", "registered1")]
+        Registered1 = 190,
+        [FileExtension("rom ", "rom")]
+        Rom = 191,
+        [FileExtension("sf2 ", "sf2")]
+        SF2 = 192,
+        [FileExtension("smp ", "smp")]
+        SMP = 193,
+        [FileExtension("spi ", "spi")]
+        SPI = 194,
+        [FileExtension("sr  ", "sr")]
+        SR = 195,
+        [FileExtension("sync", "syncfiletype")]
+        SYNC_FILE_TYPE = 196,
+        [FileExtension("sequ", "sequencer")]
+        Sequencer = 197,
+        [FileExtension("sett", "settingpopupxml")]
+        SettingPopupXml = 198,
+        [FileExtension("sett", "settingsfile")]
+        SettingsFile = 199,
+        [FileExtension("sols", "solsatiasetting")]
+        SolsaTiaSetting = 200,
+        [FileExtension("sxb ", "sxb")]
+        Sxb = 201,
+        SynFile = EzIO_SYN,
+        [FileExtension("synt", "synthesize")]
+        Synthesize = 202,
+        T9x = T9X,
+        [FileExtension("telt", "teltenix")]
+        TELTENIX = 203,
+        [FileExtension("tone", "tone2x")]
+        TONE2x = 204,
+        [FileExtension("txtn", "txtnx1reportfile")]
+        TXT_NX1_REPORT_FILE = 205,
+        [FileExtension("txtn", "txtny6reportfile")]
+        TXT_NY6_REPORT_FILE = 206,
+        [FileExtension("txtv", "txtvalratrareportfile")]
+        TXT_VALRATRA_REPORT_FILE = 207,
+        [FileExtension("take", "taketurn")]
+        TakeTurn = 208,
+        Telrevan = TELREVAN,
+        [FileExtension("telr", "telrevandirectory")]
+        TelrevanDirectory = 209,
+        TelrevanFile = TELREVAN,
+        [FileExtension("telr", "telrevanwav")]
+        TelrevanWav = 210,
+        [FileExtension("tixm", "tixml")]
+        TiXML = 211,
+        Tnx = TNX,
+        UNKNOW = Unknown,
+        UNKNOWN = Unknown,
+        UnKnown = Unknown,
+        [FileExtension("unde", "undefined")]
+        Undefined = 212,
+        [FileExtension("v   ", "v")]
+        V = 213,
+        V4x = V4X,
+        [FileExtension("v51n", "v51n16pcm")]
+        V51N16Pcm = 214,
+        [FileExtension("v5pl", "v5plus")]
+        V5plus = 215,
+        V5px = V5PX,
+        [FileExtension("v5s ", "v5s")]
+        V5s = 216,
+        V5x = V5X,
+        V6x = V6X,
+        [FileExtension("v6xf", "v6xfilerawaudiodatany6")]
+        V6xFile_RawAudioData_NY6唯一支援之檔案格式_ = 217,
+        [FileExtension("v7  ", "v7")]
+        V7 = 218,
+        V7x = V7X,
+        [FileExtension("v8l ", "v8l")]
+        V8L = 219,
+        [FileExtension("v8lx", "v8lx4")]
+        V8lx4 = 220,
+        [FileExtension("valr", "valratra")]
+        VALRATRA = 221,
+        [FileExtension("vcod", "vcodata")]
+        VCODATA = 222,
+        [FileExtension("vnxi", "vnxii")]
+        VNXII = 223,
+        [FileExtension("virt", "virtual")]
+        Virtual = 224,
+        VnX = VNX,
+        Vnx = VNX,
+        [FileExtension("voic", "voice")]
+        Voice = 225,
+        WAV = Wave,
+        WAVE = Wave,
+        [FileExtension("wav8", "wav8bitmono7khz")]
+        WAV_8Bit_Mono_7KHz = 226,
+        [FileExtension("wavf", "wavfileformat")]
+        WAV_FILE_FORMAT = 227,
+        [FileExtension("wma ", "wma")]
+        WMA = 228,
+        Wav = Wave,
+        WavFile = Wave,
+        WaveFile = Wave,
+        [FileExtension("whit", "whiteboarduserdefineddatafile")]
+        WhiteBoardUserDefinedDataFile = 229,
+        Wio = UltraIO_WIO,
+        Wsk = WSK,
+        Xml = XML,
+        [FileExtension("y   ", "y")]
+        Y = 230,
+        [FileExtension("y5pl", "y5plusenv")]
+        Y5PlusEnv = 231,
+        [FileExtension("zwd ", "zwd")]
+        Zwd = 232,
+        bin = BIN,
+        [FileExtension("dia ", "dia")]
+        dia = 233,
+        mp3 = MP3,
+        ny5 = NY5,
+        [FileExtension("nya ", "nya")]
+        nya = 234,
+        qmd = QMD,
+        t9x = T9X,
+        wav = Wave,
+        [FileExtension("wmv ", "wmv")]
+        wmv = 235,
+        [FileExtension("n/a ", "tmp")]
+        产品开发应用开发文件 = 236,
+        [FileExtension("n/a ", "tmp")]
+        八比特单通道无损 = 237
     }
 }

@@ -11,6 +11,13 @@ namespace Quaneno.Core
         /// </summary>
         NONE = 0,
         NY8_DAA = 10,
-        IxbeZo_SRAM = 1
+        IxbeZo_SRAM = 1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        DAA = 11,
+        DaaBug = 12,
+        FTRamTestSupport = 13,
+        LS63 = 14,
+        NoDasCommand = 15
     }
 }

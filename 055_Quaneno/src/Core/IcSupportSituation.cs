@@ -38,6 +38,30 @@ namespace Quaneno.Core
         /// <summary>
         /// Not supports.
         /// </summary>
-        NotSupport
+        NotSupport,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>Deprecated</summary>
+        Deprecated = 4,
+        /// <summary>HasWarnings</summary>
+        HasWarnings = 5,
+        /// <summary>Hidden</summary>
+        Hidden = 6,
+        /// <summary>Lambda</summary>
+        Lambda = 7,
+        /// <summary>NonSupport</summary>
+        NonSupport = 8,
+        /// <summary>NotOpen</summary>
+        NotOpen = 9,
+        /// <summary>NotSupported</summary>
+        NotSupported = 10,
+        /// <summary>PartialSupport</summary>
+        PartialSupport = 11,
+        /// <summary>Preliminary</summary>
+        Preliminary = 12,
+        /// <summary>Unknown</summary>
+        Unknown = 13,
+        /// <summary>Unsupport</summary>
+        Unsupport = 14
     }
 }

@@ -23,6 +23,14 @@ namespace Quaneno.Core
         [Description("Not set")]
         UNKNOWN = -1,
         [Description("Schmitt")]
-        Schmitt = 2
+        Schmitt = 2,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("V5_0")]
+        V5_0 = 3,
+        [Description("VIH5_VIL2")]
+        VIH5_VIL2 = 4,
+        [Description("VIH7_VIL3")]
+        VIH7_VIL3 = 5
     }
 }

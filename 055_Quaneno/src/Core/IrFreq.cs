@@ -94,6 +94,51 @@ namespace Quaneno.Core
         /// UNKNOWN is -1, meaning not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("Default")]
+        Default = 1048577,
+        F37_04 = FREQ_37_04,
+        F38_46 = FREQ_38_46,
+        F40_00 = FREQ_40,
+        F41_67 = FREQ_41_67,
+        F43_48 = FREQ_43_48,
+        F45_46 = FREQ_45_46,
+        F55_56 = FREQ_55_56,
+        [Description("F_13_248MHz")]
+        F_13_248MHz = 1048578,
+        [Description("Fmax_36p0k")]
+        Fmax_36p0k = 1048579,
+        [Description("Fmax_7p2k")]
+        Fmax_7p2k = 1048580,
+        [Description("Freq28khz")]
+        Freq28khz = 1048581,
+        Freq_37_04K = FREQ_37_04,
+        Freq_38_46K = FREQ_38_46,
+        [Description("Freq_40M_DIV64")]
+        Freq_40M_DIV64 = 1048582,
+        Freq_41_67K = FREQ_41_67,
+        Freq_43_48K = FREQ_43_48,
+        Freq_45_46K = FREQ_45_46,
+        Freq_55_56K = FREQ_55_56,
+        [Description("Frequency1417")]
+        Frequency1417 = 1048583,
+        Int32k = FREQ_32_26,
+        Int33k = FREQ_33_33,
+        Int38k = FREQ_38_46,
+        IrFreq77K = FREQ_76_92,
+        [Description("IrFreqDefault")]
+        IrFreqDefault = 1048584,
+        KHZ_125 = FREQ_125,
+        KHZ_38_5 = FREQ_38_46,
+        KHZ_55_5 = FREQ_55_56,
+        _38Khz = FREQ_38_46,
+        _40Khz = FREQ_40,
+        _56Khz = FREQ_55_56,
+        [Description("_75_00_KHz")]
+        _75_00_KHz = 1048585,
+        [Description("f150")]
+        f150 = 1048586
     }
 }

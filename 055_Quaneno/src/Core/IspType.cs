@@ -18,6 +18,10 @@ namespace Quaneno.Core
         /// <summary>
         /// Means not set.
         /// </summary>
-        Unknown = -1
+        Unknown = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>None</summary>
+        None = 2
     }
 }

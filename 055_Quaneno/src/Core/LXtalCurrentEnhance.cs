@@ -34,6 +34,11 @@ namespace Quaneno.Core
         [Description("ENABLE")]
         ENABLE = 6,
         [Description("Disable")]
-        Disable = 7
+        Disable = 7,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        Default = 8,
+        LowEnhance = 9,
+        N2T = 10
     }
 }

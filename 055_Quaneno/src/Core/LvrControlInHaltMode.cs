@@ -27,6 +27,12 @@ namespace Quaneno.Core
         [Description("AutoOn")]
         AutoOn = 3,
         [Description("NoAffect")]
-        NoAffect = 4
+        NoAffect = 4,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("NotControl")]
+        NotControl = 5,
+        [Description("RegisterControl")]
+        RegisterControl = 6
     }
 }

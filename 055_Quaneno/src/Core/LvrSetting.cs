@@ -21,6 +21,11 @@ namespace Quaneno.Core
         /// Not set.
         /// </summary>
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>Disable</summary>
+        [Description("Disable")]
+        Disable = 2
     }
 }

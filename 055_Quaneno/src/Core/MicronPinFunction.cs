@@ -293,5 +293,275 @@ namespace Quaneno.Core
         /// The output operational amplifier
         /// </summary>
         OPA = 69,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>AN0</summary>
+        AN0 = 70,
+        /// <summary>Another name for ADC.</summary>
+        Adc = ADC,
+        /// <summary>AnalogInput</summary>
+        AnalogInput = 71,
+        /// <summary>BIG_DRIVER</summary>
+        BIG_DRIVER = 72,
+        /// <summary>BOSC</summary>
+        BOSC = 73,
+        /// <summary>BUZZER</summary>
+        BUZZER = 74,
+        /// <summary>BuildInOSC</summary>
+        BuildInOSC = 75,
+        /// <summary>Another name for BUZZER.</summary>
+        Buzzer = BUZZER,
+        /// <summary>Another name for BUZZER_BAR_OUTPUT.</summary>
+        BuzzerBarOutput = BUZZER_BAR_OUTPUT,
+        /// <summary>CMOS</summary>
+        CMOS = 76,
+        /// <summary>CircuitReset</summary>
+        CircuitReset = 77,
+        /// <summary>Cmp</summary>
+        Cmp = 78,
+        /// <summary>CompInput</summary>
+        CompInput = 79,
+        /// <summary>CompInput2</summary>
+        CompInput2 = 80,
+        /// <summary>ConstantSink</summary>
+        ConstantSink = 81,
+        /// <summary>ControlOutput</summary>
+        ControlOutput = 82,
+        /// <summary>CrystalResistorOscillator</summary>
+        CrystalResistorOscillator = 83,
+        /// <summary>E8</summary>
+        E8 = 84,
+        /// <summary>EX_CKI0</summary>
+        EX_CKI0 = 85,
+        /// <summary>ExactPowerLevel</summary>
+        ExactPowerLevel = 86,
+        /// <summary>ExtensionSink</summary>
+        ExtensionSink = 87,
+        /// <summary>ExternalClock</summary>
+        ExternalClock = 88,
+        /// <summary>Function59</summary>
+        Function59 = 89,
+        /// <summary>GpioNormalSink</summary>
+        GpioNormalSink = 90,
+        /// <summary>I2C</summary>
+        I2C = 91,
+        /// <summary>INST</summary>
+        INST = 92,
+        /// <summary>INT</summary>
+        INT = 93,
+        /// <summary>INT0</summary>
+        INT0 = 94,
+        /// <summary>INT1</summary>
+        INT1 = 95,
+        /// <summary>INT2</summary>
+        INT2 = 96,
+        /// <summary>INT3</summary>
+        INT3 = 97,
+        /// <summary>INT4</summary>
+        INT4 = 98,
+        /// <summary>INT5</summary>
+        INT5 = 99,
+        /// <summary>INT6</summary>
+        INT6 = 100,
+        /// <summary>INTE_0</summary>
+        INTE_0 = 101,
+        /// <summary>INTE_1</summary>
+        INTE_1 = 102,
+        /// <summary>INTE_2</summary>
+        INTE_2 = 103,
+        /// <summary>INTE_3</summary>
+        INTE_3 = 104,
+        /// <summary>INTE_4</summary>
+        INTE_4 = 105,
+        /// <summary>INTE_5</summary>
+        INTE_5 = 106,
+        /// <summary>INTE_6</summary>
+        INTE_6 = 107,
+        /// <summary>INTE_7</summary>
+        INTE_7 = 108,
+        /// <summary>IO</summary>
+        IO = 109,
+        /// <summary>IO_SmallIoDriveCurrent</summary>
+        IO_SmallIoDriveCurrent = 110,
+        /// <summary>IR</summary>
+        IR = 111,
+        /// <summary>IRDetection</summary>
+        IRDetection = 112,
+        /// <summary>Another name for IR_TX.</summary>
+        IRTX = IR_TX,
+        /// <summary>IR_Transmit</summary>
+        IR_Transmit = 113,
+        /// <summary>IR_Tx_CD12722CD</summary>
+        IR_Tx_CD12722CD = 114,
+        /// <summary>InputPullHighResistor</summary>
+        InputPullHighResistor = 115,
+        /// <summary>InputPullLowResistor</summary>
+        InputPullLowResistor = 116,
+        /// <summary>InstructionClock</summary>
+        InstructionClock = 117,
+        /// <summary>Interrupt</summary>
+        Interrupt = 118,
+        /// <summary>Another name for IO.</summary>
+        Io = IO,
+        /// <summary>Another name for IR.</summary>
+        Ir = IR,
+        /// <summary>IrOutput</summary>
+        IrOutput = 119,
+        /// <summary>IrTransmitter</summary>
+        IrTransmitter = 120,
+        /// <summary>Another name for IR_TX.</summary>
+        IrTx = IR_TX,
+        /// <summary>IrTxCurrentSetting</summary>
+        IrTxCurrentSetting = 121,
+        /// <summary>KEY</summary>
+        KEY = 122,
+        /// <summary>LARGE_DRIVE</summary>
+        LARGE_DRIVE = 123,
+        /// <summary>L_CD</summary>
+        L_CD = 124,
+        /// <summary>LargeSink</summary>
+        LargeSink = 125,
+        /// <summary>Led</summary>
+        Led = 126,
+        /// <summary>NFCOUT</summary>
+        NFCOUT = 127,
+        /// <summary>NMOS</summary>
+        NMOS = 128,
+        /// <summary>Another name for NFC.</summary>
+        Nfc = NFC,
+        /// <summary>Another name for NFC_MONITOR.</summary>
+        NfcMonitor = NFC_MONITOR,
+        /// <summary>Nint</summary>
+        Nint = 129,
+        /// <summary>Nint1</summary>
+        Nint1 = 130,
+        /// <summary>Nint2</summary>
+        Nint2 = 131,
+        /// <summary>Nint3</summary>
+        Nint3 = 132,
+        /// <summary>Nint4</summary>
+        Nint4 = 133,
+        /// <summary>Nint5</summary>
+        Nint5 = 134,
+        /// <summary>Nint6</summary>
+        Nint6 = 135,
+        /// <summary>Nint7</summary>
+        Nint7 = 136,
+        /// <summary>Nres</summary>
+        Nres = 137,
+        /// <summary>OP_Out</summary>
+        OP_Out = 138,
+        /// <summary>OSC1</summary>
+        OSC1 = 139,
+        /// <summary>OSCI</summary>
+        OSCI = 140,
+        /// <summary>OSCO</summary>
+        OSCO = 141,
+        /// <summary>OpaOutput</summary>
+        OpaOutput = 142,
+        /// <summary>Oscillator</summary>
+        Oscillator = 143,
+        /// <summary>OscillatorInput</summary>
+        OscillatorInput = 144,
+        /// <summary>OutPut</summary>
+        OutPut = 145,
+        /// <summary>PA</summary>
+        PA = 146,
+        /// <summary>PA4</summary>
+        PA4 = 147,
+        /// <summary>PAPBPinSink_UltraSink2on1or48x48mmSink</summary>
+        PAPBPinSink_UltraSink2on1or48x48mmSink = 148,
+        /// <summary>PB0_3_2_1_ConstantSink</summary>
+        PB0_3_2_1_ConstantSink = 149,
+        /// <summary>PDO</summary>
+        PDO = 150,
+        /// <summary>PIO</summary>
+        PIO = 151,
+        /// <summary>PORT_B7</summary>
+        PORT_B7 = 152,
+        /// <summary>PWM</summary>
+        PWM = 153,
+        /// <summary>PWM0</summary>
+        PWM0 = 154,
+        /// <summary>PWM1</summary>
+        PWM1 = 155,
+        /// <summary>Another name for PWM_OUTPUT.</summary>
+        PWM_Output = PWM_OUTPUT,
+        /// <summary>PinWakeUp</summary>
+        PinWakeUp = 156,
+        /// <summary>PortIn</summary>
+        PortIn = 157,
+        /// <summary>PortInOut</summary>
+        PortInOut = 158,
+        /// <summary>Pulse</summary>
+        Pulse = 159,
+        /// <summary>Another name for PWM.</summary>
+        Pwm = PWM,
+        /// <summary>Another name for PWM_OUTPUT.</summary>
+        PwmOutput = PWM_OUTPUT,
+        /// <summary>PwmPin</summary>
+        PwmPin = 160,
+        /// <summary>RES</summary>
+        RES = 161,
+        /// <summary>RF_CA</summary>
+        RF_CA = 162,
+        /// <summary>RemoteControl</summary>
+        RemoteControl = 163,
+        /// <summary>RemoteControlTx</summary>
+        RemoteControlTx = 164,
+        /// <summary>Another name for RESET.</summary>
+        Reset = RESET,
+        /// <summary>ResetControl</summary>
+        ResetControl = 165,
+        /// <summary>Another name for RFC.</summary>
+        Rfc = RFC,
+        /// <summary>SEG</summary>
+        SEG = 166,
+        /// <summary>SMALL_DRIVE</summary>
+        SMALL_DRIVE = 167,
+        /// <summary>Segment</summary>
+        Segment = 168,
+        /// <summary>SmallDriveSink</summary>
+        SmallDriveSink = 169,
+        /// <summary>SmallSink</summary>
+        SmallSink = 170,
+        /// <summary>Special</summary>
+        Special = 171,
+        /// <summary>Sram</summary>
+        Sram = 172,
+        /// <summary>Super</summary>
+        Super = 173,
+        /// <summary>T1_TOGGLE</summary>
+        T1_TOGGLE = 174,
+        /// <summary>TOUCH_KEY</summary>
+        TOUCH_KEY = 175,
+        /// <summary>TimerCap1</summary>
+        TimerCap1 = 176,
+        /// <summary>TimerDutyCycleOutput</summary>
+        TimerDutyCycleOutput = 177,
+        /// <summary>TimerModulationOrCaptureInput</summary>
+        TimerModulationOrCaptureInput = 178,
+        /// <summary>Tk</summary>
+        Tk = 179,
+        /// <summary>Touch</summary>
+        Touch = 180,
+        /// <summary>TouchPad</summary>
+        TouchPad = 181,
+        /// <summary>Tx2PD0</summary>
+        Tx2PD0 = 182,
+        /// <summary>Ultra</summary>
+        Ultra = 183,
+        /// <summary>UltraDriveSuperSink</summary>
+        UltraDriveSuperSink = 184,
+        /// <summary>UltraDrive_Sink</summary>
+        UltraDrive_Sink = 185,
+        /// <summary>UltraSink</summary>
+        UltraSink = 186,
+        /// <summary>UniversalAop</summary>
+        UniversalAop = 187,
+        /// <summary>WakeupTriggerSource</summary>
+        WakeupTriggerSource = 188,
+        /// <summary>XI</summary>
+        XI = 189
     }
 }

@@ -17,6 +17,11 @@ namespace Quaneno.Core
         /// Nchオープンドレイン信号出力を表します。
         /// </summary>
         OPEN_DRAIN = 2,
-        Undefined = UNKNOWN
+        Undefined = UNKNOWN,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        None = 3,
+        OpenDrain = OPEN_DRAIN,
+        PushPull = 4
     }
 }

@@ -67,6 +67,44 @@ namespace Quaneno.Core
         /// </summary>
         [Description("not set")]
         UNKNOWN = 11,
-        Undefined = UNKNOWN
+        Undefined = UNKNOWN,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        CONST_SINK_80 = 12,
+        CompOut = 13,
+        CompOutOnlyOnOpenDrain = 14,
+        DataOut = 15,
+        DataOutOnlyOnOpenDrain = 16,
+        DriveOutput = 17,
+        ExtraHighCurrentDriving = 18,
+        ExtraHighSinkOutput = 19,
+        FixedHigh = 20,
+        FixedHighOnlyOnOpenDrain = 21,
+        FixedLow = 22,
+        FixedLowOnlyOnOpenDrain = 23,
+        HIGH = 24,
+        High = HIGH,
+        HighCurrentDriving = 25,
+        HighSinkOutput = 26,
+        IOGroup_Sink1 = 27,
+        LARGE_SINK_80 = 28,
+        LowCurrentDriving = 29,
+        LowSinkOutput = 30,
+        MediumCurrentDriving = 31,
+        NoSet = 32,
+        Normal = NORMAL,
+        NormalSinkOutput = 33,
+        PushPull = 34,
+        REVERSE = 35,
+        Sink0_Sink3 = 36,
+        Sink0_Sink4_50pct = 37,
+        Sink0_Sink4_50pct_Sink1_50pct = 38,
+        Sink0_Sink4_Top = 39,
+        Sink0_Sink4_Top_50pct = 40,
+        Sink0_Sink4_Top_50pct_Sink1_50pct = 41,
+        Sink0_Sink4_Top_75pct = 42,
+        Sink0_Sink4_Top_75pct_Sink1_75pct = 43,
+        Strong = 44,
+        Weak = 45
     }
 }

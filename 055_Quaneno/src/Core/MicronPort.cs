@@ -73,6 +73,348 @@ namespace Quaneno.Core
         /// <summary>
         /// The unknown
         /// </summary>
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>Another name for PA.</summary>
+        A = PA,
+        /// <summary>ALL</summary>
+        ALL = 16,
+        /// <summary>ASSP0</summary>
+        ASSP0 = 17,
+        /// <summary>ASSP5</summary>
+        ASSP5 = 18,
+        /// <summary>Another name for PB.</summary>
+        B = PB,
+        /// <summary>Another name for PC.</summary>
+        C = PC,
+        /// <summary>Another name for PD.</summary>
+        D = PD,
+        /// <summary>Another name for PE.</summary>
+        E = PE,
+        /// <summary>EXPC_P0M</summary>
+        EXPC_P0M = 19,
+        /// <summary>EXPC_P1M</summary>
+        EXPC_P1M = 20,
+        /// <summary>Another name for PF.</summary>
+        F = PF,
+        /// <summary>FIO_PORT4</summary>
+        FIO_PORT4 = 21,
+        /// <summary>Another name for PG.</summary>
+        G = PG,
+        /// <summary>Another name for PH.</summary>
+        H = PH,
+        /// <summary>INVALID</summary>
+        INVALID = 22,
+        /// <summary>Another name for PA.</summary>
+        IOPortA = PA,
+        /// <summary>Another name for INVALID.</summary>
+        Invalid = INVALID,
+        /// <summary>Another name for PB.</summary>
+        IoPortB = PB,
+        /// <summary>L</summary>
+        L = 23,
+        /// <summary>M</summary>
+        M = 24,
+        /// <summary>M1</summary>
+        M1 = 25,
+        /// <summary>M3</summary>
+        M3 = 26,
+        /// <summary>MICRON_PORT_UNDEF</summary>
+        MICRON_PORT_UNDEF = 27,
+        /// <summary>Mp604</summary>
+        Mp604 = 28,
+        /// <summary>Mp605</summary>
+        Mp605 = 29,
+        /// <summary>Mp606</summary>
+        Mp606 = 30,
+        /// <summary>Mp607</summary>
+        Mp607 = 31,
+        /// <summary>N</summary>
+        N = 32,
+        /// <summary>NONE</summary>
+        NONE = 33,
+        /// <summary>NY4_2M</summary>
+        NY4_2M = 34,
+        /// <summary>NonPort</summary>
+        NonPort = 35,
+        /// <summary>Another name for NONE.</summary>
+        None = NONE,
+        /// <summary>P</summary>
+        P = 36,
+        /// <summary>Another name for PA.</summary>
+        P0 = PA,
+        /// <summary>P00</summary>
+        P00 = 37,
+        /// <summary>P01</summary>
+        P01 = 38,
+        /// <summary>P02</summary>
+        P02 = 39,
+        /// <summary>P03</summary>
+        P03 = 40,
+        /// <summary>P04</summary>
+        P04 = 41,
+        /// <summary>P05</summary>
+        P05 = 42,
+        /// <summary>P06</summary>
+        P06 = 43,
+        /// <summary>P07</summary>
+        P07 = 44,
+        /// <summary>P08</summary>
+        P08 = 45,
+        /// <summary>P09</summary>
+        P09 = 46,
+        /// <summary>P0A</summary>
+        P0A = 47,
+        /// <summary>P0M</summary>
+        P0M = 48,
+        /// <summary>Another name for PB.</summary>
+        P1 = PB,
+        /// <summary>P10</summary>
+        P10 = 49,
+        /// <summary>P11</summary>
+        P11 = 50,
+        /// <summary>P12</summary>
+        P12 = 51,
+        /// <summary>P13</summary>
+        P13 = 52,
+        /// <summary>P14</summary>
+        P14 = 53,
+        /// <summary>P15</summary>
+        P15 = 54,
+        /// <summary>P1M</summary>
+        P1M = 55,
+        /// <summary>Another name for PC.</summary>
+        P2 = PC,
+        /// <summary>P2M</summary>
+        P2M = 56,
+        /// <summary>Another name for PD.</summary>
+        P3 = PD,
+        /// <summary>P3M</summary>
+        P3M = 57,
+        /// <summary>Another name for PE.</summary>
+        P4 = PE,
+        /// <summary>P40</summary>
+        P40 = 58,
+        /// <summary>P4M</summary>
+        P4M = 59,
+        /// <summary>Another name for PF.</summary>
+        P5 = PF,
+        /// <summary>P5M</summary>
+        P5M = 60,
+        /// <summary>Another name for PG.</summary>
+        P6 = PG,
+        /// <summary>Another name for PH.</summary>
+        P7 = PH,
+        /// <summary>PA0</summary>
+        PA0 = 61,
+        /// <summary>PA1</summary>
+        PA1 = 62,
+        /// <summary>PA2</summary>
+        PA2 = 63,
+        /// <summary>PA3</summary>
+        PA3 = 64,
+        /// <summary>PA4</summary>
+        PA4 = 65,
+        /// <summary>PA5</summary>
+        PA5 = 66,
+        /// <summary>PA6</summary>
+        PA6 = 67,
+        /// <summary>PA7</summary>
+        PA7 = 68,
+        /// <summary>PI</summary>
+        PI = 69,
+        /// <summary>PJ</summary>
+        PJ = 70,
+        /// <summary>PK</summary>
+        PK = 71,
+        /// <summary>Another name for PA.</summary>
+        PORT0 = PA,
+        /// <summary>Another name for PB.</summary>
+        PORT1 = PB,
+        /// <summary>Another name for P10.</summary>
+        PORT10 = P10,
+        /// <summary>Another name for P11.</summary>
+        PORT11 = P11,
+        /// <summary>Another name for P12.</summary>
+        PORT12 = P12,
+        /// <summary>Another name for P13.</summary>
+        PORT13 = P13,
+        /// <summary>Another name for P14.</summary>
+        PORT14 = P14,
+        /// <summary>Another name for P15.</summary>
+        PORT15 = P15,
+        /// <summary>Another name for PC.</summary>
+        PORT2 = PC,
+        /// <summary>Another name for PD.</summary>
+        PORT3 = PD,
+        /// <summary>Another name for PE.</summary>
+        PORT4 = PE,
+        /// <summary>Another name for PF.</summary>
+        PORT5 = PF,
+        /// <summary>Another name for PG.</summary>
+        PORT6 = PG,
+        /// <summary>Another name for PH.</summary>
+        PORT7 = PH,
+        /// <summary>PORT8</summary>
+        PORT8 = 72,
+        /// <summary>PORT9</summary>
+        PORT9 = 73,
+        /// <summary>Another name for PA.</summary>
+        PORTA = PA,
+        /// <summary>Another name for PB.</summary>
+        PORTB = PB,
+        /// <summary>Another name for PC.</summary>
+        PORTC = PC,
+        /// <summary>Another name for PD.</summary>
+        PORTD = PD,
+        /// <summary>Another name for PE.</summary>
+        PORTE = PE,
+        /// <summary>Another name for PF.</summary>
+        PORTF = PF,
+        /// <summary>Another name for PA.</summary>
+        PORT_0 = PA,
+        /// <summary>Another name for PA.</summary>
+        PORT_A = PA,
+        /// <summary>Another name for PB.</summary>
+        PORT_B = PB,
+        /// <summary>P_NULL</summary>
+        P_NULL = 74,
+        /// <summary>Another name for PA.</summary>
+        Pa = PA,
+        /// <summary>Pam</summary>
+        Pam = 75,
+        /// <summary>Another name for PB.</summary>
+        Pb = PB,
+        /// <summary>Pbm</summary>
+        Pbm = 76,
+        /// <summary>Another name for PC.</summary>
+        Pc = PC,
+        /// <summary>PcSmall</summary>
+        PcSmall = 77,
+        /// <summary>Pcm</summary>
+        Pcm = 78,
+        /// <summary>Another name for PD.</summary>
+        Pd = PD,
+        /// <summary>Pdm</summary>
+        Pdm = 79,
+        /// <summary>Another name for PE.</summary>
+        Pe = PE,
+        /// <summary>Pem</summary>
+        Pem = 80,
+        /// <summary>Another name for PF.</summary>
+        Pf = PF,
+        /// <summary>Pfm</summary>
+        Pfm = 81,
+        /// <summary>Another name for PG.</summary>
+        Pg = PG,
+        /// <summary>Another name for PH.</summary>
+        Ph = PH,
+        /// <summary>Another name for PA.</summary>
+        PorA = PA,
+        /// <summary>Another name for PB.</summary>
+        PorB = PB,
+        /// <summary>Another name for PC.</summary>
+        PorC = PC,
+        /// <summary>Another name for PD.</summary>
+        PorD = PD,
+        /// <summary>Another name for PE.</summary>
+        PorE = PE,
+        /// <summary>Another name for PF.</summary>
+        PorF = PF,
+        /// <summary>Another name for PA.</summary>
+        Port0 = PA,
+        /// <summary>Port04</summary>
+        Port04 = 82,
+        /// <summary>Another name for PB.</summary>
+        Port1 = PB,
+        /// <summary>Another name for PC.</summary>
+        Port2 = PC,
+        /// <summary>Another name for PD.</summary>
+        Port3 = PD,
+        /// <summary>Another name for PE.</summary>
+        Port4 = PE,
+        /// <summary>Another name for PF.</summary>
+        Port5 = PF,
+        /// <summary>Another name for PG.</summary>
+        Port6 = PG,
+        /// <summary>Another name for PH.</summary>
+        Port7 = PH,
+        /// <summary>Another name for PA.</summary>
+        PortA = PA,
+        /// <summary>Another name for PB.</summary>
+        PortB = PB,
+        /// <summary>PortBOut</summary>
+        PortBOut = 83,
+        /// <summary>Another name for PC.</summary>
+        PortC = PC,
+        /// <summary>Another name for PD.</summary>
+        PortD = PD,
+        /// <summary>Another name for PE.</summary>
+        PortE = PE,
+        /// <summary>Another name for PF.</summary>
+        PortF = PF,
+        /// <summary>Another name for PG.</summary>
+        PortG = PG,
+        /// <summary>Another name for PH.</summary>
+        PortH = PH,
+        /// <summary>PortI</summary>
+        PortI = 84,
+        /// <summary>PortJ</summary>
+        PortJ = 85,
+        /// <summary>PortK</summary>
+        PortK = 86,
+        /// <summary>PortL</summary>
+        PortL = 87,
+        /// <summary>PortM</summary>
+        PortM = 88,
+        /// <summary>PortN</summary>
+        PortN = 89,
+        /// <summary>PortO</summary>
+        PortO = 90,
+        /// <summary>PortP</summary>
+        PortP = 91,
+        /// <summary>Another name for PB.</summary>
+        Port_B = PB,
+        /// <summary>Q</summary>
+        Q = 92,
+        /// <summary>R</summary>
+        R = 93,
+        /// <summary>RB</summary>
+        RB = 94,
+        /// <summary>REG_P1D</summary>
+        REG_P1D = 95,
+        /// <summary>S</summary>
+        S = 96,
+        /// <summary>SP1</summary>
+        SP1 = 97,
+        /// <summary>T</summary>
+        T = 98,
+        /// <summary>U</summary>
+        U = 99,
+        /// <summary>UNDEFINED</summary>
+        UNDEFINED = 100,
+        /// <summary>Another name for UNDEFINED.</summary>
+        Undefined = UNDEFINED,
+        /// <summary>Another name for UNKNOWN.</summary>
+        Unknown = UNKNOWN,
+        /// <summary>Unused</summary>
+        Unused = 101,
+        /// <summary>ZeroB</summary>
+        ZeroB = 102,
+        /// <summary>Another name for UNKNOWN.</summary>
+        _UNKNOWN_ = UNKNOWN,
+        /// <summary>Another name for PA.</summary>
+        p0 = PA,
+        /// <summary>Another name for PB.</summary>
+        p1 = PB,
+        /// <summary>Another name for PC.</summary>
+        p2 = PC,
+        /// <summary>Another name for PD.</summary>
+        p3 = PD,
+        /// <summary>Another name for PE.</summary>
+        p4 = PE,
+        /// <summary>Another name for PF.</summary>
+        p5 = PF
     }
 }

@@ -28,6 +28,22 @@ namespace Quaneno.Core
         /// <summary>
         /// TELTENIX AUTO_CLD
         /// </summary>
-        LT_TELTENIX_AUTO_CLD = 5
+        LT_TELTENIX_AUTO_CLD = 5,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>FCall</summary>
+        FCall = 6,
+        /// <summary>NoTag</summary>
+        NoTag = 7,
+        /// <summary>None</summary>
+        None = 8,
+        /// <summary>Normal</summary>
+        Normal = 9,
+        /// <summary>ResetVectorJump</summary>
+        ResetVectorJump = 10,
+        /// <summary>RetInst</summary>
+        RetInst = 11,
+        /// <summary>Sleep</summary>
+        Sleep = 12
     }
 }

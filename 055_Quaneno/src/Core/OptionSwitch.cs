@@ -24,6 +24,23 @@ namespace Quaneno.Core
         UNKNOWN = -1,
         On = ENABLE,
         Off = DISABLE,
-        Undefined = UNKNOWN
+        Undefined = UNKNOWN,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        DDisable = 2,
+        DEnable = 3,
+        Disable = DISABLE,
+        Disabled = DISABLE,
+        Enable = ENABLE,
+        Enabled = ENABLE,
+        Normal = 4,
+        OFF = Off,
+        ON = On,
+        Switch = 5,
+        SwitchOn = 6,
+        YES = 7,
+        Yes = YES,
+        active = 8,
+        b10 = 9
     }
 }

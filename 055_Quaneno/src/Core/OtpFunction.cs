@@ -32,6 +32,46 @@ namespace Quaneno.Core
         /// <summary>
         /// Resetピンを表します。
         /// </summary>
-        RESET = 5
+        RESET = 5,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        /// <summary>AutoComparison</summary>
+        AutoComparison = 8,
+        /// <summary>BlankCheck</summary>
+        BlankCheck = 9,
+        /// <summary>BlankCheckHardware</summary>
+        BlankCheckHardware = 10,
+        /// <summary>CheckSum_ForFixedFileSize</summary>
+        CheckSum_ForFixedFileSize = 11,
+        /// <summary>Another name for CODE_CHECKSUM.</summary>
+        CodeChecksum = CODE_CHECKSUM,
+        /// <summary>DAC_CONTROL</summary>
+        DAC_CONTROL = 12,
+        /// <summary>DisableResetOption</summary>
+        DisableResetOption = 13,
+        /// <summary>ExternalReset</summary>
+        ExternalReset = 14,
+        /// <summary>FDBDigitalMode</summary>
+        FDBDigitalMode = 15,
+        /// <summary>InternalBlankCheckRead</summary>
+        InternalBlankCheckRead = 16,
+        /// <summary>OTPX2</summary>
+        OTPX2 = 17,
+        /// <summary>Oscillator_Ext_XTAL_Int_XTAL</summary>
+        Oscillator_Ext_XTAL_Int_XTAL = 18,
+        /// <summary>OtpPwm</summary>
+        OtpPwm = 19,
+        /// <summary>Profiling</summary>
+        Profiling = 20,
+        /// <summary>QCode</summary>
+        QCode = 21,
+        /// <summary>QUAD</summary>
+        QUAD = 22,
+        /// <summary>SecurityCode</summary>
+        SecurityCode = 23,
+        /// <summary>SupportULL</summary>
+        SupportULL = 24,
+        /// <summary>VerifyHardware</summary>
+        VerifyHardware = 25
     }
 }

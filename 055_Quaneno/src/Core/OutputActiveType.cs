@@ -8,5 +8,8 @@ namespace Quaneno.Core
         Active_Low,
         Active_High,
         Unknown = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        Low = 2
     }
 }

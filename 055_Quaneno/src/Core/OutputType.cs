@@ -11,6 +11,9 @@ namespace Quaneno.Core
         Level_Hold,
         PWM_Output,
         Entrance_Light,
-        Unknown = -1
+        Unknown = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        PushPull = 6
     }
 }

@@ -9,5 +9,12 @@ namespace Quaneno.Core
         SOP20 = 0x0001,
         OTHERS = 0xf00,
         UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        DIP8 = 0xF01,
+        SOP18 = 0xF02,
+        SOP8 = 0xF03,
+        SSOP8 = 0xF04,
+        Unspecified = 0xF05
     }
 }

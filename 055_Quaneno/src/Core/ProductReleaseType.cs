@@ -15,6 +15,10 @@ namespace Quaneno.Core
         Formal = Release,
         General = Release,
         BetaRelease = Beta,
-        AlphaRelease = Alpha
+        AlphaRelease = Alpha,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        CommercialData = 4,
+        SamplingData = 5
     }
 }

@@ -14,6 +14,14 @@ namespace Quaneno.Core
         [Description("On Route")]
         OnRoute = 1,
         [Description("Power Gauge")]
-        PowerGauge = 2
+        PowerGauge = 2,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("Blue")]
+        Blue = 3,
+        [Description("Red")]
+        Red = 4,
+        [Description("Yellow")]
+        Yellow = 5
     }
 }

@@ -18,6 +18,22 @@ namespace Quaneno.Core
         [Description("Not set")]
         UNKNOWN = -1,
         [Description("WEAK")]
-        WEAK = 4
+        WEAK = 4,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("Current20mA")]
+        Current20mA = 5,
+        [Description("Current6mA")]
+        Current6mA = 6,
+        [Description("Four")]
+        Four = 7,
+        [Description("One")]
+        One = 8,
+        Small = SMALL,
+        [Description("Standard")]
+        Standard = 9,
+        [Description("Strong")]
+        Strong = 10,
+        Weak = WEAK
     }
 }

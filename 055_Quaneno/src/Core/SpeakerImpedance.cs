@@ -14,6 +14,21 @@ namespace Quaneno.Core
         [Description("16 Ohm")]
         Ohm16,
         [Description("不明")]
-        Unknown = -1
+        Unknown = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("Impedance10")]
+        Impedance10 = 3,
+        [Description("Impedance15")]
+        Impedance15 = 4,
+        [Description("Impedance5")]
+        Impedance5 = 5,
+        [Description("Ohm_2")]
+        Ohm_2 = 6,
+        Ohm_4 = Ohm4,
+        Ohm_8 = Ohm8,
+        UNKNOWN = Unknown,
+        [Description("Undefinition")]
+        Undefinition = 7
     }
 }

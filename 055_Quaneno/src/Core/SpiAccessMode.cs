@@ -10,6 +10,18 @@ namespace Quaneno.Core
         QUAD = 0x0002,
         DISABLE = 0x0080,
         UNKNOWN = -1,
-        SPI3_0 = 129
+        SPI3_0 = 129,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        Common = 0x82,
+        Gpio = 0x83,
+        Ignore = 0x84,
+        Normal = 0x85,
+        Quad = QUAD,
+        Single = SINGLE,
+        _11MHz = 0x86,
+        _14_7MHz = 0x87,
+        _14_7MHz_DCS = 0x88,
+        中断式DMA = 0x89
     }
 }

@@ -61,6 +61,50 @@ namespace Quaneno.Core
         Us8 = 8,
 
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("Base_100")]
+        Base_100 = 0x400001,
+        [Description("Base_1024")]
+        Base_1024 = 0x400002,
+        FourMillisecond = Ms4,
+        [Description("HalfClock_150us_ms")]
+        HalfClock_150us_ms = 0x400003,
+        [Description("MS1024")]
+        MS1024 = 0x400004,
+        [Description("MS2048")]
+        MS2048 = 0x400005,
+        [Description("MS4096")]
+        MS4096 = 0x400006,
+        [Description("Ms393d22")]
+        Ms393d22 = 0x400007,
+        [Description("Ms5d5")]
+        Ms5d5 = 0x400008,
+        [Description("Ms70d2")]
+        Ms70d2 = 0x400009,
+        [Description("OneHundredTwentyEightMillisecond")]
+        OneHundredTwentyEightMillisecond = 0x40000A,
+        [Description("SixteenMillisecond")]
+        SixteenMillisecond = 0x40000B,
+        [Description("ThreeMillisecond")]
+        ThreeMillisecond = 0x40000C,
+        [Description("TimeBase1")]
+        TimeBase1 = 0x40000D,
+        [Description("TimeBase2")]
+        TimeBase2 = 0x40000E,
+        [Description("TimeBase4")]
+        TimeBase4 = 0x40000F,
+        [Description("TimeBase8")]
+        TimeBase8 = 0x400010,
+        [Description("TimeBase_0_08s")]
+        TimeBase_0_08s = 0x400011,
+        [Description("TimeBase_0_25ms")]
+        TimeBase_0_25ms = 0x400012,
+        TimeBase_1ms = Ms1,
+        [Description("TimeBase_1s")]
+        TimeBase_1s = 0x400013,
+        [Description("TwoClock_1_106ms")]
+        TwoClock_1_106ms = 0x400014
     }
 }

@@ -8,6 +8,14 @@ namespace Quaneno.Core
         Times1,
         Times2,
         Times4,
-        Unknown = -1
+        Unknown = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        Double = 3,
+        None = 4,
+        Normal = 5,
+        Single = 6,
+        ThreeTimes = 7,
+        Twice = 8
     }
 }

@@ -7,6 +7,9 @@ namespace Quaneno.Core
     {
         UNKNOWN = -1,
         ANY = 0x0001,
-        SINGLE = 0x0002
+        SINGLE = 0x0002,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        StopWakeup = 0x3
     }
 }

@@ -12,6 +12,12 @@ namespace Quaneno.Core
         [Description("Interrupt")]
         Interrupt,
         [Description("Not set")]
-        UNKNOWN = -1
+        UNKNOWN = -1,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("IrqOutput")]
+        IrqOutput = 2,
+        [Description("ToggleBit1")]
+        ToggleBit1 = 3
     }
 }

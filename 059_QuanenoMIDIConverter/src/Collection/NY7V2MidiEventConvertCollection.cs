@@ -39,7 +39,7 @@ namespace Quaneno.MIDIConverter.Collection {
         /// </summary>
         private class NoteOn_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
-                var conv = midiEvent as Quaneno.Audio.Midi.NoteOnEvent;
+                var conv = midiEvent as NAudio.Midi.NoteOnEvent;
                 // If conv is null because the cast failed, both "is" checks are false and the null
                 // converter is returned.
                 if (conv is Quaneno.Audio.Midi.NoteOnEventInfo) {
@@ -60,7 +60,7 @@ namespace Quaneno.MIDIConverter.Collection {
         }
         private class ControlChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
-                var conv = midiEvent as Quaneno.Audio.Midi.ControlChangeEvent;
+                var conv = midiEvent as NAudio.Midi.ControlChangeEvent;
                 // A failed cast leaves conv null and the converter is still built, so the
                 // converter receives the null.
                 return new Quaneno.MIDIConverter.NY7V2.ControlChangeEventDataConvert(conversion, conv, config);
@@ -68,19 +68,19 @@ namespace Quaneno.MIDIConverter.Collection {
         }
         private class PatchChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
-                var conv = midiEvent as Quaneno.Audio.Midi.PatchChangeEvent;
+                var conv = midiEvent as NAudio.Midi.PatchChangeEvent;
                 return new Quaneno.MIDIConverter.NY7V2.PatchChangeEventDataConvert(conversion, conv, config);
             }
         }
         private class PitchWheelChange_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
-                var conv = midiEvent as Quaneno.Audio.Midi.PitchWheelChangeEvent;
+                var conv = midiEvent as NAudio.Midi.PitchWheelChangeEvent;
                 return new Quaneno.MIDIConverter.NY7V2.PitchWheelChangeEventDataConvert(conversion, conv, config);
             }
         }
         private class MetaEvent_MidiEventConvertFunctionGenerator : AbstractMidiEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.NY7V2ConvertMidiEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.NY7QMidiConfig config) {
-                var conv = midiEvent as Quaneno.Audio.Midi.MetaEvent;
+                var conv = midiEvent as NAudio.Midi.MetaEvent;
                 return new Quaneno.MIDIConverter.NY7V2.MetaEventDataConvert(conversion, conv, config);
             }
         }

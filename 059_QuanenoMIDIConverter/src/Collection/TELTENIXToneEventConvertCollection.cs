@@ -26,7 +26,7 @@ namespace Quaneno.MIDIConverter.Collection {
         }
         private class MetaEvent_MidiEventConvertFunctionGenerator : AbstractToneEventConvertFunctionGenerator {
             internal override Quaneno.MIDIConverter.Core.IMidiEventConvertFunction Create(Quaneno.MIDIConverter.Core.TELTENIXConvertToneEventData conversion, NAudio.Midi.MidiEvent midiEvent, Quaneno.MIDIConverter.Core.TELTENIXToneConfig config) {
-                var conmidiEvent = midiEvent as Quaneno.Audio.Midi.MetaEvent;
+                var conmidiEvent = midiEvent as NAudio.Midi.MetaEvent;
                 return new Quaneno.MIDIConverter.TELTENIX.MetaEventDataConvert(conversion, conmidiEvent, config);
             }
         }

@@ -87,7 +87,7 @@ namespace Quaneno.MIDIConverter.Core
         /// <param name="description">説明</param>
         /// <param name="location">位置</param>
         /// <param name="notePitch">音高</param>
-        internal MidiConvertMidiFileError(int number, string fileName, string description, bool isWarning, Audio.Md2.MidiLocation location, int notePitch) : base(description, isWarning)
+        internal MidiConvertMidiFileError(int number, string fileName, string description, bool isWarning, Audio.Midi.MidiLocation location, int notePitch) : base(description, isWarning)
         {
             this.Number = number;
             this.FileName = fileName;
@@ -97,7 +97,7 @@ namespace Quaneno.MIDIConverter.Core
         /// <summary>
         /// 位置
         /// </summary>
-        public Audio.Md2.MidiLocation Location { get; }
+        public Audio.Midi.MidiLocation Location { get; }
         /// <summary>
         /// ファイル名
         /// </summary>

@@ -1,3 +1,5 @@
+using Quaneno.Audio.Idb2;
+
 namespace Quaneno.MIDIConverter.Core
 {
     using System;

@@ -41,7 +41,7 @@ namespace Quaneno.MIDIConverter.Core
             => new NY7MidiInfoProvider(stream, fileName, config.MIDIChannel);
 
         protected override bool VerifiyConfig(NY7QMidiConfig config)
-            => config.ChipSeries == MidiChipSeries.VALRATRA || config.ChipSeries == MidiChipSeries.NY7B_C;
+            => config.ChipSeries == MidiChipSeries.NY7A || config.ChipSeries == MidiChipSeries.NY7B_C;
 
         protected override Quaneno.Audio.Idb3.VibratoConfig GetVibratoConfig(Quaneno.Audio.Idb3.SubPatch subPatch)
             => subPatch.Vibrato;

@@ -47,7 +47,7 @@ internal class ControlChangeEventDataConvert : NX1MidiEventConvertFunctionBase
                     break;
                 }
 
-                case MidiController.Vibrato:
+                case MidiController.Modulation:
                 {
                     var vibratoEventData = new VibratoEventData(
                         MidiEventConvertType.Vibrato,

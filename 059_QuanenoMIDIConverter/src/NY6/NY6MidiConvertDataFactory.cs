@@ -47,7 +47,7 @@ namespace Quaneno.MIDIConverter.NY6
                     }
                 case MidiCommandCode.MetaEvent:
                     {
-                        var metaEvent = midiEvent as Quaneno.Audio.Midi.MetaEvent;
+                        var metaEvent = midiEvent as NAudio.Midi.MetaEvent;
                         return new MetaEventDataConvert(conversion, metaEvent);
                     }
                 default:

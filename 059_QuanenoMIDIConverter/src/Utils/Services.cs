@@ -239,7 +239,7 @@ namespace Quaneno.MIDIConverter.Utils
         /// <summary>
         /// 去掉不合法的文件字元
         /// </summary>
-        internal static string RegenFileName(string fileName)
+        internal static string RegenFileName(this string fileName)
         {
             // The seed "_" is always put first, so the result is never empty and the random-name
             // fallback is never reached.

@@ -67,9 +67,9 @@ namespace Quaneno.MIDIConverter.NY2
                     if (conerEvent2.ADDC == E_ADDC.eADDC_NoteOn || conerEvent2.ADDC == E_ADDC.eADDC_NoteOnRelease)
                         return 1;
 
-                    if (conerEvent1.ADDC == E_ADDC.eADDC_Attack && conerEvent2.ADDC == E_ADDC.eADDC_ContinueNoteOnRelease)
+                    if (conerEvent1.ADDC == E_ADDC.eADDC_Continue && conerEvent2.ADDC == E_ADDC.eADDC_ContinueNoteOnRelease)
                         return -1;
-                    if (conerEvent2.ADDC == E_ADDC.eADDC_Attack && conerEvent1.ADDC == E_ADDC.eADDC_ContinueNoteOnRelease)
+                    if (conerEvent2.ADDC == E_ADDC.eADDC_Continue && conerEvent1.ADDC == E_ADDC.eADDC_ContinueNoteOnRelease)
                         return 1;
 
                     return 0;
@@ -78,9 +78,9 @@ namespace Quaneno.MIDIConverter.NY2
                 {
                     // With different note event types, Off comes before On or Cont at the same
                     // time and channel.
-                    if (conerEvent1.NoteEventType == E_NoteEventType.eNET_Off && conerEvent2.NoteEventType != E_NoteEventType.eNET_Off)
+                    if (conerEvent1.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && conerEvent2.NoteEventType != E_MidiConverterNoteEvents.eMCNE_NoteOff)
                         return -1;
-                    if (conerEvent2.NoteEventType == E_NoteEventType.eNET_Off && conerEvent1.NoteEventType != E_NoteEventType.eNET_Off)
+                    if (conerEvent2.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && conerEvent1.NoteEventType != E_MidiConverterNoteEvents.eMCNE_NoteOff)
                         return 1;
                     return 0;
                 }

@@ -38,9 +38,9 @@ namespace Quaneno.MIDIConverter.NY2
         {
             COLLECTION = new MessageCollection(new Dictionary<string, string>
                         {
-                            {"en-US", Resource.Quaneno_QMelody_Encode_MessageCode_Message_en_US},
-                            {"zh-CN", Resource.Quaneno_QMelody_Encode_MessageCode_Message_zh_CN},
-                            {"zh-TW", Resource.Quaneno_QMelody_Encode_MessageCode_Message_zh_TW},
+                            {"en-US", Properties.Resource.Quaneno_QMelody_Encode_MessageCode_Message_en_US},
+                            {"zh-CN", Properties.Resource.Quaneno_QMelody_Encode_MessageCode_Message_zh_CN},
+                            {"zh-TW", Properties.Resource.Quaneno_QMelody_Encode_MessageCode_Message_zh_TW},
                         });
             // Starts in the current thread culture; the setter runs because COLLECTION.CultureInfo
             // may still be null.

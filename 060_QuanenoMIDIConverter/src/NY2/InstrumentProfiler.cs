@@ -56,11 +56,11 @@ namespace Quaneno.MIDIConverter.NY2
             {
                 // Convert.ToInt16 throws on text that is not a number or lies outside the Int16
                 // range.
-                m_nInstrumentCount = Convert.ToInt16(m_strValueBuffer.ToString());
+                m_nInstrumentCount = System.Convert.ToInt16(m_strValueBuffer.ToString());
             }
             if (GetProfilerValue("InstInfo", "DrumCount", ref m_strValueBuffer, m_nValueBufferSize) > 0)
             {
-                m_nDrumCount = Convert.ToInt32(m_strValueBuffer.ToString());
+                m_nDrumCount = System.Convert.ToInt32(m_strValueBuffer.ToString());
             }
 
             m_lstInstInfo.Clear();
@@ -70,11 +70,11 @@ namespace Quaneno.MIDIConverter.NY2
                 InstrumentInfo instInfo = new InstrumentInfo();
                 if (GetProfilerValue(i.ToString(), "NoteMin", ref m_strValueBuffer, m_nValueBufferSize) > 0)
                 {
-                    instInfo.NoteMin = Convert.ToInt32(m_strValueBuffer.ToString());
+                    instInfo.NoteMin = System.Convert.ToInt32(m_strValueBuffer.ToString());
                 }
                 if (GetProfilerValue(i.ToString(), "NoteMax", ref m_strValueBuffer, m_nValueBufferSize) > 0)
                 {
-                    instInfo.NoteMax = Convert.ToInt32(m_strValueBuffer.ToString());
+                    instInfo.NoteMax = System.Convert.ToInt32(m_strValueBuffer.ToString());
                 }
                 if (GetProfilerValue(i.ToString(), "Wav", ref m_strValueBuffer, m_nValueBufferSize) > 0)
                 {
@@ -82,7 +82,7 @@ namespace Quaneno.MIDIConverter.NY2
                 }
                 if (GetProfilerValue(i.ToString(), "Mode", ref m_strValueBuffer, m_nValueBufferSize) > 0)
                 {
-                    instInfo.Mode = Convert.ToInt32(m_strValueBuffer.ToString());
+                    instInfo.Mode = System.Convert.ToInt32(m_strValueBuffer.ToString());
                 }
                 
                 // A section with no usable key is skipped, so list positions can differ from Index
@@ -109,7 +109,7 @@ namespace Quaneno.MIDIConverter.NY2
                 }
                 if (GetProfilerValue("D" + i.ToString(), "SampleRate", ref m_strValueBuffer, m_nValueBufferSize) > 0)
                 {
-                    drumInfo.SampleRate = Convert.ToDouble(m_strValueBuffer.ToString());
+                    drumInfo.SampleRate = System.Convert.ToDouble(m_strValueBuffer.ToString());
                 }
 
                 // As with instruments, an empty drum section is skipped and Index keeps the

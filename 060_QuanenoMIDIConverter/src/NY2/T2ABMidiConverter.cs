@@ -6,6 +6,7 @@ using Quaneno.Util;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.ServiceModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -417,7 +418,7 @@ namespace Quaneno.MIDIConverter.NY2
             {
                 // The channel count is the file's track count minus one, from a second read of the
                 // file.
-                int maxTracks = new MidiFile(fileConfig.FilePath, false).Tracks - 1;
+                int maxTracks = new NAudio.Midi.MidiFile(fileConfig.FilePath, false).Tracks - 1;
                 uint playTimeLengthMilseconds = (uint)((sumDelta / CMidiFile.Division) * CMidiFile.MicrosecondPerBeat / 1000);
                 // A file without a tempo event reports a tempo of 100.
                 if (Tempo == 0)
@@ -663,7 +664,7 @@ namespace Quaneno.MIDIConverter.NY2
                             if (isFirst == true)
                             {
                                 this.Tempo = 0;
-                                this.Tempo = (ushort)Math.Round(60000000 / (iEvent as IMidiTempoEvent).MicrosecondPerBeat);
+                                this.Tempo = (ushort)Math.Round(60000000d / (iEvent as IMidiTempoEvent).MicrosecondPerBeat);
                                 isFirst = false;
                             }
                         }

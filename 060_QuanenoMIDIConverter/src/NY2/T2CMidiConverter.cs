@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.ServiceModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;

@@ -37,9 +37,9 @@ namespace Quaneno.MIDIConverter.NY2
         {
             COLLECTION = new MessageCollection(new Dictionary<string, string>
                             {
-                                {"en-US", Resource.Quaneno_QMelody_Encode_WarningCode_Message_en_US},
-                                {"zh-CN", Resource.Quaneno_QMelody_Encode_WarningCode_Message_zh_CN},
-                                {"zh-TW", Resource.Quaneno_QMelody_Encode_WarningCode_Message_zh_TW},
+                                {"en-US", Properties.Resource.Quaneno_QMelody_Encode_WarningCode_Message_en_US},
+                                {"zh-CN", Properties.Resource.Quaneno_QMelody_Encode_WarningCode_Message_zh_CN},
+                                {"zh-TW", Properties.Resource.Quaneno_QMelody_Encode_WarningCode_Message_zh_TW},
                             });
             // Sets the initial culture through the setter so the table gets filled.
             CultureInfo = Thread.CurrentThread.CurrentCulture;

@@ -10,13 +10,13 @@ namespace Quaneno.QCode.Compiler
         /// </summary>
         public static bool IsOtp(this IMaskRom body)
         {
-            if (body == null || body.Family == BodyFamily.Unknown)
+            if (body == null || body.Family == ChipFamily.Unknown)
             {
                 return false;
             }
 
             var otp = OtpManager.GetBody(body.Id.ToString());
-            if (otp == null || otp.Family == BodyFamily.Unknown)
+            if (otp == null || otp.Family == ChipFamily.Unknown)
             {
                 return false;
             }

@@ -50,6 +50,11 @@ namespace Quaneno.QCode.Compiler
             _filename = filename;
         }
 
+        public string FilePath
+        {
+            get { return _filename; }
+        }
+
         /// <summary>
         /// FileMode.Create truncates an existing file. The missing directory is created first.
         /// </summary>

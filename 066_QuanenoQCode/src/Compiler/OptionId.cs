@@ -23,3 +23,17 @@ namespace Quaneno.QCode.Compiler
         old_IR_CARRY,
     }
 }
+
+namespace Quaneno.QCode.Compiler
+{
+    static class OptionIdExtensions
+    {
+        /// <summary>
+        /// True when the option has a value entry that accepts the body.
+        /// </summary>
+        public static bool Supports(this OptionId id, Quaneno.Core.IMaskRom body)
+        {
+            return new OptionIdManager().GetAccept(id, body) != null;
+        }
+    }
+}

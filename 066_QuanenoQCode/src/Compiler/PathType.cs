@@ -200,9 +200,12 @@ namespace Quaneno.QCode.Compiler {
 		[QcText("VT_BeforeRecord"), Supports(TargetFamilies = new[] { ChipFamily.NY6BX, ChipFamily.NY6CX })]															VT_BEFORERECORD,
 		[QcText("VT_BeforeTraining"), Supports(TargetFamilies = new[] { ChipFamily.NY6BX, ChipFamily.NY6CX })]															VT_BEFORETRAINING,
 		[QcText("Wakeup"), Supports (true)]                         WAKEUP,
+		[QcText("WaveID_RX"), Supports(TargetFamilies = new[] { ChipFamily.NY6BX, ChipFamily.NY6CX })]																WAVEID_RX,
+
 		/// <summary>
-		/// This is the last member and has no trailing comma. Adding a member after it needs one.
+		/// Not an entry point: an ordinary path name. It has no script keyword and no support
+		/// entry; it comes last so it shifts no other value.
 		/// </summary>
-		[QcText("WaveID_RX"), Supports(TargetFamilies = new[] { ChipFamily.NY6BX, ChipFamily.NY6CX })]																WAVEID_RX
+		UNKNOWN
 	}
 }

@@ -12,6 +12,10 @@ namespace Quaneno.QCode.Compiler
         /// </summary>
         Unknown = 0,
         /// <summary>
+        /// No variable type set: the same value as Unknown.
+        /// </summary>
+        vt_nil = Unknown,
+        /// <summary>
         /// VAR4
         /// </summary>
         [QcText("VAR4")] Var4,

@@ -22,5 +22,9 @@ namespace Quaneno.QCode.Compiler
         [QcText("status")] STATUS,
         UNKNOWN,
         UNKNOWN_BIT,
+        [QcText("16-bits register")] REGISTER16,
+        REGISTER16_BIT,
+        [QcText("32-bits register")] REGISTER32,
+        REGISTER32_BIT,
     }
 }

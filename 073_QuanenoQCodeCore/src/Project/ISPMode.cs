@@ -17,5 +17,6 @@ namespace Quaneno.QCode.Core.Project
         Bluetooth = 2,
         [Description("NFC")]
         NFC = 3,
+        RS485 = 4,
     }
 }

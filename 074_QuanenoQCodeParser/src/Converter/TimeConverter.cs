@@ -28,16 +28,17 @@ namespace Quaneno.QCode.Parser.Converter
         }
 
         /// <summary>
-        /// Gives the time in milliseconds; throws FormatException when the text is not a time.
+        /// Gives the time in whole milliseconds; throws FormatException when the text is not a
+        /// time.
         /// </summary>
-        public static float ConvertToMS(string text)
+        public static int ConvertToMS(string text)
         {
             float ms;
             if (!ConvertToMS(text, out ms))
             {
                 throw new FormatException(text);
             }
-            return ms;
+            return (int)Math.Round(ms);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Parser.Service
             Visitors.Clear();
 
             XmlDocument doc = new XmlDocument();
-            doc.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream($"Quaneno.QCode.Parser.Resources.Visitor.{ name }.xml"));
+            doc.Load(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream($"Quaneno.QCode.Parser.Resources.Visitor.{ name }.xml"));
 
             if (doc.DocumentElement == null)
             { 

@@ -122,19 +122,19 @@ namespace Quaneno.QCode.Parser.Visitors
             {
                 // PWM needs at least one PWM timer and PWM_2 needs two; _16Bit1 needs at least
                 // three 16-bit timers.
-                if (timer == Core.ActionTimer.PWM && ParseInfo.CurrentChip.PWM_TIMER < 1)
+                if (timer == Core.ActionTimer.PWMA && ParseInfo.CurrentChip.PWM_TIMER < 1)
                 {
                     ParseInfo.Action.Timer = Core.ActionTimer._8Bit;
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                     return;
                 }
-                else if (timer == Core.ActionTimer._16Bit1 && ParseInfo.CurrentChip.Bit16_Timer_Count < 3)
+                else if (timer == Core.ActionTimer.Timer1 && ParseInfo.CurrentChip.Bit16_Timer_Count < 3)
                 {
                     ParseInfo.Action.Timer = Core.ActionTimer._8Bit;
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                     return;
                 }
-                else if (timer == Core.ActionTimer.PWM_2 && ParseInfo.CurrentChip.PWM_TIMER < 2)
+                else if (timer == Core.ActionTimer.PWM2 && ParseInfo.CurrentChip.PWM_TIMER < 2)
                 {
                     ParseInfo.Action.Timer = Core.ActionTimer._8Bit;
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
@@ -197,7 +197,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         return;
                     }
 
-                    if (!ParseInfo.IoPinManager.PinHasCapability(pin, Core.IOPinUsedType.HW_PWM))
+                    if (!ParseInfo.IoPinManager.PinHasCapability(pin, Core.IOPinUsedType.PWM))
                     {
                         ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                         return;

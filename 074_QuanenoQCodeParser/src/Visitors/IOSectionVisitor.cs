@@ -57,12 +57,12 @@ namespace Quaneno.QCode.Parser.Visitors
                             Dictionary<string, object> temp;
                             // A pin already claimed, including one listed earlier in the same
                             // matrix, is reported and skipped, so duplicates register only once.
-                            if (PinManager.GetPin(pin, out temp) != IOPinUsedType.Unused)
+                            if (PinManager.GetPin(pin, out temp) != IOPinUsedType.None)
                             {
                                 ERROR_PIN_HAS_USED(value, pin);
                                 continue;
                             }
-                            PinManager.SetPin(pin, IOPinUsedType.MatrixInput, false);
+                            PinManager.SetPin(pin, IOPinUsedType.KeyMatrixInput, false);
                             PinManager.MatrixInputs.Add(pin);
                         }
 
@@ -76,12 +76,12 @@ namespace Quaneno.QCode.Parser.Visitors
                                 continue;
                             }
                             Dictionary<string, object> temp;
-                            if (PinManager.GetPin(pin, out temp) != IOPinUsedType.Unused)
+                            if (PinManager.GetPin(pin, out temp) != IOPinUsedType.None)
                             {
                                 ERROR_INVALID_MATRIX_VALUE(value);
                                 continue;
                             }
-                            PinManager.SetPin(pin, IOPinUsedType.MatrixOutput, false);
+                            PinManager.SetPin(pin, IOPinUsedType.KeyMatrixOutput, false);
                             PinManager.MatrixOutputs.Add(pin);
                         }
                         return;

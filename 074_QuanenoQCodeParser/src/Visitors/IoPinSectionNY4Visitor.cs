@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     int input = ( int )( double )( lefexp as CodePrimitiveExpression ).Value;
                     int output = ( int )( double )( rightexp as CodePrimitiveExpression ).Value;
 
-                    var pins = PinManager.GetPins( IOPinUsedType.AnyType );
+                    var pins = PinManager.GetPins( IOPinUsedType.AllMask );
                     if ( input < 1 )
                     {
                         Error_INVALID_MATRIX_VALUE( lefexp );
@@ -96,14 +96,14 @@ namespace Quaneno.QCode.Parser.Visitors
                 }
                 if ( copyi > 0 )
                 {
-                    PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyInput, false );
+                    PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixInput, false );
                     PinManager.MatrixInputs.Add( iopin );
                     copyi--;
                     continue;
                 }
                 if ( copyo > 0 )
                 {
-                    PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyOutput, false );
+                    PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixOutput, false );
                     PinManager.MatrixOutputs.Add( iopin );
                     copyo--;
                     continue;
@@ -122,15 +122,15 @@ namespace Quaneno.QCode.Parser.Visitors
                     var si = exp.Value;
                     // Small resistor is the default, and it stays when the value is neither W nor
                     // S (which is also reported).
-                    IOArgumentType type = IOArgumentType.PullUpSmallResister;
+                    IOArgumentType type = IOArgumentType.STRONG;
 
                     if ( string.Compare( si, "W", true ) == 0 )
                     {
-                        type = IOArgumentType.PullUpSmallResister;
+                        type = IOArgumentType.STRONG;
                     }
                     else if ( string.Compare( si, "S", true ) == 0 )
                     {
-                        type = IOArgumentType.PullUpLargeResister;
+                        type = IOArgumentType.WEAK;
                     }
                     else
                     {
@@ -142,7 +142,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         Dictionary<string, object> pinArguments;
                         IOPinUsedType t = PinManager.GetPin( pin, out pinArguments );
                         // Only pins with every MatrixKey flag set get the resistor setting.
-                        if ( ( t & IOPinUsedType.MatrixKey ) == IOPinUsedType.MatrixKey )
+                        if ( ( t & IOPinUsedType.Matrix ) == IOPinUsedType.Matrix )
                         {
                             pinArguments[ IoDirectTokens.RESISTOR ] = type;
                         }
@@ -164,7 +164,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 if ( exp != null )
                 {
                     CodeExpressionCollection collection = exp.Initializers;
-                    var pins = PinManager.GetPins( IOPinUsedType.DirectINInput );
+                    var pins = PinManager.GetPins( IOPinUsedType.GpioInput );
                     for ( int i = 0; i < collection.Count; i++ )
                     {
                         var modeexp = collection[ i ];
@@ -182,17 +182,17 @@ namespace Quaneno.QCode.Parser.Visitors
                                 Dictionary<string, object> pinArgs;
                                 PinManager.GetPin( pins[ i ], out pinArgs );
                                 pinArgs[ IoDirectTokens.INPUT ] = m.Key;
-                                if ( m.Key == IOArgumentType.Pull )
+                                if ( m.Key == IOArgumentType.PULL_HIGH )
                                 {
                                     var key = match.Result( "${pull}" );
                                     // Falls back to the large resistor if the captured key is
                                     // somehow missing from the table.
-                                    pinArgs[ IoDirectTokens.RESISTOR ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.PullUpLargeResister;
+                                    pinArgs[ IoDirectTokens.RESISTOR ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.WEAK;
                                 }
                                 else
                                 {
                                     var key = match.Result( "${state}" );
-                                    pinArgs[ IoDirectTokens.TRIGGER ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.LowTriggered;
+                                    pinArgs[ IoDirectTokens.TRIGGER ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.FALL;
                                 }
                                 ishaserror = false;
                                 break;
@@ -220,7 +220,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 if ( exp != null )
                 {
                     CodeExpressionCollection collection = exp.Initializers;
-                    var pins = PinManager.GetPins( IOPinUsedType.AnyType );
+                    var pins = PinManager.GetPins( IOPinUsedType.AllMask );
                     var i = 0;
                     for ( ; i < collection.Count; i++ )
                     {
@@ -243,10 +243,10 @@ namespace Quaneno.QCode.Parser.Visitors
                             if ( match.Success )
                             {
                                 var key = match.Result( "${state}" );
-                                pinargs[ IoDirectTokens.INITIAL ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.LowTriggered;
+                                pinargs[ IoDirectTokens.INITIAL ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.FALL;
 
                                 var key1 = match.Result( "${busy}" );
-                                pinargs[ IoDirectTokens.BUSY ] = _dict.ContainsKey( key1 ) ? _dict[ key1 ] : IOArgumentType.LowTriggered;
+                                pinargs[ IoDirectTokens.BUSY ] = _dict.ContainsKey( key1 ) ? _dict[ key1 ] : IOArgumentType.FALL;
 
                                 ishaserror = false;
                                 break;
@@ -284,7 +284,7 @@ namespace Quaneno.QCode.Parser.Visitors
         readonly IDictionary<IOArgumentType, Regex> _inputRegexColl = new Dictionary<IOArgumentType, Regex>
                                                                            {
                                                                                {
-                                                                                   IOArgumentType.Pull,
+                                                                                   IOArgumentType.PULL_HIGH,
                                                                                    new Regex(
                                                                                        "^P:(?<pull>(W|S))$", RegOpts )
                                                                                    },
@@ -310,27 +310,27 @@ namespace Quaneno.QCode.Parser.Visitors
         /// </summary>
         readonly IDictionary<string, IOArgumentType> _dict = new Dictionary<string, IOArgumentType>
                                                                   {
-                                                                      { "H", IOArgumentType.HighTriggered },
-                                                                      { "L", IOArgumentType.LowTriggered },
+                                                                      { "H", IOArgumentType.Rising },
+                                                                      { "L", IOArgumentType.FALL },
                                                                       {
-                                                                          "BH", IOArgumentType.HighTriggered
+                                                                          "BH", IOArgumentType.Rising
                                                                           },
                                                                       {
-                                                                          "BL", IOArgumentType.LowTriggered
+                                                                          "BL", IOArgumentType.FALL
                                                                           },
                                                                       {
                                                                           "W",
-                                                                          IOArgumentType.PullUpSmallResister
+                                                                          IOArgumentType.STRONG
                                                                           },
                                                                       {
                                                                           "S",
-                                                                          IOArgumentType.PullUpLargeResister
+                                                                          IOArgumentType.WEAK
                                                                           },
                                                                       {
-                                                                          "LT",IOArgumentType.LowTriggered
+                                                                          "LT",IOArgumentType.FALL
                                                                           },
                                                                       {
-                                                                          "HT",IOArgumentType.HighTriggered
+                                                                          "HT",IOArgumentType.Rising
                                                                           }
                                                                   };
 

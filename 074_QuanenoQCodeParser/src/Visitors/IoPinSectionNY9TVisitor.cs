@@ -29,9 +29,9 @@ namespace Quaneno.QCode.Parser.Visitors
         private readonly IDictionary<Regex, IOArgumentType> _inputRegexColl =
             new Dictionary<Regex, IOArgumentType>
             {
-                { new Regex(@"^F:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.FloatingInput },
-                { new Regex(@"^P:S:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.PPInputStrong },
-                { new Regex(@"^P:W:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.PPInputWeak },
+                { new Regex(@"^F:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.FLOAT },
+                { new Regex(@"^P:S:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.STRONG },
+                { new Regex(@"^P:W:(?<type>(OD|CMOS)):(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?$", ConstRegexOptions), IOArgumentType.WEAK },
             };
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Parser.Visitors
         private readonly IDictionary<IOPinUsedType, Regex> _outputRegexColl =
             new Dictionary<IOPinUsedType, Regex>
             {
-                { IOPinUsedType.InOut, new Regex(@"^(?<input>(P:W|P:S|F)):(?<output>(OD|CMOS))(:(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?)?:(?<init>[LH]):(?<busy>(BL|BH))?$", ConstRegexOptions) },
+                { (IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput), new Regex(@"^(?<input>(P:W|P:S|F)):(?<output>(OD|CMOS))(:(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?)?:(?<init>[LH]):(?<busy>(BL|BH))?$", ConstRegexOptions) },
                 { IOPinUsedType.PWM, new Regex(@"^PWM:(?<sink>(CS|CD|LS|D|N))(_(?<current>(33|50|83|100)))?:[LH]$", ConstRegexOptions) }
             };
 
@@ -66,24 +66,24 @@ namespace Quaneno.QCode.Parser.Visitors
         private readonly IDictionary<string, IOArgumentType> _dict =
             new Dictionary<string, IOArgumentType>
             {
-                { "100", IOArgumentType.I100mA },
-                { "83" , IOArgumentType.I83mA },
-                { "50" , IOArgumentType.I50mA },
-                { "33" , IOArgumentType.I33mA },
+                { "100", IOArgumentType.S100 },
+                { "83" , IOArgumentType.S83 },
+                { "50" , IOArgumentType.S50 },
+                { "33" , IOArgumentType.S33 },
                 { "CS" , IOArgumentType.CurrentCmosArbitrary },
                 { "CD" , IOArgumentType.CurrentCmosArbitrary },
                 { "LS" , IOArgumentType.CurrentCmosActive },
                 { "D"  , IOArgumentType.CurrentCmosNone },
                 { "N"  , IOArgumentType.CurrentCmosNone },
-                { "H"  , IOArgumentType.InitHigh },
-                { "L"  , IOArgumentType.InitLow },
-                { "BH" , IOArgumentType.InitHigh },
-                { "BL" , IOArgumentType.InitLow },
-                { "P:W", IOArgumentType.PPInputWeak },
-                { "P:S", IOArgumentType.PPInputStrong },
-                { "F"  , IOArgumentType.FloatingInput },
-                { "CMOS", IOArgumentType.OutputCmos },
-                { "OD" , IOArgumentType.OutputOpenDrain }
+                { "H"  , IOArgumentType.HIGH },
+                { "L"  , IOArgumentType.LOW },
+                { "BH" , IOArgumentType.HIGH },
+                { "BL" , IOArgumentType.LOW },
+                { "P:W", IOArgumentType.WEAK },
+                { "P:S", IOArgumentType.STRONG },
+                { "F"  , IOArgumentType.FLOAT },
+                { "CMOS", IOArgumentType.CMOS },
+                { "OD" , IOArgumentType.OPEN_DRAIN }
             };
 
         public IoPinSectionNY9TVisitor(QCodeCodeVisitor visitor) : base(visitor)
@@ -93,9 +93,9 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             // On NU16F208BH, pin 0 of Port0 is reserved for touch before the script's own Touch
             // count is applied.
-            if (Visitor.ParseInfo.CurrentChip.ChipType == MicronChip.NU16F208BH)
+            if (Visitor.ParseInfo.CurrentChip.ChipType == MaskRomId.NU16F208BH)
             {
-                Visitor.IoPinManager.SetPin(new IoPin(MicronPort.Port0, 0), IOPinUsedType.TouchKey, false);
+                Visitor.IoPinManager.SetPin(new IoPin(MicronPort.Port0, 0), IOPinUsedType.Touch, false);
             }
 
             CodeVariableAssignStatement touchStmt;
@@ -105,7 +105,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 if (initVal is CodeSnippetExpression)
                 {
                     string value = (initVal as CodeSnippetExpression).Value;
-                    var touchPins = Visitor.IoPinManager.GetPinsByCapability(IOPinUsedType.TouchKey);
+                    var touchPins = Visitor.IoPinManager.GetPinsByCapability(IOPinUsedType.Touch);
 
                     bool isError = false;
                     int nums;
@@ -134,7 +134,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     // claims the first two capable pins.
                     for (int i = 0; i < nums; i++)
                     {
-                        Visitor.IoPinManager.SetPin(touchPins[i], IOPinUsedType.TouchKey, false);
+                        Visitor.IoPinManager.SetPin(touchPins[i], IOPinUsedType.Touch, false);
                     }
                 }
             }
@@ -150,7 +150,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     // Modes map by position onto the pins that are already InOut or Input; any
                     // extra entries beyond that count are reported and skipped.
-                    IList<IoPin> pins = Visitor.IoPinManager.GetPins(IOPinUsedType.InOut | IOPinUsedType.Input);
+                    IList<IoPin> pins = Visitor.IoPinManager.GetPins((IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput) | IOPinUsedType.GpioInput);
                     var inputModeExpressions = ((initVal as CodeIOModeArrayInitializersExpression) as CodeArrayInitializerExpression).Initializers;
                     for (int i = 0; i < inputModeExpressions.Count; i++)
                     {
@@ -174,10 +174,10 @@ namespace Quaneno.QCode.Parser.Visitors
                             if (currMatch.Success)
                             {
                                 // P:W and P:S
-                                if (regexTypePair.Value == IOArgumentType.PPInputWeak ||
-                                    regexTypePair.Value == IOArgumentType.PPInputStrong)
+                                if (regexTypePair.Value == IOArgumentType.WEAK ||
+                                    regexTypePair.Value == IOArgumentType.STRONG)
                                 {
-                                    pinMask.Add(IoDirectTokens.INPUT, IOArgumentType.ResistorOn);
+                                    pinMask.Add(IoDirectTokens.INPUT, IOArgumentType.PULL_HIGH);
                                     pinMask.Add(IoDirectTokens.RESISTOR, regexTypePair.Value);
                                 }
                                 else
@@ -230,7 +230,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     // Output modes are taken in order onto the pins that are still Unused at this
                     // point, so this must run after touch, Direct and input mode have claimed
                     // theirs.
-                    var sPins = Visitor.IoPinManager.GetPins(IOPinUsedType.Unused);
+                    var sPins = Visitor.IoPinManager.GetPins(IOPinUsedType.None);
                     // 设置 IO 模式
                     var outputModeExpressions = ((initVal as CodeIOModeArrayInitializersExpression) as CodeArrayInitializerExpression).Initializers;
                     int columns = outputModeExpressions.Count;
@@ -249,7 +249,7 @@ namespace Quaneno.QCode.Parser.Visitors
                             var currPin = sPins[i];
                             if (currMatch.Success)
                             {
-                                if (regexUsagePair.Key == IOPinUsedType.InOut)
+                                if (regexUsagePair.Key == (IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput))
                                 {
                                     VisitOutputArg_InOut(currMatch, currPin, outputMode);
                                     break;
@@ -280,9 +280,9 @@ namespace Quaneno.QCode.Parser.Visitors
             var inputMode = _dict[match.Result("${input}")];
 
             // 不同模式设置：P:W（P:S）或者 F
-            if (inputMode == IOArgumentType.PPInputWeak || inputMode == IOArgumentType.PPInputStrong)
+            if (inputMode == IOArgumentType.WEAK || inputMode == IOArgumentType.STRONG)
             {
-                args.Add(IoDirectTokens.INPUT, IOArgumentType.ResistorOn);
+                args.Add(IoDirectTokens.INPUT, IOArgumentType.PULL_HIGH);
                 args.Add(IoDirectTokens.RESISTOR, inputMode);
             }
             else
@@ -327,7 +327,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 args.Add(IoDirectTokens.CURRENT, _dict[currValue]);
             }
 
-            Visitor.IoPinManager.SetPin(pin, IOPinUsedType.InOut | IOPinUsedType.Output, false);
+            Visitor.IoPinManager.SetPin(pin, (IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput) | IOPinUsedType.GpioOutput, false);
         }
 
         private void VisitOutputArg_PWM(Match match, IoPin pin, CodeExpression ioSubExpr)
@@ -358,13 +358,13 @@ namespace Quaneno.QCode.Parser.Visitors
             Visitor.IoPinManager.SetPin(pin, IOPinUsedType.PWM, false);
 
             // Nu16F208BH
-            if ((cmosSink == "CD") && (ParseInfo.CurrentChip.ChipType != MicronChip.NU16F208BH))
+            if ((cmosSink == "CD") && (ParseInfo.CurrentChip.ChipType != MaskRomId.NU16F208BH))
             {
                 this.ERROR_INVALID_VALUE(ioSubExpr, "Output_Mode");
             }
 
             // Nu16F208BH.B 256 模式
-            if ((ParseInfo.CurrentChip.ChipType == MicronChip.NU16F208BH) &&
+            if ((ParseInfo.CurrentChip.ChipType == MaskRomId.NU16F208BH) &&
                 (ParseInfo.Options.PWMFrameRate == PwmFrameRate.B256))
             {
                 // At the B256 frame rate on NU16F208BH, PWM must be on Port4 and only one PWM pin

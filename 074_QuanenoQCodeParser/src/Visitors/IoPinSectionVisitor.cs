@@ -84,13 +84,13 @@ namespace Quaneno.QCode.Parser.Visitors
                 }
                 if ( iopin.Port == MicronPort.PortA && input > 0 )
                 {
-                    PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyInput, false );
+                    PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixInput, false );
                     PinManager.MatrixInputs.Add( iopin );
                     input--;
                 }
                 else if ( iopin.Port == MicronPort.PortB && copyo > 0 )
                 {
-                    PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyOutput, false );
+                    PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixOutput, false );
                     PinManager.MatrixOutputs.Add( iopin );
                     copyo--;
                 }
@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     if ( input > 0 )
                     {
-                        PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyInput, false );
+                        PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixInput, false );
                         PinManager.MatrixInputs.Add( iopin );
                         input--;
                     }
@@ -127,14 +127,14 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     if ( input > 0 )
                     {
-                        PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyInput, false );
+                        PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixInput, false );
                         PinManager.MatrixInputs.Add( iopin );
                         input--;
                         ispbinput = true;
                     }
                     else if ( !ispbinput && output > 0 )
                     {
-                        PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyOutput, false );
+                        PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixOutput, false );
                         PinManager.MatrixOutputs.Add( iopin );
                         output--;
                     }
@@ -143,7 +143,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     if ( output > 0 )
                     {
-                        PinManager.SetPin( iopin, IOPinUsedType.MatrixKeyOutput, false );
+                        PinManager.SetPin( iopin, IOPinUsedType.KeyMatrixOutput, false );
                         PinManager.MatrixOutputs.Add( iopin );
                         output--;
                     }
@@ -166,7 +166,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 var init = st.InitExpression as CodeSnippetExpression;
                 if ( init != null )
                 {
-                    var pins = PinManager.GetPins( IOPinUsedType.AnyType );
+                    var pins = PinManager.GetPins( IOPinUsedType.AllMask );
                     var iserror = false;
                     int count;
                     if ( int.TryParse( init.Value, out count ) )
@@ -178,7 +178,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         }
                         for ( int i = 0; i < count; i++ )
                         {
-                            PinManager.SetPin( pins[ i ], IOPinUsedType.DirectINInput, false );
+                            PinManager.SetPin( pins[ i ], IOPinUsedType.GpioInput, false );
                         }
                     }
                     else

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace Quaneno.QCode.Parser.Visitors
         /// NY5 input arguments of parenthesized list.
         /// </summary>
         readonly IDictionary<IOArgumentType, Regex> _inputRegexs = new Dictionary<IOArgumentType, Regex> {
-            { IOArgumentType.PULL, new Regex(@"^P$",          RegexOptions.Compiled | RegexOptions.IgnoreCase) },
+            { IOArgumentType.PULL_HIGH, new Regex(@"^P$",          RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.FALL, new Regex(@"^F:(?<state>(LT|HT))$",  RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.PULL_CHK, new Regex(@"^I/O:P:(?<current>(N|LS)):(?<state>(L|H))$", RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.OD_CHK,   new Regex(@"^I/O:OD:(?<current>(N|LS)):(?<state>(L|H))$", RegexOptions.Compiled | RegexOptions.IgnoreCase) }
@@ -40,8 +41,8 @@ namespace Quaneno.QCode.Parser.Visitors
         /// </summary>
         readonly IDictionary<string, IOArgumentType> _dict = new Dictionary<string, IOArgumentType> { 
             { "LS", IOArgumentType.LEVEL_SHIFT }, 
-            { "H",  IOArgumentType.INITIAL_H },
-            { "L",  IOArgumentType.INITIAL_L },
+            { "H",  IOArgumentType.HIGH },
+            { "L",  IOArgumentType.LOW },
             { "BH", IOArgumentType.BUSY_H },
             { "BL", IOArgumentType.BUSY_L },
             { "LT", IOArgumentType.FIXED_LT },
@@ -75,7 +76,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     int left = (int)(double)(valueLeft as CodePrimitiveExpression).Value;
                     int right = (int)(double)(valueRight as CodePrimitiveExpression).Value;
 
-                    var allOutPins = PinManager.GetPins(IOPinUsedType.NONE);
+                    var allOutPins = PinManager.GetPins(IOPinUsedType.None);
 
                     if (left < 1)
                     {
@@ -154,11 +155,11 @@ namespace Quaneno.QCode.Parser.Visitors
                     // InputResistor is left unchanged.
                     if (string.Compare(cse.Value, @"W", true) == 0)
                     {
-                        PinManager.InputResistor = IOArgumentType.WEAK_INPUT;
+                        PinManager.InputResistor = IOArgumentType.WEAK;
                     }
                     else if (string.Compare(cse.Value, @"S", true) == 0)
                     {
-                        PinManager.InputResistor = IOArgumentType.STRONG_INPUT;
+                        PinManager.InputResistor = IOArgumentType.STRONG;
                     }
                     else
                     {
@@ -198,14 +199,14 @@ namespace Quaneno.QCode.Parser.Visitors
                     {
                         // RESERVED is combined with the matrix role so the pin is marked as taken
                         // for later lookups.
-                        PinManager.SetPin(pin, IOPinUsedType.MATRIX_INPUT_PULL | IOPinUsedType.RESERVED);
+                        PinManager.SetPin(pin, IOPinUsedType.KeyMatrixInput | IOPinUsedType.RESERVE);
                         PinManager.MatrixInputs.Add(pin);
                         input--;
                     }
                 }
                 else if (output > 0)
                 {
-                    PinManager.SetPin(pin, IOPinUsedType.MATRIX_OUTPUT_OD | IOPinUsedType.RESERVED);
+                    PinManager.SetPin(pin, IOPinUsedType.KeyMatrixOutput | IOPinUsedType.RESERVE);
                     PinManager.MatrixOutputs.Add(pin);
                     output--;
                 }
@@ -239,7 +240,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     var inputCollection = inputs.Initializers;
 
                     // Get all available pins which can be defined in "Input_Mode" statement
-                    var avaiLablePins = PinManager.GetPins(IOPinUsedType.AVAILABLE_IO_ONLY);
+                    var avaiLablePins = PinManager.GetPins(IOPinUsedType.None);
 
                     // The i-th item configures the i-th available pin. Each item beyond the pin
                     // count is reported separately, and the loop does not stop.
@@ -269,14 +270,14 @@ namespace Quaneno.QCode.Parser.Visitors
                                         // always succeeds. The NONE fallback only guards the
                                         // dictionary access.
                                         string trigger = result.Result("${state}");
-                                        attribs[IoDirectTokens.TRIGGER] = _dict.ContainsKey(trigger) ? _dict[trigger] : IOArgumentType.NONE;
+                                        attribs[IoDirectTokens.TRIGGER] = _dict.ContainsKey(trigger) ? _dict[trigger] : IOArgumentType.EMPTY;
                                     }
 
                                     if (regexPair.Key == IOArgumentType.PULL_CHK ||
                                         regexPair.Key == IOArgumentType.OD_CHK)
                                     {
                                         string state = result.Result("${state}");
-                                        attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.NONE;
+                                        attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.EMPTY;
                                         string current = result.Result("${current}");
                                         // N is not a key in _dict, so a current of N maps to
                                         // NORMAL through the fallback. LS maps to LEVEL_SHIFT.
@@ -288,7 +289,7 @@ namespace Quaneno.QCode.Parser.Visitors
                                     // already been set from the item.
                                     if (regexPair.Key == IOArgumentType.OD_CHK && !ParseInfo.CurrentChip.Supports(HardwareFunction.FAST_OD_INPUT))
                                     {
-                                        attribs[IoDirectTokens.INPUT] = IOArgumentType.PULL; // Parse as PULL if there's no FAST_OD_INPUT capability.
+                                        attribs[IoDirectTokens.INPUT] = IOArgumentType.PULL_HIGH; // Parse as PULL if there's no FAST_OD_INPUT capability.
                                         break;
                                     }
 
@@ -324,7 +325,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     // Output modes index into every pin, not only the available I/O pins used by
                     // Input_Mode. As a result, the item positions of the two lists can refer to
                     // different pins.
-                    var availableOutputPins = PinManager.GetPins(IOPinUsedType.NONE);   // use NONE to get all pin  
+                    var availableOutputPins = PinManager.GetPins(IOPinUsedType.None);   // use NONE to get all pin  
 
                     for (int i = 0; i < outputCollection.Count; i++)
                     {
@@ -343,18 +344,18 @@ namespace Quaneno.QCode.Parser.Visitors
                                 if (result.Success)
                                 {
                                     attribs[IoDirectTokens.CURRENT_TYPE] = regexPair.Key;
-                                    if (regexPair.Key == IOArgumentType.CURRENT || regexPair.Key == IOArgumentType.LEVEL_SHIFT)
+                                    if (regexPair.Key == IOArgumentType.SINK || regexPair.Key == IOArgumentType.LEVEL_SHIFT)
                                     {
                                         // no param in "CS" or "LS"
-                                        attribs[IoDirectTokens.CONNECT] = IOArgumentType.TIMER_NONE;
+                                        attribs[IoDirectTokens.CONNECT] = IOArgumentType.EMPTY;
                                     }
 
                                     // Both output patterns require the state and busy groups, so
                                     // each lookup finds a key.
                                     string state = result.Result("${state}");
-                                    attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.NONE;
+                                    attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.EMPTY;
                                     string busy = result.Result("${busy}");
-                                    attribs[IoDirectTokens.BUSY] = _dict.ContainsKey(busy) ? _dict[busy] : IOArgumentType.NONE;
+                                    attribs[IoDirectTokens.BUSY] = _dict.ContainsKey(busy) ? _dict[busy] : IOArgumentType.EMPTY;
                                     hasErrValue = false;
                                     break;
                                 }
@@ -398,7 +399,7 @@ namespace Quaneno.QCode.Parser.Visitors
         /// </summary>
         readonly IDictionary<IOArgumentType, Regex> _ny7InputRegexColl = new Dictionary<IOArgumentType, Regex>
         {
-            { IOArgumentType.PULL, new Regex(@"^P:(?<state>(LT|HT))$",    RegexOptions.Compiled | RegexOptions.IgnoreCase) },
+            { IOArgumentType.PULL_HIGH, new Regex(@"^P:(?<state>(LT|HT))$",    RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.FALL, new Regex(@"^F:(?<state>(LT|HT))$",    RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.FAST_PULL, new Regex(@"^PF:(?<state>(LT))$", RegexOptions.Compiled | RegexOptions.IgnoreCase) }
         };
@@ -410,15 +411,15 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             { IOArgumentType.NORMAL,      new Regex(@"^N:(?<state>[LH])(:(?<busy>(BH|BL)))?$",  RegexOptions.Compiled | RegexOptions.IgnoreCase) },
             { IOArgumentType.LEVEL_SHIFT, new Regex(@"^LS:(?<state>[LH])(:(?<busy>(BH|BL)))?$", RegexOptions.Compiled | RegexOptions.IgnoreCase) },
-            { IOArgumentType.CURRENT,     new Regex(@"^CS:(?<state>[LH])(:(?<busy>(BH|BL)))?$", RegexOptions.Compiled | RegexOptions.IgnoreCase) }
+            { IOArgumentType.SINK,     new Regex(@"^CS:(?<state>[LH])(:(?<busy>(BH|BL)))?$", RegexOptions.Compiled | RegexOptions.IgnoreCase) }
         };
 
         /// <summary>
         /// initial value mapper.
         /// </summary>
         readonly IDictionary<string, IOArgumentType> _dict = new Dictionary<string, IOArgumentType> { 
-            { "H",  IOArgumentType.INITIAL_H },
-            { "L",  IOArgumentType.INITIAL_L },
+            { "H",  IOArgumentType.HIGH },
+            { "L",  IOArgumentType.LOW },
             { "BH", IOArgumentType.BUSY_H },
             { "BL", IOArgumentType.BUSY_L },
             { "LT", IOArgumentType.FIXED_LT },
@@ -449,11 +450,11 @@ namespace Quaneno.QCode.Parser.Visitors
                     // InputResistor as it was.
                     if (string.Compare(valueStr, @"W", true) == 0)
                     {
-                        PinManager.InputResistor = IOArgumentType.WEAK_INPUT;
+                        PinManager.InputResistor = IOArgumentType.WEAK;
                     }
                     else if (string.Compare(valueStr, @"S", true) == 0)
                     {
-                        PinManager.InputResistor = IOArgumentType.STRONG_INPUT;
+                        PinManager.InputResistor = IOArgumentType.STRONG;
                     }
                     else
                     {
@@ -485,7 +486,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     int left = (int)(double)(valueLeft as CodePrimitiveExpression).Value;
                     int right = (int)(double)(valueRight as CodePrimitiveExpression).Value;
 
-                    var allOutPins = PinManager.GetPins(IOPinUsedType.NONE);
+                    var allOutPins = PinManager.GetPins(IOPinUsedType.None);
 
                     if (left < 1)
                     {
@@ -553,7 +554,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     var inputCollection = ((CodeIOModeArrayInitializersExpression)(initExpression as CodeIOModeArrayInitializersExpression)).Initializers;
 
                     // Get all available pins which can be defined in "Input_Mode" statement
-                    var avaiLablePins = PinManager.GetPins(IOPinUsedType.AVAILABLE_IO_ONLY);
+                    var avaiLablePins = PinManager.GetPins(IOPinUsedType.None);
 
                     for (int i = 0; i < inputCollection.Count; i++)
                     {
@@ -576,20 +577,20 @@ namespace Quaneno.QCode.Parser.Visitors
                             // invalid.
                             if (item.ToString() == @"P")
                             {
-                                attribs[IoDirectTokens.INPUT] = IOArgumentType.PULL;
-                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.INPUT] = IOArgumentType.PULL_HIGH;
+                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else if (item.ToString() == @"F")
                             {
                                 attribs[IoDirectTokens.INPUT] = IOArgumentType.FALL;
-                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else if (item.ToString() == @"PF")
                             {
                                 attribs[IoDirectTokens.INPUT] = IOArgumentType.FAST_PULL;
-                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else
@@ -604,7 +605,7 @@ namespace Quaneno.QCode.Parser.Visitors
                                         attribs[IoDirectTokens.INPUT] = regexPair.Key;
 
                                         string state = result.Result("${state}");
-                                        attribs[IoDirectTokens.TRIGGER] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.NONE;
+                                        attribs[IoDirectTokens.TRIGGER] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.EMPTY;
                                         hasErrValue = false;
                                         break;
                                     }
@@ -637,7 +638,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     var outputCollection = ((CodeIOModeArrayInitializersExpression)(initExpression as CodeIOModeArrayInitializersExpression)).Initializers;
                     // This takes all pins, so output item i maps to pin i even when that pin is
                     // reserved by the matrix.
-                    var availableOutputPins = PinManager.GetPins(IOPinUsedType.NONE);   // use NONE to get all pin  
+                    var availableOutputPins = PinManager.GetPins(IOPinUsedType.None);   // use NONE to get all pin  
 
                     for (int i = 0; i < outputCollection.Count; i++)
                     {
@@ -656,24 +657,24 @@ namespace Quaneno.QCode.Parser.Visitors
                             if (item.ToString() == @"N")
                             {
                                 attribs[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.NORMAL;
-                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.NONE;
-                                attribs[IoDirectTokens.BUSY] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
+                                attribs[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else if (item.ToString() == @"CS")
                             {
-                                attribs[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.CURRENT;
-                                attribs[IoDirectTokens.CONNECT] = IOArgumentType.TIMER_NONE;
-                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.NONE;
-                                attribs[IoDirectTokens.BUSY] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.SINK;
+                                attribs[IoDirectTokens.CONNECT] = IOArgumentType.EMPTY;
+                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
+                                attribs[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else if (item.ToString() == @"LS")
                             {
                                 attribs[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.LEVEL_SHIFT;
-                                attribs[IoDirectTokens.CONNECT] = IOArgumentType.TIMER_NONE;
-                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.NONE;
-                                attribs[IoDirectTokens.BUSY] = IOArgumentType.NONE;
+                                attribs[IoDirectTokens.CONNECT] = IOArgumentType.EMPTY;
+                                attribs[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
+                                attribs[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
                                 hasErrValue = false;
                             }
                             else
@@ -687,19 +688,19 @@ namespace Quaneno.QCode.Parser.Visitors
                                     {
                                         attribs[IoDirectTokens.CURRENT_TYPE] = regexPair.Key;
 
-                                        if (regexPair.Key == IOArgumentType.CURRENT || regexPair.Key == IOArgumentType.LEVEL_SHIFT)
+                                        if (regexPair.Key == IOArgumentType.SINK || regexPair.Key == IOArgumentType.LEVEL_SHIFT)
                                         {
                                             // no param in "CS" or "LS"
-                                            attribs[IoDirectTokens.CONNECT] = IOArgumentType.TIMER_NONE;
+                                            attribs[IoDirectTokens.CONNECT] = IOArgumentType.EMPTY;
                                         }
 
                                         string state = result.Result("${state}");
-                                        attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.NONE;
+                                        attribs[IoDirectTokens.INITIAL] = _dict.ContainsKey(state) ? _dict[state] : IOArgumentType.EMPTY;
                                         // The busy part is optional here. When the group did not
                                         // take part in the match, Result returns an empty string,
                                         // which is not a key, so BUSY becomes NONE.
                                         string busy = result.Result("${busy}");
-                                        attribs[IoDirectTokens.BUSY] = _dict.ContainsKey(busy) ? _dict[busy] : IOArgumentType.NONE;
+                                        attribs[IoDirectTokens.BUSY] = _dict.ContainsKey(busy) ? _dict[busy] : IOArgumentType.EMPTY;
                                         hasErrValue = false;
                                         break;
                                     }

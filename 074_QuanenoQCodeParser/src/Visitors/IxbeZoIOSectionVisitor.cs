@@ -103,7 +103,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // accepted but stores nothing, so the pin stays unused.
                 if (IsMatch(value, "Input"))
                 {
-                    PinManager.SetPin(pin, IOPinUsedType.Input, false);
+                    PinManager.SetPin(pin, IOPinUsedType.GpioInput, false);
                 }
                 else if (!IsMatch(value, "Output"))
                 {
@@ -246,11 +246,11 @@ namespace Quaneno.QCode.Parser.Visitors
 
                 if (IsMatch(pinValue, "weak"))
                 {
-                    pinInfo[IoDirectTokens.RESISTOR] = IOArgumentType.weak;
+                    pinInfo[IoDirectTokens.RESISTOR] = IOArgumentType.WEAK;
                 }
                 else
                 {
-                    pinInfo[IoDirectTokens.RESISTOR] = IOArgumentType.strong;
+                    pinInfo[IoDirectTokens.RESISTOR] = IOArgumentType.STRONG;
                     if (!IsMatch(pinValue, "strong"))
                     {
                         this.ERROR_INVALID_VALUE(valueArray, stmt.Name);
@@ -275,19 +275,19 @@ namespace Quaneno.QCode.Parser.Visitors
                 Dictionary<string, object> info;
                 PinManager.GetPin(pin, out info);
                 if (!info.ContainsKey(IoDirectTokens.INPUT))
-                    info[IoDirectTokens.INPUT] = IOArgumentType.cmos;
+                    info[IoDirectTokens.INPUT] = IOArgumentType.CMOS;
 
                 if (!info.ContainsKey(IoDirectTokens.TRIGGER))
-                    info[IoDirectTokens.TRIGGER] = IOArgumentType.none;
+                    info[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.CURRENT_TYPE))
                     info[IoDirectTokens.CURRENT_TYPE] = IOArgumentType._4mA;
 
                 if (!info.ContainsKey(IoDirectTokens.INITIAL))
-                    info[IoDirectTokens.INITIAL] = IOArgumentType.none;
+                    info[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.BUSY))
-                    info[IoDirectTokens.BUSY] = IOArgumentType.none;
+                    info[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
             }
         }
 

@@ -54,11 +54,11 @@ namespace Quaneno.QCode.Parser.Visitors
         /// </summary>
         void Initialize()
         {
-            ParseInfo.Options.OSC.Clock = Core.ClockMode.X2M;
+            ParseInfo.Options.OSC.Clock = Core.ClockMode.C_2MHz;
             // I2C starts disabled but with master mode already chosen, so a script that only
             // enables I2C gets master mode.
             ParseInfo.Options.I2C.Enable = false;
-            ParseInfo.Options.I2C.Mode = Core.Project.I2CMode.MASTER;
+            ParseInfo.Options.I2C.Mode = Core.Project.I2CMode.Master;
         }
 
     }

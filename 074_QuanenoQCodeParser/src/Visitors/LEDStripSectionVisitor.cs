@@ -87,24 +87,24 @@ namespace Quaneno.QCode.Parser.Visitors
                 // Timer choices beyond what the chip provides fall back to H16_TIMER1 and report
                 // an error, so a usable timer is still stored. H16_TIMER3 needs at least 3
                 // sixteen-bit timers, and H16_TIMER4 needs at least 4.
-                if (timer == ActionTimer.H16_TIMER3 && ParseInfo.CurrentChip.Bit16_Timer_Count < 3)
+                if (timer == ActionTimer.Timer3 && ParseInfo.CurrentChip.Bit16_Timer_Count < 3)
                 {
-                    ParseInfo.LEDStrip.Timer = ActionTimer.H16_TIMER1;
+                    ParseInfo.LEDStrip.Timer = ActionTimer.Timer1;
                     this.ERROR_INVALID_VALUE(stmt);
                 }
-                else if (timer == ActionTimer.H16_TIMER4 && ParseInfo.CurrentChip.Bit16_Timer_Count < 4)
+                else if (timer == ActionTimer.Timer4 && ParseInfo.CurrentChip.Bit16_Timer_Count < 4)
                 {
-                    ParseInfo.LEDStrip.Timer = ActionTimer.H16_TIMER1;
+                    ParseInfo.LEDStrip.Timer = ActionTimer.Timer1;
                     this.ERROR_INVALID_VALUE(stmt);
                 }
                 else if (timer == ActionTimer.TIMER4_PWM0 && ParseInfo.CurrentChip.PWM_TIMER < 1)
                 {
-                    ParseInfo.LEDStrip.Timer = ActionTimer.H16_TIMER1;
+                    ParseInfo.LEDStrip.Timer = ActionTimer.Timer1;
                     this.ERROR_INVALID_VALUE(stmt);
                 }
                 else if (timer == ActionTimer.TIMER4_PWM1 && ParseInfo.CurrentChip.PWM_TIMER < 2)
                 {
-                    ParseInfo.LEDStrip.Timer = ActionTimer.H16_TIMER1;
+                    ParseInfo.LEDStrip.Timer = ActionTimer.Timer1;
                     this.ERROR_INVALID_VALUE(stmt);
                 }
                 else
@@ -210,11 +210,11 @@ namespace Quaneno.QCode.Parser.Visitors
                             {
                                 this.ERROR_PIN_NOT_EXIST(stmt, name);
                             }
-                            else if (ParseInfo.IoPinManager.GetPin(name, out pinOptions) != IOPinUsedType.NONE)
+                            else if (ParseInfo.IoPinManager.GetPin(name, out pinOptions) != IOPinUsedType.None)
                             {
                                 this.ERROR_PIN_HAS_USED(stmt, name);
                             }
-                            else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.OEMLIGHT, false))
+                            else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.LED_String, false))
                             {
                                 this.ERROR_PIN_NOT_SUPPORT(stmt, name, stmt.Name);
                             }
@@ -296,11 +296,11 @@ namespace Quaneno.QCode.Parser.Visitors
                             {
                                 this.ERROR_PIN_NOT_EXIST(stmt, name);
                             }
-                            else if (PinManager.GetPin(name, out pinOptions) != IOPinUsedType.NONE)
+                            else if (PinManager.GetPin(name, out pinOptions) != IOPinUsedType.None)
                             {
                                 this.ERROR_PIN_HAS_USED(stmt, name);
                             }
-                            else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.OEMLIGHT, false))
+                            else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.LED_String, false))
                             {
                                 this.ERROR_PIN_NOT_SUPPORT(stmt, name, stmt.Name);
                             }
@@ -419,11 +419,11 @@ namespace Quaneno.QCode.Parser.Visitors
                         {
                             this.ERROR_PIN_NOT_EXIST(stmt, name);
                         }
-                        else if (ParseInfo.IoPinManager.GetPin(name, out pinOptions) != IOPinUsedType.NONE)
+                        else if (ParseInfo.IoPinManager.GetPin(name, out pinOptions) != IOPinUsedType.None)
                         {
                             this.ERROR_PIN_HAS_USED(stmt, name);
                         }
-                        else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.OEMLIGHT, false))
+                        else if (!ParseInfo.IoPinManager.SetPin(name, IOPinUsedType.LED_String, false))
                         {
                             this.ERROR_PIN_NOT_SUPPORT(stmt, name, stmt.Name);
                         }
@@ -481,13 +481,13 @@ namespace Quaneno.QCode.Parser.Visitors
                 // ignored.
                 if (Regex.IsMatch(value, @"^8\s*x\s*8$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.LEDStrip.ScrollingText.Unit = ScrollingTextUnit.P8X8;
+                    ParseInfo.LEDStrip.ScrollingText.Unit = ScrollingTextUnit.U8x8;
                     ParseInfo.LEDStrip.ScrollingText.Enable = true;
                     return;
                 }
                 else if (Regex.IsMatch(value, @"^16\s*x\s*16$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.LEDStrip.ScrollingText.Unit = ScrollingTextUnit.P16X16;
+                    ParseInfo.LEDStrip.ScrollingText.Unit = ScrollingTextUnit.U16x16;
                     ParseInfo.LEDStrip.ScrollingText.Enable = true;
                     return;
                 }
@@ -550,13 +550,13 @@ namespace Quaneno.QCode.Parser.Visitors
                             // statement.
                             this.ERROR_PIN_NOT_EXIST(stmt.InitExpression, name);
                         }
-                        else if (PinManager.GetPin(name, out pinOptions) != IOPinUsedType.NONE)
+                        else if (PinManager.GetPin(name, out pinOptions) != IOPinUsedType.None)
                         {
                             this.ERROR_PIN_HAS_USED(stmt.InitExpression, name);
                         }
                         else
                         {
-                            if (!PinManager.SetPin(name, IOPinUsedType.OEMLIGHT, false))
+                            if (!PinManager.SetPin(name, IOPinUsedType.LED_String, false))
                             {
                                 this.ERROR_PIN_NOT_SUPPORT(stmt, name, stmt.Name);
                             }
@@ -650,7 +650,7 @@ namespace Quaneno.QCode.Parser.Visitors
             var options = new Dictionary<string, object>
             {
                 {Tokens_LEDStrip.ColorOrder, LEDType.GRB},
-                {Tokens_LEDStrip.Format, LEDStripMode.COMMAN}
+                {Tokens_LEDStrip.Format, LEDStripMode.Single_String}
             };
 
             string name = stmt.Name;

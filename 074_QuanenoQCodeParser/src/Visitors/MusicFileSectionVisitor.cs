@@ -67,7 +67,7 @@ namespace Quaneno.QCode.Parser.Visitors
 
                         // Files are added only for the MDS128 series; on that series any file
                         // arguments are reported one by one, and the file is still added.
-                        if (ParseInfo.CurrentChip.Series == Quaneno.QCode.Core.EastRisingChip.MDS128)
+                        if (ParseInfo.CurrentChip.Series == Quaneno.Core.ChipSeries.MDS128)
                         {
                             foreach (CodeExpression expr in args)
                             {

@@ -75,14 +75,14 @@ namespace Quaneno.QCode.Parser.Visitors
 
         void Initialize()
         {
-            ParseInfo.Options.OSC.HighClock = Core.ClockMode.X48M;
+            ParseInfo.Options.OSC.HighClock = Core.ClockMode.C_48MHz;
             ParseInfo.Options.ScanKeyInterval = 1;
-            ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = Core.SPIModeOption.Standard;
+            ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = Core.SPIModeOption.Single;
             // The null-conditional check treats a missing current chip the same as a chip without
             // quad mode, so it falls back to the dual setup.
             if (ParseInfo.CurrentChip?.QuadMode == true)
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = Core.SPIModeOption.Quad;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = Core.SPIModeOption.Quad_144;
                 // Quad mode reserves six SPI0 pins, P1.0 to P1.5.
                 UsedSPIPin(new Core.IoPin(MicronPort.P1, 0), new Core.IoPin(MicronPort.P1, 1),
                            new Core.IoPin(MicronPort.P1, 2), new Core.IoPin(MicronPort.P1, 3),
@@ -90,7 +90,7 @@ namespace Quaneno.QCode.Parser.Visitors
             }
             else
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = Core.SPIModeOption.Dual;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = Core.SPIModeOption.Dual_112;
                 // Dual mode reserves only the four pins P1.0 to P1.3, which leaves P1.4 and P1.5
                 // free for user IO.
                 UsedSPIPin(new Core.IoPin(MicronPort.P1, 0), new Core.IoPin(MicronPort.P1, 1),
@@ -106,7 +106,7 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             foreach (var pin in pins)
             {
-                PinManager.SetPin(pin, Core.IOPinUsedType.Internal, false);
+                PinManager.SetPin(pin, Core.IOPinUsedType.RESERVE, false);
                 PinManager.LockPin(pin);
             }
         }

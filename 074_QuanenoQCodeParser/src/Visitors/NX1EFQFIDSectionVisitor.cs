@@ -233,7 +233,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     this.ERROR_INVALID_VALUE(stmt);
                 }
             }
-            else if (timer == ActionTimer.PWM1)
+            else if (timer == ActionTimer.PWMB)
             {
                 ParseInfo.QFID.Timer = timer;
                 // PWM1 and PWM2 need at least one and two PWM timers.
@@ -272,17 +272,17 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             IoPin pin;
             // With the switch disabled, the pin is still parsed but recorded with usage type None.
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFID_TX : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFID_TX : IOPinUsedType.None, out pin);
         }
         private void RX(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFID_RX : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFID_RX : IOPinUsedType.None, out pin);
         }
         private void EN(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFID_EN : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFIDEnable : IOPinUsedType.None, out pin);
         }
         private void VID(CodeVariableAssignStatement stmt)
         {
@@ -377,7 +377,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     {
                         if (IsMatch(match2.Groups[1].Value, "Disable"))
                         {
-                            ParseInfo.QFID.Groups[index].Mode = QFIDGroupMode.None;
+                            ParseInfo.QFID.Groups[index].Mode = QFIDGroupMode.Disable;
                             return true;
                         }
                         // "ID + Input" in either order selects All. Plain "ID" selects ID mode.

@@ -116,9 +116,9 @@ namespace Quaneno.QCode.Parser.Visitors
             if (GetValue(stmt, out value))
             {
                 if (IsMatch(value, "SPI_Flash"))
-                    RecordItemVisitor.Storage = StorageType.SPI_Flash;
+                    RecordItemVisitor.Storage = StorageType.SPI0;
                 else if (IsMatch(value, "Embedded_Flash"))
-                    RecordItemVisitor.Storage = StorageType.Embedded_Flash;
+                    RecordItemVisitor.Storage = StorageType.EmbeddedFlash;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }
@@ -131,9 +131,9 @@ namespace Quaneno.QCode.Parser.Visitors
                 // Algorithm names are compared case-sensitively, unlike the other values, which go
                 // through IsMatch.
                 if (value == "ADPCM5")
-                    RecordItemVisitor.Algorithm = RecordAlgorithm.ADPCM;
+                    RecordItemVisitor.Algorithm = RecordAlgorithm.ADPCM5;
                 else if (value == "SBC-1" || value == "SUBBAND")
-                    RecordItemVisitor.Algorithm = RecordAlgorithm.SBC;
+                    RecordItemVisitor.Algorithm = RecordAlgorithm.Subband;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }
@@ -155,7 +155,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // An invalid value is reported but still stores false here.
                 switch (RecordItemVisitor.Algorithm)
                 {
-                    case RecordAlgorithm.ADPCM:
+                    case RecordAlgorithm.ADPCM5:
                         ParseInfo.Record.ADPCM.Erase = erase;
                         break;
                     default:
@@ -185,7 +185,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // settings.
                 switch (RecordItemVisitor.Algorithm)
                 {
-                    case RecordAlgorithm.ADPCM:
+                    case RecordAlgorithm.ADPCM5:
                         ParseInfo.Record.ADPCM.DRC = drc;
                         break;
                     default:
@@ -211,7 +211,7 @@ namespace Quaneno.QCode.Parser.Visitors
 
                 switch (RecordItemVisitor.Algorithm)
                 {
-                    case RecordAlgorithm.ADPCM:
+                    case RecordAlgorithm.ADPCM5:
                         ParseInfo.Record.ADPCM.EQ = eq;
                         break;
                     default:

@@ -128,7 +128,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         }
                         // The pin is claimed before ArgumentStatement runs, so a later option
                         // statement for the same pin fails as already used.
-                        PinManager.SetPin(pin, Core.IOPinUsedType.MatrixInput);
+                        PinManager.SetPin(pin, Core.IOPinUsedType.KeyMatrixInput);
                         PinManager.MatrixInputs.Add(pin);
                     }
                 }
@@ -159,7 +159,7 @@ namespace Quaneno.QCode.Parser.Visitors
                                 continue;
                             }
                         }
-                        PinManager.SetPin(pin, Core.IOPinUsedType.MatrixOutput);
+                        PinManager.SetPin(pin, Core.IOPinUsedType.KeyMatrixOutput);
                         PinManager.MatrixOutputs.Add(pin);
                     }
                 }
@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Parser.Visitors
             // done here.
             if (GetValue(stmt, out count))
             {
-                if (Visitor.ParseInfo.CurrentChip.Supports(Core.Service.Chip.QCodeFunction.TouchENG))
+                if (Visitor.ParseInfo.CurrentChip.Supports(Core.Service.Chip.QCodeFunction.TouchKey))
                 {
                     // At most 16 touch keys are accepted; zero and negative counts pass this
                     // check.
@@ -209,7 +209,7 @@ namespace Quaneno.QCode.Parser.Visitors
             }
             // The shape is checked before chip support, so a malformed group on a chip without
             // touch support reports the shape error only.
-            if (!Visitor.ParseInfo.CurrentChip.Supports(Core.Service.Chip.QCodeFunction.TouchENG))
+            if (!Visitor.ParseInfo.CurrentChip.Supports(Core.Service.Chip.QCodeFunction.TouchKey))
             {
                 ERROR_UNKNOWN_OPTION_NAME(stmt);
                 return;
@@ -231,14 +231,14 @@ namespace Quaneno.QCode.Parser.Visitors
                         var used = PinManager.GetPin(pin, out inside);
                         // A touch pad may only take a pin that nothing else has claimed, matrix
                         // and VDD pins included.
-                        if (used != Core.IOPinUsedType.NotUsed)
+                        if (used != Core.IOPinUsedType.None)
                         {
                             ERROR_PIN_HAS_USED(expr, pin);
                         }
                         else
                         {
                             touch.PIN0 = pin;
-                            PinManager.SetPin(pin, Core.IOPinUsedType.TouchPin);
+                            PinManager.SetPin(pin, Core.IOPinUsedType.Touch);
                         }
                     }
                     else
@@ -257,13 +257,13 @@ namespace Quaneno.QCode.Parser.Visitors
                     {
                         Dictionary<string, object> inside;
                         var used = PinManager.GetPin(pin, out inside);
-                        if (used != Core.IOPinUsedType.NotUsed)
+                        if (used != Core.IOPinUsedType.None)
                         {
                             ERROR_PIN_HAS_USED(expr, pin);
                         }
                         else
                         {
-                            PinManager.SetPin(pin, Core.IOPinUsedType.TouchPin);
+                            PinManager.SetPin(pin, Core.IOPinUsedType.Touch);
                             touch.PIN1 = pin;
                         }
                     }
@@ -345,7 +345,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 return;
             }
             // Pins claimed by the matrix, a touch pad or VDD cannot be reconfigured here.
-            if (used != Core.IOPinUsedType.NotUsed)
+            if (used != Core.IOPinUsedType.None)
             {
                 ERROR_PIN_HAS_USED(stmt, pin);
                 return;
@@ -357,13 +357,13 @@ namespace Quaneno.QCode.Parser.Visitors
             if (args.ContainsKey(Core.IoDirectTokens.TRIGGER) == false)
                 args[Core.IoDirectTokens.TRIGGER] = Core.IOArgumentType.Rising;
             if (args.ContainsKey(Core.IoDirectTokens.CURRENT_TYPE) == false)
-                args[Core.IoDirectTokens.CURRENT_TYPE] = Core.IOArgumentType.Standard;
+                args[Core.IoDirectTokens.CURRENT_TYPE] = Core.IOArgumentType.NORMAL;
             if (args.ContainsKey(Core.IoDirectTokens.INITIAL) == false)
                 args[Core.IoDirectTokens.INITIAL] = Core.IOArgumentType.LOW;
             if (args.ContainsKey(Core.IoDirectTokens.BUSY) == false)
                 args[Core.IoDirectTokens.BUSY] = Core.IOArgumentType.Rising;
             if (args.ContainsKey(Core.IoDirectTokens.RESISTOR) == false)
-                args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.Weak;
+                args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.WEAK;
 
 
             #endregion Pin
@@ -396,7 +396,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // is.
                 if (IsMatch(text, "Input"))
                 {
-                    PinManager.SetPin(pin, Core.IOPinUsedType.Input);
+                    PinManager.SetPin(pin, Core.IOPinUsedType.GpioInput);
                 }
                 else if (!IsMatch(text, "Output"))
                 {
@@ -551,8 +551,8 @@ namespace Quaneno.QCode.Parser.Visitors
                 }
                 // A pin outside the matrix whose input type is MOS is reported as an error, but
                 // its resistor is still set below.
-                if (used != Core.IOPinUsedType.MatrixInput
-                    && used != Core.IOPinUsedType.MatrixOutput
+                if (used != Core.IOPinUsedType.KeyMatrixInput
+                    && used != Core.IOPinUsedType.KeyMatrixOutput
                     && args.ContainsKey(Core.IoDirectTokens.INPUT)
                     && ((Core.IOArgumentType)args[Core.IoDirectTokens.INPUT]) == Core.IOArgumentType.MOS)
                 {
@@ -562,11 +562,11 @@ namespace Quaneno.QCode.Parser.Visitors
                 // reported after being stored.
                 if (IsMatch(values, "weak"))
                 {
-                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.Weak;
+                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.WEAK;
                 }
                 else
                 {
-                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.Strong;
+                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.STRONG;
                     if (IsMatch(values, "strong") == false)
                     {
 
@@ -611,13 +611,13 @@ namespace Quaneno.QCode.Parser.Visitors
                 if (args.ContainsKey(Core.IoDirectTokens.TRIGGER) == false)
                     args[Core.IoDirectTokens.TRIGGER] = Core.IOArgumentType.Rising;
                 if (args.ContainsKey(Core.IoDirectTokens.CURRENT_TYPE) == false)
-                    args[Core.IoDirectTokens.CURRENT_TYPE] = Core.IOArgumentType.Standard;
+                    args[Core.IoDirectTokens.CURRENT_TYPE] = Core.IOArgumentType.NORMAL;
                 if (args.ContainsKey(Core.IoDirectTokens.INITIAL) == false)
                     args[Core.IoDirectTokens.INITIAL] = Core.IOArgumentType.LOW;
                 if (args.ContainsKey(Core.IoDirectTokens.BUSY) == false)
                     args[Core.IoDirectTokens.BUSY] = Core.IOArgumentType.Rising;
                 if (args.ContainsKey(Core.IoDirectTokens.RESISTOR) == false)
-                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.Weak;
+                    args[Core.IoDirectTokens.RESISTOR] = Core.IOArgumentType.WEAK;
             }
         }
 

@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Parser.Visitors
             // The allowed number of mappings is matrix keys (inputs × outputs) plus direct inputs
             // plus two per touch key. For example a 2×3 matrix, 2 direct inputs and 1 touch key
             // allow 6+2+2 = 10.
-            var defaultpins = PinManager.GetPins( IOPinUsedType.DirectINInput );
+            var defaultpins = PinManager.GetPins( IOPinUsedType.GpioInput );
             // This depends on the IO pin section having filled the matrix lists before this
             // section is visited.
             var limitcount = PinManager.MatrixInputs.Count * PinManager.MatrixOutputs.Count;

@@ -68,7 +68,7 @@ namespace Quaneno.QCode.Parser.Visitors
         /// </summary>
         private void Initialize()
         {
-            ParseInfo.Options.OSC.HighClock = ParseInfo.CurrentChip.Supports(Quaneno.Core.HardwareFunction.OSC8MPLLMode) ? ClockMode._32MHz : ClockMode._16MHz;
+            ParseInfo.Options.OSC.HighClock = ParseInfo.CurrentChip.Supports(Quaneno.Core.HardwareFunction.OSC8MPLLMode) ? ClockMode.C_32MHz : ClockMode.C_16MHz;
             ParseInfo.Options.ScanKeyInterval = 1;
             ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.Disable;
         }

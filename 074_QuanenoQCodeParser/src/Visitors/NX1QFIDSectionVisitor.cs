@@ -185,7 +185,7 @@ using Quaneno.QCode.Parser.Converter;
                         ERROR_INVALID_VALUE(stmt);
                     }
                 }
-                else if (ActionTimer.PWM0 == timer)
+                else if (ActionTimer.PWMA == timer)
                 {
                     ParseInfo.QFID.Timer = timer;
                     if (ParseInfo.CurrentChip.PWM_TIMER < 1)
@@ -194,7 +194,7 @@ using Quaneno.QCode.Parser.Converter;
                         ERROR_INVALID_VALUE(stmt);
                     }
                 }
-                else if (ActionTimer.PWM1 == timer)
+                else if (ActionTimer.PWMB == timer)
                 {
                     ParseInfo.QFID.Timer = timer;
                     if (ParseInfo.CurrentChip.PWM_TIMER < 2)
@@ -222,17 +222,17 @@ using Quaneno.QCode.Parser.Converter;
             IoPin pin;
             // When the switch is off, the pin is still parsed but marked with usage None, so it
             // reserves no contactless-ID role.
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFIDTX : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFID_TX : IOPinUsedType.None, out pin);
         }
         void RX(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFIDRX : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFID_RX : IOPinUsedType.None, out pin);
         }
         void EN(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.QFIDEN : IOPinUsedType.None, out pin);
+            SetPin(stmt, ParseInfo.QFID.Enabled ? IOPinUsedType.RFIDEnable : IOPinUsedType.None, out pin);
         }
         void VID(CodeVariableAssignStatement stmt)
         {
@@ -315,7 +315,7 @@ using Quaneno.QCode.Parser.Converter;
                     if (ma.Success)
                     {
                         if (IsMatch(ma.Groups[1].Value, "Disable"))
-                            ParseInfo.QFID.Groups[groupId].Mode = QFIDGroupMode.None;
+                            ParseInfo.QFID.Groups[groupId].Mode = QFIDGroupMode.Disable;
                         else if (ma.Groups["all"].Success)
                             ParseInfo.QFID.Groups[groupId].Mode = QFIDGroupMode.All;
                         else
@@ -377,7 +377,7 @@ using Quaneno.QCode.Parser.Converter;
             if (!ParseInfo.QFID.Groups.ContainsKey(IDname) || ParseInfo.QFID.Groups[IDname] == null)
                 ParseInfo.QFID.Groups[IDname] = new QFIDGroupDataSet();
 
-            IState iState = new State<InputState>() { Name = Key };
+            IState<InputState> iState = new State<InputState>() { Name = Key };
             if (Value != null && Value is CodeIOStateExpression)
             {
                 var iSE = Value as CodeIOStateExpression;

@@ -34,8 +34,8 @@ namespace Quaneno.QCode.Parser.Visitors
             Service.TokenTable = new List<string>{
                             "Storage", "Record_Algorithm", "Realtime_Erasing",
                             "Record_Play_Type", "Record_Play_EQ", 
-                            Token.Tokens_Record.KRecord_Timeout,
-                            Token.Tokens_Record.Skip_Tail                            
+                            Core.Token.Tokens_Record.KRecord_Timeout,
+                            Core.Token.Tokens_Record.Skip_Tail                            
                         };              
             
             // The sub-visitors share the same service, so they can read the values that were
@@ -75,9 +75,9 @@ namespace Quaneno.QCode.Parser.Visitors
 
             Visit(Play_EQ, "Record_Play_EQ");
 
-            Visit(Skip_Tail, Token.Tokens_Record.Skip_Tail);
+            Visit(Skip_Tail, Core.Token.Tokens_Record.Skip_Tail);
 
-            Visit(KeyboardRecordTimeout, Token.Tokens_Record.KRecord_Timeout);
+            Visit(KeyboardRecordTimeout, Core.Token.Tokens_Record.KRecord_Timeout);
 
             Talkback.Visit();
 
@@ -162,11 +162,11 @@ namespace Quaneno.QCode.Parser.Visitors
                 switch (value)
                 {
                     case "ADPCM5":
-                        RecordItemVisitor.Algorithm = RecordAlgorithm.ADPCM;
+                        RecordItemVisitor.Algorithm = RecordAlgorithm.ADPCM5;
                         break;
                     case "SBC-1":
                     case "SUBBAND":
-                        RecordItemVisitor.Algorithm = RecordAlgorithm.SBC;
+                        RecordItemVisitor.Algorithm = RecordAlgorithm.Subband;
                         break;
                     default:
                         ERROR_INVALID_VALUE(stmt);
@@ -197,7 +197,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 }
 
                 // Any algorithm other than ADPCM, including the default, writes to the SBC1 block.
-                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM)
+                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM5)
                     ParseInfo.Record.ADPCM.Erase = h;
                 else                
                     ParseInfo.Record.SBC1.Erase = h;
@@ -228,7 +228,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     ERROR_INVALID_VALUE(stmt);
                 }
 
-                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM)
+                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM5)
                     ParseInfo.Record.ADPCM.DRC = v;
                 else
                     ParseInfo.Record.SBC1.DRC = v;
@@ -256,7 +256,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     ERROR_INVALID_VALUE(stmt);
                 }
 
-                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM)
+                if (RecordItemVisitor.Algorithm == RecordAlgorithm.ADPCM5)
                     ParseInfo.Record.ADPCM.EQ = v;
                 else
                     ParseInfo.Record.SBC1.EQ = v;

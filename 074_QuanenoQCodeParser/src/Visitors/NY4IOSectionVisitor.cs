@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Parser.Visitors
             }
 
             // IO 端口已经被使用
-            if (t != IOPinUsedType.无)
+            if (t != IOPinUsedType.None)
             {
                 ERROR_PIN_HAS_USED(stmt, pin);
 
@@ -131,7 +131,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     // Only Input changes the pin's used type. Output leaves it unchanged, so an
                     // output pin still counts as unused.
-                    PinManager.SetPin(pin, IOPinUsedType.输入, false);
+                    PinManager.SetPin(pin, IOPinUsedType.GpioInput, false);
                 }
 
                 // 输出
@@ -256,22 +256,22 @@ namespace Quaneno.QCode.Parser.Visitors
 
                 if (!arguments.ContainsKey(IoDirectTokens.INPUT))
                 {
-                    arguments[IoDirectTokens.INPUT] = IOArgumentType.普通;
+                    arguments[IoDirectTokens.INPUT] = IOArgumentType.NORMAL;
                 }
 
                 if (!arguments.ContainsKey(IoDirectTokens.RESISTOR))
                 {
-                    arguments[IoDirectTokens.RESISTOR] = IOArgumentType.弱上拉;
+                    arguments[IoDirectTokens.RESISTOR] = IOArgumentType.WEAK;
                 }
 
                 if (!arguments.ContainsKey(IoDirectTokens.INITIAL))
                 {
-                    arguments[IoDirectTokens.INITIAL] = IOArgumentType.高;
+                    arguments[IoDirectTokens.INITIAL] = IOArgumentType.HIGH;
                 }
 
                 if (!arguments.ContainsKey(IoDirectTokens.BUSY))
                 {
-                    arguments[IoDirectTokens.BUSY] = IOArgumentType.高;
+                    arguments[IoDirectTokens.BUSY] = IOArgumentType.HIGH;
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 if (used != IOPinUsedType.P0_1_弱上拉_下降触发_禁用_高
                     && used != IOPinUsedType.P1_6_弱上拉_下降触发_无唤醒_高)
                 {
-                    if (args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.普通)
+                    if (args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.NORMAL)
                     {
                         ERROR_INVALID_VALUE(expr, stmt.Name);
                     }
@@ -330,13 +330,13 @@ namespace Quaneno.QCode.Parser.Visitors
 
                 if (IsMatch(value, "weak"))
                 {
-                    args[IoDirectTokens.RESISTOR] = IOArgumentType.弱上拉;
+                    args[IoDirectTokens.RESISTOR] = IOArgumentType.WEAK;
                 }
                 else
                 {
                     // Any value other than weak stores a strong pull-up before the error check, so
                     // an invalid value still leaves the pin with a setting.
-                    args[IoDirectTokens.RESISTOR] = IOArgumentType.强上拉;
+                    args[IoDirectTokens.RESISTOR] = IOArgumentType.STRONG;
 
                     if (!IsMatch(value, "strong"))
                     {

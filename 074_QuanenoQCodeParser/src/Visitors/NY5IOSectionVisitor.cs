@@ -68,7 +68,7 @@ namespace Quaneno.QCode.Parser.Visitors
             }
 
             // IO 端口已经被使用
-            if (t != IOPinUsedType.无)
+            if (t != IOPinUsedType.None)
             {
                 ERROR_PIN_HAS_USED(stmt, pin);
 
@@ -132,7 +132,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // 输入
                 if (IsMatch(value, "Input"))
                 {
-                    PinManager.SetPin(pin, IOPinUsedType.输入, false);
+                    PinManager.SetPin(pin, IOPinUsedType.GpioInput, false);
                 }
 
                 // 输出
@@ -293,12 +293,12 @@ namespace Quaneno.QCode.Parser.Visitors
             // pull-up after the error is reported.
             if (value == "weak")
             {
-                PinManager.InputResistor = IOArgumentType.弱上拉;
+                PinManager.InputResistor = IOArgumentType.WEAK;
             }
 
             else
             {
-                PinManager.InputResistor = IOArgumentType.强上拉;
+                PinManager.InputResistor = IOArgumentType.STRONG;
             }
         }
 
@@ -316,17 +316,17 @@ namespace Quaneno.QCode.Parser.Visitors
 
                 if (!arguments.ContainsKey(IoDirectTokens.CURRENT_TYPE))
                 {
-                    arguments[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.大电流;
+                    arguments[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.LARGE;
                 }
 
                 if (!arguments.ContainsKey(IoDirectTokens.INITIAL))
                 {
-                    arguments[IoDirectTokens.INITIAL] = IOArgumentType.高;
+                    arguments[IoDirectTokens.INITIAL] = IOArgumentType.HIGH;
                 }
 
                 if (!arguments.ContainsKey(IoDirectTokens.BUSY))
                 {
-                    arguments[IoDirectTokens.BUSY] = IOArgumentType.高;
+                    arguments[IoDirectTokens.BUSY] = IOArgumentType.HIGH;
                 }
             }
         }

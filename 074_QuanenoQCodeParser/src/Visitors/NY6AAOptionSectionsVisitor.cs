@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Parser.Visitors
         void Initialize()
         {
             ParseInfo.Options.ScanKeyInterval = 1;
-            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.T125Mus;
+            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.F_0_125;
         }
     }
 }

@@ -63,10 +63,10 @@ namespace Quaneno.QCode.Parser.Visitors
         void Initialize()
         {
             ParseInfo.Options.ScanKeyInterval = 1;
-            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.T125Mus;
+            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.F_0_125;
             // This chip sets a default SPI trigger level for serial control. The other NY6 and VALRATRA
             // visitors do not set one.
-            ParseInfo.SerialControl.SpiTrigger = Core.VoltageLevel.CMOS;
+            ParseInfo.SerialControl.SpiTrigger = Core.VoltageLevel.Low;
         }
     }
 }

@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // Only Input is recorded. Output is accepted and leaves the pin type as None.
                 if (IsMatch(value, "Input"))
                 {
-                    PinManager.SetPin(pin, IOPinUsedType.Input, false);
+                    PinManager.SetPin(pin, IOPinUsedType.GpioInput, false);
                 }
                 else if (!IsMatch(value, "Output"))
                 {
@@ -236,19 +236,19 @@ namespace Quaneno.QCode.Parser.Visitors
                 Dictionary<string, object> info;
                 PinManager.GetPin(pin, out info);
                 if (!info.ContainsKey(IoDirectTokens.INPUT))
-                    info[IoDirectTokens.INPUT] = IOArgumentType.cmos;
+                    info[IoDirectTokens.INPUT] = IOArgumentType.CMOS;
 
                 if (!info.ContainsKey(IoDirectTokens.TRIGGER))
-                    info[IoDirectTokens.TRIGGER] = IOArgumentType.none;
+                    info[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.CURRENT_TYPE))
                     info[IoDirectTokens.CURRENT_TYPE] = IOArgumentType._4mA;
 
                 if (!info.ContainsKey(IoDirectTokens.INITIAL))
-                    info[IoDirectTokens.INITIAL] = IOArgumentType.none;
+                    info[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.BUSY))
-                    info[IoDirectTokens.BUSY] = IOArgumentType.none;
+                    info[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
             }
         }
 
@@ -264,7 +264,7 @@ namespace Quaneno.QCode.Parser.Visitors
 
             if (IsMatch(value, "weak"))
             {
-                PinManager.InputResistor = IOArgumentType.weak;
+                PinManager.InputResistor = IOArgumentType.WEAK;
                 return;
             }
 
@@ -272,7 +272,7 @@ namespace Quaneno.QCode.Parser.Visitors
             {
                 ERROR_INVALID_VALUE(stmt);
             }
-            PinManager.InputResistor = IOArgumentType.strong;
+            PinManager.InputResistor = IOArgumentType.STRONG;
         }
     }
 }

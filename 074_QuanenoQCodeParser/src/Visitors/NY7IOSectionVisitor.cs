@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Parser.Visitors
                 // Only Input marks the pin as used. Output passes without changing anything.
                 if (IsMatch(value, "Input"))
                 {
-                    PinManager.SetPin(pin, IOPinUsedType.Input, false);
+                    PinManager.SetPin(pin, IOPinUsedType.GpioInput, false);
                 }
                 else if (!IsMatch(value, "Output"))
                 {
@@ -234,7 +234,7 @@ namespace Quaneno.QCode.Parser.Visitors
             var value = statement.InitExpression.ToString();
             if (IsMatch(value, "weak"))
             {
-                PinManager.InputResistor = IOArgumentType.weak;
+                PinManager.InputResistor = IOArgumentType.WEAK;
                 return;
             }
 
@@ -242,7 +242,7 @@ namespace Quaneno.QCode.Parser.Visitors
             {
                 this.ERROR_INVALID_VALUE(statement, "Input_Resistor");
             }
-            PinManager.InputResistor = IOArgumentType.strong;
+            PinManager.InputResistor = IOArgumentType.STRONG;
         }
 
         /// <summary>
@@ -256,19 +256,19 @@ namespace Quaneno.QCode.Parser.Visitors
                 Dictionary<string, object> info;
                 PinManager.GetPin(pin, out info);
                 if (!info.ContainsKey(IoDirectTokens.INPUT))
-                    info[IoDirectTokens.INPUT] = IOArgumentType.cmos;
+                    info[IoDirectTokens.INPUT] = IOArgumentType.CMOS;
 
                 if (!info.ContainsKey(IoDirectTokens.TRIGGER))
-                    info[IoDirectTokens.TRIGGER] = IOArgumentType.none;
+                    info[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.CURRENT_TYPE))
                     info[IoDirectTokens.CURRENT_TYPE] = IOArgumentType._4mA;
 
                 if (!info.ContainsKey(IoDirectTokens.INITIAL))
-                    info[IoDirectTokens.INITIAL] = IOArgumentType.none;
+                    info[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
 
                 if (!info.ContainsKey(IoDirectTokens.BUSY))
-                    info[IoDirectTokens.BUSY] = IOArgumentType.none;
+                    info[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
             }
         }
     }

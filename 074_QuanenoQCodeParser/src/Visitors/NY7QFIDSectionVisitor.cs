@@ -114,20 +114,20 @@ namespace Quaneno.QCode.Parser.Visitors
         private void RX(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, IOPinUsedType.QFIDRX, out pin);
+            SetPin(stmt, IOPinUsedType.RFID_RX, out pin);
         }
 
  
         private void EN(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, IOPinUsedType.QFIDEN, out pin);
+            SetPin(stmt, IOPinUsedType.RFIDEnable, out pin);
         }
 
         private void SlowPin(CodeVariableAssignStatement stmt)
         {
             IoPin pin;
-            SetPin(stmt, IOPinUsedType.QFIDSlowPin, out pin);
+            SetPin(stmt, IOPinUsedType.RFID_Slow, out pin);
         }
 
         //Normal Variables

@@ -91,16 +91,16 @@ namespace Quaneno.QCode.Parser.Visitors
             // On NY9T021, pin 0 of PortA is always made ANALOG. Its listed options are neither
             // parsed nor checked. This check comes after the duplicate check but before the used
             // check, so a repeat statement for this pin is still reported.
-            if ((pin.Feet == 0 && pin.Port == Quaneno.Core.MicronPort.PortA) && this.ParseInfo.CurrentChip.ChipType == Quaneno.Core.ChipType.NY9T021)
+            if ((pin.Feet == 0 && pin.Port == Quaneno.Core.MicronPort.PortA) && this.ParseInfo.CurrentChip.ChipType == Quaneno.Core.MaskRomId.NY9T021)
             {
-                this.PinManager.SetPin(pin, IOPinUsedType.ANALOG);
+                this.PinManager.SetPin(pin, IOPinUsedType.ADC_Input);
                 return;
             }
 
             // From here on, used is always NONE. DIRECTION receives this value, not the state
             // after a Mode option. So Direction: Input still sets DIGITAL | E_INPUT even after
             // Mode: PWM in the same list.
-            if (used != IOPinUsedType.NONE)
+            if (used != IOPinUsedType.None)
             {
                 this.ERROR_PIN_HAS_USED(stmt, pin);
                 return;
@@ -157,7 +157,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     PinManager.SetPin(pin, IOPinUsedType.PWM);
                 else if (IsMatch(value, "TOUCH"))
                 {
-                    this.PinManager.SetPin(pin, IOPinUsedType.ANALOG);
+                    this.PinManager.SetPin(pin, IOPinUsedType.ADC_Input);
                 }
                 else
                     this.ERROR_INVALID_VALUE(expr, IoDirectTokens.MODE);
@@ -170,16 +170,16 @@ namespace Quaneno.QCode.Parser.Visitors
             var match = Regex.Match(expr.ToString(), @"^Direction\s*:\s*(?<value>(.+))$", RegexOptions.IgnoreCase);
             if (match.Success == true)
             {
-                if (used == IOPinUsedType.NONE)
+                if (used == IOPinUsedType.None)
                 {
                     string value = match.Result("${value}");
                     // Output is accepted but changes nothing, so the pin stays NONE.
                     if (IsMatch(value, "Input"))
-                        PinManager.SetPin(pin, IOPinUsedType.DIGITAL | IOPinUsedType.E_INPUT);
+                        PinManager.SetPin(pin, IOPinUsedType.Gpio | IOPinUsedType.GpioInput);
                     else if (IsMatch(value, "Output") == false)
                         this.ERROR_INVALID_VALUE(expr, IoDirectTokens.DIRECTION);
                 }
-                else if (used != IOPinUsedType.ANALOG && used != IOPinUsedType.PWM)
+                else if (used != IOPinUsedType.ADC_Input && used != IOPinUsedType.PWM)
                 {
                     this.ERROR_PIN_HAS_USED(expr, pin);
                 }
@@ -343,16 +343,16 @@ namespace Quaneno.QCode.Parser.Visitors
                     args[IoDirectTokens.INPUT] = IOArgumentType.PIN;
 
                 if (!args.ContainsKey(IoDirectTokens.TRIGGER))
-                    args[IoDirectTokens.TRIGGER] = IOArgumentType.OFF;
+                    args[IoDirectTokens.TRIGGER] = IOArgumentType.EMPTY;
 
                 if (!args.ContainsKey(IoDirectTokens.CURRENT_TYPE))
                     args[IoDirectTokens.CURRENT_TYPE] = IOArgumentType.NORMAL;
 
                 if (!args.ContainsKey(IoDirectTokens.INITIAL))
-                    args[IoDirectTokens.INITIAL] = IOArgumentType.OFF;
+                    args[IoDirectTokens.INITIAL] = IOArgumentType.EMPTY;
 
                 if (!args.ContainsKey(IoDirectTokens.BUSY))
-                    args[IoDirectTokens.BUSY] = IOArgumentType.OFF;
+                    args[IoDirectTokens.BUSY] = IOArgumentType.EMPTY;
             }
         }
         #endregion
@@ -428,14 +428,14 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             get;
         } = new Dictionary<string, IOArgumentType> {
-                        {"CONSTANT_33%", IOArgumentType.CONSTANT_33P},
-                        {"CONSTANT_50%", IOArgumentType.CONSTANT_50P},
-                        {"CONSTANT_83%", IOArgumentType.CONSTANT_83P},
-                        {"CONSTANT_100%", IOArgumentType.CONSTANT_100P},
-                        {"LARGE_33%", IOArgumentType.CONSTANT_33P},
-                        {"LARGE_50%", IOArgumentType.CONSTANT_50P},
-                        {"LARGE_83%", IOArgumentType.CONSTANT_83P},
-                        {"LARGE_100%", IOArgumentType.CONSTANT_100P}
+                        {"CONSTANT_33%", IOArgumentType.S33},
+                        {"CONSTANT_50%", IOArgumentType.CONST_50},
+                        {"CONSTANT_83%", IOArgumentType.S83},
+                        {"CONSTANT_100%", IOArgumentType.CONST_100},
+                        {"LARGE_33%", IOArgumentType.S33},
+                        {"LARGE_50%", IOArgumentType.CONST_50},
+                        {"LARGE_83%", IOArgumentType.S83},
+                        {"LARGE_100%", IOArgumentType.CONST_100}
             };
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Quaneno.QCode.Parser.Visitors
             CurrentSection = section;
 
             // Counted once before the loop, so pins assigned later do not change the limit.
-            int min = ParseInfo.IoPinManager.GetPins( IOPinUsedType.TouchKeyInput, IOPinUsedType.DirectINInput ).Count;
+            int min = ParseInfo.IoPinManager.GetPins( IOPinUsedType.Touch, IOPinUsedType.GpioInput ).Count;
             foreach ( var s in section.Statements )
             {
                 if ( s is CodeIOStateStatement )

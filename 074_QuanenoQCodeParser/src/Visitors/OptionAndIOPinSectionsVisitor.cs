@@ -140,7 +140,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     {
                         // Anything that passed the first check but is not 3 volts must be "4.5V",
                         // which maps to _5V.
-                        visitor.ParseInfo.Options.Voltage =  Regex.IsMatch(Value, "^(3(\\.0)?)[ \\t]*V$", RegexOptions.IgnoreCase) ? VoltageMode._3V : VoltageMode._5V;
+                        visitor.ParseInfo.Options.Voltage =  Regex.IsMatch(Value, "^(3(\\.0)?)[ \\t]*V$", RegexOptions.IgnoreCase) ? VoltageMode.V_3_0 : VoltageMode.V_4_5;
                     }
                 }
                 else

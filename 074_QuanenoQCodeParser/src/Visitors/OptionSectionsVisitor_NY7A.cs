@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Parser.Visitors
             ParseInfo.Options.ScanKeyInterval = 1;
             // The default time base is 250 microseconds here, twice the 125 microsecond default of
             // NY6AA and NY6BA.
-            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.T250Mus;
+            ParseInfo.Options.TimeBaseMode = Core.TimeBaseMode.F_0_250;
         }
 
     }

@@ -388,11 +388,11 @@ namespace Quaneno.QCode.Parser.Visitors
             }
             else if (Regex.IsMatch(value, "^Password$", RegexOptions.IgnoreCase))
             {
-                ParseInfo.VR.Applcation = VR_Applcation.Password;
+                ParseInfo.VR.Applcation = VR_Applcation.Passwaord;
             }
             else if (Regex.IsMatch(value, "^Normal$", RegexOptions.IgnoreCase))
             {
-                ParseInfo.VR.Applcation = VR_Applcation.Normal;
+                ParseInfo.VR.Applcation = VR_Applcation.Disable;
             }
             else
             {
@@ -559,7 +559,7 @@ namespace Quaneno.QCode.Parser.Visitors
             this.CurrentSection = section;
 
             //Get All Input PIN Items.
-            var pins = PinManager.GetPins(Quaneno.QCode.Core.IOPinUsedType.Input | Quaneno.QCode.Core.IOPinUsedType.MatrixInput);
+            var pins = PinManager.GetPins(Quaneno.QCode.Core.IOPinUsedType.GpioInput | Quaneno.QCode.Core.IOPinUsedType.KeyMatrixInput);
             // The number of valid state indexes is the matrix key count (inputs × outputs) plus
             // the number of direct input pins. For example, 2×3 matrix keys and 4 pins allow
             // indexes 0 to 9.

@@ -926,7 +926,7 @@ namespace Quaneno.ActionConverter.Action
                         }
                         foreach (IMark mark in channel.Marks)
                         {
-                            IMark newMark = new DefaultMark(mark.Number, mark.Text, mark.Offset);
+                            IMark newMark = new DefaultMark(mark.ID, mark.Number, mark.Offset);
                             newChannel.Marks.Add(newMark);
                         }
                         newChannels.Add(newChannel);
@@ -946,7 +946,7 @@ namespace Quaneno.ActionConverter.Action
                         }
                         foreach (IMark mark in channel.Marks)
                         {
-                            IMark newMark = new DefaultMark(mark.Number, mark.Text, mark.Offset);
+                            IMark newMark = new DefaultMark(mark.ID, mark.Number, mark.Offset);
                             newChannel.Marks.Add(newMark);
                         }
                         newChannels.Add(newChannel);

@@ -127,7 +127,7 @@ namespace Quaneno.Assembly.Asm.BinFile
             if (relocInfo.Width > 0 && relocInfo.Width < relocInfo.InstBusWidth)
             {
                 var mask = (1 << relocInfo.Width) - 1;
-                if (!(expr is BitAndExpr bitAnd && bitAnd.rhs is NumberExpr andNum && andNum.Value == mask))
+                if (!(expr is BitAndExpr bitAnd && bitAnd.Rhs is NumberExpr andNum && andNum.Number == mask))
                     expr = new BitAndExpr(expr, new NumberExpr(mask));
             }
             // The shift moves the value into its bit position inside the instruction word.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using Quaneno.Assembly.Service;
 using Quaneno.Core;
 
 namespace Quaneno.Assembly.Asm.Configs
@@ -87,6 +89,36 @@ namespace Quaneno.Assembly.Asm.Configs
 
         public bool PreScanMacro { get; set; }
 
+        public string NYASM_Company { get; set; } = "Quaneno Technology Co., Ltd.";
+
+        public string NYASM_Name { get; set; } = "NYASM";
+
+        public ProductVersion NYASM_Version { get; set; } = new ProductVersion("2", "44", "0", "00");
+
+        public IErrorMessageService ErrorMessageService { get; set; }
+
+        public int DebugInfoFormat { get; set; } = 1;
+
+        /// <summary>
+        /// Folders searched for included files that are not found beside the source file.
+        /// </summary>
+        public List<string> IncludeSearchDir { get; } = new List<string>();
+
+        /// <summary>
+        /// Message codes that are dropped instead of reported.
+        /// </summary>
+        public List<int> DisableWarning { get; } = new List<int>();
+
+        public bool PackageTestMode { get; set; }
+
+        public bool ProgramChecksum { get; set; }
+
+        public bool IxbeZo_OptimizeMPG { get; set; }
+
+        public bool CbPredefine { get; set; }
+
+        public CancellationToken CancelToken { get; set; } = CancellationToken.None;
+
         public IDictionary<string, int> GetExternDefinition()
         {
             return this.ExternDefinition;
@@ -104,7 +136,9 @@ namespace Quaneno.Assembly.Asm.Configs
                 romFileName = Path.ChangeExtension(this.ObjectFileName, ".rom");
             }
 
-            return new FileAsmStream(this.AsmFileName, this.ObjectFileName, this.ListingFileName, romFileName);
+            // No listing file is made when the listing is switched off.
+            var listingFileName = this.GenerateListing ? this.ListingFileName : null;
+            return new FileAsmStream(this.AsmFileName, this.ObjectFileName, listingFileName, romFileName);
         }
 
         /// <summary>
@@ -168,7 +202,10 @@ namespace Quaneno.Assembly.Asm.Configs
                     this.InputStream = new FileStream(asmFileName, FileMode.Open, FileAccess.Read);
                     // Create truncates any existing listing or object file, even if a later open
                     // fails.
-                    this.ListStream = new FileStream(listingFileName, FileMode.Create, FileAccess.ReadWrite);
+                    if (!string.IsNullOrEmpty(listingFileName))
+                    {
+                        this.ListStream = new FileStream(listingFileName, FileMode.Create, FileAccess.ReadWrite);
+                    }
                     this.OutputStream = new FileStream(objectFileName, FileMode.Create, FileAccess.ReadWrite);
                     if (!string.IsNullOrEmpty(romFileName))
                     {

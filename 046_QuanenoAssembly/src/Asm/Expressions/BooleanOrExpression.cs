@@ -22,7 +22,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// <summary>
         /// True becomes 1 and false becomes 0, so the result can be used in arithmetic.
         /// </summary>
-        public Interfaces.EvalResult EvalAsNumber(IAssemblingContext context)
+        public EvalResult EvalAsNumber(IAssemblingContext context)
         {
             EvalResult boolEval = EvalAsBool(context);
             if (!boolEval.EvalOk)
@@ -32,10 +32,10 @@ namespace Quaneno.Assembly.Asm.Expressions
             return new EvalResult(boolEval.ResultAsBool ? 1 : 0);
         }
 
-        public Interfaces.EvalResult EvalAsString(IAssemblingContext context)
+        public EvalResult EvalAsString(IAssemblingContext context)
         {
             EvalResult eval = new EvalResult();
-            eval.SetMessage(Interfaces.MessageCode.E11261);
+            eval.SetMessage(MessageCode.E11261);
             return eval;
         }
 
@@ -58,7 +58,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         /// A failure on either side is tolerated when the other side is true. For example,
         /// undefined || 1 gives true.
         /// </summary>
-        public Interfaces.EvalResult EvalAsBool(IAssemblingContext context)
+        public EvalResult EvalAsBool(IAssemblingContext context)
         {
             bool lBool = false;
             bool rBool = false;

@@ -63,7 +63,7 @@ namespace Quaneno.Assembly.Asm.Expressions
             // are caught too.
             if (Math.Abs(rval) < 0.001)
             {
-                result.SetMessage(Interfaces.MessageCode.E00020);
+                result.SetMessage(MessageCode.E00020);
             }
                         
         }

@@ -32,7 +32,7 @@ namespace Quaneno.Assembly.Asm.Expressions
         public EvalResult EvalAsString(IAssemblingContext context)
         {
             EvalResult eval = new EvalResult();
-            eval.SetMessage(Interfaces.MessageCode.E11261);
+            eval.SetMessage(MessageCode.E11261);
             return eval;
         }
 

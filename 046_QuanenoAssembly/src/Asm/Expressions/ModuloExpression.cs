@@ -56,7 +56,7 @@ namespace Quaneno.Assembly.Asm.Expressions
             base.CheckResult(result, lhsR, rhsR);
             if (rhsR.ResultAsNumber.Number == 0)
             {
-                result.SetMessage(Interfaces.MessageCode.E00021);
+                result.SetMessage(MessageCode.E00021);
             }
         }
 

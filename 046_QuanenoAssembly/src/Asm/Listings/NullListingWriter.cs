@@ -1,5 +1,3 @@
-using Quaneno.Assembly.Asm.Expressions;
-
 namespace Quaneno.Assembly.Asm.Listings
 {
     /// <summary>
@@ -56,13 +54,17 @@ namespace Quaneno.Assembly.Asm.Listings
             
         }
 
-        public void Write(IAddress message, ISrcLoc srcLoc, IListingData data, string name,
-            params IExpression[] expressions)
+        public void Write(IAddress address, ISrcLoc srcLoc, IListingData data)
         {
             
         }
 
-        public void Write(ISrcLoc srcLoc, string message, params IExpression[] parameters)
+        public void Write(ISrcLoc srcLoc, string message)
+        {
+            
+        }
+
+        public void Write(ISrcLoc srcLoc)
         {
             
         }

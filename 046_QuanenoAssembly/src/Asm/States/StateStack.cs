@@ -101,11 +101,11 @@ namespace Quaneno.Assembly.Asm.States
         /// </summary>
         public bool CheckSymbolExists(string name) => !CurrentState.CanAddSymbol(name);
 
-        public void AddSymbol(Symbols.ISymbol symbol) => CurrentState.AddSymbol(symbol);
+        public void AddSymbol(ISymbol symbol) => CurrentState.AddSymbol(symbol);
 
         public void RemoveSymbol(string symbolName) => CurrentState.RemoveSymbol(symbolName);
 
-        public Symbols.ISymbol FindSymbol(string name) => CurrentState.ResolveSymbol(name);
+        public ISymbol FindSymbol(string name) => CurrentState.ResolveSymbol(name);
 
         /// <summary>
         /// Clears the global table, then unwinds every open scope down to the global state; popping

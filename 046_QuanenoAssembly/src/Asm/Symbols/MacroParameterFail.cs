@@ -1,4 +1,5 @@
 using Quaneno.Assembly.Asm.Expressions;
+using Quaneno.Assembly.Asm.Messages;
 namespace Quaneno.Assembly.Asm.Symbols
 {
     /// <summary>
@@ -10,7 +11,7 @@ namespace Quaneno.Assembly.Asm.Symbols
         private readonly IExpression _expr;
 
         public MacroParameterFail(ISrcLoc srcLoc, string name, IExpression expr, string outterSymName,
-            EvalResult.ErrorData errorData)
+            IAsmMessageImpl errorData)
             : base(srcLoc, name)
         {
             _expr = expr;
@@ -21,7 +22,7 @@ namespace Quaneno.Assembly.Asm.Symbols
 
         public string SymName { get; private set; }
 
-        public EvalResult.ErrorData ErrorData { get; private set; }
+        public IAsmMessageImpl ErrorData { get; private set; }
 
         public bool StillFail { get; private set; }
 

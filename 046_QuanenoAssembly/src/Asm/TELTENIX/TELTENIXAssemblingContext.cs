@@ -95,7 +95,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX
             var symbolService = ServiceProvider.GetService<ISymbolService>();
             symbolService = new TELTENIXSymbolService(symbolService);
 
-            ServiceProvider.Set(symbolService);
+            ServiceProvider.Set<ISymbolService>(symbolService);
 
             var instructionService = new TELTENIXInstructionService(this);
             ServiceProvider.Set<INY8LInstructionService>(instructionService);

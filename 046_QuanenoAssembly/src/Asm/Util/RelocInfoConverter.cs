@@ -1,5 +1,5 @@
 using System;
-using Quaneno.Assembly.Chips.Micron.Instructions;
+using Quaneno.Assembly.Chips;
 using Quaneno.ElfFormat;
 
 namespace Quaneno.Assembly.Asm.Util
@@ -24,9 +24,9 @@ namespace Quaneno.Assembly.Asm.Util
                 {
                     return NyRelocationType.R_NY8LRL_8;
                 }
-                // On the 8-bit bus a relocation type other than Relative or Normal falls through
+                // On the 8-bit bus a relocation type other than Relative or Absolute falls through
                 // to the exception.
-                if (relocInfo.RelType == RelocType.Normal)
+                if (relocInfo.RelType == RelocType.Absolute)
                 {
                     if (relocInfo.InstWordLength == 1) return NyRelocationType.R_NY8LIL_8;
                     if (relocInfo.InstWordLength == 2) return NyRelocationType.R_NY8LIH_8;

@@ -1,4 +1,4 @@
-using Quaneno.Assembly.Chips.Micron.Instructions;
+using Quaneno.Assembly.Chips;
 
 namespace Quaneno.Assembly.Asm.Util
 {

@@ -120,7 +120,7 @@ namespace Quaneno.Bin.Modify.Ev
             // The resource is copied last, so it overwrites any option bytes in its range that
             // were patched above. When the lookup fails or returns something that is not a byte
             // array, the copy is skipped.
-            byte[] resource = !string.IsNullOrEmpty(resourceName) ? Resources.ResourceManager.GetObject(resourceName) as byte[] : null;
+            byte[] resource = !string.IsNullOrEmpty(resourceName) ? Properties.Resources.ResourceManager.GetObject(resourceName) as byte[] : null;
             if (resource != null && resourceOffset != 0)
             {
                 for (int index = 0; index < resource.Length; index++)

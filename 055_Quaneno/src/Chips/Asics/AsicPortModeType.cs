@@ -14,6 +14,10 @@ namespace Quaneno.Chips.Asics
         [System.ComponentModel.Description("Output")]
         Output,
         [System.ComponentModel.Description("I/O")]
-        InOut,					
+        InOut,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [Description("In")]
+        In = 3
     }
 }

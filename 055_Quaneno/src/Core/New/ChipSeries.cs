@@ -98,6 +98,14 @@ namespace Quaneno.Core.New
         /// <summary>
         /// UNKNOWN is 0, so an unset ChipSeries field reads as UNKNOWN.
         /// </summary>
-        UNKNOWN = 0x0
+        UNKNOWN = 0x0,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        NXP_4096 = 0xA001,
+        NY2 = 0x2004,
+        Ny3B = 0x3013,
+        Ny3Bm = 0x3014,
+        Ny3PBNp = 0x3015,
+        VmusicIC_or_RIP = 0x10000
     }
 }

@@ -116,6 +116,13 @@ namespace Quaneno.Core.New
         VIX = 22,
 
         [FileExtension("vdx ", "vdx")]
-        VDX = 23
+        VDX = 23,
+
+        // Names the tools use: one that respells or restates a member above shares its value.
+        [FileExtension("adpc", "adpcm")]
+        ADPCM = 35,
+        [FileExtension("chun", "chunkmidi")]
+        ChunkMidi = 36,
+        TelrevanFile = TELREVAN
     }
 }

@@ -3,6 +3,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

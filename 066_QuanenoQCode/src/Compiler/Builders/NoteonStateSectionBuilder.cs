@@ -2,6 +2,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

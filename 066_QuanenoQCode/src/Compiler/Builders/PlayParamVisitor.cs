@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Compiler.Builders
                     var val = op.Expression as Syntax.PrimitiveExpression;
                     if (val?.InnerToken is Syntax.NumberToken)
                     {
-                        BitEnable = new NameModel(val.InnerToken.OriginalText, node.Location);
+                        BitEnable = new NameModel(((Syntax.NumberToken)val.InnerToken).OriginalText, node.Location);
                         return;
                     }
                 }

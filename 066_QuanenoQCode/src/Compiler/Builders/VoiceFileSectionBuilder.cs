@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Compiler.Builders
 
             public override void AcceptToken(Syntax.IToken token)
             {
-                if (token is Syntax.TypedToken<Core.VoiceEncodingFactor>)
+                if (token is Syntax.TypedToken<Quaneno.Core.VoiceEncodingFactor>)
                 {
                     // A repeated option reports both positions and then the later value replaces
                     // the earlier one.
@@ -66,17 +66,17 @@ namespace Quaneno.QCode.Compiler.Builders
                         _context.AddError(Factor.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                         _context.AddError(token.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                     }
-                    var val = (Syntax.TypedToken<Core.VoiceEncodingFactor>)token;
+                    var val = (Syntax.TypedToken<Quaneno.Core.VoiceEncodingFactor>)token;
                     Factor = new VoiceFactorModel(val.Value, token.Location);
                 }
-                else if (token is Syntax.TypedToken<Core.NY4VoiceFrameSize>)
+                else if (token is Syntax.TypedToken<Quaneno.Core.NY4VoiceFrameSize>)
                 {
                     if (Ny4FrameSize != null)
                     {
                         _context.AddError(Ny4FrameSize.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                         _context.AddError(token.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                     }
-                    var val =((Syntax.TypedToken<Core.NY4VoiceFrameSize>)token).Value;
+                    var val =((Syntax.TypedToken<Quaneno.Core.NY4VoiceFrameSize>)token).Value;
                     Ny4FrameSize = new VoiceFrameSizeModel(val, token.Location);
                 }
                 else if (token is Syntax.VoiceSplitToken)
@@ -199,7 +199,7 @@ namespace Quaneno.QCode.Compiler.Builders
                 // duplicate error.
                 if (this.Bandwidth == null)
                 {
-                    var values = Enum.GetValues(typeof(Core.VoiceEncodingBandwidth)).OfType<Core.VoiceEncodingBandwidth>();
+                    var values = Enum.GetValues(typeof(Quaneno.Core.VoiceEncodingBandwidth)).OfType<Quaneno.Core.VoiceEncodingBandwidth>();
                     // The number must equal the integer value of a bandwidth enum member; any
                     // other number is an error.
                     if (values.Any(o => (int)o == num.Value))
@@ -219,30 +219,30 @@ namespace Quaneno.QCode.Compiler.Builders
                 switch (keyword.Id)
                 {
                     case Syntax.ReservedWordId.Adm4:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.PseudoAdm4, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.PseudoAdm4, node.Location);
                         break;
                     case Syntax.ReservedWordId.Adm5:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.ADM5, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.ADM5, node.Location);
                         break;
                     case Syntax.ReservedWordId.Adpcm4:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.ADPCM4, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.ADPCM4, node.Location);
                         break;
                     case Syntax.ReservedWordId.Adpcm5:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.ADPCM5, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.ADPCM5, node.Location);
                         break;
                     case Syntax.ReservedWordId.Celp:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.CELP, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.CELP, node.Location);
                         break;
                     case Syntax.ReservedWordId.SBC1:
                     // Both spellings map to the same algorithm.
                     case Syntax.ReservedWordId.Subband:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.SBC1, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.SBC1, node.Location);
                         break;
                     case Syntax.ReservedWordId.SBC2:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.SBC2, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.SBC2, node.Location);
                         break;
                     case Syntax.ReservedWordId.PCM:
-                        this.Algorithm = new VoiceAlgorithmModel(Core.VoiceEncodingAlgorithm.PCM, node.Location);
+                        this.Algorithm = new VoiceAlgorithmModel(Quaneno.Core.VoiceEncodingAlgorithm.PCM, node.Location);
                         break;
                     default:
                         _context.AddError(keyword.Location, QCodeErrorId.PARSE_ERROR);
@@ -357,7 +357,7 @@ namespace Quaneno.QCode.Compiler.Builders
             // BuildStatement has already ensured this file token exists.
             var file = stmt.Children.OfType<Syntax.FileNameToken>().FirstOrDefault();
 
-            var fileName = new Model.NameModel(file.FileName, file.Location);
+            var fileName = new NameModel(file.FileName, file.Location);
 
             string extension = string.Empty;
 

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.Model
 {
@@ -20,7 +19,7 @@ namespace Quaneno.QCode.Compiler.Model
         /// <summary>
         /// Initial value expression, null when the statement gives none.
         /// </summary>
-        public IExpression InitExpr { get; set; }
+        public Syntax.IExpression InitExpr { get; set; }
 
         public ITextLocation Location { get; set; }
 

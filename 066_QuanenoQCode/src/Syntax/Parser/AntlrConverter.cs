@@ -5,6 +5,8 @@ using Quaneno.Util;
 
 namespace Quaneno.QCode.Syntax.Parser
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     static class AntlrConverter
     {
         /// <summary>

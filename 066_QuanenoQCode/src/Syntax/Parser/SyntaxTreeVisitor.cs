@@ -13,6 +13,8 @@ using Quaneno.QCode.Syntax.Steps;
 
 namespace Quaneno.QCode.Syntax.Parser
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Walks the ANTLR parse tree of one source file and returns the syntax tree: a Tree of
     /// Sections, each holding statements, steps and expressions built from typed tokens. Token

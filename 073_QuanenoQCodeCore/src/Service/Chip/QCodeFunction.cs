@@ -38,5 +38,9 @@ namespace Quaneno.QCode.Core.Service.Chip
         OnlyReleasePC3 = 0x0000000000008000,
         Enable_M103 = 0x0000000000010000,
         SPI0_VDD = 0x0000000000020000,
-	}
+        OnWideTimer = 0x0000000000040000,
+        USB = 0x0000000000080000,
+        NX1EF_I2CCLK = 0x0000000000100000,
+        NX1EF_I2CDA = 0x0000000000200000,
+    }
 }

@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Parser.Util.Message
                 // External entities and DTDs in the resource are not resolved.
                 mng.XmlResolver = null;
                 var manifestResource = "Quaneno.QCode.Parser.Resources.Message." + culture + ".xml";
-                mng.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResource));
+                mng.Load(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResource));
                 if (mng.DocumentElement == null) return;
                 // Clearing happens only after the document loads, so a missing resource leaves the
                 // previous messages in place.

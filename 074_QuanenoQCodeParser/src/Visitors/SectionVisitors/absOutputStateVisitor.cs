@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors
         public override ParseVisitResult Visit(CodeSection section)
         {
             // Items are counted against the pins usable as output or default.
-            var pins = PinManager.GetPins(IOPinUsedType.OUTPUT, IOPinUsedType.DEFAULT);
+            var pins = PinManager.GetPins(IOPinUsedType.GpioOutput, IOPinUsedType.GpioOutput);
 
             foreach (CodeStatement statement in section.Statements)
             {

@@ -1,3 +1,4 @@
+using Quaneno.Assembly.Asm.Listings;
 using Quaneno.Assembly.Asm.Expressions;
 
 using Quaneno.Assembly.Asm.Statements;

@@ -2,7 +2,6 @@ using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Statements;
 using Quaneno.Assembly.Asm.Expressions;
-using static Quaneno.Assembly.Asm.Common.Consts;
 
 namespace Quaneno.Assembly.Asm.NY45.Statements
 {

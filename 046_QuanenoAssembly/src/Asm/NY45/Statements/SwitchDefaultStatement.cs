@@ -1,7 +1,6 @@
 using Quaneno.Assembly.Asm.NY45.States;
 using Quaneno.Assembly.Asm.States;
 using Quaneno.Assembly.Asm.Statements;
-using static Quaneno.Assembly.Asm.Common.Consts;
 
 namespace Quaneno.Assembly.Asm.NY45.Statements
 {

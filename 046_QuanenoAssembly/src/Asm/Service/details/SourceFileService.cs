@@ -17,11 +17,11 @@ namespace Quaneno.Assembly.Asm.Service.details
 
         /// <summary>
         /// The visible list is rebuilt each pass: an empty entry at 0 and the main file at 1, so
-        /// includes follow from 2. The prescan list is only appended, and only on Prescan1.
+        /// includes follow from 2. The prescan list is only appended, and only on the macro prescan.
         /// </summary>
         public void BeginPass(AsmPass pass)
         {
-            if (pass == AsmPass.Prescan1)
+            if (pass == AsmPass.PreScanMacro)
             {
                 _fileListImpl.Add(_context.Config.AsmFileName);  // index 2 <== @@main@@
                 _fileListImpl.Add(_context.Config.AsmFileName);  // index 3 <== @@leaf@@

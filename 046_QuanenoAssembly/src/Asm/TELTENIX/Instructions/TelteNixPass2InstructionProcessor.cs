@@ -1,6 +1,7 @@
 #region Imports
 
 using System;
+using Quaneno.Assembly.Asm.Service;
 using System.Collections.Generic;
 
 using Quaneno.Assembly.Asm.Expressions;
@@ -246,7 +247,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
             {
                 data = ProcessRelativeMnemonic(srcLoc, instruction, expressions);
             }
-            else if (instruction.AddressingMode == TelteNixAddressingMode.ACC)
+            else if (instruction.AddressingMode == TelteNixAddressingMode.ACCUMULATOR)
             {
                 data = ProcessAccMnemonic(instruction);
             }
@@ -278,7 +279,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
             // 0x100 to 0x110 gives 0x110 - 0x100 - 2 = 14.
             var gap = target - current - instruction.InstructionLength;
             _ec.Location = srcLoc;
-            instruction.Validate(_ec, srcLoc, new[] { gap });
+            instruction.Validate(_ec, srcLoc, new[] { gap }, false);
             var data = new TelteNixListingData {Data = instruction.CombineOpCode(gap)};
             return data;
         }
@@ -299,8 +300,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
         {
             if (expressions.Length == 0)
             {
-                var data = new TelteNixListingData {Data = instruction.CombineOpCode()};
-                return data;
+                return new TelteNixListingData {Data = instruction.CombineOpCode()};
             }
 
             // Only the first operand is encoded; any further operands are ignored.

@@ -42,7 +42,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Statements
                 return;
             }
             var length = structType.Size;
-            context.InstructionProcessor.AddRes(Location, length);
+            context.InstructionProcessor.AddRes(Location, length, 0);
         }
     }
 }

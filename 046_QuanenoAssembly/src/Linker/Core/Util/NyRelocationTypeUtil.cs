@@ -1,6 +1,6 @@
 using System;
 
-using Quaneno.Assembly.Chips.Micron.Instructions;
+using Quaneno.Assembly.Chips;
 using Quaneno.ElfFormat;
 
 namespace Quaneno.Assembly.Linker.Core.Util

@@ -9,6 +9,8 @@ using Quaneno.QCode.Syntax.Parser;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Rewrites every pin statement of an existing [I/O] section into the canonical "PIN =
     /// [Key:value, ...]" form, and appends statements for pins the section lacks. If the file has

@@ -9,6 +9,8 @@ using System.Text;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Rewrites commands that read or write a whole port into per-pin commands, keeping only the
     /// pins the remapping service reports as present.

@@ -5,6 +5,8 @@ using System;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Changes or removes I/O option assignments according to the supplied setting.
     /// </summary>

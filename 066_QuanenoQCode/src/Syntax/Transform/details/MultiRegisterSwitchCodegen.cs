@@ -7,6 +7,8 @@ using Quaneno.QCode.Syntax.Parser;
 using Antlr4.Runtime.Tree;
 
 namespace Quaneno.QCode.Syntax.Transform.details {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Builds nested switch statements over several registers so that every combined register value
     /// maps to one generated case, all paths ending at a shared exit label.

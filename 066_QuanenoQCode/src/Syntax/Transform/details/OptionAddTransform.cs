@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace Quaneno.QCode.Syntax.Transform.details {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Appends configured option lines at the end of the option and QFID sections.
     /// </summary>

@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 
 namespace Quaneno.QCode.Syntax.Transform.details {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Turns PlayM and PlayMS into SPIPlay and SPIPlayS, mapping MIDI names or register values to
     /// SPI flash indexes.

@@ -9,6 +9,8 @@ using System.Text;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
 	/// <summary>
 	/// Emits the play, stop, pause and resume macros collected by PlayQioTransform, driving the
 	/// output pins along with the audio.

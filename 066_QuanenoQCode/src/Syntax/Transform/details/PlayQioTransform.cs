@@ -12,6 +12,8 @@ using Antlr4.Runtime;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
 	/// <summary>
 	/// Rewrites PlayV, StopV, PauseV, ResumeV and output state calls into macro references, and
 	/// records the play macros for PlayQioMacroTransform.

@@ -6,6 +6,8 @@ using Antlr4.Runtime.Misc;
 using Quaneno.QCode.Syntax.Parser;
 
 namespace Quaneno.QCode.Syntax.Transform.details {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Indents the commands of a path to a common column and wraps a line once a command would
     /// start beyond the maximum length.

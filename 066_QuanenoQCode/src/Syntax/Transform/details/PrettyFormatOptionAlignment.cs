@@ -8,6 +8,8 @@ using Quaneno.QCode.Syntax.Parser;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Pads keys so that the equals signs of a section line up one column after the longest key.
     /// </summary>

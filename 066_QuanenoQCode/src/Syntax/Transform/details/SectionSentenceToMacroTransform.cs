@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Turns PlayS calls with an alias into the bare alias, and moves the sentence section paths
     /// into the Macro section.

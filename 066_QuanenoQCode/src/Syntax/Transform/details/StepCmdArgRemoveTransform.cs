@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// 指定參數之下，判斷移除過時的參數。例如，透過參數內容決定哪些不再需要的參數被移除
     /// </summary>

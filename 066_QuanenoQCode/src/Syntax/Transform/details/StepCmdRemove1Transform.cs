@@ -2,6 +2,8 @@ using Antlr4.Runtime.Misc;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// 移除 Cmd_conditional 中，條件式有使用到不再生效的指令
     /// </summary>

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// 移除 Path 中，使用到不再生效的指令
     /// </summary>

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// Neighbouring statements that must go are merged into one token span, and all spans are
     /// rewritten only when the file is left. Every statement kind overridden here with false ends a

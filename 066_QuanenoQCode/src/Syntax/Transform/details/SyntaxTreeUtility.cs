@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     internal static class SyntaxTreeUtility
     {
         public static int GetChannelFromPlayCmd(QCodeParser.Cmd_func_callContext context)

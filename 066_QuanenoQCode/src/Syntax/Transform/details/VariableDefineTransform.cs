@@ -5,6 +5,8 @@ using System.Text;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     /// <summary>
     /// 変数宣言を行ってカウンタ変数などを追加する
     /// </summary>

@@ -7,6 +7,8 @@ using System.Text;
 
 namespace Quaneno.QCode.Syntax.Transform.details
 {
+    using IToken = Antlr4.Runtime.IToken;
+
     class WaveMarkToActionMarkTransform : SyntaxTransformRule
     {
         private ITerminalNode actionMarkSectionName;

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 
@@ -164,7 +165,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
 
                 // The third argument to SetPin is false here, as at every SetPin call in this
                 // file.
-                if(!ParseInfo.IoPinManager.SetPin(value, IOPinUsedType.I2C_SDA, false))
+                if(!ParseInfo.IoPinManager.SetPin(value, IOPinUsedType.I2C_Data, false))
                 {
                     ERROR_PIN_NOT_SUPPORT(stmt, value, "SDA");
                 }
@@ -190,7 +191,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                     return;
                 }
 
-                if (!PinManager.SetPin(value, IOPinUsedType.I2C_SCL, false))
+                if (!PinManager.SetPin(value, IOPinUsedType.I2C_Clock, false))
                 {
                     ERROR_PIN_NOT_SUPPORT(stmt, value, "SCL");
                 }
@@ -338,7 +339,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                 var expr = inputs.Initializers[i];
 
                 IoPin pin;
-                if (IoPin.Create(expr.ToString(), out pin) && EXP.SetPin(pin, IOPinUsedType.MATRIX_I, false))
+                if (IoPin.Create(expr.ToString(), out pin) && EXP.SetPin(pin, IOPinUsedType.KeyMatrixInput, false))
                 {
                     EXP.MatirxInputs.Add(pin);
                 }
@@ -363,7 +364,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                         continue;
                     }
 
-                    if (EXP.SetPin(pin, IOPinUsedType.MATRIX_O, false))
+                    if (EXP.SetPin(pin, IOPinUsedType.KeyMatrixOutput, false))
                     {
                         EXP.MatirxOutputs.Add(pin);
                         continue;
@@ -763,7 +764,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         /// </summary>
         bool DIRECTION(CodeExpression expr, out IOPinUsedType used)
         {
-            used = IOPinUsedType.Output;
+            used = IOPinUsedType.GpioOutput;
             var match = System.Text.RegularExpressions.Regex.Match(expr.ToString(), @"^Direction\s*:\s*(?<value>(.+))$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (match.Success)
             {
@@ -771,7 +772,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
 
                 if (IsMatch(value, "Input"))
                 {
-                    used = IOPinUsedType.Input;
+                    used = IOPinUsedType.GpioInput;
                 }
                 else if (!IsMatch(value, "Output"))
                 {

@@ -144,13 +144,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
             {
                 Dictionary<string, object> args;
                 // 已設定,不能使用
-                if (PinManager.GetPin(pin, out args) != IOPinUsedType.Default)
+                if (PinManager.GetPin(pin, out args) != IOPinUsedType.GpioOutput)
                 {
                     ERROR_PIN_HAS_USED(stmt, pin);
                     return;
                 }
                 // 不支援的接腳
-                if (!ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.IE_SDA, false))
+                if (!ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.I2C_Data, false))
                 {
                     ERROR_PIN_NOT_SUPPORT(stmt, pin, "SDA");
                 }
@@ -166,13 +166,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
             {
                 Dictionary<string, object> args;
                 // 已設定,不能使用
-                if (PinManager.GetPin(pin, out args) != IOPinUsedType.Default)
+                if (PinManager.GetPin(pin, out args) != IOPinUsedType.GpioOutput)
                 {
                     ERROR_PIN_HAS_USED(stmt, pin);
                     return;
                 }
                 // 不支援的接腳
-                if (!PinManager.SetPin(pin, IOPinUsedType.IE_SCL, false))
+                if (!PinManager.SetPin(pin, IOPinUsedType.I2C_Clock, false))
                 {
                     ERROR_PIN_NOT_SUPPORT(stmt, pin, "SCL");
                 }
@@ -191,7 +191,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
             {
                 // Debounce is only written to EXP0, and only when the Direct_Debounce token is
                 // absent, so that token takes precedence over this one.
-                if (!Service.Contains(Token.Tokens_Debounce.Direct_Debounce))
+                if (!Service.Contains(Core.Token.Tokens_Debounce.Direct_Debounce))
                 {
                     ParseInfo.IoExpander.EXP0.Debounce = (int)t;
                 }
@@ -445,9 +445,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                     EXP.GetPin(pin, out args);
                     // Default arguments are INPUT Null, TRIGGER Both, INITIAL Low and BUSY Both. A
                     // key is only set when it is missing.
-                    if (!args.ContainsKey(IoDirectTokens.INPUT)) args[IoDirectTokens.INPUT] = IOArgumentType.Null;
+                    if (!args.ContainsKey(IoDirectTokens.INPUT)) args[IoDirectTokens.INPUT] = IOArgumentType.EMPTY;
                     if (!args.ContainsKey(IoDirectTokens.TRIGGER)) args[IoDirectTokens.TRIGGER] = IOArgumentType.Both;
-                    if (!args.ContainsKey(IoDirectTokens.INITIAL)) args[IoDirectTokens.INITIAL] = IOArgumentType.Low;
+                    if (!args.ContainsKey(IoDirectTokens.INITIAL)) args[IoDirectTokens.INITIAL] = IOArgumentType.LOW;
                     if (!args.ContainsKey(IoDirectTokens.BUSY)) args[IoDirectTokens.BUSY] = IOArgumentType.Both;
                 }
             }
@@ -508,7 +508,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                 return;
             }
             // 檢查接腳是否已使用
-            if (EXP.GetPin(pin, out args) != IOPinUsedType.Default)
+            if (EXP.GetPin(pin, out args) != IOPinUsedType.GpioOutput)
             {
                 this.ERROR_PIN_HAS_USED(stmt, pin);
                 return;
@@ -557,7 +557,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         {
             // Output is the default direction. It is returned even when the text is not a
             // Direction option, but the caller ignores it when the result is false.
-            used = IOPinUsedType.IE_Direct | IOPinUsedType.IE_Output;
+            used = IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput;
             Match matcher;
             // 方向
             if ((matcher = Regex.Match(expr + "", @"^Direction\s*:\s*(?<value>(.+))$", RegexOptions.IgnoreCase)).Success)
@@ -565,12 +565,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
                 string value = matcher.Result("${value}");
                 if (IsMatch(value, "Input"))
                 {
-                    used = IOPinUsedType.IE_Direct | IOPinUsedType.IE_Input;
+                    used = IOPinUsedType.GpioInput | IOPinUsedType.GpioInput;
                     return matcher.Success;
                 }
                 if (IsMatch(value, "Output"))
                 {
-                    used = IOPinUsedType.IE_Direct | IOPinUsedType.IE_Output;
+                    used = IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput;
                     return matcher.Success;
                 }
                 // On a bad direction value the method still returns true, so the caller does not

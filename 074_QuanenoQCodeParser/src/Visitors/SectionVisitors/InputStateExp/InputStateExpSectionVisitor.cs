@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.InputStateExp
             CurrentSection = section;
             // The input count is the direct input pins plus the matrix inputs multiplied by the
             // matrix outputs. For example, 4 direct inputs with a 3x2 matrix allow 10 paths.
-            int count = Expander.GetPins(IOPinUsedType.IE_Direct | IOPinUsedType.IE_Input).Count
+            int count = Expander.GetPins(IOPinUsedType.GpioInput | IOPinUsedType.GpioInput).Count
                 + Expander.MatirxInputs.Count*Expander.MatirxOutputs.Count;
             foreach (var statement in section.Statements)
             {

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.OutputStateExp
         public override ParseVisitResult Visit(CodeSection section)
         {
             // Only pins used as GPIO or GA count toward how many path entries a state may hold.
-            var pinList = Expander.GetPins(IOPinUsedType.GPIO | IOPinUsedType.GA, IOPinUsedType.None);
+            var pinList = Expander.GetPins(IOPinUsedType.Gpio | IOPinUsedType.GA, IOPinUsedType.None);
 
             foreach (var item in section.Statements)
             {

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
         {
             ParseInfo.QFID.Groups[0] = new QFIDGroupDataSet
             {
-                Mode = QFIDGroupMode.ID_OR_INPUT,
+                Mode = QFIDGroupMode.ID,
                 Tags = 5,
             };
 
@@ -89,14 +89,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
             return new ParseVisitResult { Errors = Errhdr.Errors, };
         }
 
-        void TX(CodeVariableAssignStatement stmt) => SetPin(stmt, (ParseInfo.QFID.Enabled ? IOPinUsedType.QCOM_TX_UART_IO : 0), out _);
-        void RX(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.QCOM_RX_UART_IO, out _);
-        void EN(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.QCOM_EN_UART_IO, out _);
-        void SlowPin(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.QCOM_SPED_UART_IO, out _);
+        void TX(CodeVariableAssignStatement stmt) => SetPin(stmt, (ParseInfo.QFID.Enabled ? IOPinUsedType.UART_TX : 0), out _);
+        void RX(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.UART_RX, out _);
+        void EN(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.RFIDEnable, out _);
+        void SlowPin(CodeVariableAssignStatement stmt) => SetPin(stmt, IOPinUsedType.RFID_Slow, out _);
 
         void VID(CodeVariableAssignStatement stmt)
         {
-            if (CodeVariableAssignStmtService.GetValue(stmt, out var value))
+            if (CodeVariableAssignStmtService.GetValue(stmt, out string value))
             {
                 try
                 {
@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
 
         void PID(CodeVariableAssignStatement stmt)
         {
-            if (CodeVariableAssignStmtService.GetValue(stmt, out var value))
+            if (CodeVariableAssignStmtService.GetValue(stmt, out string value))
             {
                 try
                 {
@@ -151,7 +151,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
                 var match = Regex.Match(str, @"^((?<id>ID)|(?<all>(ID\s*\+\s*Input)|(Input\s*\+\s*ID)))$", RegexOptions.IgnoreCase);
                 if (match.Success)
                 {
-                    ParseInfo.QFID.Groups[0].Mode = match.Groups["all"].Success ? QFIDGroupMode.ID_AND_INPUT_TOG : QFIDGroupMode.ID_OR_INPUT;
+                    ParseInfo.QFID.Groups[0].Mode = match.Groups["all"].Success ? QFIDGroupMode.IDAndInput : QFIDGroupMode.ID;
                     return;
                 }
             }
@@ -179,7 +179,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
 
         void Debounce(CodeVariableAssignStatement stmt)
         {
-            if (GetValue(stmt, out var value))
+            if (GetValue(stmt, out int value))
             {
                 // Debounce must be between 1 and 4. A value that cannot be read is assumed to be
                 // reported by GetValue.

@@ -56,12 +56,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 clock = clock / 1000000;
                 if (clock == 1)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode._1MHz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_1MHz;
                     return;
                 }
                 if (clock == 2)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode._2MHz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_2MHz;
                     return;
                 }
             }
@@ -84,26 +84,26 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 {
                     // The mode is stored before the clock check, so with a 1 MHz clock the 0.128
                     // ms mode stays set even though an error is reported below.
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._0_128ms;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_128;
 
-                    if (ParseInfo.Options.OSC.Clock == ClockMode._2MHz)
+                    if (ParseInfo.Options.OSC.Clock == ClockMode.C_2MHz)
                     {
                         return;
                     }
                 }
                 if (clock == 0.256f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._0_256ms;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_256;
                     return;
                 }
                 if (clock == 0.512f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._0_512ms;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_512;
                     return;
                 }
                 if (clock == 1.024f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._1_024ms;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_1_024;
                     return;
                 }
             }

@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
         void ResetPin()
         {
             // Marks the reset pin as Pinout so that other options cannot claim the same pin.
-            SetPin(Tokens_Reset.Pin, IOPinUsedType.Pinout);
+            SetPin(Tokens_Reset.Pin, IOPinUsedType.Gpio);
         }
 
         #endregion Methods 

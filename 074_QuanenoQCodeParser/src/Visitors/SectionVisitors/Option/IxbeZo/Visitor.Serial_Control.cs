@@ -55,13 +55,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 // leaves the mode unchanged.
                 if (IsMatch(value, "SPI_LIKE"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.SPI_LIKE;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Spi;
                     return;
                 }
 
                 if (IsMatch(value, "IR_TRIGGER"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.IR_TRIGGER;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Ir;
                     return;
                 }
 
@@ -76,14 +76,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
             {
                 // The clock pin applies only to SPI_LIKE, so giving one in IR_TRIGGER mode or with
                 // no mode is an error.
-                if (ParseInfo.SerialControl.Modes != SerialControlMode.SPI_LIKE)
+                if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                     return;
                 }
 
                 IoPin pin;
-                if (this.SetPin(stmt, IOPinUsedType.Option_SPI_Clock, Tokens_SerialControl.RX_Clock, out pin))
+                if (this.SetPin(stmt, IOPinUsedType.SpiOutput, Tokens_SerialControl.RX_Clock, out pin))
                 {
                     ParseInfo.SerialControl.SpiClock = pin;
                 }
@@ -99,7 +99,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 // The trigger level also applies only to SPI_LIKE. The mode check comes before the
                 // value check, so a property in the wrong mode gets that error even if its value
                 // is invalid.
-                if (ParseInfo.SerialControl.Modes != SerialControlMode.SPI_LIKE)
+                if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                     return;
@@ -128,14 +128,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
             {
                 // The data pin is used by both SPI_LIKE and IR_TRIGGER, so it is rejected only
                 // when no mode is set.
-                if (ParseInfo.SerialControl.Modes == SerialControlMode.None)
+                if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.None)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                     return;
                 }
 
                 IoPin pin;
-                if (this.SetPin(stmt, IOPinUsedType.Option_SPI_Data, Tokens_SerialControl.RX_Data, out pin))
+                if (this.SetPin(stmt, IOPinUsedType.SpiInput, Tokens_SerialControl.RX_Data, out pin))
                 {
                     ParseInfo.SerialControl.SpiData = pin;
                 }

@@ -65,7 +65,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 if (match.Groups["all"].Success)
                 {
                     ParseInfo.Options.UART.Enable = true;
-                    ParseInfo.Options.UART.Mode = UARTMode.TxRx;
+                    ParseInfo.Options.UART.Mode = UARTMode.TX_RX;
                     return;
                 }
                 if (match.Groups["rx"].Success)

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
         {
             // Defaults to PWM plus DAC, so a project without a Voice_Output option gets both
             // outputs.
-            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM | VoiceOutputMode.DAC;
+            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm | VoiceOutputMode.Dac;
 
             CodeVariableAssignStatement stmt;
             string value;
@@ -57,19 +57,19 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
             {
                 if (Regex.IsMatch(value, @"^PWM$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                     return;
                 }
                 if (Regex.IsMatch(value, @"^DAC$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
                     return;
                 }
                 // Spaces or tabs are allowed around the plus sign, for example "PWM + DAC". The
                 // reversed order "DAC+PWM" is not accepted.
                 if (Regex.IsMatch(value, @"^PWM([ \t]*)\+([ \t]*)DAC$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM | VoiceOutputMode.DAC;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm | VoiceOutputMode.Dac;
                     return;
                 }
 

@@ -44,59 +44,59 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
             // pattern needs the S at the end of the value.
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*2[ \\t]*S$", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd1_2STA;
+                ParseInfo.Options.Fd = FDType.S12;
                 return;
             }
             // The remaining patterns are anchored only at the start, so trailing text after S or D
             // still matches, e.g. "3/4 Dynamic" gives Fd3_4DYN.
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*2[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd1_2DYN;
+                ParseInfo.Options.Fd = FDType.D12;
                 return;
             }
 
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*4[ \\t]*S", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd3_4STA;
+                ParseInfo.Options.Fd = FDType.S34;
                 return;
             }
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*4[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd3_4DYN;
+                ParseInfo.Options.Fd = FDType.D34;
                 return;
             }
 
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*4[ \\t]*S", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd1_4STA;
+                ParseInfo.Options.Fd = FDType.S14;
                 return;
             }
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*4[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd1_4DYN;
+                ParseInfo.Options.Fd = FDType.D14;
                 return;
             }
 
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*8[ \\t]*S", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd3_8STA;
+                ParseInfo.Options.Fd = FDType.S38;
                 return;
             }
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*8[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd3_8DYN;
+                ParseInfo.Options.Fd = FDType.D38;
                 return;
             }
 
             if (Regex.IsMatch(value, "^5[ \\t]*\\/[ \\t]*8[ \\t]*S", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd5_8STA;
+                ParseInfo.Options.Fd = FDType.S58;
                 return;
             }
             
             if (Regex.IsMatch(value, "^5[ \\t]*\\/[ \\t]*8[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.Fd5_8DYN;
+                ParseInfo.Options.Fd = FDType.D58;
                 return;
             }
            

@@ -96,7 +96,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                 }
                 // IR receive cannot be combined with serial control in IR_TRIGGER mode, which is
                 // why serial control must already have been parsed.
-                if (ParseInfo.SerialControl.Modes == SerialControlMode.IRTrigger)
+                if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.Ir)
                 {
                     ERROR_IR_RX_CAN_NOT_USE_WITH_IR_TRIGGER(stmt);
                 }
@@ -250,13 +250,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
 
                     if (IsMatch(value, "High"))
                     {
-                        ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                        ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                         return;
                     }
 
                     if (IsMatch(value, "Low"))
                     {
-                        ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                        ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                         return;
                     }
                     ERROR_INVALID_VALUE(stmt);                    
@@ -295,13 +295,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
 
                 if (IsMatch(value, "High"))
                 {
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                     return;
                 }
 
                 if (IsMatch(value, "Low"))
                 {
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);

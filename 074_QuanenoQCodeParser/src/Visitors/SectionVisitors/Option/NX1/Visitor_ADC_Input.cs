@@ -52,11 +52,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1 {
 					Dictionary<string, object> pinInfo;
 					// A pin already in use is rejected before claiming it, so no earlier claim is
 					// overwritten.
-					if (ParseInfo.IoPinManager.GetPin(pin, out pinInfo) != IOPinUsedType.Nothing) {
+					if (ParseInfo.IoPinManager.GetPin(pin, out pinInfo) != IOPinUsedType.None) {
 						Owner.ERROR_PIN_HAS_USED(stmt, pin);
 						continue;
 					}
-					if (ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.ADCInput, false) == false) {
+					if (ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.ADC_Input, false) == false) {
 						Owner.ERROR_PIN_NOT_SUPPORT(stmt, pin, stmt.Name);
 						continue;
 					}

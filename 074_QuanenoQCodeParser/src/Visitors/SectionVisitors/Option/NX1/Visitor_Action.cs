@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1 {
 					// the accepted strings exactly.
 					var item = (TimeBaseMode) EnumEx.GetValueFromDescription(value, typeof (TimeBaseMode));
 					// The mode is stored even after this error is reported.
-					if (item == TimeBaseMode.T0_25ms && ParseInfo.CurrentChip.Support_0_25ms) {
+					if (item == TimeBaseMode.F_0_250 && ParseInfo.CurrentChip.Support_0_25ms) {
 						ERROR_INVALID_VALUE(stmt);
 					}
 					ParseInfo.Action.TimeBase = item;

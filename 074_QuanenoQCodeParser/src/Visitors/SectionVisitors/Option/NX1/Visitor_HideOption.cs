@@ -134,7 +134,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 {
                     //PortC15 のピン情報を設定する
                     ParseInfo.IoPinManager.SetPin(
-                        new IoPin(MicronPort.C, 15), IOPinUsedType.System, false);
+                        new IoPin(MicronPort.C, 15), IOPinUsedType.RESERVE, false);
                     return;
                 }
                 if (IsMatch(value, "Disable"))

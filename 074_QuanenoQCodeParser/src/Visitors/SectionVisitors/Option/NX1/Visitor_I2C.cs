@@ -113,8 +113,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 // The allowed range depends on the address width: 0 to 127 for seven bits and 0 to
                 // 1023 for ten bits. If neither width is set, every value fails.
                 if (content >= 0
-                    && (ParseInfo.Options.I2C.AddressMode == AddressMode.Seven && content <= 127
-                        || ParseInfo.Options.I2C.AddressMode == AddressMode.Ten && content <= 1023))
+                    && (ParseInfo.Options.I2C.AddressMode == AddressMode.Bit7 && content <= 127
+                        || ParseInfo.Options.I2C.AddressMode == AddressMode.Bit10 && content <= 1023))
                 {
                     // The address is stored before the mode check, so a valid address outside
                     // Slave mode is kept but still reported as an error.
@@ -139,13 +139,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 // スレーブモード
                 if (content == 7)
                 {
-                    ParseInfo.Options.I2C.AddressMode = AddressMode.Seven;
+                    ParseInfo.Options.I2C.AddressMode = AddressMode.Bit7;
                 }
                 // Values other than 7 or 10 leave the address width unchanged. No error is raised
                 // for them unless the mode is not Slave.
                 if (content == 10)
                 {
-                    ParseInfo.Options.I2C.AddressMode = AddressMode.Ten;
+                    ParseInfo.Options.I2C.AddressMode = AddressMode.Bit10;
                 }
 
                 if (ParseInfo.Options.I2C.Mode == I2CMode.Slave)

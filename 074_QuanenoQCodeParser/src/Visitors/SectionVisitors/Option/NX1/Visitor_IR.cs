@@ -118,9 +118,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (ParseInfo.Options.IR.TX && !this.Service.Contains(Tokens_IR.TX_Pin))
             {
-                IoPin p = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.TX);
+                IoPin p = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.UART_TX);
 
-                if (!this.SetPin(p, IOPinUsedType.TX))
+                if (!this.SetPin(p, IOPinUsedType.UART_TX))
                 {
                     ERROR_IR_TX_PIN_HAS_USED(stmt);
                 }
@@ -269,13 +269,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (IsMatch(value, "High"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 return;
             }
 
             if (IsMatch(value, "Low"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 return;
             }
 
@@ -293,13 +293,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (IsMatch(value, "High"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 return;
             }
 
             if (IsMatch(value, "Low"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 return;
             }
 
@@ -330,7 +330,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             {
                 // Enabling wake-up is refused on chips without the Wakeup function. Disable is
                 // accepted on any chip.
-                if (!ParseInfo.CurrentChip.Supports(QCodeFunction.Wakeup))
+                if (!ParseInfo.CurrentChip.Supports((QCodeFunction.IR_Wakeup_SW | QCodeFunction.IR_Wakeup_HW)))
                 {
                     ERROR_INVALID_PROPERTY(stmt);
                     return;
@@ -366,7 +366,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (IsMatch(value, "SW"))
             {
-                if (!ParseInfo.CurrentChip.Supports(QCodeFunction.Wakeup))
+                if (!ParseInfo.CurrentChip.Supports((QCodeFunction.IR_Wakeup_SW | QCodeFunction.IR_Wakeup_HW)))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
@@ -500,7 +500,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             // The wake-up pin is reserved as an internal-use pin under the statement's own key
             // name.
-            SetPin(stmt, IOPinUsedType.Internal, stmt.Name);
+            SetPin(stmt, IOPinUsedType.RESERVE, stmt.Name);
         }
 
         private void TX_Pin(CodeVariableAssignStatement stmt)
@@ -511,7 +511,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 return;
             }
 
-            this.SetPin(stmt, IOPinUsedType.TX, Tokens_IR.TX_Pin);
+            this.SetPin(stmt, IOPinUsedType.UART_TX, Tokens_IR.TX_Pin);
         }
 
         private void RX_Pin(CodeVariableAssignStatement stmt)
@@ -525,7 +525,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             // With wake-up enabled, the RX pin is reserved with the RX usage type. Otherwise it is
             // reserved with the TM usage type.
             if (ParseInfo.Options.IR.Wakeup.Enable)
-                this.SetPin(stmt, IOPinUsedType.RX, Tokens_IR.RX_Pin);
+                this.SetPin(stmt, IOPinUsedType.UART_RX, Tokens_IR.RX_Pin);
             else
                 this.SetPin(stmt, IOPinUsedType.TM, Tokens_IR.RX_Pin);
         }

@@ -97,7 +97,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
         private void LED_Pin()
         {
             IoPin pin;
-            if (SetPin(Pin, IOPinUsedType.ALL, out pin))
+            if (SetPin(Pin, IOPinUsedType.AllMask, out pin))
             {
                 if (ParseInfo.LEDStrip.SingleString.Pins.Count > 0)
                 {
@@ -138,10 +138,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             {
                 // CODE0 accepts Code0 to Code3 and CODE1 accepts Code3 to Code6, so Code3 is the
                 // only value valid for both.
-                if (enum0 == LEDStringCode.Code0
-                    || enum0 == LEDStringCode.Code1
-                    || enum0 == LEDStringCode.Code2
-                    || enum0 == LEDStringCode.Code3)
+                if (enum0 == LEDStringCode.H300_L900
+                    || enum0 == LEDStringCode.H400_L800
+                    || enum0 == LEDStringCode.H500_L700
+                    || enum0 == LEDStringCode.H600_L600)
                 {
                     ParseInfo.LEDStrip.SingleString.CODE0 = enum0;
                 }
@@ -161,10 +161,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             LEDStringCode enum0;
             if (CodeVariableAssignStmtService.GetEnum(stmt, out enum0))
             {
-                if (enum0 == LEDStringCode.Code3
-                    || enum0 == LEDStringCode.Code4
-                    || enum0 == LEDStringCode.Code5
-                    || enum0 == LEDStringCode.Code6)
+                if (enum0 == LEDStringCode.H600_L600
+                    || enum0 == LEDStringCode.H700_L500
+                    || enum0 == LEDStringCode.H800_L400
+                    || enum0 == LEDStringCode.H900_L300)
                 {
                     ParseInfo.LEDStrip.SingleString.CODE1 = enum0;
                 }

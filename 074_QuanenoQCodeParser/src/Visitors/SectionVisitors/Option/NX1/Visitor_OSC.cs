@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^I_HRC$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                this.ParseInfo.Options.OSC.HighClockMode = OscillatorMode.IHRC;
+                this.ParseInfo.Options.OSC.HighClockMode = OscillatorMode.I_HRC;
                 return;
             }
 
@@ -80,16 +80,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^E_HXT$", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
                 && ParseInfo.CurrentChip.Supports(Quaneno.Core.HardwareFunction.EHXT))
             {
-                this.ParseInfo.Options.OSC.HighClockMode = OscillatorMode.EHXT;
+                this.ParseInfo.Options.OSC.HighClockMode = OscillatorMode.E_HXT;
 
-                IoPin pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OSC1);
+                IoPin pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OscillatorOUT);
 
-                if (!this.SetPin(pin, IOPinUsedType.OSC1))
+                if (!this.SetPin(pin, IOPinUsedType.OscillatorOUT))
                     this.Owner.ERROR_PIN_HAS_USED(stmt, pin);
 
-                pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OSC0);
+                pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OscillatorIN);
 
-                if (!this.SetPin(pin, IOPinUsedType.OSC0))
+                if (!this.SetPin(pin, IOPinUsedType.OscillatorIN))
                     this.Owner.ERROR_PIN_HAS_USED(stmt, pin);
 
                 return;
@@ -108,7 +108,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^I_LRC$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                this.ParseInfo.Options.OSC.LowClockMode = OscillatorMode.ILRC;
+                this.ParseInfo.Options.OSC.LowClockMode = OscillatorMode.I_LRC;
                 return;
             }
 
@@ -118,16 +118,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^E_LXT$", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
                 && CurrentChip.Supports(Quaneno.Core.HardwareFunction.EHXT))
             {
-                this.ParseInfo.Options.OSC.LowClockMode = OscillatorMode.ELXT;
+                this.ParseInfo.Options.OSC.LowClockMode = OscillatorMode.E_LXT;
 
-                IoPin pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OSC1);
+                IoPin pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OscillatorOUT);
 
-                if (!this.SetPin(pin, IOPinUsedType.OSC1))
+                if (!this.SetPin(pin, IOPinUsedType.OscillatorOUT))
                     this.Owner.ERROR_PIN_HAS_USED(stmt, pin);
 
-                pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OSC0);
+                pin = this.ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.OscillatorIN);
 
-                if (!this.SetPin(pin, IOPinUsedType.OSC0))
+                if (!this.SetPin(pin, IOPinUsedType.OscillatorIN))
                     this.Owner.ERROR_PIN_HAS_USED(stmt, pin);
 
                 return;
@@ -167,20 +167,20 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^RTC_Only$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                this.ParseInfo.Options.OSC.Sleep = SleepMode.RTC_Only;
+                this.ParseInfo.Options.OSC.Sleep = Core.SleepMode.RTC;
                 return;
             }
 
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^All_Off$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                this.ParseInfo.Options.OSC.Sleep = SleepMode.All_Off;
+                this.ParseInfo.Options.OSC.Sleep = Core.SleepMode.AllOff;
                 return;
             }
 
-            // The script value Touch is mapped to SleepMode.WakeUp.
+            // The script value Touch is mapped to Core.SleepMode.Halt_Touch.
             if (System.Text.RegularExpressions.Regex.IsMatch(source, "^Touch$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                this.ParseInfo.Options.OSC.Sleep = SleepMode.WakeUp;
+                this.ParseInfo.Options.OSC.Sleep = Core.SleepMode.Halt_Touch;
                 return;
             }
 

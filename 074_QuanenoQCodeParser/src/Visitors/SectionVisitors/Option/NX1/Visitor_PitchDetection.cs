@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             else if (IsMatch(value, "^Tone$"))
             {
                 ParseInfo.Options.PitchDetection.Enable = true;
-                ParseInfo.Options.PitchDetection.Type = PitchType.Tone;
+                ParseInfo.Options.PitchDetection.Type = PitchType.PureTone;
                 return;
             }
 

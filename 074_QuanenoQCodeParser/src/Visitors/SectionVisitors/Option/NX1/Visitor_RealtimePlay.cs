@@ -44,31 +44,31 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             //[Option:RealTimePlay]
             //Echo_Quality = "High";  // "High", "Low"
 
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Echo_Quality,
                 Tokens_RealTimePlay.ECHO_Quality
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Sampling_Rate,
                 Tokens_RealTimePlay.SamplingRate
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Chorus_Delay1,
                 Tokens_RealTimePlay.Chorus_Delay1
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Chorus_Delay2,
                 Tokens_RealTimePlay.Chorus_Delay2
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.ECHO_DelayTime,
                 Tokens_RealTimePlay.ECHO_DelayTime
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Echo_Repeat,
                 Tokens_RealTimePlay.ECHO_Repeat
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Suppress_Howling,
                 Tokens_RealTimePlay.Suppress_Howling
                 );
@@ -78,15 +78,15 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             // Echo_Repeat = 2;        // 1,2,3,4,5,6
             // ECHO_DelayTime = 200ms; // 50ms,200ms,500ms,800ms,1200ms
             // ECHO_DELAY = Middle;    // Long, Middle, Short, or UserDefine(一定只能是這個選項)
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.ECHO_DELAY,
                 Tokens_RealTimePlay.ECHO_DELAY
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Echo_UD_DELAY,
                 Tokens_RealTimePlay.ECHO_UD_DELAY
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Echo_UD_Repeat,
                 Tokens_RealTimePlay.ECHO_UD_Repeat
                 );

@@ -336,10 +336,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
         /// </summary>
         private void SetPin_SPI1()
         {
-            PinManager.SetPin(new IoPin(MicronPort.P1, 8), IOPinUsedType.SPIFlash, false);
-            PinManager.SetPin(new IoPin(MicronPort.P1, 9), IOPinUsedType.SPIFlash, false);
-            PinManager.SetPin(new IoPin(MicronPort.P1, 10), IOPinUsedType.SPIFlash, false);
-            PinManager.SetPin(new IoPin(MicronPort.P1, 11), IOPinUsedType.SPIFlash, false);
+            PinManager.SetPin(new IoPin(MicronPort.P1, 8), IOPinUsedType.SPI, false);
+            PinManager.SetPin(new IoPin(MicronPort.P1, 9), IOPinUsedType.SPI, false);
+            PinManager.SetPin(new IoPin(MicronPort.P1, 10), IOPinUsedType.SPI, false);
+            PinManager.SetPin(new IoPin(MicronPort.P1, 11), IOPinUsedType.SPI, false);
         }
 
         private void Release_PB4PB5()
@@ -411,7 +411,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             {
                 if (IsMatch(value, "Enable"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Enable_Default;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Speed_Optimize;
                 }
                 else if (IsMatch(value, "Disable"))
                 {
@@ -419,11 +419,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 }
                 else if (IsMatch(value, "Speed_Optimize"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Enable_Default;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Speed_Optimize;
                 }
                 else if (IsMatch(value, "Size_Optimize"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Enable_Special;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Size_Optimize;
                 }
                 else
                 {
@@ -493,7 +493,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                     // checked against the chip.
                     if (CurrentChip.Supports(HardwareFunction.VDD1_8))
                     {
-                        ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode1v8;
+                        ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_1_8;
                     }
                     else
                     {
@@ -502,11 +502,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 }
                 else if (Regex.IsMatch(value, @"^(2(\.5)?)[ \t]*V$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode2v5;
+                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_2_5;
                 }
                 else if (Regex.IsMatch(value, @"^(3(\.3)?)[ \t]*V$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode3v3;
+                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_3_3;
                 }
                 else
                 {
@@ -529,7 +529,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 {
                     if (CurrentChip.Supports(HardwareFunction.VDD1_8))
                     {
-                        ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode1v8;
+                        ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_1_8;
                     }
                     else
                     {
@@ -538,11 +538,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 }
                 else if (Regex.IsMatch(value, @"^(2(\.5)?)[ \t]*V$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode2v5;
+                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_2_5;
                 }
                 else if (Regex.IsMatch(value, @"^(3(\.3)?)[ \t]*V$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.Mode3v3;
+                    ParseInfo.Options.SPI0_VDD_Voltage = VoltageMode.V_3_3;
                 }
                 else
                 {

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             // the script keeps whatever value the configuration already holds.
             AutoJudge_Calibrate();
             AutoJudge_Calibrate_Sleep();
-            Visit<CodeDom.QCode.CodeVariableAssignStatement>(
+            Visit(
                 this.Debounce,
                 Core.Token.Tokens_TouchKey.Debounce
                 );

@@ -49,31 +49,31 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             //[Option:UART]
             //Mode = "TX + RX";
             //[End]
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Mode,
                 Tokens_UART.Mode
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.BaudRate,
                 Tokens_UART.BaudRate
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.RX,
                 Tokens_UART.RX
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.TX,
                 Tokens_UART.TX
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.Parity,
                 Tokens_UART.Parity
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.DataLength,
                 Tokens_UART.DataLength
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.StopBit,
                 Tokens_UART.StopBit
                 );
@@ -160,7 +160,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             {
                 if (Regex.IsMatch(value, "^Disable$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.UART.Parity = UARTParity.None;
+                    ParseInfo.Options.UART.Parity = UARTParity.Disable;
                     return;
                 }
                 else if (Regex.IsMatch(value, "^Even$", RegexOptions.IgnoreCase))
@@ -238,7 +238,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             IoPin pin;
             SetPin(
                 stmt,
-                IOPinUsedType.RX_UART,
+                IOPinUsedType.UART_RX,
                 Tokens_UART.RX,
                 out pin
                 );
@@ -259,7 +259,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             IoPin pin;
             SetPin(
                 stmt, 
-                IOPinUsedType.TX_UART,
+                IOPinUsedType.UART_TX,
                 Tokens_UART.TX,
                 out pin
                 );

@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 // mode keeps its prior value.
                 if (IsMatch(text, "DAC"))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
                 }
                 else if (IsMatch(text, "Push-Pull"))
                 {
@@ -149,8 +149,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             // With the amplifier disabled the pin is claimed as Undefine rather than Output.
             var value =
                 ParseInfo.Options.VoiceOutput.ExtAMP.Enabled
-                ? IOPinUsedType.Output
-                : IOPinUsedType.Undefine;
+                ? IOPinUsedType.GpioOutput
+                : IOPinUsedType.None;
             IoPin pin;
             // The pin is stored only when SetPin succeeds, unlike the UART pins.
             if (SetPin(

@@ -31,11 +31,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         public override void Visit()
         {
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.ID,
                 Tokens_WaveID.ID
                 );
-            Visit<CodeVariableAssignStatement>(
+            Visit(
                 this.CommandCount,
                 Tokens_WaveID.CommandCount
                 );

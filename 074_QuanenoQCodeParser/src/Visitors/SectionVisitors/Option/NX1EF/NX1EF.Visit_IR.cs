@@ -115,7 +115,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 return;
             }
 
-            SetPin(stmt, IOPinUsedType.IRTX, Tokens_IR.TX_Pin);
+            SetPin(stmt, IOPinUsedType.IR_TX, Tokens_IR.TX_Pin);
         }
 
         private void Bit(CodeVariableAssignStatement stmt)
@@ -234,12 +234,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 if (!ParseInfo.Options.IR.Enable)
                     ERROR_IR_MODE_IS_NOT_SET(stmt);
 
-                // High maps to ShutDownLevelType.Active and Low to ShutDownLevelType.Idle, the
+                // High maps to ShutDownLevelType.Active_High and Low to ShutDownLevelType.Active_Low, the
                 // same as in Active.
                 if (IsMatch(value, "High"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 else if (IsMatch(value, "Low"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Idle;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }
@@ -254,9 +254,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                     ERROR_IR_MODE_IS_NOT_SET(stmt);
 
                 if (IsMatch(value, "High"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 else if (IsMatch(value, "Low"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Idle;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }
@@ -285,7 +285,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                     // Enabling wakeup on a chip without IR wakeup support is reported as an
                     // invalid property and Enable stays false, so every later wakeup item is also
                     // rejected.
-                    if (!ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup))
+                    if (!ParseInfo.CurrentChip.Supports((QCodeFunction.IR_Wakeup_SW | QCodeFunction.IR_Wakeup_HW)))
                     {
                         ERROR_INVALID_PROPERTY(stmt);
                         return;
@@ -316,33 +316,33 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             if (IsMatch(value, "SW"))
             {
-                if (!ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup))
+                if (!ParseInfo.CurrentChip.Supports((QCodeFunction.IR_Wakeup_SW | QCodeFunction.IR_Wakeup_HW)))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
                 }
 
-                ParseInfo.Options.IR.Wakeup.Type = IrWakeupType.Software;
+                ParseInfo.Options.IR.Wakeup.Type = IrWakeupType.SW;
             }
             else if (IsMatch(value, "HW"))
             {
-                if (!ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup_HW))
+                if (!ParseInfo.CurrentChip.Supports(QCodeFunction.IR_Wakeup_HW))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
                 }
 
-                ParseInfo.Options.IR.Wakeup.Type = IrWakeupType.Hardware;
+                ParseInfo.Options.IR.Wakeup.Type = IrWakeupType.HW;
 
                 // In RX mode, hardware wakeup also reserves the chip's fixed IRWAKEUP_RX_HW pin.
                 // Nothing is reserved when the chip has no pin with that capability, and a pin
                 // already in use is reported on the value expression.
                 if (ParseInfo.Options.IR.RX)
                 {
-                    IoPin pin = PinManager.GetPinByCapability(IOPinUsedType.IRWAKEUP_RX_HW);
+                    IoPin pin = PinManager.GetPinByCapability(IOPinUsedType.IR_Wakeup_HW_RX);
                     if (pin != null)
                     {
-                        if (!SetPin(pin, IOPinUsedType.IRWAKEUP_RX_HW))
+                        if (!SetPin(pin, IOPinUsedType.IR_Wakeup_HW_RX))
                             Owner.ERROR_PIN_HAS_USED(stmt.InitExpression, pin);
                     }
                 }
@@ -370,15 +370,15 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             // that check.
             if (IsMatch(value, "RTC"))
             {
-                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Hardware)
+                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.HW)
                     ERROR_INVALID_VALUE(stmt);
                 else
                     ParseInfo.Options.IR.Wakeup.Timer = ActionTimer.RTC;
             }
             else if (IsMatch(value, "Timer0"))
             {
-                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Hardware
-                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup_HW))
+                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.HW
+                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IR_Wakeup_HW))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
@@ -388,8 +388,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             else if (IsMatch(value, "Timer1"))
             {
-                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Hardware
-                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup_HW))
+                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.HW
+                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IR_Wakeup_HW))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
@@ -399,8 +399,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             else if (IsMatch(value, "PWMA"))
             {
-                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Software
-                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IRWakeup_HW))
+                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.SW
+                    || !ParseInfo.CurrentChip.Supports(QCodeFunction.IR_Wakeup_HW))
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
@@ -502,19 +502,19 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
                 // Hardware wakeup only allows P0 pin 12. On any other pin, P0.12 is still reserved
                 // with IRWAKEUP_HW after the error, so that pin stays held for the hardware path.
-                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Hardware)
+                if (ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.HW)
                 {
                     if (pin.Port != MicronPort.P0 || pin.Feet != 12)
                     {
                         ERROR_INVALID_VALUE(stmt);
-                        SetPin(new IoPin(MicronPort.P0, 12), IOPinUsedType.IRWAKEUP_HW);
+                        SetPin(new IoPin(MicronPort.P0, 12), IOPinUsedType.IR_Wakeup_HW);
                         return;
                     }
                 }
 
                 // Any pin that gets here is reserved as IRWAKEUP_RX_SW, including a valid P0.12
                 // under hardware wakeup.
-                SetPin(stmt, IOPinUsedType.IRWAKEUP_RX_SW, Tokens_IR.Wakeup_Pin);
+                SetPin(stmt, IOPinUsedType.IR_Wakeup_SW_RX, Tokens_IR.Wakeup_Pin);
             }
         }
 
@@ -530,12 +530,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             // Wakeup_Type has run.
             if (ParseInfo.Options.IR.Wakeup.Enable)
             {
-                IOPinUsedType used = ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.Hardware
-                    ? IOPinUsedType.IRRX_HW : IOPinUsedType.IRRX_SW;
+                IOPinUsedType used = ParseInfo.Options.IR.Wakeup.Type == IrWakeupType.HW
+                    ? IOPinUsedType.IR_Wakeup_HW_RX : IOPinUsedType.IR_Wakeup_SW_RX;
                 SetPin(stmt, used, Tokens_IR.RX_Pin);
             }
             else
-                SetPin(stmt, IOPinUsedType.IRRX, Tokens_IR.RX_Pin);
+                SetPin(stmt, IOPinUsedType.IR_RX, Tokens_IR.RX_Pin);
         }
     }
 }

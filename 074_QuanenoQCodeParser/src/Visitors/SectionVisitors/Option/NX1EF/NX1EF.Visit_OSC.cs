@@ -40,25 +40,25 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 value /= 1000000;
                 if (value == 16)
                 {
-                    ParseInfo.Options.OSC.HighClock = ClockMode._16M;
+                    ParseInfo.Options.OSC.HighClock = ClockMode.C_16MHz;
                     return;
                 }
                 else if (value == 32)
                 {
-                    ParseInfo.Options.OSC.HighClock = ClockMode._32M;
+                    ParseInfo.Options.OSC.HighClock = ClockMode.C_32MHz;
                     return;
                 }
                 else if (value == 40)
                 {
-                    ParseInfo.Options.OSC.HighClock = ClockMode._40M;
+                    ParseInfo.Options.OSC.HighClock = ClockMode.C_40MHz;
                     return;
                 }
                 else if (value == 48)
                 {
-                    ParseInfo.Options.OSC.HighClock = ClockMode._48M;
+                    ParseInfo.Options.OSC.HighClock = ClockMode.C_48MHz;
                     // The 48 MHz mode is stored before the support check, so on a chip without
                     // ClockMode support the error is reported but HighClock still holds 48 MHz.
-                    if (ParseInfo.CurrentChip.Supports(QCode.Core.Service.Chip.QCodeFunction.ClockMode))
+                    if (ParseInfo.CurrentChip.Supports(QCode.Core.Service.Chip.QCodeFunction.Clock_48MHz))
                         return;
                 }
             }
@@ -74,9 +74,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 // Values must match the whole text, ignoring case, so extra text around RTC_Only
                 // or All_Off is reported.
                 if (Regex.IsMatch(valueStr, "^RTC_Only$", RegexOptions.IgnoreCase))
-                    ParseInfo.Options.OSC.Sleep = SleepMode.RTC;
+                    ParseInfo.Options.OSC.Sleep = Core.SleepMode.RTC;
                 else if (Regex.IsMatch(valueStr, "^All_Off$", RegexOptions.IgnoreCase))
-                    ParseInfo.Options.OSC.Sleep = SleepMode.AllOff;
+                    ParseInfo.Options.OSC.Sleep = Core.SleepMode.AllOff;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }

@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 if (IsMatch(valueStr, "Disable"))
                     return;
 
-                SetPin(stmt, IOPinUsedType.RST, Tokens_Reset.Pin);
+                SetPin(stmt, IOPinUsedType.Reset, Tokens_Reset.Pin);
             }
         }
     }

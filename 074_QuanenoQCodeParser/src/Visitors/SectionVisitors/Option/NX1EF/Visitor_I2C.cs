@@ -53,11 +53,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             // If either pin is already taken, the mode is not stored and the pins stay as they
             // were.
-            if (ParseInfo.IoPinManager.GetPin(SCL, out unuse) != IOPinUsedType.FREE)
+            if (ParseInfo.IoPinManager.GetPin(SCL, out unuse) != IOPinUsedType.None)
             {
                 Owner.ERROR_PIN_HAS_USED(stmt, SCL); return;
             }
-            else if (ParseInfo.IoPinManager.GetPin(SDA, out unuse) != IOPinUsedType.FREE)
+            else if (ParseInfo.IoPinManager.GetPin(SDA, out unuse) != IOPinUsedType.None)
             { Owner.ERROR_PIN_HAS_USED(stmt, SDA ); return; }
 
             // Master and Slave both enable the bus and reserve the same two pins; they differ only
@@ -65,16 +65,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             if (IsMatch(value.Trim(), "Master"))
             {
                 ParseInfo.Options.I2C.Enable = true;
-                ParseInfo.Options.I2C.Mode = I2CMode.MASK;
-                ParseInfo.IoPinManager.SetPin(SDA,IOPinUsedType.PORTF_IIC_SDA, false);
-                ParseInfo.IoPinManager.SetPin(SCL,IOPinUsedType.PORTF_IIC_SCL, false);
+                ParseInfo.Options.I2C.Mode = I2CMode.Master;
+                ParseInfo.IoPinManager.SetPin(SDA,IOPinUsedType.I2C_Data, false);
+                ParseInfo.IoPinManager.SetPin(SCL,IOPinUsedType.I2C_Clock, false);
             }
             else if (IsMatch(value.Trim(), "Slave"))
             {
                 ParseInfo.Options.I2C.Enable = true;
-                ParseInfo.Options.I2C.Mode = I2CMode.SLAVE;
-                ParseInfo.IoPinManager.SetPin(SDA,IOPinUsedType.PORTF_IIC_SDA, false);
-                ParseInfo.IoPinManager.SetPin(SCL,IOPinUsedType.PORTF_IIC_SCL, false);
+                ParseInfo.Options.I2C.Mode = I2CMode.Slave;
+                ParseInfo.IoPinManager.SetPin(SDA,IOPinUsedType.I2C_Data, false);
+                ParseInfo.IoPinManager.SetPin(SCL,IOPinUsedType.I2C_Clock, false);
             }
             else ERROR_INVALID_VALUE(stmt);
         }
@@ -89,7 +89,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 // The timeout is stored whenever it lies in 0 to 30 ms, but the statement is still
                 // reported unless the mode is master, so a slave or unset mode with a timeout
                 // gives an error.
-                if (ParseInfo.Options.I2C.Mode == I2CMode.MASK) return;
+                if (ParseInfo.Options.I2C.Mode == I2CMode.Master) return;
             }
             
             ERROR_INVALID_VALUE(stmt);
@@ -102,13 +102,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             {
                 // 7-bit addressing allows 0 to 127 and 10-bit allows 0 to 1023; with no width
                 // chosen, every address is out of range.
-                if ((value >= 0) && ((ParseInfo.Options.I2C.AddressMode == AddressMode.BIT_7 && value <= 127) ||
-                    ParseInfo.Options.I2C.AddressMode == AddressMode.BIT_10 && value <= 1023))
+                if ((value >= 0) && ((ParseInfo.Options.I2C.AddressMode == AddressMode.Bit7 && value <= 127) ||
+                    ParseInfo.Options.I2C.AddressMode == AddressMode.Bit10 && value <= 1023))
                 {
                     ParseInfo.Options.I2C.DeviceAddress = value;
                     // The address is stored before the mode check, so outside slave mode it is
                     // kept but still reported.
-                    if (ParseInfo.Options.I2C.Mode == I2CMode.SLAVE) return;
+                    if (ParseInfo.Options.I2C.Mode == I2CMode.Slave) return;
                     
                 }
                 ERROR_INVALID_VALUE(stmt);
@@ -123,9 +123,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             {
                 // Values other than 7 or 10 leave the width unchanged and are only reported when
                 // the mode is not slave.
-                if (value == 7) ParseInfo.Options.I2C.AddressMode = AddressMode.BIT_7;
-                if (value == 10) ParseInfo.Options.I2C.AddressMode = AddressMode.BIT_10;
-                if (ParseInfo.Options.I2C.Mode == I2CMode.SLAVE) return;
+                if (value == 7) ParseInfo.Options.I2C.AddressMode = AddressMode.Bit7;
+                if (value == 10) ParseInfo.Options.I2C.AddressMode = AddressMode.Bit10;
+                if (ParseInfo.Options.I2C.Mode == I2CMode.Slave) return;
                 ERROR_INVALID_VALUE(stmt);
             } 
         }
@@ -138,11 +138,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 // Whitespace around the value is trimmed and case is ignored; only the three exact
                 // names are accepted.
                 if (Regex.IsMatch(value.Trim(), "^Standard$", RegexOptions.IgnoreCase))
-                    ParseInfo.Options.I2C.Speed = SpeedMode.NORMAL;
+                    ParseInfo.Options.I2C.Speed = SpeedMode.Standard;
                 else if (Regex.IsMatch(value.Trim(), "^Fast$", RegexOptions.IgnoreCase))
-                    ParseInfo.Options.I2C.Speed = SpeedMode.FAST_SPEED;
+                    ParseInfo.Options.I2C.Speed = SpeedMode.Fast;
                 else if (Regex.IsMatch(value.Trim(), "^Fast_Plus$", RegexOptions.IgnoreCase))
-                    ParseInfo.Options.I2C.Speed = SpeedMode.FAST_PLUS_SPEED;
+                    ParseInfo.Options.I2C.Speed = SpeedMode.FastPlus;
                 else ERROR_INVALID_VALUE(stmt);
             }
         }

@@ -56,39 +56,39 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             else if (IsMatch(value, "512MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit512;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb512;
             }
             else if (IsMatch(value, "256MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit256;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb256;
             }
             else if (IsMatch(value, "128MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit128;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb128;
             }
             else if (IsMatch(value, "64MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit64;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb64;
             }
             else if (IsMatch(value, "32MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit32;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb32;
             }
             else if (IsMatch(value, "16MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit16;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb16;
             }
             else if (IsMatch(value, "8MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit8;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb8;
             }
             else if (IsMatch(value, "4MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit4;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb4;
             }
             else if (IsMatch(value, "2MBit"))
             {
-                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mbit2;
+                ParseInfo.Options.ISP.SPIFlash = FlashSizeType.Mb2;
             }
             else
             {

@@ -59,14 +59,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             // PB4 and PB5 are freed whenever SPI0 data access is not QUAD, so only quad mode keeps
             // them.
-            if (ParseInfo.Options.SPIFlash.SPI0.DataAccessMode != SPIModeOption.QUAD)
+            if (ParseInfo.Options.SPIFlash.SPI0.DataAccessMode != SPIModeOption.Quad_144)
             {
                 PinManager.ReleasePin(new IoPin(MicronPort.PORTB, 4));
                 PinManager.ReleasePin(new IoPin(MicronPort.PORTB, 5));
 
                 // With SPI0 data access disabled, PB0 to PB3 are freed as well. Single, three-wire
                 // and dual modes keep those four pins.
-                if (ParseInfo.Options.SPIFlash.SPI0.DataAccessMode == SPIModeOption.NONE)
+                if (ParseInfo.Options.SPIFlash.SPI0.DataAccessMode == SPIModeOption.Disable)
                 {
                     PinManager.ReleasePin(new IoPin(MicronPort.PORTB, 0));
                     PinManager.ReleasePin(new IoPin(MicronPort.PORTB, 1));
@@ -77,12 +77,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             // Any SPI1 mode other than NONE claims PA12 to PA15 for SPI1. Nothing is released here
             // when SPI1 is NONE.
-            if (ParseInfo.Options.SPIFlash.SPI1.DataAccessMode != SPIModeOption.NONE)
+            if (ParseInfo.Options.SPIFlash.SPI1.DataAccessMode != SPIModeOption.Disable)
             {
-                PinManager.SetPin(new IoPin(MicronPort.PORTA, 12), IOPinUsedType.SPI1, false);
-                PinManager.SetPin(new IoPin(MicronPort.PORTA, 13), IOPinUsedType.SPI1, false);
-                PinManager.SetPin(new IoPin(MicronPort.PORTA, 14), IOPinUsedType.SPI1, false);
-                PinManager.SetPin(new IoPin(MicronPort.PORTA, 15), IOPinUsedType.SPI1, false);
+                PinManager.SetPin(new IoPin(MicronPort.PORTA, 12), IOPinUsedType.SPI, false);
+                PinManager.SetPin(new IoPin(MicronPort.PORTA, 13), IOPinUsedType.SPI, false);
+                PinManager.SetPin(new IoPin(MicronPort.PORTA, 14), IOPinUsedType.SPI, false);
+                PinManager.SetPin(new IoPin(MicronPort.PORTA, 15), IOPinUsedType.SPI, false);
             }
         }
 
@@ -158,22 +158,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             // "Single_3Wire" starts with "Single". The same order holds in every access handler.
             if (Disable(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.NONE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Disable;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Line_3;
                 return;
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Dual(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             // On chips without QUADSPI the mode falls back to DUAL. An error is still reported
@@ -182,12 +182,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.QUADSPI))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.QUAD;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Quad_144;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -213,34 +213,34 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             if (Disable(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.NONE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Disable;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Line_3;
                 return;
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Dual(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             if (Quad(value))
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.QUADSPI))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.QUAD;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Quad_144;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -259,34 +259,34 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (Disable(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.NONE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Disable;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Line_3;
                 return;
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Dual(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             if (Quad(value))
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.QUADSPI))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.QUAD;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Quad_144;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.DUAL;
+                    ParseInfo.Options.SPIFlash.SPI0.DataAccessMode = SPIModeOption.Dual_112;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -306,22 +306,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
 
             if (Disable(value))
             {
-                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.NONE;
+                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.Disable;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.Line_3;
                 return;
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Dual(value))
             {
-                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI1.DataAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             ERROR_INVALID_VALUE(stmt);
@@ -346,24 +346,24 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Line_3;
                 return;
             }
             // Dual_112 must be tested before Dual_122 so that plain "Dual" maps to DUAL rather
             // than DUAL_122.
             if (Dual_112(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             if (Dual_122(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.DUAL_122;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Dual_122;
                 return;
             }
             // For code access, a missing QUADSPI function falls back to SINGLE, not DUAL as in
@@ -372,12 +372,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.QUADSPI))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.QUAD;
+                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Quad_144;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.SINGLE;
+                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Single;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -392,34 +392,34 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (Single(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.SINGLE;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Single;
                 return;
             }
             if (Line_3(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.LINE_3;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Line_3;
                 return;
             }
             if (Dual_112(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.DUAL;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Dual_112;
                 return;
             }
             if (Dual_122(value))
             {
-                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.DUAL_122;
+                ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Dual_122;
                 return;
             }
             if (Quad(value))
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.QUADSPI))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.QUAD;
+                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Quad_144;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.SINGLE;
+                    ParseInfo.Options.SPIFlash.SPI0.CodeAccessMode = SPIModeOption.Single;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -495,22 +495,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 // "Enable" is a shorthand for Speed_Optimize; both store SPEED_OPTIMIZATION.
                 if (IsMatch(value, "Enable"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.SPEED_OPTIMIZATION;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Speed_Optimize;
                     return;
                 }
                 else if (IsMatch(value, "Disable"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.DISABLED;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Disable;
                     return;
                 }
                 else if (IsMatch(value, "Speed_Optimize"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.SPEED_OPTIMIZATION;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Speed_Optimize;
                     return;
                 }
                 else if (IsMatch(value, "Size_Optimize"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.SIZE_OPTIMIZATION;
+                    ParseInfo.Options.SPIFlash.SPI0.XIP = XIPModeOption.Size_Optimize;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);
@@ -526,12 +526,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                 // take it. The first test maps to VD13 and the second to VDDIO0.
                 if (IsMatch(value, "SPI0_VDD"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.PB4PB5_Power = PowerMode.VD13;
+                    ParseInfo.Options.SPIFlash.SPI0.PB4PB5_Power = PowerMode.SPI0_VDD;
                     return;
                 }
                 else if (IsMatch(value, "VDD"))
                 {
-                    ParseInfo.Options.SPIFlash.SPI0.PB4PB5_Power = PowerMode.VDDIO0;
+                    ParseInfo.Options.SPIFlash.SPI0.PB4PB5_Power = PowerMode.VDD;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);

@@ -63,7 +63,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (IsMatch(value, "PWM"))
             {
-                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                 return;
             }
             // On chips without DAC support, output falls back to PWM, and an error is still
@@ -72,12 +72,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             {
                 if (ParseInfo.CurrentChip.Supports(HardwareFunction.DAC))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
                     return;
                 }
                 else
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                 }
             }
             ERROR_INVALID_VALUE(stmt);
@@ -118,17 +118,17 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (IsMatch(value, "Large"))
             {
-                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.LARGE;
+                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.Large;
                 return;
             }
             if (IsMatch(value, "Normal"))
             {
-                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.NORMAL;
+                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.Normal;
                 return;
             }
             if (IsMatch(value, "Ultra"))
             {
-                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.ULTRA;
+                ParseInfo.Options.VoiceOutput.PWM.Current = PwmCurrentMode.Ultra;
                 return;
             }
             ERROR_INVALID_VALUE(stmt);
@@ -228,7 +228,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
         {
             // When the external amp is disabled, the pin is still parsed but registered as NONE
             // rather than ExtAmp, so it is not claimed for the amp.
-            var isUsed = (ParseInfo.Options.VoiceOutput.ExtAMP.Enabled ? IOPinUsedType.ExtAmp : IOPinUsedType.NONE);
+            var isUsed = (ParseInfo.Options.VoiceOutput.ExtAMP.Enabled ? IOPinUsedType.AMP : IOPinUsedType.None);
             IoPin pin;
             if (SetPin(Tokens_VoiceOutput.ExtAmp_Pin, isUsed, out pin))
             {
@@ -245,12 +245,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
             }
             if (IsMatch(value, "Active_High"))
             {
-                ParseInfo.Options.VoiceOutput.ExtAMP.ShutDownLevel = ShutDownLevelType.ActiveHigh;
+                ParseInfo.Options.VoiceOutput.ExtAMP.ShutDownLevel = ShutDownLevelType.Active_High;
                 return;
             }
             if (IsMatch(value, "Active_Low"))
             {
-                ParseInfo.Options.VoiceOutput.ExtAMP.ShutDownLevel = ShutDownLevelType.ActiveLow;
+                ParseInfo.Options.VoiceOutput.ExtAMP.ShutDownLevel = ShutDownLevelType.Active_Low;
                 return;
             }
             ERROR_INVALID_VALUE(stmt);

@@ -82,8 +82,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 			if (ParseInfo.Options.IR.TX) {
 				// The TX pin is not configurable: it is whichever pin the manager reports as
 				// capable of IR sending.
-				IoPin txPin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.IRSenor);
-				if (SetPin(txPin, IOPinUsedType.IRSenor) == false) {
+				IoPin txPin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.IR_RX);
+				if (SetPin(txPin, IOPinUsedType.IR_RX) == false) {
 					ERROR_IR_TX_PIN_HAS_USED(stmt);
 				}
 			}
@@ -93,7 +93,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 
 				// IR receive and the IR_Trigger serial control mode exclude each other, so RX is
 				// refused before any receive pin is claimed.
-				if (ParseInfo.SerialControl.Modes == SerialControlMode.IR_Trigger) {
+				if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.Ir) {
 					ERROR_IR_RX_CAN_NOT_USE_WITH_IR_TRIGGER(stmt);
 					return;
 				}
@@ -105,7 +105,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				// explicit pin is left to the RX_Pin handler.
 				if (!Service.Contains(Tokens_IR.RX_Pin)) {
 					// The table lookup throws for a chip series that has no entry in RXPin.
-					if (SetPin(RXPin[ParseInfo.CurrentChip.Series], IOPinUsedType.IRReceiver) == false) {
+					if (SetPin(RXPin[ParseInfo.CurrentChip.Series], IOPinUsedType.IR_RX) == false) {
 						ERROR_IR_RX_PIN_NOT_SET(stmt); // 报错
 					}
 				}
@@ -124,7 +124,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				ERROR_IR_MODE_IS_NOT_SET(stmt);
 				return;
 			}
-			this.SetPin(stmt, IOPinUsedType.IRReceiver, stmt.Name);
+			this.SetPin(stmt, IOPinUsedType.IR_RX, stmt.Name);
 		}
 
 		private void Bit(CodeVariableAssignStatement stmt) {
@@ -226,9 +226,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 					ERROR_IR_MODE_IS_NOT_SET(stmt);
 				}
 				if (IsMatch(carry, "High")) {
-					ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+					ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
 				} else if (IsMatch(carry, "Low")) {
-					ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+					ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
 				} else {
 					ERROR_INVALID_VALUE(stmt);
 				}
@@ -260,9 +260,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				}
 
 				if (IsMatch(activeCarry, "High")) {
-					ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+					ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
 				} else if (IsMatch(activeCarry, "Low")) {
-					ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+					ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
 				} else {
 					ERROR_INVALID_VALUE(stmt);
 				}

@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 					Dictionary<string, object> value1;
 					// The reset pin must still be free; a pin already taken by another use is
 					// reported instead of overwritten.
-					if (ParseInfo.IoPinManager.GetPin(pin, out value1) != IOPinUsedType.Nothing) {
+					if (ParseInfo.IoPinManager.GetPin(pin, out value1) != IOPinUsedType.None) {
 						Owner.ERROR_PIN_HAS_USED(stmt, pin);
 						return;
 					}

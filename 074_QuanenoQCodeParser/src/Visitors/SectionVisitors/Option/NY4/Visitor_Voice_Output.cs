@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				out value)) {
 				// PWM is the only output mode that is recognised; any other value is an error.
 				if (Regex.IsMatch(value, @"^PWM$", RegexOptions.IgnoreCase)) {
-					ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+					ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
 					return;
 				}
 				ERROR_INVALID_VALUE(stmt);

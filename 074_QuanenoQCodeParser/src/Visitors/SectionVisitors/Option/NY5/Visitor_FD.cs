@@ -34,22 +34,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             // text, so "1/2 Dx" still matches FF_1_2_D.
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*2[ \\t]*S$", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.FF_1_2_S;
+                ParseInfo.Options.Fd = FDType.S12;
                 return;
             }
             if (Regex.IsMatch(value, "^1[ \\t]*\\/[ \\t]*2[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.FF_1_2_D;
+                ParseInfo.Options.Fd = FDType.D12;
                 return;
             }
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*4[ \\t]*S", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.FF_3_4_S;
+                ParseInfo.Options.Fd = FDType.S34;
                 return;
             }
             if (Regex.IsMatch(value, "^3[ \\t]*\\/[ \\t]*4[ \\t]*D", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.Fd = FDType.FF_3_4_D;
+                ParseInfo.Options.Fd = FDType.D34;
                 return;
             }
             ERROR_INVALID_VALUE(stmt);

@@ -93,7 +93,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                 {
                     // IR receive cannot be used together with the serial control's IRTrigger mode.
                     // This returns before any RX pin is chosen.
-                    if (ParseInfo.SerialControl.Modes == SerialControlMode.IRTrigger)
+                    if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.Ir)
                     {
                         ERROR_IR_RX_CAN_NOT_USE_WITH_IR_TRIGGER(stmt);
                         return;
@@ -241,12 +241,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
 
             if (IsMatch(value, "High"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 return;
             }
             if (IsMatch(value, "Low"))
             {
-                ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 return;
             }
             ERROR_INVALID_VALUE(stmt);
@@ -272,12 +272,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
 
                 if (IsMatch(value, "High"))
                 {
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                     return;
                 }
                 if (IsMatch(value, "Low"))
                 {
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);

@@ -28,12 +28,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
 
             if (IsMatch(value, "ACTION"))
             {
-                ParseInfo.Options.InterruptMode = InterruptServiceMode.ACTION;
+                ParseInfo.Options.InterruptMode = InterruptServiceMode.Action;
                 return;
             }
             if (IsMatch(value, "MELODY"))
             {
-                ParseInfo.Options.InterruptMode = InterruptServiceMode.MELODY;
+                ParseInfo.Options.InterruptMode = InterruptServiceMode.Melody;
                 return;
             }
             if (IsMatch(value, "QIO"))

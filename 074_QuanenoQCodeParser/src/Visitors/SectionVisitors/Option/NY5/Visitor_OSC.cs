@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             {
                 if (Regex.IsMatch(value, "^INT$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.OSC.OscMode = OscillatorMode.INT;
+                    ParseInfo.Options.OSC.OscMode = OscillatorMode.Int;
                     return;
                 }
                 // This pattern accepts "INT+EXT" and "EXT+INT". A bare "INT" never reaches it,
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                 if (Regex.IsMatch(value, "^((INT([ \\t]*\\+[ \\t]*EXT)?)|(EXT[ \\t]*\\+[ \\t]*INT))$",
                     RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.OSC.OscMode = OscillatorMode.EXT_INT;
+                    ParseInfo.Options.OSC.OscMode = OscillatorMode.IntAndExt;
 
                     // 设置 TM1 管脚
                     var pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.TM1);
@@ -68,12 +68,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                 hz /= 1000000;
                 if (hz == 1)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode.OSC_1Mhz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_1MHz;
                     return;
                 }
                 if (hz == 2)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode.OSC_2Mhz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_2MHz;
                     return;
                 }
             }
@@ -91,22 +91,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                 // tests to the error, yet Time_128 has already been stored.
                 if (ms == 0.128f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.Time_128;
-                    if (ParseInfo.Options.OSC.Clock == ClockMode.OSC_2Mhz) return;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_128;
+                    if (ParseInfo.Options.OSC.Clock == ClockMode.C_2MHz) return;
                 }
                 if (ms == 0.256f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.Time_256;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_256;
                     return;
                 }
                 if (ms == 0.512f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.Time_512;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_512;
                     return;
                 }
                 if (ms == 1.024f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.Time_1024;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_1_024;
                     return;
                 }
             }

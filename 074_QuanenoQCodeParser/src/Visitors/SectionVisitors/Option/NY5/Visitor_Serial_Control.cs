@@ -49,12 +49,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             {
                 if (IsMatch(value, "SPI_LIKE"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.SpiLike;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Spi;
                     return;
                 }
                 if (IsMatch(value, "IR_TRIGGER"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.IRTrigger;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Ir;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);
@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             CodeVariableAssignStatement stmt;
             if (Service.GetStatement(Tokens_SerialControl.RX_Clock, out stmt))
             {
-                if (ParseInfo.SerialControl.Modes != SerialControlMode.SpiLike)
+                if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 }
@@ -78,7 +78,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                     IoPin pin;
                     // The pin is recorded only if SetPin succeeds, so a rejected pin leaves
                     // SpiClock unset.
-                    if (SetPin(stmt, IOPinUsedType.SpiClock, Tokens_SerialControl.RX_Clock, out pin))
+                    if (SetPin(stmt, IOPinUsedType.SpiOutput, Tokens_SerialControl.RX_Clock, out pin))
                     {
                         ParseInfo.SerialControl.SpiClock = pin;
                     }
@@ -94,7 +94,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             string value;
             if (GetValue(Tokens_SerialControl.RX_Trigger, out stmt, out value))
             {
-                if (ParseInfo.SerialControl.Modes != SerialControlMode.SpiLike)
+                if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 }
@@ -119,14 +119,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             CodeVariableAssignStatement stmt;
             if (Service.GetStatement(Tokens_SerialControl.RX_Data, out stmt))
             {
-                if (ParseInfo.SerialControl.Modes == SerialControlMode.None)
+                if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.None)
                 {
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 }
                 else
                 {
                     IoPin pin;
-                    if (SetPin(stmt, IOPinUsedType.SpiData, Tokens_SerialControl.RX_Clock, out pin))
+                    if (SetPin(stmt, IOPinUsedType.SpiInput, Tokens_SerialControl.RX_Clock, out pin))
                     {
                         ParseInfo.SerialControl.SpiData = pin;
                     }

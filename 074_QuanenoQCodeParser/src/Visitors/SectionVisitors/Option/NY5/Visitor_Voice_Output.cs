@@ -37,20 +37,20 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
         /// </summary>
         void Voice_Output()
         {
-            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmPlusDac;
+            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
             CodeVariableAssignStatement stmt;
             string value;
             if (GetValue(Tokens_VoiceOutput.Voice_Output, out stmt, out value))
             {
                 if (IsMatch(value, "PWM"))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmOnly;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                     return;
                 }
 
                 if (IsMatch(value, "DAC"))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DacOnly;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
                     return;
                 }
 
@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                 // or "pwm+dac".
                 if (Regex.IsMatch(value, "^PWM([ \\t]*)\\+([ \\t]*)DAC$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmPlusDac;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
                     return;
                 }
 

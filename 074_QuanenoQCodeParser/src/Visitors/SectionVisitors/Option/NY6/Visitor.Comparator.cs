@@ -48,11 +48,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
                                           IOPinUsedType.P33,
                                           IOPinUsedType.None);
                 //configure VolDech 
-                IoPin pin = PinManager.GetPinByCapability(IOPinUsedType.C_VolDect);
+                IoPin pin = PinManager.GetPinByCapability(IOPinUsedType.DevicePowerDetect);
                 // A pin outside the free list is reported as already used, and the fraction pin is
                 // still checked so both conflicts are reported.
                 if (pins.Contains(pin))
-                    PinManager.SetPin(pin, IOPinUsedType.C_VolDect, false);
+                    PinManager.SetPin(pin, IOPinUsedType.DevicePowerDetect, false);
                 else
                     Owner.ERROR_PIN_HAS_USED(stmt, pin);
                 //configure Fraction 

@@ -66,16 +66,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
 
             if (ParseInfo.Options.IR.TX)
             {
-                IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.C_IR_TX);
+                IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.IR_TX);
                 // Reports a conflict when the fixed TX-capable pin could not be reserved.
-                if (!SetPin(pin, IOPinUsedType.C_IR_TX))
+                if (!SetPin(pin, IOPinUsedType.IR_TX))
                     ERROR_IR_TX_PIN_HAS_USED(stmt);
             }
             if (ParseInfo.Options.IR.RX)
             {
                 // IR receive and the serial IR_TRIGGER mode exclude each other, and receive needs
                 // an explicit RX_Pin setting.
-                if (ParseInfo.SerialControl.Modes == SerialControlMode.IRTrigger)
+                if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.Ir)
                     ERROR_IR_RX_CAN_NOT_USE_WITH_IR_TRIGGER(stmt);
                 else if (!Service.Contains(Tokens_IR.RX_Pin))
                     ERROR_IR_RX_PIN_NOT_SET(stmt);
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
                 ERROR_IR_MODE_IS_NOT_SET(stmt);
                 return;
             }
-            SetPin(stmt, IOPinUsedType.IR_RX_Pin, Tokens_IR.RX_Pin);
+            SetPin(stmt, IOPinUsedType.IR_RX, Tokens_IR.RX_Pin);
         }
         private void Bit(CodeVariableAssignStatement stmt)
         {
@@ -184,9 +184,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (!ParseInfo.Options.IR.Enable)
                 ERROR_IR_MODE_IS_NOT_SET(stmt);
             if (IsMatch(strValue, "High"))
-                ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
             else if (IsMatch(strValue, "Low"))
-                ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
             else
                 ERROR_INVALID_VALUE(stmt);
         }
@@ -210,9 +210,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (!ParseInfo.Options.IR.Enable)
                 ERROR_IR_MODE_IS_NOT_SET(stmt);
             if (IsMatch(strValue, "High"))
-                ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
             else if (IsMatch(strValue, "Low"))
-                ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
             else
                 ERROR_INVALID_VALUE(stmt);
         }

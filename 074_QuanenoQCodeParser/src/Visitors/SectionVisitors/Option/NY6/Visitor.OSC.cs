@@ -37,12 +37,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
                 hz = hz / 1000000;
                 if (hz == 2)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode._2M;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_2MHz;
                     return;
                 }
                 if (hz == 4)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode._4M;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_4MHz;
                     return;
                 }
             }
@@ -62,17 +62,17 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
                 // convert to exactly 0.128f.
                 if (ms == 0.128f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._128us;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_128;
                     return;
                 }
                 if (ms == 0.256f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._256us;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_0_256;
                     return;
                 }
                 if (ms == 1.024f)
                 {
-                    ParseInfo.Options.TimeBaseMode = TimeBaseMode._1024us;
+                    ParseInfo.Options.TimeBaseMode = TimeBaseMode.F_1_024;
                     return;
                 }
             }

@@ -33,14 +33,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (Regex.IsMatch(strValue, @"^((PULL\-HIGH)|P)|^((floating)|F)$", RegexOptions.IgnoreCase))
             {
                 ParseInfo.Options.Reset = strValue;
-                IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.C_ResetPin);
+                IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.Reset);
                 Dictionary<string, object> setting;
                 // The reset pin is claimed only when it is still unused; otherwise the conflict is
                 // reported and the pin is left as it is.
                 if (ParseInfo.IoPinManager.GetPin(pin, out setting) != IOPinUsedType.None)
                     Owner.ERROR_PIN_HAS_USED(stmt, pin);
                 else
-                    ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.C_ResetPin, false);
+                    ParseInfo.IoPinManager.SetPin(pin, IOPinUsedType.Reset, false);
             }
             else
                 ERROR_INVALID_VALUE(stmt);

@@ -69,16 +69,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
 
                 // The settings dictionaries come from the GetPin calls above and are written after
                 // SetPin marks each pin.
-                ParseInfo.IoPinManager.SetPin(pin0, IOPinUsedType.SPI_CLK, false);
+                ParseInfo.IoPinManager.SetPin(pin0, IOPinUsedType.SpiOutput, false);
                 setting0[IoDirectTokens.SPI_INDEX] = 1;
 
-                ParseInfo.IoPinManager.SetPin(pin1, IOPinUsedType.SPI_SDI, false);
+                ParseInfo.IoPinManager.SetPin(pin1, IOPinUsedType.SpiInput, false);
                 setting1[IoDirectTokens.SPI_INDEX] = 1;
 
-                ParseInfo.IoPinManager.SetPin(pin2, IOPinUsedType.SPI_SDI, false);
+                ParseInfo.IoPinManager.SetPin(pin2, IOPinUsedType.SpiInput, false);
                 setting2[IoDirectTokens.SPI_INDEX] = 1;
 
-                ParseInfo.IoPinManager.SetPin(pin3, IOPinUsedType.SPI_SDI, false);
+                ParseInfo.IoPinManager.SetPin(pin3, IOPinUsedType.SpiInput, false);
                 setting3[IoDirectTokens.SPI_INDEX] = 1;
             }
             else

@@ -44,12 +44,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             {
                 if (IsMatch(strValue, "SPI_LIKE"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.SPILike;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Spi;
                     return;
                 }
                 if (IsMatch(strValue, "IR_TRIGGER"))
                 {
-                    ParseInfo.SerialControl.Modes = SerialControlMode.IRTrigger;
+                    ParseInfo.SerialControl.Modes = Core.SerialControlMode.Ir;
                     return;
                 }
             }
@@ -62,14 +62,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (!Service.GetStatement(Tokens_SerialControl.RX_Clock, out stmt))
                 return;
             // The receive clock pin only exists in SPI_LIKE mode.
-            if (ParseInfo.SerialControl.Modes != SerialControlMode.SPILike)
+            if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
             {
                 Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 return;
             }
             IoPin pin;
             if (SetPin(stmt,
-                       IOPinUsedType.C_RX_Clock,
+                       IOPinUsedType.SerialControlInput,
                        Tokens_SerialControl.RX_Clock,
                        out pin))
                 ParseInfo.SerialControl.SpiClock = pin;
@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             {
                 // In the wrong mode the error is reported, but the level is still stored when
                 // valid.
-                if (ParseInfo.SerialControl.Modes != SerialControlMode.SPILike)
+                if (ParseInfo.SerialControl.Modes != Core.SerialControlMode.Spi)
                     Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 if (IsMatch(strValue, "Low"))
                 {
@@ -107,14 +107,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (!Service.GetStatement(Tokens_SerialControl.RX_Data, out stmt))
                 return;
             // Data is allowed in either receive mode, unlike the clock, which needs SPI_LIKE.
-            if (ParseInfo.SerialControl.Modes == SerialControlMode.None)
+            if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.None)
             {
                 Owner.ERROR_INVALID_OPTION_PROPERTY(stmt);
                 return;
             }
             IoPin pin;
             if (SetPin(stmt,
-                       IOPinUsedType.C_RX_Data,
+                       IOPinUsedType.SerialControlInput,
                        Tokens_SerialControl.RX_Data,
                        out pin))
                 ParseInfo.SerialControl.SpiData = pin;

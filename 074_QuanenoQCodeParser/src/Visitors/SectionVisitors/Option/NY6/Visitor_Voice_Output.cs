@@ -37,26 +37,26 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
         {
             // Set before the lookup so that a script with no Voice_Output line, or an invalid one,
             // still ends with PWM+DAC.
-            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.All;
+            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
             CodeVariableAssignStatement stmt;
             string value;
             if (GetValue(Tokens_VoiceOutput.Voice_Output, out stmt, out value))
             {
                 if (Regex.IsMatch(value, "^PWM$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                     return;
                 }
                 if (Regex.IsMatch(value, "^DAC$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
                     return;
                 }
                 // Spaces or tabs may surround the plus, so "pwm + dac" and "PWM+DAC" both give
                 // All.
                 if (Regex.IsMatch(value, "^PWM([ \\t]*)\\+([ \\t]*)DAC$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.All;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);

@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             {
                 if (Regex.IsMatch(value, "^PWM$", RegexOptions.IgnoreCase))
                 {
-                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                    ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
                     return;
                 }
                 ERROR_INVALID_VALUE(stmt);

@@ -40,12 +40,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 }
                 else if (IsMatch(val, "TIMER"))
                 {
-                    ParseInfo.Options.InterruptMode = InterruptServiceMode.TIMER;
+                    ParseInfo.Options.InterruptMode = InterruptServiceMode.Timer;
                     return;
                 }
                 else if (IsMatch(val, "Disable"))
                 {
-                    ParseInfo.Options.InterruptMode = InterruptServiceMode.Disable;
+                    ParseInfo.Options.InterruptMode = InterruptServiceMode.None;
                     return;
                 }
 

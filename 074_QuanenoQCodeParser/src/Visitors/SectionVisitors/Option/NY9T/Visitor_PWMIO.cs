@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
@@ -27,7 +28,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
         private void PWMIO_FramRate(CodeVariableAssignStatement stmt)
         {
             // NY9T001 does not accept this key at all, so error 102 is given whatever the value.
-            if (CurrentChip.ChipType == ChipType.NY9T001)
+            if (CurrentChip.ChipType == MaskRomId.NY9T001)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -45,19 +46,19 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (Regex.IsMatch(val, @"128[ \t]*Hz", RegexOptions.IgnoreCase))
             {
                 // 128 Hz is not allowed on NY9T004, and 66 KHz below is allowed only on it.
-                if (CurrentChip.ChipType == ChipType.NY9T004)
+                if (CurrentChip.ChipType == MaskRomId.NY9T004)
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
                 }
 
-                ParseInfo.Options.PWMFrameRate = PwmFrameRate.Rate_128Hz;
+                ParseInfo.Options.PWMFrameRate = PwmFrameRate.F_128;
             }
             else if (Regex.IsMatch(val, @"66[ \t]*KHz", RegexOptions.IgnoreCase))
             {
-                if (CurrentChip.ChipType == ChipType.NY9T004)
+                if (CurrentChip.ChipType == MaskRomId.NY9T004)
                 {
-                    ParseInfo.Options.PWMFrameRate = PwmFrameRate.Rate_66KHz;
+                    ParseInfo.Options.PWMFrameRate = PwmFrameRate.F_66;
 
                 }
                 else
@@ -68,7 +69,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             }
             else if (Regex.IsMatch(val, @"4[ \t]*KHz", RegexOptions.IgnoreCase))
             {
-                ParseInfo.Options.PWMFrameRate = PwmFrameRate.Rate_4KHz;
+                ParseInfo.Options.PWMFrameRate = PwmFrameRate.F_4096;
             }
             else
             {

@@ -34,8 +34,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 {
                     // A pin that can be reserved is taken whenever the value is valid, and the
                     // text is stored as written.
-                    var pin = PinManager.GetPinByCapability(IOPinUsedType.ReservePin);
-                    PinManager.SetPin(pin, IOPinUsedType.ReservePin);
+                    var pin = PinManager.GetPinByCapability(IOPinUsedType.RESERVE);
+                    PinManager.SetPin(pin, IOPinUsedType.RESERVE);
 
                     ParseInfo.Options.Reset = val;
 

@@ -77,13 +77,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                         ParseInfo.SerialControl.Modes = Core.SerialControlMode.Auto;
                         break;
                     case "SPI_LIKE":
-                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.SPI_Like;
+                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.Spi;
                         break;
                     case "NY3":
-                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.NY3;
+                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.Ny3;
                         break;
                     case "IR_TRIGGER":
-                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.IR_Trigger;
+                        ParseInfo.SerialControl.Modes |= Core.SerialControlMode.Ir;
                         break;
                     default:
                         // An unknown entry is reported, but the loop goes on, so valid entries
@@ -104,7 +104,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             }
 
             // IR pins are allowed only when IR_Trigger was switched on by Switch.
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.IR_Trigger) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Ir) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -116,7 +116,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 ParseInfo.SerialControl.IrData = irData;
                 // The pin is also recorded in the IO pin manager as used by serial control, so the
                 // rest of the parse sees it as taken.
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.IrData, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.IrData, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 return;
             }
 
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.IR_Trigger) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Ir) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -156,7 +156,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 return;
             }
 
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.NY3) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Ny3) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -166,7 +166,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out ny3Data))
             {
                 ParseInfo.SerialControl.Ny3Data = ny3Data;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Ny3Data, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Ny3Data, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -179,7 +179,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 return;
             }
 
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.NY3) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Ny3) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out ny3Reset))
             {
                 ParseInfo.SerialControl.Ny3Reset = ny3Reset;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Ny3Reset, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Ny3Reset, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -214,7 +214,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out pin1))
             {
                 ParseInfo.SerialControl.Pin1 = pin1;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin1, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin1, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -237,7 +237,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out pin2))
             {
                 ParseInfo.SerialControl.Pin2 = pin2;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin2, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin2, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -260,7 +260,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out pin3))
             {
                 ParseInfo.SerialControl.Pin3 = pin3;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin3, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.Pin3, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -275,7 +275,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
 
             // SPI pins and the clock trigger are allowed only when SPI_Like was switched on by
             // Switch.
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.SPI_Like) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Spi) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -285,7 +285,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out spiClock))
             {
                 ParseInfo.SerialControl.SpiClock = spiClock;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.SpiClock, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.SpiClock, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 return;
             }
 
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.SPI_Like) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Spi) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;
@@ -308,7 +308,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             if (GetValue(stmt, out spiData))
             {
                 ParseInfo.SerialControl.SpiData = spiData;
-                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.SpiData, Core.IOPinUsedType.Basic_SerialControl_Pin, false);
+                ParseInfo.IoPinManager.SetPin(ParseInfo.SerialControl.SpiData, Core.IOPinUsedType.SerialControl, false);
             }
         }
 
@@ -321,7 +321,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
                 return;
             }
 
-            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.SPI_Like) == 0)
+            if ((ParseInfo.SerialControl.Modes & Core.SerialControlMode.Spi) == 0)
             {
                 ERROR_INVALID_PROPERTY(stmt);
                 return;

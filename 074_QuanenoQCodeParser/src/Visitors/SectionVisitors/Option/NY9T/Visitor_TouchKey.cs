@@ -160,11 +160,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             {
                 if (IsMatch(v, "Multi-Key"))
                 {
-                    ParseInfo.TouchKey.Detection = Core.Detection.Multi;
+                    ParseInfo.TouchKey.Detection = Core.Detection.MultiKey;
                 }
                 else if (IsMatch(v, "Single-Key"))
                 {
-                    ParseInfo.TouchKey.Detection = Core.Detection.Single;
+                    ParseInfo.TouchKey.Detection = Core.Detection.SingleKey;
                 }
                 else
                 {

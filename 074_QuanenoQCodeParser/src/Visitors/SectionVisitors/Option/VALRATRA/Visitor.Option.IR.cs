@@ -78,21 +78,21 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
             {
                 // Send uses the first pin that has IR send capability; if it cannot be claimed,
                 // the pin is reported as already in use.
-                var pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.Has_IR_TX);
-                if (!SetPin(pin, IOPinUsedType.Has_IR_TX))
+                var pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.IR_TX);
+                if (!SetPin(pin, IOPinUsedType.IR_TX))
                     ERROR_IR_TX_PIN_HAS_USED(stmt);
             }
             if (ParseInfo.Options.IR.RX)
             {
 
                 // IR receive cannot be combined with serial control in cIR mode.
-                if (ParseInfo.SerialControl.Modes == SerialControlMode.cIR)
+                if (ParseInfo.SerialControl.Modes == Core.SerialControlMode.Ir)
                 {
                     ERROR_IR_RX_CAN_NOT_USE_WITH_IR_TRIGGER(stmt);
                     return;
                 }
                 else if (!Service.Contains(Tokens_IR.RX_Pin))
-                    if (!SetPin(RXPin[ParseInfo.CurrentChip.Series], IOPinUsedType.Has_IR_RX))
+                    if (!SetPin(RXPin[ParseInfo.CurrentChip.Series], IOPinUsedType.IR_RX))
                         ERROR_IR_RX_PIN_NOT_SET(stmt);
 
             }
@@ -104,7 +104,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                 ERROR_IR_MODE_IS_NOT_SET(stmt);
                 return;
             }
-            SetPin(stmt, IOPinUsedType.Has_IR_RX, Tokens_IR.RX_Pin);
+            SetPin(stmt, IOPinUsedType.IR_RX, Tokens_IR.RX_Pin);
         }
         private void Bit(CodeVariableAssignStatement stmt)
         {
@@ -204,9 +204,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                     ERROR_IR_MODE_IS_NOT_SET(stmt);
 
                 if (IsMatch(value, "High"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 else if (IsMatch(value, "Low"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }
@@ -230,9 +230,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                     ERROR_IR_MODE_IS_NOT_SET(stmt);
 
                 if (IsMatch(value, "High"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.High;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_High;
                 else if (IsMatch(value, "Low"))
-                    ParseInfo.Options.IR.Active = ShutDownLevelType.Low;
+                    ParseInfo.Options.IR.Active = ShutDownLevelType.Active_Low;
                 else
                     ERROR_INVALID_VALUE(stmt);
             }

@@ -35,12 +35,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                 value /= 1000000;
                 if (value == 2)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode.f2MHz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_2MHz;
                     return;
                 }
                 else if (value == 4)
                 {
-                    ParseInfo.Options.OSC.Clock = ClockMode.f4MHz;
+                    ParseInfo.Options.OSC.Clock = ClockMode.C_4MHz;
                     return;
                 }
             }

@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                 return;
             }
             // SPI2 needs an existing SCK pin, which in practice means SPI1 has already been set.
-            if (ParseInfo.IoPinManager.GetPins(IOPinUsedType.Have_SCK).Count < 1)
+            if (ParseInfo.IoPinManager.GetPins(IOPinUsedType.SpiOutput).Count < 1)
             {
                 ERROR_INVALID_VALUE(stmt);
                 return;
@@ -103,14 +103,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
             if (ParseInfo.IoPinManager.GetPin(csb, out csbAttributes) != 0)
             { Owner.ERROR_PIN_HAS_USED(stmt, csb); return; }
 
-            ParseInfo.IoPinManager.SetPin(sck, IOPinUsedType.Have_SCK, false);
+            ParseInfo.IoPinManager.SetPin(sck, IOPinUsedType.SpiOutput, false);
             // Each pin's attribute map records which SPI group it belongs to, 1 or 2.
             sckAttributes[IoDirectTokens.SPI_INDEX] = num;
-            ParseInfo.IoPinManager.SetPin(sdi, IOPinUsedType.Have_SDI, false);
+            ParseInfo.IoPinManager.SetPin(sdi, IOPinUsedType.SpiInput, false);
             sdiAttributes[IoDirectTokens.SPI_INDEX] = num;
-            ParseInfo.IoPinManager.SetPin(sdo, IOPinUsedType.Have_SDO, false);
+            ParseInfo.IoPinManager.SetPin(sdo, IOPinUsedType.SpiOutput, false);
             sdoAttributes[IoDirectTokens.SPI_INDEX] = num;
-            ParseInfo.IoPinManager.SetPin(csb, IOPinUsedType.Have_CSB, false);
+            ParseInfo.IoPinManager.SetPin(csb, IOPinUsedType.SpiOutput, false);
             csbAttributes[IoDirectTokens.SPI_INDEX] = num;
         }
 

@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
 
             // DAC or Push-Pull must match exactly, ignoring letter case.
             if (Regex.IsMatch(value, "^DAC$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
             else if (Regex.IsMatch(value, "^Push-Pull$", RegexOptions.IgnoreCase))
                 ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PushPull;
             else
@@ -86,13 +86,13 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
             // Only 50%, 66%, 83% or 100% is accepted, written with no spaces. The value goes into
             // the push-pull settings whatever the output mode is.
             if (Regex.IsMatch(value, "^50%$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.G50P;
+                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.Gain_50;
             else if (Regex.IsMatch(value, "^66%$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.G66P;
+                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.Gain_66;
             else if (Regex.IsMatch(value, "^83%$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.G83P;
+                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.Gain_83;
             else if (Regex.IsMatch(value, "^100%$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.G100P;
+                ParseInfo.Options.VoiceOutput.PP.Gain = PPGain.Gain_100;
             else
                 ERROR_INVALID_VALUE(stmt);
 

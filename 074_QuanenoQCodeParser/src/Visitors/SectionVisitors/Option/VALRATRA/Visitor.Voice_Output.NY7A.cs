@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
         {
             // Mode defaults to PWM plus DAC before the lookup, so a missing or invalid
             // Voice_Output still leaves both outputs selected.
-            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.All;
+            ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
             CodeVariableAssignStatement stmt;
             string strValue;
             // A false result means the token is absent and nothing else runs; the default set
@@ -50,11 +50,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
                           out strValue))
                 return;
             else if (IsMatch(strValue, "PWM"))
-                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PWM;
+                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Pwm;
             else if (IsMatch(strValue, "DAC"))
-                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.DAC;
+                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.Dac;
             else if (Regex.IsMatch(strValue, "^PWM([ \\t]*)\\+([ \\t]*)DAC$", RegexOptions.IgnoreCase))
-                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.All;
+                ParseInfo.Options.VoiceOutput.Mode = VoiceOutputMode.PwmAndDac;
             else
                 ERROR_INVALID_VALUE(stmt);
         }

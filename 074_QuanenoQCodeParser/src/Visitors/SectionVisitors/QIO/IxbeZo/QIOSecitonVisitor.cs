@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO.IxbeZo
             foreach (var item in pins)
             {
                 if (IoPin.Create(item, out var pin) == false ||
-                    PinManager.PinHasCapability(pin, IOPinUsedType.PWM_IO) == false)
+                    PinManager.PinHasCapability(pin, IOPinUsedType.PWM) == false)
                 {
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                     continue;
@@ -113,8 +113,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO.IxbeZo
 
                 // A used pin that is set as a pull-up input is an error, but the mapping is still
                 // stored.
-                if (qio != IOPinUsedType.BASIC_BUILD_IN_USED && qio != IOPinUsedType.IO_UNUSED &&
-                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_UP)
+                if (qio != IOPinUsedType.RESERVE && qio != IOPinUsedType.None &&
+                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_HIGH)
                 {
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                 }

@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO.NX1
             foreach (var item in pins)
             {
                 if (IoPin.Create(item, out var pin) == false ||
-                    PinManager.PinHasCapability(pin, IOPinUsedType.PWM_IO) == false)
+                    PinManager.PinHasCapability(pin, IOPinUsedType.PWM) == false)
                 {
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                     continue;
@@ -90,8 +90,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO.NX1
                 }
 
                 // This is reported as an error, but the entry is still processed afterwards.
-                if (qio != IOPinUsedType.BASIC_BUILD_IN_USED && qio != IOPinUsedType.IO_UNUSED &&
-                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_UP)
+                if (qio != IOPinUsedType.RESERVE && qio != IOPinUsedType.None &&
+                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_HIGH)
                 {
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                 }

@@ -50,8 +50,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QIO.NY5
 
                 // A pin already in use with a pull-up input cannot be mapped. The error is
                 // reported, but the entry is still stored below.
-                if (qio != IOPinUsedType.BASIC_BUILD_IN_USED && qio != IOPinUsedType.IO_UNUSED &&
-                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_UP)
+                if (qio != IOPinUsedType.RESERVE && qio != IOPinUsedType.None &&
+                    args.ContainsKey(IoDirectTokens.INPUT) && (IOArgumentType)args[IoDirectTokens.INPUT] == IOArgumentType.PULL_HIGH)
                 {
                     ERROR_INVALID_VALUE(stmt.InitExpression, stmt.Name);
                 }

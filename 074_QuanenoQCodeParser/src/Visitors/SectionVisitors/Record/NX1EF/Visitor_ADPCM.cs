@@ -18,19 +18,19 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
             service.TokenTable.AddRange(
                 new string[]
                 {
-                    Token.Tokens_Record.ADPCM_Play_Type,
-                    Token.Tokens_Record.ADPCM_Play_EQ,
-                    Token.Tokens_Record.ADPCM_SampleRate,
-                    Token.Tokens_Record.ADPCM_DRC_Type,
-                    Token.Tokens_Record.ADPCM_EQ_Type,
-                    Token.Tokens_Record.ADPCM_Realtime_Erasing,
-                    Token.Tokens_Record.ADPCM_SE_Time,
-                    Token.Tokens_Record.ADPCM_Talkback,
-                    Token.Tokens_Record.ADPCM_Talkback_High_Threshold,
-                    Token.Tokens_Record.ADPCM_Talkback_Low_Threshold,
-                    Token.Tokens_Record.ADPCM_Talkback_Active_Time,
-                    Token.Tokens_Record.ADPCM_Talkback_Mute_Time,
-                    Token.Tokens_Record.ADPCM_Talkback_Record_Head
+                    Core.Token.Tokens_Record.ADPCM_Play_Type,
+                    Core.Token.Tokens_Record.ADPCM_Play_EQ,
+                    Core.Token.Tokens_Record.ADPCM_SampleRate,
+                    Core.Token.Tokens_Record.ADPCM_DRC_Type,
+                    Core.Token.Tokens_Record.ADPCM_EQ_Type,
+                    Core.Token.Tokens_Record.ADPCM_Realtime_Erasing,
+                    Core.Token.Tokens_Record.ADPCM_SE_Time,
+                    Core.Token.Tokens_Record.ADPCM_Talkback,
+                    Core.Token.Tokens_Record.ADPCM_Talkback_High_Threshold,
+                    Core.Token.Tokens_Record.ADPCM_Talkback_Low_Threshold,
+                    Core.Token.Tokens_Record.ADPCM_Talkback_Active_Time,
+                    Core.Token.Tokens_Record.ADPCM_Talkback_Mute_Time,
+                    Core.Token.Tokens_Record.ADPCM_Talkback_Record_Head
                 } );
         }
 
@@ -43,23 +43,23 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
             // The play type key is handled by the DRC parser and the play EQ key by the EQ parser,
             // so they accept the same values and write the same fields as ADPCM_DRC_Type and
             // ADPCM_EQ_Type.
-            Owner.Visit( DRC_Type, Token.Tokens_Record.ADPCM_Play_Type );
-            Owner.Visit( EQ_Type, Token.Tokens_Record.ADPCM_Play_EQ );
+            Owner.Visit( DRC_Type, Core.Token.Tokens_Record.ADPCM_Play_Type );
+            Owner.Visit( EQ_Type, Core.Token.Tokens_Record.ADPCM_Play_EQ );
             // Sample rate is visited before SE_Time because the allowed erase time depends on
             // ADPCM.SR.
-            Owner.Visit( SampleRate, Token.Tokens_Record.ADPCM_SampleRate );
-            Owner.Visit( DRC_Type, Token.Tokens_Record.ADPCM_DRC_Type );
-            Owner.Visit( EQ_Type, Token.Tokens_Record.ADPCM_EQ_Type );
-            Owner.Visit( Realtime_Erasing, Token.Tokens_Record.ADPCM_Realtime_Erasing );
-            Owner.Visit( SE_Time, Token.Tokens_Record.ADPCM_SE_Time );
+            Owner.Visit( SampleRate, Core.Token.Tokens_Record.ADPCM_SampleRate );
+            Owner.Visit( DRC_Type, Core.Token.Tokens_Record.ADPCM_DRC_Type );
+            Owner.Visit( EQ_Type, Core.Token.Tokens_Record.ADPCM_EQ_Type );
+            Owner.Visit( Realtime_Erasing, Core.Token.Tokens_Record.ADPCM_Realtime_Erasing );
+            Owner.Visit( SE_Time, Core.Token.Tokens_Record.ADPCM_SE_Time );
             // Talkback is visited before the record head, so IsValaidValue inside SE_Time sees the
             // enable flag from this script but the head value left from earlier.
-            Owner.Visit( Talkback, Token.Tokens_Record.ADPCM_Talkback );
-            Owner.Visit( Talkback_High_Threshold, Token.Tokens_Record.ADPCM_Talkback_High_Threshold );
-            Owner.Visit( Talkback_Active_Time, Token.Tokens_Record.ADPCM_Talkback_Active_Time );
-            Owner.Visit( Talkback_Mute_Time, Token.Tokens_Record.ADPCM_Talkback_Mute_Time );
-            Owner.Visit( Talkback_Low_Threshold, Token.Tokens_Record.ADPCM_Talkback_Low_Threshold );
-            Owner.Visit( Talkback_Record_Head, Token.Tokens_Record.ADPCM_Talkback_Record_Head );
+            Owner.Visit( Talkback, Core.Token.Tokens_Record.ADPCM_Talkback );
+            Owner.Visit( Talkback_High_Threshold, Core.Token.Tokens_Record.ADPCM_Talkback_High_Threshold );
+            Owner.Visit( Talkback_Active_Time, Core.Token.Tokens_Record.ADPCM_Talkback_Active_Time );
+            Owner.Visit( Talkback_Mute_Time, Core.Token.Tokens_Record.ADPCM_Talkback_Mute_Time );
+            Owner.Visit( Talkback_Low_Threshold, Core.Token.Tokens_Record.ADPCM_Talkback_Low_Threshold );
+            Owner.Visit( Talkback_Record_Head, Core.Token.Tokens_Record.ADPCM_Talkback_Record_Head );
         }
 
         private void DRC_Type( CodeVariableAssignStatement stmt )

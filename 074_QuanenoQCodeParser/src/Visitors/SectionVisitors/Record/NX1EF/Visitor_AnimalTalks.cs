@@ -15,8 +15,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
             service.TokenTable.AddRange(
                 new string[]
                 {
-                    Token.Tokens_Record.ADPCM_AnimalTalks,
-                    Token.Tokens_Record.ADPCM_AnimalTalk_Syllable
+                    Core.Token.Tokens_Record.ADPCM_AnimalTalks,
+                    Core.Token.Tokens_Record.ADPCM_AnimalTalk_Syllable
                 } );
         }
 
@@ -26,8 +26,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
 
         public void Visit()
         {
-            Owner.Visit( Enable, Token.Tokens_Record.ADPCM_AnimalTalks );
-            Owner.Visit( Syllable, Token.Tokens_Record.ADPCM_AnimalTalk_Syllable );
+            Owner.Visit( Enable, Core.Token.Tokens_Record.ADPCM_AnimalTalks );
+            Owner.Visit( Syllable, Core.Token.Tokens_Record.ADPCM_AnimalTalk_Syllable );
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
         /// <summary>
         /// Defaults copied into every new RecordItem before its own entries are read.
         /// </summary>
-        public RecordAlgorithm Algorithm { get; set; } = RecordAlgorithm.SBC1;
+        public RecordAlgorithm Algorithm { get; set; } = RecordAlgorithm.Subband;
         public StorageType Storage { get; set; }
 
         public List<CodeVariableAssignStatement> Stmts { get; } = new List<CodeVariableAssignStatement>();
@@ -96,12 +96,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
 
             if( Regex.IsMatch( item, "^SBC-1$", RegexOptions.IgnoreCase ) )
             {
-                section.Algorithm = RecordAlgorithm.SBC1;
+                section.Algorithm = RecordAlgorithm.Subband;
                 return true;
             }
             if( Regex.IsMatch( item, "^ADPCM$", RegexOptions.IgnoreCase ) )
             {
-                section.Algorithm = RecordAlgorithm.ADPCM;
+                section.Algorithm = RecordAlgorithm.ADPCM5;
                 return true;
             }
             if( Regex.IsMatch( item, "^KRecord$", RegexOptions.IgnoreCase ) )
@@ -128,7 +128,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
 
             if( Regex.IsMatch( item, "^EF$", RegexOptions.IgnoreCase ) )
             {
-                section.Storage = StorageType.EF;
+                section.Storage = StorageType.EmbeddedFlash;
                 return true;
             }
             if( Regex.IsMatch( item, "^SPI0$", RegexOptions.IgnoreCase ) )

@@ -15,10 +15,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
             service.TokenTable.AddRange(
                 new string[]
                 {
-                    Token.Tokens_Record.SBC1_DRC_Type,
-                    Token.Tokens_Record.SBC1_EQ_Type,
-                    Token.Tokens_Record.SBC1_Realtime_Erasing,
-                    Token.Tokens_Record.SBC1_SE_Time
+                    Core.Token.Tokens_Record.SBC1_DRC_Type,
+                    Core.Token.Tokens_Record.SBC1_EQ_Type,
+                    Core.Token.Tokens_Record.SBC1_Realtime_Erasing,
+                    Core.Token.Tokens_Record.SBC1_SE_Time
                 } );
         }
         private CodeVariableSectionVisitor Owner { get; }
@@ -31,10 +31,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
         /// </summary>
         public void Visit()
         {
-            Owner.Visit( DRC_Type, Token.Tokens_Record.SBC1_DRC_Type );
-            Owner.Visit( EQ_Type, Token.Tokens_Record.SBC1_EQ_Type );
-            Owner.Visit( Realtime_Erasing, Token.Tokens_Record.SBC1_Realtime_Erasing );
-            Owner.Visit( SE_Time, Token.Tokens_Record.SBC1_SE_Time );
+            Owner.Visit( DRC_Type, Core.Token.Tokens_Record.SBC1_DRC_Type );
+            Owner.Visit( EQ_Type, Core.Token.Tokens_Record.SBC1_EQ_Type );
+            Owner.Visit( Realtime_Erasing, Core.Token.Tokens_Record.SBC1_Realtime_Erasing );
+            Owner.Visit( SE_Time, Core.Token.Tokens_Record.SBC1_SE_Time );
         }
 
         private void DRC_Type( CodeVariableAssignStatement stmt )

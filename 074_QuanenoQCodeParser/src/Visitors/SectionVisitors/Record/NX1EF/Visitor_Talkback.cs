@@ -16,12 +16,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
             service.TokenTable.AddRange(
                 new string[]
                 {
-                    Token.Tokens_Record.Talkback,
-                    Token.Tokens_Record.Talkback_Active_Time,
-                    Token.Tokens_Record.Talkback_Mute_Time,
-                    Token.Tokens_Record.Talkback_High_Threshold,
-                    Token.Tokens_Record.Talkback_Low_Threshold,
-                    Token.Tokens_Record.Talkback_Record_Head
+                    Core.Token.Tokens_Record.Talkback,
+                    Core.Token.Tokens_Record.Talkback_Active_Time,
+                    Core.Token.Tokens_Record.Talkback_Mute_Time,
+                    Core.Token.Tokens_Record.Talkback_High_Threshold,
+                    Core.Token.Tokens_Record.Talkback_Low_Threshold,
+                    Core.Token.Tokens_Record.Talkback_Record_Head
                 } );
         }
 
@@ -31,12 +31,12 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Record.NX1EF
 
         public void Visit()
         {
-            Owner.Visit( Enable, Token.Tokens_Record.Talkback );
-            Owner.Visit( Talkback_Active_Time, Token.Tokens_Record.Talkback_Active_Time );
-            Owner.Visit( Talkback_Mute_Time, Token.Tokens_Record.Talkback_Mute_Time );
-            Owner.Visit( Talkback_High_Threshold, Token.Tokens_Record.Talkback_High_Threshold );
-            Owner.Visit( Talkback_Low_Threshold, Token.Tokens_Record.Talkback_Low_Threshold );
-            Owner.Visit( Talkback_Record_Head, Token.Tokens_Record.Talkback_Record_Head );
+            Owner.Visit( Enable, Core.Token.Tokens_Record.Talkback );
+            Owner.Visit( Talkback_Active_Time, Core.Token.Tokens_Record.Talkback_Active_Time );
+            Owner.Visit( Talkback_Mute_Time, Core.Token.Tokens_Record.Talkback_Mute_Time );
+            Owner.Visit( Talkback_High_Threshold, Core.Token.Tokens_Record.Talkback_High_Threshold );
+            Owner.Visit( Talkback_Low_Threshold, Core.Token.Tokens_Record.Talkback_Low_Threshold );
+            Owner.Visit( Talkback_Record_Head, Core.Token.Tokens_Record.Talkback_Record_Head );
         }
 
         private void Enable( CodeVariableAssignStatement stmt )

@@ -1,0 +1,9 @@
+namespace Quaneno.QCode.Syntax
+{
+    /// <summary>
+    /// Statement of a section.
+    /// </summary>
+    public interface IStatement : INode
+    {
+    }
+}
