@@ -233,7 +233,7 @@ namespace Quaneno.MIDIConverter
 					// A patch that uses the loop wave mode may have no release section. Every
 					// other patch must have one, or the release tail cannot be worked out.
 					if ((pb.PatchBase.ReleaseSectionRange == null) &&
-						(pb.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.Loop))
+						(pb.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.HeadTail))
 					{
 						var error = new Md3ConverterError("The release section of instrument have to be set in advance : Patch_" + pc.Id + " : " + pb.PatchBase.WaveSourceFileName, false);
 						errorMessage.Errors.Add(error);
@@ -257,7 +257,7 @@ namespace Quaneno.MIDIConverter
 			foreach (IdbFileV2Patch str in idb2.PercussionPatches)
 			{
 				if ((str.Content.PatchBase.ReleaseSectionRange == null) &&
-					(str.Content.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.Loop))
+					(str.Content.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.HeadTail))
 				{
 					var error = new Md3ConverterError("The release section of pecussion have to be set in advance : " + "Patch_" + str.Id, false);
 					errorMessage.Errors.Add(error);

@@ -2,13 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using Quaneno.Audio.Idb2;
 using Quaneno.MIDIConverter.Core;
+using IPatchCollection = Quaneno.MIDIConverter.Core.IPatchCollection;
 
 namespace Quaneno.MIDIConverter
 {
 	/// <summary>
 	/// A list of patches that keeps its insertion order and allows the same patch more than once.
 	/// </summary>
-	public class PatchTableCollection : IPatchCollection
+	public class PatchTableCollection : IPatchCollection, IList
 	{
 		private readonly List<IdbFileV2Patch> _innerList = new List<IdbFileV2Patch>();
 

@@ -12,6 +12,7 @@ namespace Quaneno.MIDIConverter
   using Quaneno.MIDIConverter.Utils;
   using Quaneno.QFile;
   using Quaneno.Util;
+  using HeadTailEncodingFactor = Quaneno.Audio.Idb3.HeadTailEncodingFactor;
 
   /// <summary>
   /// MIDIConverter管理器

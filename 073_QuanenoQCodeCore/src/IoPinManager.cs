@@ -50,6 +50,18 @@ namespace Quaneno.QCode.Core
 
         public int PinCount => IoPins.Count;
 
+        /// <summary>
+        /// The pins that have a special function beside general purpose IO (reset, oscillator,
+        /// IR, touch or comparator).
+        /// </summary>
+        public IList<IoPin> SpecialIoPins
+        {
+            get
+            {
+                return IoPins.Where(p => RequiredFunctions.Values.Any(functions => functions.Any(chipPins[p].Supports))).ToList();
+            }
+        }
+
         public IList<IoPin> MatrixInputs { get; } = new List<IoPin>();
 
         public IList<IoPin> MatrixOutputs { get; } = new List<IoPin>();

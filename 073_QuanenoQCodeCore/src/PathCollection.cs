@@ -15,6 +15,16 @@ namespace Quaneno.QCode.Core
         {
             get { return Find(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)); }
         }
+
+        private static readonly ReservePaths reservePaths = new ReservePaths();
+
+        /// <summary>
+        /// Whether the system keeps the path name for itself, such as PowerOn.
+        /// </summary>
+        public static bool IsReservePath(string name)
+        {
+            return name != null && reservePaths.Contains(name.Trim().ToLower());
+        }
     }
 
     /// <summary>

@@ -10,6 +10,10 @@ namespace Quaneno.Action
         [Description("Normal")]
         Normal,
         [Description("Reverse")]
-        Reverse
+        Reverse,
+
+        // The other name callers use for the normal order.
+        [Description("Normal")]
+        InOrder = Normal
     }
 }

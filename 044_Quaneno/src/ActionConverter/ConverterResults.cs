@@ -7,7 +7,12 @@ namespace Quaneno.ActionConverter
   {
     Fail,
     Success,
-    // The other name callers use for a failed conversion.
-    Failure = Fail
+    // The other names callers use for the same two results.
+    Failure = Fail,
+    Inferior = Fail,
+    Failed = Fail,
+    Error = Fail,
+    Successful = Success,
+    Succeed = Success
   }
 }

@@ -49,7 +49,8 @@ namespace Quaneno.Audio.Core
         }
 
         /// <summary>
-        /// RIFF "WAVE" with the chunks "fmt ", "data" and, when there are cue points, "cue ".
+        /// RIFF "WAVE" with the chunks "fmt ", "data" and, when there are cue points, "cue " and
+        /// the "LIST" of their labels.
         /// </summary>
         internal void WriteWave(Stream stream)
         {
@@ -59,10 +60,11 @@ namespace Quaneno.Audio.Core
             var blockAlign = (short)(channels * 2);
             var dataSize = samples.Length * 2;
             var cueChunk = this.CuePoints != null && this.CuePoints.Length > 0 ? new WaveCueChunk(this.CuePoints) : null;
+            var labelList = cueChunk == null ? null : CreateLabelList(this.CuePoints);
 
             var writer = new BinaryWriter(stream, Encoding.ASCII);
             writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-            writer.Write(4 + (8 + 16) + (8 + dataSize + (dataSize & 1)) + (cueChunk == null ? 0 : 8 + cueChunk.ChunkSize));
+            writer.Write(4 + (8 + 16) + (8 + dataSize + (dataSize & 1)) + (cueChunk == null ? 0 : 8 + cueChunk.ChunkSize) + (labelList == null ? 0 : 8 + labelList.Length));
             writer.Write(Encoding.ASCII.GetBytes("WAVE"));
 
             writer.Write(Encoding.ASCII.GetBytes("fmt "));
@@ -89,8 +91,45 @@ namespace Quaneno.Audio.Core
                 writer.Write(Encoding.ASCII.GetBytes(WaveCueChunk.CHUNK_ID));
                 cueChunk.Serialize(writer);
             }
+            if (labelList != null)
+            {
+                writer.Write(Encoding.ASCII.GetBytes("LIST"));
+                writer.Write(labelList.Length);
+                writer.Write(labelList);
+            }
 
             writer.Flush();
+        }
+
+        /// <summary>
+        /// Body of the "LIST" "adtl" chunk holding a "labl" entry (cue id, zero-ended text) for
+        /// each cue point with a label; null when no cue point has one.
+        /// </summary>
+        private static byte[] CreateLabelList(WaveCuePoint[] cuePoints)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Encoding.ASCII.GetBytes("adtl"));
+            var hasLabel = false;
+            foreach (var cuePoint in cuePoints)
+            {
+                if (string.IsNullOrEmpty(cuePoint.Label))
+                {
+                    continue;
+                }
+                hasLabel = true;
+                var text = Encoding.Default.GetBytes(cuePoint.Label + "\0");
+                writer.Write(Encoding.ASCII.GetBytes("labl"));
+                writer.Write(4 + text.Length);
+                writer.Write(cuePoint.ID);
+                writer.Write(text);
+                if ((text.Length & 1) != 0)
+                {
+                    writer.Write((byte)0);
+                }
+            }
+            writer.Flush();
+            return hasLabel ? stream.ToArray() : null;
         }
 
         /// <summary>

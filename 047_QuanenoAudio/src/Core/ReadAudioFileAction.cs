@@ -14,7 +14,7 @@ namespace Quaneno.Audio.Core
     using Quaneno.Core;
     using Quaneno.Core.Files;
     using Quaneno.Util;
-    using WaveFileReader = NAudio.Wave.WaveFileReader;
+    using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
     using WaveFormatEncoding = NAudio.Wave.WaveFormatEncoding;
 
     /// <summary>
@@ -449,15 +449,14 @@ namespace Quaneno.Audio.Core
                         if (new[] { 8, 24, 32 }.Any(bitsPerSample => waveFileReader.WaveFormat.BitsPerSample == bitsPerSample) || waveFileReader.WaveFormat.Channels == 2)
                         {
                             // PCM, 8bitか24bitか32bitかステレオの場合、16bit、モノラルに変更する
-                            Sampler sampler = null;
+                            SamplerChunk sampler = null;
                             // Only the first sampler chunk that parses is used. Broken smpl chunks
                             // are skipped instead of failing the read.
                             foreach (var extraChunk in waveFileReader.ExtraChunks.Where(extraChunk => extraChunk.IdentifierAsString == "smpl"))
                             {
                                 try
                                 {
-                                    var samplerChunk = new SamplerChunk(new BinaryReader(new MemoryStream(waveFileReader.GetChunkData(extraChunk))), extraChunk);
-                                    sampler = samplerChunk.Sampler;
+                                    sampler = new SamplerChunk(waveFileReader.GetChunkData(extraChunk));
                                     break;
                                 }
                                 catch
@@ -522,13 +521,12 @@ namespace Quaneno.Audio.Core
                                 waveFileReader.Read(data, data.Length);
                             }
 
-                            Sampler sampler = null;
+                            SamplerChunk sampler = null;
                             foreach (var extraChunk in waveFileReader.ExtraChunks.Where(extraChunk => extraChunk.IdentifierAsString == "smpl"))
                             {
                                 try
                                 {
-                                    var samplerChunk = new SamplerChunk(new BinaryReader(new MemoryStream(waveFileReader.GetChunkData(extraChunk))), extraChunk);
-                                    sampler = samplerChunk.Sampler;
+                                    sampler = new SamplerChunk(waveFileReader.GetChunkData(extraChunk));
                                     break;
                                 }
                                 catch
@@ -569,13 +567,12 @@ namespace Quaneno.Audio.Core
                             waveFileReader.Read(data, data.Length);
                         }
 
-                        Sampler sampler = null;
+                        SamplerChunk sampler = null;
                         foreach (var extraChunk in waveFileReader.ExtraChunks.Where(extraChunk => extraChunk.IdentifierAsString == "smpl"))
                         {
                             try
                             {
-                                var samplerChunk = new SamplerChunk(new BinaryReader(new MemoryStream(waveFileReader.GetChunkData(extraChunk))), extraChunk);
-                                sampler = samplerChunk.Sampler;
+                                sampler = new SamplerChunk(waveFileReader.GetChunkData(extraChunk));
                                 break;
                             }
                             catch

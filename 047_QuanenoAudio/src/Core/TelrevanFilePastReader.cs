@@ -11,6 +11,7 @@ using System.Text;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
 using NAudio.Wave;
+using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 
 namespace Quaneno.Audio.Core
 {

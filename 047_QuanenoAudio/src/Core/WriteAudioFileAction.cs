@@ -51,7 +51,8 @@ namespace Quaneno.Audio.Core
                 if (this.AudioSource is IRawAudioSource rawAudioSource)
                 {
                     var writer = WriterFactory.GetRawAudioSourceWriter(rawAudioSource, this.Stream);
-                    writer.Close();
+                    // Disposing the writer writes the file, as Close does for the encoded writers.
+                    writer.Dispose();
                     return true;
                 }
 

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Core;
+using Quaneno.Audio.Utils;
 using Quaneno.Audio.Encode.Core.IxbeZo;
 using Quaneno.Audio.Encode.Factory;
 using Quaneno.Audio.Encode.IxbeZo;

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Core;
+using Quaneno.Audio.Utils;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
@@ -8,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using NAudio.Wave;
+using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 
 namespace Quaneno.Audio.Mp3
 {

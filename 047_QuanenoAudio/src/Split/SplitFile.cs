@@ -6,6 +6,7 @@ using Quaneno.Audio.Wave;
 using Quaneno.Audio.WSK;
 using Quaneno.Audio.WSK.Collection;
 using NAudio.Wave;
+using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 namespace Quaneno.Audio.Split

@@ -9,6 +9,7 @@ using Quaneno.Audio.Wave;
 using Quaneno.Util;
 using Quaneno.Core;
 using NAudio.Wave;
+using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 
 namespace Quaneno.Audio.Telrevan
 {

@@ -191,9 +191,9 @@ namespace Quaneno.Bin.Core
 
             if (binFile.TryGetOption(OptionItem.PinInherit, out Option<SwitchType> inheritOption))
             {
-                // Only the s0002 state triggers the strip; any other value, or a missing
+                // Only an enabled PinInherit triggers the strip; any other value, or a missing
                 // PinInherit option, leaves the pins unchanged.
-                if (inheritOption.Value == SwitchType.s0002)
+                if (inheritOption.Value == SwitchType.Enabled)
                 {
                     foreach (var kvPair in binFile.GetPins<KeyValuePair<PinType, IOption>>()) {
                         // Only PB4 and PB5 are affected by inheritance.

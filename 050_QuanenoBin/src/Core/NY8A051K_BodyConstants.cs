@@ -34,7 +34,7 @@ namespace Quaneno.Bin.Core
         public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
         {
             return new Register<VoltageType>(VoltageType.V18,
-                new NY8A051KLvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 5, startPos: 0, bitCount: 7);
+                new NY8A051KLvrList().GetLvrVoltageList(ver, osc, instruction), address: 5, startBit: 0, length: 7);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Quaneno.Bin.Core
                 {
                     {0, PinType.PB1},
                     {1, PinType.PB4},
-                }, headerPos: 12, startPos: 0, bitCount: 1));
+                }, address: 12, startBit: 0, length: 1));
             }
         }
 
@@ -91,7 +91,7 @@ namespace Quaneno.Bin.Core
                 {
                     {0, PinType.GND},
                     {1, PinType.PB1},
-                }, headerPos: 12, startPos: 0, bitCount: 1));
+                }, address: 12, startBit: 0, length: 1));
             }
         }
 
@@ -106,7 +106,7 @@ namespace Quaneno.Bin.Core
                 {
                     {0, PinType.PB0},
                     {1, PinType.PB5},
-                }, headerPos: 12, startPos: 1, bitCount: 1));
+                }, address: 12, startBit: 1, length: 1));
             }
         }
 

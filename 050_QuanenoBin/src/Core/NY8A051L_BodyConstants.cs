@@ -18,7 +18,7 @@ namespace Quaneno.Bin.Core
         public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
         {
             return new Register<VoltageType>(VoltageType.V18,
-                new NY8A051GLvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 5, startPos: 0, bitCount: 8);
+                new NY8A051GLvrList().GetLvrVoltageList(ver, osc, instruction), address: 5, startBit: 0, length: 8);
         }
         /// <summary>
         /// Adds drive current, sink current and input type to the per-pin options of the parent.

@@ -63,7 +63,7 @@ namespace Quaneno.Bin.Core
 		public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
 		{
 			return new Register<VoltageType>(VoltageType.V18,
-				new NY8A056ALvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 5, startPos: 0, bitCount: 8);
+				new NY8A056ALvrList().GetLvrVoltageList(ver, osc, instruction), address: 5, startBit: 0, length: 8);
 		}
 
 		/// <summary>
@@ -80,12 +80,12 @@ namespace Quaneno.Bin.Core
 					{
 					    {1, InputVoltageLevel.TTL_LowLevel},
 					    {0, InputVoltageLevel.CMOS_LowLevel},
-					}, headerPos: 7, startPos: 4, bitCount: 1)),
+					}, address: 7, startBit: 4, length: 1)),
 					Tuple.Create<OptionItem, BaseRegister>(OptionItem.VoltageInputHighLevel, new Register<InputVoltageLevel>(InputVoltageLevel.CMOS_HighLevel, new Dictionary<int, InputVoltageLevel>
 					{
 					    {1, InputVoltageLevel.TTL_HighLevel},
 					    {0, InputVoltageLevel.CMOS_HighLevel},
-					}, headerPos: 7, startPos: 5, bitCount: 1)),
+					}, address: 7, startBit: 5, length: 1)),
 				};
 			}
 		}
@@ -104,12 +104,12 @@ namespace Quaneno.Bin.Core
 					{
 					    {1, InputVoltageLevel.CMOS_LowLevel},
 					    {0, InputVoltageLevel.CMOS_LowLevel},
-					}, headerPos: 7, startPos: 4, bitCount: 1)),
+					}, address: 7, startBit: 4, length: 1)),
 					Tuple.Create<OptionItem, BaseRegister>(OptionItem.VoltageInputHighLevel, new Register<InputVoltageLevel>(InputVoltageLevel.CMOS_HighLevel, new Dictionary<int, InputVoltageLevel>
 					{
 					    {1, InputVoltageLevel.CMOS_HighLevel},
 					    {0, InputVoltageLevel.CMOS_HighLevel},
-					}, headerPos: 7, startPos: 5, bitCount: 1)),
+					}, address: 7, startBit: 5, length: 1)),
 				})};
 			}
 		}

@@ -40,7 +40,7 @@ namespace Quaneno.Bin.Core
 		public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
 		{
 			return new Register<VoltageType>(VoltageType.V18,
-				new NY8A053ELvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 6, startPos: 6, bitCount: 8);
+				new NY8A053ELvrList().GetLvrVoltageList(ver, osc, instruction), address: 6, startBit: 6, length: 8);
 		}
 
 
@@ -78,8 +78,8 @@ namespace Quaneno.Bin.Core
 					{2, PinType.PB2},
 					{3, PinType.PB7},
 				}, 
-				new IntRegister(headerPos: 12, startPos: 4, bitCount: 1),
-				new IntRegister(headerPos: 1, startPos: 0, bitCount: 1)
+				new IntRegister(address: 12, startBit: 4, length: 1),
+				new IntRegister(address: 1, startBit: 0, length: 1)
 				));
 			}
 		}
@@ -99,8 +99,8 @@ namespace Quaneno.Bin.Core
 					{2, PinType.PB2},
 					{3, PinType.PB6},
 				},
-				new IntRegister(headerPos: 12, startPos: 4, bitCount: 1),
-				new IntRegister(headerPos: 0, startPos: 13, bitCount: 1)
+				new IntRegister(address: 12, startBit: 4, length: 1),
+				new IntRegister(address: 0, startBit: 13, length: 1)
 				));
 			}
 		}
@@ -117,7 +117,7 @@ namespace Quaneno.Bin.Core
 				{
 					{0, PinType.PA0},
 					{1, PinType.PA1},
-				}, headerPos: 12, startPos: 5, bitCount: 1));
+				}, address: 12, startBit: 5, length: 1));
 			}
 		}
 
@@ -129,7 +129,7 @@ namespace Quaneno.Bin.Core
 				{
 					{0, PinType.PA3},
 					{1, PinType.PB1},
-				}, headerPos: 12, startPos: 6, bitCount: 1));
+				}, address: 12, startBit: 6, length: 1));
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace Quaneno.Bin.Core
 				{
 					{0, PinType.PA2},
 					{1, PinType.PB0},
-				}, headerPos: 12, startPos: 7, bitCount: 1));
+				}, address: 12, startBit: 7, length: 1));
 			}
 		}
 	}

@@ -70,8 +70,8 @@ namespace Quaneno.Bin.Core
 		/// </summary>
 		public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
 		{
-			return new Register<VoltageType>(VoltageType.V18, new NY8A054ALvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 6,
-				startPos: 6, bitCount: 8);
+			return new Register<VoltageType>(VoltageType.V18, new NY8A054ALvrList().GetLvrVoltageList(ver, osc, instruction), address: 6,
+				startBit: 6, length: 8);
 		}
 
 		/// <summary>
@@ -97,7 +97,7 @@ namespace Quaneno.Bin.Core
 								{5, TimeType.SM72},
 								{6, TimeType.SM4_5},
 								{7, TimeType.SM18},
-							}, new IntRegister(headerPos: 6, startPos: 2, bitCount: 2), new IntRegister(headerPos: 7, startPos: 6, bitCount: 1)))
+							}, new IntRegister(address: 6, startBit: 2, length: 2), new IntRegister(address: 7, startBit: 6, length: 1)))
 					}),
 				};
 			}
@@ -125,7 +125,7 @@ namespace Quaneno.Bin.Core
 				{
 					{0, PinType.PB3},
 					{1, PinType.PA4},
-				}, headerPos: 12, startPos: 4, bitCount: 1));
+				}, address: 12, startBit: 4, length: 1));
 			}
 		}
 	}

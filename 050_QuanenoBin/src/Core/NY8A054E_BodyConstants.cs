@@ -10,8 +10,8 @@ namespace Quaneno.Bin.Core
 		/// </summary>
 		public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
 		{
-			return new Register<VoltageType>(VoltageType.V18, new NY8A054ELvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 6,
-				startPos: 6, bitCount: 7);
+			return new Register<VoltageType>(VoltageType.V18, new NY8A054ELvrList().GetLvrVoltageList(ver, osc, instruction), address: 6,
+				startBit: 6, length: 7);
 		}
 
 		/// <summary>

@@ -28,7 +28,7 @@ namespace Quaneno.Bin.Core
         public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
         {
             return new Register<VoltageType>(VoltageType.V18,
-                new NY8AE51DLvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 6, startPos: 6, bitCount: 8);
+                new NY8AE51DLvrList().GetLvrVoltageList(ver, osc, instruction), address: 6, startBit: 6, length: 8);
         }
 
 
@@ -65,7 +65,7 @@ namespace Quaneno.Bin.Core
 					{5, TimeType.SM72},
 					{6, TimeType.SM4_5},
 					{7, TimeType.SM18},
-				}, new IntRegister(headerPos: 6, startPos: 2, bitCount: 2), new IntRegister(headerPos: 7, startPos: 6, bitCount: 1)));
+				}, new IntRegister(address: 6, startBit: 2, length: 2), new IntRegister(address: 7, startBit: 6, length: 1)));
             }
         }
 
@@ -83,7 +83,7 @@ namespace Quaneno.Bin.Core
 					{1, LvrSettingType.RegisterControlHaltModeOff},
 					{2, LvrSettingType.AlwaysOn},
 					{3, LvrSettingType.RegisterControl},
-				}, new IntRegister(headerPos: 7, startPos: 12, bitCount: 1), new IntRegister(headerPos: 12, startPos: 13, bitCount: 1)));
+				}, new IntRegister(address: 7, startBit: 12, length: 1), new IntRegister(address: 12, startBit: 13, length: 1)));
             }
         }
     }

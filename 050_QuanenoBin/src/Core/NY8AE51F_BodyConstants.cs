@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Core
         public override Register<VoltageType> GetLvrRegister(OtpId otpId, int ver, OscillatorClockType osc, InstructionClockType instruction)
         {
             return new Register<VoltageType>(VoltageType.V18,
-                new NY8AE51FLvrList().GetLvrVoltageList(ver, osc, instruction), headerPos: 6, startPos: 6, bitCount: 8);
+                new NY8AE51FLvrList().GetLvrVoltageList(ver, osc, instruction), address: 6, startBit: 6, length: 8);
         }
     }
 }

@@ -1399,10 +1399,122 @@ namespace Quaneno.Bin.Core
         [Description("SDC_PWRS")]
         SDC_PWRS,
         /// <summary>
-        /// This is the last member, with implicit value 636 (637 members counted from 0). New
-        /// members go after it so that existing values stay the same.
+        /// This member has implicit value 636 (637 members counted from 0). New members go after
+        /// the last one so that existing values stay the same.
         /// </summary>
         [Description("PA_E_F_PWRS")]
         PA_E_F_PWRS,
+        [Description("Length")]
+        Length,
+        [Description("MIDI Program ROM Size")]
+        HighestBitOfMidiProgramRomAccessAddr,
+        [Description("SPI Flash Access Mode")]
+        FlashAccessMode,
+        [Description("System Clock")]
+        SystemClock,
+        [Description("CVR Internal Wakeword")]
+        CvRInteralDoWakewordPrvt,
+        [Description("Dynamic SPI")]
+        Dynamic_SPI,
+        [Description("Dynamic EEPROM")]
+        Dynamic_EEPROM,
+        [Description("EEPROM Test")]
+        EEPROM_TEST,
+        [Description("ROM Data Checksum Area To")]
+        ROM_DataChecksumAreaTo,
+        [Description("Firmware Version Major")]
+        FirmwareVersion_Major,
+        [Description("Firmware Version Minor")]
+        FirmwareVersion_Minor,
+        [Description("Firmware Version Build")]
+        FirmwareVersion_Build,
+        [Description("Buzzer Pin")]
+        BuzzerPin,
+        /// <summary>
+        /// Other names that readers and steps use for members above. Each shares the value, and so
+        /// the label, of the member it names.
+        /// </summary>
+        OKY1 = OKY1_OutputSignal,
+        OKY1Output = OKY1_OutputSignal,
+        OKY1輸出訊號 = OKY1_OutputSignal,
+        OutputSignalAssistant1 = OKY1_OutputSignal,
+        OKY2Output = OKY2_OutputSignal,
+        OKY2輸出訊號 = OKY2_OutputSignal,
+        OutputSignalAssistant2 = OKY2_OutputSignal,
+        IO1 = IO1_OutputSignal,
+        IO1Output = IO1_OutputSignal,
+        IO1輸出訊號 = IO1_OutputSignal,
+        OutputSignalIO1 = IO1_OutputSignal,
+        IO2 = IO2_OutputSignal,
+        IO2Output = IO2_OutputSignal,
+        IO2輸出訊號 = IO2_OutputSignal,
+        OutputSignalIO2 = IO2_OutputSignal,
+        IO3 = IO3_OutputSignal,
+        IO3Output = IO3_OutputSignal,
+        IO3輸出訊號 = IO3_OutputSignal,
+        OutputSignalIO3 = IO3_OutputSignal,
+        IO4 = IO4_OutputSignal,
+        IO4Output = IO4_OutputSignal,
+        IO5 = IO5_OutputSignal,
+        IO6 = IO6_OutputSignal,
+        LED_A0 = PA0_OutputSignal,
+        LED_A1 = PA1_OutputSignal,
+        LED_A2 = PA2_OutputSignal,
+        LED_A3 = PA3_OutputSignal,
+        LED_B0 = PB0_OutputSignal,
+        LED_B1 = PB1_OutputSignal,
+        LED_B2 = PB2_OutputSignal,
+        LED_B3 = PB3_OutputSignal,
+        WAITEBKY輸入訊號是 = Invert,
+        SentenceIndex = Sentence,
+        Step = Sentence,
+        StepType = SectionType,
+        PlayGroup = SectionType,
+        SpeechGroupByte = SectionType,
+        PlayGroupIndex = SectionIndex,
+        SpeechNo = SectionIndex,
+        ConditionIsEnd = IsEnd,
+        PlayRepeatCount = IsEnd,
+        End = IsEnd,
+        CarrierSpeed = PlaySpeed,
+        SectionId = SectionID,
+        GenerateConfigBlockByChanginConfig = CB_ConfigBlockConvertConfig,
+        CompatibleBodyHistory = CB_CompatibleBodyHistory,
+        CompatibleBackBin = CB_CompatibleBodyHistory,
+        Offset = CB_CompatibleBodyHistory,
+        ModifyCustoCode = ModifyCustomCode,
+        Package_Test_Mode = PackageTest,
+        PackageTestMode = PackageTest,
+        Package_Test_Input_Pin = PackageTestInputPin,
+        PackageTestMode_InputPin = PackageTestInputPin,
+        PackageTestModeInputPin = PackageTestInputPin,
+        Package_Test_Output_Pin = PackageTestOutputPin,
+        PackageTestMode_OutputPin = PackageTestOutputPin,
+        PackageTestModeOutputPin = PackageTestOutputPin,
+        ExternalOscillatorClock = External_OscillatorClock,
+        ClockSource = OscillatorClock,
+        ExckiToInstClock = ExternalClockToInstClock,
+        ElxtBackupDisable = ElxtBackupControl,
+        POP_Sentence_Switch = POP_Sentence_StepTableType,
+        POP_StepTableType = POP_Sentence_StepTableType,
+        POP_SentenceStepTableType = POP_Sentence_StepTableType,
+        APOP_StepTableType = POP_Sentence_StepTableType,
+        POP_Sentence_2nd_Switch = POP_Sentence_StepTableType_2nd,
+        APOP_StepTableType_2nd = POP_Sentence_StepTableType_2nd,
+        PitchShiftRange = MIDIPitchShiftRange,
+        MaxChannel = ChannelCount,
+        FrameTimeBase = TimeBase,
+        MidiProgramStrategy = MidiProgramDecodeDefine,
+        EmFlashStorage = IsEmbeddedFlash,
+        CvrcFileChecksum = CyberonVoiceRecognitionFileChecksum,
+        VoiceCyberonFile = CyberonVoiceRecognitionFileChecksum,
+        CvrcFileUser = CyberonVoiceRecognitionFileUser,
+        VoiceCyberonUser = CyberonVoiceRecognitionFileUser,
+        CvrcSpecializeEnableSwitch = CyberonVoiceRecognitionAdapt,
+        VoiceCyberonAdapt = CyberonVoiceRecognitionAdapt,
+        System_ROM = SupportReadCodeChecksum,
+        System_Program = SupportProgramChecksum,
+        DAP_RESERVED0 = HighestBitOfMidiProgramRomAccessAddr,
+        NX1_SPIFlashModeType = FlashAccessMode,
     }
 }

@@ -18,7 +18,7 @@ namespace Quaneno.Bin.Map
 			{
 				{ 0b_110000, VoltageType.V30 },
 				{ 0b_1000101, VoltageType.V45 }
-			}, bitPosition: 31, bitCount: 7);
+			}, address: 31, length: 7);
 
 			// This field sits at position 89 with offset 5. Of the sixteen 4-bit values, only
 			// three are named.
@@ -27,7 +27,7 @@ namespace Quaneno.Bin.Map
 				{ 0b_0100, PWMTypes.Normal },
 				{ 0b_1100, PWMTypes.Large },
 				{ 0b_1111, PWMTypes.Ultra }
-			}, bitPosition: 89, bitCount: 4, bitOffset: 5);
+			}, address: 89, length: 4, startBit: 5);
 
 			// Each name follows 100000 / (raw + 1), rounded. For example, raw 0 gives 100000, raw
 			// 1 gives 50000, raw 25 gives 3846 (the default), and raw 31 gives 3125.
@@ -65,7 +65,7 @@ namespace Quaneno.Bin.Map
 				{ 0b_11101, IrFrequencyType.K3333 },
 				{ 0b_11110, IrFrequencyType.K3226 },
 				{ 0b_11111, IrFrequencyType.K3125 }
-			}, bitPosition: 88, bitCount: 5);
+			}, address: 88, length: 5);
 
 			// This field shares position 88 with IrFrequency. Its offset of 5 places it just past
 			// that field's five bits.
@@ -73,14 +73,14 @@ namespace Quaneno.Bin.Map
 			{
 				{ 0, IrCarryType.Low },
 				{ 1, IrCarryType.High }
-			}, bitPosition: 88, bitCount: 1, bitOffset: 5);
+			}, address: 88, length: 1, startBit: 5);
 
 			// This field shares position 92 with LVRHaltMode, which uses offset 4 instead of 6.
 			this[OptionItem.OscillatorClock] = new Register<OscillatorClockType>(OscillatorClockType.M1, new()
 			{
 				{ 0, OscillatorClockType.M1 },
 				{ 1, OscillatorClockType.M2 }
-			}, bitPosition: 92, bitCount: 1, bitOffset: 6);
+			}, address: 92, length: 1, startBit: 6);
 
 			// Both 0b11000011 and 0b11111111 read as Normal, so Normal does not map back to a
 			// single raw byte.
@@ -89,7 +89,7 @@ namespace Quaneno.Bin.Map
 				{ 0b_00010100, QualityType.High },
 				{ 0b_11000011, QualityType.Normal },
 				{ 0b_11111111, QualityType.Normal },
-			}, bitPosition: 95, bitCount: 8);
+			}, address: 95, length: 8);
 
 			// The encoding is inverted here: 0 means Enabled and 1 means Disabled, the opposite of
 			// LVRHaltMode.
@@ -97,7 +97,7 @@ namespace Quaneno.Bin.Map
 			{
 				{ 0, SwitchType.Enabled },
 				{ 1, SwitchType.Disabled },
-			}, bitPosition: 90, bitCount: 1, bitOffset: 6);
+			}, address: 90, length: 1, startBit: 6);
 
 			// This field shares position 92 with OscillatorClock but uses offset 4. Here 1 means
 			// Enabled.
@@ -105,7 +105,7 @@ namespace Quaneno.Bin.Map
 			{
 				{ 0, SwitchType.Disabled },
 				{ 1, SwitchType.Enabled },
-			}, bitPosition: 92, bitCount: 1, bitOffset: 4);
+			}, address: 92, length: 1, startBit: 4);
 		}
 	}
 }

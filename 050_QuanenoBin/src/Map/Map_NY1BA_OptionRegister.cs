@@ -18,217 +18,217 @@ namespace Quaneno.Bin.Map
             // PowerOnPlay
             base[OptionItem.PowerOnPlay] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x02, 
+                address: 0x107, 
+                startBit: 0x02, 
                 length: 0x01);
 
             // PowerOnSentence
             base[OptionItem.PowerOnSentence] = new Register<PowerOnSentenceType>(
                 defaultValue: PowerOnSentenceType.PowerOnPlay, 
-                map: new Dictionary<int, PowerOnSentenceType>()
+                valueList: new Dictionary<int, PowerOnSentenceType>()
                 {
                     { 0x00, PowerOnSentenceType.PowerOnPlay },
                     { 0x01, PowerOnSentenceType.OKY },
                 },
-                offset: 0x107, 
-                bitPosition: 0x00, 
+                address: 0x107, 
+                startBit: 0x00, 
                 length: 0x01);
 
             // PowerOnLoop
             base[OptionItem.PowerOnLoop] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x05, 
+                address: 0x107, 
+                startBit: 0x05, 
                 length: 0x01);
 
             // ModeSwitch
             base[OptionItem.ModeSwitch] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Enabled },
                     { 0x01, SwitchType.Disabled },
                 },
-                offset: 0x102, 
-                bitPosition: 0x01, 
+                address: 0x102, 
+                startBit: 0x01, 
                 length: 0x01);
 
             // PowerOnPlay_2nd
             base[OptionItem.PowerOnPlay_2nd] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x10d, 
-                bitPosition: 0x07, 
+                address: 0x10d, 
+                startBit: 0x07, 
                 length: 0x01);
 
             // LVR
             base[OptionItem.LVR] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Enabled },
                     { 0x01, SwitchType.Disabled },
                 },
-                offset: 0x10c, 
-                bitPosition: 0x06, 
+                address: 0x10c, 
+                startBit: 0x06, 
                 length: 0x01);
 
             // ToggleOnOff
             base[OptionItem.ToggleOnOff] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x06, 
+                address: 0x107, 
+                startBit: 0x06, 
                 length: 0x01);
 
             // PauseResume
             base[OptionItem.PauseResume] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Enabled },
                     { 0x01, SwitchType.Disabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x03, 
+                address: 0x107, 
+                startBit: 0x03, 
                 length: 0x01);
 
             // NoiseTrigger
             base[OptionItem.NoiseTrigger] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x100, 
-                bitPosition: 0x03, 
+                address: 0x100, 
+                startBit: 0x03, 
                 length: 0x01);
 
             // EdgeLoop
             base[OptionItem.EdgeLoop] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x108, 
-                bitPosition: 0x01, 
+                address: 0x108, 
+                startBit: 0x01, 
                 length: 0x01);
 
             // LoopOnOff
             base[OptionItem.LoopOnOff] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x108, 
-                bitPosition: 0x00, 
+                address: 0x108, 
+                startBit: 0x00, 
                 length: 0x01);
 
             // LoopEnd
             base[OptionItem.LoopEnd] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x10b, 
-                bitPosition: 0x02, 
+                address: 0x10b, 
+                startBit: 0x02, 
                 length: 0x01);
 
             // LevelSequential
             base[OptionItem.LevelSequential] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x10b, 
-                bitPosition: 0x00, 
+                address: 0x10b, 
+                startBit: 0x00, 
                 length: 0x01);
 
             // LevelStop
             base[OptionItem.LevelStop] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Enabled },
                     { 0x01, SwitchType.Disabled },
                 },
-                offset: 0x10a, 
-                bitPosition: 0x05, 
+                address: 0x10a, 
+                startBit: 0x05, 
                 length: 0x01);
 
             // PowerOnLoop_Sequential
             base[OptionItem.PowerOnLoop_Sequential] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x07, 
+                address: 0x107, 
+                startBit: 0x07, 
                 length: 0x01);
 
             // POPInterrupt
             base[OptionItem.POPInterrupt] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x107, 
-                bitPosition: 0x01, 
+                address: 0x107, 
+                startBit: 0x01, 
                 length: 0x01);
 
             // PowerOnPlay_Toggle_Pause
             base[OptionItem.PowerOnPlay_Toggle_Pause] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x11b, 
-                bitPosition: 0x07, 
+                address: 0x11b, 
+                startBit: 0x07, 
                 length: 0x01);
 
             // Reset_Strength
             base[OptionItem.Reset_Strength] = new Register<PullHighResistorType>(
                 defaultValue: PullHighResistorType.Weak, 
-                map: new Dictionary<int, PullHighResistorType>()
+                valueList: new Dictionary<int, PullHighResistorType>()
                 {
                     { 0x00, PullHighResistorType.Weak },
                     { 0x01, PullHighResistorType.Strong },
                 },
-                offset: 0x10c, 
-                bitPosition: 0x05, 
+                address: 0x10c, 
+                startBit: 0x05, 
                 length: 0x01);
             #endregion
 
@@ -236,15 +236,15 @@ namespace Quaneno.Bin.Map
             // LVR_Level
             base[OptionItem.LvrLevel] = new Register<VoltageType>(
                 defaultValue: VoltageType.V165, 
-                map: new Dictionary<int, VoltageType>()
+                valueList: new Dictionary<int, VoltageType>()
                 {
                     { 0x00, VoltageType.V188 },
                     { 0x01, VoltageType.V17 },
                     { 0x02, VoltageType.V18 },
                     { 0x03, VoltageType.V165 },
                 },
-                offset: 0x10d, 
-                bitPosition: 0x05, 
+                address: 0x10d, 
+                startBit: 0x05, 
                 length: 0x02);
             #endregion
 
@@ -252,13 +252,13 @@ namespace Quaneno.Bin.Map
             // TimeBase
             base[OptionItem.TimeBase] = new Register<TimeBaseType>(
                 defaultValue: TimeBaseType.T12, 
-                map: new Dictionary<int, TimeBaseType>()
+                valueList: new Dictionary<int, TimeBaseType>()
                 {
                     { 0x00, TimeBaseType.T12 },
                     { 0x01, TimeBaseType.Normal },
                 },
-                offset: 0x114, 
-                bitPosition: 0x00, 
+                address: 0x114, 
+                startBit: 0x00, 
                 length: 0x01);
             #endregion
 
@@ -266,13 +266,13 @@ namespace Quaneno.Bin.Map
             // NoiseTrigger IO Configuration
             base[OptionItem.IO1_NoiseTrigger] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Disabled },
                     { 0x01, SwitchType.Enabled },
                 },
-                offset: 0x101, 
-                bitPosition: 0x03, 
+                address: 0x101, 
+                startBit: 0x03, 
                 length: 0x01);
             #endregion
 
@@ -280,19 +280,19 @@ namespace Quaneno.Bin.Map
             // PowerOnLoop_LoopOnOff
             base[OptionItem.PowerOnLoop_LoopOnOff] = new Register<SwitchType>(
                 defaultValue: SwitchType.Disabled, 
-                map: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0x00, SwitchType.Enabled },
                     { 0x01, SwitchType.Disabled },
                 },
-                offset: 0x11b, 
-                bitPosition: 0x00, 
+                address: 0x11b, 
+                startBit: 0x00, 
                 length: 0x01);
 
             // CurrentTrim - 電流調整偏移值設定
             base[OptionItem.CurrentTrim] = new Register<CurrentTrimType>(
                 defaultValue: CurrentTrimType.Zero, 
-                map: new Dictionary<int, CurrentTrimType>()
+                valueList: new Dictionary<int, CurrentTrimType>()
                 {
                     { 0x00, CurrentTrimType.Zero },
                     { 0x01, CurrentTrimType.Positive4 },
@@ -311,32 +311,32 @@ namespace Quaneno.Bin.Map
                     { 0x0E, CurrentTrimType.Minus29 },
                     { 0x0F, CurrentTrimType.Minus34 },
                 },
-                offset: 0x11b, 
-                bitPosition: 0x01, 
+                address: 0x11b, 
+                startBit: 0x01, 
                 length: 0x04);
 
             // CurrentTrimOption - 電流調整來源選擇
             base[OptionItem.CurrentTrimOption] = new Register<CurrentTrimOptionType>(
                 defaultValue: CurrentTrimOptionType.Fuse, 
-                map: new Dictionary<int, CurrentTrimOptionType>()
+                valueList: new Dictionary<int, CurrentTrimOptionType>()
                 {
                     { 0x00, CurrentTrimOptionType.Fuse },
                     { 0x01, CurrentTrimOptionType.Register },
                 },
-                offset: 0x11b, 
-                bitPosition: 0x05, 
+                address: 0x11b, 
+                startBit: 0x05, 
                 length: 0x01);
 
             // CurrentTrimModule - 調整模組選擇
             base[OptionItem.CurrentTrimModule] = new Register<CurrentTrimModuleType>(
                 defaultValue: CurrentTrimModuleType.VT, 
-                map: new Dictionary<int, CurrentTrimModuleType>()
+                valueList: new Dictionary<int, CurrentTrimModuleType>()
                 {
                     { 0x00, CurrentTrimModuleType.VT },
                     { 0x01, CurrentTrimModuleType.BJT },
                 },
-                offset: 0x11b, 
-                bitPosition: 0x06, 
+                address: 0x11b, 
+                startBit: 0x06, 
                 length: 0x01);
             #endregion
         }

@@ -21,8 +21,8 @@ internal class Map_NY1CA_OptionRegister : Map_NY1BA_OptionRegister
 
             },
             1 * 256 + 28,
-            index: 0,
-            size: 1
+            startBit: 0,
+            length: 1
         );
         // Shares byte 1*256+28 = 284 with output current: current uses bit 0, voltage uses bits
         // 4-5, so both must be kept when writing either one.
@@ -36,8 +36,8 @@ internal class Map_NY1CA_OptionRegister : Map_NY1BA_OptionRegister
                 { 3, VoltageType.V35 }
             },
             1 * 256 + 28,
-            index: 4,
-            size: 2
+            startBit: 4,
+            length: 2
         );
     }
 }

@@ -34,8 +34,8 @@ internal class Map_NY1CA_PinsOptionRegister : Map_NY1BA_PinsOptionRegister
                     { 3, PinInputType.K330 }
                 },
                 1 * 256 + 0,
-                index: 1,
-                size: 2
+                startBit: 1,
+                length: 2
             );
         }
     }
@@ -57,8 +57,8 @@ internal class Map_NY1CA_PinsOptionRegister : Map_NY1BA_PinsOptionRegister
                     { 3, PinInputType.K330 }
                 },
                 1 * 256 + 1,
-                index: 1,
-                size: 2
+                startBit: 1,
+                length: 2
             );
         }
     }
@@ -76,8 +76,8 @@ internal class Map_NY1CA_PinsOptionRegister : Map_NY1BA_PinsOptionRegister
                     { 3, PinInputType.K330 }
                 },
                 1 * 256 + 1,
-                index: 5,
-                size: 2
+                startBit: 5,
+                length: 2
             );
         }
     }

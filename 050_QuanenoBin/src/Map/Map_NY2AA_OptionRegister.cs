@@ -21,8 +21,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 0,
-            index: 3,
-            size: 1
+            startBit: 3,
+            length: 1
         );
         // This 3-bit code is built from bit 4 of byte 8448 and bits 2-3 of byte 8457; only code 7
         // means disabled.
@@ -72,8 +72,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 1,
-            index: 3,
-           size: 1
+            startBit: 3,
+           length: 1
         );
         this[OptionItem.ToggleOnOff1] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -83,8 +83,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 3,
-            index: 3,
-            size: 1
+            startBit: 3,
+            length: 1
         );
         this[OptionItem.LoopOnOff1] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -94,8 +94,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 3,
-            index: 4,
-            size: 1
+            startBit: 4,
+            length: 1
         );
         this[OptionItem.EdgeLoop1] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -105,8 +105,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 3,
-            index: 5,
-            size: 1
+            startBit: 5,
+            length: 1
         );
         // Only three of the four 2-bit codes are mapped, so code 3 has no matching pin.
         this[OptionItem.ToggleOnOff1Key] = new Register<PinType>(
@@ -118,8 +118,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 2, PinType.IO2 }
             },
             33 * 256 + 3,
-            index: 6,
-            size: 2
+            startBit: 6,
+            length: 2
         );
         this[OptionItem.Alarm_Snooze] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -129,8 +129,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 4,
-            index: 0,
-            size: 1
+            startBit: 0,
+            length: 1
         );
         this[OptionItem.VoiceSelect1] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -140,8 +140,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 4,
-            index: 1,
-            size: 1
+            startBit: 1,
+            length: 1
         );
         this[OptionItem.PowerOnResetStrength] = new Register<PullHighResistorType>(
             PullHighResistorType.Weak,
@@ -151,8 +151,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, PullHighResistorType.Strong }
             },
             33 * 256 + 5,
-            index: 1,
-            size: 1
+            startBit: 1,
+            length: 1
         );
         this[OptionItem.Tone1PatchSetting] = new Register<PatchSettingType>(
             PatchSettingType.One,
@@ -162,8 +162,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, PatchSettingType.Fixed }
             },
             33 * 256 + 5,
-            index: 2,
-            size: 1
+            startBit: 2,
+            length: 1
         );
         this[OptionItem.Tone2PatchSetting] = new Register<PatchSettingType>
         (
@@ -174,8 +174,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, PatchSettingType.Fixed }
             },
             33 * 256 + 5,
-            index: 3,
-            size: 1
+            startBit: 3,
+            length: 1
         );
         this[OptionItem.Tone1EnvelopeLength] = new Register<EnvelopeLengthType>
         (
@@ -186,8 +186,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, EnvelopeLengthType.Beat2 }
             },
             33 * 256 + 5,
-            index: 6,
-            size: 1
+            startBit: 6,
+            length: 1
         );
         this[OptionItem.Tone2EnvelopeLength] = new Register<EnvelopeLengthType>
         (
@@ -198,8 +198,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, EnvelopeLengthType.Beat2 }
             },
             33 * 256 + 5,
-            index: 7,
-            size: 1
+            startBit: 7,
+            length: 1
         );
         this[OptionItem.PWM] = new Register<PWMTypes>(
             PWMTypes.Normal,
@@ -209,8 +209,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, PWMTypes.Large }
             },
             33 * 256 + 6,
-            index: 0,
-            size: 1
+            startBit: 0,
+            length: 1
         );
         this[OptionItem.SecondaryInput] = new Register<SentencesModeType>(
             SentencesModeType.First,
@@ -220,8 +220,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SentencesModeType.Second }
             },
             33 * 256 + 6,
-            index: 3,
-            size: 1
+            startBit: 3,
+            length: 1
         );
         // The polarity is inverted here: a stored 0 enables LVR, unlike the other switches.
         this[OptionItem.LVR] = new Register<SwitchType>(
@@ -232,8 +232,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Disabled }
             },
             33 * 256 + 7,
-            index: 5,
-            size: 1
+            startBit: 5,
+            length: 1
         );
         this[OptionItem.Lvr1] = new Register<LvrType>(
             LvrType.Low,
@@ -243,8 +243,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, LvrType.High }
             },
             33 * 256 + 7,
-            index: 7,
-            size: 1
+            startBit: 7,
+            length: 1
         );
         this[OptionItem.PowerOnLoop] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -254,8 +254,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 8,
-            index: 6,
-            size: 1
+            startBit: 6,
+            length: 1
         );
         this[OptionItem.LevelSequential1] = new Register<SwitchType>(
             SwitchType.Disabled,
@@ -265,8 +265,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, SwitchType.Enabled }
             },
             33 * 256 + 8,
-            index: 7,
-            size: 1
+            startBit: 7,
+            length: 1
         );
         // Lvr0 is at byte 8457 bit 0 and Lvr1 is at byte 8455 bit 7; they are separate bits, not
         // one field.
@@ -278,8 +278,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, LvrType.High }
             },
             33 * 256 + 9,
-            index: 0,
-            size: 1
+            startBit: 0,
+            length: 1
         );
         // Bits 2-3 of this byte belong to the feedback code, so bit 1 must be written without
         // touching them.
@@ -291,8 +291,8 @@ internal class Map_NY2AA_OptionRegister : BaseOptionRegister
                 { 1, LvrAlwaysOnType.Sysenb }
             },
             33 * 256 + 9,
-            index: 1,
-            size: 1
+            startBit: 1,
+            length: 1
         );
 
     }

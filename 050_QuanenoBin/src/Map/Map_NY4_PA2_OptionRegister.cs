@@ -19,7 +19,7 @@ namespace Quaneno.Bin.Map
 				{ 1, PinIoModeType.Input },
 				{ 2, PinIoModeType.InOut },
 				{ 3, PinIoModeType.InOut }
-			}, bitPosition: 34, bitCount: 2);
+			}, address: 34, length: 2);
 
 			// The 4-bit keys combine the values of the two fields below. A low two bits of 00
 			// always means IR. Otherwise the high two bits pick the type: 00 or 10 gives Floating,
@@ -44,8 +44,8 @@ namespace Quaneno.Bin.Map
 					{ 0b_1110, PinInputType.StrongPullHigh },
 					{ 0b_1111, PinInputType.StrongPullHigh },
 				},
-				new IntRegister(bitPosition: 34, bitCount: 2),
-				new IntRegister(bitPosition: 34, 3, 2));
+				new IntRegister(address: 34, length: 2),
+				new IntRegister(address: 34, 3, 2));
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace Quaneno.Bin.Map
             // bit 3 alone selects InOut.
             this[OptionItem.PinIOMode] = new Register<PinIoModeType>(
                 initial: PinIoModeType.InOut,
-                options: new Dictionary<int, PinIoModeType>()
+                valueList: new Dictionary<int, PinIoModeType>()
                 {
                     {  0, PinIoModeType.Output },
                     {  1, PinIoModeType.IrTx   },
@@ -37,28 +37,28 @@ namespace Quaneno.Bin.Map
                     { 14, PinIoModeType.InOut  },
                     { 15, PinIoModeType.InOut  }
                 },
-                bankAddress: pinAddress,
-                offset: 0,
-                width: 4);
+                address: pinAddress,
+                startBit: 0,
+                length: 4);
 
             // Bit 4 of the same byte, apart from the shared low nibble.
             this[OptionItem.OutputCurrent] = new Register<SinkCurrentType>(
                 initial: SinkCurrentType.Normal,
-                options: new Dictionary<int, SinkCurrentType>()
+                valueList: new Dictionary<int, SinkCurrentType>()
                 {
                     { 0, SinkCurrentType.Normal },
                     { 1, SinkCurrentType.Large  }
                 },
-                bankAddress: pinAddress,
-                offset: 4,
-                width: 1);
+                address: pinAddress,
+                startBit: 4,
+                length: 1);
 
             // Only values 4-15 are listed, the ones that decode as Input, Reset or InOut; Output
             // and IrTx values 0-3 have no entry and fall back to Floating. Example: raw 10 gives
             // InOut mode with OpenDrain input.
             this[OptionItem.PinInputType] = new Register<PinInputType>(
                 initial: PinInputType.Floating,
-                options: new Dictionary<int, PinInputType>()
+                valueList: new Dictionary<int, PinInputType>()
                 {
                     {  4, PinInputType.Floating  },
                     {  5, PinInputType.Floating  },
@@ -73,36 +73,36 @@ namespace Quaneno.Bin.Map
                     { 14, PinInputType.OpenDrain },
                     { 15, PinInputType.OpenDrain }
                 },
-                bankAddress: pinAddress,
-                offset: 0,
-                width: 4);
+                address: pinAddress,
+                startBit: 0,
+                length: 4);
 
             // Only values 0-3, the Output and IrTx modes, are listed; bit 1 gives the start level,
             // e.g. raw 2 gives Output starting High.
             this[OptionItem.OutputInitial] = new Register<OutputInitialType>(
                 initial: OutputInitialType.Low,
-                options: new Dictionary<int, OutputInitialType>()
+                valueList: new Dictionary<int, OutputInitialType>()
                 {
                     { 0, OutputInitialType.Low  },
                     { 1, OutputInitialType.Low  },
                     { 2, OutputInitialType.High },
                     { 3, OutputInitialType.High },
                 },
-                bankAddress: pinAddress,
-                offset: 0,
-                width: 4);
+                address: pinAddress,
+                startBit: 0,
+                length: 4);
 
             // Inverted sense: a clear bit 6 means Enabled.
             this[OptionItem.Oscillator] = new Register<SwitchType>(
                 initial: SwitchType.Disabled,
-                options: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0, SwitchType.Enabled  },
                     { 1, SwitchType.Disabled },
                 },
-                bankAddress: pinAddress,
-                offset: 6,
-                width: 1);
+                address: pinAddress,
+                startBit: 6,
+                length: 1);
         }
     }
 }

@@ -16,21 +16,21 @@ namespace Quaneno.Bin.Map
             // round-trip through a single raw value for V45.
             this[OptionItem.Voltage] = new Register<VoltageType>(
                  initial: VoltageType.V30,
-                 options: new Dictionary<int, VoltageType>()
+                 valueList: new Dictionary<int, VoltageType>()
                  {
                      {  48, VoltageType.V30 },
                      {  69, VoltageType.V45 },
                      { 255, VoltageType.V45 }
                  },
-                 bankAddress: 31,
-                 offset: 0,
-                 width: 8);
+                 address: 31,
+                 startBit: 0,
+                 length: 8);
 
             // Five bits give 32 steps; each listed entry matches 100000 divided by (value + 1),
             // e.g. 4 gives 100000 / 5 = 20000 and 31 gives 3125, which is also the start value.
             this[OptionItem.IrFrequency] = new Register<IrFrequencyType>(
                 initial: IrFrequencyType.K3125,
-                options: new Dictionary<int, IrFrequencyType>()
+                valueList: new Dictionary<int, IrFrequencyType>()
                 {
                     { 0, IrFrequencyType.K100000 }, { 1, IrFrequencyType.K50000 }, { 2, IrFrequencyType.K33333 }, { 3, IrFrequencyType.K25000 },
                     { 4, IrFrequencyType.K20000  }, { 5, IrFrequencyType.K16667 }, { 6, IrFrequencyType.K14286 }, { 7, IrFrequencyType.K12500 },
@@ -41,82 +41,82 @@ namespace Quaneno.Bin.Map
                     {24, IrFrequencyType.K4000   }, {25, IrFrequencyType.K3846 }, {26, IrFrequencyType.K3704 }, {27, IrFrequencyType.K3571 },
                     {28, IrFrequencyType.K3448   }, {29, IrFrequencyType.K3333 }, {30, IrFrequencyType.K3226 }, {31, IrFrequencyType.K3125 }
                 },
-                bankAddress: 80,
-                offset: 0,
-                width: 5);
+                address: 80,
+                startBit: 0,
+                length: 5);
 
             // Bit 5 of bank 80, just above the five frequency bits, so both fields share one byte.
             this[OptionItem.IrCarry] = new Register<IrCarryType>(
                 initial: IrCarryType.Low,
-                options: new Dictionary<int, IrCarryType>()
+                valueList: new Dictionary<int, IrCarryType>()
                 {
                     { 0, IrCarryType.Low  },
                     { 1, IrCarryType.High }
                 },
-                bankAddress: 80,
-                offset: 5,
-                width: 1);
+                address: 80,
+                startBit: 5,
+                length: 1);
 
             this[OptionItem.PullHighResistor] = new Register<PullHighResistorType>(
                 initial: PullHighResistorType.Weak,
-                options: new Dictionary<int, PullHighResistorType>()
+                valueList: new Dictionary<int, PullHighResistorType>()
                 {
                     { 0, PullHighResistorType.Weak },
                     { 1, PullHighResistorType.Strong }
                 },
-                bankAddress: 81,
-                offset: 5,
-                width: 1);
+                address: 81,
+                startBit: 5,
+                length: 1);
 
             // Only 3 and 15 are listed; any other raw value in these four bits has no entry.
             this[OptionItem.PWM] = new Register<PWMTypes>(
                 initial: PWMTypes.Normal,
-                options: new Dictionary<int, PWMTypes>()
+                valueList: new Dictionary<int, PWMTypes>()
                 {
                     { 3, PWMTypes.Normal },
                     { 15, PWMTypes.Ultra }
                 },
-                bankAddress: 83,
-                offset: 0,
-                width: 4);
+                address: 83,
+                startBit: 0,
+                length: 4);
 
             // Bit 2 of bank 85; a set bit enables it.
             this[OptionItem.LVR] = new Register<SwitchType>(
                 initial: SwitchType.Disabled,
-                options: new Dictionary<int, SwitchType>()
+                valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0, SwitchType.Disabled },
                     { 1, SwitchType.Enabled }
                 },
-                bankAddress: 85,
-                offset: 2,
-                width: 1);
+                address: 85,
+                startBit: 2,
+                length: 1);
 
             this[OptionItem.VDDSource] = new Register<VDDSourceType>(
                 initial: VDDSourceType.VDD,
-                options: new Dictionary<int, VDDSourceType>()
+                valueList: new Dictionary<int, VDDSourceType>()
                 {
                     { 0, VDDSourceType.VDD },
                     { 1, VDDSourceType.LDO }
                 },
-                bankAddress: 86,
-                offset: 4,
-                width: 1);
+                address: 86,
+                startBit: 4,
+                length: 1);
 
             // The raw bit picks a whole set of four thresholds, not one voltage. The start value
             // is the LDO set, while VDDSource starts as VDD, so the two can disagree until read.
             this[OptionItem.LVD] = new Register<VoltageType[]>(
                 initial: new VoltageType[] { VoltageType.V24, VoltageType.V28, VoltageType.V36, VoltageType.V41 },
-                options: new Dictionary<int, VoltageType[]>()
+                valueList: new Dictionary<int, VoltageType[]>()
                 { 
                     // LDO
                     { 1, new VoltageType[] { VoltageType.V24, VoltageType.V28, VoltageType.V36, VoltageType.V41 } },  
                     // VDD
                     { 0, new VoltageType[] { VoltageType.V20, VoltageType.V22, VoltageType.V30, VoltageType.V33 } }
                 },
-                bankAddress: 77,
-                offset: 8,
-                width: 1);
+                address: 77,
+                startBit: 8,
+                length: 1);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Quaneno.Bin.Map
 						{ 1, SwitchType.Enabled },
 					},
 					address: 0,
-					offset: 6
+					startBit: 6
 				);
 				// Inverted like ComparatorInput: a cleared bit 11 at address 0 reads as Enabled.
 				this[OptionItem.Reset] = new Register<SwitchType>(
@@ -82,7 +82,7 @@ namespace Quaneno.Bin.Map
 						{ 1, SwitchType.Disabled },
 					},
 					address: 0,
-					offset: 11
+					startBit: 11
 				);
 				// Bit value 0 means Enabled and 1 means Disabled, the inverse of InstructionClock.
 				this[OptionItem.ComparatorInput] = new Register<SwitchType>(
@@ -93,7 +93,7 @@ namespace Quaneno.Bin.Map
 						{ 1, SwitchType.Disabled}
 					},
 					address: COMPARATOR_INPUT_ADDRESS,
-					offset: COMPARATOR_INPUT_OFFSET
+					startBit: COMPARATOR_INPUT_OFFSET
 				);
 				// OPA shares the address and offset of ComparatorInput, so both items read and
 				// write the same bit.
@@ -105,7 +105,7 @@ namespace Quaneno.Bin.Map
 						{ 1, SwitchType.Disabled }
 					},
 					address: COMPARATOR_INPUT_ADDRESS,
-					offset: COMPARATOR_INPUT_OFFSET
+					startBit: COMPARATOR_INPUT_OFFSET
 				);
 				// The two bits, one from each drive/sink register, form a two-bit level; here only
 				// level 2 reads as Enabled.
@@ -118,8 +118,8 @@ namespace Quaneno.Bin.Map
 						{ 2, SwitchType.Enabled },
 						{ 3, SwitchType.Disabled },
 					},
-					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, offset: DRIVE_SINK_FIRST_OFFSET),
-					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, offset: DRIVE_SINK_SECOND_OFFSET)
+					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, startBit: DRIVE_SINK_FIRST_OFFSET),
+					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, startBit: DRIVE_SINK_SECOND_OFFSET)
 				);
 				// Same two bits as LargeSink; only level 3 reads as Enabled, so LargeSink and
 				// UltraSink are never both Enabled for one value.
@@ -132,8 +132,8 @@ namespace Quaneno.Bin.Map
 						{ 2, SwitchType.Disabled },
 						{ 3, SwitchType.Enabled },
 					},
-					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, offset: DRIVE_SINK_FIRST_OFFSET),
-					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, offset: DRIVE_SINK_SECOND_OFFSET)
+					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, startBit: DRIVE_SINK_FIRST_OFFSET),
+					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, startBit: DRIVE_SINK_SECOND_OFFSET)
 				);
 				// LargeDrive reads Enabled for both levels 2 and 3, so it overlaps whichever of
 				// LargeSink or UltraSink is Enabled at those levels.
@@ -146,8 +146,8 @@ namespace Quaneno.Bin.Map
 						{ 2, SwitchType.Enabled },
 						{ 3, SwitchType.Enabled },
 					},
-					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, offset: DRIVE_SINK_FIRST_OFFSET),
-					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, offset: DRIVE_SINK_SECOND_OFFSET)
+					new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, startBit: DRIVE_SINK_FIRST_OFFSET),
+					new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, startBit: DRIVE_SINK_SECOND_OFFSET)
 				);
 				// SuperSink and UltraDrive are registered only when this flag is true, so for
 				// other pins those option items are never assigned by this class.
@@ -164,8 +164,8 @@ namespace Quaneno.Bin.Map
 							{ 2, SwitchType.Disabled },
 							{ 3, SwitchType.Disabled },
 						},
-						new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, offset: DRIVE_SINK_FIRST_OFFSET),
-						new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, offset: DRIVE_SINK_SECOND_OFFSET)
+						new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, startBit: DRIVE_SINK_FIRST_OFFSET),
+						new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, startBit: DRIVE_SINK_SECOND_OFFSET)
 					);
 					this[OptionItem.UltraDrive] = new MultiRegister<SwitchType>(
 						SwitchType.Disabled,
@@ -176,8 +176,8 @@ namespace Quaneno.Bin.Map
 							{ 2, SwitchType.Disabled },
 							{ 3, SwitchType.Disabled },
 						},
-						new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, offset: DRIVE_SINK_FIRST_OFFSET),
-						new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, offset: DRIVE_SINK_SECOND_OFFSET)
+						new IntRegister(address: DRIVE_SINK_FIRST_ADDRESS, startBit: DRIVE_SINK_FIRST_OFFSET),
+						new IntRegister(address: DRIVE_SINK_SECOND_ADDRESS, startBit: DRIVE_SINK_SECOND_OFFSET)
 					);
 				}
 			}

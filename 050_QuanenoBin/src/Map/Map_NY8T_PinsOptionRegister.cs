@@ -86,8 +86,8 @@ namespace Quaneno.Bin.Map
                                                                              { 1, SwitchType.Enabled }
                                                                          }
                                                                          , address: 0
-                                                                         , offset: 6
-                                                                         , bits: 1);
+                                                                         , startBit: 6
+                                                                         , length: 1);
 
                 // The encoding is inverted: a stored 0 means reset is enabled. Like the clock bit,
                 // every pin points at word 0, bit 11.
@@ -98,8 +98,8 @@ namespace Quaneno.Bin.Map
                                                                   { 1, SwitchType.Disabled }
                                                               }
                                                               , address: 0
-                                                              , offset: 11
-                                                              , bits: 1);
+                                                              , startBit: 11
+                                                              , length: 1);
 
                 // The encoding is inverted here too: 0 enables the comparator input. Address and
                 // offset come from the pin subclass.
@@ -110,8 +110,8 @@ namespace Quaneno.Bin.Map
                                                                             { 1, SwitchType.Disabled }
                                                                         }
                                                                         , address: COMPARATOR_INPUT_ADDRESS
-                                                                        , offset: COMPARATOR_INPUT_OFFSET
-                                                                        , bits: 1);
+                                                                        , startBit: COMPARATOR_INPUT_OFFSET
+                                                                        , length: 1);
 
                 // The plain layout treats each drive/sink bit as its own switch. The first bit
                 // enables large sink when set to 1.
@@ -122,8 +122,8 @@ namespace Quaneno.Bin.Map
                                                                      { 1, SwitchType.Enabled }
                                                                  }
                                                                  , address: DRIVE_SINK_FIRST_ADDRESS
-                                                                 , offset: DRIVE_SINK_FIRST_OFFSET
-                                                                 , bits: 1);
+                                                                 , startBit: DRIVE_SINK_FIRST_OFFSET
+                                                                 , length: 1);
 
                 // The second bit enables small sink when it is 0, so its polarity is the opposite
                 // of the first bit.
@@ -134,8 +134,8 @@ namespace Quaneno.Bin.Map
                                                                       { 1, SwitchType.Disabled }
                                                                   }
                                                                   , address: DRIVE_SINK_SECOND_ADDRESS
-                                                                  , offset: DRIVE_SINK_SECOND_OFFSET
-                                                                  , bits: 1);
+                                                                  , startBit: DRIVE_SINK_SECOND_OFFSET
+                                                                  , length: 1);
 
                 // This branch replaces the LargeSink and SmallSink entries built above. It must
                 // stay before the SmallDrive alias so that alias picks up the replaced register.
@@ -400,8 +400,8 @@ namespace Quaneno.Bin.Map
                                                                 { 1, SwitchType.Enabled }
                                                             }
                                                             , address: 0
-                                                            , offset: 13
-                                                            , bits: 1);
+                                                            , startBit: 13
+                                                            , length: 1);
 
                 // Word 1, bit 0. Port A's first drive/sink bits use word 1 offsets 3 to 10, so
                 // they do not overlap this bit.
@@ -412,8 +412,8 @@ namespace Quaneno.Bin.Map
                                                                   { 1, SwitchType.Enabled }
                                                               }
                                                               , address: 1
-                                                              , offset: 0
-                                                              , bits: 1);
+                                                              , startBit: 0
+                                                              , length: 1);
             }
         }
 

@@ -23,119 +23,119 @@ namespace Quaneno.Bin.Map
                     {
                         { 0b0, SwitchType.Enabled },
                         { 0b1, SwitchType.Disabled },
-                    }, size: 15, 0, 1);
+                    }, address: 15, 0, 1);
 
-                // Interrupt and InterruptInputType use identical size, address and offset, so they
+                // Interrupt and InterruptInputType use identical address, start bit and length, so they
                 // read the same two-bit field in two ways. Any nonzero value counts as Enabled,
                 // and the exact value then selects the input type.
                 this[OptionItem.Interrupt] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b00, SwitchType.Disabled },
                         { 0b01, SwitchType.Enabled },
                         { 0b10, SwitchType.Enabled },
                         { 0b11, SwitchType.Enabled },
-                    }, size: 7, address: 0, offset: 2);
+                    }, address: 7, startBit: 0, length: 2);
 
                 // Four-way decode of the same field as Interrupt: 00 Disabled, 01 Floating, 10
                 // WeakPullLow, 11 StrongPullLow. Changing its location without moving Interrupt
                 // splits the pair.
                 this[OptionItem.InterruptInputType] = new Register<PinInputType>(
                     PinInputType.StrongPullLow, 
-                    parameters: new Dictionary<int, PinInputType>
+                    valueList: new Dictionary<int, PinInputType>
                     {
                         { 0b00, PinInputType.Disabled },
                         { 0b01, PinInputType.Floating },
                         { 0b10, PinInputType.WeakPullLow },
                         { 0b11, PinInputType.StrongPullLow },
-                    }, size: 7, address: 0, offset: 2);
+                    }, address: 7, startBit: 0, length: 2);
 
                 // Paired with ResetInputType in the same way Interrupt pairs with
-                // InterruptInputType, at address 2 instead of 0. Values 01, 10 and 11 all count as
+                // InterruptInputType, at start bit 2 instead of 0. Values 01, 10 and 11 all count as
                 // Enabled.
                 this[OptionItem.Reset] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b00, SwitchType.Disabled },
                         { 0b01, SwitchType.Enabled },
                         { 0b10, SwitchType.Enabled },
                         { 0b11, SwitchType.Enabled },
-                    }, size: 7, address: 2, offset: 2);
+                    }, address: 7, startBit: 2, length: 2);
 
-                // Must keep the same size, address and offset as Reset so the two views stay on
+                // Must keep the same address, start bit and length as Reset so the two views stay on
                 // one field.
                 this[OptionItem.ResetInputType] = new Register<PinInputType>(
                     PinInputType.StrongPullLow,
-                    parameters: new Dictionary<int, PinInputType>
+                    valueList: new Dictionary<int, PinInputType>
                     {
                         { 0b00, PinInputType.Disabled },
                         { 0b01, PinInputType.Floating },
                         { 0b10, PinInputType.WeakPullLow },
                         { 0b11, PinInputType.StrongPullLow },
-                    }, size: 7, address: 2, offset: 2);
+                    }, address: 7, startBit: 2, length: 2);
 
-                // Only 00 and 01 are mapped, although this option shares size 11 and address 2
+                // Only 00 and 01 are mapped, although this option shares address 11 and start bit 2
                 // with no other option shown here.
                 this[OptionItem.Rfc] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b00, SwitchType.Disabled },
                         { 0b01, SwitchType.Enabled },
-                    }, size: 11, address: 2, offset: 1);
+                    }, address: 11, startBit: 2, length: 1);
 
                 this[OptionItem.Adc] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 16, address: 7, offset: 1);
+                    }, address: 16, startBit: 7, length: 1);
 
                 this[OptionItem.IrTxCurrent] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 6, address: 6, offset: 1);
+                    }, address: 6, startBit: 6, length: 1);
 
                 this[OptionItem.Spi] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 11, address: 3, offset: 1);
+                    }, address: 11, startBit: 3, length: 1);
 
-                // EL, Spi, Rfc, Nfc and NfcMonitor all use size 11, each at a distinct address
+                // EL, Spi, Rfc, Nfc and NfcMonitor all use address 11, each at a distinct start bit
                 // from 1 to 6.
                 this[OptionItem.EL] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 11, address: 1, offset: 1);
+                    }, address: 11, startBit: 1, length: 1);
 
                 // Inverted polarity, unlike its neighbour NfcMonitor: a stored 0 means Enabled.
                 this[OptionItem.Nfc] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b1, SwitchType.Disabled },
                         { 0b0, SwitchType.Enabled },
-                    }, size: 11, address: 5, offset: 1);
+                    }, address: 11, startBit: 5, length: 1);
 
                 this[OptionItem.NfcMonitor] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 11, address: 6, offset: 1);
+                    }, address: 11, startBit: 6, length: 1);
             }
         }
     }

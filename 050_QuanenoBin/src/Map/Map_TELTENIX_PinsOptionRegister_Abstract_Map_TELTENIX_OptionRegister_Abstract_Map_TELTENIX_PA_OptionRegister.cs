@@ -29,31 +29,31 @@ namespace Quaneno.Bin.Map
             {
                 this[OptionItem.PORT_EN] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 0, address: ADDRESS_OFFSET, offset: 1);
+                    }, address: 0, startBit: ADDRESS_OFFSET, length: 1);
 
-                // KeyStrobe uses size 8 for every port, so the same ADDRESS_OFFSET on ports A to D
+                // KeyStrobe uses address 8 for every port, so the same ADDRESS_OFFSET on ports A to D
                 // lands on one shared slot.
                 this[OptionItem.KeyStrobe] = new Register<SwitchType>(
                         SwitchType.Disabled,
-                        parameters: new Dictionary<int, SwitchType>
+                        valueList: new Dictionary<int, SwitchType>
                         {
                             { 0b0, SwitchType.Disabled },
                             { 0b1, SwitchType.Enabled },
-                        }, size: 8, address: ADDRESS_OFFSET, offset: 1);
+                        }, address: 8, startBit: ADDRESS_OFFSET, length: 1);
 
                 // Only two pull types exist per pin here: 0 WeakPullLow, 1 StrongPullLow. Unlike
                 // InterruptInputType, there is no Disabled or Floating state.
                 this[OptionItem.PinInputType] = new Register<PinInputType>(
                         PinInputType.StrongPullLow,
-                        parameters: new Dictionary<int, PinInputType>
+                        valueList: new Dictionary<int, PinInputType>
                         {
                             { 0b0, PinInputType.WeakPullLow },
                             { 0b1, PinInputType.StrongPullLow },
-                        }, size: 5, address: INPUT_TYPE_OFFSET, offset: 1);
+                        }, address: 5, startBit: INPUT_TYPE_OFFSET, length: 1);
             }
         }
     }

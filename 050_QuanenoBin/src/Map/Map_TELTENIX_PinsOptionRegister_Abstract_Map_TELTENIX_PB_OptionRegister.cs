@@ -8,7 +8,7 @@ namespace Quaneno.Bin.Map
     {
         /// <summary>
         /// Port B layout. Input-type slots continue after port A's at 2 and 3. PORT_EN, PWM, BUZEN
-        /// and Segment all use size 1 at the same address. PORT_EN treats 1 as Enabled, while the
+        /// and Segment all use address 1 at the same start bit. PORT_EN treats 1 as Enabled, while the
         /// other three treat 0 as Enabled, so one stored bit reads opposite ways.
         /// </summary>
         internal abstract class Abstract_Map_TELTENIX_PB_OptionRegister : Abstract_Map_TELTENIX_OptionRegister
@@ -27,62 +27,62 @@ namespace Quaneno.Bin.Map
             {
                 this[OptionItem.PORT_EN] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 1, address: ADDRESS_OFFSET, offset: 1);
+                    }, address: 1, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.KeyStrobe] = new Register<SwitchType>(
                 SwitchType.Disabled,
-                parameters: new Dictionary<int, SwitchType>
+                valueList: new Dictionary<int, SwitchType>
                 {
                     { 0b0, SwitchType.Disabled },
                     { 0b1, SwitchType.Enabled },
-                }, size: 8, address: ADDRESS_OFFSET, offset: 1);
+                }, address: 8, startBit: ADDRESS_OFFSET, length: 1);
 
                 // Same field as PORT_EN, with inverted polarity.
                 this[OptionItem.PWM] = new Register<SwitchType>(
                 SwitchType.Disabled,
-                parameters: new Dictionary<int, SwitchType>
+                valueList: new Dictionary<int, SwitchType>
                 {
                     { 0b0, SwitchType.Enabled },
                     { 0b1, SwitchType.Disabled },
-                }, size: 1, address: ADDRESS_OFFSET, offset: 1);
+                }, address: 1, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.BUZEN] = new Register<SwitchType>(
                 SwitchType.Disabled,
-                parameters: new Dictionary<int, SwitchType>
+                valueList: new Dictionary<int, SwitchType>
                 {
                     { 0b0, SwitchType.Enabled },
                     { 0b1, SwitchType.Disabled },
-                }, size: 1, address: ADDRESS_OFFSET, offset: 1);
+                }, address: 1, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.Segment] = new Register<SwitchType>(
                 SwitchType.Disabled,
-                parameters: new Dictionary<int, SwitchType>
+                valueList: new Dictionary<int, SwitchType>
                 {
                     { 0b0, SwitchType.Enabled },
                     { 0b1, SwitchType.Disabled },
-                }, size: 1, address: ADDRESS_OFFSET, offset: 1);
+                }, address: 1, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.PinInputType] = new Register<PinInputType>(
                         PinInputType.StrongPullLow,
-                        parameters: new Dictionary<int, PinInputType>
+                        valueList: new Dictionary<int, PinInputType>
                         {
                             { 0b0, PinInputType.WeakPullLow },
                             { 0b1, PinInputType.StrongPullLow },
-                        }, size: 5, address: INPUT_TYPE_OFFSET, offset: 1);
+                        }, address: 5, startBit: INPUT_TYPE_OFFSET, length: 1);
 
-                // Fixed at address 7 rather than ADDRESS_OFFSET, so every port B pin maps this
+                // Fixed at start bit 7 rather than ADDRESS_OFFSET, so every port B pin maps this
                 // option to the same location.
                 this[OptionItem.BuzzerBarOutputPin] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 10, address: 7, offset: 1);
+                    }, address: 10, startBit: 7, length: 1);
             }
         }
     }

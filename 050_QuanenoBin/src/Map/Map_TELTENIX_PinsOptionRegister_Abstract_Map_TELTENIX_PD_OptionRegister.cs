@@ -7,7 +7,7 @@ namespace Quaneno.Bin.Map
     internal partial class Map_TELTENIX_PinsOptionRegister
     {
         /// <summary>
-        /// Port D layout: size 3 for PORT_EN and Segment, with input-type slots 6 and 7. Segment
+        /// Port D layout: address 3 for PORT_EN and Segment, with input-type slots 6 and 7. Segment
         /// shares PORT_EN's field with opposite polarity, as on ports B and C.
         /// </summary>
         internal abstract class Abstract_Map_TELTENIX_PD_OptionRegister : Abstract_Map_TELTENIX_OptionRegister
@@ -26,36 +26,36 @@ namespace Quaneno.Bin.Map
             {
                 this[OptionItem.PORT_EN] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 3, address: ADDRESS_OFFSET, offset: 1);
+                    }, address: 3, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.KeyStrobe] = new Register<SwitchType>(
                     SwitchType.Disabled,
-                    parameters: new Dictionary<int, SwitchType>
+                    valueList: new Dictionary<int, SwitchType>
                     {
                         { 0b0, SwitchType.Disabled },
                         { 0b1, SwitchType.Enabled },
-                    }, size: 8, address: ADDRESS_OFFSET, offset: 1);
+                    }, address: 8, startBit: ADDRESS_OFFSET, length: 1);
 
                 // Same location as PORT_EN; a stored 0 means Enabled.
                 this[OptionItem.Segment] = new Register<SwitchType>(
                 SwitchType.Disabled,
-                parameters: new Dictionary<int, SwitchType>
+                valueList: new Dictionary<int, SwitchType>
                 {
                     { 0b0, SwitchType.Enabled },
                     { 0b1, SwitchType.Disabled },
-                }, size: 3, address: ADDRESS_OFFSET, offset: 1);
+                }, address: 3, startBit: ADDRESS_OFFSET, length: 1);
 
                 this[OptionItem.PinInputType] = new Register<PinInputType>(
                         PinInputType.StrongPullLow,
-                        parameters: new Dictionary<int, PinInputType>
+                        valueList: new Dictionary<int, PinInputType>
                         {
                             { 0b0, PinInputType.WeakPullLow },
                             { 0b1, PinInputType.StrongPullLow },
-                        }, size: 5, address: INPUT_TYPE_OFFSET, offset: 1);
+                        }, address: 5, startBit: INPUT_TYPE_OFFSET, length: 1);
             }
         }
     }

@@ -199,95 +199,100 @@ namespace Quaneno.Core
         FAMILY_LESHAN = 0x13C,
         [Description("FAMILY_MACAW")]
         FAMILY_MACAW = 0x13D,
-        FAMILY_NX1 = NX1,
+        [Description("FAMILY_NX1")]
+        FAMILY_NX1 = 0x13E,
         [Description("FAMILY_NY1BT_32")]
-        FAMILY_NY1BT_32 = 0x13E,
-        FAMILY_NY5 = NY5A,
+        FAMILY_NY1BT_32 = 0x13F,
+        [Description("FAMILY_NY5")]
+        FAMILY_NY5 = 0x140,
         [Description("FAMILY_NY5_PLUS")]
-        FAMILY_NY5_PLUS = 0x13F,
-        FAMILY_NY6 = NY6A,
+        FAMILY_NY5_PLUS = 0x141,
+        [Description("FAMILY_NY6")]
+        FAMILY_NY6 = 0x142,
         [Description("FAMILY_NY6_3M")]
-        FAMILY_NY6_3M = 0x140,
-        FAMILY_NY8 = NY8A,
+        FAMILY_NY6_3M = 0x143,
+        [Description("FAMILY_NY8")]
+        FAMILY_NY8 = 0x144,
         [Description("FAMILY_OWLDOUBLE")]
-        FAMILY_OWLDOUBLE = 0x141,
+        FAMILY_OWLDOUBLE = 0x145,
         [Description("FAMILY_PEACOCK")]
-        FAMILY_PEACOCK = 0x142,
+        FAMILY_PEACOCK = 0x146,
         [Description("FAMILY_SIRIUS")]
-        FAMILY_SIRIUS = 0x143,
+        FAMILY_SIRIUS = 0x147,
         [Description("FAMILY_TYPE1CLASS3")]
-        FAMILY_TYPE1CLASS3 = 0x144,
+        FAMILY_TYPE1CLASS3 = 0x148,
         [Description("FAMILY_TYPE2CLASS3")]
-        FAMILY_TYPE2CLASS3 = 0x145,
+        FAMILY_TYPE2CLASS3 = 0x149,
         [Description("FAMILY_TYPE4CLASS3")]
-        FAMILY_TYPE4CLASS3 = 0x146,
-        FAMILY_VALRATRA = NY7A,
+        FAMILY_TYPE4CLASS3 = 0x14A,
+        [Description("FAMILY_VALRATRA")]
+        FAMILY_VALRATRA = 0x14B,
         [Description("FAMILY_VALRATRA_1M")]
-        FAMILY_VALRATRA_1M = 0x147,
+        FAMILY_VALRATRA_1M = 0x14C,
         [Description("FAMTNKASPI")]
-        FAMTNKASPI = 0x148,
+        FAMTNKASPI = 0x14D,
         [Description("FAMTYPE5CLASS")]
-        FAMTYPE5CLASS = 0x149,
+        FAMTYPE5CLASS = 0x14E,
         [Description("F_82NS")]
-        F_82NS = 0x14A,
+        F_82NS = 0x14F,
         [Description("F_841AB")]
-        F_841AB = 0x14B,
+        F_841AB = 0x150,
         [Description("G726")]
-        G726 = 0x14C,
+        G726 = 0x151,
         [Description("G81")]
-        G81 = 0x14D,
+        G81 = 0x152,
         [Description("G85")]
-        G85 = 0x14E,
+        G85 = 0x153,
         [Description("G86")]
-        G86 = 0x14F,
+        G86 = 0x154,
         [Description("GCM3")]
-        GCM3 = 0x150,
+        GCM3 = 0x155,
         [Description("GCM4")]
-        GCM4 = 0x151,
+        GCM4 = 0x156,
         [Description("GCM5")]
-        GCM5 = 0x152,
+        GCM5 = 0x157,
         [Description("Gianna")]
-        Gianna = 0x153,
+        Gianna = 0x158,
         [Description("HC88")]
-        HC88 = 0x154,
+        HC88 = 0x159,
         [Description("HT24E")]
-        HT24E = 0x155,
+        HT24E = 0x15A,
         [Description("HT24F")]
-        HT24F = 0x156,
+        HT24F = 0x15B,
         [Description("HT66F1")]
-        HT66F1 = 0x157,
+        HT66F1 = 0x15C,
         [Description("I3H")]
-        I3H = 0x158,
+        I3H = 0x15D,
         [Description("IC")]
-        IC = 0x159,
+        IC = 0x15E,
         [Description("ISP")]
-        ISP = 0x15A,
+        ISP = 0x15F,
         [Description("IXBEZO_B")]
-        IXBEZO_B = 0x15B,
+        IXBEZO_B = 0x160,
         [Description("Invalid")]
-        Invalid = 0x15C,
+        Invalid = 0x161,
         [Description("IxbeZoTone")]
-        IxbeZoTone = 0x15D,
+        IxbeZoTone = 0x162,
         [Description("IxbeZo_port")]
-        IxbeZo_port = 0x15E,
+        IxbeZo_port = 0x163,
         [Description("KR5")]
-        KR5 = 0x15F,
+        KR5 = 0x164,
         [Description("KW004")]
-        KW004 = 0x160,
+        KW004 = 0x165,
         [Description("KW005")]
-        KW005 = 0x161,
+        KW005 = 0x166,
         [Description("KW007")]
-        KW007 = 0x162,
+        KW007 = 0x167,
         [Description("M46")]
-        M46 = 0x163,
+        M46 = 0x168,
         [Description("M47")]
-        M47 = 0x164,
+        M47 = 0x169,
         [Description("M5DX")]
-        M5DX = 0x165,
+        M5DX = 0x16A,
         [Description("MCU")]
-        MCU = 0x166,
+        MCU = 0x16B,
         [Description("MHeroX")]
-        MHeroX = 0x167,
+        MHeroX = 0x16C,
         [Description("MICRONNY8A")]
         MICRONNY8A = 0x84,
         [Description("MICRONNY8B")]
@@ -299,125 +304,125 @@ namespace Quaneno.Core
         [Description("MICRONNY8LPA")]
         MICRONNY8LPA = 0x88,
         [Description("MICRONPIC16")]
-        MICRONPIC16 = 0x168,
+        MICRONPIC16 = 0x16D,
         [Description("MICRONPIC16BIT")]
-        MICRONPIC16BIT = 0x169,
+        MICRONPIC16BIT = 0x16E,
         [Description("MICRONPIC16JBIT")]
-        MICRONPIC16JBIT = 0x16A,
+        MICRONPIC16JBIT = 0x16F,
         [Description("MICRONPIC18")]
-        MICRONPIC18 = 0x16B,
+        MICRONPIC18 = 0x170,
         [Description("ML620xx")]
-        ML620xx = 0x16C,
+        ML620xx = 0x171,
         [Description("ML621xx")]
-        ML621xx = 0x16D,
+        ML621xx = 0x172,
         [Description("MP3")]
-        MP3 = 0x16E,
+        MP3 = 0x173,
         [Description("MROM")]
-        MROM = 0x16F,
+        MROM = 0x174,
         [Description("Magic3")]
-        Magic3 = 0x170,
+        Magic3 = 0x175,
         [Description("Magic4")]
-        Magic4 = 0x171,
+        Magic4 = 0x176,
         [Description("Magic6")]
-        Magic6 = 0x172,
+        Magic6 = 0x177,
         [Description("Magic7")]
-        Magic7 = 0x173,
+        Magic7 = 0x178,
         [Description("Magic8")]
-        Magic8 = 0x174,
+        Magic8 = 0x179,
         [Description("MaskROM")]
-        MaskROM = 0x175,
+        MaskROM = 0x17A,
         [Description("MicroController")]
-        MicroController = 0x176,
+        MicroController = 0x17B,
         [Description("Micron05")]
-        Micron05 = 0x177,
+        Micron05 = 0x17C,
         [Description("Midi")]
-        Midi = 0x178,
+        Midi = 0x17D,
         [Description("N3")]
-        N3 = 0x179,
+        N3 = 0x17E,
         [Description("N76E")]
-        N76E = 0x17A,
+        N76E = 0x17F,
         [Description("NA51084")]
-        NA51084 = 0x17B,
+        NA51084 = 0x180,
         [Description("NA51089")]
-        NA51089 = 0x17C,
+        NA51089 = 0x181,
         [Description("NBxB1008")]
-        NBxB1008 = 0x17D,
+        NBxB1008 = 0x182,
         [Description("NBxE0904")]
-        NBxE0904 = 0x17E,
+        NBxE0904 = 0x183,
         [Description("NBxE0908")]
-        NBxE0908 = 0x17F,
+        NBxE0908 = 0x184,
         [Description("NBxE1008")]
-        NBxE1008 = 0x180,
+        NBxE1008 = 0x185,
         [Description("ND0")]
-        ND0 = 0x181,
+        ND0 = 0x186,
         [Description("NIL")]
-        NIL = 0x182,
+        NIL = 0x187,
         [Description("NIRVANA")]
-        NIRVANA = 0x183,
+        NIRVANA = 0x188,
         [Description("NM3")]
-        NM3 = 0x184,
+        NM3 = 0x189,
         [Description("NONE")]
-        NONE = 0x185,
+        NONE = 0x18A,
         [Description("NP13")]
-        NP13 = 0x186,
+        NP13 = 0x18B,
         [Description("NP30")]
-        NP30 = 0x187,
+        NP30 = 0x18C,
         [Description("NP31")]
-        NP31 = 0x188,
+        NP31 = 0x18D,
         [Description("NP40")]
-        NP40 = 0x189,
+        NP40 = 0x18E,
         [Description("NP41")]
-        NP41 = 0x18A,
+        NP41 = 0x18F,
         [Description("NP50")]
-        NP50 = 0x18B,
+        NP50 = 0x190,
         [Description("NP60")]
-        NP60 = 0x18C,
+        NP60 = 0x191,
         [Description("NP61")]
-        NP61 = 0x18D,
+        NP61 = 0x192,
         [Description("NP62")]
-        NP62 = 0x18E,
+        NP62 = 0x193,
         [Description("NP70")]
-        NP70 = 0x18F,
+        NP70 = 0x194,
         [Description("NP71")]
-        NP71 = 0x190,
+        NP71 = 0x195,
         [Description("NP72")]
-        NP72 = 0x191,
+        NP72 = 0x196,
         [Description("NP80")]
-        NP80 = 0x192,
+        NP80 = 0x197,
         [Description("NQ0500")]
-        NQ0500 = 0x193,
+        NQ0500 = 0x198,
         [Description("NQ3281B")]
-        NQ3281B = 0x194,
+        NQ3281B = 0x199,
         [Description("NQx2x80xx")]
-        NQx2x80xx = 0x195,
+        NQx2x80xx = 0x19A,
         [Description("NR3")]
-        NR3 = 0x196,
+        NR3 = 0x19B,
         [Description("NR4")]
-        NR4 = 0x197,
+        NR4 = 0x19C,
         [Description("NS15")]
-        NS15 = 0x198,
+        NS15 = 0x19D,
         [Description("NS8")]
-        NS8 = 0x199,
+        NS8 = 0x19E,
         [Description("NT0")]
-        NT0 = 0x19A,
+        NT0 = 0x19F,
         [Description("NT1")]
-        NT1 = 0x19B,
+        NT1 = 0x1A0,
         [Description("NTXIC")]
-        NTXIC = 0x19C,
+        NTXIC = 0x1A1,
         [Description("NU3")]
-        NU3 = 0x19D,
+        NU3 = 0x1A2,
         [Description("NU4")]
-        NU4 = 0x19E,
+        NU4 = 0x1A3,
         [Description("NU5")]
-        NU5 = 0x19F,
+        NU5 = 0x1A4,
         [Description("NU8")]
-        NU8 = 0x1A0,
+        NU8 = 0x1A5,
         [Description("NU8V2")]
-        NU8V2 = 0x1A1,
+        NU8V2 = 0x1A6,
         [Description("NU9")]
-        NU9 = 0x1A2,
+        NU9 = 0x1A7,
         [Description("NV010")]
-        NV010 = 0x1A3,
+        NV010 = 0x1A8,
         [Description("NX11")]
         NX11 = 0xA2,
         [Description("NX11Series")]
@@ -447,190 +452,196 @@ namespace Quaneno.Core
         [Description("NX3")]
         NX3 = 0xAF,
         [Description("NX7")]
-        NX7 = 0x1A4,
+        NX7 = 0x1A9,
         [Description("NXP")]
-        NXP = 0x1A5,
+        NXP = 0x1AA,
         [Description("NXP_NQFC99XX")]
-        NXP_NQFC99XX = 0x1A6,
-        NY1 = NY1A,
+        NXP_NQFC99XX = 0x1AB,
+        [Description("NY1")]
+        NY1 = 0x11,
         [Description("NY14U")]
-        NY14U = 0x11,
+        NY14U = 0x12,
         [Description("NY16")]
-        NY16 = 0x12,
+        NY16 = 0x13,
         [Description("NY160")]
-        NY160 = 0x13,
+        NY160 = 0x14,
         [Description("NY1_ASICS")]
-        NY1_ASICS = 0x14,
-        NY2 = NY2A,
+        NY1_ASICS = 0x15,
+        [Description("NY2")]
+        NY2 = 0x21,
         [Description("NY20")]
-        NY20 = 0x21,
+        NY20 = 0x22,
         [Description("NY21")]
-        NY21 = 0x22,
+        NY21 = 0x23,
         [Description("NY2LB")]
-        NY2LB = 0x23,
+        NY2LB = 0x24,
         [Description("NY2LC")]
-        NY2LC = 0x24,
+        NY2LC = 0x25,
         [Description("NY2LF")]
-        NY2LF = 0x25,
+        NY2LF = 0x26,
         [Description("NY2PB")]
-        NY2PB = 0x26,
+        NY2PB = 0x27,
         [Description("NY2PC")]
-        NY2PC = 0x27,
+        NY2PC = 0x28,
         [Description("NY2PD")]
-        NY2PD = 0x28,
+        NY2PD = 0x29,
         [Description("NY2YL")]
-        NY2YL = 0x29,
+        NY2YL = 0x2A,
         [Description("NY2_ASICS")]
-        NY2_ASICS = 0x2A,
-        NY3 = NY3A,
+        NY2_ASICS = 0x2B,
+        [Description("NY3")]
+        NY3 = 0x35,
         [Description("NY31")]
-        NY31 = 0x35,
+        NY31 = 0x36,
         [Description("NY32")]
-        NY32 = 0x36,
+        NY32 = 0x37,
         [Description("NY33")]
-        NY33 = 0x37,
+        NY33 = 0x38,
         [Description("NY34")]
-        NY34 = 0x38,
+        NY34 = 0x39,
         [Description("NY37")]
-        NY37 = 0x39,
+        NY37 = 0x3A,
         [Description("NY3B_ASICS")]
-        NY3B_ASICS = 0x3A,
+        NY3B_ASICS = 0x3B,
         [Description("NY3C")]
-        NY3C = 0x3B,
+        NY3C = 0x3C,
         [Description("NY3L2")]
-        NY3L2 = 0x3C,
+        NY3L2 = 0x3D,
         [Description("NY3MA")]
-        NY3MA = 0x3D,
+        NY3MA = 0x3E,
         [Description("NY3MA_MASK")]
-        NY3MA_MASK = 0x3E,
+        NY3MA_MASK = 0x3F,
         [Description("NY3M_ASICS")]
-        NY3M_ASICS = 0x3F,
+        NY3M_ASICS = 0x1AC,
         [Description("NY3P")]
-        NY3P = 0x1A7,
+        NY3P = 0x1AD,
         [Description("NY3P02S_NY5P02Series")]
-        NY3P02S_NY5P02Series = 0x1A8,
+        NY3P02S_NY5P02Series = 0x1AE,
         [Description("NY3P03S_NY5P03Series")]
-        NY3P03S_NY5P03Series = 0x1A9,
+        NY3P03S_NY5P03Series = 0x1AF,
         [Description("NY3PA")]
-        NY3PA = 0x1AA,
+        NY3PA = 0x1B0,
         [Description("NY3PB")]
-        NY3PB = 0x1AB,
+        NY3PB = 0x1B1,
         [Description("NY3P_ASICS")]
-        NY3P_ASICS = 0x1AC,
+        NY3P_ASICS = 0x1B2,
         NY3Pb = NY3PB,
         [Description("NY3TA")]
-        NY3TA = 0x1AD,
+        NY3TA = 0x1B3,
         [Description("NY3WA_MASK")]
-        NY3WA_MASK = 0x1AE,
+        NY3WA_MASK = 0x1B4,
         [Description("NY3W_ASICS")]
-        NY3W_ASICS = 0x1AF,
+        NY3W_ASICS = 0x1B5,
         [Description("NY3_ASICS")]
-        NY3_ASICS = 0x1B0,
-        NY4 = NY4A,
+        NY3_ASICS = 0x1B6,
+        [Description("NY4")]
+        NY4 = 0x42,
         [Description("NY40")]
-        NY40 = 0x42,
+        NY40 = 0x43,
         [Description("NY41")]
-        NY41 = 0x43,
+        NY41 = 0x44,
         [Description("NY42")]
-        NY42 = 0x44,
+        NY42 = 0x45,
         [Description("NY47")]
-        NY47 = 0x45,
+        NY47 = 0x46,
         [Description("NY4B016E")]
-        NY4B016E = 0x46,
+        NY4B016E = 0x47,
         [Description("NY4P")]
-        NY4P = 0x47,
+        NY4P = 0x48,
         [Description("NY4PLUSCODE")]
-        NY4PLUSCODE = 0x48,
+        NY4PLUSCODE = 0x49,
         [Description("NY4Plus")]
-        NY4Plus = 0x49,
+        NY4Plus = 0x4A,
         [Description("NY4Plus_E812L")]
-        NY4Plus_E812L = 0x4A,
+        NY4Plus_E812L = 0x4B,
         [Description("NY4SE")]
-        NY4SE = 0x4B,
+        NY4SE = 0x4C,
         [Description("NY4_MICRONS")]
-        NY4_MICRONS = 0x4C,
+        NY4_MICRONS = 0x4D,
         [Description("NY4pl")]
-        NY4pl = 0x4D,
-        NY5 = NY5A,
+        NY4pl = 0x4E,
+        [Description("NY5")]
+        NY5 = 0x52,
         [Description("NY50")]
-        NY50 = 0x52,
+        NY50 = 0x53,
         [Description("NY511")]
-        NY511 = 0x53,
+        NY511 = 0x54,
         [Description("NY51M")]
-        NY51M = 0x54,
+        NY51M = 0x55,
         [Description("NY55APN")]
-        NY55APN = 0x55,
+        NY55APN = 0x56,
         [Description("NY5B")]
-        NY5B = 0x56,
+        NY5B = 0x57,
         [Description("NY5B_MICRONS")]
-        NY5B_MICRONS = 0x57,
+        NY5B_MICRONS = 0x58,
         [Description("NY5C_MICRONS")]
-        NY5C_MICRONS = 0x58,
+        NY5C_MICRONS = 0x59,
         [Description("NY5D")]
-        NY5D = 0x59,
+        NY5D = 0x5A,
         [Description("NY5N")]
-        NY5N = 0x5A,
+        NY5N = 0x5B,
         [Description("NY5P")]
-        NY5P = 0x5B,
+        NY5P = 0x5C,
         [Description("NY5P00")]
-        NY5P00 = 0x5C,
+        NY5P00 = 0x5D,
         [Description("NY5Q")]
-        NY5Q = 0x5D,
+        NY5Q = 0x5E,
         [Description("NY5RP")]
-        NY5RP = 0x5E,
+        NY5RP = 0x5F,
         [Description("NY5T0xx")]
-        NY5T0xx = 0x5F,
+        NY5T0xx = 0x1B7,
         [Description("NY5_MICRONS")]
-        NY5_MICRONS = 0x1B1,
+        NY5_MICRONS = 0x1B8,
         [Description("NY5_NC")]
-        NY5_NC = 0x1B2,
+        NY5_NC = 0x1B9,
         [Description("NY5_NoSound")]
-        NY5_NoSound = 0x1B3,
+        NY5_NoSound = 0x1BA,
         [Description("NY5_PLUS")]
-        NY5_PLUS = 0x1B4,
+        NY5_PLUS = 0x1BB,
         NY5_Plus = NY5_PLUS,
         [Description("NY5_Plus_Virtual")]
-        NY5_Plus_Virtual = 0x1B5,
+        NY5_Plus_Virtual = 0x1BC,
         [Description("NY5_SLIM")]
-        NY5_SLIM = 0x1B6,
+        NY5_SLIM = 0x1BD,
         NY5p = NY5P,
-        NY6 = NY6A,
+        [Description("NY6")]
+        NY6 = 0x61,
         [Description("NY6000")]
-        NY6000 = 0x61,
+        NY6000 = 0x62,
         [Description("NY61X")]
-        NY61X = 0x62,
+        NY61X = 0x63,
         [Description("NY64")]
-        NY64 = 0x63,
+        NY64 = 0x64,
         [Description("NY6A0")]
-        NY6A0 = 0x64,
+        NY6A0 = 0x65,
         [Description("NY6AX")]
-        NY6AX = 0x65,
+        NY6AX = 0x66,
         [Description("NY6B")]
-        NY6B = 0x66,
+        NY6B = 0x67,
         [Description("NY6B0")]
-        NY6B0 = 0x67,
+        NY6B0 = 0x68,
         [Description("NY6B7X")]
-        NY6B7X = 0x68,
+        NY6B7X = 0x69,
         [Description("NY6BX")]
-        NY6BX = 0x69,
+        NY6BX = 0x6A,
         [Description("NY6BXX")]
-        NY6BXX = 0x6A,
+        NY6BXX = 0x6B,
         [Description("NY6CX")]
-        NY6CX = 0x6B,
+        NY6CX = 0x6C,
         [Description("NY6HK")]
-        NY6HK = 0x6C,
+        NY6HK = 0x6D,
         [Description("NY6HS")]
-        NY6HS = 0x6D,
+        NY6HS = 0x6E,
         [Description("NY6S")]
-        NY6S = 0x6E,
+        NY6S = 0x6F,
         [Description("NY6S2")]
-        NY6S2 = 0x6F,
+        NY6S2 = 0x1BE,
         [Description("NY6T0xx")]
-        NY6T0xx = 0x1B7,
+        NY6T0xx = 0x1BF,
         [Description("NY6X")]
-        NY6X = 0x1B8,
+        NY6X = 0x1C0,
         [Description("NY6_MICRONS")]
-        NY6_MICRONS = 0x1B9,
+        NY6_MICRONS = 0x1C1,
         [Description("NY7P")]
         NY7P = 0x71,
         [Description("NY7Plus")]
@@ -647,69 +658,70 @@ namespace Quaneno.Core
         NY7V2 = 0x77,
         [Description("NY7x")]
         NY7x = 0x78,
-        NY8 = NY8A,
+        [Description("NY8")]
+        NY8 = 0x89,
         [Description("NY80")]
-        NY80 = 0x89,
+        NY80 = 0x8A,
         [Description("NY84AX")]
-        NY84AX = 0x8A,
+        NY84AX = 0x8B,
         [Description("NY84BX_NY86BX")]
-        NY84BX_NY86BX = 0x8B,
+        NY84BX_NY86BX = 0x8C,
         [Description("NY84L")]
-        NY84L = 0x8C,
+        NY84L = 0x8D,
         [Description("NY8A054A")]
-        NY8A054A = 0x8D,
+        NY8A054A = 0x8E,
         [Description("NY8A088D")]
-        NY8A088D = 0x8E,
+        NY8A088D = 0x8F,
         [Description("NY8A2Series")]
-        NY8A2Series = 0x8F,
+        NY8A2Series = 0x1C2,
         [Description("NY8AE")]
-        NY8AE = 0x1BA,
+        NY8AE = 0x1C3,
         [Description("NY8AP")]
-        NY8AP = 0x1BB,
+        NY8AP = 0x1C4,
         [Description("NY8A_MASKROM")]
-        NY8A_MASKROM = 0x1BC,
+        NY8A_MASKROM = 0x1C5,
         [Description("NY8A_OTP")]
-        NY8A_OTP = 0x1BD,
+        NY8A_OTP = 0x1C6,
         [Description("NY8B")]
-        NY8B = 0x1BE,
+        NY8B = 0x1C7,
         [Description("NY8B062")]
-        NY8B062 = 0x1BF,
+        NY8B062 = 0x1C8,
         [Description("NY8B062D")]
-        NY8B062D = 0x1C0,
+        NY8B062D = 0x1C9,
         [Description("NY8B062x")]
-        NY8B062x = 0x1C1,
+        NY8B062x = 0x1CA,
         [Description("NY8B083x")]
-        NY8B083x = 0x1C2,
+        NY8B083x = 0x1CB,
         [Description("NY8B08xx")]
-        NY8B08xx = 0x1C3,
+        NY8B08xx = 0x1CC,
         [Description("NY8B092K")]
-        NY8B092K = 0x1C4,
+        NY8B092K = 0x1CD,
         [Description("NY8B3Series")]
-        NY8B3Series = 0x1C5,
+        NY8B3Series = 0x1CE,
         [Description("NY8B_MICRONS")]
-        NY8B_MICRONS = 0x1C6,
+        NY8B_MICRONS = 0x1CF,
         [Description("NY8B_QFN48")]
-        NY8B_QFN48 = 0x1C7,
+        NY8B_QFN48 = 0x1D0,
         [Description("NY8B_X")]
-        NY8B_X = 0x1C8,
+        NY8B_X = 0x1D1,
         [Description("NY8C")]
-        NY8C = 0x1C9,
+        NY8C = 0x1D2,
         [Description("NY8E")]
-        NY8E = 0x1CA,
+        NY8E = 0x1D3,
         [Description("NY8N")]
-        NY8N = 0x1CB,
+        NY8N = 0x1D4,
         [Description("NY8OTPB")]
-        NY8OTPB = 0x1CC,
+        NY8OTPB = 0x1D5,
         [Description("NY8OTPP")]
-        NY8OTPP = 0x1CD,
+        NY8OTPP = 0x1D6,
         [Description("NY8P304_NY8P305")]
-        NY8P304_NY8P305 = 0x1CE,
+        NY8P304_NY8P305 = 0x1D7,
         [Description("NY8S")]
-        NY8S = 0x1CF,
+        NY8S = 0x1D8,
         [Description("NY8T_VT002")]
-        NY8T_VT002 = 0x1D0,
+        NY8T_VT002 = 0x1D9,
         [Description("NY8_MICRONS")]
-        NY8_MICRONS = 0x1D1,
+        NY8_MICRONS = 0x1DA,
         [Description("NY9")]
         NY9 = 0x93,
         [Description("NY92")]
@@ -728,260 +740,263 @@ namespace Quaneno.Core
         NY9R_MICRONS = 0x9A,
         [Description("NY9S")]
         NY9S = 0x9B,
-        NY9T = NY9TA,
+        [Description("NY9T")]
+        NY9T = 0x9C,
         [Description("NY9T2")]
-        NY9T2 = 0x9C,
+        NY9T2 = 0x9D,
         [Description("NY9T_B")]
-        NY9T_B = 0x9D,
+        NY9T_B = 0x9E,
         [Description("NY9T_C")]
-        NY9T_C = 0x9E,
+        NY9T_C = 0x9F,
         [Description("NY9T_MICRONS")]
-        NY9T_MICRONS = 0x9F,
-        NY9U = NY9UA,
+        NY9T_MICRONS = 0x1DB,
+        [Description("NY9U")]
+        NY9U = 0x1DC,
         NY9U_A = NY9UA,
         NY9U_B = NY9UB,
         [Description("NY9U_MICRONS")]
-        NY9U_MICRONS = 0x1D2,
+        NY9U_MICRONS = 0x1DD,
         [Description("NY9U_P")]
-        NY9U_P = 0x1D3,
+        NY9U_P = 0x1DE,
         [Description("NY9_M037")]
-        NY9_M037 = 0x1D4,
+        NY9_M037 = 0x1DF,
         [Description("NY9_M101")]
-        NY9_M101 = 0x1D5,
+        NY9_M101 = 0x1E0,
         [Description("NY9_M103")]
-        NY9_M103 = 0x1D6,
+        NY9_M103 = 0x1E1,
         [Description("NY9_U_ICE")]
-        NY9_U_ICE = 0x1D7,
-        NY9t = NY9TA,
+        NY9_U_ICE = 0x1E2,
+        NY9t = NY9T,
         [Description("NYBM_B92")]
-        NYBM_B92 = 0x1D8,
+        NYBM_B92 = 0x1E3,
         [Description("NYBM_S40")]
-        NYBM_S40 = 0x1D9,
+        NYBM_S40 = 0x1E4,
         [Description("NYBT_LE")]
-        NYBT_LE = 0x1DA,
+        NYBT_LE = 0x1E5,
         [Description("NYCore_E2")]
-        NYCore_E2 = 0x1DB,
+        NYCore_E2 = 0x1E6,
         [Description("NYCore_WP")]
-        NYCore_WP = 0x1DC,
+        NYCore_WP = 0x1E7,
         [Description("NYH")]
-        NYH = 0x1DD,
+        NYH = 0x1E8,
         [Description("NYIAP")]
-        NYIAP = 0x1DE,
+        NYIAP = 0x1E9,
         [Description("NYIF60000")]
-        NYIF60000 = 0x1DF,
+        NYIF60000 = 0x1EA,
         [Description("NYIS60000")]
-        NYIS60000 = 0x1E0,
+        NYIS60000 = 0x1EB,
         [Description("NYLink")]
-        NYLink = 0x1E1,
+        NYLink = 0x1EC,
         [Description("NYLink_WP")]
-        NYLink_WP = 0x1E2,
+        NYLink_WP = 0x1ED,
         [Description("NYMIX3X")]
-        NYMIX3X = 0x1E3,
+        NYMIX3X = 0x1EE,
         [Description("NYOCEAN")]
-        NYOCEAN = 0x1E4,
+        NYOCEAN = 0x1EF,
         [Description("NYS")]
-        NYS = 0x1E5,
+        NYS = 0x1F0,
         [Description("Nd5p")]
-        Nd5p = 0x1E6,
+        Nd5p = 0x1F1,
         [Description("Nd6")]
-        Nd6 = 0x1E7,
+        Nd6 = 0x1F2,
         [Description("Nd7")]
-        Nd7 = 0x1E8,
+        Nd7 = 0x1F3,
         [Description("Non")]
-        Non = 0x1E9,
+        Non = 0x1F4,
         None = NONE,
         [Description("NotSet")]
-        NotSet = 0x1EA,
+        NotSet = 0x1F5,
         [Description("Nuc122Pdn")]
-        Nuc122Pdn = 0x1EB,
+        Nuc122Pdn = 0x1F6,
         [Description("Numbat")]
-        Numbat = 0x1EC,
+        Numbat = 0x1F7,
         Nx1 = NX1,
         [Description("Nx1A")]
-        Nx1A = 0x1ED,
+        Nx1A = 0x1F8,
         Nx1EF = NX1EF,
         [Description("Nx1Or2")]
-        Nx1Or2 = 0x1EE,
+        Nx1Or2 = 0x1F9,
         Nx1ef = NX1EF,
         Nx3 = NX3,
-        Ny1 = NY1A,
+        Ny1 = NY1,
         Ny2A = NY2A,
-        Ny3 = NY3A,
+        Ny3 = NY3,
         Ny3B = NY3B,
-        Ny4 = NY4A,
+        Ny4 = NY4,
         Ny4A = NY4A,
         [Description("Ny4Bit4")]
-        Ny4Bit4 = 0x4E,
+        Ny4Bit4 = 0x4F,
         [Description("Ny4Bit4_Plus")]
-        Ny4Bit4_Plus = 0x4F,
-        Ny5 = NY5A,
+        Ny4Bit4_Plus = 0x1FA,
+        Ny5 = NY5,
         Ny5A = NY5A,
         [Description("Ny5Bit4")]
-        Ny5Bit4 = 0x1EF,
+        Ny5Bit4 = 0x1FB,
         [Description("Ny5Bit4_Plus")]
-        Ny5Bit4_Plus = 0x1F0,
+        Ny5Bit4_Plus = 0x1FC,
         Ny5d = NY5D,
         [Description("Ny5x20")]
-        Ny5x20 = 0x1F1,
-        Ny6 = NY6A,
+        Ny5x20 = 0x1FD,
+        Ny6 = NY6,
         Ny6A = NY6A,
         Ny7A = NY7A,
         [Description("Ny7Bit4")]
         Ny7Bit4 = 0x79,
         Ny8C = NY8C,
         [Description("Ny8CLite")]
-        Ny8CLite = 0x1F2,
+        Ny8CLite = 0x1FE,
         [Description("Ny8Si")]
-        Ny8Si = 0x1F3,
+        Ny8Si = 0x1FF,
         [Description("Ny8b009")]
-        Ny8b009 = 0x1F4,
+        Ny8b009 = 0x200,
         [Description("Ny8b020")]
-        Ny8b020 = 0x1F5,
-        Ny9T = NY9TA,
+        Ny8b020 = 0x201,
+        Ny9T = NY9T,
         Ny9UB = NY9UB,
         [Description("NySpi")]
-        NySpi = 0x1F6,
-        Ny_3 = NY3A,
+        NySpi = 0x202,
+        Ny_3 = NY3,
         [Description("Ny_45AB")]
-        Ny_45AB = 0x1F7,
+        Ny_45AB = 0x203,
         [Description("Ny_45EG")]
-        Ny_45EG = 0x1F8,
+        Ny_45EG = 0x204,
         [Description("OS7016Lite")]
-        OS7016Lite = 0x1F9,
+        OS7016Lite = 0x205,
         [Description("OTP4KX16")]
-        OTP4KX16 = 0x1FA,
+        OTP4KX16 = 0x206,
         [Description("OTPROM")]
-        OTPROM = 0x1FB,
+        OTPROM = 0x207,
         [Description("PAST_NY3_OTP")]
-        PAST_NY3_OTP = 0x1FC,
+        PAST_NY3_OTP = 0x208,
         [Description("Pe453")]
-        Pe453 = 0x1FD,
+        Pe453 = 0x209,
         [Description("Pe460")]
-        Pe460 = 0x1FE,
+        Pe460 = 0x20A,
         [Description("Pe460a")]
-        Pe460a = 0x1FF,
+        Pe460a = 0x20B,
         [Description("Pe470")]
-        Pe470 = 0x200,
+        Pe470 = 0x20C,
         [Description("Pf262")]
-        Pf262 = 0x201,
+        Pf262 = 0x20D,
         [Description("Pf467")]
-        Pf467 = 0x202,
+        Pf467 = 0x20E,
         [Description("Pf467b")]
-        Pf467b = 0x203,
+        Pf467b = 0x20F,
         [Description("Pf467c")]
-        Pf467c = 0x204,
+        Pf467c = 0x210,
         [Description("Pf467d")]
-        Pf467d = 0x205,
+        Pf467d = 0x211,
         [Description("Pf470")]
-        Pf470 = 0x206,
+        Pf470 = 0x212,
         [Description("QCI14")]
-        QCI14 = 0x207,
+        QCI14 = 0x213,
         [Description("QDC221XT")]
-        QDC221XT = 0x208,
+        QDC221XT = 0x214,
         [Description("QUANENO_CHIP_NYCS3X")]
-        QUANENO_CHIP_NYCS3X = 0x209,
+        QUANENO_CHIP_NYCS3X = 0x215,
         [Description("QUANENO_ChipNone")]
-        QUANENO_ChipNone = 0x20A,
+        QUANENO_ChipNone = 0x216,
         [Description("Quaneno1")]
-        Quaneno1 = 0x15,
+        Quaneno1 = 0x16,
         [Description("Quaneno1EF")]
-        Quaneno1EF = 0x16,
+        Quaneno1EF = 0x17,
         [Description("Quaneno3")]
-        Quaneno3 = 0x20B,
+        Quaneno3 = 0x217,
         [Description("Quaneno3_4")]
-        Quaneno3_4 = 0x20C,
+        Quaneno3_4 = 0x218,
         [Description("QuanenoK")]
-        QuanenoK = 0x20D,
+        QuanenoK = 0x219,
         [Description("QuanenoKDB7")]
-        QuanenoKDB7 = 0x20E,
+        QuanenoKDB7 = 0x21A,
         [Description("Quaneno_PA")]
-        Quaneno_PA = 0x20F,
+        Quaneno_PA = 0x21B,
         [Description("ROMPack")]
-        ROMPack = 0x210,
+        ROMPack = 0x21C,
         [Description("RX3")]
-        RX3 = 0x211,
+        RX3 = 0x21D,
         [Description("RYQ232")]
-        RYQ232 = 0x212,
+        RYQ232 = 0x21E,
         [Description("RYQ235")]
-        RYQ235 = 0x213,
+        RYQ235 = 0x21F,
         [Description("RYQ269")]
-        RYQ269 = 0x214,
+        RYQ269 = 0x220,
         [Description("SONSEMI503")]
-        SONSEMI503 = 0x215,
+        SONSEMI503 = 0x221,
         [Description("SONSEMI504")]
-        SONSEMI504 = 0x216,
+        SONSEMI504 = 0x222,
         [Description("SONSEMI505")]
-        SONSEMI505 = 0x217,
+        SONSEMI505 = 0x223,
         [Description("SP1H")]
-        SP1H = 0x218,
+        SP1H = 0x224,
         [Description("SPIFlash")]
-        SPIFlash = 0x219,
+        SPIFlash = 0x225,
         [Description("SPI_DEVICE")]
-        SPI_DEVICE = 0x21A,
+        SPI_DEVICE = 0x226,
         SPI_FLASH = SPIFlash,
         [Description("SPL120")]
-        SPL120 = 0x21B,
+        SPL120 = 0x227,
         [Description("SP_OTP")]
-        SP_OTP = 0x21C,
+        SP_OTP = 0x228,
         [Description("Sits")]
-        Sits = 0x21D,
+        Sits = 0x229,
         SpiFlash = SPIFlash,
         [Description("Sunplus_CI")]
-        Sunplus_CI = 0x21E,
+        Sunplus_CI = 0x22A,
         [Description("TASTYK")]
-        TASTYK = 0x21F,
+        TASTYK = 0x22B,
         [Description("TASTYKM")]
-        TASTYKM = 0x220,
+        TASTYKM = 0x22C,
         [Description("TELTENIX_MICRONS")]
-        TELTENIX_MICRONS = 0x221,
+        TELTENIX_MICRONS = 0x22D,
         [Description("TXX")]
-        TXX = 0x222,
+        TXX = 0x22E,
         [Description("Talkon")]
-        Talkon = 0x223,
+        Talkon = 0x22F,
         [Description("Tasty")]
-        Tasty = 0x224,
+        Tasty = 0x230,
         TelteNix = TELTENIX,
         [Description("Tnb")]
-        Tnb = 0x225,
+        Tnb = 0x231,
         [Description("Tspoon2")]
-        Tspoon2 = 0x226,
+        Tspoon2 = 0x232,
         [Description("UNA")]
-        UNA = 0x227,
+        UNA = 0x233,
         UNKNOW = UNKNOWN,
         [Description("UP_8")]
-        UP_8 = 0x228,
+        UP_8 = 0x234,
         [Description("Undefined")]
-        Undefined = 0x229,
+        Undefined = 0x235,
         Unknow = UNKNOWN,
         Unknown = UNKNOWN,
         [Description("Unsupported")]
-        Unsupported = 0x22A,
-        VALRATRA = NY7A,
+        Unsupported = 0x236,
+        [Description("VALRATRA")]
+        VALRATRA = 0x237,
         [Description("VALRATRA0")]
-        VALRATRA0 = 0x22B,
+        VALRATRA0 = 0x238,
         [Description("VALRATRA6B42")]
-        VALRATRA6B42 = 0x22C,
+        VALRATRA6B42 = 0x239,
         [Description("VALRATRA6B52")]
-        VALRATRA6B52 = 0x22D,
+        VALRATRA6B52 = 0x23A,
         [Description("VALRATRA_MICRONS")]
-        VALRATRA_MICRONS = 0x22E,
+        VALRATRA_MICRONS = 0x23B,
         [Description("VALRATRA_X")]
-        VALRATRA_X = 0x22F,
-        Valratra = NY7A,
+        VALRATRA_X = 0x23C,
+        Valratra = VALRATRA,
         [Description("WA")]
-        WA = 0x230,
+        WA = 0x23D,
         [Description("X1")]
-        X1 = 0x231,
+        X1 = 0x23E,
         [Description("Y5Plus")]
-        Y5Plus = 0x232,
+        Y5Plus = 0x23F,
         [Description("YMR550")]
-        YMR550 = 0x233,
+        YMR550 = 0x240,
         [Description("YMZ224")]
-        YMZ224 = 0x234,
+        YMZ224 = 0x241,
         [Description("__16BIT")]
-        __16BIT = 0x235,
+        __16BIT = 0x242,
         [Description("有錯誤")]
-        有錯誤 = 0x236
+        有錯誤 = 0x243
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Quaneno.MIDIConverter.Collection {
     /// <summary>
     /// None is the first member and so the default value. There is no E0002, so members after E0001
@@ -68,5 +70,29 @@ namespace Quaneno.MIDIConverter.Collection {
         W0015,
         W0016,
         W0017,
+        /// <summary>
+        /// Layouts of the full message texts; the error codes above have their texts in the
+        /// language resources.
+        /// </summary>
+        [Description("Error: {0}")]
+        MidiConverterErrorFormat,
+        [Description("Warning: {0}")]
+        MidiConverterErrorFormatWarning,
+        [Description("E{0}: {1}")]
+        MIDIFileErrorMessage,
+        [Description("W{0}: {1}")]
+        MIDIWarningMessage,
+        [Description("E{0} CH{1} M{2}:B{3}:T{4} {5}: {6}")]
+        MIDIFileErrorLocationMessage,
+        [Description("W{0} CH{1} M{2}:B{3}:T{4} {5}: {6}")]
+        MIDIWarningLocationMessage,
+        [Description("E{0} {1}: {2}")]
+        MIDIFileErrorFileHasConvertedPlusMessage,
+        [Description("W{0} {1}: {2}")]
+        MIDIWarningFileHasConvertedPlusMessage,
+        [Description("E{0} {1} CH{2} M{3}:B{4}:T{5} {6}: {7}")]
+        MIDIFileErrorLocationFileHasConvertedPlusMessage,
+        [Description("W{0} {1} CH{2} M{3}:B{4}:T{5} {6}: {7}")]
+        MIDIWarningLocationFileHasConvertedPlusMessage,
     }
 }

@@ -31,6 +31,28 @@ namespace Quaneno.MIDIConverter.Core
         internal abstract void ConvertToEnvelope();
 
         /// <summary>
+        /// Makes the release start at level 100 and time 0: a first point at 0 is lifted to 100,
+        /// and any other level gets a 100 point inserted 50 time units earlier.
+        /// </summary>
+        protected void AppendInitialReleaseSection()
+        {
+            if (this.ReleaseData.First().EnvValue == 0)
+            {
+                this.ReleaseData.First().EnvValue = 100;
+            }
+            else if (this.ReleaseData.First().EnvValue != 100)
+            {
+                this.ReleaseData.Insert(0, new EnvRawData(this.ReleaseData.First().Time - 50, 100));
+            }
+
+            var offset = this.ReleaseData.First().Time;
+            foreach (var data in this.ReleaseData)
+            {
+                data.Time -= offset;
+            }
+        }
+
+        /// <summary>
         /// A head-only sample without release points gets a release that falls from its last
         /// attack/decay point to 0 within the given time.
         /// </summary>

@@ -33,7 +33,7 @@ namespace Quaneno.MIDIConverter.Core
                 {
                     throw new Exception(MessageServices.GetMaessage(MidiErrorCode.E0036));
                 }
-                if (encodingResult.Code != EncodingResultCode.Success)
+                if (encodingResult.Code != EncodingResultCode.OK)
                 {
                     // The exception carries only the source wave name; the catch below wraps it as
                     // a head wave error.

@@ -15,7 +15,7 @@ namespace Quaneno.MIDIConverter.Core
         where T : AbstractQMidiConfig
         where V : AbstractQuanenoMidiFile
     {
-        internal IDictionary<V, MXXFile<T>> ConvertedTable { get; set; } = new Dictionary<V, MXXFile<T>>();
+        internal Dictionary<V, MXXFile<T>> ConvertedTable { get; set; } = new Dictionary<V, MXXFile<T>>();
 
         internal abstract IConvertedMidiInfo GetConvertedMidiInfo(List<V> midiFiles,
             ICollection<Audio.Idb2.IdbFileV2Patch> usedPatches);
@@ -45,7 +45,7 @@ namespace Quaneno.MIDIConverter.Core
                 foreach (var noteOnEvent in value.ConvertEventData.OfType<INoteOnEventData>())
                 {
                     if (noteOnEvent.MidiEventConvertType == MidiEventConvertType.NoteOn ||
-                        noteOnEvent.MidiEventConvertType == MidiEventConvertType.QuanenoPercussionOn)
+                        noteOnEvent.MidiEventConvertType == MidiEventConvertType.DrumNoteOnWithoutVelocity)
                     {
                         // Notes on the percussion channel are left out of the pitch ranges.
                         if (!MidiEventHelper.IsPercussionChannel(noteOnEvent.NoteOnEvent.Channel))

@@ -11,6 +11,7 @@ using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.QFile;
+using SubPatch = Quaneno.Audio.Idb3.SubPatch;
 
 namespace Quaneno.MIDIConverter.Core
 {

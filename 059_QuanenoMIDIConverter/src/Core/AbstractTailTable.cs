@@ -35,7 +35,7 @@ namespace Quaneno.MIDIConverter.Core
                 }
 
                 // A null result would throw here, and the catch below wraps that error too.
-                if (result.Code != EncodingResultCode.Success)
+                if (result.Code != EncodingResultCode.OK)
                 {
                     throw new Exception(PatchContentPair.PatchContent.SourceFileInfo.Name);
                 }

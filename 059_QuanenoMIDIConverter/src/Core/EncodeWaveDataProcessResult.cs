@@ -1,4 +1,4 @@
-using Quaneno.Audio.Wave;
+using NAudio.Wave;
 
 namespace Quaneno.MIDIConverter.Core
 {

@@ -1,5 +1,4 @@
 using Quaneno.Audio.Idb2;
-using Quaneno.Core;
 
 namespace Quaneno.MIDIConverter.Core
 {
@@ -9,7 +8,7 @@ namespace Quaneno.MIDIConverter.Core
     /// </summary>
     internal class EnvConfigure
     {
-        internal EnvConfigure(SourceWaveMode sourceWaveMode, IOutputStreamProvider outputStreamProvider, double envelopeServiceTime, double envelopeDecayTime)
+        internal EnvConfigure(SourceWaveMode sourceWaveMode, ChangeNameOutputStreamProvider outputStreamProvider, double envelopeServiceTime, double envelopeDecayTime)
         {
             this.SourceWaveMode = sourceWaveMode;
             this.OutputStreamProvider = outputStreamProvider;
@@ -19,7 +18,7 @@ namespace Quaneno.MIDIConverter.Core
 
         internal SourceWaveMode SourceWaveMode { get; }
 
-        internal IOutputStreamProvider OutputStreamProvider { get; }
+        internal ChangeNameOutputStreamProvider OutputStreamProvider { get; }
 
         /// <summary>
         /// Milliseconds between two envelope steps of the firmware; point times are divided by it.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.Audio.Idb2;
 
 namespace Quaneno.MIDIConverter.Core;
 

@@ -6,6 +6,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.Core;
 using System.Collections.Generic;
 using System.IO;
+using SubPatch = Quaneno.Audio.Idb3.SubPatch;
 
 namespace Quaneno.MIDIConverter.Core
 {

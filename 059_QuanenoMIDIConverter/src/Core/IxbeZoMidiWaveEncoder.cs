@@ -3,6 +3,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Idb3;
+using NAudio.Wave;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
@@ -185,7 +186,7 @@ namespace Quaneno.MIDIConverter.Core
             var result = VoiceEncodeManager.Encode(new IxbeZoMakeADEncodingConfigure(source, outputStreamProvider, true, cancellationToken)) as EncodingResult;
             // A null result, from a failed cast, is returned as is; only a non-successful code
             // raises error E0031 with the source file name.
-            if (result != null && result.Code != EncodingResultCode.Successful)
+            if (result != null && result.Code != EncodingResultCode.OK)
             {
                 throw new Exception((MessageServices.GetMaessage(MidiErrorCode.E0031, SubPatchDataBase.SourceFileInfo.Name ?? "")));
             }
@@ -200,7 +201,7 @@ namespace Quaneno.MIDIConverter.Core
         private EncodingResult InvokeHeadV5DxVoiceEncoder(IOutputStreamProvider outputStreamProvider, IRawAudioSource source, CancellationToken cancellationToken)
         {
             var result = VoiceEncodeManager.Encode(new IxbeZoMakeADEncodingConfigure(source, outputStreamProvider, false, cancellationToken)) as EncodingResult;
-            if (result != null && result.Code != EncodingResultCode.Successful)
+            if (result != null && result.Code != EncodingResultCode.OK)
             {
                 throw new Exception((MessageServices.GetMaessage(MidiErrorCode.E0031, SubPatchDataBase.SourceFileInfo.Name ?? "")));
             }
@@ -211,7 +212,7 @@ namespace Quaneno.MIDIConverter.Core
         private EncodingResult InvokeTailV5DxVoiceEncoder(IOutputStreamProvider outputStreamProvider, IRawAudioSource source, CancellationToken cancellationToken)
         {
             var result = VoiceEncodeManager.Encode(new IxbeZoMakeSREncodingConfigure(source, outputStreamProvider, cancellationToken)) as EncodingResult;
-            if (result != null && result.Code != EncodingResultCode.Successful)
+            if (result != null && result.Code != EncodingResultCode.OK)
             {
                 throw new Exception((MessageServices.GetMaessage(MidiErrorCode.E0031, SubPatchDataBase.SourceFileInfo.Name ?? "")));
             }

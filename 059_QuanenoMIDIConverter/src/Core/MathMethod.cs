@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Quaneno.Audio.Idb2;
 
 namespace Quaneno.MIDIConverter.Core
 {

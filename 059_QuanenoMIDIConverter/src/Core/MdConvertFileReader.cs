@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio;
+using Quaneno.Audio.Core;
 using Quaneno.Core;
 using Quaneno.Core.Files;
 using System.Runtime.Remoting;
@@ -106,7 +107,7 @@ namespace Quaneno.MIDIConverter.Core
             // chosen reader opens the same file.
             try
             {
-                using (BaseQuanenoRiffFileReader riffReader = new BaseQuanenoRiffFileReader(fileName))
+                using (QuanenoRiffBaseFileReader riffReader = new QuanenoRiffBaseFileReader(fileName))
                 {
                     // Any type other than QMD or QMD2 leaves _reader null, so the file list
                     // properties will then throw when used.

@@ -19,6 +19,22 @@ namespace Quaneno.MIDIConverter.Core
             _messages.Add(message);
         }
 
+        /// <summary>
+        /// Adds the detail to the message; a message with the same text is added only once and
+        /// collects the details of every call.
+        /// </summary>
+        internal void AddMessage(MidiConverterError message, string description)
+        {
+            var added = _messages.FirstOrDefault(item => item.Description == message.Description && item.IsWarning == message.IsWarning);
+            if (added == null)
+            {
+                _messages.Add(message);
+                added = message;
+            }
+
+            added.Descriptions.Add(description);
+        }
+
         public bool IsConvertOK => _messages.All(message => message.IsWarning);
 
         public ReadOnlyCollection<MidiConverterError> Message => _messages.AsReadOnly();

@@ -10,7 +10,7 @@ namespace Quaneno.MIDIConverter.Core
     /// </summary>
     public class MidiConverterError
     {
-        internal MidiConverterError(string description, bool isWarning)
+        internal MidiConverterError(string description, bool isWarning = false)
         {
             IsWarning = isWarning;
             Description = description;

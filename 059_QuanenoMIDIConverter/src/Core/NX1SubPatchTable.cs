@@ -141,7 +141,7 @@ internal class NX1SubPatchTable
 
         // just for nx1
         byte oneShot = (byte)((byte)((_subPatchDataBase.ADSR.Sustain is not null && _subPatchDataBase.ADSR.Sustain.StartIndex != _subPatchDataBase.ADSR.Sustain.EndIndex ? 0 : 1) << 5) & (1 << 5));
-        byte isLoopMode = (byte)((byte)((_subPatchDataBase.LoopRange is not null && _subPatchDataBase.UsedWaveMode == SourceWaveMode.Loop ? 1 : 0) << 4) & (1 << 4));
+        byte isLoopMode = (byte)((byte)((_subPatchDataBase.LoopRange is not null && _subPatchDataBase.UsedWaveMode == SourceWaveMode.HeadTail ? 1 : 0) << 4) & (1 << 4));
         // Only the low three bits of the codec value are kept. A codec value of 8 or more would
         // overlap lower values.
         byte voiceEncode = (byte)((byte)WaveEncodeMode(_subPatchDataBase.UsedWaveMode, _subPatchDataBase.HeadAudioSourceEncodeMode, _subPatchDataBase.TailAudioSourceEncodeMode) & (1 << 2 | 1 << 1 | 1 << 0));

@@ -6,6 +6,7 @@ using Quaneno.Audio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;
+using SubPatch = Quaneno.Audio.Idb3.SubPatch;
 
 namespace Quaneno.MIDIConverter.Core
 {

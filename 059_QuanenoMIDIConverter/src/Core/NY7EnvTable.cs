@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.Audio.Idb2;
 using Quaneno.MIDIConverter.Utils;
 
 namespace Quaneno.MIDIConverter.Core

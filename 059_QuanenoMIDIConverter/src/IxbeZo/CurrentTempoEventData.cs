@@ -6,6 +6,7 @@ using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
 using System;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZo
 {

@@ -3,6 +3,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZo
 {

@@ -7,6 +7,7 @@ using Quaneno.Audio.Idb2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZo
 {

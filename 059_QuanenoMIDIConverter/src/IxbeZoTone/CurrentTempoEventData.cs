@@ -5,6 +5,7 @@ using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
 using NAudio.Midi;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZoTone
 {

@@ -4,6 +4,7 @@ using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZoTone
 {

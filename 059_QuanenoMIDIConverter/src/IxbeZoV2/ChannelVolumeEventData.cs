@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.MIDIConverter.Utils;
 using Quaneno.Audio.Idb2;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZoV2
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio.Midi;
 using NAudio.Midi;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.IxbeZoV2
 {

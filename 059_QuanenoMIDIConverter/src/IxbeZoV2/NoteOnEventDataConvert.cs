@@ -100,7 +100,7 @@ namespace Quaneno.MIDIConverter.IxbeZoV2
             // no velocity.
             if (Conversion.NoteVelocitySame)
             {
-                convertType = isPercussion ? MidiEventConvertType.PercussionNoteOnImmediate : MidiEventConvertType.NoteOnImmediate;
+                convertType = isPercussion ? MidiEventConvertType.DrumNoteOnWithoutVelocity : MidiEventConvertType.NoteOnWithoutVelocity;
             }
             else
             {
@@ -121,7 +121,7 @@ namespace Quaneno.MIDIConverter.IxbeZoV2
                     {
                         // The velocity is unchanged since the last note on this channel, so the
                         // immediate form without a velocity is used.
-                        convertType = isPercussion ? MidiEventConvertType.PercussionNoteOnImmediate : MidiEventConvertType.NoteOnImmediate; // W/OVELL
+                        convertType = isPercussion ? MidiEventConvertType.DrumNoteOnWithoutVelocity : MidiEventConvertType.NoteOnWithoutVelocity; // W/OVELL
                     }
                 }
             }

@@ -5,6 +5,7 @@ using Quaneno.Audio.Midi;
 using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
+using PhValueCalculator = Quaneno.MIDIConverter.Core.PhValueCalculator;
 
 namespace Quaneno.MIDIConverter.NY6
 {

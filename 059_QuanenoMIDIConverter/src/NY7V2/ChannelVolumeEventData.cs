@@ -5,6 +5,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -35,7 +36,7 @@ namespace Quaneno.MIDIConverter.NY7V2
 
             writer.PrintSeparator();
             writer.PrintComment(string.Format("CH: {0} Type: {1} Volume: {2}",
-                ch, MidiEventConvertType, velocity), printLastMidiEvent: true);
+                ch, MidiEventConvertType, velocity), newLine: true);
 
             // The & 0xf0 binds before |, so only the channel nibble is masked and type is ORed in
             // unmasked.

@@ -6,6 +6,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -31,7 +32,7 @@ namespace Quaneno.MIDIConverter.NY7V2
             int tempo = (int)Math.Round(_midiTempoEvent.Tempo, MidpointRounding.AwayFromZero);
 
             writer.PrintSeparator();
-            writer.PrintComment(string.Format("Type: {0} Tempo: {1}", MidiEventConvertType, tempo), printLastMidiEvent: true);
+            writer.PrintComment(string.Format("Type: {0} Tempo: {1}", MidiEventConvertType, tempo), newLine: true);
 
             codes[0] = (ushort)(type & 0xfff);
             // Tempo sits in bits 4 to 11; values above 255 lose their high bits. For example, 120

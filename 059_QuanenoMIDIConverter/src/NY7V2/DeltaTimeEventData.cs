@@ -4,6 +4,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -29,7 +30,7 @@ namespace Quaneno.MIDIConverter.NY7V2
             int type = MidiEventServices.GetNY7V2GetMidiEventValue(MidiEventConvertType, ChipFamily);
 
             writer.PrintSeparator();
-            writer.PrintComment(string.Format("Type: {0}", MidiEventConvertType), printLastMidiEvent: true);
+            writer.PrintComment(string.Format("Type: {0}", MidiEventConvertType), newLine: true);
 
             if (MidiEventConvertType == MidiEventConvertType.DeltaTimeLow)
             {

@@ -4,6 +4,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -28,7 +29,7 @@ namespace Quaneno.MIDIConverter.NY7V2
             int marker = _insertMarker.Number;
 
             writer.PrintSeparator();
-            writer.PrintComment(string.Format("Type: {0} Value: {1}", MidiEventConvertType, marker), printLastMidiEvent: true);
+            writer.PrintComment(string.Format("Type: {0} Value: {1}", MidiEventConvertType, marker), newLine: true);
 
             // Only the low 8 bits of the marker number are kept.
             codes[0] = (ushort)(type | (marker & 0xff));

@@ -4,6 +4,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -41,7 +42,7 @@ namespace Quaneno.MIDIConverter.NY7V2
                 string.Format("Pitch: {0}({1}) ", Services.GetPitchText(_noteOffEvent.NoteNumber) + (ot + 1).ToString(), _noteOffEvent.NoteNumber) +
                 string.Format("CH: {0} ", ch) +
                 string.Format("F/W SN: {0} ({1})", _noteOffEvent.ConvertSerialNumber, _noteOffEvent.GlobalSerialNumber),
-                printLastMidiEvent: true);
+                newLine: true);
 
             // As above, & binds before |, so only the shifted serial number is masked.
             codes[0] = (ushort)(type | (number << 4) & 0xf0);

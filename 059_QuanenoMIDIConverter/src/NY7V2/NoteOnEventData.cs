@@ -6,6 +6,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
 using System.Linq;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -86,7 +87,7 @@ namespace Quaneno.MIDIConverter.NY7V2
             INoteSerialNumber nsn = NoteOnEvent as INoteSerialNumber;
 
             writer.PrintSeparator();
-            writer.PrintComment(string.Format("M:{0} B:{1} T:{2}", _midiLocation.Measure, _midiLocation.Beat, _midiLocation.Tick), printLastMidiEvent: true);
+            writer.PrintComment(string.Format("M:{0} B:{1} T:{2}", _midiLocation.Measure, _midiLocation.Beat, _midiLocation.Tick), newLine: true);
             writer.PrintComment(
                 string.Format("Pitch: {0}({1}) ", Services.GetPitchText(NoteOnEvent.NoteNumber) + (ot + 1).ToString(), NoteOnEvent.NoteNumber) +
                 string.Format("CH: {0} ", ch) +
@@ -94,7 +95,7 @@ namespace Quaneno.MIDIConverter.NY7V2
                 string.Format("VOL: {0} ", vv) +
                 string.Format("Length: {0} ", _noteDuration) +
                 string.Format("F/W SN: {0} ({1})", nsn?.ConvertSerialNumber, nsn?.GlobalSerialNumber),
-                printLastMidiEvent: true);
+                newLine: true);
 
             // On the percussion channel, the index in the percussion list replaces pitch and
             // octave. A missing id gives -1, and masking then yields pi 15 and ot 0x70.

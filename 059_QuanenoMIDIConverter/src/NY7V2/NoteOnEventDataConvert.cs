@@ -4,6 +4,7 @@ using NAudio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using System.Linq;
+using PhValueCalculator = Quaneno.MIDIConverter.Core.PhValueCalculator;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {

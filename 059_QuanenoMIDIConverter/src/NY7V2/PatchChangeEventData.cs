@@ -5,6 +5,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {
@@ -33,7 +34,7 @@ namespace Quaneno.MIDIConverter.NY7V2
             
             writer.PrintSeparator();
             writer.PrintComment(string.Format("CH: {0} Type: {1} instrument: {2}",
-                ch, MidiEventConvertType, instrumentId), printLastMidiEvent: true);
+                ch, MidiEventConvertType, instrumentId), newLine: true);
 
             // Channel is in bits 4 to 7 of the first word and the list index in the low byte of
             // the second, not the MIDI program number shown in the comment.

@@ -6,6 +6,7 @@ using Quaneno.MIDIConverter.Core;
 using System;
 using System.Collections.Generic;
 using Quaneno.MIDIConverter.Utils;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.NY7V2
 {

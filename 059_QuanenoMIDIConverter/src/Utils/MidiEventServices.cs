@@ -3,6 +3,7 @@ using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
+using MidiEventCollection = Quaneno.MIDIConverter.Collection.MidiEventCollection;
 
 namespace Quaneno.MIDIConverter.Utils
 {

@@ -12,6 +12,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using static Quaneno.Util.ObjectUtils;
+using HeadTailEncodingFactor = Quaneno.MIDIConverter.Core.HeadTailEncodingFactor;
+using PitchFreqTable = Quaneno.MIDIConverter.Core.PitchFreqTable;
 
 namespace Quaneno.MIDIConverter.Utils
 {
@@ -373,7 +375,7 @@ namespace Quaneno.MIDIConverter.Utils
 
         internal static SourceWaveMode ConvertSourceWaveModeToEnum(string sourceMode)
         {
-            var sourceWaveMode = SourceWaveMode.Loop;
+            var sourceWaveMode = SourceWaveMode.HeadTail;
             switch (sourceMode)
             {
 
@@ -385,7 +387,7 @@ namespace Quaneno.MIDIConverter.Utils
                     }
                 case "Head+Tail":
                     {
-                        sourceWaveMode = SourceWaveMode.Loop;
+                        sourceWaveMode = SourceWaveMode.HeadTail;
                         break;
                     }
                 case "TailOnly":

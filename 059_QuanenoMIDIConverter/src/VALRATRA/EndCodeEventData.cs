@@ -3,6 +3,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.Audio.Idb2;
 using Quaneno.MIDIConverter.Utils;
 using System.Collections.Generic;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.VALRATRA
 {

@@ -5,6 +5,7 @@ using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Utils;
 using System.Linq;
+using PhValueCalculator = Quaneno.MIDIConverter.Core.PhValueCalculator;
 
 namespace Quaneno.MIDIConverter.VALRATRA
 {

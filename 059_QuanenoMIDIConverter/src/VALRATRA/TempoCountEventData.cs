@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.VALRATRA
 {

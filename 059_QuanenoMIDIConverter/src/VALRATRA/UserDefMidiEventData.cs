@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Quaneno.Audio.Midi;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;
+using IPrintData = Quaneno.MIDIConverter.Core.IPrintData;
 
 namespace Quaneno.MIDIConverter.VALRATRA
 {

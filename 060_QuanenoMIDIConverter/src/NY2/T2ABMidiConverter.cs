@@ -6,7 +6,6 @@ using Quaneno.Util;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.ServiceModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;

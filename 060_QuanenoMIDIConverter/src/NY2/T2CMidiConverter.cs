@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.ServiceModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;

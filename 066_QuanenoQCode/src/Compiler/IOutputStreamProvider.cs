@@ -50,11 +50,6 @@ namespace Quaneno.QCode.Compiler
             _filename = filename;
         }
 
-        public string FilePath
-        {
-            get { return _filename; }
-        }
-
         /// <summary>
         /// FileMode.Create truncates an existing file. The missing directory is created first.
         /// </summary>

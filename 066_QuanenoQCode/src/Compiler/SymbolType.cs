@@ -26,5 +26,7 @@ namespace Quaneno.QCode.Compiler
         REGISTER16_BIT,
         [QcText("32-bits register")] REGISTER32,
         REGISTER32_BIT,
+        PORT_BIT,
+        VARIABLE,
     }
 }

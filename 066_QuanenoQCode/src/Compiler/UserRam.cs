@@ -23,9 +23,9 @@ namespace Quaneno.QCode.Compiler
 
         public string Name { get { return this.name; } }
         /// <summary>
-        /// For example, indexX 3 with X_H gives "x3h". Any other xtype gives the "l" suffix.
+        /// For example, indexX 3 with HIGH gives "x3h". Any other xtype gives the "l" suffix.
         /// </summary>
-        public string NameX { get { return "x" + this.indexX.ToString() + (this.xtype == UserRamXType.X_H ? "h" : "l"); } }
+        public string NameX { get { return "x" + this.indexX.ToString() + (this.xtype == UserRamXType.HIGH ? "h" : "l"); } }
         public int IndexR { get { return this.indexR; } }
         public int IndexX { get { return this.indexX; } }
         public UserRamXType RamXType { get { return this.xtype; } }

@@ -34,13 +34,13 @@ namespace Quaneno.QCode.Syntax
         }
 
         /// <summary>
-        /// INVERSE and NEGATIVE are printed after the operand, every other operator before it. Both
-        /// the operator and the operand must be present.
+        /// INCREMENT and DECREMENT are printed after the operand, every other operator before it.
+        /// Both the operator and the operand must be present.
         /// </summary>
         public override string ToString()
         {
             var oid = this.Id;
-            if (oid == OperatorId.INVERSE || oid == OperatorId.NEGATIVE)
+            if (oid == OperatorId.INCREMENT || oid == OperatorId.DECREMENT)
             {
                 return Expression.ToString() + Op.ToString();
             }

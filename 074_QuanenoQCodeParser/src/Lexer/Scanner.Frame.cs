@@ -250,6 +250,7 @@ namespace Quaneno.QCode.Parser.Lexer
                 GetCode();
             }
             MarkEnd();
+            yytextOverride = null;
         }
 
         int YY_START

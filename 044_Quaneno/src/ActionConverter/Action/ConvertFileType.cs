@@ -15,6 +15,13 @@ namespace Quaneno.ActionConverter.Action
     /// <summary>
     /// 資料檔
     /// </summary>
-    vdx
+    vdx,
+
+    // The other names callers use: one data list per pin (vix), or all pins in one (vdx).
+    EachPinFile = vix,
+    None = vix,
+    SingleFile = vdx,
+    ListVdxFile = vdx,
+    NullTerminateListFile = vdx
   }
 }

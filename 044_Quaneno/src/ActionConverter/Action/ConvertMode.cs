@@ -18,6 +18,12 @@ namespace Quaneno.ActionConverter.Action
     /// 斜率
     /// </summary>
     [Description("Slope")]
-    Slope
+    Slope,
+
+    // The other names callers use: sampling at a fixed period (PWM), or slope segments.
+    [Description("Sample")]
+    PWM = Sample,
+    [Description("Slope")]
+    Segmentation = Slope
   }
 }

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Encode.Util;
+using Quaneno.Audio.Utils;
 using Quaneno.Core;
 using Quaneno.Util;
 using System;

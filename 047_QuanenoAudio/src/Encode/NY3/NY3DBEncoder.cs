@@ -799,8 +799,8 @@ namespace Quaneno.Audio.Encode.NY3
                 positive = 1;
             }
             var tempCount = 1;
-            // After the first run, temp is set to 0 or 1 instead of the EvDataType value, so later
-            // long runs carry Sign 0 or 1. Compress treats any Sign ≥ 0 as over-limit.
+            // After the first run, temp is set to 0 or 1 directly, the values of Excitation and
+            // NonExcitation, so long runs carry Sign 0 or 1. Compress treats any Sign ≥ 0 as over-limit.
             var temp = positive > 0 ? (int)EvDataType.Excitation : (int)EvDataType.NonExcitation;
             var frameMax = 0;
 

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Text;
 using NAudio.Wave;
+using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 
 namespace Quaneno.Audio.Encode.RiffWave
 {

@@ -60,6 +60,12 @@ namespace Quaneno.Audio.Wave.WaveCue
 
         public int SampleOffset { get; set; }
 
+        /// <summary>
+        /// Text of the cue point, kept in the "labl" chunk of the associated data list, not in the
+        /// cue record.
+        /// </summary>
+        public string Label { get; set; } = string.Empty;
+
         public void Serialize(BinaryWriter writer)
         {
             writer.Write(ID);

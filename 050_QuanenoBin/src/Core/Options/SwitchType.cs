@@ -11,5 +11,22 @@ public enum SwitchType
     Enabled = 0,
 
     [Description("Disable")]
-    Disabled = 1
+    Disabled = 1,
+
+    /// <summary>Neither state: no switch is set.</summary>
+    [Description("None")]
+    None = 2,
+
+    // Other names that the readers and option maps use for the two states.
+    On = Enabled,
+    ON = Enabled,
+    Enable = Enabled,
+    ENABLE = Enabled,
+    CLOSE = Enabled,
+    Self = Enabled,
+    Off = Disabled,
+    OFF = Disabled,
+    Disable = Disabled,
+    DISABLE = Disabled,
+    OPEN = Disabled
 }

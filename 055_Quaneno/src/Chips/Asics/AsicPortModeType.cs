@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Quaneno.Chips.Asics
 {
     /// <summary>

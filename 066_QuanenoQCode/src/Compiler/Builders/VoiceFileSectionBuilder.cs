@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.Builders
 {

@@ -243,7 +243,7 @@ namespace Quaneno.QCode.Compiler.Util
             switch (targetBit)
             {
                 case 1:
-                    return tempService.Request1Bit(index);
+                    return tempService.Request1Bit(index, 0);
                 case 4:
                     return tempService.Request4Bit(index);
                 case 8:

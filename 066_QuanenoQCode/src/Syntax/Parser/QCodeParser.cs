@@ -104,16 +104,16 @@ public partial class QCodeParser : Parser {
 		RULE_background1_section = 101, RULE_background2_section = 102, RULE_background3_section = 103, 
 		RULE_macro_section = 104, RULE_sentence_section = 105, RULE_subroutine_section = 106, 
 		RULE_ir_receive_section = 107, RULE_ir_receive_path = 108, RULE_path = 109, 
-		RULE_path_name = 110, RULE_cmd = 111, RULE_cmd_func_call = 112, RULE_switch_cond = 113, 
-		RULE_switch_path_list = 114, RULE_for_decl = 115, RULE_for_id_num = 116, 
-		RULE_for_step_id_num = 117, RULE_simple_ch = 118, RULE_simple_file = 119, 
-		RULE_cmd_arg = 120, RULE_cmd_arg_register = 121, RULE_cmd_arg_pin_mask = 122, 
-		RULE_cmd_arg_token = 123, RULE_cond_expr = 124, RULE_cond_target = 125, 
-		RULE_compare_op = 126, RULE_var_op_assign = 127, RULE_unary_op = 128, 
-		RULE_var_lhs = 129, RULE_var_rhs = 130, RULE_var_op_binary_expr = 131, 
-		RULE_var_op_binary_operator = 132, RULE_id_pair_expr = 133, RULE_port_mask_array = 134, 
-		RULE_pin_array = 135, RULE_file_stmt = 136, RULE_file_option_stmt = 137, 
-		RULE_signed_number = 138, RULE_id_num = 139, RULE_id_port = 140, RULE_id_pin = 141;
+		RULE_path_name = 110, RULE_cmd = 111, RULE_cmd_switch = 112, RULE_cmd_func_call = 113, 
+		RULE_switch_cond = 114, RULE_switch_path_list = 115, RULE_for_decl = 116, 
+		RULE_for_id_num = 117, RULE_for_step_id_num = 118, RULE_simple_ch = 119, 
+		RULE_simple_file = 120, RULE_cmd_arg = 121, RULE_cmd_arg_register = 122, 
+		RULE_cmd_arg_pin_mask = 123, RULE_cmd_arg_token = 124, RULE_cond_expr = 125, 
+		RULE_cond_target = 126, RULE_compare_op = 127, RULE_var_op_assign = 128, 
+		RULE_unary_op = 129, RULE_var_lhs = 130, RULE_var_rhs = 131, RULE_var_op_binary_expr = 132, 
+		RULE_var_op_binary_operator = 133, RULE_id_pair_expr = 134, RULE_port_mask_array = 135, 
+		RULE_pin_array = 136, RULE_file_stmt = 137, RULE_file_option_stmt = 138, 
+		RULE_signed_number = 139, RULE_id_num = 140, RULE_id_port = 141, RULE_id_pin = 142;
 	public static readonly string[] ruleNames = {
 		"file", "io_section", "io_stmt", "id_or_pin", "id_or_number", "io_array", 
 		"io_option_assign", "io_option_assign_value", "io_option_assign_key", 
@@ -141,11 +141,11 @@ public partial class QCodeParser : Parser {
 		"option_sub_assign", "option_value", "c_code_section", "c_line", "path_section", 
 		"interrupt_section", "background1_section", "background2_section", "background3_section", 
 		"macro_section", "sentence_section", "subroutine_section", "ir_receive_section", 
-		"ir_receive_path", "path", "path_name", "cmd", "cmd_func_call", "switch_cond", 
-		"switch_path_list", "for_decl", "for_id_num", "for_step_id_num", "simple_ch", 
-		"simple_file", "cmd_arg", "cmd_arg_register", "cmd_arg_pin_mask", "cmd_arg_token", 
-		"cond_expr", "cond_target", "compare_op", "var_op_assign", "unary_op", 
-		"var_lhs", "var_rhs", "var_op_binary_expr", "var_op_binary_operator", 
+		"ir_receive_path", "path", "path_name", "cmd", "cmd_switch", "cmd_func_call", 
+		"switch_cond", "switch_path_list", "for_decl", "for_id_num", "for_step_id_num", 
+		"simple_ch", "simple_file", "cmd_arg", "cmd_arg_register", "cmd_arg_pin_mask", 
+		"cmd_arg_token", "cond_expr", "cond_target", "compare_op", "var_op_assign", 
+		"unary_op", "var_lhs", "var_rhs", "var_op_binary_expr", "var_op_binary_operator", 
 		"id_pair_expr", "port_mask_array", "pin_array", "file_stmt", "file_option_stmt", 
 		"signed_number", "id_num", "id_port", "id_pin"
 	};
@@ -569,288 +569,288 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 339;
+			State = 341;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (((((_la - 78)) & ~0x3f) == 0 && ((1L << (_la - 78)) & ((1L << (ACTION_SECTION - 78)) | (1L << (ACTIONIO_SECTION - 78)) | (1L << (ACTIONMARK_SECTION - 78)) | (1L << (ASM_SECTION - 78)) | (1L << (BACKGROUND1_SECTION - 78)) | (1L << (BACKGROUND2_SECTION - 78)) | (1L << (BACKGROUND3_SECTION - 78)) | (1L << (CORE_SECTION - 78)) | (1L << (ENVELOPE_SECTION - 78)) | (1L << (IO_SECTION - 78)) | (1L << (IO_EXPANDER_SECTION - 78)) | (1L << (IOPIN_SECTION - 78)) | (1L << (INPUT_STATE_SECTION - 78)) | (1L << (INPUT_STATE_EXP0_SECTION - 78)) | (1L << (INPUT_STATE_EXP1_SECTION - 78)) | (1L << (INPUT_STATE_EXP2_SECTION - 78)) | (1L << (INPUT_STATE_EXP3_SECTION - 78)) | (1L << (INSTRUMENT_SECTION - 78)) | (1L << (INTERRUPT_SECTION - 78)) | (1L << (IR_RECEIVE_SECTION - 78)) | (1L << (LEDSTRING_SECTION - 78)) | (1L << (LEDSTRIP_SECTION - 78)) | (1L << (MACRO_SECTION - 78)) | (1L << (MDB_SECTION - 78)) | (1L << (MELODYMARK_STATE_SECTION - 78)) | (1L << (MEMORY_SECTION - 78)) | (1L << (MUSIC_SECTION - 78)) | (1L << (NOTEON_SECTION - 78)) | (1L << (OPTION_SECTION - 78)) | (1L << (OUTPUT_STATE_SECTION - 78)) | (1L << (OUTPUT_STATE_EXP0_SECTION - 78)) | (1L << (OUTPUT_STATE_EXP1_SECTION - 78)) | (1L << (OUTPUT_STATE_EXP2_SECTION - 78)) | (1L << (OUTPUT_STATE_EXP3_SECTION - 78)) | (1L << (PATH_SECTION - 78)) | (1L << (PWMIO_SECTION - 78)) | (1L << (PWMIO_MARK_SECTION - 78)) | (1L << (QIO_SECTION - 78)) | (1L << (QIO_CUSTOM_SECTION - 78)) | (1L << (RECORD_SECTION - 78)) | (1L << (SENTENCE_SECTION - 78)) | (1L << (SPI_FLASH_SECTION - 78)) | (1L << (SUBROUTINE_SECTION - 78)) | (1L << (STORAGE_VARIABLE_SECTION - 78)) | (1L << (SYMBOL_SECTION - 78)) | (1L << (TABLE_SECTION - 78)) | (1L << (TOUCHKEY_FILE_SECTION - 78)) | (1L << (VARIABLE_SECTION - 78)) | (1L << (VOICE_FILE_SECTION - 78)) | (1L << (VR_SECTION - 78)) | (1L << (WAVE_MARK_SECTION - 78)) | (1L << (C_CODE_SECTION - 78)) | (1L << (QFID_SECTION - 78)))) != 0)) {
 				{
-				State = 337;
+				State = 339;
 				ErrorHandler.Sync(this);
 				switch (TokenStream.LA(1)) {
 				case IO_SECTION:
 					{
-					State = 284; io_section();
+					State = 286; io_section();
 					}
 					break;
 				case IOPIN_SECTION:
 					{
-					State = 285; iopin_section();
+					State = 287; iopin_section();
 					}
 					break;
 				case IO_EXPANDER_SECTION:
 					{
-					State = 286; io_expander_section();
+					State = 288; io_expander_section();
 					}
 					break;
 				case SYMBOL_SECTION:
 					{
-					State = 287; symbol_section();
+					State = 289; symbol_section();
 					}
 					break;
 				case INPUT_STATE_SECTION:
 					{
-					State = 288; input_state_section();
+					State = 290; input_state_section();
 					}
 					break;
 				case INPUT_STATE_EXP0_SECTION:
 					{
-					State = 289; input_state_exp0_section();
+					State = 291; input_state_exp0_section();
 					}
 					break;
 				case INPUT_STATE_EXP1_SECTION:
 					{
-					State = 290; input_state_exp1_section();
+					State = 292; input_state_exp1_section();
 					}
 					break;
 				case INPUT_STATE_EXP2_SECTION:
 					{
-					State = 291; input_state_exp2_section();
+					State = 293; input_state_exp2_section();
 					}
 					break;
 				case INPUT_STATE_EXP3_SECTION:
 					{
-					State = 292; input_state_exp3_section();
+					State = 294; input_state_exp3_section();
 					}
 					break;
 				case QFID_SECTION:
 					{
-					State = 293; qfid_section();
+					State = 295; qfid_section();
 					}
 					break;
 				case MELODYMARK_STATE_SECTION:
 					{
-					State = 294; melody_mark_section();
+					State = 296; melody_mark_section();
 					}
 					break;
 				case ACTIONMARK_SECTION:
 					{
-					State = 295; action_mark_section();
+					State = 297; action_mark_section();
 					}
 					break;
 				case PWMIO_MARK_SECTION:
 					{
-					State = 296; pwmio_mark_section();
+					State = 298; pwmio_mark_section();
 					}
 					break;
 				case WAVE_MARK_SECTION:
 					{
-					State = 297; wave_mark_section();
+					State = 299; wave_mark_section();
 					}
 					break;
 				case NOTEON_SECTION:
 					{
-					State = 298; noteon_section();
+					State = 300; noteon_section();
 					}
 					break;
 				case VR_SECTION:
 					{
-					State = 299; vr_section();
+					State = 301; vr_section();
 					}
 					break;
 				case RECORD_SECTION:
 					{
-					State = 300; record_section();
+					State = 302; record_section();
 					}
 					break;
 				case OUTPUT_STATE_SECTION:
 					{
-					State = 301; output_state_section();
+					State = 303; output_state_section();
 					}
 					break;
 				case OUTPUT_STATE_EXP0_SECTION:
 					{
-					State = 302; output_state_exp0_section();
+					State = 304; output_state_exp0_section();
 					}
 					break;
 				case OUTPUT_STATE_EXP1_SECTION:
 					{
-					State = 303; output_state_exp1_section();
+					State = 305; output_state_exp1_section();
 					}
 					break;
 				case OUTPUT_STATE_EXP2_SECTION:
 					{
-					State = 304; output_state_exp2_section();
+					State = 306; output_state_exp2_section();
 					}
 					break;
 				case OUTPUT_STATE_EXP3_SECTION:
 					{
-					State = 305; output_state_exp3_section();
+					State = 307; output_state_exp3_section();
 					}
 					break;
 				case VOICE_FILE_SECTION:
 					{
-					State = 306; voice_file_section();
+					State = 308; voice_file_section();
 					}
 					break;
 				case INSTRUMENT_SECTION:
 					{
-					State = 307; instrument_section();
+					State = 309; instrument_section();
 					}
 					break;
 				case ACTION_SECTION:
 					{
-					State = 308; action_file_section();
+					State = 310; action_file_section();
 					}
 					break;
 				case PWMIO_SECTION:
 					{
-					State = 309; pwmio_section();
+					State = 311; pwmio_section();
 					}
 					break;
 				case ACTIONIO_SECTION:
 					{
-					State = 310; action_io_section();
+					State = 312; action_io_section();
 					}
 					break;
 				case MUSIC_SECTION:
 					{
-					State = 311; music_file_section();
+					State = 313; music_file_section();
 					}
 					break;
 				case MDB_SECTION:
 					{
-					State = 312; mdb_section();
+					State = 314; mdb_section();
 					}
 					break;
 				case TOUCHKEY_FILE_SECTION:
 					{
-					State = 313; touchkey_file_section();
+					State = 315; touchkey_file_section();
 					}
 					break;
 				case SPI_FLASH_SECTION:
 					{
-					State = 314; spi_flash_section();
+					State = 316; spi_flash_section();
 					}
 					break;
 				case MEMORY_SECTION:
 					{
-					State = 315; memory_section();
+					State = 317; memory_section();
 					}
 					break;
 				case ENVELOPE_SECTION:
 					{
-					State = 316; envelope_section();
+					State = 318; envelope_section();
 					}
 					break;
 				case LEDSTRING_SECTION:
 					{
-					State = 317; ledstring_section();
+					State = 319; ledstring_section();
 					}
 					break;
 				case LEDSTRIP_SECTION:
 					{
-					State = 318; ledstrip_section();
+					State = 320; ledstrip_section();
 					}
 					break;
 				case CORE_SECTION:
 					{
-					State = 319; core_section();
+					State = 321; core_section();
 					}
 					break;
 				case TABLE_SECTION:
 					{
-					State = 320; table_section();
+					State = 322; table_section();
 					}
 					break;
 				case VARIABLE_SECTION:
 					{
-					State = 321; variable_section();
+					State = 323; variable_section();
 					}
 					break;
 				case STORAGE_VARIABLE_SECTION:
 					{
-					State = 322; storage_variable_section();
+					State = 324; storage_variable_section();
 					}
 					break;
 				case ASM_SECTION:
 					{
-					State = 323; asm_section();
+					State = 325; asm_section();
 					}
 					break;
 				case QIO_SECTION:
 					{
-					State = 324; qio_section();
+					State = 326; qio_section();
 					}
 					break;
 				case QIO_CUSTOM_SECTION:
 					{
-					State = 325; qio_custom_section();
+					State = 327; qio_custom_section();
 					}
 					break;
 				case OPTION_SECTION:
 					{
-					State = 326; option_section();
+					State = 328; option_section();
 					}
 					break;
 				case C_CODE_SECTION:
 					{
-					State = 327; c_code_section();
+					State = 329; c_code_section();
 					}
 					break;
 				case PATH_SECTION:
 					{
-					State = 328; path_section();
+					State = 330; path_section();
 					}
 					break;
 				case INTERRUPT_SECTION:
 					{
-					State = 329; interrupt_section();
+					State = 331; interrupt_section();
 					}
 					break;
 				case BACKGROUND1_SECTION:
 					{
-					State = 330; background1_section();
+					State = 332; background1_section();
 					}
 					break;
 				case BACKGROUND2_SECTION:
 					{
-					State = 331; background2_section();
+					State = 333; background2_section();
 					}
 					break;
 				case BACKGROUND3_SECTION:
 					{
-					State = 332; background3_section();
+					State = 334; background3_section();
 					}
 					break;
 				case MACRO_SECTION:
 					{
-					State = 333; macro_section();
+					State = 335; macro_section();
 					}
 					break;
 				case SENTENCE_SECTION:
 					{
-					State = 334; sentence_section();
+					State = 336; sentence_section();
 					}
 					break;
 				case SUBROUTINE_SECTION:
 					{
-					State = 335; subroutine_section();
+					State = 337; subroutine_section();
 					}
 					break;
 				case IR_RECEIVE_SECTION:
 					{
-					State = 336; ir_receive_section();
+					State = 338; ir_receive_section();
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 341;
+				State = 343;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 342; Match(Eof);
+			State = 344; Match(Eof);
 			}
 		}
 		catch (RecognitionException re) {
@@ -900,17 +900,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 344; Match(IO_SECTION);
-			State = 348;
+			State = 346; Match(IO_SECTION);
+			State = 350;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << PIN) | (1L << ID))) != 0)) {
 				{
 				{
-				State = 345; io_stmt();
+				State = 347; io_stmt();
 				}
 				}
-				State = 350;
+				State = 352;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -1018,36 +1018,36 @@ public partial class QCodeParser : Parser {
 		Io_stmtContext _localctx = new Io_stmtContext(Context, State);
 		EnterRule(_localctx, 4, RULE_io_stmt);
 		try {
-			State = 365;
+			State = 367;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,3,Context) ) {
 			case 1:
 				_localctx = new Io_stmt_array2DContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 351; id_or_pin();
-				State = 352; Match(EQU);
-				State = 353; io_array();
-				State = 354; Match(STAR);
+				State = 353; id_or_pin();
+				State = 354; Match(EQU);
 				State = 355; io_array();
+				State = 356; Match(STAR);
+				State = 357; io_array();
 				}
 				break;
 			case 2:
 				_localctx = new Io_stmt_arrayContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 357; id_or_pin();
-				State = 358; Match(EQU);
-				State = 359; io_array();
+				State = 359; id_or_pin();
+				State = 360; Match(EQU);
+				State = 361; io_array();
 				}
 				break;
 			case 3:
 				_localctx = new Io_stmt_simple_optionContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 361; id_or_pin();
-				State = 362; Match(EQU);
-				State = 363; id_or_number();
+				State = 363; id_or_pin();
+				State = 364; Match(EQU);
+				State = 365; id_or_number();
 				}
 				break;
 			}
@@ -1095,7 +1095,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 367;
+			State = 369;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << PIN) | (1L << ID))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -1148,7 +1148,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 369;
+			State = 371;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -1217,57 +1217,57 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 371; Match(LBRACKET);
-			State = 386;
+			State = 373; Match(LBRACKET);
+			State = 388;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << PIN) | (1L << GND) | (1L << VDD) | (1L << ID))) != 0)) {
 				{
-				State = 374;
+				State = 376;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,4,Context) ) {
 				case 1:
 					{
-					State = 372; io_option_assign();
+					State = 374; io_option_assign();
 					}
 					break;
 				case 2:
 					{
-					State = 373; io_option_pin();
+					State = 375; io_option_pin();
 					}
 					break;
 				}
-				State = 383;
+				State = 385;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (_la==COMMA) {
 					{
 					{
-					State = 376; Match(COMMA);
-					State = 379;
+					State = 378; Match(COMMA);
+					State = 381;
 					ErrorHandler.Sync(this);
 					switch ( Interpreter.AdaptivePredict(TokenStream,5,Context) ) {
 					case 1:
 						{
-						State = 377; io_option_assign();
+						State = 379; io_option_assign();
 						}
 						break;
 					case 2:
 						{
-						State = 378; io_option_pin();
+						State = 380; io_option_pin();
 						}
 						break;
 					}
 					}
 					}
-					State = 385;
+					State = 387;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
 				}
 			}
 
-			State = 388; Match(RBRACKET);
+			State = 390; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -1316,9 +1316,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 390; io_option_assign_key();
-			State = 391; Match(COLON);
-			State = 392; io_option_assign_value();
+			State = 392; io_option_assign_key();
+			State = 393; Match(COLON);
+			State = 394; io_option_assign_value();
 			}
 		}
 		catch (RecognitionException re) {
@@ -1364,7 +1364,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 394;
+			State = 396;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PIN) | (1L << NUMBER) | (1L << ID))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -1418,7 +1418,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 396;
+			State = 398;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << PIN) | (1L << ID))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -1472,7 +1472,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 398;
+			State = 400;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PIN) | (1L << GND) | (1L << VDD))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -1530,17 +1530,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 400; Match(IOPIN_SECTION);
-			State = 404;
+			State = 402; Match(IOPIN_SECTION);
+			State = 406;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 401; iopin_stmt();
+				State = 403; iopin_stmt();
 				}
 				}
-				State = 406;
+				State = 408;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -1613,23 +1613,23 @@ public partial class QCodeParser : Parser {
 		Iopin_stmtContext _localctx = new Iopin_stmtContext(Context, State);
 		EnterRule(_localctx, 22, RULE_iopin_stmt);
 		try {
-			State = 411;
+			State = 413;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,9,Context) ) {
 			case 1:
 				_localctx = new Iopin_assign_stmtContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 407; Match(ID);
-				State = 408; Match(EQU);
-				State = 409; iopin_rhs();
+				State = 409; Match(ID);
+				State = 410; Match(EQU);
+				State = 411; iopin_rhs();
 				}
 				break;
 			case 2:
 				_localctx = new Iopin_id_stmtContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 410; Match(ID);
+				State = 412; Match(ID);
 				}
 				break;
 			}
@@ -1747,53 +1747,53 @@ public partial class QCodeParser : Parser {
 		EnterRule(_localctx, 24, RULE_iopin_rhs);
 		int _la;
 		try {
-			State = 429;
+			State = 431;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,11,Context) ) {
 			case 1:
 				_localctx = new Iopin_rhs_matrixContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 413; Match(NUMBER);
-				State = 414; Match(STAR);
 				State = 415; Match(NUMBER);
+				State = 416; Match(STAR);
+				State = 417; Match(NUMBER);
 				}
 				break;
 			case 2:
 				_localctx = new Iopin_rhs_numContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 416; Match(NUMBER);
+				State = 418; Match(NUMBER);
 				}
 				break;
 			case 3:
 				_localctx = new Iopin_rhs_idContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 417; Match(ID);
+				State = 419; Match(ID);
 				}
 				break;
 			case 4:
 				_localctx = new Iopin_rhs_modeContext(_localctx);
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 418; Match(LBRACKET);
-				State = 419; iopin_mode();
-				State = 424;
+				State = 420; Match(LBRACKET);
+				State = 421; iopin_mode();
+				State = 426;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (_la==COMMA) {
 					{
 					{
-					State = 420; Match(COMMA);
-					State = 421; iopin_mode();
+					State = 422; Match(COMMA);
+					State = 423; iopin_mode();
 					}
 					}
-					State = 426;
+					State = 428;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 427; Match(RBRACKET);
+				State = 429; Match(RBRACKET);
 				}
 				break;
 			}
@@ -1842,16 +1842,16 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 432;
+			State = 434;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			do {
 				{
 				{
-				State = 431; Match(ID);
+				State = 433; Match(ID);
 				}
 				}
-				State = 434;
+				State = 436;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			} while ( _la==ID );
@@ -1904,17 +1904,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 436; Match(IO_EXPANDER_SECTION);
-			State = 440;
+			State = 438; Match(IO_EXPANDER_SECTION);
+			State = 442;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==PIN || _la==ID) {
 				{
 				{
-				State = 437; io_expander_stmt();
+				State = 439; io_expander_stmt();
 				}
 				}
-				State = 442;
+				State = 444;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2016,36 +2016,36 @@ public partial class QCodeParser : Parser {
 		Io_expander_stmtContext _localctx = new Io_expander_stmtContext(Context, State);
 		EnterRule(_localctx, 30, RULE_io_expander_stmt);
 		try {
-			State = 455;
+			State = 457;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,14,Context) ) {
 			case 1:
 				_localctx = new Io_expander_matrix_stmtContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 443; Match(ID);
-				State = 444; Match(EQU);
-				State = 445; io_expander_pin_array();
-				State = 446; Match(STAR);
+				State = 445; Match(ID);
+				State = 446; Match(EQU);
 				State = 447; io_expander_pin_array();
+				State = 448; Match(STAR);
+				State = 449; io_expander_pin_array();
 				}
 				break;
 			case 2:
 				_localctx = new Io_expander_option_stmtContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 449; Match(ID);
-				State = 450; Match(EQU);
-				State = 451; io_expander_option_value();
+				State = 451; Match(ID);
+				State = 452; Match(EQU);
+				State = 453; io_expander_option_value();
 				}
 				break;
 			case 3:
 				_localctx = new Io_expander_pin_setting_stmtContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 452; Match(PIN);
-				State = 453; Match(EQU);
-				State = 454; io_expander_setting_array();
+				State = 454; Match(PIN);
+				State = 455; Match(EQU);
+				State = 456; io_expander_setting_array();
 				}
 				break;
 			}
@@ -2101,7 +2101,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 457;
+			State = 459;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << PIN) | (1L << TIME_S) | (1L << TIME_MS) | (1L << TIME_US) | (1L << MHZ) | (1L << KHZ) | (1L << HZ) | (1L << NUMBER) | (1L << FLOAT) | (1L << ID))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -2164,23 +2164,23 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 459; Match(LBRACKET);
-			State = 460; io_option_pin();
-			State = 465;
+			State = 461; Match(LBRACKET);
+			State = 462; io_option_pin();
+			State = 467;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 461; Match(COMMA);
-				State = 462; io_option_pin();
+				State = 463; Match(COMMA);
+				State = 464; io_option_pin();
 				}
 				}
-				State = 467;
+				State = 469;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 468; Match(RBRACKET);
+			State = 470; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -2235,23 +2235,23 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 470; Match(LBRACKET);
-			State = 471; io_option_assign();
-			State = 476;
+			State = 472; Match(LBRACKET);
+			State = 473; io_option_assign();
+			State = 478;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 472; Match(COMMA);
-				State = 473; io_option_assign();
+				State = 474; Match(COMMA);
+				State = 475; io_option_assign();
 				}
 				}
-				State = 478;
+				State = 480;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 479; Match(RBRACKET);
+			State = 481; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -2301,17 +2301,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 481; Match(SYMBOL_SECTION);
-			State = 485;
+			State = 483; Match(SYMBOL_SECTION);
+			State = 487;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 482; symbol_stmt();
+				State = 484; symbol_stmt();
 				}
 				}
-				State = 487;
+				State = 489;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2361,14 +2361,14 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 488; Match(ID);
-			State = 489; Match(EQU);
-			State = 491;
+			State = 490; Match(ID);
+			State = 491; Match(EQU);
+			State = 493;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,18,Context) ) {
 			case 1:
 				{
-				State = 490; var_rhs();
+				State = 492; var_rhs();
 				}
 				break;
 			}
@@ -2421,17 +2421,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 493; Match(INPUT_STATE_SECTION);
-			State = 497;
+			State = 495; Match(INPUT_STATE_SECTION);
+			State = 499;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 494; input_state_stmt();
+				State = 496; input_state_stmt();
 				}
 				}
-				State = 499;
+				State = 501;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2485,20 +2485,20 @@ public partial class QCodeParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 500; Match(ID);
-			State = 501; Match(COLON);
-			State = 505;
+			State = 502; Match(ID);
+			State = 503; Match(COLON);
+			State = 507;
 			ErrorHandler.Sync(this);
 			_alt = Interpreter.AdaptivePredict(TokenStream,20,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					{
 					{
-					State = 502; input_state_path();
+					State = 504; input_state_path();
 					}
 					} 
 				}
-				State = 507;
+				State = 509;
 				ErrorHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(TokenStream,20,Context);
 			}
@@ -2589,31 +2589,31 @@ public partial class QCodeParser : Parser {
 		Input_state_pathContext _localctx = new Input_state_pathContext(Context, State);
 		EnterRule(_localctx, 46, RULE_input_state_path);
 		try {
-			State = 514;
+			State = 516;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,21,Context) ) {
 			case 1:
 				_localctx = new Input_state_updown_pathContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 508; Match(ID);
-				State = 509; Match(SLASH);
 				State = 510; Match(ID);
+				State = 511; Match(SLASH);
+				State = 512; Match(ID);
 				}
 				break;
 			case 2:
 				_localctx = new Input_state_up_pathContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 511; Match(ID);
+				State = 513; Match(ID);
 				}
 				break;
 			case 3:
 				_localctx = new Inupt_state_down_pathContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 512; Match(SLASH);
-				State = 513; Match(ID);
+				State = 514; Match(SLASH);
+				State = 515; Match(ID);
 				}
 				break;
 			}
@@ -2665,17 +2665,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 516; Match(INPUT_STATE_EXP0_SECTION);
-			State = 520;
+			State = 518; Match(INPUT_STATE_EXP0_SECTION);
+			State = 522;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 517; input_state_stmt();
+				State = 519; input_state_stmt();
 				}
 				}
-				State = 522;
+				State = 524;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2728,17 +2728,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 523; Match(INPUT_STATE_EXP1_SECTION);
-			State = 527;
+			State = 525; Match(INPUT_STATE_EXP1_SECTION);
+			State = 529;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 524; input_state_stmt();
+				State = 526; input_state_stmt();
 				}
 				}
-				State = 529;
+				State = 531;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2791,17 +2791,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 530; Match(INPUT_STATE_EXP2_SECTION);
-			State = 534;
+			State = 532; Match(INPUT_STATE_EXP2_SECTION);
+			State = 536;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 531; input_state_stmt();
+				State = 533; input_state_stmt();
 				}
 				}
-				State = 536;
+				State = 538;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2854,17 +2854,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 537; Match(INPUT_STATE_EXP3_SECTION);
-			State = 541;
+			State = 539; Match(INPUT_STATE_EXP3_SECTION);
+			State = 543;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 538; input_state_stmt();
+				State = 540; input_state_stmt();
 				}
 				}
-				State = 543;
+				State = 545;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2917,17 +2917,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 544; Match(QFID_SECTION);
-			State = 548;
+			State = 546; Match(QFID_SECTION);
+			State = 550;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 545; qfid_stmt();
+				State = 547; qfid_stmt();
 				}
 				}
-				State = 550;
+				State = 552;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -2981,20 +2981,20 @@ public partial class QCodeParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 551; Match(ID);
-			State = 552; Match(COLON);
-			State = 556;
+			State = 553; Match(ID);
+			State = 554; Match(COLON);
+			State = 558;
 			ErrorHandler.Sync(this);
 			_alt = Interpreter.AdaptivePredict(TokenStream,27,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					{
 					{
-					State = 553; input_state_path();
+					State = 555; input_state_path();
 					}
 					} 
 				}
-				State = 558;
+				State = 560;
 				ErrorHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(TokenStream,27,Context);
 			}
@@ -3047,17 +3047,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 559; Match(MELODYMARK_STATE_SECTION);
-			State = 563;
+			State = 561; Match(MELODYMARK_STATE_SECTION);
+			State = 565;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 560; mark_stmt();
+				State = 562; mark_stmt();
 				}
 				}
-				State = 565;
+				State = 567;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3110,17 +3110,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 566; Match(ACTIONMARK_SECTION);
-			State = 570;
+			State = 568; Match(ACTIONMARK_SECTION);
+			State = 572;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 567; mark_stmt();
+				State = 569; mark_stmt();
 				}
 				}
-				State = 572;
+				State = 574;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3173,17 +3173,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 573; Match(PWMIO_MARK_SECTION);
-			State = 577;
+			State = 575; Match(PWMIO_MARK_SECTION);
+			State = 579;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 574; mark_stmt();
+				State = 576; mark_stmt();
 				}
 				}
-				State = 579;
+				State = 581;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3236,17 +3236,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 580; Match(WAVE_MARK_SECTION);
-			State = 584;
+			State = 582; Match(WAVE_MARK_SECTION);
+			State = 586;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 581; mark_stmt();
+				State = 583; mark_stmt();
 				}
 				}
-				State = 586;
+				State = 588;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3299,17 +3299,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 587; Match(NOTEON_SECTION);
-			State = 591;
+			State = 589; Match(NOTEON_SECTION);
+			State = 593;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 588; mark_stmt();
+				State = 590; mark_stmt();
 				}
 				}
-				State = 593;
+				State = 595;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3363,20 +3363,20 @@ public partial class QCodeParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 594; Match(ID);
-			State = 595; Match(COLON);
-			State = 599;
+			State = 596; Match(ID);
+			State = 597; Match(COLON);
+			State = 601;
 			ErrorHandler.Sync(this);
 			_alt = Interpreter.AdaptivePredict(TokenStream,33,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					{
 					{
-					State = 596; target_path();
+					State = 598; target_path();
 					}
 					} 
 				}
-				State = 601;
+				State = 603;
 				ErrorHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(TokenStream,33,Context);
 			}
@@ -3429,17 +3429,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 602; Match(VR_SECTION);
-			State = 606;
+			State = 604; Match(VR_SECTION);
+			State = 608;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 603; vr_stmt();
+				State = 605; vr_stmt();
 				}
 				}
-				State = 608;
+				State = 610;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3486,19 +3486,19 @@ public partial class QCodeParser : Parser {
 		Vr_stmtContext _localctx = new Vr_stmtContext(Context, State);
 		EnterRule(_localctx, 74, RULE_vr_stmt);
 		try {
-			State = 611;
+			State = 613;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,35,Context) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 609; vr_stmt_option();
+				State = 611; vr_stmt_option();
 				}
 				break;
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 610; Match(ID);
+				State = 612; Match(ID);
 				}
 				break;
 			}
@@ -3547,9 +3547,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 613; Match(ID);
-			State = 614; Match(EQU);
 			State = 615; Match(ID);
+			State = 616; Match(EQU);
+			State = 617; Match(ID);
 			}
 		}
 		catch (RecognitionException re) {
@@ -3599,17 +3599,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 617; Match(RECORD_SECTION);
-			State = 621;
+			State = 619; Match(RECORD_SECTION);
+			State = 623;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 618; record_stmt();
+				State = 620; record_stmt();
 				}
 				}
-				State = 623;
+				State = 625;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -3658,19 +3658,19 @@ public partial class QCodeParser : Parser {
 		Record_stmtContext _localctx = new Record_stmtContext(Context, State);
 		EnterRule(_localctx, 80, RULE_record_stmt);
 		try {
-			State = 626;
+			State = 628;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,37,Context) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 624; record_block();
+				State = 626; record_block();
 				}
 				break;
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 625; record_option();
+				State = 627; record_option();
 				}
 				break;
 			}
@@ -3719,9 +3719,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 628; Match(ID);
-			State = 629; Match(EQU);
-			State = 630; record_option_value();
+			State = 630; Match(ID);
+			State = 631; Match(EQU);
+			State = 632; record_option_value();
 			}
 		}
 		catch (RecognitionException re) {
@@ -3778,25 +3778,25 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 632; Match(ID);
-			State = 633; Match(EQU);
-			State = 634; Match(LBRACKET);
-			State = 635; record_detail();
-			State = 640;
+			State = 634; Match(ID);
+			State = 635; Match(EQU);
+			State = 636; Match(LBRACKET);
+			State = 637; record_detail();
+			State = 642;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 636; Match(COMMA);
-				State = 637; record_detail();
+				State = 638; Match(COMMA);
+				State = 639; record_detail();
 				}
 				}
-				State = 642;
+				State = 644;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 643; Match(RBRACKET);
+			State = 645; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -3843,9 +3843,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 645; Match(ID);
-			State = 646; Match(COLON);
-			State = 647; record_option_value();
+			State = 647; Match(ID);
+			State = 648; Match(COLON);
+			State = 649; record_option_value();
 			}
 		}
 		catch (RecognitionException re) {
@@ -3900,7 +3900,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 649;
+			State = 651;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PIN) | (1L << TIME_S) | (1L << TIME_MS) | (1L << TIME_US) | (1L << SIZE) | (1L << MHZ) | (1L << KHZ) | (1L << HZ) | (1L << PERCENT) | (1L << NUMBER) | (1L << FLOAT) | (1L << ID))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -3951,7 +3951,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 651; Match(ID);
+			State = 653; Match(ID);
 			}
 		}
 		catch (RecognitionException re) {
@@ -4001,17 +4001,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 653; Match(OUTPUT_STATE_SECTION);
-			State = 657;
+			State = 655; Match(OUTPUT_STATE_SECTION);
+			State = 659;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 654; output_state_stmt();
+				State = 656; output_state_stmt();
 				}
 				}
-				State = 659;
+				State = 661;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4065,20 +4065,20 @@ public partial class QCodeParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 660; Match(ID);
-			State = 661; Match(COLON);
-			State = 665;
+			State = 662; Match(ID);
+			State = 663; Match(COLON);
+			State = 667;
 			ErrorHandler.Sync(this);
 			_alt = Interpreter.AdaptivePredict(TokenStream,40,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					{
 					{
-					State = 662; output_state_value();
+					State = 664; output_state_value();
 					}
 					} 
 				}
-				State = 667;
+				State = 669;
 				ErrorHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(TokenStream,40,Context);
 			}
@@ -4126,7 +4126,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 668;
+			State = 670;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -4184,17 +4184,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 670; Match(OUTPUT_STATE_EXP0_SECTION);
-			State = 674;
+			State = 672; Match(OUTPUT_STATE_EXP0_SECTION);
+			State = 676;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 671; output_state_stmt();
+				State = 673; output_state_stmt();
 				}
 				}
-				State = 676;
+				State = 678;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4247,17 +4247,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 677; Match(OUTPUT_STATE_EXP1_SECTION);
-			State = 681;
+			State = 679; Match(OUTPUT_STATE_EXP1_SECTION);
+			State = 683;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 678; output_state_stmt();
+				State = 680; output_state_stmt();
 				}
 				}
-				State = 683;
+				State = 685;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4310,17 +4310,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 684; Match(OUTPUT_STATE_EXP2_SECTION);
-			State = 688;
+			State = 686; Match(OUTPUT_STATE_EXP2_SECTION);
+			State = 690;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 685; output_state_stmt();
+				State = 687; output_state_stmt();
 				}
 				}
-				State = 690;
+				State = 692;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4373,17 +4373,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 691; Match(OUTPUT_STATE_EXP3_SECTION);
-			State = 695;
+			State = 693; Match(OUTPUT_STATE_EXP3_SECTION);
+			State = 697;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 692; output_state_stmt();
+				State = 694; output_state_stmt();
 				}
 				}
-				State = 697;
+				State = 699;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4436,17 +4436,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 698; Match(VOICE_FILE_SECTION);
-			State = 702;
+			State = 700; Match(VOICE_FILE_SECTION);
+			State = 704;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 699; voice_file();
+				State = 701; voice_file();
 				}
 				}
-				State = 704;
+				State = 706;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4499,17 +4499,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 705; Match(INSTRUMENT_SECTION);
-			State = 709;
+			State = 707; Match(INSTRUMENT_SECTION);
+			State = 711;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 706; voice_file();
+				State = 708; voice_file();
 				}
 				}
-				State = 711;
+				State = 713;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4570,28 +4570,28 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 712; Match(ID);
-			State = 713; Match(EQU);
 			State = 714; Match(ID);
-			State = 721;
+			State = 715; Match(EQU);
+			State = 716; Match(ID);
+			State = 723;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 715; Match(COMMA);
-				State = 717;
+				State = 717; Match(COMMA);
+				State = 719;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,47,Context) ) {
 				case 1:
 					{
-					State = 716; voice_param();
+					State = 718; voice_param();
 					}
 					break;
 				}
 				}
 				}
-				State = 723;
+				State = 725;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4667,16 +4667,16 @@ public partial class QCodeParser : Parser {
 		EnterRule(_localctx, 112, RULE_voice_param);
 		int _la;
 		try {
-			State = 728;
+			State = 730;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,49,Context) ) {
 			case 1:
 				_localctx = new Voice_param_keyvalContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 724; Match(ID);
-				State = 725; Match(EQU);
-				State = 726;
+				State = 726; Match(ID);
+				State = 727; Match(EQU);
+				State = 728;
 				_la = TokenStream.LA(1);
 				if ( !(_la==NUMBER || _la==ID) ) {
 				ErrorHandler.RecoverInline(this);
@@ -4691,7 +4691,7 @@ public partial class QCodeParser : Parser {
 				_localctx = new Voice_param_keyContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 727;
+				State = 729;
 				_la = TokenStream.LA(1);
 				if ( !(_la==NUMBER || _la==ID) ) {
 				ErrorHandler.RecoverInline(this);
@@ -4751,17 +4751,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 730; Match(ACTION_SECTION);
-			State = 734;
+			State = 732; Match(ACTION_SECTION);
+			State = 736;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 731; voice_file();
+				State = 733; voice_file();
 				}
 				}
-				State = 736;
+				State = 738;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4814,17 +4814,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 737; Match(PWMIO_SECTION);
-			State = 741;
+			State = 739; Match(PWMIO_SECTION);
+			State = 743;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 738; pwmio_stmt();
+				State = 740; pwmio_stmt();
 				}
 				}
-				State = 743;
+				State = 745;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -4873,19 +4873,19 @@ public partial class QCodeParser : Parser {
 		Pwmio_stmtContext _localctx = new Pwmio_stmtContext(Context, State);
 		EnterRule(_localctx, 118, RULE_pwmio_stmt);
 		try {
-			State = 746;
+			State = 748;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,52,Context) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 744; pwmio_config_stmt();
+				State = 746; pwmio_config_stmt();
 				}
 				break;
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 745; option_assign();
+				State = 747; option_assign();
 				}
 				break;
 			}
@@ -4937,19 +4937,19 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 748; Match(ID);
-			State = 749; Match(EQU);
-			State = 752;
+			State = 750; Match(ID);
+			State = 751; Match(EQU);
+			State = 754;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,53,Context) ) {
 			case 1:
 				{
-				State = 750; pwmio_pin_list();
+				State = 752; pwmio_pin_list();
 				}
 				break;
 			case 2:
 				{
-				State = 751; pwmio_signal_list();
+				State = 753; pwmio_signal_list();
 				}
 				break;
 			}
@@ -5005,23 +5005,23 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 754; Match(LBRACKET);
-			State = 755; Match(PIN);
-			State = 760;
+			State = 756; Match(LBRACKET);
+			State = 757; Match(PIN);
+			State = 762;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 756; Match(COMMA);
-				State = 757; Match(PIN);
+				State = 758; Match(COMMA);
+				State = 759; Match(PIN);
 				}
 				}
-				State = 762;
+				State = 764;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 763; Match(RBRACKET);
+			State = 765; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -5076,23 +5076,23 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 765; Match(LBRACKET);
-			State = 766; pwmio_signal();
-			State = 771;
+			State = 767; Match(LBRACKET);
+			State = 768; pwmio_signal();
+			State = 773;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 767; Match(COMMA);
-				State = 768; pwmio_signal();
+				State = 769; Match(COMMA);
+				State = 770; pwmio_signal();
 				}
 				}
-				State = 773;
+				State = 775;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 774; Match(RBRACKET);
+			State = 776; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -5137,7 +5137,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 776;
+			State = 778;
 			_la = TokenStream.LA(1);
 			if ( !(_la==SIMPLE_FILENAME || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -5195,17 +5195,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 778; Match(ACTIONIO_SECTION);
-			State = 782;
+			State = 780; Match(ACTIONIO_SECTION);
+			State = 784;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 779; pwmio_stmt();
+				State = 781; pwmio_stmt();
 				}
 				}
-				State = 784;
+				State = 786;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5258,17 +5258,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 785; Match(MUSIC_SECTION);
-			State = 789;
+			State = 787; Match(MUSIC_SECTION);
+			State = 791;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 786; voice_file();
+				State = 788; voice_file();
 				}
 				}
-				State = 791;
+				State = 793;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5321,17 +5321,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 792; Match(MDB_SECTION);
-			State = 796;
+			State = 794; Match(MDB_SECTION);
+			State = 798;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 793; file_stmt();
+				State = 795; file_stmt();
 				}
 				}
-				State = 798;
+				State = 800;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5384,17 +5384,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 799; Match(TOUCHKEY_FILE_SECTION);
-			State = 803;
+			State = 801; Match(TOUCHKEY_FILE_SECTION);
+			State = 805;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 800; file_stmt();
+				State = 802; file_stmt();
 				}
 				}
-				State = 805;
+				State = 807;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5447,17 +5447,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 806; Match(SPI_FLASH_SECTION);
-			State = 810;
+			State = 808; Match(SPI_FLASH_SECTION);
+			State = 812;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 807; file_option_stmt();
+				State = 809; file_option_stmt();
 				}
 				}
-				State = 812;
+				State = 814;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5510,17 +5510,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 813; Match(MEMORY_SECTION);
-			State = 817;
+			State = 815; Match(MEMORY_SECTION);
+			State = 819;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 814; file_option_stmt();
+				State = 816; file_option_stmt();
 				}
 				}
-				State = 819;
+				State = 821;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5573,17 +5573,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 820; Match(ENVELOPE_SECTION);
-			State = 824;
+			State = 822; Match(ENVELOPE_SECTION);
+			State = 826;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 821; file_option_stmt();
+				State = 823; file_option_stmt();
 				}
 				}
-				State = 826;
+				State = 828;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5636,17 +5636,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 827; Match(LEDSTRING_SECTION);
-			State = 831;
+			State = 829; Match(LEDSTRING_SECTION);
+			State = 833;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 828; file_option_stmt();
+				State = 830; file_option_stmt();
 				}
 				}
-				State = 833;
+				State = 835;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5699,17 +5699,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 834; Match(LEDSTRIP_SECTION);
-			State = 838;
+			State = 836; Match(LEDSTRIP_SECTION);
+			State = 840;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 835; ledstrip_stmt();
+				State = 837; ledstrip_stmt();
 				}
 				}
-				State = 840;
+				State = 842;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5771,9 +5771,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 841; Match(ID);
-			State = 842; Match(EQU);
-			State = 843;
+			State = 843; Match(ID);
+			State = 844; Match(EQU);
+			State = 845;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -5782,25 +5782,25 @@ public partial class QCodeParser : Parser {
 				ErrorHandler.ReportMatch(this);
 			    Consume();
 			}
-			State = 850;
+			State = 852;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 844; Match(COMMA);
-				State = 846;
+				State = 846; Match(COMMA);
+				State = 848;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,65,Context) ) {
 				case 1:
 					{
-					State = 845; ledstrip_file_option();
+					State = 847; ledstrip_file_option();
 					}
 					break;
 				}
 				}
 				}
-				State = 852;
+				State = 854;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5852,9 +5852,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 853; Match(ID);
-			State = 854; Match(EQU);
-			State = 855;
+			State = 855; Match(ID);
+			State = 856; Match(EQU);
+			State = 857;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -5912,17 +5912,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 857; Match(CORE_SECTION);
-			State = 861;
+			State = 859; Match(CORE_SECTION);
+			State = 863;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 858; file_option_stmt();
+				State = 860; file_option_stmt();
 				}
 				}
-				State = 863;
+				State = 865;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -5975,17 +5975,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 864; Match(TABLE_SECTION);
-			State = 868;
+			State = 866; Match(TABLE_SECTION);
+			State = 870;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 865; table_stmt();
+				State = 867; table_stmt();
 				}
 				}
-				State = 870;
+				State = 872;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6045,36 +6045,36 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 871; Match(ID);
-			State = 872; Match(COLON);
-			State = 873; Match(LBRACE);
-			State = 878;
+			State = 873; Match(ID);
+			State = 874; Match(COLON);
+			State = 875; Match(LBRACE);
+			State = 880;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA || _la==LBRACKET) {
 				{
-				State = 876;
+				State = 878;
 				ErrorHandler.Sync(this);
 				switch (TokenStream.LA(1)) {
 				case LBRACKET:
 					{
-					State = 874; table_row();
+					State = 876; table_row();
 					}
 					break;
 				case COMMA:
 					{
-					State = 875; Match(COMMA);
+					State = 877; Match(COMMA);
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 880;
+				State = 882;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 881; Match(RBRACE);
+			State = 883; Match(RBRACE);
 			}
 		}
 		catch (RecognitionException re) {
@@ -6129,36 +6129,36 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 883; Match(LBRACKET);
-			State = 888;
+			State = 885; Match(LBRACKET);
+			State = 890;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << NUMBER) | (1L << ID) | (1L << COMMA) | (1L << SUB))) != 0)) {
 				{
-				State = 886;
+				State = 888;
 				ErrorHandler.Sync(this);
 				switch (TokenStream.LA(1)) {
 				case NUMBER:
 				case ID:
 				case SUB:
 					{
-					State = 884; table_value();
+					State = 886; table_value();
 					}
 					break;
 				case COMMA:
 					{
-					State = 885; Match(COMMA);
+					State = 887; Match(COMMA);
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 890;
+				State = 892;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 891; Match(RBRACKET);
+			State = 893; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -6202,20 +6202,20 @@ public partial class QCodeParser : Parser {
 		Table_valueContext _localctx = new Table_valueContext(Context, State);
 		EnterRule(_localctx, 158, RULE_table_value);
 		try {
-			State = 895;
+			State = 897;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case ID:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 893; Match(ID);
+				State = 895; Match(ID);
 				}
 				break;
 			case NUMBER:
 			case SUB:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 894; signed_number();
+				State = 896; signed_number();
 				}
 				break;
 			default:
@@ -6269,17 +6269,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 897; Match(VARIABLE_SECTION);
-			State = 901;
+			State = 899; Match(VARIABLE_SECTION);
+			State = 903;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 898; variable_stmt();
+				State = 900; variable_stmt();
 				}
 				}
-				State = 903;
+				State = 905;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6337,25 +6337,25 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 904; Match(ID);
-			State = 905; Match(COLON);
-			State = 914;
+			State = 906; Match(ID);
+			State = 907; Match(COLON);
+			State = 916;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,76,Context) ) {
 			case 1:
 				{
-				State = 906; variable_def();
-				State = 911;
+				State = 908; variable_def();
+				State = 913;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (_la==COMMA) {
 					{
 					{
-					State = 907; Match(COMMA);
-					State = 908; variable_def();
+					State = 909; Match(COMMA);
+					State = 910; variable_def();
 					}
 					}
-					State = 913;
+					State = 915;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
@@ -6431,23 +6431,23 @@ public partial class QCodeParser : Parser {
 		Variable_defContext _localctx = new Variable_defContext(Context, State);
 		EnterRule(_localctx, 164, RULE_variable_def);
 		try {
-			State = 920;
+			State = 922;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,77,Context) ) {
 			case 1:
 				_localctx = new Variable_initContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 916; Match(ID);
-				State = 917; Match(EQU);
-				State = 918; signed_number();
+				State = 918; Match(ID);
+				State = 919; Match(EQU);
+				State = 920; signed_number();
 				}
 				break;
 			case 2:
 				_localctx = new Variable_idContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 919; Match(ID);
+				State = 921; Match(ID);
 				}
 				break;
 			}
@@ -6499,17 +6499,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 922; Match(STORAGE_VARIABLE_SECTION);
-			State = 926;
+			State = 924; Match(STORAGE_VARIABLE_SECTION);
+			State = 928;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 923; variable_stmt();
+				State = 925; variable_stmt();
 				}
 				}
-				State = 928;
+				State = 930;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6562,17 +6562,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 929; Match(ASM_SECTION);
-			State = 933;
+			State = 931; Match(ASM_SECTION);
+			State = 935;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 930; asm_stmt();
+				State = 932; asm_stmt();
 				}
 				}
-				State = 935;
+				State = 937;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6625,22 +6625,22 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 936; Match(ID);
-			State = 937; Match(LBRACE);
-			State = 941;
+			State = 938; Match(ID);
+			State = 939; Match(LBRACE);
+			State = 943;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ASM_LINE) {
 				{
 				{
-				State = 938; Match(ASM_LINE);
+				State = 940; Match(ASM_LINE);
 				}
 				}
-				State = 943;
+				State = 945;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 944; Match(RBRACE);
+			State = 946; Match(RBRACE);
 			}
 		}
 		catch (RecognitionException re) {
@@ -6690,17 +6690,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 946; Match(QIO_SECTION);
-			State = 950;
+			State = 948; Match(QIO_SECTION);
+			State = 952;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 947; qio_config_stmt();
+				State = 949; qio_config_stmt();
 				}
 				}
-				State = 952;
+				State = 954;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6751,21 +6751,21 @@ public partial class QCodeParser : Parser {
 		Qio_config_stmtContext _localctx = new Qio_config_stmtContext(Context, State);
 		EnterRule(_localctx, 174, RULE_qio_config_stmt);
 		try {
-			State = 957;
+			State = 959;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,82,Context) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 953; Match(ID);
-				State = 954; Match(EQU);
-				State = 955; qio_config_map_list();
+				State = 955; Match(ID);
+				State = 956; Match(EQU);
+				State = 957; qio_config_map_list();
 				}
 				break;
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 956; option_assign();
+				State = 958; option_assign();
 				}
 				break;
 			}
@@ -6822,23 +6822,23 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 959; Match(LBRACKET);
-			State = 960; qio_config_map();
-			State = 965;
+			State = 961; Match(LBRACKET);
+			State = 962; qio_config_map();
+			State = 967;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 961; Match(COMMA);
-				State = 962; qio_config_map();
+				State = 963; Match(COMMA);
+				State = 964; qio_config_map();
 				}
 				}
-				State = 967;
+				State = 969;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 968; Match(RBRACKET);
+			State = 970; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -6883,9 +6883,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 970; Match(PIN);
-			State = 971; Match(COLON);
-			State = 972; Match(ID);
+			State = 972; Match(PIN);
+			State = 973; Match(COLON);
+			State = 974; Match(ID);
 			}
 		}
 		catch (RecognitionException re) {
@@ -6935,17 +6935,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 974; Match(QIO_CUSTOM_SECTION);
-			State = 978;
+			State = 976; Match(QIO_CUSTOM_SECTION);
+			State = 980;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==LBRACE) {
 				{
 				{
-				State = 975; qio_stmt();
+				State = 977; qio_stmt();
 				}
 				}
-				State = 980;
+				State = 982;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -6997,21 +6997,21 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 981; Match(LBRACE);
-			State = 985;
+			State = 983; Match(LBRACE);
+			State = 987;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ASM_LINE) {
 				{
 				{
-				State = 982; Match(ASM_LINE);
+				State = 984; Match(ASM_LINE);
 				}
 				}
-				State = 987;
+				State = 989;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 988; Match(RBRACE);
+			State = 990; Match(RBRACE);
 			}
 		}
 		catch (RecognitionException re) {
@@ -7061,17 +7061,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 990; Match(OPTION_SECTION);
-			State = 994;
+			State = 992; Match(OPTION_SECTION);
+			State = 996;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 991; option_assign();
+				State = 993; option_assign();
 				}
 				}
-				State = 996;
+				State = 998;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7121,14 +7121,14 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 997; Match(ID);
-			State = 998; Match(EQU);
-			State = 1000;
+			State = 999; Match(ID);
+			State = 1000; Match(EQU);
+			State = 1002;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,87,Context) ) {
 			case 1:
 				{
-				State = 999; option_assign_value();
+				State = 1001; option_assign_value();
 				}
 				break;
 			}
@@ -7221,43 +7221,43 @@ public partial class QCodeParser : Parser {
 		EnterRule(_localctx, 188, RULE_option_assign_value);
 		int _la;
 		try {
-			State = 1020;
+			State = 1022;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,90,Context) ) {
 			case 1:
 				_localctx = new Option_assign_substmtContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1002; option_value();
-				State = 1003; Match(LBRACE);
-				State = 1007;
+				State = 1004; option_value();
+				State = 1005; Match(LBRACE);
+				State = 1009;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (_la==ID) {
 					{
 					{
-					State = 1004; option_sub_assign();
+					State = 1006; option_sub_assign();
 					}
 					}
-					State = 1009;
+					State = 1011;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1010; Match(RBRACE);
+				State = 1012; Match(RBRACE);
 				}
 				break;
 			case 2:
 				_localctx = new Option_assign_multivalueContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1012; option_value();
-				State = 1017;
+				State = 1014; option_value();
+				State = 1019;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (_la==COMMA || _la==ADD) {
 					{
 					{
-					State = 1013;
+					State = 1015;
 					_la = TokenStream.LA(1);
 					if ( !(_la==COMMA || _la==ADD) ) {
 					ErrorHandler.RecoverInline(this);
@@ -7266,10 +7266,10 @@ public partial class QCodeParser : Parser {
 						ErrorHandler.ReportMatch(this);
 					    Consume();
 					}
-					State = 1014; option_value();
+					State = 1016; option_value();
 					}
 					}
-					State = 1019;
+					State = 1021;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
@@ -7321,9 +7321,9 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1022; Match(ID);
-			State = 1023; Match(EQU);
-			State = 1024; option_value();
+			State = 1024; Match(ID);
+			State = 1025; Match(EQU);
+			State = 1026; option_value();
 			}
 		}
 		catch (RecognitionException re) {
@@ -7417,7 +7417,7 @@ public partial class QCodeParser : Parser {
 		EnterRule(_localctx, 192, RULE_option_value);
 		int _la;
 		try {
-			State = 1031;
+			State = 1033;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case NUMBER:
@@ -7426,12 +7426,12 @@ public partial class QCodeParser : Parser {
 				_localctx = new Option_value_signed_intContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1027;
+				State = 1029;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (_la==ADD || _la==SUB) {
 					{
-					State = 1026;
+					State = 1028;
 					_la = TokenStream.LA(1);
 					if ( !(_la==ADD || _la==SUB) ) {
 					ErrorHandler.RecoverInline(this);
@@ -7443,7 +7443,7 @@ public partial class QCodeParser : Parser {
 					}
 				}
 
-				State = 1029; Match(NUMBER);
+				State = 1031; Match(NUMBER);
 				}
 				break;
 			case OPTION_V30:
@@ -7475,7 +7475,7 @@ public partial class QCodeParser : Parser {
 				_localctx = new Option_value_tokenContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1030;
+				State = 1032;
 				_la = TokenStream.LA(1);
 				if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << OPTION_V30) | (1L << OPTION_V45) | (1L << OPTION_FD) | (1L << OPTION_PW) | (1L << OPTION_PS) | (1L << OPTION_FREQ_38) | (1L << OPTION_FREQ_55) | (1L << OPTION_FREQ_125) | (1L << C_RAW_TEXT) | (1L << PORT) | (1L << PIN) | (1L << TIME_S) | (1L << TIME_MS) | (1L << TIME_US) | (1L << SIZE) | (1L << MHZ) | (1L << KHZ) | (1L << HZ) | (1L << PERCENT) | (1L << FLOAT) | (1L << CH) | (1L << ID_BIT) | (1L << SIMPLE_FILENAME) | (1L << ID) | (1L << ALIAS))) != 0) || _la==STRING) ) {
 				ErrorHandler.RecoverInline(this);
@@ -7537,17 +7537,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1033; Match(C_CODE_SECTION);
-			State = 1037;
+			State = 1035; Match(C_CODE_SECTION);
+			State = 1039;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==C_RAW_TEXT) {
 				{
 				{
-				State = 1034; c_line();
+				State = 1036; c_line();
 				}
 				}
-				State = 1039;
+				State = 1041;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7593,7 +7593,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1040; Match(C_RAW_TEXT);
+			State = 1042; Match(C_RAW_TEXT);
 			}
 		}
 		catch (RecognitionException re) {
@@ -7643,17 +7643,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1042; Match(PATH_SECTION);
-			State = 1046;
+			State = 1044; Match(PATH_SECTION);
+			State = 1048;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1043; path();
+				State = 1045; path();
 				}
 				}
-				State = 1048;
+				State = 1050;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7706,17 +7706,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1049; Match(INTERRUPT_SECTION);
-			State = 1053;
+			State = 1051; Match(INTERRUPT_SECTION);
+			State = 1055;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1050; path();
+				State = 1052; path();
 				}
 				}
-				State = 1055;
+				State = 1057;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7769,17 +7769,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1056; Match(BACKGROUND1_SECTION);
-			State = 1060;
+			State = 1058; Match(BACKGROUND1_SECTION);
+			State = 1062;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1057; path();
+				State = 1059; path();
 				}
 				}
-				State = 1062;
+				State = 1064;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7832,17 +7832,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1063; Match(BACKGROUND2_SECTION);
-			State = 1067;
+			State = 1065; Match(BACKGROUND2_SECTION);
+			State = 1069;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1064; path();
+				State = 1066; path();
 				}
 				}
-				State = 1069;
+				State = 1071;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7895,17 +7895,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1070; Match(BACKGROUND3_SECTION);
-			State = 1074;
+			State = 1072; Match(BACKGROUND3_SECTION);
+			State = 1076;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1071; path();
+				State = 1073; path();
 				}
 				}
-				State = 1076;
+				State = 1078;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -7958,17 +7958,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1077; Match(MACRO_SECTION);
-			State = 1081;
+			State = 1079; Match(MACRO_SECTION);
+			State = 1083;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1078; path();
+				State = 1080; path();
 				}
 				}
-				State = 1083;
+				State = 1085;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8021,17 +8021,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1084; Match(SENTENCE_SECTION);
-			State = 1088;
+			State = 1086; Match(SENTENCE_SECTION);
+			State = 1090;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1085; path();
+				State = 1087; path();
 				}
 				}
-				State = 1090;
+				State = 1092;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8084,17 +8084,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1091; Match(SUBROUTINE_SECTION);
-			State = 1095;
+			State = 1093; Match(SUBROUTINE_SECTION);
+			State = 1097;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==ID) {
 				{
 				{
-				State = 1092; path();
+				State = 1094; path();
 				}
 				}
-				State = 1097;
+				State = 1099;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8147,17 +8147,17 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1098; Match(IR_RECEIVE_SECTION);
-			State = 1102;
+			State = 1100; Match(IR_RECEIVE_SECTION);
+			State = 1104;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==IR_PATH_NAME) {
 				{
 				{
-				State = 1099; ir_receive_path();
+				State = 1101; ir_receive_path();
 				}
 				}
-				State = 1104;
+				State = 1106;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8215,36 +8215,36 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1105; Match(IR_PATH_NAME);
-			State = 1106; Match(COLON);
-			State = 1108;
+			State = 1107; Match(IR_PATH_NAME);
+			State = 1108; Match(COLON);
+			State = 1110;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 				{
-				State = 1107; cmd(0);
+				State = 1109; cmd(0);
 				}
 			}
 
-			State = 1116;
+			State = 1118;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1110; Match(COMMA);
-				State = 1112;
+				State = 1112; Match(COMMA);
+				State = 1114;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1111; cmd(0);
+					State = 1113; cmd(0);
 					}
 				}
 
 				}
 				}
-				State = 1118;
+				State = 1120;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8304,36 +8304,36 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1119; path_name();
-			State = 1120; Match(COLON);
-			State = 1122;
+			State = 1121; path_name();
+			State = 1122; Match(COLON);
+			State = 1124;
 			ErrorHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(TokenStream,106,Context) ) {
 			case 1:
 				{
-				State = 1121; cmd(0);
+				State = 1123; cmd(0);
 				}
 				break;
 			}
-			State = 1130;
+			State = 1132;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1124; Match(COMMA);
-				State = 1126;
+				State = 1126; Match(COMMA);
+				State = 1128;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,107,Context) ) {
 				case 1:
 					{
-					State = 1125; cmd(0);
+					State = 1127; cmd(0);
 					}
 					break;
 				}
 				}
 				}
-				State = 1132;
+				State = 1134;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
@@ -8379,7 +8379,7 @@ public partial class QCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1133; Match(ID);
+			State = 1135; Match(ID);
 			}
 		}
 		catch (RecognitionException re) {
@@ -8408,6 +8408,9 @@ public partial class QCodeParser : Parser {
 	public partial class Cmd_funcContext : CmdContext {
 		public Cmd_func_callContext cmd_func_call() {
 			return GetRuleContext<Cmd_func_callContext>(0);
+		}
+		public Cmd_switchContext cmd_switch() {
+			return GetRuleContext<Cmd_switchContext>(0);
 		}
 		public Cmd_funcContext(CmdContext context) { CopyFrom(context); }
 		public override void EnterRule(IParseTreeListener listener) {
@@ -8631,32 +8634,6 @@ public partial class QCodeParser : Parser {
 			else return visitor.VisitChildren(this);
 		}
 	}
-	public partial class Cmd_switchContext : CmdContext {
-		public ITerminalNode SWITCH() { return GetToken(QCodeParser.SWITCH, 0); }
-		public ITerminalNode LQUOTE() { return GetToken(QCodeParser.LQUOTE, 0); }
-		public Switch_condContext switch_cond() {
-			return GetRuleContext<Switch_condContext>(0);
-		}
-		public ITerminalNode RQUOTE() { return GetToken(QCodeParser.RQUOTE, 0); }
-		public ITerminalNode EQU() { return GetToken(QCodeParser.EQU, 0); }
-		public Switch_path_listContext switch_path_list() {
-			return GetRuleContext<Switch_path_listContext>(0);
-		}
-		public Cmd_switchContext(CmdContext context) { CopyFrom(context); }
-		public override void EnterRule(IParseTreeListener listener) {
-			IQCodeParserListener typedListener = listener as IQCodeParserListener;
-			if (typedListener != null) typedListener.EnterCmd_switch(this);
-		}
-		public override void ExitRule(IParseTreeListener listener) {
-			IQCodeParserListener typedListener = listener as IQCodeParserListener;
-			if (typedListener != null) typedListener.ExitCmd_switch(this);
-		}
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			IQCodeParserVisitor<TResult> typedVisitor = visitor as IQCodeParserVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitCmd_switch(this);
-			else return visitor.VisitChildren(this);
-		}
-	}
 	public partial class Cmd_blockContext : CmdContext {
 		public ITerminalNode LBRACE() { return GetToken(QCodeParser.LBRACE, 0); }
 		public ITerminalNode RBRACE() { return GetToken(QCodeParser.RBRACE, 0); }
@@ -8864,16 +8841,16 @@ public partial class QCodeParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1241;
+			State = 1239;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,121,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,122,Context) ) {
 			case 1:
 				{
 				_localctx = new Cmd_1khzContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
 
-				State = 1136;
+				State = 1138;
 				_la = TokenStream.LA(1);
 				if ( !(_la==PIN || _la==ID) ) {
 				ErrorHandler.RecoverInline(this);
@@ -8882,19 +8859,19 @@ public partial class QCodeParser : Parser {
 					ErrorHandler.ReportMatch(this);
 				    Consume();
 				}
-				State = 1137; Match(EQU);
-				State = 1138; Match(KHZ);
-				State = 1139; Match(LQUOTE);
-				State = 1141;
+				State = 1139; Match(EQU);
+				State = 1140; Match(KHZ);
+				State = 1141; Match(LQUOTE);
+				State = 1143;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (TIME_S - 10)) | (1L << (TIME_MS - 10)) | (1L << (TIME_US - 10)) | (1L << (TIME_SEC - 10)) | (1L << (MHZ - 10)) | (1L << (KHZ - 10)) | (1L << (HZ - 10)) | (1L << (PERCENT - 10)) | (1L << (NUMBER - 10)) | (1L << (FLOAT - 10)) | (1L << (CH - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (PATH_NOTE - 10)) | (1L << (ID - 10)) | (1L << (ALIASSUB - 10)) | (1L << (ALIAS - 10)) | (1L << (AT - 10)) | (1L << (SUB - 10)) | (1L << (STRING - 10)))) != 0)) {
 					{
-					State = 1140; cmd_arg();
+					State = 1142; cmd_arg();
 					}
 				}
 
-				State = 1143; Match(RQUOTE);
+				State = 1145; Match(RQUOTE);
 				}
 				break;
 			case 2:
@@ -8902,9 +8879,9 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_assign_exprContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1144; var_lhs();
-				State = 1145; Match(EQU);
-				State = 1146; var_op_binary_expr();
+				State = 1146; var_lhs();
+				State = 1147; Match(EQU);
+				State = 1148; var_op_binary_expr();
 				}
 				break;
 			case 3:
@@ -8912,9 +8889,9 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_assignContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1148; var_lhs();
-				State = 1149; var_op_assign();
-				State = 1150; var_rhs();
+				State = 1150; var_lhs();
+				State = 1151; var_op_assign();
+				State = 1152; var_rhs();
 				}
 				break;
 			case 4:
@@ -8922,8 +8899,8 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_var_unaryContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1152; var_lhs();
-				State = 1153; unary_op();
+				State = 1154; var_lhs();
+				State = 1155; unary_op();
 				}
 				break;
 			case 5:
@@ -8931,8 +8908,8 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_var_unary2Context(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1155; Match(NOT);
-				State = 1156; var_lhs();
+				State = 1157; Match(NOT);
+				State = 1158; var_lhs();
 				}
 				break;
 			case 6:
@@ -8940,8 +8917,8 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_strange_tempoContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1157; Match(ID);
-				State = 1158;
+				State = 1159; Match(ID);
+				State = 1160;
 				_la = TokenStream.LA(1);
 				if ( !(_la==ADD || _la==SUB) ) {
 				ErrorHandler.RecoverInline(this);
@@ -8950,7 +8927,7 @@ public partial class QCodeParser : Parser {
 					ErrorHandler.ReportMatch(this);
 				    Consume();
 				}
-				State = 1159; Match(NUMBER);
+				State = 1161; Match(NUMBER);
 				}
 				break;
 			case 7:
@@ -8958,16 +8935,16 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_conditionalContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1160; cond_expr();
-				State = 1161; Match(QUESTION);
-				State = 1162; cond_target();
-				State = 1165;
+				State = 1162; cond_expr();
+				State = 1163; Match(QUESTION);
+				State = 1164; cond_target();
+				State = 1167;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,110,Context) ) {
 				case 1:
 					{
-					State = 1163; Match(COLON);
-					State = 1164; cond_target();
+					State = 1165; Match(COLON);
+					State = 1166; cond_target();
 					}
 					break;
 				}
@@ -8978,18 +8955,18 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_conditional2Context(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1167; Match(IF);
-				State = 1168; Match(LQUOTE);
-				State = 1169; cond_expr();
-				State = 1170; Match(RQUOTE);
-				State = 1171; cond_target();
-				State = 1174;
+				State = 1169; Match(IF);
+				State = 1170; Match(LQUOTE);
+				State = 1171; cond_expr();
+				State = 1172; Match(RQUOTE);
+				State = 1173; cond_target();
+				State = 1176;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,111,Context) ) {
 				case 1:
 					{
-					State = 1172; Match(ELSE);
-					State = 1173; cond_target();
+					State = 1174; Match(ELSE);
+					State = 1175; cond_target();
 					}
 					break;
 				}
@@ -9000,14 +8977,14 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_do_whileContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1176; Match(DO);
-				State = 1177; Match(LBRACE);
-				State = 1182;
+				State = 1178; Match(DO);
+				State = 1179; Match(LBRACE);
+				State = 1184;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (COMMA - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1180;
+					State = 1182;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case PORT:
@@ -9026,27 +9003,27 @@ public partial class QCodeParser : Parser {
 					case LQUOTE:
 					case LBRACKET:
 						{
-						State = 1178; cmd(0);
+						State = 1180; cmd(0);
 						}
 						break;
 					case COMMA:
 						{
-						State = 1179; Match(COMMA);
+						State = 1181; Match(COMMA);
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
 					}
-					State = 1184;
+					State = 1186;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1185; Match(RBRACE);
-				State = 1186; Match(WHILE);
-				State = 1187; Match(LQUOTE);
-				State = 1188; cond_expr();
-				State = 1189; Match(RQUOTE);
+				State = 1187; Match(RBRACE);
+				State = 1188; Match(WHILE);
+				State = 1189; Match(LQUOTE);
+				State = 1190; cond_expr();
+				State = 1191; Match(RQUOTE);
 				}
 				break;
 			case 10:
@@ -9054,17 +9031,17 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_whileContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1191; Match(WHILE);
-				State = 1192; Match(LQUOTE);
-				State = 1193; cond_expr();
-				State = 1194; Match(RQUOTE);
-				State = 1195; Match(LBRACE);
-				State = 1200;
+				State = 1193; Match(WHILE);
+				State = 1194; Match(LQUOTE);
+				State = 1195; cond_expr();
+				State = 1196; Match(RQUOTE);
+				State = 1197; Match(LBRACE);
+				State = 1202;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (COMMA - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1198;
+					State = 1200;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case PORT:
@@ -9083,23 +9060,23 @@ public partial class QCodeParser : Parser {
 					case LQUOTE:
 					case LBRACKET:
 						{
-						State = 1196; cmd(0);
+						State = 1198; cmd(0);
 						}
 						break;
 					case COMMA:
 						{
-						State = 1197; Match(COMMA);
+						State = 1199; Match(COMMA);
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
 					}
-					State = 1202;
+					State = 1204;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1203; Match(RBRACE);
+				State = 1205; Match(RBRACE);
 				}
 				break;
 			case 11:
@@ -9107,17 +9084,17 @@ public partial class QCodeParser : Parser {
 				_localctx = new Cmd_forContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1205; Match(FOR);
-				State = 1206; Match(LQUOTE);
-				State = 1207; for_decl();
-				State = 1208; Match(RQUOTE);
-				State = 1209; Match(LBRACE);
-				State = 1214;
+				State = 1207; Match(FOR);
+				State = 1208; Match(LQUOTE);
+				State = 1209; for_decl();
+				State = 1210; Match(RQUOTE);
+				State = 1211; Match(LBRACE);
+				State = 1216;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (COMMA - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1212;
+					State = 1214;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case PORT:
@@ -9136,50 +9113,37 @@ public partial class QCodeParser : Parser {
 					case LQUOTE:
 					case LBRACKET:
 						{
-						State = 1210; cmd(0);
+						State = 1212; cmd(0);
 						}
 						break;
 					case COMMA:
 						{
-						State = 1211; Match(COMMA);
+						State = 1213; Match(COMMA);
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
 					}
-					State = 1216;
+					State = 1218;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1217; Match(RBRACE);
+				State = 1219; Match(RBRACE);
 				}
 				break;
 			case 12:
 				{
-				_localctx = new Cmd_switchContext(_localctx);
-				Context = _localctx;
-				_prevctx = _localctx;
-				State = 1219; Match(SWITCH);
-				State = 1220; Match(LQUOTE);
-				State = 1221; switch_cond();
-				State = 1222; Match(RQUOTE);
-				State = 1223; Match(EQU);
-				State = 1224; switch_path_list();
-				}
-				break;
-			case 13:
-				{
 				_localctx = new Cmd_blockContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1226; Match(LBRACE);
-				State = 1231;
+				State = 1221; Match(LBRACE);
+				State = 1226;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (COMMA - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1229;
+					State = 1224;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case PORT:
@@ -9198,115 +9162,130 @@ public partial class QCodeParser : Parser {
 					case LQUOTE:
 					case LBRACKET:
 						{
-						State = 1227; cmd(0);
+						State = 1222; cmd(0);
 						}
 						break;
 					case COMMA:
 						{
-						State = 1228; Match(COMMA);
+						State = 1223; Match(COMMA);
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
 					}
-					State = 1233;
+					State = 1228;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1234; Match(RBRACE);
+				State = 1229; Match(RBRACE);
 				}
 				break;
-			case 14:
+			case 13:
 				{
 				_localctx = new Cmd_simple_playContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1235; simple_file();
-				State = 1238;
+				State = 1230; simple_file();
+				State = 1233;
 				ErrorHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(TokenStream,120,Context) ) {
 				case 1:
 					{
-					State = 1236; Match(AT);
-					State = 1237; simple_ch();
+					State = 1231; Match(AT);
+					State = 1232; simple_ch();
 					}
 					break;
 				}
 				}
 				break;
-			case 15:
+			case 14:
 				{
 				_localctx = new Cmd_funcContext(_localctx);
 				Context = _localctx;
 				_prevctx = _localctx;
-				State = 1240; cmd_func_call();
+				State = 1237;
+				ErrorHandler.Sync(this);
+				switch (TokenStream.LA(1)) {
+				case ID:
+					{
+					State = 1235; cmd_func_call();
+					}
+					break;
+				case SWITCH:
+					{
+					State = 1236; cmd_switch();
+					}
+					break;
+				default:
+					throw new NoViableAltException(this);
+				}
 				}
 				break;
 			}
 			Context.Stop = TokenStream.LT(-1);
-			State = 1262;
+			State = 1260;
 			ErrorHandler.Sync(this);
-			_alt = Interpreter.AdaptivePredict(TokenStream,125,Context);
+			_alt = Interpreter.AdaptivePredict(TokenStream,126,Context);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.INVALID_ALT_NUMBER ) {
 				if ( _alt==1 ) {
 					if ( ParseListeners!=null )
 						TriggerExitRuleEvent();
 					_prevctx = _localctx;
 					{
-					State = 1260;
+					State = 1258;
 					ErrorHandler.Sync(this);
-					switch ( Interpreter.AdaptivePredict(TokenStream,124,Context) ) {
+					switch ( Interpreter.AdaptivePredict(TokenStream,125,Context) ) {
 					case 1:
 						{
 						_localctx = new Cmd_backgroundContext(new CmdContext(_parentctx, _parentState));
 						PushNewRecursionContext(_localctx, _startState, RULE_cmd);
-						State = 1243;
-						if (!(Precpred(Context, 17))) throw new FailedPredicateException(this, "Precpred(Context, 17)");
-						State = 1244; Match(AND);
-						State = 1245; Match(LBRACKET);
-						State = 1254;
+						State = 1241;
+						if (!(Precpred(Context, 16))) throw new FailedPredicateException(this, "Precpred(Context, 16)");
+						State = 1242; Match(AND);
+						State = 1243; Match(LBRACKET);
+						State = 1252;
 						ErrorHandler.Sync(this);
 						_la = TokenStream.LA(1);
 						if (_la==ID) {
 							{
-							State = 1246; Match(ID);
-							State = 1251;
+							State = 1244; Match(ID);
+							State = 1249;
 							ErrorHandler.Sync(this);
 							_la = TokenStream.LA(1);
 							while (_la==COMMA) {
 								{
 								{
-								State = 1247; Match(COMMA);
-								State = 1248; Match(ID);
+								State = 1245; Match(COMMA);
+								State = 1246; Match(ID);
 								}
 								}
-								State = 1253;
+								State = 1251;
 								ErrorHandler.Sync(this);
 								_la = TokenStream.LA(1);
 							}
 							}
 						}
 
-						State = 1256; Match(RBRACKET);
+						State = 1254; Match(RBRACKET);
 						}
 						break;
 					case 2:
 						{
 						_localctx = new Cmd_repeatContext(new CmdContext(_parentctx, _parentState));
 						PushNewRecursionContext(_localctx, _startState, RULE_cmd);
-						State = 1257;
-						if (!(Precpred(Context, 16))) throw new FailedPredicateException(this, "Precpred(Context, 16)");
-						State = 1258; Match(STAR);
-						State = 1259; Match(NUMBER);
+						State = 1255;
+						if (!(Precpred(Context, 15))) throw new FailedPredicateException(this, "Precpred(Context, 15)");
+						State = 1256; Match(STAR);
+						State = 1257; Match(NUMBER);
 						}
 						break;
 					}
 					} 
 				}
-				State = 1264;
+				State = 1262;
 				ErrorHandler.Sync(this);
-				_alt = Interpreter.AdaptivePredict(TokenStream,125,Context);
+				_alt = Interpreter.AdaptivePredict(TokenStream,126,Context);
 			}
 			}
 		}
@@ -9317,6 +9296,63 @@ public partial class QCodeParser : Parser {
 		}
 		finally {
 			UnrollRecursionContexts(_parentctx);
+		}
+		return _localctx;
+	}
+
+	public partial class Cmd_switchContext : ParserRuleContext {
+		public ITerminalNode SWITCH() { return GetToken(QCodeParser.SWITCH, 0); }
+		public ITerminalNode LQUOTE() { return GetToken(QCodeParser.LQUOTE, 0); }
+		public Switch_condContext switch_cond() {
+			return GetRuleContext<Switch_condContext>(0);
+		}
+		public ITerminalNode RQUOTE() { return GetToken(QCodeParser.RQUOTE, 0); }
+		public ITerminalNode EQU() { return GetToken(QCodeParser.EQU, 0); }
+		public Switch_path_listContext switch_path_list() {
+			return GetRuleContext<Switch_path_listContext>(0);
+		}
+		public Cmd_switchContext(ParserRuleContext parent, int invokingState)
+			: base(parent, invokingState)
+		{
+		}
+		public override int RuleIndex { get { return RULE_cmd_switch; } }
+		public override void EnterRule(IParseTreeListener listener) {
+			IQCodeParserListener typedListener = listener as IQCodeParserListener;
+			if (typedListener != null) typedListener.EnterCmd_switch(this);
+		}
+		public override void ExitRule(IParseTreeListener listener) {
+			IQCodeParserListener typedListener = listener as IQCodeParserListener;
+			if (typedListener != null) typedListener.ExitCmd_switch(this);
+		}
+		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
+			IQCodeParserVisitor<TResult> typedVisitor = visitor as IQCodeParserVisitor<TResult>;
+			if (typedVisitor != null) return typedVisitor.VisitCmd_switch(this);
+			else return visitor.VisitChildren(this);
+		}
+	}
+
+	[RuleVersion(0)]
+	public Cmd_switchContext cmd_switch() {
+		Cmd_switchContext _localctx = new Cmd_switchContext(Context, State);
+		EnterRule(_localctx, 224, RULE_cmd_switch);
+		try {
+			EnterOuterAlt(_localctx, 1);
+			{
+			State = 1263; Match(SWITCH);
+			State = 1264; Match(LQUOTE);
+			State = 1265; switch_cond();
+			State = 1266; Match(RQUOTE);
+			State = 1267; Match(EQU);
+			State = 1268; switch_path_list();
+			}
+		}
+		catch (RecognitionException re) {
+			_localctx.exception = re;
+			ErrorHandler.ReportError(this, re);
+			ErrorHandler.Recover(this, re);
+		}
+		finally {
+			ExitRule();
 		}
 		return _localctx;
 	}
@@ -9358,42 +9394,42 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cmd_func_callContext cmd_func_call() {
 		Cmd_func_callContext _localctx = new Cmd_func_callContext(Context, State);
-		EnterRule(_localctx, 224, RULE_cmd_func_call);
+		EnterRule(_localctx, 226, RULE_cmd_func_call);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1265; Match(ID);
-			State = 1278;
+			State = 1270; Match(ID);
+			State = 1283;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,128,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,129,Context) ) {
 			case 1:
 				{
-				State = 1266; Match(LQUOTE);
-				State = 1275;
+				State = 1271; Match(LQUOTE);
+				State = 1280;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (TIME_S - 10)) | (1L << (TIME_MS - 10)) | (1L << (TIME_US - 10)) | (1L << (TIME_SEC - 10)) | (1L << (MHZ - 10)) | (1L << (KHZ - 10)) | (1L << (HZ - 10)) | (1L << (PERCENT - 10)) | (1L << (NUMBER - 10)) | (1L << (FLOAT - 10)) | (1L << (CH - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (PATH_NOTE - 10)) | (1L << (ID - 10)) | (1L << (ALIASSUB - 10)) | (1L << (ALIAS - 10)) | (1L << (AT - 10)) | (1L << (SUB - 10)) | (1L << (STRING - 10)))) != 0)) {
 					{
-					State = 1267; cmd_arg();
-					State = 1272;
+					State = 1272; cmd_arg();
+					State = 1277;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 					while (_la==COMMA) {
 						{
 						{
-						State = 1268; Match(COMMA);
-						State = 1269; cmd_arg();
+						State = 1273; Match(COMMA);
+						State = 1274; cmd_arg();
 						}
 						}
-						State = 1274;
+						State = 1279;
 						ErrorHandler.Sync(this);
 						_la = TokenStream.LA(1);
 					}
 					}
 				}
 
-				State = 1277; Match(RQUOTE);
+				State = 1282; Match(RQUOTE);
 				}
 				break;
 			}
@@ -9486,31 +9522,31 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Switch_condContext switch_cond() {
 		Switch_condContext _localctx = new Switch_condContext(Context, State);
-		EnterRule(_localctx, 226, RULE_switch_cond);
+		EnterRule(_localctx, 228, RULE_switch_cond);
 		try {
-			State = 1285;
+			State = 1290;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,129,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,130,Context) ) {
 			case 1:
 				_localctx = new Switch_cond_id_port_maskContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1280; id_port();
-				State = 1281; port_mask_array();
+				State = 1285; id_port();
+				State = 1286; port_mask_array();
 				}
 				break;
 			case 2:
 				_localctx = new Switch_cond_idContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1283; id_port();
+				State = 1288; id_port();
 				}
 				break;
 			case 3:
 				_localctx = new Switch_cond_func_callContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1284; cmd_func_call();
+				State = 1289; cmd_func_call();
 				}
 				break;
 			}
@@ -9560,28 +9596,28 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Switch_path_listContext switch_path_list() {
 		Switch_path_listContext _localctx = new Switch_path_listContext(Context, State);
-		EnterRule(_localctx, 228, RULE_switch_path_list);
+		EnterRule(_localctx, 230, RULE_switch_path_list);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1287; Match(LBRACKET);
-			State = 1288; Match(ID);
-			State = 1293;
+			State = 1292; Match(LBRACKET);
+			State = 1293; Match(ID);
+			State = 1298;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1289; Match(COMMA);
-				State = 1290; Match(ID);
+				State = 1294; Match(COMMA);
+				State = 1295; Match(ID);
 				}
 				}
-				State = 1295;
+				State = 1300;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 1296; Match(RBRACKET);
+			State = 1301; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -9634,25 +9670,25 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public For_declContext for_decl() {
 		For_declContext _localctx = new For_declContext(Context, State);
-		EnterRule(_localctx, 230, RULE_for_decl);
+		EnterRule(_localctx, 232, RULE_for_decl);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1298; Match(ID);
-			State = 1299; Match(IN);
-			State = 1300; Match(LBRACKET);
-			State = 1301; for_id_num();
-			State = 1302; Match(FROM_TO);
-			State = 1303; for_id_num();
-			State = 1304; Match(RBRACKET);
-			State = 1307;
+			State = 1303; Match(ID);
+			State = 1304; Match(IN);
+			State = 1305; Match(LBRACKET);
+			State = 1306; for_id_num();
+			State = 1307; Match(FROM_TO);
+			State = 1308; for_id_num();
+			State = 1309; Match(RBRACKET);
+			State = 1312;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==STEP) {
 				{
-				State = 1305; Match(STEP);
-				State = 1306; for_step_id_num();
+				State = 1310; Match(STEP);
+				State = 1311; for_step_id_num();
 				}
 			}
 
@@ -9695,12 +9731,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public For_id_numContext for_id_num() {
 		For_id_numContext _localctx = new For_id_numContext(Context, State);
-		EnterRule(_localctx, 232, RULE_for_id_num);
+		EnterRule(_localctx, 234, RULE_for_id_num);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1309;
+			State = 1314;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -9750,22 +9786,22 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public For_step_id_numContext for_step_id_num() {
 		For_step_id_numContext _localctx = new For_step_id_numContext(Context, State);
-		EnterRule(_localctx, 234, RULE_for_step_id_num);
+		EnterRule(_localctx, 236, RULE_for_step_id_num);
 		try {
-			State = 1313;
+			State = 1318;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case ID:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1311; Match(ID);
+				State = 1316; Match(ID);
 				}
 				break;
 			case NUMBER:
 			case SUB:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1312; signed_number();
+				State = 1317; signed_number();
 				}
 				break;
 			default:
@@ -9809,12 +9845,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Simple_chContext simple_ch() {
 		Simple_chContext _localctx = new Simple_chContext(Context, State);
-		EnterRule(_localctx, 236, RULE_simple_ch);
+		EnterRule(_localctx, 238, RULE_simple_ch);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1315;
+			State = 1320;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==CH) ) {
 			ErrorHandler.RecoverInline(this);
@@ -9862,12 +9898,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Simple_fileContext simple_file() {
 		Simple_fileContext _localctx = new Simple_fileContext(Context, State);
-		EnterRule(_localctx, 238, RULE_simple_file);
+		EnterRule(_localctx, 240, RULE_simple_file);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1317;
+			State = 1322;
 			_la = TokenStream.LA(1);
 			if ( !(_la==SIMPLE_FILENAME || _la==ALIAS) ) {
 			ErrorHandler.RecoverInline(this);
@@ -9925,15 +9961,15 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cmd_argContext cmd_arg() {
 		Cmd_argContext _localctx = new Cmd_argContext(Context, State);
-		EnterRule(_localctx, 240, RULE_cmd_arg);
+		EnterRule(_localctx, 242, RULE_cmd_arg);
 		try {
-			State = 1323;
+			State = 1328;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case ID:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1319; cmd_arg_register();
+				State = 1324; cmd_arg_register();
 				}
 				break;
 			case PORT:
@@ -9956,20 +9992,20 @@ public partial class QCodeParser : Parser {
 			case STRING:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1320; cmd_arg_token();
+				State = 1325; cmd_arg_token();
 				}
 				break;
 			case AT:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1321; cmd_arg_pin_mask();
+				State = 1326; cmd_arg_pin_mask();
 				}
 				break;
 			case NUMBER:
 			case SUB:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1322; signed_number();
+				State = 1327; signed_number();
 				}
 				break;
 			default:
@@ -10020,32 +10056,32 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cmd_arg_registerContext cmd_arg_register() {
 		Cmd_arg_registerContext _localctx = new Cmd_arg_registerContext(Context, State);
-		EnterRule(_localctx, 242, RULE_cmd_arg_register);
+		EnterRule(_localctx, 244, RULE_cmd_arg_register);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1325; Match(ID);
-			State = 1330;
+			State = 1330; Match(ID);
+			State = 1335;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COLON) {
 				{
 				{
-				State = 1326; Match(COLON);
-				State = 1327; Match(ID);
+				State = 1331; Match(COLON);
+				State = 1332; Match(ID);
 				}
 				}
-				State = 1332;
+				State = 1337;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 1334;
+			State = 1339;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==INC) {
 				{
-				State = 1333; Match(INC);
+				State = 1338; Match(INC);
 				}
 			}
 
@@ -10088,12 +10124,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cmd_arg_pin_maskContext cmd_arg_pin_mask() {
 		Cmd_arg_pin_maskContext _localctx = new Cmd_arg_pin_maskContext(Context, State);
-		EnterRule(_localctx, 244, RULE_cmd_arg_pin_mask);
+		EnterRule(_localctx, 246, RULE_cmd_arg_pin_mask);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1336; Match(AT);
-			State = 1337; Match(NUMBER);
+			State = 1341; Match(AT);
+			State = 1342; Match(NUMBER);
 			}
 		}
 		catch (RecognitionException re) {
@@ -10149,12 +10185,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cmd_arg_tokenContext cmd_arg_token() {
 		Cmd_arg_tokenContext _localctx = new Cmd_arg_tokenContext(Context, State);
-		EnterRule(_localctx, 246, RULE_cmd_arg_token);
+		EnterRule(_localctx, 248, RULE_cmd_arg_token);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1339;
+			State = 1344;
 			_la = TokenStream.LA(1);
 			if ( !(((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (TIME_S - 10)) | (1L << (TIME_MS - 10)) | (1L << (TIME_US - 10)) | (1L << (TIME_SEC - 10)) | (1L << (MHZ - 10)) | (1L << (KHZ - 10)) | (1L << (HZ - 10)) | (1L << (PERCENT - 10)) | (1L << (FLOAT - 10)) | (1L << (CH - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (PATH_NOTE - 10)) | (1L << (ALIASSUB - 10)) | (1L << (ALIAS - 10)) | (1L << (STRING - 10)))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -10326,59 +10362,59 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cond_exprContext cond_expr() {
 		Cond_exprContext _localctx = new Cond_exprContext(Context, State);
-		EnterRule(_localctx, 248, RULE_cond_expr);
+		EnterRule(_localctx, 250, RULE_cond_expr);
 		try {
-			State = 1359;
+			State = 1364;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,136,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,137,Context) ) {
 			case 1:
 				_localctx = new Cmd_cond_expr_cmpContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1341; var_lhs();
-				State = 1342; compare_op();
-				State = 1343; var_rhs();
+				State = 1346; var_lhs();
+				State = 1347; compare_op();
+				State = 1348; var_rhs();
 				}
 				break;
 			case 2:
 				_localctx = new Cmd_cond_expr_func_cmpContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1345; cmd_func_call();
-				State = 1346; compare_op();
-				State = 1347; var_rhs();
+				State = 1350; cmd_func_call();
+				State = 1351; compare_op();
+				State = 1352; var_rhs();
 				}
 				break;
 			case 3:
 				_localctx = new Cmd_cond_expr_funcContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1349; cmd_func_call();
+				State = 1354; cmd_func_call();
 				}
 				break;
 			case 4:
 				_localctx = new Cmd_cond_expr_func_notContext(_localctx);
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1350; Match(NOT);
-				State = 1351; cmd_func_call();
+				State = 1355; Match(NOT);
+				State = 1356; cmd_func_call();
 				}
 				break;
 			case 5:
 				_localctx = new Cmd_cond_expr_portContext(_localctx);
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1352; id_port();
-				State = 1353; port_mask_array();
+				State = 1357; id_port();
+				State = 1358; port_mask_array();
 				}
 				break;
 			case 6:
 				_localctx = new Cmd_cond_expr_port_notContext(_localctx);
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1355; Match(NOT);
-				State = 1356; id_port();
-				State = 1357; port_mask_array();
+				State = 1360; Match(NOT);
+				State = 1361; id_port();
+				State = 1362; port_mask_array();
 				}
 				break;
 			}
@@ -10455,30 +10491,30 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Cond_targetContext cond_target() {
 		Cond_targetContext _localctx = new Cond_targetContext(Context, State);
-		EnterRule(_localctx, 250, RULE_cond_target);
+		EnterRule(_localctx, 252, RULE_cond_target);
 		int _la;
 		try {
-			State = 1371;
+			State = 1376;
 			ErrorHandler.Sync(this);
 			switch (TokenStream.LA(1)) {
 			case ID:
 				_localctx = new Cond_target_nameContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1361; Match(ID);
+				State = 1366; Match(ID);
 				}
 				break;
 			case LBRACE:
 				_localctx = new Cond_target_cmdsContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1362; Match(LBRACE);
-				State = 1367;
+				State = 1367; Match(LBRACE);
+				State = 1372;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				while (((((_la - 10)) & ~0x3f) == 0 && ((1L << (_la - 10)) & ((1L << (PORT - 10)) | (1L << (PIN - 10)) | (1L << (ID_BIT - 10)) | (1L << (SIMPLE_FILENAME - 10)) | (1L << (SWITCH - 10)) | (1L << (FOR - 10)) | (1L << (IF - 10)) | (1L << (DO - 10)) | (1L << (WHILE - 10)) | (1L << (ID - 10)) | (1L << (ALIAS - 10)) | (1L << (COMMA - 10)) | (1L << (NOT - 10)) | (1L << (LBRACE - 10)) | (1L << (LQUOTE - 10)) | (1L << (LBRACKET - 10)))) != 0)) {
 					{
-					State = 1365;
+					State = 1370;
 					ErrorHandler.Sync(this);
 					switch (TokenStream.LA(1)) {
 					case PORT:
@@ -10497,23 +10533,23 @@ public partial class QCodeParser : Parser {
 					case LQUOTE:
 					case LBRACKET:
 						{
-						State = 1363; cmd(0);
+						State = 1368; cmd(0);
 						}
 						break;
 					case COMMA:
 						{
-						State = 1364; Match(COMMA);
+						State = 1369; Match(COMMA);
 						}
 						break;
 					default:
 						throw new NoViableAltException(this);
 					}
 					}
-					State = 1369;
+					State = 1374;
 					ErrorHandler.Sync(this);
 					_la = TokenStream.LA(1);
 				}
-				State = 1370; Match(RBRACE);
+				State = 1375; Match(RBRACE);
 				}
 				break;
 			default:
@@ -10561,12 +10597,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Compare_opContext compare_op() {
 		Compare_opContext _localctx = new Compare_opContext(Context, State);
-		EnterRule(_localctx, 252, RULE_compare_op);
+		EnterRule(_localctx, 254, RULE_compare_op);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1373;
+			State = 1378;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << EQU) | (1L << NOT_EQU) | (1L << GREATER) | (1L << GREATER_EQUAL) | (1L << LESS) | (1L << LESS_EQUAL))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -10615,12 +10651,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Var_op_assignContext var_op_assign() {
 		Var_op_assignContext _localctx = new Var_op_assignContext(Context, State);
-		EnterRule(_localctx, 254, RULE_var_op_assign);
+		EnterRule(_localctx, 256, RULE_var_op_assign);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1375;
+			State = 1380;
 			_la = TokenStream.LA(1);
 			if ( !(((((_la - 45)) & ~0x3f) == 0 && ((1L << (_la - 45)) & ((1L << (EQU - 45)) | (1L << (ADDEQU - 45)) | (1L << (SUBEQU - 45)))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -10668,12 +10704,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Unary_opContext unary_op() {
 		Unary_opContext _localctx = new Unary_opContext(Context, State);
-		EnterRule(_localctx, 256, RULE_unary_op);
+		EnterRule(_localctx, 258, RULE_unary_op);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1377;
+			State = 1382;
 			_la = TokenStream.LA(1);
 			if ( !(_la==INC || _la==DEC) ) {
 			ErrorHandler.RecoverInline(this);
@@ -10729,45 +10765,45 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Var_lhsContext var_lhs() {
 		Var_lhsContext _localctx = new Var_lhsContext(Context, State);
-		EnterRule(_localctx, 258, RULE_var_lhs);
+		EnterRule(_localctx, 260, RULE_var_lhs);
 		try {
-			State = 1385;
+			State = 1390;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,140,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,141,Context) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1379; Match(ID);
+				State = 1384; Match(ID);
 				}
 				break;
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1380; Match(PIN);
+				State = 1385; Match(PIN);
 				}
 				break;
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1381; Match(PORT);
+				State = 1386; Match(PORT);
 				}
 				break;
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1382; Match(ID_BIT);
+				State = 1387; Match(ID_BIT);
 				}
 				break;
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1383; id_pair_expr();
+				State = 1388; id_pair_expr();
 				}
 				break;
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1384; pin_array();
+				State = 1389; pin_array();
 				}
 				break;
 			}
@@ -11044,117 +11080,117 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Var_rhsContext var_rhs() {
 		Var_rhsContext _localctx = new Var_rhsContext(Context, State);
-		EnterRule(_localctx, 260, RULE_var_rhs);
+		EnterRule(_localctx, 262, RULE_var_rhs);
 		int _la;
 		try {
-			State = 1411;
+			State = 1416;
 			ErrorHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(TokenStream,142,Context) ) {
+			switch ( Interpreter.AdaptivePredict(TokenStream,143,Context) ) {
 			case 1:
 				_localctx = new Var_rhs_tableContext(_localctx);
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1387; Match(ID);
-				State = 1388; Match(LBRACKET);
-				State = 1389; id_num();
-				State = 1390; Match(RBRACKET);
-				State = 1391; Match(LBRACKET);
-				State = 1392; id_num();
-				State = 1393; Match(RBRACKET);
+				State = 1392; Match(ID);
+				State = 1393; Match(LBRACKET);
+				State = 1394; id_num();
+				State = 1395; Match(RBRACKET);
+				State = 1396; Match(LBRACKET);
+				State = 1397; id_num();
+				State = 1398; Match(RBRACKET);
 				}
 				break;
 			case 2:
 				_localctx = new Var_rhs_idContext(_localctx);
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1395; Match(ID);
+				State = 1400; Match(ID);
 				}
 				break;
 			case 3:
 				_localctx = new Var_rhs_pinContext(_localctx);
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1396; Match(PIN);
+				State = 1401; Match(PIN);
 				}
 				break;
 			case 4:
 				_localctx = new Var_rhs_portContext(_localctx);
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1397; Match(PORT);
+				State = 1402; Match(PORT);
 				}
 				break;
 			case 5:
 				_localctx = new Var_rhs_chContext(_localctx);
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1398; Match(CH);
+				State = 1403; Match(CH);
 				}
 				break;
 			case 6:
 				_localctx = new Var_rhs_id_pairContext(_localctx);
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1399; id_pair_expr();
+				State = 1404; id_pair_expr();
 				}
 				break;
 			case 7:
 				_localctx = new Var_rhs_idbitContext(_localctx);
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1400; Match(ID_BIT);
+				State = 1405; Match(ID_BIT);
 				}
 				break;
 			case 8:
 				_localctx = new Var_rhs_numberContext(_localctx);
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1402;
+				State = 1407;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (_la==SUB) {
 					{
-					State = 1401; Match(SUB);
+					State = 1406; Match(SUB);
 					}
 				}
 
-				State = 1404; Match(NUMBER);
+				State = 1409; Match(NUMBER);
 				}
 				break;
 			case 9:
 				_localctx = new Var_rhs_floatContext(_localctx);
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1405; Match(FLOAT);
+				State = 1410; Match(FLOAT);
 				}
 				break;
 			case 10:
 				_localctx = new Var_rhs_funcContext(_localctx);
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1406; cmd_func_call();
+				State = 1411; cmd_func_call();
 				}
 				break;
 			case 11:
 				_localctx = new Var_rhs_port_maskContext(_localctx);
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1407; port_mask_array();
+				State = 1412; port_mask_array();
 				}
 				break;
 			case 12:
 				_localctx = new Var_rhs_unaryContext(_localctx);
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1408; Match(NOT);
-				State = 1409; var_rhs();
+				State = 1413; Match(NOT);
+				State = 1414; var_rhs();
 				}
 				break;
 			case 13:
 				_localctx = new Var_rhs_khzContext(_localctx);
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1410; Match(KHZ);
+				State = 1415; Match(KHZ);
 				}
 				break;
 			}
@@ -11203,13 +11239,13 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Var_op_binary_exprContext var_op_binary_expr() {
 		Var_op_binary_exprContext _localctx = new Var_op_binary_exprContext(Context, State);
-		EnterRule(_localctx, 262, RULE_var_op_binary_expr);
+		EnterRule(_localctx, 264, RULE_var_op_binary_expr);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1413; var_rhs();
-			State = 1414; var_op_binary_operator();
-			State = 1415; var_rhs();
+			State = 1418; var_rhs();
+			State = 1419; var_op_binary_operator();
+			State = 1420; var_rhs();
 			}
 		}
 		catch (RecognitionException re) {
@@ -11257,12 +11293,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Var_op_binary_operatorContext var_op_binary_operator() {
 		Var_op_binary_operatorContext _localctx = new Var_op_binary_operatorContext(Context, State);
-		EnterRule(_localctx, 264, RULE_var_op_binary_operator);
+		EnterRule(_localctx, 266, RULE_var_op_binary_operator);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1417;
+			State = 1422;
 			_la = TokenStream.LA(1);
 			if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << ADD) | (1L << SUB) | (1L << AND) | (1L << OR) | (1L << XOR) | (1L << LSHIFT) | (1L << RSHIFT) | (1L << STAR) | (1L << SLASH) | (1L << MODULO))) != 0)) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11322,12 +11358,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Id_pair_exprContext id_pair_expr() {
 		Id_pair_exprContext _localctx = new Id_pair_exprContext(Context, State);
-		EnterRule(_localctx, 266, RULE_id_pair_expr);
+		EnterRule(_localctx, 268, RULE_id_pair_expr);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1419;
+			State = 1424;
 			_la = TokenStream.LA(1);
 			if ( !(_la==LQUOTE || _la==LBRACKET) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11336,30 +11372,30 @@ public partial class QCodeParser : Parser {
 				ErrorHandler.ReportMatch(this);
 			    Consume();
 			}
-			State = 1420; id_port();
-			State = 1425;
+			State = 1425; id_port();
+			State = 1430;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			do {
 				{
 				{
-				State = 1422;
+				State = 1427;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 				if (_la==COMMA) {
 					{
-					State = 1421; Match(COMMA);
+					State = 1426; Match(COMMA);
 					}
 				}
 
-				State = 1424; id_port();
+				State = 1429; id_port();
 				}
 				}
-				State = 1427;
+				State = 1432;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			} while ( (((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << PORT) | (1L << ID) | (1L << COMMA))) != 0) );
-			State = 1429;
+			State = 1434;
 			_la = TokenStream.LA(1);
 			if ( !(_la==RQUOTE || _la==RBRACKET) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11417,40 +11453,40 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Port_mask_arrayContext port_mask_array() {
 		Port_mask_arrayContext _localctx = new Port_mask_arrayContext(Context, State);
-		EnterRule(_localctx, 268, RULE_port_mask_array);
+		EnterRule(_localctx, 270, RULE_port_mask_array);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1431; Match(LBRACKET);
-			State = 1436;
+			State = 1436; Match(LBRACKET);
+			State = 1441;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << NUMBER) | (1L << ID) | (1L << COMMA))) != 0)) {
 				{
-				State = 1434;
+				State = 1439;
 				ErrorHandler.Sync(this);
 				switch (TokenStream.LA(1)) {
 				case NUMBER:
 				case ID:
 					{
-					State = 1432; id_num();
+					State = 1437; id_num();
 					}
 					break;
 				case COMMA:
 					{
-					State = 1433; Match(COMMA);
+					State = 1438; Match(COMMA);
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 1438;
+				State = 1443;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 1439; Match(RBRACKET);
+			State = 1444; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -11500,28 +11536,28 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Pin_arrayContext pin_array() {
 		Pin_arrayContext _localctx = new Pin_arrayContext(Context, State);
-		EnterRule(_localctx, 270, RULE_pin_array);
+		EnterRule(_localctx, 272, RULE_pin_array);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1441; Match(LBRACKET);
-			State = 1442; id_pin();
-			State = 1447;
+			State = 1446; Match(LBRACKET);
+			State = 1447; id_pin();
+			State = 1452;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1443; Match(COMMA);
-				State = 1444; id_pin();
+				State = 1448; Match(COMMA);
+				State = 1449; id_pin();
 				}
 				}
-				State = 1449;
+				State = 1454;
 				ErrorHandler.Sync(this);
 				_la = TokenStream.LA(1);
 			}
-			State = 1450; Match(RBRACKET);
+			State = 1455; Match(RBRACKET);
 			}
 		}
 		catch (RecognitionException re) {
@@ -11560,11 +11596,11 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public File_stmtContext file_stmt() {
 		File_stmtContext _localctx = new File_stmtContext(Context, State);
-		EnterRule(_localctx, 272, RULE_file_stmt);
+		EnterRule(_localctx, 274, RULE_file_stmt);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1452; Match(ID);
+			State = 1457; Match(ID);
 			}
 		}
 		catch (RecognitionException re) {
@@ -11607,19 +11643,19 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public File_option_stmtContext file_option_stmt() {
 		File_option_stmtContext _localctx = new File_option_stmtContext(Context, State);
-		EnterRule(_localctx, 274, RULE_file_option_stmt);
+		EnterRule(_localctx, 276, RULE_file_option_stmt);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1454; Match(ID);
-			State = 1457;
+			State = 1459; Match(ID);
+			State = 1462;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==EQU) {
 				{
-				State = 1455; Match(EQU);
-				State = 1456; Match(ID);
+				State = 1460; Match(EQU);
+				State = 1461; Match(ID);
 				}
 			}
 
@@ -11662,21 +11698,21 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Signed_numberContext signed_number() {
 		Signed_numberContext _localctx = new Signed_numberContext(Context, State);
-		EnterRule(_localctx, 276, RULE_signed_number);
+		EnterRule(_localctx, 278, RULE_signed_number);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1460;
+			State = 1465;
 			ErrorHandler.Sync(this);
 			_la = TokenStream.LA(1);
 			if (_la==SUB) {
 				{
-				State = 1459; Match(SUB);
+				State = 1464; Match(SUB);
 				}
 			}
 
-			State = 1462; Match(NUMBER);
+			State = 1467; Match(NUMBER);
 			}
 		}
 		catch (RecognitionException re) {
@@ -11716,12 +11752,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Id_numContext id_num() {
 		Id_numContext _localctx = new Id_numContext(Context, State);
-		EnterRule(_localctx, 278, RULE_id_num);
+		EnterRule(_localctx, 280, RULE_id_num);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1464;
+			State = 1469;
 			_la = TokenStream.LA(1);
 			if ( !(_la==NUMBER || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11769,12 +11805,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Id_portContext id_port() {
 		Id_portContext _localctx = new Id_portContext(Context, State);
-		EnterRule(_localctx, 280, RULE_id_port);
+		EnterRule(_localctx, 282, RULE_id_port);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1466;
+			State = 1471;
 			_la = TokenStream.LA(1);
 			if ( !(_la==PORT || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11822,12 +11858,12 @@ public partial class QCodeParser : Parser {
 	[RuleVersion(0)]
 	public Id_pinContext id_pin() {
 		Id_pinContext _localctx = new Id_pinContext(Context, State);
-		EnterRule(_localctx, 282, RULE_id_pin);
+		EnterRule(_localctx, 284, RULE_id_pin);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1468;
+			State = 1473;
 			_la = TokenStream.LA(1);
 			if ( !(_la==PIN || _la==ID) ) {
 			ErrorHandler.RecoverInline(this);
@@ -11857,15 +11893,15 @@ public partial class QCodeParser : Parser {
 	}
 	private bool cmd_sempred(CmdContext _localctx, int predIndex) {
 		switch (predIndex) {
-		case 0: return Precpred(Context, 17);
-		case 1: return Precpred(Context, 16);
+		case 0: return Precpred(Context, 16);
+		case 1: return Precpred(Context, 15);
 		}
 		return true;
 	}
 
 	private static char[] _serializedATN = {
 		'\x3', '\x608B', '\xA72A', '\x8133', '\xB9ED', '\x417C', '\x3BE7', '\x7786', 
-		'\x5964', '\x3', '\x9B', '\x5C1', '\x4', '\x2', '\t', '\x2', '\x4', '\x3', 
+		'\x5964', '\x3', '\x9B', '\x5C6', '\x4', '\x2', '\t', '\x2', '\x4', '\x3', 
 		'\t', '\x3', '\x4', '\x4', '\t', '\x4', '\x4', '\x5', '\t', '\x5', '\x4', 
 		'\x6', '\t', '\x6', '\x4', '\a', '\t', '\a', '\x4', '\b', '\t', '\b', 
 		'\x4', '\t', '\t', '\t', '\x4', '\n', '\t', '\n', '\x4', '\v', '\t', '\v', 
@@ -11915,7 +11951,7 @@ public partial class QCodeParser : Parser {
 		'\x4', '\x88', '\t', '\x88', '\x4', '\x89', '\t', '\x89', '\x4', '\x8A', 
 		'\t', '\x8A', '\x4', '\x8B', '\t', '\x8B', '\x4', '\x8C', '\t', '\x8C', 
 		'\x4', '\x8D', '\t', '\x8D', '\x4', '\x8E', '\t', '\x8E', '\x4', '\x8F', 
-		'\t', '\x8F', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
+		'\t', '\x8F', '\x4', '\x90', '\t', '\x90', '\x3', '\x2', '\x3', '\x2', 
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
@@ -11925,1248 +11961,1252 @@ public partial class QCodeParser : Parser {
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
 		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
-		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\a', '\x2', '\x154', 
-		'\n', '\x2', '\f', '\x2', '\xE', '\x2', '\x157', '\v', '\x2', '\x3', '\x2', 
-		'\x3', '\x2', '\x3', '\x3', '\x3', '\x3', '\a', '\x3', '\x15D', '\n', 
-		'\x3', '\f', '\x3', '\xE', '\x3', '\x160', '\v', '\x3', '\x3', '\x4', 
-		'\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', 
-		'\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', 
-		'\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x5', '\x4', '\x170', '\n', 
-		'\x4', '\x3', '\x5', '\x3', '\x5', '\x3', '\x6', '\x3', '\x6', '\x3', 
-		'\a', '\x3', '\a', '\x3', '\a', '\x5', '\a', '\x179', '\n', '\a', '\x3', 
-		'\a', '\x3', '\a', '\x3', '\a', '\x5', '\a', '\x17E', '\n', '\a', '\a', 
-		'\a', '\x180', '\n', '\a', '\f', '\a', '\xE', '\a', '\x183', '\v', '\a', 
-		'\x5', '\a', '\x185', '\n', '\a', '\x3', '\a', '\x3', '\a', '\x3', '\b', 
-		'\x3', '\b', '\x3', '\b', '\x3', '\b', '\x3', '\t', '\x3', '\t', '\x3', 
-		'\n', '\x3', '\n', '\x3', '\v', '\x3', '\v', '\x3', '\f', '\x3', '\f', 
-		'\a', '\f', '\x195', '\n', '\f', '\f', '\f', '\xE', '\f', '\x198', '\v', 
-		'\f', '\x3', '\r', '\x3', '\r', '\x3', '\r', '\x3', '\r', '\x5', '\r', 
-		'\x19E', '\n', '\r', '\x3', '\xE', '\x3', '\xE', '\x3', '\xE', '\x3', 
+		'\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x2', 
+		'\x3', '\x2', '\a', '\x2', '\x156', '\n', '\x2', '\f', '\x2', '\xE', '\x2', 
+		'\x159', '\v', '\x2', '\x3', '\x2', '\x3', '\x2', '\x3', '\x3', '\x3', 
+		'\x3', '\a', '\x3', '\x15F', '\n', '\x3', '\f', '\x3', '\xE', '\x3', '\x162', 
+		'\v', '\x3', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', 
+		'\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', 
+		'\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x3', '\x4', '\x5', 
+		'\x4', '\x172', '\n', '\x4', '\x3', '\x5', '\x3', '\x5', '\x3', '\x6', 
+		'\x3', '\x6', '\x3', '\a', '\x3', '\a', '\x3', '\a', '\x5', '\a', '\x17B', 
+		'\n', '\a', '\x3', '\a', '\x3', '\a', '\x3', '\a', '\x5', '\a', '\x180', 
+		'\n', '\a', '\a', '\a', '\x182', '\n', '\a', '\f', '\a', '\xE', '\a', 
+		'\x185', '\v', '\a', '\x5', '\a', '\x187', '\n', '\a', '\x3', '\a', '\x3', 
+		'\a', '\x3', '\b', '\x3', '\b', '\x3', '\b', '\x3', '\b', '\x3', '\t', 
+		'\x3', '\t', '\x3', '\n', '\x3', '\n', '\x3', '\v', '\x3', '\v', '\x3', 
+		'\f', '\x3', '\f', '\a', '\f', '\x197', '\n', '\f', '\f', '\f', '\xE', 
+		'\f', '\x19A', '\v', '\f', '\x3', '\r', '\x3', '\r', '\x3', '\r', '\x3', 
+		'\r', '\x5', '\r', '\x1A0', '\n', '\r', '\x3', '\xE', '\x3', '\xE', '\x3', 
 		'\xE', '\x3', '\xE', '\x3', '\xE', '\x3', '\xE', '\x3', '\xE', '\x3', 
-		'\xE', '\a', '\xE', '\x1A9', '\n', '\xE', '\f', '\xE', '\xE', '\xE', '\x1AC', 
-		'\v', '\xE', '\x3', '\xE', '\x3', '\xE', '\x5', '\xE', '\x1B0', '\n', 
-		'\xE', '\x3', '\xF', '\x6', '\xF', '\x1B3', '\n', '\xF', '\r', '\xF', 
-		'\xE', '\xF', '\x1B4', '\x3', '\x10', '\x3', '\x10', '\a', '\x10', '\x1B9', 
-		'\n', '\x10', '\f', '\x10', '\xE', '\x10', '\x1BC', '\v', '\x10', '\x3', 
+		'\xE', '\x3', '\xE', '\a', '\xE', '\x1AB', '\n', '\xE', '\f', '\xE', '\xE', 
+		'\xE', '\x1AE', '\v', '\xE', '\x3', '\xE', '\x3', '\xE', '\x5', '\xE', 
+		'\x1B2', '\n', '\xE', '\x3', '\xF', '\x6', '\xF', '\x1B5', '\n', '\xF', 
+		'\r', '\xF', '\xE', '\xF', '\x1B6', '\x3', '\x10', '\x3', '\x10', '\a', 
+		'\x10', '\x1BB', '\n', '\x10', '\f', '\x10', '\xE', '\x10', '\x1BE', '\v', 
+		'\x10', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', 
 		'\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', 
-		'\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', '\x11', '\x3', 
-		'\x11', '\x3', '\x11', '\x5', '\x11', '\x1CA', '\n', '\x11', '\x3', '\x12', 
-		'\x3', '\x12', '\x3', '\x13', '\x3', '\x13', '\x3', '\x13', '\x3', '\x13', 
-		'\a', '\x13', '\x1D2', '\n', '\x13', '\f', '\x13', '\xE', '\x13', '\x1D5', 
-		'\v', '\x13', '\x3', '\x13', '\x3', '\x13', '\x3', '\x14', '\x3', '\x14', 
-		'\x3', '\x14', '\x3', '\x14', '\a', '\x14', '\x1DD', '\n', '\x14', '\f', 
-		'\x14', '\xE', '\x14', '\x1E0', '\v', '\x14', '\x3', '\x14', '\x3', '\x14', 
-		'\x3', '\x15', '\x3', '\x15', '\a', '\x15', '\x1E6', '\n', '\x15', '\f', 
-		'\x15', '\xE', '\x15', '\x1E9', '\v', '\x15', '\x3', '\x16', '\x3', '\x16', 
-		'\x3', '\x16', '\x5', '\x16', '\x1EE', '\n', '\x16', '\x3', '\x17', '\x3', 
-		'\x17', '\a', '\x17', '\x1F2', '\n', '\x17', '\f', '\x17', '\xE', '\x17', 
-		'\x1F5', '\v', '\x17', '\x3', '\x18', '\x3', '\x18', '\x3', '\x18', '\a', 
-		'\x18', '\x1FA', '\n', '\x18', '\f', '\x18', '\xE', '\x18', '\x1FD', '\v', 
-		'\x18', '\x3', '\x19', '\x3', '\x19', '\x3', '\x19', '\x3', '\x19', '\x3', 
-		'\x19', '\x3', '\x19', '\x5', '\x19', '\x205', '\n', '\x19', '\x3', '\x1A', 
-		'\x3', '\x1A', '\a', '\x1A', '\x209', '\n', '\x1A', '\f', '\x1A', '\xE', 
-		'\x1A', '\x20C', '\v', '\x1A', '\x3', '\x1B', '\x3', '\x1B', '\a', '\x1B', 
-		'\x210', '\n', '\x1B', '\f', '\x1B', '\xE', '\x1B', '\x213', '\v', '\x1B', 
-		'\x3', '\x1C', '\x3', '\x1C', '\a', '\x1C', '\x217', '\n', '\x1C', '\f', 
-		'\x1C', '\xE', '\x1C', '\x21A', '\v', '\x1C', '\x3', '\x1D', '\x3', '\x1D', 
-		'\a', '\x1D', '\x21E', '\n', '\x1D', '\f', '\x1D', '\xE', '\x1D', '\x221', 
-		'\v', '\x1D', '\x3', '\x1E', '\x3', '\x1E', '\a', '\x1E', '\x225', '\n', 
-		'\x1E', '\f', '\x1E', '\xE', '\x1E', '\x228', '\v', '\x1E', '\x3', '\x1F', 
-		'\x3', '\x1F', '\x3', '\x1F', '\a', '\x1F', '\x22D', '\n', '\x1F', '\f', 
-		'\x1F', '\xE', '\x1F', '\x230', '\v', '\x1F', '\x3', ' ', '\x3', ' ', 
-		'\a', ' ', '\x234', '\n', ' ', '\f', ' ', '\xE', ' ', '\x237', '\v', ' ', 
-		'\x3', '!', '\x3', '!', '\a', '!', '\x23B', '\n', '!', '\f', '!', '\xE', 
-		'!', '\x23E', '\v', '!', '\x3', '\"', '\x3', '\"', '\a', '\"', '\x242', 
-		'\n', '\"', '\f', '\"', '\xE', '\"', '\x245', '\v', '\"', '\x3', '#', 
-		'\x3', '#', '\a', '#', '\x249', '\n', '#', '\f', '#', '\xE', '#', '\x24C', 
-		'\v', '#', '\x3', '$', '\x3', '$', '\a', '$', '\x250', '\n', '$', '\f', 
-		'$', '\xE', '$', '\x253', '\v', '$', '\x3', '%', '\x3', '%', '\x3', '%', 
-		'\a', '%', '\x258', '\n', '%', '\f', '%', '\xE', '%', '\x25B', '\v', '%', 
-		'\x3', '&', '\x3', '&', '\a', '&', '\x25F', '\n', '&', '\f', '&', '\xE', 
-		'&', '\x262', '\v', '&', '\x3', '\'', '\x3', '\'', '\x5', '\'', '\x266', 
-		'\n', '\'', '\x3', '(', '\x3', '(', '\x3', '(', '\x3', '(', '\x3', ')', 
-		'\x3', ')', '\a', ')', '\x26E', '\n', ')', '\f', ')', '\xE', ')', '\x271', 
-		'\v', ')', '\x3', '*', '\x3', '*', '\x5', '*', '\x275', '\n', '*', '\x3', 
-		'+', '\x3', '+', '\x3', '+', '\x3', '+', '\x3', ',', '\x3', ',', '\x3', 
-		',', '\x3', ',', '\x3', ',', '\x3', ',', '\a', ',', '\x281', '\n', ',', 
-		'\f', ',', '\xE', ',', '\x284', '\v', ',', '\x3', ',', '\x3', ',', '\x3', 
-		'-', '\x3', '-', '\x3', '-', '\x3', '-', '\x3', '.', '\x3', '.', '\x3', 
-		'/', '\x3', '/', '\x3', '\x30', '\x3', '\x30', '\a', '\x30', '\x292', 
-		'\n', '\x30', '\f', '\x30', '\xE', '\x30', '\x295', '\v', '\x30', '\x3', 
-		'\x31', '\x3', '\x31', '\x3', '\x31', '\a', '\x31', '\x29A', '\n', '\x31', 
-		'\f', '\x31', '\xE', '\x31', '\x29D', '\v', '\x31', '\x3', '\x32', '\x3', 
-		'\x32', '\x3', '\x33', '\x3', '\x33', '\a', '\x33', '\x2A3', '\n', '\x33', 
-		'\f', '\x33', '\xE', '\x33', '\x2A6', '\v', '\x33', '\x3', '\x34', '\x3', 
-		'\x34', '\a', '\x34', '\x2AA', '\n', '\x34', '\f', '\x34', '\xE', '\x34', 
-		'\x2AD', '\v', '\x34', '\x3', '\x35', '\x3', '\x35', '\a', '\x35', '\x2B1', 
-		'\n', '\x35', '\f', '\x35', '\xE', '\x35', '\x2B4', '\v', '\x35', '\x3', 
-		'\x36', '\x3', '\x36', '\a', '\x36', '\x2B8', '\n', '\x36', '\f', '\x36', 
-		'\xE', '\x36', '\x2BB', '\v', '\x36', '\x3', '\x37', '\x3', '\x37', '\a', 
-		'\x37', '\x2BF', '\n', '\x37', '\f', '\x37', '\xE', '\x37', '\x2C2', '\v', 
-		'\x37', '\x3', '\x38', '\x3', '\x38', '\a', '\x38', '\x2C6', '\n', '\x38', 
-		'\f', '\x38', '\xE', '\x38', '\x2C9', '\v', '\x38', '\x3', '\x39', '\x3', 
-		'\x39', '\x3', '\x39', '\x3', '\x39', '\x3', '\x39', '\x5', '\x39', '\x2D0', 
-		'\n', '\x39', '\a', '\x39', '\x2D2', '\n', '\x39', '\f', '\x39', '\xE', 
-		'\x39', '\x2D5', '\v', '\x39', '\x3', ':', '\x3', ':', '\x3', ':', '\x3', 
-		':', '\x5', ':', '\x2DB', '\n', ':', '\x3', ';', '\x3', ';', '\a', ';', 
-		'\x2DF', '\n', ';', '\f', ';', '\xE', ';', '\x2E2', '\v', ';', '\x3', 
-		'<', '\x3', '<', '\a', '<', '\x2E6', '\n', '<', '\f', '<', '\xE', '<', 
-		'\x2E9', '\v', '<', '\x3', '=', '\x3', '=', '\x5', '=', '\x2ED', '\n', 
-		'=', '\x3', '>', '\x3', '>', '\x3', '>', '\x3', '>', '\x5', '>', '\x2F3', 
-		'\n', '>', '\x3', '?', '\x3', '?', '\x3', '?', '\x3', '?', '\a', '?', 
-		'\x2F9', '\n', '?', '\f', '?', '\xE', '?', '\x2FC', '\v', '?', '\x3', 
-		'?', '\x3', '?', '\x3', '@', '\x3', '@', '\x3', '@', '\x3', '@', '\a', 
-		'@', '\x304', '\n', '@', '\f', '@', '\xE', '@', '\x307', '\v', '@', '\x3', 
-		'@', '\x3', '@', '\x3', '\x41', '\x3', '\x41', '\x3', '\x42', '\x3', '\x42', 
-		'\a', '\x42', '\x30F', '\n', '\x42', '\f', '\x42', '\xE', '\x42', '\x312', 
-		'\v', '\x42', '\x3', '\x43', '\x3', '\x43', '\a', '\x43', '\x316', '\n', 
-		'\x43', '\f', '\x43', '\xE', '\x43', '\x319', '\v', '\x43', '\x3', '\x44', 
-		'\x3', '\x44', '\a', '\x44', '\x31D', '\n', '\x44', '\f', '\x44', '\xE', 
-		'\x44', '\x320', '\v', '\x44', '\x3', '\x45', '\x3', '\x45', '\a', '\x45', 
-		'\x324', '\n', '\x45', '\f', '\x45', '\xE', '\x45', '\x327', '\v', '\x45', 
-		'\x3', '\x46', '\x3', '\x46', '\a', '\x46', '\x32B', '\n', '\x46', '\f', 
-		'\x46', '\xE', '\x46', '\x32E', '\v', '\x46', '\x3', 'G', '\x3', 'G', 
-		'\a', 'G', '\x332', '\n', 'G', '\f', 'G', '\xE', 'G', '\x335', '\v', 'G', 
-		'\x3', 'H', '\x3', 'H', '\a', 'H', '\x339', '\n', 'H', '\f', 'H', '\xE', 
-		'H', '\x33C', '\v', 'H', '\x3', 'I', '\x3', 'I', '\a', 'I', '\x340', '\n', 
-		'I', '\f', 'I', '\xE', 'I', '\x343', '\v', 'I', '\x3', 'J', '\x3', 'J', 
-		'\a', 'J', '\x347', '\n', 'J', '\f', 'J', '\xE', 'J', '\x34A', '\v', 'J', 
-		'\x3', 'K', '\x3', 'K', '\x3', 'K', '\x3', 'K', '\x3', 'K', '\x5', 'K', 
-		'\x351', '\n', 'K', '\a', 'K', '\x353', '\n', 'K', '\f', 'K', '\xE', 'K', 
-		'\x356', '\v', 'K', '\x3', 'L', '\x3', 'L', '\x3', 'L', '\x3', 'L', '\x3', 
-		'M', '\x3', 'M', '\a', 'M', '\x35E', '\n', 'M', '\f', 'M', '\xE', 'M', 
-		'\x361', '\v', 'M', '\x3', 'N', '\x3', 'N', '\a', 'N', '\x365', '\n', 
-		'N', '\f', 'N', '\xE', 'N', '\x368', '\v', 'N', '\x3', 'O', '\x3', 'O', 
-		'\x3', 'O', '\x3', 'O', '\x3', 'O', '\a', 'O', '\x36F', '\n', 'O', '\f', 
-		'O', '\xE', 'O', '\x372', '\v', 'O', '\x3', 'O', '\x3', 'O', '\x3', 'P', 
-		'\x3', 'P', '\x3', 'P', '\a', 'P', '\x379', '\n', 'P', '\f', 'P', '\xE', 
-		'P', '\x37C', '\v', 'P', '\x3', 'P', '\x3', 'P', '\x3', 'Q', '\x3', 'Q', 
-		'\x5', 'Q', '\x382', '\n', 'Q', '\x3', 'R', '\x3', 'R', '\a', 'R', '\x386', 
-		'\n', 'R', '\f', 'R', '\xE', 'R', '\x389', '\v', 'R', '\x3', 'S', '\x3', 
-		'S', '\x3', 'S', '\x3', 'S', '\x3', 'S', '\a', 'S', '\x390', '\n', 'S', 
-		'\f', 'S', '\xE', 'S', '\x393', '\v', 'S', '\x5', 'S', '\x395', '\n', 
-		'S', '\x3', 'T', '\x3', 'T', '\x3', 'T', '\x3', 'T', '\x5', 'T', '\x39B', 
-		'\n', 'T', '\x3', 'U', '\x3', 'U', '\a', 'U', '\x39F', '\n', 'U', '\f', 
-		'U', '\xE', 'U', '\x3A2', '\v', 'U', '\x3', 'V', '\x3', 'V', '\a', 'V', 
-		'\x3A6', '\n', 'V', '\f', 'V', '\xE', 'V', '\x3A9', '\v', 'V', '\x3', 
-		'W', '\x3', 'W', '\x3', 'W', '\a', 'W', '\x3AE', '\n', 'W', '\f', 'W', 
-		'\xE', 'W', '\x3B1', '\v', 'W', '\x3', 'W', '\x3', 'W', '\x3', 'X', '\x3', 
-		'X', '\a', 'X', '\x3B7', '\n', 'X', '\f', 'X', '\xE', 'X', '\x3BA', '\v', 
-		'X', '\x3', 'Y', '\x3', 'Y', '\x3', 'Y', '\x3', 'Y', '\x5', 'Y', '\x3C0', 
+		'\x11', '\x3', '\x11', '\x3', '\x11', '\x5', '\x11', '\x1CC', '\n', '\x11', 
+		'\x3', '\x12', '\x3', '\x12', '\x3', '\x13', '\x3', '\x13', '\x3', '\x13', 
+		'\x3', '\x13', '\a', '\x13', '\x1D4', '\n', '\x13', '\f', '\x13', '\xE', 
+		'\x13', '\x1D7', '\v', '\x13', '\x3', '\x13', '\x3', '\x13', '\x3', '\x14', 
+		'\x3', '\x14', '\x3', '\x14', '\x3', '\x14', '\a', '\x14', '\x1DF', '\n', 
+		'\x14', '\f', '\x14', '\xE', '\x14', '\x1E2', '\v', '\x14', '\x3', '\x14', 
+		'\x3', '\x14', '\x3', '\x15', '\x3', '\x15', '\a', '\x15', '\x1E8', '\n', 
+		'\x15', '\f', '\x15', '\xE', '\x15', '\x1EB', '\v', '\x15', '\x3', '\x16', 
+		'\x3', '\x16', '\x3', '\x16', '\x5', '\x16', '\x1F0', '\n', '\x16', '\x3', 
+		'\x17', '\x3', '\x17', '\a', '\x17', '\x1F4', '\n', '\x17', '\f', '\x17', 
+		'\xE', '\x17', '\x1F7', '\v', '\x17', '\x3', '\x18', '\x3', '\x18', '\x3', 
+		'\x18', '\a', '\x18', '\x1FC', '\n', '\x18', '\f', '\x18', '\xE', '\x18', 
+		'\x1FF', '\v', '\x18', '\x3', '\x19', '\x3', '\x19', '\x3', '\x19', '\x3', 
+		'\x19', '\x3', '\x19', '\x3', '\x19', '\x5', '\x19', '\x207', '\n', '\x19', 
+		'\x3', '\x1A', '\x3', '\x1A', '\a', '\x1A', '\x20B', '\n', '\x1A', '\f', 
+		'\x1A', '\xE', '\x1A', '\x20E', '\v', '\x1A', '\x3', '\x1B', '\x3', '\x1B', 
+		'\a', '\x1B', '\x212', '\n', '\x1B', '\f', '\x1B', '\xE', '\x1B', '\x215', 
+		'\v', '\x1B', '\x3', '\x1C', '\x3', '\x1C', '\a', '\x1C', '\x219', '\n', 
+		'\x1C', '\f', '\x1C', '\xE', '\x1C', '\x21C', '\v', '\x1C', '\x3', '\x1D', 
+		'\x3', '\x1D', '\a', '\x1D', '\x220', '\n', '\x1D', '\f', '\x1D', '\xE', 
+		'\x1D', '\x223', '\v', '\x1D', '\x3', '\x1E', '\x3', '\x1E', '\a', '\x1E', 
+		'\x227', '\n', '\x1E', '\f', '\x1E', '\xE', '\x1E', '\x22A', '\v', '\x1E', 
+		'\x3', '\x1F', '\x3', '\x1F', '\x3', '\x1F', '\a', '\x1F', '\x22F', '\n', 
+		'\x1F', '\f', '\x1F', '\xE', '\x1F', '\x232', '\v', '\x1F', '\x3', ' ', 
+		'\x3', ' ', '\a', ' ', '\x236', '\n', ' ', '\f', ' ', '\xE', ' ', '\x239', 
+		'\v', ' ', '\x3', '!', '\x3', '!', '\a', '!', '\x23D', '\n', '!', '\f', 
+		'!', '\xE', '!', '\x240', '\v', '!', '\x3', '\"', '\x3', '\"', '\a', '\"', 
+		'\x244', '\n', '\"', '\f', '\"', '\xE', '\"', '\x247', '\v', '\"', '\x3', 
+		'#', '\x3', '#', '\a', '#', '\x24B', '\n', '#', '\f', '#', '\xE', '#', 
+		'\x24E', '\v', '#', '\x3', '$', '\x3', '$', '\a', '$', '\x252', '\n', 
+		'$', '\f', '$', '\xE', '$', '\x255', '\v', '$', '\x3', '%', '\x3', '%', 
+		'\x3', '%', '\a', '%', '\x25A', '\n', '%', '\f', '%', '\xE', '%', '\x25D', 
+		'\v', '%', '\x3', '&', '\x3', '&', '\a', '&', '\x261', '\n', '&', '\f', 
+		'&', '\xE', '&', '\x264', '\v', '&', '\x3', '\'', '\x3', '\'', '\x5', 
+		'\'', '\x268', '\n', '\'', '\x3', '(', '\x3', '(', '\x3', '(', '\x3', 
+		'(', '\x3', ')', '\x3', ')', '\a', ')', '\x270', '\n', ')', '\f', ')', 
+		'\xE', ')', '\x273', '\v', ')', '\x3', '*', '\x3', '*', '\x5', '*', '\x277', 
+		'\n', '*', '\x3', '+', '\x3', '+', '\x3', '+', '\x3', '+', '\x3', ',', 
+		'\x3', ',', '\x3', ',', '\x3', ',', '\x3', ',', '\x3', ',', '\a', ',', 
+		'\x283', '\n', ',', '\f', ',', '\xE', ',', '\x286', '\v', ',', '\x3', 
+		',', '\x3', ',', '\x3', '-', '\x3', '-', '\x3', '-', '\x3', '-', '\x3', 
+		'.', '\x3', '.', '\x3', '/', '\x3', '/', '\x3', '\x30', '\x3', '\x30', 
+		'\a', '\x30', '\x294', '\n', '\x30', '\f', '\x30', '\xE', '\x30', '\x297', 
+		'\v', '\x30', '\x3', '\x31', '\x3', '\x31', '\x3', '\x31', '\a', '\x31', 
+		'\x29C', '\n', '\x31', '\f', '\x31', '\xE', '\x31', '\x29F', '\v', '\x31', 
+		'\x3', '\x32', '\x3', '\x32', '\x3', '\x33', '\x3', '\x33', '\a', '\x33', 
+		'\x2A5', '\n', '\x33', '\f', '\x33', '\xE', '\x33', '\x2A8', '\v', '\x33', 
+		'\x3', '\x34', '\x3', '\x34', '\a', '\x34', '\x2AC', '\n', '\x34', '\f', 
+		'\x34', '\xE', '\x34', '\x2AF', '\v', '\x34', '\x3', '\x35', '\x3', '\x35', 
+		'\a', '\x35', '\x2B3', '\n', '\x35', '\f', '\x35', '\xE', '\x35', '\x2B6', 
+		'\v', '\x35', '\x3', '\x36', '\x3', '\x36', '\a', '\x36', '\x2BA', '\n', 
+		'\x36', '\f', '\x36', '\xE', '\x36', '\x2BD', '\v', '\x36', '\x3', '\x37', 
+		'\x3', '\x37', '\a', '\x37', '\x2C1', '\n', '\x37', '\f', '\x37', '\xE', 
+		'\x37', '\x2C4', '\v', '\x37', '\x3', '\x38', '\x3', '\x38', '\a', '\x38', 
+		'\x2C8', '\n', '\x38', '\f', '\x38', '\xE', '\x38', '\x2CB', '\v', '\x38', 
+		'\x3', '\x39', '\x3', '\x39', '\x3', '\x39', '\x3', '\x39', '\x3', '\x39', 
+		'\x5', '\x39', '\x2D2', '\n', '\x39', '\a', '\x39', '\x2D4', '\n', '\x39', 
+		'\f', '\x39', '\xE', '\x39', '\x2D7', '\v', '\x39', '\x3', ':', '\x3', 
+		':', '\x3', ':', '\x3', ':', '\x5', ':', '\x2DD', '\n', ':', '\x3', ';', 
+		'\x3', ';', '\a', ';', '\x2E1', '\n', ';', '\f', ';', '\xE', ';', '\x2E4', 
+		'\v', ';', '\x3', '<', '\x3', '<', '\a', '<', '\x2E8', '\n', '<', '\f', 
+		'<', '\xE', '<', '\x2EB', '\v', '<', '\x3', '=', '\x3', '=', '\x5', '=', 
+		'\x2EF', '\n', '=', '\x3', '>', '\x3', '>', '\x3', '>', '\x3', '>', '\x5', 
+		'>', '\x2F5', '\n', '>', '\x3', '?', '\x3', '?', '\x3', '?', '\x3', '?', 
+		'\a', '?', '\x2FB', '\n', '?', '\f', '?', '\xE', '?', '\x2FE', '\v', '?', 
+		'\x3', '?', '\x3', '?', '\x3', '@', '\x3', '@', '\x3', '@', '\x3', '@', 
+		'\a', '@', '\x306', '\n', '@', '\f', '@', '\xE', '@', '\x309', '\v', '@', 
+		'\x3', '@', '\x3', '@', '\x3', '\x41', '\x3', '\x41', '\x3', '\x42', '\x3', 
+		'\x42', '\a', '\x42', '\x311', '\n', '\x42', '\f', '\x42', '\xE', '\x42', 
+		'\x314', '\v', '\x42', '\x3', '\x43', '\x3', '\x43', '\a', '\x43', '\x318', 
+		'\n', '\x43', '\f', '\x43', '\xE', '\x43', '\x31B', '\v', '\x43', '\x3', 
+		'\x44', '\x3', '\x44', '\a', '\x44', '\x31F', '\n', '\x44', '\f', '\x44', 
+		'\xE', '\x44', '\x322', '\v', '\x44', '\x3', '\x45', '\x3', '\x45', '\a', 
+		'\x45', '\x326', '\n', '\x45', '\f', '\x45', '\xE', '\x45', '\x329', '\v', 
+		'\x45', '\x3', '\x46', '\x3', '\x46', '\a', '\x46', '\x32D', '\n', '\x46', 
+		'\f', '\x46', '\xE', '\x46', '\x330', '\v', '\x46', '\x3', 'G', '\x3', 
+		'G', '\a', 'G', '\x334', '\n', 'G', '\f', 'G', '\xE', 'G', '\x337', '\v', 
+		'G', '\x3', 'H', '\x3', 'H', '\a', 'H', '\x33B', '\n', 'H', '\f', 'H', 
+		'\xE', 'H', '\x33E', '\v', 'H', '\x3', 'I', '\x3', 'I', '\a', 'I', '\x342', 
+		'\n', 'I', '\f', 'I', '\xE', 'I', '\x345', '\v', 'I', '\x3', 'J', '\x3', 
+		'J', '\a', 'J', '\x349', '\n', 'J', '\f', 'J', '\xE', 'J', '\x34C', '\v', 
+		'J', '\x3', 'K', '\x3', 'K', '\x3', 'K', '\x3', 'K', '\x3', 'K', '\x5', 
+		'K', '\x353', '\n', 'K', '\a', 'K', '\x355', '\n', 'K', '\f', 'K', '\xE', 
+		'K', '\x358', '\v', 'K', '\x3', 'L', '\x3', 'L', '\x3', 'L', '\x3', 'L', 
+		'\x3', 'M', '\x3', 'M', '\a', 'M', '\x360', '\n', 'M', '\f', 'M', '\xE', 
+		'M', '\x363', '\v', 'M', '\x3', 'N', '\x3', 'N', '\a', 'N', '\x367', '\n', 
+		'N', '\f', 'N', '\xE', 'N', '\x36A', '\v', 'N', '\x3', 'O', '\x3', 'O', 
+		'\x3', 'O', '\x3', 'O', '\x3', 'O', '\a', 'O', '\x371', '\n', 'O', '\f', 
+		'O', '\xE', 'O', '\x374', '\v', 'O', '\x3', 'O', '\x3', 'O', '\x3', 'P', 
+		'\x3', 'P', '\x3', 'P', '\a', 'P', '\x37B', '\n', 'P', '\f', 'P', '\xE', 
+		'P', '\x37E', '\v', 'P', '\x3', 'P', '\x3', 'P', '\x3', 'Q', '\x3', 'Q', 
+		'\x5', 'Q', '\x384', '\n', 'Q', '\x3', 'R', '\x3', 'R', '\a', 'R', '\x388', 
+		'\n', 'R', '\f', 'R', '\xE', 'R', '\x38B', '\v', 'R', '\x3', 'S', '\x3', 
+		'S', '\x3', 'S', '\x3', 'S', '\x3', 'S', '\a', 'S', '\x392', '\n', 'S', 
+		'\f', 'S', '\xE', 'S', '\x395', '\v', 'S', '\x5', 'S', '\x397', '\n', 
+		'S', '\x3', 'T', '\x3', 'T', '\x3', 'T', '\x3', 'T', '\x5', 'T', '\x39D', 
+		'\n', 'T', '\x3', 'U', '\x3', 'U', '\a', 'U', '\x3A1', '\n', 'U', '\f', 
+		'U', '\xE', 'U', '\x3A4', '\v', 'U', '\x3', 'V', '\x3', 'V', '\a', 'V', 
+		'\x3A8', '\n', 'V', '\f', 'V', '\xE', 'V', '\x3AB', '\v', 'V', '\x3', 
+		'W', '\x3', 'W', '\x3', 'W', '\a', 'W', '\x3B0', '\n', 'W', '\f', 'W', 
+		'\xE', 'W', '\x3B3', '\v', 'W', '\x3', 'W', '\x3', 'W', '\x3', 'X', '\x3', 
+		'X', '\a', 'X', '\x3B9', '\n', 'X', '\f', 'X', '\xE', 'X', '\x3BC', '\v', 
+		'X', '\x3', 'Y', '\x3', 'Y', '\x3', 'Y', '\x3', 'Y', '\x5', 'Y', '\x3C2', 
 		'\n', 'Y', '\x3', 'Z', '\x3', 'Z', '\x3', 'Z', '\x3', 'Z', '\a', 'Z', 
-		'\x3C6', '\n', 'Z', '\f', 'Z', '\xE', 'Z', '\x3C9', '\v', 'Z', '\x3', 
+		'\x3C8', '\n', 'Z', '\f', 'Z', '\xE', 'Z', '\x3CB', '\v', 'Z', '\x3', 
 		'Z', '\x3', 'Z', '\x3', '[', '\x3', '[', '\x3', '[', '\x3', '[', '\x3', 
-		'\\', '\x3', '\\', '\a', '\\', '\x3D3', '\n', '\\', '\f', '\\', '\xE', 
-		'\\', '\x3D6', '\v', '\\', '\x3', ']', '\x3', ']', '\a', ']', '\x3DA', 
-		'\n', ']', '\f', ']', '\xE', ']', '\x3DD', '\v', ']', '\x3', ']', '\x3', 
-		']', '\x3', '^', '\x3', '^', '\a', '^', '\x3E3', '\n', '^', '\f', '^', 
-		'\xE', '^', '\x3E6', '\v', '^', '\x3', '_', '\x3', '_', '\x3', '_', '\x5', 
-		'_', '\x3EB', '\n', '_', '\x3', '`', '\x3', '`', '\x3', '`', '\a', '`', 
-		'\x3F0', '\n', '`', '\f', '`', '\xE', '`', '\x3F3', '\v', '`', '\x3', 
-		'`', '\x3', '`', '\x3', '`', '\x3', '`', '\x3', '`', '\a', '`', '\x3FA', 
-		'\n', '`', '\f', '`', '\xE', '`', '\x3FD', '\v', '`', '\x5', '`', '\x3FF', 
+		'\\', '\x3', '\\', '\a', '\\', '\x3D5', '\n', '\\', '\f', '\\', '\xE', 
+		'\\', '\x3D8', '\v', '\\', '\x3', ']', '\x3', ']', '\a', ']', '\x3DC', 
+		'\n', ']', '\f', ']', '\xE', ']', '\x3DF', '\v', ']', '\x3', ']', '\x3', 
+		']', '\x3', '^', '\x3', '^', '\a', '^', '\x3E5', '\n', '^', '\f', '^', 
+		'\xE', '^', '\x3E8', '\v', '^', '\x3', '_', '\x3', '_', '\x3', '_', '\x5', 
+		'_', '\x3ED', '\n', '_', '\x3', '`', '\x3', '`', '\x3', '`', '\a', '`', 
+		'\x3F2', '\n', '`', '\f', '`', '\xE', '`', '\x3F5', '\v', '`', '\x3', 
+		'`', '\x3', '`', '\x3', '`', '\x3', '`', '\x3', '`', '\a', '`', '\x3FC', 
+		'\n', '`', '\f', '`', '\xE', '`', '\x3FF', '\v', '`', '\x5', '`', '\x401', 
 		'\n', '`', '\x3', '\x61', '\x3', '\x61', '\x3', '\x61', '\x3', '\x61', 
-		'\x3', '\x62', '\x5', '\x62', '\x406', '\n', '\x62', '\x3', '\x62', '\x3', 
-		'\x62', '\x5', '\x62', '\x40A', '\n', '\x62', '\x3', '\x63', '\x3', '\x63', 
-		'\a', '\x63', '\x40E', '\n', '\x63', '\f', '\x63', '\xE', '\x63', '\x411', 
+		'\x3', '\x62', '\x5', '\x62', '\x408', '\n', '\x62', '\x3', '\x62', '\x3', 
+		'\x62', '\x5', '\x62', '\x40C', '\n', '\x62', '\x3', '\x63', '\x3', '\x63', 
+		'\a', '\x63', '\x410', '\n', '\x63', '\f', '\x63', '\xE', '\x63', '\x413', 
 		'\v', '\x63', '\x3', '\x64', '\x3', '\x64', '\x3', '\x65', '\x3', '\x65', 
-		'\a', '\x65', '\x417', '\n', '\x65', '\f', '\x65', '\xE', '\x65', '\x41A', 
-		'\v', '\x65', '\x3', '\x66', '\x3', '\x66', '\a', '\x66', '\x41E', '\n', 
-		'\x66', '\f', '\x66', '\xE', '\x66', '\x421', '\v', '\x66', '\x3', 'g', 
-		'\x3', 'g', '\a', 'g', '\x425', '\n', 'g', '\f', 'g', '\xE', 'g', '\x428', 
-		'\v', 'g', '\x3', 'h', '\x3', 'h', '\a', 'h', '\x42C', '\n', 'h', '\f', 
-		'h', '\xE', 'h', '\x42F', '\v', 'h', '\x3', 'i', '\x3', 'i', '\a', 'i', 
-		'\x433', '\n', 'i', '\f', 'i', '\xE', 'i', '\x436', '\v', 'i', '\x3', 
-		'j', '\x3', 'j', '\a', 'j', '\x43A', '\n', 'j', '\f', 'j', '\xE', 'j', 
-		'\x43D', '\v', 'j', '\x3', 'k', '\x3', 'k', '\a', 'k', '\x441', '\n', 
-		'k', '\f', 'k', '\xE', 'k', '\x444', '\v', 'k', '\x3', 'l', '\x3', 'l', 
-		'\a', 'l', '\x448', '\n', 'l', '\f', 'l', '\xE', 'l', '\x44B', '\v', 'l', 
-		'\x3', 'm', '\x3', 'm', '\a', 'm', '\x44F', '\n', 'm', '\f', 'm', '\xE', 
-		'm', '\x452', '\v', 'm', '\x3', 'n', '\x3', 'n', '\x3', 'n', '\x5', 'n', 
-		'\x457', '\n', 'n', '\x3', 'n', '\x3', 'n', '\x5', 'n', '\x45B', '\n', 
-		'n', '\a', 'n', '\x45D', '\n', 'n', '\f', 'n', '\xE', 'n', '\x460', '\v', 
-		'n', '\x3', 'o', '\x3', 'o', '\x3', 'o', '\x5', 'o', '\x465', '\n', 'o', 
-		'\x3', 'o', '\x3', 'o', '\x5', 'o', '\x469', '\n', 'o', '\a', 'o', '\x46B', 
-		'\n', 'o', '\f', 'o', '\xE', 'o', '\x46E', '\v', 'o', '\x3', 'p', '\x3', 
+		'\a', '\x65', '\x419', '\n', '\x65', '\f', '\x65', '\xE', '\x65', '\x41C', 
+		'\v', '\x65', '\x3', '\x66', '\x3', '\x66', '\a', '\x66', '\x420', '\n', 
+		'\x66', '\f', '\x66', '\xE', '\x66', '\x423', '\v', '\x66', '\x3', 'g', 
+		'\x3', 'g', '\a', 'g', '\x427', '\n', 'g', '\f', 'g', '\xE', 'g', '\x42A', 
+		'\v', 'g', '\x3', 'h', '\x3', 'h', '\a', 'h', '\x42E', '\n', 'h', '\f', 
+		'h', '\xE', 'h', '\x431', '\v', 'h', '\x3', 'i', '\x3', 'i', '\a', 'i', 
+		'\x435', '\n', 'i', '\f', 'i', '\xE', 'i', '\x438', '\v', 'i', '\x3', 
+		'j', '\x3', 'j', '\a', 'j', '\x43C', '\n', 'j', '\f', 'j', '\xE', 'j', 
+		'\x43F', '\v', 'j', '\x3', 'k', '\x3', 'k', '\a', 'k', '\x443', '\n', 
+		'k', '\f', 'k', '\xE', 'k', '\x446', '\v', 'k', '\x3', 'l', '\x3', 'l', 
+		'\a', 'l', '\x44A', '\n', 'l', '\f', 'l', '\xE', 'l', '\x44D', '\v', 'l', 
+		'\x3', 'm', '\x3', 'm', '\a', 'm', '\x451', '\n', 'm', '\f', 'm', '\xE', 
+		'm', '\x454', '\v', 'm', '\x3', 'n', '\x3', 'n', '\x3', 'n', '\x5', 'n', 
+		'\x459', '\n', 'n', '\x3', 'n', '\x3', 'n', '\x5', 'n', '\x45D', '\n', 
+		'n', '\a', 'n', '\x45F', '\n', 'n', '\f', 'n', '\xE', 'n', '\x462', '\v', 
+		'n', '\x3', 'o', '\x3', 'o', '\x3', 'o', '\x5', 'o', '\x467', '\n', 'o', 
+		'\x3', 'o', '\x3', 'o', '\x5', 'o', '\x46B', '\n', 'o', '\a', 'o', '\x46D', 
+		'\n', 'o', '\f', 'o', '\xE', 'o', '\x470', '\v', 'o', '\x3', 'p', '\x3', 
 		'p', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x5', 'q', '\x478', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', 
+		'q', '\x5', 'q', '\x47A', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', 
 		'\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', 
 		'\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', 
 		'\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', 
-		'\x3', 'q', '\x5', 'q', '\x490', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x5', 'q', '\x499', 
+		'\x3', 'q', '\x5', 'q', '\x492', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
+		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x5', 'q', '\x49B', 
 		'\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', 
-		'\x49F', '\n', 'q', '\f', 'q', '\xE', 'q', '\x4A2', '\v', 'q', '\x3', 
+		'\x4A1', '\n', 'q', '\f', 'q', '\xE', 'q', '\x4A4', '\v', 'q', '\x3', 
 		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
 		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\a', 'q', '\x4B1', '\n', 'q', '\f', 'q', '\xE', 'q', '\x4B4', '\v', 
+		'q', '\a', 'q', '\x4B3', '\n', 'q', '\f', 'q', '\xE', 'q', '\x4B6', '\v', 
 		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4BF', '\n', 'q', 
-		'\f', 'q', '\xE', 'q', '\x4C2', '\v', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4D0', '\n', 'q', 
-		'\f', 'q', '\xE', 'q', '\x4D3', '\v', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x5', 'q', '\x4D9', '\n', 'q', '\x3', 'q', '\x5', 'q', 
-		'\x4DC', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\a', 'q', '\x4E4', '\n', 'q', '\f', 'q', '\xE', 'q', 
-		'\x4E7', '\v', 'q', '\x5', 'q', '\x4E9', '\n', 'q', '\x3', 'q', '\x3', 
-		'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4EF', '\n', 'q', '\f', 'q', 
-		'\xE', 'q', '\x4F2', '\v', 'q', '\x3', 'r', '\x3', 'r', '\x3', 'r', '\x3', 
-		'r', '\x3', 'r', '\a', 'r', '\x4F9', '\n', 'r', '\f', 'r', '\xE', 'r', 
-		'\x4FC', '\v', 'r', '\x5', 'r', '\x4FE', '\n', 'r', '\x3', 'r', '\x5', 
-		'r', '\x501', '\n', 'r', '\x3', 's', '\x3', 's', '\x3', 's', '\x3', 's', 
-		'\x3', 's', '\x5', 's', '\x508', '\n', 's', '\x3', 't', '\x3', 't', '\x3', 
-		't', '\x3', 't', '\a', 't', '\x50E', '\n', 't', '\f', 't', '\xE', 't', 
-		'\x511', '\v', 't', '\x3', 't', '\x3', 't', '\x3', 'u', '\x3', 'u', '\x3', 
-		'u', '\x3', 'u', '\x3', 'u', '\x3', 'u', '\x3', 'u', '\x3', 'u', '\x3', 
-		'u', '\x5', 'u', '\x51E', '\n', 'u', '\x3', 'v', '\x3', 'v', '\x3', 'w', 
-		'\x3', 'w', '\x5', 'w', '\x524', '\n', 'w', '\x3', 'x', '\x3', 'x', '\x3', 
-		'y', '\x3', 'y', '\x3', 'z', '\x3', 'z', '\x3', 'z', '\x3', 'z', '\x5', 
-		'z', '\x52E', '\n', 'z', '\x3', '{', '\x3', '{', '\x3', '{', '\a', '{', 
-		'\x533', '\n', '{', '\f', '{', '\xE', '{', '\x536', '\v', '{', '\x3', 
-		'{', '\x5', '{', '\x539', '\n', '{', '\x3', '|', '\x3', '|', '\x3', '|', 
-		'\x3', '}', '\x3', '}', '\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', 
-		'\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', 
-		'\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', '\x3', '~', 
-		'\x3', '~', '\x3', '~', '\x5', '~', '\x552', '\n', '~', '\x3', '\x7F', 
-		'\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\a', '\x7F', '\x558', '\n', 
-		'\x7F', '\f', '\x7F', '\xE', '\x7F', '\x55B', '\v', '\x7F', '\x3', '\x7F', 
-		'\x5', '\x7F', '\x55E', '\n', '\x7F', '\x3', '\x80', '\x3', '\x80', '\x3', 
-		'\x81', '\x3', '\x81', '\x3', '\x82', '\x3', '\x82', '\x3', '\x83', '\x3', 
-		'\x83', '\x3', '\x83', '\x3', '\x83', '\x3', '\x83', '\x3', '\x83', '\x5', 
-		'\x83', '\x56C', '\n', '\x83', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', 
+		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4C1', '\n', 'q', 
+		'\f', 'q', '\xE', 'q', '\x4C4', '\v', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
+		'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4CB', '\n', 'q', '\f', 'q', 
+		'\xE', 'q', '\x4CE', '\v', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 
+		'q', '\x5', 'q', '\x4D4', '\n', 'q', '\x3', 'q', '\x3', 'q', '\x5', 'q', 
+		'\x4D8', '\n', 'q', '\x5', 'q', '\x4DA', '\n', 'q', '\x3', 'q', '\x3', 
+		'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', '\x4E2', 
+		'\n', 'q', '\f', 'q', '\xE', 'q', '\x4E5', '\v', 'q', '\x5', 'q', '\x4E7', 
+		'\n', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\x3', 'q', '\a', 'q', 
+		'\x4ED', '\n', 'q', '\f', 'q', '\xE', 'q', '\x4F0', '\v', 'q', '\x3', 
+		'r', '\x3', 'r', '\x3', 'r', '\x3', 'r', '\x3', 'r', '\x3', 'r', '\x3', 
+		'r', '\x3', 's', '\x3', 's', '\x3', 's', '\x3', 's', '\x3', 's', '\a', 
+		's', '\x4FE', '\n', 's', '\f', 's', '\xE', 's', '\x501', '\v', 's', '\x5', 
+		's', '\x503', '\n', 's', '\x3', 's', '\x5', 's', '\x506', '\n', 's', '\x3', 
+		't', '\x3', 't', '\x3', 't', '\x3', 't', '\x3', 't', '\x5', 't', '\x50D', 
+		'\n', 't', '\x3', 'u', '\x3', 'u', '\x3', 'u', '\x3', 'u', '\a', 'u', 
+		'\x513', '\n', 'u', '\f', 'u', '\xE', 'u', '\x516', '\v', 'u', '\x3', 
+		'u', '\x3', 'u', '\x3', 'v', '\x3', 'v', '\x3', 'v', '\x3', 'v', '\x3', 
+		'v', '\x3', 'v', '\x3', 'v', '\x3', 'v', '\x3', 'v', '\x5', 'v', '\x523', 
+		'\n', 'v', '\x3', 'w', '\x3', 'w', '\x3', 'x', '\x3', 'x', '\x5', 'x', 
+		'\x529', '\n', 'x', '\x3', 'y', '\x3', 'y', '\x3', 'z', '\x3', 'z', '\x3', 
+		'{', '\x3', '{', '\x3', '{', '\x3', '{', '\x5', '{', '\x533', '\n', '{', 
+		'\x3', '|', '\x3', '|', '\x3', '|', '\a', '|', '\x538', '\n', '|', '\f', 
+		'|', '\xE', '|', '\x53B', '\v', '|', '\x3', '|', '\x5', '|', '\x53E', 
+		'\n', '|', '\x3', '}', '\x3', '}', '\x3', '}', '\x3', '~', '\x3', '~', 
+		'\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', 
+		'\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', 
+		'\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', 
+		'\x3', '\x7F', '\x3', '\x7F', '\x3', '\x7F', '\x5', '\x7F', '\x557', '\n', 
+		'\x7F', '\x3', '\x80', '\x3', '\x80', '\x3', '\x80', '\x3', '\x80', '\a', 
+		'\x80', '\x55D', '\n', '\x80', '\f', '\x80', '\xE', '\x80', '\x560', '\v', 
+		'\x80', '\x3', '\x80', '\x5', '\x80', '\x563', '\n', '\x80', '\x3', '\x81', 
+		'\x3', '\x81', '\x3', '\x82', '\x3', '\x82', '\x3', '\x83', '\x3', '\x83', 
 		'\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', 
-		'\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', 
-		'\x3', '\x84', '\x3', '\x84', '\x5', '\x84', '\x57D', '\n', '\x84', '\x3', 
-		'\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', '\x84', '\x3', 
-		'\x84', '\x3', '\x84', '\x5', '\x84', '\x586', '\n', '\x84', '\x3', '\x85', 
-		'\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x86', '\x3', '\x86', 
-		'\x3', '\x87', '\x3', '\x87', '\x3', '\x87', '\x5', '\x87', '\x591', '\n', 
-		'\x87', '\x3', '\x87', '\x6', '\x87', '\x594', '\n', '\x87', '\r', '\x87', 
-		'\xE', '\x87', '\x595', '\x3', '\x87', '\x3', '\x87', '\x3', '\x88', '\x3', 
-		'\x88', '\x3', '\x88', '\a', '\x88', '\x59D', '\n', '\x88', '\f', '\x88', 
-		'\xE', '\x88', '\x5A0', '\v', '\x88', '\x3', '\x88', '\x3', '\x88', '\x3', 
-		'\x89', '\x3', '\x89', '\x3', '\x89', '\x3', '\x89', '\a', '\x89', '\x5A8', 
-		'\n', '\x89', '\f', '\x89', '\xE', '\x89', '\x5AB', '\v', '\x89', '\x3', 
-		'\x89', '\x3', '\x89', '\x3', '\x8A', '\x3', '\x8A', '\x3', '\x8B', '\x3', 
-		'\x8B', '\x3', '\x8B', '\x5', '\x8B', '\x5B4', '\n', '\x8B', '\x3', '\x8C', 
-		'\x5', '\x8C', '\x5B7', '\n', '\x8C', '\x3', '\x8C', '\x3', '\x8C', '\x3', 
+		'\x3', '\x84', '\x5', '\x84', '\x571', '\n', '\x84', '\x3', '\x85', '\x3', 
+		'\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', 
+		'\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', 
+		'\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x5', '\x85', '\x582', 
+		'\n', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x3', '\x85', 
+		'\x3', '\x85', '\x3', '\x85', '\x3', '\x85', '\x5', '\x85', '\x58B', '\n', 
+		'\x85', '\x3', '\x86', '\x3', '\x86', '\x3', '\x86', '\x3', '\x86', '\x3', 
+		'\x87', '\x3', '\x87', '\x3', '\x88', '\x3', '\x88', '\x3', '\x88', '\x5', 
+		'\x88', '\x596', '\n', '\x88', '\x3', '\x88', '\x6', '\x88', '\x599', 
+		'\n', '\x88', '\r', '\x88', '\xE', '\x88', '\x59A', '\x3', '\x88', '\x3', 
+		'\x88', '\x3', '\x89', '\x3', '\x89', '\x3', '\x89', '\a', '\x89', '\x5A2', 
+		'\n', '\x89', '\f', '\x89', '\xE', '\x89', '\x5A5', '\v', '\x89', '\x3', 
+		'\x89', '\x3', '\x89', '\x3', '\x8A', '\x3', '\x8A', '\x3', '\x8A', '\x3', 
+		'\x8A', '\a', '\x8A', '\x5AD', '\n', '\x8A', '\f', '\x8A', '\xE', '\x8A', 
+		'\x5B0', '\v', '\x8A', '\x3', '\x8A', '\x3', '\x8A', '\x3', '\x8B', '\x3', 
+		'\x8B', '\x3', '\x8C', '\x3', '\x8C', '\x3', '\x8C', '\x5', '\x8C', '\x5B9', 
+		'\n', '\x8C', '\x3', '\x8D', '\x5', '\x8D', '\x5BC', '\n', '\x8D', '\x3', 
 		'\x8D', '\x3', '\x8D', '\x3', '\x8E', '\x3', '\x8E', '\x3', '\x8F', '\x3', 
-		'\x8F', '\x3', '\x8F', '\x2', '\x3', '\xE0', '\x90', '\x2', '\x4', '\x6', 
-		'\b', '\n', '\f', '\xE', '\x10', '\x12', '\x14', '\x16', '\x18', '\x1A', 
-		'\x1C', '\x1E', ' ', '\"', '$', '&', '(', '*', ',', '.', '\x30', '\x32', 
-		'\x34', '\x36', '\x38', ':', '<', '>', '@', '\x42', '\x44', '\x46', 'H', 
-		'J', 'L', 'N', 'P', 'R', 'T', 'V', 'X', 'Z', '\\', '^', '`', '\x62', '\x64', 
-		'\x66', 'h', 'j', 'l', 'n', 'p', 'r', 't', 'v', 'x', 'z', '|', '~', '\x80', 
-		'\x82', '\x84', '\x86', '\x88', '\x8A', '\x8C', '\x8E', '\x90', '\x92', 
-		'\x94', '\x96', '\x98', '\x9A', '\x9C', '\x9E', '\xA0', '\xA2', '\xA4', 
-		'\xA6', '\xA8', '\xAA', '\xAC', '\xAE', '\xB0', '\xB2', '\xB4', '\xB6', 
-		'\xB8', '\xBA', '\xBC', '\xBE', '\xC0', '\xC2', '\xC4', '\xC6', '\xC8', 
-		'\xCA', '\xCC', '\xCE', '\xD0', '\xD2', '\xD4', '\xD6', '\xD8', '\xDA', 
-		'\xDC', '\xDE', '\xE0', '\xE2', '\xE4', '\xE6', '\xE8', '\xEA', '\xEC', 
-		'\xEE', '\xF0', '\xF2', '\xF4', '\xF6', '\xF8', '\xFA', '\xFC', '\xFE', 
-		'\x100', '\x102', '\x104', '\x106', '\x108', '\x10A', '\x10C', '\x10E', 
-		'\x110', '\x112', '\x114', '\x116', '\x118', '\x11A', '\x11C', '\x2', 
-		'\x17', '\x4', '\x2', '\f', '\r', '(', '(', '\x4', '\x2', '\x17', '\x17', 
-		'(', '(', '\x5', '\x2', '\r', '\r', '\x17', '\x17', '(', '(', '\x4', '\x2', 
-		'\r', '\r', '\x1C', '\x1D', '\x6', '\x2', '\f', '\x10', '\x13', '\x15', 
-		'\x17', '\x18', '(', '(', '\x5', '\x2', '\r', '\x10', '\x12', '\x18', 
-		'(', '(', '\x4', '\x2', '\x1B', '\x1B', '(', '(', '\x4', '\x2', ',', ',', 
-		'\x30', '\x30', '\x3', '\x2', '\x30', '\x31', '\b', '\x2', '\x3', '\x10', 
-		'\x12', '\x16', '\x18', '\x1B', '(', '(', '*', '*', 'K', 'K', '\x4', '\x2', 
-		'\r', '\r', '(', '(', '\x4', '\x2', '\x17', '\x17', '\x19', '\x19', '\x4', 
-		'\x2', '\x1B', '\x1B', '*', '*', '\b', '\x2', '\f', '\x11', '\x13', '\x16', 
-		'\x18', '\x1B', '\'', '\'', ')', '*', 'K', 'K', '\x4', '\x2', '/', '/', 
-		'\x36', ':', '\x4', '\x2', '/', '/', '\x41', '\x42', '\x3', '\x2', '\x43', 
-		'\x44', '\x4', '\x2', '\x30', '\x34', '<', '@', '\x4', '\x2', 'G', 'G', 
-		'I', 'I', '\x4', '\x2', 'H', 'H', 'J', 'J', '\x4', '\x2', '\f', '\f', 
-		'(', '(', '\x2', '\x623', '\x2', '\x155', '\x3', '\x2', '\x2', '\x2', 
-		'\x4', '\x15A', '\x3', '\x2', '\x2', '\x2', '\x6', '\x16F', '\x3', '\x2', 
-		'\x2', '\x2', '\b', '\x171', '\x3', '\x2', '\x2', '\x2', '\n', '\x173', 
-		'\x3', '\x2', '\x2', '\x2', '\f', '\x175', '\x3', '\x2', '\x2', '\x2', 
-		'\xE', '\x188', '\x3', '\x2', '\x2', '\x2', '\x10', '\x18C', '\x3', '\x2', 
-		'\x2', '\x2', '\x12', '\x18E', '\x3', '\x2', '\x2', '\x2', '\x14', '\x190', 
-		'\x3', '\x2', '\x2', '\x2', '\x16', '\x192', '\x3', '\x2', '\x2', '\x2', 
-		'\x18', '\x19D', '\x3', '\x2', '\x2', '\x2', '\x1A', '\x1AF', '\x3', '\x2', 
-		'\x2', '\x2', '\x1C', '\x1B2', '\x3', '\x2', '\x2', '\x2', '\x1E', '\x1B6', 
-		'\x3', '\x2', '\x2', '\x2', ' ', '\x1C9', '\x3', '\x2', '\x2', '\x2', 
-		'\"', '\x1CB', '\x3', '\x2', '\x2', '\x2', '$', '\x1CD', '\x3', '\x2', 
-		'\x2', '\x2', '&', '\x1D8', '\x3', '\x2', '\x2', '\x2', '(', '\x1E3', 
-		'\x3', '\x2', '\x2', '\x2', '*', '\x1EA', '\x3', '\x2', '\x2', '\x2', 
-		',', '\x1EF', '\x3', '\x2', '\x2', '\x2', '.', '\x1F6', '\x3', '\x2', 
-		'\x2', '\x2', '\x30', '\x204', '\x3', '\x2', '\x2', '\x2', '\x32', '\x206', 
-		'\x3', '\x2', '\x2', '\x2', '\x34', '\x20D', '\x3', '\x2', '\x2', '\x2', 
-		'\x36', '\x214', '\x3', '\x2', '\x2', '\x2', '\x38', '\x21B', '\x3', '\x2', 
-		'\x2', '\x2', ':', '\x222', '\x3', '\x2', '\x2', '\x2', '<', '\x229', 
-		'\x3', '\x2', '\x2', '\x2', '>', '\x231', '\x3', '\x2', '\x2', '\x2', 
-		'@', '\x238', '\x3', '\x2', '\x2', '\x2', '\x42', '\x23F', '\x3', '\x2', 
-		'\x2', '\x2', '\x44', '\x246', '\x3', '\x2', '\x2', '\x2', '\x46', '\x24D', 
-		'\x3', '\x2', '\x2', '\x2', 'H', '\x254', '\x3', '\x2', '\x2', '\x2', 
-		'J', '\x25C', '\x3', '\x2', '\x2', '\x2', 'L', '\x265', '\x3', '\x2', 
-		'\x2', '\x2', 'N', '\x267', '\x3', '\x2', '\x2', '\x2', 'P', '\x26B', 
-		'\x3', '\x2', '\x2', '\x2', 'R', '\x274', '\x3', '\x2', '\x2', '\x2', 
-		'T', '\x276', '\x3', '\x2', '\x2', '\x2', 'V', '\x27A', '\x3', '\x2', 
-		'\x2', '\x2', 'X', '\x287', '\x3', '\x2', '\x2', '\x2', 'Z', '\x28B', 
-		'\x3', '\x2', '\x2', '\x2', '\\', '\x28D', '\x3', '\x2', '\x2', '\x2', 
-		'^', '\x28F', '\x3', '\x2', '\x2', '\x2', '`', '\x296', '\x3', '\x2', 
-		'\x2', '\x2', '\x62', '\x29E', '\x3', '\x2', '\x2', '\x2', '\x64', '\x2A0', 
-		'\x3', '\x2', '\x2', '\x2', '\x66', '\x2A7', '\x3', '\x2', '\x2', '\x2', 
-		'h', '\x2AE', '\x3', '\x2', '\x2', '\x2', 'j', '\x2B5', '\x3', '\x2', 
-		'\x2', '\x2', 'l', '\x2BC', '\x3', '\x2', '\x2', '\x2', 'n', '\x2C3', 
-		'\x3', '\x2', '\x2', '\x2', 'p', '\x2CA', '\x3', '\x2', '\x2', '\x2', 
-		'r', '\x2DA', '\x3', '\x2', '\x2', '\x2', 't', '\x2DC', '\x3', '\x2', 
-		'\x2', '\x2', 'v', '\x2E3', '\x3', '\x2', '\x2', '\x2', 'x', '\x2EC', 
-		'\x3', '\x2', '\x2', '\x2', 'z', '\x2EE', '\x3', '\x2', '\x2', '\x2', 
-		'|', '\x2F4', '\x3', '\x2', '\x2', '\x2', '~', '\x2FF', '\x3', '\x2', 
-		'\x2', '\x2', '\x80', '\x30A', '\x3', '\x2', '\x2', '\x2', '\x82', '\x30C', 
-		'\x3', '\x2', '\x2', '\x2', '\x84', '\x313', '\x3', '\x2', '\x2', '\x2', 
-		'\x86', '\x31A', '\x3', '\x2', '\x2', '\x2', '\x88', '\x321', '\x3', '\x2', 
-		'\x2', '\x2', '\x8A', '\x328', '\x3', '\x2', '\x2', '\x2', '\x8C', '\x32F', 
-		'\x3', '\x2', '\x2', '\x2', '\x8E', '\x336', '\x3', '\x2', '\x2', '\x2', 
-		'\x90', '\x33D', '\x3', '\x2', '\x2', '\x2', '\x92', '\x344', '\x3', '\x2', 
-		'\x2', '\x2', '\x94', '\x34B', '\x3', '\x2', '\x2', '\x2', '\x96', '\x357', 
-		'\x3', '\x2', '\x2', '\x2', '\x98', '\x35B', '\x3', '\x2', '\x2', '\x2', 
-		'\x9A', '\x362', '\x3', '\x2', '\x2', '\x2', '\x9C', '\x369', '\x3', '\x2', 
-		'\x2', '\x2', '\x9E', '\x375', '\x3', '\x2', '\x2', '\x2', '\xA0', '\x381', 
-		'\x3', '\x2', '\x2', '\x2', '\xA2', '\x383', '\x3', '\x2', '\x2', '\x2', 
-		'\xA4', '\x38A', '\x3', '\x2', '\x2', '\x2', '\xA6', '\x39A', '\x3', '\x2', 
-		'\x2', '\x2', '\xA8', '\x39C', '\x3', '\x2', '\x2', '\x2', '\xAA', '\x3A3', 
-		'\x3', '\x2', '\x2', '\x2', '\xAC', '\x3AA', '\x3', '\x2', '\x2', '\x2', 
-		'\xAE', '\x3B4', '\x3', '\x2', '\x2', '\x2', '\xB0', '\x3BF', '\x3', '\x2', 
-		'\x2', '\x2', '\xB2', '\x3C1', '\x3', '\x2', '\x2', '\x2', '\xB4', '\x3CC', 
-		'\x3', '\x2', '\x2', '\x2', '\xB6', '\x3D0', '\x3', '\x2', '\x2', '\x2', 
-		'\xB8', '\x3D7', '\x3', '\x2', '\x2', '\x2', '\xBA', '\x3E0', '\x3', '\x2', 
-		'\x2', '\x2', '\xBC', '\x3E7', '\x3', '\x2', '\x2', '\x2', '\xBE', '\x3FE', 
-		'\x3', '\x2', '\x2', '\x2', '\xC0', '\x400', '\x3', '\x2', '\x2', '\x2', 
-		'\xC2', '\x409', '\x3', '\x2', '\x2', '\x2', '\xC4', '\x40B', '\x3', '\x2', 
-		'\x2', '\x2', '\xC6', '\x412', '\x3', '\x2', '\x2', '\x2', '\xC8', '\x414', 
-		'\x3', '\x2', '\x2', '\x2', '\xCA', '\x41B', '\x3', '\x2', '\x2', '\x2', 
-		'\xCC', '\x422', '\x3', '\x2', '\x2', '\x2', '\xCE', '\x429', '\x3', '\x2', 
-		'\x2', '\x2', '\xD0', '\x430', '\x3', '\x2', '\x2', '\x2', '\xD2', '\x437', 
-		'\x3', '\x2', '\x2', '\x2', '\xD4', '\x43E', '\x3', '\x2', '\x2', '\x2', 
-		'\xD6', '\x445', '\x3', '\x2', '\x2', '\x2', '\xD8', '\x44C', '\x3', '\x2', 
-		'\x2', '\x2', '\xDA', '\x453', '\x3', '\x2', '\x2', '\x2', '\xDC', '\x461', 
-		'\x3', '\x2', '\x2', '\x2', '\xDE', '\x46F', '\x3', '\x2', '\x2', '\x2', 
-		'\xE0', '\x4DB', '\x3', '\x2', '\x2', '\x2', '\xE2', '\x4F3', '\x3', '\x2', 
-		'\x2', '\x2', '\xE4', '\x507', '\x3', '\x2', '\x2', '\x2', '\xE6', '\x509', 
-		'\x3', '\x2', '\x2', '\x2', '\xE8', '\x514', '\x3', '\x2', '\x2', '\x2', 
-		'\xEA', '\x51F', '\x3', '\x2', '\x2', '\x2', '\xEC', '\x523', '\x3', '\x2', 
-		'\x2', '\x2', '\xEE', '\x525', '\x3', '\x2', '\x2', '\x2', '\xF0', '\x527', 
-		'\x3', '\x2', '\x2', '\x2', '\xF2', '\x52D', '\x3', '\x2', '\x2', '\x2', 
-		'\xF4', '\x52F', '\x3', '\x2', '\x2', '\x2', '\xF6', '\x53A', '\x3', '\x2', 
-		'\x2', '\x2', '\xF8', '\x53D', '\x3', '\x2', '\x2', '\x2', '\xFA', '\x551', 
-		'\x3', '\x2', '\x2', '\x2', '\xFC', '\x55D', '\x3', '\x2', '\x2', '\x2', 
-		'\xFE', '\x55F', '\x3', '\x2', '\x2', '\x2', '\x100', '\x561', '\x3', 
-		'\x2', '\x2', '\x2', '\x102', '\x563', '\x3', '\x2', '\x2', '\x2', '\x104', 
-		'\x56B', '\x3', '\x2', '\x2', '\x2', '\x106', '\x585', '\x3', '\x2', '\x2', 
-		'\x2', '\x108', '\x587', '\x3', '\x2', '\x2', '\x2', '\x10A', '\x58B', 
-		'\x3', '\x2', '\x2', '\x2', '\x10C', '\x58D', '\x3', '\x2', '\x2', '\x2', 
-		'\x10E', '\x599', '\x3', '\x2', '\x2', '\x2', '\x110', '\x5A3', '\x3', 
-		'\x2', '\x2', '\x2', '\x112', '\x5AE', '\x3', '\x2', '\x2', '\x2', '\x114', 
-		'\x5B0', '\x3', '\x2', '\x2', '\x2', '\x116', '\x5B6', '\x3', '\x2', '\x2', 
-		'\x2', '\x118', '\x5BA', '\x3', '\x2', '\x2', '\x2', '\x11A', '\x5BC', 
-		'\x3', '\x2', '\x2', '\x2', '\x11C', '\x5BE', '\x3', '\x2', '\x2', '\x2', 
-		'\x11E', '\x154', '\x5', '\x4', '\x3', '\x2', '\x11F', '\x154', '\x5', 
-		'\x16', '\f', '\x2', '\x120', '\x154', '\x5', '\x1E', '\x10', '\x2', '\x121', 
-		'\x154', '\x5', '(', '\x15', '\x2', '\x122', '\x154', '\x5', ',', '\x17', 
-		'\x2', '\x123', '\x154', '\x5', '\x32', '\x1A', '\x2', '\x124', '\x154', 
-		'\x5', '\x34', '\x1B', '\x2', '\x125', '\x154', '\x5', '\x36', '\x1C', 
-		'\x2', '\x126', '\x154', '\x5', '\x38', '\x1D', '\x2', '\x127', '\x154', 
-		'\x5', ':', '\x1E', '\x2', '\x128', '\x154', '\x5', '>', ' ', '\x2', '\x129', 
-		'\x154', '\x5', '@', '!', '\x2', '\x12A', '\x154', '\x5', '\x42', '\"', 
-		'\x2', '\x12B', '\x154', '\x5', '\x44', '#', '\x2', '\x12C', '\x154', 
-		'\x5', '\x46', '$', '\x2', '\x12D', '\x154', '\x5', 'J', '&', '\x2', '\x12E', 
-		'\x154', '\x5', 'P', ')', '\x2', '\x12F', '\x154', '\x5', '^', '\x30', 
-		'\x2', '\x130', '\x154', '\x5', '\x64', '\x33', '\x2', '\x131', '\x154', 
-		'\x5', '\x66', '\x34', '\x2', '\x132', '\x154', '\x5', 'h', '\x35', '\x2', 
-		'\x133', '\x154', '\x5', 'j', '\x36', '\x2', '\x134', '\x154', '\x5', 
-		'l', '\x37', '\x2', '\x135', '\x154', '\x5', 'n', '\x38', '\x2', '\x136', 
-		'\x154', '\x5', 't', ';', '\x2', '\x137', '\x154', '\x5', 'v', '<', '\x2', 
-		'\x138', '\x154', '\x5', '\x82', '\x42', '\x2', '\x139', '\x154', '\x5', 
-		'\x84', '\x43', '\x2', '\x13A', '\x154', '\x5', '\x86', '\x44', '\x2', 
-		'\x13B', '\x154', '\x5', '\x88', '\x45', '\x2', '\x13C', '\x154', '\x5', 
-		'\x8A', '\x46', '\x2', '\x13D', '\x154', '\x5', '\x8C', 'G', '\x2', '\x13E', 
-		'\x154', '\x5', '\x8E', 'H', '\x2', '\x13F', '\x154', '\x5', '\x90', 'I', 
-		'\x2', '\x140', '\x154', '\x5', '\x92', 'J', '\x2', '\x141', '\x154', 
-		'\x5', '\x98', 'M', '\x2', '\x142', '\x154', '\x5', '\x9A', 'N', '\x2', 
-		'\x143', '\x154', '\x5', '\xA2', 'R', '\x2', '\x144', '\x154', '\x5', 
-		'\xA8', 'U', '\x2', '\x145', '\x154', '\x5', '\xAA', 'V', '\x2', '\x146', 
-		'\x154', '\x5', '\xAE', 'X', '\x2', '\x147', '\x154', '\x5', '\xB6', '\\', 
-		'\x2', '\x148', '\x154', '\x5', '\xBA', '^', '\x2', '\x149', '\x154', 
-		'\x5', '\xC4', '\x63', '\x2', '\x14A', '\x154', '\x5', '\xC8', '\x65', 
-		'\x2', '\x14B', '\x154', '\x5', '\xCA', '\x66', '\x2', '\x14C', '\x154', 
-		'\x5', '\xCC', 'g', '\x2', '\x14D', '\x154', '\x5', '\xCE', 'h', '\x2', 
-		'\x14E', '\x154', '\x5', '\xD0', 'i', '\x2', '\x14F', '\x154', '\x5', 
-		'\xD2', 'j', '\x2', '\x150', '\x154', '\x5', '\xD4', 'k', '\x2', '\x151', 
-		'\x154', '\x5', '\xD6', 'l', '\x2', '\x152', '\x154', '\x5', '\xD8', 'm', 
-		'\x2', '\x153', '\x11E', '\x3', '\x2', '\x2', '\x2', '\x153', '\x11F', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x120', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x121', '\x3', '\x2', '\x2', '\x2', '\x153', '\x122', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x123', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x124', '\x3', '\x2', '\x2', '\x2', '\x153', '\x125', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x126', '\x3', '\x2', '\x2', '\x2', '\x153', '\x127', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x128', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x129', '\x3', '\x2', '\x2', '\x2', '\x153', '\x12A', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x12B', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x12C', '\x3', '\x2', '\x2', '\x2', '\x153', '\x12D', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x12E', '\x3', '\x2', '\x2', '\x2', '\x153', '\x12F', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x130', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x131', '\x3', '\x2', '\x2', '\x2', '\x153', '\x132', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x133', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x134', '\x3', '\x2', '\x2', '\x2', '\x153', '\x135', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x136', '\x3', '\x2', '\x2', '\x2', '\x153', '\x137', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x138', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x139', '\x3', '\x2', '\x2', '\x2', '\x153', '\x13A', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x13B', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x13C', '\x3', '\x2', '\x2', '\x2', '\x153', '\x13D', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x13E', '\x3', '\x2', '\x2', '\x2', '\x153', '\x13F', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x140', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x141', '\x3', '\x2', '\x2', '\x2', '\x153', '\x142', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x143', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x144', '\x3', '\x2', '\x2', '\x2', '\x153', '\x145', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x146', '\x3', '\x2', '\x2', '\x2', '\x153', '\x147', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x148', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x149', '\x3', '\x2', '\x2', '\x2', '\x153', '\x14A', '\x3', 
-		'\x2', '\x2', '\x2', '\x153', '\x14B', '\x3', '\x2', '\x2', '\x2', '\x153', 
-		'\x14C', '\x3', '\x2', '\x2', '\x2', '\x153', '\x14D', '\x3', '\x2', '\x2', 
-		'\x2', '\x153', '\x14E', '\x3', '\x2', '\x2', '\x2', '\x153', '\x14F', 
-		'\x3', '\x2', '\x2', '\x2', '\x153', '\x150', '\x3', '\x2', '\x2', '\x2', 
-		'\x153', '\x151', '\x3', '\x2', '\x2', '\x2', '\x153', '\x152', '\x3', 
-		'\x2', '\x2', '\x2', '\x154', '\x157', '\x3', '\x2', '\x2', '\x2', '\x155', 
-		'\x153', '\x3', '\x2', '\x2', '\x2', '\x155', '\x156', '\x3', '\x2', '\x2', 
-		'\x2', '\x156', '\x158', '\x3', '\x2', '\x2', '\x2', '\x157', '\x155', 
-		'\x3', '\x2', '\x2', '\x2', '\x158', '\x159', '\a', '\x2', '\x2', '\x3', 
-		'\x159', '\x3', '\x3', '\x2', '\x2', '\x2', '\x15A', '\x15E', '\a', 'Y', 
-		'\x2', '\x2', '\x15B', '\x15D', '\x5', '\x6', '\x4', '\x2', '\x15C', '\x15B', 
-		'\x3', '\x2', '\x2', '\x2', '\x15D', '\x160', '\x3', '\x2', '\x2', '\x2', 
-		'\x15E', '\x15C', '\x3', '\x2', '\x2', '\x2', '\x15E', '\x15F', '\x3', 
-		'\x2', '\x2', '\x2', '\x15F', '\x5', '\x3', '\x2', '\x2', '\x2', '\x160', 
-		'\x15E', '\x3', '\x2', '\x2', '\x2', '\x161', '\x162', '\x5', '\b', '\x5', 
-		'\x2', '\x162', '\x163', '\a', '/', '\x2', '\x2', '\x163', '\x164', '\x5', 
-		'\f', '\a', '\x2', '\x164', '\x165', '\a', '>', '\x2', '\x2', '\x165', 
-		'\x166', '\x5', '\f', '\a', '\x2', '\x166', '\x170', '\x3', '\x2', '\x2', 
-		'\x2', '\x167', '\x168', '\x5', '\b', '\x5', '\x2', '\x168', '\x169', 
-		'\a', '/', '\x2', '\x2', '\x169', '\x16A', '\x5', '\f', '\a', '\x2', '\x16A', 
-		'\x170', '\x3', '\x2', '\x2', '\x2', '\x16B', '\x16C', '\x5', '\b', '\x5', 
-		'\x2', '\x16C', '\x16D', '\a', '/', '\x2', '\x2', '\x16D', '\x16E', '\x5', 
-		'\n', '\x6', '\x2', '\x16E', '\x170', '\x3', '\x2', '\x2', '\x2', '\x16F', 
-		'\x161', '\x3', '\x2', '\x2', '\x2', '\x16F', '\x167', '\x3', '\x2', '\x2', 
-		'\x2', '\x16F', '\x16B', '\x3', '\x2', '\x2', '\x2', '\x170', '\a', '\x3', 
-		'\x2', '\x2', '\x2', '\x171', '\x172', '\t', '\x2', '\x2', '\x2', '\x172', 
-		'\t', '\x3', '\x2', '\x2', '\x2', '\x173', '\x174', '\t', '\x3', '\x2', 
-		'\x2', '\x174', '\v', '\x3', '\x2', '\x2', '\x2', '\x175', '\x184', '\a', 
-		'I', '\x2', '\x2', '\x176', '\x179', '\x5', '\xE', '\b', '\x2', '\x177', 
-		'\x179', '\x5', '\x14', '\v', '\x2', '\x178', '\x176', '\x3', '\x2', '\x2', 
-		'\x2', '\x178', '\x177', '\x3', '\x2', '\x2', '\x2', '\x179', '\x181', 
-		'\x3', '\x2', '\x2', '\x2', '\x17A', '\x17D', '\a', ',', '\x2', '\x2', 
-		'\x17B', '\x17E', '\x5', '\xE', '\b', '\x2', '\x17C', '\x17E', '\x5', 
-		'\x14', '\v', '\x2', '\x17D', '\x17B', '\x3', '\x2', '\x2', '\x2', '\x17D', 
-		'\x17C', '\x3', '\x2', '\x2', '\x2', '\x17E', '\x180', '\x3', '\x2', '\x2', 
-		'\x2', '\x17F', '\x17A', '\x3', '\x2', '\x2', '\x2', '\x180', '\x183', 
-		'\x3', '\x2', '\x2', '\x2', '\x181', '\x17F', '\x3', '\x2', '\x2', '\x2', 
-		'\x181', '\x182', '\x3', '\x2', '\x2', '\x2', '\x182', '\x185', '\x3', 
-		'\x2', '\x2', '\x2', '\x183', '\x181', '\x3', '\x2', '\x2', '\x2', '\x184', 
-		'\x178', '\x3', '\x2', '\x2', '\x2', '\x184', '\x185', '\x3', '\x2', '\x2', 
-		'\x2', '\x185', '\x186', '\x3', '\x2', '\x2', '\x2', '\x186', '\x187', 
-		'\a', 'J', '\x2', '\x2', '\x187', '\r', '\x3', '\x2', '\x2', '\x2', '\x188', 
-		'\x189', '\x5', '\x12', '\n', '\x2', '\x189', '\x18A', '\a', '.', '\x2', 
-		'\x2', '\x18A', '\x18B', '\x5', '\x10', '\t', '\x2', '\x18B', '\xF', '\x3', 
-		'\x2', '\x2', '\x2', '\x18C', '\x18D', '\t', '\x4', '\x2', '\x2', '\x18D', 
-		'\x11', '\x3', '\x2', '\x2', '\x2', '\x18E', '\x18F', '\t', '\x2', '\x2', 
-		'\x2', '\x18F', '\x13', '\x3', '\x2', '\x2', '\x2', '\x190', '\x191', 
-		'\t', '\x5', '\x2', '\x2', '\x191', '\x15', '\x3', '\x2', '\x2', '\x2', 
-		'\x192', '\x196', '\a', '[', '\x2', '\x2', '\x193', '\x195', '\x5', '\x18', 
-		'\r', '\x2', '\x194', '\x193', '\x3', '\x2', '\x2', '\x2', '\x195', '\x198', 
-		'\x3', '\x2', '\x2', '\x2', '\x196', '\x194', '\x3', '\x2', '\x2', '\x2', 
-		'\x196', '\x197', '\x3', '\x2', '\x2', '\x2', '\x197', '\x17', '\x3', 
-		'\x2', '\x2', '\x2', '\x198', '\x196', '\x3', '\x2', '\x2', '\x2', '\x199', 
-		'\x19A', '\a', '(', '\x2', '\x2', '\x19A', '\x19B', '\a', '/', '\x2', 
-		'\x2', '\x19B', '\x19E', '\x5', '\x1A', '\xE', '\x2', '\x19C', '\x19E', 
-		'\a', '(', '\x2', '\x2', '\x19D', '\x199', '\x3', '\x2', '\x2', '\x2', 
-		'\x19D', '\x19C', '\x3', '\x2', '\x2', '\x2', '\x19E', '\x19', '\x3', 
-		'\x2', '\x2', '\x2', '\x19F', '\x1A0', '\a', '\x17', '\x2', '\x2', '\x1A0', 
-		'\x1A1', '\a', '>', '\x2', '\x2', '\x1A1', '\x1B0', '\a', '\x17', '\x2', 
-		'\x2', '\x1A2', '\x1B0', '\a', '\x17', '\x2', '\x2', '\x1A3', '\x1B0', 
-		'\a', '(', '\x2', '\x2', '\x1A4', '\x1A5', '\a', 'I', '\x2', '\x2', '\x1A5', 
-		'\x1AA', '\x5', '\x1C', '\xF', '\x2', '\x1A6', '\x1A7', '\a', ',', '\x2', 
-		'\x2', '\x1A7', '\x1A9', '\x5', '\x1C', '\xF', '\x2', '\x1A8', '\x1A6', 
-		'\x3', '\x2', '\x2', '\x2', '\x1A9', '\x1AC', '\x3', '\x2', '\x2', '\x2', 
-		'\x1AA', '\x1A8', '\x3', '\x2', '\x2', '\x2', '\x1AA', '\x1AB', '\x3', 
-		'\x2', '\x2', '\x2', '\x1AB', '\x1AD', '\x3', '\x2', '\x2', '\x2', '\x1AC', 
-		'\x1AA', '\x3', '\x2', '\x2', '\x2', '\x1AD', '\x1AE', '\a', 'J', '\x2', 
-		'\x2', '\x1AE', '\x1B0', '\x3', '\x2', '\x2', '\x2', '\x1AF', '\x19F', 
-		'\x3', '\x2', '\x2', '\x2', '\x1AF', '\x1A2', '\x3', '\x2', '\x2', '\x2', 
-		'\x1AF', '\x1A3', '\x3', '\x2', '\x2', '\x2', '\x1AF', '\x1A4', '\x3', 
-		'\x2', '\x2', '\x2', '\x1B0', '\x1B', '\x3', '\x2', '\x2', '\x2', '\x1B1', 
-		'\x1B3', '\a', '(', '\x2', '\x2', '\x1B2', '\x1B1', '\x3', '\x2', '\x2', 
-		'\x2', '\x1B3', '\x1B4', '\x3', '\x2', '\x2', '\x2', '\x1B4', '\x1B2', 
-		'\x3', '\x2', '\x2', '\x2', '\x1B4', '\x1B5', '\x3', '\x2', '\x2', '\x2', 
-		'\x1B5', '\x1D', '\x3', '\x2', '\x2', '\x2', '\x1B6', '\x1BA', '\a', 'Z', 
-		'\x2', '\x2', '\x1B7', '\x1B9', '\x5', ' ', '\x11', '\x2', '\x1B8', '\x1B7', 
-		'\x3', '\x2', '\x2', '\x2', '\x1B9', '\x1BC', '\x3', '\x2', '\x2', '\x2', 
-		'\x1BA', '\x1B8', '\x3', '\x2', '\x2', '\x2', '\x1BA', '\x1BB', '\x3', 
-		'\x2', '\x2', '\x2', '\x1BB', '\x1F', '\x3', '\x2', '\x2', '\x2', '\x1BC', 
-		'\x1BA', '\x3', '\x2', '\x2', '\x2', '\x1BD', '\x1BE', '\a', '(', '\x2', 
-		'\x2', '\x1BE', '\x1BF', '\a', '/', '\x2', '\x2', '\x1BF', '\x1C0', '\x5', 
-		'$', '\x13', '\x2', '\x1C0', '\x1C1', '\a', '>', '\x2', '\x2', '\x1C1', 
-		'\x1C2', '\x5', '$', '\x13', '\x2', '\x1C2', '\x1CA', '\x3', '\x2', '\x2', 
-		'\x2', '\x1C3', '\x1C4', '\a', '(', '\x2', '\x2', '\x1C4', '\x1C5', '\a', 
-		'/', '\x2', '\x2', '\x1C5', '\x1CA', '\x5', '\"', '\x12', '\x2', '\x1C6', 
-		'\x1C7', '\a', '\r', '\x2', '\x2', '\x1C7', '\x1C8', '\a', '/', '\x2', 
-		'\x2', '\x1C8', '\x1CA', '\x5', '&', '\x14', '\x2', '\x1C9', '\x1BD', 
-		'\x3', '\x2', '\x2', '\x2', '\x1C9', '\x1C3', '\x3', '\x2', '\x2', '\x2', 
-		'\x1C9', '\x1C6', '\x3', '\x2', '\x2', '\x2', '\x1CA', '!', '\x3', '\x2', 
-		'\x2', '\x2', '\x1CB', '\x1CC', '\t', '\x6', '\x2', '\x2', '\x1CC', '#', 
-		'\x3', '\x2', '\x2', '\x2', '\x1CD', '\x1CE', '\a', 'I', '\x2', '\x2', 
-		'\x1CE', '\x1D3', '\x5', '\x14', '\v', '\x2', '\x1CF', '\x1D0', '\a', 
-		',', '\x2', '\x2', '\x1D0', '\x1D2', '\x5', '\x14', '\v', '\x2', '\x1D1', 
-		'\x1CF', '\x3', '\x2', '\x2', '\x2', '\x1D2', '\x1D5', '\x3', '\x2', '\x2', 
-		'\x2', '\x1D3', '\x1D1', '\x3', '\x2', '\x2', '\x2', '\x1D3', '\x1D4', 
-		'\x3', '\x2', '\x2', '\x2', '\x1D4', '\x1D6', '\x3', '\x2', '\x2', '\x2', 
-		'\x1D5', '\x1D3', '\x3', '\x2', '\x2', '\x2', '\x1D6', '\x1D7', '\a', 
-		'J', '\x2', '\x2', '\x1D7', '%', '\x3', '\x2', '\x2', '\x2', '\x1D8', 
-		'\x1D9', '\a', 'I', '\x2', '\x2', '\x1D9', '\x1DE', '\x5', '\xE', '\b', 
-		'\x2', '\x1DA', '\x1DB', '\a', ',', '\x2', '\x2', '\x1DB', '\x1DD', '\x5', 
-		'\xE', '\b', '\x2', '\x1DC', '\x1DA', '\x3', '\x2', '\x2', '\x2', '\x1DD', 
-		'\x1E0', '\x3', '\x2', '\x2', '\x2', '\x1DE', '\x1DC', '\x3', '\x2', '\x2', 
-		'\x2', '\x1DE', '\x1DF', '\x3', '\x2', '\x2', '\x2', '\x1DF', '\x1E1', 
-		'\x3', '\x2', '\x2', '\x2', '\x1E0', '\x1DE', '\x3', '\x2', '\x2', '\x2', 
-		'\x1E1', '\x1E2', '\a', 'J', '\x2', '\x2', '\x1E2', '\'', '\x3', '\x2', 
-		'\x2', '\x2', '\x1E3', '\x1E7', '\a', '|', '\x2', '\x2', '\x1E4', '\x1E6', 
-		'\x5', '*', '\x16', '\x2', '\x1E5', '\x1E4', '\x3', '\x2', '\x2', '\x2', 
-		'\x1E6', '\x1E9', '\x3', '\x2', '\x2', '\x2', '\x1E7', '\x1E5', '\x3', 
-		'\x2', '\x2', '\x2', '\x1E7', '\x1E8', '\x3', '\x2', '\x2', '\x2', '\x1E8', 
-		')', '\x3', '\x2', '\x2', '\x2', '\x1E9', '\x1E7', '\x3', '\x2', '\x2', 
-		'\x2', '\x1EA', '\x1EB', '\a', '(', '\x2', '\x2', '\x1EB', '\x1ED', '\a', 
-		'/', '\x2', '\x2', '\x1EC', '\x1EE', '\x5', '\x106', '\x84', '\x2', '\x1ED', 
-		'\x1EC', '\x3', '\x2', '\x2', '\x2', '\x1ED', '\x1EE', '\x3', '\x2', '\x2', 
-		'\x2', '\x1EE', '+', '\x3', '\x2', '\x2', '\x2', '\x1EF', '\x1F3', '\a', 
-		'\\', '\x2', '\x2', '\x1F0', '\x1F2', '\x5', '.', '\x18', '\x2', '\x1F1', 
-		'\x1F0', '\x3', '\x2', '\x2', '\x2', '\x1F2', '\x1F5', '\x3', '\x2', '\x2', 
-		'\x2', '\x1F3', '\x1F1', '\x3', '\x2', '\x2', '\x2', '\x1F3', '\x1F4', 
-		'\x3', '\x2', '\x2', '\x2', '\x1F4', '-', '\x3', '\x2', '\x2', '\x2', 
-		'\x1F5', '\x1F3', '\x3', '\x2', '\x2', '\x2', '\x1F6', '\x1F7', '\a', 
-		'(', '\x2', '\x2', '\x1F7', '\x1FB', '\a', '.', '\x2', '\x2', '\x1F8', 
-		'\x1FA', '\x5', '\x30', '\x19', '\x2', '\x1F9', '\x1F8', '\x3', '\x2', 
-		'\x2', '\x2', '\x1FA', '\x1FD', '\x3', '\x2', '\x2', '\x2', '\x1FB', '\x1F9', 
-		'\x3', '\x2', '\x2', '\x2', '\x1FB', '\x1FC', '\x3', '\x2', '\x2', '\x2', 
-		'\x1FC', '/', '\x3', '\x2', '\x2', '\x2', '\x1FD', '\x1FB', '\x3', '\x2', 
-		'\x2', '\x2', '\x1FE', '\x1FF', '\a', '(', '\x2', '\x2', '\x1FF', '\x200', 
-		'\a', '?', '\x2', '\x2', '\x200', '\x205', '\a', '(', '\x2', '\x2', '\x201', 
-		'\x205', '\a', '(', '\x2', '\x2', '\x202', '\x203', '\a', '?', '\x2', 
-		'\x2', '\x203', '\x205', '\a', '(', '\x2', '\x2', '\x204', '\x1FE', '\x3', 
-		'\x2', '\x2', '\x2', '\x204', '\x201', '\x3', '\x2', '\x2', '\x2', '\x204', 
-		'\x202', '\x3', '\x2', '\x2', '\x2', '\x205', '\x31', '\x3', '\x2', '\x2', 
-		'\x2', '\x206', '\x20A', '\a', ']', '\x2', '\x2', '\x207', '\x209', '\x5', 
-		'.', '\x18', '\x2', '\x208', '\x207', '\x3', '\x2', '\x2', '\x2', '\x209', 
-		'\x20C', '\x3', '\x2', '\x2', '\x2', '\x20A', '\x208', '\x3', '\x2', '\x2', 
-		'\x2', '\x20A', '\x20B', '\x3', '\x2', '\x2', '\x2', '\x20B', '\x33', 
-		'\x3', '\x2', '\x2', '\x2', '\x20C', '\x20A', '\x3', '\x2', '\x2', '\x2', 
-		'\x20D', '\x211', '\a', '^', '\x2', '\x2', '\x20E', '\x210', '\x5', '.', 
-		'\x18', '\x2', '\x20F', '\x20E', '\x3', '\x2', '\x2', '\x2', '\x210', 
-		'\x213', '\x3', '\x2', '\x2', '\x2', '\x211', '\x20F', '\x3', '\x2', '\x2', 
-		'\x2', '\x211', '\x212', '\x3', '\x2', '\x2', '\x2', '\x212', '\x35', 
-		'\x3', '\x2', '\x2', '\x2', '\x213', '\x211', '\x3', '\x2', '\x2', '\x2', 
-		'\x214', '\x218', '\a', '_', '\x2', '\x2', '\x215', '\x217', '\x5', '.', 
-		'\x18', '\x2', '\x216', '\x215', '\x3', '\x2', '\x2', '\x2', '\x217', 
-		'\x21A', '\x3', '\x2', '\x2', '\x2', '\x218', '\x216', '\x3', '\x2', '\x2', 
-		'\x2', '\x218', '\x219', '\x3', '\x2', '\x2', '\x2', '\x219', '\x37', 
-		'\x3', '\x2', '\x2', '\x2', '\x21A', '\x218', '\x3', '\x2', '\x2', '\x2', 
-		'\x21B', '\x21F', '\a', '`', '\x2', '\x2', '\x21C', '\x21E', '\x5', '.', 
-		'\x18', '\x2', '\x21D', '\x21C', '\x3', '\x2', '\x2', '\x2', '\x21E', 
-		'\x221', '\x3', '\x2', '\x2', '\x2', '\x21F', '\x21D', '\x3', '\x2', '\x2', 
-		'\x2', '\x21F', '\x220', '\x3', '\x2', '\x2', '\x2', '\x220', '\x39', 
-		'\x3', '\x2', '\x2', '\x2', '\x221', '\x21F', '\x3', '\x2', '\x2', '\x2', 
-		'\x222', '\x226', '\a', '\x84', '\x2', '\x2', '\x223', '\x225', '\x5', 
-		'<', '\x1F', '\x2', '\x224', '\x223', '\x3', '\x2', '\x2', '\x2', '\x225', 
-		'\x228', '\x3', '\x2', '\x2', '\x2', '\x226', '\x224', '\x3', '\x2', '\x2', 
-		'\x2', '\x226', '\x227', '\x3', '\x2', '\x2', '\x2', '\x227', ';', '\x3', 
-		'\x2', '\x2', '\x2', '\x228', '\x226', '\x3', '\x2', '\x2', '\x2', '\x229', 
-		'\x22A', '\a', '(', '\x2', '\x2', '\x22A', '\x22E', '\a', '.', '\x2', 
-		'\x2', '\x22B', '\x22D', '\x5', '\x30', '\x19', '\x2', '\x22C', '\x22B', 
-		'\x3', '\x2', '\x2', '\x2', '\x22D', '\x230', '\x3', '\x2', '\x2', '\x2', 
-		'\x22E', '\x22C', '\x3', '\x2', '\x2', '\x2', '\x22E', '\x22F', '\x3', 
-		'\x2', '\x2', '\x2', '\x22F', '=', '\x3', '\x2', '\x2', '\x2', '\x230', 
-		'\x22E', '\x3', '\x2', '\x2', '\x2', '\x231', '\x235', '\a', 'h', '\x2', 
-		'\x2', '\x232', '\x234', '\x5', 'H', '%', '\x2', '\x233', '\x232', '\x3', 
-		'\x2', '\x2', '\x2', '\x234', '\x237', '\x3', '\x2', '\x2', '\x2', '\x235', 
-		'\x233', '\x3', '\x2', '\x2', '\x2', '\x235', '\x236', '\x3', '\x2', '\x2', 
-		'\x2', '\x236', '?', '\x3', '\x2', '\x2', '\x2', '\x237', '\x235', '\x3', 
-		'\x2', '\x2', '\x2', '\x238', '\x23C', '\a', 'R', '\x2', '\x2', '\x239', 
-		'\x23B', '\x5', 'H', '%', '\x2', '\x23A', '\x239', '\x3', '\x2', '\x2', 
-		'\x2', '\x23B', '\x23E', '\x3', '\x2', '\x2', '\x2', '\x23C', '\x23A', 
-		'\x3', '\x2', '\x2', '\x2', '\x23C', '\x23D', '\x3', '\x2', '\x2', '\x2', 
-		'\x23D', '\x41', '\x3', '\x2', '\x2', '\x2', '\x23E', '\x23C', '\x3', 
-		'\x2', '\x2', '\x2', '\x23F', '\x243', '\a', 't', '\x2', '\x2', '\x240', 
-		'\x242', '\x5', 'H', '%', '\x2', '\x241', '\x240', '\x3', '\x2', '\x2', 
-		'\x2', '\x242', '\x245', '\x3', '\x2', '\x2', '\x2', '\x243', '\x241', 
-		'\x3', '\x2', '\x2', '\x2', '\x243', '\x244', '\x3', '\x2', '\x2', '\x2', 
-		'\x244', '\x43', '\x3', '\x2', '\x2', '\x2', '\x245', '\x243', '\x3', 
-		'\x2', '\x2', '\x2', '\x246', '\x24A', '\a', '\x82', '\x2', '\x2', '\x247', 
-		'\x249', '\x5', 'H', '%', '\x2', '\x248', '\x247', '\x3', '\x2', '\x2', 
-		'\x2', '\x249', '\x24C', '\x3', '\x2', '\x2', '\x2', '\x24A', '\x248', 
-		'\x3', '\x2', '\x2', '\x2', '\x24A', '\x24B', '\x3', '\x2', '\x2', '\x2', 
-		'\x24B', '\x45', '\x3', '\x2', '\x2', '\x2', '\x24C', '\x24A', '\x3', 
-		'\x2', '\x2', '\x2', '\x24D', '\x251', '\a', 'k', '\x2', '\x2', '\x24E', 
-		'\x250', '\x5', 'H', '%', '\x2', '\x24F', '\x24E', '\x3', '\x2', '\x2', 
-		'\x2', '\x250', '\x253', '\x3', '\x2', '\x2', '\x2', '\x251', '\x24F', 
-		'\x3', '\x2', '\x2', '\x2', '\x251', '\x252', '\x3', '\x2', '\x2', '\x2', 
-		'\x252', 'G', '\x3', '\x2', '\x2', '\x2', '\x253', '\x251', '\x3', '\x2', 
-		'\x2', '\x2', '\x254', '\x255', '\a', '(', '\x2', '\x2', '\x255', '\x259', 
-		'\a', '.', '\x2', '\x2', '\x256', '\x258', '\x5', '\\', '/', '\x2', '\x257', 
-		'\x256', '\x3', '\x2', '\x2', '\x2', '\x258', '\x25B', '\x3', '\x2', '\x2', 
-		'\x2', '\x259', '\x257', '\x3', '\x2', '\x2', '\x2', '\x259', '\x25A', 
-		'\x3', '\x2', '\x2', '\x2', '\x25A', 'I', '\x3', '\x2', '\x2', '\x2', 
-		'\x25B', '\x259', '\x3', '\x2', '\x2', '\x2', '\x25C', '\x260', '\a', 
-		'\x81', '\x2', '\x2', '\x25D', '\x25F', '\x5', 'L', '\'', '\x2', '\x25E', 
-		'\x25D', '\x3', '\x2', '\x2', '\x2', '\x25F', '\x262', '\x3', '\x2', '\x2', 
-		'\x2', '\x260', '\x25E', '\x3', '\x2', '\x2', '\x2', '\x260', '\x261', 
-		'\x3', '\x2', '\x2', '\x2', '\x261', 'K', '\x3', '\x2', '\x2', '\x2', 
-		'\x262', '\x260', '\x3', '\x2', '\x2', '\x2', '\x263', '\x266', '\x5', 
-		'N', '(', '\x2', '\x264', '\x266', '\a', '(', '\x2', '\x2', '\x265', '\x263', 
-		'\x3', '\x2', '\x2', '\x2', '\x265', '\x264', '\x3', '\x2', '\x2', '\x2', 
-		'\x266', 'M', '\x3', '\x2', '\x2', '\x2', '\x267', '\x268', '\a', '(', 
-		'\x2', '\x2', '\x268', '\x269', '\a', '/', '\x2', '\x2', '\x269', '\x26A', 
-		'\a', '(', '\x2', '\x2', '\x26A', 'O', '\x3', '\x2', '\x2', '\x2', '\x26B', 
-		'\x26F', '\a', 'w', '\x2', '\x2', '\x26C', '\x26E', '\x5', 'R', '*', '\x2', 
-		'\x26D', '\x26C', '\x3', '\x2', '\x2', '\x2', '\x26E', '\x271', '\x3', 
-		'\x2', '\x2', '\x2', '\x26F', '\x26D', '\x3', '\x2', '\x2', '\x2', '\x26F', 
-		'\x270', '\x3', '\x2', '\x2', '\x2', '\x270', 'Q', '\x3', '\x2', '\x2', 
-		'\x2', '\x271', '\x26F', '\x3', '\x2', '\x2', '\x2', '\x272', '\x275', 
-		'\x5', 'V', ',', '\x2', '\x273', '\x275', '\x5', 'T', '+', '\x2', '\x274', 
-		'\x272', '\x3', '\x2', '\x2', '\x2', '\x274', '\x273', '\x3', '\x2', '\x2', 
-		'\x2', '\x275', 'S', '\x3', '\x2', '\x2', '\x2', '\x276', '\x277', '\a', 
-		'(', '\x2', '\x2', '\x277', '\x278', '\a', '/', '\x2', '\x2', '\x278', 
-		'\x279', '\x5', 'Z', '.', '\x2', '\x279', 'U', '\x3', '\x2', '\x2', '\x2', 
-		'\x27A', '\x27B', '\a', '(', '\x2', '\x2', '\x27B', '\x27C', '\a', '/', 
-		'\x2', '\x2', '\x27C', '\x27D', '\a', 'I', '\x2', '\x2', '\x27D', '\x282', 
-		'\x5', 'X', '-', '\x2', '\x27E', '\x27F', '\a', ',', '\x2', '\x2', '\x27F', 
-		'\x281', '\x5', 'X', '-', '\x2', '\x280', '\x27E', '\x3', '\x2', '\x2', 
-		'\x2', '\x281', '\x284', '\x3', '\x2', '\x2', '\x2', '\x282', '\x280', 
-		'\x3', '\x2', '\x2', '\x2', '\x282', '\x283', '\x3', '\x2', '\x2', '\x2', 
-		'\x283', '\x285', '\x3', '\x2', '\x2', '\x2', '\x284', '\x282', '\x3', 
-		'\x2', '\x2', '\x2', '\x285', '\x286', '\a', 'J', '\x2', '\x2', '\x286', 
-		'W', '\x3', '\x2', '\x2', '\x2', '\x287', '\x288', '\a', '(', '\x2', '\x2', 
-		'\x288', '\x289', '\a', '.', '\x2', '\x2', '\x289', '\x28A', '\x5', 'Z', 
-		'.', '\x2', '\x28A', 'Y', '\x3', '\x2', '\x2', '\x2', '\x28B', '\x28C', 
-		'\t', '\a', '\x2', '\x2', '\x28C', '[', '\x3', '\x2', '\x2', '\x2', '\x28D', 
-		'\x28E', '\a', '(', '\x2', '\x2', '\x28E', ']', '\x3', '\x2', '\x2', '\x2', 
-		'\x28F', '\x293', '\a', 'm', '\x2', '\x2', '\x290', '\x292', '\x5', '`', 
-		'\x31', '\x2', '\x291', '\x290', '\x3', '\x2', '\x2', '\x2', '\x292', 
-		'\x295', '\x3', '\x2', '\x2', '\x2', '\x293', '\x291', '\x3', '\x2', '\x2', 
-		'\x2', '\x293', '\x294', '\x3', '\x2', '\x2', '\x2', '\x294', '_', '\x3', 
-		'\x2', '\x2', '\x2', '\x295', '\x293', '\x3', '\x2', '\x2', '\x2', '\x296', 
-		'\x297', '\a', '(', '\x2', '\x2', '\x297', '\x29B', '\a', '.', '\x2', 
-		'\x2', '\x298', '\x29A', '\x5', '\x62', '\x32', '\x2', '\x299', '\x298', 
-		'\x3', '\x2', '\x2', '\x2', '\x29A', '\x29D', '\x3', '\x2', '\x2', '\x2', 
-		'\x29B', '\x299', '\x3', '\x2', '\x2', '\x2', '\x29B', '\x29C', '\x3', 
-		'\x2', '\x2', '\x2', '\x29C', '\x61', '\x3', '\x2', '\x2', '\x2', '\x29D', 
-		'\x29B', '\x3', '\x2', '\x2', '\x2', '\x29E', '\x29F', '\t', '\x3', '\x2', 
-		'\x2', '\x29F', '\x63', '\x3', '\x2', '\x2', '\x2', '\x2A0', '\x2A4', 
-		'\a', 'n', '\x2', '\x2', '\x2A1', '\x2A3', '\x5', '`', '\x31', '\x2', 
-		'\x2A2', '\x2A1', '\x3', '\x2', '\x2', '\x2', '\x2A3', '\x2A6', '\x3', 
-		'\x2', '\x2', '\x2', '\x2A4', '\x2A2', '\x3', '\x2', '\x2', '\x2', '\x2A4', 
-		'\x2A5', '\x3', '\x2', '\x2', '\x2', '\x2A5', '\x65', '\x3', '\x2', '\x2', 
-		'\x2', '\x2A6', '\x2A4', '\x3', '\x2', '\x2', '\x2', '\x2A7', '\x2AB', 
-		'\a', 'o', '\x2', '\x2', '\x2A8', '\x2AA', '\x5', '`', '\x31', '\x2', 
-		'\x2A9', '\x2A8', '\x3', '\x2', '\x2', '\x2', '\x2AA', '\x2AD', '\x3', 
-		'\x2', '\x2', '\x2', '\x2AB', '\x2A9', '\x3', '\x2', '\x2', '\x2', '\x2AB', 
-		'\x2AC', '\x3', '\x2', '\x2', '\x2', '\x2AC', 'g', '\x3', '\x2', '\x2', 
-		'\x2', '\x2AD', '\x2AB', '\x3', '\x2', '\x2', '\x2', '\x2AE', '\x2B2', 
-		'\a', 'p', '\x2', '\x2', '\x2AF', '\x2B1', '\x5', '`', '\x31', '\x2', 
-		'\x2B0', '\x2AF', '\x3', '\x2', '\x2', '\x2', '\x2B1', '\x2B4', '\x3', 
-		'\x2', '\x2', '\x2', '\x2B2', '\x2B0', '\x3', '\x2', '\x2', '\x2', '\x2B2', 
-		'\x2B3', '\x3', '\x2', '\x2', '\x2', '\x2B3', 'i', '\x3', '\x2', '\x2', 
-		'\x2', '\x2B4', '\x2B2', '\x3', '\x2', '\x2', '\x2', '\x2B5', '\x2B9', 
-		'\a', 'q', '\x2', '\x2', '\x2B6', '\x2B8', '\x5', '`', '\x31', '\x2', 
-		'\x2B7', '\x2B6', '\x3', '\x2', '\x2', '\x2', '\x2B8', '\x2BB', '\x3', 
-		'\x2', '\x2', '\x2', '\x2B9', '\x2B7', '\x3', '\x2', '\x2', '\x2', '\x2B9', 
-		'\x2BA', '\x3', '\x2', '\x2', '\x2', '\x2BA', 'k', '\x3', '\x2', '\x2', 
-		'\x2', '\x2BB', '\x2B9', '\x3', '\x2', '\x2', '\x2', '\x2BC', '\x2C0', 
-		'\a', '\x80', '\x2', '\x2', '\x2BD', '\x2BF', '\x5', 'p', '\x39', '\x2', 
-		'\x2BE', '\x2BD', '\x3', '\x2', '\x2', '\x2', '\x2BF', '\x2C2', '\x3', 
-		'\x2', '\x2', '\x2', '\x2C0', '\x2BE', '\x3', '\x2', '\x2', '\x2', '\x2C0', 
-		'\x2C1', '\x3', '\x2', '\x2', '\x2', '\x2C1', 'm', '\x3', '\x2', '\x2', 
-		'\x2', '\x2C2', '\x2C0', '\x3', '\x2', '\x2', '\x2', '\x2C3', '\x2C7', 
-		'\a', '\x61', '\x2', '\x2', '\x2C4', '\x2C6', '\x5', 'p', '\x39', '\x2', 
-		'\x2C5', '\x2C4', '\x3', '\x2', '\x2', '\x2', '\x2C6', '\x2C9', '\x3', 
-		'\x2', '\x2', '\x2', '\x2C7', '\x2C5', '\x3', '\x2', '\x2', '\x2', '\x2C7', 
-		'\x2C8', '\x3', '\x2', '\x2', '\x2', '\x2C8', 'o', '\x3', '\x2', '\x2', 
-		'\x2', '\x2C9', '\x2C7', '\x3', '\x2', '\x2', '\x2', '\x2CA', '\x2CB', 
-		'\a', '(', '\x2', '\x2', '\x2CB', '\x2CC', '\a', '/', '\x2', '\x2', '\x2CC', 
-		'\x2D3', '\a', '(', '\x2', '\x2', '\x2CD', '\x2CF', '\a', ',', '\x2', 
-		'\x2', '\x2CE', '\x2D0', '\x5', 'r', ':', '\x2', '\x2CF', '\x2CE', '\x3', 
-		'\x2', '\x2', '\x2', '\x2CF', '\x2D0', '\x3', '\x2', '\x2', '\x2', '\x2D0', 
-		'\x2D2', '\x3', '\x2', '\x2', '\x2', '\x2D1', '\x2CD', '\x3', '\x2', '\x2', 
-		'\x2', '\x2D2', '\x2D5', '\x3', '\x2', '\x2', '\x2', '\x2D3', '\x2D1', 
-		'\x3', '\x2', '\x2', '\x2', '\x2D3', '\x2D4', '\x3', '\x2', '\x2', '\x2', 
-		'\x2D4', 'q', '\x3', '\x2', '\x2', '\x2', '\x2D5', '\x2D3', '\x3', '\x2', 
-		'\x2', '\x2', '\x2D6', '\x2D7', '\a', '(', '\x2', '\x2', '\x2D7', '\x2D8', 
-		'\a', '/', '\x2', '\x2', '\x2D8', '\x2DB', '\t', '\x3', '\x2', '\x2', 
-		'\x2D9', '\x2DB', '\t', '\x3', '\x2', '\x2', '\x2DA', '\x2D6', '\x3', 
-		'\x2', '\x2', '\x2', '\x2DA', '\x2D9', '\x3', '\x2', '\x2', '\x2', '\x2DB', 
-		's', '\x3', '\x2', '\x2', '\x2', '\x2DC', '\x2E0', '\a', 'P', '\x2', '\x2', 
-		'\x2DD', '\x2DF', '\x5', 'p', '\x39', '\x2', '\x2DE', '\x2DD', '\x3', 
-		'\x2', '\x2', '\x2', '\x2DF', '\x2E2', '\x3', '\x2', '\x2', '\x2', '\x2E0', 
-		'\x2DE', '\x3', '\x2', '\x2', '\x2', '\x2E0', '\x2E1', '\x3', '\x2', '\x2', 
-		'\x2', '\x2E1', 'u', '\x3', '\x2', '\x2', '\x2', '\x2E2', '\x2E0', '\x3', 
-		'\x2', '\x2', '\x2', '\x2E3', '\x2E7', '\a', 's', '\x2', '\x2', '\x2E4', 
-		'\x2E6', '\x5', 'x', '=', '\x2', '\x2E5', '\x2E4', '\x3', '\x2', '\x2', 
-		'\x2', '\x2E6', '\x2E9', '\x3', '\x2', '\x2', '\x2', '\x2E7', '\x2E5', 
-		'\x3', '\x2', '\x2', '\x2', '\x2E7', '\x2E8', '\x3', '\x2', '\x2', '\x2', 
-		'\x2E8', 'w', '\x3', '\x2', '\x2', '\x2', '\x2E9', '\x2E7', '\x3', '\x2', 
-		'\x2', '\x2', '\x2EA', '\x2ED', '\x5', 'z', '>', '\x2', '\x2EB', '\x2ED', 
-		'\x5', '\xBC', '_', '\x2', '\x2EC', '\x2EA', '\x3', '\x2', '\x2', '\x2', 
-		'\x2EC', '\x2EB', '\x3', '\x2', '\x2', '\x2', '\x2ED', 'y', '\x3', '\x2', 
-		'\x2', '\x2', '\x2EE', '\x2EF', '\a', '(', '\x2', '\x2', '\x2EF', '\x2F2', 
-		'\a', '/', '\x2', '\x2', '\x2F0', '\x2F3', '\x5', '|', '?', '\x2', '\x2F1', 
-		'\x2F3', '\x5', '~', '@', '\x2', '\x2F2', '\x2F0', '\x3', '\x2', '\x2', 
-		'\x2', '\x2F2', '\x2F1', '\x3', '\x2', '\x2', '\x2', '\x2F3', '{', '\x3', 
-		'\x2', '\x2', '\x2', '\x2F4', '\x2F5', '\a', 'I', '\x2', '\x2', '\x2F5', 
-		'\x2FA', '\a', '\r', '\x2', '\x2', '\x2F6', '\x2F7', '\a', ',', '\x2', 
-		'\x2', '\x2F7', '\x2F9', '\a', '\r', '\x2', '\x2', '\x2F8', '\x2F6', '\x3', 
-		'\x2', '\x2', '\x2', '\x2F9', '\x2FC', '\x3', '\x2', '\x2', '\x2', '\x2FA', 
-		'\x2F8', '\x3', '\x2', '\x2', '\x2', '\x2FA', '\x2FB', '\x3', '\x2', '\x2', 
-		'\x2', '\x2FB', '\x2FD', '\x3', '\x2', '\x2', '\x2', '\x2FC', '\x2FA', 
-		'\x3', '\x2', '\x2', '\x2', '\x2FD', '\x2FE', '\a', 'J', '\x2', '\x2', 
-		'\x2FE', '}', '\x3', '\x2', '\x2', '\x2', '\x2FF', '\x300', '\a', 'I', 
-		'\x2', '\x2', '\x300', '\x305', '\x5', '\x80', '\x41', '\x2', '\x301', 
-		'\x302', '\a', ',', '\x2', '\x2', '\x302', '\x304', '\x5', '\x80', '\x41', 
-		'\x2', '\x303', '\x301', '\x3', '\x2', '\x2', '\x2', '\x304', '\x307', 
-		'\x3', '\x2', '\x2', '\x2', '\x305', '\x303', '\x3', '\x2', '\x2', '\x2', 
-		'\x305', '\x306', '\x3', '\x2', '\x2', '\x2', '\x306', '\x308', '\x3', 
-		'\x2', '\x2', '\x2', '\x307', '\x305', '\x3', '\x2', '\x2', '\x2', '\x308', 
-		'\x309', '\a', 'J', '\x2', '\x2', '\x309', '\x7F', '\x3', '\x2', '\x2', 
-		'\x2', '\x30A', '\x30B', '\t', '\b', '\x2', '\x2', '\x30B', '\x81', '\x3', 
-		'\x2', '\x2', '\x2', '\x30C', '\x310', '\a', 'Q', '\x2', '\x2', '\x30D', 
-		'\x30F', '\x5', 'x', '=', '\x2', '\x30E', '\x30D', '\x3', '\x2', '\x2', 
-		'\x2', '\x30F', '\x312', '\x3', '\x2', '\x2', '\x2', '\x310', '\x30E', 
-		'\x3', '\x2', '\x2', '\x2', '\x310', '\x311', '\x3', '\x2', '\x2', '\x2', 
-		'\x311', '\x83', '\x3', '\x2', '\x2', '\x2', '\x312', '\x310', '\x3', 
-		'\x2', '\x2', '\x2', '\x313', '\x317', '\a', 'j', '\x2', '\x2', '\x314', 
-		'\x316', '\x5', 'p', '\x39', '\x2', '\x315', '\x314', '\x3', '\x2', '\x2', 
-		'\x2', '\x316', '\x319', '\x3', '\x2', '\x2', '\x2', '\x317', '\x315', 
-		'\x3', '\x2', '\x2', '\x2', '\x317', '\x318', '\x3', '\x2', '\x2', '\x2', 
-		'\x318', '\x85', '\x3', '\x2', '\x2', '\x2', '\x319', '\x317', '\x3', 
-		'\x2', '\x2', '\x2', '\x31A', '\x31E', '\a', 'g', '\x2', '\x2', '\x31B', 
-		'\x31D', '\x5', '\x112', '\x8A', '\x2', '\x31C', '\x31B', '\x3', '\x2', 
-		'\x2', '\x2', '\x31D', '\x320', '\x3', '\x2', '\x2', '\x2', '\x31E', '\x31C', 
-		'\x3', '\x2', '\x2', '\x2', '\x31E', '\x31F', '\x3', '\x2', '\x2', '\x2', 
-		'\x31F', '\x87', '\x3', '\x2', '\x2', '\x2', '\x320', '\x31E', '\x3', 
-		'\x2', '\x2', '\x2', '\x321', '\x325', '\a', '~', '\x2', '\x2', '\x322', 
-		'\x324', '\x5', '\x112', '\x8A', '\x2', '\x323', '\x322', '\x3', '\x2', 
-		'\x2', '\x2', '\x324', '\x327', '\x3', '\x2', '\x2', '\x2', '\x325', '\x323', 
-		'\x3', '\x2', '\x2', '\x2', '\x325', '\x326', '\x3', '\x2', '\x2', '\x2', 
-		'\x326', '\x89', '\x3', '\x2', '\x2', '\x2', '\x327', '\x325', '\x3', 
-		'\x2', '\x2', '\x2', '\x328', '\x32C', '\a', 'y', '\x2', '\x2', '\x329', 
-		'\x32B', '\x5', '\x114', '\x8B', '\x2', '\x32A', '\x329', '\x3', '\x2', 
-		'\x2', '\x2', '\x32B', '\x32E', '\x3', '\x2', '\x2', '\x2', '\x32C', '\x32A', 
-		'\x3', '\x2', '\x2', '\x2', '\x32C', '\x32D', '\x3', '\x2', '\x2', '\x2', 
-		'\x32D', '\x8B', '\x3', '\x2', '\x2', '\x2', '\x32E', '\x32C', '\x3', 
-		'\x2', '\x2', '\x2', '\x32F', '\x333', '\a', 'i', '\x2', '\x2', '\x330', 
-		'\x332', '\x5', '\x114', '\x8B', '\x2', '\x331', '\x330', '\x3', '\x2', 
-		'\x2', '\x2', '\x332', '\x335', '\x3', '\x2', '\x2', '\x2', '\x333', '\x331', 
-		'\x3', '\x2', '\x2', '\x2', '\x333', '\x334', '\x3', '\x2', '\x2', '\x2', 
-		'\x334', '\x8D', '\x3', '\x2', '\x2', '\x2', '\x335', '\x333', '\x3', 
-		'\x2', '\x2', '\x2', '\x336', '\x33A', '\a', 'X', '\x2', '\x2', '\x337', 
-		'\x339', '\x5', '\x114', '\x8B', '\x2', '\x338', '\x337', '\x3', '\x2', 
-		'\x2', '\x2', '\x339', '\x33C', '\x3', '\x2', '\x2', '\x2', '\x33A', '\x338', 
-		'\x3', '\x2', '\x2', '\x2', '\x33A', '\x33B', '\x3', '\x2', '\x2', '\x2', 
-		'\x33B', '\x8F', '\x3', '\x2', '\x2', '\x2', '\x33C', '\x33A', '\x3', 
-		'\x2', '\x2', '\x2', '\x33D', '\x341', '\a', '\x64', '\x2', '\x2', '\x33E', 
-		'\x340', '\x5', '\x114', '\x8B', '\x2', '\x33F', '\x33E', '\x3', '\x2', 
-		'\x2', '\x2', '\x340', '\x343', '\x3', '\x2', '\x2', '\x2', '\x341', '\x33F', 
-		'\x3', '\x2', '\x2', '\x2', '\x341', '\x342', '\x3', '\x2', '\x2', '\x2', 
-		'\x342', '\x91', '\x3', '\x2', '\x2', '\x2', '\x343', '\x341', '\x3', 
-		'\x2', '\x2', '\x2', '\x344', '\x348', '\a', '\x65', '\x2', '\x2', '\x345', 
-		'\x347', '\x5', '\x94', 'K', '\x2', '\x346', '\x345', '\x3', '\x2', '\x2', 
-		'\x2', '\x347', '\x34A', '\x3', '\x2', '\x2', '\x2', '\x348', '\x346', 
-		'\x3', '\x2', '\x2', '\x2', '\x348', '\x349', '\x3', '\x2', '\x2', '\x2', 
-		'\x349', '\x93', '\x3', '\x2', '\x2', '\x2', '\x34A', '\x348', '\x3', 
-		'\x2', '\x2', '\x2', '\x34B', '\x34C', '\a', '(', '\x2', '\x2', '\x34C', 
-		'\x34D', '\a', '/', '\x2', '\x2', '\x34D', '\x354', '\t', '\x3', '\x2', 
-		'\x2', '\x34E', '\x350', '\a', ',', '\x2', '\x2', '\x34F', '\x351', '\x5', 
-		'\x96', 'L', '\x2', '\x350', '\x34F', '\x3', '\x2', '\x2', '\x2', '\x350', 
-		'\x351', '\x3', '\x2', '\x2', '\x2', '\x351', '\x353', '\x3', '\x2', '\x2', 
-		'\x2', '\x352', '\x34E', '\x3', '\x2', '\x2', '\x2', '\x353', '\x356', 
-		'\x3', '\x2', '\x2', '\x2', '\x354', '\x352', '\x3', '\x2', '\x2', '\x2', 
-		'\x354', '\x355', '\x3', '\x2', '\x2', '\x2', '\x355', '\x95', '\x3', 
-		'\x2', '\x2', '\x2', '\x356', '\x354', '\x3', '\x2', '\x2', '\x2', '\x357', 
-		'\x358', '\a', '(', '\x2', '\x2', '\x358', '\x359', '\a', '/', '\x2', 
-		'\x2', '\x359', '\x35A', '\t', '\x3', '\x2', '\x2', '\x35A', '\x97', '\x3', 
-		'\x2', '\x2', '\x2', '\x35B', '\x35F', '\a', 'W', '\x2', '\x2', '\x35C', 
-		'\x35E', '\x5', '\x114', '\x8B', '\x2', '\x35D', '\x35C', '\x3', '\x2', 
-		'\x2', '\x2', '\x35E', '\x361', '\x3', '\x2', '\x2', '\x2', '\x35F', '\x35D', 
-		'\x3', '\x2', '\x2', '\x2', '\x35F', '\x360', '\x3', '\x2', '\x2', '\x2', 
-		'\x360', '\x99', '\x3', '\x2', '\x2', '\x2', '\x361', '\x35F', '\x3', 
-		'\x2', '\x2', '\x2', '\x362', '\x366', '\a', '}', '\x2', '\x2', '\x363', 
-		'\x365', '\x5', '\x9C', 'O', '\x2', '\x364', '\x363', '\x3', '\x2', '\x2', 
-		'\x2', '\x365', '\x368', '\x3', '\x2', '\x2', '\x2', '\x366', '\x364', 
-		'\x3', '\x2', '\x2', '\x2', '\x366', '\x367', '\x3', '\x2', '\x2', '\x2', 
-		'\x367', '\x9B', '\x3', '\x2', '\x2', '\x2', '\x368', '\x366', '\x3', 
-		'\x2', '\x2', '\x2', '\x369', '\x36A', '\a', '(', '\x2', '\x2', '\x36A', 
-		'\x36B', '\a', '.', '\x2', '\x2', '\x36B', '\x370', '\a', '\x45', '\x2', 
-		'\x2', '\x36C', '\x36F', '\x5', '\x9E', 'P', '\x2', '\x36D', '\x36F', 
-		'\a', ',', '\x2', '\x2', '\x36E', '\x36C', '\x3', '\x2', '\x2', '\x2', 
-		'\x36E', '\x36D', '\x3', '\x2', '\x2', '\x2', '\x36F', '\x372', '\x3', 
-		'\x2', '\x2', '\x2', '\x370', '\x36E', '\x3', '\x2', '\x2', '\x2', '\x370', 
-		'\x371', '\x3', '\x2', '\x2', '\x2', '\x371', '\x373', '\x3', '\x2', '\x2', 
-		'\x2', '\x372', '\x370', '\x3', '\x2', '\x2', '\x2', '\x373', '\x374', 
-		'\a', '\x46', '\x2', '\x2', '\x374', '\x9D', '\x3', '\x2', '\x2', '\x2', 
-		'\x375', '\x37A', '\a', 'I', '\x2', '\x2', '\x376', '\x379', '\x5', '\xA0', 
-		'Q', '\x2', '\x377', '\x379', '\a', ',', '\x2', '\x2', '\x378', '\x376', 
-		'\x3', '\x2', '\x2', '\x2', '\x378', '\x377', '\x3', '\x2', '\x2', '\x2', 
-		'\x379', '\x37C', '\x3', '\x2', '\x2', '\x2', '\x37A', '\x378', '\x3', 
-		'\x2', '\x2', '\x2', '\x37A', '\x37B', '\x3', '\x2', '\x2', '\x2', '\x37B', 
-		'\x37D', '\x3', '\x2', '\x2', '\x2', '\x37C', '\x37A', '\x3', '\x2', '\x2', 
-		'\x2', '\x37D', '\x37E', '\a', 'J', '\x2', '\x2', '\x37E', '\x9F', '\x3', 
-		'\x2', '\x2', '\x2', '\x37F', '\x382', '\a', '(', '\x2', '\x2', '\x380', 
-		'\x382', '\x5', '\x116', '\x8C', '\x2', '\x381', '\x37F', '\x3', '\x2', 
-		'\x2', '\x2', '\x381', '\x380', '\x3', '\x2', '\x2', '\x2', '\x382', '\xA1', 
-		'\x3', '\x2', '\x2', '\x2', '\x383', '\x387', '\a', '\x7F', '\x2', '\x2', 
-		'\x384', '\x386', '\x5', '\xA4', 'S', '\x2', '\x385', '\x384', '\x3', 
-		'\x2', '\x2', '\x2', '\x386', '\x389', '\x3', '\x2', '\x2', '\x2', '\x387', 
-		'\x385', '\x3', '\x2', '\x2', '\x2', '\x387', '\x388', '\x3', '\x2', '\x2', 
-		'\x2', '\x388', '\xA3', '\x3', '\x2', '\x2', '\x2', '\x389', '\x387', 
-		'\x3', '\x2', '\x2', '\x2', '\x38A', '\x38B', '\a', '(', '\x2', '\x2', 
-		'\x38B', '\x394', '\a', '.', '\x2', '\x2', '\x38C', '\x391', '\x5', '\xA6', 
-		'T', '\x2', '\x38D', '\x38E', '\a', ',', '\x2', '\x2', '\x38E', '\x390', 
-		'\x5', '\xA6', 'T', '\x2', '\x38F', '\x38D', '\x3', '\x2', '\x2', '\x2', 
-		'\x390', '\x393', '\x3', '\x2', '\x2', '\x2', '\x391', '\x38F', '\x3', 
-		'\x2', '\x2', '\x2', '\x391', '\x392', '\x3', '\x2', '\x2', '\x2', '\x392', 
-		'\x395', '\x3', '\x2', '\x2', '\x2', '\x393', '\x391', '\x3', '\x2', '\x2', 
-		'\x2', '\x394', '\x38C', '\x3', '\x2', '\x2', '\x2', '\x394', '\x395', 
-		'\x3', '\x2', '\x2', '\x2', '\x395', '\xA5', '\x3', '\x2', '\x2', '\x2', 
-		'\x396', '\x397', '\a', '(', '\x2', '\x2', '\x397', '\x398', '\a', '/', 
-		'\x2', '\x2', '\x398', '\x39B', '\x5', '\x116', '\x8C', '\x2', '\x399', 
-		'\x39B', '\a', '(', '\x2', '\x2', '\x39A', '\x396', '\x3', '\x2', '\x2', 
-		'\x2', '\x39A', '\x399', '\x3', '\x2', '\x2', '\x2', '\x39B', '\xA7', 
-		'\x3', '\x2', '\x2', '\x2', '\x39C', '\x3A0', '\a', '{', '\x2', '\x2', 
-		'\x39D', '\x39F', '\x5', '\xA4', 'S', '\x2', '\x39E', '\x39D', '\x3', 
-		'\x2', '\x2', '\x2', '\x39F', '\x3A2', '\x3', '\x2', '\x2', '\x2', '\x3A0', 
-		'\x39E', '\x3', '\x2', '\x2', '\x2', '\x3A0', '\x3A1', '\x3', '\x2', '\x2', 
-		'\x2', '\x3A1', '\xA9', '\x3', '\x2', '\x2', '\x2', '\x3A2', '\x3A0', 
-		'\x3', '\x2', '\x2', '\x2', '\x3A3', '\x3A7', '\a', 'S', '\x2', '\x2', 
-		'\x3A4', '\x3A6', '\x5', '\xAC', 'W', '\x2', '\x3A5', '\x3A4', '\x3', 
-		'\x2', '\x2', '\x2', '\x3A6', '\x3A9', '\x3', '\x2', '\x2', '\x2', '\x3A7', 
-		'\x3A5', '\x3', '\x2', '\x2', '\x2', '\x3A7', '\x3A8', '\x3', '\x2', '\x2', 
-		'\x2', '\x3A8', '\xAB', '\x3', '\x2', '\x2', '\x2', '\x3A9', '\x3A7', 
-		'\x3', '\x2', '\x2', '\x2', '\x3AA', '\x3AB', '\a', '(', '\x2', '\x2', 
-		'\x3AB', '\x3AF', '\a', '\x45', '\x2', '\x2', '\x3AC', '\x3AE', '\a', 
-		'\x94', '\x2', '\x2', '\x3AD', '\x3AC', '\x3', '\x2', '\x2', '\x2', '\x3AE', 
-		'\x3B1', '\x3', '\x2', '\x2', '\x2', '\x3AF', '\x3AD', '\x3', '\x2', '\x2', 
-		'\x2', '\x3AF', '\x3B0', '\x3', '\x2', '\x2', '\x2', '\x3B0', '\x3B2', 
-		'\x3', '\x2', '\x2', '\x2', '\x3B1', '\x3AF', '\x3', '\x2', '\x2', '\x2', 
-		'\x3B2', '\x3B3', '\a', '\x46', '\x2', '\x2', '\x3B3', '\xAD', '\x3', 
-		'\x2', '\x2', '\x2', '\x3B4', '\x3B8', '\a', 'u', '\x2', '\x2', '\x3B5', 
-		'\x3B7', '\x5', '\xB0', 'Y', '\x2', '\x3B6', '\x3B5', '\x3', '\x2', '\x2', 
-		'\x2', '\x3B7', '\x3BA', '\x3', '\x2', '\x2', '\x2', '\x3B8', '\x3B6', 
-		'\x3', '\x2', '\x2', '\x2', '\x3B8', '\x3B9', '\x3', '\x2', '\x2', '\x2', 
-		'\x3B9', '\xAF', '\x3', '\x2', '\x2', '\x2', '\x3BA', '\x3B8', '\x3', 
-		'\x2', '\x2', '\x2', '\x3BB', '\x3BC', '\a', '(', '\x2', '\x2', '\x3BC', 
-		'\x3BD', '\a', '/', '\x2', '\x2', '\x3BD', '\x3C0', '\x5', '\xB2', 'Z', 
-		'\x2', '\x3BE', '\x3C0', '\x5', '\xBC', '_', '\x2', '\x3BF', '\x3BB', 
-		'\x3', '\x2', '\x2', '\x2', '\x3BF', '\x3BE', '\x3', '\x2', '\x2', '\x2', 
-		'\x3C0', '\xB1', '\x3', '\x2', '\x2', '\x2', '\x3C1', '\x3C2', '\a', 'I', 
-		'\x2', '\x2', '\x3C2', '\x3C7', '\x5', '\xB4', '[', '\x2', '\x3C3', '\x3C4', 
-		'\a', ',', '\x2', '\x2', '\x3C4', '\x3C6', '\x5', '\xB4', '[', '\x2', 
-		'\x3C5', '\x3C3', '\x3', '\x2', '\x2', '\x2', '\x3C6', '\x3C9', '\x3', 
-		'\x2', '\x2', '\x2', '\x3C7', '\x3C5', '\x3', '\x2', '\x2', '\x2', '\x3C7', 
-		'\x3C8', '\x3', '\x2', '\x2', '\x2', '\x3C8', '\x3CA', '\x3', '\x2', '\x2', 
-		'\x2', '\x3C9', '\x3C7', '\x3', '\x2', '\x2', '\x2', '\x3CA', '\x3CB', 
-		'\a', 'J', '\x2', '\x2', '\x3CB', '\xB3', '\x3', '\x2', '\x2', '\x2', 
-		'\x3CC', '\x3CD', '\a', '\r', '\x2', '\x2', '\x3CD', '\x3CE', '\a', '.', 
-		'\x2', '\x2', '\x3CE', '\x3CF', '\a', '(', '\x2', '\x2', '\x3CF', '\xB5', 
-		'\x3', '\x2', '\x2', '\x2', '\x3D0', '\x3D4', '\a', 'v', '\x2', '\x2', 
-		'\x3D1', '\x3D3', '\x5', '\xB8', ']', '\x2', '\x3D2', '\x3D1', '\x3', 
-		'\x2', '\x2', '\x2', '\x3D3', '\x3D6', '\x3', '\x2', '\x2', '\x2', '\x3D4', 
-		'\x3D2', '\x3', '\x2', '\x2', '\x2', '\x3D4', '\x3D5', '\x3', '\x2', '\x2', 
-		'\x2', '\x3D5', '\xB7', '\x3', '\x2', '\x2', '\x2', '\x3D6', '\x3D4', 
-		'\x3', '\x2', '\x2', '\x2', '\x3D7', '\x3DB', '\a', '\x45', '\x2', '\x2', 
-		'\x3D8', '\x3DA', '\a', '\x94', '\x2', '\x2', '\x3D9', '\x3D8', '\x3', 
-		'\x2', '\x2', '\x2', '\x3DA', '\x3DD', '\x3', '\x2', '\x2', '\x2', '\x3DB', 
-		'\x3D9', '\x3', '\x2', '\x2', '\x2', '\x3DB', '\x3DC', '\x3', '\x2', '\x2', 
-		'\x2', '\x3DC', '\x3DE', '\x3', '\x2', '\x2', '\x2', '\x3DD', '\x3DB', 
-		'\x3', '\x2', '\x2', '\x2', '\x3DE', '\x3DF', '\a', '\x46', '\x2', '\x2', 
-		'\x3DF', '\xB9', '\x3', '\x2', '\x2', '\x2', '\x3E0', '\x3E4', '\a', 'l', 
-		'\x2', '\x2', '\x3E1', '\x3E3', '\x5', '\xBC', '_', '\x2', '\x3E2', '\x3E1', 
-		'\x3', '\x2', '\x2', '\x2', '\x3E3', '\x3E6', '\x3', '\x2', '\x2', '\x2', 
-		'\x3E4', '\x3E2', '\x3', '\x2', '\x2', '\x2', '\x3E4', '\x3E5', '\x3', 
-		'\x2', '\x2', '\x2', '\x3E5', '\xBB', '\x3', '\x2', '\x2', '\x2', '\x3E6', 
-		'\x3E4', '\x3', '\x2', '\x2', '\x2', '\x3E7', '\x3E8', '\a', '(', '\x2', 
-		'\x2', '\x3E8', '\x3EA', '\a', '/', '\x2', '\x2', '\x3E9', '\x3EB', '\x5', 
-		'\xBE', '`', '\x2', '\x3EA', '\x3E9', '\x3', '\x2', '\x2', '\x2', '\x3EA', 
-		'\x3EB', '\x3', '\x2', '\x2', '\x2', '\x3EB', '\xBD', '\x3', '\x2', '\x2', 
-		'\x2', '\x3EC', '\x3ED', '\x5', '\xC2', '\x62', '\x2', '\x3ED', '\x3F1', 
-		'\a', '\x45', '\x2', '\x2', '\x3EE', '\x3F0', '\x5', '\xC0', '\x61', '\x2', 
-		'\x3EF', '\x3EE', '\x3', '\x2', '\x2', '\x2', '\x3F0', '\x3F3', '\x3', 
-		'\x2', '\x2', '\x2', '\x3F1', '\x3EF', '\x3', '\x2', '\x2', '\x2', '\x3F1', 
-		'\x3F2', '\x3', '\x2', '\x2', '\x2', '\x3F2', '\x3F4', '\x3', '\x2', '\x2', 
-		'\x2', '\x3F3', '\x3F1', '\x3', '\x2', '\x2', '\x2', '\x3F4', '\x3F5', 
-		'\a', '\x46', '\x2', '\x2', '\x3F5', '\x3FF', '\x3', '\x2', '\x2', '\x2', 
-		'\x3F6', '\x3FB', '\x5', '\xC2', '\x62', '\x2', '\x3F7', '\x3F8', '\t', 
-		'\t', '\x2', '\x2', '\x3F8', '\x3FA', '\x5', '\xC2', '\x62', '\x2', '\x3F9', 
-		'\x3F7', '\x3', '\x2', '\x2', '\x2', '\x3FA', '\x3FD', '\x3', '\x2', '\x2', 
-		'\x2', '\x3FB', '\x3F9', '\x3', '\x2', '\x2', '\x2', '\x3FB', '\x3FC', 
-		'\x3', '\x2', '\x2', '\x2', '\x3FC', '\x3FF', '\x3', '\x2', '\x2', '\x2', 
-		'\x3FD', '\x3FB', '\x3', '\x2', '\x2', '\x2', '\x3FE', '\x3EC', '\x3', 
-		'\x2', '\x2', '\x2', '\x3FE', '\x3F6', '\x3', '\x2', '\x2', '\x2', '\x3FF', 
-		'\xBF', '\x3', '\x2', '\x2', '\x2', '\x400', '\x401', '\a', '(', '\x2', 
-		'\x2', '\x401', '\x402', '\a', '/', '\x2', '\x2', '\x402', '\x403', '\x5', 
-		'\xC2', '\x62', '\x2', '\x403', '\xC1', '\x3', '\x2', '\x2', '\x2', '\x404', 
-		'\x406', '\t', '\n', '\x2', '\x2', '\x405', '\x404', '\x3', '\x2', '\x2', 
-		'\x2', '\x405', '\x406', '\x3', '\x2', '\x2', '\x2', '\x406', '\x407', 
-		'\x3', '\x2', '\x2', '\x2', '\x407', '\x40A', '\a', '\x17', '\x2', '\x2', 
-		'\x408', '\x40A', '\t', '\v', '\x2', '\x2', '\x409', '\x405', '\x3', '\x2', 
-		'\x2', '\x2', '\x409', '\x408', '\x3', '\x2', '\x2', '\x2', '\x40A', '\xC3', 
-		'\x3', '\x2', '\x2', '\x2', '\x40B', '\x40F', '\a', '\x83', '\x2', '\x2', 
-		'\x40C', '\x40E', '\x5', '\xC6', '\x64', '\x2', '\x40D', '\x40C', '\x3', 
-		'\x2', '\x2', '\x2', '\x40E', '\x411', '\x3', '\x2', '\x2', '\x2', '\x40F', 
-		'\x40D', '\x3', '\x2', '\x2', '\x2', '\x40F', '\x410', '\x3', '\x2', '\x2', 
-		'\x2', '\x410', '\xC5', '\x3', '\x2', '\x2', '\x2', '\x411', '\x40F', 
-		'\x3', '\x2', '\x2', '\x2', '\x412', '\x413', '\a', '\v', '\x2', '\x2', 
-		'\x413', '\xC7', '\x3', '\x2', '\x2', '\x2', '\x414', '\x418', '\a', 'r', 
-		'\x2', '\x2', '\x415', '\x417', '\x5', '\xDC', 'o', '\x2', '\x416', '\x415', 
-		'\x3', '\x2', '\x2', '\x2', '\x417', '\x41A', '\x3', '\x2', '\x2', '\x2', 
-		'\x418', '\x416', '\x3', '\x2', '\x2', '\x2', '\x418', '\x419', '\x3', 
-		'\x2', '\x2', '\x2', '\x419', '\xC9', '\x3', '\x2', '\x2', '\x2', '\x41A', 
-		'\x418', '\x3', '\x2', '\x2', '\x2', '\x41B', '\x41F', '\a', '\x62', '\x2', 
-		'\x2', '\x41C', '\x41E', '\x5', '\xDC', 'o', '\x2', '\x41D', '\x41C', 
-		'\x3', '\x2', '\x2', '\x2', '\x41E', '\x421', '\x3', '\x2', '\x2', '\x2', 
-		'\x41F', '\x41D', '\x3', '\x2', '\x2', '\x2', '\x41F', '\x420', '\x3', 
-		'\x2', '\x2', '\x2', '\x420', '\xCB', '\x3', '\x2', '\x2', '\x2', '\x421', 
-		'\x41F', '\x3', '\x2', '\x2', '\x2', '\x422', '\x426', '\a', 'T', '\x2', 
-		'\x2', '\x423', '\x425', '\x5', '\xDC', 'o', '\x2', '\x424', '\x423', 
-		'\x3', '\x2', '\x2', '\x2', '\x425', '\x428', '\x3', '\x2', '\x2', '\x2', 
-		'\x426', '\x424', '\x3', '\x2', '\x2', '\x2', '\x426', '\x427', '\x3', 
-		'\x2', '\x2', '\x2', '\x427', '\xCD', '\x3', '\x2', '\x2', '\x2', '\x428', 
-		'\x426', '\x3', '\x2', '\x2', '\x2', '\x429', '\x42D', '\a', 'U', '\x2', 
-		'\x2', '\x42A', '\x42C', '\x5', '\xDC', 'o', '\x2', '\x42B', '\x42A', 
-		'\x3', '\x2', '\x2', '\x2', '\x42C', '\x42F', '\x3', '\x2', '\x2', '\x2', 
-		'\x42D', '\x42B', '\x3', '\x2', '\x2', '\x2', '\x42D', '\x42E', '\x3', 
-		'\x2', '\x2', '\x2', '\x42E', '\xCF', '\x3', '\x2', '\x2', '\x2', '\x42F', 
-		'\x42D', '\x3', '\x2', '\x2', '\x2', '\x430', '\x434', '\a', 'V', '\x2', 
-		'\x2', '\x431', '\x433', '\x5', '\xDC', 'o', '\x2', '\x432', '\x431', 
-		'\x3', '\x2', '\x2', '\x2', '\x433', '\x436', '\x3', '\x2', '\x2', '\x2', 
-		'\x434', '\x432', '\x3', '\x2', '\x2', '\x2', '\x434', '\x435', '\x3', 
-		'\x2', '\x2', '\x2', '\x435', '\xD1', '\x3', '\x2', '\x2', '\x2', '\x436', 
-		'\x434', '\x3', '\x2', '\x2', '\x2', '\x437', '\x43B', '\a', '\x66', '\x2', 
-		'\x2', '\x438', '\x43A', '\x5', '\xDC', 'o', '\x2', '\x439', '\x438', 
-		'\x3', '\x2', '\x2', '\x2', '\x43A', '\x43D', '\x3', '\x2', '\x2', '\x2', 
-		'\x43B', '\x439', '\x3', '\x2', '\x2', '\x2', '\x43B', '\x43C', '\x3', 
-		'\x2', '\x2', '\x2', '\x43C', '\xD3', '\x3', '\x2', '\x2', '\x2', '\x43D', 
-		'\x43B', '\x3', '\x2', '\x2', '\x2', '\x43E', '\x442', '\a', 'x', '\x2', 
-		'\x2', '\x43F', '\x441', '\x5', '\xDC', 'o', '\x2', '\x440', '\x43F', 
-		'\x3', '\x2', '\x2', '\x2', '\x441', '\x444', '\x3', '\x2', '\x2', '\x2', 
-		'\x442', '\x440', '\x3', '\x2', '\x2', '\x2', '\x442', '\x443', '\x3', 
-		'\x2', '\x2', '\x2', '\x443', '\xD5', '\x3', '\x2', '\x2', '\x2', '\x444', 
-		'\x442', '\x3', '\x2', '\x2', '\x2', '\x445', '\x449', '\a', 'z', '\x2', 
-		'\x2', '\x446', '\x448', '\x5', '\xDC', 'o', '\x2', '\x447', '\x446', 
-		'\x3', '\x2', '\x2', '\x2', '\x448', '\x44B', '\x3', '\x2', '\x2', '\x2', 
-		'\x449', '\x447', '\x3', '\x2', '\x2', '\x2', '\x449', '\x44A', '\x3', 
-		'\x2', '\x2', '\x2', '\x44A', '\xD7', '\x3', '\x2', '\x2', '\x2', '\x44B', 
-		'\x449', '\x3', '\x2', '\x2', '\x2', '\x44C', '\x450', '\a', '\x63', '\x2', 
-		'\x2', '\x44D', '\x44F', '\x5', '\xDA', 'n', '\x2', '\x44E', '\x44D', 
-		'\x3', '\x2', '\x2', '\x2', '\x44F', '\x452', '\x3', '\x2', '\x2', '\x2', 
-		'\x450', '\x44E', '\x3', '\x2', '\x2', '\x2', '\x450', '\x451', '\x3', 
-		'\x2', '\x2', '\x2', '\x451', '\xD9', '\x3', '\x2', '\x2', '\x2', '\x452', 
-		'\x450', '\x3', '\x2', '\x2', '\x2', '\x453', '\x454', '\a', '\x1E', '\x2', 
-		'\x2', '\x454', '\x456', '\a', '.', '\x2', '\x2', '\x455', '\x457', '\x5', 
-		'\xE0', 'q', '\x2', '\x456', '\x455', '\x3', '\x2', '\x2', '\x2', '\x456', 
-		'\x457', '\x3', '\x2', '\x2', '\x2', '\x457', '\x45E', '\x3', '\x2', '\x2', 
-		'\x2', '\x458', '\x45A', '\a', ',', '\x2', '\x2', '\x459', '\x45B', '\x5', 
-		'\xE0', 'q', '\x2', '\x45A', '\x459', '\x3', '\x2', '\x2', '\x2', '\x45A', 
-		'\x45B', '\x3', '\x2', '\x2', '\x2', '\x45B', '\x45D', '\x3', '\x2', '\x2', 
-		'\x2', '\x45C', '\x458', '\x3', '\x2', '\x2', '\x2', '\x45D', '\x460', 
-		'\x3', '\x2', '\x2', '\x2', '\x45E', '\x45C', '\x3', '\x2', '\x2', '\x2', 
-		'\x45E', '\x45F', '\x3', '\x2', '\x2', '\x2', '\x45F', '\xDB', '\x3', 
-		'\x2', '\x2', '\x2', '\x460', '\x45E', '\x3', '\x2', '\x2', '\x2', '\x461', 
-		'\x462', '\x5', '\xDE', 'p', '\x2', '\x462', '\x464', '\a', '.', '\x2', 
-		'\x2', '\x463', '\x465', '\x5', '\xE0', 'q', '\x2', '\x464', '\x463', 
-		'\x3', '\x2', '\x2', '\x2', '\x464', '\x465', '\x3', '\x2', '\x2', '\x2', 
-		'\x465', '\x46C', '\x3', '\x2', '\x2', '\x2', '\x466', '\x468', '\a', 
-		',', '\x2', '\x2', '\x467', '\x469', '\x5', '\xE0', 'q', '\x2', '\x468', 
-		'\x467', '\x3', '\x2', '\x2', '\x2', '\x468', '\x469', '\x3', '\x2', '\x2', 
-		'\x2', '\x469', '\x46B', '\x3', '\x2', '\x2', '\x2', '\x46A', '\x466', 
-		'\x3', '\x2', '\x2', '\x2', '\x46B', '\x46E', '\x3', '\x2', '\x2', '\x2', 
-		'\x46C', '\x46A', '\x3', '\x2', '\x2', '\x2', '\x46C', '\x46D', '\x3', 
-		'\x2', '\x2', '\x2', '\x46D', '\xDD', '\x3', '\x2', '\x2', '\x2', '\x46E', 
-		'\x46C', '\x3', '\x2', '\x2', '\x2', '\x46F', '\x470', '\a', '(', '\x2', 
-		'\x2', '\x470', '\xDF', '\x3', '\x2', '\x2', '\x2', '\x471', '\x472', 
-		'\b', 'q', '\x1', '\x2', '\x472', '\x473', '\t', '\f', '\x2', '\x2', '\x473', 
-		'\x474', '\a', '/', '\x2', '\x2', '\x474', '\x475', '\a', '\x14', '\x2', 
-		'\x2', '\x475', '\x477', '\a', 'G', '\x2', '\x2', '\x476', '\x478', '\x5', 
-		'\xF2', 'z', '\x2', '\x477', '\x476', '\x3', '\x2', '\x2', '\x2', '\x477', 
-		'\x478', '\x3', '\x2', '\x2', '\x2', '\x478', '\x479', '\x3', '\x2', '\x2', 
-		'\x2', '\x479', '\x4DC', '\a', 'H', '\x2', '\x2', '\x47A', '\x47B', '\x5', 
-		'\x104', '\x83', '\x2', '\x47B', '\x47C', '\a', '/', '\x2', '\x2', '\x47C', 
-		'\x47D', '\x5', '\x108', '\x85', '\x2', '\x47D', '\x4DC', '\x3', '\x2', 
-		'\x2', '\x2', '\x47E', '\x47F', '\x5', '\x104', '\x83', '\x2', '\x47F', 
-		'\x480', '\x5', '\x100', '\x81', '\x2', '\x480', '\x481', '\x5', '\x106', 
-		'\x84', '\x2', '\x481', '\x4DC', '\x3', '\x2', '\x2', '\x2', '\x482', 
-		'\x483', '\x5', '\x104', '\x83', '\x2', '\x483', '\x484', '\x5', '\x102', 
-		'\x82', '\x2', '\x484', '\x4DC', '\x3', '\x2', '\x2', '\x2', '\x485', 
-		'\x486', '\a', '\x35', '\x2', '\x2', '\x486', '\x4DC', '\x5', '\x104', 
-		'\x83', '\x2', '\x487', '\x488', '\a', '(', '\x2', '\x2', '\x488', '\x489', 
-		'\t', '\n', '\x2', '\x2', '\x489', '\x4DC', '\a', '\x17', '\x2', '\x2', 
-		'\x48A', '\x48B', '\x5', '\xFA', '~', '\x2', '\x48B', '\x48C', '\a', ';', 
-		'\x2', '\x2', '\x48C', '\x48F', '\x5', '\xFC', '\x7F', '\x2', '\x48D', 
-		'\x48E', '\a', '.', '\x2', '\x2', '\x48E', '\x490', '\x5', '\xFC', '\x7F', 
-		'\x2', '\x48F', '\x48D', '\x3', '\x2', '\x2', '\x2', '\x48F', '\x490', 
-		'\x3', '\x2', '\x2', '\x2', '\x490', '\x4DC', '\x3', '\x2', '\x2', '\x2', 
-		'\x491', '\x492', '\a', '!', '\x2', '\x2', '\x492', '\x493', '\a', 'G', 
-		'\x2', '\x2', '\x493', '\x494', '\x5', '\xFA', '~', '\x2', '\x494', '\x495', 
-		'\a', 'H', '\x2', '\x2', '\x495', '\x498', '\x5', '\xFC', '\x7F', '\x2', 
-		'\x496', '\x497', '\a', '\"', '\x2', '\x2', '\x497', '\x499', '\x5', '\xFC', 
-		'\x7F', '\x2', '\x498', '\x496', '\x3', '\x2', '\x2', '\x2', '\x498', 
-		'\x499', '\x3', '\x2', '\x2', '\x2', '\x499', '\x4DC', '\x3', '\x2', '\x2', 
-		'\x2', '\x49A', '\x49B', '\a', '%', '\x2', '\x2', '\x49B', '\x4A0', '\a', 
-		'\x45', '\x2', '\x2', '\x49C', '\x49F', '\x5', '\xE0', 'q', '\x2', '\x49D', 
-		'\x49F', '\a', ',', '\x2', '\x2', '\x49E', '\x49C', '\x3', '\x2', '\x2', 
-		'\x2', '\x49E', '\x49D', '\x3', '\x2', '\x2', '\x2', '\x49F', '\x4A2', 
-		'\x3', '\x2', '\x2', '\x2', '\x4A0', '\x49E', '\x3', '\x2', '\x2', '\x2', 
-		'\x4A0', '\x4A1', '\x3', '\x2', '\x2', '\x2', '\x4A1', '\x4A3', '\x3', 
-		'\x2', '\x2', '\x2', '\x4A2', '\x4A0', '\x3', '\x2', '\x2', '\x2', '\x4A3', 
-		'\x4A4', '\a', '\x46', '\x2', '\x2', '\x4A4', '\x4A5', '\a', '&', '\x2', 
-		'\x2', '\x4A5', '\x4A6', '\a', 'G', '\x2', '\x2', '\x4A6', '\x4A7', '\x5', 
-		'\xFA', '~', '\x2', '\x4A7', '\x4A8', '\a', 'H', '\x2', '\x2', '\x4A8', 
-		'\x4DC', '\x3', '\x2', '\x2', '\x2', '\x4A9', '\x4AA', '\a', '&', '\x2', 
-		'\x2', '\x4AA', '\x4AB', '\a', 'G', '\x2', '\x2', '\x4AB', '\x4AC', '\x5', 
-		'\xFA', '~', '\x2', '\x4AC', '\x4AD', '\a', 'H', '\x2', '\x2', '\x4AD', 
-		'\x4B2', '\a', '\x45', '\x2', '\x2', '\x4AE', '\x4B1', '\x5', '\xE0', 
-		'q', '\x2', '\x4AF', '\x4B1', '\a', ',', '\x2', '\x2', '\x4B0', '\x4AE', 
-		'\x3', '\x2', '\x2', '\x2', '\x4B0', '\x4AF', '\x3', '\x2', '\x2', '\x2', 
-		'\x4B1', '\x4B4', '\x3', '\x2', '\x2', '\x2', '\x4B2', '\x4B0', '\x3', 
-		'\x2', '\x2', '\x2', '\x4B2', '\x4B3', '\x3', '\x2', '\x2', '\x2', '\x4B3', 
-		'\x4B5', '\x3', '\x2', '\x2', '\x2', '\x4B4', '\x4B2', '\x3', '\x2', '\x2', 
-		'\x2', '\x4B5', '\x4B6', '\a', '\x46', '\x2', '\x2', '\x4B6', '\x4DC', 
-		'\x3', '\x2', '\x2', '\x2', '\x4B7', '\x4B8', '\a', ' ', '\x2', '\x2', 
-		'\x4B8', '\x4B9', '\a', 'G', '\x2', '\x2', '\x4B9', '\x4BA', '\x5', '\xE8', 
-		'u', '\x2', '\x4BA', '\x4BB', '\a', 'H', '\x2', '\x2', '\x4BB', '\x4C0', 
-		'\a', '\x45', '\x2', '\x2', '\x4BC', '\x4BF', '\x5', '\xE0', 'q', '\x2', 
-		'\x4BD', '\x4BF', '\a', ',', '\x2', '\x2', '\x4BE', '\x4BC', '\x3', '\x2', 
-		'\x2', '\x2', '\x4BE', '\x4BD', '\x3', '\x2', '\x2', '\x2', '\x4BF', '\x4C2', 
-		'\x3', '\x2', '\x2', '\x2', '\x4C0', '\x4BE', '\x3', '\x2', '\x2', '\x2', 
-		'\x4C0', '\x4C1', '\x3', '\x2', '\x2', '\x2', '\x4C1', '\x4C3', '\x3', 
-		'\x2', '\x2', '\x2', '\x4C2', '\x4C0', '\x3', '\x2', '\x2', '\x2', '\x4C3', 
-		'\x4C4', '\a', '\x46', '\x2', '\x2', '\x4C4', '\x4DC', '\x3', '\x2', '\x2', 
-		'\x2', '\x4C5', '\x4C6', '\a', '\x1F', '\x2', '\x2', '\x4C6', '\x4C7', 
-		'\a', 'G', '\x2', '\x2', '\x4C7', '\x4C8', '\x5', '\xE4', 's', '\x2', 
-		'\x4C8', '\x4C9', '\a', 'H', '\x2', '\x2', '\x4C9', '\x4CA', '\a', '/', 
-		'\x2', '\x2', '\x4CA', '\x4CB', '\x5', '\xE6', 't', '\x2', '\x4CB', '\x4DC', 
-		'\x3', '\x2', '\x2', '\x2', '\x4CC', '\x4D1', '\a', '\x45', '\x2', '\x2', 
-		'\x4CD', '\x4D0', '\x5', '\xE0', 'q', '\x2', '\x4CE', '\x4D0', '\a', ',', 
-		'\x2', '\x2', '\x4CF', '\x4CD', '\x3', '\x2', '\x2', '\x2', '\x4CF', '\x4CE', 
-		'\x3', '\x2', '\x2', '\x2', '\x4D0', '\x4D3', '\x3', '\x2', '\x2', '\x2', 
-		'\x4D1', '\x4CF', '\x3', '\x2', '\x2', '\x2', '\x4D1', '\x4D2', '\x3', 
-		'\x2', '\x2', '\x2', '\x4D2', '\x4D4', '\x3', '\x2', '\x2', '\x2', '\x4D3', 
-		'\x4D1', '\x3', '\x2', '\x2', '\x2', '\x4D4', '\x4DC', '\a', '\x46', '\x2', 
-		'\x2', '\x4D5', '\x4D8', '\x5', '\xF0', 'y', '\x2', '\x4D6', '\x4D7', 
-		'\a', '+', '\x2', '\x2', '\x4D7', '\x4D9', '\x5', '\xEE', 'x', '\x2', 
-		'\x4D8', '\x4D6', '\x3', '\x2', '\x2', '\x2', '\x4D8', '\x4D9', '\x3', 
-		'\x2', '\x2', '\x2', '\x4D9', '\x4DC', '\x3', '\x2', '\x2', '\x2', '\x4DA', 
-		'\x4DC', '\x5', '\xE2', 'r', '\x2', '\x4DB', '\x471', '\x3', '\x2', '\x2', 
-		'\x2', '\x4DB', '\x47A', '\x3', '\x2', '\x2', '\x2', '\x4DB', '\x47E', 
-		'\x3', '\x2', '\x2', '\x2', '\x4DB', '\x482', '\x3', '\x2', '\x2', '\x2', 
-		'\x4DB', '\x485', '\x3', '\x2', '\x2', '\x2', '\x4DB', '\x487', '\x3', 
-		'\x2', '\x2', '\x2', '\x4DB', '\x48A', '\x3', '\x2', '\x2', '\x2', '\x4DB', 
-		'\x491', '\x3', '\x2', '\x2', '\x2', '\x4DB', '\x49A', '\x3', '\x2', '\x2', 
-		'\x2', '\x4DB', '\x4A9', '\x3', '\x2', '\x2', '\x2', '\x4DB', '\x4B7', 
-		'\x3', '\x2', '\x2', '\x2', '\x4DB', '\x4C5', '\x3', '\x2', '\x2', '\x2', 
-		'\x4DB', '\x4CC', '\x3', '\x2', '\x2', '\x2', '\x4DB', '\x4D5', '\x3', 
-		'\x2', '\x2', '\x2', '\x4DB', '\x4DA', '\x3', '\x2', '\x2', '\x2', '\x4DC', 
-		'\x4F0', '\x3', '\x2', '\x2', '\x2', '\x4DD', '\x4DE', '\f', '\x13', '\x2', 
-		'\x2', '\x4DE', '\x4DF', '\a', '\x32', '\x2', '\x2', '\x4DF', '\x4E8', 
-		'\a', 'I', '\x2', '\x2', '\x4E0', '\x4E5', '\a', '(', '\x2', '\x2', '\x4E1', 
-		'\x4E2', '\a', ',', '\x2', '\x2', '\x4E2', '\x4E4', '\a', '(', '\x2', 
-		'\x2', '\x4E3', '\x4E1', '\x3', '\x2', '\x2', '\x2', '\x4E4', '\x4E7', 
-		'\x3', '\x2', '\x2', '\x2', '\x4E5', '\x4E3', '\x3', '\x2', '\x2', '\x2', 
-		'\x4E5', '\x4E6', '\x3', '\x2', '\x2', '\x2', '\x4E6', '\x4E9', '\x3', 
-		'\x2', '\x2', '\x2', '\x4E7', '\x4E5', '\x3', '\x2', '\x2', '\x2', '\x4E8', 
-		'\x4E0', '\x3', '\x2', '\x2', '\x2', '\x4E8', '\x4E9', '\x3', '\x2', '\x2', 
-		'\x2', '\x4E9', '\x4EA', '\x3', '\x2', '\x2', '\x2', '\x4EA', '\x4EF', 
-		'\a', 'J', '\x2', '\x2', '\x4EB', '\x4EC', '\f', '\x12', '\x2', '\x2', 
-		'\x4EC', '\x4ED', '\a', '>', '\x2', '\x2', '\x4ED', '\x4EF', '\a', '\x17', 
-		'\x2', '\x2', '\x4EE', '\x4DD', '\x3', '\x2', '\x2', '\x2', '\x4EE', '\x4EB', 
-		'\x3', '\x2', '\x2', '\x2', '\x4EF', '\x4F2', '\x3', '\x2', '\x2', '\x2', 
-		'\x4F0', '\x4EE', '\x3', '\x2', '\x2', '\x2', '\x4F0', '\x4F1', '\x3', 
-		'\x2', '\x2', '\x2', '\x4F1', '\xE1', '\x3', '\x2', '\x2', '\x2', '\x4F2', 
-		'\x4F0', '\x3', '\x2', '\x2', '\x2', '\x4F3', '\x500', '\a', '(', '\x2', 
-		'\x2', '\x4F4', '\x4FD', '\a', 'G', '\x2', '\x2', '\x4F5', '\x4FA', '\x5', 
-		'\xF2', 'z', '\x2', '\x4F6', '\x4F7', '\a', ',', '\x2', '\x2', '\x4F7', 
-		'\x4F9', '\x5', '\xF2', 'z', '\x2', '\x4F8', '\x4F6', '\x3', '\x2', '\x2', 
-		'\x2', '\x4F9', '\x4FC', '\x3', '\x2', '\x2', '\x2', '\x4FA', '\x4F8', 
-		'\x3', '\x2', '\x2', '\x2', '\x4FA', '\x4FB', '\x3', '\x2', '\x2', '\x2', 
-		'\x4FB', '\x4FE', '\x3', '\x2', '\x2', '\x2', '\x4FC', '\x4FA', '\x3', 
-		'\x2', '\x2', '\x2', '\x4FD', '\x4F5', '\x3', '\x2', '\x2', '\x2', '\x4FD', 
-		'\x4FE', '\x3', '\x2', '\x2', '\x2', '\x4FE', '\x4FF', '\x3', '\x2', '\x2', 
-		'\x2', '\x4FF', '\x501', '\a', 'H', '\x2', '\x2', '\x500', '\x4F4', '\x3', 
-		'\x2', '\x2', '\x2', '\x500', '\x501', '\x3', '\x2', '\x2', '\x2', '\x501', 
-		'\xE3', '\x3', '\x2', '\x2', '\x2', '\x502', '\x503', '\x5', '\x11A', 
-		'\x8E', '\x2', '\x503', '\x504', '\x5', '\x10E', '\x88', '\x2', '\x504', 
-		'\x508', '\x3', '\x2', '\x2', '\x2', '\x505', '\x508', '\x5', '\x11A', 
-		'\x8E', '\x2', '\x506', '\x508', '\x5', '\xE2', 'r', '\x2', '\x507', '\x502', 
-		'\x3', '\x2', '\x2', '\x2', '\x507', '\x505', '\x3', '\x2', '\x2', '\x2', 
-		'\x507', '\x506', '\x3', '\x2', '\x2', '\x2', '\x508', '\xE5', '\x3', 
-		'\x2', '\x2', '\x2', '\x509', '\x50A', '\a', 'I', '\x2', '\x2', '\x50A', 
-		'\x50F', '\a', '(', '\x2', '\x2', '\x50B', '\x50C', '\a', ',', '\x2', 
-		'\x2', '\x50C', '\x50E', '\a', '(', '\x2', '\x2', '\x50D', '\x50B', '\x3', 
-		'\x2', '\x2', '\x2', '\x50E', '\x511', '\x3', '\x2', '\x2', '\x2', '\x50F', 
-		'\x50D', '\x3', '\x2', '\x2', '\x2', '\x50F', '\x510', '\x3', '\x2', '\x2', 
-		'\x2', '\x510', '\x512', '\x3', '\x2', '\x2', '\x2', '\x511', '\x50F', 
-		'\x3', '\x2', '\x2', '\x2', '\x512', '\x513', '\a', 'J', '\x2', '\x2', 
-		'\x513', '\xE7', '\x3', '\x2', '\x2', '\x2', '\x514', '\x515', '\a', '(', 
-		'\x2', '\x2', '\x515', '\x516', '\a', '$', '\x2', '\x2', '\x516', '\x517', 
-		'\a', 'I', '\x2', '\x2', '\x517', '\x518', '\x5', '\xEA', 'v', '\x2', 
-		'\x518', '\x519', '\a', '-', '\x2', '\x2', '\x519', '\x51A', '\x5', '\xEA', 
-		'v', '\x2', '\x51A', '\x51D', '\a', 'J', '\x2', '\x2', '\x51B', '\x51C', 
-		'\a', '#', '\x2', '\x2', '\x51C', '\x51E', '\x5', '\xEC', 'w', '\x2', 
-		'\x51D', '\x51B', '\x3', '\x2', '\x2', '\x2', '\x51D', '\x51E', '\x3', 
-		'\x2', '\x2', '\x2', '\x51E', '\xE9', '\x3', '\x2', '\x2', '\x2', '\x51F', 
-		'\x520', '\t', '\x3', '\x2', '\x2', '\x520', '\xEB', '\x3', '\x2', '\x2', 
-		'\x2', '\x521', '\x524', '\a', '(', '\x2', '\x2', '\x522', '\x524', '\x5', 
-		'\x116', '\x8C', '\x2', '\x523', '\x521', '\x3', '\x2', '\x2', '\x2', 
-		'\x523', '\x522', '\x3', '\x2', '\x2', '\x2', '\x524', '\xED', '\x3', 
-		'\x2', '\x2', '\x2', '\x525', '\x526', '\t', '\r', '\x2', '\x2', '\x526', 
-		'\xEF', '\x3', '\x2', '\x2', '\x2', '\x527', '\x528', '\t', '\xE', '\x2', 
-		'\x2', '\x528', '\xF1', '\x3', '\x2', '\x2', '\x2', '\x529', '\x52E', 
-		'\x5', '\xF4', '{', '\x2', '\x52A', '\x52E', '\x5', '\xF8', '}', '\x2', 
-		'\x52B', '\x52E', '\x5', '\xF6', '|', '\x2', '\x52C', '\x52E', '\x5', 
-		'\x116', '\x8C', '\x2', '\x52D', '\x529', '\x3', '\x2', '\x2', '\x2', 
-		'\x52D', '\x52A', '\x3', '\x2', '\x2', '\x2', '\x52D', '\x52B', '\x3', 
-		'\x2', '\x2', '\x2', '\x52D', '\x52C', '\x3', '\x2', '\x2', '\x2', '\x52E', 
-		'\xF3', '\x3', '\x2', '\x2', '\x2', '\x52F', '\x534', '\a', '(', '\x2', 
-		'\x2', '\x530', '\x531', '\a', '.', '\x2', '\x2', '\x531', '\x533', '\a', 
-		'(', '\x2', '\x2', '\x532', '\x530', '\x3', '\x2', '\x2', '\x2', '\x533', 
-		'\x536', '\x3', '\x2', '\x2', '\x2', '\x534', '\x532', '\x3', '\x2', '\x2', 
-		'\x2', '\x534', '\x535', '\x3', '\x2', '\x2', '\x2', '\x535', '\x538', 
-		'\x3', '\x2', '\x2', '\x2', '\x536', '\x534', '\x3', '\x2', '\x2', '\x2', 
-		'\x537', '\x539', '\a', '\x43', '\x2', '\x2', '\x538', '\x537', '\x3', 
-		'\x2', '\x2', '\x2', '\x538', '\x539', '\x3', '\x2', '\x2', '\x2', '\x539', 
-		'\xF5', '\x3', '\x2', '\x2', '\x2', '\x53A', '\x53B', '\a', '+', '\x2', 
-		'\x2', '\x53B', '\x53C', '\a', '\x17', '\x2', '\x2', '\x53C', '\xF7', 
-		'\x3', '\x2', '\x2', '\x2', '\x53D', '\x53E', '\t', '\xF', '\x2', '\x2', 
-		'\x53E', '\xF9', '\x3', '\x2', '\x2', '\x2', '\x53F', '\x540', '\x5', 
-		'\x104', '\x83', '\x2', '\x540', '\x541', '\x5', '\xFE', '\x80', '\x2', 
-		'\x541', '\x542', '\x5', '\x106', '\x84', '\x2', '\x542', '\x552', '\x3', 
-		'\x2', '\x2', '\x2', '\x543', '\x544', '\x5', '\xE2', 'r', '\x2', '\x544', 
-		'\x545', '\x5', '\xFE', '\x80', '\x2', '\x545', '\x546', '\x5', '\x106', 
-		'\x84', '\x2', '\x546', '\x552', '\x3', '\x2', '\x2', '\x2', '\x547', 
-		'\x552', '\x5', '\xE2', 'r', '\x2', '\x548', '\x549', '\a', '\x35', '\x2', 
-		'\x2', '\x549', '\x552', '\x5', '\xE2', 'r', '\x2', '\x54A', '\x54B', 
-		'\x5', '\x11A', '\x8E', '\x2', '\x54B', '\x54C', '\x5', '\x10E', '\x88', 
-		'\x2', '\x54C', '\x552', '\x3', '\x2', '\x2', '\x2', '\x54D', '\x54E', 
-		'\a', '\x35', '\x2', '\x2', '\x54E', '\x54F', '\x5', '\x11A', '\x8E', 
-		'\x2', '\x54F', '\x550', '\x5', '\x10E', '\x88', '\x2', '\x550', '\x552', 
-		'\x3', '\x2', '\x2', '\x2', '\x551', '\x53F', '\x3', '\x2', '\x2', '\x2', 
-		'\x551', '\x543', '\x3', '\x2', '\x2', '\x2', '\x551', '\x547', '\x3', 
-		'\x2', '\x2', '\x2', '\x551', '\x548', '\x3', '\x2', '\x2', '\x2', '\x551', 
-		'\x54A', '\x3', '\x2', '\x2', '\x2', '\x551', '\x54D', '\x3', '\x2', '\x2', 
-		'\x2', '\x552', '\xFB', '\x3', '\x2', '\x2', '\x2', '\x553', '\x55E', 
-		'\a', '(', '\x2', '\x2', '\x554', '\x559', '\a', '\x45', '\x2', '\x2', 
-		'\x555', '\x558', '\x5', '\xE0', 'q', '\x2', '\x556', '\x558', '\a', ',', 
-		'\x2', '\x2', '\x557', '\x555', '\x3', '\x2', '\x2', '\x2', '\x557', '\x556', 
-		'\x3', '\x2', '\x2', '\x2', '\x558', '\x55B', '\x3', '\x2', '\x2', '\x2', 
-		'\x559', '\x557', '\x3', '\x2', '\x2', '\x2', '\x559', '\x55A', '\x3', 
-		'\x2', '\x2', '\x2', '\x55A', '\x55C', '\x3', '\x2', '\x2', '\x2', '\x55B', 
-		'\x559', '\x3', '\x2', '\x2', '\x2', '\x55C', '\x55E', '\a', '\x46', '\x2', 
-		'\x2', '\x55D', '\x553', '\x3', '\x2', '\x2', '\x2', '\x55D', '\x554', 
-		'\x3', '\x2', '\x2', '\x2', '\x55E', '\xFD', '\x3', '\x2', '\x2', '\x2', 
-		'\x55F', '\x560', '\t', '\x10', '\x2', '\x2', '\x560', '\xFF', '\x3', 
-		'\x2', '\x2', '\x2', '\x561', '\x562', '\t', '\x11', '\x2', '\x2', '\x562', 
-		'\x101', '\x3', '\x2', '\x2', '\x2', '\x563', '\x564', '\t', '\x12', '\x2', 
-		'\x2', '\x564', '\x103', '\x3', '\x2', '\x2', '\x2', '\x565', '\x56C', 
-		'\a', '(', '\x2', '\x2', '\x566', '\x56C', '\a', '\r', '\x2', '\x2', '\x567', 
-		'\x56C', '\a', '\f', '\x2', '\x2', '\x568', '\x56C', '\a', '\x1A', '\x2', 
-		'\x2', '\x569', '\x56C', '\x5', '\x10C', '\x87', '\x2', '\x56A', '\x56C', 
-		'\x5', '\x110', '\x89', '\x2', '\x56B', '\x565', '\x3', '\x2', '\x2', 
-		'\x2', '\x56B', '\x566', '\x3', '\x2', '\x2', '\x2', '\x56B', '\x567', 
-		'\x3', '\x2', '\x2', '\x2', '\x56B', '\x568', '\x3', '\x2', '\x2', '\x2', 
-		'\x56B', '\x569', '\x3', '\x2', '\x2', '\x2', '\x56B', '\x56A', '\x3', 
-		'\x2', '\x2', '\x2', '\x56C', '\x105', '\x3', '\x2', '\x2', '\x2', '\x56D', 
-		'\x56E', '\a', '(', '\x2', '\x2', '\x56E', '\x56F', '\a', 'I', '\x2', 
-		'\x2', '\x56F', '\x570', '\x5', '\x118', '\x8D', '\x2', '\x570', '\x571', 
-		'\a', 'J', '\x2', '\x2', '\x571', '\x572', '\a', 'I', '\x2', '\x2', '\x572', 
-		'\x573', '\x5', '\x118', '\x8D', '\x2', '\x573', '\x574', '\a', 'J', '\x2', 
-		'\x2', '\x574', '\x586', '\x3', '\x2', '\x2', '\x2', '\x575', '\x586', 
-		'\a', '(', '\x2', '\x2', '\x576', '\x586', '\a', '\r', '\x2', '\x2', '\x577', 
-		'\x586', '\a', '\f', '\x2', '\x2', '\x578', '\x586', '\a', '\x19', '\x2', 
-		'\x2', '\x579', '\x586', '\x5', '\x10C', '\x87', '\x2', '\x57A', '\x586', 
-		'\a', '\x1A', '\x2', '\x2', '\x57B', '\x57D', '\a', '\x31', '\x2', '\x2', 
-		'\x57C', '\x57B', '\x3', '\x2', '\x2', '\x2', '\x57C', '\x57D', '\x3', 
-		'\x2', '\x2', '\x2', '\x57D', '\x57E', '\x3', '\x2', '\x2', '\x2', '\x57E', 
-		'\x586', '\a', '\x17', '\x2', '\x2', '\x57F', '\x586', '\a', '\x18', '\x2', 
-		'\x2', '\x580', '\x586', '\x5', '\xE2', 'r', '\x2', '\x581', '\x586', 
-		'\x5', '\x10E', '\x88', '\x2', '\x582', '\x583', '\a', '\x35', '\x2', 
-		'\x2', '\x583', '\x586', '\x5', '\x106', '\x84', '\x2', '\x584', '\x586', 
-		'\a', '\x14', '\x2', '\x2', '\x585', '\x56D', '\x3', '\x2', '\x2', '\x2', 
-		'\x585', '\x575', '\x3', '\x2', '\x2', '\x2', '\x585', '\x576', '\x3', 
-		'\x2', '\x2', '\x2', '\x585', '\x577', '\x3', '\x2', '\x2', '\x2', '\x585', 
-		'\x578', '\x3', '\x2', '\x2', '\x2', '\x585', '\x579', '\x3', '\x2', '\x2', 
-		'\x2', '\x585', '\x57A', '\x3', '\x2', '\x2', '\x2', '\x585', '\x57C', 
-		'\x3', '\x2', '\x2', '\x2', '\x585', '\x57F', '\x3', '\x2', '\x2', '\x2', 
-		'\x585', '\x580', '\x3', '\x2', '\x2', '\x2', '\x585', '\x581', '\x3', 
-		'\x2', '\x2', '\x2', '\x585', '\x582', '\x3', '\x2', '\x2', '\x2', '\x585', 
-		'\x584', '\x3', '\x2', '\x2', '\x2', '\x586', '\x107', '\x3', '\x2', '\x2', 
-		'\x2', '\x587', '\x588', '\x5', '\x106', '\x84', '\x2', '\x588', '\x589', 
-		'\x5', '\x10A', '\x86', '\x2', '\x589', '\x58A', '\x5', '\x106', '\x84', 
-		'\x2', '\x58A', '\x109', '\x3', '\x2', '\x2', '\x2', '\x58B', '\x58C', 
-		'\t', '\x13', '\x2', '\x2', '\x58C', '\x10B', '\x3', '\x2', '\x2', '\x2', 
-		'\x58D', '\x58E', '\t', '\x14', '\x2', '\x2', '\x58E', '\x593', '\x5', 
-		'\x11A', '\x8E', '\x2', '\x58F', '\x591', '\a', ',', '\x2', '\x2', '\x590', 
-		'\x58F', '\x3', '\x2', '\x2', '\x2', '\x590', '\x591', '\x3', '\x2', '\x2', 
-		'\x2', '\x591', '\x592', '\x3', '\x2', '\x2', '\x2', '\x592', '\x594', 
-		'\x5', '\x11A', '\x8E', '\x2', '\x593', '\x590', '\x3', '\x2', '\x2', 
-		'\x2', '\x594', '\x595', '\x3', '\x2', '\x2', '\x2', '\x595', '\x593', 
-		'\x3', '\x2', '\x2', '\x2', '\x595', '\x596', '\x3', '\x2', '\x2', '\x2', 
-		'\x596', '\x597', '\x3', '\x2', '\x2', '\x2', '\x597', '\x598', '\t', 
-		'\x15', '\x2', '\x2', '\x598', '\x10D', '\x3', '\x2', '\x2', '\x2', '\x599', 
-		'\x59E', '\a', 'I', '\x2', '\x2', '\x59A', '\x59D', '\x5', '\x118', '\x8D', 
-		'\x2', '\x59B', '\x59D', '\a', ',', '\x2', '\x2', '\x59C', '\x59A', '\x3', 
-		'\x2', '\x2', '\x2', '\x59C', '\x59B', '\x3', '\x2', '\x2', '\x2', '\x59D', 
-		'\x5A0', '\x3', '\x2', '\x2', '\x2', '\x59E', '\x59C', '\x3', '\x2', '\x2', 
-		'\x2', '\x59E', '\x59F', '\x3', '\x2', '\x2', '\x2', '\x59F', '\x5A1', 
-		'\x3', '\x2', '\x2', '\x2', '\x5A0', '\x59E', '\x3', '\x2', '\x2', '\x2', 
-		'\x5A1', '\x5A2', '\a', 'J', '\x2', '\x2', '\x5A2', '\x10F', '\x3', '\x2', 
-		'\x2', '\x2', '\x5A3', '\x5A4', '\a', 'I', '\x2', '\x2', '\x5A4', '\x5A9', 
-		'\x5', '\x11C', '\x8F', '\x2', '\x5A5', '\x5A6', '\a', ',', '\x2', '\x2', 
-		'\x5A6', '\x5A8', '\x5', '\x11C', '\x8F', '\x2', '\x5A7', '\x5A5', '\x3', 
-		'\x2', '\x2', '\x2', '\x5A8', '\x5AB', '\x3', '\x2', '\x2', '\x2', '\x5A9', 
-		'\x5A7', '\x3', '\x2', '\x2', '\x2', '\x5A9', '\x5AA', '\x3', '\x2', '\x2', 
-		'\x2', '\x5AA', '\x5AC', '\x3', '\x2', '\x2', '\x2', '\x5AB', '\x5A9', 
-		'\x3', '\x2', '\x2', '\x2', '\x5AC', '\x5AD', '\a', 'J', '\x2', '\x2', 
-		'\x5AD', '\x111', '\x3', '\x2', '\x2', '\x2', '\x5AE', '\x5AF', '\a', 
-		'(', '\x2', '\x2', '\x5AF', '\x113', '\x3', '\x2', '\x2', '\x2', '\x5B0', 
-		'\x5B3', '\a', '(', '\x2', '\x2', '\x5B1', '\x5B2', '\a', '/', '\x2', 
-		'\x2', '\x5B2', '\x5B4', '\a', '(', '\x2', '\x2', '\x5B3', '\x5B1', '\x3', 
-		'\x2', '\x2', '\x2', '\x5B3', '\x5B4', '\x3', '\x2', '\x2', '\x2', '\x5B4', 
-		'\x115', '\x3', '\x2', '\x2', '\x2', '\x5B5', '\x5B7', '\a', '\x31', '\x2', 
-		'\x2', '\x5B6', '\x5B5', '\x3', '\x2', '\x2', '\x2', '\x5B6', '\x5B7', 
-		'\x3', '\x2', '\x2', '\x2', '\x5B7', '\x5B8', '\x3', '\x2', '\x2', '\x2', 
-		'\x5B8', '\x5B9', '\a', '\x17', '\x2', '\x2', '\x5B9', '\x117', '\x3', 
-		'\x2', '\x2', '\x2', '\x5BA', '\x5BB', '\t', '\x3', '\x2', '\x2', '\x5BB', 
-		'\x119', '\x3', '\x2', '\x2', '\x2', '\x5BC', '\x5BD', '\t', '\x16', '\x2', 
-		'\x2', '\x5BD', '\x11B', '\x3', '\x2', '\x2', '\x2', '\x5BE', '\x5BF', 
-		'\t', '\f', '\x2', '\x2', '\x5BF', '\x11D', '\x3', '\x2', '\x2', '\x2', 
-		'\x98', '\x153', '\x155', '\x15E', '\x16F', '\x178', '\x17D', '\x181', 
-		'\x184', '\x196', '\x19D', '\x1AA', '\x1AF', '\x1B4', '\x1BA', '\x1C9', 
-		'\x1D3', '\x1DE', '\x1E7', '\x1ED', '\x1F3', '\x1FB', '\x204', '\x20A', 
-		'\x211', '\x218', '\x21F', '\x226', '\x22E', '\x235', '\x23C', '\x243', 
-		'\x24A', '\x251', '\x259', '\x260', '\x265', '\x26F', '\x274', '\x282', 
-		'\x293', '\x29B', '\x2A4', '\x2AB', '\x2B2', '\x2B9', '\x2C0', '\x2C7', 
-		'\x2CF', '\x2D3', '\x2DA', '\x2E0', '\x2E7', '\x2EC', '\x2F2', '\x2FA', 
-		'\x305', '\x310', '\x317', '\x31E', '\x325', '\x32C', '\x333', '\x33A', 
-		'\x341', '\x348', '\x350', '\x354', '\x35F', '\x366', '\x36E', '\x370', 
-		'\x378', '\x37A', '\x381', '\x387', '\x391', '\x394', '\x39A', '\x3A0', 
-		'\x3A7', '\x3AF', '\x3B8', '\x3BF', '\x3C7', '\x3D4', '\x3DB', '\x3E4', 
-		'\x3EA', '\x3F1', '\x3FB', '\x3FE', '\x405', '\x409', '\x40F', '\x418', 
-		'\x41F', '\x426', '\x42D', '\x434', '\x43B', '\x442', '\x449', '\x450', 
-		'\x456', '\x45A', '\x45E', '\x464', '\x468', '\x46C', '\x477', '\x48F', 
-		'\x498', '\x49E', '\x4A0', '\x4B0', '\x4B2', '\x4BE', '\x4C0', '\x4CF', 
-		'\x4D1', '\x4D8', '\x4DB', '\x4E5', '\x4E8', '\x4EE', '\x4F0', '\x4FA', 
-		'\x4FD', '\x500', '\x507', '\x50F', '\x51D', '\x523', '\x52D', '\x534', 
-		'\x538', '\x551', '\x557', '\x559', '\x55D', '\x56B', '\x57C', '\x585', 
-		'\x590', '\x595', '\x59C', '\x59E', '\x5A9', '\x5B3', '\x5B6',
+		'\x8F', '\x3', '\x90', '\x3', '\x90', '\x3', '\x90', '\x2', '\x3', '\xE0', 
+		'\x91', '\x2', '\x4', '\x6', '\b', '\n', '\f', '\xE', '\x10', '\x12', 
+		'\x14', '\x16', '\x18', '\x1A', '\x1C', '\x1E', ' ', '\"', '$', '&', '(', 
+		'*', ',', '.', '\x30', '\x32', '\x34', '\x36', '\x38', ':', '<', '>', 
+		'@', '\x42', '\x44', '\x46', 'H', 'J', 'L', 'N', 'P', 'R', 'T', 'V', 'X', 
+		'Z', '\\', '^', '`', '\x62', '\x64', '\x66', 'h', 'j', 'l', 'n', 'p', 
+		'r', 't', 'v', 'x', 'z', '|', '~', '\x80', '\x82', '\x84', '\x86', '\x88', 
+		'\x8A', '\x8C', '\x8E', '\x90', '\x92', '\x94', '\x96', '\x98', '\x9A', 
+		'\x9C', '\x9E', '\xA0', '\xA2', '\xA4', '\xA6', '\xA8', '\xAA', '\xAC', 
+		'\xAE', '\xB0', '\xB2', '\xB4', '\xB6', '\xB8', '\xBA', '\xBC', '\xBE', 
+		'\xC0', '\xC2', '\xC4', '\xC6', '\xC8', '\xCA', '\xCC', '\xCE', '\xD0', 
+		'\xD2', '\xD4', '\xD6', '\xD8', '\xDA', '\xDC', '\xDE', '\xE0', '\xE2', 
+		'\xE4', '\xE6', '\xE8', '\xEA', '\xEC', '\xEE', '\xF0', '\xF2', '\xF4', 
+		'\xF6', '\xF8', '\xFA', '\xFC', '\xFE', '\x100', '\x102', '\x104', '\x106', 
+		'\x108', '\x10A', '\x10C', '\x10E', '\x110', '\x112', '\x114', '\x116', 
+		'\x118', '\x11A', '\x11C', '\x11E', '\x2', '\x17', '\x4', '\x2', '\f', 
+		'\r', '(', '(', '\x4', '\x2', '\x17', '\x17', '(', '(', '\x5', '\x2', 
+		'\r', '\r', '\x17', '\x17', '(', '(', '\x4', '\x2', '\r', '\r', '\x1C', 
+		'\x1D', '\x6', '\x2', '\f', '\x10', '\x13', '\x15', '\x17', '\x18', '(', 
+		'(', '\x5', '\x2', '\r', '\x10', '\x12', '\x18', '(', '(', '\x4', '\x2', 
+		'\x1B', '\x1B', '(', '(', '\x4', '\x2', ',', ',', '\x30', '\x30', '\x3', 
+		'\x2', '\x30', '\x31', '\b', '\x2', '\x3', '\x10', '\x12', '\x16', '\x18', 
+		'\x1B', '(', '(', '*', '*', 'K', 'K', '\x4', '\x2', '\r', '\r', '(', '(', 
+		'\x4', '\x2', '\x17', '\x17', '\x19', '\x19', '\x4', '\x2', '\x1B', '\x1B', 
+		'*', '*', '\b', '\x2', '\f', '\x11', '\x13', '\x16', '\x18', '\x1B', '\'', 
+		'\'', ')', '*', 'K', 'K', '\x4', '\x2', '/', '/', '\x36', ':', '\x4', 
+		'\x2', '/', '/', '\x41', '\x42', '\x3', '\x2', '\x43', '\x44', '\x4', 
+		'\x2', '\x30', '\x34', '<', '@', '\x4', '\x2', 'G', 'G', 'I', 'I', '\x4', 
+		'\x2', 'H', 'H', 'J', 'J', '\x4', '\x2', '\f', '\f', '(', '(', '\x2', 
+		'\x627', '\x2', '\x157', '\x3', '\x2', '\x2', '\x2', '\x4', '\x15C', '\x3', 
+		'\x2', '\x2', '\x2', '\x6', '\x171', '\x3', '\x2', '\x2', '\x2', '\b', 
+		'\x173', '\x3', '\x2', '\x2', '\x2', '\n', '\x175', '\x3', '\x2', '\x2', 
+		'\x2', '\f', '\x177', '\x3', '\x2', '\x2', '\x2', '\xE', '\x18A', '\x3', 
+		'\x2', '\x2', '\x2', '\x10', '\x18E', '\x3', '\x2', '\x2', '\x2', '\x12', 
+		'\x190', '\x3', '\x2', '\x2', '\x2', '\x14', '\x192', '\x3', '\x2', '\x2', 
+		'\x2', '\x16', '\x194', '\x3', '\x2', '\x2', '\x2', '\x18', '\x19F', '\x3', 
+		'\x2', '\x2', '\x2', '\x1A', '\x1B1', '\x3', '\x2', '\x2', '\x2', '\x1C', 
+		'\x1B4', '\x3', '\x2', '\x2', '\x2', '\x1E', '\x1B8', '\x3', '\x2', '\x2', 
+		'\x2', ' ', '\x1CB', '\x3', '\x2', '\x2', '\x2', '\"', '\x1CD', '\x3', 
+		'\x2', '\x2', '\x2', '$', '\x1CF', '\x3', '\x2', '\x2', '\x2', '&', '\x1DA', 
+		'\x3', '\x2', '\x2', '\x2', '(', '\x1E5', '\x3', '\x2', '\x2', '\x2', 
+		'*', '\x1EC', '\x3', '\x2', '\x2', '\x2', ',', '\x1F1', '\x3', '\x2', 
+		'\x2', '\x2', '.', '\x1F8', '\x3', '\x2', '\x2', '\x2', '\x30', '\x206', 
+		'\x3', '\x2', '\x2', '\x2', '\x32', '\x208', '\x3', '\x2', '\x2', '\x2', 
+		'\x34', '\x20F', '\x3', '\x2', '\x2', '\x2', '\x36', '\x216', '\x3', '\x2', 
+		'\x2', '\x2', '\x38', '\x21D', '\x3', '\x2', '\x2', '\x2', ':', '\x224', 
+		'\x3', '\x2', '\x2', '\x2', '<', '\x22B', '\x3', '\x2', '\x2', '\x2', 
+		'>', '\x233', '\x3', '\x2', '\x2', '\x2', '@', '\x23A', '\x3', '\x2', 
+		'\x2', '\x2', '\x42', '\x241', '\x3', '\x2', '\x2', '\x2', '\x44', '\x248', 
+		'\x3', '\x2', '\x2', '\x2', '\x46', '\x24F', '\x3', '\x2', '\x2', '\x2', 
+		'H', '\x256', '\x3', '\x2', '\x2', '\x2', 'J', '\x25E', '\x3', '\x2', 
+		'\x2', '\x2', 'L', '\x267', '\x3', '\x2', '\x2', '\x2', 'N', '\x269', 
+		'\x3', '\x2', '\x2', '\x2', 'P', '\x26D', '\x3', '\x2', '\x2', '\x2', 
+		'R', '\x276', '\x3', '\x2', '\x2', '\x2', 'T', '\x278', '\x3', '\x2', 
+		'\x2', '\x2', 'V', '\x27C', '\x3', '\x2', '\x2', '\x2', 'X', '\x289', 
+		'\x3', '\x2', '\x2', '\x2', 'Z', '\x28D', '\x3', '\x2', '\x2', '\x2', 
+		'\\', '\x28F', '\x3', '\x2', '\x2', '\x2', '^', '\x291', '\x3', '\x2', 
+		'\x2', '\x2', '`', '\x298', '\x3', '\x2', '\x2', '\x2', '\x62', '\x2A0', 
+		'\x3', '\x2', '\x2', '\x2', '\x64', '\x2A2', '\x3', '\x2', '\x2', '\x2', 
+		'\x66', '\x2A9', '\x3', '\x2', '\x2', '\x2', 'h', '\x2B0', '\x3', '\x2', 
+		'\x2', '\x2', 'j', '\x2B7', '\x3', '\x2', '\x2', '\x2', 'l', '\x2BE', 
+		'\x3', '\x2', '\x2', '\x2', 'n', '\x2C5', '\x3', '\x2', '\x2', '\x2', 
+		'p', '\x2CC', '\x3', '\x2', '\x2', '\x2', 'r', '\x2DC', '\x3', '\x2', 
+		'\x2', '\x2', 't', '\x2DE', '\x3', '\x2', '\x2', '\x2', 'v', '\x2E5', 
+		'\x3', '\x2', '\x2', '\x2', 'x', '\x2EE', '\x3', '\x2', '\x2', '\x2', 
+		'z', '\x2F0', '\x3', '\x2', '\x2', '\x2', '|', '\x2F6', '\x3', '\x2', 
+		'\x2', '\x2', '~', '\x301', '\x3', '\x2', '\x2', '\x2', '\x80', '\x30C', 
+		'\x3', '\x2', '\x2', '\x2', '\x82', '\x30E', '\x3', '\x2', '\x2', '\x2', 
+		'\x84', '\x315', '\x3', '\x2', '\x2', '\x2', '\x86', '\x31C', '\x3', '\x2', 
+		'\x2', '\x2', '\x88', '\x323', '\x3', '\x2', '\x2', '\x2', '\x8A', '\x32A', 
+		'\x3', '\x2', '\x2', '\x2', '\x8C', '\x331', '\x3', '\x2', '\x2', '\x2', 
+		'\x8E', '\x338', '\x3', '\x2', '\x2', '\x2', '\x90', '\x33F', '\x3', '\x2', 
+		'\x2', '\x2', '\x92', '\x346', '\x3', '\x2', '\x2', '\x2', '\x94', '\x34D', 
+		'\x3', '\x2', '\x2', '\x2', '\x96', '\x359', '\x3', '\x2', '\x2', '\x2', 
+		'\x98', '\x35D', '\x3', '\x2', '\x2', '\x2', '\x9A', '\x364', '\x3', '\x2', 
+		'\x2', '\x2', '\x9C', '\x36B', '\x3', '\x2', '\x2', '\x2', '\x9E', '\x377', 
+		'\x3', '\x2', '\x2', '\x2', '\xA0', '\x383', '\x3', '\x2', '\x2', '\x2', 
+		'\xA2', '\x385', '\x3', '\x2', '\x2', '\x2', '\xA4', '\x38C', '\x3', '\x2', 
+		'\x2', '\x2', '\xA6', '\x39C', '\x3', '\x2', '\x2', '\x2', '\xA8', '\x39E', 
+		'\x3', '\x2', '\x2', '\x2', '\xAA', '\x3A5', '\x3', '\x2', '\x2', '\x2', 
+		'\xAC', '\x3AC', '\x3', '\x2', '\x2', '\x2', '\xAE', '\x3B6', '\x3', '\x2', 
+		'\x2', '\x2', '\xB0', '\x3C1', '\x3', '\x2', '\x2', '\x2', '\xB2', '\x3C3', 
+		'\x3', '\x2', '\x2', '\x2', '\xB4', '\x3CE', '\x3', '\x2', '\x2', '\x2', 
+		'\xB6', '\x3D2', '\x3', '\x2', '\x2', '\x2', '\xB8', '\x3D9', '\x3', '\x2', 
+		'\x2', '\x2', '\xBA', '\x3E2', '\x3', '\x2', '\x2', '\x2', '\xBC', '\x3E9', 
+		'\x3', '\x2', '\x2', '\x2', '\xBE', '\x400', '\x3', '\x2', '\x2', '\x2', 
+		'\xC0', '\x402', '\x3', '\x2', '\x2', '\x2', '\xC2', '\x40B', '\x3', '\x2', 
+		'\x2', '\x2', '\xC4', '\x40D', '\x3', '\x2', '\x2', '\x2', '\xC6', '\x414', 
+		'\x3', '\x2', '\x2', '\x2', '\xC8', '\x416', '\x3', '\x2', '\x2', '\x2', 
+		'\xCA', '\x41D', '\x3', '\x2', '\x2', '\x2', '\xCC', '\x424', '\x3', '\x2', 
+		'\x2', '\x2', '\xCE', '\x42B', '\x3', '\x2', '\x2', '\x2', '\xD0', '\x432', 
+		'\x3', '\x2', '\x2', '\x2', '\xD2', '\x439', '\x3', '\x2', '\x2', '\x2', 
+		'\xD4', '\x440', '\x3', '\x2', '\x2', '\x2', '\xD6', '\x447', '\x3', '\x2', 
+		'\x2', '\x2', '\xD8', '\x44E', '\x3', '\x2', '\x2', '\x2', '\xDA', '\x455', 
+		'\x3', '\x2', '\x2', '\x2', '\xDC', '\x463', '\x3', '\x2', '\x2', '\x2', 
+		'\xDE', '\x471', '\x3', '\x2', '\x2', '\x2', '\xE0', '\x4D9', '\x3', '\x2', 
+		'\x2', '\x2', '\xE2', '\x4F1', '\x3', '\x2', '\x2', '\x2', '\xE4', '\x4F8', 
+		'\x3', '\x2', '\x2', '\x2', '\xE6', '\x50C', '\x3', '\x2', '\x2', '\x2', 
+		'\xE8', '\x50E', '\x3', '\x2', '\x2', '\x2', '\xEA', '\x519', '\x3', '\x2', 
+		'\x2', '\x2', '\xEC', '\x524', '\x3', '\x2', '\x2', '\x2', '\xEE', '\x528', 
+		'\x3', '\x2', '\x2', '\x2', '\xF0', '\x52A', '\x3', '\x2', '\x2', '\x2', 
+		'\xF2', '\x52C', '\x3', '\x2', '\x2', '\x2', '\xF4', '\x532', '\x3', '\x2', 
+		'\x2', '\x2', '\xF6', '\x534', '\x3', '\x2', '\x2', '\x2', '\xF8', '\x53F', 
+		'\x3', '\x2', '\x2', '\x2', '\xFA', '\x542', '\x3', '\x2', '\x2', '\x2', 
+		'\xFC', '\x556', '\x3', '\x2', '\x2', '\x2', '\xFE', '\x562', '\x3', '\x2', 
+		'\x2', '\x2', '\x100', '\x564', '\x3', '\x2', '\x2', '\x2', '\x102', '\x566', 
+		'\x3', '\x2', '\x2', '\x2', '\x104', '\x568', '\x3', '\x2', '\x2', '\x2', 
+		'\x106', '\x570', '\x3', '\x2', '\x2', '\x2', '\x108', '\x58A', '\x3', 
+		'\x2', '\x2', '\x2', '\x10A', '\x58C', '\x3', '\x2', '\x2', '\x2', '\x10C', 
+		'\x590', '\x3', '\x2', '\x2', '\x2', '\x10E', '\x592', '\x3', '\x2', '\x2', 
+		'\x2', '\x110', '\x59E', '\x3', '\x2', '\x2', '\x2', '\x112', '\x5A8', 
+		'\x3', '\x2', '\x2', '\x2', '\x114', '\x5B3', '\x3', '\x2', '\x2', '\x2', 
+		'\x116', '\x5B5', '\x3', '\x2', '\x2', '\x2', '\x118', '\x5BB', '\x3', 
+		'\x2', '\x2', '\x2', '\x11A', '\x5BF', '\x3', '\x2', '\x2', '\x2', '\x11C', 
+		'\x5C1', '\x3', '\x2', '\x2', '\x2', '\x11E', '\x5C3', '\x3', '\x2', '\x2', 
+		'\x2', '\x120', '\x156', '\x5', '\x4', '\x3', '\x2', '\x121', '\x156', 
+		'\x5', '\x16', '\f', '\x2', '\x122', '\x156', '\x5', '\x1E', '\x10', '\x2', 
+		'\x123', '\x156', '\x5', '(', '\x15', '\x2', '\x124', '\x156', '\x5', 
+		',', '\x17', '\x2', '\x125', '\x156', '\x5', '\x32', '\x1A', '\x2', '\x126', 
+		'\x156', '\x5', '\x34', '\x1B', '\x2', '\x127', '\x156', '\x5', '\x36', 
+		'\x1C', '\x2', '\x128', '\x156', '\x5', '\x38', '\x1D', '\x2', '\x129', 
+		'\x156', '\x5', ':', '\x1E', '\x2', '\x12A', '\x156', '\x5', '>', ' ', 
+		'\x2', '\x12B', '\x156', '\x5', '@', '!', '\x2', '\x12C', '\x156', '\x5', 
+		'\x42', '\"', '\x2', '\x12D', '\x156', '\x5', '\x44', '#', '\x2', '\x12E', 
+		'\x156', '\x5', '\x46', '$', '\x2', '\x12F', '\x156', '\x5', 'J', '&', 
+		'\x2', '\x130', '\x156', '\x5', 'P', ')', '\x2', '\x131', '\x156', '\x5', 
+		'^', '\x30', '\x2', '\x132', '\x156', '\x5', '\x64', '\x33', '\x2', '\x133', 
+		'\x156', '\x5', '\x66', '\x34', '\x2', '\x134', '\x156', '\x5', 'h', '\x35', 
+		'\x2', '\x135', '\x156', '\x5', 'j', '\x36', '\x2', '\x136', '\x156', 
+		'\x5', 'l', '\x37', '\x2', '\x137', '\x156', '\x5', 'n', '\x38', '\x2', 
+		'\x138', '\x156', '\x5', 't', ';', '\x2', '\x139', '\x156', '\x5', 'v', 
+		'<', '\x2', '\x13A', '\x156', '\x5', '\x82', '\x42', '\x2', '\x13B', '\x156', 
+		'\x5', '\x84', '\x43', '\x2', '\x13C', '\x156', '\x5', '\x86', '\x44', 
+		'\x2', '\x13D', '\x156', '\x5', '\x88', '\x45', '\x2', '\x13E', '\x156', 
+		'\x5', '\x8A', '\x46', '\x2', '\x13F', '\x156', '\x5', '\x8C', 'G', '\x2', 
+		'\x140', '\x156', '\x5', '\x8E', 'H', '\x2', '\x141', '\x156', '\x5', 
+		'\x90', 'I', '\x2', '\x142', '\x156', '\x5', '\x92', 'J', '\x2', '\x143', 
+		'\x156', '\x5', '\x98', 'M', '\x2', '\x144', '\x156', '\x5', '\x9A', 'N', 
+		'\x2', '\x145', '\x156', '\x5', '\xA2', 'R', '\x2', '\x146', '\x156', 
+		'\x5', '\xA8', 'U', '\x2', '\x147', '\x156', '\x5', '\xAA', 'V', '\x2', 
+		'\x148', '\x156', '\x5', '\xAE', 'X', '\x2', '\x149', '\x156', '\x5', 
+		'\xB6', '\\', '\x2', '\x14A', '\x156', '\x5', '\xBA', '^', '\x2', '\x14B', 
+		'\x156', '\x5', '\xC4', '\x63', '\x2', '\x14C', '\x156', '\x5', '\xC8', 
+		'\x65', '\x2', '\x14D', '\x156', '\x5', '\xCA', '\x66', '\x2', '\x14E', 
+		'\x156', '\x5', '\xCC', 'g', '\x2', '\x14F', '\x156', '\x5', '\xCE', 'h', 
+		'\x2', '\x150', '\x156', '\x5', '\xD0', 'i', '\x2', '\x151', '\x156', 
+		'\x5', '\xD2', 'j', '\x2', '\x152', '\x156', '\x5', '\xD4', 'k', '\x2', 
+		'\x153', '\x156', '\x5', '\xD6', 'l', '\x2', '\x154', '\x156', '\x5', 
+		'\xD8', 'm', '\x2', '\x155', '\x120', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x121', '\x3', '\x2', '\x2', '\x2', '\x155', '\x122', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x123', '\x3', '\x2', '\x2', '\x2', '\x155', '\x124', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x125', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x126', '\x3', '\x2', '\x2', '\x2', '\x155', '\x127', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x128', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x129', '\x3', '\x2', '\x2', '\x2', '\x155', '\x12A', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x12B', '\x3', '\x2', '\x2', '\x2', '\x155', '\x12C', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x12D', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x12E', '\x3', '\x2', '\x2', '\x2', '\x155', '\x12F', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x130', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x131', '\x3', '\x2', '\x2', '\x2', '\x155', '\x132', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x133', '\x3', '\x2', '\x2', '\x2', '\x155', '\x134', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x135', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x136', '\x3', '\x2', '\x2', '\x2', '\x155', '\x137', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x138', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x139', '\x3', '\x2', '\x2', '\x2', '\x155', '\x13A', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x13B', '\x3', '\x2', '\x2', '\x2', '\x155', '\x13C', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x13D', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x13E', '\x3', '\x2', '\x2', '\x2', '\x155', '\x13F', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x140', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x141', '\x3', '\x2', '\x2', '\x2', '\x155', '\x142', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x143', '\x3', '\x2', '\x2', '\x2', '\x155', '\x144', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x145', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x146', '\x3', '\x2', '\x2', '\x2', '\x155', '\x147', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x148', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x149', '\x3', '\x2', '\x2', '\x2', '\x155', '\x14A', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x14B', '\x3', '\x2', '\x2', '\x2', '\x155', '\x14C', 
+		'\x3', '\x2', '\x2', '\x2', '\x155', '\x14D', '\x3', '\x2', '\x2', '\x2', 
+		'\x155', '\x14E', '\x3', '\x2', '\x2', '\x2', '\x155', '\x14F', '\x3', 
+		'\x2', '\x2', '\x2', '\x155', '\x150', '\x3', '\x2', '\x2', '\x2', '\x155', 
+		'\x151', '\x3', '\x2', '\x2', '\x2', '\x155', '\x152', '\x3', '\x2', '\x2', 
+		'\x2', '\x155', '\x153', '\x3', '\x2', '\x2', '\x2', '\x155', '\x154', 
+		'\x3', '\x2', '\x2', '\x2', '\x156', '\x159', '\x3', '\x2', '\x2', '\x2', 
+		'\x157', '\x155', '\x3', '\x2', '\x2', '\x2', '\x157', '\x158', '\x3', 
+		'\x2', '\x2', '\x2', '\x158', '\x15A', '\x3', '\x2', '\x2', '\x2', '\x159', 
+		'\x157', '\x3', '\x2', '\x2', '\x2', '\x15A', '\x15B', '\a', '\x2', '\x2', 
+		'\x3', '\x15B', '\x3', '\x3', '\x2', '\x2', '\x2', '\x15C', '\x160', '\a', 
+		'Y', '\x2', '\x2', '\x15D', '\x15F', '\x5', '\x6', '\x4', '\x2', '\x15E', 
+		'\x15D', '\x3', '\x2', '\x2', '\x2', '\x15F', '\x162', '\x3', '\x2', '\x2', 
+		'\x2', '\x160', '\x15E', '\x3', '\x2', '\x2', '\x2', '\x160', '\x161', 
+		'\x3', '\x2', '\x2', '\x2', '\x161', '\x5', '\x3', '\x2', '\x2', '\x2', 
+		'\x162', '\x160', '\x3', '\x2', '\x2', '\x2', '\x163', '\x164', '\x5', 
+		'\b', '\x5', '\x2', '\x164', '\x165', '\a', '/', '\x2', '\x2', '\x165', 
+		'\x166', '\x5', '\f', '\a', '\x2', '\x166', '\x167', '\a', '>', '\x2', 
+		'\x2', '\x167', '\x168', '\x5', '\f', '\a', '\x2', '\x168', '\x172', '\x3', 
+		'\x2', '\x2', '\x2', '\x169', '\x16A', '\x5', '\b', '\x5', '\x2', '\x16A', 
+		'\x16B', '\a', '/', '\x2', '\x2', '\x16B', '\x16C', '\x5', '\f', '\a', 
+		'\x2', '\x16C', '\x172', '\x3', '\x2', '\x2', '\x2', '\x16D', '\x16E', 
+		'\x5', '\b', '\x5', '\x2', '\x16E', '\x16F', '\a', '/', '\x2', '\x2', 
+		'\x16F', '\x170', '\x5', '\n', '\x6', '\x2', '\x170', '\x172', '\x3', 
+		'\x2', '\x2', '\x2', '\x171', '\x163', '\x3', '\x2', '\x2', '\x2', '\x171', 
+		'\x169', '\x3', '\x2', '\x2', '\x2', '\x171', '\x16D', '\x3', '\x2', '\x2', 
+		'\x2', '\x172', '\a', '\x3', '\x2', '\x2', '\x2', '\x173', '\x174', '\t', 
+		'\x2', '\x2', '\x2', '\x174', '\t', '\x3', '\x2', '\x2', '\x2', '\x175', 
+		'\x176', '\t', '\x3', '\x2', '\x2', '\x176', '\v', '\x3', '\x2', '\x2', 
+		'\x2', '\x177', '\x186', '\a', 'I', '\x2', '\x2', '\x178', '\x17B', '\x5', 
+		'\xE', '\b', '\x2', '\x179', '\x17B', '\x5', '\x14', '\v', '\x2', '\x17A', 
+		'\x178', '\x3', '\x2', '\x2', '\x2', '\x17A', '\x179', '\x3', '\x2', '\x2', 
+		'\x2', '\x17B', '\x183', '\x3', '\x2', '\x2', '\x2', '\x17C', '\x17F', 
+		'\a', ',', '\x2', '\x2', '\x17D', '\x180', '\x5', '\xE', '\b', '\x2', 
+		'\x17E', '\x180', '\x5', '\x14', '\v', '\x2', '\x17F', '\x17D', '\x3', 
+		'\x2', '\x2', '\x2', '\x17F', '\x17E', '\x3', '\x2', '\x2', '\x2', '\x180', 
+		'\x182', '\x3', '\x2', '\x2', '\x2', '\x181', '\x17C', '\x3', '\x2', '\x2', 
+		'\x2', '\x182', '\x185', '\x3', '\x2', '\x2', '\x2', '\x183', '\x181', 
+		'\x3', '\x2', '\x2', '\x2', '\x183', '\x184', '\x3', '\x2', '\x2', '\x2', 
+		'\x184', '\x187', '\x3', '\x2', '\x2', '\x2', '\x185', '\x183', '\x3', 
+		'\x2', '\x2', '\x2', '\x186', '\x17A', '\x3', '\x2', '\x2', '\x2', '\x186', 
+		'\x187', '\x3', '\x2', '\x2', '\x2', '\x187', '\x188', '\x3', '\x2', '\x2', 
+		'\x2', '\x188', '\x189', '\a', 'J', '\x2', '\x2', '\x189', '\r', '\x3', 
+		'\x2', '\x2', '\x2', '\x18A', '\x18B', '\x5', '\x12', '\n', '\x2', '\x18B', 
+		'\x18C', '\a', '.', '\x2', '\x2', '\x18C', '\x18D', '\x5', '\x10', '\t', 
+		'\x2', '\x18D', '\xF', '\x3', '\x2', '\x2', '\x2', '\x18E', '\x18F', '\t', 
+		'\x4', '\x2', '\x2', '\x18F', '\x11', '\x3', '\x2', '\x2', '\x2', '\x190', 
+		'\x191', '\t', '\x2', '\x2', '\x2', '\x191', '\x13', '\x3', '\x2', '\x2', 
+		'\x2', '\x192', '\x193', '\t', '\x5', '\x2', '\x2', '\x193', '\x15', '\x3', 
+		'\x2', '\x2', '\x2', '\x194', '\x198', '\a', '[', '\x2', '\x2', '\x195', 
+		'\x197', '\x5', '\x18', '\r', '\x2', '\x196', '\x195', '\x3', '\x2', '\x2', 
+		'\x2', '\x197', '\x19A', '\x3', '\x2', '\x2', '\x2', '\x198', '\x196', 
+		'\x3', '\x2', '\x2', '\x2', '\x198', '\x199', '\x3', '\x2', '\x2', '\x2', 
+		'\x199', '\x17', '\x3', '\x2', '\x2', '\x2', '\x19A', '\x198', '\x3', 
+		'\x2', '\x2', '\x2', '\x19B', '\x19C', '\a', '(', '\x2', '\x2', '\x19C', 
+		'\x19D', '\a', '/', '\x2', '\x2', '\x19D', '\x1A0', '\x5', '\x1A', '\xE', 
+		'\x2', '\x19E', '\x1A0', '\a', '(', '\x2', '\x2', '\x19F', '\x19B', '\x3', 
+		'\x2', '\x2', '\x2', '\x19F', '\x19E', '\x3', '\x2', '\x2', '\x2', '\x1A0', 
+		'\x19', '\x3', '\x2', '\x2', '\x2', '\x1A1', '\x1A2', '\a', '\x17', '\x2', 
+		'\x2', '\x1A2', '\x1A3', '\a', '>', '\x2', '\x2', '\x1A3', '\x1B2', '\a', 
+		'\x17', '\x2', '\x2', '\x1A4', '\x1B2', '\a', '\x17', '\x2', '\x2', '\x1A5', 
+		'\x1B2', '\a', '(', '\x2', '\x2', '\x1A6', '\x1A7', '\a', 'I', '\x2', 
+		'\x2', '\x1A7', '\x1AC', '\x5', '\x1C', '\xF', '\x2', '\x1A8', '\x1A9', 
+		'\a', ',', '\x2', '\x2', '\x1A9', '\x1AB', '\x5', '\x1C', '\xF', '\x2', 
+		'\x1AA', '\x1A8', '\x3', '\x2', '\x2', '\x2', '\x1AB', '\x1AE', '\x3', 
+		'\x2', '\x2', '\x2', '\x1AC', '\x1AA', '\x3', '\x2', '\x2', '\x2', '\x1AC', 
+		'\x1AD', '\x3', '\x2', '\x2', '\x2', '\x1AD', '\x1AF', '\x3', '\x2', '\x2', 
+		'\x2', '\x1AE', '\x1AC', '\x3', '\x2', '\x2', '\x2', '\x1AF', '\x1B0', 
+		'\a', 'J', '\x2', '\x2', '\x1B0', '\x1B2', '\x3', '\x2', '\x2', '\x2', 
+		'\x1B1', '\x1A1', '\x3', '\x2', '\x2', '\x2', '\x1B1', '\x1A4', '\x3', 
+		'\x2', '\x2', '\x2', '\x1B1', '\x1A5', '\x3', '\x2', '\x2', '\x2', '\x1B1', 
+		'\x1A6', '\x3', '\x2', '\x2', '\x2', '\x1B2', '\x1B', '\x3', '\x2', '\x2', 
+		'\x2', '\x1B3', '\x1B5', '\a', '(', '\x2', '\x2', '\x1B4', '\x1B3', '\x3', 
+		'\x2', '\x2', '\x2', '\x1B5', '\x1B6', '\x3', '\x2', '\x2', '\x2', '\x1B6', 
+		'\x1B4', '\x3', '\x2', '\x2', '\x2', '\x1B6', '\x1B7', '\x3', '\x2', '\x2', 
+		'\x2', '\x1B7', '\x1D', '\x3', '\x2', '\x2', '\x2', '\x1B8', '\x1BC', 
+		'\a', 'Z', '\x2', '\x2', '\x1B9', '\x1BB', '\x5', ' ', '\x11', '\x2', 
+		'\x1BA', '\x1B9', '\x3', '\x2', '\x2', '\x2', '\x1BB', '\x1BE', '\x3', 
+		'\x2', '\x2', '\x2', '\x1BC', '\x1BA', '\x3', '\x2', '\x2', '\x2', '\x1BC', 
+		'\x1BD', '\x3', '\x2', '\x2', '\x2', '\x1BD', '\x1F', '\x3', '\x2', '\x2', 
+		'\x2', '\x1BE', '\x1BC', '\x3', '\x2', '\x2', '\x2', '\x1BF', '\x1C0', 
+		'\a', '(', '\x2', '\x2', '\x1C0', '\x1C1', '\a', '/', '\x2', '\x2', '\x1C1', 
+		'\x1C2', '\x5', '$', '\x13', '\x2', '\x1C2', '\x1C3', '\a', '>', '\x2', 
+		'\x2', '\x1C3', '\x1C4', '\x5', '$', '\x13', '\x2', '\x1C4', '\x1CC', 
+		'\x3', '\x2', '\x2', '\x2', '\x1C5', '\x1C6', '\a', '(', '\x2', '\x2', 
+		'\x1C6', '\x1C7', '\a', '/', '\x2', '\x2', '\x1C7', '\x1CC', '\x5', '\"', 
+		'\x12', '\x2', '\x1C8', '\x1C9', '\a', '\r', '\x2', '\x2', '\x1C9', '\x1CA', 
+		'\a', '/', '\x2', '\x2', '\x1CA', '\x1CC', '\x5', '&', '\x14', '\x2', 
+		'\x1CB', '\x1BF', '\x3', '\x2', '\x2', '\x2', '\x1CB', '\x1C5', '\x3', 
+		'\x2', '\x2', '\x2', '\x1CB', '\x1C8', '\x3', '\x2', '\x2', '\x2', '\x1CC', 
+		'!', '\x3', '\x2', '\x2', '\x2', '\x1CD', '\x1CE', '\t', '\x6', '\x2', 
+		'\x2', '\x1CE', '#', '\x3', '\x2', '\x2', '\x2', '\x1CF', '\x1D0', '\a', 
+		'I', '\x2', '\x2', '\x1D0', '\x1D5', '\x5', '\x14', '\v', '\x2', '\x1D1', 
+		'\x1D2', '\a', ',', '\x2', '\x2', '\x1D2', '\x1D4', '\x5', '\x14', '\v', 
+		'\x2', '\x1D3', '\x1D1', '\x3', '\x2', '\x2', '\x2', '\x1D4', '\x1D7', 
+		'\x3', '\x2', '\x2', '\x2', '\x1D5', '\x1D3', '\x3', '\x2', '\x2', '\x2', 
+		'\x1D5', '\x1D6', '\x3', '\x2', '\x2', '\x2', '\x1D6', '\x1D8', '\x3', 
+		'\x2', '\x2', '\x2', '\x1D7', '\x1D5', '\x3', '\x2', '\x2', '\x2', '\x1D8', 
+		'\x1D9', '\a', 'J', '\x2', '\x2', '\x1D9', '%', '\x3', '\x2', '\x2', '\x2', 
+		'\x1DA', '\x1DB', '\a', 'I', '\x2', '\x2', '\x1DB', '\x1E0', '\x5', '\xE', 
+		'\b', '\x2', '\x1DC', '\x1DD', '\a', ',', '\x2', '\x2', '\x1DD', '\x1DF', 
+		'\x5', '\xE', '\b', '\x2', '\x1DE', '\x1DC', '\x3', '\x2', '\x2', '\x2', 
+		'\x1DF', '\x1E2', '\x3', '\x2', '\x2', '\x2', '\x1E0', '\x1DE', '\x3', 
+		'\x2', '\x2', '\x2', '\x1E0', '\x1E1', '\x3', '\x2', '\x2', '\x2', '\x1E1', 
+		'\x1E3', '\x3', '\x2', '\x2', '\x2', '\x1E2', '\x1E0', '\x3', '\x2', '\x2', 
+		'\x2', '\x1E3', '\x1E4', '\a', 'J', '\x2', '\x2', '\x1E4', '\'', '\x3', 
+		'\x2', '\x2', '\x2', '\x1E5', '\x1E9', '\a', '|', '\x2', '\x2', '\x1E6', 
+		'\x1E8', '\x5', '*', '\x16', '\x2', '\x1E7', '\x1E6', '\x3', '\x2', '\x2', 
+		'\x2', '\x1E8', '\x1EB', '\x3', '\x2', '\x2', '\x2', '\x1E9', '\x1E7', 
+		'\x3', '\x2', '\x2', '\x2', '\x1E9', '\x1EA', '\x3', '\x2', '\x2', '\x2', 
+		'\x1EA', ')', '\x3', '\x2', '\x2', '\x2', '\x1EB', '\x1E9', '\x3', '\x2', 
+		'\x2', '\x2', '\x1EC', '\x1ED', '\a', '(', '\x2', '\x2', '\x1ED', '\x1EF', 
+		'\a', '/', '\x2', '\x2', '\x1EE', '\x1F0', '\x5', '\x108', '\x85', '\x2', 
+		'\x1EF', '\x1EE', '\x3', '\x2', '\x2', '\x2', '\x1EF', '\x1F0', '\x3', 
+		'\x2', '\x2', '\x2', '\x1F0', '+', '\x3', '\x2', '\x2', '\x2', '\x1F1', 
+		'\x1F5', '\a', '\\', '\x2', '\x2', '\x1F2', '\x1F4', '\x5', '.', '\x18', 
+		'\x2', '\x1F3', '\x1F2', '\x3', '\x2', '\x2', '\x2', '\x1F4', '\x1F7', 
+		'\x3', '\x2', '\x2', '\x2', '\x1F5', '\x1F3', '\x3', '\x2', '\x2', '\x2', 
+		'\x1F5', '\x1F6', '\x3', '\x2', '\x2', '\x2', '\x1F6', '-', '\x3', '\x2', 
+		'\x2', '\x2', '\x1F7', '\x1F5', '\x3', '\x2', '\x2', '\x2', '\x1F8', '\x1F9', 
+		'\a', '(', '\x2', '\x2', '\x1F9', '\x1FD', '\a', '.', '\x2', '\x2', '\x1FA', 
+		'\x1FC', '\x5', '\x30', '\x19', '\x2', '\x1FB', '\x1FA', '\x3', '\x2', 
+		'\x2', '\x2', '\x1FC', '\x1FF', '\x3', '\x2', '\x2', '\x2', '\x1FD', '\x1FB', 
+		'\x3', '\x2', '\x2', '\x2', '\x1FD', '\x1FE', '\x3', '\x2', '\x2', '\x2', 
+		'\x1FE', '/', '\x3', '\x2', '\x2', '\x2', '\x1FF', '\x1FD', '\x3', '\x2', 
+		'\x2', '\x2', '\x200', '\x201', '\a', '(', '\x2', '\x2', '\x201', '\x202', 
+		'\a', '?', '\x2', '\x2', '\x202', '\x207', '\a', '(', '\x2', '\x2', '\x203', 
+		'\x207', '\a', '(', '\x2', '\x2', '\x204', '\x205', '\a', '?', '\x2', 
+		'\x2', '\x205', '\x207', '\a', '(', '\x2', '\x2', '\x206', '\x200', '\x3', 
+		'\x2', '\x2', '\x2', '\x206', '\x203', '\x3', '\x2', '\x2', '\x2', '\x206', 
+		'\x204', '\x3', '\x2', '\x2', '\x2', '\x207', '\x31', '\x3', '\x2', '\x2', 
+		'\x2', '\x208', '\x20C', '\a', ']', '\x2', '\x2', '\x209', '\x20B', '\x5', 
+		'.', '\x18', '\x2', '\x20A', '\x209', '\x3', '\x2', '\x2', '\x2', '\x20B', 
+		'\x20E', '\x3', '\x2', '\x2', '\x2', '\x20C', '\x20A', '\x3', '\x2', '\x2', 
+		'\x2', '\x20C', '\x20D', '\x3', '\x2', '\x2', '\x2', '\x20D', '\x33', 
+		'\x3', '\x2', '\x2', '\x2', '\x20E', '\x20C', '\x3', '\x2', '\x2', '\x2', 
+		'\x20F', '\x213', '\a', '^', '\x2', '\x2', '\x210', '\x212', '\x5', '.', 
+		'\x18', '\x2', '\x211', '\x210', '\x3', '\x2', '\x2', '\x2', '\x212', 
+		'\x215', '\x3', '\x2', '\x2', '\x2', '\x213', '\x211', '\x3', '\x2', '\x2', 
+		'\x2', '\x213', '\x214', '\x3', '\x2', '\x2', '\x2', '\x214', '\x35', 
+		'\x3', '\x2', '\x2', '\x2', '\x215', '\x213', '\x3', '\x2', '\x2', '\x2', 
+		'\x216', '\x21A', '\a', '_', '\x2', '\x2', '\x217', '\x219', '\x5', '.', 
+		'\x18', '\x2', '\x218', '\x217', '\x3', '\x2', '\x2', '\x2', '\x219', 
+		'\x21C', '\x3', '\x2', '\x2', '\x2', '\x21A', '\x218', '\x3', '\x2', '\x2', 
+		'\x2', '\x21A', '\x21B', '\x3', '\x2', '\x2', '\x2', '\x21B', '\x37', 
+		'\x3', '\x2', '\x2', '\x2', '\x21C', '\x21A', '\x3', '\x2', '\x2', '\x2', 
+		'\x21D', '\x221', '\a', '`', '\x2', '\x2', '\x21E', '\x220', '\x5', '.', 
+		'\x18', '\x2', '\x21F', '\x21E', '\x3', '\x2', '\x2', '\x2', '\x220', 
+		'\x223', '\x3', '\x2', '\x2', '\x2', '\x221', '\x21F', '\x3', '\x2', '\x2', 
+		'\x2', '\x221', '\x222', '\x3', '\x2', '\x2', '\x2', '\x222', '\x39', 
+		'\x3', '\x2', '\x2', '\x2', '\x223', '\x221', '\x3', '\x2', '\x2', '\x2', 
+		'\x224', '\x228', '\a', '\x84', '\x2', '\x2', '\x225', '\x227', '\x5', 
+		'<', '\x1F', '\x2', '\x226', '\x225', '\x3', '\x2', '\x2', '\x2', '\x227', 
+		'\x22A', '\x3', '\x2', '\x2', '\x2', '\x228', '\x226', '\x3', '\x2', '\x2', 
+		'\x2', '\x228', '\x229', '\x3', '\x2', '\x2', '\x2', '\x229', ';', '\x3', 
+		'\x2', '\x2', '\x2', '\x22A', '\x228', '\x3', '\x2', '\x2', '\x2', '\x22B', 
+		'\x22C', '\a', '(', '\x2', '\x2', '\x22C', '\x230', '\a', '.', '\x2', 
+		'\x2', '\x22D', '\x22F', '\x5', '\x30', '\x19', '\x2', '\x22E', '\x22D', 
+		'\x3', '\x2', '\x2', '\x2', '\x22F', '\x232', '\x3', '\x2', '\x2', '\x2', 
+		'\x230', '\x22E', '\x3', '\x2', '\x2', '\x2', '\x230', '\x231', '\x3', 
+		'\x2', '\x2', '\x2', '\x231', '=', '\x3', '\x2', '\x2', '\x2', '\x232', 
+		'\x230', '\x3', '\x2', '\x2', '\x2', '\x233', '\x237', '\a', 'h', '\x2', 
+		'\x2', '\x234', '\x236', '\x5', 'H', '%', '\x2', '\x235', '\x234', '\x3', 
+		'\x2', '\x2', '\x2', '\x236', '\x239', '\x3', '\x2', '\x2', '\x2', '\x237', 
+		'\x235', '\x3', '\x2', '\x2', '\x2', '\x237', '\x238', '\x3', '\x2', '\x2', 
+		'\x2', '\x238', '?', '\x3', '\x2', '\x2', '\x2', '\x239', '\x237', '\x3', 
+		'\x2', '\x2', '\x2', '\x23A', '\x23E', '\a', 'R', '\x2', '\x2', '\x23B', 
+		'\x23D', '\x5', 'H', '%', '\x2', '\x23C', '\x23B', '\x3', '\x2', '\x2', 
+		'\x2', '\x23D', '\x240', '\x3', '\x2', '\x2', '\x2', '\x23E', '\x23C', 
+		'\x3', '\x2', '\x2', '\x2', '\x23E', '\x23F', '\x3', '\x2', '\x2', '\x2', 
+		'\x23F', '\x41', '\x3', '\x2', '\x2', '\x2', '\x240', '\x23E', '\x3', 
+		'\x2', '\x2', '\x2', '\x241', '\x245', '\a', 't', '\x2', '\x2', '\x242', 
+		'\x244', '\x5', 'H', '%', '\x2', '\x243', '\x242', '\x3', '\x2', '\x2', 
+		'\x2', '\x244', '\x247', '\x3', '\x2', '\x2', '\x2', '\x245', '\x243', 
+		'\x3', '\x2', '\x2', '\x2', '\x245', '\x246', '\x3', '\x2', '\x2', '\x2', 
+		'\x246', '\x43', '\x3', '\x2', '\x2', '\x2', '\x247', '\x245', '\x3', 
+		'\x2', '\x2', '\x2', '\x248', '\x24C', '\a', '\x82', '\x2', '\x2', '\x249', 
+		'\x24B', '\x5', 'H', '%', '\x2', '\x24A', '\x249', '\x3', '\x2', '\x2', 
+		'\x2', '\x24B', '\x24E', '\x3', '\x2', '\x2', '\x2', '\x24C', '\x24A', 
+		'\x3', '\x2', '\x2', '\x2', '\x24C', '\x24D', '\x3', '\x2', '\x2', '\x2', 
+		'\x24D', '\x45', '\x3', '\x2', '\x2', '\x2', '\x24E', '\x24C', '\x3', 
+		'\x2', '\x2', '\x2', '\x24F', '\x253', '\a', 'k', '\x2', '\x2', '\x250', 
+		'\x252', '\x5', 'H', '%', '\x2', '\x251', '\x250', '\x3', '\x2', '\x2', 
+		'\x2', '\x252', '\x255', '\x3', '\x2', '\x2', '\x2', '\x253', '\x251', 
+		'\x3', '\x2', '\x2', '\x2', '\x253', '\x254', '\x3', '\x2', '\x2', '\x2', 
+		'\x254', 'G', '\x3', '\x2', '\x2', '\x2', '\x255', '\x253', '\x3', '\x2', 
+		'\x2', '\x2', '\x256', '\x257', '\a', '(', '\x2', '\x2', '\x257', '\x25B', 
+		'\a', '.', '\x2', '\x2', '\x258', '\x25A', '\x5', '\\', '/', '\x2', '\x259', 
+		'\x258', '\x3', '\x2', '\x2', '\x2', '\x25A', '\x25D', '\x3', '\x2', '\x2', 
+		'\x2', '\x25B', '\x259', '\x3', '\x2', '\x2', '\x2', '\x25B', '\x25C', 
+		'\x3', '\x2', '\x2', '\x2', '\x25C', 'I', '\x3', '\x2', '\x2', '\x2', 
+		'\x25D', '\x25B', '\x3', '\x2', '\x2', '\x2', '\x25E', '\x262', '\a', 
+		'\x81', '\x2', '\x2', '\x25F', '\x261', '\x5', 'L', '\'', '\x2', '\x260', 
+		'\x25F', '\x3', '\x2', '\x2', '\x2', '\x261', '\x264', '\x3', '\x2', '\x2', 
+		'\x2', '\x262', '\x260', '\x3', '\x2', '\x2', '\x2', '\x262', '\x263', 
+		'\x3', '\x2', '\x2', '\x2', '\x263', 'K', '\x3', '\x2', '\x2', '\x2', 
+		'\x264', '\x262', '\x3', '\x2', '\x2', '\x2', '\x265', '\x268', '\x5', 
+		'N', '(', '\x2', '\x266', '\x268', '\a', '(', '\x2', '\x2', '\x267', '\x265', 
+		'\x3', '\x2', '\x2', '\x2', '\x267', '\x266', '\x3', '\x2', '\x2', '\x2', 
+		'\x268', 'M', '\x3', '\x2', '\x2', '\x2', '\x269', '\x26A', '\a', '(', 
+		'\x2', '\x2', '\x26A', '\x26B', '\a', '/', '\x2', '\x2', '\x26B', '\x26C', 
+		'\a', '(', '\x2', '\x2', '\x26C', 'O', '\x3', '\x2', '\x2', '\x2', '\x26D', 
+		'\x271', '\a', 'w', '\x2', '\x2', '\x26E', '\x270', '\x5', 'R', '*', '\x2', 
+		'\x26F', '\x26E', '\x3', '\x2', '\x2', '\x2', '\x270', '\x273', '\x3', 
+		'\x2', '\x2', '\x2', '\x271', '\x26F', '\x3', '\x2', '\x2', '\x2', '\x271', 
+		'\x272', '\x3', '\x2', '\x2', '\x2', '\x272', 'Q', '\x3', '\x2', '\x2', 
+		'\x2', '\x273', '\x271', '\x3', '\x2', '\x2', '\x2', '\x274', '\x277', 
+		'\x5', 'V', ',', '\x2', '\x275', '\x277', '\x5', 'T', '+', '\x2', '\x276', 
+		'\x274', '\x3', '\x2', '\x2', '\x2', '\x276', '\x275', '\x3', '\x2', '\x2', 
+		'\x2', '\x277', 'S', '\x3', '\x2', '\x2', '\x2', '\x278', '\x279', '\a', 
+		'(', '\x2', '\x2', '\x279', '\x27A', '\a', '/', '\x2', '\x2', '\x27A', 
+		'\x27B', '\x5', 'Z', '.', '\x2', '\x27B', 'U', '\x3', '\x2', '\x2', '\x2', 
+		'\x27C', '\x27D', '\a', '(', '\x2', '\x2', '\x27D', '\x27E', '\a', '/', 
+		'\x2', '\x2', '\x27E', '\x27F', '\a', 'I', '\x2', '\x2', '\x27F', '\x284', 
+		'\x5', 'X', '-', '\x2', '\x280', '\x281', '\a', ',', '\x2', '\x2', '\x281', 
+		'\x283', '\x5', 'X', '-', '\x2', '\x282', '\x280', '\x3', '\x2', '\x2', 
+		'\x2', '\x283', '\x286', '\x3', '\x2', '\x2', '\x2', '\x284', '\x282', 
+		'\x3', '\x2', '\x2', '\x2', '\x284', '\x285', '\x3', '\x2', '\x2', '\x2', 
+		'\x285', '\x287', '\x3', '\x2', '\x2', '\x2', '\x286', '\x284', '\x3', 
+		'\x2', '\x2', '\x2', '\x287', '\x288', '\a', 'J', '\x2', '\x2', '\x288', 
+		'W', '\x3', '\x2', '\x2', '\x2', '\x289', '\x28A', '\a', '(', '\x2', '\x2', 
+		'\x28A', '\x28B', '\a', '.', '\x2', '\x2', '\x28B', '\x28C', '\x5', 'Z', 
+		'.', '\x2', '\x28C', 'Y', '\x3', '\x2', '\x2', '\x2', '\x28D', '\x28E', 
+		'\t', '\a', '\x2', '\x2', '\x28E', '[', '\x3', '\x2', '\x2', '\x2', '\x28F', 
+		'\x290', '\a', '(', '\x2', '\x2', '\x290', ']', '\x3', '\x2', '\x2', '\x2', 
+		'\x291', '\x295', '\a', 'm', '\x2', '\x2', '\x292', '\x294', '\x5', '`', 
+		'\x31', '\x2', '\x293', '\x292', '\x3', '\x2', '\x2', '\x2', '\x294', 
+		'\x297', '\x3', '\x2', '\x2', '\x2', '\x295', '\x293', '\x3', '\x2', '\x2', 
+		'\x2', '\x295', '\x296', '\x3', '\x2', '\x2', '\x2', '\x296', '_', '\x3', 
+		'\x2', '\x2', '\x2', '\x297', '\x295', '\x3', '\x2', '\x2', '\x2', '\x298', 
+		'\x299', '\a', '(', '\x2', '\x2', '\x299', '\x29D', '\a', '.', '\x2', 
+		'\x2', '\x29A', '\x29C', '\x5', '\x62', '\x32', '\x2', '\x29B', '\x29A', 
+		'\x3', '\x2', '\x2', '\x2', '\x29C', '\x29F', '\x3', '\x2', '\x2', '\x2', 
+		'\x29D', '\x29B', '\x3', '\x2', '\x2', '\x2', '\x29D', '\x29E', '\x3', 
+		'\x2', '\x2', '\x2', '\x29E', '\x61', '\x3', '\x2', '\x2', '\x2', '\x29F', 
+		'\x29D', '\x3', '\x2', '\x2', '\x2', '\x2A0', '\x2A1', '\t', '\x3', '\x2', 
+		'\x2', '\x2A1', '\x63', '\x3', '\x2', '\x2', '\x2', '\x2A2', '\x2A6', 
+		'\a', 'n', '\x2', '\x2', '\x2A3', '\x2A5', '\x5', '`', '\x31', '\x2', 
+		'\x2A4', '\x2A3', '\x3', '\x2', '\x2', '\x2', '\x2A5', '\x2A8', '\x3', 
+		'\x2', '\x2', '\x2', '\x2A6', '\x2A4', '\x3', '\x2', '\x2', '\x2', '\x2A6', 
+		'\x2A7', '\x3', '\x2', '\x2', '\x2', '\x2A7', '\x65', '\x3', '\x2', '\x2', 
+		'\x2', '\x2A8', '\x2A6', '\x3', '\x2', '\x2', '\x2', '\x2A9', '\x2AD', 
+		'\a', 'o', '\x2', '\x2', '\x2AA', '\x2AC', '\x5', '`', '\x31', '\x2', 
+		'\x2AB', '\x2AA', '\x3', '\x2', '\x2', '\x2', '\x2AC', '\x2AF', '\x3', 
+		'\x2', '\x2', '\x2', '\x2AD', '\x2AB', '\x3', '\x2', '\x2', '\x2', '\x2AD', 
+		'\x2AE', '\x3', '\x2', '\x2', '\x2', '\x2AE', 'g', '\x3', '\x2', '\x2', 
+		'\x2', '\x2AF', '\x2AD', '\x3', '\x2', '\x2', '\x2', '\x2B0', '\x2B4', 
+		'\a', 'p', '\x2', '\x2', '\x2B1', '\x2B3', '\x5', '`', '\x31', '\x2', 
+		'\x2B2', '\x2B1', '\x3', '\x2', '\x2', '\x2', '\x2B3', '\x2B6', '\x3', 
+		'\x2', '\x2', '\x2', '\x2B4', '\x2B2', '\x3', '\x2', '\x2', '\x2', '\x2B4', 
+		'\x2B5', '\x3', '\x2', '\x2', '\x2', '\x2B5', 'i', '\x3', '\x2', '\x2', 
+		'\x2', '\x2B6', '\x2B4', '\x3', '\x2', '\x2', '\x2', '\x2B7', '\x2BB', 
+		'\a', 'q', '\x2', '\x2', '\x2B8', '\x2BA', '\x5', '`', '\x31', '\x2', 
+		'\x2B9', '\x2B8', '\x3', '\x2', '\x2', '\x2', '\x2BA', '\x2BD', '\x3', 
+		'\x2', '\x2', '\x2', '\x2BB', '\x2B9', '\x3', '\x2', '\x2', '\x2', '\x2BB', 
+		'\x2BC', '\x3', '\x2', '\x2', '\x2', '\x2BC', 'k', '\x3', '\x2', '\x2', 
+		'\x2', '\x2BD', '\x2BB', '\x3', '\x2', '\x2', '\x2', '\x2BE', '\x2C2', 
+		'\a', '\x80', '\x2', '\x2', '\x2BF', '\x2C1', '\x5', 'p', '\x39', '\x2', 
+		'\x2C0', '\x2BF', '\x3', '\x2', '\x2', '\x2', '\x2C1', '\x2C4', '\x3', 
+		'\x2', '\x2', '\x2', '\x2C2', '\x2C0', '\x3', '\x2', '\x2', '\x2', '\x2C2', 
+		'\x2C3', '\x3', '\x2', '\x2', '\x2', '\x2C3', 'm', '\x3', '\x2', '\x2', 
+		'\x2', '\x2C4', '\x2C2', '\x3', '\x2', '\x2', '\x2', '\x2C5', '\x2C9', 
+		'\a', '\x61', '\x2', '\x2', '\x2C6', '\x2C8', '\x5', 'p', '\x39', '\x2', 
+		'\x2C7', '\x2C6', '\x3', '\x2', '\x2', '\x2', '\x2C8', '\x2CB', '\x3', 
+		'\x2', '\x2', '\x2', '\x2C9', '\x2C7', '\x3', '\x2', '\x2', '\x2', '\x2C9', 
+		'\x2CA', '\x3', '\x2', '\x2', '\x2', '\x2CA', 'o', '\x3', '\x2', '\x2', 
+		'\x2', '\x2CB', '\x2C9', '\x3', '\x2', '\x2', '\x2', '\x2CC', '\x2CD', 
+		'\a', '(', '\x2', '\x2', '\x2CD', '\x2CE', '\a', '/', '\x2', '\x2', '\x2CE', 
+		'\x2D5', '\a', '(', '\x2', '\x2', '\x2CF', '\x2D1', '\a', ',', '\x2', 
+		'\x2', '\x2D0', '\x2D2', '\x5', 'r', ':', '\x2', '\x2D1', '\x2D0', '\x3', 
+		'\x2', '\x2', '\x2', '\x2D1', '\x2D2', '\x3', '\x2', '\x2', '\x2', '\x2D2', 
+		'\x2D4', '\x3', '\x2', '\x2', '\x2', '\x2D3', '\x2CF', '\x3', '\x2', '\x2', 
+		'\x2', '\x2D4', '\x2D7', '\x3', '\x2', '\x2', '\x2', '\x2D5', '\x2D3', 
+		'\x3', '\x2', '\x2', '\x2', '\x2D5', '\x2D6', '\x3', '\x2', '\x2', '\x2', 
+		'\x2D6', 'q', '\x3', '\x2', '\x2', '\x2', '\x2D7', '\x2D5', '\x3', '\x2', 
+		'\x2', '\x2', '\x2D8', '\x2D9', '\a', '(', '\x2', '\x2', '\x2D9', '\x2DA', 
+		'\a', '/', '\x2', '\x2', '\x2DA', '\x2DD', '\t', '\x3', '\x2', '\x2', 
+		'\x2DB', '\x2DD', '\t', '\x3', '\x2', '\x2', '\x2DC', '\x2D8', '\x3', 
+		'\x2', '\x2', '\x2', '\x2DC', '\x2DB', '\x3', '\x2', '\x2', '\x2', '\x2DD', 
+		's', '\x3', '\x2', '\x2', '\x2', '\x2DE', '\x2E2', '\a', 'P', '\x2', '\x2', 
+		'\x2DF', '\x2E1', '\x5', 'p', '\x39', '\x2', '\x2E0', '\x2DF', '\x3', 
+		'\x2', '\x2', '\x2', '\x2E1', '\x2E4', '\x3', '\x2', '\x2', '\x2', '\x2E2', 
+		'\x2E0', '\x3', '\x2', '\x2', '\x2', '\x2E2', '\x2E3', '\x3', '\x2', '\x2', 
+		'\x2', '\x2E3', 'u', '\x3', '\x2', '\x2', '\x2', '\x2E4', '\x2E2', '\x3', 
+		'\x2', '\x2', '\x2', '\x2E5', '\x2E9', '\a', 's', '\x2', '\x2', '\x2E6', 
+		'\x2E8', '\x5', 'x', '=', '\x2', '\x2E7', '\x2E6', '\x3', '\x2', '\x2', 
+		'\x2', '\x2E8', '\x2EB', '\x3', '\x2', '\x2', '\x2', '\x2E9', '\x2E7', 
+		'\x3', '\x2', '\x2', '\x2', '\x2E9', '\x2EA', '\x3', '\x2', '\x2', '\x2', 
+		'\x2EA', 'w', '\x3', '\x2', '\x2', '\x2', '\x2EB', '\x2E9', '\x3', '\x2', 
+		'\x2', '\x2', '\x2EC', '\x2EF', '\x5', 'z', '>', '\x2', '\x2ED', '\x2EF', 
+		'\x5', '\xBC', '_', '\x2', '\x2EE', '\x2EC', '\x3', '\x2', '\x2', '\x2', 
+		'\x2EE', '\x2ED', '\x3', '\x2', '\x2', '\x2', '\x2EF', 'y', '\x3', '\x2', 
+		'\x2', '\x2', '\x2F0', '\x2F1', '\a', '(', '\x2', '\x2', '\x2F1', '\x2F4', 
+		'\a', '/', '\x2', '\x2', '\x2F2', '\x2F5', '\x5', '|', '?', '\x2', '\x2F3', 
+		'\x2F5', '\x5', '~', '@', '\x2', '\x2F4', '\x2F2', '\x3', '\x2', '\x2', 
+		'\x2', '\x2F4', '\x2F3', '\x3', '\x2', '\x2', '\x2', '\x2F5', '{', '\x3', 
+		'\x2', '\x2', '\x2', '\x2F6', '\x2F7', '\a', 'I', '\x2', '\x2', '\x2F7', 
+		'\x2FC', '\a', '\r', '\x2', '\x2', '\x2F8', '\x2F9', '\a', ',', '\x2', 
+		'\x2', '\x2F9', '\x2FB', '\a', '\r', '\x2', '\x2', '\x2FA', '\x2F8', '\x3', 
+		'\x2', '\x2', '\x2', '\x2FB', '\x2FE', '\x3', '\x2', '\x2', '\x2', '\x2FC', 
+		'\x2FA', '\x3', '\x2', '\x2', '\x2', '\x2FC', '\x2FD', '\x3', '\x2', '\x2', 
+		'\x2', '\x2FD', '\x2FF', '\x3', '\x2', '\x2', '\x2', '\x2FE', '\x2FC', 
+		'\x3', '\x2', '\x2', '\x2', '\x2FF', '\x300', '\a', 'J', '\x2', '\x2', 
+		'\x300', '}', '\x3', '\x2', '\x2', '\x2', '\x301', '\x302', '\a', 'I', 
+		'\x2', '\x2', '\x302', '\x307', '\x5', '\x80', '\x41', '\x2', '\x303', 
+		'\x304', '\a', ',', '\x2', '\x2', '\x304', '\x306', '\x5', '\x80', '\x41', 
+		'\x2', '\x305', '\x303', '\x3', '\x2', '\x2', '\x2', '\x306', '\x309', 
+		'\x3', '\x2', '\x2', '\x2', '\x307', '\x305', '\x3', '\x2', '\x2', '\x2', 
+		'\x307', '\x308', '\x3', '\x2', '\x2', '\x2', '\x308', '\x30A', '\x3', 
+		'\x2', '\x2', '\x2', '\x309', '\x307', '\x3', '\x2', '\x2', '\x2', '\x30A', 
+		'\x30B', '\a', 'J', '\x2', '\x2', '\x30B', '\x7F', '\x3', '\x2', '\x2', 
+		'\x2', '\x30C', '\x30D', '\t', '\b', '\x2', '\x2', '\x30D', '\x81', '\x3', 
+		'\x2', '\x2', '\x2', '\x30E', '\x312', '\a', 'Q', '\x2', '\x2', '\x30F', 
+		'\x311', '\x5', 'x', '=', '\x2', '\x310', '\x30F', '\x3', '\x2', '\x2', 
+		'\x2', '\x311', '\x314', '\x3', '\x2', '\x2', '\x2', '\x312', '\x310', 
+		'\x3', '\x2', '\x2', '\x2', '\x312', '\x313', '\x3', '\x2', '\x2', '\x2', 
+		'\x313', '\x83', '\x3', '\x2', '\x2', '\x2', '\x314', '\x312', '\x3', 
+		'\x2', '\x2', '\x2', '\x315', '\x319', '\a', 'j', '\x2', '\x2', '\x316', 
+		'\x318', '\x5', 'p', '\x39', '\x2', '\x317', '\x316', '\x3', '\x2', '\x2', 
+		'\x2', '\x318', '\x31B', '\x3', '\x2', '\x2', '\x2', '\x319', '\x317', 
+		'\x3', '\x2', '\x2', '\x2', '\x319', '\x31A', '\x3', '\x2', '\x2', '\x2', 
+		'\x31A', '\x85', '\x3', '\x2', '\x2', '\x2', '\x31B', '\x319', '\x3', 
+		'\x2', '\x2', '\x2', '\x31C', '\x320', '\a', 'g', '\x2', '\x2', '\x31D', 
+		'\x31F', '\x5', '\x114', '\x8B', '\x2', '\x31E', '\x31D', '\x3', '\x2', 
+		'\x2', '\x2', '\x31F', '\x322', '\x3', '\x2', '\x2', '\x2', '\x320', '\x31E', 
+		'\x3', '\x2', '\x2', '\x2', '\x320', '\x321', '\x3', '\x2', '\x2', '\x2', 
+		'\x321', '\x87', '\x3', '\x2', '\x2', '\x2', '\x322', '\x320', '\x3', 
+		'\x2', '\x2', '\x2', '\x323', '\x327', '\a', '~', '\x2', '\x2', '\x324', 
+		'\x326', '\x5', '\x114', '\x8B', '\x2', '\x325', '\x324', '\x3', '\x2', 
+		'\x2', '\x2', '\x326', '\x329', '\x3', '\x2', '\x2', '\x2', '\x327', '\x325', 
+		'\x3', '\x2', '\x2', '\x2', '\x327', '\x328', '\x3', '\x2', '\x2', '\x2', 
+		'\x328', '\x89', '\x3', '\x2', '\x2', '\x2', '\x329', '\x327', '\x3', 
+		'\x2', '\x2', '\x2', '\x32A', '\x32E', '\a', 'y', '\x2', '\x2', '\x32B', 
+		'\x32D', '\x5', '\x116', '\x8C', '\x2', '\x32C', '\x32B', '\x3', '\x2', 
+		'\x2', '\x2', '\x32D', '\x330', '\x3', '\x2', '\x2', '\x2', '\x32E', '\x32C', 
+		'\x3', '\x2', '\x2', '\x2', '\x32E', '\x32F', '\x3', '\x2', '\x2', '\x2', 
+		'\x32F', '\x8B', '\x3', '\x2', '\x2', '\x2', '\x330', '\x32E', '\x3', 
+		'\x2', '\x2', '\x2', '\x331', '\x335', '\a', 'i', '\x2', '\x2', '\x332', 
+		'\x334', '\x5', '\x116', '\x8C', '\x2', '\x333', '\x332', '\x3', '\x2', 
+		'\x2', '\x2', '\x334', '\x337', '\x3', '\x2', '\x2', '\x2', '\x335', '\x333', 
+		'\x3', '\x2', '\x2', '\x2', '\x335', '\x336', '\x3', '\x2', '\x2', '\x2', 
+		'\x336', '\x8D', '\x3', '\x2', '\x2', '\x2', '\x337', '\x335', '\x3', 
+		'\x2', '\x2', '\x2', '\x338', '\x33C', '\a', 'X', '\x2', '\x2', '\x339', 
+		'\x33B', '\x5', '\x116', '\x8C', '\x2', '\x33A', '\x339', '\x3', '\x2', 
+		'\x2', '\x2', '\x33B', '\x33E', '\x3', '\x2', '\x2', '\x2', '\x33C', '\x33A', 
+		'\x3', '\x2', '\x2', '\x2', '\x33C', '\x33D', '\x3', '\x2', '\x2', '\x2', 
+		'\x33D', '\x8F', '\x3', '\x2', '\x2', '\x2', '\x33E', '\x33C', '\x3', 
+		'\x2', '\x2', '\x2', '\x33F', '\x343', '\a', '\x64', '\x2', '\x2', '\x340', 
+		'\x342', '\x5', '\x116', '\x8C', '\x2', '\x341', '\x340', '\x3', '\x2', 
+		'\x2', '\x2', '\x342', '\x345', '\x3', '\x2', '\x2', '\x2', '\x343', '\x341', 
+		'\x3', '\x2', '\x2', '\x2', '\x343', '\x344', '\x3', '\x2', '\x2', '\x2', 
+		'\x344', '\x91', '\x3', '\x2', '\x2', '\x2', '\x345', '\x343', '\x3', 
+		'\x2', '\x2', '\x2', '\x346', '\x34A', '\a', '\x65', '\x2', '\x2', '\x347', 
+		'\x349', '\x5', '\x94', 'K', '\x2', '\x348', '\x347', '\x3', '\x2', '\x2', 
+		'\x2', '\x349', '\x34C', '\x3', '\x2', '\x2', '\x2', '\x34A', '\x348', 
+		'\x3', '\x2', '\x2', '\x2', '\x34A', '\x34B', '\x3', '\x2', '\x2', '\x2', 
+		'\x34B', '\x93', '\x3', '\x2', '\x2', '\x2', '\x34C', '\x34A', '\x3', 
+		'\x2', '\x2', '\x2', '\x34D', '\x34E', '\a', '(', '\x2', '\x2', '\x34E', 
+		'\x34F', '\a', '/', '\x2', '\x2', '\x34F', '\x356', '\t', '\x3', '\x2', 
+		'\x2', '\x350', '\x352', '\a', ',', '\x2', '\x2', '\x351', '\x353', '\x5', 
+		'\x96', 'L', '\x2', '\x352', '\x351', '\x3', '\x2', '\x2', '\x2', '\x352', 
+		'\x353', '\x3', '\x2', '\x2', '\x2', '\x353', '\x355', '\x3', '\x2', '\x2', 
+		'\x2', '\x354', '\x350', '\x3', '\x2', '\x2', '\x2', '\x355', '\x358', 
+		'\x3', '\x2', '\x2', '\x2', '\x356', '\x354', '\x3', '\x2', '\x2', '\x2', 
+		'\x356', '\x357', '\x3', '\x2', '\x2', '\x2', '\x357', '\x95', '\x3', 
+		'\x2', '\x2', '\x2', '\x358', '\x356', '\x3', '\x2', '\x2', '\x2', '\x359', 
+		'\x35A', '\a', '(', '\x2', '\x2', '\x35A', '\x35B', '\a', '/', '\x2', 
+		'\x2', '\x35B', '\x35C', '\t', '\x3', '\x2', '\x2', '\x35C', '\x97', '\x3', 
+		'\x2', '\x2', '\x2', '\x35D', '\x361', '\a', 'W', '\x2', '\x2', '\x35E', 
+		'\x360', '\x5', '\x116', '\x8C', '\x2', '\x35F', '\x35E', '\x3', '\x2', 
+		'\x2', '\x2', '\x360', '\x363', '\x3', '\x2', '\x2', '\x2', '\x361', '\x35F', 
+		'\x3', '\x2', '\x2', '\x2', '\x361', '\x362', '\x3', '\x2', '\x2', '\x2', 
+		'\x362', '\x99', '\x3', '\x2', '\x2', '\x2', '\x363', '\x361', '\x3', 
+		'\x2', '\x2', '\x2', '\x364', '\x368', '\a', '}', '\x2', '\x2', '\x365', 
+		'\x367', '\x5', '\x9C', 'O', '\x2', '\x366', '\x365', '\x3', '\x2', '\x2', 
+		'\x2', '\x367', '\x36A', '\x3', '\x2', '\x2', '\x2', '\x368', '\x366', 
+		'\x3', '\x2', '\x2', '\x2', '\x368', '\x369', '\x3', '\x2', '\x2', '\x2', 
+		'\x369', '\x9B', '\x3', '\x2', '\x2', '\x2', '\x36A', '\x368', '\x3', 
+		'\x2', '\x2', '\x2', '\x36B', '\x36C', '\a', '(', '\x2', '\x2', '\x36C', 
+		'\x36D', '\a', '.', '\x2', '\x2', '\x36D', '\x372', '\a', '\x45', '\x2', 
+		'\x2', '\x36E', '\x371', '\x5', '\x9E', 'P', '\x2', '\x36F', '\x371', 
+		'\a', ',', '\x2', '\x2', '\x370', '\x36E', '\x3', '\x2', '\x2', '\x2', 
+		'\x370', '\x36F', '\x3', '\x2', '\x2', '\x2', '\x371', '\x374', '\x3', 
+		'\x2', '\x2', '\x2', '\x372', '\x370', '\x3', '\x2', '\x2', '\x2', '\x372', 
+		'\x373', '\x3', '\x2', '\x2', '\x2', '\x373', '\x375', '\x3', '\x2', '\x2', 
+		'\x2', '\x374', '\x372', '\x3', '\x2', '\x2', '\x2', '\x375', '\x376', 
+		'\a', '\x46', '\x2', '\x2', '\x376', '\x9D', '\x3', '\x2', '\x2', '\x2', 
+		'\x377', '\x37C', '\a', 'I', '\x2', '\x2', '\x378', '\x37B', '\x5', '\xA0', 
+		'Q', '\x2', '\x379', '\x37B', '\a', ',', '\x2', '\x2', '\x37A', '\x378', 
+		'\x3', '\x2', '\x2', '\x2', '\x37A', '\x379', '\x3', '\x2', '\x2', '\x2', 
+		'\x37B', '\x37E', '\x3', '\x2', '\x2', '\x2', '\x37C', '\x37A', '\x3', 
+		'\x2', '\x2', '\x2', '\x37C', '\x37D', '\x3', '\x2', '\x2', '\x2', '\x37D', 
+		'\x37F', '\x3', '\x2', '\x2', '\x2', '\x37E', '\x37C', '\x3', '\x2', '\x2', 
+		'\x2', '\x37F', '\x380', '\a', 'J', '\x2', '\x2', '\x380', '\x9F', '\x3', 
+		'\x2', '\x2', '\x2', '\x381', '\x384', '\a', '(', '\x2', '\x2', '\x382', 
+		'\x384', '\x5', '\x118', '\x8D', '\x2', '\x383', '\x381', '\x3', '\x2', 
+		'\x2', '\x2', '\x383', '\x382', '\x3', '\x2', '\x2', '\x2', '\x384', '\xA1', 
+		'\x3', '\x2', '\x2', '\x2', '\x385', '\x389', '\a', '\x7F', '\x2', '\x2', 
+		'\x386', '\x388', '\x5', '\xA4', 'S', '\x2', '\x387', '\x386', '\x3', 
+		'\x2', '\x2', '\x2', '\x388', '\x38B', '\x3', '\x2', '\x2', '\x2', '\x389', 
+		'\x387', '\x3', '\x2', '\x2', '\x2', '\x389', '\x38A', '\x3', '\x2', '\x2', 
+		'\x2', '\x38A', '\xA3', '\x3', '\x2', '\x2', '\x2', '\x38B', '\x389', 
+		'\x3', '\x2', '\x2', '\x2', '\x38C', '\x38D', '\a', '(', '\x2', '\x2', 
+		'\x38D', '\x396', '\a', '.', '\x2', '\x2', '\x38E', '\x393', '\x5', '\xA6', 
+		'T', '\x2', '\x38F', '\x390', '\a', ',', '\x2', '\x2', '\x390', '\x392', 
+		'\x5', '\xA6', 'T', '\x2', '\x391', '\x38F', '\x3', '\x2', '\x2', '\x2', 
+		'\x392', '\x395', '\x3', '\x2', '\x2', '\x2', '\x393', '\x391', '\x3', 
+		'\x2', '\x2', '\x2', '\x393', '\x394', '\x3', '\x2', '\x2', '\x2', '\x394', 
+		'\x397', '\x3', '\x2', '\x2', '\x2', '\x395', '\x393', '\x3', '\x2', '\x2', 
+		'\x2', '\x396', '\x38E', '\x3', '\x2', '\x2', '\x2', '\x396', '\x397', 
+		'\x3', '\x2', '\x2', '\x2', '\x397', '\xA5', '\x3', '\x2', '\x2', '\x2', 
+		'\x398', '\x399', '\a', '(', '\x2', '\x2', '\x399', '\x39A', '\a', '/', 
+		'\x2', '\x2', '\x39A', '\x39D', '\x5', '\x118', '\x8D', '\x2', '\x39B', 
+		'\x39D', '\a', '(', '\x2', '\x2', '\x39C', '\x398', '\x3', '\x2', '\x2', 
+		'\x2', '\x39C', '\x39B', '\x3', '\x2', '\x2', '\x2', '\x39D', '\xA7', 
+		'\x3', '\x2', '\x2', '\x2', '\x39E', '\x3A2', '\a', '{', '\x2', '\x2', 
+		'\x39F', '\x3A1', '\x5', '\xA4', 'S', '\x2', '\x3A0', '\x39F', '\x3', 
+		'\x2', '\x2', '\x2', '\x3A1', '\x3A4', '\x3', '\x2', '\x2', '\x2', '\x3A2', 
+		'\x3A0', '\x3', '\x2', '\x2', '\x2', '\x3A2', '\x3A3', '\x3', '\x2', '\x2', 
+		'\x2', '\x3A3', '\xA9', '\x3', '\x2', '\x2', '\x2', '\x3A4', '\x3A2', 
+		'\x3', '\x2', '\x2', '\x2', '\x3A5', '\x3A9', '\a', 'S', '\x2', '\x2', 
+		'\x3A6', '\x3A8', '\x5', '\xAC', 'W', '\x2', '\x3A7', '\x3A6', '\x3', 
+		'\x2', '\x2', '\x2', '\x3A8', '\x3AB', '\x3', '\x2', '\x2', '\x2', '\x3A9', 
+		'\x3A7', '\x3', '\x2', '\x2', '\x2', '\x3A9', '\x3AA', '\x3', '\x2', '\x2', 
+		'\x2', '\x3AA', '\xAB', '\x3', '\x2', '\x2', '\x2', '\x3AB', '\x3A9', 
+		'\x3', '\x2', '\x2', '\x2', '\x3AC', '\x3AD', '\a', '(', '\x2', '\x2', 
+		'\x3AD', '\x3B1', '\a', '\x45', '\x2', '\x2', '\x3AE', '\x3B0', '\a', 
+		'\x94', '\x2', '\x2', '\x3AF', '\x3AE', '\x3', '\x2', '\x2', '\x2', '\x3B0', 
+		'\x3B3', '\x3', '\x2', '\x2', '\x2', '\x3B1', '\x3AF', '\x3', '\x2', '\x2', 
+		'\x2', '\x3B1', '\x3B2', '\x3', '\x2', '\x2', '\x2', '\x3B2', '\x3B4', 
+		'\x3', '\x2', '\x2', '\x2', '\x3B3', '\x3B1', '\x3', '\x2', '\x2', '\x2', 
+		'\x3B4', '\x3B5', '\a', '\x46', '\x2', '\x2', '\x3B5', '\xAD', '\x3', 
+		'\x2', '\x2', '\x2', '\x3B6', '\x3BA', '\a', 'u', '\x2', '\x2', '\x3B7', 
+		'\x3B9', '\x5', '\xB0', 'Y', '\x2', '\x3B8', '\x3B7', '\x3', '\x2', '\x2', 
+		'\x2', '\x3B9', '\x3BC', '\x3', '\x2', '\x2', '\x2', '\x3BA', '\x3B8', 
+		'\x3', '\x2', '\x2', '\x2', '\x3BA', '\x3BB', '\x3', '\x2', '\x2', '\x2', 
+		'\x3BB', '\xAF', '\x3', '\x2', '\x2', '\x2', '\x3BC', '\x3BA', '\x3', 
+		'\x2', '\x2', '\x2', '\x3BD', '\x3BE', '\a', '(', '\x2', '\x2', '\x3BE', 
+		'\x3BF', '\a', '/', '\x2', '\x2', '\x3BF', '\x3C2', '\x5', '\xB2', 'Z', 
+		'\x2', '\x3C0', '\x3C2', '\x5', '\xBC', '_', '\x2', '\x3C1', '\x3BD', 
+		'\x3', '\x2', '\x2', '\x2', '\x3C1', '\x3C0', '\x3', '\x2', '\x2', '\x2', 
+		'\x3C2', '\xB1', '\x3', '\x2', '\x2', '\x2', '\x3C3', '\x3C4', '\a', 'I', 
+		'\x2', '\x2', '\x3C4', '\x3C9', '\x5', '\xB4', '[', '\x2', '\x3C5', '\x3C6', 
+		'\a', ',', '\x2', '\x2', '\x3C6', '\x3C8', '\x5', '\xB4', '[', '\x2', 
+		'\x3C7', '\x3C5', '\x3', '\x2', '\x2', '\x2', '\x3C8', '\x3CB', '\x3', 
+		'\x2', '\x2', '\x2', '\x3C9', '\x3C7', '\x3', '\x2', '\x2', '\x2', '\x3C9', 
+		'\x3CA', '\x3', '\x2', '\x2', '\x2', '\x3CA', '\x3CC', '\x3', '\x2', '\x2', 
+		'\x2', '\x3CB', '\x3C9', '\x3', '\x2', '\x2', '\x2', '\x3CC', '\x3CD', 
+		'\a', 'J', '\x2', '\x2', '\x3CD', '\xB3', '\x3', '\x2', '\x2', '\x2', 
+		'\x3CE', '\x3CF', '\a', '\r', '\x2', '\x2', '\x3CF', '\x3D0', '\a', '.', 
+		'\x2', '\x2', '\x3D0', '\x3D1', '\a', '(', '\x2', '\x2', '\x3D1', '\xB5', 
+		'\x3', '\x2', '\x2', '\x2', '\x3D2', '\x3D6', '\a', 'v', '\x2', '\x2', 
+		'\x3D3', '\x3D5', '\x5', '\xB8', ']', '\x2', '\x3D4', '\x3D3', '\x3', 
+		'\x2', '\x2', '\x2', '\x3D5', '\x3D8', '\x3', '\x2', '\x2', '\x2', '\x3D6', 
+		'\x3D4', '\x3', '\x2', '\x2', '\x2', '\x3D6', '\x3D7', '\x3', '\x2', '\x2', 
+		'\x2', '\x3D7', '\xB7', '\x3', '\x2', '\x2', '\x2', '\x3D8', '\x3D6', 
+		'\x3', '\x2', '\x2', '\x2', '\x3D9', '\x3DD', '\a', '\x45', '\x2', '\x2', 
+		'\x3DA', '\x3DC', '\a', '\x94', '\x2', '\x2', '\x3DB', '\x3DA', '\x3', 
+		'\x2', '\x2', '\x2', '\x3DC', '\x3DF', '\x3', '\x2', '\x2', '\x2', '\x3DD', 
+		'\x3DB', '\x3', '\x2', '\x2', '\x2', '\x3DD', '\x3DE', '\x3', '\x2', '\x2', 
+		'\x2', '\x3DE', '\x3E0', '\x3', '\x2', '\x2', '\x2', '\x3DF', '\x3DD', 
+		'\x3', '\x2', '\x2', '\x2', '\x3E0', '\x3E1', '\a', '\x46', '\x2', '\x2', 
+		'\x3E1', '\xB9', '\x3', '\x2', '\x2', '\x2', '\x3E2', '\x3E6', '\a', 'l', 
+		'\x2', '\x2', '\x3E3', '\x3E5', '\x5', '\xBC', '_', '\x2', '\x3E4', '\x3E3', 
+		'\x3', '\x2', '\x2', '\x2', '\x3E5', '\x3E8', '\x3', '\x2', '\x2', '\x2', 
+		'\x3E6', '\x3E4', '\x3', '\x2', '\x2', '\x2', '\x3E6', '\x3E7', '\x3', 
+		'\x2', '\x2', '\x2', '\x3E7', '\xBB', '\x3', '\x2', '\x2', '\x2', '\x3E8', 
+		'\x3E6', '\x3', '\x2', '\x2', '\x2', '\x3E9', '\x3EA', '\a', '(', '\x2', 
+		'\x2', '\x3EA', '\x3EC', '\a', '/', '\x2', '\x2', '\x3EB', '\x3ED', '\x5', 
+		'\xBE', '`', '\x2', '\x3EC', '\x3EB', '\x3', '\x2', '\x2', '\x2', '\x3EC', 
+		'\x3ED', '\x3', '\x2', '\x2', '\x2', '\x3ED', '\xBD', '\x3', '\x2', '\x2', 
+		'\x2', '\x3EE', '\x3EF', '\x5', '\xC2', '\x62', '\x2', '\x3EF', '\x3F3', 
+		'\a', '\x45', '\x2', '\x2', '\x3F0', '\x3F2', '\x5', '\xC0', '\x61', '\x2', 
+		'\x3F1', '\x3F0', '\x3', '\x2', '\x2', '\x2', '\x3F2', '\x3F5', '\x3', 
+		'\x2', '\x2', '\x2', '\x3F3', '\x3F1', '\x3', '\x2', '\x2', '\x2', '\x3F3', 
+		'\x3F4', '\x3', '\x2', '\x2', '\x2', '\x3F4', '\x3F6', '\x3', '\x2', '\x2', 
+		'\x2', '\x3F5', '\x3F3', '\x3', '\x2', '\x2', '\x2', '\x3F6', '\x3F7', 
+		'\a', '\x46', '\x2', '\x2', '\x3F7', '\x401', '\x3', '\x2', '\x2', '\x2', 
+		'\x3F8', '\x3FD', '\x5', '\xC2', '\x62', '\x2', '\x3F9', '\x3FA', '\t', 
+		'\t', '\x2', '\x2', '\x3FA', '\x3FC', '\x5', '\xC2', '\x62', '\x2', '\x3FB', 
+		'\x3F9', '\x3', '\x2', '\x2', '\x2', '\x3FC', '\x3FF', '\x3', '\x2', '\x2', 
+		'\x2', '\x3FD', '\x3FB', '\x3', '\x2', '\x2', '\x2', '\x3FD', '\x3FE', 
+		'\x3', '\x2', '\x2', '\x2', '\x3FE', '\x401', '\x3', '\x2', '\x2', '\x2', 
+		'\x3FF', '\x3FD', '\x3', '\x2', '\x2', '\x2', '\x400', '\x3EE', '\x3', 
+		'\x2', '\x2', '\x2', '\x400', '\x3F8', '\x3', '\x2', '\x2', '\x2', '\x401', 
+		'\xBF', '\x3', '\x2', '\x2', '\x2', '\x402', '\x403', '\a', '(', '\x2', 
+		'\x2', '\x403', '\x404', '\a', '/', '\x2', '\x2', '\x404', '\x405', '\x5', 
+		'\xC2', '\x62', '\x2', '\x405', '\xC1', '\x3', '\x2', '\x2', '\x2', '\x406', 
+		'\x408', '\t', '\n', '\x2', '\x2', '\x407', '\x406', '\x3', '\x2', '\x2', 
+		'\x2', '\x407', '\x408', '\x3', '\x2', '\x2', '\x2', '\x408', '\x409', 
+		'\x3', '\x2', '\x2', '\x2', '\x409', '\x40C', '\a', '\x17', '\x2', '\x2', 
+		'\x40A', '\x40C', '\t', '\v', '\x2', '\x2', '\x40B', '\x407', '\x3', '\x2', 
+		'\x2', '\x2', '\x40B', '\x40A', '\x3', '\x2', '\x2', '\x2', '\x40C', '\xC3', 
+		'\x3', '\x2', '\x2', '\x2', '\x40D', '\x411', '\a', '\x83', '\x2', '\x2', 
+		'\x40E', '\x410', '\x5', '\xC6', '\x64', '\x2', '\x40F', '\x40E', '\x3', 
+		'\x2', '\x2', '\x2', '\x410', '\x413', '\x3', '\x2', '\x2', '\x2', '\x411', 
+		'\x40F', '\x3', '\x2', '\x2', '\x2', '\x411', '\x412', '\x3', '\x2', '\x2', 
+		'\x2', '\x412', '\xC5', '\x3', '\x2', '\x2', '\x2', '\x413', '\x411', 
+		'\x3', '\x2', '\x2', '\x2', '\x414', '\x415', '\a', '\v', '\x2', '\x2', 
+		'\x415', '\xC7', '\x3', '\x2', '\x2', '\x2', '\x416', '\x41A', '\a', 'r', 
+		'\x2', '\x2', '\x417', '\x419', '\x5', '\xDC', 'o', '\x2', '\x418', '\x417', 
+		'\x3', '\x2', '\x2', '\x2', '\x419', '\x41C', '\x3', '\x2', '\x2', '\x2', 
+		'\x41A', '\x418', '\x3', '\x2', '\x2', '\x2', '\x41A', '\x41B', '\x3', 
+		'\x2', '\x2', '\x2', '\x41B', '\xC9', '\x3', '\x2', '\x2', '\x2', '\x41C', 
+		'\x41A', '\x3', '\x2', '\x2', '\x2', '\x41D', '\x421', '\a', '\x62', '\x2', 
+		'\x2', '\x41E', '\x420', '\x5', '\xDC', 'o', '\x2', '\x41F', '\x41E', 
+		'\x3', '\x2', '\x2', '\x2', '\x420', '\x423', '\x3', '\x2', '\x2', '\x2', 
+		'\x421', '\x41F', '\x3', '\x2', '\x2', '\x2', '\x421', '\x422', '\x3', 
+		'\x2', '\x2', '\x2', '\x422', '\xCB', '\x3', '\x2', '\x2', '\x2', '\x423', 
+		'\x421', '\x3', '\x2', '\x2', '\x2', '\x424', '\x428', '\a', 'T', '\x2', 
+		'\x2', '\x425', '\x427', '\x5', '\xDC', 'o', '\x2', '\x426', '\x425', 
+		'\x3', '\x2', '\x2', '\x2', '\x427', '\x42A', '\x3', '\x2', '\x2', '\x2', 
+		'\x428', '\x426', '\x3', '\x2', '\x2', '\x2', '\x428', '\x429', '\x3', 
+		'\x2', '\x2', '\x2', '\x429', '\xCD', '\x3', '\x2', '\x2', '\x2', '\x42A', 
+		'\x428', '\x3', '\x2', '\x2', '\x2', '\x42B', '\x42F', '\a', 'U', '\x2', 
+		'\x2', '\x42C', '\x42E', '\x5', '\xDC', 'o', '\x2', '\x42D', '\x42C', 
+		'\x3', '\x2', '\x2', '\x2', '\x42E', '\x431', '\x3', '\x2', '\x2', '\x2', 
+		'\x42F', '\x42D', '\x3', '\x2', '\x2', '\x2', '\x42F', '\x430', '\x3', 
+		'\x2', '\x2', '\x2', '\x430', '\xCF', '\x3', '\x2', '\x2', '\x2', '\x431', 
+		'\x42F', '\x3', '\x2', '\x2', '\x2', '\x432', '\x436', '\a', 'V', '\x2', 
+		'\x2', '\x433', '\x435', '\x5', '\xDC', 'o', '\x2', '\x434', '\x433', 
+		'\x3', '\x2', '\x2', '\x2', '\x435', '\x438', '\x3', '\x2', '\x2', '\x2', 
+		'\x436', '\x434', '\x3', '\x2', '\x2', '\x2', '\x436', '\x437', '\x3', 
+		'\x2', '\x2', '\x2', '\x437', '\xD1', '\x3', '\x2', '\x2', '\x2', '\x438', 
+		'\x436', '\x3', '\x2', '\x2', '\x2', '\x439', '\x43D', '\a', '\x66', '\x2', 
+		'\x2', '\x43A', '\x43C', '\x5', '\xDC', 'o', '\x2', '\x43B', '\x43A', 
+		'\x3', '\x2', '\x2', '\x2', '\x43C', '\x43F', '\x3', '\x2', '\x2', '\x2', 
+		'\x43D', '\x43B', '\x3', '\x2', '\x2', '\x2', '\x43D', '\x43E', '\x3', 
+		'\x2', '\x2', '\x2', '\x43E', '\xD3', '\x3', '\x2', '\x2', '\x2', '\x43F', 
+		'\x43D', '\x3', '\x2', '\x2', '\x2', '\x440', '\x444', '\a', 'x', '\x2', 
+		'\x2', '\x441', '\x443', '\x5', '\xDC', 'o', '\x2', '\x442', '\x441', 
+		'\x3', '\x2', '\x2', '\x2', '\x443', '\x446', '\x3', '\x2', '\x2', '\x2', 
+		'\x444', '\x442', '\x3', '\x2', '\x2', '\x2', '\x444', '\x445', '\x3', 
+		'\x2', '\x2', '\x2', '\x445', '\xD5', '\x3', '\x2', '\x2', '\x2', '\x446', 
+		'\x444', '\x3', '\x2', '\x2', '\x2', '\x447', '\x44B', '\a', 'z', '\x2', 
+		'\x2', '\x448', '\x44A', '\x5', '\xDC', 'o', '\x2', '\x449', '\x448', 
+		'\x3', '\x2', '\x2', '\x2', '\x44A', '\x44D', '\x3', '\x2', '\x2', '\x2', 
+		'\x44B', '\x449', '\x3', '\x2', '\x2', '\x2', '\x44B', '\x44C', '\x3', 
+		'\x2', '\x2', '\x2', '\x44C', '\xD7', '\x3', '\x2', '\x2', '\x2', '\x44D', 
+		'\x44B', '\x3', '\x2', '\x2', '\x2', '\x44E', '\x452', '\a', '\x63', '\x2', 
+		'\x2', '\x44F', '\x451', '\x5', '\xDA', 'n', '\x2', '\x450', '\x44F', 
+		'\x3', '\x2', '\x2', '\x2', '\x451', '\x454', '\x3', '\x2', '\x2', '\x2', 
+		'\x452', '\x450', '\x3', '\x2', '\x2', '\x2', '\x452', '\x453', '\x3', 
+		'\x2', '\x2', '\x2', '\x453', '\xD9', '\x3', '\x2', '\x2', '\x2', '\x454', 
+		'\x452', '\x3', '\x2', '\x2', '\x2', '\x455', '\x456', '\a', '\x1E', '\x2', 
+		'\x2', '\x456', '\x458', '\a', '.', '\x2', '\x2', '\x457', '\x459', '\x5', 
+		'\xE0', 'q', '\x2', '\x458', '\x457', '\x3', '\x2', '\x2', '\x2', '\x458', 
+		'\x459', '\x3', '\x2', '\x2', '\x2', '\x459', '\x460', '\x3', '\x2', '\x2', 
+		'\x2', '\x45A', '\x45C', '\a', ',', '\x2', '\x2', '\x45B', '\x45D', '\x5', 
+		'\xE0', 'q', '\x2', '\x45C', '\x45B', '\x3', '\x2', '\x2', '\x2', '\x45C', 
+		'\x45D', '\x3', '\x2', '\x2', '\x2', '\x45D', '\x45F', '\x3', '\x2', '\x2', 
+		'\x2', '\x45E', '\x45A', '\x3', '\x2', '\x2', '\x2', '\x45F', '\x462', 
+		'\x3', '\x2', '\x2', '\x2', '\x460', '\x45E', '\x3', '\x2', '\x2', '\x2', 
+		'\x460', '\x461', '\x3', '\x2', '\x2', '\x2', '\x461', '\xDB', '\x3', 
+		'\x2', '\x2', '\x2', '\x462', '\x460', '\x3', '\x2', '\x2', '\x2', '\x463', 
+		'\x464', '\x5', '\xDE', 'p', '\x2', '\x464', '\x466', '\a', '.', '\x2', 
+		'\x2', '\x465', '\x467', '\x5', '\xE0', 'q', '\x2', '\x466', '\x465', 
+		'\x3', '\x2', '\x2', '\x2', '\x466', '\x467', '\x3', '\x2', '\x2', '\x2', 
+		'\x467', '\x46E', '\x3', '\x2', '\x2', '\x2', '\x468', '\x46A', '\a', 
+		',', '\x2', '\x2', '\x469', '\x46B', '\x5', '\xE0', 'q', '\x2', '\x46A', 
+		'\x469', '\x3', '\x2', '\x2', '\x2', '\x46A', '\x46B', '\x3', '\x2', '\x2', 
+		'\x2', '\x46B', '\x46D', '\x3', '\x2', '\x2', '\x2', '\x46C', '\x468', 
+		'\x3', '\x2', '\x2', '\x2', '\x46D', '\x470', '\x3', '\x2', '\x2', '\x2', 
+		'\x46E', '\x46C', '\x3', '\x2', '\x2', '\x2', '\x46E', '\x46F', '\x3', 
+		'\x2', '\x2', '\x2', '\x46F', '\xDD', '\x3', '\x2', '\x2', '\x2', '\x470', 
+		'\x46E', '\x3', '\x2', '\x2', '\x2', '\x471', '\x472', '\a', '(', '\x2', 
+		'\x2', '\x472', '\xDF', '\x3', '\x2', '\x2', '\x2', '\x473', '\x474', 
+		'\b', 'q', '\x1', '\x2', '\x474', '\x475', '\t', '\f', '\x2', '\x2', '\x475', 
+		'\x476', '\a', '/', '\x2', '\x2', '\x476', '\x477', '\a', '\x14', '\x2', 
+		'\x2', '\x477', '\x479', '\a', 'G', '\x2', '\x2', '\x478', '\x47A', '\x5', 
+		'\xF4', '{', '\x2', '\x479', '\x478', '\x3', '\x2', '\x2', '\x2', '\x479', 
+		'\x47A', '\x3', '\x2', '\x2', '\x2', '\x47A', '\x47B', '\x3', '\x2', '\x2', 
+		'\x2', '\x47B', '\x4DA', '\a', 'H', '\x2', '\x2', '\x47C', '\x47D', '\x5', 
+		'\x106', '\x84', '\x2', '\x47D', '\x47E', '\a', '/', '\x2', '\x2', '\x47E', 
+		'\x47F', '\x5', '\x10A', '\x86', '\x2', '\x47F', '\x4DA', '\x3', '\x2', 
+		'\x2', '\x2', '\x480', '\x481', '\x5', '\x106', '\x84', '\x2', '\x481', 
+		'\x482', '\x5', '\x102', '\x82', '\x2', '\x482', '\x483', '\x5', '\x108', 
+		'\x85', '\x2', '\x483', '\x4DA', '\x3', '\x2', '\x2', '\x2', '\x484', 
+		'\x485', '\x5', '\x106', '\x84', '\x2', '\x485', '\x486', '\x5', '\x104', 
+		'\x83', '\x2', '\x486', '\x4DA', '\x3', '\x2', '\x2', '\x2', '\x487', 
+		'\x488', '\a', '\x35', '\x2', '\x2', '\x488', '\x4DA', '\x5', '\x106', 
+		'\x84', '\x2', '\x489', '\x48A', '\a', '(', '\x2', '\x2', '\x48A', '\x48B', 
+		'\t', '\n', '\x2', '\x2', '\x48B', '\x4DA', '\a', '\x17', '\x2', '\x2', 
+		'\x48C', '\x48D', '\x5', '\xFC', '\x7F', '\x2', '\x48D', '\x48E', '\a', 
+		';', '\x2', '\x2', '\x48E', '\x491', '\x5', '\xFE', '\x80', '\x2', '\x48F', 
+		'\x490', '\a', '.', '\x2', '\x2', '\x490', '\x492', '\x5', '\xFE', '\x80', 
+		'\x2', '\x491', '\x48F', '\x3', '\x2', '\x2', '\x2', '\x491', '\x492', 
+		'\x3', '\x2', '\x2', '\x2', '\x492', '\x4DA', '\x3', '\x2', '\x2', '\x2', 
+		'\x493', '\x494', '\a', '!', '\x2', '\x2', '\x494', '\x495', '\a', 'G', 
+		'\x2', '\x2', '\x495', '\x496', '\x5', '\xFC', '\x7F', '\x2', '\x496', 
+		'\x497', '\a', 'H', '\x2', '\x2', '\x497', '\x49A', '\x5', '\xFE', '\x80', 
+		'\x2', '\x498', '\x499', '\a', '\"', '\x2', '\x2', '\x499', '\x49B', '\x5', 
+		'\xFE', '\x80', '\x2', '\x49A', '\x498', '\x3', '\x2', '\x2', '\x2', '\x49A', 
+		'\x49B', '\x3', '\x2', '\x2', '\x2', '\x49B', '\x4DA', '\x3', '\x2', '\x2', 
+		'\x2', '\x49C', '\x49D', '\a', '%', '\x2', '\x2', '\x49D', '\x4A2', '\a', 
+		'\x45', '\x2', '\x2', '\x49E', '\x4A1', '\x5', '\xE0', 'q', '\x2', '\x49F', 
+		'\x4A1', '\a', ',', '\x2', '\x2', '\x4A0', '\x49E', '\x3', '\x2', '\x2', 
+		'\x2', '\x4A0', '\x49F', '\x3', '\x2', '\x2', '\x2', '\x4A1', '\x4A4', 
+		'\x3', '\x2', '\x2', '\x2', '\x4A2', '\x4A0', '\x3', '\x2', '\x2', '\x2', 
+		'\x4A2', '\x4A3', '\x3', '\x2', '\x2', '\x2', '\x4A3', '\x4A5', '\x3', 
+		'\x2', '\x2', '\x2', '\x4A4', '\x4A2', '\x3', '\x2', '\x2', '\x2', '\x4A5', 
+		'\x4A6', '\a', '\x46', '\x2', '\x2', '\x4A6', '\x4A7', '\a', '&', '\x2', 
+		'\x2', '\x4A7', '\x4A8', '\a', 'G', '\x2', '\x2', '\x4A8', '\x4A9', '\x5', 
+		'\xFC', '\x7F', '\x2', '\x4A9', '\x4AA', '\a', 'H', '\x2', '\x2', '\x4AA', 
+		'\x4DA', '\x3', '\x2', '\x2', '\x2', '\x4AB', '\x4AC', '\a', '&', '\x2', 
+		'\x2', '\x4AC', '\x4AD', '\a', 'G', '\x2', '\x2', '\x4AD', '\x4AE', '\x5', 
+		'\xFC', '\x7F', '\x2', '\x4AE', '\x4AF', '\a', 'H', '\x2', '\x2', '\x4AF', 
+		'\x4B4', '\a', '\x45', '\x2', '\x2', '\x4B0', '\x4B3', '\x5', '\xE0', 
+		'q', '\x2', '\x4B1', '\x4B3', '\a', ',', '\x2', '\x2', '\x4B2', '\x4B0', 
+		'\x3', '\x2', '\x2', '\x2', '\x4B2', '\x4B1', '\x3', '\x2', '\x2', '\x2', 
+		'\x4B3', '\x4B6', '\x3', '\x2', '\x2', '\x2', '\x4B4', '\x4B2', '\x3', 
+		'\x2', '\x2', '\x2', '\x4B4', '\x4B5', '\x3', '\x2', '\x2', '\x2', '\x4B5', 
+		'\x4B7', '\x3', '\x2', '\x2', '\x2', '\x4B6', '\x4B4', '\x3', '\x2', '\x2', 
+		'\x2', '\x4B7', '\x4B8', '\a', '\x46', '\x2', '\x2', '\x4B8', '\x4DA', 
+		'\x3', '\x2', '\x2', '\x2', '\x4B9', '\x4BA', '\a', ' ', '\x2', '\x2', 
+		'\x4BA', '\x4BB', '\a', 'G', '\x2', '\x2', '\x4BB', '\x4BC', '\x5', '\xEA', 
+		'v', '\x2', '\x4BC', '\x4BD', '\a', 'H', '\x2', '\x2', '\x4BD', '\x4C2', 
+		'\a', '\x45', '\x2', '\x2', '\x4BE', '\x4C1', '\x5', '\xE0', 'q', '\x2', 
+		'\x4BF', '\x4C1', '\a', ',', '\x2', '\x2', '\x4C0', '\x4BE', '\x3', '\x2', 
+		'\x2', '\x2', '\x4C0', '\x4BF', '\x3', '\x2', '\x2', '\x2', '\x4C1', '\x4C4', 
+		'\x3', '\x2', '\x2', '\x2', '\x4C2', '\x4C0', '\x3', '\x2', '\x2', '\x2', 
+		'\x4C2', '\x4C3', '\x3', '\x2', '\x2', '\x2', '\x4C3', '\x4C5', '\x3', 
+		'\x2', '\x2', '\x2', '\x4C4', '\x4C2', '\x3', '\x2', '\x2', '\x2', '\x4C5', 
+		'\x4C6', '\a', '\x46', '\x2', '\x2', '\x4C6', '\x4DA', '\x3', '\x2', '\x2', 
+		'\x2', '\x4C7', '\x4CC', '\a', '\x45', '\x2', '\x2', '\x4C8', '\x4CB', 
+		'\x5', '\xE0', 'q', '\x2', '\x4C9', '\x4CB', '\a', ',', '\x2', '\x2', 
+		'\x4CA', '\x4C8', '\x3', '\x2', '\x2', '\x2', '\x4CA', '\x4C9', '\x3', 
+		'\x2', '\x2', '\x2', '\x4CB', '\x4CE', '\x3', '\x2', '\x2', '\x2', '\x4CC', 
+		'\x4CA', '\x3', '\x2', '\x2', '\x2', '\x4CC', '\x4CD', '\x3', '\x2', '\x2', 
+		'\x2', '\x4CD', '\x4CF', '\x3', '\x2', '\x2', '\x2', '\x4CE', '\x4CC', 
+		'\x3', '\x2', '\x2', '\x2', '\x4CF', '\x4DA', '\a', '\x46', '\x2', '\x2', 
+		'\x4D0', '\x4D3', '\x5', '\xF2', 'z', '\x2', '\x4D1', '\x4D2', '\a', '+', 
+		'\x2', '\x2', '\x4D2', '\x4D4', '\x5', '\xF0', 'y', '\x2', '\x4D3', '\x4D1', 
+		'\x3', '\x2', '\x2', '\x2', '\x4D3', '\x4D4', '\x3', '\x2', '\x2', '\x2', 
+		'\x4D4', '\x4DA', '\x3', '\x2', '\x2', '\x2', '\x4D5', '\x4D8', '\x5', 
+		'\xE4', 's', '\x2', '\x4D6', '\x4D8', '\x5', '\xE2', 'r', '\x2', '\x4D7', 
+		'\x4D5', '\x3', '\x2', '\x2', '\x2', '\x4D7', '\x4D6', '\x3', '\x2', '\x2', 
+		'\x2', '\x4D8', '\x4DA', '\x3', '\x2', '\x2', '\x2', '\x4D9', '\x473', 
+		'\x3', '\x2', '\x2', '\x2', '\x4D9', '\x47C', '\x3', '\x2', '\x2', '\x2', 
+		'\x4D9', '\x480', '\x3', '\x2', '\x2', '\x2', '\x4D9', '\x484', '\x3', 
+		'\x2', '\x2', '\x2', '\x4D9', '\x487', '\x3', '\x2', '\x2', '\x2', '\x4D9', 
+		'\x489', '\x3', '\x2', '\x2', '\x2', '\x4D9', '\x48C', '\x3', '\x2', '\x2', 
+		'\x2', '\x4D9', '\x493', '\x3', '\x2', '\x2', '\x2', '\x4D9', '\x49C', 
+		'\x3', '\x2', '\x2', '\x2', '\x4D9', '\x4AB', '\x3', '\x2', '\x2', '\x2', 
+		'\x4D9', '\x4B9', '\x3', '\x2', '\x2', '\x2', '\x4D9', '\x4C7', '\x3', 
+		'\x2', '\x2', '\x2', '\x4D9', '\x4D0', '\x3', '\x2', '\x2', '\x2', '\x4D9', 
+		'\x4D7', '\x3', '\x2', '\x2', '\x2', '\x4DA', '\x4EE', '\x3', '\x2', '\x2', 
+		'\x2', '\x4DB', '\x4DC', '\f', '\x12', '\x2', '\x2', '\x4DC', '\x4DD', 
+		'\a', '\x32', '\x2', '\x2', '\x4DD', '\x4E6', '\a', 'I', '\x2', '\x2', 
+		'\x4DE', '\x4E3', '\a', '(', '\x2', '\x2', '\x4DF', '\x4E0', '\a', ',', 
+		'\x2', '\x2', '\x4E0', '\x4E2', '\a', '(', '\x2', '\x2', '\x4E1', '\x4DF', 
+		'\x3', '\x2', '\x2', '\x2', '\x4E2', '\x4E5', '\x3', '\x2', '\x2', '\x2', 
+		'\x4E3', '\x4E1', '\x3', '\x2', '\x2', '\x2', '\x4E3', '\x4E4', '\x3', 
+		'\x2', '\x2', '\x2', '\x4E4', '\x4E7', '\x3', '\x2', '\x2', '\x2', '\x4E5', 
+		'\x4E3', '\x3', '\x2', '\x2', '\x2', '\x4E6', '\x4DE', '\x3', '\x2', '\x2', 
+		'\x2', '\x4E6', '\x4E7', '\x3', '\x2', '\x2', '\x2', '\x4E7', '\x4E8', 
+		'\x3', '\x2', '\x2', '\x2', '\x4E8', '\x4ED', '\a', 'J', '\x2', '\x2', 
+		'\x4E9', '\x4EA', '\f', '\x11', '\x2', '\x2', '\x4EA', '\x4EB', '\a', 
+		'>', '\x2', '\x2', '\x4EB', '\x4ED', '\a', '\x17', '\x2', '\x2', '\x4EC', 
+		'\x4DB', '\x3', '\x2', '\x2', '\x2', '\x4EC', '\x4E9', '\x3', '\x2', '\x2', 
+		'\x2', '\x4ED', '\x4F0', '\x3', '\x2', '\x2', '\x2', '\x4EE', '\x4EC', 
+		'\x3', '\x2', '\x2', '\x2', '\x4EE', '\x4EF', '\x3', '\x2', '\x2', '\x2', 
+		'\x4EF', '\xE1', '\x3', '\x2', '\x2', '\x2', '\x4F0', '\x4EE', '\x3', 
+		'\x2', '\x2', '\x2', '\x4F1', '\x4F2', '\a', '\x1F', '\x2', '\x2', '\x4F2', 
+		'\x4F3', '\a', 'G', '\x2', '\x2', '\x4F3', '\x4F4', '\x5', '\xE6', 't', 
+		'\x2', '\x4F4', '\x4F5', '\a', 'H', '\x2', '\x2', '\x4F5', '\x4F6', '\a', 
+		'/', '\x2', '\x2', '\x4F6', '\x4F7', '\x5', '\xE8', 'u', '\x2', '\x4F7', 
+		'\xE3', '\x3', '\x2', '\x2', '\x2', '\x4F8', '\x505', '\a', '(', '\x2', 
+		'\x2', '\x4F9', '\x502', '\a', 'G', '\x2', '\x2', '\x4FA', '\x4FF', '\x5', 
+		'\xF4', '{', '\x2', '\x4FB', '\x4FC', '\a', ',', '\x2', '\x2', '\x4FC', 
+		'\x4FE', '\x5', '\xF4', '{', '\x2', '\x4FD', '\x4FB', '\x3', '\x2', '\x2', 
+		'\x2', '\x4FE', '\x501', '\x3', '\x2', '\x2', '\x2', '\x4FF', '\x4FD', 
+		'\x3', '\x2', '\x2', '\x2', '\x4FF', '\x500', '\x3', '\x2', '\x2', '\x2', 
+		'\x500', '\x503', '\x3', '\x2', '\x2', '\x2', '\x501', '\x4FF', '\x3', 
+		'\x2', '\x2', '\x2', '\x502', '\x4FA', '\x3', '\x2', '\x2', '\x2', '\x502', 
+		'\x503', '\x3', '\x2', '\x2', '\x2', '\x503', '\x504', '\x3', '\x2', '\x2', 
+		'\x2', '\x504', '\x506', '\a', 'H', '\x2', '\x2', '\x505', '\x4F9', '\x3', 
+		'\x2', '\x2', '\x2', '\x505', '\x506', '\x3', '\x2', '\x2', '\x2', '\x506', 
+		'\xE5', '\x3', '\x2', '\x2', '\x2', '\x507', '\x508', '\x5', '\x11C', 
+		'\x8F', '\x2', '\x508', '\x509', '\x5', '\x110', '\x89', '\x2', '\x509', 
+		'\x50D', '\x3', '\x2', '\x2', '\x2', '\x50A', '\x50D', '\x5', '\x11C', 
+		'\x8F', '\x2', '\x50B', '\x50D', '\x5', '\xE4', 's', '\x2', '\x50C', '\x507', 
+		'\x3', '\x2', '\x2', '\x2', '\x50C', '\x50A', '\x3', '\x2', '\x2', '\x2', 
+		'\x50C', '\x50B', '\x3', '\x2', '\x2', '\x2', '\x50D', '\xE7', '\x3', 
+		'\x2', '\x2', '\x2', '\x50E', '\x50F', '\a', 'I', '\x2', '\x2', '\x50F', 
+		'\x514', '\a', '(', '\x2', '\x2', '\x510', '\x511', '\a', ',', '\x2', 
+		'\x2', '\x511', '\x513', '\a', '(', '\x2', '\x2', '\x512', '\x510', '\x3', 
+		'\x2', '\x2', '\x2', '\x513', '\x516', '\x3', '\x2', '\x2', '\x2', '\x514', 
+		'\x512', '\x3', '\x2', '\x2', '\x2', '\x514', '\x515', '\x3', '\x2', '\x2', 
+		'\x2', '\x515', '\x517', '\x3', '\x2', '\x2', '\x2', '\x516', '\x514', 
+		'\x3', '\x2', '\x2', '\x2', '\x517', '\x518', '\a', 'J', '\x2', '\x2', 
+		'\x518', '\xE9', '\x3', '\x2', '\x2', '\x2', '\x519', '\x51A', '\a', '(', 
+		'\x2', '\x2', '\x51A', '\x51B', '\a', '$', '\x2', '\x2', '\x51B', '\x51C', 
+		'\a', 'I', '\x2', '\x2', '\x51C', '\x51D', '\x5', '\xEC', 'w', '\x2', 
+		'\x51D', '\x51E', '\a', '-', '\x2', '\x2', '\x51E', '\x51F', '\x5', '\xEC', 
+		'w', '\x2', '\x51F', '\x522', '\a', 'J', '\x2', '\x2', '\x520', '\x521', 
+		'\a', '#', '\x2', '\x2', '\x521', '\x523', '\x5', '\xEE', 'x', '\x2', 
+		'\x522', '\x520', '\x3', '\x2', '\x2', '\x2', '\x522', '\x523', '\x3', 
+		'\x2', '\x2', '\x2', '\x523', '\xEB', '\x3', '\x2', '\x2', '\x2', '\x524', 
+		'\x525', '\t', '\x3', '\x2', '\x2', '\x525', '\xED', '\x3', '\x2', '\x2', 
+		'\x2', '\x526', '\x529', '\a', '(', '\x2', '\x2', '\x527', '\x529', '\x5', 
+		'\x118', '\x8D', '\x2', '\x528', '\x526', '\x3', '\x2', '\x2', '\x2', 
+		'\x528', '\x527', '\x3', '\x2', '\x2', '\x2', '\x529', '\xEF', '\x3', 
+		'\x2', '\x2', '\x2', '\x52A', '\x52B', '\t', '\r', '\x2', '\x2', '\x52B', 
+		'\xF1', '\x3', '\x2', '\x2', '\x2', '\x52C', '\x52D', '\t', '\xE', '\x2', 
+		'\x2', '\x52D', '\xF3', '\x3', '\x2', '\x2', '\x2', '\x52E', '\x533', 
+		'\x5', '\xF6', '|', '\x2', '\x52F', '\x533', '\x5', '\xFA', '~', '\x2', 
+		'\x530', '\x533', '\x5', '\xF8', '}', '\x2', '\x531', '\x533', '\x5', 
+		'\x118', '\x8D', '\x2', '\x532', '\x52E', '\x3', '\x2', '\x2', '\x2', 
+		'\x532', '\x52F', '\x3', '\x2', '\x2', '\x2', '\x532', '\x530', '\x3', 
+		'\x2', '\x2', '\x2', '\x532', '\x531', '\x3', '\x2', '\x2', '\x2', '\x533', 
+		'\xF5', '\x3', '\x2', '\x2', '\x2', '\x534', '\x539', '\a', '(', '\x2', 
+		'\x2', '\x535', '\x536', '\a', '.', '\x2', '\x2', '\x536', '\x538', '\a', 
+		'(', '\x2', '\x2', '\x537', '\x535', '\x3', '\x2', '\x2', '\x2', '\x538', 
+		'\x53B', '\x3', '\x2', '\x2', '\x2', '\x539', '\x537', '\x3', '\x2', '\x2', 
+		'\x2', '\x539', '\x53A', '\x3', '\x2', '\x2', '\x2', '\x53A', '\x53D', 
+		'\x3', '\x2', '\x2', '\x2', '\x53B', '\x539', '\x3', '\x2', '\x2', '\x2', 
+		'\x53C', '\x53E', '\a', '\x43', '\x2', '\x2', '\x53D', '\x53C', '\x3', 
+		'\x2', '\x2', '\x2', '\x53D', '\x53E', '\x3', '\x2', '\x2', '\x2', '\x53E', 
+		'\xF7', '\x3', '\x2', '\x2', '\x2', '\x53F', '\x540', '\a', '+', '\x2', 
+		'\x2', '\x540', '\x541', '\a', '\x17', '\x2', '\x2', '\x541', '\xF9', 
+		'\x3', '\x2', '\x2', '\x2', '\x542', '\x543', '\t', '\xF', '\x2', '\x2', 
+		'\x543', '\xFB', '\x3', '\x2', '\x2', '\x2', '\x544', '\x545', '\x5', 
+		'\x106', '\x84', '\x2', '\x545', '\x546', '\x5', '\x100', '\x81', '\x2', 
+		'\x546', '\x547', '\x5', '\x108', '\x85', '\x2', '\x547', '\x557', '\x3', 
+		'\x2', '\x2', '\x2', '\x548', '\x549', '\x5', '\xE4', 's', '\x2', '\x549', 
+		'\x54A', '\x5', '\x100', '\x81', '\x2', '\x54A', '\x54B', '\x5', '\x108', 
+		'\x85', '\x2', '\x54B', '\x557', '\x3', '\x2', '\x2', '\x2', '\x54C', 
+		'\x557', '\x5', '\xE4', 's', '\x2', '\x54D', '\x54E', '\a', '\x35', '\x2', 
+		'\x2', '\x54E', '\x557', '\x5', '\xE4', 's', '\x2', '\x54F', '\x550', 
+		'\x5', '\x11C', '\x8F', '\x2', '\x550', '\x551', '\x5', '\x110', '\x89', 
+		'\x2', '\x551', '\x557', '\x3', '\x2', '\x2', '\x2', '\x552', '\x553', 
+		'\a', '\x35', '\x2', '\x2', '\x553', '\x554', '\x5', '\x11C', '\x8F', 
+		'\x2', '\x554', '\x555', '\x5', '\x110', '\x89', '\x2', '\x555', '\x557', 
+		'\x3', '\x2', '\x2', '\x2', '\x556', '\x544', '\x3', '\x2', '\x2', '\x2', 
+		'\x556', '\x548', '\x3', '\x2', '\x2', '\x2', '\x556', '\x54C', '\x3', 
+		'\x2', '\x2', '\x2', '\x556', '\x54D', '\x3', '\x2', '\x2', '\x2', '\x556', 
+		'\x54F', '\x3', '\x2', '\x2', '\x2', '\x556', '\x552', '\x3', '\x2', '\x2', 
+		'\x2', '\x557', '\xFD', '\x3', '\x2', '\x2', '\x2', '\x558', '\x563', 
+		'\a', '(', '\x2', '\x2', '\x559', '\x55E', '\a', '\x45', '\x2', '\x2', 
+		'\x55A', '\x55D', '\x5', '\xE0', 'q', '\x2', '\x55B', '\x55D', '\a', ',', 
+		'\x2', '\x2', '\x55C', '\x55A', '\x3', '\x2', '\x2', '\x2', '\x55C', '\x55B', 
+		'\x3', '\x2', '\x2', '\x2', '\x55D', '\x560', '\x3', '\x2', '\x2', '\x2', 
+		'\x55E', '\x55C', '\x3', '\x2', '\x2', '\x2', '\x55E', '\x55F', '\x3', 
+		'\x2', '\x2', '\x2', '\x55F', '\x561', '\x3', '\x2', '\x2', '\x2', '\x560', 
+		'\x55E', '\x3', '\x2', '\x2', '\x2', '\x561', '\x563', '\a', '\x46', '\x2', 
+		'\x2', '\x562', '\x558', '\x3', '\x2', '\x2', '\x2', '\x562', '\x559', 
+		'\x3', '\x2', '\x2', '\x2', '\x563', '\xFF', '\x3', '\x2', '\x2', '\x2', 
+		'\x564', '\x565', '\t', '\x10', '\x2', '\x2', '\x565', '\x101', '\x3', 
+		'\x2', '\x2', '\x2', '\x566', '\x567', '\t', '\x11', '\x2', '\x2', '\x567', 
+		'\x103', '\x3', '\x2', '\x2', '\x2', '\x568', '\x569', '\t', '\x12', '\x2', 
+		'\x2', '\x569', '\x105', '\x3', '\x2', '\x2', '\x2', '\x56A', '\x571', 
+		'\a', '(', '\x2', '\x2', '\x56B', '\x571', '\a', '\r', '\x2', '\x2', '\x56C', 
+		'\x571', '\a', '\f', '\x2', '\x2', '\x56D', '\x571', '\a', '\x1A', '\x2', 
+		'\x2', '\x56E', '\x571', '\x5', '\x10E', '\x88', '\x2', '\x56F', '\x571', 
+		'\x5', '\x112', '\x8A', '\x2', '\x570', '\x56A', '\x3', '\x2', '\x2', 
+		'\x2', '\x570', '\x56B', '\x3', '\x2', '\x2', '\x2', '\x570', '\x56C', 
+		'\x3', '\x2', '\x2', '\x2', '\x570', '\x56D', '\x3', '\x2', '\x2', '\x2', 
+		'\x570', '\x56E', '\x3', '\x2', '\x2', '\x2', '\x570', '\x56F', '\x3', 
+		'\x2', '\x2', '\x2', '\x571', '\x107', '\x3', '\x2', '\x2', '\x2', '\x572', 
+		'\x573', '\a', '(', '\x2', '\x2', '\x573', '\x574', '\a', 'I', '\x2', 
+		'\x2', '\x574', '\x575', '\x5', '\x11A', '\x8E', '\x2', '\x575', '\x576', 
+		'\a', 'J', '\x2', '\x2', '\x576', '\x577', '\a', 'I', '\x2', '\x2', '\x577', 
+		'\x578', '\x5', '\x11A', '\x8E', '\x2', '\x578', '\x579', '\a', 'J', '\x2', 
+		'\x2', '\x579', '\x58B', '\x3', '\x2', '\x2', '\x2', '\x57A', '\x58B', 
+		'\a', '(', '\x2', '\x2', '\x57B', '\x58B', '\a', '\r', '\x2', '\x2', '\x57C', 
+		'\x58B', '\a', '\f', '\x2', '\x2', '\x57D', '\x58B', '\a', '\x19', '\x2', 
+		'\x2', '\x57E', '\x58B', '\x5', '\x10E', '\x88', '\x2', '\x57F', '\x58B', 
+		'\a', '\x1A', '\x2', '\x2', '\x580', '\x582', '\a', '\x31', '\x2', '\x2', 
+		'\x581', '\x580', '\x3', '\x2', '\x2', '\x2', '\x581', '\x582', '\x3', 
+		'\x2', '\x2', '\x2', '\x582', '\x583', '\x3', '\x2', '\x2', '\x2', '\x583', 
+		'\x58B', '\a', '\x17', '\x2', '\x2', '\x584', '\x58B', '\a', '\x18', '\x2', 
+		'\x2', '\x585', '\x58B', '\x5', '\xE4', 's', '\x2', '\x586', '\x58B', 
+		'\x5', '\x110', '\x89', '\x2', '\x587', '\x588', '\a', '\x35', '\x2', 
+		'\x2', '\x588', '\x58B', '\x5', '\x108', '\x85', '\x2', '\x589', '\x58B', 
+		'\a', '\x14', '\x2', '\x2', '\x58A', '\x572', '\x3', '\x2', '\x2', '\x2', 
+		'\x58A', '\x57A', '\x3', '\x2', '\x2', '\x2', '\x58A', '\x57B', '\x3', 
+		'\x2', '\x2', '\x2', '\x58A', '\x57C', '\x3', '\x2', '\x2', '\x2', '\x58A', 
+		'\x57D', '\x3', '\x2', '\x2', '\x2', '\x58A', '\x57E', '\x3', '\x2', '\x2', 
+		'\x2', '\x58A', '\x57F', '\x3', '\x2', '\x2', '\x2', '\x58A', '\x581', 
+		'\x3', '\x2', '\x2', '\x2', '\x58A', '\x584', '\x3', '\x2', '\x2', '\x2', 
+		'\x58A', '\x585', '\x3', '\x2', '\x2', '\x2', '\x58A', '\x586', '\x3', 
+		'\x2', '\x2', '\x2', '\x58A', '\x587', '\x3', '\x2', '\x2', '\x2', '\x58A', 
+		'\x589', '\x3', '\x2', '\x2', '\x2', '\x58B', '\x109', '\x3', '\x2', '\x2', 
+		'\x2', '\x58C', '\x58D', '\x5', '\x108', '\x85', '\x2', '\x58D', '\x58E', 
+		'\x5', '\x10C', '\x87', '\x2', '\x58E', '\x58F', '\x5', '\x108', '\x85', 
+		'\x2', '\x58F', '\x10B', '\x3', '\x2', '\x2', '\x2', '\x590', '\x591', 
+		'\t', '\x13', '\x2', '\x2', '\x591', '\x10D', '\x3', '\x2', '\x2', '\x2', 
+		'\x592', '\x593', '\t', '\x14', '\x2', '\x2', '\x593', '\x598', '\x5', 
+		'\x11C', '\x8F', '\x2', '\x594', '\x596', '\a', ',', '\x2', '\x2', '\x595', 
+		'\x594', '\x3', '\x2', '\x2', '\x2', '\x595', '\x596', '\x3', '\x2', '\x2', 
+		'\x2', '\x596', '\x597', '\x3', '\x2', '\x2', '\x2', '\x597', '\x599', 
+		'\x5', '\x11C', '\x8F', '\x2', '\x598', '\x595', '\x3', '\x2', '\x2', 
+		'\x2', '\x599', '\x59A', '\x3', '\x2', '\x2', '\x2', '\x59A', '\x598', 
+		'\x3', '\x2', '\x2', '\x2', '\x59A', '\x59B', '\x3', '\x2', '\x2', '\x2', 
+		'\x59B', '\x59C', '\x3', '\x2', '\x2', '\x2', '\x59C', '\x59D', '\t', 
+		'\x15', '\x2', '\x2', '\x59D', '\x10F', '\x3', '\x2', '\x2', '\x2', '\x59E', 
+		'\x5A3', '\a', 'I', '\x2', '\x2', '\x59F', '\x5A2', '\x5', '\x11A', '\x8E', 
+		'\x2', '\x5A0', '\x5A2', '\a', ',', '\x2', '\x2', '\x5A1', '\x59F', '\x3', 
+		'\x2', '\x2', '\x2', '\x5A1', '\x5A0', '\x3', '\x2', '\x2', '\x2', '\x5A2', 
+		'\x5A5', '\x3', '\x2', '\x2', '\x2', '\x5A3', '\x5A1', '\x3', '\x2', '\x2', 
+		'\x2', '\x5A3', '\x5A4', '\x3', '\x2', '\x2', '\x2', '\x5A4', '\x5A6', 
+		'\x3', '\x2', '\x2', '\x2', '\x5A5', '\x5A3', '\x3', '\x2', '\x2', '\x2', 
+		'\x5A6', '\x5A7', '\a', 'J', '\x2', '\x2', '\x5A7', '\x111', '\x3', '\x2', 
+		'\x2', '\x2', '\x5A8', '\x5A9', '\a', 'I', '\x2', '\x2', '\x5A9', '\x5AE', 
+		'\x5', '\x11E', '\x90', '\x2', '\x5AA', '\x5AB', '\a', ',', '\x2', '\x2', 
+		'\x5AB', '\x5AD', '\x5', '\x11E', '\x90', '\x2', '\x5AC', '\x5AA', '\x3', 
+		'\x2', '\x2', '\x2', '\x5AD', '\x5B0', '\x3', '\x2', '\x2', '\x2', '\x5AE', 
+		'\x5AC', '\x3', '\x2', '\x2', '\x2', '\x5AE', '\x5AF', '\x3', '\x2', '\x2', 
+		'\x2', '\x5AF', '\x5B1', '\x3', '\x2', '\x2', '\x2', '\x5B0', '\x5AE', 
+		'\x3', '\x2', '\x2', '\x2', '\x5B1', '\x5B2', '\a', 'J', '\x2', '\x2', 
+		'\x5B2', '\x113', '\x3', '\x2', '\x2', '\x2', '\x5B3', '\x5B4', '\a', 
+		'(', '\x2', '\x2', '\x5B4', '\x115', '\x3', '\x2', '\x2', '\x2', '\x5B5', 
+		'\x5B8', '\a', '(', '\x2', '\x2', '\x5B6', '\x5B7', '\a', '/', '\x2', 
+		'\x2', '\x5B7', '\x5B9', '\a', '(', '\x2', '\x2', '\x5B8', '\x5B6', '\x3', 
+		'\x2', '\x2', '\x2', '\x5B8', '\x5B9', '\x3', '\x2', '\x2', '\x2', '\x5B9', 
+		'\x117', '\x3', '\x2', '\x2', '\x2', '\x5BA', '\x5BC', '\a', '\x31', '\x2', 
+		'\x2', '\x5BB', '\x5BA', '\x3', '\x2', '\x2', '\x2', '\x5BB', '\x5BC', 
+		'\x3', '\x2', '\x2', '\x2', '\x5BC', '\x5BD', '\x3', '\x2', '\x2', '\x2', 
+		'\x5BD', '\x5BE', '\a', '\x17', '\x2', '\x2', '\x5BE', '\x119', '\x3', 
+		'\x2', '\x2', '\x2', '\x5BF', '\x5C0', '\t', '\x3', '\x2', '\x2', '\x5C0', 
+		'\x11B', '\x3', '\x2', '\x2', '\x2', '\x5C1', '\x5C2', '\t', '\x16', '\x2', 
+		'\x2', '\x5C2', '\x11D', '\x3', '\x2', '\x2', '\x2', '\x5C3', '\x5C4', 
+		'\t', '\f', '\x2', '\x2', '\x5C4', '\x11F', '\x3', '\x2', '\x2', '\x2', 
+		'\x99', '\x155', '\x157', '\x160', '\x171', '\x17A', '\x17F', '\x183', 
+		'\x186', '\x198', '\x19F', '\x1AC', '\x1B1', '\x1B6', '\x1BC', '\x1CB', 
+		'\x1D5', '\x1E0', '\x1E9', '\x1EF', '\x1F5', '\x1FD', '\x206', '\x20C', 
+		'\x213', '\x21A', '\x221', '\x228', '\x230', '\x237', '\x23E', '\x245', 
+		'\x24C', '\x253', '\x25B', '\x262', '\x267', '\x271', '\x276', '\x284', 
+		'\x295', '\x29D', '\x2A6', '\x2AD', '\x2B4', '\x2BB', '\x2C2', '\x2C9', 
+		'\x2D1', '\x2D5', '\x2DC', '\x2E2', '\x2E9', '\x2EE', '\x2F4', '\x2FC', 
+		'\x307', '\x312', '\x319', '\x320', '\x327', '\x32E', '\x335', '\x33C', 
+		'\x343', '\x34A', '\x352', '\x356', '\x361', '\x368', '\x370', '\x372', 
+		'\x37A', '\x37C', '\x383', '\x389', '\x393', '\x396', '\x39C', '\x3A2', 
+		'\x3A9', '\x3B1', '\x3BA', '\x3C1', '\x3C9', '\x3D6', '\x3DD', '\x3E6', 
+		'\x3EC', '\x3F3', '\x3FD', '\x400', '\x407', '\x40B', '\x411', '\x41A', 
+		'\x421', '\x428', '\x42F', '\x436', '\x43D', '\x444', '\x44B', '\x452', 
+		'\x458', '\x45C', '\x460', '\x466', '\x46A', '\x46E', '\x479', '\x491', 
+		'\x49A', '\x4A0', '\x4A2', '\x4B2', '\x4B4', '\x4C0', '\x4C2', '\x4CA', 
+		'\x4CC', '\x4D3', '\x4D7', '\x4D9', '\x4E3', '\x4E6', '\x4EC', '\x4EE', 
+		'\x4FF', '\x502', '\x505', '\x50C', '\x514', '\x522', '\x528', '\x532', 
+		'\x539', '\x53D', '\x556', '\x55C', '\x55E', '\x562', '\x570', '\x581', 
+		'\x58A', '\x595', '\x59A', '\x5A1', '\x5A3', '\x5AE', '\x5B8', '\x5BB',
 	};
 
 	public static readonly ATN _ATN =

@@ -39,17 +39,17 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitAction_file_section([NotNull] QCodeParser.Action_file_sectionContext context)
         {
-            return EnterSection(SectionId.ACTION, context.ACTION_SECTION(), context.voice_file());
+            return EnterSection(SectionId.ACTION_FILE, context.ACTION_SECTION(), context.voice_file());
         }
 
         public override IElement VisitAction_mark_section([NotNull] QCodeParser.Action_mark_sectionContext context)
         {
-            return EnterSection(SectionId.ACTION_MARK, context.ACTIONMARK_SECTION(), context.mark_stmt());
+            return EnterSection(SectionId.ACTIONMARK_STATE, context.ACTIONMARK_SECTION(), context.mark_stmt());
         }
 
         public override IElement VisitPwmio_mark_section([NotNull] QCodeParser.Pwmio_mark_sectionContext context)
         {
-            return EnterSection(SectionId.PWMIO_MARK, context.PWMIO_MARK_SECTION(), context.mark_stmt());
+            return EnterSection(SectionId.PWMIO_MARK_STATE, context.PWMIO_MARK_SECTION(), context.mark_stmt());
         }
 
         public override IElement VisitAsm_section([NotNull] QCodeParser.Asm_sectionContext context)
@@ -813,7 +813,7 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitEnvelope_section([NotNull] QCodeParser.Envelope_sectionContext context)
         {
-            return EnterSection(SectionId.ENVELOPE, context.ENVELOPE_SECTION(), context.file_option_stmt());
+            return EnterSection(SectionId.ENVELOPE_FILE, context.ENVELOPE_SECTION(), context.file_option_stmt());
         }
 
         public override IElement VisitFor_decl([NotNull] QCodeParser.For_declContext context)
@@ -1070,7 +1070,7 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitInstrument_section([NotNull] QCodeParser.Instrument_sectionContext context)
         {
-            return EnterSection(SectionId.INSTRUMENT, context.INSTRUMENT_SECTION(), context.voice_file());
+            return EnterSection(SectionId.INSTRUMENT_FILE, context.INSTRUMENT_SECTION(), context.voice_file());
         }
 
         public override IElement VisitInupt_state_down_path([NotNull] QCodeParser.Inupt_state_down_pathContext context)
@@ -1444,22 +1444,22 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitMdb_section([NotNull] QCodeParser.Mdb_sectionContext context)
         {
-            return EnterSection(SectionId.MDB, context.MDB_SECTION(), context.file_stmt());
+            return EnterSection(SectionId.MELODY_DATABASE, context.MDB_SECTION(), context.file_stmt());
         }
 
         public override IElement VisitMelody_mark_section([NotNull] QCodeParser.Melody_mark_sectionContext context)
         {
-            return EnterSection(SectionId.MELODY_MAKR, context.MELODYMARK_STATE_SECTION(), context.mark_stmt());
+            return EnterSection(SectionId.MELODYMARK_STATE, context.MELODYMARK_STATE_SECTION(), context.mark_stmt());
         }
 
         public override IElement VisitMusic_file_section([NotNull] QCodeParser.Music_file_sectionContext context)
         {
-            return EnterSection(SectionId.MUSIC, context.MUSIC_SECTION(), context.voice_file());
+            return EnterSection(SectionId.MUSIC_FILE, context.MUSIC_SECTION(), context.voice_file());
         }
 
         public override IElement VisitNoteon_section([NotNull] QCodeParser.Noteon_sectionContext context)
         {
-            return EnterSection(SectionId.NOTEON, context.NOTEON_SECTION(), context.mark_stmt());
+            return EnterSection(SectionId.NOTEON_STATE, context.NOTEON_SECTION(), context.mark_stmt());
         }
 
         public override IElement VisitOption_assign([NotNull] QCodeParser.Option_assignContext context)
@@ -2467,7 +2467,7 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitVoice_file_section([NotNull] QCodeParser.Voice_file_sectionContext context)
         {
-            return EnterSection(SectionId.VOICE, context.VOICE_FILE_SECTION(), context.voice_file());
+            return EnterSection(SectionId.VOICE_FILE, context.VOICE_FILE_SECTION(), context.voice_file());
         }
 
         /// <summary>
@@ -2564,12 +2564,12 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitLedstring_section([NotNull] QCodeParser.Ledstring_sectionContext context)
         {
-            return EnterSection(SectionId.LEDSTRING, context.LEDSTRING_SECTION(), context.file_option_stmt());
+            return EnterSection(SectionId.LED_STRING, context.LEDSTRING_SECTION(), context.file_option_stmt());
         }
 
         public override IElement VisitLedstrip_section([NotNull] QCodeParser.Ledstrip_sectionContext context)
         {
-            return EnterSection(SectionId.LEDSTRIP, context.LEDSTRIP_SECTION(), context.ledstrip_stmt());
+            return EnterSection(SectionId.LED_STRIP, context.LEDSTRIP_SECTION(), context.ledstrip_stmt());
         }
 
         public override IElement VisitLedstrip_stmt([NotNull] QCodeParser.Ledstrip_stmtContext context)
@@ -2631,7 +2631,7 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitWave_mark_section([NotNull] QCodeParser.Wave_mark_sectionContext context)
         {
-            return EnterSection(SectionId.WAVE_MARK, context.WAVE_MARK_SECTION(), context.mark_stmt());
+            return EnterSection(SectionId.WAVEMARK_STATE, context.WAVE_MARK_SECTION(), context.mark_stmt());
         }
 
         public override IElement VisitPwmio_section([NotNull] QCodeParser.Pwmio_sectionContext context)

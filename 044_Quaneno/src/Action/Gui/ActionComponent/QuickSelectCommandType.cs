@@ -22,5 +22,19 @@ namespace Quaneno.Action.Gui.ActionComponent
     RightSideToLeft, //右邊到左邊
 
     RightSideToRight, //右邊到右邊
+
+    // The other names callers use for the same commands.
+    SelectedRangeInward = AdjustSelectionInward,
+    SelectedRangeOutward = AdjustSelectionOutward,
+    SelectedRangeLeftSideToLeft = LeftSideToLeft,
+    SelectedRangeLeftSideToRight = LeftSideToRight,
+    SelectedRangeRightSideToLeft = RightSideToLeft,
+    SelectedRangeRightSideToRight = RightSideToRight,
+    QselInward = AdjustSelectionInward,
+    QselOutward = AdjustSelectionOutward,
+    QselLeft2Left = LeftSideToLeft,
+    QselLeft2Right = LeftSideToRight,
+    QselRight2Left = RightSideToLeft,
+    QselRight2Right = RightSideToRight,
   }
 }

@@ -11,6 +11,11 @@ namespace Quaneno.Action.Gui.ActionComponent
     /// Decides whether one or several sections or nodes can be selected.
     /// </summary>
     Single,  // 單選
-    Multiple // 複選
+    Multiple, // 複選
+
+    // The other names callers use: one channel alone, or the whole picked family.
+    Alone = Single,
+    Family = Multiple,
+    MultiSelected = Multiple
   }
 }

@@ -15,21 +15,21 @@ using QUT.Gppg;
 namespace Quaneno.Assembly.Asm.TELTENIX.Parse
 {
 [GeneratedCodeAttribute( "Gardens Point Parser Generator", "1.5.2")]
-internal class TELTENIXParser: QUT.Gppg.ShiftReduceParser<Quaneno.Assembly.Asm.Parser.IElement, Quaneno.Assembly.Asm.Parser.ParsingLocation>
+internal class TELTENIXParser: QUT.Gppg.ShiftReduceParser<Quaneno.Assembly.Asm.Parser.IElement, ParsingLocation>
 {
   private readonly TELTENIXAssemblingContext _context;
   private readonly TELTENIXLexer _lexer;
   internal TELTENIXParser(TELTENIXLexer scanner, TELTENIXAssemblingContext context) : base(scanner) { _lexer = scanner; _context = context; }
 
-  private void DoSmt(Quaneno.Assembly.Asm.Parser.IStatement statement)
+  private void DoSmt(IStatement statement)
   {
     _context.DoStatement(statement);
   }
-  private void ProcessInstruction(Quaneno.Assembly.Asm.Parser.ParsingLocation telteNixParsingLocation, string command, params Quaneno.Assembly.Asm.Parser.IExpression[] exprs)
+  private void ProcessInstruction(ParsingLocation telteNixParsingLocation, string command, params IExpression[] exprs)
   {
     _context.DoStatement(new GeneralStatement(telteNixParsingLocation, command, exprs));
   }
-	private void ProgressChange(Quaneno.Assembly.Asm.Parser.ParsingLocation location)
+	private void ProgressChange(ParsingLocation location)
 	{
 		var pro = 0d;
 		if (location.File == 1) {
@@ -40,7 +40,7 @@ internal class TELTENIXParser: QUT.Gppg.ShiftReduceParser<Quaneno.Assembly.Asm.P
 		_context.UpdateLineNumber(location, pro);
 	}	
 
-	private Quaneno.Assembly.Asm.Parser.IStatement SetCpu(ParsingLocation srcLoc, IdToken cpuName)
+	private IStatement SetCpu(ParsingLocation srcLoc, IdToken cpuName)
 	{
 		if (cpuName.Text.Equals("6502", StringComparison.OrdinalIgnoreCase))
 		{

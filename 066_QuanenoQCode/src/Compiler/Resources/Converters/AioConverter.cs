@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 				convProg.ProgressChange(p.ProgressPercentage);
 
 			Dictionary<string, List<byte>> vdxDatas;
-			ActionConvertResult convResult = aioConverter.Convert(settings, channelGroup, out vdxDatas);
+			var convResult = aioConverter.Convert(settings, channelGroup, out vdxDatas);
 			if(convResult.Result == ConverterResults.Fail)
 			{
 				VdxConvertResult result = new VdxConvertResult(slot){ Success = false };

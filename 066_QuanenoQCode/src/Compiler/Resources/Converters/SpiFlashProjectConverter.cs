@@ -61,7 +61,7 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 			}
 
 			// 变更MIDI设定
-			FileOutputStreamProvider fileProvider = new FileOutputStreamProvider(Path.GetDirectoryName(destFilename));
+			Quaneno.MIDIConverter.FileOutputStreamProvider fileProvider = new Quaneno.MIDIConverter.FileOutputStreamProvider(Path.GetDirectoryName(destFilename));
 			// SystemClock is multiplied by 1,000,000 here, so 48 becomes 48000000.
 			MidiConfigService.GenerateMidiConfigData(
 				fileProvider, MaskRomManager.GetBody(cfg.Body), cfg.SystemClock * 1000 * 1000,

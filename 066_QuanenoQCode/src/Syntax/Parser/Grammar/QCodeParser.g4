@@ -314,11 +314,12 @@ cmd
     | DO LBRACE ( cmd | COMMA )* RBRACE WHILE LQUOTE cond_expr RQUOTE   # cmd_do_while
     | WHILE LQUOTE cond_expr RQUOTE LBRACE ( cmd | COMMA )* RBRACE      # cmd_while
     | FOR LQUOTE for_decl RQUOTE LBRACE ( cmd | COMMA )* RBRACE         # cmd_for
-    | SWITCH LQUOTE switch_cond RQUOTE EQU switch_path_list             # cmd_switch
     | LBRACE ( cmd | COMMA )* RBRACE                                    # cmd_block
     | simple_file ( AT simple_ch )?                                     # cmd_simple_play
-    | cmd_func_call                                                     # cmd_func
+    | ( cmd_func_call | cmd_switch )                                    # cmd_func
     ;
+
+cmd_switch : SWITCH LQUOTE switch_cond RQUOTE EQU switch_path_list ;
 
 cmd_func_call : ID ( LQUOTE ( cmd_arg ( COMMA cmd_arg )* )? RQUOTE )? ;
 

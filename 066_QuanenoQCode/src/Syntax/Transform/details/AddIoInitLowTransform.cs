@@ -265,7 +265,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             {
                 ret.Add(new PinSetting("Direction", "input"));
 
-                if (pin.InputMode != PinInputMode.DEFAULT)
+                if (pin.InputMode != PinInputMode.UNKNOWN)
                 {
                     ret.Add(new PinSetting("InputType", convert(pin.InputMode)));
                 }

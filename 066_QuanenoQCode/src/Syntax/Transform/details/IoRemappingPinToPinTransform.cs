@@ -29,10 +29,10 @@ namespace Quaneno.QCode.Syntax.Transform.details
                 case QCodeParser.PIN:
                     orgPin = PinName.Get(node.GetText());
                     break;
-                case QCodeParser.PIN_GND:
+                case QCodeParser.GND:
                     orgPin = PinName.GND;
                     break;
-                case QCodeParser.PIN_VDD:
+                case QCodeParser.VDD:
                     orgPin = PinName.VDD;
                     break;
 

@@ -176,7 +176,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
         {
             var commaTokenPrev = SyntaxTreeUtility.SearchNormalTokenLeft(Tokens, start.TokenIndex - 1, QCodeLexer.COMMA);
             var commaTokenNext = SyntaxTreeUtility.SearchNormalTokenRight(Tokens, stop.TokenIndex + 1, QCodeLexer.COMMA);
-            var closeBlockTokenNext = SyntaxTreeUtility.SearchNormalTokenRight(Tokens, stop.TokenIndex + 1, QCodeLexer.RBLOCK);
+            var closeBlockTokenNext = SyntaxTreeUtility.SearchNormalTokenRight(Tokens, stop.TokenIndex + 1, QCodeLexer.RBRACE);
             if (commaTokenPrev == null)
             {
                 if (commaTokenNext != null)
@@ -232,7 +232,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             for (int commaPrevIndex = start.TokenIndex; commaPrevIndex < stop.TokenIndex; commaPrevIndex++)
             {
                 var token = Tokens.Get(commaPrevIndex);
-                if (token.Type == QCodeLexer.LN)
+                if (token.Type == QCodeLexer.NL)
                 {
                     //將內部的ln刪除
                     Rewriter.Delete(commaPrevIndex);

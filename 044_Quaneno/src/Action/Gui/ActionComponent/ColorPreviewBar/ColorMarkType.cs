@@ -13,6 +13,8 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
     /// </summary>
     NoChange,
     GradualChange,
-    OnRoute
+    OnRoute,
+    // The other name callers use for the gradual change of a new first mark.
+    TriangleDown = GradualChange
   }
 }

@@ -8,6 +8,8 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
   public enum ViewMode
   {
     Text,
-    Color
+    Color,
+    // The other name callers use for the text view.
+    Normal = Text
   }
 }

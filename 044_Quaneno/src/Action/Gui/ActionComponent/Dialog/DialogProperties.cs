@@ -28,6 +28,11 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
 
     Offset,
 
-    Ratio
+    Ratio,
+
+    // The other names callers use for the same fields.
+    StartLevel = InitialLevel,
+    EndLevel = FinalLevel,
+    IsInvert = Invert
   }
 }

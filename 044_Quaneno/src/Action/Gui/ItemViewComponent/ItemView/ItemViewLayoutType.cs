@@ -15,6 +15,13 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
     /// <summary>
     /// 垂直
     /// </summary>
-    Vertical
+    Vertical,
+
+    // The other names callers use for the two layouts.
+    Horizontal = Horizontial,
+    HorizontalLayout = Horizontial,
+    HorzontalRectLayout = Horizontial,
+    VerticalLayout = Vertical,
+    VerticalRectLayout = Vertical
   }
 }
