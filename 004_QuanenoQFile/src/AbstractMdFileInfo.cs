@@ -4,8 +4,8 @@ namespace Quaneno.QFile
     /// Base for the info chunk that opens every packed md container; subclasses write its fields
     /// through the RIFF writer.
     /// </summary>
-    public abstract class AbstractMdFileInfo : Core.IRiffFormatSerializable
+    public abstract class AbstractMdFileInfo : Quaneno.Core.IRiffFormatSerializable
     {
-        public abstract long Serialize(Core.RiffFileWriter writer);
+        public abstract long Serialize(Quaneno.Core.RiffFileWriter writer);
     }
 }

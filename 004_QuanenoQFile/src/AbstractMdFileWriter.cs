@@ -54,17 +54,17 @@ namespace Quaneno.QFile
                 WriteChunkBy("xbif", GenerateFileInfo(MinimumFormatVersion(qmdFile, fileInformations)));
                 foreach (var fileInfo in fileInformations)
                 {
-                    // Png and Bmp share the same chunk tag; types outside these five are not
-                    // written.
+                    // The two instrument bank types share the same chunk tag; types outside these
+                    // five are not written.
                     switch (fileInfo.FileType)
                     {
                         case FileType.Mid:
                             WriteChunkBy("xmid", fileInfo);
                             break;
-                        case FileType.Png:
+                        case FileType.IDB2:
                             WriteChunkBy("xidb", fileInfo);
                             break;
-                        case FileType.Bmp:
+                        case FileType.IDB3:
                             WriteChunkBy("xidb", fileInfo);
                             break;
                         case FileType.Xml:
@@ -190,12 +190,12 @@ namespace Quaneno.QFile
                                 result.Add(GenerateFileData(datas, fileName, FileType.Mid));
                                 correctifo = true;
                                 break;
-                            case FileType.Png:
-                                result.Add(GenerateFileData(datas, fileName, FileType.Png));
+                            case FileType.IDB2:
+                                result.Add(GenerateFileData(datas, fileName, FileType.IDB2));
                                 correctifo = true;
                                 break;
-                            case FileType.Bmp:
-                                result.Add(GenerateFileData(datas, fileName, FileType.Bmp));
+                            case FileType.IDB3:
+                                result.Add(GenerateFileData(datas, fileName, FileType.IDB3));
                                 correctifo = true;
                                 break;
                             case FileType.Xml:

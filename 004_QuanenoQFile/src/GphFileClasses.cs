@@ -126,12 +126,12 @@ namespace Quaneno.QFile
         /// Reference version the file's major number must equal exactly; any other major value is
         /// refused.
         /// </summary>
-        private readonly Core.Version Version = new Core.Version(0, 0, 0, 0);
+        private readonly Quaneno.Core.Version Version = new Quaneno.Core.Version(0, 0, 0, 0);
 
         /// <summary>
         /// Version info.
         /// </summary>
-        public Core.Version FormatVersion { get; private set; } = new Core.Version(0, 0, 0, 0);
+        public Quaneno.Core.Version FormatVersion { get; private set; } = new Quaneno.Core.Version(0, 0, 0, 0);
 
         /// <summary>
         /// Full scale height.
@@ -211,7 +211,7 @@ namespace Quaneno.QFile
 
         private void Initialization()
         {
-            FormatVersion = new Core.Version(Version.Major, Version.Minor, 0, 0);
+            FormatVersion = new Quaneno.Core.Version(Version.Major, Version.Minor, 0, 0);
 
             Height = 0;
             Width = 0;

@@ -14,7 +14,7 @@ namespace Quaneno.QFile
         /// <summary>
         /// The gph writer header uses the GphData file type with version fields 1, 1.
         /// </summary>
-        private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.GphData), true, 1, 1, null, null);
+        private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.GPH), true, 1, 1, null, null);
 
         /// <summary>
         /// Quaneno HDMIX gph format file info.

@@ -32,9 +32,9 @@ namespace Quaneno.QFile
             }
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
-                // The extension comparison is case-insensitive and must match the IrsData
+                // The extension comparison is case-insensitive and must match the IDB
                 // extension.
-                if (extension.ToLower() != $".{FileType.IrsData.GetFileTypeExtension()}")
+                if (extension.ToLower() != $".{FileType.IDB.GetFileTypeExtension()}")
                 {
                     throw new ArgumentException("file path error!!");
                 }
@@ -43,7 +43,7 @@ namespace Quaneno.QFile
                 // The whole file is read in one call, which relies on a single Read filling the
                 // buffer.
                 stream.Read(Datas, 0, Datas.Length);
-                FileType = FileType.IrsData;
+                FileType = FileType.IDB;
                 FileName = fileName;
             }
         }

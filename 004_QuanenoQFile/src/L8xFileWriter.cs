@@ -15,7 +15,7 @@ namespace Quaneno.QFile
         #region - constructor -
 
         private static readonly QuanenoRiffFileInfo _info
-            = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Quaneno),
+            = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.L8X),
                 true, 1, 1);
 
         /// <summary>

@@ -11,12 +11,12 @@ namespace Quaneno.QFile
     public class Md2FileInfo : IRiffFormatSerializable
     {
         private readonly FormatException ErrorMessageException = new FormatException("not a md2 file format.");
-        private readonly Core.Version Version = new Core.Version(0, 0, 0, 0);
+        private readonly Quaneno.Core.Version Version = new Quaneno.Core.Version(0, 0, 0, 0);
 
         /// <summary>
         /// Version info.
         /// </summary>
-        public Core.Version FormatVersion { get; private set; } = new Core.Version(0, 0, 0, 0);
+        public Quaneno.Core.Version FormatVersion { get; private set; } = new Quaneno.Core.Version(0, 0, 0, 0);
 
         public Md2FileInfo()
         {
@@ -68,7 +68,7 @@ namespace Quaneno.QFile
 
         private void Initialization()
         {
-            FormatVersion = new Core.Version(Version.Major, Version.Minor, 0, 0);
+            FormatVersion = new Quaneno.Core.Version(Version.Major, Version.Minor, 0, 0);
         }
 
         public long Serialize(RiffFileWriter writer)

@@ -18,8 +18,9 @@ namespace Quaneno.QFile
             {
                 using (Stream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    // The first 12 bytes are the RIFF header: tag, size and format id.
-                    var headerRead = new byte[12];
+                    // The first 15 bytes are the RIFF header: tag, size and format id, which is
+                    // seven characters long in the new format.
+                    var headerRead = new byte[15];
                     fs.Read(headerRead, 0, headerRead.Length);
                     ms = new MemoryStream(headerRead);
                     // The size field at offset 4 is overwritten with 8 in the copy, so the header
@@ -77,7 +78,7 @@ namespace Quaneno.QFile
             {
                 var oldPosition = inputStream.Position;
                 inputStream.Position = 0;
-                var headerRead = new byte[12];
+                var headerRead = new byte[15];
                 inputStream.Read(headerRead, 0, headerRead.Length);
                 inputStream.Position = oldPosition;
                 ms = new MemoryStream(headerRead);

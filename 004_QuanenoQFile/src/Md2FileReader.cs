@@ -84,7 +84,7 @@ namespace Quaneno.QFile
                             case ChunkId.Idb_Encrypt:
                                 // Only one idb chunk is kept; each later one replaces the
                                 // previous.
-                                IdbDatas = new IdbFileData(base.BinaryReader, chunk) { FileType = FileType.IrsData };
+                                IdbDatas = new IdbFileData(base.BinaryReader, chunk) { FileType = FileType.IDB };
                                 break;
                             case ChunkId.Mid:
                             case ChunkId.Mid_Encrypt:

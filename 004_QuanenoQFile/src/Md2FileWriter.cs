@@ -10,15 +10,15 @@ namespace Quaneno.QFile
 
     internal sealed class Md2FileWriter : QuanenoRiffFileWriter
     {
-        private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Md2Data), true, 1, 1, null, null);
+        private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.MD2), true, 1, 1, null, null);
 
         private readonly IEnumerable<AbstractFileData> _fileInfos;
 
         /// <summary>
-        /// The output extension is forced to the Md2Data description, trimmed of its padding space.
+        /// The output extension is forced to the md2 description, trimmed of its padding space.
         /// </summary>
         internal Md2FileWriter(string path, IList<string> fileList)
-            : this(new FileStream(Path.ChangeExtension(path, FileType.Md2Data.GetDescription().Trim()), FileMode.Create), fileList)
+            : this(new FileStream(Path.ChangeExtension(path, FileType.MD2.GetDescription().Trim()), FileMode.Create), fileList)
         {
 
         }
@@ -39,7 +39,7 @@ namespace Quaneno.QFile
         }
 
         internal Md2FileWriter(string path, IEnumerable<AbstractFileData> fileInfos)
-            : this(new FileStream(Path.ChangeExtension(path, FileType.Md2Data.GetDescription().Trim()), FileMode.Create), fileInfos)
+            : this(new FileStream(Path.ChangeExtension(path, FileType.MD2.GetDescription().Trim()), FileMode.Create), fileInfos)
         {
 
         }
@@ -71,7 +71,7 @@ namespace Quaneno.QFile
                         fileList.RemoveAt(i);
                     }
                     else if (
-                        !new[] { FileType.Midi, FileType.IrsData }.Any(
+                        !new[] { FileType.Midi, FileType.IDB }.Any(
                             type => fileExtension.ToLower() == $".{type.GetFileTypeExtension()}"))
                     {
                         fileList.RemoveAt(i);
@@ -92,7 +92,7 @@ namespace Quaneno.QFile
                     using (var stream = new FileStream(fileItem, FileMode.Open, FileAccess.Read))
                     {
                         // At most one type matches an extension, so each file is read only once.
-                        foreach (var type in new[] { FileType.Midi, FileType.IrsData }.Where(type => fileExtension.ToLower() == $".{type.GetFileTypeExtension()}"))
+                        foreach (var type in new[] { FileType.Midi, FileType.IDB }.Where(type => fileExtension.ToLower() == $".{type.GetFileTypeExtension()}"))
                         {
                             var data = new byte[stream.Length];
                             stream.Read(data, 0, data.Length);
@@ -101,8 +101,8 @@ namespace Quaneno.QFile
                                 case FileType.Midi:
                                     fileinfos.Add(new Md2MidiData { Datas = data, FileName = fileName, FileType = FileType.Midi });
                                     break;
-                                case FileType.IrsData:
-                                    fileinfos.Add(new IdbFileData { Datas = data, FileName = fileName, FileType = FileType.IrsData });
+                                case FileType.IDB:
+                                    fileinfos.Add(new IdbFileData { Datas = data, FileName = fileName, FileType = FileType.IDB });
                                     break;
                             }
                         }
@@ -117,7 +117,7 @@ namespace Quaneno.QFile
             try
             {
                 // Each file gets a fresh default info chunk, carrying the reference version.
-                WriteChunkBy("xinf", new Md2FileInfo());
+                WriteChunkBy("xbif", new Md2FileInfo());
                 foreach (AbstractFileData item in _fileInfos)
                 {
                     // Items of any other file type are skipped silently.
@@ -126,7 +126,7 @@ namespace Quaneno.QFile
                         case FileType.Midi:
                             WriteChunkBy("xmid", item);
                             break;
-                        case FileType.IrsData:
+                        case FileType.IDB:
                             WriteChunkBy("xidb", item);
                             break;
                     }

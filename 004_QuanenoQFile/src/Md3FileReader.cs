@@ -8,7 +8,8 @@ using Quaneno.Util;
 namespace Quaneno.QFile
 {
     /// <summary>
-    /// Reads an md3 container whose entries are IBox, MIDI or XML payloads, some of them encrypted.
+    /// Reads an md3 container whose entries are instrument bank (idb2), MIDI or XML payloads, some
+    /// of them encrypted.
     /// </summary>
     public class Md3FileReader : AbstractMdFileReader<Md3FileData, Md3FileInfo>
     {
@@ -54,7 +55,7 @@ namespace Quaneno.QFile
                             case ChunkId.Idbn_Encrypt:
                                 // Decrypt is requested only for an encrypted id whose chunk has
                                 // not already been decrypted, so no chunk is decrypted twice.
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.IBox, supportTypes,
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.IDB2, supportTypes,
                                     chunkid == ChunkId.Idbn_Encrypt && !chunk.FinallyDecrypt));
                                 break;
 
@@ -66,7 +67,7 @@ namespace Quaneno.QFile
 
                             case ChunkId.XML:
                             case ChunkId.XML_Encrypt:
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.TiXML, supportTypes,
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.XML, supportTypes,
                                     chunkid == ChunkId.XML_Encrypt && !chunk.FinallyDecrypt));
                                 break;
                         }

@@ -17,7 +17,7 @@ namespace Quaneno.QFile
         /// never share one instance.
         /// </summary>
         private static QuanenoRiffFileInfo _info => new QuanenoRiffFileInfo(
-            new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Md3), true, 1, 1);
+            new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.QMD), true, 1, 1);
 
         public Md3FileWriter(Stream outStream)
             : base(outStream, _info)
@@ -42,6 +42,11 @@ namespace Quaneno.QFile
         #endregion
 
         #region - methods -
+
+        /// <summary>
+        /// The entries an md3 container holds: the instrument bank, the songs and the option file.
+        /// </summary>
+        protected override FileType[] SupportTypes { get; } = { FileType.IDB2, FileType.Mid, FileType.Xml };
 
         /// <summary>
         /// Builds an entry directly, without the format checks the reading constructor applies.

@@ -18,7 +18,7 @@ namespace Quaneno.QFile
         /// </summary>
         private static readonly QuanenoRiffFileInfo _info
         = new QuanenoRiffFileInfo(
-        new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Qpic),
+        new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.PIC),
         true, 1, 1,
         null, null);
         #endregion

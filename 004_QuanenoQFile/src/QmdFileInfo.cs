@@ -3,7 +3,6 @@ using System.IO;
 using Quaneno.Core;
 using Quaneno.Core.Files;
 using Quaneno.Util;
-using R = Quaneno.Core.Resources.Strings;
 
 namespace Quaneno.QFile
 {

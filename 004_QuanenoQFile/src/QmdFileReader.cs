@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using R = Quaneno.Core.Resources.Strings;
 using Quaneno.Util;
 
 namespace Quaneno.QFile
@@ -50,19 +49,19 @@ namespace Quaneno.QFile
                             case ChunkId.Idbn_Encrypt:
                                 // Decryption is requested only for the encrypted id and only when
                                 // the chunk is not already decrypted.
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.Qbf, supportTypes, chunkid == ChunkId.Idbn_Encrypt && !chunk.FinallyDecrypt));
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.IDB2, supportTypes, chunkid == ChunkId.Idbn_Encrypt && !chunk.FinallyDecrypt));
                                 break;
                             case ChunkId.Mid:
                             case ChunkId.Mid_Encrypt:
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.MidiPC88, supportTypes, chunkid == ChunkId.Mid_Encrypt && !chunk.FinallyDecrypt));
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.Midi, supportTypes, chunkid == ChunkId.Mid_Encrypt && !chunk.FinallyDecrypt));
                                 break;
                             case ChunkId.XML:
                             case ChunkId.XML_Encrypt:
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.SolsaTiaSetting, supportTypes, chunkid == ChunkId.XML_Encrypt && !chunk.FinallyDecrypt));
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.XML, supportTypes, chunkid == ChunkId.XML_Encrypt && !chunk.FinallyDecrypt));
                                 break;
                             case ChunkId.Envelope_IxbeZo_Tone:
                             case ChunkId.Envelope_IxbeZo_Tone_Encrypt:
-                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.QuanenoToneScript, supportTypes, chunkid == ChunkId.Envelope_IxbeZo_Tone_Encrypt && !chunk.FinallyDecrypt));
+                                FileList.Add(GenerateFileData(BinaryReader, chunk, FileType.Wav, supportTypes, chunkid == ChunkId.Envelope_IxbeZo_Tone_Encrypt && !chunk.FinallyDecrypt));
                                 break;
                         }
                     }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.Util;
-using R = Quaneno.Core.Resources.Strings;
 
 namespace Quaneno.QFile
 {

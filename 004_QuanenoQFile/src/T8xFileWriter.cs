@@ -17,7 +17,7 @@ namespace Quaneno.QFile
         const int CurrentT8XFileVersion = 9;
 
         private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(
-            new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Qem), true, 1, 1, null);
+            new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.T8X), true, 1, 1, null);
 
         public T8xFileWriter(Stream outStream, T8xGuiInfo guiInfo) : base(outStream, _info)
         {

@@ -14,7 +14,7 @@ namespace Quaneno.QFile
     public sealed class UdrFileWriter : QuanenoRiffFileWriter
     {
         private static readonly QuanenoRiffFileInfo _info = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(
-                                                                                        FileType.WhiteBoardUserDefinedDataFile),
+                                                                                        FileType.UDR),
                                                                                     true, 1, 1);
 
         public byte[] Data { get; private set; }

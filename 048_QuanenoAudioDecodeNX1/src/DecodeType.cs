@@ -9,6 +9,7 @@ namespace Quaneno.Audio.Decode.NX1 {
         PCM,
         ADPCM,
         Subband2,
-        ADM
+        ADM,
+        SubbandAdj
     }
 }

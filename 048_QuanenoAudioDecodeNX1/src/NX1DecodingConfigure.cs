@@ -9,8 +9,8 @@ namespace Quaneno.Audio.Decode.NX1 {
         /// <param name="encodeData">encodeData</param>
         /// <param name="hasHeader">hasHeader</param>
         /// <param name="decodeType">decodeType</param>
-        /// <param name="sampleCount">sampleCount</param>
-        public NX1DecodingConfigure(byte[] encodeData, bool hasHeader, DecodeType decodeType, int sampleCount) {
+        /// <param name="sampleCount">sampleCount, used only for data without a header; 0 takes all the data</param>
+        public NX1DecodingConfigure(byte[] encodeData, bool hasHeader, DecodeType decodeType, int sampleCount = 0) {
             this.EncodeData = encodeData;
             this.DecodeType = decodeType;
             this.HasHeader = hasHeader;

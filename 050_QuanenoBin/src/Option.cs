@@ -11,11 +11,11 @@ namespace Quaneno.Bin.Core
     {
         /// <summary>選項</summary>
         /// <param name="value">數值</param>
-        /// <param name="digital">數位</param>
+        /// <param name="digital">數位 (0 when not given)</param>
         /// <param name="chipSeries">晶片系列</param>
         /// <param name="optionItem">選項項目</param>
         /// <param name="format">敘述轉換</param>
-        internal Option(T value, long digital, ChipSeries? chipSeries = null, OptionItem? optionItem = null, string format = null)
+        internal Option(T value, long digital = 0, ChipSeries? chipSeries = null, OptionItem? optionItem = null, string format = null)
             : base(GetText(value, format, chipSeries, optionItem), digital)
         {
             this.Value = value;

@@ -54,6 +54,19 @@ namespace Quaneno.Bin.Core
             this.Add(key, new Option<T>(value, digital, null, key, format));
         }
 
+        /// <summary>增加設定 (數位為 0)</summary>
+        /// <typeparam name="T">型別</typeparam>
+        /// <param name="key">索引鍵</param>
+        /// <param name="value">數值</param>
+        /// <remarks>
+        /// Limited to value types (enums, bool, numbers), so an option object passed in still goes
+        /// to Add(OptionItem, BaseOption) and is not wrapped again.
+        /// </remarks>
+        internal void Add<T>(OptionItem key, T value) where T : struct
+        {
+            this.Add(key, value, 0);
+        }
+
         /// <summary>增加設定</summary>
         /// <typeparam name="T">型別</typeparam>
         /// <param name="key">索引鍵</param>

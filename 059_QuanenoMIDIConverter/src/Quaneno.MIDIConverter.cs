@@ -268,8 +268,8 @@ namespace Quaneno.MIDIConverter
 
           // Nd5p is rejected as either source or target before any file is touched. The temp
           // directory is still removed in finally.
-          if (mainChipFamily == ChipFamily.Nd5p ||
-            targetChipFamily == ChipFamily.Nd5p)
+          if (mainChipFamily == ChipFamily.IxbeZo ||
+            targetChipFamily == ChipFamily.IxbeZo)
           {
             result.AddMessage(
               new MidiConverterError(
@@ -318,7 +318,7 @@ namespace Quaneno.MIDIConverter
 
             // The pitch range is checked only when the source is Nx1. A failure adds E0024 but
             // does not stop the conversion.
-            if (mainChipFamily == ChipFamily.Nx1 &&
+            if (mainChipFamily == ChipFamily.NX1 &&
               !CheckPitchRangeValid(idb3XmlFile))
             {
               result.AddMessage(
@@ -608,7 +608,7 @@ namespace Quaneno.MIDIConverter
       // With a null bank, or a source family outside these four, nothing is changed.
       if (idb3XmlFile != null)
       {
-        if (sourceIc == ChipFamily.Nx1)
+        if (sourceIc == ChipFamily.NX1)
         {
           // Instrument
           foreach (var patch in idb3XmlFile.Instruments)
@@ -626,23 +626,23 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NXPEncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   // 不須轉換
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -657,7 +657,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -665,7 +665,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -673,7 +673,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -681,7 +681,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -707,23 +707,23 @@ namespace Quaneno.MIDIConverter
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NXPEncodingFactor.TailEncodingFactor);
 
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   // 不須轉換
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -736,7 +736,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -744,7 +744,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -752,7 +752,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -760,7 +760,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -774,7 +774,7 @@ namespace Quaneno.MIDIConverter
             }
           }
         }
-        else if (sourceIc == ChipFamily.Nd5p)
+        else if (sourceIc == ChipFamily.IxbeZo)
         {
           // Instrument
           foreach (var patch in idb3XmlFile.Instruments)
@@ -789,23 +789,23 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.IxbeZoEncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   // 不須轉換
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -818,7 +818,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -826,7 +826,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -834,7 +834,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -842,7 +842,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -867,23 +867,23 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.IxbeZoEncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   // 不須轉換
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -896,7 +896,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -904,7 +904,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -912,7 +912,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -920,7 +920,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -934,7 +934,7 @@ namespace Quaneno.MIDIConverter
             }
           }
         }
-        else if (sourceIc == ChipFamily.Nd6)
+        else if (sourceIc == ChipFamily.NY6)
         {
           // Instrument
           foreach (var patch in idb3XmlFile.Instruments)
@@ -949,23 +949,23 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NY6EncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   // 不須轉換
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -978,7 +978,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -986,7 +986,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -994,7 +994,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1002,7 +1002,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1027,22 +1027,22 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NY6EncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -1055,7 +1055,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1063,7 +1063,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1071,7 +1071,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1079,7 +1079,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1093,7 +1093,7 @@ namespace Quaneno.MIDIConverter
             }
           }
         }
-        else if (sourceIc == ChipFamily.Nd7)
+        else if (sourceIc == ChipFamily.VALRATRA)
         {
           // Instrument
           foreach (var patch in idb3XmlFile.Instruments)
@@ -1108,22 +1108,22 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NY7EncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -1136,7 +1136,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1144,7 +1144,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1152,7 +1152,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1160,7 +1160,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1185,22 +1185,22 @@ namespace Quaneno.MIDIConverter
                   subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor);
                 var tempVoiceEncodingAlgorithmtail = GetVoiceEncodingAlgorithm(
                   subPatch.EncodingMode.NY7EncodingFactor.TailEncodingFactor);
-                if (targetIc == ChipFamily.Nx1)
+                if (targetIc == ChipFamily.NX1)
                 {
                   subPatch.EncodingMode.NXPEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd5p)
+                else if (targetIc == ChipFamily.IxbeZo)
                 {
                   subPatch.EncodingMode.IxbeZoEncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd6)
+                else if (targetIc == ChipFamily.NY6)
                 {
                   subPatch.EncodingMode.NY6EncodingFactor =
                     new HeadTailEncodingFactor();
                 }
-                else if (targetIc == ChipFamily.Nd7)
+                else if (targetIc == ChipFamily.VALRATRA)
                 {
                   subPatch.EncodingMode.NY7EncodingFactor =
                     new HeadTailEncodingFactor();
@@ -1213,7 +1213,7 @@ namespace Quaneno.MIDIConverter
                     editEncodeAlgorithm.Key.Tail ==
                     tempVoiceEncodingAlgorithmtail)
                   {
-                    if (targetIc == ChipFamily.Nx1)
+                    if (targetIc == ChipFamily.NX1)
                     {
                       subPatch.EncodingMode.NXPEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1221,7 +1221,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd5p)
+                    else if (targetIc == ChipFamily.IxbeZo)
                     {
                       subPatch.EncodingMode.IxbeZoEncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1229,7 +1229,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd6)
+                    else if (targetIc == ChipFamily.NY6)
                     {
                       subPatch.EncodingMode.NY6EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();
@@ -1237,7 +1237,7 @@ namespace Quaneno.MIDIConverter
                         editEncodeAlgorithm.Value.Tail.ToString();
                       break;
                     }
-                    else if (targetIc == ChipFamily.Nd7)
+                    else if (targetIc == ChipFamily.VALRATRA)
                     {
                       subPatch.EncodingMode.NY7EncodingFactor.HeadEncodingFactor =
                         editEncodeAlgorithm.Value.Head.ToString();

@@ -44,5 +44,14 @@ namespace Quaneno.QCode
         Channel15 = 15,
         [QcText("ch16")]
         Channel16 = 16,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        SIG_0 = 17,
+        SIG_1 = 18,
+        SIG_2 = 19,
+        Ch0 = Channel0,
+        Ch1 = Channel1,
+        Ch2 = Channel2,
+        Ch3 = Channel3,
+        UNKNOWN = NoChannel,
     }
 }

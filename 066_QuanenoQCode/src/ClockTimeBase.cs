@@ -46,5 +46,16 @@ namespace Quaneno.QCode
         /// <summary>クロックの基準時間が 4.096 ms に設定されます。</summary>
         [QcText("4.096ms")]
         TIMEBASE_4_096 = 4096,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        _4 = 4098,
+        Use64k = 4099,
+        Item1024 = TIMEBASE_1_024,
+        Item128 = TIMEBASE_0_128,
+        Item256 = TIMEBASE_0_256,
+        Item512 = TIMEBASE_0_512,
+        STBC_128 = TIMEBASE_0_128,
+        STBC_256 = TIMEBASE_0_256,
+        Us128 = TIMEBASE_0_128,
+        Us512 = TIMEBASE_0_512,
     }
 }

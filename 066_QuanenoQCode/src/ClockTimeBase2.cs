@@ -18,5 +18,9 @@ namespace Quaneno.QCode
         /// Has no script text and sorts after the real settings; it marks an unset value.
         /// </summary>
         UNKNOWN,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        _1,
+        Base2,
+        Use1K,
     }
 }

@@ -16,5 +16,11 @@ namespace Quaneno.QCode
         /// インライン展開コードを生成します。
         /// </summary>
         MACRO_TYPE,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        CODE_SNIPPET,
+        Inline,
+        METHOD,
+        Macro = MACRO_TYPE,
+        macro = MACRO_TYPE,
     }
 }

@@ -26,6 +26,21 @@ namespace Quaneno.QCode
         /// <summary>
         /// Has no script text; marks an unrecognized or unset interrupt service.
         /// </summary>
-        UNKNOWN
+        UNKNOWN,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        EachClock,
+        First,
+        FTimer,
+        Interrupt,
+        InterruptServiceAction,
+        InterruptServiceBios,
+        InterruptServiceMelody,
+        MixService,
+        NO,
+        SERIAL,
+        Touch,
+        Action = ACTION,
+        Melody = MELODY,
+        Qio = QIO,
     }
 }

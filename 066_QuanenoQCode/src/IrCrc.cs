@@ -22,5 +22,25 @@ namespace Quaneno.QCode
         /// <summary>8bit 出力の CRC を出力します。</summary>
         [QcText("8bit")]
         BIT8,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Bit12,
+        Bit5,
+        Bit6,
+        Bit7,
+        Crc0,
+        Crc1,
+        Crc2,
+        Crc3,
+        Crc4,
+        Csum2,
+        Half,
+        OneByte,
+        Bit4 = BIT4,
+        Bit8 = BIT8,
+        crc2bits = BIT2,
+        crc4bits = BIT4,
+        crc8bits = BIT8,
+        Disable = DISABLE,
+        None = DISABLE,
     }
 }

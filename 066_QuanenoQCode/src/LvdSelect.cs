@@ -12,5 +12,8 @@ namespace Quaneno.QCode
 
         [QcText("LVD2")]
         LVD2,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        LVD_AP3,
+        Set1,
     }
 }

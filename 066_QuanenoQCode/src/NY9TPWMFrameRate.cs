@@ -24,5 +24,8 @@ namespace Quaneno.QCode
         /// </summary>
         [QcText("66khz")]
         FRAMERATE_66KHZ,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        AGAINST_CAMERA_FLICKER,
+        AGAINST_LED_BLINKING,
     }
 }

@@ -47,5 +47,23 @@ namespace Quaneno.QCode
         /// <summary>62.5kHz (32us 周期)</summary>
         [QcText("62.5khz")]
         HW_62_5KHZ = 62500,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        C122HZ = SW_122HZ,
+        C244HZ = SW_244HZ,
+        C3900HZ = HW_3_9KHZ,
+        C61HZ = SW_61HZ,
+        C62500HZ = HW_62_5KHZ,
+        C7800HZ = HW_7_8KHZ,
+        Hz15600 = HW_15_6KHZ,
+        Hz1900 = HW_1_9KHZ,
+        Hz488 = HW_488HZ,
+        Hz61 = SW_61HZ,
+        Hz62500 = HW_62_5KHZ,
+        Hz7800 = HW_7_8KHZ,
+        ofFrame62500Hz = HW_62_5KHZ,
+        ofFrame7800Hz = HW_7_8KHZ,
+        RATE_3_90KHZ = HW_3_9KHZ,
+        RATE_62_50KHZ = HW_62_5KHZ,
+        RATE_7_80KHZ = HW_7_8KHZ,
     }
 }

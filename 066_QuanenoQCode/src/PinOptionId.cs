@@ -43,6 +43,23 @@ namespace Quaneno.QCode
         /// 出力ビジーを省略した場合は、出力ビジー有効なので、警告が表示されます。
         /// 明示的に出力ビジー有効を指定するか、"not set" を指定すると、警告が表示されないようになります。
         /// </summary>
-        OUTPUT_BUSY
+        OUTPUT_BUSY,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Output,
+        OutputPwm,
+        INITIAL_VALUE = OUTPUT_INITIAL,
+        INNER_RESISTER_USED = INPUT_RESISTOR,
+        InputMode = INPUT_MODE,
+        OutputBusy = OUTPUT_BUSY,
+        OutputBusyMode = OUTPUT_BUSY,
+        OutputCurrent = OUTPUT_CURRENT,
+        OutputInitial = OUTPUT_INITIAL,
+        OutputType = OUTPUT_MODE,
+        PullHighResistor = INPUT_RESISTOR,
+        Resistor = INPUT_RESISTOR,
+        TRIGGER_TYPE = INPUT_TRIGGER,
+        TriggerCondition = INPUT_TRIGGER,
+        TriggerMode = INPUT_TRIGGER,
+        TriggerType = INPUT_TRIGGER,
     }
 }

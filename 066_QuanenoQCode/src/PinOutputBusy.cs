@@ -21,6 +21,25 @@ namespace Quaneno.QCode
         /// high
         /// </summary>
         [Description("high")]
-        HIGH
+        HIGH,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Busy,
+        Busy_1,
+        Busy_2,
+        DEFAULT,
+        DirectBusyDetectFalse,
+        DirectBusyDetectTrue,
+        Enable,
+        Free,
+        HIGH_EDGE_TRIGGER,
+        HIGH_W_BUSY,
+        Idle,
+        LOW_EDGE_TRIGGER,
+        LOW_W_BUSY,
+        ON,
+        UNUSE,
+        USE,
+        Hi = HIGH,
+        Low = LOW,
     }
 }

@@ -21,6 +21,20 @@ namespace Quaneno.QCode
         /// high
         /// </summary>
         [Description("high")]
-        HIGH_TRIGGER
+        HIGH_TRIGGER,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        EDGE,
+        EDGE_TRIGGER,
+        FALLING,
+        Flash,
+        HOLD,
+        NEGATIVE_EDGE,
+        NONE,
+        PULSE_EDGE,
+        Push,
+        RISING,
+        Falling = FALLING,
+        High = HIGH_TRIGGER,
+        Rising = RISING,
     }
 }

@@ -30,6 +30,27 @@ namespace Quaneno.QCode
         /// <summary>
         /// Has no script text; marks that no reset mode was chosen.
         /// </summary>
-        NOT_SET
+        NOT_SET,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Both,
+        DirectResetLowForPFunction,
+        DirectResetLowPFunctionPullHigh100K,
+        DirectResetLowPFunctionPullHigh20K,
+        Disable,
+        LowActive,
+        Negative,
+        NegativeOsc,
+        Normal,
+        P14,
+        P15,
+        PA7_External_RESET,
+        PinReset,
+        Pull,
+        R2V8,
+        Rst,
+        RSTB_POWER,
+        Unspecified,
+        PH = PULL_HIGH,
+        RESET_PULLDN = PULL_LOW,
     }
 }

@@ -11,5 +11,10 @@ namespace Quaneno.QCode
 
 		[QcText ("low")]
 		LOW_TRIGGER,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		FALLING,
+		Rise,
+		spiRisingEdge,
+		Falling = FALLING,
 	}
 }

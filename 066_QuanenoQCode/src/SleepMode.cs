@@ -14,5 +14,12 @@ namespace Quaneno.QCode
 
 		[QcText("touch")]
 		TOUCH,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		All,
+		Every,
+		IDLE,
+		SENTry,
+		STOP,
+		Timer,
 	}
 }

@@ -17,6 +17,16 @@ namespace Quaneno.QCode
 		SLEEP_DISABLE = 0x02,
 
 		[QcText ("always_disable")]
-		DISABLE = 0x03
+		DISABLE = 0x03,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		FixVss = 4,
+		FixVssAndVdd = 5,
+		High = 6,
+		None = 7,
+		PB_VDD_1dot5 = 8,
+		PB_VDD_1dot8 = 9,
+		PB_VDD_2dot8 = 10,
+		PB_VDD_NONE = 11,
+		Vdd = VDD,
 	}
 }

@@ -29,5 +29,10 @@ namespace Quaneno.QCode
 		/// UNKNOWN is last, so adding a timer before it changes its value.
 		/// </summary>
 		UNKNOWN,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		One = TIMER1,
+		Three = TIMER3,
+		Two = TIMER2,
+		Zero = TIMER0,
 	}
 }

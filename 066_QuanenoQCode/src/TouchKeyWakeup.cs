@@ -12,6 +12,9 @@ namespace Quaneno.QCode
 		/// so their values are not interchangeable.
 		/// </summary>
 		[QcText ("anykey")]
-		ANYKEY = 1
+		ANYKEY = 1,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		BackToZero = 2,
+		NextState = 3,
 	}
 }

@@ -1,6 +1,5 @@
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue;
 
 namespace Quaneno.USBClassLibrary
 {

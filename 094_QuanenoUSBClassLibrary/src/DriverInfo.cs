@@ -3,9 +3,6 @@ using System.Management;
 
 using System.Windows;
 
-using LibUsbDotNet.LibUsb;
-using DeviceException=Quaneno.Tools.DeviceException;
-using Error=Quaneno.Tools.Error;
 
 namespace Quaneno.USBClassLibrary
 {

@@ -1,4 +1,3 @@
-using Quaneno.USBClassLibrary.NYDevices.Util;
 using Quaneno.USBClassLibrary.Util;
 using System;
 using Quaneno.Core;
@@ -33,13 +32,13 @@ namespace Quaneno.USBClassLibrary
 			// Firmware is downloaded only when the reported version is below CURRENT_FIRMWARE; an
 			// equal or newer version counts as up to date and returns true without touching the
 			// device.
-			return FirmwareVersion >= CURRENT_FIRMWARE ? true : DownloadFirmware(Resources.fdb_writer_firmware, isShowUI);
+			return FirmwareVersion >= CURRENT_FIRMWARE ? true : DownloadFirmware(Properties.Resources.fdb_writer_firmware, isShowUI);
 		}
 
 		public override bool ManualUpdateFirmware(bool isShowUI = true)
 		{
 			// Always downloads the image, whatever version the device reports.
-			return DownloadFirmware(Resources.fdb_writer_firmware, isShowUI);
+			return DownloadFirmware(Properties.Resources.fdb_writer_firmware, isShowUI);
 		}
 	}
 
@@ -63,12 +62,12 @@ namespace Quaneno.USBClassLibrary
 		{
 			// Same rule as FDBWriter: a version at or above CURRENT_FIRMWARE skips the download
 			// and returns true.
-			return FirmwareVersion >= CURRENT_FIRMWARE ? true : DownloadFirmware(Resources.qfdb_writer_firmware, isShowUI);
+			return FirmwareVersion >= CURRENT_FIRMWARE ? true : DownloadFirmware(Properties.Resources.qfdb_writer_firmware, isShowUI);
 		}
 
 		public override bool ManualUpdateFirmware(bool isShowUI = true)
 		{
-			return DownloadFirmware(Resources.qfdb_writer_firmware, isShowUI);
+			return DownloadFirmware(Properties.Resources.qfdb_writer_firmware, isShowUI);
 		}
 	}
 }

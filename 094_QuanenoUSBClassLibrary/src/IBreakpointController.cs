@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using NYDevices.LicenseWriter;
 
 namespace Quaneno.USBClassLibrary
 {

@@ -1,6 +1,4 @@
 using Quaneno.Bin.Core;
-using NYDevices.LicenseWriter;
-using WriterLibrary;
 
 namespace Quaneno.USBClassLibrary
 {

@@ -6,7 +6,6 @@ using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.Dialog;
 using Quaneno.USBClassLibrary.NYDevices.ICE.Command;
-using Quaneno.USBClassLibrary.NYDevices.Util;
 using Quaneno.USBClassLibrary.Progress;
 using Quaneno.USBClassLibrary.Properties;
 using Quaneno.USBClassLibrary.USBClassBase;
@@ -607,7 +606,7 @@ namespace Quaneno.USBClassLibrary
                 // update.
                 if (FirmwareVersion < CURRENT_FIRMWARE)
                 {
-                    return DownloadFirmware(Resources.ICEFirmware_V3, isShowUI);
+                    return DownloadFirmware(Properties.Resources.ICEFirmware_V3, isShowUI);
                 }
                 return true;
             }
@@ -617,7 +616,7 @@ namespace Quaneno.USBClassLibrary
         {
             lock (_firmwareCheckLock)
             {
-                return DownloadFirmware(Resources.ICEFirmware_V3, isShowUI);
+                return DownloadFirmware(Properties.Resources.ICEFirmware_V3, isShowUI);
             }
         }
 

@@ -912,7 +912,7 @@ namespace Quaneno.USBClassLibrary
 			// means nothing needed updating.
 			if (FirmwareVersion < CURRENT_FIRMEARE || FirmwareVersion == 2307)
 			{
-				var result = DownloadFirmware(Resources.ICEFirmwareII, isShowUI);
+				var result = DownloadFirmware(Properties.Resources.ICEFirmwareII, isShowUI);
 				nyLock.Release();
 				return result;
 			}
@@ -925,7 +925,7 @@ namespace Quaneno.USBClassLibrary
 			var nyLock = new NYDevice_Lock(DeviceType.NY_ICE2, DeviceName);
 			if (!nyLock.TryLock(OCCUPIED.OCCUPIED_BY_UPDATE_FW).Success)
 				return false;
-			var result = DownloadFirmware(Resources.ICEFirmwareII, isShowUI);
+			var result = DownloadFirmware(Properties.Resources.ICEFirmwareII, isShowUI);
 			nyLock.Release();
 			return result;
 		}

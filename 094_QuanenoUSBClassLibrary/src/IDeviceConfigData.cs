@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.Data;
 
 namespace Quaneno.USBClassLibrary
 {

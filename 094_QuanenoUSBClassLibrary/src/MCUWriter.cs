@@ -68,7 +68,7 @@ namespace Quaneno.USBClassLibrary
         }
 
         /// <inheritdoc/>
-        internal override byte[] FirmwareData { get; } = Resources.mcu_writer_a_firmware;
+        internal override byte[] FirmwareData { get; } = Properties.Resources.mcu_writer_a_firmware;
 
         /// <inheritdoc/>
         internal override bool SupportCheckCpPassBit { get; } = true;

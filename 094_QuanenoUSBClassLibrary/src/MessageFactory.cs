@@ -31,9 +31,9 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         internal static MessageCollection collection = new MessageCollection(new System.Collections.Generic.Dictionary<string, string>()
         {
-            {"en-US", Resources.Quaneno_USBClassLibrary_MessageCode_Message_en_US },
-            {"zh-CN", Resources.Quaneno_USBClassLibrary_MessageCode_Message_zh_CN},
-            {"zh-TW", Resources.Quaneno_USBClassLibrary_MessageCode_Message_zh_TW},
+            {"en-US", Properties.Resources.Quaneno_USBClassLibrary_MessageCode_Message_en_US },
+            {"zh-CN", Properties.Resources.Quaneno_USBClassLibrary_MessageCode_Message_zh_CN},
+            {"zh-TW", Properties.Resources.Quaneno_USBClassLibrary_MessageCode_Message_zh_TW},
         });
     }
 }

@@ -464,7 +464,7 @@ namespace Quaneno.USBClassLibrary
             {
                 return true;
             }
-            return DownloadFirmware(Resources.multi_otp_writer_fpga, Resources.multi_otp_writer_firmware, isShowUI);
+            return DownloadFirmware(Properties.Resources.multi_otp_writer_fpga, Properties.Resources.multi_otp_writer_firmware, isShowUI);
         }
         /// <summary>
         /// Same flow as UpdateFirmware, but the version check is skipped and the event is always
@@ -482,7 +482,7 @@ namespace Quaneno.USBClassLibrary
             {
                 return true;
             }
-            return DownloadFirmware(Resources.multi_otp_writer_fpga, Resources.multi_otp_writer_firmware, isShowUI);
+            return DownloadFirmware(Properties.Resources.multi_otp_writer_fpga, Properties.Resources.multi_otp_writer_firmware, isShowUI);
         }
         #endregion
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.Communication;
-using Quaneno.USBClassLibrary.Managers;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

@@ -564,12 +564,12 @@ namespace Quaneno.USBClassLibrary
         /// Firmware at version 12 or newer counts as up to date and reports success without
         /// touching the device.
         /// </summary>
-        public bool UpdateFirmware(bool isShowUI = true) => this.FirmwareVersion >= MultiOTPWriter_HallMark.CURRENT_FIRMWARE || this.DownloadFirmware(Resources.multi_otp_writer_fpga, Resources.multi_otp_writer_firmware, isShowUI);
+        public bool UpdateFirmware(bool isShowUI = true) => this.FirmwareVersion >= MultiOTPWriter_HallMark.CURRENT_FIRMWARE || this.DownloadFirmware(Properties.Resources.multi_otp_writer_fpga, Properties.Resources.multi_otp_writer_firmware, isShowUI);
 
         /// <summary>
         /// Reflashes the bundled images whatever the current version is.
         /// </summary>
-        public bool ManualUpdateFirmware(bool isShowUI = true) => this.DownloadFirmware(Resources.multi_otp_writer_fpga, Resources.multi_otp_writer_firmware, isShowUI);
+        public bool ManualUpdateFirmware(bool isShowUI = true) => this.DownloadFirmware(Properties.Resources.multi_otp_writer_fpga, Properties.Resources.multi_otp_writer_firmware, isShowUI);
 
         private Otp GetOTP(OtpId id)
         {

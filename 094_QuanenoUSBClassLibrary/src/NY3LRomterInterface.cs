@@ -2,8 +2,6 @@ using System.Collections.Concurrent;
 using System.Windows.Threading;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue.NY3L;
-using Quaneno.USBClassLibrary.Managers;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

@@ -1180,7 +1180,7 @@ namespace Quaneno.USBClassLibrary
                 else if (_fpgaVersion < NY8ICEDevice.CURRENT_FPGA_OLD && IsUpdating == false)
                 {
                     // Passing null for firmware makes TransmitFirmware load only the FPGA.
-                    success = DownloadFirmware(Resources.ICE_FPGA_NY8_STABLE, (FirmwareVersion < currentFirmwareVersion ? firmwareData : null), isShowUI);
+                    success = DownloadFirmware(Properties.Resources.ICE_FPGA_NY8_STABLE, (FirmwareVersion < currentFirmwareVersion ? firmwareData : null), isShowUI);
                     device.Release();
 
                     return success;
@@ -1190,7 +1190,7 @@ namespace Quaneno.USBClassLibrary
             {
                 if (IsUpdating == false)
                 {
-                    success = DownloadFirmware(Resources.ICE_FPGA_NY8_STABLE, firmwareData, isShowUI);
+                    success = DownloadFirmware(Properties.Resources.ICE_FPGA_NY8_STABLE, firmwareData, isShowUI);
                 }
             }
 
@@ -1206,7 +1206,7 @@ namespace Quaneno.USBClassLibrary
                 return false;
             }
 
-            bool success = DownloadFirmware(Resources.ICE_FPGA_NY8, firmwareData, isShowUI);
+            bool success = DownloadFirmware(Properties.Resources.ICE_FPGA_NY8, firmwareData, isShowUI);
 
             device.Release();
             return success;
@@ -1220,7 +1220,7 @@ namespace Quaneno.USBClassLibrary
                 return false;
             }
 
-            bool success = DownloadFirmware(null, Resources.ICEFirmwareIII, isShowUI);
+            bool success = DownloadFirmware(null, Properties.Resources.ICEFirmwareIII, isShowUI);
 
             device.Release();
             return success;
@@ -1233,55 +1233,55 @@ namespace Quaneno.USBClassLibrary
             switch (type)
             {
                 case FPGAType.Stable:
-                    body = Resources.ICE_FPGA_NY8_STABLE;
+                    body = Properties.Resources.ICE_FPGA_NY8_STABLE;
                     break;
                 case FPGAType.New:
-                    body = Resources.ICE_FPGA_NY8;
+                    body = Properties.Resources.ICE_FPGA_NY8;
                     break;
                 case FPGAType.NY8A054E:
-                    body = Resources.ICE_FPGA_NY8A054E;
+                    body = Properties.Resources.ICE_FPGA_NY8A054E;
                     break;
                 case FPGAType.NY8A054E1:
-                    body = Resources.ICE_FPGA_NY8A054E1;
+                    body = Properties.Resources.ICE_FPGA_NY8A054E1;
                     break;
                 case FPGAType.NY8AE51F:
-                    body = Resources.ICE_FPGA_NY8AE51F;
+                    body = Properties.Resources.ICE_FPGA_NY8AE51F;
                     break;
                 case FPGAType.NY8A053ABD:
-                    body = Resources.ICE_FPGA_NY8A053ABD;
+                    body = Properties.Resources.ICE_FPGA_NY8A053ABD;
                     break;
                 case FPGAType.NY8A053E:
-                    body = Resources.ICE_FPGA_NY8A053E;
+                    body = Properties.Resources.ICE_FPGA_NY8A053E;
                     break;
                 case FPGAType.NY8B062E:
-                    body = Resources.ICE_FPGA_NY8B062E;
+                    body = Properties.Resources.ICE_FPGA_NY8B062E;
                     break;
                 case FPGAType.NY8B062F1:
-                    body = Resources.ICE_FPGA_NY8B062F1;
+                    body = Properties.Resources.ICE_FPGA_NY8B062F1;
                     break;
                 case FPGAType.NY8A051H:
-                    body = Resources.ICE_FPGA_NY8A051H;
+                    body = Properties.Resources.ICE_FPGA_NY8A051H;
                     break;
                 case FPGAType.NY8A051H1:
-                    body = Resources.ICE_FPGA_NY8A051H1;
+                    body = Properties.Resources.ICE_FPGA_NY8A051H1;
                     break;
                 case FPGAType.NY8A050E:
-                    body = Resources.ICE_FPGA_NY8A050E;
+                    body = Properties.Resources.ICE_FPGA_NY8A050E;
                     break;
                 case FPGAType.NY8A060D:
-                    body = Resources.ICE_FPGA_NY8B060D;
+                    body = Properties.Resources.ICE_FPGA_NY8B060D;
                     break;
                 case FPGAType.NY8A050D:
-                    body = Resources.ICE_FPGA_NY8A050D;
+                    body = Properties.Resources.ICE_FPGA_NY8A050D;
                     break;
                 case FPGAType.NY8A052E:
-                    body = Resources.ICE_FPGA_NY8A052E;
+                    body = Properties.Resources.ICE_FPGA_NY8A052E;
                     break;
                 case FPGAType.NY8A051K:
-                    body = Resources.ICE_FPGA_NY8A051K;
+                    body = Properties.Resources.ICE_FPGA_NY8A051K;
                     break;
                 case FPGAType.NY8A051L:
-                    body = Resources.ICE_FPGA_NY8A051L;
+                    body = Properties.Resources.ICE_FPGA_NY8A051L;
                     break;
             }
 

@@ -1,10 +1,6 @@
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Managers;
-using Quaneno.USBClassLibrary.Structrue.ICE;
-using Quaneno.USBClassLibrary.Structrue.NY8;
-using Quaneno.USBClassLibrary.Structrue.NY9UB;
 using System.Collections.Concurrent;
 using System.Windows.Threading;
 

@@ -1,4 +1,3 @@
-using Quaneno.USBClassLibrary.Consts;
 using System;
 using System.Threading;
 using System.Windows;

@@ -157,43 +157,43 @@ namespace Quaneno.USBClassLibrary
                 // The chip check runs before the image is written, and only when an update is
                 // actually going to happen.
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8v2_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8v2_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8B16Bit && FirmwareVersion < CurrentNY8B16bitFirmware)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8b16bit_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8b16bit_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8A054E && FirmwareVersion < CurrentNY8A054EFirmware)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8a054e_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8a054e_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8BM72A && FirmwareVersion < CurrentNY8BM72AFirmware)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8bm72a_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8bm72a_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY9UP && FirmwareVersion < CurrentNY9UFirmware)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny9u_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny9u_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.MTP && FirmwareVersion < CurrentMtpFirmware)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_mtp_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_mtp_firmware, isShowUI);
             }
 
             if (GetFirmwareType() == NY8WriterFirmwareType.OTP && FirmwareVersion < CURRENT_FIRMWARE)
             {
                 OtpUtils.CheckChipExistBeforeFirmwareUpdate(this);
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_firmware, isShowUI);
             }
 
             // The firmware is either already current for its family or newer, so nothing is
@@ -214,26 +214,26 @@ namespace Quaneno.USBClassLibrary
 
             // The image for the currently loaded family is rewritten regardless of its version.
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8V2)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8v2_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8v2_firmware, isShowUI);
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8B16Bit)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8b16bit_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8b16bit_firmware, isShowUI);
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8A054E)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8a054e_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8a054e_firmware, isShowUI);
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY8BM72A)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny8bm72a_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny8bm72a_firmware, isShowUI);
 
             if (GetFirmwareType() == NY8WriterFirmwareType.NY9UP)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_ny9u_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_ny9u_firmware, isShowUI);
 
             if (GetFirmwareType() == NY8WriterFirmwareType.MTP)
-                return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_mtp_firmware, isShowUI);
+                return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_mtp_firmware, isShowUI);
 
             GetFirmwareType();
             // OTP, Unknown and any unmatched type all receive the OTP image.
-            return DownloadFirmwareScreen(Resources.ny8_otp_writer_b_firmware, isShowUI);
+            return DownloadFirmwareScreen(Properties.Resources.ny8_otp_writer_b_firmware, isShowUI);
         }
 
         /// <inheritdoc />
@@ -242,49 +242,49 @@ namespace Quaneno.USBClassLibrary
             // The recall is raised unconditionally, without the serial-flash version check used in
             // UpdateFirmware.
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_firmware, "OTP");
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_firmware, "OTP");
         }
 
         /// <inheritdoc />
         public bool DownloadMtpFirmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_mtp_firmware, "MTP");
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_mtp_firmware, "MTP");
         }
 
         /// <inheritdoc />
         public bool DownloadNY9UFirmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_ny9u_firmware, MessageFactory.Replace("NY9UP02A"));
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_ny9u_firmware, MessageFactory.Replace("NY9UP02A"));
         }
 
         /// <inheritdoc />
         public bool DownloadNY8BM72AFirmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_ny8bm72a_firmware, MessageFactory.Replace("NY8BM72A"));
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_ny8bm72a_firmware, MessageFactory.Replace("NY8BM72A"));
         }
 
         /// <inheritdoc />
         public bool DownloadNY8A054EFirmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_ny8a054e_firmware, MessageFactory.Replace("NY8A054E"));
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_ny8a054e_firmware, MessageFactory.Replace("NY8A054E"));
         }
 
         /// <inheritdoc />
         public bool DownloadNY8B16BitFirmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_ny8b16bit_firmware, MessageFactory.Replace("NY8_16_Bit"));
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_ny8b16bit_firmware, MessageFactory.Replace("NY8_16_Bit"));
         }
 
         /// <inheritdoc />
         public bool DownloadNY8V2Firmware()
         {
             RecallWritingTimesEvent?.Invoke(true);
-            return SwitchFirmware(Resources.ny8_otp_writer_b_ny8v2_firmware, MessageFactory.Replace("NY8TM53D"));
+            return SwitchFirmware(Properties.Resources.ny8_otp_writer_b_ny8v2_firmware, MessageFactory.Replace("NY8TM53D"));
         }
 
         /// <summary>
@@ -296,28 +296,28 @@ namespace Quaneno.USBClassLibrary
             try
             {
                 if (firmwareType == NY8WriterFirmwareType.OTP)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.MTP)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_mtp_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_mtp_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.NY9UP)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_ny9u_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_ny9u_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.NY8BM72A)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_ny8bm72a_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_ny8bm72a_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.NY8A054E)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_ny8a054e_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_ny8a054e_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.NY8B16Bit)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_ny8b16bit_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_ny8b16bit_firmware, false);
 
                 if (firmwareType == NY8WriterFirmwareType.NY8V2)
-                    return DownloadFirmware(Resources.ny8_otp_writer_b_ny8v2_firmware, false);
+                    return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_ny8v2_firmware, false);
 
                 // Any unmatched type falls back to the OTP image.
-                return DownloadFirmware(Resources.ny8_otp_writer_b_firmware, false);
+                return DownloadFirmware(Properties.Resources.ny8_otp_writer_b_firmware, false);
             }
             finally
             {

@@ -11,6 +11,7 @@ using Quaneno.Core;
 using Quaneno.Util;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.Dialog;
+using Quaneno.USBClassLibrary.Extension;
 using Quaneno.USBClassLibrary.NYDevices.OTP.Command;
 using Quaneno.USBClassLibrary.Progress;
 using Quaneno.USBClassLibrary.USBClassBase;
@@ -177,7 +178,7 @@ namespace Quaneno.USBClassLibrary
                         Dispatcher.Invoke(new Action<ProgressEventArgs>(dialog.ChangedValue), e);
                     };
 
-                    result = DownloadFirmware(Resources.ny8_otp_writer_b_mtp_firmware, true);
+                    result = DownloadFirmware(Properties.Resources.ny8_otp_writer_b_mtp_firmware, true);
                 }
                 catch (Exception)
                 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue.NY8;
-using Quaneno.USBClassLibrary.Structrue;
 
 namespace Quaneno.USBClassLibrary
 {

@@ -24,13 +24,13 @@ namespace Quaneno.USBClassLibrary
 
         public static int CURRENT_NY8F9_FIRMWARE { get { return 0x0000091A; } }
 
-        protected override byte[] FirmwareData { get; } = Resources.NYLink_Firmware;
-        protected override byte[] FirmwareData_NY8_16Bit { get; } = Resources.NYLink_NY8_16Bit_Firmware;
+        protected override byte[] FirmwareData { get; } = Properties.Resources.NYLink_Firmware;
+        protected override byte[] FirmwareData_NY8_16Bit { get; } = Properties.Resources.NYLink_NY8_16Bit_Firmware;
         /// <summary>
         /// This model uses an NY8F9 image of its own, but its version number is the same as on
         /// Q-Link VerB.
         /// </summary>
-        protected override byte[] FirmwareData_NY8F9 { get; } = Resources.NY_Link_VerB_NY8F9_Firmware;
+        protected override byte[] FirmwareData_NY8F9 { get; } = Properties.Resources.NY_Link_VerB_NY8F9_Firmware;
 
         internal override int CurrentFirmware { get; } = CURRENT_FIRMWARE;
         internal override int CurrentFirmware_NY8_16Bit { get; } = CURRENT_FIRMWARE_NY8_16BIT;

@@ -48,7 +48,7 @@ namespace Quaneno.USBClassLibrary
         {
             if (FirmwareVersion < CURRENT_FIRMWARE)
             {
-                var firmware = Resources.Romter_firmware;
+                var firmware = Properties.Resources.Romter_firmware;
                 return DownloadFirmware(firmware, isShowUI);
             }
             else
@@ -62,7 +62,7 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         public override bool ManualUpdateFirmware(bool isShowUI = true)
         {
-            var firmware = Resources.Romter_firmware;
+            var firmware = Properties.Resources.Romter_firmware;
             return DownloadFirmware(firmware, isShowUI);
         }
 

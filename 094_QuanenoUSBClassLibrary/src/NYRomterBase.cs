@@ -13,7 +13,6 @@ using Quaneno.USBClassLibrary.USBClassBase;
 using Quaneno.USBClassLibrary.Util;
 using Quaneno.USBClassLibrary.NYDevices.Romter.Command;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.Core.Utils;
 using Quaneno.USBClassLibrary.Properties;
 
 

@@ -59,7 +59,7 @@ namespace Quaneno.USBClassLibrary
         {
             if (FirmwareVersion < CURRENT_FIRMWARE)
             {
-                var firmware = Resources.Romter_c_firmware;
+                var firmware = Properties.Resources.Romter_c_firmware;
                 return DownloadFirmware(firmware, isShowUi);
             }
             else
@@ -70,7 +70,7 @@ namespace Quaneno.USBClassLibrary
 
         public override bool ManualUpdateFirmware(bool isShowUi = true)
         {
-            var firmware = Resources.Romter_c_firmware;
+            var firmware = Properties.Resources.Romter_c_firmware;
             return DownloadFirmware(firmware, isShowUi);
         }
     }

@@ -1,9 +1,6 @@
 using System.Collections.Concurrent;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue.NY8;
-using Quaneno.USBClassLibrary.Structrue;
-using Quaneno.USBClassLibrary.Managers;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

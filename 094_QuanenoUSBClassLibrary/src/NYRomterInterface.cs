@@ -1,8 +1,5 @@
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue.NY8;
-using Quaneno.USBClassLibrary.Structrue;
-using Quaneno.USBClassLibrary.Managers;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

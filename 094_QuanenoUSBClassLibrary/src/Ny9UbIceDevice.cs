@@ -678,16 +678,16 @@ namespace Quaneno.USBClassLibrary
                 {
                     if (_fpgaVersion < CurrentFpga9UP64)
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP64A, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP64A, isShowUI);
                     }
                     else
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, null, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, null, isShowUI);
                     }
                 }
                 else if (_fpgaVersion < CurrentFpga9UP64)
                 {
-                    done = DownloadFirmware(null, Resources.ICE_FPGA_NY9UP64A, isShowUI);
+                    done = DownloadFirmware(null, Properties.Resources.ICE_FPGA_NY9UP64A, isShowUI);
                 }
             }
             else if (is9UP08)
@@ -696,16 +696,16 @@ namespace Quaneno.USBClassLibrary
                 {
                     if (_fpgaVersion < CurrentFpga9UP08)
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP08A, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP08A, isShowUI);
                     }
                     else
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, null, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, null, isShowUI);
                     }
                 }
                 else if (_fpgaVersion < CurrentFpga9UP08)
                 {
-                    done = DownloadFirmware(null, Resources.ICE_FPGA_NY9UP08A, isShowUI);
+                    done = DownloadFirmware(null, Properties.Resources.ICE_FPGA_NY9UP08A, isShowUI);
                 }
             }
             else if (is9UP02)
@@ -714,16 +714,16 @@ namespace Quaneno.USBClassLibrary
                 {
                     if (_fpgaVersion < CurrentFpga9UP02)
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP02A, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP02A, isShowUI);
                     }
                     else
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, null, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, null, isShowUI);
                     }
                 }
                 else if (_fpgaVersion < CurrentFpga9UP02)
                 {
-                    done = DownloadFirmware(null, Resources.ICE_FPGA_NY9UP02A, isShowUI);
+                    done = DownloadFirmware(null, Properties.Resources.ICE_FPGA_NY9UP02A, isShowUI);
                 }
 
             }
@@ -733,16 +733,16 @@ namespace Quaneno.USBClassLibrary
                 {
                     if (_fpgaVersion < CurrentFpga9UP01)
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP01A, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP01A, isShowUI);
                     }
                     else
                     {
-                        done = DownloadFirmware(Resources.ICEFirmwareNY9UB, null, isShowUI);
+                        done = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, null, isShowUI);
                     }
                 }
                 else if (_fpgaVersion < CurrentFpga9UP01)
                 {
-                    done = DownloadFirmware(null, Resources.ICE_FPGA_NY9UP01A, isShowUI);
+                    done = DownloadFirmware(null, Properties.Resources.ICE_FPGA_NY9UP01A, isShowUI);
                 }
 
             }
@@ -767,19 +767,19 @@ namespace Quaneno.USBClassLibrary
             var result = false;
             if (is9UP64)
             {
-                result = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP64A, isShowUI);
+                result = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP64A, isShowUI);
             }
             else if (is9UP08)
             {
-                result = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP08A, isShowUI);
+                result = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP08A, isShowUI);
             }
             else if (is9UP02)
             {
-                result = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP02A, isShowUI);
+                result = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP02A, isShowUI);
             }
             else
             { 
-                result = DownloadFirmware(Resources.ICEFirmwareNY9UB, Resources.ICE_FPGA_NY9UP01A, isShowUI);
+                result = DownloadFirmware(Properties.Resources.ICEFirmwareNY9UB, Properties.Resources.ICE_FPGA_NY9UP01A, isShowUI);
             }
 
             lockDevice.Release();

@@ -14,7 +14,6 @@ using Quaneno.USBClassLibrary.Util;
 using System;
 using System.Threading;
 using System.Windows.Threading;
-using MessageCode = Quaneno.USBClassLibrary.Core.MessageCode;
 
 namespace Quaneno.USBClassLibrary
 {
@@ -627,12 +626,12 @@ namespace Quaneno.USBClassLibrary
             if (FirmwareVersion >= CURRENT_FIRMWARE)
                 return true;
 
-            return DownloadFirmware(Resources.otp_writer_fpga, Resources.otp_writer_firmware, isShowUI);
+            return DownloadFirmware(Properties.Resources.otp_writer_fpga, Properties.Resources.otp_writer_firmware, isShowUI);
         }
 
         public bool ManualUpdateFirmware(bool isShowUI = true)
         {
-            return DownloadFirmware(Resources.otp_writer_fpga, Resources.otp_writer_firmware, isShowUI);
+            return DownloadFirmware(Properties.Resources.otp_writer_fpga, Properties.Resources.otp_writer_firmware, isShowUI);
         }
 
         private Otp GetOTP(OtpId id)

@@ -2,9 +2,6 @@ using System.ComponentModel;
 using System.Collections.Concurrent;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue;
-using Quaneno.USBClassLibrary.Structrue.NY3L;
-using Quaneno.USBClassLibrary.Structrue.NY8;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

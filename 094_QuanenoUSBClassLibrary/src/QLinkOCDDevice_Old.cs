@@ -22,9 +22,9 @@ namespace Quaneno.USBClassLibrary
         /// The same image is reused for the NY8 16-bit and NY8F9 slots, so this model never loads a
         /// separate firmware per chip family.
         /// </summary>
-        protected override byte[] FirmwareData { get; } = Resources.QLINK_Firmware;
-        protected override byte[] FirmwareData_NY8_16Bit { get; } = Resources.QLINK_Firmware;
-        protected override byte[] FirmwareData_NY8F9 { get; } = Resources.QLINK_Firmware;
+        protected override byte[] FirmwareData { get; } = Properties.Resources.QLINK_Firmware;
+        protected override byte[] FirmwareData_NY8_16Bit { get; } = Properties.Resources.QLINK_Firmware;
+        protected override byte[] FirmwareData_NY8F9 { get; } = Properties.Resources.QLINK_Firmware;
 
         internal override int CurrentFirmware { get; } = CURRENT_FIRMWARE;
         internal override int CurrentFirmware_NY8_16Bit { get; } = CURRENT_FIRMWARE;

@@ -24,9 +24,9 @@ namespace Quaneno.USBClassLibrary
         public static int CURRENT_FIRMWARE_NY8_16BIT { get { return 0x303; } }
         public static int CURRENT_NY8F9_FIRMWARE { get { return 0x0000091A; } }
 
-        protected override byte[] FirmwareData { get; } = Resources.QLINK_VerB_Firmware;
-        protected override byte[] FirmwareData_NY8_16Bit { get; } = Resources.QLink_VerB_NY8_16Bit_Firmware;
-        protected override byte[] FirmwareData_NY8F9 { get; } = Resources.Q_Link_VerB_NY8F9_Firmware;
+        protected override byte[] FirmwareData { get; } = Properties.Resources.QLINK_VerB_Firmware;
+        protected override byte[] FirmwareData_NY8_16Bit { get; } = Properties.Resources.QLink_VerB_NY8_16Bit_Firmware;
+        protected override byte[] FirmwareData_NY8F9 { get; } = Properties.Resources.Q_Link_VerB_NY8F9_Firmware;
 
         internal override int CurrentFirmware { get; } = CURRENT_FIRMWARE;
         internal override int CurrentFirmware_NY8_16Bit { get; } = CURRENT_FIRMWARE_NY8_16BIT;

@@ -1,14 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Core.Interface;
-using Quaneno.Log;
-using Quaneno.USBClassLibrary.BTPAsyncClass;
-using Quaneno.USBClassLibrary.BTPAsyncClass.BTPAsyncQueueRequests;
-using Quaneno.USBClassLibrary.BTPAsyncClass.BTPCommandPackets;
-using Quaneno.USBClassLibrary.BTPAsyncClass.DebugMessage;
-using Quaneno.USBClassLibrary.BTPClass;
-using Quaneno.USBClassLibrary.BTPClass.BTPSignal;
 using Quaneno.USBClassLibrary.Dialog;
-using Quaneno.USBClassLibrary.Entity;
 using Quaneno.USBClassLibrary.Progress;
 using Quaneno.USBClassLibrary.USBClassBase;
 using Quaneno.Util;
@@ -96,7 +87,7 @@ namespace Quaneno.USBClassLibrary
             {
                 return false;
             }
-            return DownloadFirmware(Resources.smart_writer_a_firmware, isShowUI);
+            return DownloadFirmware(Properties.Resources.smart_writer_a_firmware, isShowUI);
         }
 
         internal bool DownloadFirmware(byte[] firmware, bool isShowUI = true)

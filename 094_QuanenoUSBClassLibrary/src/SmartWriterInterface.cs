@@ -2,13 +2,6 @@ using System.Management;
 using System.Collections.Concurrent;
 using Quaneno.USBClassLibrary.Communication;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Structrue;
-using Quaneno.USBClassLibrary.Structrue.NY8;
-using Quaneno.USBClassLibrary.Structrue.ICE;
-using Quaneno.USBClassLibrary.Structrue.NX1;
-using Quaneno.USBClassLibrary.Structrue.NY3L;
-using Quaneno.USBClassLibrary.Structrue.NL1;
-using Quaneno.USBClassLibrary.Managers;
 using Quaneno.Core;
 
 namespace Quaneno.USBClassLibrary

@@ -7,10 +7,7 @@ using System.Threading;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Spi;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Core.Chip;
-using Quaneno.USBClassLibrary.Data;
 using Quaneno.USBClassLibrary.Util;
 using Quaneno.Util;
 

@@ -3,22 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Quaneno.Bin.BinOperate.EngineerMode;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.BinOperate;
-using Quaneno.Bin.Recombineable;
-using Quaneno.Bin.Recombineable.Property;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.Dialog;
-using Quaneno.USBClassLibrary.Enum;
 using Quaneno.USBClassLibrary.Progress;
 using Quaneno.USBClassLibrary.Util;
 using Quaneno.Util;
-using LibUsbDotNet.DeviceNotify;
 using Quaneno.Bin;
-using DownloadStatus = Quaneno.USBClassLibrary.Enum.DownloadStatus;
-using ActionType = Quaneno.Core.ActionType;
 using Quaneno.USBClassLibrary.Properties;
 #region # definition OTP Writer VerC interface #
 
@@ -978,7 +970,7 @@ namespace Quaneno.USBClassLibrary
             if (isRecall && upgrade)
             {
                 var fpgaData = SelectFpgaData();
-                return DownloadFirmware(fpgaData, Resources.otp_writer_c_firmware, isShowUI);
+                return DownloadFirmware(fpgaData, Properties.Resources.otp_writer_c_firmware, isShowUI);
             }
             return true;
         }
@@ -999,7 +991,7 @@ namespace Quaneno.USBClassLibrary
             if (isRecall)
             {
                 var fpgaData = SelectFpgaData();
-                return DownloadFirmware(fpgaData, Resources.otp_writer_c_firmware, isShowUI);
+                return DownloadFirmware(fpgaData, Properties.Resources.otp_writer_c_firmware, isShowUI);
             }
             return true;
         }
@@ -1581,7 +1573,7 @@ namespace Quaneno.USBClassLibrary
         {
             // The speech image is the default. The MCU image is chosen only when the device
             // answers and its stored config names a chip family that the MCU image supports.
-            var data = Resources.otp_writer_c_fpga_speech;
+            var data = Properties.Resources.otp_writer_c_fpga_speech;
             if (true == Command.Connect())
             {
                 if (Command.ReadConfigBufferData(out var config) && config != null)
@@ -1593,7 +1585,7 @@ namespace Quaneno.USBClassLibrary
                     Buffer.BlockCopy(new ushort[2] { BitConverter.ToUInt16(config, 0), BitConverter.ToUInt16(config, 6) }, 0, _chipIdSrc, 0, _chipIdSrc.Length);
                     var otp = OtpUtils.CombineOtpId(_chipIdSrc);
                     if (FpgaInfo.IsSupports(OtpWriterCfpgaType.Mcu, otp.Family))
-                        data = Resources.otp_writer_c_fpga_mcu;
+                        data = Properties.Resources.otp_writer_c_fpga_mcu;
                 }
             }
             return data;
@@ -1664,10 +1656,10 @@ namespace Quaneno.USBClassLibrary
             switch (binFpgaType)
             {
                 case OtpWriterCfpgaType.Mcu:
-                    fpgaData = Resources.otp_writer_c_fpga_mcu;
+                    fpgaData = Properties.Resources.otp_writer_c_fpga_mcu;
                     break;
                 case OtpWriterCfpgaType.Speech:
-                    fpgaData = Resources.otp_writer_c_fpga_speech;
+                    fpgaData = Properties.Resources.otp_writer_c_fpga_speech;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

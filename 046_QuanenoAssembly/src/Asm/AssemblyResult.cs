@@ -70,7 +70,7 @@ namespace Quaneno.Assembly.Asm
                 return;
 
             _messages.Add(message);
-            if (message.Severity == MessageSeverity.Error)
+            if (message.Severity == AsmMsgSeverity.ERROR)
             {
                 this.Success = false;
             }

@@ -10,13 +10,16 @@ namespace Quaneno.Assembly.Asm
     public delegate void AssemblyProgressHandler(string currentFileName, int lineCount, double percentage);
 
     /// <summary>
-    /// NOTHING follows WARNING and takes the value 2.
+    /// NOTHING follows WARNING and takes the value 2. Error and Warning are the same values under
+    /// the names the command-line tool uses.
     /// </summary>
     public enum AsmMsgSeverity
     {
         ERROR = 0,
         WARNING = 1,
-        NOTHING
+        NOTHING,
+        Error = ERROR,
+        Warning = WARNING
     }
 
     public interface IAsmMessage

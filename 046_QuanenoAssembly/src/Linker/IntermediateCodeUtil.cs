@@ -179,11 +179,18 @@ namespace Quaneno.Assembly.Linker
             return next;
         }
 
-        public static bool IsSkip(IntermediateOp op)
+        /// <summary>
+        /// True for the codes that may skip the next instruction: the generic skip codes and the
+        /// NY8 bit tests and increment/decrement-and-skip instructions.
+        /// </summary>
+        public static bool IsSkip(this IntermediateOp op)
         {
             return op == IntermediateOp.SKIP_0 || op == IntermediateOp.SKIP_1 || op == IntermediateOp.SKIP_Carry
                 || op == IntermediateOp.COND_SKIP_Carry || op == IntermediateOp.COND_SKIP_Carry2
-                || op == IntermediateOp.COND_SKIP_Carry3;
+                || op == IntermediateOp.COND_SKIP_Carry3
+                || op == IntermediateOp.NY8_BTRSS || op == IntermediateOp.NY8_BTRSC
+                || op == IntermediateOp.NY8_INCRSZ_A || op == IntermediateOp.NY8_INCRSZ_R
+                || op == IntermediateOp.NY8_DECRSZ_A || op == IntermediateOp.NY8_DECRSZ_R;
         }
 
         /// <summary>

@@ -96,5 +96,27 @@ namespace Quaneno.Assembly.Linker
         NY8_SBCAR_R,
         NY8_CMPAR,
         NY8_LGOTO,
+
+        /// <summary>
+        /// One-word forms of the branch and call instructions, made by the optimizer when the
+        /// target is in reach, and the assembler's bank-select macros.
+        /// </summary>
+        NY8_CALL,
+        NY8_GOTO,
+        NY8_FCALL,
+        NY8_FGOTO,
+        NY8_BANKSEL,
+        NY8_BANKISEL,
+        NY8_CBANKSEL,
+
+        /// <summary>
+        /// Generic skip codes: skip on 0, on 1, on carry, and the conditional carry forms.
+        /// </summary>
+        SKIP_0,
+        SKIP_1,
+        SKIP_Carry,
+        COND_SKIP_Carry,
+        COND_SKIP_Carry2,
+        COND_SKIP_Carry3,
     }
 }

@@ -332,8 +332,8 @@ namespace Quaneno.Assembly.Linker
             }
 
             // PIC110xx の場合は、強制的にリンク後最適化をオン
-            if (context.IcBody.Family == ProcessEnum.PIC110 ||
-                context.IcBody.Family == ProcessEnum.PIC110E)
+            if (context.IcBody.Family == ChipFamily.PIC110 ||
+                context.IcBody.Family == ChipFamily.PIC110E)
             {
                 context.OptimalPostLink = true;
             }

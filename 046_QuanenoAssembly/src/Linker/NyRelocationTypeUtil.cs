@@ -7,8 +7,8 @@ namespace Quaneno.Assembly.Linker
     internal static class NyRelocationTypeUtil
     {
         /// <summary>
-        /// Relocation length per type family: 1bit types give 1, 6bit give 2, 7bit give 3; any
-        /// other type throws.
+        /// Relocation length per type family: 1bit types give 1, 6bit give 2, 7bit give 3, and the
+        /// assembler's R_NY8L types the number of instruction words; any other type throws.
         /// </summary>
         public static int GetRelocLen(this NyRelocationType infoType)
         {
@@ -31,6 +31,23 @@ namespace Quaneno.Assembly.Linker
                 case NyRelocationType.R_7bit_D4:
                 case NyRelocationType.R_7bit_G4:
                     return 3;
+                // The assembler's types: L is one word, H two and X three.
+                case NyRelocationType.R_NY8LRL_8:
+                case NyRelocationType.R_NY8LIL_8:
+                case NyRelocationType.R_NY8LIL_10:
+                case NyRelocationType.R_NY8LIL_12:
+                case NyRelocationType.R_NY8LIL_14:
+                    return 1;
+                case NyRelocationType.R_NY8LIH_8:
+                case NyRelocationType.R_NY8LIH_10:
+                case NyRelocationType.R_NY8LIH_12:
+                case NyRelocationType.R_NY8LIH_14:
+                    return 2;
+                case NyRelocationType.R_NY8LIX_8:
+                case NyRelocationType.R_NY8LIX_10:
+                case NyRelocationType.R_NY8LIX_12:
+                case NyRelocationType.R_NY8LIX_14:
+                    return 3;
                 default:
                     // A new relocation type must be added here and in GetWordWidth, or linking
                     // throws.
@@ -42,8 +59,10 @@ namespace Quaneno.Assembly.Linker
         {
             switch (infoType)
             {
-                // Only R_1bit_G4 is relative; every other type, known or not, is absolute.
+                // Only R_1bit_G4 and R_NY8LRL_8 are relative; every other type, known or not, is
+                // absolute.
                 case NyRelocationType.R_1bit_G4:
+                case NyRelocationType.R_NY8LRL_8:
                     return RelocType.Relative;
                 default:
                     return RelocType.Absolute;
@@ -76,6 +95,24 @@ namespace Quaneno.Assembly.Linker
                 case NyRelocationType.R_7bit_G4:
                 case NyRelocationType.R_1bit_G4:
                     return 8;
+                // The assembler's types name the word width.
+                case NyRelocationType.R_NY8LRL_8:
+                case NyRelocationType.R_NY8LIL_8:
+                case NyRelocationType.R_NY8LIH_8:
+                case NyRelocationType.R_NY8LIX_8:
+                    return 8;
+                case NyRelocationType.R_NY8LIL_10:
+                case NyRelocationType.R_NY8LIH_10:
+                case NyRelocationType.R_NY8LIX_10:
+                    return 10;
+                case NyRelocationType.R_NY8LIL_12:
+                case NyRelocationType.R_NY8LIH_12:
+                case NyRelocationType.R_NY8LIX_12:
+                    return 12;
+                case NyRelocationType.R_NY8LIL_14:
+                case NyRelocationType.R_NY8LIH_14:
+                case NyRelocationType.R_NY8LIX_14:
+                    return 14;
                 default:
                     throw new NotSupportedException("unknown relocation type");
             }

@@ -22,7 +22,7 @@ namespace Quaneno.Assembly.Linker
 		{
 			_result = new LinkerResult();
 			context = new LinkContext();
-			context.Error = new ErrorCollect(_result.MapImp, new ErrorMessageService());
+			context.Error = new ErrorCollect(_result.MapImp, new Service.details.ErrorMessageService());
 
 			_imp = new LinkerImp(context)
 			       {

@@ -23,6 +23,15 @@ namespace Quaneno.Audio.Core
             FilePath = reader.FilePath;
         }
 
+        /// <summary>
+        /// A file of the format before the Quaneno RIFF form; it has no QIO table or extern chunks.
+        /// </summary>
+        internal Ad5File(Ad5PastFileReader reader)
+            : this(reader.Data.ToList(), reader.Scales, reader.FileInfo)
+        {
+            FilePath = reader.FilePath;
+        }
+
         public override FileType FileType => FileType.AD5;
 
         protected override ScaleType[] ScaleTypes => new[] { ScaleType.Differential, ScaleType.Non_Differential };

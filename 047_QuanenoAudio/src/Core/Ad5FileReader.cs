@@ -52,10 +52,11 @@ namespace Quaneno.Audio.Core
             // return ends the loop after it.
             foreach (var id in Enum.GetValues(typeof(ChunkId)).Cast<ChunkId>().Where(scale => scale.GetDescription() == chunk.IdentifierAsString))
             {
-                // Ndtb and NdtbHeed3 fill the same key, as do Dtb and DtbHeed3, so a file holding
-                // both of a pair makes Add throw on the duplicate key.
-                if (id == ChunkId.Ndtb || id == ChunkId.NdtbHeed3) Scales.Add(ScaleType.Non_Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
-                else if (id == ChunkId.Dtb || id == ChunkId.DtbHeed3) Scales.Add(ScaleType.Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
+                // The writer stores the differential table as scale 0 and the non-differential
+                // table as scale 1; a file holding both forms of one makes Add throw on the
+                // duplicate key.
+                if (id == ChunkId.Scale1 || id == ChunkId.Scale1_Encrypt) Scales.Add(ScaleType.Non_Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
+                else if (id == ChunkId.Scale0 || id == ChunkId.Scale0_Encrypt) Scales.Add(ScaleType.Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                 return;
             }
         }

@@ -29,5 +29,10 @@ namespace Quaneno.Audio.Core
         Bit6 = 3,
         Non_Differential = 4,
         Differential = 5,
+        /// <summary>
+        /// Other names of the 4-bit and 5-bit scales.
+        /// </summary>
+        Scale4bit = Bit4,
+        Scale5bit = Bit5,
     }
 }

@@ -210,13 +210,12 @@ namespace Quaneno.Audio.Core
                 switch (scale)
                 {
                     // 암호화 데이터
-                    case ChunkId.Scale4_Encrypt:
-                    case ChunkId.Scale5_Encrypt:
-                        // Dictionary.Add throws on a duplicate key, so two chunks mapping to Bit4
-                        // (or to Bit5) make Init fail.
+                    // The writer stores the 4-bit table as scale 0 and the 5-bit table as scale 1.
+                    // Dictionary.Add throws on a duplicate key, so two chunks mapping to Bit4 (or
+                    // to Bit5) make Init fail.
+                    case ChunkId.Scale0_Encrypt:
                         Scales.Add(ScaleType.Bit4, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         break;
-                    case ChunkId.Scale0_Encrypt:
                     case ChunkId.Scale1_Encrypt:
                         Scales.Add(ScaleType.Bit5, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         break;

@@ -135,7 +135,8 @@ namespace Quaneno.Audio.Core
         {
             if (chunks.TryGetChunk(ChunkId.WaveCue.GetDescription(), out var chunk))
             {
-                WaveCueChunk cue = new WaveCueChunk(reader, chunk, null);
+                reader.BaseStream.Position = chunk.StreamPosition;
+                WaveCueChunk cue = new WaveCueChunk(reader);
 
                 var cuePoints = cue.CuePoints;
 
@@ -199,7 +200,8 @@ namespace Quaneno.Audio.Core
 
         protected AudioSourceFormat GetChunkWaveFormat(BinaryReader reader, RiffChunkCollection chunks, RiffChunk chunk)
         {
-            WaveFormat fmt = new WaveFormat(reader, chunk);
+            reader.BaseStream.Position = chunk.StreamPosition;
+            WaveFormat fmt = WaveFormat.FromFormatChunk(reader, chunk.Length);
 
             return new AudioSourceFormat(
                 EncodingFormat.Pcm,

@@ -6,6 +6,7 @@ namespace Quaneno.Audio.Core
     using System.Linq;
     using Quaneno.Audio.Nyw;
     using Quaneno.Core;
+    using Quaneno.Core.Files;
     using Quaneno.Util;
 
 #pragma warning disable CA2201

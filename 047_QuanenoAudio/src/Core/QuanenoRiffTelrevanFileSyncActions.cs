@@ -5,6 +5,7 @@ namespace Quaneno.Audio.Core
     using System.IO;
     using System.Linq;
     using Quaneno.Core;
+    using Quaneno.Core.Files;
     using Quaneno.Util;
 
 #pragma warning disable CA2201

@@ -23,6 +23,15 @@ namespace Quaneno.Audio.Core
             FilePath = reader.FilePath;
         }
 
+        /// <summary>
+        /// A file of the format before the Quaneno RIFF form; it has no QIO table or extern chunks.
+        /// </summary>
+        internal T5xFile(T5xPastFileReader reader)
+            : this(reader.Data.ToList())
+        {
+            FilePath = reader.FilePath;
+        }
+
         public override FileType FileType => FileType.T5X;
     }
 }

@@ -148,7 +148,7 @@ namespace Quaneno.Audio.Core
         {
             byte[] qioId = null;
 
-            foreach (var listChunk in from chunk in reader.ExtraChunks where chunk.IsListChunk select chunk)
+            foreach (var listChunk in from chunk in reader.ExtraChunks where chunk.IdentifierAsString == "LIST" select chunk)
             {
                 var chunkData = reader.GetChunkData(listChunk);
                 var index = 0;

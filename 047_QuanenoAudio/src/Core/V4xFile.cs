@@ -23,6 +23,15 @@ namespace Quaneno.Audio.Core
             FilePath = reader.FilePath;
         }
 
+        /// <summary>
+        /// A file of the format before the Quaneno RIFF form; it has no QIO table or extern chunks.
+        /// </summary>
+        internal V4xFile(V4xPastFileReader reader)
+            : this(reader.Data.ToList(), reader.Scales, new List<byte>(), reader.FileInfo)
+        {
+            FilePath = reader.FilePath;
+        }
+
         public override FileType FileType => FileType.V4X;
 
         protected override ScaleType[] ScaleTypes => new[] { ScaleType.Bit4, ScaleType.Bit5 };

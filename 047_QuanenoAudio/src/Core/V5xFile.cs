@@ -23,6 +23,15 @@ namespace Quaneno.Audio.Core
             FilePath = reader.FilePath;
         }
 
+        /// <summary>
+        /// A file of the format before the Quaneno RIFF form; it has no QIO table or extern chunks.
+        /// </summary>
+        internal V5xFile(V5xPastFileReader reader)
+            : this(reader.Data.ToList(), reader.Scales, new List<byte>(), reader.FileInfo)
+        {
+            FilePath = reader.FilePath;
+        }
+
         public override FileType FileType => FileType.V5X;
 
         protected override ScaleType[] ScaleTypes => new[] { ScaleType.Differential, ScaleType.Non_Differential };

@@ -35,15 +35,16 @@ namespace Quaneno.Audio.Core
             {
                 switch (scales)
                 {
-                    case ChunkId.dtb:
-                    case ChunkId.dtb_2:
-                        // A second chunk of the same kind, such as dtb followed by dtb_2, makes
-                        // Add throw.
+                    // The writer stores the differential table as scale 0 and the non-differential
+                    // table as scale 1.
+                    case ChunkId.Scale0:
+                    case ChunkId.Scale0_Encrypt:
+                        // A second chunk of the same kind makes Add throw.
                         Scales.Add(ScaleType.Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         // Return on the first match so that each chunk is read once.
                         return;
-                    case ChunkId.ndtb:
-                    case ChunkId.ndtb_2:
+                    case ChunkId.Scale1:
+                    case ChunkId.Scale1_Encrypt:
                         Scales.Add(ScaleType.Non_Differential, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         return;
                     default:

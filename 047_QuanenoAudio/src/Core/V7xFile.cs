@@ -23,6 +23,15 @@ namespace Quaneno.Audio.Core
             FilePath = reader.FilePath;
         }
 
+        /// <summary>
+        /// A file of the format before the Quaneno RIFF form; it has no QIO table or extern chunks.
+        /// </summary>
+        internal V7xFile(V7xPastFileReader reader)
+            : this(reader.Data.ToList(), SingleScale(reader.Scale), reader.FileInfo)
+        {
+            FilePath = reader.FilePath;
+        }
+
         public override FileType FileType => FileType.V7X;
 
         /// <summary>

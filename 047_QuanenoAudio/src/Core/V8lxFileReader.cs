@@ -37,16 +37,15 @@ namespace Quaneno.Audio.Core
             {
                 switch (scales)
                 {
-                    case ChunkId.dtb:
-                    case ChunkId.dtb_2:
-                        // The dtb chunks hold the Bit5 table. A second dtb-type chunk makes Add
-                        // throw.
+                    // The writer stores the Bit4 table as scale 0 and the Bit5 table as scale 1.
+                    case ChunkId.Scale1:
+                    case ChunkId.Scale1_Encrypt:
+                        // A second chunk of the same kind makes Add throw.
                         Scales.Add(ScaleType.Bit5, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         return;
 
-                    case ChunkId.ndtb:
-                    case ChunkId.ndtb_2:
-                        // The ndtb chunks hold the Bit4 table.
+                    case ChunkId.Scale0:
+                    case ChunkId.Scale0_Encrypt:
                         Scales.Add(ScaleType.Bit4, new QuanenoRiffScale(BinaryReader, chunk).Scale);
                         return;
 

@@ -724,12 +724,12 @@ namespace Quaneno.Audio.Decode
             {
                 // ADPCM4 doubles the magnitude, so its eight steps use even table columns 0-14,
                 // while ADPCM5 uses columns 0-15 directly. Results are clamped to 0-1023.
-                decodedValue = (short)(prevDecodedValue - Scale.ScaleTable[scaleTableIndex, (-1 * encodedValue) * (!bitMode ? 2 : 1)]);
+                decodedValue = (short)(prevDecodedValue - Encode.IxbeZo.Scale.ScaleTable[scaleTableIndex, (-1 * encodedValue) * (!bitMode ? 2 : 1)]);
                 if (decodedValue < 0) decodedValue = 0;
             }
             else
             {
-                decodedValue = (short)(prevDecodedValue + Scale.ScaleTable[scaleTableIndex, encodedValue * (!bitMode ? 2 : 1)]);
+                decodedValue = (short)(prevDecodedValue + Encode.IxbeZo.Scale.ScaleTable[scaleTableIndex, encodedValue * (!bitMode ? 2 : 1)]);
                 if (decodedValue > 1023) decodedValue = 1023;
             }
             return decodedValue;

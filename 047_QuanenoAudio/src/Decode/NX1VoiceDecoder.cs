@@ -16,7 +16,7 @@ namespace Quaneno.Audio.Decode
             try
             {
                 NX1RawDataDecodingConfigure configure = null;
-                ObjectUtils.Switch(new Func<object, Action>[]
+                ObjectUtils.Switch(new Func<object, System.Action>[]
                 {
                     ObjectUtils.Case((DecodingConfigure config) =>
                     {

@@ -222,7 +222,7 @@ namespace Quaneno.Audio.Encode
         protected int GetTargetROMSize<T>(T configure, 
             Func<IRawAudioSource, T, IFileConfig> generateFileConfigure,
             Func<int, int, T, ISampleCountRomSizeConfig> generateSampleCountRomSizeConfigure,
-            Func<IRawAudioSource, T, int> telrevanCalculate) where T : IFileRomSizeConfig
+            Func<IRawAudioSource, T, int> telrevanCalculate = null) where T : IFileRomSizeConfig
         {
             if(configure == null)
             {

@@ -66,6 +66,35 @@ namespace Quaneno.Audio.Encode
         ANALYSIS_FAIL,
         [DescriptionAttribute("Analysis success!")]
         ANALYSIS_SUCCESS,
+        [DescriptionAttribute("Encoding \"FILE_NAME\" failed with an unknown error!")]
+        UNKNOWN_ERROR,
+        [DescriptionAttribute("\"FILE_NAME\" is too short, at least 512 samples are required.")]
+        SHORT_SAMPLE_512,
+        [DescriptionAttribute("Encoding \"FILE_NAME\" went wrong!")]
+        FILE_ENCODE_WRONG,
+        [DescriptionAttribute("Encoding \"FILE_NAME\" gave an unknown result!")]
+        UNKNOWN_RESULT,
+        [DescriptionAttribute("Session cancelled!")]
+        USER_CANCELED,
+        [DescriptionAttribute("Processing \"FILE_NAME\" failed!")]
+        PROCESSING_FAILED,
+        [DescriptionAttribute("Encoding \"FILE_NAME\" failed!")]
+        ENCODING_FAILED,
+        [DescriptionAttribute("Encoding \"FILE_NAME\" stopped with an undefined error!")]
+        UNDEFINED,
+        [DescriptionAttribute("Session cancelled!")]
+        CONVERT_CANCEL,
+        [DescriptionAttribute("Cannot convert \"FILE_NAME\"!")]
+        CANNOT_CONVERT,
+    }
+
+    /// <summary>
+    /// Tokens of the NOT_SURPORT_SAMPLE_RATE message; a member's name is the token text.
+    /// </summary>
+    internal enum NOT_SURPORT_SAMPLE_RATE_LIMIT_CONDITION
+    {
+        MINIMUM_SAMPLE_RATE,
+        MAXIMUM_SAMPLE_RATE,
     }
 
     /// <summary>

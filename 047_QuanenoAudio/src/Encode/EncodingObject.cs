@@ -50,6 +50,11 @@ namespace Quaneno.Audio.Encode
     [Flags]
     public enum QIOEncodeFormatType : byte
     {
+        /// <summary>
+        /// No QIO flag; Standard is the name the V5PX info reader gives it.
+        /// </summary>
+        NotUsed = 0,
+        Standard = NotUsed,
         Software = 1,
         Hardware = Software << 1,
     }

@@ -19,7 +19,7 @@ namespace Quaneno.Audio.Encode
 
         internal EncodingResult(EncodingResultCode code,
                                 Audio.Core.IRawAudioSource info,
-                                Dictionary<Audio.Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> encodeInfo,
+                                Dictionary<Audio.Core.IRawAudioSource, Quaneno.Audio.Core.IEncodedSource> encodeInfo = null,
                                 Exception innerException = null,
                                 params object[] parameter)
         {

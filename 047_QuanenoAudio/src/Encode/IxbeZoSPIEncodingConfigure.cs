@@ -18,7 +18,7 @@ namespace Quaneno.Audio.Encode
 			QioConfigure = qioConfigure?.Clone() as QioConfigure ?? new QioConfigure();
 			if (QioConfigure.IoUsedChannel == null)
 			{
-				QioConfigure.SetAllIoUsedChannel();
+				QioConfigure.SetAllIoUsedChannel(32);
 			}
 			// Checked again after defaulting, since filling in may still leave the list null.
 			if (QioConfigure.IoUsedChannel == null || QioConfigure.IoUsedChannel.Any(i => i < 0 || i > 31))

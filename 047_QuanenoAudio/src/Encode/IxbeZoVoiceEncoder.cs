@@ -143,7 +143,7 @@ namespace Quaneno.Audio.Encode
                 {
                     try
                     {
-                        var result = QioConverter.Execute(source.Syncs, source.Marks, source.OriginalSource.SampleDatas.Length
+                        var result = NY5.QioConverter.Execute(source.Syncs, source.Marks, source.OriginalSource.SampleDatas.Length
                                                         , source.SampleDatas.Length, source.Format.SamplesPerSecond
                                                         , new QioConfigure((fileInfo.QIOEncodeFormat & QIOEncodeFormatType.Software) != 0
                                                             , fileInfo.SoftwareQioUsedChannel

@@ -45,7 +45,7 @@ namespace Quaneno.Audio.Md2
         }
 
         public Md2MidiFile(string name, Stream inStream)
-            : base(inStream)
+            : base(inStream, true)
         {
             this.FileName = string.Empty;
             this.EnableAdSmooth = true;
@@ -95,50 +95,7 @@ namespace Quaneno.Audio.Md2
         /// </summary>
         public static MidiLocation CreateLocation(Md2MidiFile md2MidiFile, int track, long time)
         {
-            TimeSignatureCollection timeSignatureCollection = md2MidiFile.TimeSignatures;
-            int ticksPerCrtNote = md2MidiFile.DeltaTicksPerQuarterNote;
-
-            long absoluteTime = 0;
-            int index = 0;
-            TimeSignature timeSignature = timeSignatureCollection[index];
-
-            // One beat lasts 4 / 2^Denominator quarter notes, so Denominator is a power-of-two
-            // exponent: with 480 ticks per quarter and Denominator 3 (eighth notes) this gives
-            // 240. Despite its name the value is ticks per beat, not per measure.
-            int ticksPerMeasure = (int)((4.0 / Math.Pow(2, timeSignature.Denominator)) * ticksPerCrtNote);
-            int numerator = timeSignature.Numerator;
-            // Walks forward one beat at a time, switching to the next signature once the walked
-            // position reaches its offset; it stops at the first step at or past time.
-            while (true)
-            {
-                if (time <= absoluteTime) break;
-
-                // A signature change is only noticed on a step boundary, so a change that falls
-                // mid-beat takes effect on the next step.
-                if ((index + 1) < timeSignatureCollection.Count && absoluteTime >= timeSignatureCollection[index + 1].Offset)
-                {
-                    index++;
-                    timeSignature = timeSignatureCollection[index];
-
-                    ticksPerMeasure = (int)((4.0 / Math.Pow(2, timeSignature.Denominator)) * ticksPerCrtNote);
-                    numerator = timeSignature.Numerator;
-                }
-                else
-                {
-                    absoluteTime += ticksPerMeasure;
-                }
-            }
-
-            //計算小節拍
-            long tempTime = time - timeSignature.Offset;
-
-            // Example with 240 ticks per beat in 3/8 and tempTime 1000: 1000 / 240 = 4 whole
-            // beats, so measure 4 / 3 + 1 = 2, beat 4 % 3 + 1 = 2, and tick 1000 % 240 = 40.
-            int measure = (int)(tempTime / ticksPerMeasure) / numerator + 1;
-            int beat = (int)(tempTime / ticksPerMeasure) % numerator + 1;
-            int tick = (int)(tempTime % ticksPerMeasure);
-
-            return new MidiLocation(track, time, measure, beat, tick);
+            return MidiEventHelper.CalculateMidiLocation(md2MidiFile.TimeSignatures, md2MidiFile.DeltaTicksPerQuarterNote, track, time);
         }
 
         public bool EnableTempoMessage { get; set; }

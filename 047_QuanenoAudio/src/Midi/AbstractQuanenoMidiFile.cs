@@ -101,8 +101,8 @@ namespace Quaneno.Audio.Midi
             // tick order, since differences of neighbours are taken.
             var tempoChangeEventTickValueList = new List<TempoEvent>();
             tempoChangeEventTickValueList.Add(new TempoEvent(
-                tempo: FindTempoEvent(0).MicrosecondsPerQuarterNote,
-                absoluteTime: 0));
+                FindTempoEvent(0).MicrosecondsPerQuarterNote,
+                0));
 
             foreach (var tempoEvent in TempoEvents)
             {
@@ -115,8 +115,8 @@ namespace Quaneno.Audio.Midi
             // This closing point only marks the end tick; its tempo is never used. For tick 0 both
             // points sit at 0 and the result is 0.
             tempoChangeEventTickValueList.Add(new TempoEvent(
-                tempo: FindTempoEvent(absoluteTickValue).MicrosecondsPerQuarterNote,
-                absoluteTime: absoluteTickValue));
+                FindTempoEvent(absoluteTickValue).MicrosecondsPerQuarterNote,
+                absoluteTickValue));
 
             double time = 0D;
             for (var i = 0; i < tempoChangeEventTickValueList.Count - 1; i++)
@@ -465,13 +465,15 @@ namespace Quaneno.Audio.Midi
 
                             // Either RPN byte arms the flag. The next data entry is then taken as
                             // a bend range, whichever parameter number was selected.
-                            if (ctrlChngEvent.Controller == MidiController.RegisteredParameterNumberLsb
-                                || ctrlChngEvent.Controller == MidiController.RegisteredParameterNumberMsb)
+                            // Controllers 100 and 101 select the registered parameter (LSB, MSB);
+                            // controller 6 is its data entry.
+                            if (ctrlChngEvent.Controller == (MidiController)100
+                                || ctrlChngEvent.Controller == (MidiController)101)
                             {
                                 isCollectpathRpn = true;
                             }
 
-                            if (ctrlChngEvent.Controller == MidiController.DataEntry && isCollectpathRpn)
+                            if (ctrlChngEvent.Controller == (MidiController)6 && isCollectpathRpn)
                             {
                                 // pitchbendRangeの解釈は未定義であり、（レポートによると一部では0から解釈するものもある。）
                                 // 最低値を設定している。

@@ -25,7 +25,7 @@ namespace Quaneno.Audio.Split
                 return false;
             }
 
-            string[] ReportPattern = Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            string[] ReportPattern = Properties.Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             StreamWriter Sw = new StreamWriter(new FileStream(destinationPath, FileMode.Create, FileAccess.Write), Encoding.UTF8);
 
             foreach (string line in ReportPattern)
@@ -102,7 +102,7 @@ namespace Quaneno.Audio.Split
                 return false;
             }
 
-            string[] Template = Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            string[] Template = Properties.Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             StreamWriter Sw = new StreamWriter(new FileStream(reportPath, FileMode.Create, FileAccess.Write), Encoding.UTF8);          
 
             foreach (string reportLine in Template)

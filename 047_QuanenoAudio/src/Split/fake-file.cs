@@ -569,7 +569,7 @@ namespace Quaneno.Audio.Nyw
                 || this.QInfo.Sections.Length < 2)
             {
                 var path = TempFileManager.RequestTempFilePath("wav");
-                AudioManager.Read(this.fileName, false).AudioSource.ToWaveFile(path);
+                ((Quaneno.Audio.Core.IRawAudioSource)AudioManager.Read(this.fileName, false).AudioSource).ToWaveFile(path);
                 return new Audio.Split.SplitSectionInfo[] { new Audio.Split.SplitSectionInfo(Nyw.NywSection.SectionType.Voice, (int)(this.Length / this.Format.BlockAlign), path, 0) };
             }
             trimCount = 0;

@@ -145,7 +145,7 @@ namespace Quaneno.Audio.Telrevan
         public override void Unserialize(BinaryReader reader, RiffChunk infoChunk, Version version)
         {
             base.ReadType(reader);
-            base.BaseUnserialize(reader);
+            this.BaseUnserialize(reader);
 
             if (version.Minor > 0)
             {

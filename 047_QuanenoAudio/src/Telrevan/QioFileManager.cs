@@ -372,6 +372,19 @@ namespace Quaneno.Audio.Telrevan
         public QioFileReader(Stream inStream, bool releaseStream = true) : base(inStream, releaseStream) { }
 
         /// <summary>
+        /// Reads the sub-chunks of a list chunk once and looks one of them up by id.
+        /// </summary>
+        private bool SelectChunk(RiffChunk chunk, string id, out RiffChunk found)
+        {
+            found = null;
+            if ((chunk.Chunks == null || chunk.Chunks.Count == 0) && ReadChunk(chunk) == false)
+            {
+                return false;
+            }
+            return chunk.Chunks.TryGetChunk(id, out found);
+        }
+
+        /// <summary>
         /// Info and action block chunks are required; sync, gamma and action chunks are optional.
         /// </summary>
         protected override void Init()

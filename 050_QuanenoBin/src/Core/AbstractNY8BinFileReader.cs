@@ -7,6 +7,7 @@ using Quaneno.Bin.Map;
 using Quaneno.Bin.Properties;
 using Quaneno.Core;
 using Quaneno.Util;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core {
     internal abstract class AbstractNY8BinFileReader : MicronsWordBinFileReader {
@@ -176,6 +177,30 @@ namespace Quaneno.Bin.Core {
             // file's options, so only options valid for the body remain.
             foreach (OptionItem item in this.OptionRegister.Keys.Where(optionItem => constant.Options.All(option => optionItem != option) && this.BaseViewBinFile.Option.ContainsKey(optionItem))) {
                 this.BaseViewBinFile.Option.Remove(item);
+            }
+        }
+
+        protected void OptimizationPinOption(INY8BodyConstants constant, Option<OscillatorType> highOscillator, Option<OscillatorType> lowOscillator) {
+            // As OptimizationOption does for the chip options: every pin register option this
+            // body does not list is removed from the pins that have it.
+            Dictionary<PinType, BaseOptionRegister> pinsOptionRegister = this.PinsOptionRegister;
+            foreach (KeyValuePair<PinType, IOption> pin in this.BaseViewBinFile.Pins.Where(pin => pinsOptionRegister.ContainsKey(pin.Key) && pin.Value is Pin)) {
+                OptionList option = ((Pin)pin.Value).Option;
+                foreach (OptionItem item in pinsOptionRegister[pin.Key].Keys.Where(optionItem => constant.PinOptions.All(pinOption => optionItem != pinOption) && option.ContainsKey(optionItem)).ToList()) {
+                    option.Remove(item);
+                }
+            }
+
+            // While an external crystal is chosen, the crystal pins of the chip are oscillator
+            // pins.
+            bool externalCrystal = highOscillator?.Value == OscillatorType.E_HXT || highOscillator?.Value == OscillatorType.E_XT || lowOscillator?.Value == OscillatorType.E_LXT;
+            if (!externalCrystal || !(MaskRomManager.GetBody(this.BinFile.Chip.ChipName) is IMicronMaskRom maskRom) || maskRom.Pins == null) {
+                return;
+            }
+            foreach (MicronPin definitionPin in maskRom.Pins.Where(definitionPin => definitionPin.Supports(MicronPinFunction.XIN) || definitionPin.Supports(MicronPinFunction.XOUT))) {
+                if (TryGetPin(this.BinFile, definitionPin, out KeyValuePair<PinType, IOption> pin) && pin.Value is Pin crystalPin) {
+                    crystalPin.Option.Add(OptionItem.PinIOMode, PinIoModeType.Osc, (long)PinIoModeType.Osc);
+                }
             }
         }
 

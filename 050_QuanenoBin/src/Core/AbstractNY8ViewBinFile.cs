@@ -64,7 +64,7 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             }
 
-            if (EvBuffer == null) SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+            if (EvBuffer == null) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
 
             if (id == EvId.NY8A051B_BM72AL)
             {

@@ -67,16 +67,16 @@ namespace Quaneno.Bin.Core
                 {
                     switch (chunkId)
                     {
-                        case ChunkId.Script_Tool_Info:
-                        case ChunkId.Project_Tool_Info:
+                        case ChunkId.Tools:
+                        case ChunkId.Tools_Encrypt:
                             ToolsSetting(BinaryReader, chunk);
                             break;
-                        case ChunkId.MIDI_Tool_Version_Limit:
-                        case ChunkId.Melody_Tool_Version_Limit:
+                        case ChunkId.ToolVersionLimit:
+                        case ChunkId.ToolVersionLimit_Encrypt:
                             ToolVersionLimitSetting(BinaryReader, chunk);
                             break;
-                        case ChunkId.Animation_Information:
-                        case ChunkId.Image_Information:
+                        case ChunkId.ResourcesInformation:
+                        case ChunkId.ResourcesInformation_Encrypt:
                             ResourcesInformationSetting(BinaryReader, chunk);
                             break;
                     }

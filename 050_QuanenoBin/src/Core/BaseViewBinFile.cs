@@ -523,7 +523,7 @@ namespace Quaneno.Bin.Core
 			{
 				ApplicationIds.Add(ToolId.IntegratedConverter);
 			}
-			Option.Add<TrimOffset>(OptionItem.QWriter_TrimOffset, qWriterInfo.TrimOffset, (long)QuanenoRiffQWriterInfo.TrimOffsetConverter.Convert(qWriterInfo.TrimOffset));
+			Option.Add<Options.TrimOffset>(OptionItem.QWriter_TrimOffset, qWriterInfo.TrimOffset, (long)QuanenoRiffQWriterInfo.TrimOffsetConverter.Convert(qWriterInfo.TrimOffset));
 		}
 
 		internal bool Convert(QuanenoRiffAbstractConfigBlockInfo configBlockInfo)

@@ -136,11 +136,11 @@ namespace Quaneno.Bin.Core
                         BinFileInfo = new QuanenoRiffBinFileInfo(BinaryReader, chunk).BinFileInfo;
                         break;
 
-                    case BinFileChunkId.EventQueue:
+                    case BinFileChunkId.BinFileReaderVersionLimit:
                         // 之前用來讀取EventQueue, 目前以OtpData來讀取 -> 判斷限制版本
-                    case BinFileChunkId.Limit_Municipality:
+                    case BinFileChunkId.BinFileReaderVersionLimit_Encrypt:
 
-                        // Both EventQueue and Limit_Municipality chunks are read as a limit
+                        // Both reader version limit chunks (plain and encrypted) are read as a limit
                         // version. A file whose limit exceeds ReaderDefaultVersion (10), for
                         // example 11, is rejected with BIN_FILE_NEW.
                         ulong version = new QuanenoRiffBinFileReaderLimitInfo(BinaryReader, chunk).LimitVersion;
@@ -288,6 +288,8 @@ namespace Quaneno.Bin.Core
         /// <param name="buffer">資料</param>
         protected override void Decrypt(RiffChunk chunk, byte[] buffer)
         {
+            long storedSum = buffer.Sum(data => (long)data);
+
             // 過濾不需要解密的資料
             if (new BinFileChunkId[]{ BinFileChunkId.EvData, BinFileChunkId.EvData_Encrypt, BinFileChunkId.OtpData, 
                                       BinFileChunkId.OtpData_Encrypt, BinFileChunkId.SPIData, BinFileChunkId.SPIData_Encrypt,
@@ -305,6 +307,37 @@ namespace Quaneno.Bin.Core
             else
                 // 解密
                 base.Decrypt(chunk, buffer);
+
+            // The chunk is written back decrypted over the stored bytes, so the change in their
+            // sum is kept for ReadFileChecksum.
+            _decryptedSumChange += storedSum - buffer.Sum(data => (long)data);
+        }
+
+        /// <summary>
+        /// Sum of the stored bytes minus the sum of the same bytes decrypted, over every chunk
+        /// decrypted in place so far.
+        /// </summary>
+        private long _decryptedSumChange;
+
+        /// <summary>
+        /// 讀取檔案校驗碼: adds the File Checksum option, the low 24 bits of the byte sum of the
+        /// file as stored, in six hex digits.
+        /// </summary>
+        protected void ReadFileChecksum()
+        {
+            Stream stream = BinaryReader.BaseStream;
+            long position = stream.Position;
+            stream.Position = 0;
+            // The in-memory copy holds the decrypted chunks; adding the kept change restores the
+            // sum of the file as stored.
+            long sum = _decryptedSumChange;
+            int data;
+            while ((data = stream.ReadByte()) >= 0)
+                sum += data;
+            stream.Position = position;
+
+            uint checksum = (uint)(sum & 0xFFFFFF);
+            BaseViewBinFile?.Option.Add(OptionItem.FileChecksum, string.Format("{0:X6}", checksum), checksum);
         }
 
         /// <summary>

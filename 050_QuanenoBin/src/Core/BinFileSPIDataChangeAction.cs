@@ -120,7 +120,7 @@ namespace Quaneno.Bin.Core
                     fileWr.Close();
                 }
 
-                tempDirectoryPath.SafeDeleteDirectory();
+                IOUtils.SafeDeleteDirectory(tempDirectoryPath);
             }
         }
     }

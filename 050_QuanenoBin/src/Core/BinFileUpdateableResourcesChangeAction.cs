@@ -185,7 +185,7 @@ namespace Quaneno.Bin.Core
                     binRd.Close();
                 }
 
-                tempDirectoryPath.SafeDeleteDirectory();
+                IOUtils.SafeDeleteDirectory(tempDirectoryPath);
             }
 
             // Success is reported only after the output file has been moved into place.

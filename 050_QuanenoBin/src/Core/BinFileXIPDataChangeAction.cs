@@ -164,7 +164,7 @@ namespace Quaneno.Bin.Core
                     binRd.Close();
                 }
 
-                tempDirectoryPath.SafeDeleteDirectory();
+                IOUtils.SafeDeleteDirectory(tempDirectoryPath);
             }
 
             return true;

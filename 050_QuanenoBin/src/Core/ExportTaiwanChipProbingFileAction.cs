@@ -2,6 +2,7 @@ using Quaneno.Core;
 using System;
 using System.IO;
 using System.Linq;
+using Quaneno.Util;
 
 namespace Quaneno.Bin.Core
 {

@@ -34,13 +34,13 @@ namespace Quaneno.Bin.Core
         /// Quaneno 軟體資訊。
         /// </summary>
         [Description(" asi")]
-        NyqsmInfo,
+        NyasmInfo,
         /// <summary>
         /// Each chunk has a four-character tag. A leading space marks the plain form, and a leading
         /// "x" marks the encrypted form of the same chunk.
         /// </summary>
         [Description("xasi")]
-        NyqsmInfo_Encrypt,
+        NyasmInfo_Encrypt,
         // Norritec
         /// <summary>
         /// Norritec 音源表格。

@@ -76,8 +76,8 @@ namespace Quaneno.Bin.Core
             var _option = new OptionList{
                     {OptionItem.SectionName , this.IRProtocol , 0, this.ChipSeries },
                     {OptionItem.IrFrequency , this.IrFrequency, 0 , this.ChipSeries},
-                    {OptionItem.KeyDataCode , this.KeyDataCode },
-                    {OptionItem.CustomCode , this.CustomCode},
+                    {OptionItem.KeyDataCode , this.KeyDataCode , 0 },
+                    {OptionItem.CustomCode , this.CustomCode , 0 },
                     {OptionItem.Custom , _customModify , _customModify?1:0  }, 
                     {OptionItem.ModifyKeyDataCode , this.ModifyKeyDataCode , this.ModifyKeyDataCode.Count == 0?0:1  },
                     {OptionItem.ModifyCustoCode , this.ModifyCustomCode , this.ModifyCustomCode.Count == 0?0:1 }

@@ -44,10 +44,10 @@ namespace Quaneno.Bin.Core
 			{
 				// Both settings files sit in the folder of this assembly.
 				string configPath = Path.Combine( Path.GetDirectoryName( 
-					new Uri( Assembly.GetAssembly( typeof( IxbeZoEvModify ) ).CodeBase ).LocalPath ),
+					new Uri( System.Reflection.Assembly.GetAssembly( typeof( IxbeZoEvModify ) ).CodeBase ).LocalPath ),
 					@"IxbeZo_Option.config" );
 				string configPathSave = Path.Combine( Path.GetDirectoryName( 
-					new Uri( Assembly.GetAssembly( typeof( IxbeZoEvModify ) ).CodeBase ).LocalPath ),
+					new Uri( System.Reflection.Assembly.GetAssembly( typeof( IxbeZoEvModify ) ).CodeBase ).LocalPath ),
 					@"IxbeZo_Option_Save.config" );
 				var configTXT = File.Exists( configPath ) ? File.ReadAllLines( configPath ) : new string[]{};
 				
@@ -55,9 +55,9 @@ namespace Quaneno.Bin.Core
 				// The first two lines must parse and each lie from 0 to 0xFF; otherwise nothing is
 				// changed or saved.
 				if ( configTXT.Length > 1 
-					&& configTXT[0].TryParseInteger( out init, 1024 )
+					&& StringUtils.TryParseInteger( configTXT[0], out init, 1024 )
 					&& init >= 0x00 && init <= 0xFF
-					&& configTXT[1].TryParseInteger( out high, 1024 )
+					&& StringUtils.TryParseInteger( configTXT[1], out high, 1024 )
 					&& high >= 0x00 && high <= 0xFF 
 					)
 				{

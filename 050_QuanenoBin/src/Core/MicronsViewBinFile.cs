@@ -73,14 +73,14 @@ namespace Quaneno.Bin.Core
             }
 
             // When data is present its option gets sort value 1, otherwise 0.
-            Option.Add(OptionItem.Dynamic_SPI, value: binFileReader.SPIData != null, sort: binFileReader.SPIData == null ? 0 : 1);
-            Option.Add(OptionItem.Dynamic_EEPROM, value: binFileReader.EEPROMData != null, sort: binFileReader.EEPROMData == null ? 0 : 1);
+            Option.Add(OptionItem.Dynamic_SPI, value: binFileReader.SPIData != null, digital: binFileReader.SPIData == null ? 0 : 1);
+            Option.Add(OptionItem.Dynamic_EEPROM, value: binFileReader.EEPROMData != null, digital: binFileReader.EEPROMData == null ? 0 : 1);
 
             // The EEPROM test option is added only when the chip's mask ROM reports a nonzero
             // EEPROM size. A body that is not a MicronMaskRomBase counts as size 0.
             if (((MaskRomManager.GetBody(binFileReader.BinFileInfo.Chip) as MicronMaskRomBase)?.EEPROMSizeInByte ?? 0) != 0)
             {
-                Option.Add(OptionItem.EEPROM_TEST, binFileReader.EEPROMData != null ? SwitchType.Enabled : SwitchType.Disabled, sort: binFileReader.EEPROMData == null ? 0 : 1);
+                Option.Add(OptionItem.EEPROM_TEST, binFileReader.EEPROMData != null ? SwitchType.Enabled : SwitchType.Disabled, digital: binFileReader.EEPROMData == null ? 0 : 1);
             }
         }
 

@@ -116,6 +116,14 @@ namespace Quaneno.Bin.Core
             }
         }
 
+        /// <summary>
+        /// Chip-probing check of the tool version, beside PackageTest. No tool version is known to
+        /// be refused for it, so it changes nothing.
+        /// </summary>
+        protected void ChipProbing(ProductVersion version)
+        {
+        }
+
         protected void ChipResetProbing(int address, byte[] resetCode)
         {
             // Only CFGPRO021RUN version 2.16 is checked, and the file is rejected when the EV data

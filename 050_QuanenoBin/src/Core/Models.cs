@@ -132,7 +132,8 @@ namespace Quaneno.Bin.Core
 
             this.IsSupportRollingCode = binFile.IsSupportRollingCode;
             this.IsSupportWritingTimes = binFile.IsLimitWriteTime;
-            this.WritingTimes = new ConfigWritingTimes(binFile);
+            // The file holds no writing count: the writer sets it.
+            this.WritingTimes = new ConfigWritingTimes();
 
             // An unmapped enum value yields 0 rather than failing the setter range check.
             if (binFile.TryGetOption<Core.Options.TrimOffset>(OptionItem.QWriter_TrimOffset, out Option<Core.Options.TrimOffset> trimOffset))

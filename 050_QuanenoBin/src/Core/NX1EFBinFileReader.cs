@@ -178,7 +178,7 @@ namespace Quaneno.Bin.Core
 			IMaskRom body2 = MaskRomManager.GetBody(BinFile.Chip.ChipName);
 			// An Id of -1 skips the pruning below. Otherwise, options for hardware the mask ROM
 			// lacks are removed. Both SPI1 options depend on the same function.
-			if (body2.Id != -1)
+			if (body2.Id != (MaskRomId)(-1))
 			{
 				List<Tuple<HardwareFunction, OptionItem>> list = new List<Tuple<HardwareFunction, OptionItem>>();
 				list.Add(Tuple.Create((HardwareFunction)43, OptionItem.IRAM));

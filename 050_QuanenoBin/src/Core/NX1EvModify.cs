@@ -235,7 +235,7 @@ namespace Quaneno.Bin.Core
 			BinBufferResult rawData = this.ViewBinFile.GetRawData(RawDataType.SPI);
 			// Outside this chip family the SPI raw data is itself a bin file; its own SPI section
 			// is used, and if it fails to parse the block is returned without bytes 973..995.
-			if (rawData.Ok && this.ViewBinFile.Chip.ChipFamily != ChipFamilyId.VG4202_V4002G_V4002GLX)
+			if (rawData.Ok && this.ViewBinFile.Chip.ChipFamily != ChipFamily.VG4202_V4002G_V4002GLX)
 			{
 				using (MemoryStream memoryStream = new MemoryStream(rawData.Buffer.ToArray<byte>()))
 				{
@@ -535,7 +535,7 @@ namespace Quaneno.Bin.Core
 				using (MemoryStream memoryStream = new MemoryStream(rawData.Buffer.ToArray<byte>()))
 				{
 					BinFileResult binFileResult = BinFileManager.Read(memoryStream, false);
-					if (binFileResult.IsReadOk && binFileResult.BinFile.Chip.ChipFamily == ChipFamilyId.VG4202_V4002G_V4002GLX && binFileResult.BinFile.Chip.ChipSeries == ChipSeriesId.NX)
+					if (binFileResult.IsReadOk && binFileResult.BinFile.Chip.ChipFamily == ChipFamily.VG4202_V4002G_V4002GLX && binFileResult.BinFile.Chip.ChipSeries == ChipSeries.NX)
 					{
 						using (BinaryReader binaryReader = new BinaryReader(memoryStream))
 						{
@@ -593,7 +593,7 @@ namespace Quaneno.Bin.Core
 				using (MemoryStream memoryStream = new MemoryStream(rawData.Buffer.ToArray<byte>()))
 				{
 					BinFileResult binFileResult = BinFileManager.Read(memoryStream, false);
-					if (binFileResult.IsReadOk && binFileResult.BinFile.Chip.ChipFamily == ChipFamilyId.VG4202_V4002G_V4002GLX && binFileResult.BinFile.Chip.ChipSeries == ChipSeriesId.NX)
+					if (binFileResult.IsReadOk && binFileResult.BinFile.Chip.ChipFamily == ChipFamily.VG4202_V4002G_V4002GLX && binFileResult.BinFile.Chip.ChipSeries == ChipSeries.NX)
 					{
 						using (BinaryReader binaryReader = new BinaryReader(memoryStream))
 						{

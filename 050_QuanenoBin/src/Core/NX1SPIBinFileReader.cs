@@ -112,7 +112,7 @@ namespace Quaneno.Bin.Core
                         new Option<byte>(
                             spiViewBinFile.SPIBinFIleInfo.PitchShiftRange,
                             spiViewBinFile.SPIBinFIleInfo.PitchShiftRange,
-                            null, "± {0} semitone(s)"));
+                            null, format: "± {0} semitone(s)"));
                 }
 
                 // Option for Action
@@ -171,7 +171,7 @@ namespace Quaneno.Bin.Core
                     new Option<ushort>(
                         spiViewBinFile.SPIBinFIleInfo.MaxRomSize,
                         spiViewBinFile.SPIBinFIleInfo.MaxRomSize, null,
-                        "{0} Mb"));
+                        format: "{0} Mb"));
 
                 // Option for midi program decode define
                 spiViewBinFile.Option.Add(
@@ -383,7 +383,7 @@ namespace Quaneno.Bin.Core
             #endregion
 
             if (resourcesInformation.Count != 0)
-                BinFile?.Option.Add(OptionItem.ResourcesInformation,
+                BaseViewBinFile?.Option.Add(OptionItem.ResourcesInformation,
                     new Option<Dictionary<string, long>>(
                         resourcesInformation, resourcesInformation.Count));
         }

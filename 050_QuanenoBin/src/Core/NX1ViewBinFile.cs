@@ -5,6 +5,7 @@ using Quaneno.Core;
  using Quaneno.Bin.Core.Options;
 using Quaneno.Util;
 using Quaneno.Tools;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core
 {

@@ -4,6 +4,7 @@ using Quaneno.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quaneno.Util;
 
 namespace Quaneno.Bin.Core
 {

@@ -55,16 +55,16 @@ namespace Quaneno.Bin.Core
             base.SpecialOptionSetting();
 
             BaseViewBinFile.Option.Add(OptionItem.RecommendedIC, QSpeechBinFile.QSpeechBinFileInfo.RecommendedIC);                           //建議 IC
-            BaseViewBinFile.Option.Add(OptionItem.UsedRom, QSpeechBinFile.QSpeechBinFileInfo.UsedRom, value: QSpeechBinFile.QSpeechBinFileInfo.UsedRom, format: "{0:X}");                                        //ROM 使用量
-            BaseViewBinFile.Option.Add(OptionItem.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, value: QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, format: "{0:X}");                       //建議使用 ROM Size
-            BaseViewBinFile.Option.Add(OptionItem.MaxVoiceSectionCount, MaxVoiceSectionCount, value: MaxVoiceSectionCount);
-            BaseViewBinFile.Option.Add(OptionItem.MaxSentenceCount, MaxSentenceCount, value: MaxSentenceCount);
-            BaseViewBinFile.Option.Add(OptionItem.MaxStepCount, MaxStepCount, value: MaxStepCount);
+            BaseViewBinFile.Option.Add(OptionItem.UsedRom, QSpeechBinFile.QSpeechBinFileInfo.UsedRom, digital: QSpeechBinFile.QSpeechBinFileInfo.UsedRom, format: "{0:X}");                                        //ROM 使用量
+            BaseViewBinFile.Option.Add(OptionItem.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, digital: QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, format: "{0:X}");                       //建議使用 ROM Size
+            BaseViewBinFile.Option.Add(OptionItem.MaxVoiceSectionCount, MaxVoiceSectionCount, digital: MaxVoiceSectionCount);
+            BaseViewBinFile.Option.Add(OptionItem.MaxSentenceCount, MaxSentenceCount, digital: MaxSentenceCount);
+            BaseViewBinFile.Option.Add(OptionItem.MaxStepCount, MaxStepCount, digital: MaxStepCount);
             // TotalRom is the full EvData length, shown in hex with a 0x prefix.
-            BaseViewBinFile.Option.Add(OptionItem.TotalRom, EvData.Length, value: EvData.Length, format: "0x{0:X}");
+            BaseViewBinFile.Option.Add(OptionItem.TotalRom, EvData.Length, digital: EvData.Length, format: "0x{0:X}");
 
             // The boolean is also stored as a 1 or 0 long value.
-            BaseViewBinFile.Option.Add(OptionItem.SupportReadCodeChecksum, QSpeechBinFile.QSpeechBinFileInfo.SupportReadCodeChecksum, value: QSpeechBinFile.QSpeechBinFileInfo.SupportReadCodeChecksum ? 1L : 0);          //是否可以讀取 Code Sum
+            BaseViewBinFile.Option.Add(OptionItem.SupportReadCodeChecksum, QSpeechBinFile.QSpeechBinFileInfo.SupportReadCodeChecksum, digital: QSpeechBinFile.QSpeechBinFileInfo.SupportReadCodeChecksum ? 1L : 0);          //是否可以讀取 Code Sum
 
             // These run last because they read options and pins that were set above.
             SetPOPSentence();

@@ -340,17 +340,17 @@ namespace Quaneno.Bin.Core
             // When pin OKY1 is an output, POP sentence 0 is used and the pin range is -1.
             // Otherwise the pin range covers every sentence, so the last step's Sentence - 1 sets
             // the range; this needs at least one step.
-            if (BaseViewBinFile.Pins[PinType.OKY1].Option.ContainsKey(OptionItem.PinIOMode) && BaseViewBinFile.Pins[PinType.OKY1].GetOption<PinIoModeType>(OptionItem.PinIOMode).Value == PinIoModeType.Output)
+            if (((Pin)BaseViewBinFile.Pins[PinType.OKY1]).Option.ContainsKey(OptionItem.PinIOMode) && BaseViewBinFile.Pins[PinType.OKY1].GetOption<PinIoModeType>(OptionItem.PinIOMode).Value == PinIoModeType.Output)
             {
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence, 0);
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, 1);
-                BaseViewBinFile.Pins[PinType.OKY1].SetRange(-1, StepTableType.OKY1, SentencesModeType.First);
+                ((Pin)BaseViewBinFile.Pins[PinType.OKY1]).SetRange(-1, StepTableType.OKY1, SentencesModeType.First);
             }
             else
             {
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence, -1, -1);
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, 1);
-                BaseViewBinFile.Pins[PinType.OKY1].SetRange(((NY3ABStep)Sentences[StepTableType.OKY1].Last()).Sentence - 1, StepTableType.OKY1, SentencesModeType.First);
+                ((Pin)BaseViewBinFile.Pins[PinType.OKY1]).SetRange(((NY3ABStep)Sentences[StepTableType.OKY1].Last()).Sentence - 1, StepTableType.OKY1, SentencesModeType.First);
             }
         }
 

@@ -270,17 +270,17 @@ namespace Quaneno.Bin.Core
             if (BaseViewBinFile.Option.ContainsKey(OptionItem.PowerOnPlay) && BaseViewBinFile.GetOption<SwitchType>(OptionItem.PowerOnPlay).Value == SwitchType.Disabled)
             {
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence, 0, 0);
-                BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, StepTableType.OKY1);
+                BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, (long)StepTableType.OKY1);
                 ((Pin)BaseViewBinFile.Pins[PinType.OKY1]).SetRange(-1, StepTableType.OKY1, SentencesModeType.First);
             }
             else
             {
                 BaseViewBinFile.Option.Add(OptionItem.POP_Sentence, -1, -1);
-                BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, StepTableType.OKY1);
+                BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, StepTableType.OKY1, (long)StepTableType.OKY1);
                 ((Pin)BaseViewBinFile.Pins[PinType.OKY1]).SetRange(((NY3ACStep)Sentences[StepTableType.OKY1][Sentences[StepTableType.OKY1].Count - 1]).Sentence - 1, StepTableType.OKY1, SentencesModeType.First);
             }
 
-            if (BinFile.Chip.ChipSeries == ChipType.NY_3AC15 && BaseViewBinFile.Option.ContainsKey(OptionItem.AntiNoise)) BaseViewBinFile.Option.Remove(OptionItem.AntiNoise);
+            if (BinFile.Chip.ChipSeries == ChipSeries.NY3AC15 && BaseViewBinFile.Option.ContainsKey(OptionItem.AntiNoise)) BaseViewBinFile.Option.Remove(OptionItem.AntiNoise);
         }
 
         protected override IBinFile GetIBinFile { get { return new NY3ACViewBinFile(this); } }

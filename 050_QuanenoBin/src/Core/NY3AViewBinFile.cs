@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Core
                     BinBufferResult result = GetRawData(RawDataType.Otp);
                     if (!result.Ok)
                         return null;
-                    SetOtpBuffer(result.Buffer);
+                    SetOtpBuffer((ByteBuffer)result.Buffer);
                 }
 
                 return _otpBuffer;
@@ -45,7 +45,7 @@ namespace Quaneno.Bin.Core
                     BinBufferResult result = GetRawData(RawDataType.NY3P010A);
                     if (!result.Ok)
                         return null;
-                    SetNY3P010AOtpBuffer(result.Buffer);
+                    SetNY3P010AOtpBuffer((ByteBuffer)result.Buffer);
                 }
                 return _ny3P010AOtpBuffer;
             }
@@ -147,7 +147,7 @@ namespace Quaneno.Bin.Core
             if (revision < MinEvRevision)
                 return new BinBufferResult(BinBufferErrorCode.BIN_USES_NEW_FUNCTION);
             if (EvBuffer == null)
-                SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+                SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             return new BinBufferResult(new ByteBuffer(EvBuffer, 1));

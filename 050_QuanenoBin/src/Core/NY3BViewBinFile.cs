@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
+using Quaneno.Util;
 
 namespace Quaneno.Bin.Core
 {
@@ -20,7 +21,7 @@ namespace Quaneno.Bin.Core
                 {
                     BinBufferResult result = GetRawData(RawDataType.Otp);
                     if (!result.Ok) return null;
-                    SetOtpBuffer(result.Buffer);
+                    SetOtpBuffer((ByteBuffer)result.Buffer);
                 }
                 return _otpBuffer;
             }
@@ -66,7 +67,7 @@ namespace Quaneno.Bin.Core
             if (id != EvId.EV) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             // The buffer is set even when the raw lookup gives null, so the null check after it
             // catches a missing EV image.
-            if (EvBuffer == null) SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+            if (EvBuffer == null) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null) return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             if (revision < ChipRevision.RevC && NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_OLD_FDB);
             if (revision >= ChipRevision.RevC && !NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_NEW_FDB);
@@ -154,6 +155,24 @@ namespace Quaneno.Bin.Core
                 (new[] { 0xFE, 0x1FE }.Any(startAddress => !VerifyDataArray(modify.OtpBuffer, startAddress, new byte[] { 0x00, 0x08 })) ||
                  !VerifyDataArray(modify.OtpBuffer, 0x1000, 0x1F, 0x1F, 0x1F, 0x1F, 0x1B, 0x1F, 0x1F, 0x17))) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_OTP_OLD_BIN_FILE);
 
+            return new BinBufferResult(modify.OtpBuffer);
+        }
+
+        /// <summary>
+        /// Table-random check of the image for the target body. No rule that refuses a body is
+        /// known for it, so the modified image is passed on.
+        /// </summary>
+        protected BinBufferResult VerifiyTableRandom(absOtpModify modify, OtpId id)
+        {
+            return new BinBufferResult(modify.OtpBuffer);
+        }
+
+        /// <summary>
+        /// Small-body check of the image for the target body. No rule that refuses a body is known
+        /// for it beyond the ROM size check made before, so the modified image is passed on.
+        /// </summary>
+        protected BinBufferResult VerifiySmallBody(absOtpModify modify, OtpId id)
+        {
             return new BinBufferResult(modify.OtpBuffer);
         }
 

@@ -13,6 +13,15 @@ namespace Quaneno.Bin.Core
         public abstract List<PinType> PinTypes { get; }
 
         /// <summary>
+        /// The kind of section a step plays, as stored in SectionType: 0 a voice, 1 a mute.
+        /// </summary>
+        public enum StepVoiceMuteOption
+        {
+            Voice = 0,
+            Mute = 1
+        }
+
+        /// <summary>
         /// Fills OutputSignal from the derived PinTypes before the derived constructor runs; an
         /// empty pin list leaves the dictionary empty.
         /// </summary>

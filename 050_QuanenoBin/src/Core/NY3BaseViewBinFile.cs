@@ -155,7 +155,7 @@ namespace Quaneno.Bin.Core
         /// Compares testBuffer against buffer starting at startAddress; the caller must ensure
         /// buffer holds startAddress + testBuffer.Length bytes.
         /// </summary>
-        protected bool VerifyDataArray(ByteBuffer buffer, int startAddress, byte[] testBuffer)
+        protected bool VerifyDataArray(ByteBuffer buffer, int startAddress, params byte[] testBuffer)
         {
             for (int i = startAddress; i < startAddress + testBuffer.Length; i++)
                 if (buffer[i] != testBuffer[i - startAddress])

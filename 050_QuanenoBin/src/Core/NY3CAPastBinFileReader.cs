@@ -91,7 +91,7 @@ namespace Quaneno.Bin.Core
         {
             // The fast/normal play-speed flag is read before the speed tables, because every speed
             // index below is decoded against it.
-            Option<PlaySpeedFastType> playSpeedFastTypeOption = new Register<PlaySpeedFastType>(PlaySpeedFastType.Normal, new Dictionary<int, PlaySpeedFastType>() { { 0, PlaySpeedFastType.Normal }, { 1, PlaySpeedFastType.Fast } },
+            Option<PlaySpeedFastType> playSpeedFastTypeOption = (Option<PlaySpeedFastType>)new Register<PlaySpeedFastType>(PlaySpeedFastType.Normal, new Dictionary<int, PlaySpeedFastType>() { { 0, PlaySpeedFastType.Normal }, { 1, PlaySpeedFastType.Fast } },
                 8462, 6, 1).GetOption(this.EvData, this.ChipSeries, OptionItem.PlaySpeedFast);
 
             this.Sentences = new Dictionary<StepTableType, List<IStep>>();

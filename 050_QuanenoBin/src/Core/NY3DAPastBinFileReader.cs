@@ -63,7 +63,7 @@ namespace Quaneno.Bin.Core
             // The PlaySpeedFast flag is bit 6 of register 0x210E in EvData. It picks which speed
             // table PlaySpeedIndexToPlaySpeed uses, so it has to be read before any section or
             // step speed.
-            var playSpeedOption = new Register<Options.PlaySpeedFastType>(Options.PlaySpeedFastType.Normal,
+            var playSpeedOption = (Option<Options.PlaySpeedFastType>)new Register<Options.PlaySpeedFastType>(Options.PlaySpeedFastType.Normal,
                new Dictionary<int, Options.PlaySpeedFastType>
                 {
                     {0, Options.PlaySpeedFastType.Normal},
@@ -244,25 +244,25 @@ namespace Quaneno.Bin.Core
             }
 
             // The OKY1 range comes from bits 3 to 7 of 0x2109, giving 0 to 31.
-            BaseViewBinFile.Pins[Options.PinType.OKY1].SetRange((EvData[0x2109] >> 3) & 0x1F, Options.SentencesModeType.First);
+            ((Pin)BaseViewBinFile.Pins[Options.PinType.OKY1]).SetRange((EvData[0x2109] >> 3) & 0x1F, Options.SentencesModeType.First);
             // OKY2 gets a range from the low 5 bits of 0x210A only when its PinIOMode option
             // exists and is 0. In every other case its range is -1.
-            if (BaseViewBinFile.Pins.ContainsKey(Options.PinType.OKY2) && BaseViewBinFile.Pins[Options.PinType.OKY2].Option.ContainsKey(OptionItem.PinIOMode) && (Int32)BaseViewBinFile.Pins[Options.PinType.OKY2].GetOption<Options.PinIoModeType>(OptionItem.PinIOMode).Value == 0x00)
+            if (BaseViewBinFile.Pins.ContainsKey(Options.PinType.OKY2) && ((Pin)BaseViewBinFile.Pins[Options.PinType.OKY2]).Option.ContainsKey(OptionItem.PinIOMode) && (Int32)BaseViewBinFile.Pins[Options.PinType.OKY2].GetOption<Options.PinIoModeType>(OptionItem.PinIOMode).Value == 0x00)
             {
-                BaseViewBinFile.Pins[Options.PinType.OKY2].SetRange(EvData[0x210A] & 0x1F, Options.SentencesModeType.First);
+                ((Pin)BaseViewBinFile.Pins[Options.PinType.OKY2]).SetRange(EvData[0x210A] & 0x1F, Options.SentencesModeType.First);
             }
-            else BaseViewBinFile.Pins[Options.PinType.OKY2].SetRange(-1, Options.SentencesModeType.First);
+            else ((Pin)BaseViewBinFile.Pins[Options.PinType.OKY2]).SetRange(-1, Options.SentencesModeType.First);
             // Pin ranges read from the file replace the EvData ranges, but only for pins the view
             // actually has.
             foreach (var pin_Sentence in QSpeechBinFile.Pin_Sentence.Where(pin_Sentence => BaseViewBinFile.Pins.ContainsKey(pin_Sentence.Key)))
             {
-                BaseViewBinFile.Pins[pin_Sentence.Key].SetRange(pin_Sentence.Value, Options.SentencesModeType.First);
+                ((Pin)BaseViewBinFile.Pins[pin_Sentence.Key]).SetRange(pin_Sentence.Value, Options.SentencesModeType.First);
             }
             BaseViewBinFile.Option.Add(OptionItem.MotorRecoverOutputKey, new Option<Options.PinType>(Options.PinType.IO2));
-            BaseViewBinFile.Option.Add(OptionItem.UsedRom, QSpeechBinFile.QSpeechBinFileInfo.UsedRom, value: QSpeechBinFile.QSpeechBinFileInfo.UsedRom, format: "{0:X}");                                        //ROM 使用量
-            BaseViewBinFile.Option.Add(OptionItem.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, value: QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, format: "{0:X}");                       //建議使用 ROM Size
-            BaseViewBinFile.Option.Add(OptionItem.MaxSentenceCount, MaxSentenceCount, value: MaxSentenceCount);
-            BaseViewBinFile.Option.Add(OptionItem.VoiceDataSize, VoiceDataSize, value: VoiceDataSize);
+            BaseViewBinFile.Option.Add(OptionItem.UsedRom, QSpeechBinFile.QSpeechBinFileInfo.UsedRom, digital: QSpeechBinFile.QSpeechBinFileInfo.UsedRom, format: "{0:X}");                                        //ROM 使用量
+            BaseViewBinFile.Option.Add(OptionItem.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, digital: QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, format: "{0:X}");                       //建議使用 ROM Size
+            BaseViewBinFile.Option.Add(OptionItem.MaxSentenceCount, MaxSentenceCount, digital: MaxSentenceCount);
+            BaseViewBinFile.Option.Add(OptionItem.VoiceDataSize, VoiceDataSize, digital: VoiceDataSize);
             BaseViewBinFile.Option.Add(OptionItem.SupportReadCodeChecksum, false);     //是否可以讀取 Code Sum
         }
 

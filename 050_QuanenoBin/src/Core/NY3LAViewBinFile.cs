@@ -45,7 +45,7 @@ namespace Quaneno.Bin.Core
             // The EV buffer is built once on first request and reused; each caller gets a fresh
             // wrapper around it.
             if (EvBuffer == null)
-                SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+                SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             return new BinBufferResult(new ByteBuffer(EvBuffer, 1));

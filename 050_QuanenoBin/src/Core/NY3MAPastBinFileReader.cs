@@ -326,12 +326,12 @@ namespace Quaneno.Bin.Core
 
             // The second argument is 1 when the POP step table is OKY1, otherwise 0.
             this.BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType,
-                ((NYRange)this.BinFile.POP_Sentence).StepTableType,
-                (((NYRange)this.BinFile.POP_Sentence).StepTableType == StepTableType.OKY1) ? 1 : 0);
+                ((NYRange)this.QSpeechBinFile.POP_Sentence).StepTableType,
+                (((NYRange)this.QSpeechBinFile.POP_Sentence).StepTableType == StepTableType.OKY1) ? 1 : 0);
 
             this.BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType_2nd,
-                ((NYRange)this.BinFile.POP_Sentence).StepTableType,
-                (((NYRange)this.BinFile.POP_Sentence).StepTableType == StepTableType.OKY1) ? 1 : 0);
+                ((NYRange)this.QSpeechBinFile.POP_Sentence_2nd).StepTableType,
+                (((NYRange)this.QSpeechBinFile.POP_Sentence_2nd).StepTableType == StepTableType.OKY1) ? 1 : 0);
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ namespace Quaneno.Bin.Core
                 // from Pins are skipped. Low is stored as 0 and every other level as 1.
                 foreach (var pair in qCodeInfo.OutputInitial.Where(outputInitial => Pins.ContainsKey(outputInitial.Key)))
                 {
-                    Pins[pair.Key].Option.Add(OptionItem.QCode_OutputInitial, pair.Value, pair.Value == OutputInitialType.Low ? 0 : 1);
+                    ((Pin)Pins[pair.Key]).Option.Add(OptionItem.QCode_OutputInitial, pair.Value, pair.Value == OutputInitialType.Low ? 0 : 1);
                 }
 
                 return true;

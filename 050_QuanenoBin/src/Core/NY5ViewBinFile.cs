@@ -221,7 +221,7 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.BIN_USES_NEW_FUNCTION);
             
             // The EV image is built lazily from the raw EV data on first request.
-            if (EvBuffer == null) SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+            if (EvBuffer == null) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
 
             absEvModify evModify = GetEvModify(id, revision, config);
 
@@ -229,6 +229,12 @@ namespace Quaneno.Bin.Core
 
             return new BinBufferResult(evModify.EvBuffer);
         }
+
+        /// <summary>
+        /// The lowest EV revision the file needs. No function of this family is known to need a
+        /// later board, so every revision serves.
+        /// </summary>
+        private ChipRevision MinEvRevision => ChipRevision.A;
         #endregion
 
         #region ConvertMethod

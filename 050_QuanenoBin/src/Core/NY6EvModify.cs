@@ -40,11 +40,11 @@ namespace Quaneno.Bin.Core
                 // The odd word is touched only when it lies inside the buffer, so a trailing lone
                 // word is just masked to 13 bits.
                 if ( this.EvBuffer.Length > ( ( ( i * 2 ) + 1 ) * 2 ) )
-                    this.EvBuffer[ i * 2 + 1 ] = ( this.EvBuffer[ i * 2 + 1 ] & 0x3FF ) | ( ( this.EvBuffer[ i * 2 ] & 0xE000 ) >> 3 );
-                this.EvBuffer[ i * 2 ] = this.EvBuffer[ i * 2 ] & 0x1FFF;
+                    ((IWordBuffer)this.EvBuffer)[ i * 2 + 1 ] = ( ((IWordBuffer)this.EvBuffer)[ i * 2 + 1 ] & 0x3FF ) | ( ( ((IWordBuffer)this.EvBuffer)[ i * 2 ] & 0xE000 ) >> 3 );
+                ((IWordBuffer)this.EvBuffer)[ i * 2 ] = ((IWordBuffer)this.EvBuffer)[ i * 2 ] & 0x1FFF;
 			}
-			this.EvBuffer[ 0x55 ] &= 0xFFBF;	// 设定sineLutz和Hall复归
-			this.EvBuffer[ 0x57 ] &= 0xFFBF;
+			((IWordBuffer)this.EvBuffer)[ 0x55 ] &= 0xFFBF;	// 设定sineLutz和Hall复归
+			((IWordBuffer)this.EvBuffer)[ 0x57 ] &= 0xFFBF;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System.IO;
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.Bin.Core
 {
@@ -89,7 +90,7 @@ namespace Quaneno.Bin.Core
                     new Option<ushort>(
                         spiViewBinFile.SPIBinFIleInfo.MaxRomSize,
                         spiViewBinFile.SPIBinFIleInfo.MaxRomSize, null,
-                        "{0} Mb"));
+                        format: "{0} Mb"));
             }
         }
         #endregion

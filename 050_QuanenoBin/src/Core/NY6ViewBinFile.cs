@@ -86,7 +86,7 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
 
             if (EvBuffer == null)
-                SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+                SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
 
             absEvModify evModify = GetEvModify(id, revision, config);
 

@@ -94,7 +94,7 @@ namespace Quaneno.Bin.Core
             }
 
             // The EV buffer is built lazily from raw data on first request.
-            if (EvBuffer == null) SetEvBuffer(GetRawData(RawDataType.Ev).Buffer);
+            if (EvBuffer == null) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
 
             var modify = GetEvModify(id, revision, config);
             modify.Execute();

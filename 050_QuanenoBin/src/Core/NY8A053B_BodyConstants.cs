@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core
 {

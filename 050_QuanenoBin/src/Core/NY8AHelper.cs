@@ -3,6 +3,7 @@ using Quaneno.Bin.Map;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core
 {

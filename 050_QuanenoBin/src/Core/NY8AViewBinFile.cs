@@ -6,6 +6,7 @@ using Quaneno.Bin.Utils;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
 using Quaneno.Util;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core
 {
@@ -174,7 +175,7 @@ namespace Quaneno.Bin.Core
                 var result = GetRawData(RawDataType.Ev);
                 if (result.Ok)
                 {
-                    const ulong and = 0x60UL;
+                    const int and = 0x60;
                     // Word index into the Ev raw data: the trailing 32 bytes are dropped, the byte
                     // count is halved to get 16-bit words, then word 12 past that point is read.
                     // For example, a 2080-byte buffer gives (2080 - 32) / 2 + 12 = 1036. Both bits

@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Core
         {
             get
             {
-                var result = GetRawData(Quaneno.SDK.RawDataType.Ev);
+                var result = GetRawData(RawDataType.Ev);
                 return result.Ok ? result.Buffer.Length : 0;
             }
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.Bin.Map;
 using Quaneno.Bin.Core.Options;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 
 namespace Quaneno.Bin.Core
 {

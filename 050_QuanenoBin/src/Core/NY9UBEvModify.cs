@@ -17,7 +17,7 @@ namespace Quaneno.Bin.Core
         /// </summary>
         internal override void Execute()
         {
-            if (ViewBinFile.Chip.MaskPN == MaskId.IRC462N6S)
+            if (ViewBinFile.Chip.MaskPN == MaskRomId.IRC462N6S)
             {
                 var selected = 0;
                 var config = Config as ConfigData;

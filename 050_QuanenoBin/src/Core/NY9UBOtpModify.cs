@@ -42,11 +42,11 @@ namespace Quaneno.Bin.Core
                 // here.
                 for (int i = 0; i < bytes.Length; i++) bytes[i] = OtpBinFile.OtpBuffer[otpIRSelectCode + i];
 
-                OtpBuffer = new NY9UBOtpBuffer(new ByteBuffer(bytes), value: 1, offset: 0, body: OtpManager.GetBody(Id, Revision));
+                OtpBuffer = new NY9UBOtpBuffer(new ByteBuffer(bytes), padding: 1, fill: 0, targetOtp: OtpManager.GetBody(Id, Revision));
             }
             else
             {
-                OtpBuffer = new NY9UBOtpBuffer(OtpBinFile.OtpBuffer, value: 1, offset: 0, body: OtpManager.GetBody(Id, Revision));
+                OtpBuffer = new NY9UBOtpBuffer(OtpBinFile.OtpBuffer, padding: 1, fill: 0, targetOtp: OtpManager.GetBody(Id, Revision));
             }
             IWordBuffer wordBuffer = (IWordBuffer)OtpBuffer;
             // Setting bits only adds to the word and never clears one. NY9PET39A sets all eight
@@ -60,7 +60,7 @@ namespace Quaneno.Bin.Core
             int checksum;
             // The checksum is written only when the text parses. If it fails to parse, those words
             // keep their built values.
-            if (StringUtils.TryParseInteger("0x" + BinFile.Checksum, out checksum, radix: 0x400))
+            if (StringUtils.TryParseInteger("0x" + BinFile.Checksum, out checksum, 0x400))
             {
                 wordBuffer[0x47] &= 0xFDFF; wordBuffer[0x47] |= 0x0000;
                 // The plain assignment replaces the masked value, so the words are filled with the

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Factory;
@@ -112,6 +113,7 @@ namespace Quaneno.Bin.Core
             // A single Read call is trusted to fill the buffer, and the cast to int caps usable
             // files below 2 GB.
             inStream.Read(buffers, 0, (int) length);
+            _fileChecksum = (uint)(buffers.Sum(data => (long)data) & 0xFFFFFF);
             memoryStream.Write(buffers, 0, (int) length);
             memoryStream.Position = 0;
             BinaryReader = new BinaryReader(memoryStream);
@@ -133,6 +135,23 @@ namespace Quaneno.Bin.Core
             {
                 throw new FaultException<BinFileErrorCode>(BinFileErrorCode.INVALID_BIN_FILE);
             }
+        }
+
+        /// <summary>
+        /// Low 24 bits of the byte sum of the file as it was handed in, before any block of the
+        /// copy is decrypted.
+        /// </summary>
+        private readonly uint _fileChecksum;
+
+        /// <summary>
+        /// 讀取檔案校驗碼: adds the File Checksum option in six hex digits. uint.MaxValue means
+        /// no checksum was handed in and the file's own is used; a file taken out of a
+        /// write-limited one gets the checksum of that file.
+        /// </summary>
+        protected void ReadFileChecksum(uint checksum)
+        {
+            checksum = checksum == uint.MaxValue ? _fileChecksum : checksum & 0xFFFFFF;
+            BaseViewBinFile?.Option.Add(OptionItem.FileChecksum, string.Format("{0:X6}", checksum), checksum);
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Quaneno.Bin.Core
                     if (BinFileInfo.BinFileFormatVer == 2 && reader.BaseStream.Position == infoChunk.StreamPosition + infoChunk.Length)
                     {
                         var maskRom = MaskRomManager.GetBody(BinFileInfo.Chip) as IMicronMaskRom;
-                        if (maskRom != null && maskRom.Family != Family.MicronNAND)
+                        if (maskRom != null && maskRom.Family != ChipFamily.MicronNAND)
                         {
                             skip = true;
                         }
@@ -67,7 +67,7 @@ namespace Quaneno.Bin.Core
                     if (BinFileInfo.ChipSeries == ChipSeries.Empty)
                     {
                         var maskRom = MaskRomManager.GetBody(BinFileInfo.Chip);
-                        if (maskRom != null && maskRom.Family == Family.MicronNAND)
+                        if (maskRom != null && maskRom.Family == ChipFamily.MicronNAND)
                         {
                             BinFileInfo.ChipSeries = ChipSeries.MicronNAND;
                         }

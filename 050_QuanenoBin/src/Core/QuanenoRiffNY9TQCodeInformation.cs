@@ -25,9 +25,9 @@ public class QuanenoRiffNY9TQCodeInformation : ExternalRiffFormatSerializable
     {
         // Only NY9TA chips carry this block; the pin list below comes from the chip, so another
         // family would give a wrong pin count.
-        if (GetBody(id).Family != MaskRomFamily.NY9TA)
+        if (GetBody(id).Family != ChipFamily.NY9TA)
             throw new ArgumentOutOfRangeException(nameof(id),
-                $"support chip family {MaskRomFamily.NY9TA}.");
+                $"support chip family {ChipFamily.NY9TA}.");
 
         OutputInitial.Clear();
         Direction.Clear();

@@ -26,6 +26,57 @@ namespace Quaneno.Bin.Core
         {
         }
 
+        /// <summary>建構式</summary>
+        /// <param name="reader">需要分析轉換的 Stream</param>
+        /// <param name="formatVersion">格式檔版本</param>
+        /// <remarks>Reads the fields in the order and under the version gates of Serialize.</remarks>
+        public QuanenoRiffSPINY6VoiceSection(System.IO.BinaryReader reader, int formatVersion)
+            : base(new NY6SpiVoiceSection(), formatVersion)
+        {
+            try
+            {
+                long nowPosition = reader.BaseStream.Position;
+                this.Section.FileName = BinFiles.ReadString(reader);
+                this.Section.SampleRate = reader.ReadInt32();
+                this.Section.PlaySpeed = reader.ReadInt32();
+                this.Section.Factor = BinFiles.ReadString(reader);
+                this.Section.NoiseFilter = reader.ReadByte() != 0;
+                this.Section.Optimizer = BinFiles.ReadString(reader);
+                this.Section.RomSize = reader.ReadInt64();
+                this.Section.PlayMode = VoiceEncodingFactorConverter.Convert(reader.ReadByte());
+                // One byte per algorithm entry, in the dictionary's order, as Serialize writes
+                // them.
+                foreach (VoiceEncodingFactor algorithm in this.Section.Algorithm.Keys.ToList())
+                {
+                    this.Section.Algorithm[algorithm] = reader.ReadByte() != 0;
+                }
+
+                int extraDataLength = formatVersion > 1 ? reader.ReadInt32() : 0;
+
+                if (formatVersion > 8)
+                {
+                    this.Section.Alignment = reader.ReadInt32();
+                    this.Section.Padding = reader.ReadInt32();
+                    this.Section.PlayTime = reader.ReadInt64();
+                }
+
+                if (formatVersion > 1)
+                {
+                    // The stored length counts every byte of the section from the file name; what
+                    // lies past the fields read is kept as extra data.
+                    int nowExDataLen = (int)(reader.BaseStream.Position - nowPosition);
+                    if (extraDataLength > nowExDataLen)
+                    {
+                        this.Section.ExtraData = reader.ReadBytes(extraDataLength - nowExDataLen);
+                    }
+                }
+            }
+            catch
+            {
+                throw this.ErrorMessageException;
+            }
+        }
+
         /// <summary>
         /// 資料轉換
         /// </summary>

@@ -52,7 +52,7 @@ namespace Quaneno.Bin.Core
                     }
                     // Debug images use a separate reader; both are chosen from the series in the
                     // header.
-                    IBinFileReader binFileReader = reader.Info.FileType.FileType == FileType.DEBUG_BIN ? ReaderFactory.GetDebugBinFileReader(reader.BinFileInfo.ChipSeries, this.Stream, false) : ReaderFactory.GetBinFileReader(reader.BinFileInfo.ChipSeries, reader.BinFileInfo.Chip, this.Stream, false);
+                    BinFileReader binFileReader = reader.Info.FileType.FileType == FileType.DEBUG_BIN ? ReaderFactory.GetDebugBinFileReader(reader.BinFileInfo.ChipSeries, this.Stream, false) : ReaderFactory.GetBinFileReader(reader.BinFileInfo.ChipSeries, reader.BinFileInfo.Chip, this.Stream, false);
                     if (binFileReader?.BinFile != null)
                     {
                         if (this.ReleaseStream)

@@ -258,7 +258,7 @@ namespace Quaneno.Bin.Core
             }
         }
 
-        protected override Tools.ToolId MainToolTool => Tools.ToolId.NYPastBin;
+        protected override Quaneno.Tools.ToolId MainToolTool => Quaneno.Tools.ToolId.NYPastBin;
         public override BinBufferResult GetEvBuffer(EvId id, ChipRevision revision, IConfigData config)
         {
             try

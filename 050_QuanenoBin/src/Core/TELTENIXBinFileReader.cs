@@ -231,8 +231,8 @@ namespace Quaneno.Bin.Core
 
             if (constant.SupportTonePatch)
             {
-                BaseViewBinFile.Option.Add(OptionItem.Tone1PatchSetting, tone1Patch);
-                BaseViewBinFile.Option.Add(OptionItem.Tone2PatchSetting, tone2Patch);
+                BaseViewBinFile.Option.Add(OptionItem.Tone1PatchSetting, tone1Patch, 0);
+                BaseViewBinFile.Option.Add(OptionItem.Tone2PatchSetting, tone2Patch, 0);
             }
 
             /*

@@ -112,7 +112,7 @@ namespace Quaneno.Bin.Core {
         public override BinBufferResult GetEvBuffer( EvId id , ChipRevision revision , IConfigData config ) {
             // NY8BOP1 is always accepted. NY8B062L_0 is accepted unless the chip is a mask chip
             // whose mask part is something other than NY8A062F_1.
-            if ( id != EvId.NY8BOP1 && ( id != EvId.NY8B062L_0 || ( this.Chip as Chip ).IsMaskChip && this.Chip.MaskPN != OtpId.NY8A062F_1 ) ) return new BinBufferResult( BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB );
+            if ( id != EvId.NY8BOP1 && ( id != EvId.NY8B062L_0 || ( this.Chip as Chip ).IsMaskChip && this.Chip.MaskPN != MaskRomId.NY8A062F_1 ) ) return new BinBufferResult( BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB );
             // The EV buffer is built lazily from the raw Ev data on first use and then reused.
             if ( this.EvBuffer == null ) this.SetEvBuffer( ( ByteBuffer ) this.GetRawData( RawDataType.Ev ).Buffer );
             var evmodify = this.GetEvModify( id , revision , config );

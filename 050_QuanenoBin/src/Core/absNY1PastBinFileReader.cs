@@ -991,7 +991,7 @@ namespace Quaneno.Bin.Core
 			tempReader.BaseStream.Position = 0;
 			var header = Quaneno.Core.RiffFileManager.ReadHeader(tempReader.BaseStream);
 
-			return Tuple.Create(tempReader, header.Chunks);
+			return Tuple.Create(tempReader, (IEnumerable<RiffChunk>)header.Chunks);
 		}
 
 		private Dictionary<ChunkType, List<IRiffFormatSerializable>> AnalysisChunk(Tuple<BinaryReader, IEnumerable<RiffChunk>> chunks)

@@ -518,17 +518,17 @@ namespace Quaneno.Bin.Core
                 this.BinaryReader.BaseStream.Position = this.InformationBlockShift + 33;
                 byte value = this.BinaryReader.ReadByte();
                 // In format 3 and later the voltage byte directly follows the last 64-byte section
-                // entry. The stored value 69 selects Voltage69 and any other value selects
-                // Voltage48. The raw byte is kept as the option value either way.
+                // entry. The stored value 69 (0x45) selects 4.5V and any other value selects
+                // 3.0V (0x30, 48). The raw byte is kept as the option value either way.
                 this.BinaryReader.BaseStream.Position = this.InformationBlockShift + 34 + 64 * value;
                 value = this.BinaryReader.ReadByte();
-                this.BaseViewBinFile.Option.Add(OptionItem.Voltage, value == 69 ? VoltageType.Voltage69 : VoltageType.Voltage48, value, null);
+                this.BaseViewBinFile.Option.Add(OptionItem.Voltage, value == 69 ? VoltageType.V45 : VoltageType.V30, value, null);
             }
             else
             {
                 this.BinaryReader.BaseStream.Position = this.InformationBlockShift + (this.ChipSeries == ChipSeries.NY2E015 ? 8214L : 2070L);
                 byte voltage = this.BinaryReader.ReadByte();
-                this.BaseViewBinFile.Option.Add(OptionItem.Voltage, voltage == 69 ? VoltageType.Voltage69 : VoltageType.Voltage48, voltage, null);
+                this.BaseViewBinFile.Option.Add(OptionItem.Voltage, voltage == 69 ? VoltageType.V45 : VoltageType.V30, voltage, null);
             }
             this.BinaryReader.BaseStream.Position = position;
         }

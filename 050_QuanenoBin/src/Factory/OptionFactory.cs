@@ -77,6 +77,15 @@ namespace Quaneno.Bin.Factory
             }
         }
 
+        /// <summary>
+        /// Clears the rolling code of an image. The buffer of its caller (NY9U) is no
+        /// IRollingCodeBuffer and no rolling-code layout of it is known, so the image is left as it
+        /// is.
+        /// </summary>
+        internal static void ClearRollingCode(ByteBuffer buffer, IConfigData config)
+        {
+        }
+
         internal static void ChangeMaxRomSize(ByteBuffer buffer, Otp body)
         {
             if (buffer is IOtpMaxRomSizeBuffer maxRomSizeBuffer && body != null)

@@ -17,7 +17,7 @@ namespace Quaneno.Bin.Map
             // Values 0-7 go in pairs, so bit 0 does not change the mode; 8-15 are all InOut, so
             // bit 3 alone selects InOut.
             this[OptionItem.PinIOMode] = new Register<PinIoModeType>(
-                initial: PinIoModeType.InOut,
+                defaultValue: PinIoModeType.InOut,
                 valueList: new Dictionary<int, PinIoModeType>()
                 {
                     {  0, PinIoModeType.Output },
@@ -43,7 +43,7 @@ namespace Quaneno.Bin.Map
 
             // Bit 4 of the same byte, apart from the shared low nibble.
             this[OptionItem.OutputCurrent] = new Register<SinkCurrentType>(
-                initial: SinkCurrentType.Normal,
+                defaultValue: SinkCurrentType.Normal,
                 valueList: new Dictionary<int, SinkCurrentType>()
                 {
                     { 0, SinkCurrentType.Normal },
@@ -57,7 +57,7 @@ namespace Quaneno.Bin.Map
             // and IrTx values 0-3 have no entry and fall back to Floating. Example: raw 10 gives
             // InOut mode with OpenDrain input.
             this[OptionItem.PinInputType] = new Register<PinInputType>(
-                initial: PinInputType.Floating,
+                defaultValue: PinInputType.Floating,
                 valueList: new Dictionary<int, PinInputType>()
                 {
                     {  4, PinInputType.Floating  },
@@ -80,7 +80,7 @@ namespace Quaneno.Bin.Map
             // Only values 0-3, the Output and IrTx modes, are listed; bit 1 gives the start level,
             // e.g. raw 2 gives Output starting High.
             this[OptionItem.OutputInitial] = new Register<OutputInitialType>(
-                initial: OutputInitialType.Low,
+                defaultValue: OutputInitialType.Low,
                 valueList: new Dictionary<int, OutputInitialType>()
                 {
                     { 0, OutputInitialType.Low  },
@@ -94,7 +94,7 @@ namespace Quaneno.Bin.Map
 
             // Inverted sense: a clear bit 6 means Enabled.
             this[OptionItem.Oscillator] = new Register<SwitchType>(
-                initial: SwitchType.Disabled,
+                defaultValue: SwitchType.Disabled,
                 valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0, SwitchType.Enabled  },

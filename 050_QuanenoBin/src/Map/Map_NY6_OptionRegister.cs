@@ -15,7 +15,7 @@ namespace Quaneno.Bin.Map
             // Takes the whole byte at bank 31; 69 and 255 both give V45, so the field does not
             // round-trip through a single raw value for V45.
             this[OptionItem.Voltage] = new Register<VoltageType>(
-                 initial: VoltageType.V30,
+                 defaultValue: VoltageType.V30,
                  valueList: new Dictionary<int, VoltageType>()
                  {
                      {  48, VoltageType.V30 },
@@ -29,7 +29,7 @@ namespace Quaneno.Bin.Map
             // Five bits give 32 steps; each listed entry matches 100000 divided by (value + 1),
             // e.g. 4 gives 100000 / 5 = 20000 and 31 gives 3125, which is also the start value.
             this[OptionItem.IrFrequency] = new Register<IrFrequencyType>(
-                initial: IrFrequencyType.K3125,
+                defaultValue: IrFrequencyType.K3125,
                 valueList: new Dictionary<int, IrFrequencyType>()
                 {
                     { 0, IrFrequencyType.K100000 }, { 1, IrFrequencyType.K50000 }, { 2, IrFrequencyType.K33333 }, { 3, IrFrequencyType.K25000 },
@@ -47,7 +47,7 @@ namespace Quaneno.Bin.Map
 
             // Bit 5 of bank 80, just above the five frequency bits, so both fields share one byte.
             this[OptionItem.IrCarry] = new Register<IrCarryType>(
-                initial: IrCarryType.Low,
+                defaultValue: IrCarryType.Low,
                 valueList: new Dictionary<int, IrCarryType>()
                 {
                     { 0, IrCarryType.Low  },
@@ -58,7 +58,7 @@ namespace Quaneno.Bin.Map
                 length: 1);
 
             this[OptionItem.PullHighResistor] = new Register<PullHighResistorType>(
-                initial: PullHighResistorType.Weak,
+                defaultValue: PullHighResistorType.Weak,
                 valueList: new Dictionary<int, PullHighResistorType>()
                 {
                     { 0, PullHighResistorType.Weak },
@@ -70,7 +70,7 @@ namespace Quaneno.Bin.Map
 
             // Only 3 and 15 are listed; any other raw value in these four bits has no entry.
             this[OptionItem.PWM] = new Register<PWMTypes>(
-                initial: PWMTypes.Normal,
+                defaultValue: PWMTypes.Normal,
                 valueList: new Dictionary<int, PWMTypes>()
                 {
                     { 3, PWMTypes.Normal },
@@ -82,7 +82,7 @@ namespace Quaneno.Bin.Map
 
             // Bit 2 of bank 85; a set bit enables it.
             this[OptionItem.LVR] = new Register<SwitchType>(
-                initial: SwitchType.Disabled,
+                defaultValue: SwitchType.Disabled,
                 valueList: new Dictionary<int, SwitchType>()
                 {
                     { 0, SwitchType.Disabled },
@@ -93,7 +93,7 @@ namespace Quaneno.Bin.Map
                 length: 1);
 
             this[OptionItem.VDDSource] = new Register<VDDSourceType>(
-                initial: VDDSourceType.VDD,
+                defaultValue: VDDSourceType.VDD,
                 valueList: new Dictionary<int, VDDSourceType>()
                 {
                     { 0, VDDSourceType.VDD },
@@ -106,7 +106,7 @@ namespace Quaneno.Bin.Map
             // The raw bit picks a whole set of four thresholds, not one voltage. The start value
             // is the LDO set, while VDDSource starts as VDD, so the two can disagree until read.
             this[OptionItem.LVD] = new Register<VoltageType[]>(
-                initial: new VoltageType[] { VoltageType.V24, VoltageType.V28, VoltageType.V36, VoltageType.V41 },
+                defaultValue: new VoltageType[] { VoltageType.V24, VoltageType.V28, VoltageType.V36, VoltageType.V41 },
                 valueList: new Dictionary<int, VoltageType[]>()
                 { 
                     // LDO

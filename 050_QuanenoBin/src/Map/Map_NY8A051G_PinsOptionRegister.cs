@@ -1,5 +1,6 @@
 namespace Quaneno.Bin.Map;
 
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 
 /// <summary>

@@ -45,7 +45,7 @@ namespace Quaneno.Bin.Utils
             bool supportEeprom = false;
             // Only a Micron-style body with a non-zero EEPROM size counts. Any other body type
             // gives false.
-            MaskRom body = MaskRomManager.GetBody(binFile.Chip.ChipName);
+            IMaskRom body = MaskRomManager.GetBody(binFile.Chip.ChipName);
             
             if(body is IMicronMaskRom micronBody)
             {
@@ -102,7 +102,7 @@ namespace Quaneno.Bin.Utils
             var resetPinSetting = new Dictionary<string, string>();
 
             // Only a capacitance other than Disable is reported.
-            if (binFile.TryGetOption(OptionItem.ElxtLoadCapacitance, out Option<Capacitance> capacitanceSelect) && capacitanceSelect.Value != Capacitance.Disable)
+            if (binFile.TryGetOption(OptionItem.ElxtLoadCapacitance, out Option<Capacitance> capacitanceSelect) && capacitanceSelect.Value != Capacitance.Disabled)
             {
                 resetPinSetting.Add(OptionItem.ElxtLoadCapacitance.GetDescription(), capacitanceSelect.Value.GetDescription());
             }

@@ -37,7 +37,7 @@ namespace Quaneno.Bin.Utils
 			return Tuple.Create(false, (Dictionary<uint, byte[]>)null);
 		}
 
-		internal static Tuple<bool, byte[]> GetTestCodeData(string resourcesName, int index)
+		internal static Tuple<bool, byte[]> GetTestCodeData(string resourcesName, int index = 0)
 		{
 			var testCode = ReadTestCode(resourcesName);
 			// Index must be below the number of test codes; a negative index is not rejected here.

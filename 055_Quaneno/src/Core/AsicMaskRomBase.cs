@@ -56,6 +56,11 @@ namespace Quaneno.Core
 		/// Gets the mask option that provides the alignment of voice data.
 		/// </summary>
 		public int VoiceAlignment { get; internal set; }
+
+		/// <summary>
+		/// Gets the mask option that provides alignment of voice length (set for NY2 and NY3).
+		/// </summary>
+		public int VoiceLengthAlignment { get; internal set; }
 		/// <summary>
 		/// Gets the mask option that provides the version of checksum.
 		/// </summary>

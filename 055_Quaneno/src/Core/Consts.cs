@@ -996,7 +996,13 @@ namespace Quaneno.Core
         [Description("__16BIT")]
         __16BIT = 0x242,
         [Description("有錯誤")]
-        有錯誤 = 0x243
+        有錯誤 = 0x243,
+        [Description("PIC110")]
+        PIC110 = 0x244,
+        [Description("PIC110E")]
+        PIC110E = 0x245,
+        [Description("VG4202_V4002G_V4002GLX")]
+        VG4202_V4002G_V4002GLX = 0x246
     }
 
     /// <summary>
@@ -1895,7 +1901,9 @@ namespace Quaneno.Core
         VoiceText_V6 = 0x100E8,
         _SLC87AnW = 0x100E9,
         _SLC87AnX = 0x100EA,
-        i_822NS_72NLS = 0x100EB
+        i_822NS_72NLS = 0x100EB,
+        MDS128 = 0x100EC,
+        NX = 0xA016
     };
 
 

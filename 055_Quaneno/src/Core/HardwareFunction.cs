@@ -221,6 +221,7 @@ namespace Quaneno.Core
         VoltageRegulator = 174,
         WAKEUP01 = 175,
         WAKEUP67 = 176,
-        WAKEUP_NORMAL = 177
+        WAKEUP_NORMAL = 177,
+        FAST_OD_INPUT = 178
     }
 }

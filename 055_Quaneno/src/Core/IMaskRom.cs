@@ -43,6 +43,14 @@ namespace Quaneno.Core
         /// </summary>
         int ProgramRomSizeInWord { get; }
         /// <summary>
+        /// Gets the alignment of voice data, or 0 when the mask rom sets none.
+        /// </summary>
+        int VoiceAlignment { get; }
+        /// <summary>
+        /// Gets the alignment of voice length, or 0 when the mask rom sets none.
+        /// </summary>
+        int VoiceLengthAlignment { get; }
+        /// <summary>
         /// Resets the mask options.
         /// </summary>
         void ResetMaskOptions();

@@ -1720,6 +1720,11 @@ namespace Quaneno.Core
         _61X0B = 0x10140,
         _61X0C = 0x10141,
         _6B61A_AMS = 0x10142,
-        _90AA = 0x10143
+        _90AA = 0x10143,
+        IRC462N6S = 0x10144,
+        NU16F208BH = 0x10145,
+        NY8LE58A = 0x8432,
+        NY9T004 = 0x9318,
+        NY9T021 = 0x9319
     }
 }

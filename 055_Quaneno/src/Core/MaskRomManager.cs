@@ -96,6 +96,15 @@ namespace Quaneno.Core
             });
         }
 
+        /// <summary>
+        /// The bodies of the family whose series is among the given ones; with no series given,
+        /// every body of the family. futureList IDs are excluded.
+        /// </summary>
+        public static IMaskRom[] GetBodies(ChipFamily family, params ChipSeries[] series)
+        {
+            return Array.FindAll(GetBodies(family), body => series.Length == 0 || series.Contains(body.Series));
+        }
+
         public static IMaskRom GetBody(MaskRomId id)
         {
             var body = Array.Find(masks, mask =>

@@ -39,6 +39,14 @@ namespace Quaneno.Core
         #region Properties
         public int CodeChecksumVersion { get; internal set; }
 
+        /// <summary>
+        /// Voice alignment is a mask option of the ASIC bodies; a micro-controller body sets
+        /// none.
+        /// </summary>
+        public int VoiceAlignment => 0;
+
+        public int VoiceLengthAlignment => 0;
+
         public ChipSeries Series { get; }
 
         public MaskRomId Id { get; }

@@ -415,6 +415,24 @@ namespace Quaneno.Core
         /// <summary>Another name for PE.</summary>
         p4 = PE,
         /// <summary>Another name for PF.</summary>
-        p5 = PF
+        p5 = PF,
+        /// <summary>Micron2</summary>
+        Micron2 = 103,
+        /// <summary>Micron3</summary>
+        Micron3 = 104,
+        /// <summary>Micron4</summary>
+        Micron4 = 105,
+        /// <summary>Micron5</summary>
+        Micron5 = 106,
+        /// <summary>Micron6</summary>
+        Micron6 = 107,
+        /// <summary>Micron7</summary>
+        Micron7 = 108,
+        /// <summary>Micron8</summary>
+        Micron8 = 109,
+        /// <summary>Micron9</summary>
+        Micron9 = 110,
+        /// <summary>Another name for PORT1.</summary>
+        PORT_1 = PORT1
     }
 }

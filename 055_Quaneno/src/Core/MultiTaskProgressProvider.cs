@@ -1,34 +1,50 @@
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Quaneno.Core
 {
     /// <summary>
-    /// Splits one progress among a known number of tasks: each task gets its own handler, and the
-    /// reported progress is the average of the tasks' progress. Without a handler nothing is
-    /// reported.
+    /// Splits one progress among tasks: each task gets its own handler, and the reported progress
+    /// is the average of the tasks' progress. The number of tasks is either given up front or,
+    /// when it is not, grows with each handler handed out. Without a handler nothing is reported.
     /// </summary>
     public class MultiTaskProgressProvider
     {
         private readonly object lockObj = new object();
         private readonly IProgressHandler handler;
-        private readonly int[] progresses;
+        private readonly List<int> progresses;
+        private readonly bool fixedCount;
         private int nextTask;
 
         public MultiTaskProgressProvider(int taskCount, IProgressHandler handler)
         {
             this.handler = handler;
-            progresses = new int[taskCount > 0 ? taskCount : 1];
+            progresses = new List<int>(new int[taskCount > 0 ? taskCount : 1]);
+            fixedCount = true;
         }
 
         /// <summary>
-        /// The handler of the next task; a provider asked for more handlers than it has tasks
-        /// shares the last task among them.
+        /// A provider whose tasks are counted as their handlers are handed out.
+        /// </summary>
+        public MultiTaskProgressProvider(IProgressHandler handler)
+        {
+            this.handler = handler;
+            progresses = new List<int>();
+        }
+
+        /// <summary>
+        /// The handler of the next task; a provider with a given number of tasks that is asked for
+        /// more handlers shares the last task among them.
         /// </summary>
         public IProgressHandler CreateWrapperHandlerForTask()
         {
             lock (lockObj)
             {
-                int index = nextTask < progresses.Length ? nextTask++ : progresses.Length - 1;
+                if (!fixedCount)
+                {
+                    progresses.Add(0);
+                }
+                int index = nextTask < progresses.Count ? nextTask++ : progresses.Count - 1;
                 return new TaskProgressHandler(this, index);
             }
         }

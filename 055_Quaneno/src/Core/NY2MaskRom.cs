@@ -8,10 +8,6 @@ namespace Quaneno.Core
 		#region Public mask options
 
 		/// <summary>
-		/// Gets the mask option that provides alignment of voice.
-		/// </summary>
-		public int VoiceLengthAlignment { get; internal set; }
-		/// <summary>
 		/// Gets the mask option that provides how much mute can be fed.
 		/// </summary>
 		public int MaxMuteLength { get; internal set; }

@@ -222,6 +222,23 @@ namespace Quaneno.Core
                 && trimInfo.TryGetTrimTolerance(Revision, ChipId0, ChipId1, type, out tolerance);
         }
 
+        /// <summary>
+        /// Trim tolerance of the internal high-frequency RC (IHRC), or 0 when the download
+        /// information has none.
+        /// </summary>
+        public double TrimToleranceHighFrequency => TryGetTrimTolerance(TrimType.IHRC, out var tolerance) ? tolerance : 0;
+
+        /// <summary>
+        /// Trim tolerance of the internal low-frequency RC (ILRC), or 0 when the download
+        /// information has none.
+        /// </summary>
+        public double TrimToleranceLowFrequency => TryGetTrimTolerance(TrimType.ILRC, out var tolerance) ? tolerance : 0;
+
+        /// <summary>
+        /// True for a body of the Lapis generation.
+        /// </summary>
+        public bool Lapis => Generation == ChipGeneration.Lapis;
+
         public int PinCount { get; internal set; } = 0;
 
         internal string GroupKey { get; set; } = null;

@@ -38,6 +38,30 @@ namespace Quaneno.Core
         }
 
         /// <summary>
+        /// The body of a raw id and revision as a writer's option table holds them, or the
+        /// unknown body.
+        /// </summary>
+        public static Otp GetBody(int id, int revision)
+        {
+            return GetBody((OtpId)id, (ChipRevision)revision);
+        }
+
+        /// <summary>
+        /// The body of a raw id and revision that also has the given command id and whose id or
+        /// id description matches the name, ignoring case; a command id of 0xFF and a null name
+        /// match any body. Otherwise the unknown body.
+        /// </summary>
+        public static Otp GetBody(int id, int revision, int commandId, string name)
+        {
+            var body = otps.FirstOrDefault(otp => otp.Id == (OtpId)id && otp.Revision == (ChipRevision)revision
+                && (commandId == 0xFF || otp.CommandId == commandId)
+                && (name == null
+                    || string.Compare(otp.Id.GetDescription(), name, StringComparison.OrdinalIgnoreCase) == 0
+                    || string.Compare(otp.Id.ToString(), name, StringComparison.OrdinalIgnoreCase) == 0));
+            return (body ?? Otp.UNKNOWN).Clone();
+        }
+
+        /// <summary>
         /// The latest body whose id or id description matches the name, ignoring case, or the
         /// unknown body.
         /// </summary>
@@ -98,7 +122,7 @@ namespace Quaneno.Core
         /// The ids of the bodies in the group of the id, the id itself always among them; virtual
         /// bodies count only in debug mode.
         /// </summary>
-        public static List<OtpId> GetGroupEx(OtpId id, bool debugMode)
+        public static List<OtpId> GetGroupEx(OtpId id, bool debugMode = false)
         {
             var groupKeys = otps.Where(otp => otp.Id == id && !string.IsNullOrEmpty(otp.GroupKey))
                                 .Select(otp => otp.GroupKey).Distinct().ToList();

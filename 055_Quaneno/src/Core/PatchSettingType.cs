@@ -56,6 +56,62 @@ namespace Quaneno.Core
         [Description("TransactionFactor")]
         TransactionFactor = 22,
         [Description("Up")]
-        Up = 23
+        Up = 23,
+        [Description("Advance")]
+        Advance = 24,
+        [Description("ChineseSu")]
+        ChineseSu = 25,
+        [Description("Coupling")]
+        Coupling = 26,
+        [Description("Custom")]
+        Custom = 27,
+        [Description("Default")]
+        Default = 28,
+        [Description("DisableFilter")]
+        DisableFilter = 29,
+        [Description("DynamicPatch")]
+        DynamicPatch = 30,
+        [Description("Exp")]
+        Exp = 31,
+        [Description("Fixed")]
+        Fixed = 32,
+        [Description("Internal_Positive")]
+        Internal_Positive = 33,
+        [Description("Music")]
+        Music = 34,
+        [Description("NoneSetting")]
+        NoneSetting = 35,
+        [Description("Normal")]
+        Normal = 36,
+        [Description("Nothing")]
+        Nothing = 37,
+        [Description("Off")]
+        Off = 38,
+        [Description("On")]
+        On = 39,
+        [Description("One")]
+        One = 40,
+        [Description("P1P2")]
+        P1P2 = 41,
+        [Description("PERCUSSION")]
+        PERCUSSION = 42,
+        [Description("Patch2")]
+        Patch2 = 43,
+        [Description("Single")]
+        Single = 44,
+        [Description("Standard")]
+        Standard = 45,
+        [Description("Tone1")]
+        Tone1 = 46,
+        [Description("_6Octave")]
+        _6Octave = 47,
+        [Description("_7Octave")]
+        _7Octave = 48,
+        [Description("_8Octave")]
+        _8Octave = 49,
+        [Description("octave7")]
+        octave7 = 50,
+        [Description("timbre16")]
+        timbre16 = 51
     }
 }

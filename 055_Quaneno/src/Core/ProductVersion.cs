@@ -23,13 +23,13 @@ namespace Quaneno.Core
             ReleaseType = ProductReleaseType.Release;
         }
 
-        public string Major { get; protected set; }
+        public string Major { get; set; }
 
-        public string Minor { get; protected set; }
+        public string Minor { get; set; }
 
-        public string Build { get; protected set; }
+        public string Build { get; set; }
 
-        public string Revision { get; protected set; }
+        public string Revision { get; set; }
 
         public ProductReleaseType ReleaseType { get; set; }
 

@@ -8,12 +8,19 @@ namespace Quaneno.Core
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = false)]
     public sealed class QuanenoProductNameAttribute : Attribute
     {
-        public QuanenoProductNameAttribute(string productName)
+        public QuanenoProductNameAttribute(string productName, string productShortName = null)
         {
             ProductName = productName;
+            ProductShortName = productShortName ?? productName;
         }
 
         public string ProductName { get; }
+
+        /// <summary>
+        /// The short name shown in window titles; it may hold a {0} for the chip series. Without
+        /// one given, the product name.
+        /// </summary>
+        public string ProductShortName { get; }
     }
 
     /// <summary>

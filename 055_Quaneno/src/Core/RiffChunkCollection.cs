@@ -15,6 +15,14 @@ namespace Quaneno.Core
         }
 
         /// <summary>
+        /// Every chunk with the given id, in stream order; empty when there is none.
+        /// </summary>
+        public List<RiffChunk> this[string id]
+        {
+            get { return this.Where(item => item.IdentifierAsString == id).ToList(); }
+        }
+
+        /// <summary>
         /// The last chunk with the given id; false when there is none.
         /// </summary>
         public bool TryGetChunk(string id, out RiffChunk chunk)

@@ -129,6 +129,20 @@ namespace Quaneno.Core
         }
 
         /// <summary>
+        /// Parses hexadecimal text with or without a "0x" prefix: "0x1F" and "1F" both give 31.
+        /// Throws FormatException when the text is not hexadecimal.
+        /// </summary>
+        public static int ParseHexNumber(string text)
+        {
+            string digits = text.Trim();
+            if (digits.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                digits = digits.Substring(2);
+            }
+            return int.Parse(digits, NumberStyles.HexNumber, SystemInfo.ENGLISH_CULTUREINFO);
+        }
+
+        /// <summary>
         ///     Parses a string as integer. Throws exception if parsing failed.  
         /// </summary>
         /// <param name="text">The text, can be hexadecimal (0x...), binary (b|B'...), kilo(K|k)...</param>

@@ -105,6 +105,8 @@ namespace Quaneno.Core
         [Description("TimeBase_1s")]
         TimeBase_1s = 0x400013,
         [Description("TwoClock_1_106ms")]
-        TwoClock_1_106ms = 0x400014
+        TwoClock_1_106ms = 0x400014,
+        [Description("Tick")]
+        Tick = 0x400015
     }
 }

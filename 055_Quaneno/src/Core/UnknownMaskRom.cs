@@ -18,6 +18,10 @@ namespace Quaneno.Core
 
         public int ProgramRomSizeInWord => 0;
 
+        public int VoiceAlignment => 0;
+
+        public int VoiceLengthAlignment => 0;
+
         public bool Supports(HardwareFunction function)
         {
             return false;

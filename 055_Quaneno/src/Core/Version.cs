@@ -20,17 +20,22 @@ namespace Quaneno.Core
         {
         }
 
-        public int Major { get; }
+        public int Major { get; set; }
 
-        public int Minor { get; }
+        public int Minor { get; set; }
 
-        public int Build { get; }
+        public int Build { get; set; }
 
-        public int Revision { get; }
+        public int Revision { get; set; }
 
         /// <summary>
         /// "major.minor.build.revision", e.g. "4.5.10.1801".
         /// </summary>
+        /// <summary>
+        /// "major.minor", e.g. "4.5".
+        /// </summary>
+        public string MainVersion => ToString();
+
         public string FullVersion => string.Format("{0}.{1}.{2}.{3}", Major, Minor, Build, Revision);
 
         public int CompareTo(Version other)

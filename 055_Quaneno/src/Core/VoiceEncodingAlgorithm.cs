@@ -481,6 +481,8 @@ namespace Quaneno.Core
         uLAW = ULaw,
         uLaw = ULaw,
         [Description("uLaw_PCM")]
-        uLaw_PCM = 223
+        uLaw_PCM = 223,
+        [Description("PseudoAdm4")]
+        PseudoAdm4 = 224
     }
 }

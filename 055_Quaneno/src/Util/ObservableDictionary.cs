@@ -96,6 +96,14 @@ namespace Quaneno.Util
             return lookup.ContainsKey(key);
         }
 
+        /// <summary>
+        /// True when the key has an entry, as ContainsKey.
+        /// </summary>
+        public bool Contains(TKey key)
+        {
+            return lookup.ContainsKey(key);
+        }
+
         public bool Contains(KeyValuePair<TKey, TValue> item)
         {
             TValue value;

@@ -22,12 +22,12 @@ namespace Quaneno.MIDIConverter.Core
             return PhValueCalculator.CalculatePhValue(pitch, basePitch, resamplingRate, 2, 2000000, false);
         }
 
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.YMR550;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.NY6;
     }
 
     internal class NY6FreqTable : AbstractFreqTable
     {
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.YMR550;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.NY6;
 
         public NY6FreqTable(PatchTypeContentPair patchContentPair, AbstractQMidiConfig config) :
             base(patchContentPair, config)

@@ -9,7 +9,7 @@ namespace Quaneno.MIDIConverter.Core
     /// </summary>
     internal abstract class IxbeZoMidiEventConvertDataBase : AbstractMidiEventConvertDataBase<IxbeZoQMidiConfig>
     {
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.IC;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.IxbeZo;
 
         protected IxbeZoMidiEventConvertDataBase(Collection.MidiEventConvertType eventConvertType)
             : base(eventConvertType)

@@ -139,7 +139,7 @@ namespace Quaneno.MIDIConverter.Core
             var encodedAudioSourceInfo = new SoundProcess(audioSource);
             encodedAudioSourceInfo.WaveAmplitudeAdjustment(SubPatchDataBase.SourceNodes);
             if (_noiseFilter) encodedAudioSourceInfo.NoiseFilter("3.5");
-            var resampleParam = encodedAudioSourceInfo.ResampleMethod(SubPatchDataBase, new ResampleConfig(ChipFamily.M5DX, ((AbstractRawAudioSource)audioSource).Format.SamplesPerSecond, SubPatchDataBase.TailAudioSourceEncodeMode));
+            var resampleParam = encodedAudioSourceInfo.ResampleMethod(SubPatchDataBase, new ResampleConfig(ChipFamily.IxbeZo, ((AbstractRawAudioSource)audioSource).Format.SamplesPerSecond, SubPatchDataBase.TailAudioSourceEncodeMode));
             // The format handed on is the source format; WriteAdSectionToFile replaces its rate
             // when resampling happened.
             return new EncodeWaveDataProcessResult(this.FormatConvert(((AbstractRawAudioSource)audioSource).Format), encodedAudioSourceInfo.OutputShortData, resampleParam);

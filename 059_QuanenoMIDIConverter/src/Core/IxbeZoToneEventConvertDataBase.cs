@@ -13,7 +13,7 @@ namespace Quaneno.MIDIConverter.Core
         /// <summary>
         /// Both event kinds report the IC chip family.
         /// </summary>
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.IC;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.IxbeZo;
         protected IxbeZoToneEventConvertDataBase(MidiEventConvertType eventConvertType)
             : base(eventConvertType)
         {

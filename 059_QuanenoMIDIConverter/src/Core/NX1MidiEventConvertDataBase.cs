@@ -16,7 +16,7 @@ namespace Quaneno.MIDIConverter.Core
     {
         private readonly int _eventStartTime;
         #region プロパティ
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.Ny1;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.NX1;
         /// <summary>
         /// Only the low 20 bits are exposed. A time of 0x1_00005 reads as 5, and a negative int
         /// wraps before the mask is applied.

@@ -219,9 +219,9 @@ internal class NX1SubPatchTable
         // This mutates the sub-patch, so later calls see these nodes.
         if (subPatchDataBase.SynthesizeNodes.Count == 0 && sourceWaveMode == SourceWaveMode.OneShot)
         {
-            subPatchDataBase.SynthesizeNodes.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Knot));
+            subPatchDataBase.SynthesizeNodes.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Line));
             subPatchDataBase.SynthesizeNodes.Add(new AmplitudeNode(MidiEventHelper.SampleToTime(subPatchDataBase.SourceFileInfo.Length, subPatchDataBase.SourceFileInfo.SampleRate), 100,
-                AmplitudeNodeType.Knot));
+                AmplitudeNodeType.Line));
         }
 
         var envelopePoints = subPatchDataBase.SynthesizeNodes;

@@ -17,7 +17,7 @@ namespace Quaneno.MIDIConverter.Core
             return PhValueCalculator.CalculatePhValue(pitch, basePitch, resamplingRate, 8, 4000000, true);
         }
 
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.YMZ224;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.VALRATRA;
     }
     #endregion
 }

@@ -8,7 +8,7 @@ namespace Quaneno.MIDIConverter.Core
     /// </summary>
     class NY7FreqTable : AbstractFreqTable
     {
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.QuanenoKDB7;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.VALRATRA;
 
         internal NY7FreqTable(PatchTypeContentPair patchContentPair, AbstractQMidiConfig config) : base(patchContentPair, config)
         {

@@ -7,7 +7,7 @@ namespace Quaneno.MIDIConverter.Core
 {
     internal abstract class NY7V2MidiEventConvertDataBase : AbstractMidiEventConvertDataBase<NY7QMidiConfig>
     {
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.KR5;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.VALRATRA;
 
         protected NY7V2MidiEventConvertDataBase(MidiEventConvertType eventConvertType) : base(eventConvertType)
         {

@@ -66,7 +66,7 @@ namespace Quaneno.MIDIConverter.Core
                         {
                             switch (option.Key)
                             {
-                                case ChipFamily.NY5:
+                                case ChipFamily.IxbeZo:
                                     tempOptions.Add(option.Key, new IxbeZoOptionXmlFile().Read(xOption, version));
                                     break;
                                 case ChipFamily.NY6:
@@ -144,7 +144,7 @@ namespace Quaneno.MIDIConverter.Core
             {
                 switch (option.Key)
                 {
-                    case ChipFamily.NY5:
+                    case ChipFamily.IxbeZo:
                         xml.Add(new IxbeZoOptionXmlFile().Write(Options[option.Key] as IxbeZoQMidiConfig));
                         break;
                     case ChipFamily.NY6:

@@ -8,12 +8,8 @@ namespace Quaneno.MIDIConverter.Core
     /// </summary>
     internal static class OptionXmlFileNode
     {
-        /// <summary>
-        /// Filled by index, so families that are one value under two names share their entry.
-        /// </summary>
         internal static Dictionary<ChipFamily, string> ConfigName { get; } = new Dictionary<ChipFamily, string>
         {
-            [ChipFamily.NY5] = "NY5Config",
             [ChipFamily.IxbeZo] = "NY5Config",
             [ChipFamily.NY6] = "NY6Config",
             [ChipFamily.VALRATRA] = "NY7Config",

@@ -93,14 +93,14 @@ namespace Quaneno.MIDIConverter.Core
             var buffer = OutputShortData;
             if (amplitudeNodeList.Count == 0)
             {
-                amplitudeNodeList.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Linear));
-                amplitudeNodeList.Add(new AmplitudeNode(MidiEventHelper.SampleToTime(_wavIn.Format.SampleCount, ((SpeechAudioFormatInfo)_wavIn.Format).SamplesPerSecond - 1), 100, AmplitudeNodeType.Linear));
+                amplitudeNodeList.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Line));
+                amplitudeNodeList.Add(new AmplitudeNode(MidiEventHelper.SampleToTime(_wavIn.Format.SampleCount, ((SpeechAudioFormatInfo)_wavIn.Format).SamplesPerSecond - 1), 100, AmplitudeNodeType.Line));
             }
             var defAmplitudeNodeList = new List<AmplitudeNode>();
             if (defAmplitudeNodeList.Count == 0)
             {
-                defAmplitudeNodeList.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Linear));
-                defAmplitudeNodeList.Add(new AmplitudeNode(amplitudeNodeList[amplitudeNodeList.Count - 1].Time, 100, AmplitudeNodeType.Linear));
+                defAmplitudeNodeList.Add(new AmplitudeNode(0, 100, AmplitudeNodeType.Line));
+                defAmplitudeNodeList.Add(new AmplitudeNode(amplitudeNodeList[amplitudeNodeList.Count - 1].Time, 100, AmplitudeNodeType.Line));
             }
             var buff = new List<short>();
 

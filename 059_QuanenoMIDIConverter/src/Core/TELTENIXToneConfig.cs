@@ -17,7 +17,7 @@ namespace Quaneno.MIDIConverter.Core
             set;
         } = TelteNixOscillator.Osc_8000000;
 
-        public override ChipFamily ChipFamily { get; } = ChipFamily.TXX;
+        public override ChipFamily ChipFamily { get; } = ChipFamily.TELTENIX;
 
         /// <summary>
         /// Does not pass an SPI flag, so IsSPIFlash is always false here unless set internally

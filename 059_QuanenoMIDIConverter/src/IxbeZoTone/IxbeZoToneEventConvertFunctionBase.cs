@@ -13,6 +13,6 @@ namespace Quaneno.MIDIConverter.IxbeZoTone
         {
         }
 
-        protected override ChipFamily ChipFamily { get { return ChipFamily.IxbeZoTone; } }
+        protected override ChipFamily ChipFamily { get { return ChipFamily.IxbeZo; } }
     }
 }

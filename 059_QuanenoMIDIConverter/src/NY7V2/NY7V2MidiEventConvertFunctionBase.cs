@@ -9,7 +9,7 @@ namespace Quaneno.MIDIConverter.NY7V2
     internal abstract class NY7V2MidiEventConvertFunctionBase :
         AbstractMidiEventConvertFunctionBase<NY7QMidiConfig, NY7V2ConvertMidiEventData>
     {
-        protected override ChipFamily ChipFamily { get; } = ChipFamily.NY7V2;
+        protected override ChipFamily ChipFamily { get; } = ChipFamily.VALRATRA;
 
         protected NY7V2MidiEventConvertFunctionBase(NY7V2ConvertMidiEventData convertMidiEventData, NY7QMidiConfig config) : base(convertMidiEventData, config)
         {

@@ -1387,8 +1387,8 @@ namespace Quaneno.MIDIConverter.Utils
                         var silentStart = midFile.CalculateTimeToTick(ns.Start);
                         var silentEnd = midFile.CalculateTimeToTick(ns.End);
 
-                        loadingNodes.Add(new AmplitudeNode(silentStart, 0, AmplitudeNodeType.Node));
-                        loadingNodes.Add(new AmplitudeNode(silentEnd, 0, AmplitudeNodeType.Node));
+                        loadingNodes.Add(new AmplitudeNode(silentStart, 0, AmplitudeNodeType.Line));
+                        loadingNodes.Add(new AmplitudeNode(silentEnd, 0, AmplitudeNodeType.Line));
                         continue;
                     }
 
@@ -1403,8 +1403,8 @@ namespace Quaneno.MIDIConverter.Utils
                     var start = midFile.CalculateTimeToTick(ns.Start);
                     var end = midFile.CalculateTimeToTick(ns.End);
 
-                    loadingNodes.Add(new AmplitudeNode(start, totalLoading, AmplitudeNodeType.Node));
-                    loadingNodes.Add(new AmplitudeNode(end, totalLoading, AmplitudeNodeType.Node));
+                    loadingNodes.Add(new AmplitudeNode(start, totalLoading, AmplitudeNodeType.Line));
+                    loadingNodes.Add(new AmplitudeNode(end, totalLoading, AmplitudeNodeType.Line));
                 }
             }
 

@@ -28,7 +28,7 @@ namespace Quaneno.MIDIConverter.Utils
         {
             switch (chipFamily)
             {
-                case ChipFamily.NY5_PLUS:
+                case ChipFamily.IxbeZo:
                 {
                     return new IxbeZoMidiConvertConfig();
                 }
@@ -58,13 +58,13 @@ namespace Quaneno.MIDIConverter.Utils
                 subPatchDataBase.SynthesizeNodes.Add(
                     new Quaneno.Audio.Idb2.AmplitudeNode(0,
                         100,
-                        AmplitudeNodeType.Linear));
+                        AmplitudeNodeType.Line));
                 subPatchDataBase.SynthesizeNodes.Add(
                     new Quaneno.Audio.Idb2.AmplitudeNode(
                         MidiEventHelper.SampleToTime(
                             subPatchDataBase.SourceFileInfo.Length,
                             subPatchDataBase.SourceFileInfo.SampleRate),
-                        100, AmplitudeNodeType.Linear));
+                        100, AmplitudeNodeType.Line));
             }
 
             var sourceNodeLine = subPatchDataBase.SynthesizeNodes;
@@ -206,7 +206,7 @@ namespace Quaneno.MIDIConverter.Utils
                         factor.TailEncodingFactor = encodingFactor.NY7EncodingFactor == null ? VoiceEncodingAlgorithm.NY6_6Bit : ConvertEncodingFactor(encodingFactor.NY7EncodingFactor.TailEncodingFactor);
                         break;
                     }
-                case ChipFamily.NXP:
+                case ChipFamily.NX1:
                     {
                         factor.HeadEncodingFactor = encodingFactor.NXPEncodingFactor == null ? VoiceEncodingAlgorithm.NY6_6Bit : ConvertEncodingFactor(encodingFactor.NXPEncodingFactor.HeadEncodingFactor);
                         factor.TailEncodingFactor = encodingFactor.NXPEncodingFactor == null ? VoiceEncodingAlgorithm.NY6_6Bit : ConvertEncodingFactor(encodingFactor.NXPEncodingFactor.TailEncodingFactor);
@@ -259,13 +259,13 @@ namespace Quaneno.MIDIConverter.Utils
 
         internal static IMidiConverter GetMidiConverter(this ChipFamily chipFamily)
         {
-            if (chipFamily == ChipFamily.NY5_PLUS)
+            if (chipFamily == ChipFamily.IxbeZo)
                 return new IxbeZoMidiConverter();
             if (chipFamily == ChipFamily.NY6)
                 return new NY6MidiConverter();
             if (chipFamily == ChipFamily.VALRATRA)
                 return new NY7MidiConverter();
-            if (chipFamily == ChipFamily.NXP)
+            if (chipFamily == ChipFamily.NX1)
                 return new NX1MidiConverter();
             return null;
         }

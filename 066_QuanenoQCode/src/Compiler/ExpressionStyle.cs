@@ -14,5 +14,10 @@ namespace Quaneno.QCode.Compiler
 		Floating = 4,
 		ChannelOrNumber = Number + Channel,
 		AllowFloating = Number + Floating,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		FIELD16 = 8,
+		FIELD8 = 16,
+		Music = 32,
+		Both = ChannelOrNumber,
 	}
 }

@@ -17,6 +17,17 @@ namespace Quaneno.QCode.Compiler
 
 		[QcText("Slave")]
 		SLAVE = 3,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		NONE = 4,
+		PHC_I2CMASTER = 5,
+		PHC_SMBus = 6,
+		PHC_SOFT = 7,
+		SlaveWithMaster = 8,
+		SlaveWithoutMaster = 9,
+		SUPERIO = 10,
+		USE_NOT_SET = 11,
+		I2CM = MASTER,
+		I2CS = SLAVE,
 	}
 
 	internal enum I2cSpeed

@@ -18,7 +18,10 @@ namespace Quaneno.QCode.Compiler
 		/// Conversion by slope.
 		/// </summary>
 		[QcText("Slope")]
-		BY_SLOPE
+		BY_SLOPE,
+		// Names the chip compilers (068-072) and the editor (076) use.
+		ContinueWithin,
+		PWM,
 	}
 
 	#endregion

@@ -31,5 +31,14 @@ namespace Quaneno.QCode.Compiler
         /// Message output from tool chain
         /// </summary>
         ToolChainMsg,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        AntlrExpress,
+        ArrangeParameter,
+        INFO_001,
+        INFO_WAS_EXPECTING,
+        POSSIBLE,
+        Quote,
+        SyntaxErrorAccept,
+        USAGE,
     }
 }

@@ -28,6 +28,22 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Invalid or other type of voice file
         /// </summary>
-        NONE
+        NONE,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        NaturalSpeech,
+        Nexw,
+        NY,
+        Ny4,
+        V4X,
+        V5x,
+        V6A,
+        V6D,
+        V6X,
+        Nyw = NYW,
+        RIFF = WAV,
+        Telrevan = TELREVAN,
+        VNX = VnX,
+        Vnx = VnX,
+        Wav = WAV,
     }
 }

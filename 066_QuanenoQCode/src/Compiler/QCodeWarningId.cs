@@ -83,5 +83,29 @@ namespace Quaneno.QCode.Compiler
 		/// Deprecated option used
         /// </summary>
         WRN_DEPRECATED_OPTION,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        ACTION_FRAME_RATE_SHOULD_BE_GT_THAN_4,
+        ActionFrameRateRecommended,
+        AF_NON_STANDARD,
+        BODY_X_PARTIAL_SUPPORT,
+        EncounterInvalidPinWhenIrOrPackageTestEnable,
+        EncounterInvalidPinWhenPackageTestEnable,
+        Err2,
+        Err3,
+        ID0010,
+        ID0016,
+        NotApprovedBodyType,
+        NoteQCodeBodyHasWarning,
+        OptionDisabledWhenPackageTestOn,
+        OptionNotEffectToShortPin,
+        Pa0_1_PwonDelay,
+        PreliminarySpecIC_W,
+        RateTakingEffectNeedToBe200Multiple,
+        RcDebounceDividedByFour,
+        RoughResendTimeWarning,
+        SamePin,
+        W_DISCOURAGED_ACTIONFILE_FRAMERATE_OPTION,
+        WARN_007_should_check_later,
+        WARN_008_should_check_later,
     }
 }

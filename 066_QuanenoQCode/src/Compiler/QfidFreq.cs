@@ -19,5 +19,7 @@ namespace Quaneno.QCode.Compiler
         /// Disable
         /// </summary>
         [QcText("Disable")] DISABLE,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        UnSet,
     }
 }

@@ -19,5 +19,13 @@ namespace Quaneno.QCode.Compiler
         /// Unknown
         /// </summary>
         UNKNOWN = -1,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Bits16 = 2,
+        Bits8 = 3,
+        ByCF = 4,
+        ByMTP = 5,
+        Command = 6,
+        LongCarrier = 7,
+        ShortCarrier = 8,
     }
 }

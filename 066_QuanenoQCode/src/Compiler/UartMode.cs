@@ -12,5 +12,15 @@ namespace Quaneno.QCode.Compiler
         RX,
         TX,
         RX_TX,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Disable = DISABLE,
+        Disabled = DISABLE,
+        DuplexFull = RX_TX,
+        Receive = RX,
+        Rx = RX,
+        RxD = RX,
+        Transmit = TX,
+        Tx = TX,
+        TxD = TX,
     }
 }

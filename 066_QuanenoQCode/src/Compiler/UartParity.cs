@@ -13,5 +13,9 @@ namespace Quaneno.QCode.Compiler
         [QcText("Disable")] DISABLE,
         [QcText("Even")] EVEN,
         [QcText("Odd")] ODD,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Even = EVEN,
+        None = DISABLE,
+        Odd = ODD,
     }
 }

@@ -10,5 +10,14 @@ namespace Quaneno.QCode.Compiler
         /// </summary>
         HIGH,
         LOW,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        EVEN,
+        ODD,
+        XHALF,
+        XNONE,
+        High = HIGH,
+        Low = LOW,
+        XH = HIGH,
+        XL = LOW,
     }
 }

@@ -29,14 +29,14 @@ namespace Quaneno.Tools.Nyasm
         /// When no host tool is given, the name comes from the entry assembly's product-name
         /// attribute, and the call throws if that attribute is absent.
         /// </summary>
-        public NyasmInvokeParameter(string asmFile, string clientName, string hostTool = null)
+        public NyasmInvokeParameter(string sourceFileName, string tagName, string toolName = null)
         {
-            if (hostTool == null)
-                hostTool = AutoGetHostToolName();
+            if (toolName == null)
+                toolName = AutoGetHostToolName();
 
-            EntryFileName = asmFile;
-            ClientName = clientName; // eg. ny300xp
-            ApplicationName = hostTool; //eg.checkerp4
+            EntryFileName = sourceFileName;
+            ClientName = tagName; // eg. ny300xp
+            ApplicationName = toolName; //eg.checkerp4
 
             _consoleParser = new NyasmConsoleParser(new NyasmInvokeParameter.ConsoleMsgHandler(this));
             ExtraDefinition = new Dictionary<string, string>();

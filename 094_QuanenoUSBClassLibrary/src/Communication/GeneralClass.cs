@@ -3,11 +3,7 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using LibUsbDotNet;
 using LibUsbDotNet.Main;
-using LibUsbDotNet.LibUsb;
 using Quaneno.Core;
-using Quaneno.USBClassLibrary.Structrue;
-using Quaneno.USBClassLibrary.Structrue.ICE;
-using Quaneno.USBClassLibrary.Structrue.NY8;
 
 namespace Quaneno.USBClassLibrary.Communication
 {

@@ -5,7 +5,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Devices;
 using Quaneno.USBClassLibrary.NYDevices.OTP.Command;
-using Quaneno.USBClassLibrary.NYDevices.VDCD.OTP.Command;
 using Quaneno.USBClassLibrary.USBClassBase;
 using OtpId = Quaneno.Core.OtpId;
 

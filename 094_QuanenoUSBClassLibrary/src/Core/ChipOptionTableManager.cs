@@ -1,4 +1,3 @@
-using Quaneno.Bin.Imp.Common;
 
 namespace Quaneno.USBClassLibrary.Core
 {

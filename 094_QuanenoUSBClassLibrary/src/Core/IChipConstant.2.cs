@@ -1,14 +1,10 @@
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.INFFile;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Class;
-using Quaneno.Core.Sys.Encryption;
 using Quaneno.Tools;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.NYDevices.OTP.Command;
 using Quaneno.USBClassLibrary.USBClassBase;
-using Quaneno.USBClassLibrary.Utility;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

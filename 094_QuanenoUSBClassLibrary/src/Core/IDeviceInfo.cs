@@ -1,7 +1,6 @@
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
-using Quaneno.Core.Class;
 using Quaneno.Tools;
 using Quaneno.USBClassLibrary.NYDevices.ICE.Command;
 

@@ -1,5 +1,4 @@
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.NYDevices.Multi.Device;
 using System.Collections.Generic;
 
 namespace Quaneno.USBClassLibrary.Core

@@ -1,10 +1,3 @@
-using System.Management;
-using LibUsbDotNet;
-using LibUsbDotNet.Info;
-using LibUsbDotNet.Main;
-using Quaneno.USBClassLibrary.QuanenoCommand;
-using QuanenoUsbLibrary;
-using CommonUSBLibrary;
 
 namespace Quaneno.USBClassLibrary.Core
 {

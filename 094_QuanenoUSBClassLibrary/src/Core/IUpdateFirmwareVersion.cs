@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using Quaneno.Core.Convert;
 
 namespace Quaneno.USBClassLibrary.Core
 {

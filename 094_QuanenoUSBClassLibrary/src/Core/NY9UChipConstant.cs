@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Imp.Common;
 using System.Collections.Generic;
 using System.Linq;
 

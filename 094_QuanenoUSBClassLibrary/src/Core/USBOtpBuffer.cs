@@ -1,4 +1,5 @@
 using Quaneno.Bin.Core;
+using Quaneno.Core;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using Microsoft.Win32.SafeHandles;
-using Quaneno.USBClassLibrary.Utility;
 using System;
 using System.Runtime.InteropServices;
 

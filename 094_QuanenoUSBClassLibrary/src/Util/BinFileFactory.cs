@@ -1,10 +1,8 @@
-using LibUsbDotNet.LudCommon;
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.Bin.Core;
-using Quaneno.Gui.Util;
-using Quaneno.Core.Exceptions;
 using Quaneno.Util;
-using Quaneno.Core.Common;
 
 namespace Quaneno.USBClassLibrary.Util
 {

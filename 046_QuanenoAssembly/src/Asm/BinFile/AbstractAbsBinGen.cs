@@ -377,7 +377,7 @@ namespace Quaneno.Assembly.Asm.BinFile
             var mask = _config.GetMaskRom();
             // XC35 parts skip the config block; for other parts a failed insertion aborts the
             // save, so no output is written.
-            if (mask.Family != MaskRomFamily.XC35 && !InsertConfigBlock(mask))
+            if (mask.Family != ChipFamily.XC35 && !InsertConfigBlock(mask))
                 return;
             LayoutAllSection(mask);
             InternalFile.Save(outStream);
@@ -427,7 +427,7 @@ namespace Quaneno.Assembly.Asm.BinFile
             var offset = mask.ReservedRomStartAddress;
             if (_romWidth == WordLength.Word)
                 offset *= 2;
-            if (mask.Family == MaskRomFamily.XC62)
+            if (mask.Family == ChipFamily.XC62)
                 offset = 0x80;
             var section = new DataSection { StartAddr = offset, IsConfig = true };
             section.Datas.AddRange(riffConfigBlock.Data);
@@ -509,7 +509,7 @@ namespace Quaneno.Assembly.Asm.BinFile
                     var bbb = (1 << mask.RomBusWidth) - 1;
 
                     // XC35 pads with zero words instead of all ones.
-                    if (mask.Family == MaskRomFamily.XC35)
+                    if (mask.Family == ChipFamily.XC35)
                         bbb = 0;
 
                     var data = new[] { (byte)bbb, (byte)(bbb >> 8) };

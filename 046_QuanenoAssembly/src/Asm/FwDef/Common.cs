@@ -52,7 +52,7 @@ namespace Quaneno.Assembly.Asm.FwDef
             return sum;
         }
 
-        public static int ToClk(SystemClock clock)
+        public static int ToClk(this SystemClock clock)
         {
             switch (clock)
             {
@@ -69,7 +69,7 @@ namespace Quaneno.Assembly.Asm.FwDef
         /// <summary>
         /// 产生易于 WX 部门解析的 chip body。
         /// </summary>
-        public static int ToIcBody(string icName)
+        public static int ToIcBody(this string icName)
         {
             // Only 8-character names are encoded, and anything else gives 0. Characters 4 to 7
             // become 6-bit fields packed into 24 bits.
@@ -85,7 +85,7 @@ namespace Quaneno.Assembly.Asm.FwDef
         /// <summary>
         /// 产生易于 WX 部门解析的 chip series。
         /// </summary>
-        public static int ToIcSeries(string icName)
+        public static int ToIcSeries(this string icName)
         {
             // Same packing as ToIcBody, but using characters 0 to 3.
             if (icName.Length != 8)
@@ -100,7 +100,7 @@ namespace Quaneno.Assembly.Asm.FwDef
         /// <summary>
         /// Returns null when the chip is unknown or its config data fails to load.
         /// </summary>
-        public static IMicronMaskRom ToMaskRom(IConfigureFile configFile)
+        public static IMicronMaskRom ToMaskRom(this IConfigureFile configFile)
         {
             var micro = MaskRomManager.GetBody(configFile.ChipName) as IMicronMaskRom;
             if (micro == null)
@@ -117,7 +117,7 @@ namespace Quaneno.Assembly.Asm.FwDef
         /// <summary>
         /// 将 io 映射端口的使用转变为对应的位值。
         /// </summary>
-        public static int ToPortEnable(IEnumerable<MicronPin> pins)
+        public static int ToPortEnable(this IEnumerable<MicronPin> pins)
         {
             var checker = 0x00;
             foreach (var pin in pins)
@@ -129,7 +129,7 @@ namespace Quaneno.Assembly.Asm.FwDef
             return checker;
         }
 
-        public static int ToPpGain(PushPullGain gain)
+        public static int ToPpGain(this PushPullGain gain)
         {
             switch (gain)
             {
@@ -145,7 +145,7 @@ namespace Quaneno.Assembly.Asm.FwDef
             return 0;
         }
 
-        public static int ToPwmCurrent(PwmCurrent pwmCurrent)
+        public static int ToPwmCurrent(this PwmCurrent pwmCurrent)
         {
             switch (pwmCurrent)
             {

@@ -74,9 +74,9 @@ namespace Quaneno.Assembly.Disa.Insts
 
             if (IsNY8(chipProfile.MaskRom.Family))
             {
-                // Only sections of the Code type are stored as-is; every other NY8 section type is
-                // treated as inverted.
-                if (stype != InputSectionType.Code)
+                // The assembler's and linker's ELF code is stored as-is; a bin file or raw image
+                // of these chips holds the inverted words.
+                if (stype == InputSectionType.RiffBin || stype == InputSectionType.RawData)
                 {
                     //NY8Bでは反転バイナリであり、逆アセンブルできないため反転する命令クラスでラップする
                     for (int i = 0; i < _instList.Count; ++i)

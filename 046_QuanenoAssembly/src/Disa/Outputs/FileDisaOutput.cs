@@ -18,7 +18,7 @@ namespace Quaneno.Assembly.Disa.Outputs
             _filename = filename;
             _sb = new StringBuilder();
             _sw = new StringWriter(_sb);
-            _other = new ByteModeOutput(_sw);
+            _other = new ByteModeOutput(new DisaConfig(), _sw, new InstTextConverter());
         }
 
         public void OutInst(IDisaDataImp data)
@@ -29,6 +29,11 @@ namespace Quaneno.Assembly.Disa.Outputs
         public void OutLabel(int offset, string name)
         {
             _other.OutLabel(offset, name);
+        }
+
+        public void AddOrg(int addressInByte)
+        {
+            _other.AddOrg(addressInByte);
         }
 
         /// <summary>

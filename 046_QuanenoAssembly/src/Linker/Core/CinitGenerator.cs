@@ -54,8 +54,8 @@ namespace Quaneno.Assembly.Linker.Core
         /// </summary>
         public static ICpu GetCpu(Quaneno.Core.IMaskRom mask)
         {
-            if (mask.Family == Quaneno.Core.ChipxFamily.NY8B || 
-                mask.Family == Quaneno.Core.ChipxFamily.NY8A)
+            if (mask.Family == Quaneno.Core.ChipFamily.NY8B || 
+                mask.Family == Quaneno.Core.ChipFamily.NY8A)
             {
                 return new NY8Cpu2(new NY8RegisterXmlSource().LoadIc(mask.Id), ((RiscInstructionSet)MicronChipManager.GetChip(mask.Id).InstructionSet));
             }

@@ -1,5 +1,4 @@
 using Quaneno.Assembly.Linker.Core.Symbols;
-using Quaneno.Assembly.Linker.Core.Relocs.Sources;
 using Quaneno.Core;
 using Quaneno.Assembly.Chips;
 using System.Collections.Generic;

@@ -52,7 +52,7 @@ namespace Quaneno.Assembly.Linker.Core
             #region IC Card body
             if (obj.MaskRom != null)
             {
-                if (context.IcBody == null || context.IcBody.Family == MaskRomFamily.Undefined)
+                if (context.IcBody == null || context.IcBody.Family == ChipFamily.Undefined)
                 {
                     context.IcBody = obj.MaskRom;
                 }
@@ -67,16 +67,16 @@ namespace Quaneno.Assembly.Linker.Core
             #region RomWidth
             RomWidth width = obj.GetRomWidth();
             // The first object's width fixes the link's ROM width and the allocator's, even when
-            // that width is Unknown, in which case the next object gets to set it.
-            if (context.RomWidth == RomWidth.Unknown)
+            // that width is Undfine (unknown), in which case the next object gets to set it.
+            if (context.RomWidth == RomWidth.Undfine)
             {
               context.RomWidth = width;
               _memoryAllocator.SetRomWidth(context.RomWidth);
             }
 
-            // Objects with an Unknown width are accepted alongside any width; only a known,
+            // Objects with an unknown (Undfine) width are accepted alongside any width; only a known,
             // differing width reports E13003.
-            if (width != RomWidth.Unknown && context.RomWidth != obj.GetRomWidth())
+            if (width != RomWidth.Undfine && context.RomWidth != obj.GetRomWidth())
             {
                 context.Error.AddError(MessageCode.E13003);
             }
@@ -146,7 +146,7 @@ namespace Quaneno.Assembly.Linker.Core
                 SymbolAdder.AddSymbol(context.GlobalSymbol, memList);
             }
 
-            IList<IMemory> debugInfoMemList = null;
+            List<IMemory> debugInfoMemList = null;
             if (GenDebugInfo)
             {
                 // Debug sections get a fresh allocator so they are laid out apart from the
@@ -213,7 +213,7 @@ namespace Quaneno.Assembly.Linker.Core
             {
                 if (context.Config != null && !context.Config.NoLinker && context.IcBody != null)
                 {
-                    if (context.IcBody.Family == MaskRomFamily.NamiPro || context.IcBody.Family == MaskRomFamily.NamiPro_RAM_310)
+                    if (context.IcBody.Family == ChipFamily.NamiPro || context.IcBody.Family == ChipFamily.NamiPro_RAM_310)
                     { 
                         context.GlobalSymbol.GetSymbolByName("_main");
                     }
@@ -259,7 +259,7 @@ namespace Quaneno.Assembly.Linker.Core
             if (maskRom != null)
             {
                 //可能被他覆寫過,就放棄不管使用者的輸入
-                if (context.IcBody == null || context.IcBody.Family == MaskRomFamily.Undefined)
+                if (context.IcBody == null || context.IcBody.Family == ChipFamily.Undefined)
                 {
                     context.IcBody = maskRom;
                 }
@@ -299,7 +299,7 @@ namespace Quaneno.Assembly.Linker.Core
         /// </summary>
         private string GetIcBodyGroup(IMaskRom maskRom)
         {
-            if (maskRom.Family == MaskRomFamily.NamiPro_RAM_310)
+            if (maskRom.Family == ChipFamily.NamiPro_RAM_310)
             {
                 return "NY8A";
             }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Quaneno.Assembly.Linker.Script.Parser;
+using QUT.Gppg;
 
 namespace Quaneno.Assembly.Linker.Script {
 	interface IOptionSetter { void Apply(ISetable target); }
@@ -8,11 +8,11 @@ namespace Quaneno.Assembly.Linker.Script {
 	/// kept but not used by Apply.
 	/// </summary>
 	abstract class AbstractOptionSetter : IOptionSetter {
-		readonly ISrcLoc _srcLoc;
+		readonly LexLocation _srcLoc;
 		readonly ScriptOptionType _type;
 		readonly object _value;
 
-		protected AbstractOptionSetter(ISrcLoc srcLoc, ScriptOptionType type, object value) {
+		protected AbstractOptionSetter(LexLocation srcLoc, ScriptOptionType type, object value) {
 			this._srcLoc = srcLoc;
 			this._type = type;
 			this._value = value;
@@ -29,10 +29,10 @@ namespace Quaneno.Assembly.Linker.Script {
 	class OptionSetterList : List<IOptionSetter>, IOptionSetter {
 		public void Apply(ISetable target) { foreach (var o in this) o.Apply(target); }
 	}
-	class BooleanOption : AbstractOptionSetter { public BooleanOption(ISrcLoc srcLoc, ScriptOptionType type, bool value) : base(srcLoc, type, value) { } }
-	class MemTypeOption : AbstractOptionSetter { public MemTypeOption(ISrcLoc srcLoc, ScriptOptionType type, ScriptMemType value) : base(srcLoc, type, value) { } }
-	class StringOption : AbstractOptionSetter { public StringOption(ISrcLoc srcLoc, ScriptOptionType type, string value) : base(srcLoc, type, value) { } }
-	class IntOption : AbstractOptionSetter { public IntOption(ISrcLoc srcLoc, ScriptOptionType type, int value) : base(srcLoc, type, value) { } }
-	class AddrSizeOption : AbstractOptionSetter { public AddrSizeOption(ISrcLoc srcLoc, ScriptOptionType type, ScriptAddrSize value) : base(srcLoc, type, value) { } }
-	class SymTypeOption : AbstractOptionSetter { public SymTypeOption(ISrcLoc srcLoc, ScriptOptionType type, ScriptSymType value) : base(srcLoc, type, value) { } }
+	class BooleanOption : AbstractOptionSetter { public BooleanOption(LexLocation srcLoc, ScriptOptionType type, bool value) : base(srcLoc, type, value) { } }
+	class MemTypeOption : AbstractOptionSetter { public MemTypeOption(LexLocation srcLoc, ScriptOptionType type, ScriptMemType value) : base(srcLoc, type, value) { } }
+	class StringOption : AbstractOptionSetter { public StringOption(LexLocation srcLoc, ScriptOptionType type, string value) : base(srcLoc, type, value) { } }
+	class IntOption : AbstractOptionSetter { public IntOption(LexLocation srcLoc, ScriptOptionType type, int value) : base(srcLoc, type, value) { } }
+	class AddrSizeOption : AbstractOptionSetter { public AddrSizeOption(LexLocation srcLoc, ScriptOptionType type, ScriptAddrSize value) : base(srcLoc, type, value) { } }
+	class SymTypeOption : AbstractOptionSetter { public SymTypeOption(LexLocation srcLoc, ScriptOptionType type, ScriptSymType value) : base(srcLoc, type, value) { } }
 }

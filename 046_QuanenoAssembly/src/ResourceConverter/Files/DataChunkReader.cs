@@ -30,7 +30,7 @@ namespace Quaneno.Assembly.ResourceConverter.Files
             // one found earlier.
             foreach (ChunkId item in typeof(ChunkId).GetEnumValues())
             {
-                this.Chunks.TryGetChunks(item.GetDescription(), ref chunks);
+                this.Chunks.TryGetChunks(item.GetDescription(), out chunks);
 
                 // A chunk id that is absent leaves the list null and is skipped.
                 if (chunks == null)

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Quaneno.Core;
 using Quaneno.Util;
 using static Quaneno.Audio.Encode.NY3.AbstractNY3Encoder;
-using static Quaneno.Audio.Encode.NY3.NY3Const;
 
 namespace Quaneno.Audio.Encode.NY3
 {

@@ -69,8 +69,8 @@ namespace Quaneno.Audio.Encode.NY3
 
         #region ■コンストラクタ
 
-        public NY3ABEncoder2(IRawAudioSource wavInfo)
-            : base(wavInfo, ChipSeries.NY3)
+        public NY3ABEncoder2(EncodeAudioSource wavInfo)
+            : base(wavInfo, Quaneno.Core.ChipSeries.NY3)
         {
         }
 
@@ -85,7 +85,7 @@ namespace Quaneno.Audio.Encode.NY3
         /// <param name="isNewScaler"></param>
         /// <param name="enableQio"></param>
         /// <returns></returns>
-        internal override CompressDataResult CompressData(VoiceEncodingFactor factor = VoiceEncodingFactor.FrameSize6, bool isNewScaler = false, QIoType qIoType = QIoType.First, int iPaddedMuteCnt = 0, OptionType optionType = OptionType.Fourth_1nd, bool enableQio = true)
+        internal override CompressDataResult CompressData(VoiceEncodingFactor factor = VoiceEncodingFactor.FrameSize6, bool isNewScaler = false, QIoType qIoType = QIoType.First, int iPaddedMuteCnt = 0, OptionType optionType = OptionType.Fourth_1nd, bool enableQio = true, IProgressHandler handler = null, System.Threading.CancellationToken cancellationToken = default)
         {
             // The EV image must be built before the OTP image. CreateBinDataEV rewrites DataList
             // in place, and ModifyDataToOtp then depends on those rewritten 0x0F values.
@@ -517,8 +517,7 @@ namespace Quaneno.Audio.Encode.NY3
                 Parallel.For(0, 1, signalKey =>
                                    {
                                        // 同期データを同期リストにコピー
-                                       var temp = new byte[Syncs[signalKey].Data.Count];
-                                       Syncs[signalKey].Data.CopyTo(temp);
+                                       var temp = Syncs[signalKey].ToArray();
                                        syncDatas[signalKey] = new List<byte>(temp);
                                        // An odd-length sync list is padded by repeating its last
                                        // value, so that pairs can be stepped through.

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Quaneno.Util;
-using static Quaneno.Audio.Encode.NY3.NY3Const;
 using System.Collections.Generic;
 
 namespace Quaneno.Audio.Encode.NY3

@@ -107,7 +107,7 @@ namespace Quaneno.Audio.Encode.NY3
             var evDatas = new byte[resultData.Count];
             resultData.CopyTo(evDatas);
 
-            return new CompressDataResult(Data: new Dictionary<EncodeType, List<byte>>
+            return new CompressDataResult(datas: new Dictionary<EncodeType, List<byte>>
             {
                 {EncodeType.EV, new List<byte>(evDatas)  },
                 {EncodeType.OTP, new List<byte>()  }

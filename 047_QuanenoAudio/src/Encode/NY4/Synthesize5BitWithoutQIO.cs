@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using static Quaneno.Audio.Encode.NY3.StandardEncodingTables;
 
 namespace Quaneno.Audio.Encode.NY4
 {

@@ -82,22 +82,8 @@ namespace Quaneno.Bin.Core.Options
         Hz66000 = 66000,
     }
 
-    // 20160229
-    // 修改Enum名稱及說明文字
-    public enum PatchSettingType
-    {
-        // 20150807
-        [System.ComponentModel.Description("16 Node Patch (Oct. 2 ~ 6)")]
-        Node_16_Patch,
+    // PatchSettingType is Quaneno.Core.PatchSettingType (the same members, values and labels).
 
-        // 20150807
-        [System.ComponentModel.Description("8 Node Patch (Oct. 2 ~ 7)")]
-        Node_8_Patch,
-
-        // 20150807
-        [System.ComponentModel.Description("8 Node Patch (Oct. 3 ~ 8)")]
-        Node_8_Patch_Double,
-    }
 
     // 20160229
     // 修改Enum名稱及說明文字

@@ -13,5 +13,8 @@ namespace Quaneno.Bin.Core.Options
         Negative3DB = -0x1E,
         [Description("-6 dB")]
         Negative6DB = -0x3C,
+
+        // The name the checks use for no attenuation, that is anti-noise off.
+        Disable = Positive0DB,
     }
 }

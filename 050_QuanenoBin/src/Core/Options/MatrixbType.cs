@@ -7,6 +7,9 @@ namespace Quaneno.Bin.Core.Options
         [Description("O_KEYD")]
         Key,
         [Description("O_PWM")]
-        PWM
+        PWM,
+
+        // The name the reader uses for the PWM (pull-up) setting of matrix b.
+        PULLUP = PWM
     }
 }

@@ -12,5 +12,8 @@ public enum PWMTypes
     [Description("Large")]
     Large = 1,
     [Description("Ultra")]
-    Ultra = 2
+    Ultra = 2,
+
+    // The name a check uses for the plain (not enlarged) PWM.
+    Disabled = Normal
 }

@@ -72,5 +72,11 @@ public enum PinIoModeType
     NfcMonitor = 19,
 
     [Description("Slow")]
-    Slow = 20
+    Slow = 20,
+
+    [Description("Speaker")]
+    Speaker = 21,
+
+    // Another name that a reader uses.
+    In = Input
 }

@@ -126,6 +126,17 @@ namespace Quaneno.Bin.Core.Options
         V45 = 0x45,
 
         [Description("5.0V")]
-        V50 = 0x50
+        V50 = 0x50,
+
+        /// <summary>
+        /// The supply voltage itself, for a setting that follows VDD rather than a fixed level.
+        /// </summary>
+        [Description("VDD")]
+        Vdd = 0xDD,
+
+        /// <summary>
+        /// The trim voltage a part leaves the factory with, 3.0V; the trim tables fall back to it.
+        /// </summary>
+        Original = V30
     }
 }

@@ -60,7 +60,7 @@ namespace Quaneno.Bin.Modify.Ev
             #region EV 12 - NY8LE58A系列 額外操作
             if (Id == EvId.EV12)
             {
-                if ((BinFile.Chip.IsMaskChip && BinFile.Chip.MaskPN == MaskId.NY8LE58A) || !BinFile.Chip.IsMaskChip)
+                if ((BinFile.Chip.IsMaskChip && BinFile.Chip.MaskPN == MaskRomId.NY8LE58A) || !BinFile.Chip.IsMaskChip)
                 {
                     // Applies only when bit 0 of byte 0x19 is clear. Bits 4-5 of byte 0x15 choose
                     // the new top two bits: 0 gives 0xC0 (11xxxxxx) and any other value gives 0x40

@@ -30,6 +30,15 @@ namespace Quaneno.Core
             }
         }
 
+        /// <summary>
+        /// A header of the given file type; the other fields keep their defaults.
+        /// </summary>
+        public QuanenoRiffFileInfo(QuanenoRiffFileType creator)
+            : this()
+        {
+            FileType = creator;
+        }
+
         private readonly FormatException ErrorMessageException = new FormatException("not a Quaneno file format.");
 
         internal QuanenoRiffFileInfo()
@@ -166,6 +175,11 @@ namespace Quaneno.Core
         public QuanenoRiffFileType FileType { get; internal set; }
         public QuanenoRiffFileDateTime Date { get; private set; }
         public QuanenoRiffFileVersion Version { get; private set; }
+
+        /// <summary>
+        /// The version of the running tool, which the serializer writes when Version is 0.0.
+        /// </summary>
+        public QuanenoRiffFileVersion ToolVersion => QuanenoRiffFileInfoSerializer.GetToolVersion();
         public int FileFormatVer { get; internal set; }
         public bool HasChunkEncrypt { get; internal set; }
         public int EncryptVer { get; internal set; }
@@ -312,7 +326,7 @@ namespace Quaneno.Core
                 return string.Format("{0}", name.Name);
             }
 
-            private static QuanenoRiffFileVersion GetToolVersion()
+            internal static QuanenoRiffFileVersion GetToolVersion()
             {
                 System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var attribute = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
@@ -429,6 +443,11 @@ namespace Quaneno.Core
             /// </summary>
             public QuanenoRiffFileVersion(int major, int minor, int build, int revision)
                 : base(string.Format("{0:D1}", major), string.Format("{0:D2}", minor), string.Format("{0:D6}", build), string.Format("{0:D2}", revision))
+            {
+            }
+
+            public QuanenoRiffFileVersion(int major, int minor, int build)
+                : this(major, minor, build, 0)
             {
             }
 

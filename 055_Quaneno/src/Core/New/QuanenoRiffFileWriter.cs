@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Quaneno.Core
 {
@@ -93,23 +94,23 @@ namespace Quaneno.Core
         /// <summary>
         /// 若chunkId以"x"開頭，chunk會被加密。
         /// </summary>
-        protected internal int WriteChunkBy(string chunkId, IRiffFormatSerializable serializableObj)
+        protected internal int WriteChunkBy(string chunkId, IRiffFormatSerializable value)
         {
             // Ids starting with "x" are written in plain form first, then their body is encrypted
             // in place. The 8-byte id and size header stays readable.
             if (chunkId.StartsWith("x") == false)
             {
-                return writer.WriteChunkBy(chunkId, serializableObj);
+                return writer.WriteChunkBy(chunkId, value);
             }
 
             long begin = writer.Position;
-            int length = writer.WriteChunkBy(chunkId, serializableObj);
+            int length = writer.WriteChunkBy(chunkId, value);
 
             // The underlying stream must support reading and seeking for this re-read. The reader
             // is not disposed, which would close the shared stream.
             BinaryReader reader = new BinaryReader(writer.BaseStream) { BaseStream = { Position = begin + 8 } }; //8 = "WlLi" + { chunk size }
             byte[] infoBytes = reader.ReadBytes(length - 8); //8 = "WlLi" + { chunk size }
-            Cryptor.Encrypt(infoBytes);
+            Encrypt(chunkId, infoBytes);
 
             // Encrypt is assumed to keep the length, since the same count is written back over the
             // plain bytes.
@@ -117,6 +118,34 @@ namespace Quaneno.Core
 
             writer.Write(infoBytes, 0, infoBytes.Length);
             return length;
+        }
+
+        /// <summary>
+        /// Writes the chunk as WriteChunkBy does and gives the checksum a reader computes over its
+        /// stored data bytes (encrypted for an "x" id): their sum kept to the low 24 bits, as six
+        /// hex digits.
+        /// </summary>
+        protected internal int WriteChunkBy(string chunkId, IRiffFormatSerializable value, out string checksum)
+        {
+            long begin = writer.Position;
+            int length = WriteChunkBy(chunkId, value);
+            long end = writer.Position;
+
+            BinaryReader reader = new BinaryReader(writer.BaseStream) { BaseStream = { Position = begin + 8 } }; //8 = id + { chunk size }
+            byte[] data = reader.ReadBytes(length - 8);
+            checksum = string.Format("{0:X6}", data.Aggregate<byte, ulong>(0, (current, b) => current + b) & 0xFFFFFF);
+
+            writer.Position = end;
+            return length;
+        }
+
+        /// <summary>
+        /// Encrypts the body of an "x" chunk in place. A writer whose chunks need another key
+        /// overrides this.
+        /// </summary>
+        protected virtual void Encrypt(string chunkId, byte[] chunkData)
+        {
+            Cryptor.Encrypt(chunkData);
         }
 
         /// <summary>

@@ -31,6 +31,8 @@ namespace Quaneno.QCode.Compiler.Builders
             Pin,
             Reserved,
             TimeInMs,
+            // Names the chip compilers (068-072) and the editor (076) use.
+            SimpleNumber,
         }
 
         public NameModel BitEnable { get; private set; }

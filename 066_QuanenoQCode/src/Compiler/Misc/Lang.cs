@@ -14,6 +14,8 @@ namespace Quaneno.QCode.Compiler
         ZH_TW,
 
         [QcText("zh_CN")]
-        ZH_CN
+        ZH_CN,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Chinese,
     }
 }

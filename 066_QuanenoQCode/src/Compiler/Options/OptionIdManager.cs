@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Compiler.Options
         }
 
         /// <summary>
-        /// Lazily enumerated; throws if any id has a null OptionAttribute.
+        /// Lazily enumerated; ids with no OptionAttribute are never mandatory.
         /// </summary>
         public IEnumerable<OptionId> Mandatory
         {
@@ -131,7 +131,7 @@ namespace Quaneno.QCode.Compiler.Options
             {
                 foreach (var kvp in this.optionAttrs)
                 {
-                    if (kvp.Value.IsMandatory)
+                    if (kvp.Value != null && kvp.Value.IsMandatory)
                     {
                         yield return kvp.Key;
                     }

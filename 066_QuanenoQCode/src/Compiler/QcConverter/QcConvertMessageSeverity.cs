@@ -13,6 +13,11 @@ namespace Quaneno.QCode.Compiler.QcConverter
         /// <summary>
         /// Informational only.
         /// </summary>
-        MESSAGE=1
+        MESSAGE=1,
+        // Names the chip compilers (068-072) and the editor (076) use.
+        Warning = 2,
+        Error = CRITICAL,
+        Info = MESSAGE,
+        Information = MESSAGE,
     }
 }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using static Quaneno.ElfFormat.DwarfFormat.DebugLineWriter;
 
 namespace Quaneno.Assembly.Asm.BinFile.DwarfDie {
     /// <summary>
@@ -90,7 +89,7 @@ namespace Quaneno.Assembly.Asm.BinFile.DwarfDie {
 
     [DebuggerDisplay("CPointerDie {AddressClass}")]
     class CPointerDie : DieWriter {
-        public CDebugType.CPointerType AddressClass;
+        public CPointerType AddressClass;
         public byte ByteSize;
 
         /// <summary>

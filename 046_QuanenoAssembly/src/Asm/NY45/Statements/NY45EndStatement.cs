@@ -4,6 +4,7 @@ namespace Quaneno.Assembly.Asm.NY45.Statements
     using Quaneno.Assembly.Asm.BinFile;
     using Quaneno.Assembly.Asm.Exceptions;
     using Quaneno.Assembly.Asm.Expressions;
+    using Quaneno.Assembly.Asm.Listings;
     using Quaneno.Assembly.Asm.Service;
     using Quaneno.Assembly.Asm.Statements;
     using Quaneno.Assembly.Asm.States;

@@ -1,4 +1,5 @@
 using Quaneno.Core;
+using Quaneno.Assembly.Linker.AutoScript.Util;
 
 namespace Quaneno.Assembly.Linker.AutoScript.Memorys
 {

@@ -82,7 +82,7 @@ namespace Quaneno.Assembly.Linker.Core.Output
             var entry = new SymbolEntry();
             if (sym is Symbols.AbsSymbol)
             {
-                entry.Shndx = (int)ElfSpecialSection.SHN_ABS;
+                entry.Shndx = (int)SectionName.Abs;
             }
             else
             {

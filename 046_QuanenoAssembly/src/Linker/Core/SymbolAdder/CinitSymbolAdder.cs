@@ -10,7 +10,7 @@ namespace Quaneno.Assembly.Linker.Core.SymbolAdder
         /// <summary>
         /// Only memories named "mem" or "RAM" get the total-size symbols.
         /// </summary>
-        public void AddSymbol(Symbols.ISymbolTable symbolTable, IList<IMemory> memorys)
+        public void AddSymbol(ISymbolTable symbolTable, IList<IMemory> memorys)
         {
             foreach (IMemory mem in memorys)
             {
@@ -33,9 +33,9 @@ namespace Quaneno.Assembly.Linker.Core.SymbolAdder
                 }
                 // Added as weak so a normal definition of the same name replaces these values; a
                 // second memory matched here would throw on the duplicate weak names.
-                symbolTable.AddSymbol(new Symbols.AbsSymbol("__idata_total_size__", Symbols.SymbolType.Weak, idatasize));
-                symbolTable.AddSymbol(new Symbols.AbsSymbol("__uninit_total_size__", Symbols.SymbolType.Weak, uninitsize));
-                symbolTable.AddSymbol(new Symbols.AbsSymbol("__share_bank_total_size__", Symbols.SymbolType.Weak, sharedBank));
+                symbolTable.AddSymbol(new Symbols.AbsSymbol("__idata_total_size__", SymbolType.Weak, idatasize));
+                symbolTable.AddSymbol(new Symbols.AbsSymbol("__uninit_total_size__", SymbolType.Weak, uninitsize));
+                symbolTable.AddSymbol(new Symbols.AbsSymbol("__share_bank_total_size__", SymbolType.Weak, sharedBank));
             }
         }
     }

@@ -20,7 +20,7 @@ namespace Quaneno.Assembly.Linker.Core.SymbolAdder
         }
 
         #region ISymbolAdder Members
-        public void AddSymbol(Symbols.ISymbolTable symbolTable, IList<IMemory> memorys)
+        public void AddSymbol(ISymbolTable symbolTable, IList<IMemory> memorys)
         {
             foreach (ISymbolAdder adder in _adders)
             {

@@ -4,9 +4,9 @@ namespace Quaneno.Assembly.Linker.Core.Util
 {
     internal class Padding
     {
-        private readonly IErrorCollect _ec;
+        private readonly ILinkerErrorCollect _ec;
 
-        public Padding(IErrorCollect ec)
+        public Padding(ILinkerErrorCollect ec)
         {
             _ec = ec;
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Quaneno.Assembly.Linker.Opt.ControlFlow;
 using Quaneno.Assembly.Linker.Core.Mem;
 using Quaneno.Assembly.Linker.Core;
 using Quaneno.Assembly.Chips;

@@ -4,7 +4,7 @@ using System.Threading;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.USBClassBase;
 
-namespace Quaneno.USBClassLibrary.JalreTro.ICE.Command
+namespace Quaneno.USBClassLibrary.NYDevices.ICE.Command
 {
     internal class SiliconICECommand_NY8 : SiliconICECommand
     {

@@ -3,7 +3,7 @@ using Quaneno.USBClassLibrary.USBClassBase;
 using System;
 using System.Linq;
 
-namespace Quaneno.USBClassLibrary.JalreTro.OTP.Command
+namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
 {
     class CSIOTPCommand_NY3LRomter
     {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
-using Quaneno.USBClassLibrary.CustomizeUsbHid;
 using Quaneno.USBClassLibrary.USBClassBase;
 
 namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command

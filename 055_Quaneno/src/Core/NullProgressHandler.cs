@@ -1,0 +1,16 @@
+namespace Quaneno.Core
+{
+    /// <summary>
+    /// Takes progress changes and drops them, for work whose progress is not shown.
+    /// </summary>
+    public class NullProgressHandler : IProgressHandler
+    {
+        public void ProgressChange(int progress)
+        {
+        }
+
+        public void ProgressChange(int progress, object userState)
+        {
+        }
+    }
+}

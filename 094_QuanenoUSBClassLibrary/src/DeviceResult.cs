@@ -1,0 +1,63 @@
+namespace Quaneno.USBClassLibrary
+{
+    /// <summary>
+    /// Result of a device call. Without a given text, Messages is the text of ErrorCode in the
+    /// current culture and ChangeLanguage reads it again; a given text is kept as it is. The text
+    /// takes the device name as {0}, then the arguments.
+    /// </summary>
+    public class DeviceResult : IDeviceResult
+    {
+        private readonly object[] args;
+
+        private readonly bool hasMessage;
+
+        public DeviceResult(MessageCode errorCode, string deviceName, bool success, params object[] args)
+        {
+            this.ErrorCode = errorCode;
+            this.DeviceName = deviceName;
+            this.Success = success;
+            this.args = args ?? new object[0];
+            this.ChangeLanguage();
+        }
+
+        public DeviceResult(MessageCode errorCode, string deviceName, string message, bool success)
+        {
+            this.ErrorCode = errorCode;
+            this.DeviceName = deviceName;
+            this.Success = success;
+            this.args = new object[0];
+            this.hasMessage = !string.IsNullOrEmpty(message);
+            this.Messages = message;
+            this.ChangeLanguage();
+        }
+
+        public string DeviceName { get; }
+
+        public MessageCode ErrorCode { get; }
+
+        public string Messages { get; private set; }
+
+        public bool Success { get; }
+
+        public void ChangeLanguage()
+        {
+            if (!this.hasMessage)
+            {
+                this.Messages = MessageFactory.GetMessage(this.ErrorCode, this.MessageArguments(this.args));
+            }
+        }
+
+        protected virtual object[] MessageArguments(object[] arguments)
+        {
+            var all = new object[arguments.Length + 1];
+            all[0] = this.DeviceName;
+            arguments.CopyTo(all, 1);
+            return all;
+        }
+
+        public override string ToString()
+        {
+            return $"{this.DeviceName}: {this.Messages}";
+        }
+    }
+}
