@@ -73,7 +73,10 @@ namespace Quaneno.ElfFormat
 
         public int Size { get; set; }
 
-        public ZennonixLineNumberTag Tag { get; set; }
+        /// <summary>
+        /// The tag the assembler put on the line (the line-number program's tag stack).
+        /// </summary>
+        public NyasmLineNumberTag Tag { get; set; }
 
         #endregion Properties
 

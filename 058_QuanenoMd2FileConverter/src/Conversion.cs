@@ -1,11 +1,9 @@
 using Quaneno.Audio;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Md2;
-using Quaneno.Audio.M5X;
 using Quaneno.Core;
 using System.Collections.Generic;
-using Quaneno.Midi;
-using Quaneno.Audio.Md2.Util;
+using NAudio.Midi;
 using Quaneno.Md2FileConverter.Conversions;
 using Quaneno.Md2FileConverter.Core;
 
@@ -21,7 +19,7 @@ namespace Quaneno.Md2FileConverter
         /// Hands all MIDI files, the patch bank and options to one conversion run and returns its
         /// result unchanged.
         /// </summary>
-        public Md2FileConvertToM5XFileResult Start(IEnumerable<Md2MidiFile> midiFiles, IdbFileV2 idbFile, Md2FileConverterOptions options, IProgressHandler handler)
+        public Md2FileConvertToM5XFileResult Start(IEnumerable<Md2MidiFile> midiFiles, IdbFileV2Format idbFile, Md2FileConverterOptions options, IProgressHandler handler)
         {
              EventCodeStateConversion conversion = new EventCodeStateConversion(midiFiles, idbFile, options);
              return conversion.Convert(handler, options.Token);

@@ -1,6 +1,6 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
 using Quaneno.Util;

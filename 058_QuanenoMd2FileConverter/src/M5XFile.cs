@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Quaneno.Audio.Md2.Util;
-using Quaneno.Audio.M5X;
 using Quaneno.Md2FileConverter.Visitor;
 
 namespace Quaneno.Md2FileConverter

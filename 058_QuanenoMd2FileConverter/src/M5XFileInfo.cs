@@ -1,4 +1,4 @@
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 
 namespace Quaneno.Md2FileConverter
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 
 namespace Quaneno.Md2FileConverter
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Core;
 using Quaneno.QFile;
 using Quaneno.Util;
@@ -17,7 +17,7 @@ namespace Quaneno.Md2FileConverter
     {
         internal List<Core.Md2MidiFile> MidiFiles { get; set; }
 
-        internal IdbFileV2 IdbFile { get; set; }
+        internal IdbFileV2Format IdbFile { get; set; }
 
         internal string IdbFileName = string.Empty;
 

@@ -1,4 +1,4 @@
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

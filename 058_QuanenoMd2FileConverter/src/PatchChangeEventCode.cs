@@ -1,4 +1,3 @@
-using Quaneno.Audio.M5X;
 
 namespace Quaneno.Md2FileConverter
 {

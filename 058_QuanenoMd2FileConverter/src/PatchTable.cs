@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 
 namespace Quaneno.Md2FileConverter
 {

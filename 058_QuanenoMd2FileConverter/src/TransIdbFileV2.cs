@@ -1,4 +1,4 @@
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Core;
 using Quaneno.Md2FileConverter.SoundFile;
 using System.Collections.Generic;
@@ -9,10 +9,10 @@ using System.Threading;
 namespace Quaneno.Md2FileConverter
 {
     /// <summary>
-    /// Loads a sound bank through IdbFile2 and copies its patches and drums into the IdbFileV2
+    /// Loads a sound bank through IdbFile2 and copies its patches and drums into the IdbFileV2Format
     /// general and percussion lists.
     /// </summary>
-    internal class TransIdbFileV2 : IdbFileV2
+    internal class TransIdbFileV2 : IdbFileV2Format
     {
         private readonly SoundFile.IdbFile2 idbFile;
         public TransIdbFileV2(string fileName) : base(fileName)

@@ -1,5 +1,6 @@
 using System.Threading;
 using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.USBClassLibrary
 {
@@ -39,6 +40,36 @@ namespace Quaneno.USBClassLibrary
         public IBinFile BinFile { get; }
 
         public DeviceAction DeviceAction { get; set; } = new DeviceAction(ChipType.OTP, ExternalMemoryType.SPIFlash);
+
+        /// <summary>
+        /// The writing times and licences the writer checks the run against.
+        /// </summary>
+        public IWritingTimes WritingTimesInfo { get; set; } = new WritingTimesInfo();
+
+        /// <summary>
+        /// The image may also be written to the other revisions of its chip.
+        /// </summary>
+        public bool PermitOtpAllRevision { get; set; }
+
+        /// <summary>
+        /// The chip is marked as a release (not a beta or special) part.
+        /// </summary>
+        public bool ReleaseMode { get; set; }
+
+        /// <summary>
+        /// Several writers download the same image one after another.
+        /// </summary>
+        public bool MultiDeviceDownload { get; set; }
+
+        /// <summary>
+        /// The IHRC trim tolerance (percent) a verify-only run checks instead of the chip's own.
+        /// </summary>
+        public double CustomIhrcTrimTolerance { get; set; }
+
+        /// <summary>
+        /// The supply voltage the programmer gives the chip.
+        /// </summary>
+        public VoltageType NX_ProgrammerVoltage { get; set; } = VoltageType.V30;
 
         /// <summary>
         /// Cancelled by Cancel or by the token the settings were made with.

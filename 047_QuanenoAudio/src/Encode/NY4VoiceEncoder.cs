@@ -214,7 +214,7 @@ namespace Quaneno.Audio.Encode
                     subHandler.ProgressChange(state.ProgressPercentage);
                 };
 
-                List<float> dbList = VoiceEncodingNoiseFilterEqFactory.GetVoiceEncodingNoiseFilterEqDbList(ChipSeries.NY4, configure.NoiseFilterEqValue);
+                var dbList = VoiceEncodingNoiseFilterEqFactory.GetVoiceEncodingNoiseFilterEqDbList(ChipSeries.NY4, configure.NoiseFilterEqValue);
                 // This replaces the samples used by everything after it, including the encode.
                 source.SampleDatas = Algorithm.NoiseFilterEQ(source.SampleDatas, source.Format.SamplesPerSecond, dbList, configureModel);
             }

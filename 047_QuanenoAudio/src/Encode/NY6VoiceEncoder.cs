@@ -91,7 +91,7 @@ namespace Quaneno.Audio.Encode
         {
             try
             {
-                var info = new Core.V6xFileInfo();
+                var info = new Audio.Core.V6xFileInfo();
                 info.SamplesPerSecond = source.Format.SamplesPerSecond;
                 info.Factor = configure.Factor;
                 info.NoiseFilterEq = configure.NoiseFilterEq;
@@ -120,10 +120,10 @@ namespace Quaneno.Audio.Encode
                 switch (FactorMapping[configure.Factor])
                 {
                     case Quaneno.Core.VoiceEncodingFactor.ADPCM4:
-                        listBites.AddRange(encoder.Encode_ADPCM4Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 0, 99), token: configure.Token));
+                        listBites.AddRange(encoder.Encode_ADPCM4Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 0, 99), cancellationToken: configure.Token));
                         break;
                     case Quaneno.Core.VoiceEncodingFactor.ADPCM5:
-                        listBites.AddRange(encoder.Encode_ADPCM5Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 0, 99), token: configure.Token));
+                        listBites.AddRange(encoder.Encode_ADPCM5Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 0, 99), cancellationToken: configure.Token));
                         break;
                     case Quaneno.Core.VoiceEncodingFactor.PCM:
                         listBites.AddRange(encoder.Encode_PCM(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 0, 99), configure.Token));
@@ -170,8 +170,8 @@ namespace Quaneno.Audio.Encode
                             // what info.PlayMode already holds, so the header mode stays
                             // consistent.
                             listBites.AddRange(PlayMode[configure.Factor] == Quaneno.Core.VoiceEncodingFactor.PCM ? encoder.Encode_PCM(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 10, 99), configure.Token) :
-                                PlayMode[configure.Factor] == Quaneno.Core.VoiceEncodingFactor.ADPCM4 ? encoder.Encode_ADPCM4Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 10, 99), token: configure.Token) :
-                                encoder.Encode_ADPCM5Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 10, 99), token: configure.Token));
+                                PlayMode[configure.Factor] == Quaneno.Core.VoiceEncodingFactor.ADPCM4 ? encoder.Encode_ADPCM4Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 10, 99), cancellationToken: configure.Token) :
+                                encoder.Encode_ADPCM5Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(handler, 10, 99), cancellationToken: configure.Token));
                         }
                         else
                         {
@@ -324,10 +324,10 @@ namespace Quaneno.Audio.Encode
                 switch (factor)
                 {
                     case Quaneno.Core.VoiceEncodingFactor.ADPCM4:
-                        listBites.AddRange(encoder.Encode_SPI_ADPCM4_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), token: nyConfigure.Token));
+                        listBites.AddRange(encoder.Encode_SPI_ADPCM4_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), cancellationToken: nyConfigure.Token));
                         break;
                     case Quaneno.Core.VoiceEncodingFactor.ADPCM5:
-                        listBites.AddRange(encoder.Encode_SPI_ADPCM5_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), token: nyConfigure.Token));
+                        listBites.AddRange(encoder.Encode_SPI_ADPCM5_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), cancellationToken: nyConfigure.Token));
                         break;
                     case Quaneno.Core.VoiceEncodingFactor.PCM:
                         listBites.AddRange(encoder.Encode_SPI_PCM(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), nyConfigure.Token));
@@ -368,8 +368,8 @@ namespace Quaneno.Audio.Encode
                             // uses after a fallback.
                             factor = PlayMode[nyConfigure.Factor];
                             listBites.AddRange(PlayMode[nyConfigure.Factor] == Quaneno.Core.VoiceEncodingFactor.PCM ? encoder.Encode_SPI_PCM(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), nyConfigure.Token) :
-                                PlayMode[nyConfigure.Factor] == Quaneno.Core.VoiceEncodingFactor.ADPCM4 ? encoder.Encode_SPI_ADPCM4_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), token: nyConfigure.Token) :
-                                encoder.Encode_SPI_ADPCM5_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), token: nyConfigure.Token));
+                                PlayMode[nyConfigure.Factor] == Quaneno.Core.VoiceEncodingFactor.ADPCM4 ? encoder.Encode_SPI_ADPCM4_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), cancellationToken: nyConfigure.Token) :
+                                encoder.Encode_SPI_ADPCM5_Bit(source.SampleDatas, new Quaneno.Core.RangeProgressHandler(progressHandler, progress, 100), cancellationToken: nyConfigure.Token));
                         }
                         else
                         {

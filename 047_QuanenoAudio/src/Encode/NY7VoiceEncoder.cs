@@ -1033,9 +1033,9 @@ namespace Quaneno.Audio.Encode
 
         private static IEnumerable<byte> PermutationSubFrameData_ADPCM6(FrameData frameData, CancellationToken cancellationToken)
         {
-            // Frames that are not Normal carry no code data, so they add no bytes to the output
-            // stream at all.
-            if (frameData.FrameType != FrameData.FrameKind.Normal)
+            // Frames other than scale (ADPCM) frames carry no code data, so they add no bytes to
+            // the output stream at all.
+            if (frameData.FrameType != NY7FrameType.TYPE_SCALE_ND_FRAME)
             {
                 //帧无编码数据返回空数据
                 return new byte[0];

@@ -168,7 +168,7 @@ namespace Quaneno.Audio.Idb2
         {
             // Every NY6 section is encoded as Tone whatever mode is passed in.
             encodeMode = VoiceEncodingFactor.Tone;
-            var conifg = new NY6EncodingConfigure(fileName, encodeMode, true, false, NoiseFilterEqType.None);
+            var conifg = new NY6EncodingConfigure(fileName, encodeMode, true, noiseFilterEq: false);
             var result = VoiceEncodeManager.Encode(conifg) as EncodingResult;
 
             return result.SizeInWord;

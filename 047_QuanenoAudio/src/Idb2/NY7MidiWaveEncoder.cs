@@ -158,7 +158,7 @@ namespace Quaneno.Audio.Idb2
         {
             // Non-Tone modes are all encoded as B7.
             var dest = encodeMode == VoiceEncodingFactor.Tone ? VoiceEncodingFactor.Tone : VoiceEncodingFactor.B7;
-            var conifg = new NY7MakeADSREncodingConfigure(fileName, dest, 1, true, false, NoiseFilterEqType.None);
+            var conifg = new NY7MakeADSREncodingConfigure(fileName, dest, 1, true, false, noiseFilterEq: false);
             var encodingResult = VoiceEncodeManager.Encode(conifg) as EncodingResult;
 
             return encodingResult.SizeInWord;
@@ -167,7 +167,7 @@ namespace Quaneno.Audio.Idb2
         private int CallEncoderWithPadingZeroInTheEnd(string fileName, VoiceEncodingFactor encodeMode)
         {
             var dest = encodeMode == VoiceEncodingFactor.Tone ? VoiceEncodingFactor.Tone : VoiceEncodingFactor.B7;
-            var conifg = new NY7EncodingConfigure(fileName, dest, 1, true, false, NoiseFilterEqType.None);
+            var conifg = new NY7EncodingConfigure(fileName, dest, 1, true, false, noiseFilterEq: false);
             var encodingResult = VoiceEncodeManager.Encode(conifg) as EncodingResult;
 
             return encodingResult.SizeInWord;

@@ -16,11 +16,45 @@ namespace Quaneno.Audio.Wave
         public WaveFileReader(string waveFile)
             : base(waveFile)
         {
+            using (var stream = File.OpenRead(waveFile))
+            {
+                this.DataPosition = FindDataPosition(stream);
+            }
         }
 
         public WaveFileReader(Stream inputStream)
+            : this(inputStream, FindDataPosition(inputStream))
+        {
+        }
+
+        private WaveFileReader(Stream inputStream, long dataPosition)
             : base(inputStream)
         {
+            this.DataPosition = dataPosition;
+        }
+
+        /// <summary>
+        /// Offset in the file (or stream) of the first byte of the "data" chunk's samples.
+        /// </summary>
+        public long DataPosition { get; }
+
+        /// <summary>
+        /// Reads the RIFF header from the current position for the data chunk offset, and puts
+        /// the stream back where it was so that the base reader reads the same header.
+        /// </summary>
+        private static long FindDataPosition(Stream stream)
+        {
+            var start = stream.Position;
+            try
+            {
+                var chunkReader = new NAudio.FileFormats.Wav.WaveFileChunkReader();
+                chunkReader.ReadWaveHeader(stream);
+                return chunkReader.DataChunkPosition;
+            }
+            finally
+            {
+                stream.Position = start;
+            }
         }
 
         /// <summary>

@@ -3,21 +3,25 @@ namespace Quaneno.Core
     /// <summary>
     /// Counts steps towards a total and passes the share done on to another handler as 0..100:
     /// each report adds its progress to the count, e.g. with a total of 4 two reports of 1 give
-    /// 50. The share stops at 100; a total of 0 or less reads as done. Without a handler nothing
-    /// is passed on.
+    /// 50. The share stops at 100; a total of 0 or less reads as done. The total may be set
+    /// (Max) once the number of steps is known. Without a handler nothing is passed on.
     /// </summary>
     public class IncrementProgressHandler : IProgressHandler
     {
         private readonly object lockObj = new object();
         private readonly IProgressHandler handler;
-        private readonly int total;
         private long count;
 
         public IncrementProgressHandler(IProgressHandler handler, int total)
         {
             this.handler = handler;
-            this.total = total;
+            Max = total;
         }
+
+        /// <summary>
+        /// The number of steps that make 100.
+        /// </summary>
+        public int Max { get; set; }
 
         public void ProgressChange(int progress)
         {
@@ -34,6 +38,7 @@ namespace Quaneno.Core
             lock (lockObj)
             {
                 count += step;
+                int total = Max;
                 if (total <= 0)
                 {
                     return 100;

@@ -19,6 +19,15 @@ namespace Quaneno.Util
         {
         }
 
+        /// <summary>
+        /// A new fault with the code and values of the given one, which becomes its inner
+        /// exception.
+        /// </summary>
+        public FaultException(FaultException<T> fault)
+            : this(fault.Code, fault, fault.Parameter)
+        {
+        }
+
         public FaultException(T code, Exception innerException, params object[] parameter)
             : base(innerException != null ? innerException.Message : Convert.ToString(code), innerException)
         {

@@ -5,7 +5,7 @@ namespace Quaneno.Md2FileConverter.Conversions
   using System.Diagnostics.CodeAnalysis;
   using System.Linq;
   using System.Text;
-  using Audio.Idb;
+  using Audio.Idb2;
   using Core;
 
   /// <summary>チャンネル変換時に使用されるヘルパークラスです。</summary>

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Quaneno.Md2FileConverter;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
 using Quaneno.Core;
 using Quaneno.Md2FileConverter.Core;
@@ -25,11 +25,11 @@ namespace Quaneno.Md2FileConverter.Conversions
         readonly List<Md2MidiFile> midiFiles = new List<Md2MidiFile>();
         internal Md2MidiFile CurrentMidiFile { get; private set; }
         internal ErrorHandler ErrorHandler { get; }
-        internal IdbFileV2 IdbFile { get; private set; }
+        internal IdbFileV2Format IdbFile { get; private set; }
         internal ConversionHelper Helper { get; private set; }
         internal PatchTable PatchTable { get; }
 
-        public EventCodeStateConversion(IEnumerable<Md2MidiFile> midiFiles, IdbFileV2 idbFile, Md2FileConverterOptions options)
+        public EventCodeStateConversion(IEnumerable<Md2MidiFile> midiFiles, IdbFileV2Format idbFile, Md2FileConverterOptions options)
         {
             ErrorHandler = new ErrorHandler();
             PatchTable = new PatchTable();

@@ -4,7 +4,7 @@ namespace Quaneno.Md2FileConverter.Conversions
   using System.Diagnostics.CodeAnalysis;
   using System.Linq;
   using Audio.Encode;
-  using Audio.Idb;
+  using Audio.Idb2;
   using Audio.Midi;
   using Audio.Wave;
   using Collection;

@@ -1,6 +1,6 @@
 namespace Quaneno.Md2FileConverter.Conversions
 {
-  using Audio.Idb;
+  using Audio.Idb2;
   using Audio.Midi;
   using Collection;
   using Utils;

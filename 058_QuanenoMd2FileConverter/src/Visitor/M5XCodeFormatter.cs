@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
-using Quaneno.Audio.Idb;
+using Quaneno.Audio.Idb2;
 using Quaneno.Core;
 using Quaneno.Md2FileConverter.Core;
 using Quaneno.Md2FileConverter.Utils;

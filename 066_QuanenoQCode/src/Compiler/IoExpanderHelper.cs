@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler
     {
         public const int MAX_IO_EXPANDER = 4;
 
-        public static bool IsExpanderPort(Mc.MicronPort port)
+        public static bool IsExpanderPort(this Mc.MicronPort port)
         {
             switch (port)
             {
@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Compiler
             }
         }
 
-        public static bool IsExpanderPin(PinName pin)
+        public static bool IsExpanderPin(this PinName pin)
         {
             // Only feet 0 to 5 count as expander pins, even on an expander port.
             return IsExpanderPort(pin.Port) && pin.Feet >= 0 && pin.Feet < 6;
@@ -42,12 +42,12 @@ namespace Quaneno.QCode.Compiler
             return IsExpanderPort(port);
         }
 
-        public static bool IsExpanderPort(Operand op)
+        public static bool IsExpanderPort(this Operand op)
         {
             return op.Type == SymbolType.PORT && IsExpanderPort(op.PortValue);
         }
 
-        public static bool IsExpanderPin(Operand op)
+        public static bool IsExpanderPin(this Operand op)
         {
             return op.Type == SymbolType.PIN && IsExpanderPin(op.PinValue);
         }
@@ -138,7 +138,7 @@ namespace Quaneno.QCode.Compiler
             }
         }
 
-        public static Mc.MicronPort ConvertExpPxMToPort(string sysvar_name)
+        public static Mc.MicronPort ConvertExpPxMToPort(this string sysvar_name)
         {
             // Matched case-insensitively; expander n's p0m/p1m map to the nth port pair, so
             // "EXP1_P1M" gives P3M.

@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler
         /// The entry point whose keyword is the name, compared without regard to case; UNKNOWN for
         /// an ordinary path name.
         /// </summary>
-        public static PathType ParsePathType(string name)
+        public static PathType ParsePathType(this string name)
         {
             if (!string.IsNullOrEmpty(name))
             {

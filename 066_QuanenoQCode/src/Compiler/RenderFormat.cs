@@ -2,7 +2,7 @@ using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler
 {
-    internal sealed class RenderFormat
+    internal static class RenderFormat
     {
         public const string VoiceLabelPrefix = "@@DATAV_";
         public const string MelodyLabelPrefix = "@@DATAM_";
@@ -10,12 +10,12 @@ namespace Quaneno.QCode.Compiler
         public const string PioLabelPrefix = "@@PIO_CONFIG_";
         public const string AioLabelPrefix = "@@VIO_CONFIG_";
 
-        public static string FormatVoiceLabel(string label)
+        public static string FormatVoiceLabel(this string label)
         {
             return string.Concat(VoiceLabelPrefix, label);
         }
 
-        public static string FormatVoiceQioLabel(string label)
+        public static string FormatVoiceQioLabel(this string label)
         {
             return string.Concat(VoiceLabelPrefix, label, "_QIO");
         }
@@ -35,12 +35,12 @@ namespace Quaneno.QCode.Compiler
             return string.Concat("@@DATAE_", label);
         }
 
-        public static string FormatPathLabel(string label)
+        public static string FormatPathLabel(this string label)
         {
             return string.Concat("@@PATH_", label);
         }
 
-        public static string FormatBgPathLabel(string label)
+        public static string FormatBgPathLabel(this string label)
         {
             return string.Concat("@@BGPATH_", label);
         }

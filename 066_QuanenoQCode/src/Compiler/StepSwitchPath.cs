@@ -10,5 +10,10 @@ namespace Quaneno.QCode.Compiler
         public string Name { get; set; }
 
         public ITextLocation Location { get; set; }
+
+        public bool IsNoPath
+        {
+            get { return string.IsNullOrEmpty(this.Name); }
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace Quaneno.USBClassLibrary.Core
     /// </summary>
     public class ChecksumAddMethod : IChecksumMethod
     {
-        int IChecksumMethod.DataChecksumCalculation(IEnumerable<byte> dataBytes, int startIndex)
+        public int DataChecksumCalculation(IEnumerable<byte> dataBytes, int startIndex = 0)
         {
             return dataBytes.Aggregate(0, (current, t) => current + t);
         }
@@ -38,7 +38,7 @@ namespace Quaneno.USBClassLibrary.Core
     /// </summary>
     public class ChecksumXorMethod : IChecksumMethod
     {
-        int IChecksumMethod.DataChecksumCalculation(IEnumerable<byte> dataBytes, int startIndex)
+        public int DataChecksumCalculation(IEnumerable<byte> dataBytes, int startIndex = 0)
         {
             var checksum = 0;
             foreach (var b in dataBytes)

@@ -140,7 +140,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             };
 
             // 开始音频编码
-            return this.RunVoiceEncode(configure,
+            return RunVoiceEncode(configure,
                                        source.SampleDatas,
                                        hasHeader,
                                        GenerateQioSignal(source,
@@ -185,7 +185,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             };
 
             // 开始音频编码
-            Tuple<List<byte>, byte[], byte[], bool> result = this.RunVoiceEncode(
+            Tuple<List<byte>, byte[], byte[], bool> result = RunVoiceEncode(
                 configure,
                 source.SampleDatas,
                 hasHeader,
@@ -213,8 +213,8 @@ namespace Quaneno.Audio.Encode.NX1 {
         internal Tuple<List<byte>, byte[], byte[], bool> Encode_Subband(EncodeAudioSource source, VoiceEncodingFactor factor, bool noiseFilter, bool hasHeader, VoiceEncodingBandwidth targetBandwidth, bool hasQio, bool fillChannel, List<int> ioUsedChannel, bool loop, bool hasSilence, IProgressHandler handler, CancellationToken cancellationToken) {
 
             // Item1 of the verification result decides whether encoding happens at all; the two
-            // strings are not used here.
-            Tuple<bool, string, string> verify = Quaneno.Audio.Encode.Util.Rule.VerifySubbandSetting(source.Format.SamplesPerSecond, targetBandwidth, factor);
+            // other items are not used here.
+            Tuple<bool, bool, bool> verify = Quaneno.Audio.Encode.Util.Rule.VerifySubbandSetting(source.Format.SamplesPerSecond, targetBandwidth, factor);
 
             if (!verify.Item1) {
                 // An invalid setting gives empty data rather than an exception, but the caller's
@@ -324,7 +324,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             }
 
             // 开始音频编码
-            return this.RunVoiceEncode(configure,
+            return RunVoiceEncode(configure,
                                        samples,
                                        hasHeader,
                                        qio,
@@ -338,7 +338,7 @@ namespace Quaneno.Audio.Encode.NX1 {
         internal Tuple<List<byte>, byte[], byte[], bool> Encode_Subband2(EncodeAudioSource source, VoiceEncodingFactor factor, bool noiseFilter, bool hasHeader, VoiceEncodingBandwidth targetBandwidth, bool hasQio, bool fillChannel, List<int> ioUsedChannel, bool loop, IProgressHandler handler, CancellationToken cancellationToken) {
 
             // A failed check returns empty data with the silence flag false.
-            Tuple<bool, string, string> verify = Quaneno.Audio.Encode.Util.Rule.VerifySubbandSetting(source.Format.SamplesPerSecond, targetBandwidth, factor);
+            Tuple<bool, bool, bool> verify = Quaneno.Audio.Encode.Util.Rule.VerifySubbandSetting(source.Format.SamplesPerSecond, targetBandwidth, factor);
 
             if (!verify.Item1) {
                 return Tuple.Create(new List<byte>(), new byte[] { }, new byte[] { }, false);
@@ -446,7 +446,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             }
 
             // 开始音频编码
-            return this.RunVoiceEncode(configure,
+            return RunVoiceEncode(configure,
                                        samples,
                                        hasHeader,
                                        qio,
@@ -546,7 +546,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             }
 
             // 开始音频编码
-            return this.RunVoiceEncode(configure,
+            return RunVoiceEncode(configure,
                                        samples,
                                        hasHeader,
                                        qio,
@@ -572,7 +572,7 @@ namespace Quaneno.Audio.Encode.NX1 {
             };
 
             // 开始音频编码
-            return this.RunVoiceEncode(configure,
+            return RunVoiceEncode(configure,
                                        source.SampleDatas,
                                        hasHeader,
                                        GenerateQioSignal(source,

@@ -111,7 +111,7 @@ namespace Quaneno.Audio.Encode.NY3
             {
                 {EncodeType.EV, new List<byte>(evDatas)  },
                 {EncodeType.OTP, new List<byte>()  }
-            }, AlignmentAddressCount: alignAddressCount);
+            }, alignmentAddressCount: alignAddressCount);
         }
 
         /// <summary>

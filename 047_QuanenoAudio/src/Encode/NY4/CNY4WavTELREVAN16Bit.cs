@@ -47,7 +47,7 @@ namespace Quaneno.Audio.Encode.NY4
 		public void OpenVoiceFile(IRawAudioSource audioSource)
 		{
 			RawAudioSource = audioSource;
-			bool isTelrevanFile = audioSource.FileType == Quaneno.Core.New.FileType.TelrevanFile;
+			bool isTelrevanFile = audioSource is TelrevanFile;
 			int count = audioSource.SampleDatas.Length;
 			List<short> list = audioSource.SampleDatas.ToList();
 			// An odd sample count is padded by repeating the last sample, so the output always
@@ -80,7 +80,7 @@ namespace Quaneno.Audio.Encode.NY4
 		{
 			foreach (KeyValuePair<int, TelrevanSync> sync in TelrevanFile.Syncs)
 			{
-				foreach (byte datum in sync.Value.Data)
+				foreach (byte datum in sync.Value)
 				{
 					_iSyncData[sync.Key].Add(datum);
 				}

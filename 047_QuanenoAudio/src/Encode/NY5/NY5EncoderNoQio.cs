@@ -101,7 +101,7 @@ namespace Quaneno.Audio.Encode.NY5
             PctFileInfo info = new PctFileInfo() { SamplesPerSecond = voiceData.SampleRate };
             // Returns the sample count, which is the buffer length divided by 2, along with the
             // exported source.
-            return Tuple.Create(PCT.Length/2, FileOutputer.ExportPCT(voiceData.EncodeAudioSource, info, PCT, configure));
+            return Tuple.Create<int, IEncodedSource>(PCT.Length/2, FileOutputer.ExportPCT(voiceData.EncodeAudioSource, info, PCT, configure));
         }
 
         internal Tuple<int, IEncodedSource> MakeRampUpDownTable(bool bIsEnableEncryption, AbstractNY5EncodingConfigure configure)
@@ -123,7 +123,7 @@ namespace Quaneno.Audio.Encode.NY5
             Buffer.BlockCopy(BitConverter.GetBytes((UInt16)0x00), 0, tempPCT, tempPCT.Length - 4, 2);
             Buffer.BlockCopy(BitConverter.GetBytes((UInt16)0x00), 0, tempPCT, tempPCT.Length - 2, 2);
             V5xFileInfo info = new V5xFileInfo() { Factor = VoiceEncodingFactor.Raw, HasQio = false, SoftwareQioUsedChannel = new List<int>(), SamplesPerSecond = voiceData.SampleRate };
-            return Tuple.Create(tempPCT.Length / 2, FileOutputer.ExportV5X(voiceData.EncodeAudioSource, info, tempPCT, new byte[0], configure));
+            return Tuple.Create<int, IEncodedSource>(tempPCT.Length / 2, FileOutputer.ExportV5X(voiceData.EncodeAudioSource, info, tempPCT, new byte[0], configure));
         }
 
         public int MakeAD5()
@@ -170,7 +170,7 @@ namespace Quaneno.Audio.Encode.NY5
             Buffer.BlockCopy(_encodedVector.ToArray(), 0, tempEncodedVector, 0, tempEncodedVector.Length);
 
             // The first tuple item is the length in 16-bit words, not in bytes.
-            return Tuple.Create(_encodedVector.Count, FileOutputer.ExportV5X(voiceData.EncodeAudioSource, format, tempEncodedVector, new byte[0], configure));
+            return Tuple.Create<int, IEncodedSource>(_encodedVector.Count, FileOutputer.ExportV5X(voiceData.EncodeAudioSource, format, tempEncodedVector, new byte[0], configure));
         }
 
         /**

@@ -14,7 +14,7 @@ namespace Quaneno.Audio.Encode.Util
 			/// </summary>
 			public static int Compare(object x, object y)
 			{
-				return ((Quaneno.Audio.Encode.NY4.FrameInfo)y).ee.CompareTo(((Quaneno.Audio.Encode.NY4.FrameInfo)x).ee);
+				return ((Quaneno.Audio.Encode.NY4.FrameInfo)y).Error.CompareTo(((Quaneno.Audio.Encode.NY4.FrameInfo)x).Error);
 			}
 
 			public int CompareTo(object obj)

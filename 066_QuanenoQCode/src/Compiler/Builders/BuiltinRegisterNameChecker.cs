@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace Quaneno.QCode.Compiler.Builders
+namespace Quaneno.QCode.Compiler
 {
     /// <summary>
     /// Names of the built-in registers: R and X followed by the register number.
@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler.Builders
     {
         private static readonly Regex registerRegex = new Regex(@"^[rx][0-9]+$", RegexOptions.IgnoreCase);
 
-        public static bool CheckIsRegister(string name)
+        public static bool CheckIsRegister(this string name)
         {
             return name != null && registerRegex.IsMatch(name);
         }

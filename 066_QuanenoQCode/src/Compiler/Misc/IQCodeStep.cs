@@ -1,4 +1,6 @@
+using System;
 using Quaneno.Core;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler
 {
@@ -10,5 +12,15 @@ namespace Quaneno.QCode.Compiler
         ITextLocation Location { get; }
         IQCodePath ParentPath { get; set; }
         void Accept(IQCodeModelVisitor visitor);
+
+        /// <summary>
+        /// Counts the references the step makes to resources, labels and the like.
+        /// </summary>
+        void calcRefCount(IServiceProvider provider);
+
+        /// <summary>
+        /// The assembler code of the step.
+        /// </summary>
+        INyasmCode codegen(IServiceProvider provider);
     }
 }

@@ -246,7 +246,7 @@ namespace Miviria.Asm.Common
 
         private static bool VerifyServerCertificate(byte[] mainCertData, byte[][] caCertData, IUnlockMessageHandler logWriter)
         {
-            NyasmX509Chain chain = new NyasmX509Chain(logWriter);
+            var chain = new Quaneno.Security.MyX509Chain(logWriter);
             foreach (byte[] cacert in caCertData)
             {
                 X509Certificate2 cert = new X509Certificate2(cacert);

@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 
+using Quaneno.Bin.Core;
 using Quaneno.Configure.Factory;
 using Quaneno.Core;
 using Quaneno.Util;
@@ -136,6 +138,53 @@ namespace Quaneno.Configure.Core
             }
 
             return info  ?? throw ErrorMessageException;
+        }
+
+        /// <summary>
+        /// Puts every chunk besides the info, body, data and config block chunks into the
+        /// configure file's external chunk list, so that they go on into the bin files the file is
+        /// applied to. A reader version limit chunk is read as such; any other is kept as its
+        /// bytes under its id.
+        /// </summary>
+        void ReadExternalRiffChunk()
+        {
+            foreach (RiffChunk chunk in Chunks)
+            {
+                string id = chunk.IdentifierAsString;
+                if (id == "nfmt" || Enum.GetValues(typeof(ChunkId)).Cast<ChunkId>().Any(chunkId => chunkId.GetDescription() == id))
+                {
+                    continue;
+                }
+
+                if (id == Bin.Core.ChunkId.BinFileReaderVersionLimit.GetDescription() || id == Bin.Core.ChunkId.BinFileReaderVersionLimit_Encrypt.GetDescription())
+                {
+                    ConfigureFile.ExternalChunkList.Add(new QuanenoRiffBinFileReaderLimitInfo(BinaryReader, chunk));
+                }
+                else
+                {
+                    ConfigureFile.ExternalChunkList.Add(new ExternalChunk(id, GetChunkData(chunk)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A chunk kept as its bytes, to be written back unchanged under its own id.
+        /// </summary>
+        sealed class ExternalChunk : IExternalDataRiffSerializable
+        {
+            readonly string _id;
+
+            internal ExternalChunk(string id, byte[] bytes)
+            {
+                _id = id;
+                Bytes = bytes;
+            }
+
+            public byte[] Bytes { get; }
+
+            public long Serialize(RiffFileWriter writer) => writer.Write(Bytes, 0, Bytes.Length);
+
+            public string GetChunkId() => _id;
         }
 
         internal IConfigureFile ConfigureFile { get; private set; }
