@@ -1,6 +1,5 @@
 using Quaneno.Audio;
 using Quaneno.Audio.Idb2;
-using Quaneno.Audio.Md2;
 using Quaneno.Core;
 using System.Collections.Generic;
 using NAudio.Midi;

@@ -3,7 +3,7 @@ namespace	Quaneno.Md2FileConverter {
 	/// Each event code kind calls its own Visit method, so adding a kind means adding a method here
 	/// and in every visitor.
 	/// </summary>
-	public interface IEventCodeVisitor {
+	internal interface IEventCodeVisitor {
 		void VisitNoteOnEventCode(NoteOnEventCode noteOnEventCode);
 		void VisitContinueEventCode(ContinueEventCode continueEventCode);
 		void VisitUseChannelEventCode(UseChannelEventCode useChannelEventCode);

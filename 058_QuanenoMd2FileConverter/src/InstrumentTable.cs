@@ -2,8 +2,10 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Wave;
+using NAudio.Wave;
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Md2FileConverter.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,7 +93,7 @@ namespace Quaneno.Md2FileConverter
 
             // A result that is not an EncodingResult leaves res null and is not reported; only a
             // non-Ok code throws.
-            if (res != null && res.Code != EncodingResultCode.Ok) {
+            if (res != null && res.Code != EncodingResultCode.OK) {
                 // The message starts with the output name stripped of its extension, so the error
                 // names the patch rather than the file.
                 throw new WaveEncoderException(Path.GetFileNameWithoutExtension(Path.ChangeExtension(outputStreamProvider.Nmae, EnumEx.GetFileTypeExtension(FileType.Wav))) + " - " + res.Message);
@@ -116,7 +118,7 @@ namespace Quaneno.Md2FileConverter
                         this.PatchTables.Add(pt);
                     }
                 } else {
-                    foreach (var patchContent in patch.SubPatches) {
+                    foreach (PatchContent patchContent in patch.SubPatches) {
                         PatchTable pt = new PatchTable(this, new PatchTypeContentPair(patch.IsPercussion, patchContent), table);
                         this.PatchTables.Add(pt);
                     }

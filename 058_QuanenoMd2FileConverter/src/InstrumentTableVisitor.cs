@@ -191,7 +191,7 @@ namespace Quaneno.Md2FileConverter
                 name += "_1";
 
             // Content with an SR part gets an AD head file, otherwise a CD head file.
-            var adsrMode = headTable.PatchContentPair.PatchContent.HasSrPatch ? ADSRMode.ADSR : ADSRMode.Not_ADSR;
+            var adsrMode = headTable.PatchContentPair.PatchContent.HasSrPatch ? ADSRMode.ADSR : ADSRMode.AD;
             var filename = IOPath.ChangeExtension(name, (adsrMode == ADSRMode.ADSR ? FileType.AD : FileType.CD).GetFileTypeExtension());
             var filePath = IOPath.Combine(instFolderName, filename);
             filename = IOPath.Combine(@"\Inst_Lib", filename);

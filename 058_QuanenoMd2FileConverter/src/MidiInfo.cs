@@ -1,4 +1,5 @@
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 
 using System.Collections.Generic;

@@ -13,6 +13,12 @@ namespace Quaneno.Md2FileConverter
             Pitch = pitch;
             Velocity = velocity;
         }
+        /// <summary>
+        /// A mute: velocity 0, no pitch.
+        /// </summary>
+        internal NoteOnEventCode(int channel, long time, int length) : this(channel, time, length, 0, 0)
+        {
+        }
         internal NoteOnEventCode(int channel, long time, int length, int pitch, int velocity, IdbFileV2Patch usedPatch, bool isSFX, bool hasContinue) : this(channel, time, length, pitch, velocity)
         {
             IsSFX = isSFX;

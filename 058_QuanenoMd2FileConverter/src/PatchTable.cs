@@ -9,7 +9,7 @@ namespace Quaneno.Md2FileConverter
     /// Ordered, duplicate-allowing patch list exposed through both generic and non-generic list
     /// interfaces; all members delegate to one inner list.
     /// </summary>
-    class PatchTable : IPatchCollection
+    class PatchTable : IPatchCollection, IList
     {
         private readonly List<IdbFileV2Patch> innerList = new List<IdbFileV2Patch>();
 

@@ -1,5 +1,6 @@
 using Quaneno.Audio.Idb2;
 using Quaneno.Core;
+using Quaneno.Util;
 using Quaneno.Md2FileConverter.SoundFile;
 using System.Collections.Generic;
 using System.IO;
@@ -15,12 +16,26 @@ namespace Quaneno.Md2FileConverter
     internal class TransIdbFileV2 : IdbFileV2Format
     {
         private readonly SoundFile.IdbFile2 idbFile;
-        public TransIdbFileV2(string fileName) : base(fileName)
+        public TransIdbFileV2(string fileName) : this(fileName, true, null)
         {
         }
 
-        public TransIdbFileV2(Stream inputStream) : base(inputStream)
+        /// <summary>
+        /// The bank is read from a temporary copy of the stream, which is deleted afterwards.
+        /// </summary>
+        public TransIdbFileV2(Stream inputStream) : this(CopyToTempFile(inputStream), true, null)
         {
+            File.Delete(idbFile.strFileName);
+        }
+
+        private static string CopyToTempFile(Stream inputStream)
+        {
+            string fileName = TempFileManager.RequestTempFilePath(FileType.IDB.GetFileTypeExtension());
+            using (var outStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            {
+                inputStream.CopyTo(outStream);
+            }
+            return fileName;
         }
 
         public TransIdbFileV2(string fileName, bool ident, ReadTransIdbFileV2Configure configure)

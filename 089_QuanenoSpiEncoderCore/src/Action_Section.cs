@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.Action.Core;
 using Quaneno.Bin.Core.ActionTime;
 using Quaneno.SpiEncoder.Core.Factory;

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.SpiEncoder.Core.Factory;
 using System;

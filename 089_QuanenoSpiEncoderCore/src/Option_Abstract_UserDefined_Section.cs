@@ -1,3 +1,4 @@
+using Quaneno.Core;
 namespace Quaneno.SpiEncoder.Core
 {
     using Quaneno.SpiEncoder.Core.Factory;

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System.Collections.ObjectModel;
 
 namespace Quaneno.SpiEncoder.Core

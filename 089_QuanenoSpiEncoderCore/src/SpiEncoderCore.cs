@@ -170,7 +170,7 @@ namespace Quaneno.SpiEncoder.Core.Collection
         String FullName { get; }
 
         string Record(Voice_Section section, string voiceEncodingConfig);
-        FormatFactory.IBinFileGenerate BinGenerate { get; }
+        IBinFileGenerate BinGenerate { get; }
         IOption<Voice_Section> Option(Voice_Section section, Rules.RulesTable ruleTable);
 
         Abstract_SpiEncoderProjectReader ProjectReader { get; }

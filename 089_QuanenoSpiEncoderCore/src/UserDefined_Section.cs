@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System.Collections.ObjectModel;
 using Quaneno.SpiEncoder.Core.Rules;
 

@@ -469,7 +469,7 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
             // NX1 images and NY6 images that carry a packed SPI flash image are compared in two
             // passes: the program part first, then the SPI part. An NY6 program part is compared
             // through VerifyData, with no flash helper.
-            if (bin.Chip.ChipFamily == ChipFamily.FAMILY_NX1 || (bin.Chip.ChipFamily == ChipFamily.FAMILY_NY6 && BinFileUtility.HasSPIFlashPackBinFile(bin)))
+            if (bin.Chip.ChipFamily == ChipFamily.FAMILY_NX1 || (bin.Chip.ChipFamily == ChipFamily.FAMILY_NY6 && Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(bin)))
             {
                 BinBufferResult spiResult = BinFileFactory.GetSPIBuffer(bin, out IBuffer? spiBuffer, out IBinFile? spiBinFile);
 
@@ -952,7 +952,7 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
                 return BinFileFactory.CreateDeviceResult(result, DeviceName, ChipInformationService.EV_FDB_HardwareName(ev?.Family ?? ChipFamily.FAMILY_DATA, false));
             }
 
-            if ((bin.Chip.ChipFamily == ChipFamily.FAMILY_NX1 || bin.Chip.ChipFamily == ChipFamily.FAMILY_NY6) && BinFileUtility.HasSPIFlashPackBinFile(bin))
+            if ((bin.Chip.ChipFamily == ChipFamily.FAMILY_NX1 || bin.Chip.ChipFamily == ChipFamily.FAMILY_NY6) && Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(bin))
             {
                 return PackBinExecute(ev!, bin, action, buffer!, config);
             }

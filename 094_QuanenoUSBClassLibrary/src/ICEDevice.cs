@@ -325,7 +325,7 @@ namespace Quaneno.USBClassLibrary
                 }
                 finally
                 {
-                    dialog.Dispatcher.Invoke(new Action(dialog.EnforceClose));
+                    dialog.Dispatcher.Invoke(new System.Action(dialog.EnforceClose));
                 }
             }, cancel.Token);
 
@@ -466,7 +466,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // For N76E, an EV that lacks the bin's newer options only raises a warning
                     // listing them with " / " between names; the download still goes ahead.
-                    var evWarning = BinFileUtility.DownloadNY4EVWarning(binFile);
+                    var evWarning = Bin.Utils.BinFileUtility.DownloadNY4EVWarning(binFile);
                     if (evWarning.Item1)
                     {
                         string msg = string.Empty;
@@ -642,7 +642,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
 
             })

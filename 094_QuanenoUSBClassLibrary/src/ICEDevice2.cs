@@ -686,7 +686,7 @@ namespace Quaneno.USBClassLibrary
 
 				if (binFile.Chip.ChipFamily == ChipFamily.NY4)
 				{
-					var result2 = BinFileUtility.DownloadNY4EVWarning(binFile);
+					var result2 = Bin.Utils.BinFileUtility.DownloadNY4EVWarning(binFile);
 					if (result2.Item1)
 					{
 						string name = string.Empty;

@@ -9,7 +9,7 @@ namespace Quaneno.USBClassLibrary
         /// <summary>
         /// The write timeout is 5000 by default; the read timeout is -1 by default.
         /// </summary>
-        bool DeviceWrite_BULK(byte[] buffer, int timeout = 5000);
+        bool DeviceWrite_BULK(byte[] buffer, int Timeout = 5000);
 
         /// <summary>
         /// checkLength is on by default; extraInfo is optional.

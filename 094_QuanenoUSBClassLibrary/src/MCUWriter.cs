@@ -1377,7 +1377,7 @@ namespace Quaneno.USBClassLibrary
         {
             // Word-addressed chips store two bytes per address, so skip addresses are doubled into
             // byte addresses. For example, word address 0x10 becomes 0x20.
-            int addressMultiple = ChipInformationService.ChipDataMode(chip) == DataType.Byte ? 1 : 2; // address mutiper  
+            int addressMultiple = ChipInformationService.ChipDataMode(chip) == DataMode.BYTE ? 1 : 2; // address mutiper  
             Dictionary<int, UInt16> probeIgnoreAddress = OtpUtils.GetChipProbeSkipAddress(chip);
 
             using (var memoryStream = new MemoryStream())

@@ -430,7 +430,7 @@ namespace Quaneno.USBClassLibrary
                     // can return. BeginInvoke is used so the worker does not wait for the close to
                     // finish.
                     dialog.Success = result;
-                    this.Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    this.Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             }) { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };
             dialog.SourceInitialized += delegate (object sender, EventArgs args)

@@ -543,7 +543,7 @@ namespace Quaneno.USBClassLibrary
                     dialog.Success = success;
                     // Close is marshalled to the dispatcher because the window belongs to the UI
                     // thread, not this worker.
-                    Dispatcher.BeginInvoke((Delegate)new Action(((System.Windows.Window)dialog).Close));
+                    Dispatcher.BeginInvoke((Delegate)new System.Action(((System.Windows.Window)dialog).Close));
                 }
             })
             {

@@ -122,7 +122,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // Closing runs in finally so the modal dialog always ends, even after an
                     // exception, and ShowDialog below can return the result.
-                    downloadWindow.Dispatcher.Invoke(new Action(downloadWindow.EnforceClose));
+                    downloadWindow.Dispatcher.Invoke(new System.Action(downloadWindow.EnforceClose));
                 }
                 
             },source.Token);
@@ -360,7 +360,7 @@ namespace Quaneno.USBClassLibrary
                     downloadWindow.Success = ret;
                     // BeginInvoke does not wait, so this thread ends without blocking on the UI
                     // thread.
-                    base.Dispatcher.BeginInvoke(new Action(downloadWindow.Close), new object[] { });
+                    base.Dispatcher.BeginInvoke(new System.Action(downloadWindow.Close), new object[] { });
                 }
             })
             {

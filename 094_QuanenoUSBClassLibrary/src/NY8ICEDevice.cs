@@ -792,7 +792,7 @@ namespace Quaneno.USBClassLibrary
 
                 this._currentBodyName = binFile.Chip.ChipName;
                 // PN set
-                if (BinFileUtility.HasEEPROMPackBinFile(binFile) &&
+                if (Bin.Utils.BinFileUtility.HasEEPROMPackBinFile(binFile) &&
                     new string[] { "NY8AE51D", "NY8AE51F" }.Any(body => body == binFile.Chip.ChipName))
                 {
                     NY8MaskRom mask = MaskRomManager.GetBody(binFile.Chip.ChipName) as NY8MaskRom;
@@ -1052,7 +1052,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             })
             {

@@ -460,7 +460,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     // The window is always closed, even after an exception, so ShowDialog returns.
-                    dialog.Dispatcher.Invoke(new Action(dialog.EnforceClose));
+                    dialog.Dispatcher.Invoke(new System.Action(dialog.EnforceClose));
                 }
 
             }, cancelSource.Token);
@@ -687,7 +687,7 @@ namespace Quaneno.USBClassLibrary
                     dialog.Success = success;
                     // BeginInvoke is used so the worker thread does not block on the window
                     // closing.
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             })
             {

@@ -134,7 +134,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke((new Action(dialog.Close)));
+                    Dispatcher.BeginInvoke((new System.Action(dialog.Close)));
                 }
             })
             { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };
@@ -187,7 +187,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke((new Action(dialog.Close)));
+                    Dispatcher.BeginInvoke((new System.Action(dialog.Close)));
                 }
             })
             { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };
@@ -229,7 +229,7 @@ namespace Quaneno.USBClassLibrary
                     // The dialog stays open for 5 s after the switch, whether or not it succeeded,
                     // so the device can come back before control returns.
                     Thread.Sleep(5000);
-                    Dispatcher.BeginInvoke((new Action(dialog.Close)));
+                    Dispatcher.BeginInvoke((new System.Action(dialog.Close)));
                 }
             })
             { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };
@@ -328,7 +328,7 @@ namespace Quaneno.USBClassLibrary
                     finally
                     {
                         dialog.Success = result;
-                        Dispatcher.BeginInvoke(new Action(dialog.Close));
+                        Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                     }
                 })
                 { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };

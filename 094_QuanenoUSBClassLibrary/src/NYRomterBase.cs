@@ -141,7 +141,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // The dialog is closed in finally so ShowDialog returns even when the download
                     // throws. Any exception is reported as DOWNLOAD_FAIL.
-                    dialog.Dispatcher.Invoke(new Action(dialog.EnforceClose), null);
+                    dialog.Dispatcher.Invoke(new System.Action(dialog.EnforceClose), null);
                 }
             }, cts.Token);
             dialog.SourceInitialized += delegate {
@@ -197,7 +197,7 @@ namespace Quaneno.USBClassLibrary
                 if (!com.Reset())
                     return CreateDeviceResult(MessageCode.RESET_FAIL, false);
                 // NY6 images with a packed SPI flash part write both the chip and the flash.
-                if (binFile.Chip.ChipFamily == ChipFamily.NY6 && BinFileUtility.HasSPIFlashPackBinFile(binFile))
+                if (binFile.Chip.ChipFamily == ChipFamily.NY6 && Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile))
                     return DownloadPackBin(binFile, config);
                 // NYH images go only to SPI flash. They need the HANA board and a ROMTER-series
                 // image.
@@ -463,7 +463,7 @@ namespace Quaneno.USBClassLibrary
 
                 if (ev.Id == EvId.HANA)
                 {
-                    if (BinFileUtility.HasSPIFlashPackBinFile(binFile) || binFile.Chip.ChipFamily == ChipFamily.NYH)
+                    if (Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile) || binFile.Chip.ChipFamily == ChipFamily.NYH)
                     {
                         IBuffer spiFlashBuffer;
                         IBinFile spiFlashBin;
@@ -523,7 +523,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(() => { dialog.Close(); }), null);
+                    Dispatcher.BeginInvoke(new System.Action(() => { dialog.Close(); }), null);
                 }
             })
             {

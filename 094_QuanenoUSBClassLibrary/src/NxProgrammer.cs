@@ -451,7 +451,7 @@ namespace Quaneno.USBClassLibrary
                 return CreateOtpDeviceResult(MessageCode.DOWNLOAD_FAIL, otp, false);
             }
 
-            bool isMCP = BinFileUtility.HasSPIFlashPackBinFile(binFile);
+            bool isMCP = Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile);
             if (!this.OtpCommand.SetOperationMode(config.DeviceAction, isMCP, false))
             {
                 return CreateOtpDeviceResult(MessageCode.DOWNLOAD_FAIL, otp, false);
@@ -481,7 +481,7 @@ namespace Quaneno.USBClassLibrary
                 }
             }
 
-            IOTPDeviceResult result = this.GetSpiBuffer(otp, binFile, out var spiBuffer, out var spiBinFile);
+            IOTPDeviceResult result = GetSpiBuffer(otp, binFile, out var spiBuffer, out var spiBinFile);
             if (!result.Success)
             {
                 return result;
@@ -1407,7 +1407,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // The dialog is always closed, even on an exception; otherwise ShowDialog
                     // would never return.
-                    dialog.Dispatcher.Invoke(new Action(dialog.EnforceClose));
+                    dialog.Dispatcher.Invoke(new System.Action(dialog.EnforceClose));
                 }
 
             }, cancellationTokenSource.Token);
@@ -1566,12 +1566,12 @@ namespace Quaneno.USBClassLibrary
 
                 // A free sample is registered before the download and reported after it; these
                 // checks come before the writing-times path.
-                if (enabledCp && BinFileUtility.IsFreeSample(binFile) && BinFileUtility.IsFreeSampleDownload(binFile, otp))
+                if (enabledCp && Bin.Utils.BinFileUtility.IsFreeSample(binFile) && Bin.Utils.BinFileUtility.IsFreeSampleDownload(binFile, otp))
                 {
                     return FreeSampleDownload(binFile, writerConfig);
                 }
 
-                if(enabledCp && BinFileUtility.IsWritingTime(binFile))
+                if(enabledCp && Bin.Utils.BinFileUtility.IsWritingTime(binFile))
                 {
                     if(this.WritingTimeAction == null)
                     {
@@ -1597,7 +1597,7 @@ namespace Quaneno.USBClassLibrary
             // Any() with != is true unless the bin family equals both values, which cannot happen,
             // so every packed SPI bin reaches PackBinExecute.
             if (new List<ChipFamily>() { ChipFamily.Quaneno1, ChipFamily.Quaneno1EF }.Any(id => id != binFile.Chip.ChipFamily)
-                && BinFileUtility.HasSPIFlashPackBinFile(binFile))
+                && Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile))
             {
                 return this.PackBinExecute(ev, binFile, action, buffer, configData);
             }

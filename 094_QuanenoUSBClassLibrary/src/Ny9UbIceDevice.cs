@@ -357,7 +357,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // The dialog is always closed, even after an exception, so ShowDialog returns
                     // and the result can be handed back.
-                    dialog.Dispatcher.Invoke(new Action(dialog.EnforceClose));
+                    dialog.Dispatcher.Invoke(new System.Action(dialog.EnforceClose));
                 }
 
             }), cancellationTokenSource.Token);
@@ -590,7 +590,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             })
             {

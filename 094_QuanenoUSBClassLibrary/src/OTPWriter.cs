@@ -550,7 +550,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // Set in finally so the dialog reports failure even when the download throws.
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             })
             {

@@ -115,7 +115,7 @@ namespace Quaneno.USBClassLibrary
                     // the transfer throws; Close is queued with BeginInvoke so the worker never
                     // blocks on the UI thread.
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
 
             })

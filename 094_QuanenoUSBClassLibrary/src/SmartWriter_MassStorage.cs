@@ -49,7 +49,7 @@ namespace Quaneno.USBClassLibrary
         /// 設定裝置名稱屬性值
         /// <para>Sets the device name attribute value.</para>
         /// </summary>
-        public override string DeviceName { get; } = MessageFactory.Replace($"{Util.EnumEx.GetDescription(DeviceType.SMART_WRITER_VERA)}_Storage");
+        public override string DeviceName { get; } = MessageFactory.Replace($"{Quaneno.Util.EnumEx.GetDescription(DeviceType.SMART_WRITER_VERA)}_Storage");
 
         /// <summary>
         /// <para>PE_Writer的大量儲值裝置類別，為USB裝置通用類型</para>

@@ -41,11 +41,11 @@ namespace Quaneno.USBClassLibrary
                 return new WritingTimeDeviceResult(true, new OTPDeviceResult(MessageCode.WRITING_TIME_FAIL, otpDevice.DeviceName, rule.Item2, targetOtp, false));
             }
 
-            if (BinFileUtility.IsFreeSample(binFile) && BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
+            if (Bin.Utils.BinFileUtility.IsFreeSample(binFile) && Bin.Utils.BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
             {
                 return new WritingTimeDeviceResult(true, FreeSampleDownloadAction(otpDevice, binFile, configData, downloadOtpId, downloadOtpRevision));
             }
-            else if (BinFileUtility.IsWritingTime(binFile))
+            else if (Bin.Utils.BinFileUtility.IsWritingTime(binFile))
             {
                 if (!binFile.IsLicense)
                 {
@@ -61,7 +61,7 @@ namespace Quaneno.USBClassLibrary
                     // Licensed bins download only when the server's license ids match the target
                     // chip. A non-empty id list with no match means a royalty mismatch, and an
                     // empty list means a chip mismatch.
-                    if (BinFileUtility.IsLcenseWritingTimesDownload(binFile, targetOtp, writingTimeResult.LicenseIDs))
+                    if (Bin.Utils.BinFileUtility.IsLcenseWritingTimesDownload(binFile, targetOtp, writingTimeResult.LicenseIDs))
                     {
                         return new WritingTimeDeviceResult(true, WritingTimesDownloadAction(otpDevice, binFile, configData, downloadOtpId, downloadOtpRevision));
                     }
@@ -107,7 +107,7 @@ namespace Quaneno.USBClassLibrary
                 return new WritingTimeDeviceResult(true, new OTPDeviceResult(MessageCode.WRITING_TIME_FAIL, otpDevice.DeviceName, rule.Item2, targetOtp, false));
             }
 
-            if (BinFileUtility.IsFreeSample(binFile) && BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
+            if (Bin.Utils.BinFileUtility.IsFreeSample(binFile) && Bin.Utils.BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
             {
                 var deviceResult = FreeSampleWriteAction(otpDevice, binFile, configData, downloadOtpId, downloadOtpRevision, executeDownload, out bool freeSampleProgram, out int remainProgramTimes);
                 return new WritingTimeDeviceResult(true, deviceResult)
@@ -116,7 +116,7 @@ namespace Quaneno.USBClassLibrary
                     RemainProgramTimes = remainProgramTimes
                 };
             }
-            else if (BinFileUtility.IsWritingTime(binFile))
+            else if (Bin.Utils.BinFileUtility.IsWritingTime(binFile))
             {
                 // The license check runs only when a download is requested. Programming without a
                 // download skips it and goes straight to the write action.
@@ -125,7 +125,7 @@ namespace Quaneno.USBClassLibrary
                     var writingTimeResult = device.WritingTimeAction.GetWritingTimesInfo(binFile.FileId, false);
                     if (!writingTimeResult.Success)
                         return new WritingTimeDeviceResult(true, CreateDeviceResult(writingTimeResult, otpDevice.DeviceName));
-                    if (BinFileUtility.IsLcenseWritingTimesDownload(binFile, targetOtp, writingTimeResult.LicenseIDs))
+                    if (Bin.Utils.BinFileUtility.IsLcenseWritingTimesDownload(binFile, targetOtp, writingTimeResult.LicenseIDs))
                     {
                         return new WritingTimeDeviceResult(true, WritingTimesWriteAction(otpDevice, binFile, configData, downloadOtpId, downloadOtpRevision, executeDownload));
                     }
@@ -150,7 +150,7 @@ namespace Quaneno.USBClassLibrary
 
         public static WritingTimeDeviceResult Program(IOTPDevice otpDevice, IBinFile binFile, WriterConfigData configData, Otp targetOtp)
         {
-            if (BinFileUtility.IsFreeSample(binFile) && BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
+            if (Bin.Utils.BinFileUtility.IsFreeSample(binFile) && Bin.Utils.BinFileUtility.IsFreeSampleDownload(binFile, targetOtp))
             {
                 // The license path reads the chip back and recalls unused counts. The simple path
                 // only signs up and reports.

@@ -382,7 +382,7 @@ namespace Quaneno.USBClassLibrary
                 else
                 {
                     // NONE maps to 7. The FT test flag sets bit 6, which is value 64.
-                    chipAction = deviceAction.ChipAction.Mode == ChipActionMode.NONE ? (short)7 : (short)deviceAction.ChipAction.Mode;
+                    chipAction = deviceAction.ChipAction.Mode == ChipActionMode.None ? (short)7 : (short)deviceAction.ChipAction.Mode;
                     if (ftTest)
                     {
                         chipAction |= 64;

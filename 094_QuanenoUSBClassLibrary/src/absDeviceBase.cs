@@ -113,14 +113,14 @@ namespace Quaneno.USBClassLibrary
             return this.DeviceMessageEvent?.Invoke(code, message) ?? false;
         }
 
-        protected IDeviceResult CreateDeviceResult(MessageCode code, bool success = false)
+        protected IDeviceResult CreateDeviceResult(MessageCode code, bool isSuccess = false)
         {
-            return new DeviceResult(code, this.DeviceName, success);
+            return new DeviceResult(code, this.DeviceName, isSuccess);
         }
 
-        protected IOTPDeviceResult CreateOtpDeviceResult(MessageCode code, Otp otp, bool success = false)
+        protected IOTPDeviceResult CreateOtpDeviceResult(MessageCode code, Otp otp, bool isSuccess = false)
         {
-            return new OTPDeviceResult(code, this.DeviceName, otp, success);
+            return new OTPDeviceResult(code, this.DeviceName, otp, isSuccess);
         }
 
         /// <summary>

@@ -778,7 +778,7 @@ namespace Quaneno.USBClassLibrary
         }
         byte[] dataBuffer = new byte[result.Buffer.Length + missingBytesToBeAligned];
         Buffer.BlockCopy(result.Buffer.ToArray(), 0, dataBuffer, 0, (int)result.Buffer.Length);
-        buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, dataBuffer.Length, dataBuffer, BinFileUtility.HasSPIFlashPackBinFile(binFile));
+        buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, dataBuffer.Length, dataBuffer, Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile));
       }
 
       return result;
@@ -833,7 +833,7 @@ namespace Quaneno.USBClassLibrary
 
       // 合成AOTF Bin
       Buffer.BlockCopy(spibuffer.ToArray(), 0, bothBytes, allPageBin_and_AotfPadding, spiBufferLength);
-      buffer = new SPIProgramConfig(DeviceProgramType.All, allPageBin_and_AotfPadding, spiBufferLength, bothBytes, BinFileUtility.HasSPIFlashPackBinFile(binFile));
+      buffer = new SPIProgramConfig(DeviceProgramType.All, allPageBin_and_AotfPadding, spiBufferLength, bothBytes, Bin.Utils.BinFileUtility.HasSPIFlashPackBinFile(binFile));
 
       return result;
     }

@@ -938,7 +938,7 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     dialog.Success = result;
-                    Dispatcher.BeginInvoke(new Action(dialog.Close));
+                    Dispatcher.BeginInvoke(new System.Action(dialog.Close));
                 }
             })
             { IsBackground = true, CurrentCulture = Thread.CurrentThread.CurrentCulture, CurrentUICulture = Thread.CurrentThread.CurrentUICulture };
@@ -1644,7 +1644,7 @@ namespace Quaneno.USBClassLibrary
             // The progress dialog is shown on the UI dispatcher from a separate thread, so this
             // thread is not blocked while the image downloads.
             new Thread(() =>
-                    Dispatcher.Invoke(new Action(() =>
+                    Dispatcher.Invoke(new System.Action(() =>
                     {
                         fpgaDigalog = new SwitchFpgaDigalog(binFpgaType.GetDescription(),this);
                         fpgaDigalog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
@@ -1702,7 +1702,7 @@ namespace Quaneno.USBClassLibrary
             finally
             {
                 Kernel.Cancel_Download_Flag();
-                new Thread(() => Dispatcher.Invoke(new Action(() => fpgaDigalog.Close()))).Start();
+                new Thread(() => Dispatcher.Invoke(new System.Action(() => fpgaDigalog.Close()))).Start();
                 // The chip ID command must be sent again after a logic-image reload before the
                 // writer accepts chip commands.
                 Command.GetChipID();//must send this command again.

@@ -12,12 +12,6 @@ namespace Quaneno.Action
         [Description("Positive")]
         Positive,
         [Description("Negative")]
-        Negative,
-
-        // The other names callers use for one polarity only.
-        [Description("Positive")]
-        OnlyPositive = Positive,
-        [Description("Negative")]
-        OnlyNegative = Negative
+        Negative
     }
 }

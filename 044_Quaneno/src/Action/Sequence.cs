@@ -10,10 +10,6 @@ namespace Quaneno.Action
         [Description("Normal")]
         Normal,
         [Description("Reverse")]
-        Reverse,
-
-        // The other name callers use for the normal order.
-        [Description("Normal")]
-        InOrder = Normal
+        Reverse
     }
 }

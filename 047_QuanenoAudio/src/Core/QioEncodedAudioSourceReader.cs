@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Quaneno.Core;
+using Quaneno.Util;
 
 namespace Quaneno.Audio.Core
 {

@@ -39,17 +39,34 @@ namespace Quaneno.Audio.Wave
         public long DataPosition { get; }
 
         /// <summary>
-        /// Reads the RIFF header from the current position for the data chunk offset, and puts
-        /// the stream back where it was so that the base reader reads the same header.
+        /// Walks the RIFF chunks from the current position to the "data" chunk and returns the
+        /// offset of its first byte (-1 when there is none), then puts the stream back where it
+        /// was so that the base reader reads the same header.
         /// </summary>
         private static long FindDataPosition(Stream stream)
         {
             var start = stream.Position;
             try
             {
-                var chunkReader = new NAudio.FileFormats.Wav.WaveFileChunkReader();
-                chunkReader.ReadWaveHeader(stream);
-                return chunkReader.DataChunkPosition;
+                var reader = new BinaryReader(stream);
+                var header = reader.ReadBytes(12);
+                if (header.Length < 12 || Encoding.ASCII.GetString(header, 8, 4) != "WAVE")
+                {
+                    return -1;
+                }
+
+                while (stream.Position + 8 <= stream.Length)
+                {
+                    var id = Encoding.ASCII.GetString(reader.ReadBytes(4));
+                    var size = reader.ReadUInt32();
+                    if (id == "data")
+                    {
+                        return stream.Position;
+                    }
+                    // Chunks are padded to an even size.
+                    stream.Position += size + (size & 1);
+                }
+                return -1;
             }
             finally
             {

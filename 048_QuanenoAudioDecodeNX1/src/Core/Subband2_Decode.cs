@@ -15,6 +15,7 @@ namespace Quaneno.Audio.Decode.NX1.Core
         /// </summary>
         public override DecodingResult Decode(NX1DecodingConfigure configure)
         {
+            RequireTables();
             var sampleDatas = new List<short>();
             var qioPosition = new List<int>();
             int sbc2HeaderLen = configure.EncodeData[3];

@@ -1002,7 +1002,17 @@ namespace Quaneno.Core
         [Description("PIC110E")]
         PIC110E = 0x245,
         [Description("VG4202_V4002G_V4002GLX")]
-        VG4202_V4002G_V4002GLX = 0x246
+        VG4202_V4002G_V4002GLX = 0x246,
+        [Description("MicronNAND")]
+        MicronNAND = 0x247,
+        [Description("NamiPro")]
+        NamiPro = 0x248,
+        [Description("NamiPro_RAM_310")]
+        NamiPro_RAM_310 = 0x249,
+        [Description("XC35")]
+        XC35 = 0x24A,
+        [Description("XC62")]
+        XC62 = 0x24B
     }
 
     /// <summary>
@@ -1903,7 +1913,8 @@ namespace Quaneno.Core
         _SLC87AnX = 0x100EA,
         i_822NS_72NLS = 0x100EB,
         MDS128 = 0x100EC,
-        NX = 0xA016
+        NX = 0xA016,
+        NY3AC15 = 0x30B4
     };
 
 

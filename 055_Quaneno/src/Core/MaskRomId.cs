@@ -1725,6 +1725,7 @@ namespace Quaneno.Core
         NU16F208BH = 0x10145,
         NY8LE58A = 0x8432,
         NY9T004 = 0x9318,
-        NY9T021 = 0x9319
+        NY9T021 = 0x9319,
+        NY8A062F_1 = 0x8433
     }
 }

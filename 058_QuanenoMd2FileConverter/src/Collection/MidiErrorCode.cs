@@ -21,6 +21,15 @@ namespace Quaneno.Md2FileConverter.Collection
         W0000 = 0x0000000d,
         W0001 = 0x0000000e,
         W0002 = 0x0000000f,
-        W0003 = 0x00000010
+        W0003 = 0x00000010,
+        /// <summary>
+        /// Message templates that place an error or warning description into the output text.
+        /// </summary>
+        Information_About = 0x00000011,
+        WarnInformation_About = 0x00000012,
+        Information_About_LiveSequence = 0x00000013,
+        WarnInformation_About_LiveSequence = 0x00000014,
+        Information_Description = 0x00000015,
+        WarnInformation_Description = 0x00000016
     }
 }

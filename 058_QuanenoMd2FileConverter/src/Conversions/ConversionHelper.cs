@@ -211,12 +211,12 @@ namespace Quaneno.Md2FileConverter.Conversions
       Justification = "This property can be divided.")]
     public double TimeBase {
       get {
-        // Scale factor used to derive tempo codes. Tb96 and any other base use 2.048, half of
-        // Tb192 and double Tb48.
+        // Scale factor used to derive tempo codes. MS2048 and any other base use 2.048, half of
+        // MS4096 and double MS1024.
         switch (this.CurrentMidFile.TimeBase) {
-          case QFile.TimeBase.Tb48:
+          case Quaneno.Core.TimeBase.MS1024:
             return 1.024;
-          case QFile.TimeBase.Tb192:
+          case Quaneno.Core.TimeBase.MS4096:
             return 4.096;
           default:
             return 2.048;

@@ -7,6 +7,7 @@ using System.Threading;
 using Quaneno.Md2FileConverter;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.Md2FileConverter.Core;
 using Quaneno.Md2FileConverter.Utils;

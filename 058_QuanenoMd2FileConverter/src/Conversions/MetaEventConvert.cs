@@ -1,6 +1,7 @@
 namespace Quaneno.Md2FileConverter.Conversions
 {
   using Audio.Midi;
+  using NAudio.Midi;
   using Collection;
 
   /// <summary>各メタイベントの変換機能を提供します。</summary>

@@ -2,6 +2,7 @@ namespace Quaneno.Md2FileConverter.Conversions
 {
   using System.IO;
   using Audio.Midi;
+  using NAudio.Midi;
   using Core;
   using Utils;
   using Util;

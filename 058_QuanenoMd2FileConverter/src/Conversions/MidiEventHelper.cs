@@ -1,6 +1,7 @@
 namespace Quaneno.Md2FileConverter.Conversions
 {
   using Audio.Midi;
+  using NAudio.Midi;
 
   /// <summary>MIDIイベントに関する便利機能を提供します。</summary>
   internal class MidiEventHelper

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 
 namespace Quaneno.Md2FileConverter.Conversions
 {

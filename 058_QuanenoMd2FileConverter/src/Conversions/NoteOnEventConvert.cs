@@ -6,7 +6,9 @@ namespace Quaneno.Md2FileConverter.Conversions
   using Audio.Encode;
   using Audio.Idb2;
   using Audio.Midi;
+  using NAudio.Midi;
   using Audio.Wave;
+  using NAudio.Wave;
   using Collection;
   using Utils;
 
@@ -135,7 +137,7 @@ namespace Quaneno.Md2FileConverter.Conversions
         var isPatchCapture = false;
         var isError = false;
 
-        foreach (var subPatch in idbPatch.SubPatches) {
+        foreach (PatchContent subPatch in idbPatch.SubPatches) {
           if (subPatch.MinPitch <= pitch && pitch <= subPatch.MaxPitch) {
             // Encoding is verified only when a sub-patch is first added, so each one is checked
             // once per conversion patch.
@@ -174,7 +176,7 @@ namespace Quaneno.Md2FileConverter.Conversions
           var isPatchCapture = false;
           var isError = false;
 
-          foreach (var subPatch in idbPatch.SubPatches) {
+          foreach (PatchContent subPatch in idbPatch.SubPatches) {
             if (subPatch.MinPitch <= pitch && pitch <= subPatch.MaxPitch) {
               if (!conversionPatch.SubPatches.Contains(subPatch)) {
                 if (!this.VerifiyEncode(subPatch))
@@ -214,7 +216,7 @@ namespace Quaneno.Md2FileConverter.Conversions
 
         var result1 = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(
           InstrumentTable.ExportWaveFile(new WaveFormat(subPatch.SampleRate, subPatch.BitPerSample, 1), ymfConfig), false));
-        if (result1.Code != EncodingResultCode.Success) {
+        if (result1.Code != EncodingResultCode.OK) {
           this.Error(this.noteOnEvent, result1.Message);
           result = false;
         }
@@ -225,7 +227,7 @@ namespace Quaneno.Md2FileConverter.Conversions
 
         var result1 = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(
           InstrumentTable.ExportWaveFile(new WaveFormat(subPatch.SampleRate, subPatch.BitPerSample, 1), ymsConfig), true));
-        if (result1.Code != EncodingResultCode.Success) {
+        if (result1.Code != EncodingResultCode.OK) {
           this.Error(this.noteOnEvent, result1.Message);
           result = false;
         }
@@ -255,7 +257,7 @@ namespace Quaneno.Md2FileConverter.Conversions
     }
 
     // IDB サブ楽器のピッチ比較を行います。
-    private static int SubPatchComparison(PatchContent x, PatchContent y)
+    private static int SubPatchComparison(SubPatchDataBase x, SubPatchDataBase y)
     {
       // Sorts by MaxPitch only; MinPitch is ignored.
       if (x.MaxPitch < y.MaxPitch)

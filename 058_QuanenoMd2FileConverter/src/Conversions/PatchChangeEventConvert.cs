@@ -2,6 +2,7 @@ namespace Quaneno.Md2FileConverter.Conversions
 {
   using Audio.Idb2;
   using Audio.Midi;
+  using NAudio.Midi;
   using Collection;
   using Utils;
 

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Midi;
+using NAudio.Midi;
 using Quaneno.Core;
 using Quaneno.QFile;
 using Quaneno.Util;
@@ -52,7 +53,7 @@ namespace Quaneno.Md2FileConverter.Core
         }
 
         public Md2MidiFile(string name, Stream stream)
-            : base(stream)
+            : base(stream, true)
         {
             FileName = name + "." + EnumEx.GetFileTypeExtension(FileType.Midi);
             Name = name;

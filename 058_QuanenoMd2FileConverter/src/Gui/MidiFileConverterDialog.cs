@@ -605,9 +605,9 @@ namespace Quaneno.Md2FileConverter.Gui {
 			}
 			public override string ToString() {
 				switch (Value) {
-					case Audio.Md2.TimeBase.TimeBase_1: return "1.024";
-					case Audio.Md2.TimeBase.TimeBase_2: return "2.048";
-					case Audio.Md2.TimeBase.TimeBase_4: return "4.096";
+					case Audio.Md2.TimeBase.Ct1Dot024: return "1.024";
+					case Audio.Md2.TimeBase.Ct2Dot048: return "2.048";
+					case Audio.Md2.TimeBase.Ct4Dot096: return "4.096";
 					default: return string.Empty;
 				}
 			}

@@ -31,7 +31,7 @@ namespace Quaneno.Md2FileConverter.SoundFile
             {
                 // Reading reports progress from 0 to 99. The finally reports 100 whether reading
                 // succeeded, failed or threw.
-                return base.Open(filePath, handler == null ? null : new RangeProgressHandler(handler, 0, 99));
+                return base.Open(filePath, handler == null ? null : new RangeProgressHandler(handler, 0, 99), cancellationToken);
             }
             catch (FaultException<string> ex)
             {

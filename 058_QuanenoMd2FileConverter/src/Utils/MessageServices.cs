@@ -79,7 +79,7 @@ namespace Quaneno.Md2FileConverter.Utils
         internal static bool IsError(this MidiErrorCode type)
         {
             // The check is on the enum member name: E followed by digits, in either case.
-            return Regex.IsMatch(Convert.ToString(type), @"^E\d+$", RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+            return Regex.IsMatch(System.Convert.ToString(type), @"^E\d+$", RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
         }
     }
 }

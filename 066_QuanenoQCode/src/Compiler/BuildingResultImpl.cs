@@ -31,6 +31,11 @@ namespace Quaneno.QCode.Compiler
 
         public int MaxRomSizeInWord { get; set; }
 
+        /// <summary>
+        /// Definitions (name and value) the build hands to the assembler for the check list.
+        /// </summary>
+        public Dictionary<string, string> CheckListDefinitions { get; } = new Dictionary<string, string>();
+
         public IEnumerable<QCodeMessage> Messages
         {
             get { return this.Msgs; }

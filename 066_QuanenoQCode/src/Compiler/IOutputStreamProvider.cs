@@ -51,6 +51,14 @@ namespace Quaneno.QCode.Compiler
         }
 
         /// <summary>
+        /// The file the stream is written to.
+        /// </summary>
+        public string FilePath
+        {
+            get { return _filename; }
+        }
+
+        /// <summary>
         /// FileMode.Create truncates an existing file. The missing directory is created first.
         /// </summary>
         public Stream Open()

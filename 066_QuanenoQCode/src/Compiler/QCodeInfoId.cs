@@ -10,17 +10,17 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// No information item (0 denotes null)
         /// </summary>
-        [ErrorMessage("NO INFO.")]
+        [ErrorMessage("No info.")]
         NO_INFO = 0,
         /// <summary>
         /// The enum values below 0 are ordered; inserting a member in the middle shifts the numeric
         /// value of every later member.
         /// </summary>
-        [ErrorMessage("Invalid NX1 record TIME OUT OF range MAX REF.")]
+        [ErrorMessage("Invalid NX1 record time out of range max ref.")]
         INVALID_NX1_RECORD_TIME_OUT_OF_RANGE_MAX_REF,
-        [ErrorMessage("Invalid NX1 record TIME OUT OF range MIN REF.")]
+        [ErrorMessage("Invalid NX1 record time out of range min ref.")]
         INVALID_NX1_RECORD_TIME_OUT_OF_RANGE_MIN_REF,
-        [ErrorMessage("Invalid syntax STEP example.")]
+        [ErrorMessage("Invalid syntax step example.")]
         INVALID_SYNTAX_STEP_EXAMPLE,
         /// <summary>
         /// Mixed naming style; the name is used as it stands, so renaming it changes any text keyed
@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// SPI encoder message
         /// </summary>
-        [ErrorMessage("Toolchain SPI encoder MSG.")]
+        [ErrorMessage("Toolchain SPI encoder msg.")]
         TOOLCHAIN_SPI_ENCODER_MSG,
         /// <summary>
         /// Message output from tool chain
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler
         ArrangeParameter,
         [ErrorMessage("Information INFO_001: {0}.")]
         INFO_001,
-        [ErrorMessage("INFO WAS expecting: {0}.")]
+        [ErrorMessage("Info was expecting: {0}.")]
         INFO_WAS_EXPECTING,
         [ErrorMessage("Possible: {0}.")]
         POSSIBLE,

@@ -10,32 +10,32 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// No log item
         /// </summary>
-        [ErrorMessage("NO LOG.")]
+        [ErrorMessage("No log.")]
         NO_LOG = 0,
         /// <summary>
         /// FLOW_ entries mark stages of a build and are logged as progress.
         /// </summary>
-        [ErrorMessage("FLOW allocate register.")]
+        [ErrorMessage("Flow allocate register.")]
         FLOW_ALLOCATE_REGISTER,
-        [ErrorMessage("FLOW assembling start.")]
+        [ErrorMessage("Flow assembling start.")]
         FLOW_ASSEMBLING_START,
-        [ErrorMessage("FLOW assembling complete.")]
+        [ErrorMessage("Flow assembling complete.")]
         FLOW_ASSEMBLING_COMPLETE,
-        [ErrorMessage("FLOW CALC refcount.")]
+        [ErrorMessage("Flow calc refcount.")]
         FLOW_CALC_REFCOUNT,
-        [ErrorMessage("FLOW CALC USER RAM.")]
+        [ErrorMessage("Flow calc user RAM.")]
         FLOW_CALC_USER_RAM,
-        [ErrorMessage("FLOW codegen completed.")]
+        [ErrorMessage("Flow codegen completed.")]
         FLOW_CODEGEN_COMPLETED,
-        [ErrorMessage("FLOW codegen start.")]
+        [ErrorMessage("Flow codegen start.")]
         FLOW_CODEGEN_START,
-        [ErrorMessage("FLOW compiling start.")]
+        [ErrorMessage("Flow compiling start.")]
         FLOW_COMPILING_START,
-        [ErrorMessage("FLOW compiling complete.")]
+        [ErrorMessage("Flow compiling complete.")]
         FLOW_COMPILING_COMPLETE,
-        [ErrorMessage("FLOW resolve symbol.")]
+        [ErrorMessage("Flow resolve symbol.")]
         FLOW_RESOLVE_SYMBOL,
-        [ErrorMessage("FLOW validate completed.")]
+        [ErrorMessage("Flow validate completed.")]
         FLOW_VALIDATE_COMPLETED,
         /// <summary>
         /// Outcome and failure codes for the whole build follow.
@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Compiler
         BUILD_FAILED,
         [ErrorMessage("Build cancelled.")]
         BUILD_CANCELLED,
-        [ErrorMessage("ASM FAIL.")]
+        [ErrorMessage("ASM fail.")]
         ASM_FAIL,
         [ErrorMessage("Unexpected error.")]
         UNEXPECTED_ERROR,
@@ -53,9 +53,9 @@ namespace Quaneno.QCode.Compiler
         /// </summary>
         [ErrorMessage("Build overrun ROM.")]
         BUILD_OVERRUN_ROM,
-        [ErrorMessage("Build overrun ROM WORD.")]
+        [ErrorMessage("Build overrun ROM word.")]
         BUILD_OVERRUN_ROM_WORD,
-        [ErrorMessage("Error generate BIN.")]
+        [ErrorMessage("Error generate bin.")]
         ERROR_GENERATE_BIN,
         [ErrorMessage("Error internal.")]
         ERROR_INTERNAL,
@@ -67,19 +67,19 @@ namespace Quaneno.QCode.Compiler
         ENCODE_AIO_START,
         [ErrorMessage("Encode AIO completed: {0}.")]
         ENCODE_AIO_COMPLETED,
-        [ErrorMessage("Encode AIO FAIL: {0}.")]
+        [ErrorMessage("Encode AIO fail: {0}.")]
         ENCODE_AIO_FAIL,
         [ErrorMessage("Encode ledstr start.")]
         ENCODE_LEDSTR_START,
         [ErrorMessage("Encode ledstr completed.")]
         ENCODE_LEDSTR_COMPLETED,
-        [ErrorMessage("Encode ledstr FAIL.")]
+        [ErrorMessage("Encode ledstr fail.")]
         ENCODE_LEDSTR_FAIL,
         [ErrorMessage("Encode MDB start: {0}.")]
         ENCODE_MDB_START,
         [ErrorMessage("Encode MDB completed: {0}.")]
         ENCODE_MDB_COMPLETED,
-        [ErrorMessage("Encode MDB FAIL: {0}.")]
+        [ErrorMessage("Encode MDB fail: {0}.")]
         ENCODE_MDB_FAIL,
         [ErrorMessage("Encode PIO start.")]
         ENCODE_PIO_START,
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Implicit numbering: reordering these members changes their numeric values.
         /// </summary>
-        [ErrorMessage("Encode PIO FAIL.")]
+        [ErrorMessage("Encode PIO fail.")]
         ENCODE_PIO_FAIL,
         /// <summary>
         /// Voice encoding completed
@@ -103,7 +103,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Voice encoding failed
         /// </summary>
-        [ErrorMessage("Encode voice FAIL: {0}.")]
+        [ErrorMessage("Encode voice fail: {0}.")]
         ENCODE_VOICE_FAIL,
         /// <summary>
         /// Musical instrument file encoding completed
@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Instrument file encoding failed
         /// </summary>
-        [ErrorMessage("Encode instrument FAIL: {0}.")]
+        [ErrorMessage("Encode instrument fail: {0}.")]
         ENCODE_INSTRUMENT_FAIL,
         /// <summary>
         /// VDX file encoding completed
@@ -158,7 +158,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// SPI flash file encoding failed
         /// </summary>
-        [ErrorMessage("Encode SPI FAIL.")]
+        [ErrorMessage("Encode SPI fail.")]
         ENCODE_SPI_FAIL,
         /// <summary>
         /// SPI flash file encoding started
@@ -173,7 +173,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// Touch key file encoding failed
         /// </summary>
-        [ErrorMessage("Encode touch FAIL.")]
+        [ErrorMessage("Encode touch fail.")]
         ENCODE_TOUCH_FAIL,
         /// <summary>
         /// Touch key file encoding started
@@ -188,7 +188,7 @@ namespace Quaneno.QCode.Compiler
         /// <summary>
         /// PWM file encoding failed
         /// </summary>
-        [ErrorMessage("Encode PWM FAIL.")]
+        [ErrorMessage("Encode PWM fail.")]
         ENCODE_PWM_FAIL,
         /// <summary>
         /// PWM file encoding is starting
@@ -206,19 +206,19 @@ namespace Quaneno.QCode.Compiler
         _13_COMPILE_CANCELLED,
         [ErrorMessage("14 compile failed.")]
         _14_COMPILE_FAILED,
-        [ErrorMessage("16 program OVER.")]
+        [ErrorMessage("16 program over.")]
         _16_PROGRAM_OVER,
-        [ErrorMessage("17 ROM OVER: {0}.")]
+        [ErrorMessage("17 ROM over: {0}.")]
         _17_ROM_OVER,
-        [ErrorMessage("18 output FILE IS opened.")]
+        [ErrorMessage("18 output file is opened.")]
         _18_OUTPUT_FILE_IS_OPENED,
         [ErrorMessage("19 system error: {0}.")]
         _19_SYSTEM_ERROR,
-        [ErrorMessage("Alloc register DONE.")]
+        [ErrorMessage("Alloc register done.")]
         ALLOC_REGISTER_DONE,
         [ErrorMessage("Allocate resource.")]
         ALLOCATE_RESOURCE,
-        [ErrorMessage("BIN FILE cannot access.")]
+        [ErrorMessage("Bin file cannot access.")]
         BIN_FILE_CANNOT_ACCESS,
         [ErrorMessage("Build complete.")]
         BuildComplete,
@@ -230,71 +230,71 @@ namespace Quaneno.QCode.Compiler
         CalculateRefCountTask_Executed,
         [ErrorMessage("Calculation of reference count.")]
         CalculationOfReferenceCount,
-        [ErrorMessage("Cannot OPEN audio BIN FILE.")]
+        [ErrorMessage("Cannot open audio bin file.")]
         CANNOT_OPEN_AUDIO_BIN_FILE,
-        [ErrorMessage("Cannot READ TPV.")]
+        [ErrorMessage("Cannot read tpv.")]
         CANNOT_READ_TPV,
         [ErrorMessage("Compile fail.")]
         Compile_Fail,
         [ErrorMessage("Create output file.")]
         CreateOutputFile,
-        [ErrorMessage("Creating VDX DONE: {0}.")]
+        [ErrorMessage("Creating VDX done: {0}.")]
         CREATING_VDX_DONE,
-        [ErrorMessage("Creating VDX FILE: {0}.")]
+        [ErrorMessage("Creating VDX file: {0}.")]
         CREATING_VDX_FILE,
         [ErrorMessage("Encoding data.")]
         EncodingData,
-        [ErrorMessage("END generate.")]
+        [ErrorMessage("End generate.")]
         END_GENERATE,
         [ErrorMessage("End encode vdx file fixed: {0}.")]
         EndEncodeVdxFileFixed,
-        [ErrorMessage("ERR analyze ROM.")]
+        [ErrorMessage("Err analyze ROM.")]
         ERR_ANALYZE_ROM,
-        [ErrorMessage("ERR ASM invoke error.")]
+        [ErrorMessage("Err ASM invoke error.")]
         ERR_ASM_INVOKE_ERROR,
-        [ErrorMessage("ERR expect smaller ROM.")]
+        [ErrorMessage("Err expect smaller ROM.")]
         ERR_EXPECT_SMALLER_ROM,
-        [ErrorMessage("ERR memory overload: {0}.")]
+        [ErrorMessage("Err memory overload: {0}.")]
         ERR_MEMORY_OVERLOAD,
-        [ErrorMessage("ERR MSG found.")]
+        [ErrorMessage("Err msg found.")]
         ERR_MSG_FOUND,
-        [ErrorMessage("ERR unknown: {0}.")]
+        [ErrorMessage("Err unknown: {0}.")]
         ERR_UNKNOWN,
         [ErrorMessage("Exec resolve reference.")]
         ExecResolveReference,
-        [ErrorMessage("FAIL AIO convert N: {0}.")]
+        [ErrorMessage("Fail AIO convert n: {0}.")]
         FAIL_AIO_CONVERT_N,
         [ErrorMessage("Info validateed.")]
         InfoValidateed,
         [ErrorMessage("Inner exception: {0}.")]
         INNER_EXCEPTION,
-        [ErrorMessage("LOG information calculating steps counters.")]
+        [ErrorMessage("Log information calculating steps counters.")]
         LOG_INFORMATION_CALCULATING_STEPS_COUNTERS,
-        [ErrorMessage("LOG information convert TO touch failed: {0}.")]
+        [ErrorMessage("Log information convert to touch failed: {0}.")]
         LOG_INFORMATION_CONVERT_TO_TOUCH_FAILED,
-        [ErrorMessage("LOG information converted touch BAK: {0}.")]
+        [ErrorMessage("Log information converted touch bak: {0}.")]
         LOG_INFORMATION_CONVERTED_TOUCH_BAK,
         [ErrorMessage("Log LOG_INFORMATION_CONVERTING_T9X: {0}.")]
         LOG_INFORMATION_CONVERTING_T9X,
         [ErrorMessage("Log context checking.")]
         LogContextChecking,
-        [ErrorMessage("LP MDB convert BEG: {0}.")]
+        [ErrorMessage("Lp MDB convert beg: {0}.")]
         LP_MDB_CONVERT_BEG,
-        [ErrorMessage("LP MDB convert END: {0}.")]
+        [ErrorMessage("Lp MDB convert end: {0}.")]
         LP_MDB_CONVERT_END,
-        [ErrorMessage("LP MDB convert FAL: {0}.")]
+        [ErrorMessage("Lp MDB convert fal: {0}.")]
         LP_MDB_CONVERT_FAL,
         [ErrorMessage("Make audio data.")]
         Make_Audio_Data,
         [ErrorMessage("Make audio data detail.")]
         Make_Audio_Data_Detail,
-        [ErrorMessage("Nyasm datarom OVER.")]
+        [ErrorMessage("Nyasm datarom over.")]
         NYASM_DATAROM_OVER,
         [ErrorMessage("Nyasm romover: {0}.")]
         NYASM_ROMOVER,
-        [ErrorMessage("OVER MAX program ROM.")]
+        [ErrorMessage("Over max program ROM.")]
         OVER_MAX_PROGRAM_ROM,
-        [ErrorMessage("OVER MAX ROM: {0}.")]
+        [ErrorMessage("Over max ROM: {0}.")]
         OVER_MAX_ROM,
         [ErrorMessage("Render succeeded.")]
         RENDER_SUCCEEDED,
@@ -302,9 +302,9 @@ namespace Quaneno.QCode.Compiler
         RenderCompleted,
         [ErrorMessage("Render start.")]
         RenderStart,
-        [ErrorMessage("ROM check program SIZE OVER.")]
+        [ErrorMessage("ROM check program size over.")]
         ROM_CHECK_PROGRAM_SIZE_OVER,
-        [ErrorMessage("ROM check ROM SIZE OVER: {0}.")]
+        [ErrorMessage("ROM check ROM size over: {0}.")]
         ROM_CHECK_ROM_SIZE_OVER,
         [ErrorMessage("Log SC1000: {0}.")]
         SC1000,
@@ -318,15 +318,15 @@ namespace Quaneno.QCode.Compiler
         STAGE5,
         [ErrorMessage("Start generate.")]
         START_GENERATE,
-        [ErrorMessage("Starting AIO convert N: {0}.")]
+        [ErrorMessage("Starting AIO convert n: {0}.")]
         STARTING_AIO_CONVERT_N,
-        [ErrorMessage("Success AIO convert N: {0}.")]
+        [ErrorMessage("Success AIO convert n: {0}.")]
         SUCCESS_AIO_CONVERT_N,
         [ErrorMessage("Log VALIDATED.")]
         VALIDATED,
         [ErrorMessage("Validating.")]
         Validating,
-        [ErrorMessage("VDX convert FAIL: {0}.")]
+        [ErrorMessage("VDX convert fail: {0}.")]
         VDX_CONVERT_FAIL,
         BUILD_CANCEL = BUILD_CANCELLED,
         BUILD_FAIL = BUILD_FAILED,

@@ -107,9 +107,9 @@ namespace Quaneno.QCode.Compiler
         ACTION_FRAME_RATE_SHOULD_BE_GT_THAN_4,
         [ErrorMessage("Action frame rate recommended.")]
         ActionFrameRateRecommended,
-        [ErrorMessage("AF NON standard.")]
+        [ErrorMessage("Af non standard.")]
         AF_NON_STANDARD,
-        [ErrorMessage("BODY X partial support: {0}.")]
+        [ErrorMessage("Body x partial support: {0}.")]
         BODY_X_PARTIAL_SUPPORT,
         [ErrorMessage("Encounter invalid pin when ir or package test enable.")]
         EncounterInvalidPinWhenIrOrPackageTestEnable,
@@ -133,7 +133,7 @@ namespace Quaneno.QCode.Compiler
         OptionNotEffectToShortPin,
         [ErrorMessage("Pa 0 1 pwon delay: {0}.")]
         Pa0_1_PwonDelay,
-        [ErrorMessage("Preliminary spec IC W: {0}.")]
+        [ErrorMessage("Preliminary spec IC w: {0}.")]
         PreliminarySpecIC_W,
         [ErrorMessage("Rate taking effect need to be 200 multiple.")]
         RateTakingEffectNeedToBe200Multiple,

@@ -211,6 +211,7 @@ namespace Quaneno.QCode.Compiler
         RegisterHL,
         RegisterId,
         REGISTERINDEX,
+        RegisterIndirect,
         RegisterOrVariable,
         RegisterPointer8,
         RegisterRef,

@@ -163,7 +163,7 @@ namespace Quaneno.SpiEncoder.Core.Collection
             {
                 // The resource prefix is the enum's full type name plus a trailing dot. Each enum
                 // member name is then looked up as a key under that prefix.
-                var messageCollection = new MessageCollection(MessageFactory.GetResourcesString(typeof(T).FullName + "."));
+                var messageCollection = new Globalization.MessageCollection(MessageFactory.GetResourcesString(typeof(T).FullName + "."));
                 messageCollection.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
 
                 // When there is no localized entry for the member, the enum description is used

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -35,38 +36,38 @@ namespace Quaneno.SpiEncoder.Core.Factory
                 case "Quaneno.SpiEncoder.Core.ChipSeries.":
                     return new Dictionary<string, string>
                     {
-                        {"en-US", Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_en_US},
-                        {"zh-CN", Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_zh_CN},
-                        {"zh-TW", Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_zh_TW}
+                        {"en-US", Properties.Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_en_US},
+                        {"zh-CN", Properties.Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_zh_CN},
+                        {"zh-TW", Properties.Resources.Quaneno_SpiEncoder_Core_ChipSeries_Message_zh_TW}
                     };
                 case "Quaneno.SpiEncoder.Core.SPIFlashSize.":
                     return new Dictionary<string, string>
                     {
-                        {"en-US", Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_en_US},
-                        {"zh-CN", Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_zh_CN},
-                        {"zh-TW", Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_zh_TW}
+                        {"en-US", Properties.Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_en_US},
+                        {"zh-CN", Properties.Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_zh_CN},
+                        {"zh-TW", Properties.Resources.Quaneno_SpiEncoder_Core_SPIFlashSize_Message_zh_TW}
                     };
                 case "Quaneno.SpiEncoder.Core.ItemType.":
                     return new Dictionary<string, string>
                     {
-                        {"en-US", Resources.Quaneno_SpiEncoder_Core_ItemType_Message_en_US},
-                        {"zh-CN", Resources.Quaneno_SpiEncoder_Core_ItemType_Message_zh_CN},
-                        {"zh-TW", Resources.Quaneno_SpiEncoder_Core_ItemType_Message_zh_TW}
+                        {"en-US", Properties.Resources.Quaneno_SpiEncoder_Core_ItemType_Message_en_US},
+                        {"zh-CN", Properties.Resources.Quaneno_SpiEncoder_Core_ItemType_Message_zh_CN},
+                        {"zh-TW", Properties.Resources.Quaneno_SpiEncoder_Core_ItemType_Message_zh_TW}
                     };
                 case "Quaneno.SpiEncoder.Core.Collection.ErrorCode.":
                     return new Dictionary<string, string>
                     {
-                        {"en-US", Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_en_US},
-                        {"zh-CN", Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_zh_CN},
-                        {"zh-TW", Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_zh_TW}
+                        {"en-US", Properties.Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_en_US},
+                        {"zh-CN", Properties.Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_zh_CN},
+                        {"zh-TW", Properties.Resources.Quaneno_SpiEncoder_Core_Collection_ErrorCode_Message_zh_TW}
                     };
 
                 case "Quaneno.SpiEncoder.Core.ExportTypes.":
                     return new Dictionary<string, string>
                     {
-                        {"en-US", Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_en_US},
-                        {"zh-CN", Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_zh_CN},
-                        {"zh-TW", Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_zh_TW}
+                        {"en-US", Properties.Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_en_US},
+                        {"zh-CN", Properties.Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_zh_CN},
+                        {"zh-TW", Properties.Resources.Quaneno_SpiEncoder_Core_ExportTypes_Message_zh_TW}
                     };
 
                 default:

@@ -768,10 +768,10 @@ namespace Quaneno.SpiEncoder.Core.Rules
 
             interpolation.List.Sort(new InterpolationComparer(series, chipSeries));
 
-            // The default body prefers X4 and every other body prefers X16. The value is changed
+            // The default body prefers 4 and every other body prefers 16. The value is changed
             // only when that preference is in the allowed list. Otherwise the current value is
             // kept, even if it was removed.
-            var value1 = body == OptionFactory.NX1_DEFAULT_BODY ? InterpolationTypes.X4 : InterpolationTypes.X16;
+            var value1 = body == OptionFactory.NX1_DEFAULT_BODY ? InterpolationTypes.Four : InterpolationTypes.Sixteen;
 
             if (interpolation.List.Count != 0 && list.Contains(value1) && interpolation.Value != value1)
             {

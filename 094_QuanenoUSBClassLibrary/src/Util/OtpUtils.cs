@@ -19,7 +19,7 @@ namespace Quaneno.USBClassLibrary.Util
         /// for 1,000,000 / (c / 8 * 0.16666) Hz, so the same conversion turns a frequency into a
         /// counter and a counter into a frequency.
         /// </summary>
-        public static int CalcTrimCounter(double value)
+        public static int CalcTrimCounter(this double value)
         {
             if (value <= 0)
             {

@@ -15,12 +15,6 @@ namespace Quaneno.Action.Core
     /// <summary>
     /// 立方曲線
     /// </summary>
-    CubicSpline,
-
-    // The other names callers use: a regular node, and the assistant nodes that shape a curve
-    // between two regular ones.
-    Regular = General,
-    NormalNode = General,
-    Assistant = CubicSpline
+    CubicSpline      
   }
 }

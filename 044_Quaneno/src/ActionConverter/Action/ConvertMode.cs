@@ -18,12 +18,6 @@ namespace Quaneno.ActionConverter.Action
     /// 斜率
     /// </summary>
     [Description("Slope")]
-    Slope,
-
-    // The other names callers use: sampling at a fixed period (PWM), or slope segments.
-    [Description("Sample")]
-    PWM = Sample,
-    [Description("Slope")]
-    Segmentation = Slope
+    Slope
   }
 }

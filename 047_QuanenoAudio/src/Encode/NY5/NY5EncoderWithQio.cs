@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Audio.Core;
+using Quaneno.Audio.Encode.Util;
 using Quaneno.Core;
 
 namespace Quaneno.Audio.Encode.NY5

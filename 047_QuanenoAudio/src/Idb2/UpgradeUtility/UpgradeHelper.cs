@@ -25,5 +25,13 @@ namespace Quaneno.Audio.Idb2.UpgradeUtility
 
             starter.Upgrade();
         }
+
+        /// <summary>
+        /// The same upgrade for the serialized bank model of InstrumentDataBase.
+        /// </summary>
+        public static void Upgrade(MetaData.IdbMetaData metaData, Version latestVersion)
+        {
+            IdbMetaDataUpgrader.Upgrade(metaData, latestVersion);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.Model
@@ -17,6 +18,22 @@ namespace Quaneno.QCode.Compiler.Model
         public void addRow(Operand[] row)
         {
             this.Data.Add(row);
+        }
+
+        /// <summary>
+        /// Number of rows.
+        /// </summary>
+        public int Row
+        {
+            get { return this.Data.Count; }
+        }
+
+        /// <summary>
+        /// Number of values in a row; with rows of unequal length, the longest.
+        /// </summary>
+        public int Col
+        {
+            get { return this.Data.Count == 0 ? 0 : this.Data.Max(o => o.Length); }
         }
 
         public int RefCount { get; private set; }

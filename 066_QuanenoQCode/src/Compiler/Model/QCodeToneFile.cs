@@ -34,5 +34,17 @@ namespace Quaneno.QCode.Compiler.Model
         /// Instruments that the music uses.
         /// </summary>
         public List<IQCodeInstrumentFile> InstrumentList { get; } = new List<IQCodeInstrumentFile>();
+
+        public int RefCount { get; private set; }
+
+        public void AddRefCount()
+        {
+            this.RefCount += 1;
+        }
+
+        public void Accept(IQCodeModelVisitor visitor)
+        {
+            visitor.VisitToneFile(this);
+        }
     }
 }

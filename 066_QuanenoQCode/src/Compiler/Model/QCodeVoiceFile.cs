@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.Model
@@ -61,6 +62,11 @@ namespace Quaneno.QCode.Compiler.Model
             get { return this.Split != null && this.Split.Value; }
         }
 
+        /// <summary>
+        /// The parts of a split file, in order, once it is converted.
+        /// </summary>
+        public List<VoiceSplitPart> SplitList { get; } = new List<VoiceSplitPart>();
+
         public BooleanModel EnableMarks { get; set; }
 
         public BooleanModel EnableLoop { get; set; }
@@ -109,6 +115,16 @@ namespace Quaneno.QCode.Compiler.Model
     internal class QCodeTelrevanFile : QCodeVoiceFile
     {
         public QCodeTelrevanFile(string label, NameModel fileName) : base(label, fileName) { }
+
+        /// <summary>
+        /// Number of QIO channels (sync tracks) the file carries.
+        /// </summary>
+        public int QioChannelCount { get; set; }
+
+        /// <summary>
+        /// The highest mark number in the file.
+        /// </summary>
+        public int MaxMarkNumber { get; set; }
 
         public override QCodeVoiceFileType FileType { get { return QCodeVoiceFileType.TELREVAN; } }
 

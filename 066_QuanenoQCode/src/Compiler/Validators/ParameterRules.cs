@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Compiler.Validators
         /// <summary>
         /// Starts an OR rule whose first alternative is the chain the given rule belongs to.
         /// </summary>
-        public static IParameterCheckRule Or(IParameterCheckRule rule)
+        public static IParameterCheckRule Or(this IParameterCheckRule rule)
         {
             var head = Head(rule);
             var or = new ParameterOrCheckRule();

@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Syntax.Transform
             }
         }
 
-        bool IMarkStateRenameAlgorithm.TryGetNewName(string name, out string newName)
+        public bool TryGetNewName(string name, out string newName)
         {
             return nameMap.TryGetValue(name.ToLower(), out newName);
         }

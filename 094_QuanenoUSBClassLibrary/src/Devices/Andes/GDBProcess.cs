@@ -31,11 +31,11 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
         /// GDB print that line for the old link.
         /// </summary>
         private int _skipTargetErrorCount = 0;
-        public Action ConnectionLost { get; set; }
+        public System.Action ConnectionLost { get; set; }
 
-        public Action ResetDevice { get; set; }
+        public System.Action ResetDevice { get; set; }
 
-        public Action RestartDebugger { get; set; }
+        public System.Action RestartDebugger { get; set; }
 
         /// <summary>
         /// 建立 Bash 程序
@@ -120,8 +120,8 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
 
         private GDBParserUtile ParserManager { get; set; }
 
-        public event Action OnPause;
-        public event Action OnRun;
+        public event System.Action OnPause;
+        public event System.Action OnRun;
         /// <summary>
         /// 啟動GDB Server
         /// </summary>

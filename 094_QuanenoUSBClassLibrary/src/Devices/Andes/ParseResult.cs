@@ -32,7 +32,7 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
             }
         }
 
-        public event Action OnBreakpointHit;
+        public event System.Action OnBreakpointHit;
 
         public void BreakpointHit()
         {

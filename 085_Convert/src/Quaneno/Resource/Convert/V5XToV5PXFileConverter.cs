@@ -44,7 +44,7 @@ namespace Quaneno.Resource.Convert
 				var v5xResult = VoiceEncodeManager.Encode(new IxbeZoEncodingConfigure(
 					wavPath, File.FileInfo.Factor, false, false, NoiseFilterEqOptimizerType.NY, true, OtputStreamProvider,
 					default(CancellationToken), new QioConfigure(false, null, null, false, null, null)));
-				return v5xResult.Code == EncodingResultCode.Succeed;
+				return v5xResult.Code == EncodingResultCode.OK;
 			}
 			catch
 			{

@@ -457,7 +457,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             }
             //Byte 40: eeprom size
             configData[0x28] = 0;
-            if (config.BinFile != null && BinFileUtility.SupportEEPROMIcBody(config.BinFile))
+            if (config.BinFile != null && Bin.Utils.BinFileUtility.SupportEEPROMIcBody(config.BinFile))
             {
                 if (MaskRomManager.GetBody(config.Chip.Id.GetDescription()) is NY8MaskRom nY8MaskRom && nY8MaskRom.EEPROMSizeInByte != 0)
                 {

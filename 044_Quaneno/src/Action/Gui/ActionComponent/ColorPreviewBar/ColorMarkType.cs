@@ -13,8 +13,6 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
     /// </summary>
     NoChange,
     GradualChange,
-    OnRoute,
-    // The other name callers use for the gradual change of a new first mark.
-    TriangleDown = GradualChange
+    OnRoute
   }
 }
