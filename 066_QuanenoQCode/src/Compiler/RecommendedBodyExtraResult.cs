@@ -8,5 +8,10 @@ namespace Quaneno.QCode.Compiler
     public class RecommendedBodyExtraResult : IRecommendedBodyResult
     {
         public IMaskRom Body { get; set; }
+
+        public string Text
+        {
+            get { return this.Body == null ? string.Empty : string.Format("Recommended body: {0}", this.Body.Id); }
+        }
     }
 }

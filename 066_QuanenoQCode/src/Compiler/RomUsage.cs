@@ -8,6 +8,15 @@ namespace Quaneno.QCode.Compiler
     /// </summary>
     public class RomUsage : IRomUsage
     {
+        /// <summary>
+        /// Names of the report entries for the kinds of resources.
+        /// </summary>
+        public const string DisplayNameVoice = "Voice";
+        public const string DisplayNameMelody = "Melody";
+        public const string DisplayNameInstrument = "Instrument";
+        public const string DisplayNameAction = "Action";
+        public const string DisplayNamePio = "PIO";
+
         private readonly List<IRomUsage> details = new List<IRomUsage>();
 
         public String DisplayName { get; set; }
@@ -81,6 +90,29 @@ namespace Quaneno.QCode.Compiler
         public IEnumerable<IRomUsage> UsageDetails
         {
             get { return this.details; }
+        }
+
+        /// <summary>
+        /// The totals and one line for each entry, the nested ones indented.
+        /// </summary>
+        public string Text
+        {
+            get
+            {
+                var sb = new System.Text.StringBuilder();
+                sb.AppendLine("ROM Usage:");
+                sb.AppendLine(string.Format("Program: {0} / {1} words", this.ProgramRomSizeInWord, this.MaxProgramRomSizeInWord));
+                sb.AppendLine(string.Format("Total: {0} / {1} words", this.TotalRomSizeInWord, this.MaxRomSizeInWord));
+                foreach (var usage in this.details)
+                {
+                    sb.AppendLine(usage.Text);
+                    foreach (var detail in usage.DetailUsages)
+                    {
+                        sb.AppendLine("  " + detail.Text);
+                    }
+                }
+                return sb.ToString();
+            }
         }
 
         public void SetRomSizeInWord(int dataRomSizeInWord, int programRomSizeInWord, int maxProgramRomSizeInWord, int maxRomSizeInWord)

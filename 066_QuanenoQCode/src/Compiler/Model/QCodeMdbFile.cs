@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
+using Quaneno.MIDIConverter.Core;
 
 namespace Quaneno.QCode.Compiler.Model
 {
@@ -76,6 +77,16 @@ namespace Quaneno.QCode.Compiler.Model
         {
             return this.drums.Contains(number);
         }
+
+        public IEnumerable<int> Drums
+        {
+            get { return this.drums; }
+        }
+
+        /// <summary>
+        /// The result of converting the database, kept for the building result.
+        /// </summary>
+        public IMidiConvertFullResult ConvertResult { get; set; }
     }
 
     /// <summary>
@@ -111,6 +122,11 @@ namespace Quaneno.QCode.Compiler.Model
         public int RegisterPlayIndex { get; set; }
 
         public bool UseAdsr { get; set; }
+
+        public QCodeMd2FileEntry Clone()
+        {
+            return (QCodeMd2FileEntry)this.MemberwiseClone();
+        }
     }
 
     /// <summary>
