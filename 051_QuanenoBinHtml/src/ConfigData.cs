@@ -1,4 +1,5 @@
 using Quaneno.Bin.Core.Options;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 using Quaneno.Bin.Html.Config.details;
 using Quaneno.Bin.Html.Factories;
 using Quaneno.Core;

@@ -17,7 +17,7 @@ namespace Quaneno.Bin.Html
                                   string? prepare,
                                   string? fileName = null,
                                   double frequency = 0.0,
-                                  Core.Options.TrimOffset trimOffset = Core.Options.TrimOffset.Normal,
+                                  Core.Options.TrimOffset trimOffset = Core.Options.TrimOffset.NoChange,
                                   OtpId? otpId = null,
                                   Tools.ToolId specifyToolFormat = Tools.ToolId.None,
                                   Core.Options.CurrentType? nx1ef_HaltModeCurrent = null,

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Reader;
 using Quaneno.Core;
 using Quaneno.Tools;
 using System.Linq;

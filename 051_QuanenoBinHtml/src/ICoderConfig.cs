@@ -1,5 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 using Quaneno.Core;
 using Quaneno.Tools;
 

@@ -19,7 +19,7 @@ namespace Quaneno.Bin.Html
                                  string? prepare,
                                  string? fileName = null,
                                  double frequency = 0.0,
-                                 Core.Options.TrimOffset trimOffset = Core.Options.TrimOffset.Normal,
+                                 Core.Options.TrimOffset trimOffset = Core.Options.TrimOffset.NoChange,
                                  OtpId? otpId = null,
                                  Core.Options.CurrentType? nx1ef_HaltModeCurrent = null,
                                  bool? protect = null)

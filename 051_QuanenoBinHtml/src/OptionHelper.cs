@@ -7,7 +7,7 @@ namespace Quaneno.Bin.Html
     /// 選項結果
     /// </summary>
     /// <typeparam name="TOptionType">資料型別</typeparam>
-    internal class Result<TOptionType> : Factories.ITypeResult<TOptionType>, Factories.IResult
+    internal class Result<TOptionType> : ITypeResult<TOptionType>
     {
         /// <summary>
         /// The constructor does not check this reference for null, so the null checks below cover
@@ -63,7 +63,7 @@ namespace Quaneno.Bin.Html
     /// <summary>
     /// 選項類型結果
     /// </summary>
-    internal class TypeResult<T> : Factories.ITypeResult<T>, Factories.IResult
+    internal class TypeResult<T> : ITypeResult<T>
     {
         private readonly int _num;
 

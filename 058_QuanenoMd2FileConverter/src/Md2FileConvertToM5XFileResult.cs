@@ -9,7 +9,7 @@ namespace Quaneno.Md2FileConverter
     /// Summary of one conversion run: collected errors and warnings, the converted files with their
     /// facts aggregated across files, the shared patch table and the names of exported files.
     /// </summary>
-    public class Md2FileConvertToM5XFileResult : IMd2FileConvertedInfoProvider
+    public class Md2FileConvertToM5XFileResult : IMd2FileConvertToM5XFileResult
     {
         private readonly List<Md2ConverterError> errors = new List<Md2ConverterError>();
         public IList<Md2ConverterError> Errors

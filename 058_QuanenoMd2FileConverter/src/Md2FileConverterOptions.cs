@@ -31,9 +31,32 @@ namespace Quaneno.Md2FileConverter
             });
         }
 
-        public IOutputStreamProvider OutputStreamProvider { get; }
-        internal bool Check { get; }
-        public bool Listing { get; }
+        /// <summary>
+        /// Options whose output goes to the folder set in OutputPath.
+        /// </summary>
+        public Md2FileConverterOptions()
+            : this(null)
+        {
+        }
+
+        private string _outputPath;
+
+        /// <summary>
+        /// The output folder; setting it writes the output files under that folder.
+        /// </summary>
+        public string OutputPath
+        {
+            get { return _outputPath; }
+            set
+            {
+                _outputPath = value;
+                OutputStreamProvider = new FileOutputStreamProvider(value);
+            }
+        }
+
+        public IOutputStreamProvider OutputStreamProvider { get; private set; }
+        public bool Check { get; set; }
+        public bool Listing { get; set; }
         public event EventHandler<ProgressChangedEventArgs> ProgressChange;
         internal RelayProgressHandler TotalProgress { get; }
         private CancellationTokenSource CancellationTokenSource { get; }

@@ -7,7 +7,6 @@ using System.IO;
 using Quaneno.Action;
 using Quaneno.QFile;
 using Quaneno.Core;
-using Quaneno.Action.Convert;
 
 namespace Quaneno.SpiEncoder.Core
 {

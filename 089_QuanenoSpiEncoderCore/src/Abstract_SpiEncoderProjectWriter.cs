@@ -395,7 +395,7 @@ namespace Quaneno.SpiEncoder.Core
             catch { }
         }
         
-        protected void WriterAttribute(XmlElement document, string name, string text)
+        protected static void WriterAttribute(XmlElement document, string name, string text)
         {
             if (document == null)
                 return;

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Action.Core;
-using Quaneno.Bin.Core.ActionTime;
 using Quaneno.SpiEncoder.Core.Factory;
 using System;
 using System.Collections.Generic;

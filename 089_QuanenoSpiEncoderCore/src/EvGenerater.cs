@@ -1,11 +1,7 @@
-using Quaneno.Audio.Converter;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Enumerations;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.SpiEncoder.Core.Factory;
-using Quaneno.SpiEncoder.Core.Linker;
-using Quaneno.SpiEncoder.Core.NX1.Converter;
 using Quaneno.SpiEncoder.Core.NX1.SPIFlash.AES;
 using System;
 using System.Collections.Generic;

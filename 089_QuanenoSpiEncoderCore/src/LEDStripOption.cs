@@ -15,8 +15,8 @@ namespace Quaneno.SpiEncoder.Core
             LEDStripConfig.Value = string.Empty;
             SingleString = new SingleStringEncodingConfigure(ActionEncodingColorOrder.RGB);
             SyncPlay = new SyncPlayEncodingConfigure(ActionEncodingColorOrder.RGB, null, null);
-            ScrollingText = new ScrollingTextEncodingConfigure(ActionEncodingColorOrder.RGB, MatrixFormat.WS2812, 8, 8, 8, null, MatrixRotate.Rotate0);
-            POVPendulum = new POVPendulumEncodingConfigure(ActionEncodingColorOrder.RGB, 0x01, 0x61, 0x01, PendulumPolarity.Negative, null, Sequence.Second);
+            ScrollingText = new ScrollingTextEncodingConfigure(ActionEncodingColorOrder.RGB, MatrixFormat.Type1, 8, 8, 8, null, MatrixRotate.Zero);
+            POVPendulum = new POVPendulumEncodingConfigure(ActionEncodingColorOrder.RGB, 0x01, 0x61, 0x01, PendulumPolarity.Negative, null, Sequence.Normal);
         }
 
         public BaseOption<string> LEDStripConfig { get; } = new BaseOption<string>(string.Empty, false);
@@ -25,8 +25,8 @@ namespace Quaneno.SpiEncoder.Core
 
         public SyncPlayEncodingConfigure SyncPlay { get; set; } = new SyncPlayEncodingConfigure(ActionEncodingColorOrder.RGB, null, null);
 
-        public ScrollingTextEncodingConfigure ScrollingText { get; set; } = new ScrollingTextEncodingConfigure(ActionEncodingColorOrder.RGB, MatrixFormat.WS2812, 8, 8, 8, null, MatrixRotate.Rotate0);
+        public ScrollingTextEncodingConfigure ScrollingText { get; set; } = new ScrollingTextEncodingConfigure(ActionEncodingColorOrder.RGB, MatrixFormat.Type1, 8, 8, 8, null, MatrixRotate.Zero);
 
-        public POVPendulumEncodingConfigure POVPendulum { get; set; } = new POVPendulumEncodingConfigure(ActionEncodingColorOrder.RGB, 0x01, 0x61, 0x01, PendulumPolarity.Negative, null, Sequence.Second);
+        public POVPendulumEncodingConfigure POVPendulum { get; set; } = new POVPendulumEncodingConfigure(ActionEncodingColorOrder.RGB, 0x01, 0x61, 0x01, PendulumPolarity.Negative, null, Sequence.Normal);
     }
 }

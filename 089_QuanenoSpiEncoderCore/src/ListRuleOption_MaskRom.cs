@@ -13,7 +13,7 @@ namespace Quaneno.SpiEncoder.Core
 
     public sealed class ListRuleOption_MaskRomBody : ListRuleOption<MaskRomId>
     {
-        internal ListRuleOption_MaskRomBody(MaskRomId value, Core.ChipSeries chipSeries, bool enabled, RulesTable rule)
+        internal ListRuleOption_MaskRomBody(MaskRomId value, ChipSeries chipSeries, bool enabled, RulesTable rule)
             : base(value, enabled, chipSeries, ItemType.DemoBody, rule)
         {
         }

@@ -7,20 +7,13 @@ using Quaneno.Audio;
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Functions;
 using Quaneno.Core;
-using Quaneno.Core.Interfaces;
-using Quaneno.MIDIConverter.Interfaces;
-using Quaneno.QFile.Extensions;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.Tools;
 using System.IO;
 using System.Xml;
-using Quaneno.MIDIConverter.Extensions;
-using Quaneno.QFile.Format;
-using Quaneno.Core.Extensions;
 using Quaneno.SpiEncoder.Core.Properties;
 
 namespace Quaneno.SpiEncoder.Core
@@ -770,7 +763,7 @@ namespace Quaneno.SpiEncoder.Core
 				// Sections are capped at Max; further nodes are dropped.
 				if (Project.UserDefinedSection.Max > Project.UserDefinedSection.Items.Count)
 				{
-					Project.AddUserDefinedSection();
+					Project.AddUserDefinedSection(null);
 				}
 				else
 				{
@@ -908,7 +901,7 @@ namespace Quaneno.SpiEncoder.Core
 				{
 					if (Project.CyberonVoiceRecognitionSection.Max > Project.CyberonVoiceRecognitionSection.Items.Count)
 					{
-						Project.AddCyberonVoiceRecognitionSection();
+						Project.AddCyberonVoiceRecognitionSection(null);
 					}
 					else
 					{
@@ -1578,7 +1571,7 @@ namespace Quaneno.SpiEncoder.Core
 					if (((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule) && sectionIsSongFileNull != null && resourceActionSectionDatas.Count > i)
 					{
 						sectionIsSongFileNull.ModifyActionSourceData(resourceActionSectionDatas[i].Item2
-							.Select(item => new DefaultChannel { Label = item.Item1 }).Cast<IChannel>().ToList(), 80);
+							.Select(item => new DefaultChannel { Label = item.Item1 }).Cast<IChannel>().ToList(), 80, (int)Project.ActionSection.TimeBase.Value / 1000.0);
 					}
 
 					while (!isDone)

@@ -15,10 +15,9 @@ using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Tools.QCode;
 using Quaneno.Bin.Html;
-using Quaneno.QFile.QCode;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
-using Quaneno.Core.Resource;
+using MessageFactory = Quaneno.SpiEncoder.Core.Factory.MessageFactory;
 
 namespace Quaneno.SpiEncoder.Core
 {
@@ -861,14 +860,14 @@ namespace Quaneno.SpiEncoder.Core
         ///<returns>VALRATRA 專用的固定資料。</returns>
         private static AbstractNY7BinFileConstant GetConstant(Quaneno.Core.ChipSeries chipSeries, AbstractBinFileGenerater binFileGenerater)
         {
-            // VALRATRA chip values with the AA or BA body flags choose their own constants; every other
-            // value uses the CA constants.
+            // The NY7A and NY7B chips choose their own constants; every other value uses the CA
+            // constants.
             switch (chipSeries)
             {
-                case Quaneno.Core.ChipSeries.VALRATRA | (Quaneno.Core.ChipSeries)NY7BodyChipId.NY7AA:
+                case Quaneno.Core.ChipSeries.NY7A:
                     return new NY7AABinFileConstant(binFileGenerater);
 
-                case Quaneno.Core.ChipSeries.VALRATRA | (Quaneno.Core.ChipSeries)NY7BodyChipId.NY7BA:
+                case Quaneno.Core.ChipSeries.NY7B:
                     return new NY7BABinFileConstant(binFileGenerater);
 
                 default:

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.SpiEncoder.Core.Extensions;
 using Quaneno.SpiEncoder.Core.Rules;
 using System;
 using System.Collections.ObjectModel;

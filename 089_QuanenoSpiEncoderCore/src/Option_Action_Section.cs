@@ -1,10 +1,8 @@
 using Quaneno.Core;
-using Quaneno.SpiEncoder.Core.Project;
 using Quaneno.SpiEncoder.Core.Rules;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.SpiEncoder.Core.Extensions;
 using Quaneno.Action;
 
 namespace Quaneno.SpiEncoder.Core

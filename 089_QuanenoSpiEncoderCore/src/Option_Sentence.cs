@@ -2,8 +2,6 @@ using Quaneno.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Rules;
-using Quaneno.SpiEncoder.Core.Serialization;
-using Quaneno.SpiEncoder.Core.Serialization.Attributes;
 
 namespace Quaneno.SpiEncoder.Core
 {

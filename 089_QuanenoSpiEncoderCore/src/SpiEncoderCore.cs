@@ -1,14 +1,6 @@
-using Quaneno.Audio.RythmMachine.Format;
 using Quaneno.Core;
-using Quaneno.MIDIConverter.Class;
-using Quaneno.MIDIConverter.FormatFactory;
 using Quaneno.SpiEncoder.Core.Collection;
-using Quaneno.SpiEncoder.Core.IC;
-using Quaneno.SpiEncoder.Core.FormatFactory;
-using Quaneno.SpiEncoder.Core.Option;
 using Quaneno.Tools;
-using Quaneno.SpiEncoder.ChipProject;
-using Quaneno.SpiEncoder.Core.DefaultDefinition;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;

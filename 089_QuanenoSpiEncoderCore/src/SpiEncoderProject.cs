@@ -1,10 +1,5 @@
 using Quaneno.Action.Core;
 using Quaneno.Core;
-using Quaneno.Core.Audio;
-using Quaneno.Core.Audio.Internal;
-using Quaneno.NX1.SPIFlash.AES;
-using Quaneno.Signal.MIDIConverter;
-using Quaneno.Signal.Tone;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Core;

@@ -1,7 +1,4 @@
-using Quaneno.SpiEncoder.Core.BasicValueProvider;
 using Quaneno.SpiEncoder.Core.Rules;
-using Quaneno.SpiEncoder.Core.Serialization;
-using Quaneno.SpiEncoder.Core.Serialization.Attributes;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

@@ -7,11 +7,9 @@ using Quaneno.Audio.Decode;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
-using Quaneno.SpiEncoder.Core.BasicValueProvider;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Rules;
-using Quaneno.SpiEncoder.Core.Serialization;
 using System.ComponentModel;
 using System.Threading;
 using System.IO;
@@ -353,7 +351,7 @@ namespace Quaneno.SpiEncoder.Core
                 encodingConfigure.ProgressChange += OnProgressChange;
                 // Cancellation is carried inside the configure object built above.
                 var result = (SPIEncodingResult)VoiceEncodeManager.Encode(encodingConfigure);
-                if (result.Code != EncodingResultCode.Success)
+                if (result.Code != EncodingResultCode.OK)
                 {
                     // Any non-success result becomes an exception; Record is left unchanged, so
                     // NeedReEncode stays true.

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.CompileReport;
 using Quaneno.SpiEncoder.Domain.Detail;
 using Quaneno.Tools;
 using System;

@@ -170,10 +170,10 @@ namespace Quaneno.USBClassLibrary
                             xipReader.BaseStream.Position = SPI_FLASH_OPTION_FLAG_ADDRESS;
                             var optionFlag = xipReader.ReadByte();
                             // Option flag layout as used here: bit 0 enables the fields, bits 1-2
-                            // and bits 3-4 each hold a DataBusType.
+                            // and bits 3-4 each hold an SpiAccessMode.
                             if ((optionFlag & 0x01) == 1)
                             {
-                                if (((optionFlag >> 1) & 3) == (byte)DataBusType.Quad || ((optionFlag >> 3) & 3) == (byte)DataBusType.Quad)
+                                if (((optionFlag >> 1) & 3) == (byte)SpiAccessMode.Quad || ((optionFlag >> 3) & 3) == (byte)SpiAccessMode.Quad)
                                 {
                                     binBlockFlag |= SPIFlashBlockType.Data;
                                 }
@@ -224,7 +224,7 @@ namespace Quaneno.USBClassLibrary
                             }
                             if ((optionFlag & 0x01) == 1)
                             {
-                                if (((optionFlag >> 1) & 3) == (byte)DataBusType.Quad || ((optionFlag >> 3) & 3) == (byte)DataBusType.Quad)
+                                if (((optionFlag >> 1) & 3) == (byte)SpiAccessMode.Quad || ((optionFlag >> 3) & 3) == (byte)SpiAccessMode.Quad)
                                 {
                                     binBlockFlag |= SPIFlashBlockType.Data;
                                 }

@@ -545,7 +545,7 @@ namespace Quaneno.USBClassLibrary
             byte[] customEndHighBytes = new byte[8];
             byte[] customEndLowBytes = new byte[8];
             byte[] customAddressBytes = new byte[64];
-            RollingCodeConfig rollingCodeConfig = downloadConfig.RollingCodeConfig;
+            ConfigRollingCode rollingCodeConfig = downloadConfig.RollingCodeConfig;
             if (rollingCodeConfig.Enable)
             {
                 // int.MinValue sets bit 31 as the enable flag and the step value takes bits 0 to

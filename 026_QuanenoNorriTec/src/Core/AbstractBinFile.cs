@@ -3,7 +3,6 @@ using System.IO;
 using Quaneno.ActionConverter;
 using Quaneno.ActionConverter.Action;
 using Quaneno.NorriTec.Generator;
-using Quaneno.Tools.Converter;
 
 namespace Quaneno.NorriTec.Core
 {
@@ -11,7 +10,7 @@ namespace Quaneno.NorriTec.Core
     /// Base converter from project file to ROM binary: load, then write, collecting warnings and
     /// errors along the way.
     /// </summary>
-    public abstract class AbstractBinFile : IBinFile
+    public abstract class AbstractBinFile : IConverter
     {
         protected bool encrypt = true;
         protected string currentFilePath = string.Empty;

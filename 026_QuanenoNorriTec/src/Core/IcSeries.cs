@@ -18,8 +18,18 @@ namespace Quaneno.NorriTec.Core
         NY1B207A = 9,
         NY1C007A = 10,
         /// <summary>
-        /// EV comes last and is not one of the NY1 part names.
+        /// EV is not one of the NY1 part names.
         /// </summary>
         EV = 11,
+        /// <summary>
+        /// Chips the option, sentence and bin code also tests for, and a name for no chip.
+        /// </summary>
+        NY6100 = 12,
+        NY1P047A = 13,
+        NY1A104B = 14,
+        NY1B211A = 15,
+        ICSD = 16,
+        ANA = 17,
+        Unknown = 18,
     }
 }

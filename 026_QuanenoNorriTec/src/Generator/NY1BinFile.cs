@@ -251,11 +251,11 @@ namespace Quaneno.NorriTec.Generator
                             totalSteps += sentence.Steps.Count;
                             foreach (var step in sentence.Steps)
                             {
-                                binFile.Sentences[Bin.Core.Options.StepTableType.OKY].Add(GetStep(chipSeries, step, System.Convert.ToInt32(sentence.Name)));
+                                binFile.Sentences[Bin.Core.Options.StepTableType.OKY1].Add(GetStep(chipSeries, step, System.Convert.ToInt32(sentence.Name)));
                             }
                         }
 
-                        binFile.Range[Bin.Core.Options.StepTableType.OKY] = System.Convert.ToInt32(pin.SentenceGroup[0].EndSentenceName) - 1;
+                        binFile.Range[Bin.Core.Options.StepTableType.OKY1] = System.Convert.ToInt32(pin.SentenceGroup[0].EndSentenceName) - 1;
 
                         if (pin.SentenceGroup.Count <= 1)
                         {
@@ -267,11 +267,11 @@ namespace Quaneno.NorriTec.Generator
                             totalSteps += sentence.Steps.Count;
                             foreach (var step in sentence.Steps)
                             {
-                                binFile.Sentences_2nd[Bin.Core.Options.StepTableType.OKY].Add(GetStep(chipSeries, step, System.Convert.ToInt32(sentence.Name)));
+                                binFile.Sentences_2nd[Bin.Core.Options.StepTableType.OKY1].Add(GetStep(chipSeries, step, System.Convert.ToInt32(sentence.Name)));
                             }
                         }
 
-                        binFile.Range_2nd[Bin.Core.Options.StepTableType.OKY] = System.Convert.ToInt32(pin.SentenceGroup[1].EndSentenceName) - 1;
+                        binFile.Range_2nd[Bin.Core.Options.StepTableType.OKY1] = System.Convert.ToInt32(pin.SentenceGroup[1].EndSentenceName) - 1;
                         break;
                     case "POP":
                         binFile.POP_Sentence.Range = System.Convert.ToInt32(pin.SentenceGroup[0].EndSentenceName) - 1;

@@ -55,7 +55,7 @@ namespace Quaneno.NorriTec.Generator
                 ((NY1Converter)converter).OutputDirectoryPath = OutputListFileDirectory;
             }
 
-            ConvertResult resultSet = ((NY1Converter)converter).Convert(this.section, out data);
+            ConverterResult resultSet = ((NY1Converter)converter).Convert(this.section, out data);
             if (resultSet.Result == ConverterResults.Failed)
             {
                 return false;

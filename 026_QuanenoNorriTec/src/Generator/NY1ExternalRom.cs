@@ -4,7 +4,7 @@ namespace Quaneno.NorriTec.Generator {
     using System.Windows.Forms;
     using Quaneno.Action.Core;
     using Quaneno.NorriTec.Core;
-    using Quaneno.NorriTec.Core.ChipSpecification;
+    using static Quaneno.NorriTec.Core.ChipSpecification;
 
     /// <summary>
     /// Writes the header of the external ROM binary: an 8-byte ID, a 12-byte chip name, a 6-byte

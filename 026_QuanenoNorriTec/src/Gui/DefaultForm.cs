@@ -187,7 +187,7 @@ namespace Quaneno.NorriTec.Gui
                             // The end is capped at the section length, so a start typed beyond a
                             // mute section's end cannot push the end past that section.
                             if (changedVaule > currentSec.Length)//对于mute段 显示的结束时间要最大设到sec.length；
-                                changedVaule = currentSec.Length;
+                                changedVaule = (float)currentSec.Length;
 
                             end.Text = ChipSpecification.GetRoundValue(changedVaule).ToString("N0");
 
@@ -222,7 +222,7 @@ namespace Quaneno.NorriTec.Gui
                             // length of 2000 and a typed end of 5000, the end becomes 2000.
                             Quaneno.Action.Core.ISection currentSec = ProjectServices.GetSection((TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.SectionName);
                             if (changedVaule > currentSec.Length)//对于mute段 显示的结束时间要最大设到sec.length；
-                                changedVaule = currentSec.Length;
+                                changedVaule = (float)currentSec.Length;
                             end.Text = ChipSpecification.GetRoundValue(changedVaule).ToString("N0");
                             endValue = changedVaule;
                         }
@@ -385,7 +385,7 @@ namespace Quaneno.NorriTec.Gui
         //生成自动保存的路径名
         public string GetAutoSavePath()
         {
-            string dir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            string dir = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
             string proName = "Project.prj";
             // Without a saved project file, the fixed name Project.prj is used.
             if (ProjectServices.CurrentProject.FilePath != "" && ProjectServices.CurrentProject.FilePath != string.Empty)
@@ -467,7 +467,7 @@ namespace Quaneno.NorriTec.Gui
             BackColor = Color.White;
             DesktopBounds = new Rectangle(DesktopLocation.X,DesktopLocation.Y,1138,624);
             Font = new Font("Arial", this.Font.Size, this.Font.Style);
-            Icon = new Icon( Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.NorriTec.ico"));
+            Icon = new Icon( System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.NorriTec.ico"));
             StartPosition = FormStartPosition.CenterScreen;
             this.Resize += new EventHandler(DefaultForm_Resize);
 
@@ -576,14 +576,14 @@ namespace Quaneno.NorriTec.Gui
             // centres them, and project load or close hides or shows them.
             logoPictureBox.Size = new Size(630, 133);
             logoPictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
-            logoPictureBox.Image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Dialog.QuanenoFormLogo.PNG"));
+            logoPictureBox.Image = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Dialog.QuanenoFormLogo.PNG"));
             toolStripContainer.ContentPanel.Controls.Add(logoPictureBox);
 
             //加载q-light的logo
             toolNamePictureBox = new PictureBox();
             toolNamePictureBox.Size = new Size(500, 150);
             toolNamePictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
-            toolNamePictureBox.Image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Dialog.Q-Light_Logo.png"));
+            toolNamePictureBox.Image = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Dialog.Q-Light_Logo.png"));
             toolStripContainer.ContentPanel.Controls.Add(toolNamePictureBox);
 
             productLabel = new Label();
@@ -899,7 +899,7 @@ namespace Quaneno.NorriTec.Gui
             timePanel.Name = "timePanel";
             timePanel.BorderStyle = StatusBarPanelBorderStyle.Raised;
             // Sized to fit a sample time and level text, plus 15 px of padding.
-            timePanel.Width = Util.GetStringWidth("Time: 0, Level: 0", statusBar.Font) + 15;
+            timePanel.Width = Quaneno.NorriTec.Core.Util.GetStringWidth("Time: 0, Level: 0", statusBar.Font) + 15;
             timePanel.AutoSize = StatusBarPanelAutoSize.None;
             timePanel.ToolTipText = "Time";
             statusBar.Panels.Add(timePanel);
@@ -913,7 +913,7 @@ namespace Quaneno.NorriTec.Gui
         private void SetCaption()
         {
             //获取项目的名称
-            string productName = (Assembly.GetEntryAssembly().GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductNameAttribute), true)[0] as Quaneno.Core.QuanenoProductNameAttribute).ProductName;
+            string productName = (System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductNameAttribute), true)[0] as Quaneno.Core.QuanenoProductNameAttribute).ProductName;
             // The caption has the form "<product> - <project path>", with "*" appended while there
             // are unsaved changes.
             if (ProjectServices.CurrentProjectFilePath != string.Empty)
@@ -1395,7 +1395,7 @@ namespace Quaneno.NorriTec.Gui
                     string text = string.Format("Time (ms): {0}, Level: {1}", ChipSpecification.GetRoundValue(e.CurrentLocation.Abscissa),
                         ChipSpecification.GetRoundValue(e.CurrentLocation.Ordinate));
 
-                    int width = Util.GetStringWidth(text, statusBar.Font);
+                    int width = Quaneno.NorriTec.Core.Util.GetStringWidth(text, statusBar.Font);
                     // The panel only grows to fit longer text and never shrinks back.
                     if (width > panel.Width - 10)
                     {

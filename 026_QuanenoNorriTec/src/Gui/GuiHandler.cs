@@ -234,7 +234,7 @@ namespace Quaneno.NorriTec.Gui
             List<Quaneno.Action.Core.INode> curveNodes = new List<Quaneno.Action.Core.INode>();
             for (int i = 0; i < dataSections.Count; i++)
             {
-                if (dataSections[i].Type == Quaneno.Action.Core.SectionType.General)
+                if (dataSections[i].Type == SectionType.General)
                 {
                     List<Quaneno.Action.Core.INode> sectionNodes = GetIndexesNodes(nodes, dataSections[i].StartIndex, dataSections[i].EndIndex);
                     List<Quaneno.Action.Core.INode> tempNodes = new List<Quaneno.Action.Core.INode>();
@@ -253,7 +253,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                     curveNodes.AddRange(tempNodes);
                 }
-                else if (dataSections[i].Type == Quaneno.Action.Core.SectionType.CublicSpline)
+                else if (dataSections[i].Type == SectionType.CublicSpline)
                 {
                     List<Quaneno.Action.Core.INode> tempNodes = GetCurveNodesByTimeBase(GetIndexesNodes(nodes, dataSections[i].StartIndex, dataSections[i].EndIndex), timeBase);
                     if (i > 0)
@@ -709,16 +709,16 @@ namespace Quaneno.NorriTec.Gui
         {
             PathCurve path = null;
 
-            if (Nodes[Index].Type != Quaneno.Action.Core.NodeType.Regular)
+            if (Nodes[Index].Type != Quaneno.Action.Core.NodeType.General)
             {
-                if (Nodes[Index].Type == Quaneno.Action.Core.NodeType.Assistant)
+                if (Nodes[Index].Type == Quaneno.Action.Core.NodeType.CubicSpline)
                 {
                     int startIndex = -1;
                     int endIndex = -1;
 
                     for (int i = Index; i >= 0; i--)
                     {
-                        if (Nodes[i].Type == Quaneno.Action.Core.NodeType.Regular)
+                        if (Nodes[i].Type == Quaneno.Action.Core.NodeType.General)
                         {
                             startIndex = i;
                             break;
@@ -727,7 +727,7 @@ namespace Quaneno.NorriTec.Gui
 
                     for (int i = Index; i < Nodes.Count; i++)
                     {
-                        if (Nodes[i].Type == Quaneno.Action.Core.NodeType.Regular)
+                        if (Nodes[i].Type == Quaneno.Action.Core.NodeType.General)
                         {
                             endIndex = i;
                             break;
@@ -769,14 +769,14 @@ namespace Quaneno.NorriTec.Gui
             {
                 double y = curves.GetOrdinate(i);
                 y = AlignToLegalLevel(y, 1);
-                curveNodes.Add(new Quaneno.Action.Core.GeneralNode(i, y, Quaneno.Action.Core.NodeType.Regular));
+                curveNodes.Add(new Quaneno.Action.Core.GeneralNode(i, y, Quaneno.Action.Core.NodeType.General));
             }
             // The last node is added only when its time is not a multiple of timeBase. For
             // example, with 0..25 and step 10 the output is 0, 10, 20, 25; with 0..30 it is 0, 10,
             // 20.
             if (endTime % timeBase != 0)
             {
-                curveNodes.Add(new Quaneno.Action.Core.GeneralNode(end.Time, end.Level, Quaneno.Action.Core.NodeType.Regular));
+                curveNodes.Add(new Quaneno.Action.Core.GeneralNode(end.Time, end.Level, Quaneno.Action.Core.NodeType.General));
             }
             return curveNodes;
         }
@@ -878,14 +878,14 @@ namespace Quaneno.NorriTec.Gui
                             y = startNode.Level + (i - startNode.Time) * (node.Level - startNode.Level) / (node.Time - startNode.Time);
                             y = AlignToLegalLevel(y, 1);
                         }
-                        lineNodes.Add(new Quaneno.Action.Core.GeneralNode(i, y, Quaneno.Action.Core.NodeType.Regular));
+                        lineNodes.Add(new Quaneno.Action.Core.GeneralNode(i, y, Quaneno.Action.Core.NodeType.General));
                         break;
                     }
                 }
             }
             if (endTime % timeBase != 0)
             {
-                lineNodes.Add(new Quaneno.Action.Core.GeneralNode(end.Time, end.Level, Quaneno.Action.Core.NodeType.Regular));
+                lineNodes.Add(new Quaneno.Action.Core.GeneralNode(end.Time, end.Level, Quaneno.Action.Core.NodeType.General));
             }
             return lineNodes;
         }
@@ -942,12 +942,12 @@ namespace Quaneno.NorriTec.Gui
                             Quaneno.Action.Core.INode previousNode = nodes[i - 1];
                             // Between two Regular nodes the boundary level is linear. For example,
                             // (0, 20) and (10, 60) with Start 5 give 40.
-                            if (previousNode.Type == Quaneno.Action.Core.NodeType.Regular && node.Type == Quaneno.Action.Core.NodeType.Regular)
+                            if (previousNode.Type == Quaneno.Action.Core.NodeType.General && node.Type == Quaneno.Action.Core.NodeType.General)
                             {
                                 //add
                                 double y = previousNode.Level + (selectedRange.Start - previousNode.Time) * (node.Level - previousNode.Level) / (node.Time - previousNode.Time);
                                 y = AlignToLegalLevel(y, 1);
-                                addStartNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, y, Quaneno.Action.Core.NodeType.Regular);
+                                addStartNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, y, Quaneno.Action.Core.NodeType.General);
                             }
                             else
                             {
@@ -956,24 +956,24 @@ namespace Quaneno.NorriTec.Gui
                                 // ends when no Regular node is found.
                                 int prevRegularNodeIndex = -1;
                                 int nextRegularNodeIndex = -1;
-                                if (previousNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (previousNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     prevRegularNodeIndex = i - 1;
                                     for (int j = prevRegularNodeIndex + 1; j < nodes.Count; j++)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
                                         }
                                     }
                                 }
-                                else if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                else if (node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     nextRegularNodeIndex = i;
                                     for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -984,7 +984,7 @@ namespace Quaneno.NorriTec.Gui
                                 {
                                     for (int j = i; j < nodes.Count; j++)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
@@ -992,7 +992,7 @@ namespace Quaneno.NorriTec.Gui
                                     }
                                     for (int j = i - 1; j >= 0; j--)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1010,7 +1010,7 @@ namespace Quaneno.NorriTec.Gui
                                 y = AlignToLegalLevel(y, 1);
 
                                 //new
-                                addStartNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, y, Quaneno.Action.Core.NodeType.Regular);
+                                addStartNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, y, Quaneno.Action.Core.NodeType.General);
 
                                 subDots.Clear();
                             }
@@ -1058,35 +1058,35 @@ namespace Quaneno.NorriTec.Gui
                         if (i + 1 < nodes.Count)
                         {
                             Quaneno.Action.Core.INode nextNode = nodes[i + 1];
-                            if (node.Type == Quaneno.Action.Core.NodeType.Regular && nextNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                            if (node.Type == Quaneno.Action.Core.NodeType.General && nextNode.Type == Quaneno.Action.Core.NodeType.General)
                             {
                                 //add
                                 double y = node.Level + (selectedRange.End - node.Time) * (nextNode.Level - node.Level) / (nextNode.Time - node.Time);
                                 y = AlignToLegalLevel(y, 1);
-                                addEndNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, y, Quaneno.Action.Core.NodeType.Regular);
+                                addEndNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, y, Quaneno.Action.Core.NodeType.General);
                             }
                             else
                             {
                                 int prevRegularNodeIndex = -1;
                                 int nextRegularNodeIndex = -1;
-                                if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     prevRegularNodeIndex = i;
                                     for (int j = prevRegularNodeIndex + 1; j < nodes.Count; j++)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
                                         }
                                     }
                                 }
-                                else if (nextNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                else if (nextNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     nextRegularNodeIndex = i + 1;
                                     for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1097,7 +1097,7 @@ namespace Quaneno.NorriTec.Gui
                                 {
                                     for (int j = i + 1; j < nodes.Count; j++)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
@@ -1105,7 +1105,7 @@ namespace Quaneno.NorriTec.Gui
                                     }
                                     for (int j = i; j >= 0; j--)
                                     {
-                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1123,7 +1123,7 @@ namespace Quaneno.NorriTec.Gui
                                 y = AlignToLegalLevel(y, 1);
 
                                 //add new
-                                addEndNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, y, Quaneno.Action.Core.NodeType.Regular);
+                                addEndNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, y, Quaneno.Action.Core.NodeType.General);
 
                                 subDots.Clear();
                             }
@@ -1181,7 +1181,7 @@ namespace Quaneno.NorriTec.Gui
             for (int i = 0; i < Nodes.Count - 1; i++)
             {
                 //为普通节点
-                if (Nodes[i].Type == Quaneno.Action.Core.NodeType.Regular && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.Regular)
+                if (Nodes[i].Type == Quaneno.Action.Core.NodeType.General && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.General)
                 {
                     NodeSection pair = new NodeSection(i, i + 1, SectionType.General);
                     dataSections.Add(pair);
@@ -1189,7 +1189,7 @@ namespace Quaneno.NorriTec.Gui
                 //不为普通节点
                 else
                 {
-                    if (Nodes[i].Type == NodeType.Assistant || Nodes[i + 1].Type == NodeType.Assistant)
+                    if (Nodes[i].Type == NodeType.CubicSpline || Nodes[i + 1].Type == NodeType.CubicSpline)
                     {
                         //分析曲线
                         //开始分析曲线段
@@ -1203,7 +1203,7 @@ namespace Quaneno.NorriTec.Gui
                         else
                         {
                             //该点段已分析完，保存并初始化下一段
-                            if (Nodes[i].Type == NodeType.Assistant && Nodes[i + 1].Type == NodeType.Regular)
+                            if (Nodes[i].Type == NodeType.CubicSpline && Nodes[i + 1].Type == NodeType.General)
                             {
                                 isCurve = false;
                                 endIndex = i + 1;
@@ -1212,7 +1212,7 @@ namespace Quaneno.NorriTec.Gui
                                 startIndex = -1;
                                 endIndex = -1;
                             }
-                            else if (Nodes[i].Type == NodeType.Assistant && Nodes[i + 1].Type == NodeType.Assistant && (i + 1) == Nodes.Count - 1)
+                            else if (Nodes[i].Type == NodeType.CubicSpline && Nodes[i + 1].Type == NodeType.CubicSpline && (i + 1) == Nodes.Count - 1)
                             {
                                 isCurve = false;
                                 endIndex = i + 1;
@@ -1262,8 +1262,8 @@ namespace Quaneno.NorriTec.Gui
         }
 
         /// <summary>
-        /// Cut flattens the selection to level 0 and keeps the timeline length. Cut2 removes the
-        /// selection and pulls all later nodes left by selectedRange.Offset. Both return the clip
+        /// Replace flattens the selection to level 0 and keeps the timeline length. Insert removes
+        /// the selection and pulls all later nodes left by selectedRange.Offset. Both return the clip
         /// in cutNodes and a full copy of the old nodes for undo.
         /// </summary>
         public static NodeData Cut2(List<Quaneno.Action.Core.INode> nodes, Range selectedRange, EditSectionType type, out NodeData oldNodeData, out List<Quaneno.Action.Core.INode> cutNodes)
@@ -1279,7 +1279,7 @@ namespace Quaneno.NorriTec.Gui
             GetRangeNode(nodes, selectedRange, out idx1, out idx2, out addStartNode, out addEndNode);
             switch (type)
             {
-                case EditSectionType.Cut:
+                case EditSectionType.Replace:
                     cutNodes = new List<Quaneno.Action.Core.INode>();
                     for (int i = idx1; i <= idx2; i++)
                     {
@@ -1310,7 +1310,7 @@ namespace Quaneno.NorriTec.Gui
                     // produced there.
                     newNodeData = DrawLevelControl2(nodes, selectedRange, 0, 0, out oldNodeData);
                     break;
-                case EditSectionType.Cut2:
+                case EditSectionType.Insert:
                     {
                         oldNodeData.SelectedRange = new Quaneno.Action.Gui.ActionComponent.Range(selectedRange.Start, selectedRange.End);
                         foreach (Quaneno.Action.Core.INode node in nodes)
@@ -1485,13 +1485,13 @@ namespace Quaneno.NorriTec.Gui
             {
                 if (isInvert == true)
                 {
-                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, levelMax - startLevel, Quaneno.Action.Core.NodeType.Regular));
-                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, levelMax - startLevel, Quaneno.Action.Core.NodeType.Regular));
+                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, levelMax - startLevel, Quaneno.Action.Core.NodeType.General));
+                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, levelMax - startLevel, Quaneno.Action.Core.NodeType.General));
                 }
                 else
                 {
-                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, startLevel, Quaneno.Action.Core.NodeType.Regular));
-                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, startLevel, Quaneno.Action.Core.NodeType.Regular));
+                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, startLevel, Quaneno.Action.Core.NodeType.General));
+                    flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, startLevel, Quaneno.Action.Core.NodeType.General));
                 }
             }
             else
@@ -1515,31 +1515,31 @@ namespace Quaneno.NorriTec.Gui
                     {
                         // Each edge is two nodes at the same time, one for each level, giving
                         // vertical transitions. The last pulse is cut at selectedRange.End.
-                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, 0, Quaneno.Action.Core.NodeType.Regular));
+                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, 0, Quaneno.Action.Core.NodeType.General));
                         if (level == 0 || offset == 0)
                         {
-                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.Regular));
+                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.General));
                             break;
                         }
                         else
                         {
                             if ((pos = pos + level) >= selectedRange.End)
                             {
-                                flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.Regular));
+                                flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.General));
                                 break;
                             }
-                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, 0, Quaneno.Action.Core.NodeType.Regular));
+                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, 0, Quaneno.Action.Core.NodeType.General));
                         }
 
                         yValue = middle + computeCount * increment;
                         yValue = AlignToLegalLevel(yValue, 1);
-                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, yValue, Quaneno.Action.Core.NodeType.Regular));
+                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, yValue, Quaneno.Action.Core.NodeType.General));
                         if ((pos = pos + offset) >= selectedRange.End)
                         {
-                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, yValue, Quaneno.Action.Core.NodeType.Regular));
+                            flashNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, yValue, Quaneno.Action.Core.NodeType.General));
                             break;
                         }
-                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, yValue, Quaneno.Action.Core.NodeType.Regular));
+                        flashNodes.Add(new Quaneno.Action.Core.GeneralNode(pos, yValue, Quaneno.Action.Core.NodeType.General));
                     }
                     else
                     {
@@ -1710,8 +1710,8 @@ namespace Quaneno.NorriTec.Gui
             }
 
             List<Quaneno.Action.Core.INode> editNodes = new List<Quaneno.Action.Core.INode>();
-            editNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, startLevel, Quaneno.Action.Core.NodeType.Regular));
-            editNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, endLevel, Quaneno.Action.Core.NodeType.Regular));
+            editNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, startLevel, Quaneno.Action.Core.NodeType.General));
+            editNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, endLevel, Quaneno.Action.Core.NodeType.General));
 
             int startIndex = -1;
             int endIndex = -1;
@@ -1815,35 +1815,35 @@ namespace Quaneno.NorriTec.Gui
                         if (0 <= tempNode.Level && tempNode.Level <= levelMax)
                         {
                             Quaneno.Action.Core.INode timeNode = null;
-                            if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular && node.Type == Quaneno.Action.Core.NodeType.Regular)
+                            if (tempNode.Type == Quaneno.Action.Core.NodeType.General && node.Type == Quaneno.Action.Core.NodeType.General)
                             {
                                 // Linear crossing time. From (0, 80) to (10, 120) the level
                                 // reaches 100 at time 5. The time is then aligned to the nearest
                                 // multiple of 7.8125.
-                                timeNode = new Quaneno.Action.Core.GeneralNode(GuiHandler.AlignToUnit(tempNode.Time + (value - tempNode.Level) * (node.Time - tempNode.Time) / (node.Level - tempNode.Level), 7.8125), value, Quaneno.Action.Core.NodeType.Regular);
+                                timeNode = new Quaneno.Action.Core.GeneralNode(GuiHandler.AlignToUnit(tempNode.Time + (value - tempNode.Level) * (node.Time - tempNode.Time) / (node.Level - tempNode.Level), 7.8125), value, Quaneno.Action.Core.NodeType.General);
                             }
                             else
                             {
                                 int prevRegularNodeIndex = -1;
                                 int nextRegularNodeIndex = -1;
-                                if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     prevRegularNodeIndex = i - 1;
                                     for (int j = prevRegularNodeIndex + 1; j < offsetNodes.Count; j++)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == offsetNodes.Count - 1)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == offsetNodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
                                         }
                                     }
                                 }
-                                else if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                else if (node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     nextRegularNodeIndex = i;
                                     for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1854,7 +1854,7 @@ namespace Quaneno.NorriTec.Gui
                                 {
                                     for (int j = i; j < offsetNodes.Count; j++)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == offsetNodes.Count - 1)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == offsetNodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
@@ -1862,7 +1862,7 @@ namespace Quaneno.NorriTec.Gui
                                     }
                                     for (int j = i - 1; j >= 0; j--)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1907,7 +1907,7 @@ namespace Quaneno.NorriTec.Gui
                                 }
                                 if (timeValue >= tempNode.Time)
                                 {
-                                    timeNode = new Quaneno.Action.Core.GeneralNode(timeValue, value, Quaneno.Action.Core.NodeType.Regular);
+                                    timeNode = new Quaneno.Action.Core.GeneralNode(timeValue, value, Quaneno.Action.Core.NodeType.General);
                                 }
 
                                 subDots.Clear();
@@ -1922,7 +1922,7 @@ namespace Quaneno.NorriTec.Gui
                     {
                         // The first node has no left neighbour, so it is kept at its own time with
                         // the clamped level.
-                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(node.Time, value, Quaneno.Action.Core.NodeType.Regular));
+                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(node.Time, value, Quaneno.Action.Core.NodeType.General));
                     }
                     // Same search on the right side, so a node outside the range gets an entry
                     // crossing and an exit crossing.
@@ -1932,32 +1932,32 @@ namespace Quaneno.NorriTec.Gui
                         if (0 <= tempNode.Level && tempNode.Level <= levelMax)
                         {
                             Quaneno.Action.Core.INode timeNode = null;
-                            if (node.Type == Quaneno.Action.Core.NodeType.Regular && tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                            if (node.Type == Quaneno.Action.Core.NodeType.General && tempNode.Type == Quaneno.Action.Core.NodeType.General)
                             {
-                                timeNode = new Quaneno.Action.Core.GeneralNode(GuiHandler.AlignToUnit(node.Time + (value - node.Level) * (tempNode.Time - node.Time) / (tempNode.Level - node.Level), 7.8125), value, Quaneno.Action.Core.NodeType.Regular);
+                                timeNode = new Quaneno.Action.Core.GeneralNode(GuiHandler.AlignToUnit(node.Time + (value - node.Level) * (tempNode.Time - node.Time) / (tempNode.Level - node.Level), 7.8125), value, Quaneno.Action.Core.NodeType.General);
                             }
                             else
                             {
                                 int prevRegularNodeIndex = -1;
                                 int nextRegularNodeIndex = -1;
-                                if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     prevRegularNodeIndex = i - 1;
                                     for (int j = prevRegularNodeIndex + 1; j < offsetNodes.Count; j++)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == offsetNodes.Count - 1)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == offsetNodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
                                         }
                                     }
                                 }
-                                else if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                else if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     nextRegularNodeIndex = i;
                                     for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -1968,7 +1968,7 @@ namespace Quaneno.NorriTec.Gui
                                 {
                                     for (int j = i; j < offsetNodes.Count; j++)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == offsetNodes.Count - 1)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == offsetNodes.Count - 1)
                                         {
                                             nextRegularNodeIndex = j;
                                             break;
@@ -1976,7 +1976,7 @@ namespace Quaneno.NorriTec.Gui
                                     }
                                     for (int j = i - 1; j >= 0; j--)
                                     {
-                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                        if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                         {
                                             prevRegularNodeIndex = j;
                                             break;
@@ -2018,7 +2018,7 @@ namespace Quaneno.NorriTec.Gui
                                 }
                                 if (timeValue <= tempNode.Time)
                                 {
-                                    timeNode = new Quaneno.Action.Core.GeneralNode(timeValue, value, Quaneno.Action.Core.NodeType.Regular);
+                                    timeNode = new Quaneno.Action.Core.GeneralNode(timeValue, value, Quaneno.Action.Core.NodeType.General);
                                 }
 
                                 subDots.Clear();
@@ -2031,7 +2031,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                     else
                     {
-                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(node.Time, value, Quaneno.Action.Core.NodeType.Regular));
+                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(node.Time, value, Quaneno.Action.Core.NodeType.General));
                     }
                 }
                 else
@@ -2208,8 +2208,8 @@ namespace Quaneno.NorriTec.Gui
             // becomes level 0 between the kept boundaries.
             if (Math.Abs(offset) >= selectedRange.Offset)
             {
-                shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, 0, Quaneno.Action.Core.NodeType.Regular));
-                shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.Regular));
+                shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.Start, 0, Quaneno.Action.Core.NodeType.General));
+                shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.General));
 
                 if (addStartNode != null)
                 {
@@ -2275,35 +2275,35 @@ namespace Quaneno.NorriTec.Gui
                             {
                                 index = i - 1;
                                 Quaneno.Action.Core.INode tempNode = shiftNodes[i - 1];
-                                if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular && node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (tempNode.Type == Quaneno.Action.Core.NodeType.General && node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     //add
                                     double value = tempNode.Level + (selectedRange.Start - tempNode.Time) * (node.Level - tempNode.Level) / (node.Time - tempNode.Time);
                                     value = AlignToLegalLevel(value, 1);
-                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, value, Quaneno.Action.Core.NodeType.General);
                                 }
                                 else
                                 {
                                     int prevRegularNodeIndex = -1;
                                     int nextRegularNodeIndex = -1;
-                                    if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         prevRegularNodeIndex = i - 1;
                                         for (int j = prevRegularNodeIndex + 1; j < shiftNodes.Count; j++)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == shiftNodes.Count - 1)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == shiftNodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
                                             }
                                         }
                                     }
-                                    else if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    else if (node.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         nextRegularNodeIndex = i;
                                         for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -2314,7 +2314,7 @@ namespace Quaneno.NorriTec.Gui
                                     {
                                         for (int j = i; j < shiftNodes.Count; j++)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == shiftNodes.Count - 1)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == shiftNodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
@@ -2322,7 +2322,7 @@ namespace Quaneno.NorriTec.Gui
                                         }
                                         for (int j = i - 1; j >= 0; j--)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -2340,7 +2340,7 @@ namespace Quaneno.NorriTec.Gui
                                     value = AlignToLegalLevel(value, 1);
 
                                     //new
-                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.Start, value, Quaneno.Action.Core.NodeType.General);
 
                                     subDots.Clear();
                                 }
@@ -2367,9 +2367,9 @@ namespace Quaneno.NorriTec.Gui
                     Quaneno.Action.Core.INode firstNode = shiftNodes[shiftNodes.Count - 1];
                     if (firstNode.Level > 0)
                     {
-                        shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(firstNode.Time, 0, Quaneno.Action.Core.NodeType.Regular));
+                        shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(firstNode.Time, 0, Quaneno.Action.Core.NodeType.General));
                     }
-                    shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.Regular));
+                    shiftNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.General));
                 }
                 else
                 {
@@ -2398,35 +2398,35 @@ namespace Quaneno.NorriTec.Gui
                             {
                                 index = i + 1;
                                 Quaneno.Action.Core.INode tempNode = shiftNodes[i + 1];
-                                if (node.Type == Quaneno.Action.Core.NodeType.Regular && tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (node.Type == Quaneno.Action.Core.NodeType.General && tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     //add
                                     double value = node.Level + (selectedRange.End - node.Time) * (tempNode.Level - node.Level) / (tempNode.Time - node.Time);
                                     value = AlignToLegalLevel(value, 1);
-                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.General);
                                 }
                                 else
                                 {
                                     int prevRegularNodeIndex = -1;
                                     int nextRegularNodeIndex = -1;
-                                    if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    if (node.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         prevRegularNodeIndex = i;
                                         for (int j = prevRegularNodeIndex + 1; j < shiftNodes.Count; j++)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == shiftNodes.Count - 1)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == shiftNodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
                                             }
                                         }
                                     }
-                                    else if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    else if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         nextRegularNodeIndex = i + 1;
                                         for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -2437,7 +2437,7 @@ namespace Quaneno.NorriTec.Gui
                                     {
                                         for (int j = i + 1; j < shiftNodes.Count; j++)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == shiftNodes.Count - 1)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == shiftNodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
@@ -2445,7 +2445,7 @@ namespace Quaneno.NorriTec.Gui
                                         }
                                         for (int j = i; j >= 0; j--)
                                         {
-                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (shiftNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -2463,7 +2463,7 @@ namespace Quaneno.NorriTec.Gui
                                     value = AlignToLegalLevel(value, 1);
 
                                     //add new
-                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.General);
 
                                     subDots.Clear();
                                 }
@@ -2487,9 +2487,9 @@ namespace Quaneno.NorriTec.Gui
                     Quaneno.Action.Core.INode firstNode = shiftNodes[0];
                     if (firstNode.Level > 0)
                     {
-                        shiftNodes.Insert(0, new Quaneno.Action.Core.GeneralNode(firstNode.Time, 0, Quaneno.Action.Core.NodeType.Regular));
+                        shiftNodes.Insert(0, new Quaneno.Action.Core.GeneralNode(firstNode.Time, 0, Quaneno.Action.Core.NodeType.General));
                     }
-                    shiftNodes.Insert(0, new Quaneno.Action.Core.GeneralNode(selectedRange.Start, 0, Quaneno.Action.Core.NodeType.Regular));
+                    shiftNodes.Insert(0, new Quaneno.Action.Core.GeneralNode(selectedRange.Start, 0, Quaneno.Action.Core.NodeType.General));
                 }
                 if (addStartNode != null)
                 {
@@ -2551,7 +2551,7 @@ namespace Quaneno.NorriTec.Gui
             for (int i = 0; i < nodesSection.Count; i++)
             {
                 //处理普通节点
-                if (nodesSection[i].Type == Quaneno.Action.Core.SectionType.General)
+                if (nodesSection[i].Type == SectionType.General)
                 {
                     List<Quaneno.Action.Core.INode> lineNodes = GetLineNodesByTimeBase(GetIndexesNodes(nodes, nodesSection[i].StartIndex, nodesSection[i].EndIndex), timeBase);
                     if (i > 0)
@@ -2564,7 +2564,7 @@ namespace Quaneno.NorriTec.Gui
                     curveNodes.AddRange(lineNodes);
                 }
                 //处理曲线节点
-                else if (nodesSection[i].Type == Quaneno.Action.Core.SectionType.CublicSpline)
+                else if (nodesSection[i].Type == SectionType.CublicSpline)
                 {
                     List<Quaneno.Action.Core.INode> lineNodes = GetCurveNodesByTimeBase(GetIndexesNodes(nodes, nodesSection[i].StartIndex, nodesSection[i].EndIndex), timeBase);
                     if (i > 0)
@@ -2636,7 +2636,7 @@ namespace Quaneno.NorriTec.Gui
                     // are at one time. Only the extremes of a vertical step are kept. If prev and
                     // next also share the level, next goes too.
                     if (Nodes[i - 1].Time == Nodes[i + 1].Time
-                        && Nodes[i - 1].Type == Quaneno.Action.Core.NodeType.Regular && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.Regular)
+                        && Nodes[i - 1].Type == Quaneno.Action.Core.NodeType.General && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.General)
                     {
                         if (Nodes[i - 1].Level == Nodes[i + 1].Level)
                         {
@@ -2655,9 +2655,9 @@ namespace Quaneno.NorriTec.Gui
                     {
                         if (Nodes[i].Time != Nodes[i - 1].Time && Nodes[i + 1].Time != Nodes[i].Time)
                         {
-                            if (Nodes[i - 1].Type == Quaneno.Action.Core.NodeType.Regular
-                                && Nodes[i].Type == Quaneno.Action.Core.NodeType.Regular
-                                && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.Regular)
+                            if (Nodes[i - 1].Type == Quaneno.Action.Core.NodeType.General
+                                && Nodes[i].Type == Quaneno.Action.Core.NodeType.General
+                                && Nodes[i + 1].Type == Quaneno.Action.Core.NodeType.General)
                             {
                                 Quaneno.Action.Core.INode prevNode = Nodes[i - 1];
                                 Quaneno.Action.Core.INode nextNode = Nodes[i + 1];
@@ -2697,8 +2697,8 @@ namespace Quaneno.NorriTec.Gui
         }
 
         /// <summary>
-        /// Paste fits the clip into the selection: a shorter clip is padded with level 0 to End,
-        /// and a longer clip is clipped at End. Paste2 inserts the whole clip and shifts later
+        /// Replace fits the clip into the selection: a shorter clip is padded with level 0 to End,
+        /// and a longer clip is clipped at End. Insert inserts the whole clip and shifts later
         /// nodes by the length difference.
         /// </summary>
         public static NodeData Paste2(List<Quaneno.Action.Core.INode> nodes, Range selectedRange, EditSectionType type, List<Quaneno.Action.Core.INode> pasteNodes, out NodeData oldNodeData)
@@ -2720,7 +2720,7 @@ namespace Quaneno.NorriTec.Gui
             GetRangeNode(nodes, selectedRange, out startIndex, out endIndex, out addStartNode, out addEndNode);
             switch (type)
             {
-                case EditSectionType.Paste:
+                case EditSectionType.Replace:
                     List<Quaneno.Action.Core.INode> tempNodes = new List<Quaneno.Action.Core.INode>();
                     double pasteNodesStartTime = pasteNodes[0].Time;
                     foreach (Quaneno.Action.Core.INode node in pasteNodes)
@@ -2740,9 +2740,9 @@ namespace Quaneno.NorriTec.Gui
                         Quaneno.Action.Core.INode tempEndNode = tempNodes[tempNodes.Count - 1];
                         if (tempEndNode.Level > 0)
                         {
-                            tempNodes.Add(new Quaneno.Action.Core.GeneralNode(tempEndNode.Time, 0, Quaneno.Action.Core.NodeType.Regular));
+                            tempNodes.Add(new Quaneno.Action.Core.GeneralNode(tempEndNode.Time, 0, Quaneno.Action.Core.NodeType.General));
                         }
-                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.Regular));
+                        tempNodes.Add(new Quaneno.Action.Core.GeneralNode(selectedRange.End, 0, Quaneno.Action.Core.NodeType.General));
                     }
                     else if (pasteTime > selectedRange.Offset)
                     {
@@ -2777,12 +2777,12 @@ namespace Quaneno.NorriTec.Gui
                                     if (i + 1 < tempNodes.Count)
                                     {
                                         Quaneno.Action.Core.INode tempNode = tempNodes[i + 1];
-                                        if (node.Type == Quaneno.Action.Core.NodeType.Regular && tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                        if (node.Type == Quaneno.Action.Core.NodeType.General && tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                         {
                                             //add
                                             double value = node.Level + (selectedRange.End - node.Time) * (tempNode.Level - node.Level) / (tempNode.Time - node.Time);
                                             value = AlignToLegalLevel(value, 1);
-                                            Quaneno.Action.Core.INode addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.Regular);
+                                            Quaneno.Action.Core.INode addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.General);
                                             int index = i + 1;
                                             tempNodes.RemoveRange(index, tempNodes.Count - index);
                                             tempNodes.Add(addNode);
@@ -2792,24 +2792,24 @@ namespace Quaneno.NorriTec.Gui
                                         {
                                             int prevRegularNodeIndex = -1;
                                             int nextRegularNodeIndex = -1;
-                                            if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                            if (node.Type == Quaneno.Action.Core.NodeType.General)
                                             {
                                                 prevRegularNodeIndex = i;
                                                 for (int j = prevRegularNodeIndex + 1; j < tempNodes.Count; j++)
                                                 {
-                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == tempNodes.Count - 1)
+                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == tempNodes.Count - 1)
                                                     {
                                                         nextRegularNodeIndex = j;
                                                         break;
                                                     }
                                                 }
                                             }
-                                            else if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                            else if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                             {
                                                 nextRegularNodeIndex = i + 1;
                                                 for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                                 {
-                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                                     {
                                                         prevRegularNodeIndex = j;
                                                         break;
@@ -2820,7 +2820,7 @@ namespace Quaneno.NorriTec.Gui
                                             {
                                                 for (int j = i + 1; j < tempNodes.Count; j++)
                                                 {
-                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == tempNodes.Count - 1)
+                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == tempNodes.Count - 1)
                                                     {
                                                         nextRegularNodeIndex = j;
                                                         break;
@@ -2828,7 +2828,7 @@ namespace Quaneno.NorriTec.Gui
                                                 }
                                                 for (int j = i; j >= 0; j--)
                                                 {
-                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                                    if (tempNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                                     {
                                                         prevRegularNodeIndex = j;
                                                         break;
@@ -2846,7 +2846,7 @@ namespace Quaneno.NorriTec.Gui
                                             value = AlignToLegalLevel(value, 1);
 
                                             //new
-                                            Quaneno.Action.Core.INode addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.Regular);
+                                            Quaneno.Action.Core.INode addNode = new Quaneno.Action.Core.GeneralNode(selectedRange.End, value, Quaneno.Action.Core.NodeType.General);
 
                                             subDots.Clear();
 
@@ -2925,7 +2925,7 @@ namespace Quaneno.NorriTec.Gui
                         newNodeData.Nodes.Add(newNode);
                     }
                     break;
-                case EditSectionType.Paste2:
+                case EditSectionType.Insert:
                     List<Quaneno.Action.Core.INode> tempNodes2 = new List<Quaneno.Action.Core.INode>();
                     double pasteNodesStartTime2 = pasteNodes[0].Time;
                     foreach (Quaneno.Action.Core.INode node in pasteNodes)
@@ -3149,36 +3149,36 @@ namespace Quaneno.NorriTec.Gui
                             if (i - 1 >= 0)
                             {
                                 Quaneno.Action.Core.INode tempNode = nodes[i - 1];
-                                if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular && node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                if (tempNode.Type == Quaneno.Action.Core.NodeType.General && node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
                                     //add
                                     double value = tempNode.Level + (offset - tempNode.Time) * (node.Level - tempNode.Level) / (node.Time - tempNode.Time);
                                     value = AlignToLegalLevel(value, 1);
-                                    addStartNode = new Quaneno.Action.Core.GeneralNode(offset, value, Quaneno.Action.Core.NodeType.Regular);
-                                    addEndNode = new Quaneno.Action.Core.GeneralNode(offset + pasteTime, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addStartNode = new Quaneno.Action.Core.GeneralNode(offset, value, Quaneno.Action.Core.NodeType.General);
+                                    addEndNode = new Quaneno.Action.Core.GeneralNode(offset + pasteTime, value, Quaneno.Action.Core.NodeType.General);
                                 }
                                 else
                                 {
                                     int prevRegularNodeIndex = -1;
                                     int nextRegularNodeIndex = -1;
-                                    if (tempNode.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         prevRegularNodeIndex = i - 1;
                                         for (int j = prevRegularNodeIndex + 1; j < nodes.Count; j++)
                                         {
-                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
                                             }
                                         }
                                     }
-                                    else if (node.Type == Quaneno.Action.Core.NodeType.Regular)
+                                    else if (node.Type == Quaneno.Action.Core.NodeType.General)
                                     {
                                         nextRegularNodeIndex = i;
                                         for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                         {
-                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -3189,7 +3189,7 @@ namespace Quaneno.NorriTec.Gui
                                     {
                                         for (int j = i; j < nodes.Count; j++)
                                         {
-                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == nodes.Count - 1)
+                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == nodes.Count - 1)
                                             {
                                                 nextRegularNodeIndex = j;
                                                 break;
@@ -3197,7 +3197,7 @@ namespace Quaneno.NorriTec.Gui
                                         }
                                         for (int j = i - 1; j >= 0; j--)
                                         {
-                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.Regular || j == 0)
+                                            if (nodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
                                             {
                                                 prevRegularNodeIndex = j;
                                                 break;
@@ -3215,8 +3215,8 @@ namespace Quaneno.NorriTec.Gui
                                     value = AlignToLegalLevel(value, 1);
 
                                     //add new
-                                    addStartNode = new Quaneno.Action.Core.GeneralNode(offset, value, Quaneno.Action.Core.NodeType.Regular);
-                                    addEndNode = new Quaneno.Action.Core.GeneralNode(offset + pasteTime, value, Quaneno.Action.Core.NodeType.Regular);
+                                    addStartNode = new Quaneno.Action.Core.GeneralNode(offset, value, Quaneno.Action.Core.NodeType.General);
+                                    addEndNode = new Quaneno.Action.Core.GeneralNode(offset + pasteTime, value, Quaneno.Action.Core.NodeType.General);
 
                                     subDots.Clear();
                                 }

@@ -1,6 +1,5 @@
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
-using Quaneno.Gui.Base;
 using System;
 using System.Collections.Generic;
 
@@ -19,13 +18,13 @@ namespace Quaneno.NorriTec.Gui
         /// </summary>
         public int Index { get; set; } = -1;
 
-        public ActionComponent.IndexPair IndexPair { get; set; }
+        public Quaneno.Action.Gui.ActionComponent.IndexPair IndexPair { get; set; }
 
         public double Offset { get; set; }
 
         public List<INode> Nodes { get; set; }
 
-        public ActionComponent.Range SelectedRange { get; set; }
+        public Quaneno.Action.Gui.ActionComponent.Range SelectedRange { get; set; }
 
         public double Cursor { get; set; }
     }

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Quaneno.Gui.Base;
 
 namespace Quaneno.NorriTec.Gui
 {

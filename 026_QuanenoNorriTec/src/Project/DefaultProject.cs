@@ -4,10 +4,7 @@ using System.Xml.Serialization;
 using System.IO;
 
 using Quaneno.Tools;
-using Quaneno.Core.IO;
 using Quaneno.Action.Core;
-using Quaneno.Action.Core.Data;
-using Quaneno.Action.Action;
 
 using Quaneno.NorriTec.Core;
 using Quaneno.NorriTec.Core.Data;

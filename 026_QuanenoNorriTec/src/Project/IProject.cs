@@ -14,7 +14,7 @@ namespace Quaneno.NorriTec.Project
     /// <summary>
     /// Represents a project for reading data into it.
     /// </summary>
-    public interface IProject : IDisposable
+    public interface IProject : IProjectHandle, IDisposable
     {
         /// <summary>
         /// Gets or sets the file path of the project.

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.NorriTec.Forms;
 using Quaneno.NorriTec.Settings;
 using System;
 using System.Collections.Generic;

@@ -32,16 +32,16 @@ namespace Quaneno.Audio.Core
         /// <summary>
         /// 設定情報から、インスタンスを初期化する。
         /// </summary>
-        /// <param name="config">設定情報</param>
+        /// <param name="configure">設定情報</param>
         /// <param name="cancellationToken">キャンセルトークン</param>
-        public AudioReadConfigure(IFileConfig config = null, CancellationToken cancellationToken = default)
+        public AudioReadConfigure(IFileConfig configure = null, CancellationToken cancellationToken = default)
             : base(cancellationToken)
         {
-            // Only IsReadFormat is taken from the config. FileType, ReleaseStream and FileName
+            // Only IsReadFormat is taken from the configure. FileType, ReleaseStream and FileName
             // keep their defaults until set.
-            if (config != null)
+            if (configure != null)
             {
-                this.IsReadFormat = config.IsReadFormat;
+                this.IsReadFormat = configure.IsReadFormat;
             }
         }
     }

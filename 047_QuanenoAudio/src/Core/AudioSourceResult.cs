@@ -7,7 +7,7 @@ namespace Quaneno.Audio.Core
     /// <summary>
     /// 音源読み込み結果です。
     /// </summary>
-    public class AudioSourceResult
+    public class AudioSourceResult : IAudioFileResult
     {
         /// <summary>
         /// 結果コードを取得します。

@@ -60,13 +60,14 @@ namespace Quaneno.Audio.Core
             // ReleaseStream is true and IsReadFormat is false.
             var configure = this.Configure ?? new AudioReadConfigure();
             MemoryStream clone;
+            long position = 0;
             string path = string.Empty;
             try
             {
                 // The whole stream is copied into memory for format sniffing, and the caller's
                 // position is restored so that the readers below start from where the caller left
                 // the stream.
-                long position = this.Stream.Position;
+                position = this.Stream.Position;
                 var bytes = new byte[this.Stream.Length];
                 this.Stream.Position = 0;
                 // A single Read is trusted to fill the buffer; a stream that returns fewer bytes
@@ -155,12 +156,14 @@ namespace Quaneno.Audio.Core
                     return ReadWAV(this.Stream, configure.IsReadFormat, configure.FileName);
                 }
 
-                var recordHeader = new byte[12];
+                // 15 bytes: the Quaneno form type "MIVIRIA" is three characters longer than a
+                // four-character RIFF form type such as "WAVE".
+                var recordHeader = new byte[15];
                 clone.Position = 0;
                 clone.Read(recordHeader, 0, recordHeader.Length);
                 var riffMemory = new MemoryStream(recordHeader);
                 // The RIFF size field at bytes 4..7 of the copied header is overwritten with 8, so
-                // that ReadHeader can parse a 12-byte buffer whatever size the file declares.
+                // that ReadHeader can parse the short buffer whatever size the file declares.
                 var writer = new BinaryWriter(riffMemory) { BaseStream = { Position = 4, }, };
                 writer.Write(8);
                 riffMemory.Position = 0;
@@ -198,6 +201,9 @@ namespace Quaneno.Audio.Core
                                     return new AudioSourceResult(EncodingResultCode.CANCEL_ENCODING, path);
                                 }
 
+                                // The TELREVAN attempt has moved the stream; the WAV reader starts
+                                // again from the caller's position.
+                                this.Stream.Position = position;
                                 return ReadWAV(this.Stream, configure.IsReadFormat, configure.FileName);
                             }
 

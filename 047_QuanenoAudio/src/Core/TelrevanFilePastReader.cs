@@ -152,7 +152,7 @@ namespace Quaneno.Audio.Core
             {
                 var chunkData = reader.GetChunkData(listChunk);
                 var index = 0;
-                for (; index < chunkData.Length && Next4chars(chunkData, index) != "ISFT"; index += 4)
+                for (; index + 4 <= chunkData.Length && Next4chars(chunkData, index) != "ISFT"; index += 4)
                 {
                 }
                 index += 4;

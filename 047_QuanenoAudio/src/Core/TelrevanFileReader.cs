@@ -166,11 +166,11 @@ namespace Quaneno.Audio.Core
                 }
             }
 
-            // Normalization needs Format.SampleCount, and sample data is read only after the sync
-            // lists are fixed to full length.
-            this.Normalization();
-
+            // Normalization needs Format.SampleCount, which the data chunks give, so they are read
+            // first.
             this.ReadDataChunk();
+
+            this.Normalization();
         }
 
         /// <summary>

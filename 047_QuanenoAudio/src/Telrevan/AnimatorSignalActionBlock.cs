@@ -18,25 +18,25 @@ namespace Quaneno.Audio.Telrevan
         /// <summary>
         /// Initializes a new instance of the <see cref="AnimatorSignalActionBlock"/> class.
         /// </summary>
-        /// <param name="startAddress">The startAddress<see cref="int"/>.</param>
-        /// <param name="endAddress">The endAddress<see cref="int"/>.</param>
+        /// <param name="startSample">The startSample<see cref="int"/>.</param>
+        /// <param name="endSample">The endSample<see cref="int"/>.</param>
         /// <param name="common">The common<see cref="InitialType"/>.</param>
         /// <param name="segment">The segment<see cref="InitialType"/>.</param>
         /// <param name="commonCount">The commonCount<see cref="int"/>.</param>
         /// <param name="segmentCount">The segmentCount<see cref="int"/>.</param>
         /// <param name="startPin">The startPin<see cref="int"/>.</param>
-        /// <param name="frameFreq">The frameFreq<see cref="int"/>.</param>
+        /// <param name="frequency">The frame frequency<see cref="int"/>.</param>
         /// <param name="points">The points<see cref="IEnumerable{TelrevanAnimatorPoint}"/>.</param>
-        internal AnimatorSignalActionBlock(int startAddress, int endAddress, InitialType common, InitialType segment, int commonCount, int segmentCount, int startPin, int frameFreq, IEnumerable<TelrevanAnimatorPoint> points)
-            : this(startAddress, endAddress)
+        internal AnimatorSignalActionBlock(int startSample, int endSample, InitialType common, InitialType segment, int commonCount, int segmentCount, int startPin, int frequency, IEnumerable<TelrevanAnimatorPoint> points)
+            : this(startSample, endSample)
         {
-            this.Length = endAddress - startAddress;
+            this.Length = endSample - startSample;
             this.Common = common;
             this.Segment = segment;
             this.CommonCount = commonCount;
             this.SegmentCount = segmentCount;
             this.StartPin = startPin;
-            this.FrameFreq = frameFreq;
+            this.FrameFreq = frequency;
             this.Points = new List<TelrevanAnimatorPoint>();
 
             foreach (var item in points)
@@ -46,7 +46,7 @@ namespace Quaneno.Audio.Telrevan
 
             foreach (var item in Points)
             {
-                item.Sample -= startAddress;
+                item.Sample -= startSample;
             }
         }
 

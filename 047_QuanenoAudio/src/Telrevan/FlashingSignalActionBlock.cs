@@ -59,6 +59,14 @@ namespace Quaneno.Audio.Telrevan
         }
 
         /// <summary>
+        /// The line keeps its default, Beeline.
+        /// </summary>
+        internal FlashingSignalActionBlock(double initialFrequency, double finalFrequency, Byte initialDutyCycle, Byte finalDutyCycle, Byte initialLevel, Byte finalLevel, Boolean invert, Int64 startAddress, Int64 endAddress)
+            : this(initialFrequency, finalFrequency, initialDutyCycle, finalDutyCycle, initialLevel, finalLevel, invert, default(LineType), startAddress, endAddress)
+        {
+        }
+
+        /// <summary>
         /// Defaults apply to blocks built from addresses alone, for example before Unserialize
         /// fills them in.
         /// </summary>

@@ -31,13 +31,13 @@ namespace Quaneno.Audio.Telrevan
 
         /// <summary>
         /// The offset and channel arrays are kept by reference, while color points are cloned and
-        /// made relative to startAddress.
+        /// made relative to startSample.
         /// </summary>
-        internal QColorTakeTurnSignalActionBlock(Int32 startAddress, Int32 endAddress, Byte[] offset, ColorType colorType, IEnumerable<TelrevanColorPoint> colorPoints, Byte[] channel)
-            : this(startAddress, endAddress)
+        internal QColorTakeTurnSignalActionBlock(Int32 startSample, Int32 endSample, Byte[] offsets, ColorType colorType, IEnumerable<TelrevanColorPoint> colorPoints, Byte[] colors)
+            : this(startSample, endSample)
         {
-            this.Length = endAddress - startAddress;
-            this.Offset = offset;
+            this.Length = endSample - startSample;
+            this.Offset = offsets;
             this.ColorType = colorType;
             this.ColorPoints = new List<TelrevanColorPoint>();
             foreach (TelrevanColorPoint point in colorPoints)
@@ -46,9 +46,9 @@ namespace Quaneno.Audio.Telrevan
             }
             foreach (TelrevanColorPoint point in this.ColorPoints)
             {
-                point.Sample -= startAddress;
+                point.Sample -= startSample;
             }
-            this.Channel = channel;
+            this.Channel = colors;
         }
 
         internal QColorTakeTurnSignalActionBlock(Int64 startAddress, Int64 endAddress)

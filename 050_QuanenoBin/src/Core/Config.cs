@@ -30,6 +30,16 @@ namespace Quaneno.Bin.Core
         /// </summary>
         public RollingCodeInsertValue InsertValue { get; private set; } = new RollingCodeInsertValue(0, 0, 0, 1);
 
+        /// <summary>
+        /// First rolling code value written.
+        /// </summary>
+        public int Start => (int)InsertValue.StartValue;
+
+        /// <summary>
+        /// Step added to the rolling code after each write.
+        /// </summary>
+        public int Increase => (int)InsertValue.StepValue;
+
         public object Clone()
         {
             // MemberwiseClone shares the nested objects, so the two reference members are replaced

@@ -21,6 +21,15 @@ namespace Quaneno.Bin.Core
         [Description("此 .bin 檔所使用的軟體版本過舊，請下載最新版本，重新產生 .bin 檔。")] BIN_FILE_OLD,
         /// <summary>.bin 檔版本內部錯誤。</summary>
         [Description("此為新版軟體產生的 .bin 檔，請下載最新版本，重新開啟 .bin 檔。")] BIN_FILE_NEW,
+        // Further values that the tools use.
+        BadBinFile = 5,
+        BinFileReadError = 6,
+        NotSupportedBinFile = 7,
+        Other = 8,
+        UnknownBinFileError = 9,
+        // Other names of the values above.
+        FileNotFound = FILE_NOT_FOUND,
+        Success = NO_ERROR,
     }
 
     #region Chunck
@@ -625,6 +634,41 @@ namespace Quaneno.Bin.Core
 
         /// <summary>OTP_ID 不支援同時使用 2 個新功能。</summary>
         [Description("OTP_ID 在 OPTION_NAME_1 選擇 SELECT_OPTION_1 時，不支援 OPTION_NAME_0 選擇 SELECT_OPTION_0。")]
-        NOT_MATCH_NEW_TWO_FUNCTION
+        NOT_MATCH_NEW_TWO_FUNCTION,
+        // Further values that the tools use.
+        BinFileNotMatchCOB = 36,
+        BinFileWrongFoundation = 37,
+        BinFileWrongKey = 38,
+        Capacity = 39,
+        DataChange = 40,
+        DecodeFailed = 41,
+        DoNotRecognizeBodyType = 42,
+        DoesNotMatch = 43,
+        FailBodySetting = 44,
+        FamilyDospectMismatch = 45,
+        FileFormatError = 46,
+        FileNotFound = 47,
+        FirmwareVersionTooLow = 48,
+        InstructionSizeError = 49,
+        InstructionsError = 50,
+        InvalidBuffer = 51,
+        InvalidInput = 52,
+        InvalidPackInformation = 53,
+        ParseError = 54,
+        SpiFileLengthTooLong = 55,
+        // Other names of the values above.
+        BinNotMatchChip = NOT_MATCH_CHIP,
+        BinOverflow = BUFFER_OVER_ROMSIZE,
+        Mismatch = NOT_MATCH_CHIP,
+        NoBinFile = NO_EV_DATA,
+        None = NO_ERROR,
+        NotSupportedOtpChip = OTP_NOT_SUPPORT,
+        Nothing = NO_ERROR,
+        OK = NO_ERROR,
+        OverFlow = BUFFER_OVER_ROMSIZE,
+        OverSize = BUFFER_OVER_ROMSIZE,
+        ReadSuccess = NO_ERROR,
+        RomExceed = BUFFER_OVER_ROMSIZE,
+        Success = NO_ERROR,
     }
 }

@@ -116,5 +116,18 @@ namespace Quaneno.Bin.Core
         /// </summary>
         [System.ComponentModel.Description("TABLEA")]
         TABLEA = 1,
+        // Further values that the tools use.
+        Add = 2,
+        Byte = 3,
+        Clr = 4,
+        Cmp = 5,
+        Instruction = 6,
+        Movia = 7,
+        Read = 8,
+        Retia = 9,
+        Timing = 10,
+        Write = 11,
+        _20X0C = 12,
+        _20X18 = 13,
     }
 }

@@ -11,5 +11,20 @@ namespace Quaneno.Bin.Core
         NY3P010A,
         SPI,
         EEPROM,
+        // Further values that the tools use.
+        Binary,
+        CRC,
+        DevData,
+        EEPROM_PN,
+        ExternalMemory,
+        FIRMWARE,
+        IspApData,
+        ProgramRom,
+        ROM,
+        RiffUserDefined,
+        SPIFlash,
+        SpiFlashROM,
+        // Other names of the values above.
+        SpiFlash = SPIFlash,
     }
 }

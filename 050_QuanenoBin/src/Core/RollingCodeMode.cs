@@ -11,5 +11,15 @@ namespace Quaneno.Bin.Core
         Preset,
         [Description("Custom")]
         Custom,
+        // Further values that the tools use.
+        Auto,
+        CustomRollingCode,
+        Customized,
+        Default,
+        Increase,
+        KeepRollingCode,
+        None,
+        ProgramCountCounter,
+        Shift,
     }
 }

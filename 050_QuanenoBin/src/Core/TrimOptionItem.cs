@@ -20,5 +20,22 @@ namespace Quaneno.Bin.Core
         IVFrequency,
         [Description("TLF")]
         LowFrequency,
+        // Further values that the tools use.
+        Ammeter,
+        FR,
+        IhrcTrimType,
+        Ilrc,
+        IvrcTrimType,
+        LowVolTemp,
+        MTP_FR_Switch,
+        NoTrim,
+        Trim,
+        TrimMtpOption,
+        TrmOsc,
+        TrmPll,
+        VIHH,
+        VoltageType,
+        toHigh,
+        toLow,
     }
 }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 using Quaneno.Bin.Html.Factories;
 using Quaneno.Bin.Html.Util;
 using Quaneno.Core;

@@ -1,5 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 using Quaneno.Core;
 
 namespace Quaneno.Bin.Html.BinWrap

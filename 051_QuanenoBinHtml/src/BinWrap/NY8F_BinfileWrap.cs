@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.Visitors;
 
 namespace Quaneno.Bin.Html.BinWrap
 {

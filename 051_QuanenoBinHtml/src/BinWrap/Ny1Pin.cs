@@ -65,7 +65,7 @@ namespace Quaneno.Bin.Html.BinWrap
             // When the pin is configured as PIN_OUT only, the first ordinal "I" is removed, so a
             // name such as "IO1" shows as "O1".
             if(When
-                .AsicPinIoOnly(pinTypeMap[_pinType], AsicPortModeType.PIN_OUT)
+                .AsicPinIoOnly(pinTypeMap[_pinType], Quaneno.Core.AsicPortModeType.Output)
                 .True(this, _binfile))
             {
                 var pos = name.IndexOf("I", System.StringComparison.Ordinal);

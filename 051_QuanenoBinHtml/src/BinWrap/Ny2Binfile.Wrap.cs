@@ -1,5 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 using System.Collections.Generic;
 
 namespace Quaneno.Bin.Html.BinWrap

@@ -87,28 +87,9 @@ namespace Quaneno.Bin.Html.BinWrap
                 case OptionItem.P14:
                 case OptionItem.P15:
                     return GetFileOption<int>(option);
-                // P16 reads as StepTableType together with every lower-case code, while P1 to P15
-                // read as int; the upper-case and lower-case codes are separate entries.
+                // P16 reads as StepTableType, while P1 to P15 read as int. The lower-case codes
+                // (psost, p1...) are other names of the same OptionItem values, read above.
                 case OptionItem.P16:
-                case OptionItem.psost:
-                case OptionItem.psosel:
-                case OptionItem.pso:
-                case OptionItem.p1:
-                case OptionItem.p2:
-                case OptionItem.p3:
-                case OptionItem.p4:
-                case OptionItem.p5:
-                case OptionItem.p6:
-                case OptionItem.p7:
-                case OptionItem.p8:
-                case OptionItem.p9:
-                case OptionItem.p10:
-                case OptionItem.p11:
-                case OptionItem.p12:
-                case OptionItem.p13:
-                case OptionItem.p14:
-                case OptionItem.p15:
-                case OptionItem.p16:
                     return GetFileOption<StepTableType>(option);
                 // VDDnoBOTlevel reads as PwmFuseType, not as a voltage.
                 case OptionItem.VDDnoBOTlevel:

@@ -1,5 +1,7 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using EEPROMWriteMode = Quaneno.Bin.Core.Options.EEPROMWriteMode;
+using InputVoltageLevel = Quaneno.Bin.Core.Options.InputVoltageLevel;
 using Quaneno.Core;
 
 namespace Quaneno.Bin.Html.BinWrap

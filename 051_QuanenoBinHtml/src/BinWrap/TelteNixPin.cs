@@ -4,8 +4,6 @@ namespace Quaneno.Bin.Html.BinWrap
 
     using Quaneno.Bin.Core;
     using Quaneno.Bin.Core.Options;
-    using Quaneno.Bin.Enum;
-    using Quaneno.Bin.Html.Mcu;
 
     #endregion
 

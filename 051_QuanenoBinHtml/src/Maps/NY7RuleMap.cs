@@ -3,7 +3,6 @@ namespace Quaneno.Bin.Html.Maps
 	using System;
 	using Quaneno.Bin.Core.Options;
 	using Quaneno.Bin.Core;
-	using Quaneno.Bin.Gutil;
 	using Quaneno.Bin.Html.Maps;
 	using Quaneno.Bin.Html.Rules;
 	using Quaneno.Bin.Html;

@@ -8,7 +8,7 @@ namespace Quaneno.Bin.Html.OptionFields
         private readonly string _text;
         private readonly int _value;
 
-        public GeneralResult(string text, int value)
+        public GeneralResult(string text, int value = 0)
         {
             _text = text;
             _value = value;

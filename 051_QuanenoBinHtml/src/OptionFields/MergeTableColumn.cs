@@ -63,7 +63,7 @@ namespace Quaneno.Bin.Html.OptionFields
 
         private bool ToBoolean(ITypeResult<Core.Options.SwitchType> result)
         {
-            return result != null && result.Value == Core.Options.SwitchType.enable;
+            return result != null && result.Value == Core.Options.SwitchType.Enable;
         }
     }
 }

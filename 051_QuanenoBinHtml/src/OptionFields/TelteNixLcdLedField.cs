@@ -18,7 +18,7 @@ namespace Quaneno.Bin.Html.OptionFields
             }
 
             // An enabled mode switch means LED; every other mode value means LCD.
-            if (option2.Value == Core.Options.SwitchType.enable)
+            if (option2.Value == Core.Options.SwitchType.Enable)
             {
                 return new MyResult(option1, option2, "LED");
             }

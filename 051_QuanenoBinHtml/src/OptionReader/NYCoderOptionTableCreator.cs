@@ -1,4 +1,3 @@
-using Quaneno.Bin.Core.Util;
 using Quaneno.Bin.Html.Xmls;
 using System.Collections.Generic;
 using System.Linq;

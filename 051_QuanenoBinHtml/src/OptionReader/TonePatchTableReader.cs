@@ -1,7 +1,5 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.DataProvider;
-using Quaneno.Bin.DataProvider.T;
 using Quaneno.Bin.Html.XmlLoader;
 using Quaneno.Bin.Html.Xmls;
 using Quaneno.Util;

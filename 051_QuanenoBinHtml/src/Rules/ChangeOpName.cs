@@ -1,5 +1,3 @@
-using Quaneno.Options;
-using Quaneno.Options.Condition;
 
 namespace Quaneno.Bin.Html.Rules
 {

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 using Quaneno.Bin.Html.Xmls;
 
 // ReSharper disable once CheckNamespace

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 // ReSharper disable once CheckNamespace
 namespace Quaneno.Bin.Html.Rules

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules
 {

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Html.Rules.Conditions;
 
 // ReSharper disable once CheckNamespace
 namespace Quaneno.Bin.Html.Rules

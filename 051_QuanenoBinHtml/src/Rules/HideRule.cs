@@ -1,4 +1,3 @@
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules
 {

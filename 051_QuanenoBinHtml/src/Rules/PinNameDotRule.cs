@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules
 {

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 // ReSharper disable once CheckNamespace
 namespace Quaneno.Bin.Html.Rules

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules
 {

@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler
         /// number), a port, a pin, a register or system variable, or a register bit. A minus sign in
         /// front of a number gives the negative number. Null for any other expression.
         /// </summary>
-        public static Operand CreateOperand(IExpression expression)
+        public static Operand CreateOperand(this IExpression expression)
         {
             var unary = expression as UnaryOperatorExpression;
             if (unary != null)

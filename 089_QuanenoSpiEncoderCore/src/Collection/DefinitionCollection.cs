@@ -1,28 +1,22 @@
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
-using Quaneno.Audio.DataSource;
 using Quaneno.Audio.Decode;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Format;
-using Quaneno.Audio.Format.WAVE;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html;
 using Quaneno.Core;
 using Quaneno.Globalization;
-using Quaneno.NMSBase;
 using Quaneno.QFile;
 using Quaneno.SpiEncoder.Core.Factory;
+using MessageFactory = Quaneno.SpiEncoder.Core.Factory.MessageFactory;
 using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.Util;
-using Quaneno.Verify;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Quaneno.Signal;
-using Quaneno.Signal.Noise;
-using Quaneno.Verify.Script;
 
 namespace Quaneno.SpiEncoder.Core.Collection
 {

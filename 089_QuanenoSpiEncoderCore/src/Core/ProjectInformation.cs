@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Globalization.Metadate;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.Util;

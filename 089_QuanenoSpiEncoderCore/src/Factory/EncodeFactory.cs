@@ -94,7 +94,7 @@ namespace Quaneno.SpiEncoder.Core.Factory
             }
         }
 
-        public static void IsSupportToneFile(string filePath, ChipSeries chipSeries, bool haschipSeries)
+        public static void IsSupportToneFile(string filePath, ChipSeries chipSeries, bool haschipSeries = true)
         {
             try
             {

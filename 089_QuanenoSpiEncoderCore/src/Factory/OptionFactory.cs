@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Version;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.SpiEncoder.Core.Collection;
-using Quaneno.SpiEncoder.Core.Definitions;
 using Quaneno.SpiEncoder.Core.Properties;
 using Quaneno.SpiEncoder.Core.Rules;
 

@@ -9,17 +9,11 @@ using System.Threading;
 using System.Xml;
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
-using Quaneno.Core.Extensions;
 using Quaneno.MIDIConverter;
 using Quaneno.Action;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.SpiEncoder.Core.BinFileGenerater;
 using Quaneno.SpiEncoder.Core.Collection;
-using Quaneno.SpiEncoder.Core.ListOption;
-using Quaneno.SpiEncoder.Core.Project;
-using MessageFactory = Quaneno.SpiEncoder.Core.Collection.MessageFactory;
-using Quaneno.SpiEncoder.Core.Extensions;
 
 namespace Quaneno.SpiEncoder.Core.Factory
 {
@@ -1531,7 +1525,7 @@ namespace Quaneno.SpiEncoder.Core.Factory
                             var relativePath = GetRelativePath(Path.GetDirectoryName(projectFilePath), item);
                             filePath = ConvertToAbsoluteURL(new Uri(Path.Combine(projectDir, "test.spiprj"), UriKind.Absolute).ToString(), relativePath);
                         }
-                        project.AddActionSection(filePath);
+                        project.AddActionSection(filePath, -1);
                         if (project.ActionSection.Items.Count > 0)
                         {
                             resourceElement.AppendChild(projectWriter.WriterActionResource(xmlDoc, filePath, $"{File.GetLastWriteTime(filePath).Ticks}"));
@@ -1699,7 +1693,7 @@ namespace Quaneno.SpiEncoder.Core.Factory
                         else if (sampleRateOption.Value > 16000)
                             over = true;
                         if (!over) continue;
-                        warnings.Add(Collection.MessageFactory.GetMaessage(ErrorCode.W0010));
+                        warnings.Add(MessageFactory.GetMaessage(ErrorCode.W0010));
                         break;
                     }
                 }

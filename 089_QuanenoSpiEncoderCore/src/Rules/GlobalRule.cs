@@ -5,7 +5,6 @@ using Quaneno.QFile;
 using Quaneno.Windows;
 using Quaneno.Core;
 using Quaneno.Audio.Midi;
-using Quaneno.Bin.Html.Nx7;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.Bin.Core.Options;
@@ -47,7 +46,7 @@ namespace Quaneno.SpiEncoder.Core.Rules
                     // already cleared.
                     try
                     {
-                        totalTime = new NormalMidiFile(new System.IO.MemoryStream(fileData.Datas), fileData.FileName.CombineExtension(fileData.FileType)).TotalTime;
+                        totalTime = (int)Math.Round(new NormalMidiFile(new System.IO.MemoryStream(fileData.Datas), fileData.FileName.CombineExtension(fileData.FileType)).TotalTime);
                     }
                     catch
                     {

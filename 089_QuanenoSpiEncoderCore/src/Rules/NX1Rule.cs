@@ -429,11 +429,11 @@ namespace Quaneno.SpiEncoder.Core.Rules
                         {
                             throw new Exception(audioResult.Message);
                         }
-                        audioSource = audioResult.AudioSource;
+                        audioSource = (IRawAudioSource)audioResult.AudioSource;
                     }
                     // A non-TELREVAN source defaults the sync count to 0x20. QIO files report zero
                     // marks.
-                    section.ModifySectionData(audioSource.Format.SamplesPerSecond, audioSource.Format.SampleCount, audioSource.FileType, (audioSource as TelrevanFile)?.FileInfo?.SyncCount ?? 0x20, audioSource.FileType == FileType.Qio ? 0 : audioSource.Marks.Count);
+                    section.ModifySectionData(audioSource.Format.SamplesPerSecond, audioSource.Format.SampleCount, audioSource.FileType, (audioSource as Quaneno.Audio.Core.TelrevanFile)?.FileInfo?.SyncCount ?? 0x20, audioSource.FileType == FileType.Qio ? 0 : audioSource.Marks.Count);
                 }
             }
             catch (Exception exp)

@@ -1,5 +1,3 @@
-using Quaneno.Bin.Core.Pattern;
-using Quaneno.Sequence.Core.Pattern;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Core.Properties;

@@ -1,4 +1,3 @@
-using Quaneno.Sequence.Core.Pattern;
 
 namespace Quaneno.SpiEncoder.Core.Rules
 {

@@ -1,5 +1,3 @@
-using Quaneno.Bin.Core.Pattern;
-using Quaneno.Sequence.Core.Pattern;
 
 namespace Quaneno.SpiEncoder.Core.Rules
 {

@@ -1,10 +1,8 @@
-using Quaneno.BinComponent;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.LEDColor;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.QFile;

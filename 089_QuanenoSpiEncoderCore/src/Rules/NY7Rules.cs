@@ -6,6 +6,7 @@ using Quaneno.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.Signal.Core;
 using Quaneno.SpiEncoder.Core.Factory;
+using MessageFactory = Quaneno.SpiEncoder.Core.Factory.MessageFactory;
 using System;
 using System.IO;
 

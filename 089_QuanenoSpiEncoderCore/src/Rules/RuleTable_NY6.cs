@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Action = System.Action;
-using Action_Section = Quaneno.SpiEncoder.Core.ActionSection.Action_Section;
+using Action_Section = Quaneno.SpiEncoder.Core.Action_Section;
 using VioFile = Quaneno.Action.VioFile;
 
 namespace Quaneno.SpiEncoder.Core.Rules

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
-using Quaneno.SpiEncoder.Core.Globalize;
 using Quaneno.SpiEncoder.Core.Rules;
 
 namespace Quaneno.SpiEncoder.Core.Rules

@@ -1,4 +1,3 @@
-using Quaneno.AudioAction;
 using Quaneno.Audio;
 using Quaneno.Audio.Encode;
 using Quaneno.Bin.Core;

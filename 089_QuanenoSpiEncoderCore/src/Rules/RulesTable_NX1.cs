@@ -5,7 +5,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio;
 using Quaneno.QFile;
-using Quaneno.AudioAction;
 
 namespace Quaneno.SpiEncoder.Core.Rules
 {

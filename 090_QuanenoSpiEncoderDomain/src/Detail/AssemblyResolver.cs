@@ -10,13 +10,13 @@ namespace Quaneno.SpiEncoder.Domain.Detail {
             _dll_root = dll_root;
         }
 
-        public Assembly ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args) {
+        public System.Reflection.Assembly ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args) {
             string am = args.Name;
             if (am.IndexOf(',') >= 0) {
                 am = am.Substring(0, am.IndexOf(','));
                 am += ".dll";
             }
-            return Assembly.ReflectionOnlyLoadFrom(Path.Combine(_dll_root, am));
+            return System.Reflection.Assembly.ReflectionOnlyLoadFrom(Path.Combine(_dll_root, am));
         }
     }
 }

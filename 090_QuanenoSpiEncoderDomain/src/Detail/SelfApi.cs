@@ -144,9 +144,9 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 if (string.IsNullOrEmpty(inputProjectFilePath) || string.IsNullOrEmpty(outputProjectFilePath) || !File.Exists(inputProjectFilePath))
                     return new OperationResult_Third(false, "check input/output file");
 
-                // The project starts as T75 but is loaded with the series read from the file
+                // The project starts as NX1 but is loaded with the series read from the file
                 // itself.
-                var project = new SpiEncoderProject(ChipSeries.T75, true);
+                var project = new SpiEncoderProject(ChipSeries.NX1, true);
                 project.Initialize();
 
                 ProjectFactory.XmlDocumentToProject(project, ProjectFactory.ReaderXml(inputProjectFilePath), ProjectFactory.GetChipSeries(inputProjectFilePath), false);
@@ -226,7 +226,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 if (File.Exists(output_filename))
                     File.Delete(output_filename);
 
-                var project = new SpiEncoderProject(ChipSeries.T75, true);
+                var project = new SpiEncoderProject(ChipSeries.NX1, true);
 
                 ProjectFactory.XmlDocumentToProject(project, ProjectFactory.ReaderXml(input_filename), ProjectFactory.GetChipSeries(input_filename), false);
 
@@ -295,7 +295,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         {
             try
             {
-                var project = new SpiEncoderProject(ChipSeries.T75, true);
+                var project = new SpiEncoderProject(ChipSeries.NX1, true);
                 project.Initialize();
 
                 ProjectFactory.XmlDocumentToProject(project, ProjectFactory.ReaderXml(inputProjectFilePath), ProjectFactory.GetChipSeries(inputProjectFilePath), true);
@@ -773,11 +773,11 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 {
                     result.NeedActionOptionSetting = true;
                     var frameRates = new Dictionary<TimeBaseType, ulong> {
-                        { TimeBaseType.Milliseconds1000, 1000 },
-                        { TimeBaseType.Milliseconds1024, 1024 },
-                        { TimeBaseType.Milliseconds250, 250 },
-                        { TimeBaseType.Milliseconds256, 256 },
-                        { TimeBaseType.Milliseconds63, 63 }
+                        { TimeBaseType.SU1000, 1000 },
+                        { TimeBaseType.SU1024, 1024 },
+                        { TimeBaseType.SU250, 250 },
+                        { TimeBaseType.SU256, 256 },
+                        { TimeBaseType.SU63, 63 }
                     };
 
                     // A time base missing from this table leaves TimeBase at its default, while

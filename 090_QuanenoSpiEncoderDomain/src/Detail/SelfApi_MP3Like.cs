@@ -11,6 +11,8 @@ namespace Quaneno.SpiEncoder.Domain.Detail
     using Quaneno.Util;
     using Quaneno.Core;
     using Quaneno.SpiEncoder.Domain;
+    using BuildProjectResult = Quaneno.SpiEncoder.Domain.BuildProjectResult;
+    using VoiceSectionInformation = Quaneno.SpiEncoder.Domain.VoiceSectionInformation;
 
     /// <summary>
     /// Spi_Encoder的API實作類別
@@ -22,16 +24,16 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         /// </summary>
         private readonly Dictionary<long, SPIFlashSize> SPI_FLASH_SIZES = new Dictionary<long, SPIFlashSize>()
         {
-            { long.MaxValue, SPIFlashSize.MB_MAX},
-            { 512, SPIFlashSize.MB_512},
-            { 256, SPIFlashSize.MB_256},
-            { 128, SPIFlashSize.MB_128},
-            { 64, SPIFlashSize.MB_64},
-            { 32, SPIFlashSize.MB_32},
-            { 16, SPIFlashSize.MB_16},
-            { 8, SPIFlashSize.MB_8},
-            { 4, SPIFlashSize.MB_4},
-            { 2, SPIFlashSize.MB_2}
+            { long.MaxValue, SPIFlashSize.Unlimited},
+            { 512, SPIFlashSize.M512},
+            { 256, SPIFlashSize.M256},
+            { 128, SPIFlashSize.M128},
+            { 64, SPIFlashSize.M64},
+            { 32, SPIFlashSize.M32},
+            { 16, SPIFlashSize.M16},
+            { 8, SPIFlashSize.M8},
+            { 4, SPIFlashSize.M4},
+            { 2, SPIFlashSize.M2}
         };
         /// <summary>
         /// 接取關閉消失的token資料
@@ -197,7 +199,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         /// </summary>
         /// <param name="outputProjectPath">輸出專案檔案路徑</param>
         /// <param name="family">晶片家族</param>
-        /// <param name="spiFlashSize">輸入晶片大小,當指定為long.MaxValue時Flash大小為MB_MAX</param>
+        /// <param name="spiFlashSize">輸入晶片大小,當指定為long.MaxValue時Flash大小為Unlimited</param>
         /// <param name="systemClcok">系統時鐘設定，專案環境的SystemClock</param>
         /// <param name="sections">語音區段資訊</param>
         /// <param name="isCalculateVoiceRomSize">是否進行語音Rom 大小計算</param>
@@ -326,7 +328,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         /// <param name="inputProjectPath">來源專案開啟合併對象</param>
         /// <param name="outputProjectPath">輸出專案檔案位置</param>
         /// <param name="family">晶片家族</param>
-        /// <param name="spiFlashSize">輸入晶片大小,當指定為long.MaxValue時Flash大小為MB_MAX</param>
+        /// <param name="spiFlashSize">輸入晶片大小,當指定為long.MaxValue時Flash大小為Unlimited</param>
         /// <param name="systemClcok">系統時鐘設定，專案環境的SystemClock</param>
         /// <param name="sections">語音區段資訊</param>
         /// <returns>專案合併結果</returns>
@@ -358,7 +360,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 if (project.Info.Options[ChipSeries.NX1A26A4] is NX1InformationOption option)
                     OptionFactory.SetHighClockFrequency(option, project.Info.MaskRomBody, systemClcok, family == ChipFamily.CHIP_FAMILY_NX1_MP3_330);
                 //語音區段合併只允許NX1語音區段
-                var sectionList = (from step in project.Sentences.Items where step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.VoiceSection select step).ToDictionary(step => step.StepIndex, step => step.Section.Value.Label);
+                var sectionList = (from step in project.Sentences.Items where step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.Voice select step).ToDictionary(step => step.StepIndex, step => step.Section.Value.Label);
                 //語音區段的路徑只是對映檔名，所以需要手動覆蓋
                 foreach (var voiceSection in project.VoiceSection.Items)
                 {

@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
 
 namespace Quaneno.USBClassLibrary.Dialog
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
 
 namespace Quaneno.USBClassLibrary.Dialog
 {

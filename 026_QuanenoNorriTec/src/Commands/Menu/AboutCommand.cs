@@ -14,7 +14,7 @@ namespace Quaneno.NorriTec.Commands.Menu
         public override void Run()
         {
             new Quaneno.Gui.Forms.AboutDialog { 
-                LogoIcon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.NorriTec.ico"))
+                LogoIcon = new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.NorriTec.ico"))
             }.ShowDialog(Quaneno.NorriTec.Gui.FormSingleton.MainForm);
         }
     }

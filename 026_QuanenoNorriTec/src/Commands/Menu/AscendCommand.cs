@@ -31,7 +31,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                 }
                 // Enabled only in editor mode with a selected range on a design tab.
                 if (FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage
-                    && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == OperatingModes.Editor
+                    && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Edit
                     && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.HasSelectedRange)
                 {
                     return true;

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 
@@ -30,7 +30,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Needs an open project, a design tab selected, a current section in Edit mode and
                 // a non-empty selected range; otherwise the menu item is greyed out.
-                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.HasSelectedRange == true)
+                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.HasSelectedRange == true)
                 {
                     return true;
                 }

@@ -2,7 +2,7 @@ using System;
 using Action=Quaneno.Action.Core;
 
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 using System.Windows.Forms;
@@ -18,8 +18,8 @@ namespace Quaneno.NorriTec.Commands.Menu
             // Does nothing unless the selected tab is a design tab.
             if ((MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null)
             {
-                (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode = ActionWindow.ChannelMode.Edit;
-                (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.NodeType = Action.NodeType.CubicSpline;
+                (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode = Gui.ActionWindow.ChannelMode.Edit;
+                (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.NodeType = Quaneno.Action.Core.NodeType.CubicSpline;
             }
         }
 
@@ -29,7 +29,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Needs an open project, a design tab with an enabled current section in Edit mode
                 // that reports CanEdited.
-                if (!ProjectServices.IsNullProject && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.CanEdited == true)
+                if (!ProjectServices.IsNullProject && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.CanEdited == true)
                 {
                     return true;
                 }
@@ -44,7 +44,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Checked only under the same conditions as IsEnabled, and only while the
                 // section's node type is CubicSpline, so a disabled item never shows as checked.
-                if (!ProjectServices.IsNullProject && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.CanEdited == true && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.NodeType == Action.NodeType.CubicSpline)
+                if (!ProjectServices.IsNullProject && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.CanEdited == true && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.NodeType == Quaneno.Action.Core.NodeType.CubicSpline)
                 {
                     return true;
                 }

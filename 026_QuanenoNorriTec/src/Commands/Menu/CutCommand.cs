@@ -1,5 +1,5 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 using System.Windows.Forms;
@@ -28,7 +28,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Same conditions as copy, plus the editor's CanCut, so a range that can be copied
                 // may still be refused for cutting.
-                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.HasSelectedRange == true && MainForm.TabManagerControl.SectionsPage.SectionEditor.CanCut)
+                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.HasSelectedRange == true && MainForm.TabManagerControl.SectionsPage.SectionEditor.CanCut)
                 {
                     return true;
                 }

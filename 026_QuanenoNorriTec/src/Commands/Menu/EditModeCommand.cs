@@ -1,5 +1,5 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 
@@ -17,7 +17,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 if ((MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null)
                 {
-                    (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode = ActionWindow.ChannelMode.Edit;
+                    (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode = Gui.ActionWindow.ChannelMode.Edit;
                 }
             }
         }
@@ -43,7 +43,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Checked only while enabled, the tab control is visible, and the editor's own
                 // mode is Edit.
-                if (IsEnabled && MainForm != null && MainForm.TabManagerControl != null && MainForm.TabManagerControl.Visible && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ActionWindow.ChannelMode.Edit)
+                if (IsEnabled && MainForm != null && MainForm.TabManagerControl != null && MainForm.TabManagerControl.Visible && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Edit)
                 {
                     return true;
                 }

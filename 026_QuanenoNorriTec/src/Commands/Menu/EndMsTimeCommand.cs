@@ -2,9 +2,10 @@ using System;
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.Gui.Forms;
 using System.Windows.Forms;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {
@@ -61,7 +62,7 @@ namespace Quaneno.NorriTec.Commands.Menu
         {
             get
             {
-                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ActionWindow.ChannelMode.Edit)
+                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Edit)
                 {
                     return true;
                 }

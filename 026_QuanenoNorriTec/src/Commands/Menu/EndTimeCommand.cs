@@ -1,7 +1,7 @@
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {
@@ -21,7 +21,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Enabled whenever a design tab's editor is in Edit mode, with no check on the
                 // current section.
-                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ActionWindow.ChannelMode.Edit)
+                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Edit)
                 {
                     return true;
                 }

@@ -1,7 +1,8 @@
 using System.Windows.Forms;
+using Quaneno.NorriTec.Utility;
 
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.Gui.Forms;
 
 namespace Quaneno.NorriTec.Commands.Menu

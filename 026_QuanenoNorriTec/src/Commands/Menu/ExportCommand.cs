@@ -1,5 +1,5 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using System.Windows.Forms;
 using System.IO;
 

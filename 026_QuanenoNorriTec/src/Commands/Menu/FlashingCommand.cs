@@ -1,5 +1,5 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 
@@ -24,7 +24,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             get
             {
                 // Needs an open project and the editor in Edit mode with a selected range.
-                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.HasSelectedRange == true)
+                if (!ProjectServices.IsNullProject && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Edit && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.HasSelectedRange == true)
                 {
                     return true;
                 }

@@ -1,4 +1,4 @@
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 

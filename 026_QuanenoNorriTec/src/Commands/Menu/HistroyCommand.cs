@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Gui;
 using Quaneno.Gui.Forms;
@@ -18,7 +18,7 @@ namespace Quaneno.NorriTec.Commands.Menu
         {
             RevisionHistoryForm rev = new RevisionHistoryForm();
             // The resource name must match the embedded file's namespace-qualified name.
-            rev.LoadHistory(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Xml.History.xml"));
+            rev.LoadHistory(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.Xml.History.xml"));
             rev.ShowDialog(Owner as IWin32Window);
         }
     }

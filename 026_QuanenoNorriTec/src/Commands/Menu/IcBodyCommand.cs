@@ -1,12 +1,11 @@
 using System;
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.Gui.Forms;
-using MIL=Quaneno.NorriTec.Gui.Language.MultiLanguage;
-using Quaneno.NorriTec.Utilities.Helper;
 using Quaneno.NorriTec.Core;
 using System.Windows.Forms;
 using Quaneno.NorriTec.Gui;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

@@ -1,5 +1,5 @@
 using Quaneno.NorriTec.Gui;
-using Quaneno.NorriTec.Gui.FormSingleton;
+using static Quaneno.NorriTec.Gui.FormSingleton;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Services.Project;
 
@@ -21,12 +21,12 @@ namespace Quaneno.NorriTec.Commands.Menu
                 {
                     // The section comes from the sections page, while IsEnabled tests the selected
                     // tab's editor.
-                    MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod = ActionWindow.PasteType.Insert;
+                    MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod = Gui.ActionWindow.PasteType.Insert;
                 }
                 else
                 {
                   
-                    MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod = ActionWindow.PasteType.Replace;
+                    MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod = Gui.ActionWindow.PasteType.Replace;
                 }
             }
         }
@@ -37,7 +37,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // The section named Default can never switch paste method; the section must also
                 // be enabled and in Edit mode.
-                if (!ProjectServices.IsNullProject  && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage.SectionEditor != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.SectionName != "Default" && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit)
+                if (!ProjectServices.IsNullProject  && MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage.SectionEditor != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.SectionName != "Default" && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit)
                 {
                     return true;
                 }
@@ -52,7 +52,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             {
                 // Checked only while the paste method is Insert and the section is in Edit mode,
                 // without the project test IsEnabled makes.
-                if (MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage.SectionEditor != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod == ActionWindow.PasteType.Insert && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == ActionWindow.ChannelMode.Edit)
+                if (MainForm != null && MainForm.TabManagerControl != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage) != null && MainForm.TabManagerControl.SectionsPage.SectionEditor != null && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection != null && (MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.Enabled && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod == Gui.ActionWindow.PasteType.Insert && MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == Gui.ActionWindow.ChannelMode.Edit)
                 {
                     return true;
                 }

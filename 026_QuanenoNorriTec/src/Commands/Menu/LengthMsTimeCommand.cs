@@ -5,6 +5,7 @@ using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Gui.ActionWindow;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Services.Project;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

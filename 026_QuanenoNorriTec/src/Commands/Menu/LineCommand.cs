@@ -18,7 +18,7 @@ namespace Quaneno.NorriTec.Commands.Menu
             if (this.Owner is DefaultForm && FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage)
             {
                 ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.OperatingMode = ChannelMode.Edit;
-                ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.NodeType = NodeType.Line;
+                ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.NodeType = NodeType.General;
             }
         }
 
@@ -57,7 +57,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                     ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.CurrentSection.Enabled &&
                     ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.CurrentSection.OperatingMode == ChannelMode.Edit &&
                     ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.CurrentSection.CanEdited &&
-                    ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.CurrentSection.NodeType == NodeType.Line)
+                    ((DesignTabPage)FormSingleton.MainForm.TabManagerControl.SelectedTab).SectionEditor.CurrentSection.NodeType == NodeType.General)
                 {
                     return true;
                 }

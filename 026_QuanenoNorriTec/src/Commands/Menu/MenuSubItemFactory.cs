@@ -28,27 +28,27 @@ namespace Quaneno.NorriTec.Commands.Menu
                         // GetManifestResourceStream yields null when the resource name does not
                         // match exactly, and the Bitmap constructor then throws; names are
                         // case-sensitive, including extensions like ".ICO".
-                        System.Drawing.Image BuildImg = new System.Drawing.Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Build.ico"));
+                        System.Drawing.Image BuildImg = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Build.ico"));
                         return new ToolStripItem[] { new MenuCommand(caller, MenuCommandType.Build, "&Build", BuildImg) };
                     }
                 case MenuCommandType.Edit:
                     {
-                        Image EditSignalImg     = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Edit Signal.png"));
-                        Image SelectModeImg     = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.SelectMode.png"));
-                        Image UndoImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Undo_1.png"));
-                        Image RedoImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Redo_1.png"));
-                        Image CopyImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Copy.png"));
-                        Image PasteImg          = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Paste.png"));
-                        Image CutImg            = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Cut.png"));
-                        Image ShitImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Shift.png"));
-                        Image OffsetImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Offset.png"));
-                        Image invertImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Invert.png"));
-                        Image reverseImg        = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reverse.png"));
-                        Image lineImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Line.png"));
-                        Image cubicSplineImg    = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.CubicSpline.png"));
-                        Image VoiceShapeImg     = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.NodeInsert.png"));
-                        Image OverrideImg       = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Override.png"));
-                        Image RomOptimize       = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.RomOptimize.png"));
+                        Image EditSignalImg     = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Edit Signal.png"));
+                        Image SelectModeImg     = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.SelectMode.png"));
+                        Image UndoImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Undo_1.png"));
+                        Image RedoImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Redo_1.png"));
+                        Image CopyImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Copy.png"));
+                        Image PasteImg          = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Paste.png"));
+                        Image CutImg            = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Cut.png"));
+                        Image ShitImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Shift.png"));
+                        Image OffsetImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Offset.png"));
+                        Image invertImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Invert.png"));
+                        Image reverseImg        = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reverse.png"));
+                        Image lineImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Line.png"));
+                        Image cubicSplineImg    = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.CubicSpline.png"));
+                        Image VoiceShapeImg     = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.NodeInsert.png"));
+                        Image OverrideImg       = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Override.png"));
+                        Image RomOptimize       = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.RomOptimize.png"));
 
                         // ShortcutKeyDisplayString only shows the text beside the item; it does
                         // not bind the key, so the key itself must be handled elsewhere.
@@ -88,13 +88,13 @@ namespace Quaneno.NorriTec.Commands.Menu
                     }
                 case MenuCommandType.File:
                     {
-                        Image NewImg            = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.New.ico"));
-                        Image OpenImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Open.ico"));
-                        Image RecentImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reopen.ico"));
-                        Image ProjectCloseImg   = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.CloseProject.png"));
-                        Image SaveImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Save.ICO"));
-                        Image SaveAsImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.SaveAs.ICO"));
-                        Image ExImg             = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Exit.ico"));
+                        Image NewImg            = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.New.ico"));
+                        Image OpenImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Open.ico"));
+                        Image RecentImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reopen.ico"));
+                        Image ProjectCloseImg   = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.CloseProject.png"));
+                        Image SaveImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Save.ICO"));
+                        Image SaveAsImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.SaveAs.ICO"));
+                        Image ExImg             = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Exit.ico"));
 
                         return new ToolStripItem[] { 
                                     new MenuCommand(caller,     MenuCommandType.NewProject,    "&New...",      NewImg),
@@ -113,17 +113,17 @@ namespace Quaneno.NorriTec.Commands.Menu
                 // for them to do anything.
                 case MenuCommandType.Functions:
                     {
-                        Image HighImg           = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level high.bmp"));
-                        Image LowImg            = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level low.bmp"));
-                        Image ControlsImg       = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level Control.bmp"));
-                        Image AscendImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ramp up.bmp"));
-                        Image DescendImg        = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ramp down.bmp"));
-                        Image FlashingImg       = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.flashing.bmp"));
-                        Image QColorImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.QColor.png"));
-                        Image InvertImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Invert.png"));
-                        Image ReverseImg        = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reverse.png"));
-                        Image OffsetImg         = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Offset.png"));
-                        Image ShiftImg          = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Shift.png"));
+                        Image HighImg           = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level high.bmp"));
+                        Image LowImg            = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level low.bmp"));
+                        Image ControlsImg       = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.level Control.bmp"));
+                        Image AscendImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ramp up.bmp"));
+                        Image DescendImg        = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ramp down.bmp"));
+                        Image FlashingImg       = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.flashing.bmp"));
+                        Image QColorImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.QColor.png"));
+                        Image InvertImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Invert.png"));
+                        Image ReverseImg        = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Reverse.png"));
+                        Image OffsetImg         = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Offset.png"));
+                        Image ShiftImg          = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Shift.png"));
 
                         // Each item is built into a variable first so its shortcut text can be set
                         // before it goes into the array.
@@ -159,7 +159,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                     }
                 case MenuCommandType.Options:
                     {
-                        Image SettingImg        = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.GammaAdjust.png"));
+                        Image SettingImg        = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.GammaAdjust.png"));
                         return new ToolStripItem[] {  new MenuCommand(caller, MenuCommandType.Settings,       "&Settings",           SettingImg) };
                     }
                 // One entry per recent path, in the order RecentFiles returns them; an empty list
@@ -220,23 +220,23 @@ namespace Quaneno.NorriTec.Commands.Menu
                     }
                 case MenuCommandType.SimulationGroup:
                     {
-                        Image SimulationImg     = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Simulation.png"));
-                        Image LoopSimulationImg = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Loop.png"));
+                        Image SimulationImg     = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Simulation.png"));
+                        Image LoopSimulationImg = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Loop.png"));
                         ToolStripMenuItem simulation = new MenuCommand(caller, MenuCommandType.Simulation, "Simulation", SimulationImg);
                         ToolStripMenuItem loopSimulation = new MenuCommand(caller, MenuCommandType.LoopSimulation, "Loop Simulation", LoopSimulationImg);
                         return new ToolStripItem[] { simulation, loopSimulation };
                     }
                 case MenuCommandType.Tools:
                     {
-                        Image QWriterImg = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.QWriter.gif"));
+                        Image QWriterImg = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.QWriter.gif"));
                         // The label comes from MenuCommandTypeWords rather than a literal, unlike
                         // the other groups.
                         return new ToolStripItem[] { new MenuCommand(caller, MenuCommandType.QWriter, MenuCommandTypeWords.GetString(MenuCommandType.QWriter), QWriterImg) };  
                     }
                 case MenuCommandType.View:
                     {
-                        Image ZoomInImg = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ZoomIn.png"));
-                        Image ZoomOutImg = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ZoomOut.png"));
+                        Image ZoomInImg = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ZoomIn.png"));
+                        Image ZoomOutImg = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.ZoomOut.png"));
                         return new ToolStripItem[] { 
                                     new MenuCommand(caller, MenuCommandType.ZoomIn,     "Zoom &In",     ZoomInImg),
                                     new MenuCommand(caller, MenuCommandType.ZoomOut,    "Zoom &Out",    ZoomOutImg),

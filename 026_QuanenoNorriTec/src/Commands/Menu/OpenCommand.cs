@@ -4,6 +4,7 @@ using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Core;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Services.Project;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

@@ -34,7 +34,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                     FormSingleton.MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.Enabled &&
                     FormSingleton.MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.OperatingMode == ChannelMode.Edit && 
                     FormSingleton.MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.HasSelectedRange &&
-                    FormSingleton.MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod == PasteType.Cover)
+                    FormSingleton.MainForm.TabManagerControl.SectionsPage.SectionEditor.CurrentSection.PasteMethod == PasteType.Replace)
                 {
                     return true;
                 }

@@ -6,6 +6,7 @@ using Quaneno.Tools;
 using Quaneno.Tools.QWriter;
 using System.IO;
 using System.Windows.Forms;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

@@ -2,9 +2,9 @@ using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Core;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Services.Setting;
 using System.IO;
 using System.Windows.Forms;
+using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

@@ -23,7 +23,7 @@ namespace Quaneno.NorriTec.Commands.Menu
 			{
 				// Enabled only in selection view mode when a range is selected, since reversing
 				// needs a range.
-				if (!ProjectServices.IsNullProject && FormSingleton.MainForm != null && FormSingleton.MainForm.TabManagerControl != null && FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ViewModeType.Selection && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.HasSelectedRange)
+				if (!ProjectServices.IsNullProject && FormSingleton.MainForm != null && FormSingleton.MainForm.TabManagerControl != null && FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Normal && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.HasSelectedRange)
 				{
 					return true;
 				}

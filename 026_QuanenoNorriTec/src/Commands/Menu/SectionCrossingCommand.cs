@@ -15,7 +15,7 @@ namespace Quaneno.NorriTec.Commands.Menu
 			get
 			{
 				// Enabled only while the design tab's section editor is in selection view mode.
-				if (!ProjectServices.IsNullProject && FormSingleton.MainForm != null && FormSingleton.MainForm.TabManagerControl != null && FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == ViewModeType.Selection)
+				if (!ProjectServices.IsNullProject && FormSingleton.MainForm != null && FormSingleton.MainForm.TabManagerControl != null && FormSingleton.MainForm.TabManagerControl.SelectedTab is DesignTabPage && (FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.OperatingMode == Gui.ActionWindow.ChannelMode.Normal)
 				{
 					return true;
 				}

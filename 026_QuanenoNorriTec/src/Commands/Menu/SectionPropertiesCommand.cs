@@ -1,11 +1,7 @@
 using Quaneno.NorriTec.Gui.TabManagerWindow;
-using Quaneno.NorriTec.Gui.DesignWindow.UI;
 using Quaneno.Action.Core;
 using Quaneno.NorriTec.Gui;
-using Quaneno.NorriTec.Gui.DiagramWindow;
-using Quaneno.Tools.Core.Document;
 using Quaneno.NorriTec.Gui.Dialog;
-using Quaneno.NorriTec.Core.Dialog;
 
 namespace Quaneno.NorriTec.Commands.Menu
 {

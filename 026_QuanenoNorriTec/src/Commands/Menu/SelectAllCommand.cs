@@ -1,7 +1,5 @@
 using Quaneno.Gui.Forms;
-using Quaneno.Gui.Forms.Frame;
 using Quaneno.NorriTec.Gui;
-using Quaneno.NorriTec.Gui.ActionWindow.Document;
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 

@@ -1,8 +1,6 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.Tools.Core.Document;
 
 using Quaneno.Gui.Forms;
-using Quaneno.Gui.Forms.Frame;
 using Quaneno.Action;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Gui.TabManagerWindow;

@@ -1,9 +1,7 @@
 using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.Tools.Core.Document;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 
-using Quaneno.Gui.Forms.Frame;
 using Quaneno.NorriTec.Gui;
 
 namespace Quaneno.NorriTec.Commands.Menu

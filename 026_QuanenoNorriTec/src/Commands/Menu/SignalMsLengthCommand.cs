@@ -3,6 +3,7 @@ using Quaneno.NorriTec.Gui;
 using System.Windows.Forms;
 using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
+using Quaneno.NorriTec.Utility;
 
 
 namespace Quaneno.NorriTec.Commands.Menu

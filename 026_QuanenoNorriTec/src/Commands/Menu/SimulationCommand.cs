@@ -1,22 +1,14 @@
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.Tools.Core.Document;
-using Quaneno.NorriTec.Channel;
 
 using Quaneno.Gui.Forms;
-using Quaneno.Gui.Forms.Frame;
 
 using Quaneno.NorriTec.Gui;
-using Quaneno.NorriTec.Gui.DiagramWindow;
-using Quaneno.NorriTec.Gui.DesignWindow.UI;
 
 using Quaneno.Action;
 using Quaneno.Action.Core;
 
 using Quaneno.NorriTec.Gui.TabManagerWindow;
-using Quaneno.NorriTec.Gui.SentencesWindow;
 using Quaneno.NorriTec.Gui.ActionWindow;
-using Quaneno.Action.Media;
-using Quaneno.NorriTec.Gui.SectionDefine;
 using Quaneno.Action.Gui;
 
 

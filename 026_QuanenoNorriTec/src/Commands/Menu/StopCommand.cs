@@ -1,8 +1,6 @@
 using Quaneno.NorriTec.Gui;
 using System.Windows.Forms;
 using Quaneno.Gui.Forms;
-using Quaneno.Gui.Forms.Frame;
-using Quaneno.NorriTec.Gui.Viewer;
 
 
 namespace Quaneno.NorriTec.Commands.Menu

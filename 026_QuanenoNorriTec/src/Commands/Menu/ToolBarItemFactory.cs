@@ -151,7 +151,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                 case MenuCommandType.RecentFiles:
                     // Starts with empty text and the literal "Reopen" as its second argument. Its
                     // entries are not added here, so it begins with no items.
-                    return new ToolBarToolStripDropDownButtonCommand(caller, type, string.Empty,"Reopen");
+                    return new ToolBarToolStripDropDownButtonCommand(caller, type, string.Empty,"Reopen", null);
                 case MenuCommandType.Redo:
                     image = new Bitmap(typeof(ToolBarItemFactory).Assembly.GetManifestResourceStream("Quaneno.NorriTec.Resources.ToolBar.Redo_1.png"));
                     return new ToolBarButtonCommand(caller, type, MenuCommandTypeWords.GetString(type), image);

@@ -1,4 +1,3 @@
-using Quaneno.NorriTec.Gui.ActionWindow.Document;
 using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Services.Project;

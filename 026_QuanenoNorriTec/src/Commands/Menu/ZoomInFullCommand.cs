@@ -1,4 +1,3 @@
-using Quaneno.NorriTec.Gui.Project;
 using Quaneno.Gui.Forms;
 using Quaneno.NorriTec.Gui;
 using Quaneno.NorriTec.Gui.TabManagerWindow;

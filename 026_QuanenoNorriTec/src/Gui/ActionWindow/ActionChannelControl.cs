@@ -7,7 +7,6 @@ using Quaneno.Action.Gui.ActionComponent;
 using Quaneno.Action.Gui;
 using Quaneno.Action.Core;
 using Quaneno.Tools;
-using Quaneno.Action.Gui.Core;
 
 namespace Quaneno.NorriTec.Gui.ActionWindow
 {
@@ -752,7 +751,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
 					if (this.channelProperty.PasteMethod == PasteType.Replace)
 					{
-						rev = GuiHandler.Cut2(this.ChannelData.Nodes, tempRange, EditSectionType.Normal, out oldNodeData, out cutNodes);
+						rev = GuiHandler.Cut2(this.ChannelData.Nodes, tempRange, EditSectionType.Replace, out oldNodeData, out cutNodes);
 					}
 					else if (this.channelProperty.PasteMethod == PasteType.Insert)
 					{
@@ -783,7 +782,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
 					if (this.channelProperty.PasteMethod == PasteType.Replace)
 					{
-						rev = GuiHandler.Paste2(this.ChannelData.Nodes, tempRange, EditSectionType.Normal, pasteNodes, out oldNodeData);
+						rev = GuiHandler.Paste2(this.ChannelData.Nodes, tempRange, EditSectionType.Replace, pasteNodes, out oldNodeData);
 					}
 					else if (this.channelProperty.PasteMethod == PasteType.Insert)
 					{

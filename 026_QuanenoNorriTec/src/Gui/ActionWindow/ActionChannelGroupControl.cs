@@ -376,7 +376,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
             // Cursor and range lines are drawn only in Level mode. In other modes only the
             // background shows.
-            if (operatingMode == ChannelMode.Level)
+            if (operatingMode == ChannelMode.Normal)
             {
                 Pen cursorLinePen = new Pen(Color.Red);
 
@@ -2089,7 +2089,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                 return range;
             }
 
-            if (operatingMode == ChannelMode.Level)
+            if (operatingMode == ChannelMode.Normal)
             {
                 switch (CommandType)
                 {
@@ -2575,7 +2575,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                             (ctr as ActionChannelControl).ChannelData.Nodes.Add(node);
                         }
 
-                        ((ctr as ActionChannelControl).OptimizeNodes());
+                        (ctr as ActionChannelControl).OptimizeNodes();
 
                         break;
                     }
@@ -3804,7 +3804,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
             Dictionary<string, BeforeAfter> results = new Dictionary<string, BeforeAfter>();
 
-            if (this.pasteMethod == PasteType.Paste)
+            if (this.pasteMethod == PasteType.Replace)
             {
                 switch (SelectedMode)
                 {
@@ -3907,7 +3907,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         {
             Dictionary<string, BeforeAfter> results = new Dictionary<string, BeforeAfter>();
 
-            if (this.pasteMethod == PasteType.Paste)//貼上
+            if (this.pasteMethod == PasteType.Replace)//貼上
             {
                 switch (SelectedMode)
                 {
@@ -4205,7 +4205,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                             NodeData beforeData = null;
                             List<INode> nodes = null;
 
-                            NodeData afterData = control.Cut2(range, EditSectionType.SetSectionLength, out beforeData, out nodes);
+                            NodeData afterData = control.Cut2(range, EditSectionType.Insert, out beforeData, out nodes);
 
                             if (beforeData != null && afterData != null)
                             {
@@ -4236,8 +4236,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
                             List<INode> list = new List<INode>();
                             {
-                                list.Add(new GeneralNode(oldLength, 0, NodeType.Strobe));
-                                list.Add(new GeneralNode(newLength, 0, NodeType.Strobe));
+                                list.Add(new GeneralNode(oldLength, 0, NodeType.General));
+                                list.Add(new GeneralNode(newLength, 0, NodeType.General));
                             }
 
                             NodeData beforeData = null;

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Quaneno.NorriTec.Core;
 using Quaneno.Action.Core;
-using Quaneno.Action.Core.ActionComponent;
 using Quaneno.Action.Gui;
 using Quaneno.Action.Gui.ActionComponent;
 

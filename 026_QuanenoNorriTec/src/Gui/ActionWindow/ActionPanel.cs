@@ -417,7 +417,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 					tempNode.IsSelected = true;
 					tempNode.Location = this.optimizePoint;
 					tempNode.Paint(g);
-					g.DrawLine(new Pen(Color.SpringGreen, 2), tempNode.Location.X, 1, tempNode.Location.X, this.Height - this.ChannelProperty.VScale.EndOffset);
+					g.DrawLine(new Pen(Color.SpringGreen, 2), tempNode.Location.X, 1, tempNode.Location.X, (float)(this.Height - this.ChannelProperty.VScale.EndOffset));
 					PointF[] refer = new PointF[3];
 					refer[0] = new PointF(tempNode.Location.X, 1);
 					refer[1] = new PointF(tempNode.Location.X - 6, 9);
@@ -919,13 +919,13 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 					if (ChannelProperty.SelectedRange.End <= PixelToHScaleValue(this.Width)) {
 						if (!ChannelProperty.IsSelected) {
 							g.FillRectangle(selectedRegionColor,
-								ChannelProperty.HScale.StartOffset,
+								(float)ChannelProperty.HScale.StartOffset,
 								0,
 								(float)(HScaleValueToPixel(ChannelProperty.SelectedRange.End) - ChannelProperty.HScale.StartOffset),
 								this.Height);
 						} else {
 							g.FillRectangle(focusedSelectedRegionColor,
-								ChannelProperty.HScale.StartOffset,
+								(float)ChannelProperty.HScale.StartOffset,
 								0,
 								(float)(HScaleValueToPixel(ChannelProperty.SelectedRange.End) - ChannelProperty.HScale.StartOffset),
 								this.Height);
@@ -933,13 +933,13 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 					} else {
 						if (!ChannelProperty.IsSelected) {
 							g.FillRectangle(selectedRegionColor,
-								ChannelProperty.HScale.StartOffset,
+								(float)ChannelProperty.HScale.StartOffset,
 								0,
 								(float)(this.Width - ChannelProperty.HScale.StartOffset),
 								this.Height);
 						} else {
 							g.FillRectangle(focusedSelectedRegionColor,
-								ChannelProperty.HScale.StartOffset,
+								(float)ChannelProperty.HScale.StartOffset,
 								0,
 								(float)(this.Width - ChannelProperty.HScale.StartOffset),
 								this.Height);
@@ -1304,12 +1304,12 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 								if (selectedCircularNode.Location.Y <
 									ChannelProperty.VScale.StartOffset) {
 									selectedCircularNode.Location = new PointF(selectedCircularNode.Location.X,
-										ChannelProperty.VScale.StartOffset);
+										(float)ChannelProperty.VScale.StartOffset);
 								} else {
 									if (selectedCircularNode.Location.Y >
 										this.Height - ChannelProperty.VScale.EndOffset) {
 										selectedCircularNode.Location = new PointF(selectedCircularNode.Location.X,
-											this.Height - ChannelProperty.VScale.EndOffset);
+											(float)(this.Height - ChannelProperty.VScale.EndOffset));
 									}
 								}
 								#endregion
@@ -1408,8 +1408,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
                             currNode = (INode)selectedCircularNode.Tag;
 							idx = channelData.Nodes.IndexOf(currNode);
 							unMovedNode = new GeneralNode(time, level);
-							if (currNode.Type == NodeType.FlatCurve) {
-								unMovedNode.Type = NodeType.FlatCurve;
+							if (currNode.Type == NodeType.CubicSpline) {
+								unMovedNode.Type = NodeType.CubicSpline;
 							}
 							e1 = new ActionChannelContentChangedEventArgs();
 							e1.EditAction = EditNodeEvent.DragNode;
@@ -1480,8 +1480,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 										level = ChannelProperty.VScale.MaximunValue;
 									}
 									INode insertedNode = new GeneralNode(time, level);
-									if (ChannelProperty.NodeType == NodeType.FlatCurve) {
-										insertedNode.Type = NodeType.FlatCurve;
+									if (ChannelProperty.NodeType == NodeType.CubicSpline) {
+										insertedNode.Type = NodeType.CubicSpline;
 									}
 									ActionChannelContentChangedEventArgs e1 = new ActionChannelContentChangedEventArgs();
 									e1.OldChannel.Name = ChannelProperty.ChannelName;
@@ -1502,11 +1502,11 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 									if (time == ChannelProperty.HScale.MaximunValue) {
 										channelData.Nodes[channelData.Nodes.Count - 1].Time = insertedNode.Time;
 										channelData.Nodes[channelData.Nodes.Count - 1].Level = insertedNode.Level;
-										channelData.Nodes[channelData.Nodes.Count - 1].Type = NodeType.GeneralPoint;
+										channelData.Nodes[channelData.Nodes.Count - 1].Type = NodeType.General;
 									} else if (time == 0) {
 										channelData.Nodes[0].Time = insertedNode.Time;
 										channelData.Nodes[0].Level = insertedNode.Level;
-										channelData.Nodes[0].Type = NodeType.GeneralPoint;
+										channelData.Nodes[0].Type = NodeType.General;
 									} else {
 										int indexValue = -1;
 										int relativedIndex = -1;
@@ -1521,7 +1521,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 												indexValue = channelData.Nodes.IndexOf(node);
 												if (indexValue + 1 < channelData.Nodes.Count &&
 													channelData.Nodes[indexValue + 1].Time == node.Time) {
-													if (insertedNode.Type == NodeType.GeneralPoint) {
+													if (insertedNode.Type == NodeType.General) {
 														#region 点击基准线上的水平线
 														if ((e.Location.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															relativedIndex = indexValue + 2;
@@ -1529,7 +1529,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 															relativedIndex = indexValue;
 														}
 														#endregion
-													} else if (insertedNode.Type == NodeType.FlatCurve) {
+													} else if (insertedNode.Type == NodeType.CubicSpline) {
 														#region 点击基准线上平缓曲线
 														if ((e.Location.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															// 点击向右
@@ -1557,7 +1557,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 														#endregion
 													}
 												} else {
-													if (insertedNode.Type == NodeType.GeneralPoint) {
+													if (insertedNode.Type == NodeType.General) {
 														#region 点击基准线
 														if ((e.Location.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															relativedIndex = indexValue + 1;
@@ -1565,7 +1565,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 															relativedIndex = indexValue;
 														}
 														#endregion
-													} else if (insertedNode.Type == NodeType.FlatCurve) {
+													} else if (insertedNode.Type == NodeType.CubicSpline) {
 														#region 点击基准线平缓曲线
 														if ((e.Location.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															if (indexValue + 1 < channelData.Nodes.Count &&
@@ -1918,7 +1918,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 								node.Level = level;
 								float y_Pos = (float)VScaleValueToPixel(level);
 								if (y_Pos < ChannelProperty.VScale.StartOffset - 1) {
-									y_Pos = ChannelProperty.VScale.StartOffset - 1;
+									y_Pos = (float)(ChannelProperty.VScale.StartOffset - 1);
 								}
 								selectedCircularNode.Location = new PointF(
 									selectedCircularNode.Location.X, y_Pos);
@@ -1946,7 +1946,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 								node.Level = level;
 								float y_Pos = (float)VScaleValueToPixel(level);
 								if (y_Pos > this.Height - ChannelProperty.VScale.EndOffset) {
-									y_Pos = this.Height - ChannelProperty.VScale.EndOffset;
+									y_Pos = (float)(this.Height - ChannelProperty.VScale.EndOffset);
 								}
 								selectedCircularNode.Location = new PointF(
 									selectedCircularNode.Location.X, y_Pos);
@@ -2004,8 +2004,8 @@ ChannelProperty.SelectedRange.Start != -1 &&
 									// Moving in time stops at the neighbour's time, or one
 									// TimeBase short of it when a FlatCurve is involved, so nodes
 									// never cross.
-									if (channelData.Nodes[tempIndex - 1].Type == NodeType.FlatCurve ||
-										currNode.Type == NodeType.FlatCurve) {
+									if (channelData.Nodes[tempIndex - 1].Type == NodeType.CubicSpline ||
+										currNode.Type == NodeType.CubicSpline) {
 										if (time < channelData.Nodes[tempIndex - 1].Time +
 											ChannelProperty.HScale.TimeBase) {
 											time = channelData.Nodes[tempIndex - 1].Time +
@@ -2094,8 +2094,8 @@ ChannelProperty.SelectedRange.Start != -1 &&
 								double time = (int)(currNode.Time / ChannelProperty.HScale.TimeBase) *
 									ChannelProperty.HScale.TimeBase + ChannelProperty.HScale.TimeBase;
 								if (tempIndex + 1 <= channelData.Nodes.Count - 1) {
-									if (channelData.Nodes[tempIndex + 1].Type == NodeType.FlatCurve ||
-										currNode.Type == NodeType.FlatCurve) {
+									if (channelData.Nodes[tempIndex + 1].Type == NodeType.CubicSpline ||
+										currNode.Type == NodeType.CubicSpline) {
 										if (time > channelData.Nodes[tempIndex + 1].Time -
 											ChannelProperty.HScale.TimeBase) {
 											time = channelData.Nodes[tempIndex + 1].Time -
@@ -2379,8 +2379,8 @@ ChannelProperty.SelectedRange.Start != -1 &&
 										level = ChannelProperty.VScale.MaximunValue;
 									}
 									INode insertedNode = new GeneralNode(time, level);
-									if (ChannelProperty.NodeType == NodeType.FlatCurve) {
-										insertedNode.Type = NodeType.FlatCurve;
+									if (ChannelProperty.NodeType == NodeType.CubicSpline) {
+										insertedNode.Type = NodeType.CubicSpline;
 									}
 									if (time == ChannelProperty.HScale.MaximunValue) {
 										e1.EditAction = EditNodeEvent.DragNode;
@@ -2412,7 +2412,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 												indexValue = channelData.Nodes.IndexOf(node);
 												if (indexValue + 1 < channelData.Nodes.Count &&
 													channelData.Nodes[indexValue + 1].Time == node.Time) {
-													if (insertedNode.Type == NodeType.GeneralPoint) {
+													if (insertedNode.Type == NodeType.General) {
 														e1.EditAction = EditNodeEvent.InsertNode;
 														#region Version 1.60 Beta
 														if ((p.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
@@ -2443,7 +2443,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 															#endregion
 														}
 														#endregion
-													} else if (insertedNode.Type == NodeType.FlatCurve) {
+													} else if (insertedNode.Type == NodeType.CubicSpline) {
 														e1.EditAction = EditNodeEvent.InsertNode;/*--------------------点击向右(赋值)--------------------*/
 														/********************************************************/
 														if ((p.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
@@ -2475,7 +2475,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 														}
 													}
 												} else {
-													if (insertedNode.Type == NodeType.GeneralPoint) {
+													if (insertedNode.Type == NodeType.General) {
 														e1.EditAction = EditNodeEvent.InsertNode;
 														if ((p.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															relativedIndex = indexValue + 1;
@@ -2486,7 +2486,7 @@ ChannelProperty.SelectedRange.Start != -1 &&
 														}
 														e1.NewChannel.Name = ChannelProperty.ChannelName;
 														e1.NewChannel.Nodes.Add(new GeneralNode(insertedNode.Time, insertedNode.Level, insertedNode.Type));
-													} else if (insertedNode.Type == NodeType.FlatCurve) {
+													} else if (insertedNode.Type == NodeType.CubicSpline) {
 														e1.EditAction = EditNodeEvent.InsertNode;
 														if ((p.X - HScaleValueToPixel(insertedNode.Time)) >= 0) {
 															if (indexValue + 1 < channelData.Nodes.Count &&
@@ -2798,11 +2798,11 @@ ChannelProperty.SelectedRange.Start != -1 &&
 		private void InitialSignalDialogVlaues() {
 			signalDialogValues.Clear();
 			signalDialogValues[Signals.LevelHigh] = new Dictionary<DialogProperties, object>();
-			signalDialogValues[Signals.LevelHigh].Add(DialogProperties.StartValue, 0);
-			signalDialogValues[Signals.LevelHigh].Add(DialogProperties.EndValue, 100);
+			signalDialogValues[Signals.LevelHigh].Add(DialogProperties.InitialLevel, 0);
+			signalDialogValues[Signals.LevelHigh].Add(DialogProperties.FinalLevel, 100);
 			signalDialogValues[Signals.LevelLow] = new Dictionary<DialogProperties, object>();
-			signalDialogValues[Signals.LevelLow].Add(DialogProperties.StartValue, 100);
-			signalDialogValues[Signals.LevelLow].Add(DialogProperties.EndValue, 0);
+			signalDialogValues[Signals.LevelLow].Add(DialogProperties.InitialLevel, 100);
+			signalDialogValues[Signals.LevelLow].Add(DialogProperties.FinalLevel, 0);
 			signalDialogValues[Signals.LevelControl] = new Dictionary<DialogProperties, object>();
 			signalDialogValues[Signals.LevelControl].Add(DialogProperties.Level, 0);
 			signalDialogValues[Signals.Flashing] = new Dictionary<DialogProperties, object>();
@@ -2871,16 +2871,16 @@ ChannelProperty.SelectedRange.Start != -1 &&
 				baseIndex--;
 				if (baseIndex - 1 >= 0 && baseIndex + 1 < TotalNodes.Count) {
 					if (TotalNodes[baseIndex - 1].Time == TotalNodes[baseIndex + 1].Time &&
-						TotalNodes[baseIndex - 1].Type == NodeType.GeneralPoint &&
-						TotalNodes[baseIndex + 1].Type == NodeType.GeneralPoint) {
+						TotalNodes[baseIndex - 1].Type == NodeType.General &&
+						TotalNodes[baseIndex + 1].Type == NodeType.General) {
 						if (TotalNodes[baseIndex - 1].Level != TotalNodes[baseIndex + 1].Level) {
 							nodeIndex--;
 						}
 					} else if (TotalNodes[baseIndex].Time != TotalNodes[baseIndex - 1].Time &&
 						TotalNodes[baseIndex + 1].Time != TotalNodes[baseIndex].Time &&
-						TotalNodes[baseIndex - 1].Type == NodeType.GeneralPoint &&
-						TotalNodes[baseIndex].Type == NodeType.GeneralPoint &&
-						TotalNodes[baseIndex + 1].Type == NodeType.GeneralPoint) {
+						TotalNodes[baseIndex - 1].Type == NodeType.General &&
+						TotalNodes[baseIndex].Type == NodeType.General &&
+						TotalNodes[baseIndex + 1].Type == NodeType.General) {
 						INode leftNode = TotalNodes[baseIndex - 1];
 						INode rightNode = TotalNodes[baseIndex + 1];
 						INode baseNode = TotalNodes[baseIndex];
@@ -2968,9 +2968,9 @@ ChannelProperty.SelectedRange.Start != -1 &&
 				}
 				for(int index = 0; index < channelData.Nodes.Count; index++) {
 					IDrawNode node = null;
-					if (channelData.Nodes[index].Type == NodeType.GeneralPoint) {
+					if (channelData.Nodes[index].Type == NodeType.General) {
 						node = new CircularNode();
-					} else if (channelData.Nodes[index].Type == NodeType.FlatCurve) {
+					} else if (channelData.Nodes[index].Type == NodeType.CubicSpline) {
 						node = new RhombusNode();
 					}
 					// Node types other than GeneralPoint and FlatCurve leave node null. This loop
@@ -2985,10 +2985,10 @@ ChannelProperty.SelectedRange.Start != -1 &&
 							(float)VScaleValueToPixel(channelData.Nodes[index].Level));
 						circularNodeList.Add(node);
 					} else if (index + 1 < channelData.Nodes.Count && channelData.Nodes[index].Time < start && channelData.Nodes[index + 1].Time > start) {
-						if (channelData.Nodes[index].Type == NodeType.FlatCurve) {
+						if (channelData.Nodes[index].Type == NodeType.CubicSpline) {
 							int tmpIndex = 0;
 							for (tmpIndex = index - 1; tmpIndex >= 0; tmpIndex--) {
-								if (channelData.Nodes[tmpIndex].Type == NodeType.FlatCurve) {
+								if (channelData.Nodes[tmpIndex].Type == NodeType.CubicSpline) {
 									IDrawNode flatnode = new RhombusNode();
 									flatnode.Location = new PointF((float)HScaleValueToPixel(channelData.Nodes[tmpIndex].Time),
 										(float)VScaleValueToPixel(channelData.Nodes[tmpIndex].Level));
@@ -3014,10 +3014,10 @@ ChannelProperty.SelectedRange.Start != -1 &&
 						node.Location = new PointF((float)HScaleValueToPixel(channelData.Nodes[index].Time),
 							(float)VScaleValueToPixel(channelData.Nodes[index].Level));
 						circularNodeList.Add(node);
-						if (channelData.Nodes[index].Type == NodeType.FlatCurve) {
+						if (channelData.Nodes[index].Type == NodeType.CubicSpline) {
 							int tmpIndex = 0;
 							for (tmpIndex = index + 1; tmpIndex < channelData.Nodes.Count; tmpIndex++) {
-								if (channelData.Nodes[tmpIndex].Type == NodeType.FlatCurve) {
+								if (channelData.Nodes[tmpIndex].Type == NodeType.CubicSpline) {
 									IDrawNode node2 = new RhombusNode();
 									node2.Location = new PointF((float)HScaleValueToPixel(channelData.Nodes[tmpIndex].Time),
 										(float)VScaleValueToPixel(channelData.Nodes[tmpIndex].Level));
@@ -3412,8 +3412,8 @@ ChannelProperty.SelectedRange.Start != -1 &&
 					// When both neighbours are GeneralPoints at one time, the middle node is
 					// redundant. If the neighbours also share a level, the right one goes too.
 					if (channelData.Nodes[i - 1].Time == channelData.Nodes[i + 1].Time &&
-						(channelData.Nodes[i - 1].Type == NodeType.GeneralPoint &&
-						channelData.Nodes[i + 1].Type == NodeType.GeneralPoint)) {
+						(channelData.Nodes[i - 1].Type == NodeType.General &&
+						channelData.Nodes[i + 1].Type == NodeType.General)) {
 						if (channelData.Nodes[i - 1].Level ==
 							channelData.Nodes[i + 1].Level) {
 							channelData.Nodes.Remove(channelData.Nodes[i + 1]);
@@ -3429,9 +3429,9 @@ ChannelProperty.SelectedRange.Start != -1 &&
 						continue;
 					} else if (channelData.Nodes[i].Time != channelData.Nodes[i - 1].Time &&
 						channelData.Nodes[i + 1].Time != channelData.Nodes[i].Time &&
-						(channelData.Nodes[i - 1].Type == NodeType.GeneralPoint &&
-						channelData.Nodes[i].Type == NodeType.GeneralPoint &&
-						channelData.Nodes[i + 1].Type == NodeType.GeneralPoint)) {
+						(channelData.Nodes[i - 1].Type == NodeType.General &&
+						channelData.Nodes[i].Type == NodeType.General &&
+						channelData.Nodes[i + 1].Type == NodeType.General)) {
 						INode leftNode = channelData.Nodes[i - 1];
 						INode rightNode = channelData.Nodes[i + 1];
 						INode baseNode = channelData.Nodes[i];

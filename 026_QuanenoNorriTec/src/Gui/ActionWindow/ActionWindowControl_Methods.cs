@@ -550,11 +550,11 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         {
             if (actionChannelGroup.HasSelectedRange)
             {
-                SignalDialog SD = new SignalDialog(Signals.DrawLevleContrl);
-                SD.Values = GetSignalDialogValues(Signals.DrawLevleContrl);
+                SignalDialog SD = new SignalDialog(Signals.LevelControl);
+                SD.Values = GetSignalDialogValues(Signals.LevelControl);
                 if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    signalDialogValues[Signals.DrawLevleContrl][DialogProperties.Level] =
+                    signalDialogValues[Signals.LevelControl][DialogProperties.Level] =
                         SD.Values[DialogProperties.Level];
                     // The dialog value is parsed through float, so a value with a non-numeric text
                     // throws FormatException.
@@ -584,8 +584,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         {
             if (actionChannelGroup.HasSelectedRange)
             {
-                SignalDialog SD = new SignalDialog(Signals.DrawAscend);
-                SD.Values = GetSignalDialogValues(Signals.DrawAscend);
+                SignalDialog SD = new SignalDialog(Signals.Ascend);
+                SD.Values = GetSignalDialogValues(Signals.Ascend);
 
                 if (SelectedChannel != null)
                 {
@@ -676,17 +676,17 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     if (dialogEndLevel <= dialogStartLevel)
                         dialogEndLevel = 100;
 
-                    signalDialogValues[Signals.DrawAscend][DialogProperties.StartLevel] = dialogStartLevel;
-                    signalDialogValues[Signals.DrawAscend][DialogProperties.EndLevel] = dialogEndLevel;
+                    signalDialogValues[Signals.Ascend][DialogProperties.StartLevel] = dialogStartLevel;
+                    signalDialogValues[Signals.Ascend][DialogProperties.EndLevel] = dialogEndLevel;
 
-                    SD.Values = signalDialogValues[Signals.DrawAscend];
+                    SD.Values = signalDialogValues[Signals.Ascend];
                 }
 
                 if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    signalDialogValues[Signals.DrawAscend][DialogProperties.StartLevel] =
+                    signalDialogValues[Signals.Ascend][DialogProperties.StartLevel] =
                         SD.Values[DialogProperties.StartLevel];
-                    signalDialogValues[Signals.DrawAscend][DialogProperties.EndLevel] =
+                    signalDialogValues[Signals.Ascend][DialogProperties.EndLevel] =
                         SD.Values[DialogProperties.EndLevel];
                     return DrawAscend(float.Parse(SD.Values[DialogProperties.StartLevel].ToString()),
                             float.Parse(SD.Values[DialogProperties.EndLevel].ToString()));
@@ -713,8 +713,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         /// </summary>
         public bool DrawDescend()
         {
-            SignalDialog SD = new SignalDialog(Signals.DrawDescend);
-            SD.Values = GetSignalDialogValues(Signals.DrawDescend);
+            SignalDialog SD = new SignalDialog(Signals.Descend);
+            SD.Values = GetSignalDialogValues(Signals.Descend);
 
             if (SelectedChannel != null)
             {
@@ -798,17 +798,17 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                 if (dialogEndLevel >= dialogStartLevel)
                     dialogEndLevel = 0;
 
-                signalDialogValues[Signals.DrawDescend][DialogProperties.StartLevel] = dialogStartLevel;
-                signalDialogValues[Signals.DrawDescend][DialogProperties.EndLevel] = dialogEndLevel;
+                signalDialogValues[Signals.Descend][DialogProperties.StartLevel] = dialogStartLevel;
+                signalDialogValues[Signals.Descend][DialogProperties.EndLevel] = dialogEndLevel;
 
-                SD.Values = signalDialogValues[Signals.DrawDescend];
+                SD.Values = signalDialogValues[Signals.Descend];
             }
 
             if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                signalDialogValues[Signals.DrawDescend][DialogProperties.StartLevel] =
+                signalDialogValues[Signals.Descend][DialogProperties.StartLevel] =
                     SD.Values[DialogProperties.StartLevel];
-                signalDialogValues[Signals.DrawDescend][DialogProperties.EndLevel] =
+                signalDialogValues[Signals.Descend][DialogProperties.EndLevel] =
                     SD.Values[DialogProperties.EndLevel];
                 return DrawDescend(float.Parse(SD.Values[DialogProperties.StartLevel].ToString()),
                     float.Parse(SD.Values[DialogProperties.EndLevel].ToString()));
@@ -850,19 +850,19 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         /// </summary>
         public bool DrawFlashing()
         {
-            SignalDialog SD = new SignalDialog(Signals.DrawFlashing);
-            SD.Values = GetSignalDialogValues(Signals.DrawFlashing);
+            SignalDialog SD = new SignalDialog(Signals.Flashing);
+            SD.Values = GetSignalDialogValues(Signals.Flashing);
             SD.SelectedRange = new Quaneno.Action.Gui.ActionComponent.Range(actionChannelGroup.SelectedRange.Start, actionChannelGroup.SelectedRange.End);
             if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.signalDialogValues[Signals.DrawFlashing][DialogProperties.DutyCycle] = SD.Values[DialogProperties.DutyCycle];
-                this.signalDialogValues[Signals.DrawFlashing][DialogProperties.Frequency] =
+                this.signalDialogValues[Signals.Flashing][DialogProperties.DutyCycle] = SD.Values[DialogProperties.DutyCycle];
+                this.signalDialogValues[Signals.Flashing][DialogProperties.Frequency] =
                     SD.Values[DialogProperties.Frequency];
-                this.signalDialogValues[Signals.DrawFlashing][DialogProperties.IsInvert] =
+                this.signalDialogValues[Signals.Flashing][DialogProperties.IsInvert] =
                     SD.Values[DialogProperties.IsInvert];
-                this.signalDialogValues[Signals.DrawFlashing][DialogProperties.StartLevel] =
+                this.signalDialogValues[Signals.Flashing][DialogProperties.StartLevel] =
                     SD.Values[DialogProperties.StartLevel];
-                this.signalDialogValues[Signals.DrawFlashing][DialogProperties.EndLevel] =
+                this.signalDialogValues[Signals.Flashing][DialogProperties.EndLevel] =
                     SD.Values[DialogProperties.EndLevel];
 
                 processStatus = false;
@@ -907,15 +907,15 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
         public bool DrawShift()
         {
-            SignalDialog SD = new SignalDialog(Signals.DrawShift);
-            SD.Values = GetSignalDialogValues(Signals.DrawShift);
+            SignalDialog SD = new SignalDialog(Signals.Shift);
+            SD.Values = GetSignalDialogValues(Signals.Shift);
             // Shift works in horizontal time units, so the dialog gets the ruler TimeBase; Offset
             // uses verticalTimeBase.
             SD.TimeBase = hRulerProperties.TimeBase;
             if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.signalDialogValues[Signals.DrawShift][DialogProperties.OffsetTime] = SD.Values[DialogProperties.OffsetTime];
-                return DrawShift(double.Parse(SD.Values[DialogProperties.OffsetTime].ToString()));
+                this.signalDialogValues[Signals.Shift][DialogProperties.Shift] = SD.Values[DialogProperties.Shift];
+                return DrawShift(double.Parse(SD.Values[DialogProperties.Shift].ToString()));
             }
             return false;
         }
@@ -944,13 +944,13 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
         public bool DrawOffset()
         {
-            SignalDialog SD = new SignalDialog(Signals.DrawOffset);
-            SD.Values = GetSignalDialogValues(Signals.DrawOffset);
+            SignalDialog SD = new SignalDialog(Signals.Offset);
+            SD.Values = GetSignalDialogValues(Signals.Offset);
             SD.TimeBase = verticalTimeBase;
             if (SD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.signalDialogValues[Signals.DrawOffset][DialogProperties.OffsetLevel] = SD.Values[DialogProperties.OffsetLevel];
-                return DrawOffset(double.Parse(SD.Values[DialogProperties.OffsetLevel].ToString()));
+                this.signalDialogValues[Signals.Offset][DialogProperties.Offset] = SD.Values[DialogProperties.Offset];
+                return DrawOffset(double.Parse(SD.Values[DialogProperties.Offset].ToString()));
             }
             return false;
         }
@@ -1104,7 +1104,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                 firstColorMark.ID = "1";
                 firstColorMark.Mode = ViewMode.Normal;
                 firstColorMark.Offset = qColorDialogSettings.SelectedRange.Start;
-                firstColorMark.Type = ColorMarkType.TriangleDown;
+                firstColorMark.Type = ColorMarkType.GradualChange;
                 qColorDialogSettings.ColorMarks.Add(firstColorMark);
             }
 

@@ -205,49 +205,49 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         {
             signalDialogValues.Clear();
 
-            signalDialogValues[Signals.DrawAscend] =
+            signalDialogValues[Signals.Ascend] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawAscend].Add(
+            signalDialogValues[Signals.Ascend].Add(
                 DialogProperties.StartLevel, DVA_StartLevel);
-            signalDialogValues[Signals.DrawAscend].Add(
+            signalDialogValues[Signals.Ascend].Add(
                 DialogProperties.EndLevel, DVA_EndLevel);
 
-            signalDialogValues[Signals.DrawDescend] =
+            signalDialogValues[Signals.Descend] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawDescend].Add(
+            signalDialogValues[Signals.Descend].Add(
                 DialogProperties.StartLevel, DVD_StartLevel);
-            signalDialogValues[Signals.DrawDescend].Add(
+            signalDialogValues[Signals.Descend].Add(
                 DialogProperties.EndLevel, DVD_EndLevel);
 
-            signalDialogValues[Signals.DrawLevleContrl] =
+            signalDialogValues[Signals.LevelControl] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawLevleContrl].Add(
+            signalDialogValues[Signals.LevelControl].Add(
                 DialogProperties.Level, DVL_Level);
 
-            signalDialogValues[Signals.DrawFlashing] =
+            signalDialogValues[Signals.Flashing] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawFlashing].Add(
+            signalDialogValues[Signals.Flashing].Add(
                 DialogProperties.Frequency, DVF_Frequency);
-            signalDialogValues[Signals.DrawFlashing].Add(
+            signalDialogValues[Signals.Flashing].Add(
                 DialogProperties.DutyCycle, DVF_DutyCycle);
-            signalDialogValues[Signals.DrawFlashing].Add(
+            signalDialogValues[Signals.Flashing].Add(
                 DialogProperties.IsInvert, DVF_IsInvert);
-            signalDialogValues[Signals.DrawFlashing].Add(
+            signalDialogValues[Signals.Flashing].Add(
                 DialogProperties.StartLevel, DVF_StartLevel);
-            signalDialogValues[Signals.DrawFlashing].Add(
+            signalDialogValues[Signals.Flashing].Add(
                 DialogProperties.EndLevel, DVF_EndLebel);
 
-            signalDialogValues[Signals.DrawShift] =
+            signalDialogValues[Signals.Shift] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawShift].Add(
-                DialogProperties.OffsetTime, DVS_OffsetTime);
-            signalDialogValues[Signals.DrawShift].Add(
+            signalDialogValues[Signals.Shift].Add(
+                DialogProperties.Shift, DVS_OffsetTime);
+            signalDialogValues[Signals.Shift].Add(
                 DialogProperties.ShiftType, DVS_ShiftType);
 
-            signalDialogValues[Signals.DrawOffset] =
+            signalDialogValues[Signals.Offset] =
                 new Dictionary<DialogProperties, object>();
-            signalDialogValues[Signals.DrawOffset].Add(
-                DialogProperties.OffsetLevel, DVO_OffsetLevel);
+            signalDialogValues[Signals.Offset].Add(
+                DialogProperties.Offset, DVO_OffsetLevel);
         }
 
         /// <summary>

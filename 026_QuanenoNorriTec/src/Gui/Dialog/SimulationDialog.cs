@@ -410,7 +410,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 						INode tempNode2 = Nodes[index];
 
 						//If both are linetype
-						if (tempNode1.Type == NodeType.Line && tempNode2.Type == NodeType.Line)
+						if (tempNode1.Type == NodeType.General && tempNode2.Type == NodeType.General)
 						{
 							// Linear interpolation between the two bracketing nodes, e.g. levels
 							// 20 at time 0 and 80 at time 100 give 20 + 50 * 60 / 100 = 50 at time
@@ -425,7 +425,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 							int startLineTimeIndex = -1;
 							int endLineTimeIndex = -1;
 
-							if (tempNode1.Type == NodeType.Line)
+							if (tempNode1.Type == NodeType.General)
 							{
 								startLineTimeIndex = index - 1;
 							}
@@ -437,7 +437,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 								// them.
 								for (int j = index - 1; j >= 0; j--)
 								{
-									if (Nodes[j].Type == NodeType.Line)
+									if (Nodes[j].Type == NodeType.General)
 									{
 										startLineTimeIndex = j;
 										break;
@@ -445,7 +445,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 								}
 							}
 
-							if (tempNode2.Type == NodeType.Line)
+							if (tempNode2.Type == NodeType.General)
 							{
 								endLineTimeIndex = index;
 							}
@@ -453,7 +453,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 							{
 								for (int j = index; j < Nodes.Count; j++)
 								{
-									if (Nodes[j].Type == NodeType.Line)
+									if (Nodes[j].Type == NodeType.General)
 									{
 										endLineTimeIndex = j;
 										break;

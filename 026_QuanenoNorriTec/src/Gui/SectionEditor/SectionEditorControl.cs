@@ -8,7 +8,6 @@ using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Core;
 using Quaneno.Action.Core;
 using System.IO;
-using Quaneno.Action.Gui.Compensator;
 using System.Collections.ObjectModel;
 
 
@@ -56,7 +55,7 @@ namespace Quaneno.NorriTec.Gui.SectionEditor {
         public bool CanCut {
             get {
                 if (CurrentSection.OperatingMode == ChannelMode.Normal) {
-                    if (CurrentSection.PasteMethod == PasteType.Overwrite && CurrentSection.HasSelectedRange) {
+                    if (CurrentSection.PasteMethod == PasteType.Replace && CurrentSection.HasSelectedRange) {
                         return true;
                     }
                     else if (CurrentSection.PasteMethod == PasteType.Insert && CurrentSection.HasSelectedRange) {
@@ -286,7 +285,7 @@ namespace Quaneno.NorriTec.Gui.SectionEditor {
                  if (this.CurrentSection != null) {
                      return this.CurrentSection.NodeType;
                  } else {
-                     return NodeType.NormalNode;
+                     return NodeType.General;
                  }
              }
              set {

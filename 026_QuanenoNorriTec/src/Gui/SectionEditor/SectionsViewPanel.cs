@@ -76,20 +76,18 @@ namespace Quaneno.NorriTec.Gui.SectionEditor
         {
             switch (e.Status)
             {
-                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.AddItem:
+                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.Add:
                     break;
-                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.RemoveItem:
+                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.Remove:
                     SectionsViewEventArgs earg = new SectionsViewEventArgs();
                     earg.Item = e.Item;
 
                     if (ItemRemoved != null)
                         this.ItemRemoved(this, earg);
                     break;
-                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.InsertItem:
+                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.Insert:
                     break;
-                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.RemoveRangeItem:
-                    break;
-                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.ClearAllItem:
+                case Quaneno.Action.Gui.ItemViewComponent.ItemView.EventStatus.Clear:
                     break;
             }
         }

@@ -1,6 +1,4 @@
 using Quaneno.Undo;
-using Quaneno.Gui.Tools;
-using Quaneno.BuisnessLogic.IdleMaster;
 
 namespace Quaneno.NorriTec.Gui.SectionManager
 {

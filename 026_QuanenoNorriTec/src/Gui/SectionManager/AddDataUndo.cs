@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 
-using Quaneno.BuisnessLogic.IdleMaster;
 
-using Quaneno.BuisnessLogic.Section;
 
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
-using Quaneno.Gui.Tools;
 
 namespace Quaneno.NorriTec.Gui.SectionManager
 {

@@ -14,7 +14,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
 	/// length, and data memory use. Graphic, StringFormat and SectionContent must be set before
 	/// Paint draws anything.
 	/// </summary>
-	public class SectionItem : ItemView.IViewItem
+	public class SectionItem : Quaneno.Action.Gui.ItemViewComponent.ItemView.IViewItem
 	{
 		private readonly float arcRadius = 10F;
 		private readonly float marginRadius = 4F;

@@ -347,7 +347,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             // Initializes sectionsView.
             sectionsView = new SectionsViewPanel(currentSentence);
             // Layout style.
-            sectionsView.LayoutStyle = ItemViewLayoutType.LayoutOneColumn;
+            sectionsView.LayoutStyle = ItemViewLayoutType.Vertical;
             // Event handling        
             sectionsView.SelectedItemChanged += sectionsView_SelectedItemChanged;
             sectionsView.ItemSizeChanged += sectionsView_ItemSizeChanged;       
@@ -970,7 +970,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             if (changSortIcon)
             {
                 // Change icon.
-                sortSectionToolStripItem.Image = new Bitmap(Assembly.GetAssembly(typeof(SectionManagerControl)).GetManifestResourceStream("Quaneno.NorriTec.Resources.SectionManager.SortDec.png"));
+                sortSectionToolStripItem.Image = new Bitmap(System.Reflection.Assembly.GetAssembly(typeof(SectionManagerControl)).GetManifestResourceStream("Quaneno.NorriTec.Resources.SectionManager.SortDec.png"));
 
                 // Sort ascending.
                 sectionsView.Sort(SortOrder.Ascending);
@@ -978,7 +978,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             else
             {
                 // Change icon.
-                sortSectionToolStripItem.Image = new Bitmap(Assembly.GetAssembly(typeof(SectionManagerControl)).GetManifestResourceStream("Quaneno.NorriTec.Resources.SectionManager.SortInc.png"));
+                sortSectionToolStripItem.Image = new Bitmap(System.Reflection.Assembly.GetAssembly(typeof(SectionManagerControl)).GetManifestResourceStream("Quaneno.NorriTec.Resources.SectionManager.SortInc.png"));
 
                 // Sort descending.
                 sectionsView.Sort(SortOrder.Descending);

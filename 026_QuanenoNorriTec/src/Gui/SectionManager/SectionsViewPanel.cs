@@ -8,7 +8,7 @@ using Quaneno.Action.Core;
 using Quaneno.Action.Gui;
 using Quaneno.Action.Gui.ItemViewComponent;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
-using Quaneno.NorriTec.Core.ChipSpecification;  
+using static Quaneno.NorriTec.Core.ChipSpecification;  
 using Quaneno.NorriTec.Core;
 using Quaneno.NorriTec.Utility;
 
@@ -315,7 +315,6 @@ namespace Quaneno.NorriTec.Gui.SectionManager
                 case EventStatus.Add:
                 case EventStatus.Insert:
                 case EventStatus.Clear:
-                case EventStatus.Move:
                     break;
                 case EventStatus.Remove:
                     SectionsViewEventArgs e1 = new SectionsViewEventArgs();

@@ -6,9 +6,6 @@ using Quaneno.NorriTec.Core;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
 using Quaneno.NorriTec.Services.ActionWave;
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.NorriTec.Driver.ActionWB;
-using Quaneno.NorriTec.Services.Device;
-using Quaneno.NorriTec.Gui.SplitPanelComponent;
 using Quaneno.NorriTec.Utility;
 
 namespace Quaneno.NorriTec.Gui.SentenceEditor
@@ -116,13 +113,13 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
         {
             switch (e.Status)
             {
-                case EventStatus.Added:
+                case EventStatus.Add:
                     break;
-                case EventStatus.Cleared:
+                case EventStatus.Clear:
                     break;
-                case EventStatus.Inserted:
+                case EventStatus.Insert:
                     break;
-                case EventStatus.Removed:
+                case EventStatus.Remove:
                     {
                         SentenceEditPanelEventArgs args = new SentenceEditPanelEventArgs();
                         args.Item = e.Item;
@@ -132,8 +129,6 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
                         }
                         break;
                     }
-                case EventStatus.Setted:
-                    break;
                 default:
                     break;
             }

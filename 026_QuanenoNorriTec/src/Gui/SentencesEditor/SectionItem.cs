@@ -1,9 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
-using Quaneno.Action.Xml;
 using Quaneno.Bin;
-using Quaneno.Action.Graphic;
 using Quaneno.NorriTec.Core;
 
 namespace Quaneno.NorriTec.Gui.SentencesEditor

@@ -1,12 +1,11 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Gui.StepEditor;
-using Quaneno.Action.Gui.SectionEditor;
 
 namespace Quaneno.NorriTec.Gui.SentencesEditor
 {

@@ -284,7 +284,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
         {
             switch (e.Status)
             {
-                case EventStatus.New:
+                case EventStatus.Add:
                     break;
                 case EventStatus.Remove:
                     SentenceEditPanelEventArgs itemStatusEvent = new SentenceEditPanelEventArgs();
@@ -297,10 +297,6 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
 
                     break;
                 case EventStatus.Clear:
-                    break;
-                case EventStatus.Changed:
-                    break;
-                case EventStatus.GridChanged:
                     break;
             }
         }

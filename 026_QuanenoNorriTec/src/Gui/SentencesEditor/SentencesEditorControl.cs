@@ -5,9 +5,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.AWG;
-using Quaneno.NorriTec.Core.Instrument;
-using Quaneno.NorriTec.Gui.ChipSpecfication;
 
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;

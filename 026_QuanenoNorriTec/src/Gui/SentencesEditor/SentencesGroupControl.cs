@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using Quaneno.NorriTec.Core;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui.ItemViewComponent.ItemView;
-using Quaneno.Action.Gui.SectionEditor;
 
 namespace Quaneno.NorriTec.Gui.SentencesEditor
 {

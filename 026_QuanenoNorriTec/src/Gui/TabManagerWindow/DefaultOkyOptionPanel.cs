@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Quaneno.Gui;
 using Quaneno.Action;
-using Quaneno.Action.Oky;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

@@ -5,9 +5,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
     using System.Windows.Forms;
     using Quaneno.NorriTec.Core;
     using System.Drawing;
-    using Quaneno.NorriTec.Bin;
-    using Quaneno.NorriTec.Bin.ChipScriptPackage;
-    using Quaneno.NorriTec.Bin.ChipScriptCommand.DeviceBase;
 
     public class DefaultOptionPanel : Panel
     {

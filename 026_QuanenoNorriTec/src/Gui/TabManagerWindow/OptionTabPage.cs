@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Quaneno.Tools;
-using Quaneno.Tools.Xml;
 using Quaneno.Gui;
 using Quaneno.NorriTec.Gui;
 

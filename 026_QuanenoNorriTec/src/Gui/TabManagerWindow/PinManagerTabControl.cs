@@ -6,17 +6,12 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Quaneno.NorriTec.Bin;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ChipSpecification;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 using Quaneno.NorriTec.Core.Data;
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Utility;
-using Quaneno.Tools.BindingService;
 using Quaneno.Gui;
-using Quaneno.Gui.Common.Controls;
-using Quaneno.Utility;
-using Quaneno.Utility.IO.ProgressService;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

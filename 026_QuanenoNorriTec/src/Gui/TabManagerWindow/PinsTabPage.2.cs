@@ -1,13 +1,8 @@
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Quaneno.Tools.Lang;
-using Quaneno.Gui.Controls;
 using Quaneno.Tools;
-using Quaneno.Core.IContainer;
-using Quaneno.NorriTec.Control;
 using Quaneno.NorriTec.Project;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Gui.OptionsWindow;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

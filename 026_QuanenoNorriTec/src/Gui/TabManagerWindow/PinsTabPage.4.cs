@@ -2,10 +2,7 @@ using System.Windows.Forms;
 using Quaneno.Bin.Core;
 using Quaneno.Gui;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Gui.ProperityTypes;
 using Quaneno.NorriTec.Project;
-using Quaneno.Tools.Conversions;
-using Quaneno.Tools.Converters;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

@@ -5,26 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml.Schema;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Bin;
-using Quaneno.NorriTec.Parts;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.Tools;
-using Quaneno.NorriTec.ChangeIcFunction.MainForm;
-using Quaneno.NorriTec.ChangeIcFunction;
-using Quaneno.NorriTec.CommonTools;
-using Quaneno.NorriTec.Localization;
-using Quaneno.NorriTec.Properties;
-using Quaneno.NorriTec.EditParameterFunction;
-using Quaneno.NorriTec.EditParameterFunction.MainForm;
-using Quaneno.NorriTec.UpdateManager.XmlParser;
-using Quaneno.NorriTec.Update;
-using Quaneno.NorriTec.Update.MainForm;
-using Quaneno.NorriTec.Shortcut;
-using Quaneno.NorriTec.Shortcut.MainForm;
-using Quaneno.NorriTec.AboutProject;
-using Quaneno.NorriTec.AboutProject.MainForm;
-using Quaneno.NorriTec.Preference;
-using Quaneno.NorriTec.Preference.MainForm;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
-using Quaneno.Scada.GUI.UsrControl;
 using Quaneno.NorriTec.Core;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.Converters;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

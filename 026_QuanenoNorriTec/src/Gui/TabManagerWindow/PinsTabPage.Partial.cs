@@ -1,16 +1,6 @@
 using System.Windows.Forms;
-using Quaneno.NorriTec.Core.CommResult;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ProjectRules;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.PackagePost;
-using Quaneno.NorriTec.Formats;
-using Quaneno.Gui.WindowBicamerale;
-using Quaneno.NorriTec.Gui.Jet;
-using Quaneno.NorriTec.Gui.GDG;
-using Quaneno.Gui.DataGridViewExtensions;
-using Quaneno.NorriTec.Addins;
-using Quaneno.NorriTec.Gui.Prefpattern;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

@@ -6,10 +6,7 @@ using System.Drawing.Drawing2D;
 using Quaneno.Tools;
 
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Action;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.Gui.TabPageContainers;
-using Quaneno.NorriTec.Gui.TabManagerWindow.ContextualPropertyGrid;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

@@ -55,7 +55,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
             Font = new Font("Arial", 9, FontStyle.Bold);
         }
 
-        public RadioGroupBox(bool allowReturnDefault, int defaultSelectIndex)
+        public RadioGroupBox(bool allowReturnDefault, int defaultSelectIndex = 0)
             : this()
         {
             this.AllowReturnDefault = allowReturnDefault;

@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Quaneno.NorriTec.Gui.Controller;
 using Quaneno.NorriTec.Gui.ScriptEditor;
 using Quaneno.NorriTec.Gui.SectionManager;
-using Quaneno.NorriTec.Gui.Resources;
-using Quaneno.NorriTec.Core.ChipSpecification;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

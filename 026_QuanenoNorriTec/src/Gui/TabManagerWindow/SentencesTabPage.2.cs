@@ -1,7 +1,7 @@
 using Quaneno.Bin;
 using Quaneno.Tools;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ChipSpecification;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 using Quaneno.NorriTec.Project;
 using Quaneno.NorriTec.Gui.SentenceComboBox;
 using System;

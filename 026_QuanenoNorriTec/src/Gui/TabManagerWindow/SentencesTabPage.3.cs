@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ChipSpecification;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 using Quaneno.NorriTec.Services.Project;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow

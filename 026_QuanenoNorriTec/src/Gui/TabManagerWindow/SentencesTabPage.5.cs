@@ -34,7 +34,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                         ProjectData.IcName == IcSeries.NY1B107A ||
                         ProjectData.IcName == IcSeries.NY1B207A ||
                         ProjectData.IcName == IcSeries.NY1C007A ||
-                        ProjectData.IcName == IcSeries.Unknow)
+                        ProjectData.IcName == IcSeries.Unknown)
                     {
                         // In low-active OKY mode with all other pins as outputs, only OKY can
                         // trigger. IO1, IO2 and POP are reset and disabled below, even if their
@@ -1223,7 +1223,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                         ProjectData.IcName == IcSeries.NY1B107A ||
                         ProjectData.IcName == IcSeries.NY1B207A ||
                         ProjectData.IcName == IcSeries.NY1C007A ||
-                        ProjectData.IcName == IcSeries.Unknow)
+                        ProjectData.IcName == IcSeries.Unknown)
                         {
                             // In low-active all-output mode, only OKY can trigger on page 1. IO1,
                             // IO2 and POP for page 1 are reset and disabled below.

@@ -4,19 +4,9 @@ using System.Windows.Forms;
 
 using Quaneno.NorriTec;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.IcSpecification.IccTableSpec;
-using Quaneno.NorriTec.Core.IcSpecification.IccTableSpec.Version8;
-using Quaneno.NorriTec.Gui.HelpWindow;
-using Quaneno.NorriTec.Gui.MessageWindow;
 using Quaneno.NorriTec.Project;
 using Quaneno.NorriTec.Gui.SentenceComboBox;
-using Quaneno.NorriTec.Gui.StringTable;
-using Quaneno.NorriTec.Gui.MainWindow;
-using Quaneno.NorriTec.License;
-using Quaneno.NorriTec.Locale;
 
-using Quaneno.Core.Utilities;
-using Quaneno.Core.Controls;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow
 {

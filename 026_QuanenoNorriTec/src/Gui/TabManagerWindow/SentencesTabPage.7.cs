@@ -7,7 +7,6 @@ using Quaneno.NorriTec.Gui.SentenceComboBox;
 using Quaneno.NorriTec.Gui.TabManagerWindow;
 using Quaneno.NorriTec.Services.Project;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.Services.Device;
 
 
 

@@ -3,14 +3,10 @@ using System.Windows.Forms;
 using Quaneno.Action;
 using Quaneno.Action.Core;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ChipSpecification;
-using Quaneno.NorriTec.Gui.Controller;
-using Quaneno.NorriTec.Gui.Resources;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 using Quaneno.NorriTec.Gui.SentencesTable;
 using Quaneno.NorriTec.Project;
-using Quaneno.NorriTec.Services.Message;
 using Quaneno.NorriTec.Services.Project;
-using Quaneno.Tools.CommonGui.Types;
 
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Quaneno.NorriTec.Gui.Controller;
-using Quaneno.NorriTec.Gui.Resources;
 using Quaneno.NorriTec.Services.Project;
 
 namespace Quaneno.NorriTec.Gui.TabManagerWindow

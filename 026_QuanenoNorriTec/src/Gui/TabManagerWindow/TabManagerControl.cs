@@ -233,13 +233,13 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 
         /// <summary>
         /// Updates the range label on the sentence pages when a trigger function changes. Changes
-        /// to the Emg pin relabel the OKY pages and changes to the OKY2 pin relabel the OKY2 pages,
+        /// to the OKY pin relabel the OKY pages and changes to the OKY2 pin relabel the OKY2 pages,
         /// for example "OKY " + text + " Range". Pages are found by Name, so only pages currently
         /// in TabPages are relabelled.
         /// </summary>
         void ProjectServices_TriggerFunctionChanged(object sender, TriggerFunEventArgs e)
         {
-            if (e.PinName == PinNames.Emg)
+            if (e.PinName == PinNames.OKY)
             {
                 foreach (TabPage tp in TabPages)
                 {
@@ -512,7 +512,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
             images.Images.Clear();
             // The names are manifest resource names. If a resource is missing, the stream is null
             // and creating the Icon fails.
-            images.Images.Add(new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.TabManager.Info.ico")));
+            images.Images.Add(new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.TabManager.Info.ico")));
             images.Images.Add(new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.TabManager.Option.ico")));
             images.Images.Add(new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.TabManager.Sentence.ico")));
             images.Images.Add(new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.NorriTec.Resources.TabManager.Section.ico")));
@@ -1498,7 +1498,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
             {
                 foreach (Core.Data.Pin pin in ChipSpecification.ChipInfo.Io.Pins)
                 {
-                    if (pin.Type == Core.Data.PinType.InputOutput)
+                    if (pin.Type == Core.Data.PinTypes.OKY)
                     {
                         if (pin.Name == "OKY")
                         {

@@ -6,7 +6,7 @@ using System.Linq;
 using Quaneno.Action.Core;
 using Quaneno.Action.Gui.ActionComponent.Dialog;
 using Quaneno.NorriTec.Core;
-using Quaneno.NorriTec.Core.ChipSpecification;
+using static Quaneno.NorriTec.Core.ChipSpecification;
 using Quaneno.NorriTec.Core.Data;
 using Quaneno.NorriTec.Generator;
 using Quaneno.NorriTec.Project;

@@ -309,7 +309,7 @@ namespace Quaneno.NorriTec.Services.Project
         {
             // The backup goes under a Temp folder next to the entry assembly, not beside the
             // project file. A project that has never been saved is backed up as Project.prj.
-            string tempFolder = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            string tempFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
             string projectFileName = "Project.prj";
             if (CurrentProject.FilePath != "" && CurrentProject.FilePath != string.Empty)
             {
@@ -972,7 +972,7 @@ namespace Quaneno.NorriTec.Services.Project
                     {
                         RomInfoEventArgs argsTemp = new RomInfoEventArgs();
                         argsTemp.DataRomSize = ny1BinFile.DataRomSize;
-                        argsTemp.DataSize = ny1BinFile.RomSize;
+                        argsTemp.DataSize = (long)ny1BinFile.RomSize;
                         argsTemp.SectionDataRomSize = ny1BinFile.SectionRomSize;
                         ImmediateBuilded(null,argsTemp);
                     }
@@ -1744,7 +1744,7 @@ namespace Quaneno.NorriTec.Services.Project
                         if (Keys.Count == 1)
                         {
                             NodeSection NodeSection = Keys[0];
-                            if (NodeSection.Type == SectionType.Line)
+                            if (NodeSection.Type == SectionType.General)
                             {
                                 if (StartTime != Channel.Nodes[NodeSection.StartIndex].Time)
                                 {
@@ -1802,7 +1802,7 @@ namespace Quaneno.NorriTec.Services.Project
                                 if (j == 0)
                                 {
                                     NodeSection NodeSection = Keys[j];
-                                    if (NodeSection.Type == SectionType.Line)
+                                    if (NodeSection.Type == SectionType.General)
                                     {
                                         INode preNode = null;
                                         if (StartTime != Channel.Nodes[NodeSection.StartIndex].Time)
@@ -1845,7 +1845,7 @@ namespace Quaneno.NorriTec.Services.Project
                                 else if (j == Keys.Count - 1)
                                 {
                                     NodeSection NodeSection = Keys[j];
-                                    if (NodeSection.Type == SectionType.Line)
+                                    if (NodeSection.Type == SectionType.General)
                                     {
                                         INode preNode = new GeneralNode((Channel.Nodes[NodeSection.StartIndex]).Time, (Channel.Nodes[NodeSection.StartIndex]).Level);
                                         if (DemoNodes.Count > 0)
@@ -1911,7 +1911,7 @@ namespace Quaneno.NorriTec.Services.Project
                                 else
                                 {
                                     NodeSection NodeSection = Keys[j];
-                                    if (NodeSection.Type == SectionType.Line)
+                                    if (NodeSection.Type == SectionType.General)
                                     {
                                         for (int n = NodeSection.StartIndex; n <= NodeSection.EndIndex; n++)
                                         {

@@ -43,6 +43,11 @@ namespace Quaneno.Bin.Core.Options
         // 20150807
         [System.ComponentModel.Description("100%")]
         C100,
+        // Further values that the tools use.
+        H11_10MilliAmp,
+        H3F_17MilliAmp,
+        H63_20MilliAmp,
+        H84_7MilliAmp,
     }
 
     // 20160229
@@ -60,6 +65,14 @@ namespace Quaneno.Bin.Core.Options
         // 20150807
         [System.ComponentModel.Description("Drive")]
         Drive,
+        // Further values that the tools use.
+        Connect,
+        ConnectToGround,
+        Disconnect,
+        In,
+        Out,
+        Pullup,
+        RC,
     }
 
     // 20160229

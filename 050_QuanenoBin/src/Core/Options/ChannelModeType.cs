@@ -27,5 +27,22 @@ namespace Quaneno.Bin.Core.Options
         Single,
         [Description("Dual")]
         Dual,
+        // Further values that the tools use.
+        Channel_2,
+        CombineAndIgnorePercussion,
+        Copy,
+        HA_2TONE_MERGE1,
+        LinearModeSix,
+        MIXED,
+        MONAURAL,
+        Mono,
+        NY2Extend,
+        One,
+        STEREO,
+        SUMMING,
+        SingleChannel,
+        SingleChannel16,
+        Speech,
+        Tone1,
     }
 }

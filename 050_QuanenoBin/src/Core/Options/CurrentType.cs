@@ -55,5 +55,16 @@ namespace Quaneno.Bin.Core.Options
         Ultra = 0x40000002,
         [Description("High")]
         High = 0x40000003,
+        // Further values that the tools use.
+        CT_20mA = 1073741828,
+        CT_30mA_input_pull = 1073741829,
+        H0000050AmpsL = 1073741830,
+        H0000075AmpsL = 1073741831,
+        None = 1073741832,
+        // Other names of the values above.
+        _1073741824 = Disabled,
+        _1073741825 = COMS_Output,
+        _175000 = A175000,
+        _350000 = A350000,
     }
 }

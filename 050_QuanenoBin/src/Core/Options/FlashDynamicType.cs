@@ -14,6 +14,18 @@ namespace Quaneno.Bin.Core.Options
         [Description("3/4 Sink")]
         Sink_3_4,
         [Description("3/4 Drive")]
-        Drive_3_4
+        Drive_3_4,
+        // Further values that the tools use.
+        NONE,
+        Normal,
+        OneHalfDynamic,
+        OneHalfStatic,
+        Static,
+        T16,
+        T32,
+        T64,
+        T8,
+        ThreeQuarterDynamic,
+        ThreeQuarterStatic,
     }
 }

@@ -21,5 +21,7 @@ namespace Quaneno.Bin.Core.Options
         Hz16000 = 16000,
         [Description("66 KHz")]
         Hz66000 = 66000,
+        // Further values that the tools use.
+        F16MHZ = 66001,
     }
 }

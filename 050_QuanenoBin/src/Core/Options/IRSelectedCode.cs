@@ -48,6 +48,8 @@ namespace Quaneno.Bin.Core.Options
         [Description("RC5")]
         RC5,
         [Description("RC6")]
-        RC6
+        RC6,
+        // Further values that the tools use.
+        AIsBc = 18,
     }
 }

@@ -10,6 +10,9 @@ namespace Quaneno.Bin.Core.Options
         [Description("2T")]
         T2 = 2,
         [Description("4T")]
-        T4 = 4
+        T4 = 4,
+        // Further values that the tools use.
+        _1MHz = 5,
+        _500K = 6,
     }
 }

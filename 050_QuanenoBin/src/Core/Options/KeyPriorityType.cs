@@ -7,6 +7,27 @@ namespace Quaneno.Bin.Core.Options
         [Description("First Key")]
         FirstKey,
         [Description("Last Key")]
-        LastKey
+        LastKey,
+        // Further values that the tools use.
+        High,
+        HighPriority,
+        IO1,
+        In_Sentence_0,
+        InterruptImmediately,
+        LongSignal,
+        Low,
+        Lower,
+        None,
+        Normal,
+        OKY,
+        Off,
+        On,
+        PRIORITY0,
+        PWMKey,
+        PowerOn,
+        RestartOnly,
+        ResumeFrameModel,
+        T1,
+        下降觸發,
     }
 }

@@ -30,5 +30,19 @@ public enum OscillatorType
     I_LRC = 5,
 
     [Description("E_LXT")]
-    E_LXT = 6
+    E_LXT = 6,
+    // Further values that the tools use.
+    Crystal = 7,
+    Dual = 8,
+    Ecs = 9,
+    External_Crystal = 10,
+    External_mode = 11,
+    Hxt = 12,
+    IRC_4MHz = 13,
+    LVR_EXT = 14,
+    RCType12_25T_High = 15,
+    RCType40_36T_High = 16,
+    // Other names of the values above.
+    EXT = E_XT,
+    Ehxt = E_HXT,
 }

@@ -11,5 +11,13 @@ public enum OutputInitialType
     High = 0,
 
     [Description("Low")]
-    Low = 1
+    Low = 1,
+    // Further values that the tools use.
+    H = 2,
+    High_Z = 3,
+    L = 4,
+    Negative = 5,
+    Positive = 6,
+    // Other names of the values above.
+    _0 = High,
 }

@@ -32,5 +32,10 @@ public enum PercentageType
     C83 = 83,
 
     [Description("100%")]
-    C100 = 100
+    C100 = 100,
+    // Other names of the values above.
+    PC_100 = C100,
+    PC_33 = C33,
+    PC_50 = C50,
+    PC_83 = C83,
 }

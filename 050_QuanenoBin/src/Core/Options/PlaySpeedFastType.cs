@@ -11,5 +11,7 @@ public enum PlaySpeedFastType
     Normal = 0,
 
     [Description("Fast")]
-    Fast = 1
+    Fast = 1,
+    // Further values that the tools use.
+    OFF = 2,
 }

@@ -11,5 +11,8 @@ public enum PullHighResistorType
     Weak = 0,
 
     [Description("Strong")]
-    Strong = 1
+    Strong = 1,
+    // Further values that the tools use.
+    Pull100KOhm = 2,
+    Pull1200KOhm = 3,
 }

@@ -14,5 +14,11 @@ public enum QualityType
     /// UNKNOWN is int.MaxValue so it can never clash with a real index.
     /// </summary>
     [Description("UNKNOWN")]
-    UNKNOWN = int.MaxValue
+    UNKNOWN = int.MaxValue,
+    // Further values that the tools use.
+    FormerPart = 2,
+    Low = 3,
+    // Other names of the values above.
+    HighQuality = High,
+    _1 = High,
 }

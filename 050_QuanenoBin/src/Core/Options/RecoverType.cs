@@ -11,5 +11,11 @@ public enum RecoverType
     Normal = 0,
 
     [Description("Recover")]
-    Recover = 1
+    Recover = 1,
+    // Further values that the tools use.
+    Hight = 2,
+    IN = 3,
+    LowToHiggh = 4,
+    OUT = 5,
+    On = 6,
 }

@@ -17,5 +17,21 @@ public enum SPIFlashModeType
     SingleMode = 2,
 
     [Description("UNKNOWN")]
-    UNKNOWN = int.MaxValue
+    UNKNOWN = int.MaxValue,
+    // Further values that the tools use.
+    Copy = 3,
+    DUAL = 4,
+    Disable = 5,
+    HighSpeed = 6,
+    Mode_0 = 7,
+    NX1 = 8,
+    Normal = 9,
+    Quad = 10,
+    SINGLE = 11,
+    SPI_MODE_QUAD = 12,
+    SinglePhase = 13,
+    T_10M = 14,
+    // Other names of the values above.
+    Dual = DUAL,
+    Single = SINGLE,
 }

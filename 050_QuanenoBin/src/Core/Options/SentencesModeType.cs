@@ -11,5 +11,25 @@ public enum SentencesModeType
     First = 0,
 
     [Description("2nd")]
-    Second = 1
+    Second = 1,
+    // Further values that the tools use.
+    Control = 2,
+    Fast = 3,
+    Mode1 = 4,
+    Mode2 = 5,
+    None = 6,
+    Normal0 = 7,
+    Page1 = 8,
+    Page2 = 9,
+    RepeatHold = 10,
+    SaxMusic = 11,
+    Sentences1 = 12,
+    Sentences2 = 13,
+    SentencesMode = 14,
+    SingleRepeatMode = 15,
+    Slow = 16,
+    Step1Step = 17,
+    Step2Step = 18,
+    StepA = 19,
+    Trigger = 20,
 }

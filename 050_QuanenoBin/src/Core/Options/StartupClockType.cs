@@ -12,5 +12,11 @@ public enum StartupClockType
     HighOscillatorFrequency = 0,
 
     [Description("I_LRC/E_LXT")]
-    LowOscillatorFrequency = 1
+    LowOscillatorFrequency = 1,
+    // Further values that the tools use.
+    Ext = 2,
+    IRC = 3,
+    Internal = 4,
+    OriginalTypeEXT_CKI0 = 5,
+    OriginalTypeSYSCLK = 6,
 }

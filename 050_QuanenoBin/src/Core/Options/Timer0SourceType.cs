@@ -12,4 +12,12 @@ public enum Timer0SourceType
 
     [Description("I_LRC/E_LXT")]
     Internal = 1,
+    // Further values that the tools use.
+    EX_CKI0 = 2,
+    Ext = 3,
+    Fix = 4,
+    IRC_4MHz = 5,
+    Timer0ClockIsFromRC = 6,
+    // Other names of the values above.
+    EX_CKI = External,
 }

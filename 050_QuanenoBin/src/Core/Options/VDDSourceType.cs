@@ -11,5 +11,7 @@ public enum VDDSourceType
     VDD = 0,
 
     [Description("LDO")]
-    LDO = 1
+    LDO = 1,
+    // Further values that the tools use.
+    _10mA = 2,
 }

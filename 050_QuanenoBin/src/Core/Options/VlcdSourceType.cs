@@ -15,6 +15,8 @@ namespace Quaneno.Bin.Core.Options
         ChargePump = 0x2,
 
         [Description("R-Bias")]
-        RBias = 0x3
+        RBias = 0x3,
+        // Further values that the tools use.
+        VddEnabled = 4,
     }
 }

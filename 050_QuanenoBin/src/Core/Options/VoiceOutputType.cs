@@ -20,6 +20,12 @@ namespace Quaneno.Bin.Core.Options
         Pwm_Dac = 0x2,
 
         [Description("PWM+PP")]
-        Pwm_Pp = 0x3
+        Pwm_Pp = 0x3,
+        // Further values that the tools use.
+        Cvsd = 4,
+        DacAndPwm = 5,
+        FixClock62500Hz = 6,
+        // Other names of the values above.
+        DAC = Dac,
     }
 }

@@ -18,12 +18,12 @@ namespace Quaneno.Bin.Html.OptionFields.Misc
 		{
 			// The configured offset wins. The value from the file is used only when the configured
 			// one is U0 or there is no setting.
-			TrimOffset value = Core.Options.TrimOffset.U0;
+			TrimOffset value = Core.Options.TrimOffset.NoChange;
 			if(_config.NYCoderSetting!= null)
 			{
 				value = _config.NYCoderSetting.TrimOffset;
 			}
-			if (value == Core.Options.TrimOffset.U0)
+			if (value == Core.Options.TrimOffset.NoChange)
 			{
 				var trim = binfile.GetOption(OptionItem.TrimOffset) as ITypeResult<TrimOffset>;
 				if (trim != null)
@@ -31,7 +31,7 @@ namespace Quaneno.Bin.Html.OptionFields.Misc
 					value = trim.Value;
 				}
 			}
-			if(value != Core.Options.TrimOffset.U0)
+			if(value != Core.Options.TrimOffset.NoChange)
 			{
 				// Any offset other than U0 is underlined and bold to draw attention. The style is
 				// set on the field and is never reset back to plain for later calls.

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Util;
 
 namespace Quaneno.Bin.Html.OptionFields.Section
 {

@@ -78,7 +78,7 @@ namespace Quaneno.Bin.Html.OptionFields.Section
             {
                 // The text is built from the running sum before it is reset, so the value passed
                 // to the result below is always 0.
-                var result = TrimVoiceTime.CountSecond(_totalTime, 0);
+                var result = TrimVoiceTime.CountSecond(_totalTime, 0, false, AllowFloat);
                 _totalTime = 0;
                 return new GeneralResult(result, (int)_totalTime);
             }

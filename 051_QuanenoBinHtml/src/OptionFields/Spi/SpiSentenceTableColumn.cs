@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Html.OptionFields;
 using Quaneno.Bin.Html.OptionFields.Section;
-using Quaneno.Bin.Html.OptionFields.Util;
 namespace Quaneno.Bin.Html.OptionFields.Spi
 {
     /// <summary>

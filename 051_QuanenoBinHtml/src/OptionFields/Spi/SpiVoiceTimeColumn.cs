@@ -2,7 +2,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.OptionFields;
 using Quaneno.Bin.Html.Service;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.OptionFields.Util;
 
 namespace Quaneno.Bin.Html.OptionFields.Spi
 {

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules.Ny8
 {

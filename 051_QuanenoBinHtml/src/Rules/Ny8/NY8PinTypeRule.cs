@@ -2,7 +2,6 @@ using System.Text;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.OptionFields;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules.Ny8
 {

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Html.Rules.Conditions;
 using Quaneno.Bin.Html.Xmls;
 
 // ReSharper disable once CheckNamespace

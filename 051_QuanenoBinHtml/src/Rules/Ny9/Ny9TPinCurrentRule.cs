@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.OptionFields;
 using Quaneno.Bin.Html.Rules;
-using Quaneno.Bin.Html.Rules.Conditions;
 
 namespace Quaneno.Bin.Html.Rules.Ny9
 {

@@ -30,6 +30,15 @@ namespace Quaneno.QCode.Compiler.Builders
             foreach (var item in stmts)
                 buildStatement(context, item, collection);
 
+            this.SetSection(context, collection);
+        }
+
+        /// <summary>
+        /// Hands the states to the initializer; a builder of another mark state section sets its
+        /// own.
+        /// </summary>
+        protected virtual void SetSection(BuildContext context, QCodeElementCollection<IQCodeMarkState> collection)
+        {
             context.Initializer.SetWavemarkStateSection(collection);
         }
 

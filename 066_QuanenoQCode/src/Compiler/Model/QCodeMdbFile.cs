@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Core;
 
@@ -84,6 +85,15 @@ namespace Quaneno.QCode.Compiler.Model
         }
 
         /// <summary>
+        /// Position of the drum among the drums in ascending order (drums 3 and 5: 5 gives 1); -1
+        /// for a number that is no drum of the database.
+        /// </summary>
+        public int InternalDrumIndex(int number)
+        {
+            return this.drums.Contains(number) ? this.drums.Count(o => o < number) : -1;
+        }
+
+        /// <summary>
         /// The result of converting the database, kept for the building result.
         /// </summary>
         public IMidiConvertFullResult ConvertResult { get; set; }
@@ -145,6 +155,11 @@ namespace Quaneno.QCode.Compiler.Model
         public string FileName { get; private set; }
 
         public string InternalFileName { get; set; }
+
+        public QCodeMd3FileEntry Clone()
+        {
+            return (QCodeMd3FileEntry)this.MemberwiseClone();
+        }
     }
 
     /// <summary>

@@ -91,12 +91,12 @@ namespace Quaneno.Resource.Convert.TELREVANFile
 			{
 				// The settings file is written before the audio file, so a failure in the audio
 				// step can leave only the settings output behind.
-				using (var vqoOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(TelrevanFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.SettingsFile)}"))
+				using (var vqoOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(TelrevanFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.VIO)}"))
 				{
 					Save(vqoOutputStream);
 				}
 
-				using (var nywOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(TelrevanFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.Quaneno_AudioFile)}"))
+				using (var nywOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(TelrevanFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.NYW)}"))
 				{
 					var nywFile = new NywFile(TelrevanFile.Format, TelrevanFile.SampleDatas, new NywFileInfo(), TelrevanFile.CuePoints);
 					AudioManager.Write(nywFile, nywOutputStream);

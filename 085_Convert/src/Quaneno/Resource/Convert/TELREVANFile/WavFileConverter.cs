@@ -25,7 +25,7 @@ namespace Quaneno.Resource.Convert.TELREVANFile
 			{
 				// The output takes the input file name with the extension changed. Format, samples
 				// and cue points are carried over, and the file info starts out empty.
-				using (var nywOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(WavFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.Quaneno_AudioFile)}"))
+				using (var nywOutputStream = OtputStreamProvider.Open($"{Path.GetFileNameWithoutExtension(WavFile.FilePath)}.{EnumEx.GetFileTypeExtension(FileType.NYW)}"))
 				{
 					var nywFile = new NywFile(WavFile.Format, WavFile.SampleDatas, new NywFileInfo(), WavFile.CuePoints);
 					AudioManager.Write(nywFile, nywOutputStream);

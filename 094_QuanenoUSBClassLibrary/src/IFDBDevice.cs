@@ -1,0 +1,9 @@
+namespace Quaneno.USBClassLibrary
+{
+    /// <summary>
+    /// Marks the FDB writers.
+    /// </summary>
+    public interface IFDBDevice
+    {
+    }
+}

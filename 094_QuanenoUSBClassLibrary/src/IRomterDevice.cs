@@ -1,0 +1,9 @@
+namespace Quaneno.USBClassLibrary
+{
+    /// <summary>
+    /// Marks the Romter programmers.
+    /// </summary>
+    public interface IRomterDevice
+    {
+    }
+}
