@@ -219,6 +219,14 @@ namespace Quaneno.Bin
 		}
 
 		/// <summary>
+		/// padding無しでXIP領域のデータを変更したbinファイルを得る
+		/// </summary>
+		public static bool BinFileXIPDataChange(string binFilePath, string outBinFilePath, byte[] xipData, bool ignoreMaxFlashSize)
+		{
+			return BinFileXIPDataChange(binFilePath, outBinFilePath, xipData, 0, ignoreMaxFlashSize);
+		}
+
+		/// <summary>
 		/// ProductIDとVendorIDを変更したbinファイルを得る
 		/// </summary>
 		/// <param name="binFilePath">読込み対象のbinファイルパス</param>

@@ -21,6 +21,12 @@ namespace Quaneno.Bin.Core
             this.Value = value;
         }
 
+        /// <summary>空的選項：無文字敘述，數位為 0，數值為預設值</summary>
+        public Option()
+            : base(string.Empty, 0)
+        {
+        }
+
         /// <summary>數值</summary>
         public T Value { get; private set; }
 

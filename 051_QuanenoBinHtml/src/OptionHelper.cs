@@ -4,6 +4,30 @@ using Quaneno.Core;
 namespace Quaneno.Bin.Html
 {
     /// <summary>
+    /// 規則讀取的選項：以用途命名，對應到 bin 檔讀出的 OptionItem
+    /// </summary>
+    internal static class OptionHelper
+    {
+        internal static class BasicOption
+        {
+            public const OptionItem IOTypeHM = OptionItem.PinIOMode;
+            public const OptionItem P2ControlType = OptionItem.Internal_Connection_Type;
+            public const OptionItem Frame = OptionItem.FrameRate;
+        }
+
+        internal static class P2Option
+        {
+            public const OptionItem Sink = OptionItem.Amps_Type;
+        }
+
+        internal static class Ny8Option
+        {
+            public const OptionItem SystemClockPin = OptionItem.ExternalClockInputPin;
+            public const OptionItem ResetPin = OptionItem.ExternalReset;
+        }
+    }
+
+    /// <summary>
     /// 選項結果
     /// </summary>
     /// <typeparam name="TOptionType">資料型別</typeparam>

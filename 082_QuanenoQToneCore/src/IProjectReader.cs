@@ -6,7 +6,6 @@ using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Language;
 using System.Xml.Serialization;
 using Quaneno.Audio.Encode;
-using System.Speech.Recognition.SrgsGrammar;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Audio.Encode.Type;

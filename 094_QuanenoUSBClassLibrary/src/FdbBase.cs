@@ -688,7 +688,7 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
             return CreateDeviceResult(MessageCode.DEVICE_NOT_READY, false);
         }
 
-        if (flash.RomType == RomType.OTHER)
+        if (flash.RomType == FlashROMType.Unknow)
         {
             return CreateDeviceResult(MessageCode.FLASH_ERROR, false);
         }

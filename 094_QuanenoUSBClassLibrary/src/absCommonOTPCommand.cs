@@ -550,7 +550,7 @@ namespace Quaneno.USBClassLibrary
             OptionTableResult optionTableResult,
             WriterConfigData config)
         {
-            int chipIdMultipier = ChipInformationService.ChipDataMode(otp) == ChipDataMode.Bit8 ? 1 : 2;
+            int chipIdMultipier = ChipInformationService.ChipDataMode(otp) == DataMode.BYTE ? 1 : 2;
             if (optionTableResult.OptionInfos.Count == 0)
             {
                 return new byte[0];

@@ -4,7 +4,6 @@ using Quaneno.Quick_IO.Gui;
 using Quaneno.QFile;
 using System;
 using System.Collections.ObjectModel;
-using System.Speech.Synthesis;
 using System.Windows;
 using System.Windows.Threading;
 

@@ -5,7 +5,6 @@ using Quaneno.QFile;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Speech.Synthesis;
 using System.Windows;
 using System.Windows.Threading;
 

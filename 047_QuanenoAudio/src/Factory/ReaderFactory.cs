@@ -31,7 +31,9 @@ namespace Quaneno.Audio.Factory
 				return new M5xFileReader(filePath);
 			case FileType.V5PX:
 				return new V5pxFileReader(filePath);
+			// M5pxFile, which this reader gives, is written with the M5PX type.
 			case FileType.M5DX:
+			case FileType.M5PX:
 				return new M5dxFileReader(filePath);
 			case FileType.V6X:
 				return new V6xFileReader(filePath);
@@ -85,6 +87,7 @@ namespace Quaneno.Audio.Factory
 			case FileType.V5PW:
 				return new V5pwFileReader(stream, true);
 			case FileType.M5DX:
+			case FileType.M5PX:
 				return new M5dxFileReader(stream, true);
 			case FileType.V6X:
 				return new V6xFileReader(stream, true);

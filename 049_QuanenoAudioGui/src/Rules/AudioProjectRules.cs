@@ -1,4 +1,3 @@
-using System.Speech.Synthesis;
 using System.Windows;
 using System.Windows.Controls;
 using Quaneno.Audio.Gui.Core;

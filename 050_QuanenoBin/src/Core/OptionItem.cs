@@ -4098,6 +4098,7 @@ namespace Quaneno.Bin.Core
         LowPowerExtCaptLevelEnable,
         PinConnect,
         PinNtIoMode,
+        enable_global_step,
         /// <summary>
         /// Other names that readers and steps use for members above. Each shares the value, and so
         /// the label, of the member it names.

@@ -1,3 +1,4 @@
+using SP = Quaneno.Bin.Core.OptionItem;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Html.Api;
 using Quaneno.Bin.Core.Options;

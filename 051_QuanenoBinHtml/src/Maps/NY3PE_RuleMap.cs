@@ -1,3 +1,4 @@
+using Op = Quaneno.Bin.Core.OptionItem;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.RuleCondition;

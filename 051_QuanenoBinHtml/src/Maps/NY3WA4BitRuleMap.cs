@@ -1,3 +1,4 @@
+using OP = Quaneno.Bin.Core.OptionItem;
 namespace Quaneno.Bin.Html.Maps
 {
     using Quaneno.Bin.Core;

@@ -1,3 +1,4 @@
+using OpP = Quaneno.Bin.Core.OptionItem;
 namespace Quaneno.Bin.Html.Maps
 {
 	using System;

@@ -19,8 +19,8 @@ namespace Quaneno.Bin.Html.Rules
                 return null;
             }
 
-            var opt1 = binfile.GetOption(OptionHelper.Ny8Option.SystemClockPin.Value) as ITypeResult<PinType>;
-            var opt2 = binfile.GetOption(OptionHelper.Ny8Option.ResetPin.Value) as ITypeResult<PinType>;
+            var opt1 = binfile.GetOption(OptionHelper.Ny8Option.SystemClockPin) as ITypeResult<PinType>;
+            var opt2 = binfile.GetOption(OptionHelper.Ny8Option.ResetPin) as ITypeResult<PinType>;
             // If either pin option is missing or is not a PinType result, the cell is left
             // unchanged instead of showing an incomplete note.
             if (opt1 == null || opt2 == null)

@@ -12,8 +12,6 @@ using System.IO;
 using Quaneno.Audio.Midi;
 using Quaneno.Audio.Idb2;
 using Quaneno.Audio.Encode;
-using System.Speech.Synthesis.TtsEngine;
-using System.Speech.Synthesis;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.MIDIConverter.Collection;
 using Quaneno.MIDIConverter.Utils;

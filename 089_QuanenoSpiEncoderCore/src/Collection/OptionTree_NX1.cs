@@ -5,7 +5,6 @@ using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.Util;
 using System;
 using System.Linq;
-using System.Speech.Synthesis;
 
 namespace Quaneno.SpiEncoder.Core.Collection
 {

@@ -8,7 +8,6 @@ using Quaneno.USBClassLibrary.USBClassBase;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using static Quaneno.USBClassLibrary.Core.SupportDeviceResult.DeviceId;
 
 namespace Quaneno.USBClassLibrary.Core
 {

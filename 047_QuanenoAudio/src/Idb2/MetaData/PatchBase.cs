@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.Audio.Core;
-using System.Speech.Synthesis.TtsEngine;
 using System.Xml.Serialization;
 using System.ComponentModel;
 

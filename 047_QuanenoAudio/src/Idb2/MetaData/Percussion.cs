@@ -1,7 +1,6 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Idb2.IdbVisitor;
 using Quaneno.Core;
-using System.Speech.Synthesis.TtsEngine;
 using System.Xml.Serialization;
 
 namespace Quaneno.Audio.Idb2.MetaData

@@ -4,6 +4,8 @@ namespace Quaneno.Bin.Html.OptionReader.QSpeech
     using System.Collections.Generic;
     using System.Xml;
     using Quaneno.Bin.Core;
+    using OI = Quaneno.Bin.Core.OptionItem;
+    using ConfigData = Quaneno.Bin.Html.ConfigData;
     using Quaneno.Bin.Core.Options;
     using Quaneno.Bin.Html.Util;
     using Quaneno.Bin.Html.Xmls;

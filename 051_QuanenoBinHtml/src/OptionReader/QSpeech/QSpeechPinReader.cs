@@ -1,3 +1,4 @@
+using OI = Quaneno.Bin.Core.OptionItem;
 namespace Quaneno.Bin.Html.OptionReader.QSpeech
 {
     using System.Collections.Generic;

@@ -2,6 +2,7 @@ namespace Quaneno.Bin.Html.OptionReader.QSpeech
 {
     using System.Collections.Generic;
     using Quaneno.Bin.Core;
+    using ConfigData = Quaneno.Bin.Html.ConfigData;
 
     /// <summary>
     /// Project details for Q-Speech, built in the same order and with the same document type rules

@@ -2,6 +2,7 @@ namespace Quaneno.Bin.Html.OptionReader.QTone
 {
     using System.Collections.Generic;
     using Quaneno.Bin.Core;
+    using ConfigData = Quaneno.Bin.Html.ConfigData;
 
     /// <summary>
     /// Project details for Q-Tone; the list is built once so the row order is fixed here.

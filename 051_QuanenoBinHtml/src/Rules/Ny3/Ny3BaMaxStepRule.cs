@@ -5,7 +5,7 @@ using Quaneno.Bin.Html.OptionFields;
 namespace Quaneno.Bin.Html.Rules.Ny3
 {
     using static OptionItem;
-    using static Options.StepTableType;
+    using static Quaneno.Bin.Core.Options.StepTableType;
 
     class Ny3BaMaxStepRule : AbstractRule
     {

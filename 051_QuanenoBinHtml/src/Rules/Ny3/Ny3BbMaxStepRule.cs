@@ -4,7 +4,7 @@ using Quaneno.Bin.Html.OptionFields;
 
 namespace Quaneno.Bin.Html.Rules.Ny3
 {
-    using static Options.StepTableType;
+    using static Quaneno.Bin.Core.Options.StepTableType;
     using static OptionItem;
 
     class Ny3BbMaxStepRule : AbstractRule
@@ -31,7 +31,7 @@ namespace Quaneno.Bin.Html.Rules.Ny3
 
                 int value = ret.GetValue();
 
-                if (When.GlobalOptionEqual(pin_basic_i_debounce, SwitchType.Enable).True(target, binfile))
+                if (When.GlobalOptionEqual(OptionItem.pin_basic_i_debounce, SwitchType.Enable).True(target, binfile))
                 {
                     return new GeneralResult(string.Format("{0}", value), value);
                 }

@@ -75,8 +75,8 @@ namespace Quaneno.Bin.Html.Rules.Ny3
 
             private IResult OneWireSentenceMax(IGetOptionable target, IBinFileWrap binfile)
             {
-                var pintype = (binfile.GetOption(OptionItem.pin_i_type) as ITypeResult<Options.PinType>);
-                bool isTrim = pintype is not null && pintype.Value == Options.PinType.Trim;
+                var pintype = (binfile.GetOption(OptionItem.pin_i_type) as ITypeResult<Quaneno.Bin.Core.Options.PinType>);
+                bool isTrim = pintype is not null && pintype.Value == Quaneno.Bin.Core.Options.PinType.Trim;
                 var oky = (binfile.GetOption(OptionItem.pin_oky2_sentence_set) as ITypeResult<OKYSentenceType>);
                 bool isOk1 = oky is not null && oky.Value == OKYSentenceType.OKYSentence1;
 
@@ -135,10 +135,10 @@ namespace Quaneno.Bin.Html.Rules.Ny3
             public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
             {
                 var twowire = binfile.GetOption(OptionItem.i_2_wire_mode_select) as ITypeResult<SwitchType>;
-                var pintype = binfile.GetOption(OptionItem.pin_i_type) as ITypeResult<Options.PinType>;
+                var pintype = binfile.GetOption(OptionItem.pin_i_type) as ITypeResult<Quaneno.Bin.Core.Options.PinType>;
 
                 bool ex1 = twowire is not null && twowire.Value == SwitchType.Enable;
-                bool ex2 = pintype is not null && pintype.Value == Options.PinType.Trim;
+                bool ex2 = pintype is not null && pintype.Value == Quaneno.Bin.Core.Options.PinType.Trim;
 
                 int n = 32;
                 if (ex1 && ex2)

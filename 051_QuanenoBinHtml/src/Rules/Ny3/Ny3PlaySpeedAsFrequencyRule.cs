@@ -4,7 +4,7 @@ using Quaneno.Bin.Html.OptionFields;
 
 namespace Quaneno.Bin.Html.Rules.Ny3
 {
-    using static Options.StepTableType;
+    using static Quaneno.Bin.Core.Options.StepTableType;
     using static OptionItem;
 
     /// <summary>

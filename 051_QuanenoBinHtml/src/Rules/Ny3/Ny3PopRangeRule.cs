@@ -5,7 +5,7 @@ using System;
 
 namespace Quaneno.Bin.Html.Rules.Ny3
 {
-    using static Options.StepTableType;
+    using static Quaneno.Bin.Core.Options.StepTableType;
     using static OptionItem;
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace Quaneno.Bin.Html.Rules.Ny3
                 // A missing or differently typed output type keeps the original value.
                 if (table is null) return orig;
 
-                if (table.Value == PinOutputType.Buzzer || table.Value == PinOutputType.CMOS)
+                if (table.Value == Quaneno.Bin.Core.Options.PinOutputType.Buzzer || table.Value == Quaneno.Bin.Core.Options.PinOutputType.CMOS)
                     return new NaResult(orig);
 
                 return orig;

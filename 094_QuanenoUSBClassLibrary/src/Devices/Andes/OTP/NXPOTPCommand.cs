@@ -241,7 +241,7 @@ namespace Quaneno.USBClassLibrary.Devices.Andes.OTP
         /// </summary>
         internal bool CheckEFPassBit()
         {
-            if (!TwoWayCommandData(ReadNxFlashPassBitCmd, out var response, Force: false)) return false;
+            if (!TwoWayCommandData(ReadNxFlashPassBitCmd, out var response, checkLength: false)) return false;
             var sendCmd = new byte[] { response[0], response[1] };
             if (!VerifyCommand(ReadNxFlashPassBitCmd, sendCmd)) return false;
             return response[2] == 0;
