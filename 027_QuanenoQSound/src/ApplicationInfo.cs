@@ -29,7 +29,7 @@ namespace Quaneno.QSound
             get
             {
                 // Worked out once from the executing assembly's folder and cached.
-                return _currentWorkDirectory ?? (_currentWorkDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
+                return _currentWorkDirectory ?? (_currentWorkDirectory = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location));
             }
         }
         private static string _configPath;

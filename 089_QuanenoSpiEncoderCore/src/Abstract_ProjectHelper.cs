@@ -370,24 +370,29 @@ namespace Quaneno.SpiEncoder.Core
         protected virtual bool YesNoMessageBoxShow(ErrorCode type, params object[] parameter) => false;
 
         /// <summary>
-        /// Without a window an error message ends the load, a notice is only traced.
+        /// Without a window, an error ends a load that reports its problems (ShowMessage); any
+        /// other message is only traced.
         /// </summary>
         protected virtual void MessageBoxShow(ErrorCode type, params object[] parameter)
         {
             var text = MessageFactory.GetMaessage(type, parameter);
-            if (type.IsError())
+            if (ShowMessage && type.IsError())
                 throw new Exception(text);
             System.Diagnostics.Trace.TraceWarning(text);
         }
 
         /// <summary>
         /// Reports a file that changed since the project was saved; true turns the check off for
-        /// the rest of the load. Without a window the load fails, as the project must be built
-        /// again.
+        /// the rest of the load. Without a window, a load that reports its problems fails, as the
+        /// project must be built again; otherwise the notice is traced once.
         /// </summary>
         protected virtual bool MessageBoxShow(ErrorCode[] types, params object[] parameter)
         {
-            throw new Exception(string.Join(Environment.NewLine, types.Select(type => MessageFactory.GetMaessage(type, parameter))));
+            var text = string.Join(Environment.NewLine, types.Select(type => MessageFactory.GetMaessage(type, parameter)));
+            if (ShowMessage)
+                throw new Exception(text);
+            System.Diagnostics.Trace.TraceWarning(text);
+            return true;
         }
 
         /// <summary>

@@ -22,6 +22,39 @@ namespace Quaneno.USBClassLibrary
             // its 32-bit two's-complement pattern, such as 0xFFFFFFFF for -1.
             return string.Format("{0} {1} 0x{2:X} in {3} at {4}:{5}", Num, Enabled, Address, Function, File, Line);
         }
+
+        /// <summary>
+        /// Reads one row of GDB's "info b" table, e.g.
+        /// "1       breakpoint     keep y   0x00000120 in main at main.c:12": number, type,
+        /// disposition, enabled, address, then "in" function and "at" file:line. A row that is not
+        /// in this form throws.
+        /// </summary>
+        public static BreakPointInfo CreateBreakPointInfo(string line)
+        {
+            var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            var info = new BreakPointInfo
+            {
+                Num = int.Parse(parts[0]),
+                Type = parts[1],
+                Enabled = parts[3] == "y",
+                Address = Convert.ToInt32(parts[4], 16),
+            };
+            var inIndex = Array.IndexOf(parts, "in");
+            if (inIndex > 0 && inIndex + 1 < parts.Length)
+            {
+                info.Function = parts[inIndex + 1];
+            }
+            var atIndex = Array.LastIndexOf(parts, "at");
+            if (atIndex > 0 && atIndex + 1 < parts.Length)
+            {
+                var location = parts[atIndex + 1];
+                var colon = location.LastIndexOf(':');
+                info.FileName = colon < 0 ? location : location.Substring(0, colon);
+                info.File = info.FileName;
+                info.Line = colon < 0 ? -1 : int.Parse(location.Substring(colon + 1));
+            }
+            return info;
+        }
     }
 
     public class WatchPointInfo

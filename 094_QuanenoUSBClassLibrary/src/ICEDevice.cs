@@ -10,6 +10,7 @@ using Quaneno.USBClassLibrary.Progress;
 using Quaneno.USBClassLibrary.Properties;
 using Quaneno.USBClassLibrary.USBClassBase;
 using Quaneno.USBClassLibrary.Util;
+using Quaneno.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

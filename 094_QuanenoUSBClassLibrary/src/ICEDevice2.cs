@@ -1,3 +1,4 @@
+using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
@@ -582,6 +583,16 @@ namespace Quaneno.USBClassLibrary
 				return CreateDeviceResult(MessageCode.COB_NOT_FOUND, false);
 		}
 
+		public IDeviceResult Download(string path, CancellationToken cancellationToken = default)
+		{
+			BinFileResult file = BinFileManager.Read(path);
+			if (file.IsReadOk)
+			{
+				return Download(file.BinFile, new WriterConfigData(file.BinFile, cancellationToken));
+			}
+			return BinFileFactory.CreateDeviceResult(file, DeviceName);
+		}
+
 		public IDeviceResult Download(IBinFile binFile, ConfigData config)
 		{
 			CloseConditionMonitor();
@@ -600,7 +611,7 @@ namespace Quaneno.USBClassLibrary
 				return CreateDeviceResult(MessageCode.CANCEL, false);
 			}
 
-			CancellationToken token = config is ICancelConfigData data ? data.Token : CancellationToken.None;
+			CancellationToken token = config is ICancelConfigData cancelConfig ? cancelConfig.Token : CancellationToken.None;
 
 			if (binFile == null)
 			{

@@ -1315,7 +1315,7 @@ namespace Quaneno.USBClassLibrary
                     var getBinResult = BinFileFactory.GetSPIBuffer(binFile, out IBuffer buffer, out IBinFile otpSrouceBinFile);
 
                     // if spi binfile is quaneno and enable quad mode on the same time, programming mode is MTP ICSP.
-                    if (getBinResult.Ok && otpSrouceBinFile.TryGetOption(SPIFlashOption.SPI_FLAH_MODE, out Bin.Core.Option<SPIFlashModeType> option) && option.Value == SPIFlashModeType.Quad)
+                    if (getBinResult.Ok && otpSrouceBinFile.TryGetOption(OptionItem.SPI_FLASH_MODE, out Bin.Core.Option<SPIFlashModeType> option) && option.Value == SPIFlashModeType.Quad)
                     {
                         downloadMode = 0; // option write, not instruction
                     }

@@ -135,7 +135,7 @@ namespace Quaneno.USBClassLibrary
                 this.com.LED_Clean();
                 Otp otp = this.GetOTP(otpId);
                 // Id -1 means no known chip was found on the socket.
-                if (otp.Id == (OtpId)-1)
+                if (otp.Id == (OtpId)(-1))
                     return this.CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
                 // A protected chip can no longer be changed, so the run stops before any work.
                 if (otp.IsProtected)
@@ -261,7 +261,7 @@ namespace Quaneno.USBClassLibrary
                     return this.CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
                 otp = this.GetOTP(OtpId.AUTO);
                 // Both a null result and id -1 are treated as no chip found.
-                return otp == null || otp.Id == (OtpId)-1 ? (IDeviceResult)this.CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false) : (IDeviceResult)this.CreateDeviceResult(MessageCode.SUCCESS, true);
+                return otp == null || otp.Id == (OtpId)(-1) ? (IDeviceResult)this.CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false) : (IDeviceResult)this.CreateDeviceResult(MessageCode.SUCCESS, true);
             }
             finally
             {
@@ -376,7 +376,7 @@ namespace Quaneno.USBClassLibrary
 
         private IOTPDeviceResult Blanking(Otp otp, IProgressHandler handle)
         {
-            if (otp.Id == (OtpId)-1)
+            if (otp.Id == (OtpId)(-1))
                 return (IOTPDeviceResult)this.CreateOtpDeviceResult(MessageCode.COB_NOT_FOUND_OTP, otp, false);
             int progress = 0;
             // One step every 300 ms reaches 99 after about 29.7 s, because blank checking is the
@@ -576,7 +576,7 @@ namespace Quaneno.USBClassLibrary
             byte[] chipId = this.com.GetChipID();
             // The chip ID is read from the device on every call, even when a specific id selects
             // the body directly. Only id -1 builds the Otp from the bytes read back.
-            return id != (OtpId)-1 ? OtpManager.GetBody(id) : OtpUtils.CombineOtpId(chipId, null);
+            return id != (OtpId)(-1) ? OtpManager.GetBody(id) : OtpUtils.CombineOtpId(chipId, null);
         }
 
         private IOTPDeviceResult GetBuffer(

@@ -147,6 +147,15 @@ namespace Quaneno.USBClassLibrary
             return BinFileFactory.CreateDeviceResult(file,this.DeviceName);
         }
 
+        /// <summary>
+        /// The programmer's commands hold no FPGA version read, as on the OTP writer.
+        /// </summary>
+        public IDeviceResult ReadFpgaVersion(out int version)
+        {
+            version = 0;
+            return CreateDeviceResult(MessageCode.FAIL, false);
+        }
+
         public bool HasEvChip
         {
             get
@@ -285,7 +294,7 @@ namespace Quaneno.USBClassLibrary
 
                 // A chip may answer with an ID whose family is unknown to this programmer; that
                 // gets its own message, distinct from no chip at all.
-                if (ev.Family == EvFamily.UNKNOWN) 
+                if (ev.Family == ChipFamily.UNKNOWN) 
                 {
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_NY3L_ROMTER);
                 }

@@ -1,3 +1,4 @@
+using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
@@ -19,7 +20,7 @@ namespace Quaneno.USBClassLibrary
 {
     public abstract partial class NY8ICEDevice : absDeviceBase, IEmulator, IUpdateFirmware, IDownloadabledDevice, IFpgaDevice, IEVDevice
     {
-        public NY8ICEDevice(Guid classId, bool updatFirmware) : base(classId, updatFirmware)
+        public NY8ICEDevice(Guid classId, bool updatFirmware = true) : base(classId, updatFirmware)
         {
 
         }
@@ -670,6 +671,16 @@ namespace Quaneno.USBClassLibrary
             return result;
         }
 
+        public IDeviceResult Download(string path, CancellationToken cancellationToken = default)
+        {
+            BinFileResult file = BinFileManager.Read(path);
+            if (file.IsReadOk)
+            {
+                return Download(file.BinFile, new WriterConfigData(file.BinFile, cancellationToken));
+            }
+            return BinFileFactory.CreateDeviceResult(file, DeviceName);
+        }
+
         public IDeviceResult Download(IBinFile binFile, ConfigData config)
         {
             CancellationToken token = ((config as ICancelConfigData)?.Token) ?? CancellationToken.None;
@@ -1224,6 +1235,46 @@ namespace Quaneno.USBClassLibrary
 
             device.Release();
             return success;
+        }
+
+        /// <summary>
+        /// The bodies that have an FPGA image of their own, with the version that image reports.
+        /// </summary>
+        private static readonly Dictionary<string, Tuple<FPGAType, int>> _bodyFpgaMapping = new Dictionary<string, Tuple<FPGAType, int>>
+        {
+            { "NY8A054E", Tuple.Create(FPGAType.NY8A054E, CURRENT_FPGA_NY8A054E) },
+            { "NY8A054E1", Tuple.Create(FPGAType.NY8A054E1, CURRENT_FPGA_NY8A054E1) },
+            { "NY8AE51F", Tuple.Create(FPGAType.NY8AE51F, CURRENT_FPGA_NY8AE51F) },
+            { "NY8A053E", Tuple.Create(FPGAType.NY8A053E, CURRENT_FPGA_NY8A053E) },
+            { "NY8B062E", Tuple.Create(FPGAType.NY8B062E, CURRENT_FPGA_NY8B062E) },
+            { "NY8A051H", Tuple.Create(FPGAType.NY8A051H, CURRENT_FPGA_NY8A051H) },
+            { "NY8A050D", Tuple.Create(FPGAType.NY8A050D, CURRENT_FPGA_NY8A050D) },
+            { "NY8A053A", Tuple.Create(FPGAType.NY8A053ABD, CURRENT_FPGA_NY8A053A) },
+            { "NY8A050E", Tuple.Create(FPGAType.NY8A050E, CURRENT_FPGA_NY8A050E) },
+            { "NY8A060D", Tuple.Create(FPGAType.NY8A060D, CURRENT_FPGA_NY8A060D) },
+            { "NY8A052E", Tuple.Create(FPGAType.NY8A052E, CURRENT_FPGA_NY8A052E) },
+            { "NY8A051H1", Tuple.Create(FPGAType.NY8A051H1, CURRENT_FPGA_NY8A051H1) },
+            { "NY8B062F1", Tuple.Create(FPGAType.NY8B062F1, CURRENT_FPGA_NY8B062F1) },
+            { "NY8A051K", Tuple.Create(FPGAType.NY8A051K, CURRENT_FPGA_NY8A051K) },
+            { "NY8A051L", Tuple.Create(FPGAType.NY8A051L, CURRENT_FPGA_NY8A051L) },
+        };
+
+        /// <summary>
+        /// A body with an FPGA image of its own gets that image loaded when the board reports
+        /// another version; any other body keeps whatever image is loaded.
+        /// </summary>
+        protected virtual IDeviceResult CheckFpgaVersion(IBinFile binFile, IProgressHandler handle)
+        {
+            if (!ReadFpgaVersion(out _).Success)
+            {
+                return CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
+            }
+            if (_bodyFpgaMapping.TryGetValue(binFile.Chip.ChipName, out var image) && FpgaVersion != image.Item2
+                && !ChangeFpga(image.Item1, handle))
+            {
+                return CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
+            }
+            return CreateDeviceResult(MessageCode.SUCCESS, true);
         }
 
         internal virtual bool ChangeFpga(FPGAType type, IProgressHandler handle)

@@ -651,6 +651,18 @@ namespace Quaneno.USBClassLibrary
             return kernel.ChangeDriver(inf);
         }
 
+        public IDeviceResult ReadFpgaVersion(out int version)
+        {
+            version = 0xFFFF;
+            if (!SetFlag())
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
+            var success = com.GetFpgaVersion(out version);
+            kernel.Cancel_Download_Flag();
+            return success ? CreateDeviceResult(MessageCode.SUCCESS, true) : CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
+        }
+
         /// <summary>
         /// This call takes no lock, so it is serialized only through SetFlag.
         /// </summary>

@@ -644,10 +644,10 @@ namespace Quaneno.USBClassLibrary
                 var spiFlash = OtpUtils.GetQuanenoSpiFlash(binFile, otp);
                 ptr.Position = 0x0D00;
 
-                // 0x00 only when the SPI action is enabled, set to Auto, and the packed SPI bin is
-                // in NX1 flash mode; in every other case 0x01.
+                // 0x00 only when the SPI flash action is enabled and the packed SPI bin is in NX1
+                // flash mode; in every other case 0x01.
                 int normalReadEnableValue = (config.DeviceAction.ExternalMemoryAction.Enable
-                                            && config.DeviceAction.ExternalMemoryAction.Type == SPIFlashActionType.Auto
+                                            && config.DeviceAction.ExternalMemoryAction.Type == ExternalMemoryType.SPIFlash
                                             && BinFileFactory.GetSPIBuffer(binFile, out _, out var bin).Ok
                                             && bin.TryGetOption(OptionItem.SPIFlashMode, out Option<SPIFlashModeType> sPIFlashMode)
                                             && sPIFlashMode.Value == SPIFlashModeType.NX1)
@@ -1047,7 +1047,7 @@ namespace Quaneno.USBClassLibrary
                 ISPIFlash spiFlash = SPIFlashManager.GetSpiFlash(buf[0], buf[1]);
                 if (!string.IsNullOrEmpty(spiFlash.Description))
                 {
-                    otpChipInfo = new OtpChipInformation(otp, spiFlash: spiFlash);
+                    otpChipInfo = new OtpChipInformation(otp, spiFlash, 0, 0, false, false, false, true);
                     return CreateDeviceResult(MessageCode.SUCCESS, true);
                 }
 
@@ -1066,7 +1066,7 @@ namespace Quaneno.USBClassLibrary
                 codeChecksum = result.CodeChecksum;
             }
 
-            otpChipInfo = new OtpChipInformation(otp, null, codeChecksum: codeChecksum, isCodeChecksum: hasCorrectCodeChecksum);
+            otpChipInfo = new OtpChipInformation(otp, null, codeChecksum, 0, false, hasCorrectCodeChecksum, false, true);
 
             return CreateDeviceResult(MessageCode.SUCCESS, true);
         }

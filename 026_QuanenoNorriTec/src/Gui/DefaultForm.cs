@@ -394,7 +394,7 @@ namespace Quaneno.NorriTec.Gui
             }
             // Auto-save files go to a Temp folder beside the executable and keep the project's
             // file name. A project saved as Demo.prj is auto-saved as Temp\Demo.prj there.
-            return dir + @"\Temp\" + proName;
+            return Path.Combine(dir, "Temp", proName);
         }
         #endregion
 

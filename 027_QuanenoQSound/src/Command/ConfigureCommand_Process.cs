@@ -12,6 +12,8 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Command
 {
@@ -74,7 +76,7 @@ namespace Quaneno.QSound.Command
                             WaveCuePoint[] cuePoints = CurrentFile.CuePoints.ToArray();
                             WaveFormat format = CurrentFile.Format;
                             SoundProcesser.SOUND_PROCESS(CurrentFile, ImproveSoundService.CurrentItem);
-                            Quaneno.Audio.Wave.WaveCuePoint[] trimCues=null;
+                            Quaneno.Audio.Wave.WaveCue.WaveCuePoint[] trimCues=null;
                             // Split marks are computed from the processed samples. They replace
                             // the existing marks only after the undo entry is pushed.
                             if (ImproveSoundService.CurrentItem.Trim.Enabled)
@@ -103,7 +105,7 @@ namespace Quaneno.QSound.Command
                             {
                                 Thread.Sleep(100);
                             }
-                            dialog.BeginInvoke(new Action(dialog.Close));
+                            dialog.BeginInvoke(new System.Action(dialog.Close));
                         }
                     })
                 { IsBackground = true };

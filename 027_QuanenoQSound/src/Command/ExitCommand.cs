@@ -9,11 +9,11 @@ namespace Quaneno.QSound.Command
     {
         public override string Text => "E&xit";
 
-        public override bool Enable => this.FormSingleton.MainForm != null;
+        public override bool Enable => FormSingleton.MainForm != null;
 
         public override void Run()
         {
-            this.FormSingleton.MainForm.Close();
+            FormSingleton.MainForm.Close();
         }
     }
 }

@@ -1,12 +1,5 @@
 namespace Quaneno.QSound.Command
 {
-    internal interface ICheckedCommand
-    {
-        /// <summary>
-        /// 選択済み状態
-        /// </summary>
-        bool Checked { get; set; }
-    }
     /// <summary>
     /// Base for checkable menu items; they are enabled and visible unless a subclass overrides
     /// this.

@@ -22,6 +22,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Quaneno.Audio.Wave.WaveCue;
 using System.Windows.Media.Media3D;
 
 namespace Quaneno.QSound.Command
@@ -31,7 +32,7 @@ namespace Quaneno.QSound.Command
     {
         public override string Text => "&Save";
         public override Keys ShortKeys => Keys.S | Keys.Control;
-        public override Image Image => Resources.filesave;
+        public override Image Image => Properties.Resources.filesave;
 
         public override bool Enable => (FormSingleton.MainForm?.OpenForm ?? false)
             && !DownloadService.OnDownloading;
@@ -62,7 +63,7 @@ namespace Quaneno.QSound.Command
     {
         public override string Text => "Save &As...";
         public override Keys ShortKeys => Keys.S | Keys.Shift | Keys.Control;
-        public override Image Image => Resources.SaveAs;
+        public override Image Image => Properties.Resources.SaveAs;
         public override bool Enable => (FormSingleton.MainForm?.OpenForm ?? false)
             && !DownloadService.OnDownloading;
         /// <summary>
@@ -272,7 +273,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandZoomIn : MenuCommand
     {
           public override string Text => "Zoom &In";
-        public override Image Image => Resources.ZoomIn;
+        public override Image Image => Properties.Resources.ZoomIn;
 
         public override void Run()
         {
@@ -283,7 +284,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandZoomOut : MenuCommand
     {
          public override string Text => "Zoom &Out";
-        public override Image Image => Resources.ZoomOut;
+        public override Image Image => Properties.Resources.ZoomOut;
 
         public override void Run()
         {
@@ -294,7 +295,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandGoToStart : MenuCommand
     {
         public override string Text => "Go To Start";
-        public override Image Image => Resources.go_to_begin;
+        public override Image Image => Properties.Resources.go_to_begin;
 
         public override void Run()
         {
@@ -305,7 +306,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandGoToEnd : MenuCommand
     {
        public override string Text => "Go To End";
-        public override Image Image => Resources.go_to_end;
+        public override Image Image => Properties.Resources.go_to_end;
 
         public override void Run()
         {
@@ -320,7 +321,7 @@ namespace Quaneno.QSound.Command
     {
          public override string Text => "&Repeat";
         public override bool CheckOnClick => true;
-        public override Image Image => Resources.Repeat;
+        public override Image Image => Properties.Resources.Repeat;
 
         public override void Run()
         {
@@ -331,7 +332,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandPlay : MenuCommand
     {
         public override string Text => "Play";
-        public override Image Image => Resources.Play;
+        public override Image Image => Properties.Resources.Play;
         public override void Run()
         {
             if (CurrentFile.Samples.Count > 0)
@@ -389,7 +390,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandStop : MenuCommand
     {
        public override string Text => "&Stop";
-        public override Image Image => Resources.stop;
+        public override Image Image => Properties.Resources.stop;
 
         public override void Run()
         {
@@ -399,7 +400,7 @@ namespace Quaneno.QSound.Command
 
     internal class MenuCommandPause : MenuCommand
     {
-        public override Image Image => Resources.pause;
+        public override Image Image => Properties.Resources.pause;
         public override string Text => "P&ause";
 
         public override void Run()
@@ -447,7 +448,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommand_WaveWindowOnly : MenuCommand
     {
         public override Keys ShortKeys => Keys.F12;
-        public override Image Image => Resources.wave;
+        public override Image Image => Properties.Resources.wave;
         public override string Text => $"Waveform Only";
 
         public override void Run()
@@ -475,7 +476,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandUndo : MenuCommand
     {
         public override Keys ShortKeys => Keys.Z | Keys.Control;
-        public override Image Image => Resources.Undo;
+        public override Image Image => Properties.Resources.Undo;
         public override string Text
         {
             get
@@ -506,7 +507,7 @@ namespace Quaneno.QSound.Command
     internal class MenuCommandRedo : MenuCommand
     {
         public override Keys ShortKeys => Keys.Z | Keys.Control | Keys.Shift;
-        public override Image Image => Resources.Redo;
+        public override Image Image => Properties.Resources.Redo;
         public override string Text
         {
             get
@@ -866,7 +867,7 @@ namespace Quaneno.QSound.Command
         public override void Run()
         {
             RevisionHistoryForm revisionHistoryForm = new RevisionHistoryForm();
-            string revisionHistoryData = Resources.History;
+            string revisionHistoryData = Properties.Resources.History;
             // The history resource string is given to the form as a UTF-8 stream.
             revisionHistoryForm.LoadHistory(new MemoryStream(Encoding.UTF8.GetBytes(revisionHistoryData)));
             revisionHistoryForm.ShowDialog(FormSingleton.MainForm);

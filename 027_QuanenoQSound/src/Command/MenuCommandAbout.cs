@@ -32,7 +32,7 @@ namespace Quaneno.QSound.Command
 		public override void Run()
 		{
 			AboutDialog dialog = new AboutDialog();
-			dialog.ExecutingAssembly = Assembly.GetExecutingAssembly();
+			dialog.ExecutingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 			dialog.ShowDialog();
 		}
 	}

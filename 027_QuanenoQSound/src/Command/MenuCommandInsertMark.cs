@@ -4,6 +4,7 @@ using Quaneno.QSound.Service;
 using Quaneno.QSound.UndoRedo;
 using System;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Command
 {
@@ -31,7 +32,7 @@ namespace Quaneno.QSound.Command
         {
             get
             {
-                return Resources.InsertMark;
+                return Properties.Resources.InsertMark;
             }
         }
 

@@ -12,7 +12,7 @@ namespace Quaneno.QSound.Command
     {
         readonly ModifyCuePoint cue;
 
-        public MenuCommandMoveMark(Quaneno.Audio.Wave.WaveCuePoint cuePoint, int oldOffset)
+        public MenuCommandMoveMark(Quaneno.Audio.Wave.WaveCue.WaveCuePoint cuePoint, int oldOffset)
         {
             cue = new ModifyCuePoint(cuePoint, cuePoint.SampleOffset) { OldValue = oldOffset };
         }

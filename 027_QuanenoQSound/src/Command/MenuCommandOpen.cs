@@ -32,7 +32,7 @@ namespace Quaneno.QSound.Command
             get
             {
                 // WAV saving is offered only in engineer mode when the main form is locked.
-                if (ApplicationInfo.Engineer && this.FormSingleton.MainForm.Locked)
+                if (ApplicationInfo.Engineer && FormSingleton.MainForm.Locked)
                 {
                     return "WAV File (*.wav)|*.wav|NYW File (*.nyw)|*.nyw";
                 }
@@ -47,7 +47,7 @@ namespace Quaneno.QSound.Command
         /// </summary>
         public bool CloseCurrentFile()
         {
-            if (CurrentFile != null && CurrentFile.IsFileChange && this.FormSingleton.MainForm.OpenForm)
+            if (CurrentFile != null && CurrentFile.IsFileChange && FormSingleton.MainForm.OpenForm)
             {
                 var dialogResult = MessageService.Show("M0001");
 
@@ -73,12 +73,12 @@ namespace Quaneno.QSound.Command
             try
             {
                 ProjectService.Open(Path);
-                this.FormSingleton.WaveComponent.OpenFile(ProjectService.CurrentItem);
-                this.FormSingleton.SplitPreviewComponent.UpdateItem(ProjectService.CurrentItem);
-                this.FormSingleton.WaveComponent.Focus();
-                this.FormSingleton.MainForm.OpenForm = true;
-                this.FormSingleton.MainForm.RefreshFunctionPanel();
-                this.FormSingleton.MainForm.Text = ApplicationInfo.Text;
+                FormSingleton.WaveComponent.OpenFile(ProjectService.CurrentItem);
+                FormSingleton.SplitPreviewComponent.UpdateItem(ProjectService.CurrentItem);
+                FormSingleton.WaveComponent.Focus();
+                FormSingleton.MainForm.OpenForm = true;
+                FormSingleton.MainForm.RefreshFunctionPanel();
+                FormSingleton.MainForm.Text = ApplicationInfo.Text;
                 return true;
             }
             catch (Exception ex)
@@ -118,7 +118,7 @@ namespace Quaneno.QSound.Command
 
         public override string Text => "&Open...";
 
-        public override bool Enable => this.FormSingleton.MainForm != null;
+        public override bool Enable => FormSingleton.MainForm != null;
 
         public override void Run()
         {
@@ -133,7 +133,7 @@ namespace Quaneno.QSound.Command
                 openDialog.Multiselect = false;
                 openDialog.CheckFileExists = true;
 
-                if (openDialog.ShowDialog(this.FormSingleton.MainForm) == DialogResult.OK)
+                if (openDialog.ShowDialog(FormSingleton.MainForm) == DialogResult.OK)
                 {
                     OpenFile(openDialog.FileName);
                     // The path is recorded even when opening failed.

@@ -11,7 +11,7 @@ namespace Quaneno.QSound.Command
 {
     internal class MenuCommandRename : MenuCommand
     {
-        public override Image Image { get { return Resources.Rename; } }
+        public override Image Image { get { return Properties.Resources.Rename; } }
 
         public override string Text
         {

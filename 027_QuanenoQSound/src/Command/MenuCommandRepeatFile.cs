@@ -12,7 +12,7 @@ namespace Quaneno.QSound.Command
 {
     internal class MenuCommandRepeatFile : MenuCommand
     {
-        public override Image Image { get { return Resources.interact; } }
+        public override Image Image { get { return Properties.Resources.interact; } }
 
         public override string Text
         {

@@ -83,7 +83,7 @@ namespace Quaneno.QSound.Command
                         {
                             // The wait dialog belongs to the UI thread, so closing it is
                             // marshalled with BeginInvoke rather than called from the worker.
-                            waitDialog.BeginInvoke(new Action(waitDialog.Close));
+                            waitDialog.BeginInvoke(new System.Action(waitDialog.Close));
                         }
                     })
                     { IsBackground = true };

@@ -86,7 +86,7 @@ namespace Quaneno.QSound.Command
                 }
                 finally
                 {
-                    waitDialog.BeginInvoke(new Action(waitDialog.Close));
+                    waitDialog.BeginInvoke(new System.Action(waitDialog.Close));
                 }
             })
             { IsBackground = true };

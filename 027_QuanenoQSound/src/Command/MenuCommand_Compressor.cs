@@ -75,7 +75,7 @@ namespace Quaneno.QSound.Command
                         finally
                         {
                             // The dialog is closed through the UI thread that owns it.
-                            waitDialog.BeginInvoke(new Action(waitDialog.Close));
+                            waitDialog.BeginInvoke(new System.Action(waitDialog.Close));
                         }
                     })
                     { IsBackground = true };

@@ -6,6 +6,7 @@ using Quaneno.QSound.Service;
 using Quaneno.QSound.UndoRedo;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Command
 {
@@ -21,9 +22,9 @@ namespace Quaneno.QSound.Command
         {
             get
             {
-                return (this.FormSingleton.MainForm != null 
-                    && this.FormSingleton.MainForm.OpenForm 
-                    && this.FormSingleton.WaveComponent.SelectedLength == 0);
+                return (FormSingleton.MainForm != null 
+                    && FormSingleton.MainForm.OpenForm 
+                    && FormSingleton.WaveComponent.SelectedLength == 0);
             }
         }
 
@@ -46,21 +47,21 @@ namespace Quaneno.QSound.Command
                 cue.Position = modify.NewValue;
             }
 
-            this.FormSingleton.SplitPreviewComponent.UpdateItem();
-            this.FormSingleton.WaveComponent.ModifyData(offset, length);
+            FormSingleton.SplitPreviewComponent.UpdateItem();
+            FormSingleton.WaveComponent.ModifyData(offset, length);
             CurrentFile.IsFileChange = true;
         }
 
         public override void Run()
         {
             var panel = new Panel_GenerateSilence(ProjectService.CurrentItem.Format.SampleRate);
-            var dialog = new SettingDialog(this.FormSingleton.MainForm, panel) { Text = "Generate Silence" };
+            var dialog = new SettingDialog(FormSingleton.MainForm, panel) { Text = "Generate Silence" };
 
-            if (DialogResult.OK == dialog.ShowDialog(this.FormSingleton.MainForm))
+            if (DialogResult.OK == dialog.ShowDialog(FormSingleton.MainForm))
             {
                 int length = panel.Value;
 
-                int offset = this.FormSingleton.WaveComponent.BaseLineStart;
+                int offset = FormSingleton.WaveComponent.BaseLineStart;
 
                 if (length > 0)
                 {

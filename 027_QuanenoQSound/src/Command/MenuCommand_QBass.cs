@@ -73,7 +73,7 @@ namespace Quaneno.QSound.Command
                         finally
                         {
                             // The dialog is closed on its own thread through BeginInvoke.
-                            waitDialog.BeginInvoke(new Action(waitDialog.Close));
+                            waitDialog.BeginInvoke(new System.Action(waitDialog.Close));
                         }
                     })
                     { IsBackground = true };

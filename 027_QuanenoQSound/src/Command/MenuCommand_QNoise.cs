@@ -19,7 +19,7 @@ namespace Quaneno.QSound.Command
 
         public override string ShortcutKeyDisplayString => " N";
 
-        public override bool Enable => this.FormSingleton.MainForm != null && FormSingleton.MainForm.OpenForm && FormSingleton.WaveComponent.SelectedLength != 0;
+        public override bool Enable => FormSingleton.MainForm != null && FormSingleton.MainForm.OpenForm && FormSingleton.WaveComponent.SelectedLength != 0;
 
         public override void Run()
         {
@@ -65,7 +65,7 @@ namespace Quaneno.QSound.Command
                         finally
                         {
                             // The dialog is closed on its own thread through BeginInvoke.
-                            waitDialog.BeginInvoke(new Action(waitDialog.Close));
+                            waitDialog.BeginInvoke(new System.Action(waitDialog.Close));
                         }
                     })
                     { IsBackground = true };

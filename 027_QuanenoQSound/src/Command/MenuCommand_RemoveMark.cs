@@ -29,7 +29,7 @@ namespace Quaneno.QSound.Command
         {
             // The view removes the mark itself. A null result means nothing was removed, so
             // nothing is pushed to undo.
-            Quaneno.Audio.Wave.WaveCuePoint cue =  FormSingleton.WaveComponent.RemoveMark();
+            Quaneno.Audio.Wave.WaveCue.WaveCuePoint cue =  FormSingleton.WaveComponent.RemoveMark();
             if (cue != null)
             {
                 CurrentFile.UndoManager.Push(new UndoRemoveMark(cue) { Title = this.Text });

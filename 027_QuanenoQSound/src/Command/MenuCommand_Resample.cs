@@ -18,12 +18,12 @@ namespace Quaneno.QSound.Command
 
         public override string Text => "Resample...";
 
-        public override bool Enable => this.FormSingleton.MainForm != null && FormSingleton.MainForm.OpenForm && CurrentFile.Samples.Count > 0;
+        public override bool Enable => FormSingleton.MainForm != null && FormSingleton.MainForm.OpenForm && CurrentFile.Samples.Count > 0;
 
         public override void Run()
         {
             var panel = new Panel_ResampleOnly();
-            var dialog = new Gui.Dialog.SettingDialog(this.FormSingleton.MainForm, panel) { Text = "Resample" };
+            var dialog = new Gui.Dialog.SettingDialog(FormSingleton.MainForm, panel) { Text = "Resample" };
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 var waitDialog = new Gui.Dialog.ProcessDialog();
@@ -54,21 +54,21 @@ namespace Quaneno.QSound.Command
                         finally
                         {
                             // Invoke waits until the dialog has closed before the worker ends.
-                            waitDialog.Invoke(new Action(waitDialog.Close));
+                            waitDialog.Invoke(new System.Action(waitDialog.Close));
                         }
                     })
                     { IsBackground = true };
 
                     process.Start();
 
-                    waitDialog.ShowDialog(this.FormSingleton.MainForm);
+                    waitDialog.ShowDialog(FormSingleton.MainForm);
                     
                     // Refreshes the waveform from the start, since every sample position changes
                     // with the rate.
-                    this.FormSingleton.WaveComponent.ModifyData(0, 0);
-                    this.FormSingleton.SplitPreviewComponent.UpdateItem();
+                    FormSingleton.WaveComponent.ModifyData(0, 0);
+                    FormSingleton.SplitPreviewComponent.UpdateItem();
                     // The function panel is refreshed because the file format has changed.
-                    this.FormSingleton.MainForm.RefreshFunctionPanel();
+                    FormSingleton.MainForm.RefreshFunctionPanel();
                 }
                 catch (Exception e)
                 {

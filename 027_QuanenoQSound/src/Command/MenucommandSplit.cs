@@ -15,7 +15,7 @@ namespace Quaneno.QSound.Command
     {
         public override Keys ShortKeys { get { return Keys.F4; } }
 
-        public override Image Image { get { return Resources.spliter; } }
+        public override Image Image { get { return Properties.Resources.spliter; } }
 
         public override string Text
         {

@@ -1,12 +1,15 @@
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
+using WaveFormatEncoding = NAudio.Wave.WaveFormatEncoding;
 using Quaneno.Core;
 using Quaneno.QSound.UndoRedo;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Speech.AudioFormat;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Core
 {

@@ -29,7 +29,7 @@ namespace Quaneno.QSound.Factory
             StreamWriter writer;
             // Splitting on CR, LF and tab with empty entries removed means every template fragment
             // is matched and written as its own line, without its original indentation.
-            var list = Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            var list = Properties.Resources.test.Split("\r\n\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             writer = new StreamWriter(new System.IO.FileStream(target, FileMode.Create, FileAccess.Write), System.Text.Encoding.UTF8);
             foreach(var item in list)
             {

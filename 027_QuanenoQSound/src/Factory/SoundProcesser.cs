@@ -1,6 +1,7 @@
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.QSound.Collection;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Gui.Component;
@@ -9,6 +10,7 @@ using Quaneno.QSound.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Factory
 {

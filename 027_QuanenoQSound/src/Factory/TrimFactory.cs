@@ -1,8 +1,10 @@
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.QSound.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Factory
 {

@@ -74,12 +74,12 @@ namespace Quaneno.QSound.Service
 
 					File.Copy(demoGenerator.BIN, ApplicationInfo.DemoPath, true);
 
-					Dispatcher.BeginInvoke((Action)(() => InvokeQWriter()));
-					Dispatcher.BeginInvoke((Action)(() => OnFinished?.Invoke(string.Empty, true)));
+					Dispatcher.BeginInvoke((System.Action)(() => InvokeQWriter()));
+					Dispatcher.BeginInvoke((System.Action)(() => OnFinished?.Invoke(string.Empty, true)));
 				}
 				catch (Exception ex)
 				{
-					Dispatcher.BeginInvoke((Action)(() => OnFinished?.Invoke(ex.Message, false)));
+					Dispatcher.BeginInvoke((System.Action)(() => OnFinished?.Invoke(ex.Message, false)));
 				}
 				finally
 				{

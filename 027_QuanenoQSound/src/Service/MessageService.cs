@@ -11,7 +11,7 @@ class MessageService {
 
     static MessageService() {
         colleciton = new MessageCollection(new Dictionary<string, string> {
-            { "en-US", Resources.Quaneno_QSound_Message_en_US }, 
+            { "en-US", Properties.Resources.Quaneno_QSound_Message_en_US }, 
         });
     }
 

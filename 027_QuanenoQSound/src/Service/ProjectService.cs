@@ -293,7 +293,7 @@ namespace Quaneno.QSound.Service
                 samples.Add(BitConverter.ToInt16(datas, i));
             }
 
-            QSoundFile file = new QSoundFile(path, Quaneno.Core.FileType.NyWave, new Audio.Wave.WaveFormat(nmwFile.SampleRate, nmwFile.BitPerSample, nmwFile.Channel), cues.Select(kvp => new Audio.Wave.WaveCuePoint(kvp.Key, kvp.Value.Position, kvp.Value.SampleOffset)).ToArray(), samples.ToArray());
+            QSoundFile file = new QSoundFile(path, Quaneno.Core.FileType.NyWave, new NAudio.Wave.WaveFormat(nmwFile.SampleRate, nmwFile.BitPerSample, nmwFile.Channel), cues.Select(kvp => new Audio.Wave.WaveCue.WaveCuePoint(kvp.Key, kvp.Value.Position, kvp.Value.SampleOffset)).ToArray(), samples.ToArray());
 
             foreach (WSK.Core.Section section in nmwFile.Sections)
             {
@@ -453,7 +453,7 @@ namespace Quaneno.QSound.Service
             AudioSourceResult result = AudioManager.Read(path,new AudioReadConfigure {FileType = Quaneno.Core.FileType.Nyw} );
             NywFile wav = result.AudioSource as NywFile;
 
-            QSoundFile file = new QSoundFile(path, wav.FileType, new Audio.Wave.WaveFormat(wav.Format.SamplesPerSecond, wav.Format.BitsPerSample, wav.Format.ChannelCount), wav.CuePoints, wav.FileInfo, wav.SampleDatas);
+            QSoundFile file = new QSoundFile(path, wav.FileType, new NAudio.Wave.WaveFormat(wav.Format.SamplesPerSecond, wav.Format.BitsPerSample, wav.Format.ChannelCount), wav.CuePoints, wav.FileInfo, wav.SampleDatas);
 
             // Same resplit rule as for WSK, but using the shared trim settings from
             // ImproveSoundService.

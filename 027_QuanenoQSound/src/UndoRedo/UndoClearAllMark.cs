@@ -2,6 +2,7 @@ using Quaneno.Audio.Wave;
 using Quaneno.QSound.Command;
 using Quaneno.QSound.Service;
 using Quaneno.Undo;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.UndoRedo
 {

@@ -3,6 +3,7 @@ using Quaneno.QSound.Core;
 using Quaneno.QSound.Service;
 using Quaneno.Undo;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.UndoRedo
 {

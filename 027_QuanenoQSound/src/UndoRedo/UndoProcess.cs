@@ -1,7 +1,9 @@
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Service;
 using Quaneno.Undo;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.UndoRedo
 {

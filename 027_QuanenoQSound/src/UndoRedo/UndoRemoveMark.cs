@@ -1,5 +1,6 @@
 using Quaneno.Audio.Wave;
 using Quaneno.QSound.Service;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.UndoRedo
 {

@@ -3,6 +3,7 @@ using Quaneno.QSound.Core;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.WSK;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 
 namespace Quaneno.QSound.UndoRedo
 {

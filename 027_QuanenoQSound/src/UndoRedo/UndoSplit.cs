@@ -1,6 +1,7 @@
 using Quaneno.Audio.Wave;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Service;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.UndoRedo
 {

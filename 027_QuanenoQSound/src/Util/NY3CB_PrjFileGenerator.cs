@@ -38,7 +38,7 @@ namespace Quaneno.QSound.Util
 
         public virtual void Generate(string path)
         {
-            var prj = Resources.NY3C065C;
+            var prj = Properties.Resources.NY3C065C;
 
             // The voice file's last-write ticks go into the project as LAST_WRITE_TIME.
             var timeStamp = File.GetLastWriteTime(this.Voice).Ticks.ToString();

@@ -12,7 +12,7 @@ namespace Quaneno.QSound.Util
     {
         public override void Generate(string path)
         {
-            var prj = Resources.NY3D115C;
+            var prj = Properties.Resources.NY3D115C;
 
             var timeStamp = File.GetLastWriteTime(this.Voice).Ticks.ToString();
             var samplerate = string.Format("F{0}", GetSampleRate(SampleRate));

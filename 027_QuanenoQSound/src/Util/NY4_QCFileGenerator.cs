@@ -39,7 +39,7 @@ namespace Quaneno.QSound.Util
 
         public void Generate(string path)
         {
-            string fileString = Resources.NY4B165B;
+            string fileString = Properties.Resources.NY4B165B;
 
             // PWM 1 means Normal, any other value means Large.
             fileString = fileString.Replace(";*largePWM//*", PWM == 1 ? "Normal" : "Large");

@@ -34,7 +34,7 @@ namespace Quaneno.QSound.Util
 
         public void Generate(string path)
         {
-            string fileString = Resources.NY5P345J;
+            string fileString = Properties.Resources.NY5P345J;
 
             // PWM 1 writes Normal, anything else writes Large.
             fileString = fileString.Replace(";*largePWM//*", PWM == 1 ? "Normal" : "Large");

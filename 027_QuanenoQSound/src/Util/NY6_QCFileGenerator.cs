@@ -35,7 +35,7 @@ namespace Quaneno.QSound.Util
 
         public void Generate(string path)
         {
-            string fileString = Resources.NY6C345A;
+            string fileString = Properties.Resources.NY6C345A;
 
             string voice = "V0 = " + this.Voice;
             // Factor must not be null; ToLower would throw.

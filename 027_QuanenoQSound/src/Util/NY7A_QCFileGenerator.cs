@@ -39,7 +39,7 @@ namespace Quaneno.QSound.Util
 
         public void Generate(string path)
         {
-            string fileString = Resources.NY7A065A;
+            string fileString = Properties.Resources.NY7A065A;
 
             string voice = "V0 = " + this.Voice;
             // Factor must be non-null. "pcm" in any case adds the /PCM switch.

@@ -42,7 +42,7 @@ namespace Quaneno.QSound.Util
 
         public void Generate(string path)
         {
-            string fileString = Resources.NY7C345A;
+            string fileString = Properties.Resources.NY7C345A;
 
             string voice = "V0 = " + Voice;
             // Factor and VoiceOutput must be non-null; ToLower would throw.

@@ -9,7 +9,11 @@ namespace Quaneno.Audio.Core
     /// </summary>
     public class FnxFileInfo : IFileInfo
     {
-        internal readonly Quaneno.Core.Version Version = new Quaneno.Core.Version(0, 1, 0, 0);
+        /// <summary>
+        /// Major 1: the writer always stores the step records, step count, start address and
+        /// length, which the info chunk reader reads only for a major above 0.
+        /// </summary>
+        internal readonly Quaneno.Core.Version Version = new Quaneno.Core.Version(1, 0, 0, 0);
 
         public Quaneno.Core.Version FileFormatVersion { get; private set; } = new Quaneno.Core.Version(0, 0, 0, 0);
 

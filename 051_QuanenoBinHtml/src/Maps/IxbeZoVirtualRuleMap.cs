@@ -1,6 +1,3 @@
-using Quaneno.Bin.Html.Rules.Ny5;
-using Quaneno.Bin.Html.Rules.Condition;
-using Quaneno.Bin.Html.Rules.SubMap.Ny5;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Core;
 

@@ -1,12 +1,10 @@
 using SP = Quaneno.Bin.Core.OptionItem;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.LogicalOptions;
 using Quaneno.Bin.Html.Rules;
 using Quaneno.Bin.Html.Rules.Ny1;
 using Quaneno.Bin.Html.Rules.Ny2;
 using Quaneno.Bin.Html.RuleCondition;
-using Quaneno.Bin.Html.Api;
 using Quaneno.Core;
 
 namespace Quaneno.Bin.Html.Maps

@@ -1,8 +1,6 @@
 using SP = Quaneno.Bin.Core.OptionItem;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.Api;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.LogicalOptions;
 using Quaneno.Bin.Html.RuleCondition;
 using Quaneno.Bin.Html.Rules;
 

@@ -1,12 +1,9 @@
 using SP = Quaneno.Bin.Core.OptionItem;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.Api;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Options.LogicalOptions;
 using Quaneno.Bin.Html.RuleCondition;
 using Quaneno.Bin.Html.Rules;
 using Quaneno.Bin.Html.Rules.Ny3;
-using Quaneno.Bin.Core.Options.PhysicalOptions;
 
 
 namespace Quaneno.Bin.Html.Maps

@@ -2,6 +2,7 @@ using OP = Quaneno.Bin.Core.OptionItem;
 namespace Quaneno.Bin.Html.Maps
 {
     using Quaneno.Bin.Core;
+    using ConfigData = Quaneno.Bin.Html.ConfigData;
     using Quaneno.Bin.Core.Options;
     using Quaneno.Bin.Html.Rules;
     using Quaneno.Bin.Html.Rules.Ny3;

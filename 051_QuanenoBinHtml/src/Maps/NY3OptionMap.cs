@@ -1,6 +1,7 @@
 namespace Quaneno.Bin.Html.Maps
 {
 	using Quaneno.Bin.Core;
+	using ConfigData = Quaneno.Bin.Html.ConfigData;
 	using Quaneno.Bin.Core.Options;
 	using Quaneno.Bin.Html.OptionFields;
 	using Quaneno.Bin.Html.OptionFields.Misc;

@@ -1,18 +1,10 @@
 using Quaneno.Bin.Html.OptionFields.Ny3;
-using Quaneno.Bin.Html.OptionFields.Ny3.Sub;
-using Quaneno.Bin.Html.Oky;
-using Quaneno.Bin.Html.Pin;
 using Quaneno.Bin.Html.Rules.Ny3;
 using Quaneno.Bin.Html.RuleCondition.details;
 using Quaneno.Bin.Html.Rules;
-using Quaneno.Bin.Html.Rules.Condition;
-using Quaneno.Bin.Html.Rules.Condition.Ny3;
-using Quaneno.Bin.Html.Rules.Hidden;
-using Quaneno.Bin.Html.Rules.SubMap.Ny3;
 using Quaneno.Util;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Html.IO;
 using Quaneno.Bin.Html.RuleCondition;
 using Quaneno.Tools;
 

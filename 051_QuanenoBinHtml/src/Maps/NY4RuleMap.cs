@@ -1,12 +1,9 @@
 using Quaneno.Bin.Html.OptionFields.Ny45;
 using Quaneno.Bin.Html.Rules;
-using Quaneno.Bin.Html.Rules.SubMap.Ny4;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Html.RuleCondition;
 using Quaneno.Util;
-using Quaneno.Bin.Html.Rules.Hidden;
-using Quaneno.Bin.Html.Rules.Condition;
 using Quaneno.Tools;
 
 namespace Quaneno.Bin.Html.Maps

@@ -4,6 +4,7 @@ namespace Quaneno.Bin.Html.Maps
 	using System;
 	using Quaneno.Bin.Core.Options;
 	using Quaneno.Bin.Core;
+	using ConfigData = Quaneno.Bin.Html.ConfigData;
 	using Quaneno.Bin.Html.Maps;
 	using Quaneno.Bin.Html.Rules;
 	using Quaneno.Bin.Html;

@@ -4,7 +4,6 @@ using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Core;
 using BF = Quaneno.Bin.Core.BinFunctionTool;
-using DP = Quaneno.Bin.Html.DescriptorProperty;
 using This = Quaneno.Bin.Html.Maps.NY8_RuleMap;
 
 namespace Quaneno.Bin.Html.Maps

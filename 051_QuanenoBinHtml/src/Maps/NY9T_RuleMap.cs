@@ -5,7 +5,6 @@ using Quaneno.Tools;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using BF = Quaneno.Bin.Core.BinFunctionTool;
-using DP = Quaneno.Bin.Html.DescriptorProperty;
 using Quaneno.Bin.Html.Rules;
 
 namespace Quaneno.Bin.Html.Maps

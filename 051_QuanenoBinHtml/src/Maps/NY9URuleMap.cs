@@ -4,7 +4,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Tools;
 using Quaneno.Bin.Core;
 using BF = Quaneno.Bin.Core.BinFunctionTool;
-using DP = Quaneno.Bin.Html.DescriptorProperty;
 using Quaneno.Core;
 using Quaneno.Bin.Html.OptionFields;
 using Quaneno.Bin.Html.Rules;

@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Core;
 using BF = Quaneno.Bin.Core.BinFunctionTool;
-using DP = Quaneno.Bin.Html.DescriptorProperty;
 using This = Quaneno.Bin.Html.Maps.TELTENIX_RuleMap;
 
 namespace Quaneno.Bin.Html.Maps

@@ -1,3 +1,4 @@
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.Bin.Html.ProjectOption
@@ -10,7 +11,7 @@ namespace Quaneno.Bin.Html.ProjectOption
 
         protected override string GetText(ConfigData config, IBinFileWrap binfile)
         {
-            var result = binfile.GetOption(AsmToolVersionInformation.Id);
+            var result = binfile.GetOption(OptionItem.AsmVersion);
             // Missing assembler version shows a red "Unknown" in the HTML instead of failing.
             if (result == null) return "<span style='color:red;'>Unknown</span>";
 

@@ -81,7 +81,7 @@ namespace Quaneno.Bin.Html.ProjectOption
             // binary is used instead.
             if (Math.Abs(_baseFreq) < 0.1)
             {
-                ITypeResult<double> result1 = (ITypeResult<double>)binfile.GetOption(Id.Of(93));
+                ITypeResult<double> result1 = (ITypeResult<double>)binfile.GetOption(OptionItem.Frequency);
 
                 _baseFreq = result1.Value;
             }
@@ -97,7 +97,7 @@ namespace Quaneno.Bin.Html.ProjectOption
             CodeVerRuleData data = new CodeVerRuleData();
             // Default supply voltage when the binary gives none.
             data.Vdd = VoltageType.VDD_3_V_6;            
-            if (binfile.GetOption(Id.Of(0)) is ITypeResult<VoltageType> resultType)
+            if (binfile.GetOption(OptionItem.Voltage) is ITypeResult<VoltageType> resultType)
                 data.Vdd = resultType.Value;
 
 
@@ -109,13 +109,13 @@ namespace Quaneno.Bin.Html.ProjectOption
 
             if (chipSeries == ChipSeries.NY8B051H)
             {
-                if (binfile.GetOption(Id.Of(184)) is ITypeResult<VoltageType> resultNY8B051HType)
+                if (binfile.GetOption(OptionItem.OutputVoltage) is ITypeResult<VoltageType> resultNY8B051HType)
                     data.VOut = resultNY8B051HType.Value;
             }
 
             if (chipSeries == ChipSeries.NY1EGZ)
             {
-                if (binfile.GetOption(Id.Of(194)) is ITypeResult<IRSelectedCode> resultSelType)
+                if (binfile.GetOption(OptionItem.SelectedCode) is ITypeResult<IRSelectedCode> resultSelType)
                     data.NY9US_IR_SelectedCode = resultSelType.Value;
             }
 

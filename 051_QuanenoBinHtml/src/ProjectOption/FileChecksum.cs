@@ -1,3 +1,4 @@
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.Bin.Html.ProjectOption
@@ -10,7 +11,7 @@ namespace Quaneno.Bin.Html.ProjectOption
 
         protected override string GetText(ConfigData config, IBinFileWrap binfile)
         {
-            IResult result = binfile.GetOption(FileChecksumInformation.Id);
+            IResult result = binfile.GetOption(OptionItem.FileChecksum);
             // A space instead of empty keeps the row from being dropped by the table filler.
             if (result == null) return " ";
 

@@ -1,3 +1,4 @@
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 
@@ -56,7 +57,7 @@ namespace Quaneno.Bin.Html.ProjectOption
 
         private void GetData(ConfigData config, IBinFileWrap binfile)
         {
-            IResult result = binfile.GetOption(RomUsageInformation.Id);
+            IResult result = binfile.GetOption(OptionItem.UsedRom);
             if (result == null) return;
 
             _used = result.GetValue();
@@ -77,7 +78,7 @@ namespace Quaneno.Bin.Html.ProjectOption
                 else
                 {
                     ITypeResult<ushort> usedTypeResult =
-                        binfile.GetOption(NY8A_ROM_USAGE_EXT_INFORMATION.Id) as ITypeResult<ushort>;
+                        binfile.GetOption(OptionItem.ExpandUsedRom) as ITypeResult<ushort>;
 
                     if (usedTypeResult != null && usedTypeResult.Value != 0)
                     {

@@ -204,7 +204,7 @@ namespace Quaneno.QCode.Compiler {
 
 		/// <summary>
 		/// Not an entry point: an ordinary path name. It has no script keyword and no support
-		/// entry; it comes last so it shifts no other value.
+		/// entry; it comes after the entry points so it shifts none of their values.
 		/// </summary>
 		UNKNOWN,
 		// Names the chip compilers (068-072) and the editor (076) use.

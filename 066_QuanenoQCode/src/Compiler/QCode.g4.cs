@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler {
 		[ErrorMessage("No error.")]
 		NO_ERROR = 0,
 		/// <summary>
-		/// Values run in one unbroken sequence from 0 to 595. A new code should take the next free
+		/// Values run in one unbroken sequence from 0. A new code should take the next free
 		/// number at the end, rather than being inserted in the middle and shifting every later
 		/// value.
 		/// </summary>

@@ -1795,8 +1795,7 @@ namespace Quaneno.QCode.Syntax
         [KeyWord("VR_Loading")]
         VR_LOADING,
         /// <summary>
-        /// Last member. It has no trailing comma, so a new member appended after it needs one added
-        /// here.
+        /// Last member with a keyword.
         /// </summary>
         [KeyWord("MIDI_Pitch")]
         MIDI_PITCH,

@@ -341,7 +341,8 @@ namespace Quaneno.SpiEncoder.Domain.Detail
             if (File.Exists(Path.ChangeExtension(outputProjectFilePath, "spiprj")))
                 File.Delete(Path.ChangeExtension(outputProjectFilePath, "spiprj"));
 
-            var project = new SpiEncoderProject(ChipSeries.QM, true);
+            // The project is made for the first chip series of the requested family.
+            var project = new SpiEncoderProject(Enum.GetValues(typeof(ChipSeries)).OfType<ChipSeries>().FirstOrDefault(series => OptionFactory.GetChipFamily(series) == family), true);
 
             project.ToneFile.Value = midiDatabaseFilePath;
             // The MIDI items are read after the tone file is assigned. If the section holds no

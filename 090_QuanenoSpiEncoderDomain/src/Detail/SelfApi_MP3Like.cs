@@ -48,9 +48,9 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         /// <returns>執行成功是否有值</returns>
         public bool ExportProject(string inputProjectPath, string outputProjectDirectory)
         {
-            // The project is created for NX1A26AA, so VerifyProject rejects it unless loading the
-            // file replaces the chip with NX1A26A4.
-            var project = new SpiEncoderProject(ChipSeries.NX1A26AA, true);
+            // The project is created for NX1; loading sets the chip of the file, which
+            // VerifyProject then checks.
+            var project = new SpiEncoderProject(ChipSeries.NX1, true);
             try
             {
                 // Initialize must run before XmlDocumentToProject fills the project; any load
@@ -87,7 +87,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
             var cancellationToken = CancellationTokenSource.Token;            
 
             // Load errors return an empty result, whose Success is left at its default.
-            var project = new SpiEncoderProject(ChipSeries.NX1A26AA, true);
+            var project = new SpiEncoderProject(ChipSeries.NX1, true);
             try
             {
                 try
@@ -109,14 +109,14 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 //需要紀錄VoiceSection資訊
                 foreach (var voiceSection in project.VoiceSection.Items)
                 {
-                    // Sections with no file name are skipped, and so are sections whose NX1A26A4
+                    // Sections with no file name are skipped, and so are sections whose NX1
                     // option is missing or not an NX1Option. Dictionary.Add throws on a repeated
                     // file name, and the outer catch then turns the whole build into a failed
                     // result.
                     if (string.IsNullOrEmpty(voiceSection.FileName)) continue;
-                    if (voiceSection.Options.ContainsKey(ChipSeries.NX1A26A4))
+                    if (voiceSection.Options.ContainsKey(ChipSeries.NX1))
                     {
-                        var option = voiceSection.Options[ChipSeries.NX1A26A4] as NX1Option;
+                        var option = voiceSection.Options[ChipSeries.NX1] as NX1Option;
                         if (option != null)
                             Result.VoiceSectionInformation.Add(voiceSection.FileName, new VoiceSectionInformation { Factor = option.Factor.Value, Bandwidth = option.SubbandBandwidth.Value, RomSize = voiceSection.RomSize });
                     }
@@ -220,12 +220,12 @@ namespace Quaneno.SpiEncoder.Domain.Detail
             {
                 //依據系列生成專案
                 //MP3並不存在任務包，因此在此就開始專案化
-                var project = new SpiEncoderProject(ChipSeries.NX1A26A4, isCalculateVoiceRomSize);
+                var project = new SpiEncoderProject(ChipSeries.NX1, isCalculateVoiceRomSize);
                 // Both MP3 families are handled as CHIP_FAMILY_NX1_MP3_00 when the series is
                 // chosen; the 330 flag only affects the clock setting.
                 var virtualFamily = new ChipFamily[] { ChipFamily.CHIP_FAMILY_NX1_MP3_00,ChipFamily.CHIP_FAMILY_NX1_MP3_330 }.Any((body => body == family)) ? ChipFamily.CHIP_FAMILY_NX1_MP3_00 : family;
                 // Only the first series of the family in enum order is used; the project is
-                // rebuilt only if that series differs from NX1A26A4.
+                // rebuilt only if that series differs from NX1.
                 foreach (ChipSeries series in from series in ((ChipSeries[])Enum.GetValues(typeof(ChipSeries))) where OptionFactory.GetChipFamily(series) == virtualFamily select series)
                 {
                     if (project.Info.Chip.Value == series) break;
@@ -238,7 +238,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 project.Info.SPIFlashSize.Value = SPI_FLASH_SIZES[spiFlashSize];
 
                 //設置晶片時鐘               
-                if (project.Info.Options[ChipSeries.NX1A26A4] is NX1InformationOption option)
+                if (project.Info.Options[ChipSeries.NX1] is NX1InformationOption option)
                     OptionFactory.SetHighClockFrequency(option, project.Info.MaskRomBody, systemClcok, family == ChipFamily.CHIP_FAMILY_NX1_MP3_330);
 
                 // Each added clip also gets a script step at its own index, so step n plays
@@ -280,9 +280,9 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 {
                     // Repeated file names make Add throw, which turns into an empty failed result.
                     if (string.IsNullOrEmpty(voiceSection.FileName)) continue;
-                    if (voiceSection.Options.ContainsKey(ChipSeries.NX1A26A4))
+                    if (voiceSection.Options.ContainsKey(ChipSeries.NX1))
                     {
-                        var voiceSectionOption = voiceSection.Options[ChipSeries.NX1A26A4] as NX1Option;
+                        var voiceSectionOption = voiceSection.Options[ChipSeries.NX1] as NX1Option;
                         if (voiceSectionOption != null)
                             Result.VoiceSectionInformation.Add(voiceSection.FileName, new VoiceSectionInformation { Factor = voiceSectionOption.Factor.Value, Bandwidth = voiceSectionOption.SubbandBandwidth.Value, RomSize = voiceSection.RomSize });
                     }
@@ -340,9 +340,9 @@ namespace Quaneno.SpiEncoder.Domain.Detail
             //2. 最後紀錄output專案
             if (!SPI_FLASH_SIZES.ContainsKey(spiFlashSize))
                 return false;
-            // The project is rebuilt only when the file's series equals the NX1A26A4 default, so
+            // The project is rebuilt only when the file's series equals the NX1 default, so
             // this rebuild leaves the chip the same.
-            var project = new SpiEncoderProject(ChipSeries.NX1A26A4, false);            
+            var project = new SpiEncoderProject(ChipSeries.NX1, false);            
             try
             {
                 var checkSeries = ProjectFactory.GetChipSeries(inputProjectPath);
@@ -357,7 +357,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 project.Info.SPIFlashSize.Value = SPI_FLASH_SIZES[spiFlashSize];
 
                 //設置晶片時鐘                
-                if (project.Info.Options[ChipSeries.NX1A26A4] is NX1InformationOption option)
+                if (project.Info.Options[ChipSeries.NX1] is NX1InformationOption option)
                     OptionFactory.SetHighClockFrequency(option, project.Info.MaskRomBody, systemClcok, family == ChipFamily.CHIP_FAMILY_NX1_MP3_330);
                 //語音區段合併只允許NX1語音區段
                 var sectionList = (from step in project.Sentences.Items where step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.Voice select step).ToDictionary(step => step.StepIndex, step => step.Section.Value.Label);
@@ -422,12 +422,12 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         public bool IsSupportProject(string inputProjectPath, bool isCommonOTPCode = false)
         {
             //因為任務包本來就不存在轉換2MP3不用經過任務包的判斷，但是編碼器判斷屬性必須是MP3開啟
-            var project = new SpiEncoderProject(ChipSeries.NX1A26A4, false);
+            var project = new SpiEncoderProject(ChipSeries.NX1, false);
             try
             {
                 var checkSeries = ProjectFactory.GetChipSeries(inputProjectPath);
                 // The file's series is used only when it matches the default, so any other chip
-                // keeps the NX1A26A4 project, and loading then sets the chip that VerifyProject
+                // keeps the NX1 project, and loading then sets the chip that VerifyProject
                 // checks.
                 if (checkSeries != ChipSeries.NX_INVALID && checkSeries == project.Info.Chip.Value)
                 {
@@ -453,8 +453,8 @@ namespace Quaneno.SpiEncoder.Domain.Detail
         /// <returns>是否為可轉換的專案</returns>
         private static bool VerifyProject(SpiEncoderProject project, bool isCommonOTPCode)
         {
-            // Only NX1A26A4 projects count as convertible.
-            if (project.Info.Chip.Value != ChipSeries.NX1A26A4)
+            // Only NX1 projects count as convertible.
+            if (project.Info.Chip.Value != ChipSeries.NX1)
                 return false; //因為只針對MP3做轉換器，所以若目前範圍非MP3就退出
 
             //需要驗證Cyberon項目是否為錯誤的項目
@@ -481,7 +481,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
             if (isCommonOTPCode)
             {
                 //確認是否從開啟其專案為MP3專案且是一致代碼
-                return project.VoiceSection.Items.Where(section => section.Options.ContainsKey(ChipSeries.NX1A26A4)).Select(section => section.Options[ChipSeries.NX1A26A4]).OfType<NX1Option>().All(option => option.Algorithm.Value == VoiceEncodingAlgorithm.DPCM_24KHz);
+                return project.VoiceSection.Items.Where(section => section.Options.ContainsKey(ChipSeries.NX1)).Select(section => section.Options[ChipSeries.NX1]).OfType<NX1Option>().All(option => option.Algorithm.Value == VoiceEncodingAlgorithm.DPCM_24KHz);
             }
 
             //既然都跑到這邊而且沒改壞專案那應該全部是可使用的

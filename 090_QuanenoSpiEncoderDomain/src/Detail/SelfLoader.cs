@@ -13,7 +13,10 @@ namespace Quaneno.SpiEncoder.Domain.Detail
     /// </summary>
     class SelfLoader
     {
-        private const string dll_name = "Quaneno.SpiEncoder.Domain.dll";
+        /// <summary>
+        /// The encoder back end is built into the library assembly that holds this loader.
+        /// </summary>
+        private static readonly string dll_name = Path.GetFileName(typeof(SelfLoader).Assembly.Location);
         private const string implement_class_name = "Quaneno.SpiEncoder.Domain.Detail.SelfApi";
 
         /// <summary>

@@ -196,7 +196,7 @@ namespace Quaneno.USBClassLibrary.Util
         /// The rolling code value of the bytes read at the chip's rolling code addresses, the
         /// first byte the lowest, limited to the chip's largest value.
         /// </summary>
-        public static uint ConvertRollingCodeValue(byte[] bytes, Otp otp)
+        public static int ConvertRollingCodeValue(byte[] bytes, Otp otp)
         {
             uint value = 0;
             for (int i = 0; i < bytes.Length && i < 4; i++)
@@ -204,7 +204,7 @@ namespace Quaneno.USBClassLibrary.Util
                 value |= (uint)bytes[i] << (8 * i);
             }
             var max = otp.MaxRollingCodeValue();
-            return max == 0 ? value : value & max;
+            return (int)(max == 0 ? value : value & max);
         }
 
         /// <summary>

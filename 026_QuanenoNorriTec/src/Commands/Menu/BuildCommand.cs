@@ -49,7 +49,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                 // or the dialog stops the build.
                 if (ProjectServices.CurrentProjectFilePath == string.Empty)
                 {
-                    string projectDefault = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\NorriTec_001.prj";
+                    string projectDefault = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "NorriTec_001.prj");
                     string[] param = new string[] { projectDefault };
                     string projectFilePath = MessageBook.GetMessage(106, param);
                     if (MessageBoxEx.Show(FormSingleton.MainForm, projectFilePath, Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)

@@ -315,11 +315,11 @@ namespace Quaneno.NorriTec.Services.Project
             {
                 projectFileName = Path.GetFileName(CurrentProject.FilePath);
             }
-            if (!Directory.Exists(tempFolder + "\\Temp"))
+            if (!Directory.Exists(Path.Combine(tempFolder, "Temp")))
             {
-                Directory.CreateDirectory(tempFolder + "\\Temp");
+                Directory.CreateDirectory(Path.Combine(tempFolder, "Temp"));
             }
-            string filePath = tempFolder + "\\Temp\\" + projectFileName;
+            string filePath = Path.Combine(tempFolder, "Temp", projectFileName);
             // SaveAsProject repoints the project's FilePath at the backup copy. The user's real
             // path is kept here and put back afterwards. Without this, the next SaveProject would
             // write to the Temp copy.

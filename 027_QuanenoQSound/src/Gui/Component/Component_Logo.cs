@@ -14,7 +14,7 @@ namespace Quaneno.QSound.Gui.Component
         {
             this.Dock = DockStyle.Fill;
             this.BackColor = Color.White;
-            this.BackgroundImage = Resources.QuanenoLogo;
+            this.BackgroundImage = Properties.Resources.QuanenoLogo;
             this.BackgroundImageLayout = ImageLayout.Center;
         }
     }

@@ -3,8 +3,6 @@ using System.Drawing;
 
 namespace Quaneno.QSound.Gui.Component
 {
-    delegate float ConvertMathod(float value);
-
     /// <summary>
     /// One draggable equalizer point. Setters raise their change event only when the value actually
     /// changes.

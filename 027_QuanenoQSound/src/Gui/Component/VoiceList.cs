@@ -7,6 +7,7 @@ namespace Quaneno.QSound.Gui.Component
     using System.Windows.Forms;
     using Quaneno.Audio.Nyw;
     using Quaneno.Audio.Wave;
+    using WaveFormat = NAudio.Wave.WaveFormat;
     using Core;
     using Service;
 

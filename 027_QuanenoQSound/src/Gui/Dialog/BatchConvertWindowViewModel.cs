@@ -5,6 +5,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.Core;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Factory;
@@ -26,6 +27,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Gui.Dialog
 {

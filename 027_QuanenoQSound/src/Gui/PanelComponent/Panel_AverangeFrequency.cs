@@ -124,7 +124,7 @@ namespace Quaneno.QSound.Gui.PanelComponent
 
         private void component_Scale_CheckedChanged(object sender, EventArgs e)
         {
-            averageF.ScaleType = component_Scale.Checked ? FrequencyScale.Linear : FrequencyScale.Logarithmic;
+            averageF.ScaleType = component_Scale.Checked ? FrequencyScale.Linear : FrequencyScale.Log;
         }
 
         protected override void OnResize(EventArgs e)

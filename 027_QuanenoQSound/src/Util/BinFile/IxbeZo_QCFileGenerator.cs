@@ -31,7 +31,7 @@ namespace Quaneno.QSound.Util.BinFile
 
         public void Generate(string path)
         {
-            string qc = Resources.NY5Q342A;
+            string qc = Properties.Resources.NY5Q342A;
             // A PWM value of 1 selects Normal; every other value selects Large.
             qc = qc.Replace(";*largePWM//*", PWM == 1 ? "Normal" : "Large");
             // For example, Voice "a.nyw" with Factor "2" gives "V0 = a.nyw /2 /s". The /s switch

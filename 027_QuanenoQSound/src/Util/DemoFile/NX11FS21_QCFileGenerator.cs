@@ -27,7 +27,7 @@ namespace Quaneno.QSound.Util.DemoFile
         /// </summary>
         public override void Generate(string path)
         {
-            string result = Resources.NX11FS21A;
+            string result = Properties.Resources.NX11FS21A;
 
             result =
                 result.Replace(";*Interpolation//*", this.Interpolation.ToString())

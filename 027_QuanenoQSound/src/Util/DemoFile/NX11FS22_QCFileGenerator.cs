@@ -26,7 +26,7 @@ namespace Quaneno.QSound.Util.DemoFile
         /// </summary>
         public override void Generate(string path)
         {
-            string result = Resources.NX11FS22B;
+            string result = Properties.Resources.NX11FS22B;
 
             result =
                 result.Replace(";*Interpolation//*", this.Interpolation.ToString())

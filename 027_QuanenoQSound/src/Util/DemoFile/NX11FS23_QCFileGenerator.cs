@@ -22,7 +22,7 @@ namespace Quaneno.QSound.Util.DemoFile
 
         public override void Generate(string path)
         {
-            string result = Resources.NX11FS23A;
+            string result = Properties.Resources.NX11FS23A;
 
             result =
                 result.Replace(";*VoiceOutput//*", this.VoiceOutput)

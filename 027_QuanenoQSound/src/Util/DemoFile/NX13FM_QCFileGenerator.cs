@@ -22,7 +22,7 @@ namespace Quaneno.QSound.Util.DemoFile
 
         public override void Generate(string path)
         {
-            string result = Resources.NX13FM54A;
+            string result = Properties.Resources.NX13FM54A;
 
             result =
                 result.Replace(";*VoiceOutput//*", this.VoiceOutput)

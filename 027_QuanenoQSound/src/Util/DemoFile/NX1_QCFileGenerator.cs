@@ -56,7 +56,7 @@ namespace Quaneno.QSound.Util.DemoFile
         {
             // The SPI project is created and filled before the template is edited, because the
             // template is given the SPI path.
-            string qc = Resources.NX12P64A;
+            string qc = Properties.Resources.NX12P64A;
             FileService.NewSpiFile(SPI);
             FileService.AddVoiceFileToSpiFile(SPI, Voice, Algorithm, Bandwidth, Factor);
             qc = qc.Replace(";*//*", SPI).Replace(";*OSC//*", OSC.ToString()).Replace(";*LVR//*", LVR[OSC]).Replace(";*VoiceOutput//*", VoiceOutput);

@@ -1,3 +1,4 @@
+using Quaneno.Audio.Wave.WaveCue;
 namespace Quaneno.QSound.Gui.Component.WaveComponent
 {
     using System;

@@ -209,7 +209,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             }
         }
 
-        public Quaneno.Audio.Wave.WaveCuePoint ActiveCue
+        public Quaneno.Audio.Wave.WaveCue.WaveCuePoint ActiveCue
         {
             get;
             private set;
@@ -293,7 +293,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
 
         #region Public Method
 
-        public void Load(List<short> samples, Quaneno.Audio.Wave.WaveFormat format, List<Quaneno.Audio.Wave.WaveCuePoint> cuePoints)
+        public void Load(List<short> samples, NAudio.Wave.WaveFormat format, List<Quaneno.Audio.Wave.WaveCue.WaveCuePoint> cuePoints)
         {
             // Storage is reloaded even for null samples. In that case only the drawing and the
             // select-all step are skipped.
@@ -517,9 +517,9 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             this.Refresh();
         }
 
-        public Quaneno.Audio.Wave.WaveCuePoint RemoveMark()
+        public Quaneno.Audio.Wave.WaveCue.WaveCuePoint RemoveMark()
         {
-            Quaneno.Audio.Wave.WaveCuePoint result = null;
+            Quaneno.Audio.Wave.WaveCue.WaveCuePoint result = null;
 
             if (ActiveCue != null)
             {

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 
 namespace Quaneno.QSound.Gui.Component.WaveComponent
 {

@@ -11,7 +11,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
         }
         public List<VisualMark> Marks { get; private set; } = new List<VisualMark>();
         private SampleStorage SampleStorage { get; }
-        public List<Quaneno.Audio.Wave.WaveCuePoint> CuePoints { get; set; }
+        public List<Quaneno.Audio.Wave.WaveCue.WaveCuePoint> CuePoints { get; set; }
         /// <summary>
         /// Rebuilds Marks from CuePoints for the visible window; a null CuePoints leaves Marks
         /// empty.
@@ -22,7 +22,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             Marks.Clear();
             if (CuePoints != null)
             {
-                foreach (Quaneno.Audio.Wave.WaveCuePoint entry in CuePoints)
+                foreach (Quaneno.Audio.Wave.WaveCue.WaveCuePoint entry in CuePoints)
                 {
                     // Converted to a pixel relative to the visible start, so marks left of the
                     // view come out negative and are skipped.
@@ -58,13 +58,13 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
     }
     class VisualMark
     {
-        public VisualMark(int position, Quaneno.Audio.Wave.WaveCuePoint cue)
+        public VisualMark(int position, Quaneno.Audio.Wave.WaveCue.WaveCuePoint cue)
         {
             Position = position;
             Cue = cue;
         }
         public string Text { get; set; } = "Mark1";
         public int Position { get; }
-        public Quaneno.Audio.Wave.WaveCuePoint Cue { get; }
+        public Quaneno.Audio.Wave.WaveCue.WaveCuePoint Cue { get; }
     }
 }

@@ -73,7 +73,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             }
         }
         
-        public Audio.Wave.WaveFormat Format { get; set; }
+        public NAudio.Wave.WaveFormat Format { get; set; }
         /// <summary>
         /// 获取或设置横向比例尺的模式
         /// </summary>

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
+using Quaneno.Audio.Wave.WaveCue;
 namespace Quaneno.QSound.Gui.Component.WaveComponent
 {
     /// <summary>
