@@ -21,5 +21,6 @@ namespace Quaneno.Bin.Html
         SpiSoundCheckList,
         SpiVoiceListProject,
         SpiVoiceListSubmit,
+        MilliTAC,
     }
 }

@@ -147,9 +147,25 @@ namespace Quaneno.Bin.Html
             return new Html.RuleCondition.details.TextCondition(option);
         }
 
+        /// <summary>
+        /// A condition that holds for every target.
+        /// </summary>
+        public static IRuleCondition True
+        {
+            get { return new Always(); }
+        }
+
         public static Html.RuleCondition.ToolVersionLessThan ToolVersionLessThan(int main_version, int minor_version)
         {
             return new Html.RuleCondition.ToolVersionLessThan(main_version, minor_version);
+        }
+
+        private class Always : IRuleCondition
+        {
+            public bool True(IGetOptionable target, IBinFileWrap binfile)
+            {
+                return true;
+            }
         }
     }
 }

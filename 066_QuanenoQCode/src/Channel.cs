@@ -48,10 +48,10 @@ namespace Quaneno.QCode
         SIG_0 = 17,
         SIG_1 = 18,
         SIG_2 = 19,
-        Ch0 = Channel0,
-        Ch1 = Channel1,
-        Ch2 = Channel2,
-        Ch3 = Channel3,
+        [QcText("ch0")] Ch0 = Channel0,
+        [QcText("ch1")] Ch1 = Channel1,
+        [QcText("ch2")] Ch2 = Channel2,
+        [QcText("ch3")] Ch3 = Channel3,
         UNKNOWN = NoChannel,
     }
 }

@@ -146,8 +146,8 @@ namespace Quaneno.QCode
         VALRATRA = 41037,
         WB57F4 = 41038,
         Y2 = 41039,
-        NY5A_B = NY5AB,
-        NY5PJ2 = NY5PJ_2,
+        [Description("NY5AxxxB")] NY5A_B = NY5AB,
+        [Description("NY5PxxxB / NY5PxxxJ")] NY5PJ2 = NY5PJ_2,
         NY5PJ3 = NY5PJ_3,
     }
 }

@@ -49,13 +49,13 @@ namespace Quaneno.QCode
         // Names the chip compilers (068-072) and the editor (076) use.
         _4 = 4098,
         Use64k = 4099,
-        Item1024 = TIMEBASE_1_024,
-        Item128 = TIMEBASE_0_128,
-        Item256 = TIMEBASE_0_256,
-        Item512 = TIMEBASE_0_512,
-        STBC_128 = TIMEBASE_0_128,
-        STBC_256 = TIMEBASE_0_256,
-        Us128 = TIMEBASE_0_128,
-        Us512 = TIMEBASE_0_512,
+        [QcText("1.024ms")] Item1024 = TIMEBASE_1_024,
+        [QcText("0.128ms")] Item128 = TIMEBASE_0_128,
+        [QcText("0.256ms")] Item256 = TIMEBASE_0_256,
+        [QcText("0.512ms")] Item512 = TIMEBASE_0_512,
+        [QcText("0.128ms")] STBC_128 = TIMEBASE_0_128,
+        [QcText("0.256ms")] STBC_256 = TIMEBASE_0_256,
+        [QcText("0.128ms")] Us128 = TIMEBASE_0_128,
+        [QcText("0.512ms")] Us512 = TIMEBASE_0_512,
     }
 }

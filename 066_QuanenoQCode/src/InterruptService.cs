@@ -39,8 +39,8 @@ namespace Quaneno.QCode
         NO,
         SERIAL,
         Touch,
-        Action = ACTION,
-        Melody = MELODY,
-        Qio = QIO,
+        [QcText("action")] Action = ACTION,
+        [QcText("melody")] Melody = MELODY,
+        [QcText("qio")] Qio = QIO,
     }
 }

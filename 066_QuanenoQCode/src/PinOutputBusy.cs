@@ -39,7 +39,7 @@ namespace Quaneno.QCode
         ON,
         UNUSE,
         USE,
-        Hi = HIGH,
-        Low = LOW,
+        [Description("high")] Hi = HIGH,
+        [Description("low")] Low = LOW,
     }
 }

@@ -34,7 +34,7 @@ namespace Quaneno.QCode
         Push,
         RISING,
         Falling = FALLING,
-        High = HIGH_TRIGGER,
+        [Description("high")] High = HIGH_TRIGGER,
         Rising = RISING,
     }
 }

@@ -50,7 +50,7 @@ namespace Quaneno.QCode
         Rst,
         RSTB_POWER,
         Unspecified,
-        PH = PULL_HIGH,
-        RESET_PULLDN = PULL_LOW,
+        [QcText("pull-high")] PH = PULL_HIGH,
+        [QcText("pull-low")] RESET_PULLDN = PULL_LOW,
     }
 }

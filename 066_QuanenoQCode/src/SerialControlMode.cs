@@ -70,11 +70,11 @@ namespace Quaneno.QCode
 		ST,
 		TwoPinsWithClock,
 		UART,
-		Auto = AUTO,
+		[QcText ("auto")] Auto = AUTO,
 		Ir = IR,
-		IR_Trigger = IR_TRIGGER,
-		IrTrigger = IR_TRIGGER,
-		SpiLike = SPI_LIKE,
-		SPILike_Mode = SPI_LIKE,
+		[QcText ("ir_trigger")] IR_Trigger = IR_TRIGGER,
+		[QcText ("ir_trigger")] IrTrigger = IR_TRIGGER,
+		[QcText ("spi_like")] SpiLike = SPI_LIKE,
+		[QcText ("spi_like")] SPILike_Mode = SPI_LIKE,
 	}
 }

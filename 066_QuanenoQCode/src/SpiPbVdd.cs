@@ -27,6 +27,6 @@ namespace Quaneno.QCode
 		PB_VDD_1dot8 = 9,
 		PB_VDD_2dot8 = 10,
 		PB_VDD_NONE = 11,
-		Vdd = VDD,
+		[QcText ("vdd")] Vdd = VDD,
 	}
 }

@@ -30,9 +30,9 @@ namespace Quaneno.QCode
 		/// </summary>
 		UNKNOWN,
 		// Names the chip compilers (068-072) and the editor (076) use.
-		One = TIMER1,
-		Three = TIMER3,
-		Two = TIMER2,
-		Zero = TIMER0,
+		[QcText ("Timer1")] One = TIMER1,
+		[QcText ("Timer3")] Three = TIMER3,
+		[QcText ("Timer2")] Two = TIMER2,
+		[QcText ("Timer0")] Zero = TIMER0,
 	}
 }

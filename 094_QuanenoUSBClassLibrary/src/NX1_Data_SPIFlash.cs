@@ -240,7 +240,7 @@ namespace Quaneno.USBClassLibrary
                         if (xipReader.ReadUInt16() != BitConverter.ToUInt16(bootBuffer.Buffer.ToArray(), SPI_FLASH_MAX_ROM_SIZE_ADDRESS))
                         {
                             dataInfos = [new(Device.Command.BLOCK_SIZE, 0)];
-                            if (!Device.Command.UploadData(commandId, dataInfos, out getData))
+                            if (!Device.Command.UploadData(commandId, dataInfos, out getData, null))
                             {
                                 return CreateDeviceResult(MessageCode.READ_FAIL, default, false);
                             }
@@ -281,7 +281,7 @@ namespace Quaneno.USBClassLibrary
                             // The read starts at the block holding the data start, so its length
                             // is grown by the data start's offset inside that block.
                             dataInfos = blockInfos[SPIFlashBlockType.Data].Start % Device.Command.BLOCK_SIZE == 0 ? [new((int)blockInfos[SPIFlashBlockType.Data].Length, (ushort)(blockInfos[SPIFlashBlockType.Data].Start / Device.Command.BLOCK_SIZE))] : [new((int)(blockInfos[SPIFlashBlockType.Data].Length + blockInfos[SPIFlashBlockType.Data].Start % Device.Command.BLOCK_SIZE), (ushort)(blockInfos[SPIFlashBlockType.Data].Start / Device.Command.BLOCK_SIZE))];
-                            if (!Device.Command.UploadData(commandId, dataInfos, out getData))
+                            if (!Device.Command.UploadData(commandId, dataInfos, out getData, null))
                             {
                                 return CreateDeviceResult(MessageCode.READ_FAIL, default, false);
                             }
@@ -304,7 +304,7 @@ namespace Quaneno.USBClassLibrary
                             if (dataAddress % Device.Command.BLOCK_SIZE != 0 && dataAddress / Device.Command.BLOCK_SIZE == blockInfos[SPIFlashBlockType.Data].Start / Device.Command.BLOCK_SIZE)
                             {
                                 dataInfos = [new(Device.Command.BLOCK_SIZE, (ushort)(blockInfos[SPIFlashBlockType.Data].Start / Device.Command.BLOCK_SIZE))];
-                                if (!Device.Command.UploadData(commandId, dataInfos, out getData))
+                                if (!Device.Command.UploadData(commandId, dataInfos, out getData, null))
                                 {
                                     return CreateDeviceResult(MessageCode.READ_FAIL, default, false);
                                 }
@@ -416,7 +416,7 @@ namespace Quaneno.USBClassLibrary
                         {
                             getList.Add(new((int)(Address % Device.Command.BLOCK_SIZE), (ushort)(Address / Device.Command.BLOCK_SIZE)));
                         }
-                        if (!Device.Command.UploadData(commandId, [.. getList], out getData))
+                        if (!Device.Command.UploadData(commandId, [.. getList], out getData, null))
                         {
                             return CreateDeviceResult(MessageCode.READ_FAIL, default, false);
                         }
@@ -670,7 +670,7 @@ namespace Quaneno.USBClassLibrary
                 return MessageCode.READ_FAIL;
             }
             DataInfomation[] getInfo = [new((int)bootBuffer.Buffer.Length, 0)];
-            if (!Device.Command.UploadData(commandId, getInfo, out var getData))
+            if (!Device.Command.UploadData(commandId, getInfo, out var getData, null))
             {
                 return MessageCode.READ_FAIL;
             }

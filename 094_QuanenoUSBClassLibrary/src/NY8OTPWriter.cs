@@ -26,7 +26,7 @@ namespace Quaneno.USBClassLibrary
         private static int StartSupportSerialFlashVersion => 62;
         #endregion
 
-        public override string DeviceName { get; } = Quaneno.USBClassLibrary.Consts.MessageFactory.Replace(Quaneno.Util.EnumEx.GetDescription(DeviceType.NY8_OTP_WRITER));
+        public override string DeviceName { get; } = MessageFactory.Replace(Quaneno.Util.EnumEx.GetDescription(DeviceType.NY8_OTP_WRITER));
 
         public override DeviceType Type => DeviceType.NY8_OTP_WRITER;
 

@@ -327,7 +327,7 @@ namespace Quaneno.USBClassLibrary
             }
         }
 
-        public override (bool isOtpWriterB, int firmwareVersion) CheckFirmwareUpdate(object devicePath)
+        public override (bool FirmwareUpdate, int LatestVersion) CheckFirmwareUpdate(object devicePath)
         {
             Kernel.Info.DevicePath = (string)devicePath;
             FirmwareVersion = Kernel.GetFirmwareVersion();

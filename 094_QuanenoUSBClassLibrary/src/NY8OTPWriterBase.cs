@@ -105,6 +105,31 @@ namespace Quaneno.USBClassLibrary
             NY8B16Bit,
             NY8V2
         }
+        /// <summary>
+        /// Loads the firmware the bin file's chip needs when another one runs, choosing it as the
+        /// writer model's ChangeFirmware does: NY8V2, the 16-bit generation, NY8A054F/FC, NY8B081H
+        /// and NY9U024 have their own, any other chip takes the MTP or the OTP firmware.
+        /// </summary>
+        internal bool SwitchFirmwareByBinFile(IBinFile binFile)
+        {
+            var body = OtpManager.GetBody(binFile.Chip.OtpPN);
+            NY8WriterFirmwareType firmwareType;
+            if (binFile.Chip.OtpPN == OtpId.NY8V2)
+                firmwareType = NY8WriterFirmwareType.NY8V2;
+            else if (body.Generation == ChipGeneration.NY16)
+                firmwareType = NY8WriterFirmwareType.NY8B16Bit;
+            else if (binFile.Chip.OtpPN == OtpId.NY8A054F || binFile.Chip.OtpPN == OtpId.NY8A054FC)
+                firmwareType = NY8WriterFirmwareType.NY8A054E;
+            else if (binFile.Chip.OtpPN == OtpId.NY8B081H)
+                firmwareType = NY8WriterFirmwareType.NY8BM72A;
+            else if (binFile.Chip.OtpPN == OtpId.NY9U024)
+                firmwareType = NY8WriterFirmwareType.NY9UP;
+            else
+                firmwareType = body.IsMTP ? NY8WriterFirmwareType.MTP : NY8WriterFirmwareType.OTP;
+
+            return GetFirmwareType() == firmwareType || SwitchFirmware(firmwareType);
+        }
+
         #region firmware update and recovery
         /// <summary>
         /// The download runs on a background thread that starts only once the dialog window exists,
@@ -769,6 +794,40 @@ namespace Quaneno.USBClassLibrary
                 Kernel.Cancel_Download_Flag();
             }
         }
+        /// <summary>
+        /// The chip's code checksum, rolling code and enforce-program state, each read field by
+        /// field as the OTP writer version C does for NY8 chips.
+        /// </summary>
+        public IDeviceResult ReadOtpChipInformation(out OtpChipInformation otpChipInfo)
+        {
+            otpChipInfo = null;
+            if (!DeviceExist)
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+            }
+
+            if (!Kernel.Setup_Download_Flag())
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
+            try
+            {
+                var otp = GetOTP(OtpId.Unknown).Otp;
+                if (otp == null || otp.Id == OtpId.Unknown)
+                {
+                    return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
+                }
+                otpChipInfo = new OtpChipInformation(otp, null, ReadCodeChecksum(otp), ReadRollingCode(otp), OtpIsEnforceProgram(otp),
+                    IsSupportCodeChecksum(otp), OtpHasRollingCode(otp), true, -1);
+                return CreateDeviceResult(MessageCode.SUCCESS, true);
+            }
+            finally
+            {
+                com.Disconnect();
+                Kernel.Cancel_Download_Flag();
+            }
+        }
+
         public IDeviceResult ReadOtpWriterConfig(out OtpWriterConfigData otpWriterConfigData)
         {
             otpWriterConfigData = null;
@@ -2027,7 +2086,7 @@ namespace Quaneno.USBClassLibrary
             }
         }
 
-        public virtual(bool Success, int firmwareVersion) CheckFirmwareUpdate(object devicePath)
+        public virtual (bool FirmwareUpdate, int LatestVersion) CheckFirmwareUpdate(object devicePath)
         {
             return (true, FirmwareVersion);
         }

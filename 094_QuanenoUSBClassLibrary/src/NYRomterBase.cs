@@ -212,7 +212,7 @@ namespace Quaneno.USBClassLibrary
                     var result = BinFileFactory.GetBuffer(ev, binFile, config, out buffer);
                     if (!result.Ok)
                         return BinFileFactory.CreateDeviceResult(result, DeviceName, ChipInformationService.EV_Board_HardwareName(ev.Family));
-                    if (ev.Id != EvId.HANA || binFile.Chip.ChipSeries != ChipSerials.ROMTER)
+                    if (ev.Id != EvId.HANA || binFile.Chip.ChipSeries != ChipSeries.ROMTER)
                         return new DeviceResult(MessageCode.BIN_NOT_MATCH_DEVICE, ChipInformationService.EV_Board_HardwareName(ev.Family), false);
                     return DownloadSPI(buffer, Handle, cancelToken);
                 }

@@ -435,7 +435,7 @@ namespace Quaneno.USBClassLibrary
                 // version is outside that image's range. For example, a 0x9100 mask needs a
                 // version from 0x100 to 0x11F, so 0x121 triggers a change to NY9UP64A. A file
                 // matching none of these part numbers keeps whatever image is loaded.
-                if (binFile.Chip.MaskPN == 0x9100 || binFile.Chip.MaskPN== 0x9101)
+                if ((int)binFile.Chip.MaskPN == 0x9100 || (int)binFile.Chip.MaskPN == 0x9101)
                 {
                     if (
                             (
@@ -448,14 +448,14 @@ namespace Quaneno.USBClassLibrary
                         return CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
                     }
                 }
-                else if (binFile.Chip.OtpPN == 0x9100)
+                else if ((int)binFile.Chip.OtpPN == 0x9100)
                 {
                     if (_fpgaVersion < MinFpgaVer9UP01 && !ChangeFpga(Quaneno.USBClassLibrary.FpgaVersion.NY9UP01A, handle))
                     {
                         return CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
                     }
                 }
-                else if (binFile.Chip.OtpPN == 0x9500)
+                else if ((int)binFile.Chip.OtpPN == 0x9500)
                 {
 
                     if (
@@ -470,7 +470,7 @@ namespace Quaneno.USBClassLibrary
                         return CreateDeviceResult(MessageCode.FIRMWARE_ERROR, false);
                     }
                 }
-                else if (binFile.Chip.OtpPN == 0x9300)
+                else if ((int)binFile.Chip.OtpPN == 0x9300)
                 {
                     
                     if (

@@ -363,7 +363,7 @@ namespace Quaneno.USBClassLibrary
             get
             {
                 // APOLLO chips always use the middle setting, whatever TrimVDD holds.
-                if (Chip?.Id == (int) OtpId.APOLLO)
+                if (Chip?.Id == OtpId.APOLLO)
                 {
                     return 1;
                 }

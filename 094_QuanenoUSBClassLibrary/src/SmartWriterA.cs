@@ -138,6 +138,38 @@ namespace Quaneno.USBClassLibrary
             }
 		}
 
+        /// <summary>
+        /// The SPI flash beside the chip, found by the ID it answers, with that ID.
+        /// </summary>
+        public IDeviceResult GetSPIFlash(out Tuple<ISPIFlash, byte[]> spiFlash)
+        {
+            spiFlash = Tuple.Create(SPIFlashManager.GetSpiFlash(0xFF, 0xFF), new byte[0]);
+            if (!DeviceExist)
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+            }
+
+            if (!Kernel.Setup_Download_Flag())
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
+
+            try
+            {
+                byte[] spiFlashId = Command.ReadSpiFlashId();
+                spiFlash = Tuple.Create(SPIFlashManager.GetSpiFlash(spiFlashId[0], spiFlashId[1]), spiFlashId);
+                return CreateDeviceResult(MessageCode.SUCCESS, true);
+            }
+            catch (Exception)
+            {
+                return CreateDeviceResult(MessageCode.READ_FAIL, false);
+            }
+            finally
+            {
+                Kernel.Cancel_Download_Flag();
+            }
+        }
+
         public IDeviceResult UploadSpiFlashData(out byte[] readSpiData)
         {
             // readSpiData is empty on every failure path.

@@ -172,7 +172,7 @@ namespace Quaneno.USBClassLibrary
 
         private static string ProductName()
         {
-            AssemblyProductAttribute productAttribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly(), typeof(AssemblyProductAttribute));
+            AssemblyProductAttribute productAttribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly(), typeof(AssemblyProductAttribute));
             return productAttribute != null ? MessageFactory.Replace(productAttribute.Product ?? string.Empty) : string.Empty;
         }
     }

@@ -1119,7 +1119,7 @@ namespace Quaneno.USBClassLibrary
     /// <summary>
     /// 取得OTP資料
     /// </summary>
-    abstract internal Otp GetOTP(OtpId id, bool onlyLinkBody = false);
+    abstract internal Otp GetOTP(OtpId id = OtpId.UNKNOWN, bool onlyLinkBody = false);
 
     public abstract IDeviceResult ReadOtpChipInformation(out OtpChipInformation otpChipInfo);
     IDeviceResult IReadOtpDevice.ReadOtpWritingTimes(out IWritingTimes writingTimesInfo)

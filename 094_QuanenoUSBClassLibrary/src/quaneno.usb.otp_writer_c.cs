@@ -116,7 +116,7 @@ namespace Quaneno.USBClassLibrary
                 Command.LED_Clean();
 
                 var otp = GetOTP(otpId);
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
 
                 //Check support OTP device or not
@@ -135,7 +135,7 @@ namespace Quaneno.USBClassLibrary
                     // An NY8N-family chip gets an extra per-chip buffer pass. A failure there
                     // stops the run before the global buffer is built.
                     var otpBin = GetOTP(otpId, true);
-                    if (otpBin.Id != -1 && otpBin.Family == ChipFamily.NY8N)
+                    if (otpBin.Id != OtpId.UNKNOWN && otpBin.Family == ChipFamily.NY8N)
                     {
                         var info = GetBuffer(otpBin, binFile, config, out buffer);
                         if (!info.Success)
@@ -165,7 +165,7 @@ namespace Quaneno.USBClassLibrary
                 {
                     // Without a bin file there is no chip family from the file, so the loaded
                     // logic image is checked against the detected chip instead.
-                    if(otp.Id == -1)
+                    if(otp.Id == OtpId.UNKNOWN)
                         return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
 
                     var fpgaInfo = ReadFpgaInfo();
@@ -491,7 +491,7 @@ namespace Quaneno.USBClassLibrary
 
                 Command.LED_Clean();
                 var otp = GetOTP();
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateOtpDeviceResult(MessageCode.COB_NOT_FOUND_OTP, otp, false);
                 // A protected chip cannot be read back, so the compare is refused.
                 if (otp.IsProtected)
@@ -624,7 +624,7 @@ namespace Quaneno.USBClassLibrary
 
                 Command.LED_Clean();
                 var otp = GetOTP();
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
 
                 var fpgaInfo = ReadFpgaInfo();
@@ -794,7 +794,7 @@ namespace Quaneno.USBClassLibrary
                 // them stops the run without writing.
                 if (false == Command.ReadConfigure(out var configbuffer))
                     return CreateOtpDeviceResult(MessageCode.OTP_READ_CONFIG_FAIL, otp, false);
-                if (configbuffer.Chip.Id == -1)
+                if (configbuffer.Chip.Id == OtpId.UNKNOWN)
                     return CreateOtpDeviceResult(MessageCode.NO_BIN_DATA_IN_DEVICE, otp, false);
                 if (false == OTPMatchVerify(otp, configbuffer.Chip))
                 {
@@ -1002,7 +1002,7 @@ namespace Quaneno.USBClassLibrary
         /// <param name="id"></param>
         /// <param name="onlyLinkBody"></param>
         /// <returns></returns>
-        internal override Otp GetOTP(OtpId id,bool onlyLinkBody=false)
+        internal override Otp GetOTP(OtpId id = OtpId.UNKNOWN, bool onlyLinkBody = false)
         {
             if (id == OtpId.AUTO)
             {
@@ -1074,7 +1074,7 @@ namespace Quaneno.USBClassLibrary
                 Command.LED_Clean();
                 
                 var targetOtp = GetOTP();
-                if (targetOtp.Id == -1)
+                if (targetOtp.Id == OtpId.UNKNOWN)
                 {
                     binVsOtpCompareResult = new BinVsOtpCompareResult(targetOtp);
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
@@ -1163,7 +1163,7 @@ namespace Quaneno.USBClassLibrary
               
                 Command.LED_Clean();
                 otp = GetOTP();
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
                 if (otp.Family != ChipFamily.NY8N)
                     return CreateDeviceResult(MessageCode.FAIL, false);
@@ -1353,7 +1353,7 @@ namespace Quaneno.USBClassLibrary
 
                 Command.LED_Clean();
                 var otp = GetOTP();
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
                 if (!Command.UploadOtpData(startAddress, otp, FirmwareVersion, out dataBytes))
                     return CreateDeviceResult(MessageCode.READ_FAIL, false);
@@ -1473,7 +1473,7 @@ namespace Quaneno.USBClassLibrary
 
                 Command.LED_Clean();
                 var otp = GetOTP();
-                if (otp.Id == -1)
+                if (otp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
 
                 var fpgaInfo = ReadFpgaInfo();
@@ -1529,7 +1529,7 @@ namespace Quaneno.USBClassLibrary
 
                 Command.LED_Clean();
                 var targetOtp = GetOTP();
-                if (targetOtp.Id == -1)
+                if (targetOtp.Id == OtpId.UNKNOWN)
                     return CreateDeviceResult(MessageCode.COB_NOT_FOUND_OTP, false);
                 if (targetOtp.IsProtected)
                     return CreateDeviceResult(MessageCode.COB_HAVE_BE_PROTECTED_OTP, false);
@@ -1623,6 +1623,15 @@ namespace Quaneno.USBClassLibrary
             var date = ((BitConverter.ToUInt16(fpgaInfo, 8) & ushort.MaxValue) << 16) | (revision2 & ushort.MaxValue);
 
             return new FpgaInfo(type, customer, revision, date);
+        }
+
+        /// <summary>
+        /// The chip in the socket is the body the writer's stored config was made for; revisions
+        /// are checked after this.
+        /// </summary>
+        bool OTPMatchVerify(Otp otp, Otp writerOtp)
+        {
+            return otp.Id == writerOtp.Id;
         }
 
         bool NeedChangeFpga(IBinFile binFile, out OtpWriterCfpgaType binFpgaType)

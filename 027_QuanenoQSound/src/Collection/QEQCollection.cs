@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QSound.Gui.Component;
-using Quaneno.QSound.Interface;
 using Quaneno.QSound.Util;
 
 namespace Quaneno.QSound.Collection

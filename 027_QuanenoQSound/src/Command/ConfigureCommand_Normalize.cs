@@ -1,9 +1,6 @@
-using Quaneno.Audio.Filter;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Gui.Component;
 using Quaneno.QSound.Service;
-using Quaneno.QSound.Service.EffectorService;
-using Quaneno.QSound.Service.EffectorService.CSharpService;
 
 namespace Quaneno.QSound.Command
 {

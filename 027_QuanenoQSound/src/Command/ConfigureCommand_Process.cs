@@ -2,8 +2,6 @@ using Quaneno.QSound.Core;
 using Quaneno.QSound.Factory;
 using Quaneno.QSound.Gui.Dialog;
 using Quaneno.QSound.Service;
-using Quaneno.QSound.Service.EffectorService;
-using Quaneno.QSound.Service.EffectorService.CSharpService;
 using Quaneno.QSound.UndoRedo;
 using System;
 using System.Collections.Generic;
@@ -81,7 +79,7 @@ namespace Quaneno.QSound.Command
                             // the existing marks only after the undo entry is pushed.
                             if (ImproveSoundService.CurrentItem.Trim.Enabled)
                             {
-                                trimCues = TrimFactory.Trim(CurrentFile.Samples, CurrentFile.Format, ImproveSoundService.CurrentItem.Trim).ToArray();
+                                trimCues = TrimFactory.Trim(CurrentFile.Samples, CurrentFile.Format, ImproveSoundService.CurrentItem.Trim, 0).ToArray();
                             }
                             UndoProcess process = new UndoProcess(CurrentFile, samples, format, cuePoints);
                             process.Title = "Auto Process";
@@ -117,7 +115,7 @@ namespace Quaneno.QSound.Command
                 // Blocks until the worker closes the dialog. Only after that are the views
                 // refreshed from the new data.
                 dialog.ShowDialog(FormSingleton.MainForm);
-                FormSingleton.WaveComponent.ModifyData(0);
+                FormSingleton.WaveComponent.ModifyData(0, 0);
                 FormSingleton.SplitPreviewComponent.UpdateItem();
                 FormSingleton.MainForm.RefreshFunctionPanel();
             }

@@ -4,7 +4,6 @@ using Quaneno.QSound.Collection;
 using Quaneno.QSound.Gui;
 using Quaneno.QSound.Gui.Dialog;
 using Quaneno.QSound.Gui.PanelComponent;
-using Quaneno.QSound.Language;
 using Quaneno.QSound.Properties;
 using Quaneno.QSound.Service;
 using Quaneno.Util;

@@ -1,21 +1,17 @@
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
-using Quaneno.Audio.Core.Exception;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Split;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
-using Quaneno.Core.Service;
 using Quaneno.Gui.Forms;
-using Quaneno.Gui.GuiNotification;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Factory;
 using Quaneno.QSound.Properties;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.UndoRedo;
 using Quaneno.Tools;
-using QuanenoProject.Tools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -154,7 +150,7 @@ namespace Quaneno.QSound.Command
                         Directory.CreateDirectory(dir);
                         foreach (var section in sections)
                         {
-                            if (section.Type == SectionType.Speech)
+                            if (section.Type == SectionType.Voice)
                             {
                                 // Each section keeps the source file's rate, bit depth, channels
                                 // and block align; only the sample count changes. It carries no
@@ -168,7 +164,7 @@ namespace Quaneno.QSound.Command
                         }
                         // The report is named after the source file with .htm and also receives
                         // the source extension.
-                        ReportFactory.WriteReport(sections, nywfile, Path.Combine(dir, Path.GetFileNameWithoutExtension(CurrentFile.FilePath) + ".htm"), Path.GetExtension(CurrentFile.FilePath));
+                        Factory.ReportFactory.WriteReport(sections, nywfile, Path.Combine(dir, Path.GetFileNameWithoutExtension(CurrentFile.FilePath) + ".htm"), Path.GetExtension(CurrentFile.FilePath));
                     }
                 }
                

@@ -1,6 +1,5 @@
 using Quaneno.QSound.Gui;
 using Quaneno.QSound.Gui.Dialog;
-using Quaneno.QSound.Language;
 using System.Windows.Interop;
 
 

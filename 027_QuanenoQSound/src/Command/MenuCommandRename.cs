@@ -29,13 +29,13 @@ namespace Quaneno.QSound.Command
             settingDialog.Text = "Rename";
             if (DialogResult.OK == settingDialog.ShowDialog(FormSingleton.MainForm))
             {
-                // Names are taken in order and given only to AudioData sections, so the list needs
-                // at least as many names as there are audio sections or indexing fails.
+                // Names are taken in order and given only to Voice sections, so the list needs
+                // at least as many names as there are voice sections or indexing fails.
                 CurrentFile.SubFileNames = step2.Names;
                 int i = 0;
                 foreach (var item in CurrentFile.Sections)
                 {
-                    if (item.SectionType == Audio.Nyw.SectionType.AudioData)
+                    if (item.SectionType == Audio.Nyw.SectionType.Voice)
                     {
                         item.SectionName = CurrentFile.SubFileNames[i];
                         i = i + 1;

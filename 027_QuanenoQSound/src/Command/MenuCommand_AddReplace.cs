@@ -18,15 +18,15 @@ namespace Quaneno.QSound.Command
         }
 
         /// <summary>
-        /// Both indexes must be non-negative and must not point at a Label section.
+        /// Both indexes must be non-negative and must not point at a Mute section.
         /// </summary>
         public bool Valid()
         {
-            if (source < 0 || Service.ProjectService.CurrentItem.Sections[source].SectionType == Audio.Nyw.SectionType.Label)
+            if (source < 0 || Service.ProjectService.CurrentItem.Sections[source].SectionType == Audio.Nyw.SectionType.Mute)
             {
                 return false;
             }
-            if (target < 0 || Service.ProjectService.CurrentItem.Sections[target].SectionType == Audio.Nyw.SectionType.Label)
+            if (target < 0 || Service.ProjectService.CurrentItem.Sections[target].SectionType == Audio.Nyw.SectionType.Mute)
             {
                 return false;
             }

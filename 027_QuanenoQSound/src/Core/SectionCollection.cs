@@ -1,3 +1,4 @@
+using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using System.Collections.Generic;
 

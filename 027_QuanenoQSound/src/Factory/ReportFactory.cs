@@ -1,11 +1,8 @@
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Split;
-using Quaneno.QSound.Cache;
 using Quaneno.QSound.Collection;
 using Quaneno.QSound.Core;
-using Quaneno.QSound.Gui.Low;
-using Quaneno.QSound.Gui.Widget;
 using Quaneno.QSound.Properties;
 using Quaneno.QSound.Util;
 using System;
@@ -33,7 +30,7 @@ namespace Quaneno.QSound.Factory
             writer = new StreamWriter(new System.IO.FileStream(target, FileMode.Create, FileAccess.Write), System.Text.Encoding.UTF8);
             foreach(var item in list)
             {
-                // This marker row is replaced by one row per AUDIO or MUTE section; sections of
+                // This marker row is replaced by one row per Voice or Mute section; sections of
                 // any other type produce no row and take no number.
                 if (item.Contains("<tr class=\"TableVoiceSectionRow\"><td class=\"TableCellPadding\"></td><td class=\"TableVSColumnNo\">***</td></tr>"))
                 {
@@ -42,7 +39,7 @@ namespace Quaneno.QSound.Factory
                     int sno = 1;
                     foreach(var info in sectionInfo)
                     {
-                        if(info.Type == SectionType.AUDIO)
+                        if(info.Type == SectionType.Voice)
                         {
                             // The extension is appended directly with no dot, so "a.wav" with the
                             // default becomes "anyw".
@@ -53,7 +50,7 @@ namespace Quaneno.QSound.Factory
                             writer.WriteLine((sno % 2 == 0 ? HTMGRAYLITEM : HTMLITEM), sno.ToString().PadLeft(3, '0'), info.Type.ToString(), temp2, temp1);
                             sno++;
                         }
-                        else if(info.Type == SectionType.MUTE)
+                        else if(info.Type == SectionType.Mute)
                         {
                             // Mute is divided by 1000 as a long before 0.5 is added, so the +0.5
                             // never rounds; 1999 gives 1, not 2. The inner format produces a

@@ -5,7 +5,6 @@ using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.QSound.Collection;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Gui.Component;
-using Quaneno.QSound.Gui.Low;
 using Quaneno.QSound.Util;
 using System;
 using System.Collections.Generic;

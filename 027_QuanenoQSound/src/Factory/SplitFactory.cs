@@ -1,5 +1,5 @@
+using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
-using Quaneno.QSound.Cache;
 using Quaneno.QSound.Core;
 using System;
 using System.IO;
@@ -55,12 +55,12 @@ namespace Quaneno.QSound.Factory
 
         private static void TrimSectionColleciton(SectionCollection colleciton,TrimConfigure configure)
         {
-            // Walks backwards so that removing a neighbour does not skip any entries. AUDIO
+            // Walks backwards so that removing a neighbour does not skip any entries. Voice
             // sections shorter than 256 samples absorb the previous section, or the next one if
             // there is none; the -1 removes the doubled shared boundary sample.
             for(int i = colleciton.Count-1; i >=0; i--)
             {
-                if(colleciton[i].SectionType == SectionType.AUDIO && colleciton[i].Length < 256)
+                if(colleciton[i].SectionType == SectionType.Voice && colleciton[i].Length < 256)
                 {
                     if(i - 1 > -1)
                     {
@@ -83,11 +83,11 @@ namespace Quaneno.QSound.Factory
         private static Section GetSection(QSoundFile file, int index, int length,TrimConfigure configure)
         {
             short[] samples = file.Samples.GetRange(index, length).ToArray();
-            // A section counts as MUTE only when it meets the minimum length and every sample is
+            // A section counts as Mute only when it meets the minimum length and every sample is
             // under the volume threshold.
             if (configure.IsMatch(samples, file.Format.SampleRate, file.Format.BitsPerSample))
-                return new Section(SectionType.MUTE, index, length);
-            return new Section(SectionType.AUDIO, index, length);
+                return new Section(index, length) { SectionType = SectionType.Mute };
+            return new Section(index, length) { SectionType = SectionType.Voice };
         }
 
         private static void UpdateSegment(QSoundFile file)
@@ -126,7 +126,7 @@ namespace Quaneno.QSound.Factory
         {
             String filename = Path.GetFileNameWithoutExtension(file.FilePath);
             int count = 0;
-            foreach (var section in file.Sections.Where(section => section.SectionType == SectionType.AUDIO))
+            foreach (var section in file.Sections.Where(section => section.SectionType == SectionType.Voice))
             {
                 if(count < file.SubFileNames.Count)
                 {

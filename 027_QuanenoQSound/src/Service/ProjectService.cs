@@ -299,7 +299,7 @@ namespace Quaneno.QSound.Service
             {
                 // Mute sections are stored with an empty file name; only audio sections keep
                 // theirs.
-                file.Sections.Add(section.Type == Audio.Nyw.SectionType.Audio ? new Audio.Nyw.Section(Audio.Nyw.SectionType.Audio, section.Offset, section.Length, section.FileName) : new Audio.Nyw.Section(Audio.Nyw.SectionType.Mute, section.Offset, section.Length, ""));
+                file.Sections.Add(section.Type == Audio.Nyw.SectionType.Voice ? new Section(section.Offset, section.Length) { SectionType = Audio.Nyw.SectionType.Voice, SectionName = section.FileName } : new Section(section.Offset, section.Length) { SectionType = Audio.Nyw.SectionType.Mute, SectionName = "" });
             }
 
             foreach (WSK.Core.Segment segment in segments)

@@ -3,7 +3,6 @@ using Quaneno.QSound.WSK.Chunk;
 using Quaneno.QSound.WSK.Collection;
 using Quaneno.QSound.WSK.Core;
 using Quaneno.QSound.Util;
-using Quaneno.SpiEncoder.Domain.Wave;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using Quaneno.Bin.Html.Rules;
 using Quaneno.Bin.Html.RuleCondition;
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 
@@ -15,10 +16,10 @@ namespace Quaneno.Bin.Html.Maps
         protected override void GlobalItem(ConfigData config)
         {
             base.GlobalItem(config);
-            var trigger1 = new CondOr(When.PinType(Options.PinType.GPIO), When.PinType(Options.PinType.SCI2ForNX1));
-            // These rows are hidden only when the pin is GPIO or SCI2 and the second ASIC pin
-            // check also holds.
-            var triggerPin = new CondAnd(trigger1, When.AsicPinIoOnly(2, NX1.AsicPinType));
+            var trigger1 = new CondOr(When.PinType(PinType.Input1), When.PinType(PinType.Input2));
+            // These rows are hidden only on an Input1 or Input2 pin row when ASIC pin 2 is set
+            // to output only.
+            var triggerPin = new CondAnd(trigger1, When.AsicPinIoOnly(2, AsicPortModeType.Output));
             Set(DP.Pin_IoMode, Rule.Hide(triggerPin));
             Set(DP.Pin_NullSpace, Rule.Hide(triggerPin));
             Set(DP.Pin_TriggerMode, Rule.Hide(triggerPin));
@@ -33,11 +34,11 @@ namespace Quaneno.Bin.Html.Maps
 
             Set(DP.Sent_Oky1, Rule.ChangeOptionName("TG", null));
             // Sent_Oky1 is set twice in a row, first with a rename and then with a hide rule.
-            Set(DP.Sent_Oky1, Rule.Hide(When.PinOptionEqual<PinIoModeType>(0, OptionItem.MO_P0Mode, PinIoModeType.GPIO)));
+            Set(DP.Sent_Oky1, Rule.Hide(When.PinOptionEqual(PinType.Null, OptionItem.PinIOMode, PinIoModeType.Input)));
             Set(DP.Sent_TriggerPinFunc, new ForceOptionText("TG Sentence:"));
             Set(DP.Sent_TriggerPinFunc_2nd, new ForceOptionText("TG Sentence:"));
-            Set(DP.Sent_TriggerPinRange, new Ny1.NoTriggerFunction());
-            Set(DP.Sent_TriggerPinRange, new Ny1.NoTriggerFunction());
+            Set(DP.Sent_TriggerPinRange, new Rules.Ny1.NoTriggerFunction());
+            Set(DP.Sent_TriggerPinRange, new Rules.Ny1.NoTriggerFunction());
 
             // These rows are set again after the trigger-pin rules above, and this later setting
             // is the one that stays in place.

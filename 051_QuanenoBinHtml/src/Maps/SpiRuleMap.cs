@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Html.Maps
             Set(DP.SPI_TimbreAlgorithm, Rule.ForceNa(isMidi));
 
             // Shows "-" instead of a false value when the voice optimizer is off.
-            Set(DP.VoiceOptimizer, Rule.ForceText("-", When.OptionEqual(DP.VoiceOptimizer, false)));
+            Set(DP.VoiceOptimizer, Rule.ForceText("-", When.OptionEqual(OptionItem.SPI_V_PLAY_OPTIMIZER, false)));
 
             Set(DP.PI_RomUsage, Rule.ChangeOptionName("Memory Usage", null));
 
@@ -38,9 +38,9 @@ namespace Quaneno.Bin.Html.Maps
             Set(DP.MLD_RomSizeInternal, romSize);
             Set(DP.SPI_RES_RomSize, romSize);
 
-            Set(DP.SPI_FlashPairing, Rule.Hide(When.OptionEqual(DP.spi_flashPairing, SwitchType.Enable)));
-            Set(DP.SPI_N25QSeriesOnly, Rule.Hide(When.OptionEqual(DP.spi_n25QSeriesOnly, SwitchType.Enable)));
-            Set(DP.SPI_AntiCopy, Rule.Hide(When.OptionEqual(DP.antiCopy, SwitchType.Enable)));
+            Set(DP.SPI_FlashPairing, Rule.Hide(When.OptionEqual(OptionItem.SPI_FlashPairing, SwitchType.Enable)));
+            Set(DP.SPI_N25QSeriesOnly, Rule.Hide(When.OptionEqual(OptionItem.SPI_N25qSeriesOnly, SwitchType.Enable)));
+            Set(DP.SPI_AntiCopy, Rule.Hide(When.OptionEqual(OptionItem.SPI_AntiCopy, SwitchType.Enable)));
             // Hidden unless the tool version is below 1.71; for example, 1.70 shows the row and
             // 1.71 hides it.
             Set(DP.SPI_VioFrameRate, Rule.Hide(When.Not.ToolVersionLessThan(1, 71)));
@@ -67,7 +67,7 @@ namespace Quaneno.Bin.Html.Maps
             public override bool True(IGetOptionable target, IBinFileWrap binfile)
             {
                 // A missing option, or one of another result type, counts as having no MIDI.
-                if(target.GetOption(DP.HardAlgorithmAndPolyphony) is not ITypeResult<Dictionary<VoiceEncodingAlgorithm, bool>> v) return true;
+                if(target.GetOption(OptionItem.VoiceRecCodeModeSelect) is not ITypeResult<Dictionary<VoiceEncodingAlgorithm, bool>> v) return true;
 
                 var list = new List<VoiceEncodingAlgorithm>();
                 foreach(var pair in v.Value)

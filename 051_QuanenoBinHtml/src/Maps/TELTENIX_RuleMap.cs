@@ -11,6 +11,10 @@ namespace Quaneno.Bin.Html.Maps
 	/// </summary>
 	internal class TELTENIX_RuleMap : AbstractRuleMap
 	{
+		protected override void GlobalItem(ConfigData config)
+		{
+		}
+
 		protected override void InternalItem(ConfigData config)
 		{
 			#region internal only

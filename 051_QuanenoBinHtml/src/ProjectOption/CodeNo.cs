@@ -1,3 +1,4 @@
+using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html.Util;
 using System;

@@ -28,6 +28,7 @@ namespace Quaneno.Bin.Html.XmlLoader
         public List<DP> SpiResourceOption;
         public List<DP> SpiResourceCvrOption;
         public List<DP> SpiResourceLedOption;
+        public List<DP> SpiResourceRecordOption;
         public List<DP> SpiActionOption;
         public QToneMatrixOption QToneMatrixOption;
         

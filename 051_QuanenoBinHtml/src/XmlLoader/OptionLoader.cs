@@ -73,6 +73,7 @@ namespace Quaneno.Bin.Html.XmlLoader
                     SpiResourceOption = GetOps(icNode.SelectNodes("x:spi_resource/x:op", this._nsmgr)),
                     SpiResourceCvrOption = GetOps(icNode.SelectNodes("x:spi_resource_cvr/x:op", this._nsmgr)),
                     SpiResourceLedOption = GetOps(icNode.SelectNodes("x:spi_resource_led/x:op", this._nsmgr)),
+                    SpiResourceRecordOption = GetOps(icNode.SelectNodes("x:spi_resource_record/x:op", this._nsmgr)),
                     MuteOption = GetOps(icNode.SelectNodes("x:mute/x:op", this._nsmgr)),
                     Sentence = GetOps(icNode.SelectNodes("x:sentence/x:op", this._nsmgr)),
                     MicronPinOption = GetOps(icNode.SelectNodes("x:micron_pin/x:op", this._nsmgr)),

@@ -76,7 +76,7 @@ namespace Quaneno.Bin.Html.Xmls
         {
             private readonly List<IoScanColumn> Columns = new();
 
-            public void AddColumn(string text, string class_name)
+            public void AddColumn(string text, string class_name = null)
             {
                 var c = new IoScanColumn();
                 // An empty cell text is replaced by a single space so every cell keeps visible

@@ -26,8 +26,8 @@ namespace Quaneno.QCode.Compiler
 		SlaveWithoutMaster = 9,
 		SUPERIO = 10,
 		USE_NOT_SET = 11,
-		I2CM = MASTER,
-		I2CS = SLAVE,
+		[QcText("Master")] I2CM = MASTER,
+		[QcText("Slave")] I2CS = SLAVE,
 	}
 
 	internal enum I2cSpeed

@@ -15,8 +15,10 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("No convinfo.")]
 		[ErrorMessage("No convinfo.")]
 		[ErrorMessage("No convinfo.")]
+		[ErrorMessage("No convinfo.")]
 		NO_CONVINFO,
 		[ErrorMessage("Qcconvert NOT support section.")]
+		[ErrorMessage("Qcconvert not support section.")]
 		[ErrorMessage("Qcconvert not support section.")]
 		[ErrorMessage("Qcconvert not support section.")]
 		[ErrorMessage("Qcconvert not support section.")]
@@ -29,6 +31,7 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert not support path.")]
 		[ErrorMessage("Qcconvert not support path.")]
 		[ErrorMessage("Qcconvert not support path.")]
+		[ErrorMessage("Qcconvert not support path.")]
 		QCCONVERT_NOT_SUPPORT_PATH,
 		[ErrorMessage("Qcconvert NOT support command.")]
 		[ErrorMessage("Qcconvert not support command.")]
@@ -36,7 +39,9 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert not support command.")]
 		[ErrorMessage("Qcconvert not support command.")]
 		[ErrorMessage("Qcconvert not support command.")]
+		[ErrorMessage("Qcconvert not support command.")]
 		QCCONVERT_NOT_SUPPORT_COMMAND,
+		[ErrorMessage("Qcconvert option changed.")]
 		[ErrorMessage("Qcconvert option changed.")]
 		[ErrorMessage("Qcconvert option changed.")]
 		[ErrorMessage("Qcconvert option changed.")]
@@ -50,8 +55,10 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert option removed.")]
 		[ErrorMessage("Qcconvert option removed.")]
 		[ErrorMessage("Qcconvert option removed.")]
+		[ErrorMessage("Qcconvert option removed.")]
 		QCCONVERT_OPTION_REMOVED,
 		[ErrorMessage("Qcconvert output NOT supported.")]
+		[ErrorMessage("Qcconvert output not supported.")]
 		[ErrorMessage("Qcconvert output not supported.")]
 		[ErrorMessage("Qcconvert output not supported.")]
 		[ErrorMessage("Qcconvert output not supported.")]
@@ -64,7 +71,9 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert playv with playspeed.")]
 		[ErrorMessage("Qcconvert playv with playspeed.")]
 		[ErrorMessage("Qcconvert playv with playspeed.")]
+		[ErrorMessage("Qcconvert playv with playspeed.")]
 		QCCONVERT_PLAYV_WITH_PLAYSPEED,
+		[ErrorMessage("Qcconvert QIO accuracy.")]
 		[ErrorMessage("Qcconvert QIO accuracy.")]
 		[ErrorMessage("Qcconvert QIO accuracy.")]
 		[ErrorMessage("Qcconvert QIO accuracy.")]
@@ -78,7 +87,9 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert QIO exceed limit.")]
 		[ErrorMessage("Qcconvert QIO exceed limit.")]
 		[ErrorMessage("Qcconvert QIO exceed limit.")]
+		[ErrorMessage("Qcconvert QIO exceed limit.")]
 		QCCONVERT_QIO_EXCEED_LIMIT,
+		[ErrorMessage("Qcconvert symbol expanded.")]
 		[ErrorMessage("Qcconvert symbol expanded.")]
 		[ErrorMessage("Qcconvert symbol expanded.")]
 		[ErrorMessage("Qcconvert symbol expanded.")]
@@ -92,7 +103,9 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert wavemark actionmark conflict.")]
 		[ErrorMessage("Qcconvert wavemark actionmark conflict.")]
 		[ErrorMessage("Qcconvert wavemark actionmark conflict.")]
+		[ErrorMessage("Qcconvert wavemark actionmark conflict.")]
 		QCCONVERT_WAVEMARK_ACTIONMARK_CONFLICT,
+		[ErrorMessage("Qcconvert wavemark state rename.")]
 		[ErrorMessage("Qcconvert wavemark state rename.")]
 		[ErrorMessage("Qcconvert wavemark state rename.")]
 		[ErrorMessage("Qcconvert wavemark state rename.")]
@@ -106,10 +119,12 @@ namespace Quaneno.QCode.Compiler
 		[ErrorMessage("Qcconvert wavemark without QIO.")]
 		[ErrorMessage("Qcconvert wavemark without QIO.")]
 		[ErrorMessage("Qcconvert wavemark without QIO.")]
+		[ErrorMessage("Qcconvert wavemark without QIO.")]
 		QCCONVERT_WAVEMARK_WITHOUT_QIO,
 		/// <summary>
 		/// Entries here carry no QcText attribute, unlike the other enums.
 		/// </summary>
+		[ErrorMessage("Extra occurred multiple times.")]
 		[ErrorMessage("Extra occurred multiple times.")]
 		[ErrorMessage("Extra occurred multiple times.")]
 		[ErrorMessage("Extra occurred multiple times.")]

@@ -14,8 +14,8 @@ namespace Quaneno.QCode.Compiler
         [QcText("Even")] EVEN,
         [QcText("Odd")] ODD,
         // Names the chip compilers (068-072) and the editor (076) use.
-        Even = EVEN,
-        None = DISABLE,
-        Odd = ODD,
+        [QcText("Even")] Even = EVEN,
+        [QcText("Disable")] None = DISABLE,
+        [QcText("Odd")] Odd = ODD,
     }
 }

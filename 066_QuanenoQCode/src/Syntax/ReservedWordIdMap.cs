@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -13,8 +14,9 @@ namespace Quaneno.QCode.Syntax
         {
             _map = new Dictionary<string, ReservedWordId>();
             _sectionMap = new Dictionary<SectionId, Dictionary<string, ReservedWordId>>();
-            // Every KeyWordAttribute on every enum field is loaded once, at construction.
-            foreach (ReservedWordId id in Enum.GetValues(typeof(ReservedWordId))) {
+            // Every KeyWordAttribute on every enum field is loaded once, at construction; a value
+            // that several names share is taken once.
+            foreach (ReservedWordId id in Enum.GetValues(typeof(ReservedWordId)).Cast<ReservedWordId>().Distinct()) {
                 foreach (var attr in Attribute.GetCustomAttributes(id.GetType().GetField(id.ToString()))) {
                     var keyword = attr as KeyWordAttribute;
                     if (keyword != null) {

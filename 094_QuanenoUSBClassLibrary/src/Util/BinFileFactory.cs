@@ -92,7 +92,7 @@ namespace Quaneno.USBClassLibrary.Util
                 if (binFile.Chip.ChipFamily == ChipFamily.NY5)
                 {
                     outBinFile = binFile;
-                    buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, rawDataResult.Buffer.Length,
+                    buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, (int)rawDataResult.Buffer.Length,
                         rawDataResult.Buffer.ToArray(),
                         BinFileUtility.HasSPIFlashPackBinFile(binFile));
                 }
@@ -110,7 +110,7 @@ namespace Quaneno.USBClassLibrary.Util
                         {
                             outBinFile = spiBinFileResult.BinFile;
 
-                            buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, rawDataResult.Buffer.Length,
+                            buffer = new SPIProgramConfig(DeviceProgramType.ExternalMemory, 0, (int)rawDataResult.Buffer.Length,
                             rawDataResult.Buffer.ToArray(),
                             BinFileUtility.HasSPIFlashPackBinFile(binFile));
                         }

@@ -5,6 +5,7 @@ namespace Quaneno.QSound.Gui.Component
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
+    using Quaneno.Audio.Core;
     using Quaneno.Audio.Nyw;
     using Quaneno.Audio.Wave;
     using WaveFormat = NAudio.Wave.WaveFormat;
@@ -282,7 +283,7 @@ namespace Quaneno.QSound.Gui.Component
             string splitStr;
             string repeatStr;
             var color = Color.Black;
-            if (original.SectionType == SectionType.Pronouncation)
+            if (original.SectionType == SectionType.Voice)
             {
                 this.voiceTime_split += timeSplit;
                 // The inner Format gives the N0 text. It passes through the outer Format
@@ -296,7 +297,7 @@ namespace Quaneno.QSound.Gui.Component
                 color = Color.Blue;
             }
 
-            if (replace.SectionType == SectionType.Pronouncation)
+            if (replace.SectionType == SectionType.Voice)
             {
                 // A replacement voice is counted once per name, so a section reused in many rows
                 // adds its time once. Silence has no such check and adds on every row.

@@ -863,9 +863,9 @@ namespace Quaneno.QSound.Gui.Dialog
                                     value.ToArray());
                                 foreach (var section in wskFile.Sections)
                                 {
-                                    soundFile.Sections.Add(section.Type == SectionType.Section ?
-                                        new Section(SectionType.Section, section.Offset, section.Length, section.FileName) :
-                                        new Section(SectionType.Silence, section.Offset, section.Length, string.Empty));
+                                    soundFile.Sections.Add(section.Type == SectionType.Voice ?
+                                        new Section(section.Offset, section.Length) { SectionType = SectionType.Voice, SectionName = section.FileName } :
+                                        new Section(section.Offset, section.Length) { SectionType = SectionType.Mute, SectionName = string.Empty });
                                 }
                                 foreach (var segment in wskSegments)
                                     soundFile.Segment.Add(wskFile.Sections.IndexOf(segment.Data[0]));
@@ -877,7 +877,7 @@ namespace Quaneno.QSound.Gui.Dialog
                                     soundFile.Segment.Count < 1 ||
                                     soundFile.Sections.Count != soundFile.Segment.Count)
                                 {
-                                    var trim = new TrimConfigure { MiniLength = wskFile.MuteSetting.Time, Volume = wskFile.MuteSetting.DB };
+                                    var trim = new Core.TrimConfigure { MiniLength = wskFile.MuteSetting.Time, Volume = wskFile.MuteSetting.DB };
                                     SplitFactory.Split(soundFile, trim);
                                 }
                             }
@@ -912,7 +912,7 @@ namespace Quaneno.QSound.Gui.Dialog
                         if (SplitEnabled)
                         {
                             // SplitMuteLength and SplitValue go to TrimConfigure unchanged.
-                            var trimConfigure = new TrimConfigure { MiniLength = SplitMuteLength, Volume = SplitValue };
+                            var trimConfigure = new Core.TrimConfigure { MiniLength = SplitMuteLength, Volume = SplitValue };
                             var cuePoints = TrimFactory.Trim(soundFile.Samples, soundFile.Format, trimConfigure, 0).ToArray();
                             // The cue points are replaced with ones found at the user's threshold
                             // before Split, so the split follows them and not the cue points read

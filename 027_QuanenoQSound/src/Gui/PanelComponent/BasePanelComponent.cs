@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.QSound.Core;
 using System.Windows.Forms;
 using System.Drawing;
-using Quaneno.Gui.Elements;
 using System.Linq;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.Util;

@@ -7,7 +7,6 @@ using Quaneno.Audio.Encode;
 using Quaneno.QSound.Command;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.Gui.Component;
-using Quaneno.QSound.LocalResources;
 using Quaneno.QSound.Factory;
 using Quaneno.QSound.Collection;
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Gui.Component;
@@ -753,7 +754,7 @@ namespace Quaneno.QSound.Gui.PanelComponent
 
         private void LoadData()
         {
-            foreach (var sec in _file.Sections.Where(section => section.SectionType == SectionType.Sound))
+            foreach (var sec in _file.Sections.Where(section => section.SectionType == SectionType.Voice))
             {
                 list_Files.AddItem(sec);
             }

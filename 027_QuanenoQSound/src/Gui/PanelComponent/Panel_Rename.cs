@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
+using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.Gui.Component;

@@ -5,7 +5,6 @@ using System.Text;
 
 using Quaneno.Audio.Encode;
 using Quaneno.Core;
-using Quaneno.QSound.Domain.Io;
 using Quaneno.QSound.Properties;
 using Quaneno.QSound.Service;
 using Quaneno.Util;

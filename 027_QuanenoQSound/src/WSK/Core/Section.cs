@@ -10,7 +10,7 @@ public class Section {
         FileName = string.Empty;
         Length = 0;
         Offset = -1;
-        Type = SectionType.Audio;
+        Type = SectionType.Voice;
     }
 
     public SectionType Type { get; set; }

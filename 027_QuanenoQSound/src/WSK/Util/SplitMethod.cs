@@ -52,7 +52,7 @@ public class SplitMethod {
         int result = 0;
         CreateSplitInformation();
         List<string> names = new List<string>();
-        foreach (SplitInformation item in this.SplitReport.Where(r => r.Type == Nyw.SectionType.Audio && !names.Contains(r.FileName))) {
+        foreach (SplitInformation item in this.SplitReport.Where(r => r.Type == Nyw.SectionType.Voice && !names.Contains(r.FileName))) {
             result += item.SampleCount;
             names.Add(item.FileName);
         }
@@ -67,7 +67,7 @@ public class SplitMethod {
             splitFile.CombineDataToWave(data, tempPath);
             // With no segment table the whole data block becomes a single audio report whose
             // length is bytes divided by BlockAlign.
-            spt.Add(new SplitReport(Nyw.SectionType.Audio, Path.GetFileName(filePath), tempPath, 0f, data.Length / splitFile.BlockAlign, false));
+            spt.Add(new SplitReport(Nyw.SectionType.Voice, Path.GetFileName(filePath), tempPath, 0f, data.Length / splitFile.BlockAlign, false));
             return spt;
         }
 
@@ -76,7 +76,7 @@ public class SplitMethod {
         string tmpPath;
         foreach (SplitInformation t in this.SplitReport) {
             switch (t.Type) {
-                case Nyw.SectionType.Audio: {
+                case Nyw.SectionType.Voice: {
                     // Each file name is written only once; later repeats reuse the first path from
                     // fileNames.
                     if (!fileNames.ContainsKey(t.FileName)) {
@@ -98,7 +98,7 @@ public class SplitMethod {
                         splitFile.CombineDataToWave(fileData, tmpPath);
                     }
 
-                    spt.Add(new SplitReport(Nyw.SectionType.Audio, t.FileName, fileNames[t.FileName], 0f, t.SampleCount, t.IsRepeat));
+                    spt.Add(new SplitReport(Nyw.SectionType.Voice, t.FileName, fileNames[t.FileName], 0f, t.SampleCount, t.IsRepeat));
                 }
                 break;
                 case Nyw.SectionType.Mute: {
@@ -154,7 +154,7 @@ public class SplitMethod {
         }
     }
     private SplitInformation GetSplitInformation(Section section, bool isRepaet) {
-        Nyw.SectionType type = Nyw.SectionType.Audio;
+        Nyw.SectionType type = Nyw.SectionType.Voice;
         if (section.Type == Nyw.SectionType.Mute) {
             type = Nyw.SectionType.Mute;
         }

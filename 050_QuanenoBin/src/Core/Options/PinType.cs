@@ -747,6 +747,5 @@ public enum PinType
     _DA_ = 561,
     _RESET_ = 562,
     _UAR_IN_ = 563,
-    // Further values that the tools use.
     Trim = 564,
 }

@@ -1,5 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 using Quaneno.Bin.Html.ProjectOption;
 
 namespace Quaneno.Bin.Html.OptionFields.Ny3

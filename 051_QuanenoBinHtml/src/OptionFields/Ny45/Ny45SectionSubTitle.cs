@@ -5,7 +5,7 @@ namespace Quaneno.Bin.Html.OptionFields.Ny45
 {
     internal class Ny45SectionSubTitle : SectionSubTitleField
     {
-        public Ny45SectionSubTitle(ConfigData config, OptionItem maxSectionCount) : base(config, maxSectionCount)
+        public Ny45SectionSubTitle(ConfigData config, OptionItem? maxSectionCount = null) : base(config, maxSectionCount)
         {
         }
 

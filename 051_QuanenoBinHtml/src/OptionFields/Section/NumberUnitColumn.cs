@@ -7,7 +7,7 @@ namespace Quaneno.Bin.Html.OptionFields.Section
     {
         private readonly OptionItem _option;
         private readonly int _float_width;
-        public NumberUnitColumn(OptionItem option, int float_width) : base(option)
+        public NumberUnitColumn(OptionItem option, int float_width = 1) : base(option)
         {
             _option = option;
             _float_width = float_width;

@@ -4,6 +4,7 @@ namespace Quaneno.Bin.Html.OptionReader.Spi
     using System.Xml;
     using Quaneno.Bin.Core;
     using Quaneno.Bin.Core.Options;
+    using Quaneno.Core;
     using Quaneno.Bin.Html.Service;
     using Quaneno.Bin.Html.Util;
     using Quaneno.Bin.Html.Xmls;
@@ -71,7 +72,7 @@ namespace Quaneno.Bin.Html.OptionReader.Spi
             }
 
             // Total length is only computed for SPI chips; other series get no subtitle.
-            if (binfile.GetChip().ChipSeries == ChipSeries.SPI)
+            if (binfile.GetChip().ChipFamily == ChipFamily.NySpi)
             {
                 ShowTotalVoiceTimeAsSubTitle(table, binfile);
             }

@@ -31,7 +31,7 @@ namespace Quaneno.Bin.Html.Rules.Ny3
 
                 int value = ret.GetValue();
 
-                if (When.GlobalOptionEqual(OptionItem.pin_basic_i_debounce, SwitchType.Enable).True(target, binfile))
+                if (When.GlobalOptionEqual(OptionItem.pin_basic_i_debounce, Quaneno.Bin.Core.Options.SwitchType.Enable).True(target, binfile))
                 {
                     return new GeneralResult(string.Format("{0}", value), value);
                 }

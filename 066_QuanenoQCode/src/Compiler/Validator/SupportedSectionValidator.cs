@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Util;
@@ -12,7 +13,7 @@ namespace Quaneno.QCode.Compiler.Validator
             var rom = prog.Body;
             // Each defined section id is checked once; a section present in the program but
             // unsupported by the body is reported at its location.
-            foreach (SectionId id in Enum.GetValues(typeof(SectionId)))
+            foreach (SectionId id in Enum.GetValues(typeof(SectionId)).Cast<SectionId>().Distinct())
             {
                 if (prog.SectionExists(id))
                 {

@@ -6,6 +6,7 @@ using System.Threading;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
+using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.USBClassBase;
 using Quaneno.USBClassLibrary.Util;
 using Quaneno.Util;
@@ -416,8 +417,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             var externalMemoryDownloadAction = config.DeviceAction.ExternalMemoryAction;
             if (externalMemoryDownloadAction.Enable)
             {
-                // InMegabit is sent as 14. Every other mode is sent as its enum value.
-                configData[0x1E] = externalMemoryDownloadAction.Mode == ExternalMemoryMode.InMegabit ? (byte)14 : (byte)externalMemoryDownloadAction.Mode;
+                // None is sent as 14. Every other mode is sent as its enum value.
+                configData[0x1E] = externalMemoryDownloadAction.Mode == ExternalMemoryActionMode.None ? (byte)14 : (byte)externalMemoryDownloadAction.Mode;
             }
             //Byte31: trim frequency
             var eepromFrequency = config.OtpBuffer.GetTrimFrequency(TrimType.EEPROM)?.Frequency ?? 0;
@@ -429,9 +430,9 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             var otpDownloadAction = config.DeviceAction.ChipAction;
             if (otpDownloadAction.Enable)
             {
-                // BitThree is sent as 7. Every other mode is sent as the enum value truncated to a
+                // None is sent as 7. Every other mode is sent as the enum value truncated to a
                 // byte.
-                configData[0x21] = otpDownloadAction.Mode == ChipDownloadMode.BitThree ? (byte)7 : (byte)otpDownloadAction.Mode;
+                configData[0x21] = otpDownloadAction.Mode == ChipActionMode.None ? (byte)7 : (byte)otpDownloadAction.Mode;
             }
             //Byte34: mode; 0:release; 1:test
             configData[0x22] = (byte)(config.ConfigData.ReleaseMode ? 1 : 0);

@@ -252,7 +252,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
 
             return true;
         }
-        internal byte[] UploadOtpData(int length, Otp otp, byte vddIndex = (byte)VddType.Vdd2750mV)
+        internal byte[] UploadOtpData(int length, Otp otp, byte vddIndex)
         {
             byte[] uploadData;
             try
@@ -263,7 +263,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             // Decryption has to run before the Cypress reordering, because the keystream is bound
             // to each byte's position in the raw upload.
             var decryption = OtpDataDecryption(uploadData);
-            if (otp.Family == FamilyCode.Cypress)
+            if (otp.Family == ChipFamily.Cypress)
             {
                 // For Cypress parts each 4-byte word is byte-reversed in place, e.g. 01 02 03 04
                 // becomes 04 03 02 01. If the length is not a multiple of 4, the trailing 1 to 3
