@@ -28,7 +28,7 @@ namespace Quaneno.Bin.Html
         /// </summary>
         public NYCoderSetting? NYCoderSetting;
 
-        public OtpId PackBinParentOTP = OtpId.None;
+        public OtpId PackBinParentOTP = OtpId.UNKNOWN;
 
         public Tools.ToolId SpecifyToolFormat;
 

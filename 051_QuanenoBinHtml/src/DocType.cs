@@ -9,15 +9,16 @@ namespace Quaneno.Bin.Html
         ConfirmTable,
         InternalConfirmTable,
 
-        // Other names the readers use for the kinds above.
+        // Other names the readers use for the kinds above. A check list comes without coder
+        // settings, so the readers leave its code number out under these names.
         CheckListTable = CheckList,
+        General = CheckList,
+        FeCombined = CheckList,
+        MMCInfo = CheckList,
         ConfirmMa = ConfirmTable,
 
         // Kinds of the other tools' documents that the readers test for; no config of this
         // library sets them (ConfigData takes CheckList, ConfirmTable or InternalConfirmTable).
-        General,
-        FeCombined,
-        MMCInfo,
         SpiSoundCheckList,
         SpiVoiceListProject,
         SpiVoiceListSubmit,

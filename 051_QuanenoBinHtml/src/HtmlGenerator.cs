@@ -81,7 +81,7 @@ namespace Quaneno.Bin.Html
         private bool IsInvalidFile()
         {
             if (_fileWarp.GetChip().ChipFamily == Quaneno.Core.ChipFamily.NX1EF &&
-                ((_fileWarp.GetOption(Option.IS_NX1EF) as ITypeResult<bool>)!).Value == true)
+                (_fileWarp.GetOption(Option.IS_NX1EF) as ITypeResult<bool>)?.Value == true)
             {
                 return true;
             }

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.Language;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Sources;
-using Quaneno.QCode.Syntax.Nodes;
 using Quaneno.QCode.Compiler.NY45.Builders;
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.QCode.Compiler.ASM;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.NY45.Commands;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
 
 namespace Quaneno.QCode.Compiler.NY45

@@ -1,7 +1,5 @@
  using Quaneno.Core;
  using Quaneno.QCode.Compiler.CodeGen.Nyasm;
- using Quaneno.QCode.Compiler.NY45.Model.Statements;
- using Quaneno.QCode.Compiler.NY45.Util;
  using System;
  using System.Collections.Generic;
  
@@ -42,6 +40,14 @@
          {
              return new NyasmIdentifierExpression(str);
  
+         }
+ 
+         /// <summary>
+         /// A list of numbers, written in decimal and separated by commas.
+         /// </summary>
+         public static INyasmExpression AsExpression(this int[] numbers)
+         {
+             return new NyasmIdentifierExpression(String.Join(", ", numbers));
          }
  
          /// <summary>

@@ -1,6 +1,5 @@
  using System;
  using System.Collections.Generic;
- using Quaneno.QCode.Compiler.NY45.Lang;
  using Quaneno.QCode.Compiler.NY45.Services;
  
  namespace Quaneno.QCode.Compiler.NY45

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Quaneno.QCode.Compiler.Interface;
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Properties;
 using Quaneno.QCode.Compiler.NY45.Processors;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Services;

@@ -1,14 +1,12 @@
  using System;
  using System.Collections.Generic;
  using System.Linq;
- using Quaneno.Core.Debug;
  using System.Reflection;
  using System.Threading;
  using Quaneno.QCode;
  using Quaneno.QCode.Syntax;
  using Quaneno.QCode.Compiler.NY45.Model;
  using Quaneno.QCode.Compiler.NY45.Processors;
- using Quaneno.QCode.Compiler.NY45.Util;
  using IO = System.IO;
  using Quaneno.Resources;
  using Quaneno.Core;
@@ -20,7 +18,6 @@
  using Quaneno.QCode.Compiler.Service;
  using Quaneno.QCode.Compiler.Resources;
  using Quaneno.QCode.Compiler.Util;
- using Quaneno.QCode.Compiler.NY45.Bin;
  using Quaneno.Bin;
  using Quaneno.Bin.Html;
  using System.Text.RegularExpressions;
@@ -701,7 +698,7 @@
              if (!String.IsNullOrEmpty(config.ApplicationName))
                  return config.ApplicationName;
  
-             var entryAssembly = Assembly.GetEntryAssembly();
+             var entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
              if (entryAssembly == null)
                  return "Q-Code 4.60";
  

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo
 {

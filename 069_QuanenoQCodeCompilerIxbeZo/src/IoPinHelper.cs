@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Quaneno.Action.Actions;
-using Quaneno.QCode.Model.Actions;
-using Quaneno.QCode.Model;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.IxbeZo

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.QCode.Model;
 using System;
 using System.Collections.Generic;
 

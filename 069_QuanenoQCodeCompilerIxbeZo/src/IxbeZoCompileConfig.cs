@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Configs;
 using Quaneno.Resources;
 using System;
 using System.Collections.Generic;

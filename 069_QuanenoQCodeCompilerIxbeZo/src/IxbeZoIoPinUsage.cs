@@ -1,4 +1,3 @@
-using Quaneno.QCode.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.QCode.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo

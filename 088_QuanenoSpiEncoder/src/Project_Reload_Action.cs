@@ -316,7 +316,7 @@ namespace Quaneno.SpiEncoder
                             // Only the exception matters here: an unsupported file throws and is
                             // handled below, so no list entry or value is changed for it. The
                             // result is discarded.
-                            _ = EncodeFactory.IsSupportToneFile(invoker.InvokeDialog.FileName, Core.ChipSeries.YMF825, false);
+                            _ = EncodeFactory.IsSupportToneFile(invoker.InvokeDialog.FileName, Quaneno.Core.ChipSeries.YMF825, false);
                             if (toneFile.List.ContainsKey(string.Empty))
                             {
                                 toneFile.List.Remove(string.Empty);

@@ -16,7 +16,7 @@ namespace Quaneno.TagGenerator
             if (IDInfos == null)
             {
                 IDInfos = new IDInfoReader();
-                IDInfos.LoadXml(Resources.VID);
+                IDInfos.LoadXml(Properties.Resources.VID);
             }
             foreach (var item in IDInfos.Items)
             {

@@ -24,6 +24,31 @@ namespace Quaneno.USBClassLibrary
       External_BlankCheck    = 0x08_00,
       External_Program       = 0x10_00,
       External_Verify        = 0x20_00,
-      MTP_Erase              = 0x40_00
+      MTP_Erase              = 0x40_00,
+      // Steps the writers of the tools ask for besides the ones above.
+      Execuate               = 0x08_000,
+      CpDownload             = 0x10_000,
+      GetOtpData             = 0x20_000,
+      MultiDownload          = 0x40_000,
+
+      // Names the tools use: each restates a member above and shares its value.
+      None                   = 0,
+      Ignore                 = None,
+      MtpErase               = MTP_Erase,
+      ExternalMemory         = External_Download,
+      ExternalMemoryAction   = External_Download,
+      SpiVerifyDownload      = External_Download,
+      SpiCpVerifyDownload    = External_Download | CpDownload,
+      SpiErase               = External_Erase,
+      EraseEeprom            = External_Erase,
+      ExternalMemoryErase    = External_Erase,
+      SpiBlankCheck          = External_BlankCheck,
+      ReadEeprom             = External_BlankCheck,
+      SpiProgram             = External_Program,
+      WriteEeprom            = External_Program,
+      ExternalMemoryProgram  = External_Program,
+      SpiVerify              = External_Verify,
+      VerifyEeprom           = External_Verify,
+      ExternalMemoryVerify   = External_Verify
    }
 }

@@ -10,5 +10,8 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         Flash   =1,
         RAM     =0,
+
+        // Names the tools use: each restates a member above and shares its value.
+        InternalEnterpromRun = Flash,
     }
 }

@@ -12,6 +12,10 @@ namespace Quaneno.USBClassLibrary
       [Description("MTP")]
       MTP = 1,
       [Description("EF")]
-      EF  = 2
+      EF  = 2,
+      /// <summary>
+      /// The second chip of a writer, used only for its external memory.
+      /// </summary>
+      ChipB = 3
    }
 }

@@ -65,6 +65,19 @@ namespace Quaneno.USBClassLibrary
         }
 
         /// <summary>
+        /// The modes of the enabled parts as shown to the user: "chip/external memory" when both
+        /// run, else the one that runs.
+        /// </summary>
+        public string ShowActionMode()
+        {
+            if (this.ChipAction.Enable && this.ExternalMemoryAction.Enable)
+            {
+                return $"{this.ChipAction.Mode}/{this.ExternalMemoryAction.Mode}";
+            }
+            return this.ExternalMemoryAction.Enable ? $"{this.ExternalMemoryAction.Mode}" : $"{this.ChipAction.Mode}";
+        }
+
+        /// <summary>
         /// Nothing is enabled, or an enabled part holds no defined mode.
         /// </summary>
         public bool ActionInValid =>

@@ -17,6 +17,12 @@ namespace Quaneno.USBClassLibrary
         OCCUPIED_BY_RESET = 3,
         OCCUPIED_BY_UPDATE_FW = 4,
         OCCUPIED_BY_CONNECTING = 5,
+        /// <summary>
+        /// Claimed by the Q-Writer on the writers it locks while in use; they have no MessageCode
+        /// of their own, so the message reads as OCCUPIED_BY_DOWNLOAD.
+        /// </summary>
+        NY3_LINK_1 = 6,
+        SMART_WRITER_C_1 = 7,
     }
 
     /// <summary>
@@ -37,6 +43,11 @@ namespace Quaneno.USBClassLibrary
         Auto = 2,
         Download_Code = 4,
         SPI_Data = 8,
+        /// <summary>
+        /// The SPI ISP modes the NX_Programmer writes a flash pack file in.
+        /// </summary>
+        SPI_ISP08_Mode = 16,
+        SPI_2W_Mode = 32,
     }
 
     /// <summary>
@@ -46,6 +57,9 @@ namespace Quaneno.USBClassLibrary
     {
         LogicalDisk = 0,
         PhysicalDrive = 1,
+
+        // Names the tools use: each restates a member above and shares its value.
+        Normalmode = LogicalDisk,
     }
 
     /// <summary>

@@ -11,6 +11,14 @@ namespace Quaneno.USBClassLibrary
 
         private readonly bool hasMessage;
 
+        /// <summary>
+        /// A failed result with the code's message.
+        /// </summary>
+        public DeviceResult(MessageCode errorCode, string deviceName)
+            : this(errorCode, deviceName, false)
+        {
+        }
+
         public DeviceResult(MessageCode errorCode, string deviceName, bool success, params object[] args)
         {
             this.ErrorCode = errorCode;

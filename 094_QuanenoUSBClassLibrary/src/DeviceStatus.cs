@@ -20,5 +20,15 @@ namespace Quaneno.USBClassLibrary
         ICNoResponse = 12,
         Stepping = 13,
         Unknow = 14,
+
+        // Names the tools use: each restates a member above and shares its value.
+        Running = Run,
+        Busy = Download,
+        Paused = Pause,
+        Connected = Ready,
+        Sleeping = Sleep,
+        Unavailable = Disconnect,
+        Disconnection = Disconnect,
+        Unknown = Unknow,
     }
 }

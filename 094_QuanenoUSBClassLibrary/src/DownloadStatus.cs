@@ -127,6 +127,36 @@ namespace Quaneno.USBClassLibrary
       [Description("Download Firmware")]
       Download_Firmware,
       [Description("Recall Writing Time")]
-      Recall_WritingTime
+      Recall_WritingTime,
+      /// <summary>
+      /// The run has ended.
+      /// </summary>
+      [Description("Finish")]
+      Finish,
+
+      // Names the tools use: each restates a member above and shares its value.
+      Downloading = Download,
+      BinFileDownload = Download,
+      Erasing = Erase,
+      BlankChecking = Blanking,
+      Programming = Program,
+      Verifying = Verify,
+      Protecting = Protected,
+      OtpBlankChecking = Write,
+      ExecuteOperation = Write,
+      ExternalBlankChecking = SPI_Flash_BlankCheck,
+      ExternalErasing = SPI_Flash_Erase,
+      ExternalProgramming = SPI_Flash_Program,
+      ExternalVerifying = SPI_Flash_Verify,
+      SpiBlankCheck = SPI_Flash_BlankCheck,
+      SpiErase = SPI_Flash_Erase,
+      SpiProgram = SPI_Flash_Program,
+      SpiVerify = SPI_Flash_Verify,
+      ExternalBlankChecking1 = EEPROM_BlankCheck,
+      ExternalErasing1 = EEPROM_Erase,
+      ExternalProgramming1 = EEPROM_Program,
+      ExternalVerifying1 = EEPROM_Verify,
+      Endup = Finish,
+      EnduP = Finish
    }
 }

@@ -5,6 +5,6 @@ namespace Quaneno.USBClassLibrary
         /// <summary>
         /// vddIndex is 0 by default.
         /// </summary>
-        IDeviceResult GetOtpData(int dumpDataSize, out byte[] dumpDataBytes, bool engineerMode, byte vddIndex = 0);
+        IDeviceResult GetOtpData(int dumpDataSize, out byte[] dumpDataBytes, bool engineerMode = false, byte vddIndex = 0);
     }
 }

@@ -375,5 +375,73 @@ namespace Quaneno.USBClassLibrary
         CP_FAIL_WARNING,
         [Description("Poor IC pin contact.")]
         POOR_CONTACT,
+        [Description("This FDB is for JIC use only.")]
+        Fdb_JIC_only,
+        /// <summary>
+        /// Takes three arguments: the device, the IC series and the device to use instead.
+        /// </summary>
+        [Description("{0} does not support {1}, please use {2}.")]
+        _10047,
+        [Description("An error occurred while executing the action.")]
+        Exception,
+        [Description("Can't read the target IC.")]
+        TARGET_NOT_READ,
+        [Description("The configuration of device does not match the CP data.")]
+        USER_UPGRADE_CONFIGURATION_NOT_MATCH_CP,
+        [Description("EV card not found.")]
+        DataBrushCardNotFoundEvCard,
+        [Description("Card A configuration not found.")]
+        DataBrushCardNotFoundCardAConfig,
+        [Description("The card is not for the same IC.")]
+        DataBrushCardNotSameIc,
+        [Description("Card configuration flow error.")]
+        DataBrushCardConfigFlowError,
+        [Description("Bin file blank check failed.")]
+        AtBinBlankCheckFailed,
+        [Description("EEPROM download failed.")]
+        AtEepromDownloadFailed,
+        [Description("Chip erase failed.")]
+        AtChipEraseFailed,
+        [Description("OTP bin file download failed.")]
+        AtOtpBinDownloadFailed,
+        [Description("EEPROM verify failed.")]
+        AtEepromVerifyFailed,
+        [Description("OTP bin file verify failed.")]
+        AtOtpBinVerifyFailed,
+        [Description("Program ID failed.")]
+        ProgramIdFailed,
+        [Description("Program ID verify failed.")]
+        ProgramIdVerifyFailed,
+        [Description("EEPROM download failed.")]
+        EepromDownloadFailed,
+        [Description("EEPROM verify failed.")]
+        EepromVerifyFailed,
+        [Description("The request is ignored.")]
+        Ignored,
+        [Description("Unknown result.")]
+        Unknown,
+
+        // Names the tools use: each restates a member above and shares its value. Members added
+        // later go above this list, which must stay last.
+        Fail = FAIL,
+        FAILURE = FAIL,
+        None = SUCCESS,
+        DeviceOutOfDate = FIRMWARE_OLD,
+        WRITE_FAIL = DOWNLOAD_FAIL,
+        TRANSMIT_DATA_FAIL = DOWNLOAD_FAIL,
+        USER_CANCEL = CANCEL,
+        OperationCanceled = CANCEL,
+        VERIFY_FAIL = VERIFY_ERROR,
+        READ_ERROR = READ_FAIL,
+        SPI_FLASH_ERASE_ERROR = SPIFLASH_ERASE_FAIL,
+        SPI_FLASH_VERIFY_ERROR = SPIFLASH_VERIFY_FAIL,
+        ChipNotMatch = OTP_CONFIG_CHIP_NOT_MATCH,
+        BinNotMatch = BIN_NOT_MATCH_CHIP,
+        EXCEED = BIN_FILE_OVER_SIZE,
+        NO_BIN_FILE = BIN_FILE_ERROR,
+        SeriesNotSupported = DEVICE_NOT_SUPPORT_IC,
+        ExternalErroring = EEPROM_ERASE_FAIL,
+        ExternalProgramFailure = EEPROM_PROGRAM_FAIL,
+        ExternalVerifyFailure = EEPROM_VERIFY_FAIL,
     }
 }

@@ -103,7 +103,12 @@ namespace Quaneno.USBClassLibrary
             NY8BM72A,
             NY8A054E,
             NY8B16Bit,
-            NY8V2
+            NY8V2,
+
+            // Names the tools use: each restates a member above and shares its value.
+            NORMAL = OTP,
+            NY9U = NY9UP,
+            NY8B16bit = NY8B16Bit
         }
         /// <summary>
         /// Loads the firmware the bin file's chip needs when another one runs, choosing it as the

@@ -9,7 +9,7 @@ namespace Quaneno.USBClassLibrary
     /// The adapter models supply their driver GUID, firmware images and versions; the adapter is
     /// found as any device is, and every action answers that no device is connected.
     /// </summary>
-    public abstract class QLinkOCDDevice : absDeviceBase, IUpdateFirmware, IEVDevice, IGetChip
+    public abstract class QLinkOCDDevice : absDeviceBase, IUpdateFirmware, IEVDevice, IGetChip, IInSystemProgramingDevice
     {
         protected QLinkOCDDevice(Guid classId, IWritingTimeAction writingTimeAction, bool autoUpdateFirmware)
             : base(classId, autoUpdateFirmware)
@@ -62,5 +62,10 @@ namespace Quaneno.USBClassLibrary
         }
 
         public byte[] GetChipID() => new byte[0];
+
+        public IDeviceResult ExecuteInSystemPrograming(IBinFile binFile, InSystemProgramingConfigure configure)
+        {
+            return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+        }
     }
 }

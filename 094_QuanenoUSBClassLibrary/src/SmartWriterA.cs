@@ -170,6 +170,37 @@ namespace Quaneno.USBClassLibrary
             }
         }
 
+        /// <summary>
+        /// Reads length bytes of the SPI flash from the address on.
+        /// </summary>
+        public IDeviceResult GetSpiData(int address, int length, out byte[] data)
+        {
+            data = new byte[0];
+            if (!DeviceExist)
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+            }
+
+            if (!Kernel.Setup_Download_Flag())
+            {
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
+
+            try
+            {
+                data = Command.UploadSpiFlashData(address, length);
+                return data.Length == 0 ? CreateDeviceResult(MessageCode.READ_FAIL, false) : CreateDeviceResult(MessageCode.SUCCESS, true);
+            }
+            catch (Exception)
+            {
+                return CreateDeviceResult(MessageCode.READ_FAIL, false);
+            }
+            finally
+            {
+                Kernel.Cancel_Download_Flag();
+            }
+        }
+
         public IDeviceResult UploadSpiFlashData(out byte[] readSpiData)
         {
             // readSpiData is empty on every failure path.

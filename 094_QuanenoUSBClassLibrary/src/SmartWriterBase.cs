@@ -20,7 +20,7 @@ namespace Quaneno.USBClassLibrary
     /// are downloaded to the writer, which then runs the chip and external memory steps itself.
     /// Each writer supplies its firmware, its config layouts and its checks.
     /// </summary>
-    public abstract class SmartWriterBase : absDeviceBase, IOTPDevice, IGetChip, IUpdateFirmware, IReadOtpDevice,
+    public abstract partial class SmartWriterBase : absDeviceBase, IOTPDevice, IGetChip, IUpdateFirmware, IReadOtpDevice,
         IEraseWriterConfig, IWritingTimeDevice, IUpdateFirmwareVersion
     {
         /// <summary>

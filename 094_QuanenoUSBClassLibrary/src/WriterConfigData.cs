@@ -72,6 +72,16 @@ namespace Quaneno.USBClassLibrary
         public VoltageType NX_ProgrammerVoltage { get; set; } = VoltageType.V30;
 
         /// <summary>
+        /// The EEPROM data set by hand is written instead of the bin file's EEPROM pack.
+        /// </summary>
+        public bool EnableCustomEEPROM { get; set; }
+
+        /// <summary>
+        /// The EEPROM data set by hand; empty until set.
+        /// </summary>
+        public byte[] CustomEEPROMData { get; set; } = new byte[0];
+
+        /// <summary>
         /// Cancelled by Cancel or by the token the settings were made with.
         /// </summary>
         public CancellationToken Token => this.cancellation.Token;

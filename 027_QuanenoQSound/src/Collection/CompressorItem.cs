@@ -10,8 +10,9 @@ namespace Quaneno.QSound.Collection
         /// </summary>
         public CompressorItem()
         {
-            Mode = CompressType.AdPCM;
-            // A new item uses ADPCM at level 5, the same value GetCompressDefaultValue returns.
+            Mode = CompressType.Vocal;
+            // A new item uses the first mode (Vocal) at level 5, the same value
+            // GetCompressDefaultValue returns.
             Compress = 5;
         }
         public CompressType Mode { get; set; }

@@ -1,3 +1,4 @@
+using Quaneno.QSound.Factory;
 using Quaneno.QSound.Gui.Dialog;
 using Quaneno.QSound.Gui.PanelComponent;
 using Quaneno.QSound.Service;

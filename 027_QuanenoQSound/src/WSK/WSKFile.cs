@@ -1,5 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QSound.WSK.Chunk;
+using RiffChunk = Quaneno.QSound.WSK.Chunk.RiffChunk;
 using Quaneno.QSound.WSK.Collection;
 using Quaneno.QSound.WSK.Core;
 using Quaneno.QSound.Util;

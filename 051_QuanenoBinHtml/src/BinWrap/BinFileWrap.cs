@@ -584,6 +584,29 @@ namespace Quaneno.Bin.Html.BinWrap
                     return GetFileOption<SwitchType>(option);
                 case OptionItem.WDTEvent:
                     return GetFileOption<WDTEventType>(option);
+                // The project information and notes of the report read these.
+                case OptionItem.AsmVersion:
+                case OptionItem.AsmToolVersion:
+                case OptionItem.PI_0_AsmToolVersion:
+                case OptionItem.FileChecksum:
+                    return GetFileOption<string>(option);
+                case OptionItem.UsedRom:
+                case OptionItem.ExpandUsedRom:
+                    return GetFileOption<long>(option);
+                case OptionItem.Frequency:
+                    return GetFileOption<double>(option);
+                case OptionItem.Voltage:
+                    return GetFileOption<VoltageType>(option);
+                case OptionItem.PackageTestMode:
+                    return GetFileOption<SwitchType>(option);
+                case OptionItem.IS_PACK_BIN:
+                case OptionItem.IS_NX1EF:
+                    return GetFileOption<bool>(option);
+                case OptionItem.PackageTestMode_InputPin:
+                case OptionItem.PackageTestMode_OutputPin:
+                case OptionItem.ExternalClockInputPin:
+                case OptionItem.ExternalReset:
+                    return GetFileOption<PinType>(option);
                 default:
                     // Any option without a case here throws, so a new OptionItem needs a case
                     // before it can be reported.

@@ -3,6 +3,7 @@ using Quaneno.Bin.Html.Rules;
 using Quaneno.Bin.Html.RuleCondition;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
+using System.Linq;
 
 
 
@@ -22,7 +23,7 @@ namespace Quaneno.Bin.Html.Maps
             Set(DP.MO_LowOscFreq, Rule.ChangeOptionName("Low Clock Source", When.True)); 
             Set(DP.SystemClock, Rule.ChangeOptionName("High Clock Frequency", When.True));
             // This row is only renamed when the OTP group is NX1_30P.
-            Set(DP.MO_SPI0_VDD_Voltage, Rule.ChangeOptionName("ADC_VDD", When.OtpGroupIs(OtpGroup.NX1_30P)));
+            Set(DP.MO_SPI0_VDD_Voltage, Rule.ChangeOptionName("ADC_VDD", new CondOr(OtpGroup.NX1_30P.Select(When.OtpGroupIs).ToArray())));
 
             // The pin type shows "IO" whenever the P0 mode option equals IO.
             Set(DP.Pin_Type, Rule.ForceText("IO", When.OptionEqual<PinIoModeType>(OptionItem.MO_P0Mode, PinIoModeType.IO)));

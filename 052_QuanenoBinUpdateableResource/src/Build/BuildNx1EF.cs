@@ -13,6 +13,7 @@ using Quaneno.Bin.UpdateableResource.Build.Result;
 using Quaneno.Bin.UpdateableResource.Data.Option.Reserve;
 using Quaneno.Bin.UpdateableResource.Data.Section;
 using Quaneno.Bin.UpdateableResource.Enum;
+using SectionType = Quaneno.Bin.UpdateableResource.Enum.SectionType;
 using Quaneno.Bin.UpdateableResource.File.Project;
 using Quaneno.Bin.UpdateableResource.Service;
 using Quaneno.Bin.UpdateableResource.Utils;
@@ -90,12 +91,12 @@ namespace Quaneno.Bin.UpdateableResource.Build
                 }, projectInfo))
                 {
                     var embeddedFlashWithoutSection = GetNoAnySectionEmbeddedFlash();
-                    var transferInfo = GetTransferInfo(embeddedFlashWithoutSection, false);
+                    var transferInfoWithoutSection = GetTransferInfo(embeddedFlashWithoutSection, false);
                     resultType = ResultType.Warning;
                     result.ResultType = resultType;
                     result.Message = message;
                     result.BuildData = embeddedFlashWithoutSection;
-                    result.TransferInfoCollection = new List<IExternalRiffSerializable>() { transferInfo };
+                    result.TransferInfoCollection = new List<IExternalRiffSerializable>() { transferInfoWithoutSection };
                     return result;
                 }
                 // The section count is written as a ushort, so the total across all sources must
@@ -1440,7 +1441,7 @@ namespace Quaneno.Bin.UpdateableResource.Build
 
         /// <summary>
         /// The block is 512 bytes of 0xFF with ASCII "UDRM" in bytes 0–3. When voice output is set,
-        /// bit 0 of byte 4 is cleared for On and set for any other value. All other bits keep 0xFF.
+        /// bit 0 of byte 4 is cleared for PWM and set for DAC. All other bits keep 0xFF.
         /// </summary>
         List<byte> GetIapReserveData(ProjectFileInfo projectInfo)
         {
@@ -1464,7 +1465,7 @@ namespace Quaneno.Bin.UpdateableResource.Build
                 if (option.IsVoiceOutput)
                 {
                     result[4] = (byte)(result[4] & (0xFF - 0x01));
-                    result[4] = (byte)(result[4] | ((option.VoiceOutput == VoiceOutputOfIapDownloadType.On) ? 0x00 : 0x01));
+                    result[4] = (byte)(result[4] | ((option.VoiceOutput == Quaneno.Bin.UpdateableResource.Enum.VoiceOutputType.Pwm) ? 0x00 : 0x01));
                 }
                 return result;
             }
@@ -1602,7 +1603,7 @@ namespace Quaneno.Bin.UpdateableResource.Build
                     return null;
                 }
                 var result = (SPIEncodingResult)VoiceEncodeManager.Encode(configure);
-                if (result.Code != EncodingResultCode.Success)
+                if (result.Code != EncodingResultCode.OK)
                 {
                     callBack.Invoke(result.Message);
                     return null;
@@ -1629,7 +1630,7 @@ namespace Quaneno.Bin.UpdateableResource.Build
             AbstractNX1SPIEncodingConfigure spi = null;
             List<int> validChannelList = null;
 
-            bool isQioMode = audio.IsSupportQio && audio.QioNumber != QioNumberType.Zero;
+            bool isQioMode = audio.IsSupportQio && audio.QioNumber != QioNumberType.Q0;
             // Mark mode never applies to PCM or CELP, even when the clip asks for it.
             bool isMarkMode = audio.Algorithm != AlgorithmType.PCM && audio.Algorithm != AlgorithmType.CELP && audio.IsSupportMark && audio.Mark ? true : false;
             var underMarkModeMode = isQioMode | isMarkMode;
@@ -1656,19 +1657,19 @@ namespace Quaneno.Bin.UpdateableResource.Build
             switch (audio.Algorithm)
             {
                 case AlgorithmType.ADM4:
-                    spi = new NX1SpiADMEncodingConfigure(audio.FilePath, SampleBitType.FOUR, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
+                    spi = new NX1SpiADMEncodingConfigure(audio.FilePath, SampleBitType.Bit4, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
                     break;
 
                 case AlgorithmType.ADM5:
-                    spi = new NX1SpiADMEncodingConfigure(audio.FilePath, SampleBitType.FIVE, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
+                    spi = new NX1SpiADMEncodingConfigure(audio.FilePath, SampleBitType.Bit5, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
                     break;
 
                 case AlgorithmType.ADPCM4:
-                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.FOUR, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
+                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.Bit4, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
                     break;
 
                 case AlgorithmType.ADPCM5:
-                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.FIVE, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
+                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.Bit5, AudioUtility.ConvertFactorType(audio.Factor), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
                     break;
 
                 case AlgorithmType.Subband1:
@@ -1686,7 +1687,7 @@ namespace Quaneno.Bin.UpdateableResource.Build
                 case AlgorithmType.PCM:
                     // PCM is always encoded at 16 bits with an UNKNOWN factor, ignoring the clip's
                     // own factor.
-                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.SIXTEEN, AudioUtility.ConvertFactorType(FactorType.UNKNOWN), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
+                    spi = new NX1SpiEncodingConfigure(audio.FilePath, SampleBitType.Bit16, AudioUtility.ConvertFactorType(FactorType.UNKNOWN), audio.IsNoiseFilter, AudioUtility.ConvertOptimizerType(optimizerType), underMarkModeMode, validChannelList, true, cancellationToken, globalVoiceEncodingConfigure);
                     break;
 
                 default:

@@ -113,7 +113,8 @@ namespace Quaneno.Bin.UpdateableResource.Download
                     int commandLoop = 7;
                     for (int i = 0; i < commandLoop; i++)
                     {
-                        var commandStatusResult = commandService.GetModeStatus(serialPort);
+                        // Mode 0 is the IAP download mode (the demo mode is 1).
+                        var commandStatusResult = commandService.GetModeStatus(serialPort, 0);
                         // A failed status read triggers a short wait and another attempt without
                         // sending the init command.
                         if (commandStatusResult.IsCommandFail)
@@ -130,7 +131,7 @@ namespace Quaneno.Bin.UpdateableResource.Download
                         var commandData = commandService.IapDownloadCommandData();
                         serialPort.Write(commandData.ToArray(), 0, commandData.Count);
                         Thread.Sleep(20);
-                        commandService.ReadDemoCommandStatus(serialPort);
+                        commandService.ReadDemoCommandStatus(serialPort, 0);
                         Thread.Sleep(20);
                     }
                     if (!isCommandSuccess)

@@ -4,6 +4,7 @@ using Quaneno.Bin.UpdateableResource.Build.Result;
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Bin.UpdateableResource.File.Project;
 using Quaneno.Bin.UpdateableResource.Utils;
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.Threading;

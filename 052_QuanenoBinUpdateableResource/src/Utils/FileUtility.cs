@@ -46,7 +46,7 @@ namespace Quaneno.Bin.UpdateableResource.Utils
                 // If the move then fails, the exception is swallowed and the original file is
                 // already gone.
                 DeleteFile(filePath);
-                File.Move(encryptFilePath, filePath);
+                System.IO.File.Move(encryptFilePath, filePath);
             }
             catch (Exception ex)
             {
@@ -83,11 +83,11 @@ namespace Quaneno.Bin.UpdateableResource.Utils
             try
             {
                 // A missing file is not an error and returns quietly.
-                if (!File.Exists(file))
+                if (!System.IO.File.Exists(file))
                 {
                     return;
                 }
-                File.Delete(file);
+                System.IO.File.Delete(file);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace Quaneno.Bin.UpdateableResource.Utils
         {
             try
             {
-                byte[] datas = File.ReadAllBytes(path);
+                byte[] datas = System.IO.File.ReadAllBytes(path);
                 if (datas.Length == 0)
                 {
                     return null;

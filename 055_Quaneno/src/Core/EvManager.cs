@@ -31,7 +31,7 @@ namespace Quaneno.Core
             // non-null, possibly partial list and no retry happens.
             evlist = new List<Ev>();
 
-            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(Resources.ResourceManager.GetObject("ev") as string)))
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(Quaneno.Properties.Resources.ResourceManager.GetObject("ev") as string)))
             {
                 var doc = new XmlDocument();
                 doc.Load(stream);

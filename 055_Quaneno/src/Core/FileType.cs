@@ -63,7 +63,7 @@ namespace Quaneno.Core
         /// <summary>
         /// The voice files(*.telrevan) made from the wav file by the FormatTune tool. 
         /// </summary>
-        [FileExtension("telrevan ", "telrevan")]
+        [FileExtension("telr", "telrevan")]
         TELREVAN = 5,
         /// <summary>
         /// The wave files(*.nyw) made from the wav file by the FormatTune tool. 
@@ -312,17 +312,14 @@ namespace Quaneno.Core
         Channel = 91,
         [FileExtension("chir", "chirpaudiospeechdata")]
         ChirpAudioSpeechData = 92,
-        [FileExtension("conf", "configfile")]
-        ConfigFile = 93,
-        [FileExtension("conf", "configure")]
-        Configure = 94,
+        ConfigFile = CFG,
+        Configure = CFG,
         Csv = CSV,
         [FileExtension("debu", "debugbin")]
         DEBUG_BIN = 95,
         [FileExtension("dr  ", "dr")]
         DR = 96,
-        [FileExtension("debu", "debugbinfile")]
-        DebugBinFile = 97,
+        DebugBinFile = DEBUG_BIN,
         [FileExtension("evot", "evotplibfile")]
         EV_OTP_LIB_FILE = 98,
         [FileExtension("embe", "embeddedflashapp")]
@@ -331,15 +328,14 @@ namespace Quaneno.Core
         Env = Envelope5,
         [FileExtension("esw ", "esw")]
         Esw = 100,
-        [FileExtension("exbi", "exbinfile")]
-        Ex_BinFile = 101,
+        Ex_BinFile = DEBUG_BIN,
         [FileExtension("exte", "externalchunk")]
         ExternalChunk = 102,
         [FileExtension("file", "filev")]
         FILE_V = 103,
         [FileExtension("fact", "fact6")]
         Fact6 = 104,
-        [FileExtension("file", "file16bit")]
+        [FileExtension("f16b", "file16bit")]
         File16Bit = 105,
         [FileExtension("filt", "filtercoefficient")]
         FilterCoefficient = 106,
@@ -352,8 +348,7 @@ namespace Quaneno.Core
         GphData = 109,
         [FileExtension("ibox", "ibox")]
         IBox = 110,
-        [FileExtension("idb2", "idb2head")]
-        IDB2Head = 111,
+        IDB2Head = IDB2,
         [FileExtension("idb4", "idb4head")]
         IDB4Head = 112,
         [FileExtension("inc ", "inc")]
@@ -366,9 +361,9 @@ namespace Quaneno.Core
         [FileExtension("irsd", "irsdata")]
         IrsData = 116,
         IxbeZo = IXBEZO,
-        [FileExtension("ixbe", "ixbezoplus")]
+        [FileExtension("ixbp", "ixbezoplus")]
         IxbeZoPlus = 117,
-        [FileExtension("ixbe", "ixbezovoiceencodedfile")]
+        [FileExtension("ixbv", "ixbezovoiceencodedfile")]
         IxbeZoVoiceEncodedFile = 118,
         [FileExtension("izrb", "izrb2codec")]
         IzrB2CodeC = 119,
@@ -376,8 +371,7 @@ namespace Quaneno.Core
         Json = 120,
         [FileExtension("led ", "led")]
         LED = 121,
-        [FileExtension("leds", "ledstrip")]
-        LEDStrip = 122,
+        LEDStrip = LEDSTR,
         Led = LED,
         [FileExtension("m5dx", "m5dx")]
         M5DX = 123,
@@ -401,13 +395,13 @@ namespace Quaneno.Core
         Md3 = MD3,
         [FileExtension("micr", "micronsoption")]
         MicronsOption = 131,
-        [FileExtension("micr", "microsoftpcm")]
+        [FileExtension("mpcm", "microsoftpcm")]
         MicrosoftPCM = 132,
         Mid = Midi,
         [FileExtension("midi", "midieventbin")]
         MidiEvent_bin = 133,
         MidiFile = Midi,
-        [FileExtension("midi", "midipc88")]
+        [FileExtension("mp88", "midipc88")]
         MidiPC88 = 134,
         Mp3 = MP3,
         [FileExtension("mult", "multiledstrip")]
@@ -454,10 +448,8 @@ namespace Quaneno.Core
         Nyw = NYW,
         [FileExtension("nyws", "nyws")]
         Nyws = 155,
-        [FileExtension("opti", "optionxml")]
-        OptionXml = 156,
-        [FileExtension("opti", "optionxmlfile")]
-        OptionXmlFile = 157,
+        OptionXml = XML,
+        OptionXmlFile = XML,
         [FileExtension("orig", "original")]
         Original = 158,
         OtpConfig = OTP_CONFIG,
@@ -510,17 +502,17 @@ namespace Quaneno.Core
         Qpic = 179,
         [FileExtension("quan", "quaneno")]
         Quaneno = 180,
-        [FileExtension("quan", "quaneno1t")]
+        [FileExtension("qn1t", "quaneno1t")]
         Quaneno1T = 181,
-        [FileExtension("quan", "quanenopreset")]
+        [FileExtension("qnps", "quanenopreset")]
         QuanenoPreset = 182,
-        [FileExtension("quan", "quanenotonescript")]
+        [FileExtension("qnts", "quanenotonescript")]
         QuanenoToneScript = 183,
-        [FileExtension("quan", "quanenoaudiofile")]
+        [FileExtension("qnaf", "quanenoaudiofile")]
         Quaneno_AudioFile = 184,
         [FileExtension("quic", "quickio")]
         QuickIO = 185,
-        [FileExtension("quic", "quickio1")]
+        [FileExtension("qio1", "quickio1")]
         QuickIO1 = 186,
         [FileExtension("raw ", "raw")]
         RAW = 187,
@@ -546,7 +538,7 @@ namespace Quaneno.Core
         Sequencer = 197,
         [FileExtension("sett", "settingpopupxml")]
         SettingPopupXml = 198,
-        [FileExtension("sett", "settingsfile")]
+        [FileExtension("stgf", "settingsfile")]
         SettingsFile = 199,
         [FileExtension("sols", "solsatiasetting")]
         SolsaTiaSetting = 200,
@@ -562,18 +554,17 @@ namespace Quaneno.Core
         TONE2x = 204,
         [FileExtension("txtn", "txtnx1reportfile")]
         TXT_NX1_REPORT_FILE = 205,
-        [FileExtension("txtn", "txtny6reportfile")]
+        [FileExtension("txt6", "txtny6reportfile")]
         TXT_NY6_REPORT_FILE = 206,
         [FileExtension("txtv", "txtvalratrareportfile")]
         TXT_VALRATRA_REPORT_FILE = 207,
         [FileExtension("take", "taketurn")]
         TakeTurn = 208,
         Telrevan = TELREVAN,
-        [FileExtension("telr", "telrevandirectory")]
+        [FileExtension("teld", "telrevandirectory")]
         TelrevanDirectory = 209,
         TelrevanFile = TELREVAN,
-        [FileExtension("telr", "telrevanwav")]
-        TelrevanWav = 210,
+        TelrevanWav = TELREVAN,
         [FileExtension("tixm", "tixml")]
         TiXML = 211,
         Tnx = TNX,
@@ -601,8 +592,7 @@ namespace Quaneno.Core
         V7x = V7X,
         [FileExtension("v8l ", "v8l")]
         V8L = 219,
-        [FileExtension("v8lx", "v8lx4")]
-        V8lx4 = 220,
+        V8lx4 = V8LX,
         [FileExtension("valr", "valratra")]
         VALRATRA = 221,
         [FileExtension("vcod", "vcodata")]
@@ -633,8 +623,7 @@ namespace Quaneno.Core
         Xml = XML,
         [FileExtension("y   ", "y")]
         Y = 230,
-        [FileExtension("y5pl", "y5plusenv")]
-        Y5PlusEnv = 231,
+        Y5PlusEnv = Wave,
         [FileExtension("zwd ", "zwd")]
         Zwd = 232,
         bin = BIN,
@@ -649,9 +638,9 @@ namespace Quaneno.Core
         wav = Wave,
         [FileExtension("wmv ", "wmv")]
         wmv = 235,
-        [FileExtension("n/a ", "tmp")]
+        [FileExtension("tmp ", "tmp")]
         产品开发应用开发文件 = 236,
-        [FileExtension("n/a ", "tmp")]
+        [FileExtension("8bml", "tmp")]
         八比特单通道无损 = 237
     }
 }

@@ -19,7 +19,7 @@ namespace Quaneno.Core
         {
             List<IMaskRom> masklist = new List<IMaskRom>();
 
-            string xmlContents = Resources.mask;
+            string xmlContents = Quaneno.Properties.Resources.mask;
             XmlDocument palDoc = new XmlDocument();
             // The resource is held as a string, so it is re-encoded as UTF-8 bytes to be read
             // through XmlDocument.Load.

@@ -31,19 +31,19 @@ namespace Quaneno.Core
         LT_TELTENIX_AUTO_CLD = 5,
 
         // Names the tools use: one that respells or restates a member above shares its value.
-        /// <summary>FCall</summary>
-        FCall = 6,
-        /// <summary>NoTag</summary>
-        NoTag = 7,
-        /// <summary>None</summary>
-        None = 8,
-        /// <summary>Normal</summary>
-        Normal = 9,
-        /// <summary>ResetVectorJump</summary>
-        ResetVectorJump = 10,
-        /// <summary>RetInst</summary>
-        RetInst = 11,
-        /// <summary>Sleep</summary>
-        Sleep = 12
+        /// <summary>fcall / fgoto: NY8 FGOTO_LOAD_MSB</summary>
+        FCall = LT_NY8_FGOTO_LOAD_MSB,
+        /// <summary>なし</summary>
+        NoTag = LT_None,
+        /// <summary>なし</summary>
+        None = LT_None,
+        /// <summary>なし</summary>
+        Normal = LT_None,
+        /// <summary>The CLD put at the reset routine: TELTENIX AUTO_CLD</summary>
+        ResetVectorJump = LT_TELTENIX_AUTO_CLD,
+        /// <summary>ret: NY8 RET</summary>
+        RetInst = LT_NY8_RET,
+        /// <summary>sleep: NY8 SLEEP</summary>
+        Sleep = LT_NY8_SLEEP
     }
 }

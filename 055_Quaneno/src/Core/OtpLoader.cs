@@ -21,7 +21,7 @@ namespace Quaneno.Core
             var otps = new List<Otp>();
 
             var document = new XmlDocument { XmlResolver = null };
-            document.Load(new MemoryStream(Encoding.UTF8.GetBytes(Resources.otp)));
+            document.Load(new MemoryStream(Encoding.UTF8.GetBytes(Quaneno.Properties.Resources.otp)));
             var nsmgr = new XmlNamespaceManager(document.NameTable);
             // "x" is bound to whatever namespace the root element uses.
             nsmgr.AddNamespace("x", document.DocumentElement.NamespaceURI);

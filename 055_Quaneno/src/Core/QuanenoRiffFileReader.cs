@@ -215,6 +215,30 @@ namespace Quaneno.Core
             }
         }
 
+        /// <summary>
+        /// The data of the chunk (for a list chunk, what follows its list type), decrypting it
+        /// first when it is an encrypted ("x") chunk not yet decrypted. Null when it cannot be
+        /// read or decrypted.
+        /// </summary>
+        protected byte[] GetChunkData(RiffChunk chunk)
+        {
+            if (chunk.IdentifierAsString.StartsWith("x") && !chunk.FinallyDecrypt && !ChunkDecrypt(chunk))
+            {
+                return null;
+            }
+            Stream stream = BinaryReader.BaseStream;
+            long position = stream.Position;
+            try
+            {
+                stream.Position = chunk.StreamPosition;
+                return BinaryReader.ReadBytes(chunk.Length);
+            }
+            finally
+            {
+                stream.Position = position;
+            }
+        }
+
         public virtual void Close()
         {
             Dispose();

@@ -63,9 +63,9 @@ namespace Quaneno.Gui {
 		private Dictionary<string, string> Users;
 
 		private readonly MessageCollection _messagesCollection = new MessageCollection(new Dictionary<string, string> {
-																															  {"en-US", Resources.Quaneno_Core_Ui_Message_en_US},
-																															  {"zh-TW", Resources.Quaneno_Core_Ui_Message_zh_TW},
-																															  {"zh-CN", Resources.Quaneno_Core_Ui_Message_zh_CN}
+																															  {"en-US", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_en_US},
+																															  {"zh-TW", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_zh_TW},
+																															  {"zh-CN", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_zh_CN}
 																														  });
 
 		protected string AppTitle {
@@ -283,7 +283,7 @@ namespace Quaneno.Gui {
 							// being fetched while loading.
 							if(Users == null) {
 								Users = new Dictionary<string, string>();
-								using(var ms = new MemoryStream(Encoding.UTF8.GetBytes(Resources.ResourceManager.GetObject("Client") as string))) {
+								using(var ms = new MemoryStream(Encoding.UTF8.GetBytes(Quaneno.Properties.Resources.ResourceManager.GetObject("Client") as string))) {
 									var doc = new XmlDocument { XmlResolver = null };
 									doc.Load(ms);
 									var nmgr = new XmlNamespaceManager(doc.NameTable);
@@ -668,9 +668,9 @@ namespace Quaneno.Gui {
 			}
 
 			protected MessageCollection MessagesCollection { get; } = new MessageCollection(new Dictionary<string, string> {
-																															   {"en-US", Resources.Quaneno_Core_Ui_Message_en_US},
-																															   {"zh-TW", Resources.Quaneno_Core_Ui_Message_zh_TW},
-																															   {"zh-CN", Resources.Quaneno_Core_Ui_Message_zh_CN}
+																															   {"en-US", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_en_US},
+																															   {"zh-TW", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_zh_TW},
+																															   {"zh-CN", Quaneno.Properties.Resources.Quaneno_Core_Ui_Message_zh_CN}
 																														   });
 			protected BaseForm() {
 				AutoScaleMode = AutoScaleMode.Dpi;
@@ -687,9 +687,9 @@ namespace Quaneno.Gui {
 												   };
 
 				var cultures = new CulturesHelper(new Dictionary<string, string> {
-																					 {"en-US", Resources.Quaneno_Core_Ui_Language_en_US},
-																					 {"zh-CN", Resources.Quaneno_Core_Ui_Language_zh_CN},
-																					 {"zh-TW", Resources.Quaneno_Core_Ui_Language_zh_TW},
+																					 {"en-US", Quaneno.Properties.Resources.Quaneno_Core_Ui_Language_en_US},
+																					 {"zh-CN", Quaneno.Properties.Resources.Quaneno_Core_Ui_Language_zh_CN},
+																					 {"zh-TW", Quaneno.Properties.Resources.Quaneno_Core_Ui_Language_zh_TW},
 																				 }, LangProvider);
 				cultures.ChangeCulture(null);
 				// Dialog messages are fixed to the thread culture at the time the dialog is

@@ -57,7 +57,7 @@ namespace Quaneno.Gui {
             } catch (Exception) {
             }
             // get history transform file text
-            string transformString = Resources.ResourceManager.GetObject("history_transform") as string;
+            string transformString = Quaneno.Properties.Resources.ResourceManager.GetObject("history_transform") as string;
             // put the text into a stream
             XmlTextReader txReader =
                 new XmlTextReader(

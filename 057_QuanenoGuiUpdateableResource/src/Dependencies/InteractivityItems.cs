@@ -1,6 +1,8 @@
 using Quaneno.Gui.Wpf.Core.Behaviors;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Interactivity;
+using TriggerBase = System.Windows.Interactivity.TriggerBase;
 
 namespace Quaneno.Gui.UpdateableResource.Dependencies;
 

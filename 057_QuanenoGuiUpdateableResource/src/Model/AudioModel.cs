@@ -3,6 +3,7 @@ using Quaneno.Gui.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.Collections.Generic;
 using System.IO;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model
 {
@@ -15,7 +16,7 @@ namespace Quaneno.Gui.UpdateableResource.Model
         /// <summary>
         /// Starts as Unknown, so IsSupportQioNumber stays false until an algorithm is set.
         /// </summary>
-        private AlgorithmType _algorithm = AlgorithmType.Unknown;
+        private AlgorithmType _algorithm = AlgorithmType.UNKNOWN;
         private string _filePath;
         private int _sampleRate;
         private bool _exists;
@@ -281,7 +282,7 @@ namespace Quaneno.Gui.UpdateableResource.Model
         }
 
         /// <summary>
-        /// QIO is offered only for Telrevan audio, and then only for the ADPCM and Kr algorithms listed;
+        /// QIO is offered only for Telrevan audio, and then only for the ADPCM, ADM and subband algorithms listed;
         /// every other pair gives false.
         /// </summary>
         private bool IsSupportQio(AlgorithmType type, AudioType audioType)
@@ -292,12 +293,12 @@ namespace Quaneno.Gui.UpdateableResource.Model
             }
             switch (type)
             {
-                case AlgorithmType.DvLadpcm4Bit:
-                case AlgorithmType.Fadpcm4Bit:
-                case AlgorithmType.Radpcm:
-                case AlgorithmType.Kr8Bit:
-                case AlgorithmType.Kr12Bit:
-                case AlgorithmType.Kr16Bit:
+                case AlgorithmType.ADPCM4:
+                case AlgorithmType.ADPCM5:
+                case AlgorithmType.ADM4:
+                case AlgorithmType.ADM5:
+                case AlgorithmType.Subband1:
+                case AlgorithmType.Subband2:
                     return true;
                 default:
                     return false;

@@ -1,5 +1,6 @@
 using Quaneno.Core;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model
 {

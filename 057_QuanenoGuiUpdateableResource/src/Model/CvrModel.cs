@@ -1,5 +1,6 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.IO;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model
 {

@@ -1,6 +1,7 @@
 using Quaneno.Core;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.IO;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model
 {

@@ -1,6 +1,7 @@
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.IO;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model
 {
@@ -100,7 +101,7 @@ namespace Quaneno.Gui.UpdateableResource.Model
         /// <summary>
         /// Any type other than Unknown counts as having a reserve option.
         /// </summary>
-        public bool IsReserveOption => ReserveOptionType != ReserveOptionType.Unknown;
+        public bool IsReserveOption => ReserveOptionType != ReserveOptionType.Unknow;
         public ReserveOptionType ReserveOptionType 
         {
             get => _reserveOptionType;

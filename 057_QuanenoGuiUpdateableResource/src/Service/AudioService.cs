@@ -6,6 +6,7 @@ using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Bin.UpdateableResource.Utils;
 using Quaneno.Core;
 using Quaneno.Gui.UpdateableResource.Enum;
+using LanguageType = Quaneno.Gui.UpdateableResource.Enum.LanguageType;
 using Quaneno.Gui.UpdateableResource.Model;
 using Quaneno.Gui.UpdateableResource.Model.AudioOption;
 using System;
@@ -215,18 +216,18 @@ namespace Quaneno.Gui.UpdateableResource.Service
             var result = new List<AudioModel>();
             switch (option.Algorithm)
             {
-                case AlgorithmType.Adm5:
-                case AlgorithmType.Adm4:
+                case AlgorithmType.ADM5:
+                case AlgorithmType.ADM4:
                     result = Adm4And5AudioList(resultAudioList, option);
                     break;
-                case AlgorithmType.Adpcm4:
-                case AlgorithmType.Adpcm5:
+                case AlgorithmType.ADPCM4:
+                case AlgorithmType.ADPCM5:
                     result = Adpcm4And5AudioList(resultAudioList, option);
                     break;
-                case AlgorithmType.Celp:
+                case AlgorithmType.CELP:
                     result = CelpAudioList(resultAudioList, option);
                     break;
-                case AlgorithmType.Pcm:
+                case AlgorithmType.PCM:
                     result = PcmAudioList(resultAudioList, option);
                     break;
                 case AlgorithmType.Subband1:
@@ -248,11 +249,11 @@ namespace Quaneno.Gui.UpdateableResource.Service
             foreach (var item in result)
             {
                 item.Loop = subbandDefaultOption.Loop;
-                // Looping audio with the noise filter on always gets the Eq5 optimizer, overriding
+                // Looping audio with the noise filter on always gets the Negative3 optimizer, overriding
                 // the optimizer taken from the option.
                 if (item.IsNoiseFilter && item.Loop)
                 {
-                    item.Optimizer = OptimizerType.Eq5;
+                    item.Optimizer = OptimizerType.Negative3;
                 }
             }
 
@@ -268,7 +269,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 item.Loop = adpcmDefaultOption.Loop;
                 if (item.IsNoiseFilter && item.Loop)
                 {
-                    item.Optimizer = OptimizerType.Eq5;
+                    item.Optimizer = OptimizerType.Negative3;
                 }
             }
             return result;
@@ -283,7 +284,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 item.Loop = adpcmDefaultOption.Loop;
                 if (item.IsNoiseFilter && item.Loop)
                 {
-                    item.Optimizer = OptimizerType.Eq5;
+                    item.Optimizer = OptimizerType.Negative3;
                 }
             }
             return result;
@@ -298,7 +299,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 item.Loop = adpcmDefaultOption.Loop;
                 if (item.IsNoiseFilter && item.Loop)
                 {
-                    item.Optimizer = OptimizerType.Eq5;
+                    item.Optimizer = OptimizerType.Negative3;
                 }
             }
             return result;

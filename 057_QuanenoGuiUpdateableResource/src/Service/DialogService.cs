@@ -89,7 +89,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
         /// </summary>
         public bool OpenFileDialog(
           object sender
-          , DialogInfo.OpenFileInfo openFileInfo
+          , OpenFileInfo openFileInfo
           , out List<string> filePaths)
         {
             filePaths = new List<string>();

@@ -22,6 +22,9 @@ using Quaneno.Gui.UpdateableResource.Model;
 using Quaneno.Gui.UpdateableResource.Model.AudioOption;
 using Quaneno.Gui.UpdateableResource.Model.ReserveOptionModel;
 using Quaneno.Gui.Wpf.Styles;
+using Quaneno.Gui.Wpf.Styles.BaseWindowStyle;
+using IFileInfo = Quaneno.Bin.UpdateableResource.File.IFileInfo;
+using LanguageType = Quaneno.Gui.UpdateableResource.Enum.LanguageType;
 using Quaneno.MIDIConverter;
 using Quaneno.MIDIConverter.Core;
 using Quaneno.QFile;
@@ -45,11 +48,11 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public const string DefaultProjectName = "Untitled";
         public const string DefaultProjectExtension = ".udrprj";
 
-        public delegate void ChangeAccountTypesEventHandler(object sender, BaseWindowStyle.AccountType accountType);
+        public delegate void ChangeAccountTypesEventHandler(object sender, AccountType accountType);
 
         public event ChangeAccountTypesEventHandler ChangeAccountType;
 
-        public BaseWindowStyle.AccountType Account { get; set; }
+        public AccountType Account { get; set; }
 
         public event ChangeProjectEventHandler ChangeProjectSource;
 
@@ -172,7 +175,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
             LanguageChanged?.Invoke(sender, language);
         }
 
-        public void ChangeAccount(object sender, BaseWindowStyle.AccountType accountTypes)
+        public void ChangeAccount(object sender, AccountType accountTypes)
         {
             Account = accountTypes;
             ChangeAccountType?.Invoke(sender, accountTypes);
@@ -862,7 +865,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
             userDefinedModels.Remove(model);
             userDefinedModels.Insert(index, newModel);
             ProjectIsDirty(this, true);
-            ChangeSectionSource(this, SectionType.UDR, NotifyCollectionChangedAction.Replace, new List<UserDefinedModel> { newModel });
+            ChangeSectionSource(this, SectionType.UserDefined, NotifyCollectionChangedAction.Replace, new List<UserDefinedModel> { newModel });
 
             return true;
         }
@@ -918,7 +921,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
             }
 
             ProjectIsDirty(this, true);
-            ChangeSectionSource(this, SectionType.UDR, NotifyCollectionChangedAction.Add, result);
+            ChangeSectionSource(this, SectionType.UserDefined, NotifyCollectionChangedAction.Add, result);
             return !(messageDictionary.Count > 0);
         }
 
@@ -929,7 +932,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
         /// </summary>
         private UserDefinedModel ReadUserDefinedFile(string path, int alignment, int padding)
         {
-            byte[]? data = FileUtility.GetFileData(path);
+            byte[]? data = FileUtility.GetFileData(path)?.ToArray();
             if (data == null)
             {
                 return null;
@@ -965,7 +968,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 return false;
             }
             ProjectIsDirty(this, true);
-            ChangeSectionSource(this, SectionType.UDR, NotifyCollectionChangedAction.Remove, removeModels);
+            ChangeSectionSource(this, SectionType.UserDefined, NotifyCollectionChangedAction.Remove, removeModels);
             return true;
         }
 
@@ -1113,14 +1116,14 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 case SectionType.Cvr:
                     moveResult = MoveFile<CvrModel>(index, isUp, CvrCollection);
                     break;
-                case SectionType.UDR:
+                case SectionType.UserDefined:
                     moveResult = MoveFile<UserDefinedModel>(index, isUp, UserDefindCollection);
                     break;
                 case SectionType.LedStrip:
                     moveResult = MoveFile<LedStripModel>(index, isUp, LedStripCollection);
                     break;
-                case SectionType.Vr:
-                case SectionType.VrAdapt:
+                case SectionType.VoiceTag:
+                case SectionType.Record:
                 default:
                     return;
             }
@@ -1223,7 +1226,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
             SectionType section = type;
             System.Collections.IList oldItems = null;
             System.Collections.IList newItems = null;
-            if (section == SectionType.UDR)
+            if (section == SectionType.UserDefined)
             {
                 var udModels = UserDefindCollection;
                 var oldUdModes = udModels.Where(i => i.ReserveOptionType == optionType).ToList();
@@ -1605,11 +1608,11 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     IsAlignment = audioData.Alignment > 1,
                     Padding = audioData.Padding
                 };
-                // Noise filtering together with looping forces the ZnAnf optimizer, whatever the
+                // Noise filtering together with looping forces the Negative3 optimizer, whatever the
                 // file stored.
-                if (audioModel.IsNoiseFilter && audioModel.Loop && audioModel.Optimizer != OptimizerType.ZnAnf)
+                if (audioModel.IsNoiseFilter && audioModel.Loop && audioModel.Optimizer != OptimizerType.Negative3)
                 {
-                    audioModel.Optimizer = OptimizerType.ZnAnf;
+                    audioModel.Optimizer = OptimizerType.Negative3;
                 }
 
                 var audioSourceResult = audioSources.FirstOrDefault(i => i.AudioSource.FilePath?.ToLower() == audioData.FilePath?.ToLower());
@@ -1739,13 +1742,13 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 bool? exists = File.Exists(path);
                 if ((bool)exists)
                 {
-                    byte[]? fileData = FileUtility.GetFileData(path);
+                    byte[]? fileData = FileUtility.GetFileData(path)?.ToArray();
                     if (fileData == null)
                     {
                         exists = false;
                     }
                 }
-                if (data.ReserveOptionType == ReserveOptionType.IAP && !(projectInfo?.IapReserveOption?.IsEnable == true))
+                if (data.ReserveOptionType == ReserveOptionType.IapDownload && !(projectInfo?.IapReserveOption?.IsEnable == true))
                 {
                     continue;
                 }
@@ -1888,7 +1891,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 IMaskRom mask = MaskRomManager.GetBody(ic);
                 FileOutputStreamProvider provider = new FileOutputStreamProvider(outputPath);
                 int hz = ConverterOscillatorClockType(systemClcok);
-                MidiConfigService.GenerateMidiConfigData(provider, mask, hz, false, true, false, spiAccess, MidiFormatVersion.UDR);
+                MidiConfigService.GenerateMidiConfigData(provider, mask, hz, false, true, false, spiAccess, MidiFormatVersion.V2);
 
 
                 var ledstrip = SingleStringOption;
@@ -1933,14 +1936,14 @@ namespace Quaneno.Gui.UpdateableResource.Service
             switch (value)
             {
                 case 1:
-                    return MatrixFormat.MatrixFormatZigZag;
+                    return MatrixFormat.Type2;
                 case 2:
-                    return MatrixFormat.MatrixFormatRotate;
+                    return MatrixFormat.Type3;
                 case 3:
-                    return MatrixFormat.MatrixFormatZigZagRotate;
+                    return MatrixFormat.Type4;
                 case 0:
                 default:
-                    return MatrixFormat.MatrixFormatLine;
+                    return MatrixFormat.Type1;
             }
         }
 

@@ -41,7 +41,7 @@ namespace Quaneno.Gui.UpdateableResource.Utils
                 CvrModel _ => SectionType.Cvr,
                 UserDefinedModel _ => SectionType.UserDefined,
                 LedStripModel _ => SectionType.LedStrip,
-                _ => SectionType.Unknown,
+                _ => SectionType.UnKnow,
             };
         }
         

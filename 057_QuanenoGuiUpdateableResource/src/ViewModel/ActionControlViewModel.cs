@@ -1,19 +1,12 @@
 using Quaneno.Bin.UpdateableResource.Enum;
-using Quaneno.Bin.UpdateableResource.Utils.Extensions;
 using Quaneno.Gui.UpdateableResource.Data;
 using Quaneno.Gui.UpdateableResource.Data.DialogInfo;
 using Quaneno.Gui.UpdateableResource.Dependencies;
 using Quaneno.Gui.UpdateableResource.Enum;
-using Quaneno.Gui.UpdateableResource.Event;
-using Quaneno.Gui.UpdateableResource.Localization;
 using Quaneno.Gui.UpdateableResource.Model;
-using Quaneno.Gui.UpdateableResource.Resource.String;
 using Quaneno.Gui.UpdateableResource.Service;
 using Quaneno.Gui.UpdateableResource.Utils;
-using Quaneno.Gui.UpdateableResource.Utils.Extensions;
-using Quaneno.Gui.UpdateableResource.View.Control;
 using Quaneno.Gui.Wpf.Core.Mvvm;
-using Quaneno.Gui.Wpf.Core.Mvvm.Locator;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +17,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {
@@ -307,7 +302,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
                 return;
             }
 
-            if (changeAction == SentenceChangeType.None)
+            if (changeAction == SentenceChangeType.Unknow)
             {
                 return;
             }
@@ -378,7 +373,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
             Mouse.SetCursor(Cursors.Wait);
             // The service reports errors through the callback. errorMessage stays null when it
             // never calls back.
-            var isSuccess = DataService.ChangeActionFile(errorMessage: (map) => errorMessage = map, selectFileList[0], model);
+            var isSuccess = DataService.ChangeActionFile(callBack: (map) => errorMessage = map, selectFileList[0], model);
             Mouse.SetCursor(null);
 
             if (isSuccess)
@@ -468,7 +463,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
             Mouse.SetCursor(Cursors.Wait);
             // New entries take the panel's current IsAlignment and Padding values as their
             // defaults.
-            var isSuccess = DataService.AddActionFile(errorMessage: (map) => errorMessage = map, fileList: fileList, isAlignment: IsAlignment, padding: Padding);
+            var isSuccess = DataService.AddActionFile(callBack: (map) => errorMessage = map, filePaths: fileList, isAlignment: IsAlignment, padding: Padding);
             Mouse.SetCursor(null);
 
             if (isSuccess)
@@ -521,7 +516,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
 
             Dictionary<string, string> errorMessage = null;
 
-            var isSuccess = DataService.RemoveActionFile(errorMessage: (map) => errorMessage = map, itemArray.ToList());
+            var isSuccess = DataService.RemoveActionFile(callBack: (map) => errorMessage = map, itemArray.ToList());
 
             // Refresh runs on failure as well as on success, so the grid shows whatever the
             // service managed to remove.

@@ -14,6 +14,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {
@@ -390,7 +392,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
                 return;
             }
 
-            if (changeAction == SentenceChangeType.None)
+            if (changeAction == SentenceChangeType.Unknow)
             {
                 return;
             }

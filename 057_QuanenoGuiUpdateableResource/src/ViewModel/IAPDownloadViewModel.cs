@@ -9,6 +9,7 @@ using Quaneno.Bin.UpdateableResource.Service;
 using Quaneno.Core;
 using Quaneno.Gui.UpdateableResource.Data.DialogInfo;
 using Quaneno.Gui.UpdateableResource.Enum;
+using LanguageType = Quaneno.Gui.UpdateableResource.Enum.LanguageType;
 using Quaneno.Gui.UpdateableResource.Model.Download;
 using Quaneno.Gui.UpdateableResource.Service;
 using Quaneno.Gui.UpdateableResource.Utils;
@@ -24,6 +25,8 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {
@@ -1032,7 +1035,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
                 {
                     return new DownloadDefaultResult()
                     {
-                        ResultType = ResultType.DefaultError,
+                        ResultType = ResultType.Error,
                         Message = MessageResourceDictionary["IAPUiM0010"].ToString(),
                     };
                 }
@@ -1057,7 +1060,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
             {
                 return new DownloadDefaultResult()
                 {
-                    ResultType = ResultType.DefaultError,
+                    ResultType = ResultType.Error,
                     Message = ex.Message,
                 };
 

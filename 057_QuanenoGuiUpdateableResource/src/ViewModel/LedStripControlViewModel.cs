@@ -15,6 +15,8 @@ using Quaneno.Gui.UpdateableResource.Model;
 using Quaneno.Gui.UpdateableResource.Service;
 using Quaneno.Gui.UpdateableResource.Utils;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {
@@ -260,7 +262,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
 
             // The clicked menu item's DataContext is expected to be the enum value itself; a value
             // that does not parse as a color order ends the click with no change.
-            if (!Enum.TryParse(elem.DataContext.ToString(), out ActionEncodingColorOrder colorOrderType)) return;
+            if (!System.Enum.TryParse(elem.DataContext.ToString(), out ActionEncodingColorOrder colorOrderType)) return;
 
             if (SelectList == null) return;
 
@@ -291,7 +293,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
 
             // Same pattern as the color order handler: the DataContext text must parse as an
             // encoding format name or value, otherwise nothing is applied.
-            if (!Enum.TryParse(elem.DataContext.ToString(), out ActionEncodingLEDStripFormat encodeFormatType)) return;
+            if (!System.Enum.TryParse(elem.DataContext.ToString(), out ActionEncodingLEDStripFormat encodeFormatType)) return;
 
             if (SelectList == null) return;
 
@@ -445,7 +447,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
         private void ChangeSentence(SentenceChangeType changeAction, DataGrid dataGrid)
         {
             if (dataGrid?.SelectedItems == null) return;
-            if (changeAction == SentenceChangeType.None) return;
+            if (changeAction == SentenceChangeType.Unknow) return;
 
             // Copies the selection into a list so the data service works on a fixed set even if
             // the grid selection changes meanwhile.
@@ -735,7 +737,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
         {
             // Every defined color order is offered, in enum declaration order; RGB is the default
             // for new files.
-            var colorOrderCollection = Enum.GetValues(typeof(ActionEncodingColorOrder)).Cast<ActionEncodingColorOrder>().ToList();
+            var colorOrderCollection = System.Enum.GetValues(typeof(ActionEncodingColorOrder)).Cast<ActionEncodingColorOrder>().ToList();
             ColorOrderCollection = colorOrderCollection;
             ColorOrder = ActionEncodingColorOrder.ColorOrderRGB;
             CellColorOrderCollection = ColorOrderCollection.ToList();

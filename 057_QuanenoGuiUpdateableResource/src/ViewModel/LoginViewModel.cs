@@ -4,10 +4,11 @@ using System.Threading;
 using System.Globalization;
 
 using Quaneno.Gui.Wpf.Core.Mvvm;
-using Quaneno.Gui.UpdateableResource.Language;
 using Quaneno.Gui.UpdateableResource.Enum;
 using Quaneno.Gui.UpdateableResource.Service;
 using Quaneno.Gui.UpdateableResource.View;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {

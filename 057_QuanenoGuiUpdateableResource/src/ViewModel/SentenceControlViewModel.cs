@@ -15,6 +15,8 @@ using Quaneno.Gui.UpdateableResource.Model;
 using Quaneno.Gui.UpdateableResource.Service;
 using Quaneno.Gui.UpdateableResource.Utils;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.UpdateableResource.ViewModel
 {
@@ -460,7 +462,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
 
 
             // 섹션 타입 -1(섹션 초기화시)에는 동작 안함
-            if (section == SectionType.None)
+            if (section == SectionType.UnKnow)
                 return;
 
             // StepModel 리스트에서 SectionModel이 group과 같은 stepModel리스트를 반환
@@ -723,7 +725,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
         }
 
         /// <summary>
-        /// Maps a section type to its list in the service. NoteNumber uses CvrCollection, and any
+        /// Maps a section type to its list in the service. Cvr uses CvrCollection, and any
         /// other type returns null, which callers treat as "nothing to do".
         /// </summary>
         private System.Collections.IList GetSectionCollection(SectionType sectionType)
@@ -736,7 +738,7 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
                     return DataService.MidiCollection;
                 case SectionType.Action:
                     return DataService.ActionCollection;
-                case SectionType.NoteNumber:
+                case SectionType.Cvr:
                     return DataService.CvrCollection;
                 case SectionType.UserDefined:
                     return DataService.UserDefindCollection;

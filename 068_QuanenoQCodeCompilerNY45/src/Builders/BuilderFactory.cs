@@ -4,9 +4,6 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Compiler.NY45.Model.Expression;
-using Quaneno.QCode.Compiler.NY45.Model.Chip;
-using Quaneno.QCode.Syntax.NumberTokens;
 namespace Quaneno.QCode.Compiler.NY45.Builders
 {
     /// <summary>

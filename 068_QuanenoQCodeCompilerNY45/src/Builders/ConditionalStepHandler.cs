@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.Expressions;
 using Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators;
 using Quaneno.QCode.Compiler.Builders;
 

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Model.States;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
-using Quaneno.QCode.Files;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders
 {

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Builders.StepCreators;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY45.Builders.SwitchCreators;
 using Quaneno.QCode.Syntax.Steps;
 using Location = Quaneno.QCode.Syntax.Location;
 using Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators;

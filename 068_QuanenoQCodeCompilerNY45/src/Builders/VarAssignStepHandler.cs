@@ -2,9 +2,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Expression;
 using Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators;
-using Quaneno.QCode.Syntax.NumberTokens;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Builders;
 

@@ -6,8 +6,6 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.Tools;
-using Quaneno.Action.File;
-using Quaneno.Action.File.Reader;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen
 {

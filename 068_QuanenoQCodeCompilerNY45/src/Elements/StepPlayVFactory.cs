@@ -3,7 +3,6 @@ using Quaneno.QCode.Compiler.NY45.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY45.Elements
 {
-    using Model.Visiteds;
 
     /// <summary>
     /// Chooses one of four step kinds from the source form and the speed form of the voice play

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Map;
 using Quaneno.QCode.Compiler.IntelliSense;
 using Quaneno.QCode.Compiler.IntelliSense.Keywords;
 using Quaneno.QCode.Compiler.NY45.IntelliSense.Keywords;

@@ -2,8 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Processors.Validators;
 using Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules;
-using Quaneno.QCode.Compiler.Processors;
-using Quaneno.QCode.Compiler.Processors.Validators;
 using Quaneno.QCode.Syntax;
 using Quaneno.Core;
 namespace Quaneno.QCode.Compiler.NY45.Model

@@ -1,7 +1,3 @@
-using Quaneno.QCode.Compiler.NY45.Model.Expression;
-using Quaneno.QCode.Compiler.NY45.Model.Expression.ConstGen;
-using Quaneno.QCode.Compiler.NY45.Model.Expression.SpecialFeature;
-using Quaneno.QCode.Compiler.NY45.Model.Expression.Unary;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY45.Model

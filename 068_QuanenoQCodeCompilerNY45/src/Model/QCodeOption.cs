@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.App;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Options;
-using Quaneno.QCode.Compiler.Preprocessing;
-using Quaneno.QCode.Compiler.ResourceFinder;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Util;
 using Quaneno.Tools;
 using Quaneno.Md2FileConverter;
 

@@ -14,10 +14,8 @@ using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Processors.Registers;
-using Quaneno.QCode.Compiler.Syntax;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Audio;
 
 
 namespace Quaneno.QCode.Compiler.NY45.Model

@@ -5,10 +5,7 @@ using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
-using Quaneno.QCode.Compiler.Services;
-using Quaneno.QCode.Compiler.NY45.Resource;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Utility;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Model;
 

@@ -3,13 +3,9 @@ using System.IO;
 
 using Quaneno.QCode.Compiler.Model;
 
-using Quaneno.QCode.Compiler.NY45.Resource;
-using Quaneno.QCode.Compiler.NY45.Resource.Messages;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Services;
 using QStepUnknown = Quaneno.QCode.Compiler.NY45.Model.StepUnknown;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Atoms;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Atoms.音声変数;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
 

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Audio;
 
 namespace Quaneno.QCode.Compiler.NY45.Model
 {

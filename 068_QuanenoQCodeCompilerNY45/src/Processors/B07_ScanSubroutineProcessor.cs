@@ -4,7 +4,6 @@ using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Processors.Tasks;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.Visitor;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors
 {

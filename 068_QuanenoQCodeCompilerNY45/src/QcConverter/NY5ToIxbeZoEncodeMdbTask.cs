@@ -6,7 +6,6 @@ using System.Threading;
 using System.Globalization;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
-using Quaneno.QCode.Compiler.MdbParser;
 using Quaneno.QCode.Syntax.Parser;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Resources;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services;
@@ -14,8 +13,6 @@ using Quaneno.Resources;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Syntax.Transform;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Microsoft.Practices.ServiceLocation;
-using Quaneno.QCode.Compiler.NY45.QcConverter.Services.IO;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter

@@ -14,10 +14,8 @@ using Quaneno.QCode.Compiler.Model;
 using System.Globalization;
 using System.Resources;
 using Quaneno.Audio.Core;
-using Quaneno.QCode.Compiler.NY45.QcConverter.Services.IO;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.QcConverter;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {
@@ -131,7 +129,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
             converted.TargetFileName = newFileName;
             // Copied voices are not split, so they are recorded with an empty part list rather
             // than null.
-            converted.Parts = new List<Model.VoiceSplitPart>();
+            converted.Parts = new List<Quaneno.QCode.Compiler.Model.VoiceSplitPart>();
             return converted;
         }       
     }

@@ -6,7 +6,6 @@ using System.IO;
 using System.Diagnostics;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.Core;
-using Quaneno.QCode.Reporting;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services.details;

@@ -6,9 +6,6 @@ using Quaneno.QCode.Compiler.NY45.QcConverter.ToIxbeZo;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNY5;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNY4;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNX1;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services;
 using Quaneno.QCode.Compiler.Service;
 using System.IO;
@@ -182,15 +179,15 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter {
     /// consecutive in the enum.
     /// </summary>
     private static NY45IoStatementType convertStmtType(PinName name) {
-      var dic = new Dictionary<Core.MicronPort, NY45IoStatementType>() {
-        { Core.MicronPort.A, NY45IoStatementType.IO_PA0_OPTION } ,
-        { Core.MicronPort.B, NY45IoStatementType.IO_PB0_OPTION } ,
-        { Core.MicronPort.C, NY45IoStatementType.IO_PC0_OPTION } ,
-        { Core.MicronPort.D, NY45IoStatementType.IO_PD0_OPTION } ,
-        { Core.MicronPort.E, NY45IoStatementType.IO_PE0_OPTION } ,
-        { Core.MicronPort.F, NY45IoStatementType.IO_PF0_OPTION } ,
-        { Core.MicronPort.G, NY45IoStatementType.IO_PG0_OPTION } ,
-        { Core.MicronPort.H, NY45IoStatementType.IO_PH0_OPTION } ,
+      var dic = new Dictionary<Quaneno.Core.MicronPort, NY45IoStatementType>() {
+        { Quaneno.Core.MicronPort.A, NY45IoStatementType.IO_PA0_OPTION } ,
+        { Quaneno.Core.MicronPort.B, NY45IoStatementType.IO_PB0_OPTION } ,
+        { Quaneno.Core.MicronPort.C, NY45IoStatementType.IO_PC0_OPTION } ,
+        { Quaneno.Core.MicronPort.D, NY45IoStatementType.IO_PD0_OPTION } ,
+        { Quaneno.Core.MicronPort.E, NY45IoStatementType.IO_PE0_OPTION } ,
+        { Quaneno.Core.MicronPort.F, NY45IoStatementType.IO_PF0_OPTION } ,
+        { Quaneno.Core.MicronPort.G, NY45IoStatementType.IO_PG0_OPTION } ,
+        { Quaneno.Core.MicronPort.H, NY45IoStatementType.IO_PH0_OPTION } ,
       };
       // Ports missing from the table throw KeyNotFoundException.
       return (NY45IoStatementType)(dic[name.Port] + name.Feet);

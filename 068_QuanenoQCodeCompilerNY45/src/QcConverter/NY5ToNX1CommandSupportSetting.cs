@@ -7,9 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY45.Model;
-using IO.QCode.Controls.MarkEditControl;
 using System.Text.RegularExpressions;
-using Quavobex.QCode.Output;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {

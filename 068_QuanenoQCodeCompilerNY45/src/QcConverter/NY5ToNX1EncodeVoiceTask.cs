@@ -15,10 +15,8 @@ using Quaneno.QCode.Compiler.Model;
 using System.Globalization;
 using System.Resources;
 using Quaneno.Audio.Core;
-using Quaneno.QCode.Compiler.NY45.QcConverter.Services.IO;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.QcConverter;
-using Microsoft.Practices.ServiceLocation;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {
@@ -185,7 +183,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
             var newFileName = Path.Combine(targetPath, Path.GetFileName(sourceFileName));
             fs.FileCopy(sourceFileName, newFileName, true);
             converted.TargetFileName = newFileName;
-            converted.Parts = new List<Model.VoiceSplitPart>();
+            converted.Parts = new List<Quaneno.QCode.Compiler.Model.VoiceSplitPart>();
             return converted;
         }       
     }

@@ -6,14 +6,12 @@ using Quaneno.Core;
 using Quaneno.Util;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler.NY45;
-using Quaneno.QCode.Compiler.NY45.Misc;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.QcConverter;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Syntax.Transform;
-using Quaneno.QCode.Syntax.Transform.OptionTransform;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {

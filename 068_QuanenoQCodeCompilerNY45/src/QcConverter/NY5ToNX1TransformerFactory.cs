@@ -4,9 +4,6 @@ using System.IO;
 using System.Linq;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNY5;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNY4;
-using Quaneno.QCode.Compiler.NY45.QcConverter.ToNX1;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Syntax.Transform;
@@ -15,7 +12,6 @@ using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Resources;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.States;
-using Quaneno.QCode.Compiler.NY45.Common.VoiceCommandExpander;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter {
   /// <summary>

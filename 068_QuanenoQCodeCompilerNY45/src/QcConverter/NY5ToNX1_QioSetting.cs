@@ -97,7 +97,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
            
            
 
-            var outputpins = new List<Core.MicronPort>();
+            var outputpins = new List<Quaneno.Core.MicronPort>();
             var qservice = provider.GetService<IQioService>();
             // Ports are sorted and deduplicated, so each port takes a block of 4 indexes in port
             // order.

@@ -1,6 +1,5 @@
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Action;
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using Quaneno.Action.Services;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Resources.Converters;

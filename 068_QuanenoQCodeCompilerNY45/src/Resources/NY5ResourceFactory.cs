@@ -76,7 +76,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
                 case QCodeVoiceFileType.Wav:
                     return new Wav2V5xConvertConfig()
                     {
-                        Factor = (int)file.Factor == -1 ? Core.VoiceEncodingFactor.Factor10K : file.Factor  
+                        Factor = (int)file.Factor == -1 ? Quaneno.Core.VoiceEncodingFactor.Factor10K : file.Factor  
                     };
                 case QCodeVoiceFileType.V5x:
                     return new V5xConvertConfig();
@@ -92,7 +92,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
         {
             var service = Context.ServiceProvider.GetService<IQioService>();
             QCodeProgramOld program = Context.CurrentProgram as QCodeProgramOld;
-            System.Collections.Generic.SortedDictionary<Core.MicronPort, int[]> pinMapping = new System.Collections.Generic.SortedDictionary<Core.MicronPort, int[]>();
+            System.Collections.Generic.SortedDictionary<Quaneno.Core.MicronPort, int[]> pinMapping = new System.Collections.Generic.SortedDictionary<Quaneno.Core.MicronPort, int[]>();
 
             System.Collections.Generic.List<int> usedChannles = new System.Collections.Generic.List<int>();
             int defaultQioIndex = -1;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Quaneno.Action;
-using Quaneno.Action.AudioProcess.Converters;
 using Quaneno.Audio;
 using Quaneno.Audio.Encode;
 using Quaneno.QCode.Compiler.Resources;

@@ -1,6 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Processors;
-using Quaneno.QCode.Compiler.Model.Voice;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Lang;
 
 using Quaneno.Bin;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY45.Model.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {

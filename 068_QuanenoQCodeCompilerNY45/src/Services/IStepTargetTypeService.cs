@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.NY45.Model.Exceptions;
 using System.Diagnostics.Contracts;
 
 namespace Quaneno.QCode.Compiler.NY45.Services

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Lang;
-using Quaneno.QCode.Compiler.NY45.Model.Symbols;
 using Quaneno.Bin;
 
 namespace Quaneno.QCode.Compiler.NY45.Services

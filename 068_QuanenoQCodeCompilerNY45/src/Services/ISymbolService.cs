@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Quaneno.QCode.Compiler.NY45.Model.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.Bin;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY45.Encoder;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.NY45.Interface;
-using Quaneno.QCode.Compiler.NY45.Model.Exceptions;
 using System.Diagnostics.Contracts;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {

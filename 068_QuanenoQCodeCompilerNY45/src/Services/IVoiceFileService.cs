@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY45.Interface;
 using Quaneno.QCode.Compiler.NY45.Model;
 
 namespace Quaneno.QCode.Compiler.NY45.Services

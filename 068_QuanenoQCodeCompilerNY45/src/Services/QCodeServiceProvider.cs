@@ -3,9 +3,7 @@ using IO=System.IO;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {
-	using CodeGen.Nyasm;
 	using Service;
-	using ThirdParty;
 	using Util;
 	class QCodeServiceProvider : IServiceProvider
 	{

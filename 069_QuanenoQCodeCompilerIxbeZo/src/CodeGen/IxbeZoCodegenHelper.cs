@@ -46,11 +46,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
                 threadIndex = (int)threadType;
                 switch (threadType)
                 {
-                    case ThreadType.MAIN:
+                    case ThreadType.FG:
                         labelStr = RenderFormat.FormatPathLabel(pathName);
                         break;
-                    case ThreadType.BACKGROUND_1:
-                    case ThreadType.BACKGROUND_2:
+                    case ThreadType.BG1:
+                    case ThreadType.BG2:
                         labelStr = RenderFormat.FormatBgPathLabel(pathName);
                         break;
                 }

@@ -5,13 +5,10 @@ using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.Core;
 using Quaneno.Bin.Html;
-using Quaneno.Bin.Html.BackgroundController;
 using Quaneno.Logger;
 using Quaneno.QCode.Compiler.IxbeZo.Services.ThirdParty;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Command;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.IxbeZo.Services.Hardware;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
 {

@@ -2,7 +2,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
   using Compiler.Model;
   using Quaneno.QCode;
   using Quaneno.QCode.Compiler.Model;
-  using Quaneno.QCode.Compiler.IxbeZo.Chip;
   using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
   using Quaneno.QCode.Compiler.Util;
 

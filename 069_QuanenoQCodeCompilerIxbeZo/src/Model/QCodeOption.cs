@@ -4,7 +4,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
   using Quaneno.Core;
   using Quaneno.QCode;
   using Quaneno.QCode.Compiler.Model;
-  using Quaneno.QCode.Compiler.IxbeZo.Chip;
   using Quaneno.QCode.Compiler.Util;
   using Quaneno.QCode.Syntax;
   using System;

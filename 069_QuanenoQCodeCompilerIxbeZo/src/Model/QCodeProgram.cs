@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Chip;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Model.States;

@@ -2,7 +2,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Validators.VariableConstraints;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,13 +1,11 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Error;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model
 {
@@ -160,11 +158,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
             {
                 targetStep = new StepSystemFunctionPlayS { SentenceName = targetName, ParentPath = ParentPath, Location = this.Location };
             }
-            else if (pserv.Exists(targetName, Model.ThreadType.FG))
+            else if (pserv.Exists(targetName, ThreadType.FG))
             {
                 targetStep = new StepPath { Name = targetName, ParentPath = ParentPath, Location = this.Location };
             }
-            else  if (pserv.Exists(targetName, Model.ThreadType.BG1) || pserv.Exists(targetName, Model.ThreadType.BG2))
+            else  if (pserv.Exists(targetName, ThreadType.BG1) || pserv.Exists(targetName, ThreadType.BG2))
             {
                 targetStep = new StepBgPath{ Name = targetName, ParentPath = ParentPath, Location = this.Location };
             }

@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Util.Message;
 using System;
 using Quaneno.Core;
 using System.Threading;

@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Expressions;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler;

@@ -1,8 +1,6 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Nodes;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.Util.Message;
 using System;
 using System.IO;
 

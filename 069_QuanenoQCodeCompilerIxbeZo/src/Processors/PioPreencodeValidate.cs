@@ -5,7 +5,6 @@ using System.Threading;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Utility;
 using Quaneno.QCode.Compiler.Service;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Processors

@@ -1,11 +1,8 @@
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Nodes;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Util;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.Util.Message;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,12 +11,12 @@ using Quaneno.Audio.Encode;
 using Quaneno.Action;
 using Quaneno.Action.Core;
 using Quaneno.MIDIConverter;
-using Quaneno.QCode.Compiler.Config;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.IxbeZo;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Syntax;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators {
 	/// <summary>

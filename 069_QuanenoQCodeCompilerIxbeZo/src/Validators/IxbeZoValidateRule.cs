@@ -1,6 +1,4 @@
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.Model.Validators;
-using Quaneno.QCode.Compiler.ModelAdapter;
 using Quaneno.QCode.Compiler.Validator;
 using System;
 

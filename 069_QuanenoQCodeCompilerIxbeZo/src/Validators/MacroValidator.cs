@@ -1,5 +1,3 @@
-using Quaneno.QCode.Compiler.Model.Validators;
-using Quaneno.QCode.Compiler.ModelAdapter;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;

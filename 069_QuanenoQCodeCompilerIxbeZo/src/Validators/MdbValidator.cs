@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Validators;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Service;

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Validators.OptionRules;
-using Quaneno.QCode.Compiler.Model.Validators;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
@@ -12,9 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Tools;
 using System;
-using Quaneno.QCode.Compiler.ModelAdapter;
-using Quaneno.QCode.Compiler.Bin;
-using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings.Categories;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 {

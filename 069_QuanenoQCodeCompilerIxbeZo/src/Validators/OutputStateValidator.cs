@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Quaneno.QCode.Compiler.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Model.States;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;

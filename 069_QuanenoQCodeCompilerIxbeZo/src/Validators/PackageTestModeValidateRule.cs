@@ -1,11 +1,8 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Bin;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
-using Quaneno.QCode.Compiler.Model.Validators;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using System;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings.Categories;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 {

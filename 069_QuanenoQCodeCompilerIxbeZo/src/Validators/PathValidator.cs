@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.Core;
 using IServiceProvider = System.IServiceProvider;
 using Quaneno.QCode.Compiler.IxbeZo.Validators.PathRules;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;

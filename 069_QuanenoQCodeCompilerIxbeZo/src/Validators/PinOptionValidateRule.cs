@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
-using Quaneno.QCode.Compiler.IxbeZo.Resource;
 using Quaneno.QCode.Syntax;
 using System;
 using System.Collections.Generic;

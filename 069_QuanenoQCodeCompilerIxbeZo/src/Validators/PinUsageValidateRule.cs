@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
-using Quaneno.QCode.Compiler.IxbeZo.Resource;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Syntax;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.Core;
 using IServiceProvider = System.IServiceProvider;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.IxbeZo;
@@ -11,7 +10,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 using System.Text.RegularExpressions;
 using System.Collections.ObjectModel;
-using CoreSharp;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 {

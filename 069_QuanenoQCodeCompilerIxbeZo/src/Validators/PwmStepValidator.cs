@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Predicates;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 {

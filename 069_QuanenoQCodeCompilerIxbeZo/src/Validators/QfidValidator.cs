@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Core;
-using Quaneno.QCode.Compiler.Utility;
 using IServiceProvider = System.IServiceProvider;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators

@@ -1,7 +1,5 @@
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Validators;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
-using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings.Categories;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using System;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Model.Validators;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using System.Linq;
 

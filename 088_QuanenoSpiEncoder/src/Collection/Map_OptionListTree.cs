@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.Core;
 using Quaneno.SpiEncoder.Core;
 
 namespace Quaneno.SpiEncoder.Collection

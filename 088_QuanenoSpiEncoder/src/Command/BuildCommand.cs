@@ -153,7 +153,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             // blocks the build.
             var stepMidi = project.Sentences.Items.FirstOrDefault(step =>
                                                                       step.Section.Value?.SectionType ==
-                                                                      SectionTypes.MIDISection);
+                                                                      SectionTypes.Midi);
             if (stepMidi is not null)
             {
                 CloseSubWindow();
@@ -196,7 +196,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
         {
             var stepAction = project.Sentences.Items.FirstOrDefault(step =>
                                                                         step.Section.Value?.SectionType ==
-                                                                        SectionTypes.ActionSection);
+                                                                        SectionTypes.Action);
 
             if (stepAction is not null)
             {
@@ -293,7 +293,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             //檢查:如使用關閉Voice功能鍵入Voice Section的情況則警告使用者
             var stepVoice = project.Sentences.Items.FirstOrDefault(step =>
                                                                        step.Section.Value?.SectionType ==
-                                                                       SectionTypes.VoiceSection);
+                                                                       SectionTypes.Voice);
 
             if (stepVoice is not null)
             {

@@ -120,14 +120,14 @@ namespace Quaneno.SpiEncoder.Command
 
         // A program export gives the QC step 33..100; a demo export gives it 33..50 and leaves
         // 50..100 for the bin build.
-        BuildHandler = Project.Info.Export.Value == ExportTypes.Program
+        BuildHandler = Project.Info.Export.Value == ExportTypes.WithoutBinFile
           ? new RangeProgressHandler(TotalProgress, 33, 100)
           : new RangeProgressHandler(TotalProgress, 33, 50);
         
         GenerateQcFile(window, this.DemoBinFilePath, spiProjectPath, false);
 
         // A program export ends after the QC file, so the dialog is closed here.
-        if (Project.Info.Export.Value == ExportTypes.Program)
+        if (Project.Info.Export.Value == ExportTypes.WithoutBinFile)
         {
           _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
           {
@@ -139,7 +139,7 @@ namespace Quaneno.SpiEncoder.Command
 
       // Both continuations are chained to the build task, but the caller only awaits the build
       // task itself.
-      if (Project.Info.Export.Value == ExportTypes.Program)
+      if (Project.Info.Export.Value == ExportTypes.WithoutBinFile)
         return spiEncoderBuildTask;
 
       

@@ -35,7 +35,7 @@ internal class NX1_VoiceSection_InsertCommand : Abstract_VoiceSection_InsertComm
             voiceSection.Loop.Value = ViewModel.Loop.Value;
         }
 
-        voiceSection.ReloadQioNumberOption(ViewModel.QIONumber.Enabled ? ViewModel.QIONumber.Value : ChModeTypes.None);
+        voiceSection.ReloadQioNumberOption(ViewModel.QIONumber.Enabled ? ViewModel.QIONumber.Value : ChModeTypes.ChMode0);
         voiceSection.NoiseFilter.Value = ViewModel.NoiseFilter.Value;
         voiceSection.Optimizer.Value   = ViewModel.Optimizer.Value;
 

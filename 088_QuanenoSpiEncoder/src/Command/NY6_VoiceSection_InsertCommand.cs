@@ -13,7 +13,7 @@ internal class NY6_VoiceSection_InsertCommand : Abstract_VoiceSection_InsertComm
     /// factor.
     /// </summary>
     protected override void InsertVoiceSection(int index) =>
-        ViewModel.Project.InsertVoiceSection(index, null, Quaneno.Core.VoiceEncodingFactor.Factor46dot875kHz_3bit, PlaySpeed.Row125dot05);
+        ViewModel.Project.InsertVoiceSection(index, null, Quaneno.Core.VoiceEncodingFactor.Factor46dot875kHz_3bit, PlaySpeed.Hz7812);
 
     /// <summary>
     /// Copies the current toolbar choices onto the new entry; an entry without an NY6 option keeps

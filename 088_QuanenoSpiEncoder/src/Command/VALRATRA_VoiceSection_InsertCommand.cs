@@ -9,7 +9,7 @@ internal class VALRATRA_VoiceSection_InsertCommand : Abstract_VoiceSection_Inser
     internal VALRATRA_VoiceSection_InsertCommand(ViewModel viewModel) : base(viewModel) { }
 
     protected override void InsertVoiceSection(int index) =>
-        ViewModel.Project.InsertVoiceSection(index, null, Quaneno.Core.VoiceEncodingFactor.Factor36dot10kHz_3bit, PlaySpeed.Row125dot05);
+        ViewModel.Project.InsertVoiceSection(index, null, Quaneno.Core.VoiceEncodingFactor.Factor36dot10kHz_3bit, PlaySpeed.Hz7812);
 
     /// <summary>
     /// Copies the factor, alignment and padding choices onto the new entry; alignment and padding

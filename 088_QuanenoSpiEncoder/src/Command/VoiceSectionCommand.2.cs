@@ -232,7 +232,7 @@ namespace Quaneno.SpiEncoder.Command
             => ViewModel.Project.AddVoiceSection(null,
                 VoiceEncodingAlgorithm.NX_BEST,
                 VoiceEncodingBandwidth.BW4000,
-                VoiceEncodingFactor.比率6);
+                VoiceEncodingFactor.Factor_6);
 
 
         /// <summary>
@@ -286,8 +286,8 @@ namespace Quaneno.SpiEncoder.Command
 
         public override void AddVoiceSection()
             => ViewModel.Project.AddVoiceSection(null,
-                VoiceEncodingFactor.比率17_2kbps,
-                PlaySpeed.録音速度x1);
+                VoiceEncodingFactor.Factor17,
+                PlaySpeed.Hz7812);
 
 
         protected override void SetOption()
@@ -314,7 +314,7 @@ namespace Quaneno.SpiEncoder.Command
         public override void AddVoiceSection()
             => ViewModel.Project.AddVoiceSection(null,
                 VoiceEncodingFactor.比率23_23kbps,
-                PlaySpeed.録音速度x1);
+                PlaySpeed.Hz7812);
 
 
         protected override void SetOption()

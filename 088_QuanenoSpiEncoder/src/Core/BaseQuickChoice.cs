@@ -17,8 +17,8 @@ namespace Quaneno.SpiEncoder.Core
 		public BaseQuickChoice(SpiEncoderProject project, AlignmentTypes defaultAlignment, ItemType alignmentOptionType, ItemType paddingOptionType, GuiRulesTable ruleTable)
 		{
 			Alignment = new GuiListOption<AlignmentTypes>(defaultAlignment, true, project.Info.Chip.Value, alignmentOptionType, ruleTable, true);
-			// Padding always starts as Angular; only the alignment default comes from the caller.
-			Padding = new GuiListOption<PaddingTypes>(PaddingTypes.Angular, true, project.Info.Chip.Value, paddingOptionType, ruleTable, true);
+			// Padding always starts at no padding; only the alignment default comes from the caller.
+			Padding = new GuiListOption<PaddingTypes>(PaddingTypes.Padding0, true, project.Info.Chip.Value, paddingOptionType, ruleTable, true);
 		}
 
 		public void Dispose()

@@ -223,7 +223,7 @@ namespace Quaneno.SpiEncoder.Core
                     if (values[1] == DependencyProperty.UnsetValue) return DefaultValue;
                     // A mute section shows its mute length; other voice sections show their play
                     // time.
-                    value = (VoiceSection.SectionType == SectionTypes.MUTE) ?
+                    value = (VoiceSection.SectionType == SectionTypes.Mute) ?
                         VoiceSection.Mute.Value : VoiceSection.PlayTime;
                 }
                 else
@@ -374,7 +374,7 @@ namespace Quaneno.SpiEncoder.Core
                 if (VoiceSection != null)
                 {
                     if (values[1] == DependencyProperty.UnsetValue) return DefaultValue;
-                    value = (VoiceSection.SectionType == SectionTypes.MUTE) ?
+                    value = (VoiceSection.SectionType == SectionTypes.Mute) ?
                         VoiceSection.Mute.Value : VoiceSection.PlayTime;
                 }
                 else if (MarkSection != null)
@@ -547,7 +547,7 @@ namespace Quaneno.SpiEncoder.Core
                 }
 
                 // 檢查無聲區塊是否存在
-                if (sectionList.All(section => section.SectionType != SectionTypes.MUTE))
+                if (sectionList.All(section => section.SectionType != SectionTypes.Mute))
                 {
                     // A fresh mute section with length 4 is offered only when the current section
                     // is not a mute.
@@ -557,7 +557,7 @@ namespace Quaneno.SpiEncoder.Core
                 // 檢查標記區塊是否存在
                 if (viewModel.Project.Info.Chip.Value == ChipSeries.MD)
                 {
-                    if (sectionList.All(section => section.SectionType != SectionTypes.MARK))
+                    if (sectionList.All(section => section.SectionType != SectionTypes.Mark))
                     {
                         sectionList.Add(viewModel.Project.GenerateMarkSection(1));
                     }

@@ -44,7 +44,7 @@ namespace Quaneno.SpiEncoder.Core
             COLLECTION.ChangeCulture(Thread.CurrentThread.CurrentCulture);
 
             // 區段類型列舉
-            foreach (var sectionType in new[] { SectionTypes.Front, SectionTypes.Rear, SectionTypes.Cover })
+            foreach (var sectionType in new[] { SectionTypes.Voice, SectionTypes.Midi, SectionTypes.Action })
             {
                 // 加入區段欄位字典
                 Add(sectionType, new ObservableDictionary<ColumnType, Column>());
@@ -81,7 +81,7 @@ namespace Quaneno.SpiEncoder.Core
             if (COLLECTION.CultureInfo == null || COLLECTION.CultureInfo.LCID != Thread.CurrentThread.CurrentCulture.LCID)
                 COLLECTION.ChangeCulture(Thread.CurrentThread.CurrentCulture);
             // 區段類型列舉
-            foreach (var sectionType in new[] { SectionTypes.Front, SectionTypes.Rear, SectionTypes.Cover })
+            foreach (var sectionType in new[] { SectionTypes.Voice, SectionTypes.Midi, SectionTypes.Action })
             {
                 // 元件族相容欄位類型清單
                 var columnTypes = ColumnFactory.GetItems<ColumnType>(chipFamily, sectionType);

@@ -12,7 +12,7 @@ namespace Quaneno.SpiEncoder.Factory
         /// <param name="series">NX/NYどのシリーズか</param>
         /// <param name="sectionType">セクションタイプ</param>
         /// <returns>コラム用の要素リスト</returns>
-        internal static System.Collections.Generic.List<T> GetItems<T>(this Core.ChipSeries series, Core.SectionTypes sectionType)
+        internal static System.Collections.Generic.List<T> GetItems<T>(this Quaneno.Core.ChipSeries series, Core.SectionTypes sectionType)
         {
             // A missing section type or series yields an empty list, never null, so callers can
             // bind or iterate without checks.
@@ -35,12 +35,12 @@ namespace Quaneno.SpiEncoder.Factory
         #region フィールド
 
         /// <summary>セクション別コラムリスト</summary>
-        private static readonly System.Collections.Generic.Dictionary<Core.SectionTypes, System.Collections.Generic.Dictionary<Core.ChipSeries, object[]>> SECTION_COLUMN_COLLECTION
-            = new System.Collections.Generic.Dictionary<Core.SectionTypes, System.Collections.Generic.Dictionary<Core.ChipSeries, object[]>>()
+        private static readonly System.Collections.Generic.Dictionary<Core.SectionTypes, System.Collections.Generic.Dictionary<Quaneno.Core.ChipSeries, object[]>> SECTION_COLUMN_COLLECTION
+            = new System.Collections.Generic.Dictionary<Core.SectionTypes, System.Collections.Generic.Dictionary<Quaneno.Core.ChipSeries, object[]>>()
             {
-                {Core.SectionTypes.VoiceSection, new Collection.Map_VoiceSectionColumnListTree() },
-                {Core.SectionTypes.MidiSection, new Collection.Map_MidiSectionColumnListTree() },
-                {Core.SectionTypes.ActionSection, new Collection.Map_ActionSectionColumnListTree() }
+                {Core.SectionTypes.Voice, new Collection.Map_VoiceSectionColumnListTree() },
+                {Core.SectionTypes.Midi, new Collection.Map_MidiSectionColumnListTree() },
+                {Core.SectionTypes.Action, new Collection.Map_ActionSectionColumnListTree() }
             };
 
         #endregion

@@ -14,36 +14,34 @@ namespace Quaneno.SpiEncoder.Factory
         //アライメントコレクション
 		private static readonly Dictionary<AlignmentTypes, int> ALIGNMENT_COLLENCTION = new Dictionary<AlignmentTypes, int>
 																						{
-																							{AlignmentTypes.Left, (int)AlignmentTypes.Left},
-																							{AlignmentTypes.Right, (int)AlignmentTypes.Right},
-																							{AlignmentTypes.Q1, (int)AlignmentTypes.Q1},
-																							{AlignmentTypes.Q2, (int)AlignmentTypes.Q2},
-																							{AlignmentTypes.Q3, (int)AlignmentTypes.Q3},
-																							{AlignmentTypes.Q4, (int)AlignmentTypes.Q4},
+																							{AlignmentTypes.Zero, (int)AlignmentTypes.Zero},
+																							{AlignmentTypes.Four, (int)AlignmentTypes.Four},
+																							{AlignmentTypes.Sector, (int)AlignmentTypes.Sector},
+																							{AlignmentTypes.Block, (int)AlignmentTypes.Block},
 																						};
 
         //パディングコレクション
 		private static readonly Dictionary<PaddingTypes, int> PADDIN_COLLENCTION = new Dictionary<PaddingTypes, int>
 																					{
-                                                                                        { PaddingTypes.None, (int)PaddingTypes.None },
-                                                                                        { PaddingTypes.Type512, (int)PaddingTypes.Type512 },
-																						{ PaddingTypes.Type1024, (int)PaddingTypes.Type1024 },
-                                                                                        { PaddingTypes.Type1536, (int)PaddingTypes.Type1536 },
-                                                                                        { PaddingTypes.Type2048, (int)PaddingTypes.Type2048 },
-                                                                                        { PaddingTypes.Type2560, (int)PaddingTypes.Type2560 },
-                                                                                        { PaddingTypes.Type3072, (int)PaddingTypes.Type3072 },
-                                                                                        { PaddingTypes.Type3584, (int)PaddingTypes.Type3584 },
-                                                                                        { PaddingTypes.Type4096, (int)PaddingTypes.Type4096 },
-                                                                                        { PaddingTypes.Type4608, (int)PaddingTypes.Type4608 },
-                                                                                        { PaddingTypes.Type5120, (int)PaddingTypes.Type5120 },
-                                                                                        { PaddingTypes.Type5632, (int)PaddingTypes.Type5632 },
-                                                                                        { PaddingTypes.Type6144, (int)PaddingTypes.Type6144 },
-                                                                                        { PaddingTypes.Type7168, (int)PaddingTypes.Type7168 },
-                                                                                        { PaddingTypes.Type8912, (int)PaddingTypes.Type8912 },
-                                                                                        { PaddingTypes.Type9216, (int)PaddingTypes.Type9216 },
-                                                                                        { PaddingTypes.Type10240, (int)PaddingTypes.Type10240 },
-                                                                                        { PaddingTypes.Type11264, (int)PaddingTypes.Type11264 },
-                                                                                        { PaddingTypes.Type12288, (int)PaddingTypes.Type12288 },
+                                                                                        { PaddingTypes.Padding0, (int)PaddingTypes.Padding0 },
+                                                                                        { PaddingTypes.Padding512, (int)PaddingTypes.Padding512 },
+																						{ PaddingTypes.Padding1024, (int)PaddingTypes.Padding1024 },
+                                                                                        { PaddingTypes.Padding1536, (int)PaddingTypes.Padding1536 },
+                                                                                        { PaddingTypes.Padding2048, (int)PaddingTypes.Padding2048 },
+                                                                                        { PaddingTypes.Padding2560, (int)PaddingTypes.Padding2560 },
+                                                                                        { PaddingTypes.Padding3072, (int)PaddingTypes.Padding3072 },
+                                                                                        { PaddingTypes.Padding3584, (int)PaddingTypes.Padding3584 },
+                                                                                        { PaddingTypes.Padding4096, (int)PaddingTypes.Padding4096 },
+                                                                                        { PaddingTypes.Padding4608, (int)PaddingTypes.Padding4608 },
+                                                                                        { PaddingTypes.Padding5120, (int)PaddingTypes.Padding5120 },
+                                                                                        { PaddingTypes.Padding5632, (int)PaddingTypes.Padding5632 },
+                                                                                        { PaddingTypes.Padding6144, (int)PaddingTypes.Padding6144 },
+                                                                                        { PaddingTypes.Padding7168, (int)PaddingTypes.Padding7168 },
+                                                                                        { PaddingTypes.Padding8912, (int)PaddingTypes.Padding8912 },
+                                                                                        { PaddingTypes.Padding9216, (int)PaddingTypes.Padding9216 },
+                                                                                        { PaddingTypes.Padding10240, (int)PaddingTypes.Padding10240 },
+                                                                                        { PaddingTypes.Padding11264, (int)PaddingTypes.Padding11264 },
+                                                                                        { PaddingTypes.Padding12288, (int)PaddingTypes.Padding12288 },
 																					};
 
         /// <summary>

@@ -263,18 +263,18 @@ namespace Quaneno.SpiEncoder.Gui
 			Factor = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.C0, true, Project.Info.Chip.Value, ItemType.VoiceSectionFactor, RulesTable, true);
 			Algorithm = new GuiListOption<Quaneno.Core.VoiceEncodingAlgorithm>(Quaneno.Core.VoiceEncodingAlgorithm.NY, true, Project.Info.Chip.Value, ItemType.VoiceSectionAlgorithm, RulesTable, true);
 			Bandwidth = new GuiListOption<Quaneno.Core.VoiceEncodingBandwidth>(Quaneno.Core.VoiceEncodingBandwidth.Y9187, true, Project.Info.Chip.Value, ItemType.VoiceSectionBandwidth, RulesTable, true);
-			BitRate = new GuiListOption<BitRateTypes>(BitRateTypes.Mbit_7d2, true, Project.Info.Chip.Value, ItemType.VoiceSectionBitRate, RulesTable, true);
+			BitRate = new GuiListOption<BitRateTypes>(BitRateTypes.K7200, true, Project.Info.Chip.Value, ItemType.VoiceSectionBitRate, RulesTable, true);
 			Loop = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.VoiceSectionLoop, RulesTable, true);
 			QIONumber = new GuiListOption<ChModeTypes>(ChModeTypes.Auto, true, Project.Info.Chip.Value, ItemType.VoiceSectionQIONumber, RulesTable, true);
 			NoiseFilter = new GuiListOption<bool>(true, true, Project.Info.Chip.Value, ItemType.VoiceSectionNoiseFilter, RulesTable, true);
 			Optimizer = new GuiListOption<Quaneno.Core.NoiseFilterEqOptimizerType>(Quaneno.Core.NoiseFilterEqOptimizerType.Standard, true, Project.Info.Chip.Value, ItemType.VoiceSectionOptimizer, RulesTable, true);
-			VoiceSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Free, ItemType.VoiceSectionAlignment, ItemType.VoiceSectionPadding, RulesTable);
-			ActionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Free, ItemType.ActionSectionAlignment, ItemType.ActionSectionPadding, RulesTable);
-			MidiSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Free, ItemType.MidiSectionAlignment, ItemType.MidiSectionPadding, RulesTable);
-			LEDStripSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Free, ItemType.LEDStripSectionAlignment, ItemType.LEDStripSectionPadding, RulesTable);
+			VoiceSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.VoiceSectionAlignment, ItemType.VoiceSectionPadding, RulesTable);
+			ActionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.ActionSectionAlignment, ItemType.ActionSectionPadding, RulesTable);
+			MidiSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.MidiSectionAlignment, ItemType.MidiSectionPadding, RulesTable);
+			LEDStripSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.LEDStripSectionAlignment, ItemType.LEDStripSectionPadding, RulesTable);
 			// Voice-recognition data defaults to Align4Free; every other section defaults to Free.
-			CyberonVoiceRecognitionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Align4Free, ItemType.CyberonVoiceRecognitionSectionAlignment, ItemType.CyberonVoiceRecognitionSectionPadding, RulesTable);
-			UserDefinedSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Free, ItemType.UserDefinedSectionAlignment, ItemType.UserDefinedSectionPadding, RulesTable);
+			CyberonVoiceRecognitionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Four, ItemType.CyberonVoiceRecognitionSectionAlignment, ItemType.CyberonVoiceRecognitionSectionPadding, RulesTable);
+			UserDefinedSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.UserDefinedSectionAlignment, ItemType.UserDefinedSectionPadding, RulesTable);
 
 			Mark = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.VoiceSectionMark, RulesTable, true);
 			Format = new GuiListOption<Quaneno.Core.ActionEncodingLEDStripFormat>(Quaneno.Core.ActionEncodingLEDStripFormat.LED, true, Project.Info.Chip.Value, ItemType.ActionSectionActionFormat, RulesTable, true);

@@ -22,7 +22,7 @@ namespace Quaneno.TagGenerator.Utils
         private void Load()
         {
             var xml = new XmlDocument();
-            xml.LoadXml(Resources.Tags);
+            xml.LoadXml(Properties.Resources.Tags);
 
             // With no root element no groups exist, and GetTags then throws for any id.
             if (xml.DocumentElement == null) return;

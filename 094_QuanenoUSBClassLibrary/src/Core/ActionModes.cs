@@ -63,6 +63,11 @@ namespace Quaneno.USBClassLibrary.Core
         AI = 192,
         [Description("Verify Trim")]
         AJ = 256,
+        [Description("Set Rolling Code")]
+        SetRollingCode = 512,
+
+        // Names the tools use: each restates a member above and shares its value.
+        RollingCode = A8,
     }
 
     /// <summary>
@@ -72,6 +77,9 @@ namespace Quaneno.USBClassLibrary.Core
     {
         BYTE = 0,
         WORD = 1,
+
+        // Names the tools use: each restates a member above and shares its value.
+        _8B = BYTE,
     }
 
     /// <summary>
@@ -111,5 +119,11 @@ namespace Quaneno.USBClassLibrary.Core
         C8 = 5,
         [Description("Erase + Blank Check")]
         C9 = 3,
+        [Description("Write Data")]
+        WriteData = 16,
+
+        // Names the tools use: each restates a member above and shares its value.
+        NONE = None,
+        Erase = C2,
     }
 }

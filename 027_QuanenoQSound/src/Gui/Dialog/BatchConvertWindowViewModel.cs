@@ -718,7 +718,7 @@ namespace Quaneno.QSound.Gui.Dialog
                         var outputPath = filePath;
                         // All destination checks come before the source is read, so a bad
                         // destination never opens the source.
-                        if (Target != TargetFolder.SameFiles)
+                        if (Target != TargetFolder.Original)
                         {
                             if (!Directory.Exists(OtherFolder))
                             {

@@ -2,6 +2,7 @@ using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.Util;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 
@@ -39,7 +40,7 @@ namespace Quaneno.Bin.Html.OptionFields.Spi
                 // No enabled timbre gives "N/A" on GTA chips and no result otherwise.
                 if (timbres.Count == 0)
                 {
-                    if (binfile.GetChip().ChipSeries == ChipModel_SpiFlash.GTA)
+                    if (ChipModel_SpiFlash.GTA.Contains(binfile.GetChip().ChipSeries))
                     {
                         return new ChangeTextResult("N/A", option);
                     }

@@ -30,6 +30,6 @@ namespace Quaneno.Bin.UpdateableResource.Data.Section
 
         public ReserveOptionType ReserveOptionType { get; set; }
 
-        public bool IsReserve => ReserveOptionType != ReserveOptionType.Disable;
+        public bool IsReserve => ReserveOptionType != ReserveOptionType.Unknow;
     }
 }

@@ -27,7 +27,7 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
         #region IFile 成員
 
         private const string ProjectName = "UpdateableResource";
-        public VersionData Version => new VersionData() { Name = ProjectName, Version = new Version(2, 5, 0, 0) };
+        public VersionData Version => new VersionData() { Name = ProjectName, Version = new System.Version(2, 5, 0, 0) };
 
         public IFileResult Read(string filePath, object parameter = null)
         {
@@ -655,7 +655,7 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
             }
             build = build < 0 ? 0 : build;
             revision = revision < 0 ? 0 : revision;
-            Version projectVersion = new Version(major, minor, build, revision);
+            System.Version projectVersion = new System.Version(major, minor, build, revision);
 
             return new VersionData()
             {
@@ -887,7 +887,7 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
 
                 bool isSuccess = int.TryParse(GetReadElementValue(optionElement, "MatrixRotate", "Option"), out var matrixRotate);
                 // Only 90, 180 and 270 map to a rotation. Any other number, or an unparsable
-                // value, becomes ANGLE_0.
+                // value, becomes Zero.
                 MatrixRotate matrixRotateValue = MatrixRotateConvert(isSuccess ? matrixRotate : 0);
 
 
@@ -910,21 +910,21 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
 
         private int MatrixRotateConvert(MatrixRotate type) => (type) switch
         {
-            MatrixRotate.ANGLE_90 => 90,
-            MatrixRotate.ANGLE_180 => 180,
-            MatrixRotate.ANGLE_270 => 270,
+            MatrixRotate.Ninety => 90,
+            MatrixRotate.One_Hundred_Eighty => 180,
+            MatrixRotate.Two_Hundred_Seventy => 270,
             _ => 0,
         };
         /// <summary>
         /// This is the inverse of the int overload above. Values outside 90/180/270 fold to
-        /// ANGLE_0, so a rotation such as 45 degrees does not survive a round trip.
+        /// Zero, so a rotation such as 45 degrees does not survive a round trip.
         /// </summary>
         private MatrixRotate MatrixRotateConvert(int value) => (value) switch
         {
-            90 => MatrixRotate.ANGLE_90,
-            180 => MatrixRotate.ANGLE_180,
-            270 => MatrixRotate.ANGLE_270,
-            _ => MatrixRotate.ANGLE_0,
+            90 => MatrixRotate.Ninety,
+            180 => MatrixRotate.One_Hundred_Eighty,
+            270 => MatrixRotate.Two_Hundred_Seventy,
+            _ => MatrixRotate.Zero,
         };
 
         private List<int> ReadLedDataList(XElement optionElement)
@@ -1643,7 +1643,7 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
         private XElement FileVersionElement(VersionData versionData)
         {
             string projectName = versionData.Name;
-            Version projectVersion = versionData.Version;
+            System.Version projectVersion = versionData.Version;
             return new XElement("FormatVersion",
                new XAttribute("Name", projectName ?? ""),
                 new XAttribute("Major", projectVersion.Major),
@@ -1664,7 +1664,7 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
                 return null;
             }
             string projectName = versionData.Name;
-            Version projectVersion = versionData.Version;
+            System.Version projectVersion = versionData.Version;
             return new XElement("ToolInformation",
                new XAttribute("Name", projectName ?? ""),
                 new XAttribute("Major", projectVersion.Major),

@@ -6,11 +6,13 @@ namespace Quaneno.Core
 {
     /// <summary>
     /// Base for Quaneno writers. Construction immediately writes a RIFF header of form "MIVIRIA" with
-    /// a 0 size placeholder, followed by the "nfmt" info chunk.
+    /// a 0 size placeholder, followed by the "nfmt" info chunk; Dispose fills in the size.
     /// </summary>
     public abstract class QuanenoRiffFileWriter : IDisposable
     {
         private readonly RiffFileWriter writer;
+
+        private bool disposed;
 
         protected QuanenoRiffFileWriter(Stream outStream)
             : this(outStream, new QuanenoRiffFileInfo())
@@ -42,8 +44,16 @@ namespace Quaneno.Core
 
         public virtual void Dispose()
         {
-            if (writer != null)
+            if (writer != null && !disposed)
             {
+                disposed = true;
+                // The RIFF size counts what follows the size field: the form type and the chunks.
+                if (writer.BaseStream.CanSeek && writer.BaseStream.CanWrite)
+                {
+                    writer.Position = 4;
+                    writer.WriteValue32(writer.Length - RiffFileManager.CHUNK_HEADER_SIZE);
+                    writer.Position = writer.Length;
+                }
                 writer.Close();
             }
         }

@@ -1,5 +1,6 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
 {

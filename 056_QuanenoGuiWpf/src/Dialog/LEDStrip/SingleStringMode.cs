@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
 {

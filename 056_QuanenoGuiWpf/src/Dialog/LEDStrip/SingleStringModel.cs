@@ -3,6 +3,7 @@ using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
 {

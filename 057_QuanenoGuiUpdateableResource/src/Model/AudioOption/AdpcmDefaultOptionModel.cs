@@ -1,5 +1,6 @@
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model.AudioOption
 {
@@ -10,11 +11,11 @@ namespace Quaneno.Gui.UpdateableResource.Model.AudioOption
     public class AdpcmDefaultOptionModel : ObservableObject, IAlgorithmDefaultOption
     {
         /// <summary>
-        /// The defaults are noise filter on, the Around optimizer and the 10 ms factor.
+        /// The defaults are noise filter on, the +0 (Positive0) optimizer and factor 10.
         /// </summary>
         private bool _isNoiseFilter = true;
-        private OptimizerType _optimizer = OptimizerType.Around;
-        private FactorType _factor = FactorType.Factor10Ms;
+        private OptimizerType _optimizer = OptimizerType.Positive0;
+        private FactorType _factor = FactorType.F10;
         /// <summary>
         /// Left at the enum's zero value until set.
         /// </summary>

@@ -1,5 +1,6 @@
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model.AudioOption
 {
@@ -9,14 +10,14 @@ namespace Quaneno.Gui.UpdateableResource.Model.AudioOption
     public class CelpDefaultOptionModel : ObservableObject, IAlgorithmDefaultOption
     {
         /// <summary>
-        /// Noise filter is on and the Around optimizer is used by default.
+        /// Noise filter is on and the +0 (Positive0) optimizer is used by default.
         /// </summary>
         private bool _isNoiseFilter = true;
-        private OptimizerType _optimizer = OptimizerType.Around;
+        private OptimizerType _optimizer = OptimizerType.Positive0;
         private bool _isAlignment;
         private int _padding;
 
-        public AlgorithmType Algorithm => AlgorithmType.Celp;
+        public AlgorithmType Algorithm => AlgorithmType.CELP;
 
         public bool IsNoiseFilter 
         {

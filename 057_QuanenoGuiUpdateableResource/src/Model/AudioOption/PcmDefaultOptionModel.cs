@@ -1,23 +1,24 @@
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model.AudioOption
 {
     /// <summary>
-    /// Default encode settings for PcmQt, with its algorithm fixed; loop is off by default.
+    /// Default encode settings for PCM, with its algorithm fixed; loop is off by default.
     /// </summary>
     public class PcmDefaultOptionModel : ObservableObject, IAlgorithmDefaultOption
     {
         /// <summary>
-        /// Noise filter is on and the Around optimizer is used by default.
+        /// Noise filter is on and the +0 (Positive0) optimizer is used by default.
         /// </summary>
         private bool _isNoiseFilter = true;
-        private OptimizerType _optimizer = OptimizerType.Around;
+        private OptimizerType _optimizer = OptimizerType.Positive0;
         private bool _loop;
         private bool _isAlignment;
         private int _padding;
 
-        public AlgorithmType Algorithm => AlgorithmType.PcmQt;
+        public AlgorithmType Algorithm => AlgorithmType.PCM;
 
         public bool IsNoiseFilter
         {

@@ -1,23 +1,24 @@
 using Quaneno.Bin.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model.AudioOption;
 
 /// <summary>
 /// Default option set for the subband algorithm; each setter raises change notification
-/// unconditionally, even when the value is unchanged. Initial defaults: noise filter on, manual
-/// optimizer, 4000 bandwidth member, factor 10 member.
+/// unconditionally, even when the value is unchanged. Initial defaults: noise filter on, +0
+/// optimizer, 4.0 kHz bandwidth, factor 10.
 /// </summary>
 public class SubbandDefaultOptionModel : ObservableObject, IAlgorithmDefaultOption
 {
 
     private bool _isNoiseFilter = true;
 
-    private OptimizerType _optimizer = OptimizerType.Manual;
+    private OptimizerType _optimizer = OptimizerType.Positive0;
 
-    private BandwidthType _bandwidth = BandwidthType._4000;
+    private BandwidthType _bandwidth = BandwidthType.K4000;
 
-    private FactorType _factor = FactorType._10;
+    private FactorType _factor = FactorType.F10;
 
     /// <summary>
     /// Left at the enum's zero value, like the other unset fields here.

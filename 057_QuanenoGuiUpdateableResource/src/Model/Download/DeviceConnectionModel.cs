@@ -1,6 +1,7 @@
 using Quaneno.Gui.UpdateableResource.Enum;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.IO.Ports;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.UpdateableResource.Model.Download
 {

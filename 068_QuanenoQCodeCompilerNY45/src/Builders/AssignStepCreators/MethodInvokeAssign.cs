@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.QCode.Compiler.Builders.Util;
 
 // ReSharper disable once CheckNamespace
 namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators

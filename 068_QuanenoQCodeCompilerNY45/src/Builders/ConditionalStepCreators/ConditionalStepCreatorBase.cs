@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.SpecificType;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Expression;
-using Quaneno.QCode.Syntax.Expressions;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.NumberTokens;
 using Quaneno.QCode.Compiler.Builders;
 namespace Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators
 {

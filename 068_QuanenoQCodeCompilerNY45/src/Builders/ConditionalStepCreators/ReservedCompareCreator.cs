@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Builders.Util;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Builders.Util;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;

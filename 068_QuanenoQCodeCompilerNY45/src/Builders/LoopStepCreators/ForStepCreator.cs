@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
-using Quaneno.QCode.Compiler.NY45.Model.Symbols;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.QCode.Compiler.CodeGen.Impls;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Services;

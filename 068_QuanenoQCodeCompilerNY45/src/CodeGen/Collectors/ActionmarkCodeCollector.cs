@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.Nodes;
-using Quaneno.QCode.Util;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler;

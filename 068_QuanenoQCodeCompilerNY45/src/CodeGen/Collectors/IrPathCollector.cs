@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY45.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;

@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
         /// This runs as an iterator, so config and options are read when the caller enumerates, not
         /// when it calls. Each name is yielded at most once per enumeration.
         /// </summary>
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetDefintions()
+        private IEnumerable<INyasmDefinition> GetDefintions()
         {
             // && binds tighter than ||, so hasStopV alone is enough to enter, but hasBreakFG only
             // counts when the foreground uses some play form. Once inside, the BG1 and BG2
@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
             }
         }
 
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetWaitDnDefinitions()
+        private IEnumerable<INyasmDefinition> GetWaitDnDefinitions()
         {
             // The shared WaitDN routine is pulled in by any channel form, including the
             // all-channel one, ahead of the per-channel routines.
@@ -99,7 +99,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 yield return new NyasmDefinition { Name = "ALL_WaitDN_Function" };
         }
 
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetWaitMnDefinitions()
+        private IEnumerable<INyasmDefinition> GetWaitMnDefinitions()
         {
             if (config.hasFgWaitMN || config.hasBg1WaitMN || config.hasBg2WaitMN)
                 yield return new NyasmDefinition { Name = "WaitMN_Function" };
@@ -111,7 +111,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 yield return new NyasmDefinition { Name = "BG2_WaitMN_Function" };
         }
 
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetWaitTnDefinitions()
+        private IEnumerable<INyasmDefinition> GetWaitTnDefinitions()
         {
             if (config.hasFgWaitTN || config.hasBg1WaitTN || config.hasBg2WaitTN)
                 yield return new NyasmDefinition { Name = "WaitTn_Function" };
@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 yield return new NyasmDefinition { Name = "BG2_WaitTN_Function" };
         }
 
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetWaitVnDefinitions()
+        private IEnumerable<INyasmDefinition> GetWaitVnDefinitions()
         {
             // Unlike WaitDN, the shared WaitVN routine ignores hasAllWaitVN, so a script using
             // only the all-channel form gets ALL_WaitVN_Function without WaitVN_Function.
@@ -141,7 +141,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 yield return new NyasmDefinition { Name = "ALL_WaitVN_Function" };
         }
 
-        IEnumerable<INyasmDefinition> INyasmDefinitionProvider.GetPauseResumeDefinitions()
+        private IEnumerable<INyasmDefinition> GetPauseResumeDefinitions()
         {
             // One routine serves both pause and resume, so either flag alone includes it.
             if (config.hasPauseDown || config.hasResumeUp)

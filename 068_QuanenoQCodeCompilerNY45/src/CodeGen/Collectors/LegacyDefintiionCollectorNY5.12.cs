@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
         internal IServiceProvider provider;
         IProgramConfig config;
 
-        public IEnumerable<INyasmDefinition> Definitions
+        public IEnumerable<INyasmDefinition> PlayMDefinitions
         {
             // Evaluated lazily, so the flags are read each time the sequence is enumerated, not
             // when the property is read.

@@ -1,16 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY45.CodeGen.Collectors.Fragments.LED;
-using Quaneno.QCode.Compiler.NY45.CodeGen.Collectors.Fragments.P35;
-using Quaneno.QCode.Compiler.NY45.Models.LedPigment;
-using Quaneno.QCode.Compiler.NY45.Models.P35;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Services.Definitions;
-using Quaneno.QCode.Compiler.Services;
-using Quaneno.Resources.Templates;
-using Quaneno.QCode.Resources;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.InputSource;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.Action.Entity;
 using Quaneno.Core;
-using Quaneno.Core.Extensions;
-using Quaneno.Core.Numerics;
 using Quaneno.Md2FileConverter;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
@@ -83,7 +80,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors {
             }
         }
 
-        private INyasmDefinition collectMatrixDebounce(IOptionService options, INY45IoInfo io) {
+        private INyasmDefinition collectMatrixDebounceTime(IOptionService options, INY45IoInfo io) {
             var debounceTime = options.Debounce;
             // NY4 chips and programs without matrix pins keep the configured debounce unchanged.
             if (options.ChipGroup != ChipGroup.NY4Group && io.MatrixPins.Any()) {

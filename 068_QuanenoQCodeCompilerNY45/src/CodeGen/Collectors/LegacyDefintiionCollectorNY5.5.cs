@@ -1,8 +1,6 @@
 using System.Collections.Generic;
+using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Instructions;
-using Quaneno.QCode.Compiler.Core;
-using Quaneno.QCode.Compiler.Extensions;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
@@ -37,8 +35,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
         {
             var s = string.Format("System Clock = {0}MHz", options.Clock);
             int clockDefValue = 1;
-            // Only Freq_2000000 maps to 2; every other clock setting yields 1.
-            if (options.Clock == ClockFrequencyType.Freq_2000000)
+            // Only the 2 MHz clock maps to 2; every other clock setting yields 1.
+            if (options.Clock == SystemClock.CLOCK_2MHZ)
                 clockDefValue = 2;
 
             yield return new NyasmDefinition { Name = "CLOCK", Value = clockDefValue.AsExpression(), Comment = s };
@@ -50,7 +48,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
             if ((config.hasFgPlayV || config.hasBg1PlayV || config.hasBg2PlayV ||
                     config.hasFgPlayVS || config.hasBg1PlayVS || config.hasBg2PlayVS ||
                     config.hasFgSingleNote || config.hasBg1SingleNote || config.hasBg2SingleNote ||
-                config.hasStopBG1 || config.hasStopBG2) && options.ChipGroup != ChipType.SN76489)
+                config.hasStopBG1 || config.hasStopBG2) && options.ChipGroup != ChipGroup.NY4)
                 yield return new NyasmDefinition { Name = "STOP4CH_Function" };
         }
 
@@ -103,10 +101,10 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 yield return new NyasmDefinition { Name = "StopBG_Function" };
             // && binds tighter than ||, so hasStopBG adds StopBG1 only on SN76489, while
             // hasStopBG1 or hasBg1Delay add it on any chip.
-            if (config.hasStopBG1 || config.hasBg1Delay || config.hasStopBG && options.ChipGroup == ChipType.SN76489)
+            if (config.hasStopBG1 || config.hasBg1Delay || config.hasStopBG && options.ChipGroup == ChipGroup.NY4)
                 yield return new NyasmDefinition { Name = "StopBG1_Function" };
             // Same precedence as StopBG1: hasStopBG adds this only on SN76489.
-            if (config.hasStopBG2 || config.hasBg2Delay || config.hasStopBG && options.ChipGroup == ChipType.SN76489)
+            if (config.hasStopBG2 || config.hasBg2Delay || config.hasStopBG && options.ChipGroup == ChipGroup.NY4)
                 yield return new NyasmDefinition { Name = "StopBG2_Function" };
         }
     }

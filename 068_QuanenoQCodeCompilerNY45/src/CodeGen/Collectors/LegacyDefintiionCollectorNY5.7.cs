@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.CodeGen.Bin;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.Model.ActionSymbols;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Symbols;
-using Quaneno.QCode.Symbols.Mapping;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors {
     partial class LegacyDefintiionCollectorNY5 : INyasmDefinitionProvider, INyasmContentProvider {

@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
     /// Every method is an iterator, so no flag or option is read until the caller enumerates the
     /// result. Enumerating twice evaluates the conditions twice.
     /// </summary>
-    class LegacyDefintiionCollectorNY5 : INyasmDefinitionProvider, INyasmContentProvider
+    partial class LegacyDefintiionCollectorNY5 : INyasmDefinitionProvider, INyasmContentProvider
     {
 
 

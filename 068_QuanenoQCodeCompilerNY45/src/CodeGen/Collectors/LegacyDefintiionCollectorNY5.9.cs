@@ -1,15 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Interfaces.Actions;
-using Quaneno.QCode.Compiler.Interfaces.Commands;
-using Quaneno.QCode.Compiler.Interfaces.General;
-using Quaneno.QCode.Compiler.Interfaces.Local;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.DataModel.Global;
-using CmdConst = Quaneno.QCode.Compiler.DataModel.Command.CommandConstants;
-using DtaConst = Quaneno.QCode.Compiler.DataModel.Data.DataConstants;
-using GloState = Quaneno.QCode.Compiler.Enumerations.SceneStateValues;
-using LocState = Quaneno.QCode.Compiler.Enumerations.LocalSubsceneValues;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

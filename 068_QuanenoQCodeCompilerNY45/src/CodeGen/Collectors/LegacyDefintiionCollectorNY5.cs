@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Quaneno.QCode.Common.Resources.File_Definitions;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Common;
-using Quaneno.QCode.Model;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY45.CodeGenAsm;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 

@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.FileModel;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Util;

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Services;
 using System;
 using System.Collections.Generic;
 

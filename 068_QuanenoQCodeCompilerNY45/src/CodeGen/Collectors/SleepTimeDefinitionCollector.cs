@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Collectors;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

@@ -6,7 +6,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Collectors;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;

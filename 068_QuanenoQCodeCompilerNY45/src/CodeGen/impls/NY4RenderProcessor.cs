@@ -7,15 +7,10 @@ using Quaneno.QCode;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.CodeGen.Collectors;
-using Quaneno.QCode.Compiler.NY45.CodeGen.impls.nyasm;
-using Quaneno.QCode.Compiler.NY45.CodeGen.impls.nyasm.IO;
-using Quaneno.QCode.Compiler.NY45.KnownActions;
-using Quaneno.QCode.Compiler.NY45.KnownQios;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Services;
-using OptionId = Quaneno.QCode.Compiler.Model.OptionId;
+using OptionId = Quaneno.QCode.Compiler.OptionId;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 {

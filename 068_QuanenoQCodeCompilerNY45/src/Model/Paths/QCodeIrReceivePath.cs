@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Core.Calculator;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Paths
 {

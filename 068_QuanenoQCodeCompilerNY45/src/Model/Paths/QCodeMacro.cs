@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.NY45.Impl.QCodeMacro;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Model;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Impl;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.States

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode;
-using Quaneno.QCode.Model;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.NY45.Model.States;
-using Quaneno.QCode.Compiler.NY45.OptionChecker;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
-using Quaneno.QCode.Compiler.NY45.IOPinMappings.Package40;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Service;
 

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
-using Quaneno.QCode.Compiler.NY45.OptionChecker;
 using System;
 using System.Collections.Generic;
 using System.Linq;

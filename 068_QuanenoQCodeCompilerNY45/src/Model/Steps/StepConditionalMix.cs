@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Resources;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler;
-using Quaneno.QCode.Compiler.Errors;
-using Quaneno.QCode.Compiler.Exceptions;
-using Quaneno.QCode.Compiler.HexGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
 

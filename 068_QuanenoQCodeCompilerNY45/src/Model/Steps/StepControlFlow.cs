@@ -187,7 +187,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                     // by CAJNE. Other chips test the register and jump with JMNZ in one step.
                     // Example: with repeat=3 the body runs 3 times, with the counter going
                     // 3→2→1→0.
-                    if (optionService.ChipFamily == Core.ChipFamily.EM78F6xxN)
+                    if (optionService.ChipFamily == Quaneno.Core.ChipFamily.EM78F6xxN)
                     {
                         rslt.
                         AddCode(new NyasmCommand(AsmCommandNY45.MVAM, reg.AsExpression())).
@@ -283,7 +283,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         public override INyasmCode codegen(IServiceProvider provider)
         {
             var optionService = provider.GetService<IOptionService>();
-            if (optionService.ChipGroup == Model.Options.ChipGroup.NY5AA)
+            if (optionService.ChipGroup == ChipGroup.NY5AA)
             {
                 return new NyasmCommand("Rx_ON");
             }
@@ -338,7 +338,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         public override INyasmCode codegen(IServiceProvider provider)
         {
             var optionService = provider.GetService<IOptionService>();
-            if (optionService.ChipGroup == Model.Options.ChipGroup.NY5AA)
+            if (optionService.ChipGroup == ChipGroup.NY5AA)
             {
                 return new NyasmCommand("Rx_OFF");
             }
@@ -492,7 +492,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             // Byte.
             if (ops.Any(o => o.Type == SymbolType.Byte))
             {
-                if (optionService.ChipGroup == Model.Options.ChipGroup.NY5AA)
+                if (optionService.ChipGroup == ChipGroup.NY5AA)
                 {
                     return codegenDataNY5AA(provider);
                 }
@@ -503,7 +503,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             }
             else
             {
-                if (optionService.ChipGroup == Model.Options.ChipGroup.NY5AA)
+                if (optionService.ChipGroup == ChipGroup.NY5AA)
                 {
                     return codegenNY5AA(provider);
                 }
@@ -581,7 +581,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             while(args.Count != 8)
             {
                 args.Insert(0, 0.AsExpression());
-                args.Insert(0, optionService.ChipFamily == Core.ChipFamily.EM78F6xxN ? 2.AsExpression() : 4.AsExpression());
+                args.Insert(0, optionService.ChipFamily == Quaneno.Core.ChipFamily.EM78F6xxN ? 2.AsExpression() : 4.AsExpression());
             }
             return new NyasmCommand("M_QCI_TxByVar", args);
         }

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler;
-using Quaneno.QCode.Compiler.Errors;
-using Quaneno.QCode.Compiler.Exceptions;
-using Quaneno.QCode.Compiler.HexGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Interfaces;
 
-using Quaneno.QCode.Compiler.BuiltIn;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps

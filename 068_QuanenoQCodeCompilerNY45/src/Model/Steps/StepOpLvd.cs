@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler;
-using Quaneno.QCode.Compiler.Errors;
-using Quaneno.QCode.Compiler.Exceptions;
-using Quaneno.QCode.Compiler.HexGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.BuiltIn;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

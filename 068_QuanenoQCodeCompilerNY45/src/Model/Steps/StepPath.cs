@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.Bin.Html.Renderers;
 using Quaneno.Bin.Html;
 using Quaneno.Core;
 using Quaneno.Md2FileConverter;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.Resource;
-using Quaneno.QCode.Compiler.NY45.Validators;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Atoms;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.Validators;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
-using Quaneno.QCode.Compiler.NY45.Resource;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 

@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             base.collectInformation(provider);
         }
 
-        public override void validate(Quaneno.QCode.Compiler.Model.IErrorCollect  ec, System.IServiceProvider provider)
+        public override void validate(Quaneno.QCode.Compiler.IErrorCollect  ec, System.IServiceProvider provider)
         {
             base.validate(ec, provider);
         }

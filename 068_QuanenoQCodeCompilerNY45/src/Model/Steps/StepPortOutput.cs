@@ -7,9 +7,7 @@ using System.IO;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.OptionChecker;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
-using Quaneno.QCode.Compiler.NY45.IOPinMappings.Package40;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -1,4 +1,3 @@
-using Quaneno.Core.Resources;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;

@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.Utility;
 using Quaneno.QCode.Compiler.Validators;
 using System;
 using System.Collections.Generic;

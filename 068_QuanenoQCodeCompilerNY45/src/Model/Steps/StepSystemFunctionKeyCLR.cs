@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.Constants;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
     /// <summary>
@@ -29,7 +28,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
         /// <summary>
         /// Not allowed in subroutines or interrupt routines.
         /// </summary>
-        protected override IEnumerable<Quaneno.QCode.Compiler.Constants.PathType> ForbiddenPaths {
+        protected override IEnumerable<Quaneno.QCode.Compiler.PathType> ForbiddenPaths {
             get {
                 return new PathType[] { PathType.Subroutine, PathType.InterruptRoutine };
             }

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Constants;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.Core;
 
@@ -110,7 +109,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
         /// <summary>
         /// Not allowed in subroutines or interrupt routines.
         /// </summary>
-        protected override IEnumerable<Quaneno.QCode.Compiler.Constants.PathType> ForbiddenPaths {
+        protected override IEnumerable<Quaneno.QCode.Compiler.PathType> ForbiddenPaths {
             get {
                 return new PathType[] { PathType.Subroutine, PathType.InterruptRoutine };
             }

@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             if (InInterrupt)
                 ec.Add(Location, QCodeErrorId.ErrorApiInInterrupt, "PauseT");
 
-            if (os.ChipGroup != Quaneno.Core.ChipGroup.C_2048by1536_20MHz)
+            if (os.ChipGroup != ChipGroup.C_2048by1536_20MHz)
                 ec.Add(Location, QCodeErrorId.ErrorPauseResumeTNot2048By1536By20MHz);
         }
 

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Constants;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps {

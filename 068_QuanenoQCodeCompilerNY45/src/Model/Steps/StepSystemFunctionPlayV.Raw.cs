@@ -7,12 +7,10 @@ using System.Text.RegularExpressions;
 using Quaneno.Action;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Interface.Model.Expressions;
 using Quaneno.QCode.Compiler.Interfaces;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.Services.Impl;
 using Quaneno.QCode.Compiler.Util;
 
 

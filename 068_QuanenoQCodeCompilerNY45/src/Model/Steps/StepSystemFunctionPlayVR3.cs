@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.BinData;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;

@@ -4,10 +4,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands.Supported;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions.AsmeExpressions;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
@@ -28,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         /// </summary>
         public override void validate(IErrorCollect ec, System.IServiceProvider provider)
         {
-            if (provider.GetService<IOptionService>().ChipFamily == Core.ChipFamily.NY1S)
+            if (provider.GetService<IOptionService>().ChipFamily == Quaneno.Core.ChipFamily.NY1S)
             {
                 ec.Add(this.Location, QCodeErrorId.ActionNotSupportedForChip);
             }

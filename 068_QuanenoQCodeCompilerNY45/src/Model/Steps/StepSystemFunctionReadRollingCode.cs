@@ -1,19 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.CodeGen.Asm.CommandDefinition;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands.Supported;
-using Quaneno.QCode.Compiler.Model.AsmCode;
-using Quaneno.QCode.Compiler.Model.AssemblerDirectives;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions.AsmeExpressions;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.CodeGen.NY4x;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;
@@ -144,7 +143,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         /// Arguments are emitted highest operand first (op3 down to op0). Unused slots are padded
         /// at the front, so the given operands always sit at the end of the list.
         /// </summary>
-        public override CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
         {
             // NY5AA Series have another API for IR RX
             if (provider.GetService<IOptionService>().ChipGroup == ChipGroup.NY5AA)
@@ -179,7 +178,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("M_QCI_ReadRx", values);
         }
 
-        private CodeGen.Nyasm.INyasmCode codegenNY5AA(IServiceProvider provider)
+        private Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegenNY5AA(IServiceProvider provider)
         {
             List<INyasmExpression> values = new List<INyasmExpression>();
             if (op3 != null)

@@ -5,10 +5,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands.Supported;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions.AsmeExpressions;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
@@ -69,7 +65,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             var mdbSvc = provider.GetService<IMdbService>();
             var toneSvc = provider.GetService<IToneFileService>();
 
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY1S)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY1S)
             {
                 ec.Add(this.Location, QCodeErrorId.ActionNotSupportedForChip);
             }
@@ -96,7 +92,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
             // A single note is only accepted if the program also plays through a PlayM variant
             // (NY2A) or a PlayT variant (NY1A).
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY2A && optsSvc.ChipGroup != Core.ChipGroup.NY1A)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY2A && optsSvc.ChipGroup != ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayM &&
                     !cfg.hasFgPlayMR &&
@@ -112,7 +108,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                     return;
                 }
             }
-            else if (optsSvc.ChipGroup == Core.ChipGroup.NY1A)
+            else if (optsSvc.ChipGroup == ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayT &&
                     !cfg.hasFgPlayTR &&

@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions.AsmeExpressions;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Model.AsmCode;
-using Quaneno.QCode.Compiler.Model.AssemblerDirectives;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands.Supported;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
@@ -74,7 +68,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
             // NY1S is rejected, but the checks below still run, so more than one error can be
             // reported.
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY1S)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY1S)
             {
                 ec.Add(this.Location, QCodeErrorId.ActionNotSupportedForChip);
             }
@@ -101,7 +95,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
             // NY2A chips outside group NY1A need some PlayM variant in any context. NY1A needs
             // some PlayT variant.
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY2A && optsSvc.ChipGroup != Core.ChipGroup.NY1A)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY2A && optsSvc.ChipGroup != ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayM &&
                     !cfg.hasFgPlayMR &&
@@ -117,7 +111,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                     return;
                 }
             }
-            else if (optsSvc.ChipGroup == Core.ChipGroup.NY1A)
+            else if (optsSvc.ChipGroup == ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayT &&
                     !cfg.hasFgPlayTR &&

@@ -5,14 +5,8 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Model.AsmCode;
-using Quaneno.QCode.Compiler.Model.AssemblerDirectives;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands.Supported;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Commands;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions.AsmeExpressions;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.NY45.AsmRelated.Expressions;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
@@ -73,7 +67,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             var mdbSvc = provider.GetService<IMdbService>();
             var toneSvc = provider.GetService<IToneFileService>();
 
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY1S)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY1S)
             {
                 ec.Add(this.Location, QCodeErrorId.ActionNotSupportedForChip);
             }
@@ -100,7 +94,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             }
 
             // Requires some PlayM variant on NY2A outside NY1A, or some PlayT variant on NY1A.
-            if (optsSvc.ChipFamily == Core.ChipFamily.NY2A && optsSvc.ChipGroup != Core.ChipGroup.NY1A)
+            if (optsSvc.ChipFamily == Quaneno.Core.ChipFamily.NY2A && optsSvc.ChipGroup != ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayM &&
                     !cfg.hasFgPlayMR &&
@@ -116,7 +110,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                     return;
                 }
             }
-            else if (optsSvc.ChipGroup == Core.ChipGroup.NY1A)
+            else if (optsSvc.ChipGroup == ChipGroup.NY1A)
             {
                 if (!cfg.hasFgPlayT &&
                     !cfg.hasFgPlayTR &&

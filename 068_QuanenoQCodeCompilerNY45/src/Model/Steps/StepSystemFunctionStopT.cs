@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             // NY21 is rejected even if its chip group matches; the thread operand is checked only
             // when the chip passes.
             if (os.ChipFamily == Quaneno.Core.ChipFamily.NY21 ||
-                os.ChipGroup != Quaneno.Core.ChipGroup.C_2048by1536_20MHz)
+                os.ChipGroup != ChipGroup.C_2048by1536_20MHz)
             {
                 ec.Add(Location, QCodeErrorId.ErrorPauseResumeTNot2048By1536By20MHz);
             }

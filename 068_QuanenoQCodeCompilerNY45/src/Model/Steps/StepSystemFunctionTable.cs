@@ -4,9 +4,7 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Errors;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.Localization;
 using Quaneno.QCode.Compiler;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.QCode.Compiler.AudioExtension;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.Flows;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
@@ -31,7 +29,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             // The chip condition is the reverse of the pause/resume steps: NY21 and the 2048x1536
             // 20MHz group are rejected here.
             if (os.ChipFamily == Quaneno.Core.ChipFamily.NY21 ||
-                os.ChipGroup == Quaneno.Core.ChipGroup.C_2048by1536_20MHz)
+                os.ChipGroup == ChipGroup.C_2048by1536_20MHz)
             {
                 ec.Add(Location, QCodeErrorId.ErrorPauseResumeTNot2048By1536By20MHz);
             }
@@ -51,14 +49,14 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("Tempo_Dec");
         }
 
-        protected override IEnumerable<Quaneno.QCode.Compiler.Model.Paths.PathType> ForbiddenPaths
+        protected override IEnumerable<Quaneno.QCode.Compiler.PathType> ForbiddenPaths
         {
             get
             {
                 return new[]
                 {
-                   Quaneno.QCode.Compiler.Model.Paths.PathType.Lock,
-					Quaneno.QCode.Compiler.Model.Paths.PathType.Quit,
+                   Quaneno.QCode.Compiler.PathType.Lock,
+					Quaneno.QCode.Compiler.PathType.Quit,
                 };
             }
         }

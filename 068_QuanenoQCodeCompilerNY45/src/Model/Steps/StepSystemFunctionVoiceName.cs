@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Expression;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;
@@ -174,8 +173,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 // These chip families do not accept an explicit channel at all, so any Channel
                 // given there is reported as e0239 and the range check is skipped.
-                if (options.ChipFamily == Core.ChipFamily.NY8500 ||
-                        options.ChipGroup == Core.ChipGroup.Alita)
+                if (options.ChipFamily == Quaneno.Core.ChipFamily.NY8500 ||
+                        options.ChipGroup == ChipGroup.Alita)
                 {
                     ec.Add(Location, QCodeErrorId.e0239);
                 }

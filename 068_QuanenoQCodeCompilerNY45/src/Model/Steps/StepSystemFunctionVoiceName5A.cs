@@ -6,10 +6,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Command;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.NY45.Services.Filters;
-using Quaneno.QCode.Compiler.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Command;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Compiler.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

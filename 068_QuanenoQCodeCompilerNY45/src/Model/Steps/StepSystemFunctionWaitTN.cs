@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.QCode.Compiler.Model.Flows;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
@@ -93,7 +92,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             var optionService = provider.GetService<IOptionService>();
 
             // WaitTN is only supported on the 2048x1536 20MHz chip group.
-            if (optionService.ChipGroup != Quaneno.Core.ChipGroup.C_2048by1536_20MHz)
+            if (optionService.ChipGroup != ChipGroup.C_2048by1536_20MHz)
             {
                 ec.Add(Location, QCodeErrorId.ErrorWaitTN);
             }

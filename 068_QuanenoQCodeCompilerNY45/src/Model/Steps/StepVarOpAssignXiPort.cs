@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.Core;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler;
-using Quaneno.Core.Symbols;
 using Quaneno.QCode.Compiler.Service;
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

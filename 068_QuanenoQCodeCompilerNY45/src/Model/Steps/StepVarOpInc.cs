@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Symbols;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
@@ -7,7 +6,7 @@ using Quaneno.QCode.Compiler.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Op = Quaneno.QCode.Compiler.Model.Steps.Operand;
+using Op = Quaneno.QCode.Compiler.Operand;
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
     /// <summary>

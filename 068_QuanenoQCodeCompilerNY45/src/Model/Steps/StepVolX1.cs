@@ -1,8 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.Expands;
 using Quaneno.QCode.Compiler.NY45.Services;
-using Quaneno.QCode.Errors;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler;
 

@@ -1,4 +1,3 @@
-using Quaneno.Core.Resources;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;

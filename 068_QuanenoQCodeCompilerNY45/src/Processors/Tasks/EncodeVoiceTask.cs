@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Quaneno.QCode.Compiler.Processors.Design;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.NY45.Model;

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Service;

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.Service;
 

@@ -5,8 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules;
-using Quaneno.QCode.Interfaces.Services;
-using Quaneno.QCode.QCode45.Services;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators

@@ -1,4 +1,3 @@
-using Quaneno.Action.Utils;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
 

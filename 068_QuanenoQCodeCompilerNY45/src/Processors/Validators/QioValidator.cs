@@ -2,7 +2,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.Validator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +42,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 
             // Tracks the pins seen so far. A repeated pin is reported once for each repeat, and
             // only its first use gets the pin checks.
-            Dictionary<PinName, Quaneno.Core.ITextLocation> pins = new Dictionary<PinName, Core.ITextLocation>();
+            Dictionary<PinName, Quaneno.Core.ITextLocation> pins = new Dictionary<PinName, Quaneno.Core.ITextLocation>();
             if (!setting.Mappings.Any())
             {
                 ec.Add(setting.Name.Location, QCodeErrorId.QioMappingIsEmpty);

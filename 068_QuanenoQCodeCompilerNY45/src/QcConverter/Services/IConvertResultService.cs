@@ -1,7 +1,6 @@
 using System;
 
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Voice;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter.Services
 {

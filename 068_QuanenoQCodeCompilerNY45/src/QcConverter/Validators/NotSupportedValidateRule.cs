@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     /// </summary>
     class NotSupportedValidateRule : IQcConvertValidateRule
     {
-        public void Validate(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, IServiceProvider provider)
+        public void Validate(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, IServiceProvider provider)
         {
             // Sections are checked first, then one walk over the program covers paths and steps
             // together.

@@ -13,11 +13,11 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     /// </summary>
     class OptionValidateRule : IQcConvertValidateRule
     {
-        public void Validate(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, System.IServiceProvider provider)
+        public void Validate(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, System.IServiceProvider provider)
         {
             var service = provider.GetService<IOptionService>();
             var setting = provider.GetService<IOptionTransformSetting>();
-            foreach (var id in Enum.GetValues(typeof(Syntax.OptionId)).OfType<Syntax.OptionId>())
+            foreach (var id in Enum.GetValues(typeof(Quaneno.QCode.Compiler.OptionId)).OfType<Quaneno.QCode.Compiler.OptionId>())
             {
                 if (service.IsOptionSet(id))
                 {

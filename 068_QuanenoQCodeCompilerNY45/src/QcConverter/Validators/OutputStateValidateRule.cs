@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     /// </summary>
     class OutputStateValidateRule : IQcConvertValidateRule
     {
-        public void Validate(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, System.IServiceProvider provider)
+        public void Validate(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, System.IServiceProvider provider)
         {
             validateOutputState(ec, provider);
             validatePortOutput(ec, provider);

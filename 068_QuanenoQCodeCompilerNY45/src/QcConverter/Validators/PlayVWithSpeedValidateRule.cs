@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     /// </summary>
     class PlayVWithSpeedValidateRule : IQcConvertValidateRule
     {
-        public void Validate(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, System.IServiceProvider provider)
+        public void Validate(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, System.IServiceProvider provider)
         {
             var walker = new MyWalker();
             walker.Handler = o =>

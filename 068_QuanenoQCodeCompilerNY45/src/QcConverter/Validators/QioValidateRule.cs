@@ -13,14 +13,14 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     /// </summary>
     class QioValidateRule : IQcConvertValidateRule
     {
-        public void Validate(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, System.IServiceProvider provider)
+        public void Validate(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, System.IServiceProvider provider)
         {
             checkChannel(ec, targetBody, provider);
             checkPinUsage(ec, provider);
 
         }
 
-        private void checkChannel(IQcConvertMessageCollector ec, Core.IMaskRom targetBody, IServiceProvider provider)
+        private void checkChannel(IQcConvertMessageCollector ec, Quaneno.Core.IMaskRom targetBody, IServiceProvider provider)
         {
             var config = provider.GetService<IProgramConfig>();
             if (!config.hasQio)
@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
             }
 
             // Targets that support a second voice channel output need no message.
-            if (targetBody.Supports(Core.HardwareFunction.SecondVoiceChannelOutput))
+            if (targetBody.Supports(Quaneno.Core.HardwareFunction.SecondVoiceChannelOutput))
             {
                 return;
             }

@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     using Quaneno.QCode.Compiler.NY45.QcConverter;
     using Quaneno.QCode.Compiler.NY45.Services;
     using Quaneno.QCode.Compiler.QcConverter;
-    using Quaneno.QCode.Compiler.Utils;
     using Quaneno.QCode.Syntax.Transform;
 
     /// <summary>

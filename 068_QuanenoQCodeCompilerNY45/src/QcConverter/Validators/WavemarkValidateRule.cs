@@ -5,10 +5,8 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
     using Quaneno.QCode.Compiler.NY45.Model;
     using Quaneno.QCode.Compiler.NY45.QcConverter.Services;
     using Quaneno.QCode.Compiler.NY45.Services;
-    using Quaneno.QCode.Compiler.NY45.Services.details;
     using Quaneno.QCode.Compiler.NY45.QcConverter;
     using QcConverter = Quaneno.QCode.Compiler.QcConverter;
-    using Quaneno.QCode.Compiler.Utils;
     using Quaneno.QCode.Syntax.Transform;
     using Quaneno.QCode.Compiler.NY45.Model.States;
     using Quaneno.QCode.Compiler.QcConverter;

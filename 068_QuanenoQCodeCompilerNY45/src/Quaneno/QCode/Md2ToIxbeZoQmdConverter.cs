@@ -6,7 +6,6 @@ using System.IO;
 using Quaneno.QCode;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Util;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.NY45.Model;

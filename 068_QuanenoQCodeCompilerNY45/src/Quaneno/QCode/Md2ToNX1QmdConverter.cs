@@ -8,7 +8,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Util;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.NY45.Model;
 

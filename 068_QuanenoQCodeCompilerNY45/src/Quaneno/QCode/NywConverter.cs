@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Quaneno.QCode.Util;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Resources;

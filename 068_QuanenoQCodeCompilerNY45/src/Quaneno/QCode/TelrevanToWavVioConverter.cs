@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Quaneno.IO;
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;

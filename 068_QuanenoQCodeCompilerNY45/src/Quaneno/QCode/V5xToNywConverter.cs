@@ -4,7 +4,6 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Decode;
 using Quaneno.Audio.Nyw;
 using Quaneno.Core;
-using Quaneno.IO;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;

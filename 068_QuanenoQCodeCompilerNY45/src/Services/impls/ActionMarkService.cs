@@ -4,7 +4,6 @@ using System.Linq;
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {
 	using Model.States;
-	using Runtime;
 	using Service;
 
 	class ActionMarkService : IActionMarkService

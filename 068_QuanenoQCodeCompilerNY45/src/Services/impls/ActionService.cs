@@ -7,7 +7,6 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 	using Model.States;
 	using Compiler.Model;
 	using Service;
-	using Runtime;
 	using Core;
 
 	class ActionService : IActionService

@@ -4,7 +4,6 @@ using System.Linq;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {
-	using CodeGen.Nyasm;
 	using Core;
 
 	class AsmLineNumberMapping : ILineNumberMapping

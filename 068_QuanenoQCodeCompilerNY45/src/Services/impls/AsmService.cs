@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 	using Model;
 	using Compiler.Model;
 	using Service;
-	using Runtime;
 
 	/// <summary>
 	/// This wraps the program's ASM table without copying it, so enumeration order follows that

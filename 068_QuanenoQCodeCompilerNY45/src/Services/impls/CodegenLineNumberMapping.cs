@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {
-	using CodeGen.Nyasm;
 	using Core;
 	using Service;
 

@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 	using Model;
 	using Model.Steps.Impl;
 	using Compiler.Model;
-	using Runtime;
 	using Service;
 	using Util;
 	/// <summary>

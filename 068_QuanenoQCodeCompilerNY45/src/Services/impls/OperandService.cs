@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using System.Text.RegularExpressions;
 using Quaneno.QCode;
-using Quaneno.QCode.Compiler.NY45.Services.impls.Operands;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {

@@ -7,7 +7,6 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 	using Model;
 	using Compiler.Model;
 	using Service;
-	using Runtime;
 	using PinName = QCode.PinName;
 	using Port = QCode.Port;
 	using Feet = QCode.Feet;

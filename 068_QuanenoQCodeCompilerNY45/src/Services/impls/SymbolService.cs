@@ -23,12 +23,12 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
         /// <summary>
         /// Throws KeyNotFoundException when the name is absent; check Contains first.
         /// </summary>
-        public Model.QCodeSymbol GetSymbol(string name)
+        public Quaneno.QCode.Compiler.Model.QCodeSymbol GetSymbol(string name)
         {
             return prog.Symbols[name];
         }
 
-        public IEnumerable<Model.QCodeSymbol> Items
+        public IEnumerable<Quaneno.QCode.Compiler.Model.QCodeSymbol> Items
         {
             get { return prog.Symbols.Select(o => o.Value); }
         }

@@ -23,12 +23,12 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
         /// <summary>
         /// Throws KeyNotFoundException when the name is absent; check Contains first.
         /// </summary>
-        public Model.QCodeTable GetTable(string name)
+        public Quaneno.QCode.Compiler.Model.QCodeTable GetTable(string name)
         {
             return prog.Tables[name];
         }
 
-        public IEnumerable<Model.QCodeTable> Items
+        public IEnumerable<Quaneno.QCode.Compiler.Model.QCodeTable> Items
         {
             get { return prog.Tables.Select(o => o.Value); }
         }

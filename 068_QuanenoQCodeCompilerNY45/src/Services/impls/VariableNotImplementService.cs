@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl;
-using Quaneno.QCode.Compiler.NY45.Steps;
 using Quaneno.QCode.Compiler.Service;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls

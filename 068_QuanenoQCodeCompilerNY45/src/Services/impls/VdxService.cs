@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.VDX;
-using Quaneno.QCode.Compiler.RiffData;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax.Steps;

@@ -1,5 +1,4 @@
 using System;
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators

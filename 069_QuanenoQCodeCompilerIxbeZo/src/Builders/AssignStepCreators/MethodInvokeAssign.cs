@@ -1,4 +1,3 @@
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;

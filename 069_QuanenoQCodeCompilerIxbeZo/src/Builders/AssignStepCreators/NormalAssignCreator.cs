@@ -1,7 +1,6 @@
 using System.Linq;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 

@@ -1,7 +1,5 @@
 using Quaneno.Core;
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.IxbeZo.Builders.ParamAssignCreators;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 

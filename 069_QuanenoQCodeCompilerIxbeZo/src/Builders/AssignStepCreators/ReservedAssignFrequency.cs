@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Quaneno.QCode.Model.Enums;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;

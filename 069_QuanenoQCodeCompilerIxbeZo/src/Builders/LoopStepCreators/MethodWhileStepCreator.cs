@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
 using System.Linq;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders.LoopStepCreators
 {

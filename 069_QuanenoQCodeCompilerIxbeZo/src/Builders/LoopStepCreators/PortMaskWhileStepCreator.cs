@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders.LoopStepCreators
 {

@@ -7,6 +7,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using System.Collections.Generic;
 using System.Linq;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
 {

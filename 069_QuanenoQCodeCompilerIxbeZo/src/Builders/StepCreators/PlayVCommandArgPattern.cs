@@ -8,7 +8,6 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
-using Quaneno.QCode.Syntax.Visitors;
 using System.Linq;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators

@@ -8,7 +8,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Expressions;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {

@@ -6,9 +6,7 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Model.IO;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Services.Extenders;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {

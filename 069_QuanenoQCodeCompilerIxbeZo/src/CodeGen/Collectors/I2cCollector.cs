@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Services.Extenders;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {

@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
     using IOPinMappings;
     using Services;
     using System.Linq;
-    using Quaneno.QCode.Compiler.Services;
     using Quaneno.Tools;
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Script;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Model;

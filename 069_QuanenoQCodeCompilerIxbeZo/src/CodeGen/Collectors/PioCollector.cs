@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Quaneno.QCode.Compiler.Script;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;

@@ -1,16 +1,9 @@
-using Quaneno.QCode.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Properties;
-using Quaneno.QCode.Compiler.Gup;
-using Quaneno.QCode.Compiler.IxbeZo.RichGup;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.CodeContent;
-using Quaneno.QCode.IxbeZo;
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {
     /// <summary>

@@ -4,11 +4,7 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.RichGup;
-using Quaneno.QCode.Compiler.IxbeZo.Properties;
-using Quaneno.QCode.Compiler.CodeContent;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {

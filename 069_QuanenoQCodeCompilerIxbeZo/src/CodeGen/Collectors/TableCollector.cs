@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Expressions;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
 {

@@ -1,5 +1,4 @@
 using System;
-using Quaneno.QCode.Compiler.Model.Lines;
 using Quaneno.QCode.Syntax;
 using System.Xml.Serialization;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.IxbeZo.Audio;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 

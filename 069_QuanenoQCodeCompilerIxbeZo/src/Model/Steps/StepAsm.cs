@@ -3,7 +3,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.FuncTable;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;
 

@@ -1,7 +1,3 @@
-using Quaneno.QCode.Compiler.Core.Model;
-using Quaneno.QCode.Compiler.Core.Model.States;
-using Quaneno.QCode.Compiler.Core.Model.Steps;
-using Quaneno.QCode.Compiler.Core.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model.States;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;

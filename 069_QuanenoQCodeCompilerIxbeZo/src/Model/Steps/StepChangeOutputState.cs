@@ -1,6 +1,3 @@
-using Quaneno.QCode.Compiler.Core.Model;
-using Quaneno.QCode.Compiler.Core.Model.Steps;
-using Quaneno.QCode.Compiler.Core.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model.States;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;
@@ -9,8 +6,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.Tools;
-using Quaneno.QCode.Compiler.Core.Model.States;
-using Quaneno.QCode.Compiler.IxbeZo.Util;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -1,11 +1,7 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Information;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Files;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Services.Detail;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Routines;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

@@ -69,20 +69,20 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps {
         /// このクラスで表現する文においては、サブルーチンコール（Call・CallWhen）を許可しません。
         /// </summary>
         /// <value>サブルーチンコール（Call・CallWhen）を示す定数を含んだリスト</value>
-        protected override IEnumerable<OptimizeResult.PathType> ForbiddenInPaths {
+        protected override IEnumerable<PathType> ForbiddenInPaths {
             get {
                 // A new array is returned on each read, so callers cannot change the set for other
                 // instances.
                 return new[] {
-                    OptimizeResult.PathType.Call,
-                    OptimizeResult.PathType.CallAdx,
-                    OptimizeResult.PathType.CallAx,
-                    OptimizeResult.PathType.CallCx,
-                    OptimizeResult.PathType.CallIdx,
-                    OptimizeResult.PathType.CallNx,
-                    OptimizeResult.PathType.CallSx,
-                    OptimizeResult.PathType.CallVx,
-                    OptimizeResult.PathType.CallWhen,
+                    PathType.Call,
+                    PathType.CallAdx,
+                    PathType.CallAx,
+                    PathType.CallCx,
+                    PathType.CallIdx,
+                    PathType.CallNx,
+                    PathType.CallSx,
+                    PathType.CallVx,
+                    PathType.CallWhen,
                 };
             }
         }

@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Model.SymbolTable;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 

@@ -2,7 +2,6 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.FuncTable;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;

@@ -1,8 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Information;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Services.Detail;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -1,9 +1,6 @@
-using Quaneno.QCode.Compiler.LinkPage;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Firmware;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Parser.GenericRule;
 using System;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
@@ -30,14 +27,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             IPathService pathSvr = provider.GetService<IPathService>();
             // Sequences are always looked up in the foreground thread's table, whatever thread
             // this step runs in.
-            if (pathSvr.Exists(this.Name, Quaneno.QCode.Compiler.Model.ThreadType.FG) == false)
+            if (pathSvr.Exists(this.Name, ThreadType.FG) == false)
             {
                 errColl.Add(this.Location, QCodeErrorId.PathNotExists, this.Name);
             }
             else
             {
                 QCodePath p;
-                p = pathSvr.Get(Name, Quaneno.QCode.Compiler.Model.ThreadType.FG) as QCodePath;
+                p = pathSvr.Get(Name, ThreadType.FG) as QCodePath;
                 // Only a global sequence may be run from this step; a name that is not found gets
                 // PathNotExists instead.
                 if (p.Type != PathType.GLOBAL)
@@ -52,9 +49,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             IPathService pathSvr = provider.GetService<IPathService>();
             // A missing sequence is already reported by validate, so it is skipped here rather
             // than counted.
-            if (pathSvr.Exists(this.Name, Quaneno.QCode.Compiler.Model.ThreadType.FG))
+            if (pathSvr.Exists(this.Name, ThreadType.FG))
             {
-                ((QCodePath)(pathSvr.Get(Name, Quaneno.QCode.Compiler.Model.ThreadType.FG))).AddRefCount(provider);
+                ((QCodePath)(pathSvr.Get(Name, ThreadType.FG))).AddRefCount(provider);
             }
         }
 

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.Core;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.IxbeZo.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;
-using Quaneno.QCode.Compiler.FuncTable;
 
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.Json;
 using System;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

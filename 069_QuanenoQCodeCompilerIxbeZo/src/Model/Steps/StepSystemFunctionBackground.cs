@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;
-using Quaneno.QCode.Compiler.Json;
-using Quaneno.QCode.Compiler.Render;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
@@ -128,11 +126,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             // Only real path names are checked. "x" and "off" are keywords, and each thread's name
             // is looked up in its own thread type.
             if (!string.IsNullOrEmpty(BgPath1) && !BgPath1.Equals("x") && !BgPath1.Equals("off"))
-                if (!pathService.Exists(BgPath1, Model.Steps.ThreadType.BG1))
+                if (!pathService.Exists(BgPath1, ThreadType.BG1))
                     msg.Add(_bgSpec.Bg1.Location, QCodeErrorId.CS0535, BgPath1);
 
             if (!string.IsNullOrEmpty(BgPath2) && !BgPath2.Equals("x") && !BgPath2.Equals("off"))
-                if (!pathService.Exists(BgPath2, Model.Steps.ThreadType.BG2))
+                if (!pathService.Exists(BgPath2, ThreadType.BG2))
                     msg.Add(_bgSpec.Bg2.Location, QCodeErrorId.CS0536, BgPath2);
 
         }

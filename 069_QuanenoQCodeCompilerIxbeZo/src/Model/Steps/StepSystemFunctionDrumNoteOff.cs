@@ -4,7 +4,6 @@ using System.Linq;
 
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Constants;
 
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;

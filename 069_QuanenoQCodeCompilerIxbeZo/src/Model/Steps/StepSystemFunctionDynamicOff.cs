@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Constants;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps {
 	/// <summary>
@@ -60,20 +59,20 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps {
 		/// このクラスで表現する文においては、サブルーチンコール（Call・CallWhen）を許可しません。
 		/// </summary>
 		/// <value>サブルーチンコール（Call・CallWhen）を示す定数を含んだリスト</value>
-		protected override IEnumerable<OptimizeResult.PathType> ForbiddenInPaths {
+		protected override IEnumerable<PathType> ForbiddenInPaths {
 			get {
 				// A new array is returned on each read. Subroutine calls of every kind are refused
 				// where this statement appears.
 				return new[] {
-					OptimizeResult.PathType.Call,
-					OptimizeResult.PathType.CallAdx,
-					OptimizeResult.PathType.CallAx,
-					OptimizeResult.PathType.CallCx,
-					OptimizeResult.PathType.CallIdx,
-					OptimizeResult.PathType.CallNx,
-					OptimizeResult.PathType.CallSx,
-					OptimizeResult.PathType.CallVx,
-					OptimizeResult.PathType.CallWhen,
+					PathType.Call,
+					PathType.CallAdx,
+					PathType.CallAx,
+					PathType.CallCx,
+					PathType.CallIdx,
+					PathType.CallNx,
+					PathType.CallSx,
+					PathType.CallVx,
+					PathType.CallWhen,
 				};
 			}
 		}

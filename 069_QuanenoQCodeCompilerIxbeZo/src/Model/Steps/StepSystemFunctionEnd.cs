@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
-using Quaneno.QCode.Compiler.Render;
-using Quaneno.QCode.Compiler.Json;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Model.SymbolTable;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
@@ -83,21 +82,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Sentences cannot be played from interrupt paths.
         /// </summary>
-        protected override System.Collections.Generic.IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override System.Collections.Generic.IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }

@@ -7,8 +7,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
     using Quaneno.QCode.Compiler.IxbeZo.Services;
     using Quaneno.QCode.Compiler.Validators;
-    using Quaneno.QCode.PinMapping;
-    using Quaneno.QCode.Resources;
 
     /// <summary>
     /// Changes the duty of a PWM output that is already set up. The duty is given one of three

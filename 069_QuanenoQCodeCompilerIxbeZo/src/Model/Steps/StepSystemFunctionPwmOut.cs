@@ -6,8 +6,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
     using Quaneno.QCode.Compiler.IxbeZo.Services;
     using Quaneno.QCode.Compiler.Validators;
-    using Quaneno.QCode.PinMapping;
-    using Quaneno.QCode.Resources;
 
     using Quaneno.Core;
 

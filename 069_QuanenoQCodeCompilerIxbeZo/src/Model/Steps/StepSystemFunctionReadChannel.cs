@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Json;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.Core.Json;
-using Quaneno.QCode.Compiler.Json;
 
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

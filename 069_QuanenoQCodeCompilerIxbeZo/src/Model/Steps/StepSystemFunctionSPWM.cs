@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Model.SymbolTable;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
@@ -114,21 +113,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// StopPWM cannot appear in any timer, RTC or external interrupt path.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }
@@ -230,21 +229,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Waiting on PWM is not allowed inside interrupt paths.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Model.SymbolTable;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
@@ -142,21 +141,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Serial receive checks are not allowed inside interrupt paths.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }
@@ -354,21 +353,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Serial reads are not allowed inside interrupt paths.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }
@@ -423,21 +422,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Stopping serial receive is not allowed inside interrupt paths.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
                 return new[]
                 {
-                    Model.Paths.PathType.TimerAInterrupt,
-                    Model.Paths.PathType.TimerBInterrupt,
-                    Model.Paths.PathType.TimerCInterrupt,
-                    Model.Paths.PathType.TimerDInterrupt,
-                    Model.Paths.PathType.RtcInterrupt,
-                    Model.Paths.PathType.ExtInterrupt0,
-                    Model.Paths.PathType.ExtInterrupt1,
-                    Model.Paths.PathType.ExtInterrupt2,
-                    Model.Paths.PathType.ExtInterrupt3
+                    PathType.TimerAInterrupt,
+                    PathType.TimerBInterrupt,
+                    PathType.TimerCInterrupt,
+                    PathType.TimerDInterrupt,
+                    PathType.RtcInterrupt,
+                    PathType.ExtInterrupt0,
+                    PathType.ExtInterrupt1,
+                    PathType.ExtInterrupt2,
+                    PathType.ExtInterrupt3
                 };
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Json;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

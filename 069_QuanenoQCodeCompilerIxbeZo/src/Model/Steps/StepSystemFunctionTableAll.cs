@@ -5,7 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Symbols;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Symbols;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Symbols;
-using Quaneno.QCode.Compiler.Specifications;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.Model;
 using Syntax = Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Specifications.RuleParmeters;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

@@ -1,14 +1,9 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.IxbeZo.CodeGen.HardCodedCommonConst;
-using Quaneno.QCode.Compiler.IxbeZo.CodeGen.HardCodedCommonVariables;
-using Quaneno.QCode.Compiler.IxbeZo.Model.CodeGen;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.IxbeZo.Supported;
 using Quaneno.QCode.Compiler.IxbeZo.Validators;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Utility.Extension;
 using System;
 using System.Collections.Generic;
 

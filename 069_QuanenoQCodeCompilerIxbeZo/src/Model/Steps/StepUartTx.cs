@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Helper;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.External;
-using Quaneno.QCode.Compiler.IxbeZo.Symbols;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Specifications;
-using Quaneno.QCode.Compiler.Specifications.RuleParmeters;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps

@@ -6,11 +6,8 @@ using System.Threading.Tasks;
 
 using Quaneno.Core;
 using Quaneno.Resources;
-using Quaneno.QCode.Compiler.Error;
-using Quaneno.QCode.Compiler.Model.Numerics;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
-using Quaneno.QCode.Resources;
 
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model;

@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Model.Steps.Statement;
 using System.Text.RegularExpressions;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls

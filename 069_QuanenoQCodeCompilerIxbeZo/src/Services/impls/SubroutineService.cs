@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
-using Quaneno.QCode.Compiler.Model.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls

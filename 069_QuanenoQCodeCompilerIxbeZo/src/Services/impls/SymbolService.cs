@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Model.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using System;

@@ -3,7 +3,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.OptionRules
     using System.Collections.Generic;
     using System.Linq;
     using Quaneno.Core;
-    using Quaneno.Validation;
     using Quaneno.QCode.Compiler.IxbeZo.Model;
     using Quaneno.QCode.Compiler.Util;
 

@@ -2,7 +2,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.PathRules
 {
 	using Quaneno.Core;
 	using Quaneno.Action;
-	using Quaneno.Validation;
 	using Quaneno.QCode.Compiler.IxbeZo.Infos;
 	using Quaneno.QCode.Compiler.IxbeZo.Model;
 	using Quaneno.QCode.Compiler.IxbeZo.Model.Steps;

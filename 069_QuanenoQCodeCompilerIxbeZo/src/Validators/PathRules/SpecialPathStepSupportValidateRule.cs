@@ -11,7 +11,6 @@ using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Validators.Rules;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators.PathRules
 {

@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.VoiceFileRules
     using Quaneno.Audio;
     using Quaneno.Audio.Core;
     using Quaneno.Audio.Encode;
-    using Quaneno.Validation;
     using Quaneno.QCode.Compiler.Model;
     using Quaneno.QCode.Compiler.Service;
     using Quaneno.QCode.Compiler.Util;

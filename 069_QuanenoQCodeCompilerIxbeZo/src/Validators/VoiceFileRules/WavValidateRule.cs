@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.VoiceFileRules
     using Quaneno.Audio;
     using Quaneno.Audio.Core;
     using Quaneno.Audio.Encode;
-    using Quaneno.Validation;
     using Quaneno.QCode.Compiler.Model;
     using Quaneno.QCode.Compiler.Util;
     using Quaneno.QCode.Compiler.Service;

@@ -1,4 +1,5 @@
 using Quaneno.QSound.Factory;
+using Quaneno.QSound.Properties;
 using Quaneno.QSound.Service;
 using Quaneno.QSound.Util;
 using System;

@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
         protected override void renderSpecialDefinition()
         {
             this.brg.OutputDirective("#define NY4A");
-            if (Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
+            if (Quaneno.Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
             {
                 this.brg.OutputAlias("OSC", "b'1000'", "OSC pin assign to");
             }
@@ -46,11 +46,11 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
                 if (pin.Mode == PinMode.OutputHead || pin.Mode == PinMode.OutputBody
                 || pin.Mode == PinMode.NMos || pin.Mode == PinMode.BlueColor)
                 {
-                    if (pin.Port == Core.MicronPort.A)
+                    if (pin.Port == Quaneno.Core.MicronPort.A)
                     {
                         value |= 1 << pin.Feet;
                     }
-                    else if (pin.Port == Core.MicronPort.B)
+                    else if (pin.Port == Quaneno.Core.MicronPort.B)
                     {
                         // The port B mask is built but never emitted for NY4A.
                         value_x |= 1 << pin.Feet;
@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
             this.brg.OutputCommand(AsmCommandNY45.MVLA, paValue);
             this.brg.OutputDirective("endif");
             // The initial value is written to port A and mirrored into PA_STATE.
-            this.brg.OutputCommand(AsmCommandNY45.MVAM, Core.MicronPort.A);
+            this.brg.OutputCommand(AsmCommandNY45.MVAM, Quaneno.Core.MicronPort.A);
             this.brg.OutputCommand(AsmCommandNY45.MVAM, "PA_STATE");
 
             this.brg.OutputBlankLine();

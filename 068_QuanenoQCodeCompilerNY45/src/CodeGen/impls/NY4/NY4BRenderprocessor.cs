@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
         protected override void renderSpecialDefinition()
         {
             this.brg.OutputDirective("#define NY4B");
-            if (Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
+            if (Quaneno.Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
             {
                 this.brg.OutputAlias("OSC", "b'1000'", "OSC pin assign to");
             }
@@ -45,11 +45,11 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
                 if (pin.Mode == PinMode.OutputHead || pin.Mode == PinMode.OutputBody
                 || pin.Mode == PinMode.NMos || pin.Mode == PinMode.BlueColor)
                 {
-                    if (pin.Port == Core.MicronPort.A)
+                    if (pin.Port == Quaneno.Core.MicronPort.A)
                     {
                         value |= 1 << pin.Feet;
                     }
-                    else if (pin.Port == Core.MicronPort.B)
+                    else if (pin.Port == Quaneno.Core.MicronPort.B)
                     {
                         value_x |= 1 << pin.Feet;
                     }
@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
             this.brg.OutputCommand(AsmCommandNY45.MVLA, paValue);
             this.brg.OutputDirective("endif");
             // Each port gets its data value first and then its direction mask in PAIO or PBIO.
-            this.brg.OutputCommand(AsmCommandNY45.MVAM, Core.MicronPort.A);
+            this.brg.OutputCommand(AsmCommandNY45.MVAM, Quaneno.Core.MicronPort.A);
             this.brg.OutputCommand(AsmCommandNY45.MVLA, value);
             this.brg.OutputCommand(AsmCommandNY45.MVAM, "PAIO");
 
@@ -86,7 +86,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
             this.brg.OutputDirective("else");
             this.brg.OutputCommand(AsmCommandNY45.MVLA, pbValue);
             this.brg.OutputDirective("endif");
-            this.brg.OutputCommand(AsmCommandNY45.MVAM, Core.MicronPort.B);
+            this.brg.OutputCommand(AsmCommandNY45.MVAM, Quaneno.Core.MicronPort.B);
             this.brg.OutputCommand(AsmCommandNY45.MVLA, value_x);
             this.brg.OutputCommand(AsmCommandNY45.MVAM, "PBIO");
 

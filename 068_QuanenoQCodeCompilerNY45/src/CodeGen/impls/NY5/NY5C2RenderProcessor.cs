@@ -5,16 +5,11 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.Core;
 using Quaneno.QCode;
-using Quaneno.QCode.Convertor;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
-using Quaneno.Core.RomEncode;
-using Quaneno.QCode.Compiler.NY45.Model.Tones;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
-using Quaneno.Audio.IO.QM;
-using Quaneno.Bin.Audio;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY5
 {

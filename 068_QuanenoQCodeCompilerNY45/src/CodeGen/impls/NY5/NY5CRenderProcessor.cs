@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.NY45.Model;
 using System.IO;
-using Quaneno.QCode.Compiler.CodeGen.Impls;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Util;
@@ -29,7 +28,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY5
 
             // The OSC alias is emitted only when the oscillator option is RC; other modes leave it
             // undefined.
-            if (Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
+            if (Quaneno.Core.OscMode.Rc.Equals(this.prog.Option.GetValue(OptionId.OscMode)))
             {
                 this.brg.OutputAlias("OSC", "b'1000'", "OSC pin assign to");
             }

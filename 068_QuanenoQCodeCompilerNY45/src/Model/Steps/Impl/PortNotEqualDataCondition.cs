@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Exceptions;
 using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl

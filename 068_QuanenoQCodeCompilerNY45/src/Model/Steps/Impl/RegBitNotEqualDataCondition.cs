@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Expressions;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.Expressions;
 using Quaneno.QCode.Compiler.NY45.Services;
 using System;
 using Quaneno.QCode.Compiler.Model;

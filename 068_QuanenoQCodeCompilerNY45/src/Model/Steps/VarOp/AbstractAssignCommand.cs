@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impls;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp

@@ -1,9 +1,7 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.ModelLoader;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Compiler.NY45.SectionParsers;
 using Quaneno.QCode.Syntax;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Model;
-using Quaneno.QCode.Resources;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.PathRules
 {

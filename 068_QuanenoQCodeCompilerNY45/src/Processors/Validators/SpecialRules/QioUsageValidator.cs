@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.SpecialRules
         {
             public Action<StepPortOutput> Handler;
 
-            public override void VisitStep(QCode.Compiler.Model.IQCodeStep step)
+            public override void VisitStep(QCode.Compiler.IQCodeStep step)
             {
                 // The base walk runs first, so the handler runs for the step after its children
                 // have been walked.

@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
             }
 
             var optionService = provider.GetService<IOptionService>();
-            if (optionService.ChipFamily == Core.ChipFamily.LegacyNy)
+            if (optionService.ChipFamily == Quaneno.Core.ChipFamily.LegacyNy)
             {
                 if (target.FrameSize != null)
                 {
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
                     ec.Add(target.Interpolation.Location, QCodeErrorId.E0512, "Noise Filter");
                 }
             }
-            else if(optionService.ChipFamily == Core.ChipFamily.Ny)
+            else if(optionService.ChipFamily == Quaneno.Core.ChipFamily.Ny)
             {
                 if(target.NoiseFilterEq != null)
                 {

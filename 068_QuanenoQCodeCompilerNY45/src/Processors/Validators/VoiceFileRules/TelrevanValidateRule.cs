@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.Model;
 using System.IO;
 using Quaneno.Audio;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.AudioFormat;
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
 {
     /// <summary>

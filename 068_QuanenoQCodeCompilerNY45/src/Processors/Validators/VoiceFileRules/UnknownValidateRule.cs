@@ -10,12 +10,12 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
     /// </summary>
     internal class UnknownValidateRule : VoiceValidateRuleBase
     {
-        protected override bool accepts(QCode.Compiler.Model.IQCodeVoiceFile voice)
+        protected override bool accepts(QCode.Compiler.IQCodeVoiceFile voice)
         {
             return true;
         }
 
-        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.Model.IQCodeVoiceFile voice)
+        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.IQCodeVoiceFile voice)
         {
             ec.Add(voice.Location, QCodeError.UnknownVoiceFileType);
         }

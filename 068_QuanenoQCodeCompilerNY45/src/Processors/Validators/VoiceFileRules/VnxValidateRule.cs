@@ -13,12 +13,12 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
     /// </summary>
     internal class VnxValidateRule : CommonValidateRule
     {
-        protected override bool accepts(QCode.Compiler.Model.IQCodeVoiceFile voice)
+        protected override bool accepts(QCode.Compiler.IQCodeVoiceFile voice)
         {
             return voice.FileType == QCodeVoiceFileType.Vnx;
         }
 
-        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.Model.IQCodeVoiceFile target)
+        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.IQCodeVoiceFile target)
         {
             base.validateFile(ec, provider, target);
 

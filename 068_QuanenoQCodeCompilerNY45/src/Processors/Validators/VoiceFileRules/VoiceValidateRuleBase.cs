@@ -12,8 +12,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
     internal abstract class VoiceValidateRuleBase : IVoiceValidateRule
     {
         protected VoiceValidateRuleBase NextRule;
-        protected abstract bool accepts(QCode.Compiler.Model.IQCodeVoiceFile voice);
-        protected abstract void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.Model.IQCodeVoiceFile voice);
+        protected abstract bool accepts(QCode.Compiler.IQCodeVoiceFile voice);
+        protected abstract void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.IQCodeVoiceFile voice);
 
         /// <summary>
         /// Adds the rule at the tail of the chain and returns the head, so calls can be chained;
@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
             return this;
         }
 
-        public void Validate(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.Model.IQCodeVoiceFile voice)
+        public void Validate(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.IQCodeVoiceFile voice)
         {
             if (accepts(voice))
             {

@@ -3,9 +3,7 @@ using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.Audio;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.AudioFormat.Wave;
 using System.IO;
-using Quaneno.Audio.AudioFormat;
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
 {
     /// <summary>
@@ -14,12 +12,12 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
     /// </summary>
     internal class WavValidateRule : CommonValidateRule
     {
-        protected override bool accepts(QCode.Compiler.Model.IQCodeVoiceFile voice)
+        protected override bool accepts(QCode.Compiler.IQCodeVoiceFile voice)
         {
             return voice.FileType == QCodeVoiceFileType.Wav;
         }
 
-        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.Model.IQCodeVoiceFile target)
+        protected override void validateFile(IErrorCollect ec, IServiceProvider provider, QCode.Compiler.IQCodeVoiceFile target)
         {
             base.validateFile(ec, provider, target);
 

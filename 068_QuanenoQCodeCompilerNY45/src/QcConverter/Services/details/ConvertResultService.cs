@@ -3,9 +3,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Services.details
     using System.Collections.Concurrent;
     using System.Linq;
     using Quaneno.QCode.Compiler.Model;
-    using Quaneno.QCode.Compiler.Model.Contract;
     using Quaneno.QCode.Compiler.NY45.Model;
-    using Quaneno.QCode.Compiler.NY45.Model.Contract;
     using Quaneno.QCode.Compiler.QcConverter;
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Services.details
     using Quaneno.QCode.Compiler.NY45.Model;
     using Quaneno.QCode.Compiler.NY45.QcConverter;
     using Quaneno.QCode.Compiler.NY45.Services;
-    using Quaneno.QCode.Compiler.NY45.Services.details;
 
     internal class QioService : IConvertQioService
     {

@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using System.Linq;
-using Quaneno.QCode.Compiler.Model.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp

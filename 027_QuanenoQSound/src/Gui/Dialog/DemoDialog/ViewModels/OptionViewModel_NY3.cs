@@ -22,8 +22,8 @@ namespace Quaneno.QSound.Gui.Dialog.DemoDialog.ViewModels
         public OptionViewModel_NY3(DownloadWindowViewModel owner)
         {
             Owner = owner;
-            // One panel serves both the NY and NY3DB chip types; any other chip type hides it.
-            owner.OnChipChanged += (e) => Visible = e == EVType.NY || e == EVType.NY3DB;
+            // One panel serves both the NY3CB and NY3DB chip types; any other chip type hides it.
+            owner.OnChipChanged += (e) => Visible = e == EVType.NY3CB || e == EVType.NY3DB;
         }
 
         #endregion

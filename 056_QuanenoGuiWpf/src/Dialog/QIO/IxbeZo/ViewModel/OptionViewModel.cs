@@ -1,6 +1,7 @@
 using Quaneno.Core;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.Collections.ObjectModel;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.QIO.IxbeZo.ViewModel
 {

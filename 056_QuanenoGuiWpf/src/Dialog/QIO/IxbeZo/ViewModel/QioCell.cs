@@ -4,6 +4,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Cell;
 using System.Linq;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.Wpf.Dialog.QIO.IxbeZo.ViewModel
 {

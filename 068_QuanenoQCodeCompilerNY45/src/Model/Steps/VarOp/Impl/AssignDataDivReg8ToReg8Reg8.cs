@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY45.Model.Context;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY45.Model.CodeGen;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
 {

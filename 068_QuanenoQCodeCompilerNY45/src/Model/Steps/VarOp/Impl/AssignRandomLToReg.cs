@@ -12,8 +12,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     class AssignRandomLToReg : IOperandCommand, INY45OperandCommand
     {
-        public Quaneno.QCode.Compiler.Model.Operand TargetOp { get; set; }
-        public Quaneno.QCode.Compiler.Model.Operand SourceOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand TargetOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand SourceOp { get; set; }
         public Boolean ParentIsInterrupt { get; set; }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
             {
                 return false;
             }
-            if ((leftExpr as SingleVariableExpression).Op.Type != Quaneno.QCode.Compiler.Model.SymbolType.REGISTER)
+            if ((leftExpr as SingleVariableExpression).Op.Type != Quaneno.QCode.Compiler.SymbolType.REGISTER)
             {
                 return false;
             }
@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
                 return false;
             }
             var target = (rightExpr as SingleVariableExpression).Op;
-            if (target.Type != Quaneno.QCode.Compiler.Model.SymbolType.SPECIAL_FUNCTION)
+            if (target.Type != Quaneno.QCode.Compiler.SymbolType.SPECIAL_FUNCTION)
             {
                 return false;
             }

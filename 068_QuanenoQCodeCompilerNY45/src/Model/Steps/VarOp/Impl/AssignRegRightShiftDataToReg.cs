@@ -1,7 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Core;
-using Quaneno.QCode.Compiler.Core.Model.Env;
 using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl

@@ -13,8 +13,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     class AssignRegToPxM : IOperandCommand, INY45OperandCommand
     {
-        public Quaneno.QCode.Compiler.Model.Operand TargetOp { get; set; }
-        public Quaneno.QCode.Compiler.Model.Operand SourceOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand TargetOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand SourceOp { get; set; }
         public Boolean ParentIsInterrupt { get; set; }
 
         public Boolean Supports(IExpression expr)
@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
                 return false;
             }
             var target = (leftExpr as SingleVariableExpression).Op;
-            if (target.Type != Quaneno.QCode.Compiler.Model.SymbolType.SPECIAL_FUNCTION)
+            if (target.Type != Quaneno.QCode.Compiler.SymbolType.SPECIAL_FUNCTION)
             {
                 return false;
             }
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
             {
                 return false;
             }
-            return (rightExpr as SingleVariableExpression).Op.Type == Quaneno.QCode.Compiler.Model.SymbolType.REGISTER;
+            return (rightExpr as SingleVariableExpression).Op.Type == Quaneno.QCode.Compiler.SymbolType.REGISTER;
         }
 
         /// <summary>

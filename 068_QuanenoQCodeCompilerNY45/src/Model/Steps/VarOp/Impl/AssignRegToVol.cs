@@ -13,8 +13,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     class AssignRegToVol : IOperandCommand, INY45OperandCommand, IUsageRestrictedStep
     {
-        public Quaneno.QCode.Compiler.Model.Operand TargetOp { get; set; }
-        public Quaneno.QCode.Compiler.Model.Operand SourceOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand TargetOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand SourceOp { get; set; }
         public Boolean ParentIsInterrupt { get; set; }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
                 return false;
             }
             var target = (leftExpr as SingleVariableExpression).Op;
-            if (target.Type != Quaneno.QCode.Compiler.Model.SymbolType.SPECIAL_FUNCTION)
+            if (target.Type != Quaneno.QCode.Compiler.SymbolType.SPECIAL_FUNCTION)
             {
                 return false;
             }
@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
             {
                 return false;
             }
-            return (rightExpr as SingleVariableExpression).Op.Type == Quaneno.QCode.Compiler.Model.SymbolType.REGISTER;
+            return (rightExpr as SingleVariableExpression).Op.Type == Quaneno.QCode.Compiler.SymbolType.REGISTER;
         }
 
         public IOperandCommand CreateInstance(IExpression ex)

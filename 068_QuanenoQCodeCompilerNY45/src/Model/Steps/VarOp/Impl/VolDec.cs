@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     class VolDec : IOperandCommand, INY45OperandCommand, IUsageRestrictedStep
     {
-        public Quaneno.QCode.Compiler.Model.Operand TargetOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand TargetOp { get; set; }
         public Boolean ParentIsInterrupt { get; set; }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
                 return false;
             }
             var target = (expr as DecreaseExpression).Op;
-            if (target.Type != Quaneno.QCode.Compiler.Model.SymbolType.SPECIAL_FUNCTION)
+            if (target.Type != Quaneno.QCode.Compiler.SymbolType.SPECIAL_FUNCTION)
             {
                 return false;
             }

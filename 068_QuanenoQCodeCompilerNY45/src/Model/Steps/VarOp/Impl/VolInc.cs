@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     class VolInc : IOperandCommand, INY45OperandCommand, IUsageRestrictedStep
     {
-        public Quaneno.QCode.Compiler.Model.Operand TargetOp { get; set; }
+        public Quaneno.QCode.Compiler.Operand TargetOp { get; set; }
         public Boolean ParentIsInterrupt { get; set; }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
                 return false;
             }
             var op = (target as IncreaseExpression).Op;
-            if (op.Type != Quaneno.QCode.Compiler.Model.SymbolType.SPECIAL_FUNCTION)
+            if (op.Type != Quaneno.QCode.Compiler.SymbolType.SPECIAL_FUNCTION)
             {
                 return false;
             }

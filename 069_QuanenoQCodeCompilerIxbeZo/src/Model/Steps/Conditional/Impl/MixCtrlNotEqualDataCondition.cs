@@ -1,11 +1,8 @@
 using System;
 
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Utils;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Firmware;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.MM;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 {
@@ -90,7 +87,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )
                 .Add(
-                    CodeGen.PathUtils.ConvertToPathParameter( provider, TruePath )
+                    PathUtils.ConvertToPathParameter( provider, TruePath )
                 )
             );
         }

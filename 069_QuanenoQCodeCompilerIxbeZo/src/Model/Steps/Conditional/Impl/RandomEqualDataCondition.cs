@@ -1,9 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Utils;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.MM;
-using Quaneno.QCode.Firmware;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
@@ -97,7 +94,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )
                 .Add(
-                    CodeGen.PathUtils.ConvertToPathParameter( provider, TruePath )
+                    PathUtils.ConvertToPathParameter( provider, TruePath )
                 )
                 .Add( 
                     FirmwareApi.IsRandom

@@ -2,8 +2,6 @@ using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.IxbeZo.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IxbeZo.Firmware;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl

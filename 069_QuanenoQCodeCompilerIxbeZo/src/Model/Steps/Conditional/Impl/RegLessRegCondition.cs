@@ -1,9 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Utils;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.MM;
-using Quaneno.QCode.Firmware;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 {
@@ -55,7 +52,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
                     CodegenHelper.AsExpression(Op1.RegisterValue),
                     CodegenHelper.AsExpression(Op2.RegisterValue)
                 )
-                .Add( CodeGen.PathUtils.ConvertToPathParameter( provider, TruePath ) )
+                .Add( PathUtils.ConvertToPathParameter( provider, TruePath ) )
                 );
         }
     }

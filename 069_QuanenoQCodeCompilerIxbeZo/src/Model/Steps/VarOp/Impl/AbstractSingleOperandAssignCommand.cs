@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
     using System.Linq;
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
     using Quaneno.QCode.Compiler.Model;
-    using Quaneno.QCode.Compiler.Model.Model;
 
     /// <summary>
     /// Base for a plain copy, target = source, where each side is a single variable of a required

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Extension;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl

@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.Tools.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Resources.Errors;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl

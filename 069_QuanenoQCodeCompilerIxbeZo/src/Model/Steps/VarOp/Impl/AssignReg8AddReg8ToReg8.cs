@@ -3,7 +3,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
     using Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl;
     using Quaneno.QCode.Compiler.Model;
-    using Quaneno.QCode.Compiler.Model.Model;
     using Quaneno.QCode.Compiler.IxbeZo.Services;
     using System;
 

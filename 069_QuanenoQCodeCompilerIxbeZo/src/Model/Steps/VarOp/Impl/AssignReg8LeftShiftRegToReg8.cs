@@ -1,8 +1,5 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Steps;
-using Quaneno.QCode.Compiler.Model.Steps.VarOp.Impl;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl.Helper;
 using System;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl

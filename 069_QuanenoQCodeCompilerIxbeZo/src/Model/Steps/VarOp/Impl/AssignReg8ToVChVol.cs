@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
-using Quaneno.QCode.Compiler.Resources.Errors;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
 

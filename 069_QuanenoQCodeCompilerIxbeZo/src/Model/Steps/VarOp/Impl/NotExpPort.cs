@@ -1,8 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Steps;
-using Quaneno.QCode.Compiler.Model.Steps.VarOp.Impl;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;
 

@@ -3,8 +3,6 @@
 
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Exceptions;
-using Quaneno.QCode.Compiler.IxbeZo.Model.Steps.EveryFrame;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using System;
 using System.Linq;

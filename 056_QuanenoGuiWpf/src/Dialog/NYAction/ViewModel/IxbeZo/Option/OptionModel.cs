@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.Windows;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.NYAction.ViewModel.IxbeZo.Option
 {

@@ -2,6 +2,7 @@ using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.ComponentModel;
 using System.IO;
 using System.Text.RegularExpressions;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File
 {

@@ -1,5 +1,6 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.Collections.Generic;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Option
 {

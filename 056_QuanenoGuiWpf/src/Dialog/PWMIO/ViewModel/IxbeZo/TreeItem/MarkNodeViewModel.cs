@@ -2,6 +2,7 @@ using Quaneno.Gui.Wpf.Core.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem
 {

@@ -1,5 +1,6 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
 using System.Collections.ObjectModel;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem
 

@@ -1,12 +1,11 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.OBRERO.Model;
-using Quaneno.QCode.Compiler.OBRERO.Model.Paths;
+using Quaneno.QCode.Compiler.NY45.Model;
 using Nqc = Quaneno.QCode.Compiler;
 using Nqsynt=Quaneno.QCode.Syntax;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders
+namespace Quaneno.QCode.Compiler.NY45.Builders
 {
     /// <summary>
     /// Builds subroutine paths: each path is a QCodeSubroutine named by its identifier, and each

@@ -3,6 +3,7 @@ using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem;
 using System;
 using System.Collections.Generic;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi
 {

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     /// <summary>
     /// Turns a grouped block into one StepSetMacro whose inner steps are repeated.
@@ -20,14 +20,14 @@ namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
 
         readonly IPathStepBuilder _root;
 
-        protected override Compiler.Model.IQCodeStep CreateStep(IStep node)
+        protected override Compiler.IQCodeStep CreateStep(IStep node)
         {
             var com = node as Quaneno.QCode.Syntax.Steps.CompositeStep;
             if (com == null)
             {
                 return null;
             }
-            var steps = new List<OBRERO.Model.Step>();
+            var steps = new List<Model.Step>();
             foreach (var item in com.Steps)
             {
                 var step = _root.BuildStep(item);

@@ -1,10 +1,10 @@
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.QCode.Compiler.OBRERO.Model;
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     /// <summary>
     /// A filename or alias with a channel becomes a voice-name step; without a channel it becomes

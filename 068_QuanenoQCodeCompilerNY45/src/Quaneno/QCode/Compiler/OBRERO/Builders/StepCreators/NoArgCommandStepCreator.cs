@@ -4,10 +4,10 @@ using System.Linq;
 using System.Reflection;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Syntax.Steps;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     class NoArgCommandStepCreator : ICommandStepCreator, IArgPattern
     {

@@ -1,11 +1,11 @@
 using Quaneno.QCode.Compiler.Builders;
 
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Syntax;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     class PauseVCreator : ICommandStepCreator
     {

@@ -1,9 +1,9 @@
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Syntax.Steps;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     class PlayMAliasCommandStepCreator : ICommandStepCreator
     {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.StepCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {
     class PlayVCommandArgPattern : PlayVCommandArgPatternBase
     {

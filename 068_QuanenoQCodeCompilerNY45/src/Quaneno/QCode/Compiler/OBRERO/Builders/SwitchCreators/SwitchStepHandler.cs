@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Quaneno.QCode.Compiler.OBRERO.Model.Steps;
+using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Builders.SwitchCreators
+namespace Quaneno.QCode.Compiler.NY45.Builders.SwitchCreators
 {
     /// <summary>
     /// Creators are tried in this order and the first that accepts the switch expression wins.

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.OBRERO.Model;
-using Quaneno.QCode.Compiler.OBRERO.Services;
+using Quaneno.QCode.Compiler.NY45.Model;
+using Quaneno.QCode.Compiler.NY45.Services;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Model.Steps
+namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
 	[System.Diagnostics.DebuggerDisplay("VDX or VIX?: {Name}")]
 	class VdxOrVixTarget : IPlayATarget

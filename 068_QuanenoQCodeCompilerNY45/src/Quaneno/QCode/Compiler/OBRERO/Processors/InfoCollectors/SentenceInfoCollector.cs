@@ -1,10 +1,9 @@
 using System;
 using System.Linq;
 
-using Quaneno.QCode.Compiler.OBRERO.Model;
-using Quaneno.QCode.Compiler.OBRERO.Model.Paths;
+using Quaneno.QCode.Compiler.NY45.Model;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Processors.InfoCollectors
+namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
 {
     /// <summary>
     /// Places each sentence step in the context of every path kind that uses the sentence, and

@@ -1,8 +1,8 @@
 using System;
 
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Processors.InfoCollectors
+namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
 {
     /// <summary>
     /// Calls collectInformation on every step of every path kind, in the same fixed order, in two

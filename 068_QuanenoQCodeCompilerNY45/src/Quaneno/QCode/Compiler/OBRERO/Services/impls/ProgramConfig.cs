@@ -1,7 +1,6 @@
-using Quaneno.QCode.Compiler.Interfaces.Services;
-using Quaneno.QCode.Compiler.OBRERO.Model;
+using Quaneno.QCode.Compiler.NY45.Model;
 
-namespace Quaneno.QCode.Compiler.OBRERO.Services.impls
+namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {
     /// <summary>
     /// Adapter that exposes the feature flags of one QCodeProgramOld through IProgramConfig. Most
