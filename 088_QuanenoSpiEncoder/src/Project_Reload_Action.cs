@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,7 +2,6 @@
 using Microsoft.Win32;
 using Quaneno.Action.Core;
 using Quaneno.Core;
-using Quaneno.Core.IGui;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;

@@ -592,12 +592,15 @@ namespace Quaneno.Bin.Html.BinWrap
                     return GetFileOption<string>(option);
                 case OptionItem.UsedRom:
                 case OptionItem.ExpandUsedRom:
+                case OptionItem.RecommendedUsedRom:
                     return GetFileOption<long>(option);
                 case OptionItem.Frequency:
                     return GetFileOption<double>(option);
                 case OptionItem.Voltage:
                     return GetFileOption<VoltageType>(option);
                 case OptionItem.PackageTestMode:
+                case OptionItem.QSpeech_Oky1Select:
+                case OptionItem.QSpeech_Oky2Select:
                     return GetFileOption<SwitchType>(option);
                 case OptionItem.IS_PACK_BIN:
                 case OptionItem.IS_NX1EF:
@@ -606,6 +609,8 @@ namespace Quaneno.Bin.Html.BinWrap
                 case OptionItem.PackageTestMode_OutputPin:
                 case OptionItem.ExternalClockInputPin:
                 case OptionItem.ExternalReset:
+                case OptionItem.QSpeech_Oky1SelectKey:
+                case OptionItem.QSpeech_Oky2SelectKey:
                     return GetFileOption<PinType>(option);
                 default:
                     // Any option without a case here throws, so a new OptionItem needs a case

@@ -20,13 +20,13 @@ namespace Quaneno.Bin.Html.Service
             map = new Dictionary<int, long>();
             foreach (var item in binfile.GetSentences(SentencesModeType.None, StepTableType.StepTableOKY1))
             {
-                var id = item.GetOption(OptionItem.X507) as ITypeResult<int>;
-                var mode = (item.GetOption(OptionItem.X506) as ITypeResult<byte>).Value;
+                var id = item.GetOption(OptionItem.SectionIndex) as ITypeResult<int>;
+                var mode = (item.GetOption(OptionItem.SectionType) as ITypeResult<byte>).Value;
                 if (mode != 0)
                     continue;
                 if (map.ContainsKey(id.Value))
                     continue;
-                map[id.Value] = ((ITypeResult<long>)item.GetOption(OptionItem.X489)).Value;
+                map[id.Value] = ((ITypeResult<long>)item.GetOption(OptionItem.PlayTime)).Value;
             }
 
             var voiceSecs = binfile.GetVoiceSection();
@@ -35,7 +35,7 @@ namespace Quaneno.Bin.Html.Service
             {
                 if (map.ContainsKey(i))
                     continue;
-                var time = voiceSecs[i].GetOption(OptionItem.X489) as ITypeResult<long>;
+                var time = voiceSecs[i].GetOption(OptionItem.PlayTime) as ITypeResult<long>;
                 if (time != null)
                     map[i] = time.Value;
             }

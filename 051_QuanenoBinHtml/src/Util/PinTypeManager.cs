@@ -15,8 +15,8 @@ namespace Quaneno.Bin.Html.Util
         {
             var infoMap = new Dictionary<PinType, PinSelectOption>()
             {
-                {PinType.OKY1, new PinSelectOption(){OnOffOption = OptionItem.X434, KeyOption = OptionItem.X435}},
-                {PinType.OKY2, new PinSelectOption(){OnOffOption = OptionItem.X436, KeyOption = OptionItem.X437}},
+                {PinType.OKY1, new PinSelectOption(){OnOffOption = OptionItem.QSpeech_Oky1Select, KeyOption = OptionItem.QSpeech_Oky1SelectKey}},
+                {PinType.OKY2, new PinSelectOption(){OnOffOption = OptionItem.QSpeech_Oky2Select, KeyOption = OptionItem.QSpeech_Oky2SelectKey}},
             };
 
             PinSelectOption info = infoMap[pinType];
@@ -59,8 +59,8 @@ namespace Quaneno.Bin.Html.Util
         {
             var infoMap = new Dictionary<OptionItem, OptionItem>()
             {
-                {OptionItem.X434, OptionItem.X435},
-                {OptionItem.X436, OptionItem.X437},
+                {OptionItem.QSpeech_Oky1Select, OptionItem.QSpeech_Oky1SelectKey},
+                {OptionItem.QSpeech_Oky2Select, OptionItem.QSpeech_Oky2SelectKey},
             };
 
 

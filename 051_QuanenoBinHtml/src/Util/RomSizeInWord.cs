@@ -14,11 +14,11 @@ namespace Quaneno.Bin.Html.Util
             IResult word;
             if (binfile.GetChip().IsMaskChip)
             {
-                word = binfile.GetOption(OptionItem.X363);
+                word = binfile.GetOption(OptionItem.RecommendedUsedRom);
             }
             else
             {
-                word = binfile.GetOption(OptionItem.X361);
+                word = binfile.GetOption(OptionItem.UsedRom);
                 
             }
 
@@ -34,11 +34,11 @@ namespace Quaneno.Bin.Html.Util
             IResult word;
             if (binfile.GetChip().IsMaskChip)
             {
-                word = binfile.GetOption(OptionItem.X361);
+                word = binfile.GetOption(OptionItem.UsedRom);
             }
             else
             {
-                word = binfile.GetOption(OptionItem.X363);
+                word = binfile.GetOption(OptionItem.RecommendedUsedRom);
             }
 
             if (word == null)

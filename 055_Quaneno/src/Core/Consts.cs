@@ -1012,7 +1012,19 @@ namespace Quaneno.Core
         [Description("XC35")]
         XC35 = 0x24A,
         [Description("XC62")]
-        XC62 = 0x24B
+        XC62 = 0x24B,
+        [Description("Cypress")]
+        Cypress = 0x24C,
+        [Description("EM78F6xxN")]
+        EM78F6xxN = 0x24D,
+        [Description("LegacyNy")]
+        LegacyNy = 0x24E,
+        [Description("NY1S")]
+        NY1S = 0x18,
+        [Description("NY8500")]
+        NY8500 = 0x24F,
+        [Description("Ny")]
+        Ny = 0x250
     }
 
     /// <summary>
@@ -1914,7 +1926,15 @@ namespace Quaneno.Core
         i_822NS_72NLS = 0x100EB,
         MDS128 = 0x100EC,
         NX = 0xA016,
-        NY3AC15 = 0x30B4
+        NY3AC15 = 0x30B4,
+        NXP_4096 = 0xA017,
+        NY2 = Ny2,
+        NY2L8195X = 0x2030,
+        Ny3B = NY3B,
+        Ny3Bm = NY3BM,
+        Ny3PBNp = 0x30B5,
+        ROMTER = 0x100ED,
+        VmusicIC_or_RIP = 0x100EE
     };
 
 
@@ -2095,7 +2115,9 @@ namespace Quaneno.Core
     internal enum ChipGroup { Unknown = 0, NY4, NY5, NY6, VALRATRA, NY8A, TELTENIX, NY9, NX1,
 
         // Names the tools use: one that respells or restates a member above shares its value.
-        C_2048by1536_20MHz = 9
+        C_2048by1536_20MHz = 9,
+        Alita = 10,
+        NY1A = 11
     }
 
     public enum ChipGeneration

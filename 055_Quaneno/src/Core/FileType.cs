@@ -641,6 +641,10 @@ namespace Quaneno.Core
         [FileExtension("tmp ", "tmp")]
         产品开发应用开发文件 = 236,
         [FileExtension("8bml", "tmp")]
-        八比特单通道无损 = 237
+        八比特单通道无损 = 237,
+        [FileExtension("adpc", "adpcm")]
+        ADPCM = 238,
+        [FileExtension("chun", "chunkmidi")]
+        ChunkMidi = 239
     }
 }

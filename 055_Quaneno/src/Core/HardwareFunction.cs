@@ -222,6 +222,7 @@ namespace Quaneno.Core
         WAKEUP01 = 175,
         WAKEUP67 = 176,
         WAKEUP_NORMAL = 177,
-        FAST_OD_INPUT = 178
+        FAST_OD_INPUT = 178,
+        SecondVoiceChannelOutput = 179
     }
 }

@@ -20,6 +20,10 @@ namespace Quaneno.Core
         IChipFamilyInfo FamilyInfo { get; }
         ReadOnlyCollection<MicronPin> Pins { get; }
         /// <summary>
+        /// The series as the former Quaneno.Core.New.ChipSeries numbered it, which is the same as Series.
+        /// </summary>
+        ChipSeries NewSeries { get; }
+        /// <summary>
         /// Looks up a pin by its port and its pin number on the package.
         /// </summary>
         MicronPin GetPin(MicronPort port, int feet);

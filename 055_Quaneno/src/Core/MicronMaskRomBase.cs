@@ -49,6 +49,8 @@ namespace Quaneno.Core
 
         public ChipSeries Series { get; }
 
+        public ChipSeries NewSeries => Series;
+
         public MaskRomId Id { get; }
 
         public ChipFamily Family => Profile.Family;

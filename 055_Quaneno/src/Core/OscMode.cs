@@ -182,6 +182,8 @@ namespace Quaneno.Core
         /// <summary>Another name for XTL.</summary>
         Xtl = XTL,
         /// <summary>Xtl32768</summary>
-        Xtl32768 = 68
+        Xtl32768 = 68,
+        /// <summary>Another name for RC.</summary>
+        Rc = RC
     }
 }

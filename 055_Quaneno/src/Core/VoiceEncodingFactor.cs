@@ -1770,6 +1770,8 @@ namespace Quaneno.Core
         [Description("Ｗ")]
         Ｗ = 795,
         [Description("Ｘ")]
-        Ｘ = 796
+        Ｘ = 796,
+        [Description("Factor10K")]
+        Factor10K = 797
     }
 }

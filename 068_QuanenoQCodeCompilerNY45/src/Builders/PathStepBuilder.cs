@@ -7,6 +7,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using Location = Quaneno.QCode.Syntax.Location;
 using Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators;
+using Quaneno.QCode.Compiler.NY45.Builders.SwitchCreators;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders
 {

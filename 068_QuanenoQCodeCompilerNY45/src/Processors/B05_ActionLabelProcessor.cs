@@ -8,6 +8,7 @@ using Quaneno.QCode.Compiler.Service;
 using Quaneno.Action.Core;
 using Quaneno.Action;
 using Quaneno.QCode.Compiler.Model;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors
 {

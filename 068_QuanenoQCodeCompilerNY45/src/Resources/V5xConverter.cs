@@ -4,6 +4,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Resources;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {

@@ -7,6 +7,7 @@ using Quaneno.Audio.Encode;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
+using Quaneno.QCode.Compiler.Service;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {

@@ -1,5 +1,6 @@
 using System;
 using IO=System.IO;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.NY45.Services
 {

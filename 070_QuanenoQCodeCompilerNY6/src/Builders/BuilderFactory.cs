@@ -1,10 +1,6 @@
-using Quaneno.QCode.SDK.ChipOption;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.IO;
-using Quaneno.Audio.Verify;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.Option;
 
 namespace Quaneno.QCode.Compiler.NY6.Builders
 {

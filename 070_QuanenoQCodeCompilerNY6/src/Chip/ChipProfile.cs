@@ -5,7 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Chip.Arbiters;
 using Quaneno.QCode.Compiler.NY6.Chip.Profiles;
 
 namespace Quaneno.QCode.Compiler.NY6.Chip

@@ -12,7 +12,6 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
     using Quaneno.QCode.Compiler.NY6.IOPinMappings;
     using Quaneno.QCode.Compiler.NY6.Model;
     using Quaneno.QCode.Compiler.NY6.Services;
-    using Quaneno.QCode.Compiler.NY6.Util;
     using Quaneno.QCode.Compiler.Util;
 
     internal class NY6RenderProcessor : IRenderProcessor

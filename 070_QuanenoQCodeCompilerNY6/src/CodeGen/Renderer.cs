@@ -10,7 +10,6 @@ using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
 

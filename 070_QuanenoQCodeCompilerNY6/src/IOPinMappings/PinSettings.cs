@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.NY6.PrimitiveTypes;
 using Quaneno.Core;
 using System;
 

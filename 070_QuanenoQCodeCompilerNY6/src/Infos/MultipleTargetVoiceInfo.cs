@@ -1,6 +1,4 @@
-using Quaneno.Audio.Voice;
 using Quaneno.Core;
-using Quaneno.Core.Data;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Util;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Ioasm;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Ioasm.NY4;
 using Quaneno.QCode.Compiler.NY6.Services;
 
 namespace Quaneno.QCode.Compiler.NY6.Model {

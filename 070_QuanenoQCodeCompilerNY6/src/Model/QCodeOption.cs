@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.Private.Core.Parsing;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Options;
 using Quaneno.QCode.Compiler.Util;

@@ -8,18 +8,13 @@ namespace Quaneno.QCode.Compiler.NY6.Model
     using Quaneno.Core;
     using Quaneno.QCode;
     using Quaneno.QCode.Compiler.Model;
-    using Quaneno.QCode.Audio;
     using Quaneno.QCode.Compiler.NY6.Model.Paths;
     using Quaneno.QCode.Compiler.NY6.Model.States;
     using Quaneno.QCode.Compiler.NY6.Model.Steps;
     using Quaneno.QCode.Compiler.NY6.Registers;
     using Quaneno.QCode.Compiler.NY6.Chip;
-    using Quaneno.QCode.FileFormat;
     using Quaneno.QCode.Compiler.NY6.IOPinMappings;
-    using Quaneno.QCode.Compiler.NY6.Validation;
-    using Quaneno.QCode.Resource;
     using Quaneno.QCode.Syntax;
-    using Quaneno.Core.Utility;
 
     class QCodeProgram : IQCodeProgram, IMessageProgram
     {

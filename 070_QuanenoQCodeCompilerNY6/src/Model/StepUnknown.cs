@@ -3,17 +3,11 @@ using System;
 using Quaneno.Core;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Ioasm;
-using Quaneno.QCode.Compiler.CodeGen.Nyasm.Ioasm.NY4;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY6.Constants;
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Model.ActionModels;
-using Quaneno.QCode.Compiler.NY6.Model.MelodyModels;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.Model {
 	/// <summary>

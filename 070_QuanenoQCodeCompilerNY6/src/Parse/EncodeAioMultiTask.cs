@@ -4,17 +4,14 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Quaneno.Action;
-using Quaneno.Action.ACT;
 using Quaneno.Bin.Html;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY6.Parse.Texel;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.Resources;
 using Quaneno.Tools;
-using Quaneno.Audio.Enviroment.Container;
 
 namespace Quaneno.QCode.Compiler.NY6.Parse {
     /// <summary>

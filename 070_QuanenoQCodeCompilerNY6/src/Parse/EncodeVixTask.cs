@@ -7,7 +7,6 @@ using Quaneno.QCode.Compiler.NY6.Resources;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.NY6.Model.Preprocessors;
 using Quaneno.QCode.Compiler.NY6.Parse.Tasks;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.NY6.Validators;

@@ -7,7 +7,6 @@ using Quaneno.Resources;
 using Quaneno.QCode.Compiler.NY6.Resources;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.NY6.Model.Preprocessors;
 
 namespace Quaneno.QCode.Compiler.NY6.Parse
 {

@@ -9,7 +9,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
-using Quaneno.QCode.Compiler.NY6.Model.Preprocessors;
 using Quaneno.QCode.Compiler.NY6.Parse.Tasks;
 using Quaneno.QCode.Compiler.NY6.Registers;
 using Quaneno.QCode.Compiler.NY6.Services;

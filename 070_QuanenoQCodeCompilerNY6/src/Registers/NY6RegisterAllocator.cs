@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Registers.Allocator;
 using Quaneno.QCode.Compiler.NY6.Registers.Collectors;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.Tools;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QCode.Compiler.Core;
 using Quaneno.Core;
 
 

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Resources;
 using System.IO;
-using Quaneno.QCode.Compiler.Resources.Samples;
 using Quaneno.MIDIConverter.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Resources

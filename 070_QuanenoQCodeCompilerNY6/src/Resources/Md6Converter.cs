@@ -7,7 +7,6 @@ using Quaneno.MIDIConverter;
 using Quaneno.QCode.Compiler.Service;
 using System.IO;
 using System.Linq;
-using SR = Quaneno.QCode.Compiler.NY6.RS;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.Model;
 using System.Text;

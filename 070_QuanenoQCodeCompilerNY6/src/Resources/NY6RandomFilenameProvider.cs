@@ -1,6 +1,5 @@
 namespace Quaneno.QCode.Compiler.NY6.Resources
 {
-    using Quaneno.QCode.Compiler.NY6.Service;
     using Quaneno.QCode.Compiler.Resources;
     using System;
     using System.IO;

@@ -7,7 +7,6 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
     using Quaneno.Audio.Split;
     using Quaneno.Core;
     using Quaneno.QCode.Compiler.Model;
-    using Quaneno.QCode.Compiler.NY6.Service;
     using Quaneno.QCode.Compiler.Resources;
     using Quaneno.QCode.Compiler.Service;
     using Quaneno.QCode.Compiler.Util;

@@ -2,7 +2,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
-using Quaneno.QCode.Compiler.NY6.Validators.NY6Rules;
 using Quaneno.QCode.Syntax;
 using System.Linq;
 

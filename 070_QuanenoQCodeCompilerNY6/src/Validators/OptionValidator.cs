@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.NY6.Infos;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Validators.OptionRules;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;

@@ -8,15 +8,11 @@ using Resx = Quaneno.QCode.Compiler.NY6.Resources;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Infos;
-using Quaneno.Action.Model;
 using Quaneno.Action.Service;
 using Quaneno.Tools;
 using Quaneno.QCode.Compiler.NY6.Parser;
-using Quaneno.MIDIConverter.Command;
-using Quaneno.Audio.Command;
 using Quaneno.Resource;
 using Quaneno.Bin.Html;
-using Quaneno.Resources.Properties;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {

@@ -1,7 +1,6 @@
 using Quaneno.Gui.Wpf;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Resource;
 
 namespace Quaneno.SpiEncoder.Command
 {

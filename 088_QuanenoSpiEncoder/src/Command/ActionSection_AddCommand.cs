@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Quaneno.Core;
 using Quaneno.Gui;
 using Quaneno.Gui.Wpf;
-using Quaneno.SpiEncoder.Command.Actions;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;

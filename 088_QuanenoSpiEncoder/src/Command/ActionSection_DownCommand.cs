@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.SpiEncoder.Command.Actions;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;

@@ -3,7 +3,6 @@ using Quaneno.Action.Core;
 using Quaneno.Bin;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
-using Quaneno.SpiEncoder.Core.DataGridModel;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;

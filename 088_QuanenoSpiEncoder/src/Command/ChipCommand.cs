@@ -1,10 +1,10 @@
+using Quaneno.Core;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Quaneno.Gui;
-using Quaneno.SpiEncoder.Command.Actions;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Factory;

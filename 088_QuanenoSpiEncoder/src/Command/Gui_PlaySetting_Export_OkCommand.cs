@@ -13,7 +13,6 @@ using Quaneno.SpiEncoder.Collection;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Collection;
 
 namespace Quaneno.SpiEncoder.Command
 {

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.Gui.Wpf;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;

@@ -2,8 +2,6 @@ using System.Windows;
 
 using Quaneno.SpiEncoder.Command;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Collection;
-using Quaneno.SpiEncoder.Resource;
 
 namespace Quaneno.SpiEncoder.Command
 {

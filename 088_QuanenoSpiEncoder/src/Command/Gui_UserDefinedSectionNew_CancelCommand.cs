@@ -1,7 +1,6 @@
 using System.Windows;
 using Quaneno.SpiEncoder.Command;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Collection;
 
 namespace Quaneno.SpiEncoder.Command
 {

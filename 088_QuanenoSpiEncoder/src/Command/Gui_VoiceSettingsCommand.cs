@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Collection;
 using Quaneno.SpiEncoder.Core;
 
 namespace Quaneno.SpiEncoder.Command

@@ -2,7 +2,6 @@ namespace Quaneno.SpiEncoder.Command
 {
     using System.Windows.Controls;
 
-    using Quaneno.SpiEncoder.Action;
     using Quaneno.SpiEncoder.Core;
     using Quaneno.SpiEncoder.Factory;
     using Quaneno.SpiEncoder.Gui;

@@ -5,7 +5,6 @@ namespace Quaneno.SpiEncoder.Command
     using System.Linq;
     using System.Windows.Controls;
 
-    using Quaneno.SpiEncoder.Action;
     using Quaneno.SpiEncoder.Core;
     using Quaneno.SpiEncoder.Factory;
     using Quaneno.SpiEncoder.Gui;

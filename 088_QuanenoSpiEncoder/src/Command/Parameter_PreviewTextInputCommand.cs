@@ -2,7 +2,6 @@ using System.Text.RegularExpressions;
 
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Factory;
-using Quaneno.SpiEncoder.Gui.Internal;
 using Quaneno.SpiEncoder.Gui;
 
 namespace Quaneno.SpiEncoder.Command {

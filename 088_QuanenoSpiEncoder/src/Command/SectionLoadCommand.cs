@@ -4,8 +4,6 @@ using Quaneno.SpiEncoder.Command;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Collection;
-using Quaneno.SpiEncoder.Plugin;
 using Quaneno.Undo;
 using Quaneno.Util;
 

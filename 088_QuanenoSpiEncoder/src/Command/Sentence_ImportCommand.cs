@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using Quaneno.SpiEncoder.Factory;
-using Quaneno.SpiEncoder.Gui.Internal;
 using Quaneno.SpiEncoder.Gui;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;

@@ -2,7 +2,6 @@ using System.Windows;
 
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Plugin;
 
 namespace Quaneno.SpiEncoder.Command
 {

@@ -20,7 +20,7 @@ namespace Quaneno.SpiEncoder.Command {
             // exit; line 38 turns them back on on every normal path.
             ViewModel.AllowDrop = false;
             if (ToolInfoManager.TryGetInfo(ToolId.QuanenoAutoUpdateTool, out IToolInfo toolInfo) == true) {
-                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 if (Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute)) is QuanenoProductNameAttribute productName &&
                     Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute)) is QuanenoProductVersionAttribute productVersion) {
                     // The updater gets the product name, a space and the build version, plus the
@@ -40,7 +40,7 @@ namespace Quaneno.SpiEncoder.Command {
         }
         public override bool CanExecute(object parameter) {
             // Finds the folder this assembly was loaded from, taken from its CodeBase URI.
-            string directory = Path.GetDirectoryName(new Uri(Assembly.GetAssembly(typeof(ViewModel)).CodeBase).LocalPath);
+            string directory = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetAssembly(typeof(ViewModel)).CodeBase).LocalPath);
             // The command is enabled only if the checked update tool sits in that same folder.
             return ToolInfoManager.TryGetInfo(ToolId.Check_QuanenoAutoUpdateTool, out IToolInfo toolInfo) && Path.GetDirectoryName(toolInfo.ExecutableName) == directory;
         }

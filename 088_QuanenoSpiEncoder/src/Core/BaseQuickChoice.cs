@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System;
 using Quaneno.SpiEncoder.Rules;
 

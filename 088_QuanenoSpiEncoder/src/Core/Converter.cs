@@ -742,7 +742,7 @@ namespace Quaneno.SpiEncoder.Core
                 {
                     Grid grid = values[1] as Grid;
                     if (grid == null) { return DefaultValue; }
-                    Label = Factory.DependencyFactory.GetFirstChildOfTypes<Label>(grid);
+                    Label = Quaneno.SpiEncoder.Factory.DependencyFactory.GetFirstChildOfTypes<Label>(grid);
                 }
                 if (Label == null) { return DefaultValue; }
                 double doubleValue;

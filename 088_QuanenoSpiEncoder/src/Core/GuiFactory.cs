@@ -14,8 +14,6 @@ using System.Windows.Shapes;
 using System.Xml;
 
 using Quaneno.Core;
-using Quaneno.Core.Xml;
-using Quaneno.SpiEncoder.Core.Dictionaries;
 using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;

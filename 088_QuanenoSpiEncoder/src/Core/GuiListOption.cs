@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System.Collections.Generic;
 using System.Linq;
 

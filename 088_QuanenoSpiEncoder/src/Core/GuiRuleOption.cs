@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.SpiEncoder.Core.Rules;
 using Quaneno.SpiEncoder.Rules;
 using Quaneno.SpiEncoder.Core.Factory;

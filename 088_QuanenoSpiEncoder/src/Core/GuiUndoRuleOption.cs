@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.SpiEncoder.Rules;
 
 namespace Quaneno.SpiEncoder.Core

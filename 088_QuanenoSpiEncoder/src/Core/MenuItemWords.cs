@@ -367,7 +367,7 @@ namespace Quaneno.SpiEncoder.Core
                     // LocalPath to get a plain file-system path before taking its directory. Using
                     // the assembly of ViewModel ties the check to the folder this application's
                     // main assembly was loaded from, not to the current working directory.
-                    Uri uri = new Uri(Assembly.GetAssembly(typeof(ViewModel)).CodeBase);
+                    Uri uri = new Uri(System.Reflection.Assembly.GetAssembly(typeof(ViewModel)).CodeBase);
                     string folder = System.IO.Path.GetDirectoryName(uri.LocalPath);
                     IToolInfo pToolInfo;
                     // Updates is visible only when the downloader tool is registered and its

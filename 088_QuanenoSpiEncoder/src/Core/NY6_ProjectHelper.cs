@@ -9,7 +9,6 @@ using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
 
-using Quaneno.SpiEncoder.Core.NY6;
 
 namespace Quaneno.SpiEncoder.Core
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml;
 using Quaneno.Core;
-using Quaneno.Interface.Core;
 using Quaneno.SpiEncoder.Gui;
 using Quaneno.Util;
 

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using System.Windows;
 using Quaneno.Globalization;
 using Quaneno.SpiEncoder.Factory;

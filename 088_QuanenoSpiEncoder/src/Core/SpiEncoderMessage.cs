@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Quaneno.Core.Xml;
 
 namespace Quaneno.SpiEncoder.Core
 {

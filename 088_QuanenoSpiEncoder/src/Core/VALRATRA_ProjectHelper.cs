@@ -6,7 +6,6 @@ using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
 
-using Quaneno.SpiEncoder.Core.VALRATRA;
 
 namespace Quaneno.SpiEncoder.Core
 {

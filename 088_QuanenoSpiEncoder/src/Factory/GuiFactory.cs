@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.Action.Core;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;
@@ -24,7 +25,7 @@ namespace Quaneno.SpiEncoder.Factory
         /// CodeBase is a file URI, and LocalPath turns it into a plain path. It is rebuilt on every
         /// access.
         /// </summary>
-        private static Uri ASSEMBLY_LOCATION => new Uri(Assembly.GetAssembly(typeof(GuiFactory)).CodeBase);
+        private static Uri ASSEMBLY_LOCATION => new Uri(System.Reflection.Assembly.GetAssembly(typeof(GuiFactory)).CodeBase);
 
         internal static readonly string ASSEMBLY_PATH = Path.GetDirectoryName(ASSEMBLY_LOCATION.LocalPath);
 

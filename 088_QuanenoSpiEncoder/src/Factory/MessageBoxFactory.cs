@@ -14,7 +14,6 @@ using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Gui;
-using Quaneno.SpiEncoder.Gui.Shared;
 
 namespace Quaneno.SpiEncoder.Factory
 {

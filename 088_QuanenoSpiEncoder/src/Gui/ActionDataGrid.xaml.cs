@@ -17,10 +17,6 @@ using Quaneno.SpiEncoder.Command;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Core.Factory;
-using Quaneno.SpiEncoder.Core.Item;
-using Quaneno.SpiEncoder.Core.Item.ActionItem;
-using Quaneno.SpiEncoder.Core.Item.SpiItem;
-using Quaneno.SpiEncoder.Core.Item.SpiTagItem;
 using Quaneno.SpiEncoder.Factory;
 
 namespace Quaneno.SpiEncoder.Gui

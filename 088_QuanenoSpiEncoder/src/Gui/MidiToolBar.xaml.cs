@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Factory;
-using Quaneno.SpiEncoder.Guiding;
-using Quaneno.SpiEncoder.Validatio;
 
 namespace Quaneno.SpiEncoder.Gui
 {

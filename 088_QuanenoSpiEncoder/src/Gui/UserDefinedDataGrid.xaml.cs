@@ -11,8 +11,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Quaneno.Gui.Wpf;
 using Quaneno.Core;
-using Quaneno.Core.Collection;
-using Quaneno.Core.Factory;
 using Quaneno.SpiEncoder.Command;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;

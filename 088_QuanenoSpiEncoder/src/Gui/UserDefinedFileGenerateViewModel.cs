@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Rules;
 

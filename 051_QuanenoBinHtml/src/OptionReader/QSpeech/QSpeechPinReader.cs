@@ -57,8 +57,8 @@ namespace Quaneno.Bin.Html.OptionReader.QSpeech
         {
             var okyOpts = new[]
             {
-                new OkyName("OKY1", OI.Global_OKY1SelectEnable, OI.Global_OKY1SelectInputType),
-                new OkyName("OKY2", OI.Global_OKY2SelectEnable, OI.Global_OKY2SelectInputType)
+                new OkyName("OKY1", OI.QSpeech_Oky1Select, OI.QSpeech_Oky1SelectKey),
+                new OkyName("OKY2", OI.QSpeech_Oky2Select, OI.QSpeech_Oky2SelectKey)
             };
 
             var map = new Dictionary<PinType, string>();

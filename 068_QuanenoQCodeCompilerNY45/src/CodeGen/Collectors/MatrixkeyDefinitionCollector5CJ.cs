@@ -5,6 +5,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Services;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 {

@@ -63,27 +63,27 @@ namespace Quaneno.QCode.Compiler.NY45.Model.States
     	if(path == null)
       {
         // Pins with no path have no source location.
-        return new Impl.NoChangePinOutput(pin, Syntax.Location.NO_LOCATION);
+        return new NoChangePinOutput(pin, Syntax.Location.NO_LOCATION);
       }
       switch(path.Type)
       {
         case QCodeOutputStateValueType.Z:
-          return new Impl.NoChangePinOutput(pin, path.Location);
+          return new NoChangePinOutput(pin, path.Location);
         case QCodeOutputStateValueType.L:
-          return new Impl.LowHighPinOutput(0, pin, path.Location);
+          return new LowHighPinOutput(0, pin, path.Location);
         case QCodeOutputStateValueType.H:
-          return new Impl.LowHighPinOutput(1, pin, path.Location);
+          return new LowHighPinOutput(1, pin, path.Location);
         case QCodeOutputStateValueType.F:
-          return new Impl.FdPinOutput(pin, path.Location);
+          return new FdPinOutput(pin, path.Location);
         case QCodeOutputStateValueType.DigitalPWMOrPFM:
-          return new Impl.QioPinOutput(pin, path.Location);
+          return new QioPinOutput(pin, path.Location);
         case QCodeOutputStateValueType.Variable:
-          return new Impl.VdxPinOutput(path.NAME, pin, path.Location);
+          return new VdxPinOutput(path.NAME, pin, path.Location);
         case QCodeOutputStateValueType.AnalogPWMOrPFM:
-        	return new Impl.AioPinOutput(pin, path.Location);
+        	return new AioPinOutput(pin, path.Location);
         default:
           // Unlisted types still produce an output object rather than throwing.
-          return new Impl.UnknownPinOutput(path.Type, pin, path.Location);
+          return new UnknownPinOutput(path.Type, pin, path.Location);
       }
     }
 

@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             StepConditionalMelodyCtrl mc = new StepConditionalMelodyCtrl();
 
-            mc.TruePath = new NameModel(label, Location.NO_LOCATION);
+            mc.TruePath = new NameModel(label, Syntax.Location.NO_LOCATION);
             return mc;
         }
     }

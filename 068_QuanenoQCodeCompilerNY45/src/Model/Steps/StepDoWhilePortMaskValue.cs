@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 Pin1Mask = Pin1Mask,
                 Pin2Mask = Pin2Mask,
                 Pin3Mask = Pin3Mask,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

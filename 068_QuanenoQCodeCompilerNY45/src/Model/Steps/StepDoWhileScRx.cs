@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 OpType = OpType,
                 Op = Op,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -126,7 +126,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             var label_for_end = String.Format("FOR{0}_END", stepId);
 
             _steps = new List<Step>();
-            _steps.Add(fixupStep(new StepVarAssign(Location.NO_LOCATION, Op, Start)));
+            _steps.Add(fixupStep(new StepVarAssign(Syntax.Location.NO_LOCATION, Op, Start)));
             _steps.Add(fixupStep(new StepSystemFunctionLabel { Label = label_start }));
             _steps.Add(fixupStep(createConditional(label_code, label_for_end)));
             _steps.Add(fixupStep(new StepSystemFunctionLabel { Label = label_code }));
@@ -152,8 +152,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 Op1 = Op,
                 Op2 = End,
-                TruePath = new NameModel(code_label, Location.NO_LOCATION),
-                FalsePath = new NameModel(end_label, Location.NO_LOCATION),
+                TruePath = new NameModel(code_label, Syntax.Location.NO_LOCATION),
+                FalsePath = new NameModel(end_label, Syntax.Location.NO_LOCATION),
             };
             // A zero or positive step keeps looping while Op <= End, a negative one while Op >=
             // End; the end value is inclusive either way.
@@ -170,20 +170,20 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             // Steps of plus or minus one use the dedicated increment and decrement steps.
             if (inc == 1)
             {
-                return new StepVarOpInc(Location.NO_LOCATION, Op);
+                return new StepVarOpInc(Syntax.Location.NO_LOCATION, Op);
             }
             if (inc == -1)
             {
-                return new StepVarOpDec(Location.NO_LOCATION, Op);
+                return new StepVarOpDec(Syntax.Location.NO_LOCATION, Op);
             }
             // A negative step is negated into a positive subtraction, so a step of -3 becomes Op =
             // Op - 3.
             if (inc < 0)
             {
-                return new StepVarOpAssignSub(Location.NO_LOCATION, Op, Op, new Operand(-inc));
+                return new StepVarOpAssignSub(Syntax.Location.NO_LOCATION, Op, Op, new Operand(-inc));
             }
             // This branch also takes a step of zero and any step above one.
-            return new StepVarOpAdd(Location.NO_LOCATION, Op, Op, Increment);
+            return new StepVarOpAdd(Syntax.Location.NO_LOCATION, Op, Op, Increment);
         }
 
         // Fixup the foreach's in-side steps.

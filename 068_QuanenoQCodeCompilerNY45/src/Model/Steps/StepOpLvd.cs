@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -109,7 +109,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 	    private IPinOutput createPinOutput(QCodeOutputStateValue path, PinName pin) {
 	        // A null path yields a NO_CHANGE output with no source location.
 	        if (path == null) {
-                return new NoChangePinOutput(pin, Location.NO_LOCATION);
+                return new NoChangePinOutput(pin, Syntax.Location.NO_LOCATION);
             }
 
 	        switch (path.Type) {

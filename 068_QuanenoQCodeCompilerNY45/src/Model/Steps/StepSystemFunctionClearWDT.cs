@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         /// <summary>
         /// Even a watchdog clear is blocked on MODE_BG and MODE_BG_KEY paths.
         /// </summary>
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

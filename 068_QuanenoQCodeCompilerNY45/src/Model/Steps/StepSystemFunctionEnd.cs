@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             );
         }
 
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

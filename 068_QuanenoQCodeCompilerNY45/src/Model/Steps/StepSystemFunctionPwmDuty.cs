@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.Validators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("RAMP_UP");
         }
 
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

@@ -130,7 +130,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("SingleNote_OFF");
         }
 
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

@@ -136,7 +136,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         /// <summary>
         /// Blocked on MODE_BG and MODE_BG_KEY paths.
         /// </summary>
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

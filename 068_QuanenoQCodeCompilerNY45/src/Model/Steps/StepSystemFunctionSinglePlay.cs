@@ -132,7 +132,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("SinglePlay");
         }
 
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

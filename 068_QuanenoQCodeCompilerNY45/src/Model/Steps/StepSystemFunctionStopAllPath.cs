@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         /// <summary>
         /// Not allowed on MODE_BG or MODE_BG_KEY paths.
         /// </summary>
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

@@ -43,7 +43,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new NyasmCommand("StopBg2");
         }
 
-        protected override IEnumerable<LAL.PathType> ForbiddenPaths
+        protected override IEnumerable<PathType> ForbiddenPaths
         {
             get
             {

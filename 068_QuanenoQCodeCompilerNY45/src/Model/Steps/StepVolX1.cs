@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Services;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

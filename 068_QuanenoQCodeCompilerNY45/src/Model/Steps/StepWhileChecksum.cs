@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             return new StepConditionalChecksum
             {
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new StepConditionalDelay
             {
                 Thread = Thread,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 OpType = OpType,
                 Value = Value.NumberValue,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             var mctrl = new StepConditionalMelodyCtrl();
 
-            mctrl.TruePath = new NameModel(label, Location.NO_LOCATION);
+            mctrl.TruePath = new NameModel(label, Syntax.Location.NO_LOCATION);
             return mctrl;
         }
     }

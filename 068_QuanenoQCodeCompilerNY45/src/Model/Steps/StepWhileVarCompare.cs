@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 Op1 = Lhs,
                 Op2 = Rhs,
                 OpType = Op,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             return new StepConditionalVoice()
             {
                 Channel = Channel,
-                TruePath = new NameModel(label, Location.NO_LOCATION)
+                TruePath = new NameModel(label, Syntax.Location.NO_LOCATION)
             };
         }
     }

@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using System;
 using System.IO;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 {

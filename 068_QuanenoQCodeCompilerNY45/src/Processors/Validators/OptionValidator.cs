@@ -1,6 +1,7 @@
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.Processors.Validators.OptionRules;
 using System.Collections.Generic;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Services;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 {

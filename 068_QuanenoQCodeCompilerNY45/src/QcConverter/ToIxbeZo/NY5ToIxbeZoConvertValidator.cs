@@ -1,3 +1,4 @@
+using Quaneno.Core;
 namespace Quaneno.QCode.Compiler.NY45.QcConverter.ToIxbeZo
 {
     using System;

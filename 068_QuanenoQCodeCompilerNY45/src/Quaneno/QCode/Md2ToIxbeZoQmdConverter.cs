@@ -9,6 +9,7 @@ using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.QcConverter;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.NY45.Model;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode
 {

@@ -13,6 +13,7 @@ using Quaneno.Audio;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Split;
+using Quaneno.Util;
 
 namespace Quaneno.QCode
 {

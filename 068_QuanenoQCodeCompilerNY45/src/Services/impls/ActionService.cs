@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {

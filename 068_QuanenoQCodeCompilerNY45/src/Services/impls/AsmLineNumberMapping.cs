@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {

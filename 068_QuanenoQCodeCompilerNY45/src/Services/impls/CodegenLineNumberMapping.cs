@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Services.impls
 {

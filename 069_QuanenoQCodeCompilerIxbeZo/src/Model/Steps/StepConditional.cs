@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 				Op1		= this.Lhs,
 				Op2		= this.Rhs,
 				OpType	= this.Op,
-				TruePath	= new NameModel(label, Location.NO_LOCATION),
+				TruePath	= new NameModel(label, Syntax.Location.NO_LOCATION),
 			};
 		}
 	}
@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 		protected override StepConditionalBase createConditionStep(string label) {
 			return new StepConditionalVoice() {
 				Channel = this.Channel,
-				TruePath = new NameModel(label, Location.NO_LOCATION),
+				TruePath = new NameModel(label, Syntax.Location.NO_LOCATION),
 			};
 		}
 	}

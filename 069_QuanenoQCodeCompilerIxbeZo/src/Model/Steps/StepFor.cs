@@ -157,7 +157,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 			var endLabel	= string.Format("FOR{0}_END", index);
 
 			this._steps		= new List<Step>();
-			this._steps.Add(this.fixupStep(new StepVarAssign(Location.NO_LOCATION, this.Op, this.Start)));
+			this._steps.Add(this.fixupStep(new StepVarAssign(Syntax.Location.NO_LOCATION, this.Op, this.Start)));
 			this._steps.Add(this.fixupStep(new StepSystemFunctionLabel() { Label = prefix }));
 			this._steps.Add(this.fixupStep(this.createConditional(codeLabel, endLabel)));
 			this._steps.Add(this.fixupStep(new StepSystemFunctionLabel() { Label = codeLabel }));
@@ -181,8 +181,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 			var cs = new StepBinaryOperandConditional() {
 				Op1 = this.Op,
 				Op2 = this.End,
-				TruePath = new NameModel(code_label, Location.NO_LOCATION),
-				FalsePath = new NameModel(end_label, Location.NO_LOCATION)
+				TruePath = new NameModel(code_label, Syntax.Location.NO_LOCATION),
+				FalsePath = new NameModel(end_label, Syntax.Location.NO_LOCATION)
 			};
 
 			if (inc_value >= 0) {
@@ -204,25 +204,25 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 				inc_value = this.Increment.NumberValue;
 
 			if (inc_value == 1) {
-				return new StepVarOpInc(Location.NO_LOCATION, this.Op);
+				return new StepVarOpInc(Syntax.Location.NO_LOCATION, this.Op);
 			}
 			else if (inc_value == -1) {
-				return new StepVarOpDec(Location.NO_LOCATION, this.Op);
+				return new StepVarOpDec(Syntax.Location.NO_LOCATION, this.Op);
 			}
 			else if (inc_value < 0) {
-				return new StepVarOpSub(Location.NO_LOCATION, this.Op, this.Op, new Operand(-inc_value));
+				return new StepVarOpSub(Syntax.Location.NO_LOCATION, this.Op, this.Op, new Operand(-inc_value));
 			}
 
 			// Only reached with a non-null Increment, because a null one leaves inc_value at 1 and
 			// returns through the inc branch.
-			return new StepVarOpAdd(Location.NO_LOCATION, this.Op, this.Op, this.Increment);
+			return new StepVarOpAdd(Syntax.Location.NO_LOCATION, this.Op, this.Op, this.Increment);
 		}
 
 		private Step fixupStep(Step s)
 		{
 			s.ParentPath = this.ParentPath;
 			if (s.Location == null)
-				s.Location = Location.NO_LOCATION;
+				s.Location = Syntax.Location.NO_LOCATION;
 			return s;
 		}
 	}

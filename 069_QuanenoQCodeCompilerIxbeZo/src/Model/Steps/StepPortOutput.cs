@@ -142,7 +142,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                     {
                         // A null state keeps the pin unchanged and has no source location to
                         // report.
-                        OutputList.Add(new NoChangePinOutput(pinName, Location.NO_LOCATION));
+                        OutputList.Add(new NoChangePinOutput(pinName, Syntax.Location.NO_LOCATION));
                     }
                 }
 
@@ -209,7 +209,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 }
                 else
                 {
-                    OutputList.Add(new NoChangePinOutput(pinName, Location.NO_LOCATION));
+                    OutputList.Add(new NoChangePinOutput(pinName, Syntax.Location.NO_LOCATION));
                 }
             }
 

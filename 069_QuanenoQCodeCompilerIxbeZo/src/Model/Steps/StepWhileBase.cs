@@ -122,7 +122,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 		{
 			s.ParentPath = this.ParentPath;
 			if (s.Location == null)
-				s.Location = Location.NO_LOCATION;
+				s.Location = Syntax.Location.NO_LOCATION;
 			return s;
 		}
 

@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
-using Quaneno.QCode.Compiler.NY6.Utility;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
-using Quaneno.QCode.Compiler.Text;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 

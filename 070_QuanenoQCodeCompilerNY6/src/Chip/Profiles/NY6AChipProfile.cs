@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Option;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 

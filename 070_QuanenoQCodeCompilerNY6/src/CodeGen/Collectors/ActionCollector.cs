@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.CodeGen.Collectors;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Util;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 

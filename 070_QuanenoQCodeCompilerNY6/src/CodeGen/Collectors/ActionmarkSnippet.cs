@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.NY6.Infos;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
 {

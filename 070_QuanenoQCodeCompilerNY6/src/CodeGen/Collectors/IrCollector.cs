@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.Core.QCode.Serialization;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;

@@ -7,7 +7,6 @@ using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.CodeGen.Services;
 
 namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors {
     [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Justification="Instantiated via reflection")]

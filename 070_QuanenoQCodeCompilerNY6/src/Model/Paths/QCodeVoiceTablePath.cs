@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY6.Helpers;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
 using Quaneno.QCode.Compiler.NY6.Resources;
 using System;

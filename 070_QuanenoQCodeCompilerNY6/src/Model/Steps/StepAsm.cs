@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Core;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 

@@ -1,8 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Referencings;
 using Quaneno.Resources;
-using Quaneno.QCode.Compiler.NY6.Model.Exports;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Validators;

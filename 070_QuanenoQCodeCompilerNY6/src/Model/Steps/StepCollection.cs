@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.Core.Resource;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Rangeo;
 
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.Model.Types;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Validators.Extension;
-using Quaneno.QCode.Validators;
-using Info = Quaneno.QCode.Compiler.NY6.Model.ProgramActionChannelInfo;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Quaneno.Instruction.HW;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 using System.Collections.Generic;

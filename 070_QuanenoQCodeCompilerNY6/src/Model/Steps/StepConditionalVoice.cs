@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Steps;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Util;

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.AutoGen;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Localization;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Services.CodeGen;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.Core.Resource;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Resource;
 
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

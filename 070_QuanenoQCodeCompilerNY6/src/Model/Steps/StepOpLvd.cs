@@ -1,6 +1,5 @@
 using System;
 using Quaneno.Core;
-using Quaneno.Instruction.HW;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Validators;

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols.Pin;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols.State;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
-using Quaneno.QCode.Compiler.NY6.Validators.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

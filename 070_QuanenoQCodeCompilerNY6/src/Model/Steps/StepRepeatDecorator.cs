@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.Model.Exports;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Parse;
 using Quaneno.QCode.Compiler.NY6.Services;

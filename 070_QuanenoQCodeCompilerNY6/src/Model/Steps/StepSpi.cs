@@ -4,7 +4,6 @@ using System.Linq;
 
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -4,7 +4,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY6.Model.Programs;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
 	/// <summary>

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using System.Linq;
-using Quaneno.QCode.Compiler.NY6.Model.Programs;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps {

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY6.Model.Programs;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
 	/// <summary>

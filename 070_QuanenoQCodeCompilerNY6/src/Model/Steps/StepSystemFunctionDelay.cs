@@ -1,5 +1,4 @@
 using System;
-using Quaneno.QCode.Compiler.NY6.Model.Exports;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.Resources;

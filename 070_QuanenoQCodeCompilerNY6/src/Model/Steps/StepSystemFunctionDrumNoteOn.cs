@@ -7,9 +7,6 @@ using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Infos;
 
-using Strings = Quaneno.QCode.Compiler.NY6.Properties.Strings;
-using Messages = Quaneno.QCode.Compiler.NY6.Properties.Messages;
-using Logger = Quaneno.QCode.Compiler.NY6.LoggerService;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

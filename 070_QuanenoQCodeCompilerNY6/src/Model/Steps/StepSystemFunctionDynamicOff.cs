@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-using Strings = Quaneno.QCode.Compiler.NY6.Properties.Strings;
-using Messages = Quaneno.QCode.Compiler.NY6.Properties.Messages;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

@@ -5,9 +5,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Util;
 
-using Strings = Quaneno.QCode.Compiler.NY6.Properties.Strings;
-using Messages = Quaneno.QCode.Compiler.NY6.Properties.Messages;
-using Logger = Quaneno.QCode.Compiler.NY6.LoggerService;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

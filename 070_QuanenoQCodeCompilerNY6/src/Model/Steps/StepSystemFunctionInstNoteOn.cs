@@ -8,9 +8,6 @@ using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Validators;
 
-using Strings = Quaneno.QCode.Compiler.NY6.Properties.Strings;
-using Messages = Quaneno.QCode.Compiler.NY6.Properties.Messages;
-using Logger = Quaneno.QCode.Compiler.NY6.LoggerService;
 using  Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -6,15 +6,11 @@ using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.NY6.Model.Symbols;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6;
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Services.Impl;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.NY6.Model.Tables;
-using Quaneno.QCode.Compiler.NY6.Model.Utils;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

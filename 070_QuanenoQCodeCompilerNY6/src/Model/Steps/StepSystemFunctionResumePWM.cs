@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
-using Quaneno.QCode.Compiler.NY6.Model.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

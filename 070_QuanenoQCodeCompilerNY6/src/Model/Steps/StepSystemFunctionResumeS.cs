@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
-using Quaneno.QCode.Compiler.NY6.Model.Symbols;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.Action;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.Grammar;
 using Quaneno.QCode.Compiler.NY6.Services;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.Blocks;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.NY6.Validators;
 using Quaneno.QCode.Compiler.Validators;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY6.MachineIL.Common.Symbols;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY6.Validators.Symbols;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.Protocol;
 using Quaneno.Core;
-using Quaneno.QCode.Diagnostics;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 

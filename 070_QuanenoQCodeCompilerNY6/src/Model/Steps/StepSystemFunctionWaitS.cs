@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.NY6.Model.Symbols;
 
 using System;
 using System.Collections.Generic;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Diagnostics;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Diagnostics;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY6.Client;
 using Quaneno.QCode.Compiler.Service;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -7,7 +7,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Model.Steps;
 using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -1,12 +1,9 @@
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.AutoGen;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Localization;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.NY6.Services.CodeGen;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

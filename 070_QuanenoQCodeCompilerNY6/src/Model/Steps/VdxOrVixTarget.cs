@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 
-using Quaneno.Tools.Extensions;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
     [System.Diagnostics.DebuggerDisplay("VDX or VIX?: {Name}")]

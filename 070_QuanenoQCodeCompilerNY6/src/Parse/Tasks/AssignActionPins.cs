@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Visitors;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Model;
 

@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY6.Parse.Tasks
     using System.Linq;
     using Quaneno.QCode.Compiler.NY6.Model;
     using Quaneno.QCode.Compiler.NY6.Services;
-    using Quaneno.QCode.Compiler.NY6.UI.Resources;
     using Quaneno.QCode.Compiler.Service;
     using Quaneno.Core;
 

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Model.Config;
 using Quaneno.QCode.Compiler.NY6.Services;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Model.VarOp;
 using Quaneno.QCode.Compiler.NY6.Services;
 
 namespace Quaneno.QCode.Compiler.NY6.Services.impls

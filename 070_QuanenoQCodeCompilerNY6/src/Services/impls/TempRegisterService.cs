@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Model.VarOp;
 using Quaneno.QCode.Compiler.Service;
 using System;
 

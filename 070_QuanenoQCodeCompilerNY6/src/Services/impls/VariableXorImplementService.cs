@@ -1,10 +1,6 @@
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl;
-using Quaneno.QCode.Compiler.NY6.Model.VarOp;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Steps;
-using Quaneno.QCode.Compiler.Steps.VarOp;
-using Quaneno.QCode.Compiler.Steps.VarOp.Impl;
 using System;
 using System.Collections.Generic;
 

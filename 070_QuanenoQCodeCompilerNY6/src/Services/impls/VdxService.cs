@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.Core;
 using System.Linq;
-using Quaneno.QCode.Compiler.NY6.Model.Steps.Actions;
 using Quaneno.QCode;
 using Quaneno.QCode.Compiler;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.NY6.Model;
 using System.Linq;
-using Quaneno.QCode.Compiler.NY6.Model.Steps.Actions;
 using System.Runtime.CompilerServices;
 using Quaneno.QCode.Compiler.NY6.Resources;
 using System.IO;

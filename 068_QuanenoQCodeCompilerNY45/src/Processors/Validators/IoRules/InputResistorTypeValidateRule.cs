@@ -2,6 +2,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Syntax;
+using Quaneno.Core;
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules {
     /// <summary>
     /// The input resistor statement may not be an array on NY5; NY4 accepts any form.

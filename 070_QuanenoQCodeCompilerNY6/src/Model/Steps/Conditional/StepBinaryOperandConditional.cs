@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Service.Impl.Jump;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional {
 	/// <summary>

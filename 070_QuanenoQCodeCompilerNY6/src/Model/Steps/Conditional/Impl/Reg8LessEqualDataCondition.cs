@@ -2,8 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.Infrastructure.Compiler;
-using Quaneno.QCode.Compiler.Globalization;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Editor.Completion.Definitions;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;

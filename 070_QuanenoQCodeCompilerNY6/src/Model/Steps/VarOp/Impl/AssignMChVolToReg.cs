@@ -2,13 +2,10 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.IntegrationModel;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.SemanticRuleGroup;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
-using Quaneno.QCode.Compiler.Shared.Model;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl

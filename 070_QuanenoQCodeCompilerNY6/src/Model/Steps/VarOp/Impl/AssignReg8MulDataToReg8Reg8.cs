@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Base;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 

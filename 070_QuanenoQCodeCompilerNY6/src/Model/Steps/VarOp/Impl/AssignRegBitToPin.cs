@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using System.Linq;
-using Quaneno.Infra;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl {
     /// <summary>

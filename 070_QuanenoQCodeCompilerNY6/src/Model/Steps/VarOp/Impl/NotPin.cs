@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Base;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl
 {

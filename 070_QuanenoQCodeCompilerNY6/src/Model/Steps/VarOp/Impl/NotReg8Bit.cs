@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Base;
 using Quaneno.QCode.Compiler.NY6.Services;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl

@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Nqc = Quaneno.QCode.Compiler;
 using Nqsynt=Quaneno.QCode.Syntax;
+using Quaneno.QCode.Compiler.NY45.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders
 {

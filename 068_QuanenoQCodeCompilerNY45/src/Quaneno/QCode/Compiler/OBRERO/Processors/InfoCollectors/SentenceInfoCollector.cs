@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using Quaneno.QCode.Compiler.NY45.Model;
+using Quaneno.QCode.Compiler.NY45.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
 {
