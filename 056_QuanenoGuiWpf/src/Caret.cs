@@ -149,7 +149,7 @@ namespace Quaneno.Gui.Wpf
         {
             // A System.Threading.Timer callback runs on a pool thread, so the dependency property
             // is set through the dispatcher.
-            Dispatcher?.Invoke((Action) (() => { Visible = !Visible; }));
+            Dispatcher?.Invoke((System.Action) (() => { Visible = !Visible; }));
         }
 
         private void InitializeTimer()

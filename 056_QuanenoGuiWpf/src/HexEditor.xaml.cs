@@ -1013,7 +1013,7 @@ namespace Quaneno.Gui.Wpf
 
             // The hook event may arrive outside the UI thread. The command is therefore invoked
             // synchronously on the dispatcher at the highest priority.
-            this.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(
+            this.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(
                 () =>
                 {
                     // Keys that are not direction keys always pass through. A direction key only
@@ -1058,7 +1058,7 @@ namespace Quaneno.Gui.Wpf
                 this.DirectionTimer.Change(-1, -1);
             }
 
-            this.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(
+            this.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(
                 () =>
                 {
                     if (this.KeyboardUpCommand != null && this.KeyboardUpCommand.CanExecute(Tuple.Create<object, KeyboardHook.KeyEventArgs>(this, e)))
@@ -1138,7 +1138,7 @@ namespace Quaneno.Gui.Wpf
                 return;
             }
 
-            this.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(
+            this.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(
                 () =>
                 {
                     // OffsetAllow is passed before it is cleared, so that scrolling by offset is
@@ -1175,7 +1175,7 @@ namespace Quaneno.Gui.Wpf
                 MouseHook.GlobalMouseMove -= this.MouseHookOnGlobalMouseMove;
             }
             
-            this.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(
+            this.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(
                 () =>
                 {
                     // Ending a drag stops both timers and resets the offset throttle for the next

@@ -341,7 +341,7 @@ namespace Quaneno.Gui.Wpf
         /// </summary>
         public void ProgressValueChanged(object sender, ProgressChangedEventArgs e)
         {
-            Dispatcher.BeginInvoke(new Action(() =>
+            Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 ProgressBarValue = e.ProgressPercentage;
                 var text = e.UserState as string;

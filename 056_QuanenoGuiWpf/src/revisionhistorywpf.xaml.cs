@@ -100,7 +100,7 @@ namespace Quaneno.Gui.Wpf
             try
             {
                 if (
-                    Assembly.GetEntryAssembly()
+                    System.Reflection.Assembly.GetEntryAssembly()
                         .GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true)[0] is QuanenoCopyrightAttribute
                         copyrightAttribute) copyright = Helper.Replace(copyrightAttribute.YearString);
             }

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Shapes;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 #nullable enable
 #endregion
 

@@ -1024,7 +1024,9 @@ namespace Quaneno.Core
         [Description("NY8500")]
         NY8500 = 0x24F,
         [Description("Ny")]
-        Ny = 0x250
+        Ny = 0x250,
+        [Description("A6")]
+        A6 = 0x251
     }
 
     /// <summary>
@@ -1934,7 +1936,12 @@ namespace Quaneno.Core
         Ny3Bm = NY3BM,
         Ny3PBNp = 0x30B5,
         ROMTER = 0x100ED,
-        VmusicIC_or_RIP = 0x100EE
+        VmusicIC_or_RIP = 0x100EE,
+        M29KVIEW = 0x100EF,
+        NX1HP = 0xA018,
+        NY8B08 = 0x8240,
+        SC88ProOrFR = 0x100F0,
+        YMF825 = 0x100F1
     };
 
 

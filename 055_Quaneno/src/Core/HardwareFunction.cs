@@ -223,6 +223,7 @@ namespace Quaneno.Core
         WAKEUP67 = 176,
         WAKEUP_NORMAL = 177,
         FAST_OD_INPUT = 178,
-        SecondVoiceChannelOutput = 179
+        SecondVoiceChannelOutput = 179,
+        AlwaysRunCallback = 180
     }
 }

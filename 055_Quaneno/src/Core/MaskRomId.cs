@@ -1726,6 +1726,15 @@ namespace Quaneno.Core
         NY8LE58A = 0x8432,
         NY9T004 = 0x9318,
         NY9T021 = 0x9319,
-        NY8A062F_1 = 0x8433
+        NY8A062F_1 = 0x8433,
+        NY5C044PC3 = 0x513F,
+        NY5C044PC4 = 0x5140,
+        NY5C044PCM2 = 0x5141,
+        NY5C044PCM3 = 0x5142,
+        NY5C044PCM4 = 0x5143,
+        NY5C064PCM1 = 0x5144,
+        NY5C064PCM2 = 0x5145,
+        NY5C064PCM3 = 0x5146,
+        NY5C064PCM4 = 0x5147
     }
 }

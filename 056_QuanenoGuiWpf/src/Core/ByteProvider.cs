@@ -52,7 +52,7 @@ namespace Quaneno.Gui.Wpf.Core
             {
                 get
                 {
-                    var attribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly(), typeof(AssemblyProductAttribute));
+                    var attribute = (AssemblyProductAttribute)Attribute.GetCustomAttribute(System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly(), typeof(AssemblyProductAttribute));
                     if (attribute == null)
                     {
                         return string.Empty;

@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler.NY45.Elements
         {
             // Named source with a fixed speed or no speed gives a raw step carrying the name.
             if ((param.ParamType == PlayParamType.ALIAS || param.ParamType == PlayParamType.FILENAME) &&
-                (param.PlaySpeedType == VoiceParamPlaySpeedType.CONSTANT || param.PlaySpeedType == VoiceParamPlaySpeedType.UNKNOWN))
+                (param.PlaySpeedType == VoiceParamPlaySpeedType.CONSTANT || param.PlaySpeedType == VoiceParamPlaySpeedType.NOT_SET))
             {
                 StepSystemFunctionPlayVRaw item = new StepSystemFunctionPlayVRaw(sMode);
                 item.Channel = new Operand((int)param.Channel);
@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY45.Elements
 
                 // With no speed given, Speed keeps the step's default. The float is truncated, so
                 // 1.9 becomes 1.
-                if (param.PlaySpeedType != VoiceParamPlaySpeedType.UNKNOWN)
+                if (param.PlaySpeedType != VoiceParamPlaySpeedType.NOT_SET)
                     item.Speed = (int)param.PlaySpeedValue;
 
                 return item;
@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Compiler.NY45.Elements
                 param.ParamType == PlayParamType.OP3 ||
                 param.ParamType == PlayParamType.OP4) &&
                 (param.PlaySpeedType == VoiceParamPlaySpeedType.CONSTANT
-                 || param.PlaySpeedType == VoiceParamPlaySpeedType.UNKNOWN))
+                 || param.PlaySpeedType == VoiceParamPlaySpeedType.NOT_SET))
             {
                 StepSystemFunctionPlayVR2 item = new StepSystemFunctionPlayVR2(sMode);
 

@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
         public void Allocate()
         {
             // Each call appends the chip's pins again, so calling Allocate twice duplicates them.
-            pins.AddRange(this.TargetBody.Pins.Select(o => new Pin(o.Port, o.Feet)));
+            pins.AddRange(this.TargetBody.Pins.Select(o => new Pin(o.Port, o.Feet) { IsBidirect = o.Supports(MicronPinFunction.OUTPUT_NORMAL) }));
 
             DoAllocate();
 
@@ -195,6 +195,7 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
                     var pin = pins.FirstOrDefault(o => o.Name == pinName);
                     if (pin != null)
                     {
+                        pin.Usage = spec;
                         // Usages not listed here keep the mode they already had.
                         if (spec == NY45SpecialUsage.RESET)
                             pin.Mode = PinMode.SPECIAL_RESET;
@@ -294,23 +295,38 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
             this.pins.ForEach(o =>
             {
                 if (pins.Contains(o.Name))
+                {
                     o.Mode = PinMode.NORMAL_INPUT;
+                    o.Usage = NY45SpecialUsage.DIRECT_INPUT;
+                }
             });
         }
 
         protected void AddMatrixInputPins(IEnumerable<PinName> pins)
         {
             this.matrixInputPins.AddRange(pins);
+            SetUsage(pins, NY45SpecialUsage.MATRIX_INPUT);
         }
 
         protected void AddMatrixOutputPins(IEnumerable<PinName> pins)
         {
             this.matrixOutputPins.AddRange(pins);
+            SetUsage(pins, NY45SpecialUsage.MATRIX_OUTPUT);
         }
 
         protected void AddOutputPins(IEnumerable<PinName> pins)
         {
             this.outputPins.AddRange(pins);
+            SetUsage(pins, NY45SpecialUsage.DIRECT_OUTPUT);
+        }
+
+        /// <summary>
+        /// Marks the pins of the chip that carry one of the names with the usage they were given.
+        /// </summary>
+        private void SetUsage(IEnumerable<PinName> names, SpecialUsage usage)
+        {
+            foreach (var pin in this.pins.Where(o => names.Contains(o.Name)))
+                pin.Usage = usage;
         }
 
         protected bool IsReserved(PinName pin)

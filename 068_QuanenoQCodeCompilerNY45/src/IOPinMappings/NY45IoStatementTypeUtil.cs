@@ -14,25 +14,25 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
         {
             switch(pin.Port)
             {
-                case MicronPort.P0:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN0 + pin.Feet);
-                case MicronPort.P1:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN1 + pin.Feet);
-                case MicronPort.P2:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN2 + pin.Feet);
-                case MicronPort.P3:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN3 + pin.Feet);
-                case MicronPort.P4:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN4 + pin.Feet);
-                case MicronPort.P5:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN5 + pin.Feet);
-                case MicronPort.P6:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN6 + pin.Feet);
-                case MicronPort.P7:
-                    return (NY45IoStatementType) ((int) NY45IoStatementType.IN7 + pin.Feet);
+                case MicronPort.A:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PA0_OPTION + pin.Feet);
+                case MicronPort.B:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PB0_OPTION + pin.Feet);
+                case MicronPort.C:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PC0_OPTION + pin.Feet);
+                case MicronPort.D:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PD0_OPTION + pin.Feet);
+                case MicronPort.E:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PE0_OPTION + pin.Feet);
+                case MicronPort.F:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PF0_OPTION + pin.Feet);
+                case MicronPort.G:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PG0_OPTION + pin.Feet);
+                case MicronPort.H:
+                    return (NY45IoStatementType) ((int) NY45IoStatementType.IO_PH0_OPTION + pin.Feet);
                 default:
-                    // Ports above P7 have no statement type and throw here.
-                    throw new ArgumentException("no associated NY7StatementType");
+                    // Ports above PH have no statement type and throw here.
+                    throw new ArgumentException("no associated NY45IoStatementType");
             }
         }
     }

@@ -5,7 +5,7 @@ using Quaneno.QCode.Compiler.Validators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace Quaneno.QCode.Compiler.IxbeZo.Model
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
     /// <summary>
     /// If ActionState, C Vio, 1↓8 StepConditionalBase
@@ -51,7 +51,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
             {
                 // Channel is optional; when present it must be one of the action channels this
                 // chip supports.
-                ParameterRules.Apply(ParameterRules.IsChannel(this.Info.SupportedActionChannels, this.Info.ActionChannelsText_NumberOrChannel), Channel)
+                ParameterRules.Apply(ParameterRules.IsChannel(Info.SupportedActionChannels, Info.ActionChannelsText_NumberOrChannel), Channel)
                     .PopulateTo(errorSvc);
             }
 

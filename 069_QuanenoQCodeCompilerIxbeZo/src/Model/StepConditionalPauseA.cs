@@ -5,7 +5,7 @@ using Quaneno.QCode.Compiler.Validators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace Quaneno.QCode.Compiler.IxbeZo.Model
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
     /// <summary>
     /// If ActionState, P Vio, 1↓8 StepConditionalBase
@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
 
             if (Channel != null)
             {
-                ParameterRules.Apply(ParameterRules.IsChannel(this.Info.SupportedActionChannels, this.Info.ActionChannelsText_NumberOrChannel), Channel)
+                ParameterRules.Apply(ParameterRules.IsChannel(Info.SupportedActionChannels, Info.ActionChannelsText_NumberOrChannel), Channel)
                     .PopulateTo(errorSvc);
             }
 

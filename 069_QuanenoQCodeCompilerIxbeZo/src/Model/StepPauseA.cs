@@ -3,7 +3,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Validators;
 using System;
-namespace Quaneno.QCode.Compiler.IxbeZo.Model
+namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {
     class StepPauseA : StepSystemFunction, INY4plusStep
     {
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
 
             if (Channel != null)
             {
-                ParameterRules.Apply(ParameterRules.IsChannel(this.Info.SupportedActionChannels, this.Info.ActionChannelsText_NumberOrChannel), Channel)
+                ParameterRules.Apply(ParameterRules.IsChannel(Info.SupportedActionChannels, Info.ActionChannelsText_NumberOrChannel), Channel)
                     .PopulateTo(errorSvc);
             }
 

@@ -8,6 +8,7 @@ using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Core.Collection;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.Util;
+using MessageCollection = Quaneno.Globalization.MessageCollection;
 
 namespace Quaneno.SpiEncoder.Collection
 {

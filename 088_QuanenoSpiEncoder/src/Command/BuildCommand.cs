@@ -26,6 +26,7 @@ using EncodeFactory = Quaneno.SpiEncoder.Core.Factory.EncodeFactory;
 using MessageFactory = Quaneno.SpiEncoder.Core.Factory.MessageFactory;
 using ProjectFactory = Quaneno.SpiEncoder.Factory.ProjectFactory;
 using WinFormsDialogResult = System.Windows.Forms.DialogResult;
+using OptionFactory = Quaneno.SpiEncoder.Core.Factory.OptionFactory;
 
 #endregion
 

@@ -12,6 +12,7 @@ using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
 using Quaneno.Tools;
 using Quaneno.Util;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 
 namespace Quaneno.SpiEncoder.Command
 {

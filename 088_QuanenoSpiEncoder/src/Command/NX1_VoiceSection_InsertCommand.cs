@@ -3,6 +3,7 @@ using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
 using System.Linq;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 
 namespace Quaneno.SpiEncoder.Command;
 

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 
 using System.Threading;
 using System.Threading.Tasks;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 
 namespace Quaneno.SpiEncoder.Command
 {

@@ -14,6 +14,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 
 namespace Quaneno.SpiEncoder.Command
 {

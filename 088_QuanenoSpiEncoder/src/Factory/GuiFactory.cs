@@ -14,6 +14,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using INode = Quaneno.Action.Core.INode;
 
 namespace Quaneno.SpiEncoder.Factory
 {

@@ -27,6 +27,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Wpf = System.Windows;
 using WinForms = System.Windows.Forms;
+using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
 
 namespace Quaneno.SpiEncoder.Gui
 {

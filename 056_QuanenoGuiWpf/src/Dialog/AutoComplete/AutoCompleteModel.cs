@@ -90,7 +90,7 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
                 {
                     // The icon is loaded again on every Type change; a missing resource gives a
                     // null stream, which Bitmap rejects.
-                    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(imagePath));
+                    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(imagePath));
                     ImageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 }
             }

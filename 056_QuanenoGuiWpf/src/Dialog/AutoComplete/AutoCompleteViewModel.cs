@@ -1189,7 +1189,7 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
 			return null;
 		}
 
-		private void InvokeInMainThread(Action action)
+		private void InvokeInMainThread(System.Action action)
 		{
 			Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Normal, action);
 		}

@@ -1,5 +1,4 @@
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
-using Quaneno.Gui.Wpf.HTMLConverter;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;

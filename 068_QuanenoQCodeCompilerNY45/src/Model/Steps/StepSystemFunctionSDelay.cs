@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.Model.Paths;
 using Quaneno.QCode.Compiler.NY45.Services;
+using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps {
             code.AddCode(
                 new NyasmCommand(
                     "M_QCI_JmpMidPause",
-                    ce: new NyasmExpressionCollection()
+                    parameters: new NyasmExpressionCollection()
                         .Add(FBG)
                         .Add(TruePathLabel(provider, TruePath.Text))
                 )

@@ -81,7 +81,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             if (SerialControlMode.Simple.Equals(ioservice.GetValue(OptionId.SerialControl)))
             {
                 //M_QCI_JmpScRxEquDat FBG,op, true_path_label
-                if (OpType == ConditionalOpType.Equals)
+                if (OpType == ConditionalOpType.Equal)
                 {
                     code.AddCode(
                         new NyasmCommand(
@@ -108,7 +108,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             else if (SerialControlMode.Advanced.Equals(ioservice.GetValue(OptionId.SerialControl)))
             {
                 //M_QCI_JmpRxEquDat FBG,op, true_path_label
-                if (OpType == ConditionalOpType.Equals)
+                if (OpType == ConditionalOpType.Equal)
                 {
                     code.AddCode(
                         new NyasmCommand(

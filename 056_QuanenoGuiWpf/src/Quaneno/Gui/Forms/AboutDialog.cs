@@ -14,7 +14,7 @@ namespace Quaneno.Gui.Forms
 {
     public partial class AboutDialog : DialogBase
     {
-        private Assembly _executingAssembly;
+        private System.Reflection.Assembly _executingAssembly;
 
         internal ResourceModeHelper Helper { get; }
 
@@ -82,7 +82,7 @@ namespace Quaneno.Gui.Forms
             if (productLogoIconAttibute != null)
             {
                 string stringResourceNames = GetResourceName(productLogoIconAttibute.ResourceName);
-                Assembly assembly = GetAssembly(productLogoIconAttibute.DllFileName) ?? ExecutingAssembly;
+                System.Reflection.Assembly assembly = GetAssembly(productLogoIconAttibute.DllFileName) ?? ExecutingAssembly;
                 SearchResourcesIcon(assembly, productLogoIconAttibute.ProductLogoIconName, stringResourceNames);
             }
 
@@ -118,11 +118,11 @@ namespace Quaneno.Gui.Forms
             }
         }
 
-        public Assembly ExecutingAssembly
+        public System.Reflection.Assembly ExecutingAssembly
         {
             // Defaults lazily to the entry assembly; set it before the dialog loads to read
             // attributes from another assembly.
-            get { return _executingAssembly ?? (_executingAssembly = Assembly.GetEntryAssembly()); }
+            get { return _executingAssembly ?? (_executingAssembly = System.Reflection.Assembly.GetEntryAssembly()); }
             set { _executingAssembly = value; }
         }
 
@@ -141,12 +141,12 @@ namespace Quaneno.Gui.Forms
         /// Returns null rather than throwing on any failure, so a bad DllFileName never stops the
         /// dialog from loading.
         /// </summary>
-        private Assembly GetAssembly(string dllName)
+        private System.Reflection.Assembly GetAssembly(string dllName)
         {
             try
             {
                 var relativePath = Directory.GetCurrentDirectory();
-                var basePath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+                var basePath = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
 
                 if (string.IsNullOrEmpty(basePath) || !Directory.Exists(basePath))
                 {
@@ -178,8 +178,8 @@ namespace Quaneno.Gui.Forms
                 // missing file yields null, and the caller then falls back to ExecutingAssembly.
                 return File.Exists(fullPath)
                     ? Path.GetExtension(fullPath).ToLower() == ".exe"
-                        ? Assembly.LoadFile(fullPath)
-                        : Assembly.LoadFrom(fullPath)
+                        ? System.Reflection.Assembly.LoadFile(fullPath)
+                        : System.Reflection.Assembly.LoadFrom(fullPath)
                     : null;
             }
             catch (Exception)
@@ -194,7 +194,7 @@ namespace Quaneno.Gui.Forms
         /// <param name="assembly"></param>
         /// <param name="logoPictureName"></param>
         /// <param name="resourceNames"></param>
-        private void SearchResourcesIcon(Assembly assembly, string logoPictureName, string resourceNames)
+        private void SearchResourcesIcon(System.Reflection.Assembly assembly, string logoPictureName, string resourceNames)
         {
             // Takes the first manifest resource whose name contains resourceNames and whose object
             // named logoPictureName is an Icon; with the default ".resources" every compiled

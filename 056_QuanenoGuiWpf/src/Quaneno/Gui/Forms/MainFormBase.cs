@@ -420,7 +420,7 @@ namespace Quaneno.Gui.Forms
             string title = "";
             ProductVersion version = null;
 
-            object[] productName = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+            object[] productName = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
             if (productName == null || productName.Length == 0)
             {
                 throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoProductNameAttribute not set!");
@@ -431,7 +431,7 @@ namespace Quaneno.Gui.Forms
                 title = Helper.Replace(attr.ProductName);
             }
 
-            object[] productVersion = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true);
+            object[] productVersion = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true);
             if (productVersion == null || productVersion.Length == 0)
             {
                 throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoProductVersionAttribute not set!");
@@ -441,7 +441,7 @@ namespace Quaneno.Gui.Forms
                 version = (productVersion[0] as QuanenoProductVersionAttribute).Version;
             }
 
-            object[] copyright = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true);
+            object[] copyright = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true);
             if (copyright == null || copyright.Length == 0)
             {
                 throw new ArgumentException("Quaneno.Gui.MainFormBase: QuanenoCopyrightAttribute not set!");

@@ -49,7 +49,7 @@ namespace Quaneno.Gui.Forms
             try
             {
                 var type = typeof(QuanenoCopyrightAttribute);
-                var attributes = Assembly.GetEntryAssembly().GetCustomAttributes(type, true);
+                var attributes = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(type, true);
                 if (attributes[0] is QuanenoCopyrightAttribute copyrightAttribute)
                     copyrightText = Helper.Replace(copyrightAttribute.YearString);
             }

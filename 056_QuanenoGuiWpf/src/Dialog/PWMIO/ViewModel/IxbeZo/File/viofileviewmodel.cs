@@ -173,7 +173,7 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File
             }
         }
 
-        internal event Action ScrollToView;
+        internal event System.Action ScrollToView;
 
         public void Add(string label, string file, bool isSelected = false)
         {
