@@ -14,6 +14,8 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using PointCollectionConverter = Quaneno.Quick_IO.Core.PointCollectionConverter;
+using PointsObservableCollection = Quaneno.Quick_IO.Core.PointsObservableCollection;
 
 namespace Quaneno.Gui.Wpf
 {

@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.IntelliSense;
 using Quaneno.QCode.Compiler.Plugins;
-using Quaneno.QCode.Compiler.Reports;
 using Quaneno.Core;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using Quaneno.Core;
 using Quaneno.Util;
 using System.Text;
-using Quaneno.QCode.Compiler.VALRATRA.Util;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.Tools;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
@@ -18,13 +17,10 @@ using Quaneno.QCode.Compiler.Service.details;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.MidiConverter;
 using Quaneno.Bin;
 using Quaneno.Bin.Html;
 using System.Threading;
 using System.Threading.Tasks;
-using Quaneno.QCode.Compiler.VALRATRA.Result;
-using Quaneno.QCode.Compiler.VALRATRA.Compiler;
 using Quaneno.QCode.Syntax;
 
 namespace Quaneno.QCode.Compiler.VALRATRA

@@ -10,9 +10,7 @@ using Quaneno.QCode.Explorer.Models;
 
 using Quaneno.QCode.Compiler.NY9T.CodeGen;
 using Quaneno.QCode.Compiler.NY9T.Properties;
-using Quaneno.QCode.Compiler.NY9T.Syntax;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Service.NCRefine;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Syntax;

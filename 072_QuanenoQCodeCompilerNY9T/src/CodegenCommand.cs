@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.Bin.Html;
-using Quaneno.Compiler;
 
 #pragma warning disable 162
 namespace Quaneno.QCode.Compiler.NY9T {

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Tokens;
 
 namespace Quaneno.QCode.Compiler.NY9T
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.Resources;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Core;
 
 namespace Quaneno.QCode.Compiler.NY9T
 {

@@ -35,27 +35,27 @@ public class ContextCommandDictionary : ObservableDictionary<CommandType, Contex
                 MENUITEM_TYPE_COLLECTION_KEY_NAME,
                 new MessageCollection(new Dictionary<string, string>
                 {
-                    { "en-US", Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_zh_TW }
+                    { "en-US", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_Message_zh_TW }
                 })
             },
             {
                 MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME,
                 new MessageCollection(new Dictionary<string, string>
                 {
-                    { "en-US", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_zh_TW }
+                    { "en-US", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolTip_Message_zh_TW }
                 })
             },
             {
                 MENUITEM_TYPE_TOOLBAR_TOOLTIP_COLLECTION_KEY_NAME,
                 new MessageCollection(new Dictionary<string, string>
                 {
-                    { "en-US", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_zh_TW }
+                    { "en-US", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_Gui_Wpf_Core_CommandType_ToolBarToolTip_Message_zh_TW }
                 })
             }
         };

@@ -15,7 +15,7 @@ internal static class GuiFactory
     internal static BitmapImage StringToBitmapImage(this string data, int? decodePixelHeight = default,
         int? decodePixelWidth = default)
     {
-        var resourceStream = Resources.ResourceManager.GetStream(data);
+        var resourceStream = Properties.Resources.ResourceManager.GetStream(data);
 
         if (resourceStream == null) return null;
 

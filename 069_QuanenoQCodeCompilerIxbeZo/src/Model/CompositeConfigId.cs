@@ -61,6 +61,22 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
             ConfigId.BG1_PLAYPWM,
             ConfigId.BG2_PLAYPWM
             )]
-        PWMPLAY
+        PWMPLAY,
+
+        /// <summary>
+        /// Voice play that a Pause command can pause.
+        /// </summary>
+        [Composite(
+            ConfigId.FG_PLAYV,
+            ConfigId.BG1_PLAYV,
+            ConfigId.BG2_PLAYV
+            )]
+        PAUSE,
+
+        // Other names the steps and collectors use for the voice play group.
+        PlayV = PLAYV,
+        PlayV_group = PLAYV,
+        Voice = PLAYV,
+        SPH = PLAYV
     }
 }

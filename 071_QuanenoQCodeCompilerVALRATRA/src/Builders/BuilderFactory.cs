@@ -3,11 +3,9 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Syntax.Operands;
 using Quaneno.QCode.Compiler.VALRATRA.Model.States;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Others;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders

@@ -1,7 +1,6 @@
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Syntax.Operands;
 using Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;

@@ -2,8 +2,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators;
-using Quaneno.QCode.Compiler.VALRATRA.Builders.SwitchCreators;
-using Quaneno.QCode.Compiler.VALRATRA.Builders.LoopStepCreators;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Syntax;

@@ -1,7 +1,5 @@
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
-using Quaneno.QCode.Syntax.Operands;
-using Quaneno.QCode.Syntax.Cares;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.Builders;
 

@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Resources;
-using Quaneno.QCode.Resources;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Syntax;
 

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Lowering;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 {

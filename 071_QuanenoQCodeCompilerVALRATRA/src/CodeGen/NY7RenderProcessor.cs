@@ -8,16 +8,10 @@ using Quaneno.QCode.Compiler.VALRATRA.CodeGen;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.VALRATRA.Devices;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
-using Quaneno.QCode.Compiler.VALRATRA.SpeechModels;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Envelopes;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Models;
 using Quaneno.Resources;
-using Quaneno.QCode.Compiler.VALRATRA.Lyrics.Words;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.VALRATRA.VisioMachine;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen

@@ -1,30 +1,20 @@
 using System.IO;
 
 using Quaneno.Core;
-using Resources.Text;
 using System.Collections.Generic;
-using V2MGEN;
 using System.Linq;
 using Quaneno.Resources;
 using Quaneno.Logger;
 using Quaneno.QCode;
 using Quaneno.QCode.Syntax;
 using System;
-using QuanenoIndexGen;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Doc;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Lowering;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA;
-using Quaneno.QCode.Audio.File;
-using Quaneno.QCode.Compiler.VALRATRA.AssetCompiler;
 using Quaneno.QCode.Compiler.Util;
-using IndexExtractor;
-using Quaneno.QCode.MidiConverter;
-using Quaneno.QCode.Compiler.Lowering;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 {

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Resources;
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode;

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Member.Statement;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.IOPinMappings

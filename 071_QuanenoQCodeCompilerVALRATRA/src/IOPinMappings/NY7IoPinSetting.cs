@@ -1,4 +1,3 @@
-using Quaneno.QCode.Member.Statement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.Infos;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
-using Quaneno.QCode.Compiler.Diagnostics;
-using Quaneno.QCode.Resources;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector
 {

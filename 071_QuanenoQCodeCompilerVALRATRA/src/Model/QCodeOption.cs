@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Collection;
-using Quaneno.QCode.Compiler.ErrRep;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Options;
 using Quaneno.QCode;
-using Quaneno.QCode.Compiler.Initial;
 using Quaneno.Action;
-using Quaneno.QCode.Compiler.Const;
-using Quaneno.Core.Resources;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Resources;
 

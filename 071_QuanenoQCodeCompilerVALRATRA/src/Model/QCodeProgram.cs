@@ -11,9 +11,7 @@ using Quaneno.QCode.Compiler.VALRATRA.Chip;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Symbols;
 using Quaneno.QCode.Compiler.VALRATRA.Registers;
-using Quaneno.QCode.Compiler.VALRATRA.Utilities;
 using Quaneno.QCode.Syntax;
 
 namespace  Quaneno.QCode.Compiler.VALRATRA.Model

@@ -12,7 +12,6 @@ using Quaneno.Resources;
 using Quaneno.MIDIConverter;
 using Quaneno.MIDIConverter.Core;
 
-using Quaneno.Tools.Logging;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
 using System.Text.RegularExpressions;

@@ -1,5 +1,4 @@
 using Quaneno.MIDIConverter.Core;
-using Quaneno.QCode.Compiler.Infos;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Infos;
 using Quaneno.QCode.Compiler.Resources;

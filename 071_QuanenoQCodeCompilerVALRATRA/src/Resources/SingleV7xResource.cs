@@ -2,10 +2,7 @@ using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 using Quaneno.Resources;
-using Quaneno.Core.VIO;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.Resources.V7x;
-using Quaneno.Resources.Wav.V7;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Resources
 {

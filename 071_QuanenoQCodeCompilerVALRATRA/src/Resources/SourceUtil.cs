@@ -1,10 +1,7 @@
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler;
-using Quaneno.QCode.Compiler.Context;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.Resources.Wav.V7;
 using Quaneno.QCode.Compiler.Resources;
-using Quaneno.Resources.V7x;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Resources
 {

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using Quaneno.Bin;
-using Quaneno.Bin.Terms;
 using Quaneno.Core;
-using Quaneno.Resources.V7x;
 using Quaneno.QCode.Compiler.Resources;
 using System.IO;
-using Quaneno.Core.V7X.Wav2V7xConverter.Core;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Resources
 {

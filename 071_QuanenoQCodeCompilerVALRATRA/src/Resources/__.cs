@@ -1,11 +1,9 @@
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Split;
-using Quaneno.Bin.Common;
 using Quaneno.Bin.Html;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.Core;
-using Quaneno.QCode.Compiler.Core.MnfUtil;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Infos;
 using Quaneno.QCode.Compiler.Resources;

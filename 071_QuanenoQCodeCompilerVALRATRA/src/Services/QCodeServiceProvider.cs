@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Services.impls;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Service.details;
-using Quaneno.QCode.Compiler.Service.interfaces;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 

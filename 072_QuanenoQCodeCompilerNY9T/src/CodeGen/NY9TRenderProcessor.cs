@@ -5,8 +5,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Paths;
-using Quaneno.QCode.Compiler.NY9T.Constants;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Files;
-using Quaneno.QCode.Compiler.Service.Util;
 using Quaneno.QCode.Compiler.Model;
 using System.Resources;
 using Quaneno.Core;
@@ -9,16 +8,9 @@ using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.Tools.NEnv;
 using Quaneno.QCode.Compiler.NY9T.Properties;
 using System.Diagnostics;
-using Quaneno.Core.Mio;
-using Quaneno.Core.Mio.Util;
-using Quaneno.Bin.Streams;
-using Quaneno.QCode.Compiler.NY9T.Model.Paths.RomResources.SD;
-using Quaneno.Bin.Exceptions;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY9T.Optimizations;
 using Quaneno.Logger;
 
 namespace Quaneno.QCode.Compiler.NY9T.CodeGen

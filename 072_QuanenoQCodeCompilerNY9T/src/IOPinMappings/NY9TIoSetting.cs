@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY9T.AutoEnvironment;
 using Quaneno.QCode.Compiler.NY9T.Model;
 
 namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings

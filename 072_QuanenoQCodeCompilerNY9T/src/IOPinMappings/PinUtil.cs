@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Core;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using QCode = Quaneno.QCode;
 

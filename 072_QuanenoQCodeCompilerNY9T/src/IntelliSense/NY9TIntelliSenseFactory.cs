@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IntelliSense;
-using Quaneno.QCode.Compiler.IntelliSense.Edit;
 using Quaneno.QCode.Compiler.NY9T.IntelliSense.AutoComplete;
 
 namespace Quaneno.QCode.Compiler.NY9T.IntelliSense

@@ -1,7 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Syntax;
-using Quaneno.QCode.Compiler.NY9T.Tools;
 using System;
 using System.Linq;
 

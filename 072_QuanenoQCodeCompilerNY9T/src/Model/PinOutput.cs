@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.ValueType;
 using Quaneno.QCode.Compiler.Util;
 using System;
 using System.Linq;

@@ -6,9 +6,7 @@ using Quaneno.Action;
 using Quaneno.Action.Core;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.Chip;
 using Quaneno.QCode.Compiler.NY9T.CodeGen;
-using Quaneno.QCode.Compiler.NY9T.CodeGen.RamList;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model.Files;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
@@ -16,7 +14,6 @@ using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Compiler.NY9T.Parse;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Preprocessor;
-using Quaneno.QCode.Resources;
 using Quaneno.QCode.Syntax;
 using Quaneno.Signal;
 

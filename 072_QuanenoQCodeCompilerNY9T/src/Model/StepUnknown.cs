@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
-using Quaneno.QCode.Compiler.NY9T.Visitors;
 
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;

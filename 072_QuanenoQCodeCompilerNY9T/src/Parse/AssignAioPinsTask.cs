@@ -1,12 +1,7 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.Model.Actions;
-using Quaneno.QCode.Compiler.NY9T.Model.Actions.Expressions;
-using Quaneno.QCode.Compiler.NY9T.Model.Actions.Operations;
-using Quaneno.QCode.Compiler.NY9T.Model.Actions.Statements;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Spec;
 using Quaneno.QCode.Syntax;
 using System;
 using System.Linq;

@@ -7,7 +7,6 @@ using Quaneno.QCode;
 using Quaneno.Core;
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Resources.Converters;
-using Quaneno.QCode.Compiler.Resources.Converters.VdxFile;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Action;
 using System.IO;

@@ -1,11 +1,6 @@
 using System;
 using System.Diagnostics.Contracts;
 using Quaneno.Core;
-using Quaneno.Core.Properties;
-using Quaneno.QCode.Compiler.NY9T.Core;
-using Quaneno.QCode.Compiler.NY9T.Core.Logs;
-using Quaneno.QCode.Compiler.NY9T.Core.Sources;
-using Quaneno.QCode.Compiler.NY9T.IF;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Files;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;

@@ -1,17 +1,9 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.DC;
-using Quaneno.QCode.Compiler.NY9T.DC.Levels;
-using Quaneno.QCode.Compiler.NY9T.Exceptions;
-using Quaneno.QCode.Compiler.NY9T.IF;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Validators;
-using Quaneno.QCode.Compiler.NY9T.Validators.DcPar;
-using Quaneno.QCode.Compiler.NY9T.Validators.IOPinMappings;
-using Quaneno.QCode.ModelTypes;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
-using Quaneno.QCode.Compiler.NY9T.Validators.PhraseRules;
 
 namespace Quaneno.QCode.Compiler.NY9T.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.QCode.ModelTypes;
 
 namespace Quaneno.QCode.Compiler.NY9T.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
-using Quaneno.Tools.Services;
 using Quaneno.Configure.Core;
 using Quaneno.Bin.Core;
 using NyCore = Quaneno.Core;
@@ -11,7 +10,6 @@ using Quaneno.QCode.Compiler.NY9T.Services.impls;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Service.details;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Service.impls;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 
 namespace Quaneno.QCode.Compiler.NY9T.Services

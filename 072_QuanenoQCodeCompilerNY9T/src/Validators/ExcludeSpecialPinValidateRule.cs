@@ -3,7 +3,6 @@ using Quaneno.QCode;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Syntax.IOPins;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,8 +7,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
     using Quaneno.QCode;
     using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
     using Quaneno.QCode.Compiler.NY9T.Model;
-    using Quaneno.QCode.Compiler.Parser.Syntax;
-    using Quaneno.QCode.Compiler.Parser.Syntax.IOModel;
     using Quaneno.QCode.Compiler.Util;
     using Quaneno.QCode.Syntax;
 

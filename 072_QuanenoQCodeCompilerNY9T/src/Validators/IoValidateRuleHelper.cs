@@ -2,8 +2,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Util;
-using Quaneno.QCode.Compiler.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
 using System.Linq;

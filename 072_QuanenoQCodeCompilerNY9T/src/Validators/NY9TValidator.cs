@@ -1,6 +1,5 @@
 using Quaneno.QCode.Compiler.Validator;
 using Quaneno.QCode.Compiler.NY9T.Validators;
-using Quaneno.QCode.Compiler.NY9T.BinComposer;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Utility;
 

@@ -7,7 +7,6 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Files;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Service;
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {
     /// <summary>

@@ -5,9 +5,7 @@ using Quaneno.QCode;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Services.NY9TRegs;
 using Quaneno.QCode.Compiler.NY9T.Validators.PathRules;
-using Quaneno.QCode.Create.Paths;
 using Quaneno.QCode;
 
 namespace Quaneno.QCode.Compiler.NY9T.Validators

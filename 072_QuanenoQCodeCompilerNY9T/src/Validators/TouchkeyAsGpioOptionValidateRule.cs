@@ -8,10 +8,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
     using Quaneno.QCode;
     using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
     using Quaneno.QCode.Compiler.NY9T.Model;
-    using Quaneno.QCode.Compiler.Parser.Syntax;
     using Quaneno.QCode.Compiler.Util;
     using Quaneno.QCode.Syntax;
-    using Quaneno.QCode.Compiler.Parser.Syntax.IOModel;
 
     /// <summary>
     /// Rejects options that do not fit the mode a pin on ports E, Q, R or S is used in. It handles

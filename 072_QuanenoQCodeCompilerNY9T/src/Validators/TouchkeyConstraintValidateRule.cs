@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
     using Quaneno.Core;
     using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
     using Quaneno.QCode.Compiler.NY9T.Model;
-    using Quaneno.QCode.Compiler.Parser.Syntax;
     using Quaneno.QCode.Syntax;
 
     // #I0-TouchkeyConstraint

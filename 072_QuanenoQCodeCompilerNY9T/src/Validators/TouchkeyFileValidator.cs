@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Services.Impl;
 using System;
 using System.IO;
 using System.Linq;

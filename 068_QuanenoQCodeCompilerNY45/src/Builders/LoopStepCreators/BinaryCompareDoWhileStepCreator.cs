@@ -32,22 +32,22 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators {
             PrimitiveExpression rhs =  ops.Last();
             StepDoWhileVarCompare stepCompare = new StepDoWhileVarCompare() { Lhs = StepCreatorUtil.CreateOperand(lhs), Rhs = StepCreatorUtil.CreateOperand(rhs) };
             switch(act) {
-                case OperatorId.Equals:
-                    stepCompare.Op = ConditionalOpType.Equals;
+                case OperatorId.EQUAL:
+                    stepCompare.Op = ConditionalOpType.EQUAL;
                     break;
-                case OperatorId.NotEquals:
+                case OperatorId.NOT_EQUAL:
                     stepCompare.Op = ConditionalOpType.NotEquals;
                     break;
-                case OperatorId.GreaterThan:
+                case OperatorId.MORE:
                     stepCompare.Op = ConditionalOpType.Greater;
                     break;
-                case OperatorId.GreaterThanOrEqual:
+                case OperatorId.MORE_EQUAL:
                     stepCompare.Op = ConditionalOpType.GreaterOrEqual;
                     break;
-                case OperatorId.LessThan:
+                case OperatorId.LESS:
                     stepCompare.Op = ConditionalOpType.Less;
                     break;
-                case OperatorId.LessThanOrEqual:
+                case OperatorId.LESS_EQUAL:
                     stepCompare.Op = ConditionalOpType.LessOrEqual;
                     break;
                 // Operators other than the six comparisons are left for other creators.

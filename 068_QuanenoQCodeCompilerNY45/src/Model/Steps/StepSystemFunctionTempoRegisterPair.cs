@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
 		int value;
 
-		public StepSystemFunctionTempoData(Location location, int value)
+		public StepSystemFunctionTempoData(ITextLocation location, int value)
 		{
 			Location = location;
 			this.value = value;

@@ -96,7 +96,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 	/// </summary>
 	internal class StepVarOpAssignPortXi : AbstractStepVarOp
 	{
-		public StepVarOpAssignPortXi(Location loc, Operand op0, Operand op1, Operand op2) : base(loc)
+		public StepVarOpAssignPortXi(ITextLocation loc, Operand op0, Operand op1, Operand op2) : base(loc)
 		{
 			this.Operands.Add(op0);
 			this.Operands.Add(op1);

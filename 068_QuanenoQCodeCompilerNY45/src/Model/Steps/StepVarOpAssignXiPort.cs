@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
     /// </summary>
     class StepVarOpAssignXiPort : AbstractStepVarOp
     {
-        public StepVarOpAssignXiPort(Location loc, Operand op0, Operand op1, Operand op2)
+        public StepVarOpAssignXiPort(ITextLocation loc, Operand op0, Operand op1, Operand op2)
             : base(loc)
         {
             Operands.Add(op0);

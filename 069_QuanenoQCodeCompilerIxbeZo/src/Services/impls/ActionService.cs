@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                 }
                 else
                 {
-                    return prog.Option.ActionFrameRate;
+                    return prog.Option.ActionFrameRate_;
                 }                
             }
         }
@@ -49,9 +49,40 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                 }
                 else
                 {
-                    return OptionSwitch.On.Equals(prog.Option.GetValue(OptionId.COMPRESSION));
+                    return OptionSwitch.On.Equals(prog.Option.GetValue(OptionId.ACTION_COMPRESSION));
                 }
             }
+        }
+
+        /// <summary>
+        /// An option counts as set when the action IO section or the option section gives it.
+        /// </summary>
+        public bool IsOptionSet(OptionId id)
+        {
+            return prog.AioSection.Options.ContainsKey(id) || prog.Option.IsOptionSet(id);
+        }
+
+        /// <summary>
+        /// The action IO section's statement wins over the option section's, as for the values.
+        /// </summary>
+        public ITextLocation GetLocation(OptionId id)
+        {
+            Quaneno.QCode.Compiler.Model.QCodeAioOption option;
+            if (prog.AioSection.Options.TryGetValue(id, out option))
+            {
+                return option.Location;
+            }
+            return prog.Option.GetOptionLocation(id);
+        }
+
+        public ITextLocation GetFrameRateLocation()
+        {
+            return GetLocation(OptionId.ACTION_FRAMERATE);
+        }
+
+        public ITextLocation GetCompressionLocation()
+        {
+            return GetLocation(OptionId.ACTION_COMPRESSION);
         }
 
         public IEnumerable<Quaneno.QCode.Compiler.Model.PinModel> Pins

@@ -1,91 +1,71 @@
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.IxbeZo.Infos;
-using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 {
 	/// <summary>
-	/// Caches converted voice, SPI and melody database results keyed by their source file objects.
+	/// Keeps the conversion results of one build: voice results by label (case ignored), plus the
+	/// one melody database and the one SPI result.
 	/// </summary>
 	class ConvertedResultService : IConvertedResultService
 	{
+		private readonly object lockObj = new object();
+
+		private readonly Dictionary<string, IConvertedVoiceInfo> voiceResults = new Dictionary<string, IConvertedVoiceInfo>();
+		private IConvertedMdbInfo mdbResult;
+		private IConvertedSpiInfo spiResult;
+
+		public void Set(string label, IConvertedVoiceInfo info)
+		{
+			lock (lockObj)
+			{
+				// A later result for the same label replaces the earlier one.
+				voiceResults[label.ToLower()] = info;
+			}
+		}
+
+		public void Set(IConvertedMdbInfo info)
+		{
+			lock (lockObj)
+			{
+				mdbResult = info;
+			}
+		}
+
+		public void Set(IConvertedSpiInfo info)
+		{
+			lock (lockObj)
+			{
+				spiResult = info;
+			}
+		}
+
 		/// <summary>
-		/// Static, so one lock serializes access to the three dictionaries across every instance,
-		/// not just this one.
+		/// Null when the label has no result yet.
 		/// </summary>
-		static readonly object lockObj = new object();
-
-        internal Dictionary<IQCodeVoiceFile, IConvertedVoiceInfo> voiceResults = new Dictionary<IQCodeVoiceFile, IConvertedVoiceInfo>();
-        internal Dictionary<QCodeSpiFlashFile, IConvertedSpiInfo> spiResults = new Dictionary<QCodeSpiFlashFile, IConvertedSpiInfo>();
-        internal Dictionary<QCodeMd3File, IConvertedMdbInfo> mdbResults = new Dictionary<QCodeMd3File, IConvertedMdbInfo>();
-
-		public IConvertedVoiceInfo this[IQCodeVoiceFile voice]
+		public IConvertedVoiceInfo GetVoiceInfo(string label)
 		{
-			get
+			lock (lockObj)
 			{
-				lock (lockObj)
-				{
-					IConvertedVoiceInfo info = null;
-					if (!this.voiceResults.TryGetValue(voice, out info))
-					{
-						// A missing entry returns null rather than throwing, so callers test for
-						// null to decide whether to convert.
-						return null;
-					}
-					return info;
-				}
-			}
-			set
-			{
-				lock (lockObj)
-				{
-					// Overwrites any earlier result for the same file.
-					this.voiceResults[voice] = value;
-				}
+				IConvertedVoiceInfo info;
+				voiceResults.TryGetValue(label.ToLower(), out info);
+				return info;
 			}
 		}
-		public IConvertedSpiInfo this[QCodeSpiFlashFile spi]
+
+		public IConvertedSpiInfo GetSpiInfo()
 		{
-			get
+			lock (lockObj)
 			{
-				lock (lockObj)
-				{
-					IConvertedSpiInfo info = null;
-					if (!this.spiResults.TryGetValue(spi, out info))
-					{
-						return null;
-					}
-					return info;
-				}
-			}
-			set
-			{
-				lock (lockObj)
-				{
-					this.spiResults[spi] = value;
-				}
+				return spiResult;
 			}
 		}
-		public IConvertedMdbInfo this[QCodeMd3File mdb]
+
+		public IConvertedMdbInfo GetMdbInfo()
 		{
-			get
+			lock (lockObj)
 			{
-				lock (lockObj)
-				{
-					IConvertedMdbInfo info = null;
-					if (!this.mdbResults.TryGetValue(mdb, out info))
-					{
-						return null;
-					}
-					return info;
-				}
-			}
-			set
-			{
-				lock (lockObj)
-				{
-					this.mdbResults[mdb] = value;
-				}
+				return mdbResult;
 			}
 		}
 	}

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 			this.prog = prog;
 		}
 
-		public INY6IoInfo AsIoInfo()
+		public IIxbeZoIoInfo AsIoInfo()
 		{
 			return prog.IOPinMapping;
 		}

@@ -1,7 +1,5 @@
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.Service;
-using System.IO;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 {
@@ -29,15 +27,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 			return null;
 		}
 
-		public bool Exists()
+		/// <summary>
+		/// True when the program names a melody database or one was placed on SPI.
+		/// </summary>
+		public bool Included()
 		{
-			if (prog.MelodyDatabase == null && spiMdb == null)
-				return false;
-			// The ROM database must also resolve to a file on disk; an SPI one counts as present
-			// without that check.
-			if (prog.MelodyDatabase != null && !File.Exists(prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(prog.MelodyDatabase.FileName)))
-				return false;
-			return true;
+			return prog.MelodyDatabase != null || spiMdb != null;
+		}
+
+		public string MdbFileName
+		{
+			get
+			{
+				var mdb = AsMd3();
+				return mdb == null ? null : mdb.FileName;
+			}
 		}
 
 		public void SetSpiQmdFile(QCodeMd3File mdb)

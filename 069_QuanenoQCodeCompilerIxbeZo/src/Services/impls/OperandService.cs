@@ -1,3 +1,4 @@
+using System;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
@@ -19,10 +20,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 			this.prog.findOperand(op);
 		}
 
-		public void ValidateOperand(Operand op)
+		public void ValidateOperand(IServiceProvider provider, Operand op)
 		{
 			// Validation reports against the operand's own location.
-			this.prog.validateOperand(op, op.Location);
+			this.prog.validateOperand(provider, op, op.Location);
 		}
 	}
 }

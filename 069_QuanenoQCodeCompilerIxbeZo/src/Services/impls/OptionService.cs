@@ -10,58 +10,82 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 	{
 		private QCodeProgram prog;
 
+		/// <summary>
+		/// Set by a build step that changes the timebase; until then the timebase option is read.
+		/// </summary>
+		private int? timebaseInUs;
+
 		public OptionService(QCodeProgram prog)
 		{
 			this.prog = prog;
 		}
-
 
 		public IMaskRom Body
 		{
 			get { return prog.Option.Body; }
 		}
 
-		public ChipFamily ChipFamily
+		public int Clock
 		{
-			get { return prog.Option.ChipFamily; }
+			get { return prog.Option.Clock; }
 		}
 
-		public QCode.ChipGroup ChipSeries
+		public IR IR
 		{
-			get { return prog.Option.ChipSeries; }
-		}
-
-		public QCode.PinName PackageTestInputPin
-		{
-			get
-			{
-				var value = this.GetValue(OptionId.MDF_TESTIN) as QCode.PinName;
-				// An unset or non-pin value falls back to pin 0 of port P0.
-				if (value == null)
-					return QCode.PinName.Get(MicronPort.P0, 0);
-				return value;
-			}
+			get { return prog.Option.IR; }
 		}
 
 		public bool PackageTestMode
 		{
-			get
-			{
-				// The stored value is cast to OptionSwitch, so it must be an OptionSwitch; null
-				// throws.
-				return (OptionSwitch)GetValue(OptionId.MDF_TESTMODE) == OptionSwitch.YES;
-			}
+			get { return OptionSwitch.On.Equals(GetValue(OptionId.QOP_PACKAGE_READ_MODE)); }
 		}
 
-		public QCode.PinName PackageTestOutputPin
+		/// <summary>
+		/// The pin given in the script, or the chip's fixed package test pin.
+		/// </summary>
+		public PinName PackageTestInputPin
 		{
 			get
 			{
-				var value = this.GetValue(OptionId.MDF_TESTOUT) as QCode.PinName;
-				// Same P0 pin 0 fallback as the test input pin.
-				if (value == null)
-					return QCode.PinName.Get(MicronPort.P0, 0);
-				return value;
+				var value = this.GetValue(OptionId.QOP_INPUT_PACKAGE_READ_MODE) as PinName;
+				return value ?? Info.PackageTestInputPin;
+			}
+		}
+
+		public PinName PackageTestOutputPin
+		{
+			get
+			{
+				var value = this.GetValue(OptionId.QOP_OUTPUT_PACKAGE_READ_MODE) as PinName;
+				return value ?? Info.PackageTestOutputPin;
+			}
+		}
+
+		/// <summary>
+		/// The Compatible option accepts NY5 only, so a set option means NY5 compatible.
+		/// </summary>
+		public bool NY5Compatible
+		{
+			get { return prog.Option.IsOptionSet(OptionId.COMPATIBLE); }
+		}
+
+		/// <summary>
+		/// The timebase in microseconds; without a timebase option the firmware default of 256 us.
+		/// </summary>
+		public int TimebaseInUs
+		{
+			get
+			{
+				if (timebaseInUs.HasValue)
+				{
+					return timebaseInUs.Value;
+				}
+				var value = GetValue(OptionId.TIMEBASE_IN_US);
+				return value is int ? (int)value : 256;
+			}
+			set
+			{
+				timebaseInUs = value;
 			}
 		}
 

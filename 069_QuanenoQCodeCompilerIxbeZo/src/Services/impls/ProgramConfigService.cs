@@ -1,70 +1,74 @@
 using Quaneno.QCode.Compiler.IxbeZo.Model;
-using Quaneno.QCode.Compiler.IxbeZo.Services;
-using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 {
+    /// <summary>
+    /// The firmware features one build uses: config ids set by the steps, and the FD and QIO pins.
+    /// </summary>
     internal class ProgramConfigService : IProgramConfigService
     {
-        QCodeProgram prog;
-        public ProgramConfigService(QCodeProgram prog)
-        {
-            this.prog = prog;
-        }
+        private readonly HashSet<ConfigId> ids = new HashSet<ConfigId>();
+        private readonly List<PinName> fdPins = new List<PinName>();
+        private readonly List<PinName> qioPins = new List<PinName>();
 
-        /// <summary>
-        /// The script's channel numbers start at 1, while the stored list starts at 0.
-        /// </summary>
-        public void EanbleActionChannel(Quaneno.QCode.Channel ch)
+        public void Set(ConfigId id)
         {
-            EnableActionChannel((int)ch);
-        }
-
-        /// <summary>
-        /// Stores ch - 1, so channel 1 becomes entry 0; a channel already enabled is not added a
-        /// second time.
-        /// </summary>
-        public void EnableActionChannel(int ch)
-        {
-            if (!prog.actionChannels.Contains(ch - 1))
-            {
-                prog.actionChannels.Add(ch - 1);
-            }
-        }
-
-        public void EnableActionChannelLoop(Quaneno.QCode.Channel ch)
-        {
-            EnableActionChannelLoop((int)ch);
-        }
-
-        /// <summary>
-        /// Also zero-based, so channel 1 sets ActionLoop[0]; a channel of 0 or below gives a
-        /// negative index.
-        /// </summary>
-        public void EnableActionChannelLoop(int ch)
-        {
-            prog.ActionLoop[ch - 1] = true;
-        }
-
-        public bool IsAnySet(params CompositeConfigId[] ids)
-        {
-            return this.prog.Config.IsAnySet(ids);
+            ids.Add(id);
         }
 
         public bool IsAnySet(params ConfigId[] ids)
         {
-            return this.prog.Config.IsAnySet(ids);
+            return ids.Any(o => this.ids.Contains(o));
         }
 
-        public void Set(ConfigId id)
+        /// <summary>
+        /// A composite id is set when any config id listed in its Composite attribute is set.
+        /// </summary>
+        public bool IsAnySet(params CompositeConfigId[] ids)
         {
-            this.prog.Config.Set(id);
+            return ids.Any(o => IsAnySet(expand(o)));
         }
 
         public void AddFdPin(PinName pin)
         {
-            prog.Config.AddFdPin(pin);
+            if (!fdPins.Contains(pin))
+            {
+                fdPins.Add(pin);
+            }
+        }
+
+        public IEnumerable<PinName> FdPins
+        {
+            get { return fdPins; }
+        }
+
+        public void AddQioPin(PinName pin)
+        {
+            if (!qioPins.Contains(pin))
+            {
+                qioPins.Add(pin);
+            }
+        }
+
+        public IEnumerable<PinName> QioPins
+        {
+            get { return qioPins; }
+        }
+
+        /// <summary>
+        /// Other names of a composite share its value, so the field that carries the attribute is
+        /// found by value.
+        /// </summary>
+        private static ConfigId[] expand(CompositeConfigId id)
+        {
+            var attr = typeof(CompositeConfigId).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => (CompositeConfigId)f.GetValue(null) == id)
+                .Select(f => f.GetCustomAttribute<CompositeAttribute>())
+                .FirstOrDefault(a => a != null);
+            return attr == null ? new ConfigId[0] : attr.Ids.ToArray();
         }
     }
 }

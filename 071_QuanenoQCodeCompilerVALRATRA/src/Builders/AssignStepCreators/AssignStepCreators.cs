@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Builders.StepCreators;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Util;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 using ReservedWordId = Quaneno.QCode.Syntax.ReservedWordId;

@@ -1,6 +1,5 @@
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
 {
-    using Quaneno.QCode.Compiler.QCodeSteps;
     using Quaneno.QCode.Syntax;
 
     /// <summary>

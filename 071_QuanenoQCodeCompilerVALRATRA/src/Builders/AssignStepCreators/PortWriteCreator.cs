@@ -1,9 +1,7 @@
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
 {
-    using Quaneno.Bin.VALRATRA;
     using Quaneno.QCode.Compiler.Builders;
     using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-    using Quaneno.QCode.Compiler.QCodeSteps;
     using Quaneno.QCode.Syntax;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.Builders;
-using Quaneno.QCode.Compiler.VALRATRA.Extensions;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using System;
 using Quaneno.QCode.Syntax;

@@ -4,7 +4,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
 
     using Quaneno.QCode.Compiler.Builders;
     using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-    using Quaneno.QCode.Compiler.QCodeSteps;
     using Quaneno.QCode.Syntax;
     using Quaneno.QCode.Syntax.Steps;
 

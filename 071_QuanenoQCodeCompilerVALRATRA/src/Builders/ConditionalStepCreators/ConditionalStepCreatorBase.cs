@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
-using Quaneno.QCode.Syntax.Operands;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Others;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Compiler.Builders;
 

@@ -2,7 +2,6 @@ using System.Linq;
 
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Utils;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Utils;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 {

@@ -1,4 +1,3 @@
-using Quaneno.Bin.DefinitionBin;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;

@@ -4,8 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.CodeGen;
-using Quaneno.QCode.Compiler.VALRATRA.Extention;
-using Quaneno.QCode.Compiler.VALRATRA.Model.States.SubParts;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Syntax;
 

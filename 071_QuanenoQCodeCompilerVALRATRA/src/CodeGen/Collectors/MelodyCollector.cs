@@ -3,7 +3,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Infos;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Util;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using System;

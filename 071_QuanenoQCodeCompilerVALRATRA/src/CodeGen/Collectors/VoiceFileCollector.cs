@@ -3,9 +3,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Quaneno.QCode.Compiler.CodeGen.Audio;
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-    using Quaneno.QCode.Compiler.Collector;
     using Quaneno.QCode.Compiler.Model;
     using Quaneno.QCode.Compiler.VALRATRA.Infos;
     using Quaneno.QCode.Compiler.VALRATRA.Model;

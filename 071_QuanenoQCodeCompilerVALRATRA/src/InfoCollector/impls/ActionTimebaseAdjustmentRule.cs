@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Services;
 using System;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Services;
 using System;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector.impls

@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
-using Quaneno.QCode.Compiler.VALRATRA.UserCode.Infrastructure;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector.impls
 {

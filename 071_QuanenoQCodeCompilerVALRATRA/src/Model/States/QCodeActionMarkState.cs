@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Impl;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.States
 {

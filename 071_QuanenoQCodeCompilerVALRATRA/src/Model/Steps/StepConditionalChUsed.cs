@@ -5,7 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Services.ChannelService;
 
 using Quaneno.QCode.Compiler.Validators;
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Services;
-using Quaneno.QCode.Compiler.Utility;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Services;
-using Quaneno.QCode.Compiler.Utility;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {

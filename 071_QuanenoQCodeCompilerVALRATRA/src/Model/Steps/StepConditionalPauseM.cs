@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Loader;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 

@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             return collection;
         }
 
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

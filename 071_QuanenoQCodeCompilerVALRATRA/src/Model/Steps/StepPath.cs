@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Localization;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using System;

@@ -5,10 +5,7 @@ using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.VALRATRA.Vdx;
-using Quaneno.QCode.Compiler.VALRATRA.Fd;
 using Quaneno.QCode;
-using Quaneno.QCode.Compiler.Service.MultipleFile;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Antlr.Runtime;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Services;
-using Quaneno.QCode.Compiler.Utility;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {

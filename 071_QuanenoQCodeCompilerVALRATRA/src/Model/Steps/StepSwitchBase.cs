@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.CodeGen;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Sys;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 {

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.CodeGen;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Sys;
 using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps

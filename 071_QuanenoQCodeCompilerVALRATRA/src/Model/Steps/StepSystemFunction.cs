@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.Sys;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.Action.Script;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 {

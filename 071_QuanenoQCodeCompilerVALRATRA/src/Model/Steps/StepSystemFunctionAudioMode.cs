@@ -6,17 +6,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
     using Quaneno.QCode.Compiler.Util;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Model.Symbols;
 
     using Validators;
 
     using Services;
 
-    using Errorppy;
 
-    using Irony.Compiler;
 
     using Quaneno.Core;
 
@@ -81,11 +78,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             switch (this.AudioMode) {
                 case VoiceOutput.Spi:
                     // The mode codes are PWM 1, ParallelPort 2 and Spi 3.
-                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(3, BitWidth.Bits16, RadixFormat.HEX));
+                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(3));
                 case VoiceOutput.ParallelPort:
-                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(2, BitWidth.Bits16, RadixFormat.HEX));
+                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(2));
                 case VoiceOutput.PWM:
-                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(1, BitWidth.Bits16, RadixFormat.HEX));
+                    return new NyasmCommand("M_QCI_AudioMode", new NyasmNumberExpression(1));
                 // Values that validate rejects throw ArgumentException if they reach this point.
                 default:
                     throw new ArgumentException("should not be here");

@@ -2,14 +2,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
     using System.Collections.Generic;
 
-    using Errorppy;
 
-    using Irony.Compiler;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
     using Model;
-    using Model.Symbols;
     using Quaneno.QCode.Compiler.CodeGen;
 
     using Services;
@@ -41,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
                 if (0 == String.Compare("off", this.BgPath1, true)) {
                     // Argument 1 stops background 1; the same command with 2 below stops
                     // background 2.
-                    codes.AddCode(new NyasmCommand("M_QCI_Stop", this.FBG, new NyasmNumberExpression(1, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_Stop", this.FBG, new NyasmNumberExpression(1)));
                 }else if (this.IsFg) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG1Play", new NyasmIdentifierExpression(RenderFormat.FormatBgPathLabel(this.BgPath1))));
                 }else if (this.IsBg2) {
@@ -50,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             }
             if (!String.IsNullOrEmpty(this.BgPath2) && 0 != String.Compare("x", this.BgPath2, true)) {
                 if (0 == String.Compare("off", this.BgPath2, true)) {
-                    codes.AddCode(new NyasmCommand("M_QCI_Stop", this.FBG, new NyasmNumberExpression(2, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_Stop", this.FBG, new NyasmNumberExpression(2)));
                 }else if (this.IsFg) {
                     // From any other path background 2 is played. Only a step already running in
                     // background 2 jumps.

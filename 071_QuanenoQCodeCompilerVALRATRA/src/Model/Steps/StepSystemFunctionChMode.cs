@@ -3,17 +3,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System.Collections.Generic;
     using System.Linq;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Model.Symbols;
 
     using Validators;
 
     using Services;
 
-    using Errorppy;
 
-    using Irony.Compiler;
 
     /// <summary>
     /// Sets the channel mode.
@@ -33,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
         public override INyasmCode codegen(System.IServiceProvider provider) {
             // The value is emitted unchanged as a 16-bit hex number.
-            return new NyasmCommand("M_QCI_SetChannel", new NyasmNumberExpression(this.Chno.NumberValue, BitWidth.Bits16, RadixFormat.HEX));
+            return new NyasmCommand("M_QCI_SetChannel", new NyasmNumberExpression(this.Chno.NumberValue));
         }
         protected override IEnumerable<PathType> ForbiddenInPaths {
             get {

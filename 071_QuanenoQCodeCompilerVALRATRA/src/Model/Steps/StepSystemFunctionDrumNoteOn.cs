@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Loader;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Loader;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps

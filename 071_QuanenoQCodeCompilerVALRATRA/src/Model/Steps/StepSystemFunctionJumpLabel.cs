@@ -2,19 +2,16 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
     using System.Linq;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Irony.Compiler;
 
     using Services;
 
     using Model;
-    using Model.Symbols;
     using Model.Paths;
 
     using Validators;
 
-    using Errorppy;
 
     /// <summary>
     /// Jumps to a label. The macro depends on which path holds the label and which path the step
@@ -48,28 +45,28 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
                     codes.AddCode(new NyasmCommand("M_QCI_FgJump", new NyasmIdentifierExpression(labelName)));
                 }else if (this.IsBg1) {
                     codes.AddCode(new NyasmCommand("M_QCI_FgPlay", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(1, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(1)));
                 }else if (this.IsBg2) {
                     codes.AddCode(new NyasmCommand("M_QCI_FgPlay", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(2, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(2)));
                 }
             }else if (label.ParentPath is QCodeBgPath1) {
                 if (this.IsFg) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG1Play", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(0, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(0)));
                 }else if (this.IsBg1) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG1Jump", new NyasmIdentifierExpression(labelName)));
                 }else if (this.IsBg2) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG1Play", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(2, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(2)));
                 }
             }else if (label.ParentPath is QCodeBgPath2) {
                 if (this.IsFg) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG2Play", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(0, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(0)));
                 }else if (this.IsBg1) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG2Play", new NyasmIdentifierExpression(labelName)));
-                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(1, BitWidth.Bits16, RadixFormat.HEX)));
+                    codes.AddCode(new NyasmCommand("M_QCI_End", new NyasmNumberExpression(1)));
                 }else if (this.IsBg2) {
                     codes.AddCode(new NyasmCommand("M_QCI_BG2Jump", new NyasmIdentifierExpression(labelName)));
                 }

@@ -2,12 +2,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
     using System.Collections.Generic;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
     using Services;
 
-    using Errorppy;
-    using Irony.Compiler;
     using KeyboardActionType = QCodeKeyboardActionType;
 
     /// <summary>

@@ -1,10 +1,8 @@
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Irony.Compiler;
-    using Errorppy;
 
     /// <summary>
     /// Defines a jump target and emits LABEL_PREFIX followed by the lower-cased name.

@@ -2,13 +2,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
     using System.Collections.Generic;
 
-    using CodeGen.Nyasm;
-    using Model.Symbols;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
     using Quaneno.QCode.Compiler.Validators;
     using Services;
     
-    using Errorppy;
-    using Irony.Compiler;
 
     /// <summary>
     /// Sets the key matrix debounce time. TimeInUs is in microseconds.
@@ -34,7 +31,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
         public override INyasmCode codegen(System.IServiceProvider provider) {
             // Converted to whole milliseconds with the fraction dropped: 1500 us gives 1 and 999
             // us gives 0.
-            return new NyasmCommand("M_QCI_SetMKeyDb", new NyasmNumberExpression((Int32) (TimeInUs / 1000.0), BitWidth.Bits16, RadixFormat.HEX));
+            return new NyasmCommand("M_QCI_SetMKeyDb", new NyasmNumberExpression((Int32) (TimeInUs / 1000.0)));
         }
 
         protected override IEnumerable<PathType> ForbiddenInPaths {

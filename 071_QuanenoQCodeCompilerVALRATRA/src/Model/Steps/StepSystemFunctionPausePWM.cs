@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Commands;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.Validators;
@@ -40,7 +39,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         /// <summary>
         /// Like the other system steps, this is rejected in every EventAnp path type.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

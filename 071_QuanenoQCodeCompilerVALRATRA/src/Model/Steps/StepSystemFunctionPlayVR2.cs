@@ -8,7 +8,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
     using Quaneno.QCode.Compiler;
     using Quaneno.QCode.Compiler.CodeGen;
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-    using Quaneno.QCode.Compiler.CodeGen.Nyasm.Arguments;
     using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
     using Quaneno.QCode.Compiler.VALRATRA.Services;
     using Quaneno.QCode.Compiler.Util;

@@ -3,16 +3,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System.Collections.Generic;
     using System.Linq;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Model.Symbols;
 
     using Validators;
-    using Irony.Compiler;
 
     using Services;
 
-    using Errorppy;
 
     /// <summary>
     /// Reads the channel into a register pair named by OpL, or into separate high and low operands
@@ -48,12 +45,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
                 // With no OpH, OpL names the base of the pair: "r0" becomes "r0h" and "r0l". The
                 // page of the "l" register is used for both halves.
                 Register reg = regService.GetRegisterByName(this.OpL.RegisterValue + "l");
-                return new NyasmCommand("M_QCI_ReadChannel", new NyasmNumberExpression(reg.Page, BitWidth.Bits16, RadixFormat.HEX), new NyasmIdentifierExpression(this.OpL.RegisterValue + "h"), new NyasmNumberExpression(reg.Page, BitWidth.Bits16, RadixFormat.HEX), new NyasmIdentifierExpression(this.OpL.RegisterValue + "l"));
+                return new NyasmCommand("M_QCI_ReadChannel", new NyasmNumberExpression(reg.Page), new NyasmIdentifierExpression(this.OpL.RegisterValue + "h"), new NyasmNumberExpression(reg.Page), new NyasmIdentifierExpression(this.OpL.RegisterValue + "l"));
             } else {
                 Register regL = regService.GetRegisterByName(this.OpL.RegisterValue);
                 Register regH = regService.GetRegisterByName(this.OpH.RegisterValue);
                 // In both forms the argument order is high page, high name, low page, low name.
-                return new NyasmCommand("M_QCI_ReadChannel", new NyasmNumberExpression(regH.Page, BitWidth.Bits16, RadixFormat.HEX), new NyasmIdentifierExpression(this.OpH.RegisterValue), new NyasmNumberExpression(regL.Page, BitWidth.Bits16, RadixFormat.HEX), new NyasmIdentifierExpression(this.OpL.RegisterValue));
+                return new NyasmCommand("M_QCI_ReadChannel", new NyasmNumberExpression(regH.Page), new NyasmIdentifierExpression(this.OpH.RegisterValue), new NyasmNumberExpression(regL.Page), new NyasmIdentifierExpression(this.OpL.RegisterValue));
             }
         }
 

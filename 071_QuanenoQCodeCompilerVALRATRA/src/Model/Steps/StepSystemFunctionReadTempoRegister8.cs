@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Commands;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.Validators;
@@ -78,7 +77,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 new NyasmNumberExpression(ropL.Page, 16, 4), new NyasmIdentifierExpression(op.RegisterValue + "l"));
         }
 
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get 
             {

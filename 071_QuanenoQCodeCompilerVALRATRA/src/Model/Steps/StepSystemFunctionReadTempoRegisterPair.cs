@@ -89,7 +89,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         /// <summary>
         /// Tempo steps are rejected in every EventAnp path type listed here.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

@@ -110,16 +110,16 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         /// <summary>
         /// This step is rejected in these path types.
         /// </summary>
-        protected override System.Collections.Generic.IEnumerable<Quaneno.QCode.Compiler.VALRATRA.Model.Paths.PathType> ForbiddenInPaths
+        protected override System.Collections.Generic.IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {
-                return new Paths.PathType[] { Paths.PathType.SubroutineFunction, 
-                                              Paths.PathType.SubroutineJump, 
-                                              Paths.PathType.SubroutineSleep, 
-                                              Paths.PathType.SubroutinePlay,  
-                                              Paths.PathType.SubroutineWarmUp,
-                                              Paths.PathType.Scene, };
+                return new PathType[] { PathType.SubroutineFunction, 
+                                              PathType.SubroutineJump, 
+                                              PathType.SubroutineSleep, 
+                                              PathType.SubroutinePlay,  
+                                              PathType.SubroutineWarmUp,
+                                              PathType.Scene, };
             }
         }
     }

@@ -2,17 +2,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using System;
     using System.Collections.Generic;
 
-    using Errorppy;
 
-    using CodeGen.Nyasm;
+    using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
-    using Model.Symbols;
 
     using Validators;
 
     using Services;
     using Quaneno.Core;
-    using Irony.Compiler;
 
     /// <summary>
     /// Emits the slow-mode macro. Only the NY2YL chip family accepts it.

@@ -136,7 +136,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             QCodeTable table = tableService.GetTable(tableName);
 
             string commandName = string.Empty;
-            List<CodeGen.Nyasm.INyasmExpression> parms = new List<CodeGen.Nyasm.INyasmExpression>();
+            List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression> parms = new List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression>();
             // Both indexes are constants and go in as literals. The macro takes the column before
             // the row.
             if (row.Type == SymbolType.Number && col.Type == SymbolType.Number)
@@ -144,9 +144,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 //ReadTbl Ret, @Table, Col, Row
                 commandName = "M_QCI_RdTabByDat";
                 // The first argument is 0 when ret is a plain variable and 1 otherwise.
-                parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                    (ret.Type == SymbolType.Variable)?CodegenHelper.AsExpression(0):CodegenHelper.AsExpression(1),
-                    new CodeGen.Nyasm.NyasmIdentifierExpression(RenderFormat.TABLE_PREFIX +tableName),
+                    new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(RenderFormat.TABLE_PREFIX +tableName),
                     CodegenHelper.AsExpression(col.NumberValue),
                     CodegenHelper.AsExpression(row.NumberValue)
                 });
@@ -159,9 +159,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     commandName = "M_QCI_RdTabByVar";
                     // The first argument flags a medium return variable (1) or not (0). Each index
                     // then adds three values: a width flag, its RAM page and its register name.
-                    parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
-                        new CodeGen.Nyasm.NyasmNumberExpression((ret.Type == SymbolType.MediumVariable) ? 1 : 0 , 16,4),
-                        new CodeGen.Nyasm.NyasmIdentifierExpression(RenderFormat.TABLE_PREFIX +tableName)
+                    parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
+                        new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmNumberExpression((ret.Type == SymbolType.MediumVariable) ? 1 : 0 , 16,4),
+                        new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(RenderFormat.TABLE_PREFIX +tableName)
                     });
 
                     // The column is appended before the row to match the ColP, ColH, RowP, RowH
@@ -173,7 +173,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                                 Register reg = regService.GetRegisterByName(col.RegisterValue);
                                 parms.Add(CodegenHelper.AsExpression(0));
                                 parms.Add(CodegenHelper.AsExpression(reg.Page));
-                                parms.Add(new CodeGen.Nyasm.NyasmIdentifierExpression(col.RegisterValue));
+                                parms.Add(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(col.RegisterValue));
                             }
                             break;
                         case SymbolType.MediumVariable:
@@ -183,7 +183,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                                 Register reg = regService.GetRegisterByName(col.RegisterValue + "l");
                                 parms.Add(CodegenHelper.AsExpression(1));
                                 parms.Add(CodegenHelper.AsExpression(reg.Page));
-                                parms.Add(new CodeGen.Nyasm.NyasmIdentifierExpression(col.RegisterValue + "l"));
+                                parms.Add(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(col.RegisterValue + "l"));
                             }
                             break;
                     }
@@ -194,7 +194,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                                 Register reg = regService.GetRegisterByName(row.RegisterValue);
                                 parms.Add(CodegenHelper.AsExpression(0));
                                 parms.Add(CodegenHelper.AsExpression(reg.Page));
-                                parms.Add(new CodeGen.Nyasm.NyasmIdentifierExpression(row.RegisterValue));
+                                parms.Add(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(row.RegisterValue));
                             }
                             break;
                         case SymbolType.MediumVariable:
@@ -202,7 +202,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                                 Register reg = regService.GetRegisterByName(row.RegisterValue + "l");
                                 parms.Add(CodegenHelper.AsExpression(1));
                                 parms.Add(CodegenHelper.AsExpression(reg.Page));
-                                parms.Add(new CodeGen.Nyasm.NyasmIdentifierExpression(row.RegisterValue + "l"));
+                                parms.Add(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(row.RegisterValue + "l"));
                             }
                             break;
                     }
@@ -219,9 +219,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     if (ret.Type == SymbolType.Variable)
                     {
                         Register reg = regService.GetRegisterByName(ret.RegisterValue);
-                        parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                        parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                             CodegenHelper.AsExpression(reg.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue),
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue),
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             FirmwareApi.RamPageNoUsed,
@@ -232,11 +232,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     {
                         Register regL = regService.GetRegisterByName(ret.RegisterValue + "l");
                         Register regH = regService.GetRegisterByName(ret.RegisterValue + "h");
-                        parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                        parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                             CodegenHelper.AsExpression(regL.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "l"),
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "l"),
                             CodegenHelper.AsExpression(regH.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "h"),
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "h"),
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed
                         });
@@ -247,11 +247,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 case StepSystemFunctionTableReturnType.MEDIUM:
                     {
                         Register reg = regService.GetRegisterByName(ret.RegisterValue);
-                        parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                        parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             CodegenHelper.AsExpression(reg.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue),
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue),
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed
                         });
@@ -262,38 +262,38 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     if (ret.Type == SymbolType.Variable)
                     {
                         Register reg = regService.GetRegisterByName(ret.RegisterValue);
-                        parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                        parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             CodegenHelper.AsExpression(reg.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue)
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue)
                         });
                     }
                     else if (ret.Type == SymbolType.MediumVariable)
                     {
                         Register regL = regService.GetRegisterByName(ret.RegisterValue + "l");
                         Register regH = regService.GetRegisterByName(ret.RegisterValue + "h");
-                        parms.AddRange(new CodeGen.Nyasm.INyasmExpression[] {
+                        parms.AddRange(new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[] {
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             FirmwareApi.RamPageNoUsed,
                             FirmwareApi.RamNoUsed,
                             CodegenHelper.AsExpression(regL.Page),
-                            new CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "l")
+                            new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(ret.RegisterValue + "l")
                         });
                     }
                     break;
             }
 
-            return new CodeGen.Nyasm.NyasmCommand(commandName,parms);
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand(commandName,parms);
         }
 
         /// <summary>
         /// This step is not allowed inside for or if branches, functions or interrupts.
         /// </summary>
-        protected override IEnumerable<VALRATRA.Model.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         /// <summary>
         /// Same forbidden paths as the other tempo steps.
         /// </summary>
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

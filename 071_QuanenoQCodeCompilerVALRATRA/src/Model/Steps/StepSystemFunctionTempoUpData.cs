@@ -72,7 +72,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             );
         }
 
-        protected override IEnumerable<Model.Paths.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get {
                 return new PathType[] {

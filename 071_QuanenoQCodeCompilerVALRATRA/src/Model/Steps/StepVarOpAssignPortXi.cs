@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
         {
 
             IRegisterService regService = provider.GetService<IRegisterService>();
@@ -49,14 +49,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // The RAM page is looked up through the low register, the variable name plus "l".
             Register reg = regService.GetRegisterByName(Operands[2].RegisterValue + "l");
 
-            return new CodeGen.Nyasm.NyasmCommand("M_QCI_VarToPx",
-                new CodeGen.Nyasm.INyasmExpression[]
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand("M_QCI_VarToPx",
+                new Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmExpression[]
                 {
                     CodegenHelper.AsExpression(1),//PxiO
-                    new CodeGen.Nyasm.NyasmIdentifierExpression(Operands[0].PortValue.ToString()),
-                    new CodeGen.Nyasm.NyasmIdentifierExpression(Operands[1].PortValue.ToString()),
+                    new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(Operands[0].PortValue.ToString()),
+                    new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(Operands[1].PortValue.ToString()),
                     CodegenHelper.AsExpression(reg.Page),
-                    new CodeGen.Nyasm.NyasmIdentifierExpression(Operands[2].RegisterValue)
+                    new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmIdentifierExpression(Operands[2].RegisterValue)
                 }
                 );
         }

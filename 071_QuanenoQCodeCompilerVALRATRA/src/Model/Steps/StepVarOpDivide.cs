@@ -84,24 +84,24 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 ec.Add(this.Location, QCodeErrorId.VariableOpNoImplent);
             }
         }
-        public override CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
         {
-            List<CodeGen.Nyasm.INyasmCode> codeList = new List<CodeGen.Nyasm.INyasmCode>();
+            List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode> codeList = new List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode>();
             codeList.AddRange(impls.Select(o => o.Codegen(provider)));
             // A single implementation is emitted bare. Several are preceded by a comment echoing
             // the source, such as "x=y/z", and wrapped in a begin/end group.
             if (codeList.Count > 1)
             {
-                codeList.Insert(0, new CodeGen.Nyasm.NyasmComment(
+                codeList.Insert(0, new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmComment(
                                                                      this.Operands.Count == 3 ? string.Format("{0}={1}/{2}", Operands[0], Operands[1], Operands[2]) : string.Format("[{0},{1}]={2}/{3}", Operands[0], Operands[1], Operands[2], Operands[3])
                                                                 ));
-                codeList.Insert(1, CodeGen.Nyasm.NyasmBeginGroupCode.Instance);
-                codeList.Add(CodeGen.Nyasm.NyasmEndGroupCode.Instance);
+                codeList.Insert(1, Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmBeginGroupCode.Instance);
+                codeList.Add(Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmEndGroupCode.Instance);
             }
-            return new CodeGen.Nyasm.NyasmCodeCollection().AddCode(codeList);
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCodeCollection().AddCode(codeList);
         }
 
-        protected override IEnumerable<VALRATRA.Model.PathType> ForbiddenInPaths
+        protected override IEnumerable<PathType> ForbiddenInPaths
         {
             get
             {

@@ -59,20 +59,20 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 ec.Add(this.Location, QCodeErrorId.OperationNotSupportInInterrupt, "modulo command");
             }
         }
-        public override CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(System.IServiceProvider provider)
         {
-            List<CodeGen.Nyasm.INyasmCode> codeList = new List<CodeGen.Nyasm.INyasmCode>(impls.Select(o => o.Codegen(provider)));
+            List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode> codeList = new List<Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode>(impls.Select(o => o.Codegen(provider)));
             // Several implementations get a comment such as "x=y%z" and a begin/end group, while
             // one is emitted bare.
             if (codeList.Count > 1)
             {
-                codeList.Insert(0, new CodeGen.Nyasm.NyasmComment(
+                codeList.Insert(0, new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmComment(
                                                                      string.Format("{0}={1}%{2}", Operands[0],Operands[1],Operands[2]) 
                                                                 ));
-                codeList.Insert(1, CodeGen.Nyasm.NyasmBeginGroupCode.Instance);
-                codeList.Add(CodeGen.Nyasm.NyasmEndGroupCode.Instance);
+                codeList.Insert(1, Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmBeginGroupCode.Instance);
+                codeList.Add(Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmEndGroupCode.Instance);
             }
-            return new CodeGen.Nyasm.NyasmCodeCollection().AddCode(codeList);
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCodeCollection().AddCode(codeList);
         }
     }
 }

@@ -74,9 +74,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 			}
 		}
 
-		public override Compiler.CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
+		public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
 		{
-			Compiler.CodeGen.Nyasm.NyasmCodeCollection col = new Compiler.CodeGen.Nyasm.NyasmCodeCollection();
+			Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCodeCollection col = new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCodeCollection();
 			foreach (var item in _steps)
 			{
 				col.AddCode(item.codegen(provider));

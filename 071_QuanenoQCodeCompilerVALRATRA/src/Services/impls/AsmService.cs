@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Token;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
 {

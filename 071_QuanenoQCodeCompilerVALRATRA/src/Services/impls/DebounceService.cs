@@ -1,6 +1,5 @@
 namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
 {
-    using Quaneno.QCode.Compiler.CodeGen.Nyasm.Model.Fragment;
     using Quaneno.QCode.Compiler.VALRATRA.Model;
     using Quaneno.QCode.Compiler.Service;
 

@@ -7,7 +7,6 @@ using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
-using Quaneno.QCode.Compiler.VALRATRA.Model.Triggers;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.Util;
 

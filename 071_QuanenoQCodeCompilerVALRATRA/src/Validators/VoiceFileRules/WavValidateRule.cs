@@ -3,8 +3,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Service;
 using System.IO;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Builder;
-using Quaneno.Audio.Target;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.Util;
 

@@ -4,7 +4,6 @@ using System.Text;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
-using Quaneno.QCode.Compiler.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
 

@@ -8,7 +8,6 @@ using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
-using Quaneno.QCode.Compiler.NY9T.Util;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
 {

@@ -6,7 +6,6 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.NY9T.Util;
 using Quaneno.QCode.Compiler.NY9T;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators

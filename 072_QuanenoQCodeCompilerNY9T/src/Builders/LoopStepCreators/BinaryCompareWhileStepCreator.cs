@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Quaneno.QCode.Compiler.Builders;
-using Builders.ExpressionBuilders;
 using Quaneno.QCode.Syntax;
-using Quaneno.QFile.Model.Steps;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax;
-using Quaneno.QFile.Model.Steps;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators

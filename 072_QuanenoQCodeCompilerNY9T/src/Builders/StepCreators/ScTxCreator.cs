@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Syntax;
 using System.Linq;
-using Quaneno.QCode.QFile;
 using Quaneno.QCode.Syntax.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quaneno.Util;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
-using Quaneno.QCode.Target;
 using Operand = Quaneno.QCode.Compiler.Builders.Operand;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators

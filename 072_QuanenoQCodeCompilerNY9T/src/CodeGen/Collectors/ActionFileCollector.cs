@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
-using Quaneno.QCode.Compiler.NY9T.Services.Actions;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IntelliSense;
-using Quaneno.QCode.Fossil;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Options;

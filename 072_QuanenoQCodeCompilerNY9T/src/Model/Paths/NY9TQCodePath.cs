@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.AioPinToPathMappings;
 using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Paths

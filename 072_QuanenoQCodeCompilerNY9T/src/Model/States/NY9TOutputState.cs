@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Syntax;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY9T.AioPinToPathMappings;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.States
 {

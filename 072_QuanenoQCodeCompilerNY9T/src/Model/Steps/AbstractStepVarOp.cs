@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
   using Quaneno.Core;
   using Quaneno.QCode.Compiler.NY9T.Validators;
   using Quaneno.QCode.Compiler.Validators;
-  using Quaneno.QCode.Compiler.NY9T.Model.Steps.Functions;
   using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 
   /// <summary>

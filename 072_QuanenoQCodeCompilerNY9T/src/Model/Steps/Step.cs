@@ -4,19 +4,12 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.Chip;
 using Quaneno.QCode.Compiler.NY9T.CodeGen;
-using Quaneno.QCode.Compiler.NY9T.CodeGen.Steps;
-using Quaneno.QCode.Compiler.NY9T.CodeGen.Steps.Audios;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Resources;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Preprocessor;
-using Quaneno.QCode.Compiler.Resolve;
-using Quaneno.QCode.Statements;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.CodeGen.Nyasm;
-using Quaneno.QCode.Resources;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -1,12 +1,8 @@
 using System;
 using Quaneno.Bin;
-using Quaneno.Api;
 using Quaneno.Core;
 using Quaneno.Action;
 using Quaneno.Signal;
-using Quaneno.Tools.Bin;
-using Quaneno.QFile.Devices;
-using Quaneno.QCode.Compiler.Resource;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 

@@ -9,7 +9,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
   using Quaneno.QCode.Compiler.NY9T.Services;
   using Quaneno.QCode.Compiler.Service;
   using Quaneno.QCode.Core;
-  using Quaneno.QCode.Compiler.Model.Steps;
 
   /// <summary>
   /// Compares two operands and jumps to the true path. The comparison is carried out by the

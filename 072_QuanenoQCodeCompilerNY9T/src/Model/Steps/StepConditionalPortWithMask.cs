@@ -3,7 +3,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Util;
 using Quaneno.QCode.Compiler.NY9T.Validators;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Validators;

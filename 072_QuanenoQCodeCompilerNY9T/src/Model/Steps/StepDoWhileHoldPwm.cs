@@ -1,6 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
-using Quaneno.QCode.Compiler.NY9T.Model.Types;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

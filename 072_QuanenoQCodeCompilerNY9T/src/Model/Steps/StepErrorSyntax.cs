@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY9T.ErrorInfoCollect;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Model.Options;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.Core;
 

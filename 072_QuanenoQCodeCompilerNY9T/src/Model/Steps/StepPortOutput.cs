@@ -5,9 +5,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Syntax;
-using Quaneno.QCode.Compiler.NY9T.Model.Pins;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
-using Quaneno.QCode.Compiler.NY9T.Extensions;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

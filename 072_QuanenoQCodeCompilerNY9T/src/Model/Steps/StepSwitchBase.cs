@@ -5,7 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Validation;
 using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.NY9T.Validation;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

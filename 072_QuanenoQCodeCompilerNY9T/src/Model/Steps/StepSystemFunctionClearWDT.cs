@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
 using System;
 using System.Collections.Generic;
 

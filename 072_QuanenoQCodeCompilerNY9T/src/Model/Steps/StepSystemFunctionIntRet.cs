@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
 using System;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Model.MiddleEnd.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Validators;
 using Quaneno.QCode.Compiler.Validators;

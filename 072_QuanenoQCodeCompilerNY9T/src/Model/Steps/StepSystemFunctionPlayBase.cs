@@ -2,7 +2,6 @@ using System;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Validation;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

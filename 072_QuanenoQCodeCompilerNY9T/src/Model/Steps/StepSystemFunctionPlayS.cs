@@ -1,10 +1,6 @@
-using Quaneno.Core.Constants;
-using Quaneno.Core.Entity;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Selrevex.Tools.Contracts;
-using Selrevex.Tools.Reports;
 using System;
 using System.Collections.Generic;
 using System.Linq;

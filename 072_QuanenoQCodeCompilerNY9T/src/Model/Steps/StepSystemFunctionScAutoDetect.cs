@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Resource;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Validators;

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Bin;
-using Quaneno.Api;
 using Quaneno.Core;
 using Quaneno.Action;
 using Quaneno.Signal;
-using Quaneno.Tools.Bin;
-using Quaneno.QFile.Devices;
-using Quaneno.QCode.Compiler.Resource;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Validators;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.CodeGen.Steps;
 using Quaneno.QCode.Compiler.NY9T.Model.Files;
 using Quaneno.QCode.Compiler.NY9T.Resources;
 using Quaneno.QCode.Compiler.NY9T.Services;

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.NY9T.Model;
-using Quaneno.QCode.Compiler.NY9T.Options;
 using System;
 
 namespace Quaneno.QCode.Compiler.NY9T.Parse.Register

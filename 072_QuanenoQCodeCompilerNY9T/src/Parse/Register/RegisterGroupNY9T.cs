@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.Model.Register;
 using System;
 using System.Collections.Generic;
 using System.Linq;

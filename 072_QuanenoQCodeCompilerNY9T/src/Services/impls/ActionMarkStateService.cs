@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Quaneno.Core;
-using Quaneno.Tools.Services;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Quaneno.Core;
-using Quaneno.Tools.Services;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model;
 

@@ -3,7 +3,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
     using System.Linq;
     using System.Text.RegularExpressions;
     using Quaneno.Core;
-    using Quaneno.Logic;
     using Quaneno.QCode.Compiler.NY9T.Model;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace Quaneno.QCode.Compiler.NY9T.Services.impls
 {
     using Quaneno.Core;
-    using Quaneno.Logic;
     using Quaneno.QCode;
     using Quaneno.QCode.Compiler.NY9T.Model;
 

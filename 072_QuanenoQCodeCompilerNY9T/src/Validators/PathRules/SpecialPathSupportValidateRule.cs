@@ -1,7 +1,6 @@
 using System;
 
 using Quaneno.Core;
-using Quaneno.Tools.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
-using Quaneno.QCode.Compiler.NY9T.Options;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using System;
 using System.Collections.Generic;

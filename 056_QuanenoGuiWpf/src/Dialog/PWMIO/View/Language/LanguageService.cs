@@ -18,9 +18,9 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language
         private static CulturesHelper Helper { get; } = new CulturesHelper(
             new Dictionary<string, string>()
             {
-                { "en-US", Resources.PWM_Ui_Language_en_US },
-                { "zh-TW", Resources.PWM_Ui_Language_zh_TW },
-                { "zh-CN", Resources.PWM_Ui_Language_zh_CN },
+                { "en-US", Properties.Resources.PWM_Ui_Language_en_US },
+                { "zh-TW", Properties.Resources.PWM_Ui_Language_zh_TW },
+                { "zh-CN", Properties.Resources.PWM_Ui_Language_zh_CN },
             }, LangProvider);
 
         static CultureInfo _Culture = null;

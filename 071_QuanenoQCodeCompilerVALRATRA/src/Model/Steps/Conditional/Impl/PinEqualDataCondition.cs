@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Model.Steps;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl

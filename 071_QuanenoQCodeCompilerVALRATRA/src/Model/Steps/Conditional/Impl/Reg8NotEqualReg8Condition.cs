@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.VALRATRA.Utils;
 using System.Xml.Serialization;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Utils;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 {

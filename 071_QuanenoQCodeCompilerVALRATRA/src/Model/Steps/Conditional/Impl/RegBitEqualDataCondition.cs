@@ -1,9 +1,7 @@
 using System;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.VALRATRA.Utils;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Utils;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 {

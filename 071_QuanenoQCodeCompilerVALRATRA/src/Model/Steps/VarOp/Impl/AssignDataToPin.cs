@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.CodeGen.Info;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
@@ -43,9 +41,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 .PopulateTo(ec);
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_BitToPxb",
                 CodegenHelper.AsExpression(TargetOp.PinValue.Port),
@@ -58,13 +56,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// This form uses the set-low and set-high macros in place of the bit copy. Any nonzero
         /// value drives the pin high.
         /// </summary>
-        CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
+        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
         {
             if (SourceOp.NumberValue == 0)
             {
                 // The port is passed as an offset from port P, so P gives 0. The pin becomes a
                 // one-bit mask; for example pin 2 gives 1 << 2 = 4.
-                return new CodeGen.Nyasm.NyasmCommand
+                return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetLow",
                     CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)PortValue.P),
@@ -73,7 +71,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             }
             else
             {
-                return new CodeGen.Nyasm.NyasmCommand
+                return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetHigh",
                     CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)PortValue.P),

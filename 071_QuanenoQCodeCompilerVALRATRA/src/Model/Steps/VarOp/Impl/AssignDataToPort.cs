@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Intermediate.Flow.Block;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -38,9 +34,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// <summary>
         /// The firmware takes the port and the constant as they are.
         /// </summary>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_DatToPx",
                 CodegenHelper.AsExpression(TargetOp.PortValue),
@@ -52,14 +48,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// The constant is split into a low mask and a high mask, and only the macros for non-empty
         /// masks are emitted. For example 5 (0101) gives high 5 and low 10.
         /// </summary>
-        CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
+        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
         {
             bool detectedLow = false;
             bool detectedHigh = false;
             int indx;
             int pinlow = 0;
             int pinhigh = 0;
-            var rtn = new CodeGen.Nyasm.NyasmCodeCollection();
+            var rtn = new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCodeCollection();
 
             // Only bits 0 to 3 are examined, matching the 4-pin port width. Higher bits are
             // ignored.
@@ -81,7 +77,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // emits only SetHigh.
             if (detectedLow)
             {
-                rtn.AddCode(new CodeGen.Nyasm.NyasmCommand
+                rtn.AddCode(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetLow",
                     CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)PortValue.P),
@@ -91,7 +87,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             if (detectedHigh)
             {
-                rtn.AddCode(new CodeGen.Nyasm.NyasmCommand
+                rtn.AddCode(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetHigh",
                     CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)PortValue.P),

@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Traversal;
 using Quaneno.QCode.Compiler.Validators;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;

@@ -1,11 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Intermediate.Flow.Block;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.Intermediate.Var;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -35,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -43,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue);
 
             // The constant is passed unmasked. Only the check in Validate keeps it within 0 to 15.
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_DatToVar",
                 FirmwareApi.Var4Bit,

@@ -1,10 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -34,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -43,7 +39,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // the bit index.
             var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue + "l");
 
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_BitToVarb",
                 FirmwareApi.Var8Bit,

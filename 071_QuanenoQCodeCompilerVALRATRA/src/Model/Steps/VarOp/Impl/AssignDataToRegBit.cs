@@ -1,11 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -35,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -45,7 +40,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // The argument order is page, register, bit index, value. This is the same macro as
             // the 8-bit case, but in Var4Bit mode.
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_BitToVarb",
                 FirmwareApi.Var4Bit,

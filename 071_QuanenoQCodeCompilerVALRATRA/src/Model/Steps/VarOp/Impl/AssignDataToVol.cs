@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Paths;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Traversal;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 

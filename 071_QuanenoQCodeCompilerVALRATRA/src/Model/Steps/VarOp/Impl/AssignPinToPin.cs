@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.CodeGen.Info;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
@@ -37,10 +35,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 ec.Add(TargetOp.Location, QCodeErrorId.CannotSetupAlreadyConfiguredPin, pinConfig.ToString());
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             // Target port and pin come first, then source port and pin.
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_PybToPxb",
                 CodegenHelper.AsExpression(TargetOp.PinValue.Port),

@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Irony.Compiler;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -40,7 +35,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 ec.Add(SourceOp.Location, QCodeErrorId.CannotSetupAlreadyConfiguredPin, pinConfig.ToString());
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -49,7 +44,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // source port and pin.
             var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue + "l");
 
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_PxbToVarb",
                 FirmwareApi.VarMix,

@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Irony.Compiler;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -39,7 +34,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 ec.Add(SourceOp.Location, QCodeErrorId.CannotSetupAlreadyConfiguredPin, pinConfig.ToString());
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -49,7 +44,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // This is the same macro as the 8-bit target case. The Var4Bit mode selects the 4-bit
             // register form.
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_PxbToVarb",
                 FirmwareApi.Var4Bit,

@@ -1,10 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Intermediate.Flow.Block;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -26,9 +22,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// <summary>
         /// Target port comes first, then source port.
         /// </summary>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_PyToPx",
                 CodegenHelper.AsExpression(TargetOp.PortValue),

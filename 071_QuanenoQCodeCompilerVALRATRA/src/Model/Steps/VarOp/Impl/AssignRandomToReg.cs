@@ -1,9 +1,7 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Localization;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.Traversal;
 using Quaneno.QCode.Compiler.Validators;
 using System.Linq;
 

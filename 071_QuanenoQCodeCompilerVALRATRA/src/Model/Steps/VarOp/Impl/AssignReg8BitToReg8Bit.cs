@@ -1,10 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -27,7 +23,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// Both pages come from the name plus "l" lookup. The argument order is target page, name
         /// and bit, then the same three for the source.
         /// </summary>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -36,7 +32,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue + "l");
             var sourceReg = regService.GetRegisterByName(SourceOp.RegisterValue + "l");
 
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_VarbToVarb",
                 FirmwareApi.Var8Bit,

@@ -1,11 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Quaneno.QCode.Compiler.Intermediate.Var;
-using Quaneno.QCode.Compiler.Intermediate.Var.Helpers;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -25,7 +20,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             get { return SymbolType.RegBit; }
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionsService = provider.GetService<IOptionService>();
@@ -35,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var targetReg = regService.GetRegisterByName(TargetOp.RegisterValue + "l");
             var sourceReg = regService.GetRegisterByName(SourceOp.RegisterValue);
 
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_VarbToVarb",
                 FirmwareApi.VarMix,

@@ -1,10 +1,6 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using System;
-using Quaneno.QCode.Compiler.IO;
-using Quaneno.QCode.Compiler.Exception;
-using Quaneno.QCode.Compiler.Symbol;
-using Quaneno.QCode.Compiler.Model.Step.VarOpStep.Impl;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {

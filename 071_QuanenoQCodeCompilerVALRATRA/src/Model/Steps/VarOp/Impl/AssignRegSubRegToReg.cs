@@ -1,11 +1,7 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
 using System.IO.Compression;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.Intermediate.Var;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -30,7 +26,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             get { return SymbolType.Reg; }
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var optionService = provider.GetService<IOptionService>();
             var regService = provider.GetService<IRegisterService>();
@@ -43,7 +39,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // The argument order is fixed by the macro: target page and name, then source1, then
             // source2. Swapping the sources reverses the subtraction.
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_VarSubVar",
                 FirmwareApi.Var4Bit,

@@ -1,11 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Validators;
-using Quaneno.QCode.Compiler.Intermediate.Flow.Block;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
-using Quaneno.QCode.Compiler.VALRATRA.Mr;
-using Quaneno.QCode.Compiler.CodeGen.NyasmStorage;
-using Irony.Compiler;
-using Quaneno.QCode.Compiler.Intermediate.Var;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 {
@@ -27,14 +22,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// <summary>
         /// The page comes from the register's plain name.
         /// </summary>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             var regService = provider.GetService<IRegisterService>();
             var optionService = provider.GetService<IOptionService>();
 
             var sourceReg = regService.GetRegisterByName(SourceOp.RegisterValue);
 
-            return new CodeGen.Nyasm.NyasmCommand
+            return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
             (
                 "M_QCI_VarToPx",
                 FirmwareApi.Var4Bit,

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
 {

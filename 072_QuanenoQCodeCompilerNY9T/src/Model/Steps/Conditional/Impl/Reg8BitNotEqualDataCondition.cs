@@ -2,7 +2,6 @@ using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
 {

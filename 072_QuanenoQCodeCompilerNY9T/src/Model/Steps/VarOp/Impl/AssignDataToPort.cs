@@ -1,5 +1,4 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Errors;
 using Quaneno.QCode.Compiler.Validators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

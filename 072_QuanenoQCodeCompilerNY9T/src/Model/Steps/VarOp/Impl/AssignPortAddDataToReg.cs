@@ -1,7 +1,6 @@
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {
     using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-    using Quaneno.QCode.Compiler.Interface.ObjectModel;
     using Quaneno.QCode.Compiler.NY9T.Services;
 
     using System;

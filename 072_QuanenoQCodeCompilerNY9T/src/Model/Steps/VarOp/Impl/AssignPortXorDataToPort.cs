@@ -1,4 +1,3 @@
-using Quaneno.Language.CodeDom;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

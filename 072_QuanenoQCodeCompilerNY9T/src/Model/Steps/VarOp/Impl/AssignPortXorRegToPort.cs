@@ -1,7 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.Language.CodeDom;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

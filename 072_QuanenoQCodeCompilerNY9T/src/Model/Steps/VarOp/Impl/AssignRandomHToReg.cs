@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.Language.CodeDom;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

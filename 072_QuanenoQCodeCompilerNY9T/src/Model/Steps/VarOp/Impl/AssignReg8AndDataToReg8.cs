@@ -1,12 +1,7 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
-using Quaneno.QCode.Compiler.NY9T.Model.Context;
-using Quaneno.QCode.Compiler.NY9T.Model.Registers;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.NY9T.Resource;
-using Quaneno.Tools.Linqs;
-using Quaneno.QCode.Compiler.NY9T.Model.Operators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {

@@ -1,6 +1,5 @@
 using System;
 
-using Quaneno.QCode.Compiler.CodeGen.NY9T;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Model;

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.CodeGen.NY9T;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;

@@ -2,7 +2,6 @@ using Quaneno.QCode.Compiler.Model;
 using System;
 using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.query;
 using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

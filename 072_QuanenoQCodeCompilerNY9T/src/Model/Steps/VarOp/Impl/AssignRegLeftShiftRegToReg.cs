@@ -3,7 +3,6 @@ using System;
 
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
-using Quaneno.QCode.Compiler.CodeGen.NY9T;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {

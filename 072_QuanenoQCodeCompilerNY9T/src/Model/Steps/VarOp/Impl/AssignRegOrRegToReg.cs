@@ -1,6 +1,5 @@
 using System;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
-using Quaneno.QCode.Compiler.Errors;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Validators;

@@ -5,7 +5,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
-using Quaneno.Language.CodeDom;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl

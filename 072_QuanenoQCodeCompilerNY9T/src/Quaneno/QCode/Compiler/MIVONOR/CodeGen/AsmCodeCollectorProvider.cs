@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.CodeGen.Zennonix;
 using System.Collections.Generic;
 
 namespace Quaneno.QCode.Compiler.MIVONOR.CodeGen

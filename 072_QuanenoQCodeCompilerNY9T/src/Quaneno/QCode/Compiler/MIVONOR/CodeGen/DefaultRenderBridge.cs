@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.MIVONOR.Properties;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.MIVONOR.Services;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 

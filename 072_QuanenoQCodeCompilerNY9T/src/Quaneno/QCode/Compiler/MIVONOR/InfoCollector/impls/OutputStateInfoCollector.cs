@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.MIVONOR.Services;
 
 namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
 {

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.MIVONOR.Model.Paths;
 using System;
 using System.Linq;
 
