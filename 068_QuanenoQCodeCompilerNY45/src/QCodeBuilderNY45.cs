@@ -762,7 +762,7 @@
  
              var r = asmBuilder.Build(asmFilePathName, context);
              // The kernel is extracted only after a successful build that generates resources.
-             if (r && context.GenerateResources)
+             if (r.Result == CompileResultCode.Ok && context.GenerateResources)
              {
                  extractKernel(filename, context.ServiceProvider, r);
              }

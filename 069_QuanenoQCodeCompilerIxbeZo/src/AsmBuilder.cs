@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo
         /// Stops at the first non-success stage: a flash-data failure, or a program that cannot be
         /// converted, leaves both output files unwritten.
         /// </summary>
-        internal void Build(IxbeZoBuildingResult result, IServiceProvider provider, Core.IProgressHandler progress)
+        internal void Build(IxbeZoBuildingResult result, IServiceProvider provider, Quaneno.Core.IProgressHandler progress)
         {
             try
             {

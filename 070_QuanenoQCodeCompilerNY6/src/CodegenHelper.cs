@@ -87,7 +87,7 @@ namespace Quaneno.QCode.Compiler.NY6
         {
             switch (body.Series)
             {
-                case MicronSeries.NY1A058F:
+                case ChipSeries.NY1AA:
                     return true;
                 default:
                     return false;

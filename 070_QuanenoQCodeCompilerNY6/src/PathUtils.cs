@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6
 {

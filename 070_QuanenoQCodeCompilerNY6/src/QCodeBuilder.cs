@@ -628,7 +628,7 @@ namespace Quaneno.QCode.Compiler.NY6
                     Path.GetFileNameWithoutExtension(sourceFileName) + ext);
                 if (File.Exists(file))
                 {
-                    Util.Utility.SafeDeleteFile(ec, file);
+                    Util.Utility.SafeDeleteFile(file);
                 }
             }
         }
@@ -781,9 +781,9 @@ namespace Quaneno.QCode.Compiler.NY6
                 builder.ProgressHandler = new MessageFilterProgressHandler(progress);
             }
             NY6BuildingResult result = builder.Build(filename, env) as NY6BuildingResult;
-            // The result is passed through an explicit conversion to bool on BuildingResultImpl.
-            // The kernel is extracted only when that is true and resources are being generated.
-            if ((BuildingResultImpl)result && env.GenerateResources)
+            // The kernel is extracted only when the build succeeded and resources are being
+            // generated.
+            if (result.Result == CompileResultCode.OK && env.GenerateResources)
             {
                 extractKernel(filename, env.ServiceProvider);
             }
@@ -1028,7 +1028,7 @@ namespace Quaneno.QCode.Compiler.NY6
             {
                 return config.ApplicationName;
             }
-            var asm = Assembly.GetEntryAssembly();
+            var asm = System.Reflection.Assembly.GetEntryAssembly();
             if (asm != null)
             {
                 var obj = asm.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);

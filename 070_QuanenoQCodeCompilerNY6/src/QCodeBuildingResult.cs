@@ -8,36 +8,30 @@ using Quaneno.MIDIConverter.Core;
 namespace Quaneno.QCode.Compiler.NY6
 {
     /// <summary>
-    /// Extra results injected here take priority over those of the base result, one per type.
+    /// Result of an NY6 build; extra results are kept one per type.
     /// </summary>
     class NY6BuildingResult : BuildingResultImpl
     {
-        Dictionary<Type, IExtraResult> extras = new Dictionary<Type, IExtraResult>();
-
         public NY6BuildingResult(): base()
         {
         }
 
+        /// <summary>
+        /// Starts from the result code and the messages of the parsing.
+        /// </summary>
         public NY6BuildingResult(ParsingResult result)
-            : base(result)
+            : base()
         {
-
+            Result = result.Result;
+            Msgs.AddRange(result.Msgs);
         }
 
-        public override T GetExtraResult<T>()
-        {
-            if (extras.ContainsKey(typeof(T)))
-            {
-                // Throws InvalidCastException if the entry stored under typeof(T) is not a T.
-                return (T)extras[typeof(T)];
-            }
-            return base.GetExtraResult<T>();
-        }
-
+        /// <summary>
+        /// Replaces any entry already held for this type.
+        /// </summary>
         internal void InjectExtraResult(Type type, IExtraResult extra)
         {
-            // Replaces any entry already held for this type.
-            extras[type] = extra;
+            Inject(type, extra);
         }
     }
 

@@ -43,7 +43,7 @@ namespace Quaneno.QCode.Compiler.NY6
 					par.ProgressHandler = new RangeProgressHandler(hnd, 0, 70);
 					pres = par.Parse(src, context);
 				}
-				result.Msgs = pres.Msgs;
+				result.Msgs.AddRange(pres.Msgs);
 				result.ClientName = pres.Context.CurrentProgram.Client;
 
 				// RAM and serial flash usage are attached before the parse result is checked, so
@@ -56,8 +56,8 @@ namespace Quaneno.QCode.Compiler.NY6
 				result.Inject(typeof(IRamContextBuildingResult), ctxBuildRes);
 				attachSpiBuildResult(result, context.CurrentProgram as QCodeProgram);
 
-				// Any parse result other than NONE ends the build here without code generation.
-				if(pres.Result != CompileResultCode.NONE)
+				// Any parse result other than OK ends the build here without code generation.
+				if(pres.Result != CompileResultCode.OK)
 				{
 					result.ClientName = pres.Context.CurrentProgram.Client;
 					result.Result = pres.Result;

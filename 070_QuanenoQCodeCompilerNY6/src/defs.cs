@@ -1,6 +1,4 @@
 using Quaneno.QCode.Compiler.NY6.Model;
-using Quaneno.QCode.Compiler.NY6.Parser;
-using Quaneno.QCode.Compiler.NY6.Parser.general;
 using Quaneno.QCode.Syntax;
 using Quaneno.Core;
 

@@ -2,6 +2,7 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Syntax;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.VALRATRA
 {

@@ -265,17 +265,17 @@ namespace Quaneno.QCode.Compiler.NY9T
         /// <summary>
         /// Flags start false and are only set to true when their option bit is present.
         /// </summary>
-        public BuildEnvironment(string filename, string targetDir, Quaneno.QCode.CompileOption options)
+        public BuildEnvironment(string filename, string targetDir, CompileOption options)
         {
-            if ((options & Quaneno.QCode.CompileOption.DoNotCleanTempFile) == Quaneno.QCode.CompileOption.DoNotCleanTempFile)
+            if ((options & CompileOption.DeleteTempFile) == CompileOption.DeleteTempFile)
                 this.CleanFiles = true;
-            if ((options & Quaneno.QCode.CompileOption.EncodeVoice) == Quaneno.QCode.CompileOption.EncodeVoice)
+            if ((options & CompileOption.ENCODE_VOICE) == CompileOption.ENCODE_VOICE)
                 this.EncodeVoices = true;
-            if ((options & Quaneno.QCode.CompileOption.GenerateResource) == Quaneno.QCode.CompileOption.GenerateResource)
+            if ((options & CompileOption.GenerateResource) == CompileOption.GenerateResource)
                 this.GenerateResources = true;
 
             this.WorkingFileName = filename;
-            if ((options & Quaneno.QCode.CompileOption.UseTargetDirectoryFromFilename) == Quaneno.QCode.CompileOption.UseTargetDirectoryFromFilename)
+            if ((options & CompileOption.USE_QC_FILE_DIRECTORY) == CompileOption.USE_QC_FILE_DIRECTORY)
                 this.targetDirectory = Path.GetDirectoryName(filename);   //파일네임으로부터 타켓 폴더를 정하는 옵션이 선택되었을 경우.
             else
                 this.targetDirectory = targetDir;
@@ -286,7 +286,7 @@ namespace Quaneno.QCode.Compiler.NY9T
             this.CurrentProgram = new QCodeProgram
             {
                 Context = this,
-                IsDebugMode = (options & Quaneno.QCode.CompileOption.DebugMode) == Quaneno.QCode.CompileOption.DebugMode,
+                IsDebugMode = (options & CompileOption.DebugMode) == CompileOption.DebugMode,
             };
             ServiceProvider = CreateServiceProvider((QCodeProgram)this.CurrentProgram);
         }

@@ -316,7 +316,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                 {
                     // A body from another chip family is rejected and reported at the IC section,
                     // or at NO_LOCATION when that section is absent.
-                    if (program.Body.Family != KernelTypeOld.NY9T)
+                    if (program.Body.Family != ChipFamily.NY9TA)
                     {
                         var loc = result.Context.CurrentProgram.GetSectionLocation(SectionId.SEC_IC);
                         if (loc == null)

@@ -733,7 +733,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                 string file = Path.Combine(Path.GetDirectoryName(sourceFileName), Path.GetFileNameWithoutExtension(sourceFileName) + i);
                 if (File.Exists(file))
                 {
-                    Utility.SafeDeleteFile(ec, file);
+                    Quaneno.QCode.Compiler.Util.Utility.SafeDeleteFile(ec, file);
                 }
             }
         }

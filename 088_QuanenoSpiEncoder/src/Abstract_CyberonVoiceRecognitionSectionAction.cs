@@ -96,7 +96,7 @@ namespace Quaneno.SpiEncoder
                 // the virtual flag and options.
                 if (string.IsNullOrEmpty(sections[index].FilePath))
                 {
-                    ViewModel.Project.AddCyberonVoiceRecognitionSection();
+                    ViewModel.Project.AddCyberonVoiceRecognitionSection(null);
 
                     CyberonVoiceRecognition_Section clearSection = ViewModel.Project.CyberonVoiceRecognitionSection.Items[ViewModel.Project.CyberonVoiceRecognitionSection.Items.Count - 1];
                     clearSection.IsVirtualPath = sections[index].IsVirtualPath;
@@ -128,7 +128,7 @@ namespace Quaneno.SpiEncoder
                     {
                         // With no live match, a new entry is appended, then moved into place and
                         // filled from the snapshot.
-                        ViewModel.Project.AddCyberonVoiceRecognitionSection();
+                        ViewModel.Project.AddCyberonVoiceRecognitionSection(null);
 
                         CyberonVoiceRecognition_Section section = ViewModel.Project.CyberonVoiceRecognitionSection.Items[ViewModel.Project.CyberonVoiceRecognitionSection.Items.Count - 1];
 

@@ -27,7 +27,7 @@ namespace Quaneno.SpiEncoder
         /// A null filePath takes the project's current tone file; tone fields come from the project
         /// whatever path is passed.
         /// </summary>
-        protected Tuple<string, bool, List<Tuple<string, int, int, int, DateTime>>, DateTime> CopySections(string filePath)
+        protected Tuple<string, bool, List<Tuple<string, int, int, int, DateTime>>, DateTime> CopySections(string filePath = null)
         {
             return Tuple.Create(filePath ?? ViewModel.Project.ToneFile.Value, ViewModel.Project.ToneFile.IsVirtualPath , 
                 ViewModel.Project.MidiSection.Items.Select(section => Tuple.Create(section.Path, (int)section.PlayTime, section.Alignment.Value, section.Padding.Value, section.LastWriteTime)).ToList(), 

@@ -7,19 +7,6 @@ using System.Linq;
 
 namespace Quaneno.SpiEncoder
 {
-    internal interface INormal_Section_Action
-    {
-        #region Operation
-
-        void BackupUndoSections();
-
-        void BackupRedoSections();
-
-        bool CompareSections();
-
-        #endregion Operation
-    }
-
     #region UndoableAction
 
     /// <summary>

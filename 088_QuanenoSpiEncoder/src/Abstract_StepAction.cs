@@ -83,7 +83,7 @@ namespace Quaneno.SpiEncoder
                 {
                     // When the table is empty, the first appended row is added with 0, not the
                     // snapshot's SentenceNO.
-                    project.AddStep(project.Sentences.Items.Count == 0 ? 0 : steps[i].SentenceNO);
+                    project.AddStep(project.Sentences.Items.Count == 0 ? 0 : steps[i].SentenceNO, null);
                 }
                 Step step = project.Sentences.Items[i];
                 ISection section = null;

@@ -62,11 +62,11 @@ namespace Quaneno.SpiEncoder
                 if (!isHaveLoop && ViewModel.Project.Sentences.StepCount + 1 <= ViewModel.Project.Sentences.Items.MaxStepCount
                     && ViewModel.Project.Sentences.SentenceCount + 1 <= ViewModel.Project.Sentences.Items.MaxSentenceCount)
                 {
-                    ViewModel.Project.AddStep(ViewModel.Project.Sentences.SentenceCount);
+                    ViewModel.Project.AddStep(ViewModel.Project.Sentences.SentenceCount, null);
                 }
                 else if (ViewModel.Project.Sentences.StepCount + 1 <= ViewModel.Project.Sentences.Items.MaxStepCount)
                 {
-                    ViewModel.Project.AddStep(ViewModel.Project.Sentences.SentenceCount - 1);
+                    ViewModel.Project.AddStep(ViewModel.Project.Sentences.SentenceCount - 1, null);
                 }
             }
         }

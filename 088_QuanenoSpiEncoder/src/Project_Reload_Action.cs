@@ -12,6 +12,7 @@ using Quaneno.SpiEncoder.Core.Factory;
 using Quaneno.SpiEncoder.Factory;
 using Quaneno.SpiEncoder.Gui;
 using Quaneno.Undo;
+using ProjectFactory = Quaneno.SpiEncoder.Factory.ProjectFactory;
 
 namespace Quaneno.SpiEncoder
 {
@@ -315,9 +316,9 @@ namespace Quaneno.SpiEncoder
                         try
                         {
                             // Only the exception matters here: an unsupported file throws and is
-                            // handled below, so no list entry or value is changed for it. The
-                            // result is discarded.
-                            _ = EncodeFactory.IsSupportToneFile(invoker.InvokeDialog.FileName, Quaneno.Core.ChipSeries.YMF825, false);
+                            // handled below, so no list entry or value is changed for it. The chip
+                            // series is not checked.
+                            EncodeFactory.IsSupportToneFile(invoker.InvokeDialog.FileName, this.ViewModel.Project.Info.Chip.Value, false);
                             if (toneFile.List.ContainsKey(string.Empty))
                             {
                                 toneFile.List.Remove(string.Empty);

@@ -62,7 +62,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (string.IsNullOrEmpty(sections[index].FilePath))
                 {
-                    ViewModel.Project.AddUserDefinedSection();
+                    ViewModel.Project.AddUserDefinedSection(null);
                     var item = ViewModel.Project.UserDefinedSection.Items[ViewModel.Project.UserDefinedSection.Items.Count - 1];
                     item.IsVirtualPath = sections[index].IsVirtualPath;
                     ViewModel.Project.ModifyUserDefinedSection(index, item);
@@ -96,7 +96,7 @@ namespace Quaneno.SpiEncoder
                     continue;
                 }
 
-                ViewModel.Project.AddUserDefinedSection();
+                ViewModel.Project.AddUserDefinedSection(null);
                 var newItem = ViewModel.Project.UserDefinedSection.Items[ViewModel.Project.UserDefinedSection.Items.Count - 1];
                 // A new item is appended and then moved into slot index.
                 ViewModel.Project.ModifyUserDefinedSection(index, newItem);

@@ -92,7 +92,7 @@ namespace Quaneno.SpiEncoder
             // checked to be present, and its content is not used.
             if ((!VerifyValue(value)) || parameter == null || !parameter.GetType().IsEnum)
                 return DefaultValue;
-            return GuiFactory.StringToBitmapImage(((MenuItemType)parameter).GetResourceIconName(), DecodePixelHeight, DecodePixelWidth);
+            return GuiFactory.StringToBitmapImage(MenuItemWords.GetResourceIconName((MenuItemType)parameter), DecodePixelHeight, DecodePixelWidth);
         }
         #endregion
     }

@@ -10,7 +10,8 @@ using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.Service;
 using Quaneno.Core;
 using Quaneno.Globalization;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.Util;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
@@ -295,12 +296,12 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
         /// <summary>
         /// 点击确认的处理事件
         /// </summary>
-        public Action OkAction { get; set; }
+        public System.Action OkAction { get; set; }
 
         /// <summary>
         /// 点击取消的处理事件
         /// </summary>
-        public Action CancelAction { get; set; }
+        public System.Action CancelAction { get; set; }
 
         /// <summary>
         /// 父窗口

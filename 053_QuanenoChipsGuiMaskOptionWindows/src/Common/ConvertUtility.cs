@@ -48,7 +48,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
         /// <summary>
         /// An unlisted port gives an empty string rather than throwing.
         /// </summary>
-        public static string GetPortString(MicronPort port)
+        public static string GetPortString(this MicronPort port)
         {
             switch (port)
             {

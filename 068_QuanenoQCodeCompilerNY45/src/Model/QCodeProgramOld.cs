@@ -487,18 +487,18 @@ namespace Quaneno.QCode.Compiler.NY45.Model
             
             // The NY45B052 group rejects an MDB file. The listed 022 groups reject instrument
             // files. Both report against the MDB section location.
-            if (Option.ChipGroup == QCodeChipGroup.NY45B052
+            if (Option.ChipGroup == ChipGroup.NY45B052
                 && this.MdbFile != null)
             {
                 this.Messages.Add(GetSectionLocation(SectionId.MDB),
                     QCodeErrorId.Msg_MsgBank, new object[] { });
 
             }
-            else if(Option.ChipGroup==QCodeChipGroup.NY45O022
-                            || Option.ChipGroup==QCodeChipGroup.NY45P022
-                            || Option.ChipGroup==QCodeChipGroup.NY45M022
-                            || Option.ChipGroup==QCodeChipGroup.NY45S022V
-                            || Option.ChipGroup==QCodeChipGroup.NY45O022_a){
+            else if(Option.ChipGroup==ChipGroup.NY45O022
+                            || Option.ChipGroup==ChipGroup.NY45P022
+                            || Option.ChipGroup==ChipGroup.NY45M022
+                            || Option.ChipGroup==ChipGroup.NY45S022V
+                            || Option.ChipGroup==ChipGroup.NY45O022_a){
                 if (InstrumentFiles.Count > 0)
                 {
                     this.Messages.Add(GetSectionLocation(SectionId.MDB),

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors
             bool hasVoice = prog.ActionFiles != null && prog.ActionFiles.Count > 0;
             bool hasExFade = config.hasFgPwmOut || config.hasBg1PwmOut || config.hasBg2PwmOut;
             // When the BASE64K option is set, the timebase is left as it stands.
-            if ((hasVoice || hasExFade) && !option.IsOptionSet(O_NY45.BASE64K))
+            if ((hasVoice || hasExFade) && !option.IsOptionSet(OptionId.BASE64K))
             {
                 prog.Option.Timebase = ClockTimeBase.Use64k;
             }

@@ -121,7 +121,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors
                 case ChipFamily.Ny4:
                     return "NY4";
                 case ChipFamily.Ny5:
-                    if (body.Series == HardwareSeries.Lite)
+                    if (body.Series == ChipSeries.Lite)
                         return "NY5A";
                     else
                         return "NY5B32IO";

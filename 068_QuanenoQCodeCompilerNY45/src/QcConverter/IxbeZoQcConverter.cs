@@ -3,6 +3,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Builders;
+using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services;
 using Quaneno.QCode.Compiler.NY45.QcConverter.Services.details;
 using Quaneno.QCode.Compiler.NY45.Resources;
@@ -53,9 +54,9 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
             context.ServiceProvider.Set(typeof(IMessageProvider), messageProvider);
             context.ServiceProvider.Set(typeof(IResourceSlotProvider), new FolderResourceSlotProvider(Path.Combine(Path.GetTempPath(), "qc_session")));
             context.ResourceManager = new CachedResourceConverter(config.ResourceSession, new NY45ResourceConverterCollection());
-            context.CurrentProgram.Messages = new MessageCollector(messageProvider);
+            ((QCodeProgramOld)context.CurrentProgram).Messages = new MessageCollector(messageProvider);
             var errorCollect = new CheckErrorCollect(context.ServiceProvider.GetService<IErrorCollect>());
-            var program = context.CurrentProgram;
+            var program = (QCodeProgramOld)context.CurrentProgram;
             var parser = new QcParser(errorCollect);
             Tree tree;
             using (var stream = context.QcInput.Open())

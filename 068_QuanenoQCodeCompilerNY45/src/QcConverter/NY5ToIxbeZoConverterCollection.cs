@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// convert from ny5 to ixbezo
     /// </summary>

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
 
             buildEnv.ServiceProvider.Set(typeof(ICompileConfig), new QCodeBuildConfigNY45());
             buildEnv.ServiceProvider.Set(typeof(Quaneno.QCode.Compiler.Resources.IResourceSlotProvider),new Quaneno.QCode.Compiler.Resources.FolderResourceSlotProvider(Path.Combine(Path.GetTempPath(),"qc_session")));
-            buildEnv.ServiceProvider.Set<IMessageProvider>(messageProvider);
+            buildEnv.ServiceProvider.Set(typeof(IMessageProvider), messageProvider);
             buildEnv.ResourceManager = new CachedResourceConverter(config.ResourceSession,new Quaneno.QCode.Compiler.NY45.Resources.NY45ResourceConverterCollection());
 
             ((QCodeProgramOld)buildEnv.CurrentProgram).Messages = new MessageCollector(messageProvider);

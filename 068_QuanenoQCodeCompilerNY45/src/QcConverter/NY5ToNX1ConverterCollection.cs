@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {
+    using Resource = Quaneno.Resources.Resource;
     class NY5ToNX1ConverterCollection : IResourceConverter
     {
         IResourceConverter converter;

@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
             s.ExceptWith(config.PinRemapping.Select(x=>x.Item2));
 
             // On the N76 and N56 families, pins B0 to B5 are never reported as unused.
-            if (config.TargetBody.Family == QcLib.Family.N76 || config.TargetBody.Family == QcLib.Family.N56 ) {
+            if (config.TargetBody.Family == ChipFamily.N76 || config.TargetBody.Family == ChipFamily.N56 ) {
                 for (int i=0;i<=5;i++){
                     s.Remove(PinName.Get(MicronPort.B,i));
                 }

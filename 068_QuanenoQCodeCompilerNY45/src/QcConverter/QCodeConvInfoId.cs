@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
         /// QCode converter encountered unexpected error.
         /// </summary>
         [SeverityInfo(QcConvertMessageSeverity.Error)]
-        ExpTransformFailed = (int)QcConvertInfoId.ExpTransformFailed,
+        ExpTransformFailed = (int)Quaneno.QCode.Compiler.QCodeConvInfoId.NO_CONVINFO,
 
         /// <summary>
         /// QCode converter not support removing block '{0}'.
@@ -70,8 +70,56 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
         /// Total QIO pin count + number of action channel in C should less than 20
         /// </summary>
         [SeverityInfo(QcConvertMessageSeverity.Warning)]
-        QioPinCountExceed
+        QioPinCountExceed,
 
+        /// <summary>
+        /// A symbol uses a pin that the conversion moved.
+        /// </summary>
+        [SeverityInfo(QcConvertMessageSeverity.Warning)]
+        INFO_SYMBOL_USE_REMAPPED_PIN = (int)Quaneno.QCode.Compiler.QCodeConvInfoId.QCCONVERT_SYMBOL_EXPANDED,
 
+        /// <summary>
+        /// A wave mark name is also an action mark name, so it is changed.
+        /// </summary>
+        [SeverityInfo(QcConvertMessageSeverity.Information)]
+        WAVEMARK_NAME_ALREADY_IN_ACIONMARK_SO_MODIFIED = (int)Quaneno.QCode.Compiler.QCodeConvInfoId.QCCONVERT_WAVEMARK_ACTIONMARK_CONFLICT,
+
+        /// <summary>
+        /// Wave mark "{0}" is renamed to "{1}".
+        /// </summary>
+        [SeverityInfo(QcConvertMessageSeverity.Warning)]
+        INFO_WAVEMARK_NEW_NAME = (int)Quaneno.QCode.Compiler.QCodeConvInfoId.QCCONVERT_WAVEMARK_STATE_RENAME,
+
+        /// <summary>
+        /// Wave marks stay as they are, since QIO is not converted to VIO.
+        /// </summary>
+        [SeverityInfo(QcConvertMessageSeverity.Information)]
+        INFO_ALREADY_HAS_WAVE_MARK = (int)Quaneno.QCode.Compiler.QCodeConvInfoId.QCCONVERT_WAVEMARK_WITHOUT_QIO,
+    }
+
+    /// <summary>
+    /// The severity a message id is reported with by default.
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    internal sealed class SeverityInfoAttribute : System.Attribute
+    {
+        public SeverityInfoAttribute(QcConvertMessageSeverity severity)
+        {
+            this.Severity = severity;
+        }
+
+        public QcConvertMessageSeverity Severity { get; private set; }
+    }
+
+    internal static class QcConvertMessageCollectorExtensions
+    {
+        /// <summary>
+        /// Adds a message by its NY4/NY5 id, which has the value of the shared id with the same
+        /// message.
+        /// </summary>
+        public static void Add(this IQcConvertMessageCollector ec, Quaneno.Core.ITextLocation location, QcConvertMessageSeverity severity, QCodeConvInfoId id, params object[] args)
+        {
+            ec.Add(location, severity, (Quaneno.QCode.Compiler.QCodeConvInfoId)(int)id, args);
+        }
     }
 }

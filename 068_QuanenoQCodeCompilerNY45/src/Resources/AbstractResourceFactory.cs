@@ -9,6 +9,7 @@ using System.IO;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
 	/// <summary>
 	/// Base for per-chip factories that turn project voice, instrument and action files into
 	/// resources and the converter settings used to build them.

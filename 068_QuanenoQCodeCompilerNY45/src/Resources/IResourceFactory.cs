@@ -2,6 +2,7 @@ using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Builds conversion configs and resources from source files.
     /// </summary>

@@ -14,6 +14,7 @@ using System.Threading;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
 	/// <summary>
 	/// Converts a melody file to M5X output in a fresh resource slot and rewrites include paths in
 	/// the generated asm.
@@ -39,7 +40,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 			Md2ConvertResult md2ConvertResult = new Md2ConvertResult(resourceSlot);
 			try
 			{
-				Md2FileConverterOptions options = new Md2FileConverterOptions(new FileOutputStreamProvider(resourceSlot.Path), false, false, default(CancellationToken));
+				Md2FileConverterOptions options = new Md2FileConverterOptions(new Quaneno.Md2FileConverter.FileOutputStreamProvider(resourceSlot.Path), false, false, default(CancellationToken));
 				Md2FileConvertToM5XFileResult md2FileConvertToM5XFileResult = Quaneno.Md2FileConverter.Convert.ToM5XFile(text, options);
 				bool flag = false;
 				// Warnings are dropped; any error is recorded and ends the conversion early

@@ -7,6 +7,7 @@ using Quaneno.Resources;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// <para>resource convert chain wrapper for ny45</para>
     /// <para>md2 -> vix -> vdx -> nyw -> v5x -> v4x -> t5x -> telrevan -> wav -> aio</para>

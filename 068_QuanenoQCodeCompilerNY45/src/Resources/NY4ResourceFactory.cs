@@ -10,6 +10,7 @@ using Quaneno.Resources;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Builds NY4 resources and configs; vnx voice files become v4x resources and everything else
     /// uses the base factory.

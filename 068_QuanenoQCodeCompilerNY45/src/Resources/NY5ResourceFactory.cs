@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Builds NY5 source resources and conversion settings from project voice and instrument
     /// entries.

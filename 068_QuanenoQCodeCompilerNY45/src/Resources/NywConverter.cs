@@ -14,6 +14,7 @@ using Quaneno.Resources;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Converts a pre-encoded voice file into v4x or v5x data, optionally as split parts made of
     /// data, repeat and mute entries.
@@ -50,7 +51,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
                     foreach(var zitem in info.SplitSection.Select((o,index)=>new { Section = o, Index = index }))
                     {
                         //data part
-                        if(zitem.Section.Type == Audio.Nyw.SectionType.Audio)
+                        if(zitem.Section.Type == Audio.Nyw.SectionType.Voice)
                         {
                             // A section without a replace path has its own encoded file; one with
                             // a replace path reuses another section's data and becomes a repeat

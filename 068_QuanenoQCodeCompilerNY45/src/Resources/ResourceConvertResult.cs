@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
         {
             if (WorkingSlot != null)
             {
-                WorkingSlot.Path.SafeDeleteDirectory();
+                IOUtils.SafeDeleteDirectory(WorkingSlot.Path);
             }
         }
     }

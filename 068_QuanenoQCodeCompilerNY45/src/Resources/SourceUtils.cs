@@ -6,6 +6,7 @@ using System;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Maps project voice and melody entries to source resources, using the user file search to
     /// find paths.

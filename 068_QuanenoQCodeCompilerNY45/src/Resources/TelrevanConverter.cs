@@ -15,6 +15,7 @@ using System.Collections.Generic;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
 	/// <summary>
 	/// Encodes a copied TELREVAN file to V4x or V5x and reports its size, channel count, sample rate and
 	/// mark range.

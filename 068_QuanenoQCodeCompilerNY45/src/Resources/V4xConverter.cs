@@ -8,6 +8,7 @@ using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Takes an already encoded v4x file as is and only reads its header values; nothing is
     /// re-encoded.
@@ -27,7 +28,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
             {
                 // A file of the wrong voice type reports FormatNotSupport instead of throwing, and
                 // gets a specific message.
-                var result = AudioManager.Read(srcFileName,new AudioReadConfigure() { FileType = Core.FileType.Nyw4 });
+                var result = AudioManager.Read(srcFileName,new AudioReadConfigure() { FileType = Quaneno.Core.FileType.NYW4 });
                 if(result.Code == Audio.Encode.EncodingResultCode.FormatNotSupport)return new V4xConvertResult(slot){Success = false}.AddMessage(provider.GetMessage(QCodeErrorId.QCode_VoiceCompile_VoiceTypeNotMatch));
                 V4xFile srcFile = result.AudioSource as V4xFile;
                 int sampleRate = srcFile.FileInfo.SamplesPerSecond;

@@ -8,6 +8,7 @@ using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Takes an already encoded v5x file as is; only sample rate, factor and size are read from it.
     /// </summary>
@@ -23,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
             File.Copy(src.SourceFileName, srcFileName);
             try
             {
-                var readResult = AudioManager.Read(srcFileName,new AudioReadConfigure() { FileType = Core.FileType.Nyw5 });
+                var readResult = AudioManager.Read(srcFileName,new AudioReadConfigure() { FileType = Quaneno.Core.FileType.Nyw5 });
                 if(readResult.Code == Audio.Encode.EncodingResultCode.FormatNotSupport)
                 {
                     var provider = context.Provider.GetService<Compiler.Service.IMessageProvider>();

@@ -11,6 +11,7 @@ using Quaneno.QCode.Compiler.Service;
 
 namespace Quaneno.QCode.Compiler.NY45.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
     /// <summary>
     /// Encodes a wav recording into v4x or v5x data, with an optional mark table.
     /// </summary>

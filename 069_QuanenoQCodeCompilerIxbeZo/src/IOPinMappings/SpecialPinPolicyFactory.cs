@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.IOPinMappings
         /// </summary>
         public static ISpecialPinPolicy GetBy(IMaskRom body,bool txReset)
         {
-            if(body.Id == BodyCodes.NY5Q026A)
+            if(body.Id == MaskRomId.NY5Q026A)
                 return new NY5Q026ASpecialPinPolicy();
             else
                 return new IxbeZoSpecialPinPolicy(txReset);

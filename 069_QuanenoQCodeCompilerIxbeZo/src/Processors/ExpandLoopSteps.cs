@@ -81,9 +81,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
                     foreach (var c in (step as IxbeZo.Model.Steps.StepRepeatSet).Steps)
                         VisitStep(c);
                 }
-                else if (step is IxbeZo.Model.ILoopStep)
+                else if (step is IxbeZo.Model.Steps.ILoopStep)
                 {
-                    (step as IxbeZo.Model.ILoopStep).ExpandSteps();
+                    (step as IxbeZo.Model.Steps.ILoopStep).ExpandSteps();
                 }
             }
         }

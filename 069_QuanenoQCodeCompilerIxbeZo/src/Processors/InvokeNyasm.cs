@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using Quaneno.Action;
 using Quaneno.Audio;
 using Quaneno.Bin;

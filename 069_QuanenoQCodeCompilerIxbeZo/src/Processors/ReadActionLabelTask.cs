@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors {
             }
         }
 
-        public void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Core.IProgressHandler progress = null) {
+        public void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Quaneno.Core.IProgressHandler progress = null) {
             if (progress != null) {
                 progress.ProgressChange(0);
             }

@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors {
             }
         }
 
-        public virtual void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Core.IProgressHandler progress = null) {
+        public virtual void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Quaneno.Core.IProgressHandler progress = null) {
             if (progress != null) {
                 progress.ProgressChange(0);
             }
@@ -106,8 +106,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors {
     /// unchanged.
     /// </summary>
     internal class ResolveReferencePass2 : ResolveReference {
-        public override void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Core.IProgressHandler progress = null) {
-            base.Execute(result, provider, cancel, new Core.MessageFilterProgressHandler(progress));
+        public override void Execute(IxbeZoBuildingResult result, IServiceProvider provider, System.Threading.CancellationToken cancel, Quaneno.Core.IProgressHandler progress = null) {
+            base.Execute(result, provider, cancel, new Quaneno.Core.MessageFilterProgressHandler(progress));
         }
     }
 }

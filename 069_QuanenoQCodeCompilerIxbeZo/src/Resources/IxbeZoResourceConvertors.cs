@@ -4,6 +4,7 @@ using Quaneno.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

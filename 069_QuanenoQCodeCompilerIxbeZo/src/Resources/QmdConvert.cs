@@ -17,6 +17,7 @@ using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
 using INode = Quaneno.QCode.Syntax.INode;
+using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

@@ -15,6 +15,7 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Tools;
 using System.ComponentModel;
+using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Core;
@@ -7,6 +8,7 @@ using Quaneno.Resources;
 using System;
 using System.IO;
 using System.Linq;
+using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

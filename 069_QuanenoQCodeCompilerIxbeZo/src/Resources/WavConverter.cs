@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Service;
 using Quaneno.Audio;
 using Quaneno.Audio.Encode;
 using Quaneno.QCode.Compiler.Resources;
@@ -10,6 +11,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Tools;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Util;
+using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using System;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.Core;

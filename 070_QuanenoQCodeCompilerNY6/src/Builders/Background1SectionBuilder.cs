@@ -19,14 +19,14 @@ namespace Quaneno.QCode.Compiler.NY6.Builders
         /// The shared step builder makes the step, then the step is tied to its background path.
         /// The parent must be a QCodeBgPath, or the cast throws.
         /// </summary>
-        protected override IQCodeStep BuildStep(IStep step, QCode.Option.IQCodePath parent)
+        protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
             var nyStep = stepBuilder.BuildStep(step);
             nyStep.BgPath = (QCodeBgPath)parent;
             return nyStep;
         }
 
-        protected override Model.Paths.IQCodePath CreatePath(IToken id, ITextLocation location)
+        protected override IQCodePath CreatePath(IToken id, ITextLocation location)
         {
             // The path keeps the identifier's original text as its name.
             return new QCodeBgPath1 { Name = id.OriginalText, Location = location };

@@ -79,13 +79,13 @@ namespace Quaneno.QCode.Compiler.NY6.Builders
                 case SectionId.IoPin:
                     return new IoPinSectionBuilder();
                 case SectionId.InputState:
-                    return new NY6InputStateSectionBuilder();
+                    return new Quaneno.QCode.Compiler.Builders.InputStateSectionBuilder();
                 case SectionId.OutputState:
                     return new NY6OutputStateSectionBuilder();
                 case SectionId.NoteOnState:
                     return new Quaneno.QCode.Compiler.Builders.NoteonStateSectionBuilder();
                 case SectionId.MelodyMark:
-                    return new NY6MelodymarkStateSectionBuilder();
+                    return new Quaneno.QCode.Compiler.Builders.MelodymarkStateSectionBuilder();
                 case SectionId.ActionMark:
                     return new ActionMarkStateSectionBuilder();
                 case SectionId.Path:

@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders {
             this.stepBuilder = builder;
         }
 
-        protected override QCode.Compiler.Model.IQCodeStep BuildStep(QCode.Syntax.IStep step, QCode.Compiler.Model.IQCodePath parent)
+        protected override Quaneno.QCode.Compiler.IQCodeStep BuildStep(QCode.Syntax.IStep step, Quaneno.QCode.Compiler.IQCodePath parent)
         {
             var ret = this.stepBuilder.BuildStep(step);
             // The cast throws if the parent is not a QCodePath; CreatePath below always makes a
@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders {
             return ret;
         }
 
-        protected override QCode.Compiler.Model.IQCodePath CreatePath(QCode.Syntax.IToken id, Core.ITextLocation location)
+        protected override Quaneno.QCode.Compiler.IQCodePath CreatePath(QCode.Syntax.IToken id, Quaneno.Core.ITextLocation location)
         {
             return new QCodeSubroutine() { Name = id.OriginalText, Location = location };
         }

@@ -27,11 +27,11 @@ namespace Quaneno.QCode.Compiler.NY6.Chip
         {
             switch (series)
             {
-                case ChipGroup.NY6A:
+                case ChipGroup.NY6AX:
                     return new NY6AChipProfile();
-                case ChipGroup.NY6B:
+                case ChipGroup.NY6BX:
                     return new NY6BChipProfile();
-                case ChipGroup.NY6C:
+                case ChipGroup.NY6CX:
                     return new NY6CChipProfile();
                 default:
                     return new EmptyProfile();

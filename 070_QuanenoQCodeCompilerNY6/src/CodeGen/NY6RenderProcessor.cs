@@ -13,6 +13,8 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
     using Quaneno.QCode.Compiler.NY6.Model;
     using Quaneno.QCode.Compiler.NY6.Services;
     using Quaneno.QCode.Compiler.Util;
+    using ChipGroup = Quaneno.QCode.ChipGroup;
+    using Register = Quaneno.QCode.Compiler.NY6.Register;
 
     internal class NY6RenderProcessor : IRenderProcessor
     {
@@ -440,11 +442,11 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             // D_SYS_IntInit.
             this.brg.OutputAlias("D_VIO_ConvBase", this.prog.Option.Timebase);
             this.brg.OutputAlias("D_SYS_RandomRg", this.prog.Option.Random);
-            // Tiny-series chips always emit 0 and ignore the SPI PB supply option. Other chips map
+            // Tiny-series (NY6A) chips always emit 0 and ignore the SPI PB supply option. Other chips map
             // Vdd or none to 0, fixed Vss to 1, and fixed Vss and Vdd to 2.
             switch (this.prog.Option.ChipSeries)
             {
-                case ChipSeries.TINY:
+                case ChipGroup.NY6AX:
                     {
                         this.brg.OutputAlias("pb_pwrldoctrl", 0);
                     }
@@ -812,10 +814,10 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             // Channel pause support is generated for any of four things: per-channel voice pause,
             // composite voice pause with a FG/BG pause, SPI pause, or sentence play with PAUSES.
             // If none applies, both SPH_Pause and D_SPH_PauseCh are 0.
-            if (this.prog.Config.IsAnySet(ConfigId.PAUSEV_CH0, ConfigId.PAUSEV_CH1, ConfigId.PAUSEV_CH2, ConfigId.PAUSEV_CH3, ConfigId.PAUSEV_CH4, ConfigId.PAUSEV_CH5) || this.prog.Config.IsAnySet(CompositeConfigId.PAUSE_VOICE) && this.prog.Config.IsAnySet(ConfigId.PAUSE_FG, ConfigId.PAUSE_BG1, ConfigId.PAUSE_BG2) || this.prog.Config.IsAnySet(ConfigId.SPI_PAUSE) || this.prog.Config.IsAnySet(ConfigId.SENTENCE_PLAYV) && this.prog.Config.IsAnySet(ConfigId.PAUSES))
+            if (this.prog.Config.IsAnySet(ConfigId.PAUSEV_CH0, ConfigId.PAUSEV_CH1, ConfigId.PAUSEV_CH2, ConfigId.PAUSEV_CH3, ConfigId.PAUSEV_CH4, ConfigId.PAUSEV_CH5) || this.prog.Config.IsAnySet(CompositeConfigId.PLAYV) && this.prog.Config.IsAnySet(ConfigId.PAUSE_FG, ConfigId.PAUSE_BG1, ConfigId.PAUSE_BG2) || this.prog.Config.IsAnySet(ConfigId.SPI_PAUSE) || this.prog.Config.IsAnySet(ConfigId.SENTENCE_PLAYV) && this.prog.Config.IsAnySet(ConfigId.PAUSES))
             {
                 var spi_pause = this.prog.Config.IsAnySet(ConfigId.PAUSEV_CH0, ConfigId.PAUSEV_CH1, ConfigId.PAUSEV_CH2, ConfigId.PAUSEV_CH3, ConfigId.PAUSEV_CH4, ConfigId.PAUSEV_CH5);
-                if (this.prog.Config.IsAnySet(CompositeConfigId.PAUSE_VOICE) && this.prog.Config.IsAnySet(ConfigId.PAUSE_FG, ConfigId.PAUSE_BG1, ConfigId.PAUSE_BG2))
+                if (this.prog.Config.IsAnySet(CompositeConfigId.PLAYV) && this.prog.Config.IsAnySet(ConfigId.PAUSE_FG, ConfigId.PAUSE_BG1, ConfigId.PAUSE_BG2))
                 {
                     spi_pause = true;
                 }

@@ -64,7 +64,9 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             // throws here, so the renderer is never built half configured.
             switch (prog.Option.ChipSeries)
             {
-                case ChipGroup.ChipNY6:
+                case ChipGroup.NY6AX:
+                case ChipGroup.NY6BX:
+                case ChipGroup.NY6CX:
                 case ChipGroup.ChipVALRATRA:
                 case ChipGroup.ChipDM2:
                     brg = new DefaultRenderBridge(context, output);

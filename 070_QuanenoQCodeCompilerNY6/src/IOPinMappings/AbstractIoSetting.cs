@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Compiler.NY6.IOPinMappings
         /// </summary>
         public void Allocate()
         {
-            pins.AddRange(this.TargetBody.Pins.Select(o => new Pin(o.Port, o.Feet)));
+            pins.AddRange(this.TargetBody.Pins.Select(o => new Pin(o.Port, o.Feet) { IsBidirect = o.Supports(MicronPinFunction.OUTPUT_NORMAL) }));
             // Pins named before the allocation (by the IO section) take their usage now.
             SetUsage(directInputPins, NY6SpecialUsage.DIRECT_INPUT);
             SetUsage(matrixInputPins, NY6SpecialUsage.MATRIX_INPUT);

@@ -15,5 +15,10 @@ namespace Quaneno.QCode.Compiler.NY6.IOPinMappings
         }
 
         public SpecialUsage Usage { get; set; }
+
+        /// <summary>
+        /// True for a pin of the chip that can drive an output as well as read an input.
+        /// </summary>
+        public bool IsBidirect { get; set; }
     }
 }

@@ -15,6 +15,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model
     using Quaneno.QCode.Compiler.NY6.Chip;
     using Quaneno.QCode.Compiler.NY6.IOPinMappings;
     using Quaneno.QCode.Syntax;
+    using Register = Quaneno.QCode.Compiler.NY6.Register;
+    using ChipGroup = Quaneno.QCode.ChipGroup;
+    using QCodeOutputState = Quaneno.QCode.Compiler.NY6.Model.States.QCodeOutputState;
 
     class QCodeProgram : IQCodeProgram, IMessageProgram
     {
@@ -612,7 +615,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model
                     // The X index is doubled to find its lower R register, so x3l and x3h both
                     // check "r6"; only the even register of the pair decides validity, and the odd
                     // one is never checked.
-                    Int32 index = op.RegisterValue.ToLower().Replace("x", "").Replace("h", "").Replace("l", "").ParseInteger(1024);
+                    Int32 index = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", "").Replace("h", "").Replace("l", ""), 1024);
                     index *= 2;
                     if (!registerMap.ContainsKey("r" + index.ToString()))
                     {
@@ -649,7 +652,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model
             {
                 // Same doubling as the 8-bit X case: x5 is accepted when "r10" is in registerMap,
                 // and "r11" is not checked.
-                Int32 index = op.RegisterValue.Replace("x", "").ParseInteger(1024);
+                Int32 index = StringUtils.ParseInteger(op.RegisterValue.Replace("x", ""), 1024);
                 index *= 2;
                 if (!registerMap.ContainsKey("r" + index.ToString()))
                 {
@@ -1040,7 +1043,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model
             {
                 try
                 {
-                    Int32 index = registerName.Replace("x", "").Replace("h", "").Replace("l", "").ParseInteger(1024);
+                    Int32 index = StringUtils.ParseInteger(registerName.Replace("x", "").Replace("h", "").Replace("l", ""), 1024);
                     index *= 2;
                     if (registerName.EndsWith("h", StringComparison.OrdinalIgnoreCase))
                     {

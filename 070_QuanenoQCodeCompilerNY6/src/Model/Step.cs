@@ -123,6 +123,16 @@ namespace Quaneno.QCode.Compiler.NY6.Model
         {
         }
 
+        /// <summary>
+        /// The interrupt paths, which run outside the foreground and background threads; steps
+        /// that need a thread of their own are forbidden there.
+        /// </summary>
+        protected static readonly PathType[] subThread =
+        {
+            PathType.Intr_T1SSR, PathType.Intr_T1SSF, PathType.Intr_T2SSR, PathType.Intr_T2SSF,
+            PathType.Intr_IO0, PathType.Intr_IO1, PathType.Intr_ADL, PathType.Intr_ADH
+        };
+
         protected virtual IEnumerable<PathType> ForbiddenInPaths
         {
             get

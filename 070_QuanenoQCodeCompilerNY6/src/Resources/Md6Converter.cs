@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.Model;
 using System.Text;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Resources
 {
@@ -39,26 +40,23 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
 			IMidiConvertFullResult flam = null;
 			var list = new List<string>();
 			try{
-				var conf2 = new FileOutputStreamProvider (slot.Path);
+				var conf2 = new Quaneno.MIDIConverter.FileOutputStreamProvider (slot.Path);
 				// Writes the MIDI configuration data into the slot before the song is converted,
 				// because the converter reads that configuration through conf2.FilePath.
-				MidiConfigService.GenerateMidiConfigData (stream: conf2, 
-					binData: MaskRomManager.GetBody((MaskRomId)(24576|0x20)),
-					offset: 0,
-					//VCOE1=true
-					useVCOE1: true,
-					OKON12: true,
-					//LFO2=false
-					useLFO2: false,
-					spiAccessMode: SpiAccessMode.High,
-					//MIDIDATV=MidiFormatVersion.Version2
-					outputFormatVersion: MidiFormatVersion.Version2);
+				MidiConfigService.GenerateMidiConfigData (conf2, 
+					MaskRomManager.GetBody((MaskRomId)(24576|0x20)),
+					0,
+					true,
+					true,
+					false,
+					SpiAccessMode.Common,
+					MidiFormatVersion.V2);
 				
 				// Wrapping the stream provider records every file name the converter opens, so the
 				// outputs can be found afterwards.
-				var op1 = new OutputProvider (new FileOutputStreamProvider (slot.Path));
+				var op1 = new OutputProvider (new Quaneno.MIDIConverter.FileOutputStreamProvider (slot.Path));
 				var conf = new QCodeMidiConfig (conf2.FilePath, src.SourceFileName, op1, 
-					thinnedOut: false, velocity: true, spiFlash: config.OnSpi);
+					false, true, config.OnSpi);
 
 				IProgressHandler convProg = new NullProgressHandler ();
 

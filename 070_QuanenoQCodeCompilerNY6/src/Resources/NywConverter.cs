@@ -106,7 +106,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
                     // gets its own _N.v6x file.
                     foreach (var sec in nyw.SplitSection.Select((SplitSection o, int index) => new { Section = o, Index = index }))
                     {
-                        if (sec.Section.Type == SectionType.Command)
+                        if (sec.Section.Type == SectionType.Voice)
                         {
                             // A section with no replace path was encoded here, and its .v6x is
                             // moved next to the copied source.
@@ -131,7 +131,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
                                 parts.Add(new VoiceSplitPart(sec.Section.FilePath, parts.Count, true) { VoiceSrcPath = sec.Section.FilePath });
                             }
                         }
-                        else if (sec.Section.Type == SectionType.Silence)
+                        else if (sec.Section.Type == SectionType.Mute)
                         {
                             // The mute value is cast to int, so any fraction is dropped.
                             parts.Add(new VoiceSplitPart((int)sec.Section.Mute, parts.Count));

@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
                     // When the encoder supports user flash projects, any chip family other than
                     // NY6E48E03J5S16_21024 is rejected.
                     if (encoder.GetSupportFunction().Contains(Tools.ToolFunction.UserSpiFlashProject) &&
-                        info.ChipFamily != Core.ChipFamily.NY6E48E03J5S16_21024)
+                        info.ChipFamily != Quaneno.Core.ChipFamily.NY6E48E03J5S16_21024)
                     {
                         conv.Success = false;
                         string msg = provider.GetService<IMessageProvider>().GetMessage(QCodeErrorId.UserSpiFlashChip);

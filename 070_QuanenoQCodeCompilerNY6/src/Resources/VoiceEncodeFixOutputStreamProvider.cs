@@ -6,7 +6,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
     /// <summary>
     /// Sends every stream the encoder asks for to one fixed file.
     /// </summary>
-    class VoiceEncodeFixOutputStreamProvider : IOutputStreamProvider
+    class VoiceEncodeFixOutputStreamProvider : Quaneno.Core.IOutputStreamProvider
     {
         string targetFile;
 

@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
     /// Opens encoder output streams under TargetPath, keeping the relative folder part of each
     /// requested name.
     /// </summary>
-    class VoiceEncodeFolderOutputStreamProvider : IOutputStreamProvider
+    class VoiceEncodeFolderOutputStreamProvider : Quaneno.Core.IOutputStreamProvider
     {
         public string TargetPath { get; private set; }
 

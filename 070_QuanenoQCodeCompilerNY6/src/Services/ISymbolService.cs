@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.NY6.Services {
     /// <summary>
     /// Symbols by name; check Exists before Get.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Services {
     /// <summary>

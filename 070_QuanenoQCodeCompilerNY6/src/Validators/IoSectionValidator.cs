@@ -52,12 +52,12 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
 			{
 				// Relies on each port's statement type values being consecutive by feet, so P0
 				// feet 3 becomes IOPIN_P0_0 + 3.
-				case Core.MicronPort.P0: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P0_0 + pin.Feet);
-				case Core.MicronPort.P1: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P1_0 + pin.Feet);
-				case Core.MicronPort.P2: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P2_0 + pin.Feet);
-				case Core.MicronPort.P3: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P3_0 + pin.Feet);
-				case Core.MicronPort.P4: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P4_0 + pin.Feet);
-				case Core.MicronPort.P5: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P5_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P0: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P0_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P1: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P1_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P2: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P2_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P3: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P3_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P4: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P4_0 + pin.Feet);
+				case Quaneno.Core.MicronPort.P5: return ioSetting.GetStatementNodes(NY6IoStatementType.IOPIN_P5_0 + pin.Feet);
 
 				// Ports other than P0 to P5 have no pin statement type.
 				default: throw new ArgumentException("unknown port");

@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
         {
             // Any direct output among the selected port P0 pins raises one warning with no source
             // location.
-            if (provider.GetService<INY6IoInfo>().Pins.Where((Pin o) => o.Port == Port.P0 && (o.Feet >= 0 || o.Feet <= 3)).Any((Pin o) => PinUtil.IsDirectOutput(o)))
+            if (provider.GetService<INY6IoInfo>().Pins.Where((Pin o) => o.Port == MicronPort.P0 && (o.Feet >= 0 || o.Feet <= 3)).Any((Pin o) => PinUtil.IsDirectOutput(o)))
             {
                 ec.Add((ITextLocation)Location.NO_LOCATION, QCodeWarningId.Pa0_1_PwonDelay, new object[0]);
             }

@@ -32,7 +32,6 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
                 new OutputStateValidator(),
                 new MelodyMarkValidator(),
                 new NoteOnStateValidator(),
-                new DuplicateFileValidator(),
                 new VdxLabelValidateRule(),
                 new VoiceMixModeWithTimerValidateRule(),
                 new NY6PJValidatorRule(),
@@ -55,6 +54,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
             IModelValidator[] commonValidators = new IModelValidator[]
             {
                 new SupportedSectionValidator(),
+                new DuplicateFileValidator(prog.Context.ServiceProvider),
             };
             foreach (IModelValidator validator in commonValidators)
             {

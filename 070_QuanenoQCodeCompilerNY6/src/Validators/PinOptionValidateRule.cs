@@ -2,6 +2,7 @@ using Quaneno.Core;
 using Quaneno.QCode;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
+using MicronId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {

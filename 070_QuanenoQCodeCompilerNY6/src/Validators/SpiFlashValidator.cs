@@ -11,7 +11,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Infos;
 using Quaneno.Action.Service;
 using Quaneno.Tools;
-using Quaneno.QCode.Compiler.NY6.Parser;
 using Quaneno.Resource;
 using Quaneno.Bin.Html;
 using System.Data;
@@ -92,7 +91,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
         // without a null check.
         foreach (var p in infos.UserDefinedSections)
         {
-          if (p.Alignment != SpiProjectInfoBase.AlignmentCheck.None)
+          if (p.Alignment != 0)
           {
             // Each aligned section must be a whole number of erase units; for example, a
             // 69632-byte section is 17 sectors of 4096 and passes with sector erase, but leaves
@@ -146,7 +145,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
       {
         // Any chip series other than M48Mx is rejected with the same format error ID0455 that the
         // binary checks use.
-        if (info.ChipSeries != SpiChipSeriesType.M48Mx)
+        if (info.ChipSeries != ChipSeries.SPI_NY6)
         {
           ec.Add(spiFile.Location, QCodeErrorId.ID0455, Path.GetFileName(spiFile.FileName));
         }

@@ -2,6 +2,7 @@ using System;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Util;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators {
 	//symbolの値が範囲内に収まっているかの検査
@@ -36,7 +37,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators {
 				}
 			}
 			//RWLの値がレジスタ名なのが確定していた場合の値のチェック あらかじめ未定義のレジスタならエラー 
-			if( sym.Check_IS_REGISTER() ) {
+			if( sym.Check_IS_REGISTER ) {
 				ec.Add( sym.Location, QCodeErrorId.NY6_0210, sym.Name );
 			}
 			// Only these four register-valued types go on to the register check; other symbol

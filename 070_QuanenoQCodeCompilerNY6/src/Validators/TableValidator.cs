@@ -1,4 +1,6 @@
+using System.Linq;
 using Quaneno.QCode.Compiler.NY6.Model;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators {
 	/// <summary>
@@ -31,22 +33,13 @@ namespace Quaneno.QCode.Compiler.NY6.Validators {
 			}
 
 			// Col becomes the length of the longest row, e.g. rows of 2, 5 and 3 items give 5.
-			var col = 0;
-			for( var i = 0; i < table.Data.Count; i++ ) {
-				var list = table.Data[ i ];
-				if( list.Count > col ) {
-					col = list.Count;
-				}
-			}
-			table.Col = col;
+			var col = table.Col;
 
 			// Shorter rows are padded with zero operands up to Col, so every row ends up the same
 			// width; with Col 5, a row of 2 gets three zeros.
 			for( var i = 0; i < table.Data.Count; i++ ) {
-				if( table.Data[ i ].Count != col ) {
-					for( var j = table.Data[ i ].Count; j < col; j++ ) {
-						table.Data[ i ].Add( new Operand( 0 ) );
-					}
+				if( table.Data[ i ].Length != col ) {
+					table.Data[ i ] = table.Data[ i ].Concat( Enumerable.Range( 0, col - table.Data[ i ].Length ).Select( j => new Operand( 0 ) ) ).ToArray();
 				}
 			}
 			

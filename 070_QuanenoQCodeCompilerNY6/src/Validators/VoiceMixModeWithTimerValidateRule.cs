@@ -10,7 +10,6 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY6.Infos;
 using Quaneno.Action.Service;
 using Quaneno.Tools;
-using Quaneno.QCode.Compiler.NY6.Parser;
 using Quaneno.Resource;
 using Quaneno.Bin.Html;
 

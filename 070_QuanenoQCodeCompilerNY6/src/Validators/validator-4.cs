@@ -167,7 +167,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
             }
             else
             {
-                if (options.ChipSeries == ChipSeries.Ny6 || options.ChipSeries == ChipSeries.Ny6Xk)
+                if (options.ChipSeries == ChipGroup.NY6BX || options.ChipSeries == ChipGroup.NY6CX)
                 {
                     return LvdPathValidateRule.ny6bc;
                 }

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
         /// Steps come from the shared step builder and are linked to their owning path. The cast
         /// requires a QCodePath, as CreatePath returns.
         /// </summary>
-        protected override QCode.Compiler.Model.IQCodeStep BuildStep(IStep step, QCode.Compiler.Model.IQCodePath path)
+        protected override IQCodeStep BuildStep(IStep step, IQCodePath path)
         {
             var s = stepBuilder.BuildStep(step);
             s.FgPath = (QCodePath)path;
@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
         /// <summary>
         /// Only the path's name and location are set here.
         /// </summary>
-        protected override QCode.Compiler.Model.IQCodePath CreatePath(IToken id, ITextLocation location)
+        protected override IQCodePath CreatePath(IToken id, ITextLocation location)
         {
             return new QCodePath { Name = id.OriginalText, Location = location };
         }

@@ -8,6 +8,8 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.States;
 using Quaneno.QCode.Syntax;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders
 {

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
         /// Each step is linked to its sentence as FgPath. The cast requires the given path to be a
         /// QCodePath.
         /// </summary>
-        protected override QCode.Compiler.Model.IQCodeStep BuildStep(IStep step, QCode.Compiler.Model.IQCodePath path)
+        protected override IQCodeStep BuildStep(IStep step, IQCodePath path)
         {
             var s = stepBuilder.BuildStep(step);
             s.FgPath = (QCodePath)path;
@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
         /// <summary>
         /// Sentences use the sentence model, with only the name and location set.
         /// </summary>
-        protected override QCode.Compiler.Model.IQCodePath CreatePath(IToken id, ITextLocation location)
+        protected override IQCodePath CreatePath(IToken id, ITextLocation location)
         {
             return new QCodeSentence { Name = id.OriginalText, Location = location };
         }

@@ -242,7 +242,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
                 this.c = c;
             }
 
-            public override void VisitStep(QCode.Compiler.Model.IQCodeStep step)
+            public override void VisitStep(IQCodeStep step)
             {
                 if (step is Model.Steps.StepPortOutput)
                     c.portOutputList.Add((Model.Steps.StepPortOutput)step);

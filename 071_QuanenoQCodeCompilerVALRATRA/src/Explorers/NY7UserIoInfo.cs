@@ -7,8 +7,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Explorers {
 	class NY7UserIoInfo : IUserIoInfo, IUserCodeInfo {
 		List<NY7PinInfo> pins = new List<NY7PinInfo>();
 
-		public NY7UserIoInfo(Core.MaskRomId bodyId = Core.MaskRomId.NONE) {
-			var body = Core.MaskRomManager.GetBody(bodyId) as Core.IMicronMaskRom;
+		public NY7UserIoInfo(Quaneno.Core.MaskRomId bodyId = Quaneno.Core.MaskRomId.NONE) {
+			var body = Quaneno.Core.MaskRomManager.GetBody(bodyId) as Quaneno.Core.IMicronMaskRom;
 			if (body == null) {
 				// An unknown or non-VALRATRA body leaves the pin list empty, so every indexer lookup
 				// returns null.
@@ -30,13 +30,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Explorers {
 					NY7SpecialUsage.QFID_SLOW
 				);
 				// Transmit roles need a high-drive output pin.
-				if (pin.Supports(Core.MicronPinFunction.HighDrivedOutput)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.HighDrivedOutput)) {
 					pinInfo.AddUsage(NY7SpecialUsage.IR_TX, NY7SpecialUsage.QFID_TX);
 				}
-				if (pin.Supports(Core.MicronPinFunction.ResetPin)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.ResetPin)) {
 					pinInfo.AddUsage(NY7SpecialUsage.RESET);
 				}
-				if (pin.Supports(Core.MicronPinFunction.Oscillator)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.Oscillator)) {
 					pinInfo.AddUsage(NY7SpecialUsage.OSCILLATOR);
 				}
 				// SPI lines are fixed by pin number alone, on every port: 0 data0, 1 data1, 2 chip
@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Explorers {
 			}
 		}
 
-		public Explorer.IPinInfo this[Core.MicronPort port, int feet] {
+		public Explorer.IPinInfo this[Quaneno.Core.MicronPort port, int feet] {
 			get {
 				// Returns null when no pin matches the port and number.
 				return pins.Where(o => o.Port == port && o.Feet == feet).FirstOrDefault();

@@ -71,5 +71,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
 
         [Composite(ConfigId.FG_OKON,ConfigId.BG1_OKON,ConfigId.BG2_OKON)]
         OKON,
+
+        /// <summary>
+        /// Voice play that a Pause command can pause.
+        /// </summary>
+        [Composite(ConfigId.FG_PLAYV,ConfigId.FG_PLAYV_R1,ConfigId.FG_PLAYV_R2,ConfigId.FG_PLAYV_R3,ConfigId.FG_PLAYVS,ConfigId.FG_PLAYVS_R1,ConfigId.FG_PLAYVS_R2,ConfigId.FG_PLAYVS_R3,
+            ConfigId.BG1_PLAYV,ConfigId.BG1_PLAYV_R1,ConfigId.BG1_PLAYV_R2,ConfigId.BG1_PLAYV_R3,ConfigId.BG1_PLAYVS,ConfigId.BG1_PLAYVS_R1,ConfigId.BG1_PLAYVS_R2,ConfigId.BG1_PLAYVS_R3,
+            ConfigId.BG2_PLAYV,ConfigId.BG2_PLAYV_R1,ConfigId.BG2_PLAYV_R2,ConfigId.BG2_PLAYV_R3,ConfigId.BG2_PLAYVS,ConfigId.BG2_PLAYVS_R1,ConfigId.BG2_PLAYVS_R2,ConfigId.BG2_PLAYVS_R3)]
+        PAUSE,
     }
 }

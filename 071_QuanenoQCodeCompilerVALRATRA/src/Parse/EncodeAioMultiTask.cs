@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Parse
             var culture = Thread.CurrentThread.CurrentCulture;
             var me = new EncodeAioMultiTask(ec, progress, context, config);
 
-            var task = new Task(new Action(() =>
+            var task = new Task(new System.Action(() =>
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 me.Execute();

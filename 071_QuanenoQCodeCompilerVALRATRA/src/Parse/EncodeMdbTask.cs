@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Parse
             var culture = Thread.CurrentThread.CurrentCulture;
             var me = new EncodeMdbTask(ec, progress, context, mdb);
 
-            var task = new Task(new Action(() =>
+            var task = new Task(new System.Action(() =>
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 me.Execute();

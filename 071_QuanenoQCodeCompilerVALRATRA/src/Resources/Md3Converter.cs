@@ -226,7 +226,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
         /// Progress runs 1–90 during conversion, then 93, 95, 97 and 100. A failure returns a
         /// result with Success false instead of throwing.
         /// </summary>
-        protected override IResourceConvertResult Convert(Resource s, ResourceConvertConfig c, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource s, ResourceConvertConfig c, ConvertContext context)
         {
             if (!(s is SingleMd3Resource))
             {
@@ -441,7 +441,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
             return result;
         }
 
-        protected override bool Support(Resource src, ResourceConvertConfig config)
+        protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
         {
             return src is SingleMd3Resource && config is Md3ConvertConfig;
         }

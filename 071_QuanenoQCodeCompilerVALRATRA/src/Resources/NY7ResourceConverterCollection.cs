@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
 				;
 		}
 
-		public IResourceConvertResult ConvertOrGetResult(Resource src, ResourceConvertConfig config, ConvertContext context)
+		public IResourceConvertResult ConvertOrGetResult(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
 		{
 			return converterChain.ConvertOrGetResult(src, config, context);
 		}

@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
         /// Picks the resource kind from the script's voice file type; the name is resolved through
         /// the build environment's user file search.
         /// </summary>
-        public static Resource GetResource(this IQCodeVoiceFile file, BuildEnvironment context)
+        public static Quaneno.Resources.Resource GetResource(this IQCodeVoiceFile file, BuildEnvironment context)
         {
             // Wav and Telrevan files both become a wav resource.
             if (file is QCodeWavFile || file is QCodeTelrevanFile)
@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
             }
         }
 
-        public static Resource GetResource(this IQCodeMdbFile file, BuildEnvironment context)
+        public static Quaneno.Resources.Resource GetResource(this IQCodeMdbFile file, BuildEnvironment context)
         {
             // Melody files always map to an Md3 resource.
             return new SingleMd3Resource(context.FindUserFile(file.FileName));

@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
     /// </summary>
     internal class NywConverter : AbstractResourceConverter
     {
-        protected override IResourceConvertResult Convert(Resource s, ResourceConvertConfig c, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource s, ResourceConvertConfig c, ConvertContext context)
         {
             if (!(s is SingleNywResource))
                 throw new ArgumentException("not nyw file");
@@ -169,7 +169,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
             }.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(encodeResult, context.Provider.GetService<IMessageProvider>(), src.SourceFileName));
         }
 
-        protected override bool Support(Resource src, ResourceConvertConfig config)
+        protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
         {
             return src is SingleNywResource && config is NywConvertConfig;
         }
@@ -181,7 +181,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
     /// </summary>
     internal class V7xConverter : AbstractResourceConverter
     {
-        protected override IResourceConvertResult Convert(Resource s, ResourceConvertConfig c, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource s, ResourceConvertConfig c, ConvertContext context)
         {
             if (!(s is SingleV7xResource))
                 throw new ArgumentException("not v7x source");
@@ -231,7 +231,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
             }
         }
 
-        protected override bool Support(Resource src, ResourceConvertConfig config)
+        protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
         {
             return src is SingleV7xResource && config is V7xConvertConfig;
         }
@@ -242,7 +242,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
     /// </summary>
     internal class WavConverter : AbstractResourceConverter
     {
-        protected override IResourceConvertResult Convert(Resource s, ResourceConvertConfig c, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource s, ResourceConvertConfig c, ConvertContext context)
         {
             if (!(s is SingleWavResource))
                 throw new ArgumentException("not wav source");
@@ -310,7 +310,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
             }.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(result, msgProv, src.SourceFileName));
         }
 
-        protected override bool Support(Resource src, ResourceConvertConfig config)
+        protected override bool Support(Quaneno.Resources.Resource src, ResourceConvertConfig config)
         {
             return src is SingleWavResource && config is Wav2V7xConvertConfig;
         }

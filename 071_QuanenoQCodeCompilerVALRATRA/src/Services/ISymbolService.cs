@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.VALRATRA.Services
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 {

@@ -1,5 +1,6 @@
 using System;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 {
@@ -74,12 +75,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             int dataLimit = 0;
             // For any chip family not listed, the limit stays 0, so only zero values pass the
             // range check below.
-            if (prog.Option.ChipFamily == Core.ChipFamily.BF0098 ||
-                prog.Option.ChipFamily == Core.ChipFamily.BF0069)
+            if (prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0098 ||
+                prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0069)
             {
                 dataLimit = 0x3FF;
             }
-            else if (prog.Option.ChipFamily == Core.ChipFamily.BF0115)
+            else if (prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0115)
             {
                 dataLimit = 0xFFF;
             }

@@ -4,6 +4,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Syntax;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 {

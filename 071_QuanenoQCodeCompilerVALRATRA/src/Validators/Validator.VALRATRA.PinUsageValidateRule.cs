@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.VALRATRA.IOPinMappings;
 using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Syntax;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 {

@@ -13,12 +13,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
     {
         public void Validate(IErrorCollect ec, QCodeProgram prog)
         {
-            if(!prog.ActionFiles.Any(o=>o.Value.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.VDX)))
+            if(!prog.ActionFiles.Any(o=>o.Value.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.PlayVdx)))
             {
                 return;
             }
 
-            if(prog.ActionFiles.Any(o=>o.Value.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.VDX)))
+            if(prog.ActionFiles.Any(o=>o.Value.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.PlayVdx)))
             {
                 var service = prog.Context.ServiceProvider.GetService<IVdxService>();
                 foreach(var pin in service.VdxPins)

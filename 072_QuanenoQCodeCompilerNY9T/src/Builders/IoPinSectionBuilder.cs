@@ -5,8 +5,9 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Syntax;
-using QCodeErrorId = Quaneno.QCode.QCodeErrorId;
+using QCodeErrorId = Quaneno.QCode.Compiler.QCodeErrorId;
 using SectionId = Quaneno.QCode.SectionId;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders
 {
@@ -42,7 +43,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 
 			// On NY9T2 a missing or zero touch count is raised to one; this runs after all
 			// statements so an explicit count always wins.
-			if ((prog.Option.Body.Id == QCode.OptionId.NY9T2) && (mapping.RequestedTouchPinCount == 0))
+			if ((prog.Option.Body.Id == MaskRomId.NY9T2) && (mapping.RequestedTouchPinCount == 0))
 			{
 				mapping.RequestTouchPinCount(1);
 			}

@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
     /// </summary>
     class NY9TOutputStateSectionBuilder : Quaneno.QCode.Compiler.Builders.OutputStateSectionBuilder
     {
-        protected override Quaneno.QCode.Compiler.Model.IQCodeOutputState CreateState(Quaneno.Core.ITextLocation location)
+        protected override Quaneno.QCode.Compiler.IQCodeOutputState CreateState(Quaneno.Core.ITextLocation location)
         {
             return new NY9TOutputState(){Location = location};
         }

@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
             this.stepBuilder = builder;
         }
 
-        protected override Quaneno.QCode.Compiler.Model.IQCodeStep BuildStep(IStep step, Quaneno.QCode.Compiler.Model.IQCodePath path)
+        protected override Quaneno.QCode.Compiler.IQCodeStep BuildStep(IStep step, Quaneno.QCode.Compiler.IQCodePath path)
         {
             var ret = stepBuilder.BuildStep(step);
             // Each step records its owning path so that later stages can reach it.
@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
             return ret;
         }
 
-        protected override Quaneno.QCode.Compiler.Model.IQCodePath CreatePath(IToken id, Quaneno.Core.ITextLocation location)
+        protected override Quaneno.QCode.Compiler.IQCodePath CreatePath(IToken id, Quaneno.Core.ITextLocation location)
         {
             return new NY9TQCodePath
             {

@@ -37,13 +37,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders {
             _handler.SetNext(new SyntaxErrorHandler());
         }
 
-        public Model.Step BuildStep(IStep step) {
+        public Model.Steps.Step BuildStep(IStep step) {
             var stprog = CreateStep(step);
             stprog.Location = step.Location;
             return stprog;
         }
 
-        Model.Step CreateStep(IStep node) {
+        Model.Steps.Step CreateStep(IStep node) {
             var step = _handler.Create(node);
             Location bgloc = node.Location;
             if (node.Extensions.Any()) {
@@ -68,8 +68,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders {
                         ec.Add(location, QCodeErrorId.E_ARG_LENGTH);
                         ec.Add(((StepExtensionBg)ex).Location, QCodeInfoId.USAGE, "&[bg1,bg2]");
                     }
-                    ((Model.Step)step).Location = bgloc;
-                    step = new StepBgDecorator((Model.Step)step, bg, checkmode);
+                    ((Model.Steps.Step)step).Location = bgloc;
+                    step = new StepBgDecorator((Model.Steps.Step)step, bg, checkmode);
                 } else if (ex is StepExtensionRepeat) {
                     // Macro-set steps take no repeat wrapper; a repeat extension without a number
                     // token is also skipped.
@@ -79,14 +79,14 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders {
                         var t = ((StepExtensionRepeat)ex).Children.OfType<INumberToken>().FirstOrDefault();
                         if (t != null)
                         {
-                            ((Model.Step)step).Location = bgloc;
-                            step = new StepRepeatDecorator((Model.Step)step, t.Value);
+                            ((Model.Steps.Step)step).Location = bgloc;
+                            step = new StepRepeatDecorator((Model.Steps.Step)step, t.Value);
                         }
                     }
                 }
             }
-            ((Model.Step)step).Location = node.Location;
-            return (Model.Step)step;
+            ((Model.Steps.Step)step).Location = node.Location;
+            return (Model.Steps.Step)step;
         }
 
     }

@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
             this.stepBuilder = builder;
         }
 
-        protected override Quaneno.QCode.Compiler.Model.IQCodeStep BuildStep(IStep step, Quaneno.QCode.Compiler.Model.IQCodePath path)
+        protected override Quaneno.QCode.Compiler.IQCodeStep BuildStep(IStep step, Quaneno.QCode.Compiler.IQCodePath path)
         {
             var ret = stepBuilder.BuildStep(step);
             // The cast to NY9TQCodePath needs QCodeSentence to derive from it, since CreatePath
@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
             return ret;
         }
 
-        protected override Quaneno.QCode.Compiler.Model.IQCodePath CreatePath(IToken id, Quaneno.Core.ITextLocation location)
+        protected override Quaneno.QCode.Compiler.IQCodePath CreatePath(IToken id, Quaneno.Core.ITextLocation location)
         {
             return new QCodeSentence
             {

@@ -2340,7 +2340,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
                 codes.AddCode(new NyasmLabel(RenderFormat.FormatBgPathLabel(path.Name)));
 
-                foreach (var step in path.Steps.OfType<Model.Step>())
+                foreach (var step in path.Steps.OfType<Model.Steps.Step>())
                 {
                     codes.AddCode(step.codegen(provider));
                 }
@@ -2368,7 +2368,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
                 codes.AddCode(new NyasmLabel(RenderFormat.FormatBgPathLabel(path.Name)));
 
-                foreach (var step in path.Steps.OfType<Model.Step>())
+                foreach (var step in path.Steps.OfType<Model.Steps.Step>())
                 {
                     codes.AddCode(step.codegen(provider));
                 }

@@ -47,11 +47,11 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             this.context = context;
             brg = new DefaultRenderBridge(context, output);
 
-            // Only the NY9 series has a processor; any other series fails at construction, before
+            // Only the NY9T group has a processor; any other group fails at construction, before
             // anything is written.
             switch (prog.Option.ChipSeries)
             {
-                case ChipSeries.NY9:
+                case ChipGroup.NY9TA:
                     proc = new NY9TRenderProcessor(prog, output, brg, context);
                     break;
                 default:

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.Model;
+using Body = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings
 {
@@ -45,21 +46,21 @@ namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings
             pinSettings[pin] = setting;
             if (setting.Usage == NY9TSpecialUsage.TOUCH)
             {
-                AddTouchPins(pin);
+                AddTouchPins(new[] { pin });
             }
             else if (setting.Usage == NY9TSpecialUsage.DIRECT_INPUT
                     || setting.Direction == PinDirection.INPUT)
             {
-                AddDirectInputPins(pin);
+                AddDirectInputPins(new[] { pin });
             }
             else if (setting.Usage == NY9TSpecialUsage.DIRECT_OUTPUT
                     || setting.Direction == PinDirection.OUTPUT)
             {
-                AddOutputPins(pin);
+                AddOutputPins(new[] { pin });
             }
             else if (setting.Usage == NY9TSpecialUsage.PWM_OUTPUT)
             {
-                AddPWMOutputPins(pin);
+                AddPWMOutputPins(new[] { pin });
             }
         }
 
@@ -96,14 +97,14 @@ namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings
             if (TargetBody.Id == Body.NY9T_26BYTES_QFP128_MT0803_NORMAL)
             {
                 // special infomations of chip 26B
-                if (!pinSettings.ContainsKey(PinName.Get(MicronPort.PORT0, MicronPortFeet.F0)))
+                if (!pinSettings.ContainsKey(PinName.Get(MicronPort.PORT0, 0)))
                 {
                     // ForTouchPin builds a new instance on each read, so changing PinMode here
                     // does not alter later touch pins.
                     NY9TPinIOSetting setting = PinSettings.ForTouchPin;
                     setting.PinMode = NY9TPinMode.TOUCH;
-                    pinSettings[PinName.Get(MicronPort.PORT0, MicronPortFeet.F0)] = setting;
-                    AddTouchPins(PinName.Get(MicronPort.PORT0, MicronPortFeet.F0));
+                    pinSettings[PinName.Get(MicronPort.PORT0, 0)] = setting;
+                    AddTouchPins(new[] { PinName.Get(MicronPort.PORT0, 0) });
                 }
             }
 
@@ -115,13 +116,13 @@ namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings
                 {
                     case NY9TPinMode.TOUCH:
                         setting.Usage = NY9TSpecialUsage.TOUCH;
-                        AddTouchPins(key);
+                        AddTouchPins(new[] { key });
                         break;
                     case NY9TPinMode.PWM_OUTPUT:
                         setting.Usage = NY9TSpecialUsage.PWM_OUTPUT;
-                        AddPWMOutputPins(key);
+                        AddPWMOutputPins(new[] { key });
                         break;
-                    case NY9TPinMode.UNKNOWN:
+                    case NY9TPinMode.NORMAL_IO:
                     default:
                         // The continue statements skip to the next pin; an UNKNOWN direction falls
                         // back to DIRECT_OUTPUT.

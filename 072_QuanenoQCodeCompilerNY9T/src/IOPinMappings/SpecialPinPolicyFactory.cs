@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings
         {
             if (usage == NY9TSpecialUsage.RESET)
             {
-                return PinName.Get(MicronPort.PORT4, MicronPortFeet.F0);
+                return PinName.Get(MicronPort.PORT4, 0);
             }
             else
             {

@@ -1,5 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.Messages;
+using Quaneno.QCode.Compiler.NY9T.InfoCollector.impls;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Options;

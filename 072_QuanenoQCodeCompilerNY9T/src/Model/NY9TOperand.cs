@@ -62,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
             op.NY9TType = NY9TSymbolType.NY9T_PWM_PXEN;
             // The value is parsed at creation, so PwmPxEn reflects the string given here and never
             // changes later.
-            op.pxen.AddRange(Utility.ConvertPWMPinTypes(value));
+            op.pxen.AddRange(Builders.StepCreators.Utility.ConvertPWMPinTypes(value));
             return op;
         }
 

@@ -5,7 +5,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
     /// <summary>
     /// 角色引脚
     /// </summary>
-    internal class NY9TPin : Pin
+    internal class NY9TPin : IOPinMappings.Pin
     {
         public PinOutputType OutputType { get; set; } = PinOutputType.UNKNOWN;
         /// <summary>

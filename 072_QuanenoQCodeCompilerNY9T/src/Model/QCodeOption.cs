@@ -110,7 +110,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
             {
                 if (optionValues.ContainsKey(OptionId.BODY))
                 {
-                    return Utility.GetChipGroup(((IMaskRom)optionValues[OptionId.BODY]).Series);
+                    return ((IMaskRom)optionValues[OptionId.BODY]).GetChipGroup();
                 }
 
                 // With no body set, the series is reported as NY8.

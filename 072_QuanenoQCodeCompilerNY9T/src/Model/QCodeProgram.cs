@@ -16,6 +16,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Preprocessor;
 using Quaneno.QCode.Syntax;
 using Quaneno.Signal;
+using MicronBodyType = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model
 {

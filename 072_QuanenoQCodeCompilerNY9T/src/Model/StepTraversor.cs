@@ -1,6 +1,7 @@
 using System.Linq;
 
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
+using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model {
     class StepTraversor {

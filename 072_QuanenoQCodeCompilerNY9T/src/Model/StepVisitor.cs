@@ -1,3 +1,5 @@
+using Quaneno.QCode.Compiler.NY9T.Model.Steps;
+
 namespace Quaneno.QCode.Compiler.NY9T.Model
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.Service;
 using System;
 using System.Linq;
+using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Parse
 {

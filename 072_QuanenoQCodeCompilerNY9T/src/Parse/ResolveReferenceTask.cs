@@ -43,9 +43,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
                 // The base visit runs first, then only steps of the model Step type are resolved;
                 // other step kinds pass through untouched.
                 base.VisitStep(step);
-                if(step is Model.Step)
+                if(step is Model.Steps.Step)
                 {
-                    (step as Model.Step).Resolve(this.provider);
+                    (step as Model.Steps.Step).Resolve(this.provider);
                 }
             }
         }

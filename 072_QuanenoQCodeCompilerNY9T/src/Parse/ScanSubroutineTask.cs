@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
         {
             public IServiceProvider ServiceProvider { get; set; }
 
-            public System.Action<QCodeSubroutine, Model.Step> Execute { get; set; }
+            public System.Action<QCodeSubroutine, Model.Steps.Step> Execute { get; set; }
 
             private int currentLevel = 0;
             /// <summary>
@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
             /// </summary>
             private const int MAX_LEVEL = 20;
 
-            public void Visit(IEnumerable<Model.Step> steps)
+            public void Visit(IEnumerable<Model.Steps.Step> steps)
             {
                 currentLevel++;
                 if (currentLevel > MAX_LEVEL)

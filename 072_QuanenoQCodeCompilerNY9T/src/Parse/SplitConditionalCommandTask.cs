@@ -8,6 +8,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
     using Paths = Quaneno.QCode.Compiler.NY9T.Model.Paths;
     using Collections = System.Collections.ObjectModel;
     using Steps = Quaneno.QCode.Compiler.NY9T.Model.Steps;
+    using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
     /// <summary>
     /// 條件跳轉指令分割任務。將條件指令中的指令分割成獨立的指令路線。

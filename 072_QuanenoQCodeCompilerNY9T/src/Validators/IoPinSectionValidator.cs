@@ -7,6 +7,7 @@ using Quaneno.QCode.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using INode = Quaneno.QCode.Syntax.INode;
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {
     internal class IoPinSectionValidator : INY9TValidator
@@ -168,11 +169,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
         /// </summary>
         private bool pinSupportConstDrive(PinName pin)
         {
-            if (prog.Body.Id == Quaneno.Core.MicronModel.ID89EX025 || prog.Body.Id == Quaneno.Core.MicronModel.ID89EX030)
+            if (prog.Body.Id == MaskRomId.ID89EX025 || prog.Body.Id == MaskRomId.ID89EX030)
                 return false;
-            else if (prog.Body.Id == Quaneno.Core.MicronModel.ID89EX020  && pin != PinName.Get(MicronPort.P40, 2))
+            else if (prog.Body.Id == MaskRomId.ID89EX020  && pin != PinName.Get(MicronPort.P40, 2))
                 return false;
-            else if (prog.Body.Id == Quaneno.Core.MicronModel.ID89NX020 && (pin.Port != MicronPort.P40 || pin.Feet != 1 && pin.Feet != 2 && pin.Feet != 3))
+            else if (prog.Body.Id == MaskRomId.ID89NX020 && (pin.Port != MicronPort.P40 || pin.Feet != 1 && pin.Feet != 2 && pin.Feet != 3))
                 return false;
             return true;
         }

@@ -72,29 +72,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
         }
 
         /// <summary>
-        /// Statement types are assumed to be laid out consecutively per port, so adding the pin
-        /// number to the port's first type gives that pin's type; for example E0 + 3 gives the type
-        /// for E3. Ports other than E, Q, R, S, T and U throw.
+        /// The statement node of the pin's option line; ports outside PORT0 to PORT7 throw.
         /// </summary>
         private IElement getPinStatementNode(NY9TIoSetting ioSetting, PinName pin)
         {
-            switch (pin.Port)
-            {
-                case MicronPort.E:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.E0 + pin.Feet);
-                case MicronPort.Q:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.Q0 + pin.Feet);
-                case MicronPort.R:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.R0 + pin.Feet);
-                case MicronPort.S:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.S0 + pin.Feet);
-                case MicronPort.T:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.T0 + pin.Feet);
-                case MicronPort.U:
-                    return ioSetting.GetStatementNodes(NY9TIoStatementType.U0 + pin.Feet);
-                default:
-                    throw new ArgumentException("unknown port");
-            }
+            return ioSetting.GetStatementNodes(pin.GetIoStatementType());
         }
     }
 }

@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Syntax;
 using System.Linq;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {

@@ -1,7 +1,6 @@
 using Quaneno.QCode.Compiler.Validator;
 using Quaneno.QCode.Compiler.NY9T.Validators;
 using Quaneno.QCode.Compiler.NY9T.Model;
-using Quaneno.QCode.Compiler.NY9T.Utility;
 
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {

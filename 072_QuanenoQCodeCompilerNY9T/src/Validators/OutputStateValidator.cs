@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
                     if ((int)svc.Body.Id == 36880)
                     {
                         if (state.Paths[i].Type != QCodeOutputStateValueType.Ground
-                            && (pin.Port == NY9TPortEnum.PA && pin.Feet == 0)
+                            && (pin.Port == MicronPort.PA && pin.Feet == 0)
                         )
                         {
                             ec.Add(state.Paths[i].Location, QCodeErrorId.NoteBeVioGroundOutput,"pa.0");

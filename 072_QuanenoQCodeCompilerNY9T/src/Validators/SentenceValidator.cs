@@ -2,6 +2,7 @@ using System;
 using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 using Quaneno.QCode.Compiler.NY9T.Services;
+using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {

@@ -52,7 +52,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
             /// Once a flag is set the walk returns early, leaving currentDepth raised; the visitor
             /// is meant for a single walk and its depth counter is not reliable after that.
             /// </summary>
-            public void Accept(IEnumerable<QCode.Compiler.NY9T.Model.Step> steps)
+            public void Accept(IEnumerable<Model.Steps.Step> steps)
             {
                 currentDepth++;
                 if (currentDepth > maxDepth) return;
@@ -182,12 +182,12 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
             /// Collects the steps of both branches, taking inline steps when no path name is given;
             /// a named path that matches nothing adds no steps.
             /// </summary>
-            private IEnumerable<NY9T.Model.Step> getConditionalSteps(StepConditionalBase step, IServiceProvider provider)
+            private IEnumerable<Model.Steps.Step> getConditionalSteps(StepConditionalBase step, IServiceProvider provider)
             {
                 var pthSv = provider.GetService<IPathService>();
                 var macroSv = provider.GetService<IMacroService>();
                 var t_step = step as QCode.Compiler.NY9T.Model.Steps.StepConditionalBase;
-                var list = new List<NY9T.Model.Step>();
+                var list = new List<Model.Steps.Step>();
 
                 if (t_step.TruePath != null)
                 {

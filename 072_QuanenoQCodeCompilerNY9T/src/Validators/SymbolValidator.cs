@@ -48,12 +48,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
             switch (symbol.Type)
             {
                 case NY9TSymbolType.REGISTER:
-                case NY9TSymbolType.IND15:
                 case NY9TSymbolType.REGISTER8:
-                case NY9TSymbolType.REGISTER_ADDRESS:
-                    // IND15 and REGISTER_ADDRESS also reach checkSymRegister, but
-                    // createTempOperand only accepts REGISTER and REGISTER8 and throws
-                    // ArgumentException for the others.
                     checkSymRegister(ec, prog.Context.ServiceProvider, symbol);
                     break;
                 default:

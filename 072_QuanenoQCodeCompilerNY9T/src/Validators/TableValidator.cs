@@ -36,13 +36,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
                 {
                     var operand = row[col];
 
-                    if (operand.NY9TType != NY9TSymbolType.NONE)
+                    if (operand.NY9TType != NY9TSymbolType.NUMBER)
                     {
                         // findOperand is expected to resolve the operand in place; if its type is
                         // still not NONE afterwards, the cell is reported as CX4107.
                         provider.GetService<IOperandService>().findOperand(operand);
 
-                        if(operand.NY9TType != NY9TSymbolType.NONE)
+                        if(operand.NY9TType != NY9TSymbolType.NUMBER)
                         {
                             ec.Add(table.Location, QCodeErrorId.CX4107);
                         }
@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
                 {
                     // Only plain numeric cells are range checked; 0x3FF is 1023, so 1024 and above
                     // are reported, once per offending cell.
-                    if(col.NY9TType == NY9TSymbolType.NONE && col.NumberValue > 0x3FF)
+                    if(col.NY9TType == NY9TSymbolType.NUMBER && col.NumberValue > 0x3FF)
                     {
                         ec.Add(table.Location, QCodeErrorId.CX4114, "0x" + 0x3FF.ToString("X"));
                     }

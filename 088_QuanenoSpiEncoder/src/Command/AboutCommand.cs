@@ -1,6 +1,7 @@
 using Quaneno.Gui.Wpf;
 using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;
+using AboutDialogWpf = Quaneno.Gui.AboutDialogWpf;
 
 namespace Quaneno.SpiEncoder.Command
 {

@@ -109,7 +109,7 @@ internal abstract class Abstract_VoiceSection_InsertCommand : Abstract_Window_Me
             }
             catch (Exception exception)
             {
-                progressBarDialog?.Dispatcher?.BeginInvoke(DispatcherPriority.Send, new Action(() =>
+                progressBarDialog?.Dispatcher?.BeginInvoke(DispatcherPriority.Send, new System.Action(() =>
                 {
                     progressBarDialog?.EnforceClose();
                     Window?.ErrorMessageBoxShow(exception.Message);

@@ -65,7 +65,7 @@ namespace Quaneno.SpiEncoder.Command {
                 catch (Exception ex) {
                     // BeginInvoke is used so the worker thread is not blocked while the error box
                     // is shown.
-                    progressBarDialog?.Dispatcher?.BeginInvoke(new Action(() => {
+                    progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() => {
                         progressBarDialog?.EnforceClose();
                         var window = this.Window;
                         if (window != null) {

@@ -26,7 +26,7 @@ namespace Quaneno.SpiEncoder.Command {
                 // dispatcher after this handler returns and the rule tables below have been
                 // switched.
                 new Thread(() => {
-                    window.Dispatcher.BeginInvoke(new Action(() => {
+                    window.Dispatcher.BeginInvoke(new System.Action(() => {
                         // The dispatcher thread gets the caller's culture so the refreshed tabs
                         // use the same formatting and language.
                         Thread.CurrentThread.CurrentCulture = culture;

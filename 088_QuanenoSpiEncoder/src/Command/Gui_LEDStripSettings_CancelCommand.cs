@@ -31,7 +31,7 @@ namespace Quaneno.SpiEncoder.Command
             var window = parameter as Window;
             // Two kinds of parameter are accepted: a window from a button, or closing-event info
             // carrying the window.
-            var info = parameter as CommandInformation<System.ComponentModel.CancelEventArgs>;
+            var info = parameter as Quaneno.Gui.Wpf.Core.CommandInformation<System.ComponentModel.CancelEventArgs>;
             if( window == null && info != null )
             {
                 window = info.Window;

@@ -64,7 +64,7 @@ namespace Quaneno.SpiEncoder.Command
       System.Windows.Forms.DialogResult? dialogEvent = null;
       // The save dialog runs on the window's dispatcher and is owned by this window, so it stays
       // modal to it.
-      Window.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.SystemIdle, (Action) ( () => dialogEvent = dialog.Invoke(new Wpf32Window(this.Window))));
+      Window.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.SystemIdle, (System.Action) ( () => dialogEvent = dialog.Invoke(new Wpf32Window(this.Window))));
 
       // A cancelled dialog or an empty file name closes the window and restores the cursor without
       // building anything.
@@ -128,7 +128,7 @@ namespace Quaneno.SpiEncoder.Command
         // A program export ends after the QC file, so the dialog is closed here.
         if (Project.Info.Export.Value == ExportTypes.WithoutBinFile)
         {
-          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
+          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
           {
             this.ProgressBarDialog?.EnforceClose();
             window?.UpdateLayout();
@@ -166,7 +166,7 @@ namespace Quaneno.SpiEncoder.Command
           // A finished, uncancelled build that left no bin file is reported as an error.
           if (!CancellationTokenSource.IsCancellationRequested && !File.Exists(binFilePath) && isBuilded) throw new Exception(Quaneno.SpiEncoder.Core.Factory.MessageFactory.GetMaessage(Quaneno.SpiEncoder.Core.Collection.ErrorCode.BuildBinFileNotExist));
           if (!CancellationTokenSource.IsCancellationRequested || isBuilded) ViewModel.ProjectStatus.UpdateDemoBinFile(binFilePath, xml, false);
-          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
+          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
           {
             this.ProgressBarDialog?.EnforceClose();
             window?.UpdateLayout();
@@ -174,7 +174,7 @@ namespace Quaneno.SpiEncoder.Command
         }
         catch (Exception e)
         {
-          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
+          _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
           {
             this.ProgressBarDialog?.EnforceClose();
             window?.ErrorMessageBoxShow(e.Message);
@@ -205,7 +205,7 @@ namespace Quaneno.SpiEncoder.Command
       }
       catch (Exception e)
       {
-        _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
+        _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
         {
           this.ProgressBarDialog?.EnforceClose();
           window?.ErrorMessageBoxShow(e.Message);
@@ -239,7 +239,7 @@ namespace Quaneno.SpiEncoder.Command
       catch (Exception e)
       {
         result = false;
-        _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new Action(() =>
+        _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
         {
           this.ProgressBarDialog?.EnforceClose();
           window?.ErrorMessageBoxShow(e.Message);

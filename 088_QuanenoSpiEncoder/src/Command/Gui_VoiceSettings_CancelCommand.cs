@@ -24,7 +24,7 @@ namespace Quaneno.SpiEncoder.Command
     public override void Execute(object parameter)
     {
       Window window                    = parameter as Window;
-      CommandInformation<System.ComponentModel.CancelEventArgs> cancelCommand = parameter as CommandInformation<System.ComponentModel.CancelEventArgs>;
+      Quaneno.Gui.Wpf.Core.CommandInformation<System.ComponentModel.CancelEventArgs> cancelCommand = parameter as Quaneno.Gui.Wpf.Core.CommandInformation<System.ComponentModel.CancelEventArgs>;
 
       if (null == window && null != cancelCommand) window = cancelCommand.Window;
 

@@ -1,4 +1,5 @@
 using Quaneno.SpiEncoder.Gui;
+using ToolBarButton = Quaneno.Gui.Wpf.ToolBarButton;
 
 namespace Quaneno.SpiEncoder.Command
 {

@@ -14,6 +14,7 @@ using Quaneno.SpiEncoder.Core;
 using Quaneno.SpiEncoder.Gui;
 
 using Quaneno.SpiEncoder.Factory;
+using DependencyFactory = Quaneno.SpiEncoder.Factory.DependencyFactory;
 
 namespace Quaneno.SpiEncoder.Command
 {
@@ -40,11 +41,12 @@ namespace Quaneno.SpiEncoder.Command
             // the file is loaded before the first render.
             void OnLoaded(object sender, EventArgs args)
             {
-                (window.DataContext as ByteProvider)?.OpenFile(
+                var editor = (Window)sender;
+                (editor.DataContext as ByteProvider)?.OpenFile(
                     ViewModel.Project.UserDefinedSection.Items[ActionIndex[0]].Path.Value);
 
                 // Width follows the content once the file is loaded; height stays as laid out.
-                window.SizeToContent = SizeToContent.Width;
+                editor.SizeToContent = SizeToContent.Width;
 
                 Mouse.OverrideCursor = null;
             }

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
+using ProjectFactory = Quaneno.SpiEncoder.Factory.ProjectFactory;
 
 namespace Quaneno.SpiEncoder.Command
 {
@@ -113,7 +114,7 @@ namespace Quaneno.SpiEncoder.Command
                 {
                     // BeginInvoke so the worker does not block while the error message box is
                     // shown on the UI thread.
-                    progressBarDialog?.Dispatcher?.BeginInvoke(new Action(() =>
+                    progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() =>
                     {
                         progressBarDialog?.EnforceClose();
                         if (Window is { } window) MessageBoxFactory.ErrorMessageBoxShow(window, e.Message);

@@ -107,7 +107,7 @@ namespace Quaneno.SpiEncoder.Command
                 {
                     // BeginInvoke queues the close and the message box without waiting, so the
                     // worker goes on to cancel the token straight away.
-                    progressBarDialog?.Dispatcher?.BeginInvoke(new Action(() =>
+                    progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() =>
                     {
                         progressBarDialog?.EnforceClose();
                         var window = Window;

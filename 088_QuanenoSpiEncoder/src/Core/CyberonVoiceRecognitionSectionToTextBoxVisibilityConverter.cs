@@ -6,6 +6,6 @@ namespace Quaneno.SpiEncoder.Core {
 		/// <summary>
 		/// The section must be CybVocRec, have a non-empty path and not be virtual.
 		/// </summary>
-		protected override bool Verify(CyberonVoiceRecognition_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.CybVocRec && !section.IsVirtualPath; }
+		protected override bool Verify(CyberonVoiceRecognition_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.CVR && !section.IsVirtualPath; }
 	}
 }

@@ -8,6 +8,6 @@ namespace Quaneno.SpiEncoder.Core {
 		/// <summary>
 		/// The section must be LED_O, have a non-empty path and not be virtual.
 		/// </summary>
-		protected override bool Verify(LEDStrip_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.LED_O && !section.IsVirtualPath; }
+		protected override bool Verify(LEDStrip_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.LEDStrip && !section.IsVirtualPath; }
 	}
 }

@@ -126,7 +126,7 @@ namespace Quaneno.SpiEncoder.Core
             try
             {
                 Application.Current?.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.Background,
-                    new Action(() =>
+                    new System.Action(() =>
                     {
                         // When the device is stopped or undefined, the current file has ended or
                         // none is open yet, so the next file is opened or playback finishes.

@@ -11,5 +11,6 @@ namespace Quaneno.SpiEncoder.Core
       [Description("stopped")] Stopped,
       [Description("playing")] Playing,
       [Description("paused")] Paused,
+      [Description("open")] Opened,
    }
 }

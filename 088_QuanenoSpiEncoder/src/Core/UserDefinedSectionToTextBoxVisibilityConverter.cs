@@ -7,6 +7,6 @@ namespace Quaneno.SpiEncoder.Core {
 		/// <summary>
 		/// The section must be User_Defined, have a non-empty path and not be virtual.
 		/// </summary>
-		protected override bool Verify(UserDefined_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.User_Defined && !section.IsVirtualPath; }
+		protected override bool Verify(UserDefined_Section? section) { return !string.IsNullOrEmpty(section?.Path.Value) && section.SectionType == UserDefinedSectionTypes.UserDefinition && !section.IsVirtualPath; }
 	}
 }

@@ -31,7 +31,7 @@ namespace Quaneno.SpiEncoder.Core
             try
             {
                 var section_type = (UserDefinedSectionTypes)values[2];
-                if (section_type != UserDefinedSectionTypes.VRRAMSaving)
+                if (section_type != UserDefinedSectionTypes.CVR)
                 {
                     return DefaultValue;
                 }

@@ -19,7 +19,7 @@ namespace Quaneno.SpiEncoder.Core
                 return DefaultValue;
             }
             var section_type = (UserDefinedSectionTypes)value;
-            if (section_type != UserDefinedSectionTypes.VRRAMSaving)
+            if (section_type != UserDefinedSectionTypes.CVR)
             {
                 return DefaultValue;
             }

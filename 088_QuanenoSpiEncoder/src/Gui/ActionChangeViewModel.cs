@@ -20,7 +20,7 @@ namespace Quaneno.SpiEncoder.Gui
         protected ViewModel ViewModel { get; }
         public IList SelectedItems { internal get; set; }
         public ObservableCollection<ActionChangeChannelViewModel> Channels { get; } = new ObservableCollection<ActionChangeChannelViewModel>();
-        public BaseOption<bool> SelectAll { get; } = new BaseOption<bool>(true);
+        public BaseOption<bool> SelectAll { get; } = new BaseOption<bool>(true, true);
         protected List<string> SourceLabel { get; private set; } = new List<string>();
         protected List<IChannel> TargetLabel { get; private set; } = new List<IChannel>();
         public ActionChangeViewModel(ViewModel viewModel)

@@ -81,15 +81,15 @@ namespace Quaneno.SpiEncoder.Gui
         }
         internal static class ActionEncodingPolarityTypeConverter
         {
-            private static PolarityType DEFAULT_VALUE => PolarityType.OnlyNegative;
+            private static PolarityType DEFAULT_VALUE => PolarityType.Negative;
             private static readonly Dictionary<PolarityType, Action.PendulumPolarity> COLLECTION = new Dictionary<PolarityType, Action.PendulumPolarity>
             {
-                { PolarityType.OnlyPositive,Action.PendulumPolarity.OnlyPositive },
-                { PolarityType.OnlyNegative,Action.PendulumPolarity.OnlyNegative },
+                { PolarityType.Positive,Action.PendulumPolarity.Positive },
+                { PolarityType.Negative,Action.PendulumPolarity.Negative },
                 { PolarityType.PositiveNegative,Action.PendulumPolarity.PositiveNegative },
             };
             /// <summary>
-            /// An unknown PolarityType falls back to OnlyNegative.
+            /// An unknown PolarityType falls back to Negative.
             /// </summary>
             internal static Action.PendulumPolarity Convert(PolarityType value) => COLLECTION[COLLECTION.ContainsKey(value) ? value : DEFAULT_VALUE];
             internal static PolarityType Convert(Action.PendulumPolarity value)
@@ -133,17 +133,17 @@ namespace Quaneno.SpiEncoder.Gui
         }
         internal static class ActionEncodingMatrixRotateConverter
         {
-            private static Action.MatrixRotate DEFAULT_VALUE => Action.MatrixRotate._0_Degree;
+            private static Action.MatrixRotate DEFAULT_VALUE => Action.MatrixRotate.Zero;
             /// <summary>
             /// Values are degrees, so an angle other than 0, 90, 180 or 270 reads back as
-            /// _0_Degree.
+            /// Zero.
             /// </summary>
             private static readonly Dictionary<Action.MatrixRotate, int> COLLECTION = new Dictionary<Action.MatrixRotate, int>
             {
-                { Action.MatrixRotate._0_Degree, 0 },
-                { Action.MatrixRotate._90_Degree, 90 },
-                { Action.MatrixRotate._180_Degree, 180 },
-                { Action.MatrixRotate._270_Degree, 270 },
+                { Action.MatrixRotate.Zero, 0 },
+                { Action.MatrixRotate.Ninety, 90 },
+                { Action.MatrixRotate.One_Hundred_Eighty, 180 },
+                { Action.MatrixRotate.Two_Hundred_Seventy, 270 },
             };
             internal static int Convert(Action.MatrixRotate value) => COLLECTION[COLLECTION.ContainsKey(value) ? value : DEFAULT_VALUE];
             internal static Action.MatrixRotate Convert(int value)

@@ -28,6 +28,7 @@ using System.Windows.Input;
 using Wpf = System.Windows;
 using WinForms = System.Windows.Forms;
 using OptionFactory = Quaneno.SpiEncoder.Factory.OptionFactory;
+using ProjectFactory = Quaneno.SpiEncoder.Factory.ProjectFactory;
 
 namespace Quaneno.SpiEncoder.Gui
 {
@@ -255,17 +256,17 @@ namespace Quaneno.SpiEncoder.Gui
 			Commands[MenuItemType.VoiceSection_Insert].Command = CommandFactory.GetVoiceSection_InsertCommand(Project.Info.Chip.Value, this);
 			// Must exist before the options below, which all receive it.
 			RulesTable = new GuiRulesTable(this);
-			FactorNY6 = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.Y6C0, true, Project.Info.Chip.Value, ItemType.VoiceSectionFactorNY6, RulesTable, true);
-			FactorVALRATRA = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.Y7C0, true, Project.Info.Chip.Value, ItemType.VoiceSectionFactorVALRATRA, RulesTable, true);
-			FactorNX1 = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.X1C0, true, Project.Info.Chip.Value, ItemType.VoiceSectionFactorNX1, RulesTable, true);
-			Factor = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.C0, true, Project.Info.Chip.Value, ItemType.VoiceSectionFactor, RulesTable, true);
-			Algorithm = new GuiListOption<Quaneno.Core.VoiceEncodingAlgorithm>(Quaneno.Core.VoiceEncodingAlgorithm.NY, true, Project.Info.Chip.Value, ItemType.VoiceSectionAlgorithm, RulesTable, true);
-			Bandwidth = new GuiListOption<Quaneno.Core.VoiceEncodingBandwidth>(Quaneno.Core.VoiceEncodingBandwidth.Y9187, true, Project.Info.Chip.Value, ItemType.VoiceSectionBandwidth, RulesTable, true);
-			BitRate = new GuiListOption<BitRateTypes>(BitRateTypes.K7200, true, Project.Info.Chip.Value, ItemType.VoiceSectionBitRate, RulesTable, true);
-			Loop = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.VoiceSectionLoop, RulesTable, true);
-			QIONumber = new GuiListOption<ChModeTypes>(ChModeTypes.Auto, true, Project.Info.Chip.Value, ItemType.VoiceSectionQIONumber, RulesTable, true);
-			NoiseFilter = new GuiListOption<bool>(true, true, Project.Info.Chip.Value, ItemType.VoiceSectionNoiseFilter, RulesTable, true);
-			Optimizer = new GuiListOption<Quaneno.Core.NoiseFilterEqOptimizerType>(Quaneno.Core.NoiseFilterEqOptimizerType.Standard, true, Project.Info.Chip.Value, ItemType.VoiceSectionOptimizer, RulesTable, true);
+			FactorNY6 = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.Y6C0, true, Project.Info.Chip.Value, ItemType.FactorNY6, RulesTable, true);
+			FactorVALRATRA = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.Y7C0, true, Project.Info.Chip.Value, ItemType.FactorVALRATRA, RulesTable, true);
+			FactorNX1 = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.X1C0, true, Project.Info.Chip.Value, ItemType.FactorNX1, RulesTable, true);
+			Factor = new GuiListOption<Quaneno.Core.VoiceEncodingFactor>(Quaneno.Core.VoiceEncodingFactor.C0, true, Project.Info.Chip.Value, ItemType.Factor, RulesTable, true);
+			Algorithm = new GuiListOption<Quaneno.Core.VoiceEncodingAlgorithm>(Quaneno.Core.VoiceEncodingAlgorithm.NY, true, Project.Info.Chip.Value, ItemType.Algorithm, RulesTable, true);
+			Bandwidth = new GuiListOption<Quaneno.Core.VoiceEncodingBandwidth>(Quaneno.Core.VoiceEncodingBandwidth.Y9187, true, Project.Info.Chip.Value, ItemType.Bandwidth, RulesTable, true);
+			BitRate = new GuiListOption<BitRateTypes>(BitRateTypes.K7200, true, Project.Info.Chip.Value, ItemType.BitRate, RulesTable, true);
+			Loop = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.PlayLoop, RulesTable, true);
+			QIONumber = new GuiListOption<ChModeTypes>(ChModeTypes.Auto, true, Project.Info.Chip.Value, ItemType.QIONumber, RulesTable, true);
+			NoiseFilter = new GuiListOption<bool>(true, true, Project.Info.Chip.Value, ItemType.NoiseFilter, RulesTable, true);
+			Optimizer = new GuiListOption<Quaneno.Core.NoiseFilterEqOptimizerType>(Quaneno.Core.NoiseFilterEqOptimizerType.Standard, true, Project.Info.Chip.Value, ItemType.Optimizer, RulesTable, true);
 			VoiceSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.VoiceSectionAlignment, ItemType.VoiceSectionPadding, RulesTable);
 			ActionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.ActionSectionAlignment, ItemType.ActionSectionPadding, RulesTable);
 			MidiSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.MidiSectionAlignment, ItemType.MidiSectionPadding, RulesTable);
@@ -274,9 +275,9 @@ namespace Quaneno.SpiEncoder.Gui
 			CyberonVoiceRecognitionSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Four, ItemType.CyberonVoiceRecognitionSectionAlignment, ItemType.CyberonVoiceRecognitionSectionPadding, RulesTable);
 			UserDefinedSectionQuickChoice = new BaseQuickChoice(Project, AlignmentTypes.Zero, ItemType.UserDefinedSectionAlignment, ItemType.UserDefinedSectionPadding, RulesTable);
 
-			Mark = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.VoiceSectionMark, RulesTable, true);
-			Format = new GuiListOption<Quaneno.Core.ActionEncodingLEDStripFormat>(Quaneno.Core.ActionEncodingLEDStripFormat.LED, true, Project.Info.Chip.Value, ItemType.ActionSectionActionFormat, RulesTable, true);
-			FileColorOrder = new GuiListOption<Quaneno.Core.ActionEncodingColorOrder>(Quaneno.Core.ActionEncodingColorOrder.GRB, true, Project.Info.Chip.Value, ItemType.ActionSectionActionFileColorOrder, RulesTable, true);
+			Mark = new GuiListOption<bool>(false, true, Project.Info.Chip.Value, ItemType.Mark, RulesTable, true);
+			Format = new GuiListOption<Quaneno.Core.ActionEncodingLEDStripFormat>(Quaneno.Core.ActionEncodingLEDStripFormat.LED, true, Project.Info.Chip.Value, ItemType.Format, RulesTable, true);
+			FileColorOrder = new GuiListOption<Quaneno.Core.ActionEncodingColorOrder>(Quaneno.Core.ActionEncodingColorOrder.GRB, true, Project.Info.Chip.Value, ItemType.FileColorOrder, RulesTable, true);
 			UserDefinedFileGenerateViewModel = new UserDefinedFileGenerateViewModel(Project.Info.Chip.Value, RulesTable);
 			this.ActionChangeViewModel = new ActionChangeViewModel(this);
 			CyberonVoiceRecognitionViewModel = new RecordViewModel<UndoCyberonVoiceRecognitionSection, ComboBox>();

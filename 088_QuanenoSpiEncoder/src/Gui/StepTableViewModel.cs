@@ -12,15 +12,15 @@ namespace Quaneno.SpiEncoder.Gui
     /// </summary>
     public class StepTableViewModel : NotifyData
     {
-        internal Tuple<ComboBox, SelectionChangedEventArgs> SentenceSelectionChangedEventArgs { get => this._sentenceSelectionChangedEventArgs; set { this._sentenceSelectionChangedEventArgs = value; base.OnPropertyChanged(); } }
+        internal Tuple<ComboBox, SelectionChangedEventArgs> SentenceSelectionChangedEventArgs { get => this._sentenceSelectionChangedEventArgs; set { this._sentenceSelectionChangedEventArgs = value; base.OnPropertyChanged(nameof(SentenceSelectionChangedEventArgs)); } }
         private Tuple<ComboBox, SelectionChangedEventArgs> _sentenceSelectionChangedEventArgs;
-        internal ComboBox SentenceComboBox { get => this._sentenceComboBox; set { this._sentenceComboBox = value; base.OnPropertyChanged(); } }
+        internal ComboBox SentenceComboBox { get => this._sentenceComboBox; set { this._sentenceComboBox = value; base.OnPropertyChanged(nameof(SentenceComboBox)); } }
         private ComboBox _sentenceComboBox;
-        internal TextBox ParameterTextBox { get => this._parameterTextBox; set { this._parameterTextBox = value; base.OnPropertyChanged(); } }
+        internal TextBox ParameterTextBox { get => this._parameterTextBox; set { this._parameterTextBox = value; base.OnPropertyChanged(nameof(ParameterTextBox)); } }
         private TextBox _parameterTextBox;
-        internal Tuple<ComboBox, SelectionChangedEventArgs> SectionSelectionChangedEventArgs { get => this._sectionSelectionChangedEventArgs; set { this._sectionSelectionChangedEventArgs = value; base.OnPropertyChanged(); } }
+        internal Tuple<ComboBox, SelectionChangedEventArgs> SectionSelectionChangedEventArgs { get => this._sectionSelectionChangedEventArgs; set { this._sectionSelectionChangedEventArgs = value; base.OnPropertyChanged(nameof(SectionSelectionChangedEventArgs)); } }
         private Tuple<ComboBox, SelectionChangedEventArgs> _sectionSelectionChangedEventArgs;
-        internal ComboBox SectionComboBox { get => this._sectionComboBox; set { this._sectionComboBox = value; base.OnPropertyChanged(); } }
+        internal ComboBox SectionComboBox { get => this._sectionComboBox; set { this._sectionComboBox = value; base.OnPropertyChanged(nameof(SectionComboBox)); } }
         private ComboBox _sectionComboBox;
         internal DataGridRow DataGridRow { get; set; }
         /// <summary>

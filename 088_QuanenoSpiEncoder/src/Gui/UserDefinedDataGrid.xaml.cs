@@ -109,7 +109,7 @@ namespace Quaneno.SpiEncoder.Gui
                     (progress, state) =>
                     {
                         progressBarDialog.Dispatcher?.Invoke(
-                            new Action(() => progressBarDialog.ProgressValueChanged(
+                            new System.Action(() => progressBarDialog.ProgressValueChanged(
                                 this,
                                 new System.ComponentModel.ProgressChangedEventArgs(progress, state))),
                             DispatcherPriority.Send);
@@ -149,7 +149,7 @@ namespace Quaneno.SpiEncoder.Gui
                         }
 
                         progressBarDialog.Dispatcher?.Invoke(
-                            new Action(() => progressBarDialog?.EnforceClose()),
+                            new System.Action(() => progressBarDialog?.EnforceClose()),
                             DispatcherPriority.Send);
                     },
                     cancellationTokenSource.Token);

@@ -53,7 +53,7 @@ namespace Quaneno.SpiEncoder.Rules
             this.Factor();
 
             if (iVoiceSection != null)
-                iVoiceSection.PushAction(trimEnd: true);
+                iVoiceSection.PushAction(isPush: true);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Quaneno.SpiEncoder.Rules
         /// </summary>
         void Factor()
         {
-            VoiceEncodingFactor[] list = OptionFactory.GetList<VoiceEncodingFactor>(ItemType.NX1Factor);
+            VoiceEncodingFactor[] list = OptionFactory.GetList<VoiceEncodingFactor>(ItemType.FactorNX1);
             List<VoiceEncodingFactor> enableList = new List<VoiceEncodingFactor>(list);
 
             // The NN factors are only allowed with subband algorithms.
@@ -149,7 +149,7 @@ namespace Quaneno.SpiEncoder.Rules
 
             // Removing and adding entries breaks the order, so the list is sorted back into the
             // factory's NX1 factor order.
-            this.ViewModel.FactorNX1.List.Sort(new Core.Comparer<VoiceEncodingFactor>(OptionFactory.GetList<VoiceEncodingFactor>(ItemType.NX1Factor)));
+            this.ViewModel.FactorNX1.List.Sort(new Core.Comparer<VoiceEncodingFactor>(OptionFactory.GetList<VoiceEncodingFactor>(ItemType.FactorNX1)));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Quaneno.SpiEncoder.Rules
             }
 
             if (iVoiceSection != null)
-                iVoiceSection.PushAction(trimEnd: true);
+                iVoiceSection.PushAction(isPush: true);
         }
     }
 }

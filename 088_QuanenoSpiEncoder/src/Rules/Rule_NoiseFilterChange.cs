@@ -31,7 +31,7 @@ namespace Quaneno.SpiEncoder.Rules
             this.ViewModel.Optimizer.Enabled = this.Value;
 
             if (iVoiceSection != null)
-                iVoiceSection.PushAction(trimEnd: true);
+                iVoiceSection.PushAction(isPush: true);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Quaneno.SpiEncoder.Rules
             }
 
             if (iVoiceSection != null)
-                iVoiceSection.PushAction(trimEnd: true);
+                iVoiceSection.PushAction(isPush: true);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using Quaneno.Core;
 using System.Windows.Media;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.Model
 {
@@ -379,7 +379,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.Model
         /// <summary>
         /// IrClick
         /// </summary>
-        public Action IrChangedAction { get; set; }
+        public System.Action IrChangedAction { get; set; }
 
     }
 }

@@ -10,7 +10,6 @@ using Quaneno.Chips.Gui.Service;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using IoModel = Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.Model.IoModel;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.ViewModel

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.Model
 {

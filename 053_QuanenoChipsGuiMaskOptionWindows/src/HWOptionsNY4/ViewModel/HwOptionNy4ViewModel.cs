@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.Service;
 using System.Globalization;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
@@ -130,7 +129,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.ViewModel
                 }
                 // A fresh body from the manager is filled, so a failed or partial load does not
                 // alter the mask ROM being edited.
-                IMicronMaskRom tempMaskRom = MaskRomManager.GetBody(_maskRom.Id);
+                IMicronMaskRom tempMaskRom = (IMicronMaskRom)MaskRomManager.GetBody(_maskRom.Id);
                 // Files from another chip family are rejected before any data is applied.
                 if (tempMaskRom.Family != configureFile.ChipFamily)
                 {

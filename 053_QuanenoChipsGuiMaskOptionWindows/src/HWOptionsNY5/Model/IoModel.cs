@@ -1,5 +1,5 @@
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY5.ViewModel;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using Quaneno.Gui.Wpf.Core.Table;
 using System;
 using System.Windows;
@@ -245,6 +245,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY5.Model
             }
         }
 
-        public Action IrOutputStatusChange { get; set; }
+        public System.Action IrOutputStatusChange { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 using System.Windows.Media;

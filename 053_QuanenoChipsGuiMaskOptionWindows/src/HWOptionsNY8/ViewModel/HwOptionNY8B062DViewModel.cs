@@ -5,7 +5,6 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.Properties;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm.Messaging;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {

@@ -6,7 +6,6 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {

@@ -2,7 +2,6 @@ using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Windows;

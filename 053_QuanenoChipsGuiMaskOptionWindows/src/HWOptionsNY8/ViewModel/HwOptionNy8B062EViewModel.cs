@@ -9,7 +9,6 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.Service;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {

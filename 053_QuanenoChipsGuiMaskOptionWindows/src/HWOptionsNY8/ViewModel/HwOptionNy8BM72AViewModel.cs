@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using Quaneno.Core;
 using Quaneno.Globalization;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Service;
@@ -654,7 +653,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 				RaisePropertyChanged(nameof(FunctionsColumnVisibility));
 			}
 		}
-		public Action ChangeMiddleLvrForegroundAction { get; set; }
+		public System.Action ChangeMiddleLvrForegroundAction { get; set; }
 
 		public Visibility EngineerControlVisibility
 		{

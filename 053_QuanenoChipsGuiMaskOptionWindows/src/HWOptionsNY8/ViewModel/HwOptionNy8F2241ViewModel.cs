@@ -232,7 +232,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             PwmMappingVm.CurrentBodyName = _maskRom.Id.ToString();
             PwmMappingVm.ThirdVisibility = Visibility.Visible;
             PwmMappingVm.Option = GetPwmMappingOption();
-            PwmMappingVm.OptionChangedAction = new Action(PwmMappingChanged);
+            PwmMappingVm.OptionChangedAction = new System.Action(PwmMappingChanged);
             // Called directly because setting Option above happens before the change handler is
             // attached, so the pin texts need filling here.
             PwmMappingChanged();
@@ -246,7 +246,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             NY8BE62DCapatibleVm.HeaderText = NY8BE62DCompatibleHeader;
             NY8BE62DCapatibleVm.Option = _maskRom.PwmMappingBody == MaskRomId.NY8BE62D ? OptionSwitch.Enable : OptionSwitch.Disable;
             NY8BE62DCapatibleVm.DefaultOption = OptionSwitch.Disable;
-            NY8BE62DCapatibleVm.EnableStatusChanged = new Action(CompatibleModeChanged);
+            NY8BE62DCapatibleVm.EnableStatusChanged = new System.Action(CompatibleModeChanged);
 
             // While _initialize is set, CompatibleModeChanged reads oscillator, divider, frequency
             // and PWM mapping from the stored option data instead of applying the compatible-mode
@@ -681,7 +681,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                 OscFrequencyWithDividerVm.InstructionClock = _initialize ? _maskRom.InstructionClock : InstructionClockSelection.X4_RC;
                 OscFrequencyWithDividerVm.HighIrcFreqWithDividerVm.FreqDivider = _initialize ? ConvertFromIrcFreq(_maskRom.IrcFreq) : FrequencyDivider.D4;
                 OscFrequencyWithDividerVm.HighIrcFreqWithDividerVm.HighIrcFreq = _initialize ? ConvertToVHRC(_maskRom.IVRCFreq, _maskRom.SpecialIVRCFreq) : IrcFreq.M016;
-                OscFrequencyWithDividerVm.OscFrequencyChangeAction = new Action(ChangeLvrVoltageStatus);
+                OscFrequencyWithDividerVm.OscFrequencyChangeAction = new System.Action(ChangeLvrVoltageStatus);
                 // ChangeLvrVoltageStatus overwrites LvrVoltage with a table default. During load
                 // the voltage from the option data is put back afterwards, and on a user toggle
                 // the new default stays.

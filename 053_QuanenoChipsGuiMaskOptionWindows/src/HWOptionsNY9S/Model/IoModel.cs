@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9S.ViewModel;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9S.Model
 {

@@ -12,7 +12,6 @@ using Quaneno.Chips.Gui.Microns;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using Quaneno.Util;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel

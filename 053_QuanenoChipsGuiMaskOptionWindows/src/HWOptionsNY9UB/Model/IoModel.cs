@@ -1,6 +1,6 @@
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 using System.Windows.Media;

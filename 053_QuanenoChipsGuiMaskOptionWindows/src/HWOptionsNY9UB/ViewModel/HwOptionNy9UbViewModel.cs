@@ -12,7 +12,6 @@ using Quaneno.Chips.Gui.Service;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
 {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.Model
 {
@@ -370,6 +370,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.Model
 
         public Action<string, string> PullHighChangedAction { get; set; }
 
-        public Action IrChangedAction { get; set; }
+        public System.Action IrChangedAction { get; set; }
     }
 }

@@ -72,7 +72,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.ViewModel
 
                 // The family check runs against a fresh body rather than _maskRom, so a file from
                 // another chip family is refused before any conversion.
-                var file = MaskRomManager.GetBody(_maskRom.Id);
+                var file = (IMicronMaskRom)MaskRomManager.GetBody(_maskRom.Id);
                 if (file.Family != configureFile.ChipFamily)
                 {
                     throw new ArgumentException(string.Format(MessageService.GetMessageString("E0001"), MessageService.Replace("NY5D")));

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Media;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsTELTENIX.ViewModel;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsTELTENIX.Model
 {
@@ -478,7 +478,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsTELTENIX.Model
         /// </summary>
         public Action<string, IoType> IoTypeChangedAction { get; set; }
 
-        public Action NFCEnableChangedAction { get; set; }
+        public System.Action NFCEnableChangedAction { get; set; }
 
         public Action<string> InputTypeChangedAction { get; set; }
 

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsTELTENIX.ViewModel;
-using Quaneno.Gui.Wpf.Core.Mvvm;
 using Quaneno.Chips.Gui.Microns;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.ViewModel;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.Model
 {

@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators
 {

@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Syntax;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
 {

@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles
 
             // The LVD, volume and pseudo 10-bit PWM switches are read only for NY4BC; every other
             // series writes Normal for all three.
-            if(prog.Option.Body.Series == ChipGroup.NY4BC)
+            if(prog.Option.Body.Series == ChipSeries.NY4BC)
             {
                 if (OptionSwitch.Switch.Equals(prog.Option.GetValue(OptionId.LVD)))
                     mclr = true;

@@ -14,8 +14,8 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
             maskrom.IrCarry=(IrCarry)prog.Option.IrActive;
             maskrom.IrFreq=(IrFreq) prog.Option.IrFreq;
             maskrom.PauseResume=prog.hasPauseDown || prog.hasResumeUp?OptionSwitch.Enable:OptionSwitch.Disable;
-            maskrom.PullHighR=(PullHighRValue)prog.IOPinMapping.PullHighResistor;
-            maskrom.PwmCurrent=(PwmCurrent)prog.Option.GetValue(Quaneno.QCode.Compiler.OptionId.PWM_Current);
+            maskrom.PullHighR=(PullHighR)prog.IOPinMapping.PullHighResistor;
+            maskrom.PwmCurrent=(PwmCurrent)prog.Option.GetValue(Quaneno.QCode.Compiler.OptionId.PWMCURRENT);
             maskrom.SystemClock=(SystemClock)prog.Option.Clock;
             maskrom.Vdd=(VddVoltage)prog.Option.Voltage;
             for (MicronPort port = MicronPort.P0; port <= MicronPort.P4; port++)

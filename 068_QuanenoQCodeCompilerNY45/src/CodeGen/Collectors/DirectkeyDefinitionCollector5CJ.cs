@@ -159,9 +159,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     }
 
                     falling.AddCode(
-                            new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE2_PAGE))
-                        .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE2)))
-                    );
+                            new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE2_PAGE)))
+                        .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE2)));
 
                     foreach (var high in highs)
                     {
@@ -173,9 +172,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     // An unmatched high nibble leaves through the common exit instead of running
                     // into the first sub-block.
                     falling.AddCode(
-                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit"))
-                        .AddCode(NyasmLineSeparator.Instance)
-                    );
+                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit")))
+                        .AddCode(NyasmLineSeparator.Instance);
                 }
                 else
                 {
@@ -188,9 +186,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 {
                     falling.AddCode(new NyasmLabel(string.Format("m_dkey_{0}{1}_falling_{2}", pinName.Port, pinName.Feet, high)))
                         .AddCode(
-                                new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE1_PAGE))
-                            .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE1)))
-                        );
+                                new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE1_PAGE)))
+                            .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE1)));
 
 
                     // Only the states whose high nibble matches this block go in, and each compare
@@ -205,9 +202,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     // A state with no path for this pin falls through to the exit, so the key does
                     // nothing in that state.
                     falling.AddCode(
-                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit"))
-                        .AddCode(NyasmLineSeparator.Instance)
-                    );
+                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit")))
+                        .AddCode(NyasmLineSeparator.Instance);
                 }
             }
 
@@ -237,9 +233,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     }
 
                     rising.AddCode(
-                            new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE2_PAGE))
-                        .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE2)))
-                    );
+                            new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE2_PAGE)))
+                        .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE2)));
 
                     foreach (var high in highs)
                     {
@@ -249,9 +244,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     }
 
                     rising.AddCode(
-                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit"))
-                        .AddCode(NyasmLineSeparator.Instance)
-                    );
+                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit")))
+                        .AddCode(NyasmLineSeparator.Instance);
                 }
                 else
                 {
@@ -262,9 +256,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 {
                     rising.AddCode(new NyasmLabel(string.Format("m_dkey_{0}{1}_rising_{2}", pinName.Port, pinName.Feet, high)))
                         .AddCode(
-                                new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE1_PAGE))
-                            .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE1)))
-                        );
+                                new NyasmCommand(AsmCommandNY45.MPG, RegisterPageHelper.AsExpression(RegisterPage.INPUT_STATE1_PAGE)))
+                            .AddCode(new NyasmCommand(AsmCommandNY45.MVMA, RegisterNameHelper.AsExpression(RegisterName.INPUT_STATE1)));
 
                     foreach (Tuple<int, string> tpl in scankeyEntry.StatePaths.Where(o => (o.Item1 >> 4 & 0xf) == high))
                     {
@@ -274,9 +267,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     }
 
                     rising.AddCode(
-                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit"))
-                        .AddCode(NyasmLineSeparator.Instance)
-                    );
+                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("l_dk_exit")))
+                        .AddCode(NyasmLineSeparator.Instance);
                 }
             }
 
@@ -292,9 +284,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 var label = new NyasmCodeCollection();
                 label.AddCode(new NyasmLabel("l_dk_exit"))
                         .AddCode(
-                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("@@main"))
+                            new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("@@main")))
                             .AddCode(NyasmLineSeparator.Instance)
-                        )
                         .AddCode(NyasmLineSeparator.Instance)
                         ;
 

@@ -1321,7 +1321,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 			// the remark shows -1MHz.
 			var clockOption = -1;
 			string remark;
-			if (prog.Option.Clock == Clock.MICRON_1MHZ)
+			if (prog.Option.Clock == SystemClock.CLOCK_1MHZ)
 			{
 				clockOption = 1;
 			}
@@ -1509,7 +1509,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 			{
 				QCodeTable t = table.Value;
 				brg.OutputLabel(RenderFormat.TABLE_PREFIX + table.Key);
-				List<List<Operand>> data = t.Data;
+				List<Operand[]> data = t.Data;
 				for (int i = 0; i < data.Count; i++)
 				{
 					// Each table row becomes one dw line of its operands' numeric values. Empty

@@ -119,7 +119,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
             //
             // 先Output call.asm main.asm 進入點
             //
-            brg.IncludeFile(prog.Option.ChipGroup == SACD2PChipGroup._TG05A20K8_NY5A
+            brg.IncludeFile(prog.Option.ChipGroup == ChipGroup._TG05A20K8_NY5A
                                 ? "_NY5A_CALL.asm"
                                 : "_NY5B_CALL.asm");
 
@@ -249,7 +249,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 // Unused slots are padded with "!!X" placeholders up to 255 entries on NY5B-style
                 // chips and 15 on NY5A. This gives every state string the same length for
                 // MelodyStatusTable, which then shares identical states under one label.
-                if (prog.Option.ChipGroup != SACD2PChipGroup._TG05A20K8_NY5A)
+                if (prog.Option.ChipGroup != ChipGroup._TG05A20K8_NY5A)
                 {
                     for (int i = melodymarkState.Value.Paths.Count; i < 255; i++)
                         melodyStateGotoName += " !!X#" + (i + 1);

@@ -93,7 +93,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Paths
         this.name = value;
         // Type is set only here, so it follows Name and keeps its default until Name is first
         // assigned.
-        this.Type = value.ConvertFrom<PathType>();
+        this.Type = EnumHelper.ConvertFrom<PathType>(value);
       }
     }
 

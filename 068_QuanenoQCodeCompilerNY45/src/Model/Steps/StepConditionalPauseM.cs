@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             var info = provider.GetService<IOptionService>();
-            if (info.ChipFamily == ChipFamily.BarLow2 || info.ChipGroup == ChipGroupName.NX20480) ec.Add(Location, QCodeErrorId.NoSuchInstructionWithChipX, "@pausem");
+            if (info.ChipFamily == ChipFamily.BarLow2 || info.ChipGroup == ChipGroup.NX20480) ec.Add(Location, QCodeErrorId.NoSuchInstructionWithChipX, "@pausem");
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             base.validate(ec, provider);
             IOptionService options = provider.GetService<IOptionService>();
-            if (options.ChipGroup != ChipGroupName.NX20480) ec.Add(Location, QCodeErrorId.NoSuchInstructionWithChipX, "@pauset");
+            if (options.ChipGroup != ChipGroup.NX20480) ec.Add(Location, QCodeErrorId.NoSuchInstructionWithChipX, "@pauset");
         }
     }
     /// <summary>
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             NyasmCodeCollection col = new NyasmCodeCollection();
             // BarLow2 and the NX20480 group take no channel operand, so the body is emitted bare
             // even if Channel is set.
-            if (options.ChipFamily == Quaneno.Core.ChipFamily.BarLow2 || options.ChipGroup == ChipGroupName.NX20480)
+            if (options.ChipFamily == Quaneno.Core.ChipFamily.BarLow2 || options.ChipGroup == ChipGroup.NX20480)
             {
                 col.AddCode(codegenBody(provider, "PauseV_E_Label", false));
                 
@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 // A channel on these chips is an error, and returning here avoids also reporting a
                 // range error for it.
-                if (options.ChipFamily == Quaneno.Core.ChipFamily.BarLow2 || options.ChipGroup == ChipGroupName.NX20480)
+                if (options.ChipFamily == Quaneno.Core.ChipFamily.BarLow2 || options.ChipGroup == ChipGroup.NX20480)
                 {
                     ec.Add(Location, QCodeErrorId.NoParameterOnChipFamily_Family);
                     return;

@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             // Always an unconditional jump to the fg path label. This relies on validate having
             // rejected non-path names.
-            return new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression(Quaneno.Bin.Html.Renderers.RenderFormat.FormatPathLabel(Name)));
+            return new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression(Quaneno.QCode.Compiler.RenderFormat.FormatPathLabel(Name)));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY45.CodeGen;
+using Quaneno.QCode.Compiler.NY45.Services;
 
 namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 {
@@ -36,6 +38,26 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         public override void validate(Quaneno.QCode.Compiler.IErrorCollect  ec, System.IServiceProvider provider)
         {
             base.validate(ec, provider);
+        }
+
+        /// <summary>
+        /// Each register operand, high to low, is passed as its page and its name, then the channel
+        /// and the loop flag, to the R form of the PlayA command of the step's path.
+        /// </summary>
+        public override INyasmCode codegen(IServiceProvider provider)
+        {
+            var regs = provider.GetService<IRegisterService>();
+            var args = new List<INyasmExpression>();
+            foreach (var op in OpsHighToLow)
+            {
+                args.Add(regs.GetRegisterByName(op.RegisterValue).Page.AsPageExpression());
+                args.Add(op.RegisterValue.AsExpression());
+            }
+            args.Add(Channel.NumberValue.AsExpression());
+            args.Add((Loop ? 1 : 0).AsExpression());
+
+            string prefix = IsBg1 ? "BG1_" : IsBg2 ? "BG2_" : "FG_";
+            return new NyasmCommand(prefix + (SMode ? "PlayAS_R" : "PlayA_R"), args);
         }
    
     }

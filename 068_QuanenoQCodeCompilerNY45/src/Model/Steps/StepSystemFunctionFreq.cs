@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             IProgramConfig pconfig = provider.GetService<IProgramConfig>();
             IOptionService optt = provider.GetService<IOptionService>();
-            if (optt.ChipGroup == NyChip.ChipGroupEnum.G82JNS8872 ||
+            if (optt.ChipGroup == ChipGroup.G82JNS8872 ||
                     optt.ChipFamily == ChipFamily.F_841AB)
             {
                 ec.Add(Location, QCodeErrorId.ERROR_GENERATE_ONLY_FOR_822NS_882C);

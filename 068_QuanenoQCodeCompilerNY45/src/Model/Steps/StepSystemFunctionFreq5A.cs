@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             var opt = provider.GetService<IOptionService>();
             // The step is accepted when either the group or the family matches.
-            if (opt.ChipGroup != NyChip.ChipGroupEnum.G82JNS8872 &&
+            if (opt.ChipGroup != ChipGroup.G82JNS8872 &&
                     opt.ChipFamily != ChipFamily.F_841AB)
             {
                 ec.Add(Location, QCodeErrorId.ERROR_GENERATE_ONLY_FOR_822NS_882C);

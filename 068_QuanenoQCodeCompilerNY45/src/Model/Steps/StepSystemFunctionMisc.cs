@@ -125,7 +125,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 {
                     // Series2 chips allow channels 0 to 1; other chips allow 0 to 3. Quaneno3
                     // rejects the step entirely.
-                    if (opServ.Body.Series == ChipGroup.Series2)
+                    if (opServ.Body.Series == ChipSeries.Series2)
                     {
                         ParameterRules.Apply(ParameterRules.IsChannel(new[] { 0, 1 }, "0 ~ 1"), this.Channel).PopulateTo(ec);
                     }
@@ -174,7 +174,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 if (this.Channel != null)
                 {
-                    if (opServ.Body.Series == ChipGroup.Series2)
+                    if (opServ.Body.Series == ChipSeries.Series2)
                     {
                         ParameterRules.Apply(ParameterRules.IsChannel(new[] { 0, 1 }, "0 ~ 1"), this.Channel).PopulateTo(ec);
 

@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
             this.sMode = sMode;
         }
 
-        protected bool SMode {
+        internal bool SMode {
             get { return sMode; }
         }
 

@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             get
             {
-                return dutyOps ?? new Operand[] { };
+                return (IEnumerable<Operand>)dutyOps ?? new Operand[] { };
             }
         }
 

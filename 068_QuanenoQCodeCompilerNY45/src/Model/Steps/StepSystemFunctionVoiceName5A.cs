@@ -142,7 +142,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         {
             IOptionService optService = provider.GetService<IOptionService>();
             IVoiceFileService voice = provider.GetService<IVoiceFileService>();
-                if (optService.ChipGroup != NyChip.ChipGroupEnum.G82JNS8872 &&
+                if (optService.ChipGroup != ChipGroup.G82JNS8872 &&
                     optService.ChipFamily != ChipFamily.F_841AB)
                 {
                     ec.Add(this.Location, QCodeErrorId.ERROR_GENERATE_ONLY_FOR_822NS_882C);
@@ -252,7 +252,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     int args2 = 15;
                                     // Wav mute time in microseconds is divided by 1,000,000 with
                                     // integer truncation, so 2,500,000 us gives 2.
-                                    StepSystemFunctionDelay.calcArgs((UInt64)part.MuteTimeInUs / 1000000, ref args2);
+                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000000), ref args2);
                                     if (IsBg1)
                                     {
                                         nyasm.AddCode(new NyasmCommand("BG1_Delay", args2.AsExpression() ));
@@ -271,7 +271,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     // On the listed chips the label is the first argument. It is
                                     // suffixed with the part's position in the list, so the fourth
                                     // part plays label_3.
-                                    if (optService.ChipGroup == NyChip.ChipGroupEnum.G82JNS8872 ||
+                                    if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
                                         nargs[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), i).AsExpression();
@@ -298,7 +298,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     // that part's stored index, not by its own position.
                                     int num2 = part.Repeat.Index;
                                     List<INyasmExpression> l = new List<INyasmExpression>(args);
-                                    if (optService.ChipGroup == NyChip.ChipGroupEnum.G82JNS8872 ||
+                                    if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
                                         l[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), num2).AsExpression();
@@ -347,7 +347,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     int args2 = 15;
                                     // Nyw mute time in microseconds is divided by 1000, so
                                     // 2,500,000 us gives 2500.
-                                    StepSystemFunctionDelay.calcArgs((UInt64)part.MuteTimeInUs / 1000, ref args2);
+                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref args2);
                                     if (IsBg1)
                                     {
                                         nyasm.AddCode(new NyasmCommand("BG1_Delay", args2.AsExpression()));
@@ -363,7 +363,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     break;
                                 case VoiceSplitPartType.Play:
                                     List<INyasmExpression> nargs = new List<INyasmExpression>(args);
-                                    if (optService.ChipGroup == NyChip.ChipGroupEnum.G82JNS8872 ||
+                                    if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
                                         nargs[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), i).AsExpression();
@@ -388,7 +388,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                 case VoiceSplitPartType.Repeat:
                                     int num2 = part.Repeat.Index;
                                     List<INyasmExpression> l = new List<INyasmExpression>(args);
-                                    if (optService.ChipGroup == NyChip.ChipGroupEnum.G82JNS8872 ||
+                                    if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
                                         l[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), num2).AsExpression();

@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 			var optionService = provider.GetService<IOptionService>();
 			// A series mismatch returns early, so the VOL option is checked only on Q1008 bodies
 			// and one step never reports both errors.
-			if (optionService.Body.Series != MaskRomSeries.Q1008)
+			if (optionService.Body.Series != ChipSeries.Q1008)
 			{
 				ec.Add(this.Location, QCodeErrorId.P239);
 				return;

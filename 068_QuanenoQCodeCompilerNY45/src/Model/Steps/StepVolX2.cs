@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 		{
 			var optionService = provider.GetService<IOptionService>();
 			// Returning here keeps the option error from piling on top of the series error.
-			if (optionService.Body.Series != MaskRomSeries.Q1008)
+			if (optionService.Body.Series != ChipSeries.Q1008)
 			{
 				ec.Add(this.Location, QCodeErrorId.P239);
 				return;

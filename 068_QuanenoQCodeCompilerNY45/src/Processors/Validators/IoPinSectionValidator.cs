@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
 using System.Linq;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 {
@@ -108,7 +109,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                     if (setting.Mode == PinMode.Input && setting.InputMode != PinInputMode.NoPull &&
                         setting.InputMode != PinInputMode.PullUp)
                     {
-                        Location location = Location.NO_LOCATION;
+                        ITextLocation location = Location.NO_LOCATION;
                         switch (setting.InputMode)
                         {
                             case PinInputMode.PULL_DOWN_CMOS:

@@ -56,20 +56,20 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             //RESET
             if (macro.UsedInFg)
             {
-                step.FgPath = new Paths.QCodePath();
+                step.FgPath = new Model.Paths.QCodePath();
                 step.BgPath = null;
                 step.validate(ec, provider);
             }
             if(macro.UsedInBg1)
             {
                 step.FgPath = null;
-                step.BgPath = new Paths.QCodeBgPath1();
+                step.BgPath = new Model.Paths.QCodeBgPath1();
                 step.validate(ec, provider);
             }
             if (macro.UsedInBg2)
             {
                 step.FgPath = null;
-                step.BgPath = new Paths.QCodeBgPath2();
+                step.BgPath = new Model.Paths.QCodeBgPath2();
                 step.validate(ec, provider);
             }
 

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             // Md2 is reported for the NY4 family or the CA45 series, but the path check below
             // still runs.
             if (prog.Option.ChipFamily == ChipFamily.NY4 
-                || prog.Option.Series == ChipSeries.CA45 )
+                || prog.Option.Series == ChipGroup.CA45 )
             {
                 ec.Add(mdb.Location, QCodeErrorId.Md2FileNotSupported);
             }

@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             // limit of 2 and skips the limit of 4.
             if (prog.Option.ChipFamily == ChipFamily.NY5)
             {
-                if (prog.Option.ChipGroup == ChipSeries.CA45 
+                if (prog.Option.ChipGroup == ChipGroup.CA45 
                     && state.Paths.Count > 2)
                 {
                     ec.Add(state.Location, QCodeErrorId.NoteOnStateCondOverMax, 2);

@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             {
                 ec.Add(sym.Location, QCodeErrorId.E0210, sym.Name);
             }
-            if (sym.Check_IS_REGISTER())
+            if (sym.Check_IS_REGISTER)
             {
                 ec.Add(sym.Location, QCodeErrorId.E0210, sym.Name);
             }

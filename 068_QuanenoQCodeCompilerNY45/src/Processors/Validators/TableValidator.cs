@@ -51,17 +51,22 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 }
             }
 
-            // The extra 0 keeps Max from throwing on an empty table; maxCol is then 0.
-            int maxCol = (from rowData in table.Data select rowData.Count).Concat(new int[] { 0 }).Max();
-            table.Col = maxCol;
+            // Col is the widest row, 0 for an empty table.
+            int maxCol = table.Col;
             // Rows shorter than the widest row are padded with zeros, e.g. rows of 2 and 4 values
             // both end with 4.
-            foreach (var lowData in from t in table.Data where t.Count != maxCol select t)
+            for (int i = 0; i < table.Data.Count; i++)
             {
-                for (int j = lowData.Count; j < maxCol; j++)
+                var lowData = table.Data[i];
+                if (lowData.Length == maxCol)
+                    continue;
+                var padded = new Operand[maxCol];
+                lowData.CopyTo(padded, 0);
+                for (int j = lowData.Length; j < maxCol; j++)
                 {
-                    lowData.Add(new Operand(0));
+                    padded[j] = new Operand(0);
                 }
+                table.Data[i] = padded;
             }
 
             var outRanges = from row in table.Data

@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 ec.Add(tone.Location, QCodeErrorId.E0475, Path.GetFileName(tone.FileName));
             }
 
-            if (tone.InstrumentList.Length > 0)
+            if (tone.InstrumentList.Count > 0)
             {
                 foreach (var instIndex in tone.InstrumentList)
                 {

@@ -172,7 +172,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.ToIxbeZo
 
             // These options are removed only when the target body is known and its family is
             // resolved.
-            if (mrom != null && mrom.Family != Quaneno.Core.Otp.UNKNOWN)
+            if (mrom != null && mrom.Family != Quaneno.Core.ChipFamily.UNKNOWN)
             {
                 s.RemoveExistOption(OptionId.BANK_LOAD.QcText(), SectionId.ASM);
                 s.RemoveExistOption(OptionId.ROM_SECURITY.QcText(), SectionId.ASM);

@@ -31,11 +31,11 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.Validators
             // Without QIO to VIO conversion, existing wave marks are only reported, not renamed.
             if(!cvtToVio && wavemarkService.Items.Any())
             {
-                ec.Add(program.GetSectionLocation(QCodeSectionIds.QMARK), QcConvertMessageSeverity.Info, QCodeConvInfoId.INFO_ALREADY_HAS_WAVE_MARK);
+                ec.Add(program.GetSectionLocation(SectionId.WAVEMARK_STATE_SECTION), QcConvertMessageSeverity.Info, QCodeConvInfoId.INFO_ALREADY_HAS_WAVE_MARK);
             }
             else if(cvtToVio && wavemarkService.Items.Any() && actionMarkService.States.Any())
             {
-                ec.Add(program.GetSectionLocation(QCodeSectionIds.VMARK), 
+                ec.Add(program.GetSectionLocation(SectionId.ACTIONMARK_STATE_SECTION), 
                     QcConvertMessageSeverity.Info, QCodeConvInfoId.WAVEMARK_NAME_ALREADY_IN_ACIONMARK_SO_MODIFIED);
             }
             else

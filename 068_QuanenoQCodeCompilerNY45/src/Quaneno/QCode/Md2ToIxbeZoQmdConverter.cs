@@ -13,6 +13,7 @@ using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -27,7 +28,7 @@ namespace Quaneno.QCode
                     /// </summary>
                     class Md2ToIxbeZoQmdConverter : AbstractResourceConverter
                     {
-                        class MyOutputProvider : IOutputStreamProvider
+                        class MyOutputProvider : Quaneno.Core.IOutputStreamProvider
                         {
                             string fileName;
                             public MyOutputProvider(string fileName)

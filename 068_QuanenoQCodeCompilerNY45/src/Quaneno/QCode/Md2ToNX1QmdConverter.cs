@@ -13,6 +13,7 @@ using Quaneno.QCode.Compiler.NY45.Model;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -30,7 +31,7 @@ namespace Quaneno.QCode
                         /// Sends only the stream whose extension matches the target file to disk,
                         /// and discards the rest in memory.
                         /// </summary>
-                        class MyOutputProvider : IOutputStreamProvider
+                        class MyOutputProvider : Quaneno.Core.IOutputStreamProvider
                         {
                             string fileName;
                             public MyOutputProvider(string fileName)

@@ -17,6 +17,7 @@ using Quaneno.Util;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -35,7 +36,7 @@ namespace Quaneno.QCode
                         /// Every Open writes to the path given to the constructor and ignores the
                         /// requested name.
                         /// </summary>
-                        class MyOutputStreamProvider : IOutputStreamProvider
+                        class MyOutputStreamProvider : Quaneno.Core.IOutputStreamProvider
                         {
                             string sourceFileName;
                             IServiceProvider provider;

@@ -17,6 +17,7 @@ using Quaneno.Audio.Wave;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -31,7 +32,7 @@ namespace Quaneno.QCode
                     /// </summary>
                     class NywToV5pxConverter : AbstractResourceConverter
                     {
-                        class MyOutputStreamProvider : IOutputStreamProvider
+                        class MyOutputStreamProvider : Quaneno.Core.IOutputStreamProvider
                         {
                             public string TargetPath
                             {
@@ -139,7 +140,7 @@ namespace Quaneno.QCode
                                 return new SingleOutputConvertResult()
                                 {
                                     Success = false,
-                                    ErrorMsgs = { encodeResult.ConvertToErrorMessage(provider, src.SourceFileName) }
+                                    ErrorMsgs = { VoiceEncodeResultCodeUtil.ConvertToErrorMessage(encodeResult, provider, src.SourceFileName) }
                                 };
                             }
                         }

@@ -14,6 +14,7 @@ using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -32,7 +33,7 @@ namespace Quaneno.QCode
                         /// Records where the voice and action files were written, so they can be
                         /// found after the conversion.
                         /// </summary>
-                        class MyOutputStreamProvider : IOutputStreamProvider
+                        class MyOutputStreamProvider : Quaneno.Core.IOutputStreamProvider
                         {
                             public string VoiceFileName { get; private set; }
                             public string VioFileName { get; private set; }

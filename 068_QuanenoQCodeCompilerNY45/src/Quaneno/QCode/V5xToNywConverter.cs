@@ -13,6 +13,7 @@ using Quaneno.Util;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45
@@ -53,7 +54,7 @@ namespace Quaneno.QCode
                             // The format is 16-bit mono, so there are 2 bytes per sample, and at
                             // 8000 samples per second that is 16000 bytes per second.
                             NywFile nywFile = new NywFile(new Audio.Core.AudioSourceFormat(System.Speech.AudioFormat.EncodingFormat.Pcm, decodeResult.SamplesPerSecond, 16, 1, decodeResult.SamplesPerSecond * 2, 2, decodeResult.SampleDatas.Length),
-                                decodeResult.SampleDatas, new Audio.Core.NywFileInfo(), new Quaneno.Audio.Wave.WaveCuePoint[0]);
+                                decodeResult.SampleDatas, new Audio.Core.NywFileInfo(), new Quaneno.Audio.Wave.WaveCue.WaveCuePoint[0]);
 
                             // The output name is kept on the result even when the write fails.
                             result.OutputFileName = randomFilenameService.GetRandomName(".nyw");

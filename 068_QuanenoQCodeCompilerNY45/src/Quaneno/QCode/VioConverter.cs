@@ -10,6 +10,7 @@ using Quaneno.QCode.Compiler.Resources;
 
 namespace Quaneno.QCode
 {
+    using Resource = Quaneno.Resources.Resource;
     namespace Compiler
     {
         namespace NY45

@@ -138,7 +138,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 			{
 				if (op.Type != SymbolType.Builtin) return false;
 				if (string.Compare("vol", op.RegisterValue, true) != 0) return false;
-				if (options.Body.Series == Quaneno.Core.SeriesKind.Isolated)
+				if (options.Body.Series == Quaneno.Core.ChipSeries.Isolated)
 				{
 					var volSeting = options.GetValue(OptionId.OPT_VOL_MODE);
 					if (Quaneno.Core.OptionSwitch.Yes.Equals(volSeting) == false)
@@ -628,7 +628,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 								{
 									consts.Add("pbm");
 								}
-								if (prog.Option.Body.Series == Quaneno.Core.SeriesKind.Isolated)
+								if (prog.Option.Body.Series == Quaneno.Core.ChipSeries.Isolated)
 								{
 									consts.Add("vol");
 								}
@@ -637,7 +637,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 							{
 								consts.Add("vol");
 								// Melody database series mask ROMs do not get tempo.
-								if (prog.Option.Series != Quaneno.Core.SeriesKind.MelodyDatabase) consts.Add("tempo");
+								if (prog.Option.Series != Quaneno.QCode.ChipGroup.MelodyDatabase) consts.Add("tempo");
 							}
 						}
 						if (consts == null || consts.Contains(op.RegisterValue.ToLower()) == false)

@@ -8,8 +8,6 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 	using Compiler.Model;
 	using Service;
 	using PinName = QCode.PinName;
-	using Port = QCode.Port;
-	using Feet = QCode.Feet;
 
 	class QioService : IQioService
 	{

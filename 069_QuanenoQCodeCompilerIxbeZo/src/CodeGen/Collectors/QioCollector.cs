@@ -113,7 +113,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors {
             // SortedDictionary keeps the ports in enum order, so the slot numbers below follow
             // port order. Pins on the same port are ORed into one mask; for example Feet 0 and 2
             // give 0b101.
-            SortedDictionary<Core.MicronPort, int> port_bit_values = new SortedDictionary<Core.MicronPort, int>();
+            SortedDictionary<Quaneno.Core.MicronPort, int> port_bit_values = new SortedDictionary<Quaneno.Core.MicronPort, int>();
             foreach (PinName pin in software_output_ports) {
                 int bit_value_on_port = 0;
                 if (port_bit_values.ContainsKey(pin.Port)) {

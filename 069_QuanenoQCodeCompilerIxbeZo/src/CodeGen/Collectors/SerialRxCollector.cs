@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors {
             // -1 is a sentinel meaning no clock pin has been set. The control and data port
             // definitions are both taken from the clock pin's port, so the data pin is assumed to
             // be on that port too.
-            Core.MicronPort spi_control_pin_port = (Core.MicronPort)(-1);
+            Quaneno.Core.MicronPort spi_control_pin_port = (Quaneno.Core.MicronPort)(-1);
             int spi_clock_pin_bits = 0;
             int spi_data_pin_bits = 0;
             if (options.IsOptionSet(OptionId.SC_SPI_CLOCK)) {
@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors {
             });
             INyasmExpression spi_control_pin = CodegenHelper.AsExpression(0);
             INyasmExpression spi_data_pin = CodegenHelper.AsExpression(0);
-            if (spi_control_pin_port != (Core.MicronPort)(-1)) {
+            if (spi_control_pin_port != (Quaneno.Core.MicronPort)(-1)) {
                 spi_control_pin = CodegenHelper.AsExpression(string.Format("{0}IO", spi_control_pin_port));
                 spi_data_pin    = CodegenHelper.AsExpression(spi_control_pin_port);
             }

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             // Get is used without a null check.
             if (!inputStateService.Exists(stateName))
             {
-                errors.Add(this.Location, Core.Model.QCodeErrorId.UNDEFINED_INPUT_STATE, stateName);
+                errors.Add(this.Location, QCodeErrorId.UNDEFINED_INPUT_STATE, stateName);
                 return;
             }
         }

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.IxbeZo.CodeGen;
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.IxbeZo.Resources;

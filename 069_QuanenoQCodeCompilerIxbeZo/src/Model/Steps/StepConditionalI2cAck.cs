@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             // FBG and the true label are passed as one expression list, as the JmpI2CAck macro
             // expects.
             codes.AddCode(
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_JmpI2CAck
+                new NyasmCommand(FirmwareApi.ConditionI2cAck
                     /* FBG */ ,   new NyasmExpressionCollection()
                                    .Add(FBG)
                                    .Add(TruePathLabel(provider, TruePath.Text))

@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 		}
 		public override INyasmCode codegen(IServiceProvider provider) {
 			return 
-				new NyasmCommand(NyasmFirmwareApi.M_QCI_I2CMReadAck
+				new NyasmCommand(FirmwareApi.I2cMReadAck
 				);
 		}
 	}

@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 		public override INyasmCode codegen(IServiceProvider provider) {
 			return 
 				new NyasmCommand(
-					NyasmFirmwareApi.M_QCI_I2CMReadNAck
+					FirmwareApi.I2cMReadNAck
 				);
 		}
 	}

@@ -64,14 +64,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             if (this.IsFg)
             {
                 codes.AddCode(new NyasmCommand("M_QCI_FGJump",
-                    new INyasmExpression[] {CodegenHelper.AsExpression(  Quaneno.QCode.Compiler.CodeGen.RenderFormat.FormatPathLabel(Name)) }));
+                    new INyasmExpression[] {CodegenHelper.AsExpression(  RenderFormat.FormatPathLabel(Name)) }));
             }
             else if(this.IsBg1)
             {
                 // A background thread hands the sequence to the foreground thread to play, then
                 // ends itself.
                 codes.AddCode(new NyasmCommand("M_QCI_FGPlay",
-                    new INyasmExpression[] { CodegenHelper.AsExpression(  Quaneno.QCode.Compiler.CodeGen.RenderFormat.FormatPathLabel(Name))}));
+                    new INyasmExpression[] { CodegenHelper.AsExpression(  RenderFormat.FormatPathLabel(Name))}));
 
                 codes.AddCode(new NyasmCommand("M_QCI_End",
                     new INyasmExpression[] { FirmwareApi.BG1 }));
@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             {
                 codes.AddCode(new NyasmCommand(
                     "M_QCI_FGPlay",
-                    new INyasmExpression[] { CodegenHelper.AsExpression(  Quaneno.QCode.Compiler.CodeGen.RenderFormat.FormatPathLabel(Name)) }));
+                    new INyasmExpression[] { CodegenHelper.AsExpression(  RenderFormat.FormatPathLabel(Name)) }));
 
                 codes.AddCode(new NyasmCommand("M_QCI_End", new INyasmExpression[] { FirmwareApi.BG2 }));
             }

@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         {
             var pioMarkService = serviceProvider.GetService<IPioMarkService>();
             
-            Core.Model.States.IQCodeMarkState pioMark;
+            IQCodeMarkState pioMark;
             pioMarkService.TryGet(Name, out pioMark);
 
             var pioExp = pioMark.Id.AsExpression();

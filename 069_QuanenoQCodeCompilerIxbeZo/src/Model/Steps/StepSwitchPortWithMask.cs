@@ -31,10 +31,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// <summary>
         /// Init port pin mask
         /// </summary>
-        public Pin Pin0Mask { get; set; } = Pin.DEFAULT;
-        public Pin Pin1Mask { get; set; } = Pin.DEFAULT;
-        public Pin Pin2Mask { get; set; } = Pin.DEFAULT;
-        public Pin Pin3Mask { get; set; } = Pin.DEFAULT;
+        public StepPortMask Pin0Mask { get; set; } = StepPortMask.DEFAULT;
+        public StepPortMask Pin1Mask { get; set; } = StepPortMask.DEFAULT;
+        public StepPortMask Pin2Mask { get; set; } = StepPortMask.DEFAULT;
+        public StepPortMask Pin3Mask { get; set; } = StepPortMask.DEFAULT;
 
         public bool SupportsNY4plus
         {
@@ -152,7 +152,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             {
                 natCode.AddCode(new NyasmData().Add(IxbeZoCodegenHelper.GeneratePathTableEntry(((StepSwitchPath)path).Name, provider)));
             }
-            natCode.AddCode(new NyasmLineSeparator());
+            natCode.AddCode(NyasmLineSeparator.Instance);
 
             provider.GetService<IExtraCodegenRoutineCollector>().Add(labelTmp, natCode);
 
@@ -166,7 +166,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             parameters.Add(CodegenHelper.AsExpression(this.Paths.Count));
             parameters.Add(CodegenHelper.AsExpression(RenderFormat.SWITCH_TABLE_LABEL(cgwkId)));
 
-            return new NyasmCommand(CommandMacro.SwitchByPx, parameters);
+            return new NyasmCommand(FirmwareApi.SwitchByPort, parameters);
         }
     }
 }

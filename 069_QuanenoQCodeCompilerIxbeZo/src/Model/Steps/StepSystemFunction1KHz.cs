@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return
-                    new NyasmCommand(NyasmFirmwareApi.M_QCI_PxbOut1K
+                    new NyasmCommand(FirmwareApi.Output1KHz
                         /* ENY_Port*         */ , CodegenHelper.AsExpression(target.PinValue.Port)
                         /* ENY_Pin*          */ , CodegenHelper.AsExpression(target.PinValue.Feet)
                         /* dw_On12.8msUnit_s */ , CodegenHelper.AsExpression(TimeInMs.NumberValue / 1000)

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         public override void validate(IServiceProvider provider) {
         }
         public override INyasmCode codegen(IServiceProvider provider) {
-            return new NyasmCommand(NyasmFirmwareApi.M_QCI_WDTClr);
+            return new NyasmCommand(FirmwareApi.WdtClr);
         }
         protected override IEnumerable<PathType> ForbiddenInPaths {
             get {

@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             var mdbInfo = provider.GetService<IConvertedResultService>().GetMdbInfo();
 
             var args = new List<INyasmExpression>();
-            args.Add(StepSystemFunction.FBG);
+            args.Add(FBG);
 
             if (this.instIsNumber)
             {

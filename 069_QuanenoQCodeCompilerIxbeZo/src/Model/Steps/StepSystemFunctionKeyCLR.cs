@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_KeyClr);
+                new NyasmCommand(FirmwareApi.KeyClr);
         }
         protected override IEnumerable<PathType> ForbiddenInPaths {
             get {

@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_Pause
+                new NyasmCommand(FirmwareApi.Pause
                     /* TH  */ , Thread == null ? CodegenHelper.AsExpression(3) : CodegenHelper.AsExpression(Thread.NumberValue)
                 );
         }

@@ -122,8 +122,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
             // Ops are listed high to low, the same order codegen emits them; word and double-word
             // operands are limited to 16 bits.
-            new ParameterRules()
-                .BitsMax(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 16)
+            ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 16)
                 .Apply(new[] { op4, op3, op2, op1 }.Where(o => o != null))
                 .PopulateTo(errors);
 

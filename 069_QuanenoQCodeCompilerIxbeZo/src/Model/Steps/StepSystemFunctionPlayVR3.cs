@@ -135,15 +135,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             {
                 operandService.ValidateOperand(provider, op4);
             }
-            new ParameterRules()
-                .BitsMax(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 16)
+            ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 16)
                 .Apply(new[] { op4, op3, op2, op1 }.Where(o => o != null))
                 .PopulateTo(errors);
 
             // Speed operands must be exactly 8 bits wide; they are listed in reverse, second
             // first.
-            new ParameterRules()
-                .Bitwidth(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 8)
+            ParameterRules.Bitwidth(ParameterRules.OfType(SymbolType.VARW, SymbolType.VARD), 8)
                 .Apply(new[] { speedOp2, speedOp1 }.Where(o => o != null))  //反向
                 .PopulateTo(errors);
 

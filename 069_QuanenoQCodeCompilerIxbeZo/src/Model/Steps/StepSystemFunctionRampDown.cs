@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 		}
 		public override INyasmCode codegen(IServiceProvider provider) {
-		    return new NyasmCommand(NyasmFirmwareApi.M_QCI_RampDn);
+		    return new NyasmCommand(FirmwareApi.RampDown);
 		}
 		protected override IEnumerable<PathType> ForbiddenInPaths {
 			get {

@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 		}
 		public override INyasmCode codegen(IServiceProvider provider) {
-		    return new NyasmCommand(NyasmFirmwareApi.M_QCI_RampUp);
+		    return new NyasmCommand(FirmwareApi.RampUp);
 		}
 		protected override IEnumerable<PathType> ForbiddenInPaths {
 			get {

@@ -68,7 +68,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 		}
 		public override INyasmCode codegen(IServiceProvider provider) {
 			return
-		            new NyasmCommand(NyasmFirmwareApi.M_QCI_Resume
+		            new NyasmCommand(FirmwareApi.Resume
 		                /* TH  */	, Thread == null ? CodegenHelper.AsExpression(3) : CodegenHelper.AsExpression(Thread.NumberValue)
 		            );
 		}

@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             if (this.Channel != default(Operand))
             {
                 // The channel must be one of the play PWM channels supported by the target.
-                ParameterRules.Apply(ParameterRules.IsChannel(this.Info.SupportedPlayPwmChannels, this.Info.PlayPwmChannelsText), this.Channel).PopulateTo(errors);
+                ParameterRules.Apply(ParameterRules.IsChannel(Info.SupportedPlayPwmChannels, Info.PlayPwmChannelsText), this.Channel).PopulateTo(errors);
             }
         }
 

@@ -44,8 +44,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             // Operand that keeps its source location so the error points there.
             if (this.Channel != null)
             {
-                new ParameterRules()
-                    .IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel)
+                ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel)
                     .Apply(new[] { new Operand(this.Channel.Value) { Location = this.Channel.Location } })
                     .PopulateTo(errors);
             }

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_Stop
+                new NyasmCommand(FirmwareApi.Stop
                     /* FBG  */, FBG
                     /* LAST */, CodegenHelper.AsExpression(3)
                 );

@@ -21,7 +21,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_Stop
+                new NyasmCommand(FirmwareApi.Stop
                     /* FBG */, FBG
                     /* TH  */, FirmwareApi.BG1
                 );

@@ -40,8 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             IProgramConfigService configService = provider.GetService<IProgramConfigService>();
             if (this.Channel != null)
             {
-                new ParameterRules()
-                    .IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel)
+                ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel)
                     .Apply(new[] { new Operand(this.Channel.Value) { Location = this.Channel.Location } })
                     .PopulateTo(errors);
             }

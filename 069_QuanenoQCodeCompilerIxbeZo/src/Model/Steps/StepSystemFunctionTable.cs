@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using Quaneno.QCode.Compiler.IxbeZo.Services;

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         }
         public override INyasmCode codegen(IServiceProvider provider) {
             return 
-                new NyasmCommand(NyasmFirmwareApi.M_QCI_DatToVol
+                new NyasmCommand(FirmwareApi.VolEquData
                     /* Data to set */, CodegenHelper.AsExpression(0)
                 );
         }

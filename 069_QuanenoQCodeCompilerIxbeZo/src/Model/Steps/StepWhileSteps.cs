@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using System.Collections.Generic;
 using Quaneno.QCode.Syntax;
 

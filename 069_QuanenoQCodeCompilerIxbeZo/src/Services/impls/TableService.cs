@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 using System;

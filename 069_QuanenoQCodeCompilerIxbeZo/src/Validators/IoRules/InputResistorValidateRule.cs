@@ -7,7 +7,7 @@ using System.Linq;
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators.IoRules
 {
     /// <summary>
-    /// Only for the NYIS60000 and NYIF60000 families, each pull-high resistor pin must be a pin of
+    /// Only for the IxbeZo and IxbeZoVirtual families, each pull-high resistor pin must be a pin of
     /// the selected mask ROM.
     /// </summary>
     internal class InputResistorValidateRule : IIoValidatorRule
@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.IoRules
             {
                 return;
             }
-            if (rom.Family != ChipFamily.NYIS60000 && rom.Family != ChipFamily.NYIF60000)
+            if (rom.Family != ChipFamily.IxbeZo && rom.Family != ChipFamily.IxbeZoVirtual)
             {
                 return;
             }

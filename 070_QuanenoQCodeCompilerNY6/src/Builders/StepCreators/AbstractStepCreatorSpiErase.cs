@@ -106,7 +106,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
             }
         }
 
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword,
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword,
             QCode.Syntax.Steps.CommandStep node) {
             var visitor = new ParamVisitor(node.Parameter);
             visitor.Visit();
@@ -123,10 +123,10 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
             return step;
         }
 
-        protected abstract void AddAddressOps(QCode.Compiler.Model.IQCodeStep step,
+        protected abstract void AddAddressOps(Quaneno.QCode.Compiler.IQCodeStep step,
             params Operand[] parameters);
-        protected abstract void SetCount(QCode.Compiler.Model.IQCodeStep step,
+        protected abstract void SetCount(Quaneno.QCode.Compiler.IQCodeStep step,
             Operand count);
-        protected abstract QCode.Compiler.Model.IQCodeStep CreateInstance();
+        protected abstract Quaneno.QCode.Compiler.IQCodeStep CreateInstance();
     }
 }

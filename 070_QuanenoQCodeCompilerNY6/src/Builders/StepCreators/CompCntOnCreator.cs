@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
     class CompCntOnCreator : ICommandStepCreator {
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
             // Returns null when there is no parameter or the token is neither an identifier nor a
             // number.
             if (node.Parameter != null)

@@ -8,7 +8,7 @@ using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators
 {
     class CompOnCreator : ICommandStepCreator {
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
             // Without parameters the step is made with no clock set.
             if (node.Parameter != null)
             {

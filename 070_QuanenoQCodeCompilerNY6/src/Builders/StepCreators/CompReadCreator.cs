@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators
 {
     class CompReadCreator : ICommandStepCreator {
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node) {
             // The visitor collects register operands from the parameter; Parameter must not be
             // null.
             RegTupleVisitor v = new RegTupleVisitor();

@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
         /// Returns null for anything but a composite step, so the next handler in the chain can
         /// try.
         /// </summary>
-        protected override QCode.Compiler.Model.IQCodeStep CreateStep(QCode.Syntax.IStep node) {
+        protected override Quaneno.QCode.Compiler.IQCodeStep CreateStep(QCode.Syntax.IStep node) {
             var comp = node as CompositeStep;
             if (comp == null) return null;
             var list = new List<Step>();

@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators
         /// <param name="keyword">Command Name</param>
         /// <param name="node">root</param>
         /// <returns>IQCodeStep</returns>
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword, QCode.Syntax.Steps.CommandStep node) {
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword, QCode.Syntax.Steps.CommandStep node) {
             var arg = new PlayParamVisitor();
             // Parameter must not be null; the visitor supplies the melody name.
             node.Parameter.Accept(arg);

@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
         /// #MR@<ch1>,<ch2>,<ch3>,<ch4> に対応させる
         /// #MRA@<ch1>,<ch2> および #MRA@<ch1> での指定を拡張
         /// </remarks>
-        public QCode.Compiler.Model.IQCodeStep CreateStep(ReservedWordId keyword, QCode.Syntax.Steps.CommandStep node) {
+        public Quaneno.QCode.Compiler.IQCodeStep CreateStep(ReservedWordId keyword, QCode.Syntax.Steps.CommandStep node) {
             var arg = new PlayParamVisitor();
             node.Parameter.Accept(arg);
             StepSystemFunctionPlayMR ret = new StepSystemFunctionPlayMR(_sMode);

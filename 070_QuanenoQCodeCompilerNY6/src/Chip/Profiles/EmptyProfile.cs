@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler.NY6.Chip.Profiles
         /// <summary>
         /// Every call throws, so this profile never yields a config block.
         /// </summary>
-        internal override Core.ConfigBlockConvertResult GenerateOption(QCodeProgram prog)
+        internal override Quaneno.Core.ConfigBlockConvertResult GenerateOption(QCodeProgram prog)
         {
             throw new Exception("The method or operation is not implemented.");
         }

@@ -7,6 +7,7 @@ using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Util;
+using ChipId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
 {
@@ -151,7 +152,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
         /// </summary>
         private PathType canonicalType(PathType type, IOptionService options)
         {
-            if (options.ChipSeries == ChipGroup.NY6B || options.ChipSeries == ChipGroup.NY6C)
+            if (options.ChipSeries == ChipGroup.NY6BX || options.ChipSeries == ChipGroup.NY6CX)
                 return Info.LvdPathMappingNY6BC[type];
 
             if (options.Body.Id == ChipId.NY6P025A)

@@ -4,6 +4,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Model.States;
+using Quaneno.QCode.Compiler.Model;
 
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps

@@ -491,7 +491,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // the checksum label name.
             codes.AddCode(new NyasmCommand("M_QCI_JmpChecksum",
                 (INyasmExpressionCollection)new NyasmExpressionCollection()
-                    .Add(FBG, CodegenHelper.AsExpression(CodeGen.CodegenCommand.ChecksumLabelName))
+                    .Add(FBG, CodegenHelper.AsExpression(CodegenCommand.ChecksumLabelName))
                     .Add(TruePathLabel(provider, TruePath.Text))));
             // The unconditional false jump must follow the conditional jump so it only runs when
             // the checksum test does not branch.

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
 			// The pause check depends on play-voice support being configured somewhere else in the
 			// program.
-			if (!cfgSrv.IsAnySet (CompositeConfigId.PlayV)) {
+			if (!cfgSrv.IsAnySet (CompositeConfigId.PLAYV)) {
 				ec.Add (Location, QCodeErrorId.ConfigSettingRequiredMessageFormat, "PlayV");
 			}
 		}

@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
 			// The play check emits a PlayV command, so a PlayV setting has to be enabled elsewhere
 			// in the program.
-			if (!cfgSrv.IsAnySet(CompositeConfigId.PlayV)) {
+			if (!cfgSrv.IsAnySet(CompositeConfigId.PLAYV)) {
 				ec.Add(Location, QCodeErrorId.ConfigSettingRequiredMessageFormat, "PlayV");
 			}
 		}

@@ -27,7 +27,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 return;
             }
             // A step may only target a path that runs on the foreground.
-            if ((ps.Get(Name, ThreadType.FG) as QCodePath).Type != ThreadType.FG) {
+            ThreadType thread;
+            if (ps.TryGetThreadType(Name, out thread) && thread != ThreadType.FG) {
                 ec.Add(Location, QCodeErrorId.PATH_ON_FG);
             }
         }

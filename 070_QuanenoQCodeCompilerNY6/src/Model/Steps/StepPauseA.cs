@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
         public override void collectInformation(IServiceProvider provider) {
             IProgramConfigService config = provider.GetService<IProgramConfigService>();
             // Marking PAUSEA lets ResumeA check that a pause exists somewhere in the program.
-            config.Set(Types.ConfigId.PAUSEA);
+            config.Set(ConfigId.PAUSEA);
             // チャネル構成開始
             if (Channel != null) {
                 // Only channels 1 to 8 set a channel flag. Other numbers set none here, and

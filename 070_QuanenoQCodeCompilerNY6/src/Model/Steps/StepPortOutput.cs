@@ -120,7 +120,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen(IServiceProvider provider)
         {
             // First throws if any of feet 0..3 is absent, so codegen assumes collectInformation
             // produced all four pins of this port.

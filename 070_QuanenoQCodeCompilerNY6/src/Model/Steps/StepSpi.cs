@@ -5,6 +5,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

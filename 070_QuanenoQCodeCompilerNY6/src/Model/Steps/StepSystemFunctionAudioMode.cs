@@ -1,6 +1,7 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Util;
 using System.Collections.Generic;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {
@@ -17,14 +18,14 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // other VoiceOutput value is always rejected.
             if (AudioMode == VoiceOutput.Pwm)
             {
-                if (!optionSrv.Body.Supports(HardwareFunction.VocPwm))
+                if (!optionSrv.Body.Supports(HardwareFunction.SOUND_OUTPUT_PWM))
                 {
                     ec.Add(Location, QCodeErrorId.AMODE_HARDWARE_UNSUPPORTED, AudioMode.QcText());
                 }
             }
             else if (AudioMode == VoiceOutput.Dac)
             {
-                if (!optionSrv.Body.Supports(HardwareFunction.VocDac))
+                if (!optionSrv.Body.Supports(HardwareFunction.SOUND_OUTPUT_DAC))
                 {
                     ec.Add(Location, QCodeErrorId.AMODE_HARDWARE_UNSUPPORTED, AudioMode.QcText());
                 }

@@ -26,18 +26,18 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         public StepSystemFunctionInstNoteOff()
         {
         }
-        protected override IEnumerable<Quaneno.QCode.Compiler.Model.PathType> ForbiddenInPaths
+        protected override IEnumerable<Quaneno.QCode.Compiler.PathType> ForbiddenInPaths
         {
             get
             {
-                return new Quaneno.QCode.Compiler.Model.PathType[]{
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_ENGLISH,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_FRENCH,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_GERMAN,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_ITALIAN,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_JAPANESE,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_KOREAN,
-                    Quaneno.QCode.Compiler.Model.PathType.WHEN_LANGUAGE_SPANISH
+                return new Quaneno.QCode.Compiler.PathType[]{
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_ENGLISH,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_FRENCH,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_GERMAN,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_ITALIAN,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_JAPANESE,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_KOREAN,
+                    Quaneno.QCode.Compiler.PathType.WHEN_LANGUAGE_SPANISH
                 };
             }
         }

@@ -81,7 +81,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
 			// Pausing needs PlayV support in the program, whether or not this step names a
 			// channel.
-			if (!cfgSrv.IsAnySet(CompositeConfigId.PlayV)) {
+			if (!cfgSrv.IsAnySet(CompositeConfigId.PLAYV)) {
 				ec.Add(Location, QCodeErrorId.ConfigSettingRequiredMessageFormat, "PlayV");
 			}
 		}

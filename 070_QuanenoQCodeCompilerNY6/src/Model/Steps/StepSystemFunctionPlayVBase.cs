@@ -230,7 +230,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 return;
             }
             ParameterRules.Apply(
-                ParameterRules.IsChannel(this.Info.SupportedVoiceChannels, this.Info.VoiceChannelsText_ChannelOnly),
+                ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_ChannelOnly),
                 Channel).PopulateTo(ec);
         }
 

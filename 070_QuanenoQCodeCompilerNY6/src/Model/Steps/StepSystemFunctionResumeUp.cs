@@ -1,4 +1,5 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {
@@ -23,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             var optionSrv = provider.GetService<Services.IOptionService>();
             // Requires hardware pause support, and is rejected inside any interrupt.
-            if (!optionSrv.Body.Supports(HardwareFunction.PauseFunction))
+            if (!optionSrv.Body.Supports(HardwareFunction.PAUSE_RESUME))
             {
                 ec.Add(Location, QCodeErrorId.Slow_UNSUPPORTED);
             }

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var optionSrv = provider.GetService<Services.IOptionService>();
             // Only the VALRATRA chip family accepts this statement. Every other family gets
             // NOT_IMPLEMENTED, although codegen itself has no check.
-            if (optionSrv.ChipFamily != Core.ChipFamily.VALRATRA)
+            if (optionSrv.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
             {
                 ec.Add(Location, QCodeErrorId.NOT_IMPLEMENTED);
             }

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var optionSrv = provider.GetService<Services.IOptionService>();
             // As with Slow, only the VALRATRA family accepts this statement. Other families are
             // reported as NOT_IMPLEMENTED.
-            if (optionSrv.ChipFamily != Core.ChipFamily.VALRATRA)
+            if (optionSrv.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
             {
                 ec.Add(Location, QCodeErrorId.NOT_IMPLEMENTED);
             }

@@ -132,7 +132,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var options = provider.GetService<IOptionService>();
             // The F8 check only runs on bodies that support SPI, so at most one of the two errors
             // is reported.
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8))
             {

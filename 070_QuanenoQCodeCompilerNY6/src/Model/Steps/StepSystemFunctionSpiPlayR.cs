@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
             // The F8 check only runs on SPI-capable bodies, so at most one of the two errors is
             // raised.
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8))
             {

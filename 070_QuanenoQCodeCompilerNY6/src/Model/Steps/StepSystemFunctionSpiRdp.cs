@@ -30,10 +30,10 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             var options = serviceProvider.GetService<IOptionService>();
             // Unlike the play steps, F8 must be set and also explicitly On.
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8) ||
-                !Core.OptionSwitch.On.Equals(options.GetValue(OptionId.F8)))
+                !Quaneno.Core.OptionSwitch.On.Equals(options.GetValue(OptionId.F8)))
             {
                 ec.Add(Location, QCodeErrorId.Opt09, OptionId.F8.QcText());
             }

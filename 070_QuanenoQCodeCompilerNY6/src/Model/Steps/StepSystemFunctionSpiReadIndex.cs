@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var config = provider.GetService<IProgramConfigService>();
             var options = provider.GetService<IOptionService>();
 
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8))
             {

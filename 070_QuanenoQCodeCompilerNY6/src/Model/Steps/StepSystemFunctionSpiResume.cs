@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var options = provider.GetService<IOptionService>();
             var config = provider.GetService<IProgramConfigService>();
 
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8))
             {

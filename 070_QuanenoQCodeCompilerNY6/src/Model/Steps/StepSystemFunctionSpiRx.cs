@@ -48,10 +48,10 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             var options = provider.GetService<IOptionService>();
-            if (!options.Body.Supports(Core.HardwareFunction.SPI))
+            if (!options.Body.Supports(Quaneno.Core.HardwareFunction.SPI))
                 ec.Add(Location, QCodeErrorId.Base04);
             else if (!options.IsOptionSet(OptionId.F8) ||
-                !Core.OptionSwitch.On.Equals(options.GetValue(OptionId.F8)))
+                !Quaneno.Core.OptionSwitch.On.Equals(options.GetValue(OptionId.F8)))
             {
                 ec.Add(Location, QCodeErrorId.Opt09, OptionId.F8.QcText());
             }

@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 ec.Add (Location, QCodeErrorId.ER_UNSUPPORTED_IN_CURRENT_PRJ_CFG, "SPIPlay");
             }
         }
-        public override CodeGen.Nyasm.INyasmCode codegen (IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen (IServiceProvider provider)
         {
             return new NyasmCommand ("M_QCI_SPIStop", FBG);
         }

@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             }
         }
 
-        public override CodeGen.Nyasm.INyasmCode codegen (IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode codegen (IServiceProvider provider)
         {
             return new NyasmCommand ("M_QCI_SpiWaitN", FBG);
         }

@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // checked against the thread rule.
             if (Thread != null)
             {
-                RulesException exception = ParameterRules.Apply(ParameterRules.IsThread(), Thread);
+                var exception = ParameterRules.Apply(ParameterRules.IsThread(), Thread);
                 exception.PopulateTo(ec);
             }
         }

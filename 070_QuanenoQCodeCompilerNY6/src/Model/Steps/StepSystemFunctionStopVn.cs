@@ -61,7 +61,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             IProgramConfigService pc = provider.GetService<IProgramConfigService>();
 
             if (Channel != null)
-                Validators.ParameterRules.Apply(Validators.ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel), new Operand[]
+                Quaneno.QCode.Compiler.Validators.ParameterRules.Apply(Quaneno.QCode.Compiler.Validators.ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel), new Operand[]
                 {
                     new Operand(Channel.Value) { Location = Channel.Location },
                 }).PopulateTo(ec);

@@ -97,7 +97,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // An omitted thread is allowed and means all threads; only a given operand is checked.
             if (Thread != null)
             {
-                RulesException exception = ParameterRules.Apply(ParameterRules.IsThread(), Thread);
+                var exception = ParameterRules.Apply(ParameterRules.IsThread(), Thread);
                 exception.PopulateTo(ec);
             }
         }

@@ -61,8 +61,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
             // This dereferences Channel with no null check, so the channel argument is required
             // here, unlike in ResumeV and StopV.
-            Validators.ParameterRules.Apply(
-                Validators.ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel), new Operand[]
+            Quaneno.QCode.Compiler.Validators.ParameterRules.Apply(
+                Quaneno.QCode.Compiler.Validators.ParameterRules.IsChannel(Info.SupportedVoiceChannels, Info.VoiceChannelsText_NumberOrChannel), new Operand[]
                 {
                     new Operand(Channel.Value) { Location = Channel.Location },
                 }).PopulateTo(ec);

@@ -106,17 +106,17 @@ namespace Quaneno.QCode.Compiler.NY6.Services.impls
         /// </summary>
         public void Add(QCodePath path)
         {
-            this.prog.Paths.Add(new KeyValuePair<string, QCodePath>(path.Name.ToLower(), path));
+            this.prog.Paths.Add(path.Name.ToLower(), path);
         }
 
         public void Add(QCodeBgPath1 path)
         {
-            this.prog.Bg1Paths.Add(new KeyValuePair<string, QCodeBgPath1>(path.Name.ToLower(), path));
+            this.prog.Bg1Paths.Add(path.Name.ToLower(), path);
         }
 
         public void Add(QCodeBgPath2 path)
         {
-            this.prog.Bg2Paths.Add(new KeyValuePair<string, QCodeBgPath2>(path.Name.ToLower(), path));
+            this.prog.Bg2Paths.Add(path.Name.ToLower(), path);
         }
     }
 }

@@ -2,6 +2,7 @@ using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Services;
 using System;
 using System.Linq;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.Services.impls
 {

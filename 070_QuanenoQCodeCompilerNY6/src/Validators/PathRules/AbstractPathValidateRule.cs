@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators.PathRules {
 		/// QCodePath is tested last because the more specific types must be matched first; if
 		/// QCodePath were tested first it would catch them.
 		/// </summary>
-		public void ValidatePath( Model.IQCodePath path, IErrorCollect ec, IServiceProvider provider ) {
+		public void ValidatePath( Quaneno.QCode.Compiler.IQCodePath path, IErrorCollect ec, IServiceProvider provider ) {
 			if( path is QCodeSubroutine ) {
 				validateSubroutine( path as QCodeSubroutine, ec, provider );
 			}

@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators.PathRules {
 		/// NY6_0449 is reported when the name matches a special path type that the selected body
 		/// supports.
 		/// </summary>
-		void validateSingle( Model.IQCodePath path, IErrorCollect ec, System.IServiceProvider provider ) {
+		void validateSingle( Quaneno.QCode.Compiler.IQCodePath path, IErrorCollect ec, System.IServiceProvider provider ) {
 			var optionService = provider.GetService<Services.IOptionService>();
 			var specialPathType = PathTypeUtil.ParsePathType( path.Name );
 			if( specialPathType != PathType.None ) {

@@ -4,11 +4,11 @@ using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 	class TelrevanValidateRule : CommonValidateRule {
-		protected override bool accepts( Model.IQCodeVoiceFile voice ) {
+		protected override bool accepts( Quaneno.QCode.Compiler.IQCodeVoiceFile voice ) {
 			return voice.FileType == QCodeVoiceFileType.Telrevan;
 		}
 
-		protected override void validateFile( IErrorCollect ec, System.IServiceProvider provider, Model.IQCodeVoiceFile target ) {
+		protected override void validateFile( IErrorCollect ec, System.IServiceProvider provider, Quaneno.QCode.Compiler.IQCodeVoiceFile target ) {
 			// Subclass checks still run after the base method returns early for a missing file.
 			base.validateFile( ec, provider, target );
 

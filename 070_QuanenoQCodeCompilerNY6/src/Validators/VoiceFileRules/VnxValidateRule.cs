@@ -8,11 +8,11 @@ using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 	class VnxValidateRule : CommonValidateRule {
-		protected override bool accepts( Model.IQCodeVoiceFile voice ) {
+		protected override bool accepts( Quaneno.QCode.Compiler.IQCodeVoiceFile voice ) {
 			return voice.FileType == QCodeVoiceFileType.Vnx;
 		}
 
-		protected override void validateFile( IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile target ) {
+		protected override void validateFile( IErrorCollect ec, IServiceProvider provider, Quaneno.QCode.Compiler.IQCodeVoiceFile target ) {
 			base.validateFile( ec, provider, target );
 			// The file is looked up again because the base method does not pass on the path.
 			var path = provider.GetService<IFindUserFileService>().FindUserFile( target.FileName.Text );

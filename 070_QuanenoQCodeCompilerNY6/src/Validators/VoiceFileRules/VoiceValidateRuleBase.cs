@@ -7,8 +7,8 @@ namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 		/// Next link in the chain; null marks the end.
 		/// </summary>
 		protected VoiceValidateRuleBase NextRule;
-		protected abstract bool accepts( Model.IQCodeVoiceFile voice );
-		protected abstract void validateFile( IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile voice );
+		protected abstract bool accepts( Quaneno.QCode.Compiler.IQCodeVoiceFile voice );
+		protected abstract void validateFile( IErrorCollect ec, IServiceProvider provider, Quaneno.QCode.Compiler.IQCodeVoiceFile voice );
 
 		/// <summary>
 		/// Adds to the end of the chain, not right after this rule, and returns this so calls can
@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 			return this;
 		}
 
-		public void Validate( IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile voice ) {
+		public void Validate( IErrorCollect ec, IServiceProvider provider, Quaneno.QCode.Compiler.IQCodeVoiceFile voice ) {
 			if( this.accepts( voice ) ) {
 				this.validateFile( ec, provider, voice );
 			}

@@ -9,11 +9,11 @@ using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 	class WavValidateRule : CommonValidateRule {
-		protected override bool accepts( Model.IQCodeVoiceFile voice ) {
+		protected override bool accepts( Quaneno.QCode.Compiler.IQCodeVoiceFile voice ) {
 			return voice.FileType == QCodeVoiceFileType.Wav;
 		}
 
-		protected override void validateFile( IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile target ) {
+		protected override void validateFile( IErrorCollect ec, IServiceProvider provider, Quaneno.QCode.Compiler.IQCodeVoiceFile target ) {
 			base.validateFile( ec, provider, target );
 			var path = provider.GetService<IFindUserFileService>().FindUserFile( target.FileName.Text );
 			// Runs even when the base class found the file missing; that result falls to the
@@ -21,31 +21,31 @@ namespace Quaneno.QCode.Compiler.NY6.Validators.VoiceFileRules {
 			var result = VoiceEncodeManager.IsFileSupportResult( new IxbeZoFileConfig( path ) );
 
 			switch( result.Code ) {
-				case EncodingResultCode.UnmatchedChannel:
-				case EncodingResultCode.UnmatchedBitPerSample:
+				case EncodingResultCode.NOT_16BIT:
+				case EncodingResultCode.OVER_16BIT:
 					ec.Add( target.Location, QCodeErrorId.NY6_0514 );
 					break;
-				case EncodingResultCode.HasBeenCompressed:
+				case EncodingResultCode.NOT_PCM_FILE:
 					ec.Add( target.Location, QCodeErrorId.NY6_0514 );
 					break;
-				case EncodingResultCode.Error:
+				case EncodingResultCode.NOT_WAV_FILE:
 					ec.Add( target.Location, QCodeErrorId.NY6_0526 );
 					break;
-				case EncodingResultCode.NotPcmWav:
+				case EncodingResultCode.NOT_MONO:
 					ec.Add( target.Location, QCodeErrorId.NY6_0525 );
 					break;
-				case EncodingResultCode.LengthExceeded:
+				case EncodingResultCode.SHORT_SAMPLE:
 					ec.Add( target.Location, QCodeErrorId.NY6_0518, target.Label, getSampleCount( result.Parameter ) );
 					break;
 
 				// These codes, and any code not listed, all map to the unreadable-file error.
-				case EncodingResultCode.NotFound:
-				case EncodingResultCode.CanNotRead:
-				case EncodingResultCode.Unknown:
+				case EncodingResultCode.CANNOT_OPEN_FILE:
+				case EncodingResultCode.FILE_TYPE_ERR:
+				case EncodingResultCode.UNKNOWN_FILE_TYPE:
 				default:
 					ec.Add( target.Location, QCodeErrorId.NY6_0517, Path.GetFileName( path ) );
 					break;
-				case EncodingResultCode.Done:
+				case EncodingResultCode.OK:
 					break;
 			}
 

@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 {
     class StepUnaryOperatorHandler : StepUnaryOperatorHandlerBase
     {
-        protected override Interfaces.IQCodeStep CreateRegUnary(UnaryOperatorExpression unary, PrimitiveExpression innerPrimitive)
+        protected override IQCodeStep CreateRegUnary(UnaryOperatorExpression unary, PrimitiveExpression innerPrimitive)
         {
             // Only NOT, ++ and -- map to steps; any other operator returns null.
             if (unary.Id == OperatorId.NOT) { return new StepVarOpNot(unary.Location, StepCreatorUtil.CreateOperand(innerPrimitive)); }
@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
             return null;
         }
 
-        protected override Interfaces.IQCodeStep CreateSysVarUnary(ReservedWordId keyword, UnaryOperatorExpression unary)
+        protected override IQCodeStep CreateSysVarUnary(ReservedWordId keyword, UnaryOperatorExpression unary)
         {
             // Only ++ and -- on SYSMETRO change the tempo, and that step gets no location.
             if (keyword == ReservedWordId.SYSMETRO)

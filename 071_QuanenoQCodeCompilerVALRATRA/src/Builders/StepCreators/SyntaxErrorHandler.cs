@@ -7,7 +7,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 {
     class SyntaxErrorHandler : StepCreateHandler
     {
-        protected override Interfaces.IQCodeStep CreateStep(Syntax.IStep node)
+        protected override IQCodeStep CreateStep(Syntax.IStep node)
         {
             // Every node that reaches this handler becomes a syntax-error step without being
             // checked.

@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 {
     class UnknownCommandHandler : StepCreateHandler
     {
-        protected override Interfaces.IQCodeStep CreateStep(Syntax.IStep node)
+        protected override IQCodeStep CreateStep(Syntax.IStep node)
         {
             var command = node as CommandStep;
             if (command == null) { return null; }

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
             // The channel must be a number token, since its Value and Location are read directly.
             var num = expression.InnerToken as INumberToken;
 
-            return new Model.StepWaitAN()
+            return new Model.Steps.StepWaitAN()
             {
                 Channel = new Operand(num.Value)
                 {

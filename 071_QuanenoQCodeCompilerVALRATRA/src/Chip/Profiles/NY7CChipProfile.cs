@@ -22,13 +22,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Chip.Profiles
             switch (p.Option.Clock)
             {
                 case 1:
-                    body.SystemClock = Core.SystemClock.Mhz1;
+                    body.SystemClock = Quaneno.Core.SystemClock.Mhz1;
                     break;
                 case 2:
-                    body.SystemClock = Core.SystemClock.Mhz2;
+                    body.SystemClock = Quaneno.Core.SystemClock.Mhz2;
                     break;
                 case 4:
-                    body.SystemClock = Core.SystemClock.Mhz4;
+                    body.SystemClock = Quaneno.Core.SystemClock.Mhz4;
                     break;
                 default:
                     break;

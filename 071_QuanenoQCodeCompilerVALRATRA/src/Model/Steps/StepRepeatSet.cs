@@ -135,7 +135,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 {
                     var p = item as StepPath;
 
-                    if(option.ChipFamily != Core.ChipFamily.QW256)
+                    if(option.ChipFamily != Quaneno.Core.ChipFamily.QW256)
                     {
                         if(pathService.ContainsFgPath(p.Name) && IsFg)
                         {

@@ -136,7 +136,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // whether or not it is split.
             if (!serviceVQCodeFile.Contains(this.voiceName))
             {
-                foreach (Model.IQCodeVoiceFile QVFile in serviceVQCodeFile.AllVoiceFile)
+                foreach (IQCodeVoiceFile QVFile in serviceVQCodeFile.AllVoiceFile)
                 {
                     if (new Regex(@".*[\\/]").Replace(QVFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
                     {
@@ -285,7 +285,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // A file-name match rewrites voiceName to the label so codegen can look the voice up.
             // When neither matches, the error reports the name as written.
             Boolean found = false;
-            foreach (Model.IQCodeVoiceFile QVFile in serviceVQCodeFile.AllVoiceFile)
+            foreach (IQCodeVoiceFile QVFile in serviceVQCodeFile.AllVoiceFile)
             {
                 if (QVFile.Label.Equals(this.voiceName, StringComparison.OrdinalIgnoreCase))
                 {

@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         {
             // Whether NEMC is supported is decided by the selected flash body, not by the chip
             // family.
-            if (!provider.GetService<Services.IOptionService>().Body.Supports(Core.HardwareFunction.NEMC))
+            if (!provider.GetService<Services.IOptionService>().Body.Supports(Quaneno.Core.HardwareFunction.NEMC))
             {
                 ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_NEMC);
             }

@@ -84,7 +84,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 
             // These checks read flags that other steps set while collecting information. They only
             // hold once collection has run over the whole program.
-            if (!config.IsAnySet(ConfigId.PLAYV))
+            if (!config.IsAnySet(CompositeConfigId.PLAYV))
                 ec.Add(this.Location, QCodeErrorId.InstructionCanOnlyUseWithInstruction, "PlayV");
 
             // Resuming needs some form of pause in the program: PauseV or a pause on any path.

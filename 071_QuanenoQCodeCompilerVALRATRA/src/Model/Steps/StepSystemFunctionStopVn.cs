@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 
             // This reads flags set by other steps while collecting information. It only holds once
             // collection has run over the whole program.
-            if (!config.IsAnySet(ConfigId.PLAYV))
+            if (!config.IsAnySet(CompositeConfigId.PLAYV))
                 ec.Add(this.Location, QCodeErrorId.InstructionCanOnlyUseWithInstruction, "PlayV");
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 {

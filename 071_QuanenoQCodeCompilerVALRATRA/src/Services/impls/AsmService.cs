@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.Model;
+using Quaneno.QCode.Compiler.VALRATRA.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
 {

@@ -42,7 +42,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
             {
                 if (state.Paths[i].IsNoPath == false)
                 {
-                    IPathService pathService = Quaneno.Core.ServiceProviderExtension.GetService<IPathService>(provider);
+                    IPathService pathService = Quaneno.QCode.Compiler.ServiceProviderExtension.GetService<IPathService>(provider);
 
                     string path = state.Paths[i].UpPath;
                     // An empty path or the placeholder "x" (in any case) means there is no target,

@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
             referenced.Add(state);
 
             // The service is fetched once, before the loop, rather than once for each path.
-            IPathService pathService = Quaneno.Core.ServiceProviderExtension.GetService<IPathService>(provider);
+            IPathService pathService = Quaneno.QCode.Compiler.ServiceProviderExtension.GetService<IPathService>(provider);
             for (int i = 0; i < state.Paths.Count; ++i)
             {
                 if (state.Paths[i].IsNoPath == false)

@@ -1,4 +1,5 @@
 using Quaneno.QCode.Compiler.VALRATRA.Model;
+using Quaneno.QCode.Compiler.Model;
 namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using Quaneno.QCode.Compiler.VALRATRA.Model;
+using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
 {
@@ -19,7 +20,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
             return prog.Tables.ContainsKey(name);
         }
 
-        public Quaneno.QCode.Compiler.VALRATRA.Model.QCodeTable GetTable(string name)
+        public QCodeTable GetTable(string name)
         {
             return prog.Tables[name];
         }

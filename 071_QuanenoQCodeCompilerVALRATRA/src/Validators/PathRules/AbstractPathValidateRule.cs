@@ -18,48 +18,48 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators.PathRules
             // The order of these type tests decides which hook runs. If one path class derives
             // from another, the more specific type has to be tested first or its hook is never
             // reached.
-            if (path is Paths.QCodeMacro)
+            if (path is Model.Paths.QCodeMacro)
             {
-                validateMacro(path as Paths.QCodeMacro, ec, provider);
+                validateMacro(path as Model.Paths.QCodeMacro, ec, provider);
             }
-            else if (path is Paths.QCodeSentence)
+            else if (path is Model.Paths.QCodeSentence)
             {
-                validateSentence(path as Paths.QCodeSentence, ec, provider);
+                validateSentence(path as Model.Paths.QCodeSentence, ec, provider);
             }
-            else if (path is Paths.QCodeSubroutine)
+            else if (path is Model.Paths.QCodeSubroutine)
             {
-                validateSubroutine(path as Paths.QCodeSubroutine, ec, provider);
+                validateSubroutine(path as Model.Paths.QCodeSubroutine, ec, provider);
             }
-            else if (path is Paths.QCodeIrReceivePath)
+            else if (path is Model.Paths.QCodeIrReceivePath)
             {
-                validateIrReceivePath(path as Paths.QCodeIrReceivePath, ec, provider);
+                validateIrReceivePath(path as Model.Paths.QCodeIrReceivePath, ec, provider);
             }
-            else if (path is Paths.QCodePath)
+            else if (path is Model.Paths.QCodePath)
             {
-                validatePath(path as Paths.QCodePath, ec, provider);
+                validatePath(path as Model.Paths.QCodePath, ec, provider);
             }
-            else if (path is Paths.QCodeBgPath)
+            else if (path is Model.Paths.QCodeBgPath)
             {
-                validateBgPath(path as Paths.QCodeBgPath, ec, provider);
+                validateBgPath(path as Model.Paths.QCodeBgPath, ec, provider);
             }
         }
 
-        protected virtual void validatePath(Paths.QCodePath path, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validatePath(Model.Paths.QCodePath path, IErrorCollect ec, IServiceProvider provider)
         { }
 
-        protected virtual void validateIrReceivePath(Paths.QCodeIrReceivePath path, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validateIrReceivePath(Model.Paths.QCodeIrReceivePath path, IErrorCollect ec, IServiceProvider provider)
         { }
 
-        protected virtual void validateBgPath(Paths.QCodeBgPath bg1, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validateBgPath(Model.Paths.QCodeBgPath bg1, IErrorCollect ec, IServiceProvider provider)
         { }
 
-        protected virtual void validateMacro(Paths.QCodeMacro macro, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validateMacro(Model.Paths.QCodeMacro macro, IErrorCollect ec, IServiceProvider provider)
         { }
 
-        protected virtual void validateSentence(Paths.QCodeSentence sentence, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validateSentence(Model.Paths.QCodeSentence sentence, IErrorCollect ec, IServiceProvider provider)
         { }
 
-        protected virtual void validateSubroutine(Paths.QCodeSubroutine subroutine, IErrorCollect ec, IServiceProvider provider)
+        protected virtual void validateSubroutine(Model.Paths.QCodeSubroutine subroutine, IErrorCollect ec, IServiceProvider provider)
         { }
     }
 }

@@ -9,27 +9,27 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators.PathRules
     /// </summary>
     class PathNameValidateRule : AbstractPathValidateRule
     {
-        protected override void validatePath(Paths.QCodePath path, IErrorCollect ec, IServiceProvider provider)
+        protected override void validatePath(Model.Paths.QCodePath path, IErrorCollect ec, IServiceProvider provider)
         {
             validateSingle(path, ec, provider);
         }
 
-        protected override void validateBgPath(Paths.QCodeBgPath bg1, IErrorCollect ec, IServiceProvider provider)
+        protected override void validateBgPath(Model.Paths.QCodeBgPath bg1, IErrorCollect ec, IServiceProvider provider)
         {
             validateSingle(bg1, ec, provider);
         }
 
-        protected override void validateMacro(Paths.QCodeMacro macro, IErrorCollect ec, IServiceProvider provider)
+        protected override void validateMacro(Model.Paths.QCodeMacro macro, IErrorCollect ec, IServiceProvider provider)
         {
             validateSingle(macro, ec, provider);
         }
 
-        protected override void validateSentence(Paths.QCodeSentence sentence, IErrorCollect ec, IServiceProvider provider)
+        protected override void validateSentence(Model.Paths.QCodeSentence sentence, IErrorCollect ec, IServiceProvider provider)
         {
             validateSingle(sentence, ec, provider);
         }
 
-        protected override void validateSubroutine(Paths.QCodeSubroutine subroutine, IErrorCollect ec, IServiceProvider provider)
+        protected override void validateSubroutine(Model.Paths.QCodeSubroutine subroutine, IErrorCollect ec, IServiceProvider provider)
         {
             validateSingle(subroutine, ec, provider);
         }

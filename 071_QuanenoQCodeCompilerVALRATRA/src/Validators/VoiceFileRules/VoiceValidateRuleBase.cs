@@ -6,10 +6,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators.VoiceFileRules
     /// <summary>
     /// A link in the chain of responsibility for voice files.
     /// </summary>
-    interface IVoiceValidateRule
-    {
-        void Validate(IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile voice);
-    }
     abstract class VoiceValidateRuleBase : IVoiceValidateRule
     {
         /// <summary>
@@ -32,9 +28,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators.VoiceFileRules
 
         protected VoiceValidateRuleBase NextRule;
 
-        protected abstract bool accepts(Model.IQCodeVoiceFile voice);
+        protected abstract bool accepts(IQCodeVoiceFile voice);
 
-        protected abstract void validateFile(IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile voice);
+        protected abstract void validateFile(IErrorCollect ec, IServiceProvider provider, IQCodeVoiceFile voice);
 
         #region IVoiceValidateRule Members
 
@@ -42,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators.VoiceFileRules
         /// Only the first rule whose accepts returns true validates the file. If no rule accepts
         /// it, nothing is reported.
         /// </summary>
-        public void Validate(IErrorCollect ec, IServiceProvider provider, Model.IQCodeVoiceFile voice)
+        public void Validate(IErrorCollect ec, IServiceProvider provider, IQCodeVoiceFile voice)
         {
             if (accepts(voice))
             {

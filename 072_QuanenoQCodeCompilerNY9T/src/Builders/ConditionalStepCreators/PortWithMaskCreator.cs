@@ -5,6 +5,7 @@ using System.Text;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Syntax;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
 {
@@ -117,29 +118,28 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
         }
 
         /// <summary>
-        /// Maps one mask entry: 0 and 1 give the two mode flags, the reserved X gives NONE,
-        /// anything else gives ERROR with its location.
+        /// Maps one mask entry: 0 and 1 give Value0 and Value1, the reserved X gives X,
+        /// anything else gives Invalid with its location.
         /// </summary>
         private static StepPortMask ConvertToMaskValue(IExpression expr)
         {
 
             PrimitiveExpression e = expr as PrimitiveExpression;
-            if (e == null) return new StepPortMask(PortMaskValueType.ERROR, expr.Location);
+            if (e == null) return new StepPortMask(PortMaskValueType.Invalid, expr.Location);
 
-            //数値リテラルだったら書く apmdm用1 apmsm用0 ってなってる 逆じゃね?
             INumberToken num = e.InnerToken as INumberToken;
             if(num != null){
                 // A number other than 0 or 1 falls through and ends as ERROR.
-                if (num.Value == 0) return new StepPortMask(PortMaskValueType.APMSM_TRUE, num.Location);
-                if (num.Value == 1) return new StepPortMask(PortMaskValueType.APMDM_TRUE, num.Location);
+                if (num.Value == 0) return new StepPortMask(PortMaskValueType.Value0, num.Location);
+                if (num.Value == 1) return new StepPortMask(PortMaskValueType.Value1, num.Location);
             }
 
             //無指定 マジか?
             ReservedWordToken res = e.InnerToken as ReservedWordToken;
-            if (res != null && res.Id == ReservedWordId.KW_X) return new StepPortMask(PortMaskValueType.NONE, res.Location);
+            if (res != null && res.Id == ReservedWordId.KW_X) return new StepPortMask(PortMaskValueType.X, res.Location);
 
             //どす外し
-            return new StepPortMask(PortMaskValueType.ERROR, expr.Location);
+            return new StepPortMask(PortMaskValueType.Invalid, expr.Location);
         }
 
     }

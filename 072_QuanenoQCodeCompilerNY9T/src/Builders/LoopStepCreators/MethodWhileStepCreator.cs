@@ -6,6 +6,7 @@ using Quaneno.QCode.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
 {

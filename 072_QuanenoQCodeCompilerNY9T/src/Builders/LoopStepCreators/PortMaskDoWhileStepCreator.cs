@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
 {    
@@ -89,18 +90,18 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
             var prmExpr = expr as PrimitiveExpression;
             if (prmExpr == null)
             {
-                return new StepPortMask(PortMaskValueType.Pointer, ((IElement)expr).Location);
+                return new StepPortMask(PortMaskValueType.Invalid, ((IElement)expr).Location);
             }
             var numToken = prmExpr.InnerToken as INumberToken;
             if (numToken != null)
             {
                 if (numToken.Value == 0)
                 {
-                    return new StepPortMask(PortMaskValueType.OffIgnore, ((IElement)numToken).Location);
+                    return new StepPortMask(PortMaskValueType.Value0, ((IElement)numToken).Location);
                 }
                 else if (numToken.Value == 1)
                 {
-                    return new StepPortMask(PortMaskValueType.OnIgnore, ((IElement)numToken).Location);
+                    return new StepPortMask(PortMaskValueType.Value1, ((IElement)numToken).Location);
                 }
             }
 
@@ -109,10 +110,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
             {
                 if (charToken.Id == ReservedWordId.Any_X)
                 {
-                    return new StepPortMask(PortMaskValueType.Ignore, charToken.Location);
+                    return new StepPortMask(PortMaskValueType.X, charToken.Location);
                 }
             }
-            return new StepPortMask(PortMaskValueType.Pointer, ((IElement)expr).Location);
+            return new StepPortMask(PortMaskValueType.Invalid, ((IElement)expr).Location);
         }
     }
 }

@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
 {    
@@ -78,7 +79,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
         }
 
         /// <summary>
-        /// Any value that is not a 0 or 1 literal or the X word falls back to Pointer, keeping its
+        /// Any value that is not a 0 or 1 literal or the X word falls back to Invalid, keeping its
         /// source location.
         /// </summary>
         private static StepPortMask ConvertToMaskValue(IExpression expr)
@@ -86,18 +87,18 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
             var prmExpr = expr as PrimitiveExpression;
             if (prmExpr == null)
             {
-                return new StepPortMask(PortMaskValueType.Pointer, ((IElement)expr).Location);
+                return new StepPortMask(PortMaskValueType.Invalid, ((IElement)expr).Location);
             }
             var numToken = prmExpr.InnerToken as INumberToken;
             if (numToken != null)
             {
                 if (numToken.Value == 0)
                 {
-                    return new StepPortMask(PortMaskValueType.OffIgnore, ((IElement)numToken).Location);
+                    return new StepPortMask(PortMaskValueType.Value0, ((IElement)numToken).Location);
                 }
                 else if (numToken.Value == 1)
                 {
-                    return new StepPortMask(PortMaskValueType.OnIgnore, ((IElement)numToken).Location);
+                    return new StepPortMask(PortMaskValueType.Value1, ((IElement)numToken).Location);
                 }
             }
 
@@ -106,10 +107,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
             {
                 if (charToken.Id == ReservedWordId.Any_X)
                 {
-                    return new StepPortMask(PortMaskValueType.Ignore, charToken.Location);
+                    return new StepPortMask(PortMaskValueType.X, charToken.Location);
                 }
             }
-            return new StepPortMask(PortMaskValueType.Pointer, ((IElement)expr).Location);
+            return new StepPortMask(PortMaskValueType.Invalid, ((IElement)expr).Location);
         }
     }
 }

@@ -2,7 +2,7 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.NY9T.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
-using Operand = Quaneno.QCode.Compiler.Builders.Operand;
+using Operand = Quaneno.QCode.Compiler.Operand;
 
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators

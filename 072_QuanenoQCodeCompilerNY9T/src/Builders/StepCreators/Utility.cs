@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Quaneno.Util;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
-using Operand = Quaneno.QCode.Compiler.Builders.Operand;
+using Operand = Quaneno.QCode.Compiler.Operand;
 
 namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators
 {

@@ -92,7 +92,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors
                         .AddCode(
                             new NyasmLabel(baseLabel))
                         .AddCode(
-                            new NyasmIncludata( Utility.GetRelativePath(v.InternalFile,config.BuildingDirectory)));
+                            new NyasmIncludata( Quaneno.QCode.Compiler.Util.Utility.GetRelativePath(v.InternalFile,config.BuildingDirectory)));
                     // The appended three bytes are the low, middle and high parts of the file's
                     // own label, pointing playback back to its start.
                     if (v.UserPlayLoop)
@@ -139,7 +139,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors
                             coll.AddCode(
                                     new NyasmLabel(baseLabel))
                                 .AddCode(
-                                    new NyasmIncludata(Utility.GetRelativePath(labeledFile.Value,config.BuildingDirectory)));
+                                    new NyasmIncludata(Quaneno.QCode.Compiler.Util.Utility.GetRelativePath(labeledFile.Value,config.BuildingDirectory)));
                             if (vix.IsUseActionLoop)
                             {
                                 // Unlike the loop case above, this three-byte address uses the
@@ -200,7 +200,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors
                 .AddCode(
                     new NyasmLabel(formattedLabel))
                 .AddCode(
-                    new NyasmIncludata(Utility.GetRelativePath(resultFile,cconfig.BuildingDirectory)))
+                    new NyasmIncludata(Quaneno.QCode.Compiler.Util.Utility.GetRelativePath(resultFile,cconfig.BuildingDirectory)))
                 .AddCode(
                     new NyasmLabel(formattedEndLabel))
                 .AddCode(NyasmLineSeparator.Instance);

@@ -278,7 +278,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors {
         codes
           .AddCode (new NyasmLabel (startLabel))
           .AddCode (new NyasmLabel (pwmFunc))
-          .AddCode (new NyasmIncludata (Utility.GetRelativePath (file.InternalPwmFile, cconfig.BuildingDirectory)))
+          .AddCode (new NyasmIncludata (Quaneno.QCode.Compiler.Util.Utility.GetRelativePath(file.InternalPwmFile, cconfig.BuildingDirectory)))
           .AddCode (new NyasmLabel (endLabel))
           .AddCode (NyasmLineSeparator.Instance);
 

@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.States
 		/// </summary>
 		private IPinOutput createPinOutput(QCodeOutputStateValue path, PinName pin) {
 			if (path == null) {
-				return new NoChangePinOutput(pin, Location.NO_LOCATION);
+				return new NoChangePinOutput(pin, Quaneno.QCode.Syntax.Location.NO_LOCATION);
 			}
 
 			switch (path.Type)

@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
   /// Base class for variable operation steps. Operands are kept in order, and the first one is the
   /// destination.
   /// </summary>
-  internal abstract class AbstractStepVarOp : Quaneno.QCode.Compiler.Model.Steps.Step
+  internal abstract class AbstractStepVarOp : Step
   {
     private List<NY9TOperand> operands = new List<NY9TOperand>();
     public AbstractStepVarOp(ITextLocation loc)

@@ -5,15 +5,13 @@ using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using QCodeOutputStateValueType = NY9TPushPullState;
-
     /// <summary>
     /// Helpers for PWM output pins.
     /// </summary>
     internal static class PwmUtil
     {
         /// <summary>
-        /// Builds a bitmask with one bit set for each output in the PWMIO_SIGNAL state. The outputs
+        /// Builds a bitmask with one bit set for each output in the HIGH state. The outputs
         /// are paired by position with the PWM pins.
         /// </summary>
         public static int GetPwmEnMask(IServiceProvider provider, IEnumerable<QCodeOutputStateValueType> outputs)
@@ -34,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 // 6.
                 var feetValue = ((int)pin.Port - 4) * 4 + pin.Feet;
 
-                if (output == QCodeOutputStateValueType.PWMIO_SIGNAL)
+                if (output == QCodeOutputStateValueType.HIGH)
                 {
                     mask |= (1 << feetValue);
                 }

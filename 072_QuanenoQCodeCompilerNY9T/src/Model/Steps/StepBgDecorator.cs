@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
     
     /// <summary>
     /// Wraps a step and first emits code that starts or stops background paths BG1 and BG2, then

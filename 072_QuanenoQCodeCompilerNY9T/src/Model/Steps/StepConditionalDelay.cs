@@ -6,7 +6,7 @@ using Quaneno.QCode.Compiler.NY9T.Validators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
 
     /// <summary>
     /// Conditional delay on a thread. With no thread given, thread 3 is used.

@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var option = provider.GetService<IOptionService>();
       // Only the M04792 series supports this step. Other series get an error, but code generation
       // is not blocked here.
-      if (option.ChipSeries != NY9TSeriesType.M04792) {
+      if (option.ChipSeries != ChipGroup.NY9TA) {
         ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
       }
       

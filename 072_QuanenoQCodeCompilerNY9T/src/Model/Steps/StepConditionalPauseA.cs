@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 ParameterRules.Apply(ParameterRules.Range(
                                         ParameterRules.ExactOne(
                                             NY9TParameterRules.OfNY9TType(
-                                                NY9TSymbolType.ConstantNumber
+                                                NY9TSymbolType.NUMBER
                                                 )
                                             )
                                         , 1, 8, QCodeTextFormat.RANGE_ACTION_CH)

@@ -6,7 +6,7 @@ using Quaneno.QCode.Compiler.NY9T.Validators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
 
     /// <summary>
     /// Conditional PauseD. The thread defaults to 3, and its label operand is the jump target of

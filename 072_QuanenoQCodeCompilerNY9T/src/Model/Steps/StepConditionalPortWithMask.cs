@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Validators;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Compiler.Validators;
+using PineArrowId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

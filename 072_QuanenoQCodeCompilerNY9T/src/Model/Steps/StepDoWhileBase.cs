@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     /// Base for do-while loops: the body runs once before the condition is tested. Subclasses
     /// supply the condition through createConditionStep.
     /// </summary>
-    abstract class StepDoWhileBase : Quaneno.QCode.Compiler.NY9T.Model.Step, IDoWhileStep
+    abstract class StepDoWhileBase : Step, IDoWhileStep
     {
         public bool IsInvert { get; set; }
         public IQCodeStep Step { get; set; }

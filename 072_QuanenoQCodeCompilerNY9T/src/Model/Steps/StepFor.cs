@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     /// <summary>
     /// For loop. It expands into: assign start, test, run the body, step, then jump back.
     /// </summary>
-    class StepFor : Quaneno.QCode.Compiler.NY9T.Model.Step, IForStep
+    class StepFor : Step, IForStep
     {
         public Operand Op { get; set; }
         private NY9TOperand _opImpl { get { return Op as NY9TOperand; } }
@@ -94,7 +94,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 
                 ParameterRules.Apply(NY9TParameterRules.OfNY9TType(
                     ParameterRules.Or(
-                        ParameterRules.Min(NY9TParameterRules.OfNY9TType(NY9TSymbolType.CONSTANT), 0)),
+                        ParameterRules.Min(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), 0)),
                                        NY9TSymbolType.REGISTER,
                                        NY9TSymbolType.REGISTER8), op).PopulateTo(ec);
             }
@@ -104,7 +104,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 s_op.validateOperand(ec, _incrementImpl);
                 // The increment must be a constant, because its NumberValue decides the comparison
                 // and the stepping code when the loop is built.
-                ParameterRules.Apply(NY9TParameterRules.OfNY9TType(NY9TSymbolType.CONSTANT), Increment).PopulateTo(ec);
+                ParameterRules.Apply(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), Increment).PopulateTo(ec);
             }
 
             foreach (var step in _steps)
@@ -140,7 +140,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             _steps = new List<Step>();
             // Assigns the counter once, before the start label, so the jump back does not reset
             // it.
-            _steps.Add(fixupStep(new StepVarAssign(Location.NO_LOCATION, _opImpl, _startImpl)));
+            _steps.Add(fixupStep(new StepVarAssign(Quaneno.QCode.Syntax.Location.NO_LOCATION, _opImpl, _startImpl)));
             _steps.Add(fixupStep(new StepSystemFunctionLabel { Label = label_start }));
             _steps.Add(fixupStep(createConditional(label_code, label_end)));
             _steps.Add(fixupStep(new StepSystemFunctionLabel { Label = label_code }));
@@ -163,7 +163,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             {
                 typeId = Increment.NumberValue;
             }
-            var s = new StepConditional { Op1 = _opImpl, Op2 = _endImpl, TruePath = new NameModel(code_label, Location.NO_LOCATION), FalsePath = new NameModel(end_label, Location.NO_LOCATION) };
+            var s = new StepConditional { Op1 = _opImpl, Op2 = _endImpl, TruePath = new NameModel(code_label, Quaneno.QCode.Syntax.Location.NO_LOCATION), FalsePath = new NameModel(end_label, Quaneno.QCode.Syntax.Location.NO_LOCATION) };
             // A zero or positive increment loops while op < end; a negative one loops while op >
             // end. Example: start 0, end 5, step 1 runs the body for 0 to 4.
             if (typeId >= 0)
@@ -186,20 +186,20 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             // Steps of +1 and -1 use the single increment and decrement ops.
             if (typeId == 1)
             {
-                return new StepVarOpInc(Location.NO_LOCATION, _opImpl);
+                return new StepVarOpInc(Quaneno.QCode.Syntax.Location.NO_LOCATION, _opImpl);
             }
             else if (typeId == -1)
             {
-                return new StepVarOpDec(Location.NO_LOCATION, _opImpl);
+                return new StepVarOpDec(Quaneno.QCode.Syntax.Location.NO_LOCATION, _opImpl);
             }
             else if (typeId < 0)
             {
-                return new StepVarOpAssignSub(Location.NO_LOCATION, _opImpl, _opImpl, new NY9TOperand(-typeId));
+                return new StepVarOpAssignSub(Quaneno.QCode.Syntax.Location.NO_LOCATION, _opImpl, _opImpl, new NY9TOperand(-typeId));
             }
             else
             {
                 // Positive steps other than 1, and a step of 0, add the increment operand itself.
-                return new StepVarOpAdd(Location.NO_LOCATION, _opImpl, _opImpl, _incrementImpl);
+                return new StepVarOpAdd(Quaneno.QCode.Syntax.Location.NO_LOCATION, _opImpl, _opImpl, _incrementImpl);
             }
         }
         private Step fixupStep(Step s)

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             var labelname = $"@@MACRO{Name}_LABEL{m.CurrentId}";
             var collect = new NyasmCodeCollection()
                 .AddCode(new NyasmLabel(labelname));
-            foreach (var step in m.Steps)
+            foreach (var step in m.StepsImpl)
             {
                 // The macro's shared steps are retargeted to the current thread before each
                 // expansion, so their generated code matches the caller's path.

@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
+using MicronProductId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
@@ -166,7 +167,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
         {
             if (path == null)
             {
-                return new NoChangePinOutput(pin, Location.NO_LOCATION);
+                return new NoChangePinOutput(pin, Quaneno.QCode.Syntax.Location.NO_LOCATION);
             }
 
             switch (path.Type)

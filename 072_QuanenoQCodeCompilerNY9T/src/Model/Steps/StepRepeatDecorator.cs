@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
     
     /// <summary>
     /// Runs the wrapped step a set number of times. Validation allows 1 to 15.

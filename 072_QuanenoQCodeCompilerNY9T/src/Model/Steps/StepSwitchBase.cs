@@ -246,7 +246,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 if (macroService.Contains(Paths[i].Name.ToLower()))
                 {
                     nyasm.AddCode(new NyasmLabel($"SWITCH{stepId}_{i}_MACRO_{Paths[i].Name}"));
-                    foreach (var step in macroService.GetMacro(Paths[i].Name).Steps)
+                    foreach (var step in macroService.GetMacro(Paths[i].Name).StepsImpl)
                     {
                         // Inlined steps take on this step's foreground or background context, and
                         // the other context is cleared.
@@ -344,7 +344,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 if (macroService.Contains(name))
                 {
                     nyasm.AddCode(new NyasmLabel(macroPrefix + path.Key + "_" + path.Value.Name));
-                    foreach (var step in macroService.GetMacro(name).Steps)
+                    foreach (var step in macroService.GetMacro(name).StepsImpl)
                     {
                         if (IsBg1 || IsBg2)
                         {

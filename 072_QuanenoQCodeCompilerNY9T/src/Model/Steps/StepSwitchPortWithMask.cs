@@ -7,6 +7,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
+using BodyType = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
@@ -51,19 +52,19 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             operandService.findOperand(op);
 
             var maskCount = 0;
-            if (Pin0Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin0Mask.Type == PortMaskValueType.D)
             {
                 maskCount++;
             }
-            if (Pin1Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin1Mask.Type == PortMaskValueType.D)
             {
                 maskCount++;
             }
-            if (Pin2Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin2Mask.Type == PortMaskValueType.D)
             {
                 maskCount++;
             }
-            if (Pin3Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin3Mask.Type == PortMaskValueType.D)
             {
                 maskCount++;
             }
@@ -93,7 +94,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 // On the 8-bit body, port 4 may not have its Pin3 bit used as data.
                 if (optionService.Body.Id == BodyType.NY9T_8BIT &&
                     (int)op.PortValue == 4 &&
-                    Pin3Mask.Type == StepPortMask.PortMaskValueType.Data)
+                    Pin3Mask.Type == PortMaskValueType.D)
                 {
                     ec.Add(op.Location, QCodeErrorId.E0348);
                 }
@@ -109,11 +110,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             // Ordered from Pin3 down to Pin0, with unset pins dropped; only D or X is accepted for
             // the rest.
             StepPortMask[] pinMask = new[] { Pin3Mask, Pin2Mask, Pin1Mask, Pin0Mask }
-                .Where(mask => mask.Type != StepPortMask.PortMaskValueType.None).ToArray();
+                .Where(mask => mask.Type != PortMaskValueType.None).ToArray();
 
             foreach (StepPortMask pinMaske in pinMask)
             {
-                if (pinMaske.Type != StepPortMask.PortMaskValueType.Data && pinMaske.Type != StepPortMask.PortMaskValueType.DontCare)
+                if (pinMaske.Type != PortMaskValueType.D && pinMaske.Type != PortMaskValueType.DontCare)
                 {
                     ec.Add(pinMaske.Location, QCodeErrorId.E0379, "D | X");
                 }
@@ -126,19 +127,19 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
         {
             // 重新构建Paths
             int maskPattern = 0;
-            if (Pin0Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin0Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 1;
             }
-            if (Pin1Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin1Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b10;
             }
-            if (Pin2Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin2Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b100;
             }
-            if (Pin3Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin3Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b1000;
             }
@@ -199,19 +200,19 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             IOptionService optionService = provider.GetService<IOptionService>();
 
             int maskPattern = 0;
-            if (Pin0Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin0Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 1;
             }
-            if (Pin1Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin1Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b10;
             }
-            if (Pin2Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin2Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b100;
             }
-            if (Pin3Mask.Type == StepPortMask.PortMaskValueType.Data)
+            if (Pin3Mask.Type == PortMaskValueType.D)
             {
                 maskPattern |= 0b1000;
             }

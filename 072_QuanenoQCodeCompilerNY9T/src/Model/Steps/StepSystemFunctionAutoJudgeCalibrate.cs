@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var option = provider.GetService<IOptionService>();
       // The feature exists only on the M04792 series. On any other series the error is recorded at
       // this step's location.
-      if (option.ChipSeries != NY9TSeriesType.M04792)
+      if (option.ChipSeries != ChipGroup.NY9TA)
       {
         ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
       }

@@ -21,7 +21,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var option = provider.GetService<IOptionService>();
       // Calibration control is limited to the M04792 series. Other series report
       // Feature_N_Is_Not_Supported.
-      if (option.ChipSeries != NY9TSeriesType.M04792)
+      if (option.ChipSeries != ChipGroup.NY9TA)
       {
         ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
       }

@@ -8,7 +8,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
     
     /// <summary>
     /// Fixed delay in milliseconds, turned into a count of chip ticks that depends on the chip

@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.Validators;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Validators;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using FamilyId = Quaneno.Core.ChipFamily;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       if(Value != null)
       {
         // The constant must lie in 0..65535.
-        ParameterRules.Apply(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.CONSTANT), 0, 65535, ""), Value).PopulateTo(ec);
+        ParameterRules.Apply(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), 0, 65535, ""), Value).PopulateTo(ec);
       }
     }
 

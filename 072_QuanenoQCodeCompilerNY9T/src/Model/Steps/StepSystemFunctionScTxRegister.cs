@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     public override void validate(IErrorCollect ec, IServiceProvider provider)
     {
       base.validate(ec, provider);
-      ParameterRules.Apply(NY9TParameterRules.OfNY9TType(ParameterRules.Or(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.CONSTANT), 0, 65535, "")), NY9TSymbolType.REGISTER, NY9TSymbolType.REGISTER8, NY9TSymbolType.REGISTER_SET), Registers).PopulateTo(ec);
+      ParameterRules.Apply(NY9TParameterRules.OfNY9TType(ParameterRules.Or(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), 0, 65535, "")), NY9TSymbolType.REGISTER, NY9TSymbolType.REGISTER8, NY9TSymbolType.REGISTER_SET), Registers).PopulateTo(ec);
     }
 
     public override INyasmCode codegen(IServiceProvider provider)
@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var reg_service = provider.GetService<IRegisterService>();
       var option = provider.GetService<IOptionService>();
       // A constant is sent through the same command as the data step.
-      if(Registers.NY9TType == NY9TSymbolType.CONSTANT)
+      if(Registers.NY9TType == NY9TSymbolType.NUMBER)
       {
         // number
         return new NyasmCommand("Sc_TX_DATA", CodegenHelper.AsExpression(TargetMode), CodegenHelper.AsExpression(Registers.NumberValue));

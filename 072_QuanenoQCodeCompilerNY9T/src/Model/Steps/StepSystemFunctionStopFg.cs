@@ -2,6 +2,7 @@ using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using System;
 using System.Collections.Generic;
+using NY9TChipFamily = Quaneno.Core.ChipFamily;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -79,7 +79,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             if (tableSvc.Contains(tableName))
             {
                 NY9TQCodeTable table = tableSvc.GetTable(tableName);
-                if (row.NY9TType == NY9TSymbolType.LITERAL)
+                if (row.NY9TType == NY9TSymbolType.NUMBER)
                 {
                     if (row.NumberValue >= table.Row)
                     {
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                         ec.Add(row.Location, QCodeErrorId.TABLE_OVER_RANGE, "row", (table.Row - 1).ToString());
                     }
                 }
-                if (col.NY9TType == NY9TSymbolType.LITERAL)
+                if (col.NY9TType == NY9TSymbolType.NUMBER)
                 {
                     if (col.NumberValue >= table.Col)
                     {
@@ -100,22 +100,22 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             // Here the mixed error is raised only when one of the two is a literal.
             if (row.NY9TType != col.NY9TType)
             {
-                if (row.NY9TType == NY9TSymbolType.LITERAL || col.NY9TType == NY9TSymbolType.LITERAL)
+                if (row.NY9TType == NY9TSymbolType.NUMBER || col.NY9TType == NY9TSymbolType.NUMBER)
                 {
                     ec.Add(TextLocationUtil.Merge(col.Location, row.Location), QCodeErrorId.TABLE_TWO_MIX);
                 }
             }
 
-            if (row.NY9TType != NY9TSymbolType.LITERAL && row.NY9TType != NY9TSymbolType.REGISTER && row.NY9TType != NY9TSymbolType.REGISTER8)
+            if (row.NY9TType != NY9TSymbolType.NUMBER && row.NY9TType != NY9TSymbolType.REGISTER && row.NY9TType != NY9TSymbolType.REGISTER8)
             {
                 ec.Add(row.Location, QCodeErrorId.TABLE_INVALID_ROW_OR_COL);
             }
-            if (col.NY9TType != NY9TSymbolType.LITERAL && col.NY9TType != NY9TSymbolType.REGISTER && col.NY9TType != NY9TSymbolType.REGISTER8)
+            if (col.NY9TType != NY9TSymbolType.NUMBER && col.NY9TType != NY9TSymbolType.REGISTER && col.NY9TType != NY9TSymbolType.REGISTER8)
             {
                 ec.Add(col.Location, QCodeErrorId.TABLE_INVALID_ROW_OR_COL);
             }
             // The return operand must also be a literal, a REGISTER or a REGISTER8.
-            if (ret.NY9TType != NY9TSymbolType.LITERAL && ret.NY9TType != NY9TSymbolType.REGISTER && ret.NY9TType != NY9TSymbolType.REGISTER8)
+            if (ret.NY9TType != NY9TSymbolType.NUMBER && ret.NY9TType != NY9TSymbolType.REGISTER && ret.NY9TType != NY9TSymbolType.REGISTER8)
             {
                 ec.Add(ret.Location, QCodeErrorId.TABLE_INVALID_ROW_OR_COL);
             }
@@ -134,7 +134,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             NY9TQCodeTable table = provider.GetService<ITableService>().GetTable(tableName);
 
             //Constant Argument
-            if (row.NY9TType == NY9TSymbolType.LITERAL && col.NY9TType == NY9TSymbolType.LITERAL)
+            if (row.NY9TType == NY9TSymbolType.NUMBER && col.NY9TType == NY9TSymbolType.NUMBER)
             {
                 // With literal indexes, an 8-bit result uses the X form. Only HIGH selects the H
                 // variant, so MEDIUM and LOW both emit TableGetLX.

@@ -99,11 +99,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 
             // Row and column are read without null checks from here on, so both must be set before
             // validation.
-            if (row.NY9TType != NY9TSymbolType.LITERAL && row.NY9TType != NY9TSymbolType.REGISTER && row.NY9TType != NY9TSymbolType.REGISTER8)
+            if (row.NY9TType != NY9TSymbolType.NUMBER && row.NY9TType != NY9TSymbolType.REGISTER && row.NY9TType != NY9TSymbolType.REGISTER8)
             {
                 ec.Add(row.Location, QCodeErrorId.TABLE_INVALID_ROW_OR_COL);
             }
-            if (col.NY9TType != NY9TSymbolType.LITERAL && col.NY9TType != NY9TSymbolType.REGISTER && col.NY9TType != NY9TSymbolType.REGISTER8)
+            if (col.NY9TType != NY9TSymbolType.NUMBER && col.NY9TType != NY9TSymbolType.REGISTER && col.NY9TType != NY9TSymbolType.REGISTER8)
             {
                 ec.Add(col.Location, QCodeErrorId.TABLE_INVALID_ROW_OR_COL);
             }
@@ -137,7 +137,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             if (tableSvc.Contains(tableName))
             {
                 NY9TQCodeTable table = tableSvc.GetTable(tableName);
-                if (row.NY9TType == NY9TSymbolType.LITERAL)
+                if (row.NY9TType == NY9TSymbolType.NUMBER)
                 {
                     // Indexes are zero-based. A table with 10 rows accepts row 0 to 9, and the
                     // error names 9 as the limit.
@@ -146,7 +146,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                         ec.Add(Location, QCodeErrorId.TABLE_OVER_RANGE, "row", (table.Row - 1).ToString());
                     }
                 }
-                if (col.NY9TType == NY9TSymbolType.LITERAL)
+                if (col.NY9TType == NY9TSymbolType.NUMBER)
                 {
                     if (col.NumberValue >= table.Col)
                     {
@@ -179,7 +179,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 args.AddRange(ConvertToArgs(op, provider));
             }
 
-            if (row.NY9TType == NY9TSymbolType.LITERAL && col.NY9TType == NY9TSymbolType.LITERAL)
+            if (row.NY9TType == NY9TSymbolType.NUMBER && col.NY9TType == NY9TSymbolType.NUMBER)
             {
                 // If either dimension is over 16, a literal index cannot be passed whole. The X
                 // form splits each index into a high and a low nibble.

@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     override public void validate(IErrorCollect ec, IServiceProvider provider)
     {
       var option = provider.GetService<IOptionService>();
-      if (option.ChipSeries != NY9TSeriesType.M04792)
+      if (option.ChipSeries != ChipGroup.NY9TA)
       {
         ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
       }

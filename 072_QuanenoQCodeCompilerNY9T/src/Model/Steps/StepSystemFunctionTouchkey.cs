@@ -7,6 +7,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
   using Quaneno.QCode.Compiler.NY9T.Services;
   using Quaneno.QCode.Compiler.NY9T.Validators;
   using Quaneno.QCode.Compiler.Validators;
+  using NY9TBodyType = Quaneno.Core.MaskRomId;
 
   /// <summary>
   /// Scans a touch port into a target register. Both operands are optional while collecting and
@@ -51,7 +52,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var program = provider.GetService<QCodeProgram> ();
       var ioMapping = program.IOPinMapping;
 
-      if (option.ChipSeries != NY9TSeriesType.M04792)
+      if (option.ChipSeries != ChipGroup.NY9TA)
       {
         ec.Add(this.Location, QCodeErrorId.Feature_N_Is_Not_Supported);
       }

@@ -76,13 +76,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
 			var opts = provider.GetService<IOptionService>();
 
 			// A constant cannot be assigned to.
-			if (Operands[0].NY9TType == NY9TSymbolType.INT) {
+			if (Operands[0].NY9TType == NY9TSymbolType.NUMBER) {
 				ec.Add(Location, QCodeErrorId.ERROR_06_IMPOSSBILE_CODE);
 			}
 
 			// The PWM checks run only on Series0000. A whole port warns only if all of its pins
 			// are PWM; a single pin warns if it is a PWM output.
-			if (opts.ChipSeries == NyAsmFactory.Series0000) {
+			if (opts.ChipSeries == ChipGroup.NY9TA) {
 				if (Operands[0].NY9TType == NY9TSymbolType.PORT) {
 					if (Operands[0].PortValue.IsAllPortPWM(pins)) {
 						ec.Add(Location, QCodeErrorId.WARN_65_USE_PWM_PORT, Operands[0].PortValue.ToString());

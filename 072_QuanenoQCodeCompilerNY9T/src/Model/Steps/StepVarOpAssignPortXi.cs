@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
 					CodegenHelper.AsPageExpression(reg2.Page),
 					CodegenHelper.AsExpression(Operands[2].RegisterValue + "L")
 				);
-			} else if (Operands[2].NY9TType == NY9TSymbolType.INT) {
+			} else if (Operands[2].NY9TType == NY9TSymbolType.NUMBER) {
 				// A constant is split into nibbles at compile time. For example, 0xA5 writes 0x0A
 				// to the first port and 0x05 to the second. Only the low 8 bits of the constant
 				// are used.
@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
 			}
 
 			if (Operands[2].NY9TType != NY9TSymbolType.REGISTER8 &&
-				Operands[2].NY9TType != NY9TSymbolType.INT) {
+				Operands[2].NY9TType != NY9TSymbolType.NUMBER) {
 				ec.Add(Location, QCodeErrorId.ERROR_05_EXPR_01);
 			}
 

@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NyAsmFactory = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
 	/// <summary>

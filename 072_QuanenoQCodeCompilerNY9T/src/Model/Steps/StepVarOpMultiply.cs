@@ -8,6 +8,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using System;
 using System.Linq;
+using MicroControllerId = Quaneno.Core.MaskRomId;
 
 /// <summary>
 /// Compiles a multiply either into one result (three operands) or into a pair of results (four

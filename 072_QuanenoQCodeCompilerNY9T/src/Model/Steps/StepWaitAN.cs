@@ -8,7 +8,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {
-    using CodegenHelper = Quaneno.QCode.Compiler.CodeGen.Nyasm.CodegenHelper;
+    using CodegenHelper = Quaneno.QCode.Compiler.NY9T.CodegenHelper;
 
     /// <summary>
     /// Script step that waits on a sound channel, or on all channels when no channel is given, and

@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     /// Base for while loops: the condition is tested before each pass. Subclasses supply the
     /// condition through createConditionStep.
     /// </summary>
-    abstract class StepWhileBase : Quaneno.QCode.Compiler.NY9T.Model.Step, IWhileStep
+    abstract class StepWhileBase : Step, IWhileStep
     {
         public bool IsInvert { get; set; }
         public IQCodeStep Step { get; set; }

@@ -7,6 +7,7 @@ using Quaneno.QCode.Compiler.NY9T.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.Action;
 using Quaneno.QFile;
+using BodyId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Parse.Register
 {

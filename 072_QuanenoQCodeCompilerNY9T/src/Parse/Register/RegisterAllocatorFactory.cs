@@ -1,5 +1,6 @@
 using Quaneno.QCode.Compiler.NY9T.Model;
 using System;
+using BodyId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Parse.Register
 {

@@ -4,6 +4,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
     using System.Text.RegularExpressions;
     using Quaneno.Core;
     using Quaneno.QCode.Compiler.NY9T.Model;
+    using MicronMaskRomModel = Quaneno.Core.MaskRomId;
 
     /// <summary>
     /// Turns a raw operand name into a typed operand, then checks it against the declared registers

@@ -3,6 +3,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
     using Quaneno.Core;
     using Quaneno.QCode;
     using Quaneno.QCode.Compiler.NY9T.Model;
+    using ChipGroup = Quaneno.QCode.ChipGroup;
 
     /// <summary>
     /// Read-only view of the program's options; each call reads prog.Option again, so later changes

@@ -143,7 +143,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators.PathRules
             {
                 base.VisitStep(step);
                 // Nodes that are not Step are passed over.
-                if (step is Step) Handler?.Invoke(step as Model.Step);
+                if (step is Step) Handler?.Invoke(step as Model.Steps.Step);
             }
         }
     }

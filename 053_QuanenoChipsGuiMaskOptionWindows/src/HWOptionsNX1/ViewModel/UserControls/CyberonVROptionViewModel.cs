@@ -1,5 +1,5 @@
 using System;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using Quaneno.Core;
 using System.Windows;
 
@@ -54,7 +54,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel.UserControl
         /// <summary>
         /// Only the CyberonVR setter invokes this; changing IsVREnable does not.
         /// </summary>
-        public Action CyberonVrEnableChanged { get; set; }
+        public System.Action CyberonVrEnableChanged { get; set; }
 
         public Visibility CyberonVRVisibility
         {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls
 {
@@ -151,6 +151,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// <summary>
         /// Set by the owner to react to capacitor changes; null is allowed and simply skipped.
         /// </summary>
-        public Action BuildInCapChanged { get; set; }
+        public System.Action BuildInCapChanged { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls
 {
@@ -118,6 +118,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// <summary>
         /// Optional hook for frequency changes; null is skipped.
         /// </summary>
-        public Action OscFrequencyChangeAction { get; set; }
+        public System.Action OscFrequencyChangeAction { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -44,7 +44,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// Optional hook for the owner to react to a Schmit change. It is null-checked and may stay
         /// unset.
         /// </summary>
-        public Action SchmitChangedAction { get; set; }
+        public System.Action SchmitChangedAction { get; set; }
 
         private InputVoltageLevel _vIH;
         public InputVoltageLevel VIH

@@ -1,6 +1,6 @@
 using System;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls
 {
@@ -42,6 +42,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
             }
         }
 
-        public Action IrCurrentChangedAction { get; set; }
+        public System.Action IrCurrentChangedAction { get; set; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Views;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls
 {
@@ -199,7 +199,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
             }
         }
 
-        public Action LvrVoltageChanged { get; set; }
+        public System.Action LvrVoltageChanged { get; set; }
 
         public bool IsEngineerMode
         {
@@ -480,7 +480,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
             }
         }
 
-        public Action UseTMxHRCChanged { get; set; }
+        public System.Action UseTMxHRCChanged { get; set; }
 
         /// <summary>
         /// 根据默认lvr配置,设置每一项是否禁用

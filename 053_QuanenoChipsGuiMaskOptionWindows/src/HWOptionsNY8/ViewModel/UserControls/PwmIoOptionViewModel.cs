@@ -1,6 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Gui.Mvvm;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 
@@ -141,6 +140,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// This is assigned by the owner. When it is null, changes to PwmIoOption are only notified
         /// to the view.
         /// </summary>
-        public Action ItemChangedAction { get; set; } 
+        public System.Action ItemChangedAction { get; set; } 
     }
 }

@@ -1,6 +1,5 @@
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
-using Quaneno.Gui.Mvvm;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 
@@ -235,6 +234,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// <summary>
         /// This is assigned by the owner, and nothing is called when it is null.
         /// </summary>
-        public Action OptionChangedAction { get; set; }
+        public System.Action OptionChangedAction { get; set; }
     }
 }

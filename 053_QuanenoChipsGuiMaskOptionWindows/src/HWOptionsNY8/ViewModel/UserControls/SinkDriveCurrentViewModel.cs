@@ -1,6 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Gui.Mvvm;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System.Windows;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls

@@ -1,6 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Gui.Mvvm;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 
@@ -79,6 +78,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
         /// This is set by the owner to react to source changes. An unchanged assignment never
         /// invokes it.
         /// </summary>
-        public Action Timer0SourceChangedAction { get; set; }
+        public System.Action Timer0SourceChangedAction { get; set; }
     }
 }

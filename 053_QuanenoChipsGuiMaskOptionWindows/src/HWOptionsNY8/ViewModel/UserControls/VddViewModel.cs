@@ -1,5 +1,5 @@
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -84,7 +84,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControl
             }
         }
 
-        public Action VddChanged
+        public System.Action VddChanged
         {
             get; set;
         }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9S.ViewModel.UserControls
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel.UserControls
 {
@@ -366,9 +366,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel.UserContro
         /// All three callbacks are optional. When null, the related change only updates the
         /// binding.
         /// </summary>
-        public Action SampleTimeChangedAction { get; set; }
-        public Action DetailTimeChangedAction { get; set; }
+        public System.Action SampleTimeChangedAction { get; set; }
+        public System.Action DetailTimeChangedAction { get; set; }
 
-        public Action WakeupKeyChangedAction { get; set; }
+        public System.Action WakeupKeyChangedAction { get; set; }
     }
 }

@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Registers.Collectors
             var optionService = provider.GetService<IOptionService>();
             // The shared status register is reserved only when a chip group is set and at least
             // one matrix pin exists.
-            if (optionService.ChipGroup != NY4Chip.NoChip && ioInfo.MatrixPins.Any())
+            if (optionService.ChipGroup != Quaneno.QCode.ChipGroup.UNKNOWN && ioInfo.MatrixPins.Any())
             {
                 var registerNames = new List<RegisterName>();
                 registerNames.Add(RegisterName.R_MKEY_Status); //a state register for all ports

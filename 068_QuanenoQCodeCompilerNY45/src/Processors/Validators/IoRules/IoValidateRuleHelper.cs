@@ -2,6 +2,7 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.QCode.Syntax;
 using System.Linq;
+using INode = Quaneno.QCode.Syntax.INode;
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules {
     /// <summary>
     /// Finds source locations for error messages, returning NO_LOCATION when the statement or token

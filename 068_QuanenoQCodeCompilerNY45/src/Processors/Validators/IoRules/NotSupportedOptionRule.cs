@@ -8,6 +8,7 @@ using Quaneno.QCode;
 using Quaneno.QCode.Compiler.NY45.IOPinMappings;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Services;
+using INode = Quaneno.QCode.Syntax.INode;
 
 
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules

@@ -5,6 +5,7 @@ using Quaneno.QCode.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using INode = Quaneno.QCode.Syntax.INode;
 namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.OptionRules
 {
     /// <summary>

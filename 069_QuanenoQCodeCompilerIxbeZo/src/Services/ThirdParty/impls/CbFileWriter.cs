@@ -11,24 +11,24 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.ThirdParty.impls
     internal class CbFileWriter : ICbFileWriter
     {
         /// <summary>
-        /// Only the NYIS60000 and NYIF60000 families write a file; any other family writes nothing.
+        /// Only the IxbeZo and IxbeZoVirtual families write a file; any other family writes nothing.
         /// </summary>
         public void Write(MaskRomId mask_id, ConfigBlockConvertResult cb_data, CbFileAdditionalInfo additionalInfo, IServiceProvider provider)
         {
             var rom = MaskRomManager.GetBody(mask_id);
-            if(rom.Family == ChipFamily.NYIS60000)
+            if(rom.Family == ChipFamily.IxbeZo)
             {
                 writeIxbeZo(mask_id, cb_data, additionalInfo, provider);
                 return;
             }
-            if(rom.Family == ChipFamily.NYIF60000)
+            if(rom.Family == ChipFamily.IxbeZoVirtual)
             {
                 writeNY4plus(mask_id, cb_data, additionalInfo, provider);
                 return;
             }
         }
         /// <summary>
-        /// Writes the NYIS60000 file with package-test pins and a QCode information chunk holding
+        /// Writes the IxbeZo file with package-test pins and a QCode information chunk holding
         /// the voice output.
         /// </summary>
         void writeIxbeZo(MaskRomId mask_id, ConfigBlockConvertResult cb_data, CbFileAdditionalInfo additionalInfo, IServiceProvider provider)
@@ -68,7 +68,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.ThirdParty.impls
         }
 
         /// <summary>
-        /// The NYIF60000 file carries the package-test settings but no extra QCode information
+        /// The IxbeZoVirtual file carries the package-test settings but no extra QCode information
         /// chunk.
         /// </summary>
         void writeNY4plus(MaskRomId mask_id, ConfigBlockConvertResult cb_data, CbFileAdditionalInfo additionalInfo, IServiceProvider provider)

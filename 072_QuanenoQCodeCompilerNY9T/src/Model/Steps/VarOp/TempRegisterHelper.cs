@@ -2,7 +2,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp
 {
     using System.Collections.Generic;
 
-    using CompilerExtension = Quaneno.QCode.Compiler.NY9T.Model.CompilerExtension;
 
     /// <summary>
     /// Maps an operand to the temporary-register config flags it uses, so that only the temporaries

@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
   /// <summary>
   /// Handles assigning a constant to a port mode register, from pam up to pfm, in any letter case.
   /// </summary>
-  class AssignDataToPxM : INY45OperandCommand
+  class AssignDataToPxM : IOperandCommand, INY45OperandCommand
   {
     public Operand TargetOp
     {

@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
   /// <summary>
   /// Handles setting a single bit of a port mode register to a constant 0 or 1.
   /// </summary>
-  class AssignDataToPxMBit : INY45OperandCommand
+  class AssignDataToPxMBit : IOperandCommand, INY45OperandCommand
   {
     public Operand TargetOp
     {

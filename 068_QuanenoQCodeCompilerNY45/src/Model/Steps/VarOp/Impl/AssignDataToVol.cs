@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
   /// Handles assigning a constant to the volume register; it also limits the paths in which it may
   /// appear.
   /// </summary>
-  class AssignDataToVol : INY45OperandCommand, IUsageRestrictedStep
+  class AssignDataToVol : IOperandCommand, INY45OperandCommand, IUsageRestrictedStep
   {
     public Operand TargetOp
     {
@@ -100,7 +100,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
       int limit = 15;
 
       // The QCI series accepts only volume levels 0..2; other series accept 0..15.
-      if (optService.Body.Series == Series.QCI)
+      if (optService.Body.Series == Quaneno.Core.ChipSeries.QCI)
       {
         limit = 2;
       }
@@ -116,7 +116,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
       var optService = provider.GetService<IOptionService>();
 
       // QCI uses a different command, but the value is still masked to 4 bits.
-      if (optService.Body.Series == Series.QCI)
+      if (optService.Body.Series == Quaneno.Core.ChipSeries.QCI)
       {
         return new NyasmCommand("M_QCI_DatToVol", (SourceOp.NumberValue & 0xF).AsExpression());
       }

@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
   /// <summary>
   /// Handles reading a port mode register into a register.
   /// </summary>
-  class AssignPxMToReg : INY45OperandCommand
+  class AssignPxMToReg : IOperandCommand, INY45OperandCommand
   {
     public Operand TargetOp
     {

@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
   /// <summary>
   /// Handles reading the high part of the random register into a register.
   /// </summary>
-  class AssignRandomHToReg : INY45OperandCommand
+  class AssignRandomHToReg : IOperandCommand, INY45OperandCommand
   {
     public Operand TargetOp
     {

@@ -41,8 +41,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         {
             return new AssignRandomLToReg()
             {
-                TargetOp = ((ex as AssignExpression).Lhs as Model.SingleVariableExpression).Op,
-                SourceOp = ((ex as AssignExpression).Rhs as Model.SingleVariableExpression).Op,
+                TargetOp = ((ex as AssignExpression).Lhs as Quaneno.QCode.Compiler.Model.SingleVariableExpression).Op,
+                SourceOp = ((ex as AssignExpression).Rhs as Quaneno.QCode.Compiler.Model.SingleVariableExpression).Op,
             };
         }
 

@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             var pin = pinService.AsIoInfo().Pins.FirstOrDefault(o => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet);
             // Only pins whose usage is in the reserved set are reported. The statement is still
             // accepted for every other usage.
-            if (pin.IsNotNull() && Enumerable.Contains(IoPinHelper.ReservedUsages, pin.Usage))
+            if (pin != null && Enumerable.Contains(IoPinHelper.ReservedUsages, pin.Usage))
             {
                 ec.Add(TargetOp.Location, QCodeErrorId.Ry214_7_ReservedPin, pin.ToString());
             }

@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             var pin = pinService.AsIoInfo().Pins.FirstOrDefault(o => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet);
             // Writes to pins with a reserved usage are errors. Code is still generated later, so
             // an error collector must stop the build.
-            if (pin.IsNotNull() && Enumerable.Contains(IoPinHelper.ReservedUsages, pin.Usage))
+            if (pin != null && Enumerable.Contains(IoPinHelper.ReservedUsages, pin.Usage))
             {
                 ec.Add(TargetOp.Location, QCodeErrorId.Ry214_7_ReservedPin, pin.ToString());
             }

@@ -76,8 +76,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             ch = Convert.ToInt16(match.Groups["CH"].Value);
 
             var progCfg = provider.GetService<IProgramConfigService>();
-            // Marks the matching channel as used. Channel 2 sets Prefix__Channel0 + 2.
-            progCfg.Set(ConfigId.Prefix__Channel0 + ch);
+            // Marks the channel's volume control as used. Channel 2 sets V_CH0_VOL + 2.
+            progCfg.Set(ConfigId.V_CH0_VOL + ch);
 
             var ids = new[] { Lhs, Rhs }.SelectMany(op => TempRegisterHelper.GetConfigId(op));
             foreach (var id in ids)

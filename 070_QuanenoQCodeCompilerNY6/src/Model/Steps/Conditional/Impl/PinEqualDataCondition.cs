@@ -54,11 +54,11 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
         /// </summary>
         /// <param name="provider">ServiceProvider.</param>
         /// <returns>INyasmCode instance that represents the NY assembly code.</returns>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             // The argument order is FBG, port, pin (Feet), bit value, and then the jump target.
             // FBG must be set before this runs.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpPxbEquBit"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpPxbEquBit"
                 , new NyasmExpressionCollection() 
                     .Add(this.FBG
                         , this.Op1.PinValue.Port.AsExpression()

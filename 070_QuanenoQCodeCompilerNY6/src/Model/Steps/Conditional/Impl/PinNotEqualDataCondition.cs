@@ -55,11 +55,11 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
         /// </summary>
         /// <param name="provider">ServiceProvider.</param>
         /// <returns>INyasmCode instance that represents the NY assembly code.</returns>
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             // This uses the same argument layout as the equal form; only the macro name changes,
             // and the jump is taken when the pin differs from the bit.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpPxbNeqBit"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpPxbNeqBit"
                 , new NyasmExpressionCollection()
                     .Add(this.FBG
                         , this.Op1.PinValue.Port.AsExpression()

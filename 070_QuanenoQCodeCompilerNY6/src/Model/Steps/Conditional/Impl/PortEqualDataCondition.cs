@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
             // The equal form passes 15 as an extra argument between the port and the constant,
             // which the not-equal form does not. The two argument lists therefore differ in
             // length.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpPxEquDat"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpPxEquDat"
                 , new NyasmExpressionCollection()
                     .Add(this.FBG
                         , this.Op1.PortValue.AsExpression()

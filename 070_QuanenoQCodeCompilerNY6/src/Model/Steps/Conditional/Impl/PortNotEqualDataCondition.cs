@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
         {
             // This macro takes FBG, port and constant only, with no extra argument, unlike
             // M_QCI_JmpPxEquDat.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpPxNeqDat"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpPxNeqDat"
                 , new NyasmExpressionCollection()
                     .Add(this.FBG
                         , this.Op1.PortValue.AsExpression()

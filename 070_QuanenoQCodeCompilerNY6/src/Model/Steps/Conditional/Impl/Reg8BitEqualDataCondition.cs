@@ -62,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
             Register register = registerService.GetRegisterByName(this.Op1.RegisterValue + "l");
             // Here the size argument comes before FBG, unlike the pin and port jumps, which start
             // with FBG.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpVarbEquBit"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpVarbEquBit"
                 , new NyasmExpressionCollection()
                     .Add(FirmwareApi.Var8Bit
                         , this.FBG

@@ -63,7 +63,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
             Register register = registerService.GetRegisterByName(this.Op1.RegisterValue + "l");
             // This uses the same argument layout as M_QCI_JmpVarbEquBit, and the jump is taken
             // when the bit differs from the constant.
-            INyasmCommand command = new NyasmCommand("M_QCI_JmpVarbNeqBit"
+            INyasmCode command = new NyasmCommand("M_QCI_JmpVarbNeqBit"
                 , new NyasmExpressionCollection()
                     .Add(FirmwareApi.Var8Bit
                         , this.FBG

@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             IRegisterService service = provider.GetService<IRegisterService>();
             // Each variable is looked up separately because each may live on its own page, and the

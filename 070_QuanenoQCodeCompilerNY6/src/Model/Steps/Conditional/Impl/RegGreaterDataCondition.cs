@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             IRegisterService service = provider.GetService<IRegisterService>();
             // The variable's page is resolved by register name so the firmware can address it on

@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             IRegisterService service = provider.GetService<IRegisterService>();
             // The page comes from the register service by name and is emitted ahead of the

@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             IRegisterService service = provider.GetService<IRegisterService>();
             // The register's page is looked up by name and passed ahead of the register in the

@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional.Impl
 
         }
 
-        public override CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
         {
             IRegisterService service = provider.GetService<IRegisterService>();
             // The two page lookups are independent, since each variable may sit on its own page.

@@ -72,7 +72,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl {
 
             // A voice-channel read needs some sound channel set up by a PlayV step somewhere in
             // the program.
-            if (!cfgService.IsAnySet(CompositeConfigId.SoundCh)) {
+            if (!cfgService.IsAnySet(CompositeConfigId.PLAYV)) {
                 ec.Add(Rhs.Location, QCodeErrorId.CFGREQ_MISSING_STEP, "PlayV");
             }
         }

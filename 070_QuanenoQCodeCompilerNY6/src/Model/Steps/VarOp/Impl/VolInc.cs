@@ -87,7 +87,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl
 
         #region IUsageRestrictedStep Members
 
-        public bool IsForbiddenIn(Compiler.Core.IQCodePath path, IServiceProvider provider)
+        public bool IsForbiddenIn(IQCodePath path, IServiceProvider provider)
         {
             // Paths that are not NY6 QCodePath instances are never restricted by this step.
             if (!(path is Quaneno.QCode.Compiler.NY6.Model.Paths.QCodePath))

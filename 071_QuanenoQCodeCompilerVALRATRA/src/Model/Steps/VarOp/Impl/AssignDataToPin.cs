@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// This form uses the set-low and set-high macros in place of the bit copy. Any nonzero
         /// value drives the pin high.
         /// </summary>
-        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
+        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Quaneno.QCode.Compiler.Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
         {
             if (SourceOp.NumberValue == 0)
             {

@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         /// The constant is split into a low mask and a high mask, and only the macros for non-empty
         /// masks are emitted. For example 5 (0101) gives high 5 and low 10.
         /// </summary>
-        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
+        Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Quaneno.QCode.Compiler.Model.IOperandSentenceCommand.Codegen(IServiceProvider provider)
         {
             bool detectedLow = false;
             bool detectedHigh = false;

@@ -82,7 +82,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var config = provider.GetService<IProgramConfig>();
             // Reading a channel's volume needs a firmware with PlayV; when none of the PLAYV
             // config ids are set, the error names "PlayV".
-            if (!config.IsAnySet(CompositeConfigId.REQUIRE_PLAYV)) {
+            if (!config.IsAnySet(CompositeConfigId.PLAYV)) {
                 ec.Add(Rhs.Location, QCodeErrorId.NEED_MIN_FIRMWARE, "PlayV");
             }
         }

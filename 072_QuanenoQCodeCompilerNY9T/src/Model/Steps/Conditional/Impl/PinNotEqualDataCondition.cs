@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
         protected override bool Supports(IBinaryCompareExpression expr)
         {
             // Only inequality is matched here. The == form is handled by PinEqualDataCondition.
-            if (!(expr is Model.BinaryNotEqualExpression)) return false;
+            if (!(expr is Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression)) return false;
             var binExpr = expr as BinaryNotEqualExpression;
             var op1 = binExpr.Op1 as NY9TOperand;
             var op2 = binExpr.Op2 as NY9TOperand;

@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
         /// <returns></returns>
         protected override bool Supports(IBinaryCompareExpression expr)
         {
-            if (!(expr is Model.BinaryNotEqualExpression)) return false;
+            if (!(expr is Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression)) return false;
             var binExpr = expr as BinaryNotEqualExpression;
             var op1 = binExpr.Op1 as NY9TOperand;
             var op2 = binExpr.Op2 as NY9TOperand;

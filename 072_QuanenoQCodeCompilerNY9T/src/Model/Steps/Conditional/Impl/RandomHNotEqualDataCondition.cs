@@ -23,8 +23,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
 			var op1 = e.Op1 as NY9TOperand;
 			var op2 = e.Op2 as NY9TOperand;
 			bool result = (op1.NY9TType == NY9TSymbolType.SYSVAR && string.Compare("randomh", op1.RegisterValue, true) == 0
-				&& op2.NY9TType == NY9TSymbolType.CONSTANT)
-				|| (op1.NY9TType == NY9TSymbolType.CONSTANT
+				&& op2.NY9TType == NY9TSymbolType.NUMBER)
+				|| (op1.NY9TType == NY9TSymbolType.NUMBER
 				&& op2.NY9TType == NY9TSymbolType.SYSVAR && string.Compare("randomh", op2.RegisterValue, true) == 0);
 			return result;
 		}

@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
     {
         protected override bool Supports(IBinaryCompareExpression expr)
         {
-            if (!(expr is Model.BinaryEqualExpression)) return false;
+            if (!(expr is Quaneno.QCode.Compiler.Model.BinaryEqualExpression)) return false;
 
             var binExpr = expr as BinaryEqualExpression;
             var op1 = binExpr.Op1 as NY9TOperand;

@@ -21,7 +21,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
         {
             // Only inequality is matched here. The == form is handled by
             // Reg8BitEqualDataCondition.
-            if (!(expr is Model.BinaryNotEqualExpression)) return false;
+            if (!(expr is Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression)) return false;
 
             var binExpr = expr as BinaryNotEqualExpression;
             var op1 = binExpr.Op1 as NY9TOperand;

@@ -2,6 +2,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.NY9T.Validators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {
@@ -19,13 +20,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 		{
 			// Any configured entry on the same port and pin whose usage is not DIRECT_INPUT or
 			// DIRECT_OUTPUT counts as a conflict. Only the first match is reported.
-			NY9TPin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((IOPinMappings.NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage != NY9TSpecialUsage.DIRECT_INPUT && o.Usage != NY9TSpecialUsage.DIRECT_OUTPUT);
+			NY9TPin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage != NY9TSpecialUsage.DIRECT_INPUT && o.Usage != NY9TSpecialUsage.DIRECT_OUTPUT);
 			if (ny9TPin != null)
 			{
 				ec.Add(TargetOp.Location, QCodeErrorId.PIN_CONFLICT_WITH_ANOTHER, $"{ny9TPin}");
 			}
 			// Only 0 and 1 are accepted, because a pin holds one bit.
-			ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(NY9TSymbolType.NUMBER), 0, 1), SourceOp).PopulateTo(ec);
+			ParameterRules.Apply(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), 0, 1), SourceOp).PopulateTo(ec);
 		}
 
 		public override INyasmCode Codegen(System.IServiceProvider provider)

@@ -1,5 +1,6 @@
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.NY9T.Validators;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {
@@ -16,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 		public override void Validate(IErrorCollect ec, System.IServiceProvider provider)
 		{
 			// Values outside 0 to 15 are reported as errors and not truncated.
-			ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(NY9TSymbolType.NUMBER), 0, 15), SourceOp).PopulateTo(ec);
+			ParameterRules.Apply(ParameterRules.Range(NY9TParameterRules.OfNY9TType(NY9TSymbolType.NUMBER), 0, 15), SourceOp).PopulateTo(ec);
 		}
 
 		public override INyasmCode Codegen(System.IServiceProvider provider)

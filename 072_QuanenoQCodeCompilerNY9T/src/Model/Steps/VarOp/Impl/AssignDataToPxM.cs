@@ -50,9 +50,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             if (saos == null)
                 return false;
 
-            // Checks the general symbol type, not NY9TType, so any constant symbol is accepted
+            // Checks the general symbol type, not NY9TType, so any number operand is accepted
             // here and the range is left to Validate.
-            return saos.Type == Model.SymbolType.CONSTANT;
+            return saos.Type == SymbolType.NUMBER;
 
 
 
@@ -115,7 +115,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             // The value must be a constant from 0 to 15, the range of four bits.
             ParameterRules.Range(
-            ParameterRules.OfType(Model.SymbolType.CONSTANT),
+            ParameterRules.OfType(SymbolType.NUMBER),
             0, 15).Apply(SourceOp).PopulateTo(ec);
         }
 

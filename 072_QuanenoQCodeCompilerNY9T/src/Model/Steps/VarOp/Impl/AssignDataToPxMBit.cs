@@ -107,7 +107,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             // A bit takes only 0 or 1.
             ParameterRules.Range(
-            ParameterRules.OfType(Model.SymbolType.CONSTANT),
+            ParameterRules.OfType(SymbolType.NUMBER),
             0, 1).Apply(SourceOp).PopulateTo(ec);
         }
 

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 		{
 			// A conflict is any special usage on the target pin other than DIRECT_INPUT or
 			// DIRECT_OUTPUT. The first match found is named in the error.
-			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((IOPinMappings.NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage != NY9TSpecialUsage.DIRECT_INPUT && o.Usage != NY9TSpecialUsage.DIRECT_OUTPUT);
+			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage != NY9TSpecialUsage.DIRECT_INPUT && o.Usage != NY9TSpecialUsage.DIRECT_OUTPUT);
 			if (ny9TPin != null)
 			{
 				ec.Add(TargetOp.Location, QCodeErrorId.PIN_CONFLICT_WITH_ANOTHER, $"{ny9TPin}");

@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
     using System;
 
-    using CompilerExtension = Quaneno.QCode.Compiler.NY9T.Model.CompilerExtension;
 
     /// <summary>
     /// Register = port + register, either way round. Ports have no page argument; both registers

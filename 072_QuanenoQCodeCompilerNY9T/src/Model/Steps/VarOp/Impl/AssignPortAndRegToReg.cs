@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
     using System;
 
-    using CompilerExtension = Quaneno.QCode.Compiler.NY9T.Model.CompilerExtension;
 
     /// <summary>
     /// Register = port AND register, either way round. After normalisation SourceOp1 is the port

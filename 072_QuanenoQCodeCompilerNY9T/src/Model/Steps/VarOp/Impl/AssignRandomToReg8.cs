@@ -18,24 +18,24 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
         #region IOperandCommand メンバ
 
-        public bool Supports(Model.IExpression expr)
+        public bool Supports(Quaneno.QCode.Compiler.Model.IExpression expr)
         {
             if (!(expr is AssignExpression)) return false;
             var ae = expr as AssignExpression;
             var lhs = ae.Lhs;
             var rhs = ae.Rhs;
 
-            if (!(lhs is Model.SingleVariableExpression))
+            if (!(lhs is Quaneno.QCode.Compiler.Model.SingleVariableExpression))
                 return false;
-            var op = (lhs as Model.SingleVariableExpression).Op;
+            var op = (lhs as Quaneno.QCode.Compiler.Model.SingleVariableExpression).Op;
             if (!(op is NY9TOperand)) return false;
             // This matches REGISTER8 only. Plain registers fall to the randomh and randoml
             // commands instead.
             if ((op as NY9TOperand).NY9TType != NY9TSymbolType.REGISTER8) return false;
 
-            if (!(rhs is Model.SingleVariableExpression))
+            if (!(rhs is Quaneno.QCode.Compiler.Model.SingleVariableExpression))
                 return false;
-            op = (rhs as Model.SingleVariableExpression).Op;
+            op = (rhs as Quaneno.QCode.Compiler.Model.SingleVariableExpression).Op;
             if (!(op is NY9TOperand)) return false;
             var src = op as NY9TOperand;
             if (src.NY9TType != NY9TSymbolType.SYSVAR)
@@ -50,8 +50,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
         {
             return new AssignRandomToReg8()
             {
-                TargetOp = (ex as AssignExpression).Lhs.As<SingleVariableExpression>().Op.As<NY9TOperand>(),
-                SourceOp = (ex as AssignExpression).Rhs.As<SingleVariableExpression>().Op.As<NY9TOperand>(),
+                TargetOp = ((ex as AssignExpression).Lhs as SingleVariableExpression).Op as NY9TOperand,
+                SourceOp = ((ex as AssignExpression).Rhs as SingleVariableExpression).Op as NY9TOperand,
             };
         }
 

@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
     using System;
 
-    using CompilerExtension = Quaneno.QCode.Compiler.NY9T.Model.CompilerExtension;
 
     /// <summary>
     /// 16-bit pair = pair + constant. The pair is handled as two byte registers, named by the pair

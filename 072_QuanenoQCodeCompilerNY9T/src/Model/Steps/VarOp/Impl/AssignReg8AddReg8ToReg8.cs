@@ -5,7 +5,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
     using System;
 
-    using CompilerExtension = Quaneno.QCode.Compiler.NY9T.Model.CompilerExtension;
 
     /// <summary>
     /// 16-bit pair = pair + pair. Six byte registers are looked up: high and low of the target and

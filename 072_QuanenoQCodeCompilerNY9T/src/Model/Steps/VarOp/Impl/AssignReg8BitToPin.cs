@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 		{
 			// Unlike the constant and pin-to-pin copies, this check only rejects a pin used for
 			// RESET. Other special usages pass.
-			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((IOPinMappings.NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage == NY9TSpecialUsage.RESET);
+			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage == NY9TSpecialUsage.RESET);
 			if (ny9TPin != null)
 			{
 				ec.Add(TargetOp.Location, QCodeErrorId.PIN_CONFLICT_WITH_ANOTHER, $"{ny9TPin}");

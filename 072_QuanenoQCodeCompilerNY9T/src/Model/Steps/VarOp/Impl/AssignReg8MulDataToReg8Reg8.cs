@@ -47,8 +47,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             // Both operand orders are accepted here; CreateInstance then swaps them so SourceOp1
             // is always the register and SourceOp2 the constant.
-            return (op1.NY9TType == NY9TSymbolType.REGISTER8 && op2.NY9TType == NY9TSymbolType.DATA) ||
-                (op1.NY9TType == NY9TSymbolType.DATA && op2.NY9TType == NY9TSymbolType.REGISTER8);
+            return (op1.NY9TType == NY9TSymbolType.REGISTER8 && op2.NY9TType == NY9TSymbolType.NUMBER) ||
+                (op1.NY9TType == NY9TSymbolType.NUMBER && op2.NY9TType == NY9TSymbolType.REGISTER8);
         }
 
         public IOperandCommand CreateInstance(IExpression ex)

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 		{
 			// A RESET usage is the only conflict here. A pin with any other special usage passes
 			// this check.
-			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((IOPinMappings.NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage == NY9TSpecialUsage.RESET);
+			Pin ny9TPin = provider.GetService<IOPinMappings.INY9TIoInfo>().Pins.FirstOrDefault((NY9TPin o) => o.Port == TargetOp.PinValue.Port && o.Feet == TargetOp.PinValue.Feet && o.Usage == NY9TSpecialUsage.RESET);
 			if (ny9TPin != null)
 			{
 				ec.Add(TargetOp.Location, QCodeErrorId.PIN_CONFLICT_WITH_ANOTHER, $"{ny9TPin}");

@@ -42,8 +42,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             // Either operand order is accepted; CreateInstance places the register in SourceOp1
             // and the constant in SourceOp2.
-            return (op1.NY9TType == NY9TSymbolType.REGISTER && op2.NY9TType == NY9TSymbolType.DATA) ||
-                (op1.NY9TType == NY9TSymbolType.DATA && op2.NY9TType == NY9TSymbolType.REGISTER);
+            return (op1.NY9TType == NY9TSymbolType.REGISTER && op2.NY9TType == NY9TSymbolType.NUMBER) ||
+                (op1.NY9TType == NY9TSymbolType.NUMBER && op2.NY9TType == NY9TSymbolType.REGISTER);
         }
 
         public IOperandCommand CreateInstance(IExpression ex)

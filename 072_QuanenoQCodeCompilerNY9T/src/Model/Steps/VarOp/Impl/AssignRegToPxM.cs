@@ -6,6 +6,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using System.Text.RegularExpressions;
 using Quaneno.QCode.Compiler.NY9T.IOPinMappings;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
+using ChipId = Quaneno.Core.MaskRomId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 {
@@ -30,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
         #region IOperandCommand メンバ
 
-        public bool Supports(Model.IExpression expr)
+        public bool Supports(Quaneno.QCode.Compiler.Model.IExpression expr)
         {
             // 式はAssignでない場合は違う
             if (!(expr is AssignExpression)) return false;
@@ -60,8 +61,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
         {
             return new AssignRegToPxM()
             {
-                TargetOp = (ex as AssignExpression).Lhs.As<SingleVariableExpression>().Op.As<NY9TOperand>(),
-                SourceOp = (ex as AssignExpression).Rhs.As<SingleVariableExpression>().Op.As<NY9TOperand>()
+                TargetOp = ((ex as AssignExpression).Lhs as SingleVariableExpression).Op as NY9TOperand,
+                SourceOp = ((ex as AssignExpression).Rhs as SingleVariableExpression).Op as NY9TOperand
             };
         }
 
@@ -123,12 +124,12 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             {
                 // After an unknown port, return at once so the pin and PWM checks never run with
                 // NoPort.
-                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M").AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M"));
                 return;
             }
             else if (option.IsOptionSet(OptionId.QON_MICRONINDIVIDUAL) && !(option.Body as IMicronMaskRom).Pins.Any(o => o.Port == port))
             {
-                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M").AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M"));
             }
 
 
@@ -136,9 +137,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             // On the NY9T series, a port whose pins are all PWM cannot have its whole mode
             // written. The check still runs after a 2093 error, so both errors can be reported
             // together.
-            if (option.ChipSeries == ChipKind.NY9T && port.IsAllPortPWM(pinInfo))
+            if (option.ChipSeries == ChipGroup.NY9TA && port.IsAllPortPWM(pinInfo))
             {
-                ec.Add(location, QCodeErrorId.QCR2E_2077, port.ToString().AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2077, port.ToString());
             }
         }
         internal static void validate(ITextLocation location, IErrorCollect ec, MicronPort port, int bit, IServiceProvider provider)
@@ -147,20 +148,20 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             if (port == NoPort)
             {
-                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M." + bit.ToString()).AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M." + bit.ToString()));
                 return;
             }
             else if (option.IsOptionSet(OptionId.QON_MICRONINDIVIDUAL) && !(option.Body as IMicronMaskRom).Pins.Any(o => o.Port == port && o.Feet == bit))
             {
-                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M." + bit.ToString()).AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2093, (port.ToString() + "M." + bit.ToString()));
             }
 
             var pinInfo = provider.GetService<INY9TIoInfo>();
             // A single PWM pin is rejected here, whereas the whole-port overload rejects only
             // ports whose pins are all PWM.
-            if (option.ChipSeries == ChipKind.NY9T && new NY9TPin(port, bit).IsPWM(pinInfo))
+            if (option.ChipSeries == ChipGroup.NY9TA && new NY9TPin(port, bit).IsPWM(pinInfo))
             {
-                ec.Add(location, QCodeErrorId.QCR2E_2075, (port.ToString() + "M." + bit.ToString()).AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2075, (port.ToString() + "M." + bit.ToString()));
             }
 
             // pa.0 is not supported on this chip
@@ -168,7 +169,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             {
                 // This check is independent of the ones above, so pa.0 on this chip can report
                 // 2093 twice.
-                ec.Add(location, QCodeErrorId.QCR2E_2093, string.Format("{0}M.{1}", port, bit).AsArray());
+                ec.Add(location, QCodeErrorId.QCR2E_2093, string.Format("{0}M.{1}", port, bit));
             }
         }
     }

@@ -1,7 +1,5 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
-using Quaneno.Gui.Wpf.Dialog.NYAction.Model.IxbeZo.Option;
 using Quaneno.Gui.Wpf.Dialog.NYAction.ViewModel.IxbeZo.Option;
-using Quaneno.Gui.Wpf.Dialog.PWMIO.Model;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
 using System.Windows.Controls;
 using System.Windows.Data;

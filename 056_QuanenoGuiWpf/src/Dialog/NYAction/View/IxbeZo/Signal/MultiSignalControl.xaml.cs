@@ -1,6 +1,4 @@
 using Quaneno.Gui.Wpf.Core;
-using Quaneno.Gui.Wpf.Dialog.NYAction.Model;
-using Quaneno.Gui.Wpf.Dialog.NYAction.ViewModel.IxbeZo.Signal;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
 using System.Threading;
 using System.Windows;

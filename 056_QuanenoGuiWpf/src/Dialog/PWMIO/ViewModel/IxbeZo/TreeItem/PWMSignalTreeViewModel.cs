@@ -1,5 +1,4 @@
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File;
-using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.PSEQ;
 using System;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace Quaneno.QCode.Compiler.MIVONOR.CodeGen
+namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 {
     /// <summary>
     /// Writes assembly text to the stream, tabbing the mnemonic, the operands and any trailing
@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Compiler.MIVONOR.CodeGen
                     System.IO.File.Delete(fullpath);
 
 
-                var resObj = Resources.ResourceManager.GetObject(id);
+                var resObj = Properties.Resources.ResourceManager.GetObject(id);
                 if (resObj is byte[])
                 {
                     var fs = new System.IO.FileStream(fullpath, System.IO.FileMode.Create, System.IO.FileAccess.Write);

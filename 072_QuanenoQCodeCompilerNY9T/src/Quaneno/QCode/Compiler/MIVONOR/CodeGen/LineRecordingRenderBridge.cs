@@ -1,8 +1,9 @@
+using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.Core;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-namespace Quaneno.QCode.Compiler.MIVONOR.CodeGen
+namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 {
     /// <summary>
     /// Wraps another bridge and counts the output lines each call writes, so generated lines can be

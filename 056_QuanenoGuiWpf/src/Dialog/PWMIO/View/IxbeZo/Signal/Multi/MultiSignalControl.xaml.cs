@@ -1,6 +1,4 @@
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language;
-using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.PSEQ;
-using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.PTAG;
 using System.Threading;
 using System.Windows.Controls;
 using System.Windows.Data;

@@ -2,7 +2,6 @@ using Quaneno.QCode.Compiler.NY45.Model.Steps;
 using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY45.Builders.StepCreators;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
 {

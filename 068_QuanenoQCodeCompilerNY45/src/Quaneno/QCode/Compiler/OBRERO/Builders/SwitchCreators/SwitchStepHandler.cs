@@ -6,6 +6,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.NY45.Model;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY45.Builders.SwitchCreators
 {

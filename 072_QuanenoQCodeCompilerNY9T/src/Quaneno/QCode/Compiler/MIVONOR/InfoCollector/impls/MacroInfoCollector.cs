@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
+using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 
-namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
+namespace Quaneno.QCode.Compiler.NY9T.InfoCollector.impls
 {
     /// <summary>
     /// Fills in per-step path information for every macro, once for each of the foreground and
@@ -23,7 +24,7 @@ namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
             }
         }
 
-        private void collectStep(Model.Step step, QCodeMacro macro, IServiceProvider provider)
+        private void collectStep(Model.Steps.Step step, QCodeMacro macro, IServiceProvider provider)
         {
             // A macro used in several contexts is collected once per context, and each pass
             // overwrites the paths, so only the last context's paths remain on the step
@@ -57,14 +58,14 @@ namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
         /// Calls the handler before descending, so a step is collected before any steps nested
         /// under it.
         /// </summary>
-        private class MacroWalker : QCode.Model.QCodeModelWalker
+        private class MacroWalker : QCodeModelWalker
         {
-            public Action<Model.Step> Handler;
+            public Action<Model.Steps.Step> Handler;
 
-            public override void VisitStep(QCode.Model.IQCodeStep step)
+            public override void VisitStep(IQCodeStep step)
             {
-                // A step that is not a Model.Step reaches the handler as null.
-                Handler?.Invoke(step as Model.Step);
+                // A step that is not a Model.Steps.Step reaches the handler as null.
+                Handler?.Invoke(step as Model.Steps.Step);
                 base.VisitStep(step);
             }
         }

@@ -1,5 +1,6 @@
+using Quaneno.QCode.Compiler.NY9T.Services;
 
-namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
+namespace Quaneno.QCode.Compiler.NY9T.InfoCollector.impls
 {
     /// <summary>
     /// Runs information collection on every output state of the program.
@@ -17,12 +18,12 @@ namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
         {
             foreach (var sKvp in prog.OutputStates)
             {
-                // A state that is not a MIVONOROutputState is passed on as null.
-                ProcessState(prog, sKvp.Value as Model.States.MIVONOROutputState);
+                // A state that is not a NY9TOutputState is passed on as null.
+                ProcessState(prog, sKvp.Value as Model.States.NY9TOutputState);
             }
         }
 
-        public void ProcessState(Model.QCodeProgram prog, Model.States.MIVONOROutputState state)
+        public void ProcessState(Model.QCodeProgram prog, Model.States.NY9TOutputState state)
         {
             // The service fetched here is not used further in this method.
             var vdxService = prog.Context.ServiceProvider.GetService<IVdxService>();

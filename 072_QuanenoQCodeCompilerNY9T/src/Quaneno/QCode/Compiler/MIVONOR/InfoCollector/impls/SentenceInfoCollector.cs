@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
+using Quaneno.QCode.Compiler.NY9T.Model.Paths;
 
-namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
+namespace Quaneno.QCode.Compiler.NY9T.InfoCollector.impls
 {
     /// <summary>
     /// Like the macro collector, but for sentences, using the provider given at construction
@@ -28,7 +29,7 @@ namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
             }
         }
 
-        private void collectStep(Model.Step step, QCodeSentence sentence)
+        private void collectStep(Model.Steps.Step step, QCodeSentence sentence)
         {
             // The contexts are visited in order, so after a multi-context sentence the step keeps
             // the paths of the last context it is used in.
@@ -61,14 +62,14 @@ namespace Quaneno.QCode.Compiler.MIVONOR.InfoCollector.impls
         /// Unlike the macro walker, it descends first, so nested steps are collected before their
         /// parent.
         /// </summary>
-        private class PlaySVisitor : QCode.Model.QCodeModelWalker
+        private class PlaySVisitor : QCodeModelWalker
         {
-            public Action<Model.Step> Handler;
+            public Action<Model.Steps.Step> Handler;
 
-            public override void VisitStep(QCode.Model.IQCodeStep step)
+            public override void VisitStep(IQCodeStep step)
             {
                 base.VisitStep(step);
-                Handler?.Invoke(step as Model.Step);
+                Handler?.Invoke(step as Model.Steps.Step);
             }
         }
     }
