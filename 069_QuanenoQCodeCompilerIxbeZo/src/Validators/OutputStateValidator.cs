@@ -67,8 +67,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
   {
     public void Validate(IErrorCollect ec, IServiceProvider provider)
     {
-      // These step checks apply only to the NY4pl family; every other family skips them.
-      if (provider.GetService<IOptionService>().Body.Family != Quaneno.Core.ChipFamily.NY4pl)
+      // These step checks apply only to the NY4plus (IxbeZoVirtual) family; every other family skips them.
+      if (provider.GetService<IOptionService>().Body.Family != Quaneno.Core.ChipFamily.IxbeZoVirtual)
         return;
 
       QCodeProgram program = provider.GetService<QCodeProgram>();

@@ -7,7 +7,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders
         /// Each action mark state gets the source location it was declared at, so errors can point
         /// to it.
         /// </summary>
-        protected override QCode.Compiler.Builders.IQCodeMarkState CreateState(ITextLocation location)
+        protected override IQCodeMarkState CreateState(ITextLocation location)
         {
             return new QCode.Compiler.NY6.Model.States.QCodeActionMarkState { Location = location };
         }

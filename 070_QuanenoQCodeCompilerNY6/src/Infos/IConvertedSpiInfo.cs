@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY6.Infos
@@ -18,5 +19,6 @@ namespace Quaneno.QCode.Compiler.NY6.Infos
         Boolean ContainsMIDI { get; set; }
         Boolean ActionSentenceContainsMultipleSteps { get; set; }
         Boolean NotSupportedFormat { get; set; }
+        IEnumerable<UserDefinedSection> UserDefinedSections { get; }
     }
 }

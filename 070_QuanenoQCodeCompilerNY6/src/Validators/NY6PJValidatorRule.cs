@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Syntax;
 using System.Linq;
+using Pin = Quaneno.QCode.Compiler.NY6.IOPinMappings.Pin;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {

@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.States;
 using System.Linq;
+using Pin = Quaneno.QCode.Compiler.NY6.IOPinMappings.Pin;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {

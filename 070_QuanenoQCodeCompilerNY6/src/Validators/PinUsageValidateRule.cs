@@ -8,6 +8,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6;
 using Quaneno.QCode.Compiler.NY6.Services;
 using Quaneno.QCode.Compiler.NY6.IOPinMappings;
+using INode = Quaneno.QCode.Syntax.INode;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {

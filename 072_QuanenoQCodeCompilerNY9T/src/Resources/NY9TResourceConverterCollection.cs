@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Resources
                     .Append(new Quaneno.QCode.Compiler.Resources.Converters.AioConverter());
         }
 
-        public IResourceConvertResult ConvertOrGetResult(Resource src, ResourceConvertConfig config, ConvertContext context)
+        public IResourceConvertResult ConvertOrGetResult(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
         {
             return converterChain.ConvertOrGetResult(src, config, context);
         }

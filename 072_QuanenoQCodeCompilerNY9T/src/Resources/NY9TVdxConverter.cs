@@ -12,6 +12,7 @@ using Quaneno.Action;
 using System.IO;
 using Quaneno.ActionConverter.Action;
 using Quaneno.Signal;
+using Quaneno.ActionConverter;
 
 namespace Quaneno.QCode.Compiler.NY9T.Resources
 {
@@ -31,7 +32,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Resources
         /// Only pairs already accepted by Support should reach here; anything else throws
         /// ArgumentException.
         /// </summary>
-        protected override IResourceConvertResult Convert(Resource src, ResourceConvertConfig config, ConvertContext context)
+        protected override IResourceConvertResult Convert(Quaneno.Resources.Resource src, ResourceConvertConfig config, ConvertContext context)
         {
             if (!(src is SingleVioResource))
             {

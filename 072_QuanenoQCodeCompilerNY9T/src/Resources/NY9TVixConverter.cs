@@ -10,6 +10,8 @@ using Quaneno.Action;
 using Quaneno.ActionConverter.Action;
 using System.IO;
 using Quaneno.Signal;
+using Quaneno.QCode.Compiler.Model;
+using Quaneno.ActionConverter;
 
 namespace Quaneno.QCode.Compiler.NY9T.Resources
 {

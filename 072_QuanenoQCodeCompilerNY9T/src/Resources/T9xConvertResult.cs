@@ -4,6 +4,7 @@ using Quaneno.Resources;
 using Quaneno.QFile;
 using Quaneno.QCode.Compiler.Resources;
 using System.IO;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY9T.Resources
 {

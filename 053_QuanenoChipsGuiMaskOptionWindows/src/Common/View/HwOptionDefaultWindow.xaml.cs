@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Quaneno.Chips.Gui.MaskOptionWindows.Base.Views;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.Common.View

@@ -52,10 +52,10 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.View
             // The handler only fires on changes, so the starting Vdd is applied here once by hand.
             VddChanged(viewModel.VddVoltageVm.Vdd);
 
-            if (maskRom.Id == RomId.NX1E64ADH || maskRom.Id == RomId.NX1E128ADH ||
-                maskRom.Id == RomId.NX1A64A ||
-                maskRom.Id == RomId.NX1E96IC || maskRom.Id == RomId.NX1A128PC || maskRom.Id == RomId.NX1A128KGD ||
-                maskRom.Id == RomId.NX1A64C  )
+            if (maskRom.Id == MaskRomId.NX1E64ADH || maskRom.Id == MaskRomId.NX1E128ADH ||
+                maskRom.Id == MaskRomId.NX1A64A ||
+                maskRom.Id == MaskRomId.NX1E96IC || maskRom.Id == MaskRomId.NX1A128PC || maskRom.Id == MaskRomId.NX1A128KGD ||
+                maskRom.Id == MaskRomId.NX1A64C  )
             {
                 // These chips give the Vdd view both grid columns instead of only the left one.
                 Grid.SetColumnSpan(VddView, 2);
@@ -84,7 +84,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.View
         {
             // These two IDs are treated as 1.8V parts: their 1.8V and 3.3V columns shrink to Auto
             // and the 2.5V column always takes a star share.
-            bool isA128A_18V = maskRom.Id == RomId.NX1E64ADH || maskRom.Id == RomId.NX1E128ADH;
+            bool isA128A_18V = maskRom.Id == MaskRomId.NX1E64ADH || maskRom.Id == MaskRomId.NX1E128ADH;
             bool isSupport25V = (maskRom.Supports(HardwareFunction.EnableDisableSpi0Spi0Vdd25VIoSupport) || isA128A_18V);
             Spi0VddView.ColumnV18.Width = isA128A_18V ? GridLength.Auto : new GridLength(1, GridUnitType.Star);
             Spi0VddView.ColumnV25.Width = isSupport25V ? new GridLength(1, GridUnitType.Star) : GridLength.Auto;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Command;
 using Quaneno.Util;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
@@ -788,7 +787,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
 
                 // The warning is shown once for every IO pin of this family that is not set to
                 // reset, so several such pins give several dialogs.
-                if (_maskRom.Family == MaskRomFamily.NX11TransparentUI &&
+                if (_maskRom.Family == ChipFamily.NX11TransparentUI &&
                     nx1Pin.Type != MicronPinType.Reset)
                 {
                     MessageService.ShowWarning(
@@ -804,7 +803,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
         {
             // The transparent UI family shows a single fixed 1.8 V choice and hides the other four
             // slots, so the clock tables are never read for it.
-            if (maskRom != null && maskRom.Family == MaskRomFamily.NX11TransparentUI)
+            if (maskRom != null && maskRom.Family == ChipFamily.NX11TransparentUI)
             {
                 LvrVoltageVm.VoltageItem0 = "1.8 V";
                 LvrVoltageVm.Item0Foreground = _defaultBrush;
@@ -931,7 +930,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
         /// </summary>
         public void VddChanged()
         {
-            if (_maskRom.Family == MaskRomFamily.NX11TransparentUI)
+            if (_maskRom.Family == ChipFamily.NX11TransparentUI)
             {
                 return;
             }

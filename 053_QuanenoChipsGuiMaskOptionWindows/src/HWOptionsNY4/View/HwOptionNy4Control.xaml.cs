@@ -23,7 +23,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.View
 
             // NY4P chips show the special IR frequency list; every other series shows the standard
             // list, so only one of the two views is visible.
-            if (maskRom.Series == MicronSeries.NY4P)
+            if (maskRom.Series == ChipSeries.NY4P)
             {
                 IrFreqView.Visibility = Visibility.Collapsed;
                 IrFreqSpView.Visibility = Visibility.Visible;

@@ -108,7 +108,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.ViewModel
             _packageTestModeOption = config.PackageTestModeOption;
             Initialize(config);
 
-            NewOptionVisibility = maskRom.Series == MicronSeries.NY4P ? Visibility.Visible : Visibility.Collapsed;
+            NewOptionVisibility = maskRom.Series == ChipSeries.NY4P ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.ViewModel
             }
 
             CreateIoModelGroup(maskRom);
-            if (maskRom.Series == MicronSeries.NY4P)
+            if (maskRom.Series == ChipSeries.NY4P)
             {
                 IrFrequencySpVm.SelectedFrequency = maskRom.IrFreq;
             }
@@ -197,7 +197,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.ViewModel
         {
             // Save writes into _maskRom, not into a body loaded from a file; Load only changes the
             // rows shown.
-            if (_maskRom.Series == MicronSeries.NY4P)
+            if (_maskRom.Series == ChipSeries.NY4P)
             {
                 _maskRom.IrFreq = IrFrequencySpVm.SelectedFrequency;
             }

@@ -1,6 +1,5 @@
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY5.ViewModel;
 using GalaSoft.MvvmLight;
-using Quaneno.Gui.Wpf.Core.Table;
 using System;
 using System.Windows;
 using System.Windows.Media;

@@ -8,7 +8,6 @@ using Quaneno.Chips.Gui.Service;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Core.Table;
 using System.Windows;
 using System.Windows.Controls;
 

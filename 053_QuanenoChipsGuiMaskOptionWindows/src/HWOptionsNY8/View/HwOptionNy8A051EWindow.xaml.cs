@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using System.Windows;
 using Quaneno.Chips.Gui.Microns;
-using Quaneno.Chips.Gui.OperationModel.Units;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
 {

@@ -18,14 +18,14 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View {
             var viewModel = new HwOptionNy8A051JViewModel(maskRom, config, isEngineerMode, isQuanenoEngineerMode);
             DataContext = viewModel;
             OscFrequencyView.HighOscHxt.IsEnabled = false;
-            if (maskRom.Id == NyRomId.NyRomIdNY8A051H)
+            if (maskRom.Id == MaskRomId.NY8A051H)
             {
                 OscFrequencyView.HighOscXt.IsEnabled = false;
                 OscFrequencyView.LowOscLxt.IsEnabled = false;
             }
             // Only NY8A053E shows the input type choice. Moving the built-in capacitor view to
             // column 1 keeps it from overlapping the input type view, which shares column 0.
-            if (maskRom.Id == NyRomId.NyRomIdNY8A053E)
+            if (maskRom.Id == MaskRomId.NY8A053E)
             {
                 InputType.Visibility = Visibility.Visible;
                 Grid.SetColumn(BuildInCap,1);

@@ -5,8 +5,6 @@ using Quaneno.Bin;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Core;
-using Quaneno.Core.DataStructure;
-using Quaneno.Core.Library;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View

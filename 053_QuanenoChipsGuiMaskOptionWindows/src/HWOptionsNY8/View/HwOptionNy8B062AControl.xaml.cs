@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Core;
-using Quaneno.Core.DB;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
 {

@@ -1,4 +1,3 @@
-using Quaneno.Chips.Gui.Controls.MaskOption.Util;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View.UserControls;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Quaneno.Chips.Gui.Controllers;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Core;

@@ -1,6 +1,4 @@
 using System.Windows;
-using Quaneno.Chips.Gui.ColWidthManagers;
-using Quaneno.Chips.Gui.Controllers;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
 using Quaneno.Chips.Gui.Microns;

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using TrimOffset = Quaneno.Core.TrimOffset;
+using InputVoltageLevel = Quaneno.Core.InputVoltageLevel;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {

@@ -1,10 +1,7 @@
 using System.Windows;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsGA1.Convert;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls.MasterSlave;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls.TimBaseRes;
 using Quaneno.Core;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
@@ -148,7 +145,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             // in engineer mode. In every other case the stored value passes through unchanged.
             OscClamperVm.HeaderText = "OSC Clamper";
             OscClamperVm.Option = maskRom.OscClamper;
-            OscClamperVm.ControlVisibility = maskRom.Id == MicronMaskRomId.NY8A051BCD
+            OscClamperVm.ControlVisibility = maskRom.Id == MaskRomId.NY8A051BCD
                                              && IsEngineerMode
                                                  ? Visibility.Visible
                                                  : Visibility.Collapsed;
@@ -162,7 +159,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             IrCurrentVm.IsEnable = false;
             // The noise filter can be edited only when the Id is NY8A051BCD and is locked for any
             // other Id.
-            NoiseFilterVm.IsEnable = _maskRom.Id == MicronMaskRomId.NY8A051BCD ? true : false;
+            NoiseFilterVm.IsEnable = _maskRom.Id == MaskRomId.NY8A051BCD ? true : false;
             StartupTimeVm.LowTimeVisibility = Visibility.Visible;
             ExCkiSyncModeVm.ControlVisibility = Visibility.Visible;
             StartupClockVm.ControlVisibility = Visibility.Visible;

@@ -4,7 +4,6 @@ using System.Windows;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModelConverter;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Core;
 
@@ -125,13 +124,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             TriggerLevelVm.VihVoltageCMOSText = VihVoltageCMOSText;
             TriggerLevelVm.VihVoltageTTLText = VihVoltageTTLText;
 
-            LXtalCurrentEnhanceVm.ControlVisibility = nyMaskRom.Id == MicronMaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
+            LXtalCurrentEnhanceVm.ControlVisibility = nyMaskRom.Id == MaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
             LXtalCurrentEnhanceVm.LXtalCurrentEnhance = nyMaskRom.LXtalCurrentEnhance;
 
-            BuildInCapVm.ControlVisibility = nyMaskRom.Id == MicronMaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
+            BuildInCapVm.ControlVisibility = nyMaskRom.Id == MaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
             BuildInCapVm.BuildInCap = nyMaskRom.ELxtBuildInCap;
 
-            BackupVm.ControlVisibility = nyMaskRom.Id == MicronMaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
+            BackupVm.ControlVisibility = nyMaskRom.Id == MaskRomId.NY8A054D ? Visibility.Collapsed : Visibility.Visible;
             BackupVm.Xtl32SpeedUp = nyMaskRom.Xtl32KSpeedUp;
 
             // One sink current setting covers the whole chip, so every IO row gets the same sink
@@ -159,7 +158,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             PB3InputTypeVm.OptionTwoText = PB3InputTypeOption2;
             PB3InputTypeVm.DefaultOption = OptionSelect.OptionOne;
 
-            OutputCurrentVisibility = nyMaskRom.Id == MicronMaskRomId.NY8A051H ? Visibility.Visible : Visibility.Collapsed;
+            OutputCurrentVisibility = nyMaskRom.Id == MaskRomId.NY8A051H ? Visibility.Visible : Visibility.Collapsed;
 
             LayoutChange();
         }
@@ -251,7 +250,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 
             // On NY8A051H, PB0 to PB2 use the per-pin output current options, so their sink drive
             // column is hidden. This runs last so it overrides the settings made above.
-            if (_maskRom.Id == MicronMaskRomId.NY8A051H && pin.Port == MicronPort.IoPortB)
+            if (_maskRom.Id == MaskRomId.NY8A051H && pin.Port == MicronPort.IoPortB)
             {
                 if (pin.Feet == 0 || pin.Feet == 1 || pin.Feet == 2)
                 {

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View.Control;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 

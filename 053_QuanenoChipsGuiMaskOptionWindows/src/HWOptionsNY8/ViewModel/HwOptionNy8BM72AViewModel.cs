@@ -5,10 +5,8 @@ using System.Windows;
 
 using Quaneno.Core;
 using Quaneno.Globalization;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Service;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Converter;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;

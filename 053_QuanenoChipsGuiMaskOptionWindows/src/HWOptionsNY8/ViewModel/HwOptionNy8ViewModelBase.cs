@@ -6,12 +6,10 @@ using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.Microns;
-using Quaneno.Bin.Core.Extension;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Chips.Gui.Properties;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Gui.Wpf.Core.Extension;
 using System.Windows;
 using TrimOffset = Quaneno.Core.TrimOffset;
 

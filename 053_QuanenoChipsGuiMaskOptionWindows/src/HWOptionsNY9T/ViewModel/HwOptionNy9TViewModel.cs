@@ -13,6 +13,7 @@ using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
 using Quaneno.Util;
+using PwmIoFrameRate = Quaneno.Core.PwmIoFrameRate;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
 {
@@ -798,8 +799,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
         private PwmIoFrameRate GetPwmIoFrameRate(MaskRomId id, HighLowFrameRate frameRate)
         {
             if (id == MaskRomId.CDNP83CX11TH_I_PC_01)
-                return frameRate == HighLowFrameRate.High ? PwmIoFrameRate.FrameRate66KHz : PwmIoFrameRate.FrameRate4KHz;
-            return frameRate == HighLowFrameRate.High ? PwmIoFrameRate.FrameRate4KHz : PwmIoFrameRate.FrameRate128Hz;
+                return frameRate == HighLowFrameRate.High ? PwmIoFrameRate.KHz66 : PwmIoFrameRate.Hz4096;
+            return frameRate == HighLowFrameRate.High ? PwmIoFrameRate.Hz4096 : PwmIoFrameRate.Hz128;
         }
 
         /// <summary>
@@ -810,8 +811,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.ViewModel
         private HighLowFrameRate GetHighLowFrameRate(MaskRomId id, PwmIoFrameRate frameRate)
         {
             if (id == MaskRomId.CDNP83CX11TH_I_PC_01)
-                return frameRate == PwmIoFrameRate.FrameRate66KHz ? HighLowFrameRate.High : HighLowFrameRate.Low;
-            return frameRate == PwmIoFrameRate.FrameRate4KHz ? HighLowFrameRate.High : HighLowFrameRate.Low;
+                return frameRate == PwmIoFrameRate.KHz66 ? HighLowFrameRate.High : HighLowFrameRate.Low;
+            return frameRate == PwmIoFrameRate.Hz4096 ? HighLowFrameRate.High : HighLowFrameRate.Low;
         }
 
         /// <summary>

@@ -192,7 +192,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
 
             // The TX-to-PD.0 switch is shown only for NY9UAK.
             TxToPD0Vm.ControlVisibility =
-                nY9UBMaskRom.Id == MicronMaskRomId.NY9UAK ? Visibility.Visible : Visibility.Collapsed;
+                nY9UBMaskRom.Id == MaskRomId.NY9UAK ? Visibility.Visible : Visibility.Collapsed;
             TxToPD0Vm.DefaultOption = OptionSwitch.Disable;
             TxToPD0Vm.HeaderText = "IR TX to PD.0";
             TxToPD0Vm.IsEnable = true;
@@ -200,13 +200,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
 
             // NY9UAJ and NY9UAK hide the I/O block and show the wake-up column instead. The two
             // visibilities are always opposite.
-            IoVisibility = nY9UBMaskRom.Id == MicronMaskRomId.NY9UAJ
-                           || nY9UBMaskRom.Id == MicronMaskRomId.NY9UAK
+            IoVisibility = nY9UBMaskRom.Id == MaskRomId.NY9UAJ
+                           || nY9UBMaskRom.Id == MaskRomId.NY9UAK
                                ? Visibility.Collapsed
                                : Visibility.Visible;
 
-            WakeupColumnVisibility = nY9UBMaskRom.Id == MicronMaskRomId.NY9UAJ
-                                     || nY9UBMaskRom.Id == MicronMaskRomId.NY9UAK
+            WakeupColumnVisibility = nY9UBMaskRom.Id == MaskRomId.NY9UAJ
+                                     || nY9UBMaskRom.Id == MaskRomId.NY9UAK
                                          ? Visibility.Visible
                                          : Visibility.Collapsed;
         }
@@ -280,8 +280,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
 
                     if (ioModel.WakeupOptionVisibility == Visibility.Visible)
                     {
-                        if (maskRom.Id == MicronMaskRomId.NY9UAJ
-                            || maskRom.Id == MicronMaskRomId.NY9UAK)
+                        if (maskRom.Id == MaskRomId.NY9UAJ
+                            || maskRom.Id == MaskRomId.NY9UAK)
                         {
                             // On NY9UAJ and NY9UAK, T-Scan can be toggled only while wake-up is
                             // enabled on a wake-up-capable pin.
@@ -515,8 +515,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
         /// </summary>
         private void WakeupOptionChanged(string pinName, OptionSwitch isEnable)
         {
-            if (_maskRom.Id != MicronMaskRomId.NY9UAJ
-                && _maskRom.Id != MicronMaskRomId.NY9UAK)
+            if (_maskRom.Id != MaskRomId.NY9UAJ
+                && _maskRom.Id != MaskRomId.NY9UAK)
             {
                 return;
             }
@@ -549,8 +549,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
         private Visibility GetVisibility(IoModel ioModel)
         {
             if (ioModel.PinName.Contains("PD")
-                && _maskRom.Id != MicronMaskRomId.NY9UAJ
-                && _maskRom.Id != MicronMaskRomId.NY9UAK)
+                && _maskRom.Id != MaskRomId.NY9UAJ
+                && _maskRom.Id != MaskRomId.NY9UAK)
             {
                 return Visibility.Hidden;
             }

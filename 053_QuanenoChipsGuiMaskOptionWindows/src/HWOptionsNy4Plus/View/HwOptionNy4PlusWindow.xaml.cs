@@ -4,9 +4,6 @@ using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.ViewModel;
 using Quaneno.Chips.Gui.Microns;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Common.Control;
-using Quaneno.Gui.Wpf.Common.Control.Progress;
-using Quaneno.Gui.Wpf.Core.WpfDatagrid;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.View
 {

@@ -26,7 +26,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy6.View
 
             // Default XAML places resistor and VDD side by side with PWM current below; for
             // Fp5268Disp the order becomes VDD, resistor, PWM across a single row.
-            if (maskRom.Id == MicronMaskRomId.Fp5268Disp)
+            if (maskRom.Id == MaskRomId.Fp5268Disp)
             {
                 Grid.SetColumn(VddView, 0);
                 Grid.SetColumn(PHResistorView, 1);

@@ -24,7 +24,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy6.View
 
             // Same single-row rearrangement as the embeddable control; keep both in step when
             // changing the layout.
-            if (maskRom.Id == MicronMaskRomId.Fp5268Disp)
+            if (maskRom.Id == MaskRomId.Fp5268Disp)
             {
                 Grid.SetColumn(VddView, 0);
                 Grid.SetColumn(PHResistorView, 1);

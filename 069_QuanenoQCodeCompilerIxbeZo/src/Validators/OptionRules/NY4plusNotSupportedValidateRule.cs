@@ -7,7 +7,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.OptionRules
     using Quaneno.QCode.Compiler.Util;
 
     /// <summary>
-    /// NY4P chips lack the hardware options listed below; each one set is reported as not
+    /// NY4plus (IxbeZoVirtual) chips lack the hardware options listed below; each one set is reported as not
     /// supported.
     /// </summary>
     internal class NY4plusNotSupportedValidateRule : IOptionValidateRule
@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.OptionRules
         {
             // This reads option.Body without a null check, so a body is expected to be set
             // whenever this rule runs.
-            if (option.Body.Family != ChipFamily.NY4P) { return; }
+            if (option.Body.Family != ChipFamily.IxbeZoVirtual) { return; }
 
             foreach (var id in excludeList.Where(id => option.IsOptionSet(id)))
             {

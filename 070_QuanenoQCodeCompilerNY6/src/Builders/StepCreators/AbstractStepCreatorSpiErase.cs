@@ -5,6 +5,7 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.Model;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators {
     /// <summary>

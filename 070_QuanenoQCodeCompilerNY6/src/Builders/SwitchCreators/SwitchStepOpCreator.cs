@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.SwitchCreators {
             if (id == null) return false;
             // The operand keeps the identifier's location so later errors point at the source
             // token.
-            step = new StepSwitchOp() {Operand = new Model.Operand(id.Name) { Location = id.Location } };
+            step = new StepSwitchOp() {Operand = new Operand(id.Name) { Location = id.Location } };
             return true;
         }
     }

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.SwitchCreators
             if (expr == null) return false;
             // A port switch is built as the same operand switch as an identifier, keyed by the
             // port name.
-            step = new StepSwitchOp() { Operand = new Model.Operand(expr.Name) { Location = expr.Location } };
+            step = new StepSwitchOp() { Operand = new Operand(expr.Name) { Location = expr.Location } };
             return true;
         }
     }

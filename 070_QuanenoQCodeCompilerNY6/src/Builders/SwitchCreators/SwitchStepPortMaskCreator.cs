@@ -3,6 +3,7 @@ using Quaneno.QCode.Compiler.Builders;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Compiler.NY6.Model.Steps;
 using Quaneno.QCode.Compiler.Model;
+using IExpression = Quaneno.QCode.Syntax.IExpression;
 
 namespace Quaneno.QCode.Compiler.NY6.Builders.SwitchCreators
 {

@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.NY6.Chip.Profiles
             n.SpiSupplyVdd = OptionSwitch.Off;
             // Only LvdSelect.Set1 turns this on; any other value, including an unset one, leaves
             // it off.
-            n.LvdSelectSet1 = LvdSelect.Set1.Equals(prog.Option.GetValue(Option.OptionId.LvdSelect)) ? OptionSwitch.On : OptionSwitch.Off;
+            n.LvdSelectSet1 = LvdSelect.Set1.Equals(prog.Option.GetValue(OptionId.LvdSelect)) ? OptionSwitch.On : OptionSwitch.Off;
             // Power-ok is on when any path enables LVD or any LVD config entry is set.
             var powerOk = IsLvdEnable(prog.Paths.Select(kvp => kvp.Value)) || prog.Config.IsAnySet(Model.ConfigId.LVD);
             n.PowerOk = powerOk ? OptionSwitch.On : OptionSwitch.Off;

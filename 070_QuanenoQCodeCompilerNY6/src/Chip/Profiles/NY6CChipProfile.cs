@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.NY6.Chip.Profiles
             n.PullHightResistor = prog.IOPinMapping.PullHighResistor;
             // The switch is inverted: choosing SpiPbVdd.Vdd gives Off, and any other value,
             // including an unset one, gives On.
-            n.SpiSupplyVdd = (SpiPbVdd.Vdd.Equals(prog.Option.GetValue(Option.OptionId.SspbDrivePower))) ? OptionSwitch.Off : OptionSwitch.On;
+            n.SpiSupplyVdd = (SpiPbVdd.Vdd.Equals(prog.Option.GetValue(OptionId.SspbDrivePower))) ? OptionSwitch.Off : OptionSwitch.On;
             // Power-ok is on when any path enables LVD or any LVD config entry is set.
             var powerOk = IsLvdEnable(prog.Paths.Select(kvp => kvp.Value)) || prog.Config.IsAnySet(Model.ConfigId.LVD);
             n.PowerOk = powerOk ? OptionSwitch.On : OptionSwitch.Off;

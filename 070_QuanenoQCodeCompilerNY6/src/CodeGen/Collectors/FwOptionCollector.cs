@@ -11,7 +11,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
     /// <summary>
     /// Supplies firmware option definitions derived from the program configuration.
     /// </summary>
-    internal class FwOptionCollector : INyasmDefinitionProvider
+    internal class FwOptionCollector : INyasmDefinitionProvider, INyasmContentProvider
     {
         public IEnumerable<INyasmDefinition> Definitions {  get { return _defs; } }
 

@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
     /// <summary>
     /// Emits the IR receive table indexed by path id and one labelled routine per path.
     /// </summary>
-    internal class IrReceiveCollector : INyasmTableProvider, INyasmRoutineProvider
+    internal class IrReceiveCollector : INyasmTableProvider, INyasmRoutineProvider, INyasmContentProvider
     {
         public void Collect(IServiceProvider provider)
         {

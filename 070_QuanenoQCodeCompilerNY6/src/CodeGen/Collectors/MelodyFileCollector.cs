@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
     /// Emits the melody database include header and the data file, and records its ROM ranges.
     /// </summary>
     internal class MelodyFileCollector : INyasmExtraHeaderProvider, 
-                                         INyasmFileProvider
+                                         INyasmFileProvider, INyasmContentProvider
     {
         public void Collect(IServiceProvider provider)
         {

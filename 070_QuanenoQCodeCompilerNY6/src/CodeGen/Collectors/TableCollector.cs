@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.Model;
 
 namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
 {
-    internal class TableCollector : INyasmTableProvider
+    internal class TableCollector : INyasmTableProvider, INyasmContentProvider
     {
         public IEnumerable<INyasmCodeCollection> Tables
         {

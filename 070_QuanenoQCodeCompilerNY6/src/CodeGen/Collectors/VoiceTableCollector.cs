@@ -7,7 +7,7 @@ using Quaneno.QCode.Compiler.Util;
 
 namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
 {
-    internal class VoiceTableCollector : INyasmTableProvider
+    internal class VoiceTableCollector : INyasmTableProvider, INyasmContentProvider
     {
         public IEnumerable<INyasmCodeCollection> Tables
         {

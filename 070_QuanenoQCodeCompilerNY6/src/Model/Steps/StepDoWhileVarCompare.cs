@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.CodeGen;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

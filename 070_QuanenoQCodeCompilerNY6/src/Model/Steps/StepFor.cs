@@ -7,6 +7,7 @@ using Quaneno.QCode.Syntax;
 using Quaneno.Core;
 using System.Linq;
 using System.Collections.Generic;
+using Quaneno.QCode.Compiler.NY6.Model.Steps.Conditional;
 
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {

@@ -10,14 +10,6 @@ using System.Linq;
 namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 {
     /// <summary>
-    /// Common view of a switch step's ordered list of target paths.
-    /// </summary>
-    internal interface IStepSwitch
-    {
-        IList<StepSwitchPath> Paths { get; }
-    }
-
-    /// <summary>
     /// Base for switch steps: checks that targets exist and fit within the path limit, and counts
     /// references to them; subclasses supply codegen.
     /// </summary>

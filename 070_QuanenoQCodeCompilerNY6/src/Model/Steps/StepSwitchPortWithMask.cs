@@ -143,7 +143,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             int id = StepIdCounter.GetId();
             var ret = new NyasmCodeCollection();
-            ret.AddCode(new NyasmLabel(id.SWITCH_TABLE_LABEL()));
+            ret.AddCode(new NyasmLabel(RenderFormat.SWITCH_TABLE_LABEL(id)));
 
             // Entries follow the order of Paths, so a path's list position is the value that
             // selects it.
@@ -162,7 +162,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             exprs.Add(Mask.AsExpression());
 
             exprs.Add(this.Paths.Count.AsExpression());
-            exprs.Add(id.SWITCH_TABLE_LABEL().AsExpression());
+            exprs.Add(RenderFormat.SWITCH_TABLE_LABEL(id).AsExpression());
 
             return new NyasmCommand("M_QCI_SwitchByPx", exprs);
         }

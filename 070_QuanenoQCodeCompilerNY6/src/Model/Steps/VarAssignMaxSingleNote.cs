@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
     /// </summary>
     class VarAssignMaxSingleNote : StepSystemFunction
     {
-        public Model.Operand Op { get; set; }
+        public Operand Op { get; set; }
 
         public override void collectInformation(IServiceProvider provider)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Views;
 using Quaneno.Core;
 using GalaSoft.MvvmLight;
 
