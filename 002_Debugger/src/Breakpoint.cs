@@ -2,6 +2,7 @@ using System;
 using Miviria.ValneBex.Device;
 using Debugger.DebugInfomation;
 using Quaneno.USBClassLibrary;
+using DeviceService = Miviria.ValneBex.Device.DeviceService;
 namespace Debugger
 {
 	/// <summary>

@@ -61,9 +61,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA
                 {
                     parsingResult = parser.Parse(inputStream, context);
                 }
-                // Later messages from the program check are appended to this same list, so parser
+                // Later messages from the program check are appended after these, so parser
                 // messages come first.
-                result.Msgs = parsingResult.Msgs;
+                result.Msgs.AddRange(parsingResult.Msgs);
                 result.ClientName = parsingResult.Context.CurrentProgram.Client;
 
                 // RAM contexts are injected before the parse result is checked, so callers can
@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
                 {
                     NY7RamInformation.AddContext(pair.Key, pair.Value);
                 }
-                result.Inject(typeof(Quaneno.QCode.Compiler.VALRATRA.IRamContextBuildingResult), NY7RamInformation);
+                result.Inject(typeof(Quaneno.QCode.Compiler.IRamContextBuildingResult), NY7RamInformation);
 
                 // Any nonzero parse result stops the build here; the pre-codegen step and
                 // rendering never run on a failed parse.

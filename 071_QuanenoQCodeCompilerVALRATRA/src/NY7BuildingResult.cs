@@ -17,7 +17,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA
         public NY7BuildingResult()  
         {
         }
-        public NY7BuildingResult(ParsingResult result) : base(result)  { }
+        /// <summary>
+        /// Takes the result code and the messages of the parse.
+        /// </summary>
+        public NY7BuildingResult(ParsingResult result)
+        {
+            Result = result.Result;
+            Msgs.AddRange(result.Msgs);
+        }
         public IMidiConvertFullResult MidiMxFileResult { get; internal set; }
         /// <summary>
         /// Fixed summary text with a trailing newline, not built from the stored result.

@@ -667,7 +667,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
       var result = asmBuilder.Build(filename, env);
 
       // The kernel is extracted only after a successful build that produced resources.
-      if (result && env.GenerateResources)
+      if (result.Result == CompileResultCode.Success && env.GenerateResources)
         this.extractKernel(filename, env.ServiceProvider);
 
       return result;

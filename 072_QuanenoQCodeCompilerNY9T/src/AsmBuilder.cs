@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                 var pr = new Parser() { ProgressHandler = new RangeProgressHandler(this.ProgressHandler, 00, 0 + 70) }.Parse(filename, env);
 
                 // Parser messages are kept even on failure so the caller can report them.
-                r.Msgs = pr.Msgs;
+                r.Msgs.AddRange(pr.Msgs);
                 // QCode에 문제가 있을 경우, 파싱 종료
                 if (pr.Result != CompileResultCode.Result)
                 {

@@ -184,7 +184,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (!File.Exists(section.Path))
                 {
-                    MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0020, section.Label, Path.GetFileName(section.Path));
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E002D, section.Label, Path.GetFileName(section.Path));
                     var invoker = Settings.VoiceFileDialog;
                     invoker.Multiselect = false;
                     invoker.FileName = Path.GetFileName(section.Path);
@@ -255,14 +255,14 @@ namespace Quaneno.SpiEncoder
                     {
                         // IndexOf returns the first match, so when two labels are the same, the
                         // separator before the later one is chosen by the earlier one's position.
-                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(Collection.ErrorCode.SND0036) : MessageFactory.GetMaessage(Collection.ErrorCode.SND0035);
+                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(ErrorCode.SND0036) : MessageFactory.GetMaessage(ErrorCode.SND0035);
                     }
                     message += label;
                 }
 
                 if (!string.IsNullOrEmpty(message))
                 {
-                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(Collection.ErrorCode.SND0013, message)));
+                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(ErrorCode.W0000, message)));
                 }
             }
             return Tuple.Create(command != null, fileChange, command);
@@ -290,7 +290,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (!File.Exists(toneFile.Value))
                 {
-                    MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0033, Path.GetFileName(toneFile.Value));
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E0002, Path.GetFileName(toneFile.Value));
                     var invoker = Settings.QMidiDatabaseFileDialog;
                     invoker.FileName = Path.GetFileName(toneFile.Value);
 
@@ -360,7 +360,7 @@ namespace Quaneno.SpiEncoder
                         this.MidiSection = new Normal_MidiSection_Action(this.ViewModel);
                         this.MidiSection.BackupUndoSections();
                         fileChange = true;
-                        MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.MID0025);
+                        MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.W0009);
                     }
                 }
             }
@@ -398,7 +398,7 @@ namespace Quaneno.SpiEncoder
                     {
                         if (!File.Exists(section.Path))
                         {
-                            MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0020, section.Label, Path.GetFileName(section.Path));
+                            MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E002D, section.Label, Path.GetFileName(section.Path));
                             var invoker = Settings.ActionFileDialog;
                             invoker.Multiselect = false;
                             invoker.FileName = Path.GetFileName(section.Path);
@@ -460,14 +460,14 @@ namespace Quaneno.SpiEncoder
                 {
                     if (!string.IsNullOrEmpty(message))
                     {
-                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(Collection.ErrorCode.SND0036) : MessageFactory.GetMaessage(Collection.ErrorCode.SND0035);
+                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(ErrorCode.SND0036) : MessageFactory.GetMaessage(ErrorCode.SND0035);
                     }
                     message += label;
                 }
 
                 if (!string.IsNullOrEmpty(message))
                 {
-                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(Collection.ErrorCode.SND0013, message)));
+                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(ErrorCode.W0000, message)));
                 }
             }
 
@@ -494,7 +494,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (!File.Exists(section.Path.Value))
                 {
-                    MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0020, section.Label, Path.GetFileName(section.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E002D, section.Label, Path.GetFileName(section.Path.Value));
                     var invoker = Settings.LEDStripFileDialog;
                     invoker.Multiselect = false;
                     invoker.FileName = Path.GetFileName(section.Path.Value);
@@ -536,14 +536,14 @@ namespace Quaneno.SpiEncoder
                 {
                     if (!string.IsNullOrEmpty(message))
                     {
-                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(Collection.ErrorCode.SND0036) : MessageFactory.GetMaessage(Collection.ErrorCode.SND0035);
+                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(ErrorCode.SND0036) : MessageFactory.GetMaessage(ErrorCode.SND0035);
                     }
                     message += label;
                 }
 
                 if (!string.IsNullOrEmpty(message))
                 {
-                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(Collection.ErrorCode.SND0013, message)));
+                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(ErrorCode.W0000, message)));
                 }
             }
             // The first value is true when any snapshot was taken, and the snapshot becomes the
@@ -571,7 +571,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (!File.Exists(section.Path.Value))
                 {
-                    MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0020, section.Label, Path.GetFileName(section.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E002D, section.Label, Path.GetFileName(section.Path.Value));
                     var invoker = Settings.CyberonVoiceRecognitionFileDialog;
                     invoker.Multiselect = false;
                     invoker.FileName = Path.GetFileName(section.Path.Value);
@@ -609,14 +609,14 @@ namespace Quaneno.SpiEncoder
                 {
                     if (!string.IsNullOrEmpty(message))
                     {
-                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(Collection.ErrorCode.SND0036) : MessageFactory.GetMaessage(Collection.ErrorCode.SND0035);
+                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(ErrorCode.SND0036) : MessageFactory.GetMaessage(ErrorCode.SND0035);
                     }
                     message += label;
                 }
 
                 if (!string.IsNullOrEmpty(message))
                 {
-                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(Collection.ErrorCode.SND0013, message)));
+                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(ErrorCode.W0000, message)));
                 }
             }
             return Tuple.Create(undoSections != null, fileChange, undoSections);
@@ -642,7 +642,7 @@ namespace Quaneno.SpiEncoder
             {
                 if (!File.Exists(section.Path.Value))
                 {
-                    MessageBoxFactory.MessageBoxShow(this.Window, Collection.ErrorCode.SND0020, section.Label, Path.GetFileName(section.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E002D, section.Label, Path.GetFileName(section.Path.Value));
                     var invoker = Settings.UserDefinedFileDialog;
                     invoker.Multiselect = false;
                     invoker.FileName = Path.GetFileName(section.Path.Value);
@@ -680,14 +680,14 @@ namespace Quaneno.SpiEncoder
                 {
                     if (!string.IsNullOrEmpty(message))
                     {
-                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(Collection.ErrorCode.SND0036) : MessageFactory.GetMaessage(Collection.ErrorCode.SND0035);
+                        message += labels.IndexOf(label) == (labels.Count - 1) ? MessageFactory.GetMaessage(ErrorCode.SND0036) : MessageFactory.GetMaessage(ErrorCode.SND0035);
                     }
                     message += label;
                 }
 
                 if (!string.IsNullOrEmpty(message))
                 {
-                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(Collection.ErrorCode.SND0013, message)));
+                    MessageBoxFactory.WarningMessageBoxShow(this.Window, MessageFactory.StringHeadToUpper(MessageFactory.GetMaessage(ErrorCode.W0000, message)));
                 }
             }
             return Tuple.Create(undoSections != null, fileChange, undoSections);

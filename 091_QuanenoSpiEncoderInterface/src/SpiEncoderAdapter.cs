@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using Quaneno.Tools;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Builder.Core;
-using Quaneno.QCode.Builder.Encoder;
 using System.Threading;
-using Quaneno.QCode.Compiler.Build;
 using Quaneno.QCode.Compiler;
 using Quaneno.Core;
 using Quaneno.SpiEncoder.Domain;
-using Quaneno.QCode.Compiler.Core;
 
 namespace Quaneno.SpiEncoderInterface
 {

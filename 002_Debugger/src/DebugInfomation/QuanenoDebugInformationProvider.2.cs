@@ -11,6 +11,11 @@ namespace Debugger.DebugInfomation
 
 		private readonly IListingFileParser _listingFileParser;
 
+		public override bool ParseDebugInformation(string elfFileName)
+		{
+			throw new System.NotSupportedException();
+		}
+
 		public override bool ParseDebugInformation(string listingFileName, string debugInfoFileName)
 		{
 			// A successful parse is kept, so later calls return true without reading the files

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Quaneno.ElfFormat;
 using Quaneno.ElfFormat.DwarfFormat;
-using Quaneno.ElfFormat.Enums;
 using Quaneno.ElfFormat.Sections;
 
 namespace Debugger.DebugInfomation
@@ -81,7 +80,7 @@ namespace Debugger.DebugInfomation
             {
                 // Only untyped symbols whose names contain ':' are reported. The part after the
                 // last ':' becomes the name, e.g. "a:b:FOO" becomes "FOO".
-                if (entry.Type == SymbolType.SymT_NOTYPE)
+                if (entry.Type == ElfSymbolType.STT_NOTYPE)
                 {
                     string symbolName = _stringTable[entry.Name];
                     int splitIndex = symbolName.LastIndexOf(":", StringComparison.OrdinalIgnoreCase) + 1;

@@ -92,7 +92,7 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin {
             if (IcBody != null) {
                 // A body that is found but has an unknown family or series, or Id -1, is rejected
                 // the same way as a missing one.
-                if (IcBody.Family == ChipFamily.Unknown || IcBody.NewSeries == ChipSeries.Unknown || IcBody.Id == -1) {
+                if (IcBody.Family == ChipFamily.Unknown || IcBody.NewSeries == ChipSeries.Unknown || (int)IcBody.Id == -1) {
                     ShowGetBodyInfoFailMsg();
                     return false;
                 }

@@ -12,6 +12,7 @@ using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Tools.Nyasm;
 using Quaneno.QFile;
+using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 
 namespace Miviria.ValneBex.BuildWorker.DaldeLin
 {
@@ -145,7 +146,7 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
 
             // Body id 0x8002 is excluded from the My97 .info file. This condition is checked again
             // before ExternChunkFile is set, so the two checks must stay the same.
-            if(IcBody.Family == IcFamily.My97 && IcBody.Id != 0x8002)
+            if(IcBody.Family == ChipFamily.NY8A && IcBody.Id != MaskRomId.NY8A056A)
             {
                 infoFileName = Path.ChangeExtension(_entryPath, ".info");
                 string trimSetting;
@@ -158,7 +159,7 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
                 // Description text.
                 var trimOffset =  string.IsNullOrEmpty(trimSetting) ? TrimOffset.Offset00 : (TrimOffset)(trimSetting.GetValueFromDescription(typeof(TrimOffset)));
                 var info = new QuanenoRiffQWriterInfo { TrimOffset = trimOffset };
-                BinFileManager.Write(infoFileName, new List<ExternalRiffFormatSerializable> { info });
+                BinFileManager.Write(infoFileName, new List<IExternalRiffSerializable> { info });
             }
             string temp;
             if (!CurrentBuildJob.Properties.TryGetValue("ProgramChecksum", out temp))
@@ -189,12 +190,12 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
 
             parameter.ProgressChange += OnNyAsmProgressChange;
             parameter.ErrorOrWarning += OnNyAsmErrorOrWarning;
-            if ((IcBody.Family == IcFamily.My97) && (IcBody.Id != 0x8002) && !string.IsNullOrEmpty(infoFileName))
+            if ((IcBody.Family == ChipFamily.NY8A) && (IcBody.Id != MaskRomId.NY8A056A) && !string.IsNullOrEmpty(infoFileName))
             {
                 parameter.ExternChunkFile = infoFileName;
             }
 
-            if(IcBody.Family == IcFamily.Ny91)
+            if(IcBody.Family == ChipFamily.NY9TA)
             {
                 string filePath;
                 if (!CurrentBuildJob.Properties.TryGetValue("TouchKeyFile", out filePath))

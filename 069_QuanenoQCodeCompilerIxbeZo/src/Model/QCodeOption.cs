@@ -6,6 +6,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
   using Quaneno.QCode.Compiler.Model;
   using Quaneno.QCode.Compiler.Util;
   using Quaneno.QCode.Syntax;
+  using Quaneno.QCode.Compiler.IxbeZo.Chip;
   using System;
   using System.Collections.Generic;
   using System.ComponentModel;
@@ -293,7 +294,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
         if(this.IsOptionSet(OptionId.Body)) {
           // Casts the default with no null check, so a body without a handler for this option
           // throws.
-          return (PwmCurrent)this.getDefaultValue(OptionId.Pwm6Current, this.Body);
+          return (PwmCurrent)getDefaultValue(OptionId.Pwm6Current, this.Body);
         }
 
         return PwmCurrent.Undefined;

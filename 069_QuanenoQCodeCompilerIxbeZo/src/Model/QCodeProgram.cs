@@ -1,3 +1,4 @@
+using Quaneno.QCode.Compiler.IxbeZo.Chip;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -321,7 +321,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
             }
             // If the pin is not a direct output, the later signal and label checks are skipped,
             // because they would only add follow-on errors.
-            if ((p as Pin).Usage != IxbeZoSpecialUsage.DIRECT_OUTPUT) {
+            if ((p as IOPinMappings.Pin).Usage != IxbeZoSpecialUsage.DIRECT_OUTPUT) {
                 ec.Add(Location, QCodeErrorId.DirectOutputPinIsRequired, Pin.ToString());
                 return;
             }

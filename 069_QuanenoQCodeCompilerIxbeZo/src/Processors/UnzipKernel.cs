@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
 
             var io = provider.GetService<IFileIoService>();
             string directory = io.BuildingDirectory;
-            byte[] zipBytes = Resources.ResourceManager.GetObject("IxbeZo") as byte[];
+            byte[] zipBytes = Properties.Resources.ResourceManager.GetObject("IxbeZo") as byte[];
             ZipFileUtils.ExtractZip(zipBytes, directory);
             var options = provider.GetService<IOptionService>();
             handleProject(directory, io, options);

@@ -4,7 +4,6 @@ using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.Paths;
 using Quaneno.QCode.Syntax;
 using System.Linq;
-using Pin = Quaneno.QCode.Compiler.NY6.IOPinMappings.Pin;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {
@@ -26,7 +25,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
         {
             // Any direct output among the selected port P0 pins raises one warning with no source
             // location.
-            if (provider.GetService<INY6IoInfo>().Pins.Where((Pin o) => o.Port == MicronPort.P0 && (o.Feet >= 0 || o.Feet <= 3)).Any((Pin o) => PinUtil.IsDirectOutput(o)))
+            if (provider.GetService<INY6IoInfo>().Pins.Where((IOPinMappings.Pin o) => o.Port == MicronPort.P0 && (o.Feet >= 0 || o.Feet <= 3)).Any((IOPinMappings.Pin o) => PinUtil.IsDirectOutput(o)))
             {
                 ec.Add((ITextLocation)Location.NO_LOCATION, QCodeWarningId.Pa0_1_PwonDelay, new object[0]);
             }

@@ -3,7 +3,6 @@ using Quaneno.QCode.Compiler.NY6.IOPinMappings;
 using Quaneno.QCode.Compiler.NY6.Model;
 using Quaneno.QCode.Compiler.NY6.Model.States;
 using System.Linq;
-using Pin = Quaneno.QCode.Compiler.NY6.IOPinMappings.Pin;
 
 namespace Quaneno.QCode.Compiler.NY6.Validators
 {
@@ -31,9 +30,9 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
             }
             // A state may set at most as many paths as there are direct output pins; for example 5
             // paths with 4 such pins is an error.
-            if (state.Paths.Count > prog.IOPinMapping.Pins.Where((Pin o) => PinUtil.IsDirectOutput(o)).Count<Pin>())
+            if (state.Paths.Count > prog.IOPinMapping.Pins.Where((IOPinMappings.Pin o) => PinUtil.IsDirectOutput(o)).Count<Pin>())
             {
-                int directOutputCount = prog.IOPinMapping.Pins.Where((Pin o) => PinUtil.IsDirectOutput(o)).Count<Pin>();
+                int directOutputCount = prog.IOPinMapping.Pins.Where((IOPinMappings.Pin o) => PinUtil.IsDirectOutput(o)).Count<Pin>();
                 ec.Add(state.Location, QCodeErrorId.StateUseTooMuchPins, new object[]
                 {
                     state.Name,

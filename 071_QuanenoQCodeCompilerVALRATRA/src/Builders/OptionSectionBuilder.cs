@@ -43,11 +43,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
                     if (item is Operator) continue;
                     sb.Append("," + item);
                 }
-                prog.Option.SetValue(tokens.First().Location.Merge(tokens.Last().Location), stmt.Location, stmt.Identifier.OriginalText, sb.ToString().Substring(1), prog, VALRATRA.QCodeSectionId.Option);
+                prog.Option.SetValue(tokens.First().Location.Merge(tokens.Last().Location), stmt.Location, stmt.Identifier.OriginalText, sb.ToString().Substring(1), prog, SectionId.Option);
             }
             else
             {
-                prog.Option.SetValue(tokens.First().Location, stmt.Location, stmt.Identifier.OriginalText, tokens.First().OriginalText, prog, VALRATRA.QCodeSectionId.Option);
+                prog.Option.SetValue(tokens.First().Location, stmt.Location, stmt.Identifier.OriginalText, tokens.First().OriginalText, prog, SectionId.Option);
             }
         }
     }

@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
                             string text = t.Name;
                             // NULL gives an empty up path, while other reserved words keep their
                             // name.
-                            if (t.Id == ReservedWordIds.NULL)
+                            if (t.Id == ReservedWordId.NULL)
                             {
                                 text = "";
                             }
@@ -119,11 +119,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
                     if (item is Operator) continue;
                     sb.Append("," + item);
                 }
-                prog.Option.SetValue(tokens.First().Location.Merge(tokens.Last().Location), stmt.Location, stmt.Identifier.OriginalText, sb.ToString().Substring(1), prog, VALRATRA.QCodeSectionId.Qfid);
+                prog.Option.SetValue(tokens.First().Location.Merge(tokens.Last().Location), stmt.Location, stmt.Identifier.OriginalText, sb.ToString().Substring(1), prog, SectionId.Qfid);
             }
             else
             {
-                prog.Option.SetValue(tokens.First().Location, stmt.Location, stmt.Identifier.OriginalText, tokens.First().OriginalText, prog, VALRATRA.QCodeSectionId.Qfid);
+                prog.Option.SetValue(tokens.First().Location, stmt.Location, stmt.Identifier.OriginalText, tokens.First().OriginalText, prog, SectionId.Qfid);
             }
         }
 

@@ -817,7 +817,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 if (!Body.Supports(HardwareFunction.PushPull))
                 {
                     bool containPushpull = false;
-                    foreach (Pin pin in prog.IOPinMapping.DirectInputPins)
+                    foreach (var pin in prog.IOPinMapping.DirectInputPins)
                     {
                         if (pin != null && pin.IsBidirect && pin.InputMode == PinInputMode.PushPull)
                         {

@@ -26,11 +26,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators {
 
 		void ValidateMd2(IErrorCollect ec, QCodeProgram prog, QCodeMd2File mdb) {
 			// An .md2 file is allowed only on the five chip series listed here.
-			if (prog.Option.ChipSeries != Quaneno.Core.ChipSeries.NQ0010 &&
-			    prog.Option.ChipSeries != Quaneno.Core.ChipSeries.NQ0020 &&
-			    prog.Option.ChipSeries != Quaneno.Core.ChipSeries.NQ0030 &&
-			    prog.Option.ChipSeries != Quaneno.Core.ChipSeries.NQ0501 &&
-			    prog.Option.ChipSeries != Quaneno.Core.ChipSeries.NQ0701) {
+			if (prog.Body.Series != Quaneno.Core.ChipSeries.NQ0010 &&
+			    prog.Body.Series != Quaneno.Core.ChipSeries.NQ0020 &&
+			    prog.Body.Series != Quaneno.Core.ChipSeries.NQ0030 &&
+			    prog.Body.Series != Quaneno.Core.ChipSeries.NQ0501 &&
+			    prog.Body.Series != Quaneno.Core.ChipSeries.NQ0701) {
 				ec.Add(mdb.Location, QCodeErrorId.Err227, Path.GetFileName(mdb.FileName));
 			}
 

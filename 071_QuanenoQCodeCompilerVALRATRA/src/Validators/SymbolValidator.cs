@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
                     break;
                 }
             }
-            if (sym.Check_IS_REGISTER())
+            if (sym.Check_IS_REGISTER)
             {
                 ec.Add(sym.Location, QCodeErrorId.RCC_SYMBOL_NAME_CONFLICT, sym.Name);
             }

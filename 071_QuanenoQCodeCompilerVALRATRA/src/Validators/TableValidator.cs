@@ -1,6 +1,7 @@
 using System;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.Model;
+using System.Collections.Generic;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 {
@@ -33,7 +34,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             for (int i = 0; i < table.Data.Count; i++)
             {
                 var row = table.Data[i];
-                for (int j = 0; j < row.Count; j++)
+                for (int j = 0; j < row.Length; j++)
                 {
                     var item = row[j];
                     if (item.Type != SymbolType.Number)
@@ -53,22 +54,23 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             for (int i = 0; i < table.Data.Count; i++)
             {
                 var row = table.Data[i];
-                if (row.Count > maxCol)
+                if (row.Length > maxCol)
                 {
-                    maxCol = row.Count;
+                    maxCol = row.Length;
                 }
             }
             // Short rows are padded with zeros to the widest row. For example, rows of 3, 5 and 4
             // items all end up with 5 items, and Col is 5.
-            table.Col = maxCol;
             for (int i = 0; i < table.Data.Count; i++)
             {
-                if (table.Data[i].Count != maxCol)
+                if (table.Data[i].Length != maxCol)
                 {
-                    for (int j = table.Data[i].Count; j < maxCol; j++)
+                    var padded = new List<Operand>(table.Data[i]);
+                    for (int j = table.Data[i].Length; j < maxCol; j++)
                     {
-                        table.Data[i].Add(new Operand(0));
+                        padded.Add(new Operand(0));
                     }
+                    table.Data[i] = padded.ToArray();
                 }
             }
             //检查数据上限

@@ -34,6 +34,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders {
             _handler.SetNext(new CompositeStepHandler(_handler));
             _handler.SetNext(new WhileStepHandler(this));
             _handler.SetNext(new DoWhileStepHandler(this));
+            _handler.SetNext(new ForStepHandler(this));
             _handler.SetNext(new SyntaxErrorHandler());
         }
 

@@ -651,7 +651,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             }
             else
             {
-                foreach (var unit in prog.Option.Body.Pins)
+                foreach (var unit in ((IMicronMaskRom)prog.Option.Body).Pins)
                 {
                     if (unit.Supports(MicronPinFunction.PA))
                     {

@@ -17,6 +17,7 @@ using Quaneno.QCode.Compiler.Preprocessor;
 using Quaneno.QCode.Syntax;
 using Quaneno.Signal;
 using MicronBodyType = Quaneno.Core.MaskRomId;
+using Quaneno.QCode.Compiler.NY9T.Parse.Register;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model
 {

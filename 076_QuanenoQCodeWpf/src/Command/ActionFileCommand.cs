@@ -1,7 +1,6 @@
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Refactor;
-using Quaneno.QCode.Tokenizer;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View;
 using Quaneno.QCode.Wpf.ViewModel;

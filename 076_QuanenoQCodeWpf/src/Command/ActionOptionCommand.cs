@@ -1,15 +1,11 @@
 using Quaneno.CodeDom.QCode;
-using Quaneno.QCode.Core.Project.License;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Refactor.QAction;
 using Quaneno.QCode.Refactor;
-using Quaneno.QCode.Wpf.Dialog.License;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Gobal;
 using Quaneno.QCode.Wpf.ViewModel.ActionOption.IxbeZo;
-using Quaneno.QCode.Wpf.View.ActionOption.IxbeZo;
+using Quaneno.QCode.Wpf.View.ActionOption;
+using Quaneno.QCode.Wpf.View.PWMIO.IxbeZo;
 using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo;
 using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo.Signal;
 using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo.File;

@@ -1,9 +1,7 @@
 using Quaneno.QCode.Wpf.ViewModel.Option.AudioFilter;
 using Quaneno.QCode.Wpf.View.Option.AudioFilter;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.Gobal;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.QCode.Wpf.Editor;
 
 namespace Quaneno.QCode.Wpf.Command

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.NY8A.Enums;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Option.ClientName;
 using Quaneno.QCode.Wpf.ViewModel.Option.ClientName;

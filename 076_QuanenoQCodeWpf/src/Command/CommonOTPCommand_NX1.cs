@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.View.COC;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Wpf.Command.ActionOption;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.QCode.Wpf.Editor;
 
 namespace Quaneno.QCode.Wpf.Command

@@ -1,6 +1,5 @@
 using Quaneno.QCode.Wpf.ViewModel.ActionOption;
 using Quaneno.QCode.Wpf.View.ActionOption;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.QCode.Wpf.Command.ActionOption;
 
 

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY8A.Enums;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.Command.I2C.Codegen;
 using Quaneno.QCode.Wpf.Editor;

@@ -3,7 +3,6 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Properties;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

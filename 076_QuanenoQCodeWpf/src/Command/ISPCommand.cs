@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.View.Option.ISP;
 using Quaneno.QCode.Core.Token;
 using Quaneno.Util;
 using Quaneno.QCode.Core.Project;
-using Quaneno.QCode.Core.WeakEventManager;
 using System.Collections.Generic;
 using Quaneno.QCode.Wpf.Editor;
 

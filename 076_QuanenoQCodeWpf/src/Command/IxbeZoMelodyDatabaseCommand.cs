@@ -4,7 +4,6 @@ using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf;
-using Quaneno.QCode.Wpf.Command.Filename.CodeGenerator;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.SingleFile;
 using Quaneno.QCode.Wpf.ViewModel.SingleFile;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Parser;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey;
 using Quaneno.Util;

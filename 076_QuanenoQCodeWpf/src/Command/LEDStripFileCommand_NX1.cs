@@ -9,7 +9,6 @@ using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Refactor;
 using Quaneno.Gui;
-using Quaneno.QCode.Resources;
 using Quaneno.QCode.Core.Project;
 using Quaneno.Gui.Wpf.Dialog.LEDStrip;
 

@@ -6,7 +6,6 @@ using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.Command.LED.Codegen;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.CodeDom.QCode;
 
 

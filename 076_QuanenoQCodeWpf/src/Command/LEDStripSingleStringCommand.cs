@@ -1,5 +1,4 @@
 using Quaneno.CodeDom;
-using Quaneno.QCode.Compiler.VALNEBEX;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Command.LED.Codegen;
@@ -7,7 +6,6 @@ using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.LEDStrip;
 using Quaneno.QCode.Wpf.ViewModel.LEDStrip;
 using Quaneno.QCode.Wpf.ViewModel.LEDStrip.SingleString;
-using Quaneno.RefactoringEngine.GeneratedCode;
 using Quaneno.Util;
 using System.Collections.Generic;
 using System.Linq;

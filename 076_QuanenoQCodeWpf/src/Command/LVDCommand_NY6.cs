@@ -2,7 +2,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.View.Option.LVD;
 using Quaneno.QCode.Wpf.ViewModel.Option.LVD;
-using Quaneno.QCode.Wpf.Window;
 
 namespace Quaneno.QCode.Wpf.Command
 {

@@ -1,7 +1,5 @@
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
-using Quaneno.Gui.MVVM;
-using Quaneno.Gui.MVVM.Command;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Data;
 using Quaneno.QCode.Core.Project;

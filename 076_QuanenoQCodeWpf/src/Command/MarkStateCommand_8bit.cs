@@ -1,4 +1,3 @@
-using Quaneno.QCode.Compiler.NY8A.Enums;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.ViewModel.MarkState;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Code;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Matrix;
 using Quaneno.QCode.Wpf.ViewModel.MatrixKey;

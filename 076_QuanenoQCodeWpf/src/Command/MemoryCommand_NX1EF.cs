@@ -7,8 +7,6 @@ using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Memory;
 using Quaneno.QCode.Wpf.ViewModel.Memory;
-using Quaneno.RefactoringEngine.GeneratedCode;
-using Quaneno.RefactoringEngine.GeneratedCode.Parser;
 using Quaneno.Util;
 using Quaneno.QCode.Wpf.Command.Memory.CodeGenerator;
 using Quaneno.QCode.Wpf.Command.SPIFile.CodeGenerator;

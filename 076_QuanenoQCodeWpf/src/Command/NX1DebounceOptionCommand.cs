@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.NY8A.Enums;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.Service;

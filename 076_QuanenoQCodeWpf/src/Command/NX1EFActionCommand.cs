@@ -4,13 +4,11 @@ using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Core;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Refactor;
-using Quaneno.QCode.Refactor.QAction;
 using Quaneno.Util;
 using Quaneno.QCode.Wpf.Command.ActionOption;
 using Quaneno.QCode.Wpf.Command.PWMIO;
 using Quaneno.QCode.Wpf.View.PWMIO;
 using Quaneno.QCode.Wpf.ViewModel.PWMIO;
-using Quaneno.QCode.Core.WeakEventManager;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.ViewModel.QIOTable.NX1;
 

@@ -1,6 +1,4 @@
-using Quaneno.AudioTool.Gui;
 using Quaneno.Bin;
-using Quaneno.Bin.Parser;
 using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.Command.Record.CodeGenerator;

@@ -5,7 +5,6 @@ using Quaneno.QCode.Wpf.View.TagGenerator;
 using System.Threading;
 using System.Windows;
 using Quaneno.TagGenerator;
-using Quaneno.QCode.Wpf.Message;
 using Quaneno.QCode.Core;
 
 namespace Quaneno.QCode.Wpf.Command

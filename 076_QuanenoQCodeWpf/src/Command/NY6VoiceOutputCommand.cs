@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.Command.VoiceOutput.CodeGenerator;
 using Quaneno.QCode.Wpf.View.Option.VoiceOutput;
 using Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput;
 using Quaneno.Util;
-using static Quaneno.QCode.Core.VoiceOutputMode;
 
 namespace Quaneno.QCode.Wpf.Command
 {

@@ -2,11 +2,9 @@ using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.Command.IROption.Codegen;
-using Quaneno.QCode.Wpf.Command.IROption.Codegen.IRReceive;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Option.IR;
 using Quaneno.QCode.Wpf.ViewModel.Option.IR;
-using Quaneno.QCode.Wpf.Window;
 using System.Collections.Generic;
 using System.Linq;
 

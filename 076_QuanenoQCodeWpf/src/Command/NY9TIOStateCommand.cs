@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.MVVMBase.Navigation;
-using Quaneno.QCode.Wpf.Services;
 using Quaneno.QCode.Wpf.View;
 using Quaneno.QCode.Wpf.ViewModel.IOState;
 using Quaneno.Resources;

@@ -1,6 +1,4 @@
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.MVVMBase.Navigation;
-using Quaneno.QCode.Wpf.Services;
 using Quaneno.QCode.Wpf.View;
 using Quaneno.QCode.Wpf.ViewModel.IOState;
 using Quaneno.Resources;

@@ -2,7 +2,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Message;
 using Quaneno.QCode.Wpf.ViewModel.Option.SerialControl;
 using Quaneno.QCode.Wpf.View.Option.SerialControl;
 using Quaneno.CodeDom.QCode;

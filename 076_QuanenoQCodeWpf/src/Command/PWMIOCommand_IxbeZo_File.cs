@@ -1,6 +1,4 @@
-using Quaneno.QCode.Compiler.NY8A.Enums;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Refactor.PWMIO;
 using System;
 using Quaneno.QCode.Wpf.Command;
 using Quaneno.QCode.Refactor;

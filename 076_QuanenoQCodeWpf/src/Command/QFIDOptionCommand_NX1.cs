@@ -2,7 +2,6 @@ using Quaneno.Gui;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf;
 using Quaneno.QCode.Wpf.Command.QFID;
-using Quaneno.QCode.Wpf.Command.QFID.QFID;
 using Quaneno.QCode.Wpf.ViewModel.QFID;
 using Quaneno.QCode.Wpf.ViewModel.QFID.NX1;
 using Quaneno.TagGenerator;

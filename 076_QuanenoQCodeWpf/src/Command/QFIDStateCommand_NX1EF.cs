@@ -1,7 +1,6 @@
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf;
 using Quaneno.QCode.Wpf.Command.QFID;
-using Quaneno.QCode.Wpf.Command.QFID.QFID;
 using Quaneno.QCode.Wpf.ViewModel.QFID;
 using Quaneno.QCode.Wpf.ViewModel.QFID.NX1;
 using System.Collections.Generic;

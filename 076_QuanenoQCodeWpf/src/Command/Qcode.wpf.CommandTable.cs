@@ -1,4 +1,3 @@
-using Quaneno.QCode.Core.IoModule.Generator;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA;

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Resources;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.ViewModel.Option.UART;

@@ -11,7 +11,6 @@ using System;
 using Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1;
 using System.Collections.Generic;
 using Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo;
-using Quaneno.QCode.Wpf.Options;
 
 namespace Quaneno.QCode.Wpf.Command
 {

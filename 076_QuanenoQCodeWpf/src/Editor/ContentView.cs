@@ -1,4 +1,3 @@
-using Quaneno.QCode.Wpf.Rpc;
 using System;
 using System.Collections;
 using System.Collections.Generic;

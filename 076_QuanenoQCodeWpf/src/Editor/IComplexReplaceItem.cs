@@ -2,7 +2,6 @@ using Quaneno.QCode.Refactor;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core.Token;
-using Quaneno.QCode.Wpf.Views;
 
 using Quaneno.QCode.Core;
 

@@ -13,7 +13,6 @@ namespace Quaneno.QCode.Wpf.Editor
     using Quaneno.CodeDom;
     using Quaneno.CodeDom.QCode;
     using Quaneno.QCode.Core;
-    using Quaneno.QCode.Core.Plaza;
     using Quaneno.QCode.Core.Project;
     using Quaneno.QCode.Refactor;
     using Quaneno.QCode.Wpf.Command;

@@ -6,7 +6,6 @@ namespace Quaneno.QCode.Wpf.Service
     using Quaneno.QCode.Core.Service;
     using Quaneno.QCode.Wpf.Command;
     using Quaneno.QCode.Wpf.Model;
-    using Quaneno.QCode.WpfUtils;
 
     /// <summary>
     /// Creates command instances by reflection.

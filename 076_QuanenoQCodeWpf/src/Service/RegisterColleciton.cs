@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Quaneno.Core;
-using Quaneno.Core.Utilities;
 using Quaneno.QCode.Wpf.Service.Device;
 using Quaneno.QCode.Wpf.Utils;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.Messenger;
 
 namespace Quaneno.QCode.Wpf.Utils
 {

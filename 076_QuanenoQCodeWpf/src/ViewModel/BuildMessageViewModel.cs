@@ -2,7 +2,6 @@ namespace Quaneno.QCode.Wpf.ViewModel
 {
     using GalaSoft.MvvmLight;
     using Quaneno.QCode.Compiler;
-    using Service;
     using System.Windows;
 
     /// <summary>

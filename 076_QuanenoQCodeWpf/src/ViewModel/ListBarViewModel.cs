@@ -6,13 +6,10 @@ namespace Quaneno.QCode.Wpf.ViewModel
 {
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.CommandWpf;
-    using Model;
     using Quaneno.QCode.Core;
     using Quaneno.QCode.Core.Service;
-    using Service;
     using System.Windows;
     using System.Windows.Input;
-    using ViewModel.ListBar;
 
     /// <summary>
     /// One entry in the sidebar: a section or a command under it. Owner is the list it belongs to,

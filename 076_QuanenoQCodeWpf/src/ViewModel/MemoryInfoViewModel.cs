@@ -7,7 +7,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Service.Chip;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Core.List.SystemList;
 using Quaneno.QCode.Wpf.ViewModel.Infoamtion.ROM;
 
 using MemoryModel = Quaneno.QCode.Wpf.ViewModel.Infoamtion.Chip.MemoryModel;

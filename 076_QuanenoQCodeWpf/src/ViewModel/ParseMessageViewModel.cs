@@ -3,8 +3,6 @@ namespace Quaneno.QCode.Wpf.ViewModel
     using Compiler;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.CommandWpf;
-    using Message;
-    using Service;
     using System.Collections.ObjectModel;
     using System.Windows;
     using System.Windows.Input;

@@ -6,11 +6,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.V2.Resource;
 using Quaneno.QCode.Compiler.NY9T;
-using Quaneno.QCode.Core.List.Macro;
-using Quaneno.QCode.Core.Service.Code;
-using Quaneno.Resource.Table.SplashRam;
 
 
 namespace Quaneno.QCode.Wpf.ViewModel

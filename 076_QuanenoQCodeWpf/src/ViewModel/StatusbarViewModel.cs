@@ -6,9 +6,7 @@ using System.Text;
 namespace Quaneno.QCode.Wpf.ViewModel
 {
     using GalaSoft.MvvmLight;
-    using Model;
     using Quaneno.QCode.Compiler;
-    using Service;
     using System.Windows;
     using System.Windows.Media;
 

@@ -52,7 +52,7 @@ namespace Quaneno.SpiEncoder.Command
             // a message instead.
             if (SystemInfo.AreAccessRulesProtected(saveFileDialog.InvokeDialog.FileName) && !SystemInfo.IsUserAdministrator)
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.ValidateFileMustRunAsAdministrator, saveFileDialog.InvokeDialog.FileName);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E000A, saveFileDialog.InvokeDialog.FileName);
                 return;
             }
 

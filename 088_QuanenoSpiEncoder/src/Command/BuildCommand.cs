@@ -77,7 +77,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
 
             CloseSubWindow();
             GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
-            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.NotDefinedSection,
+            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0046,
                                              string.Format("{0:000}", sentence[0].StepIndex));
             return false;
         }
@@ -89,7 +89,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             CloseSubWindow();
             GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
             GuiFactory.ChangeTabItem(defaultForm, MenuItemType.VoiceSections);
-            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                              string.Format("{0}", project.VoiceSection.Max));
             return false;
         }
@@ -101,7 +101,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.VoiceSections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                  section.Label ?? "", section.FileName ?? "");
                 return false;
             }
@@ -116,7 +116,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.MIDISections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                                  string.Format("{0}", project.MidiSection.Max));
                 return false;
             }
@@ -140,7 +140,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                         CloseSubWindow();
                         GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                         GuiFactory.ChangeTabItem(defaultForm, MenuItemType.MIDISections);
-                        MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                        MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                          project.MidiSection.Items[0].Label ?? "",
                                                          Path.GetFileName(project.ToneFile.Value) ?? "");
                         return false;
@@ -161,7 +161,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
 
                 MessageBoxFactory.MessageBoxShow(defaultForm,
-                                                 ErrorCode.StepIsBoundByMIDISectionButThisSectionHasBeenDisabled,
+                                                 ErrorCode.E000D,
                                                  string.Format("{0:000}", stepMidi.StepIndex), Quaneno.Util.EnumEx.GetDescription(project.Info.Chip.Value));
                 return false;
             }
@@ -175,7 +175,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.ActionSections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                                  string.Format("{0}", project.ActionSection.Max));
                 return false;
             }
@@ -187,7 +187,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                     CloseSubWindow();
                     GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                     GuiFactory.ChangeTabItem(defaultForm, MenuItemType.ActionSections);
-                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                      section.Label ?? "", section.FileName ?? "");
                     return false;
                 }
@@ -204,7 +204,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
                 MessageBoxFactory.MessageBoxShow(defaultForm,
-                                                 ErrorCode.StepIsBoundByActionSectionButThisSectionHasBeenDisabled,
+                                                 ErrorCode.E0011,
                                                  string.Format("{0:000}", stepAction.StepIndex), Quaneno.Util.EnumEx.GetDescription(project.Info.Chip.Value));
                 return false;
             }
@@ -218,7 +218,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.LEDStripSections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                                  string.Format("{0}", project.LEDStripSection.Max));
                 return false;
             }
@@ -229,7 +229,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 {
                     CloseSubWindow();
                     GuiFactory.ChangeTabItem(defaultForm, MenuItemType.LEDStripSections);
-                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                      section.Label ?? "", section.FileName ?? "");
                     return false;
                 }
@@ -244,7 +244,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.CyberonVoiceRecognitionSections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                                  string.Format("{0}", project.CyberonVoiceRecognitionSection.Max));
                 return false;
             }
@@ -255,7 +255,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 {
                     CloseSubWindow();
                     GuiFactory.ChangeTabItem(defaultForm, MenuItemType.CyberonVoiceRecognitionSections);
-                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                      section.Label ?? "", section.FileName ?? "");
                     return false;
                 }
@@ -270,7 +270,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.UserDefinedSections);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxCapacity,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0006,
                                                  string.Format("{0}", project.UserDefinedSection.Max));
                 return false;
             }
@@ -281,15 +281,15 @@ internal class BuildCommand : Abstract_MenuItemCommand
                 {
                     CloseSubWindow();
                     GuiFactory.ChangeTabItem(defaultForm, MenuItemType.UserDefinedSections);
-                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.VirtualSection,
+                    MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E002D,
                                                      section.Label ?? "", section.FileName ?? "");
                     return false;
                 }
             }
         }
 
-        // On chips other than N25Q, any step bound to a voice section stops the build.
-        if (project.Info.Chip.Value != ChipSeries.CS_N25QSeries) //非N25Q則往下檢查
+        // With the voice sections turned off, any step bound to a voice section stops the build.
+        if (!project.VoiceSection.Enabled)
         {
             //檢查:如使用關閉Voice功能鍵入Voice Section的情況則警告使用者
             var stepVoice = project.Sentences.Items.FirstOrDefault(step =>
@@ -344,18 +344,18 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.NotDefinedStep);
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0007);
                 return false;
             }
         }
 
         //檢查:於StepTable至少需要鍵入一個Voice、MIDI、Action、User Define、Cyberon，且StepTable不可為空
-        if (project.Info.Chip.Value != ChipSeries.CS_N25QSeries || !project.VoiceSection.Enabled ||
+        if (!project.VoiceSection.Enabled ||
             project.VoiceSection.Items.Count(section =>
                                                  !string.IsNullOrEmpty(section is { Path: not null } ? section.Path : null)) <=
             0)
         {
-            if (project.Info.Chip.Value != ChipSeries.CS_N25QSeries || !project.MidiSection.Enabled ||
+            if (!project.MidiSection.Enabled ||
                 project.MidiSection.Items.Count(section =>
                                                     !string.IsNullOrEmpty(section is
                                                                               { Path: not null } ? section.Path : null)) <=
@@ -363,7 +363,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 // An action section counts as content only when it has both a path and an action
                 // label.
-                if (project.Info.Chip.Value != ChipSeries.CS_N25QSeries || !project.ActionSection.Enabled ||
+                if (!project.ActionSection.Enabled ||
                     project.ActionSection.Items.Count(section =>
                                                           !string.IsNullOrEmpty(section is { Path: not null }
                                                               ? section.Path
@@ -419,7 +419,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             {
                 CloseSubWindow();
                 GuiFactory.ChangeTabItem(defaultForm, MenuItemType.Sentences);
-                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.OverMaxStepCount,
+                MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E0005,
                                                  string.Format("{0}", project.Sentences.Items.MaxStepCount));
                 return false;
             }
@@ -773,7 +773,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
             catch (FaultException<ErrorCode> ex)
             {
                 //測試2:如試一有錯誤回傳且錯誤碼為12，則顯示檔案轉換通知視窗
-                if (ex.Code == ErrorCode.CanNotSupportFile)
+                if (ex.Code == ErrorCode.E000C)
                 {
                     // A sub-window is closed first so the main form is in front of the messages
                     // that follow.
@@ -828,7 +828,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
 
                         if (!result.HasValue || !result.Value)
                         {
-                            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.CanNotSupportFile,
+                            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E000C,
                                                              Quaneno.Util.EnumEx.GetDescription(ViewModel.Project.Info.Chip.Value));
                             ViewModel.AllowDrop = true;
                             return false;
@@ -847,7 +847,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
 
                         if (selectFileResult != WinFormsDialogResult.OK)
                         {
-                            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.CanNotSupportFile,
+                            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E000C,
                                                              Quaneno.Util.EnumEx.GetDescription(ViewModel.Project.Info.Chip.Value));
                             ViewModel.AllowDrop = true;
                             return false;
@@ -862,7 +862,7 @@ internal class BuildCommand : Abstract_MenuItemCommand
                         if (SystemInfo.AreAccessRulesProtected(filename) && !SystemInfo.IsUserAdministrator)
                         {
                             MessageBoxFactory.MessageBoxShow(defaultForm,
-                                                             ErrorCode.CannotWriteFileBecausePermissionDeniedErrorMessage,
+                                                             ErrorCode.E000A,
                                                              filename ?? "");
                             ViewModel.AllowDrop = true;
                             return false;

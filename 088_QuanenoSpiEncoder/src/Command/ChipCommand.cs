@@ -62,18 +62,18 @@ namespace Quaneno.SpiEncoder.Command {
                     MenuItemType.MarkStep_Add
                 }) {
                     if (ViewModel.Commands.ContainsKey(type)) {
-                        // Mark step commands are shown only for NX1HP and collapsed for every
+                        // Mark step commands are shown only for NX1 and collapsed for every
                         // other chip.
-                        ViewModel.Commands[type].Visibility = ViewModel.Project.Info.Chip.Value == ChipSeries.NX1HP ? Visibility.Visible : Visibility.Collapsed;
+                        ViewModel.Commands[type].Visibility = ViewModel.Project.Info.Chip.Value == ChipSeries.NX1 ? Visibility.Visible : Visibility.Collapsed;
                     }
                 }
                 var actionSectionUsed = ViewModel.Project.Sentences.Items.Any(step => step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.Action);
                 var midiSectionUsed = ViewModel.Project.Sentences.Items.Any(step => step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.Midi);
                 var ledStripSectionUsed = ViewModel.Project.Sentences.Items.Any(step => step.Section.Value != null && step.Section.Value.SectionType == SectionTypes.LEDStrip);
-                // Chips other than NY8B08 and NX1HP cannot use action, MIDI or LED strip sections.
+                // Chips other than NY6 and NX1 cannot use action, MIDI or LED strip sections.
                 // If any sentence uses one and the user answers Yes, those references are cleared.
                 // On No they stay as they are.
-                if (new ChipSeries[] { ChipSeries.NY8B08, ChipSeries.NX1HP }.All(series => ViewModel.Project.Info.Chip.Value != series) && (actionSectionUsed || midiSectionUsed || ledStripSectionUsed) &&
+                if (new ChipSeries[] { ChipSeries.NY6, ChipSeries.NX1 }.All(series => ViewModel.Project.Info.Chip.Value != series) && (actionSectionUsed || midiSectionUsed || ledStripSectionUsed) &&
                     MessageBoxFactory.MessageBoxShow(ErrorCode.ChipChanged_UseActionMidiLEDStripSectionMust, MessageBoxButton.YesNo, EnumEx.GetDescription(ViewModel.Project.Info.Chip.Value)) == MessageBoxResult.Yes) {
                     foreach (var item in ViewModel.Project.Sentences.Items) {
                         if (item.Section.Value != null) {
@@ -83,9 +83,9 @@ namespace Quaneno.SpiEncoder.Command {
                         }
                     }
                 }
-                // NY8B08 keeps action and MIDI sections but cannot use LED strip sections, so only
+                // NY6 keeps action and MIDI sections but cannot use LED strip sections, so only
                 // those are offered for clearing.
-                if (new ChipSeries[] { ChipSeries.NY8B08 }.Any(series => ViewModel.Project.Info.Chip.Value == series) && ledStripSectionUsed &&
+                if (new ChipSeries[] { ChipSeries.NY6 }.Any(series => ViewModel.Project.Info.Chip.Value == series) && ledStripSectionUsed &&
                     MessageBoxFactory.MessageBoxShow(ErrorCode.ChipChanged_UseLEDStripSectionMust, MessageBoxButton.YesNo, EnumEx.GetDescription(ViewModel.Project.Info.Chip.Value)) == MessageBoxResult.Yes) {
                     foreach (var item in ViewModel.Project.Sentences.Items) {
                         if (item.Section.Value != null && item.Section.Value.SectionType == SectionTypes.LEDStrip) {

@@ -39,9 +39,9 @@ namespace Quaneno.SpiEncoder.Command
                 {
                     return false;
                 }
-                // Enabled only when a project is open and its chip is M29KVIEW; any exception
+                // Enabled only when a project is open and its chip is NX1; any exception
                 // while reading the project counts as disabled.
-                return this.ViewModel?.ProjectStatus?.HaveProject == true && this.ViewModel?.Project?.Info.Chip.Value == ChipSeries.M29KVIEW;
+                return this.ViewModel?.ProjectStatus?.HaveProject == true && this.ViewModel?.Project?.Info.Chip.Value == ChipSeries.NX1;
             }
             catch
             {

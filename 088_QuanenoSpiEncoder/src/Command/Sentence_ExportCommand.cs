@@ -42,7 +42,7 @@ namespace Quaneno.SpiEncoder.Command
             // Writing to a protected location is refused unless the user is an administrator.
             if (SystemInfo.AreAccessRulesProtected(item.InvokeDialog.FileName) && !SystemInfo.IsUserAdministrator)
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.WriteFileIsProtected, item.InvokeDialog.FileName);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E000A, item.InvokeDialog.FileName);
                 return;
             }
             if (ProjectFactory.ExportSentence(ViewModel, ViewModel.Project.Sentences, item.InvokeDialog.FileName))
@@ -83,7 +83,7 @@ namespace Quaneno.SpiEncoder.Command
             // The add action runs as part of the push. Afterwards the last step is the new one and
             // is selected.
             ViewModel?.UndoManager.Push(new Sentence_AddAction(ViewModel));
-            if (ViewModel?.Project is Project project)
+            if (ViewModel?.Project is SpiEncoderProject project)
             {
                 DataGrid?.SelectedItems.Clear();
                 DataGrid?.SelectedItems.Add(project.Sentences.Items[project.Sentences.Items.Count - 1]);
@@ -213,7 +213,7 @@ namespace Quaneno.SpiEncoder.Command
                     return false;
                 }
                 ActionStep = new Dictionary<int, Step>();
-                if (ViewModel?.Project is Project project)
+                if (ViewModel?.Project is SpiEncoderProject project)
                 {
                     // Keyed by SentenceNO, so several selected steps of one sentence insert a
                     // single sentence. The value is the sentence's first step, found by
@@ -594,7 +594,7 @@ namespace Quaneno.SpiEncoder.Command
         protected override void Execute()
         {
             ViewModel?.UndoManager.Push(new Step_AddAction(ViewModel));
-            if (ViewModel?.Project is Project project)
+            if (ViewModel?.Project is SpiEncoderProject project)
             {
                 DataGrid.SelectedItems.Clear();
                 DataGrid.SelectedItems.Add(project.Sentences.Items[project.Sentences.Items.Count - 1]);

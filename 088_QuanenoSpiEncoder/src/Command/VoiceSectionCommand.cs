@@ -44,7 +44,7 @@ namespace Quaneno.SpiEncoder.Command {
             // A target with protected access rules is refused unless the process runs as
             // administrator, and an error message names the file.
             if (SystemInfo.AreAccessRulesProtected(dialog.InvokeDialog.FileName) && !SystemInfo.IsUserAdministrator) {
-                MessageBoxFactory.MessageBoxShow(ErrorCode._10, dialog.InvokeDialog.FileName);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E000A, dialog.InvokeDialog.FileName);
                 return;
             }
 

@@ -100,18 +100,52 @@ namespace Quaneno.SpiEncoder.Factory
 
         #endregion
 
+        #region Reading
+
+        /// <summary>
+        /// Reads a project file into the project through the helper of its chip series, which asks
+        /// the user what to do about missing files. True when the helper repaired something while
+        /// reading, so the project should be saved again.
+        /// </summary>
+        internal static bool ReadProject(SpiEncoderProject project, string filePath)
+        {
+            var document = Core.Factory.ProjectFactory.ReaderXml(filePath);
+            var series = Core.Factory.ProjectFactory.GetChipSeries(filePath);
+            project.Initialize();
+            var helper = GetProjectHelper(series, project);
+            helper.XmlDocumentToProject(document, true, false);
+            return helper.OnlySave;
+        }
+
+        /// <summary>
+        /// The window's project helper of the chip series; any series but NY6 and VALRATRA gets the
+        /// NX1 one.
+        /// </summary>
+        private static Abstract_ProjectHelper GetProjectHelper(ChipSeries series, SpiEncoderProject project)
+        {
+            switch (series)
+            {
+                case ChipSeries.NY6: return new NY6_ProjectHelper(project);
+                case ChipSeries.VALRATRA: return new VALRATRA_ProjectHelper(project);
+                default: return new NX1_ProjectHelper(project);
+            }
+        }
+
+        #endregion
+
         #region Save and build state
 
         /// <summary>
-        /// True when the open project has to be saved first: it has never been saved, or it now
-        /// differs from the project as it was opened or last saved.
+        /// True when the open project has to be saved first: it has never been saved, it was
+        /// repaired while being read, or it now differs from the project as it was opened or last
+        /// saved.
         /// </summary>
         internal static bool IsSave(ViewModel viewModel)
         {
             var status = viewModel.ProjectStatus;
             if (!status.HaveProject)
                 return false;
-            if (status.SaveNewProject || string.IsNullOrEmpty(status.ProjectPath) || status.TempProjectStream == null)
+            if (viewModel.OnlySave || status.SaveNewProject || string.IsNullOrEmpty(status.ProjectPath) || status.TempProjectStream == null)
                 return true;
             return !IsSameProject(viewModel.Project, status.TempProjectStream);
         }

@@ -109,6 +109,150 @@ namespace Quaneno.SpiEncoder.Gui
             };
             new OpenProjectCommand(filePath, ViewModel, isSecurity: true).Execute((Window)MainForm);
         }
+        /// <summary>
+        /// Q-Code mode (/q), without a window: answers "msg: ready" on standard output, then builds
+        /// the project of each "setfile" line read from standard input into its output file and
+        /// answers with the project's files, until "msg: transfer complete" or the end of input.
+        /// </summary>
+        public static void QCodeInitialize()
+        {
+            var transfer = false;
+            var handler = new RelaySpiEncoderConsoleMessageHandler
+            {
+                MessageCallback = message => transfer = message.ControlCode == SpiEncoderMessageCode.TRANSFER,
+                SetFileCallback = file =>
+                {
+                    try
+                    {
+                        var series = Core.Factory.ProjectFactory.GetChipSeries(file.InputFilePath);
+                        var document = Core.Factory.ProjectFactory.ReaderXml(file.InputFilePath);
+                        var project = new SpiEncoderProject(series);
+                        project.Initialize();
+                        Core.Factory.ProjectFactory.XmlDocumentToProject(project, document, series, false);
+                        project.Build(file.OutputFilePath, new BuildProjectConfigure { Generatehtm = false, MultiFile = false, ShowOverRomSizeMessage = false });
+                        Console.WriteLine(new SpiEncoderConsoleReturnFile(file.InputFilePath,
+                            project.CyberonVoiceRecognitionSection.Enabled ? project.CyberonVoiceRecognitionSection.Items.Select(section => section.Path.Value).FirstOrDefault(System.IO.File.Exists) ?? string.Empty : string.Empty,
+                            project.MidiSection.Enabled && System.IO.File.Exists(project.ToneFile.Value) ? project.ToneFile.Value : string.Empty).GetConsoleText());
+                    }
+                    catch (Exception exception)
+                    {
+                        Console.Error.WriteLine(exception.Message);
+                    }
+                }
+            };
+            var parser = new SpiEncoderConsoleParser(handler);
+            Console.WriteLine(new Quaneno.Tools.SPI_Encoder.SpiEncoderMessage(SpiEncoderMessageCode.READY).GetConsoleText());
+            string line;
+            while (!transfer && (line = Console.ReadLine()) != null)
+                parser.Parse(line);
+        }
+
+        /// <summary>
+        /// External mode (/e): the window opens with a new project, answers "msg: ready" on standard
+        /// output and fills the project with the chip family, voice files and steps read from
+        /// standard input until "msg: transfer complete". Saving the project then answers with its
+        /// files.
+        /// </summary>
+        public static void ExternalInitialize()
+        {
+            Initialize(false, true);
+            var started = false;
+            MainForm.ContentRendered += (sender, args) =>
+            {
+                if (started)
+                    return;
+                started = true;
+                var window = MainForm;
+                var viewModel = ViewModel;
+                new System.Threading.Thread(() =>
+                {
+                    var transfer = false;
+                    var handler = new RelaySpiEncoderConsoleMessageHandler
+                    {
+                        MessageCallback = message => transfer = message.ControlCode == SpiEncoderMessageCode.TRANSFER,
+                        SetChipFamilyCallback = message => window.Dispatcher.Invoke(() => SetChipFamily(viewModel, message.ChipFamily)),
+                        SectionCallback = message => window.Dispatcher.Invoke(() => AddVoiceSection(viewModel, message)),
+                        StepCallback = message => window.Dispatcher.Invoke(() => AddStep(viewModel, message))
+                    };
+                    var parser = new SpiEncoderConsoleParser(handler);
+                    Console.WriteLine(new Quaneno.Tools.SPI_Encoder.SpiEncoderMessage(SpiEncoderMessageCode.READY).GetConsoleText());
+                    string line;
+                    while (!transfer && (line = Console.ReadLine()) != null)
+                        parser.Parse(line);
+                }) { IsBackground = true }.Start();
+            };
+        }
+
+        /// <summary>
+        /// The first chip series of the project's list that belongs to the family.
+        /// </summary>
+        private static void SetChipFamily(ViewModel viewModel, ChipFamily family)
+        {
+            foreach (var series in viewModel.Project.Info.Chip.List.Keys)
+            {
+                if (Core.Factory.OptionFactory.GetChipFamily(series) != family)
+                    continue;
+                viewModel.Project.Info.Chip.Value = series;
+                return;
+            }
+        }
+
+        /// <summary>
+        /// A voice section of the file, with the voice options the caller gives; a file that
+        /// cannot be read leaves no section.
+        /// </summary>
+        private static void AddVoiceSection(ViewModel viewModel, SpiEncoderConsoleSection message)
+        {
+            var project = viewModel.Project;
+            var command = viewModel.GetVoiceSection_AddCommand;
+            if (command == null || project.VoiceSection.Items.Count + 1 > project.VoiceSection.Max)
+                return;
+            command.AddVoiceSection();
+            var section = project.VoiceSection.Items[project.VoiceSection.Items.Count - 1];
+            try
+            {
+                section.Path = message.FilePath;
+                if (section.Options.GetOption<NX1Option>() is { } nx1)
+                {
+                    nx1.Algorithm.Value = message.Algorithm;
+                    nx1.SubbandBandwidth.Value = message.Bandwidth;
+                    nx1.Factor.Value = message.Factor;
+                }
+                else if (section.Options.GetOption<NY7Option>() is { } ny7)
+                    ny7.Factor.Value = message.Factor;
+                else if (section.Options.GetOption<NY6Option>() is { } ny6)
+                    ny6.Factor.Value = message.Factor;
+                section.NoiseFilter.Value = message.NoiseFilter;
+                section.Optimizer.Value = message.Optimizer;
+                if (section.Loop.Enabled)
+                    section.Loop.Value = message.Loop;
+                if (section.Mark.Enabled)
+                    section.Mark.Value = message.Mark;
+                section.ReloadQioNumberOption(QioSignalConverter.Convert(message.QioSignal));
+            }
+            catch (Exception exception)
+            {
+                project.RemoveVoiceSection(project.VoiceSection.Items.Count - 1);
+                Console.Error.WriteLine(exception.Message);
+            }
+        }
+
+        /// <summary>
+        /// A step of the sentence playing the voice section of the file, or a mute step of the
+        /// given length when the step names no file.
+        /// </summary>
+        private static void AddStep(ViewModel viewModel, SpiEncoderConsoleStep message)
+        {
+            var project = viewModel.Project;
+            if (project.Sentences.Items.Count + 1 > project.Sentences.Items.MaxStepCount)
+                return;
+            ISection section = string.IsNullOrEmpty(message.FilePath)
+                ? project.GenerateMuteSection(message.Mute)
+                : project.VoiceSection.Items.FirstOrDefault(item => item.Path == message.FilePath);
+            if (section != null)
+                project.AddStep(message.SectenceIndex, section);
+        }
+
         private static class QioSignalConverter
         {
             private static readonly Dictionary<ChModeTypes, int> COLLECTION = new Dictionary<ChModeTypes, int>

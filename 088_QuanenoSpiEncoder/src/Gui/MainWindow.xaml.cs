@@ -248,7 +248,7 @@ namespace Quaneno.SpiEncoder.Gui
 			}
 			StepTableViewModel = new StepTableViewModel();
 			// Created before the objects below, which all read Project.Info.Chip.Value.
-			Project = new SpiEncoderProject(ChipSeries.SC88ProOrFR, true, new Command.ActionChangeAction(this));
+			Project = new SpiEncoderProject(ChipSeries.NX1, true, new Command.ActionChangeAction(this));
 			SentenceColumn = new SectionColumnDictionary(Project.Info.Chip.Value);
 			HistoryFile = new HistoryFile(this);
 			// Add and Insert commands are picked for the chip the project starts with.
@@ -399,7 +399,7 @@ namespace Quaneno.SpiEncoder.Gui
 							{
 								Project.ToneFile.List.Remove(_oldToneFilePath);
 							}
-							message = MessageFactory.GetMaessage(ErrorCode.Voice002E, Path.GetFileName(_oldToneFilePath));
+							message = MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(_oldToneFilePath));
 							_oldToneFilePath = string.Empty;
 							if (!Project.ToneFile.List.ContainsKey(_oldToneFilePath))
 							{

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 
-using Miviria.ValneBex.Runtime;
-using Miviria.ValneBex.Autotest;
 using Miviria.ValneBex.Gui;
-using Miviria.ValneBex.Gui.DialogAbout;
 using Miviria.ValneBex.Project;
 using Miviria.ValneBex.Internal.Templates;
 

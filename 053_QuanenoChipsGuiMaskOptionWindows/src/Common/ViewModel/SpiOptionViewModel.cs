@@ -11,6 +11,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel
     /// </summary>
     public class SpiOptionViewModel : ViewModelBase
     {
+        private string _headerText;
         private SpiFunctions _spiFunction;
         private SpiIoMode _ioMode;
         private bool _supportQuadMode = true;
@@ -21,6 +22,17 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel
         private OptionSwitch _spiPlayMode;
         private Visibility _controlVisibility = Visibility.Visible;
         private Visibility _engineerOptionVisibility = Visibility.Collapsed;
+
+        public string HeaderText
+        {
+            get { return _headerText; }
+            set
+            {
+                if (_headerText == value) return;
+                _headerText = value;
+                RaisePropertyChanged(nameof(HeaderText));
+            }
+        }
 
         public SpiFunctions SpiFunction
         {

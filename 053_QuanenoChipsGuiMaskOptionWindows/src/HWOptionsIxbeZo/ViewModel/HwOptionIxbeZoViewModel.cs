@@ -11,6 +11,7 @@ using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
 using IoModel = Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.Model.IoModel;
+using PwmCurrent = Quaneno.Core.PwmCurrent;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.ViewModel
 {

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Quaneno.Configure;
+using Quaneno.Configure.Core;
 using Quaneno.Core;
 using Quaneno.Util;
 using Quaneno.Chips.Gui.Microns;
@@ -14,6 +17,7 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel.UserControls;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.View;
 using Quaneno.Chips.Gui.Service;
+using PwmCurrent = Quaneno.Core.PwmCurrent;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
 {
@@ -639,6 +643,149 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
             Initialize(config);
         }
 
+        /// <summary>
+        /// Fills the controls from the body, or from a configure file when a path is given. The
+        /// file is decoded into a fresh body, so _maskRom changes only when Save runs.
+        /// </summary>
+        protected override void Load(string filePath)
+        {
+            var maskRom = _maskRom;
+            if (!string.IsNullOrEmpty(filePath))
+            {
+                var configureFile = ConfigureFileManager.Read(filePath).ConfigureFile;
+                if (!(configureFile is NX1ConfigureFile) && !(configureFile is NX1FConfigureFile))
+                {
+                    throw new ArgumentException(MessageService.GetMessageString("E0000"));
+                }
+
+                // A file saved for another chip family is refused before it is decoded.
+                IMicronMaskRom body = (IMicronMaskRom)MaskRomManager.GetBody(_maskRom.Id);
+                if (body.Family != configureFile.ChipFamily)
+                {
+                    throw new ArgumentException(string.Format(MessageService.GetMessageString("E0001"), MessageService.Replace("NX1")));
+                }
+
+                if (!ConfigBlockConverter.LoadFrom(configureFile.Data, ref body))
+                {
+                    throw new ArgumentException(MessageService.GetMessageString("E0000"));
+                }
+
+                maskRom = body as Nx1MaskRom;
+                if (maskRom == null)
+                {
+                    throw new ArgumentException(MessageService.GetMessageString("E0000"));
+                }
+
+                // The voice recognition and ISP options travel beside the config block, as
+                // CreateConfigure writes them.
+                if (configureFile is NX1ConfigureFile nx1File)
+                {
+                    maskRom.CyberonVREnable = nx1File.ConfigBlockInfo.CyberonVREnable;
+                    maskRom.CyberonVRType = nx1File.ConfigBlockInfo.CyberonVRType;
+                    maskRom.VrRamSaving = nx1File.ConfigBlockInfo.VrRamSaving;
+                    maskRom.VrAdapt = nx1File.ConfigBlockInfo.VrAdapt;
+                }
+                else if (configureFile is NX1FConfigureFile nx1FFile)
+                {
+                    maskRom.CyberonVREnable = nx1FFile.ConfigBlockInfo.CyberonVREnable;
+                    maskRom.CyberonVRType = nx1FFile.ConfigBlockInfo.CyberonVRType;
+                    maskRom.VrRamSaving = nx1FFile.ConfigBlockInfo.VrRamSaving;
+                    maskRom.VrAdapt = nx1FFile.ConfigBlockInfo.VrAdapt;
+                    maskRom.ISPType = nx1FFile.ConfigBlockInfo.ISPType;
+                    maskRom.SpiFlashSizeIndex = nx1FFile.ConfigBlockInfo.SpiFlashSizeIndex;
+                    maskRom.UARTBaudRate = nx1FFile.ConfigBlockInfo.UARTBaudRate;
+                }
+
+                // The rows are replaced only after the file has passed every check.
+                _ioModelGroup.Clear();
+            }
+
+            CreateIoModelGroup(maskRom);
+
+            OscOptionsVm.HighOsc = maskRom.HighOsc;
+            OscOptionsVm.LowOsc = maskRom.LowOsc;
+            SetNX1EFSystemClockEnableStatus();
+            OscOptionsVm.HighIrc = maskRom.SystemClock;
+            // Hooked after the loaded clock is in place, so loading keeps the stored LVR choice.
+            OscOptionsVm.HighIrcChangedAction = HighIrcChanged;
+
+            VddVoltageVm.Vdd = maskRom.VDD;
+            // A supply change moves the regulator levels with it.
+            VddVoltageVm.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(VddOptionViewModel.Vdd))
+                {
+                    VddChanged();
+                }
+            };
+
+            LvrEnableVm.HeaderText = LvrEnableString;
+            LvrEnableVm.Option = maskRom.LVREnable;
+            LvrInHaltModeVm.HeaderText = LvrInHaltModeString;
+            LvrInHaltModeVm.Option = maskRom.LvrInHaltMode;
+
+            // Bodies without an LVR table show their one fixed level.
+            LvrVoltageVm.VoltageItem0 = IsSupportMic() ? Voltage2_8V : Voltage2_7V;
+            LvrVoltageVm.Item0Foreground = _defaultBrush;
+            LvrVoltageVm.VoltageItem1Visibility = Visibility.Collapsed;
+            LvrVoltageVm.VoltageItem2Visibility = Visibility.Collapsed;
+            LvrVoltageVm.VoltageItem3Visibility = Visibility.Collapsed;
+            LvrVoltageVm.VoltageItem4Visibility = Visibility.Collapsed;
+            LvrVoltageVm.LvrVoltageIndex = SelectedVoltageIndex.Item0;
+            InitializeLvrVoltageVm(maskRom);
+
+            LdoVoltageVm.LdoVoltage = maskRom.LDO33Voltage;
+            ALDOVm.ALDOVoltage = maskRom.LDO33Voltage;
+
+            WdtEnableVm.HeaderText = WdtEnableString;
+            WdtEnableVm.Option = maskRom.WDTEnable;
+            IRamEnableVm.HeaderText = IRamEnableString;
+            IRamEnableVm.Option = maskRom.IRAMEnable;
+
+            CyberonVRVm.IsVREnable = IsSupportVr();
+            CyberonVRVm.CyberonVRVisibility = IsSupportVr() ? Visibility.Visible : Visibility.Collapsed;
+            CyberonVRVm.CyberonVR = maskRom.CyberonVREnable ? OptionSwitch.Enable : OptionSwitch.Disable;
+            CyberonVRVm.CyberonVrEnableChanged = VrEnableChanged;
+            VrRamSavingVm.HeaderText = VrRamSavingString;
+            VrRamSavingVm.Option = maskRom.VrRamSaving ? OptionSwitch.Enable : OptionSwitch.Disable;
+            VrAdaptVm.HeaderText = VrAdaptString;
+            VrAdaptVm.Option = maskRom.VrAdapt ? OptionSwitch.Enable : OptionSwitch.Disable;
+            VrEnableChanged();
+            VrBorderVisibility = IsSupportVr() ? Visibility.Visible : Visibility.Collapsed;
+
+            InputVoltageVm.InputVoltage = maskRom.InputVoltage;
+
+            SpiFlashVoltageVm.SpiVoltageIndex = GetVoltageIndexFromVoltage(maskRom.SpiFlashVoltage);
+
+            Spi0AccessModeVm.HeaderText = Spi0AccessModeString;
+            Spi0AccessModeVm.SpiFunction = maskRom.Spi0AccessMode == SpiAccessMode.Gpio ? SpiFunctions.GPIO : SpiFunctions.SPI;
+            Spi0AccessModeVm.IoMode = maskRom.Spi0AccessMode == SpiAccessMode.Quad ? SpiIoMode.QUAD : SpiIoMode.NORMAL;
+            Spi1AccessModeVm.HeaderText = Spi1AccessModeString;
+            Spi1AccessModeVm.SupportQuadMode = false;
+            Spi1AccessModeVm.SpiFunction = maskRom.Spi1AccessMode == SpiAccessMode.Gpio ? SpiFunctions.GPIO : SpiFunctions.SPI;
+            Spi1AccessModeVm.SpiFunctionChangedAction = Spi1FunctioChanged;
+
+            IspOptionVm.TargetMaskRom = maskRom;
+            IspOptionVm.IspOption = maskRom.ISPOption;
+            IspOptionVm.IspType = maskRom.ISPType;
+            IspOptionVm.SelectedSpiFlashSizeIndex = maskRom.SpiFlashSizeIndex;
+            IspOptionVm.BaudRateText = maskRom.UARTBaudRate.ToString();
+
+            PwmCurrentVm.HeaderText = PwmCurrentHeaderString;
+            PwmCurrentVm.OptionOneText = PwmCurrentNormalString;
+            PwmCurrentVm.OptionTwoText = PwmCurrentLargeString;
+            PwmCurrentVm.OptionThreeText = PwmCurrentUltraString;
+            PwmCurrentVm.DefaultOption = OptionSelect.OptionOne;
+            PwmCurrentVm.Option = GetOptionFromPwmCurrent(maskRom.PwmCurrent);
+
+            SpeakerImpedanceVm.HeaderText = SpeakerImpedanceHeaderString;
+            SpeakerImpedanceVm.OptionOneText = SpeakerImpedance4ohmString;
+            SpeakerImpedanceVm.OptionTwoText = SpeakerImpedance8ohmString;
+            SpeakerImpedanceVm.OptionThreeText = SpeakerImpedance16ohmString;
+            SpeakerImpedanceVm.DefaultOption = OptionSelect.OptionTwo;
+            SpeakerImpedanceVm.Option = GetOptionFromSpeakerImpedance(maskRom.SpeakerImpedance);
+        }
+
         protected override void Save(string filePath)
         {
             _maskRom.HighOsc = OscOptionsVm.HighOsc;
@@ -1086,6 +1233,44 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
                 case Voltage.Voltage33: return SelectedVoltageIndex.Item0;
                 default: return SelectedVoltageIndex.Unknown;
             }
+        }
+
+        /// <summary>
+        /// The reverse of GetVoltageIndexFromVoltage; the 2.2 V / 2.3 V slot saves 2.3 V, and no
+        /// slot saves UNKNOWN.
+        /// </summary>
+        private Voltage GetVoltageFromVoltageIndex(SelectedVoltageIndex index)
+        {
+            switch (index)
+            {
+                case SelectedVoltageIndex.Item0: return Voltage.Voltage33;
+                case SelectedVoltageIndex.Item1: return Voltage.Voltage30;
+                case SelectedVoltageIndex.Item2: return Voltage.Voltage23;
+                case SelectedVoltageIndex.Item3: return Voltage.Voltage20;
+                default: return Voltage.UNKNOWN;
+            }
+        }
+
+        /// <summary>
+        /// The multi-chip bodies, which carry their own SPI flash; the same list the body takes
+        /// its default flash voltage for.
+        /// </summary>
+        private bool IsMcpBody()
+        {
+            return new[]
+            {
+                MaskRomId.NX11M22A, MaskRomId.NX11M23A, MaskRomId.NX11M24A, MaskRomId.NX11M24B, MaskRomId.NX11M25A,
+                MaskRomId.NX12M52A, MaskRomId.NX12M53A, MaskRomId.NX12M54A, MaskRomId.NX12M55A,
+                MaskRomId.NX13M52A, MaskRomId.NX13M53A, MaskRomId.NX13M54A, MaskRomId.NX13M55A
+            }.Any(body => body == _maskRom.Id);
+        }
+
+        /// <summary>
+        /// Shows the SPI flash supply the body holds again, after the clock was changed.
+        /// </summary>
+        private void InitializeSpiFlashVoltageVm()
+        {
+            SpiFlashVoltageVm.SpiVoltageIndex = GetVoltageIndexFromVoltage(_maskRom.SpiFlashVoltage);
         }
 
         private void Spi1FunctioChanged()

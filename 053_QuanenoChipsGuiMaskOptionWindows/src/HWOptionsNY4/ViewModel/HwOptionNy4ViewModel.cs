@@ -206,7 +206,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY4.ViewModel
                 _maskRom.IrFreq = IrFrequencyVm.IrFrequency;
             }
             _maskRom.IrCarry = IrCarrierVm.IrCarrier;
-            _maskRom.PwmCurrent = (PwmCurrentVm.PwmCurrent == false) ? PwmCurrent.PwmCurrent0 : PwmCurrent.PwmCurrent1;
+            _maskRom.PwmCurrent = (PwmCurrentVm.PwmCurrent == Common.ViewModel.PwmCurrent.Normal) ? Quaneno.Core.PwmCurrent.PwmCurrent0 : Quaneno.Core.PwmCurrent.PwmCurrent1;
             _maskRom.Vdd = VddVm.Vdd;
             _maskRom.VolumeControl = VolumeControlVm.Option;
             _maskRom.Lvd = LvdVm.Option;

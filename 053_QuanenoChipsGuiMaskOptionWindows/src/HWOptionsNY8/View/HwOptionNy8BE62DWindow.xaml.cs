@@ -11,6 +11,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
     /// </summary>
     public partial class HwOptionNy8BE62DWindow : HwOptionWindow
     {
+        public HwOptionNy8BE62DWindow(IMicronMaskRom maskRom, MaskOptionWindowConfig config, bool isEngineerMode = false, bool isQuanenoEngineerMode = false, string projectName = "")
+        {
+            InitializeComponent();
+            Initialize(new HwOptionNy8BE62DViewModel(maskRom, config, isEngineerMode, isQuanenoEngineerMode), config, projectName);
+            ChangeLayoutHeight();
+        }
+
         /// <summary>
         /// Sets the same margins as the control version: 5 on top and 1 at the bottom of the noise
         /// filter and startup time row.

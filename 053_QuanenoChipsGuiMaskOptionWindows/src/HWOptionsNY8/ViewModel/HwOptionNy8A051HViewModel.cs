@@ -123,7 +123,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                 // Pins that are not NY8MicronPin carry no PWM setting and are skipped.
                 if (!(micronPin is NY8MicronPin pin))
                     continue;
-                string pinNameText = $"{GetPortString(pin.Port)}.{pin.Feet}";
+                string pinNameText = $"{pin.Port.GetPortString()}.{pin.Feet}";
 
                 if (pinNameText == Pwm3Pin2)
                 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using Quaneno.Chips.Gui.Microns;
+using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Core;
 

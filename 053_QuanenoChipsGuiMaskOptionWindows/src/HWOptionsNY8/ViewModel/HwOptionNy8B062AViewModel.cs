@@ -388,7 +388,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     return false;
                 }
             }
-            else if (OscFrequencyVm.HighOsc == OscMode.OSC_Crc && OscFrequencyVm.HighCrystal == CrystalFreq.FREQ_131072_HZ)
+            else if (OscFrequencyVm.HighOsc == OscMode.OSC_Crc && OscFrequencyVm.HighCrystal == IrcFreq.FREQ_131072_HZ)
             {
                 return false;
             }

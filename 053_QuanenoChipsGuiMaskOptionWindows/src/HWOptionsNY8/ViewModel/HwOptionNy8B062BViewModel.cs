@@ -287,11 +287,12 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 
         protected override LvrConfig GetLvrConfig(OscMode mode, IrcFreq freq, InstructionClockSelection instructionClock)
         {
+            Dictionary<IrcFreq, LvrConfig[]> ircLvrMapping;
             if (mode == OscMode.Ircm)
             {
                 // For a chip with no IRC table an Unknown configuration is returned in place of an
                 // exception.
-                if (!LvrIrcTableMapping.TryGetValue(this._maskRom.Id, out Dictionary<IrcFreq, LvrConfig[]> ircLvrMapping))
+                if (!LvrIrcTableMapping.TryGetValue(this._maskRom.Id, out ircLvrMapping))
                 {
                     return new LvrConfig(LvrVoltage.Unknown, null, true);
                 }
@@ -315,7 +316,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
         private bool Is2TEnable()
         {
             // 2T is turned off only for an RTC high oscillator with the K128 crystal.
-            if (this.OscFrequencyVm.HighOsc == OscMode.Rtc && this.OscFrequencyVm.HighCrystal == HighCrystalMode.K128)
+            if (this.OscFrequencyVm.HighOsc == OscMode.Rtc && this.OscFrequencyVm.HighCrystal == IrcFreq.K128)
             {
                 return false;
             }

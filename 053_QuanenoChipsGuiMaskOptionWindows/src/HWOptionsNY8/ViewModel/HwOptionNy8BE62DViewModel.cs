@@ -6,6 +6,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
     using Quaneno.Core;
     using System.Collections.Generic;
     using System.Windows;
+    using PwmCurrent = Quaneno.Core.PwmCurrent;
 
     /// <summary>
     /// View model for the hardware options of this chip, adding the VREFH and IR pin locations, the
@@ -443,7 +444,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     return false;
                 }
             }
-            else if (OscFrequencyVm.HighCrystal == Crystal.Xtal8_192MHz)
+            else if (OscFrequencyVm.HighCrystal == IrcFreq.Xtal8_192MHz)
             {
                 return false;
             }

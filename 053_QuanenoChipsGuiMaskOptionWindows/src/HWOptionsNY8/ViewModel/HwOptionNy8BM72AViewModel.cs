@@ -10,6 +10,7 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common.ViewModel;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.MaskOptionWindows.Common;
+using PwmCurrent = Quaneno.Core.PwmCurrent;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {

@@ -1,3 +1,4 @@
+using Quaneno.Chips.Gui.Microns;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Core;
 using System.Windows;

@@ -332,7 +332,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             // enabled.
             if (model.PinName == ExtInt0Pin1)
             {
-                if (_maskRom.Id != MicronViewModel.NY8A051H)
+                if (_maskRom.Id != MaskRomId.NY8A051H)
                 {
                     model.IsSmallSinkEnable = false;
                     return;
@@ -517,16 +517,16 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
         /// </summary>
         private bool Is2TEnable()
         {
-            if (_maskRom.Id != MicronViewModel.NY8A052H)
+            if (_maskRom.Id != MaskRomId.NY8A052H)
             {
                 return true;
             }
             if (OscFrequencyVm.HighOsc == OscMode.Ircosc)
             {
-                return OscFrequencyVm.HighIrcFreq != IrcFreqBase.IRC131072;
+                return OscFrequencyVm.HighIrcFreq != IrcFreq._131072Mhz;
             }
 
-            return OscFrequencyVm.HighOsc != OscMode.Crystal || OscFrequencyVm.HighCrystal != CrystalFreqBase.Crystal131072;
+            return OscFrequencyVm.HighOsc != OscMode.Crystal || OscFrequencyVm.HighCrystal != IrcFreq._131072Mhz;
         }
 
         /// <summary>

@@ -6,6 +6,9 @@ using Quaneno.Chips.Gui.MaskOptionWindows.Common;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.Model;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls;
 using Quaneno.Chips.Gui.Microns;
+using Quaneno.Chips.Gui.Service;
+using Quaneno.Configure;
+using Quaneno.Configure.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Chips.Gui.Properties;
 using Quaneno.Core;
@@ -522,6 +525,129 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 
                 default:
                     return TrimOffset.P0;
+            }
+        }
+
+        /// <summary>
+        /// Fills the shared controls from the body. A configure file given by path is decoded
+        /// first and its options are copied into the body, because the derived chips read their
+        /// own options from _maskRom after this returns.
+        /// </summary>
+        protected override void Load(string filePath)
+        {
+            if (!string.IsNullOrEmpty(filePath))
+            {
+                LoadConfigureFile(filePath);
+                // The rows are rebuilt only after the file has passed every check.
+                IoModelGroup.Clear();
+                _supportInstClockIos.Clear();
+            }
+
+            CreateIoModelGroup(_maskRom);
+
+            // The oscillator choices run ChangeLvrVoltageStatus, which resets the LVR choice to
+            // the clock's default, so the stored LVR values are set after them.
+            OscFrequencyVm.HighOsc = _maskRom.HighOsc;
+            OscFrequencyVm.LowOsc = _maskRom.LowOsc;
+            OscFrequencyVm.HighCrystal = _maskRom.HighXTFreq;
+            OscFrequencyVm.InstructionClock = _maskRom.InstructionClock;
+            OscFrequencyVm.HighIrcFreq = _maskRom.IrcFreq;
+            ChangeLvrVoltageStatus();
+            GetInternalTimerSourceText();
+
+            LvrVm.LvrSetting = GetLvrSettingFromMaskRom(_maskRom);
+            LvrVm.LvrVoltage = _maskRom.LvrVoltage;
+
+            VddVm.TrimOptions = TrimOffsetStrings;
+            // A trim missing from the list shows the no-offset entry.
+            var trimIndex = TrimOffsetEnumList.IndexOf(_maskRom.TrimSetting);
+            VddVm.SelectedTrimIndex = trimIndex >= 0 ? trimIndex : TrimOffsetStrings.FindIndex(item => item.IsDefault);
+            VddVm.VddVoltage = _maskRom.VddVoltage;
+
+            WatchDogVm.IsWatchDogEnable = _maskRom.Wdt;
+            WatchDogVm.WatchDogEvent = _maskRom.WdtEvent;
+            WatchDogVm.WatchDogTimeBase = _maskRom.WdtTimeBase;
+
+            NoiseFilterVm.IsNoiseFilterEnable = _maskRom.NoiseFilter;
+            StartupTimeVm.StartupTime = _maskRom.StartUpTime;
+            Timer0SourceVm.Timer0Source = _maskRom.Timer0Source;
+
+            IrCurrentVm.IrCurrent = _maskRom.IrCurrect;
+            IrCurrentVm.IrCurrentChangedAction = IrCurrentChanged;
+
+            LayoutChange();
+        }
+
+        /// <summary>
+        /// Decodes an NY8 configure file into a fresh body and copies its options, pin settings
+        /// and the values kept beside the config block into _maskRom. A file of another kind or
+        /// chip family is refused before anything is changed.
+        /// </summary>
+        private void LoadConfigureFile(string filePath)
+        {
+            var configureFile = ConfigureFileManager.Read(filePath).ConfigureFile;
+            if (!(configureFile is NY8ConfigureFile) && !(configureFile is NY8TConfigureFile))
+            {
+                throw new ArgumentException(MessageService.GetMessageString("E0000"));
+            }
+
+            IMicronMaskRom body = (IMicronMaskRom)MaskRomManager.GetBody(_maskRom.Id);
+            if (body.Family != configureFile.ChipFamily)
+            {
+                throw new ArgumentException(string.Format(MessageService.GetMessageString("E0001"), MessageService.Replace("NY8")));
+            }
+
+            if (!ConfigBlockConverter.LoadFrom(configureFile.Data, ref body, 0, configureFile.GenerateConfigBlockConvertConfigure))
+            {
+                throw new ArgumentException(MessageService.GetMessageString("E0000"));
+            }
+
+            var loaded = body as NY8MaskRom;
+            if (loaded == null)
+            {
+                throw new ArgumentException(MessageService.GetMessageString("E0000"));
+            }
+
+            // The reverse of what CreateConfigure keeps beside the config block.
+            if (configureFile is NY8ConfigureFile ny8File)
+            {
+                loaded.HighXTFreq = ExternalOscillatorClockConvert(ny8File.ConfigBlockInfo.ExternalOscillatorClock);
+                loaded.PackageType = ny8File.ConfigBlockInfo.PackageType;
+                loaded.IspFunciton = ny8File.ConfigBlockInfo.IspFunction ? OptionSwitch.ON : OptionSwitch.OFF;
+                loaded.Use_TMx_HRC = ny8File.ConfigBlockInfo.UseTMxHRC ? OptionSwitch.ON : OptionSwitch.OFF;
+                loaded.SpecialIVRCFreq = ny8File.ConfigBlockInfo.SpecialVHRCFreq ? OptionSwitch.ON : OptionSwitch.OFF;
+            }
+            else if (configureFile is NY8TConfigureFile ny8TFile)
+            {
+                loaded.HighXTFreq = ExternalOscillatorClockConvert(ny8TFile.ConfigBlockInfo.ExternalOscillatorClock);
+                loaded.IsNY8TE64AVersionC = loaded.Id == MaskRomId.NY8_TE64A_MaskRomId0x8101 && ny8TFile.ConfigBlockInfo.NewFunction;
+                loaded.IspFunciton = ny8TFile.ConfigBlockInfo.IspFunction ? OptionSwitch.ON : OptionSwitch.OFF;
+            }
+
+            if (configureFile.TryGetExternalChunk(out Quaneno.Bin.Core.QuanenoRiffQWriterInfo qwriterInfo))
+            {
+                loaded.TrimSetting = TrimOffsetConvert(qwriterInfo.TrimOffset);
+            }
+
+            CopySettableProperties(loaded, _maskRom);
+            for (var i = 0; i < _maskRom.Pins.Count && i < loaded.Pins.Count; i++)
+            {
+                CopySettableProperties(loaded.Pins[i], _maskRom.Pins[i]);
+            }
+        }
+
+        /// <summary>
+        /// Copies every public property that can be read and written from one object to another of
+        /// the same type.
+        /// </summary>
+        private static void CopySettableProperties(object source, object target)
+        {
+            foreach (var property in target.GetType().GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (property.CanRead && property.GetSetMethod() != null && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(target, property.GetValue(source));
+                }
             }
         }
 

@@ -5,7 +5,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
     /// </summary>
     public class TrimOffsetItem
     {
-        public TrimOffsetItem(string trimOffset, bool isDefault)
+        public TrimOffsetItem(string trimOffset, bool isDefault = false)
         {
             TrimOffset = trimOffset;
             IsDefault = isDefault;

@@ -11,6 +11,7 @@ using Quaneno.Chips.Gui.Microns;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
+using PwmCurrent = Quaneno.Core.PwmCurrent;
 
 namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy4Plus.ViewModel
 {

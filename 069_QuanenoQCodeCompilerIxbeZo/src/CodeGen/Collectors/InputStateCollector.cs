@@ -167,8 +167,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                             // that byte.
                             block.AddCode(
                                       new NyasmData()
-                                          .Add(((CodegenHelper.AsExpression(port) << 8) | new NyasmMidExpression(CodegenHelper.AsExpression(label))))
-                                          .Add(((CodegenHelper.AsExpression(label).High0() & 0x03) << 8) | CodegenHelper.AsExpression(label).Low())
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(CodegenHelper.AsExpression(port), CodegenHelper.AsExpression(8)), new NyasmMidExpression(CodegenHelper.AsExpression(label))))
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(new NyasmBitAndExpression(new NyasmHigh0Expression(CodegenHelper.AsExpression(label)), CodegenHelper.AsExpression(0x03)), CodegenHelper.AsExpression(8)), new NyasmLowExpression(CodegenHelper.AsExpression(label))))
                                           );
                         }
                     }
@@ -186,8 +186,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                             var port = portFormat(cgpDown);
                             block.AddCode(
                                       new NyasmData()
-                                          .Add(((CodegenHelper.AsExpression(port) << 8) | new NyasmMidExpression(CodegenHelper.AsExpression(label))))
-                                          .Add(((CodegenHelper.AsExpression(label).High0() & 0x03) << 8) | CodegenHelper.AsExpression(label).Low())
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(CodegenHelper.AsExpression(port), CodegenHelper.AsExpression(8)), new NyasmMidExpression(CodegenHelper.AsExpression(label))))
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(new NyasmBitAndExpression(new NyasmHigh0Expression(CodegenHelper.AsExpression(label)), CodegenHelper.AsExpression(0x03)), CodegenHelper.AsExpression(8)), new NyasmLowExpression(CodegenHelper.AsExpression(label))))
                                           );
                         }
                     }
@@ -243,8 +243,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                             var port = portFormat(cgpUp);
                             block.AddCode(
                                       new NyasmData()
-                                          .Add(((CodegenHelper.AsExpression(port) << 8) | new NyasmMidExpression(CodegenHelper.AsExpression(label))))
-                                          .Add(((CodegenHelper.AsExpression(label).High0() & 0x03) << 8) | CodegenHelper.AsExpression(label).Low())
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(CodegenHelper.AsExpression(port), CodegenHelper.AsExpression(8)), new NyasmMidExpression(CodegenHelper.AsExpression(label))))
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(new NyasmBitAndExpression(new NyasmHigh0Expression(CodegenHelper.AsExpression(label)), CodegenHelper.AsExpression(0x03)), CodegenHelper.AsExpression(8)), new NyasmLowExpression(CodegenHelper.AsExpression(label))))
                                           );
                         }
                     }
@@ -262,8 +262,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                             var port = portFormat(cgpDown);
                             block.AddCode(
                                       new NyasmData()
-                                          .Add(((CodegenHelper.AsExpression(port) << 8) | new NyasmMidExpression(CodegenHelper.AsExpression(label))))
-                                          .Add(((CodegenHelper.AsExpression(label).High0() & 0x03) << 8) | CodegenHelper.AsExpression(label).Low())
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(CodegenHelper.AsExpression(port), CodegenHelper.AsExpression(8)), new NyasmMidExpression(CodegenHelper.AsExpression(label))))
+                                          .Add(new NyasmBitOrExpression(new NyasmLeftShiftExpression(new NyasmBitAndExpression(new NyasmHigh0Expression(CodegenHelper.AsExpression(label)), CodegenHelper.AsExpression(0x03)), CodegenHelper.AsExpression(8)), new NyasmLowExpression(CodegenHelper.AsExpression(label))))
                                           );
                         }
                     }

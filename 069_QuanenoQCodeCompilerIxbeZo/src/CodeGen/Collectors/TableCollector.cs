@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                         .Add(CodegenHelper.AsExpression(table.Row)));
                 // Every entry in Data becomes one data line, emitted in stored order, so row order
                 // in the script is row order in ROM.
-                foreach (List<Operand> cols in table.Data)
+                foreach (Operand[] cols in table.Data)
                 {
                     rom.AddCode(new NyasmData()
                         .Add(cols.Select(o => CodegenHelper.AsExpression(o.NumberValue))));

@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 
             // only F | 0 | 1 is allowed;
-            foreach (StepPortMask mask in new Pin[] { this.Pin3Mask, this.Pin2Mask, this.Pin1Mask, this.Pin0Mask }.Where(mask => mask.Type != PortMaskValueType.ALWAYS_HIGH))
+            foreach (StepPortMask mask in new StepPortMask[] { this.Pin3Mask, this.Pin2Mask, this.Pin1Mask, this.Pin0Mask }.Where(mask => mask.Type != PortMaskValueType.ALWAYS_HIGH))
             {
                 if (mask.Type != PortMaskValueType.DONT_CARE && mask.Type != PortMaskValueType.ALWAYS_LOW)
                 {

@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Compiler.NY6.Chip.Profiles
 {
     /// <summary>
     /// Fills the mask-ROM option body for this chip. The pin rules match the other profiles. The
-    /// SPI supply follows the SspbDrivePower option, and no LVD set is written.
+    /// SPI supply follows the SPI_PB_VDD option, and no LVD set is written.
     /// </summary>
     class NY6CChipProfile : ChipProfile
     {
@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.NY6.Chip.Profiles
             n.PullHightResistor = prog.IOPinMapping.PullHighResistor;
             // The switch is inverted: choosing SpiPbVdd.Vdd gives Off, and any other value,
             // including an unset one, gives On.
-            n.SpiSupplyVdd = (SpiPbVdd.Vdd.Equals(prog.Option.GetValue(OptionId.SspbDrivePower))) ? OptionSwitch.Off : OptionSwitch.On;
+            n.SpiSupplyVdd = (SpiPbVdd.Vdd.Equals(prog.Option.GetValue(OptionId.SPI_PB_VDD))) ? OptionSwitch.Off : OptionSwitch.On;
             // Power-ok is on when any path enables LVD or any LVD config entry is set.
             var powerOk = IsLvdEnable(prog.Paths.Select(kvp => kvp.Value)) || prog.Config.IsAnySet(Model.ConfigId.LVD);
             n.PowerOk = powerOk ? OptionSwitch.On : OptionSwitch.Off;

@@ -160,7 +160,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
             _steps.Add(
                 fixupStep(
-                    new StepVarAssign(Location.NO_LOCATION, Op, Start)
+                    new StepVarAssign(Quaneno.QCode.Syntax.Location.NO_LOCATION, Op, Start)
                 ));
 
             _steps.Add(
@@ -240,8 +240,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             {
                 Op1 = this.Op,
                 Op2 = this.End,
-                TruePath = new NameModel(code_label, Location.NO_LOCATION),
-                FalsePath = new NameModel(end_label, Location.NO_LOCATION)
+                TruePath = new NameModel(code_label, Quaneno.QCode.Syntax.Location.NO_LOCATION),
+                FalsePath = new NameModel(end_label, Quaneno.QCode.Syntax.Location.NO_LOCATION)
             };
             // A negative step turns the test into Equal, so its branch sense is the reverse of the
             // positive case.
@@ -267,21 +267,21 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // of -3 becomes Op = Op - 3.
             if (i == 1)
             {
-                return new StepVarOpInc(Location.NO_LOCATION, Op);
+                return new StepVarOpInc(Quaneno.QCode.Syntax.Location.NO_LOCATION, Op);
             }
             else if (i == -1)
             {
-                return new StepVarOpDec(Location.NO_LOCATION, Op);
+                return new StepVarOpDec(Quaneno.QCode.Syntax.Location.NO_LOCATION, Op);
             }
             else if (i < 0)
             {
-                return new StepVarOpAssignSub(Location.NO_LOCATION, Op, Op, new Operand(-i));
+                return new StepVarOpAssignSub(Quaneno.QCode.Syntax.Location.NO_LOCATION, Op, Op, new Operand(-i));
             }
             else
             {
                 // A missing Increment means i is 1 and returns above, so Increment is non-null
                 // here.
-                return new StepVarOpAdd(Location.NO_LOCATION, Op, Op, Increment);
+                return new StepVarOpAdd(Quaneno.QCode.Syntax.Location.NO_LOCATION, Op, Op, Increment);
             }
         }
 

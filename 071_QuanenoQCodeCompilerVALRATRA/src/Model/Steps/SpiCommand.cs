@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Errors = Quaneno.QCode.Compiler.Errors;
 using Service = Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.VALRATRA.Services;
 using Quaneno.QCode.Compiler.Validators;
@@ -500,7 +499,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
         public override void validate(IErrorCollect ec, IServiceProvider provider) {
             // This step is rejected inside an interrupt and reported as F203.
             if (InInterrupt) {
-                ec.Add(Location, Errors.QCodeErrorId.F203, "Actionmark state");
+                ec.Add(Location, QCodeErrorId.F203, "Actionmark state");
             }
         }
         public override INyasmCode codegen(IServiceProvider provider) {            

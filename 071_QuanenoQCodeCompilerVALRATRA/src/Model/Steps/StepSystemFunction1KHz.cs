@@ -46,7 +46,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         {
             Services.IOptionService optserv = provider.GetService<Services.IOptionService>();
             Services.IOperandService opserv = provider.GetService<Services.IOperandService>();
-            Services.IFlashBodyService flashbodyserv = optserv.Body;
 
             opserv.validateOperand(ec, target);
 

@@ -9,6 +9,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
     using Validators;
 
     using Services;
+    using Quaneno.QCode.Compiler.Validators;
 
 
 

@@ -6,8 +6,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
     using Services;
 
-    using KeyboardActionType = QCodeKeyboardActionType;
-
     /// <summary>
     /// Emits the key-on macro. It takes no arguments, so validate has nothing to check.
     /// </summary>

@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
         /// The left side becomes the step target, and timeInMs is passed on unchanged from the base
         /// class.
         /// </summary>
-        protected override IQCodeStep Create1Khz(PrimitiveExpression lhs, MethodInvokeExpression rhs, IElement argElement, Builders.Operand timeInMs)
+        protected override IQCodeStep Create1Khz(PrimitiveExpression lhs, MethodInvokeExpression rhs, IElement argElement, Operand timeInMs)
         {
             return new StepSystemFunction1KHz() { Target = NY9TOperandConverter.Convert(StepCreatorUtil.CreateOperand(lhs)), TimeInMs = timeInMs };
         }

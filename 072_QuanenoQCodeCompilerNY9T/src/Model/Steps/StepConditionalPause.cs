@@ -34,8 +34,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 .AddCode(new NyasmCommand("Pause_E_LABEL",
                                 new NyasmExpressionCollection()
                                 .Add(
-                                    Thread == null ? CodegenHelper.AsExpression(3) : CodegenHelper.AsExpression(Thread.NumberValue),
-                                    TruePathLabel(provider, TruePath.Text))
+                                    Thread == null ? CodegenHelper.AsExpression(3) : CodegenHelper.AsExpression(Thread.NumberValue))
+                                .Add(TruePathLabel(provider, TruePath.Text))
                                 ));
             // The false path is placed after the conditional jump so it is the fall-through.
             codegenFalsePath(rtn, provider);

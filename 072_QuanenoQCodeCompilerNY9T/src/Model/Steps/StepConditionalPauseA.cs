@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                                                 NY9TSymbolType.NUMBER
                                                 )
                                             )
-                                        , 1, 8, QCodeTextFormat.RANGE_ACTION_CH)
+                                        , 1, 8, "Ch1 ~ Ch8")
                                     , Channel)
                                 .PopulateTo(ec);
             }

@@ -124,7 +124,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             {
                 // CAJE jumps to the true-path label when the masked value equals the mask.
                 rtn.AddCode(new NyasmCommand(AsmCommand.CAJE, new NyasmExpressionCollection()
-                    .Add(CodegenHelper.AsExpression(mask), TruePathLabel(provider, TruePath.Text))));
+                    .Add(CodegenHelper.AsExpression(mask)).Add(TruePathLabel(provider, TruePath.Text))));
             }
             else
             {

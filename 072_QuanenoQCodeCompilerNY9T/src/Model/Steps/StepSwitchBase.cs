@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
     /// <summary>
     /// 从{数值}开始 ... [CASE {数值} ]
     /// </summary>
-    internal abstract class StepSwitchBase : Step
+    internal abstract class StepSwitchBase : Step, IStepSwitch
     {
         public StepSwitchBase()
         {

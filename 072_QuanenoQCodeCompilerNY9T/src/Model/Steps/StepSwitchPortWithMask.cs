@@ -110,7 +110,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             // Ordered from Pin3 down to Pin0, with unset pins dropped; only D or X is accepted for
             // the rest.
             StepPortMask[] pinMask = new[] { Pin3Mask, Pin2Mask, Pin1Mask, Pin0Mask }
-                .Where(mask => mask.Type != PortMaskValueType.None).ToArray();
+                .Where(mask => mask.Type != PortMaskValueType.NOT_SET).ToArray();
 
             foreach (StepPortMask pinMaske in pinMask)
             {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
+using NY9TOptionId = Quaneno.QCode.Compiler.OptionId;
+using NY9TErrorId = Quaneno.QCode.Compiler.QCodeErrorId;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             var config = provider.GetService<IProgramConfig>();
             var vioFile = provider.GetService<IVioFileService>();
             config.Set(ConfigId.PAUSE_DOWN);
-            if (vioFile.AllVioFiles.Any() && (symtable.IsHidkyDevice || symtable.IsHidkyX))
+            if (vioFile.AllVioFiles.Any())
                 config.Set(ConfigId.PAUSEA);
             if (Thread == null)
             {

@@ -78,7 +78,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             // The block's step objects are shared by every PlayS that names it, so each call
             // points them at its own task just before generating. The other path is cleared so a
             // value left by an earlier call cannot carry over.
-            foreach (var step in sentence.Steps)
+            foreach (var step in sentence.StepsImpl)
             {
                 if (this.IsBg1 || this.IsBg2)
                 {

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Command;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.Tools.Logger;
 
 namespace Quaneno.QCode.Wpf.Command.Menu
 {

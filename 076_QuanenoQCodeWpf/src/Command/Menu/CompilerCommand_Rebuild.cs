@@ -5,12 +5,8 @@ using Quaneno.QCode.Wpf.Service;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.Gui;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.Util;
-using Quaneno.QCode.WCFService.Share;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Core.Service;
-using Quaneno.QCode.WCFService.Common;
-using Quaneno.QCode.Compiler.Core.Project;
 
  namespace Quaneno.QCode.Wpf.Command.Menu
 {

@@ -5,9 +5,7 @@ using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf;
 using Quaneno.QCode.Core;
 using System.Media;
-using Quaneno.QCode.Wpf.Memory;
 using Quaneno.QCode.Parser;
-using Quaneno.QCode.WCFService.Common;
 
  namespace Quaneno.QCode.Wpf.Command.Menu
 {

@@ -7,7 +7,6 @@ namespace Quaneno.QCode.Wpf.Command.Menu
     using Quaneno.QCode.Wpf.Editor;
     using Quaneno.QCode.Wpf.Model;
     using Quaneno.QCode.Wpf.Service;
-    using Quaneno.QCode.Wpf.Service.Internal;
     using Quaneno.QCode.Wpf.View.Template;
     using Quaneno.QCode.Wpf.ViewModel.Template;
 

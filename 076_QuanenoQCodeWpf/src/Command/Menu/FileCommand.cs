@@ -1,14 +1,9 @@
 using Microsoft.Win32;
 using Quaneno.Bin.UpdateableResource;
-using Quaneno.QCode.Compiler.Core;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Device;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Parser;
-using Quaneno.QCode.Wpf.Bin;
-using Quaneno.QCode.Wpf.Debug.Bin;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Extension;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
 using Quaneno.QCode.Wpf.View;

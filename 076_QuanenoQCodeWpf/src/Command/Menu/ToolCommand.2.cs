@@ -2,7 +2,6 @@ namespace Quaneno.QCode.Wpf.Command.Menu
 {
     using Quaneno.QCode.Wpf.Model;
     using Quaneno.QCode.Wpf.Service;
-    using Quaneno.QCode.Wpf.Service.Internal;
 
     public class ToolCommand : MenuCommand
     {

@@ -1,5 +1,4 @@
 using Quaneno.QCode.Parser;
-using Quaneno.QCode.Wpf.Extension;
 using Quaneno.QCode.Wpf.Service;
 using Quaneno.QCode.Wpf.View;
 using Quaneno.QCode.Wpf.ViewModel;

@@ -1,7 +1,6 @@
 using System.Windows;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.Service.SBI;
 using Quaneno.QCode.Wpf.View;
 using Quaneno.QCode.Wpf.View.Editor.Sbi;
 using Quaneno.QCode.Wpf.ViewModel;

@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.Command.UART.Codegen;
 using Quaneno.QCode.Wpf.View.Option.UART;
 using Quaneno.QCode.Wpf.ViewModel.Option.UART;
 using Quaneno.Util;
-using Quaneno.QCode.Wpf.Resources;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Quaneno.QCode.Wpf.Properties;
 using Quaneno.QCode.Wpf.Converter;
 using Quaneno.Core;
 using System.Reflection;

@@ -1,11 +1,7 @@
 using Quaneno.QCode.Compiler.IntelliSense;
-using Quaneno.QCode.Compiler.IntelliSense.Chip;
-using Quaneno.QCode.Compiler.Parser;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Version;
 using Quaneno.QCode.Parser;
 using Quaneno.Core;
-using Quaneno.EasyParser;
 using System;
 using System.Collections.Generic;
 using System.IO;

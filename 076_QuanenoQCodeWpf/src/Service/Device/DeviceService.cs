@@ -1,10 +1,7 @@
-using Quaneno.Bin.ICEMan;
 using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.Model;
-using Quaneno.QCode.Wpf.Msg;
-using Quaneno.QCode.Wpf.Service.Models;
 using Quaneno.QCode.Wpf.Utils;
 using Quaneno.QCode.Wpf.ViewModel.Message;
 using Quaneno.USBClassLibrary;

@@ -2,7 +2,6 @@ using Quaneno.QCode.Wpf.Service.Debug;
 using Quaneno.QCode.Wpf.Utils;
 using Quaneno.QCode.Wpf.ViewModel;
 using Quaneno.USBClassLibrary;
-using Quaneno.USBClassLibrary.Quaneno;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QCode.Core.Device;
 using Quaneno.USBClassLibrary;
 using System;
 

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Quaneno.QCode.Wpf.EntityScript;
 
 namespace Quaneno.QCode.Wpf.Service.Device
 {

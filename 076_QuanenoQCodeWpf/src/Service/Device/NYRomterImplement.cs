@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.EntityScript;
 using Quaneno.QCode.Wpf.Service.Debug;
 using Quaneno.USBClassLibrary;
 using System;

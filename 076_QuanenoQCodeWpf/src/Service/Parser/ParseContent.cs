@@ -1,13 +1,10 @@
 using Quaneno.Completion;
-using Quaneno.Compiler;
 using Quaneno.Core;
 using Quaneno.Globalization;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Enums;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Parser;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Msg;
 using Quaneno.QCode.Wpf.Utils;
 
 namespace Quaneno.QCode.Wpf.Service.Parser

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.Globalization;
 using Quaneno.QCode.Wpf.Utils;
-using Quaneno.Version;
 using Quaneno.Web;
 using System;
 using System.Collections.Generic;

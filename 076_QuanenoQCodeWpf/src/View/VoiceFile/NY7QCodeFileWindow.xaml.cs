@@ -1,5 +1,4 @@
 using Quaneno.Gui;
-using Quaneno.Gui.Controls;
 using Quaneno.QCode.Utils;
 using Quaneno.QCode.Wpf.View.SpeechEngine;
 using Quaneno.QCode.Wpf.View.TouchKey;

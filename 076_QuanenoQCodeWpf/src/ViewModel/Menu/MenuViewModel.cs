@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Core.Service;
-using Quaneno.QCode.Wpf.Command.Common;
 using Quaneno.QCode.Wpf.Command.Menu;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;

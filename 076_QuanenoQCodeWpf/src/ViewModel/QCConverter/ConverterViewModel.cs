@@ -1,14 +1,12 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.Core;
-using Quaneno.Core.Project;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Converter;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Service;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.Service.Converter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using Quaneno.QCode.Converter;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.Service.Converter;
 using System;
 
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Core;
-using Quaneno.Tools.OpenBinEditor;
-using Quaneno.Tools.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

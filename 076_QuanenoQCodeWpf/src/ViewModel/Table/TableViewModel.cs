@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight.CommandWpf;
-using Quaneno.QCode.Wpf.Controls;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Table
 {

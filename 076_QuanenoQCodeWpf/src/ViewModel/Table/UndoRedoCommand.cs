@@ -1,6 +1,5 @@
 using System.Data;
 using System.Drawing;
-using Quaneno.QCode.Wpf.Controls;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Table
 {

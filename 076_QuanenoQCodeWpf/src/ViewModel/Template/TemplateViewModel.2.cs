@@ -15,7 +15,6 @@ using System.Windows.Input;
 using Quaneno.QCode.Wpf.View.Option.ICBody;
 using Quaneno.QCode.Wpf.Service.Template;
 using Quaneno.QCode.Core.Service;
-using static Quaneno.QCode.Resources.Message.MessageContainer;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Template

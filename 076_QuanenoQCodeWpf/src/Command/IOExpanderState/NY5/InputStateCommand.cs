@@ -6,10 +6,8 @@ using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Wpf.Command.IOExpanderState.Codegen;
 using Quaneno.QCode.Wpf.Converter;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Properties;
 using System.Windows;
 
-using static Quaneno.QCode.Refactor.CodeGenerator;
 
 namespace Quaneno.QCode.Wpf.Command.IOExpanderState.NY5
 {

@@ -6,7 +6,6 @@ using Quaneno.QCode.Wpf.ViewModel.Option;
 using Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash;
 using Quaneno.QCode.Wpf.View.Option.SPIFlash;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Timestamp;
 
 namespace Quaneno.QCode.Wpf.Command.Option.SPIFlash
 {

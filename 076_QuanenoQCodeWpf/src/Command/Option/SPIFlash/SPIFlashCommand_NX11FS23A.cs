@@ -6,19 +6,11 @@ using Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF;
 using Quaneno.QCode.Wpf.View.Option.SPIFlash.NX1EF;
 using Quaneno.Util;
 using System.Windows;
-using Quaneno.QCode.Compiler.Interfaces.ConstantValues;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.Message;
 using Quaneno.QCode.Wpf.ViewModel.Message;
 using Quaneno.QCode.Wpf.View.Message;
-using Quaneno.MaskCore.Core.Interfaces;
 using Quaneno.Core;
-using Quaneno.Core.Utilities;
-using Quaneno.Resources.Operations.Query.Memory;
-using Quaneno.Core.Instruction.Infomation;
-using Quaneno.Core.Instruction;
 using Quaneno.QCode.Core.Project;
-using Quaneno.Core.Instruction.OperatorType;
 using Quaneno.QCode.Wpf.Command.SPIFlash.CodeGenerator;
 
 namespace Quaneno.QCode.Wpf.Command.Option.SPIFlash

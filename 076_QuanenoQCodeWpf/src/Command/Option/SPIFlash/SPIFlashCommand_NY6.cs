@@ -6,9 +6,7 @@ using Quaneno.QCode.Wpf.View.Option.SPIFlash;
 using Quaneno.Util;
 using System.Collections.Generic;
 using System.Windows;
-using Quaneno.QCode.Compiler.Interfaces.ConstantValues;
 using Quaneno.QCode.Wpf.Service;
-using Quaneno.QCode.Wpf.Message;
 using Quaneno.QCode.Wpf.ViewModel.Message;
 using Quaneno.QCode.Wpf.View.Message;
 

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Wpf.ViewModel.QIOTable.NX1;
 using Quaneno.QCode.Wpf.View.QIOTable.NX1;
 using Quaneno.Core;
-using Quaneno.QCode.Compiler.Core.Exception;
 using Quaneno.QCode.Wpf.Editor;
 
 namespace Quaneno.QCode.Wpf.Command.QIO.NX1

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Core.Extension;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.QIOTable.NX1;
 using Quaneno.QCode.Wpf.ViewModel.QIOTable.IxbeZo;

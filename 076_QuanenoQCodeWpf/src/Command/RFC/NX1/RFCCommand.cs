@@ -1,4 +1,3 @@
-using Quaneno.QCode.Core.Extension;
 using Quaneno.QCode.Wpf.View.Option.RFC.NX1;
 using Quaneno.QCode.Wpf.ViewModel.Option.RFC.NX1;
 using System.Linq;

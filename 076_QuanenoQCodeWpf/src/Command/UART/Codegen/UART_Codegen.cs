@@ -1,7 +1,6 @@
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.Resources;
 using System.Windows;
 
 namespace Quaneno.QCode.Wpf.Command.UART.Codegen

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Wpf.View.Option;
-using Quaneno.QCode.Core.Creater;
 
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator

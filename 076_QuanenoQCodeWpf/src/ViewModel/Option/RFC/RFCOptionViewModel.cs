@@ -3,7 +3,6 @@ using Quaneno.QCode.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using static Quaneno.QCode.Wpf.MessageService;
 namespace Quaneno.QCode.Wpf.ViewModel.Option.RFC
 {
   /// <summary>

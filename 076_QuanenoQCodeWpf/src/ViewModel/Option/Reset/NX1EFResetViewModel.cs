@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight;
 using Quaneno.QCode.Core;
-using static Quaneno.QCode.Core.IOPinUsedType;
-using static Quaneno.QCode.Wpf.MessageService;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.Reset
 {

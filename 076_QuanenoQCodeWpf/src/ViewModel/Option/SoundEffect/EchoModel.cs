@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using static Quaneno.QCode.Wpf.MessageService;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.SoundEffect
 {

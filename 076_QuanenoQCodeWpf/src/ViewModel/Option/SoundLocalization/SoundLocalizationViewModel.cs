@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using static Quaneno.QCode.Wpf.MessageService;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.SoundLocalization
 {

@@ -5,7 +5,6 @@ using Quaneno.QCode.Core.Project;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using static Quaneno.QCode.Wpf.MessageService;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.Storage
 {

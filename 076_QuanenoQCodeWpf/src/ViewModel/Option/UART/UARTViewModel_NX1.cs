@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using static Quaneno.QCode.Wpf.MessageService;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.UART
 {

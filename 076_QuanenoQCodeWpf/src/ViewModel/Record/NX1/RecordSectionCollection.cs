@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.ViewModel.Record.NX1;
-using Quaneno.QFile.FileClasses;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

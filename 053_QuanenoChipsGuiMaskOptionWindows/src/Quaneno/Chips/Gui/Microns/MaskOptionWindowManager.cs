@@ -385,6 +385,16 @@ namespace Quaneno.Chips.Gui.Microns
         }
 
         /// <summary>
+        /// Whether an NY8A configure file marks the body as using the new function set. As for
+        /// NY8B, only a body flagged as the version C silicon uses it; every other body keeps the
+        /// configure file's default, false.
+        /// </summary>
+        private static bool UseNY8NewFunction(NY8MaskRom body)
+        {
+            return body.IsNY8TE64AVersionC;
+        }
+
+        /// <summary>
         /// Maps each IrcFreq value to a fixed OscillatorClockType. The pairs are taken as they
         /// stand and are not computed from the frequencies.
         /// </summary>

@@ -25,9 +25,9 @@ namespace Quaneno.Chips.Gui.Service
                 if (_msgCollection == null)
                 {
                     var tempDic = new Dictionary<string, string> {
-                        {"en-US", Resource.HwOptionMessage_en_US},
-                        {"zh-TW", Resource.HwOptionMessage_zh_TW},
-                        {"zh-CN", Resource.HwOptionMessage_zh_CN}
+                        {"en-US", Properties.Resource.HwOptionMessage_en_US},
+                        {"zh-TW", Properties.Resource.HwOptionMessage_zh_TW},
+                        {"zh-CN", Properties.Resource.HwOptionMessage_zh_CN}
                    };
 
                     _msgCollection = new MessageCollection(tempDic);

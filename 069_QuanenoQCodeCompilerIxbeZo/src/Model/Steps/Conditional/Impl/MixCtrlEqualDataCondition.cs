@@ -84,7 +84,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
             // by the macro itself.
             return new NyasmCommand("M_QCI_JmpMixEquDat",
                 new NyasmExpressionCollection()
-                .Add( LEExpr.FBG,
+                .Add( FBG,
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )
                 .Add(

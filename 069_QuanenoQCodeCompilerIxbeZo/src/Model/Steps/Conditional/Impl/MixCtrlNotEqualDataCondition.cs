@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
             // Only the constant and the path are passed, because the macro reads mixctrl itself.
             return new NyasmCommand("M_QCI_JmpMixNeqDat",
                 new NyasmExpressionCollection()
-                .Add( LEExpr.FBG,
+                .Add( FBG,
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )
                 .Add(

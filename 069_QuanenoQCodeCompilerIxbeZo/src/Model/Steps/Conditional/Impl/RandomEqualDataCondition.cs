@@ -82,14 +82,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 
             // The compared constant must not itself be random, because the macro is flagged
             // IsRandom for the variable side.
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             // Full random compares all 8 bits of R_SYS_Random, unlike randomh and randoml, which
             // use a 4-bit width.
             return new NyasmCommand("M_QCI_JmpVarEquDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var8Bit,
-                    LEExpr.FBG,
+                    FBG,
                     CodegenHelper.AsExpression( "R_SYS_Random" ),
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )

@@ -84,14 +84,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {
 
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             // randomh is read as a 4-bit variable at address R_SYS_Random + 1. The same macro is
             // used as for full random, but with Var4Bit and the offset address.
             return new NyasmCommand("M_QCI_JmpVarEquDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit,
-                    LEExpr.FBG,
+                    FBG,
                     new NyasmAddExpression(   CodegenHelper.AsExpression( "R_SYS_Random" ),
                         CodegenHelper.AsExpression( 1 ) ),
                     CodegenHelper.AsExpression(Op2.NumberValue)

@@ -83,14 +83,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             // The 4-bit compare uses R_SYS_Random + 1, which is the same address as in
             // RandomHEqualDataCondition; only the macro changes to "not equal".
             return new NyasmCommand("M_QCI_JmpVarNeqDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit,
-                    LEExpr.FBG,
+                    FBG,
                     new NyasmAddExpression(
                         CodegenHelper.AsExpression( "R_SYS_Random" ),
                         CodegenHelper.AsExpression( 1 )

@@ -78,14 +78,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
         {
             // The constant must not carry the random marker, because IsRandom is set on the
             // variable side.
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             // randoml is read as a 4-bit value at R_SYS_Random itself, with no offset, unlike
             // randomh, which uses R_SYS_Random + 1.
             return new NyasmCommand("M_QCI_JmpVarEquDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit,
-                    LEExpr.FBG,
+                    FBG,
                     CodegenHelper.AsExpression( "R_SYS_Random" ),
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )

@@ -77,14 +77,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             // Compares the 4-bit value at R_SYS_Random without an offset and jumps to TruePath
             // when it differs from the constant.
             return new NyasmCommand("M_QCI_JmpVarNeqDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit,
-                    LEExpr.FBG,
+                    FBG,
                     CodegenHelper.AsExpression( "R_SYS_Random" ),
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )

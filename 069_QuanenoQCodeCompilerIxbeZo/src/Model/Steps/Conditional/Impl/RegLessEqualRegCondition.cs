@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
             return new NyasmCommand("M_QCI_JmpVarLeqVar",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit,
-                    LEExpr.FBG,
+                    FBG,
                     CodegenHelper.AsExpression(Op1.RegisterValue),
                     CodegenHelper.AsExpression(Op2.RegisterValue)
                 )

@@ -57,13 +57,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 
             // Neither operand may carry the random marker here, because the macro is emitted with
             // the NotRandom flag below.
-            ExpressionAssert.IsNonIsRandom( Op1[0] );
-            ExpressionAssert.IsNonIsRandom( Op2[0] );
+            ExpressionAssert.IsNonIsRandom(Op1);
+            ExpressionAssert.IsNonIsRandom(Op2);
 
             return new NyasmCommand( "M_QCI_JmpVarNeqDat",
                 new NyasmExpressionCollection()
                 .Add( FirmwareApi.Var4Bit, 
-                    LEExpr.FBG,
+                    FBG,
                     CodegenHelper.AsExpression(Op1.RegisterValue),
                     CodegenHelper.AsExpression(Op2.NumberValue)
                 )

@@ -60,12 +60,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         {
             if (SourceOp.NumberValue == 0)
             {
-                // The port is passed as an offset from port P, so P gives 0. The pin becomes a
+                // The port is passed as an offset from port PA, so PA gives 0. The pin becomes a
                 // one-bit mask; for example pin 2 gives 1 << 2 = 4.
                 return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetLow",
-                    CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)PortValue.P),
+                    CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)Quaneno.Core.MicronPort.PA),
                     CodegenHelper.AsExpression(1 << TargetOp.PinValue.Feet)
                 );
             }
@@ -74,7 +74,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetHigh",
-                    CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)PortValue.P),
+                    CodegenHelper.AsExpression((int)TargetOp.PinValue.Port - (int)Quaneno.Core.MicronPort.PA),
                     CodegenHelper.AsExpression(1 << TargetOp.PinValue.Feet)
                 );
             }

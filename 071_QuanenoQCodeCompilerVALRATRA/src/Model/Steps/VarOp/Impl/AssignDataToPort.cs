@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 rtn.AddCode(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetLow",
-                    CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)PortValue.P),
+                    CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)Quaneno.Core.MicronPort.PA),
                     CodegenHelper.AsExpression(pinlow)
                 ));
             }
@@ -90,7 +90,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 rtn.AddCode(new Quaneno.QCode.Compiler.CodeGen.Nyasm.NyasmCommand
                 (
                     "M_STC_SetHigh",
-                    CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)PortValue.P),
+                    CodegenHelper.AsExpression((int)TargetOp.PortValue - (int)Quaneno.Core.MicronPort.PA),
                     CodegenHelper.AsExpression(pinhigh)
                 ));
             }

@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional.Impl
 				return;
 			}
 
-			if (opts.GetValue(OptionId.RANDOM) < 0x10)
+			if (opts.Random < 0x10)
 			{
 				ec.Add(Op1.Location, QCodeErrorId.T2_RAMDOM_MAX_BIT_TOO_MANY);
 			}

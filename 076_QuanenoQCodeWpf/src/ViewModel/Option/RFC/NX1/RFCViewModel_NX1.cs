@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using static Quaneno.QCode.Wpf.MessageService;
 namespace Quaneno.QCode.Wpf.ViewModel.Option.RFC.NX1
 {
   /// <summary>

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.Windows.Option.SPIFlash;
 using System.Windows;
 using System.Windows.Input;
 

@@ -1,4 +1,3 @@
-using Quaneno.CodeDom.Preprocessor.Directive;
 using Quaneno.QCode.Core;
 namespace Quaneno.QCode.Wpf.ViewModel.Option.WaveID.Codegen
 {

@@ -1,4 +1,4 @@
-namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.Model
+namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.ViewModel
 {
     /// <summary>
     /// The output sink of a pin: the Large Sink and Constant Sink columns, or neither.

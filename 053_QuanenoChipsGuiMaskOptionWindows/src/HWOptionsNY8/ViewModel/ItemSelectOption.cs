@@ -1,4 +1,4 @@
-namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel.UserControls
+namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 {
     /// <summary>
     /// The pin a PWM or buzzer output is routed to: the first, second or third choice of the panel.

@@ -1,0 +1,13 @@
+namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
+{
+    /// <summary>
+    /// The panel of a SystemClockOptionViewModel.
+    /// </summary>
+    public partial class UcSystemClockOption : System.Windows.Controls.UserControl
+    {
+        public UcSystemClockOption()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Quaneno.Chips.Gui.MaskOptionWindows.Common.View
+{
+    /// <summary>
+    /// The panel of a PullHighResistorOptionViewModel.
+    /// </summary>
+    public partial class PullHighResistorOptionView : System.Windows.Controls.UserControl
+    {
+        public PullHighResistorOptionView()
+        {
+            InitializeComponent();
+        }
+    }
+}

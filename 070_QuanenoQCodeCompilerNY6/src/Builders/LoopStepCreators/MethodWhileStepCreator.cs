@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using Quaneno.QCode.Compiler.Builders;
+using Quaneno.QCode.Compiler.NY6.Model.Steps;
+using Quaneno.QCode.Syntax;
+
+namespace Quaneno.QCode.Compiler.NY6.Builders.LoopStepCreators
+{
+    /// <summary>
+    /// Builds a while step from a state command such as "Voice", "PauseV(2)" or "!Action(1)":
+    /// the loop runs while the state holds, or while it does not when negated.
+    /// </summary>
+    internal class MethodWhileStepCreator : WhileStepCreatorBase
+    {
+        private readonly IPathStepBuilder stepBuilder;
+
+        public MethodWhileStepCreator(IPathStepBuilder stepBuilder)
+        {
+            this.stepBuilder = stepBuilder;
+        }
+
+        protected override IWhileStep CreateStep(IEnumerable<IStep> steps, IExpression condition)
+        {
+            ReservedWordToken command;
+            PrimitiveExpression argument;
+            bool invert;
+            if (!LoopConditionHelper.TryGetCommand(condition, out command, out argument, out invert))
+                return null;
+
+            var loop = CreateLoop(command, argument);
+            if (loop == null)
+                return null;
+
+            loop.Step = LoopConditionHelper.BuildBody(stepBuilder, steps);
+            loop.IsInvert = invert;
+            return loop;
+        }
+
+        /// <summary>
+        /// Commands that take no argument return null when given one.
+        /// </summary>
+        private static StepWhileBase CreateLoop(ReservedWordToken command, PrimitiveExpression argument)
+        {
+            var operand = argument == null ? null : StepCreatorUtil.CreateOperand(argument);
+            switch (command.Id)
+            {
+                case ReservedWordId.SYSVAR_VOICE:
+                case ReservedWordId.SYSVAR_VOICE0:
+                case ReservedWordId.SYSVAR_VOICE1:
+                case ReservedWordId.SYSVAR_VOICE2:
+                case ReservedWordId.SYSVAR_VOICE3:
+                case ReservedWordId.SYSVAR_VOICE4:
+                case ReservedWordId.SYSVAR_VOICE5:
+                    return new StepWhileVoice { Channel = LoopConditionHelper.GetVoiceChannel(command, argument) };
+                case ReservedWordId.PAUSEV:
+                case ReservedWordId.PAUSEV0:
+                case ReservedWordId.PAUSEV1:
+                case ReservedWordId.PAUSEV2:
+                case ReservedWordId.PAUSEV3:
+                case ReservedWordId.PAUSEV4:
+                case ReservedWordId.PAUSEV5:
+                    return new StepWhilePauseV { Channel = LoopConditionHelper.GetVoiceChannel(command, argument) };
+                case ReservedWordId.DELAY:
+                case ReservedWordId.SYSVAR_DELAY:
+                    return new StepWhileDelay { Thread = operand };
+                case ReservedWordId.SYSVAR_ACTION:
+                    return new StepWhileAction { Channel = operand };
+                case ReservedWordId.PAUSEA:
+                    return new StepWhilePauseA { Channel = operand };
+                case ReservedWordId.SYSVAR_CHUSED:
+                    return new StepWhileChUsed { Channel = operand };
+            }
+
+            if (argument != null)
+                return null;
+            switch (command.Id)
+            {
+                case ReservedWordId.MELODY:
+                case ReservedWordId.SYSVAR_MELODY:
+                    return new StepWhileMelody();
+                case ReservedWordId.PAUSEM:
+                    return new StepWhilePauseM();
+                case ReservedWordId.SYSVAR_PWMIO:
+                    return new StepWhilePwmIO();
+                case ReservedWordId.PAUSE_PWM:
+                    return new StepWhilePausePwm();
+                case ReservedWordId.SYSVAR_CHECKSUM:
+                    return new StepWhileChecksum();
+                default:
+                    return null;
+            }
+        }
+    }
+}

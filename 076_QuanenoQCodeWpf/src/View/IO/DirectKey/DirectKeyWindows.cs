@@ -1,0 +1,40 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.IO.DirectKey
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY5DirectWindow : Window
+    {
+        public NY5DirectWindow()
+        {
+            Title = "NY5Direct";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY7DirectWindow : Window
+    {
+        public NY7DirectWindow()
+        {
+            Title = "NY7Direct";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY9TDirectWindow : Window
+    {
+        public NY9TDirectWindow()
+        {
+            Title = "NY9TDirect";
+        }
+    }
+}

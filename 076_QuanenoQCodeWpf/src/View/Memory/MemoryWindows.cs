@@ -1,0 +1,16 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Memory
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class MemoryWindow : Window
+    {
+        public MemoryWindow()
+        {
+            Title = "Memory";
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.Debounce
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY4DebounceWindow : Window
+    {
+        public NY4DebounceWindow()
+        {
+            Title = "NY4Debounce";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY7DebounceWindow : Window
+    {
+        public NY7DebounceWindow()
+        {
+            Title = "NY7Debounce";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY9TDebounceWindow : Window
+    {
+        public NY9TDebounceWindow()
+        {
+            Title = "NY9TDebounce";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NX1DebounceWindow : Window
+    {
+        public NX1DebounceWindow()
+        {
+            Title = "NX1Debounce";
+        }
+    }
+}

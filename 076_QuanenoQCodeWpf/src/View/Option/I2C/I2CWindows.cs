@@ -1,0 +1,28 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.I2C
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class I2CWindow : Window
+    {
+        public I2CWindow()
+        {
+            Title = "I2C";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class I2CWindow_NX1 : Window
+    {
+        public I2CWindow_NX1()
+        {
+            Title = "I2C NX1";
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.LVD
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class LVDWindow : Window
+    {
+        public LVDWindow()
+        {
+            Title = "LVD";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class LVDWindow_IxbeZo : Window
+    {
+        public LVDWindow_IxbeZo()
+        {
+            Title = "LVD Ixbe Zo";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class LVDWindow_NY4 : Window
+    {
+        public LVDWindow_NY4()
+        {
+            Title = "LVD NY4";
+        }
+    }
+}

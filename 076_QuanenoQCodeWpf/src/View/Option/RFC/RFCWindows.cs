@@ -1,0 +1,16 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.RFC
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class RFCWindow : Window
+    {
+        public RFCWindow()
+        {
+            Title = "RFC";
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.Reset
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NX1ResetWindow : Window
+    {
+        public NX1ResetWindow()
+        {
+            Title = "NX1Reset";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY9TResetWindow : Window
+    {
+        public NY9TResetWindow()
+        {
+            Title = "NY9TReset";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class ResetWindow : Window
+    {
+        public ResetWindow()
+        {
+            Title = "Reset";
+        }
+    }
+}

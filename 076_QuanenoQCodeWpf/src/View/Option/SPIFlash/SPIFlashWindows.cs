@@ -1,0 +1,52 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class SPIFlashWindow : Window
+    {
+        public SPIFlashWindow()
+        {
+            Title = "SPIFlash";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class SPIFlashWindow_NX1 : Window
+    {
+        public SPIFlashWindow_NX1()
+        {
+            Title = "SPIFlash NX1";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class SPIFlashWindow_NX1EF : Window
+    {
+        public SPIFlashWindow_NX1EF()
+        {
+            Title = "SPIFlash NX1EF";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class SPIFlashWindow_NY6 : Window
+    {
+        public SPIFlashWindow_NY6()
+        {
+            Title = "SPIFlash NY6";
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
+{
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class IxbeZoVoiceOutputWindow : Window
+    {
+        public IxbeZoVoiceOutputWindow()
+        {
+            Title = "Ixbe Zo Voice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NX1EFVoiceOutputWindow : Window
+    {
+        public NX1EFVoiceOutputWindow()
+        {
+            Title = "NX1EFVoice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NX1VoiceOutputWindow : Window
+    {
+        public NX1VoiceOutputWindow()
+        {
+            Title = "NX1Voice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY5VoiceOutputWindow : Window
+    {
+        public NY5VoiceOutputWindow()
+        {
+            Title = "NY5Voice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY6VoiceOutputWindow : Window
+    {
+        public NY6VoiceOutputWindow()
+        {
+            Title = "NY6Voice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class NY7VoiceOutputWindow : Window
+    {
+        public NY7VoiceOutputWindow()
+        {
+            Title = "NY7Voice Output";
+        }
+    }
+
+    /// <summary>
+    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
+    /// model that the caller sets as DataContext.
+    /// </summary>
+    public partial class VoiceOutputWindow_NY4 : Window
+    {
+        public VoiceOutputWindow_NY4()
+        {
+            Title = "Voice Output NY4";
+        }
+    }
+}
