@@ -6,6 +6,7 @@ using Quaneno.Audio.Encode;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Split;
 using Quaneno.Core;
+using NywSection = Quaneno.Audio.Nyw.NywSection;
 
 using Miviria.ValneBex.ResourceManager.FileInformation;
 
@@ -437,9 +438,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         {
                             return ResourceManagerErrorMsg.VoiceConvertPreProcessError;
                         }
-                        NY4EncodingConfigure configure = new NY4EncodingConfigure(tempPath, info.Factor, info.FrameSize, true, info.NoiseFilter, false, true, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY4EncodingConfigure configure = new NY4EncodingConfigure(tempPath, info.Factor, info.FrameSize, true, info.Split, info.NoiseFilter);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertWavFile(info.FilePath, tempPath, ChipFamily.NY40, out encodedData))
                             {
@@ -454,9 +455,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                     break;
                 case ".telrevan":
                     {
-                        NY4EncodingConfigure configure = new NY4EncodingConfigure(info.FilePath, info.Factor, info.FrameSize, true, info.NoiseFilter, true, true, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY4EncodingConfigure configure = new NY4EncodingConfigure(info.FilePath, info.Factor, info.FrameSize, true, info.Split, info.NoiseFilter);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertTelrevanFile(info.FilePath, ChipFamily.NY40, out encodedData))
                             {
@@ -480,9 +481,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         // handled.
                         foreach (SplitSectionInfo needEncodeInfo in (encodedData as NywEncodedData).NeedEncodeSplitSections)
                         {
-                            NY4EncodingConfigure configure = new NY4EncodingConfigure(needEncodeInfo.FilePath, info.Factor, info.FrameSize, true, info.NoiseFilter, false, true, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                            VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                            if (result.Code == EncodingResultCode.Complete)
+                            NY4EncodingConfigure configure = new NY4EncodingConfigure(needEncodeInfo.FilePath, info.Factor, info.FrameSize, true, info.Split, info.NoiseFilter);
+                            IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                            if (result.Code == EncodingResultCode.OK)
                             {
                                 if (!PostProcessForConvertNywFile(needEncodeInfo, info.FilePath, ChipFamily.NY40))
                                 {
@@ -535,9 +536,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         {
                             return ResourceManagerErrorMsg.VoiceConvertPreProcessError;
                         }
-                        NY5EncodingConfigure configure = new NY5EncodingConfigure(tempPath, info.Factor, true, false, info.Split);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY5EncodingConfigure configure = new NY5EncodingConfigure(tempPath, info.Factor, info.Split);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertWavFile(info.FilePath, tempPath, ChipFamily.NY50, out encodedData))
                             {
@@ -552,9 +553,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                     break;
                 case ".telrevan":
                     {
-                        NY5EncodingConfigure configure = new NY5EncodingConfigure(info.FilePath, info.Factor, true, true, info.Split);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY5EncodingConfigure configure = new NY5EncodingConfigure(info.FilePath, info.Factor, info.Split);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertTelrevanFile(info.FilePath, ChipFamily.NY50, out encodedData))
                             {
@@ -575,9 +576,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         }
                         foreach (SplitSectionInfo needEncodeInfo in (encodedData as NywEncodedData).NeedEncodeSplitSections)
                         {
-                            NY5EncodingConfigure configure = new NY5EncodingConfigure(needEncodeInfo.FilePath, info.Factor, true, false, info.Split);
-                            VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                            if (result.Code == EncodingResultCode.Complete)
+                            NY5EncodingConfigure configure = new NY5EncodingConfigure(needEncodeInfo.FilePath, info.Factor, info.Split);
+                            IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                            if (result.Code == EncodingResultCode.OK)
                             {
                                 if (!PostProcessForConvertNywFile(needEncodeInfo, info.FilePath, ChipFamily.NY50))
                                 {
@@ -630,9 +631,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         {
                             return ResourceManagerErrorMsg.VoiceConvertPreProcessError;
                         }
-                        NY7EncodingConfigure configure = new NY7EncodingConfigure(tempPath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY7EncodingConfigure configure = new NY7EncodingConfigure(tempPath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertWavFile(info.FilePath, tempPath, ChipFamily.VALRATRA0, out encodedData))
                             {
@@ -647,9 +648,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                     break;
                 case ".telrevan":
                     {
-                        NY7EncodingConfigure configure = new NY7EncodingConfigure(info.FilePath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                        VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                        if (result.Code == EncodingResultCode.Complete)
+                        NY7EncodingConfigure configure = new NY7EncodingConfigure(info.FilePath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter);
+                        IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                        if (result.Code == EncodingResultCode.OK)
                         {
                             if (!PostProcessForConvertTelrevanFile(info.FilePath, ChipFamily.VALRATRA0, out encodedData))
                             {
@@ -670,9 +671,9 @@ namespace Miviria.ValneBex.ResourceManager.VoiceConverter
                         }
                         foreach (SplitSectionInfo needEncodeInfo in (encodedData as NywEncodedData).NeedEncodeSplitSections)
                         {
-                            NY7EncodingConfigure configure = new NY7EncodingConfigure(needEncodeInfo.FilePath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter ? NoiseFilterEqType.Ny40 : NoiseFilterEqType.Valratra0);
-                            VoiceEncodeResult result = VoiceEncodeManager.Encode(configure);
-                            if (result.Code == EncodingResultCode.Complete)
+                            NY7EncodingConfigure configure = new NY7EncodingConfigure(needEncodeInfo.FilePath, info.Factor, 1, info.NoiseFilter, info.Split, info.NoiseFilter);
+                            IEncodingResult result = VoiceEncodeManager.Encode(configure);
+                            if (result.Code == EncodingResultCode.OK)
                             {
                                 if (!PostProcessForConvertNywFile(needEncodeInfo, info.FilePath, ChipFamily.VALRATRA0))
                                 {

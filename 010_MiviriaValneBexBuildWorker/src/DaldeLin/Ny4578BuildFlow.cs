@@ -155,9 +155,9 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
                     ShowErrorMessage(null, null, null, MessageService.GetMessageString("E0085"));
                     return false;
                 }
-                // An empty TrimSetting means Offset00; otherwise the enum value is found from its
+                // An empty TrimSetting means NoChange; otherwise the enum value is found from its
                 // Description text.
-                var trimOffset =  string.IsNullOrEmpty(trimSetting) ? TrimOffset.Offset00 : (TrimOffset)(trimSetting.GetValueFromDescription(typeof(TrimOffset)));
+                var trimOffset =  string.IsNullOrEmpty(trimSetting) ? TrimOffset.NoChange : (TrimOffset)(trimSetting.GetValueFromDescription(typeof(TrimOffset)));
                 var info = new QuanenoRiffQWriterInfo { TrimOffset = trimOffset };
                 BinFileManager.Write(infoFileName, new List<IExternalRiffSerializable> { info });
             }

@@ -1,7 +1,10 @@
 using System.IO;
+using System.Linq;
 
+using Quaneno.Core;
 using Quaneno.Md2FileConverter;
 using Quaneno.MIDIConverter;
+using Quaneno.MIDIConverter.Core;
 
 using Miviria.ValneBex.ResourceManager.FileInformation;
 
@@ -84,8 +87,37 @@ namespace Miviria.ValneBex.ResourceManager.MidiConverter
             }
             _midiFileInfoList.Clear();
 
-            IMd3FileConvertToM7XFileResult result = Quaneno.MIDIConverter.Convert.ToM7XFile(midiInfo.FilePath, midiInfo.OutputPath, false);
-            if (result.Result == Md3FileConverterResults.Error)
+            IMidiConvertFullResult result;
+            using (var md3File = new MdConvertFileReader(midiInfo.FilePath, true))
+            {
+                var config = new NY7QMidiConfig(
+                    md3File.MidiFileList.Select(midiFile => new MIDIConverterFileData(midiFile)).ToList(),
+                    md3File.Idb2File == null ? null : new MIDIConverterFileData(md3File.Idb2File),
+                    new Quaneno.MIDIConverter.FileOutputStreamProvider(midiInfo.OutputPath));
+                // The package's own VALRATRA options, when it has them, replace the defaults.
+                AbstractQMidiConfig packageOptions = null;
+                if (md3File.OptionXmlFile != null)
+                {
+                    md3File.OptionXmlFile.Options.TryGetValue(ChipFamily.VALRATRA, out packageOptions);
+                }
+                var options = packageOptions as NY7QMidiConfig;
+                if (options != null)
+                {
+                    config.SystemClock = options.SystemClock;
+                    config.TimeBase = options.TimeBase;
+                    config.InitialVolume = options.InitialVolume;
+                    config.PushPullGainIndex = options.PushPullGainIndex;
+                    config.ChipSeries = options.ChipSeries;
+                    config.IsLinearVelocity = options.IsLinearVelocity;
+                    config.EnvelopeServiceTime = options.EnvelopeServiceTime;
+                    config.DynamicAllocation = options.DynamicAllocation;
+                    config.PitchShift = options.PitchShift;
+                    config.IsFullMidi = options.IsFullMidi;
+                    config.IsEncrypt = options.IsEncrypt;
+                }
+                result = MIDIConverterManager.Convert(config);
+            }
+            if (!result.IsConvertOK)
             {
                 return ResourceManagerErrorMsg.MidiConvertError;
             }
@@ -101,7 +133,7 @@ namespace Miviria.ValneBex.ResourceManager.MidiConverter
 
             var index = 0;
             var registerPlayIndex = 0;
-            foreach (Im7XFileInfo keyValuePair in result.M7XFileFacts)
+            foreach (IMxFileInfo keyValuePair in result.MxFileFacts)
             {
                 var fileInformation = new MidiFileInformation { Label = "@@M" + index };
                 index++;
@@ -113,9 +145,9 @@ namespace Miviria.ValneBex.ResourceManager.MidiConverter
                 string filePath = Path.Combine(midiInfo.OutputPath, "Midi_Lib");
                 filePath = Path.Combine(filePath, fileName);
                 fileInformation.FilePath = filePath;
-                // The channel count is looked up by position, which assumes that MidiParserInfo is
-                // in the same order as M7XFileFacts and has at least as many entries.
-                fileInformation.Channel = result.ConvertedM7XInfo.MidiParserInfo[index - 1].UsedChannelCount;
+                // The channel count is looked up by position, which assumes that MidiFileInfo is
+                // in the same order as MxFileFacts and has at least as many entries.
+                fileInformation.Channel = result.ConvertedMidiInfo.MidiFileInfo[index - 1].UsedChannelCount;
                 fileInformation.RegisterPlayIndex = registerPlayIndex;
                 registerPlayIndex++;
                 _midiFileInfoList.Add(fileInformation);

@@ -6,6 +6,7 @@ namespace Miviria.Config.Ny5.ViewModel
     using System.Linq;
     using System.Windows.Input;
 
+    using GalaSoft.MvvmLight.CommandWpf;
     using Miviria.Config.Core;
     using Quaneno.Core;
 

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors {
 				// example a source of x.qc gives x_Pack.bin.
 				var file = Path.Combine(Path.GetDirectoryName(fileIo.SourceFileName), Path.GetFileNameWithoutExtension(fileIo.SourceFileName) + t);
 				if (File.Exists(file)) {
-					Utility.SafeDeleteFile(ec, file);
+					Utility.SafeDeleteFile(file);
 				}
 			}
 		}

@@ -8,12 +8,10 @@ using Quaneno.QCode.Compiler.IxbeZo.Processors;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Validators;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Storage.Reference;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
 using Quaneno.Tools;
 using Quaneno.Tools.Nyasm;
-using NyTask = Quaneno.Action.Task;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +20,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Task = System.Threading.Tasks.Task;
 using System.IO;
-using System.Reflection;
+using Assembly = System.Reflection.Assembly;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Processors
 {

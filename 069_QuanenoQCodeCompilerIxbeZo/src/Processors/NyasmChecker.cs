@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Storage.Reference;
 using Quaneno.Tools;
 using Quaneno.Tools.Nyasm;
 using System;

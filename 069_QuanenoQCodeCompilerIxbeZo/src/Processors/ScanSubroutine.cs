@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.Composition;
 using System.Linq;
 using Quaneno.Core;
 using System.Resources;
@@ -11,9 +10,6 @@ using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Processors
 {
-    [Export(typeof(IProcessor)),
-    ExportProcessor(IxbeZoResourceKeys.ProcessScanSubroutine)]
-    [PriorityIndex(50), DisplayName("Scan subroutine.")]
     class ScanSubroutine : IProcessor
     {
         public int ProgressFactor

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using System.Threading;
@@ -15,9 +14,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
     /// Gives each macro reached from a switch branch its own one-step generated path on the thread
     /// of the switch, and points the branch at that path.
     /// </summary>
-    [Export(typeof(IProcessor)),
-    ExportProcessor(IxbeZoResourceKeys.ProcessSeparateSwitchMarcos),
-    PriorityIndex(50), DisplayName("Separate switch macros.")]
     class SeparateSwitchMacros : IProcessor
     {
         public int ProgressFactor

@@ -5,7 +5,6 @@ using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.IxbeZo.Validators;
 using Quaneno.QCode.Compiler.Service;
-using Quaneno.QCode.Compiler.Storage.Reference;
 using System;
 using System.Threading;
 

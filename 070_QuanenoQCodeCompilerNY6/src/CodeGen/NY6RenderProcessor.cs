@@ -294,23 +294,24 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             this.brg.OutputAlias("DirectKey", this.prog.IOPinMapping.DirectInputPins.Count() > 0 ? 1 : 0);
             var keySbncTime = 16;
             var dirKeyDbTime = 16;
-            // KEY_SBNC_A1 takes precedence and sets both the direct and the matrix debounce. The
-            // separate DIRECT and MATRIX options are read only when it is absent. Both default to
-            // 16.
-            if (this.prog.Option.IsOptionSet(OptionId.KEY_SBNC_A1))
+            // The general debounce option takes precedence and sets both the direct and the
+            // matrix debounce. The separate direct and matrix options are read only when it is
+            // absent. Both default to 16. These are the same option ids that QCodeOption.validate
+            // range-checks (debounce, direct_debounce, matrix_debounce).
+            if (this.prog.Option.IsOptionSet(OptionId.Debounce))
             {
-                keySbncTime = dirKeyDbTime = (int)this.prog.Option.GetValue(OptionId.KEY_SBNC_A1);
+                keySbncTime = dirKeyDbTime = (int)this.prog.Option.GetValue(OptionId.Debounce);
             }
             else
             {
-                if (this.prog.Option.IsOptionSet(OptionId.DIRECT_DEBOUNCE_TIME))
+                if (this.prog.Option.IsOptionSet(OptionId.DirectDebounce))
                 {
-                    dirKeyDbTime = (int)this.prog.Option.GetValue(OptionId.DIRECT_DEBOUNCE_TIME);
+                    dirKeyDbTime = (int)this.prog.Option.GetValue(OptionId.DirectDebounce);
                 }
 
-                if (this.prog.Option.IsOptionSet(OptionId.MATRIX_DEBOUNCE_TIME))
+                if (this.prog.Option.IsOptionSet(OptionId.MatrixDebounce))
                 {
-                    keySbncTime = (int)this.prog.Option.GetValue(OptionId.MATRIX_DEBOUNCE_TIME);
+                    keySbncTime = (int)this.prog.Option.GetValue(OptionId.MatrixDebounce);
                 }
             }
 
@@ -322,7 +323,8 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
                 var dbTime = keySbncTime * 1000;
                 var scanTime = this.prog.Option.ScankeyInterval * 1000;
                 var delayTime = 0;
-                switch ((MatrixScanDelay)this.prog.Option.GetValue(OptionId.MATRIX_MODE2))
+                // Unset and without a body default, the scan delay is 256 us, as below.
+                switch ((this.prog.Option.GetValue(OptionId.MATRIX_MODE2) as MatrixScanDelay?) ?? MatrixScanDelay.Scan256US)
                 {
                     case MatrixScanDelay.Scan256US:
                         delayTime = 256;
@@ -402,13 +404,15 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             this.brg.OutputAlias("MKEY_VarDb", this.prog.Config.IsAnySet(ConfigId.MATRIX_DEBOUNCE) ? 1 : 0);
             this.brg.OutputAlias("D_Mkey_ScanGap", this.prog.Option.ScankeyInterval / mag);
             bool dirMode, matMode;
-            dirMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.DIRECT_POT_LB));
-            matMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.MATRIX_POT_LB));
-            // POT_LB_ALL, when set, overrides the separate direct and matrix settings with one
-            // value.
-            if (this.prog.Option.IsOptionSet(OptionId.POT_LB_ALL))
+            // The power-on trigger options, the same ids QCodeOption.validate checks for
+            // conflicts (powerontrigger, direct_powerontrigger, matrix_powerontrigger).
+            dirMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.DirectPowerOnTrigger));
+            matMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.MatrixPowerOnTrigger));
+            // The general power-on trigger, when set, overrides the separate direct and matrix
+            // settings with one value.
+            if (this.prog.Option.IsOptionSet(OptionId.PowerOnTrigger))
             {
-                dirMode = matMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.POT_LB_ALL));
+                dirMode = matMode = OptionSwitch.On.Equals(this.prog.Option.GetValue(OptionId.PowerOnTrigger));
             }
             
             this.brg.OutputAlias("DKEY_POT", dirMode ? 1 : 0);

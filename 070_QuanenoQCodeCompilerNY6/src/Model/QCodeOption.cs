@@ -567,62 +567,11 @@ namespace Quaneno.QCode.Compiler.NY6.Model
                 return;
             }
 
-            if (optionId == OptionId.Client
-                 || optionId == OptionId.Body
-                 || optionId == OptionId.Voltage
-                 || optionId == OptionId.Clock
-                 || optionId == OptionId.OscillatorMode
-                 || optionId == OptionId.Timebase
-                 || optionId == OptionId.ResetMode
-                 || optionId == OptionId.PushPullGain
-                 || optionId == OptionId.VoiceOutput
-                 || optionId == OptionId.Fd
-                 || optionId == OptionId.Ir
-                 || optionId == OptionId.IrBitMode
-                 || optionId == OptionId.IrFreq
-                 || optionId == OptionId.IrFreqInKhz
-                 || optionId == OptionId.IrCarry
-                 || optionId == OptionId.IrCarryInFreq
-                 || optionId == OptionId.IrOption
-                 || optionId == OptionId.VoiceVolume
-                 || optionId == OptionId.InterruptService
-                 || optionId == OptionId.ScankeyInterval
-                 || optionId == OptionId.Ramp
-                 || optionId == OptionId.ActionFrameRate
-                 || optionId == OptionId.CodeExportMode
-                 || optionId == OptionId.Spi
-                 || optionId == OptionId.Suart
-                 || optionId == OptionId.SerialControlMode
-                 || optionId == OptionId.SerialRxClock
-                 || optionId == OptionId.SerialRxClockTrigger
-                 || optionId == OptionId.SerialRxData
-                 || optionId == OptionId.Debounce
-                 || optionId == OptionId.DirectDebounce
-                 || optionId == OptionId.MatrixDebounce
-                 || optionId == OptionId.PowerOnTrigger
-                 || optionId == OptionId.DirectPowerOnTrigger
-                 || optionId == OptionId.MatrixPowerOnTrigger
-                 || optionId == OptionId.Duart
-                 || optionId == OptionId.ClockLatch
-                 || optionId == OptionId.Random
-                 || optionId == OptionId.Pwm1
-                 || optionId == OptionId.ShortDebouncePins
-                 || optionId == OptionId.AFCVref
-                 || optionId == OptionId.WakupValidPeriod
-                 || optionId == OptionId.IRPolarityInversion
-                 || optionId == OptionId.UARTIRPolarityInversion
-                 || optionId == OptionId.AutoLadtMode
-                 || optionId == OptionId.ResetPin
-                 || optionId == OptionId.ResetTrigger
-                 || optionId == OptionId.RomCheck
-                 || optionId == OptionId.Pwm2
-                 || optionId == OptionId.MatrixScanMode
-                 || optionId == OptionId.SuartBaudRate
-                 || optionId == OptionId.LowVoltageDetect
-                 || optionId == OptionId.OutputPin1
-                 || optionId == OptionId.OutputPin2
-                 || optionId == OptionId.OutputPin3
-                 || optionId == OptionId.OutputCurrent)
+            // Every option that has a value converter is stored here; whether the selected body
+            // accepts it is judged later in postParsing. "pwm current" keeps its own handling below.
+            // (A fixed list of ids here left most options this compiler reads, such as spi_en or
+            // the IR and serial settings, impossible to set.)
+            if (!"pwm current".Equals(sKey) && optionManager.GetConverterType(optionId) != null)
             {
                 
                 // Duplicates are found through optionValues. This must run before postParsing
@@ -693,7 +642,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model
             }
             else
             {
-                // The key is known to the option manager but is not in the table above, so it is
+                // The key is known to the option manager but has no value converter, so it is
                 // reported as not allowed in this section.
                 collect.Add(stmtLocation, QCodeErrorId.E0055, key);
             }

@@ -4,6 +4,7 @@ using Quaneno.QCode.Compiler.NY9T.Services;
 using System;
 using System.IO;
 using System.Linq;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY9T.Validators
 {

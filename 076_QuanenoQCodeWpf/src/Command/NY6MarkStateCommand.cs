@@ -51,7 +51,7 @@ namespace Quaneno.QCode.Wpf.Command {
             }
             //Try to get information from SPI.
             if (!string.IsNullOrWhiteSpace(this.CurrentProject.Memory.SPI0.FilePath)) {
-                var projInfo = Service.FileService.GetSpiProjectInformation(this.CurrentProject.Memory.SPI0.FilePath);
+                var projInfo = Quaneno.QCode.Wpf.Service.FileService.GetSpiProjectInformation(this.CurrentProject.Memory.SPI0.FilePath);
                 if (projInfo != null && projInfo.Success && !string.IsNullOrWhiteSpace(projInfo.MelodyDatabaseFilePath)) {
                     // This constructor is outside the try block, so an exception from the
                     // SPI-provided database propagates to the caller.

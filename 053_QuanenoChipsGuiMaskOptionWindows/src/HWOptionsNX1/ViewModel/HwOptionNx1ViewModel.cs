@@ -640,6 +640,15 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
             // The cast gives null for a body that is not an Nx1 ROM, and later members use the
             // field without a check.
             _maskRom = maskRom as Nx1MaskRom;
+            // A supply change moves the regulator levels with it; Load sets the regulator levels
+            // after the supply, so the stored levels are what loading shows.
+            VddVoltageVm.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(VddOptionViewModel.Vdd))
+                {
+                    VddChanged();
+                }
+            };
             Initialize(config);
         }
 
@@ -710,14 +719,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel
             OscOptionsVm.HighIrcChangedAction = HighIrcChanged;
 
             VddVoltageVm.Vdd = maskRom.VDD;
-            // A supply change moves the regulator levels with it.
-            VddVoltageVm.PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == nameof(VddOptionViewModel.Vdd))
-                {
-                    VddChanged();
-                }
-            };
 
             LvrEnableVm.HeaderText = LvrEnableString;
             LvrEnableVm.Option = maskRom.LVREnable;

@@ -3,7 +3,6 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View
     using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel;
     using Quaneno.Chips.Gui.Microns;
     using Quaneno.Core;
-    using Quaneno.Gui.Controls;
 
     /// <summary>
     /// HwOptionNy8A054EWindow

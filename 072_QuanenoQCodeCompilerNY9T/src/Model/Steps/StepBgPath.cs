@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.NY9T.Services;
 using Quaneno.QCode.Compiler.NY9T.Model.Paths;
+using Quaneno.Core;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 {

@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
 				ec.Add(Location, QCodeErrorId.ERROR_06_IMPOSSBILE_CODE);
 			}
 
-			// The PWM checks run only on Series0000. A whole port warns only if all of its pins
+			// The PWM checks run only on the NY9T group. A whole port warns only if all of its pins
 			// are PWM; a single pin warns if it is a PWM output.
 			if (opts.ChipSeries == ChipGroup.NY9TA) {
 				if (Operands[0].NY9TType == NY9TSymbolType.PORT) {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ICSharpCode.AvalonEdit.Editing;
 using Quaneno.Completion.Description;
-using Quaneno.QCode.Core;
+using Quaneno.Core;
 
 namespace Quaneno.Completion
 {

@@ -1,4 +1,5 @@
 using Quaneno.QCode.Wpf.Converter;
+using Quaneno.QCode.Wpf.Properties;
 using Quaneno.Core;
 using System.Reflection;
 using System.IO;

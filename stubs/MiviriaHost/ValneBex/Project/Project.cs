@@ -1,11 +1,13 @@
 // Stand-in for the IDE host (not in this project): its project model. A project file is read as
 // MSBuild-style XML: the elements of a PropertyGroup are the properties, the elements of an ItemGroup
 // the items (their element name is the item type, Include the file or reference, relative to the
-// project's folder).
+// project's folder). Its preferences (e.g. a pad's layout) are kept in "<project file>.user".
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
+using System.Xml.Serialization;
+using Miviria.Core;
 using Miviria.ValneBex.Internal.Templates;
 
 namespace Miviria.ValneBex.Project
@@ -134,6 +136,7 @@ namespace Miviria.ValneBex.Project
     {
         private readonly Dictionary<string, string> properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<ProjectItem> items = new List<ProjectItem>();
+        private readonly Properties preferenceProperty = new Properties();
 
         public string Name { get; set; }
 
@@ -144,6 +147,11 @@ namespace Miviria.ValneBex.Project
         public IList<ProjectItem> Items
         {
             get { return items; }
+        }
+
+        public Properties PreferenceProperty
+        {
+            get { return preferenceProperty; }
         }
 
         /// <summary>
@@ -181,6 +189,60 @@ namespace Miviria.ValneBex.Project
                     }
                 }
             }
+            LoadPreferences();
+        }
+
+        /// <summary>
+        /// Writes the project file, and with savePreferences its preferences too.
+        /// </summary>
+        public void Save(bool savePreferences)
+        {
+            var propertyGroup = new XElement("PropertyGroup");
+            foreach (KeyValuePair<string, string> property in properties)
+            {
+                propertyGroup.Add(new XElement(property.Key, property.Value));
+            }
+            var itemGroup = new XElement("ItemGroup");
+            foreach (ProjectItem item in items)
+            {
+                string include = item is ReferenceProjectItem ? item.FileName : GetRelativePath(item.FileName);
+                itemGroup.Add(new XElement(item.ItemType.ItemName, new XAttribute("Include", include)));
+            }
+            new XDocument(new XElement("Project", propertyGroup, itemGroup)).Save(FileName);
+
+            if (savePreferences)
+            {
+                var preferences = new XElement("Preferences");
+                foreach (string key in preferenceProperty.Keys)
+                {
+                    object value = preferenceProperty.Get(key);
+                    var writer = new StringWriter();
+                    new XmlSerializer(value.GetType()).Serialize(writer, value);
+                    preferences.Add(new XElement("Property", new XAttribute("key", key),
+                        new XAttribute("type", value.GetType().AssemblyQualifiedName), writer.ToString()));
+                }
+                new XDocument(preferences).Save(FileName + ".user");
+            }
+        }
+
+        private void LoadPreferences()
+        {
+            if (!File.Exists(FileName + ".user"))
+            {
+                return;
+            }
+            foreach (XElement property in XDocument.Load(FileName + ".user").Root.Elements("Property"))
+            {
+                Type type = Type.GetType((string)property.Attribute("type"));
+                object value = new XmlSerializer(type).Deserialize(new StringReader(property.Value));
+                preferenceProperty.Set((string)property.Attribute("key"), value);
+            }
+        }
+
+        private string GetRelativePath(string fileName)
+        {
+            string directory = Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar;
+            return fileName.StartsWith(directory, StringComparison.OrdinalIgnoreCase) ? fileName.Substring(directory.Length) : fileName;
         }
 
         private ProjectItem CreateProjectItem(ItemType itemType, string include)

@@ -3,6 +3,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.NY9T.Services;
+using Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp;
 
 namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.Conditional
 {

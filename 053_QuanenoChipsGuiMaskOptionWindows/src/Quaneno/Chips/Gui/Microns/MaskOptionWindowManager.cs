@@ -8,7 +8,6 @@ using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy6.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View;
-using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsTELTENIX.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9S.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9T.View;
 using Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.View;
@@ -715,24 +714,10 @@ namespace Quaneno.Chips.Gui.Microns
 
         private static UserControl GetTelteNixUserControl(IMicronMaskRom body, MaskOptionWindowConfig config, bool isEngineerMode, bool isQuanenoEngineerMode)
         {
-            if (!(body is TELTENIXMaskRom))
-            {
-                throw NewInvalidBodyException();
-            }
-            // Unlike NY8, an TELTENIX id not listed here does not throw. It falls back to the generic
-            // TELTENIX control.
-            switch (body.Id)
-            {
-                case MaskRomId.TELTENIX_P05A_MaskRomId0x8300:
-                case MaskRomId.TELTENIX_P05A_MaskRomId0x8304:
-                case MaskRomId.TELTENIX_P05A_MaskRomId0x8307:
-                case MaskRomId.TELTENIX_P06BC1_MaskRomId0x8308:
-                    return new HwOptionNy8LP05AControl(body, config, isEngineerMode, isQuanenoEngineerMode);
-                case MaskRomId.TELTENIX_P11A_MaskRomId0x8306:
-                    return new HwOptionNy8LP11AControl(body, config, isEngineerMode, isQuanenoEngineerMode);
-                default:
-                    return new HwOptionTelteNixControl(body, config, isEngineerMode, isQuanenoEngineerMode);
-            }
+            // The TELTENIX editors (HWOptionsTELTENIX/View) are left out of the library: their view
+            // model is not in the source (see the part's README). A TELTENIX body is therefore
+            // refused with the same "Invalid Body" as a body of an unknown family.
+            throw NewInvalidBodyException();
         }
 
         private static UserControl GetNy9TUserControl(IMicronMaskRom body, MaskOptionWindowConfig config, bool isEngineerMode, bool isQuanenoEngineerMode)
