@@ -234,7 +234,7 @@ namespace Quaneno.QCode.Wpf
                          ?
                            (IOArgumentType)(args[IoDirectTokens.RESISTOR])
                          :
-                           IOArgumentType.PULL_UP;
+                           IOArgumentType.PULL_HIGH;
                  }
                  lport = pin.Port;
                  lfeet = pin.Feet;
@@ -250,7 +250,7 @@ namespace Quaneno.QCode.Wpf
                  // Direct pins whose input is High are skipped and get no resistor entry; a
                  // missing INPUT entry counts as needing one.
                  if (!args.ContainsKey(IoDirectTokens.INPUT) ||
-                     (IOArgumentType)(args[IoDirectTokens.INPUT]) != IOArgumentType.High)
+                     (IOArgumentType)(args[IoDirectTokens.INPUT]) != IOArgumentType.HIGH)
                  {
                      if (
                          lport == item.Key.Port
@@ -264,7 +264,7 @@ namespace Quaneno.QCode.Wpf
                         ?
                            (IOArgumentType)(args[IoDirectTokens.RESISTOR])
                         :
-                          IOArgumentType.PULL_UP;
+                          IOArgumentType.PULL_HIGH;
                      }
 
                      lport = item.Key.Port;

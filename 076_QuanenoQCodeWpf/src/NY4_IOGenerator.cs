@@ -110,7 +110,7 @@ namespace Quaneno.QCode.Wpf
                  Resistors[pin] = args.ContainsKey(IoDirectTokens.RESISTOR)
                      ?
                        (IOArgumentType)(args[IoDirectTokens.RESISTOR])
-                     : IOArgumentType.PULL_UP;
+                     : IOArgumentType.PULL_HIGH;
              }
              foreach (IoPin pin in this.MatrixOut)
              {
@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Wpf
                      Resistors[pin] = args.ContainsKey(IoDirectTokens.RESISTOR)
                         ?
                         (IOArgumentType)(args[IoDirectTokens.RESISTOR])
-                        : IOArgumentType.PULL_UP;
+                        : IOArgumentType.PULL_HIGH;
                  }
              }
 
@@ -132,7 +132,7 @@ namespace Quaneno.QCode.Wpf
                  // Direct pins driven High are left out; pins without an INPUT entry still get a
                  // resistor.
                  if (!item.Value.Args.ContainsKey(IoDirectTokens.INPUT) ||
-                     (IOArgumentType)item.Value.Args[IoDirectTokens.INPUT] != IOArgumentType.High)
+                     (IOArgumentType)item.Value.Args[IoDirectTokens.INPUT] != IOArgumentType.HIGH)
                  {
 
                      Dictionary<string, object> args;
@@ -142,7 +142,7 @@ namespace Quaneno.QCode.Wpf
                     ?
                        (IOArgumentType)(args[IoDirectTokens.RESISTOR])
                     :
-                      IOArgumentType.PULL_UP;
+                      IOArgumentType.PULL_HIGH;
 
 
                  }

@@ -128,7 +128,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators {
 			}
 
 			// Check expander pin settings
-			MicronPort[] ports = IoExpanderHelper.GetExpanderPorts(sw_id);
+			var ports = IoExpanderHelper.GetExpanderPorts(sw_id);
 
 			foreach(MicronPort port in ports) {
 				// Each expander port is checked for feet 0 to 5. A missing setting for any of
@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators {
 			}
 
 			// Check expander pin settings
-			MicronPort[] ports = IoExpanderHelper.GetExpanderPorts(swId);
+			var ports = IoExpanderHelper.GetExpanderPorts(swId);
 			foreach(MicronPort port in ports) {
 				for(int feet = 0; feet < 6; feet++) {
 					PinName pinName = PinName.Get(port, feet);

@@ -46,17 +46,17 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators {
                 case MicronPort.A:
                     // Relies on each port's statement types being consecutive in the enum, so feet
                     // 3 on port A maps to IO_PA0 + 3.
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PA0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PA0_OPTION + pin.Feet));
                 case MicronPort.B:
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PB0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PB0_OPTION + pin.Feet));
                 case MicronPort.C:
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PC0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PC0_OPTION + pin.Feet));
                 case MicronPort.D:
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PD0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PD0_OPTION + pin.Feet));
                 case MicronPort.E:
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PE0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PE0_OPTION + pin.Feet));
                 case MicronPort.F:
-                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PF0 + pin.Feet));
+                    return ioSetting.GetStatementNodes((IxbeZoIoStatementType)(IxbeZoIoStatementType.IO_PF0_OPTION + pin.Feet));
                 default:
                     // Ports outside A to F have no statement type.
                     throw new ArgumentException("unknown port");

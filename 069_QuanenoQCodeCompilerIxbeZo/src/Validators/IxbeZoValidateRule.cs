@@ -38,7 +38,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
                 new OutputStateValidator(),
                 new MelodyMarkValidator(),
                 new NoteOnStateValidator(),
-                new DuplicateFileValidator(),
                 new VdxLabelValidateRule(),
                 new PathValidator(),
                 new MacroValidator(),
@@ -63,6 +62,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             var modelValidators = new IModelValidator[]
             {
                 new SupportedSectionValidator(),
+                new DuplicateFileValidator(provider),
             };
             foreach (var item in modelValidators)
             {

@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
     /// composite configs, and validates all other steps once for each path kind the sentence is
     /// used in.
     /// </summary>
-    internal class SentenceValidator : Quaneno.QCode.Compiler.IxbeZo.IIxbeZoValidator
+    internal class SentenceValidator : IIxbeZoValidator
     {
         public void Validate(IErrorCollect ec, IServiceProvider provider)
         {

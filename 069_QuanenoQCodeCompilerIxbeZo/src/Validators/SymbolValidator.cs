@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             {
                 ec.Add(sym.Location, QCodeErrorId.E_QC_210, sym.Name);
             }
-            if (sym.Check_IS_REGISTER())
+            if (sym.Check_IS_REGISTER)
             {
                 ec.Add(sym.Location, QCodeErrorId.E_QC_210, sym.Name);
             }

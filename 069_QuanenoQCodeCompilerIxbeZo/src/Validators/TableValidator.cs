@@ -1,3 +1,4 @@
+using System.Linq;
 using Quaneno.QCode.Compiler.Model;
 using System;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
@@ -32,7 +33,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             for (int i = 0; i < table.Data.Count; i++)
             {
                 var row = table.Data[i];
-                for (int j = 0; j < row.Count; j++)
+                for (int j = 0; j < row.Length; j++)
                 {
                     var d = row[j];
                     if (d.Type != SymbolType.NUMBER)
@@ -48,28 +49,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
                     }
                 }
             }
-            //最大列数計算
-            int maxCol = 0;
+            // Col is the length of the longest row; shorter rows are padded with zero operands
+            // up to it, e.g. rows of 3 and 5 values both end with 5.
+            int maxCol = table.Col;
             for (int i = 0; i < table.Data.Count; i++)
             {
-                var row = table.Data[i];
-                if (row.Count > maxCol)
+                if (table.Data[i].Length != maxCol)
                 {
-                    maxCol = row.Count;
-                }
-            }
-            table.Col = maxCol;
-            //列数調整
-            for (int i = 0; i < table.Data.Count; i++)
-            {
-                if (table.Data[i].Count != maxCol)
-                {
-                    // Short rows are padded with zeros, e.g. rows of 3 and 5 values both end with
-                    // 5.
-                    for (int j = table.Data[i].Count; j < maxCol; j++)
-                    {
-                        table.Data[i].Add(new Operand(0));
-                    }
+                    table.Data[i] = table.Data[i].Concat(Enumerable.Range(0, maxCol - table.Data[i].Length).Select(j => new Operand(0))).ToArray();
                 }
             }
 

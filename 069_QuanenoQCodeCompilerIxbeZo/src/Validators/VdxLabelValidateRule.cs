@@ -13,10 +13,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
         public void Validate(IErrorCollect ec, IServiceProvider provider)
         {
             var service_actions = provider.GetService<Services.IActionFileService>();
-            if (!service_actions.ActionFiles.Any(o=>o.Item2.UserPlayMode.HasFlag(Model.QCodeActionFile.ActionPlayMode.BTN_HOLD)))
+            if (!service_actions.ActionFiles.Any(o=>o.Item2.UserPlayMode.HasFlag(Quaneno.QCode.Compiler.Model.QCodeActionFile.ActionPlayMode.BTN_HOLD)))
                 return;
 
-            if (service_actions.ActionFiles.Any(o=>o.Item2.UserPlayMode.HasFlag(Model.QCodeActionFile.ActionPlayMode.BTN_HOLD)))
+            if (service_actions.ActionFiles.Any(o=>o.Item2.UserPlayMode.HasFlag(Quaneno.QCode.Compiler.Model.QCodeActionFile.ActionPlayMode.BTN_HOLD)))
             {
                 var service = provider.GetService<IVdxService>();
                 //check all vdx pins

@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Processors
         }
         void extractKernel(string id, string targetPath)
         {
-            byte[] data = Resources.ResourceManager.GetObject(id) as byte[];
+            byte[] data = Properties.Resources.ResourceManager.GetObject(id) as byte[];
             ZipFileUtils.ExtractZip(data, targetPath);
         }
         /// <summary>

@@ -204,12 +204,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
         /// Records every file name the MIDI converter opens, so the produced files can be found
         /// after conversion.
         /// </summary>
-        class OutputProvider : IOutputStreamProvider
+        class OutputProvider : Quaneno.Core.IOutputStreamProvider
         {
-            private readonly IOutputStreamProvider _target;
+            private readonly Quaneno.Core.IOutputStreamProvider _target;
             public readonly List<string> RequestFiles = new List<string>();
 
-            public OutputProvider(IOutputStreamProvider target)
+            public OutputProvider(Quaneno.Core.IOutputStreamProvider target)
             {
                 _target = target;
             }
@@ -252,7 +252,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
                 {
                     convProg = new RangeProgressHandler(context.Progress, 1, 90);
                 }
-                var configProvider = new FileOutputStreamProvider(slot.Path);
+                var configProvider = new Quaneno.MIDIConverter.FileOutputStreamProvider(slot.Path);
                 // The MIDI config data is written into the slot first. Its path is then passed to
                 // the converter.
                 MidiConfigService.GenerateMidiConfigData(configProvider, 
@@ -263,8 +263,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
                     false, 
                     SpiAccessMode.Ignore,
                     config.FormatVersion == 20 ? MidiFormatVersion.V2 : MidiFormatVersion.V1);
-                var outputProvider = new OutputProvider(new FileOutputStreamProvider(slot.Path));
-                var option = new QCodeMidiConfig(configProvider.FilePath, midiFile, outputProvider, DebugMode: false, DebugData: true, Ir: false);
+                var outputProvider = new OutputProvider(new Quaneno.MIDIConverter.FileOutputStreamProvider(slot.Path));
+                var option = new QCodeMidiConfig(configProvider.FilePath, midiFile, outputProvider, false, true, false);
                 option.ProgressChange += (sender, p) =>
                 {
                     convProg.ProgressChange(p.ProgressPercentage);

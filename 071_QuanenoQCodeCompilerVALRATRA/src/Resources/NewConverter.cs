@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
 
         public IEnumerable<int> Drums => drums == null ? new int[] { } : drums;
 
-        public PushPullGain TargetGain { get; set; } = null;
+        public PushPullGain? TargetGain { get; set; } = null;
 
         public void AddEntry(QCodeMd3FileEntry entry)
         {

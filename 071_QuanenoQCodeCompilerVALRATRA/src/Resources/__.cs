@@ -133,7 +133,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
                         Interpolation = config.NoiseFilter,
                         EnableSplit = config.EnableSplit,
                         SampleRate = nywFile.Format.SamplesPerSecond,
-                        RomSizeInWord = encodeResult.SizeInWord,
+                        RomSizeInWord = ((EncodingResult)encodeResult).SizeInWord,
                         Success = true,
                     };
                     foreach (var part in convertedParts)
@@ -154,7 +154,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
                         Interpolation = config.NoiseFilter,
                         EnableSplit = config.EnableSplit,
                         SampleRate = nywFile.Format.SamplesPerSecond,
-                        RomSizeInWord = encodeResult.SizeInWord,
+                        RomSizeInWord = ((EncodingResult)encodeResult).SizeInWord,
                         Success = true,
                     };
                 }

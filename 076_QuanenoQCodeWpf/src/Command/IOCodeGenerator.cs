@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Wpf.Command
 
         public Dictionary<IoPin, IOArgumentType> Resistors { get; } = new Dictionary<IoPin, IOArgumentType>();
 
-        public IOArgumentType InputResistor { get; set; } = IOArgumentType.PULL_UP;
+        public IOArgumentType InputResistor { get; set; } = IOArgumentType.PULL_HIGH;
 
         /// <summary>
         /// 矩阵输入

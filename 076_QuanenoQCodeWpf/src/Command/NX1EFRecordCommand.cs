@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Wpf.Command
                     Label = item.Label,
                     Length = item.Length,
                     Storage = viewModel.MIC ? item.Storage : StorageType.INT_MEM,
-                    Algorithm = viewModel.MIC ? item.Algorithm : RecordAlgorithm.ADPCM
+                    Algorithm = viewModel.MIC ? item.Algorithm : RecordAlgorithm.ADPCM5
                 });
             }
             if (!ShowDialog<Quaneno.QCode.Wpf.View.Record.RecordWindow_NX1>(viewModel)) return;
@@ -105,7 +105,7 @@ namespace Quaneno.QCode.Wpf.Command
                     {
                         Length = item.Length,
                         Label = item.Label,
-                        Algorithm = CurrentProject.CurrentChip.MIC?item.Algorithm:RecordAlgorithm.ADPCM,
+                        Algorithm = CurrentProject.CurrentChip.MIC?item.Algorithm:RecordAlgorithm.ADPCM5,
                         Storage = item.Storage,
                         Size =item.Size
                     });

@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Wpf.Command
             IOPinUsedType.PWM7_OUT,
             IOPinUsedType.DAC_OUT,
             IOPinUsedType.DAC_OUT1,
-            IOPinUsedType.Undefine
+            IOPinUsedType.None
         };
 
         public override void Run()
@@ -42,7 +42,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 Pins = allPins,
                 SupportDAC = CurrentProject.CurrentChip.Supports(Quaneno.Core.HardwareFunction.IDDAC_DAC_SPI0_VDD_33),
-                DefaultVoiceOutput = VoiceOutputMode.PWM,
+                DefaultVoiceOutput = VoiceOutputMode.Pwm,
                 VoiceOutput = CurrentProject.Options.VoiceOutput.Mode,
                 PwmCurrent = CurrentProject.Options.VoiceOutput.PWM.Current,
                 SpeakerImpedance = CurrentProject.Options.VoiceOutput.PWM.SpeakerImpedance,

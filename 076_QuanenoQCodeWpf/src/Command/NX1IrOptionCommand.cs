@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Wpf.Command
             };
             // The wakeup settings are copied only when the chip supports wakeup; hardware wakeup
             // is never offered here, while all three timers always are.
-            vm.Wakeup.Support = CurrentProject.CurrentChip.Supports(QCodeFunction.Wakeup);
+            vm.Wakeup.Support = CurrentProject.CurrentChip.Supports((QCodeFunction.IR_Wakeup_SW | QCodeFunction.IR_Wakeup_HW));
             if(vm.Wakeup.Support)
             {
                 vm.Wakeup.Support_HW_Wakeup = false;

@@ -52,7 +52,7 @@ namespace Quaneno.QCode.Wpf.Command
                     Label = src.Label,
                     Length = src.Length,
                     Storage = model.MIC ? src.Storage : StorageType.ADPCM,
-                    Algorithm = model.MIC ? src.Algorithm : RecordAlgorithm.ADPCM,
+                    Algorithm = model.MIC ? src.Algorithm : RecordAlgorithm.ADPCM5,
                 });
             }
             if (false == ShowDialog<RecordWindow_NX1>(model, true))
@@ -106,7 +106,7 @@ namespace Quaneno.QCode.Wpf.Command
                 {
                     Length = src.Length,
                     Label = src.Label,
-                    Algorithm = CurrentProject.CurrentChip.MIC ? src.Algorithm : RecordAlgorithm.ADPCM,
+                    Algorithm = CurrentProject.CurrentChip.MIC ? src.Algorithm : RecordAlgorithm.ADPCM5,
                     Storage = src.Storage,
                     Size = src.Size,
                 });

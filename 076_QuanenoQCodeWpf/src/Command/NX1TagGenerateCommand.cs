@@ -62,7 +62,7 @@ namespace Quaneno.QCode.Wpf.Command
             foreach (var item in CurrentProject!.QFID.Groups)
             {
                 // Groups with mode None produce no files.
-                if(item.Value.Mode != QFIDGroupMode.None)
+                if(item.Value.Mode != QFIDGroupMode.Disable)
                 {
                     if (vm.Enabled_VIDPID)
                     {

@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Wpf.Command
             IOPinUsedType.PWM7_OUT,
             IOPinUsedType.DAC_OUT,
             IOPinUsedType.DAC_OUT1,
-            IOPinUsedType.Undefine
+            IOPinUsedType.None
         };
 
         public override void Run()

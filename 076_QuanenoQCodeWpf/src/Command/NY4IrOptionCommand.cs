@@ -47,10 +47,10 @@ namespace Quaneno.QCode.Wpf.Command
         }
         private void InitializePin(IRViewModel vm)
         {
-            vm.TXPins = PinManager.GetPinsByCapability(IOPinUsedType.IRTX);
-            vm.RXPins = PinManager.GetPinsByCapability(IOPinUsedType.IRRX);
-            var TX = PinManager.GetPins(IOPinUsedType.IRTX).FirstOrDefault();
-            var RX = PinManager.GetPins(IOPinUsedType.IRRX).FirstOrDefault();
+            vm.TXPins = PinManager.GetPinsByCapability(IOPinUsedType.IR_TX);
+            vm.RXPins = PinManager.GetPinsByCapability(IOPinUsedType.IR_RX);
+            var TX = PinManager.GetPins(IOPinUsedType.IR_TX).FirstOrDefault();
+            var RX = PinManager.GetPins(IOPinUsedType.IR_RX).FirstOrDefault();
          
             vm.TX = vm.TXPins.Contains(TX) ? TX : vm.TXPins.FirstOrDefault();
             // RX order of preference: the pin already assigned to IR RX if it is still capable,

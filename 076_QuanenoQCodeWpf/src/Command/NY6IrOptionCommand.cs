@@ -48,11 +48,11 @@ namespace Quaneno.QCode.Wpf.Command
 
         private void InitializePin(IRViewModel vm)
         {
-            vm.TXPins = PinManager.GetPinsByCapability(IOPinUsedType.IRTX);
-            vm.RXPins = PinManager.GetPinsByCapability(IOPinUsedType.IRRX);
+            vm.TXPins = PinManager.GetPinsByCapability(IOPinUsedType.IR_TX);
+            vm.RXPins = PinManager.GetPinsByCapability(IOPinUsedType.IR_RX);
 
-            var RX = PinManager.GetPins(IOPinUsedType.IRRX).FirstOrDefault();
-            var TX = PinManager.GetPins(IOPinUsedType.IRTX).FirstOrDefault();
+            var RX = PinManager.GetPins(IOPinUsedType.IR_RX).FirstOrDefault();
+            var TX = PinManager.GetPins(IOPinUsedType.IR_TX).FirstOrDefault();
             vm.TX = vm.TXPins.Contains(TX) ? TX : vm.TXPins.FirstOrDefault();
             // The assigned RX is kept if still capable; otherwise the default RX is used unless it
             // equals TX or is not capable, and then the first capable pin other than TX. That last

@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Wpf.Command
                 var srcGroup = model.Groups[i];
                 // Groups set to None are not written; the index i is kept, so later groups keep
                 // their slot.
-                if (srcGroup.Mode.Current != QFIDGroupMode.None)
+                if (srcGroup.Mode.Current != QFIDGroupMode.Disable)
                 {
                     codo.Groups[i] = new QFIDGroup { Mode = srcGroup.Mode.Current, Tags = srcGroup.Count };
                     // States already defined for this group are carried over, because this dialog

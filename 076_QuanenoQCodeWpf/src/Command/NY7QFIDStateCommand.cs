@@ -41,8 +41,8 @@ namespace Quaneno.QCode.Wpf.Command
                 Enable = CurrentProject.QFID.Enabled,
                 Debounce = CurrentProject.QFID.Debounce,
                 CarrierFreq = CurrentProject.QFID.CarrierFreq,
-                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_RX).FirstOrDefault(),
-                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_EN).FirstOrDefault(),
+                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault(),
+                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault(),
                 Slow = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_DE).FirstOrDefault(),
 
                 SlowGap = CurrentProject.QFID.SlowGapEnabled ? CurrentProject.QFID.SlowGap : 0,

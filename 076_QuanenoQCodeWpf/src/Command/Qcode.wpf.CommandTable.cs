@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Wpf.Command
                 if (item.CurrentType.Current == Core.IOArgumentType.SINGLE_PWM_CURVE ||
                     item.CurrentType.Current == Core.IOArgumentType.SINGLE_OUTPUT_PWM)
                 {
-                    if (item.Current.Current != Core.IOArgumentType.NONE)
+                    if (item.Current.Current != Core.IOArgumentType.EMPTY)
                     {
                         args[Core.IoDirectTokens.CURRENT] = item.Current.Current;
                     }
@@ -85,21 +85,21 @@ namespace Quaneno.QCode.Wpf.Command
                 // A fresh dictionary per pin means only the non-NONE choices reach the generator;
                 // unset options add no key at all.
                 var ioArgs = new System.Collections.Generic.Dictionary<string, object>();
-                if (item.InputType.Current != Core.IOArgumentType.NONE)
+                if (item.InputType.Current != Core.IOArgumentType.EMPTY)
                 {
                     ioArgs[Core.IoDirectTokens.INPUT] = item.InputType.Current;
                 }
 
-                if (item.Trigger.Current != Core.IOArgumentType.NONE)
+                if (item.Trigger.Current != Core.IOArgumentType.EMPTY)
                 {
                     ioArgs[Core.IoDirectTokens.TRIGGER] = item.Trigger.Current;
                 }
 
-                if (item.Initial.Current != Core.IOArgumentType.NONE)
+                if (item.Initial.Current != Core.IOArgumentType.EMPTY)
                 {
                     ioArgs[Core.IoDirectTokens.INITIAL] = item.Initial.Current;
                 }
-                if (item.Busy.Current != Core.IOArgumentType.NONE)
+                if (item.Busy.Current != Core.IOArgumentType.EMPTY)
                 {
                     ioArgs[Core.IoDirectTokens.BUSY] = item.Busy.Current;
                 }
@@ -125,23 +125,23 @@ namespace Quaneno.QCode.Wpf.Command
                 foreach (var item in vm.Pins)
                 {
                     var ioArgs = new System.Collections.Generic.Dictionary<string, object>();
-                    if (item.InputType.Current != Core.IOArgumentType.NONE)
+                    if (item.InputType.Current != Core.IOArgumentType.EMPTY)
                     {
                         ioArgs[Core.IoDirectTokens.INPUT] = item.InputType.Current;
                     }
-                    if (item.Trigger.Current != Core.IOArgumentType.NONE)
+                    if (item.Trigger.Current != Core.IOArgumentType.EMPTY)
                     {
                         ioArgs[Core.IoDirectTokens.TRIGGER] = item.Trigger.Current;
                     }
-                    if (item.CurrentType.Current != Core.IOArgumentType.NONE)
+                    if (item.CurrentType.Current != Core.IOArgumentType.EMPTY)
                     {
                         ioArgs[Core.IoDirectTokens.CURRENT_TYPE] = item.CurrentType.Current;
                     }
-                    if (item.Initial.Current != Core.IOArgumentType.NONE)
+                    if (item.Initial.Current != Core.IOArgumentType.EMPTY)
                     {
                         ioArgs[Core.IoDirectTokens.INITIAL] = item.Initial.Current;
                     }
-                    if (item.Busy.Current != Core.IOArgumentType.NONE)
+                    if (item.Busy.Current != Core.IOArgumentType.EMPTY)
                     {
                         ioArgs[Core.IoDirectTokens.BUSY] = item.Busy.Current;
                     }
@@ -256,19 +256,19 @@ namespace Quaneno.QCode.Wpf.Command
             // busy settings are never written for them.
             if (item.Mode.Current == Core.IOPinUsedType.DirectPWM)
             {
-                if (item.ConnectType.Current != Core.IOArgumentType.NONE)
+                if (item.ConnectType.Current != Core.IOArgumentType.EMPTY)
                 {
                     args[Core.IoDirectTokens.CONNECT] = item.ConnectType.Current;
                 }
                 // The current settings are dropped entirely when the pin lacks PWM output
                 // capability, even if the dialog holds a value for them.
-                if (canPWM && item.CurrentType.Current != Core.IOArgumentType.NONE)
+                if (canPWM && item.CurrentType.Current != Core.IOArgumentType.EMPTY)
                 {
                     args[Core.IoDirectTokens.CURRENT_TYPE] = item.CurrentType.Current;
                     if (item.CurrentType.Current == Core.IOArgumentType.SINGLE_PWM_CURVE ||
                         item.CurrentType.Current == Core.IOArgumentType.SINGLE_OUTPUT_PWM)
                     {
-                        if (item.Current.Current != Core.IOArgumentType.NONE)
+                        if (item.Current.Current != Core.IOArgumentType.EMPTY)
                         {
                             args[Core.IoDirectTokens.CURRENT] = item.Current.Current;
                         }
@@ -277,36 +277,36 @@ namespace Quaneno.QCode.Wpf.Command
                 return;
             }
 
-            if (item.InputType.Current != Core.IOArgumentType.NONE)
+            if (item.InputType.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.INPUT] = item.InputType.Current;
             }
-            if (item.OutputType.Current != Core.IOArgumentType.NONE)
+            if (item.OutputType.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.OUTPUT] = item.OutputType.Current;
             }
 
-            if (item.ConnectType.Current != Core.IOArgumentType.NONE)
+            if (item.ConnectType.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.CONNECT] = item.ConnectType.Current;
             }
-            if (canPWM && item.CurrentType.Current != Core.IOArgumentType.NONE)
+            if (canPWM && item.CurrentType.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.CURRENT_TYPE] = item.CurrentType.Current;
                 if (item.CurrentType.Current == Core.IOArgumentType.SINGLE_PWM_CURVE ||
                     item.CurrentType.Current == Core.IOArgumentType.SINGLE_OUTPUT_PWM)
                 {
-                    if (item.Current.Current != Core.IOArgumentType.NONE)
+                    if (item.Current.Current != Core.IOArgumentType.EMPTY)
                     {
                         args[Core.IoDirectTokens.CURRENT] = item.Current.Current;
                     }
                 }
             }
-            if (item.Initial.Current != Core.IOArgumentType.NONE)
+            if (item.Initial.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.INITIAL] = item.Initial.Current;
             }
-            if (item.Busy.Current != Core.IOArgumentType.NONE)
+            if (item.Busy.Current != Core.IOArgumentType.EMPTY)
             {
                 args[Core.IoDirectTokens.BUSY] = item.Busy.Current;
             }

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Wpf.Command
                     }
                 }
                 vm.Pins.Add(pin);
-                if ( CurrentProject.IoPinManager.GetPin(pin, out _) == IOPinUsedType.GPIO )
+                if ( CurrentProject.IoPinManager.GetPin(pin, out _) == IOPinUsedType.Gpio )
                 {
                     vm.ControlPin = pin;
                 }

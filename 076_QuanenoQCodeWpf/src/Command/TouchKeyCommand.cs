@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Wpf.Command
 			var touchKey = CurrentProject.TouchKey;
 			// Only pins able to act as touch keys count; the limits below (1, 4, 8) decide which
 			// dialog options are offered.
-			var pinCount = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.TouchKey).Count;
+			var pinCount = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.Touch).Count;
 
 			var tkvm = new TouchKeyViewModel(pinCount)
 			{

@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 var type = PinManager.GetPin(pin, out var properties);
                 // Leftover audio-in pins are written out as wakeup-capable GPIO.
-                if (type == IOPinUsedType.AudioIn) type = IOPinUsedType.WAKEUP | IOPinUsedType.GPIO;
+                if (type == IOPinUsedType.AudioIn) type = IOPinUsedType.WAKEUP | IOPinUsedType.Gpio;
                 manager.AddDirect(pin, type, properties);
             }
         }

@@ -234,6 +234,10 @@ namespace Quaneno.SpiEncoder.Factory
 
             var messages = new List<string>();
             var steps = new List<Tuple<int, ISection>>();
+            // Sentence numbers of the file only group the rows: each new number opens the next
+            // sentence, so gaps in the numbering are closed up.
+            var lastSentenceNo = 0;
+            var sentenceCount = 0;
             foreach (var row in rows)
             {
                 ISection section = null;
@@ -250,7 +254,10 @@ namespace Quaneno.SpiEncoder.Factory
                     messages.Add(row.Item1.ToString());
                     continue;
                 }
-                steps.Add(Tuple.Create(sentenceNo - 1, section));
+                if (steps.Count == 0 || sentenceNo != lastSentenceNo)
+                    sentenceCount++;
+                lastSentenceNo = sentenceNo;
+                steps.Add(Tuple.Create(sentenceCount - 1, section));
             }
 
             while (sentences.Items.Count > 0)

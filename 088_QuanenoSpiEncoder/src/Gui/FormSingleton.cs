@@ -249,8 +249,9 @@ namespace Quaneno.SpiEncoder.Gui
             ISection section = string.IsNullOrEmpty(message.FilePath)
                 ? project.GenerateMuteSection(message.Mute)
                 : project.VoiceSection.Items.FirstOrDefault(item => item.Path == message.FilePath);
+            // A sentence index past the last sentence opens the next one.
             if (section != null)
-                project.AddStep(message.SectenceIndex, section);
+                project.AddStep(Math.Min(message.SectenceIndex, project.Sentences.Items.SentenceCount), section);
         }
 
         private static class QioSignalConverter

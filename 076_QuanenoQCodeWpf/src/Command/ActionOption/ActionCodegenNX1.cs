@@ -1,6 +1,5 @@
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
-using Quaneno.Completion.Impl.D4File;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Refactor;

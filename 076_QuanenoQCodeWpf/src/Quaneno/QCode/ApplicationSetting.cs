@@ -55,7 +55,7 @@ namespace Quaneno.QCode
                         }
                     }
                     if (string.IsNullOrEmpty(_assemblyTitle))
-                        _assemblyTitle = Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly()!.CodeBase);
+                        _assemblyTitle = Path.GetFileNameWithoutExtension(System.Reflection.Assembly.GetEntryAssembly()!.CodeBase);
                 }
                 return _assemblyTitle!;
             }
@@ -64,7 +64,7 @@ namespace Quaneno.QCode
         /// <summary>
         /// Folder of the running executable, not the process working directory.
         /// </summary>
-        public static string CurrentDir => Path.GetDirectoryName(Assembly.GetEntryAssembly()!.Location)!;
+        public static string CurrentDir => Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly()!.Location)!;
 
         public static string AudioFilterDirectory
         {

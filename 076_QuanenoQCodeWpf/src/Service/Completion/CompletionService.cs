@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Quaneno.QCode.Core;
 using Quaneno.Completion;
+using Quaneno.Completion.Description;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IntelliSense;
 using ICSharpCode.AvalonEdit.Editing;

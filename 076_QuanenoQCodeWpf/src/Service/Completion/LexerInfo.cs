@@ -1,4 +1,3 @@
-using Quaneno.QCode.Wpf.ViewModel.QCodeEditor;
 
 namespace Quaneno.QCode.Wpf.Service.Completion
 {

@@ -79,7 +79,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
                     }
                 }
 
-                return IOArgumentType.Strong;
+                return IOArgumentType.STRONG;
             }
             set
             {

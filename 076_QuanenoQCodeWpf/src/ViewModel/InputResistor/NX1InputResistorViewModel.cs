@@ -11,8 +11,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
     internal class NX1InputResistorViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
         private static Dictionary<IOArgumentType, string> _options = new Dictionary<IOArgumentType, string> {
-                { IOArgumentType.Weak, "Weak (1M Ohm)"},
-                { IOArgumentType.Strong, "Strong (100K Ohm)" }
+                { IOArgumentType.WEAK, "Weak (1M Ohm)"},
+                { IOArgumentType.STRONG, "Strong (100K Ohm)" }
             };
         private ObservableCollection<IoResistorViewModel> _pins;
 

@@ -29,15 +29,15 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
             {
                 if(this._value == 2)
                 {
-                    return IOArgumentType.Weak;
+                    return IOArgumentType.WEAK;
                 }
-                return IOArgumentType.Strong;
+                return IOArgumentType.STRONG;
             }
             // Anything other than Weak is stored as 1, so Resistor and Value always round-trip
             // between the two states.
             set
             {
-                if(value == IOArgumentType.Weak)
+                if(value == IOArgumentType.WEAK)
                 {
                     this.Value = 2;
                 }

@@ -271,7 +271,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                 var item = this.MatrixInput[ite];
                 var vm = new MatrixViewMode(this.Items, fs)
                 {
-                    Function = IOPinUsedType.MatrixInput,
+                    Function = IOPinUsedType.KeyMatrixInput,
                     Name = "Matrix Input",
                     Current = item,
                     Pins = this.FreePin,
@@ -337,7 +337,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             {
                 var vm = new PinViewModel(this.Items)
                 {
-                    Function = IOPinUsedType.MatrixOutput,
+                    Function = IOPinUsedType.KeyMatrixOutput,
                     Name = "Matix Output",
                     Current = item,
                     Pins = this.FreePin,
@@ -513,7 +513,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             {
                 var pin = item.Function;
 
-                if (pin == IOPinUsedType.DirectInput || pin == IOPinUsedType.MatrixInput || pin == IOPinUsedType.MatrixOutput)
+                if (pin == IOPinUsedType.DirectInput || pin == IOPinUsedType.KeyMatrixInput || pin == IOPinUsedType.KeyMatrixOutput)
                 {
                     if (item.Assign == null)
                     {

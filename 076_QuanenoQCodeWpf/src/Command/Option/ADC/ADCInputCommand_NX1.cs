@@ -16,13 +16,13 @@ namespace Quaneno.QCode.Wpf.Command.Option.ADC
         {
             // A null project or pin manager makes the comparison false, so the command is
             // unavailable.
-            return project?.IoPinManager?.GetPinsByCapability(IOPinUsedType.ADC).Count > 0;
+            return project?.IoPinManager?.GetPinsByCapability(IOPinUsedType.ADC_Input).Count > 0;
         }
 
         public override void Run()
         {
             var vm = new ADCInputViewModel_NX1();
-            vm.SetADC(PinManager.GetPinsByCapability(IOPinUsedType.ADC), CurrentProject.Options.ADC_Input.Pins);
+            vm.SetADC(PinManager.GetPinsByCapability(IOPinUsedType.ADC_Input), CurrentProject.Options.ADC_Input.Pins);
 
             if (!ShowDialog<ADCInputWindow_NX1>(vm, true))
                 return;

@@ -104,13 +104,13 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
                 PID = CurrentProject.QFID.PID,
 
                 TXPins = PinManager.GetPinsByCapability(IOPinUsedType.PWM),
-                Pins = PinManager.GetPinsByCapability(IOPinUsedType.QFID_RX)
+                Pins = PinManager.GetPinsByCapability(IOPinUsedType.RFID_RX)
             };
 
-            IoPin rx= PinManager.GetPins(IOPinUsedType.QFID_RX).FirstOrDefault();
-            IoPin en = PinManager.GetPins(IOPinUsedType.QFID_EN).FirstOrDefault();
+            IoPin rx= PinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault();
+            IoPin en = PinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault();
             IoPin slow = PinManager.GetPins(IOPinUsedType.QFID_Slow).FirstOrDefault();
-            IoPin tx = PinManager.GetPins(IOPinUsedType.QFID_TX).FirstOrDefault();
+            IoPin tx = PinManager.GetPins(IOPinUsedType.RFID_TX).FirstOrDefault();
 
             // Unassigned pins default to the first free candidate in turn, skipping pins taken
             // earlier, so TX, RX, EN and Slow do not collide when picked automatically.

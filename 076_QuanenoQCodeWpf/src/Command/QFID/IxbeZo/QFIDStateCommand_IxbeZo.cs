@@ -49,9 +49,9 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
                 Debounce = CurrentProject.QFID.Debounce,
                 CarrierFreq = CurrentProject.QFID.CarrierFreq,
 
-                TX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_TX).FirstOrDefault(),
-                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_RX).FirstOrDefault(),
-                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_EN).FirstOrDefault(),
+                TX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_TX).FirstOrDefault(),
+                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault(),
+                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault(),
 
                 Slow = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_Slow).FirstOrDefault(),
 

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Wpf.Command.QIO.NX1
     {
         public override void Run()
         {
-            IList<IoPin> AllPin = PinManager.GetPinsByCapability(IOPinUsedType.HW_PWM);
+            IList<IoPin> AllPin = PinManager.GetPinsByCapability(IOPinUsedType.PWM);
             if (AllPin.Count <= 0)
             {
                 MessageService.Show(62, CurrentProject.CurrentChip.ToString());

@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Wpf.Command.RFC.NX1
         /// </summary>
         public override void Run()
         {
-            var pins = this.PinManager.GetPinsByCapability(Core.IOPinUsedType.LPR | Core.IOPinUsedType.GPIO);
+            var pins = this.PinManager.GetPinsByCapability(Core.IOPinUsedType.LPR | Core.IOPinUsedType.Gpio);
             // With no usable pins the dialog is never shown.
             if(pins.Count <= 0)
             {

@@ -27,8 +27,8 @@ namespace Quaneno.QCode.Wpf.View.IO.Converter
                 { SC::IOArgumentType.PulseHigh, "High" },
                 { SC::IOArgumentType.PulseLow, "Low" },
 
-                { SC::IOArgumentType.Weak, "Weak" },
-                { SC::IOArgumentType.Strong, "Strong" },
+                { SC::IOArgumentType.WEAK, "Weak" },
+                { SC::IOArgumentType.STRONG, "Strong" },
                 { SC::IOArgumentType.Floating, "Floating" },
                 { SC::IOArgumentType.PullHigh, "Pull-High" },
 

@@ -18,10 +18,10 @@ namespace Quaneno.QCode.Wpf.View.IO.Converter
                 { SC::IOPinUsedType.DefaultIO, "Normal-IO" },
                 { SC::IOPinUsedType.PWMIO, "PWM-IO" },
 
-                { SC::IOPinUsedType.Input, "Input" },
-                { SC::IOPinUsedType.Output, "Output" },
-                { SC::IOPinUsedType.MatrixInput, "Matrix Input" },
-                { SC::IOPinUsedType.MatrixOutput, "Matrix Output" },
+                { SC::IOPinUsedType.GpioInput, "Input" },
+                { SC::IOPinUsedType.GpioOutput, "Output" },
+                { SC::IOPinUsedType.KeyMatrixInput, "Matrix Input" },
+                { SC::IOPinUsedType.KeyMatrixOutput, "Matrix Output" },
         };
 
 

@@ -15,11 +15,11 @@ namespace Quaneno.QCode.Wpf.View.IO.Converter
     {
         static readonly Dictionary<SC::IOPinUsedType, Brush> _dict = new()
         {
-            { SC::IOPinUsedType.Input, Brushes.Lavender },
-            { SC::IOPinUsedType.Output, Brushes.PaleGoldenrod },
+            { SC::IOPinUsedType.GpioInput, Brushes.Lavender },
+            { SC::IOPinUsedType.GpioOutput, Brushes.PaleGoldenrod },
 
-            { SC::IOPinUsedType.MatrixInput, Brushes.LavenderBlush },
-            { SC::IOPinUsedType.MatrixOutput, Brushes.Ivory },
+            { SC::IOPinUsedType.KeyMatrixInput, Brushes.LavenderBlush },
+            { SC::IOPinUsedType.KeyMatrixOutput, Brushes.Ivory },
         };
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
             var manager = project.IoPinManager;
             var no = 1;
             var coll = new ObservableCollection<IoDirectViewModel>();
-            foreach (var p in manager.GetPins(IOPinUsedType.Input, IOPinUsedType.Output, default(IOPinUsedType)))
+            foreach (var p in manager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, default(IOPinUsedType)))
             {
                 // NY5の設定
                 Dictionary<string, object> args;
@@ -52,7 +52,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
 
         private static void InitArgs(IoDirectViewModel vm, IOPinUsedType used, Dictionary<string, object> args)
         {
-            vm.Direct.Current = used == IOPinUsedType.Input ? IOPinUsedType.Input : IOPinUsedType.Output;
+            vm.Direct.Current = used == IOPinUsedType.GpioInput ? IOPinUsedType.GpioInput : IOPinUsedType.GpioOutput;
             if (args != null)
             {
                 SetArgument(args, IoDirectTokens.INPUT, vm.InputType);
@@ -92,7 +92,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
             var ic = 0;
             foreach (var vm in _pins)
             {
-                if (vm.Direct.Current == IOPinUsedType.Input)
+                if (vm.Direct.Current == IOPinUsedType.GpioInput)
                 {
                     ic++;
                 }

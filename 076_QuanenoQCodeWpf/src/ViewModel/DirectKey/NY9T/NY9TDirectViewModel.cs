@@ -38,13 +38,13 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 // Any usage other than Touch or PWM counts as a direct pin, and every direct usage
                 // except Input becomes Output.
                 vm.Mode.Current = IOPinUsedType.Direct;
-                if (used == IOPinUsedType.Input)
+                if (used == IOPinUsedType.GpioInput)
                 {
-                    vm.Direct.Current = IOPinUsedType.Input;
+                    vm.Direct.Current = IOPinUsedType.GpioInput;
                 }
                 else
                 {
-                    vm.Direct.Current = IOPinUsedType.Output;
+                    vm.Direct.Current = IOPinUsedType.GpioOutput;
                 }
             }
             // NY9Tの場合は、wiringInitから、Directとmodeが確定する

@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
 
             // Mode
             _mode.Options = new[] { IOPinUsedType.Direct, IOPinUsedType.Touch };
-            _direct.Options = new[] { IOPinUsedType.Output, IOPinUsedType.Input };
+            _direct.Options = new[] { IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput };
 
 
             // 以下は、modeによるので、決定しない
@@ -51,11 +51,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
         {
             if (_mode.Current == IOPinUsedType.Touch)
             {
-                _direct.Options = new[] { IOPinUsedType.Input };
+                _direct.Options = new[] { IOPinUsedType.GpioInput };
             }
             else
             {
-                _direct.Options = new[] { IOPinUsedType.Output, IOPinUsedType.Input };
+                _direct.Options = new[] { IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput };
             }
 
         }
@@ -71,7 +71,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 // Current is set every time mode or direction changes, so a user's earlier
                 // input-type choice is replaced. Falling is assigned even though it is not in the
                 // options.
-                _inputType.Current = _direct.Current == IOPinUsedType.Input ? IOArgumentType.Falling : IOArgumentType.Rising;
+                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
             }
         }
 
@@ -101,25 +101,25 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
 
         private void SetInitial()
         {
-            if (_direct.Current == IOPinUsedType.Input)
+            if (_direct.Current == IOPinUsedType.GpioInput)
             {
                 _initial.Options = null;
             }
             else
             {
-                _initial.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+                _initial.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
             }
         }
 
         private void SetBusy()
         {
-            if (_direct.Current == IOPinUsedType.Input)
+            if (_direct.Current == IOPinUsedType.GpioInput)
             {
                 _busy.Options = null;
             }
             else
             {
-                _busy.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+                _busy.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
             }
         }
     }

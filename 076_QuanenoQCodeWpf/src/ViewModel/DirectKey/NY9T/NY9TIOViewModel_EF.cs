@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             _mode.Options = new[] { IOPinUsedType.Direct, IOPinUsedType.PWM };
 
             // Direct
-            _direct.Options = new[] { IOPinUsedType.Output, IOPinUsedType.Input };
+            _direct.Options = new[] { IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput };
 
             //connect set
             SetConnectType();
@@ -111,13 +111,13 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
         {
             if (_mode.Current == IOPinUsedType.Direct)
             {
-                if (_direct.Current == IOPinUsedType.Input)
+                if (_direct.Current == IOPinUsedType.GpioInput)
                 {
                     _initial.Options = null;
                 }
                 else
                 {
-                    _initial.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+                    _initial.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
                 }
             }
             else
@@ -126,11 +126,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 // otherwise.
                 if (_connectType.Current == IOArgumentType.TGIA)
                 {
-                    _initial.Options = new[] { IOArgumentType.High };
+                    _initial.Options = new[] { IOArgumentType.HIGH };
                 }
                 else
                 {
-                    _initial.Options = new[] { IOArgumentType.Low };
+                    _initial.Options = new[] { IOArgumentType.LOW };
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             else
             {
                 _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising };
-                _inputType.Current = _direct.Current == IOPinUsedType.Input ? IOArgumentType.Falling : IOArgumentType.Rising;
+                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
             }
         }
 
@@ -220,20 +220,20 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             if (_mode.Current == IOPinUsedType.PWM)
             {
                 // PWM is output only.
-                _direct.Options = new[] { IOPinUsedType.Output };
+                _direct.Options = new[] { IOPinUsedType.GpioOutput };
             }
             else
             {
-                _direct.Options = new[] { IOPinUsedType.Input, IOPinUsedType.Output };
+                _direct.Options = new[] { IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput };
             }
         }
 
 
         private void SetBusy()
         {
-            if (_mode.Current == IOPinUsedType.Direct && _direct.Current == IOPinUsedType.Output)
+            if (_mode.Current == IOPinUsedType.Direct && _direct.Current == IOPinUsedType.GpioOutput)
             {
-                _busy.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+                _busy.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
                 // Called after setting the options because SetBusyValue does nothing while the
                 // options are null.
                 SetBusyValue();
@@ -252,7 +252,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             }
 
             // The busy value is derived, not kept: TGIA gives Low, anything else gives High.
-            _busy.Current = _connectType.Current == IOArgumentType.TGIA ? IOArgumentType.Low : IOArgumentType.High;
+            _busy.Current = _connectType.Current == IOArgumentType.TGIA ? IOArgumentType.LOW : IOArgumentType.HIGH;
         }
 
 

@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
         public NY9TIOViewModel_TouchOnly(IoPin pin) : base(pin)
         {
             _mode.Options = new[] { IOPinUsedType.Touch };
-            _direct.Options = new[] { IOPinUsedType.Input };
+            _direct.Options = new[] { IOPinUsedType.GpioInput };
 
             //connectのみ不要
             _connectType.Options = null;

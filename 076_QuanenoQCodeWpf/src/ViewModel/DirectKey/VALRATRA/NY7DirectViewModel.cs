@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             var manager = project.IoPinManager;
 
             var no = 1;
-            foreach (var p in manager.GetPins(IOPinUsedType.Input, IOPinUsedType.Output, default(IOPinUsedType)))
+            foreach (var p in manager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, default(IOPinUsedType)))
             {
                 // NY7の設定
                 var vm = new NY7IOViewModel(p) { No = no };
@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
         private static void InitArgs(IoDirectViewModel vm, IOPinUsedType used, Dictionary<string, object> args)
         {
             // Any usage other than Input is shown as Output.
-            vm.Direct.Current = used == IOPinUsedType.Input ? IOPinUsedType.Input : IOPinUsedType.Output;
+            vm.Direct.Current = used == IOPinUsedType.GpioInput ? IOPinUsedType.GpioInput : IOPinUsedType.GpioOutput;
             if (args != null)
             {
                 // INPUT is applied before TRIGGER because changing the input type rebuilds the
@@ -86,7 +86,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             var ic = 0;
             foreach (var vm in _pins)
             {
-                if (vm.Direct.Current == IOPinUsedType.Input)
+                if (vm.Direct.Current == IOPinUsedType.GpioInput)
                 {
                     ic++;
                 }

@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
 
         private void SetDirect()
         {
-            _direct.Options = new[] { IOPinUsedType.Input, IOPinUsedType.Output };
+            _direct.Options = new[] { IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput };
         }
 
         private void SetInputType()
@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             }
             // The input type is reset on every direction change: Input gives Falling, Output gives
             // Rising.
-            _inputType.Current = _direct.Current == IOPinUsedType.Input ? IOArgumentType.Falling : IOArgumentType.Rising;
+            _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
         }
 
         private void SetCurrentType()
@@ -91,22 +91,22 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             // A Change trigger allows only Low.
             if (_inputType.Current == IOArgumentType.Change)
             {
-                _trigger.Options = new[] { IOArgumentType.Low };
+                _trigger.Options = new[] { IOArgumentType.LOW };
             }
             else
             {
-                _trigger.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+                _trigger.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
             }
         }
 
         private void SetInitial()
         {
-            _initial.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+            _initial.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
         }
 
         private void SetBusy()
         {
-            _busy.Options = new[] { IOArgumentType.Low, IOArgumentType.High };
+            _busy.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
         }
 
     }

@@ -227,7 +227,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
             // Later steps win: 32MHz ends at level 0, 24MHz at level 1, 12 or 16MHz at level 2;
             // other clocks keep the current Voltage.
-            Level0_Enabled = clock == ClockMode._32MHz;
+            Level0_Enabled = clock == ClockMode.C_32MHz;
             if (Level0_Enabled)
             {
                 Level0_ForegroundColor = Brushes.Blue;
@@ -238,7 +238,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level0_ForegroundColor = Brushes.Gray;
             }
 
-            Level1_Enabled = clock != ClockMode._32MHz;
+            Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
                 if (clock == ClockMode._24MHz)
@@ -258,7 +258,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode._16MHz;
+            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -289,7 +289,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         public override void ClockChange(ClockMode clock)
         {
 
-            Level0_Enabled = clock == ClockMode._32MHz;
+            Level0_Enabled = clock == ClockMode.C_32MHz;
             if (Level0_Enabled)
             {
                
@@ -305,7 +305,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
             // A clock outside 12, 16, 24 and 32MHz disables every level and leaves Voltage
             // unchanged.
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode._16MHz;
+            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -469,7 +469,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         {
             // Level0 stays enabled at every clock; only its colour and the default voltage change
             // with 32MHz.
-            if (clock == ClockMode._32MHz)
+            if (clock == ClockMode.C_32MHz)
             {
                 Level0_ForegroundColor = Brushes.Blue;
                 this.Voltage = 0;
@@ -479,7 +479,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level0_ForegroundColor = Brushes.Black;
             }
 
-            Level1_Enabled = clock != ClockMode._32MHz;
+            Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
                 if (clock == ClockMode._24MHz)
@@ -497,7 +497,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode._16MHz;
+            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -560,7 +560,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         public override void ClockChange(ClockMode clock)
         {
 
-            Level0_Enabled = clock == ClockMode._32MHz;
+            Level0_Enabled = clock == ClockMode.C_32MHz;
             if (Level0_Enabled)
             {
                 Level0_ForegroundColor = Brushes.Blue;
@@ -571,7 +571,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level0_ForegroundColor = Brushes.Gray;
             }
 
-            Level1_Enabled = clock != ClockMode._32MHz;
+            Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
                 if (clock == ClockMode._24MHz)
@@ -589,7 +589,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode._16MHz;
+            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;

@@ -26,10 +26,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SoundLocalization
     private Int32 _Microphone = 3;
     public IList<ShutDownLevelType> ActiveLevelItems { get; } = new List<ShutDownLevelType>
     {
-      ShutDownLevelType.High,
-      ShutDownLevelType.Low
+      ShutDownLevelType.Active_High,
+      ShutDownLevelType.Active_Low
     };
-    private ShutDownLevelType _ActiveLevel = ShutDownLevelType.High;
+    private ShutDownLevelType _ActiveLevel = ShutDownLevelType.Active_High;
     public Boolean Enable
     {
       get

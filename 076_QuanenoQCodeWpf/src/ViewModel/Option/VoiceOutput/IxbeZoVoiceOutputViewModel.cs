@@ -110,17 +110,17 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
                 if (SupportDAC)
                 {
                     // Mode 2 maps to PwmAndDac, 1 to DAC, and any other value to PWM.
-                    return Mode == 2 ? VoiceOutputMode.PwmAndDac : (Mode == 1 ? VoiceOutputMode.DAC : VoiceOutputMode.PWM);
+                    return Mode == 2 ? VoiceOutputMode.PwmAndDac : (Mode == 1 ? VoiceOutputMode.Dac : VoiceOutputMode.Pwm);
 
                 }
                 // Without DAC support this reports PWM whatever Mode holds.
-                return VoiceOutputMode.PWM;
+                return VoiceOutputMode.Pwm;
             }
             set
             {
                 if (SupportDAC)
                 {
-                    Mode = value == VoiceOutputMode.PwmAndDac ? 2 : (value == VoiceOutputMode.DAC ? 1 : 0);
+                    Mode = value == VoiceOutputMode.PwmAndDac ? 2 : (value == VoiceOutputMode.Dac ? 1 : 0);
                 }
                 else
                 {

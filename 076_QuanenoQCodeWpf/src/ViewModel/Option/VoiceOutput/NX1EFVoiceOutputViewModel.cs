@@ -28,19 +28,19 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         private ICommand _OKCommand;
 
 
-        public VoiceOutputMode DefaultVoiceOutput { get; set; } = VoiceOutputMode.PWM;
+        public VoiceOutputMode DefaultVoiceOutput { get; set; } = VoiceOutputMode.Pwm;
 
         public bool PWM
         {
             get
             {
-                return VoiceOutput == VoiceOutputMode.PWM;
+                return VoiceOutput == VoiceOutputMode.Pwm;
             }
         }
 
         public bool DAC
         {
-            get { return VoiceOutput == VoiceOutputMode.DAC; }
+            get { return VoiceOutput == VoiceOutputMode.Dac; }
         }
 
         public bool SupportDAC
@@ -54,13 +54,13 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
             {
                 // Any stored mode other than PWM or DAC, such as the enum default before a value
                 // is loaded, is replaced with DefaultVoiceOutput on read.
-                if (_VoiceOutput != VoiceOutputMode.PWM && _VoiceOutput != VoiceOutputMode.DAC)
+                if (_VoiceOutput != VoiceOutputMode.Pwm && _VoiceOutput != VoiceOutputMode.Dac)
                 {
                     _VoiceOutput = DefaultVoiceOutput;
                 }
                 // When the chip has no DAC, PWM is forced whatever was stored, and the field is
                 // overwritten so later reads agree.
-                if (!SupportDAC) _VoiceOutput = VoiceOutputMode.PWM;
+                if (!SupportDAC) _VoiceOutput = VoiceOutputMode.Pwm;
                 return _VoiceOutput;
             }
             set
@@ -176,10 +176,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         /// </summary>
         public IList<Quaneno.QCode.Core.ShutDownLevelType> ShutDownLevelItems { get; } = new List<Quaneno.QCode.Core.ShutDownLevelType>()
         {
-           ShutDownLevelType.High,ShutDownLevelType.Low
+           ShutDownLevelType.Active_High,ShutDownLevelType.Active_Low
         };
 
-        private Quaneno.QCode.Core.ShutDownLevelType _ShutDownLevel = ShutDownLevelType.High;
+        private Quaneno.QCode.Core.ShutDownLevelType _ShutDownLevel = ShutDownLevelType.Active_High;
         public Quaneno.QCode.Core.ShutDownLevelType ShutDownLevel
         {
             get { return _ShutDownLevel; }

@@ -27,10 +27,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         
         public IList<Quaneno.QCode.Core.ShutDownLevelType> ShutDownLevelItems { get; } = new List<Quaneno.QCode.Core.ShutDownLevelType>()
         {
-           ShutDownLevelType.High,ShutDownLevelType.Low
+           ShutDownLevelType.Active_High,ShutDownLevelType.Active_Low
         };
 
-        private Quaneno.QCode.Core.ShutDownLevelType _ShutDownLevel = ShutDownLevelType.High;
+        private Quaneno.QCode.Core.ShutDownLevelType _ShutDownLevel = ShutDownLevelType.Active_High;
 
         /// <summary>
         /// Raises notification, so bindings follow a change made after the dialog is bound.
@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
             get
             {
                 // Only DAC or None is ever reported; any other stored mode reads as None.
-                return _VoiceOutput == VoiceOutputMode.DAC ? VoiceOutputMode.DAC : VoiceOutputMode.None;
+                return _VoiceOutput == VoiceOutputMode.Dac ? VoiceOutputMode.Dac : VoiceOutputMode.None;
             }
             set
             {
@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
 
         public bool DAC
         {
-            get { return VoiceOutput == Core.VoiceOutputMode.DAC; }
+            get { return VoiceOutput == Core.VoiceOutputMode.Dac; }
         }
         public int RampUp
         {

@@ -92,11 +92,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
             {
                 // Mode 2 maps to PwmAndDac, 1 to DAC, and anything else to PWM. No DAC support
                 // check is made here.
-                return Mode == 2 ? VoiceOutputMode.PwmAndDac : (Mode == 1 ? VoiceOutputMode.DAC : VoiceOutputMode.PWM);
+                return Mode == 2 ? VoiceOutputMode.PwmAndDac : (Mode == 1 ? VoiceOutputMode.Dac : VoiceOutputMode.Pwm);
             }
             set
             {
-              Mode = value == VoiceOutputMode.PwmAndDac ? 2 : (value == VoiceOutputMode.DAC ? 1 : 0);
+              Mode = value == VoiceOutputMode.PwmAndDac ? 2 : (value == VoiceOutputMode.Dac ? 1 : 0);
             }
         }
         public PwmCurrentMode PwmCurrent

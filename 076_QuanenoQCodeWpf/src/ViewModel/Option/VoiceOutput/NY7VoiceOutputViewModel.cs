@@ -61,10 +61,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         {
             // Mode 0 maps to DAC, and any other Mode reads as None. Any write other than DAC
             // stores 1.
-            get { return Mode == 0 ? VoiceOutputMode.DAC : VoiceOutputMode.None; }
+            get { return Mode == 0 ? VoiceOutputMode.Dac : VoiceOutputMode.None; }
             set
             {
-                Mode = value == VoiceOutputMode.DAC ? 0 : 1;
+                Mode = value == VoiceOutputMode.Dac ? 0 : 1;
             }
         }
         public bool RampUpDown

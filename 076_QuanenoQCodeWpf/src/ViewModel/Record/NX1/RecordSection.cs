@@ -15,8 +15,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 								public IList<RecordAlgorithm> Algorithms
 								{
 												get;
-								} = new List<RecordAlgorithm>() { RecordAlgorithm.SBC1, RecordAlgorithm.ADPCM, RecordAlgorithm.PCM };
-								RecordAlgorithm _Algorithm = RecordAlgorithm.SBC1;
+								} = new List<RecordAlgorithm>() { RecordAlgorithm.Subband, RecordAlgorithm.ADPCM5, RecordAlgorithm.PCM };
+								RecordAlgorithm _Algorithm = RecordAlgorithm.Subband;
 
 								public RecordSection(RecordSectionCollection collection)
 								{
@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 												// while its algorithm is ADPCM.
 												Parent.ADPCM.SampleRateChanged += value =>
 												{
-																if ( Algorithm == RecordAlgorithm.ADPCM )
+																if ( Algorithm == RecordAlgorithm.ADPCM5 )
 																{
 																				this.SampleRate = value;
 																}
@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 																				}
 																				else
 																				{
-																								SampleRate = Algorithm == RecordAlgorithm.ADPCM ? Parent.ADPCM.SampleRate : Parent.SBC1.SampleRate;
+																								SampleRate = Algorithm == RecordAlgorithm.ADPCM5 ? Parent.ADPCM.SampleRate : Parent.SBC1.SampleRate;
 																								VoiceRecord = true;
 																				}
 																				// A full Resize is needed because the erase flag
@@ -333,7 +333,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 								{
 												get
 												{
-																if ( Algorithm == RecordAlgorithm.ADPCM )
+																if ( Algorithm == RecordAlgorithm.ADPCM5 )
 																{
 																				return Parent.ADPCM.Erase;
 																}
@@ -369,11 +369,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 												int size_1 = realtimeErase ? 4096 : 65536;
 
 												double size_2 = 0;
-												if ( algorithm == RecordAlgorithm.SBC1 )
+												if ( algorithm == RecordAlgorithm.Subband )
 												{
 																size_2 = ( ( time * sampleRate ) * ( 1.01 ) / 8 + 32 );
 												}
-												else if ( algorithm == RecordAlgorithm.ADPCM )
+												else if ( algorithm == RecordAlgorithm.ADPCM5 )
 												{
 																// Integer math until the assignment. Example, ADPCM
 																// at 12000 Hz for 10 s: 120000/32×21+32 = 78782,
@@ -393,11 +393,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 								public static int GetMaxTime(int size, int sampleRate, RecordAlgorithm algorithm, bool talkBack)
 								{
 												double max = 0;
-												if ( algorithm == RecordAlgorithm.SBC1 )
+												if ( algorithm == RecordAlgorithm.Subband )
 												{
 																max = ( ( size - 32 ) / ( sampleRate * 1.01 ) * 8 );
 												}
-												else if ( algorithm == RecordAlgorithm.ADPCM )
+												else if ( algorithm == RecordAlgorithm.ADPCM5 )
 												{
 																size -= talkBack ? 4096 : 0;
 																// Integer arithmetic throughout. For 81920 bytes at

@@ -234,7 +234,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1
 								{
 												// New sections start at 10 s and selected. SBC1 is
 												// used when MIC is set, otherwise PCM.
-												var item = new RecordSection(this) { Label = GenerateLabel(), Length = 10, IsSelected = true, Algorithm = MIC ? RecordAlgorithm.SBC1 : RecordAlgorithm.PCM };
+												var item = new RecordSection(this) { Label = GenerateLabel(), Length = 10, IsSelected = true, Algorithm = MIC ? RecordAlgorithm.Subband : RecordAlgorithm.PCM };
 												this.AddSection(item);
 												SelectedItem = item;
 												RaisePropertyChanged("SelectedLength");

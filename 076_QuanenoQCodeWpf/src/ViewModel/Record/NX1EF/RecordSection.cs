@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
                 Label = label,
                 Length = length,
                 IsSelected = true,
-                Algorithm = this.MIC ? RecordAlgorithm.PCM : RecordAlgorithm.SBC1
+                Algorithm = this.MIC ? RecordAlgorithm.PCM : RecordAlgorithm.Subband
             };
             AddSection(vm);
             SelectedItem = vm;
@@ -265,7 +265,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
     class RecordSection : ViewModelBase
     {
         public IList<RecordAlgorithm> Algorithms { get; } =
-            new List<RecordAlgorithm>() { RecordAlgorithm.PCM, RecordAlgorithm.ADPCM, RecordAlgorithm.SBC1 };
+            new List<RecordAlgorithm>() { RecordAlgorithm.PCM, RecordAlgorithm.ADPCM5, RecordAlgorithm.Subband };
 
         RecordAlgorithm _algorithm = RecordAlgorithm.PCM;
         int _sampleRate = 16000;
@@ -278,7 +278,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
             // While the algorithm is ADPCM, the section follows the shared ADPCM sample rate.
             this.Parent.ADPCM.SampleRateChanged += (value) => 
             {
-                if (Algorithm == RecordAlgorithm.ADPCM) SampleRate = value;
+                if (Algorithm == RecordAlgorithm.ADPCM5) SampleRate = value;
             };
         }
 
@@ -363,7 +363,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
                 {
                     _algorithm = value;
                     RaisePropertyChanged("Algorithm");
-                    if (Algorithm == RecordAlgorithm.SBC1)
+                    if (Algorithm == RecordAlgorithm.Subband)
                     {
                         // SBC1 has a fixed size (see GetSize), so the sample rate is set to -1 to
                         // mark it as unused.
@@ -372,7 +372,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
                     }
                     else
                     {
-                        SampleRate = (this.Algorithm == RecordAlgorithm.ADPCM) ? Parent.ADPCM.SampleRate : Parent.SBC1.SampleRate;
+                        SampleRate = (this.Algorithm == RecordAlgorithm.ADPCM5) ? Parent.ADPCM.SampleRate : Parent.SBC1.SampleRate;
                         VoiceRecord = true;
                     }
                     Parent.Resize();
@@ -516,7 +516,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
         {
             get
             {
-                if (this.Algorithm != RecordAlgorithm.SBC1)
+                if (this.Algorithm != RecordAlgorithm.Subband)
                     return $"{this.Size} bytes (Max: {this.Max} s)";
                 else return $"{this.Size} bytes";
             }
@@ -543,7 +543,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
         {
             get
             {
-                if (this.Algorithm != RecordAlgorithm.ADPCM)
+                if (this.Algorithm != RecordAlgorithm.ADPCM5)
                     return Parent.SBC1.Erase;
                 else
                     return Parent.ADPCM.Erase;
@@ -558,7 +558,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
             // The order matters: Size is computed first, then MaxLength is taken from a 1000-unit
             // block. SBC1 leaves MaxLength unchanged.
             this.Size = GetSize(this.Length, SampleRate, this.Algorithm, this.Erase, Storage, this.Parent.ADPCM.TalkBack);
-            if (Algorithm != RecordAlgorithm.SBC1)
+            if (Algorithm != RecordAlgorithm.Subband)
             {
                 int blockSize = GetSize(1000, this.SampleRate, this.Algorithm, this.Erase, Storage, this.Parent.ADPCM.TalkBack);
                 this.MaxLength = GetMaxTime(blockSize, this.SampleRate, this.Algorithm, this.Parent.ADPCM.TalkBack);
@@ -592,7 +592,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
         /// <returns></returns>
         public static int GetSize(int time, int sampleRate, RecordAlgorithm algorithm, bool realtimeErase, StorageType storage, bool talkBack)
         {
-            if (algorithm == RecordAlgorithm.SBC1)
+            if (algorithm == RecordAlgorithm.Subband)
                 return storage == StorageType.Flash ? 1024 : 65536;
 
             int Aliment = Aligment(storage, realtimeErase);
@@ -603,7 +603,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
                 // large time times the sample rate can overflow.
                 size = time * sampleRate / 8 * 1.01 + 32;
             }
-            else if (algorithm == RecordAlgorithm.ADPCM)
+            else if (algorithm == RecordAlgorithm.ADPCM5)
             {
                 // ADPCM stores 21 units for every 32 samples. Example: 10*16000/32*21 = 105000,
                 // plus a 32-byte header.
@@ -623,7 +623,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Record.NX1EF
             {
                 t = (size - 32) * 8 / (sampleRate * 1.01);
             }
-            else if (algorithm == RecordAlgorithm.ADPCM)
+            else if (algorithm == RecordAlgorithm.ADPCM5)
             {
                 size -= talkBack ? 4096 : 0;
                 // Every division here is integer division, so each step truncates.

@@ -26,9 +26,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         /// Only modes in this list are accepted by the DataAccessMode setter, so Dual_IO can never
         /// be stored as the data mode.
         /// </summary>
-        private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>() { SPIModeOption.Disable, SPIModeOption.Triple, SPIModeOption.Dual, SPIModeOption.Single, SPIModeOption.Quad };
+        private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>() { SPIModeOption.Disable, SPIModeOption.Triple, SPIModeOption.Dual_112, SPIModeOption.Single, SPIModeOption.Quad_144 };
 
-        private SPIModeOption _dataAccessMode=SPIModeOption.Quad;
+        private SPIModeOption _dataAccessMode=SPIModeOption.Quad_144;
         /// <summary>
         /// The getter folds any mode the Support flags rule out back to Dual, so the stored value
         /// can differ from the reported one.
@@ -37,19 +37,19 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         {
             get
             {
-                if (!SupportQuadMode&&_dataAccessMode==SPIModeOption.Quad)
+                if (!SupportQuadMode&&_dataAccessMode==SPIModeOption.Quad_144)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
                 if (!Support3Wire && _dataAccessMode == SPIModeOption.Triple)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
                 if (!SupportDisable && _dataAccessMode == SPIModeOption.Disable)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
                 return _dataAccessMode;
@@ -87,7 +87,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                         PB4PB5_Power = PowerMode.NMOS;
                     }
 
-                    if (value==SPIModeOption.Quad)
+                    if (value==SPIModeOption.Quad_144)
                     {
                         PB4PB5_Power = PowerMode.CMOS;
                     }
@@ -95,7 +95,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             }
         }
 
-        private SPIModeOption _codeAccessMode = SPIModeOption.Dual;
+        private SPIModeOption _codeAccessMode = SPIModeOption.Dual_112;
         public SPIModeOption CodeAccessMode
         {
             get
@@ -109,14 +109,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
 
                 if (_codeAccessMode == SPIModeOption.Triple)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
                 // Quad code access is only reported while Quad data access is allowed; otherwise
                 // it falls back to Dual.
-                if (!XIP_Quad_Enable && _codeAccessMode == SPIModeOption.Quad)
+                if (!XIP_Quad_Enable && _codeAccessMode == SPIModeOption.Quad_144)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
                 return _codeAccessMode;
@@ -173,7 +173,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             }
         }
 
-        public bool Enable_PB4PB5_Power => DataAccessMode != SPIModeOption.Quad && DataAccessMode != SPIModeOption.Disable;
+        public bool Enable_PB4PB5_Power => DataAccessMode != SPIModeOption.Quad_144 && DataAccessMode != SPIModeOption.Disable;
 
         /// <summary>
         /// Backed by PB4PB5_Power_Index: 0 means CMOS and any other index means NMOS, so the setter
@@ -245,7 +245,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
 
         public bool XIP_Enable => Enable_XIP_Option && XIP != XIPModeOption.Disable;
 
-        public bool XIP_Quad_Enable => SupportQuadMode&& DataAccessMode == SPIModeOption.Quad;
+        public bool XIP_Quad_Enable => SupportQuadMode&& DataAccessMode == SPIModeOption.Quad_144;
 
         public bool XIP_Single_Enabled => DataAccessMode != SPIModeOption.Triple;
 
@@ -282,7 +282,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                     }
                 }
 
-                if (circuitModel == SPIModeOption.Quad)
+                if (circuitModel == SPIModeOption.Quad_144)
                 {
                     if (!NX12FS51A)
                     {
@@ -316,7 +316,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             }
         }
 
-        public bool VisibleMessage => DataAccessMode != SPIModeOption.Quad;
+        public bool VisibleMessage => DataAccessMode != SPIModeOption.Quad_144;
 
         public SPIModeOption DefaultDataAccess
         {
@@ -324,10 +324,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             {
                 if (!SupportQuadMode)
                 {
-                    return SPIModeOption.Dual;
+                    return SPIModeOption.Dual_112;
                 }
 
-                return SPIModeOption.Quad;
+                return SPIModeOption.Quad_144;
             }
         }
 
@@ -343,7 +343,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 {
                     return MessageService.GetMessage(100);
                 }
-                if (this.DataAccessMode== SPIModeOption.Triple|| this.DataAccessMode == SPIModeOption.Dual|| this.DataAccessMode == SPIModeOption.Dual_IO)
+                if (this.DataAccessMode== SPIModeOption.Triple|| this.DataAccessMode == SPIModeOption.Dual_112|| this.DataAccessMode == SPIModeOption.Dual_IO)
                 {
                    
                     return MessageService.GetMessage(101);
