@@ -214,7 +214,7 @@ namespace Quaneno.QCode.Wpf
              //矩阵输入
              Quaneno.Core.MicronPort lport = unchecked((Quaneno.Core.MicronPort)(-1));
              int lfeet = -1;
-             IOArgumentType lValue = IOArgumentType.Floating;
+             IOArgumentType lValue = IOArgumentType.FLOAT;
 
              foreach (IoPin pin in this.MatrixIn)
              {

@@ -3743,6 +3743,12 @@ namespace Quaneno.QCode.Compiler {
 		音声ファイル情報_no_音声サイズ情報が正しくありません_発声リストファイル中に分割情報を含みます__403 = 1829,
 		[ErrorMessage("音频编码 不支持的格式.")]
 		音频编码_不支持的格式 = 1830,
+		[ErrorMessage("Unsupported.")]
+		UNSUPPORTED = 1831,
+		[ErrorMessage("The time is not a multiple of the millisecond unit.")]
+		NOT_MULTIPLE_OF_MS = 1832,
+		[ErrorMessage("Undefined input state: {0}.")]
+		UNDEFINED_INPUT_STATE = 1833,
 		_203 = INVALID_INTERRUPT_STEP,
 		_416 = INVALID_PWM_STEP_OUT_OF_RANGE,
 		_446 = INVALID_SINGLENOTE_WITHOUT_MELODY_DATABASE,
@@ -3755,6 +3761,7 @@ namespace Quaneno.QCode.Compiler {
 		COMPILING_STAGE1_54 = CONFIG_OPTION_NOT_SET,
 		COMPILING_STAGE1_575 = REDEFINED_OPTION,
 		CS0234 = INVALID_MIX_SETTING,
+		F203 = INVALID_INTERRUPT_STEP,
 		CS0239 = INVALID_NOT_SUPPORT_COMMAND,
 		CS0245 = INVALID_NOT_SUPPORTED_AUDIOMODE,
 		CS0501 = INVALID_UNKNOWN_COMMAND,

@@ -314,7 +314,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services
             }
             if (serviceType == typeof(IQmdFileReader))
             {
-                return new QmdFileReader();
+                return new Quaneno.QCode.Compiler.Service.details.QmdFileReader();
             }
             if (serviceType == typeof(IIcBodySupportChecker))
             {

@@ -108,7 +108,7 @@ namespace Quaneno.QCode.Wpf.Command
             // of insertion.
             foreach (var item in Direct)
             {
-                if (item.Value.Used == IOPinUsedType.TOUCH_KEY)
+                if (item.Value.Used == IOPinUsedType.Touch)
                 {
                     Statements.Add(CodeGenerator_IO.CreateDirect(item.Key, Generate_Touch("Touch")));
                 }

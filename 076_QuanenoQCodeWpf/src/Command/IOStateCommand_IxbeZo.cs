@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 // Only general-purpose input and output pins are listed, named as port followed by
                 // pin number.
-                var pinList = PinManager.GetPins(IOPinUsedType.GP_OUTPUT, IOPinUsedType.GP_INPUT);
+                var pinList = PinManager.GetPins(IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput);
                 foreach (var IoPin in pinList)
                 {
                     portsItems.Add($"{IoPin.Port}{IoPin.Feet}");

@@ -30,16 +30,16 @@ namespace Quaneno.QCode.Wpf.Command
             // other clock mode disables it.
             var clock = project.Options.OSC.HighClock;
 
-            return clock == ClockMode.MHz24
-                || clock == ClockMode.MHz32
-                || clock == ClockMode.MHz16;
+            return clock == ClockMode.C_24MHz
+                || clock == ClockMode.C_32MHz
+                || clock == ClockMode.C_16MHz;
         }
 
         public override void Run()
         {
             // Candidate pins are those with I2C data capability, minus any already taken as LED
             // matrix pins.
-            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_DATA);
+            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_Data);
             // Walks backwards so RemoveAt does not shift the indices still to be visited.
             for (int i = pins.Count - 1; i >= 0; i--)
             {

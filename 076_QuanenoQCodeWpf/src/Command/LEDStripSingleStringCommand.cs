@@ -30,9 +30,9 @@ namespace Quaneno.QCode.Wpf.Command
                 {
                     var clock = project.Options.OSC.HighClock;
 
-                    return clock == ClockMode.MHz24
-                        || clock == ClockMode.MHz32
-                        || clock == ClockMode.MHz16;
+                    return clock == ClockMode.C_24MHz
+                        || clock == ClockMode.C_32MHz
+                        || clock == ClockMode.C_16MHz;
                 }
             }
 
@@ -43,7 +43,7 @@ namespace Quaneno.QCode.Wpf.Command
         {
             // Offers I2C-data-capable pins that are not already used as LED matrix pins; removal
             // runs backwards to keep indices valid.
-            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_DATA);
+            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_Data);
             for (int i = pins.Count - 1; i >= 0; i--)
             {
                 Dictionary<string, object> dictionary;

@@ -30,9 +30,9 @@ namespace Quaneno.QCode.Wpf.Command
                 {
                     var clock = project.Options.OSC.HighClock;
 
-                    return clock == ClockMode.MHz24
-                        || clock == ClockMode.MHz32
-                        || clock == ClockMode.MHz16;
+                    return clock == ClockMode.C_24MHz
+                        || clock == ClockMode.C_32MHz
+                        || clock == ClockMode.C_16MHz;
                 }
             }
 
@@ -43,7 +43,7 @@ namespace Quaneno.QCode.Wpf.Command
         {
             // Offers I2C-data-capable pins not already used as LED matrix pins; iterating
             // backwards keeps RemoveAt from skipping entries.
-            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_DATA);
+            var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_Data);
             for (int i = pins.Count - 1; i >= 0; i--)
             {
                 Dictionary<string, object> dictionary;

@@ -18,14 +18,14 @@ namespace Quaneno.QCode.Wpf.Command
             // it.
             List<ClockMode> availableClocks = new List<ClockMode>()
             {
-                ClockMode._16_000_000,
-                ClockMode._32_000_000,
-                ClockMode._40_000_000
+                ClockMode.C_16MHz,
+                ClockMode.C_32MHz,
+                ClockMode.C_40MHz
             };
 
 
             if (CurrentProject.CurrentChip.Supports(QCodeFunction.High_Clock_48MHz))
-                availableClocks.Add(ClockMode._48_000_000);
+                availableClocks.Add(ClockMode.C_48MHz);
 
 
             NX1EFOscillatorViewModel viewModel = new NX1EFOscillatorViewModel(availableClocks)

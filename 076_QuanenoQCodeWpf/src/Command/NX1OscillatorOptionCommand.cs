@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Wpf.Command
                 LVR = CurrentProject.Options.OSC.LVR,
                 EXT_OSC = CurrentProject.CurrentChip.Supports(HardwareFunction.EXT_OSC),
                 DefaultHighClockSource = OscillatorMode.QuarterHighCrystalDivider,
-                DefaultHighClock = CurrentProject.CurrentChip.Supports(HardwareFunction.PowerOnHighClock64MHZ) ? ClockMode._32MHZ : ClockMode._16MHZ,
+                DefaultHighClock = CurrentProject.CurrentChip.Supports(HardwareFunction.PowerOnHighClock64MHZ) ? ClockMode.C_32MHz : ClockMode.C_16MHz,
                 DefaultLowClockSource = OscillatorMode.LowOscillator,
                 DefaultTimeBase = TimeBaseMode.d8,
                 Visibled_0_25ms = CurrentProject.CurrentChip.Support_0_25ms,

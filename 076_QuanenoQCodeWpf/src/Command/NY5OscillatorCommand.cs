@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Wpf.Command
         {
             // Finds the pin assigned to OSC_XIN so the dialog can show it; with none assigned, an
             // empty string is shown.
-            var pin = this.CurrentProject.IoPinManager.GetPinByCapability(IOPinUsedType.OSC_XIN);
+            var pin = this.CurrentProject.IoPinManager.GetPinByCapability(IOPinUsedType.OscillatorIN);
             string strPin = pin == null ? string.Empty : pin.ToString();
 
             var vm = new NY5OscillatorViewModel()

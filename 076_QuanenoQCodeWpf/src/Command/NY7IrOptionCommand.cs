@@ -186,7 +186,7 @@ namespace Quaneno.QCode.Wpf.Command
         }
         public override void Run()
         {
-            var outs = CurrentProject.IoPinManager.GetPins(IOPinUsedType.OUT, IOPinUsedType.INOUT).ToList();
+            var outs = CurrentProject.IoPinManager.GetPins(IOPinUsedType.OUT, (IOPinUsedType.GpioInput | IOPinUsedType.GpioOutput)).ToList();
             IList<IoPin> seged = CurrentProject.IoPinManager.GetPins(IOPinUsedType.SEGED);
             // The sentence editor needs at least one output, in-out or segment pin.
             if (!outs.Any() && !seged.Any())

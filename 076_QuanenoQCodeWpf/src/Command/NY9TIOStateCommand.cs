@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Wpf.Command
         {
             List<string> list = new List<string>();
             foreach (IoPin pin in PinManager.GetPins(new IOPinUsedType[]
-                { IOPinUsedType.InSignal, IOPinUsedType.Reserve }))
+                { IOPinUsedType.InSignal, IOPinUsedType.RESERVE }))
             {
                 list.Add(string.Format("{0}{1}", pin.Port, pin.Feet));
             }

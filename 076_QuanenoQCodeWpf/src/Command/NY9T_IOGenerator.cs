@@ -113,7 +113,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 if (pin.Value.Used != IOPinUsedType.UseAnalogInput)
                 {
-                    if (pin.Value.Used != IOPinUsedType.UseTouchInput)
+                    if (pin.Value.Used != IOPinUsedType.Touch)
                     {
                         Dictionary<string, object>? port;
                         PinManager.GetPin(pin.Key, out port);

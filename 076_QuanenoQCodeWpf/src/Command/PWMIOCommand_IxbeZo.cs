@@ -92,7 +92,7 @@ namespace Quaneno.QCode.Wpf.Command
             int count = 0;
             // Only whether any PWM output pin exists matters here; the count enables the hardware
             // settings.
-            foreach (var pin in PinManager.GetPinsByCapability(IOPinUsedType.PWMOutput))
+            foreach (var pin in PinManager.GetPinsByCapability(IOPinUsedType.PWM))
             {
                 count++;
             }
@@ -159,7 +159,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 return false;
             }
-            return (project.IoPinManager?.GetPinsByCapability(IOPinUsedType.PWMOutput).Count ?? 0) > 0;
+            return (project.IoPinManager?.GetPinsByCapability(IOPinUsedType.PWM).Count ?? 0) > 0;
         }
 
         public override void Run()
@@ -171,7 +171,7 @@ namespace Quaneno.QCode.Wpf.Command
                 return;
             }
             IList<Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi.PWMPin> PwmPins = new List<Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi.PWMPin>();
-            foreach (var pin in PinManager.GetPinsByCapability(IOPinUsedType.PWMOutput))
+            foreach (var pin in PinManager.GetPinsByCapability(IOPinUsedType.PWM))
             {
                 PwmPins.Add(new Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi.PWMPin
                 {

@@ -44,9 +44,9 @@ namespace Quaneno.QCode.Wpf.Command
                 LeaveDebounce = CurrentProject.QFID.LeaveDebounce,
                 CarrierFreq = CurrentProject.QFID.CarrierFreq,
                 Timer = CurrentProject.QFID.Timer,
-                TX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_TX_PIN).FirstOrDefault(),
-                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_RX_PIN).FirstOrDefault(),
-                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_EN_PIN).FirstOrDefault(),
+                TX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_TX).FirstOrDefault(),
+                RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault(),
+                EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault(),
                 VID = CurrentProject.QFID.Enabled_VIDPID ? CurrentProject.QFID.VID.ToString("X") : null,
                 PID = CurrentProject.QFID.Enabled_VIDPID ? CurrentProject.QFID.PID.ToString("X") : null
             };

@@ -179,12 +179,12 @@ namespace Quaneno.QCode.Wpf.Command
                     continue;
                 }
 
-                var has_pwm = PinManager.PinHasCapability(item.Pin, Core.IOPinUsedType.OutputPWM);
+                var has_pwm = PinManager.PinHasCapability(item.Pin, Core.IOPinUsedType.PWM);
 
                 // Args are built by the shared NY9T helper, so this variant and
                 // NY9TDirectKeyCommand emit the same keys for the same dialog choices.
                 NY9TDirectKeyCommand.CreateArgs(item, out var args, has_pwm);
-                if (item.Mode.Current == Core.IOPinUsedType.DirectPWM)
+                if (item.Mode.Current == Core.IOPinUsedType.PWM)
                 {
                     manager.AddDirect(item.Pin, item.Mode.Current, args);
                 }
@@ -222,12 +222,12 @@ namespace Quaneno.QCode.Wpf.Command
                     continue;
                 }
 
-                var has_pwm = PinManager.PinHasCapability(item.Pin, Core.IOPinUsedType.OutputPWM);
+                var has_pwm = PinManager.PinHasCapability(item.Pin, Core.IOPinUsedType.PWM);
 
                 CreateArgs(item, out var args, has_pwm);
                 // A DirectPWM pin is registered under its mode rather than its Direct selection,
                 // so its Direct choice is ignored.
-                if(item.Mode.Current == Core.IOPinUsedType.DirectPWM)
+                if(item.Mode.Current == Core.IOPinUsedType.PWM)
                 {
                     manager.AddDirect(item.Pin, item.Mode.Current, args);
                 }
@@ -254,7 +254,7 @@ namespace Quaneno.QCode.Wpf.Command
             }
             // DirectPWM pins get only the connect and current keys; input, output, initial and
             // busy settings are never written for them.
-            if (item.Mode.Current == Core.IOPinUsedType.DirectPWM)
+            if (item.Mode.Current == Core.IOPinUsedType.PWM)
             {
                 if (item.ConnectType.Current != Core.IOArgumentType.EMPTY)
                 {

@@ -49,8 +49,8 @@ namespace Quaneno.QCode.Wpf.Command
 				Timer = CurrentProject.Options.UART.Timer,
                 UARTParity = CurrentProject.Options.UART.Parity,
                 Check_Stop = CurrentProject.Options.UART.Check_Stop,				
-				Pins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.BasicTimer | IOPinUsedType.UART0_RX |
-				                                                       IOPinUsedType.UART0_TX | IOPinUsedType.RemoteSignalIn |
+				Pins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.BasicTimer | IOPinUsedType.UART_RX |
+				                                                       IOPinUsedType.UART_TX | IOPinUsedType.RemoteSignalIn |
 				                                                       IOPinUsedType.RemoteSignalOut)
             };
             // A stored pin no longer available on this chip falls back to P0 pin 1 for TX and P0
@@ -97,8 +97,8 @@ namespace Quaneno.QCode.Wpf.Command
                 Timer = CurrentProject.Options.UART.Timer,
                 UARTParity = CurrentProject.Options.UART.Parity,
                 Check_Stop = CurrentProject.Options.UART.Check_Stop,
-                Pins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.BasicTimer | IOPinUsedType.UART0_RX |
-                                                                       IOPinUsedType.UART0_TX | IOPinUsedType.RemoteSignalIn |
+                Pins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.BasicTimer | IOPinUsedType.UART_RX |
+                                                                       IOPinUsedType.UART_TX | IOPinUsedType.RemoteSignalIn |
                                                                        IOPinUsedType.RemoteSignalOut)
             };
             vm.TX = vm.Pins.Contains(CurrentProject.Options.UART.TX) ? CurrentProject.Options.UART.TX : new IoPin(MicronPort.P0, 1);

@@ -13,6 +13,7 @@ namespace Quaneno.QCode.Wpf.Service
     using Quaneno.QCode.Utils;
     using Quaneno.Resources;
     using Quaneno.Tools;
+    using QuanenoAssemblyInfo = Quaneno.QCode.Wpf.QuanenoAssemblyInfo;
 
     /// <summary>
     /// 編譯相關服務

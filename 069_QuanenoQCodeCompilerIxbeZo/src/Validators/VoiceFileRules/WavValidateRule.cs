@@ -34,29 +34,29 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.VoiceFileRules
 
             switch(encodingResult.Code)
             {
-                case EncodingResultCode.RIFF_18_IS_INVALID:
-                case EncodingResultCode.RIFF_18_IS_INVALID_1:
+                // The RIFF header or the wave format chunk cannot be read.
+                case EncodingResultCode.FILE_FORMAT_ERR:
+                case EncodingResultCode.FILE_TYPE_ERR:
                     ec.Add(target.Location, QCodeErrorId.INVALID_WAV_FILE);
                     break;
-                case EncodingResultCode.NOT_SUPPORT_TYPE:
+                // A wave file the IxbeZo encoder does not take (not PCM, not mono 16-bit, or a
+                // sample rate out of range).
+                case EncodingResultCode.UNKNOWN_FILE_TYPE:
+                case EncodingResultCode.NOT_WAV_FILE:
+                case EncodingResultCode.NOT_PCM_FILE:
+                case EncodingResultCode.NOT_MONO:
+                case EncodingResultCode.NOT_16BIT:
+                case EncodingResultCode.OVER_16BIT:
+                case EncodingResultCode.NOT_SURPORT_SAMPLE_RATE:
                     ec.Add(target.Location, QCodeErrorId.INVALID_WAV_FILE);
                     break;
-                case EncodingResultCode.SAMPLE_COUNT_EXCEEDED_MAX_SAMPLE_COUNT:
-                    ec.Add(target.Location, QCodeErrorId.SAMPLE_COUNT_EXCEEDED_MAX_SAMPLE_COUNT);
-                    break;
-                case EncodingResultCode.TOO_SMALL_SAMPLE_COUNT:
+                case EncodingResultCode.SHORT_SAMPLE:
+                case EncodingResultCode.SHORT_SAMPLE_512:
                     ec.Add(target.Location, QCodeErrorId.TOO_SMALL_SAMPLE_COUNT);
                     break;
-                case EncodingResultCode.SUCCESS:
+                case EncodingResultCode.OK:
+                case EncodingResultCode.ANALYSIS_SUCCESS:
                     break;
-                // Here the message also carries the sample count the encoder reported, taken from
-                // its parameters.
-                case EncodingResultCode.SAMPLE_COUNT_EXCEEDED_MAX_SAMPLE_COUNT_OF_ENCOENGINE:
-                    {
-                        var sampleCount = getSampleCount(encodingResult.Parameter);
-                        ec.Add(target.Location, QCodeErrorId.SAMPLE_COUNT_EXCEEDED_MAX_SAMPLE_COUNT_OF_ENCOENGINE, target.Label, sampleCount);
-                        break;
-                    }
                 // Any code not listed, including failures to read the file, is reported as not
                 // being a voice file.
                 default:

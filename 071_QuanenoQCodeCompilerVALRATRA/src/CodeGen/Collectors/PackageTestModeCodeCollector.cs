@@ -37,14 +37,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors
             // Final Test (package test mode)
             addDefine("Test", optService.PackageTestMode, "Final Test (package test mode)");
 
-            var pintest = ToneGenerator.VALRATRA.Info.PackageTestInputPin;
+            var pintest = VALRATRA.Info.PackageTestInputPin;
             // A bit mask for the pin, made from its bit number. For example, Feet 3 gives 0x0008.
             addDefine("C_FT_In", 1 << pintest.Feet, "Final Test input pin");
             addDefine("P_FT_InData", pintest.Port.ToString());
             // The control register name is the port name followed by "IO".
             addDefine("P_FT_InCtrl", pintest.Port + "IO");
 
-            var pintest2 = ToneGenerator.VALRATRA.Info.PackageTestOutputPin;
+            var pintest2 = VALRATRA.Info.PackageTestOutputPin;
             addDefine("C_FT_Out", 1 << pintest2.Feet, "Final Test output pin");
             addDefine("P_FT_OutData", pintest2.Port.ToString());
             addDefine("P_FT_OutCtrl", pintest2.Port + "IO");

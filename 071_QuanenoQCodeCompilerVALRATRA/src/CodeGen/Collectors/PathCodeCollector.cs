@@ -209,10 +209,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors {
                 cr.AddCode(new NyasmCommand(AsmCommand.MPG, RegisterPage.VAROP_TEMP3_PAGE.AsExpression()));
             }
             if (sce.IsAnySet(ConfigId.VAROP_TEMP3L) && sce.IsAnySet(ConfigId.VAROP_TEMP3L_INTERRUPT)) {
-                cb.AddCode(new NyasmCommand(AsmCommand.MVMA, RegisterName.VAROP_TEMP3H.AsExpression()))
-                    .AddCode(new NyasmCommand(AsmCommand.MVAM, RegisterName.VAROP_TEMP3H_BACKUP.AsExpression()));
-                cr.AddCode(new NyasmCommand(AsmCommand.MVMA, RegisterName.VAROP_TEMP3H_BACKUP.AsExpression()))
-                    .AddCode(new NyasmCommand(AsmCommand.MVAM, RegisterName.VAROP_TEMP3H.AsExpression()));
+                cb.AddCode(new NyasmCommand(AsmCommand.MVMA, RegisterName.VAROP_TEMP3L.AsExpression()))
+                    .AddCode(new NyasmCommand(AsmCommand.MVAM, RegisterName.VAROP_TEMP3L_BACKUP.AsExpression()));
+                cr.AddCode(new NyasmCommand(AsmCommand.MVMA, RegisterName.VAROP_TEMP3L_BACKUP.AsExpression()))
+                    .AddCode(new NyasmCommand(AsmCommand.MVAM, RegisterName.VAROP_TEMP3L.AsExpression()));
             }
             if (sce.IsAnySet(ConfigId.VAROP_TEMP3H) && sce.IsAnySet(ConfigId.VAROP_TEMP3H_INTERRUPT)) {
                 cb.AddCode(new NyasmCommand(AsmCommand.MVMA, RegisterName.VAROP_TEMP3H.AsExpression()))
@@ -224,13 +224,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors {
             // collection is returned. The interrupt routines reference these macro names whenever
             // useInterruptBackupRestore is set, so this condition and that flag must agree.
             if (cb.Codes.Any() && cr.Codes.Any()) {
-                cb.AddCode(new NyasmBeginMacro(CodegenCommand.VarOpBackupMacroName))
-                    .AddCode(NyasmEndMacro.Instance);
-                cr.AddCode(new NyasmBeginMacro(CodegenCommand.VarOpRestoreMacroName))
-                    .AddCode(NyasmEndMacro.Instance);
+                cb.InsertCode(0, new NyasmBeginMacro(CodegenCommand.VarOpBackupMacroName));
+                cb.AddCode(NyasmEndMacro.Instance);
+                cr.InsertCode(0, new NyasmBeginMacro(CodegenCommand.VarOpRestoreMacroName));
+                cr.AddCode(NyasmEndMacro.Instance);
                 return new NyasmCodeCollection()
                     .AddCode(NyasmBeginBlockComment.Instance)
                     .AddCode(new NyasmComment("Varop temp variable backup and restore"))
+                    .AddCode(NyasmEndBlockComment.Instance)
                     .AddCode(cb)
                     .AddCode(NyasmLineSeparator.Instance)
                     .AddCode(cr)

@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Wpf.Command.IOExpanderState
         {
             List<string> ports = new List<string>();
             // UNDEFINED pins are listed with the outputs as well.
-            var outputs = Manager.GetPins(IOPinUsedType.UNDEFINED, IOPinUsedType.Output_58BIT);
+            var outputs = Manager.GetPins(IOPinUsedType.None, IOPinUsedType.Output_58BIT);
             foreach (var output in outputs)
             {
                 switch (output.Port)

@@ -12,8 +12,8 @@ namespace Quaneno.QCode.Wpf.Command.UART
     {
         public override void Run()
         {
-            var txPins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.UART0_TX);
-            var rxPins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.UART0_RX);
+            var txPins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.UART_TX);
+            var rxPins = CurrentProject.IoPinManager.GetPinsByCapability(IOPinUsedType.UART_RX);
 
             // Without both a TX-capable and an RX-capable pin, UART cannot be set up, so a message
             // is shown and no dialog opens.

@@ -1,4 +1,5 @@
 using Quaneno.QCode.Compiler.IntelliSense;
+using Quaneno.QCode.Compiler.Util;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Parser;
 using Quaneno.Core;
@@ -24,6 +25,11 @@ namespace Quaneno.QCode.Wpf.Service.Completion
         {
             this.body = body;
         }
+
+        /// <summary>
+        /// The commands are those written in paths.
+        /// </summary>
+        public IEnumerable<SectionId> TargetSections { get; } = new[] { SectionId.PATH };
 
         public IEnumerable<AutoCompleteItem> GetAvailableItem()
         {

@@ -89,7 +89,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
 
         public bool FrameRate_1ms_Enabled
         {
-            get { return TimeBase == TimeBaseMode.QC_1ms; }
+            get { return TimeBase == TimeBaseMode.F_1_000; }
         }
 
         public bool FrameRate_025ms_Enabled
@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
         {
             // Also needs Support_0_0625ms, so the 0.0625 list applies only once that support is
             // on.
-            get { return TimeBase == TimeBaseMode.QC_0625us && Support_0_0625ms; }
+            get { return TimeBase == TimeBaseMode.F_0_0625 && Support_0_0625ms; }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
         private static IList<Quaneno.QCode.Core.TimeBaseMode> TimeBaseList { get; } = new List<Quaneno.QCode.Core.TimeBaseMode>
         {
             TimeBaseMode.QC_25us,
-            TimeBaseMode.QC_1ms,
+            TimeBaseMode.F_1_000,
         };
 
         public Quaneno.QCode.Core.TimeBaseMode TimeBase
@@ -221,7 +221,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
         /// accept it; turning it off never removes it, and setting it on again in another instance
         /// adds a duplicate entry.
         /// </summary>
-        public bool Support_0_0625ms { get => _Support_0_0625ms; set { if (_Support_0_0625ms != value) { _Support_0_0625ms = value; if (_Support_0_0625ms) TimeBaseList.Add(TimeBaseMode.QC_0625us); } } }
+        public bool Support_0_0625ms { get => _Support_0_0625ms; set { if (_Support_0_0625ms != value) { _Support_0_0625ms = value; if (_Support_0_0625ms) TimeBaseList.Add(TimeBaseMode.F_0_0625); } } }
 
         public string Message { get; } = Quaneno.QCode.Wpf.MessageService.GetMessage(Messages.超过60Hz后有部分频率取整_请查看三角波可设定帧率一览表);
         public Visibility MessageVisible { get => _MessageVisible; set { if (_MessageVisible != value) { _MessageVisible = value; RaisePropertyChanged("MessageVisible"); } } }

@@ -78,7 +78,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
 
         public bool FrameRate_1ms_Enabled
         {
-            get { return TimeBase == TimeBaseMode.QC_1ms; }
+            get { return TimeBase == TimeBaseMode.F_1_000; }
         }
 
         public bool FrameRate_025ms_Enabled
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
 
         public bool FrameRate_0625ms_Enabled
         {
-            get { return TimeBase == TimeBaseMode.QC_0625us; }
+            get { return TimeBase == TimeBaseMode.F_0_0625; }
         }
 
         /// <summary>
@@ -96,9 +96,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption
         /// </summary>
         private static IList<Quaneno.QCode.Core.TimeBaseMode> TimeBaseList { get; } = new List<Quaneno.QCode.Core.TimeBaseMode>
         {
-TimeBaseMode.QC_0625us,
+TimeBaseMode.F_0_0625,
             TimeBaseMode.QC_25us,
-            TimeBaseMode.QC_1ms,
+            TimeBaseMode.F_1_000,
         };
 
         public Quaneno.QCode.Core.TimeBaseMode TimeBase

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
             // Unused pins are shown as direct outputs.
             if (vm.Direct == IOPinUsedType.None)
             {
-                vm.Direct = IOPinUsedType.DirectOutput;
+                vm.Direct = IOPinUsedType.GpioOutput;
             }
 
             // Only a stored IOArgumentType is applied; other values keep the default choice.

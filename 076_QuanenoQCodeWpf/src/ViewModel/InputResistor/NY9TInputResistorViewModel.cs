@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
             var ct = 1;
             var cs = new ObservableCollection<IoResistorViewModel>();
             // GND is skipped, so numbering counts only the listed pins, starting at 1.
-            foreach (var pin in manager.GetPins(IOPinUsedType.DirectInput, IOPinUsedType.DirectOutput, IOPinUsedType.None))
+            foreach (var pin in manager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.None))
             {
                 if (!pin.Equals(IoPin.GND))
                 {
@@ -61,7 +61,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
             vm.Direct = used;
             if (vm.Direct == IOPinUsedType.None)
             {
-                vm.Direct = IOPinUsedType.DirectOutput;
+                vm.Direct = IOPinUsedType.GpioOutput;
             }
 
             if (args.ContainsKey(IoDirectTokens.RESISTOR) && args[IoDirectTokens.RESISTOR] is IOArgumentType)

@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.MatrixKey {
                     AvailablePins.Add(new AvailableItem(pin) { ClickCommand = SetPinCommand });
                 }
             }
-            foreach (var pin in manager.GetPins(IOPinUsedType.Unuseed, IOPinUsedType.IntExt1, IOPinUsedType.IntExt2)) {
+            foreach (var pin in manager.GetPins(IOPinUsedType.None, IOPinUsedType.IntExt1, IOPinUsedType.IntExt2)) {
                 AvailablePins.Add(new AvailableItem(pin) { ClickCommand = SetPinCommand });
             }
             Pad.Initialize(manager.MatrixInputs, manager.MatrixOutputs);

@@ -117,7 +117,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                 pins.Remove(this.Reset);
             }
 
-            OneList = this.PinManager.GetPins(IOPinUsedType.InfraredOutput);
+            OneList = this.PinManager.GetPins(IOPinUsedType.IR_TX);
 
             if (OneList.Count > 0)
             {
@@ -137,7 +137,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             // outputs.
             pins = pins.Except(this.PinManager.MatrixInputs).ToList();
             pins = pins.Except(this.PinManager.MatrixOutputs).ToList();
-            pins = pins.Except(this.PinManager.GetPins(IOPinUsedType.DirectInput)).ToList();
+            pins = pins.Except(this.PinManager.GetPins(IOPinUsedType.GpioInput)).ToList();
 
             this.DirectOutput = pins;
 
@@ -210,7 +210,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
 
         private void CreateIR_TX()
         {
-            var cpin = PinManager.GetPinByCapability(IOPinUsedType.InfraredOutput);
+            var cpin = PinManager.GetPinByCapability(IOPinUsedType.IR_TX);
             if (cpin == null || this.IR_TX == null)
             {
                 return;
@@ -218,7 +218,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
 
             var vm = new PinViewModel(this.Items)
             {
-                Function = IOPinUsedType.InfraredOutput,
+                Function = IOPinUsedType.IR_TX,
                 Name = "IR TX",
                 Current = this.IR_TX,
                 Assign = cpin,
@@ -226,7 +226,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             };
 
             this.Items.Add(vm);
-            this.PinManager.SetPin(cpin, IOPinUsedType.InfraredOutput);
+            this.PinManager.SetPin(cpin, IOPinUsedType.IR_TX);
         }
 
         private void CreateIR_RX()
@@ -238,7 +238,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             }
 
             // Pins already taken for Reset or IR TX are kept out of the IR RX choices.
-            var cmode = PinManager.GetPins(IOPinUsedType.Reset, IOPinUsedType.InfraredOutput);
+            var cmode = PinManager.GetPins(IOPinUsedType.Reset, IOPinUsedType.IR_TX);
             cpin = cpin.Except(cmode).ToList();
 
             var current = cpin.FirstOrDefault();
@@ -360,7 +360,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             {
                 var vm = new PinViewModel(this.Items)
                 {
-                    Function = IOPinUsedType.DirectInput,
+                    Function = IOPinUsedType.GpioInput,
                     Name = "Input",
                     Current = item,
                     Pins = this.FreePin,
@@ -390,7 +390,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                     var item = this.DirectOutput[ite];
                     var vm = new PinViewModel(this.Items)
                     {
-                        Function = IOPinUsedType.DirectOutput,
+                        Function = IOPinUsedType.GpioOutput,
                         Name = "Output",
                         Current = item,
                         Assign = ite < pins.Count ? pins[ite] : null,
@@ -513,7 +513,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             {
                 var pin = item.Function;
 
-                if (pin == IOPinUsedType.DirectInput || pin == IOPinUsedType.KeyMatrixInput || pin == IOPinUsedType.KeyMatrixOutput)
+                if (pin == IOPinUsedType.GpioInput || pin == IOPinUsedType.KeyMatrixInput || pin == IOPinUsedType.KeyMatrixOutput)
                 {
                     if (item.Assign == null)
                     {

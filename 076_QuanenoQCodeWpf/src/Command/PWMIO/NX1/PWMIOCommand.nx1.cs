@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Wpf.Command.PWMIO.NX1
     {
         public override void Run()
         {
-            var pins = PinManager.GetPinsByCapability(IOPinUsedType.PWMO);
+            var pins = PinManager.GetPinsByCapability(IOPinUsedType.PWM);
             // With no PWM-capable pin on the current chip, a message naming the chip is shown and
             // no dialog opens.
             if (pins.Count <= 0)

@@ -109,7 +109,7 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
 
             IoPin rx= PinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault();
             IoPin en = PinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault();
-            IoPin slow = PinManager.GetPins(IOPinUsedType.QFID_Slow).FirstOrDefault();
+            IoPin slow = PinManager.GetPins(IOPinUsedType.RFID_Slow).FirstOrDefault();
             IoPin tx = PinManager.GetPins(IOPinUsedType.RFID_TX).FirstOrDefault();
 
             // Unassigned pins default to the first free candidate in turn, skipping pins taken

@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
                 RX = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_RX).FirstOrDefault(),
                 EN = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFIDEnable).FirstOrDefault(),
 
-                Slow = CurrentProject.IoPinManager.GetPins(IOPinUsedType.QFID_Slow).FirstOrDefault(),
+                Slow = CurrentProject.IoPinManager.GetPins(IOPinUsedType.RFID_Slow).FirstOrDefault(),
 
                 SlowGap=CurrentProject.QFID.SlowGapEnabled?CurrentProject.QFID.SlowGap:0,
 

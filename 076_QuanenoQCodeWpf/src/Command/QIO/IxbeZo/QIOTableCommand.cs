@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Wpf.Command.QIO.IxbeZo
         /// <summary>執行產生QIO表格指令</summary>
         public override void Run()
         {
-            IList<IoPin> AllPin = PinManager.GetPins(IOPinUsedType.Status | IOPinUsedType.IO, default(IOPinUsedType));
+            IList<IoPin> AllPin = PinManager.GetPins(IOPinUsedType.Status | IOPinUsedType.Gpio, default(IOPinUsedType));
             if (AllPin.Count <= 0)
             {
                 MessageService.Show(12, CurrentProject.CurrentChip.ToString());

@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Wpf.Command.QIO.NX1
         /// <summary>執行產生QIO表格指令</summary>
         public override void Run()
         {
-            IList<IoPin> AllPin = PinManager.GetPins(IOPinUsedType.Status | IOPinUsedType.IO, default(IOPinUsedType));
+            IList<IoPin> AllPin = PinManager.GetPins(IOPinUsedType.Status | IOPinUsedType.Gpio, default(IOPinUsedType));
             if (AllPin.Count <= 0)
             {
                 MessageService.Show(12, CurrentProject.CurrentChip.ToString());

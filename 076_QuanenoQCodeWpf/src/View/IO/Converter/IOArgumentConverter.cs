@@ -29,21 +29,21 @@ namespace Quaneno.QCode.Wpf.View.IO.Converter
 
                 { SC::IOArgumentType.WEAK, "Weak" },
                 { SC::IOArgumentType.STRONG, "Strong" },
-                { SC::IOArgumentType.Floating, "Floating" },
-                { SC::IOArgumentType.PullHigh, "Pull-High" },
+                { SC::IOArgumentType.FLOAT, "Floating" },
+                { SC::IOArgumentType.PULL_HIGH, "Pull-High" },
 
-                { SC::IOArgumentType.PullLow, "Pull-Low" },
-                { SC::IOArgumentType.RegisterPullHigh, "Register Pull-High" },
-                { SC::IOArgumentType.IoOpenDrain, "IO Open-Drain" },
-                { SC::IOArgumentType.IoPullHigh, "IO Pull-High" },
+                { SC::IOArgumentType.PULL_LOW, "Pull-Low" },
+                { SC::IOArgumentType.RESISTOR_PH, "Register Pull-High" },
+                { SC::IOArgumentType.IO_OPEN_DRAIN, "IO Open-Drain" },
+                { SC::IOArgumentType.IO_PULL_HIGH, "IO Pull-High" },
 
-                { SC::IOArgumentType.Cmos, "CMOS" },
-                { SC::IOArgumentType.OpenDrain, "Open-Drain" },
+                { SC::IOArgumentType.CMOS, "CMOS" },
+                { SC::IOArgumentType.OPEN_DRAIN, "Open-Drain" },
                 { SC::IOArgumentType.MatrixHighSink, "Sink" },
                 { SC::IOArgumentType.MatrixLowDrive, "Drive" },
 
-                { SC::IOArgumentType.NormalDrive, "Normal" },
-                { SC::IOArgumentType.LargeDrive, "Large" },
+                { SC::IOArgumentType.NORMAL, "Normal" },
+                { SC::IOArgumentType.LARGE, "Large" },
 
                 { SC::IOArgumentType.PulseHold, "Constant" },
                 { SC::IOArgumentType.PulseDuty50, "50%" },

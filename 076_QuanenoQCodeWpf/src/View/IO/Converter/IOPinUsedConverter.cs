@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Wpf.View.IO.Converter
         static Dictionary<SC::IOPinUsedType, string> _dict { get; } = new()
         {
 
-                { SC::IOPinUsedType.ToucheKey, "Touch-Key" },
+                { SC::IOPinUsedType.Touch, "Touch-Key" },
                 { SC::IOPinUsedType.DefaultIO, "Normal-IO" },
                 { SC::IOPinUsedType.PWMIO, "PWM-IO" },
 

@@ -16,8 +16,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1
     {
         private static IList<IOPinUsedType> Compatiblefunctions { get; } = new List<IOPinUsedType>
         {
-            IOPinUsedType.NY4_INPUT,
-            IOPinUsedType.NY4_OUTPUT,
+            IOPinUsedType.GpioInput,
+            IOPinUsedType.GpioOutput,
             IOPinUsedType.IGNORE
         };
 

@@ -78,24 +78,24 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1
         private void SetDirect()
         {
             _direct.Options = new[] {
-                IOPinUsedType.NY4_INPUT,
-                IOPinUsedType.NY4_OUTPUT
+                IOPinUsedType.GpioInput,
+                IOPinUsedType.GpioOutput
             };
         }
 
         private void SetInputType()
         {
             if (_inputType.Options == null)
-                _inputType.Options = new[] { IOArgumentType.PULLUP, IOArgumentType.FLOATING };
-            _inputType.Current = _direct.Current == IOPinUsedType.NY4_INPUT 
-                ? IOArgumentType.PULLUP
-                : IOArgumentType.FLOATING;
+                _inputType.Options = new[] { IOArgumentType.PULL_HIGH, IOArgumentType.FLOAT };
+            _inputType.Current = _direct.Current == IOPinUsedType.GpioInput 
+                ? IOArgumentType.PULL_HIGH
+                : IOArgumentType.FLOAT;
         }
 
         private void SetConnect()
         {
             // Constant 1 is the only connection offered, and only for push-pull drive.
-            _connectType.Options = _currentType.Current == IOArgumentType.PUSH_PULL ? new[] { IOArgumentType.CONST_1 } : null;
+            _connectType.Options = _currentType.Current == IOArgumentType.CMOS ? new[] { IOArgumentType.CONST_1 } : null;
         }
 
         private void SetCurrentType()
@@ -106,7 +106,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1
                 _currentType.Options = new[]
                 {
                     IOArgumentType.NORMAL,
-                    IOArgumentType.PUSH_PULL,
+                    IOArgumentType.CMOS,
                     IOArgumentType.LED8
                 };
             }
@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1
                     _currentType.Options = new[]
                     {
                         IOArgumentType.NORMAL,
-                        IOArgumentType.PUSH_PULL
+                        IOArgumentType.CMOS
                     };
                  }
 

@@ -22,8 +22,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
             var no = 1;
             var pins = new ObservableCollection<IoDirectViewModel>();
             foreach (var pin in manager.GetPins(
-                IOPinUsedType.NY4_INPUT,
-                IOPinUsedType.NY4_OUTPUT,
+                IOPinUsedType.GpioInput,
+                IOPinUsedType.GpioOutput,
                 IOPinUsedType.IGNORE))
             {
                 Dictionary<string, object> args;
@@ -41,9 +41,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
         private static void InitArgs(IoDirectViewModel vm ,IOPinUsedType used, Dictionary<string,object> args)
         {
             // Anything not stored as an input, ignored pins included, starts as an output.
-            vm.Direct.Current = used == IOPinUsedType.NY4_INPUT 
-                ? IOPinUsedType.NY4_INPUT
-                : IOPinUsedType.NY4_OUTPUT;
+            vm.Direct.Current = used == IOPinUsedType.GpioInput 
+                ? IOPinUsedType.GpioInput
+                : IOPinUsedType.GpioOutput;
             if (args != null)
             {
                 // Input type goes first because setting it rebuilds the trigger options.
@@ -76,7 +76,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
             int count = 0;
             foreach (var pin in _pins)
             {
-                if (pin.Direct.Current == IOPinUsedType.NY4_INPUT)
+                if (pin.Direct.Current == IOPinUsedType.GpioInput)
                     count++;
             }
 

@@ -36,8 +36,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
         private void SetDirect()
         {
             _direct.Options = new[] {
-                IOPinUsedType.NY4_INPUT,
-                IOPinUsedType.NY4_OUTPUT
+                IOPinUsedType.GpioInput,
+                IOPinUsedType.GpioOutput
             };
         }
 
@@ -45,16 +45,16 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
         {
             // The input-type list is built once; later direction changes only reset the choice.
             if (_inputType.Options == null)
-                _inputType.Options = new[] { IOArgumentType.PULLUP, IOArgumentType.FLOATING };
+                _inputType.Options = new[] { IOArgumentType.PULL_HIGH, IOArgumentType.FLOAT };
             // Switching direction overwrites the input type: pull-up for inputs, floating for
             // outputs, which in turn rebuilds the trigger list.
-            _inputType.Current = _direct.Current == IOPinUsedType.NY4_INPUT ? IOArgumentType.PULLUP : IOArgumentType.FLOATING;
+            _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.PULL_HIGH : IOArgumentType.FLOAT;
         }
 
         private void SetTrigger()
         {
             // Edge triggers are offered only for a floating pin; a pulled-up pin has none.
-            if (_inputType.Current == IOArgumentType.FLOATING)
+            if (_inputType.Current == IOArgumentType.FLOAT)
             {
                 _trigger.Options = new[] {IOArgumentType.NEGATIVE, IOArgumentType.POSITIVE};
             }

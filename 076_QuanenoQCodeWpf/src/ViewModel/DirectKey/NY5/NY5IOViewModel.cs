@@ -49,16 +49,16 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         private void SetDirect()
         {
             _direct.Options = new[] {
-                IOPinUsedType.NY5_INPUT,
-                IOPinUsedType.NY5_OUTPUT
+                IOPinUsedType.GpioInput,
+                IOPinUsedType.GpioOutput
             };
         }
 
         private void SetInputType()
         {
             // A null option list hides the cell, so output pins get no input type.
-            _inputType.Options = _direct.Current == IOPinUsedType.NY5_INPUT
-                ? new[] { IOArgumentType.PULLUP, IOArgumentType.FLOATING, IOArgumentType.PULLDOWN, IOArgumentType.OPENDRAIN}
+            _inputType.Options = _direct.Current == IOPinUsedType.GpioInput
+                ? new[] { IOArgumentType.PULL_HIGH, IOArgumentType.FLOAT, IOArgumentType.PULL_LOW, IOArgumentType.OPEN_DRAIN}
                 : null;
         }
 
@@ -66,8 +66,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         {
             // Only a floating input may trigger on both edges; every other input type offers only
             // the negative edge.
-            if (_direct.Current == IOPinUsedType.NY5_INPUT)
-                _trigger.Options = _inputType.Current == IOArgumentType.FLOATING
+            if (_direct.Current == IOPinUsedType.GpioInput)
+                _trigger.Options = _inputType.Current == IOArgumentType.FLOAT
                     ? new[] {IOArgumentType.NEGATIVE, IOArgumentType.POSITIVE}
                 : new[] { IOArgumentType.NEGATIVE };
             else
@@ -78,16 +78,16 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         {
             // Outputs always choose a drive type; inputs get one only when set to open drain or
             // pull-down.
-            if (_direct.Current == IOPinUsedType.NY5_OUTPUT)
+            if (_direct.Current == IOPinUsedType.GpioOutput)
             {
-                _currentType.Options = new[] { IOArgumentType.CMOS, IOArgumentType.N_CHANNEL_OPENDRAIN };
+                _currentType.Options = new[] { IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN };
             }
             else
             {
                 _currentType.Options =
-                    _inputType.Current == IOArgumentType.OPENDRAIN
-                 || _inputType.Current == IOArgumentType.PULLDOWN
-                     ? new[] {IOArgumentType.CMOS, IOArgumentType.N_CHANNEL_OPENDRAIN}
+                    _inputType.Current == IOArgumentType.OPEN_DRAIN
+                 || _inputType.Current == IOArgumentType.PULL_LOW
+                     ? new[] {IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN}
                      : null;
             }
         }
@@ -95,7 +95,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         private void SetConnectType()
         {
             // Constant 0 is the only connection offered, and only for N-channel open-drain drive.
-            _connectType.Options = _currentType.Current == IOArgumentType.N_CHANNEL_OPENDRAIN
+            _connectType.Options = _currentType.Current == IOArgumentType.OPEN_DRAIN
                 ? new[] {IOArgumentType.CONST_0}
                 : null;
         }
@@ -104,14 +104,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         {
             // Initial levels follow the same rule as the current type: every output, or an
             // open-drain or pull-down input.
-            if (_direct.Current == IOPinUsedType.NY5_OUTPUT)
+            if (_direct.Current == IOPinUsedType.GpioOutput)
             {
                 _initial.Options = new[] {IOArgumentType.HIGH, IOArgumentType.LOW};
             }
             else
             {
-                _initial.Options = _inputType.Current == IOArgumentType.OPENDRAIN
-                                || _inputType.Current == IOArgumentType.PULLDOWN
+                _initial.Options = _inputType.Current == IOArgumentType.OPEN_DRAIN
+                                || _inputType.Current == IOArgumentType.PULL_LOW
                     ? new[] {IOArgumentType.HIGH, IOArgumentType.LOW}
                     : null;
             }
@@ -120,7 +120,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         private void SetBusy()
         {
             // Busy levels exist only for outputs.
-            _busy.Options = _direct.Current == IOPinUsedType.NY5_OUTPUT ? new[] { IOArgumentType.HIGH, IOArgumentType.LOW } : null;
+            _busy.Options = _direct.Current == IOPinUsedType.GpioOutput ? new[] { IOArgumentType.HIGH, IOArgumentType.LOW } : null;
         }
     }
 }

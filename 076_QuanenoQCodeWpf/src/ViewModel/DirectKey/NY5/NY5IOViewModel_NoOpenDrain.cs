@@ -48,26 +48,26 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         {
             _direct.Options = new[]
             {
-                IOPinUsedType.NY5_INPUT,
-                IOPinUsedType.NY5_OUTPUT
+                IOPinUsedType.GpioInput,
+                IOPinUsedType.GpioOutput
             };
         }
 
         private void SetInputType()
         {
             // Open drain is left out of the input types for this variant.
-            _inputType.Options = _direct.Current == IOPinUsedType.NY5_INPUT
-                ? new[] {IOArgumentType.PULLUP, IOArgumentType.FLOATING, IOArgumentType.PULLDOWN}
+            _inputType.Options = _direct.Current == IOPinUsedType.GpioInput
+                ? new[] {IOArgumentType.PULL_HIGH, IOArgumentType.FLOAT, IOArgumentType.PULL_LOW}
                 : null;
         }
 
         private void SetTrigger()
         {
-            if (_direct.Current == IOPinUsedType.NY5_INPUT)
+            if (_direct.Current == IOPinUsedType.GpioInput)
             {
                 // Both edges only for a floating input; pull-up and pull-down get the negative
                 // edge alone.
-                if (_inputType.Current == IOArgumentType.FLOATING)
+                if (_inputType.Current == IOArgumentType.FLOAT)
                     _trigger.Options = new[] {IOArgumentType.NEGATIVE, IOArgumentType.POSITIVE};
                 else
                     _trigger.Options = new[] {IOArgumentType.NEGATIVE};
@@ -80,16 +80,16 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
 
         private void SetCurrentType()
         {
-            if (_direct.Current == IOPinUsedType.NY5_OUTPUT)
+            if (_direct.Current == IOPinUsedType.GpioOutput)
             {
-                _currentType.Options = new[] {IOArgumentType.CMOS, IOArgumentType.N_CHANNEL_OPENDRAIN};
+                _currentType.Options = new[] {IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN};
             }
             else
             {
                 // Among inputs only pull-down gets a drive choice here.
-                if (_inputType.Current == IOArgumentType.PULLDOWN)
+                if (_inputType.Current == IOArgumentType.PULL_LOW)
                 {
-                    _currentType.Options = new[] {IOArgumentType.CMOS, IOArgumentType.N_CHANNEL_OPENDRAIN};
+                    _currentType.Options = new[] {IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN};
                 }
                 else
                 {
@@ -102,7 +102,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
         {
             // Constant 0 is offered only with N-channel open-drain drive; otherwise the cell is
             // hidden.
-            if (_currentType.Current == IOArgumentType.N_CHANNEL_OPENDRAIN)
+            if (_currentType.Current == IOArgumentType.OPEN_DRAIN)
             {
                 _connectType.Options = new[] {IOArgumentType.CONST_0};
             }
@@ -114,14 +114,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
 
         private void SetInitial()
         {
-            if (_direct.Current == IOPinUsedType.NY5_OUTPUT)
+            if (_direct.Current == IOPinUsedType.GpioOutput)
             {
                 _initial.Options = new[] {IOArgumentType.HIGH, IOArgumentType.LOW};
             }
             else
             {
                 // Inputs get an initial level only when pulled down.
-                _initial.Options = _inputType.Current == IOArgumentType.PULLDOWN
+                _initial.Options = _inputType.Current == IOArgumentType.PULL_LOW
                     ? new[] {IOArgumentType.HIGH, IOArgumentType.LOW}
                     : null;
             }
@@ -129,7 +129,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY5
 
         private void SetBusy()
         {
-            _busy.Options = _direct.Current == IOPinUsedType.NY5_OUTPUT
+            _busy.Options = _direct.Current == IOPinUsedType.GpioOutput
                 ? new[] {IOArgumentType.HIGH, IOArgumentType.LOW}
                 : null;
         }

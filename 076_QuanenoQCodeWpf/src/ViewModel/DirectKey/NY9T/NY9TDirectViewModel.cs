@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             {
                 // Any usage other than Touch or PWM counts as a direct pin, and every direct usage
                 // except Input becomes Output.
-                vm.Mode.Current = IOPinUsedType.Direct;
+                vm.Mode.Current = IOPinUsedType.Gpio;
                 if (used == IOPinUsedType.GpioInput)
                 {
                     vm.Direct.Current = IOPinUsedType.GpioInput;
@@ -182,7 +182,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                     case IOPinUsedType.Touch:
                         touch++;
                         break;
-                    case IOPinUsedType.Direct:
+                    case IOPinUsedType.Gpio:
                         direct++;
                         break;
                     case IOPinUsedType.PWM:
@@ -224,7 +224,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                     // ADCount must not exceed pins.Count, or the indexer throws.
                     for (int i = idx + 1; i < ADCount; i++)
                     {
-                        pins[i].Mode.Current = IOPinUsedType.Direct;
+                        pins[i].Mode.Current = IOPinUsedType.Gpio;
                     }
                 }
             }

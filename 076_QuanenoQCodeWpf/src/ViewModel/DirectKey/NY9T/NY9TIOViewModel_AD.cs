@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             };
 
             // Mode
-            _mode.Options = new[] { IOPinUsedType.Direct, IOPinUsedType.Touch };
+            _mode.Options = new[] { IOPinUsedType.Gpio, IOPinUsedType.Touch };
             _direct.Options = new[] { IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput };
 
 
@@ -71,7 +71,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 // Current is set every time mode or direction changes, so a user's earlier
                 // input-type choice is replaced. Falling is assigned even though it is not in the
                 // options.
-                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
+                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.FALL : IOArgumentType.Rising;
             }
         }
 
@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             }
             else
             {
-                _outputType.Options = new[] { IOArgumentType.PushPull, IOArgumentType.OpenDrain };
+                _outputType.Options = new[] { IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN };
             }
         }
 

@@ -74,7 +74,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             };
 
             // Mode
-            _mode.Options = new[] { IOPinUsedType.Direct, IOPinUsedType.PWM };
+            _mode.Options = new[] { IOPinUsedType.Gpio, IOPinUsedType.PWM };
 
             // Direct
             _direct.Options = new[] { IOPinUsedType.GpioOutput, IOPinUsedType.GpioInput };
@@ -91,7 +91,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             {
                 switch (_currentType.Current)
                 {
-                    case IOArgumentType.CurrentSink:
+                    case IOArgumentType.SINK:
                     case IOArgumentType.VAPullDown:
                         _current.Options = new[]
                         {
@@ -109,7 +109,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
 
         private void SetInitial()
         {
-            if (_mode.Current == IOPinUsedType.Direct)
+            if (_mode.Current == IOPinUsedType.Gpio)
             {
                 if (_direct.Current == IOPinUsedType.GpioInput)
                 {
@@ -144,7 +144,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 _currentType.Options = new[]
                       {
                             IOArgumentType.VAPullUp,
-                            IOArgumentType.CurrentSink,
+                            IOArgumentType.SINK,
                             IOArgumentType.VAPullDown
                         };
             }
@@ -155,7 +155,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 _currentType.Options = new[]
                  {
                             IOArgumentType.VAPullUp,
-                            IOArgumentType.CurrentSink
+                            IOArgumentType.SINK
                   };
             }
             else if (Chip.ChipType == Quaneno.Bin.Html.ChipType.NY9T31FFC &&
@@ -165,7 +165,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                 _currentType.Options = new[]
                  {
                             IOArgumentType.VAPullUp,
-                            IOArgumentType.CurrentSink
+                            IOArgumentType.SINK
                   };
             }
 
@@ -184,7 +184,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             }
             else
             {
-                _outputType.Options = new[] { IOArgumentType.PushPull, IOArgumentType.OpenDrain };
+                _outputType.Options = new[] { IOArgumentType.CMOS, IOArgumentType.OPEN_DRAIN };
             }
 
         }
@@ -211,7 +211,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             else
             {
                 _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising };
-                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
+                _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.FALL : IOArgumentType.Rising;
             }
         }
 
@@ -231,7 +231,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
 
         private void SetBusy()
         {
-            if (_mode.Current == IOPinUsedType.Direct && _direct.Current == IOPinUsedType.GpioOutput)
+            if (_mode.Current == IOPinUsedType.Gpio && _direct.Current == IOPinUsedType.GpioOutput)
             {
                 _busy.Options = new[] { IOArgumentType.LOW, IOArgumentType.HIGH };
                 // Called after setting the options because SetBusyValue does nothing while the

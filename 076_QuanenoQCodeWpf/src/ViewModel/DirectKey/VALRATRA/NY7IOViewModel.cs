@@ -53,11 +53,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             if (_inputType.Options == null)
             {
                 // VALRATRA
-                _inputType.Options = new[] { IOArgumentType.Falling, IOArgumentType.Rising, IOArgumentType.Change };
+                _inputType.Options = new[] { IOArgumentType.FALL, IOArgumentType.Rising, IOArgumentType.Change };
             }
             // The input type is reset on every direction change: Input gives Falling, Output gives
             // Rising.
-            _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.Falling : IOArgumentType.Rising;
+            _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.FALL : IOArgumentType.Rising;
         }
 
         private void SetCurrentType()
@@ -65,7 +65,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA
             // Current sink is offered only on pins that support a constant sink.
             if (this.Pin.ConstSink)
             {
-                _currentType.Options = new[] { IOArgumentType.VAPullUp, IOArgumentType.VAPullDown, IOArgumentType.CurrentSink };
+                _currentType.Options = new[] { IOArgumentType.VAPullUp, IOArgumentType.VAPullDown, IOArgumentType.SINK };
             }
             else
             {

@@ -134,7 +134,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             get; set;
         }
 
-        public bool Enabled_48MHz => Clocks.Contains(ClockMode._48MHz);
+        public bool Enabled_48MHz => Clocks.Contains(ClockMode.C_48MHz);
 
         public Brush Foreground_40MHz
         {

@@ -58,8 +58,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         {
             // Mode 2 maps to Rc_2M, and every other mode value, including the initial 0, maps to
             // Rc_1M.
-            get { return Mode == 2 ? ClockMode.Rc_2M : ClockMode.Rc_1M; }
-            set { Mode = value == ClockMode.Rc_2M ? 2 : 1; }
+            get { return Mode == 2 ? ClockMode.C_2MHz : ClockMode.C_1MHz; }
+            set { Mode = value == ClockMode.C_2MHz ? 2 : 1; }
         }
         public TimeBaseMode TimeBase
         {
@@ -70,17 +70,17 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                     default:
                         return TimeBaseMode.TimeBase_2Ms;
                     case 1:
-                        return TimeBaseMode.TimeBase_0_25Ms;
+                        return TimeBaseMode.F_0_250;
                     case 3:
                         return TimeBaseMode.TimeBase_0_5Ms;
                     case 4:
-                        return TimeBaseMode.TimeBase_0_0625Ms;
+                        return TimeBaseMode.F_0_0625;
                 }
             }
             // A 0.25 ms request only lands on Time 1 when Enabled_128 is true (mode 2), and
             // otherwise falls back to 2. Because of this, set Clock before TimeBase when loading,
             // or the 0.25 ms value is lost.
-            set { Time = value == TimeBaseMode.TimeBase_0_0625Ms ? 4 : value == TimeBaseMode.TimeBase_0_5Ms ? 3 : value == TimeBaseMode.TimeBase_0_25Ms ? (Enabled_128 ? 1 : 2) : 2; }
+            set { Time = value == TimeBaseMode.F_0_0625 ? 4 : value == TimeBaseMode.TimeBase_0_5Ms ? 3 : value == TimeBaseMode.F_0_250 ? (Enabled_128 ? 1 : 2) : 2; }
         }
 
         private bool _LVR_Halt;
@@ -208,7 +208,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         /// At 32 MHz the NX11 and NX12 lists are split by NX12Series, which is taken from chip.MIC
         /// in the constructor.
         /// </summary>
-        public bool LVR32_NX11_Visible => HighClock == ClockMode.Pll_32M && !NX12Series;
+        public bool LVR32_NX11_Visible => HighClock == ClockMode.C_32MHz && !NX12Series;
 
         private static IList<VoltageMode> LVR32_NX12_List => new List<VoltageMode>()
         {
@@ -232,7 +232,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 }
             }
         }
-        public bool LVR32_NX12_Visible => HighClock == ClockMode.Pll_32M  && NX12Series;
+        public bool LVR32_NX12_Visible => HighClock == ClockMode.C_32MHz  && NX12Series;
 
         private static IList<VoltageMode> LVR24_List => new List<VoltageMode>()
         {
@@ -256,7 +256,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 }
             }
         }
-        public bool LVR24_Visible => HighClock == ClockMode.Pll_24M;
+        public bool LVR24_Visible => HighClock == ClockMode.C_24MHz;
 
         private static IList<VoltageMode> LVR16_List => new List<VoltageMode>()
         {
@@ -280,7 +280,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 }
             }
         }
-        public bool LVR16_Visible => HighClock == ClockMode.Pll_16M;
+        public bool LVR16_Visible => HighClock == ClockMode.C_16MHz;
 
 
         private static IList<VoltageMode> LVR12_List => new List<VoltageMode>()
@@ -305,7 +305,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 }
             }
         }
-        public bool LVR12_Visible => HighClock == ClockMode.Pll_12M;
+        public bool LVR12_Visible => HighClock == ClockMode.C_12MHz;
 
 
         public OscillatorMode DefaultLowClockSource { get; set; } = OscillatorMode.RC_32K;
@@ -342,18 +342,18 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
         public bool VisibledLowClockMessage => LowClockSource == OscillatorMode.CRYSTAL_32K;
 
-        protected virtual List<ClockMode> HighClockOptions { get; } = new List<ClockMode>() { ClockMode.Pll_12M, ClockMode.Pll_16M, ClockMode.Pll_24M, ClockMode.Pll_32M };
+        protected virtual List<ClockMode> HighClockOptions { get; } = new List<ClockMode>() { ClockMode.C_12MHz, ClockMode.C_16MHz, ClockMode.C_24MHz, ClockMode.C_32MHz };
 
-        public ClockMode DefaultHighClock { get; set; } = ClockMode.Pll_32M;
+        public ClockMode DefaultHighClock { get; set; } = ClockMode.C_32MHz;
 
-        protected virtual List<TimeBaseMode> TimeBaseOptions { get; } = new List<TimeBaseMode>() { TimeBaseMode.TimeBase_1Ms, TimeBaseMode.TimeBase_0_125Ms, TimeBaseMode.TimeBase_8Ms };
+        protected virtual List<TimeBaseMode> TimeBaseOptions { get; } = new List<TimeBaseMode>() { TimeBaseMode.F_1_000, TimeBaseMode.F_0_125, TimeBaseMode.TimeBase_8Ms };
 
         public TimeBaseMode DefaultTimeBase { get; set; } = TimeBaseMode.TimeBase_8Ms;
 
         /// <summary>
         /// Protected so that derived dialogs can set it without raising a change notification.
         /// </summary>
-        protected ClockMode _lowClock = ClockMode.Rc_32K;
+        protected ClockMode _lowClock = ClockMode.C_32KHz;
         public ClockMode LowClock
         {
             get { return _lowClock; }
@@ -406,7 +406,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             {
                 if (HighClockSource == OscillatorMode.CRYSTAL_16M)
                 {
-                    HighClockMessage = HighClock == ClockMode.Pll_24M || HighClock == ClockMode.Pll_12M ? "External crystal should be 12MHz" : "External crystal should be 16MHz";        
+                    HighClockMessage = HighClock == ClockMode.C_24MHz || HighClock == ClockMode.C_12MHz ? "External crystal should be 12MHz" : "External crystal should be 16MHz";        
                     return true;
                 }
                 return false;
@@ -428,7 +428,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         }
 
 
-        private ClockMode _highClock = ClockMode.Pll_32M;
+        private ClockMode _highClock = ClockMode.C_32MHz;
         public ClockMode HighClock
         {
             get { return _highClock; }
@@ -465,8 +465,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                     _enabled_12M = value;
                     // Turning 12M on moves any clock outside the 12M family (Pll_12M, Pll_24M) to
                     // Pll_12M. Turning it off changes nothing.
-                    if (_enabled_12M && HighClock != ClockMode.Pll_12M && HighClock != ClockMode.Pll_24M)
-                        HighClock = ClockMode.Pll_12M;
+                    if (_enabled_12M && HighClock != ClockMode.C_12MHz && HighClock != ClockMode.C_24MHz)
+                        HighClock = ClockMode.C_12MHz;
                     RaisePropertyChanged(() => Enabled_12M);
                 }
             }
@@ -482,8 +482,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 {
                     _enabled_16M = value;
                     // Same rule for the 16M family (Pll_16M, Pll_32M).
-                    if (_enabled_16M && HighClock != ClockMode.Pll_16M && HighClock != ClockMode.Pll_32M)
-                        HighClock = ClockMode.Pll_16M;
+                    if (_enabled_16M && HighClock != ClockMode.C_16MHz && HighClock != ClockMode.C_32MHz)
+                        HighClock = ClockMode.C_16MHz;
                     RaisePropertyChanged(() => Enabled_16M);
                 }
             }
@@ -640,8 +640,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
         public ClockMode Clock
         {
-            get { return Mode == 2 ? ClockMode.Rc_2M : ClockMode.Rc_1M; }
-            set { Mode = value == ClockMode.Rc_2M ? 2 : 1; }
+            get { return Mode == 2 ? ClockMode.C_2MHz : ClockMode.C_1MHz; }
+            set { Mode = value == ClockMode.C_2MHz ? 2 : 1; }
         }
 
         public TimeBaseMode TimeBase
@@ -655,16 +655,16 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                     default:
                         return TimeBaseMode.TimeBase_0_5Ms;
                     case 1:
-                        return TimeBaseMode.TimeBase_0_25Ms;
+                        return TimeBaseMode.F_0_250;
                     case 2:
                         return TimeBaseMode.TimeBase_2Ms;
                     case 4:
-                        return TimeBaseMode.TimeBase_0_0625Ms;
+                        return TimeBaseMode.F_0_0625;
                 }
             }
             // Unlike IxbeZo, 0.25 ms is accepted whatever the Mode is. Any unlisted time base
             // becomes 3 (0.5 ms).
-            set { Time = value == TimeBaseMode.TimeBase_0_0625Ms ? 4 : value == TimeBaseMode.TimeBase_2Ms ? 2 : value == TimeBaseMode.TimeBase_0_25Ms ? 1 : 3; }
+            set { Time = value == TimeBaseMode.F_0_0625 ? 4 : value == TimeBaseMode.TimeBase_2Ms ? 2 : value == TimeBaseMode.F_0_250 ? 1 : 3; }
         }
     }
 
@@ -672,12 +672,12 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
     {
         public bool ClockVisibled { get; set; } = false;
 
-        private ClockMode _clock = ClockMode.Rc_4M;
+        private ClockMode _clock = ClockMode.C_4MHz;
         public ClockMode Clock
         {
             // Any stored clock other than Rc_2M reads as Rc_4M, so the setter can store values the
             // getter never returns.
-            get { return _clock == ClockMode.Rc_2M ? _clock : ClockMode.Rc_4M; }
+            get { return _clock == ClockMode.C_2MHz ? _clock : ClockMode.C_4MHz; }
             set
             {
                 if (_clock != value)
@@ -692,7 +692,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         public TimeBaseMode TimeBase
         {
             // Only 0.0625 ms is kept. Every other stored value reads as 2 ms.
-            get { return _timeBase == TimeBaseMode.TimeBase_0_0625Ms ? _timeBase : TimeBaseMode.TimeBase_2Ms; }
+            get { return _timeBase == TimeBaseMode.F_0_0625 ? _timeBase : TimeBaseMode.TimeBase_2Ms; }
             set
             {
                 if (_timeBase != value)
@@ -723,7 +723,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         /// <summary>
         /// Time 2 means 4 ms and everything else, including the initial 0, means 8 ms.
         /// </summary>
-        public TimeBaseMode TimeBase { get { return Time == 2 ? TimeBaseMode.TimeBase_4Ms : TimeBaseMode.TimeBase_8Ms; } set { Time = value == TimeBaseMode.TimeBase_4Ms ? 2 : 1; } }
+        public TimeBaseMode TimeBase { get { return Time == 2 ? TimeBaseMode.F_4_000 : TimeBaseMode.TimeBase_8Ms; } set { Time = value == TimeBaseMode.F_4_000 ? 2 : 1; } }
     }
 
 }

@@ -194,28 +194,28 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 switch (this.Voltage)
                 {
                     case 0:
-                        return VoltageMode.Voltage_33;
+                        return VoltageMode.V_3_3;
                     case 1:
-                        return VoltageMode.Voltage_27;
+                        return VoltageMode.V_2_7;
                     default:
-                        return VoltageMode.Voltage_25;
+                        return VoltageMode.V_2_5;
                 }
 
             }
             set
             {
                 // A request for a disabled level leaves Voltage unchanged.
-                if (value == VoltageMode.Voltage_33 && this.Level0_Enabled)
+                if (value == VoltageMode.V_3_3 && this.Level0_Enabled)
                 {
                     this.Voltage = 0;
                 }
 
-                if (value == VoltageMode.Voltage_27 && this.Level1_Enabled)
+                if (value == VoltageMode.V_2_7 && this.Level1_Enabled)
                 {
                     this.Voltage = 1;
                 }
 
-                if (value == VoltageMode.Voltage_25 && this.Level2_Enabled)
+                if (value == VoltageMode.V_2_5 && this.Level2_Enabled)
                 {
                     this.Voltage = 2;
                 }
@@ -241,7 +241,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
-                if (clock == ClockMode._24MHz)
+                if (clock == ClockMode.C_24MHz)
                 {
                     Level1_ForegroundColor = Brushes.Blue;
                     this.Voltage = 1;
@@ -258,7 +258,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
+            Level2_Enabled = clock == ClockMode.C_12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -296,7 +296,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 this.Voltage = 0;
             }
 
-            Level1_Enabled = clock == ClockMode._24MHz;
+            Level1_Enabled = clock == ClockMode.C_24MHz;
             if (Level1_Enabled)
             {
                 
@@ -305,7 +305,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
             // A clock outside 12, 16, 24 and 32MHz disables every level and leaves Voltage
             // unchanged.
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
+            Level2_Enabled = clock == ClockMode.C_12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -319,27 +319,27 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 switch (this.Voltage)
                 {
                     case 0:
-                        return VoltageMode.Voltage_33;
+                        return VoltageMode.V_3_3;
                     case 1:
-                        return VoltageMode.Voltage_27;
+                        return VoltageMode.V_2_7;
                     default:
-                        return VoltageMode.Voltage_25;
+                        return VoltageMode.V_2_5;
                 }
                
             }
             set
             {
-                if (value == VoltageMode.Voltage_33 && this.Level0_Enabled)
+                if (value == VoltageMode.V_3_3 && this.Level0_Enabled)
                 {
                     this.Voltage = 0;
                 }
 
-                if (value == VoltageMode.Voltage_27 && this.Level1_Enabled)
+                if (value == VoltageMode.V_2_7 && this.Level1_Enabled)
                 {
                     this.Voltage = 1;
                 }
 
-                if (value == VoltageMode.Voltage_25 && this.Level2_Enabled)
+                if (value == VoltageMode.V_2_5 && this.Level2_Enabled)
                 {
                     this.Voltage = 2;
                 }
@@ -432,28 +432,28 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 switch (this.Voltage)
                 {
                     case 0:
-                        return VoltageMode.Voltage_33;
+                        return VoltageMode.V_3_3;
                     case 1:
-                        return VoltageMode.Voltage_28;
+                        return VoltageMode.V_2_8;
                     default:
-                        return VoltageMode.Voltage_25;
+                        return VoltageMode.V_2_5;
                 }
 
             }
             set
             {
                 // Level 0 is never disabled for this chip, so 3.3V is always accepted.
-                if (value == VoltageMode.Voltage_33)
+                if (value == VoltageMode.V_3_3)
                 {
                     this.Voltage = 0;
                 }
 
-                if (value == VoltageMode.Voltage_28 && this.Level1_Enabled)
+                if (value == VoltageMode.V_2_8 && this.Level1_Enabled)
                 {
                     this.Voltage = 1;
                 }
 
-                if (value == VoltageMode.Voltage_25 && this.Level2_Enabled)
+                if (value == VoltageMode.V_2_5 && this.Level2_Enabled)
                 {
                     this.Voltage = 2;
                 }
@@ -482,7 +482,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
-                if (clock == ClockMode._24MHz)
+                if (clock == ClockMode.C_24MHz)
                 {
                     Level1_ForegroundColor = Brushes.Blue;
                     this.Voltage = 1;
@@ -497,7 +497,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
+            Level2_Enabled = clock == ClockMode.C_12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;
@@ -530,27 +530,27 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 switch (this.Voltage)
                 {
                     case 0:
-                        return VoltageMode.Voltage_33;
+                        return VoltageMode.V_3_3;
                     case 1:
-                        return VoltageMode.Voltage_28;
+                        return VoltageMode.V_2_8;
                     default:
-                        return VoltageMode.Voltage_25;
+                        return VoltageMode.V_2_5;
                 }
 
             }
             set
             {
-                if (value == VoltageMode.Voltage_33 && this.Level0_Enabled)
+                if (value == VoltageMode.V_3_3 && this.Level0_Enabled)
                 {
                     this.Voltage = 0;
                 }
 
-                if (value == VoltageMode.Voltage_28 && this.Level1_Enabled)
+                if (value == VoltageMode.V_2_8 && this.Level1_Enabled)
                 {
                     this.Voltage = 1;
                 }
 
-                if (value == VoltageMode.Voltage_25 && this.Level2_Enabled)
+                if (value == VoltageMode.V_2_5 && this.Level2_Enabled)
                 {
                     this.Voltage = 2;
                 }
@@ -574,7 +574,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             Level1_Enabled = clock != ClockMode.C_32MHz;
             if (Level1_Enabled)
             {
-                if (clock == ClockMode._24MHz)
+                if (clock == ClockMode.C_24MHz)
                 {
                     Level1_ForegroundColor = Brushes.Blue;
                     this.Voltage = 1;
@@ -589,7 +589,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 Level1_ForegroundColor = Brushes.Gray;
             }
 
-            Level2_Enabled = clock == ClockMode._12MHz || clock == ClockMode.C_16MHz;
+            Level2_Enabled = clock == ClockMode.C_12MHz || clock == ClockMode.C_16MHz;
             if (Level2_Enabled)
             {
                 this.Voltage = 2;

@@ -12,21 +12,21 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Voltage
     {
         private bool _support_SPI0_VDD = true;
         private bool _support_SPI0_VDD_25 = true; 
-        private VoltageMode _voltage = VoltageMode.V3_3;
+        private VoltageMode _voltage = VoltageMode.V_3_3;
         private IList<VoltageMode> Voltage_List { get; } = new List<VoltageMode>()
         {
             VoltageMode.V5_0,
-            VoltageMode.V3_3,
+            VoltageMode.V_3_3,
         };
 
-        private VoltageMode _Default_SPI0_VDD = VoltageMode.V3_0;
+        private VoltageMode _Default_SPI0_VDD = VoltageMode.V_3_0;
 
-        private VoltageMode _SPI0_VDD_Voltage = VoltageMode.V3_0;
+        private VoltageMode _SPI0_VDD_Voltage = VoltageMode.V_3_0;
         private IList<VoltageMode> SPI0_VDD_List { get; } = new List<VoltageMode>
         {
             VoltageMode.Disable,
-            VoltageMode.V2_5,
-            VoltageMode.V3_0,
+            VoltageMode.V_2_5,
+            VoltageMode.V_3_0,
         };
 
         public bool Support_SPI0_VDD
@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Voltage
                 _voltage = value;
                 // For example, 5.0 V gives a default of 2.5 V and 3.3 V gives 3.0 V; 2.5 V turns
                 // into 3.0 V when Support_SPI0_VDD_25 is false.
-                Default_SPI0_VDD = value == VoltageMode.V5_0 ? VoltageMode.V2_5 : VoltageMode.V3_0;
+                Default_SPI0_VDD = value == VoltageMode.V5_0 ? VoltageMode.V_2_5 : VoltageMode.V_3_0;
                 // The default is set first, because SPI0_VDD_Voltage copies it.
                 SPI0_VDD_Voltage = Default_SPI0_VDD;
                 RaisePropertyChanged(nameof(Voltage));
@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Voltage
             set
             {
                 // Without 2.5 V support the default is raised to 3.0 V before the equality check.
-                if (!Support_SPI0_VDD_25 && value == VoltageMode.V2_5) value = VoltageMode.V3_0;
+                if (!Support_SPI0_VDD_25 && value == VoltageMode.V_2_5) value = VoltageMode.V_3_0;
                 if (_Default_SPI0_VDD == value) return;
                 _Default_SPI0_VDD = value;
                 RaisePropertyChanged(nameof(Default_SPI0_VDD));

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             this.supportedSysvarRe = new Regex("^(m_ch\\d\\d?_vol|v_ch\\d\\d?_vol|p.m|vol|mixctrl|random[lh]?|exp\\d+_p\\d+)$");
         }
 
-        public CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)
+        public INyasmCode Codegen(IServiceProvider provider)
         {
             // This factory only yields ReportErrorOnLocation instances, so it never emits code
             // itself.

@@ -18,13 +18,13 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         /// </summary>
         private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>()
         {
-            SPIModeOption.Single_Mode,
-            SPIModeOption.Dual_Mode,
-            SPIModeOption.Quad_Mode
+            SPIModeOption.Single,
+            SPIModeOption.Dual_112,
+            SPIModeOption.Quad_144
         };
         private bool _NotMCP;
-        private SPIModeOption _dataAccessMode = SPIModeOption.Single_Mode;
-        private SPIModeOption _codeAccessMode = SPIModeOption.Single_Mode;
+        private SPIModeOption _dataAccessMode = SPIModeOption.Single;
+        private SPIModeOption _codeAccessMode = SPIModeOption.Single;
         private bool _SupportPB4PB5;
         private int _SectorEraseMaxTime = 750;
         private int _BlockEraseMaxTime = 5300;
@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         /// <summary>
         /// Code access can be quad only while data access is quad on a quad-capable chip.
         /// </summary>
-        public bool XIP_Quad_Enable => this.SupportQuadMode && this.DataAccessMode == SPIModeOption.Quad_Mode;
+        public bool XIP_Quad_Enable => this.SupportQuadMode && this.DataAccessMode == SPIModeOption.Quad_144;
         public bool NotMCP
         {
             get
@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         {
             get
             {
-                return this.NotMCP && this.DataAccessMode != SPIModeOption.Quad_Mode && (this.XIP == XIPModeOption.Disable || this.CodeAccessMode != SPIModeOption.Quad_Mode);
+                return this.NotMCP && this.DataAccessMode != SPIModeOption.Quad_144 && (this.XIP == XIPModeOption.Disable || this.CodeAccessMode != SPIModeOption.Quad_144);
             }
         }
         /// <summary>
@@ -150,7 +150,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         {
             get
             {
-                return this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_Mode ? this._dataAccessMode : SPIModeOption.Single_Mode;
+                return this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_144 ? this._dataAccessMode : SPIModeOption.Single;
             }
             set
             {
@@ -181,7 +181,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         {
             get
             {
-                return this.XIP_Quad_Enable || this._codeAccessMode != SPIModeOption.Quad_Mode ? this._codeAccessMode : SPIModeOption.Single_Mode;
+                return this.XIP_Quad_Enable || this._codeAccessMode != SPIModeOption.Quad_144 ? this._codeAccessMode : SPIModeOption.Single;
             }
             set
             {
@@ -231,9 +231,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
             get
             {
                 var acces = XIP_Enable ? (SPIModeOption)Math.Max((int)DataAccessMode, (int)CodeAccessMode) : DataAccessMode;
-                if (acces == SPIModeOption.Dual_Mode)
+                if (acces == SPIModeOption.Dual_112)
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1/dualmode.png";
-                else if (acces == SPIModeOption.Quad_Mode)
+                else if (acces == SPIModeOption.Quad_144)
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1/quadmode.png";
                 else
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1/singlemode.png";

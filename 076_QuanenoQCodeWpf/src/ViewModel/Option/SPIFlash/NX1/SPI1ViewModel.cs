@@ -13,12 +13,12 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
     {
         private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>()
         {
-            SPIModeOption.Dis_Mode,
-            SPIModeOption.Single_Mode,
-            SPIModeOption.Dual_Mode,
-            SPIModeOption.Quad_Mode
+            SPIModeOption.Disable,
+            SPIModeOption.Single,
+            SPIModeOption.Dual_112,
+            SPIModeOption.Quad_144
         };
-        private SPIModeOption _dataAccessMode = SPIModeOption.Single_Mode;
+        private SPIModeOption _dataAccessMode = SPIModeOption.Single;
         public bool Enabled { get; set; }
         /// <summary>
         /// This has no setter and no constructor assigns it, so it stays false. Quad therefore
@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
         {
             get
             {
-                return this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_Mode ? this._dataAccessMode : SPIModeOption.Single_Mode;
+                return this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_144 ? this._dataAccessMode : SPIModeOption.Single;
             }
             set
             {
@@ -77,14 +77,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
                 }
             }
         }
-        public bool DataAccessEnabled => this.DataAccessMode != SPIModeOption.Dis_Mode;
+        public bool DataAccessEnabled => this.DataAccessMode != SPIModeOption.Disable;
         public string SPI_Circuit
         {
             get
             {
                 // Only Dual_IO_Mode selects the dual diagram. That mode is not in the access mode
                 // list, so this class falls back to the single diagram.
-                if (this.DataAccessMode == SPIModeOption.Dual_IO_Mode)
+                if (this.DataAccessMode == SPIModeOption.Dual_122)
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1/SPI1Dual.png";
                 else
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1/SPI1Single.png";

@@ -270,7 +270,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 }
 
                 // Dual_IO can only come from the code mode through the maximum above.
-                if (circuitModel==SPIModeOption.Dual_IO)
+                if (circuitModel==SPIModeOption.Dual_122)
                 {
                     if (PB4PB5_Power==PowerMode.NMOS)
                     {
@@ -343,7 +343,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 {
                     return MessageService.GetMessage(100);
                 }
-                if (this.DataAccessMode== SPIModeOption.Triple|| this.DataAccessMode == SPIModeOption.Dual_112|| this.DataAccessMode == SPIModeOption.Dual_IO)
+                if (this.DataAccessMode== SPIModeOption.Triple|| this.DataAccessMode == SPIModeOption.Dual_112|| this.DataAccessMode == SPIModeOption.Dual_122)
                 {
                    
                     return MessageService.GetMessage(101);

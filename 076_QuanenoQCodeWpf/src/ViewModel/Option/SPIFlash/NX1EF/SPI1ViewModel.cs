@@ -13,23 +13,23 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
     {
         private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>()
         {
-            SPIModeOption.Dis_Mode,
-            SPIModeOption.Line3WIre,
-            SPIModeOption.Single_Mode,
-            SPIModeOption.Dual_Mode
+            SPIModeOption.Disable,
+            SPIModeOption.Line_3,
+            SPIModeOption.Single,
+            SPIModeOption.Dual_112
         };
         public bool Support3Wire { get; set; } = true;
         /// <summary>
         /// The default is quad, which is not in the access mode list. It is stored and read back as
         /// quad, because this getter only masks 3-wire.
         /// </summary>
-        private SPIModeOption _dataAccessMode = SPIModeOption.Quad_Mode;
+        private SPIModeOption _dataAccessMode = SPIModeOption.Quad_144;
         public SPIModeOption DataAccessMode
         {
             get
             {
                 // A stored 3-wire value reads as single when Support3Wire is false.
-                return this.Support3Wire || this._dataAccessMode != SPIModeOption.Line3WIre ? this._dataAccessMode : SPIModeOption.Single_Mode;
+                return this.Support3Wire || this._dataAccessMode != SPIModeOption.Line_3 ? this._dataAccessMode : SPIModeOption.Single;
             }
             set
             {
@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         /// The port counts as enabled in every mode other than the disabled one, and this includes
         /// the quad default.
         /// </summary>
-        public bool Enabled => this.DataAccessMode != SPIModeOption.Dis_Mode;
+        public bool Enabled => this.DataAccessMode != SPIModeOption.Disable;
 
         private int _SectorEraseMaxTime = 750;
         public int SectorEraseMaxTime
@@ -88,9 +88,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             {
                 // Only Dual_IO_Mode selects the dual diagram. That mode cannot be set through
                 // DataAccessMode, so in practice this class shows the 3-wire or single diagram.
-                if (this.DataAccessMode == SPIModeOption.Dual_IO_Mode)
+                if (this.DataAccessMode == SPIModeOption.Dual_122)
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/SPI1Dual.png";
-                else if (this.DataAccessMode == SPIModeOption.Line3WIre)
+                else if (this.DataAccessMode == SPIModeOption.Line_3)
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/SPI1Line3.png";
                 else
                     return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/SPI1Single.png";

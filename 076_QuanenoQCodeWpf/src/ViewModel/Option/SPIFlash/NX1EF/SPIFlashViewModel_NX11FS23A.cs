@@ -18,11 +18,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
     {
         private IList<SPIModeOption> AccessModes { get; } = new List<SPIModeOption>()
         {
-            SPIModeOption.Dis_Mode,
-            SPIModeOption.Line3WIre,
-            SPIModeOption.Single_Mode,
-            SPIModeOption.Dual_Mode,
-            SPIModeOption.Quad_Mode
+            SPIModeOption.Disable,
+            SPIModeOption.Line_3,
+            SPIModeOption.Single,
+            SPIModeOption.Dual_112,
+            SPIModeOption.Quad_144
         };
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         /// <summary>
         /// The default is quad. DataAccessMode reads it as single if SupportQuadMode is false.
         /// </summary>
-        private SPIModeOption _dataAccessMode = SPIModeOption.Quad_Mode;
+        private SPIModeOption _dataAccessMode = SPIModeOption.Quad_144;
         public bool Support3Wire { get; set; } = true;
         public bool SupportDisable { get; set; } = true;
         public bool SupportQuadMode { get; set; } = true;
@@ -48,17 +48,17 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         {
             get
             {
-                if (this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_Mode)
+                if (this.SupportQuadMode || this._dataAccessMode != SPIModeOption.Quad_144)
                 {
-                    if (this.Support3Wire || this._dataAccessMode != SPIModeOption.Line3WIre)
+                    if (this.Support3Wire || this._dataAccessMode != SPIModeOption.Line_3)
                     {
-                        return this.SupportDisable || this._dataAccessMode != SPIModeOption.Dis_Mode ? this._dataAccessMode : SPIModeOption.Single_Mode;
+                        return this.SupportDisable || this._dataAccessMode != SPIModeOption.Disable ? this._dataAccessMode : SPIModeOption.Single;
                     }
                     else
-                        return SPIModeOption.Single_Mode;
+                        return SPIModeOption.Single;
                 }
                 else
-                    return SPIModeOption.Single_Mode;
+                    return SPIModeOption.Single;
             }
             set
             {
@@ -82,7 +82,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 }
             }
         }
-        private SPIModeOption _codeAccessMode = SPIModeOption.Single_Mode;
+        private SPIModeOption _codeAccessMode = SPIModeOption.Single;
         public SPIModeOption CodeAccessMode
         {
             get
@@ -90,7 +90,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 // When data uses 3-wire, code is forced to 3-wire as well. A stored 3-wire code
                 // value reads as single when data does not use 3-wire. Quad code requires XIP quad
                 // to be enabled.
-                return this.DataAccessMode != SPIModeOption.Line3WIre ? (this._codeAccessMode != SPIModeOption.Line3WIre ? (this.XIP_Quad_Enable || this._codeAccessMode != SPIModeOption.Quad_Mode ? this._codeAccessMode : SPIModeOption.Single_Mode) : SPIModeOption.Single_Mode) : SPIModeOption.Line3WIre;
+                return this.DataAccessMode != SPIModeOption.Line_3 ? (this._codeAccessMode != SPIModeOption.Line_3 ? (this.XIP_Quad_Enable || this._codeAccessMode != SPIModeOption.Quad_144 ? this._codeAccessMode : SPIModeOption.Single) : SPIModeOption.Single) : SPIModeOption.Line_3;
             }
             set
             {
@@ -159,14 +159,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         /// <summary>
         /// XIP can be chosen only while the port is not disabled.
         /// </summary>
-        public bool Enable_XIP_Option => this.DataAccessMode != SPIModeOption.Dis_Mode;
+        public bool Enable_XIP_Option => this.DataAccessMode != SPIModeOption.Disable;
         /// <summary>
         /// A port that has been disabled reports XIP as off, whatever the stored XIP value is.
         /// </summary>
         public bool XIP_Enable => Enable_XIP_Option && XIP != XIPModeOption.Disable;
-        public bool XIP_Quad_Enable => this.SupportQuadMode && this.DataAccessMode == SPIModeOption.Quad_Mode;
-        public bool XIP_Single_Enabled => this.DataAccessMode != SPIModeOption.Line3WIre;
-        public bool XIP_Line_3_Enabled => this.DataAccessMode == SPIModeOption.Line3WIre;
+        public bool XIP_Quad_Enable => this.SupportQuadMode && this.DataAccessMode == SPIModeOption.Quad_144;
+        public bool XIP_Single_Enabled => this.DataAccessMode != SPIModeOption.Line_3;
+        public bool XIP_Line_3_Enabled => this.DataAccessMode == SPIModeOption.Line_3;
 
         public string SPI_Circuit
         {
@@ -181,39 +181,39 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
                 {
                     case MaskRomId.NX11FS23A:
                     case MaskRomId.NX11FS22B:
-                        if (acces == SPIModeOption.Line3WIre)
+                        if (acces == SPIModeOption.Line_3)
                         {
                             // Any VDD value other than Voltage_3 selects the 4V5 image.
-                            if (VDD == VoltageMode.Voltage_3)
+                            if (VDD == VoltageMode.V_3_0)
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_3Wire_3V.png";
                             else
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_3Wire_4V5.png";
                         }
-                        else if (acces == SPIModeOption.Quad_Mode)
+                        else if (acces == SPIModeOption.Quad_144)
                         {
-                            if (VDD == VoltageMode.Voltage_3)
+                            if (VDD == VoltageMode.V_3_0)
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_Quad_3V.png";
                             else
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_Quad_4V5.png";
                         }
                         else
                         {
-                            if (VDD == VoltageMode.Voltage_3)
+                            if (VDD == VoltageMode.V_3_0)
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_SingleDual_3V.png";
                             else
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS23A_22B_SingleDual_4V5.png";
                         }
                     default:
-                        if (acces == SPIModeOption.Line3WIre)
+                        if (acces == SPIModeOption.Line_3)
                         {
-                            if (VDD == VoltageMode.Voltage_3)
+                            if (VDD == VoltageMode.V_3_0)
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS21_20_2HA_3Wire_3V.png";
                             else
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS21_20_2HA_3Wire_4V5.png";
                         }
                         else
                         {
-                            if (VDD == VoltageMode.Voltage_3)
+                            if (VDD == VoltageMode.V_3_0)
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS21_20_2HA_SingleDual_3V.png";
                             else
                                 return "/Quaneno.QCode.Wpf;component/View/Option/SPIFlash/Resource/NX1EF/NX11FS21_20_2HA_SingleDual_4V5.png";
@@ -224,7 +224,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
         /// <summary>
         /// The message is shown for every data mode except quad, including the disabled mode.
         /// </summary>
-        public bool VisibleMessage => this.DataAccessMode != SPIModeOption.Quad_Mode;
+        public bool VisibleMessage => this.DataAccessMode != SPIModeOption.Quad_144;
 
         /// <summary>
         /// This is the mode that should be used on reset: quad where the chip supports it,
@@ -236,11 +236,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1EF
             {
                 if (!SupportQuadMode)
                 {
-                    return SPIModeOption.Single_Mode;
+                    return SPIModeOption.Single;
                 }
                 else
                 {
-                    return SPIModeOption.Quad_Mode;
+                    return SPIModeOption.Quad_144;
                 }
             }
         }
