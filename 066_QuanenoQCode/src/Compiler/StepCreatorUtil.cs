@@ -91,12 +91,37 @@ namespace Quaneno.QCode.Compiler
             return TryConvertToInt(expression, ExpressionStyle.Number, out value);
         }
 
+        public static bool TryConvertToInt(IExpression expression, out NumberModel value)
+        {
+            return TryConvertToInt(expression, ExpressionStyle.Number, out value);
+        }
+
+        /// <summary>
+        /// As the int form, with the location of the expression.
+        /// </summary>
+        public static bool TryConvertToInt(IExpression expression, ExpressionStyle style, out NumberModel value)
+        {
+            int number;
+            if (!TryConvertToInt(expression, style, out number))
+            {
+                value = null;
+                return false;
+            }
+            value = new NumberModel(number, expression.Location);
+            return true;
+        }
+
         /// <summary>
         /// The integer value of a number, or of a channel when the style allows channels, or of a
         /// floating number rounded when it allows floating numbers; "-n" gives the negative value.
+        /// The music style takes a channel or a number.
         /// </summary>
         public static bool TryConvertToInt(IExpression expression, ExpressionStyle style, out int value)
         {
+            if (style.HasFlag(ExpressionStyle.Music))
+            {
+                style |= ExpressionStyle.ChannelOrNumber;
+            }
             value = 0;
             var unary = expression as UnaryOperatorExpression;
             if (unary != null)

@@ -2979,6 +2979,8 @@ namespace Quaneno.QCode.Syntax
         Z_TRANSPOSE_DATA,
         Za,
         ZERO,
+        [KeyWord("NULL", SectionId.QFID)]
+        NULL,
         [KeyWord("Action", SectionId.OPTION)] Action = ACTION,
         [KeyWord("Action", SectionId.OPTION)] action = ACTION,
         [KeyWord("AudioMode")] audioMode = AUDIOMODE,

@@ -1,6 +1,7 @@
 namespace Quaneno.QCode.Wpf.ViewModel
 {
     using GalaSoft.MvvmLight;
+    using Quaneno.QCode.Wpf.Service;
     using Quaneno.QCode.Compiler;
     using System.Windows;
 

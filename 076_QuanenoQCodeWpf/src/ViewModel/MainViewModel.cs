@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
         /// </summary>
         private void Builder_ProgressChanged(int progress)
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
                 ProgressState = TaskbarItemProgressState.Normal;
                 Progress = progress / 100.0;
@@ -97,7 +97,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
 
         private void Builder_BeforeBuild(IProject obj)
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
                 ActiveBuildMessage?.Invoke(true);
             }));
@@ -110,7 +110,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
         /// </summary>
         private void Builder_BuildCompleted(IBuildingResult e)
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
                 ProgressState = TaskbarItemProgressState.None;
 

@@ -2,6 +2,8 @@ namespace Quaneno.QCode.Wpf.ViewModel
 {
     using Compiler;
     using GalaSoft.MvvmLight;
+    using Quaneno.QCode.Wpf.Service;
+    using Quaneno.QCode.Wpf.ViewModel.Message;
     using GalaSoft.MvvmLight.CommandWpf;
     using System.Collections.ObjectModel;
     using System.Windows;

@@ -7,6 +7,6 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile
         /// <summary>
         /// Raised to ask the view to scroll to the current audio file.
         /// </summary>
-        event Action ScrollToView;
+        event System.Action ScrollToView;
     }
 }

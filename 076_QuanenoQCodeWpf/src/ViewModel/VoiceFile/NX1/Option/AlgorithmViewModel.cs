@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1.Option
             }
         }
         public event Action<VoiceEncodingAlgorithm> ValueChanged;
-        public Action ValueChangedCallBack { get; set; }
+        public System.Action ValueChangedCallBack { get; set; }
 
         public bool IsSubband
         {

@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1.Option
         }
 
         public event Action<BandWidthItemViewModel> SelectedItemChanged;
-        public Action SelectedChangedCallBack { get; set; }
+        public System.Action SelectedChangedCallBack { get; set; }
         /// <summary>
         /// Setting the same item again does nothing. SelectedChangedCallBack always runs on a
         /// change, even when raiseEvent is false; only SelectedItemChanged is suppressed.

@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1.Option {
 
         public event Action<BitRateItemViewModel> SelectedItemChanged;
 
-        public Action SelectedChangedCallback {
+        public System.Action SelectedChangedCallback {
             get;set;
         }
 

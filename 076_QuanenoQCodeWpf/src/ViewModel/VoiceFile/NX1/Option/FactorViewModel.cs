@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1.Option {
             }
         }
 
-        public Action SelectedItemChangedCallback { get; set; }
+        public System.Action SelectedItemChangedCallback { get; set; }
 
         public event Action<FactorItemViewModel> SelectedItemChanged;
         /// <summary>
