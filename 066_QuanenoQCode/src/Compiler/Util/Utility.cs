@@ -65,6 +65,29 @@ namespace Quaneno.QCode.Compiler.Util
         }
 
         /// <summary>
+        /// Deletes the file if it is there; a file that cannot be deleted is reported to ec as
+        /// locked and left.
+        /// </summary>
+        public static void SafeDeleteFile(IErrorCollect ec, string fileName)
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
+                {
+                    File.Delete(fileName);
+                }
+            }
+            catch (IOException)
+            {
+                ec.Add(Quaneno.QCode.Syntax.Location.NO_LOCATION, QCodeErrorId.SYS_FILE_LOCKED, fileName);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                ec.Add(Quaneno.QCode.Syntax.Location.NO_LOCATION, QCodeErrorId.SYS_FILE_LOCKED, fileName);
+            }
+        }
+
+        /// <summary>
         /// The path as seen from the base directory, e.g. "voice\a.v5x" for a file under it; a
         /// path on another drive stays absolute.
         /// </summary>
