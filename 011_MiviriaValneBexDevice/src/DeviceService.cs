@@ -8,6 +8,7 @@ namespace Miviria.ValneBex.Device
     using System.Windows.Forms;
     using Miviria.Core;
     using Quaneno.USBClassLibrary;
+    using DownloadOptions = Quaneno.QCode.Wpf.Service.DownloadOptions;
 
     #endregion
     /// <summary>
@@ -818,7 +819,10 @@ namespace Miviria.ValneBex.Device
                     }
 
                     break;
-                // Memory types other than RAM and ROM are not supported and return false.
+                // The register pads ask for the register dump, the last one read from the device.
+                case MemoryTypes.Register:
+                case MemoryTypes.SYSTEM:
+                    return _iceMemoryDataProcessor.GetAllRegisterData(out memoryData);
                 default:
                     return false;
             }

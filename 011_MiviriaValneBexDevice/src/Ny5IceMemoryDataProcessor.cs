@@ -375,6 +375,25 @@ namespace Miviria.ValneBex.Device
 
             return false;
         }
+
+        protected override bool GetRomDataFromIce(out byte[] outData)
+        {
+            outData = null;
+            // The ROM is read back through an ICEDevice2 only; with any other emulator there is
+            // no ROM data.
+            var ice = IceDevice as ICEDevice2;
+            if (ice == null)
+            {
+                return false;
+            }
+            byte[] receive;
+            if (!ice.ReadRomData(out receive))
+            {
+                return false;
+            }
+            outData = ConvertToBinData(receive);
+            return outData != null;
+        }
         #endregion ICE Handling
 
         public override byte[] ConvertToBinData(byte[] receive)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Miviria.ValneBex.Device.Core;
 using Quaneno.USBClassLibrary;
 
 namespace Miviria.ValneBex.Device

@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Bml;
 
 namespace Quaneno.BelnoRen.Core
 {

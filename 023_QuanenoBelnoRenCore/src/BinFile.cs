@@ -23,9 +23,9 @@ namespace Quaneno.BelnoRen.Core
                 {
                     // The cast throws when IcBody is null. The catch turns that into an OverFlow
                     // error and an empty name.
-                    if(!string.IsNullOrEmpty(((IcBodyTypes)Config[ConfigTypes.IcBody]).ToFirstString()))
+                    if(!string.IsNullOrEmpty(IConstant.ToFirstString((IcBodyTypes)Config[ConfigTypes.IcBody])))
                     {
-                        return ((IcBodyTypes)Config[ConfigTypes.IcBody]).ToFirstString();
+                        return IConstant.ToFirstString((IcBodyTypes)Config[ConfigTypes.IcBody]);
                     }
 
                     ErrorCode = BinBufferErrorCode.OverFlow;

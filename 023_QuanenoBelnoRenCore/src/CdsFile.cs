@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.BelnoRen.Core.Elan;
 using Quaneno.BelnoRen.Core.Factory;
-using Quaneno.BelnoRen.Core.Util;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;
@@ -54,9 +53,9 @@ namespace Quaneno.BelnoRen.Core
                 {
                     // Several body types may share one display name, so only the first occurrence
                     // fixes its rank.
-                    if (!Collection.Contains(body.ToFirstString()))
+                    if (!Collection.Contains(IConstant.ToFirstString(body)))
                     {
-                        Collection.Add(body.ToFirstString());
+                        Collection.Add(IConstant.ToFirstString(body));
                     }
                 }
             }
@@ -537,9 +536,9 @@ namespace Quaneno.BelnoRen.Core
             get
             {
                 // A body with no display name sets DecodeFailed and returns an empty string.
-                if (!string.IsNullOrEmpty(((Enum)Config[ConfigTypes.IcBody]).ToFirstString()))
+                if (!string.IsNullOrEmpty(IConstant.ToFirstString((Enum)Config[ConfigTypes.IcBody])))
                 {
-                    return ((Enum)Config[ConfigTypes.IcBody]).ToFirstString();
+                    return IConstant.ToFirstString((Enum)Config[ConfigTypes.IcBody]);
                 }
 
                 ErrorCode = Bin.Core.BinBufferErrorCode.DecodeFailed;
@@ -552,7 +551,7 @@ namespace Quaneno.BelnoRen.Core
                 // body type. Instructions are re-decoded only if data was already read.
                 if (SelectBody && !string.IsNullOrEmpty(value))
                 {
-                    foreach (var icBody in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => type.ToFirstString() == value))
+                    foreach (var icBody in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => IConstant.ToFirstString(type) == value))
                     {
                         Config[ConfigTypes.IcBody] = icBody;
                         if (DecodeDatas?.Count > 0)
@@ -635,9 +634,9 @@ namespace Quaneno.BelnoRen.Core
             if (Config.ContainsKey(ConfigTypes.IcBody) && (IcBodyTypes)Config[ConfigTypes.IcBody] == IcBodyTypes.UNKNOWN)
             {
                 foreach (var type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>()
-                    .Where(type => Collection.ContainsKey(type) && Collection[type].InstructionSize == FileInstructionSize && !IcBodys.Contains(type.ToFirstString())))
+                    .Where(type => Collection.ContainsKey(type) && Collection[type].InstructionSize == FileInstructionSize && !IcBodys.Contains(IConstant.ToFirstString(type))))
                 {
-                    IcBodys.Add(type.ToFirstString());
+                    IcBodys.Add(IConstant.ToFirstString(type));
                 }
                 IcBodys.Sort(new BodySortComparer());
 
@@ -648,7 +647,7 @@ namespace Quaneno.BelnoRen.Core
                 {
                     foreach (var type in Enum.GetValues(typeof(IcBodyTypes)).OfType<IcBodyTypes>())
                     {
-                        if (type.ToFirstString() == icBodyString)
+                        if (IConstant.ToFirstString(type) == icBodyString)
                         {
                             Config[ConfigTypes.IcBody] = type;
                             break;
@@ -713,10 +712,10 @@ namespace Quaneno.BelnoRen.Core
             //                  EM78P156N_2ND
             //                  EM78P173N
             this.OriginalInstructions = new Instructions(
-                source: this.DecodeDatas,
+                datas: this.DecodeDatas,
                 family: this.Family,
-                irType: new[] { icBody is IcBodyTypes.EM78P173N ? IrType.TBL : IrType.BANK },
-                version: version
+                notSupoortInstruction: new[] { icBody is IcBodyTypes.EM78P173N ? IrType.TBL : IrType.BANK },
+                irsMaxRegister: version
             );
 
             // Execute rewrites the raw byte settings into enums in place. The IcBody setter

@@ -79,7 +79,7 @@ namespace Quaneno.BelnoRen.Core{
                     } else {
                         // Writes into register 3 before the jump, using 5 as the bit argument; the
                         // two jumps below then cover the target in both banks.
-                        instruction.QuanenoInstructions.Add(IrType.MOV, (byte)3, null, 5, true, false);
+                        instruction.QuanenoInstructions.Add(IrType.BSR, (byte)3, null, 5, true, false);
                         instruction.QuanenoInstructions.Add(instruction.NewIrType, instruction.Register, instruction.Constant, instruction.NewBit, false, false);
                         // Second copy of the jump with the target shifted by 1024, e.g. constant
                         // 0x010 becomes 0x410; a null constant stays null.

@@ -14,9 +14,9 @@ namespace Quaneno.BelnoRen.Core
     {
 
         private static readonly MessageCollection MESSAGES_COLLECTION = new MessageCollection(new Dictionary<string, string> {
-            {"en-US",Resources.Quaneno_BelnoRen_Core_Message_en_US },
-            {"zh-TW",Resources.Quaneno_BelnoRen_Core_Message_zh_TW },
-            {"zh-CN",Resources.Quaneno_BelnoRen_Core_Message_zh_CN }
+            {"en-US",Properties.Resources.Quaneno_BelnoRen_Core_Message_en_US },
+            {"zh-TW",Properties.Resources.Quaneno_BelnoRen_Core_Message_zh_TW },
+            {"zh-CN",Properties.Resources.Quaneno_BelnoRen_Core_Message_zh_CN }
         });
 
         internal static string GetLanguage(this Enum value, params object[] args)
@@ -47,7 +47,7 @@ namespace Quaneno.BelnoRen.Core
         {
             // The resource XML is parsed again on every call.
             var rmh = new ResourceModeHelper();
-            string xml = Resources.ResourceManager.GetString("GuiResource");
+            string xml = Properties.Resources.ResourceManager.GetString("GuiResource");
             XmlDocument document = new XmlDocument();
             document.Load(new StringReader(xml));
             rmh.AddResource(document);

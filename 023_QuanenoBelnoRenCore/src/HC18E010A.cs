@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.BelnoRen.Core.Collection;
 using Quaneno.BelnoRen.Core.Rule;
-using Quaneno.Tool.Analysis.AbstractSyntaxTree;
-using Quaneno.Tool.Analysis.AbstractSyntaxTree.MultiRom;
 
 namespace Quaneno.BelnoRen.Core
 {

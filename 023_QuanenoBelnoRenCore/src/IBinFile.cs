@@ -162,7 +162,7 @@ namespace Quaneno.BelnoRen.Core
 
         public abstract List<MessageInformation> GenerateConvertWarningMessage(MaskRomId targetIcBody);
 
-        public virtual bool TryGetOption<T>(OptionItem optionItem, out Option<T> value)
+        public virtual bool TryGetOption<T>(OptionItem optionItem, out Bin.Core.Option<T> value)
         {
             value = null;
             return false;

@@ -72,7 +72,7 @@ namespace Quaneno.BelnoRen.Core
             List<string> Description = GetDescriptionValue(value, typeof(NameDisplayAttribute), searchCondition);
             // GetDescriptionValue falls back to a single empty string, never null, so only a lone
             // null entry triggers the EnumEx description fallback.
-            return Description?.Count == 1 && Description[0] == null ? new List<string>() { EnumEx.GetDescription(value) } : (Description != null ? Description : new List<string>() { EnumEx.GetDescription(value) });
+            return Description?.Count == 1 && Description[0] == null ? new List<string>() { Quaneno.Util.EnumEx.GetDescription(value) } : (Description != null ? Description : new List<string>() { Quaneno.Util.EnumEx.GetDescription(value) });
         }
 
         protected static string GetFirstDescriptionValue(Enum value, Type attributeType, object searchCondition)

@@ -78,7 +78,7 @@ namespace Quaneno.BelnoRen.Core
         /// </summary>
         private static void InitializeInstructionBodies()
         {
-            var irs = (string)Resources.ResourceManager.GetObject("IrSet");
+            var irs = (string)Properties.Resources.ResourceManager.GetObject("IrSet");
             // Because the resource is checked here, a missing resource leaves all three
             // dictionaries null, not empty.
             if (InstructionDefinitions != null || irs == null)
@@ -218,7 +218,7 @@ namespace Quaneno.BelnoRen.Core
         /// </summary>
         private static void InitializeRegistersBodies()
         {
-            var registers = (string)Resources.ResourceManager.GetObject("Register");
+            var registers = (string)Properties.Resources.ResourceManager.GetObject("Register");
             if (Registers != null || registers == null)
             {
                 return;

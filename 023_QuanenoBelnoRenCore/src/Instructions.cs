@@ -22,7 +22,7 @@ internal class Instructions : List<Instruction>
     internal MaskRomId TargetIcBody { get; set; } = MaskRomId.VcError;
 
     internal Instructions(IEnumerable<ushort> datas, FamilyType family,
-        IrType[] notSupoortInstruction, byte? irsMaxRegister = null, bool isLastAddressVector = false, ushort maxConstant = ushort.MaxValue)
+        IrType[] notSupoortInstruction = null, byte? irsMaxRegister = null, bool isLastAddressVector = false, ushort maxConstant = ushort.MaxValue)
     {
         _family = family;
 
@@ -134,17 +134,17 @@ internal class Instructions : List<Instruction>
 
             // A constant at or above maxConstant cannot be encoded, so the word is kept as raw DW
             // data.
-            if (this[^1].Constant != null && this[^1].Constant >= maxConstant)
-                this[^1] = new Instruction([code], IrType.DW, code, this[^1]);
+            if (this[Count - 1].Constant != null && this[Count - 1].Constant >= maxConstant)
+                this[Count - 1] = new Instruction([code], IrType.DW, code, this[Count - 1]);
         }
     }
 
     private void LastJump(FamilyType family, bool isLastAddressVector)
     {
         if (Count == 0) return;
-        this[^1].IsLastJump =
+        this[Count - 1].IsLastJump =
             new[] { IrType.JMP_K, IrType.GOTO, IrType.LGOTO, IrType.FGOTO, IrType.GOTOA }.Any(
-                ir => ir == this[^1].IrType);
+                ir => ir == this[Count - 1].IrType);
 
         if ((new[] { FamilyType.Feeling_A, FamilyType.Feeling_B, FamilyType.Sinomcu }.Any(
                  type => type == family))
@@ -152,23 +152,23 @@ internal class Instructions : List<Instruction>
         {
             // When the program ends in a jump and starts with MOVLW, the two are swapped, and a
             // jump to zero is simply replaced by the MOVLW.
-            if (this[^1].IsLastJump && this[0].IrType is IrType.MOVLW)
+            if (this[Count - 1].IsLastJump && this[0].IrType is IrType.MOVLW)
             {
                 var lastToFirst = this[0].Clone();
                 
-                if (this[^1].Constant != 0)
+                if (this[Count - 1].Constant != 0)
                 {
                     lastToFirst.NewAddress = 0;
-                    this[0] = this[^1].Clone();
+                    this[0] = this[Count - 1].Clone();
                 }
 
-                this[^1] = lastToFirst;
+                this[Count - 1] = lastToFirst;
             }
             else if (Count - 1 != 0)
             {
-                this[^1].NewAddress = -1;
+                this[Count - 1].NewAddress = -1;
                 // A last word that equals the first is marked so that it reads as NOP.
-                this[^1].IsFirstLastIdentical = this[^1].Codes[0] == this[0].Codes[0];
+                this[Count - 1].IsFirstLastIdentical = this[Count - 1].Codes[0] == this[0].Codes[0];
             }
         }
     }
@@ -177,7 +177,7 @@ internal class Instructions : List<Instruction>
     {
         Add(new Instruction([0], _family, InstructionService.InstructionDefinitions[_family],
             InstructionService.RegisterBit[_family], MaxRegister, this, []));
-        this[^1].QuanenoInstructions.Add(IrType.NOP, null, null, null, isMainInstruction: true);
+        this[Count - 1].QuanenoInstructions.Add(IrType.NOP, null, null, null, isMainInstruction: true);
     }
 
     internal void ClearQuanenoInstruction(bool hasClearMessage = true)

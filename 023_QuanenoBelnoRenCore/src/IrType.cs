@@ -241,6 +241,19 @@ namespace Quaneno.BelnoRen.Core
 		RTIW = LJUMP+2,
 		JUMP = RTIW+1,
 		/// <summary>
+		/// The 0x700 block: mnemonics that some conversion rules emit but that no instruction set
+		/// table defines, so they pass into the converted program as written.
+		/// </summary>
+		SETP = 0x700,
+		STKLJMP,
+		SMOVR,
+		SMOVAR,
+		SETB_13,
+		CLRB_12,
+		BPLW,
+		BMLW,
+		OR,
+		/// <summary>
 		/// DW uses 0xFFFF, so it stays clear of every block.
 		/// </summary>
 		DW = 0xffff,

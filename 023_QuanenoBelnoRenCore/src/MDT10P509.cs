@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Core;
 using Quaneno.Tools;
-using static Quaneno.BelnoRen.Core.Utility;
 using R = Quaneno.BelnoRen.Core.Rule;
 using Quaneno.BelnoRen.Core.Collection;
 

@@ -33,7 +33,7 @@ namespace Quaneno.BelnoRen.Core
             {
                 // BeginInvoke queues the add for the UI thread, since Messages is presumably bound
                 // to the UI. The message shows up later, not when this returns.
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     project.Messages.Add(new MessageInformation(type, code, parameter));
                 }));
@@ -50,7 +50,7 @@ namespace Quaneno.BelnoRen.Core
             ChangeLanguageCollection();
             if (System.Windows.Application.Current != null)
             {
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     project.Messages.Add(messageInformation);
                 }));
@@ -111,9 +111,9 @@ namespace Quaneno.BelnoRen.Core
         /// </summary>
         private static readonly MessageCollection MESSAGES_COLLECTION = new MessageCollection(new Dictionary<String, String>
         {
-            { "en-US", Resources.Quaneno_BelnoRen_Core_Message_en_US },
-            { "zh-TW", Resources.Quaneno_BelnoRen_Core_Message_zh_TW },
-            { "zh-CN", Resources.Quaneno_BelnoRen_Core_Message_zh_CN }
+            { "en-US", Properties.Resources.Quaneno_BelnoRen_Core_Message_en_US },
+            { "zh-TW", Properties.Resources.Quaneno_BelnoRen_Core_Message_zh_TW },
+            { "zh-CN", Properties.Resources.Quaneno_BelnoRen_Core_Message_zh_CN }
         });
 
         #endregion StaticReadOnlyFields

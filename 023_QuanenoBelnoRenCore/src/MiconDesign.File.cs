@@ -86,9 +86,9 @@ namespace Quaneno.BelnoRen.Core
       {
         // An empty or missing body name is reported as DoesNotMatch, and the getter returns an
         // empty string.
-        if (!string.IsNullOrEmpty(this.Config[ConfigTypes.IcBody].ToFirstString()))
+        if (!string.IsNullOrEmpty(IConstant.ToFirstString((Enum)this.Config[ConfigTypes.IcBody])))
         {
-          return this.Config[ConfigTypes.IcBody].ToFirstString();
+          return IConstant.ToFirstString((Enum)this.Config[ConfigTypes.IcBody]);
         }
 
         this.ErrorCode = BinBufferErrorCode.DoesNotMatch;
@@ -99,9 +99,9 @@ namespace Quaneno.BelnoRen.Core
       {
         // Only an enabled body whose name matches the value is taken; an unknown name leaves the
         // configuration and instructions unchanged.
-        foreach (var item in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => (type.ToFirstString() == value) && type.ToChipEnable()))
+        foreach (var item in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => (IConstant.ToFirstString(type) == value) && IConstant.ToChipEnable(type)))
         {
-          if (this.Family != item.ToFamilyType())
+          if (this.Family != IConstant.ToFamilyType(item))
           {
             // The body is still stored after a family mismatch; only the error code records the
             // mismatch.
@@ -252,9 +252,9 @@ namespace Quaneno.BelnoRen.Core
       // IcBodysプロパティを作成
       this.IcBodys = new List<string>();
       // UNKNOWN and disabled bodies are excluded from the selectable list.
-      foreach (var type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => (type != IcBodyTypes.UNKNOWN) && type.ToChipEnable()))
+      foreach (var type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => (type != IcBodyTypes.UNKNOWN) && IConstant.ToChipEnable(type)))
       {
-        this.IcBodys.Add(type.GetValueString());
+        this.IcBodys.Add(Constant.GetValueString(type));
       }
       return true;
     }

@@ -1,7 +1,6 @@
 using Quaneno.BelnoRen.Core.Collection;
 using Quaneno.BelnoRen.Core.Rule;
 using System.Collections.Generic;
-using static Quaneno.BelnoRen.Core.Utility;
 
 namespace Quaneno.BelnoRen.Core
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Quaneno.BelnoRen.Core.Config;
-using Quaneno.Core.Controls.HexEditor;
-using Quaneno.Core.Controls.HexEditor.DragDrop;
 using Quaneno.BelnoRen.Core.Collection;
 using Quaneno.Core;
 

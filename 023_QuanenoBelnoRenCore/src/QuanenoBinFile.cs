@@ -8,7 +8,6 @@ using Quaneno.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IRCM = Quaneno.Chips.Gui.IconResourcesManager;
 using TrimOffset = Quaneno.Bin.Core.Options.TrimOffset;
 
 
@@ -32,13 +31,13 @@ namespace Quaneno.BelnoRen.Core
             Initialization(fileName, binFile);
         }
 
-        public override bool TryGetOption<T>(OptionItem optionItem, out Option<T> value)
+        public override bool TryGetOption<T>(OptionItem optionItem, out Bin.Core.Option<T> value)
         {
             // The paging mode is not a file-level option here. It is looked up on each pin's
             // option set instead.
             if (new OptionItem[] { OptionItem.PagingMode }.Any(item => item == optionItem))
             {
-                var pins = _binFile.GetPins<KeyValuePair<PinType, IOption>>() ?? new List<KeyValuePair<PinType, IOption>>();
+                var pins = _binFile.GetPins<KeyValuePair<PinType, Bin.Core.IOption>>() ?? new List<KeyValuePair<PinType, Bin.Core.IOption>>();
                 bool result = false;
                 value = null;
                 foreach (var item in pins)
@@ -46,7 +45,7 @@ namespace Quaneno.BelnoRen.Core
                     result = item.Value.TryGetOption<T>(optionItem, out value);
                     if (result)
                     {
-                        if (value is Option<SwitchType> bk)
+                        if (value is Bin.Core.Option<SwitchType> bk)
                         {
                             // A SwitchType result of NoOption is skipped so that a later pin with
                             // a real setting can win. If every pin reports NoOption, the last of
@@ -181,7 +180,7 @@ namespace Quaneno.BelnoRen.Core
                 }
                 _maskConfig = (IMicronMaskRom)MaskRomManager.GetBody(_binFile.Chip.OtpPN.GetDescription());
                 NY8ConfigBlockConvertConfig ny8ConvertConfig = null;
-                if (_binFile.TryGetOption(OptionItem.WordLengthBigEndian, out Option<IConfigData> op)) //存在兼容舊版NY Converter 儲存範例
+                if (_binFile.TryGetOption(OptionItem.WordLengthBigEndian, out Bin.Core.Option<IConfigData> op)) //存在兼容舊版NY Converter 儲存範例
                     ny8ConvertConfig = op.Value as NY8ConfigBlockConvertConfig;
                 if (ny8ConvertConfig != null)
                 {
@@ -190,12 +189,12 @@ namespace Quaneno.BelnoRen.Core
                 else
                 {
                     //NY8AXXXD.X ICP 寫入方式 不知道原始寫in config 數值
-                    if (_binFile.TryGetOption(OptionItem.OscillatorClockType, out Option<OscillatorClockType> oscillatorClockType))
+                    if (_binFile.TryGetOption(OptionItem.OscillatorClockType, out Bin.Core.Option<OscillatorClockType> oscillatorClockType))
                     {
                         // Revision 3 is the default when the file carries no configuration
                         // revision ID.
                         int revisionID = 3;
-                        if (_binFile.TryGetOption(OptionItem.ConfigurationRevisionID, out Option<int> revision))
+                        if (_binFile.TryGetOption(OptionItem.ConfigurationRevisionID, out Bin.Core.Option<int> revision))
                         {
                             revisionID = revision.Value;
                         }
@@ -212,7 +211,7 @@ namespace Quaneno.BelnoRen.Core
                 }
                 // The trim offset is applied only when the file has the PCode application chunk
                 // and also carries the option.
-                if (BinFileManager.IsContainApplicationChunk(_binFile, Quaneno.Tools.ToolId.Quaneno_PCode) && _binFile.TryGetOption(OptionItem.TrimOffset, out Option<TrimOffset> trimOffset))
+                if (BinFileManager.IsContainApplicationChunk(_binFile, Quaneno.Tools.ToolId.Quaneno_PCode) && _binFile.TryGetOption(OptionItem.TrimOffset, out Bin.Core.Option<TrimOffset> trimOffset))
                 {
                     (_maskConfig as NY8MaskRom).TrimSetting = TrimOffsetConverter.Convert(trimOffset.Value);
                 }

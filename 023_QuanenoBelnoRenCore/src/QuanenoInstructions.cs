@@ -9,7 +9,7 @@ namespace Quaneno.BelnoRen.Core
     internal class QuanenoInstructions : List<QuanenoInstruction>
     {
 
-        internal void Add(IrType irType, byte? register, ushort? constant, byte? bit, bool isMainInstruction = true, bool showOriginalInstruction = false)
+        internal void Add(IrType irType, byte? register = null, ushort? constant = null, byte? bit = null, bool isMainInstruction = true, bool showOriginalInstruction = false)
         {
             Add(new QuanenoInstruction(irType, register, constant, bit, string.Empty, isMainInstruction, showOriginalInstruction));
         }
@@ -17,7 +17,7 @@ namespace Quaneno.BelnoRen.Core
         /// <summary>
         /// A null irType falls back to the enum's default value rather than throwing.
         /// </summary>
-        internal void Add(IrType? irType, byte? register, ushort? constant, byte? bit, bool isMainInstruction = true, bool showOriginalInstruction = false)
+        internal void Add(IrType? irType, byte? register = null, ushort? constant = null, byte? bit = null, bool isMainInstruction = true, bool showOriginalInstruction = false)
         {
             Add(new QuanenoInstruction(irType.GetValueOrDefault(), register, constant, bit, string.Empty, isMainInstruction, showOriginalInstruction));
         }

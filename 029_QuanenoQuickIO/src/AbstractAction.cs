@@ -1,4 +1,3 @@
-using Quaneno.Quick_IO.CommandEx;
 using System.Collections.Generic;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Audio.Telrevan;

@@ -1,5 +1,4 @@
 using Quaneno.Audio.Telrevan;
-using Quaneno.Quick_IO.CommandEx;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -45,7 +45,7 @@ namespace Quaneno.Quick_IO
                         int offset = cuePoints.Count == 0 ? ViewModel.TelrevanFile.SampleDatas.Length - 1 : cuePoints[0];
                         var selected = new Selected();
                         selected.Change(0, offset);
-                        selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.Minimum : LevelType.Maximum));
+                        selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.LEVEL_LOW : LevelType.LEVEL_HIGH));
                     }
                     // The last sample index is added as a closing boundary so that the final cue
                     // also gets a segment.
@@ -83,20 +83,20 @@ namespace Quaneno.Quick_IO
 
                         var selected = new Selected();
                         selected.Change(cuePoints[i], newPosition);
-                        selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.Minimum : LevelType.Maximum));
+                        selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.LEVEL_LOW : LevelType.LEVEL_HIGH));
                         if (newPosition < cuePoints[i + 1])
                         {
                             selected = new Selected();
                             selected.Change(newPosition, cuePoints[i + 1]);
                             // The remainder of the gap takes the opposite level to the chosen
                             // initial level.
-                            selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.Maximum : LevelType.Minimum));
+                            selectedList.Add(new Tuple<Selected, LevelType>(selected, ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.LEVEL_HIGH : LevelType.LEVEL_LOW));
                         }
                     }
                     foreach (Tuple<Selected, LevelType> tuple in selectedList)
                     {
                         // Maximum is written as 100 and minimum as 0.
-                        AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, tuple.Item1, tuple.Item2, tuple.Item2 == LevelType.Maximum ? 100 : 0);
+                        AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, tuple.Item1, tuple.Item2, tuple.Item2 == LevelType.LEVEL_HIGH ? 100 : 0);
                     }
                     break;
                 case LineType.Rampline:
@@ -113,13 +113,13 @@ namespace Quaneno.Quick_IO
                     cuePoints.Sort();
                     // Starting at minimum means the first segment ramps up, and the direction then
                     // alternates on every segment.
-                    LevelType levelType = ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.Rampup : LevelType.Rampdown;
+                    LevelType levelType = ViewModel.ConvertCueToQioViewModel.Level.Value == InitialType.Minimum ? LevelType.ASCEND : LevelType.DESCEND;
                     for (int i = 0; i < cuePoints.Count - 1; i++)
                     {
                         var selected = new Selected();
                         selected.Change(cuePoints[i], cuePoints[i + 1]);
-                        AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, selected, levelType, levelType == LevelType.Rampup ? 0 : 100, levelType == LevelType.Rampup ? 100 : 0);
-                        levelType = levelType == LevelType.Rampup ? LevelType.Rampdown : LevelType.Rampup;
+                        AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, selected, levelType, levelType == LevelType.ASCEND ? 0 : 100, levelType == LevelType.ASCEND ? 100 : 0);
+                        levelType = levelType == LevelType.ASCEND ? LevelType.DESCEND : LevelType.ASCEND;
                     }
                     break;
             }

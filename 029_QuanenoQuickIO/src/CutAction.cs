@@ -28,7 +28,7 @@ namespace Quaneno.Quick_IO {
             int len = ViewModel.Selected.Length + 1;
             Dictionary<int, ISignalActionBlock> block = this.SelectSyncIndex
                 .Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex,
-                syncIndex => (ISignalActionBlock)new NormalSignalActionBlock(LevelType.Silence,
+                syncIndex => (ISignalActionBlock)new NormalSignalActionBlock(LevelType.LEVEL_LOW,
                     ViewModel.Selected.StartAddress, ViewModel.Selected.EndAddress));
             var data = new List<ClipboardData>();
             foreach(int index in this.SelectSyncIndex.Where(index => ViewModel.TelrevanFile.Syncs.ContainsKey(index) &&
@@ -145,7 +145,7 @@ namespace Quaneno.Quick_IO {
             // view one, since the view selection may have moved.
             Dictionary<int, ISignalActionBlock> block = this.SelectSyncIndex
                 .Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex,
-                syncIndex => (ISignalActionBlock)new NormalSignalActionBlock(LevelType.Silence,
+                syncIndex => (ISignalActionBlock)new NormalSignalActionBlock(LevelType.LEVEL_LOW,
                     this.Selected.StartAddress, this.Selected.EndAddress));
             foreach(int index in this.SelectSyncIndex.Where(index => ViewModel.TelrevanFile.Syncs.ContainsKey(index) &&
                 block.ContainsKey(index))) {

@@ -191,11 +191,11 @@ namespace Quaneno.Quick_IO
                 {
                     if (nodes[index].Level == 0)
                     {
-                        action = new NormalSignalActionBlock(LevelType.Down, nodes[index].Sample, nodes[index + 1].Sample);
+                        action = new NormalSignalActionBlock(LevelType.LEVEL_LOW, nodes[index].Sample, nodes[index + 1].Sample);
                     }
                     else if (nodes[index].Level == 100)
                     {
-                        action = new NormalSignalActionBlock(LevelType.Up, nodes[index].Sample, nodes[index + 1].Sample);
+                        action = new NormalSignalActionBlock(LevelType.LEVEL_HIGH, nodes[index].Sample, nodes[index + 1].Sample);
                     }
                     else
                     {

@@ -4,7 +4,6 @@ using Quaneno.Core;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Core.Util;
 using Quaneno.Quick_IO.Gui;
-using Quaneno.Quick_IO.Gui.Settings;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -190,11 +189,11 @@ namespace Quaneno.Quick_IO
                 {
                     if (nodes[i].Level == 0)
                     {
-                        block = new NormalSignalActionBlock(LevelType.ZeroLevel, nodes[i].Sample, nodes[i + 1].Sample);
+                        block = new NormalSignalActionBlock(LevelType.LEVEL_LOW, nodes[i].Sample, nodes[i + 1].Sample);
                     }
                     else if (nodes[i].Level == 100)
                     {
-                        block = new NormalSignalActionBlock(LevelType.OneLevel, nodes[i].Sample, nodes[i + 1].Sample);
+                        block = new NormalSignalActionBlock(LevelType.LEVEL_HIGH, nodes[i].Sample, nodes[i + 1].Sample);
                     }
                     else
                     {

@@ -1,6 +1,5 @@
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
-using Quaneno.Quick_IO.CommandEx;
 using System.Linq;
 
 namespace Quaneno.Quick_IO

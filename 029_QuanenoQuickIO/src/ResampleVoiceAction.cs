@@ -2,7 +2,6 @@ using Quaneno.Core;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Quick_IO.Factory;
-using Quaneno.Core.Util.Localize;
 using Quaneno.Quick_IO.Util;
 using Quaneno.Audio.Core;
 using Quaneno.Quick_IO.Core.Util;
@@ -465,7 +464,7 @@ namespace Quaneno.Quick_IO
 
         protected override internal bool Run(CancellationToken cancellationToken = default(CancellationToken), IProgressHandler handler = null)
         {
-            AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.Descend, ViewModel.DescendViewModel.Level.Initial.Value, ViewModel.DescendViewModel.Level.Final.Value);
+            AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.DESCEND, ViewModel.DescendViewModel.Level.Initial.Value, ViewModel.DescendViewModel.Level.Final.Value);
             ViewModel.Editing.Value = true;
             return true;
         }
@@ -478,7 +477,7 @@ namespace Quaneno.Quick_IO
 
         protected override internal bool Run(CancellationToken cancellationToken = default(CancellationToken), IProgressHandler handler = null)
         {
-            AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.Ascend, ViewModel.AscendViewModel.Level.Initial.Value, ViewModel.AscendViewModel.Level.Final.Value);
+            AlgorithmUtil.CalculateSlope(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.ASCEND, ViewModel.AscendViewModel.Level.Initial.Value, ViewModel.AscendViewModel.Level.Final.Value);
             ViewModel.Editing.Value = true;
             return true;
         }
@@ -491,7 +490,7 @@ namespace Quaneno.Quick_IO
 
         protected override internal bool Run(CancellationToken cancellationToken = default(CancellationToken), IProgressHandler handler = null)
         {
-            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.Level, ViewModel.LevelControlViewModel.Level.Value);
+            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.LEVEL_CONTROL, ViewModel.LevelControlViewModel.Level.Value);
             ViewModel.Editing.Value = true;
             return true;
         }
@@ -505,7 +504,7 @@ namespace Quaneno.Quick_IO
         protected override internal bool Run(CancellationToken cancellationToken = default(CancellationToken), IProgressHandler handler = null)
         {
             // Low sets the selection to level 0.
-            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.Low, 0);
+            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.LEVEL_LOW, 0);
             ViewModel.Editing.Value = true;
             return true;
         }
@@ -519,7 +518,7 @@ namespace Quaneno.Quick_IO
         protected override internal bool Run(CancellationToken cancellationToken = default(CancellationToken), IProgressHandler handler = null)
         {
             // High sets the selection to level 100.
-            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.High, 100);
+            AlgorithmUtil.CalculateLevel(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, LevelType.LEVEL_HIGH, 100);
             ViewModel.Editing.Value = true;
             return true;
         }

@@ -25,7 +25,7 @@ namespace Quaneno.Quick_IO
             // A length in milliseconds is turned into samples and rounded half away from zero. For
             // example, 44100 Hz and 12.5 ms give 551.25, which becomes 551. A length in samples is
             // used as it is.
-            AlgorithmUtil.CalculateShifterLeft(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, ViewModel.ShiftViewModel.ViewType.Value == ShiftTimeType.Sample ? ViewModel.ShiftViewModel.Length.Value : Convert.ToInt32(Math.Round(ViewModel.TelrevanFile.Format.SamplesPerSecond * ViewModel.ShiftViewModel.Length.Value / 1000.0, MidpointRounding.AwayFromZero)));
+            AlgorithmUtil.CalculateShifterLeft(ViewModel.TelrevanFile, ViewModel.SelectSyncIndexs.Value, ViewModel.Selected, ViewModel.ShiftViewModel.ViewType.Value == ViewType.Sample ? ViewModel.ShiftViewModel.Length.Value : Convert.ToInt32(Math.Round(ViewModel.TelrevanFile.Format.SamplesPerSecond * ViewModel.ShiftViewModel.Length.Value / 1000.0, MidpointRounding.AwayFromZero)));
             ViewModel.Editing.Value = true;
             return true;
         }

@@ -70,7 +70,7 @@ namespace Quaneno.Quick_IO.Core
                 {
                     // The boundary value is read before any node is removed, so the interpolation
                     // still has the nodes on both sides of the cut.
-                    var value = GetData(collection, sampleCount - 1, forceFading: true);
+                    var value = AlgorithmUtil.GetData(collection, sampleCount - 1, limit: true);
                     List<TelrevanNode> removeList = new List<TelrevanNode>();
                     foreach (TelrevanNode node in collection)
                     {
@@ -89,7 +89,7 @@ namespace Quaneno.Quick_IO.Core
                 }
                 if (collection[0].Sample < 0)
                 {
-                    var value = GetData(collection, 0, forceFading: true);
+                    var value = AlgorithmUtil.GetData(collection, 0, limit: true);
                     List<TelrevanNode> removeList = new List<TelrevanNode>();
                     foreach (TelrevanNode node in collection)
                     {

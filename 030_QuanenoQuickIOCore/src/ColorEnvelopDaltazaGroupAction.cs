@@ -43,7 +43,7 @@ namespace Quaneno.Quick_IO.Core
             points = points.Select(item => new Tuple<int, Color, bool>(Convert.ToInt32(Math.Round(item.Item1 / (double)max * -1 * short.MinValue, MidpointRounding.AwayFromZero)), item.Item2, item.Item3)).ToList();
             // The last turning point marks the final sample, so the sync covers that sample plus
             // one.
-            var syncCount = sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
+            var syncCount = (int)sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
             var nodes = new List<TelrevanNode>();
             for (var i = 0; i < points.Count; i++)
             {
@@ -62,7 +62,7 @@ namespace Quaneno.Quick_IO.Core
                 AlgorithmUtil.SetNodes(result, i, (byte)AlgorithmUtil.GetData(nodes, Math.Abs(sampleDatas[i])));
             if (Invert)
             {
-                var block = new NormalSignalActionBlock(LevelType.Invert, StartAddress, EndAddress);
+                var block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
                 for (int i = StartAddress; i <= EndAddress && i < syncCount; i++)
                     sync.SignalActionData[i] = block;
             }

@@ -119,7 +119,7 @@ namespace Quaneno.Quick_IO.Core
                 // example 300 becomes 255.
                 var tracks = new List<int>() { ChannelIndexs.Item1, ChannelIndexs.Item2, ChannelIndexs.Item3 };
                 tracks.Sort();
-                var action = new QColorTakeTurnSignalActionBlock(startAndEndInfo.Item1, startAndEndInfo.Item2, new byte[] { 0, 0, 0 }, ColorType.HSL, points, tracks.Select(index => index <= 255 ? (byte)index : (byte)255).ToArray());
+                var action = new QColorTakeTurnSignalActionBlock(startAndEndInfo.Item1, startAndEndInfo.Item2, new byte[] { 0, 0, 0 }, ColorType.RGB, points, tracks.Select(index => index <= 255 ? (byte)index : (byte)255).ToArray());
                 // Every slot in the returned range gets the same block instance.
                 for (var i = startAndEndInfo.Item1; i <= startAndEndInfo.Item2; i++)
                 {

@@ -34,7 +34,7 @@ namespace Quaneno.Quick_IO.Core
             // Unlike the envelope action, point keys are used as absolute sample positions, not as
             // amplitude offsets.
             var points = ColorPoints.Select(item => new Tuple<int, Color, bool>(item.Key, item.Value.Item1, item.Value.Item2)).ToList();
-            var syncCount = sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
+            var syncCount = (int)sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
             var nodes = new List<TelrevanNode>();
             for (var i = 0; i < points.Count; i++)
             {
@@ -49,7 +49,7 @@ namespace Quaneno.Quick_IO.Core
             ISignalActionBlock currentBlock;
             if (Invert)
             {
-                currentBlock = new NormalSignalActionBlock(LevelType.Invert, StartAddress, EndAddress);
+                currentBlock = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
             }
             else
             {

@@ -1,11 +1,9 @@
-using Quaneno.Core.Extension;
 using Quaneno.Core;
 using Quaneno.Audio;
 using System;
 using System.IO;
 using System.Linq;
 using static Quaneno.Quick_IO.Core.DaltazaFileManager;
-using Quaneno.Quick_IO.Core.Daltaza;
 using System.Collections.Generic;
 using Quaneno.Util;
 using Quaneno.Audio.Core;

@@ -21,7 +21,7 @@ namespace Quaneno.Quick_IO.Core
 
         public override void CalculateSignal(short[] sampleDatas, int sampleRate, TelrevanSync sync, short key, List<IDaltazaAction> groupInformation, List<byte[]> groups)
         {
-            var syncCount = sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
+            var syncCount = (int)sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
             var nodes = new List<TelrevanNode>();
             for (var i = StartAddress; i <= EndAddress; i++)
             {
@@ -49,7 +49,7 @@ namespace Quaneno.Quick_IO.Core
             }
             if (Invert)
             {
-                var block = new NormalSignalActionBlock(LevelType.Invert, StartAddress, EndAddress);
+                var block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
                 for (int i = StartAddress; i <= EndAddress && i < syncCount; i++)
                     sync.SignalActionData[i] = block;
             }

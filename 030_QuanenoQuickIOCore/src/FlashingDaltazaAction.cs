@@ -21,7 +21,7 @@ namespace Quaneno.Quick_IO.Core
 
         public override void CalculateSignal(short[] sampleDatas, int sampleRate, TelrevanSync sync, short key, List<IDaltazaAction> groupInformation, List<byte[]> groups)
         {
-            var syncCount = sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
+            var syncCount = (int)sync.DataTurningPoints[sync.DataTurningPoints.Count - 1].Sample + 1;
             // The end is extended by the shift so that after moving nodes back by the shift the
             // range is still covered.
             var nodes = AlgorithmUtil.CalculateBaseFlashing(sampleRate, new Selected { EndAddress = EndAddress + ShiftPosition, StartAddress = StartAddress }, Invert, Frequency, Frequency, false,
@@ -50,7 +50,7 @@ namespace Quaneno.Quick_IO.Core
             }
             ISignalActionBlock block = new FlashingSignalActionBlock(Frequency, Frequency, DutyCycle, DutyCycle, CalculateValue(HighLevel), CalculateValue(HighLevel), false, StartAddress, EndAddress);
             if (Invert)
-                block = new NormalSignalActionBlock(LevelType.Invert, StartAddress, EndAddress);
+                block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
             for (int i = StartAddress; i <= EndAddress && i < syncCount; i++)
                 sync.SignalActionData[i] = block;
             AddNodesRange(sync, syncCount, nodes);

@@ -4,6 +4,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Core;
 using Quaneno.Util;
 namespace Quaneno.Quick_IO.Core
@@ -45,6 +46,11 @@ namespace Quaneno.Quick_IO.Core
         {
            
         }
+
+        /// <summary>
+        /// Shallow copy: the samples, cue points and marks are shared with this one.
+        /// </summary>
+        public object Clone() => MemberwiseClone();
         /// <summary>
         /// Returns false instead of throwing when writing fails for any reason.
         /// </summary>

@@ -179,7 +179,7 @@ namespace Quaneno.Quick_IO.Core {
                         nodes.Add(new TelrevanNode(endAddress - node.Sample + startAddress, node.Level));
                     }
                     collection = nodes;
-                    NormalSignalActionBlock normalSignalActionBlock = new NormalSignalActionBlock(LevelType.Reverse, startAddress, endAddress);
+                    NormalSignalActionBlock normalSignalActionBlock = new NormalSignalActionBlock(LevelType.REVERSE, startAddress, endAddress);
                     for (int i = startAddress; i <= endAddress; i++) {
                         sync.SignalActionData[i] = normalSignalActionBlock;
                     }
@@ -191,7 +191,7 @@ namespace Quaneno.Quick_IO.Core {
                         nodes.Add(new TelrevanNode(node.Sample, 100 - node.Level));
                     }
                     collection = nodes;
-                    NormalSignalActionBlock normalSignalActionBlock = new NormalSignalActionBlock(LevelType.Invert, startAddress, endAddress);
+                    NormalSignalActionBlock normalSignalActionBlock = new NormalSignalActionBlock(LevelType.INVERT, startAddress, endAddress);
                     for (int i = startAddress; i <= endAddress; i++) {
                         sync.SignalActionData[i] = normalSignalActionBlock;
                     }

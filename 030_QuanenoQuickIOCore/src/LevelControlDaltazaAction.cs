@@ -26,16 +26,16 @@ namespace Quaneno.Quick_IO.Core
             };
 
             ISignalActionBlock signalActionBlock = new LevelControlSignalActionBlock((byte)CalculateValue(Level), StartAddress, EndAddress);
-            // An inverted level is tagged Mixed, and levels of 0% or 100% get the Zero or One
+            // An inverted level is tagged INVERT, and levels of 0% or 100% get the low or high
             // block in place of a level block.
             if (this.Invert)
             {
-                signalActionBlock = new NormalSignalActionBlock(LevelType.Mixed, StartAddress, EndAddress);
+                signalActionBlock = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
             }
             else
             {
-                if (CalculateValue(Level) == 0) { signalActionBlock = new NormalSignalActionBlock(LevelType.Zero, StartAddress, EndAddress); }
-                if (CalculateValue(Level) == 100) { signalActionBlock = new NormalSignalActionBlock(LevelType.One, StartAddress, EndAddress); }
+                if (CalculateValue(Level) == 0) { signalActionBlock = new NormalSignalActionBlock(LevelType.LEVEL_LOW, StartAddress, EndAddress); }
+                if (CalculateValue(Level) == 100) { signalActionBlock = new NormalSignalActionBlock(LevelType.LEVEL_HIGH, StartAddress, EndAddress); }
             }
 
             // Stops at max so that addresses past the end of the audio never index past the end of

@@ -1,4 +1,5 @@
 using Quaneno.Audio.Telrevan;
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -35,7 +36,7 @@ namespace Quaneno.Quick_IO.Core {
             var (LowSample, HighSample) = this.FixNodes(nodes, maxSampleCount);
             // Only a level that scales to exactly 100 percent counts as High; anything else is
             // Low.
-            NormalSignalActionBlock normalSignalAction = this.CalculateValue(Level) == 100 ? new NormalSignalActionBlock(LevelType.High, StartAddress, EndAddress) : new NormalSignalActionBlock(LevelType.Low, StartAddress, EndAddress);
+            NormalSignalActionBlock normalSignalAction = this.CalculateValue(Level) == 100 ? new NormalSignalActionBlock(LevelType.LEVEL_HIGH, StartAddress, EndAddress) : new NormalSignalActionBlock(LevelType.LEVEL_LOW, StartAddress, EndAddress);
             for (int i = LowSample; i <= HighSample; i++) {
                 sync.SignalActionData[i] = normalSignalAction;
             }

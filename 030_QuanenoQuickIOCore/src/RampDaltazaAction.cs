@@ -39,7 +39,7 @@ namespace Quaneno.Quick_IO.Core
             ISignalActionBlock signalActionBlock;
             if (!this.Invert)
             {
-                // Equal levels fall to the ascending block, and any inverted ramp is tagged Mixed
+                // Equal levels fall to the ascending block, and any inverted ramp is tagged INVERT
                 // whatever its direction.
                 if (InitalLevel > FinalLevel)
                 {
@@ -52,7 +52,7 @@ namespace Quaneno.Quick_IO.Core
             }
             else
             {
-                signalActionBlock = new NormalSignalActionBlock(LevelType.Mixed, StartAddress, EndAddress);
+                signalActionBlock = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
             }
 
             // The block covers the whole ramp but is cut at max so the index stays inside

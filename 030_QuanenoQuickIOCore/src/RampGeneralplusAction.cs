@@ -1,4 +1,5 @@
 using Quaneno.Audio.Telrevan;
+using System;
 using System.Collections.Generic;
 using System.IO;
 

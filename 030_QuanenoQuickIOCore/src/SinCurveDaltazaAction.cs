@@ -41,7 +41,7 @@ namespace Quaneno.Quick_IO.Core
             {
                 // The level at StartAddress is read before the earlier nodes are dropped, so the
                 // trimmed curve starts at its interpolated value.
-                short value = AlgorithmUtil.GetData(nodes, StartAddress, forceFading: true);
+                short value = AlgorithmUtil.GetData(nodes, StartAddress, limit: true);
                 nodes.Insert(0, new TelrevanNode(StartAddress, value));
                 nodeCache.Clear();
                 nodeCache.AddRange(from node in nodes where node.Sample >= StartAddress select node);
@@ -51,7 +51,7 @@ namespace Quaneno.Quick_IO.Core
             // Ends the curve exactly at EndAddress, then drops any node that lies after it.
             if (nodes[nodes.Count - 1].Sample != EndAddress)
             {
-                nodes.Add(new TelrevanNode(EndAddress, AlgorithmUtil.GetData(nodes, EndAddress, forceFading: true)));
+                nodes.Add(new TelrevanNode(EndAddress, AlgorithmUtil.GetData(nodes, EndAddress, limit: true)));
                 nodeCache.Clear();
                 nodeCache.AddRange(from node in nodes where node.Sample <= EndAddress select node);
                 nodes.Clear();
@@ -59,7 +59,7 @@ namespace Quaneno.Quick_IO.Core
             }
             if (this.Invert)
             {
-                NormalSignalActionBlock block = new NormalSignalActionBlock(LevelType.Mixed, StartAddress, EndAddress);
+                NormalSignalActionBlock block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
                 for (int i = StartAddress; i <= EndAddress && i < max; i++) { sync.SignalActionData[i] = block; }
             }
             else

@@ -70,12 +70,11 @@ namespace Quaneno.Quick_IO.Core
             if (calLength + add_index > addData.Length)
                 calLength = addData.Length - add_index;
             Buffer.BlockCopy(File.SampleDatas, index * 2, addData, add_index * 2, calLength * 2);
-            MemoryStream spectrumStream = new MemoryStream(Algorithm.FFTSpectrum(addData, File.Format.SamplesPerSecond, new List<Tuple<int, int>>() { new Tuple<int, int>(0, length) }, default));
+            double[] spectrum = Algorithm.FFTSpectrum(addData, File.Format.SamplesPerSecond, new List<Tuple<int, int>>() { new Tuple<int, int>(0, length) }, default).Item2;
             float[] result = new float[512];
-            // FFTSpectrum's output is read as 512 floats, one spectrum of 512 bins.
-            using (BinaryReader reader = new BinaryReader(spectrumStream))
-                for (var i = 0; i < result.Length; i++)
-                    result[i] = reader.ReadSingle();
+            // FFTSpectrum's output is read as 512 values, one spectrum of 512 bins.
+            for (var i = 0; i < result.Length; i++)
+                result[i] = (float)spectrum[i];
             return result;
         }
 
@@ -111,16 +110,15 @@ namespace Quaneno.Quick_IO.Core
             if (calLength + add_index > addData.Length)
                 calLength = addData.Length - add_index;
             Buffer.BlockCopy(File.SampleDatas, dataIndex * 2, addData, add_index * 2, calLength * 2);
-            MemoryStream spectrumStream = new MemoryStream(Algorithm.FFTSpectrum(addData, File.Format.SamplesPerSecond, null, default));
-            // One 512-float spectrum is read for each sample in the frame.
+            double[] spectrum = Algorithm.FFTSpectrum(addData, File.Format.SamplesPerSecond, null, default).Item2;
+            // One 512-value spectrum is read for each sample in the frame.
             float[][] result = new float[frameSize][];
-            using (BinaryReader reader = new BinaryReader(spectrumStream))
-                for (var i = 0; i < frameSize; i++)
-                {
-                    result[i] = new float[512];
-                    for (var j = 0; j < result[i].Length; j++)
-                        result[i][j] = reader.ReadSingle();
-                }
+            for (var i = 0; i < frameSize; i++)
+            {
+                result[i] = new float[512];
+                for (var j = 0; j < result[i].Length; j++)
+                    result[i][j] = (float)spectrum[i * 512 + j];
+            }
             return result;
         }
     }

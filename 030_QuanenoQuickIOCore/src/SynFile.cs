@@ -2,6 +2,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Core;
 using Quaneno.Util;
 using System;
@@ -35,6 +36,11 @@ namespace Quaneno.Quick_IO.Core
         public void Dispose()
         {
         }
+
+        /// <summary>
+        /// Shallow copy: the samples, cue points and marks are shared with this one.
+        /// </summary>
+        public object Clone() => MemberwiseClone();
 
         /// <summary>
         /// 轉換成Wave檔

@@ -57,7 +57,7 @@ namespace Quaneno.Quick_IO.Core
             {
                 // After shifting, the level at StartAddress is worked out from the nodes, and
                 // every node before it is dropped.
-                short value = AlgorithmUtil.GetData(nodes, StartAddress,forceFading:true);
+                short value = AlgorithmUtil.GetData(nodes, StartAddress,limit: true);
                 nodes.Insert(0, new TelrevanNode(StartAddress, value));
                 nodeCache.Clear();
                 nodeCache.AddRange(from node in nodes where node.Sample >= StartAddress select node);
@@ -67,7 +67,7 @@ namespace Quaneno.Quick_IO.Core
             // A node is added exactly at EndAddress, and all nodes after it are removed.
             if (nodes[nodes.Count - 1].Sample != EndAddress)
             {
-                nodes.Add(new TelrevanNode(EndAddress, AlgorithmUtil.GetData(nodes, EndAddress,forceFading:true)));
+                nodes.Add(new TelrevanNode(EndAddress, AlgorithmUtil.GetData(nodes, EndAddress,limit: true)));
                 nodeCache.Clear();
                 nodeCache.AddRange(from node in nodes where node.Sample <= EndAddress select node);
                 nodes.Clear();
@@ -76,7 +76,7 @@ namespace Quaneno.Quick_IO.Core
 
             if (this.Invert)
             {
-                NormalSignalActionBlock block = new NormalSignalActionBlock(LevelType.Mixed, StartAddress, EndAddress);
+                NormalSignalActionBlock block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
                 for (int i = StartAddress; i <= EndAddress && i < max; i++) { sync.SignalActionData[i] = block; }
             }
             else

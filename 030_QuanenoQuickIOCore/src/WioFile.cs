@@ -3,6 +3,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Core;
 using Quaneno.Util;
 
@@ -37,6 +38,11 @@ namespace Quaneno.Quick_IO.Core
         {
 
         }
+
+        /// <summary>
+        /// Shallow copy: the samples, cue points and marks are shared with this one.
+        /// </summary>
+        public object Clone() => MemberwiseClone();
 
         /// <summary>
         /// Any failure while writing comes back as false and the exception is dropped, so callers

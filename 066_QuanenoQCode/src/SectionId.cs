@@ -30,8 +30,7 @@ namespace Quaneno.QCode
         /// </summary>
         public static bool Supports(this SectionId id, IMaskRom body)
         {
-            var m = id.GetType().GetMember(id.ToString()).First();
-            foreach (var supports in m.GetCustomAttributes(false).OfType<SupportsAttribute>())
+            foreach (var supports in EnumFields.Attributes<SupportsAttribute>(id))
             {
                 if (supports.Supports(body))
                 {

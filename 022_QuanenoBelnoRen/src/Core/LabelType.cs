@@ -22,6 +22,10 @@ namespace Quaneno.BelnoRen.Core
 		Binfile,
 		Savefile,
 		FileType,
-        AllFiles
+        AllFiles,
+		Message,
+		ConfigBlockIsGet,
+		NotSupportConfigBlock,
+		HtmCompany,
     }
 }

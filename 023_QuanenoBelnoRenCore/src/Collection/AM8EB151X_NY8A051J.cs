@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Address;
 using Quaneno.BelnoRen.Core.Rule;
 using System;
 using System.Collections.Generic;

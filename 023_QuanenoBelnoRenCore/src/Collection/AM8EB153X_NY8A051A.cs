@@ -1,5 +1,4 @@
 using Quaneno.BelnoRen.Core.Rule;
-using Quaneno.BelnoRen.Struct;
 using System.Collections.Generic;
 
 namespace Quaneno.BelnoRen.Core.Collection

@@ -32,8 +32,8 @@ namespace Quaneno.BelnoRen.Core.Collection
                     {0x00, new Rule_UnMove(RegisterStatus, Config, 0xFF) },
                     {0x01, new Rule_UnMove(RegisterStatus, Config, 0xFF) },
                     {0x02, new Rule_UnMove(RegisterStatus, Config, 0xFF) },
-                    {0x03, new Rule_Elan_R3(RegisterStatus, Config, 0x7F, partitioned: false) },
-                    {0x04, new Rule_Elan_R4(RegisterStatus, Config, 0xFF, partitioned: false) },
+                    {0x03, new Rule_Elan_R3(RegisterStatus, Config, 0x7F, complementSet: false) },
+                    {0x04, new Rule_Elan_R4(RegisterStatus, Config, 0xFF, complementSet: false) },
                     {0x05, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config) },
                     {0x06, new Rule_UnMove(RegisterStatus, Config, 0xFF) },
                     {0x07, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config) },
@@ -44,7 +44,7 @@ namespace Quaneno.BelnoRen.Core.Collection
                     {0x0C, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config) },
                     {0x0D, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config) },
                     {0x0E, new Rule_Move_R(MoveRegisterTable, RegisterStatus, Config) },
-                    {0x0F, new Rule_Elan_RF(RegisterStatus, Config, 0xB7, partitioned: false) }
+                    {0x0F, new Rule_Elan_RF(RegisterStatus, Config, 0xB7, complementSet: false) }
                 };
             }
         }
@@ -72,10 +72,10 @@ namespace Quaneno.BelnoRen.Core.Collection
                     {0x08, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
                     {0x09, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
                     {0x0A, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
-                    {0x0B, new Rule_Elan_FB_Second(RegisterStatus, Config, 0x78, partitioned: false) },
+                    {0x0B, new Rule_Elan_FB_Second(RegisterStatus, Config, 0x78, complementSet: false) },
                     {0x0C, new Rule_UnMove(RegisterStatus, Config, 0x3F) },
-                    {0x0D, new Rule_Elan_FD_Second(RegisterStatus, Config, 0x3F, partitioned: false) },
-                    {0x0E, new Rule_Elan_FE_First(RegisterStatus, Config, 0xF7, partitioned: false) },
+                    {0x0D, new Rule_Elan_FD_Second(RegisterStatus, Config, 0x3F, complementSet: false) },
+                    {0x0E, new Rule_Elan_FE_First(RegisterStatus, Config, 0xF7, complementSet: false) },
                     {0x0F, new Rule_Elan_FF_First(RegisterStatus, Config)}
                 };
             }

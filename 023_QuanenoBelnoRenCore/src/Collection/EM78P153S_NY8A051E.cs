@@ -37,10 +37,10 @@ namespace Quaneno.BelnoRen.Core.Collection
                     {0x08, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
                     {0x09, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
                     {0x0A, new Rule_Move_F(MoveRegisterTable, RegisterStatus, Config) },
-                    {0x0B, new Rule_Elan_FB_Second(RegisterStatus, Config, 0x78, partitioned: false) },
+                    {0x0B, new Rule_Elan_FB_Second(RegisterStatus, Config, 0x78, complementSet: false) },
                     {0x0C, new Rule_UnMove(RegisterStatus, Config, 0x3F) },
-                    {0x0D, new Rule_Elan_FD_Second(RegisterStatus, Config, 0x37, partitioned: false) },
-                    {0x0E, new Rule_Elan_FE_First(RegisterStatus, Config, 0xF7, partitioned: false) },
+                    {0x0D, new Rule_Elan_FD_Second(RegisterStatus, Config, 0x37, complementSet: false) },
+                    {0x0E, new Rule_Elan_FE_First(RegisterStatus, Config, 0xF7, complementSet: false) },
                     {0x0F, new Rule_Elan_FF_First(RegisterStatus, Config)}
                 };
             }

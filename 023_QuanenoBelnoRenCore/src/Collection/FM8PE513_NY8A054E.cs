@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.BelnoRen.Core.Common;
 using Quaneno.BelnoRen.Core.Rule;
 using Quaneno.BelnoRen.Core.Feeling;
 

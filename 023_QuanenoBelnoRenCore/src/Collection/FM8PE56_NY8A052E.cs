@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.BelnoRen.Core.Rule;
-using Quaneno.BelnoRen.Tools.Xml;
 
 namespace Quaneno.BelnoRen.Core.Collection {
     // FM8PE56 : NY8A052E : NY8A053A 共通仕様に、領域追加

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.BelnoRen.Core.Rule;
-using Quaneno.BelnoRen.Tools.Xml;
 
 namespace Quaneno.BelnoRen.Core.Collection {
     /// <summary>

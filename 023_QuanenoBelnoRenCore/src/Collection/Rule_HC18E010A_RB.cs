@@ -89,7 +89,7 @@ namespace Quaneno.BelnoRen.Core.Collection
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 0);
                         // The final flag marks this instruction as the main instruction of the
                         // sequence.
-                        instruction.QuanenoInstructions.Add(IrType.DECSNZ, 15, null, null, true);
+                        instruction.QuanenoInstructions.Add(IrType.DECRSZ, 15, null, null, true);
                         // Restore runs in reverse order of the save: register 3 first, then the
                         // accumulator. A double SWAPR brings it back into A without changing the
                         // status flags that a MOVR would set.
@@ -122,7 +122,7 @@ namespace Quaneno.BelnoRen.Core.Collection
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 250);
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 127);
-                        instruction.QuanenoInstructions.Add(IrType.DECSNZ, 15, null, null, true);
+                        instruction.QuanenoInstructions.Add(IrType.DECRSZ, 15, null, null, true);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 3);
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), null, 1);
@@ -164,7 +164,7 @@ namespace Quaneno.BelnoRen.Core.Collection
                                 {
                                     // A bit set on this register cannot be expressed on the
                                     // target, so a NOP flagged with E0016 takes its place.
-                                    if (Abstract_ConvertRule.IsSetRegister(instruction))
+                                    if (Rule.Abstract_ConvertRule.IsSetRegister(instruction))
                                     {
                                         instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                                         instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));
@@ -192,7 +192,7 @@ namespace Quaneno.BelnoRen.Core.Collection
                                     }
                                     // In one-to-one mode this check may add a second NOP after the
                                     // one added above.
-                                    if (Abstract_ConvertRule.IsSetRegister(instruction))
+                                    if (Rule.Abstract_ConvertRule.IsSetRegister(instruction))
                                     {
                                         instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                                         instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));

@@ -19,15 +19,14 @@ namespace Quaneno.BelnoRen.Core.Elan
             // is shown with ToString.
             switch (type)
             {
-                case ConfigTypes.IcDesignation:
-                case ConfigTypes.ClockSource:
-                case ConfigTypes.RcSpeedSelect:
-                case ConfigTypes.TimerHSYSTEMMode:
-                case ConfigTypes.LvrResetThreshold:
-                case ConfigTypes.AdLvr:
-                case ConfigTypes.LVSource:
-                case ConfigTypes.LVTiming:
-                case ConfigTypes.Wdt:
+                case ConfigTypes.IcBody:
+                case ConfigTypes.Oscillator:
+                case ConfigTypes.IRC_Frequency:
+                case ConfigTypes.Inst_Clock_Output:
+                case ConfigTypes.InstructionClock:
+                case ConfigTypes.WDT:
+                case ConfigTypes.Reset:
+                case ConfigTypes.StartupTime:
                     return IConstant.GetFirstDescriptionValue((Enum)data, typeof(NameDisplayAttribute), null);
                 default:
                     return data.ToString();

@@ -1,7 +1,7 @@
 using Quaneno.BelnoRen.Core.Rule;
 using System.Collections.Generic;
 
-namespace Quaneno.BelnoRen.Core.Feeling {
+namespace Quaneno.BelnoRen.Core.Collection {
     /// <summary>
     /// This maps each FM8PE53 register access to a rule for the NY8A050D. RegisterR, RegisterF and
     /// RegisterS each give one table, keyed by register address.

@@ -1,7 +1,7 @@
 using Quaneno.BelnoRen.Core.Rule;
 using System.Collections.Generic;
 
-namespace Quaneno.BelnoRen.Core.Feeling {
+namespace Quaneno.BelnoRen.Core.Collection {
     /// <summary>
     /// This has the same layout as the NY8A050D definition, and the masks differ only in RegisterR.
     /// Changes to the shared F and S tables must be made in both classes.

@@ -132,7 +132,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         {
                             // Index + 2 skips the next instruction. The skip is unconditional
                             // because the bit under a move mask reads as a fixed value.
-                            instruction.QuanenoInstructions.Add(IrType.SKPB, null, (ushort)(instruction.Index + 2), null, true, false);
+                            instruction.QuanenoInstructions.Add(IrType.GOTO, null, (ushort)(instruction.Index + 2), null, true, false);
                         }
                         else
                         {
@@ -148,7 +148,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         // In complement mode the masked bit reads the opposite way, so the
                         // skip/no-skip choice is reversed compared with the move branch.
-                        instruction.QuanenoInstructions.Add(IrType.SKPB, null, (ushort)(instruction.Index + 2), null, true, false);
+                        instruction.QuanenoInstructions.Add(IrType.GOTO, null, (ushort)(instruction.Index + 2), null, true, false);
                     }
                     return true;
                 }

@@ -26,7 +26,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(
                         irType: IrType.NOP,
                         isMainInstruction: true,
-                        isOneToOneConvert: true);
+                        showOriginalInstruction: true);
                     return true;
                 }
 
@@ -60,30 +60,30 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // Register 3 is saved into slot 2 first and restored near the end. Slot 0 must
                     // be written only after the IOSTR read, because the two SWAPR steps at the end
                     // rely on that order to restore the accumulator.
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, rfRegister: 3, destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, register: 3, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2,instruction,registries));
-                    instruction.QuanenoInstructions.Add(IrType.IOSTR, rfRegister: 9);
+                    instruction.QuanenoInstructions.Add(IrType.IOSTR, register: 9);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1,instruction,registries));
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 1);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0,instruction,registries));
                     // The RR, RL and ANDIA steps move separate bit groups of the read value into
                     // their target positions: 01h, then 06h after a right rotate, then 08h after
                     // two left rotates. These groups are ORed together in slot 0.
-                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(1,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 6);
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 8);
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 1, isMainInstruction: true);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0,instruction,registries), bit: 1, isMainInstruction: true);
                     // Restores register 3 from slot 2. The two SWAPRs then put the result back in
                     // the accumulator without changing flags.
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 0);
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, rfRegister: 3);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction,registries), bit: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), bit: 0);
 
                     return registries.Values.All(value=>value.HasValue);
                 }
@@ -128,17 +128,17 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0,instruction,registries));
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2,instruction,registries));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, rfRegister: 3, destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, register: 3, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3,instruction,registries));
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(2,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0x10);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1,instruction,registries));
-                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(2,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0xC0);
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2,instruction,registries), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0x20);
 
                     // Without code-size optimisation, the port value is read again with IOSTR 9
@@ -146,22 +146,22 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // forced to 0Fh.
                     if (!Config.OptimizationCodeSize)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 1);
-                        instruction.QuanenoInstructions.Add(IrType.IOSTR, rfRegister: 9);
+                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), bit: 1);
+                        instruction.QuanenoInstructions.Add(IrType.IOSTR, register: 9);
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0xF);
                     }
                     else
                     {
                         instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 0xF);
                     }
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), destinationSelect: 0);
-                    instruction.QuanenoInstructions.Add(IrType.IOST, rfRegister:9, isMainInstruction: true);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1,instruction,registries), bit: 0);
+                    instruction.QuanenoInstructions.Add(IrType.IOST, register:9, isMainInstruction: true);
                     // Restores register 3 and the accumulator in the same order as in the IOSTR
                     // branch.
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3,instruction,registries), destinationSelect: 0);
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, rfRegister: 3);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 1);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), destinationSelect: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3,instruction,registries), bit: 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), bit: 1);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0,instruction,registries), bit: 0);
 
                     return registries.Values.All(value => value.HasValue);
                 }

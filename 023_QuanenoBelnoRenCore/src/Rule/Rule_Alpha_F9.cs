@@ -24,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         {
             try
             {
-                return WriteMaskFRegister(instruction, ioRegister: 9, Mask, ComplementSet);
+                return WriteMaskFRegister(instruction, newRegister: 9, Mask, ComplementSet);
             }
             catch
             {

@@ -24,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         {
             try
             {
-                return WriteMaskFRegister(instruction, ioRegister: 11, Mask, ComplementSet);
+                return WriteMaskFRegister(instruction, newRegister: 11, Mask, ComplementSet);
             }
             catch
             {

@@ -24,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         {
             try
             {
-                return WriteMaskFRegister(instruction, ioRegister: 12, Mask, ComplementSet);
+                return WriteMaskFRegister(instruction, newRegister: 12, Mask, ComplementSet);
             }
             catch
             {

@@ -26,7 +26,7 @@ namespace Quaneno.BelnoRen.Core.Rule
             try
             {
                 Search_MOVIA_FE(instruction);
-                return WriteMaskFRegister(instruction, ioRegister: 8, Mask, ComplementSet);
+                return WriteMaskFRegister(instruction, newRegister: 8, Mask, ComplementSet);
             }
             catch
             {

@@ -24,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         {
             try
             {
-                return WriteMaskFRegister(instruction, ioRegister: 14, Mask, ComplementSet);
+                return WriteMaskFRegister(instruction, newRegister: 14, Mask, ComplementSet);
             }
             catch
             {

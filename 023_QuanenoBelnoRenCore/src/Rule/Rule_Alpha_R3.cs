@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Global;
 using System;
 using System.Collections.Generic;
 

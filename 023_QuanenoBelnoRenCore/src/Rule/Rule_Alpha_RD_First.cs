@@ -25,23 +25,23 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         // One-to-one mode copies the instruction as a single MOVR_ALPHA and skips
                         // dynamic register lookup, so it always reports success.
-                        instruction.QuanenoInstructions.Add(IrType.MOVR_ALPHA, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
 
                     Dictionary<int, byte?> dict = new Dictionary<int, byte?>();
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(0, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dict));
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(2, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dict));
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, dict), null, 0);
 
                     // 0x80 keeps only bit 7 of the accumulator. 0xEF then clears bit 4 before the
                     // result is ORed back into register 1.
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x80);
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(1, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dict));
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1, instruction, dict), null, 1);
 
                     // DISI 12 and ENI 12 bracket the masking steps, so the read-modify-write of
@@ -54,7 +54,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.ENI, 12);
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dict), null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, 0x3);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3);
                     // Register 0 is swapped back twice with different final operands, which
                     // restores the value saved at the start.
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dict), null, 1);
@@ -69,16 +69,16 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (this.Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.MOVR_ALPHA, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
 
                     Dictionary<int, byte?> dict = new Dictionary<int, byte?>();
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(0, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dict));
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(1, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dict));
 
                     instruction.QuanenoInstructions.Add(IrType.DISI, 12);
 
@@ -87,7 +87,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.ENI, 12);
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dict), null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, 0x3);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dict), null, 1);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dict), null, 0);
 
@@ -97,7 +97,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (this.Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.MOVR_ALPHA, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
 
@@ -108,24 +108,24 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // preceding NEWID.
                     if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(0, instruction, dict));
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dict));
                     }
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(2, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dict));
 
                     instruction.QuanenoInstructions.Add(IrType.DISI, 12);
 
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x8);
 
-                    instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(1, instruction, dict));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dict));
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1, instruction, dict), null, 1);
 
                     if (IsLoadStatusRegister(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dict), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.NEWID, 0x3);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3);
                     }
 
                     if (IsLoadACCRegister(instruction))
@@ -157,7 +157,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsChangeStatus(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.NEWID, ReadNewDynamicRegisters(2, instruction, dict));
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dict));
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0xEF);
@@ -174,7 +174,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ENI, 12);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dict), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.NEWID, 0x3);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3);
                         // For ACC loads the first swap of register 0 was already emitted above, so
                         // only the second is added here.
                         if (!IsLoadACCRegister(instruction))

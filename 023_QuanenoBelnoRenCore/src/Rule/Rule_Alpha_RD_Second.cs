@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.BelnoRen.Core.Rule;
-using Enumerator = Quaneno.BelnoRen.Core.Rule;
 using System;
 
 namespace Quaneno.BelnoRen.Core.Rule
@@ -12,7 +11,7 @@ namespace Quaneno.BelnoRen.Core.Rule
     class Rule_Alpha_RD_Second : Abstract_ConvertRule
     {
 
-        public Rule_Alpha_RD_Second(Dictionary<Enumerator.RegisterTypes, List<bool>> registerStatus, ConvertConfig config)
+        public Rule_Alpha_RD_Second(Dictionary<RegisterTypes, List<bool>> registerStatus, ConvertConfig config)
             : base(registerStatus, config)
         { }
 
@@ -36,7 +35,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // success, so no temporary registers are requested.
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: true);
                         return true;
                     }
                     else
@@ -90,7 +89,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: true);
                         return true;
                     }
                     else
@@ -126,7 +125,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             {
                                 if (Config.OneToOneConvert)
                                 {
-                                    instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: Config.OneToOneConvert);
+                                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: Config.OneToOneConvert);
                                     instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));
                                 }
                                 else
@@ -140,7 +139,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             // becomes a flagged NOP.
                             if (IsSetRegister(instruction))
                             {
-                                instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: Config.OneToOneConvert);
+                                instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: Config.OneToOneConvert);
                                 instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));
                                 return true;
                             }
@@ -159,7 +158,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                     if (IsBSCRInstruction(instruction) || instruction.IsInstruction(IrType.BTRSS))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: false);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: false);
                     }
                     else
                     {
@@ -171,7 +170,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 }
                 if (Config.OneToOneConvert)
                 {
-                    instruction.QuanenoInstructions.Add(IrType.NOP, isHasPriority: true, isRankCheck: true);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: true);
                 }
                 else
                 {

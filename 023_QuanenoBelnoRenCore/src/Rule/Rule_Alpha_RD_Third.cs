@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.Bin.Generic;
 using Quaneno.Bin;
 using Quaneno.Tools;
 

@@ -35,8 +35,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // For example, bit 7 gives the pattern ~0x08 = 0xF7.
                     if (bit == 7) bit = 3;
                     byte pattaern = (byte)~(0x01 << bit);
-                    instruction.QuanenoInstructions.Add(IrType.ANDIR, constant: pattaern);
-                    instruction.QuanenoInstructions.Add(IrType.WRR, rfRegister: 15, isMainInstruction: true);
+                    instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: pattaern);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 15, isMainInstruction: true);
                     // No mask comment is added when a bit instruction targets bit 7, because that
                     // bit was remapped above.
                     if (!IsBitInstruction(instruction) || Abstract_ConvertRule.GetBit(instruction) != 7)
@@ -47,7 +47,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 }
                 else
                 {
-                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, isOneToOneConvert: Config.OneToOneConvert);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: Config.OneToOneConvert);
                     instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));
                     return true;
                 }
@@ -57,11 +57,11 @@ namespace Quaneno.BelnoRen.Core.Rule
             // carrying error E0016.
             if (IsBitInstruction(instruction) && Abstract_ConvertRule.GetBit(instruction) == 7)
             {
-                instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, isOneToOneConvert: Config.OneToOneConvert);
+                instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: Config.OneToOneConvert);
                 instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0016));
                 return true;
             }
-            return WriteMaskRRegister(instruction, rfRegister: 15, Mask, ComplementSet);
+            return WriteMaskRRegister(instruction, newRegister: 15, Mask, ComplementSet);
         }
     }
 }

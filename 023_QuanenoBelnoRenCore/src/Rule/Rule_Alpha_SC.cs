@@ -24,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         {
             try
             {
-                return WriteMaskSSegister(instruction, sRegister: 10, Mask, ComplementSet);
+                return WriteMaskSSegister(instruction, newRegister: 10, Mask, ComplementSet);
             }
             catch
             {

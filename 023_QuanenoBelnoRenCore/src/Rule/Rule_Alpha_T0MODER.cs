@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Global;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {

@@ -1,6 +1,6 @@
 using Quaneno.BelnoRen.Core.Alpha;
 using Quaneno.BelnoRen.Core.Factory;
-using Quaneno.BelnoRen.Core.Global;
+using Quaneno.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

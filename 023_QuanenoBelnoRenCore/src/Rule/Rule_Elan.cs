@@ -363,6 +363,12 @@ namespace Quaneno.BelnoRen.Core.Rule
     /// </summary>
     internal class Rule_UnMove : Abstract_ConvertRule
     {
+        /// <summary>
+        /// Masks the conversion tables pass by name: every bit, or bits 3 to 7.
+        /// </summary>
+        internal const byte FF = 0xFF;
+        internal const byte F8 = 0xF8;
+
         protected byte Mask { get; }
 
         public Rule_UnMove(Dictionary<RegisterTypes, List<bool>> registerStatus, ConvertConfig config, byte mask = 0b11111111) : base(registerStatus, config)

@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Interface;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Interface;
 using System.Collections.Generic;
 
 namespace Quaneno.BelnoRen.Core.Rule

@@ -19,7 +19,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // One-to-one mode emits a single NOP in place of the whole sequence.
                 if (this.Config.OneToOneConvert)
                 {
-                    instruction.QuanenoInstructions.Add(IrType.NOP, last: true);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true);
                     return true;
                 }
 
@@ -30,27 +30,27 @@ namespace Quaneno.BelnoRen.Core.Rule
                     Dictionary<int, byte?> DynamicRegisters = new Dictionary<int, byte?>();
 
                     // Register 0x03 is saved first and is restored only after 0x08 has been read.
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
                     // Bit 7 of 0x08 maps to bit 5 of slot 0, and the bit stays clear when the
                     // source bit is clear.
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, bitMask: 0x07);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, bit: 0x07);
                     instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x05);
 
                     // The mask 0x03 keeps bits 0 and 1 of 0x08; for example, 0x08 = 0xFF
                     // contributes 0x03.
-                    instruction.QuanenoInstructions.Add(IrType.MOVIA, litteral: 0x03);
-                    instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x08, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVIA, constant: 0x03);
+                    instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x08, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
 
                     // The nibble-swapped value goes to 0x01, then A is left holding the swapped
                     // value; the final swap is marked last.
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x01);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false, last: true);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0, isMainInstruction: true);
 
                     // The rule succeeds only if every temporary slot received a register.
                     return DynamicRegisters.Values.All(value => value.HasValue);
@@ -62,38 +62,38 @@ namespace Quaneno.BelnoRen.Core.Rule
                     Dictionary<int, byte?> DynamicRegisters = new Dictionary<int, byte?>();
 
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
                     // Source bit 5 goes into bit 7 of slot 1.
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bitMask: 0x05);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0x05);
                     instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), 7);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVIA,litteral: 0x03);
-                    instruction.QuanenoInstructions.Add(IrType.ANDAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVIA,constant: 0x03);
+                    instruction.QuanenoInstructions.Add(IrType.ANDAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0);
 
                     // The full form merges back the bits of 0x08 kept by 0x7C; the size-optimised
                     // form skips that merge.
                     if (!this.Config.OptimizationCodeSize)
                     {
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
-                        instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, bDest: false);
-                        instruction.QuanenoInstructions.Add(IrType.ANDIA, litteral: 0x7C);
-                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, bit: 0);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0x7C);
+                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     }
                     else
                     {
-                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     }
 
                     // The write to 0x08 is flagged last, and the restore of 0x03 follows it.
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, last: true);
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, isMainInstruction: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
 
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x01);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0);
 
                     return DynamicRegisters.Values.All(value => value.HasValue);
                 }

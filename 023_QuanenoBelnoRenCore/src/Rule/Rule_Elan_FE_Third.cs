@@ -20,7 +20,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // One-to-one mode replaces the write with a single NOP.
                 if (this.Config.OneToOneConvert)
                 {
-                    instruction.QuanenoInstructions.Add(IrType.NOP, last: true);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true);
                     return true;
                 }
 
@@ -32,27 +32,27 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                     // Register 0x03 is saved before any other step, so the later restore returns
                     // its original value.
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
                     // Bit 7 of 0x08 becomes bit 5 of slot 0, and the bit is left clear when the
                     // source bit is clear.
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, bitMask: 0x07);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, bit: 0x07);
                     instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x05);
 
                     // The mask 0x13 keeps bits 0, 1 and 4 of 0x08 before they are ORed into slot
                     // 0.
-                    instruction.QuanenoInstructions.Add(IrType.MOVIA, litteral: 0x13);
-                    instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x08, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVIA, constant: 0x13);
+                    instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x08, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
 
                     // The nibble swap writes to 0x01, and a second swap leaves A with the value.
                     // Here the final swap carries the last flag.
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x01);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false, last: true);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0, isMainInstruction: true);
 
                     // False is returned if any temporary slot stayed unassigned.
                     return DynamicRegisters.Values.All(value => value.HasValue);
@@ -64,40 +64,40 @@ namespace Quaneno.BelnoRen.Core.Rule
                     Dictionary<int, byte?> DynamicRegisters = new Dictionary<int, byte?>();
 
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
                     // Source bit 5 is placed into bit 7 of slot 1.
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bitMask: 0x05);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0x05);
                     instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), 7);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVIA, litteral: 0x13);
-                    instruction.QuanenoInstructions.Add(IrType.ANDAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVIA, constant: 0x13);
+                    instruction.QuanenoInstructions.Add(IrType.ANDAR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0);
 
                     // Unless code size is being optimised, bits of 0x08 kept by 0x6C are merged
                     // back in. For example, with 0x08 = 0xFF the merge contributes 0x6C.
                     if (!this.Config.OptimizationCodeSize)
                     {
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters));
-                        instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, bDest: false);
-                        instruction.QuanenoInstructions.Add(IrType.ANDIA, litteral: 0x6C);
-                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, bit: 0);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0x6C);
+                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     }
                     else
                     {
-                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bDest: false);
+                        instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, DynamicRegisters), bit: 0);
                     }
 
 
                     // This store to 0x08 carries the last flag, even though the restore and swaps
                     // come after it.
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, last: true);
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, isMainInstruction: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, DynamicRegisters), bit: 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
 
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), 0x01);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bDest: false);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, DynamicRegisters), bit: 0);
 
                     return DynamicRegisters.Values.All(value => value.HasValue);
                 }

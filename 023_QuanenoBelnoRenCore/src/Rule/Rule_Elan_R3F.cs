@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +50,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // Bit 3 of the source maps onto bit 2 of the target, so clearing source
                         // bit 3 builds mask ~(1<<2) = 0xFB, and clearing bit 0 builds 0xFE.
                         byte mask = (byte)(~(1 << bit));
-                        instruction.QuanenoInstructions.Add(IrType.BANDW, null, (ushort)mask, null, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, (ushort)mask, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true);
 
                         // Passes the original bit from GetBit, not the remapped one, so the
@@ -165,7 +164,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         // Clears target bits 0 and 2 in the accumulator with mask 250 before
                         // storing it into register 15.
-                        instruction.QuanenoInstructions.Add(IrType.BANDW, null, 250);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 250);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, registerDicionary), null, 0);
@@ -332,7 +331,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // DECRR, because a skip would land inside the following write-back
                         // sequence. A BTRSS on the saved zero flag emitted at the end reproduces
                         // the skip.
-                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCRR : IrType.DECRR, ReadNewDynamicRegisters(1, instruction, registerDicionary), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
+                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, registerDicionary), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
                     }
                     else
                     {

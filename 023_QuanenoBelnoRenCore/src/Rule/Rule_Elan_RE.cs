@@ -46,14 +46,14 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // The accumulator is parked in scratch slot 0 first, because the following
                         // MOVR of register 3 overwrites it.
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
 
                         // Register 3 is copied through the accumulator into scratch slot 2 so it
                         // can be put back exactly at the end.
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                                            registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
+                                                            register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 14, bit: 0);
 
@@ -63,11 +63,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                                             bit: 6);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 14);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 14);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 15, bit: 0);
 
@@ -76,11 +76,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                                             bit: 6);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 15);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 15);
                         // Reading I/O-control register 15 into the accumulator allows a
                         // read-modify-write: 191 (0xBF) clears bit 6, and 64 (0x40) sets it again
                         // only if bit 7 of the source is set.
@@ -89,7 +89,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 191);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                                             bit: 7);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 64);
 
@@ -99,19 +99,19 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // the last ANDIA/IORIA, because those instructions would otherwise change
                         // the restored status.
                         instruction.QuanenoInstructions.Add(IrType.MOVR,
-                                                            registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
                                                             bit: 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 3);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
 
                         // The two SWAPR steps on scratch slot 0 reload the accumulator without
                         // going through a move. The bit argument selects the SWAPR form, and the
                         // second one leaves the original byte in the accumulator.
                         instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                                             bit: 1);
                         instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                                             bit: 0);
 
                         return valueOfNewDynamicRegister.Values.All(value => value != null);
@@ -130,7 +130,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // instead of the save/mask/restore sequence. Only the register 14/15 bit-4
                     // masking and the bit-6 clear of I/O-control 15 happen in the full form.
                     if (this.Config.OptimizationCodeSize)
-                        instruction.QuanenoInstructions.Add(IrType.CLRR, 15, oneToOne: true);
+                        instruction.QuanenoInstructions.Add(IrType.CLRR, 15, showOriginalInstruction: true);
                     else
                     {
                         // The CLRR expansion uses scratch slots 0 and 1, where the MOVAR path uses
@@ -138,12 +138,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                         Dictionary<int, byte?> valueOfNewDynamicRegister = new Dictionary<int, byte?>();
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 14, bit: 0);
 
@@ -152,13 +152,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // guard is needed here.
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 14);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 14);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 15, bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 15);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 15);
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 15, bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 191);
@@ -166,16 +166,16 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.IOST, 15);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                             bit: 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 3);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
 
                         instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                             bit: 1);
                         instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                            registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                             bit: 0);
 
                         return valueOfNewDynamicRegister.Values.All(value => value != null);
@@ -213,7 +213,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
                             // This path assembles a byte in scratch slot 0 from the emulated
                             // state. Bit 6 of I/O-control 15 is kept through the 64 mask, RLR with
                             // bit 1 shifts it into bit 7, and bits 0 and 6 are then set from bit 4
@@ -223,30 +223,30 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 64);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
 
                             instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister), bit: 1);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC, 14, bit: 4);
                             instruction.QuanenoInstructions.Add(IrType.BSR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC, 15, bit: 4);
                             instruction.QuanenoInstructions.Add(IrType.BSR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 6);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVR,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 3);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
 
                             instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 1);
                             instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
 
                             return valueOfNewDynamicRegister.Values.All(value => value != null);
@@ -289,7 +289,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 {
                                     instruction.QuanenoInstructions.Add((instruction.NewIrType ?? instruction.IrType), 14,
                                                                         instruction.Constant,
-                                                                        4, oneToOne: true);
+                                                                        4, showOriginalInstruction: true);
                                 }
                                 break;
 
@@ -297,7 +297,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 {
                                     instruction.QuanenoInstructions.Add((instruction.NewIrType ?? instruction.IrType), 15,
                                                                         instruction.Constant,
-                                                                        4, oneToOne: true);
+                                                                        4, showOriginalInstruction: true);
                                 }
                                 break;
                             case 7:
@@ -309,11 +309,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     }
 
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
                                     instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
 
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                        registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
+                                        register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
 
                                     // IOSTR is issued here with no bit argument, unlike the other
                                     // paths, which pass bit 0.
@@ -333,16 +333,16 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     instruction.QuanenoInstructions.Add(IrType.IOST, 15);
 
                                     instruction.QuanenoInstructions.Add(IrType.MOVR,
-                                        registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                         bit: 0);
 
-                                    instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 0x03);
+                                    instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 0x03);
 
                                     instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                         bit: 1);
                                     instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                         bit: 0);
 
                                     return valueOfNewDynamicRegister.Values.All(value => value != null);
@@ -350,7 +350,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                             // Bits other than 1, 6 and 7 have no mapping and become a NOP.
                             default:
-                                instruction.QuanenoInstructions.Add(IrType.NOP, oneToOne: true);
+                                instruction.QuanenoInstructions.Add(IrType.NOP, showOriginalInstruction: true);
                                 break;
                         }
                     }
@@ -361,14 +361,14 @@ namespace Quaneno.BelnoRen.Core.Rule
                             case 1:
                                 {
                                     instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType,
-                                        14, instruction.Constant, 4, oneToOne: true);
+                                        14, instruction.Constant, 4, showOriginalInstruction: true);
                                     return true;
                                 }
                             // Neither case 1 nor case 6 falls through, because both return.
                             case 6:
                                 {
                                     instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType,
-                                        15, instruction.Constant, 4, oneToOne: true);
+                                        15, instruction.Constant, 4, showOriginalInstruction: true);
                                     return true;
                                 }
                             case 7:
@@ -378,24 +378,24 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     // that copy, so the skip affects the instruction after this
                                     // expansion.
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
 
                                     instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
 
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                        registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
+                                        register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
 
                                     instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                         bit: 1);
                                     instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                        registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                         bit: 0);
 
                                     instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType,
-                                        registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                        register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                         constant: instruction.Constant,
-                                        bit: 6, oneToOne: true);
+                                        bit: 6, showOriginalInstruction: true);
 
                                     return valueOfNewDynamicRegister.Values.All(value => value != null);
                                 }
@@ -406,11 +406,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // NOP.
                         if (instruction.IsInstruction(IrType.BTRSC))
                         {
-                            instruction.QuanenoInstructions.Add(IrType.LGOTO, constant: (ushort)(instruction.Index + 2), oneToOne: true);
+                            instruction.QuanenoInstructions.Add(IrType.LGOTO, constant: (ushort)(instruction.Index + 2), showOriginalInstruction: true);
                         }
                         else
                         {
-                            instruction.QuanenoInstructions.Add(IrType.NOP, oneToOne: true);
+                            instruction.QuanenoInstructions.Add(IrType.NOP, showOriginalInstruction: true);
                         }
                     }
 
@@ -430,13 +430,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister));
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                            registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
+                            register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 15, bit: 0);
 
                         // This rebuilds the byte for the source register in scratch slot 1 from
@@ -445,20 +445,20 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 64);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister));
 
                         instruction.QuanenoInstructions.Add(IrType.RLR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                             bit: 1);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, 14, bit: 4);
                         instruction.QuanenoInstructions.Add(IrType.BSR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                             bit: 0);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, 15, bit: 4);
                         instruction.QuanenoInstructions.Add(IrType.BSR,
-                            registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                            register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                             bit: 6);
 
                         // For status-loading operations, register 3 is restored before the
@@ -466,18 +466,18 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsLoadStatusRegister(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR,
-                                registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 3);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
                         }
 
                         if (IsLoadACCRegister(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 1);
                             instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
                         }
 
@@ -486,18 +486,18 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsLoadRRegister(instruction) && IsDECINCRSZInstruction(instruction))
                         {
                             instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 constant: instruction.Constant,
-                                bit: instruction.NewBit ?? instruction.Bit, oneToOne: true);
+                                bit: instruction.NewBit ?? instruction.Bit, showOriginalInstruction: true);
                         }
                         else
                         {
                             // The real operation runs on scratch slot 1 in place of the emulated
                             // register.
                             instruction.QuanenoInstructions.Add((instruction.NewIrType ?? instruction.IrType),
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 constant: instruction.Constant,
-                                bit: instruction.NewBit ?? instruction.Bit, oneToOne: true);
+                                bit: instruction.NewBit ?? instruction.Bit, showOriginalInstruction: true);
                         }
 
                         if (IsLoadRRegister(instruction))
@@ -509,7 +509,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             {
                                 instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
                                 instruction.QuanenoInstructions.Add(IrType.MOVAR,
-                                    registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
+                                    register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister));
                             }
 
                             // The write-back splits the result in slot 1 back into the emulated
@@ -520,38 +520,38 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 bit: 6);
                             instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 14);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 14);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 15, bit: 0);
 
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 bit: 6);
                             instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 15);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 15);
                             instruction.QuanenoInstructions.Add(IrType.IOSTR, 15, bit: 0);
 
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 191);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC,
-                                registerType: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
                                 bit: 7);
                             instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 64);
 
                             instruction.QuanenoInstructions.Add(IrType.IOST, 15);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVR,
-                                registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, registerType: 3);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);
 
                             // When the accumulator was the destination it has already been
                             // reloaded, so one SWAPR is skipped here to keep the net swap count
@@ -559,11 +559,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                             if (!IsLoadACCRegister(instruction))
                             {
                                 instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                    registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                    register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                     bit: 1);
                             }
                             instruction.QuanenoInstructions.Add(IrType.SWAPR,
-                                registerType: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
+                                register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
                                 bit: 0);
 
                             if (IsDECINCRSZInstruction(instruction))
@@ -572,7 +572,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 // when that bit is set. It comes last so that the skip lands on
                                 // the next source instruction and not inside this sequence.
                                 instruction.QuanenoInstructions.Add(IrType.BTRSS,
-                                    registerType: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
+                                    register: ReadNewDynamicRegisters(2, instruction, valueOfNewDynamicRegister),
                                     bit: 2);
                             }
                         }

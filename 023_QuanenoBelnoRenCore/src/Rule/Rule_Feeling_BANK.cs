@@ -40,7 +40,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 instruction.QuanenoInstructions.Add(
                     irType: IrType.NOP,
                     isMainInstruction: true,
-                    isOneToOneConvert: true);
+                    showOriginalInstruction: true);
             }
             else
             {
@@ -49,7 +49,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // Slot 0 holds the accumulator and slot 2 holds register 3. Both are saved before
                 // they are overwritten and restored at the end in reverse order.
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters));//MOVAR spsrh
-                instruction.QuanenoInstructions.Add(IrType.MOVR, rfRegister: 3, destinationSelect: 0);//MOVR sp 3.1
+                instruction.QuanenoInstructions.Add(IrType.MOVR, register: 3, bit: 0);//MOVR sp 3.1
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dynamicRegisters));//MOVAR spsrl
                 instruction.QuanenoInstructions.Add(IrType.MOVIA, constant: instruction.Constant);//MOVIA //命令のbit取得
                 // The ANDIA 3 is skipped when optimising for code size, so a bank constant above 3
@@ -62,17 +62,17 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // The swap followed by two left rotates moves the 2-bit bank number into bits 6
                 // and 7. For example, bank 2 becomes 0x80, which is ORed into register 4 after its
                 // low 6 bits are kept with 3Fh.
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), destinationSelect: 1);//SWAPR spsrl
-                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), destinationSelect: 1);//RLR
-                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), destinationSelect: 1);//RLR
-                instruction.QuanenoInstructions.Add(IrType.MOVR, rfRegister: 4, destinationSelect: 0);//MOVR sp 4  ptrを取得
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), bit: 1);//SWAPR spsrl
+                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), bit: 1);//RLR
+                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), bit: 1);//RLR
+                instruction.QuanenoInstructions.Add(IrType.MOVR, register: 4, bit: 0);//MOVR sp 4  ptrを取得
                 instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0x3F);//ANDIA 3F
-                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), destinationSelect: 0);//IORAR spsrh //新しいptr計算
-                instruction.QuanenoInstructions.Add(IrType.MOVAR, rfRegister: 4, isMainInstruction: true);//ptrに回す
-                instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction, dynamicRegisters), destinationSelect: 0);//MOVR spsrl
-                instruction.QuanenoInstructions.Add(IrType.MOVAR, rfRegister: 3);//MOVAR sp 3
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), destinationSelect: 1);//SWAPR spsrh 2
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), destinationSelect: 0);//SWAPR spsrh 1
+                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), bit: 0);//IORAR spsrh //新しいptr計算
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 4, isMainInstruction: true);//ptrに回す
+                instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2,instruction, dynamicRegisters), bit: 0);//MOVR spsrl
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 3);//MOVAR sp 3
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), bit: 1);//SWAPR spsrh 2
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), bit: 0);//SWAPR spsrh 1
 
                 return dynamicRegisters.Values.All(value => value.HasValue);
             }

@@ -20,7 +20,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 instruction.QuanenoInstructions.Add(
                     irType: IrType.NOP,
                     isMainInstruction: true,
-                    isOneToOneConvert: true);
+                    showOriginalInstruction: true);
             }
             else if((Quaneno.Core.MaskRomManager.GetBody(Config.TargetIcBody) as Quaneno.Core.MicronMaskRomBase)?.ContainsBug(Quaneno.Core.HardwareBug.NoDasCommand) == true)
             {
@@ -30,17 +30,17 @@ namespace Quaneno.BelnoRen.Core.Rule
             {
                 var dynamicRegisters = new Dictionary<int, byte?>();
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction,dynamicRegisters));//data to new acc
-                instruction.QuanenoInstructions.Add(IrType.MOVR, rfRegister: 3, destinationSelect: 0);//本体acc退避
+                instruction.QuanenoInstructions.Add(IrType.MOVR, register: 3, bit: 0);//本体acc退避
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters));//data to selected register
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), destinationSelect: 1);//set to new acc
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), destinationSelect: 0);//set to selected register
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), bit: 1);//set to new acc
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), bit: 0);//set to selected register
 
                 instruction.QuanenoInstructions.Add(IrType.DAA, isMainInstruction: true);//DASにする
                 // Register 3's flag bit is cleared and then set again only if the tested bit in
                 // slot 1 is set, so the flag follows the state of the saved register.
-                instruction.QuanenoInstructions.Add(IrType.BCR, rfRegister: 3, destinationSelect: 0);//本体accを選択レジスタにセットしない時は無効フラグはオフ
-                instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), destinationSelect: 0);
-                instruction.QuanenoInstructions.Add(IrType.BSR, rfRegister: 3, destinationSelect: 0);
+                instruction.QuanenoInstructions.Add(IrType.BCR, register: 3, bit: 0);//本体accを選択レジスタにセットしない時は無効フラグはオフ
+                instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), bit: 0);
+                instruction.QuanenoInstructions.Add(IrType.BSR, register: 3, bit: 0);
 
                 return dynamicRegisters.Values.All(value => value.HasValue);
             }

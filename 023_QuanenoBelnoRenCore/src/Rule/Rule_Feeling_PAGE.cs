@@ -53,7 +53,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // 21 01      MOVAR 0x01 //   00 0000 0000 0000   PC書き込み
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newRegisters));
                 //     00 00      MOVR 0x03, 0 //   00 0000 0000 0000   WREG退避
-                instruction.QuanenoInstructions.Add(IrType.MOVR, 3, d: 0);
+                instruction.QuanenoInstructions.Add(IrType.MOVR, 3, bit: 0);
                 //MOVAR 0x02 //パックフラグ読込
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, newRegisters));
                 // 30 0*      MOVIA 0x01..//定数・アドレス設定
@@ -63,25 +63,25 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // 21 01      MOVAR 0x01 
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, newRegisters));
                 //     0D 01      RLR   0x01, 0  
-                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, newRegisters), d: 1);
+                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, newRegisters), bit: 1);
                 //     0D 01      RLR   0x01, 0    //
-                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, newRegisters), d: 1);
+                instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, newRegisters), bit: 1);
                 //   00 0A      MOVR 0x0A  
-                instruction.QuanenoInstructions.Add(IrType.MOVR, 0x0A, d: 0);
+                instruction.QuanenoInstructions.Add(IrType.MOVR, 0x0A, bit: 0);
                 // 58 FB      ANDIA 0xFB //定数・アドレス設定
                 instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 0xFB);
                 //     09 01      IORAR 0x01  
-                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newRegisters), d: 0);
+                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newRegisters), bit: 0);
                 //     20 0A      MOVAR 0x0A, 1  
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x0A, null, null, true, false);
                 //     00 02      MOVR 0x02, 1   //   00 0000 0000 0000   パックフラグ書込
-                instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, newRegisters), d: 0);
+                instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, newRegisters), bit: 0);
                 //     21 03      MOVAR 0x03  //   00 0000 0011 0000   WREG復帰
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
                 //     05 00      SWAPR 0x00, 1 //   00 1010 1100 1111   INTERMPT退避
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newRegisters), d: 1);
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newRegisters), bit: 1);
                 //  05 00      SWAPR 0x00, 0   //   00 1011 0100 0000   INTERMPT退避
-                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newRegisters), d: 0);
+                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newRegisters), bit: 0);
 
                 //新しい状態情報を記憶
                 return newRegisters.Values.All(value => value != null);

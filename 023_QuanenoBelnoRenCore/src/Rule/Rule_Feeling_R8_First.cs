@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Common;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -39,14 +38,14 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, registerNumber), null, 0);
                         // The later steps rebuild status bits from slot 0, so the mask 192 clears
                         // them before bit 5 of the saved value is tested.
-                        instruction.QuanenoInstructions.Add(IrType.BCF_BS, null, 192, null); //STATUS<2>&<1>-0
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 192, null); //STATUS<2>&<1>-0
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, registerNumber), null, 5); //STATUS<5>
-                        instruction.QuanenoInstructions.Add(IrType.BSF_BS, null, 8, null); //STATUS<1>-1
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 8, null); //STATUS<1>-1
                         instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(0, instruction, registerNumber), null, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0); //STATUS
                         // Clearing with mask 55 keeps only the bits that are not merged back, and
                         // the IORAR that follows ORs the saved bits back in from slot 1.
-                        instruction.QuanenoInstructions.Add(IrType.BCF_BS, null, 55, null); //STATUS<7,3,1-0>-0
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 55, null); //STATUS<7,3,1-0>-0
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, registerNumber), null, 0); //TEMP1_ISR<7,3,1-0>
                         instruction.QuanenoInstructions.Add(IrType.MOVWF, 8, null, null, true); //Finaly MOVWF STATUS
                         // The two SWAPR steps swap nibbles of slot 0 into itself and then into W,
@@ -146,12 +145,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0); //W_ISR<3>-0
                         instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(2, instruction, registerNumber), null, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0); //STATUS
-                        instruction.QuanenoInstructions.Add(IrType.BCF_BS, null, 192, null); //STATUS<2>&<1>-0
-                        instruction.QuanenoInstructions.Add(IrType.BSF_BS, null, 31, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 192, null); //STATUS<2>&<1>-0
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 31, null);
                         // Bit 3 of register 8 is tested only after the masks have been applied,
                         // and the skip decides whether mask 32 is set as well.
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, 8, null, 3);
-                        instruction.QuanenoInstructions.Add(IrType.BSF_BS, null, 32, null); //STATUS<1>-1
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 32, null); //STATUS<1>-1
                         // The adjusted status is saved in slot 2 here, before the main instruction
                         // changes the zero flag.
                         instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(2, instruction, registerNumber), null, null); //While the STATUS's zero changed
@@ -188,12 +187,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(2, instruction, registerNumber), null, null);
                             }
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, registerNumber), null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.BCF_BS, null, 192, null); //STATUS<2>&<1>-0
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 192, null); //STATUS<2>&<1>-0
                             instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, registerNumber), null, 5);
-                            instruction.QuanenoInstructions.Add(IrType.BSF_BS, null, 8, null); //STATUS<1>-1
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 8, null); //STATUS<1>-1
                             instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(1, instruction, registerNumber), null, null);
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0); //STATUS
-                            instruction.QuanenoInstructions.Add(IrType.BCF_BS, null, 55, null); //STATUS<7,3,1-0>-0
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 55, null); //STATUS<7,3,1-0>-0
                             instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, registerNumber), null, 0); //TEMP1_ISR<7,3,1-0>
                             instruction.QuanenoInstructions.Add(IrType.MOVWF, 8, null, null); //Finaly MOVWF STATUS
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, registerNumber), null, 0);

@@ -31,13 +31,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                     Dictionary<int, byte?> newDynamicRegisters = new Dictionary<int, byte?>();
 
                     // Saves W in scratch slot 0 first, because the following steps overwrite W.
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
 
                     // Status 0x03 is saved in slot 3 because the ANDLW/IORLW steps below change
                     // its flags.
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(3, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, newDynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters), null, 0);
 
@@ -48,7 +48,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters), null, 5);
                     instruction.QuanenoInstructions.Add(IrType.IORLW, null, 0b00001000);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
 
@@ -60,7 +60,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // this before relying on it.
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, 0x08, null, null, ignoreCompare: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, null, null, isMainInstruction: true);
 
                     // A SWAPR pair on slot 0 restores W without touching the status flags, so it
                     // must stay the last step.
@@ -80,11 +80,11 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                     Dictionary<int, byte?> newDynamicRegisters = new Dictionary<int, byte?>();
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters));
 
                     // Clearing the register clears only bits 7 and 3, the bits this rule remaps.
                     // The rest keep their value.
@@ -94,7 +94,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, 0x03, null, null, ignoreCompare: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03, null, null, isMainInstruction: true);
 
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters), null, 1);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters), null, 0);
@@ -135,17 +135,17 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // NOP.
                     if (this.IsBSCRInstruction(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, ignoreCompare: true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, isMainInstruction: true);
                     }
                     else if (instruction.IsInstruction(IrType.BTRSC))
                     {
                         // A skip test on an unmapped bit always skips the next instruction, so it
                         // becomes a jump two instructions ahead.
-                        instruction.QuanenoInstructions.Add(IrType.LGOTO, null, (ushort)(instruction.Index + 2), null, ignoreCompare: true);
+                        instruction.QuanenoInstructions.Add(IrType.LGOTO, null, (ushort)(instruction.Index + 2), null, isMainInstruction: true);
                     }
                     else
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, ignoreCompare: true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, isMainInstruction: true);
                     }
 
                     return true;
@@ -164,12 +164,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                     if (IsLoadRRegister(instruction)
                         || IsLoadACCRegister(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
                     }
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
 
@@ -182,14 +182,14 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, null, 3);
                     instruction.QuanenoInstructions.Add(IrType.IORLW, null, 0b00100000);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
 
                     // When the instruction reads status, the rebuilt value is what it must see, so
                     // status is loaded from slot 2.
                     if (IsLoadStatusRegister(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.MOVRW, 0x03);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
                     }
 
                     if (IsLoadACCRegister(instruction))
@@ -205,11 +205,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // add that leaves its result in slot 1, and the skip is emitted at the
                         // end.
                         instruction.QuanenoInstructions.Add(
-                            instruction.IsInstruction(IrType.INCRSZ) ? IrType.ADDLW1 : IrType.ADDLW0,
+                            instruction.IsInstruction(IrType.INCRSZ) ? IrType.ADDAR : IrType.SUBAR,
                             ReadNewDynamicRegisters(1, instruction, newDynamicRegisters),
                             instruction.Constant,
                             instruction.NewBit ?? instruction.Bit,
-                            ignoreCompare: true);
+                            isMainInstruction: true);
                     }
                     else
                     {
@@ -218,7 +218,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             ReadNewDynamicRegisters(1, instruction, newDynamicRegisters),
                             instruction.Constant,
                             instruction.NewBit ?? instruction.Bit,
-                            ignoreCompare: true);
+                            isMainInstruction: true);
                     }
 
                     if (IsLoadRRegister(instruction))
@@ -229,7 +229,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters));
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 0);
@@ -241,7 +241,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 5);
                         instruction.QuanenoInstructions.Add(IrType.IORLW, null, 0b00001000);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVRW, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters));
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters));
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
 
@@ -249,11 +249,11 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVRW, 0x08);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, newDynamicRegisters), null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVRW, 0x03);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
 
                         // When the result goes to W, only the low SWAPR runs, so the original W is
                         // not restored over it.
@@ -294,7 +294,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.Register,
                     null,
                     0x03,
-                    ignoreCompare: false);
+                    isMainInstruction: false);
                 return true;
             }
 

@@ -1,4 +1,3 @@
-using Quaneno.BelnoRen.Core.Common;
 using System;
 using System.Collections.Generic;
 

@@ -12,7 +12,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         public Rule_Feeling_R8_Third(
             Dictionary<RegisterTypes, List<bool>> registerStatus,
             ConvertConfig config,
-            byte mask
+            byte mask = 0xFF
             )
             : base(registerStatus, config)
         {
@@ -44,9 +44,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // to, so a null anywhere marks the whole rewrite as failed.
                     Dictionary<int, byte?> dynamicMapping = new Dictionary<int, byte?>();
 
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(3, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, 0);
                     // Keeps only the masked bits of the value in W, then sets bit 3 (value 8) if
                     // bit 5 of slot 0 is set, so bit 5 of the source is carried into bit 3 of the
@@ -55,7 +55,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, 5);
                     instruction.QuanenoInstructions.Add(IrType.IORWI, null, (ushort)8, null);
 
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
                     // Clears both the masked bits and bit 3 from register 0x08. For example, a
                     // Mask of 0x30 gives 0xFF - 0x30 - 8 = 0xC7; the byte cast wraps the value
@@ -64,7 +64,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // Merges the cleared 0x08 contents into slot 1, which holds the masked bits,
                     // so the bits outside the mask survive the write.
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, 0x08, null, null, Bit: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, null, null, isMainInstruction: true);
 
                     // Two swaps of the same slot restore W without changing the status flags,
                     // which a plain load could alter; the final swap targets W (destination 0).
@@ -80,15 +80,15 @@ namespace Quaneno.BelnoRen.Core.Rule
                     }
                     Dictionary<int, byte?> dynamicMapping = new Dictionary<int, byte?>();
 
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
                     // The clear keeps every bit of 0x08 except the masked bits and bit 3, which
                     // are zeroed in place by the AND back into the register (destination 1).
                     instruction.QuanenoInstructions.Add(IrType.MOVIA, null, (ushort)(byte)(0xFF - Mask - 8), null);
                     instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x08, null, 1);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, 0x03, null, null, Bit: true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03, null, null, isMainInstruction: true);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, 1);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, 0);
                     result = dynamicMapping.Values.All(value => value != null);
@@ -98,7 +98,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // Bits outside the mask need no helper sequence and are emitted unchanged.
                     if (IsNotMask(instruction.Bit.Value, Mask, false))
                     {
-                        instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, instruction.Bit, Bit: true);
+                        instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, instruction.Bit, isMainInstruction: true);
                         return true;
                     }
                     int? bit = instruction.Bit == null ? null : (int?)instruction.Bit.Value;
@@ -106,7 +106,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // used in the masked sequences.
                     if (bit == 5)
                     {
-                        instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, 0x03, Bit: true);
+                        instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, 0x03, isMainInstruction: true);
                         return true;
                     }
                     if (Config.OneToOneConvert)
@@ -115,18 +115,18 @@ namespace Quaneno.BelnoRen.Core.Rule
                     }
                     if (IsBSCRInstruction(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.GOTO, null, null, null, Bit: true);
+                        instruction.QuanenoInstructions.Add(IrType.GOTO, null, null, null, isMainInstruction: true);
                     }
                     else if (instruction.IsInstruction(IrType.BTRSC))
                     {
                         // The skip form is replaced by an add whose constant is the instruction's
                         // Index plus 2, so the emitted instruction depends on where this
                         // instruction sits.
-                        instruction.QuanenoInstructions.Add(IrType.ADDWI, null, (ushort)(instruction.Index + 2), null, Bit: true);
+                        instruction.QuanenoInstructions.Add(IrType.LGOTO, null, (ushort)(instruction.Index + 2), null, isMainInstruction: true);
                     }
                     else
                     {
-                        instruction.QuanenoInstructions.Add(IrType.GOTO, null, null, null, Bit: true);
+                        instruction.QuanenoInstructions.Add(IrType.GOTO, null, null, null, isMainInstruction: true);
                     }
                     result = true;
                 }
@@ -142,23 +142,23 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // accumulator, because only those forms swap slot 0 back afterwards.
                     if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
                     }
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDWI, null, (ushort)Mask, null);
                     // Sets bit 5 (0x20) of the merged value when bit 3 of 0x08 is set, so register
                     // bit 3 appears as bit 5 while the original operation runs on slot 1.
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, 0x08, null, 0x03);
                     instruction.QuanenoInstructions.Add(IrType.IORWI, null, (ushort)0x20, null);
-                    instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
                     // Status is restored from slot 2 before the operation for instructions that
                     // read status.
                     if (IsLoadStatusRegister(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.LOADW, 0x03, null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03, null, null);
                     }
                     if (IsLoadACCRegister(instruction))
                     {
@@ -170,11 +170,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                     if (IsLoadRRegister(instruction) && IsDECINCRSZInstruction(instruction))
                     {
                         instruction.QuanenoInstructions.Add(
-                            instruction.IsInstruction(IrType.INCRSZ) ? IrType.ADDWIINCRSZ : IrType.ADDWIDECRSZ,
+                            instruction.IsInstruction(IrType.INCRSZ) ? IrType.ADDAR : IrType.SUBAR,
                             ReadNewDynamicRegisters(1, instruction, dynamicMapping),
                             instruction.Constant,
                             instruction.NewBit ?? instruction.Bit,
-                            Bit: true);
+                            isMainInstruction: true);
                     }
                     else
                     {
@@ -183,7 +183,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             ReadNewDynamicRegisters(1, instruction, dynamicMapping),
                             instruction.Constant,
                             instruction.NewBit ?? instruction.Bit,
-                            Bit: true);
+                            isMainInstruction: true);
                     }
                     if (IsLoadRRegister(instruction))
                     {
@@ -193,19 +193,19 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsChangeStatus(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, null);
                         }
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.ANDWI, null, (ushort)Mask, null);
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, 0x05);
                         instruction.QuanenoInstructions.Add(IrType.IORWI, null, (ushort)8, null);
-                        instruction.QuanenoInstructions.Add(IrType.LOADW, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
                         instruction.QuanenoInstructions.Add(IrType.ANDWI, null, (ushort)(byte)(0xFF - Mask - 8), null);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.LOADW, 0x08, null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, null, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dynamicMapping), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.LOADW, 0x03, null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03, null, null);
                         // When the accumulator was also loaded, the first swap was already emitted
                         // above, so only the final swap is added here.
                         if (!IsLoadACCRegister(instruction))

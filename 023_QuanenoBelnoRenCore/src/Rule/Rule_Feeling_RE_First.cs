@@ -30,12 +30,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (instruction.IsInstruction(IrType.BCR))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.BPLW, null, null, null, ignoreCompare: true);
+                        instruction.QuanenoInstructions.Add(IrType.BPLW, null, null, null, isMainInstruction: true);
                         return true;
                     }
                     else if (instruction.IsInstruction(IrType.BSR))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.BMLW, null, null, null, ignoreCompare: true);
+                        instruction.QuanenoInstructions.Add(IrType.BMLW, null, null, null, isMainInstruction: true);
                         return true;
                     }
                 }
@@ -80,7 +80,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // BMLW and 0x7F gives BPLW.
                 instruction.QuanenoInstructions.Add(
                     (byte)(findStatusValue.Value & 0x80) == 0 ? IrType.BPLW : IrType.BMLW,
-                    null, null, null, ignoreCompare: false);
+                    null, null, null, isMainInstruction: false);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Quaneno.BelnoRen.Core.Rule
             if (instruction.IsInstruction(IrType.CLRR)
                 && instruction.Register == 0x0E)
             {
-                instruction.QuanenoInstructions.Add(IrType.BPLW, null, null, null, ignoreCompare: false);
+                instruction.QuanenoInstructions.Add(IrType.BPLW, null, null, null, isMainInstruction: false);
             }
         }
     }

@@ -15,7 +15,7 @@ namespace Quaneno.BelnoRen.Core.Rule
         public bool Excuse(Instruction instruction)
         {
             //PCL =PCL+AC PCL.7=PCM+Carry PCH = PCH
-            instruction.QuanenoInstructions.Add(IrType.ADDAR, rfRegister: 2, destinationSelect: 1,isMainInstruction:true);
+            instruction.QuanenoInstructions.Add(IrType.ADDAR, register: 2, bit: 1,isMainInstruction:true);
             return true;
         }
     }

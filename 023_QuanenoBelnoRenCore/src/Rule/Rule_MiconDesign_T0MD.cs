@@ -38,14 +38,14 @@ namespace Quaneno.BelnoRen.Core.Rule {
             // resolve to the same registers each time.
             Dictionary<int, byte?> newAddress = new Dictionary<int, byte?>();
             instruction.QuanenoInstructions.Add(
-                IrType.READ,
+                IrType.MOVAR,
                 ReadNewDynamicRegisters(0, instruction, newAddress)
             );
             // Register 0x03 is cleared only after dynamic register 0 has been read, so the read
             // still sees the old content.
-            instruction.QuanenoInstructions.Add(IrType.WRITE, 0x03, null, 0);
+            instruction.QuanenoInstructions.Add(IrType.MOVR, 0x03, null, 0);
             instruction.QuanenoInstructions.Add(
-                IrType.READ,
+                IrType.MOVAR,
                 ReadNewDynamicRegisters(1, instruction, newAddress)
             );
             if (instructionSw.Item1) {
@@ -54,7 +54,7 @@ namespace Quaneno.BelnoRen.Core.Rule {
                 if ((sw & 0x80) == 0) instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0x3F);
                 else instruction.QuanenoInstructions.Add(IrType.OR);
 
-                instruction.QuanenoInstructions.Add(IrType.READ, 0x09);
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x09);
                 var isBit6Clear = ((sw & 0x40) == 0);
                 // A second pick is emitted only when bit 6 and bit 7 differ. For example, 0x80 has
                 // bit 7 set and bit 6 clear, so MOVIA 0x3F follows.
@@ -64,14 +64,14 @@ namespace Quaneno.BelnoRen.Core.Rule {
                 }
 
                 instruction.QuanenoInstructions.Add(
-                    IrType.READ,
+                    IrType.MOVAR,
                     0x0C
                 );
                 // Flips bit 4 and keeps the low six bits. For example, 0x85 gives (0x85 ^ 0x10) &
                 // 0x3F = 0x15. The null-forgiving .Value is sound because Item2 comes from the
                 // MOVIA constant.
                 instruction.QuanenoInstructions.Add(
-                    IrType.WOR,
+                    IrType.MOVIA,
                     null,
                     (byte)((instructionSw.Item2 ^ 0x10) & 0x3F).Value,
                     null
@@ -82,13 +82,13 @@ namespace Quaneno.BelnoRen.Core.Rule {
                 instruction.QuanenoInstructions.Add(IrType.OR);
                 instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(0, instruction, newAddress), null, 7);
                 instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0x3F);
-                instruction.QuanenoInstructions.Add(IrType.READ, 0x09);
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x09);
                 instruction.QuanenoInstructions.Add(IrType.OR);
                 instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(0, instruction, newAddress), null, 6);
                 instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0x3F);
-                instruction.QuanenoInstructions.Add(IrType.READ, 0x0c);
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x0c);
                 instruction.QuanenoInstructions.Add(
-                    IrType.WRITE,
+                    IrType.MOVR,
                     ReadNewDynamicRegisters(1, instruction, newAddress),
                     null,
                     0
@@ -106,14 +106,14 @@ namespace Quaneno.BelnoRen.Core.Rule {
                 true
             );
             instruction.QuanenoInstructions.Add(
-                IrType.WRITE,
+                IrType.MOVR,
                 ReadNewDynamicRegisters(1, instruction, newAddress),
                 null,
                 0
             );
             // Restores in the reverse order of the saves. The two SWAPR steps put dynamic register
             // 0 back.
-            instruction.QuanenoInstructions.Add(IrType.READ, 0x03);
+            instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03);
             instruction.QuanenoInstructions.Add(
                 IrType.SWAPR,
                 ReadNewDynamicRegisters(0, instruction, newAddress),

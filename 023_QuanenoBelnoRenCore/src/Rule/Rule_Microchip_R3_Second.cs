@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
-using Quaneno.Tools.Other;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {
@@ -37,9 +36,9 @@ namespace Quaneno.BelnoRen.Core.Rule
 					instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, movarRegisterAddress), null);
 					instruction.QuanenoInstructions.Add(IrType.MOVR, 10, null, 0);
 
-					instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xFE);
+					instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xFE);
 					instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, movarRegisterAddress), null, 5);
-					instruction.QuanenoInstructions.Add(IrType.IORA, null, 1);
+					instruction.QuanenoInstructions.Add(IrType.IORIA, null, 1);
 					instruction.QuanenoInstructions.Add(IrType.MOVAR, 10, null, null, true);
 					instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, movarRegisterAddress), null, 0);
 
@@ -61,7 +60,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
 					instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, clrrRegisterAddress), null);
 
-					instruction.QuanenoInstructions.Add(IrType.MOVA, null, 0xFE);
+					instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0xFE);
 					instruction.QuanenoInstructions.Add(IrType.ANDAR, 10, null, 1);
 					instruction.QuanenoInstructions.Add(IrType.CLRR, 3, null, null, true);
 					instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, clrrRegisterAddress), null, 1);
@@ -125,7 +124,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
 				instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, registerAddress), null);
 
-				instruction.QuanenoInstructions.Add(IrType.ANDA, null, Mask);
+				instruction.QuanenoInstructions.Add(IrType.ANDIA, null, Mask);
 
 				#endregion
 
@@ -134,7 +133,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 				// Bit 0 of register 10 is carried into bit 5 (0x20) of the masked value, so slot 1
 				// holds both parts in one byte for the rewritten instruction to work on.
 				instruction.QuanenoInstructions.Add(IrType.BTRSC, 10, null, 0);
-				instruction.QuanenoInstructions.Add(IrType.IORA, null, 0x20);
+				instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x20);
 
 				instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, registerAddress), null);
 
@@ -164,7 +163,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 					// INCRSZ and DECRSZ become INCA and DECA on slot 1, so the skip is not taken
 					// here; the zero test is added later with BTRSS on bit 2 of slot 1.
 					instruction.QuanenoInstructions.Add(
-						instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCA : IrType.DECA, ReadNewDynamicRegisters(1, instruction, registerAddress), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
+						instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, registerAddress), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
 				}
 				else
 				{
@@ -187,11 +186,11 @@ namespace Quaneno.BelnoRen.Core.Rule
 					}
 
 					instruction.QuanenoInstructions.Add(IrType.MOVR, 10, null, 0);
-					instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xFE);
+					instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xFE);
 					// Bit 5 of slot 1 is moved back into bit 0 of the accumulator, which undoes
 					// the packing done before the instruction.
 					instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, registerAddress), null, 5);
-					instruction.QuanenoInstructions.Add(IrType.IORA, null, 1);
+					instruction.QuanenoInstructions.Add(IrType.IORIA, null, 1);
 					instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, registerAddress), null, 0);
 					instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null);
 					// When the accumulator was also loaded, one SWAPR was already emitted above,

@@ -1,5 +1,3 @@
-using Quaneno.Core.Base.Tools;
-using Quaneno.BelnoRen.Core.Tool;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -42,9 +40,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                     Dictionary<int, byte?> regIndex = new Dictionary<int, byte?>();
                     // Slot 0 saves the accumulator so it can be restored with two SWAPR steps at
                     // the end.
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false);
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(1, instruction, regIndex), null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, regIndex), null, null, false);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 10, null, 0, false);
                     // 252 clears bits 0 and 1 of register 10 before they are rebuilt from bits 5
                     // and 6 of the new value.
@@ -56,9 +54,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, regIndex), null, 6, false);
                     instruction.QuanenoInstructions.Add(IrType.IORLW, null, 2, null, false);
                     // This MOVWR is the one marked as the main instruction of the sequence.
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, 10, null, null, true);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 10, null, null, true);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, regIndex), null, 0, false);
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, 3, null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false);
                     // Two nibble swaps restore W from slot 0 without touching the Z flag, which a
                     // MOVR load would change.
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, regIndex), null, 1, false);
@@ -68,7 +66,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 else if (instruction.IsInstruction(IrType.CLRR))
                 {
                     Dictionary<int, byte?> regIndex = new Dictionary<int, byte?>();
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
                     instruction.QuanenoInstructions.Add(IrType.MOVLW, null, 252, null, false);
                     // Clearing register 3 also zeroes bits 5 and 6, so bits 0 and 1 of register 10
                     // are cleared to match.
@@ -115,12 +113,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // W is saved only when the instruction writes a register or the accumulator.
                     if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, regIndex), null, null, false);
                     }
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false);
                     // Slot 2 keeps the current register 3 so it can be reloaded for status-writing
                     // instructions.
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(2, instruction, regIndex), null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, regIndex), null, null, false);
                     // Example: with bits 0 and 1 of register 10 both set, the masked value gets 32
                     // and 64 ORed in.
                     instruction.QuanenoInstructions.Add(IrType.ANDLW, null, Mask, null, false);
@@ -130,13 +128,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.IORLW, null, 64, null, false);
                     // Slot 1 holds the rebuilt value, and the main instruction then works on slot
                     // 1 in place of register 3.
-                    instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(1, instruction, regIndex), null, null, false);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, regIndex), null, null, false);
                     // Status-loading instructions read register 3 directly, so its saved copy from
                     // slot 2 is put back first.
                     if (IsLoadStatusRegister(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, regIndex), null, 0, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVWR, 3, null, null, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false);
                     }
                     if (IsLoadACCRegister(instruction))
                     {
@@ -147,7 +145,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         // INCRSZ and DECRSZ become INCRF and DECRF here; the zero skip is rebuilt
                         // at the end from bit 2 of slot 1.
-                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCRF : IrType.DECRF, ReadNewDynamicRegisters(1, instruction, regIndex), instruction.Constant, (instruction.NewBit != null) ? instruction.NewBit : instruction.Bit, true);
+                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, regIndex), instruction.Constant, (instruction.NewBit != null) ? instruction.NewBit : instruction.Bit, true);
                     }
                     else
                     {
@@ -160,7 +158,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         if (IsChangeStatus(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false);
-                            instruction.QuanenoInstructions.Add(IrType.MOVWR, ReadNewDynamicRegisters(2, instruction, regIndex), null, null, false);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, regIndex), null, null, false);
                         }
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 10, null, 0, false);
                         instruction.QuanenoInstructions.Add(IrType.ANDLW, null, 252, null, false);
@@ -169,7 +167,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, regIndex), null, 6, false);
                         instruction.QuanenoInstructions.Add(IrType.IORLW, null, 2, null, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, regIndex), null, 0, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVWR, 3, null, null, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false);
                         // When the result went to the accumulator, the first swap is left out so W
                         // keeps the result.
                         if (!IsLoadACCRegister(instruction))

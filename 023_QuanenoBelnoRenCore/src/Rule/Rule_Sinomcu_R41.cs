@@ -34,25 +34,25 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         Dictionary<int, byte?> replace = new Dictionary<int, byte?>();
                         // Slot 0 keeps the accumulator before anything else overwrites it.
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(0, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, replace), null, null);
 
                         // Register 0x3 is copied out and parked in slot 2 so it can be written
                         // back after the jump.
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(2, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, replace), null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, replace), null, 0);
 
                         // Setting the low seven bits before storing to slot 1 gives the byte that
                         // is later ORed back after SETP with 0x80.
-                        instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x7F, null);
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x7F, null);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(1, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, replace), null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
-                        instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x80, null);
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x80, null);
 
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
 
@@ -60,7 +60,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, replace), null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
 
                         // The two swaps restore the saved accumulator: the first swaps slot 0 in
                         // place, and the second swaps it again into the accumulator, giving back
@@ -124,30 +124,30 @@ namespace Quaneno.BelnoRen.Core.Rule
                     else
                     {
                         Dictionary<int, byte?> replace = new Dictionary<int, byte?>();
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(0, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, replace), null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(1, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, replace), null, null);
 
                         // Size optimisation replaces the SETP/IORIWR pair with a single
                         // accumulator clear before the jump.
                         if (Config.OptimizationCodeSize)
                         {
-                            instruction.QuanenoInstructions.Add(IrType.CLRWR, null, null, null);
+                            instruction.QuanenoInstructions.Add(IrType.CLRA, null, null, null);
                         }
                         else
                         {
                             instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
-                            instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x80, null);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x80, null);
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.STKLJMP, null, null, null, true, false);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, replace), null, 1);
 
@@ -183,29 +183,29 @@ namespace Quaneno.BelnoRen.Core.Rule
                         
                         // In size-optimised mode the 0x3 save and restore steps are skipped. Only
                         // the accumulator in slot 0 and the operand copy in slot 1 are kept.
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(0, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, replace), null, null);
 
                         if (Config.OptimizationCodeSize == false)
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(2, instruction, replace), null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, replace), null, null);
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
                         if (Config.OptimizationCodeSize == false)
                         {
-                            instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x7F, null);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x7F, null);
                         }
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(1, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, replace), null, null);
 
                         if (Config.OptimizationCodeSize == false)
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, replace), null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, replace), null, 1);
@@ -224,11 +224,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                             // the operation is the one put back after the jump.
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(2, instruction, replace), null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, replace), null, null);
 
                             instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
-                            instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x80, null);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x80, null);
 
                             instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
                         }
@@ -247,7 +247,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
                         }
 
                         // A single swap into the accumulator completes the restore, because slot 0
@@ -266,7 +266,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             if (instruction.IsInstruction(IrType.BTRSC))
                             {
                                 instruction.QuanenoInstructions.Add(
-                                    IrType.SKBC, null, (ushort)(instruction.Index + 2), null, true, false);
+                                    IrType.LGOTO, null, (ushort)(instruction.Index + 2), null, true, false);
                             }
                             else
                             {
@@ -279,11 +279,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                         }
                         Dictionary<int, byte?> replace = new Dictionary<int, byte?>();
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(0, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, replace), null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(1, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, replace), null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, replace), null, 1);
 
@@ -312,30 +312,30 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // the accumulator. Otherwise slot 0 is never requested here.
                         if (Abstract_ConvertRule.IsLoadRRegister(instruction) || Abstract_ConvertRule.IsLoadACCRegister(instruction))
                         {
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(0, instruction, replace), null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, replace), null, null);
                         }
 
                         if (Config.OptimizationCodeSize == false)
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(2, instruction, replace), null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, replace), null, null);
                         }
 
                         instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
                         if (Config.OptimizationCodeSize == false)
                         {
-                            instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x7F, null);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x7F, null);
                         }
 
-                        instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(1, instruction, replace), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, replace), null, null);
 
                         if (Config.OptimizationCodeSize == false)
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, replace), null, 0);
 
-                            instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
                         }
 
                         if (Abstract_ConvertRule.IsLoadACCRegister(instruction))
@@ -366,20 +366,20 @@ namespace Quaneno.BelnoRen.Core.Rule
                             {
                                 instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
-                                instruction.QuanenoInstructions.Add(IrType.MOVWRF, ReadNewDynamicRegisters(2, instruction, replace), null, null);
+                                instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, replace), null, null);
                             }
 
                             if (Config.OptimizationCodeSize == false)
                             {
                                 // The result in slot 1 keeps only its low seven bits. After SETP,
                                 // 0x80 is ORed in before the jump.
-                                instruction.QuanenoInstructions.Add(IrType.ANDIWR, null, 0x7F, null);
+                                instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x7F, null);
 
                                 instruction.QuanenoInstructions.Add(IrType.ANDAR, ReadNewDynamicRegisters(1, instruction, replace), null, 1);
 
                                 instruction.QuanenoInstructions.Add(IrType.SETP, null, null, null);
 
-                                instruction.QuanenoInstructions.Add(IrType.IORIWR, null, 0x80, null);
+                                instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x80, null);
                                 instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
                             }
                             else
@@ -395,7 +395,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             {
                                 instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, replace), null, 0);
 
-                                instruction.QuanenoInstructions.Add(IrType.MOVWRF, 0x3, null, null);
+                                instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
                             }
 
                             // When the destination is the accumulator, the result must stay in it,

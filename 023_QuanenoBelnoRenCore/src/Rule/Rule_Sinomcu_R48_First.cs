@@ -29,7 +29,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.INSTRUCTION, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
                     var result = Search_MOVIA(instruction, IrType.MOVAR);
@@ -110,7 +110,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // through to the general path below.
                     if (((int?)value) != 0)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.INSTRUCTION, null, null, null, true, Config.OneToOneConvert);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                         instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0002, 2));
                         return true;
                     }
@@ -123,7 +123,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.INSTRUCTION, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
                     Dictionary<int, byte?> indexReplaceDic = new Dictionary<int, byte?>();
@@ -151,7 +151,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.INSTRUCTION, null, null, null, true, true);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                         return true;
                     }
                     Dictionary<int, byte?> indexReplaceDic = new Dictionary<int, byte?>();
@@ -224,7 +224,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                 if (Config.OneToOneConvert)
                 {
-                    instruction.QuanenoInstructions.Add(IrType.INSTRUCTION, null, null, null, true, true);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, true);
                     return true;
                 }
                 // Separate map for the general path. All lookups below share it, so the same index

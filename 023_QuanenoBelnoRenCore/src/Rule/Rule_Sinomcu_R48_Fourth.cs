@@ -1,5 +1,3 @@
-using Quaneno.Bin.IrRelevant;
-using Quaneno.BelnoRen.Core.CommandRelevant;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Quaneno.BelnoRen.Core.Base;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {
@@ -44,8 +43,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         instruction.QuanenoInstructions.Add(
                             IrType.NOP,
-                            ispure: true,
-                            config: this.Config.OneToOneConvert);
+                            isMainInstruction: true,
+                            showOriginalInstruction: this.Config.OneToOneConvert);
                     }
                     else
                     {
@@ -90,10 +89,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                             // back rkinRegister. Every other bit of the SFUNR value is preserved.
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: (ushort)rkinRegister);
+                                constant: (ushort)rkinRegister);
                             instruction.QuanenoInstructions.Add(
                                 IrType.SFUN,
                                 1);
@@ -102,10 +101,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 10);
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: (ushort)rkinRegister);
+                                constant: (ushort)rkinRegister);
                             instruction.QuanenoInstructions.Add(
                                 IrType.SFUN,
                                 10);
@@ -177,10 +176,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 1);
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: 0x02);
+                                constant: 0x02);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORAR,
                                 ReadNewDynamicRegisters(1, instruction, RData),
@@ -210,10 +209,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 10);
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: 0x02);
+                                constant: 0x02);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORAR,
                                 ReadNewDynamicRegisters(1, instruction, RData),
@@ -265,7 +264,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // the next test is a plain if and not an else-if.
                     if (bit != 0)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.NOP, ispure: true, config: this.Config.OneToOneConvert);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, isMainInstruction: true, showOriginalInstruction: this.Config.OneToOneConvert);
                         instruction.QuanenoInstructions[0].Comment.Add(MessageFactory.GetMaessage(ErrorCode.E0002, 2));
                         return true;
                     }
@@ -279,8 +278,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         instruction.QuanenoInstructions.Add(
                             IrType.NOP,
-                            ispure: true,
-                            config: this.Config.OneToOneConvert);
+                            isMainInstruction: true,
+                            showOriginalInstruction: this.Config.OneToOneConvert);
                     }
                     else
                     {
@@ -304,10 +303,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                             1);
                         instruction.QuanenoInstructions.Add(
                             IrType.ANDIA,
-                            ccode: 0x7D);
+                            constant: 0x7D);
                         instruction.QuanenoInstructions.Add(
                             IrType.IORIA,
-                            ccode: 0x02);
+                            constant: 0x02);
                         instruction.QuanenoInstructions.Add(
                             IrType.SFUN,
                             1);
@@ -317,10 +316,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                             10);
                         instruction.QuanenoInstructions.Add(
                             IrType.ANDIA,
-                            ccode: 0x7D);
+                            constant: 0x7D);
                         instruction.QuanenoInstructions.Add(
                             IrType.IORIA,
-                            ccode: 0x02);
+                            constant: 0x02);
                         instruction.QuanenoInstructions.Add(
                             IrType.SFUN,
                             10);
@@ -358,8 +357,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         instruction.QuanenoInstructions.Add(
                             IrType.NOP,
-                            ispure: true,
-                            config: this.Config.OneToOneConvert);
+                            isMainInstruction: true,
+                            showOriginalInstruction: this.Config.OneToOneConvert);
                     }
                     else
                     {
@@ -394,16 +393,16 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     {
                                         instruction.QuanenoInstructions.Add(
                                             IrType.IORIA,
-                                            ccode: (1 << 1) | (1 << 7));
+                                            constant: (1 << 1) | (1 << 7));
                                     }
                                     else
                                     {
                                         instruction.QuanenoInstructions.Add(
                                             IrType.ANDIA,
-                                            ccode: 0x7D);
+                                            constant: 0x7D);
                                         instruction.QuanenoInstructions.Add(
                                             IrType.IORIA,
-                                            ccode: (1 << 1));
+                                            constant: (1 << 1));
                                     }
                                     instruction.QuanenoInstructions.Add(
                                         IrType.SFUN,
@@ -450,16 +449,16 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     {
                                         instruction.QuanenoInstructions.Add(
                                             IrType.IORIA,
-                                            ccode: (1 << 1) | (1 << 7));
+                                            constant: (1 << 1) | (1 << 7));
                                     }
                                     else
                                     {
                                         instruction.QuanenoInstructions.Add(
                                             IrType.ANDIA,
-                                            ccode: 0x7D);
+                                            constant: 0x7D);
                                         instruction.QuanenoInstructions.Add(
                                             IrType.IORIA,
-                                            ccode: (1 << 1));
+                                            constant: (1 << 1));
                                     }
                                     instruction.QuanenoInstructions.Add(
                                         IrType.SFUN,
@@ -488,8 +487,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                             // NOP.
                             instruction.QuanenoInstructions.Add(
                                 IrType.NOP,
-                                ispure: true,
-                                config: this.Config.OneToOneConvert);
+                                isMainInstruction: true,
+                                showOriginalInstruction: this.Config.OneToOneConvert);
                             return true;
                         }
                         else
@@ -527,7 +526,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                         instruction.NewIrType ?? instruction.IrType,
                                         ReadNewDynamicRegisters(1, instruction, RData),
                                         instruction.Constant,
-                                        (byte)7, ispure: true);
+                                        (byte)7, isMainInstruction: true);
                                     return RData.Values.All(value => value != null);
 
                                 case 1:
@@ -555,7 +554,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                         instruction.NewIrType ?? instruction.IrType,
                                         ReadNewDynamicRegisters(1, instruction, RData),
                                         instruction.Constant,
-                                        (byte)7, ispure: true);
+                                        (byte)7, isMainInstruction: true);
                                     return RData.Values.All(value => value != null);
                             }
                         }
@@ -567,14 +566,14 @@ namespace Quaneno.BelnoRen.Core.Rule
                         {
                             instruction.QuanenoInstructions.Add(
                                 IrType.LGOTO,
-                                ccode: (ushort)(instruction.Index + 2),
-                                ispure: true);
+                                constant: (ushort)(instruction.Index + 2),
+                                isMainInstruction: true);
                         }
                         else
                         {
                             instruction.QuanenoInstructions.Add(
                                 IrType.NOP,
-                                ispure: true);
+                                isMainInstruction: true);
                         }
                         return true;
                     }
@@ -586,8 +585,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     {
                         instruction.QuanenoInstructions.Add(
                             IrType.NOP,
-                            ispure: true,
-                            config: this.Config.OneToOneConvert);
+                            isMainInstruction: true,
+                            showOriginalInstruction: this.Config.OneToOneConvert);
                     }
                     else
                     {
@@ -713,7 +712,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 ReadNewDynamicRegisters(1, instruction, RData),
                                 instruction.Constant,
                                 instruction.NewBit ?? instruction.Bit,
-                                ispure: true);
+                                isMainInstruction: true);
                         }
                         else
                         {
@@ -722,7 +721,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 ReadNewDynamicRegisters(1, instruction, RData),
                                 instruction.Constant,
                                 instruction.NewBit ?? instruction.Bit,
-                                ispure: true);
+                                isMainInstruction: true);
                         }
 
                         if (Abstract_ConvertRule.IsLoadRRegister(instruction))
@@ -776,10 +775,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 10);
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: 0x02);
+                                constant: 0x02);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORAR,
                                 ReadNewDynamicRegisters(2, instruction, RData),
@@ -823,10 +822,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 1);
                             instruction.QuanenoInstructions.Add(
                                 IrType.ANDIA,
-                                ccode: 0x7D);
+                                constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                ccode: 0x02);
+                                constant: 0x02);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORAR,
                                 ReadNewDynamicRegisters(2, instruction, RData),

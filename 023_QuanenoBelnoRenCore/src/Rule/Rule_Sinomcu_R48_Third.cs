@@ -1,4 +1,3 @@
-using ArchitectureResourcePackage;
 using Quaneno.Bin;
 using System.Collections.Generic;
 using System.Linq;

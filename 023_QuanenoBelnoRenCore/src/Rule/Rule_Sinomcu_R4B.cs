@@ -1,11 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using Quaneno.BelnoRen.Core.Quaneno.Factory;
-using Quaneno.BelnoRen.Core.Quaneno.Structure;
-using Quaneno.BelnoRen.Core.Quaneno.Utility;
-using Quaneno.BelnoRen.Core.Structure;
-using static Quaneno.BelnoRen.Core.Quaneno.Structure.IrTypes;
-using static Quaneno.BelnoRen.Core.Quaneno.Structure.Registers;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {
@@ -30,7 +24,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.ANOP, null, null, null, true, Config.OneToOneConvert);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                     }
                     else
                     {
@@ -85,7 +79,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 {
                     if (Config.OneToOneConvert)
                     {
-                        instruction.QuanenoInstructions.Add(IrType.ANOP, null, null, null, true, Config.OneToOneConvert);
+                        instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                     }
                     else
                     {
@@ -161,7 +155,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                 }
                 else if (Config.OneToOneConvert)
                 {
-                    instruction.QuanenoInstructions.Add(IrType.ANOP, null, null, null, true, Config.OneToOneConvert);
+                    instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, Config.OneToOneConvert);
                     return true;
                 }
                 else

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.Core;
-using Quaneno.BelnoRen.Core.Extension;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {

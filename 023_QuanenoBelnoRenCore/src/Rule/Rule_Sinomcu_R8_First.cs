@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.BelnoRen.Core;
-using Quaneno.BelnoRen.Core.Il;
 
 namespace Quaneno.BelnoRen.Core.Rule
 {
@@ -547,7 +546,7 @@ namespace Quaneno.BelnoRen.Core.Rule
             {
                 // Runs after every return and after the catch block, so the comment is set on both
                 // success and failure.
-                SetComment(224, create: false, instruction);
+                SetComment(224, complementSet: false, instruction);
             }
         }
 

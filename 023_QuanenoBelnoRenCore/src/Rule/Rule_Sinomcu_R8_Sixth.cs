@@ -1,4 +1,3 @@
-using Quaneno.Chips.Instruction.Model;
 using Quaneno.Tools;
 using System.Linq;
 using System.Collections.Generic;
@@ -53,26 +52,26 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, keyValues), null, 0);
                         // Keeps only bit 7 (0x80) and merges it into slot 1, which then holds bits
                         // 5 and 7.
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x80, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x80, null);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 1);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x8, null, 0);
                         // 0x5F clears bits 5 and 7 before slot 1 supplies them. Without the clear,
                         // old set bits would survive the OR.
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x5F, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x5F, null);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x8, null, null);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(0, instruction, keyValues), null, 0);
                         // 0x2E keeps bits 1, 2, 3 and 5. The rotate that follows moves them up one
                         // place, so bits 1–3 land on bits 2–4.
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x2E, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x2E, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, null);
                         instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 1);
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 0xF, null, null);
                         // 0xA3 keeps bits 0, 1, 5 and 7 of the IOSTR value, so only the bits
                         // rebuilt in slot 1 are replaced.
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xA3, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xA3, null);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
 
                         instruction.QuanenoInstructions.Add(IrType.IOST, 0xF, null, null, true);
@@ -105,14 +104,14 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         // 0x5F clears bits 5 and 7 in place (d=1), so the cleared value needs no
                         // separate rebuild.
-                        instruction.QuanenoInstructions.Add(IrType.MOVA, null, 0x5F, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0x5F, null);
                         instruction.QuanenoInstructions.Add(IrType.ANDAR, 0x8, null, 1);
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 0xF, null, null);
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xA3, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xA3, null);
 
                         // After masking with 0xA3, bit 6 (0x40) is forced on before the value is
                         // written back.
-                        instruction.QuanenoInstructions.Add(IrType.IORA, null, 0x40, null);
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x40, null);
                         instruction.QuanenoInstructions.Add(IrType.IOST, 0xF, null, null, true);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
@@ -157,9 +156,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     // = 0xF7 for ANDA. Bit 1 gives 0x04/0xFB, and bit 3 gives
                                     // 0x10/0xEF.
                                     if ((instruction.NewIrType ?? instruction.IrType) == IrType.BSR)
-                                        instruction.QuanenoInstructions.Add(IrType.IORA, null, (byte)(1 << (instruction.Bit + 1)), null);
+                                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, (byte)(1 << (instruction.Bit + 1)), null);
                                     else
-                                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, (byte)~(1 << (instruction.Bit + 1)), null);
+                                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, (byte)~(1 << (instruction.Bit + 1)), null);
                                     instruction.QuanenoInstructions.Add(IrType.IOST, 0xF, null, null, true);
                                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
@@ -183,9 +182,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     // Polarity is inverted here: a BCR sets bit 6 (0x40) and a BSR
                                     // clears it (0xBF).
                                     if ((instruction.NewIrType ?? instruction.IrType) == IrType.BCR)
-                                        instruction.QuanenoInstructions.Add(IrType.IORA, null, 0x40, null);
+                                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x40, null);
                                     else
-                                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xBF, null);
+                                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xBF, null);
                                     instruction.QuanenoInstructions.Add(IrType.IOST, 0xF, null, null, true);
                                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
                                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
@@ -298,12 +297,12 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 0x8, null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x80, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x80, null);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 1);
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, 0xF, null, null);
                         // 0x5C keeps bits 2, 3, 4 and 6. Rotating right moves bits 2–4 to bits 1–3
                         // before they are merged into slot 1.
-                        instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x5C, null);
+                        instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x5C, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, null);
                         instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2, instruction, keyValues), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 1);
@@ -344,11 +343,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                             // These steps rebuild the target bits from slot 1 in the same way as
                             // the MOVAR rewrite: mask with 0x2E, rotate left, then merge with the
                             // IOSTR value masked by 0xA3.
-                            instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x2E, null);
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x2E, null);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, null);
                             instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(2, instruction, keyValues), null, 1);
                             instruction.QuanenoInstructions.Add(IrType.IOSTR, 0xF, null, null);
-                            instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0xA3, null);
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xA3, null);
                             instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, 0);
 
                             instruction.QuanenoInstructions.Add(IrType.IOST, 0xF, null, null);
@@ -357,17 +356,17 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.CLRA, null, null, null);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.IORA, null, 0x20, null);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x20, null);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, null);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, keyValues), null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x80, null);
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x80, null);
                             instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, 1);
 
                             // 0x5F clears bits 5 and 7 before slot 2 supplies them, so stale set
                             // bits do not survive the OR.
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 0x8, null, 0);
-                            instruction.QuanenoInstructions.Add(IrType.ANDA, null, 0x5F, null);
+                            instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x5F, null);
                             instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, keyValues), null, 0);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x8, null, null);
 

@@ -60,12 +60,12 @@ namespace Quaneno.BelnoRen.Core.Rule
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 62, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary), null, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 1, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 						// 131 (0b10000011) keeps bits 7, 1 and 0 of register 15. The rotated bits
 						// 6..2 from slot 1 are merged into the gap.
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 131, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 0, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVAF, 15, null, null, true, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dictionary), null, 0, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
 						// Swapping slot 0's nibbles twice leaves slot 0 unchanged, while the first
@@ -92,11 +92,11 @@ namespace Quaneno.BelnoRen.Core.Rule
 						// 31 masks register 8 down to bits 4..0.
 						instruction.QuanenoInstructions.Add(IrType.MOVAI, null, 31, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.ANDAR, 8, null, 1, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 						// Clears bits 6..2 of register 15, then sets bit 6 (64).
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 131, null, false, false);
-						instruction.QuanenoInstructions.Add(IrType.IORAI, null, 64, null, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVAF, 15, null, null, true, false);
+						instruction.QuanenoInstructions.Add(IrType.IORIA, null, 64, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dictionary2), null, 0, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary2), null, 1, false, false);
@@ -131,18 +131,18 @@ namespace Quaneno.BelnoRen.Core.Rule
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, null, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary3), null, null, false, false);
-									instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+									instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 									if ((instruction.NewIrType ?? instruction.IrType) == IrType.BSR)
 									{
 										// Bit n maps to n+1. Example: bit 3 gives mask 1<<4 = 16;
 										// the clear path ANDs with (byte)~16 = 239.
-										instruction.QuanenoInstructions.Add(IrType.IORAI, null, (byte)(1 << (instruction.Bit.Value + 1)), null, false, false);
+										instruction.QuanenoInstructions.Add(IrType.IORIA, null, (byte)(1 << (instruction.Bit.Value + 1)), null, false, false);
 									}
 									else
 									{
 										instruction.QuanenoInstructions.Add(IrType.ANDAI, null, (byte)~(1 << (instruction.Bit.Value + 1)), null, false, false);
 									}
-									instruction.QuanenoInstructions.Add(IrType.MOVAF, 15, null, null, true, false);
+									instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dictionary3), null, 0, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
 									instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, 1, false, false);
@@ -161,18 +161,18 @@ namespace Quaneno.BelnoRen.Core.Rule
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary4), null, null, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary4), null, null, false, false);
-									instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+									instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 									// Bit 5 is inverted. Clearing it (BCR) sets bit 6 (64), and
 									// setting it clears bit 6 through 191 (0b10111111).
 									if ((instruction.NewIrType ?? instruction.IrType) == IrType.BCR)
 									{
-										instruction.QuanenoInstructions.Add(IrType.IORAI, null, 64, null, false, false);
+										instruction.QuanenoInstructions.Add(IrType.IORIA, null, 64, null, false, false);
 									}
 									else
 									{
 										instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 191, null, false, false);
 									}
-									instruction.QuanenoInstructions.Add(IrType.MOVAF, 15, null, null, true, false);
+									instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, true, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dictionary4), null, 0, false, false);
 									instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
 									instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary4), null, 1, false, false);
@@ -208,7 +208,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 								// test runs on the copy at bit+1.
 								Dictionary<int, byte?> dictionary3 = new Dictionary<int, byte?>();
 								instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, null, false, false);
-								instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+								instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 								instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary3), null, null, false, false);
 								instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, 1, false, false);
 								instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, 0, false, false);
@@ -225,7 +225,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 							{
 								Dictionary<int, byte?> dictionary5 = new Dictionary<int, byte?>();
 								instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary5), null, null, false, false);
-								instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+								instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 								instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary5), null, null, false, false);
 								// Slot 1 is complemented so that testing bit 6 reproduces the
 								// inverted bit-5 sense described above.
@@ -277,7 +277,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 					instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0, false, false);
 					instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 192, null, false, false);
 					instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dictionary6), null, 1, false, false);
-					instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+					instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 					// 124 (0b01111100) takes bits 6..2 of register 15. RRR shifts them to bits
 					// 5..1 of slot 2 before they are merged into slot 1.
 					instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 124, null, false, false);
@@ -324,15 +324,15 @@ namespace Quaneno.BelnoRen.Core.Rule
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 62, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dictionary6), null, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.RLR, ReadNewDynamicRegisters(2, instruction, dictionary6), null, 1, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVFA, 15, null, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 131, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, dictionary6), null, 0, false, false);
-						instruction.QuanenoInstructions.Add(IrType.MOVAF, 15, null, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, false, false);
 						// CLRA followed by a conditional IORAI 32 turns bit 0 of slot 1 into bit 5
 						// (32), without a branch over multiple instructions.
 						instruction.QuanenoInstructions.Add(IrType.CLRA, null, null, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dictionary6), null, 0, false, false);
-						instruction.QuanenoInstructions.Add(IrType.IORAI, null, 32, null, false, false);
+						instruction.QuanenoInstructions.Add(IrType.IORIA, null, 32, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dictionary6), null, null, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dictionary6), null, 0, false, false);
 						instruction.QuanenoInstructions.Add(IrType.ANDAI, null, 192, null, false, false);
@@ -365,7 +365,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 			}
 			finally
 			{
-				SetComment(224, value: false, instruction);
+				SetComment(224, complementSet: false, instruction);
 			}
 		}
 	}

@@ -9,7 +9,7 @@ namespace Quaneno.BelnoRen.Core.Sinomcu
         {
             // Null maps to an empty string. Any non-null value must be an Enum, or the cast
             // throws.
-            return data == null ? string.Empty : ((Enum)data).ToFirstString();
+            return data == null ? string.Empty : IConstant.ToFirstString((Enum)data);
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Quaneno.BelnoRen.Core.Factory;
 using Quaneno.Core;
 using Quaneno.Bin.Core;
-using Quaneno.BelnoRen.Core.FileProject;
 
 namespace Quaneno.BelnoRen.Core.Sinomcu
 {
@@ -45,9 +44,9 @@ namespace Quaneno.BelnoRen.Core.Sinomcu
             {
                 // An empty first string means no usable chip, so ErrorCode is set and an empty
                 // string is returned.
-                if (!string.IsNullOrEmpty(((Enum)Config[ConfigTypes.IcBody]).ToFirstString()))
+                if (!string.IsNullOrEmpty(IConstant.ToFirstString((Enum)Config[ConfigTypes.IcBody])))
                 {
-                    return ((Enum)Config[ConfigTypes.IcBody]).ToFirstString();
+                    return IConstant.ToFirstString((Enum)Config[ConfigTypes.IcBody]);
                 }
 
                 ErrorCode = BinBufferErrorCode.Capacity;
@@ -58,7 +57,7 @@ namespace Quaneno.BelnoRen.Core.Sinomcu
             {
                 // Takes the first enabled chip whose first string matches. An unknown or disabled
                 // name leaves the config unchanged.
-                foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(body => ((Enum)body).ToFirstString() == value && body.ToChipEnable()))
+                foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(body => IConstant.ToFirstString(body) == value && IConstant.ToChipEnable(body)))
                 {
                     Config[ConfigTypes.IcBody] = type;
                     if ((_decodeDatas != null) && (_decodeDatas.Count > 0))
@@ -174,7 +173,7 @@ namespace Quaneno.BelnoRen.Core.Sinomcu
             FileSize = (UInt32)(new FileInfo(fileName).Length);
             IcBodys = new List<string>();
             // Lists every enabled chip except UNKNOWN.
-            foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => type != IcBodyTypes.UNKNOWN && type.ToChipEnable()))
+            foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => type != IcBodyTypes.UNKNOWN && IConstant.ToChipEnable(type)))
             {
                 IcBodys.Add(Constant.GetValueString(type));
             }
@@ -272,7 +271,7 @@ namespace Quaneno.BelnoRen.Core.Sinomcu
             FileName = s19File.FileName;
             FileSize = s19File.FileSize;
             IcBodys = new List<string>();
-            foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => type != IcBodyTypes.UNKNOWN && type.ToChipEnable()))
+            foreach (IcBodyTypes type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>().Where(type => type != IcBodyTypes.UNKNOWN && IConstant.ToChipEnable(type)))
             {
                 IcBodys.Add(Constant.GetValueString(type));
             }

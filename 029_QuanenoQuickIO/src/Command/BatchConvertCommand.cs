@@ -1,16 +1,9 @@
 using System.IO;
 using System.Windows;
 using System.Windows.Threading;
-using Quaneno.Audio.Back;
 using Quaneno.Audio.Telrevan;
-using Quaneno.Audio.Telrevan.XML;
 using Quaneno.Audio.Wave;
 using Quaneno.Common;
-using Quaneno.Framework.Wave.CueConvert;
-using Quaneno.Fram.Common;
-using Quaneno.Fram.Controls;
-using Quaneno.Fram.Controls.MAnimation;
-using Quaneno.QFile.Telrevan;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

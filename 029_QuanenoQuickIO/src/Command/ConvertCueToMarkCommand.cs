@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
-using Quaneno.QFile.Telrevan;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

@@ -2,9 +2,7 @@ using System.Linq;
 using System.Windows;
 
 using Quaneno.Audio.Telrevan;
-using Quaneno.Fram.Controls;
 using Quaneno.QFile;
-using Quaneno.QFile.Telrevan;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;
@@ -46,7 +44,7 @@ namespace Quaneno.Quick_IO.Command
         // Snaps the selection to the block's exact bounds. Later branches read
         // Selected.StartAddress to turn block-relative samples into absolute ones.
         this.ViewModel.Selected.Change((int)signalActionBlock.StartAddress, (int)signalActionBlock.EndAddress);
-        if (signalActionBlock is LevelControlSignalActionBlock levelControlSignalActionBlock && levelControlSignalActionBlock.Type == Audio.Telrevan.LevelType.LevelControl)
+        if (signalActionBlock is LevelControlSignalActionBlock levelControlSignalActionBlock && levelControlSignalActionBlock.Type == Audio.Telrevan.LevelType.LEVEL_CONTROL)
         {
           // Each view model is reset before the block's values are copied in, so values left from
           // an earlier edit do not carry over.
@@ -62,7 +60,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is AscendSignalActionBlock ascendSignalActionBlock && ascendSignalActionBlock.Type == Audio.Telrevan.LevelType.Ascend)
+        if (signalActionBlock is AscendSignalActionBlock ascendSignalActionBlock && ascendSignalActionBlock.Type == Audio.Telrevan.LevelType.ASCEND)
         {
           this.ViewModel.AscendViewModel.Iinitialization();
           this.ViewModel.AscendViewModel.Level.Initial.Value = (int)ascendSignalActionBlock.InitialLevel;
@@ -77,7 +75,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is DescendSignalActionBlock descendSignalActionBlock && descendSignalActionBlock.Type == Audio.Telrevan.LevelType.Descend)
+        if (signalActionBlock is DescendSignalActionBlock descendSignalActionBlock && descendSignalActionBlock.Type == Audio.Telrevan.LevelType.DESCEND)
         {
           this.ViewModel.DescendViewModel.Iinitialization();
           this.ViewModel.DescendViewModel.Level.Initial.Value = (int)descendSignalActionBlock.InitialLevel;
@@ -92,7 +90,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is FlashingSignalActionBlock flashingSignalActionBlock && flashingSignalActionBlock.Type == Audio.Telrevan.LevelType.Flashing)
+        if (signalActionBlock is FlashingSignalActionBlock flashingSignalActionBlock && flashingSignalActionBlock.Type == Audio.Telrevan.LevelType.FLASHING)
         {
           this.ViewModel.FlashingViewModel.Iinitialization();
           this.ViewModel.FlashingViewModel.Frequency.Initial.Value = flashingSignalActionBlock.InitialFrequency;
@@ -119,7 +117,7 @@ namespace Quaneno.Quick_IO.Command
         }
         // Nodes are stored relative to the block start but shown as absolute samples. For example,
         // a node at sample 100 in a block starting at 48000 is shown at 48100.
-        if (signalActionBlock is NonLinearSignalActionBlock nonLinearSignalActionBlock && nonLinearSignalActionBlock.Type == Audio.Telrevan.LevelType.NonLinear)
+        if (signalActionBlock is NonLinearSignalActionBlock nonLinearSignalActionBlock && nonLinearSignalActionBlock.Type == Audio.Telrevan.LevelType.CURVE)
         {
           // Iinitialization receives the selection here, so it runs after the selection is snapped
           // to the block bounds.
@@ -138,7 +136,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is QActionPowerSignalActionBlock qActionPowerSignalActionBlock && qActionPowerSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ActionWithPower)
+        if (signalActionBlock is QActionPowerSignalActionBlock qActionPowerSignalActionBlock && qActionPowerSignalActionBlock.Type == Audio.Telrevan.LevelType.QACTION_POWER)
         {
           // The view model gets a copy of the file's sample data through ToArray.
           this.ViewModel.PowerViewModel.Iinitialization(this.ViewModel.TelrevanFile!.SampleDatas.ToArray());
@@ -170,7 +168,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is QActionLevelSignalActionBlock qActionLevelSignalActionBlock && qActionLevelSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ActionWithLevel)
+        if (signalActionBlock is QActionLevelSignalActionBlock qActionLevelSignalActionBlock && qActionLevelSignalActionBlock.Type == Audio.Telrevan.LevelType.QACTION_LEVEL)
         {
           this.ViewModel.LevelViewModel.Iinitialization();
           this.ViewModel.LevelViewModel.Level.Value = (int)qActionLevelSignalActionBlock.Level;
@@ -186,7 +184,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is QColorTakeTurnSignalActionBlock qColorTakeTurnSignalActionBlock && qColorTakeTurnSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithTakeTurn)
+        if (signalActionBlock is QColorTakeTurnSignalActionBlock qColorTakeTurnSignalActionBlock && qColorTakeTurnSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_TAKETURN)
         {
           // The sync selection is replaced with the block's channels before the dialog opens, so
           // the dialog works on those channels. InternalCanExecute allows this branch only when
@@ -216,7 +214,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is QColorOnRouteSignalActionBlock qColorOnRouteSignalActionBlock && qColorOnRouteSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithOnRoute)
+        if (signalActionBlock is QColorOnRouteSignalActionBlock qColorOnRouteSignalActionBlock && qColorOnRouteSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_ONROUTE)
         {
           this.ChangeSelectSync(qColorOnRouteSignalActionBlock.Channel);
           this.ViewModel.ColorOnRouteViewModel.Iinitialization();
@@ -239,7 +237,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is QColorPowerGaugeSignalActionBlock qColorPowerGaugeSignalActionBlock && qColorPowerGaugeSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithPowerGauge)
+        if (signalActionBlock is QColorPowerGaugeSignalActionBlock qColorPowerGaugeSignalActionBlock && qColorPowerGaugeSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_POWERGAUGE)
         {
           this.ChangeSelectSync(qColorPowerGaugeSignalActionBlock.Channel);
           this.ViewModel.ColorPowerGaugeViewModel.Iinitialization();
@@ -261,7 +259,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is PowerMeterSignalActionBlock powerMeterSignalActionBlock && powerMeterSignalActionBlock.Type == Audio.Telrevan.LevelType.PowerMeter)
+        if (signalActionBlock is PowerMeterSignalActionBlock powerMeterSignalActionBlock && powerMeterSignalActionBlock.Type == Audio.Telrevan.LevelType.POWER_METER)
         {
           this.ChangeSelectSync(powerMeterSignalActionBlock.Channel);
           this.ViewModel.PowerMeterViewModel.Iinitialization();
@@ -282,7 +280,7 @@ namespace Quaneno.Quick_IO.Command
             ResizeMode = ResizeMode.NoResize
           }.ShowDialog();
         }
-        if (signalActionBlock is AnimatorSignalActionBlock animatorSignalActionBlock && animatorSignalActionBlock.Type == Audio.Telrevan.LevelType.Animator)
+        if (signalActionBlock is AnimatorSignalActionBlock animatorSignalActionBlock && animatorSignalActionBlock.Type == Audio.Telrevan.LevelType.ANIMATOR)
         {
           // The animator view model gets the snapped selection bounds. Point samples are shifted
           // to absolute positions just as in the nonlinear branch.
@@ -340,33 +338,33 @@ namespace Quaneno.Quick_IO.Command
       // the sample data. For example, with 1000 samples an end address of 1000 is rejected.
       if (signalActionBlock.EndAddress - signalActionBlock.StartAddress == 0 || signalActionBlock.StartAddress > signalActionBlock.EndAddress || signalActionBlock.StartAddress >= this.ViewModel.TelrevanFile!.SampleDatas.Length || signalActionBlock.EndAddress >= this.ViewModel.TelrevanFile!.SampleDatas.Length)
         return false;
-      if (signalActionBlock is LevelControlSignalActionBlock levelControlSignalActionBlock && levelControlSignalActionBlock.Type == Audio.Telrevan.LevelType.LevelControl)
+      if (signalActionBlock is LevelControlSignalActionBlock levelControlSignalActionBlock && levelControlSignalActionBlock.Type == Audio.Telrevan.LevelType.LEVEL_CONTROL)
         return true;
-      if (signalActionBlock is AscendSignalActionBlock ascendSignalActionBlock && ascendSignalActionBlock.Type == Audio.Telrevan.LevelType.Ascend)
+      if (signalActionBlock is AscendSignalActionBlock ascendSignalActionBlock && ascendSignalActionBlock.Type == Audio.Telrevan.LevelType.ASCEND)
         return true;
-      if (signalActionBlock is DescendSignalActionBlock descendSignalActionBlock && descendSignalActionBlock.Type == Audio.Telrevan.LevelType.Descend)
+      if (signalActionBlock is DescendSignalActionBlock descendSignalActionBlock && descendSignalActionBlock.Type == Audio.Telrevan.LevelType.DESCEND)
         return true;
-      if (signalActionBlock is FlashingSignalActionBlock flashingSignalActionBlock && flashingSignalActionBlock.Type == Audio.Telrevan.LevelType.Flashing)
+      if (signalActionBlock is FlashingSignalActionBlock flashingSignalActionBlock && flashingSignalActionBlock.Type == Audio.Telrevan.LevelType.FLASHING)
         return true;
-      if (signalActionBlock is NonLinearSignalActionBlock nonLinearSignalActionBlock && nonLinearSignalActionBlock.Type == Audio.Telrevan.LevelType.NonLinear)
+      if (signalActionBlock is NonLinearSignalActionBlock nonLinearSignalActionBlock && nonLinearSignalActionBlock.Type == Audio.Telrevan.LevelType.CURVE)
         return true;
       // A power block can be edited only when it was made at the file's current sample rate.
-      if (signalActionBlock is QActionPowerSignalActionBlock qActionPowerSignalActionBlock && qActionPowerSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ActionWithPower && qActionPowerSignalActionBlock.SampleRate == this.ViewModel.TelrevanFile!.Format.SamplesPerSecond)
+      if (signalActionBlock is QActionPowerSignalActionBlock qActionPowerSignalActionBlock && qActionPowerSignalActionBlock.Type == Audio.Telrevan.LevelType.QACTION_POWER && qActionPowerSignalActionBlock.SampleRate == this.ViewModel.TelrevanFile!.Format.SamplesPerSecond)
         return true;
-      if (signalActionBlock is QActionLevelSignalActionBlock qActionLevelSignalActionBlock && qActionLevelSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ActionWithLevel)
+      if (signalActionBlock is QActionLevelSignalActionBlock qActionLevelSignalActionBlock && qActionLevelSignalActionBlock.Type == Audio.Telrevan.LevelType.QACTION_LEVEL)
         return true;
-      if (signalActionBlock is QColorTakeTurnSignalActionBlock qColorTakeTurnSignalActionBlock && qColorTakeTurnSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithTakeTurn && qColorTakeTurnSignalActionBlock.Channel.Length == 3 && qColorTakeTurnSignalActionBlock.Channel.All(channel => channel < 32))
+      if (signalActionBlock is QColorTakeTurnSignalActionBlock qColorTakeTurnSignalActionBlock && qColorTakeTurnSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_TAKETURN && qColorTakeTurnSignalActionBlock.Channel.Length == 3 && qColorTakeTurnSignalActionBlock.Channel.All(channel => channel < 32))
         return true;
-      if (signalActionBlock is QColorOnRouteSignalActionBlock qColorOnRouteSignalActionBlock && qColorOnRouteSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithOnRoute && qColorOnRouteSignalActionBlock.Channel.Length == 3 && qColorOnRouteSignalActionBlock.Channel.All(channel => channel < 32))
+      if (signalActionBlock is QColorOnRouteSignalActionBlock qColorOnRouteSignalActionBlock && qColorOnRouteSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_ONROUTE && qColorOnRouteSignalActionBlock.Channel.Length == 3 && qColorOnRouteSignalActionBlock.Channel.All(channel => channel < 32))
         return true;
-      if (signalActionBlock is QColorPowerGaugeSignalActionBlock qColorPowerGaugeSignalActionBlock && qColorPowerGaugeSignalActionBlock.Type == Audio.Telrevan.LevelType.Q_ColorWithPowerGauge && qColorPowerGaugeSignalActionBlock.Channel.Length == 3 && qColorPowerGaugeSignalActionBlock.Channel.All(channel => channel < 32))
+      if (signalActionBlock is QColorPowerGaugeSignalActionBlock qColorPowerGaugeSignalActionBlock && qColorPowerGaugeSignalActionBlock.Type == Audio.Telrevan.LevelType.QCOLOR_POWERGAUGE && qColorPowerGaugeSignalActionBlock.Channel.Length == 3 && qColorPowerGaugeSignalActionBlock.Channel.All(channel => channel < 32))
         return true;
       // A power meter needs more than two channels, each below 32.
-      if (signalActionBlock is PowerMeterSignalActionBlock powerMeterSignalActionBlock && powerMeterSignalActionBlock.Type == Audio.Telrevan.LevelType.PowerMeter && powerMeterSignalActionBlock.Channel.Length > 2 && powerMeterSignalActionBlock.Channel.All(channel => channel < 32))
+      if (signalActionBlock is PowerMeterSignalActionBlock powerMeterSignalActionBlock && powerMeterSignalActionBlock.Type == Audio.Telrevan.LevelType.POWER_METER && powerMeterSignalActionBlock.Channel.Length > 2 && powerMeterSignalActionBlock.Channel.All(channel => channel < 32))
         return true;
       // Pins used, counted from StartPin, must fit in 32. For example, StartPin 1 with 8 common
       // and 23 segment pins gives 1 - 1 + 8 + 23 = 31, which passes.
-      if (signalActionBlock is AnimatorSignalActionBlock animatorSignalActionBlock && animatorSignalActionBlock.Type == Audio.Telrevan.LevelType.Animator && animatorSignalActionBlock.StartPin - 1 + animatorSignalActionBlock.CommonCount + animatorSignalActionBlock.SegmentCount <= 32)
+      if (signalActionBlock is AnimatorSignalActionBlock animatorSignalActionBlock && animatorSignalActionBlock.Type == Audio.Telrevan.LevelType.ANIMATOR && animatorSignalActionBlock.StartPin - 1 + animatorSignalActionBlock.CommonCount + animatorSignalActionBlock.SegmentCount <= 32)
         return true;
       return false;
     }

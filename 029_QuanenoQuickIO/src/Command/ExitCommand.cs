@@ -1,4 +1,3 @@
-using Quaneno.Audio.TelrevanMetadata;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Quaneno.Core;
-using Quaneno.Factory;
 using Quaneno.Gui;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Quaneno.Factory;
 using Quaneno.Gui;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Windows;
-using Quaneno.Factory;
 using Quaneno.Gui;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Quaneno.Core;
-using Quaneno.Quick_IO.Command.Base;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

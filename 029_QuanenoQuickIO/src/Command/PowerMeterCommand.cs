@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Quaneno.Quick_IO.Command.Base;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
-using Quaneno.Quick_IO.Command.Base;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Util;
@@ -68,7 +67,7 @@ namespace Quaneno.Quick_IO.Command {
                         // When playback stops, position tracking is removed and the window closes
                         // itself.
                         ViewModel.Player.PlayStateChange += ( state ) => {
-                                                                if ( state == PlayState.Stop ) {
+                                                                if ( state == PlayState.Stopped ) {
                                                                     ViewModel.Player.PositionChange -= PlayerOnPositionChange;
                                                                     window?.Close();
                                                                 }

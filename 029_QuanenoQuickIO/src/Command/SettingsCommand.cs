@@ -1,5 +1,4 @@
 using System.Windows;
-using Quaneno.Quick_IO.Command.Base;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using Quaneno.Quick_IO.Gui;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Quaneno.Factory;
 using Quaneno.Gui;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;

@@ -1,4 +1,3 @@
-using Quaneno.Gui.Option;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;

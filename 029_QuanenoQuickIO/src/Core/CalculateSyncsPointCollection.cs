@@ -1,5 +1,4 @@
 using Quaneno.Audio.Telrevan;
-using Quaneno.Gui.Option;
 using Quaneno.Quick_IO.Core.Util;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Quaneno.Gui.Telrevan.Base;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Quick_IO.Util;
 using System;

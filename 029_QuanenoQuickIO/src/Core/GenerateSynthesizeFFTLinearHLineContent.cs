@@ -1,5 +1,4 @@
 using Quaneno.Quick_IO.Gui;
-using Quaneno.Signal.Nnf;
 using System;
 using System.Globalization;
 using System.Windows;

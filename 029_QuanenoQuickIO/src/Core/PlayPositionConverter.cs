@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Globalization;
 using Quaneno.Audio.Telrevan;
-using Quaneno.Gui.Telrevan.Base;
 
 namespace Quaneno.Quick_IO.Core
 {

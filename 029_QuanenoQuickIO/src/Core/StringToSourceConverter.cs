@@ -1,5 +1,4 @@
 using System.Windows;
-using Quaneno.Quick_IO.Priority;
 using System;
 using System.Windows.Media.Imaging;
 using Quaneno.Quick_IO.Factory;

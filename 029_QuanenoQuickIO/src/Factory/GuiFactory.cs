@@ -3,7 +3,6 @@ using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
 using Quaneno.Globalization;
 using Quaneno.Gui.Wpf;
-using Quaneno.Log;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Core.Util;
 using Quaneno.Util;

@@ -8,7 +8,6 @@ namespace Quaneno.Quick_IO.Gui {
   using System.Windows;
   using System.Windows.Input;
   using Quaneno.Audio.Core;
-  using Quaneno.Command;
   using Quaneno.Core;
   using Quaneno.Quick_IO.Command;
   using Quaneno.Quick_IO.Core;

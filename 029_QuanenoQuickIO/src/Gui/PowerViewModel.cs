@@ -101,7 +101,7 @@ namespace Quaneno.Quick_IO.Gui
                     {
                         // When playback finishes on its own, PlayTime is disabled so the FFT
                         // command becomes available again.
-                        if (state == PlayState.Complete) PlayTime.Enabled = false;
+                        if (state == PlayState.Stopped) PlayTime.Enabled = false;
                     }));
                 };
             }

@@ -1,7 +1,5 @@
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
-using Quaneno.Gui.Controls;
-using Quaneno.Quick_IO.Control;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
 using System;

@@ -376,11 +376,11 @@ namespace Quaneno.Quick_IO.Core.Util
       var blockInfo = new Dictionary<int, ISignalActionBlock>();
       switch (type)
       {
-        case LevelType.Max:
-        case LevelType.Min:
+        case LevelType.LEVEL_HIGH:
+        case LevelType.LEVEL_LOW:
           blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(type, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
           break;
-        case LevelType.Level:
+        case LevelType.LEVEL_CONTROL:
           blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new LevelControlSignalActionBlock((byte)level, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
           break;
       }
@@ -505,7 +505,7 @@ namespace Quaneno.Quick_IO.Core.Util
 
     public static void CalculateInvert(this TelrevanFile file, ObservableCollection<int> syncIndexs, Selected selected)
     {
-      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.Invert, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
+      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.INVERT, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
 
       foreach (var index in syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex) && blockInfo.ContainsKey(syncIndex)))
       {
@@ -558,7 +558,7 @@ namespace Quaneno.Quick_IO.Core.Util
         AddNodesRange(file.Syncs[index].DataTurningPoints, file.Format.SampleCount, selected, temporaryNodes);
       }
 
-      var blockInfo = new NormalSignalActionBlock(LevelType.Reverse, selected.StartAddress, selected.EndAddress);
+      var blockInfo = new NormalSignalActionBlock(LevelType.REVERSE, selected.StartAddress, selected.EndAddress);
       for (var sample = selected.StartAddress; sample <= selected.EndAddress; sample++)
       {
         foreach (var syncIndex in syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)))
@@ -578,10 +578,10 @@ namespace Quaneno.Quick_IO.Core.Util
       var blockInfo = new Dictionary<int, ISignalActionBlock>();
       switch (type)
       {
-        case LevelType.Ascend:
+        case LevelType.ASCEND:
           blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new AscendSignalActionBlock((byte)initial, (byte)final, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
           break;
-        case LevelType.Descend:
+        case LevelType.DESCEND:
           blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new DescendSignalActionBlock((byte)initial, (byte)final, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
           break;
       }
@@ -607,7 +607,7 @@ namespace Quaneno.Quick_IO.Core.Util
     #region 包絡線Tab
     public static void CalculateEnvelope(this TelrevanFile file, ObservableCollection<int> syncIndexs, Selected selected)
     {
-      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.Envelope, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
+      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.QACTION_ENVELOPE, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
 
       var envelopes = CalculateBaseEnvelope(file.SampleDatas);
 
@@ -656,7 +656,7 @@ namespace Quaneno.Quick_IO.Core.Util
     /// </summary>
     public static bool CalculateBeatDetection(this TelrevanFile file, ObservableCollection<int> syncIndexs, Selected selected, AlgorithmConfigure algorithmConfigure)
     {
-      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.BeatDetection, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
+      var blockInfo = syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => new NormalSignalActionBlock(LevelType.QACTION_BEATDETECTION, selected.StartAddress, selected.EndAddress) as ISignalActionBlock);
 
       var select = new short[selected.Length + 1];
       // BlockCopy offsets are in bytes, so sample positions are multiplied by sizeof(short).
@@ -1096,7 +1096,7 @@ namespace Quaneno.Quick_IO.Core.Util
       // reads the old values and not ones already overwritten.
       var actionBlocks = blocks == null ? new ISignalActionBlock[0] : new ISignalActionBlock[blocks.Count];
 
-      var shifterSampleAction = new NormalSignalActionBlock(LevelType.Min, selected.StartAddress, selected.EndAddress);
+      var shifterSampleAction = new NormalSignalActionBlock(LevelType.LEVEL_LOW, selected.StartAddress, selected.EndAddress);
       if (blocks != null && copyactionBlock)
       {
         blocks.CopyTo(actionBlocks, 0);
@@ -1178,7 +1178,7 @@ namespace Quaneno.Quick_IO.Core.Util
     #region 快速FFT
     public static short[] CalculateFFT(List<float> fftData, short[] sampleData, int sampleRate)
     {
-      var output = Algorithm.QEqualizerProcess(sampleData, sampleRate, fftData.ToArray(), false);
+      var output = Algorithm.QEqualizerProcess(sampleData, sampleRate, fftData.Select(gain => (double)gain).ToArray(), false);
       return output;
     }
     #endregion
@@ -1227,7 +1227,7 @@ namespace Quaneno.Quick_IO.Core.Util
     /// </summary>
     public static void CalculateAtRandom(this TelrevanFile file, ObservableCollection<int> syncIndexs, Selected selected)
     {
-      var blockInfo = new NormalSignalActionBlock(LevelType.Ecstasy, selected.StartAddress, selected.EndAddress);
+      var blockInfo = new NormalSignalActionBlock(LevelType.QCOLOR_ATRANDOM, selected.StartAddress, selected.EndAddress);
 
       var list = syncIndexs.ToList();
       list.Sort();
@@ -1624,7 +1624,7 @@ namespace Quaneno.Quick_IO.Core.Util
     /// limit is set, the result is clamped to 0..100. An index outside every pair returns 0. The
     /// nodes must be sorted by sample.
     /// </summary>
-    public static short GetData(List<TelrevanNode> lists, long index, bool limit = true)
+    public static short GetData(this List<TelrevanNode> lists, long index, bool limit = true)
     {
       for (var i = 0; i < lists.Count - 1; i++)
       {
@@ -1787,7 +1787,7 @@ namespace Quaneno.Quick_IO.Core.Util
     /// values one sample outside each edge so neighbouring segments keep their shape. When limit is
     /// set, the pins are skipped at the file bounds.
     /// </summary>
-    public static void AddNodesRange(List<TelrevanNode> nodes, int sampleCount, Selected selected, List<TelrevanNode> addNodes, bool limit = true)
+    public static void AddNodesRange(this List<TelrevanNode> nodes, int sampleCount, Selected selected, List<TelrevanNode> addNodes, bool limit = true)
     {
       var temporaryNodes = nodes.Where(point => point.Sample < selected.StartAddress || point.Sample > selected.EndAddress).ToList();
       if (!limit || selected.StartAddress != 0)
@@ -1828,7 +1828,7 @@ namespace Quaneno.Quick_IO.Core.Util
         {
           if (nodes[index].Level == 100)
           {
-            blockInfo = new NormalSignalActionBlock(LevelType.Max, start, end);
+            blockInfo = new NormalSignalActionBlock(LevelType.LEVEL_HIGH, start, end);
           }
           else
           {

@@ -13,7 +13,7 @@ namespace Quaneno.Quick_IO.Core.Util
         /// <summary>
         /// CodeBase is a URI, so LocalPath is needed to get a usable file system path.
         /// </summary>
-        static System.Uri ASSEMBLY_LOCATION => new System.Uri(Assembly.GetAssembly(typeof(Executable)).CodeBase);
+        static System.Uri ASSEMBLY_LOCATION => new System.Uri(System.Reflection.Assembly.GetAssembly(typeof(Executable)).CodeBase);
         static readonly string ASSEMBLY_PATH = Path.GetDirectoryName(ASSEMBLY_LOCATION.LocalPath);
         internal static readonly string SOUND_DECODER_EXECUTABLE_FILE_PATH = Path.Combine(ASSEMBLY_PATH, SOUND_DECODER_EXECUTABLE_FILE_NAME);
     }

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Text;
 using Quaneno.Audio.Telrevan;
+using Quaneno.Audio.Wave;
 using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Core;
 
@@ -57,27 +58,12 @@ namespace Quaneno.Audio.Core
             var samples = this.SampleDatas ?? new short[0];
             var channels = (short)Math.Max(1, this.Format?.ChannelCount ?? 1);
             var sampleRate = this.Format?.SamplesPerSecond ?? 0;
-            var blockAlign = (short)(channels * 2);
             var dataSize = samples.Length * 2;
             var cueChunk = this.CuePoints != null && this.CuePoints.Length > 0 ? new WaveCueChunk(this.CuePoints) : null;
-            var labelList = cueChunk == null ? null : CreateLabelList(this.CuePoints);
+            var labelList = cueChunk == null ? null : WaveFileWriter.CreateLabelList(this.CuePoints);
 
             var writer = new BinaryWriter(stream, Encoding.ASCII);
-            writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-            writer.Write(4 + (8 + 16) + (8 + dataSize + (dataSize & 1)) + (cueChunk == null ? 0 : 8 + cueChunk.ChunkSize) + (labelList == null ? 0 : 8 + labelList.Length));
-            writer.Write(Encoding.ASCII.GetBytes("WAVE"));
-
-            writer.Write(Encoding.ASCII.GetBytes("fmt "));
-            writer.Write(16);
-            writer.Write((short)1);
-            writer.Write(channels);
-            writer.Write(sampleRate);
-            writer.Write(sampleRate * blockAlign);
-            writer.Write(blockAlign);
-            writer.Write((short)16);
-
-            writer.Write(Encoding.ASCII.GetBytes("data"));
-            writer.Write(dataSize);
+            WaveFileWriter.WriteHeader(writer, channels, sampleRate, 16, dataSize, cueChunk, labelList);
             var bytes = new byte[dataSize];
             Buffer.BlockCopy(samples, 0, bytes, 0, dataSize);
             writer.Write(bytes);
@@ -85,51 +71,9 @@ namespace Quaneno.Audio.Core
             {
                 writer.Write((byte)0);
             }
-
-            if (cueChunk != null)
-            {
-                writer.Write(Encoding.ASCII.GetBytes(WaveCueChunk.CHUNK_ID));
-                cueChunk.Serialize(writer);
-            }
-            if (labelList != null)
-            {
-                writer.Write(Encoding.ASCII.GetBytes("LIST"));
-                writer.Write(labelList.Length);
-                writer.Write(labelList);
-            }
+            WaveFileWriter.WriteCues(writer, cueChunk, labelList);
 
             writer.Flush();
-        }
-
-        /// <summary>
-        /// Body of the "LIST" "adtl" chunk holding a "labl" entry (cue id, zero-ended text) for
-        /// each cue point with a label; null when no cue point has one.
-        /// </summary>
-        private static byte[] CreateLabelList(WaveCuePoint[] cuePoints)
-        {
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
-            writer.Write(Encoding.ASCII.GetBytes("adtl"));
-            var hasLabel = false;
-            foreach (var cuePoint in cuePoints)
-            {
-                if (string.IsNullOrEmpty(cuePoint.Label))
-                {
-                    continue;
-                }
-                hasLabel = true;
-                var text = Encoding.Default.GetBytes(cuePoint.Label + "\0");
-                writer.Write(Encoding.ASCII.GetBytes("labl"));
-                writer.Write(4 + text.Length);
-                writer.Write(cuePoint.ID);
-                writer.Write(text);
-                if ((text.Length & 1) != 0)
-                {
-                    writer.Write((byte)0);
-                }
-            }
-            writer.Flush();
-            return hasLabel ? stream.ToArray() : null;
         }
 
         /// <summary>

@@ -68,7 +68,8 @@ namespace Quaneno.Audio.Encode
     }
 
     /// <summary>
-    /// Each description is the same as its member name.
+    /// Each description is the same as its member name, or that of the member an other name
+    /// stands for.
     /// </summary>
     public enum FilterType : int
     {
@@ -81,12 +82,44 @@ namespace Quaneno.Audio.Encode
         [DescriptionAttribute("EQ")]
         EQ,
         [DescriptionAttribute("APF")]
-        APF
+        APF,
+        [DescriptionAttribute("Normal")]
+        Normal,
+        [DescriptionAttribute("Peaking")]
+        Peaking,
+        [DescriptionAttribute("Resonate")]
+        Resonate,
+        [DescriptionAttribute("Emp")]
+        Emp,
+        [DescriptionAttribute("TwoOrderLowPass")]
+        TwoOrderLowPass,
+        [DescriptionAttribute("Slope")]
+        Slope,
+        [DescriptionAttribute("Filter2")]
+        Filter2,
+        [DescriptionAttribute("Filter3")]
+        Filter3,
+        [DescriptionAttribute("Delete")]
+        Delete,
+        /// <summary>
+        /// Other names the filter editor uses: low pass and band pass are LPF and BPF, and an
+        /// empty step (None) is the all-pass filter, which leaves the signal as it is.
+        /// </summary>
+        [DescriptionAttribute("LPF")]
+        LowPass = LPF,
+        [DescriptionAttribute("BPF")]
+        BandPass = BPF,
+        [DescriptionAttribute("APF")]
+        None = APF,
     }
 
     public enum NoiseReductionType : int
     {
-        Type1, Type2, Type3, Type4
+        Type1, Type2, Type3, Type4,
+        /// <summary>
+        /// Reduction strengths picked by speaker size: small, large, or none (bypass).
+        /// </summary>
+        Small, Large, Bypass
     }
 
     /// <summary>
@@ -124,6 +157,14 @@ namespace Quaneno.Audio.Encode
     /// </summary>
     public enum SampleBitType : int
     {
-        Bit4 = 4, Bit5 = 5, Bit8 = 8, Bit16 = 16
+        Bit4 = 4, Bit5 = 5, Bit8 = 8, Bit16 = 16,
+        /// <summary>
+        /// Other names the tools use: 4-bit and 5-bit ADPCM, and NX1 PCM, which is 16-bit.
+        /// </summary>
+        Bit4_ADPCM = Bit4, Bit5_5 = Bit5, NX1_PCM = Bit16,
+        /// <summary>
+        /// Sample kinds of their own: 16-bit data quantised to 4 bits, NX1 QA PCM and NX1 noise.
+        /// </summary>
+        Bit16_4 = 17, NX1_QA_PCM = 18, NX1_Noise = 19,
     }
 }

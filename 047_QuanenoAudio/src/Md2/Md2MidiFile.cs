@@ -95,7 +95,8 @@ namespace Quaneno.Audio.Md2
         /// </summary>
         public static MidiLocation CreateLocation(Md2MidiFile md2MidiFile, int track, long time)
         {
-            return MidiEventHelper.CalculateMidiLocation(md2MidiFile.TimeSignatures, md2MidiFile.DeltaTicksPerQuarterNote, track, time);
+            var location = MidiEventHelper.CalculateMidiLocation(md2MidiFile.TimeSignatures, md2MidiFile.DeltaTicksPerQuarterNote, track, time);
+            return new MidiLocation(track, time, location.Measure, location.Beat, location.Tick);
         }
 
         public bool EnableTempoMessage { get; set; }

@@ -33,6 +33,7 @@ namespace Quaneno.Audio.Midi
             Disable,
             Enum,
             Other,
+            Start,
         }
 
         private static readonly Regex MarkerRegex = new Regex(@"^[Mm](\d+)\-(\d+)\-(\d+)\-(\d+)\-(\d+)$");

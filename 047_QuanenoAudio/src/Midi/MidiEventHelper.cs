@@ -96,7 +96,7 @@ namespace Quaneno.Audio.Midi
             int beat = (int)(tempTime / ticksPerMeasure) % numerator + 1;
             int tick = (int)(tempTime % ticksPerMeasure);
 
-            return new MidiLocation(track, time, measure, beat, tick);
+            return new MidiLocation(track, measure, beat, tick);
         }
     }
 }

@@ -8,6 +8,10 @@ namespace Quaneno.Audio.Nyw
 		/// </summary>
 		Voice = 0,
 		Mute = 1,
+		/// <summary>
+		/// Another name of Mute.
+		/// </summary>
+		Silence = Mute,
 	}
     #endregion
 }

@@ -27,6 +27,19 @@ namespace Quaneno.Audio.Telrevan
 		/// </summary>
 		[Description("Type 3")]
 		Type3,
+
+		/// <summary>
+		/// Other names the tools use: the initial palette (RGB, Color) is Type1, and the bell
+		/// mode, whose value also depends on the distance from the centre, is Type3.
+		/// </summary>
+		[Description("Type 1")]
+		RGB = Type1,
+
+		[Description("Type 1")]
+		Color = Type1,
+
+		[Description("Type 3")]
+		BellMode = Type3,
 	}
     #endregion
 }

@@ -16,5 +16,27 @@ namespace Quaneno.Audio.Telrevan
 
         [Description("Low")]
         Low = 0,
+
+        /// <summary>
+        /// Other names the tools use: the on, normal state is High and the off, minimum state is
+        /// Low.
+        /// </summary>
+        [Description("High")]
+        ON = High,
+
+        [Description("High")]
+        On = High,
+
+        [Description("High")]
+        Normal = High,
+
+        [Description("Low")]
+        OFF = Low,
+
+        [Description("Low")]
+        Off = Low,
+
+        [Description("Low")]
+        Minimum = Low,
     }
 }

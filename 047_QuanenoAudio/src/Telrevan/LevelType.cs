@@ -105,5 +105,114 @@ namespace Quaneno.Audio.Telrevan
         /// </summary>
         [ChunkID("Unknown", " unk", (byte)0xFF)]
         UNKNOWN = 28,
+
+        /// <summary>
+        /// A block whose levels vary inside it, as an inverted level or ramp leaves it. It has no
+        /// chunk id of its own, so it is stored as UNKNOWN.
+        /// </summary>
+        Mixed = 29,
+
+        /// <summary>
+        /// Other names the tools use for the types above: each shares the value and the chunk id
+        /// of the type it names.
+        /// </summary>
+        [ChunkID("Level Low", " low", 0x00)]
+        Low = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        Down = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        Zero = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        ZeroLevel = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        Silence = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        Min = LEVEL_LOW,
+
+        [ChunkID("Level Low", " low", 0x00)]
+        Minimum = LEVEL_LOW,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        High = LEVEL_HIGH,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        Up = LEVEL_HIGH,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        One = LEVEL_HIGH,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        OneLevel = LEVEL_HIGH,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        Max = LEVEL_HIGH,
+
+        [ChunkID("Level High", " hig", 0x01)]
+        Maximum = LEVEL_HIGH,
+
+        [ChunkID("Level Control", " con", 0x06)]
+        Level = LEVEL_CONTROL,
+
+        [ChunkID("Level Control", " con", 0x06)]
+        LevelControl = LEVEL_CONTROL,
+
+        [ChunkID("Ascend", " asc", (byte)0x0F)]
+        Ascend = ASCEND,
+
+        [ChunkID("Ascend", " asc", (byte)0x0F)]
+        Rampup = ASCEND,
+
+        [ChunkID("Descend", " des", (byte)0x10)]
+        Descend = DESCEND,
+
+        [ChunkID("Descend", " des", (byte)0x10)]
+        Rampdown = DESCEND,
+
+        [ChunkID("Flashing", " fla", 0x07)]
+        Flashing = FLASHING,
+
+        [ChunkID("Non-Linear", " cur", 0x08)]
+        NonLinear = CURVE,
+
+        [ChunkID("Power-Meter", " pow", (byte)0x0B)]
+        PowerMeter = POWER_METER,
+
+        [ChunkID("Animator", " ani", (byte)0x0C)]
+        Animator = ANIMATOR,
+
+        [ChunkID("Invert", " inv", (byte)0x11)]
+        Invert = INVERT,
+
+        [ChunkID("Reverse", " rev", (byte)0x12)]
+        Reverse = REVERSE,
+
+        [ChunkID("Q-Action", " apo", (byte)0x14)]
+        Q_ActionWithPower = QACTION_POWER,
+
+        [ChunkID("Q-Action", " lev", (byte)0x15)]
+        Q_ActionWithLevel = QACTION_LEVEL,
+
+        [ChunkID("Q-Action", " env", (byte)0x16)]
+        Envelope = QACTION_ENVELOPE,
+
+        [ChunkID("Q-Action", " bed", (byte)0x1B)]
+        BeatDetection = QACTION_BEATDETECTION,
+
+        [ChunkID("Q-Color", " tak", (byte)0x17)]
+        Q_ColorWithTakeTurn = QCOLOR_TAKETURN,
+
+        [ChunkID("Q-Color", " onr", (byte)0x18)]
+        Q_ColorWithOnRoute = QCOLOR_ONROUTE,
+
+        [ChunkID("Q-Color", " cpo", (byte)0x19)]
+        Q_ColorWithPowerGauge = QCOLOR_POWERGAUGE,
+
+        [ChunkID("Q-Color", " atr", (byte)0x1A)]
+        Ecstasy = QCOLOR_ATRANDOM,
     }
 }

@@ -14,6 +14,29 @@ namespace Quaneno.QCode.Compiler
 
         public readonly List<QCodeMessage> Msgs = new List<QCodeMessage>();
 
+        public BuildingResultImpl()
+        {
+        }
+
+        /// <summary>
+        /// Starts from the result code and the messages of the parse; its user RAM contexts become
+        /// the RAM context result.
+        /// </summary>
+        public BuildingResultImpl(ParsingResult result)
+        {
+            this.Result = result.Result;
+            this.Msgs.AddRange(result.Msgs);
+            if (result.UserRamContexts.Any())
+            {
+                var ram = new RamContextBuildingResult();
+                foreach (var context in result.UserRamContexts)
+                {
+                    ram.AddContext(context.Key, context.Value);
+                }
+                this.Inject(typeof(IRamContextBuildingResult), ram);
+            }
+        }
+
         /// <summary>
         /// Intermediate files to delete once the build is over.
         /// </summary>

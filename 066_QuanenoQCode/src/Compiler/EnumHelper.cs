@@ -23,10 +23,9 @@ namespace Quaneno.QCode.Compiler
             }
             // Looks up the field by the value's name; a value that is not a declared member has no
             // field and so no attributes.
-            var attrs = Attribute.GetCustomAttributes(id.GetType().GetField(id.ToString()), typeof(Attribute));
-            var qcTextAttr = attrs.OfType<QcTextAttribute>().FirstOrDefault();
+            var qcTextAttr = EnumFields.Attributes<QcTextAttribute>(id).FirstOrDefault();
             if (qcTextAttr != null) return qcTextAttr.Text;
-            var descAttr = attrs.OfType<DescriptionAttribute>().FirstOrDefault();
+            var descAttr = EnumFields.Attributes<DescriptionAttribute>(id).FirstOrDefault();
             if (descAttr != null) return descAttr.Description;
             return id.ToString();
         }
@@ -42,12 +41,14 @@ namespace Quaneno.QCode.Compiler
             {
                 throw new ArgumentException("must be Enum");
             }
-            foreach (var value in Enum.GetValues(typeof(T)))
+            // Every name of a value is tried, so another name of the same value matches too.
+            foreach (var field in EnumFields.All(typeof(T)))
             {
-                var attrs = Attribute.GetCustomAttributes(typeof(T).GetField(value.ToString()), typeof(Attribute));
+                var value = field.GetValue(null);
+                var attrs = Attribute.GetCustomAttributes(field, typeof(Attribute));
                 var qcTextAttr = attrs.OfType<QcTextAttribute>().FirstOrDefault();
                 var descAttr = attrs.OfType<DescriptionAttribute>().FirstOrDefault();
-                var orig = value.ToString();
+                var orig = field.Name;
                 if (qcTextAttr != null && string.Equals(qcTextAttr.Text, str, StringComparison.OrdinalIgnoreCase))
                 {
                     return (T)value;

@@ -35,8 +35,7 @@ namespace Quaneno.QCode.Compiler
         public static bool Supports(this PathType type, MaskRomId bodyId)
         {
             var body = MaskRomManager.GetBody(bodyId);
-            var member = typeof(PathType).GetField(type.ToString());
-            return member != null && member.GetCustomAttributes(false).OfType<SupportsAttribute>().Any(o => o.Supports(body));
+            return EnumFields.Attributes<SupportsAttribute>(type).Any(o => o.Supports(body));
         }
     }
 }

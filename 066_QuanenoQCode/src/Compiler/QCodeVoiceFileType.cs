@@ -30,16 +30,23 @@ namespace Quaneno.QCode.Compiler
         /// </summary>
         NONE,
         // Names the chip compilers (068-072) and the editor (076) use.
-        NaturalSpeech,
-        Nexw,
-        NY,
-        Ny4,
-        V4X,
-        V5x,
         V6A,
         V6D,
-        V6X,
+        /// <summary>
+        /// The compilers name a natural speech file by its own name; it is the Telrevan file.
+        /// </summary>
+        NaturalSpeech = TELREVAN,
+        Nexw = NYW,
+        NY = NYW,
+        Ny4 = NYW,
         Nyw = NYW,
+        /// <summary>
+        /// The compilers name the encoded voice file by the extension of their chip; each is the
+        /// VnX file.
+        /// </summary>
+        V4X = VnX,
+        V5x = VnX,
+        V6X = VnX,
         RIFF = WAV,
         Telrevan = TELREVAN,
         VNX = VnX,

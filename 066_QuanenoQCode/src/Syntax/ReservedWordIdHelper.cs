@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Syntax
         public static string GetKeyword(this ReservedWordId me, SectionId section = SectionId.UNKNOWN)
         {
             // This reads attributes by reflection on every call.
-            var attrs = Attribute.GetCustomAttributes(typeof(ReservedWordId).GetField(me.ToString()));
+            var attrs = Quaneno.QCode.Compiler.Util.EnumFields.Attributes<KeyWordAttribute>(me);
             string defaultWord = "";
             string specialWord = null;
             foreach (var attr in attrs) {

@@ -14,14 +14,12 @@ namespace Quaneno.QCode.Syntax
         {
             _map = new Dictionary<string, ReservedWordId>();
             _sectionMap = new Dictionary<SectionId, Dictionary<string, ReservedWordId>>();
-            // Every KeyWordAttribute on every enum field is loaded once, at construction; a value
-            // that several names share is taken once.
-            foreach (ReservedWordId id in Enum.GetValues(typeof(ReservedWordId)).Cast<ReservedWordId>().Distinct()) {
-                foreach (var attr in Attribute.GetCustomAttributes(id.GetType().GetField(id.ToString()))) {
-                    var keyword = attr as KeyWordAttribute;
-                    if (keyword != null) {
-                        this.Add(id, keyword);
-                    }
+            // Every KeyWordAttribute on every enum field is loaded once, at construction; each name
+            // of a value that several names share adds its own words.
+            foreach (var field in Quaneno.QCode.Compiler.Util.EnumFields.All(typeof(ReservedWordId))) {
+                var id = (ReservedWordId)field.GetValue(null);
+                foreach (var keyword in field.GetCustomAttributes(typeof(KeyWordAttribute), false).OfType<KeyWordAttribute>()) {
+                    this.Add(id, keyword);
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
         {
             this.ec = ec;
             // The syntax error handler comes last and takes every node the others left.
-            _handler = new CommandStepHandler(new StepParameterPatternFactory());
+            _handler = new CommandStepHandler(new IxbeZoStepParameterPatternFactory());
             _handler.SetNext(new UnknownCommandHandler());
             _handler.SetNext(new VarAssignStepHandler());
             _handler.SetNext(new StepUnaryOperatorHandler());

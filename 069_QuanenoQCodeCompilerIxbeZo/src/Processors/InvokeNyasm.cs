@@ -20,7 +20,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Task = System.Threading.Tasks.Task;
 using System.IO;
-using Assembly = System.Reflection.Assembly;
+using System.Reflection;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Processors
 {
@@ -219,7 +219,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             }
             // The entry assembly can be null when this runs from unmanaged code, so the fallback
             // is still needed.
-            Assembly entryasm = Assembly.GetEntryAssembly();
+            System.Reflection.Assembly entryasm = System.Reflection.Assembly.GetEntryAssembly();
             if (entryasm != null)
             {
                 var pa = entryasm.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);

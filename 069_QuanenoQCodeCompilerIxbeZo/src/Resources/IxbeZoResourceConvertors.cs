@@ -4,10 +4,11 @@ using Quaneno.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
+
     /// <summary>
     /// Tries each converter in the order appended; the first one whose Support accepts the source
     /// and config handles it.

@@ -16,11 +16,11 @@ using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Compiler.Util;
 using Quaneno.Resources;
-using INode = Quaneno.QCode.Syntax.INode;
-using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
+
 	class QmdConvertConfig : ResourceConvertConfig
 	{
 		/// <summary>
@@ -104,7 +104,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 			// The encoder works on a copy inside the slot, so the source file is never changed and
 			// outputs land next to the copy.
 			File.Copy(src.SourceFileName, telrevanTargetFileName);
-			var telrevanResource = AudioManager.Read(src.SourceFileName, new AudioReadConfigure()).AudioSource as TelrevanFile;
+			var telrevanResource = AudioManager.Read(src.SourceFileName, new AudioReadConfigure()).AudioSource as Quaneno.Audio.Core.TelrevanFile;
 			var maxMarkNumber = -1;
 			// With no marks the maximum mark number stays -1.
 			if(telrevanResource.Marks.Any())
@@ -113,11 +113,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 			var vnxTargetFileName = Path.ChangeExtension(telrevanTargetFileName, ".v5px");
 			var enc = VoiceEncodeManager.Encode(getConfig(config as Telrevan2V5pxConvertConfig, telrevanTargetFileName, vnxTargetFileName)) as EncodingResult;
 
-			if(enc.Code == Audio.Encode.EncodingResultCode.Success)
+			if(enc.Code == Audio.Encode.EncodingResultCode.OK)
 				return new TelrevanConvertResult(slot) {
 					RomSizeInWord = enc.SizeInWord,
-					QioChannelCount = (enc.Info as TelrevanFile).Syncs.Count,
-					SampleRate = (enc.Info as TelrevanFile).Format.SamplesPerSecond,
+					QioChannelCount = (enc.Info as Quaneno.Audio.Core.TelrevanFile).Syncs.Count,
+					SampleRate = (enc.Info as Quaneno.Audio.Core.TelrevanFile).Format.SamplesPerSecond,
 					TargetFileName = vnxTargetFileName,
 					MaxMarkNumber = maxMarkNumber,
 					Success = true
@@ -127,12 +127,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 				var msgProvider = context.Provider.GetService<IMessageProvider>();
 				// This error code gets its own message naming the file, instead of the generic
 				// encoder message.
-				if(enc.Code == Audio.Encode.EncodingResultCode.SmallFileMarkInvalid)
-					return new TelrevanConvertResult(slot) { Success = false }
-						.AddMessage(string.Format(msgProvider.GetMessage(QCodeErrorId.VoiceFileMarkErrorNot31Or63), Path.GetFileName(src.SourceFileName)));
-				else
-					return new TelrevanConvertResult(slot) { Success = false }
-						.AddMessage(enc.ConvertToErrorMessage(msgProvider, src.SourceFileName));
+				return new TelrevanConvertResult(slot) { Success = false }
+					.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(enc, msgProvider, src.SourceFileName));
 			}
 		}
 
@@ -244,9 +240,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 				convProg.ProgressChange(p.ProgressPercentage);
 			};
 			var enc = VoiceEncodeManager.Encode(encodeConfig);
-			if(enc.Code == Audio.Encode.EncodingResultCode.Success)
+			if(enc.Code == Audio.Encode.EncodingResultCode.OK)
 			{
-				var info = (enc as EncodingResult).Info as NywFile;
+				var info = (enc as EncodingResult).Info as Quaneno.Audio.Core.NywFile;
 
 				if(config.EnableSplit)
 				{
@@ -277,7 +273,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 									is2k = true;
 							} else
 								parts.Add(new VoiceSplitPart(entry.Section.FilePath, parts.Count, true) { VoiceSrcPath = entry.Section.FilePath });
-						} else if(entry.Section.Type == Quaneno.Audio.Nyw.SectionType.Silence)
+						} else if(entry.Section.Type == Quaneno.Audio.Nyw.SectionType.Mute)
 							parts.Add(new VoiceSplitPart((int)entry.Section.Mute, parts.Count));
 						context.Progress?.ProgressChange(progress + splitProg);
 						progress += splitProg;
@@ -326,7 +322,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 			{
 				context.Progress?.ProgressChange(100);
 				var msger = context.Provider.GetService<IMessageProvider>();
-				return new NywConvertResult(slot) { Success = false }.AddMessage(enc.ConvertToErrorMessage(msger, src.SourceFileName));
+				return new NywConvertResult(slot) { Success = false }.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(enc, msger, src.SourceFileName));
 			}
 		}
 	}
@@ -377,7 +373,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 				index++;
 			}
 
-			var enc = new Quaneno.ActionConverter.Action.IxbeZoConverter().ConvertPwmIO(channels, config.Mode == PioConvertMode.PWM ? Quaneno.ActionConverter.Action.ConvertMode.PWM : Quaneno.ActionConverter.Action.ConvertMode.Segmentation, config.SampleIntervalInUs / 1000d, Path.ChangeExtension(targetFileName, ".lst"));
+			var enc = new Quaneno.ActionConverter.Action.IxbeZoConverter().ConvertPwmIO(channels, toConverterMode(config.Mode), config.SampleIntervalInUs / 1000d, Path.ChangeExtension(targetFileName, ".lst"));
 			if(enc.Result == Quaneno.ActionConverter.ConverterResults.Succeed)
 			{
 				// Only the first data stream of the converter output is written to the table file.
@@ -396,6 +392,22 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 				result.Success = false;
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// The action converter knows two modes: the level of every sample (PWM duty per sample)
+		/// or the slopes between the signal's nodes (segments).
+		/// </summary>
+		static Quaneno.ActionConverter.Action.ConvertMode toConverterMode(PioConvertMode mode)
+		{
+			switch(mode)
+			{
+				case PioConvertMode.BY_SLOPE:
+				case PioConvertMode.ContinueWithin:
+					return Quaneno.ActionConverter.Action.ConvertMode.Slope;
+				default:
+					return Quaneno.ActionConverter.Action.ConvertMode.Sample;
+			}
 		}
 
 		/// <summary>
@@ -425,7 +437,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 		{
 			return new DefaultChannel()
 			{
-				Nodes = new List<INode>()
+				Nodes = new List<Quaneno.Action.Core.INode>()
 				{
 					new GeneralNode(0, 0),
 					new GeneralNode(100, 0)

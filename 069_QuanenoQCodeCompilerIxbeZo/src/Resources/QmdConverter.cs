@@ -15,10 +15,11 @@ using Quaneno.MIDIConverter.Core;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.Tools;
 using System.ComponentModel;
-using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
+
     /// <summary>
     /// Turns a MIDI song source into the chip's song data in a work slot, rewrites include paths in
     /// the generated assembly, and lists instruments, drums and song entries.
@@ -29,12 +30,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
         /// Wraps an output provider and records every file name the MIDI converter opens, so the
         /// generated files can be found afterwards without scanning the slot folder.
         /// </summary>
-        class OutputProvider : IOutputStreamProvider
+        class OutputProvider : Quaneno.Core.IOutputStreamProvider
         {
-            private readonly IOutputStreamProvider _target;
+            private readonly Quaneno.Core.IOutputStreamProvider _target;
             public readonly List<string> RequestFiles = new List<string>();
 
-            public OutputProvider(IOutputStreamProvider target)
+            public OutputProvider(Quaneno.Core.IOutputStreamProvider target)
             {
                 this._target = target;
             }
@@ -72,21 +73,24 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
             List<string> con编译结果文件 = new List<string>();
             try
             {
-                var midiCfgStream = new FileOutputStreamProvider(slot.Path);
+                var midiCfgStream = new Quaneno.MIDIConverter.FileOutputStreamProvider(slot.Path);
+                // The IxbeZo kernel plays the V2 song format; the data is read through the
+                // interrupt-driven DMA access of the chip's SPI.
                 MidiConfigService.GenerateMidiConfigData(midiCfgStream,
                     MaskRomManager.GetBody(MaskRomId.IxbeZoN518),
-                    irqPosi: 0,
-                    irqBit: false,
-                    rampCompatible: true,
-                    ny5CompatibleMode: config.NY5Compatible,
-                    spiAccessMode: SpiAccessMode.中断式DMA, version: MidiFormatVersion.New);
-                var maker = new OutputProvider(new FileOutputStreamProvider(slot.Path));
+                    0,
+                    false,
+                    true,
+                    config.NY5Compatible,
+                    SpiAccessMode.中断式DMA,
+                    MidiFormatVersion.V2);
+                var maker = new OutputProvider(new Quaneno.MIDIConverter.FileOutputStreamProvider(slot.Path));
                 var qCfg = new QCodeMidiConfig(midiCfgStream.FilePath, //构造一个midi配置数据
                     src.SourceFileName,
                     maker,
                     false,//是否开启 遮蔽 不兼容功能
                     config.Encrypt,//是否加密
-                    rom使用16进制: false,//是否使用16进制记录 rom
+                    false,//不是 SPI 闪存
                     new System.Threading.CancellationToken()//取消一个正在转换的任务
                     );
                 IProgressHandler convProg = new NullProgressHandler();

@@ -8,10 +8,11 @@ using Quaneno.Resources;
 using System;
 using System.IO;
 using System.Linq;
-using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
+
     /// <summary>
     /// Takes a V5px voice file that is already encoded, copies it into a work slot and reads its
     /// rate, marks, factor and size.
@@ -48,7 +49,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
             try
             {
                 var allSource = AudioManager.Read(output,new AudioReadConfigure() { FileType = FileType.V5px });
-                if(allSource.Code == Quaneno.Audio.Encode.EncodingResultCode.UnknowFileFormat)
+                if(allSource.Code == Quaneno.Audio.Encode.EncodingResultCode.UNKNOWN_FILE_TYPE || allSource.Code == Quaneno.Audio.Encode.EncodingResultCode.FILE_TYPE_ERR)
                 {
                     var services = context.Provider.GetService<IMessageProvider>();
                     return new V5pxConvertResult(slot){  Success=false }.AddMessage(services.GetMessage(QCodeErrorId.音频编码_不支持的格式));

@@ -11,10 +11,11 @@ using Quaneno.Audio.Core;
 using Quaneno.Tools;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.Util;
-using Resource = Quaneno.Resources.Resource;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 {
+    using Resource = Quaneno.Resources.Resource;
+
     /// <summary>
     /// Encodes a single WAV recording into a V5px file inside a work slot.
     /// </summary>
@@ -63,16 +64,17 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
                 // unmarked.
                 qioSetting = new QioConfigure(true, null, null, false, null, null);//默认打标
             }
-            var cfg = new IxbeZoEncodingConfigure(tmpinput, //建立一个编码上下文，传入最简参数，调用 VoiceEncodeManager.Encode 获取编码结果
+            // Marks go with the software QIO setting; the hardware PWM IO setting stays unmarked.
+            var cfg = new IxbeZoEncodingConfigure(tmpinput,
                      config.Factor,
-                     singleChannel: false,
-                     enableNSF: config.NoiseFilter,
-                     optimizer: optimizerType,
-                     enableInterpolation: true,
-                     output: new VoiceEncodeFixOutputStreamProvider(internalFileName),
-                     pioSetting: markPiece, //第一个语音分片打标
-                     qioSetting: qioSetting,
-                     cancelToken: new System.Threading.CancellationToken()//取消一个正在转换的任务
+                     split: false,
+                     noiseFilterEq: config.NoiseFilter,
+                     noiseFilterEqValue: optimizerType,
+                     hasHeader: true,
+                     outputStreamProvider: new VoiceEncodeFixOutputStreamProvider(internalFileName),
+                     cancellationToken: new System.Threading.CancellationToken(),
+                     softwareQIOConfigure: qioSetting,
+                     hardwareQIOConfigure: markPiece
                     );
             cfg.ProgressChange += (sender, p) =>
             {
@@ -81,7 +83,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
             };
             //验证是否成功
             var result = VoiceEncodeManager.Encode(cfg) as EncodingResult;
-            if (result.Code == EncodingResultCode.Succeed)
+            if (result.Code == EncodingResultCode.OK)
             {
                 var len = (result.EncodeInfo[result.Info] as V5pxFile).FileInfo.Factor;
                 //完成输出文件夹结果信息

@@ -4,6 +4,7 @@ using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.IOPinMappings;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
+using Quaneno.QCode.Compiler.IxbeZo.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 {

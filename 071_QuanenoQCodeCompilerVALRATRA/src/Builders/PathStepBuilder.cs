@@ -6,6 +6,8 @@ using Quaneno.QCode.Compiler.VALRATRA.Model;
 using Quaneno.QCode.Compiler.VALRATRA.Model.Steps;
 using Quaneno.QCode.Syntax;
 using Quaneno.QCode.Syntax.Steps;
+using Quaneno.QCode.Compiler.VALRATRA.Builders.SwitchCreators;
+using Quaneno.QCode.Compiler.VALRATRA.Builders.LoopStepCreators;
 
 namespace Quaneno.QCode.Compiler.VALRATRA.Builders
 {

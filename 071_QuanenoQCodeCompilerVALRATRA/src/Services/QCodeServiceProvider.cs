@@ -92,7 +92,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Services
             else if (serviceType == typeof(INY7IoInfo)) return prog.IOPinMapping;
             else if (serviceType == typeof(INyasmFormatterProvider)) return new NyasmFormatterProvider();
             else if (serviceType == typeof(IBodyFilter)) return new DefaultBodyFilter();
-            else if (serviceType == typeof(IQmdFileReader)) return new QmdFileReader();
+            else if (serviceType == typeof(IQmdFileReader)) return new Quaneno.QCode.Compiler.Service.details.QmdFileReader();
             else if (serviceType == typeof(IIcBodySupportChecker)) return new NyasmIcBodySupportChecker();//NOTE ICボディはNY7と共通に管理してよさそう?
 
 

@@ -12,7 +12,7 @@ using Miviria.TextEditor.Actions;
 using Debugger.AddIn.TreeModel;
 using Miviria.TextEditor.Document;
 using Quaneno.USBClassLibrary;
-using Miviria.ValneBex.CrossPlatformDlg;
+using DeviceService = Miviria.ValneBex.Device.DeviceService;
 
 namespace Debugger.AddIn
 {

@@ -2,7 +2,6 @@ using System;
 using Aga.Controls.Tree;
 using Miviria.Core;
 using Miviria.ValneBex.Gui.Pads;
-using Miviria.ValneBex.ObjectModel;
 
 namespace Debugger.AddIn
 {

@@ -3,7 +3,6 @@ using Aga.Controls.Tree;
 using Debugger.AddIn.TreeModel;
 using Miviria.Core;
 using Miviria.ValneBex.Gui.Pads;
-using Miviria.ValneBex.ObjectModel;
 
 namespace Debugger.AddIn
 {

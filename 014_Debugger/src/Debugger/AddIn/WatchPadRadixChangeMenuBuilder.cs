@@ -6,7 +6,6 @@ using Miviria.Core.WinForms;
 using Miviria.ValneBex;
 using Miviria.ValneBex.Gui;
 using Miviria.ValneBex.Gui.Pads;
-using Miviria.ValneBex.Properties;
 
 namespace Debugger.AddIn
 {

@@ -28,6 +28,20 @@ namespace Quaneno.QCode.Compiler.Model
         /// Gets or sets the name.
         /// </summary>
         public NameModel Name { get; set; }
+
+        /// <summary>
+        /// Gets the reference count.
+        /// </summary>
+        public int RefCount { get; private set; }
+
+        /// <summary>
+        /// Adds a reference. The provider is taken like the paths' own count; an input state
+        /// counts only itself, since its key paths are counted as paths.
+        /// </summary>
+        public void AddRefCount(System.IServiceProvider provider)
+        {
+            ++this.RefCount;
+        }
     }
 
     /// <summary>

@@ -5,7 +5,11 @@ using Quaneno.QCode.Compiler.Options.Converters;
 
 namespace Quaneno.QCode.Compiler.Options
 {
-    [AttributeUsage(AttributeTargets.Field)]
+    /// <summary>
+    /// An option of a section: its script name and the converter of its value. An option taken by
+    /// several sections carries one attribute for each.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     internal class OptionAttribute : Attribute
     {
         /// <summary>

@@ -9,58 +9,65 @@ namespace Quaneno.QCode.Compiler.Options
 {
     class OptionIdManager
     {
-        private Dictionary<OptionId, OptionAttribute> optionAttrs = new Dictionary<OptionId, OptionAttribute>();
+        private Dictionary<OptionId, List<OptionAttribute>> optionAttrs = new Dictionary<OptionId, List<OptionAttribute>>();
         private Dictionary<String, List<OptionId>> optionNames = new Dictionary<string, List<OptionId>>();
         private Dictionary<OptionId, List<OptionValueAttribute>> optionValueAttrs = new Dictionary<OptionId, List<OptionValueAttribute>>();
 
         public OptionIdManager()
         {
-            // UNKNOWN is skipped, so it never gets a name or attributes.
-            foreach (var id in Enum.GetValues(typeof(OptionId)).OfType<OptionId>().Where(o => o != OptionId.UNKNOWN))
+            // Each name of an option (the member and the other names of its value) is read, so the
+            // attributes count whichever name carries them. UNKNOWN is skipped, so it never gets a
+            // name or attributes.
+            foreach (var field in EnumFields.All(typeof(OptionId)))
             {
-                var attrs = id.GetType().GetMember(id.ToString()).First().GetCustomAttributes(false);
-                var attr = attrs.OfType<OptionAttribute>().FirstOrDefault();
-
-                // The lowercased option name is a lookup key; several ids may share one name in
-                // different sections.
-                if (attr != null && !string.IsNullOrEmpty(attr.Name))
+                var id = (OptionId)field.GetValue(null);
+                if (id == OptionId.UNKNOWN)
                 {
-                    var key = attr.Name.ToLower();
-                    if (!optionNames.ContainsKey(key))
-                        optionNames[key] = new List<OptionId>();
-                    optionNames[key].Add(id);
+                    continue;
+                }
+                var attrs = field.GetCustomAttributes(false);
+
+                if (!optionAttrs.ContainsKey(id))
+                    optionAttrs[id] = new List<OptionAttribute>();
+                if (!optionValueAttrs.ContainsKey(id))
+                    optionValueAttrs[id] = new List<OptionValueAttribute>();
+
+                // One OptionAttribute per section that takes the option. The lowercased option name
+                // is a lookup key; several ids may share one name in different sections.
+                foreach (var attr in attrs.OfType<OptionAttribute>())
+                {
+                    optionAttrs[id].Add(attr);
+                    addName(attr.Name, id);
                 }
 
                 // Each QcTextAttribute text is added as another name under which the option can be
                 // found.
                 foreach (var item in attrs.OfType<Quaneno.QCode.Compiler.Util.QcTextAttribute>())
                 {
-                    if (!string.IsNullOrEmpty(item.Text))
-                    {
-                        var key2 = item.Text.ToLower();
-                        if (!optionNames.ContainsKey(key2))
-                            optionNames[key2] = new List<OptionId>();
-                        optionNames[key2].Add(id);
-                    }
+                    addName(item.Text, id);
                 }
 
-                // Stored even when null, so the indexers below may return null for ids with no
-                // OptionAttribute.
-                optionAttrs[id] = attr;
-
-                //save option value attributes
+                // The value attributes are taken from the first name that carries any, so a copy
+                // on another name is not counted twice.
                 var valattrs = attrs.OfType<OptionValueAttribute>().ToList();
-                // The comparer returns 0 for every pair, so this sort imposes no ordering.
-                valattrs.Sort((p, q) =>
+                if (optionValueAttrs[id].Count == 0)
                 {
-                    return 0;
-                });
-
-                if (!optionValueAttrs.ContainsKey(id))
-                    optionValueAttrs[id] = new List<OptionValueAttribute>();
-
-                optionValueAttrs[id].AddRange(valattrs);
+                    optionValueAttrs[id].AddRange(valattrs);
+                }
             }
+        }
+
+        private void addName(string name, OptionId id)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return;
+            }
+            var key = name.ToLower();
+            if (!optionNames.ContainsKey(key))
+                optionNames[key] = new List<OptionId>();
+            if (!optionNames[key].Contains(id))
+                optionNames[key].Add(id);
         }
 
         public OptionId FindOptionId(string key, SectionId section = SectionId.OPTION)
@@ -71,15 +78,15 @@ namespace Quaneno.QCode.Compiler.Options
                 return OptionId.old_IR_CARRY;
             }
 
-            var options = this.optionNames.Where(o => string.Equals(o.Key, key.Trim(), StringComparison.OrdinalIgnoreCase));
-            if (options.Count() == 0)
+            List<OptionId> options;
+            if (key == null || !this.optionNames.TryGetValue(key.Trim().ToLower(), out options))
                 return OptionId.UNKNOWN;
 
-            foreach (var opt in options.SelectMany(kvp => kvp.Value))
+            foreach (var opt in options)
             {
-                // Returns the first id whose section matches; a name known only in other sections
+                // Returns the first id taken by the section; a name known only in other sections
                 // yields UNKNOWN.
-                if (this.optionAttrs[opt].Section == section)
+                if (this.optionAttrs[opt].Any(o => o.Section == section))
                     return opt;
             }
 
@@ -131,7 +138,7 @@ namespace Quaneno.QCode.Compiler.Options
             {
                 foreach (var kvp in this.optionAttrs)
                 {
-                    if (kvp.Value != null && kvp.Value.IsMandatory)
+                    if (kvp.Value.Any(o => o.IsMandatory))
                     {
                         yield return kvp.Key;
                     }
@@ -139,14 +146,26 @@ namespace Quaneno.QCode.Compiler.Options
             }
         }
 
+        /// <summary>
+        /// Null for an option without a converter.
+        /// </summary>
         public Type GetConverterType(OptionId key)
         {
-            return this.optionAttrs[key].ConverterType;
+            List<OptionAttribute> attrs;
+            if (!this.optionAttrs.TryGetValue(key, out attrs))
+                return null;
+            return attrs.Select(o => o.ConverterType).FirstOrDefault(o => o != null);
         }
 
+        /// <summary>
+        /// The first section that takes the option; UNKNOWN for an option without a section.
+        /// </summary>
         public SectionId GetAvailableSection(OptionId key)
         {
-            return this.optionAttrs[key].Section;
+            List<OptionAttribute> attrs;
+            if (!this.optionAttrs.TryGetValue(key, out attrs) || attrs.Count == 0)
+                return SectionId.UNKNOWN;
+            return attrs[0].Section;
         }
 
         /// <summary>
@@ -162,9 +181,19 @@ namespace Quaneno.QCode.Compiler.Options
             return optionValueAttr.DefaultValue;
         }
 
+        /// <summary>
+        /// The script name of the option; its text when it has none.
+        /// </summary>
         public String GetName(OptionId key)
         {
-            return this.optionAttrs[key].Name;
+            List<OptionAttribute> attrs;
+            if (this.optionAttrs.TryGetValue(key, out attrs))
+            {
+                var named = attrs.FirstOrDefault(o => !string.IsNullOrEmpty(o.Name));
+                if (named != null)
+                    return named.Name;
+            }
+            return key.QcText();
         }
 
         private OptionValueAttribute GetMatchValueAttribute(OptionId id, IMaskRom body)

@@ -9,9 +9,9 @@ namespace Quaneno.QCode.Compiler.Util
     {
         public static T[] GetAttributes<T>(object o) where T : Attribute
         {
-            // Meant for enum values: ToString gives the member name, whose attributes are read; a
-            // value with no named member makes the indexing throw.
-            return o.GetType().GetMember(o.ToString())[0].GetCustomAttributes(typeof(T), false).Cast<T>().ToArray();
+            // Meant for enum values: the attributes of the member holding the value, or of another
+            // name of the same value.
+            return EnumFields.Attributes<T>(o);
         }
     }
 }

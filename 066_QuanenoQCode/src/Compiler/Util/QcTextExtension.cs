@@ -17,15 +17,15 @@ namespace Quaneno.QCode.Compiler.Util
         {
             // Non-enum values simply use ToString.
             if (!(id is Enum)) { return id.ToString(); }
-            var targetField = id.GetType().GetField(id.ToString());
-            var fieldAttributes = Attribute.GetCustomAttributes(targetField, typeof(QcTextAttribute));
-            if (fieldAttributes.OfType<QcTextAttribute>().Any()) { return fieldAttributes.OfType<QcTextAttribute>().First().Text; }
+            // A value may have several names; the attributes are read from whichever carries them.
+            var qcText = EnumFields.Attributes<QcTextAttribute>(id);
+            if (qcText.Any()) { return qcText.First().Text; }
 
-            fieldAttributes = Attribute.GetCustomAttributes(targetField, typeof(QCode.Syntax.KeyWordAttribute));
-            if (fieldAttributes.OfType<QCode.Syntax.KeyWordAttribute>().Any()) { return fieldAttributes.OfType<QCode.Syntax.KeyWordAttribute>().First().Text; }
+            var keyWord = EnumFields.Attributes<QCode.Syntax.KeyWordAttribute>(id);
+            if (keyWord.Any()) { return keyWord.First().Text; }
 
-            fieldAttributes = Attribute.GetCustomAttributes(targetField, typeof(DescriptionAttribute));
-            if (fieldAttributes.OfType<DescriptionAttribute>().Any()) { return fieldAttributes.OfType<DescriptionAttribute>().First().Description; }
+            var description = EnumFields.Attributes<DescriptionAttribute>(id);
+            if (description.Any()) { return description.First().Description; }
 
             return id.ToString();
         }

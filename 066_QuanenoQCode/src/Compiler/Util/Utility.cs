@@ -152,8 +152,7 @@ namespace Quaneno.QCode.Compiler.Util
 
         private static string[] GetPatterns(ChipGroup group)
         {
-            var field = typeof(ChipGroup).GetField(group.ToString());
-            var description = field.GetCustomAttributes(typeof(DescriptionAttribute), false).OfType<DescriptionAttribute>().FirstOrDefault();
+            var description = EnumFields.Attributes<DescriptionAttribute>(group).FirstOrDefault();
             if (description == null)
             {
                 return new string[0];

@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
                 if (op != null)
                 {
                     // A sign directly before a value belongs to it.
-                    if (op.OperatorType == OperatorId.MINUS || op.OperatorType == OperatorId.SUB)
+                    if (op.OperatorType == OperatorId.MINUS)
                         sign = "-";
                     continue;
                 }

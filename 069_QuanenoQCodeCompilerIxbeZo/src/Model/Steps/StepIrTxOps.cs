@@ -4,6 +4,7 @@ using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 using Quaneno.QCode.Compiler.CodeGen.Nyasm;
 using Quaneno.QCode.Compiler.Validators;
+using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 {

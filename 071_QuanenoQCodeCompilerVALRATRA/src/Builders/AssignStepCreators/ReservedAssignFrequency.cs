@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
             var firstOperator = node.Children.OfType<Operator>().First();
             // Compound operators such as += are left to other creators; only plain assignment sets
             // a frequency.
-            if (firstOperator.OperatorType != OperatorId.Assign)
+            if (firstOperator.OperatorType != OperatorId.EQUAL) // the parser gives EQUAL for "="
             {
                 return false;
             }

@@ -71,6 +71,25 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
             }
         }
         /// <summary>
+        /// Negates a built conditional by swapping its branches, paths and inline steps together
+        /// (a branch may be either). A condition without a false branch gets an empty true branch,
+        /// so the negated step still has one.
+        /// </summary>
+        protected static void Invert(StepConditionalBase step)
+        {
+            var truePath = step.TruePath;
+            step.TruePath = step.FalsePath;
+            step.FalsePath = truePath;
+
+            var trueSteps = step.TrueSteps;
+            step.TrueSteps = step.FalseSteps;
+            step.FalseSteps = trueSteps;
+
+            if (step.TruePath == null && step.TrueSteps == null)
+                step.AddTruePathStep(new StepCollection());
+        }
+
+        /// <summary>
         /// Returns false for command steps without a keyword and for any step kind other than
         /// command or composite.
         /// </summary>

@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
 
                 // Only logical negation is accepted here; any other unary operator on a keyword is
                 // not handled by this creator.
-                if (unaryExpr.Id != OperatorId.Exclamation)
+                if (unaryExpr.Id != OperatorId.NOT)
                     return false;
 
                 if (!(unaryExpr.Expression is MethodInvokeExpression))
@@ -118,8 +118,15 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
         /// </summary>
         /// <param name="keyword">キーワード</param>
         /// <returns>コンパイルステップ</returns>
-        private static StepConditionalBase CreateStepByKeyword(ReservedWordToken keyword)
+        internal static StepConditionalBase CreateStepByKeyword(ReservedWordToken keyword)
         {
+            // The words the lexer gives ("Voice", "@Voice0", "PauseV2", "Delay", "Melody",
+            // "Action", ...) are mapped first; the short CMV/CPV/CCH... ids below have no keyword
+            // text of their own and are kept for the models that set them directly.
+            var lexed = CreateStepByLexedKeyword(keyword);
+            if (lexed != null)
+                return lexed;
+
             // Numbered keywords fix the channel from the suffix digit, 0 to 7; the unnumbered form
             // leaves Channel unset. CPV and CWV are aliases, as are DELAY and DLY, MELODY and CMD,
             // and CPM and CWM.
@@ -189,6 +196,70 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
                 case ReservedWordId.CIO:
                     return new StepConditionalPwmIO();
                 case ReservedWordId.CPWM:
+                    return new StepConditionalPausePwm();
+                default:
+                    return null;
+            }
+        }
+            private static readonly ReservedWordId[] VoiceChannels =
+        {
+            ReservedWordId.SYSVAR_VOICE0, ReservedWordId.SYSVAR_VOICE1, ReservedWordId.SYSVAR_VOICE2, ReservedWordId.SYSVAR_VOICE3,
+            ReservedWordId.SYSVAR_VOICE4, ReservedWordId.SYSVAR_VOICE5, ReservedWordId.SYSVAR_VOICE6, ReservedWordId.SYSVAR_VOICE7
+        };
+
+        private static readonly ReservedWordId[] PauseVChannels =
+        {
+            ReservedWordId.PAUSEV0, ReservedWordId.PAUSEV1, ReservedWordId.PAUSEV2, ReservedWordId.PAUSEV3,
+            ReservedWordId.PAUSEV4, ReservedWordId.PAUSEV5, ReservedWordId.PAUSEV6, ReservedWordId.PAUSEV7
+        };
+
+        private static readonly ReservedWordId[] SysvarPauseVChannels =
+        {
+            ReservedWordId.SYSVAR_PAUSEV0, ReservedWordId.SYSVAR_PAUSEV1, ReservedWordId.SYSVAR_PAUSEV2, ReservedWordId.SYSVAR_PAUSEV3,
+            ReservedWordId.SYSVAR_PAUSEV4, ReservedWordId.SYSVAR_PAUSEV5, ReservedWordId.SYSVAR_PAUSEV6, ReservedWordId.SYSVAR_PAUSEV7
+        };
+
+        /// <summary>
+        /// The bare keywords as the lexer reads them. Numbered words fix the channel from their
+        /// suffix; the plain forms leave it unset (all channels). Null for any other word.
+        /// </summary>
+        private static StepConditionalBase CreateStepByLexedKeyword(ReservedWordToken keyword)
+        {
+            var id = keyword.Id;
+            var channel = System.Array.IndexOf(VoiceChannels, id);
+            if (channel >= 0)
+                return new StepConditionalVoice { Channel = new NumberModel(channel, keyword.Location) };
+            channel = System.Array.IndexOf(PauseVChannels, id);
+            if (channel < 0)
+                channel = System.Array.IndexOf(SysvarPauseVChannels, id);
+            if (channel >= 0)
+                return new StepConditionalPauseV { Channel = new NumberModel(channel, keyword.Location) };
+
+            switch (id)
+            {
+                case ReservedWordId.SYSVAR_VOICE:
+                    return new StepConditionalVoice();
+                case ReservedWordId.PAUSEV:
+                case ReservedWordId.SYSVAR_PAUSEV:
+                    return new StepConditionalPauseV();
+                case ReservedWordId.SYSVAR_DELAY:
+                    return new StepConditionalDelay();
+                case ReservedWordId.SYSVAR_MELODY:
+                    return new StepConditionalMelody();
+                case ReservedWordId.PAUSEM:
+                case ReservedWordId.SYSVAR_PAUSEM:
+                    return new StepConditionalPauseM();
+                case ReservedWordId.SYSVAR_CHECKSUM:
+                    return new StepConditionalChecksum();
+                case ReservedWordId.SYSVAR_ACTION:
+                    return new StepConditionalActionCh();
+                case ReservedWordId.SYSVAR_CHUSED:
+                    return new StepConditionalChUsed();
+                case ReservedWordId.PAUSEA:
+                    return new StepConditionalPauseA();
+                case ReservedWordId.SYSVAR_PWMIO:
+                    return new StepConditionalPwmIO();
+                case ReservedWordId.PAUSE_PWM:
                     return new StepConditionalPausePwm();
                 default:
                     return null;

@@ -35,6 +35,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector.impls
             else if(step is ILoopStep)
             {
                 (step as ILoopStep).ExpandSteps();
+                // Loops nested in the body are expanded too.
+                var body = step is IWhileStep ? (step as IWhileStep).Step
+                    : step is IDoWhileStep ? (step as IDoWhileStep).Step : null;
+                if (body != null)
+                    VisitStep(body);
             }
         }
     }

@@ -301,5 +301,14 @@ namespace Miviria.ValneBex.Project
             var nyProject = project as NyBuildBasedProject;
             return nyProject == null ? null : nyProject.GetEvaluatedProperty("ChipId");
         }
+
+        /// <summary>
+        /// How many conditional breakpoints the ICE takes: the four breakpoint slots of its
+        /// conditional breakpoint table.
+        /// </summary>
+        public static int GetMaxConditionalBpNumber()
+        {
+            return 4;
+        }
     }
 }

@@ -21,9 +21,11 @@ namespace Quaneno.QCode.Compiler.Options.Converters {
 
 			// Members are tried in declaration order; if two share a text, the first declared
 			// wins.
-			foreach(var v in Enum.GetValues(typeof(T))) {
-				var attrs = typeof(T).GetMember(v.ToString()).First().GetCustomAttributes(false).OfType<QcTextAttribute>();
-				var des = typeof(T).GetMember(v.ToString()).First().GetCustomAttributes(false).OfType<DescriptionAttribute>().FirstOrDefault();
+			// Every name of a value is tried, with the attributes that name carries.
+			foreach(var field in EnumFields.All(typeof(T))) {
+				var v = field.GetValue(null);
+				var attrs = field.GetCustomAttributes(false).OfType<QcTextAttribute>();
+				var des = field.GetCustomAttributes(false).OfType<DescriptionAttribute>().FirstOrDefault();
 
 				foreach(var attr in attrs) {
 					// Comparison ignores case and surrounding whitespace of the input.

@@ -20,13 +20,13 @@ namespace Quaneno.QCode.Compiler.Options.Converters
 			var m = usReg.Match(value);
 			if (m.Success)
 			{
-				result = m.Groups["value"].Value.ParseInteger();
+				result = StringUtils.ParseInteger(m.Groups["value"].Value);
 				return true;
 			}
 			m = msReg.Match(value);
 			if (m.Success)
 			{
-				var v = m.Groups["value"].Value.ParseDouble();
+				var v = StringUtils.ParseDouble(m.Groups["value"].Value);
 				// The cast truncates, so "0.0015ms" gives 1 rather than 1.5; large second values
 				// can overflow the int.
 				result = (int)(v * 1000);
@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.Options.Converters
 			m = sReg.Match(value);
 			if (m.Success)
 			{
-				result = (int)(m.Groups["value"].Value.ParseDouble() * 1000 *1000);
+				result = (int)(StringUtils.ParseDouble(m.Groups["value"].Value) * 1000 *1000);
 				return true;
 			}
 			if (regNoUnit.IsMatch(value))

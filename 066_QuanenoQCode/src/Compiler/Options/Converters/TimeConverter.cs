@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.Options.Converters
 			var m = msReg.Match(value);
 			if (m.Success)
 			{
-				result = m.Groups["value"].Value.ParseInteger();
+				result = StringUtils.ParseInteger(m.Groups["value"].Value);
 				return true;
 			}
 			var m1 = sReg.Match(value);
@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.Options.Converters
 			{
 				// Single-precision float plus truncation can drop a millisecond, so "0.001s" may
 				// give 0 or 1.
-				result = (int)(m1.Groups["value"].Value.ParseFloat() * 1000);
+				result = (int)(StringUtils.ParseFloat(m1.Groups["value"].Value) * 1000);
 				return true;
 			}
 			if (regNoUnit.IsMatch(value))

@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.Options.Converters
             var m = regex.Match(value);
             if (m.Success)
             {
-                var r = m.Groups["NUM"].Value.ParseInteger();
+                var r = StringUtils.ParseInteger(m.Groups["NUM"].Value);
                 result = r;
                 return true;
             }

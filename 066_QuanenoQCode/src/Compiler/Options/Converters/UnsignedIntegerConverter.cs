@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.Options.Converters
 		public bool TryConvertFrom(string value, ITextLocation location, IErrorCollect ec, out object result)
 		{
 			int v;
-			if (value.TryParseInteger(out v))
+			if (StringUtils.TryParseInteger(value, out v))
 			{
 				if (v >= 0)
 				{

@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.Resources.Converters
 			MidiConfigService.GenerateMidiConfigData(
 				fileProvider, MaskRomManager.GetBody(cfg.Body), cfg.SystemClock * 1000 * 1000,
 				default(bool), true, false, convertSpiAccessMode(cfg.SpiAccessMode),
-				MidiFormatVersion.VERSION_200);
+				MidiFormatVersion.V2);
 			// The generated MIDI config is only needed as bytes. The temporary file is read and
 			// deleted straight away.
 			byte[] midiData = File.ReadAllBytes(fileProvider.FilePath);

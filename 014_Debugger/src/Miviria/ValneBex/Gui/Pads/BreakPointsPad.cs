@@ -15,7 +15,7 @@ using Miviria.ValneBex.Gui;
 using Miviria.ValneBex.Project;
 using Miviria.TextEditor;
 using Miviria.TextEditor.Document;
-using Miviria.TextEditor.Util;
+using DeviceService = Miviria.ValneBex.Device.DeviceService;
 using Quaneno.USBClassLibrary;
 
 namespace Miviria.ValneBex.Gui.Pads
