@@ -53,5 +53,18 @@ namespace Quaneno.BelnoRen.Core
         I0005,
         I0006,
         I0007,
+        /// <summary>
+        /// Codes of the converter window: 50xxx warnings and 60xxx messages of its commands.
+        /// </summary>
+        CODE50032,
+        CODE60004,
+        CODE60005,
+        CODE60006,
+        CODE60007,
+        CODE60008,
+        CODE60010,
+        CODE60018,
+        CODE60049,
+        NoError,
     }
 }

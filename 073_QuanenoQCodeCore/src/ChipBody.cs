@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Core
             // OTP parts have no package test, and their DAC control comes from the OTP abilities
             // instead of the default true.
             var otp = OtpManager.GetBody(MicronMaskRom.Id.ToString());
-            if (otp.Family != OtpFamily.None)
+            if (otp.Family != ChipFamily.UNKNOWN)
             {
                 SupportPackageTest = false;
                 SupportDACControl = otp.Supports(OtpFunction.DAC_CONTROL);

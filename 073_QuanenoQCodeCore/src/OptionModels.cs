@@ -122,16 +122,6 @@ namespace Quaneno.QCode.Core
     }
 
     /// <summary>
-    /// A pin and the LED count on it.
-    /// </summary>
-    public class PinOption
-    {
-        public IoPin PinOut { get; set; }
-
-        public int Amount { get; set; }
-    }
-
-    /// <summary>
     /// Settings every LED strip mode has.
     /// </summary>
     public class LEDStripModeOption

@@ -130,6 +130,64 @@ namespace Quaneno.QCode.Core
         P1_6_弱上拉_下降触发_无唤醒_高 = 1ul << 29,
         TM = 1ul << 30,
         TM1 = 1ul << 31,
+
+        // Names the Q-Code editor uses. A direct-key pin is used as GpioInput or GpioOutput whatever
+        // its dialog calls it; the parsers set only these two.
+        UseDirectInput = GpioInput,
+        DRIVE_OUT_HIGH = GpioInput,
+        DirectAssigned = GpioInput,
+        InSignal = GpioInput,
+        NormalOutput = GpioInput,
+        Input_58BIT = GpioInput,
+        Output_58BIT = GpioOutput,
+        EdgeTrigger = GpioOutput,
+        OUT = GpioOutput,
+        DefaultIO = Gpio,
+        DGT_GPIO = Gpio,
+        PWMIO = PWM,
+        UseAnalogInput = ADC_Input,
+        IGNORE = None,
+        SyncClock = I2C_Clock,
+        SyncData = I2C_Data,
+        QFID_DE = RFID_Slow,
+        MJNX1_IRInput = IR_RX,
+        LEDSingle = LED_String,
+
+        AudioIn = 1ul << 32,
+        WAKEUP = 1ul << 50,
+        BasicTimer = 1ul << 51,
+        RemoteSignalIn = (1ul << 52) | _input,
+        RemoteSignalOut = (1ul << 52) | _output,
+        Detect = 1ul << 53,
+        IntExt1 = 1ul << 54,
+        IntExt2 = 1ul << 55,
+        SEGED = 1ul << 56,
+        Status = 1ul << 57,
+        LPR = 1ul << 58,
+
+        /// <summary>
+        /// Voice output pins: bit 59 and their number in bits 60-63, so each is its own value.
+        /// </summary>
+        AD9 = (1ul << 59) | (1ul << 60),
+        ADAC_OUT = (1ul << 59) | (2ul << 60),
+        PWM4_OUT = (1ul << 59) | (3ul << 60),
+        PWM5_OUT = (1ul << 59) | (4ul << 60),
+        PWM6_OUT = (1ul << 59) | (5ul << 60),
+        PWM7_OUT = (1ul << 59) | (6ul << 60),
+        DAC_OUT = (1ul << 59) | (7ul << 60),
+        DAC_OUT1 = (1ul << 59) | (8ul << 60),
+        Enable_DAC_SPI0_VDD_33 = (1ul << 59) | (9ul << 60),
+
+        /// <summary>
+        /// Pin functions of the Q-Code converter: bit 49 and their number in bits 60-63.
+        /// </summary>
+        InputDigital = (1ul << 49) | (1ul << 60),
+        OutputDigitalImpulse = (1ul << 49) | (2ul << 60),
+        OutputDigitalHigh = (1ul << 49) | (3ul << 60),
+        OutputAnalogColorR = (1ul << 49) | (4ul << 60),
+        OutputAnalogColorG = (1ul << 49) | (5ul << 60),
+        OutputAnalogColorB = (1ul << 49) | (6ul << 60),
+        OutputAnalogBrightness = (1ul << 49) | (7ul << 60),
     }
 
     [DefaultValue(IOArgumentType.EMPTY)]
@@ -195,7 +253,9 @@ namespace Quaneno.QCode.Core
 
         [Description("large")]
         LARGE,
+        [Description("FALL")]
         FALL = 100,
+        [Description("Rising")]
         Rising = 101,
         Both = 102,
         Trigger = 103,
@@ -203,8 +263,11 @@ namespace Quaneno.QCode.Core
         BUSY_H = 105,
         BUSY_L = 106,
         Initial = 107,
+        [Description("KEY_IDLE")]
         KEY_IDLE = 108,
+        [Description("KEY_INPUT_NORMAL_OPEN")]
         KEY_INPUT_NORMAL_OPEN = 109,
+        [Description("KEY_SCAN_100MS")]
         KEY_SCAN_100MS = 110,
         FIXED_HT = 111,
         FIXED_LT = 112,
@@ -222,6 +285,74 @@ namespace Quaneno.QCode.Core
         CurrentCmosActive = 124,
         CurrentCmosArbitrary = 125,
         CurrentCmosNone = 126,
+
+        // Names the Q-Code editor uses for the values above.
+        NotConfigurated = EMPTY,
+        ActiveLow = WEAK,
+        ActiveHIgh = STRONG,
+        SINGLE_RESISTOR_WEAK = WEAK,
+        SINGLE_RESISTOR_STRONG = STRONG,
+        PulseLow = LOW,
+        PulseHigh = HIGH,
+        MatrixHighSink = SINK,
+        MatrixLowDrive = DRIVE,
+        IoRate125KHz25mA = S100,
+        IoRateAsFastAsPossible = S83,
+        IoRate850KHz10mA = S50,
+        IoRate500KHz5mA = S33,
+        PulseHold = CONST,
+        PulseDuty50 = CONST_50,
+        PulseDuty66 = CONST_66,
+        PulseDuty100 = CONST_100,
+        NEGATIVE = FALL,
+        POSITIVE = Rising,
+        INPUT_TOGGLE = KEY_INPUT_NORMAL_OPEN,
+        L = KEY_SCAN_100MS,
+        PROTECTION = KEY_IDLE,
+
+        // The visitors look the I/O section text up in lower case, so these texts are lower case.
+        [Description("analoginput")]
+        AnalogInput = 127,
+        [Description("touchinput")]
+        TouchInput = 128,
+        [Description("const_0")]
+        CONST_0 = 129,
+        [Description("const_1")]
+        CONST_1 = 130,
+        [Description("change")]
+        Change = 131,
+        [Description("constantcurrentsource20")]
+        ConstantCurrentSource20 = 132,
+        [Description("constantcurrentsource24")]
+        ConstantCurrentSource24 = 133,
+        [Description("i_16")]
+        I_16 = 134,
+        [Description("i_32")]
+        I_32 = 135,
+        [Description("led8")]
+        LED8 = 136,
+        [Description("userdefine")]
+        USERDEFINE = 137,
+        [Description("single_output_pwm")]
+        SINGLE_OUTPUT_PWM = 138,
+        [Description("single_pwm_curve")]
+        SINGLE_PWM_CURVE = 139,
+        [Description("tgia")]
+        TGIA = 140,
+        [Description("tgib")]
+        TGIB = 141,
+        [Description("tpwm100")]
+        TPWM100 = 142,
+        [Description("tpwm75")]
+        TPWM75 = 143,
+        [Description("tpwm50")]
+        TPWM50 = 144,
+        [Description("tpwm25")]
+        TPWM25 = 145,
+        [Description("vapullup")]
+        VAPullUp = 146,
+        [Description("vapulldown")]
+        VAPullDown = 147,
     }
 
     /// <summary>
@@ -269,6 +400,17 @@ namespace Quaneno.QCode.Core
         TimeMode_3 = 102,
         Fsub_f0_Div32 = 103,
         Fsub_f0_Div128 = 104,
+
+        QC_25us = F_0_250,
+        [Description("0.5ms")]
+        TimeBase_0_5Ms = 105,
+        [Description("2ms")]
+        TimeBase_2Ms = 106,
+        [Description("8ms")]
+        TimeBase_8Ms = 107,
+        d8 = TimeBase_8Ms,
+        [Description("10ms")]
+        TIMEBASE_10ms = 108,
     }
 
     /// <summary>
@@ -284,7 +426,11 @@ namespace Quaneno.QCode.Core
         [Description("Normal_Enable_Sleep_Disable")]
         LDO_Sleep_Disable,
         [Description("Always_Disable")]
-        LDO_Disable
+        LDO_Disable,
+
+        // LDO sources 1 and 2 of the NY6 SPI flash dialog.
+        LDO_Enable_3V2 = LDO_Enable,
+        LDO_Enable_2V4 = LDO_Sleep_Disable,
     }
     
     [DefaultValue(InterruptServiceMode.None)]
@@ -335,7 +481,68 @@ namespace Quaneno.QCode.Core
         [Description("3.3V")]
         V_3_3,
         [Description("4.5V")]
-        V_4_5
+        V_4_5,
+
+        // LVR levels of the oscillator dialog. One level has one value whatever the clock; a name for a
+        // level that has a value already carries its description too, since VoltageConverter reads the
+        // description of the name ToString gives.
+        [Description("1.5V")]
+        LVR_12_1_50 = 100,
+        [Description("2.75V")]
+        LVR_16_2_75 = 101,
+        [Description("3.25V")]
+        LVR_16_3_25 = 102,
+        [Description("3.5V")]
+        LVR_12_3_50 = 103,
+        [Description("3.7V")]
+        LVR_32_NX11_3_70 = 104,
+        [Description("3.75V")]
+        LVR_24_3_75 = 105,
+        [Description("4.0V")]
+        LVR_32_NX11_4_00 = 106,
+        [Description("4.15V")]
+        LVR_32_NX12_4_15 = 107,
+        [Description("2.0V")]
+        LVR_12_2_00 = V_2_0,
+        [Description("2.5V")]
+        LVR_12_2_50 = V_2_5,
+        [Description("3.0V")]
+        LVR_12_3_00 = V_3_0,
+        [Description("2.5V")]
+        LVR_16_2_50 = V_2_5,
+        [Description("3.0V")]
+        LVR_16_3_00 = V_3_0,
+        [Description("3.5V")]
+        LVR_16_3_5 = LVR_12_3_50,
+        [Description("2.5V")]
+        LVR_24_2_50 = V_2_5,
+        [Description("2.75V")]
+        LVR_24_2_75 = LVR_16_2_75,
+        [Description("3.0V")]
+        LVR_24_3_00 = V_3_0,
+        [Description("3.25V")]
+        LVR_24_3_25 = LVR_16_3_25,
+        [Description("2.5V")]
+        LVR_32_NX11_2_50 = V_2_5,
+        [Description("3.0V")]
+        LVR_32_NX11_3_00 = V_3_0,
+        [Description("3.5V")]
+        LVR_32_NX11_3_50 = LVR_12_3_50,
+        [Description("3.25V")]
+        LVR_32_NX12_3_25 = LVR_16_3_25,
+        [Description("3.5V")]
+        LVR_32_NX12_3_50 = LVR_12_3_50,
+        [Description("3.75V")]
+        LVR_32_NX12_3_75 = LVR_24_3_75,
+        [Description("4.0V")]
+        LVR_32_NX12_4_00 = LVR_32_NX11_4_00,
+
+        [Description("5.0V")]
+        V5_0 = 108,
+        [Description("Auto")]
+        Auto = 109,
+        [Description("Disable")]
+        Disable = 110,
     }
     
     /// <summary>
@@ -348,6 +555,10 @@ namespace Quaneno.QCode.Core
         F_66 = 66,
         F_4096 = 4096,
         B256 = 256,
+
+        _128HZ = F_128,
+        _66KHZ = F_66,
+        _4KHZ = F_4096,
     }
     
     [DefaultValue(SleepMode.Halt)]
@@ -382,7 +593,10 @@ namespace Quaneno.QCode.Core
     public enum SlowGreenMode
     {
          Disable = 0,
-         Enable = 1
+         Enable = 1,
+
+        DISABLE = Disable,
+        FREQ_50_60 = Enable,
     }
 
     #region LED Strip
@@ -400,7 +614,21 @@ namespace Quaneno.QCode.Core
         [Description("POV")]
         POV_Pendulum = 3,
         [Description("Text")]
-        Scrolling_Text = 2
+        Scrolling_Text = 2,
+
+        // Formats of an LED strip file; the parser reads the name or the description.
+        [Description("Static")]
+        Static = 4,
+        [Description("RandomBit")]
+        RandomBit = 5,
+        [Description("ParallelBit")]
+        ParallelBit = 6,
+        [Description("Keep")]
+        Keep = 7,
+        [Description("LDR")]
+        LDR = 8,
+        [Description("Decrease")]
+        Decrease = 9,
     }
     
     public enum LEDType
@@ -416,7 +644,20 @@ namespace Quaneno.QCode.Core
         [Description("GBR")]
         GBR = 4,
         [Description("GRB")]
-        GRB = 5
+        GRB = 5,
+
+        [Description("RGB420")]
+        RGB420 = 6,
+        [Description("RGB565")]
+        RGB565 = 7,
+        [Description("RGB666")]
+        RGB666 = 8,
+        [Description("RGB888")]
+        RGB888 = 9,
+        [Description("WS2811")]
+        WS2811 = 10,
+        [Description("WS2812")]
+        WS2812 = 11,
     }
 
     [DefaultValue(LEDStringCode.H300_L900)]
@@ -443,6 +684,14 @@ namespace Quaneno.QCode.Core
         O = 104,
         L = 105,
         I = 106,
+
+        CODE0 = H300_L900,
+        CODE1 = H400_L800,
+        CODE2 = H500_L700,
+        CODE3 = H600_L600,
+        CODE4 = H700_L500,
+        CODE5 = H800_L400,
+        CODE6 = H900_L300,
     }
 
     #endregion
@@ -498,7 +747,11 @@ namespace Quaneno.QCode.Core
         [Description("SPI0_VDD")]
         SPI0_VDD = 0,
         [Description("VDD")]
-        VDD
+        VDD,
+
+        // PB4/PB5 power of the NX1EF SPI0 dialog: index 0 and 1.
+        CMOS = SPI0_VDD,
+        NMOS = VDD,
     }
 
     public enum SPIModeOption
@@ -516,6 +769,9 @@ namespace Quaneno.QCode.Core
         Dual_112,
         [Description("Dual_122")]
         Dual_122,
+
+        System = Disable,
+        Triple = Line_3,
     }
 
     public enum XIPModeOption
@@ -551,7 +807,31 @@ namespace Quaneno.QCode.Core
         [Description("5/8S")]
         S58,
         [Description("5/8D")]
-        D58
+        D58,
+
+        NotUse = None,
+        [Description("X2")]
+        X2 = 11,
+        [Description("X3")]
+        X3 = 12,
+        [Description("X4")]
+        X4 = 13,
+        [Description("X6")]
+        X6 = 14,
+        [Description("FD1")]
+        FD1 = 15,
+        [Description("FD2")]
+        FD2 = 16,
+        [Description("FD3")]
+        FD3 = 17,
+        [Description("FD4")]
+        FD4 = 18,
+        [Description("FD5")]
+        FD5 = 19,
+        [Description("FD6")]
+        FD6 = 20,
+        [Description("OPIN")]
+        OPIN = 21,
     }
 
     [DefaultValue(VoiceOutputMode.PwmAndDac)]
@@ -584,7 +864,13 @@ namespace Quaneno.QCode.Core
         [Description("83%")]
         Gain_83,
         [Description("100%")]
-        Gain_100
+        Gain_100,
+
+        // Gains of the VALRATRA voice output dialog, in the same order.
+        x2dot5 = Gain_50,
+        x4 = Gain_66,
+        x5dot5 = Gain_83,
+        x6dot5 = Gain_100,
     }
 
     [DefaultValue(PwmCurrentMode.Normal)]
@@ -606,12 +892,15 @@ namespace Quaneno.QCode.Core
         [Description("Normal")]
         Normal,
         [Description("High")]
-        High
+        High,
+
+        Good = High,
     }
 
     [DefaultValue(ActionTimer.Timer1)]
     public enum ActionTimer
     {
+        [Description("None")]
         None = 0,
         [Description("Timer0")]
         Timer0 = 1,
@@ -636,6 +925,13 @@ namespace Quaneno.QCode.Core
         PIT2 = 106,
         USB = 107,
         _8Bit = 108,
+
+        TIMER1 = Timer1,
+        TIMER2 = Timer2,
+        TIMER3 = Timer3,
+        // "Not chosen yet": the action dialogs pick their default timer for it.
+        FIRST = None,
+        Act_Continuous = None,
     }
 
     /// <summary>
@@ -682,7 +978,17 @@ namespace Quaneno.QCode.Core
         [Description("I_HRC")]
         I_HRC = 5,
         [Description("E_HXT")]
-        E_HXT = 6
+        E_HXT = 6,
+
+        // Sources of the oscillator dialogs.
+        RC = Int,
+        CRYSTAL = IntAndExt,
+        RC_32K = I_LRC,
+        CRYSTAL_32K = E_LXT,
+        RC_16M = I_HRC,
+        CRYSTAL_16M = E_HXT,
+        LowOscillator = I_LRC,
+        QuarterHighCrystalDivider = I_HRC,
     }
 
     [DefaultValue(QFIDGroupMode.Disable)]
@@ -697,13 +1003,30 @@ namespace Quaneno.QCode.Core
         [Description("ID & Output")]
         IDAndOutput = 3,
         All = 100,
+
+        Diabed = Disable,
+        NotUsed = Disable,
+        InputWithID = IDAndInput,
+        [Description("Normal")]
+        Normal = 101,
+        [Description("Advance")]
+        Advance = 102,
+        [Description("Schematic1")]
+        Schematic1 = 103,
+        [Description("Schematic2")]
+        Schematic2 = 104,
     }
 
     public enum WakeupKey
     {
         None,
         PA0,
-        AnyKey
+        AnyKey,
+
+        WAKEUP_DISABLE = None,
+        WAKEUP_1 = 3,
+        WAKEUP_2 = 4,
+        GA = 5,
     }
 
     [DefaultValue(ShutDownLevelType.Active_Low)]
@@ -740,7 +1063,9 @@ namespace Quaneno.QCode.Core
         [Description("6")]
         FS_6 = 6,
         [Description("7")]
-        FS_7 = 7
+        FS_7 = 7,
+
+        THREE = FS_3,
     }
 
     public enum HysteresisLevel
@@ -755,7 +1080,9 @@ namespace Quaneno.QCode.Core
         [Description("1")]
         ST_1 = 1,
         [Description("2")]
-        ST_2 = 2
+        ST_2 = 2,
+
+        S1_50HZ = ST_1,
     }
 
     public enum FrameTime
@@ -765,7 +1092,11 @@ namespace Quaneno.QCode.Core
         [Description("16")]
         FR_16 = 16,
         [Description("32")]
-        FR_32 = 32
+        FR_32 = 32,
+
+        T8 = FR_8,
+        T16 = FR_16,
+        T32 = FR_32,
     }
 
     public enum Detection
@@ -773,20 +1104,29 @@ namespace Quaneno.QCode.Core
         [Description("Single-Key")]
         SingleKey = 0,
         [Description("Multi-Key")]
-        MultiKey = 1
+        MultiKey = 1,
+
+        GA = SingleKey,
     }
 
     public enum VR_Applcation
     {
         Disable = 0,
         VoiceTag = 1,
-        Passwaord = 2
+        Passwaord = 2,
+
+        None = Disable,
+        VRLib = 3,
+        Linker = 4,
+        TagGenerator = 5,
     }
 
     public enum PWMIOMode
     {
         Slope = 0,
-        Sample = 1
+        Sample = 1,
+
+        COMPACT = 2,
     }
 
     public enum VoltageLevel
@@ -803,7 +1143,12 @@ namespace Quaneno.QCode.Core
         [Description("SBC-1")]
         Subband = 1,
         [Description("Keyboard Record")]
-        KRecord = 2
+        KRecord = 2,
+
+        MS_ADPCM = ADPCM5,
+        SBC_1 = Subband,
+        [Description("PCM")]
+        PCM = 3,
     }
 
     /// <summary>
@@ -820,6 +1165,16 @@ namespace Quaneno.QCode.Core
         [Description("SPI1")]
         SPI1 = 2,
         Slim = 100,
+
+        Flash = EmbeddedFlash,
+        NORFLASH = SPI0,
+        SPI1FLASH = SPI1,
+        [Description("OPI")]
+        OPI = 101,
+        [Description("INT_MEM")]
+        INT_MEM = 102,
+        [Description("ADPCM")]
+        ADPCM = 103,
     }
 
     /// <summary>
@@ -833,7 +1188,11 @@ namespace Quaneno.QCode.Core
         [Description("SPI1")]
         SPI1 = 1,
         [Description("EF")]
-        EmbeddedFlash = 2
+        EmbeddedFlash = 2,
+
+        _EF = EmbeddedFlash,
+        pFlash = EmbeddedFlash,
+        _SPI1 = SPI1,
     }
 
     public enum OutputStateType
@@ -852,9 +1211,41 @@ namespace Quaneno.QCode.Core
         Action = 5,
         [Description("P")]
         PWM = 6,
+        [Description("HighZ")]
         HighZ = 100,
         LRD = 101,
         LWK = 102,
+
+        // Cell values of the output state dialogs.
+        AllHigh = High,
+        AllLow = Low,
+        NoChange = X,
+        OutputHigh = High,
+        OutputLow = Low,
+        Interrupt = Action,
+        InputFloating = HighZ,
+        [Description("Program")]
+        Program = 103,
+        [Description("Sleep")]
+        Sleep = 104,
+        [Description("PowerOn")]
+        PowerOn = 105,
+        [Description("Disable")]
+        Disable = 106,
+        [Description("Enable")]
+        Enable = 107,
+        [Description("InputHigh")]
+        InputHigh = 108,
+        [Description("InputLow")]
+        InputLow = 109,
+        [Description("Dynamic")]
+        Dynamic = 110,
+        [Description("FlashOff")]
+        FlashOff = 111,
+        [Description("FlashOn")]
+        FlashOn = 112,
+        [Description("Static")]
+        Static = 113,
     }
 
     /// <summary>
@@ -889,6 +1280,10 @@ namespace Quaneno.QCode.Core
         [Description("CMOS")]
         CMOS = 1,
         [Description("TTL")]
-        TTL = 2
+        TTL = 2,
+
+        // Input voltage of the NX1 I/O section: VIH7_VIL3 and VIH5_VIL2.
+        _3V = CMOS,
+        _5V = TTL,
     }
 }

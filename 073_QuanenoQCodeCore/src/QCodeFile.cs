@@ -42,5 +42,10 @@ namespace Quaneno.QCode.Core
         V7X = 15, //QCode 7 versions
         VNX = 16, //QCode native versions
         V5PX = 17,
+
+        CSV = LEDStrip,
+        // An action file is missing when its type is not this one.
+        Missing = Action,
+        WaveFile = Wave,
     }
 }

@@ -36,11 +36,6 @@ namespace Aga.Controls.Tree
     {
         private bool isExpanded;
 
-        public TreeNodeAdv(object tag)
-            : this(null, tag)
-        {
-        }
-
         public TreeNodeAdv(TreeViewAdv tree, object tag)
         {
             Tree = tree;
@@ -202,8 +197,6 @@ namespace Aga.Controls.Tree
         public Font Font { get; set; }
 
         public DrawSelectionMode DrawSelection { get; set; }
-
-        public bool Enabled { get; set; }
     }
 
     /// <summary>
@@ -211,19 +204,16 @@ namespace Aga.Controls.Tree
     /// </summary>
     public struct NodeControlInfo
     {
-        public NodeControlInfo(NodeControl control, Rectangle bounds, TreeNodeAdv node)
+        public NodeControlInfo(NodeControl control, Rectangle bounds)
             : this()
         {
             Control = control;
             Bounds = bounds;
-            Node = node;
         }
 
         public NodeControl Control { get; private set; }
 
         public Rectangle Bounds { get; private set; }
-
-        public TreeNodeAdv Node { get; private set; }
     }
 
     /// <summary>
@@ -247,5 +237,18 @@ namespace Aga.Controls.Tree
         public Rectangle ControlBounds { get; private set; }
 
         public bool Handled { get; set; }
+    }
+}
+
+namespace Aga.Controls.Tree
+{
+    /// <summary>
+    /// A tree of items given by a model: the children of an item (of the root for null).
+    /// </summary>
+    public interface ITreeModel
+    {
+        System.Collections.IEnumerable GetChildren(object parent);
+
+        bool HasChildren(object parent);
     }
 }

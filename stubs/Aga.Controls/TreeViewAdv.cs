@@ -198,8 +198,7 @@ namespace Aga.Controls.Tree
                         Graphics = graphics,
                         Bounds = info.Bounds,
                         Font = Font,
-                        DrawSelection = selection,
-                        Enabled = Enabled
+                        DrawSelection = selection
                     };
                     info.Control.Draw(node, context);
                 }
@@ -294,10 +293,11 @@ namespace Aga.Controls.Tree
             editBox = null;
             Controls.Remove(box);
             var target = (KeyValuePair<NodeTextBox, TreeNodeAdv>)box.Tag;
+            string text = box.Text;
             box.Dispose();
             if (apply)
             {
-                target.Key.ApplyEdit(target.Value, box.Text);
+                target.Key.ApplyEdit(target.Value, text);
             }
             Invalidate();
         }
@@ -356,7 +356,7 @@ namespace Aga.Controls.Tree
                 {
                     width = Math.Max(0, right - left);
                 }
-                result.Add(new NodeControlInfo(control, new Rectangle(left, y, width, RowHeight), node));
+                result.Add(new NodeControlInfo(control, new Rectangle(left, y, width, RowHeight)));
                 if (column != null && columnStart.ContainsKey(column))
                 {
                     next[column] = left + width;

@@ -106,5 +106,7 @@ namespace Quaneno.Audio.Encode
         public int StartAddress { get; }
         public int EndAddress { get; }
         public int[] SignalIndexs { get; }
+        public int Item1 => StartAddress;
+        public int Item2 => EndAddress;
     }
 }

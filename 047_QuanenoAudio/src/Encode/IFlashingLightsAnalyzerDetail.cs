@@ -11,5 +11,10 @@ namespace Quaneno.Audio.Encode
         int StartAddress { get; }
         int EndAddress { get; }
         int[] SignalIndexs { get; }
+        /// <summary>
+        /// The span as a pair, as the tools read it: Item1 is StartAddress, Item2 EndAddress.
+        /// </summary>
+        int Item1 { get; }
+        int Item2 { get; }
     }
 }

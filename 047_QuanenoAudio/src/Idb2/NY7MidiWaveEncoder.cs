@@ -6,6 +6,7 @@ using Quaneno.Audio.Idb2.Wave;
 using Quaneno.Audio.Wave;
 using Quaneno.Core;
 using NAudio.Wave;
+using WaveFileWriter = NAudio.Wave.WaveFileWriter;
 
 namespace Quaneno.Audio.Idb2
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Quaneno.Audio.Idb2.MetaData;
 using Quaneno.Audio.Wave;
 using NAudio.Wave;
+using WaveFileWriter = NAudio.Wave.WaveFileWriter;
 
 namespace Quaneno.Audio.Idb2
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.MIDIConverter;
+using Quaneno.MIDIConverter.Core;
 using Quaneno.QCode.Compiler.Model;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.Resources;

@@ -65,7 +65,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Parse
                 progress.ProgressChange(100, string.Format(this.messageProvider.GetMessage(QCodeLogId.Mdb_Error), mdb.FileName));
                 return;
             }
-            if (!reader.SupportedFamilies.Contains(ChipFamily.VALRATRA))
+            if (!reader.SupportedFamilies.Contains(ChipFamily.NY7A))
             {
                 ec.Add(mdb.Location, QCodeErrorId.Mdb_FamilyMismatch, EnumEx.GetDescription(reader.SourceFamily));
                 progress.ProgressChange(100, string.Format(this.messageProvider.GetMessage(QCodeLogId.Mdb_Error), mdb.FileName));

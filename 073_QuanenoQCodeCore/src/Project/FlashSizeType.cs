@@ -30,5 +30,17 @@ namespace Quaneno.QCode.Core.Project
         Mb256 = 0x10000000,
         [Description("512Mb")]
         Mb512 = 0x20000000,
+
+        // The sizes of the ISP dialog, largest first.
+        Size_0Mbit = Auto,
+        Mem16MBytes = Mb2,
+        Mem32MBytes = Mb4,
+        Mem64MBytes = Mb8,
+        Mem128MBytes = Mb16,
+        Mem256MBytes = Mb32,
+        Mem512MBytes = Mb64,
+        Mem1024MBytes = Mb128,
+        Mem2048MBytes = Mb256,
+        Mem4096MBytes = Mb512,
     }
 }

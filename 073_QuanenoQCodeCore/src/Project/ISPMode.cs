@@ -18,5 +18,8 @@ namespace Quaneno.QCode.Core.Project
         [Description("NFC")]
         NFC = 3,
         RS485 = 4,
+
+        [Description("SPI")]
+        SPI = 5,
     }
 }

@@ -16,5 +16,10 @@ namespace Quaneno.QCode.Core.Project
         Normal = 1,
         [Description("Reverse")]
         Reverse = 2,
+
+        [Description("Interval")]
+        Interval = 3,
+        [Description("Loop")]
+        Loop = 4,
     }
 }

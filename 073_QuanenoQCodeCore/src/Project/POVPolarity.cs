@@ -17,5 +17,10 @@ namespace Quaneno.QCode.Core.Project
         Positive = 2,
         [Description("Negative")]
         Negative =3,
+
+        PositiveWave = Positive,
+        NegativeWave = Negative,
+        [Description("MixedWave")]
+        MixedWave = 4,
     }
 }

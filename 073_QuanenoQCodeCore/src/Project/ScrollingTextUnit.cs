@@ -13,5 +13,8 @@ namespace Quaneno.QCode.Core.Project
         U8x8 = 0,
         [Description("16x16")]
         U16x16 = 1,
+
+        Pixel = U8x8,
+        Panel = U16x16,
     }
 }

@@ -11,5 +11,10 @@ namespace Quaneno.QCode.Core.Project
         Type2 = 1,
         Type3 = 2,
         Type4 = 3,
+
+        Text = Type1,
+        StartFilm = Type2,
+        ManyFilm = Type3,
+        OneFilm = Type4,
     }
 }

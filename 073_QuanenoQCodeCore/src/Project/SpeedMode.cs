@@ -16,5 +16,8 @@ namespace Quaneno.QCode.Core.Project
         Fast = 1,
         [Description("Fast_Plus")]
         FastPlus = 2,
+
+        Fastest = FastPlus,
+        Slow = Standard,
     }
 }

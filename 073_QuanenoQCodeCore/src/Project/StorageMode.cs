@@ -15,5 +15,11 @@ namespace Quaneno.QCode.Core.Project
         Manual = 1,
         [Description("Auto")]
         Auto = 2,
+
+        // The storage dialog's modes, in the same order; the location is hidden while disabled.
+        AllIOWakeup = Disable,
+        _Hidden = Disable,
+        PushIsWakeup = Manual,
+        PushIsWakeup_NX1EF = Auto,
     }
 }

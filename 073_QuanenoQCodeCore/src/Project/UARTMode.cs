@@ -16,5 +16,8 @@ namespace Quaneno.QCode.Core.Project
         RX = 0x00000002,
         [Description("TX + RX")]
         TX_RX = 0x00000003,
+
+        RX_TX = TX_RX,
+        TXRX = TX_RX,
     }
 }

@@ -16,5 +16,10 @@ namespace Quaneno.QCode.Core.Project
         Even = 1,
         [Description("Odd")]
         Odd = 2,
+
+        None = Disable,
+        NONE = Disable,
+        EVEN = Even,
+        ODD = Odd,
     }
 }

@@ -35,14 +35,6 @@ namespace Debugger.AddIn
             get { return DeviceService.IceState.Status == DeviceStatus.Running; }
         }
 
-        /// <summary>
-        /// The breakpoints set on the device.
-        /// </summary>
-        public IList<Breakpoint> Breakpoints
-        {
-            get { return _breakpoints.AsReadOnly(); }
-        }
-
         public bool AddBreakpoint(BreakpointBookmark bookmark)
         {
             IDebugInformationProvider provider = GetDebugInformationProvider();

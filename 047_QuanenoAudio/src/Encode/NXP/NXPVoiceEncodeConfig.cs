@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Core.New;
+using FileType = Quaneno.Core.FileType;
 
 #endregion
 

@@ -5,6 +5,7 @@ using System.IO;
 using Quaneno.Audio.Wave;
 using Quaneno.Audio.Idb2;
 using NAudio.Wave;
+using WaveFileWriter = NAudio.Wave.WaveFileWriter;
 using WaveFileReader = Quaneno.Audio.Wave.WaveFileReader;
 
 namespace Quaneno.Audio.Idb2.Wave

@@ -9,11 +9,13 @@ namespace Quaneno.QCode.Compiler.Options
 {
     class OptionIdManager
     {
-        private Dictionary<OptionId, List<OptionAttribute>> optionAttrs = new Dictionary<OptionId, List<OptionAttribute>>();
-        private Dictionary<String, List<OptionId>> optionNames = new Dictionary<string, List<OptionId>>();
-        private Dictionary<OptionId, List<OptionValueAttribute>> optionValueAttrs = new Dictionary<OptionId, List<OptionValueAttribute>>();
+        // The tables are read from the attributes once and shared by every manager; nothing changes
+        // them afterwards.
+        private static readonly Dictionary<OptionId, List<OptionAttribute>> optionAttrs = new Dictionary<OptionId, List<OptionAttribute>>();
+        private static readonly Dictionary<String, List<OptionId>> optionNames = new Dictionary<string, List<OptionId>>();
+        private static readonly Dictionary<OptionId, List<OptionValueAttribute>> optionValueAttrs = new Dictionary<OptionId, List<OptionValueAttribute>>();
 
-        public OptionIdManager()
+        static OptionIdManager()
         {
             // Each name of an option (the member and the other names of its value) is read, so the
             // attributes count whichever name carries them. UNKNOWN is skipped, so it never gets a
@@ -57,7 +59,7 @@ namespace Quaneno.QCode.Compiler.Options
             }
         }
 
-        private void addName(string name, OptionId id)
+        private static void addName(string name, OptionId id)
         {
             if (string.IsNullOrEmpty(name))
             {
@@ -79,14 +81,14 @@ namespace Quaneno.QCode.Compiler.Options
             }
 
             List<OptionId> options;
-            if (key == null || !this.optionNames.TryGetValue(key.Trim().ToLower(), out options))
+            if (key == null || !optionNames.TryGetValue(key.Trim().ToLower(), out options))
                 return OptionId.UNKNOWN;
 
             foreach (var opt in options)
             {
                 // Returns the first id taken by the section; a name known only in other sections
                 // yields UNKNOWN.
-                if (this.optionAttrs[opt].Any(o => o.Section == section))
+                if (optionAttrs[opt].Any(o => o.Section == section))
                     return opt;
             }
 
@@ -97,7 +99,7 @@ namespace Quaneno.QCode.Compiler.Options
         {
             List<OptionValueAttribute> attrs;
 
-            if (!this.optionValueAttrs.TryGetValue(key, out attrs))
+            if (!optionValueAttrs.TryGetValue(key, out attrs))
                 return null;
 
             // Zero or one match returns directly, possibly null.
@@ -136,7 +138,7 @@ namespace Quaneno.QCode.Compiler.Options
         {
             get
             {
-                foreach (var kvp in this.optionAttrs)
+                foreach (var kvp in optionAttrs)
                 {
                     if (kvp.Value.Any(o => o.IsMandatory))
                     {
@@ -152,7 +154,7 @@ namespace Quaneno.QCode.Compiler.Options
         public Type GetConverterType(OptionId key)
         {
             List<OptionAttribute> attrs;
-            if (!this.optionAttrs.TryGetValue(key, out attrs))
+            if (!optionAttrs.TryGetValue(key, out attrs))
                 return null;
             return attrs.Select(o => o.ConverterType).FirstOrDefault(o => o != null);
         }
@@ -163,7 +165,7 @@ namespace Quaneno.QCode.Compiler.Options
         public SectionId GetAvailableSection(OptionId key)
         {
             List<OptionAttribute> attrs;
-            if (!this.optionAttrs.TryGetValue(key, out attrs) || attrs.Count == 0)
+            if (!optionAttrs.TryGetValue(key, out attrs) || attrs.Count == 0)
                 return SectionId.UNKNOWN;
             return attrs[0].Section;
         }
@@ -187,7 +189,7 @@ namespace Quaneno.QCode.Compiler.Options
         public String GetName(OptionId key)
         {
             List<OptionAttribute> attrs;
-            if (this.optionAttrs.TryGetValue(key, out attrs))
+            if (optionAttrs.TryGetValue(key, out attrs))
             {
                 var named = attrs.FirstOrDefault(o => !string.IsNullOrEmpty(o.Name));
                 if (named != null)
@@ -200,7 +202,7 @@ namespace Quaneno.QCode.Compiler.Options
         {
             OptionValueAttribute default_attr = null;
 
-            foreach (OptionValueAttribute p in this.optionValueAttrs[id])
+            foreach (OptionValueAttribute p in optionValueAttrs[id])
             {
                 // An attribute with no targets is kept as the fallback and returned only if
                 // nothing else matches.

@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
             // 対応するチップファミリーか検査
             var cs = provider.GetService<IOptionService>();
-            if (cs.ChipFamily != ChipFamily.VALRATRA) {
+            if (cs.ChipFamily != ChipFamily.NY7A) {
                 ec.Add(
                     this.Location,
                     QCodeErrorId.NotSupport1

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             var os = provider.GetService<IOptionService>();
 
             //10 ~ 4000
-            if (os.ChipFamily == Quaneno.Core.ChipFamily.VALRATRA)
+            if (os.ChipFamily == Quaneno.Core.ChipFamily.NY7A)
             {
                 if (time < 10 || time > 4000)
                 {

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             IOptionService optionService = provider.GetService<IOptionService>();
             // Only the VALRATRA family is accepted. The error does not stop validation, so operand and
             // config errors are still reported.
-            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
+            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.NY7A)
                 ec.Add(Location, QCodeErrorId.SupportedOnNy7Only);
 
             // Data must be exactly one literal from 0 to 50. codegen reads only NumberValue and

@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         {
             Services.IProgramConfig config = provider.GetService<Quaneno.QCode.Compiler.VALRATRA.Services.IProgramConfig>();
             Services.IOptionService optionService = provider.GetService<Quaneno.QCode.Compiler.VALRATRA.Services.IOptionService>();
-            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
+            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.NY7A)
                 ec.Add(Location, QCodeErrorId.SupportedOnNy7Only);
 
             if (!config.IsAnySet(CompositeConfigId.PLAYM))

@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 
             // Only the VALRATRA family is accepted. Validation continues afterwards, so range and
             // config errors still appear.
-            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.VALRATRA)
+            if (optionService.ChipFamily != Quaneno.Core.ChipFamily.NY7A)
                 ec.Add(Location, QCodeErrorId.SupportedOnNy7Only);
 
             // Data must be exactly one literal from 0 to 50. codegen reads only NumberValue and

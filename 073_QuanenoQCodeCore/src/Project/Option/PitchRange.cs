@@ -15,5 +15,12 @@ namespace Quaneno.QCode.Core.Project.Option
         Middle = 1,
         [Description("High")]
         High = 2,
+
+        [Description("16MHz")]
+        _16MHz = 3,
+        [Description("32MHz")]
+        _32MHz = 4,
+        [Description("48MHz")]
+        _48MHz = 5,
     }
 }

@@ -13,5 +13,10 @@ namespace Quaneno.QCode.Core.Project.Option
         Human = 0,
         [Description("Tone")]
         PureTone = 1,
+
+        [Description("Fixed")]
+        Fixed = 2,
+        [Description("Range")]
+        Range = 3,
     }
 }

@@ -42,5 +42,19 @@ namespace Quaneno.QCode.Core.Service.Chip
         USB = 0x0000000000080000,
         NX1EF_I2CCLK = 0x0000000000100000,
         NX1EF_I2CDA = 0x0000000000200000,
+
+        High_Clock_48MHz = Clock_48MHz,
+        IR_WAKEUP = IR_Wakeup_SW | IR_Wakeup_HW,
+        IR_WAKEUP_HW = IR_Wakeup_HW,
+        RELEASABLE_PC2 = OnlyReleasePC2,
+        RELEASABLE_PC3 = OnlyReleasePC3,
+        SPILIKEMODE_FUNCTION = SpiLikeModeActiveLevel,
+        Sleep_Range_2 = StandbyMode,
+        TOUCH_KEY = TouchKey,
+        RPTT = 0x0000000000400000,
+        PowerDetect = 0x0000000000800000,
+        SPIProgramCodes1 = 0x0000000001000000,
+        Timer = 0x0000000002000000,
+        USB_PDisk = 0x0000000004000000,
     }
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using Quaneno.Audio.Wave;
 using NAudio.Wave;
+using WaveFileWriter = NAudio.Wave.WaveFileWriter;
 
 namespace Quaneno.Audio.Encode.Core.NY6
 {
