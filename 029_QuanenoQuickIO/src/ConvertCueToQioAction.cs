@@ -1,11 +1,13 @@
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Core.Util;
 using Quaneno.Core;
+using Quaneno.Quick_IO.Gui;
 
 namespace Quaneno.Quick_IO
 {

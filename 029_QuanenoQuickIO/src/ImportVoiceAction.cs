@@ -1,5 +1,6 @@
 using Quaneno.Audio.Telrevan;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Quick_IO.Factory;
 using System.Collections.Generic;

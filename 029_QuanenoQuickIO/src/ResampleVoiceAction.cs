@@ -13,6 +13,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 
+using Quaneno.Audio.Wave.WaveCue;
 namespace Quaneno.Quick_IO
 {
     class ResampleVoiceAction : AbstractAction
@@ -25,9 +26,9 @@ namespace Quaneno.Quick_IO
 
         protected AudioSourceFormat RedoFormat { get; private set; }
 
-        protected Quaneno.Audio.Wave.WaveCuePoint[] UndoCuePoint { get; private set; }
+        protected Quaneno.Audio.Wave.WaveCue.WaveCuePoint[] UndoCuePoint { get; private set; }
 
-        protected Quaneno.Audio.Wave.WaveCuePoint[] RedoCuePoint { get; private set; }
+        protected Quaneno.Audio.Wave.WaveCue.WaveCuePoint[] RedoCuePoint { get; private set; }
 
         protected List<Mark> UndoMarks { get; } = new List<Mark>();
 
@@ -135,7 +136,7 @@ namespace Quaneno.Quick_IO
                 }
                 if (ViewModel.TelrevanFile.CuePoints != null)
                 {
-                    var cuePoints = new List<Quaneno.Audio.Wave.WaveCuePoint>();
+                    var cuePoints = new List<Quaneno.Audio.Wave.WaveCue.WaveCuePoint>();
                     foreach (var cuePoint in ViewModel.TelrevanFile.CuePoints)
                     {
                         // Cue points are scaled like marks. Duplicates after rounding also keep
@@ -301,7 +302,7 @@ namespace Quaneno.Quick_IO
         /// Restores a snapshot onto a clone of the current file. A channel takes only the parts
         /// whose key exists in the snapshot. Anything else is left as the clone has it.
         /// </summary>
-        private void UnRedoAction(short[] sampleDatas, AudioSourceFormat format, IDictionary<int, List<TelrevanNode>> syncs, IDictionary<int, ISignalActionBlock[]> signalActionBlocks, IEnumerable<Mark> marks, IDictionary<int, int> rate, Quaneno.Audio.Wave.WaveCuePoint[] cuePoints)
+        private void UnRedoAction(short[] sampleDatas, AudioSourceFormat format, IDictionary<int, List<TelrevanNode>> syncs, IDictionary<int, ISignalActionBlock[]> signalActionBlocks, IEnumerable<Mark> marks, IDictionary<int, int> rate, Quaneno.Audio.Wave.WaveCue.WaveCuePoint[] cuePoints)
         {
             GuiFactory.CloseWindow<FrequencyAnalysisWindow>();
             GuiFactory.CloseWindow<FlashingLightsAnalyzerWindow>();

@@ -116,7 +116,7 @@ namespace Quaneno.QCode.Core
 
         public IList<VrStateItem> States { get; } = new List<VrStateItem>();
 
-        public IList<State<string>> VTGState { get; } = new List<State<string>>();
+        public StateCollection<string> VTGState { get; } = new StateCollection<string>();
 
         public IList<VRComboItem> Combos { get; } = new List<VRComboItem>();
     }

@@ -28,7 +28,7 @@ namespace Quaneno.BelnoRen.Commands
                     viewModel.CodeConverterProject.Messages.Clear();
                     // The calling assembly is the fallback for when there is no entry assembly, as
                     // happens under some hosts.
-                    var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                    var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                     var productName = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                     var quanenoProductVersionAttribute = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                     // If either product attribute is missing, the check is silently skipped.

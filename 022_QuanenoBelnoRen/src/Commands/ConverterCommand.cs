@@ -12,6 +12,7 @@ using Quaneno.Tools;
 using Quaneno.Util;
 using Quaneno.Windows;
 using Resources = Quaneno.BelnoRen.Properties.Resources;
+using EnumEx = Quaneno.BelnoRen.Core.EnumEx;
 
 namespace Quaneno.BelnoRen.Commands
 {
@@ -70,7 +71,7 @@ namespace Quaneno.BelnoRen.Commands
 
                 // The icon is stored as raw bytes, so it is decoded through a BitmapImage. If the
                 // resource is absent, the window keeps its default icon.
-                var icon = (byte[])Resources.ResourceManager.GetObject("$this.Icon");
+                var icon = (byte[])Properties.Resources.ResourceManager.GetObject("$this.Icon");
                 if (icon != null)
                 {
                     var stream = new MemoryStream(icon) { Position = 0 };

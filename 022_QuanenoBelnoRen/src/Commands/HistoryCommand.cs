@@ -35,7 +35,7 @@ namespace Quaneno.BelnoRen.Commands
                     WindowStartupLocation = WindowStartupLocation.CenterOwner
                 };
 
-                var data = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+                var data = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
                 // With no history data the dialog is never shown.
                 if (data == null) return;
 

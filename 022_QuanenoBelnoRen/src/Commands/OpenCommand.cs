@@ -10,6 +10,7 @@ using Quaneno.Tools;
 using Quaneno.Util;
 using Quaneno.Windows;
 using MessageBox = System.Windows.Forms.MessageBox;
+using EnumEx = Quaneno.BelnoRen.Core.EnumEx;
 
 namespace Quaneno.BelnoRen.Commands
 {
@@ -73,7 +74,7 @@ namespace Quaneno.BelnoRen.Commands
                 // BinFile is dereferenced here without a null check, so a successful Open must
                 // always leave a BinFile.
                 viewModel.CodeConverterProject.FilePath.Value = viewModel.CodeConverterProject.BinFile.FolderFileName;
-                if (viewModel.CodeConverterProject.BinFile.ErrorCode != ErrorCode.NoError)
+                if (viewModel.CodeConverterProject.BinFile.ErrorCode != Bin.Core.BinBufferErrorCode.NO_ERROR)
                 {
                     MessageBox.Show(MessageTypeWords.GetMessage(viewModel.CodeConverterProject.BinFile.ErrorCode),
                         EnumEx.GetLanguage(LabelType.Error), MessageBoxButtons.OK);

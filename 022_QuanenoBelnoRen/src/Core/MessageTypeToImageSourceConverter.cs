@@ -32,7 +32,7 @@ namespace Quaneno.BelnoRen.Core
                 // 反向轉換
                 switch ((MessageType)value)
                 {
-                    case MessageType.Info:
+                    case MessageType.Information:
                         // System icons are converted through their native handle into a WPF
                         // ImageSource.
                         return ImageStateWords.GetImageSource(SystemIcons.Information);

@@ -36,7 +36,7 @@ namespace Quaneno.BelnoRen.Core
                 }
 
                 // 初始化
-                byte[] byteArray = Resources.ResourceManager.GetObject(MenuItemWords.GetResourceIconName((MenuItemType)parameter)) as byte[];
+                byte[] byteArray = Properties.Resources.ResourceManager.GetObject(MenuItemWords.GetResourceIconName((MenuItemType)parameter)) as byte[];
                 // 檢查
                 if (byteArray != null)
                 {

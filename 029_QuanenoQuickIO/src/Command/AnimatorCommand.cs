@@ -7,7 +7,7 @@ namespace Quaneno.Quick_IO.Command {
     /// Opens the animation dialog for the current selection.
     /// </summary>
     internal class AnimatorCommand :
-        Base.AbstractMenuItemCommand {
+        AbstractMenuItemCommand {
         internal AnimatorCommand( ViewModel viewModel ) :
             base( viewModel, MenuItemType.Animator, false ) {
         }

@@ -9,7 +9,7 @@ namespace Quaneno.Quick_IO.Command {
     /// Raises the level of the selection as an undoable action.
     /// </summary>
     internal class LevelHighCommand :
-        Base.AbstractMenuItemCommand {
+        AbstractMenuItemCommand {
         internal LevelHighCommand( ViewModel viewModel ) :
             base( viewModel, MenuItemType.LevelHigh, false ) {
         }

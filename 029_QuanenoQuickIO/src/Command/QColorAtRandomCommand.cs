@@ -9,7 +9,7 @@ namespace Quaneno.Quick_IO.Command {
     /// Applies random colors to the selection as an undoable action.
     /// </summary>
     internal class QColorAtRandomCommand :
-        Base.AbstractMenuItemCommand {
+        AbstractMenuItemCommand {
         internal QColorAtRandomCommand( ViewModel viewModel ) :
             base( viewModel, MenuItemType.AtRandom, false ) {
         }

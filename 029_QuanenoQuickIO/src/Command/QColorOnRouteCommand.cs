@@ -8,7 +8,7 @@ namespace Quaneno.Quick_IO.Command {
     /// Opens the route color dialog; it needs exactly three selected sync points.
     /// </summary>
     internal class QColorOnRouteCommand :
-        Base.AbstractMenuItemCommand {
+        AbstractMenuItemCommand {
         internal QColorOnRouteCommand( ViewModel viewModel ) :
             base( viewModel, MenuItemType.QColorOnRoute, false ) {
         }

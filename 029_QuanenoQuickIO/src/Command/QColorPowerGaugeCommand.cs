@@ -8,7 +8,7 @@ namespace Quaneno.Quick_IO.Command {
     /// Opens the power gauge color dialog; it needs exactly three selected sync points.
     /// </summary>
     internal class QColorPowerGaugeCommand :
-        Base.AbstractMenuItemCommand {
+        AbstractMenuItemCommand {
         internal QColorPowerGaugeCommand( ViewModel viewModel ) :
             base( viewModel, MenuItemType.QColorPowerGauge, false ) {
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Quick_IO.Core;
+using Quaneno.Quick_IO.Gui;
 
 namespace Quaneno.Quick_IO.Command
 {

@@ -1,4 +1,5 @@
 using Quaneno.Quick_IO.Core;
+using Quaneno.Quick_IO.Gui;
 
 namespace Quaneno.Quick_IO.Command
 {

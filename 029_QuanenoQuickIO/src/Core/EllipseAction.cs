@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Quaneno.Gui.Wpf.Core;
 
 namespace Quaneno.Quick_IO.Core
 {

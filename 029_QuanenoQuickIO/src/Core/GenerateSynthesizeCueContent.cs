@@ -9,6 +9,7 @@ using System.Windows.Shapes;
 
 using Quaneno.Audio;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Tools;
 

@@ -12,6 +12,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
+using Quaneno.Gui.Wpf.Core;
 
 namespace Quaneno.Quick_IO.Gui
 {

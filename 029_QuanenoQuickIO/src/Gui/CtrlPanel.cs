@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using Quaneno.Gui.Wpf.Core;
 using Shape = System.Windows.Shapes.Shape;
 
 namespace Quaneno.Quick_IO.Gui

@@ -13,6 +13,7 @@ using Quaneno.Audio.Telrevan;
 using Quaneno.Gui.Wpf;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Util;
+using Quaneno.Gui.Wpf.Core;
 using Point = System.Windows.Point;
 
 namespace Quaneno.Quick_IO.Gui

@@ -11,6 +11,7 @@ using System.Windows.Data;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
 using Quaneno.Gui.Wpf;
+using Quaneno.Gui.Wpf.Core;
 using Binding = System.Windows.Data.Binding;
 
 namespace Quaneno.Quick_IO.Gui

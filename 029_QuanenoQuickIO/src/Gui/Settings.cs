@@ -73,6 +73,10 @@ namespace Quaneno.Quick_IO.Gui
         internal static bool SAVE_DEBUG_LOG = true;
         internal static bool JNK_PRITERA = false;
         /// <summary>
+        /// Cue labels in the customer's numbered form (e.g. "Me3e5", "(12,4)") become marks when set.
+        /// </summary>
+        internal static bool TORVINIA = false;
+        /// <summary>
         /// A shared mutable list, so every user of Settings appends to the same instance.
         /// </summary>
         public static List<string> DEBUG_LOG = new List<string>();

@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
+using Quaneno.Gui.Wpf.Core;
 
 namespace Quaneno.Quick_IO.Gui
 {

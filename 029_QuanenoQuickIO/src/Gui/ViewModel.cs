@@ -93,7 +93,7 @@ namespace Quaneno.Quick_IO.Gui
 
         public ObservableCollection<Property> Propertys { get; } = new ObservableCollection<Property>();
 
-        public UndoManager UndoManager { get; } = new UndoManager(100);
+        public UndoManager UndoManager { get; } = new UndoManager(Settings.MAX_UNDO_COUNT);
 
         public MediaPlayer Player { get; private set; }
 

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Quaneno.Audio.Wave;
+using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Quick_IO.Core;
 using static Quaneno.Quick_IO.Core.Default;
 

@@ -14,9 +14,9 @@ namespace Quaneno.Audio.Telrevan
         /// <summary>
         /// Output level by input level.
         /// </summary>
-        public Dictionary<byte, byte> Datas { get; } = new Dictionary<byte, byte>();
+        public Dictionary<byte, byte> Datas { get; set; } = new Dictionary<byte, byte>();
 
-        public List<GammaPoint> Points { get; } = new List<GammaPoint>();
+        public List<GammaPoint> Points { get; set; } = new List<GammaPoint>();
 
         /// <summary>
         /// The linear curve: every level maps to itself, through the points (0, 0) and (100, 100).

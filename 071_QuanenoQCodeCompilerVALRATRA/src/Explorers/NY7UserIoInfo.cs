@@ -30,13 +30,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Explorers {
 					NY7SpecialUsage.QFID_SLOW
 				);
 				// Transmit roles need a high-drive output pin.
-				if (pin.Supports(Quaneno.Core.MicronPinFunction.HighDrivedOutput)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.OUTPUT_LARGEDRIVE) || pin.Supports(Quaneno.Core.MicronPinFunction.LARGE_DRIVE)) {
 					pinInfo.AddUsage(NY7SpecialUsage.IR_TX, NY7SpecialUsage.QFID_TX);
 				}
-				if (pin.Supports(Quaneno.Core.MicronPinFunction.ResetPin)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.RESET)) {
 					pinInfo.AddUsage(NY7SpecialUsage.RESET);
 				}
-				if (pin.Supports(Quaneno.Core.MicronPinFunction.Oscillator)) {
+				if (pin.Supports(Quaneno.Core.MicronPinFunction.OSC) || pin.Supports(Quaneno.Core.MicronPinFunction.Oscillator)) {
 					pinInfo.AddUsage(NY7SpecialUsage.OSCILLATOR);
 				}
 				// SPI lines are fixed by pin number alone, on every port: 0 data0, 1 data1, 2 chip

@@ -74,17 +74,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
                 }
             }
             //检查数据上限
-            int dataLimit = 0;
-            // For any chip family not listed, the limit stays 0, so only zero values pass the
-            // range check below.
-            if (prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0098 ||
-                prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0069)
+            // All VALRATRA bodies load as one chip family; the series tells the ROM word: NY7A and
+            // NY7B tables hold 10-bit data, NY7C (and an unknown series) 12-bit data.
+            int dataLimit = 0xFFF;
+            if (prog.Option.ChipSeries == ChipGroup.NY7A ||
+                prog.Option.ChipSeries == ChipGroup.NY7B)
             {
                 dataLimit = 0x3FF;
-            }
-            else if (prog.Option.ChipFamily == Quaneno.Core.ChipFamily.BF0115)
-            {
-                dataLimit = 0xFFF;
             }
             foreach (var row in table.Data)
             {

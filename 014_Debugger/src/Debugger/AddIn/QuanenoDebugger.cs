@@ -125,7 +125,11 @@ namespace Debugger.AddIn
             {
                 return null;
             }
-            entryPath = Path.Combine(Path.GetDirectoryName(project.FileName), entryPath);
+            if (!Path.IsPathRooted(entryPath) && !string.IsNullOrEmpty(project.FileName))
+            {
+                // A relative entry file is in the project's folder.
+                entryPath = Path.Combine(Path.GetDirectoryName(project.FileName), entryPath);
+            }
             bool parsed = provider is QuanenoElfDebugInformationProvider
                 ? provider.ParseDebugInformation(Path.ChangeExtension(entryPath, ".elf"))
                 : provider.ParseDebugInformation(Path.ChangeExtension(entryPath, ".lst"), Path.ChangeExtension(entryPath, ".dbg"));

@@ -8,6 +8,7 @@ using Quaneno.Core;
 using Quaneno.Resources;
 using Quaneno.QCode.Compiler.Resources;
 using Quaneno.QCode.Compiler.Service;
+using Quaneno.QCode.Compiler.IxbeZo.Infos;
 using Quaneno.QCode.Compiler.IxbeZo.Resources;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
@@ -60,7 +61,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.EncodeTasks
         private void Execute()
         {
             var path = provider.GetService<IFindUserFileService>().FindUserFile(voice.FileName.Text);
-            Resource res;
+            Quaneno.Resources.Resource res;
             ResourceConvertConfig config;
             if (!createRequest(path, out res, out config))
             {
@@ -90,10 +91,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.EncodeTasks
 
                 var info = result.ToConvertedInfo();
                 provider.GetService<IConvertedResultService>().Set(voice.Label, info);
-                if (info.Ok && info.SampleRate > 0 && voice.SampleRate != info.SampleRate)
-                    voice.SampleRate = info.SampleRate;
-                if (info.Ok && info.RomSizeInByte > 0)
-                    voice.RomSizeInByte = info.RomSizeInByte;
+                int sampleRate = 0, romSize = 0;
+                if (info is SingleTargetVoiceInfo)
+                {
+                    sampleRate = ((SingleTargetVoiceInfo)info).SampleRate;
+                    romSize = ((SingleTargetVoiceInfo)info).RomSizeInByte;
+                }
+                else if (info is MultipleTargetVoiceInfo)
+                {
+                    sampleRate = ((MultipleTargetVoiceInfo)info).SampleRate;
+                    romSize = ((MultipleTargetVoiceInfo)info).RomSizeInByte;
+                }
+                if (info.Ok && sampleRate > 0 && voice.SampleRate != sampleRate)
+                    voice.SampleRate = sampleRate;
+                if (info.Ok && romSize > 0)
+                    voice.RomSizeInByte = romSize;
                 progress.ProgressChange(100, message(QCodeLogId.ENCODE_VOICE_SUCCESS));
             }
             catch (OperationCanceledException)
@@ -111,7 +123,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.EncodeTasks
         /// The resource and config of the voice by its file type; false for a type the IxbeZo
         /// encoder does not take.
         /// </summary>
-        private bool createRequest(string path, out Resource res, out ResourceConvertConfig config)
+        private bool createRequest(string path, out Quaneno.Resources.Resource res, out ResourceConvertConfig config)
         {
             var marks = voice.EnableMarks != null && voice.EnableMarks.Value;
             var noiseFilter = voice.Interpolation == null || voice.Interpolation.Value;

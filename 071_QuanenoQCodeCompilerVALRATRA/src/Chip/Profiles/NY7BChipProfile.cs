@@ -25,13 +25,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Chip.Profiles
             switch (p.Option.Clock)
             {
                 case 1:
-                    body.SystemClock = Quaneno.Core.SystemClock.Mhz1;
+                    body.SystemClock = Quaneno.Core.SystemClock.CLOCK_1MHZ;
                     break;
                 case 2:
-                    body.SystemClock = Quaneno.Core.SystemClock.Mhz2;
+                    body.SystemClock = Quaneno.Core.SystemClock.CLOCK_2MHZ;
                     break;
                 case 4:
-                    body.SystemClock = Quaneno.Core.SystemClock.Mhz4;
+                    body.SystemClock = Quaneno.Core.SystemClock.CLOCK_4MHZ;
                     break;
                 default:
                     break;

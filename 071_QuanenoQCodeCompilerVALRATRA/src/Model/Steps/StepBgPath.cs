@@ -84,7 +84,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 
             // Foreground path usage is recorded only outside the QW256 family. A call inside an
             // interrupt sets UsedInInterrupt; any other call sets UsedNormally.
-            if(option.ChipFamily != Quaneno.Core.ChipFamily.QW256)
+            // Recorded on every VALRATRA body (only a body of another family was left out).
             {
                 if(pathService.ContainsFgPath(this.Name) && IsFg)
                 {

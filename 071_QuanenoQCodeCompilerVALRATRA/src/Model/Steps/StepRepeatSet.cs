@@ -135,7 +135,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 {
                     var p = item as StepPath;
 
-                    if(option.ChipFamily != Quaneno.Core.ChipFamily.QW256)
+                    // Recorded on every VALRATRA body (only a body of another family was left out).
                     {
                         if(pathService.ContainsFgPath(p.Name) && IsFg)
                         {

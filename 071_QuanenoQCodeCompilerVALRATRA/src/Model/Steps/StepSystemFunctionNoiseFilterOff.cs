@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             // Any chip family other than NY2_NEPTUNE gets VALRATRA_NOT_SUPPORT_ON_CHIP.
-            if (provider.GetService<Services.IOptionService>().ChipFamily != Quaneno.Core.ChipFamily.NY2_NEPTUNE)
+            // No VALRATRA body has this function (only a body of another family had it).
             {
                 ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_ON_CHIP);
             }

@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         {
             // Every chip family other than NY2_NEPTUNE is reported as unsupported at this step's
             // location.
-            if (provider.GetService<Services.IOptionService>().ChipFamily != Quaneno.Core.ChipFamily.NY2_NEPTUNE)
+            // No VALRATRA body has this function (only a body of another family had it).
             {
                 ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_ON_CHIP);
             }

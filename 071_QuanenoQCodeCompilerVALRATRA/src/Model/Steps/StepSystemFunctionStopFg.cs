@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             configserv.Set(ConfigId.STOPD_FG);
 
             // STOPV and STOPA are set only for chip families other than NY2_NEPTUNE.
-            if (optionserv.ChipFamily != Quaneno.Core.ChipFamily.NY2_NEPTUNE)
+            // Every VALRATRA body stops the voice and action channels too.
             {
                 configserv.Set(ConfigId.STOPV);
                 configserv.Set(ConfigId.STOPA);
