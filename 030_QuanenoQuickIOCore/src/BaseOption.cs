@@ -6,7 +6,7 @@ namespace Quaneno.Quick_IO.Core {
     /// An option whose Text follows its Value. The constructor that takes text overrides the
     /// generated text until the value or language changes.
     /// </summary>
-    public class BaseOption<T>(T value, bool enabled) : NotifyData, IOptionBase {
+    public class BaseOption<T>(T value, bool enabled = true) : NotifyData, IOptionBase {
         public BaseOption(T value, bool enabled, string text) : this(value, enabled) {
             _text = text;
         }

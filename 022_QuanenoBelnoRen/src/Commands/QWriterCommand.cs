@@ -2,6 +2,7 @@ using System.IO;
 using System.Windows;
 using Quaneno.Core;
 using Quaneno.BelnoRen.Core;
+using Quaneno.BelnoRen.Gui;
 using Quaneno.Tools;
 
 namespace Quaneno.BelnoRen.Commands

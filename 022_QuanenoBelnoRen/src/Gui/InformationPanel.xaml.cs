@@ -38,7 +38,7 @@ namespace Quaneno.BelnoRen.Gui
             {
                 // Only newly added errors are handled. The refresh is deferred to Render priority
                 // so it runs after the current validation pass.
-                cmb?.Dispatcher.BeginInvoke(new Action(() =>
+                cmb?.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     BindingExpressionBase binding = BindingOperations.GetBindingExpressionBase(cmb, Selector.SelectedValueProperty);
                     // 檢查

@@ -16,7 +16,7 @@ namespace Quaneno.Quick_IO.Core
         /// </summary>
         /// <param name="value">配置數值</param>
         /// <param name="enabled">是否啟用</param>
-        public UndoBaseOption(T value, bool enabled) : base(value, enabled)
+        public UndoBaseOption(T value, bool enabled = true) : base(value, enabled)
         {
             // The undo value starts as the constructor value, so Cancel before any Verify returns
             // to it.
