@@ -195,12 +195,12 @@ namespace Quaneno.BelnoRen.Core
             {
                 if (BinFile?.OriginalInstructions == null)
                 {
-                    this.ShowMessage(MessageType.Error, ErrorCode.E0004);
+                    Show(MessageType.Error, ErrorCode.E0004);
                     return;
                 }
                 if (_targetIcBody == null)
                 {
-                    this.ShowMessage(MessageType.Error, ErrorCode.E0005);
+                    Show(MessageType.Error, ErrorCode.E0005);
                     return;
                 }
 
@@ -228,11 +228,11 @@ namespace Quaneno.BelnoRen.Core
                 var result = BinFile.Convert(config);
                 foreach (var message in result.Item2.Concat(BinFile.OriginalInstructions.Where(instruction => instruction.Message != null).Select(instruction => instruction.Message)))
                 {
-                    this.ShowMessage(message);
+                    Show(message);
                 }
                 if (!result.Item1)
                 {
-                    this.ShowMessage(MessageType.Error, ErrorCode.E0006);
+                    Show(MessageType.Error, ErrorCode.E0006);
                     return;
                 }
 
@@ -247,13 +247,33 @@ namespace Quaneno.BelnoRen.Core
                 {
                     GetAsm().Generate(sw);
                 }
-                this.ShowMessage(MessageType.Information, ErrorCode.I0001, asmFile);
+                Show(MessageType.Information, ErrorCode.I0001, asmFile);
 
                 Assemble(asmFile, outputPath);
             }
             catch (Exception ex)
             {
-                this.ShowMessage(MessageType.Error, ErrorCode.E0007, ex.Message);
+                Show(MessageType.Error, ErrorCode.E0007, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Posts a message to the window. Where WPF cannot be loaded (Mono) the dispatcher is out of
+        /// reach, and the message is dropped as it is when no WPF application runs.
+        /// </summary>
+        private void Show(MessageType type, ErrorCode code, params object[] parameter)
+        {
+            Show(new MessageInformation(type, code, parameter));
+        }
+
+        private void Show(MessageInformation message)
+        {
+            try
+            {
+                this.ShowMessage(message);
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -264,7 +284,7 @@ namespace Quaneno.BelnoRen.Core
         {
             if (!ToolInfoManager.TryGetInfo(ToolId.NYASM, out var info))
             {
-                this.ShowMessage(MessageType.Warning, ErrorCode.W000A);
+                Show(MessageType.Warning, ErrorCode.W000A);
                 return;
             }
 
@@ -273,7 +293,7 @@ namespace Quaneno.BelnoRen.Core
                 CodeChecksum = CodeChecksum.Value
             };
             assemblyConfig.ErrorOrWarning += (sender, error) =>
-                this.ShowMessage(error.IsError ? MessageType.Error : MessageType.Warning, ErrorCode.E0009, error.MsgCode, error.MsgText);
+                Show(error.IsError ? MessageType.Error : MessageType.Warning, ErrorCode.E0009, error.MsgCode, error.MsgText);
             var parameter = assemblyConfig.ToToolsParameter();
             parameter.OutBinFileName = outputPath;
             if (info.Invoke(parameter))
@@ -282,7 +302,7 @@ namespace Quaneno.BelnoRen.Core
             }
             if (File.Exists(outputPath))
             {
-                this.ShowMessage(MessageType.Information, ErrorCode.I0001, outputPath);
+                Show(MessageType.Information, ErrorCode.I0001, outputPath);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Quaneno.Quick_IO
     /// </summary>
     internal class AnimatorAction : AbstractAction
     {
-        internal AnimatorAction(ViewModel viewModel) : base(viewModel)
+        internal AnimatorAction(ViewModel viewModel) : base(viewModel, false)
         { }
 
         protected internal override bool Run(CancellationToken cancellationToken = default, IProgressHandler handler = default)

@@ -1,4 +1,3 @@
-using Quaneno.Audio.WAV;
 using Quaneno.Tools.QSpeech;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Pages;
 
 namespace Quaneno.QSpeech.Core
 {

@@ -1,8 +1,6 @@
 using Quaneno.Bin;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Serialize;
-using Quaneno.Core.Serialize.Riff;
 using Quaneno.QSpeech.Build;
 using Quaneno.QSpeech.Core.BinFiles;
 using Quaneno.QSpeech.Core.Collection;

@@ -45,7 +45,7 @@ namespace Quaneno.QSpeech.Core
         {
             var option = (NY3Option)project.Option;
             var pins = OptionFactory.GetPins<NY3Pin>(project.Pins);
-            var data = Resources.NY3LADemoFile;
+            var data = Properties.Resources.NY3LADemoFile;
             // The placeholders are replaced in sequence on one string. Any placeholder left
             // unreplaced stays literally in the output file.
             data = data.Replace("{#CLIENT}", project.Info.Client.Value);

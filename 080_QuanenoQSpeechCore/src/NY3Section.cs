@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Quaneno.QSpeech.Core.Interfaces;
 using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
@@ -9,7 +8,6 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Util;
-using Quaneno.QSpeech.Core.Util.Extensions;
 using Quaneno.Bin.Core.Options;
 using System.Speech.AudioFormat;
 using Quaneno.Audio.Encode;

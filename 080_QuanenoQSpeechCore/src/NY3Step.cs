@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Quaneno.QSpeech.Core.Interfaces;
 using Quaneno.QSpeech.Core.Util;
-using Quaneno.QSpeech.Core.Util.Extensions;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Util.Extensions;
 
 namespace Quaneno.QSpeech.Core
 {

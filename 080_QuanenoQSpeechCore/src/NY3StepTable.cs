@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.ComponentModel;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Interfaces;
-using Quaneno.Bin.Core.Util;
 using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.QSpeech.Core

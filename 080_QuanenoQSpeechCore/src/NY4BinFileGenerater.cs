@@ -3,8 +3,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Core.Serialize;
-using Quaneno.Core.Serialize.Riff;
 using Quaneno.QSpeech.Build;
 using Quaneno.QSpeech.Core.BinFiles;
 using Quaneno.QSpeech.Core.BinFiles.NY4;
@@ -171,7 +169,7 @@ namespace Quaneno.QSpeech.Core
 				// existing files.
 				if (project.Chip.ICSeries == ChipSeries.IxbeZo && config.GenerateKernel)
 				{
-					using MemoryStream stream = new MemoryStream(Resources.Kernel_IxbeZo);
+					using MemoryStream stream = new MemoryStream(Properties.Resources.Kernel_IxbeZo);
 					using ZipFile zipFile = ZipFile.Read(stream);
 					zipFile.ExtractAll(Path.GetDirectoryName(outputQcPath), ExtractExistingFileAction.OverwriteSilently);
 				}

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Forms;
-using Quaneno.QSpeech.Core.Interfaces;
 using Quaneno.QSpeech.Core.Util;
 using Quaneno.Bin.Core.Options;
 

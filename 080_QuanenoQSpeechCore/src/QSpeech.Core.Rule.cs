@@ -1,4 +1,3 @@
-using Quaneno.Bin.Core.Base;
 using Quaneno.QSpeech.Core.Rules;
 using Quaneno.QSpeech.Core.Rules.NY4;
 

@@ -1,7 +1,6 @@
 using Quaneno.Audio.Core;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.PriteraChipModel;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Rules;

@@ -1,7 +1,5 @@
-using Quaneno.QSpeech.Core.JSTypes;
 using Quaneno.QSpeech.Core.Rules;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Rules.NY8;
 
 namespace Quaneno.QSpeech.Core
 {

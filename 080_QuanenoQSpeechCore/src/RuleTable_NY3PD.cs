@@ -1,8 +1,5 @@
-using Quaneno.QSpeech.Core.JSTypes;
-using Quaneno.QSpeech.Core.Logic;
 using Quaneno.QSpeech.Core.Rules;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Rules.NY8;
 
 namespace Quaneno.QSpeech.Core
 {

@@ -1,4 +1,3 @@
-using Quaneno.QTone.Core.Bits;
 using Quaneno.QTone.Core.Util;
 using System.Collections.Generic;
 using System.Linq;

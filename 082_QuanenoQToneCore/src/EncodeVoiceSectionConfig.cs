@@ -1,6 +1,3 @@
-using Quaneno.Converters.BIN;
-using Quaneno.Converters.MIDI;
-using Quaneno.Converters.MIDI.NY2;
 namespace Quaneno.QTone.Core
 {
 	internal class EncodeVoiceSectionConfig:EncodeSectionConfig

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Quaneno.QTone.Core;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;

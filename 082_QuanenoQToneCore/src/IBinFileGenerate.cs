@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using Quaneno.Audio.Core;
-using Quaneno.QTone.Core.Options;
 
 namespace Quaneno.QTone.Core
 {

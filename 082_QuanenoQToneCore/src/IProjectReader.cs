@@ -1,14 +1,11 @@
 using Quaneno.Bin;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html;
-using Quaneno.Core.IO;
 using Quaneno.QTone.Core.Collection;
-using Quaneno.QTone.Core.Language;
 using System.Xml.Serialization;
 using Quaneno.Audio.Encode;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.Audio.Encode.NY3;
-using Quaneno.Audio.Encode.Type;
 
 namespace Quaneno.QTone.Core
 {

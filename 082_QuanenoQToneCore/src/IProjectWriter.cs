@@ -3,14 +3,11 @@ using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Html;
-using Quaneno.Core.IO;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Rules;
 using System.IO;
 using System.Xml.Serialization;
-using Quaneno.Core.Windows;
-using Quaneno.QTone.Core.EncodeRule;
 
 namespace Quaneno.QTone.Core
 {

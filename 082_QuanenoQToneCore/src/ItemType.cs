@@ -77,6 +77,14 @@ namespace Quaneno.QTone.Core
         LevelSequential,
         [Description("Level Sequential")]
         LevelSequential_2nd,
+        [Description("Motor Speed:")]
+        LevelSequential_MotorSpeed,
+        [Description("Advance Timer:")]
+        LevelSequential_AdvanceTimer,
+        [Description("Sensor Input:")]
+        LevelSequential_SensorInput,
+        [Description("Motor Output:")]
+        LevelSequential_MotorOutput,
         [Description("Internal Feedback")]
         InternalFeedback,
         [Description("Internal Feedback")]

@@ -83,10 +83,10 @@ namespace Quaneno.QTone.Core
             IMaskRom maskInfo = MaskRomManager.GetBody(project.Chip.Value.GetDescription());
             // A mask entry whose series is ALL is reported as AA, so the bin file always names one
             // concrete series.
-            return this.GenerateBinFile(project, ev, otp, maskInfo.Series != ChipSeries.ALL ? maskInfo.Series : ChipSeries.AA, iOtpBuilder);
+            return this.GenerateBinFile(project, ev, otp, maskInfo.Series != Quaneno.Core.ChipSeries.ALL ? maskInfo.Series : Quaneno.Core.ChipSeries.AA, iOtpBuilder);
         }
 
-		protected virtual NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, ChipSeries series, IOTPBuilder iOtpBuilder)
+		protected virtual NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series, IOTPBuilder iOtpBuilder)
 		{
 			int stepSize = iOtpBuilder.CaculateStepSize(project);
 			NY2AABinFile binFile = new NY2AABinFile(

@@ -15,14 +15,14 @@ namespace Quaneno.QTone.Core
     {
         public override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, IOTPBuilder iOtpBuilder)
         {
-            ChipSeries feature;
+            Quaneno.Core.ChipSeries feature;
             IMaskRom body = MaskRomManager.GetBody(EnumEx.GetDescription((Enum) project.Chip.Value));
             // A body whose series is NA is built as NY2BA.
-            feature = (body.Series == ChipSeries.NA) ? ChipSeries.NY2BA : body.Series;
+            feature = (body.Series == Quaneno.Core.ChipSeries.NA) ? Quaneno.Core.ChipSeries.NY2BA : body.Series;
             return this.GenerateBinFile(project, ev, otp, feature, iOtpBuilder);
         }
 
-        protected override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, ChipSeries series, IOTPBuilder iOtpBuilder)
+        protected override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series, IOTPBuilder iOtpBuilder)
         {
             int stepSize = iOtpBuilder.CaculateStepSize(project);
             NY2BABinFile newFile = new NY2BABinFile(new BinFileInfo(project.Chip.Value.ToString(), string.Format("{0:X6}", base.CaculateChecksum(ev, otp)), series, project.Info.Client.Value), new AssemblyProductAttribute("Q-Tone"), BinFileFactory.QuanenoProductVersion);

@@ -28,7 +28,7 @@ namespace Quaneno.QTone.Core
         {
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
             // Runs all rules when rules are not enabled on the project, before any file is
             // touched.
@@ -39,7 +39,7 @@ namespace Quaneno.QTone.Core
             
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
             var file = Path.ChangeExtension(path, FileType.NY2.GetFileTypeExtension());
 
@@ -47,7 +47,7 @@ namespace Quaneno.QTone.Core
             // extension.
             if (SystemInfo.AreAccessRulesProtected(path) && !SystemInfo.IsUserAdministrator)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0057, file));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0057, file));
             }
             // Any previous output is deleted before building, so a failed build leaves no stale
             // file.
@@ -60,7 +60,7 @@ namespace Quaneno.QTone.Core
 
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
 
             // The EV builder can reject the project here before any image is generated.
@@ -68,7 +68,7 @@ namespace Quaneno.QTone.Core
 
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
 
             // The OTP image is built before the EV image. The OTP build assigns each section's
@@ -78,17 +78,17 @@ namespace Quaneno.QTone.Core
 
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             } 
             BinFileManager.Write(Path.ChangeExtension(path, FileType.NY2.GetFileTypeExtension()),
                                  evBuilder.GenerateBinFile(project, ev, otp, otpBuilder));
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             }
             // The check list is generated only if the binary was actually written.
             if (File.Exists(Path.ChangeExtension(path, FileType.NY2.GetFileTypeExtension())) & generatecheckList)
@@ -99,7 +99,7 @@ namespace Quaneno.QTone.Core
             }
             if (cancellationToken.IsCancellationRequested)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E011D));
             } 
             var handler = ProgressChanged;
             if (handler != null)

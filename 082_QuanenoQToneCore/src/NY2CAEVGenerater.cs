@@ -8,7 +8,6 @@ using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Coro;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Data;
 using Quaneno.Util;
 namespace Quaneno.QTone.Core
 {
@@ -57,7 +56,7 @@ namespace Quaneno.QTone.Core
         /// </summary>
         public override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, IOTPBuilder iOtpBuilder)
         {
-            return GenerateBinFile(project, ev, otp, ChipSeries.CA, iOtpBuilder);
+            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.CA, iOtpBuilder);
 
         }
 
@@ -67,7 +66,7 @@ namespace Quaneno.QTone.Core
         /// raw EV and OTP images. A range of -1 with table OKY1 is the marker for "no sentence
         /// assigned".
         /// </summary>
-        protected override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, ChipSeries series, IOTPBuilder iOtpBuilder)
+        protected override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series, IOTPBuilder iOtpBuilder)
         {
             int stepSize = iOtpBuilder.CaculateStepSize(project);
             ICBody chip = (ICBody)project.Chip.Value;
@@ -1478,29 +1477,29 @@ namespace Quaneno.QTone.Core
         {
             if (project.Chip.RomUsed > project.Chip.RomSize)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0021, string.Format("{0:X}H", project.Chip.RomSize)));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0021, string.Format("{0:X}H", project.Chip.RomSize)));
             }
             if (project.Info.Client.Value.Trim() == string.Empty)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.W0009));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.W0009));
             }
 
             // A MIDI section with an empty path fails the build. A voice section only fails when
             // it also has no mute, so mute-only voice sections pass.
             foreach (NY2MidiSection midiSection in project.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.Path.Value == string.Empty))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.W000A, midiSection.Label));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.W000A, midiSection.Label));
             }
 
             foreach (NY2VoiceSection voiceSection in project.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => string.IsNullOrEmpty(section.Path.Value) && section.Mute.Value == 0))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.W0007, voiceSection.Label));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.W0007, voiceSection.Label));
             }
 
             // Voice and MIDI sections share one limit, VoiceSection.Max.
             if (project.VoiceSection.Items.Count + project.MidiSection.Items.Count > project.VoiceSection.Max)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0023, project.VoiceSection.Max.ToString()));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0023, project.VoiceSection.Max.ToString()));
             }
             // Steps from both pages' enabled tables are summed and compared against the OKY1
             // MaxStepCount.
@@ -1513,11 +1512,11 @@ namespace Quaneno.QTone.Core
                     // which read Section.Value without a null check.
                     foreach (var step in sentence.Value.Where(step => step.Section.Value == null))
                     {
-                        throw new Exception(MessageFactory.GetMessage(ErrorCode.W0006, OptionFactory.GetOptionText<StepTableType>(project.Chip.ICSeries, sentence.Key), string.Format("{0:D3}", step.StepIndex)));
+                        throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.W0006, OptionFactory.GetOptionText<StepTableType>(project.Chip.ICSeries, sentence.Key), string.Format("{0:D3}", step.StepIndex)));
                     }          
                     if (sentence.Value.SentenceCount > sentence.Value.MaxSentenceCount)
                     {
-                        throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, sentence.Value.MaxSentenceCount));
+                        throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0052, sentence.Value.MaxSentenceCount));
                     }
                     stepCount += sentence.Value.SentenceCollection.Sum(sentence1 => sentence1.Count);
                 }
@@ -1528,28 +1527,28 @@ namespace Quaneno.QTone.Core
                 {
                     foreach (var step in sentence.Value.Where(step => step.Section.Value == null))
                     {
-                        throw new Exception(MessageFactory.GetMessage(ErrorCode.W0006, OptionFactory.GetOptionText<StepTableType>(project.Chip.ICSeries, sentence.Key), string.Format("{0:D3}", step.StepIndex)));
+                        throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.W0006, OptionFactory.GetOptionText<StepTableType>(project.Chip.ICSeries, sentence.Key), string.Format("{0:D3}", step.StepIndex)));
                     }
                     if (sentence.Value.SentenceCount > sentence.Value.MaxSentenceCount)
                     {
-                        throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, sentence.Value.MaxSentenceCount));
+                        throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0052, sentence.Value.MaxSentenceCount));
                     }
                     stepCount += sentence.Value.SentenceCollection.Sum(sentence1 => sentence1.Count);
                 }
             }
             if (stepCount > project.Sentences[StepTableType.OKY1].MaxStepCount)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0022, project.Sentences[StepTableType.OKY1].MaxStepCount.ToString()));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0022, project.Sentences[StepTableType.OKY1].MaxStepCount.ToString()));
             }
             foreach (NY2MidiSection section in project.MidiSection.Items.OfType<NY2MidiSection>().Where(section => (section.EncodeData_EV.Length * 2) > project.Chip.MaxVoiceLength))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0058, section.Label));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0058, section.Label));
             }
             // The voice length check includes the mute length, matching JumpRomSize in
             // GenerateBinFile. It reports error code E0022, the same code as the step count check.
             foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => (section.EncodeData_EV.Length * 2) + section.Mute.Value > project.Chip.MaxVoiceLength))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0022, section.Label));
+                throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0022, section.Label));
             }
         }
 

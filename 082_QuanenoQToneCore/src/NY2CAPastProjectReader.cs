@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QTone.Core.Project;
 using Quaneno.Util;
 using System.Collections.Generic;
 using System.Linq;

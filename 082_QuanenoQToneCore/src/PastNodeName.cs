@@ -5,7 +5,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
-using Quaneno.QTone.Core.DAO;
 using Quaneno.QTone.Core.Factory;
 using Quaneno.Util;
 

@@ -1,6 +1,6 @@
 using Quaneno.Bin.Core;
+using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Options;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
@@ -126,7 +126,7 @@ namespace Quaneno.QTone.Core
         /// </summary>
         /// <param name="mute"></param>
         /// <param name="tempo"></param>
-        public void AddMuteSection(int mute, PlayTempo tempo = PlayTempo.F117)
+        public void AddMuteSection(int mute = 0, PlayTempo tempo = PlayTempo.F117)
         {
             // Appending does not shift existing section indexes, so the sentence pages are not
             // refreshed here, unlike Insert and Remove.
@@ -163,7 +163,7 @@ namespace Quaneno.QTone.Core
         /// Add voice section
         /// </summary>
         /// <param name="factor"></param>
-        public void AddVoiceSection(VoiceEncodingFactor factor)
+        public void AddVoiceSection(VoiceEncodingFactor factor = VoiceEncodingFactor.High)
         {
             AddVoiceSection(string.Empty, factor);
         }
@@ -177,7 +177,7 @@ namespace Quaneno.QTone.Core
         /// Add midi section
         /// </summary>
         /// <param name="tempo"></param>
-        public void AddMidiSection(PlayTempo tempo)
+        public void AddMidiSection(PlayTempo tempo = PlayTempo.F117)
         {
             AddMidiSection(string.Empty, tempo);
         }
@@ -282,7 +282,7 @@ namespace Quaneno.QTone.Core
             VoiceSection.Move(sourceSection.Index, index);
         }
 
-        public void AddStep(StepTableType tableType, int sentenceKey, NY2Section section)
+        public void AddStep(StepTableType tableType, int sentenceKey, NY2Section section = null)
         {
             Sentences.AddStep(tableType, sentenceKey, section);
         }
@@ -319,7 +319,7 @@ namespace Quaneno.QTone.Core
         }
 
         #region 2nd Page
-        public void AddStep_Page2(StepTableType tableType, int sentenceKey, NY2Section section)
+        public void AddStep_Page2(StepTableType tableType, int sentenceKey, NY2Section section = null)
         {
             Sentences_Page2.AddStep(tableType, sentenceKey, section);
         }

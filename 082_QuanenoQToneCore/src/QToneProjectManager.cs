@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core.Collection;
-using Quaneno.QTone.Core.DAO;
 using Quaneno.QTone.Core.Factory;
 using Quaneno.Util;
 using System;

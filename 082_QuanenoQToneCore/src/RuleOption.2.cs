@@ -1,6 +1,4 @@
-using Quaneno.Bin.Quaneno.QTone.Core;
 using Quaneno.Core;
-using Quaneno.Core.Options;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Rules;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Quaneno.Bin.Core.UndoRedo;
 using Quaneno.QTone.Core;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Factory;

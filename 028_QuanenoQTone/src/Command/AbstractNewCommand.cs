@@ -13,7 +13,6 @@ using Quaneno.QTone.Factory;
 using Quaneno.QTone.Gui;
 using MessageBox = System.Windows.MessageBox;
 using Thread = System.Threading.Thread;
-using Quaneno.QTone.Core.Extension;
 
 namespace Quaneno.QTone.Command
 {

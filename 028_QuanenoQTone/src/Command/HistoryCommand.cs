@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows;
 using Quaneno.Gui.Wpf;
 using Quaneno.QTone.Gui;
-using Quaneno.QTone.Properties;
 
 namespace Quaneno.QTone.Command
 {

@@ -8,7 +8,6 @@ using Quaneno.QTone.Factory;
 using Quaneno.QTone.Gui;
 using Convert = System.Convert;
 using MessageBox = System.Windows.MessageBox;
-using Quaneno.QTone.Core.Build;
 
 namespace Quaneno.QTone.Command
 {

@@ -5,7 +5,6 @@ namespace Quaneno.QTone.Command
     using System.Linq;
     using System.Windows;
     using System.Windows.Input;
-    using Quaneno.Core.Collection;
     using Quaneno.QTone.Core;
     using Quaneno.QTone.Core.Collection;
     using Quaneno.QTone.Factory;

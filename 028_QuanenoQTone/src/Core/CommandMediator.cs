@@ -14,7 +14,6 @@ using System.Windows.Shapes;
 
 using Microsoft.Win32;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Service1Ch;
 using Quaneno.Core;
 using Quaneno.Gui;
 using Quaneno.Gui.Wpf;
@@ -23,10 +22,8 @@ using Quaneno.QTone.Factory;
 using Quaneno.QTone.Gui;
 using Quaneno.Tools;
 using Quaneno.Util;
-using Quaneno.Util.TimeTicks;
 using WinFormBox = System.Windows.Forms.MessageBox;
 
-using Quaneno.Core.Extension;
 using System.Xaml;
 using System.Windows.Media.Animation;
 

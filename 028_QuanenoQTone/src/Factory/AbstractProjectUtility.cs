@@ -11,7 +11,6 @@ using Quaneno.QTone.Core.Factory;
 using System.IO;
 using System.Windows.Input;
 using Quaneno.QTone.Gui;
-using Quaneno.Bin.Tools;
 
 namespace Quaneno.QTone.Factory
 {

@@ -2,7 +2,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Collection;
 using Quaneno.QTone.Core;
 using Quaneno.QTone.Gui;
-using Quaneno.QTone.Properties;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

@@ -2,11 +2,9 @@ using System.Windows;
 using Quaneno.QTone.Core;
 using Quaneno.Gui;
 using Quaneno.Gui.Properties;
-using Quaneno.Gui.Wpf.ViewModel;
 using Quaneno.Gui.Wpf;
 using Quaneno.Tools;
 using Quaneno.Core;
-using Quaneno.Gui.Wpf.Notification;
 using Quaneno.QTone.Factory;
 
 namespace Quaneno.QTone.Gui

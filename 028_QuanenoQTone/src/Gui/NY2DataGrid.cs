@@ -10,14 +10,9 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Extensions;
-using Quaneno.Gui.Data.Value;
-using Quaneno.Gui.Extensions;
 using Quaneno.QTone.Command;
 using Quaneno.QTone.Core;
-using Quaneno.QTone.Core.Data;
 using Quaneno.QTone.Factory;
-using Quaneno.QTone.Resource.Wave;
 using UserControl=Quaneno.Gui.UserControls.UserControl;
 
 namespace Quaneno.QTone.Gui

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using Quaneno.Core;
-using Quaneno.Core.Control;
 using Quaneno.Gui;
-using Quaneno.QTone.Gui.Control;
 
 namespace Quaneno.QTone.Gui
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Quaneno.Core;
-using Quaneno.Core.Control;
 using Quaneno.Gui;
 using Quaneno.Util;
 

@@ -10,10 +10,8 @@ using System.Windows.Media;
 using Microsoft.Win32;
 using Quaneno.Bin;
 using Quaneno.Core;
-using Quaneno.Core.Control;
 using Quaneno.Gui;
 using Quaneno.QTone.Factory;
-using Quaneno.QTone.Gui.Control;
 using Quaneno.Util;
 
 namespace Quaneno.QTone.Gui

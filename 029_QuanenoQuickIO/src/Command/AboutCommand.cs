@@ -31,7 +31,7 @@ namespace Quaneno.Quick_IO.Command
                 ViewModel.AllowDrop = false;
 
                 // 情報ウィンドウ作成
-                var window = new AboutDialogWpf();
+                var window = new Quaneno.Gui.AboutDialogWpf();
                 // ウィンドウを表示
                 window.Owner = Window;
                 // Centring needs Owner; if Window was never captured by CanExecute it is null and

@@ -27,7 +27,7 @@ namespace Quaneno.Quick_IO.Command {
                 };
 
                 // A missing history resource returns quietly; the unused window is never shown.
-                var data = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+                var data = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
                 if (data == null) {
                     return;
                 }

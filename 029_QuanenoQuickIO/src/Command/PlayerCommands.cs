@@ -1,5 +1,6 @@
 using System.IO;
-using NAudio.Wave;
+using Quaneno.Audio.Wave;
+using WaveFormat = NAudio.Wave.WaveFormat;
 using Quaneno.Core;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Gui;

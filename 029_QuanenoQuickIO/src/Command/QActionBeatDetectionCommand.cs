@@ -73,7 +73,7 @@ namespace Quaneno.Quick_IO.Command
                 }
                 catch
                 {
-                    progressBarWindow?.Dispatcher?.BeginInvoke(new Action(() =>
+                    progressBarWindow?.Dispatcher?.BeginInvoke(new System.Action(() =>
                     {
                         progressBarWindow?.EnforceClose();
                         window?.UpdateLayout();
@@ -85,13 +85,13 @@ namespace Quaneno.Quick_IO.Command
                 finally
                 {
                     relayProgressHandler.ProgressChange(100);
-                    progressBarWindow.Dispatcher?.Invoke(new Action(() =>
+                    progressBarWindow.Dispatcher?.Invoke(new System.Action(() =>
                     {
                         progressBarWindow?.EnforceClose();
                     }), DispatcherPriority.Send);
                     // The error message is shown only when Execute returned false; an exception
                     // does not change result, so it shows no message.
-                    if (!result) Window?.Dispatcher?.Invoke(new Action(() =>
+                    if (!result) Window?.Dispatcher?.Invoke(new System.Action(() =>
                     {
                         MessageFactory.MessageBoxShow(ErrorCode.E0018, window, MessageBoxButton.OK);
                     }), DispatcherPriority.Send);

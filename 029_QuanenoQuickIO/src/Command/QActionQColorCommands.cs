@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows;
 using Quaneno.Quick_IO.Core;
@@ -159,7 +158,7 @@ namespace Quaneno.Quick_IO.Command
         {
             if (ToolInfoManager.TryGetInfo(ToolId.QIO_Update, out IToolInfo info))
             {
-                var name = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName();
+                var name = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).GetName();
                 info.Invoke(new AutoUpdateInvokeParameter("Quick-IO " + name.Version, Thread.CurrentThread.CurrentUICulture) { CheckForUpdates = true });
             }
         }

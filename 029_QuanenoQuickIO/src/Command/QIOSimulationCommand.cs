@@ -5,6 +5,8 @@ using Quaneno.Core;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Gui;
 using Quaneno.Util;
+using Quaneno.Quick_IO.Factory;
+using WaveFormat = NAudio.Wave.WaveFormat;
 
 namespace Quaneno.Quick_IO.Command {
     /// <summary>

@@ -102,7 +102,7 @@ namespace Quaneno.Quick_IO.Command
                     if(ViewModel.Save(savePath))
                     {
                         // Reports the saved path on standard output only when the save succeeded.
-                        Console.WriteLine(new QuickIOConsoleReturnFile(savePath).GetConsoleText());
+                        System.Console.WriteLine(new QuickIOConsoleReturnFile(savePath).GetConsoleText());
                     }
                     else
                     {

@@ -47,8 +47,8 @@ namespace Quaneno.Quick_IO.Core
             double dpiY = 96.0 * source.CompositionTarget.TransformToDevice.M22;
             // The size is rounded up in device pixels, so an edge at 100.4 units at 1.5 scaling
             // gives 151 pixels.
-            int width = Convert.ToInt32(Math.Ceiling(rect.Right * source.CompositionTarget.TransformToDevice.M11));
-            int height = Convert.ToInt32(Math.Ceiling(rect.Bottom * source.CompositionTarget.TransformToDevice.M22));
+            int width = System.Convert.ToInt32(Math.Ceiling(rect.Right * source.CompositionTarget.TransformToDevice.M11));
+            int height = System.Convert.ToInt32(Math.Ceiling(rect.Bottom * source.CompositionTarget.TransformToDevice.M22));
             RenderTargetBitmap bitmap = new RenderTargetBitmap(width, height, dpiX, dpiY, PixelFormats.Default);
             bitmap.Render(canvas);
             PngBitmapEncoder png = new PngBitmapEncoder();

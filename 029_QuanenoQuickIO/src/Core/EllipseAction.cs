@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Quaneno.Gui.Wpf.Core;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 
 namespace Quaneno.Quick_IO.Core
 {

@@ -20,7 +20,7 @@ namespace Quaneno.Quick_IO.Core
     public UndoBaseOption<string> FileName { get; } = new UndoBaseOption<string>(string.Empty);
     public BaseOption<long> Time { get; } = new BaseOption<long>(0);
 
-    internal ExportQioTelrevanSyncViewModel(BaseOption<bool> selectAll, ObservableCollection<ExportQioTelrevanSyncViewModel> syncs, TelrevanSync sync)
+    internal ExportQioTelrevanSyncViewModel(BaseOption<bool> selectAll, ObservableCollection<ExportQioTelrevanSyncViewModel> syncs, TelrevanSync sync = null)
     {
       Syncs = syncs;
       Change(sync, 0);

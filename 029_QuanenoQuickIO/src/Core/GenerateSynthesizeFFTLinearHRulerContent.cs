@@ -26,7 +26,7 @@ namespace Quaneno.Quick_IO.Core
             : base(2, new QuanenoCanvas())
         {
             RulerProperties = rulerProperties;
-            DefaultValue.SetValue(BackgroundProperty, Brushes.Transparent);
+            DefaultValue.SetValue(System.Windows.Controls.Panel.BackgroundProperty, Brushes.Transparent);
         }
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -45,7 +45,7 @@ namespace Quaneno.Quick_IO.Core
                 }
 
                 var canvas = new QuanenoCanvas();
-                canvas.SetValue(BackgroundProperty, Brushes.Transparent);
+                canvas.SetValue(System.Windows.Controls.Panel.BackgroundProperty, Brushes.Transparent);
                 canvas.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
 
                 var endPos = Size.Width - RulerProperties.EndOffset;

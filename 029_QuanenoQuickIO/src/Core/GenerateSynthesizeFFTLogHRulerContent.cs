@@ -36,7 +36,7 @@ namespace Quaneno.Quick_IO.Core
 		(
 			NonLinear_RulerProperties rulerProperties
 		) : base(
-				parameterCount: 2,
+				length: 2,
 				defaultValue: new QuanenoCanvas()
 			)
 		{

@@ -25,7 +25,7 @@ namespace Quaneno.Quick_IO.Core
             : base(2, new QuanenoCanvas())
         {
             RulerProperties = rulerProperties;
-            DefaultValue.SetValue(BackgroundProperty, Brushes.Transparent);
+            DefaultValue.SetValue(System.Windows.Controls.Panel.BackgroundProperty, Brushes.Transparent);
         }
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {

@@ -30,7 +30,7 @@ namespace Quaneno.Quick_IO.Core
             : base(6, new QuanenoCanvas())
         {
             RulerProperties = rulerProperties;
-            DefaultValue.SetValue(BackgroundProperty, Brushes.Navy);
+            DefaultValue.SetValue(System.Windows.Controls.Panel.BackgroundProperty, Brushes.Navy);
         }
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -55,7 +55,7 @@ namespace Quaneno.Quick_IO.Core
                 }
 
                 var canvas = new QuanenoCanvas();
-                canvas.SetValue(BackgroundProperty, Brushes.Navy);
+                canvas.SetValue(System.Windows.Controls.Panel.BackgroundProperty, Brushes.Navy);
 
                 var polyline = new Polyline();
                 polyline.SetValue(Shape.StrokeProperty, Brushes.White);

@@ -43,7 +43,7 @@ namespace Quaneno.Quick_IO.Core
 			Linear_RulerProperties rulerProperties
 		) : base
 		(
-			parameterCount: 3,
+			length: 3,
 			defaultValue: new QuanenoCanvas()
 		)
 		{

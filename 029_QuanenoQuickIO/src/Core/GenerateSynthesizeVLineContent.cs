@@ -37,7 +37,7 @@ namespace Quaneno.Quick_IO.Core
 			Linear_RulerProperties rulerProperties
 		): base
 		(
-			parameterCount: 2,
+			length: 2,
 			defaultValue: new QuanenoCanvas()
 		)
 		{

@@ -22,7 +22,7 @@ namespace Quaneno.Quick_IO.Core
             string str = value as string;
             // The regex excludes a sign and whitespace. TryParseInteger still rejects digit
             // strings too large for int.
-            if (string.IsNullOrEmpty(str) || !Regex.IsMatch(str, "^[0-9]+$") || !str.TryParseInteger(out int number))
+            if (string.IsNullOrEmpty(str) || !Regex.IsMatch(str, "^[0-9]+$") || !StringUtils.TryParseInteger(str, out int number))
             {
                 return new ValidationResult(false, null);
             }

@@ -163,7 +163,7 @@ namespace Quaneno.Quick_IO.Core
     {
       try
       {
-        Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Background, new Action(() =>
+        Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Background, new System.Action(() =>
         {
           if (new[] { PlayState.Stopped, PlayState.Undefined }.Any(state => state == State)) // 終了処理
           {

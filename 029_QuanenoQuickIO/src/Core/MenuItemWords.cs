@@ -489,7 +489,7 @@ namespace Quaneno.Quick_IO.Core
                 case MenuItemType.Updates:
                     // CodeBase is a file URI; LocalPath turns it into a plain path so the folder
                     // comparison works.
-                    Uri path = new Uri(Assembly.GetAssembly(typeof(MenuItemWords)).CodeBase);
+                    Uri path = new Uri(System.Reflection.Assembly.GetAssembly(typeof(MenuItemWords)).CodeBase);
                     string directory = Path.GetDirectoryName(path.LocalPath);
                     IToolInfo info;
                     if (ToolInfoManager.TryGetInfo(ToolId.QIO_Update, out info))

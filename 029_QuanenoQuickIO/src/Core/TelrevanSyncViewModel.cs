@@ -54,7 +54,7 @@ namespace Quaneno.Quick_IO.Core
         /// </summary>
         protected bool IsIinitialization { get; private set; }
 
-        public event EnabledChangedEventHandle EnabledChanged;
+        public event System.Action<TelrevanSyncViewModel> EnabledChanged;
 
         protected ObservableCollection<TelrevanSyncViewModel> Syncs { get; }
 

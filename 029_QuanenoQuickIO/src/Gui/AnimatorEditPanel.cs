@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Quaneno.Quick_IO.Command;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
-using Quaneno.Gui.Wpf.Core;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 
 #nullable enable
 

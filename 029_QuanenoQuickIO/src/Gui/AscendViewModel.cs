@@ -23,7 +23,7 @@ namespace Quaneno.Quick_IO.Gui
         protected ViewModel ViewModel { get; }
         protected bool IsIinitialization { get; private set; }
 
-        public Core.Range<int> Level { get; } = new Core.Range<int>(minimum: 0, maximum: 100);
+        public Core.Range<int> Level { get; } = new Core.Range<int>(0, 100);
 
         internal AscendViewModel(ViewModel viewModel)
         {

@@ -12,7 +12,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Factory;
-using Quaneno.Gui.Wpf.Core;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 
 namespace Quaneno.Quick_IO.Gui
 {

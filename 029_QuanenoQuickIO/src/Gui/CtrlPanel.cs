@@ -14,7 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using Quaneno.Gui.Wpf.Core;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 using Shape = System.Windows.Shapes.Shape;
 
 namespace Quaneno.Quick_IO.Gui

@@ -85,18 +85,18 @@ namespace Quaneno.Quick_IO.Gui
         {
             MenuItem menuItem = new MenuItem();
 
-            menuItem.SetBinding(MenuItem.HeaderProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.Title)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
-            menuItem.SetBinding(MenuItem.CommandProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.Command)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+            menuItem.SetBinding(MenuItem.HeaderProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.Title)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+            menuItem.SetBinding(MenuItem.CommandProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.Command)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
             // The command parameter is the user control passed through
             // UserControlToWindowConverter, so every command receives that converter's result
             // rather than the control itself.
             menuItem.SetBinding(MenuItem.CommandParameterProperty, new Binding() { Source = UserControl, Converter = new UserControlToWindowConverter(), Mode = BindingMode.OneWay });
-            menuItem.SetBinding(MenuItem.InputGestureTextProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.InputGestureText)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
-            menuItem.SetBinding(MenuItem.VisibilityProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.Visibility)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+            menuItem.SetBinding(MenuItem.InputGestureTextProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.InputGestureText)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+            menuItem.SetBinding(MenuItem.VisibilityProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.Visibility)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
 
             if (isShowToolTip)
             {
-                menuItem.SetBinding(MenuItem.ToolTipProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.ToolTip)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+                menuItem.SetBinding(MenuItem.ToolTipProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.ToolTip)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
             }
 
             // The icon is chosen by the converter from the menu item type given as
@@ -134,7 +134,7 @@ namespace Quaneno.Quick_IO.Gui
                     menuItem.SetValue(MenuItem.IsEnabledProperty, true);
                     break;
                 default:
-                    menuItem.SetBinding(MenuItem.IsEnabledProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(EditQioViewModelCommand.Enabled)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
+                    menuItem.SetBinding(MenuItem.IsEnabledProperty, new Binding() { Path = new System.Windows.PropertyPath(nameof(ContextMenuItem.Enabled)), Source = viewModel.Commands[type], Mode = BindingMode.OneWay });
                     break;
             }
             return menuItem;

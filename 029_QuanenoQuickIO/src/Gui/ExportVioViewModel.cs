@@ -120,7 +120,7 @@ namespace Quaneno.Quick_IO.Gui
 
 		public ObservableCollection<ExportVioTelrevanSyncViewModel> Syncs { get; } = new ObservableCollection<ExportVioTelrevanSyncViewModel>();
 
-		public BaseOption<bool> SelectAll { get; } = new BaseOption<bool>(initialValue: true, savable: false);
+		public BaseOption<bool> SelectAll { get; } = new BaseOption<bool>(true, false);
 
 		protected Cursor Cursor { get; private set; }
 
@@ -428,7 +428,7 @@ namespace Quaneno.Quick_IO.Gui
 			XmlElement nodesElement = xmlDoc.CreateElement("Nodes");
 			// Nodes are resampled from the file's own rate to 2000 per second so node and mark
 			// offsets share one time base.
-			foreach (TelrevanNode node in TelrevanFile.ResampleNode(ViewModel.TelrevanFile.Syncs[index], ((AbstractRawAudioSource)ViewModel.TelrevanFile).Format.SamplesPerSecond, 2000, isScale: true))
+			foreach (TelrevanNode node in TelrevanFile.ResampleNode(ViewModel.TelrevanFile.Syncs[index], ((AbstractRawAudioSource)ViewModel.TelrevanFile).Format.SamplesPerSecond, 2000, true))
 			{
 				nodesElement.AppendChild(WriterNode(xmlDoc, node));
 			}

@@ -41,7 +41,7 @@ namespace Quaneno.Quick_IO.Gui
                     return;
                 }
                 //ダスパッチャーを取得する
-                FlashingLightsAnalyzerViewModel.Window.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
+                FlashingLightsAnalyzerViewModel.Window.Dispatcher.Invoke(DispatcherPriority.Send, new System.Action(() =>
                 {
                     // A start sample past the end of the loaded data clears the selection to 0..0
                     // instead of selecting out of range.
@@ -130,7 +130,7 @@ namespace Quaneno.Quick_IO.Gui
                 // the finally block cannot reach a dialog that is not yet shown.
                 new Task(() =>
                 {
-                    Action<int, object> ac = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() => progressBarWindow.ProgressValueChanged(state, new System.ComponentModel.ProgressChangedEventArgs(progress, null))));
+                    Action<int, object> ac = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new System.Action(() => progressBarWindow.ProgressValueChanged(state, new System.ComponentModel.ProgressChangedEventArgs(progress, null))));
                     var relayProgressHandler = new Quaneno.Core.RelayProgressHandler(ac);
                     // ↓ 瞬間的にしか使わないので、UIの更新を停止しないようにSendで負荷を低くする。
                     try
@@ -145,7 +145,7 @@ namespace Quaneno.Quick_IO.Gui
                         {
                             datas.Add((from item in ViewModel.TelrevanFile.Syncs[selectSyncIndex].DataTurningPoints select new System.Drawing.Point((int)item.Sample, item.Level)).ToList());
                         }
-                        var speec = new FlashingLightsAnalyzerConfigure(datas, ViewModel.TelrevanFile.Format.SamplesPerSecond, cancellationTokenSource.Token);
+                        var speec = new FlashingLightsAnalyzerConfigure(datas, ViewModel.TelrevanFile.Format.SamplesPerSecond, cancellationToken: cancellationTokenSource.Token);
                         // Analyzer progress is mapped into 0..99 so that 100 is reported only by
                         // the finally block.
                         var rangeHandler = new Quaneno.Core.RangeProgressHandler(relayProgressHandler, 0, 99);

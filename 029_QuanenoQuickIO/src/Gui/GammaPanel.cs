@@ -8,12 +8,11 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using MouseHook;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Gui.Wpf;
 using Quaneno.Quick_IO.Core;
 using Quaneno.Quick_IO.Util;
-using Quaneno.Gui.Wpf.Core;
 using Point = System.Windows.Point;
 
 namespace Quaneno.Quick_IO.Gui

@@ -20,7 +20,7 @@ namespace Quaneno.Quick_IO.Gui
         protected Size Size { get; private set; }
         protected int StartPin { get; private set; }
 
-        public GenerateAnimatorComSegVerticalRulerContent() : base(valuesCount:4, defaultValue:new QuanenoCanvas()) { }
+        public GenerateAnimatorComSegVerticalRulerContent() : base(length:4, defaultValue:new QuanenoCanvas()) { }
 
         public override object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

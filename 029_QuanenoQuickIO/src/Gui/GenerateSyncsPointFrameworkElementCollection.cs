@@ -18,7 +18,7 @@ namespace Quaneno.Quick_IO.Gui
         protected Size Size { get; }
         protected Dictionary<int, ObservableCollection<PointStatus>> SyncsPointCollection { get; private set; }
 
-        public GenerateSyncsPointFrameworkElementCollection(Linear_RulerProperties rulerProperties, Size size) : base(valuesCount: 1, defaultValue: new Dictionary<int, List<IElement>>())
+        public GenerateSyncsPointFrameworkElementCollection(Linear_RulerProperties rulerProperties, Size size) : base(length: 1, defaultValue: new Dictionary<int, List<IElement>>())
         {
             RulerProperties = rulerProperties;
             Size = size;

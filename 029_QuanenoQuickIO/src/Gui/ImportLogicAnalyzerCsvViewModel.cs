@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using MessageFactory = Quaneno.Quick_IO.Factory.MessageFactory;
 using Point = System.Drawing.Point;
 
 #endregion
@@ -212,7 +213,7 @@ namespace Quaneno.Quick_IO.Gui
                 var currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
                 new Task(() =>
                 {
-                    Action<int, object> ac = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() => progressBarWindow.ProgressValueChanged(state, new System.ComponentModel.ProgressChangedEventArgs(progress, null))));
+                    Action<int, object> ac = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new System.Action(() => progressBarWindow.ProgressValueChanged(state, new System.ComponentModel.ProgressChangedEventArgs(progress, null))));
                     var relayProgressHandler = new Quaneno.Core.RelayProgressHandler(ac);
                     // ↓ 瞬間的にしか使わないので、UIの更新を停止しないようにSendで負荷を低くする。
                     try

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Threading;
+using MessageFactory = Quaneno.Quick_IO.Factory.MessageFactory;
 using Point = System.Drawing.Point;
 
 namespace Quaneno.Quick_IO.Gui // ViewModelだけど、PCLで使いにくいので
@@ -158,7 +159,7 @@ namespace Quaneno.Quick_IO.Gui // ViewModelだけど、PCLで使いにくいの�
         {
           // Progress is marshalled to the dialog's dispatcher at Send priority, because the worker
           // must not touch the window directly.
-          Action<int, object> handlerAction = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() => progressBarWindow.ProgressValueChanged(state, new ProgressChangedEventArgs(progress, null))));
+          Action<int, object> handlerAction = (progress, state) => progressBarWindow.Dispatcher.Invoke(DispatcherPriority.Send, new System.Action(() => progressBarWindow.ProgressValueChanged(state, new ProgressChangedEventArgs(progress, null))));
           var handler = new RelayProgressHandler(handlerAction);
           try
           {
@@ -196,7 +197,7 @@ namespace Quaneno.Quick_IO.Gui // ViewModelだけど、PCLで使いにくいの�
       {
         // A CSV conversion error from either the read or the conversion step gets E0016; every
         // other failure, including cancellation, gets E0000.
-        MessageFactory.MessageBoxShow((result?.SignalFileErrorCode == SignalFileErrorCode.FromCsvConvertError) || (convertResult?.Item1 == SignalFileErrorCode.FromCsvConvertError) ? ErrorCode.E0016 : ErrorCode.E0000, FormSingleton.MainForm, MessageBoxButton.OK, dlg.InvokeDialog.FileName);
+        MessageFactory.MessageBoxShow((result?.SignalFileErrorCode == SignalFileErrorCode.FORMAT_ERROR) || (convertResult?.Item1 == SignalFileErrorCode.FORMAT_ERROR) ? ErrorCode.E0016 : ErrorCode.E0000, FormSingleton.MainForm, MessageBoxButton.OK, dlg.InvokeDialog.FileName);
         return false;
       }
       Signals = convertResult.Item2;

@@ -58,7 +58,7 @@ namespace Quaneno.Quick_IO.Gui
                 {
                     case ViewType.Sample:
                         // At 44100 samples per second the limit is 441000.
-                        maxValue = Convert.ToInt32(Math.Round(10 * ViewModelWrapper.ViewModel.TelrevanFile.Format.SamplesPerSecond, MidpointRounding.AwayFromZero));
+                        maxValue = 10 * ViewModelWrapper.ViewModel.TelrevanFile.Format.SamplesPerSecond;
                         if (resultInteger > maxValue || resultInteger <= 0)
                         {
                             return new ValidationResult(false, null);

@@ -1,5 +1,5 @@
 using Quaneno.Quick_IO.Core;
-using MouseHook;
+using MouseHook = Quaneno.Gui.Wpf.Core.MouseHook;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +11,6 @@ using System.Windows.Data;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
 using Quaneno.Gui.Wpf;
-using Quaneno.Gui.Wpf.Core;
 using Binding = System.Windows.Data.Binding;
 
 namespace Quaneno.Quick_IO.Gui
@@ -574,7 +573,7 @@ namespace Quaneno.Quick_IO.Gui
         /// <summary>
         /// 编辑节点 - 鼠标键弹起
         /// </summary>
-        private void MouseHookMouseUp(object sender,MouseEventArgs e)
+        private void MouseHookMouseUp(object sender,MouseHook.MouseEventArgs e)
         {
             // A release with no node being moved is ignored. The handler stays attached in that
             // case.

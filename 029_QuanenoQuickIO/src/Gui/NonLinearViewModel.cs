@@ -133,7 +133,7 @@ namespace Quaneno.Quick_IO.Gui
 
             // Invoke blocks until the dialog closes, so result is set before it is checked. If the
             // dialog is never shown, result stays null and counts as not OK.
-            window.Dispatcher.Invoke(DispatcherPriority.SystemIdle, new Action(() => { result = dialog.Invoke(new Wpf32Window(window)); }));
+            window.Dispatcher.Invoke(DispatcherPriority.SystemIdle, new System.Action(() => { result = dialog.Invoke(new Wpf32Window(window)); }));
 
             if (result != DialogResult.OK)
                 return;
@@ -180,7 +180,7 @@ namespace Quaneno.Quick_IO.Gui
 
             result = null;
 
-            window.Dispatcher.Invoke(DispatcherPriority.SystemIdle, new Action(() => { result = dialog.Invoke(new Wpf32Window(window)); }));
+            window.Dispatcher.Invoke(DispatcherPriority.SystemIdle, new System.Action(() => { result = dialog.Invoke(new Wpf32Window(window)); }));
 
             if (result != DialogResult.OK || !File.Exists(dialog.InvokeDialog.FileName))
                 return;

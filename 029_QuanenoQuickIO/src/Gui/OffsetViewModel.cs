@@ -19,7 +19,7 @@ namespace Quaneno.Quick_IO.Gui
         protected ViewModel ViewModel { get; }
         protected bool IsIinitialization { get; private set; }
 
-        public UndoBaseOption<int> Level { get; } = new UndoBaseOption<int>(minimum: 0, initialize: true);
+        public UndoBaseOption<int> Level { get; } = new UndoBaseOption<int>(0, true);
 
         internal OffsetViewModel(ViewModel viewModel)
         {

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using WaveFormat = NAudio.Wave.WaveFormat;
 
 namespace Quaneno.Quick_IO.Gui
 {
@@ -86,7 +87,7 @@ namespace Quaneno.Quick_IO.Gui
                 Player.PositionChange += (position, newPosition) =>
                 {
                     //必须使用 DispatcherPriority.Send 优先级调用
-                    Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(() =>
+                    Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(() =>
                     {
                         // The position callback may come from a non-UI thread, so the value is
                         // marshalled to the dispatcher. If Application.Current is null, the update
@@ -97,7 +98,7 @@ namespace Quaneno.Quick_IO.Gui
                 Player.PlayStateChange += (state) =>
                 {
                     //必须使用 DispatcherPriority.Send 优先级调用
-                    Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(() =>
+                    Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(() =>
                     {
                         // When playback finishes on its own, PlayTime is disabled so the FFT
                         // command becomes available again.

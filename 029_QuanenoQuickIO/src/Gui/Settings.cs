@@ -157,7 +157,7 @@ namespace Quaneno.Quick_IO.Gui
             // touches Settings, so CirclePaletteImages stays empty until that dispatcher runs idle
             // work. Code that reads the images straight after startup can find no entries. If that
             // thread never pumps its dispatcher, the images are never added.
-            Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new Action(() =>
+            Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new System.Action(() =>
             {
                 foreach (var _type in _datas)
                 {

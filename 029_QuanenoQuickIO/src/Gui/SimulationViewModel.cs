@@ -50,7 +50,7 @@ namespace Quaneno.Quick_IO.Gui
         {
             // Runs on the UI thread at Send priority because the bound collections are updated
             // here while the player may report positions from another thread.
-            Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new Action(delegate{
+            Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Send, new System.Action(delegate{
                 int selectedStart = ViewModel.Selected.Length == 0 ? 0 : ViewModel.Selected.StartAddress;
                 // Position is in milliseconds and is offset by the selection start; at 44100
                 // samples per second, 250 ms from a start of 1000 gives sample 12025.

@@ -458,7 +458,7 @@ namespace Quaneno.Core
         [Description("NXP_NQFC99XX")]
         NXP_NQFC99XX = 0x1AB,
         [Description("NY1")]
-        NY1 = 0x11,
+        NY1 = NY1A,
         [Description("NY14U")]
         NY14U = 0x12,
         [Description("NY16")]
@@ -468,7 +468,7 @@ namespace Quaneno.Core
         [Description("NY1_ASICS")]
         NY1_ASICS = 0x15,
         [Description("NY2")]
-        NY2 = 0x21,
+        NY2 = NY2A,
         [Description("NY20")]
         NY20 = 0x22,
         [Description("NY21")]
@@ -535,7 +535,7 @@ namespace Quaneno.Core
         [Description("NY3_ASICS")]
         NY3_ASICS = 0x1B6,
         [Description("NY4")]
-        NY4 = 0x42,
+        NY4 = NY4A,
         [Description("NY40")]
         NY40 = 0x43,
         [Description("NY41")]
@@ -561,7 +561,7 @@ namespace Quaneno.Core
         [Description("NY4pl")]
         NY4pl = 0x4E,
         [Description("NY5")]
-        NY5 = 0x52,
+        NY5 = NY5A,
         [Description("NY50")]
         NY50 = 0x53,
         [Description("NY511")]
@@ -605,7 +605,7 @@ namespace Quaneno.Core
         NY5_SLIM = 0x1BD,
         NY5p = NY5P,
         [Description("NY6")]
-        NY6 = 0x61,
+        NY6 = NY6A,
         [Description("NY6000")]
         NY6000 = 0x62,
         [Description("NY61X")]
@@ -741,7 +741,7 @@ namespace Quaneno.Core
         [Description("NY9S")]
         NY9S = 0x9B,
         [Description("NY9T")]
-        NY9T = 0x9C,
+        NY9T = NY9TA,
         [Description("NY9T2")]
         NY9T2 = 0x9D,
         [Description("NY9T_B")]
@@ -751,7 +751,7 @@ namespace Quaneno.Core
         [Description("NY9T_MICRONS")]
         NY9T_MICRONS = 0x1DB,
         [Description("NY9U")]
-        NY9U = 0x1DC,
+        NY9U = NY9UA,
         NY9U_A = NY9UA,
         NY9U_B = NY9UB,
         [Description("NY9U_MICRONS")]
@@ -971,7 +971,7 @@ namespace Quaneno.Core
         [Description("Unsupported")]
         Unsupported = 0x236,
         [Description("VALRATRA")]
-        VALRATRA = 0x237,
+        VALRATRA = NY7A,
         [Description("VALRATRA0")]
         VALRATRA0 = 0x238,
         [Description("VALRATRA6B42")]

@@ -144,22 +144,22 @@ namespace Quaneno.Core
         P = 36,
         /// <summary>Another name for PA.</summary>
         P0 = PA,
-        /// <summary>P00</summary>
-        P00 = 37,
-        /// <summary>P01</summary>
-        P01 = 38,
-        /// <summary>P02</summary>
-        P02 = 39,
-        /// <summary>P03</summary>
-        P03 = 40,
-        /// <summary>P04</summary>
-        P04 = 41,
-        /// <summary>P05</summary>
-        P05 = 42,
-        /// <summary>P06</summary>
-        P06 = 43,
-        /// <summary>P07</summary>
-        P07 = 44,
+        /// <summary>Another name for PA.</summary>
+        P00 = PA,
+        /// <summary>Another name for PB.</summary>
+        P01 = PB,
+        /// <summary>Another name for PC.</summary>
+        P02 = PC,
+        /// <summary>Another name for PD.</summary>
+        P03 = PD,
+        /// <summary>Another name for PE.</summary>
+        P04 = PE,
+        /// <summary>Another name for PF.</summary>
+        P05 = PF,
+        /// <summary>Another name for PG.</summary>
+        P06 = PG,
+        /// <summary>Another name for PH.</summary>
+        P07 = PH,
         /// <summary>P08</summary>
         P08 = 45,
         /// <summary>P09</summary>

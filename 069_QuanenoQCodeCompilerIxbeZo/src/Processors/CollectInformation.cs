@@ -5,6 +5,7 @@ using System.Threading;
 using Quaneno.Core;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 using Quaneno.QCode.Compiler.IxbeZo.Model.Paths;
+using Quaneno.QCode.Compiler.IxbeZo.Model.States;
 using Quaneno.QCode.Compiler.IxbeZo.Services;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Processors
@@ -59,6 +60,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             foreach (var step in steps)
             {
                 step.collectInformation(provider);
+            }
+
+            // The output states of the chip turn their values into the pin outputs that the state
+            // change steps emit and the output state validator checks.
+            foreach (var state in provider.GetService<IOutputStateService>().States.OfType<QCodeOutputState>())
+            {
+                state.collectInformation(provider);
             }
             progress?.ProgressChange(100);
         }

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
             this.ec = ec;
             // Handlers are registered in this order, and SyntaxErrorHandler is registered last.
             // The handlers given this builder can build steps through it.
-            _handler = new CommandStepHandler(new StepParameterPatternFactory());
+            _handler = new CommandStepHandler(new NY7StepParameterPatternFactory());
             _handler.SetNext(new DirectPlayCommandHandler());
             _handler.SetNext(new UnknownCommandHandler());
             _handler.SetNext(new VarAssignStepHandler());

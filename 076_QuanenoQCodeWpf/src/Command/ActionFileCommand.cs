@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Refactor;
@@ -24,7 +25,7 @@ namespace Quaneno.QCode.Wpf.Command
                 DefaultLabelPrefix = "VIO",
                 FileFilter = "Action File(*.vio)|*.vio",
                 InvokeTool = Tools.ToolId.QVisio_A,
-                InitialDirectory = global::Quaneno.QCode.Wpf.ApplicationSetting.ActionFileDirectory,
+                InitialDirectory = global::Quaneno.QCode.ApplicationSetting.ActionFileDirectory,
                 Icon = "/Quaneno.QCode.Wpf;component/Resource/Image/Menu/QVisio.png"
             };
 
@@ -46,7 +47,7 @@ namespace Quaneno.QCode.Wpf.Command
                 return;
 
             // Remembers the last directory browsed for the next time the dialog opens.
-            global::Quaneno.QCode.Wpf.ApplicationSetting.ActionFileDirectory = vm.InitialDirectory;
+            global::Quaneno.QCode.ApplicationSetting.ActionFileDirectory = vm.InitialDirectory;
             var section = CodeGenerator.CreateSection(SectionName);
             foreach (FileModel item in vm.Items)
             {

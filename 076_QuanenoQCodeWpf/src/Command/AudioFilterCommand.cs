@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.QCode.Wpf.ViewModel.Option.AudioFilter;
 using Quaneno.QCode.Wpf.View.Option.AudioFilter;
 using Quaneno.QCode.Core;

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.QCode.Wpf.ViewModel.COC;
 using Quaneno.QCode.Wpf.View.COC;
 using Quaneno.QCode.Core;

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
@@ -36,7 +37,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 // The path is written relative to the project directory, so the source stays valid
                 // if the project folder moves.
-                CodeExpressionStatement state = new CodeExpressionStatement(new CodeFileNameExpression(new CodeSnippetExpression(viewModel.FilePath.GetRelativeFilePath(CurrentProject.Directory))));
+                CodeExpressionStatement state = new CodeExpressionStatement(new CodeFileNameExpression(new CodeSnippetExpression(QCodeUtil.GetRelativeFilePath(viewModel.FilePath, CurrentProject.Directory))));
                 section.Statements.Add(state);
                 // If the database fails to load, nothing is written to the editor, not even the
                 // file name statement already added to the section.

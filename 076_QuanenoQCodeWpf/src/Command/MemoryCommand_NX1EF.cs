@@ -1,3 +1,4 @@
+using Quaneno.QCode.Refactor;
 using Antlr4.Runtime;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Microsoft.Win32;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;

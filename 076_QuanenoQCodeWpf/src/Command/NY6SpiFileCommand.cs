@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;

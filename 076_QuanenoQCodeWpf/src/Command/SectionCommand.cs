@@ -108,7 +108,7 @@ namespace Quaneno.QCode.Wpf.Command
             });
         }
 
-        protected bool ShowDialog<T>(object vm, bool owner) where T: Window
+        protected bool ShowDialog<T>(object vm, bool owner = true) where T: Window
         {
             // Drops the wait cursor set by Execute while the modal dialog is up.
             Mouse.OverrideCursor = null;

@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.ViewModel.TouchKey;
@@ -26,7 +27,9 @@ namespace Quaneno.QCode.Wpf.Command
 				SampleTime = touchKey.SampleTime,
 				Debounce = touchKey.Debounce,
 				SlowGreenMode = touchKey.SlowGreenMode,
-				WakeupKey = touchKey.WakeupKey,
+				// The script names the keys PA0 and AnyKey; the dialog offers them as WAKEUP_1 and
+				// WAKEUP_2.
+				WakeupKey = touchKey.WakeupKey == WakeupKey.AnyKey ? WakeupKey.WAKEUP_2 : touchKey.WakeupKey == WakeupKey.PA0 ? WakeupKey.WAKEUP_1 : touchKey.WakeupKey,
 				Detection = touchKey.Detection,
 			};
             // NY3/NY4のGDマークあるいは範囲外の組み合わせは正準化しておく。
@@ -34,7 +37,7 @@ namespace Quaneno.QCode.Wpf.Command
                 tkvm.Detection = Detection.GA;
 			// Below 8 touch pins slow-green mode is unavailable except on NC39BX, so it is forced
 			// off before the dialog opens.
-			if ((pinCount < 8) && (CurrentProject.CurrentChip.ChipType != ChipType.NC39BX))
+			if ((pinCount < 8) && (CurrentProject.CurrentChip.ChipType != MaskRomId.NC39BX))
 			{
 				tkvm.SupportSlowGreenMode = false;
 				tkvm.SlowGreenMode = SlowGreenMode.Disable;
@@ -42,7 +45,7 @@ namespace Quaneno.QCode.Wpf.Command
 			if (pinCount == 1)
 				tkvm.WakeupKey = WakeupKey.GA;
 			// Hysteresis is disabled only for exactly 4 pins on a chip other than NC39BX.
-			tkvm.EnableHysteresisLevel = (pinCount != 4) || (CurrentProject.CurrentChip.ChipType == ChipType.NC39BX);
+			tkvm.EnableHysteresisLevel = (pinCount != 4) || (CurrentProject.CurrentChip.ChipType == MaskRomId.NC39BX);
 			if (tkvm.EnableHysteresisLevel)
 				tkvm.HysteresisLevel = touchKey.HysteresisLevel;
 
@@ -65,7 +68,7 @@ namespace Quaneno.QCode.Wpf.Command
 			// offered it in the dialog.
 			var statements = new List<VariableAssignStatementContent>();
             // NY3/NY4のスローグリーンモードをだめにしている。
-			if ((pinCount < 8) && (CurrentProject.CurrentChip.ChipType != ChipType.NC39BX))
+			if ((pinCount < 8) && (CurrentProject.CurrentChip.ChipType != MaskRomId.NC39BX))
 				statements.Add(new VariableAssignStatementContent("TouchKey_DebounceTime", $"{tkvm.DebounceTime}ms{{SampleTime={tkvm.SampleTime.GetDescription()}ms, FrameRate={tkvm.FrameTime.GetDescription()}ms, Debounce={tkvm.Debounce.GetDescription()}}}"));
 			else
 				statements.Add(new VariableAssignStatementContent("TouchKey_DebounceTime", $"{tkvm.DebounceTime}ms{{SampleTime={tkvm.SampleTime.GetDescription()}ms, FrameRate={tkvm.FrameTime.GetDescription()}ms, Debounce={tkvm.Debounce.GetDescription()}, Slow-Green_Mode={(tkvm.SlowGreenMode == SlowGreenMode.Enable ? "Enable" : "Disable")}}}"));
@@ -76,7 +79,7 @@ namespace Quaneno.QCode.Wpf.Command
 			if (pinCount == 1)
 				statements.Add(new VariableAssignStatementContent("TouchKey_Wakeup", null, false));
 			else
-				statements.Add(new VariableAssignStatementContent("TouchKey_Wakeup", tkvm.WakeupKey.ToString()));
+				statements.Add(new VariableAssignStatementContent("TouchKey_Wakeup", tkvm.WakeupKey == WakeupKey.WAKEUP_2 ? "AnyKey" : "PA0"));
 			string autoJudgeCalibrate = null;
 			if (tkvm.EnableAutoCalibrate)
 				autoJudgeCalibrate = tkvm.AutoCalibrateTime.ToString() + "s";

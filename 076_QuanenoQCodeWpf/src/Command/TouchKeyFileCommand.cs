@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.Editor;
@@ -58,7 +59,7 @@ namespace Quaneno.QCode.Wpf.Command
 					return;
 				}
 				// The path is stored relative to the project directory.
-				var file = new CodeFileNameExpression(new CodeSnippetExpression(viewmodel.FilePath.GetRelativeFilePath(CurrentProject.Directory)));
+				var file = new CodeFileNameExpression(new CodeSnippetExpression(QCodeUtil.GetRelativeFilePath(viewmodel.FilePath, CurrentProject.Directory)));
 				section.Statements.Add(new CodeExpressionStatement(file));
 			}
 			LayoutManager.ReplaceSection(SectionName, section);

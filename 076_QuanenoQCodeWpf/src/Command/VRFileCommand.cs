@@ -1,3 +1,4 @@
+using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.Command.Memory.CodeGenerator;
 using Quaneno.QCode.Wpf.Command.VR;
 using Quaneno.QCode.Wpf.Editor;

@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Wpf.Service
                 throw;
             }
         }
-        public static bool? ShowDialog<T>(object vm, bool owner) where T : Window
+        public static bool? ShowDialog<T>(object vm, bool owner = true) where T : Window
         {
             return ShowDialog(vm, typeof(T), owner);
         }

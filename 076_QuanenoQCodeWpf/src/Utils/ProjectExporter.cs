@@ -1,3 +1,4 @@
+using Quaneno.QCode.Refactor;
 using System;
 using System.Collections.Generic;
 using System.IO;

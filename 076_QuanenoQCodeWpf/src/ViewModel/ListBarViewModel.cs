@@ -8,6 +8,8 @@ namespace Quaneno.QCode.Wpf.ViewModel
     using GalaSoft.MvvmLight.CommandWpf;
     using Quaneno.QCode.Core;
     using Quaneno.QCode.Core.Service;
+    using Quaneno.QCode.Wpf.Model;
+    using Quaneno.QCode.Wpf.Service;
     using System.Windows;
     using System.Windows.Input;
 

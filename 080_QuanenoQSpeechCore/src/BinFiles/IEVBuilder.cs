@@ -1,8 +1,6 @@
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.NY3;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.Util;
 using System;
 using System.Collections.Concurrent;
@@ -42,7 +40,7 @@ namespace Quaneno.QSpeech.Core.BinFiles
         /// VoiceAlignment, then doubled. For example, with an alignment of 32 and 40 bytes of data:
         /// ceil(40/16)*16*2 = 96. The result is 0 when there is no encoded data or no mask ROM.
         /// </summary>
-        public virtual int CaculateVoiceSize(Bin.Core.Options.ICBody body, NY3Section section)
+        public virtual int CaculateVoiceSize(ICBody body, NY3Section section)
         {
             if (section.EncodeData_EV != null)
             {
@@ -62,7 +60,7 @@ namespace Quaneno.QSpeech.Core.BinFiles
         {
             // For OTP chips the size is measured against the recommended IC body, not the selected
             // one.
-            Bin.Core.Options.ICBody body = project.Chip.IsOTP ? project.Chip.RecommedIC : project.Chip.Value;
+            ICBody body = project.Chip.IsOTP ? project.Chip.RecommedIC : project.Chip.Value;
             return project.VoiceSection.Items.Sum(section => CaculateVoiceSize(body, section));
         }
 
@@ -188,7 +186,7 @@ namespace Quaneno.QSpeech.Core.BinFiles
             return 0x80;
         }
 
-        protected int GetHexadecimalValue(ChipSeries series,Bin.Core.Options.PlaySpeed speed)
+        protected int GetHexadecimalValue(ChipSeries series,PlaySpeed speed)
         {
             // NY3CB and NY3DB always use one fixed value, whatever speed is chosen.
             if(new[]{ChipSeries.NY3CB, ChipSeries.NY3DB, }.Any(chipSeries=> chipSeries == series))
@@ -245,7 +243,7 @@ namespace Quaneno.QSpeech.Core.BinFiles
         }
     }
 
-    internal class PlaySpeedHEX_NY3XB : Dictionary<Bin.Core.Options.PlaySpeed, int>
+    internal class PlaySpeedHEX_NY3XB : Dictionary<PlaySpeed, int>
     {
         public PlaySpeedHEX_NY3XB()
         {

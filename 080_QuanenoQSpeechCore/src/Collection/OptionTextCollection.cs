@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Option;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Globalization;
 using Quaneno.Util;

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Option;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Util;
 using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;

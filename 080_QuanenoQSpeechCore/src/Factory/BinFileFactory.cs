@@ -114,7 +114,7 @@ namespace Quaneno.QSpeech.Core.Factory
                 // Falls back to the calling assembly when there is no entry assembly. A missing
                 // attribute, or a name without "Q-Speech" in any case, gives the fixed default
                 // name.
-                var attribute = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
+                var attribute = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
                 if (attribute == null || attribute.ProductName.IndexOf("Q-Speech", StringComparison.InvariantCultureIgnoreCase) == -1)
                 {
                     return "Q-Speech4.31";
@@ -130,7 +130,7 @@ namespace Quaneno.QSpeech.Core.Factory
         {
             get
             {
-                var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var attribute = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                 var attribute2 = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                 // Both attributes are needed, and the product name must contain "Q-Speech";

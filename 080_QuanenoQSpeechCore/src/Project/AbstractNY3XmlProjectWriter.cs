@@ -3,7 +3,6 @@ namespace Quaneno.QSpeech.Core.Project
     using System.Xml;
 
     using Quaneno.Bin.Core.Options;
-    using Quaneno.QSpeech.Core.Project.Options;
 
     /// <summary>
     /// Ny3 file writer.

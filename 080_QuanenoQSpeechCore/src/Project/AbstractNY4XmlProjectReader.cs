@@ -1,9 +1,5 @@
-using Quaneno.Bin.Core.Mapping;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Constants;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Mappings;
-using Quaneno.Tool.Core;
 using System.Xml;
 
 namespace Quaneno.QSpeech.Core.Project

@@ -6,10 +6,8 @@ using System.Text.RegularExpressions;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Item;
 using Quaneno.QSpeech.Core.Util;
 using Quaneno.Util;
-using Quaneno.Audio.Tools;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 

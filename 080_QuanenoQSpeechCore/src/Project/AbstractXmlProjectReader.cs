@@ -2,7 +2,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Logic;
 using Quaneno.QSpeech.Core.Rules.NY3;
 using Quaneno.QSpeech.Core.Util;
 using Quaneno.Util;

@@ -8,7 +8,6 @@ namespace Quaneno.QSpeech.Core.Project
 
     using Quaneno.Bin.Core.Options;
     using Quaneno.QSpeech.Core.Factory;
-    using Quaneno.QSpeech.Core.Project.Options;
     using Quaneno.QSpeech.Core.Util;
 
     /// <summary>

@@ -1,11 +1,7 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Rules.NY3.Factor;
-using Quaneno.QSpeech.Core.Rules.Chip;
 using Quaneno.QSpeech.Core.Rules;
-using Quaneno.QSpeech.Core.Rules.NY3.Voice;
-using Quaneno.QSpeech.Core.Rules.NY3.AutoTrigger;
 
 namespace Quaneno.QSpeech.Core.Project
 {

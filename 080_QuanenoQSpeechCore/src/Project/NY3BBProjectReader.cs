@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Rules.NY3.Factor;
 
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Rules.NY3.Factor;
-using Quaneno.QSpeech.Core.Rules.Chip;
 using Quaneno.QSpeech.Core.Rules;
 
 namespace Quaneno.QSpeech.Core.Project

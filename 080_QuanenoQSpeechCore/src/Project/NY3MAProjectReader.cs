@@ -1,8 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Bin;
-using Quaneno.QSpeech.Core.Bin.Config;
-using Quaneno.QSpeech.Core.Bin.Option;
-using Quaneno.QSpeech.Core.Options;
 
 namespace Quaneno.QSpeech.Core.Project
 {

@@ -1,7 +1,5 @@
 using Quaneno.Audio.Encode.NY3;
-using Quaneno.Audio.Encode.NY3.MIDI;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Bin.Option;
 using Quaneno.QSpeech.Core.Project;
 using Quaneno.QSpeech.Core.Rules;
 using Quaneno.QSpeech.Core.Rules.NY3;

@@ -1,10 +1,5 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Constants;
-using Quaneno.QSpeech.Core.ProjectData;
-using Quaneno.Tool.Core;
 using System.Xml;
-using Quaneno.QSpeech.Core.Mappings;
-using Quaneno.Bin.Core.Mapping;
 
 namespace Quaneno.QSpeech.Core.Project
 {

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Resources;
 using System;
-using Quaneno.QTone.Core.Language;
-using Quaneno.QTone.Core.Language.Resources;
 
 namespace Quaneno.QTone.Core.Collection
 {

@@ -25,7 +25,7 @@ namespace Quaneno.QTone.Core.Collection
         /// Shared resource text, keyed by the value type's full name plus a trailing dot, and
         /// loaded on first use.
         /// </summary>
-        private readonly Dictionary<string, MessageCollection> COLLECTION = new Dictionary<string, MessageCollection>();
+        private readonly Dictionary<string, Quaneno.Globalization.MessageCollection> COLLECTION = new Dictionary<string, Quaneno.Globalization.MessageCollection>();
         /// <summary>
         /// Guards COLLECTION, since GetText can run on several threads that each carry their own
         /// culture.
@@ -52,7 +52,7 @@ namespace Quaneno.QTone.Core.Collection
                 // even when the family answers.
                 if (!COLLECTION.ContainsKey(T_TYPE_COLLECTION_KEY_NAME))
                 {
-                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
+                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
                 }
             }
 
@@ -94,7 +94,7 @@ namespace Quaneno.QTone.Core.Collection
             {
                 if (!COLLECTION.ContainsKey(T_TYPE_COLLECTION_KEY_NAME))
                 {
-                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
+                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
                 }
             }
 
@@ -160,7 +160,7 @@ namespace Quaneno.QTone.Core.Collection
                 {
                     // Localized text keyed by culture name. It is tried before the fixed English
                     // entry set below.
-                    LOCAL_COLLECTION = new MessageCollection(
+                    LOCAL_COLLECTION = new Quaneno.Globalization.MessageCollection(
                         new Dictionary<string, string>()
                         {
                             {"en-US",@"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>OKY1 Step Table</OKY1></LangSettings>"},
@@ -207,7 +207,7 @@ namespace Quaneno.QTone.Core.Collection
                 internal TextTree_StepTableType()
                     : base()
                 {
-                    LOCAL_COLLECTION = new MessageCollection(
+                    LOCAL_COLLECTION = new Quaneno.Globalization.MessageCollection(
                         new Dictionary<string, string>()
                         {
                             {"en-US",@"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>IO1 Step Table</OKY1></LangSettings>"},
@@ -250,7 +250,7 @@ namespace Quaneno.QTone.Core.Collection
             /// Resource text for each family instance, loaded on first use. Unlike the outer cache,
             /// this one is not locked.
             /// </summary>
-            private readonly Dictionary<string, MessageCollection> COLLECTION = new Dictionary<string, MessageCollection>();
+            private readonly Dictionary<string, Quaneno.Globalization.MessageCollection> COLLECTION = new Dictionary<string, Quaneno.Globalization.MessageCollection>();
 
             protected CollectionText_NY2XA()
             {
@@ -275,7 +275,7 @@ namespace Quaneno.QTone.Core.Collection
                 string T_TYPE_COLLECTION_KEY_NAME = typeof(T).FullName + ".";
                 if (!COLLECTION.ContainsKey(T_TYPE_COLLECTION_KEY_NAME))
                 {
-                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
+                    COLLECTION.Add(T_TYPE_COLLECTION_KEY_NAME, new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME)));
                 }
                 if (COLLECTION[T_TYPE_COLLECTION_KEY_NAME].CultureInfo.LCID != Thread.CurrentThread.CurrentCulture.LCID)
                 {
@@ -346,14 +346,14 @@ namespace Quaneno.QTone.Core.Collection
         /// </summary>
         private class TextTree<T> : Dictionary<T, string>, iTextTree
         {
-            private readonly MessageCollection COLLECTION;
+            private readonly Quaneno.Globalization.MessageCollection COLLECTION;
             private readonly String T_TYPE_COLLECTION_KEY_NAME = typeof(T).FullName + ".";
-            protected MessageCollection LOCAL_COLLECTION { private get; set; }
+            protected Quaneno.Globalization.MessageCollection LOCAL_COLLECTION { private get; set; }
             internal TextTree()
                 : base()
             {
                 // The resource text is loaded once, when the tree is built.
-                COLLECTION = new MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME));
+                COLLECTION = new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME));
             }
             public string GetItemText(T value)
             {

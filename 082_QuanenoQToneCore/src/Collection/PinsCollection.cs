@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Quaneno.QTone.Core;
-using Quaneno.QTone.Core.Pins;
-using Quaneno.QTone.Core.Business;
 using System.Runtime.CompilerServices;
 using Quaneno.Bin.Core.Options;
 

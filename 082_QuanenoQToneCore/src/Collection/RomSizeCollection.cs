@@ -24,12 +24,12 @@ namespace Quaneno.QTone.Core.Collection
                 {
                     // A mask ROM entry is preferred. Its size is in words and is used as it is.
                     NY2MaskRom _mask = MaskRomManager.GetBody(S.GetDescription()) as NY2MaskRom;
-                    if (_mask != null && _mask.Id != -1)
+                    if (_mask != null && _mask.Id != MaskRomId.UNKNOWN)
                         Add(S, _mask.RomSizeInWord);
                     else
                     {
                         Otp _otp = OtpManager.GetBody(S.GetDescription());
-                        if (_otp.Id != -1)
+                        if (_otp.Id != OtpId.UNKNOWN)
                             Add(S, (_otp.RomSizeInByte - 1280) * 2);
                     }
                 }

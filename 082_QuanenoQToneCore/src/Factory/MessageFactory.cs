@@ -47,17 +47,17 @@ namespace Quaneno.QTone.Core.Factory {
         public static Dictionary<string, string> GetResourcesString(this string value) {
             switch (value) {
                 case "Quaneno.QTone.Core.Collection.ErrorCode.": return new Dictionary<string, string> {
-                    { "en-US", Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_zh_TW } };
+                    { "en-US", Properties.Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_QTone_Core_Collection_ErrorCode_Message_zh_TW } };
                 case "Quaneno.QTone.Core.ItemType.": return new Dictionary<string, string> {
-                    { "en-US", Resources.Quaneno_QTone_Core_ItemTyp_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_QTone_Core_ItemTyp_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_QTone_Core_ItemTyp_Message_zh_TW } };
+                    { "en-US", Properties.Resources.Quaneno_QTone_Core_ItemTyp_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_QTone_Core_ItemTyp_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_QTone_Core_ItemTyp_Message_zh_TW } };
                 case "Quaneno.Bin.Core.Options.StepTableType.": return new Dictionary<string, string> {
-                    { "en-US", Resources.Quaneno_Bin_Core_Options_StepTableType_Message_en_US },
-                    { "zh-CN", Resources.Quaneno_Bin_Core_Options_StepTableType_Message_zh_CN },
-                    { "zh-TW", Resources.Quaneno_Bin_Core_Options_StepTableType_Message_zh_TW } };
+                    { "en-US", Properties.Resources.Quaneno_Bin_Core_Options_StepTableType_Message_en_US },
+                    { "zh-CN", Properties.Resources.Quaneno_Bin_Core_Options_StepTableType_Message_zh_CN },
+                    { "zh-TW", Properties.Resources.Quaneno_Bin_Core_Options_StepTableType_Message_zh_TW } };
                 default: return new Dictionary<string, string> {
                     { "en-US", @"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings />" } };
             }

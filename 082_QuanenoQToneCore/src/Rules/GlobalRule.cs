@@ -26,9 +26,9 @@ namespace Quaneno.QTone.Core.Rules
             int recommedIC_RomSize = 0;
 
             List<ICBody> l = new List<ICBody>();
-            // Start with the chips known to OtpManager (Id other than -1), reversed so the later
+            // Start with the chips known to OtpManager (Id other than UNKNOWN), reversed so the later
             // loop's additions land at the end before the second reverse.
-            l.AddRange(chipList.Where(body => OtpManager.GetBody(body.GetDescription()).Id != -1));
+            l.AddRange(chipList.Where(body => OtpManager.GetBody(body.GetDescription()).Id != OtpId.UNKNOWN));
             l.Reverse();
             // Walking the non-OTP chips from the end keeps only the last chip for each mask ROM
             // word size; earlier chips with the same RomSizeInWord are dropped as duplicates.
@@ -139,7 +139,7 @@ namespace Quaneno.QTone.Core.Rules
             // tempo is also copied from the section.
             step.PlayTempo.Enabled = step.Section.Value != null && step.Section.Value.SectionType != SectionType.Voice;
             ((Action<object>)ObjectUtils.Switch(
-                new Func<object, Action>[]
+                new Func<object, System.Action>[]
                     {
                         ObjectUtils.Case<NY2MuteSection>(
                         (NY2MuteSection section) =>

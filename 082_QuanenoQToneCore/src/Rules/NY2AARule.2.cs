@@ -1,5 +1,3 @@
-using Quaneno.Bin.Core.Collection;
-using Quaneno.Bin.Core.Encode;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QTone.Core.Collection;

@@ -1,10 +1,7 @@
-using Quaneno.Bin.Core.Events.Options;
 using Quaneno.Bin.Core.Options;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
-using Quaneno.QTone.Core.Share;
 using System;
 using System.Collections.Generic;
 using System.Linq;

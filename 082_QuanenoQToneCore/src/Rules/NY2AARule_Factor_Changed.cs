@@ -1,6 +1,5 @@
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.Core.Audio.Transformat;
 using Quaneno.QTone.Core.Factory;
 using System.IO;
 using System.Threading;

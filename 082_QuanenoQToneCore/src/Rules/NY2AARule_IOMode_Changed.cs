@@ -1,4 +1,3 @@
-using Quaneno.Bin.Core.DataModel;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core.Factory;
 using System.Linq;

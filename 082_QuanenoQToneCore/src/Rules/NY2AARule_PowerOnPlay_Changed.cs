@@ -1,7 +1,6 @@
 using Quaneno.QTone.Core.Rules;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.Bin.Core.Chip.DataModel;
 
 namespace Quaneno.QTone.Core.Rules
 {

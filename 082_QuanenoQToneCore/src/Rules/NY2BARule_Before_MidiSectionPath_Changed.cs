@@ -25,7 +25,7 @@ namespace Quaneno.QTone.Core.Rules
                 // not count as its own duplicate.
                 if(Project.MidiSection.IsDuplicatedFile(Value, Section))
                 {
-                    throw new Exception(MessageFactory.GetMessage(Collection.ErrorCode.E0020,Value, Section.Label));
+                    throw new Exception(Factory.MessageFactory.GetMessage(Collection.ErrorCode.E0020,Value, Section.Label));
                 }
                 // Called for its side effect; the boolean it returns is ignored.
                 EncodeFactory.IsSupportMidiFile(Value);

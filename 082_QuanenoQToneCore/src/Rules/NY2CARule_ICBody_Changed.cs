@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Range;
 using Quaneno.Core;
 using System.Linq;
 

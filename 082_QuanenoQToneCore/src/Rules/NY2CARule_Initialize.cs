@@ -4,12 +4,7 @@ using System.Collections.Generic;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Html.Messages;
-using Quaneno.QTone.Core.MessageEventArgs;
-using Quaneno.Bin.Core.Range;
 
-using Quaneno.Core.Message.MessageEventArgs.SourceCode.NY2;
-using Quaneno.Bin.Core.Messages;
 
 namespace Quaneno.QTone.Core.Rules
 {

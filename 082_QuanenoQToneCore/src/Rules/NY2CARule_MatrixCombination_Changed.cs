@@ -1,8 +1,6 @@
 namespace Quaneno.QTone.Core.Rules
 {
-    using Quaneno.Bin.Core.Features.Host.Types;
     using Quaneno.Bin.Core.Options;
-    using Quaneno.QTone.Core.IC.NY2;
     using Quaneno.QTone.Coro;
     using System.Linq;
 

@@ -2,7 +2,6 @@ namespace Quaneno.QTone.Core.Rules
 {
     using Quaneno.Bin.Core.Options;
     using Quaneno.QTone.Core.Factory;
-    using Quaneno.QTone.Core.IC.NY2;
     using System;
     using System.Linq;
 

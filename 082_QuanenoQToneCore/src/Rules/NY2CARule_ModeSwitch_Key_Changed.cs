@@ -1,7 +1,6 @@
 namespace Quaneno.QTone.Core.Rules
 {
     using Quaneno.Bin.Core.Options;
-    using Quaneno.QTone.Core.IC.NY2;
     using System.Linq;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Encode.Collection;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QTone.Core.Project;
 using Quaneno.QTone.Core.Collection;
 namespace Quaneno.QTone.Core.Rules
 {

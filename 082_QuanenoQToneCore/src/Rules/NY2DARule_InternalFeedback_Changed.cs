@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

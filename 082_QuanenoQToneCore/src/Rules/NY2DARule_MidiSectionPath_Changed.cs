@@ -6,7 +6,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.MIDIConverter.NY2;
 using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

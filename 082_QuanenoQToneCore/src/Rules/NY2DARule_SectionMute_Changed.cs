@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core.Factory;
-using Quaneno.QTone.Core.Project;
 namespace Quaneno.QTone.Core.Rules
 {
     /// <summary>

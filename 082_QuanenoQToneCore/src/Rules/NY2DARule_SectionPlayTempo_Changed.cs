@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QTone.Core.Project;
 using System;
 using System.Linq;
 namespace Quaneno.QTone.Core.Rules

@@ -153,7 +153,7 @@ namespace Quaneno.QTone.Core.Rules
                 {
                     // Throwing here aborts the path change. The same file may not be used by two
                     // MIDI sections.
-                    throw new Exception(MessageFactory.GetMessage(ErrorCode.E0020, this.Value, this.Section.Label));
+                    throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0020, this.Value, this.Section.Label));
                 }
                 // Format validation is left to EncodeFactory. Its return value is not used here.
                 EncodeFactory.IsSupportMidiFile(this.Value);
@@ -196,7 +196,7 @@ namespace Quaneno.QTone.Core.Rules
                 {
                     // Same rule as for MIDI: the same voice file may not be used by two voice
                     // sections.
-                    throw new Exception(MessageFactory.GetMessage(ErrorCode.E0020, this.Value, this.Section.Label));
+                    throw new Exception(Factory.MessageFactory.GetMessage(ErrorCode.E0020, this.Value, this.Section.Label));
                 }
                 EncodeFactory.IsSupportVoiceFile(this.Value);
             }

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-using Quaneno.QTone.Core.Options;
-using Quaneno.QTone.Model.ICBodys;
-using Quaneno.QTone.Model.Pins;
 using Quaneno.QTone.Core.Factory;
 using Quaneno.QTone.Core.Collection;
 
 using Quaneno.Core;
-using Quaneno.Bin.Core.Factory;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Audio.Encode.NY3;
-using Quaneno.Bin.Core.Resource;
-using Quaneno.Bin.Core.Utility;
 
 namespace Quaneno.QTone.Core.Rules
 {

@@ -22,8 +22,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             // Whether NEMC is supported is decided by the selected flash body, not by the chip
-            // family.
-            if (!provider.GetService<Services.IOptionService>().Body.Supports(Quaneno.Core.HardwareFunction.NEMC))
+            // family. The bodies list it as their pause/resume hardware function.
+            if (!provider.GetService<Services.IOptionService>().Body.Supports(Quaneno.Core.HardwareFunction.PAUSE_RESUME))
             {
                 ec.Add(Location, QCodeErrorId.VALRATRA_NOT_SUPPORT_NEMC);
             }

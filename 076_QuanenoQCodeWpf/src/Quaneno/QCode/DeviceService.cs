@@ -4,6 +4,7 @@ using Quaneno.Web.Plugin;
 using System;
 using System.Collections.Generic;
 using Quaneno.QCode.Core.Project;
+using Quaneno.QCode.Wpf;
 using Quaneno.QCode.Wpf.Service;
 using Quaneno.QCode.Wpf.Service.Debug;
 using Quaneno.QCode.Wpf.Service.Device;
@@ -32,9 +33,9 @@ namespace Quaneno.QCode
         /// Connect and disconnect events from any device rebuild the connected list, but only the
         /// target's events (or a null sender) change the emulation state.
         /// </summary>
-        private static void OnDeviceStatusChanged(IDevice sender, DeviceStatus condition)
+        private static void OnDeviceStatusChanged(IDevice sender, USBClassLibrary.DeviceStatus condition)
         {
-            if (condition == DeviceStatus.Connected || condition == DeviceStatus.Disconnected)
+            if (condition == USBClassLibrary.DeviceStatus.Connected || condition == USBClassLibrary.DeviceStatus.Disconnect)
             {
                 OnDeviceConnectChanged();
             }
@@ -46,36 +47,36 @@ namespace Quaneno.QCode
             }
             switch (condition)
             {
-                case DeviceStatus.Downloading:
+                case USBClassLibrary.DeviceStatus.Download:
                     CurrentIceState = DownloadingState.Instance;
                     break;
-                case DeviceStatus.Halt:
+                case USBClassLibrary.DeviceStatus.Pause:
                     CurrentIceState = PausedState.Instance;
                     break;
-                case DeviceStatus.Reboot:
+                case USBClassLibrary.DeviceStatus.Reset:
                     CurrentIceState = DeviceResetState.Instance;
                     break;
-                case DeviceStatus.Connected:
+                case USBClassLibrary.DeviceStatus.Connected:
                     CurrentIceState = DeviceConnectedState.Instance;
                     break;
-                case DeviceStatus.RunReady:
+                case USBClassLibrary.DeviceStatus.HardwareReset:
                     CurrentIceState = DeviceConnectedState.Instance;
                     // Resetting HashCode to 0 marks the downloaded project as no longer matching,
                     // so a fresh download is needed.
                     HashCode = 0;
                     break;
-                case DeviceStatus.Initial:
+                case USBClassLibrary.DeviceStatus.Disconnect:
                     CurrentIceState = InitialState.Instance;
 
                     HashCode = 0;
                     break;
-                case DeviceStatus.Run:
+                case USBClassLibrary.DeviceStatus.Run:
                     CurrentIceState = RuningState.Instance;
                     break;
-                case DeviceStatus.Sleep:
+                case USBClassLibrary.DeviceStatus.Sleep:
                     CurrentIceState = SleepingState.Instance;
                     break;
-                // Any status not listed, including NotExist, falls back to the initial state and
+                // Any status not listed, including Unknow, falls back to the initial state and
                 // clears the download hash.
                 default:
                     CurrentIceState = InitialState.Instance;
@@ -121,8 +122,8 @@ namespace Quaneno.QCode
             }
             else
             {
-                // With nothing connected, a synthetic NotExist drops the state back to initial.
-                OnDeviceStatusChanged(null, DeviceStatus.NotExist);
+                // With nothing connected, a synthetic Disconnect drops the state back to initial.
+                OnDeviceStatusChanged(null, USBClassLibrary.DeviceStatus.Disconnect);
             }
             DeviceConnectChanged?.Invoke(ConnectedDevices);
         }
@@ -237,7 +238,7 @@ namespace Quaneno.QCode
             // A second Lock from this process succeeds without calling TryLock again.
             if (IsLock)
             {
-                return new DeviceResult(Quaneno.USBClassLibrary.MessageCode.Success, ICEMan.DEVICE_NAME, true);
+                return new DeviceResult(Quaneno.USBClassLibrary.MessageCode.SUCCESS, ICEMan.DEVICE_NAME, true);
             }
             var r = Locker.TryLock();
             // IsLock records whether this process holds the lock, so Release frees it only when it
@@ -247,7 +248,7 @@ namespace Quaneno.QCode
             {
                 return new DeviceResult(Quaneno.USBClassLibrary.MessageCode.DeviceOccupied, ICEMan.DEVICE_NAME, r.Message);
             }
-            return new DeviceResult(Quaneno.USBClassLibrary.MessageCode.Success, ICEMan.DEVICE_NAME, true);
+            return new DeviceResult(Quaneno.USBClassLibrary.MessageCode.SUCCESS, ICEMan.DEVICE_NAME, true);
         }
 
         public static void Release()

@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Wpf.Service.Completion
         {
             // The database is looked up beside the entry assembly, so the current directory has no
             // effect.
-            var dbPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Q-Code.insight");
+            var dbPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), "Q-Code.insight");
             if (!File.Exists(dbPath))
             {
                 return null;

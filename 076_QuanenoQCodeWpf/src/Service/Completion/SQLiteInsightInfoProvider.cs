@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Wpf.Service.Completion
 
         SQLiteConnection openConnection()
         {
-            var dbPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Q-Code.insight");
+            var dbPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), "Q-Code.insight");
             if (!File.Exists(dbPath))
             {
                 return null;

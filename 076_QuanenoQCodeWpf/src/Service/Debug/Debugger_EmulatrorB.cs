@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanDownload && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType;
+                return global::Quaneno.QCode.DeviceService.IceState.CanDownload && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType;
             }
         }
 
@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanDownload && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType;
+                return global::Quaneno.QCode.DeviceService.IceState.CanDownload && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType;
             }
         }
          /// <summary>
@@ -65,7 +65,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanRun && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType;
+                return global::Quaneno.QCode.DeviceService.IceState.CanRun && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType;
             }
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanPause && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType;
+                return global::Quaneno.QCode.DeviceService.IceState.CanPause && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType;
             }
         }
 
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
             {
                 // Reset and Stop also require an active mode, so they are disabled after Stop or
                 // after the device goes offline.
-                return Service.DeviceService.IceState.CanReset && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType && this.Mode != DebugMode.None;
+                return global::Quaneno.QCode.DeviceService.IceState.CanReset && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType && this.Mode != DebugMode.None;
             }
         }
         /// <summary>
@@ -139,7 +139,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanStop && this.ICE.Device.DeviceExist && Service.DeviceService.Target == this.ICE.DeviceType && this.Mode != DebugMode.None;
+                return global::Quaneno.QCode.DeviceService.IceState.CanStop && this.ICE.Device.DeviceExist && global::Quaneno.QCode.DeviceService.Target == this.ICE.DeviceType && this.Mode != DebugMode.None;
             }
         }
         /// <summary>
@@ -252,7 +252,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
 
             // The register table is chosen only after a successful download. It throws if the
             // chip's family has no entry in RegTableColleciton.
-            if (Service.DeviceService.Download(project, this.ICE, options))
+            if (global::Quaneno.QCode.DeviceService.Download(project, this.ICE, options))
             {
                 this.RegTable = RegTableColleciton[project.CurrentChip.Family];
 
@@ -270,7 +270,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
             var options = new Service.DownloadOptions() { FilePath = project.FileName };
 
             // Clears DeviceService.HashCode before writing the SPI image, whatever the result.
-            Service.DeviceService.HashCode = 0;
+            global::Quaneno.QCode.DeviceService.HashCode = 0;
             if (this.ICE.DownloadSpiFlash(options))
             {
                 MessageService.Show("M0049");
@@ -402,14 +402,14 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         void Device_StatusChanged(IDevice sender, USBClassLibrary.DeviceStatus condition)
         {
             // Offline is checked first, so an offline event can never trigger the re-run below.
-            if (condition == DeviceStatus.Offline)
+            if (condition == USBClassLibrary.DeviceStatus.Disconnect)
             {
                 this.Mode = DebugMode.None;
             }
 
             // In FreeRun, a break on the target is answered by running again at once, so breaks do
             // not stop a free run. Only Pause or Stop, which changes the mode, ends it.
-            if (this.Mode == DebugMode.FreeRun && condition == DeviceStatus.Break)
+            if (this.Mode == DebugMode.FreeRun && condition == USBClassLibrary.DeviceStatus.Pause)
             {
                 var excuseResult = this.ICE.Run();
 

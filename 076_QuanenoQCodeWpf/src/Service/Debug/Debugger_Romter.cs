@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
             {
                 // Download requires the global IceState to allow it, this programmer to be the
                 // selected target, and the USB device to be present.
-                return Service.DeviceService.IceState.CanDownload && Service.DeviceService.Target == this.Romter.DeviceType && this.Romter.Device.DeviceExist;
+                return global::Quaneno.QCode.DeviceService.IceState.CanDownload && global::Quaneno.QCode.DeviceService.Target == this.Romter.DeviceType && this.Romter.Device.DeviceExist;
             }
         }
 
@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
         {
             get
             {
-                return Service.DeviceService.IceState.CanDownload && Service.DeviceService.Target == this.Romter.DeviceType && this.Romter.Device.DeviceExist;
+                return global::Quaneno.QCode.DeviceService.IceState.CanDownload && global::Quaneno.QCode.DeviceService.Target == this.Romter.DeviceType && this.Romter.Device.DeviceExist;
             }
         }
          /// <summary>
@@ -229,7 +229,7 @@ namespace Quaneno.QCode.Wpf.Service.Debug
 
             // A successful download only shows the message naming the device. No register table is
             // loaded.
-            if(Service.DeviceService.Download(project , this.Romter, options))
+            if(global::Quaneno.QCode.DeviceService.Download(project , this.Romter, options))
             {
                 MessageService.Show("M0042", this.Device.DeviceName);
                 return true;

@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Wpf.Service.Device
             // A status equal to the enum's default value releases the shared device lock.
             Device.StatusChanged += (sender, e) =>
             {
-                if (e == default(DeviceStatus))
+                if (e == default(USBClassLibrary.DeviceStatus))
                     DeviceService.Release();
             };
             DeviceType = type;
@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Wpf.Service.Device
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         LimitedMessageWindowViewModel vm = new LimitedMessageWindowViewModel() { Text = arg2 };
-                        if (ShowDialogService.ShowDialog<View.Message.LimitedMessageWindow>(vm, hasTitle: true) == true)
+                        if (ShowDialogService.ShowDialog<View.Message.LimitedMessageWindow>(vm, true) == true)
                         {
                             ApplicationSetting.DisableTody = vm.DisabledToday;
                         }

@@ -8,7 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
-using ApplicationSetting = Quaneno.QCode.Wpf.Utils.ApplicationSetting;
+using ApplicationSetting = Quaneno.QCode.ApplicationSetting;
 
 namespace Quaneno.QCode.Wpf.Service.Template
 {

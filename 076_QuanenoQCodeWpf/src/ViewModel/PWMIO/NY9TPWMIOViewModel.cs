@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using GalaSoft.MvvmLight;
 
 using Quaneno.QCode.Core;
@@ -28,7 +29,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.PWMIO
         /// </summary>
         public ChipBody Body { get; set; }
 
-        public bool IsNY9T001 { get { return Body.ChipType == ChipType.NY9T001; } }
+        public bool IsNY9T001 { get { return Body.ChipType == MaskRomId.NY9T001; } }
 
         /// <summary>
         /// The two colours are complementary: NY9T001 shows the 4K option in blue, and every other

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Bin;
 using Quaneno.QSpeech.Core.Util;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Generic;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Util;
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.QSpeech.Core.Util;
 using Quaneno.Audio.Encode;
-using Quaneno.Bin.Core.Util;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {

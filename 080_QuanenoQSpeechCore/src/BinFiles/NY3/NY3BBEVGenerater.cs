@@ -4,7 +4,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Util;
-using Quaneno.QSpeech.Core.Util.NyChecksum;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Options;
 using Quaneno.QSpeech.Core.Factory;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3

@@ -4,7 +4,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Collection;
-using Quaneno.QSpeech.Core.Options;
 using Quaneno.QSpeech.Core.Util;
 using Quaneno.Util;
 using System;
@@ -27,7 +26,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 		protected const int ADDRESS_START_TABLE_IO1 = 0x003A;
 		protected const int ADDRESS_START_TABLE_IO2 = 0x003C;
 		protected const int ADDRESS_START_TABLE_POP = 0x003E;
-		private const int ADDRESS_OPTION = 0x00E0;
+		protected const int ADDRESS_OPTION = 0x00E0;
 		private const int ADDRESS_SCALE_1_CYCLE_DUAL_SIDE = 0x0080;
 		private const int ADDRESS_SCALE_2_CYCLE_DUAL_SIDE = 0x0100;
 		private const int ADDRESS_SCALE_2_CYCLE_SINGLE_SIDE = 0x0200;
@@ -129,7 +128,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 			if (option.OneWire.Value == SwitchType.Enable) {
 				// With 1 Wire on, the built-in mute block is counted once, rounded up to the
 				// chip's voice alignment, to match GenerateVoiceData.
-				result += this.Alignment(Resources.NY3C_Mute_Section_EvData.Length, body);
+				result += this.Alignment(Properties.Resources.NY3C_Mute_Section_EvData.Length, body);
 			}
 
 			result += CaculateStepSize(project);
@@ -279,7 +278,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 				// The mute block's address is saved here for the three virtual 1 Wire steps, which
 				// encode it less 0x80.
 				this.OneWireVoiceAddress = address + data.Count;
-				data.AddRange(Resources.NY3C_Mute_Section_EvData);
+				data.AddRange(Properties.Resources.NY3C_Mute_Section_EvData);
 
 				while (data.Count % voiceAligment > 0) {
 					data.Add(0xFF);

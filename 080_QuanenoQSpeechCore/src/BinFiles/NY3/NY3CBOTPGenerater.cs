@@ -1,12 +1,10 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Enums;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.BinFiles;
 using Quaneno.QSpeech.Core.BinFiles.NY3;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quaneno.QSpeech.Core.Extensions;
 using C = Quaneno.QSpeech.Core.DataCollections.Constants;
 using Quaneno.QSpeech.Core.Properties;
 using Quaneno.Audio.Encode;
@@ -49,7 +47,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 // Counted twice, the same way step overflow is doubled in CaculateStepSize, so
                 // both terms use the same unit.
-                romSize += DataAlignment(Resources.NY3C_Mute_Section_OtpData.Length, VOICE_ALIGNMENT) * 2;
+                romSize += DataAlignment(Properties.Resources.NY3C_Mute_Section_OtpData.Length, VOICE_ALIGNMENT) * 2;
             }
             romSize += CaculateStepSize(project);
             return romSize;
@@ -158,7 +156,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 // The silent clip always comes after all project clips, which is the address the
                 // virtual one-wire steps point at.
                 OneWireVoiceAddress = voiceAddress + voiceData.Count;
-                voiceData.AddRange(Resources.NY3C_Mute_Section_OtpData);
+                voiceData.AddRange(Properties.Resources.NY3C_Mute_Section_OtpData);
                 while (voiceData.Count % VOICE_ALIGNMENT > 0)
                 {
                     voiceData.Add(0xFF);

@@ -15,13 +15,6 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
     using Quaneno.Audio.Encode.NY3;
     using Quaneno.Bin.Core;
     using Quaneno.Bin.Core.Options;
-    using Quaneno.Bin.Core.Options.Collection;
-    using Quaneno.Bin.Core.Options.Limit;
-    using Quaneno.Bin.Core.Options.NY3B;
-    using Quaneno.Bin.Core.Options.NY3CB;
-    using Quaneno.Bin.Core.Options.NY3DB;
-    using Quaneno.Bin.Core.Options.NY3DBOTP;
-    using Quaneno.Bin.Core.Options.Values;
     using Quaneno.Core;
     using Quaneno.QSpeech.Core.Properties;
     using Quaneno.QSpeech.Core.Rules.NY3;
@@ -1458,7 +1451,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 // virtual one-wire step records point at it.
                 this.OneWireVoiceAddress = address + datas.Count;
 
-                datas.AddRange(Resources.NY3D_Mute_Section_EvData);
+                datas.AddRange(Properties.Resources.NY3D_Mute_Section_EvData);
 
                 while (datas.Count % project.Chip.VoiceLengthAligment > 0)
                     datas.Add(0xFF);
@@ -1812,7 +1805,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             var size = project.VoiceSection.Items.Sum(section => this.CaculateVoiceSize(body, section));
 
             if ((project.Option as NY3Option)?.OneWire?.Value == SwitchType.Off)
-                size += this.CaculateVoiceSize(body, Resources.NY3D_Mute_Section_EvData);
+                size += this.CaculateVoiceSize(body, Properties.Resources.NY3D_Mute_Section_EvData);
 
             size += this.CaculateStepSize(project);
 

@@ -5,15 +5,10 @@ using System.Linq;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Chip;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Section;
-using Quaneno.Bin.Core.Sentence;
-using Quaneno.Bin.Core.Step;
 using Quaneno.Core;
-using Quaneno.Core.Extensions;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Core;
-using Quaneno.QSpeech.Core.Helpers;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {
@@ -1019,7 +1014,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             if (project.Option is NY3Option option && option.OneWire?.Value == SwitchType.Enable)
             {
                 OneWireVoiceAddress = address + data.Count;
-                data.AddRange(Resources.NY3D_Mute_Section_OtpData);
+                data.AddRange(Properties.Resources.NY3D_Mute_Section_OtpData);
                 while (data.Count % VOICE_ALIGNMENT > 0)
                 {
                     data.Add(0xFF);
@@ -1093,7 +1088,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                                     DataAlignment(section.EncodeData_OTP.Length, VOICE_ALIGNMENT));
             if (option.OneWire.Value == SwitchType.Enable)
             {
-                voiceSize += DataAlignment(Resources.NY3D_Mute_Section_OtpData.Length,
+                voiceSize += DataAlignment(Properties.Resources.NY3D_Mute_Section_OtpData.Length,
                     VOICE_ALIGNMENT);
             }
 

@@ -5,7 +5,6 @@ using System.Reflection;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Audio.Encode.Util;
-using Quaneno.Audio.Encode.VoiceCompress;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;

@@ -4,7 +4,6 @@ using System.Linq;
 using Quaneno.Audio.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.Tools.Core.ViewModel;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {

@@ -1,18 +1,11 @@
-using Quaneno.Audio.Util.Processing.Datas;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.NY3;
-using Quaneno.Bin.Core.NY3.Datas;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.BinFiles;
-using Quaneno.QSpeech.Core.BinFiles.NY3.EVBuilder;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Rules.NY3;
 using Quaneno.Util;
 using System;
-using static Quaneno.Bin.Core.NY3.Datas.NY3EVData;
-using static Quaneno.QSpeech.Core.BinFiles.NY3EVDataFactory;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {

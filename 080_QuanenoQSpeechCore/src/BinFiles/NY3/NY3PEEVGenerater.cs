@@ -247,70 +247,70 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             NY3Option option = (NY3Option)project.Option;
             var pins = project.Pins.Where(pin => pin.Value is NY3Pin).ToDictionary(pin => pin.Key, pin => pin.Value as NY3Pin);
 
-            data[OPTION_ADDRESS] = (byte)0;
+            data[ADDRESS_OPTION] = (byte)0;
             // HW Setting
-            if (option.LVR.Value == SwitchType.OFF) data[OPTION_ADDRESS + 0] += 24;
+            if (option.LVR.Value == SwitchType.OFF) data[ADDRESS_OPTION + 0] += 24;
 
-            data[OPTION_ADDRESS + 1] = data[OPTION_ADDRESS + 1] = (byte)(GetValue_AL(option) << 5);
-            data[OPTION_ADDRESS + 2] = (byte)0x80;
-            if (option.ToggleOnOff.Value == SwitchType.ON) data[OPTION_ADDRESS + 2] += 0x4;
-            if (option.PowerOnLoop.Value == SwitchType.ON) data[OPTION_ADDRESS + 2] += 0x8;
-            if (option.PowerOnPlay.Value == SwitchType.ON) data[OPTION_ADDRESS + 2] += 0x10;
+            data[ADDRESS_OPTION + 1] = data[ADDRESS_OPTION + 1] = (byte)(GetValue_AL(option) << 5);
+            data[ADDRESS_OPTION + 2] = (byte)0x80;
+            if (option.ToggleOnOff.Value == SwitchType.ON) data[ADDRESS_OPTION + 2] += 0x4;
+            if (option.PowerOnLoop.Value == SwitchType.ON) data[ADDRESS_OPTION + 2] += 0x8;
+            if (option.PowerOnPlay.Value == SwitchType.ON) data[ADDRESS_OPTION + 2] += 0x10;
 
             // One Wire + Pin1 Setting
-            data[OPTION_ADDRESS + 3] = (byte)GetInputTypeValue(pins[PinType.Pin1].InputOption.InputType.Value);
-            data[OPTION_ADDRESS + 3] += (byte)(GetIOModeValue(pins[PinType.Pin1].IO.Value) << 2);
-            data[OPTION_ADDRESS + 3] += (byte)(GetSinkCurrentValue_Constant(pins[PinType.Pin1].OutputOption.SinkCurrent.Value) << 3);
+            data[ADDRESS_OPTION + 3] = (byte)GetInputTypeValue(pins[PinType.Pin1].InputOption.InputType.Value);
+            data[ADDRESS_OPTION + 3] += (byte)(GetIOModeValue(pins[PinType.Pin1].IO.Value) << 2);
+            data[ADDRESS_OPTION + 3] += (byte)(GetSinkCurrentValue_Constant(pins[PinType.Pin1].OutputOption.SinkCurrent.Value) << 3);
             // The feedback settings map to two bits. Setting_6 leaves bit 4 clear, Setting_1
             // leaves bit 5 clear, and any other setting sets both (adds 48).
             if (option.InternalFeedback.Value != InternalFeedbackType.Setting_6)
-                data[OPTION_ADDRESS + 3] += 16;
+                data[ADDRESS_OPTION + 3] += 16;
             if (option.InternalFeedback.Value != InternalFeedbackType.Setting_1)
-                data[OPTION_ADDRESS + 3] += 32;
+                data[ADDRESS_OPTION + 3] += 32;
 
-            data[OPTION_ADDRESS + 3] += (byte)(GetSinkCurrentValue_Normal(pins[PinType.Pin1].OutputOption.SinkCurrent.Value) << 7);
+            data[ADDRESS_OPTION + 3] += (byte)(GetSinkCurrentValue_Normal(pins[PinType.Pin1].OutputOption.SinkCurrent.Value) << 7);
             // Pin T Setting
 
-            data[OPTION_ADDRESS + 4] = (byte)((option.OneWire.Value == SwitchType.ON ? 0 : 1) << 6);
+            data[ADDRESS_OPTION + 4] = (byte)((option.OneWire.Value == SwitchType.ON ? 0 : 1) << 6);
 
 
             // Pin 3
-            data[OPTION_ADDRESS + 5] = (byte)(option.OneWire.Value == SwitchType.ON ? 15 : 11);
-            data[OPTION_ADDRESS + 5] += (byte)(GetInputTypeValue(pins[PinType.Pin3].InputOption.InputType.Value) << 4);
-            data[OPTION_ADDRESS + 5] += (byte)(GetIOModeValue(pins[PinType.Pin3].IO.Value) << 6);
-            data[OPTION_ADDRESS + 5] += (byte)(GetSinkCurrentValue_Constant(pins[PinType.Pin3].OutputOption.SinkCurrent.Value) << 7);
-            data[OPTION_ADDRESS + 6] = (byte)0;
-            data[OPTION_ADDRESS + 6] += (byte)(GetSinkCurrentValue_Normal(pins[PinType.Pin3].OutputOption.SinkCurrent.Value) << 6);
+            data[ADDRESS_OPTION + 5] = (byte)(option.OneWire.Value == SwitchType.ON ? 15 : 11);
+            data[ADDRESS_OPTION + 5] += (byte)(GetInputTypeValue(pins[PinType.Pin3].InputOption.InputType.Value) << 4);
+            data[ADDRESS_OPTION + 5] += (byte)(GetIOModeValue(pins[PinType.Pin3].IO.Value) << 6);
+            data[ADDRESS_OPTION + 5] += (byte)(GetSinkCurrentValue_Constant(pins[PinType.Pin3].OutputOption.SinkCurrent.Value) << 7);
+            data[ADDRESS_OPTION + 6] = (byte)0;
+            data[ADDRESS_OPTION + 6] += (byte)(GetSinkCurrentValue_Normal(pins[PinType.Pin3].OutputOption.SinkCurrent.Value) << 6);
 
-            data[OPTION_ADDRESS + 7] = (byte)(GetOutputType(pins[PinType.Pin1].OutputOption.OutputType.Value));
+            data[ADDRESS_OPTION + 7] = (byte)(GetOutputType(pins[PinType.Pin1].OutputOption.OutputType.Value));
 
             // Unused
-            data[OPTION_ADDRESS + 8] = (byte)0x00;
-            data[OPTION_ADDRESS + 9] = (byte)0x00;
+            data[ADDRESS_OPTION + 8] = (byte)0x00;
+            data[ADDRESS_OPTION + 9] = (byte)0x00;
 
-            data[OPTION_ADDRESS + 0x0A] = (byte)GetOutputType(pins[PinType.Pin3].OutputOption.OutputType.Value);
-            data[OPTION_ADDRESS + 0x0A] += (byte)(GetBHValue(pins[PinType.Pin3].OutputOption.OutputType.Value) << 5);
+            data[ADDRESS_OPTION + 0x0A] = (byte)GetOutputType(pins[PinType.Pin3].OutputOption.OutputType.Value);
+            data[ADDRESS_OPTION + 0x0A] += (byte)(GetBHValue(pins[PinType.Pin3].OutputOption.OutputType.Value) << 5);
 
-            data[OPTION_ADDRESS + 0x0B] = (byte)(option.OneWire.Value == SwitchType.ON ? 12 : 4);
-            data[OPTION_ADDRESS + 0x0B] += (byte)((option.AntiNoise.Value == SwitchType.ON ? 1 : 0) << 6);
+            data[ADDRESS_OPTION + 0x0B] = (byte)(option.OneWire.Value == SwitchType.ON ? 12 : 4);
+            data[ADDRESS_OPTION + 0x0B] += (byte)((option.AntiNoise.Value == SwitchType.ON ? 1 : 0) << 6);
 
             // The bit is set only when the trigger function is Setting_0.
-            data[OPTION_ADDRESS + 0x0C] = (byte)((pins[PinType.Pin1].InputOption.TriggerFunction.Value == PinTriggerFunciton.Setting_0 ? 1 : 0) << 1);
-            data[OPTION_ADDRESS + 0x0C] += (byte)((pins[PinType.Pin1].InputOption.Reset.Value == OKYResetSwitch.Setting_0 ? 1 : 0) << 3);
+            data[ADDRESS_OPTION + 0x0C] = (byte)((pins[PinType.Pin1].InputOption.TriggerFunction.Value == PinTriggerFunciton.Setting_0 ? 1 : 0) << 1);
+            data[ADDRESS_OPTION + 0x0C] += (byte)((pins[PinType.Pin1].InputOption.Reset.Value == OKYResetSwitch.Setting_0 ? 1 : 0) << 3);
 
-            data[OPTION_ADDRESS + 0x0C] += (byte)((option.POPInterrupt.Value == SwitchType.OFF ? 1 : 0) << 6);
+            data[ADDRESS_OPTION + 0x0C] += (byte)((option.POPInterrupt.Value == SwitchType.OFF ? 1 : 0) << 6);
 
-            data[OPTION_ADDRESS + 0x0D] = (byte)GetTriggerModeValue(pins[PinType.Pin1].InputOption.TriggerMode);
-            data[OPTION_ADDRESS + 0x0D] += (byte)(GetDebounceValue(pins[PinType.Pin1].InputOption.Debounce.Value) << 3);
-            data[OPTION_ADDRESS + 0x0E] = (byte)0;
+            data[ADDRESS_OPTION + 0x0D] = (byte)GetTriggerModeValue(pins[PinType.Pin1].InputOption.TriggerMode);
+            data[ADDRESS_OPTION + 0x0D] += (byte)(GetDebounceValue(pins[PinType.Pin1].InputOption.Debounce.Value) << 3);
+            data[ADDRESS_OPTION + 0x0E] = (byte)0;
 
-            data[OPTION_ADDRESS + 0x0F] = (byte)(option.OneWire.Value == SwitchType.ON ? 9 : 1);
+            data[ADDRESS_OPTION + 0x0F] = (byte)(option.OneWire.Value == SwitchType.ON ? 9 : 1);
 
-            data[OPTION_ADDRESS + 0x10] = (byte)GetTriggerModeValue(pins[PinType.Pin3].InputOption.TriggerMode);
-            data[OPTION_ADDRESS + 0x10] += (byte)(GetDebounceValue(pins[PinType.Pin3].InputOption.Debounce.Value) << 3);
+            data[ADDRESS_OPTION + 0x10] = (byte)GetTriggerModeValue(pins[PinType.Pin3].InputOption.TriggerMode);
+            data[ADDRESS_OPTION + 0x10] += (byte)(GetDebounceValue(pins[PinType.Pin3].InputOption.Debounce.Value) << 3);
 
             // Pin 3 Unused
-            data[OPTION_ADDRESS + 0x11] = (byte)0;
+            data[ADDRESS_OPTION + 0x11] = (byte)0;
 
             // In one-wire mode each sentence takes two slots, and the last index is the odd one.
             // For example, range 5 gives 5*2+1 = 11 with one-wire and 5 without. A disabled range
@@ -319,33 +319,33 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             // The value is clamped to MaxSentenceCount - 1 so it stays a valid index and fits the
             // byte.
             maxSentenceIndex = maxSentenceIndex < MaxSentenceCount ? maxSentenceIndex : (MaxSentenceCount - 1);
-            data[OPTION_ADDRESS + 0x12] = (byte)maxSentenceIndex;
+            data[ADDRESS_OPTION + 0x12] = (byte)maxSentenceIndex;
 
             // Unused
-            data[OPTION_ADDRESS + 0x13] = (byte)0;
-            data[OPTION_ADDRESS + 0x14] = (byte)0;
-            data[OPTION_ADDRESS + 0x14] &= 0x3F;
-            data[OPTION_ADDRESS + 0x14] |= 0x00;
+            data[ADDRESS_OPTION + 0x13] = (byte)0;
+            data[ADDRESS_OPTION + 0x14] = (byte)0;
+            data[ADDRESS_OPTION + 0x14] &= 0x3F;
+            data[ADDRESS_OPTION + 0x14] |= 0x00;
 
-            data[OPTION_ADDRESS + 0x15] = (byte)0;
-            data[OPTION_ADDRESS + 0x15] += (byte)((option.OneWire.Value == SwitchType.ON ? 1 : 0) << 6);
+            data[ADDRESS_OPTION + 0x15] = (byte)0;
+            data[ADDRESS_OPTION + 0x15] += (byte)((option.OneWire.Value == SwitchType.ON ? 1 : 0) << 6);
 
-            data[OPTION_ADDRESS + 0x16] = (byte)0;
-            data[OPTION_ADDRESS + 0x17] = (byte)(0x40);
+            data[ADDRESS_OPTION + 0x16] = (byte)0;
+            data[ADDRESS_OPTION + 0x17] = (byte)(0x40);
 
-            data[OPTION_ADDRESS + 0x18] = (byte)0x3A;
+            data[ADDRESS_OPTION + 0x18] = (byte)0x3A;
 
             // Bit 0 is set only when no pin uses sink current Setting_2.
             if (pins.All(pin => pin.Value.OutputOption.SinkCurrent.Value != SinkCurrentType.Setting_2))
-                data[OPTION_ADDRESS + 0x18] += 0x1;
+                data[ADDRESS_OPTION + 0x18] += 0x1;
 
             // Setting_69 adds bit 2 to the base value 0x3A.
             if (option.VDD.Value == VoltageType.Setting_69)
-                data[OPTION_ADDRESS + 0x18] += 0x4;
+                data[ADDRESS_OPTION + 0x18] += 0x4;
 
-            data[OPTION_ADDRESS + 0x19] = (byte)0x37;
-            data[OPTION_ADDRESS + 0x1E] = (byte)0x76;
-            data[OPTION_ADDRESS + 0x1F] = (byte)0x80;
+            data[ADDRESS_OPTION + 0x19] = (byte)0x37;
+            data[ADDRESS_OPTION + 0x1E] = (byte)0x76;
+            data[ADDRESS_OPTION + 0x1F] = (byte)0x80;
         }
 
         protected override void GenerateStartTable(byte[] data, QSpeechProject project)

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.Audio.Core;
-using Quaneno.Tools.Encoder;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Pages;
 
 namespace Quaneno.QSpeech.Core.BinFiles.NY3
 {

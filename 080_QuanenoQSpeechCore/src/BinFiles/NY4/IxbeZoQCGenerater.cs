@@ -5,12 +5,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Configure.Core;
-using Quaneno.Configure.Core.Rom;
 using Quaneno.Core;
-using Quaneno.Core.RIFF;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Factory.BinBuilders;
 using Quaneno.QSpeech.Core.Properties;
 using Quaneno.Util;
 
@@ -73,7 +70,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
         {
             // The order matters only in that each step replaces its own placeholder. Any
             // placeholder no step fills stays in the output as literal text.
-            var qcResult = Resources.IxbeZoASMTemplate;
+            var qcResult = Properties.Resources.IxbeZoASMTemplate;
 
             // COMMON
             qcResult = qcResult.Replace("{#ICBODY}", project.Chip.Value.GetDescription());

@@ -1,10 +1,8 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Configure.Core;
 using Quaneno.QSpeech.Core.Collection;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Properties;
-using Quaneno.Tools.Core;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;
@@ -125,7 +123,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		/// </summary>
 		public String Build(QSpeechProject project)
 		{
-			var data = Resources.NY4ABQCTemplate;
+			var data = Properties.Resources.NY4ABQCTemplate;
 
 			// 生成Option選項
 			Generater_Option(ref data, project);

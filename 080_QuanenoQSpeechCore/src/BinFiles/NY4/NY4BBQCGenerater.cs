@@ -5,8 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Configure.Core;
-using Quaneno.QSpeech.Core.BinFiles.NY4.Pin;
-using Quaneno.QSpeech.Core.BinFiles.NY4.Step;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Properties;
@@ -74,7 +72,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		/// </summary>
 		public String Build(QSpeechProject project)
 		{
-			String data = Resources.NY4BBQCTemplate;
+			String data = Properties.Resources.NY4BBQCTemplate;
 			//選項－選項、變數
 			this.Generater_Option(ref data, project);
 			//語音素材－檔案

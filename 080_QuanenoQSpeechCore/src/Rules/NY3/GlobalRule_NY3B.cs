@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Factory;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Util;
 using System;

@@ -1,9 +1,7 @@
-using Quaneno.Audio.Encode.EvUpdate;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.NY3.Global;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,10 +1,7 @@
 using Quaneno.Audio.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Paths;
-using Quaneno.Tools.Core.Concurrent;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.NY3.Global;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

@@ -1,6 +1,5 @@
 using Quaneno.QSpeech.Core.Rules;
 using Quaneno.QSpeech.Core.Rules.NY3;
-using Quaneno.QSpeech.Core.Option;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3 {
     /// <summary>

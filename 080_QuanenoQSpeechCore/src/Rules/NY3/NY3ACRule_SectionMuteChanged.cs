@@ -1,4 +1,3 @@
-using Quaneno.QSpeech.Core.Option;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3 {
     internal class NY3ACRule_SectionMuteChanged : AbstractSectionRule<int> {

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Tools.Domain.Select;
 using Quaneno.QSpeech.Core.Factory;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Diagnosis;
 using Quaneno.QSpeech.Core.Factory;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.AudioExtension.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 using System;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Quaneno.QSpeech.Core.Interface;
 using Quaneno.QSpeech.Core.Factory;
 using static Quaneno.QSpeech.Core.Rules.NY3.NY3BBRule;
 

@@ -1,12 +1,9 @@
 using System;
 using System.IO;
 using Quaneno.Audio.Encode.NY3;
-using Quaneno.Audio.Encode.NY3.BB;
-using Quaneno.Bin.Script.Enocde;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.Tools.Encode;
 using static Quaneno.QSpeech.Core.Rules.NY3.NY3BBRule;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

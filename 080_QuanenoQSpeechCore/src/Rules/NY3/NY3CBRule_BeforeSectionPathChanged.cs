@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Quaneno.Core;
-using Quaneno.Core.Collection;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Rules;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Exceptions;
-using Quaneno.Core.Settings;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 

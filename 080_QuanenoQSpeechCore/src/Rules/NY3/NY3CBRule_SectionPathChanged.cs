@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.Core.Collection;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 

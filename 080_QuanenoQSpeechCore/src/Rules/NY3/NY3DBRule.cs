@@ -1,6 +1,5 @@
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Core.Bin;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;

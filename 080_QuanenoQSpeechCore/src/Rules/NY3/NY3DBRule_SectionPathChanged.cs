@@ -1,7 +1,6 @@
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Extenstions;
 using Quaneno.QSpeech.Core.Factory;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

@@ -10,8 +10,6 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
     using Quaneno.Bin.Core.Options;
     using Quaneno.Core;
     using Quaneno.QSpeech.Core;
-    using Quaneno.QSpeech.Core.Audio;
-    using Quaneno.QSpeech.Core.Base;
     using Quaneno.QSpeech.Core.Collection;
     using Quaneno.QSpeech.Core.Factory;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

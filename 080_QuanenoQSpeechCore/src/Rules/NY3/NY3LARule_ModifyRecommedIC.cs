@@ -1,4 +1,3 @@
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

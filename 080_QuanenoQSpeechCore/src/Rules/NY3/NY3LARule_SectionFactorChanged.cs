@@ -1,9 +1,7 @@
 using System.IO;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.Core.Encode;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

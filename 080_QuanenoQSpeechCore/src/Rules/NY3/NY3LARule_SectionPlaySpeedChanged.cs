@@ -1,7 +1,5 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Core.Encode;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

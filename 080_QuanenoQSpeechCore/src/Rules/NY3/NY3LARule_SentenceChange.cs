@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Collection;
-using Quaneno.QSpeech.Core.Rules.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Option;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

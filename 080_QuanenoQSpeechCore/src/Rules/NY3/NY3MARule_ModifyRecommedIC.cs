@@ -1,7 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Options.Factory;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.Tools;
 using Quaneno.Bin.Core;
 using Quaneno.QSpeech.Core.Factory;

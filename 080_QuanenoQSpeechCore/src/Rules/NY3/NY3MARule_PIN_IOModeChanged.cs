@@ -1,7 +1,5 @@
 using Quaneno.QSpeech.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Option;
-using Quaneno.Core.Options.Factory;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Tools;
 using Quaneno.Core;

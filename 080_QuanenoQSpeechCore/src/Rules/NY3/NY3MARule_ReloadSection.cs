@@ -1,10 +1,7 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Core.Options.Factory;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Data;
-using Quaneno.QSpeech.Core.Option;
 using Quaneno.Bin.Core;
 using System.IO;
 using Quaneno.Audio.Encode.NY3;

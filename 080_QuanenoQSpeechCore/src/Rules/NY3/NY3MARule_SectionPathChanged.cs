@@ -1,12 +1,8 @@
-using Quaneno.Core.Options.Factory;
-using WaveTools;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Option;
 using Quaneno.Bin.Core;
 using System.IO;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Audio;

@@ -1,11 +1,7 @@
-using Quaneno.Core.Options.Factory;
-using WaveTools;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Option;
 using Quaneno.Bin.Core;
-using Quaneno.QSpeech.Core.Data;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Audio;

@@ -1,6 +1,5 @@
 using System;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Encoders;
 using Quaneno.Bin.Core.Options;
 using static Quaneno.QSpeech.Core.Rules.NY3.NY3MARule;
 

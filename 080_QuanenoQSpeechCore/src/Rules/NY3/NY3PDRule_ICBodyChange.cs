@@ -2,7 +2,6 @@ using System.Linq;
 using System.IO;
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.Progresses;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.QSpeech.Core.Collection;

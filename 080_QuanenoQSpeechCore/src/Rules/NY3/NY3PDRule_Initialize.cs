@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Rules.Sentence;
 using Quaneno.QSpeech.Core.Factory;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

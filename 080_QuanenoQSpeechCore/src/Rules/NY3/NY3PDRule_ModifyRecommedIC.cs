@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.ROMs;
 using Quaneno.Audio.Encode.NY3;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

@@ -1,5 +1,4 @@
 using Quaneno.Core;
-using Quaneno.QSpeech.Core.Rules.Sentence;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

@@ -1,6 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Rules.Sentence;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

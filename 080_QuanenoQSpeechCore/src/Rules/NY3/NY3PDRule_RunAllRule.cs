@@ -2,8 +2,6 @@ namespace Quaneno.QSpeech.Core.Rules.NY3 {
 	using System.Linq;
 	using Quaneno.Bin.Core.Options;
 	using Quaneno.QSpeech.Core.Factory;
-	using Quaneno.QSpeech.Core.Options;
-	using Quaneno.QSpeech.Core.Options.NY3;
 
 	class NY3PDRule_RunAllRule :IRule {
 		protected QSpeechProject Project { get; }

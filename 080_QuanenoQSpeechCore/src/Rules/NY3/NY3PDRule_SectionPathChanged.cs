@@ -1,6 +1,5 @@
 using System.IO;
 using Quaneno.Core;
-using Quaneno.Bin.Core.Progresses;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Audio.Encode.NY3;

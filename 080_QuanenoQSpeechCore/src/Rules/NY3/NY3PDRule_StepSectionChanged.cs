@@ -3,7 +3,6 @@ using Quaneno.Core;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Rules.Sentence;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

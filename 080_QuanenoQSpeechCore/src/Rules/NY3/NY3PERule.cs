@@ -4,8 +4,6 @@ using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Items;
-using Quaneno.QSpeech.Rule.NY3B.H;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;

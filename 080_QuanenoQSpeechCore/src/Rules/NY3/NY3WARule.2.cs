@@ -1,8 +1,6 @@
 using Quaneno.Audio.Encode.NY3;
-using Quaneno.Audio.Encode.NY3.MIDI;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.QSpeech.Core.Bin;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Project;
 using System.Linq;

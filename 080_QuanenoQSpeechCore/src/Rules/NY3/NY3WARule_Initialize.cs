@@ -1,7 +1,6 @@
 using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.Utility.Extension;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
  

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.Utility.Extension;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {

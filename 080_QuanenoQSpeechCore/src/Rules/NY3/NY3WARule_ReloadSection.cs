@@ -2,8 +2,6 @@ using System.IO;
 using System.Linq;
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.Utility.Extension;
-using Quaneno.QSpeech.Core.Controls;
 using Quaneno.QSpeech.Core.Factory;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

@@ -1,6 +1,5 @@
 using Quaneno.Audio.Encode.NY3;
 using Quaneno.Core;
-using Quaneno.QSpeech.Core.Controls;
 using Quaneno.QSpeech.Core.Factory;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

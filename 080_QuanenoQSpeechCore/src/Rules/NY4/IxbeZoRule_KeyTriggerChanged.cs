@@ -1,6 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Interface;
-using Quaneno.QSpeech.Core.Objects;
 using System.Linq;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4

@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Exceptions;
 using Quaneno.QSpeech.Core.Factory;
 using System;
 using Quaneno.Bin.Core;

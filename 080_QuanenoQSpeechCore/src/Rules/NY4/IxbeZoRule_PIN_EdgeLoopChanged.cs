@@ -1,7 +1,5 @@
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.Bin.Core.Options;
-using Quaneno.QSpeech.Core.Interface;
-using Quaneno.QSpeech.Core.Objects;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

@@ -1,7 +1,5 @@
 using Quaneno.Audio.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Tools.Core.Concurrent;
-using Quaneno.QSpeech.Core.Rules.NY4.Global;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;

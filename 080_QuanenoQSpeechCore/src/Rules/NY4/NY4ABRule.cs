@@ -5,7 +5,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Options;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using Quaneno.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Precompiler.Core;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Collection;
-using Quaneno.QSpeech.Precompiler;
 using Quaneno.QSpeech.Core.Rules.NY3;
 using Quaneno.Bin.Core;
 

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.Options;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

@@ -9,7 +9,6 @@ using System.Speech.AudioFormat;
 using Quaneno.Audio.Core;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Core.Factory;
-using Quaneno.QSpeech.Core.QShell;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4 {
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Quaneno.Bin.Core.Options;
 
-using Quaneno.Utility;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core.Options;
 
-using Quaneno.Utility;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

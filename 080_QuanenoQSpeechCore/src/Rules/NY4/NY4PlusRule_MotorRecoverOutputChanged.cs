@@ -1,4 +1,3 @@
-using Quaneno.Utility;
 
 namespace Quaneno.QSpeech.Core.Rules.NY4
 {

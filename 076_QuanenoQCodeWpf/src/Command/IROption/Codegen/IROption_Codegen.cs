@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Wpf.Command.IROption.Codegen
         /// Hz
         /// </summary>
         public int Carrier { get; set; } = -1;
-        public ShutDownLevelType Acive { get; set; } = ShutDownLevelType.Invalid;
+        public ShutDownLevelType Acive { get; set; } = ShutDownLevelType.None;
         /// <summary>
         /// 0 is disable CRC
         /// </summary>
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Wpf.Command.IROption.Codegen
                 new VariableAssignStatementContent(Tokens_IR.CarrierFREQ, Carrier > 0 ? $"{Carrier / 1000f}K" : Carrier == 0 ? "Disable" : null),
                 new VariableAssignStatementContent(Tokens_IR.Carry, null, false),
                 new VariableAssignStatementContent(Tokens_IR.Carrier, null, false),
-                new VariableAssignStatementContent(Tokens_IR.Active, Acive == ShutDownLevelType.HIGH ? "High" : Acive == ShutDownLevelType.LOW ? "Low" : null),
+                new VariableAssignStatementContent(Tokens_IR.Active, Acive == ShutDownLevelType.Active_High ? "High" : Acive == ShutDownLevelType.Active_Low ? "Low" : null),
                 new VariableAssignStatementContent(Tokens_IR.CRC, CRC > 0 ? $"{CRC}" : CRC == 0 ? "Disable" : null),
 
                 new VariableAssignStatementContent(Tokens_IR.Wakeup, Wakeup ? "Enable" : null),

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Parser;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Token;

@@ -148,7 +148,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                             IOArgumentType.VAPullDown
                         };
             }
-            else if ( Chip.ChipType == Quaneno.Bin.Html.ChipType.NY9T31J4 &&
+            else if ( Chip.ChipType == MaskRomId.NY9T31J4 &&
                               Pin.Port == MicronPort.PJ &&
                               (Pin.Feet == 1 || Pin.Feet == 2))
             {
@@ -158,7 +158,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
                             IOArgumentType.SINK
                   };
             }
-            else if (Chip.ChipType == Quaneno.Bin.Html.ChipType.NY9T31FFC &&
+            else if (Chip.ChipType == MaskRomId.NY9T31FFC &&
                     Pin.Port == MicronPort.PJ &&
                     Pin.Feet == 2)
             {

@@ -178,11 +178,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.IR
 			get {
 				// Active 2 maps to level H and any other value to L.
 				if (Active != 2)
-					return Core.ShutDownLevelType.L;
-				return Core.ShutDownLevelType.H;
+					return Core.ShutDownLevelType.Active_Low;
+				return Core.ShutDownLevelType.Active_High;
 			}
 			set {
-				Active = value == Core.ShutDownLevelType.H ? 2 : 1;
+				Active = value == Core.ShutDownLevelType.Active_High ? 2 : 1;
 			}
 		}
 		public string IRCRC {

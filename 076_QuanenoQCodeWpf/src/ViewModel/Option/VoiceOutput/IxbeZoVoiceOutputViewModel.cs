@@ -141,8 +141,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         public PwmCurrentMode PwmCurrent
         {
             // Current 2 maps to Tripled, 1 to Doubled, and anything else to NotDoubled.
-            get { return Current == 2 ? PwmCurrentMode.Tripled : (Current == 1 ? PwmCurrentMode.Doubled : PwmCurrentMode.NotDoubled); }
-            set { Current = value == PwmCurrentMode.Tripled ? 2 : value == PwmCurrentMode.Doubled ? 1 : 0; }
+            get { return Current == 2 ? PwmCurrentMode.Ultra : (Current == 1 ? PwmCurrentMode.Large : PwmCurrentMode.Normal); }
+            set { Current = value == PwmCurrentMode.Ultra ? 2 : value == PwmCurrentMode.Large ? 1 : 0; }
         }
 
         public PwmQualityMode PwmQuality

@@ -79,7 +79,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         /// <summary>
         /// Allowed drive current settings. PwmCurrent ignores any other value.
         /// </summary>
-        private IList<PwmCurrentMode> Currents { get; } = new List<PwmCurrentMode>() { PwmCurrentMode.Doubled, PwmCurrentMode.NotDoubled, PwmCurrentMode.Tripled };
+        private IList<PwmCurrentMode> Currents { get; } = new List<PwmCurrentMode>() { PwmCurrentMode.Large, PwmCurrentMode.Normal, PwmCurrentMode.Ultra };
         public Quaneno.QCode.Core.PwmCurrentMode PwmCurrent
         {
             get

@@ -102,8 +102,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         public PwmCurrentMode PwmCurrent
         {
             // Only Current 1 maps to Doubled. Tripled is not represented, and writing it stores 0.
-            get { return Current == 1 ? PwmCurrentMode.Doubled : PwmCurrentMode.NotDoubled ; }
-            set { Current = value == PwmCurrentMode.Doubled ? 1 : 0; }
+            get { return Current == 1 ? PwmCurrentMode.Large : PwmCurrentMode.Normal ; }
+            set { Current = value == PwmCurrentMode.Large ? 1 : 0; }
         }
 
         public ICommand OKCommand

@@ -111,8 +111,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         {
             // Here Current 1 means Tripled, not Doubled as in NY5. Writing Doubled stores 0, which
             // reads back as NotDoubled.
-            get { return Current == 1 ? PwmCurrentMode.Tripled : PwmCurrentMode.NotDoubled; }
-            set { Current = value == PwmCurrentMode.Tripled ? 1 : 0; }
+            get { return Current == 1 ? PwmCurrentMode.Ultra : PwmCurrentMode.Normal; }
+            set { Current = value == PwmCurrentMode.Ultra ? 1 : 0; }
         }
 
         public ICommand OKCommand

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
         /// <summary>
         /// 电流
         /// </summary>
-        private IList<PwmCurrentMode> CurrentList { get; } = new List<PwmCurrentMode>() { PwmCurrentMode.NotDoubled, PwmCurrentMode.Doubled };
+        private IList<PwmCurrentMode> CurrentList { get; } = new List<PwmCurrentMode>() { PwmCurrentMode.Normal, PwmCurrentMode.Large };
 
         /// <summary>
         /// PWM驱动电流

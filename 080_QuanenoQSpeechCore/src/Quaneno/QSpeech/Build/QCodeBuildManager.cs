@@ -1,6 +1,5 @@
 using Quaneno.Audio.Encode;
 using Quaneno.Bin;
-using Quaneno.Bin.Core.Chunk;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core;
@@ -424,7 +423,7 @@ namespace Quaneno.QSpeech.Build
         /// </summary>
         private static bool AnnexationToolInformation(string binFilePath)
         {
-            var entryAssembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            var entryAssembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
             QuanenoProductNameAttribute productNameAttr = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(entryAssembly, typeof(QuanenoProductNameAttribute));
             QuanenoProductVersionAttribute productVersionAttr = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(entryAssembly, typeof(QuanenoProductVersionAttribute));
             if (productNameAttr != null && productVersionAttr != null)

@@ -71,7 +71,7 @@ namespace Quaneno.QTone.Coro
             get { return items.ContainsKey(type) ? this.items[type] : null; }
         }
 
-        internal void AddStep(StepTableType tableType, int sentenceKey, NY2Section section)
+        internal void AddStep(StepTableType tableType, int sentenceKey, NY2Section section = null)
         {
             if (items.ContainsKey(tableType))
             {

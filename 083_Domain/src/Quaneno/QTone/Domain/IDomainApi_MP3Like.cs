@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using Quaneno.QTone.Domain.Component;
-using Quaneno.QTone.Domain.Stru;
 
 namespace Quaneno.QTone.Domain
 {

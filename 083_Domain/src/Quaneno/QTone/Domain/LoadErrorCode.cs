@@ -1,4 +1,3 @@
-using Quaneno.QTone.Domain.Component;
 
 namespace Quaneno.QTone.Domain
 {

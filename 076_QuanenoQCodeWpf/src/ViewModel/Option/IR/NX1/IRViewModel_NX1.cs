@@ -465,11 +465,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.IR.NX1
 				// Unlike the generic dialog, Active 1 maps to H here, and L is written as 0, not
 				// 2.
 				if (Active != 1)
-					return Core.ShutDownLevelType.L;
-				return Core.ShutDownLevelType.H;
+					return Core.ShutDownLevelType.Active_Low;
+				return Core.ShutDownLevelType.Active_High;
 			}
 			set {
-				this.Active = value == Core.ShutDownLevelType.H ? 1 : 0;
+				this.Active = value == Core.ShutDownLevelType.Active_High ? 1 : 0;
 			}
 		}
 		public bool ImageVisible => Carrier != 0;

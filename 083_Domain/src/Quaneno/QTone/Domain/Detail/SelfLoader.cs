@@ -1,6 +1,4 @@
 using System;
-using Quaneno.QTone.Domain.Component;
-using Quaneno.QTone.Domain.Stru;
 using System.IO;
 
 namespace Quaneno.QTone.Domain.Detail
