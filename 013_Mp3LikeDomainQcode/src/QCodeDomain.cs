@@ -151,13 +151,13 @@ namespace Mp3Like.Domain.Qcode
         private object CreatBuilder(Quaneno.Mp3Like.Core.Enums.NyChipFamily chipFamily, System.AppDomain domain, string nameSpace, string currentPath)
         {
             object builder = null;
-            // Ny4A through Ny7A share one build type; only TelteNix and Ny8U use the Nx1 builder. Any
+            // Ny4A through Ny7A share one build type; only Nx1A and Nx1EF use the Nx1 builder. Any
             // other family gets no builder.
             switch (chipFamily)
             {
                 case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny4A:
                 case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny5A:
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny5APlus:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.IxbeZo:
                 case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny6A:
                 case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny7A:
                     // The object is created inside the separate domain and only a proxy comes
@@ -165,8 +165,8 @@ namespace Mp3Like.Domain.Qcode
                     // to IBuild yields null.
                     builder = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + QCodeDefaultBuildString);
                     break;
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.TelteNix:
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny8U:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Nx1A:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Nx1EF:
                     builder = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + QCodeNx1BuildString);
                     break;
                 default:
@@ -179,7 +179,7 @@ namespace Mp3Like.Domain.Qcode
         private object CreateImportExportFile(Quaneno.Mp3Like.Core.Enums.NyChipFamily chipFamily, System.AppDomain domain, string nameSpace, string currentPath)
         {
             object file = null;
-            // Unlike builders, each family maps to its own import/export type; TelteNix and Ny8U
+            // Unlike builders, each family maps to its own import/export type; Nx1A and Nx1EF
             // differ here even though they share a builder.
             switch (chipFamily)
             {
@@ -191,7 +191,7 @@ namespace Mp3Like.Domain.Qcode
                     file = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + ImportExportNy5String);
                     break;
 
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny5APlus:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.IxbeZo:
                     file = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + ImportExportIxbeZoString);
                     break;
 
@@ -203,11 +203,11 @@ namespace Mp3Like.Domain.Qcode
                     file = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + ImportExportNy7String);
                     break;
 
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.TelteNix:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Nx1A:
                     file = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + ImportExportNx1String);
                     break;
 
-                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Ny8U:
+                case Quaneno.Mp3Like.Core.Enums.NyChipFamily.Nx1EF:
                     file = domain.CreateInstanceFromAndUnwrap(currentPath, nameSpace + "." + ImportExportNx1EFString); break;
 
                 default:

@@ -3,6 +3,7 @@ using System.Threading;
 using Quaneno.Core;
 using Quaneno.Quick_IO.Core.Util;
 using Quaneno.Quick_IO.Gui;
+using Quaneno.Quick_IO.Core;
 
 namespace Quaneno.Quick_IO
 {

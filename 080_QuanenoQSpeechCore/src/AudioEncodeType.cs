@@ -12,5 +12,7 @@ namespace Quaneno.QSpeech.Core
         BIT4 = 0,
         [System.ComponentModel.Description("5-bit")]
         BIT5 = 1,
+        [System.ComponentModel.Description("3-bit")]
+        BIT3 = 2,
     }
 }

@@ -25,7 +25,7 @@ namespace Quaneno.QSpeech.Core
 			// NY3PE uses OKI only when Oky2Select is 0 and ADPCM otherwise, including when there
 			// is no NY3 option. Other series use the option's EncodeType, or OKI when there is no
 			// NY3 option.
-			AudioEncodeType = ((project.Chip.Series == ChipSeries.NY3PE) ? ((option == null || option.Oky2Select.Value != 0) ? AudioEncodeType.ADPCM : AudioEncodeType.OKI) : (option?.EncodeType.Value ?? AudioEncodeType.OKI));
+			AudioEncodeType = ((project.Chip.Series == ChipSeries.NY3PE) ? ((option == null || option.Oky2Select.Value != 0) ? AudioEncodeType.BIT4 : AudioEncodeType.BIT5) : (option?.EncodeType.Value ?? AudioEncodeType.BIT5));
 		}
 
 		/// <summary>

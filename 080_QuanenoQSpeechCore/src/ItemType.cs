@@ -261,6 +261,21 @@ namespace Quaneno.QSpeech.Core
         OneWire,
 
         [Description("One-Wire Input")]
-        OneWireInput
+        OneWireInput,
+
+        [Description("Step Table 1")]
+        StepTable1,
+        [Description("Step Table 2")]
+        StepTable2,
+        [Description("Step Table 3")]
+        StepTable3,
+        [Description("Step Table 4")]
+        StepTable4,
+        [Description("Sentence Table")]
+        SentenceTable,
+        [Description("Step Table")]
+        StepTable,
+        [Description("Section Table")]
+        SectionTable
     }
 }

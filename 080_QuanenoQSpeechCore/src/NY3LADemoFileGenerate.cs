@@ -647,7 +647,7 @@ namespace Quaneno.QSpeech.Core
                 if (signalType == StepOutputSignalType.LED_SinkSignal_30)
                     return pin.PinType == PinType.IO2 || pin.PinType == PinType.IO4 ? "0" : "1";
                 // An empty signal idles high for non-CMOS outputs and low for CMOS outputs.
-                if (signalType == StepOutputSignalType.Empty)
+                if (signalType == StepOutputSignalType.None)
                     return pin.OutputOption.OutputType.Value != PinOutputType.CMOS ? "1" : "0";
             }
             return "1";

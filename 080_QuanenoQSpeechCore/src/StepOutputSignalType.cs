@@ -85,5 +85,11 @@ namespace Quaneno.QSpeech.Core
         LED_FlashDynamic_Signal_12,
         [Description("3/4 FD")]
         LED_FlashDynamic_Signal_34,
+        LED_SlowFlash_Signal,
+        LED_SlowFlash_Signal_Reverse,
+        LED_SlowFlash_10_Signal,
+        LED_SlowFlash_10_Signal_Reverse,
+        LED_SlowFlash_15_Signal,
+        LED_SlowFlash_15_Signal_Reverse,
     }
 }

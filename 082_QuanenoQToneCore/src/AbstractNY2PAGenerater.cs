@@ -425,7 +425,7 @@ namespace Quaneno.QTone.Core
             {
                 return 0x01;
             }
-            if (step.OutputSignal[pinType].Value == StepOutputSignalType.MUTE)
+            if (step.OutputSignal[pinType].Value == StepOutputSignalType.None)
             {
                 return 0x03;
             }

@@ -62,7 +62,7 @@ namespace Quaneno.QTone.Core
 
         protected string FileFullPath { get; private set; }
 
-        protected Version Version { get; private set; }
+        protected System.Version Version { get; private set; }
 
         protected ChipSeries Series { get; private set; }
 
@@ -863,7 +863,7 @@ namespace Quaneno.QTone.Core
                     string version = XmlDoc.GetPastValue("qtone/version", null, false);
                     if (!string.IsNullOrEmpty(version))
                     {
-                        Version = new Version(version);
+                        Version = new System.Version(version);
                     }
                     else
                     {

@@ -283,7 +283,7 @@ namespace Quaneno.QTone.Core
 		}
 
 		/// <summary>
-		/// Encoding: QIO 0, QLED 1, NA 3, and any other signal 2.
+		/// Encoding: QIO 0, QLED 1, None 3, and any other signal 2.
 		/// </summary>
 		protected byte GetStepIOOutput(NY2Step step, PinType pinType)
 		{
@@ -297,7 +297,7 @@ namespace Quaneno.QTone.Core
 				return 1;
 			}
 
-			if (step.OutputSignal[pinType].Value == StepOutputSignalType.NA)
+			if (step.OutputSignal[pinType].Value == StepOutputSignalType.None)
 			{
 				return 3;
 			}

@@ -25,12 +25,12 @@ namespace Mp3Like.Converter
                 SpiFlashType spiFlashType = spiFlashService.GetN25QSpiFlashType(romSize);
                 switch (spiFlashType)
                 {
-                    case SpiFlashType.None:
+                    case SpiFlashType.Unknow:
                         return string.Empty;
                     // These types show only the size, so 16 gives "16Mb". Other types give "<type
                     // name> (16Mb)".
-                    case SpiFlashType.W25Qxx:
-                    case SpiFlashType.GD25Bxx:
+                    case SpiFlashType.Megabit2:
+                    case SpiFlashType.Megabit4:
                         return string.Format("{0}Mb", romSize);
                     default:
                         return string.Format("{0} ({1}Mb)", EnumUtils.GetString(spiFlashType), romSize);

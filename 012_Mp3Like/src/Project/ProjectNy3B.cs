@@ -363,9 +363,9 @@ namespace Mp3Like.Project
                 switch (seriesCode)
                 {
                     case "NY3CB":
-                        return NY3ChipSeries.Series1;
+                        return NY3ChipSeries.NY3CB;
                     case "NY3DB":
-                        return NY3ChipSeries.Series2;
+                        return NY3ChipSeries.NY3DB;
                     default:
                         return default(NY3ChipSeries);
                 }

@@ -240,7 +240,7 @@ namespace Mp3Like.Service
 
                     switch (audioFile.AudioType)
                     {
-                        case AudioTypes.Wav:
+                        case AudioTypes.Wave:
                             // A WAV source is rewritten into the temp path so that WaveDecoder
                             // always reads the same kind of input. If the read fails, nothing is
                             // written and WaveDecoder reports the error.
@@ -353,7 +353,7 @@ namespace Mp3Like.Service
 
                     switch (audioFile.AudioType)
                     {
-                        case AudioTypes.Wav:
+                        case AudioTypes.Wave:
                             this.ChangeWavFile(audioFile.FilePath, ref srcWavFilePath);
                             break;
                         case AudioTypes.Mp3:
@@ -1203,13 +1203,13 @@ namespace Mp3Like.Service
         {
             switch (type)
             {
-                case HighClockFrequencyType.HighClockFrequency12:
+                case HighClockFrequencyType.MHz12:
                     return 12000;
-                case HighClockFrequencyType.HighClockFrequency16:
+                case HighClockFrequencyType.MHz16:
                     return 16000;
-                case HighClockFrequencyType.HighClockFrequency24:
+                case HighClockFrequencyType.MHz24:
                     return 24000;
-                case HighClockFrequencyType.HighClockFrequency32:
+                case HighClockFrequencyType.MHz32:
                     return 32000;
                 default:
                     // An unknown clock gives 0, which is still passed to the rule lookup.

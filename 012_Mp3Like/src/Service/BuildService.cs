@@ -139,7 +139,7 @@ namespace Mp3Like.Service
                     }
 
                     // 失敗
-                    buildResult.Result = ResultType.Failure;
+                    buildResult.Result = ResultType.Error;
                 }
                 // ROM size and usage are copied on success and on failure alike, so an overrun can
                 // be shown with its numbers.
@@ -186,7 +186,7 @@ namespace Mp3Like.Service
                     }
 
                     // 失敗
-                    buildResult.Result = ResultType.Failure;
+                    buildResult.Result = ResultType.Error;
                 }
                 buildResult.OtpRomSize = qToneBuildResult.MaxRomSize;
                 buildResult.OtpRomUse = qToneBuildResult.UsedRomSize;

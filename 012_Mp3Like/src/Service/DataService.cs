@@ -64,12 +64,12 @@ namespace Mp3Like.Service
         /// <summary>
         /// MP3編碼相關資料
         /// </summary>     
-        public NyOtpId OtpId { get; private set; } = NyOtpId.TelreVan7nF01;
+        public NyOtpId OtpId { get; private set; } = NyOtpId.Nx11P21A;
         /// <summary>
         /// OTP Size
         /// </summary>
         public long OtpRomSize { get; private set; }
-        public AccountTypes Account { get; set; } = AccountTypes.QSMP;
+        public AccountTypes Account { get; set; } = AccountTypes.EndUser;
         #endregion
 
         #region NX1
@@ -128,7 +128,7 @@ namespace Mp3Like.Service
         {
             // OtpId must be set before Initialization, because the ROM size defaults are computed
             // from it.
-            OtpId = NyOtpId.TelreVan7nF01;
+            OtpId = NyOtpId.Nx11P21A;
             Initialization();
         }
 
@@ -680,11 +680,11 @@ namespace Mp3Like.Service
                         audioFile.VoiceEncodingBandwidth = highBandwidth;
                         audioFile.VoiceEncodingFactor = highFactor;
                         break;
-                    case QualityTypes.MiddleHigh:
+                    case QualityTypes.Middle:
                         audioFile.VoiceEncodingBandwidth = middleBandwidth;
                         audioFile.VoiceEncodingFactor = middleFactor;
                         break;
-                    case QualityTypes.Quality:
+                    case QualityTypes.Low:
                         audioFile.VoiceEncodingBandwidth = lowBandwidth;
                         audioFile.VoiceEncodingFactor = lowFactor;
                         break;
@@ -1265,15 +1265,15 @@ namespace Mp3Like.Service
             // example, "a.wav.mp3" becomes WAVE, and a path containing neither gives Null.
             if (filePath.ToLower().Contains(".wav"))
             {
-                return AudioTypes.WAVE;
+                return AudioTypes.Wave;
             }
             else if (filePath.ToLower().Contains(".mp3"))
             {
-                return AudioTypes.MP3;
+                return AudioTypes.Mp3;
             }
             else
             {
-                return AudioTypes.Null;
+                return AudioTypes.Unknow;
             }
         }
 
@@ -1364,7 +1364,7 @@ namespace Mp3Like.Service
             // false.
             Dispatcher?.BeginInvoke(new Action<object, DeviceType, bool, string>(Downloading), this, type, true, nameof(Mp3Like.Service.DataService.DownloadToOtp));
 
-            if (actionType == DownloadActionType.DontDownload)
+            if (actionType == DownloadActionType.UnKnow)
             {
                 Dispatcher?.BeginInvoke(new Action<object, DeviceType, bool, string>(DownloadFinish), this, type, false, string.Empty);
                 Dispatcher?.BeginInvoke(new Action<object, DeviceType, bool, string>(Downloading), this, type, false, nameof(Mp3Like.Service.DataService.DownloadToOtp));
@@ -1497,7 +1497,7 @@ namespace Mp3Like.Service
                 DeviceType = type,
                 BinFilePath = BinFilePath,
                 OtpId = OtpId,
-                DownloadAction = DownloadActionType.CheckAndDownload,
+                DownloadAction = DownloadActionType.All,
             };
             ClearThreads();
             var tokenSource = new CancellationTokenSource();
@@ -1634,7 +1634,7 @@ namespace Mp3Like.Service
                 DeviceType = deviceType,
                 ProjectConfig = config,
                 Garbage = Garbage,
-                DownloadAction = DownloadActionType.CheckAndDownload,
+                DownloadAction = DownloadActionType.All,
             };
             // Stops updates and deletes their temp files before the build thread starts.
             ClearThreads();
@@ -1857,7 +1857,7 @@ namespace Mp3Like.Service
             var projectPath = prjPath;
             // QSMP builds put the bin in the application folder, named after the project file.
             // Other accounts put it beside the project in temp.
-            if (projectConfig.Account == AccountTypes.QSMP)
+            if (projectConfig.Account == AccountTypes.EndUser)
             {
                 return AppDomain.CurrentDomain.BaseDirectory + System.IO.Path.GetFileNameWithoutExtension(projectPath) + ".bin";
             }

@@ -45,26 +45,24 @@ namespace Mp3Like.Service
         /// <returns></returns>
         public bool IsQuanenoVlan()
         {
-            // Offices are checked in enum order and the loop stops at the first match. TEST checks
-            // nothing, and NONE is skipped.
+            // Offices are checked in enum order and the loop stops at the first match. Unknow is
+            // skipped.
             List<QuanenoOfficeType> officeTypes = Enum.GetValues(typeof(QuanenoOfficeType)).OfType<QuanenoOfficeType>().ToList();
             bool isVlan = false;
             foreach (var type in officeTypes)
             {
                 switch (type)
                 {
-                    case QuanenoOfficeType.TW: 
+                    case QuanenoOfficeType.Taiwan: 
                         isVlan = IsTWoffice();
                         break;
-                    case QuanenoOfficeType.SZ: 
+                    case QuanenoOfficeType.Shenzhen: 
                         isVlan = IsSZoffice();
                         break;
-                    case QuanenoOfficeType.SH: 
+                    case QuanenoOfficeType.Shanghai: 
                         isVlan = IsSHoffice(); 
                         break;
-                    case QuanenoOfficeType.TEST:
-                        break;
-                    case QuanenoOfficeType.NONE:
+                    case QuanenoOfficeType.Unknow:
                         continue;
                 }
 

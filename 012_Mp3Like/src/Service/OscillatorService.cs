@@ -30,16 +30,16 @@ namespace Mp3Like.Service
         {
             switch (type)
             {
-                case HighClockFrequencyType.OSCHSE_12_288M:
-                    return LvrTypes.LVR16;
-                case HighClockFrequencyType.OSCHSE_16_384M:
-                    return LvrTypes.LVR18;
-                case HighClockFrequencyType.OSCHSE_24_576M:
-                    return LvrTypes.LVR22;
-                case HighClockFrequencyType.OSCHSE_32_768M:
-                    return LvrTypes.LVR25;
+                case HighClockFrequencyType.MHz12:
+                    return LvrTypes.Lvr16;
+                case HighClockFrequencyType.MHz16:
+                    return LvrTypes.Lvr18;
+                case HighClockFrequencyType.MHz24:
+                    return LvrTypes.Lvr22;
+                case HighClockFrequencyType.MHz32:
+                    return LvrTypes.Lvr25;
                 default:
-                    return LvrTypes.NONE;
+                    return LvrTypes.Unknow;
             }
         }
 
@@ -51,16 +51,16 @@ namespace Mp3Like.Service
         {
             switch (type)
             {
-                case HighClockFrequencyType.OSCHSE_12_288M:
-                    return LvrTypes.LVR18;
-                case HighClockFrequencyType.OSCHSE_16_384M:
-                    return LvrTypes.LVR20;
-                case HighClockFrequencyType.OSCHSE_24_576M:
-                    return LvrTypes.LVR24;
-                case HighClockFrequencyType.OSCHSE_32_768M:
-                    return LvrTypes.LVR27;
+                case HighClockFrequencyType.MHz12:
+                    return LvrTypes.Lvr18;
+                case HighClockFrequencyType.MHz16:
+                    return LvrTypes.Lvr20;
+                case HighClockFrequencyType.MHz24:
+                    return LvrTypes.Lvr24;
+                case HighClockFrequencyType.MHz32:
+                    return LvrTypes.Lvr27;
                 default:
-                    return LvrTypes.NONE;
+                    return LvrTypes.Unknow;
             }
         }
 
@@ -91,41 +91,41 @@ namespace Mp3Like.Service
         {
             switch (type)
             {
-                case HighClockFrequencyType.OSCHSE_12_288M:
+                case HighClockFrequencyType.MHz12:
                     return new List<LvrTypes>()
                     {
-                        LvrTypes.LVR20,
-                        LvrTypes.LVR19,
-                        LvrTypes.LVR18,
-                        LvrTypes.LVR17,
-                        LvrTypes.LVR16
+                        LvrTypes.Lvr20,
+                        LvrTypes.Lvr19,
+                        LvrTypes.Lvr18,
+                        LvrTypes.Lvr17,
+                        LvrTypes.Lvr16
                     };
-                case HighClockFrequencyType.OSCHSE_16_384M:
+                case HighClockFrequencyType.MHz16:
                     return new List<LvrTypes>()
                     {
-                        LvrTypes.LVR22,
-                        LvrTypes.LVR21,
-                        LvrTypes.LVR20,
-                        LvrTypes.LVR19,
-                        LvrTypes.LVR18
+                        LvrTypes.Lvr22,
+                        LvrTypes.Lvr21,
+                        LvrTypes.Lvr20,
+                        LvrTypes.Lvr19,
+                        LvrTypes.Lvr18
                     };
-                case HighClockFrequencyType.OSCHSE_24_576M:
+                case HighClockFrequencyType.MHz24:
                     return new List<LvrTypes>()
                     {
-                        LvrTypes.LVR26,
-                        LvrTypes.LVR25,
-                        LvrTypes.LVR24,
-                        LvrTypes.LVR23,
-                        LvrTypes.LVR22
+                        LvrTypes.Lvr26,
+                        LvrTypes.Lvr25,
+                        LvrTypes.Lvr24,
+                        LvrTypes.Lvr23,
+                        LvrTypes.Lvr22
                     };
-                case HighClockFrequencyType.OSCHSE_32_768M:
+                case HighClockFrequencyType.MHz32:
                     return new List<LvrTypes>()
                     {
-                        LvrTypes.LVR29,
-                        LvrTypes.LVR28,
-                        LvrTypes.LVR27,
-                        LvrTypes.LVR26,
-                        LvrTypes.LVR25
+                        LvrTypes.Lvr29,
+                        LvrTypes.Lvr28,
+                        LvrTypes.Lvr27,
+                        LvrTypes.Lvr26,
+                        LvrTypes.Lvr25
                     };
                 default:
                     return new List<LvrTypes>();
@@ -140,67 +140,67 @@ namespace Mp3Like.Service
         {
             if (value == 1.6)
             {
-                return LvrTypes.LVR16;
+                return LvrTypes.Lvr16;
             }
             else if (value == 1.7)
             {
-                return LvrTypes.LVR17;
+                return LvrTypes.Lvr17;
             }
             else if (value == 1.8)
             {
-                return LvrTypes.LVR18;
+                return LvrTypes.Lvr18;
             }
             else if (value == 1.9)
             {
-                return LvrTypes.LVR19;
+                return LvrTypes.Lvr19;
             }
             else if (value == 2.0)
             {
-                return LvrTypes.LVR20;
+                return LvrTypes.Lvr20;
             }
             else if (value == 2.1)
             {
-                return LvrTypes.LVR21;
+                return LvrTypes.Lvr21;
             }
             else if (value == 2.2)
             {
-                return LvrTypes.LVR22;
+                return LvrTypes.Lvr22;
             }
             else if (value == 2.3)
             {
-                return LvrTypes.LVR23;
+                return LvrTypes.Lvr23;
             }
             else if (value == 2.4)
             {
-                return LvrTypes.LVR24;
+                return LvrTypes.Lvr24;
             }
             else if (value == 2.5)
             {
-                return LvrTypes.LVR25;
+                return LvrTypes.Lvr25;
             }
             else if (value == 2.6)
             {
-                return LvrTypes.LVR26;
+                return LvrTypes.Lvr26;
             }
             else if (value == 2.7)
             {
-                return LvrTypes.LVR27;
+                return LvrTypes.Lvr27;
             }
             else if (value == 2.8)
             {
-                return LvrTypes.LVR28;
+                return LvrTypes.Lvr28;
             }
             else if (value == 2.9)
             {
-                return LvrTypes.LVR29;
+                return LvrTypes.Lvr29;
             }
             else if (value == 3)
             {
-                return LvrTypes.LVR2a;
+                return LvrTypes.Lvr30;
             }
             else
             {
-                return LvrTypes.NONE;
+                return LvrTypes.Unknow;
             }
         }
 
@@ -213,21 +213,21 @@ namespace Mp3Like.Service
         {
             switch(type)
             {
-                case LvrTypes.LVR16: return 1.6;
-                case LvrTypes.LVR17: return 1.7;
-                case LvrTypes.LVR18: return 1.8;
-                case LvrTypes.LVR19: return 1.9;
-                case LvrTypes.LVR20: return 2.0;
-                case LvrTypes.LVR21: return 2.1;
-                case LvrTypes.LVR22: return 2.2;
-                case LvrTypes.LVR23: return 2.3;
-                case LvrTypes.LVR24: return 2.4;
-                case LvrTypes.LVR25: return 2.5;
-                case LvrTypes.LVR26: return 2.6;
-                case LvrTypes.LVR27: return 2.7;
-                case LvrTypes.LVR28: return 2.8;
-                case LvrTypes.LVR29: return 2.9;
-                case LvrTypes.LVR2a: return 3.0;
+                case LvrTypes.Lvr16: return 1.6;
+                case LvrTypes.Lvr17: return 1.7;
+                case LvrTypes.Lvr18: return 1.8;
+                case LvrTypes.Lvr19: return 1.9;
+                case LvrTypes.Lvr20: return 2.0;
+                case LvrTypes.Lvr21: return 2.1;
+                case LvrTypes.Lvr22: return 2.2;
+                case LvrTypes.Lvr23: return 2.3;
+                case LvrTypes.Lvr24: return 2.4;
+                case LvrTypes.Lvr25: return 2.5;
+                case LvrTypes.Lvr26: return 2.6;
+                case LvrTypes.Lvr27: return 2.7;
+                case LvrTypes.Lvr28: return 2.8;
+                case LvrTypes.Lvr29: return 2.9;
+                case LvrTypes.Lvr30: return 3.0;
                 default: return double.NaN;
             }
         }

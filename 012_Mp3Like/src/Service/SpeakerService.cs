@@ -25,49 +25,49 @@ namespace Mp3Like.Service
             // Every field must match exactly, including the float watt compared with ==; 0.5 and
             // 0.25 are exact in binary, so the values from GetSpeakerContent round-trip, but a
             // computed watt such as 1/3 would never match.
-            if (minSize == 40 && maxSize == 75 && watt == 0.50f && magnetType == MagnetTypes.BigFe && frameType == FrameTypes.Straight && diaphragmType == DiaphragmTypes.Diaphragm2)
+            if (minSize == 40 && maxSize == 75 && watt == 0.50f && magnetType == MagnetTypes.BigFe && frameType == FrameTypes.Metal && diaphragmType == DiaphragmTypes.Paper)
             {
-                return SpeakerType.e40_75mm_0_5W;
+                return SpeakerType.Type1;
             }
 
-            if (minSize == 29 && maxSize == 50 && watt == 0.25f && magnetType == MagnetTypes.BigFe && frameType == FrameTypes.Heart && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 29 && maxSize == 50 && watt == 0.25f && magnetType == MagnetTypes.BigFe && frameType == FrameTypes.Plastic && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e29_50mm_0_25W;
+                return SpeakerType.Type2;
             }
 
-            if (minSize == 30 && maxSize == 40 && watt == 0.50f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Straight && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 30 && maxSize == 40 && watt == 0.50f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Metal && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e30_40mm_0_5W_LgCo_Straight;
+                return SpeakerType.Type3;
             }
 
-            if (minSize == 30 && maxSize == 40 && watt == 0.50f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Heart && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 30 && maxSize == 40 && watt == 0.50f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Plastic && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e30_40mm_0_5W_LgCo_Heart;
+                return SpeakerType.Type4;
             }
 
-            if (minSize == 30 && maxSize == 40 && watt == 0.25f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Straight && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 30 && maxSize == 40 && watt == 0.25f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Metal && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e30_40mm_0_25W_LgCo_Straight;
+                return SpeakerType.Type5;
             }
 
-            if (minSize == 30 && maxSize == 40 && watt == 0.25f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Heart && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 30 && maxSize == 40 && watt == 0.25f && magnetType == MagnetTypes.LgCo && frameType == FrameTypes.Plastic && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e30_40mm_0_25W_LgCo_Heart;
+                return SpeakerType.Type6;
             }
 
-            if (minSize == 21 && maxSize == 29 && watt == 0.25f && magnetType == MagnetTypes.SmFe && frameType == FrameTypes.Heart && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 21 && maxSize == 29 && watt == 0.25f && magnetType == MagnetTypes.SmFe && frameType == FrameTypes.Plastic && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e21_29mm_0_25W_SmFe;
+                return SpeakerType.Type7;
             }
 
-            if (minSize == 15 && maxSize == 21 && watt == 0.25f && magnetType == MagnetTypes.SmCo && frameType == FrameTypes.Straight && diaphragmType == DiaphragmTypes.Diaphragm1)
+            if (minSize == 15 && maxSize == 21 && watt == 0.25f && magnetType == MagnetTypes.SmCo && frameType == FrameTypes.Metal && diaphragmType == DiaphragmTypes.Mylar)
             {
-                return SpeakerType.e15_21mm_0_25W_SmCo;
+                return SpeakerType.Type8;
             }
 
             // Any combination not matched above falls back to the 40~75mm 0.5W type, the same
             // default GetSpeakerContent and GetSpkType use, so unknown specs never fail here.
-            return SpeakerType.e40_75mm_0_5W;
+            return SpeakerType.Type1;
         }
 
         /// <summary>
@@ -105,12 +105,12 @@ namespace Mp3Like.Service
                             MaxSize = (int)75,
                             Watt = (float)0.5,
                             MagnetType = MagnetTypes.BigFe,
-                            FrameType = FrameTypes.Straight,
-                            DiaphragmType = DiaphragmTypes.Diaphragm2
+                            FrameType = FrameTypes.Metal,
+                            DiaphragmType = DiaphragmTypes.Paper
                         };
                         return content;
                     }
-                case SpeakerType.e29_50mm_0_25W:
+                case SpeakerType.Type2:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -118,13 +118,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)50,
                             Watt = (float)0.25,
                             MagnetType = MagnetTypes.BigFe,
-                            FrameType = FrameTypes.Heart,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Plastic,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e30_40mm_0_5W_LgCo_Straight:
+                case SpeakerType.Type3:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -132,13 +132,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)40,
                             Watt = (float)0.5,
                             MagnetType = MagnetTypes.LgCo,
-                            FrameType = FrameTypes.Straight,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Metal,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e30_40mm_0_5W_LgCo_Heart:
+                case SpeakerType.Type4:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -146,13 +146,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)40,
                             Watt = (float)0.5,
                             MagnetType = MagnetTypes.LgCo,
-                            FrameType = FrameTypes.Heart,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Plastic,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e30_40mm_0_25W_LgCo_Straight:
+                case SpeakerType.Type5:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -160,13 +160,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)40,
                             Watt = (float)0.25,
                             MagnetType = MagnetTypes.LgCo,
-                            FrameType = FrameTypes.Straight,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Metal,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e30_40mm_0_25W_LgCo_Heart:
+                case SpeakerType.Type6:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -174,13 +174,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)40,
                             Watt = (float)0.25,
                             MagnetType = MagnetTypes.LgCo,
-                            FrameType = FrameTypes.Heart,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Plastic,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e21_29mm_0_25W_SmFe:
+                case SpeakerType.Type7:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -188,13 +188,13 @@ namespace Mp3Like.Service
                             MaxSize = (int)29,
                             Watt = (float)0.25,
                             MagnetType = MagnetTypes.SmFe,
-                            FrameType = FrameTypes.Heart,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Plastic,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
 
-                case SpeakerType.e15_21mm_0_25W_SmCo:
+                case SpeakerType.Type8:
                     {
                         SpeakerContent content = new SpeakerContent()
                         {
@@ -202,8 +202,8 @@ namespace Mp3Like.Service
                             MaxSize = (int)21,
                             Watt = (float)0.25,
                             MagnetType = MagnetTypes.SmCo,
-                            FrameType = FrameTypes.Straight,
-                            DiaphragmType = DiaphragmTypes.Diaphragm1
+                            FrameType = FrameTypes.Metal,
+                            DiaphragmType = DiaphragmTypes.Mylar
                         };
                         return content;
                     }
@@ -233,7 +233,7 @@ namespace Mp3Like.Service
         public SpeakerType GetSpeakerType(string value)
         {
             Array speakerTypes = Enum.GetValues(typeof(SpeakerType));
-            SpeakerType stype = SpeakerType.e40_75mm_0_5W;
+            SpeakerType stype = SpeakerType.Type1;
             foreach (SpeakerType speaker in speakerTypes)
             {
                 string text = SpeakerTypeToString(speaker);
@@ -276,23 +276,23 @@ namespace Mp3Like.Service
         {
             switch (type)
             {
-                case SpeakerType.e40_75mm_0_5W:
+                case SpeakerType.Type1:
                     return SPKType.SPK_IN_14mmF_11trp_05W_template;
-                case SpeakerType.e29_50mm_0_25W:
+                case SpeakerType.Type2:
                     return SPKType.SPK_IN_11mmF_16trp_025W_template;
-                case SpeakerType.e30_40mm_0_5W_LgCo_Straight:
+                case SpeakerType.Type3:
                     return SPKType.SPK_IN_12mmF_11trp_05W_template;
-                case SpeakerType.e30_40mm_0_5W_LgCo_Heart:
+                case SpeakerType.Type4:
                     // The two Heart-frame LgCo types get their own profiles, separate from the
                     // Straight ones of the same size and power.
                     return SPKType.SPK_IN_12mmF_11trp_05W_template_new;
-                case SpeakerType.e30_40mm_0_25W_LgCo_Straight:
+                case SpeakerType.Type5:
                     return SPKType.SPK_IN_12mmF_11trp_025W_template;
-                case SpeakerType.e30_40mm_0_25W_LgCo_Heart:
+                case SpeakerType.Type6:
                     return SPKType.SPK_IN_12mmF_11trp_025W_template_New;
-                case SpeakerType.e21_29mm_0_25W_SmFe:
+                case SpeakerType.Type7:
                     return SPKType.SPK_IN_9mmF_11trp_025W_template;
-                case SpeakerType.e15_21mm_0_25W_SmCo:
+                case SpeakerType.Type8:
                     return SPKType.SPK_IN_7mmF_11trp_025W_template;
                 default:
                     return SPKType.SPK_IN_14mmF_11trp_05W_template;

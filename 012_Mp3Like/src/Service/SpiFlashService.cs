@@ -16,24 +16,24 @@ namespace Mp3Like.Service
         {
             switch (flashType)
             {
-                case SpiFlashType.TwoMbit:
+                case SpiFlashType.Megabit2:
                     return "2Mb";
-                case SpiFlashType.FourMbit:
+                case SpiFlashType.Megabit4:
                 // Both 4Mb types share the same label and size, so they cannot be told apart by
                 // these strings or numbers.
-                case SpiFlashType.FourMbEN25Q:
+                case SpiFlashType.N25Q004As8:
                     return "4Mb";
-                case SpiFlashType.EightMbit:
+                case SpiFlashType.N25Q008As8:
                     return "8Mb";
-                case SpiFlashType.SixteenMbit:
+                case SpiFlashType.N25Q016Bs8:
                     return "16Mb";
-                case SpiFlashType.ThirtyTwoMbit:
+                case SpiFlashType.N25Q032Cs8:
                     return "32Mb";
-                case SpiFlashType.SixtyFourMbit:
+                case SpiFlashType.N25Q064Ad8:
                     return "64Mb";
-                case SpiFlashType.OneTwentyEightMbit:
+                case SpiFlashType.N25Q128Ad8:
                     return "128Mb";
-                case SpiFlashType.NONE:
+                case SpiFlashType.Unknow:
                 default:
                     return "--";
             }
@@ -46,22 +46,22 @@ namespace Mp3Like.Service
         {
             switch (flashType)
             {
-                case SpiFlashType.TwoMbit:
+                case SpiFlashType.Megabit2:
                     return 2;
-                case SpiFlashType.FourMbit:
-                case SpiFlashType.FourMbEN25Q:
+                case SpiFlashType.Megabit4:
+                case SpiFlashType.N25Q004As8:
                     return 4;
-                case SpiFlashType.EightMbit:
+                case SpiFlashType.N25Q008As8:
                     return 8;
-                case SpiFlashType.SixteenMbit:
+                case SpiFlashType.N25Q016Bs8:
                     return 16;
-                case SpiFlashType.ThirtyTwoMbit:
+                case SpiFlashType.N25Q032Cs8:
                     return 32;
-                case SpiFlashType.SixtyFourMbit:
+                case SpiFlashType.N25Q064Ad8:
                     return 64;
-                case SpiFlashType.OneTwentyEightMbit:
+                case SpiFlashType.N25Q128Ad8:
                     return 128;
-                case SpiFlashType.NONE:
+                case SpiFlashType.Unknow:
                 default:
                     return 0;
             }
@@ -75,19 +75,19 @@ namespace Mp3Like.Service
             switch (value)
             {
                 case 4:
-                    return SpiFlashType.FourMbEN25Q;
+                    return SpiFlashType.N25Q004As8;
                 case 8:
-                    return SpiFlashType.EightMbit;
+                    return SpiFlashType.N25Q008As8;
                 case 16:
-                    return SpiFlashType.SixteenMbit;
+                    return SpiFlashType.N25Q016Bs8;
                 case 32:
-                    return SpiFlashType.ThirtyTwoMbit;
+                    return SpiFlashType.N25Q032Cs8;
                 case 64:
-                    return SpiFlashType.SixtyFourMbit;
+                    return SpiFlashType.N25Q064Ad8;
                 case 128:
-                    return SpiFlashType.OneTwentyEightMbit;
+                    return SpiFlashType.N25Q128Ad8;
                 default:
-                    return SpiFlashType.NONE;
+                    return SpiFlashType.Unknow;
             }
         }
 
@@ -99,31 +99,31 @@ namespace Mp3Like.Service
             switch (value)
             {
                 case NyOtpId.SizeId2MbWinbond:
-                    return SpiFlashType.TwoMbit;
+                    return SpiFlashType.Megabit2;
                 case NyOtpId.SizeId4MbWinbond:
-                    return SpiFlashType.FourMbit;
+                    return SpiFlashType.Megabit4;
                 case NyOtpId.SizeId4MbEN25Q40:
                 case NyOtpId.SizeId4MbPY25Q40:
                 case NyOtpId.SizeId4MbXT25F04B:
                 // This 8Mb id is grouped with the 4Mb EN25Q-style type, so GetSpiFlashSize reports
                 // 4 for it.
                 case NyOtpId.SizeId8MbPY25Q80:
-                    return SpiFlashType.FourMbEN25Q;
+                    return SpiFlashType.N25Q004As8;
                 case NyOtpId.SizeId8MBWinbond:
                 case NyOtpId.SizeId8MbEN25Q:
-                    return SpiFlashType.EightMbit;
+                    return SpiFlashType.N25Q008As8;
                 case NyOtpId.SizeId16MbWinbond:
                 case NyOtpId.SizeId16MbEN25Q:
                 case NyOtpId.SizeId16MbPY25Q16:
                 case NyOtpId.SizeId16MbXT25F16B:
-                    return SpiFlashType.SixteenMbit;
+                    return SpiFlashType.N25Q016Bs8;
                 case NyOtpId.SizeId32MbWinbond:
                 case NyOtpId.SizeId32MbMX25L32:
                 case NyOtpId.SizeId32MbEN25Q:
                 case NyOtpId.SizeId32MbXT25F32B:
-                    return SpiFlashType.ThirtyTwoMbit;
+                    return SpiFlashType.N25Q032Cs8;
                 default:
-                    return SpiFlashType.NONE;
+                    return SpiFlashType.Unknow;
             }
         }
 
@@ -140,7 +140,7 @@ namespace Mp3Like.Service
                 return flashTypeSizes;
             }
 
-            flashTypeSizes.AddRange(flashTypes.Cast<SpiFlashType>().Where(flash => flash != SpiFlashType.NONE));
+            flashTypeSizes.AddRange(flashTypes.Cast<SpiFlashType>().Where(flash => flash != SpiFlashType.Unknow));
 
             return flashTypeSizes;
         }
@@ -160,7 +160,7 @@ namespace Mp3Like.Service
 
             foreach (SpiFlashType flashType in flashTypes)
             {
-                if(flashType == SpiFlashType.NONE)
+                if(flashType == SpiFlashType.Unknow)
                 {
                     continue;
                 }
@@ -187,7 +187,7 @@ namespace Mp3Like.Service
 
             foreach (SpiFlashType flashType in flashTypes)
             {
-                if (flashType == SpiFlashType.NONE || flashType == SpiFlashType.TwoMbit || flashType == SpiFlashType.FourMbit)
+                if (flashType == SpiFlashType.Unknow || flashType == SpiFlashType.Megabit2 || flashType == SpiFlashType.Megabit4)
                 {
                     continue;
                 }

@@ -325,7 +325,7 @@ namespace Mp3Like.Service
                 case DeviceType.NxProgrammerFdb:
                     // The caller's action type is not passed on here; this path always asks for
                     // both OTP and SPI.
-                    return DownloadToNxProgrammerFdb(binFilePath, DownloadActionType.BothOtpAndSpi);
+                    return DownloadToNxProgrammerFdb(binFilePath, DownloadActionType.All);
 
                 case DeviceType.NxProgrammerOtp:
                     return DownloadToNxProgrammerOtp(binFilePath, actionType);
@@ -345,8 +345,8 @@ namespace Mp3Like.Service
             // full two-pass OTP path.
             return actionType switch
             {
-                DownloadActionType.OtpOnly => DownloadToOtpOnly(device, binFilePath),
-                DownloadActionType.SpiOnly => DownloadToSpiFlash(device, binFilePath),
+                DownloadActionType.Otp => DownloadToOtpOnly(device, binFilePath),
+                DownloadActionType.SpiFlash => DownloadToSpiFlash(device, binFilePath),
                 _ => DownloadToOtp(device, binFilePath)
             };
         }
@@ -403,8 +403,8 @@ namespace Mp3Like.Service
 
             return actionType switch
             {
-                DownloadActionType.OtpOnly => DownloadToOtpOnly(device, binFilePath),
-                DownloadActionType.SpiOnly => DownloadToSpiFlash(device, binFilePath),
+                DownloadActionType.Otp => DownloadToOtpOnly(device, binFilePath),
+                DownloadActionType.SpiFlash => DownloadToSpiFlash(device, binFilePath),
                 _ => DownloadToOtp(device, binFilePath)
             };
         }
@@ -415,8 +415,8 @@ namespace Mp3Like.Service
 
             return actionType switch
             {
-                DownloadActionType.OtpOnly => DownloadToOtpOnly(device, binFilePath),
-                DownloadActionType.SpiOnly => DownloadToSpiFlash(device, binFilePath),
+                DownloadActionType.Otp => DownloadToOtpOnly(device, binFilePath),
+                DownloadActionType.SpiFlash => DownloadToSpiFlash(device, binFilePath),
                 _ => DownloadToOtp(device, binFilePath)
             };
         }
@@ -1028,13 +1028,13 @@ namespace Mp3Like.Service
                 // value other than OtpOnly and SpiOnly enables both.
                 switch (actionType)
                 {
-                    case DownloadActionType.OtpOnly:
+                    case DownloadActionType.Otp:
                         writeData.DeviceAction.ChipAction.Enable = true;
                         writeData.DeviceAction.ExternalMemoryAction.Enable = false;
 
                         break;
 
-                    case DownloadActionType.SpiOnly:
+                    case DownloadActionType.SpiFlash:
                         writeData.DeviceAction.ChipAction.Enable = false;
                         writeData.DeviceAction.ExternalMemoryAction.Enable = true;
                         break;

@@ -46,7 +46,7 @@ namespace Mp3Like.ViewModel
             {
                 IsRomter = true;
                 IsRomterEnable = true;
-                ConfigDownloadType = ConfigDownloadType.USB;
+                ConfigDownloadType = ConfigDownloadType.Romter;
             }
 
             if (DeviceService.NxProgrammer != null)
@@ -69,7 +69,7 @@ namespace Mp3Like.ViewModel
                     IsQFdb = true;
 
                 IsFdbEnable = true;
-                ConfigDownloadType = ConfigDownloadType.FDB;
+                ConfigDownloadType = ConfigDownloadType.Fdb;
             }
 
             // A requested type whose device is absent leaves the pass above in place, e.g. FDB
@@ -77,16 +77,16 @@ namespace Mp3Like.ViewModel
             // stays at its default value.
             switch (configType)
             {
-                case ConfigDownloadType.USB:
+                case ConfigDownloadType.Romter:
                     if (IsRomter)
                     {
-                        ConfigDownloadType = ConfigDownloadType.USB;
+                        ConfigDownloadType = ConfigDownloadType.Romter;
                     }
                     break;
-                case ConfigDownloadType.FDB:
+                case ConfigDownloadType.Fdb:
                     if (IsFdb || IsQFdb)
                     {
-                        ConfigDownloadType = ConfigDownloadType.FDB;
+                        ConfigDownloadType = ConfigDownloadType.Fdb;
                     }
                     break;
                 case ConfigDownloadType.NxProgrammer:
@@ -129,14 +129,14 @@ namespace Mp3Like.ViewModel
                 IsNxProgrammerEnable = false;
                 if (ConfigDownloadType == ConfigDownloadType.NxProgrammer)
                     ConfigDownloadType = IsFdb || IsQFdb
-                        ? ConfigDownloadType.FDB
+                        ? ConfigDownloadType.Fdb
                         : IsRomter
-                            ? ConfigDownloadType.USB
-                            : ConfigDownloadType.NA;
+                            ? ConfigDownloadType.Romter
+                            : ConfigDownloadType.Unknow;
             }
             else
             {
-                if (ConfigDownloadType == ConfigDownloadType.NA)
+                if (ConfigDownloadType == ConfigDownloadType.Unknow)
                     ConfigDownloadType = ConfigDownloadType.NxProgrammer;
 
                 IsNxProgrammerEnable = true;
@@ -154,17 +154,17 @@ namespace Mp3Like.ViewModel
             if (!IsQFdb && !IsFdb)
             {
                 IsFdbEnable = false;
-                if (ConfigDownloadType == ConfigDownloadType.FDB)
+                if (ConfigDownloadType == ConfigDownloadType.Fdb)
                     ConfigDownloadType = IsRomter
-                        ? ConfigDownloadType.USB
+                        ? ConfigDownloadType.Romter
                         : IsNxProgrammer
                             ? ConfigDownloadType.NxProgrammer
-                            : ConfigDownloadType.NA;
+                            : ConfigDownloadType.Unknow;
             }
             else
             {
-                if (ConfigDownloadType == ConfigDownloadType.NA)
-                    ConfigDownloadType = ConfigDownloadType.FDB;
+                if (ConfigDownloadType == ConfigDownloadType.Unknow)
+                    ConfigDownloadType = ConfigDownloadType.Fdb;
 
                 IsFdbEnable = true;
             }
@@ -179,17 +179,17 @@ namespace Mp3Like.ViewModel
             if (!IsQFdb && !IsFdb)
             {
                 IsFdbEnable = false;
-                if (ConfigDownloadType == ConfigDownloadType.FDB)
+                if (ConfigDownloadType == ConfigDownloadType.Fdb)
                     ConfigDownloadType = IsRomter
-                        ? ConfigDownloadType.USB
+                        ? ConfigDownloadType.Romter
                         : IsNxProgrammer
                             ? ConfigDownloadType.NxProgrammer
-                            : ConfigDownloadType.NA;
+                            : ConfigDownloadType.Unknow;
             }
             else
             {
-                if (ConfigDownloadType == ConfigDownloadType.NA)
-                    ConfigDownloadType = ConfigDownloadType.FDB;
+                if (ConfigDownloadType == ConfigDownloadType.Unknow)
+                    ConfigDownloadType = ConfigDownloadType.Fdb;
 
                 IsFdbEnable = true;
             }
@@ -205,17 +205,17 @@ namespace Mp3Like.ViewModel
             if (!IsRomter)
             {
                 IsRomterEnable = false;
-                if (ConfigDownloadType == ConfigDownloadType.USB)
+                if (ConfigDownloadType == ConfigDownloadType.Romter)
                     ConfigDownloadType = IsFdb || IsQFdb
-                        ? ConfigDownloadType.FDB
+                        ? ConfigDownloadType.Fdb
                         : IsNxProgrammer
                             ? ConfigDownloadType.NxProgrammer
-                            : ConfigDownloadType.NA;
+                            : ConfigDownloadType.Unknow;
             }
             else
             {
-                if (ConfigDownloadType == ConfigDownloadType.NA)
-                    ConfigDownloadType = ConfigDownloadType.USB;
+                if (ConfigDownloadType == ConfigDownloadType.Unknow)
+                    ConfigDownloadType = ConfigDownloadType.Romter;
 
                 IsRomterEnable = true;
             }

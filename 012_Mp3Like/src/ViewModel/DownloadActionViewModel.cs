@@ -39,7 +39,7 @@ namespace Mp3Like.ViewModel
                     IsOtp = false;
                     IsSpiFlash = true;
                     break;
-                case DownloadActionType.None:
+                case DownloadActionType.UnKnow:
                     IsOtp = false;
                     IsSpiFlash = false;
                     break;
@@ -94,7 +94,7 @@ namespace Mp3Like.ViewModel
                 DownloadAction = DownloadActionType.SpiFlash;
                 return;
             }
-            DownloadAction = DownloadActionType.None;
+            DownloadAction = DownloadActionType.UnKnow;
         }
 
 

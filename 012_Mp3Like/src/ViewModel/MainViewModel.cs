@@ -91,7 +91,7 @@ namespace Mp3Like.ViewModel
         private bool _hasTryMeDownload;
         private bool _isDownloading;
 
-        private ConfigDownloadType ConfigDownloadType { get; set; } = ConfigDownloadType.AllConfig;
+        private ConfigDownloadType ConfigDownloadType { get; set; } = ConfigDownloadType.Fdb;
         private DownloadActionType Nx1DownloadActionType { get; set; } = DownloadActionType.All;
         private bool _isEngineerMode;
 
@@ -134,7 +134,7 @@ namespace Mp3Like.ViewModel
             SetToolName(DataService.ToolConfig.ToolName);
             ToolConfigTitle = DataService.ToolConfig.Title;
             // Any account other than SimpleUser starts in engineer mode.
-            IsEngineerMode = DataService.Account != AccountTypes.SimpleUser;
+            IsEngineerMode = DataService.Account != AccountTypes.EndUser;
         }
 
         private void InitializeDataServiceEvent(DataService dataService)
@@ -851,15 +851,15 @@ namespace Mp3Like.ViewModel
             {
                 switch (audioFile.QualityType)
                 {
-                    case QualityTypes.HighPass:
+                    case QualityTypes.High:
                         audioFile.IsNeedToRebuilded = (isHighIfResult || isHighBaResult);
                         break;
 
-                    case QualityTypes.MediumPass:
+                    case QualityTypes.Middle:
                         audioFile.IsNeedToRebuilded = (isMidIfResult || isMidBaResult);
                         break;
 
-                    case QualityTypes.LowPass:
+                    case QualityTypes.Low:
                         audioFile.IsNeedToRebuilded = (isLowIfResult || isLowBaResult);
                         break;
                 }
@@ -886,11 +886,11 @@ namespace Mp3Like.ViewModel
         {
             if (IsEngineerMode)
             {
-                DataService.ChangeAccount(this, AccountTypes.SimpleUser);
+                DataService.ChangeAccount(this, AccountTypes.EndUser);
                 IsEngineerMode = false;
                 return;
             }
-            DataService.ChangeAccount(this, AccountTypes.Engineer);
+            DataService.ChangeAccount(this, AccountTypes.Quaneno);
             IsEngineerMode = true;
         }
 
@@ -942,7 +942,7 @@ namespace Mp3Like.ViewModel
                 // clicks reuse the same Locker and do not stack handlers.
                 Locker.Unlock += (OfficeType type) =>
                 {
-                    const AccountTypes entype = AccountTypes.Engineer;
+                    const AccountTypes entype = AccountTypes.Quaneno;
                     ChangeAccount(entype, string.Empty, string.Empty);
                 };
             }
@@ -957,17 +957,17 @@ namespace Mp3Like.ViewModel
                 // Unknown types are treated like SimpleUser and change nothing. Use
                 // FastEngineerModeCommand to go back to SimpleUser.
                 default:
-                case AccountTypes.SimpleUser:
+                case AccountTypes.EndUser:
                     return;
 
-                case AccountTypes.Admin:
+                case AccountTypes.Agents:
                     DataService.ChangeAccount(this, type);
                     IsEngineerMode = true;
                     // Only an Admin login saves its name and password into the tool config.
                     DataService.SaveToolConfig(name, password);
                     return;
 
-                case AccountTypes.Engineer:
+                case AccountTypes.Quaneno:
                     DataService.ChangeAccount(this, type);
                     IsEngineerMode = true;
                     return;
@@ -1174,7 +1174,7 @@ namespace Mp3Like.ViewModel
                 actionType = model.DownloadAction;
             }
 
-            if (actionType == DownloadActionType.None)
+            if (actionType == DownloadActionType.UnKnow)
             {
                 return;
             }
@@ -1230,13 +1230,13 @@ namespace Mp3Like.ViewModel
             {
                 switch (config)
                 {
-                    case ConfigDownloadType.GainVolumeConfig:
+                    case ConfigDownloadType.Romter:
                         result = DeviceType.Romter;
                         break;
-                    case ConfigDownloadType.CapsenseConfig:
+                    case ConfigDownloadType.NxProgrammer:
                         result = DeviceType.NxProgrammer;
                         break;
-                    case ConfigDownloadType.AllConfig:
+                    case ConfigDownloadType.Fdb:
                         if (IsFdbConnected) result = DeviceType.Fdb;
                         if (IsQFdbConnected) result = DeviceType.QFdb;
                         break;
@@ -1342,7 +1342,7 @@ namespace Mp3Like.ViewModel
 
             // Reserved81 is listed but is not selectable, so the selection moves to the next
             // entry. That raises SelectionChanged again for the new item.
-            if (otpId == NyOtpId.Reserved81)
+            if (otpId == NyOtpId.Unknow)
             {
                 comboBox.SelectedIndex += 1;
                 return;
@@ -1374,8 +1374,8 @@ namespace Mp3Like.ViewModel
             // to AllConfig.
             if (isNxProgrammerEnable == false)
             {
-                if (ConfigDownloadType == ConfigDownloadType.CapsenseConfig)
-                    ConfigDownloadType = ConfigDownloadType.AllConfig;
+                if (ConfigDownloadType == ConfigDownloadType.NxProgrammer)
+                    ConfigDownloadType = ConfigDownloadType.Fdb;
             }
 
             // The SPI flash state has to be settled before ChangeIc, so the data service already

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Quaneno.Core.Service;
 using Quaneno.Mp3Like.Core.Build;
 using Quaneno.Mp3Like.Core.Build.BuildError;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
@@ -44,7 +43,7 @@ namespace Mp3Like.Domain.Qcode.Build
                  {
                      ProjectFilePath = projectFile,
                      BinFilePath = binFile,
-                     Result = ResultType.Fail
+                     Result = ResultType.Error
                  };
 
                 // When the size is exceeded, compiler messages are not copied; the failure is
@@ -153,7 +152,7 @@ namespace Mp3Like.Domain.Qcode.Build
                 string message = string.Format(MessageDictionary.GetMessage(28), requiredToolName);
                 errors.Add(new DefaultBuildError(assemblerPathName, message));
 
-                buildResult.Result = ResultType.Fail;
+                buildResult.Result = ResultType.Error;
                 buildResult.Errors.AddRange(errors);
                 buildResult.IsNyAsmError = true;
                 return buildResult;
@@ -166,7 +165,7 @@ namespace Mp3Like.Domain.Qcode.Build
             {
                 string message = string.Format(MessageDictionary.GetMessage(29), "2.30", requiredToolName);
                 errors.Add(new DefaultBuildError(assemblerPathName, message));
-                buildResult.Result = ResultType.Fail;
+                buildResult.Result = ResultType.Error;
                 buildResult.Errors.AddRange(errors);
                 buildResult.IsNyAsmError = true;
                 return buildResult;
@@ -182,7 +181,7 @@ namespace Mp3Like.Domain.Qcode.Build
             {
                 string message = string.Format(MessageDictionary.GetMessage(39), requiredToolName);
                 errors.Add(new DefaultBuildError(assemblerPathName, message));
-                buildResult.Result = ResultType.Fail;
+                buildResult.Result = ResultType.Error;
                 buildResult.Errors.AddRange(errors);
                 buildResult.IsNyAsmError = true;
                 return buildResult;

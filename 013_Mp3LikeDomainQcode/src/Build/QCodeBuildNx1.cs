@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Quaneno.Core.Service;
 using Quaneno.Mp3Like.Core.Build;
 using Quaneno.Mp3Like.Core.Build.BuildError;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
@@ -29,7 +28,7 @@ namespace Mp3Like.Domain.Qcode.Build
             // The assembler is checked before anything is compiled; on failure the result is
             // returned with only the project and bin paths added.
             var resultAsmCheck = CheckAssembler(assemblyPathName);
-            if (resultAsmCheck.Result == ResultType.Fail)
+            if (resultAsmCheck.Result == ResultType.Error)
             {
                 resultAsmCheck.ProjectFilePath = projectFile;
                 resultAsmCheck.BinFilePath = binFile;
@@ -57,7 +56,7 @@ namespace Mp3Like.Domain.Qcode.Build
                 {
                     ProjectFilePath = projectFile,
                     BinFilePath = binFile,
-                    Result = ResultType.Fail
+                    Result = ResultType.Error
                 };
 
                 // When the size is exceeded, compiler messages are not copied; the failure is
@@ -188,7 +187,7 @@ namespace Mp3Like.Domain.Qcode.Build
                 string message = string.Format(MessageDictionary.GetMessage(28), requiredToolName);
                 errors.Add(new DefaultBuildError(assemblerPathName, message));
 
-                buildResult.Result = ResultType.Fail;
+                buildResult.Result = ResultType.Error;
                 buildResult.Errors.AddRange(errors);
                 buildResult.IsNyAsmError = true;
                 return buildResult;
@@ -201,7 +200,7 @@ namespace Mp3Like.Domain.Qcode.Build
             {
                 string message = string.Format(MessageDictionary.GetMessage(29), "3.20", requiredToolName);
                 errors.Add(new DefaultBuildError(assemblerPathName, message));
-                buildResult.Result = ResultType.Fail;
+                buildResult.Result = ResultType.Error;
                 buildResult.Errors.AddRange(errors);
                 buildResult.IsNyAsmError = true;
                 return buildResult;

@@ -438,7 +438,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (ChipUtils.IsNy5PjNotSupportDAC(projectConfig.OtpId))
                 {
                     //  PWM OUT, 协议选择了DAC输出模式
-                    if (String.Compare(projectConfig.ToolConfig.ProjectFilePath[NyChipFamily.Ny5], "default", StringComparison.OrdinalIgnoreCase) == 0
+                    if (String.Compare(projectConfig.ToolConfig.ProjectFilePath[NyChipFamily.Ny5A], "default", StringComparison.OrdinalIgnoreCase) == 0
                         && !FindStatementInSectionByName(optionSection, VoiceOutputName, out v_out))
                     {
                         CodeVariableAssignStatement optionStatment = CodeGenerator.CreateOption(VoiceOutputName, "PWM");
@@ -584,15 +584,14 @@ namespace Mp3Like.Domain.Qcode.Project
                 //    2.NY5 系列 没有8KHz采样率输入
                 switch (chipFamily)
                 {
-                    case NyChipFamily.Ny5:
-                    case NyChipFamily.Nx3:
-                    case NyChipFamily.Nx3Pro:
+                    case NyChipFamily.Ny5A:
+                    case NyChipFamily.IxbeZo:
                         voiceEncodingFactor = voiceEncodingFactor == VoiceEncodingFactor.Velocity_ADPCM8 ? VoiceEncodingFactor.Velocity5 : voiceEncodingFactor;
                         break;
-                    case NyChipFamily.Ny6:
+                    case NyChipFamily.Ny6A:
                         voiceEncodingFactor = (voiceEncodingFactor == VoiceEncodingFactor.Velocity_Pcm || voiceEncodingFactor == VoiceEncodingFactor.Velocity_ADPCM5 || voiceEncodingFactor == VoiceEncodingFactor.Velocity_ADPCM4) ? voiceEncodingFactor : VoiceEncodingFactor.Velocity_ADPCM5;
                         break;
-                    case NyChipFamily.Valratra:
+                    case NyChipFamily.Ny7A:
                         voiceEncodingFactor = (voiceEncodingFactor != VoiceEncodingFactor.Velocity_Pcm && voiceEncodingFactor != VoiceEncodingFactor.Velocity_ADPCM8) ? VoiceEncodingFactor.Velocity_ADPCM8 : voiceEncodingFactor;
                         break;
                 }
@@ -1398,14 +1397,13 @@ namespace Mp3Like.Domain.Qcode.Project
         {
             switch (chip)
             {
-                case NyChipFamily.Ny5:
-                case NyChipFamily.Nx3:
-                case NyChipFamily.Nx3Pro:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
                     return DefaultFactorString(factor);
 
-                case NyChipFamily.Ny6:
+                case NyChipFamily.Ny6A:
                     return GetVoiceFileNy6FactorString(factor);
-                case NyChipFamily.Valratra:
+                case NyChipFamily.Ny7A:
                     return GetVoiceFileNy7FactorString(factor);
                 default:
                     return String.Empty;

@@ -35,7 +35,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // A stored project path of "default" (in any case), a missing config file or an
                 // empty one all cause the template to be written first. The template is encrypted
                 // right away, so the decrypt step below always works on an encrypted file.
-                if (string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.NX1A], "default", StringComparison.OrdinalIgnoreCase) == 0 || !File.Exists(configPath) || IsEmptyFile(configPath))
+                if (string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.Nx1A], "default", StringComparison.OrdinalIgnoreCase) == 0 || !File.Exists(configPath) || IsEmptyFile(configPath))
                 {
                     // The 12M/13M parts get a template whose pins are shifted to PA2..PA13 and
                     // whose ICBody differs.
@@ -125,7 +125,7 @@ namespace Mp3Like.Domain.Qcode.Project
         /// </summary>
         public override bool Parser(string filePath, out string errorMsg)
         {
-            var chipName = EnumUtils.GetString(NyChipFamily.NX1A);
+            var chipName = EnumUtils.GetString(NyChipFamily.Nx1A);
             try
             {
                 errorMsg = string.Empty;

@@ -5,15 +5,11 @@ using Quaneno.Mp3Like.Core.Data;
 using Quaneno.Mp3Like.Core.Dictionary;
 using Quaneno.Mp3Like.Core.Enums;
 using Quaneno.Mp3Like.Core.Project;
-using Quaneno.Mp3Like.Core.BgDac;
 using Quaneno.Mp3Like.Core.Project.ProjectOtpion;
 using Quaneno.Mp3Like.Core.Utils;
 using Quaneno.QCode.Parser;
-using Quaneno.QCode.Parser.Batch;
 using Quaneno.QCode.Refactor;
-using Quaneno.QCode.Wpf.Extension;
 using Quaneno.Tools;
-using Quaneno.Tools.Extended;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,7 +37,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // is missing or empty. It is encrypted right after writing, so the file at
                 // configPath is always kept encrypted between runs.
                 if (
-                    string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.NX1EF], "default", StringComparison.OrdinalIgnoreCase) == 0
+                    string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.Nx1EF], "default", StringComparison.OrdinalIgnoreCase) == 0
                     || !File.Exists(configPath)
                     || IsEmptyFile(configPath))
                 {
@@ -154,7 +150,7 @@ namespace Mp3Like.Domain.Qcode.Project
         /// </summary>
         public override bool Parser(string filePath, out string errorMsg)
         {
-            var st = EnumUtils.GetString(NyChipFamily.NX1EF);
+            var st = EnumUtils.GetString(NyChipFamily.Nx1EF);
             // Chip names must start with NX, then digits, then F, then word characters, ignoring
             // the case of N, X and F. For example, "NX13FS51A" matches, while a name without the F
             // after the digits does not.

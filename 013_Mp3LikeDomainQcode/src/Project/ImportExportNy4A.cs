@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using ICSharpCode.AvalonEdit.Document;
-using Mp3Like.Domain.Qcode.Parser;
 using Mp3Like.Domain.Qcode.Project.ExportQcData;
-using Quaneno.Mp3Like.Core.Chip;
 using Quaneno.Mp3Like.Core.Data;
 using Quaneno.Mp3Like.Core.Dictionary;
 using Quaneno.Mp3Like.Core.Enums;
-using Quaneno.Mp3Like.Core.Logger;
 using Quaneno.Mp3Like.Core.Project;
 using Quaneno.Mp3Like.Core.Project.ProjectOtpion;
 using Quaneno.Mp3Like.Core.Utils;
@@ -100,7 +97,7 @@ namespace Mp3Like.Domain.Qcode.Project
         /// </summary>
         public override bool Parser(string filePath, out string errorMsg)
         {
-            var chipName = EnumUtils.GetString(NyChipFamily.Ny4F);
+            var chipName = EnumUtils.GetString(NyChipFamily.Ny4A);
             try
             {
                 errorMsg = string.Empty;
@@ -110,7 +107,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // apart.
                 if (parserInfo == null || !parserInfo.CurrentChip.ChipType.ToString().Contains(chipName))
                 {
-                    var currentMsg = MessageDictionary.GetMessage(ImportFileMessage_ChipErrorMessageEnum.ErrorMessage);
+                    var currentMsg = MessageDictionary.GetMessage(14);
                     errorMsg = string.Format(currentMsg, chipName);
                     return false;
                 }
@@ -120,7 +117,7 @@ namespace Mp3Like.Domain.Qcode.Project
             catch (Exception ex)
             {
                 var log = ex.Message;
-                var currentMsg = MessageDictionary.GetMessage(ImportFileMessage_ChipErrorMessageEnum.ErrorMessage);
+                var currentMsg = MessageDictionary.GetMessage(14);
                 errorMsg = string.Format(currentMsg, chipName);
                 return false;
             }
@@ -150,7 +147,7 @@ namespace Mp3Like.Domain.Qcode.Project
                     // ComplexReplace call after this block applies them all to the document at
                     // once.
                     ReplaceOptionsSection(qcInfo, config, complexReplaceItems, volume, ref resourcePath, string.Empty, string.Empty);
-                    ReplaceAudioFilesSection(qcInfo, config, complexReplaceItems, NyChipFamily.Ny4F);
+                    ReplaceAudioFilesSection(qcInfo, config, complexReplaceItems, NyChipFamily.Ny4A);
                     ReplaceSubroutineSection(qcInfo, config, complexReplaceItems);
                     ReplacePathSection(qcInfo, config, complexReplaceItems);
 

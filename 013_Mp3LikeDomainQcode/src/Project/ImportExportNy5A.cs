@@ -9,8 +9,6 @@ using Quaneno.Mp3Like.Core.Enums;
 using Quaneno.Mp3Like.Core.Project;
 using Quaneno.Mp3Like.Core.Utils;
 using Quaneno.QCode.Parser;
-using Quaneno.Wpf.AvalonEdit.Document;
-using Mp3Like.Domain.Qcode.Compiler;
 using Mp3Like.Domain.Qcode.Project.ExportQcData;
 
 namespace Mp3Like.Domain.Qcode.Project
@@ -110,7 +108,7 @@ namespace Mp3Like.Domain.Qcode.Project
         {
             // The family name is computed outside the try so the catch block can put it into its
             // error message.
-            string projectType = EnumUtils.GetString(NyChipFamily.AdpcmIC);
+            string projectType = EnumUtils.GetString(NyChipFamily.Ny5A);
             try
             {
                 errorMsg = string.Empty;
@@ -125,7 +123,7 @@ namespace Mp3Like.Domain.Qcode.Project
                     || !parserInfo.CurrentChip.ChipType.ToString().Contains(projectType)
                     || !IsNy5A(parserInfo.CurrentChip.ChipType))
                 {
-                    var msg = MessageDictionary.GetMessage((int)UITextEnum.ImportIsNotCorrectProjectType);
+                    var msg = MessageDictionary.GetMessage(14);
                     errorMsg = string.Format(msg, projectType);
                     return false;
                 }
@@ -159,7 +157,7 @@ namespace Mp3Like.Domain.Qcode.Project
 
                 if (!isCorrectMelodyDatabase)
                 {
-                    string msgTemplate = MessageDictionary.GetMessage((int)UITextEnum.ProjectMelodyFileNotInCurrectChip);
+                    string msgTemplate = MessageDictionary.GetMessage(15);
                     errorMsg = string.Format(msgTemplate, "Md2");
                     return false;
                 }
@@ -169,7 +167,7 @@ namespace Mp3Like.Domain.Qcode.Project
             catch (Exception ex)
             {
                 var msg = ex.Message;
-                string msgTemplate = MessageDictionary.GetMessage((int)UITextEnum.ImportIsNotCorrectProjectType);
+                string msgTemplate = MessageDictionary.GetMessage(14);
                 errorMsg = string.Format(msgTemplate, projectType);
                 return false;
             }
@@ -206,7 +204,7 @@ namespace Mp3Like.Domain.Qcode.Project
                     // resourcePaths. That list is returned to the caller even when the export
                     // fails, so it may be only partly filled.
                     ReplaceOptionsSection(fileInfo, config, complexReplaceItems, replacePath, ref resourcePaths, "", "");
-                    ReplaceAudioFilesSection(fileInfo, config, complexReplaceItems, NyChipFamily.AdpcmIC);
+                    ReplaceAudioFilesSection(fileInfo, config, complexReplaceItems, NyChipFamily.Ny5A);
 
                     // The melody section receives both the folder of the output file and the
                     // project directory. This is so it can place or reference the melody files

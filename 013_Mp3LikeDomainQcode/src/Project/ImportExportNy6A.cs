@@ -38,7 +38,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // is regenerated on every export, in any letter case. It is also regenerated when
                 // the file is missing or empty. Any other project path reuses the encrypted file
                 // already on disk.
-                if (string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.Ny6], "default", StringComparison.OrdinalIgnoreCase) == 0 || !File.Exists(configPath) || this.IsEmptyFile(configPath))
+                if (string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.Ny6A], "default", StringComparison.OrdinalIgnoreCase) == 0 || !File.Exists(configPath) || this.IsEmptyFile(configPath))
                 {
                     // NY6PA chips get their own template. That template leaves out the output
                     // pins, FD and the busy-flash background routine that the general template
@@ -143,7 +143,7 @@ namespace Mp3Like.Domain.Qcode.Project
 
         public override bool Parser(string filePath, out string errorMsg)
         {
-            string errorChipInfo = EnumUtils.GetString(NyChipFamily.Ny6);
+            string errorChipInfo = EnumUtils.GetString(NyChipFamily.Ny6A);
             string sectionNameMelody = this.MelodyDatabaseSectionName;
             try
             {
@@ -249,7 +249,7 @@ namespace Mp3Like.Domain.Qcode.Project
                     this.ReplaceOptionsSection(qCodeInfo, config, replaceItems, pwmString, ref sourceFile);
 
                     // 開始取代VoiceFiles區塊
-                    this.ReplaceAudioFilesSection(qCodeInfo, config, replaceItems, NyChipFamily.Ny6);
+                    this.ReplaceAudioFilesSection(qCodeInfo, config, replaceItems, NyChipFamily.Ny6A);
 
                     // 開始取代MelodyDatabase區塊
                     string qcFileDirectory = Path.GetDirectoryName(qcFilePath);
@@ -362,7 +362,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // The PWM voice output line is added only for NY6P chips without DAC support that
                 // use the default template. It is also added only when no VoiceOutput option
                 // exists yet, so it is never written twice.
-                if (ChipUtils.IsNy6PNotSupportDAC(projectConfig.OtpId) && string.Compare(projectConfig.ToolConfig.ProjectFilePath[NyChipFamily.Ny6], "default", StringComparison.OrdinalIgnoreCase) == 0)
+                if (ChipUtils.IsNy6PNotSupportDAC(projectConfig.OtpId) && string.Compare(projectConfig.ToolConfig.ProjectFilePath[NyChipFamily.Ny6A], "default", StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     if (!this.FindStatementInSectionByName(sectionOption, this.VoiceOutputName, out voiceOutputStatement))
                     {

@@ -1,22 +1,13 @@
 using ICSharpCode.AvalonEdit.Document;
-using Mp3Like.Domain.Qcode.Externsion;
-using Mp3Like.Domain.Qcode.Project.ExportQCData;
 using Mp3Like.Domain.Qcode.Project.ExportQcData;
-using Mp3Like.Domain.Qcode.Utility;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.Core;
 using Quaneno.Mp3Like.Core.Data;
-using Quaneno.Mp3Like.Core.Data.Melody;
 using Quaneno.Mp3Like.Core.Dictionary;
 using Quaneno.Mp3Like.Core.Enums;
-using Quaneno.Mp3Like.Core.Extension;
-using Quaneno.Mp3Like.Core.GUI;
-using Quaneno.Mp3Like.Core.Logger;
 using Quaneno.Mp3Like.Core.Project;
 using Quaneno.Mp3Like.Core.Project.ProjectOtpion;
-using Quaneno.Mp3Like.Core.Reference;
-using Quaneno.Mp3Like.Core.Resource;
 using Quaneno.Mp3Like.Core.Utils;
 using Quaneno.QCode.Parser;
 using Quaneno.QCode.Refactor;
@@ -489,7 +480,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (information == null || !information.CurrentChip.ChipType.ToString().Contains(ny7aMessageName))
                 {
                     //檔案格式錯誤
-                    var msg = MessageDictionary.GetMessage(MessageCode.FILE_FORMAT_IS_BAD);
+                    var msg = MessageDictionary.GetMessage(14);
                     errorMsg = string.Format(msg, ny7aMessageName);
                     return false;
                 }
@@ -516,7 +507,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (!flag)
                 {
                     //匯入失敗 請確認檔案路徑存在
-                    var fileTypeMsg = MessageDictionary.GetMessage(MessageCode.PROJECT_IMPORT_FILE_FAIL);
+                    var fileTypeMsg = MessageDictionary.GetMessage(15);
                     errorMsg = string.Format(fileTypeMsg, "Melody");
                     return false;
                 }
@@ -525,7 +516,7 @@ namespace Mp3Like.Domain.Qcode.Project
             }
             catch
             {
-                var msg = MessageDictionary.GetMessage(MessageCode.FILE_FORMAT_IS_BAD);
+                var msg = MessageDictionary.GetMessage(14);
                 errorMsg = string.Format(msg, ny7aMessageName);
                 return false;
             }

@@ -5,14 +5,15 @@ using System.Windows.Media;
 namespace Quaneno.Quick_IO.Gui
 {
     /// <summary>
-    /// A box drawn in the style of a Windows Forms border: none, a single line, or sunken 3D
-    /// (grey on the top and left edges, white on the bottom and right).
+    /// A swatch box drawn in the style of a Windows Forms border: none, a single black line, or
+    /// sunken 3D (dark on the top and left edges, light on the bottom and right). Its Background
+    /// fills the inside.
     /// </summary>
-    public class Border3D : ContentControl
+    public class Border3D : Control
     {
         public static DependencyProperty BorderStyleProperty =
             DependencyProperty.Register(nameof(BorderStyle), typeof(System.Windows.Forms.BorderStyle),
-                typeof(Border3D), new PropertyMetadata(System.Windows.Forms.BorderStyle.None, (d, e) => ((Border3D)d).ApplyBorderStyle()));
+                typeof(Border3D), new FrameworkPropertyMetadata(System.Windows.Forms.BorderStyle.None, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public System.Windows.Forms.BorderStyle BorderStyle
         {
@@ -20,48 +21,27 @@ namespace Quaneno.Quick_IO.Gui
             set => SetValue(BorderStyleProperty, value);
         }
 
-        private readonly Border _outer = new Border();
-        private readonly Border _inner = new Border();
-
-        public Border3D()
+        static Border3D()
         {
-            _outer.Child = _inner;
-            _inner.SetBinding(Border.BackgroundProperty, new System.Windows.Data.Binding(nameof(Background)) { Source = this });
-            var presenter = new ContentPresenter();
-            presenter.SetBinding(ContentPresenter.ContentProperty, new System.Windows.Data.Binding(nameof(Content)) { Source = this });
-            _inner.Child = presenter;
-            Template = null;
-            ApplyBorderStyle();
+            BackgroundProperty.OverrideMetadata(typeof(Border3D), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
         }
 
-        protected override void OnContentChanged(object oldContent, object newContent)
+        protected override void OnRender(DrawingContext drawingContext)
         {
-            base.OnContentChanged(oldContent, newContent);
-            if (!ReferenceEquals(newContent, _outer))
-            {
-                ((ContentPresenter)_inner.Child).Content = newContent;
-                Content = _outer;
-            }
-        }
-
-        private void ApplyBorderStyle()
-        {
+            var rect = new Rect(0, 0, ActualWidth, ActualHeight);
+            drawingContext.DrawRectangle(Background, null, rect);
             switch (BorderStyle)
             {
                 case System.Windows.Forms.BorderStyle.FixedSingle:
-                    _outer.BorderBrush = Brushes.Black;
-                    _outer.BorderThickness = new Thickness(1);
-                    _inner.BorderThickness = new Thickness(0);
+                    drawingContext.DrawRectangle(null, new Pen(Brushes.Black, 1), new Rect(0.5, 0.5, System.Math.Max(0, ActualWidth - 1), System.Math.Max(0, ActualHeight - 1)));
                     break;
                 case System.Windows.Forms.BorderStyle.Fixed3D:
-                    _outer.BorderBrush = SystemColors.ControlDarkBrush;
-                    _outer.BorderThickness = new Thickness(1, 1, 0, 0);
-                    _inner.BorderBrush = SystemColors.ControlLightLightBrush;
-                    _inner.BorderThickness = new Thickness(0, 0, 1, 1);
-                    break;
-                default:
-                    _outer.BorderThickness = new Thickness(0);
-                    _inner.BorderThickness = new Thickness(0);
+                    var dark = new Pen(SystemColors.ControlDarkBrush, 1);
+                    var light = new Pen(SystemColors.ControlLightLightBrush, 1);
+                    drawingContext.DrawLine(dark, new Point(0.5, ActualHeight - 0.5), new Point(0.5, 0.5));
+                    drawingContext.DrawLine(dark, new Point(0.5, 0.5), new Point(ActualWidth - 0.5, 0.5));
+                    drawingContext.DrawLine(light, new Point(ActualWidth - 0.5, 0.5), new Point(ActualWidth - 0.5, ActualHeight - 0.5));
+                    drawingContext.DrawLine(light, new Point(ActualWidth - 0.5, ActualHeight - 0.5), new Point(0.5, ActualHeight - 0.5));
                     break;
             }
         }

@@ -141,7 +141,7 @@ namespace Quaneno.Quick_IO.Gui
 
             // Holds the content size as a bindable value, so that both the markers and the
             // gradient are recomputed on resize.
-            var userControlContentSize = new BaseOption<Size>(Size.Empty, isNotifyDataError: true);
+            var userControlContentSize = new BaseOption<Size>(Size.Empty, true);
 
             userControl.SizeChanged += (sender, e) => userControlContentSize.Value = e.NewSize;
             // The markers are regenerated from the points, the selection and the size. The

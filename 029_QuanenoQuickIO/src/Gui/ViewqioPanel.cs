@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Quaneno.Quick_IO.Core;
-using static Quaneno.Quick_IO.Core.Default;
 
 namespace Quaneno.Quick_IO.Gui
 {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Quaneno.Audio.Wave;
 using Quaneno.Audio.Wave.WaveCue;
 using Quaneno.Quick_IO.Core;
-using static Quaneno.Quick_IO.Core.Default;
 
 namespace Quaneno.Quick_IO.Gui
 {

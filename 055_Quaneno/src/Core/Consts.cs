@@ -824,24 +824,19 @@ namespace Quaneno.Core
         Ny3B = NY3B,
         Ny4 = NY4,
         Ny4A = NY4A,
-        [Description("Ny4Bit4")]
-        Ny4Bit4 = 0x4F,
-        [Description("Ny4Bit4_Plus")]
-        Ny4Bit4_Plus = 0x1FA,
+        Ny4Bit4 = NY4A,
+        Ny4Bit4_Plus = IxbeZoVirtual,
         Ny5 = NY5,
         Ny5A = NY5A,
-        [Description("Ny5Bit4")]
-        Ny5Bit4 = 0x1FB,
-        [Description("Ny5Bit4_Plus")]
-        Ny5Bit4_Plus = 0x1FC,
+        Ny5Bit4 = NY5A,
+        Ny5Bit4_Plus = IxbeZo,
         Ny5d = NY5D,
         [Description("Ny5x20")]
         Ny5x20 = 0x1FD,
         Ny6 = NY6,
         Ny6A = NY6A,
         Ny7A = NY7A,
-        [Description("Ny7Bit4")]
-        Ny7Bit4 = 0x79,
+        Ny7Bit4 = NY7A,
         Ny8C = NY8C,
         [Description("Ny8CLite")]
         Ny8CLite = 0x1FE,

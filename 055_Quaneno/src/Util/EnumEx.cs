@@ -46,7 +46,18 @@ namespace Quaneno.Util
                 return attribute.Description;
             }
             var fileExtension = value.GetAttributeOfType<FileExtensionAttribute>();
-            return fileExtension != null ? fileExtension.TypeId4 : value.ToString();
+            return fileExtension != null ? fileExtension.TypeId4 : FirstName(value);
+        }
+
+        /// <summary>
+        /// The name of the first declared member of the value: ToString returns any one of the
+        /// names that share a value, so another name for a member could stand in for it.
+        /// </summary>
+        private static string FirstName(Enum value)
+        {
+            var field = value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                             .FirstOrDefault(f => Equals(f.GetValue(null), value));
+            return field != null ? field.Name : value.ToString();
         }
 
         /// <summary>

@@ -21,6 +21,9 @@ namespace Quaneno.Mp3Like.Core.Enums
         /// Otp and Spi Flash
         /// </summary>
         All,
-
+        /// <summary>
+        /// Download without asking for confirmation
+        /// </summary>
+        DownloadForce,
     }
 }

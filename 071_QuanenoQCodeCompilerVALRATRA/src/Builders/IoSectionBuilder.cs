@@ -207,7 +207,6 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
             switch (word.Id)
             {
                 case ReservedWordId.ENABLE:
-                case ReservedWordId.ON:
                 case ReservedWordId.PULL_HIGH:
                     value = PullHighR.Enable;
                     return true;

@@ -192,6 +192,17 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
         internal Operand findOperand(Operand op)
         {
 
+            // The shared builders give a name not yet known as UNKNOWN (UNKNOWN_BIT with a bit);
+            // they are resolved here as the plain and the sharp symbol forms.
+            if (op.Type == SymbolType.UNKNOWN)
+            {
+                op.Type = SymbolType.SYMBOL;
+            }
+            else if (op.Type == SymbolType.UNKNOWN_BIT)
+            {
+                op.Type = SymbolType.SHARP_SYMBOL;
+            }
+
             if (op.Type != SymbolType.SYMBOL && op.Type != SymbolType.SHARP_SYMBOL)
             {
                 return op;
@@ -248,11 +259,11 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
                         op.NumberValue = (op.NumberValue == 0) ? (0) : (1);
                         break;
                     case SymbolType.PORT:
-                        op.Type = SymbolType.SHARP;
+                        op.Type = SymbolType.PIN; // a port bit is a pin
                         op.PinValue = PinName.Get(sym.PortValue, op.RegisterBitValue);
                         break;
                     case SymbolType.REGISTER:
-                        op.Type = SymbolType.SHARP_REGISTER;
+                        op.Type = SymbolType.REGISTER_BIT;
                         op.RegisterValue = sym.RegisterValue.ToLower();
                         break;
                     case SymbolType.WIDE_REGISTER:
@@ -416,7 +427,7 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
             {
                 if (port.IsMatch(value))
                 {
-                    op.Type = SymbolType.SHARP;
+                    op.Type = SymbolType.PIN; // a port bit is a pin
                     // The port regex plus the lowercasing above guarantee that one of the six
                     // cases below assigns portValue, so this placeholder never reaches
                     // PinName.Get.
@@ -448,14 +459,14 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
                 }
                 else if (reg.IsMatch(value))
                 {
-                    op.Type = SymbolType.SHARP_REGISTER;
+                    op.Type = SymbolType.REGISTER_BIT;
                     // 2015/09/02 拡張レジスタ定義追加
                     Int32 index = Int32.Parse(reg.Match(value).Groups["Index"].Value);
                     op.RegisterValue = String.Format("r{0}", index, index);
                 }
                 else if (xreg.IsMatch(value))
                 {
-                    op.Type = SymbolType.SHARP_REGISTER;
+                    op.Type = SymbolType.REGISTER_BIT;
                     // 2015/09/02 拡張レジスタ定義追加
                     Match xregParts = xreg.Match(value);
                     Int32 index = Int32.Parse(xregParts.Groups["Index"].Value);

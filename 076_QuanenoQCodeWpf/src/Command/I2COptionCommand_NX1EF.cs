@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Wpf.Command
         public override bool CanRun(IProject project)
         {
             if (project == null) return false;
-            return project.CurrentChip?.Supports(Core.HardwareFunction.I2C) == true;
+            return project.CurrentChip?.Supports(Quaneno.Core.HardwareFunction.I2C) == true;
         }
 
         public override void Run()

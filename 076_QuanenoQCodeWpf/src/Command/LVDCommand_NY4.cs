@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Wpf.Command
         public override bool CanRun(IProject project)
         {
             if (project == null) return false;
-            return project.CurrentChip?.Supports(Core.HardwareFunction.LVD) == true;
+            return project.CurrentChip?.Supports(Quaneno.Core.HardwareFunction.LVD) == true;
         }
 
         public override void Run()

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 HighClockFrequency = viewModel.HighClock.GetDescription(),
                 LVR_Halt = viewModel.LVR_Halt,
-                Sleep = viewModel.Sleep == SleepMode.Every ? viewModel.Sleep.GetDescription() : null
+                Sleep = viewModel.Sleep == Quaneno.QCode.Core.SleepMode.RTC ? "RTC_Only" : null
             }.Generate());
         }
     }

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Wpf.Command
             // whatever the project stored.
             foreach (var item in CurrentProject.Record.Sections)
             {
-                viewModel.Section.AddSection(new RecordSection(viewModel.Section)
+                viewModel.Section.AddSection(new ViewModel.Record.NX1EF.RecordSection(viewModel.Section)
                 {
                     Label = item.Label,
                     Length = item.Length,
@@ -64,14 +64,14 @@ namespace Quaneno.QCode.Wpf.Command
             if (CurrentProject.CurrentChip.MIC)
             {
                 gen.Skip_Tail = viewModel.SkipTail;
-                gen.SBC1 = new OptionSBC1()
+                gen.SBC1 = new Record.CodeGenerator.OptionSBC1()
                 {
                     Erasing = viewModel.SBC1.Erase,
                     DRC = viewModel.SBC1.DRC,
                     EQ = viewModel.SBC1.EQ,
                     SectorEraseMaxTime = viewModel.SBC1.SectorEraseMaxTime
                 };
-                gen.ADPCM = new OptionADPCM()
+                gen.ADPCM = new Record.CodeGenerator.OptionADPCM()
                 {
                     Erasing = viewModel.ADPCM.Erase,
                     SectorEraseMaxTime = viewModel.ADPCM.SectorEraseMaxTime,

@@ -53,11 +53,11 @@ namespace Quaneno.QCode.Wpf.Command
                 LVR_Halt = vm.LVR_Halt
             };
 
-            // Only timer sleep mode is written; any other sleep choice leaves the generator's
+            // Only RTC sleep mode is written (as RTC_Only); any other sleep choice leaves the generator's
             // Sleep unset.
-            if (vm.Sleep == SleepMode.Timer)
+            if (vm.Sleep == Quaneno.QCode.Core.SleepMode.RTC)
             {
-                generator.Sleep = vm.Sleep.GetDescription();
+                generator.Sleep = "RTC_Only";
             }
 
             // The flash voltage is emitted for the NX12M5xA and NX11M models only when Level2 is

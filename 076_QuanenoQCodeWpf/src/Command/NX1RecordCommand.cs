@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Wpf.Command
             // was stored.
             foreach (var src in CurrentProject.Record.Sections)
             {
-                model.Section.AddSection(new RecordSection(model.Section)
+                model.Section.AddSection(new ViewModel.Record.NX1.RecordSection(model.Section)
                 {
                     Label = src.Label,
                     Length = src.Length,
@@ -68,14 +68,14 @@ namespace Quaneno.QCode.Wpf.Command
             if (CurrentProject.CurrentChip.MIC)
             {
                 codo.Skip_Tail = model.SkipTail;
-                codo.SBC1 = new OptionSBC1
+                codo.SBC1 = new Record.CodeGenerator.OptionSBC1
                 {
                     Erasing = model.SBC1.Erase,
                     DRC = model.SBC1.DRC,
                     EQ = model.SBC1.EQ,
                     SectorEraseMaxTime = model.SBC1.SectorEraseMaxTime,
                 };
-                codo.ADPCM = new OptionADPCM
+                codo.ADPCM = new Record.CodeGenerator.OptionADPCM
                 {
                     Erasing = model.ADPCM.Erase,
                     DRC = model.ADPCM.DRC,

@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Wpf.Command
             };
         }
 
-        private bool IsMode(SerialControlMode modes, SerialControlMode spi)
+        private bool IsMode(Core.SerialControlMode modes, Core.SerialControlMode spi)
         {
             // True when any flag of the second value is set in the first.
             return (modes & spi) != 0;

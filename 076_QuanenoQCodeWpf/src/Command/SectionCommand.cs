@@ -2,8 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;
-using Quaneno.QCode.Wpf.ViewModel.Editor;
-using Quaneno.QCode.Wpf.ViewModel.Editor.Project;
 using System;
 using System.Windows;
 using System.Windows.Input;

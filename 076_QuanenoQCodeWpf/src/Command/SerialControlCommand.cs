@@ -53,13 +53,13 @@ namespace Quaneno.QCode.Wpf.Command
 
             // Compared with ==, so only exactly one mode flag selects a branch; any other value
             // leaves all four null.
-            if (vm.Mode == SerialControlMode.SPILike_Mode)
+            if (vm.Mode == Core.SerialControlMode.Spi)
             {
                 mode = "SPI_Like";
                 clock = vm.SpiLikeModeClock.ToString("F");
                 data = vm.SpiLikeModeData.ToString("F");
                 level = vm.SpiLikeModeActiveLevel.ToString()!;
-            }else if(vm.Mode == SerialControlMode.IR_Trigger)
+            }else if(vm.Mode == Core.SerialControlMode.Ir)
             {
                 mode = "IR_Trigger";
                 data = vm.IrModeData.ToString("F");

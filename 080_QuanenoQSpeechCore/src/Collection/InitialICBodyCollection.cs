@@ -15,14 +15,14 @@ namespace Quaneno.QSpeech.Core.Collection {
       this[ChipSeries.NY3AB] = ICBody.NY3A006B;
       this[ChipSeries.NY3AE] = this[ChipSeries.NY3AE1] = ICBody.NY3A009E;
       this[ChipSeries.NY3AC] = ICBody.NY3A003C;
-      this[ChipSeries.NY3AD] = this[ChipSeries.NY3AD1] = ICBody.NY3A015D;
+      this[ChipSeries.NY3AD] = this[ChipSeries.NY3AD1] = ICBody.NY3A006D;
       this[ChipSeries.NY3BA] = ICBody.NY3B014A;
-      this[ChipSeries.NY3BB] = this[ChipSeries.NY3BC] = this[ChipSeries.NY3BD] = ICBody.NY3B034B;
+      this[ChipSeries.NY3BB] = this[ChipSeries.NY3BC] = this[ChipSeries.NY3BD] = ICBody.NY3B021B;
       this[ChipSeries.NY3CA] = ICBody.NY3C043A;
-      this[ChipSeries.NY3CB] = this[ChipSeries.NY3CC] = ICBody.NY3C071B;
+      this[ChipSeries.NY3CB] = this[ChipSeries.NY3CC] = ICBody.NY3C065B;
       this[ChipSeries.NY3PE] = ICBody.NY3P013E;
       this[ChipSeries.NY3DA] = ICBody.NY3D043A;
-      this[ChipSeries.NY3DB] = this[ChipSeries.NY3DC] = ICBody.NY3D103B;
+      this[ChipSeries.NY3DB] = this[ChipSeries.NY3DC] = ICBody.NY3D100B;
       this[ChipSeries.NY3PD] = ICBody.NY3P035D;
       this[ChipSeries.NY3LA] = ICBody.NY3L006A;
 

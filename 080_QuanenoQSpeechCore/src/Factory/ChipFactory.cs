@@ -228,7 +228,7 @@ namespace Quaneno.QSpeech.Core.Factory
             return from pin in
                        ((from pin in project.Pins
                          select OptionFactory.GetQIOSignal(project.Chip.Series, pin.Key)))
-                   where pin.Item1 && pin.Item2 != StepOutputSignalType.NO_OUTPUT
+                   where pin.Item1 && pin.Item2 != StepOutputSignalType.None
                    select pin.Item2;
                          
         }

@@ -240,9 +240,9 @@ namespace Quaneno.QSpeech.Core.Factory
         }
 
         /// <summary>
-        /// Maps a project series to the encoder's series. Unmapped NY3PE depends on bit depth: BIT5
-        /// gives NY3PE5 and anything else gives NY3PE6. Every other unmapped series falls back to
-        /// NY3DC.
+        /// Maps a project series to the encoder's series, the names the NY3 voice encoder selects
+        /// its encoder by. Unmapped NY3PE depends on bit depth: BIT5 gives NY3PE5 and anything else
+        /// gives NY3PE6. Every other unmapped series falls back to the DB encoder.
         /// </summary>
         public static Quaneno.Core.ChipSeries ConvertToChipSeries(ChipSeries series, AudioEncodeType audioEncodeType)
         {
@@ -255,33 +255,33 @@ namespace Quaneno.QSpeech.Core.Factory
             {
                 return ((audioEncodeType != AudioEncodeType.BIT5) ? Quaneno.Core.ChipSeries.NY3PE6 : Quaneno.Core.ChipSeries.NY3PE5);
             }
-            return Quaneno.Core.ChipSeries.NY3DC;
+            return Quaneno.Core.ChipSeries.NY22V_DBL02;
         }
         private class ChipSeriesCollection : Dictionary<ChipSeries, Quaneno.Core.ChipSeries>
         {
             internal ChipSeriesCollection()
             {
 
-                this[ChipSeries.NY3AA] = Quaneno.Core.ChipSeries.NY3AA;
-                this[ChipSeries.NY3BA] = Quaneno.Core.ChipSeries.NY3BA;
-                this[ChipSeries.NY3CA] = Quaneno.Core.ChipSeries.NY3CA;
-                this[ChipSeries.NY3DA] = Quaneno.Core.ChipSeries.NY3DA;
+                this[ChipSeries.NY3AA] = Quaneno.Core.ChipSeries.NYN_AA;
+                this[ChipSeries.NY3BA] = Quaneno.Core.ChipSeries.NYD_BA;
+                this[ChipSeries.NY3CA] = Quaneno.Core.ChipSeries.NYD_CA;
+                this[ChipSeries.NY3DA] = Quaneno.Core.ChipSeries.NYD_DA;
                 // Chained assignment maps several project series onto one encoder series; here
-                // NY3AD, NY3AD1 and NY3AC all map to NY3AD.
-                this[ChipSeries.NY3AD] = (this[ChipSeries.NY3AD1] = (this[ChipSeries.NY3AC] = Quaneno.Core.ChipSeries.NY3AD));
+                // NY3AD, NY3AD1 and NY3AC all map to the AC encoder.
+                this[ChipSeries.NY3AD] = (this[ChipSeries.NY3AD1] = (this[ChipSeries.NY3AC] = Quaneno.Core.ChipSeries.NY22V_ACL02));
 
-                this[ChipSeries.NY3AE] = (this[ChipSeries.NY3AE1] = (this[ChipSeries.NY3AB] = Quaneno.Core.ChipSeries.NY3AE));
-                this[ChipSeries.NY3BC] = (this[ChipSeries.NY3BD] = (this[ChipSeries.NY3BB] = Quaneno.Core.ChipSeries.NY3BD));
-                this[ChipSeries.NY3CC] = (this[ChipSeries.NY3CB] = Quaneno.Core.ChipSeries.NY3CC);
+                this[ChipSeries.NY3AE] = (this[ChipSeries.NY3AE1] = (this[ChipSeries.NY3AB] = Quaneno.Core.ChipSeries.NY22V_ABL02));
+                this[ChipSeries.NY3BC] = (this[ChipSeries.NY3BD] = (this[ChipSeries.NY3BB] = Quaneno.Core.ChipSeries.NY22V_BBL02));
+                this[ChipSeries.NY3CC] = (this[ChipSeries.NY3CB] = Quaneno.Core.ChipSeries.NY22V_CBL02);
                 // This reads NY3CB's entry, so it must stay after the line that sets it; the
-                // result is NY3CC.
+                // result is the CB encoder.
                 this[ChipSeries.NY3BD_VIRTUAL_BODY] = this[ChipSeries.NY3CB];
-                this[ChipSeries.NY3DC] = (this[ChipSeries.NY3DB] = Quaneno.Core.ChipSeries.NY3DC);
+                this[ChipSeries.NY3DC] = (this[ChipSeries.NY3DB] = Quaneno.Core.ChipSeries.NY22V_DBL02);
 
-                // This copies NY3DB's entry, which is NY3DC, so it depends on the line above.
+                // This copies NY3DB's entry, the DB encoder, so it depends on the line above.
                 this[ChipSeries.NY3PD] = this[ChipSeries.NY3DB];
-                this[ChipSeries.NY3LA] = Quaneno.Core.ChipSeries.NY3LA;
-                this[ChipSeries.NY4BB] = (this[ChipSeries.NY4BC] = (this[ChipSeries.NY4BA] = Quaneno.Core.ChipSeries.NY4BB));
+                this[ChipSeries.NY3LA] = Quaneno.Core.ChipSeries.NY22V_LAL02;
+                this[ChipSeries.NY4BB] = Quaneno.Core.ChipSeries.NY4BB;
                 this[ChipSeries.IxbeZo] = Quaneno.Core.ChipSeries.IxbeZo;
             }
         }

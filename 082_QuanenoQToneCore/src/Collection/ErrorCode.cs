@@ -67,6 +67,8 @@ namespace Quaneno.QTone.Core.Collection
         E0101,
         [Description("Error writing to file  \"{0}\": {1}.")]
         E0102,
+        [Description("Error converting midi file: \"{0}\".")]
+        E0103,
         [Description("Error opening midi file:  \"{0}\".")]
         E0106,
         [Description("Import fail:\n{0}")]

@@ -112,8 +112,8 @@ namespace Quaneno.QTone.Core.Factory
 			/// </summary>
 			private static readonly Dictionary<ChipSeries, Tuple<NY2Body, int>> COLLECTION = new Dictionary<ChipSeries, Tuple<NY2Body, int>>
 			{
-				{ ChipSeries.NY2A, Tuple.Create(NY2Body.NY2A, 0) },
-				{ ChipSeries.NY2B, Tuple.Create(NY2Body.NY2A, 0) },
+				{ ChipSeries.NY2A, Tuple.Create(NY2Body.NY2AB, 0) },
+				{ ChipSeries.NY2B, Tuple.Create(NY2Body.NY2AB, 0) },
 				{ ChipSeries.NY2C, Tuple.Create(NY2Body.NY2C, 1) },
 				{ ChipSeries.NY2D, Tuple.Create(NY2Body.NY2D, 2) }
 			};
@@ -342,12 +342,12 @@ namespace Quaneno.QTone.Core.Factory
 					{
 						switch (result.SupportResult.Code)
 						{
-							case MessageCode.Warring:
+							case MessageCode.NOTQUANTIZE:
 							{
 								result.WarningMessage = result.SupportResult.Message;
 								break;
 							}
-							case MessageCode.WarringIgnore:
+							case MessageCode.WarningMsgs:
 							{
 								var mesBuilder = new StringBuilder();
 								mesBuilder.Append(MessageFactory.GetMessage(ErrorCode.W0100, config.MidiSection.FileName) + Environment.NewLine);
@@ -355,7 +355,7 @@ namespace Quaneno.QTone.Core.Factory
 								// every message except the last, so blank lines can appear.
 								for (var i = 0; i < result.SupportResult.Messages.Count; i++)
 								{
-									if (result.SupportResult.Messages[i].MessageType == NY2MessageTypes.Alarm)
+									if (result.SupportResult.Messages[i].MessageType == NY2MessageTypes.Warning)
 									{
 										mesBuilder.Append("  " + result.SupportResult.Messages[i].Message);
 									}
@@ -399,7 +399,7 @@ namespace Quaneno.QTone.Core.Factory
 					return;
 				}
 				//エンコード戻り値判断
-				if (task.Result.Result.Code == MessageCode.Cancel)
+				if (task.Result.Result.Code == MessageCode.CANCEL_ENCODING)
 				{
 					return;
 				}
@@ -407,18 +407,18 @@ namespace Quaneno.QTone.Core.Factory
 				{
 					switch (task.Result.Result.Code)
 					{
-						case MessageCode.Warring:
+						case MessageCode.NOTQUANTIZE:
 						{
 							task.Result.WarningMessage = task.Result.Result.Message;
 							break;
 						}
-						case MessageCode.WarringIgnore:
+						case MessageCode.WarningMsgs:
 						{
 							var mesBuilder = new StringBuilder();
 							mesBuilder.Append(MessageFactory.GetMessage(ErrorCode.W0101, config.MidiSection.FileName) + Environment.NewLine);
 							for (var i = 0; i < task.Result.Result.Messages.Count; i++)
 							{
-								if (task.Result.Result.Messages[i].MessageType == NY2MessageTypes.Alarm)
+								if (task.Result.Result.Messages[i].MessageType == NY2MessageTypes.Warning)
 								{
 									mesBuilder.Append("  " + task.Result.Result.Messages[i].Message);
 								}
@@ -696,7 +696,7 @@ namespace Quaneno.QTone.Core.Factory
 				{
 					return;
 				}
-				if (task.Result.Result.Code == MessageCode.Cancel)
+				if (task.Result.Result.Code == MessageCode.CANCEL_ENCODING)
 				{
 					return;
 				}
@@ -704,18 +704,18 @@ namespace Quaneno.QTone.Core.Factory
 				{
 					switch (task.Result.Result.Code)
 					{
-						case MessageCode.Warring:
+						case MessageCode.NOTQUANTIZE:
 							{
 								task.Result.WarningMessage = task.Result.Result.Message;
 								break;
 							}
-						case MessageCode.WarringIgnore:
+						case MessageCode.WarningMsgs:
 							{
 								var mesBuilder = new StringBuilder();
 								mesBuilder.Append(MessageFactory.GetMessage(ErrorCode.W0101, config.MidiSection.FileName) + Environment.NewLine);
 								for (var i = 0; i < task.Result.Result.Messages.Count; i++)
 								{
-									if (task.Result.Result.Messages[i].MessageType == NY2MessageTypes.Alarm)
+									if (task.Result.Result.Messages[i].MessageType == NY2MessageTypes.Warning)
 									{
 										mesBuilder.Append("  " + task.Result.Result.Messages[i].Message);
 									}

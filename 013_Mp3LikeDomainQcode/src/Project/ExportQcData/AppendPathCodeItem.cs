@@ -1,7 +1,6 @@
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Refactor;
-using Quaneno.QCode.Serializer.QCode;
 using System.Text;
 
 namespace Mp3Like.Domain.Qcode.Project.ExportQcData

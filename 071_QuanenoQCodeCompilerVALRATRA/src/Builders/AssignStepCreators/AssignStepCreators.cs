@@ -290,21 +290,21 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                 case ReservedWordId.RANDOM:
                     step = new StepVarAssign(node.Location, args.Operand, new Operand("random")
                     {
-                        Type = SymbolType.Register,
+                        Type = SymbolType.SYSVAR,
                         Location = keyword.Location
                     });
                     break;
                 case ReservedWordId.RANDOML:
                     step = new StepVarAssign(node.Location, args.Operand, new Operand("randoml")
                     {
-                        Type = SymbolType.Register,
+                        Type = SymbolType.SYSVAR,
                         Location = keyword.Location
                     });
                     break;
                 case ReservedWordId.RANDOMH:
                     step = new StepVarAssign(node.Location, args.Operand, new Operand("randomh")
                     {
-                        Type = SymbolType.Register,
+                        Type = SymbolType.SYSVAR,
                         Location = keyword.Location
                     });
                     break;

@@ -51,7 +51,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators {
             // use the whole node location.
             case ReservedWordId.SendVol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
-                                         new Operand("vol") { Type = SymbolType.Integer }, op);
+                                         new Operand("vol") { Type = SymbolType.SYSVAR }, op);
                 break;
             case ReservedWordId.SendTx:
                 // Infrared transmit is not a variable write; the value becomes the operand of a
@@ -61,22 +61,22 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators {
             // The six tone-generator mode words each write the value into a fixed integer
             // variable; only the variable name differs between these cases.
             case ReservedWordId.PSGAlwaysMaxVolume:
-                step = new StepVarAssign(node.Location, new Operand("pam") { Type = SymbolType.Integer }, op);
+                step = new StepVarAssign(node.Location, new Operand("pam") { Type = SymbolType.SYSVAR }, op);
                 break;
             case ReservedWordId.PSGBitInversion:
-                step = new StepVarAssign(node.Location, new Operand("pbm") { Type = SymbolType.Integer }, op);
+                step = new StepVarAssign(node.Location, new Operand("pbm") { Type = SymbolType.SYSVAR }, op);
                 break;
             case ReservedWordId.PSGComplementarySound:
-                step = new StepVarAssign(node.Location, new Operand("pcm") { Type = SymbolType.Integer }, op);
+                step = new StepVarAssign(node.Location, new Operand("pcm") { Type = SymbolType.SYSVAR }, op);
                 break;
             case ReservedWordId.PSGDisableThirdBit:
-                step = new StepVarAssign(node.Location, new Operand("pdm") { Type = SymbolType.Integer }, op);
+                step = new StepVarAssign(node.Location, new Operand("pdm") { Type = SymbolType.SYSVAR }, op);
                 break;
             case ReservedWordId.PSGEnable3rdBitFixedVol:
-                step = new StepVarAssign(node.Location, new Operand("pem") { Type = SymbolType.Integer}, op);
+                step = new StepVarAssign(node.Location, new Operand("pem") { Type = SymbolType.SYSVAR}, op);
                 break;
             case ReservedWordId.PSGFixedVolume:
-                step = new StepVarAssign(node.Location, new Operand("pfm") { Type = SymbolType.Integer }, op);
+                step = new StepVarAssign(node.Location, new Operand("pfm") { Type = SymbolType.SYSVAR }, op);
                 break;
             // The m_ch cases attach the reserved word's own location to the target operand, so
             // anything reporting on the target points at the left side rather than the whole
@@ -84,112 +84,112 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators {
             case ReservedWordId.m_ch1_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch1_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch2_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch2_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch3_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch3_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch4_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch4_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch5_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch5_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch6_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch6_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch7_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch7_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch8_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch8_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch9_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch9_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch10_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch10_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch11_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch11_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch12_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch12_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch13_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch13_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch14_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch14_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch15_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch15_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.m_ch16_vol:
                 step = new StepVarAssign(varToken.Location.Merge(valueToken.Location),
                                          new Operand("m_ch16_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
@@ -199,56 +199,56 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators {
             case ReservedWordId.v_ch0_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch0_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch1_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch1_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch2_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch2_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch3_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch3_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch4_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch4_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch5_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch5_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch6_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch6_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
             case ReservedWordId.v_ch7_vol:
                 step = new StepVarAssign(node.Location,
                                          new Operand("v_ch7_vol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;
@@ -268,7 +268,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators {
             case ReservedWordId.speech_volume:
                 step = new StepVarAssign(node.Location,
                                          new Operand("spivol") {
-                                             Type = SymbolType.Integer,
+                                             Type = SymbolType.SYSVAR,
                                              Location = varToken.Location
                                          }, op);
                 break;

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                 // after transpose.
                 case ReservedWordId.transpose:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                         new Operand("vol") { Type = SymbolType.SystemVar5 }, new Operand(value) { Location = rhs.Location });
+                         new Operand("vol") { Type = SymbolType.SYSVAR }, new Operand(value) { Location = rhs.Location });
 
                 // The sound chip output becomes a transmit step holding the value as its single
                 // operand.
@@ -56,151 +56,151 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                 // operand carries no location.
                 case ReservedWordId.pitch:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("pam") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                        new Operand("pam") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 case ReservedWordId.pitchb:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                          new Operand("pbm") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                          new Operand("pbm") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 case ReservedWordId.pitchc:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                                   new Operand("pcm") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                                   new Operand("pcm") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 case ReservedWordId.pitchd:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                                new Operand("pdm") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                                new Operand("pdm") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 case ReservedWordId.pitche:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                            new Operand("pem") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                            new Operand("pem") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 case ReservedWordId.pitchf:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("pfm") { Type = SymbolType.SystemVar5 }, new Operand(value));
+                        new Operand("pfm") { Type = SymbolType.SYSVAR }, new Operand(value));
 
                 // Channel volumes 1 to 16 map to m_ch1_vol to m_ch16_vol; the target takes the
                 // reserved word location and the value takes the number location, so diagnostics
                 // can point at either side.
                 case ReservedWordId.ch1_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch1_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch1_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch2_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch2_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch2_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch3_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch3_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch3_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch4_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch4_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch4_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch5_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch5_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch5_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch6_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch6_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch6_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch7_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch7_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch7_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch8_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch8_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch8_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch9_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch9_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch9_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch10_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch10_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch10_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch11_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch11_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch11_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch12_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch12_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch12_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch13_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch13_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch13_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch14_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch14_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch14_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch15_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch15_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch15_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.ch16_volume:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("m_ch16_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("m_ch16_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 // These map to a second, separate set of volume variables, v_ch0_vol to v_ch7_vol,
                 // which counts from channel 0 rather than channel 1.
                 case ReservedWordId.assign_ch0_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch0_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch0_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch1_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch1_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch1_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch2_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch2_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch2_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch3_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch3_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch3_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch4_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch4_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch4_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch5_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch5_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch5_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch6_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch6_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch6_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 case ReservedWordId.assign_ch7_vol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("v_ch7_vol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("v_ch7_vol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
                 // Note vibrato becomes its own step and gets no source location.
@@ -209,7 +209,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
 
                 case ReservedWordId.spivol:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location),
-                        new Operand("spivol") { Type = SymbolType.SystemVar5, Location = lhs.Location },
+                        new Operand("spivol") { Type = SymbolType.SYSVAR, Location = lhs.Location },
                         new Operand(value) { Location = rhs.Location });
 
 

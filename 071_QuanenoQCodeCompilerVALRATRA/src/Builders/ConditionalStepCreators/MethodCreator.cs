@@ -65,45 +65,40 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
                 return null;
             var arg = args[0];
 
+            // Only the words the lexer gives are listed; the short CMV/CPV/CCH... ids have no
+            // keyword text.
             NumberModel number;
             switch (keyword.Id)
             {
                 case ReservedWordId.SYSVAR_VOICE:
-                case ReservedWordId.CMV:
                     if (!StepCreatorUtil.TryConvertToInt(arg, ExpressionStyle.Both, out number))
                         return null;
                     return new StepConditionalVoice { Channel = number };
 
                 case ReservedWordId.PAUSEV:
                 case ReservedWordId.SYSVAR_PAUSEV:
-                case ReservedWordId.CPV:
-                case ReservedWordId.CWV:
                     if (!StepCreatorUtil.TryConvertToInt(arg, ExpressionStyle.Both, out number))
                         return null;
                     return new StepConditionalPauseV { Channel = number };
 
                 case ReservedWordId.DELAY:
                 case ReservedWordId.SYSVAR_DELAY:
-                case ReservedWordId.DLY:
                     // The delay thread is a plain number.
                     if (!StepCreatorUtil.TryConvertToInt(arg, ExpressionStyle.Number, out number))
                         return null;
                     return new StepConditionalDelay { Thread = new Operand(number.Value) { Location = number.Location } };
 
                 case ReservedWordId.SYSVAR_ACTION:
-                case ReservedWordId.CCH:
                     if (!StepCreatorUtil.TryConvertToInt(arg, ExpressionStyle.Both, out number))
                         return null;
                     return new StepConditionalActionCh { Channel = new Operand(number.Value) { Location = number.Location } };
 
                 case ReservedWordId.SYSVAR_CHUSED:
-                case ReservedWordId.CCHUSED:
                     if (!StepCreatorUtil.TryConvertToInt(arg, ExpressionStyle.Both, out number))
                         return null;
                     return new StepConditionalChUsed { Channel = new Operand(number.Value) { Location = number.Location } };
 
                 case ReservedWordId.PAUSEA:
-                case ReservedWordId.CPA:
                     // Kept as a general operand; the step checks the channel range.
                     var channel = StepCreatorUtil.CreateOperand(arg);
                     if (channel == null)

@@ -24,9 +24,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.ConditionalStepCreators
         {
             switch (id)
             {
+                // "RX" in a path is read as IR_RX.
                 case ReservedWordId.IR_RX:
-                case ReservedWordId.RX:
-                case ReservedWordId.READ_RX:
                 case ReservedWordId.SC_RX:
                     return true;
                 default:

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             // Address operands may be a label, a variable, or exactly one constant from 0 to
             // 16777215 (2^24 - 1), and together they may be at most 24 bits wide.
             ParameterRules.Apply(ParameterRules.OfType(
-                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant).ExactOne(), 0, 16777215, "")),
+                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER).ExactOne(), 0, 16777215, "")),
                 SymbolType.Label, SymbolType.Variable)
                 .BitsMax(24),
                 addrOpsHigh2Low
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             // Target operands have the same rules with an 8-bit limit, so a constant must be from
             // 0 to 255.
             ParameterRules.Apply(ParameterRules.OfType(
-                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant).ExactOne(), 0, 255, "")),
+                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER).ExactOne(), 0, 255, "")),
                 SymbolType.Label, SymbolType.Variable)
                 .BitsMax(8),
                 targetOpsHigh2Low
@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             // Address operands may be labels, variables or constants from 0 to 16777215. This rule
             // has no single-constant limit. The total must fit in 24 bits.
             ParameterRules.Apply(ParameterRules.OfType(
-                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 16777215, "")),
+                ParameterRules.Or(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 16777215, "")),
                 SymbolType.Label, SymbolType.Variable)
                 .BitsMax(24),
                 addrOpsHigh2Low
@@ -230,7 +230,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             // within 8 bits in total.
             ParameterRules.Apply(ParameterRules.OfType(
                 ParameterRules.Or(
-                     ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant).ExactOne(),
+                     ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER).ExactOne(),
                      0, 255, "")),
                 SymbolType.Label, SymbolType.Variable)
                 .BitsMax(8),
@@ -382,7 +382,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             ParameterRules.Apply(ParameterRules.OfType(
                 ParameterRules.Or(ParameterRules
                           .Range(ParameterRules
-                                      .OfType(SymbolType.Constant)
+                                      .OfType(SymbolType.NUMBER)
                                       .ExactOne(), 0, 255, "")),
                 SymbolType.Label, SymbolType.Variable)
                 .BitsMax(8),
@@ -395,7 +395,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
             // A single constant operand is expanded by ToCodegenParameters to 4 expressions, so no
             // padding is needed.
-            if (opsHighToLow.Count() == 1 && opsHighToLow.First().Type == SymbolType.Constant) {
+            if (opsHighToLow.Count() == 1 && opsHighToLow.First().Type == SymbolType.NUMBER) {
                 // one constant operand
                 // fill to 4 bytes
                 targetExprs.AddRange(opsHighToLow.First().ToCodegenParameters(provider, 4));

@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 					ParameterRules
 						.OfType(
 							ParameterRules.Or(
-								ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, maskValue, "")
+								ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, maskValue, "")
 							),
 							SymbolType.RegisterH, SymbolType.RegisterHL
 						),
@@ -116,9 +116,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 			var opService = provider.GetService <IOptionService>();
 			// When any constant is present, only the first constant is sent and register operands
 			// are ignored.
-			if (ops.Any(o => o.Type == SymbolType.Constant))
+			if (ops.Any(o => o.Type == SymbolType.NUMBER))
 			{
-				return new NyasmCommand("M_QCI_TxByDat", ops.First(o => o.Type == SymbolType.Constant).NumberValue.AsExpression());
+				return new NyasmCommand("M_QCI_TxByDat", ops.First(o => o.Type == SymbolType.NUMBER).NumberValue.AsExpression());
 			}
 			else
 			{

@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 pc.Set(ConfigId.PAUSED_BG1);
                 pc.Set(ConfigId.PAUSED_BG2);
             }
-            else if (thread.Type == SymbolType.CONSTANT)
+            else if (thread.Type == SymbolType.NUMBER)
             {
                 if (thread.NumberValue == 0)
                 {

@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             {
                 ParameterRules.Apply(
                     ParameterRules.Range(
-                        ParameterRules.ExactOne(ParameterRules.OfType(SymbolType.ConstNumber)),
+                        ParameterRules.ExactOne(ParameterRules.OfType(SymbolType.NUMBER)),
                         0, 100, "0% ~ 100%"
                 ), Percent).PopulateTo(ec);
             }

@@ -111,7 +111,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             {
                 ParameterRules.Apply(
                     ParameterRules.Range(
-                        ParameterRules.OfType(SymbolType.ConstNumber),
+                        ParameterRules.OfType(SymbolType.NUMBER),
                         0, 100, "0% ~ 100%"
                 ), Percent).PopulateTo(ec);
             }
@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             {
                 ParameterRules.Apply(
                     ParameterRules.Range(
-                        ParameterRules.OfType(SymbolType.ConstNumber),
+                        ParameterRules.OfType(SymbolType.NUMBER),
                         16000, 30000000, "16ms ~ 30s"
                 ), TimeInUs).PopulateTo(ec);
             }

@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     ParameterRules.BitsMax(
                         ParameterRules.OfType(
                             ParameterRules.Or(
-                                ParameterRules.Range(ParameterRules.OfType(SymbolType.ConstNumber), 0, bitsMax)),
+                                ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, bitsMax)),
                             SymbolType.Register),
                         4),
                     TagOp
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             exps.Add(new NyasmNumberExpression(targetReg.Page, 16, 4));
             exps.Add(new NyasmIdentifierExpression(TargetOp.RegisterValue));
 
-            if (TagOp.Type == SymbolType.ConstNumber)
+            if (TagOp.Type == SymbolType.NUMBER)
             {
                 // A constant tag has no page, so the unused page marker comes before the number
                 // and keeps the same four-value layout as the register case.

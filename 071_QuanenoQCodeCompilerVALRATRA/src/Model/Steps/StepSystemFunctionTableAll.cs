@@ -113,13 +113,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             if (retH != null) opService.validateOperand(ec, retH);
 
             // Test variable type of blank
-            if (row.Type != SymbolType.CONSTANT && row.Type != SymbolType.INT_REGISTER && row.Type != SymbolType.BYTE_REGISTERS) 
+            if (row.Type != SymbolType.NUMBER && row.Type != SymbolType.INT_REGISTER && row.Type != SymbolType.BYTE_REGISTERS) 
                 ec.Add(Location, QCodeErrorId.INCORRECT_VARIABLE_TYPE);
-            if (col.Type != SymbolType.CONSTANT && col.Type != SymbolType.INT_REGISTER && col.Type != SymbolType.BYTE_REGISTERS)
+            if (col.Type != SymbolType.NUMBER && col.Type != SymbolType.INT_REGISTER && col.Type != SymbolType.BYTE_REGISTERS)
                 ec.Add(Location, QCodeErrorId.INCORRECT_VARIABLE_TYPE);
 
             // Test the number of bits supplied
-            if (row.Type == SymbolType.CONSTANT && row.Type != col.Type) ec.Add(row.Location, QCodeErrorId.ROW_COL_MUSTBE_EQUAL_IN_I2C_RW);
+            if (row.Type == SymbolType.NUMBER && row.Type != col.Type) ec.Add(row.Location, QCodeErrorId.ROW_COL_MUSTBE_EQUAL_IN_I2C_RW);
 
             // With three results, each must be an INT_REGISTER. Otherwise retL and retH must each
             // be an INT_REGISTER or a byte-register pair. Unless both are pairs, their bit widths
@@ -152,7 +152,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             if (ts.Contains(tableName))
             {
                 var tbl = ts.GetTable(tableName);
-                if (row.Type == SymbolType.CONSTANT)
+                if (row.Type == SymbolType.NUMBER)
                 {
                     // Indices are zero-based. For example, a table with 4 rows rejects row 4 and
                     // reports 3 as the highest valid row.
@@ -161,7 +161,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                         ec.Add(Location, QCodeErrorId.X_INDEX_OUT_OF_BOUNDS, "row", (tbl.Row - 1).ToString());
                     }
                 }
-                if (col.Type == SymbolType.CONSTANT)
+                if (col.Type == SymbolType.NUMBER)
                 {
                     if (col.NumberValue >= tbl.Col)
                     {
@@ -200,7 +200,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             args.Add(CodegenHelper.AsExpression(RenderFormat.TABLE_PREFIX + TableName));
             // Taken only when both indices are constants. A constant mixed with a register goes to
             // the register branch.
-            if (row.Type == SymbolType.CONSTANT && col.Type == SymbolType.CONSTANT)
+            if (row.Type == SymbolType.NUMBER && col.Type == SymbolType.NUMBER)
             {
                 // index operand converts to args.
                 args.Add(CodegenHelper.AsExpression(col.NumberValue));

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Services.impls
                     ec.Add(op.Location, QCodeErrorId.PortPinNotExist, op.PortValue.ToString());
                 }
             }
-            else if (op.Type == SymbolType.PinName)
+            else if (op.Type == SymbolType.PIN)
             {
                 var mr = prog.Option.Body as IMicronMaskRom;
 

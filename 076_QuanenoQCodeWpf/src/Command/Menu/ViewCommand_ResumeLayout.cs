@@ -2,15 +2,11 @@ using System.Windows;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
 using Quaneno.QCode.Wpf.View;
-using Quaneno.QCode.Wpf.View.Editor.Sbi;
 using Quaneno.QCode.Wpf.ViewModel;
-using Quaneno.QCode.Wpf.ViewModel.Editor;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.ViewModel.Editor.SBI;
 using Quaneno.QCode.Wpf.ViewModel.Menu;
 using Quaneno.QCode.Wpf.Editor;
 using System.Windows.Controls;
-using Quaneno.QCode.Wpf.ViewModel.Project;
 
 namespace Quaneno.QCode.Wpf.Command.Menu
 {

@@ -71,7 +71,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             // The rows of the scale table are flattened row by row into one array.
             List<byte> data = new List<byte>();
-            byte[,] scaleValues = VoiceEncodeManager.GetScale<byte[,]>(ChipSeries.NY3AB);
+            byte[,] scaleValues = VoiceEncodeManager.GetScale<byte[,]>(Quaneno.Core.ChipSeries.NY3_AB);
             for (int i = 0; i < scaleValues.GetLength(0); i++)
             {
                 byte[] ary = new byte[scaleValues.GetLength(1)];
@@ -147,7 +147,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         /// <returns>Bin文件对象</returns>
         public override NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp)
         {
-            return GenerateBinFile(project, ev, otp, ChipSeries.NY3AB);
+            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.NY3AB);
         }
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         /// <param name="otp">OTP数据</param>
         /// <param name="series">目标芯片系列</param>
         /// <returns>Bin文件对象</returns>
-        protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, ChipSeries series)
+        protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series)
         {
             //初始化
             NY3ABBinFile result = new NY3ABBinFile(new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, series, project.Info.Client.Value), new System.Reflection.AssemblyProductAttribute("Q-Speech"), BinFileFactory.QuanenoProductVersion)
@@ -638,7 +638,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             // Code 0x06 means no output. 0x00 selects QIO1, and any other signal gives 0x02. The
             // value sits in bits 1-2 of the step byte.
-            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.Null)
+            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.None)
             {
                 return 0x06;
             }

@@ -72,7 +72,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
         public override NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp)
         {
-            return GenerateBinFile(project, ev, otp, ChipSeries.NY3ACEV);
+            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.NY3ACEV);
         }
 
         private NY3ACStep GetStep(NY3Step step)
@@ -321,7 +321,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             data[0x23FF] = TABLE_END_CODE_3;
         }
 
-        protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, ChipSeries series)
+        protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series)
         {
             var ny3BinFile = new NY3ACBinFile(new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, series, project.Info.Client.Value), new AssemblyProductAttribute("Q-Speech"), BinFileFactory.QuanenoProductVersion)
             {

@@ -21,7 +21,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 		{
             var body = MaskRomManager.GetBody(project.Chip.List[project.Chip.Value].Text);
             // A chip body with no series set falls back to NY3.
-            var series = body.Series != ChipSeries.NONE ? body.Series : ChipSeries.NY3;
+            var series = body.Series != Quaneno.Core.ChipSeries.NONE ? body.Series : Quaneno.Core.ChipSeries.NY3;
 
             return this.GenerateBinFile(project, ev, otp, series);
 		}

@@ -19,7 +19,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             var chip = MaskRomManager.GetBody(project.Chip.List[project.Chip.Value].Text);
             // An Unknown series falls back to NY3B, so the shared builder always receives a
             // concrete series.
-            ChipSeries defaultChipSeries = chip.Series != ChipSeries.Unknown ? chip.Series : ChipSeries.NY3B;
+            Quaneno.Core.ChipSeries defaultChipSeries = chip.Series != Quaneno.Core.ChipSeries.Unknown ? chip.Series : Quaneno.Core.ChipSeries.NY3B;
 
             return this.GenerateBinFile(project, ev, otp, defaultChipSeries);
         }

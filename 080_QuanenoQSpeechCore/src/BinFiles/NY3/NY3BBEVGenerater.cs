@@ -75,7 +75,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 		{
 			List<byte> scaleData = new List<byte>();
 
-			byte[,] data = VoiceEncodeManager.GetScale<byte[,]>(ChipSeries.BB);
+			byte[,] data = VoiceEncodeManager.GetScale<byte[,]>(Quaneno.Core.ChipSeries.NY3_BB);
 
 			for (int i = 0; i < data.GetLength(0); i++)
 			{
@@ -108,7 +108,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 			var mr = MaskRomManager.GetBody(project.Chip.List[project.Chip.Value].Text);
 
 			// Series ALL carries no chip detail, so BB_EV is used instead.
-			var series = mr.Series != ChipSeries.ALL ? mr.Series : ChipSeries.BB_EV;
+			var series = mr.Series != Quaneno.Core.ChipSeries.ALL ? mr.Series : Quaneno.Core.ChipSeries.BB_EV;
 
 			var bin = this.GenerateBinFile(project, ev, otp, series);
 
@@ -205,7 +205,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 			return voiceData.ToArray();
 		}
 
-		protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, ChipSeries series)
+		protected NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp, Quaneno.Core.ChipSeries series)
 		{
 			NY3Option option = (NY3Option)project.Option;
 

@@ -72,7 +72,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 // repeated in the sentence is marked last each time.
                 var isLastStep = (sentence.Last() == step);
                 //語音step
-                if (step.Section.Value.SectionType != SectionType.WhiteSection)
+                if (step.Section.Value.SectionType != SectionType.Mute)
                 {
                     var stepData = this.GenerateVoiceStep(step);
                     // The end flag 0x10 goes on the voice step only when no mute step follows it;

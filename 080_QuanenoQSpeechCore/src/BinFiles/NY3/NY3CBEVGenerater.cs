@@ -839,7 +839,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 
 					int tempValue = ((step.IsEndStep ? 0x01 : 0x00) << 0x03)
 										 + (((step.Section.Value.SectionType == SectionType.Voice) ? 0x01 : 0x00) << 0x02)
-										 + (((step.OutputSignal[PinType.Trigger].Value == StepOutputSignalType.NONE) ? 0x01 : 0x00) << 0x01)
+										 + (((step.OutputSignal[PinType.Trigger].Value == StepOutputSignalType.None) ? 0x01 : 0x00) << 0x01)
 										 + (this.PlaySpeedTable[step.PlaySpeed.Value] & 0x01);
 
 					singleResult[0x04] = (byte)tempValue;
@@ -921,7 +921,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 				io1 = 0x00;
 			}
 
-			if (step.OutputSignal[PinType.IO1].Value == StepOutputSignalType.NONE) {
+			if (step.OutputSignal[PinType.IO1].Value == StepOutputSignalType.None) {
 				io1 = 0x05;
 			}
 
@@ -931,7 +931,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 				io2 = 0x00;
 			}
 
-			if (step.OutputSignal[PinType.IO2].Value == StepOutputSignalType.NONE) {
+			if (step.OutputSignal[PinType.IO2].Value == StepOutputSignalType.None) {
 				io2 = 0x0A;
 			}
 

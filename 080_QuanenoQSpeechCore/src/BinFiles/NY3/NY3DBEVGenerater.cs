@@ -1355,7 +1355,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             data[ADDRESS_OPTION + 0x1E] = 0x76;
             data[ADDRESS_OPTION + 0x1F] = ADDRESS_SENTENCE_TABLE_OKY2;
         }
-        protected virtual Quaneno.Core.ChipSeries ScaleSeries => (ChipSeries)0x3007;
+        protected virtual Quaneno.Core.ChipSeries ScaleSeries => (Quaneno.Core.ChipSeries)0x3007;
         /// <summary>
         /// The QIO scale goes to 0x220, or to 0x300 when SecondQIO is set. Its entry count is the
         /// column count times 15, or times 8 with SecondQIO. The remaining 5-bit values go from
@@ -1685,7 +1685,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             // Falls back to ChipSeries.NY3DB when the mask ROM lookup returns Unknown.
             var maskRom = MaskRomManager.GetBody(project.Chip.List[project.Chip.Value].Text);
-            var chipBase = maskRom.Series == ChipSeries.Unknown ? ChipSeries.NY3DB : maskRom.Series;
+            var chipBase = maskRom.Series == Quaneno.Core.ChipSeries.Unknown ? Quaneno.Core.ChipSeries.NY3DB : maskRom.Series;
 
             var bin = new NY3DBBinFile(new BinFileInfo($"{project.Chip.Value}", String.Empty, chipBase, project.Info.Client.Value), new AssemblyProductAttribute("Q-Speech"), BinFileFactory.QuanenoProductVersion)
             {

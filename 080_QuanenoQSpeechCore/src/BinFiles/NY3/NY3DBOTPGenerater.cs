@@ -152,7 +152,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 (PinType.P00, new StepOutputSignalType[] {}, 0x10),
             })
             {
-                if (step.OutputSignal[a.pin].Value == StepOutputSignalType.DC0 || a.outputSignal.Any(type => type == step.OutputSignal[a.pin].Value))
+                if (step.OutputSignal[a.pin].Value == StepOutputSignalType.None || a.outputSignal.Any(type => type == step.OutputSignal[a.pin].Value))
                 {
                     ouput += a.val;
                 }
@@ -555,7 +555,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 {
                     step.Address = ADDRESS_STEP_AND_VOICE_ROM + offset + data.Count;
 
-                    if (step.Section.Value.SectionType != SectionType.Null)
+                    if (step.Section.Value.SectionType != SectionType.Mute)
                     {
                         var stepData = GenerateVoiceStep(step);
                         stepData[0] = 0x1F;
@@ -568,7 +568,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                         stepData[6] = (byte)((address >> 12) & 0x1F);
                         stepData[7] = (byte)((address >> 17) & 0x07);
                         stepData[7] += 0x08;
-                        if (step.Invert.Value == StepInvertType.NotInvert)
+                        if (step.Invert.Value == StepInvertType.None)
                         {
                             stepData[7] += 0x10;
                         }
@@ -976,8 +976,8 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
         protected override void GenerateScaleCode(byte[] data, QSpeechProject project)
         {
-            var _5bitsCode = GetScale_5Bits(ChipSeries.NY3DBOTP);
-            var scaleRow = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3DBOTP)[ScaleType.Tones_Phoneme].GetLength(1);
+            var _5bitsCode = GetScale_5Bits(Quaneno.Core.ChipSeries.NY3DBOTP);
+            var scaleRow = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3DBOTP)[ScaleType.Tones_Phoneme].GetLength(1);
             var startPoint = IsSecondQIO(project) ? 768 : 544;
             var maxIndex = IsSecondQIO(project) ? 8 : 15;
             for (var i = 0; i < scaleRow * maxIndex; i++)
@@ -989,7 +989,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 SetScaleCode(data, ref startPoint, _5bitsCode[i]);
             }
-            _5bitsCode = GetScale_6Bits(ChipSeries.NY3DBOTP);
+            _5bitsCode = GetScale_6Bits(Quaneno.Core.ChipSeries.NY3DBOTP);
             startPoint = 2048;
             for (var i = 0; i < _5bitsCode.Length; i++)
             {
@@ -1023,7 +1023,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             return data.ToArray();
         }
 
-        public static int[] GetScale_5Bits(ChipSeries series)
+        public static int[] GetScale_5Bits(Quaneno.Core.ChipSeries series)
         {
             var lst = new List<int>();
 
@@ -1043,7 +1043,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             return lst.ToArray();
         }
 
-        public static int[] GetScale_6Bits(ChipSeries series)
+        public static int[] GetScale_6Bits(Quaneno.Core.ChipSeries series)
         {
             var lst = new List<int>();
 

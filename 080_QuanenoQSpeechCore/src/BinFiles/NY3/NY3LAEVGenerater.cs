@@ -110,7 +110,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             var nybin = new NY3LABinFile(new BinFileInfo($"{project.Chip.Value}",
                                                          string.Empty,
-                                                         ChipSeries.NY3,
+                                                         Quaneno.Core.ChipSeries.NY3,
                                                          project.Info.Client.Value),
                                          new AssemblyProductAttribute("Q-Speech"),
                                          BinFileFactory.QuanenoProductVersion);
@@ -271,7 +271,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         private List<byte[]> GetScale(QSpeechProject project)
         {
             var List = new List<byte[]>();
-            var Scale = VoiceEncodeManager.GetScale<Dictionary<OptionType, byte[,]>>(ChipSeries.NY3);
+            var Scale = VoiceEncodeManager.GetScale<Dictionary<OptionType, byte[,]>>(Quaneno.Core.ChipSeries.NY_Tool_3_E);
             for (int i = 0; i < Scale[EncodeFactory.ConvertToOptionType(project.SCALE_CODE_TYPE)].GetLength(0); i++)
             {
                 byte[] d = new byte[Scale[EncodeFactory.ConvertToOptionType(project.SCALE_CODE_TYPE)].GetLength(1)];
@@ -331,7 +331,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
                 // EV sections store half the mute length. Other sections store half the mute plus
                 // the encoded length, so the value spans voice and silence together.
-                var mute = step.Section.Value.SectionType == SectionType.EV ? step.Section.Value.Mute.Value / 2 : step.Section.Value.Mute.Value / 2 + step.Section.Value.EncodeData_EV.Length;
+                var mute = step.Section.Value.SectionType == SectionType.Mute ? step.Section.Value.Mute.Value / 2 : step.Section.Value.Mute.Value / 2 + step.Section.Value.EncodeData_EV.Length;
                 // The field is 16 bits. On overflow the mute is clamped and the section's
                 // Mute.Value is rewritten, so later tables read the reduced length. Example:
                 // encoded length 1000 gives m = (65535-1000)*2 = 129070, rounded down to 129068.
@@ -472,7 +472,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             // Uses the same mute formula as GenerateStep. Since GenerateStep may already have
             // reduced Mute.Value, this must run after it, or the two tables would disagree.
-            foreach (var mute in project.VoiceSection.Items.Select(section => section.SectionType == SectionType.EV ? section.Mute.Value / 2 : section.Mute.Value / 2 + section.EncodeData_EV.Length)
+            foreach (var mute in project.VoiceSection.Items.Select(section => section.SectionType == SectionType.Mute ? section.Mute.Value / 2 : section.Mute.Value / 2 + section.EncodeData_EV.Length)
                                                            .Select(mute => mute >= 65536 ? 65535 : mute))
             {
                 data[offset++] = (byte)(mute & 0xFF);
@@ -670,7 +670,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         /// <returns></returns>
         private int GetSectionTypeValue(NY3Section section)
         {
-            if (section.SectionType == SectionType.EV)
+            if (section.SectionType == SectionType.Mute)
             {
                 return 0x02;
             }

@@ -104,21 +104,21 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             int value = 0;
 
-            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.None ||
                 !(step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.QIO1 ||
                   step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.QIO4))
             {
                 value += 1;
             }
 
-            if (step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.None ||
                 !(step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.QIO2 ||
                   step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.QIO5))
             {
                 value += 2;
             }
 
-            if (step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.None ||
                    !(step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.QIO3 ||
                   step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.QIO6))
             {
@@ -126,7 +126,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             }
 
             if ((step.OutputSignal[PinType.External_Function].Value != StepOutputSignalType.QIO7 ||
-                  step.OutputSignal[PinType.External_Function].Value == StepOutputSignalType.NC))
+                  step.OutputSignal[PinType.External_Function].Value == StepOutputSignalType.None))
             {
                 value += 8;
             }
@@ -141,30 +141,30 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             int value = 0;
 
-            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.None ||
                   step.OutputSignal[PinType.QIO1].Value == StepOutputSignalType.QIO4)
             {
                 value += 1;
             }
 
-            if (step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.None ||
                   step.OutputSignal[PinType.QIO2].Value == StepOutputSignalType.QIO5)
             {
                 value += 2;
             }
 
-            if (step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.NC ||
+            if (step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.None ||
                   step.OutputSignal[PinType.QIO3].Value == StepOutputSignalType.QIO6)
             {
                 value += 4;
             }
 
-            if (step.OutputSignal[PinType.External_Function].Value == StepOutputSignalType.NC)
+            if (step.OutputSignal[PinType.External_Function].Value == StepOutputSignalType.None)
             {
                 value += 8;
             }
 
-            if (step.OutputSignal[PinType.OKY1].Value == StepOutputSignalType.NC)
+            if (step.OutputSignal[PinType.OKY1].Value == StepOutputSignalType.None)
             {
                 value += 16;
             }
@@ -1201,7 +1201,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         private void GenerateScale(byte[] data)
         {
             var scales = NY3DBOTPGenerater.GetScale_5Bits();
-            Dictionary<ScaleType, ushort[,]> voScale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3MA2);
+            Dictionary<ScaleType, ushort[,]> voScale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3MA2);
             int samples = voScale[ScaleType.Unit2].GetLength(1);
 
             int cycle = SecondQIO ? (8) : 15;
@@ -1436,7 +1436,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
         public override NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp)
         {
-            var series = OtpManager.GetBody(project.Chip.List[project.Chip.Value].Text).Generation == ChipGeneration.G2 ? ChipSeries.NY3MA2_G2 : ChipSeries.NY3;
+            var series = OtpManager.GetBody(project.Chip.List[project.Chip.Value].Text).Generation == ChipGeneration.G2 ? Quaneno.Core.ChipSeries.NY3MA2_G2 : Quaneno.Core.ChipSeries.NY3;
 
             var result = new NY3MABinFile(new BinFileInfo($"{project.Chip.Value}", string.Empty, series, project.Info.Client.Value), new AssemblyProductAttribute("Q-Speech"), BinFileFactory.QuanenoProductVersion);
 

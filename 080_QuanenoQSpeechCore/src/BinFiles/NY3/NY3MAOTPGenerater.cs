@@ -43,15 +43,15 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             var value = 0;
             // Bit set means the pin carries plain IO. For I1..I3, QIO4..QIO6 also count as IO
             // here. I0 adds bit 4, so the result spans 0..31.
-            if (step.OutputSignal[PinType.I1].Value == StepOutputSignalType.IO || step.OutputSignal[PinType.I1].Value == StepOutputSignalType.QIO4)
+            if (step.OutputSignal[PinType.I1].Value == StepOutputSignalType.None || step.OutputSignal[PinType.I1].Value == StepOutputSignalType.QIO4)
                 value += 1;
-            if (step.OutputSignal[PinType.I2].Value == StepOutputSignalType.IO || step.OutputSignal[PinType.I2].Value == StepOutputSignalType.QIO5)
+            if (step.OutputSignal[PinType.I2].Value == StepOutputSignalType.None || step.OutputSignal[PinType.I2].Value == StepOutputSignalType.QIO5)
                 value += 2;
-            if (step.OutputSignal[PinType.I3].Value == StepOutputSignalType.IO || step.OutputSignal[PinType.I3].Value == StepOutputSignalType.QIO6)
+            if (step.OutputSignal[PinType.I3].Value == StepOutputSignalType.None || step.OutputSignal[PinType.I3].Value == StepOutputSignalType.QIO6)
                 value += 4;
-            if (step.OutputSignal[PinType.OKY1].Value == StepOutputSignalType.IO)
+            if (step.OutputSignal[PinType.OKY1].Value == StepOutputSignalType.None)
                 value += 8;
-            if (step.OutputSignal[PinType.I0].Value == StepOutputSignalType.IO)
+            if (step.OutputSignal[PinType.I0].Value == StepOutputSignalType.None)
                 value += 16;
             return value;
         }
@@ -279,7 +279,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
                     #region Step Voice Section
 
-                    if (step.Section.Value.SectionType != SectionType.NoAction)
+                    if (step.Section.Value.SectionType != SectionType.Mute)
                     {
                         var stepValues = GenerateVoiceStep(step);
                         stepValues[0] = 0x1F;
@@ -297,7 +297,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                         // 0x08 is always set in byte 7 of a voice step, and 0x10 is added only
                         // when the step is not inverted.
                         stepValues[7] += 0x08;
-                        if (step.Invert.Value == StepInvertType.UnInvert)
+                        if (step.Invert.Value == StepInvertType.None)
                             stepValues[7] += 0x10;
 
                         results.AddRange(stepValues);
@@ -698,7 +698,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             var offset = 15;
             // The first scaleCount*offset values go at 0x220 (15 rows), or at 0x300 (8 rows) when
             // the second QIO set is used. The rest always continue at 0x400.
-            var scaleCount = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3)[ScaleType._5bitsAlignWithPT].GetLength(1);
+            var scaleCount = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3)[ScaleType._5bitsAlignWithPT].GetLength(1);
             if (SecondQIO)
             {
                 index = 0x300;
@@ -742,7 +742,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         public static int[] GetScale_5Bits()
         {
             var result = new List<int>();
-            var scale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3);
+            var scale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3);
             for (var i = 0; i < scale[ScaleType._5bitsAlignWithPT].GetLength(0); i++)
             {
                 var temp = new int[scale[ScaleType._5bitsAlignWithPT].GetLength(1)];
@@ -760,7 +760,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         public static int[] GetScale_6Bits()
         {
             var result = new List<int>();
-            var scale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3);
+            var scale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3);
             for (var i = 0; i < scale[ScaleType._6bitsAlignWithPT].GetLength(0); i++)
             {
                 var temp = new int[16];

@@ -47,7 +47,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 // A pin's output bytes are added when its signal is Disable or is none of the
                 // listed types. Only the listed QIO signals fit in the base 5 bytes.
-                if (step.OutputSignal[item.Item1].Value == StepOutputSignalType.Disable
+                if (step.OutputSignal[item.Item1].Value == StepOutputSignalType.None
                     ||
                     (
                         item.Item2.All(type => step.OutputSignal[item.Item1].Value != type)
@@ -79,7 +79,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 // This rule is the reverse of the QIO case. Bytes are added when the signal is
                 // Disable or matches a listed type. QIO5 and QIO0 have empty lists, so they add
                 // bytes only when disabled.
-                if (step.OutputSignal[item.Item1].Value == StepOutputSignalType.Disable
+                if (step.OutputSignal[item.Item1].Value == StepOutputSignalType.None
                     ||
                     (
                         item.Item2.Any(type => step.OutputSignal[item.Item1].Value == type)
@@ -722,7 +722,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
         public override NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp)
         {
-            NY3PDBinFile result = new NY3PDBinFile(new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, ChipSeries.NY3PD, project.Info.Client.Value),
+            NY3PDBinFile result = new NY3PDBinFile(new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, Quaneno.Core.ChipSeries.NY3PD, project.Info.Client.Value),
                 new AssemblyProductAttribute("Q-Speech"),
                 BinFileFactory.QuanenoProductVersion);
             result.QSpeechBinFileInfo.RecommendedIC = string.Empty;

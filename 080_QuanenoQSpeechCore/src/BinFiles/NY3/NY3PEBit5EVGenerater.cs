@@ -21,7 +21,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         /// Scale codes for this generator are taken from the NY3XE series table, not from the
         /// project's own chip series.
         /// </summary>
-        protected override ChipSeries ScaleSeries => ChipSeries.NY3XE;
+        protected override Quaneno.Core.ChipSeries ScaleSeries => Quaneno.Core.ChipSeries.NY3XE;
 
         /// <summary>
         /// Overridden with an empty body, so the base checks are skipped for this generator and no

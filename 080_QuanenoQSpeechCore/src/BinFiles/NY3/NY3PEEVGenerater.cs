@@ -45,10 +45,10 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
         public override Quaneno.Bin.Core.NY3BinFile GenerateBinFile(QSpeechProject project, byte[] ev, byte[] otp)
         {
-            ChipSeries _chipSeries;
+            Quaneno.Core.ChipSeries _chipSeries;
             // The chip series follows the same Oky2Select switch that picks 5-bit encoding, so the
             // bin file and the encoded data agree on the mode.
-            _chipSeries = ((NY3Option)project.Option).Oky2Select.Value == SwitchType.ON ? (ChipSeries)12314 : ChipSeries.NY3PE;
+            _chipSeries = ((NY3Option)project.Option).Oky2Select.Value == SwitchType.ON ? (Quaneno.Core.ChipSeries)12314 : Quaneno.Core.ChipSeries.NY3PE;
 
             var result = new Quaneno.Bin.Core.NY3PEBinFile(
                  new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, _chipSeries, project.Info.Client.Value),
@@ -459,7 +459,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 signal = 0x0;
             }
 
-            if (step.OutputSignal[PinType.Pin3].Value == StepOutputSignalType.OFF)
+            if (step.OutputSignal[PinType.Pin3].Value == StepOutputSignalType.None)
             {
                 signal = 0x0a;
             }

@@ -307,7 +307,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         protected override void GenerateScaleCode(byte[] data, QSpeechProject project)
         {
             var scales = GetScale_4Bits();
-            int scale_size = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(ChipSeries.NY3)[ScaleType.R_4BITS].GetLength(1);
+            int scale_size = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3)[ScaleType.R_4BITS].GetLength(1);
             int address = ADDRESS_SCALE_1_CYCLE_DUAL_SIDE;
             // The first 6 rows of the 4-bit scale go at 64 and the rest at 128. The 5-bit scale
             // starts at 256, and SetScaleCode writes one byte per entry.
@@ -538,7 +538,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                             //speed
                             item[3] = (byte)(PlaySpeedTable[step.PlaySpeed.Value] >> 1);
                             //loop/section
-                            item[4] = (byte)((step.IsEndStep ? 0x08 : 0x00) | ((step.Section.Value.SectionType == SectionType.Pulse ? 0x00 : 0x01) << 2) | ((step.OutputSignal[PinType.A0].Value == StepOutputSignalType.None ? 1 : 0) << 1));
+                            item[4] = (byte)((step.IsEndStep ? 0x08 : 0x00) | ((step.Section.Value.SectionType == SectionType.Mute ? 0x00 : 0x01) << 2) | ((step.OutputSignal[PinType.A0].Value == StepOutputSignalType.None ? 1 : 0) << 1));
                             // The speed value is split across two fields: its low bit is added
                             // into field 4 and the remaining bits go into field 3.
                             item[4] += (byte)(PlaySpeedTable[step.PlaySpeed.Value] & 0x01);

@@ -111,7 +111,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             // This cast throws if Option is not an NY3Option, unlike the as-casts elsewhere; BIT5
             // marks the D chip series.
             var chipSeries = (((NY3Option)project.Option).EncodeType.Value == AudioEncodeType.BIT5) ?
-                ChipSeries.NY3B12303D : ChipSeries.NY3B12303;
+                Quaneno.Core.ChipSeries.NY3B12303D : Quaneno.Core.ChipSeries.NY3B12303;
 
             var binFile = new NY3WABinFile(new BinFileInfo(string.Format("{0}", project.Chip.Value), string.Empty, chipSeries, project.Info.Client.Value),
                 new AssemblyProductAttribute("Q-Speech"), BinFileFactory.QuanenoProductVersion);

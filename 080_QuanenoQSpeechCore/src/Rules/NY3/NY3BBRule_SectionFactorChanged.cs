@@ -20,7 +20,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             {
                 // Only non-voice sections are re-encoded when the factor changes; voice sections
                 // are not touched.
-                if (Section != null && Section.SectionType != SectionType.VOICE)
+                if (Section != null && Section.SectionType != SectionType.Voice)
                 {
                     Section.Configure?.Cancel();
                     if (File.Exists(Section.Path.Value))

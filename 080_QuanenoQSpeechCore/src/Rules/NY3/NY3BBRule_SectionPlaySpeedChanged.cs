@@ -9,7 +9,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         public override void Excuse()
         {
             // Only voice sections take the speed as their sample rate, as its integer value.
-            if (Section.SectionType == SectionType.VOICE)
+            if (Section.SectionType == SectionType.Voice)
                 Section.SampleRate = (int)Value;
         }
     }

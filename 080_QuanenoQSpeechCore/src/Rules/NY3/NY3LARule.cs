@@ -534,7 +534,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 // Prunes any signal left from an earlier output type or audio type, keeping only
                 // NULL, the current mode and the two QIO signals, so the list always matches the
                 // pin's present settings.
-                foreach (var key in step.OutputSignal[pin.PinType].List.Keys.ToArray().Where(key => key != StepOutputSignalType.NULL && key != mode && key != qio.Item2 && key != qio2nd.Item2))
+                foreach (var key in step.OutputSignal[pin.PinType].List.Keys.ToArray().Where(key => key != StepOutputSignalType.None && key != mode && key != qio.Item2 && key != qio2nd.Item2))
                     step.OutputSignal[pin.PinType].List.Remove(key);
 
                 step.OutputSignal[pin.PinType].List.Sort();
@@ -543,7 +543,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             {
                 // When the pin is not an output or the step has no section, everything but NULL is
                 // removed, so NULL is the one entry a step can always fall back to.
-                foreach (var key in step.OutputSignal[pin.PinType].List.Keys.ToArray().Where(key => key != StepOutputSignalType.NULL))
+                foreach (var key in step.OutputSignal[pin.PinType].List.Keys.ToArray().Where(key => key != StepOutputSignalType.None))
                     step.OutputSignal[pin.PinType].List.Remove(key);
             }
         }

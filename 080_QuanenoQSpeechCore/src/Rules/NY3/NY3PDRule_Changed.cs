@@ -553,7 +553,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             var isChange = false;
             // 以 Step 所參考的 Section QIO 是否與 自身屬性相同，如果不同，則必須重新編碼檔案
             if (Step.Section.Value != null && 
-                Step.Section.Value.SectionType != SectionType.Empty && !Step.Section.Value.IsVirtualPath)
+                Step.Section.Value.SectionType != SectionType.Mute && !Step.Section.Value.IsVirtualPath)
             {
                 var qio = NY3PDRule.GetQIOType(Project);
                 if (Step.Section.Value.QIO != qio)

@@ -22,7 +22,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
             //.. 若資音不為空 ..//
             if (Step.Section.Value != null
-                && Step.Section.Value.SectionType != SectionType.Empty
+                && Step.Section.Value.SectionType != SectionType.Mute
                 && !Step.Section.Value.IsVirtualPath)
             {
                 // A mismatch in one section triggers re-encoding of all sections, so every section

@@ -182,7 +182,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 {
                     // Steps set to NON keep NON; only steps that really output a signal follow the
                     // new output type.
-                    if (item.OutputSignal[Pin].Value != StepOutputSignalType.NON)
+                    if (item.OutputSignal[Pin].Value != StepOutputSignalType.None)
                     {
                         item.OutputSignal[Pin].Value = value;
                     }

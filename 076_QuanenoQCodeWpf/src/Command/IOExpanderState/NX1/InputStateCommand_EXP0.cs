@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Wpf.Command.IOExpanderState.NX1
     {
         public OutputStateCommand_EXP0() : base()
         {
-            this.StateType = Core.IOStateType.OutputState;
+            this.StateType = IOStateType.OutputState;
         }
     }
 }

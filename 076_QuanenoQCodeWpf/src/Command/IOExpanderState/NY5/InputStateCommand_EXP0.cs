@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Wpf.Command.IOExpanderState.NY5
     {
         public OutputStateCommand_EXP0() : base()
         {
-            this.StateType = Core.IOStateType.OutputState;
+            this.StateType = IOStateType.OutputState;
         }
     }
 }

@@ -24,8 +24,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
             Clocks = clocks;
         }
 
-        private SleepMode _sleep = SleepMode.STOP;
-        public SleepMode Sleep
+        private Quaneno.QCode.Core.SleepMode _sleep = Quaneno.QCode.Core.SleepMode.AllOff;
+        public Quaneno.QCode.Core.SleepMode Sleep
         {
             get
             {
@@ -37,11 +37,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 {
                     var temp = value;
 
-                    // STANDBY is turned into STOP while StandbyMode is off; turning StandbyMode on
+                    // RTC is turned into AllOff while StandbyMode is off; turning StandbyMode on
                     // later does not restore it.
-                    if (StandbyMode == false && value == SleepMode.STANDBY)
+                    if (StandbyMode == false && value == Quaneno.QCode.Core.SleepMode.RTC)
                     {
-                        temp = SleepMode.STOP;
+                        temp = Quaneno.QCode.Core.SleepMode.AllOff;
                     }
                     _sleep = temp;
 
@@ -65,11 +65,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
 
                     RaisePropertyChanged(nameof(TouchMode));
 
-                    // Turning touch mode on forces SENTry sleep; turning it off leaves Sleep as it
+                    // Turning touch mode on forces Halt_Touch sleep; turning it off leaves Sleep as it
                     // was.
                     if (value == true)
                     {
-                        Sleep = SleepMode.SENTry;
+                        Sleep = Quaneno.QCode.Core.SleepMode.Halt_Touch;
                     }
                 }
             }

@@ -513,8 +513,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         public bool Visibled_0_25ms { get; set; }
         public bool Visibled_0_625ms => !Visibled_0_25ms;
 
-        private SleepMode _sleep = SleepMode.All;
-        public SleepMode Sleep
+        private Quaneno.QCode.Core.SleepMode _sleep = Quaneno.QCode.Core.SleepMode.AllOff;
+        public Quaneno.QCode.Core.SleepMode Sleep
         {
             get { return _sleep; }
             set
@@ -523,9 +523,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 {
                     _sleep = value;
                     RaisePropertyChanged(() => Sleep);
-                    // LVR halt only applies with SleepMode.All. Any other sleep mode forces it
+                    // LVR halt only applies with SleepMode.AllOff. Any other sleep mode forces it
                     // off.
-                    if (value != SleepMode.All)
+                    if (value != Quaneno.QCode.Core.SleepMode.AllOff)
                         LVR_Halt = false;
 
 
@@ -543,10 +543,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                 {
                     _TouchMode = value;
                     RaisePropertyChanged(() => TouchMode);
-                    // Touch mode requires IDLE sleep, which in turn clears LVR_Halt through the
+                    // Touch mode requires Halt_Touch sleep, which in turn clears LVR_Halt through the
                     // Sleep setter.
                     if (value)
-                        Sleep = SleepMode.IDLE;
+                        Sleep = Quaneno.QCode.Core.SleepMode.Halt_Touch;
                 }
             }
         }
@@ -556,9 +556,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
         private int _LVR_Halt_Option = 2;
         public int LVR_Halt_Option
         {
-            // Outside SleepMode.All this reads as 2 (off), whatever is stored. Changing Sleep does
+            // Outside SleepMode.AllOff this reads as 2 (off), whatever is stored. Changing Sleep does
             // not raise this property, so bindings refresh only when it is set.
-            get { return Sleep == SleepMode.All ? _LVR_Halt_Option : 2; }
+            get { return Sleep == Quaneno.QCode.Core.SleepMode.AllOff ? _LVR_Halt_Option : 2; }
             set
             {
                 if (_LVR_Halt_Option != value)

@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SerialControl
     /// </summary>
     internal class SerialControlViewModel : ViewModelBase, IDataErrorInfo
     {
-        private SerialControlMode _mode;
+        private Core.SerialControlMode _mode;
         private IoPin? _spiLikeModeClock;
         private IoPin? _spiLikeModeData;
         private VoltageLevel _spiLikeModeActiveLevel;
@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SerialControl
         }
 
         public IEnumerable<IoPin> Pins { get; }
-        public SerialControlMode Mode
+        public Core.SerialControlMode Mode
         {
             get => _mode;
             set
@@ -115,7 +115,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SerialControl
                 }
                 else if (columnName == nameof(SpiLikeModeClock) || columnName == nameof(SpiLikeModeData))
                 {
-                    if (Mode != SerialControlMode.SpiLike) return string.Empty;
+                    if (Mode != Core.SerialControlMode.Spi) return string.Empty;
                     // Message 96 is checked before 97, so a pin used for both clock and data
                     // reports the duplicate rather than the port mismatch.
                     if (SpiLikeModeClock!.Equals(SpiLikeModeData)) return MessageService.GetMessage(96);

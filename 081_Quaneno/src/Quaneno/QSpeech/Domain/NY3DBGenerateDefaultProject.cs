@@ -136,7 +136,7 @@ namespace Quaneno.QSpeech.Domain
 
                 // A silence gap of 1920 at 8000 Hz is added after the voice sections and goes
                 // between sentence entries.
-                project.AddMuteSection(1920,PlaySpeed.S8000Hz);
+                project.AddMuteSection(1920,PlaySpeed.F8000);
 
                 var sections=project.VoiceSection.Items.ToArray();
 

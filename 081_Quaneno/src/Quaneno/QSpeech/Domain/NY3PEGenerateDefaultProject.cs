@@ -104,7 +104,7 @@ namespace Quaneno.QSpeech.Domain
                 var finalSentenceType=supportDB1?StepTableType.DB1:StepTableType.DB3;
 
                 // A silence gap of 1920 at 8000 Hz follows the voice sections.
-                project.AddMuteSection(1920,PlaySpeed.S8000Hz);
+                project.AddMuteSection(1920,PlaySpeed.F8000);
 
                 var sections=project.VoiceSection.Items.ToArray();
 

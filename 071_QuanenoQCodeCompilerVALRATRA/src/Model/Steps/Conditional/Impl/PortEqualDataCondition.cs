@@ -19,8 +19,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
             {
                 return false;
             }
-            return ex.Op1.Type == SymbolType.IO_PORT && ex.Op2.Type == SymbolType.NUMBER
-                    || ex.Op1.Type == SymbolType.NUMBER && ex.Op2.Type == SymbolType.IO_PORT;
+            return ex.Op1.Type == SymbolType.PORT && ex.Op2.Type == SymbolType.NUMBER
+                    || ex.Op1.Type == SymbolType.NUMBER && ex.Op2.Type == SymbolType.PORT;
         }
 
 
@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
         public override IOperandCommand CreateInstance(IExpression expr)
         {
             var instance = expr as BinaryEqualExpression;
-            if (instance.Op1.Type == SymbolType.IO_PORT)
+            if (instance.Op1.Type == SymbolType.PORT)
             {
                 return new PortEqualDataCondition() { Op1 = instance.Op1, Op2 = instance.Op2 };
             }

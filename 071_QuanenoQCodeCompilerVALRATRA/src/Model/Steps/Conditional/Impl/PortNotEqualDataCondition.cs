@@ -17,8 +17,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
                 return false;
             }
             Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression binaryOperandCondition = expr as Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression;
-            return (binaryOperandCondition.Op1.Type == SymbolType.Port && binaryOperandCondition.Op2.Type == SymbolType.Constant) ||
-                (binaryOperandCondition.Op2.Type == SymbolType.Port && binaryOperandCondition.Op1.Type == SymbolType.Constant);
+            return (binaryOperandCondition.Op1.Type == SymbolType.Port && binaryOperandCondition.Op2.Type == SymbolType.NUMBER) ||
+                (binaryOperandCondition.Op2.Type == SymbolType.Port && binaryOperandCondition.Op1.Type == SymbolType.NUMBER);
         }
         public override Quaneno.QCode.Compiler.Model.IOperandCommand CreateInstance(Quaneno.QCode.Compiler.Model.IExpression expr)
         {

@@ -25,7 +25,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				// The match is case-insensitive, so "Random" and "RANDOM" are accepted as well.
 				if (String.Compare("random", op1.RegisterValue, true) == 0)
@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("random", op2.RegisterValue, true) == 0)
 				{
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		{
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
 			// After this step Op1 is the function and Op2 the number; Codegen reads only Op2.
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomEqualDataCondition()
 				{

@@ -27,14 +27,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randomh", op1.RegisterValue, true) == 0)
 				{
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randomh", op2.RegisterValue, true) == 0)
 				{
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		public override IOperandCommand CreateInstance(IExpression expr)
 		{
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomHEqualDataCondition()
 				{
@@ -71,7 +71,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			IOptionService prjSetting = provider.GetService<IOptionService>();
 			// The error is reported at the function operand, whichever side of the comparison it
 			// is on.
-			Operand op1 = this.Op1.Type == SymbolType.Function ? this.Op1 : this.Op2;
+			Operand op1 = this.Op1.Type == SymbolType.SYSVAR ? this.Op1 : this.Op2;
 			if (!prjSetting.IsOptionSet(OptionId.Core))
 			{
 				ec.Add(op1.Location, QCodeErrorId.Q0359, OptionId.Core.QcText());

@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				// The name match ignores case, and only a number may stand on the other side.
 				if (String.Compare("randomh", op1.RegisterValue, true) == 0)
@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randomh", op2.RegisterValue, true) == 0)
 				{
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		public override IOperandCommand CreateInstance(IExpression expr)
 		{
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomHNotEqualDataCondition()
 				{
@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		{
 			base.Validate(ec, provider);
 			IOptionService prjSetting = provider.GetService<IOptionService>();
-			Operand op1 = this.Op1.Type == SymbolType.Function ? this.Op1 : this.Op2;
+			Operand op1 = this.Op1.Type == SymbolType.SYSVAR ? this.Op1 : this.Op2;
 			if (!prjSetting.IsOptionSet(OptionId.Core))
 			{
 				ec.Add(op1.Location, QCodeErrorId.Q0359, OptionId.Core.QcText());

@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				// "randoml" must match the whole name, so "random" and "randomh" are not matched
 				// here.
@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randoml", op2.RegisterValue, true) == 0)
 				{
@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		public override IOperandCommand CreateInstance(IExpression expr)
 		{
 			BinaryEqualExpression be = expr as BinaryEqualExpression;
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomLEqualDataCondition()
 				{
@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		{
 			base.Validate(ec, provider);
 			IOptionService prjSetting = provider.GetService<IOptionService>();
-			Operand op1 = this.Op1.Type == SymbolType.Function ? this.Op1 : this.Op2;
+			Operand op1 = this.Op1.Type == SymbolType.SYSVAR ? this.Op1 : this.Op2;
 			if (!prjSetting.IsOptionSet(OptionId.Core))
 			{
 				ec.Add(op1.Location, QCodeErrorId.Q0359, OptionId.Core.QcText());

@@ -26,14 +26,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randoml", op1.RegisterValue, true) == 0)
 				{
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("randoml", op2.RegisterValue, true) == 0)
 				{
@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		{
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
 			// After this step Op1 is always the function and Op2 the number.
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomLNotEqualDataCondition()
 				{
@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		{
 			base.Validate(ec, provider);
 			IOptionService prjSetting = provider.GetService<IOptionService>();
-			Operand op1 = this.Op1.Type == SymbolType.Function ? this.Op1 : this.Op2;
+			Operand op1 = this.Op1.Type == SymbolType.SYSVAR ? this.Op1 : this.Op2;
 			if (!prjSetting.IsOptionSet(OptionId.Core))
 			{
 				ec.Add(op1.Location, QCodeErrorId.Q0359, OptionId.Core.QcText());

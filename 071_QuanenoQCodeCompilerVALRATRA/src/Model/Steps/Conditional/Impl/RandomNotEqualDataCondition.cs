@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
 			Operand op1 = be.Op1;
 			Operand op2 = be.Op2;
-			if (op1.Type == SymbolType.Function)
+			if (op1.Type == SymbolType.SYSVAR)
 			{
 				// The name compare ignores case, and only a number operand is accepted opposite
 				// it.
@@ -33,7 +33,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 					return op2.Type == SymbolType.Number;
 				}
 			}
-			if (op2.Type == SymbolType.Function)
+			if (op2.Type == SymbolType.SYSVAR)
 			{
 				if (String.Compare("random", op2.RegisterValue, true) == 0)
 				{
@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
 		public override IOperandCommand CreateInstance(IExpression expr)
 		{
 			BinaryNotEqualExpression be = expr as BinaryNotEqualExpression;
-			if (be.Op1.Type == SymbolType.Function)
+			if (be.Op1.Type == SymbolType.SYSVAR)
 			{
 				return new RandomNotEqualDataCondition()
 				{

@@ -21,9 +21,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
             Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression binaryOperandCondition = expr as Quaneno.QCode.Compiler.Model.BinaryNotEqualExpression;
             // Only constants with a BitWidth of 1 qualify, so wider constants fall through to
             // other condition classes.
-            return (binaryOperandCondition.Op1.Type == SymbolType.Variable && binaryOperandCondition.Op2.Type == SymbolType.Constant && 
+            return (binaryOperandCondition.Op1.Type == SymbolType.Variable && binaryOperandCondition.Op2.Type == SymbolType.NUMBER && 
                 binaryOperandCondition.Op2.BitWidth == 1) ||
-                (binaryOperandCondition.Op2.Type == SymbolType.Variable && binaryOperandCondition.Op1.Type == SymbolType.Constant && binaryOperandCondition.Op1.BitWidth == 1);
+                (binaryOperandCondition.Op2.Type == SymbolType.Variable && binaryOperandCondition.Op1.Type == SymbolType.NUMBER && binaryOperandCondition.Op1.BitWidth == 1);
         }
         public override Quaneno.QCode.Compiler.Model.IOperandCommand CreateInstance(Quaneno.QCode.Compiler.Model.IExpression expr)
         {

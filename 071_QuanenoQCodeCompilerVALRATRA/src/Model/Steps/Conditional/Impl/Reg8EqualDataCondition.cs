@@ -19,8 +19,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
                 return false;
             }
             Quaneno.QCode.Compiler.Model.BinaryEqualExpression binaryOperandCondition = expr as Quaneno.QCode.Compiler.Model.BinaryEqualExpression;
-            return (binaryOperandCondition.Op1.Type == SymbolType.Register && binaryOperandCondition.Op2.Type == SymbolType.Constant) ||
-                (binaryOperandCondition.Op1.Type == SymbolType.Constant && binaryOperandCondition.Op2.Type == SymbolType.Register);
+            return (binaryOperandCondition.Op1.Type == SymbolType.Register && binaryOperandCondition.Op2.Type == SymbolType.NUMBER) ||
+                (binaryOperandCondition.Op1.Type == SymbolType.NUMBER && binaryOperandCondition.Op2.Type == SymbolType.Register);
         }
         public override Quaneno.QCode.Compiler.Model.IOperandCommand CreateInstance(Quaneno.QCode.Compiler.Model.IExpression expr)
         {

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.Conditional.Impl
             Quaneno.QCode.Compiler.Model.BinaryLessExpression binaryOperandCondition = expr as Quaneno.QCode.Compiler.Model.BinaryLessExpression;
             // Only register-first order is accepted, since swapping operands would reverse the
             // comparison; a constant-first expression is left to other classes.
-            return binaryOperandCondition.Op1.Type == SymbolType.Register && binaryOperandCondition.Op2.Type == SymbolType.Constant;
+            return binaryOperandCondition.Op1.Type == SymbolType.Register && binaryOperandCondition.Op2.Type == SymbolType.NUMBER;
         }
         public override Quaneno.QCode.Compiler.Model.IOperandCommand CreateInstance(Quaneno.QCode.Compiler.Model.IExpression expr)
         {

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var op2 = rhs as IBinaryOperationExpression;
             // Operand order matters for division: the literal must be the dividend (left side) and
             // the register the divisor.
-            if (op2.Lhs.Type != SymbolType.DataLiteral)
+            if (op2.Lhs.Type != SymbolType.NUMBER)
             {
                 return false;
             }

@@ -53,7 +53,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var op2 = rhs as IBinaryOperationExpression;
             // The literal must be on the left. The reverse form, register / literal, is matched by
             // AssignRegDivDataToRegReg.
-            if (op2.Lhs.Type != SymbolType.DataLiteral)
+            if (op2.Lhs.Type != SymbolType.NUMBER)
             {
                 return false;
             }

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Data; }
+            get { return SymbolType.NUMBER; }
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // Only 0 and 1 are accepted. The macro takes the value as a single bit.
             ParameterRules
-                .Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.Data), 0, 1), SourceOp)
+                .Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 1), SourceOp)
                 .PopulateTo(ec);
         }
 

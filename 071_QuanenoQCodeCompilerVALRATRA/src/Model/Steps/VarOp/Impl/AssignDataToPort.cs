@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Data; }
+            get { return SymbolType.NUMBER; }
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override void Validate(IErrorCollect ec, IServiceProvider provider)
         {
             ParameterRules
-                .Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.Data), 0, 15), SourceOp)
+                .Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 15), SourceOp)
                 .PopulateTo(ec);
         }
 

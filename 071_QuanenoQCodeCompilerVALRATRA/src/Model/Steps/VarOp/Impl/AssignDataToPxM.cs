@@ -48,12 +48,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 			if(!(rhs is SingleVariableExpression))
 				return false;
 
-			if((rhs as SingleVariableExpression).Op.Type != SymbolType.Constant)
+			if((rhs as SingleVariableExpression).Op.Type != SymbolType.NUMBER)
 				return false;
 
 			var target = (lhs as SingleVariableExpression).Op;
 
-			if(target.Type != SymbolType.HardRegister)
+			if(target.Type != SymbolType.SYSVAR)
 				return false;
 
 			return pxm.IsMatch(target.RegisterValue);
@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			// The source must be a constant from 0 to 15, the range of one 4-bit value.
 			ParameterRules.Apply(
-				ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 15), 
+				ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 15), 
 				SourceOp
 				).PopulateTo(ec);
 		}

@@ -40,14 +40,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 			if(!(rhs is SingleVariableExpression))
 				return false;
 
-			if((rhs as SingleVariableExpression).Op.Type != SymbolType.Constant)
+			if((rhs as SingleVariableExpression).Op.Type != SymbolType.NUMBER)
 				return false;
 
 			var target = (lhs as SingleVariableExpression).Op;
 
 			// Only bit-addressed hard registers match here; whole-register targets go to
 			// AssignDataToPxM.
-			if(target.Type != SymbolType.HardResgisterBit)
+			if(target.Type != SymbolType.SYSVAR_BIT)
 				return false;
 
 			return pxm.IsMatch(target.RegisterValue);
@@ -95,7 +95,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			// A bit can only be 0 or 1.
 			ParameterRules.Apply(
-				ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 1),
+				ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 1),
 				SourceOp
 				).PopulateTo(ec);
 		}

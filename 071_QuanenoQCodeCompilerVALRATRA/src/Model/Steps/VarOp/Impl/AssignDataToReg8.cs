@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.REG8; }
+            get { return SymbolType.REGISTER8; }
         }
         public override SymbolType RequiredSourceType
         {

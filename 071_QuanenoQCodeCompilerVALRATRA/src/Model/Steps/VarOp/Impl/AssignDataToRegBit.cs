@@ -11,12 +11,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegBit; }
+            get { return SymbolType.REGISTER_BIT; }
         }
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Data; }
+            get { return SymbolType.NUMBER; }
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // accepted; the right side must be a plain constant, not a register.
             return lhs.Op.Type == SymbolType.ReservedWord
                    && string.Compare("spivol", lhs.Op.RegisterValue, true) == 0
-                   && rhs.Op.Type == SymbolType.Constant;
+                   && rhs.Op.Type == SymbolType.NUMBER;
         }
 
         public IOperandCommand CreateInstance(IExpression target)
@@ -76,7 +76,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // The constant must be between 0 and 4 inclusive; a value of 5 is reported as a range
             // error.
-            ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 4), this.Rhs)
+            ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 4), this.Rhs)
                           .PopulateTo(ec);
         }
 

@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // sources are handled by AssignReg8ToVChVol.
             return lhs.Op.Type == SymbolType.ReservedWord
                    && regex.IsMatch(lhs.Op.RegisterValue)
-                   && rhs.Op.Type == SymbolType.Constant;
+                   && rhs.Op.Type == SymbolType.NUMBER;
         }
 
         public IOperandCommand CreateInstance(IExpression target)
@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             }
 
             // The volume is a byte value, 0 to 255 inclusive.
-            ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 255), this.Rhs)
+            ParameterRules.Apply(ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 255), this.Rhs)
                           .PopulateTo(ec);
         }
 

@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			var target = (lhs as SingleVariableExpression).Op;
 
-			if(target.Type != SymbolType.HardRegister)
+			if(target.Type != SymbolType.SYSVAR)
 				return false;
 
 			// Matches "vol" without regard to case.
@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 			if(!(rhs is SingleVariableExpression))
 				return false;
 
-			return (rhs as SingleVariableExpression).Op.Type == SymbolType.Constant;
+			return (rhs as SingleVariableExpression).Op.Type == SymbolType.NUMBER;
 		}
 
 		public IOperandCommand CreateInstance(IExpression ex)
@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 		{
 			// Volume is a constant from 0 to 15.
 			ParameterRules.Apply(
-				ParameterRules.Range(ParameterRules.OfType(SymbolType.Constant), 0, 15),
+				ParameterRules.Range(ParameterRules.OfType(SymbolType.NUMBER), 0, 15),
 				Source
 				).PopulateTo(ec);
 		}

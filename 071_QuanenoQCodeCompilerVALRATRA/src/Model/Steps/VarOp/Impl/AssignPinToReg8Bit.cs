@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.Reg8Bit; }
+            get { return SymbolType.REGISTER8_BIT; }
         }
 
         public override SymbolType RequiredSourceType

@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegBit; }
+            get { return SymbolType.REGISTER_BIT; }
         }
 
         public override SymbolType RequiredSourceType

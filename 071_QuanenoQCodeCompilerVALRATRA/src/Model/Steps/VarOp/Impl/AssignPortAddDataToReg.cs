@@ -21,7 +21,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override INyasmCode Codegen(IServiceProvider provider)

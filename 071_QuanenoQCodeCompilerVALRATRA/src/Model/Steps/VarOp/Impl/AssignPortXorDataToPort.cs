@@ -14,11 +14,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredTargetType
         {
             get;
-        } = SymbolType.IO_PORT;
+        } = SymbolType.PORT;
         public override SymbolType RequiredSourceOp1Type
         {
             get;
-        } = SymbolType.IO_PORT;
+        } = SymbolType.PORT;
         /// <summary>
         /// No initializer is given, so this returns the enum's default value.
         /// </summary>

@@ -13,11 +13,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredTargetType
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         public override SymbolType RequiredSourceOp1Type
         {
             get;
-        } = SymbolType.IO_PORT;
+        } = SymbolType.PORT;
         public override SymbolType RequiredSourceOp2Type
         {
             get;

@@ -47,7 +47,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			var src = (rhs as SingleVariableExpression).Op;
 
-			if(src.Type != SymbolType.HardRegister)
+			if(src.Type != SymbolType.SYSVAR)
 				return false;
 
 			return pxm.IsMatch(src.RegisterValue);

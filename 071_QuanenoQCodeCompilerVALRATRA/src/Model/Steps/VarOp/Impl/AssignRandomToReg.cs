@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			var src = (rhs as SingleVariableExpression).Op;
 
-			if(src.Type != SymbolType.HardRegister)
+			if(src.Type != SymbolType.SYSVAR)
 				return false;
 
 			return string.Compare("randomh", src.RegisterValue, true) == 0;
@@ -132,7 +132,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			var src = (rhs as SingleVariableExpression).Op;
 
-			if(src.Type != SymbolType.HardRegister)
+			if(src.Type != SymbolType.SYSVAR)
 				return false;
 
 			return string.Compare("randoml", src.RegisterValue, true) == 0;
@@ -216,7 +216,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
 			var src = (rhs as SingleVariableExpression).Op;
 
-			if(src.Type != SymbolType.HardRegister)
+			if(src.Type != SymbolType.SYSVAR)
 				return false;
 
 			return string.Compare("random", src.RegisterValue, true) == 0;

@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Reg8Bit; }
+            get { return SymbolType.REGISTER8_BIT; }
         }
 
         /// <summary>

@@ -12,12 +12,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegBit; }
+            get { return SymbolType.REGISTER_BIT; }
         }
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Reg8Bit; }
+            get { return SymbolType.REGISTER8_BIT; }
         }
 
         public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)

@@ -37,11 +37,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return false;
             }
 
-            if (cm.Operands.First().Type != SymbolType.Reg8)
+            if (cm.Operands.First().Type != SymbolType.REGISTER8)
             {
                 return false;
             }
-            if (cm.Operands.Last().Type != SymbolType.Reg8)
+            if (cm.Operands.Last().Type != SymbolType.REGISTER8)
             {
                 return false;
             }
@@ -54,8 +54,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             IBinaryOperationExpression binary = (rhs as IBinaryOperationExpression);
             // Accepts the constant on either side; two registers or two constants are left for
             // other commands.
-            if ((binary.Lhs.Type == SymbolType.Reg8 && binary.Rhs.Type == SymbolType.Number) ||
-                (binary.Lhs.Type == SymbolType.Number && binary.Rhs.Type == SymbolType.Reg8))
+            if ((binary.Lhs.Type == SymbolType.REGISTER8 && binary.Rhs.Type == SymbolType.Number) ||
+                (binary.Lhs.Type == SymbolType.Number && binary.Rhs.Type == SymbolType.REGISTER8))
             {
                 return true;
             }
@@ -72,7 +72,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var cm = (((ex as AssignExpression).Lhs) as MultipleVariableExpression);
             var binary = ((ex as AssignExpression).Rhs as IBinaryOperationExpression);
 
-            if (binary.Lhs.Type == SymbolType.Reg8)
+            if (binary.Lhs.Type == SymbolType.REGISTER8)
             {
                 return new AssignReg8MulDataToReg8Reg8
                 {

@@ -36,11 +36,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return false;
             }
 
-            if (cm.Operands.First().Type != SymbolType.Reg8)
+            if (cm.Operands.First().Type != SymbolType.REGISTER8)
             {
                 return false;
             }
-            if (cm.Operands.Last().Type != SymbolType.Reg8)
+            if (cm.Operands.Last().Type != SymbolType.REGISTER8)
             {
                 return false;
             }
@@ -53,11 +53,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             IBinaryOperationExpression binary = (rhs as IBinaryOperationExpression);
             // Both factors must be 8-bit registers; a constant factor is handled by the data
             // variant instead.
-            if (binary.Lhs.Type != SymbolType.Reg8)
+            if (binary.Lhs.Type != SymbolType.REGISTER8)
             {
                 return false;
             }
-            if (binary.Rhs.Type != SymbolType.Reg8)
+            if (binary.Rhs.Type != SymbolType.REGISTER8)
             {
                 return false;
             }

@@ -14,11 +14,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredTargetType
         {
             get;
-        } = SymbolType.REG8;
+        } = SymbolType.REGISTER8;
         public override SymbolType RequiredSourceOp1Type
         {
             get;
-        } = SymbolType.REG8;
+        } = SymbolType.REGISTER8;
         public override SymbolType RequiredSourceOp2Type
         {
             get;

@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredSourceOp1Type
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override SymbolType RequiredSourceOp2Type
@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override INyasmCode Codegen(IServiceProvider provider)

@@ -13,17 +13,17 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override SymbolType RequiredSourceOp1Type
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override SymbolType RequiredSourceOp2Type
         {
-            get { return SymbolType.RegisterValue; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override INyasmCode Codegen(IServiceProvider provider)
@@ -63,7 +63,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // A target that is not a 4-bit register is rejected early, so 8-bit targets go to the
             // Reg8 steps.
-            if ((lhs as SingleVariableExpression).Op.Type != SymbolType.RegisterValue)
+            if ((lhs as SingleVariableExpression).Op.Type != SymbolType.REGISTER)
                 return false;
 
             if (!(rhs is IBinaryOperationExpression))
@@ -72,7 +72,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var exp = (rhs as IBinaryOperationExpression);
             // Both operands must be 4-bit registers; a mix with a port or a number is left to the
             // other steps.
-            return exp.Lhs.Type == SymbolType.RegisterValue && exp.Rhs.Type == SymbolType.RegisterValue;
+            return exp.Lhs.Type == SymbolType.REGISTER && exp.Rhs.Type == SymbolType.REGISTER;
         }
 
     }

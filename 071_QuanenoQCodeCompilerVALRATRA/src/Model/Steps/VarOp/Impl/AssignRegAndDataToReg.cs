@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         }
         public override SymbolType RequiredSourceOp2Type
         {
-            get { return SymbolType.DataLiteral; }
+            get { return SymbolType.NUMBER; }
         }
         public override SymbolType RequiredTargetType
         {

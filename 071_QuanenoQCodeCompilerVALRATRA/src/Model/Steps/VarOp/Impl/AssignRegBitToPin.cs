@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.RegBit; }
+            get { return SymbolType.REGISTER_BIT; }
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             {
                 return false;
             }
-            if (op2.Rhs.Type != SymbolType.DataLiteral)
+            if (op2.Rhs.Type != SymbolType.NUMBER)
             {
                 return false;
             }

@@ -39,11 +39,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return false;
             }
 
-            if (cm.Operands.First().Type != SymbolType.Reg)
+            if (cm.Operands.First().Type != SymbolType.REGISTER)
             {
                 return false;
             }
-            if (cm.Operands.Last().Type != SymbolType.Reg)
+            if (cm.Operands.Last().Type != SymbolType.REGISTER)
             {
                 return false;
             }
@@ -56,11 +56,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // Only operand types are checked here; the operator itself is not inspected, so which
             // command claims a statement depends on how candidates are ordered elsewhere.
             IBinaryOperationExpression binary = (rhs as IBinaryOperationExpression);
-            if (binary.Lhs.Type != SymbolType.Reg)
+            if (binary.Lhs.Type != SymbolType.REGISTER)
             {
                 return false;
             }
-            if (binary.Rhs.Type != SymbolType.Reg)
+            if (binary.Rhs.Type != SymbolType.REGISTER)
             {
                 return false;
             }

@@ -37,11 +37,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return false;
             }
 
-            if (cm.Operands.First().Type != SymbolType.Reg)
+            if (cm.Operands.First().Type != SymbolType.REGISTER)
             {
                 return false;
             }
-            if (cm.Operands.Last().Type != SymbolType.Reg)
+            if (cm.Operands.Last().Type != SymbolType.REGISTER)
             {
                 return false;
             }
@@ -57,8 +57,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
             // Exactly one side must be a register and the other a number; anything else is
             // rejected.
-            if ((op1.Type == SymbolType.Reg && op2.Type == SymbolType.Number)
-                    || (op1.Type == SymbolType.Number && op2.Type == SymbolType.Reg))
+            if ((op1.Type == SymbolType.REGISTER && op2.Type == SymbolType.Number)
+                    || (op1.Type == SymbolType.Number && op2.Type == SymbolType.REGISTER))
             {
                 return true;
             }
@@ -74,7 +74,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var cm = (((ex as AssignExpression).Lhs) as MultipleVariableExpression);
             var binary = ((ex as AssignExpression).Rhs as IBinaryOperationExpression);
 
-            if(binary.Lhs.Type == SymbolType.Reg)
+            if(binary.Lhs.Type == SymbolType.REGISTER)
             {
                 return new AssignRegMulDataToRegReg
                 {

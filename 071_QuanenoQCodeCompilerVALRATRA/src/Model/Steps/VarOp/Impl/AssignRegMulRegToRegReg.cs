@@ -36,11 +36,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
                 return false;
             }
 
-            if (cm.Operands.First().Type != SymbolType.Reg)
+            if (cm.Operands.First().Type != SymbolType.REGISTER)
             {
                 return false;
             }
-            if (cm.Operands.Last().Type != SymbolType.Reg)
+            if (cm.Operands.Last().Type != SymbolType.REGISTER)
             {
                 return false;
             }
@@ -53,11 +53,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // Operator is not checked, so this has the same operand pattern as the 4-bit division
             // command.
             IBinaryOperationExpression binary = (rhs as IBinaryOperationExpression);
-            if (binary.Lhs.Type != SymbolType.Reg)
+            if (binary.Lhs.Type != SymbolType.REGISTER)
             {
                 return false;
             }
-            if (binary.Rhs.Type != SymbolType.Reg)
+            if (binary.Rhs.Type != SymbolType.REGISTER)
             {
                 return false;
             }

@@ -13,17 +13,17 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredSourceOp1Type
         {
-            get { return SymbolType.Reg; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override SymbolType RequiredSourceOp2Type
         {
-            get { return SymbolType.Reg; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.Reg; }
+            get { return SymbolType.REGISTER; }
         }
 
         public override Quaneno.QCode.Compiler.CodeGen.Nyasm.INyasmCode Codegen(IServiceProvider provider)

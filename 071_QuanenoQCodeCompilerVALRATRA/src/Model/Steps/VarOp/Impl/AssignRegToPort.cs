@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.Reg; }
+            get { return SymbolType.REGISTER; }
         }
 
         /// <summary>

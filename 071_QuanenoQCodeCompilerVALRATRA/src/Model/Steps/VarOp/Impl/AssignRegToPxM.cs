@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 			if(lhs == null || rhs == null)
 				return false;
 
-			return lhs.Op.Type == SymbolType.HardRegister && pxm.IsMatch(lhs.Op.RegisterValue) && rhs.Op.Type == SymbolType.Register;
+			return lhs.Op.Type == SymbolType.SYSVAR && pxm.IsMatch(lhs.Op.RegisterValue) && rhs.Op.Type == SymbolType.Register;
 		}
 
 		public IOperandCommand CreateInstance(IExpression ex)

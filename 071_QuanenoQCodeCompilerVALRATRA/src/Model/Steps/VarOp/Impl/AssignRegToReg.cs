@@ -13,11 +13,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
     {
         public override SymbolType RequiredTargetType
         {
-            get { return SymbolType.GENERAL_REGISTER; }
+            get { return SymbolType.REGISTER; }
         }
         public override SymbolType RequiredSourceType
         {
-            get { return SymbolType.GENERAL_REGISTER; }
+            get { return SymbolType.REGISTER; }
         }
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
 		private static bool isVol(Operand op)
 		{
 			// Matches "vol" without regard to case.
-			return op.Type == SymbolType.HardRegister && string.Compare("vol", op.RegisterValue, true) == 0;
+			return op.Type == SymbolType.SYSVAR && string.Compare("vol", op.RegisterValue, true) == 0;
 		}
 
 		#region IOperandCommand Members

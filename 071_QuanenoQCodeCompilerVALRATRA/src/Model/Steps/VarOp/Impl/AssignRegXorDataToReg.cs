@@ -14,11 +14,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredTargetType
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         public override SymbolType RequiredSourceOp1Type
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         /// <summary>
         /// No initializer is given, so this returns the enum's default value.
         /// </summary>

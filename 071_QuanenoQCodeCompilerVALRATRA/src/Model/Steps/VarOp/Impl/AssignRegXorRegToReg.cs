@@ -14,15 +14,15 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredTargetType
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         public override SymbolType RequiredSourceOp1Type
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         public override SymbolType RequiredSourceOp2Type
         {
             get;
-        } = SymbolType.GENERAL_REGISTER;
+        } = SymbolType.REGISTER;
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {
             var opt = provider.GetService<IOptionService>();

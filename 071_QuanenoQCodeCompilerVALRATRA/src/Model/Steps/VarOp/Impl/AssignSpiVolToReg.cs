@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             // Only matches when the right side is a Nyasm label named "spivol", compared without
             // regard to case, so "SpiVol" and "SPIVOL" are accepted too; any other label falls
             // through to other steps.
-            return (lhs.Op.Type == SymbolType.RegisterValue && rhs.Op.Type == SymbolType.NyasmLabel && String.Compare("spivol", rhs.Op.RegisterValue, true) == 0);
+            return (lhs.Op.Type == SymbolType.REGISTER && rhs.Op.Type == SymbolType.NyasmLabel && String.Compare("spivol", rhs.Op.RegisterValue, true) == 0);
         }
 
         public IOperandCommand CreateInstance(IExpression target)

@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
             var rhs = (expA.Rhs as SingleVariableExpression).Op;
 
             // IsMatch is not anchored, so a longer label that contains the pattern also matches.
-            return (lhs.Type == SymbolType.Register8Value && rhs.Type == SymbolType.NyasmLabel && regex.IsMatch(rhs.RegisterValue));
+            return (lhs.Type == SymbolType.REGISTER8 && rhs.Type == SymbolType.NyasmLabel && regex.IsMatch(rhs.RegisterValue));
         }
 
         public IOperandCommand CreateInstance(IExpression target)

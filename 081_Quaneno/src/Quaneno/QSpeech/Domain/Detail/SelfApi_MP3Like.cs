@@ -397,7 +397,7 @@ namespace Quaneno.QSpeech.Domain.Detail
                                     {
                                         continue;
                                     }
-                                    outputSignal.Value.Value = StepOutputSignalType.Low;
+                                    outputSignal.Value.Value = StepOutputSignalType.None;
                                 }
                             }
                         }

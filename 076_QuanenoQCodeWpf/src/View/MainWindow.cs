@@ -1,0 +1,92 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Quaneno.QCode.Wpf.Editor;
+using Quaneno.QCode.Wpf.ViewModel;
+using Xceed.Wpf.AvalonDock;
+using Xceed.Wpf.AvalonDock.Layout;
+
+namespace Quaneno.QCode.Wpf.View
+{
+    /// <summary>
+    /// Main window of the editor. Its layout (XAML) is not in the sources: this is a plain docking
+    /// layout, the code editor as the document and the parse, build and log messages as panes
+    /// below it, all bound to the view models of the locator.
+    /// </summary>
+    public class MainWindow : Window
+    {
+        readonly DockingManager dock = new DockingManager();
+        readonly LayoutDocument editor = new LayoutDocument { ContentId = "Editor", Title = "Editor" };
+        readonly LayoutAnchorable parseMessage = new LayoutAnchorable { ContentId = "ParseMessage", Title = "Error List" };
+        readonly LayoutAnchorable buildMessage = new LayoutAnchorable { ContentId = "BuildMessage", Title = "Output" };
+        readonly LayoutAnchorable logMessage = new LayoutAnchorable { ContentId = "LogMessage", Title = "Log" };
+
+        public MainWindow()
+        {
+            var locator = (ViewModelLocator)Application.Current.Resources["Locator"];
+            var main = locator.Main;
+            DataContext = main;
+            SetBinding(TitleProperty, new Binding(nameof(MainViewModel.Description)));
+            Width = 1024;
+            Height = 768;
+            AllowDrop = true;
+
+            parseMessage.Content = new ListBox { DataContext = locator.ParseMessage, ItemsSource = locator.ParseMessage.Items };
+            buildMessage.Content = Text(locator.BuildMessage, nameof(BuildMessageViewModel.Message));
+            logMessage.Content = Text(locator.LogMessage, nameof(LogMessageViewModel.Text));
+            ResumeLayout();
+            Content = dock;
+
+            // The editor shows each file the layout manager opens.
+            LayoutManager.OnCreateEditor += textEditor => editor.Content = textEditor;
+            main.ActiveBuildMessage += active => buildMessage.IsSelected = active;
+            main.ActiveErrorMessage += active => parseMessage.IsSelected = active;
+
+            Loaded += (s, e) => main.LoadedCommand.Execute(e);
+            Activated += (s, e) => main.WindowActivatedCommand.Execute(e);
+            Drop += (s, e) => main.DropCommand.Execute(e);
+            Closing += (s, e) => main.ClosingCommand.Execute(e);
+        }
+
+        static TextBox Text(object viewModel, string path)
+        {
+            var box = new TextBox { DataContext = viewModel, IsReadOnly = true, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
+            box.SetBinding(TextBox.TextProperty, new Binding(path) { Mode = BindingMode.OneWay });
+            return box;
+        }
+
+        /// <summary>
+        /// Puts the panes back in their first arrangement: the editor above, the message panes
+        /// below, the log pane as the setting says.
+        /// </summary>
+        public void ResumeLayout()
+        {
+            var documents = new LayoutDocumentPane();
+            documents.Items.Add(editor);
+            var panes = new LayoutAnchorablePane();
+            panes.Items.Add(parseMessage);
+            panes.Items.Add(buildMessage);
+            panes.Items.Add(logMessage);
+            var panel = new LayoutPanel();
+            panel.Items.Add(documents);
+            panel.Items.Add(panes);
+            var root = new LayoutRoot();
+            root.Items.Add(panel);
+            dock.Layout = root;
+            LogWindow_IsVisible = ApplicationSetting.LogWindow;
+        }
+
+        public bool LogWindow_IsVisible
+        {
+            get => logMessage.IsVisible;
+            set
+            {
+                if (value)
+                    logMessage.Show();
+                else
+                    logMessage.Hide();
+            }
+        }
+    }
+}
