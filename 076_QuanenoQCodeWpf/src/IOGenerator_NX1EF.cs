@@ -1,5 +1,6 @@
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
+using Quaneno.QCode.Wpf.Command;
 using Quaneno.QCode.Refactor;
 using Quaneno.Util;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
+using Quaneno.QCode.Wpf.Command;
 using Quaneno.Resources;
 using System.Collections.Generic;
 using System.Linq;

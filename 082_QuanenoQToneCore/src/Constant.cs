@@ -141,6 +141,12 @@ namespace Quaneno.QTone.Core
         QLED=11,
         [ Description("QIO")]
         QIO=12,
+        /// <summary>
+        /// Counts the soundings of the step's section. No option list of the NY2 series offers
+        /// it; the domain API turns it off on steps whose section it replaces.
+        /// </summary>
+        [ Description("count")]
+        SectionSoundingCount=13,
 
     }
 }

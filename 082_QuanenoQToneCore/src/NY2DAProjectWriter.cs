@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 using Quaneno.QTone.Coro;
 
 namespace Quaneno.QTone.Core

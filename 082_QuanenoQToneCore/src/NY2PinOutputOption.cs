@@ -19,7 +19,7 @@ namespace Quaneno.QTone.Core
             // Output type starts as Interrupt and the connection type starts as None.
             OutputType = new ListRuleOption_Pin<PinOutputType>(PinOutputType.Interrupt, false, series, type, ItemType.PinOutputType, ruleTable, ruleEnable);
 
-            ConnectType = new ListRuleOption_Pin<ConnectType>(ConnectType.None, false, series, type, ItemType.ConnectType, ruleTable, ruleEnable);
+            ConnectType = new ListRuleOption_Pin<ConnectType>(Quaneno.Bin.Core.Options.ConnectType.None, false, series, type, ItemType.ConnectType, ruleTable, ruleEnable);
 
         }
 

@@ -92,7 +92,7 @@ namespace Quaneno.QTone.Core
             }
         }
 
-        internal void ModifySectionData(short[] sourceData, byte[] ev ,byte[] otp, FileType type, int sampleRate, int baseMute)
+        internal void ModifySectionData(short[] sourceData, byte[] ev ,byte[] otp, FileType type = FileType.UnKnown, int sampleRate = 0, int baseMute = 0)
         {
             EncodeData_EV = ev;
             EncodeData_OTP = otp;

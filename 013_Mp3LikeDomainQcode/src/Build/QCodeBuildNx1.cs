@@ -61,7 +61,7 @@ namespace Mp3Like.Domain.Qcode.Build
 
                 // When the size is exceeded, compiler messages are not copied; the failure is
                 // reported through IsOverRomSize and the used sizes.
-                bool overRomSize = message.Result == CompileResultCode.SizeExceed;
+                bool overRomSize = message.Result == CompileResultCode.OVER_ROM_SIZE;
                 if (!overRomSize)
                 {
                     var errors = CompilerMessageHandler(projectPath, message.Messages);

@@ -291,7 +291,7 @@ namespace Mp3Like.Domain.Qcode.Project
             if (document.TextLength == 0)
             {
                 var expression = CodeGenerator.CreateSnippetExpression("");
-                CodeGenerator.InsertCodeNewLineAfter(document, expression);
+                CodeGenerator.InsertCodeEnd(document, expression);
                 QCodeCodeCompilationUnit = this.ParseDocument(textEditorDocument);
             }
 

@@ -27,21 +27,15 @@ namespace Mp3Like.Domain.Qcode.Project {
                 if (string.Compare(config.ToolConfig.ProjectFilePath[NyChipFamily.IxbeZo],
                     "default", StringComparison.OrdinalIgnoreCase) == 0
                     || !File.Exists(qcTempPath) || IsEmptyFile(qcTempPath)) {
-                    // The built-in script is chosen by OTP id. All 4-pin variants share one
-                    // script. The 8-pin variants and QhAL share another. Every other id gets the
-                    // full script with output pins and the Background1 flash routine.
+                    // The built-in script is chosen by OTP id: the 4-pin script (written for
+                    // NY5Q026A) and the 8-pin script (written for NY5Q040A) serve their own ids.
+                    // Every other id gets the full script with output pins and the Background1
+                    // flash routine.
                     switch (otpId) {
-                        case NyOtpId.Otp4PinA:
-                        case NyOtpId.Otp4PinK:
-                        case NyOtpId.Otp4PinB:
-                        case NyOtpId.Otp4Pin:
+                        case NyOtpId.Ny5Q026A:
                             Write4PinDefaultFile(qcTempPath);
                             break;
-                        case NyOtpId.Otp8PinK:
-                        case NyOtpId.Otp8PinA:
-                        case NyOtpId.Otp8PinB:
-                        case NyOtpId.Otp8Pin:
-                        case NyOtpId.QhAL:
+                        case NyOtpId.Ny5Q040A:
                             Write8PinDefaultFile(qcTempPath);
                             break;
                         default:

@@ -144,12 +144,10 @@ namespace Mp3Like.Domain.Qcode.Project
         public override bool Parser(string filePath, out string errorMsg)
         {
             string errorChipInfo = EnumUtils.GetString(NyChipFamily.Ny6A);
-            string sectionNameMelody = this.MelodyDatabaseSectionName;
+            string sectionNameMelody = MelodyDatabaseSectionName;
             try
             {
                 errorMsg = string.Empty;
-                // Check is set before parsing so that GetParserInformation runs in check mode.
-                this.Check = true;
                 ParseInformation information = this.GetParserInformation(filePath, out QCodeParser qcParser);
 
                 // The chip test is a substring match on the parsed chip type name against the NY6
@@ -322,15 +320,15 @@ namespace Mp3Like.Domain.Qcode.Project
             string pwm = pwmString;
             // Section Option
             CodeSection sectionOption;
-            if (this.FindSection(qcInfo.QCodeCodeCompilationUnit, this.OptionSectionName, out sectionOption))
+            if (this.FindSection(qcInfo.QCodeCodeCompilationUnit, OptionSectionName, out sectionOption))
             {
                 // 有找到Section Options的區塊
                 // 取代原本的ICBody
                 CodeStatement codeOtpIdStatement;
-                if (this.FindStatementInSectionByName(sectionOption, this.IcBodyName, out codeOtpIdStatement))
+                if (this.FindStatementInSectionByName(sectionOption, IcBodyName, out codeOtpIdStatement))
                 {
                     // 取代Statement
-                    CodeVariableAssignStatement newOtpIdStatement = CodeGenerator.CreateOption(this.IcBodyName, otpIdValue);
+                    CodeVariableAssignStatement newOtpIdStatement = CodeGenerator.CreateOption(IcBodyName, otpIdValue);
 
                     ReplaceCodeItem replaceItem = new ReplaceCodeItem(qcInfo.QCodeTextEditorDocument, codeOtpIdStatement, newOtpIdStatement);
 
@@ -338,7 +336,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 }
                 else
                 {
-                    CodeVariableAssignStatement newOtpIdStatement = CodeGenerator.CreateOption(this.IcBodyName, otpIdValue);
+                    CodeVariableAssignStatement newOtpIdStatement = CodeGenerator.CreateOption(IcBodyName, otpIdValue);
 
                     AppendCodeItem appendItem = new AppendCodeItem(qcInfo.QCodeTextEditorDocument, sectionOption, newOtpIdStatement);
 
@@ -347,10 +345,10 @@ namespace Mp3Like.Domain.Qcode.Project
 
                 // 取代原本的PwmCurrent
                 CodeStatement codePwmStatement;
-                if (this.FindStatementInSectionByName(sectionOption, this.PwmCurrentName, out codePwmStatement))
+                if (this.FindStatementInSectionByName(sectionOption, PwmCurrentName, out codePwmStatement))
                 {
                     // 取代Statement
-                    CodeVariableAssignStatement newPwmStatement = CodeGenerator.CreateOption(this.PwmCurrentName, pwm);
+                    CodeVariableAssignStatement newPwmStatement = CodeGenerator.CreateOption(PwmCurrentName, pwm);
 
                     ReplaceCodeItem replaceItem = new ReplaceCodeItem(qcInfo.QCodeTextEditorDocument, codePwmStatement, newPwmStatement);
 
@@ -364,9 +362,9 @@ namespace Mp3Like.Domain.Qcode.Project
                 // exists yet, so it is never written twice.
                 if (ChipUtils.IsNy6PNotSupportDAC(projectConfig.OtpId) && string.Compare(projectConfig.ToolConfig.ProjectFilePath[NyChipFamily.Ny6A], "default", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    if (!this.FindStatementInSectionByName(sectionOption, this.VoiceOutputName, out voiceOutputStatement))
+                    if (!this.FindStatementInSectionByName(sectionOption, VoiceOutputName, out voiceOutputStatement))
                     {
-                        CodeVariableAssignStatement newotpIdStatement = CodeGenerator.CreateOption(this.VoiceOutputName, "PWM");
+                        CodeVariableAssignStatement newotpIdStatement = CodeGenerator.CreateOption(VoiceOutputName, "PWM");
 
                         AppendCodeItem appendItem = new AppendCodeItem(qcInfo.QCodeTextEditorDocument, sectionOption, newotpIdStatement);
 
@@ -378,8 +376,8 @@ namespace Mp3Like.Domain.Qcode.Project
             {
                 // 沒找到Section Option的區塊
                 // 建立新的Section和Statment
-                sectionOption = CodeGenerator.CreateSection(this.OptionSectionName);
-                CodeVariableAssignStatement newotpIdStatement = CodeGenerator.CreateOption(this.IcBodyName, otpIdValue);
+                sectionOption = CodeGenerator.CreateSection(OptionSectionName);
+                CodeVariableAssignStatement newotpIdStatement = CodeGenerator.CreateOption(IcBodyName, otpIdValue);
                 sectionOption.Statements.Add(newotpIdStatement);
 
                 // 增加Insert Code

@@ -488,7 +488,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 CodeSection section;
                 // A script with no melody section, or an empty one, passes without any file
                 // checks.
-                if (!((result.CompileUnit is QCodeCodeCompilationUnit unit1) && unit1.Sections.TryGetValue(melodyDatabaseSectionName, out section) && section.Statements.Count != 0)) return true;
+                if (!((result.CompileUnit is QCodeCodeCompilationUnit unit1) && unit1.TryGetSection(melodyDatabaseSectionName, out section) && section.Statements.Count != 0)) return true;
 
                 var paths = section.Statements.OfType<CodeExpressionStatement>();
                 var flag = true;

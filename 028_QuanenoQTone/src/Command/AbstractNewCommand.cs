@@ -151,7 +151,7 @@ namespace Quaneno.QTone.Command
         {
             // The thread only queues work onto the dispatcher at Send priority, so the tab
             // switching runs on the UI thread after Execute returns.
-            new Thread(() => window.Dispatcher.BeginInvoke(new Action(() =>
+            new Thread(() => window.Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 // The caller's cursor is saved and restored, because Execute clears the override
                 // before this code runs.

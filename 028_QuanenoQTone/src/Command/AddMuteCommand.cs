@@ -54,7 +54,7 @@ namespace Quaneno.QTone.Command
                     index = ViewModel.QToneProject.MuteSection.Items.Count - 1;
                 // Focus moves at Background priority so the grid has made the row for the new item
                 // before the cell is set.
-                DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+                DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
                 {
                     DataGrid.CancelEdit();
                     GuiFactory.ChangeDataGridCurrentCell(DataGrid, index, column);

@@ -54,7 +54,7 @@ namespace Quaneno.QTone.Command
                 if (index > ViewModel.QToneProject.VoiceSection.Items.Count)
                     index = ViewModel.QToneProject.VoiceSection.Items.Count - 1;
                 // Background priority lets the grid make the new row before the focus is set.
-                DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+                DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
                 {
                     DataGrid.CancelEdit();
                     GuiFactory.ChangeDataGridCurrentCell(DataGrid, index, column);

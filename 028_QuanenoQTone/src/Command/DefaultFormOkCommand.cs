@@ -66,7 +66,7 @@ namespace Quaneno.QTone.Command
                                                             // owns them.
                                                             viewModel.CultureInfoChange += delegate( object sender, CultureInfoEventArgs args )
                                                                                             {
-                                                                                                _form.Dispatcher.BeginInvoke( new Action( delegate
+                                                                                                _form.Dispatcher.BeginInvoke( new System.Action( delegate
                                                                                                                                             {
                                                                                                                                                 _form.CultureInfo = new CultureInfo( args.CultureInfo.LCID );
                                                                                                                                                 foreach( var window in _form.OpenWindows )
@@ -75,7 +75,7 @@ namespace Quaneno.QTone.Command
                                                                                                                                                     // captures its own window entry and not a shared
                                                                                                                                                     // one.
                                                                                                                                                     var window1 = window;
-                                                                                                                                                    window.Key.Dispatcher.BeginInvoke( new Action( delegate
+                                                                                                                                                    window.Key.Dispatcher.BeginInvoke( new System.Action( delegate
                                                                                                                                                                                                     {
                                                                                                                                                                                                         window1.Value.CultureInfo = new CultureInfo( args.CultureInfo.LCID );
                                                                                                                                                                                                     } ), System.Windows.Threading.DispatcherPriority.Send );
@@ -100,7 +100,7 @@ namespace Quaneno.QTone.Command
                                                             // until it gets keyboard focus again.
                                                             viewModel.MessageChanged += delegate( object sender, MessageEventArgs<string> args )
                                                                                         {
-                                                                                            mainWindowBase.Dispatcher.BeginInvoke( new Action( delegate
+                                                                                            mainWindowBase.Dispatcher.BeginInvoke( new System.Action( delegate
                                                                                                                                         {
                                                                                                                                             if( mainWindowBase.IsActive )
                                                                                                                                             {
@@ -147,7 +147,7 @@ namespace Quaneno.QTone.Command
                                                                                         {
                                                                                             mainWindowBase.Dispatcher.InvokeShutdown();
                                                                                             viewModel.Dispose();
-                                                                                            _form.Dispatcher.BeginInvoke( new Action( delegate
+                                                                                            _form.Dispatcher.BeginInvoke( new System.Action( delegate
                                                                                                                 {
                                                                                                                     if( _form.OpenWindows.ContainsKey( mainWindowBase ) ) _form.OpenWindows.Remove( mainWindowBase );
                                                                                                                     _form.FormCount--;
@@ -160,7 +160,7 @@ namespace Quaneno.QTone.Command
                                                             // available.
                                                             mainWindowBase.ContentRendered += delegate
                                                                                                 {
-                                                                                                    _form.Dispatcher.BeginInvoke( new Action(
+                                                                                                    _form.Dispatcher.BeginInvoke( new System.Action(
                                                                                                                                               () =>
                                                                                                                                               {
                                                                                                                                                   _form.ButtonIsEnabled = true;

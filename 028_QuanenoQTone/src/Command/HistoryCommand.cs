@@ -42,7 +42,7 @@ namespace Quaneno.QTone.Command
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };
             // A missing HistoryData resource quietly aborts the command, with drop re-enabled.
-            var historyBytes = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+            var historyBytes = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
             if (historyBytes == null)
             {
                 ViewModel.AllowDrop = true;

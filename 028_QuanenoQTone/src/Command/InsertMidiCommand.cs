@@ -41,7 +41,7 @@ namespace Quaneno.QTone.Command
             if (index >= ViewModel.QToneProject.MidiSection.Items.Count)
                 index = ViewModel.QToneProject.MidiSection.Items.Count - 1;
             // Background priority lets the grid make the row before the focus moves to it.
-            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
             {
                 DataGrid.CancelEdit();
                 GuiFactory.ChangeDataGridCurrentCell(DataGrid, index, column);

@@ -41,7 +41,7 @@ namespace Quaneno.QTone.Command
             if (index >= ViewModel.QToneProject.MuteSection.Items.Count)
                 index = ViewModel.QToneProject.MuteSection.Items.Count - 1;
             // Background priority lets the grid make the row before the focus moves.
-            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
             {
                 DataGrid.CancelEdit();
                 GuiFactory.ChangeDataGridCurrentCell(DataGrid, index, column);

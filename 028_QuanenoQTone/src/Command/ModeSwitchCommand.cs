@@ -23,7 +23,7 @@ namespace Quaneno.QTone.Command
 				// the tab rebuild itself runs on the UI thread.
 				var thread = new Thread( delegate()
 					                                                       {
-						                                                       window.Dispatcher.BeginInvoke( new Action( delegate
+						                                                       window.Dispatcher.BeginInvoke( new System.Action( delegate
 						                                                                                                  {
 																							  // The culture is set on the UI thread running this
 																							  // delegate, so later formatting in that window uses

@@ -508,7 +508,7 @@ namespace Quaneno.QTone.Command
                                 // turned into an AbortBuild error, so it takes the failure path.
                                 if (cancellationTokenSource.Token.IsCancellationRequested)
                                     throw new Exception(MessageFactory.GetMessage(ErrorCode.AbortBuild));
-                                progressBarDialog.Dispatcher.BeginInvoke(new Action(() => { progressBarDialog.EnforceClose(); }), DispatcherPriority.Send);
+                                progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() => { progressBarDialog.EnforceClose(); }), DispatcherPriority.Send);
 
                             }
                             catch (Exception e)
@@ -516,7 +516,7 @@ namespace Quaneno.QTone.Command
                                 // Runs on the dialog's dispatcher: checkProjectStatus is set there
                                 // before ShowDialog returns, and ReLoadEmpty touches the UI bound
                                 // project.
-                                progressBarDialog.Dispatcher.BeginInvoke(new Action(() => { progressBarDialog.EnforceClose(); checkProjectStatus = false; this.ReLoadEmpty(qToneProject, result); MessageBoxFactory.ErrorMessageBoxShow(window, e.Message); }), DispatcherPriority.Send);
+                                progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() => { progressBarDialog.EnforceClose(); checkProjectStatus = false; this.ReLoadEmpty(qToneProject, result); MessageBoxFactory.ErrorMessageBoxShow(window, e.Message); }), DispatcherPriority.Send);
                             }
                         }, cancellationTokenSource.Token);
 

@@ -139,7 +139,7 @@ namespace Quaneno.QTone.Command
                             IOUtils.SafeDeleteDirectory(tempDirectory);
                             // Closing has to go through the dialog's dispatcher because this runs
                             // on the worker thread. This close also ends the ShowDialog below.
-                            progressBarDialog.Dispatcher.Invoke(new Action(progressBarDialog.EnforceClose));
+                            progressBarDialog.Dispatcher.Invoke(new System.Action(progressBarDialog.EnforceClose));
                         }
                     }, cancellationTokenSource.Token);
 

@@ -41,7 +41,7 @@ namespace Quaneno.QTone.Command
             if (i >= ViewModel.QToneProject.MidiSection.Items.Count)
                 i = ViewModel.QToneProject.MidiSection.Items.Count - 1;
             // Background priority lets the grid refresh before the focus moves.
-            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            DataGrid.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
             {
                 DataGrid.CancelEdit();
                 GuiFactory.ChangeDataGridCurrentCell(DataGrid, i, column);

@@ -57,7 +57,7 @@ namespace Quaneno.QTone.Command
             // Deferred to Background priority so the grid has rebuilt its rows from the changed
             // collection before the cell is selected.
             DataGrid.Dispatcher.BeginInvoke(
-                new Action(
+                new System.Action(
                     () =>
                     {
                         DataGrid.CancelEdit();

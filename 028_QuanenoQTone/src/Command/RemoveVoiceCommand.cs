@@ -51,7 +51,7 @@ namespace Quaneno.QTone.Command
 
             // Focus is restored at Background priority, so the grid finishes rebuilding its rows
             // before the cell changes.
-            DataGrid.Dispatcher.BeginInvoke(new Action(() =>
+            DataGrid.Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 DataGrid.CancelEdit();
                 GuiFactory.ChangeDataGridCurrentCell(DataGrid, index, column);

@@ -16,7 +16,7 @@ namespace Quaneno.QTone.Command {
             ViewModel.AllowDrop = false;
             if (ToolInfoManager.TryGetInfo(ToolId.AUTOUPDATE, out var toolInfo)) {
                 // Falls back to the calling assembly when there is no entry assembly.
-                var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var productName = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                 var productVersion = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                 // The updater runs only when both product attributes are present. This thread

@@ -435,7 +435,7 @@ namespace Quaneno.QTone.Core
                 case MenuItemType.Updates:
                     // The directory this assembly was loaded from, resolved through CodeBase so
                     // the comparison uses a local file path.
-                    var currrentAssembly = Assembly.GetAssembly(typeof(MenuItemWords));
+                    var currrentAssembly = System.Reflection.Assembly.GetAssembly(typeof(MenuItemWords));
                     var codeBase = new Uri(currrentAssembly.CodeBase);
                     var localPath = Path.GetDirectoryName(codeBase.LocalPath);
                     IToolInfo updaterTool;

@@ -35,7 +35,7 @@ namespace Quaneno.QTone.Factory
         {
             // Returns null instead of throwing when no resource of this name exists, so callers
             // must null-check the result.
-            var stream = Resources.ResourceManager.GetStream(data);
+            var stream = Properties.Resources.ResourceManager.GetStream(data);
             if (stream is null)
                 return null;
             else
@@ -274,60 +274,60 @@ namespace Quaneno.QTone.Factory
                 case "Quaneno.Bin.Core.Options.SwitchType.":
                     return new Dictionary<string, string>()
                     {
-                           {"en-US", Resources.Quaneno_Bin_Core_Options_SwitchType_Message_en_US },
-                           {"zh-CN", Resources.Quaneno_Bin_Core_Options_SwitchType_Message_zh_CN },
-                           {"zh-TW", Resources.Quaneno_Bin_Core_Options_SwitchType_Message_zh_TW }
+                           {"en-US", Properties.Resources.Quaneno_Bin_Core_Options_SwitchType_Message_en_US },
+                           {"zh-CN", Properties.Resources.Quaneno_Bin_Core_Options_SwitchType_Message_zh_CN },
+                           {"zh-TW", Properties.Resources.Quaneno_Bin_Core_Options_SwitchType_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.ActionModeType.":
                     return new Dictionary<string, string>()
                     {
-                           {"en-US", Resources.Quaneno_QTone_Core_ActionModeType_Message_en_US },
-                           {"zh-CN", Resources.Quaneno_QTone_Core_ActionModeType_Message_zh_CN },
-                           {"zh-TW", Resources.Quaneno_QTone_Core_ActionModeType_Message_zh_TW }
+                           {"en-US", Properties.Resources.Quaneno_QTone_Core_ActionModeType_Message_en_US },
+                           {"zh-CN", Properties.Resources.Quaneno_QTone_Core_ActionModeType_Message_zh_CN },
+                           {"zh-TW", Properties.Resources.Quaneno_QTone_Core_ActionModeType_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.ColumnType.":
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_ColumnType_Message_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_ColumnType_Message_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_ColumnType_Message_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_ColumnType_Message_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_ColumnType_Message_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_ColumnType_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.MenuItemType.":
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_MenuItemType_Message_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_MenuItemType_Message_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_MenuItemType_Message_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_MenuItemType_Message_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_MenuItemType_Message_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_MenuItemType_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.MenuItemType.ToolBarToolTip.":
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolBarToolTip_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.MenuItemType.ToolTip.":
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_MenuItemType_ToolTip_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.RadixType.":
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_RadixType_Message_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_RadixType_Message_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_RadixType_Message_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_RadixType_Message_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_RadixType_Message_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_RadixType_Message_zh_TW }
                     };
                 case "Quaneno.QTone.Core.Ui.":
                     // This group uses the Ui_Language resources, unlike the _Message resources
                     // used by the other groups.
                     return new Dictionary<string, string>()
                     {
-                            {"en-US", Resources.Quaneno_QTone_Core_Ui_Language_en_US },
-                            {"zh-CN", Resources.Quaneno_QTone_Core_Ui_Language_zh_CN },
-                            {"zh-TW", Resources.Quaneno_QTone_Core_Ui_Language_zh_TW }
+                            {"en-US", Properties.Resources.Quaneno_QTone_Core_Ui_Language_en_US },
+                            {"zh-CN", Properties.Resources.Quaneno_QTone_Core_Ui_Language_zh_CN },
+                            {"zh-TW", Properties.Resources.Quaneno_QTone_Core_Ui_Language_zh_TW }
                     };
                 default:
                     return Quaneno.QTone.Core.Factory.MessageFactory.GetResourcesString(value);

@@ -419,7 +419,7 @@ namespace Quaneno.QTone.Factory
                         }
                     }
 
-                    foreach (NY2MuteSection section in viewModel.QToneProject.MuteSection.Items.OfType<NY2MuteSection>().Where(section => { return section.Label == columnsIndex[ColumnType.Section].Item2 && section.Mute.Value != 0; }))
+                    foreach (Quaneno.QTone.Core.NY2MuteSection section in viewModel.QToneProject.MuteSection.Items.OfType<Quaneno.QTone.Core.NY2MuteSection>().Where(section => { return section.Label == columnsIndex[ColumnType.Section].Item2 && section.Mute.Value != 0; }))
                     {
                         step.Section.Value = section;
 
@@ -443,7 +443,7 @@ namespace Quaneno.QTone.Factory
                         }
                     }
 
-                    foreach (NY2VoiceSection section in viewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => { return section.Label == columnsIndex[ColumnType.Section].Item2 && (!string.IsNullOrEmpty(section.Path.Value) || section.Mute.Value != 0); }))
+                    foreach (Quaneno.QTone.Core.NY2VoiceSection section in viewModel.QToneProject.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>().Where(section => { return section.Label == columnsIndex[ColumnType.Section].Item2 && (!string.IsNullOrEmpty(section.Path.Value) || section.Mute.Value != 0); }))
                     {
                         step.Section.Value = section;
 
@@ -573,12 +573,12 @@ namespace Quaneno.QTone.Factory
             try
             {
                 QToneProject project = QToneProjectManager.Read(inputProjectPath);
-                foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                 {
                     if (string.IsNullOrEmpty(section.FileName))
                         continue;
 
-                    foreach (NY2VoiceSection sourceSection in sections.OfType<NY2VoiceSection>())
+                    foreach (Quaneno.QTone.Core.NY2VoiceSection sourceSection in sections.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                     {
                         if (section.FileName != sourceSection.FileName)
                             continue;
@@ -594,7 +594,7 @@ namespace Quaneno.QTone.Factory
                 // The factor list comes from the first voice section, on the assumption that all
                 // sections share it. With no voice sections the method returns false.
                 VoiceEncodingFactor[] factors = new VoiceEncodingFactor[0];
-                foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                 {
                     factors = section.Factor.List.Keys.ToArray();
                     break;
@@ -608,7 +608,7 @@ namespace Quaneno.QTone.Factory
                 if (cancellationToken.IsCancellationRequested)
                     return false;
 
-                foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                 {
                     section.Wait();
                 }
@@ -627,24 +627,24 @@ namespace Quaneno.QTone.Factory
                 // Starts from the chip's used ROM and subtracts each voice file's size, which
                 // leaves the ROM taken by everything except voice data. OTP or EV sizes are chosen
                 // according to the chip.
-                int freeRomSize = project.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => { return !string.IsNullOrEmpty(section.FileName); })
+                int freeRomSize = project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>().Where(section => { return !string.IsNullOrEmpty(section.FileName); })
                     .Aggregate ( project.Chip.IsOTP? project.Chip.RomUsed_OTP:project.Chip.RomUsed_EV, 
                         (current, section) => { return current - (project.Chip.IsOTP ? section.RomSize_OTP : section.RomSize_EV); });
                 // Each file's table is seeded with its current factor and size. Virtual sections
                 // keep only this single entry because they are skipped below.
-                Dictionary<string, Dictionary<VoiceEncodingFactor, int>> oldRomSize = project.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => { return !string.IsNullOrEmpty(section.FileName); })
+                Dictionary<string, Dictionary<VoiceEncodingFactor, int>> oldRomSize = project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>().Where(section => { return !string.IsNullOrEmpty(section.FileName); })
                     .ToDictionary(section => section.FileName, section => new Dictionary<VoiceEncodingFactor, int> { { section.Factor.Value, project.Chip.IsOTP ? section.RomSize_OTP : section.RomSize_EV } });
                 
                 // One progress tick for each factor and encodable file, plus one final tick. For
                 // example, 3 factors and 4 files give 13 ticks.
-                var layout = new IncrementProgressHandler(handler, factors.Length * project.VoiceSection.Items.OfType<NY2VoiceSection>().Count(section => { return !string.IsNullOrEmpty(section.FileName) && !section.IsVirtualPath; }) + 1);
+                var layout = new IncrementProgressHandler(handler, factors.Length * project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>().Count(section => { return !string.IsNullOrEmpty(section.FileName) && !section.IsVirtualPath; }) + 1);
                 foreach (VoiceEncodingFactor factor in factors)
                 {
                     if (cancellationToken.IsCancellationRequested)
                         return false;
 
                     Dictionary<string, bool> finallyEncode = new Dictionary<string, bool>();
-                    foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                    foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                     {
                         if (!string.IsNullOrEmpty(section.FileName) && !section.IsVirtualPath)
                         {
@@ -661,7 +661,7 @@ namespace Quaneno.QTone.Factory
                     if (cancellationToken.IsCancellationRequested)
                         return false;
                     
-                    foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                    foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                     {
                         // Blocks until this section finishes encoding, ticking progress once per
                         // file even though the predicate is polled many times.
@@ -687,7 +687,7 @@ namespace Quaneno.QTone.Factory
                     if (cancellationToken.IsCancellationRequested)
                         return false;
 
-                    foreach (NY2VoiceSection section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                    foreach (Quaneno.QTone.Core.NY2VoiceSection section in project.VoiceSection.Items.OfType<Quaneno.QTone.Core.NY2VoiceSection>())
                     {
                         if (string.IsNullOrEmpty(section.FileName) || section.IsVirtualPath)
                             continue;

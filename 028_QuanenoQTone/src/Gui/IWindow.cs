@@ -6,6 +6,7 @@ using Quaneno.QTone.Core;
 using Quaneno.Core;
 using Quaneno.Gui.Wpf;
 using Quaneno.QTone.Factory;
+using ChipSeries = Quaneno.QTone.Core.ChipSeries;
 
 namespace Quaneno.QTone.Gui
 {
@@ -19,10 +20,10 @@ namespace Quaneno.QTone.Gui
         public static readonly DependencyProperty DataContextChangedCommandProperty = DependencyProperty.Register(nameof(DataContextChangedCommand), typeof(ICommand), typeof(IWindow), new PropertyMetadata(default(ICommand)));
         public static readonly DependencyProperty ClosedCommandProperty = DependencyProperty.Register(nameof(ClosedCommand), typeof(ICommand), typeof(IWindow), new PropertyMetadata(default(ICommand)));
         /// <summary>
-        /// Defaults to A500. Every change also turns off UseFullVersionTitle through AnyChange.
+        /// Defaults to NY2A. Every change also turns off UseFullVersionTitle through AnyChange.
         /// </summary>
         public static DependencyProperty ChipSeriesProperty = DependencyProperty.Register(nameof(ChipSeries),
-          typeof(ChipSeries), typeof(IWindow), new PropertyMetadata(ChipSeries.A500, AnyChange));
+          typeof(ChipSeries), typeof(IWindow), new PropertyMetadata(ChipSeries.NY2A, AnyChange));
         public static readonly DependencyProperty DragEnterCommandProperty = DependencyProperty.Register(nameof(DragEnterCommand), typeof(ICommand), typeof(IWindow), new PropertyMetadata(default(ICommand)));
         public static readonly DependencyProperty DropCommandProperty = DependencyProperty.Register(nameof(DropCommand), typeof(ICommand), typeof(IWindow), new PropertyMetadata(default(ICommand)));
         private readonly LoadTimer _reLoadTimer = new LoadTimer();
@@ -104,7 +105,7 @@ namespace Quaneno.QTone.Gui
             {
                 // Throws when the entry assembly has no QuanenoProductNameAttribute. Returns an
                 // empty title when the first attribute found is not that type.
-                var custom = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+                var custom = System.Reflection.Assembly.GetEntryAssembly().GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
                 if (custom == null || custom.Length == 0)
                 {
                     throw new ArgumentException($"{typeof(IWindow).FullName}: QuanenoProductNameAttribute not set!");

@@ -190,7 +190,7 @@ namespace Quaneno.QTone.Gui
             // When changValue is false, the config is rebuilt inside the deferred call after
             // LeftClick, not taken from the snapshot.
             if (!changValue) VirtualMouse.LeftClick();
-            Dispatcher.BeginInvoke(new Action(delegate { OnSpecialCellEditEnding(DataGridEditAction.Commit, !changValue ? new CellEditEndingConfig(_sentenceComboBox, (this as IMuteDataGrid)?.MuteLength??0) : cellEditEndingConfig); }), DispatcherPriority.Background);
+            Dispatcher.BeginInvoke(new System.Action(delegate { OnSpecialCellEditEnding(DataGridEditAction.Commit, !changValue ? new CellEditEndingConfig(_sentenceComboBox, (this as IMuteDataGrid)?.MuteLength??0) : cellEditEndingConfig); }), DispatcherPriority.Background);
         }
 
         protected sealed override void OnCellEditEnding(DataGridCellEditEndingEventArgs e)
@@ -199,7 +199,7 @@ namespace Quaneno.QTone.Gui
             // priority so the base edit ending is processed first.
             CellEditEndingConfig cellEditEndingConfig = new CellEditEndingConfig(_sentenceComboBox, (this as IMuteDataGrid)?.MuteLength ?? 0);
             base.OnCellEditEnding(e);
-            Dispatcher.BeginInvoke(new Action(delegate { OnSpecialCellEditEnding(e.EditAction, cellEditEndingConfig); }), DispatcherPriority.Background);
+            Dispatcher.BeginInvoke(new System.Action(delegate { OnSpecialCellEditEnding(e.EditAction, cellEditEndingConfig); }), DispatcherPriority.Background);
         }
 
         /// <summary>

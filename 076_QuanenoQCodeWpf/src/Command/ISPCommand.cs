@@ -35,9 +35,9 @@ namespace Quaneno.QCode.Wpf.Command
                 // "4Mbit". A 0Mbit size produces null.
                 string size = model.BaudRateEnable && model.FlashSize != FlashSizeType.Size_0Mbit ? $"{(int)model.FlashSize >> 20}Mbit" : null;
                 LayoutManager.ReplaceOptionStatements(
-                    new VariableAssignStatementContent { Identifier = Tokens_ISP.Mode, Value = model.Mode != ISPMode.UART ? model.Mode.GetDescription() : null },
-                    new VariableAssignStatementContent { Identifier = Tokens_ISP.UART_Baudrate, Value = model.BaudRateEnable ? $"{model.BaudRate}bps" : null },
-                     new VariableAssignStatementContent { Identifier = Tokens_ISP.SPI_Falsh_Size, Value = size }
+                    new VariableAssignStatementContent(Tokens_ISP.Mode, model.Mode != ISPMode.UART ? model.Mode.GetDescription() : null),
+                    new VariableAssignStatementContent(Tokens_ISP.UART_Baudrate, model.BaudRateEnable ? $"{model.BaudRate}bps" : null),
+                     new VariableAssignStatementContent(Tokens_ISP.SPI_Falsh_Size, size)
                 );
             }
 

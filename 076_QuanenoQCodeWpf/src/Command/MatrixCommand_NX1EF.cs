@@ -11,6 +11,34 @@ namespace Quaneno.QCode.Wpf.Command
     internal class MatrixCommand_NX1EF : SectionCommand
     {
         /// <summary>
+        /// Opens the matrix dialog on the project's pins and writes the I/O section again: the
+        /// matrix, then the pins that keep a setting of their own. Pins given up by the matrix
+        /// are left out, so they become free. A cancelled dialog leaves the script as it is.
+        /// </summary>
+        public override void Run()
+        {
+            var vm = new NX1MatrixViewModel(PinManager);
+            if (!ShowDialog<MatrixWindow>(vm, true))
+                return;
+
+            var manager = new IOGenerator_NX1EF()
+            {
+                InputVoltage = PinManager.InputVoltage,
+                ReleasePD0PD1 = PinManager.EnablePD0PD1,
+                ReleasePC0 = PinManager.EnablePC0,
+                ReleasePC1 = PinManager.EnablePC1,
+                ReleasePC2 = PinManager.EnablePC2,
+                ReleasePC3 = PinManager.EnablePC3,
+            };
+            var pins = PinManager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.Touch);
+            CreatMatrix(vm, manager, pins);
+            CreateTouch(manager, pins);
+            CreateDirect(manager, pins);
+            manager.CreatResistor(PinManager);
+            manager.Generate();
+        }
+
+        /// <summary>
         /// Pins claimed by the matrix are taken out of the pin list, so later steps don't treat
         /// them again.
         /// </summary>

@@ -11,6 +11,29 @@ namespace Quaneno.QCode.Wpf.Command
     internal class NX1MatrixCommand : SectionCommand
     {
         /// <summary>
+        /// Opens the matrix dialog on the project's pins and writes the I/O section again: the
+        /// matrix, then the pins that keep a setting of their own. Pins given up by the matrix
+        /// are left out, so they become free. A cancelled dialog leaves the script as it is.
+        /// </summary>
+        public override void Run()
+        {
+            var vm = new NX1MatrixViewModel(PinManager);
+            if (!ShowDialog<MatrixWindow>(vm, true))
+                return;
+
+            var manager = new NX1_IOGenerator()
+            {
+                InputVoltage = PinManager.InputVoltage,
+            };
+            var pins = PinManager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.Touch);
+            CreatMatrix(vm, manager, pins);
+            CreateTouch(manager, pins);
+            CreateDirect(manager, pins);
+            manager.CreatResistor(PinManager);
+            manager.Generate();
+        }
+
+        /// <summary>
         /// Pins claimed by the matrix are taken out of the pin list, so later steps don't treat
         /// them again.
         /// </summary>

@@ -39,20 +39,20 @@ namespace Quaneno.QCode.Wpf.Command
                 // left out of the generated pin setup.
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-                if (item.InputType.Current != default(Quaneno.CodeDom.QCode.NY5.DirectInputType))
+                if (item.InputType.Current != IOArgumentType.EMPTY)
                     parameters[IoDirectTokens.INPUT] = item.InputType.Current;
 
-                if (item.Trigger.Current != default(Quaneno.CodeDom.QCode.NY5.DirectInputTrigger))
+                if (item.Trigger.Current != IOArgumentType.EMPTY)
                     parameters[IoDirectTokens.TRIGGER] = item.Trigger.Current;
 
-                if (item.CurrentType.Current != default(Quaneno.CodeDom.QCode.NY5.DirectOutputCurrent))
+                if (item.CurrentType.Current != IOArgumentType.EMPTY)
                     parameters[IoDirectTokens.CURRENT_TYPE] = item.CurrentType.Current;
 
-                if (item.Initial.Current != default(Quaneno.CodeDom.QCode.NY5.DirectPowerState))
+                if (item.Initial.Current != IOArgumentType.EMPTY)
                     parameters[IoDirectTokens.INITIAL] = item.Initial.Current;
 
-                // Busy uses None as its unset value instead of the enum default.
-                if (item.Busy.Current != Quaneno.CodeDom.QCode.NY5.DirectBusyActivity.None)
+                // EMPTY is the unset value of every option.
+                if (item.Busy.Current != IOArgumentType.EMPTY)
                     parameters[IoDirectTokens.BUSY] = item.Busy.Current;
 
                 manager.AddDirect(item.Pin, item.Direct.Current, parameters);

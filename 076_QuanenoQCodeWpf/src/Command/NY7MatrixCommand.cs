@@ -11,6 +11,27 @@ namespace Quaneno.QCode.Wpf.Command
     internal class NY7MatrixCommand : SectionCommand
     {
         /// <summary>
+        /// Opens the matrix dialog on the project's pins and writes the I/O section again: the
+        /// matrix, then the pins that keep a setting of their own. Pins given up by the matrix
+        /// are left out, so they become free. A cancelled dialog leaves the script as it is.
+        /// </summary>
+        public override void Run()
+        {
+            var vm = new MatrixViewModel(PinManager);
+            if (!ShowDialog<MatrixWindow>(vm, true))
+                return;
+
+            var manager = new VALRATRA_IOGenerator()
+            {
+                InputResistor = PinManager.InputResistor,
+            };
+            var pins = PinManager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput);
+            CreatMatrix(vm, manager, pins);
+            CreateDirect(manager, pins);
+            manager.ReplaceSection();
+        }
+
+        /// <summary>
         /// Pins used by the matrix are removed from the list; this only happens when the pad has
         /// both rows and columns.
         /// </summary>

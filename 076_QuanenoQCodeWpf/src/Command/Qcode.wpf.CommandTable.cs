@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey.VALRATRA;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T;
 using Quaneno.QCode.Wpf.ViewModel.InputResistor;
-using Quaneno.QCode.Wpf.ViewModel.MatrixScan;
 namespace Quaneno.QCode.Wpf.Command
 {
     class NX1DirectKeyCommand : SectionCommand

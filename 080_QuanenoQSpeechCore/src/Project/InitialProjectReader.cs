@@ -143,13 +143,13 @@ namespace Quaneno.QSpeech.Core.Project
                             switch (MaskRomManager.GetBody(icBody).Series)
                             {
                                 //MaskRom的話直接寫入
-                                case ChipSeries.NY3AB:
+                                case Quaneno.Core.ChipSeries.NY3AB:
                                     Series = new ChipSeries[] { ChipSeries.NY3AB };
                                     return true;
-                                case ChipSeries.NY3AC:
+                                case Quaneno.Core.ChipSeries.NY3AC:
                                     Series = new ChipSeries[] { ChipSeries.NY3AC };
                                     return true;
-                                case ChipSeries.NY3AD:
+                                case Quaneno.Core.ChipSeries.NY3AD:
                                     Series = new ChipSeries[] { ChipSeries.NY3AD };
                                     return true;
 

@@ -62,10 +62,9 @@ namespace Quaneno.QSpeech.Core.Project
                     = this[ChipSeries.NY3DA];
                 this[ChipSeries.NY3PD] = this[ChipSeries.NY3DA];
 
-                // The chained assignment gives NY4AA and NY4BD_VIRTUAL_BODY one shared reader
-                // instance.
-                this[ChipSeries.NY4AA]
-                    = this[ChipSeries.NY4BD_VIRTUAL_BODY]
+                // The chained assignment gives NY4AB and NY4BB one shared reader instance.
+                this[ChipSeries.NY4AB]
+                    = this[ChipSeries.NY4BB]
                     = new NY4BBXmlProjectReader();
 
                 this[ChipSeries.IxbeZo] = new IxbeZoXmlProjectReader();

@@ -17,7 +17,7 @@ namespace Quaneno.QTone.Core.Factory
         {
             get
             {
-                var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 var version = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                 var name = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                 if (version == null || name == null || name.ProductName.IndexOf("Q-Tone", StringComparison.InvariantCultureIgnoreCase) == -1)

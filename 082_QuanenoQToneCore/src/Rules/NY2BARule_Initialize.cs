@@ -116,9 +116,9 @@ namespace Quaneno.QTone.Core.Rules
 
             // Each pin is configured only if the chip defines it and it is an NY2Pin; missing pins
             // are skipped without error.
-            if (Project.Pins.ContainsKey(Pins.P0))
+            if (Project.Pins.ContainsKey(PinType.P0))
             {
-                if (Project.Pins[Pins.P0] is NY2Pin pinConfigure)
+                if (Project.Pins[PinType.P0] is NY2Pin pinConfigure)
                 {
                     pinConfigure.IO.Value = PIN_IO;
                     pinConfigure.IO.Enabled = true;
@@ -159,7 +159,7 @@ namespace Quaneno.QTone.Core.Rules
 
             // P1 and P2 start as outputs, so every input option is written but disabled and only
             // the output type stays editable.
-            foreach (var key in new PinType[] { Pins.P1, Pins.P2 })
+            foreach (var key in new PinType[] { PinType.P1, PinType.P2 })
             {
                 if (Project.Pins.ContainsKey(key))
                 {

@@ -18,7 +18,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
 
-            if (Project.Option is NY2Option opt && Project.Pins.ContainsKey(Pins.P2) && Project.Pins[Pins.P2] is NY2Pin p2)
+            if (Project.Option is NY2Option opt && Project.Pins.ContainsKey(PinType.P2) && Project.Pins[PinType.P2] is NY2Pin p2)
             {
                 // The key and P2 output type are updated before the per-pin loop, so pin rules see
                 // the updated option state.
@@ -38,7 +38,7 @@ namespace Quaneno.QTone.Core.Rules
                 foreach (var step in Project.Sentences[StepTableType.TONE1])
                 {
                     // Output signals on P2 are restricted when internal feedback is OFF.
-                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, p2, opt.InternalFeedback.Value == SwitchType.OFF && p2.PinType == Pins.P2);
+                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, p2, opt.InternalFeedback.Value == SwitchType.OFF && p2.PinType == PinType.P2);
                     // The signal is reset to None when both P2 output flags are off, or when the
                     // current value is no longer in the allowed list. The && binds tighter than
                     // ||.

@@ -6,11 +6,8 @@ namespace Quaneno.QTone.Core.Rules
 	using System.Text;
 	using System.IO;
 
-	using Quaneno.QTone.Core.Parameter;
 
 	using Quaneno.Core;
-	using Quaneno.Core.Bin;
-	using Quaneno.Bin.Core.Bin;
 	using Quaneno.Bin.Core.Options;
 
 	using Quaneno.MIDIConverter.NY2;

@@ -19,7 +19,7 @@ namespace Mp3Like.Domain.Qcode.Project.ExportQcData
         /// </summary>
         public int Offset => _document.PositionToOffset(_targetObj.EndLocation.Line, _targetObj.EndLocation.Column);
 
-        public AppendCodeItem(IDocument document, CodeObject targetObj, CodeObject[] appendObjs)
+        public AppendCodeItem(IDocument document, CodeObject targetObj, params CodeObject[] appendObjs)
         {
             _document = document;
             _targetObj = targetObj;

@@ -16,6 +16,25 @@ namespace Quaneno.QCode.Wpf.ViewModel.InputResistor
             };
         private ObservableCollection<IoResistorViewModel> _pins;
 
+        /// <summary>
+        /// Lists each direct-input, direct-output or unused pin, numbered from 1, with its stored
+        /// resistor; a change of one pin's choice is carried to its group.
+        /// </summary>
+        public NX1InputResistorViewModel(IoPinManager manager)
+        {
+            var ct = 1;
+            var cs = new ObservableCollection<IoResistorViewModel>();
+            foreach (var pin in manager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.None))
+            {
+                var used = manager.GetPin(pin, out Dictionary<string, object> args);
+                var vm = new IoResistorViewModel(pin) { Options = _options, No = ct++ };
+                this.InitArgs(vm, used, args);
+                vm.PropertyChanged += Vm_PropertyChanged;
+                cs.Add(vm);
+            }
+            this.Pins = cs;
+        }
+
         private void Vm_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var item = sender as IoResistorViewModel;

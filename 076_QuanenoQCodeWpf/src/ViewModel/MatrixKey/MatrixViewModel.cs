@@ -213,4 +213,50 @@ namespace Quaneno.QCode.Wpf.ViewModel.MatrixKey {
 
         public MatrixPinHeaderCell Cell { get; private set; }
     }
+
+    public class AddCellEventArgs : EventArgs {
+        public AddCellEventArgs(MatrixPinHeaderCell cell) {
+            Cell = cell;
+        }
+
+        public MatrixPinHeaderCell Cell { get; private set; }
+    }
+
+    /// <summary>
+    /// A pin offered for the matrix; a click puts it on the selected row or column. It equals its
+    /// pin, so the list can be searched by pin.
+    /// </summary>
+    public class AvailableItem : ViewModelBase {
+        private bool _enabled = true;
+
+        public AvailableItem(IoPin pin) {
+            Pin = pin;
+        }
+
+        public IoPin Pin { get; }
+
+        public ICommand ClickCommand { get; set; }
+
+        public bool Enabled {
+            get { return _enabled; }
+            set {
+                if (_enabled != value) {
+                    _enabled = value;
+                    RaisePropertyChanged(nameof(Enabled));
+                }
+            }
+        }
+
+        public override bool Equals(object obj) {
+            return obj is AvailableItem item ? Pin.Equals(item.Pin) : Pin.Equals(obj);
+        }
+
+        public override int GetHashCode() {
+            return Pin.GetHashCode();
+        }
+
+        public override string ToString() {
+            return Pin.ToString();
+        }
+    }
 }

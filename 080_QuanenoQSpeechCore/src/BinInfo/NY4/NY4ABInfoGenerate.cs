@@ -28,7 +28,7 @@ namespace Quaneno.QSpeech.Core.BinInfo.NY4
 
             // The record is tagged NY4AB, but section factors and step output signals below are
             // turned into text with the NY4BB option table.
-            var binInfo = new QuanenoRiffNY4QSpeechInfo(ChipSeries.NY4AB);
+            var binInfo = new QuanenoRiffNY4QSpeechInfo(Quaneno.Core.ChipSeries.NY4AB);
 
 
             GenerateInfo_Option(binInfo, project);

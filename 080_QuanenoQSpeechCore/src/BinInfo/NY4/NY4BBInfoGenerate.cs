@@ -26,7 +26,7 @@ namespace Quaneno.QSpeech.Core.BinInfo.NY4
         {
             var option = (NY4Option)project.Option;
 
-            var binInfo = new QuanenoRiffNY4QSpeechInfo(ChipSeries.NY4BB);
+            var binInfo = new QuanenoRiffNY4QSpeechInfo(Quaneno.Core.ChipSeries.NY4BB);
 
 
             GenerateInfo_Option(binInfo, project);

@@ -32,10 +32,10 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
 
             switch (configure.Series)
             {
-                case ChipSeries.NY3AA:
-                case ChipSeries.NY3AB:
-                case ChipSeries.NY3BA:
-                case ChipSeries.NY3PX:
+                case Quaneno.Core.ChipSeries.NY3AA:
+                case Quaneno.Core.ChipSeries.NY3AB:
+                case Quaneno.Core.ChipSeries.NY3BA:
+                case Quaneno.Core.ChipSeries.NY3PX:
                     NY3AADemoDecoder nY3AADemo = new NY3AADemoDecoder();
                     result = nY3AADemo.Demo(configure); //模擬解碼
                     if (!nY3AADemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -46,9 +46,9 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                     }
                     break;
                 // The BB, BC and BX series use NY3ABDemoDecoder, not NY3BBDemoDecoder.
-                case ChipSeries.NY3BB:
-                case ChipSeries.NY3BC:
-                case ChipSeries.NY3BX:
+                case Quaneno.Core.ChipSeries.NY3BB:
+                case Quaneno.Core.ChipSeries.NY3BC:
+                case Quaneno.Core.ChipSeries.NY3BX:
                     NY3ABDemoDecoder nY3ABDemo = new NY3ABDemoDecoder();
                     result = nY3ABDemo.Demo(configure);
                     if (!nY3ABDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -58,8 +58,8 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                     break;
                 // The CB and CC series use NY3BBDemoDecoder, which pads samples to a multiple of
                 // 16.
-                case ChipSeries.NY3CB:
-                case ChipSeries.NY3CC:
+                case Quaneno.Core.ChipSeries.NY3CB:
+                case Quaneno.Core.ChipSeries.NY3CC:
                     NY3BBDemoDecoder nY3BBDemo = new NY3BBDemoDecoder();
                     result = nY3BBDemo.Demo(configure);
                     if (!nY3BBDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -68,8 +68,8 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                     }
                     break;
                 // The CX and DX series use NY3CBDemoDecoder.
-                case ChipSeries.NY3CX:
-                case ChipSeries.NY3DX:
+                case Quaneno.Core.ChipSeries.NY3CX:
+                case Quaneno.Core.ChipSeries.NY3DX:
                     NY3CBDemoDecoder nY3CBDemo = new NY3CBDemoDecoder();
                     result = nY3CBDemo.Demo(configure);
                     if (!nY3CBDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -77,7 +77,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                         return new NY3EncodingResult(EncodingResultCode.Failure, src, null);
                     }
                     break;
-                case ChipSeries.NY3DB:
+                case Quaneno.Core.ChipSeries.NY3DB:
                     NY3DBDemoDecoder nY3DBDemo = new NY3DBDemoDecoder();
                     result = nY3DBDemo.Demo(configure);
                     if (!nY3DBDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -85,7 +85,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                         return new NY3EncodingResult(EncodingResultCode.Failure, src, null);
                     }
                     break;
-                case ChipSeries.NY3PE:
+                case Quaneno.Core.ChipSeries.NY3PE:
                     NY3PEDemoDecoder nY3PEDemo = new NY3PEDemoDecoder();
                     result = nY3PEDemo.Demo(configure);
                     if (!nY3PEDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -93,7 +93,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                         return new NY3EncodingResult(EncodingResultCode.Failure, src, null);
                     }
                     break;
-                case ChipSeries.NY3LA:
+                case Quaneno.Core.ChipSeries.NY3LA:
                     NY3LADemoDecoder nY3LADemo = new NY3LADemoDecoder();
                     result = nY3LADemo.Demo(configure);
                     if (!nY3LADemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -103,7 +103,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                     break;
                 // NY4AA and IxbeZo use their own encoders but still return their results through
                 // this method.
-                case ChipSeries.NY4AA:
+                case Quaneno.Core.ChipSeries.NY4AA:
                     NY4AADemoDecoder nY4AADemo = new NY4AADemoDecoder();
                     result = nY4AADemo.Demo(configure);
                     if (!nY4AADemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -111,7 +111,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                         return new NY3EncodingResult(EncodingResultCode.Failure, src, null);
                     }
                     break;
-                case ChipSeries.IxbeZo:
+                case Quaneno.Core.ChipSeries.IxbeZo:
                     IxbeZoDemoDecoder ixbeZoDemo = new IxbeZoDemoDecoder();
                     result = ixbeZoDemo.Demo(configure);
                     if (!ixbeZoDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))

@@ -12,6 +12,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
     using Quaneno.QSpeech.Core;
     using Quaneno.QSpeech.Core.Collection;
     using Quaneno.QSpeech.Core.Factory;
+    using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
 
 
     internal class NY3LARule

@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Wpf.Command.Option.SPIFlash
             if (!ShowDialog<SPIFlashWindow>(vm, true))
                 return;
 
-            var valsSpi = new List<Quaneno.QCode.Wpf.Editor.VariableAssignStatementContent>();
+            var valsSpi = new List<VariableAssignStatementContent>();
 
             // Any count other than 0, 1 or 2 adds nothing, so an empty replace is issued.
             switch (vm.ActiveSpiCount)

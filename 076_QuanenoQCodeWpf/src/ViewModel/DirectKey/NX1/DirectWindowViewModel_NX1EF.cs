@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Core.Service.Chip;
-using Quaneno.QCode.Wpf.ViewModel.IoConfigure;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
-using Quaneno.QCode.Wpf.ViewModel.IoConfigure;
 using GalaSoft.MvvmLight;
 
 namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NX1

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
-using Quaneno.QCode.Wpf.ViewModel.IoConfigure;
 
 namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
 {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using Quaneno.QCode.Core;
-using Quaneno.QCode.Wpf.ViewModel.IoConfigure;
 
 namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY4
 {

@@ -19,13 +19,67 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
         private int _pwmCount;
 
         /// <summary>
+        /// One view model per pin used as direct, touch or PWM pin (or free), numbered from 1: a
+        /// touch pin that can also be a direct pin can switch between the two, a touch-only pin
+        /// stays touch, any other pin switches between direct and PWM. The touch-capable pins
+        /// come first, so a mode change can keep the touch pins in one block (SetMode).
+        /// </summary>
+        public static NY9TDirectViewModel CreateViewModelCollection(IProject project)
+        {
+            return Create<NY9TDirectViewModel>(project, IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.Touch, IOPinUsedType.PWM, IOPinUsedType.None);
+        }
+
+        protected static T Create<T>(IProject project, params IOPinUsedType[] uses) where T : NY9TDirectViewModel, new()
+        {
+            var manager = project.IoPinManager;
+            var listed = manager.GetPins(uses);
+            var touchPins = listed.FindAll(p => manager.PinHasCapability(p, IOPinUsedType.Touch));
+            var otherPins = listed.FindAll(p => !touchPins.Contains(p));
+            var vm = new T { ADCount = touchPins.Count };
+            var pins = new ObservableCollection<IoDirectViewModel>();
+            var no = 1;
+            foreach (var pin in touchPins)
+            {
+                IoDirectViewModel pinVm = manager.PinHasCapability(pin, IOPinUsedType.Gpio)
+                    ? new NY9TIOViewModel_AD(pin)
+                    : (IoDirectViewModel)new NY9TIOViewModel_TouchOnly(pin);
+                pins.Add(pinVm);
+            }
+            foreach (var pin in otherPins)
+            {
+                pins.Add(new NY9TIOViewModel_EF(project, pin));
+            }
+            foreach (var pinVm in pins)
+            {
+                pinVm.No = no++;
+                var used = manager.GetPin(pinVm.Pin, out Dictionary<string, object> args);
+                InitArgs(pinVm, used, args);
+                var item = pinVm;
+                item.Mode.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(item.Mode.Current))
+                    {
+                        SetMode(item, vm.Pins, vm.ADCount);
+                        vm.SetIOCount();
+                    }
+                };
+            }
+            vm.Pins = pins;
+            return vm;
+        }
+
+        /// <summary>
         /// Mode must be set before the arguments: a mode change makes the pin view models rebuild
         /// their option lists and reset input type, so arguments applied first could be
         /// overwritten.
         /// </summary>
         private static void InitArgs(IoDirectViewModel vm, IOPinUsedType used, Dictionary<string, object> args)
         {
-            if (used == IOPinUsedType.Touch)
+            if (used == IOPinUsedType.Detect)
+            {
+                vm.Mode.Current = IOPinUsedType.Detect;
+            }
+            else if (used == IOPinUsedType.Touch)
             {
                 vm.Mode.Current = IOPinUsedType.Touch;
             }
@@ -162,7 +216,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
         }
 
 
-        private int ADCount { get; set; }
+        protected int ADCount { get; set; }
 
         /// <summary>
         /// Counts are taken from Mode only, so direction is not counted here and InputCount is

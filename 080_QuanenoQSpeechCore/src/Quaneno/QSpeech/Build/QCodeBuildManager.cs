@@ -18,6 +18,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Version = Quaneno.Core.Version;
+using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
 
 namespace Quaneno.QSpeech.Build
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core;
+using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
 
 namespace Quaneno.QSpeech.Domain
 {
@@ -22,9 +23,9 @@ namespace Quaneno.QSpeech.Domain
                 // The body must be a known NY3 part before any project is made.
                 var otp=OtpManager.GetBody(configure.Body);
 
-                if(otp.Id==OtpIdType.NONE||otp.Family!=ChipFamily.NY3)return new BuildProjectResult();
+                if(otp.Id==OtpManager.OTP_NULL||otp.Family!=ChipFamily.NY3)return new BuildProjectResult();
 
-                QSpeechProject project=new QSpeechProject(ChipSeries.NY3_DB,true);
+                QSpeechProject project=new QSpeechProject(ChipSeries.NY3DB,true);
 
                 project.Initialize();
 
@@ -120,15 +121,15 @@ namespace Quaneno.QSpeech.Domain
 
                     project.Sentences.Items[mainSentenceType][section.Length-1].PlaySpeed.Value=newSection.PlaySpeed.Value;
 
-                    // Larger parts also mirror each step into the second table and send OUTPUTA on
-                    // CS3.
+                    // Larger parts also mirror each step into the second table, with no output
+                    // signal on CS3.
                     if(!supportDB1)
                     {
-                        project.Sentences.Items[mainSentenceType][section.Length-1].OutputSignal[PinType.CS3].Value=StepOutputSignalType.OUTPUTA;
+                        project.Sentences.Items[mainSentenceType][section.Length-1].OutputSignal[PinType.CS3].Value=StepOutputSignalType.None;
                         
                         project.AddStep(virtualSentenceType,section.Length-1,newSection);
                         project.Sentences.Items[virtualSentenceType][section.Length-1].PlaySpeed.Value=newSection.PlaySpeed.Value;
-                        project.Sentences.Items[virtualSentenceType][section.Length-1].OutputSignal[PinType.CS3].Value=StepOutputSignalType.OUTPUTA;
+                        project.Sentences.Items[virtualSentenceType][section.Length-1].OutputSignal[PinType.CS3].Value=StepOutputSignalType.None;
                     }                
                 }
                 

@@ -4,6 +4,7 @@ using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 using Quaneno.QSpeech.Core;
+using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
 
 namespace Quaneno.QSpeech.Domain
 {
@@ -20,9 +21,9 @@ namespace Quaneno.QSpeech.Domain
             {
                 var otp=OtpManager.GetBody(configure.Body);
 
-                if(otp.Id==OtpIdType.NONE||otp.Family!=ChipFamily.NY3)return new BuildProjectResult();
+                if(otp.Id==OtpManager.OTP_NULL||otp.Family!=ChipFamily.NY3)return new BuildProjectResult();
 
-                QSpeechProject project=new QSpeechProject(ChipSeries.NY3_PE,true);
+                QSpeechProject project=new QSpeechProject(ChipSeries.NY3PE,true);
 
                 project.Initialize();
 

@@ -23,7 +23,7 @@ namespace Quaneno.QTone.Domain.Detail
                 QToneProject project = QToneProjectManager.Read(inputProjectPath);
                 // Support is reported only when the chip series is anything other than MP3Like.
                 // Any read failure counts as unsupported, with a null project.
-                return Tuple.Create(!(project.Chip.ICSeries == ChipSeries.MP3Like), project);
+                return Tuple.Create(!(project.Chip.ICSeries == Quaneno.QTone.Core.ChipSeries.MP3Like), project);
             }
             catch
             {
@@ -245,7 +245,7 @@ namespace Quaneno.QTone.Domain.Detail
         {
             try
             {
-                var project = new QToneProject(ChipSeries.NY2_8M_OTP, true);
+                var project = new QToneProject(Quaneno.QTone.Core.ChipSeries.NY2C, true);
                 project.Initialize();
                 // The body name must parse as an ICBody and also be known to OtpManager as an NY2
                 // part, which returns Id -1 when unknown. It must also be one of the chip values
@@ -452,7 +452,7 @@ namespace Quaneno.QTone.Domain.Detail
                                 {
                                     if (item3.Value.Value == StepOutputSignalType.SectionSoundingCount)
                                     {
-                                        item3.Value.Value = StepOutputSignalType.Disable;
+                                        item3.Value.Value = StepOutputSignalType.None;
                                     }
                                 }
                             }
@@ -469,7 +469,7 @@ namespace Quaneno.QTone.Domain.Detail
                                 {
                                     if (item3.Value.Value == StepOutputSignalType.SectionSoundingCount)
                                     {
-                                        item3.Value.Value = StepOutputSignalType.Disable;
+                                        item3.Value.Value = StepOutputSignalType.None;
                                     }
                                 }
                             }
