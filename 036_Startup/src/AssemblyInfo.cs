@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Quaneno.Core;
 
 [assembly: AssemblyProduct(GlobalAssemblyInfo.Product)]
 [assembly: AssemblyDescription(GlobalAssemblyInfo.Description)]
@@ -9,6 +10,9 @@ using System.Runtime.CompilerServices;
 [assembly: AssemblyTrademark("")]
 [assembly: AssemblyCulture("")]
 [assembly: CLSCompliant(true)]
+// The window title and the bin files read the product name and version from the entry assembly.
+[assembly: QuanenoProductName(QuanenoAssemblyInfo.QuanenoProductName, QuanenoAssemblyInfo.QuanenoSpecialProductName)]
+[assembly: QuanenoProductVersion(GlobalAssemblyInfo.Major, GlobalAssemblyInfo.Minor, QuanenoAssemblyInfo.QuanenoBuild, QuanenoAssemblyInfo.QuanenoRevision)]
 #if !DEBUG
 [assembly: AssemblyVersion(GlobalAssemblyInfo.MainVersion + ".0." + GlobalAssemblyInfo.Revision)]
 [assembly: AssemblyFileVersion(GlobalAssemblyInfo.FullVersion)]

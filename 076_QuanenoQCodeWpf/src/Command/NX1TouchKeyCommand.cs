@@ -8,6 +8,30 @@ namespace Quaneno.QCode.Wpf.Command
     class NX1TouchKeyCommand : AbsNX1TouchCommand
     {
         /// <summary>
+        /// Opens the touch pad dialog and writes the I/O section again: the matrix as it is, the
+        /// touch pads of the dialog, then the direct and audio-in pins. Touch pins the dialog gave
+        /// up become free. A cancelled dialog leaves the script as it is.
+        /// </summary>
+        public override void Run()
+        {
+            var vm = new NX1TouchViewModel(CurrentProject);
+            if (!ShowDialog<NX1TouchWindow>(vm, true))
+                return;
+
+            var manager = new NX1_IOGenerator()
+            {
+                InputVoltage = PinManager.InputVoltage,
+                MatrixIn = PinManager.MatrixInputs,
+                MatrixOut = PinManager.MatrixOutputs,
+            };
+            var pins = PinManager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.AudioIn);
+            CreatTouch(vm, manager, pins);
+            Create_Direct(manager, pins);
+            manager.CreatResistor(PinManager);
+            manager.Generate();
+        }
+
+        /// <summary>
         /// Adds every non-empty pad group and removes its pins from the list, so Create_Direct gets
         /// only the pins that touch did not claim.
         /// </summary>

@@ -9,6 +9,35 @@ namespace Quaneno.QCode.Wpf.Command
     class TouchKeyCommand_NX1EF : AbsNX1TouchCommand
     {
         /// <summary>
+        /// Opens the touch pad dialog and writes the I/O section again: the matrix as it is, the
+        /// touch pads of the dialog, then the direct and audio-in pins. Touch pins the dialog gave
+        /// up become free. A cancelled dialog leaves the script as it is.
+        /// </summary>
+        public override void Run()
+        {
+            var vm = new NX1TouchViewModel(CurrentProject);
+            if (!ShowDialog<NX1TouchWindow>(vm, true))
+                return;
+
+            var manager = new IOGenerator_NX1EF()
+            {
+                InputVoltage = PinManager.InputVoltage,
+                MatrixIn = PinManager.MatrixInputs,
+                MatrixOut = PinManager.MatrixOutputs,
+                ReleasePD0PD1 = PinManager.EnablePD0PD1,
+                ReleasePC0 = PinManager.EnablePC0,
+                ReleasePC1 = PinManager.EnablePC1,
+                ReleasePC2 = PinManager.EnablePC2,
+                ReleasePC3 = PinManager.EnablePC3,
+            };
+            var pins = PinManager.GetPins(IOPinUsedType.GpioInput, IOPinUsedType.GpioOutput, IOPinUsedType.AudioIn);
+            CreatTouch(vm, manager, pins);
+            Create_Direct(manager, pins);
+            manager.CreatResistor(PinManager);
+            manager.Generate();
+        }
+
+        /// <summary>
         /// Adds every non-empty pad group and removes its pins from the list, so Create_Direct gets
         /// only the pins that touch did not claim.
         /// </summary>

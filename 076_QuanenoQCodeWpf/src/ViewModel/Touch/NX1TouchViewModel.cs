@@ -30,6 +30,27 @@ namespace Quaneno.QCode.Wpf.ViewModel.Touch
 
 		IProject Current { get; set; }
 
+		/// <summary>
+		/// Starts from the project's touch pads: a pad with a second count is a dual item. The
+		/// pins offered are those that can take touch and are not in the key matrix.
+		/// </summary>
+		public NX1TouchViewModel(IProject project)
+		{
+			Current = project;
+			var manager = project.IoPinManager;
+			FreePins = manager.GetPinsByCapability(IOPinUsedType.Touch)
+				.Where(p => !manager.MatrixInputs.Contains(p) && !manager.MatrixOutputs.Contains(p))
+				.ToList();
+			foreach (TouchPAD pad in project.TouchKey.Keys)
+			{
+				var item = new TouchPinModel(FreePins) { PIN0 = pad.PIN0, PIN1 = pad.PIN1, DiffCount0 = pad.DiffCount0, PAD = pad.DiffCount1 > 0 ? 2 : 1, Index = _Count };
+				if (item.DualPAD)
+					item.DiffCount1 = pad.DiffCount1;
+				Add(item);
+				_Count += item.PAD;
+			}
+		}
+
 		public void Add(TouchPinModel item)
 		{
 			((ObservableObject)item).PropertyChanged += delegate (object sender, PropertyChangedEventArgs e)
