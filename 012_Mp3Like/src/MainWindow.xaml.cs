@@ -5,7 +5,6 @@ namespace Mp3Like
     using System.Windows.Interop;
     using GalaSoft.MvvmLight.Messaging;
 
-    using Mp3Like.Core.MessageType;
     using Mp3Like.Utils;
     using Mp3Like.ViewModel;
 

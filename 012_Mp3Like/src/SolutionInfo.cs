@@ -3,13 +3,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Quaneno.Bin.Common;
-
-#region Quaneno Identification
-
-using Quaneno.Core.Name;
-
-#endregion
 
 
 [assembly: AssemblyVersion( QuanenoAssemblyInfo.AssemblyVersion )]

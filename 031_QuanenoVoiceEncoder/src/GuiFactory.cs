@@ -105,7 +105,7 @@ namespace Quaneno.VoiceEncoder
                     steps.Add(step);
                     continue;
                 }
-                else if (step.Section.Value.SectionType == Core.SectionType.VoiceSection)
+                else if (step.Section.Value.SectionType == Core.SectionType.Voice)
                 {
                     // This compares references, so a different instance with equal content still
                     // counts as missing.
@@ -203,7 +203,7 @@ namespace Quaneno.VoiceEncoder
         /// </summary>
         internal static void ReloadLastSeries(Core.VoiceEncoderProject project, Core.GuiListOption<Quaneno.Core.VoiceEncodingFactor> factor, Core.ChipSeries series)
         {
-            if (series != Core.ChipSeries.None && project.Info.Chip.List.Contains(series))
+            if (series != Core.ChipSeries.Unknow && project.Info.Chip.List.Contains(series))
             {
                 project.Info.Chip.Value = series;
             }
@@ -211,7 +211,7 @@ namespace Quaneno.VoiceEncoder
             {
                 project.Info.Chip.Value = lastSeries;
             }
-            if (project.Info.Chip.Value == Core.ChipSeries.TELTENIX)
+            if (project.Info.Chip.Value.GetChipFamily() == Quaneno.Core.ChipFamily.TELTENIX)
             {
                 factor.Value = Quaneno.Core.VoiceEncodingFactor.Power8;
             }

@@ -14,6 +14,7 @@ using Quaneno.VoiceEncoder.Factory;
 using Quaneno.VoiceEncoder.Properties;
 using Quaneno.VoiceEncoder.Rules;
 using Quaneno.Windows;
+using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
 
 namespace Quaneno.VoiceEncoder
 {
@@ -95,9 +96,9 @@ namespace Quaneno.VoiceEncoder
 					{
 						IDictionary<string, string> respDatas = new Dictionary<string, string>
 						{
-							{ "en-US", Resources.Quaneno_VoiceEncoder_Ui_Language_en_US },
-							{ "zh-CN", Resources.Quaneno_VoiceEncoder_Ui_Language_zh_CN },
-							{ "zh-TW", Resources.Quaneno_VoiceEncoder_Ui_Language_zh_TW }
+							{ "en-US", Properties.Resources.Quaneno_VoiceEncoder_Ui_Language_en_US },
+							{ "zh-CN", Properties.Resources.Quaneno_VoiceEncoder_Ui_Language_zh_CN },
+							{ "zh-TW", Properties.Resources.Quaneno_VoiceEncoder_Ui_Language_zh_TW }
 						};
 						// The helper is created on the first culture set and reused afterwards;
 						// later changes only ask it to refresh.
@@ -161,7 +162,7 @@ namespace Quaneno.VoiceEncoder
 			}
 		}
 
-		public ViewModel(ChipSeries series = ChipSeries.NONE)
+		public ViewModel(ChipSeries series = ChipSeries.Unknow)
 		{
 			Commands = new ContextMenuItemDictionary(this);
 			// Audio playback is optional. If the media player cannot be created, Player stays
@@ -174,9 +175,9 @@ namespace Quaneno.VoiceEncoder
 			{
 				Player = null;
 			}
-			// The project always starts on series Y; the requested series is applied at the end by
+			// The project always starts on series NY4; the requested series is applied at the end by
 			// ReloadLastSeries.
-			VoiceEncoderProject = new VoiceEncoderProject(ChipSeries.Y);
+			VoiceEncoderProject = new VoiceEncoderProject(ChipSeries.NY4);
 			VoiceSectionViewModel = new VoiceSectionViewModel(Tools.ToolId.VoiceEncoder, OptionFactory.GetChipFamily(VoiceEncoderProject.Info.Chip.Value), VoiceEncoderProject.VoiceSection, false);
 			VoiceEncoderProject.Initialize();
 			// One sentence is added so that Sentences[0] exists for the initial selection.
@@ -191,7 +192,7 @@ namespace Quaneno.VoiceEncoder
 			VoiceEncoderProject.Info.Chip.ValueChanged += delegate(ChipSeries value, ChipSeries newValue)
 			{
 				VoiceSectionViewModel.Project.Info.Chip.Value = OptionFactory.GetChipFamily(VoiceEncoderProject.Info.Chip.Value);
-				AbstractGuiRule<ChipSeries> rule = RulesTable.GetOnValueChangeRule(ItemType.ChipSeries) as AbstractGuiRule<ChipSeries>;
+				AbstractGuiRule<ChipSeries> rule = RulesTable.GetOnValueChangeRule(ItemType.ICBody) as AbstractGuiRule<ChipSeries>;
 				if (rule != null)
 				{
 					rule.Value = newValue;
@@ -199,18 +200,18 @@ namespace Quaneno.VoiceEncoder
 					rule.Excuse();
 				}
 			};
-			Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY4_FR1k2, isGui: true, ItemType.VoiceEncodingFactor, RulesTable, true);
-			NY6Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY6_HR2k0, isGui: true, ItemType.NY6VoiceEncodingFactor, RulesTable, true);
-			NY7Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.VALRATRA_AMR4k75, isGui: true, ItemType.NY7VoiceEncodingFactor, RulesTable, true);
-			NX1Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NX1_2k0, isGui: false, ItemType.NX1VoiceEncodingFactor, RulesTable, true);
-			Bandwidth = new GuiListOption<VoiceEncodingBandwidth>(VoiceEncodingBandwidth.Bandwidth_4kHz, isGui: false, ItemType.VoiceEncodingBandwidth, RulesTable, true);
-			FrameSize = new GuiListOption<NY4VoiceFrameSize>(NY4VoiceFrameSize.FrameSize_288, isGui: true, ItemType.NY4VoiceFrameSize, RulesTable, true);
-			NoiseFilter = new GuiListOption<bool>(value: true, isGui: true, ItemType.NoiseFilter, RulesTable, true);
-			Mark = new GuiListOption<bool>(value: false, isGui: true, ItemType.Mark, RulesTable, true);
-			Optimizer = new GuiListOption<NoiseFilterEqOptimizerType>(NoiseFilterEqOptimizerType.CEIGEN_4000_ED, isGui: true, ItemType.Optimizer, RulesTable, true);
-			Algorithm = new GuiListOption<VoiceEncodingAlgorithm>(VoiceEncodingAlgorithm.NY4_EOP, isGui: true, ItemType.Algorithm, RulesTable, true);
-			QioSignal = new GuiListOption<ChModeTypes>(ChModeTypes.UNDEFINED, isGui: true, ItemType.QioSignal, RulesTable, true);
-			Loop = new GuiListOption<bool>(value: false, isGui: true, ItemType.Loop, RulesTable, true);
+			Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY4_FR1k2, enabled: true, ItemType.Factor, RulesTable, true);
+			NY6Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY6_HR2k0, enabled: true, ItemType.NY6Factor, RulesTable, true);
+			NY7Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.VALRATRA_AMR4k75, enabled: true, ItemType.NY7Factor, RulesTable, true);
+			NX1Factor = new GuiListOption<VoiceEncodingFactor>(VoiceEncodingFactor.NX1_2k0, enabled: false, ItemType.NX1Factor, RulesTable, true);
+			Bandwidth = new GuiListOption<VoiceEncodingBandwidth>(VoiceEncodingBandwidth.Bandwidth_4kHz, enabled: false, ItemType.Bandwidth, RulesTable, true);
+			FrameSize = new GuiListOption<NY4VoiceFrameSize>(NY4VoiceFrameSize.FrameSize_288, enabled: true, ItemType.FrameSize, RulesTable, true);
+			NoiseFilter = new GuiListOption<bool>(value: true, enabled: true, ItemType.NoiseFilter, RulesTable, true);
+			Mark = new GuiListOption<bool>(value: false, enabled: true, ItemType.Mark, RulesTable, true);
+			Optimizer = new GuiListOption<NoiseFilterEqOptimizerType>(NoiseFilterEqOptimizerType.CEIGEN_4000_ED, enabled: true, ItemType.Optimizer, RulesTable, true);
+			Algorithm = new GuiListOption<VoiceEncodingAlgorithm>(VoiceEncodingAlgorithm.NY4_EOP, enabled: true, ItemType.Algorithm, RulesTable, true);
+			QioSignal = new GuiListOption<ChModeTypes>(ChModeTypes.ChMode0, enabled: true, ItemType.QioSignal, RulesTable, true);
+			Loop = new GuiListOption<bool>(value: false, enabled: true, ItemType.Loop, RulesTable, true);
 			// The algorithm rule is fired once by hand so that dependent options start in a
 			// consistent state.
 			Algorithm.OnValueChanged();

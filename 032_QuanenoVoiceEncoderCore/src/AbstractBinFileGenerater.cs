@@ -243,7 +243,7 @@ namespace Quaneno.VoiceEncoder.Core
         {
             // GetEntryAssembly can be null, for example under some hosts, so the calling
             // assembly's attributes are used instead.
-            var actionAssembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            var actionAssembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
 
             var productName = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(actionAssembly, typeof(QuanenoProductNameAttribute));
             var version = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(actionAssembly, typeof(QuanenoProductVersionAttribute));
@@ -740,8 +740,8 @@ namespace Quaneno.VoiceEncoder.Core
         protected string GenerateDefaultMessage(ExportTypes exportTypes)
         {
             // Used when the old script file cannot be deleted. Without a bin export it reports
-            // E000A, otherwise E0007.
-            return MessageFactory.GetMaessage(exportTypes == ExportTypes.WithoutBinFile ? ErrorCode.E000A : ErrorCode.E0007);
+            // E0012 (generate file failed), otherwise E0007.
+            return MessageFactory.GetMaessage(exportTypes == ExportTypes.WithoutBinFile ? ErrorCode.E0012 : ErrorCode.E0007);
         }
         #endregion
     }

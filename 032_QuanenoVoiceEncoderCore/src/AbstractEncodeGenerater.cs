@@ -183,7 +183,8 @@ namespace Quaneno.VoiceEncoder.Core
 
         /// <summary>
         /// Writes a report only for NYW4 sources with Split set and at least two split sections.
-        /// The report goes next to the first control section, as "&lt;voice name&gt;_Report.htm".
+        /// The report goes next to the first voice section (the split sections that have a file),
+        /// as "&lt;voice name&gt;_Report.htm".
         /// </summary>
         protected void GenerateSplitHtm(IRawAudioSource audioSource, IGuiVoiceSection section, FileType fileType)
         {
@@ -195,12 +196,12 @@ namespace Quaneno.VoiceEncoder.Core
                     var controlDirectory = string.Empty;
                     var voiceFileName = Path.GetFileNameWithoutExtension(audioSource.FilePath);
 
-                    foreach (var split in voiceFile.SplitSection.Where(split => split.Type == SectionType.ControlSection))
+                    foreach (var split in voiceFile.SplitSection.Where(split => split.Type == Quaneno.Audio.Nyw.SectionType.Voice))
                     {
                         controlDirectory = Path.GetDirectoryName(split.FilePath);
                         break;
                     }
-                    // Without a control section there is no directory to write to, so no report is
+                    // Without a voice section there is no directory to write to, so no report is
                     // produced.
                     if (!string.IsNullOrEmpty(controlDirectory))
                     {
@@ -300,11 +301,10 @@ namespace Quaneno.VoiceEncoder.Core
                 section.Factor.Value,
                 section.FrameSize.Value,
                 section.NoiseFilter.Value,
-                (section.QioSignal.Enabled && section.QioSignal.Value != 0) || (section.Mark.Enabled && section.Mark.Value),
-                true,
                 section.Split.Value,
                 section.NoiseFilter.Value,
                 section.Optimizer.Value,
+                new QioConfigure((section.QioSignal.Enabled && section.QioSignal.Value != 0) || (section.Mark.Enabled && section.Mark.Value)),
                 outputStreamProvider: null,
                 cancellationToken: cancellationToken);
                 EventHandler<ProgressChangedEventArgs> ProgressChange = (sender, e) =>
@@ -374,8 +374,8 @@ namespace Quaneno.VoiceEncoder.Core
                 isAutoAdjustGain,
                 outputStreamProvider: new DirectoryFileOutputStreamProvider(section.Path.Value),
                 cancellationToken: cancellationToken,
-                configureQio: dummyQio,
-                configurePct: dummyPct);
+                softwareQIOConfigure: dummyQio,
+                hardwareQIOConfigure: dummyPct);
 
                 EventHandler<ProgressChangedEventArgs> ProgressChange = (sender, e) =>
                 {
@@ -452,20 +452,19 @@ namespace Quaneno.VoiceEncoder.Core
                     configure = new NY5EncodingConfigure(
                         section.Path.Value,
                         section.Factor.Value,
-                        signalList,
                         section.Split.Value,
-                        false,
                         outputStreamProvider: null,
-                        cancellationToken: cancellationToken
+                        cancellationToken: cancellationToken,
+                        qioConfigure: new QioConfigure(true, signalList, null, false)
                         );
                 }
                 else configure = new NY5EncodingConfigure(
                         section.Path.Value,
                         section.Factor.Value,
-                        (section.QioSignal.Enabled && section.QioSignal.Value != 0) || (section.Mark.Enabled && section.Mark.Value),
                         section.Split.Value,
                         outputStreamProvider: null,
-                        cancellationToken: cancellationToken);
+                        cancellationToken: cancellationToken,
+                        qioConfigure: new QioConfigure((section.QioSignal.Enabled && section.QioSignal.Value != 0) || (section.Mark.Enabled && section.Mark.Value)));
 
                 EventHandler<ProgressChangedEventArgs> ProgressChange = (sender, e) =>
                 {

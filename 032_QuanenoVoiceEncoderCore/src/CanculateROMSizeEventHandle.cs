@@ -1,4 +1,3 @@
-using Quaneno.Core.Tools;
 
 namespace Quaneno.VoiceEncoder.Core
 {

@@ -15,7 +15,6 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using Quaneno.Audio.Split;
 using Quaneno.Audio.Encode.Util;
-using Quaneno.VoiceEncoder.Core.Model;
 
 using Quaneno.VoiceEncoder.Core.Factory;
 using Quaneno.VoiceEncoder.Core.Collection;
@@ -69,7 +68,7 @@ namespace Quaneno.VoiceEncoder.Core
 
                     sw.WriteLine("Voltage = 4.5V");
 
-                    if (iCBody != null && iCBody.Family == MicronMaskRomFamily.NX1_AR16)
+                    if (iCBody != null && iCBody.Family == ChipFamily.NX1EF)
                     {
                         sw.WriteLine("High_Clock_Source = I_HRC");
                         sw.WriteLine($"High_Clock_Frequency = {HighClockFrequencyString(informationOption.HighClockFrequency.Value)}");
@@ -82,7 +81,7 @@ namespace Quaneno.VoiceEncoder.Core
                     }
                     else
                     {
-                        // On bodies outside the NX1_AR16 family, the frequency line is written
+                        // On bodies outside the NX1EF family, the frequency line is written
                         // only for IDE 7.70 or later.
                         if (ToolInfoManager.TryGetInfo(ToolId.QuanenoIDE, out IToolInfo toolInfo) && toolInfo.Version.CompareTo(7, 70) >= 0)
                         {
@@ -591,9 +590,9 @@ namespace Quaneno.VoiceEncoder.Core
                 ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>(ToolId.QuanenoIDE, new ProductVersion("7", "60", "0", "00")));
             }
 
-            // NX1_AR16 bodies need IDE 7.70 only when the high clock differs from that body's
+            // NX1EF bodies need IDE 7.70 only when the high clock differs from that body's
             // default.
-            if (maskRom != null && maskRom.Family == MicronMaskRomFamily.NX1_AR16 && OptionFactory.DEFAULT_HIGH_CLOCK_FREQUENCY[maskRom.Id] != informationOption.HighClockFrequency.Value)
+            if (maskRom != null && maskRom.Family == ChipFamily.NX1EF && OptionFactory.DEFAULT_HIGH_CLOCK_FREQUENCY[maskRom.Id] != informationOption.HighClockFrequency.Value)
             {
                 ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>(ToolId.QuanenoIDE, new ProductVersion("7", "70", "0", "00")));
             }

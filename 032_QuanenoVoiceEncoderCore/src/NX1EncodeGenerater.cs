@@ -1,13 +1,7 @@
-using Quaneno.Action.ActionMaskRom.RomParameters;
-using Quaneno.Action.NX1_KH263n;
-using Quaneno.Action.NY6_QuickIO;
-using Quaneno.ActionConverter.Action;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.MaxFlash;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Tools.Paths;
 using Quaneno.VoiceEncoder.Core.Factory;
 
 using System;
@@ -16,8 +10,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 
-using static Quaneno.Audio.MaxFlash.MaxFlashEncodingConfigure;
-using static Quaneno.VoiceEncoder.Core.Factory.DirectoryFactory;
 using static Quaneno.VoiceEncoder.Core.Factory.OptionFactory;
 
 namespace Quaneno.VoiceEncoder.Core
@@ -52,18 +44,18 @@ namespace Quaneno.VoiceEncoder.Core
                 {
                     case VoiceEncodingAlgorithm.Subband_Float:
                         encodingConfigure = new NX1SubbandEncodingConfigure(
-                        section.Path.Value, section.Factor.Value, section.Split.Value,
+                        section.Path.Value, section.SubbandBandwidth.Value, section.Factor.Value, section.Split.Value,
                         section.NoiseFilter.Value, section.Optimizer.Value,
-                        true, null, section.SubbandBandwidth.Value,
-                        SetQio(section, section.Algorithm.Value), qio, true, section.Loop.Enabled && section.Loop.Value,
+                        true, section.Loop.Enabled && section.Loop.Value, null,
+                        new QioConfigure(SetQio(section, section.Algorithm.Value), qio, null, true), null,
                         cancellationToken);
                         break;
                     case VoiceEncodingAlgorithm.Subband_Float2:
                         encodingConfigure = new NX1Subband2EncodingConfigure(
-                        section.Path.Value, section.Factor.Value, section.Split.Value,
+                        section.Path.Value, section.SubbandBandwidth.Value, section.Factor.Value, section.Split.Value,
                         section.NoiseFilter.Value, section.Optimizer.Value,
-                        true, null, section.SubbandBandwidth.Value,
-                        SetQio(section, section.Algorithm.Value), qio, true, section.Loop.Enabled && section.Loop.Value,
+                        true, section.Loop.Enabled && section.Loop.Value, null,
+                        new QioConfigure(SetQio(section, section.Algorithm.Value), qio, null, true), null,
                         cancellationToken);
                         break;
                     // The CELP configure takes no factor, QIO list or loop.
@@ -81,7 +73,7 @@ namespace Quaneno.VoiceEncoder.Core
                         section.Factor.Value, section.Split.Value,
                         section.NoiseFilter.Value, section.Optimizer.Value,
                         true, null,
-                        SetQio(section, section.Algorithm.Value), qio, true,
+                        new QioConfigure(SetQio(section, section.Algorithm.Value), qio, null, true), null,
                         cancellationToken);
                         break;
                 }

@@ -47,11 +47,11 @@ namespace Quaneno.VoiceEncoder.Core
             if (download)
             {
                 // Qcode versions older than 4.70 lead to the update message.
-                if (!ToolInfoManager.TryGetInfo((ToolId)QT_VersionID.Qcode, out toolInfo)) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>((ToolId)QT_VersionID.Qcode, new ProductVersion("4", "70", "0", "00"))); }
-                if (toolInfo.Version.CompareTo(4, 70) < 0) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>((ToolId)QT_VersionID.Qcode, new ProductVersion("4", "70", "0", "00"))); }
+                if (!ToolInfoManager.TryGetInfo(ToolId.QCode, out toolInfo)) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>(ToolId.QCode, new ProductVersion("4", "70", "0", "00"))); }
+                if (toolInfo.Version.CompareTo(4, 70) < 0) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>(ToolId.QCode, new ProductVersion("4", "70", "0", "00"))); }
             }
             // Qspeech must be present and at version 3.80 or later.
-            if (!ToolInfoManager.TryGetInfo((ToolId)QT_VersionID.Qspeech, out toolInfo) || toolInfo.Version.CompareTo(3, 80) < 0) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>((ToolId)QT_VersionID.Qspeech, new ProductVersion("3", "80", "0", "00"))); }
+            if (!ToolInfoManager.TryGetInfo(ToolId.QSpeech, out toolInfo) || toolInfo.Version.CompareTo(3, 80) < 0) { ShowToolUpdateMessage(new Tuple<ToolId, ProductVersion>(ToolId.QSpeech, new ProductVersion("3", "80", "0", "00"))); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Quaneno.VoiceEncoder.Core
                 // The culture is captured before the tool runs, so both the tool parameter and the
                 // message handler use the caller's culture.
                 var originCulture = Thread.CurrentThread.CurrentCulture;
-                if (ToolInfoManager.TryGetInfo((ToolId)QT_VersionID.Qspeech, out toolInfo))
+                if (ToolInfoManager.TryGetInfo(ToolId.QSpeech, out toolInfo))
                 {
                     // Kept in variables so the handlers can be detached after the tool exits.
                     EventHandler<QCodeConsoleMessage> onMessage;

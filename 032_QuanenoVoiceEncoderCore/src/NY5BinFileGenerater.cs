@@ -29,7 +29,7 @@ namespace Quaneno.VoiceEncoder.Core
                 using (StreamWriter sw = new StreamWriter(new FileStream(qcFilePath, FileMode.Create), Encoding.UTF8))
                 {
                     // Any NY5 variant without its own constant set falls back to the NY5CB
-                    // constants, keyed under ChipSeries.NY5.
+                    // constants.
                     AbstractNY5BinFileConstant ns = GetConstant(project.Info.ICBody.Value);
                     NY5InformationOption option = (NY5InformationOption)project.Info.Options[ChipSeries.NY5];
 
@@ -252,10 +252,10 @@ namespace Quaneno.VoiceEncoder.Core
         /// <summary>
         /// Builds a fresh map on each call. Any series not in the map uses the NY5CB constants.
         /// </summary>
-        static AbstractNY5BinFileConstant GetConstant(ChipSeries series)
+        static AbstractNY5BinFileConstant GetConstant(Quaneno.Core.ChipSeries series)
         {
-            var info = new Dictionary<ChipSeries, AbstractNY5BinFileConstant>() { { ChipSeries.NY5AA, new NY5AABinFileConstant() }, { ChipSeries.NY5AB, new NY5ABBinFileConstant() }, { ChipSeries.NY5BA, new NY5BABinFileConstant() }, { ChipSeries.NY5 , new NY5CBBinFileConstant() } };
-            return info[info.ContainsKey(series) ? series : ChipSeries.NY5];
+            var info = new Dictionary<Quaneno.Core.ChipSeries, AbstractNY5BinFileConstant>() { { Quaneno.Core.ChipSeries.NY5AA, new NY5AABinFileConstant() }, { Quaneno.Core.ChipSeries.NY5AB, new NY5ABBinFileConstant() }, { Quaneno.Core.ChipSeries.NY5BA, new NY5BABinFileConstant() }, { Quaneno.Core.ChipSeries.NY5CB, new NY5CBBinFileConstant() } };
+            return info[info.ContainsKey(series) ? series : Quaneno.Core.ChipSeries.NY5CB];
         }
 
         /// <summary>

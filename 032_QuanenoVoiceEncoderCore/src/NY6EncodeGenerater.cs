@@ -1,12 +1,8 @@
-using Quaneno.Action.ActionMaskRom.RomParameters;
-using Quaneno.Action.NY6_QuickIO;
 using Quaneno.ActionConverter.Action;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.MaxFlash;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Tools.Paths;
 using Quaneno.VoiceEncoder.Core.Factory;
 
 using System;
@@ -14,8 +10,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 
-using static Quaneno.Audio.MaxFlash.MaxFlashEncodingConfigure;
-using static Quaneno.VoiceEncoder.Core.Factory.DirectoryFactory;
 using static Quaneno.VoiceEncoder.Core.Factory.OptionFactory;
 
 namespace Quaneno.VoiceEncoder.Core
@@ -31,8 +25,8 @@ namespace Quaneno.VoiceEncoder.Core
         {
             try
             {
-                // Stays null when no QIO signal is set. A list is built only for an enabled,
-                // nonzero count.
+                // Stays null when no QIO signal is set, which leaves QIO off. A list is built only
+                // for an enabled, nonzero count.
                 List<int> qio = null;
                 if (section.QioSignal.Enabled && section.QioSignal.Value != 0)
                 {
@@ -49,8 +43,9 @@ namespace Quaneno.VoiceEncoder.Core
                 // through the NY6 Visio converter.
                 NY6EncodingConfigure encodingConfigure = new NY6EncodingConfigure(section.Path.Value, section.Factor.Value, section.Split.Value,
                     section.NoiseFilter.Value, section.Optimizer.Value, true,
+                    new QioConfigure(qio != null, qio, null, false), new NY6QuickIOToVisioConverter(),
                     new DirectoryFileOutputStreamProvider(section.Path.Value),
-                    cancellationToken, false, qio, false, new NY6QuickIOToVisioConverter());
+                    cancellationToken);
 
                 EventHandler<ProgressChangedEventArgs> handleProgressChanged = (sender, e) =>
                 {

@@ -2,7 +2,6 @@ using Quaneno.Audio.Split;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Util;
-using Quaneno.VoiceEncoder.Core.EventArgs;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -276,13 +275,13 @@ namespace Quaneno.VoiceEncoder.Core
 
         private static AbstractNY7BinFileConstant GetConstant(Quaneno.Core.ChipSeries series, AbstractBinFileGenerater binFileGenerater)
         {
-            Dictionary<ChipSeries, AbstractNY7BinFileConstant> dic = new Dictionary<ChipSeries, AbstractNY7BinFileConstant>()
+            Dictionary<Quaneno.Core.ChipSeries, AbstractNY7BinFileConstant> dic = new Dictionary<Quaneno.Core.ChipSeries, AbstractNY7BinFileConstant>()
             {
-                { ChipSeries.VALRATRA, new NY7AABinFileConstant(binFileGenerater) },
-                { ChipSeries.NY7AB, new NY7BABinFileConstant(binFileGenerater) },
-                { ChipSeries.NY7AC, new NY7CABinFileConstant(binFileGenerater) },
+                { Quaneno.Core.ChipSeries.NY7AA, new NY7AABinFileConstant(binFileGenerater) },
+                { Quaneno.Core.ChipSeries.NY7BA, new NY7BABinFileConstant(binFileGenerater) },
+                { Quaneno.Core.ChipSeries.NY7CA, new NY7CABinFileConstant(binFileGenerater) },
             };
-            return dic[dic.ContainsKey(series) ? series : ChipSeries.NY7AC];
+            return dic[dic.ContainsKey(series) ? series : Quaneno.Core.ChipSeries.NY7CA];
         }
 
         /// <summary>

@@ -1,15 +1,13 @@
-using Quaneno.Action.VALRATRA_KNC1n;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Core;
 using Quaneno.Tools;
-using Quaneno.Tools.Paths;
 
 using System;
 using System.ComponentModel;
 using System.Threading;
 
-using static Quaneno.VoiceEncoder.Core.Factory.DirectoryFactory;
+using Quaneno.VoiceEncoder.Core.Factory;
 
 namespace Quaneno.VoiceEncoder.Core
 {

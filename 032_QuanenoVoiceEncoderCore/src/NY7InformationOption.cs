@@ -23,8 +23,8 @@ namespace Quaneno.VoiceEncoder.Core
         {
             // The body comes from GetInitializeICBody for VALRATRA, not from a fixed default name as in
             // NX1.
-            VoiceOutput = new ListRuleOption_ChipSeries<VoiceOutputTypes>(VoiceOutputTypes.Push_Pull, true, ItemType.DemoVoiceOutput, ChipSeries.VALRATRA, GetInitializeICBody(ChipSeries.VALRATRA), ruleTable);
-            PpGain = new ListRuleOption_ChipSeries<PercentageTypes>(PercentageTypes.Percentage83, true, ItemType.DemoPpGain, ChipSeries.VALRATRA, GetInitializeICBody(ChipSeries.VALRATRA), ruleTable);
+            VoiceOutput = new ListRuleOption_ChipSeries<VoiceOutputTypes>(VoiceOutputTypes.Push_Pull, true, ItemType.DemoVoiceOutput, ChipSeries.VALRATRA, ChipSeries.VALRATRA.GetInitializeICBody(), ruleTable);
+            PpGain = new ListRuleOption_ChipSeries<PercentageTypes>(PercentageTypes.Percentage83, true, ItemType.DemoPpGain, ChipSeries.VALRATRA, ChipSeries.VALRATRA.GetInitializeICBody(), ruleTable);
             ChMode = new ListRuleOption<ChModeTypes>(ChModeTypes.ChMode2, true, ChipSeries.VALRATRA, ItemType.DemoChMode, ruleTable);
             Volume = new ListRuleOption<VolumeTypes>(VolumeTypes.Volume15, true, ChipSeries.VALRATRA, ItemType.DemoVolume, ruleTable);
             // PWM passes false as the second argument, unlike the other VALRATRA settings.

@@ -1,7 +1,5 @@
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.VoiceEncoder.Core.Audio;
-using Quaneno.VoiceEncoder.Core.Encoder;
 using Quaneno.VoiceEncoder.Core.Factory;
 using Quaneno.VoiceEncoder.Core.Rules;
 using System.Collections.Specialized;

@@ -25,12 +25,12 @@ namespace Quaneno.VoiceEncoder.Core
             _chipSeries = chipSeries;
             _sentence = sentence;
             _ruleTable = ruleTable;
-            Section = new ListRuleOption_Step<Section>(null, changable: true, series: series, itemType: ItemType.StepSection, step: this, ruleTable: ruleTable) { Value = section };
+            Section = new ListRuleOption_Step<Section>(null, enabled: true, series: series, optionType: ItemType.StepSection, step: this, rulesTable: ruleTable) { Value = section };
             // Time applies only to voice, mute length only to mute, and the mix level only to
             // mix-control sections.
-            Time = new ListRuleOption_Step<TimeTypes>(TimeTypes.x1Time, changable: Section.Value.SectionType == SectionType.Voice, series: series, itemType: ItemType.StepTime, step: this, ruleTable: ruleTable);
-            MuteLength = new RuleOption_Step<int>(value: 4, changable: Section.Value.SectionType == SectionType.Mute, itemType: ItemType.StepMuteLength, step: this, ruleTable: ruleTable);
-            MixCtrl = new ListRuleOption_MixCtrl(value: PercentageTypes.Percentage100, changable: Section.Value.SectionType == SectionType.MixCtrl, series: series, chipSeries: chipSeries, step: this, ruleTable: ruleTable);
+            Time = new ListRuleOption_Step<TimeTypes>(TimeTypes.x1Time, enabled: Section.Value.SectionType == SectionType.Voice, series: series, optionType: ItemType.StepTime, step: this, rulesTable: ruleTable);
+            MuteLength = new RuleOption_Step<int>(value: 4, enabled: Section.Value.SectionType == SectionType.Mute, optionType: ItemType.StepMuteLength, step: this, ruleTable: ruleTable);
+            MixCtrl = new ListRuleOption_MixCtrl(value: PercentageTypes.Percentage100, enabled: Section.Value.SectionType == SectionType.MixCtrl, series: series, chipSeries: chipSeries, step: this, rule: ruleTable);
         }
 
 

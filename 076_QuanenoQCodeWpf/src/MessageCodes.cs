@@ -37,3 +37,70 @@ namespace Quaneno.QCode.Wpf
         UnvalidSpiFile = 1301,
     }
 }
+
+namespace Quaneno.QCode.Wpf
+{
+    /// <summary>
+    /// Numbers of the editor's warning texts in Resource/Messages.xml.
+    /// </summary>
+    public enum MessageCode
+    {
+        Warning_QFID_Disabled = 1601,
+        QFID_No_Enable = 1602,
+        Warning_NoAvailableIOForFunction = 1603,
+        IxbeZoMelodyDatabaseLoadError = 1604,
+    }
+
+    /// <summary>
+    /// Numbers of the PWM IO texts in Resource/Messages.xml.
+    /// </summary>
+    public enum MessageEnum
+    {
+        ACTION_MARK_MISSING = 1605,
+    }
+
+    /// <summary>
+    /// Numbers of the LED strip and touch key texts in Resource/Messages.xml.
+    /// </summary>
+    public enum MessageId
+    {
+        M0116 = 116,
+        M0119 = 119,
+        Debounce = 1606,
+        DetectTime = 1607,
+    }
+
+    /// <summary>
+    /// Numbers of the converter texts in Resource/Messages.xml.
+    /// </summary>
+    public enum MessageID
+    {
+        M0072_非法的路徑 = 72,
+    }
+
+    /// <summary>
+    /// Numbers of the action option texts in Resource/Messages.xml.
+    /// </summary>
+    public enum Messages
+    {
+        超过60Hz后有部分频率取整_请查看三角波可设定帧率一览表 = 1608,
+    }
+
+    /// <summary>
+    /// Numbers of the action signal and pin function texts in Resource/Messages.xml.
+    /// </summary>
+    public static class Message
+    {
+        public enum Code
+        {
+            PWM_Msg_23 = 1609,
+        }
+
+        public enum ID
+        {
+            MESSAGE_R_12 = 1610,
+            MESSAGE_R_32 = 1611,
+            MESSAGE_R_62 = 1612,
+        }
+    }
+}

@@ -5,7 +5,7 @@ namespace Quaneno.QFan.Converter {
     /// Color output schemes a project can use.
     /// </summary>
     public enum ColorScheme {
-        MONO,
+        IXBEZO_MONO,
         IXBEZO_RGB8,
         IXBEZO_RGB27,
         RGB

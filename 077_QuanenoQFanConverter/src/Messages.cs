@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 
 namespace Quaneno.QFan.Converter
 {
@@ -91,5 +93,22 @@ namespace Quaneno.QFan.Converter
         [Message(Lang.en_US, "SPI_Encoder version is too old. Please check if the latest version of SPI_Encoder is properly installed.")]
         TOOL_SPI_ENCODER_TOO_OLD
 
+    }
+
+    /// <summary>
+    /// Gives the text of a message (en_US, the one language the texts are in).
+    /// </summary>
+    static class Messages
+    {
+        /// <summary>
+        /// Falls back to the identifier's name when it has no text in the language.
+        /// </summary>
+        public static String Get(MessageId id)
+        {
+            FieldInfo field = typeof(MessageId).GetField(id.ToString());
+            MessageAttribute text = field == null ? null : field.GetCustomAttributes(typeof(MessageAttribute), false)
+                .OfType<MessageAttribute>().FirstOrDefault(m => m.Type == Lang.en_US);
+            return text != null ? text.Message : id.ToString();
+        }
     }
 }

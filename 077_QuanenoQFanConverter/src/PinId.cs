@@ -61,7 +61,8 @@ namespace Quaneno.QFan.Converter {
         PH0,
         PH1,
         PH2,
-        PH3
+        PH3,
+        P_Fill_Space_0
     }
 
     /// <summary>

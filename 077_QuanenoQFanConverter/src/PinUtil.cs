@@ -1,5 +1,6 @@
 using System;
 using Quaneno.Core;
+using Quaneno.QCode;
 
 namespace Quaneno.QFan.Converter
 {
@@ -14,45 +15,45 @@ namespace Quaneno.QFan.Converter
             MicronPort port = (MicronPort)(-1);
             int index = -1;
 
-            if (pin >= PinId.R7)
+            if (pin >= PinId.PH0)
             {
-                port = MicronPort.R;
-                index = pin - PinId.R7;
+                port = MicronPort.PH;
+                index = pin - PinId.PH0;
             }
-            else if (pin >= PinId.Q5)
+            else if (pin >= PinId.PG0)
             {
-                port = MicronPort.Q;
-                index = pin - PinId.Q5;
+                port = MicronPort.PG;
+                index = pin - PinId.PG0;
             }
-            else if (pin >= PinId.P5)
+            else if (pin >= PinId.PF0)
             {
-                port = MicronPort.P;
-                index = pin - PinId.P5;
+                port = MicronPort.PF;
+                index = pin - PinId.PF0;
             }
-            else if (pin >= PinId.N4)
+            else if (pin >= PinId.PE0)
             {
-                port = MicronPort.N;
-                index = pin - PinId.N4;
+                port = MicronPort.PE;
+                index = pin - PinId.PE0;
             }
-            else if (pin >= PinId.M4)
+            else if (pin >= PinId.PD0)
             {
-                port = MicronPort.M;
-                index = pin - PinId.M4;
+                port = MicronPort.PD;
+                index = pin - PinId.PD0;
             }
-            else if (pin >= PinId.L4)
+            else if (pin >= PinId.PC0)
             {
-                port = MicronPort.L;
-                index = pin - PinId.L4;
+                port = MicronPort.PC;
+                index = pin - PinId.PC0;
             }
-            else if (pin >= PinId.D1)
+            else if (pin >= PinId.PB0)
             {
-                port = MicronPort.D;
-                index = pin - PinId.D1;
+                port = MicronPort.PB;
+                index = pin - PinId.PB0;
             }
             else
             {
-                port = MicronPort.C;
-                index = pin - PinId.C1;
+                port = MicronPort.PA;
+                index = pin - PinId.PA0;
             }
             if (port == (MicronPort)(-1) || index == -1)
             {

@@ -22,9 +22,9 @@ namespace Quaneno.QSpeech.Core
 			Section = section;
 			QIO = qio;
 			NY3Option? option = project.Option as NY3Option;
-			// NY3PE uses OKI only when Oky2Select is 0 and ADPCM otherwise, including when there
-			// is no NY3 option. Other series use the option's EncodeType, or OKI when there is no
-			// NY3 option.
+			// NY3PE uses 5-bit only when Oky2Select is 0 (On) and 4-bit otherwise, including when
+			// there is no NY3 option. Other series use the option's EncodeType, or 5-bit when there
+			// is no NY3 option.
 			AudioEncodeType = ((project.Chip.Series == ChipSeries.NY3PE) ? ((option == null || option.Oky2Select.Value != 0) ? AudioEncodeType.BIT4 : AudioEncodeType.BIT5) : (option?.EncodeType.Value ?? AudioEncodeType.BIT5));
 		}
 

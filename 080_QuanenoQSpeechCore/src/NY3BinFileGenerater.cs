@@ -180,8 +180,8 @@ namespace Quaneno.QSpeech.Core
 			return new RomsizeResult
 			{
 				EV_ROMUsed = evBuilder.CaculateTotalROMSize(project),
-				OTP_ROMUsed = otpBuilder.CaculateTotalROMSize(project, Bits: true),
-				OTP_ROMUsed_Byte = otpBuilder.CaculateTotalROMSize(project, Bits: false)
+				OTP_ROMUsed = otpBuilder.CaculateTotalROMSize(project, sizeAlignment: true),
+				OTP_ROMUsed_Byte = otpBuilder.CaculateTotalROMSize(project, sizeAlignment: false)
 			};
 		}
 
@@ -195,14 +195,14 @@ namespace Quaneno.QSpeech.Core
 			if (chip.IsOTP)
 			{
 				romsizeResult.EV_ROMUsed = evBuilder.CaculateVoiceSize(chip.RecommedIC, section);
-				romsizeResult.OTP_ROMUsed = otpBuilder.CaculateVoiceSize(chip.Value, section, Bits: true);
-				romsizeResult.OTP_ROMUsed_Byte = otpBuilder.CaculateVoiceSize(chip.Value, section, Bits: false);
+				romsizeResult.OTP_ROMUsed = otpBuilder.CaculateVoiceSize(chip.Value, section, sizeAlignment: true);
+				romsizeResult.OTP_ROMUsed_Byte = otpBuilder.CaculateVoiceSize(chip.Value, section, sizeAlignment: false);
 			}
 			else
 			{
 				romsizeResult.EV_ROMUsed = evBuilder.CaculateVoiceSize(chip.Value, section);
-				romsizeResult.OTP_ROMUsed = otpBuilder.CaculateVoiceSize(chip.RecommedIC, section, Bits: true);
-				romsizeResult.OTP_ROMUsed_Byte = otpBuilder.CaculateVoiceSize(chip.RecommedIC, section, Bits: false);
+				romsizeResult.OTP_ROMUsed = otpBuilder.CaculateVoiceSize(chip.RecommedIC, section, sizeAlignment: true);
+				romsizeResult.OTP_ROMUsed_Byte = otpBuilder.CaculateVoiceSize(chip.RecommedIC, section, sizeAlignment: false);
 			}
 			return romsizeResult;
 		}

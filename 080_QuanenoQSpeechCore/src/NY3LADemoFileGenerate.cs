@@ -200,7 +200,7 @@ namespace Quaneno.QSpeech.Core
             var stringBuilder = new StringBuilder();
             // Silence sections get no voice file. The V number is still the index in the full
             // list, so gaps can appear.
-            foreach (var step in project.VoiceSection.Items.Where(section => section.SectionType != ProtocolDemoSectionType.Silence))
+            foreach (var step in project.VoiceSection.Items.Where(section => section.SectionType != SectionType.Mute))
                 stringBuilder.AppendLine($"V{project.VoiceSection.Items.IndexOf(step)} = {step.Path.Value} /{FactorCollectionping[step.Factor.Value]} /fs");
             data = data.Replace("{#VoiceFile}", string.Format("{0}", stringBuilder));
         }
@@ -595,7 +595,7 @@ namespace Quaneno.QSpeech.Core
                 stringBuilder.Append($" {signal3Hz},");
             // The V index matches the numbering used by Generate_VoiceSection, because both index
             // the same full list.
-            if (step.Section.Value.SectionType != ProtocolDemoSectionType.Silence)
+            if (step.Section.Value.SectionType != SectionType.Mute)
                 stringBuilder.Append(" " + string.Format($"$V{voiceSection.Items.IndexOf(step.Section.Value)}", voiceSection.Items.IndexOf(step.Section.Value)) + ",");
             if (step.Section.Value.Mute.Value > 0)
             {
@@ -642,7 +642,7 @@ namespace Quaneno.QSpeech.Core
                 if (signalType == StepOutputSignalType.QIO1 || signalType == StepOutputSignalType.QIO2 || (signalType == StepOutputSignalType.QIO3 || signalType == StepOutputSignalType.QIO4) || signalType == StepOutputSignalType.QIO5)
                     return "Q";
                 if (signalType == StepOutputSignalType.LED_DynamicSinkSignal_34)
-                    return step.Section.Value.SectionType != ProtocolDemoSectionType.Silence ? "FD" : "1";
+                    return step.Section.Value.SectionType != SectionType.Mute ? "FD" : "1";
                 // The sink level is 0 for IO2 and IO4 and 1 for IO1 and IO3.
                 if (signalType == StepOutputSignalType.LED_SinkSignal_30)
                     return pin.PinType == PinType.IO2 || pin.PinType == PinType.IO4 ? "0" : "1";

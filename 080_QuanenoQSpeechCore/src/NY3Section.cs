@@ -237,7 +237,7 @@ namespace Quaneno.QSpeech.Core
         /// The arrays are stored as given, with no copy, so the caller must not modify them
         /// afterwards.
         /// </summary>
-        internal void ModifySectionData(short[] sourceData,byte[] ev,byte[] otp, Quaneno.Core.FileType type, int sampleRate,int baseMute)
+        internal void ModifySectionData(short[] sourceData,byte[] ev,byte[] otp, Quaneno.Core.FileType type, int sampleRate = 0, int baseMute = 0)
         {
             EncodeData_EV = ev;
             EncodeData_OTP = otp;

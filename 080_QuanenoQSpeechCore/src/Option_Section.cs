@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Core.Rules;
 using System;

@@ -58,7 +58,7 @@ namespace Quaneno.QSpeech.Core
         /// Calls for a missing table type are ignored. StepCount and SentenceCount are re-raised
         /// because they are sums across all tables.
         /// </summary>
-        internal void AddStep(StepTableType tableType, int sentenceKey, NY3Section section)
+        internal void AddStep(StepTableType tableType, int sentenceKey, NY3Section section = null)
         {
             if (Items.ContainsKey(tableType))
             {

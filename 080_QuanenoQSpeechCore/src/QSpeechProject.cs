@@ -149,11 +149,11 @@ namespace Quaneno.QSpeech.Core
         {
             RuleTable.VoiceSectionReloadRule.Excuse();
         }
-        public void AddVoiceSection(string path, VoiceEncodingFactor factor)
+        public void AddVoiceSection(string path, VoiceEncodingFactor factor = VoiceEncodingFactor.Unknown)
         {
             VoiceSection.Add(path, factor == VoiceEncodingFactor.Unknown ? DefaultFactor : factor);
         }
-        public void AddVoiceSection(VoiceEncodingFactor factor)
+        public void AddVoiceSection(VoiceEncodingFactor factor = VoiceEncodingFactor.Unknown)
         {
             // An empty path adds a section that has no audio file yet.
             AddVoiceSection(string.Empty, factor == VoiceEncodingFactor.Unknown ? DefaultFactor : factor);
@@ -165,7 +165,7 @@ namespace Quaneno.QSpeech.Core
         {
             VoiceSection.Move(sourceSection.Index, index);
         }
-        public void AddMuteSection(int mute, PlaySpeed speed = PlaySpeed.F9200)
+        public void AddMuteSection(int mute = 0, PlaySpeed speed = PlaySpeed.F9200)
         {
             MuteSection.Add(mute, speed);
         }
@@ -208,7 +208,7 @@ namespace Quaneno.QSpeech.Core
             Sentences_Page2.OnSectionChanged();
         }
 
-        public void AddStep(StepTableType tableType, int sentenceKey, NY3Section section)
+        public void AddStep(StepTableType tableType, int sentenceKey, NY3Section section = null)
         {
             Sentences.AddStep(tableType, sentenceKey, section);
         }
@@ -305,7 +305,7 @@ namespace Quaneno.QSpeech.Core
 
         #region Page2 Ny3 Audio Source Setup
 
-        public void AddStep_Page2(StepTableType tableType, int sentenceKey, NY3Section section)
+        public void AddStep_Page2(StepTableType tableType, int sentenceKey, NY3Section section = null)
         {
             Sentences_Page2.AddStep(tableType, sentenceKey, section);
         }

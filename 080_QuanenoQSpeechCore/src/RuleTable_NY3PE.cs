@@ -60,6 +60,7 @@ namespace Quaneno.QSpeech.Core
             RuleTable_OnValueChange[ItemType.Toggle] = new NY3PERule_ToggleOnOffChanged(project);
             RuleTable_OnValueChange[ItemType.OneWire] = new NY3PERule_OneWireChanged(project);
             RuleTable_OnValueChange[ItemType.OneWireInput] = new NY3PERule_OneWireInputChanged(project);
+            RuleTable_OnValueChange[ItemType.LVR] = new NY3PERule_LVRChanged(project);
             // This model registers its own rule for OKY2 selection.
             RuleTable_OnValueChange[ItemType.Oky2Select] = new NY3PERule_OkySelectChanged(project);
             RuleTable_OnValueChange[ItemType.PIN_Debounce] = new NY3PERule_DebounceChanged(project);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 
 using Quaneno.Bin.Core.Options;
+using Quaneno.Core;
 using Quaneno.Util;
 using Quaneno.QTone.Coro;
 

@@ -24,6 +24,11 @@ namespace AxWMPLib
 
         public IWMPSettings settings { get; }
 
+        /// <summary>
+        /// Raised each time the play state changes, with the new state.
+        /// </summary>
+        public event _WMPOCXEvents_PlayStateChangeEventHandler PlayStateChange;
+
         public IWMPControls Ctlcontrols { get; }
 
         /// <summary>
@@ -96,8 +101,8 @@ namespace AxWMPLib
             {
                 return;
             }
-            state = WMPPlayState.wmppsPlaying;
             clock.Start();
+            SetState(WMPPlayState.wmppsPlaying);
         }
 
         internal void Pause()
@@ -108,7 +113,7 @@ namespace AxWMPLib
             }
             startPosition = Position;
             clock.Reset();
-            state = WMPPlayState.wmppsPaused;
+            SetState(WMPPlayState.wmppsPaused);
         }
 
         internal void Stop()
@@ -117,8 +122,18 @@ namespace AxWMPLib
             startPosition = 0;
             if (state != WMPPlayState.wmppsUndefined)
             {
-                state = WMPPlayState.wmppsStopped;
+                SetState(WMPPlayState.wmppsStopped);
             }
+        }
+
+        private void SetState(WMPPlayState value)
+        {
+            if (state == value)
+            {
+                return;
+            }
+            state = value;
+            PlayStateChange?.Invoke(this, new _WMPOCXEvents_PlayStateChangeEvent((int)value));
         }
 
         public void BeginInit()
@@ -178,6 +193,18 @@ namespace AxWMPLib
             {
             }
             return 0;
+        }
+    }
+
+    public delegate void _WMPOCXEvents_PlayStateChangeEventHandler(object sender, _WMPOCXEvents_PlayStateChangeEvent e);
+
+    public class _WMPOCXEvents_PlayStateChangeEvent
+    {
+        public int newState;
+
+        public _WMPOCXEvents_PlayStateChangeEvent(int newState)
+        {
+            this.newState = newState;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Mp3Like.Converter
                 int number = System.Convert.ToInt32(value);
                 switch (nyChipFamily)
                 {
-                    case NyChipFamily.Qx01A:
+                    case NyChipFamily.Ny7A:
                         switch (number)
                         {
                             case 1: return "50%";
@@ -34,7 +34,7 @@ namespace Mp3Like.Converter
                             // Steps outside this family's table show the raw value unchanged.
                             default: return value.ToString();
                         }
-                    case NyChipFamily.Qc04H:
+                    case NyChipFamily.Nx1A:
                         switch (number)
                         {
                             case 1: return "1 (40%)";

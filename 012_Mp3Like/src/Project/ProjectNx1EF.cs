@@ -129,7 +129,7 @@ namespace Mp3Like.Project
                 ToolConfigFile toolCfg = config.ToolConfig;
                 // When SPI voice sentences are disabled, an existing SPI project is deliberately
                 // dropped and the export runs with an empty path.
-                if (string.IsNullOrEmpty(spiFilePath) == false && toolCfg.SpiVoiceSentence == SpiVoiceSentenceType.Disable)
+                if (string.IsNullOrEmpty(spiFilePath) == false && toolCfg.SpiVoiceSentence == SpiVoiceSentenceType.Flexible)
                 {
                     spiFilePath = string.Empty;
                 }

@@ -115,7 +115,7 @@ namespace Mp3Like.Project
         /// </summary>
         public override bool Parser(string filePath, out string errorMsg)
         {
-            var lchipXXeTypeName = EnumUtils.GetString(NyChipFamily.LCHIP_XXE);
+            var lchipXXeTypeName = EnumUtils.GetString(NyChipFamily.Ny2A);
             var errorParserProject = MessageDictionary.GetMessage(14);
             errorMsg = string.Empty;
             var toolPath = ToolDirectory;
@@ -378,7 +378,7 @@ namespace Mp3Like.Project
         /// </summary>
         private bool IsDefaultProject(ToolConfigFile toolConfigFile)
         {
-            return System.String.Compare(toolConfigFile.ProjectFilePath[NyChipFamily.LCHIP_XXE], "default", System.StringComparison.OrdinalIgnoreCase) == 0;
+            return System.String.Compare(toolConfigFile.ProjectFilePath[NyChipFamily.Ny2A], "default", System.StringComparison.OrdinalIgnoreCase) == 0;
         }
 
         #endregion

@@ -70,7 +70,7 @@ namespace Mp3Like.Project
         /// </summary>
         public override bool Parser(string filePath, out string errorMsg)
         {
-            var ny3bChipTypeName = EnumUtils.GetString(NyChipFamily.NY3);
+            var ny3bChipTypeName = EnumUtils.GetString(NyChipFamily.Ny3B);
             var errorParserProject = MessageDictionary.GetMessage(14);
             errorMsg = string.Empty;
             var toolPath = ToolDirectory;
@@ -443,7 +443,7 @@ namespace Mp3Like.Project
         private bool IsDefaultProject(ToolConfigFile toolConfigFile)
         {
             // "default", a missing file or an empty file all count as a default project.
-            var filePath = toolConfigFile.ProjectFilePath[NyChipFamily.NY3];
+            var filePath = toolConfigFile.ProjectFilePath[NyChipFamily.Ny3B];
             if (String.Compare(filePath, "default", System.StringComparison.OrdinalIgnoreCase) == 0)
             {
                 return true;

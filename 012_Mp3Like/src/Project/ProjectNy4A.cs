@@ -24,7 +24,7 @@ namespace Mp3Like.Project
         {
             try
             {
-                var chipType = NyChipFamily.NY4;
+                var chipType = NyChipFamily.Ny4A;
                 var toolPath = ToolDirectory;
                 var configPath = ConfigPath;
                 using (var domain = new Domain.Qcode.QCodeDomain(toolPath))
@@ -53,7 +53,7 @@ namespace Mp3Like.Project
         {
             try
             {
-                var chipType = NyChipFamily.NY4;
+                var chipType = NyChipFamily.Ny4A;
                 var toolPath = ToolDirectory;
                 var configPath = ConfigPath;
                 using (var domain = new Domain.Qcode.QCodeDomain(toolPath))
@@ -82,7 +82,7 @@ namespace Mp3Like.Project
             errorMsg = string.Empty;
             try
             {
-                var chipType = NyChipFamily.NY4;
+                var chipType = NyChipFamily.Ny4A;
                 var toolPath = ToolDirectory;
                 var configPath = ConfigPath;
                 using (var domain = new Domain.Qcode.QCodeDomain(toolPath))

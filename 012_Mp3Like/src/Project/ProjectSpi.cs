@@ -79,7 +79,7 @@ namespace Mp3Like.Project
           }
 
           var clockValue = (int) config.ToolConfig.HighClockFrequency;
-          if (nyChipFamily == NyChipFamily.Nx1)
+          if (nyChipFamily == NyChipFamily.Nx1EF)
           {
             // Nx1 chips ignore the configured clock and always use 32 or 48, chosen by the OTP id.
             clockValue = ChipUtils.IsNx11FS(config.OtpId) ? 32 : 48;

@@ -515,8 +515,8 @@ namespace Mp3Like.Service
                 // NX1 chips need the AQB algorithm; other chips keep the default algorithm of
                 // SoundConfigure.
                 if (
-                    chipFamily == NyChipFamily.ChipNX1 ||
-                    chipFamily == NyChipFamily.ChipNX1S
+                    chipFamily == NyChipFamily.Nx1A ||
+                    chipFamily == NyChipFamily.Nx1EF
                     )
                 {
                     configure.Algorithm = VoiceEncodingAlgorithm.AQB;
@@ -556,10 +556,10 @@ namespace Mp3Like.Service
         /// </summary>
         public void SetVoiceRomsize(AudioFile audioFile, string desFilePath, NyChipFamily chip)
         {
-            if (chip == NyChipFamily.ChipNX1	||
-                chip == NyChipFamily.ChipNX1S	||
-                chip == NyChipFamily.ChipNX2	||
-                chip == NyChipFamily.ChipNY1)
+            if (chip == NyChipFamily.Nx1A	||
+                chip == NyChipFamily.Nx1EF	||
+                chip == NyChipFamily.Ny2A	||
+                chip == NyChipFamily.Ny3B)
             {
                 return;
             }
@@ -583,13 +583,13 @@ namespace Mp3Like.Service
 
             switch (chipFamily)
             {
-                case NyChipFamily.ChipNY4:
+                case NyChipFamily.Ny4A:
                     return this.GetNy4ARomSize(voiceFilePath);
-                case NyChipFamily.ChipIxbeZo:
+                case NyChipFamily.IxbeZo:
                     return this.GetIxbeZoRomSize(voiceFilePath);
-                case NyChipFamily.ChipNY6:
+                case NyChipFamily.Ny6A:
                     return this.GetNy6ARomSize(voiceFilePath);
-                case NyChipFamily.ChipVALRATRA:
+                case NyChipFamily.Ny7A:
                     return this.GetNy7ARomSize(voiceFilePath);
                 // NY5 and any other unlisted family use NY5 sizing.
                 default:
@@ -674,8 +674,8 @@ namespace Mp3Like.Service
         private int GetQualitySampleRate(NyChipFamily chipFamily, QualityTypes type, ToolConfigFile toolConfigFile)
         {
             if (
-                chipFamily == NyChipFamily.ChipNX1 ||
-                chipFamily == NyChipFamily.ChipNX1S
+                chipFamily == NyChipFamily.Nx1A ||
+                chipFamily == NyChipFamily.Nx1EF
                 )
             {
                 return this.GetNx1QualitySampleRate(type, toolConfigFile);
@@ -717,7 +717,7 @@ namespace Mp3Like.Service
 
         private int GetSupportSampleRate(NyChipFamily chipFamily, int sampleRate)
         {
-            if (chipFamily == NyChipFamily.ChipNX2)
+            if (chipFamily == NyChipFamily.Ny2A)
             {
                 return this.GetNy2SupportSampleRate(sampleRate);
             }
@@ -779,19 +779,19 @@ namespace Mp3Like.Service
 
             switch (nyChipFamily)
             {
-                case NyChipFamily.ChipNY5:
+                case NyChipFamily.Ny5A:
                     this.Ny5OptimizeVoiceEncode(otpId, audioFiles, outputWaveFiles, programRomSize, ref garbages);
                     break;
-                case NyChipFamily.ChipIxbeZo:
+                case NyChipFamily.IxbeZo:
                     this.IxbeZoOptimizeVoiceEncode(otpId, audioFiles, outputWaveFiles, programRomSize, ref garbages);
                     break;
-                case NyChipFamily.ChipNY6:
+                case NyChipFamily.Ny6A:
                     this.Ny6OptimizeVoiceEncode(otpId, audioFiles, outputWaveFiles, programRomSize, ref garbages);
                     break;
-                case NyChipFamily.ChipNY4:
+                case NyChipFamily.Ny4A:
                     this.Ny4OptimizeVoiceEncode(otpId, audioFiles, outputWaveFiles, programRomSize, ref garbages);
                     break;
-                case NyChipFamily.ChipVALRATRA:
+                case NyChipFamily.Ny7A:
                     this.Ny7OptimizeVoiceEncode(otpId, audioFiles, outputWaveFiles, programRomSize, ref garbages);
                     break;
             }

@@ -48,22 +48,22 @@ namespace Mp3Like.Service
 
             switch (buildConfig.NyChipFamily)
             {
-                case NyChipFamily.TSK5100:
-                case NyChipFamily.TSK5200:
-                case NyChipFamily.TSK5210:
-                case NyChipFamily.TSK5600:
-                case NyChipFamily.TSK5620:
-                case NyChipFamily.TSK5060:
-                case NyChipFamily.TSK5160:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny7A:
+                case NyChipFamily.Nx1A:
+                case NyChipFamily.Nx1EF:
                     qcodePath = PathInfoUtils.GetToolPath(ToolId.QCODE_CONSOLE);
                     buildResult = this.BuildQCode(buildConfig, qcodePath);
                     break;
-                case NyChipFamily.TSK3000:
+                case NyChipFamily.Ny2A:
                     qtonePath = PathInfoUtils.GetToolPath(ToolId.QTONE_CONSOLE);
                     buildResult = this.BuildQTone(buildConfig, qtonePath);
                     break;
 
-                case NyChipFamily.TSK3500:
+                case NyChipFamily.Ny3B:
                     qspeechPath = PathInfoUtils.GetToolPath(ToolId.QSPEECH_CONSOLE);
                     buildResult = this.BuildQSpeech(buildConfig, qspeechPath);
                     break;

@@ -32,6 +32,7 @@ using System.Windows;
 using System.Windows.Threading;
 using ToolConfigFile = Quaneno.Mp3Like.Core.Data.ToolConfigFile;
 using DMessageDictionary = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary;
+using DeviceType = Quaneno.Mp3Like.Core.Enums.DeviceType;
 
 namespace Mp3Like.Service
 {
@@ -441,7 +442,7 @@ namespace Mp3Like.Service
 
             // Valratra uses its own default factor. Every other family starts at MediumQuality, and Nx1
             // factors are replaced later by SetNx1DefaultFactor.
-            if (chipFamily == NyChipFamily.Valratra)
+            if (chipFamily == NyChipFamily.Ny7A)
             {
                 audioFile = GetNy7AudioFile(path);
             }
@@ -602,10 +603,10 @@ namespace Mp3Like.Service
         {
             switch (chipFamily)
             {
-                case NyChipFamily.Valratra:
+                case NyChipFamily.Ny7A:
                     SetNy7DefaultFactor(audioFiles);
                     break;
-                case NyChipFamily.Ny6:
+                case NyChipFamily.Ny6A:
                     SetNy6DefaultFactor(audioFiles);
                     break;
                 case NyChipFamily.Nx1A:
@@ -759,7 +760,7 @@ namespace Mp3Like.Service
                     else
                     {
                         var factor = VoiceEncodingFactor.MediumQuality;
-                        if (chipFamily == NyChipFamily.Valratra)
+                        if (chipFamily == NyChipFamily.Ny7A)
                         {
                             factor = VoiceEncodingFactor.VALRATRA_QUAL;
                         }
@@ -1315,7 +1316,7 @@ namespace Mp3Like.Service
             if (buildResult is QCodeBuildResult)
             {
                 int programRomSize = (buildResult as QCodeBuildResult).UsedProgramRomSize;
-                if (chipFamily == NyChipFamily.Valratra)
+                if (chipFamily == NyChipFamily.Ny7A)
                 {
                     // Valratra reserves 2048 extra bytes on top of the reported program size. For
                     // example, 10000 becomes 12048.
@@ -1595,16 +1596,16 @@ namespace Mp3Like.Service
             // Other device types get no finish message.
             switch (type)
             {
-                case DeviceType.TryMe:
-                case DeviceType.TryMeReCodec:
-                case DeviceType.TryMeUsb:
-                case DeviceType.TryMeWindowsCE:
+                case DeviceType.Romter:
+                case DeviceType.QFdb:
+                case DeviceType.Fdb:
+                case DeviceType.NxProgrammerToFdb:
                     Dispatcher?.BeginInvoke(new Action<object, bool, string>(TryMeFinish), this, isFine, message);
                     break;
-                case DeviceType.CopyMe:
-                case DeviceType.CopyMeReCodec:
-                case DeviceType.CopyMeUsb:
-                case DeviceType.ProgramerIC:
+                case DeviceType.OtpWriter:
+                case DeviceType.OtpWriterC:
+                case DeviceType.SmartWriterA:
+                case DeviceType.NxProgrammerToOtp:
                     Dispatcher?.BeginInvoke(new Action<object, DeviceType, bool, string>(DownloadFinish), this, type, isFine, message);
                     break;
             }
@@ -1668,13 +1669,13 @@ namespace Mp3Like.Service
             var option = (new ProjectService()).GetProjectOption(chipFamily);
             switch (chipFamily)
             {
-                case NyChipFamily.Ny6B:
-                case NyChipFamily.Ny7B:
-                case NyChipFamily.Ny7C:
-                case NyChipFamily.Ny6:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
                     ((AbstractQcOption)option).MainVolume = mainVolumeValue;
                     break;
-                case NyChipFamily.Valratra:
+                case NyChipFamily.Ny7A:
                     // Valratra and Nx1 use pattern checks instead, so an unexpected option type is left
                     // unchanged.
                     if (option is Ny7AProjectOption optionValratra)
@@ -2286,11 +2287,11 @@ namespace Mp3Like.Service
                         return DMessageDictionary.GetMessage(30);
                     }
                     return DMessageDictionary.GetMessage(18);
-                case NyChipFamily.Ny6:
-                case NyChipFamily.Ny6B:
-                case NyChipFamily.Ny7B:
-                case NyChipFamily.Ny7C:
-                case NyChipFamily.Valratra:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny7A:
                 case NyChipFamily.Nx1A:
                 case NyChipFamily.Nx1EF:
                     var qCodeBuildResult = buildResult as QCodeBuildResult;
@@ -2328,11 +2329,11 @@ namespace Mp3Like.Service
                 case NyChipFamily.Ny2A:
                 case NyChipFamily.Ny3B:
                     return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "demo.prj");
-                case NyChipFamily.Ny6:
-                case NyChipFamily.Ny6B:
-                case NyChipFamily.Ny7B:
-                case NyChipFamily.Ny7C:
-                case NyChipFamily.Valratra:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny7A:
                 case NyChipFamily.Nx1A:
                 case NyChipFamily.Nx1EF:
                     return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "demo.qc");

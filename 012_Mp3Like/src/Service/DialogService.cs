@@ -127,7 +127,7 @@ namespace Mp3Like.Service
             // Without a title, the about dialog keeps its default contents and the company, mail
             // and web values are ignored.
             bool isCustom = !string.IsNullOrEmpty(title);
-            Quaneno.Gui.Wpf.AboutDialogWpf about = new Quaneno.Gui.Wpf.AboutDialogWpf()
+            Quaneno.Gui.AboutDialogWpf about = new Quaneno.Gui.AboutDialogWpf()
             {
                 Owner = Application.Current.MainWindow,
             };

@@ -8,6 +8,7 @@ using Quaneno.Mp3Like.Core.Project;
 using Quaneno.Mp3Like.Core.Project.ProjectOtpion;
 using Quaneno.Mp3Like.Core.Data;
 using Quaneno.Mp3Like.Core.Enums;
+using Quaneno.Mp3Like.Core.Utils;
 using Quaneno.Tools;
 
 namespace Mp3Like.Service
@@ -98,13 +99,13 @@ namespace Mp3Like.Service
             List<int> steps = new List<int>();
             var config = projectConfig;
             int count = config.AudioFiles.Count;
-            if (config.OtpId == NyOtpId.N321S2P || config.OtpId == NyOtpId.N321S22)
+            if (ChipUtils.IsNy3PE(config.OtpId))
             {
                 for (int i = 0; i < count; i++)
                 {
                     steps.Add(1);
                 }
-                // N321S2P and N321S22 get one step per audio file plus a final step of 2 × count.
+                // The Ny3 E models get one step per audio file plus a final step of 2 × count.
                 // For 3 files this is [1,1,1,6].
                 steps.Add(2 * count);
             }

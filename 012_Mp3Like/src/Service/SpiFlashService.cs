@@ -2,7 +2,6 @@ using Mp3Like.Model;
 using Quaneno.Audio.Encode;
 using Quaneno.Mp3Like.Core.Enums;
 using Quaneno.Mp3Like.Core.Utils;
-using Quaneno.QSpeech.Service;
 using Quaneno.Tools;
 using System;
 using System.Collections.Generic;
@@ -92,36 +91,13 @@ namespace Mp3Like.Service
         }
 
         /// <summary>
-        /// Maps a chip id to a type; ids not listed, including any 64Mb or 128Mb ids, give NONE.
+        /// Maps a chip id to the SPI flash type it is fixed to; ids not listed give Unknow.
         /// </summary>
         public SpiFlashType GetSpiFlashType(NyOtpId value)
         {
+            // No chip of NyOtpId has a fixed SPI flash type: its size is chosen from the list.
             switch (value)
             {
-                case NyOtpId.SizeId2MbWinbond:
-                    return SpiFlashType.Megabit2;
-                case NyOtpId.SizeId4MbWinbond:
-                    return SpiFlashType.Megabit4;
-                case NyOtpId.SizeId4MbEN25Q40:
-                case NyOtpId.SizeId4MbPY25Q40:
-                case NyOtpId.SizeId4MbXT25F04B:
-                // This 8Mb id is grouped with the 4Mb EN25Q-style type, so GetSpiFlashSize reports
-                // 4 for it.
-                case NyOtpId.SizeId8MbPY25Q80:
-                    return SpiFlashType.N25Q004As8;
-                case NyOtpId.SizeId8MBWinbond:
-                case NyOtpId.SizeId8MbEN25Q:
-                    return SpiFlashType.N25Q008As8;
-                case NyOtpId.SizeId16MbWinbond:
-                case NyOtpId.SizeId16MbEN25Q:
-                case NyOtpId.SizeId16MbPY25Q16:
-                case NyOtpId.SizeId16MbXT25F16B:
-                    return SpiFlashType.N25Q016Bs8;
-                case NyOtpId.SizeId32MbWinbond:
-                case NyOtpId.SizeId32MbMX25L32:
-                case NyOtpId.SizeId32MbEN25Q:
-                case NyOtpId.SizeId32MbXT25F32B:
-                    return SpiFlashType.N25Q032Cs8;
                 default:
                     return SpiFlashType.Unknow;
             }

@@ -185,7 +185,7 @@ namespace Mp3Like.Service
                     {
                         if (string.Compare(_element.Name.LocalName, "NY2", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Ny2] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Ny2A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "NY3B", StringComparison.OrdinalIgnoreCase) == 0)
                         {
@@ -193,11 +193,11 @@ namespace Mp3Like.Service
                         }
                         else if (string.Compare(_element.Name.LocalName, "NY4", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Ny4] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Ny4A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "NY5BC", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Ny5BC] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Ny5A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "IxbeZo", StringComparison.OrdinalIgnoreCase) == 0)
                         {
@@ -205,15 +205,15 @@ namespace Mp3Like.Service
                         }
                         else if (string.Compare(_element.Name.LocalName, "NY6", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Ny6] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Ny6A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "VALRATRA", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Valratra] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Ny7A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "NX1", StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            toolConfig.ProjectFilePath[NyChipFamily.Nx1] = _element.Value;
+                            toolConfig.ProjectFilePath[NyChipFamily.Nx1A] = _element.Value;
                         }
                         else if (string.Compare(_element.Name.LocalName, "NX1EF", StringComparison.OrdinalIgnoreCase) == 0)
                         {
@@ -438,14 +438,14 @@ namespace Mp3Like.Service
                 writer.WriteStartElement("ImportSettings");
                 // The indexer is read for all nine chips, so ProjectFilePath must hold an entry
                 // for each one or the save fails.
-                writer.WriteAttributeString("NY2", _toolConfig.ProjectFilePath[NyChipFamily.Ny2]);
+                writer.WriteAttributeString("NY2", _toolConfig.ProjectFilePath[NyChipFamily.Ny2A]);
                 writer.WriteAttributeString("NY3B", _toolConfig.ProjectFilePath[NyChipFamily.Ny3B]);
-                writer.WriteAttributeString("NY4", _toolConfig.ProjectFilePath[NyChipFamily.Ny4]);
-                writer.WriteAttributeString("NY5BC", _toolConfig.ProjectFilePath[NyChipFamily.Ny5BC]);
+                writer.WriteAttributeString("NY4", _toolConfig.ProjectFilePath[NyChipFamily.Ny4A]);
+                writer.WriteAttributeString("NY5BC", _toolConfig.ProjectFilePath[NyChipFamily.Ny5A]);
                 writer.WriteAttributeString("IxbeZo", _toolConfig.ProjectFilePath[NyChipFamily.IxbeZo]);
-                writer.WriteAttributeString("NY6", _toolConfig.ProjectFilePath[NyChipFamily.Ny6]);
-                writer.WriteAttributeString("VALRATRA", _toolConfig.ProjectFilePath[NyChipFamily.Valratra]);
-                writer.WriteAttributeString("NX1", _toolConfig.ProjectFilePath[NyChipFamily.Nx1]);
+                writer.WriteAttributeString("NY6", _toolConfig.ProjectFilePath[NyChipFamily.Ny6A]);
+                writer.WriteAttributeString("VALRATRA", _toolConfig.ProjectFilePath[NyChipFamily.Ny7A]);
+                writer.WriteAttributeString("NX1", _toolConfig.ProjectFilePath[NyChipFamily.Nx1A]);
                 writer.WriteAttributeString("NX1EF", _toolConfig.ProjectFilePath[NyChipFamily.Nx1EF]);
                 writer.WriteEndElement();
 

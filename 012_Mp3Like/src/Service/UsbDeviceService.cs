@@ -13,7 +13,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Gui;
 using Quaneno.Mp3Like.Core.Dictionary;
 using Quaneno.Mp3Like.Core.Enums;
-using Quaneno.Mp3Like.Core.Models;
 using Quaneno.Mp3Like.Core.Utils;
 using Quaneno.Tools;
 using Quaneno.USBClassLibrary;
@@ -263,10 +262,10 @@ namespace Mp3Like.Service
 
         public string GetDeviceName(Quaneno.USBClassLibrary.DeviceType device)
         {
-            // None maps to an empty name without asking the library.
+            // UNKNOWN maps to an empty name without asking the library.
             return device switch
             {
-                Quaneno.USBClassLibrary.DeviceType.None => string.Empty,
+                Quaneno.USBClassLibrary.DeviceType.UNKNOWN => string.Empty,
                 
                 _ => DeviceService.GetDeviceName(device),
             };
@@ -274,21 +273,21 @@ namespace Mp3Like.Service
 
         /// <summary>
         /// Both NX programmer modes map to one library type, so they share a display name. Unknown
-        /// values map to None and so produce an empty name.
+        /// values map to UNKNOWN and so produce an empty name.
         /// </summary>
         public Quaneno.USBClassLibrary.DeviceType DeviceEnumConverter(DeviceType device)
         {
             return device switch
             {
-                DeviceType.OtpWriter => Quaneno.USBClassLibrary.DeviceType.OTPWriter,
-                DeviceType.FDB => Quaneno.USBClassLibrary.DeviceType.FDB,
-                DeviceType.QFDB => Quaneno.USBClassLibrary.DeviceType.QFDB,
-                DeviceType.Romter => Quaneno.USBClassLibrary.DeviceType.NYRomter,
-                DeviceType.OtpWriterC => Quaneno.USBClassLibrary.DeviceType.OTPWriterC,
-                DeviceType.SmartWriterA => Quaneno.USBClassLibrary.DeviceType.SmartWriterA2,
-                DeviceType.NxProgrammerFdb => Quaneno.USBClassLibrary.DeviceType.NX_Programmer,
-                DeviceType.NxProgrammerOtp => Quaneno.USBClassLibrary.DeviceType.NX_Programmer,
-                _ => Quaneno.USBClassLibrary.DeviceType.None,
+                DeviceType.OtpWriter => Quaneno.USBClassLibrary.DeviceType.OTP_WRITER,
+                DeviceType.Fdb => Quaneno.USBClassLibrary.DeviceType.FDB_WRITER,
+                DeviceType.QFdb => Quaneno.USBClassLibrary.DeviceType.QFDB_WRITER,
+                DeviceType.Romter => Quaneno.USBClassLibrary.DeviceType.ROMTER,
+                DeviceType.OtpWriterC => Quaneno.USBClassLibrary.DeviceType.OTP_WRITER_VERC,
+                DeviceType.SmartWriterA => Quaneno.USBClassLibrary.DeviceType.SMART_WRITER_VERA,
+                DeviceType.NxProgrammerToFdb => Quaneno.USBClassLibrary.DeviceType.ICE_Man,
+                DeviceType.NxProgrammerToOtp => Quaneno.USBClassLibrary.DeviceType.ICE_Man,
+                _ => Quaneno.USBClassLibrary.DeviceType.UNKNOWN,
             };
         }
 
@@ -307,10 +306,10 @@ namespace Mp3Like.Service
                 case DeviceType.Romter:
                     return DownloadToRomter(binFilePath);
 
-                case DeviceType.QFDB:
+                case DeviceType.QFdb:
                     return DownloadToQFdb(binFilePath);
 
-                case DeviceType.FDB:
+                case DeviceType.Fdb:
                     return DownloadToFdb(binFilePath);
 
                 case DeviceType.OtpWriter:
@@ -322,12 +321,12 @@ namespace Mp3Like.Service
                 case DeviceType.SmartWriterA:
                     return DownloadToSmartWriterA(binFilePath, actionType);
 
-                case DeviceType.NxProgrammerFdb:
+                case DeviceType.NxProgrammerToFdb:
                     // The caller's action type is not passed on here; this path always asks for
                     // both OTP and SPI.
                     return DownloadToNxProgrammerFdb(binFilePath, DownloadActionType.All);
 
-                case DeviceType.NxProgrammerOtp:
+                case DeviceType.NxProgrammerToOtp:
                     return DownloadToNxProgrammerOtp(binFilePath, actionType);
 
                 default:
@@ -349,6 +348,28 @@ namespace Mp3Like.Service
                 DownloadActionType.SpiFlash => DownloadToSpiFlash(device, binFilePath),
                 _ => DownloadToOtp(device, binFilePath)
             };
+        }
+
+        private IDeviceResult DownloadToNxProgrammerFdb(string binFilePath, DownloadActionType actionType)
+        {
+            NxProgrammer device = NxProgrammer;
+
+            // In FDB mode the programmer powers the EV board, as for the FDB validation.
+            device?.PowerSwitch(true);
+
+            return actionType switch
+            {
+                DownloadActionType.Otp => DownloadToOtpOnly(device, binFilePath),
+                DownloadActionType.SpiFlash => DownloadToSpiFlash(device, binFilePath),
+                _ => DownloadToOtp(device, binFilePath)
+            };
+        }
+
+        private IDeviceResult DownloadToOtpWriter(string binFilePath)
+        {
+            OTPWriter device = OtpWriter;
+
+            return DownloadToOtp(device, binFilePath);
         }
 
         private IDeviceResult DownloadToRomter(string binFilePath)
@@ -570,10 +591,10 @@ namespace Mp3Like.Service
                 DeviceType.OtpWriter => ValidateOtp(nyOtpId),
                 DeviceType.OtpWriterC => ValidateOtpC(nyOtpId),
                 DeviceType.SmartWriterA => ValidateSmartWriterA(nyOtpId),
-                DeviceType.QFDB => ValidateQFdb(nyOtpId),
-                DeviceType.FDB => ValidateFdb(nyOtpId),
-                DeviceType.NxProgrammerFdb => ValidateNxProgrammerFdb(nyOtpId),
-                DeviceType.NxProgrammerOtp => ValidateNxProgrammerOtp(nyOtpId),
+                DeviceType.QFdb => ValidateQFdb(nyOtpId),
+                DeviceType.Fdb => ValidateFdb(nyOtpId),
+                DeviceType.NxProgrammerToFdb => ValidateNxProgrammerFdb(nyOtpId),
+                DeviceType.NxProgrammerToOtp => ValidateNxProgrammerOtp(nyOtpId),
                 _ => null,
             };
         }
@@ -585,17 +606,17 @@ namespace Mp3Like.Service
             string chipFamilyName = EnumUtils.GetString(chipFamily);
 
             NxProgrammer device = NxProgrammer;
-            string name = GetDeviceName(DeviceType.NxProgrammerFdb);
+            string name = GetDeviceName(DeviceType.NxProgrammerToFdb);
 
             // The NX programmer in FDB mode accepts only the EV383F and EV399F families. The
             // message then names the QFDB as the device to use instead.
             if (chipFamily != Quaneno.Core.ChipFamily.EV383F && chipFamily != Quaneno.Core.ChipFamily.EV399F)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E34_ExceedRangeOfOtpAddress);
-                string fdbFamily = GetDeviceName(DeviceType.QFDB);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(34);
+                string fdbFamily = GetDeviceName(DeviceType.QFdb);
 
                 string chipMessage = string.Format(chipMessageFormat, name, chipFamilyName, fdbFamily);
-                return new DeviceResult(MessageCode.E75_NX_Programmer_ChipFamilyNoSupport, name, chipMessage, false);
+                return new DeviceResult(MessageCode.DEVICE_NOT_SUPPORT_IC, name, chipMessage, false);
             }
 
             // The message callback is ignored here, so the lock text is not part of the result.
@@ -604,18 +625,18 @@ namespace Mp3Like.Service
 
             }, device, true) == false)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E31_ValidateDevice_TargetNotOtp);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(31);
                 string chipMessage = string.Format(chipMessageFormat, chipFamilyName);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
-            return new DeviceResult(MessageCode.E00_Success, name, string.Empty, true);
+            return new DeviceResult(MessageCode.SUCCESS, name, string.Empty, true);
         }
 
         private IDeviceResult ValidateNxProgrammerOtp(NyOtpId nyOtpId)
         {
             NxProgrammer device = NxProgrammer;
-            string name = GetDeviceName(DeviceType.NxProgrammerOtp);
+            string name = GetDeviceName(DeviceType.NxProgrammerToOtp);
             ChipService chipService = new();
             var otpId = chipService.ConvertOtpId(nyOtpId);
             var chipFamily = chipService.GetChipFamily(nyOtpId);
@@ -623,21 +644,21 @@ namespace Mp3Like.Service
 
             if (device == null)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, message, false);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, message, false);
             }
 
             // The OTP mode accepts the same two families and points the user at the OtpWriterC or
             // SmartWriterA instead.
             if (chipFamily != Quaneno.Core.ChipFamily.EV383F && chipFamily != Quaneno.Core.ChipFamily.EV399F)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E34_ExceedRangeOfOtpAddress);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(34);
                 string dev1 = GetDeviceName(DeviceType.OtpWriterC);
                 string dev2 = GetDeviceName(DeviceType.SmartWriterA);
                 string dev = dev1 + " / " + dev2;
 
                 string chipMessage = string.Format(chipMessageFormat, name, chipFamilyName, dev);
-                return new DeviceResult(MessageCode.E75_NX_Programmer_ChipFamilyNoSupport, name, chipMessage, false);
+                return new DeviceResult(MessageCode.DEVICE_NOT_SUPPORT_IC, name, chipMessage, false);
             }
 
             // A programmer held by another program fails with the OTP address message, like an ID
@@ -647,9 +668,9 @@ namespace Mp3Like.Service
 
             }, device) == false)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E35_ExceedRangeOfOtpAddress_OTP);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(35);
                 string chipMessage = string.Format(chipMessageFormat, name, otpId);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             // Power is set to the OTP mode before the chip is read.
@@ -662,14 +683,14 @@ namespace Mp3Like.Service
             // The chip read from the programmer must match the project's OTP ID exactly.
             if (otp.Id != otpId)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E35_ExceedRangeOfOtpAddress_OTP);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(35);
                 string chipMessage = string.Format(chipMessageFormat, name, otpId);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             // The licence is checked only once the chip matches. The chip read result is what gets
             // returned on success.
-            IDeviceResult deviceResult = CheckHasLicense(device, DeviceType.NxProgrammerOtp);
+            IDeviceResult deviceResult = CheckHasLicense(device, DeviceType.NxProgrammerToOtp);
 
             if (deviceResult.Success == false)
                 return deviceResult;
@@ -689,8 +710,8 @@ namespace Mp3Like.Service
 
             if (device == null)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, message, false);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, message, false);
             }
 
             // A Romter checks the EV family instead of an OTP ID.
@@ -703,17 +724,17 @@ namespace Mp3Like.Service
             if (ev.Family != chipFamily)
             {
 
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E32_ValidateDevice_TargetNotRomter);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(32);
                 string chipMessage = string.Format(chipMessageFormat, chipFamilyName);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
 
             }
             //3. 檢查是否連接到EV512 Rev. C之前的模組EV311
-            if (ev.Family == Quaneno.Core.ChipFamily.EV512 && ev.Revision < 3) //C0= 0 ,C1=1 ,D0=6 _Rev≦06B0 shows an error message
+            if (ev.Family == Quaneno.Core.ChipFamily.EV512 && (int)ev.Revision < 3) //C0= 0 ,C1=1 ,D0=6 _Rev≦06B0 shows an error message
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E33_ValidateDevice_TargetHasNoRom_IC_NotSupport);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(33);
                 string chipMessage = string.Format(chipMessageFormat, chipFamilyName, ev.Revision);
-                return new DeviceResult(MessageCode.E15_ValidateDevice_TargetHasNoRom_IC_NotSupport, name, chipMessage, false);
+                return new DeviceResult(MessageCode.COB_NOT_SUPPORT, name, chipMessage, false);
             }
 
             return result;
@@ -731,8 +752,8 @@ namespace Mp3Like.Service
 
             if (device == null)
             {
-                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, throwMessage, false);
+                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, throwMessage, false);
             }
 
             // The plain OTP writer refuses these three families. The message names the OtpWriterC
@@ -741,10 +762,10 @@ namespace Mp3Like.Service
                 chipFamily == Quaneno.Core.ChipFamily.EV399F ||
                 chipFamily == Quaneno.Core.ChipFamily.OTP4KX16)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E34_ExceedRangeOfOtpAddress);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(34);
                 string otpWriterCName = GetDeviceName(DeviceType.OtpWriterC);
                 string chipMessage = string.Format(chipMessageFormat, name, chipFamilyName, otpWriterCName);
-                return new DeviceResult(MessageCode.E75_NX_Programmer_ChipFamilyNoSupport, name, chipMessage, false);
+                return new DeviceResult(MessageCode.DEVICE_NOT_SUPPORT_IC, name, chipMessage, false);
             }
 
             IDeviceResult result = device.GetChip(out Quaneno.Core.Otp otp);
@@ -754,9 +775,9 @@ namespace Mp3Like.Service
 
             if (otp.Id != otpId)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E35_ExceedRangeOfOtpAddress_OTP);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(35);
                 string chipMessage = string.Format(chipMessageFormat, name, otpId);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             return result;
@@ -777,8 +798,8 @@ namespace Mp3Like.Service
 
             if (device == null)
             {
-                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, throwMessage, false);
+                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, throwMessage, false);
             }
 
             IDeviceResult result = device.GetChip(out Quaneno.Core.Otp otp);
@@ -788,9 +809,9 @@ namespace Mp3Like.Service
 
             if (otp.Id != otpId)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E35_ExceedRangeOfOtpAddress_OTP);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(35);
                 string chipMessage = string.Format(chipMessageFormat, name, otpId);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             IDeviceResult hasLicenseResult = CheckHasLicense(device, DeviceType.OtpWriterC);
@@ -812,8 +833,8 @@ namespace Mp3Like.Service
 
             if (device == null)
             {
-                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, throwMessage, false);
+                string throwMessage = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, throwMessage, false);
             }
 
             IDeviceResult result = device.GetChip(out Quaneno.Core.Otp otp);
@@ -823,9 +844,9 @@ namespace Mp3Like.Service
 
             if (otp.Id != otpId)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E35_ExceedRangeOfOtpAddress_OTP);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(35);
                 string chipMessage = string.Format(chipMessageFormat, name, otpId);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             IDeviceResult hasLicenseResult = CheckHasLicense(device, DeviceType.SmartWriterA);
@@ -841,15 +862,15 @@ namespace Mp3Like.Service
             ChipService chipService = new();
             var chipFamily = chipService.GetChipFamily(nyOtpId);
             string chipFamilyName = Quaneno.Mp3Like.Core.Utils.EnumUtils.GetString(chipFamily);
-            string name = GetDeviceName(DeviceType.FDB);
+            string name = GetDeviceName(DeviceType.Fdb);
 
             FDBWriter device = Fdb;
 
             if (device == null)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
 
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, message, false);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, message, false);
             }
 
             IDeviceResult result = device.GetEvType(out Quaneno.Core.Ev ev);
@@ -861,9 +882,9 @@ namespace Mp3Like.Service
             // FDB and QFDB only compare chip families, with no OTP ID or licence check.
             if (chipFamily != ev.Family)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E31_ValidateDevice_TargetNotOtp);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(31);
                 string chipMessage = string.Format(chipMessageFormat, chipFamilyName);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             return result;
@@ -874,15 +895,15 @@ namespace Mp3Like.Service
             ChipService chipService = new();
             var chipFamily = chipService.GetChipFamily(nyOtpId);
             string chipFamilyName = Quaneno.Mp3Like.Core.Utils.EnumUtils.GetString(chipFamily);
-            string name = GetDeviceName(DeviceType.QFDB);
+            string name = GetDeviceName(DeviceType.QFdb);
 
             QFDBWriter device = QFdb;
 
             if (device == null)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
 
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, message, false);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, message, false);
             }
 
             IDeviceResult result = device.GetEvType(out Quaneno.Core.Ev ev);
@@ -893,9 +914,9 @@ namespace Mp3Like.Service
 
             if (chipFamily != ev.Family)
             {
-                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E31_ValidateDevice_TargetNotOtp);
+                string chipMessageFormat = Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(31);
                 string chipMessage = string.Format(chipMessageFormat, chipFamilyName);
-                return new DeviceResult(MessageCode.E04_DeviceValidated_Fail, name, chipMessage, false);
+                return new DeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, name, chipMessage, false);
             }
 
             return result;
@@ -990,9 +1011,9 @@ namespace Mp3Like.Service
 
             if (otpDevice == null)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E24_DeviceNotConnected), name);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(24), name);
 
-                return new DeviceResult(MessageCode.E18_DeviceNotConnected, name, message, false);
+                return new DeviceResult(MessageCode.DEVICE_DISCONNECT, name, message, false);
             }
 
             // A failed read of the writing-times record is passed back unchanged, so the device's
@@ -1006,8 +1027,8 @@ namespace Mp3Like.Service
             // only when IsLicense is false.
             if (wt.IsLicense)
             {
-                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(MessageCode.E37_DeviceHasLicense), name);
-                return new DeviceResult(MessageCode.E09_DeviceHasLicense, name, message, false);
+                string message = string.Format(Quaneno.Mp3Like.Core.Dictionary.MessageDictionary.GetMessage(37), name);
+                return new DeviceResult(MessageCode.CANCEL, name, message, false);
             }
 
             return result;

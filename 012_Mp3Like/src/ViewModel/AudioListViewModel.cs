@@ -6,6 +6,7 @@ using Mp3Like.Utils;
 using Mp3Like.View;
 using Quaneno.Mp3Like.Core.Enums;
 using Quaneno.Mp3Like.Core.Utils;
+using Quaneno.QCode.Utils;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 
@@ -811,7 +812,7 @@ namespace Mp3Like.ViewModel
         }
 
         /// <summary>
-        /// The slider value is floored to an integer level. Example: 7.9 is stored as 7. Af2 shows
+        /// The slider value is floored to an integer level. Example: 7.9 is stored as 7. Ny4A shows
         /// Low for level 1 and High for any other level.
         /// </summary>
         private void MainVolumeValueChangedEvent(RoutedPropertyChangedEventArgs<double> e)
@@ -821,14 +822,14 @@ namespace Mp3Like.ViewModel
             var temp = (int)Math.Floor(e.NewValue);
             switch (nyChipFamily)
             {
-                case NyChipFamily.Af2:
+                case NyChipFamily.Ny4A:
                     MainVolumeValueString = (temp == 1 ? "Low" : "High");
                     break;
-                case NyChipFamily.Af17:
-                case NyChipFamily.Af18:
-                case NyChipFamily.Af19:
-                case NyChipFamily.Nm2:
-                case NyChipFamily.Nm3:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny7A:
+                case NyChipFamily.Nx1A:
                 default:
                     MainVolumeValueString = string.Format("{0}", temp);
                     break;
@@ -1312,37 +1313,37 @@ namespace Mp3Like.ViewModel
         {
             switch (chipFamily)
             {
-                // Nm4 and Nm1 disable the volume panel but leave the main-volume and PP-gain flags
+                // Ny2A and Ny3B disable the volume panel but leave the main-volume and PP-gain flags
                 // untouched.
-                case NyChipFamily.Nm4:
-                case NyChipFamily.Nm1:
+                case NyChipFamily.Ny2A:
+                case NyChipFamily.Ny3B:
                     IsVolumnSettingEnable = false;
                     break;
 
-                case NyChipFamily.Af2:
-                case NyChipFamily.Af17:
-                case NyChipFamily.Af18:
-                case NyChipFamily.Af19:
-                case NyChipFamily.Nm2:
-                case NyChipFamily.Nm3:
-                case NyChipFamily.Nm7:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny7A:
+                case NyChipFamily.Nx1A:
+                case NyChipFamily.Nx1EF:
                     IsVolumnSettingEnable = true;
                     break;
             }
 
             switch (chipFamily)
             {
-                case NyChipFamily.Af2:
-                case NyChipFamily.Af17:
-                case NyChipFamily.Af18:
-                case NyChipFamily.Af19:
-                case NyChipFamily.Nm7:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Nx1EF:
                     IsMainVolumeEnable = true;
                     IsPpGainEnable = false;
                     break;
 
-                case NyChipFamily.Nm2:
-                case NyChipFamily.Nm3:
+                case NyChipFamily.Ny7A:
+                case NyChipFamily.Nx1A:
                     IsMainVolumeEnable = true;
                     IsPpGainEnable = true;
                     break;
@@ -1350,9 +1351,9 @@ namespace Mp3Like.ViewModel
 
             switch (chipFamily)
             {
-                case NyChipFamily.Af2:
+                case NyChipFamily.Ny4A:
                     {
-                        // Af2 has only two levels, 1 = Low and 2 = High, and starts at High.
+                        // Ny4A has only two levels, 1 = Low and 2 = High, and starts at High.
                         var temp = 2;
                         var str = temp == 1 ? "Low" : "High";
                         SetMainVolume("Main Volume:", temp, str, 2, 1);
@@ -1360,9 +1361,9 @@ namespace Mp3Like.ViewModel
 
                     break;
 
-                case NyChipFamily.Af17:
-                case NyChipFamily.Af18:
-                case NyChipFamily.Af19:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
                     {
                         var temp = 8;
                         var str = $"{temp}";
@@ -1371,9 +1372,9 @@ namespace Mp3Like.ViewModel
 
                     break;
 
-                case NyChipFamily.Nm2:
-                case NyChipFamily.Nm3:
-                case NyChipFamily.Nm7:
+                case NyChipFamily.Ny7A:
+                case NyChipFamily.Nx1A:
+                case NyChipFamily.Nx1EF:
                     {
                         var temp = 8;
                         var str = $"{temp}";
@@ -1385,14 +1386,14 @@ namespace Mp3Like.ViewModel
 
             switch (chipFamily)
             {
-                case NyChipFamily.Nm2:
+                case NyChipFamily.Ny7A:
                     // The lists run from high to low to match the order shown in the drop-down.
-                    // Nm2 starts at 3 out of 4, Nm3 at 9 out of 16.
+                    // Ny7A starts at 3 out of 4, Nx1A at 9 out of 16.
                     PpGainList = new List<int> { 4, 3, 2, 1 };
                     SetPpGain(3);
                     break;
 
-                case NyChipFamily.Nm3:
+                case NyChipFamily.Nx1A:
                     PpGainList = new List<int> { 16, 15, 14, 13, 12, 11, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1 };
                     SetPpGain(9);
                     break;

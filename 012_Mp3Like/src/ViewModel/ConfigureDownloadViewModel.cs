@@ -38,9 +38,9 @@ namespace Mp3Like.ViewModel
             ChipString = chipName;
             DeviceService = deviceService;
             SetDeviceVisibility();
-            // NxProgrammer is offered only for QR692 and QR690; for other chips an attached
+            // NxProgrammer is offered only for Nx1A and Nx1EF; for other chips an attached
             // NxProgrammer is ignored and never selected at start.
-            IsNxProgrammerVisibility = chip == NyChipFamily.QR692 || chip == NyChipFamily.QR690;
+            IsNxProgrammerVisibility = chip == NyChipFamily.Nx1A || chip == NyChipFamily.Nx1EF;
 
             if (DeviceService.Romter != null)
             {
@@ -51,7 +51,7 @@ namespace Mp3Like.ViewModel
 
             if (DeviceService.NxProgrammer != null)
             {
-                if (chip == NyChipFamily.QR692 || chip == NyChipFamily.QR690)
+                if (chip == NyChipFamily.Nx1A || chip == NyChipFamily.Nx1EF)
                 {
                     IsNxProgrammer = true;
                     IsNxProgrammerEnable = true;
@@ -92,7 +92,7 @@ namespace Mp3Like.ViewModel
                 case ConfigDownloadType.NxProgrammer:
                     if (IsNxProgrammer)
                     {
-                        if (chip == NyChipFamily.QR692 || chip == NyChipFamily.QR690)
+                        if (chip == NyChipFamily.Nx1A || chip == NyChipFamily.Nx1EF)
                         {
                             ConfigDownloadType = ConfigDownloadType.NxProgrammer;
                         }

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Mp3Like.Data.DialogInfo;
-using Mp3Like.Helper;
 using Mp3Like.Model;
 using Mp3Like.Model.Audio;
 using Mp3Like.Service;
@@ -26,6 +25,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO;
+using DeviceType = Quaneno.Mp3Like.Core.Enums.DeviceType;
 
 namespace Mp3Like.ViewModel
 {
@@ -119,9 +119,9 @@ namespace Mp3Like.ViewModel
             SelectSpiFlashSize = selectreturn;
 
             NyChipFamily family = new ChipService().GetNyChipFamily(DataService.OtpId);
-            // Only Nx1M and Nx1EFM use the NxProgrammer. The same rule decides SPI flash support
+            // Only Nx1A and Nx1EF use the NxProgrammer. The same rule decides SPI flash support
             // in CheckSpiFlash.
-            bool isNxProgrammerEnable = family == NyChipFamily.Nx1M || family == NyChipFamily.Nx1EFM;
+            bool isNxProgrammerEnable = family == NyChipFamily.Nx1A || family == NyChipFamily.Nx1EF;
 
             CheckSpiFlash(DataService.OtpId, DataService);
 
@@ -503,15 +503,15 @@ namespace Mp3Like.ViewModel
                 // whatever devices are connected.
                 if (IsDownloading)
                     return false;
-                // A try-me needs a try-me device, and for Nx1M and Nx1EFM it also needs
+                // A try-me needs a try-me device, and for Nx1A and Nx1EF it also needs
                 // IsTryMeEnable in the tool config. The NxProgrammer counts only when the chip
                 // family enables it.
                 return (IsRomterConnected ||
                             IsQFdbConnected ||
                             IsFdbConnected ||
                             (IsNxProgrammerEnable && IsNxProgrammerConnected))
-                            && ((new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1M
-                                    && new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1EFM)
+                            && ((new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1A
+                                    && new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1EF)
                                 || DataService.ToolConfig.IsTryMeEnable);
             }
         }
@@ -523,12 +523,12 @@ namespace Mp3Like.ViewModel
                 if (IsDownloading)
                     return false;
 
-                // For families other than Nx1M and Nx1EFM, and for any family when IsTryMeEnable
-                // is on, programming is locked until a try-me has succeeded. For Nx1M and Nx1EFM
+                // For families other than Nx1A and Nx1EF, and for any family when IsTryMeEnable
+                // is on, programming is locked until a try-me has succeeded. For Nx1A and Nx1EF
                 // with try-me disabled, a writer connection is enough.
                 if (!HasTryMeDownload
-                        && ((new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1M
-                                && new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1EFM)
+                        && ((new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1A
+                                && new ChipService().GetNyChipFamily(DataService.OtpId) != NyChipFamily.Nx1EF)
                             || DataService.ToolConfig.IsTryMeEnable))
                 {
                     return false;
@@ -708,12 +708,12 @@ namespace Mp3Like.ViewModel
 
             // These families share a QC option type, and the cast throws if GetProjectOption
             // returns anything else. Only the main volume is written for them.
-            if (otpChip == NyChipFamily.Nx1 || otpChip == NyChipFamily.Nx1A || otpChip == NyChipFamily.Nx1EF
-                || otpChip == NyChipFamily.Nx1S || otpChip == NyChipFamily.Nx1L)
+            if (otpChip == NyChipFamily.Ny4A || otpChip == NyChipFamily.Ny5A || otpChip == NyChipFamily.IxbeZo
+                || otpChip == NyChipFamily.Ny6A || otpChip == NyChipFamily.Ny7A)
             {
                 ((AbstractQcOption)projectOption).MainVolume = mainVolume;
             }
-            else if (otpChip == NyChipFamily.Nx1M)
+            else if (otpChip == NyChipFamily.Nx1A)
             {
                 Nx1AProjectOption nx1a = projectOption as Nx1AProjectOption;
                 if (nx1a != null)
@@ -728,7 +728,7 @@ namespace Mp3Like.ViewModel
                     nx1a.IsSpiBuildBin = false;
                 }
             }
-            else if (otpChip == NyChipFamily.Nx1EFM)
+            else if (otpChip == NyChipFamily.Nx1EF)
             {
                 Nx1EFProjectOption nx1ef = projectOption as Nx1EFProjectOption;
                 if (nx1ef != null)
@@ -764,18 +764,18 @@ namespace Mp3Like.ViewModel
 
             switch (chipType)
             {
-                case NyChipFamily.Nx1:
+                case NyChipFamily.Ny4A:
+                case NyChipFamily.Ny5A:
+                case NyChipFamily.IxbeZo:
+                case NyChipFamily.Ny6A:
+                case NyChipFamily.Ny7A:
                 case NyChipFamily.Nx1A:
                 case NyChipFamily.Nx1EF:
-                case NyChipFamily.Nx1S:
-                case NyChipFamily.Nx1L:
-                case NyChipFamily.Nx1M:
-                case NyChipFamily.Nx1EFM:
                     saveFileInfo.Filter = "QC Files (*.qc)|*.qc";
                     return saveFileInfo;
 
-                case NyChipFamily.NxRaptor:
-                case NyChipFamily.NxRaptorEF:
+                case NyChipFamily.Ny2A:
+                case NyChipFamily.Ny3B:
                     saveFileInfo.Filter = "PRJ Files (*.prj)|*.prj";
                     return saveFileInfo;
             }
@@ -1112,7 +1112,7 @@ namespace Mp3Like.ViewModel
             var audioList = DataService.AudioFiles;
             if (audioList.Count == 0)
             {
-                var message = MessageDictionary.GetMessage(MessageTypes.AudioNotFind);
+                var message = MessageDictionary.GetMessage(7);
                 this.DialogService.ShowMessageBox(this, message, ToolTitle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
                 return;
             }
@@ -1158,13 +1158,13 @@ namespace Mp3Like.ViewModel
             ChipService chipService = new ChipService();
             var chipFamily = chipService.GetNyChipFamily(otpId);
             DeviceType device = GetDownloadDevice(chipFamily);
-            if (device == DeviceType.None)
+            if (device == DeviceType.Unknow)
                 return;
 
             DownloadActionType actionType = DownloadActionType.All;
-            // Only Nx1M and Nx1EFM ask which parts to program. The choice is remembered as the
+            // Only Nx1A and Nx1EF ask which parts to program. The choice is remembered as the
             // default for the next time. Cancelling the dialog aborts the download.
-            if (chipFamily == NyChipFamily.Nx1M || chipFamily == NyChipFamily.Nx1EFM)
+            if (chipFamily == NyChipFamily.Nx1A || chipFamily == NyChipFamily.Nx1EF)
             {
                 DownloadActionViewModel model = new DownloadActionViewModel(Nx1DownloadActionType);
                 bool? returnResult = DialogService.ShowDialog<DownloadActionDialog>(this, model);
@@ -1192,17 +1192,17 @@ namespace Mp3Like.ViewModel
         private DeviceType GetDownloadDevice(NyChipFamily chipFamily)
         {
             // Later checks overwrite earlier ones, so the effective priority is SmartWriterA, then
-            // NxProgrammer (only for Nx1M or Nx1EFM), then OtpWriterC, then OtpWriterB. None is
+            // NxProgrammer (only for Nx1A or Nx1EF), then OtpWriterC, then OtpWriterB. None is
             // returned when no writer applies.
-            var device = DeviceType.None;
-            if (IsOtpWriterConnected) device = DeviceType.OtpWriterB;
+            var device = DeviceType.Unknow;
+            if (IsOtpWriterConnected) device = DeviceType.OtpWriter;
             if (IsOtpWriterCConnected) device = DeviceType.OtpWriterC;
 
             if (IsNxProgrammerConnected)
             {
-                if (chipFamily == NyChipFamily.Nx1M || chipFamily == NyChipFamily.Nx1EFM)
+                if (chipFamily == NyChipFamily.Nx1A || chipFamily == NyChipFamily.Nx1EF)
                 {
-                    device = DeviceType.NxProgrammerWriter;
+                    device = DeviceType.NxProgrammerToOtp;
                 }
             }
 
@@ -1234,7 +1234,7 @@ namespace Mp3Like.ViewModel
                         result = DeviceType.Romter;
                         break;
                     case ConfigDownloadType.NxProgrammer:
-                        result = DeviceType.NxProgrammer;
+                        result = DeviceType.NxProgrammerToFdb;
                         break;
                     case ConfigDownloadType.Fdb:
                         if (IsFdbConnected) result = DeviceType.Fdb;
@@ -1261,7 +1261,7 @@ namespace Mp3Like.ViewModel
                 }
                 else if (IsNxProgrammerConnected && IsNxProgrammerEnable)
                 {
-                    result = DeviceType.NxProgrammer;
+                    result = DeviceType.NxProgrammerToFdb;
                 }
             }
 
@@ -1356,7 +1356,7 @@ namespace Mp3Like.ViewModel
             // to the current OTP, and that selection returns through the same-OTP check above.
             if (nextFamily != chipService.GetNyChipFamily(dataService.OtpId))
             {
-                string message = MessageDictionary.GetMessage(MessageTypes.IcBodyChanged);
+                string message = MessageDictionary.GetMessage(1);
                 MessageBoxResult resultDlg = dialogService.ShowMessageBox(this, message, ToolTitle, MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
                 if (resultDlg == MessageBoxResult.No)
                 {
@@ -1366,7 +1366,7 @@ namespace Mp3Like.ViewModel
             }
 
 
-            bool isNxProgrammerEnable = nextFamily == NyChipFamily.Nx1M || nextFamily == NyChipFamily.Nx1EFM;
+            bool isNxProgrammerEnable = nextFamily == NyChipFamily.Nx1A || nextFamily == NyChipFamily.Nx1EF;
 
             this.IsNxProgrammerEnable = isNxProgrammerEnable;
 
@@ -1393,10 +1393,10 @@ namespace Mp3Like.ViewModel
             var chipService = new ChipService();
             var spiFlashService = new SpiFlashService();
             var nyChipFamily = chipService.GetNyChipFamily(id);
-            var isSupportSpiFalsh = (nyChipFamily == NyChipFamily.Nx1M || nyChipFamily == NyChipFamily.Nx1EFM);
+            var isSupportSpiFalsh = (nyChipFamily == NyChipFamily.Nx1A || nyChipFamily == NyChipFamily.Nx1EF);
 
 
-            // The size list is selectable only for Nx1M or Nx1EFM ids that
+            // The size list is selectable only for Nx1A or Nx1EF ids that
             // IsSupportSpiEnableSelect does not claim. Otherwise the size is fixed by the id's
             // flash type.
             var isSpiFlashListEneble = isSupportSpiFalsh && !IsSupportSpiEnableSelect(id);
@@ -1420,7 +1420,7 @@ namespace Mp3Like.ViewModel
                 // pushed to the data service only if it differs.
                 if (dataService.SpiFlashSize != SelectSpiFlashSize.Size)
                 {
-                    dataService.SetSpiFlash(this, SelectSpiFlashSize.Size, isLoading: true);
+                    dataService.SetSpiFlash(this, SelectSpiFlashSize.Size, isChangeValueOnly: true);
                 }
             }
             else
@@ -1428,7 +1428,7 @@ namespace Mp3Like.ViewModel
                 // For ids with a fixed flash type, the size comes from that type and overrides the
                 // user's selection.
                 var size = spiFlashService.GetSpiFlashSize(flashType);
-                dataService.SetSpiFlash(this, size, isLoading: true);
+                dataService.SetSpiFlash(this, size, isChangeValueOnly: true);
             }
         }
 
@@ -1491,14 +1491,13 @@ namespace Mp3Like.ViewModel
 
                 switch (pair.Key)
                 {
-                    case NyChipFamily.NxRaptorEF:
-                        // Only the first three characters of the NxRaptorEF family name are shown
+                    case NyChipFamily.Ny3B:
+                        // Only the first three characters of the Ny3B family name are shown
                         // in its header.
                         items.Add("---- " + familyName.Substring(0, 3) + " ----");
                         break;
 
                     case NyChipFamily.Nx1EF:
-                    case NyChipFamily.Nx1EFM:
                         // The EF families use three dashes on each side instead of four.
                         items.Add("--- " + familyName + " ---");
                         break;

@@ -12,8 +12,8 @@ namespace Quaneno.QTone.Collection
    {
       public Map_ColumnChangeTargetListTree()
       {
-         this[PinType.Oky1] = new Map_Oky1ColumnChangeTargetListTree();
-         this[PinType.Oky2] = new Map_Oky2ColumnChangeTargetListTree();
+         this[PinType.Sentence] = new Map_Oky1ColumnChangeTargetListTree();
+         this[PinType.SectionSentence] = new Map_Oky2ColumnChangeTargetListTree();
       }
    }
 
@@ -22,10 +22,10 @@ namespace Quaneno.QTone.Collection
       public Map_Oky1ColumnChangeTargetListTree()
       {
          // Ca is the only series where both pins list the same two columns.
-         this[ChipSeries.Aa] = new object[] { ColumnType.O1 };
-         this[ChipSeries.Ba] = new object[] { ColumnType.O2 };
-         this[ChipSeries.Ca] = new object[] { ColumnType.O2, ColumnType.O4 };
-         this[ChipSeries.Da] = new object[] { ColumnType.O1 };
+         this[ChipSeries.NY2A] = new object[] { ColumnType.O1 };
+         this[ChipSeries.NY2B] = new object[] { ColumnType.O2 };
+         this[ChipSeries.NY2C] = new object[] { ColumnType.O2, ColumnType.O4 };
+         this[ChipSeries.NY2D] = new object[] { ColumnType.O1 };
       }
    }
 
@@ -35,10 +35,10 @@ namespace Quaneno.QTone.Collection
       {
          // Empty arrays keep every series as a key, so a lookup for these series finds a value
          // rather than throwing, and yields no columns.
-         this[ChipSeries.Aa] = new object[] { };
-         this[ChipSeries.Ba] = new object[] { };
-         this[ChipSeries.Ca] = new object[] { ColumnType.O2, ColumnType.O4 };
-         this[ChipSeries.Da] = new object[] { };
+         this[ChipSeries.NY2A] = new object[] { };
+         this[ChipSeries.NY2B] = new object[] { };
+         this[ChipSeries.NY2C] = new object[] { ColumnType.O2, ColumnType.O4 };
+         this[ChipSeries.NY2D] = new object[] { };
       }
    }
 }

@@ -15,8 +15,8 @@ namespace Quaneno.QTone.Collection
         public Map_ColumnToPinTypComparisonListTree()
             : base()
         {
-            this[PinType.EA_8254] = new Map_Oky1ColumnToPinTypComparisonListTree();
-            this[PinType.Oky2] = new Map_Oky2ColumnToPinTypComparisonListTree();
+            this[PinType.Sentence] = new Map_Oky1ColumnToPinTypComparisonListTree();
+            this[PinType.SectionSentence] = new Map_Oky2ColumnToPinTypComparisonListTree();
         }
     }
 }

@@ -15,8 +15,8 @@ namespace Quaneno.QTone.Collection
         public Map_PinColumnListTree()
             : base()
         {
-            this[PinType.EA_8254] = new Map_Oky1ColumnListTree();
-            this[PinType.Oky2] = new Map_Oky2ColumnListTree();
+            this[PinType.Sentence] = new Map_Oky1ColumnListTree();
+            this[PinType.SectionSentence] = new Map_Oky2ColumnListTree();
         }
     }
 }

@@ -13,9 +13,9 @@ namespace Quaneno.QTone.Collection
         public Map_SectionColumnListTree()
             : base()
         {
-            this[SectionType.VoiceSection] = new Map_VoiceSectionColumnListTree();
-            this[SectionType.MuteSection] = new Map_MuteSectionColumnListTree();
-            this[SectionType.MidiSection] = new Map_MidiSectionColumnListTree();
+            this[SectionType.Voice] = new Map_VoiceSectionColumnListTree();
+            this[SectionType.Mute] = new Map_MuteSectionColumnListTree();
+            this[SectionType.Midi] = new Map_MidiSectionColumnListTree();
         }
     }
 }

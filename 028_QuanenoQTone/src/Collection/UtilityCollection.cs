@@ -12,10 +12,10 @@ namespace Quaneno.QTone.Collection
    {
       internal UtilityCollection()
       {
-         this[ChipSeries.Aa] = new NY2AAProjectUtility();
-         this[ChipSeries.Ba] = new NY2BAProjectUtility();
-         this[ChipSeries.Ca] = new NY2CAProjectUtility();
-         this[ChipSeries.Da] = new NY2DAProjectUtility();
+         this[ChipSeries.NY2A] = new NY2AAProjectUtility();
+         this[ChipSeries.NY2B] = new NY2BAProjectUtility();
+         this[ChipSeries.NY2C] = new NY2CAProjectUtility();
+         this[ChipSeries.NY2D] = new NY2DAProjectUtility();
       }
    }
 }

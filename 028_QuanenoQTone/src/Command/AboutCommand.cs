@@ -44,7 +44,7 @@ namespace Quaneno.QTone.Command
             // Drag and drop stays off while the modal dialog is open.
             ViewModel.AllowDrop = false;
 
-            var aboutDialog = new AboutDialogWpf
+            var aboutDialog = new global::Quaneno.Gui.AboutDialogWpf
             {
                 Owner = window,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner

@@ -49,7 +49,7 @@ namespace Quaneno.QTone.Command
                 foreach (NY2VoiceSection section in
                     from section in ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>() where section.IsEncodeing select section)
                 {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.NOW_ENCODEING_SECTION, section.Label, Path.GetFileName(section.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, section.Label, Path.GetFileName(section.Path.Value));
                     return;
                 }
                 // Same guard for MIDI sections; voice sections are checked first, so a project
@@ -59,7 +59,7 @@ namespace Quaneno.QTone.Command
                     where section.IsEncodeing
                     select section)
                 {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.NOW_ENCODEING_SECTION, section.Label, Path.GetFileName(section.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, section.Label, Path.GetFileName(section.Path.Value));
                     return;
                 }
 
@@ -77,7 +77,7 @@ namespace Quaneno.QTone.Command
                 {
                     // An unsaved project has an empty ProjectPath, so the default name is shown in
                     // the prompt instead.
-                    if (MessageBoxFactory.MessageBoxShow((Window)window, ErrorCode.PROJECT_SAVE, MessageBoxButton.YesNo, ViewModel.ProjectStatus.ProjectPath == string.Empty ? ViewModel.ProjectStatus.DefaultProjectName : ViewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
+                    if (MessageBoxFactory.MessageBoxShow((Window)window, ErrorCode.W0004, MessageBoxButton.YesNo, ViewModel.ProjectStatus.ProjectPath == string.Empty ? ViewModel.ProjectStatus.DefaultProjectName : ViewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
                     {
                         // The build continues after the save call whatever its outcome; only
                         // answering No aborts.
@@ -114,7 +114,7 @@ namespace Quaneno.QTone.Command
                 Mouse.OverrideCursor = null;
                 if (check)
                 {
-                    MessageBoxFactory.MessageBoxShow((Window)window, ErrorCode.BUILD_COMPLETE);
+                    MessageBoxFactory.MessageBoxShow((Window)window, ErrorCode.I0000);
                 }
                 ViewModel.AllowDrop = true;
             }
@@ -151,7 +151,7 @@ namespace Quaneno.QTone.Command
                 // Restore before the modal message so the grids show the full project while the
                 // user reads it.
                 ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.INFO_CLIENT_EMPTY);
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0009);
                 return false;
             }
             return true;
@@ -176,11 +176,11 @@ namespace Quaneno.QTone.Command
                     ReLoadEmpty(qToneProject, result);
                     if (section.IsVirtualPath)
                     {
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_NOT_FOUND, section.Label, section.FileName);
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011C, section.Label, section.FileName);
                     }
                     else
                     {
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_EMPTY, section.Label);
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0005, section.Label);
                     }
                     return false;
                 }
@@ -200,7 +200,7 @@ namespace Quaneno.QTone.Command
                     GuiFactory.ChangeDataGridCurrentCell(DependencyFactory.GetFirstChildOfTypes<MuteDataGridPanel>(page), section.Index, 1);
                 }
                 ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_MUTE_EMPTY, section.Label);
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0008, section.Label);
                 return false;
             }
             return true;
@@ -222,11 +222,11 @@ namespace Quaneno.QTone.Command
                     ReLoadEmpty(qToneProject, result);
                     if (section.IsVirtualPath)
                     {
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_NOT_FOUND, section.Label, section.FileName); 
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011C, section.Label, section.FileName); 
                     }
                     else
                     {
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_MIDI_EMPTY, section.Label); 
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.W000A, section.Label); 
                     }
                     return false;
                 }
@@ -284,7 +284,7 @@ namespace Quaneno.QTone.Command
                             GuiFactory.ChangeDataGridCurrentCell(DependencyFactory.GetFirstChildOfTypes<VoiceDataGridPanel>(page), section.Index, 1);
                         }
                         ReLoadEmpty(qToneProject, result);
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_NOT_USED, section.Label);
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0007, section.Label);
                         return false;
                     }
                 }
@@ -339,7 +339,7 @@ namespace Quaneno.QTone.Command
                         }
                         ReLoadEmpty(qToneProject, result);
                         
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.MUTE_SECTION_NOT_USED, section.Label);
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0010, section.Label);
                         return false;
                     }
                 }
@@ -388,7 +388,7 @@ namespace Quaneno.QTone.Command
                         // Only the tab is focused here; no row is selected in the MIDI grid.
                         TabItemFocus(window, MenuItemType.Sections);
                         ReLoadEmpty(qToneProject, result);
-                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.SECTION_NOT_USED, section.Label);
+                        MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0007, section.Label);
                         return false;
                     }
                 }

@@ -79,7 +79,7 @@ namespace Quaneno.QTone.Command
                 //新規作成時に前の編集中の内容をセーブしてないなら、作業工程をスキップさせる。
                 if (QToneProjectFactory.IsSave(ViewModel))
                 {
-                    if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.I_002, MessageBoxButton.YesNo,
+                    if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0004, MessageBoxButton.YesNo,
                         ViewModel.ProjectStatus.ProjectPath == string.Empty
                         ? ViewModel.ProjectStatus.DefaultProjectName
                         : ViewModel.ProjectStatus.ProjectPath)
@@ -138,7 +138,7 @@ namespace Quaneno.QTone.Command
             //空のプロジェクトは、適応している音源オプションとして作成する。
             GuiFactory.ReloadLastBody(ViewModel.QToneProject);
             //初期の演奏テンポはデフォルト値で統一します。
-            ViewModel.QToneProject.AddMidiSection(PlayTempo.Default);
+            ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             // Every new project starts with one step at sentence 0 in the sentence list.
             ViewModel.QToneProject.AddStep(StepTableType.SentenceList, 0, null);
         }

@@ -19,9 +19,9 @@ namespace Quaneno.QTone.Command {
                 // A new section copies the tempo of the last section, or uses Allegro when the
                 // list is empty or the last item is not an NY2MidiSection.
                 if (ViewModel.QToneProject.MidiSection.Items.Count != 0)
-                    ViewModel.QToneProject.AddMidiSection((ViewModel.QToneProject.MidiSection.Items[ViewModel.QToneProject.MidiSection.Items.Count - 1] as NY2MidiSection)?.PlayTempo.Value ?? PlayTempo.Allegro);
+                    ViewModel.QToneProject.AddMidiSection((ViewModel.QToneProject.MidiSection.Items[ViewModel.QToneProject.MidiSection.Items.Count - 1] as NY2MidiSection)?.PlayTempo.Value ?? PlayTempo.F117);
                 else
-                    ViewModel.QToneProject.AddMidiSection(PlayTempo.Allegro);
+                    ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
 
                 // The new section is the last item, so focus moves to that row.
                 var toneIndex = ViewModel.QToneProject.MidiSection.Items.Count - 1;

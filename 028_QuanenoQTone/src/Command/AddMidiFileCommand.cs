@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Quaneno.QTone.Core;
+using Quaneno.QTone.Core.Collection;
 using Quaneno.QTone.Factory;
 using Quaneno.QTone.Gui;
 
@@ -29,7 +30,7 @@ namespace Quaneno.QTone.Command {
 
                 if (open.Invoke() != System.Windows.Forms.DialogResult.OK) return;
                 if (!File.Exists(open.InvokeDialog.FileName))
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.Err_File_Not_Exist_HH1035, Path.GetFileName(open.InvokeDialog.FileName));
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.E0002, Path.GetFileName(open.InvokeDialog.FileName));
                 else {
                     Mouse.OverrideCursor = Cursors.Wait;
                     section.IsVirtualPath = false;

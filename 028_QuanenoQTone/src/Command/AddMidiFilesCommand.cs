@@ -90,7 +90,7 @@ namespace Quaneno.QTone.Command
                     // A missing file is reported and skipped, and the loop goes on with the rest.
                     if (!System.IO.File.Exists(item))
                     {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.FileDoesNotExist, Path.GetFileName(item));
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0002, Path.GetFileName(item));
                     }
                     else
                     {
@@ -118,7 +118,7 @@ namespace Quaneno.QTone.Command
                             {
                                 // Adds a row only while the section count plus one stays within
                                 // Max; files past the limit are passed over without a message.
-                                ViewModel.QToneProject.AddMidiSection(item, PlayTempo.Default);
+                                ViewModel.QToneProject.AddMidiSection(item, PlayTempo.F117);
                                 Thread.Sleep(100);
                                 var @new = ViewModel.QToneProject.MidiSection.Items[ViewModel.QToneProject.MidiSection.Items.Count - 1] as NY2MidiSection;
                                 // Removes an empty, idle last row that the add left, keeping at
@@ -140,7 +140,7 @@ namespace Quaneno.QTone.Command
                 // Puts back an empty trailing placeholder only if there was one at the start, it
                 // got filled, and there is room under Max.
                 if (isBreak && !oldPath && ViewModel.QToneProject.MidiSection.Max >= MidiSectionCount + 1)
-                    ViewModel.QToneProject.AddMidiSection(PlayTempo.Default);
+                    ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
                 // 恢復預設鼠標游標
                 Mouse.OverrideCursor = null;
             }

@@ -42,11 +42,11 @@ namespace Quaneno.QTone.Command
                 if (ViewModel.QToneProject.MuteSection.Items.Count != 0)
                 {
                     var section = ViewModel.QToneProject.MuteSection.Items[ViewModel.QToneProject.MuteSection.Items.Count - 1] as NY2MuteSection;
-                    ViewModel.QToneProject.AddMuteSection(0, section?.PlayTempo.Value ?? PlayTempo.Default);
+                    ViewModel.QToneProject.AddMuteSection(0, section?.PlayTempo.Value ?? PlayTempo.F117);
                 }
                 else
                 {
-                    ViewModel.QToneProject.AddMuteSection(0, PlayTempo.Default);
+                    ViewModel.QToneProject.AddMuteSection(0, PlayTempo.F117);
                 }
                 // The new row is last, so the focus goes to index Count - 1.
                 var index = ViewModel.QToneProject.MuteSection.Items.Count - 1;

@@ -58,7 +58,7 @@ namespace Quaneno.QTone.Command
                 // 是否開啟對話框
                 if (fileDialog.Invoke() != System.Windows.Forms.DialogResult.OK) return;
                 // 檔案是否存在
-                if (!System.IO.File.Exists(fileDialog.InvokeDialog.FileName)) MessageBoxFactory.MessageBoxShow(ErrorCode.FileDoesNotExist, Path.GetFileName(fileDialog.InvokeDialog.FileName));
+                if (!System.IO.File.Exists(fileDialog.InvokeDialog.FileName)) MessageBoxFactory.MessageBoxShow(ErrorCode.E0002, Path.GetFileName(fileDialog.InvokeDialog.FileName));
                 else
                 {
                     // 顯示鼠標正在等待

@@ -90,7 +90,7 @@ namespace Quaneno.QTone.Command
                     // A missing file is reported and skipped.
                     if (!System.IO.File.Exists(item))
                     {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.FileDoesNotExist, Path.GetFileName(item));
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0002, Path.GetFileName(item));
                     }
                     else
                     {

@@ -34,7 +34,7 @@ namespace Quaneno.QTone.Command
         {
             // Dropping is disabled while dialogs are open, and every exit path below restores it.
             ViewModel.AllowDrop = false;
-            if (MessageBoxFactory.MessageBoxShow(ErrorCode.I_005, MessageBoxButton.YesNo)
+            if (MessageBoxFactory.MessageBoxShow(ErrorCode.W0001, MessageBoxButton.YesNo)
                 != MessageBoxResult.Yes)
             {
                 ViewModel.AllowDrop = true;
@@ -52,7 +52,7 @@ namespace Quaneno.QTone.Command
             {
                 // Closing is refused while any section is still encoding; only the first such
                 // section is reported.
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 ViewModel.AllowDrop = true;
                 return;
             }
@@ -61,7 +61,7 @@ namespace Quaneno.QTone.Command
             foreach (var section in ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>()
                 .Where(section => section.IsEncodeing))
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 ViewModel.AllowDrop = true;
                 return;
             }
@@ -70,7 +70,7 @@ namespace Quaneno.QTone.Command
             if (QToneProjectFactory.IsSave(ViewModel))
             {
                 // An unsaved project has an empty path, so its default name is shown instead.
-                if (MessageBoxFactory.MessageBoxShow(ErrorCode.I_002, MessageBoxButton.YesNo,
+                if (MessageBoxFactory.MessageBoxShow(ErrorCode.W0004, MessageBoxButton.YesNo,
                     ViewModel.ProjectStatus.ProjectPath == string.Empty
                     ? ViewModel.ProjectStatus.DefaultProjectName
                     : ViewModel.ProjectStatus.ProjectPath)

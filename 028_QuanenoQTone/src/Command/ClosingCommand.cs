@@ -33,7 +33,7 @@ namespace Quaneno.QTone.Command
             {
                 // A project that has never been saved has an empty path, so the prompt shows the
                 // default project name instead.
-                var result = MessageBoxFactory.MessageBoxShow( e.Key, ErrorCode.Message_52, MessageBoxButton.YesNo, viewModel.ProjectStatus.ProjectPath == string.Empty ? viewModel.ProjectStatus.DefaultProjectName : viewModel.ProjectStatus.ProjectPath );
+                var result = MessageBoxFactory.MessageBoxShow( e.Key, ErrorCode.W0004, MessageBoxButton.YesNo, viewModel.ProjectStatus.ProjectPath == string.Empty ? viewModel.ProjectStatus.DefaultProjectName : viewModel.ProjectStatus.ProjectPath );
 
                 if( result == MessageBoxResult.Yes ) new SaveCommand( viewModel ).Execute( new object[] {e.Key, viewModel.QToneProject} );
             }

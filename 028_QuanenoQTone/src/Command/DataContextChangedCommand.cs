@@ -64,13 +64,13 @@ namespace Quaneno.QTone.Command
 			// FB" while internal feedback is Off and its enum description otherwise.
 			option.InternalFeedback.PropertyChanged += ( sender, eventArgs ) =>
 			{
-				if( viewModel.SentenceColumn.ContainsKey( PinType.Common ) )
+				if( viewModel.SentenceColumn.ContainsKey( PinType.Sentence ) )
 				{
-					foreach( var sentenceColumn in viewModel.SentenceColumn[PinType.Common] )
+					foreach( var sentenceColumn in viewModel.SentenceColumn[PinType.Sentence] )
 					{
 						if( sentenceColumn.Value.BindingEnabledTarget )
 						{
-							viewModel.SentenceColumn[PinType.Common][sentenceColumn.Key].Title = option.InternalFeedback.Value == SwitchType.Off ? "Int. FB" : EnumEx.GetDescription( sentenceColumn.Key );
+							viewModel.SentenceColumn[PinType.Sentence][sentenceColumn.Key].Title = option.InternalFeedback.Value == SwitchType.Off ? "Int. FB" : EnumEx.GetDescription( sentenceColumn.Key );
 							break;
 						}
 					}

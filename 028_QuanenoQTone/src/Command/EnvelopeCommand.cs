@@ -37,7 +37,7 @@ namespace Quaneno.QTone.Command
                 // Stops quietly if the user cancels the dialog.
                 if( dialog.Invoke() != System.Windows.Forms.DialogResult.OK ) return;
 
-                if( !File.Exists( dialog.InvokeDialog.FileName ) ) MessageBoxFactory.MessageBoxShow( ErrorCode.Message_11, Path.GetFileName( dialog.InvokeDialog.FileName ) );
+                if( !File.Exists( dialog.InvokeDialog.FileName ) ) MessageBoxFactory.MessageBoxShow( ErrorCode.E0002, Path.GetFileName( dialog.InvokeDialog.FileName ) );
                 else
                 {
                     Mouse.OverrideCursor = Cursors.Wait;
@@ -137,7 +137,7 @@ namespace Quaneno.QTone.Command
 
                 if( dialog.Invoke() != System.Windows.Forms.DialogResult.OK ) return;
 
-                if( !File.Exists( dialog.InvokeDialog.FileName ) ) MessageBoxFactory.MessageBoxShow( ErrorCode.Message_11, Path.GetFileName( dialog.InvokeDialog.FileName ) );
+                if( !File.Exists( dialog.InvokeDialog.FileName ) ) MessageBoxFactory.MessageBoxShow( ErrorCode.E0002, Path.GetFileName( dialog.InvokeDialog.FileName ) );
                 else
                 {
                     Mouse.OverrideCursor = Cursors.Wait;

@@ -68,7 +68,7 @@ namespace Quaneno.QTone.Command
                 //NY2VoiceSection
                 foreach (var voiceSection in ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing))
                 {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.WaveEncodeingNotCreate, voiceSection.Label, Path.GetFileName(voiceSection.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, voiceSection.Label, Path.GetFileName(voiceSection.Path.Value));
                     ViewModel.AllowDrop = true;
                     return;
                 }
@@ -76,7 +76,7 @@ namespace Quaneno.QTone.Command
                 //NY2MidiSection
                 foreach (var midiSection in ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing))
                 {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.WaveEncodeingNotCreate, midiSection.Label, Path.GetFileName(midiSection.Path.Value));
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, midiSection.Label, Path.GetFileName(midiSection.Path.Value));
                     ViewModel.AllowDrop = true;
                     return;
                 }
@@ -85,7 +85,7 @@ namespace Quaneno.QTone.Command
                 // declining cancels the export.
                 if (QToneProjectFactory.IsSave(ViewModel))
                 {
-                    if (MessageBoxFactory.MessageBoxShow(ErrorCode.ProjectIsSaveContinueExport, MessageBoxButton.YesNo, ViewModel.ProjectStatus.ProjectPath == String.Empty ? ViewModel.ProjectStatus.DefaultProjectName : ViewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
+                    if (MessageBoxFactory.MessageBoxShow(ErrorCode.W0004, MessageBoxButton.YesNo, ViewModel.ProjectStatus.ProjectPath == String.Empty ? ViewModel.ProjectStatus.DefaultProjectName : ViewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
                     {
                         new SaveCommand(ViewModel).Execute(new object[] { window, ViewModel.QToneProject });
                     }
@@ -114,14 +114,14 @@ namespace Quaneno.QTone.Command
                         // refused unless the user is an administrator.
                         if (Quaneno.Windows.SystemInfo.AreAccessRulesProtected(Path.Combine(fbd.SelectedPath, Path.GetFileName(ViewModel.ProjectStatus.ProjectPath))) && !Quaneno.Windows.SystemInfo.IsUserAdministrator)
                         {
-                            MessageBoxFactory.MessageBoxShow(ErrorCode.UserNotRight, Path.Combine(fbd.SelectedPath, Path.GetFileName(ViewModel.ProjectStatus.ProjectPath)));
+                            MessageBoxFactory.MessageBoxShow(ErrorCode.E0057, Path.Combine(fbd.SelectedPath, Path.GetFileName(ViewModel.ProjectStatus.ProjectPath)));
                             ViewModel.AllowDrop = true;
                             return;
                         }
 
                         // The export result is shown as either success or failure, with no partial
                         // state.
-                        MessageBoxFactory.MessageBoxShow(window, QToneProjectManager.Export(ViewModel.QToneProject.Chip.ICSeries, ViewModel.ProjectStatus.ProjectPath, fbd.SelectedPath, true) ? ErrorCode.ExportSuccess : ErrorCode.ExportFail);
+                        MessageBoxFactory.MessageBoxShow(window, QToneProjectManager.Export(ViewModel.QToneProject.Chip.ICSeries, ViewModel.ProjectStatus.ProjectPath, fbd.SelectedPath, true) ? ErrorCode.I0010 : ErrorCode.E0005);
                     }
                 }
 
@@ -130,7 +130,7 @@ namespace Quaneno.QTone.Command
             catch
             {
                 ViewModel.AllowDrop = true;
-                MessageBoxFactory.MessageBoxShow(ErrorCode.ExportFail);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E0005);
             }
         }
 

@@ -47,7 +47,7 @@ namespace Quaneno.QTone.Command
                 // message instead of attempting the write.
                 if (Quaneno.Windows.SystemInfo.AreAccessRulesProtected(id.InvokeDialog.FileName) &&
                     !Quaneno.Windows.SystemInfo.IsUserAdministrator) {
-                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.FileCannotBeSaved, id.InvokeDialog.FileName);
+                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.E0057, id.InvokeDialog.FileName);
                     return;
                 }
 
@@ -65,7 +65,7 @@ namespace Quaneno.QTone.Command
                         : ViewModel.QToneProject.Sentences_Page2[StepTable.TableType],
                     id.InvokeDialog.FileName))
                 {
-                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.SentenceExportSuccess);
+                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.I0010);
                 }
             }
             catch {}

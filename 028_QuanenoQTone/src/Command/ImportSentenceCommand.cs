@@ -46,7 +46,7 @@ namespace Quaneno.QTone.Command
                     return;
                 }
 
-                if (MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.SentenceInsertMessage, MessageBoxButton.YesNo) ==
+                if (MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.W0102, MessageBoxButton.YesNo) ==
                     MessageBoxResult.Yes)
                 {
                     // Errors inside the import are shown to the user, unlike the outer catch which
@@ -65,10 +65,10 @@ namespace Quaneno.QTone.Command
                         // On failure Item2 carries the detail shown with the invalid-project
                         // message.
                         if (result.Item1) {
-                            MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.sentenceInsertSuccess);
+                            MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.I0011);
                         }
                         else {
-                            MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.InvalidQToneProject, result.Item2);
+                            MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.E010B, result.Item2);
                         }
                     }
                     catch (Exception ex) {

@@ -36,7 +36,7 @@ namespace Quaneno.QTone.Command
             var section = sec as NY2MidiSection;
             // The new row copies the current row's tempo, or uses the default when the current row
             // is not a MIDI row.
-            ViewModel.QToneProject.InsertMidiSection(index, section?.PlayTempo.Value ?? PlayTempo.Default);
+            ViewModel.QToneProject.InsertMidiSection(index, section?.PlayTempo.Value ?? PlayTempo.F117);
             // Keeps the focus index inside the list if the insert did not add a row.
             if (index >= ViewModel.QToneProject.MidiSection.Items.Count)
                 index = ViewModel.QToneProject.MidiSection.Items.Count - 1;

@@ -36,7 +36,7 @@ namespace Quaneno.QTone.Command
             var section = sec as NY2MuteSection;
             // The new row copies the current row's tempo, or uses the default when the current row
             // is not a mute row.
-            ViewModel.QToneProject.InsertMuteSection(index, 0, section?.PlayTempo.Value ?? PlayTempo.Default);
+            ViewModel.QToneProject.InsertMuteSection(index, 0, section?.PlayTempo.Value ?? PlayTempo.F117);
             // Keeps the focus index inside the list.
             if (index >= ViewModel.QToneProject.MuteSection.Items.Count)
                 index = ViewModel.QToneProject.MuteSection.Items.Count - 1;

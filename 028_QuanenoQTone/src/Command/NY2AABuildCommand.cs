@@ -60,7 +60,7 @@ namespace Quaneno.QTone.Command
                 TabItemFocus(window, MenuItemType.Sections);
                 ReLoadEmpty(qToneProject, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.VoiceSectionCountThanMax, Convert.ToString(qToneProject.VoiceSection.Max));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0054, Convert.ToString(qToneProject.VoiceSection.Max));
                 return false;
             }
 
@@ -69,7 +69,7 @@ namespace Quaneno.QTone.Command
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(qToneProject, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.StepCountThanMax, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxSentenceCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxSentenceCount));
                 return false;
             }
 
@@ -80,7 +80,7 @@ namespace Quaneno.QTone.Command
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(qToneProject, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.StepSequenceThanMax, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxStepCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxStepCount));
                 return false;
             }
 

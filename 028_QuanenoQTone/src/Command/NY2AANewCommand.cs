@@ -28,7 +28,7 @@ namespace Quaneno.QTone.Command
         {
             ViewModel.QToneProject.Initialize();
             GuiFactory.ReloadLastBody(ViewModel.QToneProject);
-            ViewModel.QToneProject.AddMidiSection(PlayTempo.Default);
+            ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             // AA projects also start with a default voice section, which the base class does not
             // add.
             ViewModel.QToneProject.AddVoiceSection(VoiceEncodingFactor.Default);

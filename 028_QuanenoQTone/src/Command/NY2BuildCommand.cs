@@ -80,13 +80,13 @@ namespace Quaneno.QTone.Command
             // NY2Section, StepOutputSignalType
             var curDic = new Dictionary<NY2Section, List<StepOutputSignalType>>();
             // Maps each output signal to the byte key used in a section's OutputSignalMessage, for
-            // example OutputSignal03 to 8; signals not listed here are never checked.
+            // example the 8 Hz LED signal to 8; signals not listed here are never checked.
             var dic = new Dictionary<StepOutputSignalType, byte>()
             {
-                {StepOutputSignalType.OutputSignal01, 2},
-                {StepOutputSignalType.OutputSignal02, 4},
-                {StepOutputSignalType.OutputSignal03, 8},
-                {StepOutputSignalType.OutputSignal04, 16},
+                {StepOutputSignalType.LED_SinkSignal_20, 2},
+                {StepOutputSignalType.LED_SinkSignal_40, 4},
+                {StepOutputSignalType.LED_SinkSignal_80, 8},
+                {StepOutputSignalType.LED_SinkSignal_160, 16},
             };
             foreach (var section in qToneProject.MidiSection.Items.OfType<NY2MidiSection>())
             {
@@ -117,7 +117,7 @@ namespace Quaneno.QTone.Command
                     if (Pair.Key.Equals(section))
                         foreach (var outputSignalType in Pair.Value.Where(outputSignalType => section.OutputSignalMessage.ContainsKey(dic[outputSignalType])))
                         {
-                            msg.Add(MessageFactory.GetMessage(ErrorCode.NY2BuildFail_8, new[] { section.Label, section.FileName, string.Format("{0}", dic[outputSignalType]) }));
+                            msg.Add(MessageFactory.GetMessage(ErrorCode.W0012, new[] { section.Label, section.FileName, string.Format("{0}", dic[outputSignalType]) }));
                             msg.Add(string.Join(", ", section.OutputSignalMessage[dic[outputSignalType]]));
                             msg.Add(string.Empty);
                         }
@@ -163,7 +163,7 @@ namespace Quaneno.QTone.Command
                     // Trailing empty entries dropped by BuildRemoveEmpty are put back before the
                     // message, so the user sees the project as it was.
                     ReLoadEmpty(qToneProject, result);
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.NY2BuildFail_4, tabel.Value.Text, string.Format("{0:000}", step.StepIndex));
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0006, tabel.Value.Text, string.Format("{0:000}", step.StepIndex));
                     return false;
                 }
             }
@@ -196,7 +196,7 @@ namespace Quaneno.QTone.Command
                         GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 3);
                     }
                     ReLoadEmpty(qToneProject, result);
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.NY2BuildFail_4, tabel.Value.Text, string.Format("{0:000}", step.StepIndex));
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0006, tabel.Value.Text, string.Format("{0:000}", step.StepIndex));
                     return false;
                 }
             }
@@ -221,9 +221,9 @@ namespace Quaneno.QTone.Command
                     {
                         // The Pin01 message names the pin's trigger function, and it is only shown
                         // when the pin is an NY2Pin; the check fails either way.
-                        case PinType.Pin01: if (pair.Value as NY2Pin != null) MessageBoxFactory.MessageBoxShow(window, ErrorCode.SequenceFail_15, EnumEx.GetDescription(pair.Value.PinType), (pair.Value as NY2Pin).InputOption.TriggerFunction.List[(pair.Value as NY2Pin).InputOption.TriggerFunction.Value].Text, string.Empty); break;
+                        case PinType.Pin01: if (pair.Value as NY2Pin != null) MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0025, EnumEx.GetDescription(pair.Value.PinType), (pair.Value as NY2Pin).InputOption.TriggerFunction.List[(pair.Value as NY2Pin).InputOption.TriggerFunction.Value].Text, string.Empty); break;
                         case PinType.Pin02:
-                        case PinType.Pin03: MessageBoxFactory.MessageBoxShow(window, ErrorCode.SequenceFail_14, EnumEx.GetDescription(pair.Value.PinType), string.Empty); break;
+                        case PinType.Pin03: MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, EnumEx.GetDescription(pair.Value.PinType), string.Empty); break;
                     }
                     return false;
                 }
@@ -274,7 +274,7 @@ namespace Quaneno.QTone.Command
                     this.TabItemFocus(window, MenuItemType.Sentences);
                     ReLoadEmpty(qToneProject, result);
                     // Under NY2Option with AlarmSnooze on, the POP sentence is shown as "Loop".
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.SequenceFail_14, GetPOPSentenceName(qToneProject), string.Empty);
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, GetPOPSentenceName(qToneProject), string.Empty);
                     return false;
                 }
                 if (this.SentencesUsedStatus.ContainsKey(qToneProject.Sentences.POPSentence.SentenceType.Value) &&
@@ -290,7 +290,7 @@ namespace Quaneno.QTone.Command
                 {
                     this.TabItemFocus(window, MenuItemType.Sentences);
                     ReLoadEmpty(qToneProject, result);
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.SequenceFail_14, "Jump", string.Empty);
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, "Jump", string.Empty);
                     return false;
                 }
                 if (this.SentencesUsedStatus.ContainsKey(qToneProject.Sentences.JumpSentence.SentenceType.Value) &&
@@ -306,7 +306,7 @@ namespace Quaneno.QTone.Command
             {
                 this.TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SequenceFail_10);
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0018);
                 return false;
             }
             return true;
@@ -507,7 +507,7 @@ namespace Quaneno.QTone.Command
                                 // A build that was cancelled and returns without throwing is
                                 // turned into an AbortBuild error, so it takes the failure path.
                                 if (cancellationTokenSource.Token.IsCancellationRequested)
-                                    throw new Exception(MessageFactory.GetMessage(ErrorCode.AbortBuild));
+                                    throw new Exception(MessageFactory.GetMessage(ErrorCode.E011D));
                                 progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() => { progressBarDialog.EnforceClose(); }), DispatcherPriority.Send);
 
                             }

@@ -58,7 +58,7 @@ namespace Quaneno.QTone.Command
 						case PinType.LED1:
 						case PinType.LED2:
 						{
-							MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+							MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 							{
 								current.Value.PinType.GetDescription(),
 								string.Empty
@@ -76,7 +76,7 @@ namespace Quaneno.QTone.Command
 								// its trigger function.
 								if (nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 								{
-									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00046, new object[]
+									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 									{
 										this.GetPinTypeName(current.Value.PinType),
 										this.GetPinTypeName(PinType.Matrix),
@@ -85,7 +85,7 @@ namespace Quaneno.QTone.Command
 								}
 								else
 								{
-									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00019, new object[]
+									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0025, new object[]
 									{
 										this.GetPinTypeName(current.Value.PinType),
 										nY2Pin.InputOption.TriggerFunction.List[nY2Pin.InputOption.TriggerFunction.Value].Text,
@@ -166,7 +166,7 @@ namespace Quaneno.QTone.Command
 							{
 								this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 								this.ReLoadEmpty(qToneProject, result);
-								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00046, new object[]
+								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 								{
 									this.GetPinTypeName(current2.Value.PinType),
 									this.GetPinTypeName(current3.Key),
@@ -224,7 +224,7 @@ namespace Quaneno.QTone.Command
 							case PinType.LED1:
 							case PinType.LED2:
 							{
-								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 								{
 									current.Value.PinType.GetDescription(),
 									" (2nd Mode)"
@@ -239,7 +239,7 @@ namespace Quaneno.QTone.Command
 								{
 									if (nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 									{
-										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00046, new object[]
+										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 										{
 											this.GetPinTypeName(current.Value.PinType),
 											this.GetPinTypeName(PinType.Matrix),
@@ -248,7 +248,7 @@ namespace Quaneno.QTone.Command
 									}
 									else
 									{
-										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00019, new object[]
+										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0025, new object[]
 										{
 											this.GetPinTypeName(current.Value.PinType),
 											nY2Pin.InputOption.TriggerFunction.List[nY2Pin.InputOption.TriggerFunction.Value].Text,
@@ -318,7 +318,7 @@ namespace Quaneno.QTone.Command
 							{
 								this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 								this.ReLoadEmpty(qToneProject, result);
-								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00046, new object[]
+								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 								{
 									this.GetPinTypeName(current2.Value.PinType),
 									this.GetPinTypeName(current3.Key),
@@ -361,7 +361,7 @@ namespace Quaneno.QTone.Command
 				{
 					this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 					{
 						this.GetPOPSentenceName(qToneProject),
 						string.Empty
@@ -379,7 +379,7 @@ namespace Quaneno.QTone.Command
 				{
 					this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 					{
 						"Jump",
 						string.Empty
@@ -397,7 +397,7 @@ namespace Quaneno.QTone.Command
 				{
 					this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 					{
 						this.GetPOPSentenceName(qToneProject),
 						" (2nd Mode)"
@@ -415,7 +415,7 @@ namespace Quaneno.QTone.Command
 				{
 					this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00020, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 					{
 						"Jump",
 						" (2nd Mode)"
@@ -434,7 +434,7 @@ namespace Quaneno.QTone.Command
 			{
 				this.TabItemFocus(window, MenuItemType.Sentences);
 				this.ReLoadEmpty(qToneProject, result);
-				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00014, new object[0]);
+				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0018, new object[0]);
 				return false;
 			}
 			if ((from thisSentences in this.SentencesUsedStatus_2nd
@@ -442,7 +442,7 @@ namespace Quaneno.QTone.Command
 			{
 				this.TabItemFocus(window, MenuItemType.Sentences_2nd);
 				this.ReLoadEmpty(qToneProject, result);
-				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00014, new object[0]);
+				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0018, new object[0]);
 				return false;
 			}
 			return true;
@@ -469,7 +469,7 @@ namespace Quaneno.QTone.Command
 			{
 				this.TabItemFocus(window, MenuItemType.Sections);
 				this.ReLoadEmpty(qToneProject, result);
-				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00023, new object[]
+				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0054, new object[]
 				{
 					Convert.ToString(qToneProject.VoiceSection.Max)
 				});
@@ -485,7 +485,7 @@ namespace Quaneno.QTone.Command
 					current = enumerator.Current;
 					this.TabItemFocus(window, MenuItemType.Sentences);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00021, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, new object[]
 					{
 						Convert.ToString(current.Value.MaxSentenceCount)
 					});
@@ -504,7 +504,7 @@ namespace Quaneno.QTone.Command
 					current2 = enumerator2.Current;
 					this.TabItemFocus(window, MenuItemType.Sentences_2nd);
 					this.ReLoadEmpty(qToneProject, result);
-					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00021, new object[]
+					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, new object[]
 					{
 						Convert.ToString(current2.Value.MaxSentenceCount)
 					});
@@ -524,7 +524,7 @@ namespace Quaneno.QTone.Command
 			{
 				this.TabItemFocus(window, MenuItemType.Sentences);
 				this.ReLoadEmpty(qToneProject, result);
-				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E_00022, new object[]
+				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, new object[]
 				{
 					Convert.ToString(num)
 				});

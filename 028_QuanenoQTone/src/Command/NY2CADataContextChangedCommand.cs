@@ -19,7 +19,7 @@ namespace Quaneno.QTone.Command
 	        // InternalFeedback, titled "Int. FB1" while it is Off.
 	        option.InternalFeedback.PropertyChanged += ( sender, eventArgs ) =>
 	                                                       {
-	                                                           foreach( var pinType in new[] {PinType.Common, PinType.Symbol}.Where( pinType => viewModel.SentenceColumn.ContainsKey( pinType ) ) )
+	                                                           foreach( var pinType in new[] {PinType.Sentence, PinType.SectionSentence}.Where( pinType => viewModel.SentenceColumn.ContainsKey( pinType ) ) )
 	                                                           {
 	                                                               foreach( var sentenceColumn in viewModel.SentenceColumn[pinType].Where( sentenceColumn => sentenceColumn.Value.BindingEnabledTarget ) )
 	                                                               {
@@ -34,7 +34,7 @@ namespace Quaneno.QTone.Command
 	        // columns nothing changes.
 	        option.InternalFeedback_2nd.PropertyChanged += ( sender, eventArgs ) =>
 	                                                       {
-	                                                           foreach( var pinType in new[] {PinType.Common, PinType.Symbol} )
+	                                                           foreach( var pinType in new[] {PinType.Sentence, PinType.SectionSentence} )
 	                                                           {
 	                                                               if( viewModel.SentenceColumn.ContainsKey( pinType ) )
 	                                                               {

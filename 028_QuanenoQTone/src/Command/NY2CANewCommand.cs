@@ -35,7 +35,7 @@ namespace Quaneno.QTone.Command
             ViewModel.QToneProject.Initialize();
             GuiFactory.ReloadLastBody(ViewModel.QToneProject);
 
-            ViewModel.QToneProject.AddMidiSection(PlayTempo.T117);
+            ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             ViewModel.QToneProject.AddVoiceSection(VoiceEncodingFactor.F0_Q6);
             ViewModel.QToneProject.AddStep(StepTableType.Main, 0);
             ViewModel.QToneProject.AddStep(StepTableType.Special, 0);

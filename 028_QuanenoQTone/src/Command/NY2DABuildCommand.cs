@@ -46,13 +46,13 @@ namespace Quaneno.QTone.Command
                 TabItemFocus(window, MenuItemType.Sections); ReLoadEmpty(qToneProject, result);
                 // The message shows the MIDI section maximum, while the test compares against the
                 // voice section maximum.
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W_011, Convert.ToString(qToneProject.MidiSection.Max));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0054, Convert.ToString(qToneProject.MidiSection.Max));
                 return false;
             }
             if (qToneProject.Sentences[StepTableType.SentenceList].SentenceCount > qToneProject.Sentences[StepTableType.SentenceList].MaxSentenceCount)
             {
                 TabItemFocus(window, MenuItemType.Sentences); ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W_009, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxSentenceCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxSentenceCount));
                 return false;
             }
             // A step fails when its SentenceIndex exceeds MaxStepCount; an index equal to the
@@ -60,7 +60,7 @@ namespace Quaneno.QTone.Command
             if (qToneProject.Sentences[StepTableType.SentenceList].Any(step => step.SentenceIndex > qToneProject.Sentences[StepTableType.SentenceList].MaxStepCount))
             {
                 TabItemFocus(window, MenuItemType.Sentences); ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W_010, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxStepCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxStepCount));
                 return false;
             }
             return true;

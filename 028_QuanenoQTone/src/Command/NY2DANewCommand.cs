@@ -27,10 +27,10 @@ namespace Quaneno.QTone.Command
         {
             ViewModel.QToneProject.Initialize();
             GuiFactory.ReloadLastBody(ViewModel.QToneProject);
-            ViewModel.QToneProject.AddMidiSection(PlayTempo.Default);
+            ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             // DA projects start with a mute section, whose count the DA build limits together with
             // the MIDI sections.
-            ViewModel.QToneProject.AddMuteSection(0, PlayTempo.Default);
+            ViewModel.QToneProject.AddMuteSection(0, PlayTempo.F117);
             ViewModel.QToneProject.AddStep(StepTableType.SentenceList, 0, null);
         }
     }

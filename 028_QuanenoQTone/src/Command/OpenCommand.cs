@@ -44,7 +44,7 @@ namespace Quaneno.QTone.Command
             foreach (var section in ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>()
                 .Where(section => section.IsEncodeing))
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 return;
             }
 
@@ -52,7 +52,7 @@ namespace Quaneno.QTone.Command
             foreach (var section in ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>()
                 .Where(section => section.IsEncodeing))
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 return;
             }
 
@@ -120,7 +120,7 @@ namespace Quaneno.QTone.Command
             foreach (var section in _viewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>()
                 .Where(section => section.IsEncodeing))
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 return;
             }
 
@@ -128,7 +128,7 @@ namespace Quaneno.QTone.Command
             foreach (var section in _viewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>()
                 .Where(section => section.IsEncodeing))
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.W_015, section.Label, Path.GetFileName(section.Path.Value));
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, section.Label, Path.GetFileName(section.Path.Value));
                 return;
             }
 
@@ -139,7 +139,7 @@ namespace Quaneno.QTone.Command
                 //新規作成時に前の編集中の内容をセーブしてないなら、作業工程をスキップさせる。
                 if (QToneProjectFactory.IsSave(_viewModel))
                 {
-                    if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.I_002, MessageBoxButton.YesNo,
+                    if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0004, MessageBoxButton.YesNo,
                         _viewModel.ProjectStatus.ProjectPath == string.Empty
                         ? _viewModel.ProjectStatus.DefaultProjectName
                         : _viewModel.ProjectStatus.ProjectPath)
@@ -161,7 +161,7 @@ namespace Quaneno.QTone.Command
             if (!File.Exists(_path) || _viewModel.QToneProject == null)
             {
                 // When the file is missing, the empty project from the new command stays in place.
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.W_002, Path.GetFileName(_path));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0002, Path.GetFileName(_path));
                 return;
             }
 
@@ -232,7 +232,7 @@ namespace Quaneno.QTone.Command
             var project = QToneProjectManager.Read(_path, _viewModel.QToneProject.Chip.ICSeries);
             if (project.Chip.ICSeries != _viewModel.QToneProject.Chip.ICSeries)
             {
-                throw new System.Exception(MessageFactory.GetMessage(ErrorCode.W_004, Path.GetFileName(_path), _viewModel.QToneProject.Chip.ICSeries.GetDescription() + " "));
+                throw new System.Exception(MessageFactory.GetMessage(ErrorCode.E0004, Path.GetFileName(_path), _viewModel.QToneProject.Chip.ICSeries.GetDescription() + " "));
             }
 
             // ReplaceQToneProject copies the loaded data into the existing project object, so

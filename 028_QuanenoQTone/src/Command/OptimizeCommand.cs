@@ -63,7 +63,7 @@ namespace Quaneno.QTone.Command
                     //NY2VoiceSection
                     foreach (var voiceSection in ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing))
                     {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.WaveEncodeingNotCreate, voiceSection.Label, Path.GetFileName(voiceSection.Path.Value));
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, voiceSection.Label, Path.GetFileName(voiceSection.Path.Value));
                         ViewModel.AllowDrop = true;
                         return;
                     }
@@ -71,7 +71,7 @@ namespace Quaneno.QTone.Command
                     //NY2MidiSection
                     foreach (var midiSection in ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing))
                     {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.WaveEncodeingNotCreate, midiSection.Label, Path.GetFileName(midiSection.Path.Value));
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.W0101, midiSection.Label, Path.GetFileName(midiSection.Path.Value));
                         ViewModel.AllowDrop = true;
                         return;
                     }
@@ -151,7 +151,7 @@ namespace Quaneno.QTone.Command
                     ViewModel.AllowDrop = true;
                     // A cancel takes priority over failure in the message, since cancelling may
                     // also leave fail set.
-                    MessageBoxFactory.MessageBoxShow(cancellationTokenSource.IsCancellationRequested ? ErrorCode.UserCancel : fail ? ErrorCode.OptimizeFail : ErrorCode.OptimizeSuccess);
+                    MessageBoxFactory.MessageBoxShow(cancellationTokenSource.IsCancellationRequested ? ErrorCode.E011D : fail ? ErrorCode.E0007 : ErrorCode.I0005);
                 }
             }
             finally

@@ -27,18 +27,18 @@ namespace Quaneno.QTone.Command {
                     if (ToolInfoManager.TryGetInfo(ToolId.QWRITER, out var toolInfo)) {
                         toolInfo.Invoke(new DefaultInvokeParameter(new[] { nyAssemblyPath }));
                     } else {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.QWriter_Not_Exists_HH1008);
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0012);
                     }
                 } else {
                     // With an unsaved or missing project, the writer starts with no arguments.
                     if (ToolInfoManager.TryGetInfo(ToolId.QWRITER, out var toolInfo)) {
                         toolInfo.Invoke(new DefaultInvokeParameter(new string[0]));
                     } else {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.QWriter_Not_Exists_HH1008);
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0012);
                     }
                 }
             } catch {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.QWriter_UseFail_HH1015);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E0013);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace Quaneno.QTone.Command {
                 if (ToolInfoManager.TryGetInfo(ToolId.QUICKIO, out var toolInfo)) {
                     // Tool versions below 2.70 are rejected.
                     if (toolInfo.Version.CompareTo(2, 70) < 0) {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.Err_Version_Lowness_HH1006, 
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0006, 
                                                          ToolId.QUICKIO.GetDescription(), "2.70");
                         return;
                     }
@@ -44,10 +44,10 @@ namespace Quaneno.QTone.Command {
                         }
                     }
                 } else {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.QuickIO_Not_Exists_HH1002);
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.E0014);
                 }
             } catch {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.QuickIO_UseFail_HH1001);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E0015);
             }
         }
 

@@ -64,7 +64,7 @@ namespace Quaneno.QTone.Command
                     {
                         if ((File.Exists(voiceSection.Path.Value) == false))
                         {
-                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E_0002,
+                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E0002,
                                 Path.GetFileName(voiceSection.Path.Value));
 
                             var openFileDialog = Settings.VoiceFileDialog(viewModel.XmlLanguageDataProvider);
@@ -124,7 +124,7 @@ namespace Quaneno.QTone.Command
                             // changed files cause a single project reload.
                             isReload = true;
 
-                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E_0051, voiceSection.Label);
+                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.W0003, voiceSection.Label);
                         }
                     }
 
@@ -135,7 +135,7 @@ namespace Quaneno.QTone.Command
                     {
                         if (File.Exists(midiSection.Path.Value) == false)
                         {
-                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E_0002,
+                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E0002,
                                 Path.GetFileName(midiSection.Path.Value));
 
                             var openFileDialog = Settings.MidiFileDialog(viewModel.XmlLanguageDataProvider);
@@ -178,7 +178,7 @@ namespace Quaneno.QTone.Command
                         {
                             isReload = true;
 
-                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.E_0051, midiSection.Label);
+                            MessageBoxFactory.MessageBoxShow((Window)tuple.Item1, ErrorCode.W0003, midiSection.Label);
                         }
                     }
 

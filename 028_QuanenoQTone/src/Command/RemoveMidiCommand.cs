@@ -35,7 +35,7 @@ namespace Quaneno.QTone.Command
             ViewModel.QToneProject.RemoveMidiSection(i);
             // At least one row is always left; removing the last one adds an empty default row.
             if(ViewModel.QToneProject.MidiSection.Items.Count < 1)
-                ViewModel.QToneProject.AddMidiSection(PlayTempo.Default);
+                ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             // Removing the final row moves the focus onto the new last row, e.g. index 3 of 4 rows
             // goes to index 2.
             if (i >= ViewModel.QToneProject.MidiSection.Items.Count)

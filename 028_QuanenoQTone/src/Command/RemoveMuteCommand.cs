@@ -45,7 +45,7 @@ namespace Quaneno.QTone.Command
             // The mute table is never left empty: removing the last section adds a default one at
             // index 0.
             if (ViewModel.QToneProject.MuteSection.Items.Count < 1) {
-                ViewModel.QToneProject.AddMuteSection(0, PlayTempo.Sixtuple);
+                ViewModel.QToneProject.AddMuteSection(0, PlayTempo.F117);
             }
 
             // Clamps to the new last row; removing the final row of three moves the selection from

@@ -29,14 +29,14 @@ namespace Quaneno.QTone.Command {
             // encoding section is reported, because the loop returns on its first pass.
             var enumerable = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
             foreach (var voiceSection in enumerable) {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_SectionEncoding_HH1068,
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                     new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                 return;
             }
 
             var enumerable1 = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
             foreach (var voiceSection in enumerable1) {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_SectionEncoding_HH1068,
+                MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                     new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                 return;
             }
@@ -69,7 +69,7 @@ namespace Quaneno.QTone.Command {
             // A protected target is refused for non-administrators before the project path is
             // changed, so a rejected choice leaves the old path intact.
             if (SystemInfo.AreAccessRulesProtected(invokeSaveDialog.InvokeDialog.FileName) && !SystemInfo.IsUserAdministrator) {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_Save_PublicStaff_HH1024, invokeSaveDialog.InvokeDialog.FileName);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E0057, invokeSaveDialog.InvokeDialog.FileName);
                 ViewModel.AllowDrop = true;
                 return;
             }

@@ -38,7 +38,7 @@ namespace Quaneno.QTone.Command {
 
                 var enumerable = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
                 foreach (var voiceSection in enumerable) {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_SectionEncoding_HH1068,
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                         new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                     ViewModel.AllowDrop = true;
                     return;
@@ -46,7 +46,7 @@ namespace Quaneno.QTone.Command {
 
                 var enumerable1 = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
                 foreach (var voiceSection in enumerable1) {
-                    MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_SectionEncoding_HH1068,
+                    MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                         new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                     ViewModel.AllowDrop = true;
                     return;
@@ -56,14 +56,14 @@ namespace Quaneno.QTone.Command {
                 // which sets a path and calls back here.
                 if (ViewModel.ProjectStatus.ProjectPath != string.Empty) {
                     if (SystemInfo.AreAccessRulesProtected(ViewModel.ProjectStatus.ProjectPath) && !SystemInfo.IsUserAdministrator) {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_Save_PublicStaff_HH1024, ViewModel.ProjectStatus.ProjectPath);
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0057, ViewModel.ProjectStatus.ProjectPath);
                         ViewModel.AllowDrop = true;
                         return;
                     }
 
                     QToneProjectManager.Write(ViewModel.ProjectStatus.ProjectPath, qTone);
                     // Success is judged only by whether the file exists after writing.
-                    MessageBoxFactory.MessageBoxShow(!File.Exists(ViewModel.ProjectStatus.ProjectPath) ? ErrorCode.Proj_Save_Fail_HH1013 : ErrorCode.Proj_Saved_HH1066);
+                    MessageBoxFactory.MessageBoxShow(!File.Exists(ViewModel.ProjectStatus.ProjectPath) ? ErrorCode.E0017 : ErrorCode.I0001);
 
                     ViewModel.OnlyReSave = false;
                     if (File.Exists(ViewModel.ProjectStatus.ProjectPath)) {
@@ -85,7 +85,7 @@ namespace Quaneno.QTone.Command {
                 ViewModel.AllowDrop = true;
             } catch {
                 ViewModel.AllowDrop = true;
-                MessageBoxFactory.MessageBoxShow(ErrorCode.Proj_Save_Fail_HH1013);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E0017);
             }
         }
     }

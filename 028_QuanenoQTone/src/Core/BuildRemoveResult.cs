@@ -45,8 +45,8 @@ namespace Quaneno.QTone.Core
             this.Sentences = new Dictionary<StepTableType, int>();
             this.Sentences_2nd = new Dictionary<StepTableType, int>();
             this.VoiceSectionFactor = VoiceEncodingFactor.Factor38;
-            this.MidiSectionPlayTempo = PlayTempo.Tempo8;
-            this.MuteSectionPlayTempo = PlayTempo.Tempo8;
+            this.MidiSectionPlayTempo = PlayTempo.F117;
+            this.MuteSectionPlayTempo = PlayTempo.F117;
         }
     }
 }

@@ -9,10 +9,10 @@ namespace Quaneno.QTone.Core
         /// <summary>
         /// A new array is returned on each access, so callers cannot change a shared list.
         /// </summary>
-        public static ChipSeries[] GetChipSeries => new[]{ ChipSeries.A
-                                                         , ChipSeries.B
-                                                         , ChipSeries.C
-                                                         , ChipSeries.D };
+        public static ChipSeries[] GetChipSeries => new[]{ ChipSeries.NY2A
+                                                         , ChipSeries.NY2B
+                                                         , ChipSeries.NY2C
+                                                         , ChipSeries.NY2D };
 
         /// <summary>
         /// Every series listed above returns true. Any other value returns false.
@@ -21,10 +21,10 @@ namespace Quaneno.QTone.Core
         {
             switch (type)
             {
-                case ChipSeries.A:
-                case ChipSeries.B:
-                case ChipSeries.C:
-                case ChipSeries.D:
+                case ChipSeries.NY2A:
+                case ChipSeries.NY2B:
+                case ChipSeries.NY2C:
+                case ChipSeries.NY2D:
                     return true;
 
                 default:
@@ -40,13 +40,13 @@ namespace Quaneno.QTone.Core
         {
             switch (type)
             {
-                case ChipSeries.A:
+                case ChipSeries.NY2A:
                     return new NY2AAWindow();
-                case ChipSeries.B:
+                case ChipSeries.NY2B:
                     return new NY2BAWindow();
-                case ChipSeries.C:
+                case ChipSeries.NY2C:
                     return new NY2CAWindow();
-                case ChipSeries.D:
+                case ChipSeries.NY2D:
                     return new NY2DAWindow();
 
                 default:

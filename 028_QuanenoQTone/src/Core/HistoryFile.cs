@@ -288,7 +288,7 @@ namespace Quaneno.QTone.Core
 		internal ModeDictionary(T value)
 			: base(value, true, string.Empty)
 		{
-			COLLECTION = new MessageCollection(Factory.GuiFactory.GetResourcesString(TYPE_COLLECTION_KEY_NAME));
+			COLLECTION = new MessageCollection(Quaneno.QTone.Factory.GuiFactory.GetResourcesString(TYPE_COLLECTION_KEY_NAME));
 			COLLECTION.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
 			var ts = (T[])Enum.GetValues(typeof(T));
 			List = new Dictionary<T, BaseOption<T>>();
@@ -471,7 +471,7 @@ namespace Quaneno.QTone.Core
 		internal RadixModeDictionary(RadixType value)
 			: base(value, true, string.Empty)
 		{
-			COLLECTION = new MessageCollection(Factory.GuiFactory.GetResourcesString(RADIXTYPE_TYPE_COLLECTION_KEY_NAME));
+			COLLECTION = new MessageCollection(Quaneno.QTone.Factory.GuiFactory.GetResourcesString(RADIXTYPE_TYPE_COLLECTION_KEY_NAME));
 			COLLECTION.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
 			var ts = (RadixType[])Enum.GetValues(typeof(RadixType));
 			List = new Dictionary<RadixType, BaseOption<RadixType>>();
@@ -499,7 +499,7 @@ namespace Quaneno.QTone.Core
 	}
 
 	/// <summary>
-	/// Column settings for the Sentence, Output and Midi sections. Every ColumnType is added; ones
+	/// Column settings for the Voice, Mute and Midi sections. Every ColumnType is added; ones
 	/// the factory does not list for the chip series are hidden.
 	/// </summary>
 	public class SectionColumnDictionary : ObservableDictionary<SectionType, ObservableDictionary<ColumnType, Column>>
@@ -509,13 +509,13 @@ namespace Quaneno.QTone.Core
 
 		public SectionColumnDictionary(ChipSeries chipSeries)
 		{
-			COLLECTION = new MessageCollection(Factory.GuiFactory.GetResourcesString(COLUME_TYPE_COLLECTION_KEY_NAME));
+			COLLECTION = new MessageCollection(Quaneno.QTone.Factory.GuiFactory.GetResourcesString(COLUME_TYPE_COLLECTION_KEY_NAME));
 			COLLECTION.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
 
-			foreach (var p in new[] { SectionType.Sentence, SectionType.Output, SectionType.Midi })
+			foreach (var p in new[] { SectionType.Voice, SectionType.Mute, SectionType.Midi })
 			{
 				Add(p, new ObservableDictionary<ColumnType, Column>());
-				var items = Factory.ColumnFactory.GetItems<ColumnType, SectionType>(GuiItemType.SectionColumn, chipSeries, p);
+				var items = Quaneno.QTone.Factory.ColumnFactory.GetItems<ColumnType, SectionType>(GuiItemType.SectionColumn, chipSeries, p);
 
 				foreach (ColumnType type in Enum.GetValues(typeof(ColumnType)))
 				{
@@ -532,7 +532,7 @@ namespace Quaneno.QTone.Core
 		{
 			if (COLLECTION.CultureInfo == null || COLLECTION.CultureInfo.LCID != System.Threading.Thread.CurrentThread.CurrentCulture.LCID)
 				COLLECTION.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
-			foreach (var sectionType in new[] { SectionType.Sentence, SectionType.Output, SectionType.Midi })
+			foreach (var sectionType in new[] { SectionType.Voice, SectionType.Mute, SectionType.Midi })
 			{
 				if (!ContainsKey(sectionType))
 					continue;
@@ -558,17 +558,17 @@ namespace Quaneno.QTone.Core
 
 		public SentenceColumnDictionary(ChipSeries chipSeries)
 		{
-			COLLECTION = new MessageCollection(Factory.GuiFactory.GetResourcesString(COLUME_TYPE_COLLECTION_KEY_NAME));
+			COLLECTION = new MessageCollection(Quaneno.QTone.Factory.GuiFactory.GetResourcesString(COLUME_TYPE_COLLECTION_KEY_NAME));
 			COLLECTION.ChangeCulture(System.Threading.Thread.CurrentThread.CurrentCulture);
 			foreach (var p in new[] { PinType.Sentence, PinType.SectionSentence })
 			{
 				Add(p, new ObservableDictionary<ColumnType, Column>());
 
-				var items = Factory.ColumnFactory.GetItems<ColumnType, PinType>(GuiItemType.PinColumn, chipSeries, p);
+				var items = Quaneno.QTone.Factory.ColumnFactory.GetItems<ColumnType, PinType>(GuiItemType.PinColumn, chipSeries, p);
 
 				// ToDictionary throws if the factory returns the same column type twice.
-				var linkItems = Factory.ColumnFactory.GetItems<Tuple<ColumnType, PinType>, PinType>(GuiItemType.ColumnToPinTypComparison, chipSeries, p).ToDictionary(keyValuePair => keyValuePair.Item1, keyValuePair => keyValuePair.Item2);
-				var changeItem = Factory.ColumnFactory.GetItems<ColumnType, PinType>(GuiItemType.ColumnChangeTarget, chipSeries, p);
+				var linkItems = Quaneno.QTone.Factory.ColumnFactory.GetItems<Tuple<ColumnType, PinType>, PinType>(GuiItemType.ColumnToPinTypComparison, chipSeries, p).ToDictionary(keyValuePair => keyValuePair.Item1, keyValuePair => keyValuePair.Item2);
+				var changeItem = Quaneno.QTone.Factory.ColumnFactory.GetItems<ColumnType, PinType>(GuiItemType.ColumnChangeTarget, chipSeries, p);
 				foreach (ColumnType type in Enum.GetValues(typeof(ColumnType)))
 				{
 					this[p].Add(type, new Column

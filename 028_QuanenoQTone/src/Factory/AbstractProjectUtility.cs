@@ -300,7 +300,7 @@ namespace Quaneno.QTone.Factory
             // exists when the copy starts.
             if (destProject.MidiSection.Items.Count == 0)
             {
-                destProject.AddMidiSection(PlayTempo.Tempo117);
+                destProject.AddMidiSection(PlayTempo.F117);
             }
             if (originProject.MidiSection.Items.Count == 0)
             {
@@ -317,7 +317,7 @@ namespace Quaneno.QTone.Factory
                     // position.
                     if (index != 0)
                     {
-                        destProject.AddMidiSection(PlayTempo.Tempo117);
+                        destProject.AddMidiSection(PlayTempo.F117);
                     }
                 }
                 else
@@ -376,7 +376,7 @@ namespace Quaneno.QTone.Factory
                                             // The MIDI prompt is shown once per file while the
                                             // stored answer is Yes, and a No or Cancel answer
                                             // carries over to every later section of any kind.
-                                            ErrorActionResult = MessageBoxFactory.ErrorMessageBoxShow(MessageFactory.GetMessage(ErrorCode.MIDIDialog, MessageFactory.GetMessage(ErrorCode.NotFoundFile, Path.GetFileName(actionPath))), MessageBoxButton.YesNoCancel);
+                                            ErrorActionResult = MessageBoxFactory.ErrorMessageBoxShow(MessageFactory.GetMessage(ErrorCode.I0012, MessageFactory.GetMessage(ErrorCode.E0002, Path.GetFileName(actionPath))), MessageBoxButton.YesNoCancel);
                                         }
                                         isNotifyError = false;
                                         isFirst = false;
@@ -403,7 +403,7 @@ namespace Quaneno.QTone.Factory
                                             }
                                             // Yes makes this folder the lookup folder for the next
                                             // missing files, including voice files.
-                                            if (MessageBoxFactory.MessageBoxShow(ErrorCode.MIDIInSameDir, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                                            if (MessageBoxFactory.MessageBoxShow(ErrorCode.I0004, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                                             {
                                                 this.LockPath = new Tuple<Boolean, String>(true, Path.GetDirectoryName(invoker.InvokeDialog.FileName));
                                             }
@@ -439,7 +439,7 @@ namespace Quaneno.QTone.Factory
                             this.OnlyReSave = true;
                             // The reload warning is shown until the user answers Yes once, after
                             // which only OnlyReSave records the change.
-                            if (this.ShowReloadWarning && MessageBoxFactory.MessageBoxShow(new ErrorCode[2] { ErrorCode.SectionOutOfDate, ErrorCode.Reload_Section }, MessageBoxButton.YesNo, originSection.Label) == MessageBoxResult.Yes)
+                            if (this.ShowReloadWarning && MessageBoxFactory.MessageBoxShow(new ErrorCode[2] { ErrorCode.W0003, ErrorCode.I0002 }, MessageBoxButton.YesNo, originSection.Label) == MessageBoxResult.Yes)
                             {
                                 this.ShowReloadWarning = false;
                             }
@@ -460,7 +460,7 @@ namespace Quaneno.QTone.Factory
         {
             if (destProject.MuteSection.Items.Count == 0)
             {
-                destProject.AddMuteSection(0, PlayTempo.Tempo117);
+                destProject.AddMuteSection(0, PlayTempo.F117);
             }
             if (originProject.MuteSection.Items.Count == 0)
             {
@@ -474,7 +474,7 @@ namespace Quaneno.QTone.Factory
                 {
                     if (index != 0)
                     {
-                        destProject.AddMuteSection(0, PlayTempo.Tempo117);
+                        destProject.AddMuteSection(0, PlayTempo.F117);
                     }
                 }
                 else
@@ -570,7 +570,7 @@ namespace Quaneno.QTone.Factory
                                         // section kinds.
                                         if (isNotifyError && ErrorActionResult == MessageBoxResult.Yes)
                                         {
-                                            ErrorActionResult = MessageBoxFactory.ErrorMessageBoxShow(MessageFactory.GetMessage(ErrorCode.MIDIDialog, MessageFactory.GetMessage(ErrorCode.NotFoundFile, Path.GetFileName(actionPath))), MessageBoxButton.YesNoCancel);
+                                            ErrorActionResult = MessageBoxFactory.ErrorMessageBoxShow(MessageFactory.GetMessage(ErrorCode.I0012, MessageFactory.GetMessage(ErrorCode.E0002, Path.GetFileName(actionPath))), MessageBoxButton.YesNoCancel);
                                         }
                                         isNotifyError = false;
                                         isFirst = false;
@@ -598,7 +598,7 @@ namespace Quaneno.QTone.Factory
                                             // Answering Yes locks the chosen file's folder, so
                                             // later missing files of the same name are taken from
                                             // it without a dialog.
-                                            if (MessageBoxFactory.MessageBoxShow(ErrorCode.WAVInSameDir, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                                            if (MessageBoxFactory.MessageBoxShow(ErrorCode.I0003, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                                             {
                                                 this.LockPath = new Tuple<Boolean, String>(true, Path.GetDirectoryName(invoker.InvokeDialog.FileName));
                                             }
@@ -635,7 +635,7 @@ namespace Quaneno.QTone.Factory
                             // Answering Yes turns the warning off for the rest of this object's
                             // life, so later stale sections are only flagged through OnlyReSave
                             // and are not reported again.
-                            if (this.ShowReloadWarning && MessageBoxFactory.MessageBoxShow(new ErrorCode[2] { ErrorCode.SectionOutOfDate, ErrorCode.Reload_Section }, MessageBoxButton.YesNo, originSection.Label) == MessageBoxResult.Yes)
+                            if (this.ShowReloadWarning && MessageBoxFactory.MessageBoxShow(new ErrorCode[2] { ErrorCode.W0003, ErrorCode.I0002 }, MessageBoxButton.YesNo, originSection.Label) == MessageBoxResult.Yes)
                             {
                                 this.ShowReloadWarning = false;
                             }

@@ -149,7 +149,7 @@ namespace Quaneno.QTone.Factory
                 {
                     if (destProject.MidiSection.Items.Count + 1 <= destProject.MidiSection.Max)
                     {
-                        destProject.AddMidiSection(PlayTempo.Tempo8);
+                        destProject.AddMidiSection(PlayTempo.F117);
                     }
                 }
             }

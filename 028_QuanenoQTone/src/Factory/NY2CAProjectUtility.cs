@@ -139,7 +139,7 @@ namespace Quaneno.QTone.Factory
                 {
                     // The last voice section counts as in use when it has a path, or when its Mute
                     // value differs from VoiceEncodingFactor.None, even with an empty path.
-                    if (!string.IsNullOrEmpty(destProject.VoiceSection.Items[destProject.VoiceSection.Items.Count - 1].Path.Value) || destProject.VoiceSection.Items[destProject.VoiceSection.Items.Count - 1].Mute.Value != (int)VoiceEncodingFactor.None)
+                    if (!string.IsNullOrEmpty(((NY2VoiceSection)destProject.VoiceSection.Items[destProject.VoiceSection.Items.Count - 1]).Path.Value) || ((NY2VoiceSection)destProject.VoiceSection.Items[destProject.VoiceSection.Items.Count - 1]).Mute.Value != (int)VoiceEncodingFactor.None)
                     {
                         // Count + 1 <= Max means a list already at its maximum gets nothing
                         // appended. For example, with Max 16, a list of 15 grows to 16 and a list

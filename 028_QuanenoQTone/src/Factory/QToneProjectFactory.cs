@@ -159,8 +159,7 @@ namespace Quaneno.QTone.Factory
                                 // Voice sections leave Play Speed empty, and Mute leaves Tempo and
                                 // Env. Length empty. Every case still adds three cells, so the
                                 // columns stay aligned.
-                                case SectionType.UserVoice:
-                                case SectionType.SynVoice:
+                                case SectionType.Voice:
                                     command.Add(string.Empty);
                                     command.Add(current.PlayTempo.List[current.PlayTempo.Value].Text ?? "");
                                     command.Add(string.Format("{0}", (int)current.EnvelopeLength.Value));
@@ -190,13 +189,13 @@ namespace Quaneno.QTone.Factory
                                 // back.
                                 switch (current.OutputSignal[pin].Value)
                                 {
-                                    case StepOutputSignalType.Off:
+                                    case StepOutputSignalType.None:
                                         command.Add("-");
                                         break;
-                                    case StepOutputSignalType.LedOut:
+                                    case StepOutputSignalType.QLED:
                                         command.Add("qled");
                                         break;
-                                    case StepOutputSignalType.PlayIO:
+                                    case StepOutputSignalType.QIO:
                                         command.Add("qio");
                                         break;
                                     default:
@@ -233,7 +232,7 @@ namespace Quaneno.QTone.Factory
         internal static Tuple<bool, string> ImportSentence(Gui.ViewModel viewModel, NY2StepTable stepTable, string filePath)
         {
             if (!File.Exists(filePath))
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.IOException_NoFile, Path.GetFileName(filePath)));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0002, Path.GetFileName(filePath)));
 
             List<string> errorMsg = new List<string>();
             string errorMessage;
@@ -242,7 +241,7 @@ namespace Quaneno.QTone.Factory
                 string[] columnNames;
                 string headerLine = reader.ReadLine();
                 if (string.IsNullOrEmpty(headerLine))
-                    throw new Exception(MessageFactory.GetMessage(ErrorCode.Sentence_ImportColumnError, MessageFactory.GetMessage(ErrorCode.Sentence_ImportColumnError_NoHeader)));
+                    throw new Exception(MessageFactory.GetMessage(ErrorCode.E010B, MessageFactory.GetMessage(ErrorCode.E010C)));
                 columnNames = headerLine.Split(',');
 
                 Dictionary<ColumnType, string> columnHeaders = new Dictionary<ColumnType, string>();
@@ -261,13 +260,13 @@ namespace Quaneno.QTone.Factory
 
                 Dictionary<ColumnType, ErrorCode> errorCodes = new Dictionary<ColumnType, ErrorCode>
                 {
-                    { ColumnType.Step, ErrorCode.Sentence_ImportColumnError_Step },
-                    { ColumnType.Sentence, ErrorCode.Sentence_ImportColumnError_Sentence },
-                    { ColumnType.Order, ErrorCode.Sentence_ImportColumnError_Order },
-                    { ColumnType.Section, ErrorCode.Sentence_ImportColumnError_Part },
-                    { ColumnType.PlaySpeed, ErrorCode.Sentence_ImportColumnError_PlaySpeed },
-                    { ColumnType.Tempo, ErrorCode.Sentence_ImportColumnError_Tempo },
-                    { ColumnType.EnvelopeLength, ErrorCode.Sentence_ImportColumnError_EnvelopeLength }
+                    { ColumnType.Step, ErrorCode.E010D },
+                    { ColumnType.Sentence, ErrorCode.E010E },
+                    { ColumnType.Order, ErrorCode.E010F },
+                    { ColumnType.Section, ErrorCode.E0110 },
+                    { ColumnType.PlaySpeed, ErrorCode.E0111 },
+                    { ColumnType.Tempo, ErrorCode.E0112 },
+                    { ColumnType.EnvelopeLength, ErrorCode.E0113 }
                 };
                 Dictionary<ColumnType, Tuple<int, string>> columnsIndex = new Dictionary<ColumnType, Tuple<int, string>>();
 
@@ -291,7 +290,7 @@ namespace Quaneno.QTone.Factory
                 {
                     return errorCodes.ContainsKey(header.Key);
                 }))
-                    throw new Exception(MessageFactory.GetMessage(ErrorCode.Sentence_ImportColumnError, MessageFactory.GetMessage(errorCodes[header.Key])));
+                    throw new Exception(MessageFactory.GetMessage(ErrorCode.E010B, MessageFactory.GetMessage(errorCodes[header.Key])));
 
                 // A table not found among the sentence items is handled by the Page2 add and
                 // remove operations.
@@ -340,13 +339,13 @@ namespace Quaneno.QTone.Factory
                     {
                         if (int.Parse(columnsIndex[ColumnType.Step].Item2) != currentRow - 2)
                         {
-                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportSerialError_Step, currentRow));
+                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0114, currentRow));
                             continue;
                         }
                     }
                     catch (Exception)
                     {
-                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportSerialError_Step, currentRow));
+                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0114, currentRow));
                         continue;
                     }
 
@@ -369,7 +368,7 @@ namespace Quaneno.QTone.Factory
 
                     if (stepTable.SentenceCount < currentSentence)
                     {
-                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportSerialError_Sentence, currentRow));
+                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0115, currentRow));
                         continue;
                     }
 
@@ -386,7 +385,7 @@ namespace Quaneno.QTone.Factory
 
                     if (stepTable.SentenceCollection[currentSentence - 1].Count < currentSerial)
                     {
-                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportSerialError_Serial, currentRow));
+                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0116, currentRow));
                         continue;
                     }
 
@@ -411,11 +410,11 @@ namespace Quaneno.QTone.Factory
                             }
 
                             if (!isSet)
-                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_EnvelopeLength, currentRow));
+                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0118, currentRow));
                         }
                         catch (Exception)
                         {
-                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_EnvelopeLength, currentRow));
+                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0118, currentRow));
                         }
                     }
 
@@ -435,11 +434,11 @@ namespace Quaneno.QTone.Factory
                             }
 
                             if (!isSet)
-                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_EnvelopeLength, currentRow));
+                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0118, currentRow));
                         }
                         catch (Exception)
                         {
-                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_EnvelopeLength, currentRow));
+                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0118, currentRow));
                         }
                     }
 
@@ -460,11 +459,11 @@ namespace Quaneno.QTone.Factory
                             }
 
                             if (!isSet)
-                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_PlaySpeed, currentRow));
+                                errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0119, currentRow));
                         }
                         catch (Exception)
                         {
-                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_PlaySpeed, currentRow));
+                            errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E0119, currentRow));
                         }
                     }
 
@@ -493,23 +492,23 @@ namespace Quaneno.QTone.Factory
                             switch (columnsIndex[column].Item2)
                             {
                                 case "qled":
-                                    if (!step.OutputSignal[(PinType)pinType].List.ContainsKey(StepOutputSignalType.LedOut))
-                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_OutputSignal, currentRow, EnumEx.GetDescription(column)));
+                                    if (!step.OutputSignal[(PinType)pinType].List.ContainsKey(StepOutputSignalType.QLED))
+                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E011A, currentRow, EnumEx.GetDescription(column)));
                                     else
-                                        step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.LedOut;
+                                        step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.QLED;
                                     break;
                                 case "qio":
-                                    if (!step.OutputSignal[(PinType)pinType].List.ContainsKey(StepOutputSignalType.PlayIO))
-                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_OutputSignal, currentRow, EnumEx.GetDescription(column)));
+                                    if (!step.OutputSignal[(PinType)pinType].List.ContainsKey(StepOutputSignalType.QIO))
+                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E011A, currentRow, EnumEx.GetDescription(column)));
                                     else
-                                        step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.PlayIO;
+                                        step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.QIO;
                                     break;
                                 case "optioned":
                                     bool isSet = false;
-                                    // "optioned" takes the first listed option other than Off,
-                                    // LedOut and PlayIO. If the list has none, an error is
+                                    // "optioned" takes the first listed option other than None,
+                                    // QLED and QIO. If the list has none, an error is
                                     // reported.
-                                    foreach (KeyValuePair<StepOutputSignalType, BaseOption<StepOutputSignalType>> list in step.OutputSignal[(PinType)pinType].List.Where(list => { return list.Key != StepOutputSignalType.Off && list.Key != StepOutputSignalType.LedOut && list.Key != StepOutputSignalType.PlayIO; }))
+                                    foreach (KeyValuePair<StepOutputSignalType, BaseOption<StepOutputSignalType>> list in step.OutputSignal[(PinType)pinType].List.Where(list => { return list.Key != StepOutputSignalType.None && list.Key != StepOutputSignalType.QLED && list.Key != StepOutputSignalType.QIO; }))
                                     {
                                         step.OutputSignal[(PinType)pinType].Value = list.Key;
                                         isSet = true;
@@ -517,12 +516,12 @@ namespace Quaneno.QTone.Factory
                                     }
 
                                     if (!isSet)
-                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.Sentence_ImportOptionError_OutputSignal, currentRow, EnumEx.GetDescription(column)));
+                                        errorMsg.Add(MessageFactory.GetMessage(ErrorCode.E011A, currentRow, EnumEx.GetDescription(column)));
                                     break;
                                 // Any token other than "qled", "qio" or "optioned" sets the signal
-                                // to Off. That includes "-" and an empty cell.
+                                // to None. That includes "-" and an empty cell.
                                 default:
-                                    step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.Off;
+                                    step.OutputSignal[(PinType)pinType].Value = StepOutputSignalType.None;
                                     break;
                             }
 

@@ -54,10 +54,10 @@ namespace Quaneno.QTone.Gui
                 // back to the default window.
                 switch (chipSeries.Value)
                 {
-                    case ChipSeries.QBird:
-                    case ChipSeries.QSweeper:
-                    case ChipSeries.QTracker:
-                    case ChipSeries.QBoard:
+                    case ChipSeries.NY2A:
+                    case ChipSeries.NY2B:
+                    case ChipSeries.NY2C:
+                    case ChipSeries.NY2D:
                         {
                             MainForm = ChipSeriesWords.GetWindow(chipSeries.Value);
                             var viewModel = new ViewModel(chipSeries.Value);
@@ -68,7 +68,7 @@ namespace Quaneno.QTone.Gui
                                 // Sent with Send priority so the message runs ahead of other
                                 // queued work on the window's thread, whatever thread raised the
                                 // event.
-                                MainForm.Dispatcher.BeginInvoke(new Action(() =>
+                                MainForm.Dispatcher.BeginInvoke(new System.Action(() =>
                                 {
                                     // Messages for an inactive window are queued rather than
                                     // shown, so a dialog does not open over another application.

@@ -13,7 +13,6 @@ using Quaneno.Core;
 using Quaneno.QTone.Command;
 using Quaneno.QTone.Core;
 using Quaneno.QTone.Factory;
-using UserControl=Quaneno.Gui.UserControls.UserControl;
 
 namespace Quaneno.QTone.Gui
 {
@@ -90,7 +89,7 @@ namespace Quaneno.QTone.Gui
                 var viewModel = (ViewModel)DataContext;
                 // Outside Edit mode the list closes once a selection replaced a previous one. The
                 // first selection has empty RemovedItems, so it leaves the list open.
-                if (viewModel != null && viewModel.SettingViewModel.ActionMode.Value != FactoryFactory.ActionMode.Edit && e.RemovedItems.Count != 0) ((ComboBox)sender).IsDropDownOpen = false;
+                if (viewModel != null && viewModel.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard && e.RemovedItems.Count != 0) ((ComboBox)sender).IsDropDownOpen = false;
             }
             catch { }
         }
@@ -112,7 +111,7 @@ namespace Quaneno.QTone.Gui
                 if (parent != null && viewModel != null)
                 {
                    RomSizeIntegerUpDown romSizeIntegerUpDown = DependencyFactory.GetFirstChildOfTypes<RomSizeIntegerUpDown>(parent);
-                   if (romSizeIntegerUpDown != null && viewModel.SettingViewModel.ActionMode.Value == FactoryFactory.ActionMode.Edit)
+                   if (romSizeIntegerUpDown != null && viewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard)
                    {
                        _editRomSizeIntegerUpDown = romSizeIntegerUpDown;
                    }
@@ -126,7 +125,7 @@ namespace Quaneno.QTone.Gui
                 ComboBox comboBox = sender as ComboBox;
                 if (comboBox != null && viewModel != null)
                 {
-                    if (viewModel.SettingViewModel.ActionMode.Value != FactoryFactory.ActionMode.Edit)
+                    if (viewModel.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard)
                     {
                         // Outside Edit mode the list opens at once. In Edit mode the combo is only
                         // cached and opened later with Space.
@@ -150,11 +149,11 @@ namespace Quaneno.QTone.Gui
             ViewModel viewModel = (ViewModel)DataContext;
             // In Edit mode Space moves focus into the cached combo or number editor instead of
             // acting on the grid.
-            if (e.Key == Key.Space && _editComboBox != null && !_editComboBox.IsFocused && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == FactoryFactory.ActionMode.Edit)
+            if (e.Key == Key.Space && _editComboBox != null && !_editComboBox.IsFocused && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard)
             {
                 _editComboBox.Focus();
             }
-            if (e.Key == Key.Space && _editRomSizeIntegerUpDown != null && !_editRomSizeIntegerUpDown.IsFocused && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == FactoryFactory.ActionMode.Edit )
+            if (e.Key == Key.Space && _editRomSizeIntegerUpDown != null && !_editRomSizeIntegerUpDown.IsFocused && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard )
             {
                 var textBox = DependencyFactory.GetFirstChildOfTypes<TextBox>(_editRomSizeIntegerUpDown);
                 if (textBox != null && !textBox.IsFocused)
@@ -280,7 +279,7 @@ namespace Quaneno.QTone.Gui
             keyChang = e.Key == Key.Enter;
             ViewModel viewModel = (ViewModel)DataContext;
             ComboBox deletePanel = sender as ComboBox;
-            if (e.Key == Key.Space && deletePanel != null && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == FactoryFactory.ActionMode.Edit) deletePanel.IsDropDownOpen = true;
+            if (e.Key == Key.Space && deletePanel != null && viewModel != null && viewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard) deletePanel.IsDropDownOpen = true;
         }
 
         protected virtual void DataGridGotFocus(object sender, RoutedEventArgs e)
@@ -516,7 +515,7 @@ namespace Quaneno.QTone.Gui
                         int index = newCell.Column?.DisplayIndex ?? 1;
                         index = FocusColumnChange(viewModel, index);
                         GuiFactory.ChangeDataGridCurrentCell(this, newRow.GetIndex(), index);
-                        if (viewModel.SettingViewModel.ActionMode.Value != FactoryFactory.ActionMode.Edit) newGood.CancelEdit();
+                        if (viewModel.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard) newGood.CancelEdit();
                     }
                 }
             }

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using Quaneno.Gui.Wpf;
+using Xceed.Wpf.Toolkit;
 
 namespace Quaneno.QTone.Gui
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
+using System.Windows;
 using System.Windows.Data;
 using Quaneno.Globalization;
 using Quaneno.QTone.Core;
@@ -20,6 +21,7 @@ namespace Quaneno.QTone.Gui
         private bool _allowDrop;
         private CulturesHelper _culturesHelper;
         private CultureInfo _cultureInfo;
+        private Visibility _internalUnlock = Visibility.Collapsed;
 
         public CultureInfoEventHandler CultureInfoChange;
 
@@ -53,6 +55,19 @@ namespace Quaneno.QTone.Gui
             {
                 _allowDrop = value;
                 OnPropertyChanged("AllowDrop");
+            }
+        }
+
+        /// <summary>
+        /// The engineering items of the window, shown once the engineering unlock has passed.
+        /// </summary>
+        public Visibility InternalUnlock
+        {
+            get { return _internalUnlock; }
+            set
+            {
+                _internalUnlock = value;
+                OnPropertyChanged("InternalUnlock");
             }
         }
 

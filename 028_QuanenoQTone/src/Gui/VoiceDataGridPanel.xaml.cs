@@ -198,7 +198,7 @@ namespace Quaneno.QTone.Gui
                                          from table in d.qToneProject.Sentences.Items
                                          from step in table.Value
                                          where step.Section.Value != null &&
-                                             step.Section.Value.Label == section.section.Label
+                                             step.Section.Value.Label == d.section.Label
                                          select step)
                 {
                     step.Section.Value = null;
@@ -349,8 +349,7 @@ namespace Quaneno.QTone.Gui
                     {
                         var factors = ((ListRuleOption<VoiceEncodingFactor>)((NY2VoiceSection)nyData.SelectedCells[0].Item).Factor).List;
                         // Copied into an array so it can be walked backwards by index.
-                        var lists = new Tuple<VoiceEncodingFactor, BaseOption<VoiceEncodingFactor>>[factors.Count];
-                        factors.CopyTo((Array)lists, 0);
+                        var lists = factors.Select(factor => Tuple.Create(factor.Key, factor.Value)).ToArray();
 
                         var flag = false;
 

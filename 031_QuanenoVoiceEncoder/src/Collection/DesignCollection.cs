@@ -4,7 +4,6 @@ using Quaneno.Util;
 using Quaneno.VoiceEncoder.Core;
 using Quaneno.VoiceEncoder.Gui;
 using Quaneno.VoiceEncoder.Core.Factory;
-using Quaneno.VoiceEncoder.Core.Obsolete;
 
 
 namespace Quaneno.VoiceEncoder.Collection
@@ -16,44 +15,45 @@ namespace Quaneno.VoiceEncoder.Collection
 	{
 		internal ChipSeriesToChipFamilyCollection()
 		{
-			this[ChipSeries.Use_NY2] = Quaneno.Core.ChipFamily.NY2;
-			this[ChipSeries.Use_NY3] = Quaneno.Core.ChipFamily.NY3;
-			this[ChipSeries.Use_NY4] = Quaneno.Core.ChipFamily.NY4;
-			this[ChipSeries.Use_NY5] = Quaneno.Core.ChipFamily.NY5;
-			this[ChipSeries.Use_IxbeZo] = Quaneno.Core.ChipFamily.IxbeZo;
-			this[ChipSeries.Use_NY6] = Quaneno.Core.ChipFamily.NY6;
-			this[ChipSeries.Use_VALRATRA] = Quaneno.Core.ChipFamily.VALRATRA;
-			this[ChipSeries.Use_NX1] = Quaneno.Core.ChipFamily.NX1;
+			this[ChipSeries.NY2] = Quaneno.Core.ChipFamily.NY2;
+			this[ChipSeries.NY3] = Quaneno.Core.ChipFamily.NY3;
+			this[ChipSeries.NY4] = Quaneno.Core.ChipFamily.NY4;
+			this[ChipSeries.NY5] = Quaneno.Core.ChipFamily.NY5;
+			this[ChipSeries.IxbeZo] = Quaneno.Core.ChipFamily.IxbeZo;
+			this[ChipSeries.NY6] = Quaneno.Core.ChipFamily.NY6;
+			this[ChipSeries.VALRATRA] = Quaneno.Core.ChipFamily.VALRATRA;
+			this[ChipSeries.NX1] = Quaneno.Core.ChipFamily.NX1;
 		}
 	}
 
 	/// <summary>
-	/// The Sixteen modes are shifted by one step: Sixteen_Div_Two maps to Sixteen, Sixteen to
-	/// TwentyFour, and the Mul modes to ThirtyTwo and FourtyEight.
+	/// Pairs each core channel mode with the GUI channel mode of the same channel count.
 	/// </summary>
 	internal class ChModeTypesCollection : Dictionary<ChModeTypes, Audio.Gui.Core.ChModeTypes>
 	{
 		internal ChModeTypesCollection()
 		{
-				this[ChModeTypes.One] = Audio.Gui.Core.ChModeTypes.One;
-				this[ChModeTypes.Two] = Audio.Gui.Core.ChModeTypes.Two;
-				this[ChModeTypes.Two_Cov] = Audio.Gui.Core.ChModeTypes.Two_Cov;
-				this[ChModeTypes.Three] = Audio.Gui.Core.ChModeTypes.Three;
-				this[ChModeTypes.Three_Cov] = Audio.Gui.Core.ChModeTypes.Three_Cov;
-				this[ChModeTypes.Four] = Audio.Gui.Core.ChModeTypes.Four;
-				this[ChModeTypes.Four_Cov] = Audio.Gui.Core.ChModeTypes.Four_Cov;
-				this[ChModeTypes.Five] = Audio.Gui.Core.ChModeTypes.Five;
-				this[ChModeTypes.Five_Cov] = Audio.Gui.Core.ChModeTypes.Five_Cov;
-				this[ChModeTypes.Six] = Audio.Gui.Core.ChModeTypes.Six;
-				this[ChModeTypes.Six_Cov] = Audio.Gui.Core.ChModeTypes.Six_Cov;
-				this[ChModeTypes.Seven] = Audio.Gui.Core.ChModeTypes.Seven;
-				this[ChModeTypes.Seven_Cov] = Audio.Gui.Core.ChModeTypes.Seven_Cov;
-				this[ChModeTypes.Eight] = Audio.Gui.Core.ChModeTypes.Eight;
-				this[ChModeTypes.Eight_Cov] = Audio.Gui.Core.ChModeTypes.Eight_Cov;
-				this[ChModeTypes.Sixteen_Div_Two] = Audio.Gui.Core.ChModeTypes.Sixteen;
-				this[ChModeTypes.Sixteen] = Audio.Gui.Core.ChModeTypes.TwentyFour;
-				this[ChModeTypes.Sixteen_Mul_Two] = Audio.Gui.Core.ChModeTypes.ThirtyTwo;
-				this[ChModeTypes.Sixteen_Mul_Four] = Audio.Gui.Core.ChModeTypes.FourtyEight;
+				this[ChModeTypes.ChMode0] = Audio.Gui.Core.ChModeTypes.ChMode0;
+				this[ChModeTypes.ChMode1] = Audio.Gui.Core.ChModeTypes.ChMode1;
+				this[ChModeTypes.ChMode2] = Audio.Gui.Core.ChModeTypes.ChMode2;
+				this[ChModeTypes.ChMode3] = Audio.Gui.Core.ChModeTypes.ChMode3;
+				this[ChModeTypes.ChMode4] = Audio.Gui.Core.ChModeTypes.ChMode4;
+				this[ChModeTypes.ChMode5] = Audio.Gui.Core.ChModeTypes.ChMode5;
+				this[ChModeTypes.ChMode6] = Audio.Gui.Core.ChModeTypes.ChMode6;
+				this[ChModeTypes.ChMode7] = Audio.Gui.Core.ChModeTypes.ChMode7;
+				this[ChModeTypes.ChMode8] = Audio.Gui.Core.ChModeTypes.ChMode8;
+				this[ChModeTypes.ChMode9] = Audio.Gui.Core.ChModeTypes.ChMode9;
+				this[ChModeTypes.ChMode10] = Audio.Gui.Core.ChModeTypes.ChMode10;
+				this[ChModeTypes.ChMode11] = Audio.Gui.Core.ChModeTypes.ChMode11;
+				this[ChModeTypes.ChMode12] = Audio.Gui.Core.ChModeTypes.ChMode12;
+				this[ChModeTypes.ChMode13] = Audio.Gui.Core.ChModeTypes.ChMode13;
+				this[ChModeTypes.ChMode14] = Audio.Gui.Core.ChModeTypes.ChMode14;
+				this[ChModeTypes.ChMode15] = Audio.Gui.Core.ChModeTypes.ChMode15;
+				this[ChModeTypes.ChMode16] = Audio.Gui.Core.ChModeTypes.ChMode16;
+				this[ChModeTypes.ChMode20] = Audio.Gui.Core.ChModeTypes.ChMode20;
+				this[ChModeTypes.ChMode24] = Audio.Gui.Core.ChModeTypes.ChMode24;
+				this[ChModeTypes.ChMode28] = Audio.Gui.Core.ChModeTypes.ChMode28;
+				this[ChModeTypes.ChMode32] = Audio.Gui.Core.ChModeTypes.ChMode32;
 		}
 	}
 
@@ -64,14 +64,14 @@ namespace Quaneno.VoiceEncoder.Collection
 	{
 		public Map_DemoExportOption()
 		{
-			this[ChipSeries.Use_NY2] = new DemoExportOption_NY2();
-			this[ChipSeries.Use_NY3] = new DemoExportOption_NY3();
-			this[ChipSeries.Use_NY4] = new DemoExportOption_NY4();
-			this[ChipSeries.Use_NY5] = new DemoExportOption_NY5();
-			this[ChipSeries.Use_IxbeZo] = new DemoExportOption_IxbeZo();
-			this[ChipSeries.Use_NY6] = new DemoExportOption_NY6();
-			this[ChipSeries.Use_VALRATRA] = new DemoExportOption_VALRATRA();
-			this[ChipSeries.Use_NX1] = new DemoExportOption_NX1();
+			this[ChipSeries.NY2] = new DemoExportOption_NY2();
+			this[ChipSeries.NY3] = new DemoExportOption_NY3();
+			this[ChipSeries.NY4] = new DemoExportOption_NY4();
+			this[ChipSeries.NY5] = new DemoExportOption_NY5();
+			this[ChipSeries.IxbeZo] = new DemoExportOption_IxbeZo();
+			this[ChipSeries.NY6] = new DemoExportOption_NY6();
+			this[ChipSeries.VALRATRA] = new DemoExportOption_VALRATRA();
+			this[ChipSeries.NX1] = new DemoExportOption_NX1();
 		}
 	}
 
@@ -294,14 +294,14 @@ namespace Quaneno.VoiceEncoder.Collection
 
 		public Map_OptionTextCollection()
 		{
-			this.collection[ChipSeries.Use_NY2] = new CollectionText_NY2();
-			this.collection[ChipSeries.Use_NY3] = new CollectionText_NY3();
-			this.collection[ChipSeries.Use_NY4] = new CollectionText_NY4();
-			this.collection[ChipSeries.Use_NY5] = new CollectionText_NY5();
-			this.collection[ChipSeries.Use_IxbeZo] = new CollectionText_IxbeZo();
-			this.collection[ChipSeries.Use_NY6] = new CollectionText_NY6();
-			this.collection[ChipSeries.Use_VALRATRA] = new CollectionText_VALRATRA();
-			this.collection[ChipSeries.Use_NX1] = new CollectionText_NX1();
+			this.collection[ChipSeries.NY2] = new CollectionText_NY2();
+			this.collection[ChipSeries.NY3] = new CollectionText_NY3();
+			this.collection[ChipSeries.NY4] = new CollectionText_NY4();
+			this.collection[ChipSeries.NY5] = new CollectionText_NY5();
+			this.collection[ChipSeries.IxbeZo] = new CollectionText_IxbeZo();
+			this.collection[ChipSeries.NY6] = new CollectionText_NY6();
+			this.collection[ChipSeries.VALRATRA] = new CollectionText_VALRATRA();
+			this.collection[ChipSeries.NX1] = new CollectionText_NX1();
 		}
 
 		/// <summary>
@@ -439,7 +439,7 @@ namespace Quaneno.VoiceEncoder.Collection
 				{
 					// Only IxbeZo has its own text; other series fall back to their enum
 					// Description.
-					this[ChipSeries.Use_IxbeZo] = "NY5+";
+					this[ChipSeries.IxbeZo] = "NY5+";
 				}
 			}
 		}
@@ -497,14 +497,14 @@ namespace Quaneno.VoiceEncoder.Collection
 	{
 		public Map_OptionListTree()
 		{
-			this[ChipSeries.Use_NY2] = new OptionTree_NY2();
-			this[ChipSeries.Use_NY3] = new OptionTree_NY3();
-			this[ChipSeries.Use_NY4] = new OptionTree_NY4();
-			this[ChipSeries.Use_NY5] = new OptionTree_NY5();
-			this[ChipSeries.Use_IxbeZo] = new OptionTree_IxbeZo();
-			this[ChipSeries.Use_NY6] = new OptionTree_NY6();
-			this[ChipSeries.Use_VALRATRA] = new OptionTree_VALRATRA();
-			this[ChipSeries.Use_NX1] = new OptionTree_NX1();
+			this[ChipSeries.NY2] = new OptionTree_NY2();
+			this[ChipSeries.NY3] = new OptionTree_NY3();
+			this[ChipSeries.NY4] = new OptionTree_NY4();
+			this[ChipSeries.NY5] = new OptionTree_NY5();
+			this[ChipSeries.IxbeZo] = new OptionTree_IxbeZo();
+			this[ChipSeries.NY6] = new OptionTree_NY6();
+			this[ChipSeries.VALRATRA] = new OptionTree_VALRATRA();
+			this[ChipSeries.NX1] = new OptionTree_NX1();
 		}
 	}
 

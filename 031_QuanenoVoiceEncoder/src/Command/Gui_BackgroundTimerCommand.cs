@@ -282,12 +282,12 @@ namespace Quaneno.VoiceEncoder.Command {
                                 }
                                 // # Back Step - NX1_CH_MODE
                                 var chModeTypesCollection = new ChModeTypesCollection();
-                                if(this.ViewModel.QioSignal.Value != Quaneno.VoiceEncoder.Core.ChModeTypes.NONE && section.QioSignal.Enabled) {
+                                if(this.ViewModel.QioSignal.Value != Quaneno.VoiceEncoder.Core.ChModeTypes.ChMode0 && section.QioSignal.Enabled) {
                                     // A QIO mode the collection does not know falls back to NONE
                                     // before the lookup. The value is assigned only if the section
                                     // offers that mode.
-                                    if(section.QioSignal.List.ContainsKey(chModeTypesCollection[chModeTypesCollection.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : Quaneno.VoiceEncoder.Core.ChModeTypes.NONE])) {
-                                        section.QioSignal.Value = chModeTypesCollection[chModeTypesCollection.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : Quaneno.VoiceEncoder.Core.ChModeTypes.NONE];
+                                    if(section.QioSignal.List.ContainsKey(chModeTypesCollection[chModeTypesCollection.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : Quaneno.VoiceEncoder.Core.ChModeTypes.ChMode0])) {
+                                        section.QioSignal.Value = chModeTypesCollection[chModeTypesCollection.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : Quaneno.VoiceEncoder.Core.ChModeTypes.ChMode0];
                                     }
                                 }
 

@@ -4,13 +4,12 @@ using System.Linq;
 
 
 
-using Section = Quaneno.Audio.Gui.Core.Section;
 
 namespace Quaneno.VoiceEncoder.Core
 {
 	public class DemoPlayList : NotifyData
 	{
-		public ObservableCollection<Section> Section { get; private set; }
+		public ObservableCollection<Quaneno.Audio.Gui.Core.Section> Section { get; private set; }
 		private string _binFilePath;
 		private Boolean _isTempBinFile;
 		private System.Xml.XmlDocument _xmlDocument;
@@ -57,14 +56,14 @@ namespace Quaneno.VoiceEncoder.Core
 
 		internal DemoPlayList()
 		{
-			Section = new ObservableCollection<Section>();
+			Section = new ObservableCollection<Quaneno.Audio.Gui.Core.Section>();
 		}
 
 		internal void Sort()
 		{
 			// Replaces the collection instead of sorting it in place, so bindings held on the old
 			// instance do not see the new order.
-			Section = new ObservableCollection<Section>(Section.OrderBy(Sentence => Sentence));
+			Section = new ObservableCollection<Quaneno.Audio.Gui.Core.Section>(Section.OrderBy(Sentence => Sentence));
 		}
 
 		internal void Delete()

@@ -4,7 +4,6 @@ using System.Globalization;
 
 
 
-using Section = Quaneno.Audio.Gui.Core.Section;
 
 namespace Quaneno.VoiceEncoder.Core
 {
@@ -21,8 +20,8 @@ namespace Quaneno.VoiceEncoder.Core
 			{
 				if (!VerifyValues(values)) return DefaultValue;
 
-				var vl_Collection = values[0] as ObservableCollection<Section>;
-				var vl_Section = values[1] as Section;
+				var vl_Collection = values[0] as ObservableCollection<Quaneno.Audio.Gui.Core.Section>;
+				var vl_Section = values[1] as Quaneno.Audio.Gui.Core.Section;
 
 				if (vl_Collection == null || vl_Section == null) return DefaultValue;
 

@@ -11,6 +11,7 @@ using Quaneno.Core;
 using ChannelCollection = Quaneno.VoiceEncoder.Core.Collection.ChannelCollection;
 using GuiChModeTypes = Quaneno.Audio.Gui.Core.ChModeTypes;
 using ChModeTypes = Quaneno.VoiceEncoder.Core.ChModeTypes;
+using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
 
 
 
@@ -151,13 +152,13 @@ namespace Quaneno.VoiceEncoder.Factory
 
 		/// <summary>
 		/// Finds the core mode paired with this GUI mode and returns its channel count; an
-		/// unmatched mode falls back to the count for OFF.
+		/// unmatched mode falls back to the count for ChMode0 (no channel).
 		/// </summary>
 		public static int ChannelConvert(GuiChModeTypes type)
 		{
 			var vl_ChModeTypesCollection = new ChModeTypesCollection();
 			Dictionary<ChModeTypes, int> vl_ChannelCollection = new ChannelCollection();
-			var vl_type = ChModeTypes.OFF;
+			var vl_type = ChModeTypes.ChMode0;
 			foreach (var vl_kvp in vl_ChModeTypesCollection)
 			{
 				if (vl_kvp.Value == type)
@@ -166,10 +167,10 @@ namespace Quaneno.VoiceEncoder.Factory
 					break;
 				}
 			}
-			// The OFF entry is assumed present; without it this fallback lookup throws.
+			// The ChMode0 entry is assumed present; without it this fallback lookup throws.
 			if (!vl_ChannelCollection.ContainsKey(vl_type))
 			{
-				return vl_ChannelCollection[ChModeTypes.OFF];
+				return vl_ChannelCollection[ChModeTypes.ChMode0];
 			}
 			else
 			{
@@ -182,7 +183,7 @@ namespace Quaneno.VoiceEncoder.Factory
 			Dictionary<ChModeTypes, int> vl_ChannelCollection = new ChannelCollection();
 			if (!vl_ChannelCollection.ContainsKey(type))
 			{
-				return vl_ChannelCollection[ChModeTypes.OFF];
+				return vl_ChannelCollection[ChModeTypes.ChMode0];
 			}
 			else
 			{

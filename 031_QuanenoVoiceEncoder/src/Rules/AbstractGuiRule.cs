@@ -6,6 +6,8 @@ using Quaneno.Audio.Gui.Core;
 using Quaneno.VoiceEncoder.Core;
 using Quaneno.VoiceEncoder.Core.Factory;
 using Quaneno.VoiceEncoder.Core.Rules;
+using ChModeTypes = Quaneno.VoiceEncoder.Core.ChModeTypes;
+using ItemType = Quaneno.VoiceEncoder.Core.ItemType;
 
 namespace Quaneno.VoiceEncoder.Rules
 {
@@ -37,7 +39,7 @@ namespace Quaneno.VoiceEncoder.Rules
 		/// </summary>
 		protected void QioSignal()
 		{
-			if (ViewModel.VoiceSectionViewModel.SentenceColumn.ContainsKey(ColumnType.MARK))
+			if (ViewModel.VoiceSectionViewModel.SentenceColumn.ContainsKey(ColumnType.Mark))
 			{
 				ChModeTypes[] list = OptionFactory.GetList<ChModeTypes>(ViewModel.VoiceEncoderProject.Info.Chip.Value, ItemType.QioSignal);
 				List<ChModeTypes> supports = new List<ChModeTypes>(list);
@@ -55,10 +57,10 @@ namespace Quaneno.VoiceEncoder.Rules
 				ViewModel.QioSignal.List.Sort(new Core.Comparer<ChModeTypes>(list));
 				if (!ViewModel.QioSignal.List.ContainsKey(ViewModel.QioSignal.Value))
 				{
-					// StopRule is raised around the reset so that assigning UNDEFINED does not
+					// StopRule is raised around the reset so that assigning ChMode0 does not
 					// fire the channel-mode rule again.
 					ViewModel.QioSignal.StopRule = true;
-					ViewModel.QioSignal.Value = ChModeTypes.UNDEFINED;
+					ViewModel.QioSignal.Value = ChModeTypes.ChMode0;
 					ViewModel.QioSignal.StopRule = false;
 				}
 			}

@@ -19,31 +19,31 @@ namespace Quaneno.VoiceEncoder.Rules
 			RuleTable_OnValueChange = new Dictionary<ItemType, IRule>
 			{
 				{
-					ItemType.ChipSeries,
+					ItemType.ICBody,
 					new Rule_ICBodyChange(viewModel)
 				},
 				{
-					ItemType.VoiceEncodingFactor,
+					ItemType.Factor,
 					new Rule_FactorChange(viewModel)
 				},
 				{
-					ItemType.NY6VoiceEncodingFactor,
+					ItemType.NY6Factor,
 					new Rule_NY6FactorChange(viewModel)
 				},
 				{
-					ItemType.NY7VoiceEncodingFactor,
+					ItemType.NY7Factor,
 					new Rule_NY7FactorChange(viewModel)
 				},
 				{
-					ItemType.NX1VoiceEncodingFactor,
+					ItemType.NX1Factor,
 					new Rule_NX1FactorChange(viewModel)
 				},
 				{
-					ItemType.VoiceEncodingBandwidth,
+					ItemType.Bandwidth,
 					new Rule_BandwidthChange(viewModel)
 				},
 				{
-					ItemType.NY4VoiceFrameSize,
+					ItemType.FrameSize,
 					new Rule_FrameSizeChange(viewModel)
 				},
 				{

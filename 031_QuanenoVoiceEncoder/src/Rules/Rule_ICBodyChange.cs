@@ -115,7 +115,7 @@ namespace Quaneno.VoiceEncoder.Rules
 			{
 				ViewModel.Factor.List[VoiceEncodingFactor.NY4_FR2k8] = new Core.BaseOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY4_FR2k8, true);
 			}
-			ViewModel.Factor.List.Sort(new Core.Comparer<VoiceEncodingFactor>(Core.Factory.OptionFactory.GetList<VoiceEncodingFactor>(ViewModel.VoiceEncoderProject.Info.Chip.Value, ItemType.VoiceEncodingFactor)));
+			ViewModel.Factor.List.Sort(new Core.Comparer<VoiceEncodingFactor>(Core.Factory.OptionFactory.GetList<VoiceEncodingFactor>(ViewModel.VoiceEncoderProject.Info.Chip.Value, ItemType.Factor)));
 			// On NX_1, channel mode is enabled only for the algorithms in
 			// NX1_SUPPORT_QIO_ALGORITHM; all other series keep it enabled.
 			ViewModel.QioSignal.Enabled = Value != ChipSeries.NX_1 || Core.Factory.EncodeFactory.NX1_SUPPORT_QIO_ALGORITHM.Any((VoiceEncodingAlgorithm algorithm) => algorithm == ViewModel.Algorithm.Value);

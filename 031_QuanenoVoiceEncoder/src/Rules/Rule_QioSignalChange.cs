@@ -7,7 +7,7 @@ using System.Linq;
 namespace Quaneno.VoiceEncoder.Rules
 {
     /// <summary>
-    /// A value that the collection does not know falls back to Default, then it is mapped through
+    /// A value that the collection does not know falls back to ChMode0, then it is mapped through
     /// the collection before the lookup.
     /// </summary>
     internal class Rule_QioSignalChange : AbstractGuiRule<Quaneno.VoiceEncoder.Core.ChModeTypes>
@@ -32,11 +32,11 @@ namespace Quaneno.VoiceEncoder.Rules
                     this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.OfType<Section>().Where(
                         section =>
                         section.IsSelected.Value && section.QioSignal.Enabled &&
-                        section.QioSignal.List.ContainsKey(COLLECTION[COLLECTION.ContainsKey(this.Value) ? Value : Quaneno.VoiceEncoder.Core.ChModeTypes.Default])))
+                        section.QioSignal.List.ContainsKey(COLLECTION[COLLECTION.ContainsKey(this.Value) ? Value : Quaneno.VoiceEncoder.Core.ChModeTypes.ChMode0])))
             {
                 // This uses the same mapped value that the filter above checked, so only an entry
                 // listed for the section is assigned.
-                item.QioSignal.Value = COLLECTION[COLLECTION.ContainsKey(this.Value) ? Value : Quaneno.VoiceEncoder.Core.ChModeTypes.Default];
+                item.QioSignal.Value = COLLECTION[COLLECTION.ContainsKey(this.Value) ? Value : Quaneno.VoiceEncoder.Core.ChModeTypes.ChMode0];
             }
         }
 

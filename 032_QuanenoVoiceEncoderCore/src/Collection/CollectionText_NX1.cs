@@ -1,8 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Chips.NX1;
-using Quaneno.Core.TextCollection;
-using Quaneno.Core.Tools;
-using Quaneno.VoiceEncoder.Core.Projects;
 
 namespace Quaneno.VoiceEncoder.Core.Collection
 {

@@ -1,6 +1,4 @@
 using Quaneno.Core;
-using Quaneno.Core.Tools;
-using Quaneno.VoiceEncoder.Core.Projects;
 using System.Collections.Generic;
 
 namespace Quaneno.VoiceEncoder.Core.Collection

@@ -51,6 +51,17 @@ namespace Quaneno.VoiceEncoder.Core.Factory {
         };
 
         /// <summary>
+        /// The NX1 algorithms that NX1EncodeGenerater encodes with a QIO configure: both subband
+        /// coders and the sample-bit (VNX) coders. CELP is encoded without QIO.
+        /// </summary>
+        public static Quaneno.Core.VoiceEncodingAlgorithm[] NX1_SUPPORT_QIO_ALGORITHM => new Quaneno.Core.VoiceEncodingAlgorithm[] {
+            Quaneno.Core.VoiceEncodingAlgorithm.Subband_Float,
+            Quaneno.Core.VoiceEncodingAlgorithm.Subband_Float2,
+            Quaneno.Core.VoiceEncodingAlgorithm.Quantization4,
+            Quaneno.Core.VoiceEncodingAlgorithm.ADPCM,
+        };
+
+        /// <summary>
         /// Fixed value; NX1 is always reported as supporting this option.
         /// </summary>
         public static bool NX1_SUPPORT_QIO => true;

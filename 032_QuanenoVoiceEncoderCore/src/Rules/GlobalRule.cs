@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Quaneno.Audio.Core;
 using Quaneno.Core;
-using Quaneno.Core.Property.Program;
 using Quaneno.Util;
 using Quaneno.VoiceEncoder.Core.Factory;
-using Quaneno.VoiceEncoder.Core.Inside;
 using Quaneno.Bin;
 
 namespace Quaneno.VoiceEncoder.Core.Rules
@@ -281,10 +279,10 @@ namespace Quaneno.VoiceEncoder.Core.Rules
 
             interpolation.List.Sort(new InterpolationComparer(series, chipSeries));
 
-            // With the NX1 default body the preferred interpolation is Value4; every other body
-            // prefers Value16. The preferred value replaces the current one only when the chip's
+            // With the NX1 default body the preferred interpolation is Four; every other body
+            // prefers Sixteen. The preferred value replaces the current one only when the chip's
             // list offers it. Otherwise the current value is kept as it is.
-            var defValue = (body == OptionFactory.NX1_DEFAULT_BODY) ? InterpolationType.Value4 : InterpolationType.Value16;
+            var defValue = (body == OptionFactory.NX1_DEFAULT_BODY) ? InterpolationType.Four : InterpolationType.Sixteen;
 
             if (interpolation.List.Count != 0 && list.Contains(defValue) && interpolation.Value != defValue)
             {
@@ -354,8 +352,8 @@ namespace Quaneno.VoiceEncoder.Core.Rules
         }
 
         /// <summary>
-        /// Drops every step whose section type has no matching command. EndOfSentence steps are
-        /// always kept so that sentence boundaries remain.
+        /// Drops every command step whose section type has no matching command. Voice steps are
+        /// always kept, as they are not commands.
         /// </summary>
         internal static void ModifySentences(SentenceCollection sentences, Option_Commands commands)
         {
@@ -367,7 +365,7 @@ namespace Quaneno.VoiceEncoder.Core.Rules
             // The query is made concrete with ToList before any removal, because hasCommandList
             // enumerates the sentences lazily and RemoveStep changes them.
             var deleteList = (from item in hasCommandList
-                              where item.hasCommand == false && item.step.Section.Value.SectionType != SectionType.EndOfSentence
+                              where item.hasCommand == false && item.step.Section.Value.SectionType != SectionType.Voice
                               select item.step).ToList();
 
             foreach (var step in deleteList)

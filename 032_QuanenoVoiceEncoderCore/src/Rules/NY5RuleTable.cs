@@ -65,9 +65,10 @@ namespace Quaneno.VoiceEncoder.Core.Rules
         public override void Excuse()
         {
             GlobalRule.ModifyMixCtrlList(Project.Info.Chip.Value, Value, Project.Sentences);
-            // Only the IxbeZoB demo series maps to Speaker; every other series maps to PWM. A
+            // Only the IxbeZoB demo series maps to the push-pull speaker output; every other
+            // series maps to PWM. A
             // missing NY5 option throws here.
-            GlobalRule.ModifyPwm(((NY5InformationOption)Project.Info.Options[ChipSeries.NY5]).PWM, (Value != Quaneno.Core.ChipSeries.IxbeZoB) ? VoiceOutputTypes.PWM : VoiceOutputTypes.Speaker);
+            GlobalRule.ModifyPwm(((NY5InformationOption)Project.Info.Options[ChipSeries.NY5]).PWM, (Value != Quaneno.Core.ChipSeries.IxbeZoB) ? VoiceOutputTypes.PWM : VoiceOutputTypes.Push_Pull);
         }
     }
 

@@ -1,7 +1,6 @@
 using Quaneno.Core;
 using System.Collections.Generic;
 using Quaneno.Common;
-using Quaneno.Voice;
 
 namespace Quaneno.VoiceEncoder.Core.Rules
 {

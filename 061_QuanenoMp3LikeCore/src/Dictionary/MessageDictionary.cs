@@ -58,6 +58,7 @@ namespace Quaneno.Mp3Like.Core.Dictionary
                     { 38, "Overrun the SPI flash size!"},
                     { 39, "Currently installed is an old version of {0}. It requires newer version of {0}." },
                     { 40, "Please input the tool name!" },
+                    { 41, "{0} does not fit the installed tool versions!" },
                 };
         }
 

@@ -62,9 +62,9 @@ namespace Quaneno.QCode.Compiler
         [QcText("AnalogInput")]
         [OptionValue(true, DefaultValue = 0)]
         AnalogInput,
-        [Option(Name = "AUTO_RAMP", ConverterType = typeof(StringConverter))]
+        [Option(Name = "AUTO_RAMP", ConverterType = typeof(BoolSwitchConverter))]
         [QcText("AUTO_RAMP")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = false)]
         AUTO_RAMP,
         [Option(Name = "AUTO_STANDBY", ConverterType = typeof(StringConverter))]
         [QcText("AUTO_STANDBY")]
@@ -198,7 +198,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("DedicatedPin_NewSpiSelect")]
         [OptionValue(true)]
         DedicatedPin_NewSpiSelect,
-        [Option(Name = "DedicatedPin_SerialControl", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "DedicatedPin_SerialControl", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("DedicatedPin_SerialControl")]
         [OptionValue(true)]
         DedicatedPin_SerialControl,
@@ -497,63 +497,63 @@ namespace Quaneno.QCode.Compiler
         [QcText("InterruptService"), QcText("Interrupt_Service")]
         [OptionValue(true, DefaultValue = global::Quaneno.QCode.InterruptService.Interrupt)]
         INTERRUPT_SERVICE,
-        [Option(Name = "IO_EXPANDER_DERECT_DEBOUNCE_TIME_MS", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_DERECT_DEBOUNCE_TIME_MS", ConverterType = typeof(IntegerConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_DERECT_DEBOUNCE_TIME_MS")]
         [OptionValue(true)]
         IO_EXPANDER_DERECT_DEBOUNCE_TIME_MS,
-        [Option(Name = "IO_EXPANDER_EXP0", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_EXP0", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_EXP0")]
         [OptionValue(true)]
         IO_EXPANDER_EXP0,
-        [Option(Name = "IO_EXPANDER_EXP1", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_EXP1", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_EXP1")]
         [OptionValue(true)]
         IO_EXPANDER_EXP1,
-        [Option(Name = "IO_EXPANDER_EXP2", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_EXP2", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_EXP2")]
         [OptionValue(true)]
         IO_EXPANDER_EXP2,
-        [Option(Name = "IO_EXPANDER_EXP3", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_EXP3", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_EXP3")]
         [OptionValue(true)]
         IO_EXPANDER_EXP3,
-        [Option(Name = "IO_EXPANDER_IRQ0", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_IRQ0", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_IRQ0")]
         [OptionValue(true)]
         IO_EXPANDER_IRQ0,
-        [Option(Name = "IO_EXPANDER_IRQ1", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_IRQ1", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_IRQ1")]
         [OptionValue(true)]
         IO_EXPANDER_IRQ1,
-        [Option(Name = "IO_EXPANDER_IRQ2", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_IRQ2", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_IRQ2")]
         [OptionValue(true)]
         IO_EXPANDER_IRQ2,
-        [Option(Name = "IO_EXPANDER_IRQ3", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_IRQ3", ConverterType = typeof(OptionSwitchConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_IRQ3")]
         [OptionValue(true)]
         IO_EXPANDER_IRQ3,
-        [Option(Name = "IO_EXPANDER_SCL", ConverterType = typeof(PinConverter))]
+        [Option(Name = "IO_EXPANDER_SCL", ConverterType = typeof(PinConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SCL")]
         [OptionValue(true)]
         IO_EXPANDER_SCL,
-        [Option(Name = "IO_EXPANDER_SDA", ConverterType = typeof(PinConverter))]
+        [Option(Name = "IO_EXPANDER_SDA", ConverterType = typeof(PinConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SDA")]
         [OptionValue(true)]
         IO_EXPANDER_SDA,
-        [Option(Name = "IO_EXPANDER_SLAVE0", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_SLAVE0", ConverterType = typeof(IntegerConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SLAVE0")]
         [OptionValue(true)]
         IO_EXPANDER_SLAVE0,
-        [Option(Name = "IO_EXPANDER_SLAVE1", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_SLAVE1", ConverterType = typeof(IntegerConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SLAVE1")]
         [OptionValue(true)]
         IO_EXPANDER_SLAVE1,
-        [Option(Name = "IO_EXPANDER_SLAVE2", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_SLAVE2", ConverterType = typeof(IntegerConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SLAVE2")]
         [OptionValue(true)]
         IO_EXPANDER_SLAVE2,
-        [Option(Name = "IO_EXPANDER_SLAVE3", ConverterType = typeof(StringConverter))]
+        [Option(Name = "IO_EXPANDER_SLAVE3", ConverterType = typeof(IntegerConverter), Section = SectionId.IO_EXPANDER)]
         [QcText("IO_EXPANDER_SLAVE3")]
         [OptionValue(true)]
         IO_EXPANDER_SLAVE3,
@@ -605,10 +605,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("IR_FreqLogic")]
         [OptionValue(true)]
         IR_FreqLogic,
-        [Option(Name = "IR_PROGRESS_BIT", ConverterType = typeof(IrBitConverter))]
-        [QcText("IR_PROGRESS_BIT")]
-        [OptionValue(true)]
-        IR_PROGRESS_BIT,
         [Option(Name = "IR_RESOLUTION", ConverterType = typeof(IrBitConverter))]
         [QcText("IR_RESOLUTION")]
         [OptionValue(true)]
@@ -701,14 +697,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("IrBitCode")]
         [OptionValue(true)]
         IrBitCode,
-        [Option(Name = "IrBitMode", ConverterType = typeof(IrBitConverter))]
-        [QcText("IrBitMode")]
-        [OptionValue(true)]
-        IrBitMode,
-        [Option(Name = "IrBitNumber", ConverterType = typeof(IrBitConverter))]
-        [QcText("IrBitNumber")]
-        [OptionValue(true)]
-        IrBitNumber,
         [Option(Name = "IrBitSize", ConverterType = typeof(IrBitConverter))]
         [QcText("IrBitSize")]
         [OptionValue(true, DefaultValue = global::Quaneno.QCode.IrBit.NOT_SET)]
@@ -914,7 +902,13 @@ namespace Quaneno.QCode.Compiler
         [QcText("MATRIX_SCAN_DELAY"), QcText("MatrixScanDelay")]
         [OptionValue(true, DefaultValue = global::Quaneno.QCode.MatrixScanDelay.DISABLE)]
         MATRIX_SCAN_DELAY,
+        [Option(Name = "MatrixKey_DebounceTime1", ConverterType = typeof(TimeAsSecondConverter))]
+        [QcText("MatrixKey_DebounceTime1")]
+        [OptionValue(true)]
         MatrixKey_DebounceTime1,
+        [Option(Name = "MatrixKey_DebounceTime2", ConverterType = typeof(TimeAsSecondConverter))]
+        [QcText("MatrixKey_DebounceTime2")]
+        [OptionValue(true)]
         MatrixKey_DebounceTime2,
         [Option(Name = "MatrixKeyScanDelay", ConverterType = typeof(IntegerConverter))]
         [QcText("MatrixKeyScanDelay")]
@@ -1201,7 +1195,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("OPTION_SCKPIN")]
         [OptionValue(true)]
         OPTION_SCKPIN,
-        [Option(Name = "OPTION_SCSBIT", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "OPTION_SCSBIT", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("OPTION_SCSBIT")]
         [OptionValue(true)]
         OPTION_SCSBIT,
@@ -1328,23 +1322,28 @@ namespace Quaneno.QCode.Compiler
         [QcText("PIN_IR_TX")]
         [OptionValue(true)]
         PIN_IR_TX,
-        [Option(Name = "PIN_QFID_DATA", ConverterType = typeof(StringConverter))]
+        [Option(Name = "PIN_QFID_DATA", ConverterType = typeof(PinConverter))]
+        [Option(Name = "PIN_QFID_DATA", ConverterType = typeof(PinConverter), Section = SectionId.QFID)]
         [QcText("PIN_QFID_DATA")]
         [OptionValue(true)]
         PIN_QFID_DATA,
-        [Option(Name = "PIN_QFID_EN", ConverterType = typeof(StringConverter))]
+        [Option(Name = "PIN_QFID_EN", ConverterType = typeof(PinConverter))]
+        [Option(Name = "PIN_QFID_EN", ConverterType = typeof(PinConverter), Section = SectionId.QFID)]
         [QcText("PIN_QFID_EN")]
         [OptionValue(true)]
         PIN_QFID_EN,
-        [Option(Name = "PIN_QFID_RX", ConverterType = typeof(StringConverter))]
+        [Option(Name = "PIN_QFID_RX", ConverterType = typeof(PinConverter))]
+        [Option(Name = "PIN_QFID_RX", ConverterType = typeof(PinConverter), Section = SectionId.QFID)]
         [QcText("PIN_QFID_RX")]
         [OptionValue(true)]
         PIN_QFID_RX,
-        [Option(Name = "PIN_QFID_SLOW", ConverterType = typeof(StringConverter))]
+        [Option(Name = "PIN_QFID_SLOW", ConverterType = typeof(PinConverter))]
+        [Option(Name = "PIN_QFID_SLOW", ConverterType = typeof(PinConverter), Section = SectionId.QFID)]
         [QcText("PIN_QFID_SLOW")]
         [OptionValue(true)]
         PIN_QFID_SLOW,
-        [Option(Name = "PIN_QFID_TX", ConverterType = typeof(StringConverter))]
+        [Option(Name = "PIN_QFID_TX", ConverterType = typeof(PinConverter))]
+        [Option(Name = "PIN_QFID_TX", ConverterType = typeof(PinConverter), Section = SectionId.QFID)]
         [QcText("PIN_QFID_TX")]
         [OptionValue(true)]
         PIN_QFID_TX,
@@ -1516,7 +1515,7 @@ namespace Quaneno.QCode.Compiler
         [OptionValue(true, DefaultValue = 0)]
         PWM_MB1_MAX,
         [Option(Name = "PWM_Current", ConverterType = typeof(PwmCurrentConverter))]
-        [QcText("PWM_Current"), QcText("PwmCurrent")]
+        [QcText("PWM_Current"), QcText("PwmCurrent"), QcText("PWM Current")]
         [OptionValue(true, DefaultValue = global::Quaneno.Core.PwmCurrent.NORMAL)]
         PWMCURRENT,
         [Option(Name = "PWMCycle", ConverterType = typeof(IntegerConverter))]
@@ -1900,7 +1899,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("QOP_RX_IR_MODE")]
         [OptionValue(true)]
         QOP_RX_IR_MODE,
-        [Option(Name = "QOP_SERIAL_OUT", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "QOP_SERIAL_OUT", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("QOP_SERIAL_OUT")]
         [OptionValue(true)]
         QOP_SERIAL_OUT,
@@ -2148,7 +2147,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("SC_CLOCK")]
         [OptionValue(true)]
         SC_CLOCK,
-        [Option(Name = "SC_CTRL", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "SC_CTRL", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("SC_CTRL")]
         [OptionValue(true)]
         SC_CTRL,
@@ -2220,7 +2219,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("SC_SPICLK")]
         [OptionValue(true)]
         SC_SPICLK,
-        [Option(Name = "ScanintRate", ConverterType = typeof(StringConverter))]
+        [Option(Name = "ScanintRate", ConverterType = typeof(IntegerConverter))]
         [QcText("ScanintRate")]
         [OptionValue(true)]
         ScanintRate,
@@ -2256,7 +2255,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("SERIAL_CLOCK_TRIGGER_ON_SPI_TX")]
         [OptionValue(true)]
         SERIAL_CLOCK_TRIGGER_ON_SPI_TX,
-        [Option(Name = "SERIAL_CONTROL", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "SERIAL_CONTROL", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("SERIAL_CONTROL"), QcText("SERIALCONTROL")]
         [OptionValue(true)]
         SERIAL_CONTROL,
@@ -2268,7 +2267,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("SERIAL_CONTROL_DATA"), QcText("SerialControlData")]
         [OptionValue(true)]
         SERIAL_CONTROL_DATA,
-        [Option(Name = "SERIAL_CONTROL_MODE", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "SERIAL_CONTROL_MODE", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("SERIAL_CONTROL_MODE"), QcText("SerialControlMode"), QcText("SerialControl_Mode")]
         [OptionValue(true)]
         SERIAL_CONTROL_MODE,
@@ -2296,7 +2295,7 @@ namespace Quaneno.QCode.Compiler
         [QcText("SERIAL_IO_PIN")]
         [OptionValue(true)]
         SERIAL_IO_PIN,
-        [Option(Name = "SERIAL_MODE", ConverterType = typeof(SerialControlModesConverter))]
+        [Option(Name = "SERIAL_MODE", ConverterType = typeof(SerialControlModeConverter))]
         [QcText("SERIAL_MODE"), QcText("SerialMode")]
         [OptionValue(true)]
         SERIAL_MODE,
@@ -2352,10 +2351,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("SerialDevice")]
         [OptionValue(true)]
         SerialDevice,
-        [Option(Name = "SERIALPORTCONTROL", ConverterType = typeof(SerialControlModesConverter))]
-        [QcText("SERIALPORTCONTROL")]
-        [OptionValue(true)]
-        SERIALPORTCONTROL,
         [Option(Name = "SerialRxClock", ConverterType = typeof(PinConverter))]
         [QcText("SerialRxClock")]
         [OptionValue(true)]
@@ -2458,10 +2453,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("Speed")]
         [OptionValue(true)]
         Speed,
-        [Option(Name = "SPI1", ConverterType = typeof(StringConverter))]
-        [QcText("SPI1")]
-        [OptionValue(true)]
-        SPI1,
         [Option(Name = "SPI1_EN", ConverterType = typeof(StringConverter))]
         [QcText("SPI1_EN")]
         [OptionValue(true)]
@@ -2470,10 +2461,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("SPI1_PORT")]
         [OptionValue(true)]
         SPI1_PORT,
-        [Option(Name = "SPI2", ConverterType = typeof(StringConverter))]
-        [QcText("SPI2")]
-        [OptionValue(true)]
-        SPI2,
         [Option(Name = "SPI2_EN", ConverterType = typeof(StringConverter))]
         [QcText("SPI2_EN")]
         [OptionValue(true)]
@@ -2482,10 +2469,6 @@ namespace Quaneno.QCode.Compiler
         [QcText("SPI2Mosi")]
         [OptionValue(true)]
         SPI2Mosi,
-        [Option(Name = "SPI_EN", ConverterType = typeof(OptionSwitchConverter))]
-        [QcText("SPI_EN")]
-        [OptionValue(true)]
-        SPI_EN,
         [Option(Name = "SPI_ENABLE", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("SPI_ENABLE")]
         [OptionValue(true)]
@@ -2499,7 +2482,7 @@ namespace Quaneno.QCode.Compiler
         [OptionValue(true)]
         SPI_SET,
         [Option(Name = "SPIMosi", ConverterType = typeof(PortConverter))]
-        [QcText("SPIMosi")]
+        [QcText("SPIMosi"), QcText("SPI_MOSI")]
         [OptionValue(true)]
         SPIMosi,
         [Option(Name = "SPIO", ConverterType = typeof(StringConverter))]
@@ -2891,6 +2874,15 @@ namespace Quaneno.QCode.Compiler
         QCODE_OPTION_ID_AIO_ACTION_COMPRESSION = ACTION_COMPRESSION,
         QCODE_OPTION_ID_AIO_ACTION_FRAME_RATE = ACTION_FRAMERATE,
         ShortDebounce = OPTION_SHORTDEBOUNCEPINS,
+        // One option that the compilers read under several ids (071: SPI1/SPI2 are the SPI ports;
+        // 070: the SPI enable, the IR bit length and the serial control under several names).
+        [QcText("SPI1")] SPI1 = SPIMosi,
+        [QcText("SPI2")] SPI2 = SPI2Mosi,
+        [QcText("SPI_EN")] SPI_EN = SPI_ENABLE,
+        [QcText("IrBitMode")] IrBitMode = IR_BIT,
+        [QcText("IrBitNumber")] IrBitNumber = IR_BIT,
+        [QcText("IR_PROGRESS_BIT")] IR_PROGRESS_BIT = IR_BIT,
+        [QcText("SERIALPORTCONTROL")] SERIALPORTCONTROL = SERIAL_CONTROL,
     }
 }
 

@@ -7,8 +7,6 @@ using Quaneno.QCode.Wpf.ViewModel.ActionOption.IxbeZo;
 using Quaneno.QCode.Wpf.View.ActionOption;
 using Quaneno.QCode.Wpf.View.PWMIO.IxbeZo;
 using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo;
-using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo.Signal;
-using Quaneno.QCode.Wpf.ViewModel.PWMIO.IxbeZo.File;
 using System.Collections.Generic;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Single;

@@ -3,7 +3,6 @@ using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Option;
 using Quaneno.QCode.Wpf.View.Option.FD;
 using Quaneno.QCode.Wpf.ViewModel.Option.FD;
-using Quaneno.QCode.Wpf.ViewModel.Option.HOSC;
 using Quaneno.Util;
 using System.Collections.Generic;
 

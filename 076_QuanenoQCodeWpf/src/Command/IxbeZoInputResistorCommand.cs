@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.View.IO.InputResistor;
-using Quaneno.QCode.Wpf.View.SetGlobalConfigurationValue.BaseSetting;
 using Quaneno.QCode.Wpf.ViewModel.DirectKey;
 using Quaneno.QCode.Wpf.ViewModel.InputResistor;
 using Quaneno.Util;

@@ -14,12 +14,6 @@ using Quaneno.CodeDom.QCode;
 using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Core.Token;
 using Quaneno.QCode.Wpf.ViewModel.LEDStrip.SingleString;
-using Quaneno.QCode.Wpf.View.LEDStrip.SingleString;
-using Quaneno.QCode.Wpf.ViewModel.Gobal;
-using Quaneno.QCode.Wpf.ViewModel.LEDStrip.InOut;
-using Quaneno.QCode.Wpf.View.LEDStrip.InOut;
-using Quaneno.QCode.Wpf.ViewModel.LEDStrip.Matrix;
-using Quaneno.QCode.Wpf.View.LEDStrip.Matrix;
 
 namespace Quaneno.QCode.Wpf.Command
 {

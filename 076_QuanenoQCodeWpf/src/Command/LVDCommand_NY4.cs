@@ -3,7 +3,6 @@ using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View.Option;
 using Quaneno.QCode.Wpf.View.Option.LVD;
-using Quaneno.QCode.Wpf.ViewModel.Option.HBOR;
 using Quaneno.QCode.Wpf.ViewModel.Option.LVD;
 using Quaneno.Util;
 

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Wpf.Command
                     // Removal and replacement are ordered by which section comes first in the
                     // file, so the earlier removal does not disturb the location of the other
                     // section.
-                    if (spifile.StartLocation > self.StartLocation)
+                    if (spifile.StartLocation.Line > self.StartLocation.Line)
                     {
                         LayoutManager.RemoveSection(SPIFileCodeGen.SectionName);
                         LayoutManager.ReplaceSection(section);

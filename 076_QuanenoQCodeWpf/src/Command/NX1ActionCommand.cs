@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 // Whichever block lies further down the script is rewritten first, so that editing
                 // it cannot move the other block's start before that block is replaced.
-                if (RefactoringService.FindSection(section.Name, out var currentSection) && option.StartLocation > currentSection.StartLocation)
+                if (RefactoringService.FindSection(section.Name, out var currentSection) && option.StartLocation.Line > currentSection.StartLocation.Line)
                 {
                     LayoutManager.ReplaceOptionStatements(new ActionCodegen().CodeGen());
                     LayoutManager.ReplaceSection(section);

@@ -123,7 +123,7 @@ namespace Quaneno.QCode.Wpf.Command
 
             LayoutManager.ReplaceOptionStatements(new VariableAssignStatementContent[]
             {
-                new VariableAssignStatementContent(Token.Tokens_RAMUsage.RAM_Usage, text, !string.IsNullOrEmpty(text)),
+                new VariableAssignStatementContent(Core.Token.Tokens_RAMUsage.RAM_Usage, text, !string.IsNullOrEmpty(text)),
             });
         }
     }

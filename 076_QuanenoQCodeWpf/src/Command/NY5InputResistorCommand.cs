@@ -1,6 +1,5 @@
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.View.IO.InputResistor;
-using Quaneno.QCode.Wpf.View.SetGlobalConfigurationValue.BaseSetting;
 using Quaneno.QCode.Wpf.ViewModel.InputResistor;
 using Quaneno.Util;
 

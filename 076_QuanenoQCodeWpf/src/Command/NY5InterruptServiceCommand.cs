@@ -18,8 +18,8 @@ namespace Quaneno.QCode.Wpf.Command {
                 return;
             }
 
-            // NotUse drops the statement rather than writing it as a value.
-            var enable = vm.Mode != InterruptMode.NotUse;
+            // None drops the statement rather than writing it as a value.
+            var enable = vm.Mode != InterruptServiceMode.None;
             LayoutManager.ReplaceOptionStatements(
                 new VariableAssignStatementContent("InterruptService", vm.Mode.ToString(), enable));
         }

@@ -1,3 +1,4 @@
+using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Command.VoiceOutput.CodeGenerator;
 using Quaneno.QCode.Wpf.View.Option.VoiceOutput;
@@ -19,7 +20,7 @@ namespace Quaneno.QCode.Wpf.Command
             var vm = new NY6VoiceOutputViewModel
             {
                 ModeEnable = false,
-                VoiceOutput = PWM,
+                VoiceOutput = VoiceOutputMode.Pwm,
                 PwmCurrent = CurrentProject.Options.VoiceOutput.PWM.Current,
                 RampUpDown = CurrentProject.Options.VoiceOutput.RampUpDown
             };

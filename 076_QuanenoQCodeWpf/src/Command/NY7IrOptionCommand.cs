@@ -249,9 +249,7 @@ namespace Quaneno.QCode.Wpf.Command
             }
             else
             {
-                section = CodeGenerator.CreateSection(SectionName);
-                section.RawString = codegen;
-                CodeGenerator.InsertCodeWithNewSection(document, section);
+                CodeGenerator.InsertCodeWithNewSection(document, codegen);
             }
             document.EndUndoableAction();
             document.UpdateView();

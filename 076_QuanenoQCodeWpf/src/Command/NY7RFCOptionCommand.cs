@@ -1,3 +1,4 @@
+using Quaneno.QCode.Core;
 using Quaneno.Bin;
 using Quaneno.QCode.Wpf.Command.RFC.Codegen;
 using Quaneno.QCode.Wpf.View.Option.RFC;

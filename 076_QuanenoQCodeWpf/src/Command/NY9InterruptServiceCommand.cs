@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Wpf.Command {
             }
 
             // A NotUse mode turns the statement off instead of writing "NotUse".
-            var enable = vm.Mode != InterruptMode.NotUse;
+            var enable = vm.Mode != InterruptServiceMode.None;
             LayoutManager.ReplaceOptionStatements(
                 new VariableAssignStatementContent("InterruptService", vm.Mode.ToString(), enable));
         }

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Wpf.Command
                 int count = 0;
                 while (count < MAX_COUNT)
                 {
-                    if (ParserState.Ready == ParserService.ParserState)
+                    if (ParserState.Idle == ParserService.ParserState)
                     {
                         break;
                     }

@@ -13,5 +13,7 @@ namespace Quaneno.QCode.Wpf.Service
 
         Step, // Step Into
         Stop, // stop or close
+
+        UsbExecusing, // a USB device's own action, reported with the device's message
     }
 }

@@ -242,9 +242,9 @@ namespace Quaneno.QCode.Wpf.Service
                 IoPin pin2 = new IoPin(MicronPort.PortA, 4); // PA.4
                 IoPin pin3 = new IoPin(MicronPort.PortA, 5); // PA.5
 
-                if (project.IoPinManager.GetPin(pin1, out var _) == PinCfgUsage.SPI ||
-                    project.IoPinManager.GetPin(pin2, out var _) == PinCfgUsage.SPI ||
-                    project.IoPinManager.GetPin(pin3, out var _) == PinCfgUsage.SPI)
+                if ((project.IoPinManager.GetPin(pin1, out var _) & IOPinUsedType.SPI) == IOPinUsedType.SPI ||
+                    (project.IoPinManager.GetPin(pin2, out var _) & IOPinUsedType.SPI) == IOPinUsedType.SPI ||
+                    (project.IoPinManager.GetPin(pin3, out var _) & IOPinUsedType.SPI) == IOPinUsedType.SPI)
                 {
                     MessageService.Show("E0078", string.Format("{0}, {1}, {2}", pin1, pin2, pin3)); //Please change the pin of the USB.
                 }
@@ -254,8 +254,8 @@ namespace Quaneno.QCode.Wpf.Service
                 IoPin pin1 = new IoPin(MicronPort.PortA, 8); // PA.8
                 IoPin pin2 = new IoPin(MicronPort.PortA, 12); // PA.12
 
-                if (project.IoPinManager.GetPin(pin1, out var _) == PinCfgUsage.SPI ||
-                    project.IoPinManager.GetPin(pin2, out var _) == PinCfgUsage.SPI)
+                if ((project.IoPinManager.GetPin(pin1, out var _) & IOPinUsedType.SPI) == IOPinUsedType.SPI ||
+                    (project.IoPinManager.GetPin(pin2, out var _) & IOPinUsedType.SPI) == IOPinUsedType.SPI)
                 {
                     MessageService.Show("E0078", string.Format("{0}, {1}", pin1, pin2)); //Please change the pin of the USB.
                 }

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class AddWatchWindow : Window
     {
         public AddWatchWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class FindAndReplaceWindow : Window
     {
         public FindAndReplaceWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class IxbezoConverterWindow : Window
     {
         public IxbezoConverterWindow()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class LabeledFileWindow : Window
     {
         public LabeledFileWindow()
@@ -50,15 +38,21 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class TableWindow : Window
     {
         public TableWindow()
         {
             Title = "Table";
+        }
+    }
+
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    public partial class NY5ConveterView : Window
+    {
+        public NY5ConveterView()
+        {
+            Title = "NY5 Converter";
         }
     }
 }

@@ -64,9 +64,9 @@ namespace Quaneno.QCode.Wpf.ViewModel
 
             foreach (var task in e.Parser.Errors)
             {
-                // Parser Delayed maps to Comment, and any type other than Error and Delayed maps
+                // Parser Information maps to Comment, and any type other than Error and Information maps
                 // to Warning.
-                var taskType = task.Task == Parser.Util.Message.TaskType.Error ? TaskType.Error : task.Task == Parser.Util.Message.TaskType.Delayed ? TaskType.Comment : TaskType.Warning;
+                var taskType = task.Task == Parser.Util.Message.TaskType.Error ? TaskType.Error : task.Task == Parser.Util.Message.TaskType.Information ? TaskType.Comment : TaskType.Warning;
 
                 this.Items.Add(new TaskItem()
                 {

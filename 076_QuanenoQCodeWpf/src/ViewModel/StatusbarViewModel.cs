@@ -7,6 +7,8 @@ namespace Quaneno.QCode.Wpf.ViewModel
 {
     using GalaSoft.MvvmLight;
     using Quaneno.QCode.Compiler;
+    using Quaneno.QCode.Wpf.Model;
+    using Quaneno.QCode.Wpf.Service;
     using System.Windows;
     using System.Windows.Media;
 
@@ -223,7 +225,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
         {
             var result = obj.Result.Success ? "Successful" : "Fail";
 
-            this.Message = obj.Mode == ExecuseMode.UsbExecusing ? obj.Result.Messages : string.Format("{0} {1} {2}", obj.Result.DeviceName, obj.Mode, result);
+            this.Message = obj.Mode == ConductMode.UsbExecusing ? obj.Result.Messages : string.Format("{0} {1} {2}", obj.Result.DeviceName, obj.Mode, result);
         }
 
         private bool _EncodingVisible;

@@ -1,5 +1,4 @@
 namespace Quaneno.QFan.Converter.Kernel {
-    using Quaneno.Bin.Valtek;
     using Quaneno.Core;
     using Quaneno.QFan.Converter.Properties;
     using Quaneno.Tools;
@@ -8,6 +7,7 @@ namespace Quaneno.QFan.Converter.Kernel {
     using System.IO;
     using System.Linq;
     using System.Text;
+    using Action = Quaneno.QFan.Converter.Action;
 
     /// <summary>
     /// 核心檔案產生器抽象類別。
@@ -261,7 +261,7 @@ namespace Quaneno.QFan.Converter.Kernel {
                 for (int j = 0; j < pinIds.Length; j++) {
                     var pin = pinIds[j];
                     bool dotInFront;
-                    if (model.MotorDirection == MotorDirection.Clockwise) {
+                    if (model.MotorDirection == RotationDirection.CLOCKWISE) {
                         dotInFront = picture[i, j] == MonoPictureDot.LIGHT;
                     } else {
                         // When the motor runs counterclockwise, the column order is mirrored so

@@ -1,5 +1,4 @@
 namespace Quaneno.QFan.Converter.Kernel {
-    using Quaneno.Bin.Valtek;
     using Quaneno.Core;
     using Quaneno.QFan.Converter.Properties;
     using System.Collections.Generic;

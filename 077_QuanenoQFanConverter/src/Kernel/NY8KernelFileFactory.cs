@@ -41,8 +41,8 @@ namespace Quaneno.QFan.Converter.Kernel
         public Dictionary<MaskRomId, byte[]> CBFiles { get; }
             = new Dictionary<MaskRomId, byte[]>()
                 { 
-                    { MaskRomId.Profile_NY8A053D, Resources.NY8A053D_CB },
-                    { MaskRomId.Profile_NY8A054D, Resources.NY8A054D_CB }
+                    { MaskRomId.Profile_NY8A053D, Properties.Resources.NY8A053D_CB },
+                    { MaskRomId.Profile_NY8A054D, Properties.Resources.NY8A054D_CB }
                 };
 
         public string CBFile { get; private set; }
@@ -87,7 +87,7 @@ namespace Quaneno.QFan.Converter.Kernel
         /// </summary>
         public string GenerateASM(QFanModel model, ActionModeCollection modes, string dir)
         {
-            string template = Resources.ResourceManager.GetString("ny8_template");
+            string template = Properties.Resources.ResourceManager.GetString("ny8_template");
             
             foreach (var file in BaseFile)
             {
@@ -154,7 +154,7 @@ namespace Quaneno.QFan.Converter.Kernel
 
             if (GenerateResource || !Engineer)
             {
-                string template = Resources.ResourceManager.GetString(fileName);
+                string template = Properties.Resources.ResourceManager.GetString(fileName);
                 File.WriteAllText(filePath, template);
             }
 

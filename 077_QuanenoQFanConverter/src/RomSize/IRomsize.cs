@@ -1,10 +1,5 @@
 using System;
 using Quaneno.Core;
-using Quaneno.Tools.Bin.Spec;
-using Quaneno.Tools.Bin.Spec.NY1;
-using Quaneno.Tools.Bin.Spec.NY5;
-using Quaneno.Tools.Bin.Hardware;
-using Quaneno.Tools.Bin.Spec.Conformance;
 
 namespace Quaneno.QFan.Converter.RomSize {
     interface IRomsize {

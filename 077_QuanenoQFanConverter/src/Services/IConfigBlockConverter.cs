@@ -1,9 +1,5 @@
 using System;
 
-using Quaneno.Tools.QStream;
-using Quaneno.Tools.Bin.Spec;
-using Quaneno.Tools.Bin.Spec.Conformance;
-using Quaneno.Tools.Bin.Spec.NY5;
 using Quaneno.Core;
 
 namespace Quaneno.QFan.Converter.Services {

@@ -1,11 +1,7 @@
 using System;
 
 using Quaneno.Core;
-using Quaneno.Chips.Gui.Bootstrap;
-using Quaneno.Tools.Bin.Spec;
-using Quaneno.Tools.Bin.Spec.Conformance;
 
-using Quaneno.Tools.QStream;
 using Quaneno.Chips.Gui;
 
 namespace Quaneno.QFan.Converter.Services {

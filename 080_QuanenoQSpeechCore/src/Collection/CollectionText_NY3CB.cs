@@ -24,7 +24,7 @@ namespace Quaneno.QSpeech.Core.Collection
         {
             public TextTree_StepTableType()
             {
-                LOCAL_COLLECTION = new MessageCollection(new Dictionary<string, string>
+                LOCAL_COLLECTION = new Quaneno.Globalization.MessageCollection(new Dictionary<string, string>
                 {
                     {"en-US", @"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>OKY, IO1, IO2 Step Table</OKY1></LangSettings>"},
                     {"zh-CN", @"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>OKY, IO1, IO2 语音表格</OKY1></LangSettings>"},

@@ -28,7 +28,7 @@ namespace Quaneno.QSpeech.Core.Collection
         {
             public TextTree_StepTableType()
             {
-                LOCAL_COLLECTION = new MessageCollection(new Dictionary<string, string>
+                LOCAL_COLLECTION = new Quaneno.Globalization.MessageCollection(new Dictionary<string, string>
                 {
                     {"en-US", @"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>OKY1, IO2 Step Table</OKY1><OKY2>OKY2, IO2 Step Table</OKY2></LangSettings>"},
                     {"zh-CN", @"<?xml version=""1.0"" encoding=""utf-8""?><LangSettings><OKY1>OKY1, IO2 语音表格</OKY1><OKY2>OKY2, IO2 语音表格</OKY2></LangSettings>"},

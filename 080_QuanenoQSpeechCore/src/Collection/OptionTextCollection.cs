@@ -21,7 +21,7 @@ namespace Quaneno.QSpeech.Core.Collection
         /// Resource message sets for series with no built-in texts, keyed by the value type's full
         /// name plus a dot.
         /// </summary>
-        private readonly Dictionary<string, MessageCollection> COLLECTION = new Dictionary<string, MessageCollection>();
+        private readonly Dictionary<string, Quaneno.Globalization.MessageCollection> COLLECTION = new Dictionary<string, Quaneno.Globalization.MessageCollection>();
         private readonly object _lock = new object();
         public OptionTextCollection()
         {
@@ -53,7 +53,7 @@ namespace Quaneno.QSpeech.Core.Collection
             {
                 if (!this.COLLECTION.ContainsKey(typeCollectionName))
                 {
-                    this.COLLECTION.Add(typeCollectionName, new MessageCollection(MessageFactory.GetResourcesString(typeCollectionName)));
+                    this.COLLECTION.Add(typeCollectionName, new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(typeCollectionName)));
                 }
             }
             lock (_lock)
@@ -85,15 +85,15 @@ namespace Quaneno.QSpeech.Core.Collection
     /// </summary>
     class TextTree<T> : Dictionary<T, string>, ITextTree
     {
-        private readonly MessageCollection COLLECTION;
+        private readonly Quaneno.Globalization.MessageCollection COLLECTION;
         private readonly string T_TYPE_COLLECTION_KEY_NAME = typeof(T).FullName + ".";
 
-        protected MessageCollection LOCAL_COLLECTION { private get; set; }
+        protected Quaneno.Globalization.MessageCollection LOCAL_COLLECTION { private get; set; }
 
         internal TextTree()
         {
             // The resource messages are loaded once, when the object is built.
-            COLLECTION = new MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME));
+            COLLECTION = new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(T_TYPE_COLLECTION_KEY_NAME));
         }
         private string GetItemText(object value)
         {
@@ -174,7 +174,7 @@ namespace Quaneno.QSpeech.Core.Collection
                 this[Quaneno.Core.VoiceEncodingFactor.Factor1] = "1  L";
             }
         }
-        private readonly Dictionary<string, MessageCollection> COLLECTION = new Dictionary<string, MessageCollection>();
+        private readonly Dictionary<string, Quaneno.Globalization.MessageCollection> COLLECTION = new Dictionary<string, Quaneno.Globalization.MessageCollection>();
         protected CollectionText_NY3XB()
         {
             this.Collection[typeof(VoltageType)] = new TextTree_VoltageType();
@@ -195,7 +195,7 @@ namespace Quaneno.QSpeech.Core.Collection
                 string typeCollectionName = typeof(T).FullName + ".";
                 if (!this.COLLECTION.ContainsKey(typeCollectionName))
                 {
-                    this.COLLECTION.Add(typeCollectionName, new MessageCollection(MessageFactory.GetResourcesString(typeCollectionName)));
+                    this.COLLECTION.Add(typeCollectionName, new Quaneno.Globalization.MessageCollection(MessageFactory.GetResourcesString(typeCollectionName)));
                 }
                 if (this.COLLECTION[typeCollectionName].CultureInfo.LCID != System.Threading.Thread.CurrentThread.CurrentCulture.LCID)
                 {

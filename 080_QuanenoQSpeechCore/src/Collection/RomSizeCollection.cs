@@ -59,7 +59,7 @@ namespace Quaneno.QSpeech.Core.Collection
             foreach (var body in Bodys)
             {
                 var mask = MaskRomManager.GetBody((body).GetDescription());
-                if (mask != null && mask.Id != -1)
+                if (mask != null && mask.Id != MaskRomId.UNKNOWN)
                 {
                     Add(body, CalculateMaskRomSize(mask));
                 }
@@ -69,7 +69,7 @@ namespace Quaneno.QSpeech.Core.Collection
                     // This line would throw if OtpManager.GetBody returned null, because unlike
                     // the mask branch it has no null check. A body found in neither manager is
                     // left out, so it reads as 0.
-                    if (otp.Id != -1)
+                    if (otp.Id != OtpId.UNKNOWN)
                     {
                         Add(body, CalculateOtpRomSize(otp));
                         RomSizeByByte.Add(body, CalculateOtpRomSize(otp, false));

@@ -258,6 +258,15 @@ namespace Quaneno.QSpeech.Core.Factory
             return DisplayPins(body, (from item in project.Pins select item.Key).ToList());
         }
 
+        /// <summary>
+        /// The pins of the list that the body brings out, in list order. The source holds no table
+        /// of the pins each body brings out, so every pin of the list is shown for every body.
+        /// </summary>
+        public static PinType[] DisplayPins(string body, List<PinType> pins)
+        {
+            return pins.ToArray();
+        }
+
 
         /// <summary>
         /// Maps the "NY4PLUS" series name to the upper-cased IxbeZo name; any other value is

@@ -146,7 +146,7 @@ namespace Quaneno.QSpeech.Core.Factory
                     // On a failure the path is cleared, which drops the section's audio file.
                     if (task.Result.Item2 != null)
                     {
-                        config.Project.RunMessageChanged(sender, new MessageEventArgs<string>(ErrorCode.E0026.GetMessage(config.Section.FileName, task.Result.Item2.Message), isError: true));
+                        config.Project.RunMessageChanged(sender, new MessageEventArgs<string>(ErrorCode.E0026.GetMessage(config.Section.FileName, task.Result.Item2.Message), isErrorMessage: true));
                         config.Section.Path.Value = string.Empty;
                     }
                     else if (task.Result.Item1.Code != Quaneno.Audio.Encode.EncodingResultCode.Unsupported)
@@ -155,7 +155,7 @@ namespace Quaneno.QSpeech.Core.Factory
                         // result is dropped without a message and leaves the path unchanged.
                         if (task.Result.Item1.Code != 0)
                         {
-                            config.Project.RunMessageChanged(sender, new MessageEventArgs<string>(task.Result.Item1.Message, isError: true));
+                            config.Project.RunMessageChanged(sender, new MessageEventArgs<string>(task.Result.Item1.Message, isErrorMessage: true));
                             config.Section.Path.Value = string.Empty;
                         }
                         else

@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
+using Version = System.Version;
 
 namespace Quaneno.QSpeech.Core.Project
 {

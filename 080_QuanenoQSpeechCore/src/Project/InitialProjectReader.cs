@@ -155,7 +155,7 @@ namespace Quaneno.QSpeech.Core.Project
 
                                     //OTP的話連Family一起判斷
                                     default:
-                                        if (OtpManager.GetBody(icBody).Family == Family.Unknow)
+                                        if (OtpManager.GetBody(icBody).Family == ChipFamily.UNKNOWN)
                                         {
                                             return false;
                                         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.ListOption;
 using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.QSpeech.Core.Project

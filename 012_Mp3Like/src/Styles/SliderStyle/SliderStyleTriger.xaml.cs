@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using Mp3Like.Utils;
+using Quaneno.Gui.UpdateableResource.Utils;
 using System.Reflection;
 
 namespace Mp3Like.Styles.SliderStyle

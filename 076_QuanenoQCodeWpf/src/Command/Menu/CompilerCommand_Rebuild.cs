@@ -10,7 +10,6 @@ using Quaneno.QCode.Core.Service;
 
  namespace Quaneno.QCode.Wpf.Command.Menu
 {
-    using Environment = Quaneno.QCode.WCFService.Common.Environment;
 
     /// <summary>
     /// Shares its constructor and readiness check with the build command; only Run differs, calling

@@ -8,7 +8,7 @@ namespace Quaneno.QCode.Wpf.Command.Menu
         /// No DataService is passed to the base class, so members of this class must not use
         /// Service.
         /// </summary>
-        public EditCommand(BuildService builder, DebugService debug) : base(null)
+        public EditCommand(BuildService builder, DebugService debug = null) : base(null)
         {
             this.Builder = builder;
             this.Debugger = debug;

@@ -137,7 +137,7 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             var lastChip = (current?.CurrentChip == null) ? ApplicationSetting.DefaultChip : current.CurrentChip.ChipType;
             var viewModel = new TemplateViewModel(Chips, Template)
             {
-                CurrentChip = Chips.SupportsBody(lastChip) ? lastChip : Quaneno.Core.MaskRomId.QR20, // Force to default
+                CurrentChip = Chips.SupportsBody(lastChip, false) ? lastChip : Quaneno.Core.MaskRomId.QR20, // Force to default
                 Project = ApplicationSetting.ProjectName,
                 Location = ApplicationSetting.ProjectDirectory,
                 Client = ApplicationSetting.ClientName,
@@ -156,7 +156,7 @@ namespace Quaneno.QCode.Wpf.Command.Menu
                 this.Service.CloseProject();
                 LayoutManager.CloseContent();
 
-                if (Chips.CreateChipBody(viewModel.CurrentChip, out var body))
+                if (Chips.CreateChipBody(Core.ChipBody.GetChipName(viewModel.CurrentChip), out var body))
                 {
                     Core.CodeBodySpecTree.CurrentChip = body;
                     LoadTemplate(viewModel, body);

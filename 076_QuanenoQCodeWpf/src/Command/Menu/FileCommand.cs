@@ -7,7 +7,6 @@ using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.Model;
 using Quaneno.QCode.Wpf.Service;
 using Quaneno.QCode.Wpf.View;
-using Quaneno.QCode.Wpf.View.Command;
 using Quaneno.QCode.Wpf.ViewModel;
 using Quaneno.Resource.Convert;
 using System;

@@ -218,21 +218,21 @@ namespace Quaneno.QCode.Wpf.Command.QFID
         {
             stmts.Add(CodegenComment(COMMENT_OPTION));
 
-            stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Switch, "Enable"));
+            stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Switch, "Enable"));
 
             if (DetectDebounce > 0)
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Detect_Debounce, String.Format("{0}", DetectDebounce)));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Detect_Debounce, String.Format("{0}", DetectDebounce)));
             }
 
             if (LeaveDebounce > 0)
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Leave_Debounce, String.Format("{0}", LeaveDebounce)));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Leave_Debounce, String.Format("{0}", LeaveDebounce)));
             }
 
             if (Debounce > 0)
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Debounce, String.Format("{0}", Debounce)));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Debounce, String.Format("{0}", Debounce)));
             }
 
             if (CarrierFreq >= 0)
@@ -241,28 +241,28 @@ namespace Quaneno.QCode.Wpf.Command.QFID
                 // example, 38000 becomes "38KHz".
                 String carrierFreq = CarrierFreq == 0 ? "Disable" : String.Format("{0}KHz", (CarrierFreq / 1000f));
 
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Carrier_FREQ, carrierFreq));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Carrier_FREQ, carrierFreq));
             }
 
             if (TX != null)
             {
                 String pinName = TX.ToString("F");
 
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.TX, pinName));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.TX, pinName));
             }
 
             if (RX != null)
             {
                 String pinName = RX.ToString("F");
 
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.RX, pinName));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.RX, pinName));
             }
 
             if (EN != null)
             {
                 String pinName = EN.ToString("F");
 
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.EN, pinName));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.EN, pinName));
             }
 
             // Act_Continuous is the one timer that writes no Timer line.
@@ -270,30 +270,30 @@ namespace Quaneno.QCode.Wpf.Command.QFID
             {
                 String name = Quaneno.Util.EnumEx.GetDescription(Timer);
 
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Timer, name));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Timer, name));
             }
 
             if (SlowGap > 0)
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Scan_Interval, SlowGap.ToString()));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Scan_Interval, SlowGap.ToString()));
             }
 
             if (Slow != null)
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.Slow_Pin, Slow.ToString("F")));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.Slow_Pin, Slow.ToString("F")));
             }
 
             // VID and PID arrive as hexadecimal text without a prefix, so "0x" is added here; for
             // example, 1A2B becomes 0x1A2B.
             if (!String.IsNullOrWhiteSpace(VID))
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.VID, "0x" + VID));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.VID, "0x" + VID));
             }
 
             // The PID line depends on VID being non-blank, so the two are written as a pair.
             if (!String.IsNullOrWhiteSpace(VID))
             {
-                stmts.Add(CodegenVariableAssignStatement(Token.Tokens_QFID.PID, "0x" + PID));
+                stmts.Add(CodegenVariableAssignStatement(Core.Token.Tokens_QFID.PID, "0x" + PID));
             }
 
             foreach (KeyValuePair<int, QFIDGroup> each in Groups)

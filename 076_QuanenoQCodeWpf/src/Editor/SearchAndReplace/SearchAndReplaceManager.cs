@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Wpf.Editor.SearchAndReplace
         {
             // Prefills the dialog with the editor selection. When nothing is selected, the last
             // stored pattern is offered instead.
-            var selected = HelpService.GetSelectedText();
+            var selected = Service.HelpService.GetSelectedText();
             if (string.IsNullOrEmpty(selected))
             {
                 selected = ApplicationSetting.FindPattern;

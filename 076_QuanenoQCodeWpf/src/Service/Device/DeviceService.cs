@@ -109,7 +109,7 @@ namespace Quaneno.QCode.Wpf.Service.Device
                     // outcome.
                     if (!_result.Success)
                     {
-                        if (_result.ErrorCode == MessageCode.AccessDenied)
+                        if (_result.ErrorCode == USBClassLibrary.MessageCode.AccessDenied)
                         {
                             var msg = MessageService.ShowExDialog(_result.Messages, System.Windows.Forms.MessageBoxButtons.AbortRetryIgnore, System.Windows.Forms.MessageBoxIcon.Error);
                             if (msg == System.Windows.Forms.DialogResult.Abort) return false;

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.LEDStrip
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class LEDStripFileWindow : Window
     {
         public LEDStripFileWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.LEDStrip
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class POVPendulumWindow : Window
     {
         public POVPendulumWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.LEDStrip
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class ScrollingTextWindow : Window
     {
         public ScrollingTextWindow()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View.LEDStrip
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SingleStringWindow : Window
     {
         public SingleStringWindow()
@@ -50,10 +38,7 @@ namespace Quaneno.QCode.Wpf.View.LEDStrip
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SyncPlayWindow : Window
     {
         public SyncPlayWindow()

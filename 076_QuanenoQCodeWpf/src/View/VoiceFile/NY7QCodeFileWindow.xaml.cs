@@ -1,6 +1,5 @@
 using Quaneno.Gui;
 using Quaneno.QCode.Utils;
-using Quaneno.QCode.Wpf.View.SpeechEngine;
 using Quaneno.QCode.Wpf.View.TouchKey;
 using Quaneno.QCode.Wpf.ViewModel.VoiceFile;
 using System;

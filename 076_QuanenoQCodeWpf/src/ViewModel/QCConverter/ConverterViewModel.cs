@@ -421,7 +421,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                         Mouse.OverrideCursor = Cursors.Wait;
                         // Switching chip rebuilds the pin manager and all rows, discarding earlier
                         // assignments; the cursor is reset even if this fails.
-                        Chips.CreateChipBody(value.ID, out var result);
+                        Chips.CreateChipBody(ChipBody.GetChipName(value.ID), out var result);
                         this.PinManager = new IoPinManager(result);
                         this.Initialize();
                         this.RaisePropertyChanged(nameof(this.CurrentChip));

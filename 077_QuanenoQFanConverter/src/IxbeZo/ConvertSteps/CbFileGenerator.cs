@@ -33,7 +33,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
             progress.ProgressChange(0);
 
             IxbeZoMaskRom body = MaskRomManager.GetBody(model.IcBody) as IxbeZoMaskRom;
-            ConfigBlockConvertResult cbData = getCbData(body, model);
+            Quaneno.Core.ConfigBlockConvertResult cbData = getCbData(body, model);
             string sourceFileName = Path.Combine(fileService.WorkingDirectory, "NY5+_Q_Fan_kernal.cb");
             writeCbData(sourceFileName, cbData, body);
 
@@ -41,7 +41,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
             return true;
         }
 
-        private ConfigBlockConvertResult getCbData(IxbeZoMaskRom body, QFanModel model)
+        private Quaneno.Core.ConfigBlockConvertResult getCbData(IxbeZoMaskRom body, QFanModel model)
         {
             // VDD or OSC values not listed leave the body's current setting unchanged. PWM current
             // and the IR settings are fixed whatever the model says.
@@ -99,7 +99,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
             return ConfigBlockConverter.ConvertFrom(body);
         }
 
-        private void writeCbData(string targetFileName, ConfigBlockConvertResult data, IMicronMaskRom body)
+        private void writeCbData(string targetFileName, Quaneno.Core.ConfigBlockConvertResult data, IMicronMaskRom body)
         {
             IxbeZoConfigureFile file = new IxbeZoConfigureFile(body.Id, data, null);
             ConfigureFileManager.Write(targetFileName, file);

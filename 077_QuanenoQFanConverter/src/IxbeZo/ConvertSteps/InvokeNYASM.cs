@@ -101,7 +101,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
             // then a fixed string. GetEntryAssembly can return null when there is no managed entry
             // point.
             if (!string.IsNullOrEmpty(config.ToolName)) return config.ToolName;
-            Assembly entryAssembly = Assembly.GetEntryAssembly();
+            System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
             if (entryAssembly != null)
             {
                 object[] objs = entryAssembly.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);

@@ -1,4 +1,5 @@
 using System;
+using Quaneno.Core;
 using System.IO;
 using System.Linq;
 using Quaneno.QFan.Converter.Services;
@@ -27,7 +28,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
 
 			// Unpacks the embedded kernel project template into the working directory, overwriting
 			// nothing else; later steps expect the .naprj and Resource folder to exist there.
-			using (var zip = ZipFile.Read(new MemoryStream(Resources.IxbeZo))) {
+			using (var zip = ZipFile.Read(new MemoryStream(Properties.Resources.IxbeZo))) {
 				zip.ExtractAll(outputPath);
 			}
 

@@ -1,4 +1,5 @@
 using System;
+using Quaneno.Core;
 using System.Linq;
 using Quaneno.QFan.Converter.Services;
 using Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters;

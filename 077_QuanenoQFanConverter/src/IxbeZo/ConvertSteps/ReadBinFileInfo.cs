@@ -1,4 +1,5 @@
 using System;
+using Quaneno.Core;
 using System.IO;
 using System.Text;
 using Quaneno.QFan.Converter.Util;

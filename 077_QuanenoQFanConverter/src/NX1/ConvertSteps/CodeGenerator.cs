@@ -83,7 +83,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps
 
             CodeGenerator.convertBodyString(model.IcBody, out icNumber, out icVer, out icNumber2);
 
-            string vdd = (model.VDD == VddVoltage.V2_4 ? "1" : "0");
+            string vdd = (model.VDD == VDDType.V30 ? "1" : "0");
             ret.Add("OPTION_IC_BODY", icNumber);
             ret.Add("OPTION_IC_BODY_EXTD", icNumber2);
             ret.Add("OPTION_IC_VER", icVer);
@@ -223,7 +223,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps
         {
             var body = MaskRomManager.GetBody(model.IcBody) as Nx1MaskRom;
 
-            body.VDD = (model.VDD == VddVoltage.V2_4 ? Core.VddVoltage.V2_4 : Core.VddVoltage.V3_3);
+            body.VDD = (model.VDD == VDDType.V30 ? Core.VddVoltage.V2_4 : Core.VddVoltage.V3_3);
             body.LVREnable = OptionSwitch.Enable;
             body.LvrVoltage = model.LvrVoltage;
             body.LvrInHaltMode = OptionSwitch.Enable;

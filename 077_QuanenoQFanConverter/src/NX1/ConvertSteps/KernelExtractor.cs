@@ -35,7 +35,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps
             var files = ServiceProviderHelper.GetService<IFileService>(provider);
 
             // extract all files from resource.
-            using (ZipFile zp = ZipFile.Read(new MemoryStream(Resources.NX1)))
+            using (ZipFile zp = ZipFile.Read(new MemoryStream(Properties.Resources.NX1)))
             {
                 // ExtractAll keeps the archive's folder layout, which the paths below address
                 // under src.

@@ -105,7 +105,7 @@ namespace Quaneno.QFan.Converter.NY8.ConvertSteps
             }
 
             // The entry assembly can be null when hosted from unmanaged code, hence the check.
-            var assembly = Assembly.GetEntryAssembly();
+            var assembly = System.Reflection.Assembly.GetEntryAssembly();
             if (assembly != null)
             {
                 object[] attributes = assembly.GetCustomAttributes(typeof(QuanenoProductNameAttribute),true);

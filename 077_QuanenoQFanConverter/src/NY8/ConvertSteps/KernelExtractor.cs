@@ -59,7 +59,7 @@ namespace Quaneno.QFan.Converter.NY8.ConvertSteps
 
             // The resource is a zip byte array; extraction goes straight into the working folder,
             // so template files land beside the generated sources.
-            using (var zip = ZipFile.Read(new MemoryStream((byte[])Resources.ResourceManager.GetObject(kernel.ResourceName))))
+            using (var zip = ZipFile.Read(new MemoryStream((byte[])Properties.Resources.ResourceManager.GetObject(kernel.ResourceName))))
             {
                 zip.ExtractAll(workingFolder);
             }

@@ -1,4 +1,3 @@
-using Quaneno.Tools.NYASM;
 using Quaneno.Tools;
 
 namespace Quaneno.QFan.Wpf.Command.Menu

@@ -222,7 +222,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             // When power-on play is off, the POP entry points at the first step of the first None
             // sentence. That sentence must exist, or indexing [0][0] throws.
-            if (project.Option is NY3Option && (project.Option as NY3Option).PowerOnPlay.Value == SwitchType.Off) addr = project.Sentences.Items[StepTableType.None].SentenceCollection[0][0].Address;
+            if (project.Option is NY3Option && (project.Option as NY3Option).PowerOnPlay.Value == SwitchType.Off) addr = (int)project.Sentences.Items[StepTableType.None].SentenceCollection[0][0].Address;
             base.GenerateStartTable(data, ADDRESS_SENTENCE_TABLE_POP, addr);
         }
 

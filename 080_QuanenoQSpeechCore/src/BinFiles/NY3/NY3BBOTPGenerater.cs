@@ -79,7 +79,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     // otherwise the mute step below carries it.
                     stepData[2] = (Byte)(this.GetStepOutput_QIO(step) + ((isLastStep && (step.Section.Value.Mute.Value <= 0)) ? 0x10 : 0));
                     stepData[3] = (Byte)this.GetStepOutput_IO(step);
-                    stepData[4] = AbstractNY3PBGenerater.PlaySpeedTable[speed];
+                    stepData[4] = this.PlaySpeedTable[speed];
                     result.AddRange(stepData);
                 }
 
@@ -114,8 +114,8 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 			int result = 0;
 			foreach (var step in sentence.Where(step => step.Section.Value != null))
 			{
-				if (step.Section.Value.SectionType == SectionType.Voice) result += AbstractNY3PBGenerater.STEP_LENGTH;
-				if (step.Section.Value.Mute.Value > 0) result += AbstractNY3PBGenerater.STEP_LENGTH;
+				if (step.Section.Value.SectionType == SectionType.Voice) result += this.STEP_LENGTH;
+				if (step.Section.Value.Mute.Value > 0) result += this.STEP_LENGTH;
 			}
 			return result;
 		}
@@ -312,8 +312,8 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
 		protected override void GenerateStartTable(byte[] data, QSpeechProject project)
         {
-            this.FillStartTable(data, 0, AbstractNY3PBGenerater.ADDRESS_SENTENCE_TABLE_OKY2,
-                AbstractNY3PBGenerater.ADDRESS_STEP_AND_VOICE_ROM);
+            this.FillStartTable(data, 0, this.ADDRESS_SENTENCE_TABLE_OKY2,
+                this.ADDRESS_STEP_AND_VOICE_ROM);
 
             // Slot 0 of the start table points at the start of the step table.
             this.GenerateStartTable(data, 0, ADDRESS_STEP_TABLE_START);
@@ -328,13 +328,13 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             if (project.Sentences.Items[StepTableType.Seg2].Enabled)
             {
-                base.GenerateStartTable(data, AbstractNY3PBGenerater.ADDRESS_SENTENCE_TABLE_IO1,
+                base.GenerateStartTable(data, this.ADDRESS_SENTENCE_TABLE_IO1,
                     this.GetStartTableAddress(project.Sentences, StepTableType.Seg2, 0));
             }
 
             // Power-on play starts at the start of the step and voice ROM; with power-on play Off
             // it starts at the first sentence of Seg2 when enabled, otherwise Seg0.
-            int popAddress = AbstractNY3PBGenerater.ADDRESS_STEP_AND_VOICE_ROM; //IO0 音段
+            int popAddress = this.ADDRESS_STEP_AND_VOICE_ROM; //IO0 音段
 			var ny3Option = project.Option as NY3Option;
 			if (ny3Option != null && ny3Option.PowerOnPlay.Value == SwitchType.Off)
                 popAddress = this.GetStartTableAddress(project.Sentences,
@@ -403,11 +403,11 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 			// aligned to VOICE_ALIGNMENT.
 			if (result > 0)
 				result += 0x10; //加 reserve step 的 size
-			result = (int)(Math.Ceiling(result / (float)AbstractNY3PBGenerater.VOICE_ALIGNMENT) * AbstractNY3PBGenerater.VOICE_ALIGNMENT); //加 voice 對齊
+			result = (int)(Math.Ceiling(result / (float)this.VOICE_ALIGNMENT) * this.VOICE_ALIGNMENT); //加 voice 對齊
 
 			//reserve ROM 是否夠大?
-			if (result > AbstractNY3PBGenerater.RESERVE_ROM_SIZE)
-                return (result - AbstractNY3PBGenerater.RESERVE_ROM_SIZE) * 2;
+			if (result > this.RESERVE_ROM_SIZE)
+                return (result - this.RESERVE_ROM_SIZE) * 2;
 
             return 0;
         }

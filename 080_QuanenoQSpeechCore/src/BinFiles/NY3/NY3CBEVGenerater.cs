@@ -586,7 +586,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 			// 產生 4 Bits 的頻表
 			scale = NY3CBOTPGenerater.GetScale_4Bits();
 
-			int indexScaleLength = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3C)[ScaleType.IndexScale].GetLength(1);
+			int indexScaleLength = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3_CB)[ScaleType.IndexScale].GetLength(1);
 
 			// 產生 4 Bits 的頻表 (1 Cycle Dual Side)
 			int address = ADDRESS_SCALE_1_CYCLE_DUAL_SIDE;

@@ -5,7 +5,6 @@ using Quaneno.QSpeech.Core.BinFiles.NY3;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using C = Quaneno.QSpeech.Core.DataCollections.Constants;
 using Quaneno.QSpeech.Core.Properties;
 using Quaneno.Audio.Encode;
 using Quaneno.QSpeech.Core.Factory;
@@ -291,7 +290,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         public static byte[] GetScale_4Bits()
         {
             List<byte> list = new List<byte>();
-            var scaleData = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(C.CHIP_SERIES_NY3C);
+            var scaleData = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3_CB);
             for (int row = 0; row < scaleData[ScaleType.Bit_4].GetLength(0); row++)
             {
                 byte[] bts = new byte[scaleData[ScaleType.Bit_4].GetLength(1)];
@@ -311,7 +310,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         public static byte[] GetScale_5Bits()
         {
             List<byte> list = new List<byte>();
-            var scaleData = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(C.CHIP_SERIES_NY3C);
+            var scaleData = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3_CB);
             for (int row = 0; row < scaleData[ScaleType.Bit_5].GetLength(0); row++)
             {
                 byte[] bts = new byte[8];
@@ -679,7 +678,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         protected override void GenerateScaleCode(byte[] data, QSpeechProject project)
         {
             var dataSource4Bits = GetScale_4Bits();
-            var length4Bits = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(C.CHIP_SERIES_NY3C)[ScaleType.Bit_4].GetLength(1);
+            var length4Bits = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3_CB)[ScaleType.Bit_4].GetLength(1);
             int address = 0x300;
             for (int i = 4 * length4Bits; i < length4Bits * 6; ++i)
             {

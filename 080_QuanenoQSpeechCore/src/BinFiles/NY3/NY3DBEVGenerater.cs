@@ -318,7 +318,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     }
 
                     // Bit 4 of byte 7 is set when Invert is Off.
-                    item[7] += (byte)(((int)step.Invert.Value == (int)InvertType.Off ? 1 : 0) << 4);
+                    item[7] += (byte)(((int)step.Invert.Value == (int)StepInvertType.None ? 1 : 0) << 4);
 
                     datas.AddRange(item);
                 }

@@ -43,7 +43,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             this.SampleRateTable_EV = new PlaySpeedTable_EV_NY3LA();
         }
 
-        public override byte[] Build(QSpeech.Core.Project.QSpeechProject project)
+        public override byte[] Build(QSpeechProject project)
         {
             // The scale code type must be set before sections are encoded and before
             // GetScale/GenerateOption read it.
@@ -106,7 +106,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             return result.ToArray();
         }
-        public override NY3BinFile GenerateBinFile(QSpeech.Core.Project.QSpeechProject project, byte[] evData, byte[] otpData)
+        public override NY3BinFile GenerateBinFile(QSpeechProject project, byte[] evData, byte[] otpData)
         {
             var nybin = new NY3LABinFile(new BinFileInfo($"{project.Chip.Value}",
                                                          string.Empty,
@@ -179,7 +179,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             return result;
         }
 
-        protected override void CheckProjectForBuild(QSpeech.Core.Project.QSpeechProject project)
+        protected override void CheckProjectForBuild(QSpeechProject project)
         {
             base.CheckProjectForBuild(project);
 
@@ -645,7 +645,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         }
         private int GetOutputCurrent(OutputCurrentType current)
         {
-            if (current == OutputCurrentType.High) { return 0x3; }
+            if (current == OutputCurrentType.C100) { return 0x3; }
             else if (current == OutputCurrentType.C50) { return 0x2; }
             else if (current == OutputCurrentType.C80) { return 0x1; }
             else { return 0x0; }

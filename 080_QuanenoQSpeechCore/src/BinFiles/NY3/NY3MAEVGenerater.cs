@@ -245,7 +245,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     }
 
                     // Bit 4 of the last byte is set only when Invert is the enum's zero value.
-                    tmp[7] += (byte)(((step.Invert.Value == (PinInvertType)0 ? 0x01 : 0x00) << 4));
+                    tmp[7] += (byte)(((step.Invert.Value == (StepInvertType)0 ? 0x01 : 0x00) << 4));
 
                     stepData.AddRange(tmp);
                 }
@@ -1200,7 +1200,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         /// </summary>
         private void GenerateScale(byte[] data)
         {
-            var scales = NY3DBOTPGenerater.GetScale_5Bits();
+            var scales = NY3MAOTPGenerater.GetScale_5Bits();
             Dictionary<ScaleType, ushort[,]> voScale = VoiceEncodeManager.GetScale<Dictionary<ScaleType, ushort[,]>>(Quaneno.Core.ChipSeries.NY3MA2);
             int samples = voScale[ScaleType.Unit2].GetLength(1);
 
@@ -1219,7 +1219,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 SetScaleCode(data, ref address, scales[i]);
             }
 
-            scales = NY3DBOTPGenerater.GetScale_6Bits();
+            scales = NY3MAOTPGenerater.GetScale_6Bits();
             address = ADDRESS_2_CYCLE_SINGLE_SIDE_SCALE;
 
             foreach (var item in scales)

@@ -185,7 +185,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             int startTableCount = 0;
 
             //OKY1
-            FillStartTable(data: data, begin: 0, end: 128, ADDRESS_STEP_AND_VOICE_ROM);
+            FillStartTable(data: data, start: 0, end: 128, ADDRESS_STEP_AND_VOICE_ROM);
 
             if (pins[PinType.QIO0].Range.Enabled)
             {
@@ -236,11 +236,11 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 // OKY2 is first cleared to 0xFFFF. If QIO5 has a range, it is refilled with the
                 // default address, so entries past the range still point into ROM.
-                FillStartTable(data: data, begin: 128, end: 248, 0xFFFF); //clear Link table
+                FillStartTable(data: data, start: 128, end: 248, 0xFFFF); //clear Link table
 
                 if (pins[PinType.QIO5].Range.Enabled)
                 {
-                    FillStartTable(data: data, begin: 128, end: 248, ADDRESS_STEP_AND_VOICE_ROM); //clear Link table
+                    FillStartTable(data: data, start: 128, end: 248, ADDRESS_STEP_AND_VOICE_ROM); //clear Link table
 
                     for (int j = 0; j < project.Sentences.Items[StepTableType.StepTable2].SentenceCollection.Count; j++)
                     {
@@ -375,11 +375,11 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             // filled with 0xFFFF.
             int otpCount = ADDRESS_SENTENCE_TABLE_OKY1_PAGE2;
 
-            FillStartTable(data: data, begin: ADDRESS_SENTENCE_TABLE_OKY1_PAGE2, end: ADDRESS_SENTENCE_TABLE_OKY2_PAGE2, 0xFFFF); //OKY1
+            FillStartTable(data: data, start: ADDRESS_SENTENCE_TABLE_OKY1_PAGE2, end: ADDRESS_SENTENCE_TABLE_OKY2_PAGE2, 0xFFFF); //OKY1
             int table1Count = ADDRESS_SENTENCE_TABLE_OKY2_PAGE2;
             if (otpCount <= ADDRESS_SENTENCE_TABLE_OKY2_PAGE2)
             {
-                FillStartTable(data: data, begin: ADDRESS_SENTENCE_TABLE_OKY2_PAGE2, end: ADDRESS_SENTENCE_TABLE_IO1_PAGE2, 0xFFFF); //OKY2
+                FillStartTable(data: data, start: ADDRESS_SENTENCE_TABLE_OKY2_PAGE2, end: ADDRESS_SENTENCE_TABLE_IO1_PAGE2, 0xFFFF); //OKY2
             }
 
             if (otpCount <= ADDRESS_SENTENCE_TABLE_IO1_PAGE2 && table1Count <= ADDRESS_SENTENCE_TABLE_IO1_PAGE2) //Damping
@@ -810,7 +810,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             result.Sentence = step.SentenceNO + 1;
             // 1 means a voice section and 0 any other type. This needs Section.Value to be
             // non-null, which CheckProjectForBuild enforces for enabled tables.
-            result.SectionType = (byte)(step.Section.Value.SectionType == SectionTypes.Voice ? 1 : 0);
+            result.SectionType = (byte)(step.Section.Value.SectionType == SectionType.Voice ? 1 : 0);
             result.SectionIndex = step.Section.Value.Index;
 
             result.PlaySpeed = (int)step.PlaySpeed.Value;

@@ -217,7 +217,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             return new Quaneno.Bin.Core.NY3PEStep()
             {
                 Sentence = step.SentenceNO + 1,
-                SectionType = (byte)(step.Section.Value.SectionType == NY3SectionType.Voice ? 1 : 0),
+                SectionType = (byte)(step.Section.Value.SectionType == SectionType.Voice ? 1 : 0),
                 SectionIndex = step.Section.Value.Index,
                 PlaySpeed = (int)step.PlaySpeed.Value,
                 IsEnd = step.IsEndStep,

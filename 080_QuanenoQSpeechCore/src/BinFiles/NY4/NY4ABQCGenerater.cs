@@ -220,7 +220,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		{
 			var s = new StringBuilder();
 
-			foreach (var voice in project.VoiceSection.Items.Where(section => { return section.SectionType != VoiceItemType.NONE; }))
+			foreach (var voice in project.VoiceSection.Items.Where(section => { return section.SectionType != SectionType.Mute; }))
 			{
 				// The V number is the item's position in the full list, NONE items included, so
 				// numbers can skip. GetStep looks up the same IndexOf, which keeps the PlayV
@@ -1264,7 +1264,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 				result.Append(" Flash_INIT,");
 			}
 
-			if (step.Section.Value.SectionType != VoiceItemType.NONE)
+			if (step.Section.Value.SectionType != SectionType.Mute)
 			{
 				// Speed is written in kHz, so a PlaySpeed of 8000 gives "8K".
 				result.Append(string.Format(" PlayV($V{0},{1}K),", voiceSection.Items.IndexOf(step.Section.Value), (Int32)step.PlaySpeed.Value / 1000f));

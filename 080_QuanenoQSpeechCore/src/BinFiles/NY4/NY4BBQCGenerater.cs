@@ -181,7 +181,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		private void Generater_VoiceFile(ref String data, QSpeechProject project)
 		{
 			StringBuilder builder = new StringBuilder();
-			foreach (var section in project.VoiceSection.Items.Where(section => section.SectionType != SectionTypes.Mute))
+			foreach (var section in project.VoiceSection.Items.Where(section => section.SectionType != SectionType.Mute))
 			{
 				builder.AppendLine(String.Format("V{0} = {1} /{2} /fs",
 					project.VoiceSection.Items.IndexOf(section),
@@ -1088,7 +1088,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 				builder.Append(OutputSignal);
 				builder.Append(" Flash_INIT,");
 			}
-			if (step.Section.Value.SectionType != SectionTypes.Mute)
+			if (step.Section.Value.SectionType != SectionType.Mute)
 			{
 				builder.Append($" PlayV($V{voiceSection.Items.IndexOf(step.Section.Value)},{(Single)step.PlaySpeed.Value / 1000}K),");
 			}

@@ -26,16 +26,16 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
 
             if (datasrc != null)
             {
-                // Normalization and voice activity detection are off here, and a header is added
-                // to the output.
-                var encodingConfigure = new IxbeZoEncodingConfigure(datasrc: datasrc,
+                // The noise filter and splitting are off here, and a header is added to the
+                // output.
+                var encodingConfigure = new IxbeZoEncodingConfigure(source: datasrc,
                                                                      factor: configure.Factor,
-                                                                     enableNormalize: false,
-                                                                     enableVad: false,
-                                                                     noiseFilterSetting: Quaneno.Core.NoiseFilterEqOptimizerType.MediumCpuConsumption,
-                                                                     addHeader: true,
+                                                                     noiseFilterEq: false,
+                                                                     split: false,
+                                                                     noiseFilterEqValue: Quaneno.Core.NoiseFilterEqOptimizerType.MediumCpuConsumption,
+                                                                     hasHeader: true,
                                                                      outputStreamProvider: outputStream,
-                                                                     qioConfigure: new QioConfigure(configure.EnableQio, adjustLevel));
+                                                                     softwareQIOConfigure: new QioConfigure(configure.EnableQio, adjustLevel));
 
                 encodingResult = (EncodingResult)VoiceEncodeManager.Encode(encodingConfigure);
             }
@@ -45,12 +45,12 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                 // found.
                 var encodingConfigure = new IxbeZoEncodingConfigure(filePath: configure.FilePath,
                                                                      factor: configure.Factor,
-                                                                     enableNormalize: false,
-                                                                     enableVad: false,
-                                                                     noiseFilterSetting: Quaneno.Core.NoiseFilterEqOptimizerType.MediumCpuConsumption,
-                                                                     addHeader: true,
+                                                                     noiseFilterEq: false,
+                                                                     split: false,
+                                                                     noiseFilterEqValue: Quaneno.Core.NoiseFilterEqOptimizerType.MediumCpuConsumption,
+                                                                     hasHeader: true,
                                                                      outputStreamProvider: outputStream,
-                                                                     qioConfigure: new QioConfigure(configure.EnableQio, adjustLevel));
+                                                                     softwareQIOConfigure: new QioConfigure(configure.EnableQio, adjustLevel));
 
                 encodingResult = (EncodingResult)VoiceEncodeManager.Encode(encodingConfigure);
             }

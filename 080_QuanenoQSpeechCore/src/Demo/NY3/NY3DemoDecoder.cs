@@ -36,6 +36,8 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                 case Quaneno.Core.ChipSeries.NY3AB:
                 case Quaneno.Core.ChipSeries.NY3BA:
                 case Quaneno.Core.ChipSeries.NY3PX:
+                case Quaneno.Core.ChipSeries.NYN_AA:
+                case Quaneno.Core.ChipSeries.NYD_BA:
                     NY3AADemoDecoder nY3AADemo = new NY3AADemoDecoder();
                     result = nY3AADemo.Demo(configure); //模擬解碼
                     if (!nY3AADemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -60,6 +62,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                 // 16.
                 case Quaneno.Core.ChipSeries.NY3CB:
                 case Quaneno.Core.ChipSeries.NY3CC:
+                case Quaneno.Core.ChipSeries.NY22V_CBL02:
                     NY3BBDemoDecoder nY3BBDemo = new NY3BBDemoDecoder();
                     result = nY3BBDemo.Demo(configure);
                     if (!nY3BBDemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))
@@ -94,6 +97,7 @@ namespace Quaneno.QSpeech.Core.Demo.NY3
                     }
                     break;
                 case Quaneno.Core.ChipSeries.NY3LA:
+                case Quaneno.Core.ChipSeries.NY22V_LAL02:
                     NY3LADemoDecoder nY3LADemo = new NY3LADemoDecoder();
                     result = nY3LADemo.Demo(configure);
                     if (!nY3LADemo.WriterFile(configure.OutFileName, configure.PlaySpeed, configure.Mute, configure.Trim))

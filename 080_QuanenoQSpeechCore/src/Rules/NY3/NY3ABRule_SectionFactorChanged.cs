@@ -16,7 +16,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         {
             lock (Section)
             {
-                if (Section != null && Section.SectionType != FileType.RAW)
+                if (Section != null && Section.AudionType != FileType.RAW)
                 {
                     // Any encode already running for this section is cancelled before a new one
                     // starts.

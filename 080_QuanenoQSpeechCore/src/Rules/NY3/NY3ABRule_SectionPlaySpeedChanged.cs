@@ -10,7 +10,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         public override void Excuse()
         {
             // For RAW files, the sample rate is set directly from the play speed value.
-            if (Section.SectionType == FileType.RAW)
+            if (Section.AudionType == FileType.RAW)
             {
                 Section.SampleRate = (int)Value;
             }

@@ -20,7 +20,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         {
             bool IsNeedEncode = false;
             // Only steps with a real, non-virtual section can trigger re-encoding.
-            if (Step.Section.Value != null && Step.Section.Value.SectionType != ISectionType.NONE && Step.Section.Value.IsVirtualPath == false)
+            if (Step.Section.Value != null && Step.Section.Value.SectionType != SectionType.Mute && Step.Section.Value.IsVirtualPath == false)
             {
                 QIoType ioType = NY3DBRule.GetQIOType(Project);
 

@@ -13,6 +13,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
     using Quaneno.QSpeech.Core.Collection;
     using Quaneno.QSpeech.Core.Factory;
     using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
+    using OutputCurrentType = Quaneno.QSpeech.Core.OutputCurrentType;
 
 
     internal class NY3LARule

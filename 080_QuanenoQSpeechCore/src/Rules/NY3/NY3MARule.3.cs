@@ -26,7 +26,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             bool flag = false;
             // Empty, nothing-type and virtual-path sections carry no audio, so they never trigger
             // a re-encode.
-            if (Step.Section.Value != null && Step.Section.Value.SectionType != VoiceSectionType.Nothing && !Step.Section.Value.IsVirtualPath)
+            if (Step.Section.Value != null && Step.Section.Value.SectionType != SectionType.Mute && !Step.Section.Value.IsVirtualPath)
             {
                 QIoType ioType = GetQIOType(Project);
                 // A mismatch means the sections were encoded for another memory interface, so all
@@ -391,7 +391,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         {
             //自身聲音檔修改時編碼
             bool flag = false;
-            if (Step.Section.Value != null && Step.Section.Value.SectionType != VoiceSectionType.Nothing && !Step.Section.Value.IsVirtualPath)
+            if (Step.Section.Value != null && Step.Section.Value.SectionType != SectionType.Mute && !Step.Section.Value.IsVirtualPath)
             {
                 QIoType ioType = GetQIOType(Project);
                 if (Step.Section.Value.QIO != ioType)

@@ -57,7 +57,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             option.ModeSwitch.Value = SwitchType.Enable;
             option.VDD.Value = VoltageType.VDD4V8;
             option.PWM.Value = PWMTypes.PWM;
-            option.PlaySpeed.Value = Data.PlaySpeed.F8000;
+            option.PlaySpeed.Value = PlaySpeed.F8000;
             option.AntiNoise.Value = OPTION_ANTI_NOISE_DEBOUNCE;
             option.InternalFeedback.Value = OPTION_INTERNAL_FEEDBACK;
             option.PowerOnPlay.Value = OPTION_POWER_ON_LOOP;

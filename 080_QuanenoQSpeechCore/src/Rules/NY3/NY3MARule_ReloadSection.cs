@@ -35,7 +35,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                         var lastWriteTime = File.GetLastWriteTime(section.Path.Value);
                         if (section.LastWriteTime != lastWriteTime)
                         {
-                            EncodeSectionConfig config = new Factory.EncodeSectionConfig(this.Project, section, NY3MARule.GetQIOType(this.Project));
+                            EncodeSectionConfig config = new EncodeSectionConfig(this.Project, section, NY3MARule.GetQIOType(this.Project));
                             bool isIgnore = config.Section.Ignore;
                             // Ignore is cleared before encoding; the earlier value is passed as
                             // the third argument inverted, so a section that was ignored is

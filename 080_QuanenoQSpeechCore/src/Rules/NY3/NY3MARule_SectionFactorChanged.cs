@@ -30,7 +30,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                     this.Section.Configure?.Cancel();
                     if (File.Exists(this.Section.Path.Value))
                     {
-                        EncodeSectionConfig config = new Factory.EncodeSectionConfig(this.Project, Section, NY3MARule.GetQIOType(this.Project));
+                        EncodeSectionConfig config = new EncodeSectionConfig(this.Project, Section, NY3MARule.GetQIOType(this.Project));
                         // Encodes with the flag false, unlike the path-change and reload rules,
                         // and leaves Ignore untouched.
                         EncodeFactory.EncodeVoiceFile(config, this, false);

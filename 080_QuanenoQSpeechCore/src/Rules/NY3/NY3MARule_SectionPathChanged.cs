@@ -26,7 +26,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 this.Section.Configure?.Cancel();
                 if (File.Exists(this.Section.Path.Value))
                 {
-                    EncodeSectionConfig config = new Factory.EncodeSectionConfig(this.Project, Section, NY3MARule.GetQIOType(this.Project));
+                    EncodeSectionConfig config = new EncodeSectionConfig(this.Project, Section, NY3MARule.GetQIOType(this.Project));
                     bool isIgnore = config.Section.Ignore;
                     // Ignore is cleared before encoding, and the earlier value, inverted, is
                     // passed along as with reload.

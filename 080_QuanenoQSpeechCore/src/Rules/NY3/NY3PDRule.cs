@@ -182,7 +182,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
                         dics[PinType.IO11] = "OKY1+OKY2";
 
-                        foreach (KeyValuePair<PinType, string> kvp in dics.Where(type => option.OneWire.Key.List.Contains((Enum)type.Key)))
+                        foreach (KeyValuePair<PinType, string> kvp in dics.Where(type => option.OneWire.Key.List.Contains(type.Key)))
                         {
                             option.OneWire.Key.List[kvp.Key].Text = kvp.Value;
                         }
@@ -633,7 +633,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 [OKYSentenceType.OKY2Only] = "62"
             };
 
-            foreach (KeyValuePair<OKYSentenceType, string> kvp in dics.Where(type => option.OKY1Sentence.List.Contains((Enum)type.Key)))
+            foreach (KeyValuePair<OKYSentenceType, string> kvp in dics.Where(type => option.OKY1Sentence.List.Contains(type.Key)))
             {
                 option.OKY1Sentence.List[kvp.Key].Text = kvp.Value;
             }

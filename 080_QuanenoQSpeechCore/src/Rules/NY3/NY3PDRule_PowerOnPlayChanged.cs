@@ -1,3 +1,4 @@
+using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
 
 namespace Quaneno.QSpeech.Core.Rules.NY3

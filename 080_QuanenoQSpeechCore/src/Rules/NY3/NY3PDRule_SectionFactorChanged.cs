@@ -35,7 +35,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                                         Section,
                                         NY3PDRule.GetQIOType(Project)),
                                 this,
-                                ignor: false
+                                isChangePlaySpeed: true
                             );
                     }
                     else

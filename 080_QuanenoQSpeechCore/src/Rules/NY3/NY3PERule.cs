@@ -30,6 +30,17 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 option.LVR.Value = SwitchType.ON;
         }
 
+        /// <summary>
+        /// LVRVoltage is meaningful only while LVR is On, so it must run after OPTION_LVRRule.
+        /// </summary>
+        internal static void OPTION_LVRVoltageRule(NY3Option option)
+        {
+            option.LVRVoltage.Enabled = option.LVR.Value == SwitchType.On;
+
+            if (!option.LVRVoltage.Enabled)
+                option.LVRVoltage.Value = VoltageType.预留空间;
+        }
+
         internal static void OPTION_PowerOnLoopRule(NY3Option option)
         {
             option.PowerOnLoop.Enabled = option.PowerOnPlay.Value == SwitchType.ON;

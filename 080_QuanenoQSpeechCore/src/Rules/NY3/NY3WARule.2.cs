@@ -32,7 +32,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
             // Steps with no section, or with a section of type NON, have no voice data whose QIO
             // could go stale, so they skip re-encoding.
-            if ((this.Step.Section.Value != null) && (this.Step.Section.Value.SectionType != NY3SectionType.NON))
+            if ((this.Step.Section.Value != null) && (this.Step.Section.Value.SectionType != SectionType.Mute))
             {
                 // Virtual-path sections are never re-encoded here, even when their QIO differs.
                 if (!this.Step.Section.Value.IsVirtualPath)
@@ -57,7 +57,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                                 {
                                     // This rule passes itself as the callback, so EncodeFinally
                                     // below applies the result once encoding ends.
-                                    EncodeFactory.EncodeVoiceFile(new Factory.EncodeSectionConfig(this.Project, section, qioType), this, false);
+                                    EncodeFactory.EncodeVoiceFile(new EncodeSectionConfig(this.Project, section, qioType), this, false);
                                 }
                                 else
                                 {
@@ -297,7 +297,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
                     if (System.IO.File.Exists(section.Path.Value))
                     {
-                        EncodeFactory.EncodeVoiceFile(new Factory.EncodeSectionConfig(this.Project, section, NY3WARule.GetQIOType(this.Project)), this, false);
+                        EncodeFactory.EncodeVoiceFile(new EncodeSectionConfig(this.Project, section, NY3WARule.GetQIOType(this.Project)), this, false);
                     }
                     else
                     {

@@ -210,7 +210,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             // otherwise only this step's signals and the ROM total are refreshed.
             bool isActive = false;
 
-            if ((Step.Section.Value != null) && (Step.Section.Value.SectionType != NY3SectionType.NON))
+            if ((Step.Section.Value != null) && (Step.Section.Value.SectionType != SectionType.Mute))
             {
                 if (!Step.Section.Value.IsVirtualPath)
                 {
@@ -226,11 +226,11 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                                 section.Configure?.Cancel();
                                 if (System.IO.File.Exists(section.Path.Value))
                                 {
-                                    Factory.EncodeFactory.EncodeVoiceFile(new Factory.EncodeSectionConfig(this.Project, section, qioType), this, false);
+                                    Factory.EncodeFactory.EncodeVoiceFile(new EncodeSectionConfig(this.Project, section, qioType), this, false);
                                 }
                                 else
                                 {
-                                    section.ModifySectionData(new short[0], new byte[0], new byte[0], FileType.NULL, 0, 0);
+                                    section.ModifySectionData(new short[0], new byte[0], new byte[0], Quaneno.Core.FileType.NULL, 0, 0);
 
                                     NY3WARule.CalculateRomSize(this.Project, section);
                                     NY3WARule.ModifyStepOutputSignal(this.Project, section);

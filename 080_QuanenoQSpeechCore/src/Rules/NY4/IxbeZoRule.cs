@@ -2434,146 +2434,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             // With no combination chosen, the list is left untouched.
             if (option.MatrixCombination.Value !=
                 MatrixCombinationType.None) {
-                PinType[] pins = new PinType[0];
+                PinType[] pins = GetMatrixCombinationPins(
+                    option.MatrixCombination.Value, option.MatrixGnd.Value);
 
-                switch (option.MatrixCombination.Value) {
-                    default:
-                    case MatrixCombinationType.None:
-                        break;
-                    case MatrixCombinationType.Combination_1:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN,
-                                PinType.Pin18
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_2:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN,
-                                PinType.Pin18
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN,
-                                PinType.Pin18, PinType.Pin19
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_3:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN,
-                                PinType.Pin18, PinType.Pin19
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, RESET_PIN,
-                                PinType.Pin18, PinType.Pin19,
-                                ChipFactory.LAST_PIN
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_4:
-                        pins = new PinType[] {
-                            PinType.Pin9, PinType.Pin10, RESET_PIN,
-                            PinType.Pin18, PinType.Pin19,
-                            ChipFactory.LAST_PIN
-                        };
-                        break;
-                    case MatrixCombinationType.Combination_5:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN, PinType.Pin18
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_6:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN, PinType.Pin18
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN, PinType.Pin18, PinType.Pin19
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_7:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN, PinType.Pin18, PinType.Pin19
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                RESET_PIN, PinType.Pin18, PinType.Pin19,
-                                ChipFactory.LAST_PIN
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_8:
-                        pins = new PinType[] {
-                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                            RESET_PIN, PinType.Pin18, PinType.Pin19,
-                            ChipFactory.LAST_PIN
-                        };
-                        break;
-                    case MatrixCombinationType.Combination_9:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN, PinType.Pin18
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_10:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN, PinType.Pin18
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN, PinType.Pin18,
-                                PinType.Pin19
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_11:
-                        pins =
-                            option.MatrixGnd.Value == SwitchType.Off ?
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN, PinType.Pin18,
-                                PinType.Pin19
-                            }) :
-                            (new PinType[] {
-                                PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                                PinType.Pin12, RESET_PIN, PinType.Pin18,
-                                PinType.Pin19, ChipFactory.LAST_PIN
-                            });
-                        break;
-                    case MatrixCombinationType.Combination_12:
-                        pins = new PinType[] {
-                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
-                            PinType.Pin12, RESET_PIN, PinType.Pin18,
-                            PinType.Pin19, ChipFactory.LAST_PIN
-                        };
-                        break;
-                }
                 // Filters pins against list first, so Remove is only called for pins that are
                 // present. The source array is not modified while it is enumerated.
                 foreach (var pin in pins.Where(item => list.Contains(item)).Select(item => item))
@@ -2581,6 +2444,195 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
                     list.Remove(pin);
                 }
             }
+        }
+
+        /// <summary>
+        /// The pins a key matrix combination occupies with the given MatrixGnd value (see
+        /// ClearMatrixCombinationPins); None occupies no pin.
+        /// </summary>
+        internal static PinType[] GetMatrixCombinationPins(
+            MatrixCombinationType type, SwitchType matrixGnd) {
+            PinType[] pins = new PinType[0];
+
+            switch (type) {
+                default:
+                case MatrixCombinationType.None:
+                    break;
+                case MatrixCombinationType.Combination_1:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN,
+                            PinType.Pin18
+                        });
+                    break;
+                case MatrixCombinationType.Combination_2:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN,
+                            PinType.Pin18
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN,
+                            PinType.Pin18, PinType.Pin19
+                        });
+                    break;
+                case MatrixCombinationType.Combination_3:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN,
+                            PinType.Pin18, PinType.Pin19
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, RESET_PIN,
+                            PinType.Pin18, PinType.Pin19,
+                            ChipFactory.LAST_PIN
+                        });
+                    break;
+                case MatrixCombinationType.Combination_4:
+                    pins = new PinType[] {
+                        PinType.Pin9, PinType.Pin10, RESET_PIN,
+                        PinType.Pin18, PinType.Pin19,
+                        ChipFactory.LAST_PIN
+                    };
+                    break;
+                case MatrixCombinationType.Combination_5:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN, PinType.Pin18
+                        });
+                    break;
+                case MatrixCombinationType.Combination_6:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN, PinType.Pin18
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN, PinType.Pin18, PinType.Pin19
+                        });
+                    break;
+                case MatrixCombinationType.Combination_7:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN, PinType.Pin18, PinType.Pin19
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            RESET_PIN, PinType.Pin18, PinType.Pin19,
+                            ChipFactory.LAST_PIN
+                        });
+                    break;
+                case MatrixCombinationType.Combination_8:
+                    pins = new PinType[] {
+                        PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                        RESET_PIN, PinType.Pin18, PinType.Pin19,
+                        ChipFactory.LAST_PIN
+                    };
+                    break;
+                case MatrixCombinationType.Combination_9:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN, PinType.Pin18
+                        });
+                    break;
+                case MatrixCombinationType.Combination_10:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN, PinType.Pin18
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN, PinType.Pin18,
+                            PinType.Pin19
+                        });
+                    break;
+                case MatrixCombinationType.Combination_11:
+                    pins =
+                        matrixGnd == SwitchType.Off ?
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN, PinType.Pin18,
+                            PinType.Pin19
+                        }) :
+                        (new PinType[] {
+                            PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                            PinType.Pin12, RESET_PIN, PinType.Pin18,
+                            PinType.Pin19, ChipFactory.LAST_PIN
+                        });
+                    break;
+                case MatrixCombinationType.Combination_12:
+                    pins = new PinType[] {
+                        PinType.Pin9, PinType.Pin10, PinType.Pin11,
+                        PinType.Pin12, RESET_PIN, PinType.Pin18,
+                        PinType.Pin19, ChipFactory.LAST_PIN
+                    };
+                    break;
+            }
+            return pins;
+        }
+
+        /// <summary>
+        /// A combination can be chosen only when none of its pins is held by an in-use (Off)
+        /// function; the option itself stays enabled while a combination other than None is
+        /// left.
+        /// </summary>
+        public static void OPTION_MatrixCombinationRule(ICBody body, NY4Option option) {
+            var _pinlist = new List<PinType>(ChipFactory.DisplayPins(EnumEx.GetDescription(body),
+                OptionFactory.GetList<PinType>(ChipSeries.IxbeZo, ItemType.Pins).ToList()));
+
+            if (option.MotorRecover1.Value == SwitchType.Off) {
+                _pinlist.Remove(option.MotorRecover1.InputPin.Value);
+                _pinlist.Remove(option.MotorRecover1.OutputPin.Value);
+            }
+            if (option.MotorRecover2.Value == SwitchType.Off) {
+                _pinlist.Remove(option.MotorRecover2.InputPin.Value);
+                _pinlist.Remove(option.MotorRecover2.OutputPin.Value);
+            }
+            if (option.Oky1Select.Value == SwitchType.Off)
+                _pinlist.Remove(option.Oky1Select.Key.Value);
+            if (option.Oky2Select.Value == SwitchType.Off)
+                _pinlist.Remove(option.Oky2Select.Key.Value);
+            if (option.ModeSwitch.Value == SwitchType.Off)
+                _pinlist.Remove(option.ModeSwitch.Key.Value);
+            if (option.PauseResume.Value == SwitchType.Off)
+                _pinlist.Remove(option.PauseResume.Key.Value);
+            if (option.TestMode.Value == SwitchType.Off)
+                _pinlist.Remove(option.TestMode.Key.Value);
+            if (option.Reset.Value == SwitchType.Off)
+                _pinlist.Remove(GetResetPin(body));
+            if (option.VolumeSelect.Value == SwitchType.Off)
+                _pinlist.Remove(option.VolumeSelect.Key.Value);
+
+            foreach (var item in option.MatrixCombination.List) {
+                item.Value.Enabled = GetMatrixCombinationPins(item.Key, option.MatrixGnd.Value)
+                    .All(_pinlist.Contains);
+            }
+            option.MatrixCombination.Enabled = option.MatrixCombination.List
+                .Any(item => item.Key != MatrixCombinationType.None && item.Value.Enabled);
         }
 
         /// <summary>

@@ -1374,29 +1374,64 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// </summary>
         public static void ClearMatrixCombinationPins(NY4Option option, List<PinType> list) {
             if (option.MatrixCombination.Value != MatrixCombinationType.None) {
-                PinType[] array = new PinType[0];
-                switch (option.MatrixCombination.Value) {
-                    case MatrixCombinationType.S1_3: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 }; break;
-                    case MatrixCombinationType.S1_3_c4: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                    case MatrixCombinationType.S1_3_c5: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    // The c4_c5 combinations already include B7 (the reset pin), so matrix ground
-                    // is not considered for them.
-                    case MatrixCombinationType.S1_3_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    case MatrixCombinationType.S1_4: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 }; break;
-                    case MatrixCombinationType.S1_4_c4: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                    case MatrixCombinationType.S1_4_c5: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    case MatrixCombinationType.S1_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    case MatrixCombinationType.S2_4: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 }; break;
-                    case MatrixCombinationType.S2_4_c4: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                    case MatrixCombinationType.S2_4_c5: array = option.MatrixGnd.Value == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    case MatrixCombinationType.S2_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                    default:
-                        break;
-                }
+                PinType[] array = GetMatrixCombinationPins(option.MatrixCombination.Value, option.MatrixGnd.Value);
                 foreach (var item in array.Where(list.Contains)) {
                     list.Remove(item);
                 }
             }
+        }
+
+        /// <summary>
+        /// The pins a key matrix combination occupies with the given MatrixGnd value (see
+        /// ClearMatrixCombinationPins); None occupies no pin.
+        /// </summary>
+        internal static PinType[] GetMatrixCombinationPins(MatrixCombinationType type, SwitchType matrixGnd) {
+            PinType[] array = new PinType[0];
+            switch (type) {
+                case MatrixCombinationType.S1_3: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S1_3_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S1_3_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                // The c4_c5 combinations already include B7 (the reset pin), so matrix ground
+                // is not considered for them.
+                case MatrixCombinationType.S1_3_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S1_4_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S1_4_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S2_4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S2_4_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S2_4_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S2_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                default:
+                    break;
+            }
+            return array;
+        }
+
+        /// <summary>
+        /// A combination can be chosen only when none of its pins is held by an in-use (Off)
+        /// function; the option itself stays enabled while a combination other than None is left.
+        /// </summary>
+        public static void OPTION_MatrixCombinationRule(NY4Option option) {
+            var inputPins = new List<PinType>(OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.Pins));
+            if (option.MotorRecover1.Value == SwitchType.Off) {
+                inputPins.Remove(option.MotorRecover1.InputPin.Value);
+                inputPins.Remove(option.MotorRecover1.OutputPin.Value);
+            }
+            if (option.MotorRecover2.Value == SwitchType.Off) {
+                inputPins.Remove(option.MotorRecover2.InputPin.Value);
+                inputPins.Remove(option.MotorRecover2.OutputPin.Value);
+            }
+            if (option.Oky1Select.Value == SwitchType.Off) inputPins.Remove(option.Oky1Select.Key.Value);
+            if (option.Oky2Select.Value == SwitchType.Off) inputPins.Remove(option.Oky2Select.Key.Value);
+            if (option.ModeSwitch.Value == SwitchType.Off) inputPins.Remove(option.ModeSwitch.Key.Value);
+            if (option.PauseResume.Value == SwitchType.Off) inputPins.Remove(option.PauseResume.Key.Value);
+            if (option.TestMode.Value == SwitchType.Off) inputPins.Remove(option.TestMode.Key.Value);
+            if (option.Reset.Value == SwitchType.Off) inputPins.Remove(RESET_PIN);
+            foreach (var item in option.MatrixCombination.List) {
+                item.Value.Enabled = GetMatrixCombinationPins(item.Key, option.MatrixGnd.Value).All(inputPins.Contains);
+            }
+            option.MatrixCombination.Enabled = option.MatrixCombination.List.Any(item => item.Key != MatrixCombinationType.None && item.Value.Enabled);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
                 // ExValue is the pin previously used by the switch; it is recalculated as a freed
                 // pin before the new pin is handled.
-                if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out var pin)) return;
+                if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
 
                 NY4BBRule.PIN_IOModeRule(pin, option);
                 NY4BBRule.PIN_TriggerModeRule(pin, option);

@@ -67,7 +67,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // The input pin of recover 1 is the default; recover 2's pin replaces it only when
             // recover 2 changed. A missing pin stops all of the remaining steps, including the
             // output-pin and one-key updates.
-            if (!OptionFactory.TryGetPin(Project.Pins, option.MotorRecover1.InputPin.Value, out var pin)) return;
+            if (!OptionFactory.TryGetPin(Project.Pins, option.MotorRecover1.InputPin.Value, out NY4Pin pin)) return;
 
             if (option.MotorRecover2.Equals(Option) &&
                 !OptionFactory.TryGetPin(Project.Pins, option.MotorRecover2.InputPin.Value, out pin)) return;
@@ -101,13 +101,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // one-key pins.
             if (option.Oky1Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
 
             if (option.Oky2Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
 

@@ -68,7 +68,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
             // ExValue is the old pin, now released, so its full input rule set is recalculated
             // first.
-            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out var pin)) return;
+            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
 
             NY4BBRule.PIN_IOModeRule(pin, option);
             NY4BBRule.PIN_TriggerModeRule(pin, option);

@@ -56,7 +56,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // Select 1's key pin is the default; select 2's key pin replaces it only when select 2
             // changed. A missing pin skips the remaining rules, including sentences and the step
             // table.
-            if (!OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out var pin)) return;
+            if (!OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out NY4Pin pin)) return;
 
             if (option.Oky2Select.Equals(Option) &&
                 !OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out pin)) return;

@@ -37,7 +37,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         {
             // The old key pin (ExValue) is recalculated first; if it is missing, the new pin and
             // option rules are skipped too.
-            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out var pin)) return;
+            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
 
             NY4BBRule.PIN_IOModeRule(pin, option);
 

@@ -68,13 +68,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // rebuilt.
             if (option.Oky1Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
 
             if (option.Oky2Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
 

@@ -38,7 +38,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             NY4BBRule.OPTION_MatrixCombinationRule(option);
 
             // If the key pin is missing, the one-key reset refresh below is skipped as well.
-            if (!OptionFactory.TryGetPin(Project.Pins, option.PauseResume.Key.Value, out var pin)) return;
+            if (!OptionFactory.TryGetPin(Project.Pins, option.PauseResume.Key.Value, out NY4Pin pin)) return;
 
             // This pin gets a smaller rule set than in the other handlers: no debounce, trigger
             // function, level sequential, loop end or one-key reset rules.
@@ -54,13 +54,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // The one-key pins' reset settings are refreshed because pause/resume can affect them.
             if (option.Oky1Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
 
             if (option.Oky2Select.Value == SwitchType.On)
             {
-                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out var outputPin))
+                if (OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out NY4Pin outputPin))
                     NY4BBRule.PIN_OKYResetOnOffRule(outputPin, Project);
             }
         }

@@ -8,8 +8,6 @@ using Quaneno.QCode.Refactor;
 using Quaneno.QCode.Wpf.Command;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.View;
-using Quaneno.QCode.Wpf.View.Command.LEDStrip;
-using Quaneno.QCode.Wpf.ViewModel.Command.LEDStrip;
 using Quaneno.Util;
 using System.Collections.Generic;
 

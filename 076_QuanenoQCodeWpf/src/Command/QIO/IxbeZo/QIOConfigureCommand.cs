@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Wpf.Command.QIO.IxbeZo
             var pins = this.PinManager.GetPinsByCapability( Core.IOPinUsedType.PWM);
             if (pins.Count <= 0)
             {
-                this.MessageService.Show(Message.ID.MESSAGE_R_62, this.CurrentProject.CurrentChip.ToString());
+                MessageService.Show(Message.ID.MESSAGE_R_62, this.CurrentProject.CurrentChip.ToString());
                 return;
             }
 

@@ -68,7 +68,7 @@ namespace Quaneno.QCode.Wpf.Command.QIO.NY5
             var pins = this.PinManager.GetPins(Core.IOPinUsedType.LPR | Core.IOPinUsedType.Gpio, default(Core.IOPinUsedType));
             if (pins.Count <= 0)
             {
-                this.MessageService.Show(Message.ID.MESSAGE_R_12, ((Core.Project.IProjectContent)this.CurrentProject).CurrentChip.ToString());
+                MessageService.Show(Message.ID.MESSAGE_R_12, ((Core.Project.IProjectContent)this.CurrentProject).CurrentChip.ToString());
                 return;
             }
 

@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Wpf.Command.RFC.NX1
             // With no usable pins the dialog is never shown.
             if(pins.Count <= 0)
             {
-                this.MessageService.Show(Message.ID.MESSAGE_R_32, System.Array.Empty<object>());
+                MessageService.Show(Message.ID.MESSAGE_R_32, System.Array.Empty<object>());
                 return;
             }
 

@@ -107,6 +107,16 @@ namespace Quaneno.QCode.Refactor
             document.Replace(start, end - start, Generate(target));
         }
 
+        /// <summary>
+        /// Puts the given code text where the code of source stands.
+        /// </summary>
+        public static void ReplaceCodeFrom(IDocument document, CodeObject source, string text)
+        {
+            int start = StartOffset(document, source);
+            int end = EndOffset(document, source);
+            document.Replace(start, end - start, text.TrimEnd('\r', '\n'));
+        }
+
         public static void ReplaceCodeFrom(IDocument document, int offset, int length, string text)
         {
             document.Replace(offset, length, text);
@@ -137,6 +147,17 @@ namespace Quaneno.QCode.Refactor
             string text = document.Text;
             string prefix = text.Length == 0 ? string.Empty : (text.EndsWith("\n") ? Environment.NewLine : Environment.NewLine + Environment.NewLine);
             document.Insert(document.TextLength, prefix + Generate(section) + Environment.NewLine);
+        }
+
+        /// <summary>
+        /// A new section given as its whole text (header included) goes at the end of the
+        /// document, after an empty line.
+        /// </summary>
+        public static void InsertCodeWithNewSection(IDocument document, string sectionText)
+        {
+            string text = document.Text;
+            string prefix = text.Length == 0 ? string.Empty : (text.EndsWith("\n") ? Environment.NewLine : Environment.NewLine + Environment.NewLine);
+            document.Insert(document.TextLength, prefix + sectionText.TrimEnd('\r', '\n') + Environment.NewLine);
         }
 
         /// <summary>

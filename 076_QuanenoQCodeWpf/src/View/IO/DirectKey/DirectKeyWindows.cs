@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IO.DirectKey
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY5DirectWindow : Window
     {
         public NY5DirectWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.IO.DirectKey
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY7DirectWindow : Window
     {
         public NY7DirectWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.IO.DirectKey
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY9TDirectWindow : Window
     {
         public NY9TDirectWindow()

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IO.InputResistor
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY4InputResistorWindow : Window
     {
         public NY4InputResistorWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.IO.InputResistor
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY7InputResistorWindow : Window
     {
         public NY7InputResistorWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.IO.InputResistor
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1InputResistorWindow : Window
     {
         public NX1InputResistorWindow()

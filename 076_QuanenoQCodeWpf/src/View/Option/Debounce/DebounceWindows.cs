@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Debounce
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY4DebounceWindow : Window
     {
         public NY4DebounceWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Debounce
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY7DebounceWindow : Window
     {
         public NY7DebounceWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Debounce
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY9TDebounceWindow : Window
     {
         public NY9TDebounceWindow()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Debounce
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1DebounceWindow : Window
     {
         public NX1DebounceWindow()

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Oscillator
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class IxbeZoOscillatorWindow : Window
     {
         public IxbeZoOscillatorWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1EFOscillatorWindow : Window
     {
         public NX1EFOscillatorWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1OscillatorWindow : Window
     {
         public NX1OscillatorWindow()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY5OscillatorWindow : Window
     {
         public NY5OscillatorWindow()
@@ -50,10 +38,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY7OscillatorWindow : Window
     {
         public NY7OscillatorWindow()
@@ -62,10 +47,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY9TOscillatorWindow : Window
     {
         public NY9TOscillatorWindow()

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SPIFlashWindow : Window
     {
         public SPIFlashWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SPIFlashWindow_NX1 : Window
     {
         public SPIFlashWindow_NX1()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SPIFlashWindow_NX1EF : Window
     {
         public SPIFlashWindow_NX1EF()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class SPIFlashWindow_NY6 : Window
     {
         public SPIFlashWindow_NY6()

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class IxbeZoVoiceOutputWindow : Window
     {
         public IxbeZoVoiceOutputWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1EFVoiceOutputWindow : Window
     {
         public NX1EFVoiceOutputWindow()
@@ -26,10 +20,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1VoiceOutputWindow : Window
     {
         public NX1VoiceOutputWindow()
@@ -38,10 +29,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY5VoiceOutputWindow : Window
     {
         public NY5VoiceOutputWindow()
@@ -50,10 +38,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY6VoiceOutputWindow : Window
     {
         public NY6VoiceOutputWindow()
@@ -62,10 +47,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NY7VoiceOutputWindow : Window
     {
         public NY7VoiceOutputWindow()
@@ -74,10 +56,7 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class VoiceOutputWindow_NY4 : Window
     {
         public VoiceOutputWindow_NY4()

@@ -2,10 +2,7 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Voltage
 {
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class NX1VoltageWindow : Window
     {
         public NX1VoltageWindow()
@@ -14,10 +11,7 @@ namespace Quaneno.QCode.Wpf.View.Option.Voltage
         }
     }
 
-    /// <summary>
-    /// Dialog window. Its layout (XAML) is not in this commit: the window only carries the view
-    /// model that the caller sets as DataContext.
-    /// </summary>
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
     public partial class VoltageWindow : Window
     {
         public VoltageWindow()

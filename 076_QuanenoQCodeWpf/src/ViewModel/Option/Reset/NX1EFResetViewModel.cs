@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight;
+using static Quaneno.QCode.Wpf.MessageService;
 using Quaneno.QCode.Core;
 
 namespace Quaneno.QCode.Wpf.ViewModel.Option.Reset
@@ -13,11 +14,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Reset
   {
     public NX1EFResetViewModel(IoPinManager manager)
     {
-      IList<IoPin> pins = manager.GetPinsByCapability(ExternalFlashReset);
+      IList<IoPin> pins = manager.GetPinsByCapability(IOPinUsedType.ExternalFlashReset);
 
       _pins = pins;
 
-      IList<IoPin> usedPins = manager.GetPins(ExternalFlashReset);
+      IList<IoPin> usedPins = manager.GetPins(IOPinUsedType.ExternalFlashReset);
       Enabled = usedPins.Count > 0;
       // The assigned pin is kept only if it still has the capability; otherwise the first capable
       // pin is used, or null when there are none.

@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight;
+using static Quaneno.QCode.Wpf.MessageService;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

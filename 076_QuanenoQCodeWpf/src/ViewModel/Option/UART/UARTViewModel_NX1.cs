@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight;
+using static Quaneno.QCode.Wpf.MessageService;
 using GalaSoft.MvvmLight.CommandWpf;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;

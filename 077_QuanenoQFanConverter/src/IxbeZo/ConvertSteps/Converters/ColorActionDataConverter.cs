@@ -1,4 +1,3 @@
-using Quaneno.Bin.Chip;
 using System.Linq;
 using System.Text;
 

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Chip;
 using System.Collections.Generic;
 
 namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Chip;
 using Quaneno.Tools;
 using System;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
                 for (int x = 0; x < count; x++)
                 {
                     ColorPictureDot dot;
-                    if (config.Direction == RotationDirection.FORWARD)
+                    if (config.Direction == RotationDirection.CLOCKWISE)
                     {
                         dot = getDot(picture, t, x);
                     }

@@ -2,10 +2,10 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
 {
     using System.Collections.Generic;
     using System.Text;
-    using Quaneno.Media;
-    using Quaneno.QFan.Converter.IxbeZo.Data;
     using System.Linq;
     using System;
+    using Action = Quaneno.QFan.Converter.Action;
+    using Quaneno.QCode;
 
     /// <summary>
     /// Convert <see cref="QFanModel"/> object to string of data action list (clut_Mono.h)

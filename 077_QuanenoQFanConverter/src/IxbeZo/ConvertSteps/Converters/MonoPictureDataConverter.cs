@@ -1,4 +1,3 @@
-using Quaneno.Bin.Chip;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,7 +26,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
                 {
                     PinId pin = pins[i];
                     bool dot;
-                    if (config.Direction == RotationDirection.FORWARD)
+                    if (config.Direction == RotationDirection.CLOCKWISE)
                     {
                         dot = (picture[j, i] == MonoPictureDot.LIGHT);
                     }

@@ -3,7 +3,6 @@ using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Html;
 using Quaneno.Core;
-using Quaneno.QFan.Converter.Domain;
 using Quaneno.QFan.Converter.Services;
 using Quaneno.Tools.DALSAFEN_NX1;
 using System;
@@ -58,7 +57,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters {
             progress.ProgressChange(97);
 
             int prog_size = otpdata.Length;
-            if (icbody.Family == MaskRomFamily.NX1_ERASE) {
+            if (icbody.Family == ChipFamily.NX1EF) {
                 // prog_size keeps the length without the NVR block, but it is not read after this
                 // point.
                 otpdata = addNvrBlock(otpdata, fileService, out prog_size);
@@ -119,7 +118,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters {
         private bool makeElf(string workdir, IProgressHandler progress) {
             string arg = "-j";
             // Erasable NX1 parts need the NX1F CPU target passed to make.
-            if (MaskRomManager.GetBody(this.model.IcBody).Family == MaskRomFamily.NX1_ERASE) {
+            if (MaskRomManager.GetBody(this.model.IcBody).Family == ChipFamily.NX1EF) {
                 arg += " CPU=NX1F";
             }
             NullNDS32MsgHandler handler = new NullNDS32MsgHandler();

@@ -1,4 +1,3 @@
-using Quaneno.QFan.Converter.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -28,7 +28,7 @@ namespace Quaneno.QFan.Converter.NY8.ConvertSteps.Converters
 
                     // Right-to-left reads columns mirrored: at resolution 100, i = 0 reads column
                     // 99.
-                    if (config.Direction == RotationDirection.FromLeftToRight ? picture[i, j].IsLight : picture[destIndex - i, j].IsLight)
+                    if (config.Direction == RotationDirection.CLOCKWISE ? picture[i, j].IsLight : picture[destIndex - i, j].IsLight)
                         sram[i] = sram[i] ^ (1 << pinIndexes[pin]);
                 }
             }

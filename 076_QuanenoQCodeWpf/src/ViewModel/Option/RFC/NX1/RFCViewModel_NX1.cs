@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight;
+using static Quaneno.QCode.Wpf.MessageService;
 using Quaneno.QCode.Core;
 using System;
 using System.Collections.Generic;

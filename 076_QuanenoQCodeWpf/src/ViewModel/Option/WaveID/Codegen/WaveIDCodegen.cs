@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.WaveID.Codegen
       // Writes both option assignments back into the project source. When neither TX nor RX is
       // set, null is passed as the WaveID value.
       Editor.LayoutManager.ReplaceOptionStatements(
-              new Command.VariableAssignStatementContent(Token.Tokens_WaveID.ID, TX && RX ? "TX+RX" : TX ? "TX" : RX ? "RX" : null),
+              new Command.VariableAssignStatementContent(Core.Token.Tokens_WaveID.ID, TX && RX ? "TX+RX" : TX ? "TX" : RX ? "RX" : null),
               new Command.VariableAssignStatementContent("WaveID_CommandCount", CommandCount)
               );
     }

@@ -1,4 +1,3 @@
-using Quaneno.Bin.Chip;
 
 namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters.ActionConverters
 {

@@ -4,14 +4,14 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions
 {
     class CircleSteppinigActionConverter : IActionConverter {
         public byte[] Convert(
-            Domain.Action a, 
+            Action a, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.CircleSteppingAction clse = a as Domain.CircleSteppingAction;
-            int picIndex = ((Domain.IPicture)clse.Picture).Id;
+            CircleSteppingAction clse = a as CircleSteppingAction;
+            int picIndex = ((IPicture)clse.Picture).Id;
 
             // Every step record is 16 bytes, with big-endian 16-bit fields in bytes 0–7: frame
             // count, sentence index, start frame and picture id. Unused bytes stay Dummy.
@@ -38,8 +38,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return action is Domain.CircleSteppingAction;
+        public bool Supports(Action action) {
+            return action is CircleSteppingAction;
         }
     }
 }

@@ -5,13 +5,13 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions
     class DelayActionConverter : IActionConverter
     {
         public byte[] Convert(
-            Domain.Action action, 
+            Action action, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.DelayAction da = action as Domain.DelayAction;
+            DelayAction da = action as DelayAction;
             byte[] data = new byte[16];
             for (int i = 0; i < data.Length; i++) {
                 data[i] = Nx1FirmwareApi.Dummy;
@@ -35,8 +35,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return action is Domain.DelayAction;
+        public bool Supports(Action action) {
+            return action is DelayAction;
         }
     }
 }

@@ -1,19 +1,18 @@
 using Quaneno.Configure;
-using Quaneno.QFan.Converter.Domain;
 using Quaneno.QFan.Converter.Services;
 using System;
 
 namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
     class FlowingActionConverter : IActionConverter {
         public byte[] Convert(
-            Domain.Action a, 
+            Action a, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.FlowingAction fl = a as Domain.FlowingAction;
-            int picIndex = ((Domain.IPicture)fl.Picture).Id;
+            FlowingAction fl = a as FlowingAction;
+            int picIndex = ((IPicture)fl.Picture).Id;
 
             byte[] data = new byte[16];
             for (int i = 0; i < data.Length; i++) {
@@ -42,8 +41,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return action is Domain.FlowingAction;
+        public bool Supports(Action action) {
+            return action is FlowingAction;
         }
 
         /// <summary>

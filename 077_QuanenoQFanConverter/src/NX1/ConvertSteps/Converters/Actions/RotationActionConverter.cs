@@ -1,18 +1,17 @@
-using Quaneno.QFan.Converter.Domain;
 using Quaneno.QFan.Converter.Services;
 using System;
 
 namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
     class RotationActionConverter : IActionConverter {
         public byte[] Convert(
-            Domain.Action a, 
+            Action a, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.RotationAction rot = a as Domain.RotationAction;
-            int picIndex = ((Domain.IPicture)rot.Picture).Id;
+            RotationAction rot = a as RotationAction;
+            int picIndex = ((IPicture)rot.Picture).Id;
             byte[] data = new byte[16];
             for (int i = 0; i < 16; i++) {
                 data[i] = Nx1FirmwareApi.Dummy;
@@ -38,8 +37,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return action is Domain.RotationAction;
+        public bool Supports(Action action) {
+            return action is RotationAction;
         }
 
         /// <summary>

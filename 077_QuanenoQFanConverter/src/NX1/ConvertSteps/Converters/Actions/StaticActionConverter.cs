@@ -3,18 +3,18 @@ using System;
 namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
     class StaticActionConverter : IActionConverter {
         public byte[] Convert(
-            Domain.Action a, 
+            Action a, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.StaticAction stat = a as Domain.StaticAction;
-            int picIndex = ((Domain.IPicture)stat.Picture).Id;
+            StaticAction stat = a as StaticAction;
+            int picIndex = ((IPicture)stat.Picture).Id;
             byte effect = Nx1FirmwareApi.EffectStatic;
             // A single Vixen frame uses the Vixen effect code with the same record layout.
             // Multi-frame Vixen pictures are rejected by Supports.
-            if (stat.Picture is Domain.VixenSinglePicture) {
+            if (stat.Picture is VixenSinglePicture) {
                 effect = Nx1FirmwareApi.EffectVixen;
             }
             byte[] data = new byte[16];
@@ -37,8 +37,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return (action is Domain.StaticAction) && (!(action.Picture is Domain.VixenPicture));
+        public bool Supports(Action action) {
+            return (action is StaticAction) && (!(action.Picture is VixenPicture));
         }
     }
 }

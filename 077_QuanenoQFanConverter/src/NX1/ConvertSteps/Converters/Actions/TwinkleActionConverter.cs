@@ -3,14 +3,14 @@ using System;
 namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
     class TwinkleActionConverter : IActionConverter {
         public byte[] Convert(
-            Domain.Action a, 
+            Action a, 
             int sentenceIndex,
             int stepCount,
             int stepIndex,
             bool loop,
             System.IServiceProvider provider) {
-            Domain.TwinkleAction tw = a as Domain.TwinkleAction;
-            int picIndex = ((Domain.IPicture)tw.Picture).Id;
+            TwinkleAction tw = a as TwinkleAction;
+            int picIndex = ((IPicture)tw.Picture).Id;
             byte[] data = new byte[16];
             for (int i = 0; i < 16; i++) {
                 data[i] = Nx1FirmwareApi.Dummy;
@@ -35,8 +35,8 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
             return data;
         }
 
-        public bool Supports(Domain.Action action) {
-            return action is Domain.TwinkleAction;
+        public bool Supports(Action action) {
+            return action is TwinkleAction;
         }
     }
 }

@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace Quaneno.QCode.Wpf.View.IRReceive
+{
+    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    public partial class IRReceiveWindow : Window
+    {
+        public IRReceiveWindow()
+        {
+            Title = "IRReceive";
+        }
+    }
+}
