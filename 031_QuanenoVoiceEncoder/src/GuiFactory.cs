@@ -186,7 +186,7 @@ namespace Quaneno.VoiceEncoder
             }
             // It throws only when the file is missing and errorMessageShow is false; when the flag
             // is true, a missing file passes without error.
-            if (!FIND && !errorMessageShow) throw new System.Exception(MessageFactory.GetMaessage(ErrorCode.Error9));
+            if (!FIND && !errorMessageShow) throw new System.Exception(MessageFactory.GetMaessage(ErrorCode.E000E));
         }
         #endregion
         #region Registry

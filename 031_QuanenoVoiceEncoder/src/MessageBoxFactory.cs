@@ -35,7 +35,7 @@ namespace Quaneno.VoiceEncoder
             if (messageItem == default) messages.Add(new VoiceEncoderMessage(title, message, systemIcon));
             else messageItem.Messages.Value.Add(message);
         }
-        internal static void SetErrorMessage(this List<VoiceEncoderMessage> messages, string message) { messages.SetMessage(ErrorCode.Error0.GetMessageTitle(), message, ErrorCode.Error0.GetMaessageSystemIcon()); }
+        internal static void SetErrorMessage(this List<VoiceEncoderMessage> messages, string message) { messages.SetMessage(ErrorCode.E0000.GetMessageTitle(), message, ErrorCode.E0000.GetMaessageSystemIcon()); }
         internal static void SetMessage(this List<VoiceEncoderMessage> messages, ErrorCode type, params object[] parameter) { messages.SetMessage(type.GetMessageTitle(), MessageFactory.GetMaessage(type, parameter), type.GetMaessageSystemIcon()); }
 
         internal static MessageBoxResult MessageBoxShow(ErrorCode type, params object[] parameter) { return MessageBoxShow(type, MessageBoxButton.OK, parameter); }

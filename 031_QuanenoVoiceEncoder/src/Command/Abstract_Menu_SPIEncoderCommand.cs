@@ -44,7 +44,7 @@ namespace Quaneno.VoiceEncoder.Command
                 // quotes only the main part of the minimum version.
                 if (!ToolInfoManager.TryGetInfo(ToolId.SPIEncoder, out var git_SPIEncoder) || (git_SPIEncoder.Version.CompareTo(SPIEncoderMinVersion, true) < 0))
                 {
-                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.TOOL_VERSION_TOO_SMALL,
+                    MessageBoxFactory.MessageBoxShow(Core.Collection.ErrorCode.E0002,
                                                 ToolId.SPIEncoder.GetDescription(),
                                                 SPIEncoderMinVersion.MainVersion);
                     return;

@@ -55,7 +55,7 @@ namespace Quaneno.VoiceEncoder.Command {
                     // # 偵測存在性
                     if(!File.Exists(section.Path.Value)) {
                         // # 顯示檔案遺失訊息
-                        MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E17, section.Label, Path.GetFileName(section.Path.Value));
+                        MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.W0001, section.Label, Path.GetFileName(section.Path.Value));
                         // # 重新尋找檔案
                         var invokeOpenFileDialog = Settings.VoiceFileDialog;
                         invokeOpenFileDialog.FileName = Path.GetFileName(section.Path.Value);
@@ -86,7 +86,7 @@ namespace Quaneno.VoiceEncoder.Command {
                     }
                     // # 改變異動狀態
                     isResetIndexCollection = true;
-                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E18, section.Label);
+                    MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.W0002, section.Label);
                 }
                 // Indices are removed from highest to lowest so that each removal cannot shift the
                 // positions of the entries still waiting to be removed.
@@ -167,8 +167,8 @@ namespace Quaneno.VoiceEncoder.Command {
                 this.Window.LoadTimerStop();
                 GuiFactory.CancelUiEdit(this.Window);
                 // # Option - Check
-                if(this.ViewModel.VoiceEncoderProject.VoiceSection.Any(section => section.Status.Value == Quaneno.VoiceEncoder.Core.Factory.OptionFactory.GetOptionText(Quaneno.VoiceEncoder.Core.StatusType.Standby))) {
-                    if(MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E16, MessageBoxButton.YesNo) == MessageBoxResult.No) {
+                if(this.ViewModel.VoiceEncoderProject.VoiceSection.Any(section => section.Status.Value == Quaneno.VoiceEncoder.Core.Factory.OptionFactory.GetOptionText(Quaneno.VoiceEncoder.Core.StatusType.Unknown))) {
+                    if(MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.W0000, MessageBoxButton.YesNo) == MessageBoxResult.No) {
                         this.CancelEventArgs.Cancel = true;
                     }
                 }
@@ -243,7 +243,7 @@ namespace Quaneno.VoiceEncoder.Command {
                 foreach(var addVoiceSectionFile in addVoiceSectionFiles) {
                     // # 檢查檔案可讀性
                     if(!File.Exists(addVoiceSectionFile)) {
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.E1);
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0001);
                         continue;
                     }
                     try {

@@ -59,7 +59,7 @@ namespace Quaneno.VoiceEncoder.Command
                 }
                 else
                 {
-                    MessageBoxFactory.MessageBoxShow(Window, ErrorCode.NO_QuanenoUpdater);
+                    MessageBoxFactory.MessageBoxShow(Window, ErrorCode.E0008);
                 }
 
                 ViewModel.VoiceSectionViewModel.AllowDrop = true;

@@ -132,7 +132,7 @@ namespace Quaneno.VoiceEncoder.Command
                                 {
                                     if (!File.Exists(file))
                                     {
-                                        MessageBoxFactory.SetMessage(message, ErrorCode.File_No_Exists);
+                                        MessageBoxFactory.SetMessage(message, ErrorCode.E0001);
                                         // A missing file only adds a warning and the loop goes on
                                         // to the next file.
                                         return;
@@ -186,28 +186,29 @@ namespace Quaneno.VoiceEncoder.Command
                                                     }
                                                     ChModeTypesCollection chModeTypes = new();
 
-                                                    if (this.ViewModel.QioSignal.Value != ChModeTypes.Normal)
+                                                    if (this.ViewModel.QioSignal.Value != ChModeTypes.ChMode0)
                                                     {
                                                         if (section.QioSignal.Enabled == true)
                                                         {
                                                             // A QIO value the collection does not know falls
-                                                            // back to Normal, and the section keeps its own
+                                                            // back to ChMode0, and the section keeps its own
                                                             // value unless its list holds the chosen entry.
-                                                            if (section.QioSignal.List.ContainsKey(chModeTypes[chModeTypes.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : ChModeTypes.Normal]))
+                                                            if (section.QioSignal.List.ContainsKey(chModeTypes[chModeTypes.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : ChModeTypes.ChMode0]))
                                                             {
-                                                                section.QioSignal.Value = chModeTypes[chModeTypes.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : ChModeTypes.Normal];
+                                                                section.QioSignal.Value = chModeTypes[chModeTypes.ContainsKey(this.ViewModel.QioSignal.Value) ? this.ViewModel.QioSignal.Value : ChModeTypes.ChMode0];
                                                             }
                                                         }
                                                     }
                                                 }
                                             }
-                                            // For NY4 a section using QIO or a mark only adds a
-                                            // warning; the section is still kept.
-                                            if (this.ViewModel.VoiceEncoderProject.Info.Chip.Value == ChipSeries.NY4)
+                                            // For NY5+ (IxbeZo), which encodes without QIO and
+                                            // marks, a section using QIO or a mark only adds a
+                                            // warning (W0007); the section is still kept.
+                                            if (this.ViewModel.VoiceEncoderProject.Info.Chip.Value == ChipSeries.IxbeZo)
                                             {
-                                                if (section.QioSignal.Enabled == true && section.QioSignal.Value != Quaneno.Audio.Gui.Core.ChModeTypes.Normal || section.Mark.Enabled == true && section.Mark.Value == true)
+                                                if (section.QioSignal.Enabled == true && section.QioSignal.Value != Quaneno.Audio.Gui.Core.ChModeTypes.ChMode0 || section.Mark.Enabled == true && section.Mark.Value == true)
                                                 {
-                                                    MessageBoxFactory.SetMessage(message, ErrorCode.QIOがマクロファイル_非対応, section.Label);
+                                                    MessageBoxFactory.SetMessage(message, ErrorCode.W0007, section.Label);
                                                 }
                                             }
                                         }
@@ -229,7 +230,7 @@ namespace Quaneno.VoiceEncoder.Command
                                 // file is always completed first.
                                 if (cancellationTokenSource.IsCancellationRequested)
                                 {
-                                    throw new Exception(MessageFactory.GetMaessage(ErrorCode.CANCELLED));
+                                    throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0016));
                                 }
                             }
                         }

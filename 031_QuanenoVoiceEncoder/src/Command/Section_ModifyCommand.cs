@@ -69,7 +69,7 @@ namespace Quaneno.VoiceEncoder.Command
                 Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                 if (!File.Exists(file))
                 {
-                    _ = MessageBoxFactory.MessageBoxShow(ErrorCode.File_No_Exists);
+                    _ = MessageBoxFactory.MessageBoxShow(ErrorCode.E0001);
                 }
                 else
                 {

@@ -109,7 +109,7 @@ namespace Quaneno.VoiceEncoder.Command
                     {
                         // Neither the tool API nor the bundled executable is available, so the
                         // user is told that version 1.70 is needed.
-                        MessageBoxFactory.MessageBoxShow(ErrorCode.NotSupportedClassOrMethod, 
+                        MessageBoxFactory.MessageBoxShow(ErrorCode.E0002, 
                             EnumEx.GetDescription(ToolId.QSound), 
                             "1.70");
                     }

@@ -92,13 +92,13 @@ namespace Quaneno.VoiceEncoder.Gui
                 {
                     Mode = BindingMode.OneWay,
                     Source = pair.Value,
-                    Path = new PropertyPath(nameof(MenuItemType.Text))
+                    Path = new PropertyPath(nameof(IOptionBase.Text))
                 });
                 radio.SetBinding(IsEnabledProperty, new Binding
                 {
                     Mode = BindingMode.OneWay,
                     Source = pair.Value,
-                    Path = new PropertyPath(nameof(MenuItemType.Enabled))
+                    Path = new PropertyPath(nameof(IOptionBase.Enabled))
                 });
                 // Every radio button binds two-way to the window's Value, and the converter gets
                 // this whole entry as its parameter, so checking a button writes its entry back to

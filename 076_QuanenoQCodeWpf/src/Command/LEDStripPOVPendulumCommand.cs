@@ -1,3 +1,4 @@
+using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.ViewModel.LEDStrip;
 using System;
 using Quaneno.QCode.Wpf.View.LEDStrip;
@@ -39,7 +40,7 @@ namespace Quaneno.QCode.Wpf.Command
             for (int i = pins.Count - 1; i >= 0; i--)
             {
                 // Pins already assigned as LED data outputs are removed from the choices.
-                if (PinManager.GetPin(pins[i], out var modes) == MicronPinEnum.LED_DATAOUT)
+                if (PinManager.GetPin(pins[i], out var modes) == IOPinUsedType.LEDSingle)
                 {
                     pins.RemoveAt(i);
                 }

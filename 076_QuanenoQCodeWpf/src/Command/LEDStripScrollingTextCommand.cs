@@ -1,3 +1,4 @@
+using Quaneno.Core;
 using Quaneno.CodeDom;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
@@ -44,7 +45,7 @@ namespace Quaneno.QCode.Wpf.Command
             for (int i = pins.Count - 1; i >= 0; i--)
             {
                 Dictionary<string, object> dictionary;
-                if (PinManager.GetPin(pins[i], out dictionary) == PinStatus.LedMatrixPin)
+                if (PinManager.GetPin(pins[i], out dictionary) == IOPinUsedType.LED_String)
                 {
                     pins.RemoveAt(i);
                 }

@@ -217,7 +217,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 					
 					if (!System.IO.File.Exists(fileSavePath))
 					{
-						throw new Exception(Core.Factory.MessageFactory.GetMaessage(ErrorCode.buildFailed));
+						throw new Exception(Core.Factory.MessageFactory.GetMaessage(ErrorCode.E000E));
 					}
 					try
 					{
@@ -225,7 +225,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 					}
 					catch
 					{
-						throw new Exception(Core.Factory.MessageFactory.GetMaessage(ErrorCode.notFoundTempPathFile, tempPath));
+						throw new Exception(Core.Factory.MessageFactory.GetMaessage(ErrorCode.E0015, tempPath));
 					}
 					fileSavePath = tempPath;
 
