@@ -49,6 +49,7 @@ namespace Quaneno.QCode.Wpf
         QFID_No_Enable = 1602,
         Warning_NoAvailableIOForFunction = 1603,
         IxbeZoMelodyDatabaseLoadError = 1604,
+        PortChanged = 1613,
     }
 
     /// <summary>

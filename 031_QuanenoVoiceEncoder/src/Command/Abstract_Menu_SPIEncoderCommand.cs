@@ -94,35 +94,35 @@ namespace Quaneno.VoiceEncoder.Command
         {
             switch (type)
             {
-                case TimeTypes.once:
+                case TimeTypes.x1Time:
                     return 1;
-                case TimeTypes.twice:
+                case TimeTypes.x2Times:
                     return 2;
-                case TimeTypes.three_times:
+                case TimeTypes.x3Times:
                     return 3;
-                case TimeTypes.four_times:
+                case TimeTypes.x4Times:
                     return 4;
-                case TimeTypes.five_times:
+                case TimeTypes.x5Times:
                     return 5;
-                case TimeTypes.six_times:
+                case TimeTypes.x6Times:
                     return 6;
-                case TimeTypes.seven_times:
+                case TimeTypes.x7Times:
                     return 7;
-                case TimeTypes.eight_times:
+                case TimeTypes.x8Times:
                     return 8;
-                case TimeTypes.nine_times:
+                case TimeTypes.x9Times:
                     return 9;
-                case TimeTypes.ten_times:
+                case TimeTypes.x10Times:
                     return 10;
-                case TimeTypes.eleven_times:
+                case TimeTypes.x11Times:
                     return 11;
-                case TimeTypes.twelve_times:
+                case TimeTypes.x12Times:
                     return 12;
-                case TimeTypes.thirteen_times:
+                case TimeTypes.x13Times:
                     return 13;
-                case TimeTypes.fourteen_times:
+                case TimeTypes.x14Times:
                     return 14;
-                case TimeTypes.fifteen_times:
+                case TimeTypes.x15Times:
                     return 15;
                 default:
                     return 1;

@@ -13,6 +13,7 @@ using Quaneno.VoiceEncoder.Collection;
 using Quaneno.VoiceEncoder.Core.Collection;
 using Quaneno.VoiceEncoder.Factory;
 using Quaneno.VoiceEncoder.Gui;
+using Section = Quaneno.Audio.Gui.Core.Section;
 
 namespace Quaneno.VoiceEncoder.Command {
     // Command

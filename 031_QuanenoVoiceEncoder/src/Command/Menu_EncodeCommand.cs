@@ -42,7 +42,7 @@ namespace Quaneno.VoiceEncoder.Command
                     Maximum = 100,
                     Minimum = 0,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                    ProgressingText = OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.IN_PROGRESSING),
+                    ProgressingText = OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.Encode),
                     CanClose = true,
                 };
                 // Stored in a variable so exactly this handler can be detached when the dialog
@@ -81,7 +81,7 @@ namespace Quaneno.VoiceEncoder.Command
                             // Invoke at Send priority blocks the worker until the dialog is
                             // closed, on success or failure, so ShowDialog always returns.
                             progressBarDialog?.Dispatcher?.Invoke(
-                                new Action(() =>
+                                new System.Action(() =>
                                 {
                                     progressBarDialog?.EnforceClose();
                                 }), System.Windows.Threading.DispatcherPriority.Send);

@@ -43,7 +43,7 @@ namespace Quaneno.VoiceEncoder.Command
                     Maximum = 100,
                     Minimum = 0,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                    ProgressingText = OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.IN_PROGRESSING),
+                    ProgressingText = OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.Encode),
                     CanClose = true,
                 };
                 // Kept in a variable so the Closed handler can remove this exact delegate from the
@@ -90,7 +90,7 @@ namespace Quaneno.VoiceEncoder.Command
                             // The synchronous close at Send priority guarantees the modal dialog
                             // ends whichever way the task finishes.
                             progressBarDialog?.Dispatcher?.Invoke(
-                                new Action(() =>
+                                new System.Action(() =>
                                 {
                                     progressBarDialog?.EnforceClose();
                                 }), System.Windows.Threading.DispatcherPriority.Send);

@@ -41,7 +41,7 @@ namespace Quaneno.VoiceEncoder.Command
                 {
                     // The entry assembly can be null when hosted from unmanaged code, so the
                     // calling assembly stands in.
-                    var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                    var assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                     // If either product attribute is missing, nothing is launched and no message
                     // is shown.
                     if (Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute)) is QuanenoProductNameAttribute productName &&

@@ -81,7 +81,7 @@ namespace Quaneno.VoiceEncoder.Command
                                         });
                                     }
                                     break;
-                                case SectionType.Blank:
+                                case SectionType.Mute:
                                     // A mute length of zero or less is replaced by the default of
                                     // 4.
                                     config.Steps.Add(new SpiEncoderStepData()

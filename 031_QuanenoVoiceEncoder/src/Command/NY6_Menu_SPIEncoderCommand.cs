@@ -58,7 +58,7 @@ namespace Quaneno.VoiceEncoder.Command
                     {
                         switch (step.Section.Value.SectionType)
                         {
-                            case SectionType.File:
+                            case SectionType.Voice:
                                 // A file step is repeated once per count from TimeValue, each copy
                                 // pointing at the same file; a count of zero or less adds nothing
                                 // for that step.

@@ -1,6 +1,5 @@
 using Quaneno.Audio.Gui;
 using Quaneno.Core;
-using Quaneno.Core.Collections;
 using Quaneno.VoiceEncoder.Collection;
 using Quaneno.VoiceEncoder.Core;
 using Quaneno.VoiceEncoder.Core.Collection;
@@ -74,13 +73,13 @@ namespace Quaneno.VoiceEncoder.Command
                     // the command without a message.
                     throw new Exception();
                 }
-                _ = GuiFactory.CancelUiEdit(this.Window);
+                GuiFactory.CancelUiEdit(this.Window);
                 InvokeOpenFileDialog dialog = Settings.VoiceFileDialog;
                 DialogResult? result = null;
                 dialog.Multiselect = true;
                 // The file dialog opens through the window's dispatcher at SystemIdle priority, so
                 // pending UI work finishes before it shows.
-                _ = this.Window!.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new Action(() =>
+                _ = this.Window!.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new System.Action(() =>
                 {
                     result = dialog.Invoke(new Wpf32Window(this.Window));
                 }));
@@ -128,7 +127,7 @@ namespace Quaneno.VoiceEncoder.Command
                                 IProgressHandler handler = provider.CreateWrapperHandlerForTask();
                                 // The project and grid belong to the UI thread, so each file is
                                 // added through the dispatcher while the worker waits.
-                                this.Window?.Dispatcher?.Invoke(new Action(() =>
+                                this.Window?.Dispatcher?.Invoke(new System.Action(() =>
                                 {
                                     if (!File.Exists(file))
                                     {
@@ -238,13 +237,13 @@ namespace Quaneno.VoiceEncoder.Command
                         {
                             // Any error, cancel included, closes the progress dialog and shows the
                             // message, with the owner window as parent when there is one.
-                            _ = progressBarDialog?.Dispatcher?.BeginInvoke(new Action(() =>
+                            _ = progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog?.EnforceClose();
                                 this.Window?.UpdateLayout();
                             }), DispatcherPriority.Send);
 
-                            this.Window?.Dispatcher?.Invoke(new Action(() =>
+                            this.Window?.Dispatcher?.Invoke(new System.Action(() =>
                             {
                                 if (this.Window?.Owner is Window window)
                                 {

@@ -48,7 +48,7 @@ namespace Quaneno.VoiceEncoder.Command
                 {
                     throw new Exception();
                 }
-                _ = GuiFactory.CancelUiEdit(this.Window);
+                GuiFactory.CancelUiEdit(this.Window);
                 // The load timer stops while the dialog is open and always starts again in the
                 // finally block.
                 this.Window.LoadTimerStop();
@@ -57,7 +57,7 @@ namespace Quaneno.VoiceEncoder.Command
                 // Only one file is picked, and it replaces the path of the section found by
                 // CanExecute.
                 dialog.Multiselect = false;
-                _ = this.Window.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new Action(() =>
+                _ = this.Window.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new System.Action(() =>
                 {
                     result = dialog.Invoke(new Wpf32Window(this.Window));
                 }));
@@ -128,7 +128,7 @@ namespace Quaneno.VoiceEncoder.Command
                 this.Section = this.DataGrid.CurrentCell.Item as Quaneno.Audio.Gui.Core.Section;
                 // Enabled only when the current cell is in the File column and belongs to a
                 // section row.
-                return columnType is not null && Section is not null && columnType.Value == Quaneno.Audio.Gui.Core.ColumnType.File;
+                return columnType is not null && Section is not null && columnType.Value == Quaneno.Audio.Gui.Core.ColumnType.FileName;
             }
             catch
             {

@@ -74,7 +74,7 @@ namespace Quaneno.VoiceEncoder.Command
                                         });
                                     }
                                     break;
-                                case SectionType.Blank:
+                                case SectionType.Mute:
                                     // A blank step uses its own mute length only when it is above
                                     // zero; zero or negative falls back to 4.
                                     config.Steps.Add(new SpiEncoderStepData()

@@ -26,14 +26,14 @@ namespace Quaneno.VoiceEncoder.Core
                 var section = (SectionType)values[1];
                 var path = values[2] as string;
 
-                // None shows the option value; Advertisement and Program show the path; other
-                // sections show empty text.
+                // Command sections (mute, mix control) show the option value; voice sections show
+                // the path; other sections show empty text.
                 switch (section)
                 {
-                    case SectionType.None:
+                    case SectionType.Mute:
+                    case SectionType.MixCtrl:
                         return value ?? DefaultValue;
-                    case SectionType.Advertisement:
-                    case SectionType.Program:
+                    case SectionType.Voice:
                         return path ?? DefaultValue;
                     default:
                         return DefaultValue;

@@ -162,7 +162,7 @@ namespace Quaneno.VoiceEncoder.Core
             {
                 // MCI calls and events are sent on the UI thread; with no Application the tick
                 // does nothing, but the finally block still reschedules it.
-                Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Background, new Action(() =>
+                Application.Current?.Dispatcher?.Invoke(DispatcherPriority.Background, new System.Action(() =>
                 {
                     if (new[] { PlayState.Stopped, PlayState.Undefined }.Any(state => state == State))
                     {

@@ -342,7 +342,7 @@ namespace Quaneno.VoiceEncoder.Core
                 case MenuItemType.Updates:
                     // CodeBase is a file URI, so it goes through Uri.LocalPath to get a plain path
                     // before the folder is taken.
-                    Uri uri = new Uri(Assembly.GetAssembly(typeof(MenuItemWords)).CodeBase);
+                    Uri uri = new Uri(System.Reflection.Assembly.GetAssembly(typeof(MenuItemWords)).CodeBase);
                     string folder = Path.GetDirectoryName(uri.LocalPath);
                     IToolInfo toolInfo;
                     // Updates is shown only when the updater is registered and its executable sits

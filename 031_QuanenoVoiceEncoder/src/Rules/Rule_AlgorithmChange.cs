@@ -2,6 +2,9 @@ using Quaneno.Audio.Gui.Core;
 using Quaneno.Core;
 using Quaneno.VoiceEncoder.Core;
 using Quaneno.VoiceEncoder.Core.Factory;
+using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
+using ItemType = Quaneno.VoiceEncoder.Core.ItemType;
+using Section = Quaneno.Audio.Gui.Core.Section;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +37,7 @@ namespace Quaneno.VoiceEncoder.Rules
                 ((NX1Option)item.Options[ChipFamily.NX1]).Algorithm.Value = this.Value;
             }
 
-            VoiceEncodingFactor[] factors = OptionFactory.GetList<VoiceEncodingFactor>(ChipSeries.NX1, ItemType.HalfStep);
+            VoiceEncodingFactor[] factors = OptionFactory.GetList<VoiceEncodingFactor>(ChipSeries.NX1, ItemType.NX1Factor);
 
             #region 全部 Factor：
 
@@ -164,7 +167,7 @@ namespace Quaneno.VoiceEncoder.Rules
 
             // Added entries go at the end of the list, so it is sorted back into the factory
             // order.
-            this.ViewModel.NX1Factor.List.Sort(new Quaneno.VoiceEncoder.Core.Comparer<VoiceEncodingFactor>(OptionFactory.GetList<VoiceEncodingFactor>(ChipSeries.NX1, ItemType.HalfStep)));
+            this.ViewModel.NX1Factor.List.Sort(new Quaneno.VoiceEncoder.Core.Comparer<VoiceEncodingFactor>(OptionFactory.GetList<VoiceEncodingFactor>(ChipSeries.NX1, ItemType.NX1Factor)));
 
             #endregion
 

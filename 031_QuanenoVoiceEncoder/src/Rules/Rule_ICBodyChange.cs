@@ -5,6 +5,10 @@ using Quaneno.Audio.Gui.Core;
 using Quaneno.Core;
 using Quaneno.VoiceEncoder.Core;
 using Quaneno.VoiceEncoder.Factory;
+using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
+using ItemType = Quaneno.VoiceEncoder.Core.ItemType;
+using MenuItemType = Quaneno.VoiceEncoder.Core.MenuItemType;
+using Section = Quaneno.Audio.Gui.Core.Section;
 
 namespace Quaneno.VoiceEncoder.Rules
 {
@@ -49,12 +53,12 @@ namespace Quaneno.VoiceEncoder.Rules
 				ViewModel.VoiceSectionViewModel.Project.RemoveVoiceSection(section2.Index);
 			}
 			ViewModel.Commands[MenuItemType.SPIEncoder].Command = CommandFactory.GetSPIEncoderCommand(ViewModel.VoiceEncoderProject.Info.Chip.Value, ViewModel);
-			if (ViewModel.VoiceSectionViewModel.SentenceColumn.ContainsKey(ColumnType.KEY))
+			if (ViewModel.VoiceSectionViewModel.SentenceColumn.ContainsKey(ColumnType.Optimizer))
 			{
 				List<NoiseFilterEqOptimizerType> supports = new List<NoiseFilterEqOptimizerType>(Core.Factory.OptionFactory.GetList<NoiseFilterEqOptimizerType>(ViewModel.VoiceEncoderProject.Info.Chip.Value, ItemType.Optimizer));
-				// These four optimizer types are kept only for NX_1; every other series has them
+				// These four optimizer types are kept only for NX1; every other series has them
 				// removed from the supported list.
-				if (ViewModel.VoiceEncoderProject.Info.Chip.Value != ChipSeries.NX_1)
+				if (ViewModel.VoiceEncoderProject.Info.Chip.Value != ChipSeries.NX1)
 				{
 					supports.Remove(NoiseFilterEqOptimizerType.CEIGEN_7500_ED);
 					supports.Remove(NoiseFilterEqOptimizerType.CEIGEN_8000_ED);
@@ -88,7 +92,7 @@ namespace Quaneno.VoiceEncoder.Rules
 					ViewModel.Optimizer.StopRule = false;
 				}
 			}
-			if (Value == ChipSeries.NONE)
+			if (Value == ChipSeries.Unknow)
 			{
 				if (ViewModel.Factor.List.ContainsKey(VoiceEncodingFactor.NY4_FR2k8))
 				{
@@ -116,9 +120,9 @@ namespace Quaneno.VoiceEncoder.Rules
 				ViewModel.Factor.List[VoiceEncodingFactor.NY4_FR2k8] = new Core.BaseOption<VoiceEncodingFactor>(VoiceEncodingFactor.NY4_FR2k8, true);
 			}
 			ViewModel.Factor.List.Sort(new Core.Comparer<VoiceEncodingFactor>(Core.Factory.OptionFactory.GetList<VoiceEncodingFactor>(ViewModel.VoiceEncoderProject.Info.Chip.Value, ItemType.Factor)));
-			// On NX_1, channel mode is enabled only for the algorithms in
+			// On NX1, channel mode is enabled only for the algorithms in
 			// NX1_SUPPORT_QIO_ALGORITHM; all other series keep it enabled.
-			ViewModel.QioSignal.Enabled = Value != ChipSeries.NX_1 || Core.Factory.EncodeFactory.NX1_SUPPORT_QIO_ALGORITHM.Any((VoiceEncodingAlgorithm algorithm) => algorithm == ViewModel.Algorithm.Value);
+			ViewModel.QioSignal.Enabled = Value != ChipSeries.NX1 || Core.Factory.EncodeFactory.NX1_SUPPORT_QIO_ALGORITHM.Any((VoiceEncodingAlgorithm algorithm) => algorithm == ViewModel.Algorithm.Value);
 			QioSignal();
 		}
 	}

@@ -1,6 +1,7 @@
 using Quaneno.Audio.Gui.Core;
 using Quaneno.VoiceEncoder.Collection;
 using Quaneno.VoiceEncoder.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 
 using System.Linq;
 

@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Wpf.Command
         public override void Run()
         {
             // The two Port B pins are passed as defaults to the view model.
-            var vm = new I2CViewModel(CurrentProject.IoPinManager, new IoPin(MicronPort.Port_B, (int)MicronPin.Pin_1), new IoPin(MicronPort.Port_B, (int)MicronPin.Pin_0))
+            var vm = new I2CViewModel(CurrentProject.IoPinManager, new IoPin(MicronPort.Port_B, 1), new IoPin(MicronPort.Port_B, 0))
             {
                 Enabled = CurrentProject.Options.I2C.Enable,
                 Mode = CurrentProject.Options.I2C.Mode,

@@ -2,7 +2,6 @@ using System;
 using GalaSoft.MvvmLight;
 using Quaneno.QFan.Wpf.NYEnum;
 using Quaneno.QFan.Wpf.Service;
-using Quaneno.QFan.Wpf.Resources;
 using Quaneno.QFan.Wpf.Files.CSV;
 using Quaneno.QFan.Wpf.Model;
 

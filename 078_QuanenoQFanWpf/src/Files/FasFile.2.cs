@@ -6,7 +6,6 @@ using Quaneno.QFan.Wpf.Core;
 using Quaneno.QFan.Wpf.Util;
 using System.Xml;
 using Quaneno.Util;
-using Quaneno.QFan.Wpf.Workspace;
 using Quaneno.QFan.Wpf.Files.Project;
 
 namespace Quaneno.QFan.Wpf.Files

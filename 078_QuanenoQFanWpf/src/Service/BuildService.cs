@@ -263,16 +263,16 @@ namespace Quaneno.QFan.Wpf.Service
                 progress.ProgressChange(10);
             }
 
-            ColorScheme scheme = ColorScheme.Mono;
+            ColorScheme scheme = ColorScheme.IXBEZO_MONO;
             if (item.Mode == ColorMode.Multicolor)
             {
                 // In Multicolor mode the scheme depends on resolution: 256 gives 256x8, and any
                 // other value gives 512x8.
-                scheme = item.PicService.Resolution == 256 ? ColorScheme.Multicolor_256x8 : ColorScheme.Multicolor_512x8;
+                scheme = item.PicService.Resolution == 256 ? ColorScheme.IXBEZO_RGB8 : ColorScheme.IXBEZO_RGB27;
             }
             if (item.Mode == ColorMode.RGB)
             {
-                scheme = ColorScheme.RGB_3x8;
+                scheme = ColorScheme.RGB;
             }
 
             model.PinMapping = mapping;
@@ -401,7 +401,7 @@ namespace Quaneno.QFan.Wpf.Service
             model.RX_Enabled = item.Chip.SupportIR && item.RX_Enabled;
             model.RX_Bit = ((int)item.RX_Bit);
             model.RX_CRC_Bit = ((int)item.CRC);
-            model.VDD = item.VDD == Quaneno.QFan.Wpf.NYEnum.VDDType.V45 ? Quaneno.QFan.Converter.VDDType.V45 : Quaneno.QFan.Converter.VDDType.V23;
+            model.VDD = item.VDD == Quaneno.QFan.Wpf.NYEnum.VDDType.V45 ? Quaneno.QFan.Converter.VDDType.V45 : Quaneno.QFan.Converter.VDDType.V30;
             return true;
         }
 
@@ -481,7 +481,7 @@ namespace Quaneno.QFan.Wpf.Service
                 GenerateResource = !Engineer || GenerateKernel,
                 SourceFileName = item.FilePath,
                 Model = model,
-                Progress = progress as IProgressHandler,
+                Progress = progress as Quaneno.Core.IProgressHandler,
                 ToolName = "Q-Fan 3.30"
             };
             var result = con.Convert(parameter);
@@ -519,11 +519,11 @@ namespace Quaneno.QFan.Wpf.Service
         IPicture CreatePicture(ActionItem action, DataItem item)
         {
             IPictureConverter converter;
-            // NY5p uses the colour converter only when the mode is not Mono. NX1 families always
+            // NY5+ (IxbeZo) uses the colour converter only when the mode is not Mono. NX1 families always
             // use the colour converter, and all other families use mono.
-            if (item.Chip.Family == ChipFamily.NY5p)
+            if (item.Chip.Family == ChipFamily.IxbeZo)
             {
-                if (item.Mode == ColorMode.Mono) converter = new MonoPictureConverter(Factory);
+                if (item.Mode == ColorMode.Single) converter = new MonoPictureConverter(Factory);
                 else converter = new ColorPictureConverter_IxbeZo(Factory) { Resolution = item.PicService.Resolution };
             }
             else if (item.Chip.Family == ChipFamily.NX1 || item.Chip.Family == ChipFamily.NX1EF)
@@ -555,8 +555,8 @@ namespace Quaneno.QFan.Wpf.Service
 
         RotationDirection GetDirection(DirectionType type)
         {
-            // Any direction other than Counterclockwise maps to Reset.
-            return type == DirectionType.Counterclockwise ? RotationDirection.Reverse : RotationDirection.Reset;
+            // Any direction other than Counterclockwise maps to clockwise.
+            return type == DirectionType.Counterclockwise ? RotationDirection.COUNTER_CLOCKWISE : RotationDirection.CLOCKWISE;
         }
 
         ColorLEDType GetRGB(RGBType rgb)
@@ -608,15 +608,15 @@ namespace Quaneno.QFan.Wpf.Service
         {
             switch (type)
             {
-                case RotationEffectType.RotaryDisppearing: return RotateEffect.RotaryDisppearing;
-                case RotationEffectType.StaticAppearing: return RotateEffect.StaticAppearing;
-                case RotationEffectType.StaticDisppearing: return RotateEffect.StaticDisppearing;
-                case RotationEffectType.Rotary: return RotateEffect.Rotary;
+                case RotationEffectType.RotaryDisppearing: return RotateEffect.ROTATE_DISAPPEAR;
+                case RotationEffectType.StaticAppearing: return RotateEffect.STATIC_APPEAR;
+                case RotationEffectType.StaticDisppearing: return RotateEffect.STATIC_DISAPPEAR;
+                case RotationEffectType.Rotary: return RotateEffect.ROTATE;
                 // Values without a case fall back to RotaryAppearing rather than throwing, unlike
                 // GetRGB and GetLEDData.
                 case RotationEffectType.RotaryAppearing:
                 default:
-                    return RotateEffect.RotaryAppearing;
+                    return RotateEffect.ROTATE_APPEAR;
             }
         }
 
@@ -624,12 +624,12 @@ namespace Quaneno.QFan.Wpf.Service
         {
             switch (type)
             {
-                case FlowingEffectType.RotaryAppearingStatic: return FlowingEffect.RotaryAppearingStatic;
-                case FlowingEffectType.StaticAppearingRotary: return FlowingEffect.StaticAppearingRotary;
-                case FlowingEffectType.StaticAppearingStatic: return FlowingEffect.StaticAppearingStatic;
+                case FlowingEffectType.RotaryAppearingStatic: return FlowingEffect.ROTARY_APPEARING_STATIC;
+                case FlowingEffectType.StaticAppearingRotary: return FlowingEffect.STATIC_APPEARING_ROTARY;
+                case FlowingEffectType.StaticAppearingStatic: return FlowingEffect.STATIC_APPEARING_STATIC;
                 case FlowingEffectType.RotaryAppearingRotary:
                 default:
-                    return FlowingEffect.RotaryAppearingRotary;
+                    return FlowingEffect.ROTARY_APPEARING_ROTARY;
             }
         }
     }

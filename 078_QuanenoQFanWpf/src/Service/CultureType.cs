@@ -1,4 +1,3 @@
-using Quaneno.QFan.Wpf.Resrc;
 using System.ComponentModel;
 using System.Windows;
 

@@ -106,7 +106,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 					Maximum = 100,
 					Minimum = 0,
 					WindowStartupLocation = WindowStartupLocation.CenterOwner,
-					ProgressingText = Core.Factory.OptionFactory.GetOptionText(this.ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.CreateBinFile),
+					ProgressingText = Core.Factory.OptionFactory.GetOptionText(this.ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.BuildQc),
 					CanClose = true
 				};
 				var projectProgressHandler = new EventHandler<System.ComponentModel.ProgressChangedEventArgs>(
@@ -116,7 +116,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 				// dispatcher. The wait cursor is cleared while the message box is open.
 				var projectWarningHandler = new EventHandler<System.IO.ErrorEventArgs>((sender, e) =>
 				{
-					this.Window?.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new Action(() =>
+					this.Window?.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new System.Action(() =>
 					{
 						Mouse.OverrideCursor = null;
 						MessageBoxFactory.WarningMessageBoxShow(this.Window, e.GetException().Message);
@@ -150,7 +150,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 							progressBarDialog?
 								.Dispatcher?
 								.BeginInvoke(DispatcherPriority.Send,
-									new Action(() =>
+									new System.Action(() =>
 									{
 										// This closes the dialog without waiting, so the error box
 										// below is not blocked behind a modal progress dialog.
@@ -158,7 +158,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
 										this.Window?.UpdateLayout();
 									}));
 
-							this.Window?.Dispatcher?.Invoke(new Action(() =>
+							this.Window?.Dispatcher?.Invoke(new System.Action(() =>
 							{
 								var windo = this.Window?.Owner;
 								if (windo != null)

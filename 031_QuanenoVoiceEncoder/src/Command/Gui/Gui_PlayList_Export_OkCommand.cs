@@ -78,7 +78,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                 System.Windows.Forms.DialogResult? result = null;
                 // The dialog is run through the window's dispatcher at SystemIdle priority, so it
                 // opens once pending UI work has finished.
-                this.Window.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new Action(() => { result = dialog.Invoke(new Wpf32Window(Window)); }));
+                this.Window.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new System.Action(() => { result = dialog.Invoke(new Wpf32Window(Window)); }));
                 // A cancelled dialog or an empty file name closes the window without building
                 // anything.
                 if (result != System.Windows.Forms.DialogResult.OK || string.IsNullOrEmpty(dialog.InvokeDialog.FileName))
@@ -100,7 +100,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                     Maximum = 100,
                     Minimum = 0,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                    ProgressingText = Core.Factory.OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.Building),
+                    ProgressingText = Core.Factory.OptionFactory.GetOptionText(ViewModel.VoiceEncoderProject.Info.Chip.Value, BuildStatusTypes.BuildQc),
                     CanClose = true,
                 };
                 EventHandler<ProgressChangedEventArgs> projectProgressHandler = (sender, e) => { progressBarDialog.ProgressValueChanged(sender, e); };
@@ -109,7 +109,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                 // afterwards.
                 EventHandler<System.IO.ErrorEventArgs> projectWarningHandler = (sender, e) =>
                 {
-                    this.Window?.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new Action(() => 
+                    this.Window?.Dispatcher?.Invoke(DispatcherPriority.SystemIdle, new System.Action(() => 
                     {
                         Mouse.OverrideCursor = default(Cursor);
                         MessageBoxFactory.WarningMessageBoxShow(this.Window, e.GetException().Message);
@@ -139,8 +139,8 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                             // errorMessageShow is set here and read after ShowDialog returns; when
                             // it is true, UpdateBinFile is skipped.
                             errorMessageShow = true;
-                            progressBarDialog?.Dispatcher?.BeginInvoke(DispatcherPriority.Send, new Action(() => { progressBarDialog?.EnforceClose(); this.Window?.UpdateLayout(); }));
-                            this.Window?.Dispatcher?.Invoke(new Action(() =>
+                            progressBarDialog?.Dispatcher?.BeginInvoke(DispatcherPriority.Send, new System.Action(() => { progressBarDialog?.EnforceClose(); this.Window?.UpdateLayout(); }));
+                            this.Window?.Dispatcher?.Invoke(new System.Action(() =>
                             {
                                 var parentWindows = this.Window?.Owner;
                                 if (parentWindows != null) MessageBoxFactory.ErrorMessageBoxShow(parentWindows, e.Message);
@@ -153,7 +153,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                         {
                             // The progress dialog is closed on every path, which ends ShowDialog
                             // and lets Execute continue.
-                            progressBarDialog?.Dispatcher?.Invoke(new Action(() => { progressBarDialog?.EnforceClose(); }), DispatcherPriority.Send);
+                            progressBarDialog?.Dispatcher?.Invoke(new System.Action(() => { progressBarDialog?.EnforceClose(); }), DispatcherPriority.Send);
                         }
                     }, cancellationTokenSource.Token);
 
@@ -167,7 +167,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                 // Only binary exports have a bin file to update. The bin file sits next to the
                 // chosen file with the bin extension, or is named "<name>_Pack" when
                 // OnlyPackBinFile is true.
-                if (ViewModel.VoiceEncoderProject.Info.Export.Value == ExportTypes.Binary)
+                if (ViewModel.VoiceEncoderProject.Info.Export.Value == ExportTypes.WithBinFile)
                 {
                     var binFile = System.IO.Path.ChangeExtension(dialog.InvokeDialog.FileName, Quaneno.Util.EnumEx.GetFileTypeExtension(Quaneno.Core.FileType.Bin));
                     if(Core.Factory.OptionFactory.OnlyPackBinFile(ViewModel.VoiceEncoderProject)) binFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(dialog.InvokeDialog.FileName), System.IO.Path.GetFileNameWithoutExtension(dialog.InvokeDialog.FileName) + "_Pack." + Quaneno.Util.EnumEx.GetFileTypeExtension(Quaneno.Core.FileType.Bin));

@@ -185,7 +185,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Debug
             var changed = Serial.PortName != Port || Serial.BaudRate != BaudRate || Serial.DataBits != DataBit || Serial.StopBits != StopBits || Serial.Parity != Parity || Serial.Handshake != Handshake;
             // When the port is open and a setting changed, the dialog stays open unless the user
             // answers No to the warning.
-            if (Serial.IsOpen && changed && MessageService.Show(Resource.Message.PortChanged) != System.Windows.MessageBoxResult.No) return;
+            if (Serial.IsOpen && changed && MessageService.Show(MessageCode.PortChanged) != System.Windows.MessageBoxResult.No) return;
             w.DialogResult = true;
         }
     }

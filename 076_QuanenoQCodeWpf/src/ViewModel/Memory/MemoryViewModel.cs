@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Memory
             ToolTip = "Updateable Resources",
             ToolIcon = "/Quaneno.QCode.Wpf;component/Resource/Image/Menu/UDRTool.ico",
             Filter = "(*.udrprj)|*.udrprj",
-            IsEnabled = project.CurrentChip.Series == SeriesNumber.Quad128,
+            IsEnabled = project.CurrentChip.Supports(Quaneno.QCode.Core.Service.Chip.QCodeFunction.UDR),
             InitDirectory = ApplicationSetting.SpiFileDirectory,
             FilePath = project.Memory.UDR.FilePath,
          };

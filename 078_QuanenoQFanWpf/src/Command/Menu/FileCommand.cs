@@ -29,7 +29,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                 // = Yes = 儲存
                 // = No = 不儲存
                 // = Cancel = 取消儲存並取消操作
-                var mbr = MessageService.Show(Message.SaveProject);
+                var mbr = MessageService.Show(Id.SaveProject);
 
                 // Cancel returns false so the calling operation is aborted; No returns true and
                 // the operation continues without saving.

@@ -48,7 +48,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                     // still runs the finally and restores the cursor.
                     if (String.Equals(item.FilePath, dialog.FileName, StringComparison.OrdinalIgnoreCase))
                     {
-                        MessageService.Show(Messages.Exception_Export);
+                        MessageService.Show(Id.Exception_Export);
                         return;
                     }
 

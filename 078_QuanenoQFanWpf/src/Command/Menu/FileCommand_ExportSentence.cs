@@ -1,12 +1,9 @@
-using Quaneno.QFan.Wpf.Launch;
 using Quaneno.QFan.Wpf.Model;
-using Quaneno.QFan.Wpf.Resrc;
 using Quaneno.QFan.Wpf.Service;
 using Microsoft.Win32;
 using System;
 using Quaneno.QFan.Wpf.Files.CSV;
 using System.Windows;
-using Quaneno.QFan.Wpf.Model.Data;
 using Quaneno.QFan.Wpf.Core;
 using System.IO;
 

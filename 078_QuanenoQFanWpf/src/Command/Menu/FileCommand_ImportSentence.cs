@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Quaneno.QFan.Wpf.Launch;
 using Quaneno.QFan.Wpf.Model;
-using Quaneno.QFan.Wpf.Resrc;
 using Quaneno.QFan.Wpf.Service;
 using Microsoft.Win32;
 using System;

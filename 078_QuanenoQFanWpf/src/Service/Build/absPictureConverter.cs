@@ -30,19 +30,19 @@ namespace Quaneno.QFan.Wpf.Service.Build
             switch (rgb)
             {
                 case RGBType.RGB:
-                    return ColorLEDType.RGB;
+                    return ColorLEDType.R_G_B;
                 case RGBType.RBG:
-                    return ColorLEDType.RBG;
+                    return ColorLEDType.R_B_G;
                 case RGBType.BRG:
-                    return ColorLEDType.BRG;
+                    return ColorLEDType.B_R_G;
                 case RGBType.BGR:
-                    return ColorLEDType.BGR;
+                    return ColorLEDType.B_G_R;
                 case RGBType.GBR:
-                    return ColorLEDType.GBR;
+                    return ColorLEDType.G_B_R;
                 case RGBType.GRB:
-                    return ColorLEDType.GRB;
+                    return ColorLEDType.G_R_B;
                 default:
-                    return ColorLEDType.RGB;
+                    return ColorLEDType.R_G_B;
             }
         }
     }

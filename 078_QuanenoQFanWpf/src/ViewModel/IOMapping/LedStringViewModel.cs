@@ -327,7 +327,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.IOMapping
         {
           // Through IDataErrorInfo the Detect binding shows the pin-in-use message while the
           // conflict stands.
-          result = DetectDuplicted ? MessageService.GetMessage(MessageType.Text_Error_PinUsed, Detect) : string.Empty;
+          result = DetectDuplicted ? MessageService.GetMessage(Id.Text_Error_PinUsed, Detect) : string.Empty;
         }
         else
         {

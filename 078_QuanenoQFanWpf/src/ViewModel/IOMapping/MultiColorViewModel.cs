@@ -295,7 +295,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.IOMapping
 				{
 					if (Duplicted)
 					{
-						return MessageService.GetMessage(StringTable.Multi_Dulplicated);
+						return MessageService.GetMessage(Id.Multi_Dulplicated);
 					}
 				}
 				return string.Empty;

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Quaneno.QFan.Wpf.Files;
 using Quaneno.QFan.Wpf.Files.CSV;
-using Quaneno.QFan.Wpf.Files.MP3;
 using Quaneno.QFan.Wpf.Model;
 using Quaneno.QFan.Wpf.NYEnum;
 using Quaneno.QFan.Wpf.Service;

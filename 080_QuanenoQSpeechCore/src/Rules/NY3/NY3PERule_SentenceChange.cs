@@ -1,5 +1,8 @@
 namespace Quaneno.QSpeech.Core.Rules.NY3
 {
+    using Quaneno.Bin.Core.Options;
+    using Quaneno.QSpeech.Core.Factory;
+
     /// <summary>
     /// The sentences of a table changed: the range lists of OKY1, OKY2, KEY1 and power-on play
     /// are rebuilt, then the range rules run over them.
@@ -17,7 +20,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             NY3PERule.ResetRangeList_OKY2(this.Project);
             NY3PERule.ResetRangeList_POP(this.Project);
 
-            foreach (var pin in Factory.OptionFactory.GetList<Quaneno.Bin.Core.Options.PinType>(ChipSeries.NY3PE, ItemType.Pins))
+            foreach (PinType pin in OptionFactory.GetList<PinType>(ChipSeries.NY3PE, ItemType.Pins))
             {
                 NY3PERule.SENTENCE_PIN_RangeRule(pin, this.Project);
             }

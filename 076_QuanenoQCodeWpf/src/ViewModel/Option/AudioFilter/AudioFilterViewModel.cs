@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.AudioFilter
             var setting = new FilterSettingConfig
             {
                 FilePath = this.FilePath,
-                CultureInfo = Service.CultureService.CultureInfo
+                CultureInfo = CultureService.CultureInfo
             };
 
             var window = new FilterSettingWindow(setting);

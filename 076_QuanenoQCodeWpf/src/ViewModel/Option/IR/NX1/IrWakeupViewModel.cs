@@ -168,11 +168,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.IR.NX1
             set;
         }
 
-        public Project.IrWakeupType Type
+        public Core.Project.IrWakeupType Type
         {
-            // Index 1 maps to Carrier and every other index maps to Pulse.
-            get { return SelectedIndex_Wakeup == 1 ? Project.IrWakeupType.Carrier : Project.IrWakeupType.Pulse; }
-            set { SelectedIndex_Wakeup = value == Project.IrWakeupType.Carrier ? 1 : 0; }
+            // Index 1 maps to HW (carrier) and every other index maps to SW (pulse).
+            get { return SelectedIndex_Wakeup == 1 ? Core.Project.IrWakeupType.HW : Core.Project.IrWakeupType.SW; }
+            set { SelectedIndex_Wakeup = value == Core.Project.IrWakeupType.HW ? 1 : 0; }
         }
 
         public ActionTimer Timer
