@@ -128,7 +128,7 @@ namespace Quaneno.VoiceEncoder.Command {
         public override void Execute(Object parameter) {
             try {
                 this.ViewModel.VoiceSectionViewModel.AllowDrop = false;
-                var aboutDialog = new Quaneno.Gui.Wpf.AboutDialogWpf();
+                var aboutDialog = new Quaneno.Gui.AboutDialogWpf();
                 aboutDialog.Owner = this.Window;
                 aboutDialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                 aboutDialog.ShowDialog();

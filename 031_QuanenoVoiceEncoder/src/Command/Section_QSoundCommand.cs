@@ -33,7 +33,7 @@ namespace Quaneno.VoiceEncoder.Command
         private readonly QSoundConsoleParser _consoleParser = new QSoundConsoleParser();
 
         internal Section_QSoundCommand(ViewModel viewModel) :
-            base(viewModel, MenuItemType.QSound)
+            base(viewModel, Core.MenuItemType.QSound)
         { }
 
         /// <summary>

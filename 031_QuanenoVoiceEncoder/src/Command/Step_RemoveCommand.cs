@@ -40,7 +40,7 @@ namespace Quaneno.VoiceEncoder.Command
         /// 這會由 <see cref="ViewModel"/> 一並實體化
         /// </summary>
         /// <param name="viewModel">擁有這個 <see langword="class"/> 的 <paramref name="viewModel"/> 物件</param>
-        internal Step_RemoveCommand(ViewModel viewModel) : base(viewModel, MenuItemType.RemoveStep) { }
+        internal Step_RemoveCommand(ViewModel viewModel) : base(viewModel, Core.MenuItemType.RemoveStep) { }
 
         /// <summary>
         /// 定義選單項目「Step 刪除」的命令執行階段處理方式。

@@ -18,5 +18,11 @@ namespace Quaneno.VoiceEncoder.Core
 
         [Description("paused")]
         Paused,
+
+        /// <summary>
+        /// The MCI mode text of a device that is open and not yet playing.
+        /// </summary>
+        [Description("open")]
+        Opened,
     }
 }

@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Wpf.Command.SPIFile.CodeGenerator
         /// </summary>
         public CodeSection Generate()
         {
-            var section = CodeGenerator.CreateSection(SectionName);
+            var section = Quaneno.QCode.Refactor.CodeGenerator.CreateSection(SectionName);
             
             // Blank or whitespace-only paths are skipped, so no file line is written for that
             // port.
