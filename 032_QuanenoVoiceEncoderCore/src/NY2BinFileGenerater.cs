@@ -171,16 +171,128 @@ namespace Quaneno.VoiceEncoder.Core
             return new BuildResult(MessageFactory.GetMaessage(ErrorCode.E000E));
         }
 
-        private static AbstractNY2BinFileConstant GetConstant(ChipSeries chipSeries)
+        /// <summary>
+        /// プロジェクトファイル(QTone)を生成する。
+        /// The chip's option and range lines come from its constants. Each voice file the
+        /// sentences use gets its factor and the play speed nearest to its sample rate; each mute
+        /// length the steps use gets the play speed and length nearest to it. Labels V000, V001,
+        /// ... run over the voice files first and then the mutes, and a step is written once per
+        /// play time.
+        /// </summary>
+        protected override BuildResult GenerateQc(VoiceEncoderProject project, string qcFilePath, ExportTypes exportTypes, Action<ErrorEventArgs> warningMessage)
+        {
+            try
+            {
+                AbstractNY2BinFileConstant constant = GetConstant(project.Info.ICBody.Value);
+                IList<Section> sections = SearchDownloadStep(project);
+                List<int> mutes = project.Sentences.SelectMany(sentence => sentence)
+                                                   .Where(step => step.Section.Value?.SectionType == SectionType.Mute)
+                                                   .Select(step => step.MuteLength.Value)
+                                                   .Distinct()
+                                                   .ToList();
+                var optimumMutes = new Dictionary<int, KeyValuePair<int, int>>();
+                if (mutes.Count != 0)
+                {
+                    // The mute lengths are multiples of the body's voice length alignment, up to
+                    // its maximum mute length; a body without them cannot hold a mute.
+                    NY2MaskRom body = MaskRomManager.GetBody(constant.ID) as NY2MaskRom;
+                    if (body == null || body.VoiceLengthAlignment <= 0)
+                    {
+                        return new BuildResult(GenerateDefaultMessage(exportTypes));
+                    }
+                    foreach (int mute in mutes)
+                    {
+                        optimumMutes[mute] = GetOptimumMute(body.VoiceLengthAlignment, body.MaxMuteLength, mute);
+                    }
+                }
+
+                using (StreamWriter sw = new StreamWriter(new FileStream(qcFilePath, FileMode.Create), System.Text.Encoding.UTF8))
+                {
+                    sw.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
+                    sw.WriteLine("<qtone>");
+                    sw.WriteLine("  <version>1.80</version>");
+                    sw.WriteLine("  <client>Quaneno</client>");
+                    sw.WriteLine($"  <icbody>{System.Security.SecurityElement.Escape(constant.ICBody)}</icbody>");
+                    sw.WriteLine("  <option>");
+                    foreach (string line in constant.Option)
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("  </option>");
+
+                    sw.WriteLine("  <voice>");
+                    foreach (Section section in sections)
+                    {
+                        sw.WriteLine($"    <file compress=\"{VoiceEncodingFactorString(section.Factor.Value)}\" sr=\"{GetPlaySpeed(section.SampleRate)}\" mute=\"0\">{System.Security.SecurityElement.Escape(section.Path.Value)}</file>");
+                    }
+                    foreach (int mute in mutes)
+                    {
+                        sw.WriteLine($"    <file compress=\"\" sr=\"{optimumMutes[mute].Key}\" mute=\"{optimumMutes[mute].Value}\"></file>");
+                    }
+                    sw.WriteLine("  </voice>");
+                    sw.WriteLine("  <melody />");
+
+                    sw.WriteLine("  <sentences>");
+                    for (int sentenceIndex = 0; sentenceIndex < project.Sentences.Count; sentenceIndex++)
+                    {
+                        sw.WriteLine($"    <sentence id=\"{sentenceIndex + 1}\">");
+                        foreach (Step step in project.Sentences[sentenceIndex])
+                        {
+                            string label;
+                            int playSpeed;
+                            switch (step.Section.Value?.SectionType)
+                            {
+                                case SectionType.Voice:
+                                    int voiceIndex = sections.ToList().FindIndex(section => ReferenceEquals(section.Itme, step.Section.Value.Itme));
+                                    if (voiceIndex < 0)
+                                    {
+                                        continue;
+                                    }
+                                    label = $"V{voiceIndex:D3}";
+                                    playSpeed = GetPlaySpeed(sections[voiceIndex].SampleRate);
+                                    break;
+                                case SectionType.Mute:
+                                    label = $"V{sections.Count + mutes.IndexOf(step.MuteLength.Value):D3}";
+                                    playSpeed = optimumMutes[step.MuteLength.Value].Key;
+                                    break;
+                                default:
+                                    continue;
+                            }
+                            for (int time = 0; time < TimeInteger(step.Time.Value); time++)
+                            {
+                                sw.WriteLine($"      <step label=\"{label}\" ps=\"{playSpeed}\" />");
+                            }
+                        }
+                        sw.WriteLine("    </sentence>");
+                    }
+                    sw.WriteLine("  </sentences>");
+
+                    sw.WriteLine("  <other>");
+                    foreach (string line in constant.Range)
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("  </other>");
+                    sw.WriteLine("</qtone>");
+                }
+            }
+            catch
+            {
+                return new BuildResult(GenerateDefaultMessage(exportTypes));
+            }
+            return new BuildResult(File.Exists(qcFilePath) ? string.Empty : GenerateDefaultMessage(exportTypes));
+        }
+
+        private static AbstractNY2BinFileConstant GetConstant(Quaneno.Core.ChipSeries chipSeries)
         {
             // NY2C and any series not listed here share the NY2C constants.
             switch (chipSeries)
             {
-                case ChipSeries.NY2A:
+                case Quaneno.Core.ChipSeries.NY2AA:
                     return new NY2AABinFileConstant();
-                case ChipSeries.NY2B:
+                case Quaneno.Core.ChipSeries.NY2BA:
                     return new NY2BABinFileConstant();
-                case ChipSeries.NY2C:
+                case Quaneno.Core.ChipSeries.NY2CA:
                 default:
                     return new NY2CABinFileConstant();
             }

@@ -134,24 +134,173 @@ namespace Quaneno.VoiceEncoder.Core
         }
 
         /// <summary>
+        /// Writes the Q-Speech project of the demo. The chip's option, pin and sentence lines come
+        /// from its constants; OKY1 ranges over every sentence written. Each voice file the
+        /// sentences use becomes a voice node (V000, V001, ...) with its factor and play speed,
+        /// and each mute length the steps use a mute node (M000, ...) with the play speed and
+        /// length nearest to it. A step is written once per play time. Sentences past the chip's
+        /// limit, PCM factors the chip changes and play speeds that differ from the single one
+        /// the chip plays are reported as warnings.
+        /// </summary>
+        protected override BuildResult GenerateQc(VoiceEncoderProject project, string qcFilePath, ExportTypes exportTypes, System.Action<ErrorEventArgs> warningMessage)
+        {
+            try
+            {
+                AbstractNY3BinFileConstant constant = GetConstant(project.Info.ICBody.Value);
+                Section[] sections = SearchDownloadStep(project).ToArray();
+                List<Sentence> sentences = project.Sentences.ToList();
+
+                if (sentences.Count > constant.MaxSentence)
+                {
+                    warningMessage?.Invoke(new ErrorEventArgs(new Exception(MessageFactory.GetMaessage(ErrorCode.W0004, constant.Series, constant.MaxSentence))));
+                    sentences = sentences.Take(constant.MaxSentence).ToList();
+                }
+                if (constant.VoiceSectionFactorWarning(sections))
+                {
+                    warningMessage?.Invoke(new ErrorEventArgs(new Exception(MessageFactory.GetMaessage(ErrorCode.W0003, constant.Series))));
+                }
+                if (constant.OnlyPlaySpeed && constant.VoiceSectionPlaySpeechWarning(sections))
+                {
+                    warningMessage?.Invoke(new ErrorEventArgs(new Exception(MessageFactory.GetMaessage(ErrorCode.W0005, constant.Series))));
+                }
+
+                List<int> mutes = sentences.SelectMany(sentence => sentence)
+                                           .Where(step => step.Section.Value?.SectionType == SectionType.Mute)
+                                           .Select(step => step.MuteLength.Value)
+                                           .Distinct()
+                                           .ToList();
+                var optimumMutes = new Dictionary<int, KeyValuePair<int, int>>();
+                if (mutes.Count != 0)
+                {
+                    // The mute lengths are multiples of the body's voice length alignment, up to
+                    // its maximum mute length; a body without them cannot hold a mute.
+                    NY3MaskRom body = Enum.TryParse(constant.ICBody, out MaskRomId bodyId) ? MaskRomManager.GetBody(bodyId) as NY3MaskRom : null;
+                    if (body == null || body.VoiceLengthAlignment <= 0)
+                    {
+                        return new BuildResult(GenerateDefaultMessage(exportTypes));
+                    }
+                    foreach (int mute in mutes)
+                    {
+                        optimumMutes[mute] = constant.OptimumMute(sections, body.VoiceLengthAlignment, body.MaxMuteLength, mute);
+                    }
+                }
+
+                // Single-speed chips play every section at the speed of the first one.
+                Func<Section, int> playSpeedOf = section => constant.OnlyPlaySpeed ? constant.PlaySpeech(sections) : constant.PlaySpeech(new[] { section });
+
+                using (StreamWriter sw = new StreamWriter(new FileStream(qcFilePath, FileMode.Create), System.Text.Encoding.UTF8))
+                {
+                    sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+                    sw.WriteLine("<Project version=\"1.10\" product=\"Q-Speech\">");
+                    sw.WriteLine("  <InformationGroup>");
+                    sw.WriteLine($"    <Information name=\"IcName\" text=\"{System.Security.SecurityElement.Escape(constant.ICBody)}\" />");
+                    sw.WriteLine($"    <Information name=\"Series\" text=\"{System.Security.SecurityElement.Escape(constant.Series)}\" />");
+                    sw.WriteLine("    <Information name=\"Client\" text=\"Quaneno\" />");
+                    sw.WriteLine("  </InformationGroup>");
+
+                    sw.WriteLine("  <SettingGroup>");
+                    sw.WriteLine("    <Setting>");
+                    foreach (string line in constant.Option(sections))
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("    </Setting>");
+                    foreach (string line in constant.PinOption(sentences.Count - 1))
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("  </SettingGroup>");
+
+                    sw.WriteLine("  <SectionGroup>");
+                    sw.WriteLine("    <Section name=\"Voice\">");
+                    foreach (Section section in sections)
+                    {
+                        sw.WriteLine($"      <Node songFile=\"{System.Security.SecurityElement.Escape(section.Path.Value)}\" mute=\"0\" factor=\"{constant.VoiceEncodingFactorString(section.Factor.Value)}\" ageStamp=\"{File.GetLastWriteTime(section.Path.Value).Ticks}\" playspeed=\"F{playSpeedOf(section)}\" />");
+                    }
+                    sw.WriteLine("    </Section>");
+                    sw.WriteLine("    <Section name=\"Mute\">");
+                    foreach (int mute in mutes)
+                    {
+                        sw.WriteLine($"      <Node mute=\"{optimumMutes[mute].Value}\" playspeed=\"F{optimumMutes[mute].Key}\" />");
+                    }
+                    sw.WriteLine("    </Section>");
+                    sw.WriteLine("  </SectionGroup>");
+
+                    sw.WriteLine("  <PinGroup>");
+                    foreach (string line in constant.SentenceOption)
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("    <SentencePin name=\"OKY1\">");
+                    sw.WriteLine("      <SentenceGroup>");
+                    for (int sentenceIndex = 0; sentenceIndex < sentences.Count; sentenceIndex++)
+                    {
+                        sw.WriteLine($"        <Sentence name=\"{sentenceIndex}\">");
+                        foreach (Step step in sentences[sentenceIndex])
+                        {
+                            string label;
+                            int playSpeed;
+                            switch (step.Section.Value?.SectionType)
+                            {
+                                case SectionType.Voice:
+                                    int voiceIndex = Array.FindIndex(sections, section => ReferenceEquals(section.Itme, step.Section.Value.Itme));
+                                    if (voiceIndex < 0)
+                                    {
+                                        continue;
+                                    }
+                                    label = $"V{voiceIndex:D3}";
+                                    playSpeed = playSpeedOf(sections[voiceIndex]);
+                                    break;
+                                case SectionType.Mute:
+                                    label = $"M{mutes.IndexOf(step.MuteLength.Value):D3}";
+                                    playSpeed = optimumMutes[step.MuteLength.Value].Key;
+                                    break;
+                                default:
+                                    continue;
+                            }
+                            for (int time = 0; time < TimeInteger(step.Time.Value); time++)
+                            {
+                                sw.WriteLine($"          <Step sectionname=\"{label}\" playspeed=\"F{playSpeed}\" />");
+                            }
+                        }
+                        sw.WriteLine("        </Sentence>");
+                    }
+                    sw.WriteLine("      </SentenceGroup>");
+                    sw.WriteLine("    </SentencePin>");
+                    foreach (string line in constant.OtherSentence)
+                    {
+                        sw.WriteLine(line);
+                    }
+                    sw.WriteLine("  </PinGroup>");
+                    sw.WriteLine("</Project>");
+                }
+            }
+            catch
+            {
+                return new BuildResult(GenerateDefaultMessage(exportTypes));
+            }
+            return new BuildResult(File.Exists(qcFilePath) ? string.Empty : GenerateDefaultMessage(exportTypes));
+        }
+
+        /// <summary>
         /// Unknown series values fall back to the NY3CB constants, so no series ever ends up
         /// without constants.
         /// </summary>
-        private static AbstractNY3BinFileConstant GetConstant(ChipSeries chipSeries)
+        private static AbstractNY3BinFileConstant GetConstant(Quaneno.Core.ChipSeries chipSeries)
         {
             switch (chipSeries)
             {
                 // Each chip series maps to its own constant class. Adding a series means adding a
                 // case here, otherwise it falls through to the NY3CB constants.
-                case ChipSeries.NY3AD: return new NY3ADBinFileConstant();
-                case ChipSeries.NY3AE: return new NY3AEBinFileConstant();
-                case ChipSeries.NY3BC: return new NY3BCBinFileConstant();
-                case ChipSeries.NY3CB: return new NY3CBBinFileConstant();
-                case ChipSeries.NY3DB: return new NY3DBBinFileConstant();
-                case ChipSeries.NY3LA: return new NY3LABinFileConstant();
-                case ChipSeries.NY3MA: return new NY3MABinFileConstant();
-                case ChipSeries.NY3WABit4: return new NY3WABit4BinFileConstant();
-                case ChipSeries.NY3WABit5: return new NY3WABit5BinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3AD: return new NY3ADBinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3AE: return new NY3AEBinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3BC: return new NY3BCBinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3CB: return new NY3CBBinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3DB: return new NY3DBBinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3LA: return new NY3LABinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3MA: return new NY3MABinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3WA_BIT4: return new NY3WABit4BinFileConstant();
+                case Quaneno.Core.ChipSeries.NY3WA_BIT5: return new NY3WABit5BinFileConstant();
                 // NY3CB constants are the fallback for any other series.
                 default: return new NY3CBBinFileConstant();
             }

@@ -5,6 +5,7 @@ namespace Quaneno.CALVAVO.Core
     using Quaneno.Bin;
     using Quaneno.Core;
     using Quaneno.CALVAVO.Core.Rules;
+    using Quaneno.CALVAVO.Core.Util;
 
     /// <summary>
     /// プロジェクト情報の定義

@@ -41,9 +41,9 @@ namespace Quaneno.CALVAVO.Core
         internal DownloadUpdateAction(ItemType type, ItemType sourcetType, ItemType stepType, RulesTable ruleTable) : base(UpdateType.All, true, type, ruleTable)
         {
             StepType = stepType;
-            // The source defaults to IC only for the IC source item type. Every other type
-            // defaults to Bin.
-            Source = new RuleListOption<SourceType>(sourcetType == ItemType.DownloadActionICSource ? SourceType.IC : SourceType.Bin, true, sourcetType, ruleTable);
+            // The source defaults to embedded flash only for the IC source item type. Every other
+            // type defaults to SPI flash.
+            Source = new RuleListOption<SourceType>(sourcetType == ItemType.DownloadActionICSource ? SourceType.EmbeddedFlash : SourceType.SPIFlash, true, sourcetType, ruleTable);
             Steps = new OptionBase<ObservableCollection<DownloadStep>>(new ObservableCollection<DownloadStep>(), false);
 
             // A new action always starts with two steps: a Voice step and a trailing Unknown step.

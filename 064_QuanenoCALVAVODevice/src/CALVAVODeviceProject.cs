@@ -17,7 +17,7 @@ namespace Quaneno.CALVAVO.Device
         #endregion
 
         #region 建構子
-        public CALVAVODeviceProject(Action invalidateRequerySuggestedAction)
+        public CALVAVODeviceProject(System.Action invalidateRequerySuggestedAction)
         {
             // Connection is created before DeviceManager starts selecting, since selection runs
             // immediately in the constructor.

@@ -31,23 +31,23 @@ namespace Quaneno.CALVAVO.Device
         #endregion
 
         internal Connection(CALVAVODeviceProject project, Core.Rules.RulesTable rulesTable) 
-            : base(InterfaceType.UART, true, ItemType.Interface, rulesTable)
+            : base(InterfaceType.UART, true, ItemType.ConnectionInterface, rulesTable)
         {
             this.Project = project;
-            Port = new RuleListOption<IConnectionDevice>(null, true, ItemType.Port, rulesTable);
+            Port = new RuleListOption<IConnectionDevice>(null, true, ItemType.ConnectionPort, rulesTable);
             BluetoothDevice = new RuleListOption<IConnectionDevice>(null, 
-                false, ItemType.BluetoothDevice, rulesTable);
+                false, ItemType.ConnectionBluetoothDevice, rulesTable);
 
             SolsaTiaice = new RuleListOption<IQuanenoConnectionDevice>(null,
-                false, ItemType.SolsaTiaice, rulesTable);
+                false, ItemType.ConnectionDevice, rulesTable);
             BaudRate = new RuleListOption<string>("1000000",
-                true, ItemType.BaudRate, rulesTable);
+                true, ItemType.ConnectionBaudRate, rulesTable);
             Parity = new RuleListOption<Parity>(System.IO.Ports.Parity.None, 
-                false, ItemType.Parity, rulesTable);
+                false, ItemType.ConnectionParity, rulesTable);
             DataBits = new RuleListOption<int>(8, 
-                false, ItemType.DataBits, rulesTable);
+                false, ItemType.ConnectionDataBits, rulesTable);
             StopBits = new RuleListOption<StopBits>(System.IO.Ports.StopBits.One, 
-                false, ItemType.StopBits, rulesTable);
+                false, ItemType.ConnectionStopBits, rulesTable);
         }
         public override void ChangeLanguage()
         {
@@ -80,13 +80,13 @@ namespace Quaneno.CALVAVO.Device
         }
 
         #region DownloadAction
-        public void Run(int baudRate, CancellationToken cancellationToken, Action<Action> action, Action updateUiAction)
+        public void Run(int baudRate, CancellationToken cancellationToken, Action<System.Action> action, System.Action updateUiAction)
         {
             // The download actions are built fresh on every call, so no state carries over from
             // one run to the next.
             var actions = new Dictionary<Quaneno.Core.ChipFamily, IDownloadAction>
             {
-                { Quaneno.Core.ChipFamily.NY8,new DownloadAction_NY8(this,Project)},
+                { Quaneno.Core.ChipFamily.NY8A,new DownloadAction_NY8(this,Project)},
                 { Quaneno.Core.ChipFamily.NX1,new DownloadAction_NX1(this,Project) },
             };
             // Any family without its own entry in the table, such as one added to ChipFamily
@@ -102,7 +102,7 @@ namespace Quaneno.CALVAVO.Device
         /// The flag is set before the message is posted, so the caller sees it even if the posting
         /// action runs later on the UI thread.
         /// </summary>
-        internal void ShowMessage(Action<Action> action, MessageInformation information, ref bool messageFlag)
+        internal void ShowMessage(Action<System.Action> action, MessageInformation information, ref bool messageFlag)
         {
             messageFlag = true;
             // Project.Messages is only changed inside the supplied action, which lets the caller
@@ -115,7 +115,7 @@ namespace Quaneno.CALVAVO.Device
         /// <summary>
         /// Messages are posted only when engineering is true and dropped otherwise.
         /// </summary>
-        internal void ShowMessage(Action<Action> action, MessageInformation information,bool engineering)
+        internal void ShowMessage(Action<System.Action> action, MessageInformation information,bool engineering)
         {
             if (engineering)
             {

@@ -1,5 +1,6 @@
 using InTheHand.Net.Sockets;
 using Quaneno.Bin.Core;
+using Quaneno.Core;
 using Quaneno.CALVAVO.Core;
 using Quaneno.CALVAVO.Core.Util;
 using Quaneno.USBClassLibrary;
@@ -38,7 +39,7 @@ namespace Quaneno.CALVAVO.Device
         /// <summary>
         /// MCU Writer Lock
         /// </summary>
-        protected NYDevice_Lock MCUWriterLock { get; private set; } = new NYDevice_Lock(DeviceType.CALVAVO, "CALVAVO");
+        protected NYDevice_Lock MCUWriterLock { get; private set; } = new NYDevice_Lock(DeviceType.MCU_Writer, "CALVAVO");
 
         /// <summary>
         /// 藍芽事件監控
@@ -68,12 +69,12 @@ namespace Quaneno.CALVAVO.Device
         /// <summary>
         /// 更新畫面
         /// </summary>
-        protected Action InvalidateRequerySuggestedAction { get; private set; }
+        protected System.Action InvalidateRequerySuggestedAction { get; private set; }
         #endregion
 
         #region - Priavte Method - 
         /// <summary>建構式</summary>
-        internal DeviceManager(CALVAVODeviceProject project, Action invalidateRequerySuggestedAction)
+        internal DeviceManager(CALVAVODeviceProject project, System.Action invalidateRequerySuggestedAction)
         {
             // If creating the Bluetooth client throws, both BluetoothClient and BluetootWatcher
             // stay null and only serial and programmer devices are tracked.
@@ -140,7 +141,7 @@ namespace Quaneno.CALVAVO.Device
                     }
 
                     // 如果是 MCU Writer 要檢查 Lock
-                    if (device.Type == DeviceType.CALVAVO)
+                    if (device.Type == DeviceType.MCU_Writer)
                     {
                         // The writer is listed only if this instance wins the lock; a failed
                         // TryLock posts the lock result as a warning and the device is skipped.
@@ -200,7 +201,7 @@ namespace Quaneno.CALVAVO.Device
                 lock (this.SolsaTiaiceLock)
                 {
                     // Removing the writer releases the lock so another user can take it.
-                    if (device?.Type == DeviceType.CALVAVO)
+                    if (device?.Type == DeviceType.MCU_Writer)
                     {
                         // 如果是 MCU Writer 移除檢查 Lock
                         if (this.MCUWriterLock.IsLocked)

@@ -50,11 +50,11 @@ namespace Quaneno.CALVAVO.Device
         /// total progress to 100. A plain return before the link opens still goes through the
         /// finally block.
         /// </summary>
-        public void Run(int baudRate, CancellationToken cancellationToken, Action<Action> action, Action updateUiAction)
+        public void Run(int baudRate, CancellationToken cancellationToken, Action<System.Action> action, System.Action updateUiAction)
         {
             var receiveBuffer = new List<byte>();
             var messageFlag = false;
-            using (var connectionElement = Connection.Value == InterfaceType.Serialport ?
+            using (var connectionElement = Connection.Value == InterfaceType.UART ?
                 Connection.Port.Value.GenerateConnectionElement(Connection, baudRate) :
                 Connection.BluetoothDevice.Value.GenerateConnectionElement(Connection, baudRate))
             {
@@ -113,12 +113,12 @@ namespace Quaneno.CALVAVO.Device
                     // overflow in Program mode. In erase mode the lookup would throw instead.
                     var COLLECTION = new Dictionary<SectionType, byte>()
                             {
-                            { SectionType.ICPRIVATEPART, 0x00 },
-                            { SectionType.ROMSPRINTEDPLACE, 0x01 },
-                            { SectionType.IC, 0x04 },
-                            { SectionType.BOOT, 0xfc },
-                            { SectionType.KERNAL, 0xfd },
-                            { SectionType.UPDATABLERESOURCES, 0xfe }
+                            { SectionType.UserDefined, 0x00 },
+                            { SectionType.CVR, 0x01 },
+                            { SectionType.LEDStrip, 0x04 },
+                            { SectionType.Action, 0xfc },
+                            { SectionType.MIDI, 0xfd },
+                            { SectionType.Voice, 0xfe }
                             };
 
                     // Each entry holds the offset of the data in the image, its length and its
@@ -127,9 +127,9 @@ namespace Quaneno.CALVAVO.Device
                     var sections = new List<Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>>>();
                     if (MemoryForOperat)
                     {
-                        if (Project.Memory.Update.Value == UpdateType.MinUpdate)
+                        if (Project.Memory.Update.Value == UpdateType.All)
                         {
-                            if (Project.Memory.Update.Source.Value == SourceType.UpdatebleResourcesBlock)
+                            if (Project.Memory.Update.Source.Value == SourceType.UpdatebleResources)
                             {
                                 var result = GetUpdatebleResourcesBlockInformation(memoryBinData);
                                 if (result.Item2 == 0)
@@ -149,8 +149,8 @@ namespace Quaneno.CALVAVO.Device
                         {
                             // A step with no type is only allowed as the last entry, and every
                             // typed step other than the last needs StartIndex <= EndIndex.
-                            if (Project.Memory.Update.Steps.Value.Where(item => item.Value == SectionType.None && !item.Last).Count() > 0 ||
-                                Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.None && !item.Last && item.StartIndex.Value > item.EndIndex.Value).Count() > 0)
+                            if (Project.Memory.Update.Steps.Value.Where(item => item.Value == SectionType.Unknown && !item.Last).Count() > 0 ||
+                                Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown && !item.Last && item.StartIndex.Value > item.EndIndex.Value).Count() > 0)
                             {
                                 Connection.ShowMessage(action, new MessageInformation(MessageSeverity.Error, ErrorCode.UpdateStepsSettingOverlapping, Project.Memory), ref messageFlag);
                                 return;
@@ -164,7 +164,7 @@ namespace Quaneno.CALVAVO.Device
                                     Connection.ShowMessage(action, new MessageInformation(MessageSeverity.Error, ErrorCode.UpdatebleResourcesNotFound), ref messageFlag);
                                     return;
                                 }
-                                foreach (var step in Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.None || !item.Last))
+                                foreach (var step in Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown || !item.Last))
                                 {
                                     for (int i = step.StartIndex.Value; i <= step.EndIndex.Value; i++)
                                     {
@@ -198,7 +198,7 @@ namespace Quaneno.CALVAVO.Device
                             }
                             else
                             {
-                                foreach (var step in Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.None || !item.Last))
+                                foreach (var step in Project.Memory.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown || !item.Last))
                                 {
                                     for (int i = step.StartIndex.Value; i <= step.EndIndex.Value; i++)
                                     {
@@ -217,7 +217,7 @@ namespace Quaneno.CALVAVO.Device
                     uint spiFlashXipProgramChecksum = UInt32.MaxValue;
                     if (SPIFlashForOperat)
                     {
-                        if (Project.SPIFlash.Update.Value == UpdateType.MinUpdate)
+                        if (Project.SPIFlash.Update.Value == UpdateType.All)
                         {
                             if (Project.SPIFlash.Update.Source.Value == SourceType.XIP)
                             {
@@ -243,8 +243,8 @@ namespace Quaneno.CALVAVO.Device
                         }
                         else
                         {
-                            if (Project.SPIFlash.Update.Steps.Value.Where(item => item.Value == SectionType.None && !item.Last).Count() > 0 ||
-                                 Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.None && !item.Last && item.StartIndex.Value > item.EndIndex.Value).Count() > 0)
+                            if (Project.SPIFlash.Update.Steps.Value.Where(item => item.Value == SectionType.Unknown && !item.Last).Count() > 0 ||
+                                 Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown && !item.Last && item.StartIndex.Value > item.EndIndex.Value).Count() > 0)
                             {
                                 Connection.ShowMessage(action, new MessageInformation(MessageSeverity.Error, ErrorCode.UpdateStepsSettingOverlapping, Project.SPIFlash), ref messageFlag);
                                 return;
@@ -257,7 +257,7 @@ namespace Quaneno.CALVAVO.Device
                             }
                             if (Project.SPIFlash.Program.Value)
                             {
-                                foreach (var step in Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.None || !item.Last))
+                                foreach (var step in Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown || !item.Last))
                                 {
                                     for (int i = step.StartIndex.Value; i <= step.EndIndex.Value; i++)
                                     {
@@ -283,7 +283,7 @@ namespace Quaneno.CALVAVO.Device
                             }
                             else
                             {
-                                foreach (var item in Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.None || !item.Last))
+                                foreach (var item in Project.SPIFlash.Update.Steps.Value.Where(item => item.Value != SectionType.Unknown || !item.Last))
                                 {
                                     for (int i = item.StartIndex.Value; i <= item.EndIndex.Value; i++)
                                     {
@@ -372,7 +372,7 @@ namespace Quaneno.CALVAVO.Device
                     {
 
                         var spiFlashRange = new RangeProgressHandler(totalPRange, 0, connectTimeProgressPercent);
-                        if (Project.SPIFlash.Update.Value == UpdateType.MinUpdate)
+                        if (Project.SPIFlash.Update.Value == UpdateType.All)
                         {
                             if (Project.SPIFlash.Update.Source.Value == SourceType.XIP)
                             {
@@ -400,9 +400,9 @@ namespace Quaneno.CALVAVO.Device
                         // flash fills from the split point up to 100.
                         var memoryRange = new RangeProgressHandler(totalPRange, connectTimeProgressPercent, RESET_TIME_OUT_COMMAND_SEND_AGAIN_MILLISECOND);
 
-                        if (Project.Memory.Update.Value == UpdateType.MinUpdate)
+                        if (Project.Memory.Update.Value == UpdateType.All)
                         {
-                            if (Project.Memory.Update.Source.Value == SourceType.UpdatebleResourcesBlock)
+                            if (Project.Memory.Update.Source.Value == SourceType.UpdatebleResources)
                             {
                                 if (!UpdatebleResourcesAction(memoryRange, connectionElement, receiveBuffer, action, UARTCommand.GenerateEmbeddedFlashModeCommand,
                                     Project.Memory.Program, Project.Memory.Text, memoryBinData, sections[0], Project.Engineering, ref messageFlag))
@@ -495,7 +495,7 @@ namespace Quaneno.CALVAVO.Device
         /// Writes the whole block at its own address, or erases from that address up to the device
         /// body size, in steps of blockSize.
         /// </summary>
-        private bool AllAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<Action> action, Func<byte[]> generateChangeModeCommand,
+        private bool AllAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<System.Action> action, Func<byte[]> generateChangeModeCommand,
             OptionBase<bool> option, String bodyName, byte[] data, Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>> information, int blockSize, bool engineering, ref bool messageFlag)
         {
             action(() => { Project.Messages.Add(new MessageInformation(MessageSeverity.Information, option.Value ? ErrorCode.DownloadPackage : ErrorCode.ErasePackage, bodyName)); });
@@ -533,7 +533,7 @@ namespace Quaneno.CALVAVO.Device
                 return EraseData(action, connectionElement, receiveBuffer, information.Item3,
                     bodyResult.Item2 - information.Item3, blockSize, handler, bodyName, engineering, ref messageFlag);
         }
-        private bool UpdatebleResourcesAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<Action> action, Func<byte[]> generateChangeModeCommand,
+        private bool UpdatebleResourcesAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<System.Action> action, Func<byte[]> generateChangeModeCommand,
             OptionBase<bool> option, String bodyName, byte[] data, Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>> information, bool engineering, ref bool messageFlag)
         {
             action(() =>
@@ -586,7 +586,7 @@ namespace Quaneno.CALVAVO.Device
         /// each requested section at the address the device reports. An error in one section is
         /// shown and the loop moves on to the next; the method itself still returns true.
         /// </summary>
-        private bool IcCustomAction(RangeProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<Action> action, Func<byte[]> generateChangeModeCommand,
+        private bool IcCustomAction(RangeProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<System.Action> action, Func<byte[]> generateChangeModeCommand,
             RuleOption<bool> option, String bodyName, byte[] data, List<Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>>> informations, bool engineering, ref bool messageFlag)
         {
             byte[] command = generateChangeModeCommand.Invoke();
@@ -742,7 +742,7 @@ namespace Quaneno.CALVAVO.Device
         /// and everything from the start offset, writes the sector back and erases the rest of the
         /// area.
         /// </summary>
-        private bool XIPAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<Action> action, Func<byte[]> generateChangeModeCommand,
+        private bool XIPAction(IProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<System.Action> action, Func<byte[]> generateChangeModeCommand,
             OptionBase<bool> option, String bodyName, byte[] data, Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>> information, uint spiFlashXipFeature, uint spiFlashXipProgramChecksum, bool engineering, ref bool messageFlag)
         {
             action(() =>
@@ -826,7 +826,7 @@ namespace Quaneno.CALVAVO.Device
         /// the first 1024 bytes of SPI flash. The table base comes from offset 1020, a length at
         /// base + 10 gives the table offset, and the section size uses 4096-byte sectors.
         /// </summary>
-        private bool SpiFlashCustomAction(RangeProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<Action> action, Func<byte[]> generateChangeModeCommand,
+        private bool SpiFlashCustomAction(RangeProgressHandler handler, IConnectionElement connectionElement, List<byte> receiveBuffer, Action<System.Action> action, Func<byte[]> generateChangeModeCommand,
             RuleOption<bool> option, String bodyName, byte[] data, List<Tuple<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>>> informations, bool engineering, ref bool messageFlag)
         {
             byte[] command = generateChangeModeCommand.Invoke();
@@ -1157,7 +1157,7 @@ namespace Quaneno.CALVAVO.Device
         /// command is resent every 500 ms and the method gives up once count passes 4, so the
         /// command goes out up to 5 times. Status 9 means the device does not know the command.
         /// </summary>
-        private bool ChangeMode(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, byte[] command, String bodyName, bool engineering, ref bool messageFlag)
+        private bool ChangeMode(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, byte[] command, String bodyName, bool engineering, ref bool messageFlag)
         {
             connectionElement.Reconnect();
             var time = DateTime.Now.AddSeconds(COMMAND_TIME_OUT_INITIALIZATION_SECOND);
@@ -1197,7 +1197,7 @@ namespace Quaneno.CALVAVO.Device
             }
             return true;
         }
-        private Tuple<bool, uint> ReadUpdateableResourcesAddress(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, String bodyName, bool engineering, ref bool messageFlag)
+        private Tuple<bool, uint> ReadUpdateableResourcesAddress(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, String bodyName, bool engineering, ref bool messageFlag)
         {
             var reqCommand = UARTCommand.GenerateReadUpdateableResourcesAddressCommand();
             var time = DateTime.Now.AddSeconds(-1);
@@ -1230,7 +1230,7 @@ namespace Quaneno.CALVAVO.Device
                 }
             }
         }
-        private Tuple<bool, uint> ReadBodySize(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, String bodyName, bool engineering, ref bool messageFlag)
+        private Tuple<bool, uint> ReadBodySize(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, String bodyName, bool engineering, ref bool messageFlag)
         {
             var reqCommand = UARTCommand.GenerateReadBodySizeCommand();
             var time = DateTime.Now.AddSeconds(COMMAND_TIME_OUT_INITIALIZATION_SECOND);
@@ -1263,7 +1263,7 @@ namespace Quaneno.CALVAVO.Device
                 }
             }
         }
-        private bool UpdateData(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, byte[] buffer, uint sourceStartAddress,
+        private bool UpdateData(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, byte[] buffer, uint sourceStartAddress,
             uint targeStartAddress, IProgressHandler handler, OptionBase<bool> option, String bodyName, bool engineering, ref bool messageFlag)
         {
             try
@@ -1337,7 +1337,7 @@ namespace Quaneno.CALVAVO.Device
         /// Reads in 512-byte requests, with a shorter last one. For example, 1300 bytes are read as
         /// 512 + 512 + 276. A failure gives (false, null).
         /// </summary>
-        private Tuple<bool, byte[]> ReadData(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, uint address, int length, String bodyName, bool engineering, ref bool messageFlag)
+        private Tuple<bool, byte[]> ReadData(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, uint address, int length, String bodyName, bool engineering, ref bool messageFlag)
         {
             var buffer = new byte[length];
             var data = length % IC_SECTOR_SIZE;
@@ -1382,7 +1382,7 @@ namespace Quaneno.CALVAVO.Device
             }
             return Tuple.Create<bool, byte[]>(true, buffer);
         }
-        private bool EraseData(Action<Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, uint address, uint length, int blockSize,
+        private bool EraseData(Action<System.Action> action, IConnectionElement connectionElement, List<byte> receiveBuffer, uint address, uint length, int blockSize,
             IProgressHandler handler, String bodyName, bool engineering, ref bool messageFlag)
         {
             try

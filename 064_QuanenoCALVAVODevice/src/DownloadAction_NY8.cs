@@ -38,12 +38,12 @@ namespace Quaneno.CALVAVO.Device
 
 		#region 实现接口
 
-		public void Run(int baudRate, CancellationToken cancellationToken, Action<Action> action, Action updateUiAction)
+		public void Run(int baudRate, CancellationToken cancellationToken, Action<System.Action> action, System.Action updateUiAction)
 		{
 			bool messageFlag = false;
 			// Only device types listed in DEVICE_LOCK_COLLECTION get a real lock; every other type
-			// is locked as DeviceType.None.
-			using (NYDevice_Lock nyDeviceLock = new NYDevice_Lock(DEVICE_LOCK_COLLECTION.Contains(Connection.SolsaTiaice.Value.Device.Type) ? Connection.SolsaTiaice.Value.Device.Type : DeviceType.None, "CALVAVO"))
+			// is locked as DeviceType.UNKNOWN.
+			using (NYDevice_Lock nyDeviceLock = new NYDevice_Lock(DEVICE_LOCK_COLLECTION.Contains(Connection.SolsaTiaice.Value.Device.Type) ? Connection.SolsaTiaice.Value.Device.Type : DeviceType.UNKNOWN, "CALVAVO"))
 				try
 				{
 					// Download progress is mapped onto 0 to 99, and the finally block sets 100

@@ -9,6 +9,6 @@ namespace Quaneno.CALVAVO.Device
         /// <summary>
         /// action receives callbacks to marshal work. updateUiAction is called to refresh the UI.
         /// </summary>
-        void Run(int baudRate, System.Threading.CancellationToken cancellationToken, Action<Action> action, Action updateUiAction);
+        void Run(int baudRate, System.Threading.CancellationToken cancellationToken, Action<System.Action> action, System.Action updateUiAction);
     }
 }

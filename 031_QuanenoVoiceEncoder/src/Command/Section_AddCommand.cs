@@ -21,6 +21,7 @@ using System.Windows.Threading;
 using DataGrid = System.Windows.Controls.DataGrid;
 using DragEventArgs = System.Windows.DragEventArgs;
 using Mouse = System.Windows.Input.Mouse;
+using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
 
 namespace Quaneno.VoiceEncoder.Command
 {

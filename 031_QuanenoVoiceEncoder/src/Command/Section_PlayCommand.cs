@@ -62,7 +62,7 @@ namespace Quaneno.VoiceEncoder.Command
                 {
                     // Only sections that produce an existing wave file are queued; a failed or
                     // missing file is skipped silently instead of failing the whole play.
-                    if (item.TryToWaveFile(ref fileName) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(fileName))
+                    if (item.TryToWaveFile(out fileName) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(fileName))
                     { waveFileCache.Add(fileName); }
                 }
 

@@ -2,7 +2,6 @@ using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.CALVAVO.Core.Properties;
 using Quaneno.CALVAVO.Core.Rules;
-using Quaneno.CALVAVO.Core.Serialization;
 using Quaneno.CALVAVO.Core.Util;
 using Quaneno.CALVAVO.Core.Collection;
 using Quaneno.Util;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Quaneno.Core;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Core.Project;
@@ -56,7 +57,7 @@ namespace Quaneno.QCode.Wpf.Command
             this.Inputs = new List<IoPin>();
             this.Outputs = new List<IoPin>();
 
-            Array.ForEach(manager.IoPins, p =>
+            manager.IoPins.ToList().ForEach(p =>
             {
                 IOPinUsedType type = manager.GetPin(p, out Dictionary<string, object> parameters);
                 if (type == IOPinUsedType.DIRECT)

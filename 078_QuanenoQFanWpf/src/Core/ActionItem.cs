@@ -109,10 +109,9 @@ namespace Quaneno.QFan.Wpf.Core
 		}
 
 		/// <summary>
-		/// F160 chips are capped at 15; otherwise resolution 256 allows 30 and other resolutions
-		/// 15.
+		/// Resolution 256 allows 30, other resolutions 15.
 		/// </summary>
-		public float MAX_FREQUENCY => this.Data?.Chip.Family == NYLibrary.NYEnum.FlashProjectFamily.F160 ? 15 : this.PicService.Resolution == 256 ? 30 : 15;
+		public float MAX_FREQUENCY => this.PicService.Resolution == 256 ? 30 : 15;
 		public float MIN_FREQUENCY => 0.1f;
 		public float Frequency
 		{

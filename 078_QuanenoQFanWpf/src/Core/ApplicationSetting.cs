@@ -147,7 +147,7 @@ namespace Quaneno.QFan.Wpf.Core
                     { ChipFamily.NX1EF, "NX1EF" },
                 };
                 var filter = new Dictionary<MaskRomId, ChipFilter>();
-                foreach (var body in MaskRomManager.GetBodies().OfType<IMicronMaskRom>())
+                foreach (var body in MaskRomManager.GetBodies(new ChipFamily[0]).OfType<IMicronMaskRom>())
                 {
                     if (series.TryGetValue(body.Family, out string name) && !filter.ContainsKey(body.Id))
                     {

@@ -59,7 +59,7 @@ namespace Quaneno.QFan.Wpf.Core
         /// NX1 chips drive addressable strings, NY5+ chips one or three pins a LED, the others one
         /// pin a LED.
         /// </summary>
-        public IEnumerable<ColorMode> SupportMode
+        public IList<ColorMode> SupportMode
         {
             get
             {

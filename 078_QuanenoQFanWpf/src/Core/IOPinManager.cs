@@ -39,7 +39,10 @@ namespace Quaneno.QFan.Wpf.Core
             return manager;
         }
 
-        public IEnumerable<ChipPin> Pins => used.Keys;
+        /// <summary>
+        /// The pins of the chip (a new list on each read).
+        /// </summary>
+        public List<ChipPin> Pins => used.Keys.ToList();
 
         public int PinCount => used.Count;
 

@@ -22,7 +22,7 @@ namespace Quaneno.QFan.Wpf.Service
         }
         public void ShowAbout()
         {
-            AboutDialogWpf ad = new AboutDialogWpf() { Owner = Application.Current.MainWindow };
+            Quaneno.Gui.AboutDialogWpf ad = new Quaneno.Gui.AboutDialogWpf() { Owner = Application.Current.MainWindow };
             ad.ShowDialog();
         }
 

@@ -27,7 +27,7 @@ namespace Quaneno.QFan.Wpf.Service
             if(pic is VixenData vd)
             {
                 var reader = new VixenReader();
-                reader.Read(vd.FilePath, item, vd.RGB, out var r);
+                reader.Read(vd.FilePath, item, vd.RGB, out var r, null);
                 pi.Vixen = r;                
             }            
             return pi;

@@ -7,7 +7,7 @@ namespace Quaneno.QFan.Wpf.Service
     /// <summary>
     /// A picture of the project: drawn points, or a Vixen sequence when Vixen is set.
     /// </summary>
-    public abstract class PictureBase : FasData
+    public class PictureBase : FasData
     {
         private VixenResult _Vixen;
 

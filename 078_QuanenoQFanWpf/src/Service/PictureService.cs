@@ -23,7 +23,6 @@ namespace Quaneno.QFan.Wpf.Service
         public event Action<bool> Changed;
         public event Action<int> OnLedCountChanged;
         public event Action<int> OnResolutionChanged;
-        public event Action<Picture> OnCurrentPictureChanged;
 
         private void RaiseChanged()
         {
@@ -48,6 +47,17 @@ namespace Quaneno.QFan.Wpf.Service
         {
             return resolution >= 0 && resolution < Resolution;
         }
+
+        public bool ValidCoordinate(Core.CoordinateBase coordinate)
+        {
+            return ValidLED(coordinate.LED) && ValidResolution(coordinate.Resolution);
+        }
+
+        /// <summary>
+        /// The radius of the round editor's outer edge: the free middle, then the LED bands with
+        /// the gaps between them.
+        /// </summary>
+        public double OutRadius => Inside + LedCount * LED_Width + Math.Max(0, LedCount - 1) * LED_Gap;
 
         /// <summary>
         /// Adds the picture at the end, and makes it the current one when select is true.
@@ -79,11 +89,7 @@ namespace Quaneno.QFan.Wpf.Service
             get => _CurrentPicture;
             set
             {
-                if (_CurrentPicture != value)
-                {
-                    _CurrentPicture = value;
-                    OnCurrentPictureChanged?.Invoke(value);
-                }
+                _CurrentPicture = value;
             }
         }
 

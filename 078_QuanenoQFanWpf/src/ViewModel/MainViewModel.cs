@@ -10,6 +10,7 @@ namespace Quaneno.QFan.Wpf.ViewModel
     using Service;
     using System.IO;
     using Command.Menu;
+    using Core;
 
     /// <summary>
     /// Window-level view model: title, file drop, close check and the first load on start-up.

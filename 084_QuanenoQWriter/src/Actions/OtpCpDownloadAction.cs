@@ -7,6 +7,8 @@ using Quaneno.QWriter.Core;
 using Quaneno.QWriter.Core.Factory;
 using Quaneno.USBClassLibrary;
 using Quaneno.USBClassLibrary.Util;
+using BinFileUtility = Quaneno.Bin.Utils.BinFileUtility;
+using BinFileFactory = Quaneno.USBClassLibrary.Util.BinFileFactory;
 using Quaneno.Windows;
 using System;
 using System.IO;

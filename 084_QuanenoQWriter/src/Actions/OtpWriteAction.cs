@@ -5,6 +5,7 @@ using Quaneno.QWriter.Core;
 using Quaneno.QWriter.Core.Factory;
 using Quaneno.USBClassLibrary;
 using Quaneno.USBClassLibrary.Util;
+using BinFileUtility = Quaneno.Bin.Utils.BinFileUtility;
 using Quaneno.Util;
 
 namespace Quaneno.QWriter.Actions

@@ -61,7 +61,7 @@ namespace Quaneno.QWriter.Actions
                 return null;
             }
 
-            result.IsFreeSample = binfile.IsFreeSample;
+            result.IsFreeSample = Quaneno.Bin.Utils.BinFileUtility.IsFreeSample(binfile);
 
             return CheckLicense(binfile, result);
         }
@@ -135,7 +135,7 @@ namespace Quaneno.QWriter.Actions
 
             if (evLicenseIDs.Count == serverLicenseIDs.Count &&
                     evLicenseIDs.All(licenseId => serverLicenseIDs.IndexOf(licenseId) != -1) &&
-                    Helper.VrLicenseValidate(serverLicenseIDs))
+                    Quaneno.Bin.Utils.BinFileUtility.LicenseValidate(serverLicenseIDs))
             {
                 return requestWriteTimesResult;
             }

@@ -47,7 +47,7 @@ namespace Quaneno.QWriter.Actions
                 // This overwrites the caller's config, so writing times are cleared for every
                 // later use of configData too.
                 configData.WritingTimes.WritingTimes = 0;  //cp mode 但烧录次数为0
-                configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>());
+                configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>(), false);
 
                 // The chip revision is passed only on this path; the other SPI actions use the
                 // four-argument Execute.

@@ -39,7 +39,7 @@ namespace Quaneno.QWriter.Actions
                 // This changes the caller's configData in place, clearing the writing count and
                 // info before the download.
                 configData.WritingTimes.WritingTimes = 0;  //但烧录次数为0
-                configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>());
+                configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>(), false);
 
                 var targetSpi = binfile.RecommendedSpiFlash;
                 var deviceResult = this.OtpDevice.Execute(ActionType.SpiVerifyDownload, targetSpi, binfile, configData);

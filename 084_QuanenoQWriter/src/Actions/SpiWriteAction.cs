@@ -44,7 +44,7 @@ namespace Quaneno.QWriter.Actions
 
             // Clears the writing count in the caller's config before any step runs.
             configData.WritingTimes.WritingTimes = 0;  //但烧录次数为0
-            configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>());
+            configData.WritingTimesInfo = new WritingTimesInfo(string.Empty, string.Empty, 0, false, new System.Collections.Generic.List<string>(), false);
 
             var targetSpi = binfile.RecommendedSpiFlash;
             // Forces non-CP mode before the combined run.

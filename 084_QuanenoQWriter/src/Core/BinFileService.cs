@@ -60,15 +60,15 @@ namespace Quaneno.QWriter.Core
 
 		public bool BinIsChecked { get; set; }
 
-		public event Action<bool> ChangeBinFileEvent;
+		public event System.Action<bool> ChangeBinFileEvent;
 
-		public event Action<WriterConfigData, bool> ChangeWriterConfigEvent;
+		public event System.Action<WriterConfigData, bool> ChangeWriterConfigEvent;
 
-		public event Action FdbDeviceActionChangeEvent;
+		public event System.Action FdbDeviceActionChangeEvent;
 
-		public event Action<string> ShowMessage;
+		public event System.Action<string> ShowMessage;
 
-		public event Action<string> ShowErrorMessage;
+		public event System.Action<string> ShowErrorMessage;
 
 		public bool CheckBinValid()
 		{
@@ -146,7 +146,7 @@ namespace Quaneno.QWriter.Core
 			catch
 			{
 				BinFileErrorCode = BinFileErrorCode.Other;
-				ErrorMessage = BinFileManager.Read(new MemoryStream(new byte[0]), isUnKnown: true).Message;
+				ErrorMessage = BinFileManager.Read(new MemoryStream(new byte[0])).Message;
 				this.ChangeBinFileEvent?.Invoke(obj: false);
 			}
 		}

@@ -42,7 +42,7 @@ namespace Quaneno.QWriter.Core
 
             // Any preview result other than OK aborts with the preview's own message.
             var writePreviewResult = device.WritePreview( CurrentBinFile, RegistryService.RemindDate );
-            if( writePreviewResult.ResultType != WriteResultType.OK )
+            if( writePreviewResult.ResultType != PreviewResultType.Ok )
             {
                 ConsoleReturn.ErrorMessage( writePreviewResult.Message );
                 return;

@@ -11,7 +11,7 @@ namespace Quaneno.QWriter.Core
         /// <summary>
         /// ev may be null when the check stops before the board has been read.
         /// </summary>
-        internal FdbPreviewResult(PreviewResultType resultType, string message,Ev ev,string remindMessage="")
+        internal FdbPreviewResult(PreviewResultType resultType, string message,Ev ev = null,string remindMessage="")
         {
             ResultType = resultType;
             Message = message;

@@ -1,11 +1,8 @@
-using Quaneno.CommonLibrary;
 using Quaneno.Configure;
 using Quaneno.Configure.Core;
 using Quaneno.Core;
-using Quaneno.Core.Resources;
 using Quaneno.USBClassLibrary;
 using Quaneno.Util;
-using Quaneno.Xml;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,11 +42,11 @@ namespace Quaneno.QWriter.Core
         /// <summary>
         /// Same replacement as ChangeDisplayBodyName; kept separate for title text.
         /// </summary>
-        public static string ChangeDisplayBodyTitleName(string name)
+        public static string ChangeDisplayBodyTitleName(this string name)
         {
             return ResourceHelp.ResourceHelper().Replace(name);
         }
-        public static string ChangeDisplayBodyName(string name)
+        public static string ChangeDisplayBodyName(this string name)
         {
             return ResourceHelp.ResourceHelper().Replace(name);
         }
@@ -138,7 +135,7 @@ namespace Quaneno.QWriter.Core
         /// Builds one line per enabled action as "(Mode) : (Description)". The chip line comes
         /// first when both are enabled.
         /// </summary>
-        public static string DeviceActionCombinationText(DeviceAction deviceAction)
+        public static string DeviceActionCombinationText(this DeviceAction deviceAction)
         {
             var chipAction = deviceAction.ChipAction;
             var externalMemoryAction = deviceAction.ExternalMemoryAction;

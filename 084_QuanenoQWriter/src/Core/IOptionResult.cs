@@ -9,15 +9,5 @@ namespace Quaneno.QWriter.Core
     {
         string Execute(Abstract_GlobalOptionCollection options, IOptionResult option);
     }
-    /// <summary>
-    /// 选项配置處理接口
-    /// </summary>
-    interface IOptionResult
-    {
-        bool IsOK { get; }
-        string Title { get; }
-        string Text { get; }
-
-        string Print(Abstract_GlobalOptionCollection options);
-    }
+    // The option result interface (选项配置處理接口) is declared with its Rule in Abstract_OptionResult.cs.
 }

@@ -216,7 +216,7 @@ namespace Quaneno.QWriter.Core
         /// </summary>
         /// <param name="binFile"></param>
         /// <returns></returns>
-        Tuple<bool, bool> ChangeFirmware(absBinFile binFile, bool enforce);
+        Tuple<bool, bool> ChangeFirmware(absBinFile binFile, bool enforce = false);
 
         /// <summary>
         /// 设定蜂鸣音的单次性发声

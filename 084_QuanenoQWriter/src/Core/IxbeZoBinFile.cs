@@ -4,7 +4,6 @@ using Quaneno.Bin.Utils;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary;
 using Quaneno.Util;
-using Quaneno.WriterPluginBase;
 using System;
 using System.Linq;
 using static Quaneno.QWriter.Core.NX1BinFile;

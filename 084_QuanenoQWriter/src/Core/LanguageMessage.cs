@@ -25,9 +25,9 @@ namespace Quaneno.QWriter.Core
         {
             Dictionary<string, string> dict = new Dictionary<string, string>()
             {
-                { EnUs , Resources.WriterMessage_en_US },
-                { ZhCn , Resources.WriterMessage_zh_CN },
-                { ZhTw , Resources.WriterMessage_zh_TW },
+                { EnUs , Properties.Resources.WriterMessage_en_US },
+                { ZhCn , Properties.Resources.WriterMessage_zh_CN },
+                { ZhTw , Properties.Resources.WriterMessage_zh_TW },
             };
 
             // The collection is built once and kept, and later calls only switch its culture.

@@ -230,6 +230,13 @@ namespace Quaneno.QWriter.Core
 			return body;
 		}
 
+		/// <summary>
+		/// -1 marks a chip with no OTP or mask part number, as in Chip.
+		/// </summary>
+		internal const OtpId OtpIdNull = (OtpId)(-1);
+
+		internal const MaskRomId MaskIdNull = (MaskRomId)(-1);
+
 		#region 多 OTP 檔配置
 
 		/// <summary>

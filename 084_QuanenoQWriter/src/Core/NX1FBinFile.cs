@@ -33,7 +33,7 @@ namespace Quaneno.QWriter.Core
                     var devData = BinFile.GetRawData( RawDataType.DevData );
                     if( devData.Ok )
                     {
-                        fileDataLength = devData.Buffer.Length;
+                        fileDataLength = (int)devData.Buffer.Length;
                     }
 
                     // Sizes are megabits converted to bytes, e.g. 32 gives 4,194,304 bytes. The

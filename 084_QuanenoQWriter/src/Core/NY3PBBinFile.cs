@@ -129,7 +129,7 @@ namespace Quaneno.QWriter.Core
                 {
                     return BinFileManager.RecommendedOtp(BinFile) != OtpId.Unknown;
                 }
-                return BinFileManager.RecommendedMask(BinFile) != MaskId.Unknown;
+                return BinFileManager.RecommendedMask(BinFile) != MaskRomId.Unknown;
             }
         }
         /// <summary>

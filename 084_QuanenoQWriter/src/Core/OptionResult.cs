@@ -1,5 +1,4 @@
 using Quaneno.Bin.Core;
-using Quaneno.CommonLibrary;
 using Quaneno.Core;
 using Quaneno.QWriter.Core.Collection;
 using Quaneno.Util;

@@ -4,6 +4,7 @@ using Quaneno.Core;
 using Quaneno.USBClassLibrary;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary.Util;
+using BinFileUtility = Quaneno.Bin.Utils.BinFileUtility;
 using Quaneno.Web.Plugin;
 
 namespace Quaneno.QWriter.Core;
@@ -98,7 +99,7 @@ internal class OtpDownloadConsole : AbsDeviceDownloadConsole
 			}
 			// When the firmware change reports true, the old handle is replaced by a new writer
 			// object before progress is subscribed.
-			if (CurrentDevice.ChangeFirmware(CurrentBinFile, autoChange: true).Item2)
+			if (CurrentDevice.ChangeFirmware(CurrentBinFile, enforce: true).Item2)
 			{
 				otpDevice = new NY8OTPWriterB(new WritingTimeAction());
 			}

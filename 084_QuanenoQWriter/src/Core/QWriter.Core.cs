@@ -2,14 +2,11 @@ using System.ComponentModel;
 using Quaneno.QWriter.Core;
 using System.Windows;
 using Quaneno.QWriter.Core.Collection;
-using Quaneno.QWriter.Core.Setting;
-using Quaneno.Core.Services.CheckContent;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.USBClassLibrary;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Utils;
-using Quaneno.Core.Services;
 using Quaneno.QWriter.Core.Factory;
 using Quaneno.Util;
 

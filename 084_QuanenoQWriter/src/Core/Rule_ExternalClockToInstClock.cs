@@ -1,6 +1,5 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.CommonLibrary;
 using Quaneno.Core;
 using Quaneno.QWriter.Core.Collection;
 using Quaneno.Util;

@@ -1,10 +1,8 @@
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.CommonLibrary;
 using Quaneno.Core;
 using Quaneno.QWriter.Core.Collection;
 using Quaneno.Util;
-using Quaneno.Util.EnumDescriptionSort;
 
 namespace Quaneno.QWriter.Core
 {

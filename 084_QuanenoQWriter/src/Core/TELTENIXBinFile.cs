@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Core.User;
 using Quaneno.Bin.Utils;
 using Quaneno.Core;
 using Quaneno.Util;

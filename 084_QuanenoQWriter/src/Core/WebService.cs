@@ -132,9 +132,9 @@ namespace Quaneno.QWriter.Core
         {
             if (file.Chip.ChipFamily == ChipFamily.NY4Plus_E812L &&
                     file.IsLicense && !file.IsLimitWriteTime && !file.Chip.IsMaskChip &&
-                    file.TryGetOption<string>(ADIM2OptionTable.FileChecksumItem, out var fileChecksum) &&
-                    file.TryGetOption<string>(ADIM2OptionTable.CyberonVoiceRecognitionFileChecksumItem, out var vrFileChecksum) &&
-                    file.TryGetOption<string>(ADIM2OptionTable.CyberonVoiceRecognitionFileUserItem, out var vrFileUser) &&
+                    file.TryGetOption<string>(OptionItem.FileChecksum, out var fileChecksum) &&
+                    file.TryGetOption<string>(OptionItem.CyberonVoiceRecognitionFileChecksum, out var vrFileChecksum) &&
+                    file.TryGetOption<string>(OptionItem.CyberonVoiceRecognitionFileUser, out var vrFileUser) &&
                     file.GetOtpBuffer(file.Chip.OtpPN, new ConfigData(file)).Ok)
             {
                 var signDownloadTime = new SignDownloadTimes()

@@ -110,7 +110,7 @@ namespace Quaneno.QWriter.Core
             #endregion
 
             // NY7第四版本低於最後一版的問題說明
-            if (ev.Family == ChipFamily.VALRATRA && ev.Revision <= 4)
+            if (ev.Family == ChipFamily.VALRATRA && (int)ev.Revision <= 4)
             {
                 var name = GetEvName(ev);
                 return new FdbPreviewResult(PreviewResultType.Warning, string.Format(MessageTable.DEPRECATED_VALRATRA_EV, name),ev);

@@ -79,7 +79,7 @@ internal class Writer_McuWriter : AbstractWriter_Device
 		// The buzzer is turned on when entering CP mode but left alone when leaving.
 		if (enable)
 		{
-			mcuWriter?.BuzzerSwitch(on: true);
+			mcuWriter?.BuzzerSwitch(true);
 		}
 	}
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.Setting;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Core;
 using Quaneno.Web;
@@ -307,7 +306,7 @@ public abstract class absBinFile : IBinFile
                         return "SPI Flash: " + spiOtpId.GetDescription ( );
 
                     var unitText = new[] {"b", "Kb", "Mb", "Gb", "Tb"};
-                    var length = binBufferResult.Buffer.LongLength;
+                    var length = binBufferResult.Buffer.Length;
 
                     // Data above the parsed "128m" limit skips the size list and shows N/A.
                     var limitBytes = StringUtils.ParseInteger ( "128m" , 1024 );

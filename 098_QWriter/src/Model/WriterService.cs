@@ -2255,13 +2255,13 @@ namespace Q_Writer.Model
             {
                 case PreviewResultType.Ok:
                     break;
-                case PreviewResultType.StopPreviewError:
+                case PreviewResultType.Error:
                     MessageBoxService.ShowError(previewResult.Message);
                     return true;
-                case PreviewResultType.ItemWarning:
+                case PreviewResultType.Warning:
                     MessageBoxService.ShowWarning(previewResult.Message);
                     break;
-                case PreviewResultType.HourWarning:
+                case PreviewResultType.WarningWithCheck:
                     if (MessageBoxService.ShowMessage(MessageType.Warning, previewResult.Message, true, previewResult.RemindMessage))
                         RegistryService.RemindDate = DateTime.Today;
                     break;

@@ -110,7 +110,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                             // the item points at the path actually opened.
                             data.FilePath = path;
 
-                            Application.Current.Dispatcher.Invoke(new Action(() =>
+                            Application.Current.Dispatcher.Invoke(new System.Action(() =>
                             {
                                 // The item is loaded before its pictures and sentences exist. They
                                 // are then added to the live item through the dispatcher.
@@ -147,7 +147,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                     }
                     finally
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        Application.Current.Dispatcher.Invoke(new System.Action(() =>
                         {
                             dialog.Close();
                         }));
@@ -282,7 +282,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
         {
             foreach (var pic in file.Pictures)
             {
-                Application.Current.Dispatcher.Invoke(new Action(() =>
+                Application.Current.Dispatcher.Invoke(new System.Action(() =>
                 {
                     // Passes true only for the first picture added to the item.
                     item.PicService.Add(Picture.Create(item, pic), item.PicService.Count == 0);
@@ -303,7 +303,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                 {
                     Loop = old.Loop
                 };
-                Application.Current.Dispatcher.Invoke(new Action(() => { item.ActionService.AddSentence(sen); }));
+                Application.Current.Dispatcher.Invoke(new System.Action(() => { item.ActionService.AddSentence(sen); }));
                 // Each sentence gets an equal slice of 0-100. With 4 actions, sentence index 1
                 // reports within 25-50. With no actions the loop does not run, so there is no
                 // division by zero.
@@ -354,7 +354,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                 foreach (var control in step.ControlMap.LightPoints)
                     action.ControlMap.LightPoint.Add(control);
 
-                Application.Current.Dispatcher.Invoke(new Action(() => { item.ActionService.AddStep(sen, action); }));
+                Application.Current.Dispatcher.Invoke(new System.Action(() => { item.ActionService.AddStep(sen, action); }));
                 // Based on steps actually added, so a dropped trailing step leaves the last report
                 // below 100.
                 progress.ProgressChange(sen.Count * 100 / sentence.Count);

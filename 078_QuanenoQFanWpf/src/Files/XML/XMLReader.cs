@@ -139,10 +139,10 @@ namespace Quaneno.QFan.Wpf.Files.XML
 				progress.ProgressChange(10);
 
 			XmlNode mainNode = null;
-			// When several File roots are present, the last one is used.
+			// When several Product roots are present, the last one is used.
 			foreach (XmlNode node in xu.Roots)
 			{
-				if (XMLFactory.GetNodeType(node.Name) == NodeType.File)
+				if (XMLFactory.GetNodeType(node.Name) == NodeType.Product)
 				{
 					mainNode = node;
 				}

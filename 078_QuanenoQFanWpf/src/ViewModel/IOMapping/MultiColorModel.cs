@@ -113,19 +113,19 @@ namespace Quaneno.QFan.Wpf.ViewModel.IOMapping
 						// null.
 						if (Dulplicated_R || RPin.Equals(GPin) || RPin.Equals(BPin))
 						{
-							return MessageService.GetMessage(StringTable.Multi_Dulplicated);
+							return MessageService.GetMessage(Id.Multi_Dulplicated);
 						}
 						break;
 					case nameof(GPin):
 						if (Dulplicated_G || GPin.Equals(RPin) || GPin.Equals(BPin))
 						{
-							return MessageService.GetMessage(StringTable.Multi_Dulplicated);
+							return MessageService.GetMessage(Id.Multi_Dulplicated);
 						}
 						break;
 					case nameof(BPin):
 						if (Dulplicated_B || BPin.Equals(RPin) || BPin.Equals(GPin))
 						{
-							return MessageService.GetMessage(StringTable.Multi_Dulplicated);
+							return MessageService.GetMessage(Id.Multi_Dulplicated);
 						}
 						break;
 				}

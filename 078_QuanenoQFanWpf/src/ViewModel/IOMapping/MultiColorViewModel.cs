@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Quaneno.QFan.Wpf.Core;
-using Quaneno.QFan.Wpf.Extension;
 using Quaneno.QFan.Wpf.Model;
 using Quaneno.QFan.Wpf.Service;
 using System;

@@ -170,7 +170,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.PictureList
                                 PorgressInvoke pp = new PorgressInvoke() { Min = 91, Max = 100, Handle = handle };
                                 // Invoke is synchronous, so Pic.Vixen is replaced and the bindings
                                 // are refreshed before progress reaches 100 and the window closes.
-                                Application.Current.Dispatcher.Invoke(new Action(() =>
+                                Application.Current.Dispatcher.Invoke(new System.Action(() =>
                                 {
                                     Pic.Vixen = csv;
                                     RaisePropertyChanged(nameof(Count));
@@ -196,7 +196,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.PictureList
                             // file and any exception, so the modal progress window always closes.
                             // Close is marshalled to the UI thread because the window belongs to
                             // it.
-                            Application.Current.Dispatcher.Invoke(new Action(() => dialog.Close()));
+                            Application.Current.Dispatcher.Invoke(new System.Action(() => dialog.Close()));
                         }
                     });
                     thread.Start();

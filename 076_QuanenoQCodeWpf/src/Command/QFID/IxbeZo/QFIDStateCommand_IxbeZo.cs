@@ -5,6 +5,7 @@ using Quaneno.Util;
 using System.Data;
 using Quaneno.QCode.Core.Project;
 using Quaneno.CodeDom.QCode;
+using Quaneno.QCode.Wpf.ViewModel.QFID;
 using Quaneno.QCode.Wpf.ViewModel.QFID.VALRATRA;
 using Quaneno.QCode.Wpf.View.QFID.VALRATRA;
 using Quaneno.QCode.Refactor;

@@ -24,13 +24,13 @@ namespace Quaneno.QCode.Wpf.ViewModel.ActionOption.IxbeZo
         {
             this.Single = new SinglePWMSignalViewModel();
             this.Single.SignalSetting.PresetName = "SVS";
-            this.Single.AddFile("X");
+            this.Single.AddFile("X", null);
             // With no pins Multi stays null, so bindings and callers must allow for that.
             if (pins.Count > 0)
             {
                 this.Multi = new MultisignalViewModel(pins,count);
                 this.Multi.SignalSetting.PresetName = "MVS";
-                this.Multi.AddFile("X");
+                this.Multi.AddFile("X", null);
             }
         }
 

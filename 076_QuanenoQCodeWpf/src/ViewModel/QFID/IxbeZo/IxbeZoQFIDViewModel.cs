@@ -296,7 +296,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QFID.IxbeZo
             get;
         } = new ObservableCollection<GroupViewModel>();
 
-        public void AddGroup(NY7GroupViewModel vm)
+        public void AddGroup(GroupViewModel vm)
         {
             this.Groups.Add(vm);
             // Comment depends on the group's Count and mode, so changes in either must re-raise

@@ -312,7 +312,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.ImportImage.Circle
                 if (CurrentLED != null)
                 {
                     bool onLeft = e.LeftButton == MouseButtonState.Pressed;
-                    if (Painting == PaintingMode.Pencil)
+                    if (Painting == PaintingMode.Pen)
                     {
                         PencilMode(onLeft);
                         Draw();
@@ -353,7 +353,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.ImportImage.Circle
 
             if (e.LeftButton == MouseButtonState.Pressed || e.RightButton == MouseButtonState.Pressed)
             {
-                if (Painting == PaintingMode.Pencil)
+                if (Painting == PaintingMode.Pen)
                 {
                     Point position = e.GetPosition(e.Source as IInputElement);
                     CoordinateBase currentBlock = GetCoordinate(position);
