@@ -16,7 +16,7 @@ namespace Quaneno.CALVAVO.Commands
             FormSingleton.MainForm.AllowDrop = false;
             try
             {
-                AboutDialogWpf aboutDialog = new AboutDialogWpf();
+                global::Quaneno.Gui.AboutDialogWpf aboutDialog = new global::Quaneno.Gui.AboutDialogWpf();
                 aboutDialog.Owner = FormSingleton.MainForm;
                 aboutDialog.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
                 aboutDialog.ShowDialog();

@@ -33,8 +33,8 @@ namespace Quaneno.CALVAVO.Commands
             // The cell edit is cancelled first so a half-typed value isn't committed against a
             // shifted list.
             DataGrid.CancelEdit(DataGridEditingUnit.Cell);
-            // The new step takes the last step's section type, or Unknow when the list is empty.
-            Option.AddStep(Option.Steps.Value.Count > 0 ? Option.Steps.Value[Option.Steps.Value.Count - 1].Value : SectionType.Unknow);
+            // The new step takes the last step's section type, or Unknown when the list is empty.
+            Option.AddStep(Option.Steps.Value.Count > 0 ? Option.Steps.Value[Option.Steps.Value.Count - 1].Value : SectionType.Unknown);
             DataGrid.ScrollIntoView(Option.Steps.Value[Option.Steps.Value.Count - 1]);
             foreach (DownloadStep step in Option.Steps.Value)
             {

@@ -28,7 +28,7 @@ namespace Quaneno.CALVAVO.Commands
                     WindowStartupLocation = WindowStartupLocation.CenterOwner
                 };
                 //資源ファイルからHistory読込
-                byte[] data = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+                byte[] data = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
                 // If the resource is missing, nothing is shown and finally still restores
                 // drag-and-drop.
                 if (data == null) return;

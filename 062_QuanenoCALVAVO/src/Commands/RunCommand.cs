@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 namespace Quaneno.CALVAVO.Commands
 {
-    internal class RunCommand : Core.AbstractWindowCommand
+    internal class RunCommand : AbstractWindowCommand
     {
         protected ListView ListView { get; private set; }
 
@@ -51,7 +51,7 @@ namespace Quaneno.CALVAVO.Commands
 
                 try
                 {
-                    ViewModel.Project.Connection.Run(this.BaudRate, cancellationTokenSource.Token, (Action action) =>
+                    ViewModel.Project.Connection.Run(this.BaudRate, cancellationTokenSource.Token, (System.Action action) =>
                     {
                         // Callbacks arriving while the dispatcher shuts down throw
                         // TaskCanceledException; they are dropped so the job is not aborted.
@@ -97,7 +97,7 @@ namespace Quaneno.CALVAVO.Commands
         /// <summary>
         /// Blocks the worker until the UI thread has run the action, at Send priority.
         /// </summary>
-        private void Invoke(Action action)
+        private void Invoke(System.Action action)
         {
             this.Window.Dispatcher.Invoke(action, DispatcherPriority.Send);
         }
@@ -116,10 +116,10 @@ namespace Quaneno.CALVAVO.Commands
             }
             switch (ViewModel.Project.DownloadFile.Family.Value)
             {
-                case FamilyType.ISPNYT:
+                case Quaneno.Core.ChipFamily.NX1:
                     // && binds tighter than ||, so this reads as (USB with an enabled port and a
                     // parseable baud rate) or (Bluetooth with an enabled device).
-                    if (ViewModel.Project.Connection.Value == InterfaceType.USB && ViewModel.Project.Connection.Port.Enabled && this.VerifyBaudRate() || ViewModel.Project.Connection.Value == InterfaceType.Bluetooth && ViewModel.Project.Connection.BluetoothDevice.Enabled)
+                    if (ViewModel.Project.Connection.Value == InterfaceType.UART && ViewModel.Project.Connection.Port.Enabled && this.VerifyBaudRate() || ViewModel.Project.Connection.Value == InterfaceType.Bluetooth && ViewModel.Project.Connection.BluetoothDevice.Enabled)
                     {
                         // A target counts as selected when its option is enabled, unless the other
                         // target is also enabled and this one is unchecked; at least one must
@@ -132,7 +132,7 @@ namespace Quaneno.CALVAVO.Commands
                         }
                     }
                     return false;
-                case FamilyType.ISP128:
+                case Quaneno.Core.ChipFamily.NY8A:
                     return ViewModel.Project.Connection.SolsaTiaice.Value != null;
                 default:
                     return false;

@@ -37,9 +37,9 @@ namespace Quaneno.CALVAVO.Core
                 SectionType sectionType = (SectionType)values[1];
                 int setpValue1 = (int)values[2];
                 int setpValue2 = (int)values[3];
-                // When verification is on and the type is 頁面, the result is always false;
+                // When verification is on and the type is Unknown, the result is always false;
                 // otherwise it is value1 > value2, for example 5 > 3 gives true.
-                return !isVerify || sectionType != SectionType.頁面 ? (object)(setpValue1 > setpValue2) : DefaultValue;
+                return !isVerify || sectionType != SectionType.Unknown ? (object)(setpValue1 > setpValue2) : DefaultValue;
             }
             catch { return DefaultValue; }
         }

@@ -76,7 +76,7 @@ namespace Quaneno.QCode.Wpf.Command
     {
         public override void Run()
         {
-            var model = new ConfigureViewModel();
+            var model = new ViewModel.ActionOption.IxbeZo.ConfigureViewModel();
             model.Option.FrameRate = CurrentProject.Action.FrameRate;
             model.Option.Compression = CurrentProject.Action.Compress;
             if (!ShowDialog<ConfigureWindow>(model, true))

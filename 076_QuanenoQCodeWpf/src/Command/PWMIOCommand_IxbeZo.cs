@@ -1,6 +1,7 @@
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Core;
 using Quaneno.QCode.Refactor;
+using Quaneno.QCode.Refactor.PWMIO;
 using Quaneno.CodeDom.QCode;
 using Quaneno.Util;
 using System.Collections.Generic;

@@ -2,6 +2,7 @@ using Quaneno.QCode.Wpf.Editor;
 using System;
 using Quaneno.QCode.Wpf.Command;
 using Quaneno.QCode.Refactor;
+using Quaneno.QCode.Refactor.PWMIO;
 using System.Linq;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.View.IxbeZo.File;
 using Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File;
