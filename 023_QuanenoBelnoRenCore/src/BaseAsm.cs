@@ -20,7 +20,7 @@ namespace Quaneno.BelnoRen.Core
 
         /// <summary>
         /// The mnemonic followed by its register, constant and bit operands, for example
-        /// "BTFSC 0x03,0x2". A DW data word has no instruction text.
+        /// "BTFSC 0x03,0x2", or just "SLEEP". A DW data word has no instruction text.
         /// </summary>
         public virtual string GenerateInstructionString(Instruction instruction)
         {
@@ -31,7 +31,7 @@ namespace Quaneno.BelnoRen.Core
             if (instruction.Register != null) operands.Add($"0x{instruction.Register:X2}");
             if (instruction.Constant != null) operands.Add($"0x{instruction.Constant:X3}");
             if (instruction.Bit != null) operands.Add($"0x{instruction.Bit:X1}");
-            return $"{instruction.IrType} {string.Join(",", operands)}";
+            return $"{instruction.IrType} {string.Join(",", operands)}".TrimEnd();
         }
 
         /// <summary>

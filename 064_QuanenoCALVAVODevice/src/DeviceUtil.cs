@@ -14,12 +14,12 @@ namespace Quaneno.CALVAVO.Device
         /// </summary>
         public static readonly List<DeviceType> DEVICE_COLLECTION = new List<DeviceType>()
         {
-            DeviceType.QuanenoManagedDevice_Bluetooth, DeviceType.QuanenoManagedDevice_USB, DeviceType.QuanenoCustomDevice_USB
+            DeviceType.QuanenoManagedDevice_Bluetooth, DeviceType.QuanenoManagedDevice_USB, DeviceType.MCU_Writer
         };
 
         public static readonly DeviceType[] SUPPORT_PROGRAM_DEVICE_COLLECTION = new DeviceType[]
         {
-            DeviceType.QuanenoCustomDevice_USB,
+            DeviceType.MCU_Writer,
         };
         #endregion
     }

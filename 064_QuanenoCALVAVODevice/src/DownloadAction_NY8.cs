@@ -68,7 +68,7 @@ namespace Quaneno.CALVAVO.Device
 						this.Connection.ShowMessage(action, new MessageInformation(MessageSeverity.Warning, lResult), ref messageFlag);
 						return;
 					}
-					DownloadStatus status = DownloadStatus.Ready;
+					DownloadStatus status = DownloadStatus.Prepare;
 					// Only these stages add a message. Other status changes are tracked but stay
 					// silent.
 					Dictionary<DownloadStatus, ErrorCode> DOWNLOAD_STATUS_COLLECTION = new Dictionary<DownloadStatus, ErrorCode>()

@@ -17,6 +17,10 @@ namespace Quaneno.SpiEncoder.Core
         Midi,
         [Description("Action")]
         Action,
+        [Description("LED Strip")]
+        LEDStrip,
+        [Description("Unknown")]
+        Unknown = -1,
     }
 
     /// <summary>
@@ -66,6 +70,8 @@ namespace Quaneno.SpiEncoder.Core
         ChMode28 = 28,
         [Description("32")]
         ChMode32 = 32,
+        [Description("Auto")]
+        Auto = -1,
     }
 
     /// <summary>

@@ -8,7 +8,6 @@ using Ionic.Zip;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.Web.Plugin.Core;
-using Quaneno.Web.Plugin.Core.Core;
 
 namespace Quaneno.Web.Plugin
 {
@@ -479,7 +478,7 @@ namespace Quaneno.Web.Plugin
         private bool? ShowBugWindow(IBinFile binFile, OtpId otpId, string language)
         {
             BugInfoViewModel viewModel = new BugInfoViewModel(ToolBugInfo, binFile, otpId, language);
-            return DialogService.ShowDialog<View.BugInfoView>(this, viewModel, true);
+            return DialogService.ShowDialog<BugInfoView>(this, viewModel, true);
         }
     }
 

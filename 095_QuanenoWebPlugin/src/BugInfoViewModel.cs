@@ -1,6 +1,8 @@
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
 using Quaneno.Web.Plugin.Core;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,6 @@
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
 using Quaneno.Web.Core;
 using System.Collections.Generic;
 using System.Globalization;

@@ -9,9 +9,9 @@ namespace Quaneno.Web.Plugin
     class MessageFactory
     {
         internal static MessageCollection collection = new MessageCollection(new Dictionary<string, string>() {
-            {"en-US", Resources.WebMessage_en_US},
-            {"zh-CN",Resources.WebMessage_zh_CN},
-            {"zh-TW",Resources.WebMessage_zh_TW}
+            {"en-US", Properties.Resources.WebMessage_en_US},
+            {"zh-CN",Properties.Resources.WebMessage_zh_CN},
+            {"zh-TW",Properties.Resources.WebMessage_zh_TW}
 });
         
         /// <summary>

@@ -1,5 +1,7 @@
 using System.Windows.Media;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
 
 namespace Quaneno.Web.Plugin
 {

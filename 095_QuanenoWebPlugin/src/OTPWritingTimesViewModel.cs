@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using Quaneno.Gui.Wpf.Core.Mvvm;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
 using System.Windows.Forms;
 using Quaneno.Web.Core;
 using Quaneno.Web.Plugin.View;

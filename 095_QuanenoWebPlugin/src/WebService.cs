@@ -17,11 +17,15 @@ namespace Quaneno.Web.Plugin
 
         internal static string ServiceUrl2 = "http://writingtimes.service.example/OtpWritingTime/OTPWriteService.svc/writingtimes/";
 
-        internal static string ServiceUrl = "http://203.0.113.22:9998/OtpWritingTime/OTPWriteService.svc/writingtimes/";
+        /// <summary>
+        /// The writing-times server is a setting (appSettings key "WritingTimesServiceUrl", also the
+        /// backup); without it, the server on this machine.
+        /// </summary>
+        internal static string ServiceUrl = System.Configuration.ConfigurationManager.AppSettings["WritingTimesServiceUrl"] ?? "http://127.0.0.1:9998/OtpWritingTime/OTPWriteService.svc/writingtimes/";
 
         internal static string BackupServiceUrl2 = "http://writingtimes.service.example/OtpWritingTime/OTPWriteService.svc/writingtimes/";
 
-        internal static string BackupServiceUrl = "http://203.0.113.22:9998/OtpWritingTime/OTPWriteService.svc/writingtimes/";
+        internal static string BackupServiceUrl = ServiceUrl;
 
         #endregion Fields
 
@@ -244,7 +248,7 @@ namespace Quaneno.Web.Plugin
             }
 
             if (BinFileUtility.IsFreeSample(file)
-                && file.TryGetOption(Constants.SelfOptions.Other.FileChecksum, out var fileChecksum)
+                && file.TryGetOption<string>(OptionItem.FileChecksum, out var fileChecksum)
                 && file.GetOtpBuffer(file.Chip.OtpPN, new Bin.Core.ConfigData(file)).Ok)
             {
                 SignDownloadTimes parameter = new SignDownloadTimes()

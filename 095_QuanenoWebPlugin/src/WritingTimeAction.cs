@@ -375,7 +375,7 @@ namespace Quaneno.Web.Plugin
         internal static RequestWriteTimesDialogResult ActionOnGetWritingTimesInfo(string binfileId)
         {
             RequestWriteTimesDialogResult result = null;
-            Application.Current.Dispatcher.Invoke(new Action(
+            Application.Current.Dispatcher.Invoke(new System.Action(
                 () =>
                 {
                     result = GetDownloadTimeResult(binfileId);
@@ -395,7 +395,7 @@ namespace Quaneno.Web.Plugin
             {
                 return new RequestWriteTimesDialogResult(MessageFactory.GetMessage("E0011"));
             }
-            Application.Current.Dispatcher.Invoke(new Action(
+            Application.Current.Dispatcher.Invoke(new System.Action(
                 () => {
                     result = GetDownloadTimeResult(fileId);
                     if (result.Success)
@@ -411,7 +411,7 @@ namespace Quaneno.Web.Plugin
         {
             RequestWriteTimesDialogResult result = null;
             Application.Current.Dispatcher.Invoke(
-                new Action(() =>
+                new System.Action(() =>
                 {
                     result = BinFileUtility.IsFreeSample(binfile) ? FreeSampleDownloadProcess(binfile) : SetOtpWritingTimeProcess(binfile);
                 })
@@ -607,7 +607,7 @@ namespace Quaneno.Web.Plugin
         internal static DownloadTimeResult ActionOnReportDownloadResult(ReportDownloadTimes isDownloadToOtpInfo)
         {
             DownloadTimeResult downloadTimeResult = null;
-            Application.Current.Dispatcher.Invoke(new Action(
+            Application.Current.Dispatcher.Invoke(new System.Action(
                 () =>
                 {
                     downloadTimeResult = ReportDownloadResultToServer(isDownloadToOtpInfo);
@@ -621,7 +621,7 @@ namespace Quaneno.Web.Plugin
         /// </summary>
         internal static void ShowWritingTimeResult(RequestWriteTimesDialogResult requestWriteTimesDialogResult,bool showResultTimes = true)
         {
-            Application.Current.Dispatcher.Invoke(new Action(
+            Application.Current.Dispatcher.Invoke(new System.Action(
                () =>
                {
                    if (!requestWriteTimesDialogResult.IsFreeSample && requestWriteTimesDialogResult.Success)

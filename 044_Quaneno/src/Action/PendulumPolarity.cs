@@ -12,6 +12,8 @@ namespace Quaneno.Action
         [Description("Positive")]
         Positive,
         [Description("Negative")]
-        Negative
+        Negative,
+        [Description("Positive-Negative")]
+        PositiveNegative
     }
 }

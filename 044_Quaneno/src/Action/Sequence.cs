@@ -10,6 +10,10 @@ namespace Quaneno.Action
         [Description("Normal")]
         Normal,
         [Description("Reverse")]
-        Reverse
+        Reverse,
+        [Description("In Order")]
+        InOrder,
+        [Description("Odd-Even Alternating")]
+        OddEvenAlternating
     }
 }

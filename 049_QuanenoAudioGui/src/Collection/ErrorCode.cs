@@ -16,5 +16,9 @@ namespace Quaneno.Audio.Gui.Collection
         E0008,
         W0000,
         W0001,
+        // Questions of the filter editor: save the unsaved table before going on (VQ000007 while it
+        // has no file yet, VQ000006 with its file path).
+        VQ000006,
+        VQ000007,
     }
 }

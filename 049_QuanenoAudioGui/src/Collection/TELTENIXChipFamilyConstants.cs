@@ -3,6 +3,7 @@ using System.Speech.AudioFormat;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using Quaneno.Audio.Gui.Rules;
 using Quaneno.Core;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Quaneno.Audio.Gui.Core;
-using Quaneno.Audio.Gui.Events;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Properties;
 

@@ -10,7 +10,6 @@ namespace Quaneno.Audio.Gui.Core
     using Quaneno.Audio.Gui.Factory;
     using Quaneno.Audio.Gui.Rules;
     using Quaneno.Core;
-    using Quaneno.Core.Support;
 
     /// <summary>
     /// One stage: an ordered group of filter steps sharing a sample rate and subband bandwidth,

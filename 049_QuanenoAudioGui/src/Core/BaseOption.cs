@@ -32,6 +32,13 @@ namespace Quaneno.Audio.Gui.Core
         protected ChipFamily ChipFamily { get; set; } = ChipFamily.Unknown;
 
         /// <summary>
+        /// Text from the value alone, as the Value setter builds it while ChipFamily is Unknown.
+        /// </summary>
+        public BaseOption(T value, bool enabled = true) : this(value, enabled, OptionFactory.GetOptionText(value))
+        {
+        }
+
+        /// <summary>
         /// Takes the text as given. ChipFamily stays Unknown, so later text comes from the value
         /// alone.
         /// </summary>

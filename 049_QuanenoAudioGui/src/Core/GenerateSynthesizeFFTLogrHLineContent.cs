@@ -1,6 +1,5 @@
 namespace Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Encode;
-using Quaneno.Audio.Generation.Game;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Gui;
 using System;

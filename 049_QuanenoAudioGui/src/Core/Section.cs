@@ -8,11 +8,8 @@ using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Rules;
-using Quaneno.Audio.Wave.Gui;
 using Quaneno.Core;
 using Quaneno.Util;
-using Quaneno.Audio.Gui.Wave;
-using WaveLib.WaveFormat;
 using System.Speech.AudioFormat;
 using Quaneno.Audio.Core;
 

@@ -72,7 +72,7 @@ namespace Quaneno.Audio.Gui.Core
         /// <returns>BitmapImage.</returns>
         static BitmapImage StringToBitmapImage(string data, int? decodePixelHeight = null, int? decodePixelWidth = null)
         {
-            var imgStream = Resources.ResourceManager.GetStream(data);
+            var imgStream = Properties.Resources.ResourceManager.GetStream(data);
 
             // A missing resource gives null, not DefaultValue.
             if (imgStream == null) return null;

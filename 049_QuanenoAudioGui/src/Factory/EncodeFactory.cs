@@ -2,7 +2,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Core;
-using Quaneno.Audio.Gui.Ui.View;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Util;

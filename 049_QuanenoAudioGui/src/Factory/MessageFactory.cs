@@ -9,10 +9,12 @@ using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Core;
 using Quaneno.Util;
-using Resources = Quaneno.Audio.Gui.Properties.Resources;
 
 namespace Quaneno.Audio.Gui.Factory
 {
+    // Inside the namespace, so that the name is not taken for the namespace Quaneno.Resources.
+    using Resources = Quaneno.Audio.Gui.Properties.Resources;
+
     /// <summary>
     /// Shared message lookup for error codes, plus the per-culture resource texts that menu item
     /// collections are built from.
@@ -91,7 +93,7 @@ namespace Quaneno.Audio.Gui.Factory
         /// </summary>
         internal static MessageBoxResult MessageBoxShow(Window window, ErrorCode errorCode, MessageBoxButton button = MessageBoxButton.OK, params object[] args)
         {
-            object ret = Attribute.GetCustomAttribute(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
+            object ret = Attribute.GetCustomAttribute(System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
             var title = String.Empty;
             if (ret != null)
                 title = ((QuanenoProductNameAttribute)ret).ProductName;

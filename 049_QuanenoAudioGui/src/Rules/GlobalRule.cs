@@ -3,6 +3,7 @@ namespace Quaneno.Audio.Gui.Rules
     using Quaneno.Tools;
     using Quaneno.Audio.Core;
     using Quaneno.Audio.Gui.Core;
+    using Section = Quaneno.Audio.Gui.Core.Section;
     using Quaneno.Audio.Gui.Collection;
     using Quaneno.Audio.Gui.Factory;
     using Quaneno.Core;
@@ -497,7 +498,7 @@ namespace Quaneno.Audio.Gui.Rules
                 {
                     if (list.Contains(mode) && !section.QioSignal.List.ContainsKey(mode))
                     {
-                        section.QioSignal.List[mode] = new BaseOption<ChModeTypes>(mode: mode, enabled: true, chipFamily: family);
+                        section.QioSignal.List[mode] = new BaseOption<ChModeTypes>(mode, true, family);
                     }
 
                     if (!list.Contains(mode) && section.QioSignal.List.ContainsKey(mode))
@@ -505,7 +506,7 @@ namespace Quaneno.Audio.Gui.Rules
                         section.QioSignal.List.Remove(mode);
                     }
                 }
-                section.QioSignal.List.Sort(new Comparer<ChModeTypes>(array));
+                section.QioSignal.List.Sort(new Core.Comparer<ChModeTypes>(array));
 
                 // The user's mode is kept if the new family still offers it. Otherwise a
                 // capacity-based default is picked again.
@@ -986,7 +987,7 @@ namespace Quaneno.Audio.Gui.Rules
                 {
                     if (listOption.Contains(optimizer) && !section.Optimizer.List.ContainsKey(optimizer))
                     {
-                        section.Optimizer.List[optimizer] = new BaseOption<NoiseFilterEqOptimizerType>(mode: optimizer, enabled: true, chipFamily: family);
+                        section.Optimizer.List[optimizer] = new BaseOption<NoiseFilterEqOptimizerType>(optimizer, true, family);
                     }
 
                     if (!listOption.Contains(optimizer) && section.Optimizer.List.ContainsKey(optimizer))
@@ -1007,7 +1008,7 @@ namespace Quaneno.Audio.Gui.Rules
                     item.Value.Enabled = family != ChipFamily.NY6 || !section.Loop.Enabled || !section.Loop.Value || item.Key == defaultValue;
                 }
                 // Sorting follows the order in the family list, not enum order.
-                section.Optimizer.List.Sort(new Comparer<NoiseFilterEqOptimizerType>(array));
+                section.Optimizer.List.Sort(new Core.Comparer<NoiseFilterEqOptimizerType>(array));
 
                 section.Optimizer.Value = section.Optimizer.List.ContainsKey(value) && section.Optimizer.List[value].Enabled ? value : defaultValue;
             }

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Quaneno.Audio.Core;
-using static Quaneno.Core.ChipAssistant;
 using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Core;
-using QuanenoAudio.Processing;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using System.IO;
 using Quaneno.Core;
 using Quaneno.Audio.Encode;

@@ -7,7 +7,6 @@ using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Gui;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Gui.Factory;
-using Quaneno.Audio.Gui.Script;
 using Quaneno.Core;
 
 namespace Quaneno.Audio.Gui.Rules

@@ -4,6 +4,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 
 namespace Quaneno.Audio.Gui.Rules
 {

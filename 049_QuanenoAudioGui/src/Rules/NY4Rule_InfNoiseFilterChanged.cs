@@ -1,5 +1,4 @@
 using Quaneno.Audio.Gui.Core;
-using NX1Gui.Language;
 
 namespace Quaneno.Audio.Gui.Rules
 {

@@ -2,6 +2,7 @@ using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using Quaneno.Audio.Gui.Factory;
 using System.Collections.Generic;
 using System.IO;

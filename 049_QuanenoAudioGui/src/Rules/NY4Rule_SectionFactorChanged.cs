@@ -1,6 +1,5 @@
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Core;
-using NX1Gui.Language;
 
 namespace Quaneno.Audio.Gui.Rules
 {

@@ -2,7 +2,6 @@ using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Core;
-using Quaneno.Gui.Core;
 using System.Linq;
 
 namespace Quaneno.Audio.Gui.Rules

@@ -9,6 +9,7 @@ using Quaneno.Tools;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using Quaneno.Audio.Gui.Factory;
 
 namespace Quaneno.Audio.Gui.Rules

@@ -7,9 +7,9 @@ using Quaneno.Tools;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode;
 using Quaneno.Audio.Gui.Core;
+using Section = Quaneno.Audio.Gui.Core.Section;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Collection;
-using Quaneno.Audio.Gui.Script;
 
 namespace Quaneno.Audio.Gui.Rules                                                   {
 	/// <summary>

@@ -1021,7 +1021,23 @@ namespace Quaneno.Core
         [Description("Ny")]
         Ny = 0x250,
         [Description("A6")]
-        A6 = 0x251
+        A6 = 0x251,
+        [Description("NX11TransparentUI")]
+        NX11TransparentUI = 0x252,
+        [Description("N56")]
+        N56 = 0x253,
+        [Description("N76")]
+        N76 = 0x254,
+        [Description("NY6E48E03J5S16_21024")]
+        NY6E48E03J5S16_21024 = 0x255,
+        [Description("ny9t64")]
+        ny9t64 = 0x256,
+        [Description("NY9D")]
+        NY9D = 0x257,
+        [Description("NY8B061F")]
+        NY8B061F = 0x258,
+        [Description("NY13K")]
+        NY13K = 0x259
     }
 
     /// <summary>
@@ -1173,7 +1189,7 @@ namespace Quaneno.Core
         NY7BB = 0x7003,
 
         // Names the tools use: one that respells or restates a member above shares its value.
-        AA = 0x10000,
+        AA = NY2AA,
         AquesTalk101_V6 = 0x10001,
         AquesTalk101_V6SPI = 0x10002,
         AquesTalk103_V6 = 0x10003,
@@ -1936,7 +1952,28 @@ namespace Quaneno.Core
         NX1HP = 0xA018,
         NY8B08 = 0x8240,
         SC88ProOrFR = 0x100F0,
-        YMF825 = 0x100F1
+        YMF825 = 0x100F1,
+        ALL = 0x100F2,
+        NA = UNKNOWN,
+        CA = NY2CA,
+        NY2_DA = NY2DA,
+        BB_EV = NY3BB,
+        NY3ACEV = NY3AC,
+        NY3DBOTP = NY3DB,
+        NY3MA2 = 0x30B6,
+        NY3MA2_G2 = 0x30B7,
+        NY3XE = 0x30B8,
+        NY3B12303 = 0x30B9,
+        NY3B12303D = 0x30BA,
+        NY3PX = 0x30BB,
+        NY3BX = 0x30BC,
+        NY3CX = 0x30BD,
+        NY3DX = 0x30BE,
+        Series2 = 0x100F3,
+        Q1008 = 0x100F4,
+        QCI = 0x100F5,
+        Lite = 0x100F6,
+        Isolated = 0x100F7
     };
 
 

@@ -645,6 +645,9 @@ namespace Quaneno.Core
         [FileExtension("adpc", "adpcm")]
         ADPCM = 238,
         [FileExtension("chun", "chunkmidi")]
-        ChunkMidi = 239
+        ChunkMidi = 239,
+        [FileExtension("qton", "qtone")]
+        QTone = 240,
+        Nyw5 = V5X
     }
 }

@@ -353,6 +353,10 @@ namespace Quaneno.Core
         sixteenthGen = 204827,
         /// <summary>threeGen</summary>
         [Description("threeGen")]
-        threeGen = 204828
+        threeGen = 204828,
+        FREQ_131072_HZ = FREQ_20,
+        K128 = FREQ_20,
+        [Description("Xtal8_192MHz")]
+        Xtal8_192MHz = 204829
     }
 }

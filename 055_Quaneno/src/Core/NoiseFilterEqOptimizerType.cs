@@ -423,6 +423,8 @@ namespace Quaneno.Core
         dB35 = 128,
         /// <summary>パラメーターのアタックとスロープの三つ点のFrequency</summary>
         [Description("パラメーターのアタックとスロープの三つ点のFrequency")]
-        パラメーターのアタックとスロープの三つ点のFrequency = 129
+        パラメーターのアタックとスロープの三つ点のFrequency = 129,
+        [Description("No")]
+        No = 130
     }
 }

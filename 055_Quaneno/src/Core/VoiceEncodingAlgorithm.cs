@@ -483,6 +483,10 @@ namespace Quaneno.Core
         [Description("uLaw_PCM")]
         uLaw_PCM = 223,
         [Description("PseudoAdm4")]
-        PseudoAdm4 = 224
+        PseudoAdm4 = 224,
+        [Description("CompFixed")]
+        CompFixed = 225,
+        [Description("Alp")]
+        Alp = 226
     }
 }

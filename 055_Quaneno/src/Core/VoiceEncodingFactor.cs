@@ -1772,6 +1772,8 @@ namespace Quaneno.Core
         [Description("Ｘ")]
         Ｘ = 796,
         [Description("Factor10K")]
-        Factor10K = 797
+        Factor10K = 797,
+        [Description("LQ_40")]
+        LQ_40 = 798
     }
 }

@@ -264,6 +264,12 @@ namespace Quaneno.Gui
         }
 
         /// <summary>
+        /// True when the caller has set the dialog texts itself: Loaded then keeps them and reads
+        /// no product attributes from the assembly.
+        /// </summary>
+        public bool IsCustomAboutInfo { get; set; }
+
+        /// <summary>
         /// True when the company image has been replaced by a custom one;
         /// false when the default company image is shown.
         /// </summary>
@@ -307,6 +313,15 @@ namespace Quaneno.Gui
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope", Justification = "No need dispose for image source.")]
         private void WpfAboutDialog_Loaded(object sender, RoutedEventArgs e)
         {
+            if (IsCustomAboutInfo)
+            {
+                // The texts set by the caller stay; only the images are filled in.
+                CompanyImage = GetCompanyImage(NyImageString, Helper);
+                IsNotQuanenoCompanyImage = !GetIsQuanenoCompanyImage(NyImageString, Helper);
+                ToolLogo = ToolLogo ?? IconConvertToBitmap(ToolLogoIcon, new System.Drawing.Size(100, 100));
+                return;
+            }
+
             var executingAssembly = ExecutingAssembly;
             var productName = executingAssembly.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
             var productVesion = executingAssembly.GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true);

@@ -84,9 +84,7 @@ namespace Quaneno.CALVAVO.Core
             // rather than raising an error.
             foreach (MenuItemType key in Enum.GetValues(typeof(MenuItemType)).Cast< MenuItemType>().Where(ContainsKey))
             {
-                // Unlike the constructor, no "CALVAVO" argument is passed to string.Format here,
-                // so a title that holds a {0} placeholder throws a FormatException.
-                this[key].Title = string.Format(COLLECTION[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items.ContainsKey(key.ToString()) ? COLLECTION[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items[key.ToString()] : key.GetDescription());
+                this[key].Title = string.Format(COLLECTION[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items.ContainsKey(key.ToString()) ? COLLECTION[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items[key.ToString()] : key.GetDescription(), "CALVAVO");
                 this[key].ToolTip = COLLECTION[MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME].Items.ContainsKey(key.ToString()) ? COLLECTION[MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME].Items[key.ToString()] : string.Empty;
                 this[key].ToolBarToolTip = COLLECTION[MENUITEM_TYPE_TOOLBAR_TOOLTIP_COLLECTION_KEY_NAME].Items.ContainsKey(key.ToString()) ? COLLECTION[MENUITEM_TYPE_TOOLBAR_TOOLTIP_COLLECTION_KEY_NAME].Items[key.ToString()] : string.Empty;
             }

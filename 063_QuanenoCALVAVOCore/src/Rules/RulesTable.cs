@@ -41,6 +41,7 @@ namespace Quaneno.CALVAVO.Core.Rules
             RuleTable_OnValueChange[ItemType.DownloadActionSPIFlashUpdate] = new DownloadActionUpdate_Rule(project);
             RuleTable_OnValueChange[ItemType.DownloadActionICUpdate] = new DownloadActionUpdate_Rule(project);
             RuleTable_OnValueChange[ItemType.DownloadUpdatebleResourcesStep] = new DownloadStep_Rule(project);
+            RuleTable_OnValueChange[ItemType.DownloadSPIFlashStep] = new DownloadStep_Rule(project);
             RuleTable_OnValueChange[ItemType.DownloadActionSPIFlashSource] = new DownloadActionSource_Rule(project);
             RuleTable_OnValueChange[ItemType.DownloadActionICSource] = new DownloadActionSource_Rule(project);
 
@@ -211,7 +212,7 @@ namespace Quaneno.CALVAVO.Core.Rules
             {
                 if (!Lock && Project.Memory != null && Project.SPIFlash != null)
                 {
-                    DownloadUpdateAction action = Project.Memory.Update.Equals(Option) ? Project.Memory.Update : Project.SPIFlash.Update;
+                    DownloadUpdateAction action = Project.Memory.Update.Steps.Value.Contains(Step) ? Project.Memory.Update : Project.SPIFlash.Update;
                     Lock = true;
                     // Copies this step's value to every other selected step in the same action.
                     IEnumerable<DownloadStep> collection = action.Steps.Value.Where(item => item.IsSelected.Value && !item.Equals(Step));

@@ -28,8 +28,8 @@ namespace Quaneno.QCode.Wpf.Command
             // For NX3 chips the command is available only at a high clock of 16, 24 or 32 MHz. For
             // every other chip family, or when there is no project, it is always available.
             if (project != null && project.CurrentChip?.Family == Quaneno.Core.ChipFamily.NX3)
-                return project.Options.OSC.HighClock == 16000000 ||
-                    project.Options.OSC.HighClock == 24000000 || project.Options.OSC.HighClock == 32000000;
+                return project.Options.OSC.HighClock == ClockMode.C_16MHz ||
+                    project.Options.OSC.HighClock == ClockMode.C_24MHz || project.Options.OSC.HighClock == ClockMode.C_32MHz;
             return true;
         }
         public override void Run()

@@ -67,8 +67,8 @@ namespace Quaneno.QCode.Wpf.Command
                     if (parameters.ContainsKey(IoDirectTokens.INPUT) && parameters[IoDirectTokens.INPUT] is IOArgumentType)
                     {
                         var direct = (IOArgumentType)parameters[IoDirectTokens.INPUT];
-                        if (direct == IOArgumentType.NEGATIVE_EDGE |
-                            direct == IOArgumentType.POSITIVE_EDGE)
+                        if (direct == IOArgumentType.NEGATIVE |
+                            direct == IOArgumentType.POSITIVE)
                         {
                             this.Inputs.Add(p);
                         }

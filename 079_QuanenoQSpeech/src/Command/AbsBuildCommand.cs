@@ -2,7 +2,6 @@
 
 using System.Windows.Input;
 using Quaneno.Gui;
-using Quaneno.Gui.Command;
 using Quaneno.QSpeech.Core;
 using System.Windows;
 using System.Linq;

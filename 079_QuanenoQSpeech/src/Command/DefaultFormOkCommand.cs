@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Factory;
 using Quaneno.QSpeech.Gui;
-using Quaneno.QSpeech.Gui.Tools;
 using Quaneno.Util;
 using Application=System.Windows.Application;
 using MessageBox=System.Windows.MessageBox;
@@ -79,13 +78,13 @@ namespace Quaneno.QSpeech.Command
                 // window, each on its own dispatcher.
                 viewModel.CultureInfoChange +=
                     (sender, args) =>
-                    _form.Dispatcher.BeginInvoke((Action)(() =>
+                    _form.Dispatcher.BeginInvoke((System.Action)(() =>
                     {
                         _form.CultureInfo = new CultureInfo(args.CultureInfo.LCID);
 
                         foreach (var window in _form.OpenWindows)
                         {
-                            window.Key.Dispatcher.BeginInvoke((Action) (() =>
+                            window.Key.Dispatcher.BeginInvoke((System.Action) (() =>
                             {
                                 window.Value.CultureInfo = new CultureInfo(args.CultureInfo.LCID);
                             }), DispatcherPriority.Send);
@@ -112,7 +111,7 @@ namespace Quaneno.QSpeech.Command
 
                         viewModel.Dispose();
 
-                        _form.Dispatcher.BeginInvoke((Action)(() =>
+                        _form.Dispatcher.BeginInvoke((System.Action)(() =>
                         {
                             // The map is changed only on the form's dispatcher, which keeps it and
                             // FormCount on a single thread.
@@ -130,7 +129,7 @@ namespace Quaneno.QSpeech.Command
                     // is still decremented when it closes.
                     mainWindowBase.ContentRendered += (sender2, e2) =>
                         {
-                            _form.Dispatcher.BeginInvoke((Action) (() =>
+                            _form.Dispatcher.BeginInvoke((System.Action) (() =>
                                 {
                                     _form.ButtonIsEnabled = true;
                                     _form.FormCount++;
@@ -159,16 +158,16 @@ namespace Quaneno.QSpeech.Command
 
             switch (chipSeries)
             {
-                case ChipSeries.NY3:
+                case ChipSeries.NY3AA:
                     toolFileName = "QSpeech3A.exe";
                     break;
-                case ChipSeries.VALRATRA3XX:
+                case ChipSeries.NY3BA:
                     toolFileName = "QSpeech3B.exe";
                     break;
-                case ChipSeries.VALRATRA6XX:
+                case ChipSeries.NY3CA:
                     toolFileName = "QSpeech3C.exe";
                     break;
-                case ChipSeries.NY89XX:
+                case ChipSeries.NY3DA:
                     toolFileName = "QSpeech3D.exe";
                     break;
                 default:

@@ -116,7 +116,7 @@ namespace Quaneno.QSpeech.Command
                     // The task is passed the token, but it is started only after the dialog has
                     // rendered, so a cancel before that point makes Start throw and lands in the
                     // outer catch.
-                    var task = new Task(new Action(delegate {
+                    var task = new Task(new System.Action(delegate {
                         // The worker thread takes the interface culture so that messages built
                         // here match the chosen language.
                         Thread.CurrentThread.CurrentCulture = ViewModel.CultureInfo;
@@ -124,7 +124,7 @@ namespace Quaneno.QSpeech.Command
 
                         var progressHandle = new RelayProgressHandler(delegate(Int32 progress, Object state)
                         {
-                            progressBarDialog.Dispatcher.BeginInvoke(new Action(() =>
+                            progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog.ProgressBarValue = progress;
                             }));
@@ -174,7 +174,7 @@ namespace Quaneno.QSpeech.Command
                         {
                             // Send priority runs this before the closing call queued in finally,
                             // so the error state is set while the dialog is still open.
-                            progressBarDialog.Dispatcher.BeginInvoke(new Action(() =>
+                            progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog.EnforceClose();
                                 checkProjectStatus = false;
@@ -190,7 +190,7 @@ namespace Quaneno.QSpeech.Command
                             Quaneno.Bin.Html.HtmlManager.GenerateHtml(binFilePath, htmFilePath);
 
                             progressHandle.ProgressChange(100);
-                            progressBarDialog.Dispatcher.BeginInvoke(new Action(progressBarDialog.EnforceClose), System.Windows.Threading.DispatcherPriority.Send);
+                            progressBarDialog.Dispatcher.BeginInvoke(new System.Action(progressBarDialog.EnforceClose), System.Windows.Threading.DispatcherPriority.Send);
                         }
                     }), cancellationTokenSource.Token);
 
@@ -221,16 +221,16 @@ namespace Quaneno.QSpeech.Command
                     }
                 }
 
-                if (checkProjectStatus && project.Option.PWMToggle.Value == NY3Option.PWMOption.PwmOff)
+                if (checkProjectStatus && ((NY3Option)project.Option).PWMToggle.Value == SwitchType.OFF)
                 {
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.PwmOutputChange, project.Option.PWMToggle.Text); 
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.PwmOutputChange, ((NY3Option)project.Option).PWMToggle.Text); 
                 }
 
                 // Play speeds of 3800 and 3900 get an extra notice after a good build; the build
                 // itself still succeeds.
-                if (checkProjectStatus && ((int)project.Option.PlaySpeed.Value == 3800 || (int)project.Option.PlaySpeed.Value == 3900))
+                if (checkProjectStatus && ((int)((NY3Option)project.Option).PlaySpeed.Value == 3800 || (int)((NY3Option)project.Option).PlaySpeed.Value == 3900))
                 {
-                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.Slower3800_3900Hz, project.Option.PlaySpeed.Text);
+                    MessageBoxFactory.MessageBoxShow(window, ErrorCode.Slower3800_3900Hz, ((NY3Option)project.Option).PlaySpeed.Text);
                 }
                 return checkProjectStatus;
             }

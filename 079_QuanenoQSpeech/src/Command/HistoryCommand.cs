@@ -35,7 +35,7 @@ namespace Quaneno.QSpeech.Command
 
                 // A missing resource closes nothing and shows no dialog; the finally block still
                 // restores drop.
-                var buffer  = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+                var buffer  = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
 
                 if (buffer == null)
                     return;

@@ -34,7 +34,7 @@ namespace Quaneno.QSpeech.Command
             // thread at Send priority, and Execute returns before the tabs change.
             new Thread(delegate ()
             {
-                window.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(delegate ()
+                window.Dispatcher.BeginInvoke(DispatcherPriority.Send, new System.Action(delegate ()
                 {
                     ViewModel viewModel = window.DataContext as ViewModel;
                     // The culture is set on the UI thread so the tabs built below use the
@@ -59,7 +59,7 @@ namespace Quaneno.QSpeech.Command
         {
             new Thread(delegate ()
             {
-                window.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(delegate ()
+                window.Dispatcher.BeginInvoke(DispatcherPriority.Send, new System.Action(delegate ()
                 {
                     ViewModel viewModel = window.DataContext as ViewModel;
                     Thread.CurrentThread.CurrentCulture = viewModel?.CultureInfo ?? new CultureInfo("en-US");

@@ -27,8 +27,8 @@ namespace Quaneno.QSpeech.Command {
         /// sentence count failure.
         /// </summary>
         protected override bool SentencesCountFail(Window window, QSpeechProject project, BuildRemoveResult result) {
-            if (ViewModel.QSpeechProject.Option.PowerOnPlay.Value == SwitchType.Off &&
-                ViewModel.QSpeechProject.Option.PowerOnLoop.Value == SwitchType.Off &&
+            if (((NY3Option)ViewModel.QSpeechProject.Option).PowerOnPlay.Value == SwitchType.Off &&
+                ((NY3Option)ViewModel.QSpeechProject.Option).PowerOnLoop.Value == SwitchType.Off &&
                 project.Pins[PinType.Line1].Range.Value != 0) {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
@@ -39,7 +39,7 @@ namespace Quaneno.QSpeech.Command {
 
             // With power-on play Off, a nonzero Line1 range is rejected as an input count failure
             // when Line1 is an output.
-            if (ViewModel.QSpeechProject.Option.PowerOnPlay.Value == SwitchType.Off &&
+            if (((NY3Option)ViewModel.QSpeechProject.Option).PowerOnPlay.Value == SwitchType.Off &&
                 project.Pins[PinType.Line1].IO.Value == PinIoModeType.Out &&
                 project.Pins[PinType.Line1].Range.Value != 0) {
                 TabItemFocus(window, MenuItemType.Sentences);

@@ -83,7 +83,7 @@ namespace Quaneno.QSpeech.Command
                 }
             }
 
-            if (project.Option.SentenceSeq.Value == SwitchType.Off)
+            if (((NY3Option)project.Option).SentenceSeq.Value == SwitchType.Off)
             {
                 // 文章番号なし(RETS none)
                 if (project.Sentences[StepTableType.ForRets].SentenceCount != 2)

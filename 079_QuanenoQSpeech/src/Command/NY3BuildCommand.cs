@@ -19,6 +19,8 @@ using Quaneno.QSpeech.Core.Factory;
 using Quaneno.QSpeech.Factory;
 using Quaneno.QSpeech.Gui;
 using Quaneno.Util;
+using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
+using MessageFactory = Quaneno.QSpeech.Core.Factory.MessageFactory;
 
 #endregion
 
@@ -130,7 +132,7 @@ namespace Quaneno.QSpeech.Command
             // True when any chip in the project, other than the IC OTP entry, belongs to the Lapis
             // generation. Only those chips get the LVR voltage warning.
             var atOtp = project.Chip.List.Select(body => OtpManager.GetBody(body.Key.GetDescription()))
-                .Any(otp => otp.Id != OtpDefinition.ICOtp && otp.Generation == ChipGeneration.Lapis);
+                .Any(otp => otp.Id != OtpManager.OTP_NULL && otp.Generation == ChipGeneration.Lapis);
             if (atOtp)
             {
                 var option = project.Option as NY3Option;
@@ -145,7 +147,7 @@ namespace Quaneno.QSpeech.Command
                 if (Settings.LVRVoltageWarningLevels.All(voltage => option.LVRVoltage.Value != voltage) == false)
                 {
                     if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.LapisVoltageWarning, MessageBoxButton.YesNo,
-                            (project.Chip.ICSeries == ChipSeries.NY3Mxxx) ? "NY3MxxxB" : "NY3PxxxJ") !=
+                            (project.Chip.ICSeries == ChipSeries.NY3MA) ? "NY3MxxxB" : "NY3PxxxJ") !=
                         MessageBoxResult.Yes)
                     {
                         //中止はLVR低下を空振りするので、強制的にLVR_OPEN3。
@@ -225,12 +227,12 @@ namespace Quaneno.QSpeech.Command
                                 throw new Exception(MessageFactory.GetMessage(ErrorCode.BuildCancel));
                             }
 
-                            progressBarDialog.Dispatcher.BeginInvoke(new Action(progressBarDialog.EnforceClose),
+                            progressBarDialog.Dispatcher.BeginInvoke(new System.Action(progressBarDialog.EnforceClose),
                                 DispatcherPriority.Send);
                         }
                         catch (Exception e)
                         {
-                            progressBarDialog.Dispatcher.BeginInvoke(new Action(() =>
+                            progressBarDialog.Dispatcher.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog.EnforceClose();
                                 // The flag is set in the same dispatched action that closes the

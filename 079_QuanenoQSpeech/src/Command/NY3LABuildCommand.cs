@@ -1,20 +1,15 @@
 #region
 
 using Quaneno.Gui;
-using Quaneno.Gui.Command;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Factory;
 using System.Windows;
 using Microsoft.Win32;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.NY3;
-using Quaneno.Core.Tools;
-using Quaneno.Gui.Data;
 using Quaneno.QSpeech.Core.Collection;
 using Quaneno.QSpeech.Gui;
 using System.Linq;
-using Quaneno.QSpeech.Core.Tools;
 
 #endregion
 
@@ -54,7 +49,7 @@ namespace Quaneno.QSpeech.Command {
         /// all outputs. The Options tab is focused for this error.
         /// </summary>
         protected override bool POPInterruptFail(Window window, QSpeechProject project, BuildRemoveResult result) {
-            if (project.Option.POPInterrupt.Value == SwitchType.Off &&
+            if (((NY3Option)project.Option).POPInterrupt.Value == SwitchType.Off &&
                 project.Pins[PinType.Line1].IO.Value == PinIoModeType.Out &&
                 project.Pins[PinType.LoopPoint1].IO.Value == PinIoModeType.Out &&
                 project.Pins[PinType.FastForward].IO.Value == PinIoModeType.Out) {

@@ -216,7 +216,7 @@ namespace Quaneno.QSpeech.Command
             }
 
             // A sidecar file with the project name and a "user" extension holds ROM use; it only
-            // applies to parallel chip types.
+            // applies to the NY4 chips, whose build writes it.
             var userFile = Path.ChangeExtension(this.ViewModel.ProjectStatus.ProjectPath, "user");
 
             if (!File.Exists(userFile))
@@ -225,7 +225,7 @@ namespace Quaneno.QSpeech.Command
             }
 
             var romUse = QSpeechProjectManager.ReadUserFile(userFile);
-            if (romUse.Item1 == null || this.ViewModel.QSpeechProject.Chip.ICSeries.GetChipType() != ChipType.Parallel)
+            if (romUse.Item1 == null || this.ViewModel.QSpeechProject.Chip.ICSeries.GetChipType() != ChipType.NY4Series)
             {
                 return true;
             }

@@ -7,9 +7,7 @@ using System.Threading.Tasks;
 using Quaneno.Audio;
 using Quaneno.Bin;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Data;
 using Quaneno.Bin.Core.Options;
-using Quaneno.Bin.WaveData;
 using Quaneno.Core;
 using Quaneno.Tools;
 using Quaneno.Util;
@@ -48,11 +46,12 @@ namespace Quaneno.QSpeech.Command
         /// </summary>
         protected override bool CheckProjectFormat(System.Windows.Window window, Core.QSpeechProject project, Core.BuildRemoveResult result)
         {
-            // APR chips get default(Version) as the compiler requirement, so the null test below
-            // can skip the compiler check for them. Other series need compiler 3.11 or later.
-            Quaneno.Core.Version checkVersion = project.Chip.ICSeries == Core.ChipSeries.APR ? default(Quaneno.Core.Version) : new Quaneno.Core.Version(3, 11, 0, 0);
-            // The SPE_HW tool needs at least 2.36 on APR chips and 2.16 on the others.
-            Quaneno.Core.Version checkVersion_HW = project.Chip.ICSeries == Core.ChipSeries.APR ? new Quaneno.Core.Version(2, 36, 0, 0) : new Quaneno.Core.Version(2, 16, 0, 0);
+            // IxbeZo chips (their build writes assembly, not Q-Code) get default(Version) as the
+            // compiler requirement, so the null test below can skip the compiler check for them.
+            // Other series need compiler 3.11 or later.
+            Quaneno.Core.Version checkVersion = project.Chip.ICSeries == Core.ChipSeries.IxbeZo ? default(Quaneno.Core.Version) : new Quaneno.Core.Version(3, 11, 0, 0);
+            // The SPE_HW tool needs at least 2.36 on IxbeZo chips and 2.16 on the others.
+            Quaneno.Core.Version checkVersion_HW = project.Chip.ICSeries == Core.ChipSeries.IxbeZo ? new Quaneno.Core.Version(2, 36, 0, 0) : new Quaneno.Core.Version(2, 16, 0, 0);
 
             IToolInfo toolInfo;
 

@@ -30,7 +30,7 @@ namespace Quaneno.QSpeech.Command
                 {
                     // GetEntryAssembly can return null when the process was not started from a
                     // managed executable, so the calling assembly is used instead.
-                    Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                    System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                     QuanenoProductNameAttribute productName = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                     QuanenoProductVersionAttribute productVersion = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                     // If either product attribute is missing, nothing runs and no message is

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quaneno.Gui.Wpf;
-using Quaneno.QSpeech.Data;
 using Quaneno.QSpeech.Gui;
 
 namespace Quaneno.QSpeech.Core
@@ -14,7 +13,7 @@ namespace Quaneno.QSpeech.Core
         /// </summary>
         public static ChipSeries[] GetChipSeries => new[] {
             ChipSeries.NY3AD, ChipSeries.NY3AE, ChipSeries.NY3BC, ChipSeries.NY3CB, ChipSeries.NY3DB,
-            ChipSeries.NY3PD, ChipSeries.NY3LA, ChipSeries.NY4AB, ChipSeries.NY4BB, ChipSeries.NY4Plus
+            ChipSeries.NY3PD, ChipSeries.NY3LA, ChipSeries.NY4AB, ChipSeries.NY4BB, ChipSeries.IxbeZo
         };
 
         /// <summary>
@@ -27,7 +26,7 @@ namespace Quaneno.QSpeech.Core
         }
 
         /// <summary>
-        /// The _SSD variants share the editor window of their base series, and any series not
+        /// The variants (NY3AD1, NY3AE1, NY3BD) share the editor window of their base series, and any series not
         /// listed gives null, so callers must check for null.
         /// </summary>
         public static MainWindowBase GetWindow(ChipSeries type) {
@@ -43,11 +42,11 @@ namespace Quaneno.QSpeech.Core
                     return new NY3ACWindow();
 
                 case ChipSeries.NY3AD:
-                case ChipSeries.NY3AD_SSD:
+                case ChipSeries.NY3AD1:
                     return new NY3ADWindow();
 
                 case ChipSeries.NY3AE:
-                case ChipSeries.NY3AE_SSD:
+                case ChipSeries.NY3AE1:
                     return new NY3AEWindow();
 
                 case ChipSeries.NY3BA:
@@ -57,7 +56,7 @@ namespace Quaneno.QSpeech.Core
                     return new NY3BBWindow();
 
                 case ChipSeries.NY3BC:
-                case ChipSeries.NY3BC_SSD:
+                case ChipSeries.NY3BD:
                     return new NY3BCWindow();
 
                 case ChipSeries.NY3CA:
@@ -93,7 +92,7 @@ namespace Quaneno.QSpeech.Core
                 case ChipSeries.NY4BB:
                     return new NY4BBWindow();
 
-                case ChipSeries.NY4Plus:
+                case ChipSeries.IxbeZo:
                     return new NY4PlusWindow();
 
                 default:

@@ -65,7 +65,7 @@ namespace Quaneno.QSpeech.Core {
                 for(int cnIndex = 0 ; cnIndex < keys ; cnIndex++) {
                     ranges.Add(new MatrixScanLine((cnIndex == keys - 1 && modesType == Quaneno.Bin.Core.Options.SwitchType.Enable) ?
                         "Gnd" :
-                        Util.EnumEx.GetDescription(matrixPin[cnIndex])));
+                        Quaneno.Util.EnumEx.GetDescription(matrixPin[cnIndex])));
                 }
                 // Column count comes from the suffix of the combination: plain types give 2, D
                 // types give 3, D2 types give 4.
@@ -217,7 +217,7 @@ namespace Quaneno.QSpeech.Core {
     }
 
     internal class RangesToItemsSourceConverter : IMultiValueConverters {
-        public RangesToItemsSourceConverter() : base(2, new Util.ObservableDictionary<int, string>()) {
+        public RangesToItemsSourceConverter() : base(2, new Quaneno.Util.ObservableDictionary<int, string>()) {
         }
 
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
@@ -240,7 +240,7 @@ namespace Quaneno.QSpeech.Core {
     /// </summary>
     internal class SentenceRangeToStyleCovnverter : IMultiValueConverters {
         public SentenceRangeToStyleCovnverter() : base(2, 
-                new Style(typeof(Gui.SentenceRange))) {
+                new Style(typeof(Quaneno.QTone.Gui.SentenceRange))) {
         }
 
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
@@ -256,7 +256,7 @@ namespace Quaneno.QSpeech.Core {
                     // OFF gets a plain TextBlock template so its background and value keep their
                     // normal colors.
                     DataTemplate template = new DataTemplate(typeof(TextBlock));
-                    Style style = new Style(typeof(Gui.SentenceRange));
+                    Style style = new Style(typeof(Quaneno.QTone.Gui.SentenceRange));
                     Setter setter = new Setter {
                         Property = ContentControl.ContentTemplateProperty, Value = template
                     };
@@ -264,9 +264,9 @@ namespace Quaneno.QSpeech.Core {
                     return style;
                 }
 
-                return new Style(typeof(Gui.SentenceRange)) {
+                return new Style(typeof(Quaneno.QTone.Gui.SentenceRange)) {
                     Setters = {
-                        new Setter(Gui.SentenceRange.IsOkyRangeProperty,IsOkyRange)
+                        new Setter(Quaneno.QTone.Gui.SentenceRange.IsOkyRangeProperty,IsOkyRange)
                     }
                 };
             } catch { return DefaultValue; }
@@ -284,39 +284,6 @@ namespace Quaneno.QSpeech.Core {
                 if(!VerifyValue(value) || !value.GetType().IsEnum) { return this.DefaultValue; }
                 return ((Quaneno.Bin.Core.Options.SwitchType)value) == Quaneno.Bin.Core.Options.SwitchType.Enable;
             } catch { return this.DefaultValue; }
-        }
-    }
-
-    internal class DataSizeToStringConverter : IMultiValueConverters {
-        public DataSizeToStringConverter() : base (5, string.Empty) { }
-
-        public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
-            // No try block here, so a value that is not a ChipSeries throws instead of falling
-            // back.
-            if(!VerifyValues(values) ||
-                !values[0].GetType().IsEnum ||
-                values[1].GetType() != typeof(bool) ||
-                values[2].GetType() != typeof(string) ||
-                values[3].GetType() != typeof(string) ||
-                values[4].GetType() != typeof(string)) {
-                return this.DefaultValue;
-            }
-            ChipSeries chipSeries = (ChipSeries)values[0];
-            bool isOkyMode = (bool)values[1];
-            string displayFormat = values[2] as string;
-            string okyDataSize = values[3] as string;
-            string midiDataSize = values[4] as string;
-
-            if(new[] {
-                ChipSeries.NY3DW21A,
-                ChipSeries.NY3DW25,
-                ChipSeries.NY3DW31A1002}.Any(item => item == chipSeries)) {
-                // On the three listed series a size is prefixed: true for values[1] picks the MIDI
-                // size, false picks the OKY size.
-                return (isOkyMode ? midiDataSize : okyDataSize) + displayFormat;
-            } else {
-                return displayFormat;
-            }
         }
     }
 
@@ -399,57 +366,6 @@ namespace Quaneno.QSpeech.Core {
         }
     }
 
-    /// <summary>
-    /// Shows the sample bit width of a chip series; NY3DW11 needs the encode type in values[1],
-    /// every other unknown series shows 4-bit.
-    /// </summary>
-    internal class ChipSeriesToBitStringConverter : IMultiValueConverters {
-        public ChipSeriesToBitStringConverter() : base(2, string.Empty) { }
-        private const string DISPLAY_FORMAT = "({0}-bit)";
-        private readonly DisplayCollection DISPLAY_COLLECTION = new DisplayCollection();
-        public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
-            try {
-                // Only values[0] is checked up front; values[1] is checked only on the NY3DW11
-                // path.
-                if(values == null || values.Length != this.Length || !VerifyValue(values[0])) { return this.DefaultValue; }
-                ChipSeries chipSeries = (ChipSeries)values[0];
-                if(DISPLAY_COLLECTION.ContainsKey(chipSeries)) {
-                    return string.Format(DISPLAY_FORMAT, DISPLAY_COLLECTION[chipSeries]);
-                } else if(chipSeries == ChipSeries.NY3DW11) {
-                    if(!VerifyValue(values[1])) { return this.DefaultValue; }
-                    AudioEncodeType encodeType = (AudioEncodeType)values[1];
-                    // ADPCM voice gives "(4-bit)", any other encode type "(5-bit)".
-                    return string.Format(DISPLAY_FORMAT,
-                        encodeType == AudioEncodeType.ADPCMVoice ? 4 : 5);
-                } else {
-                    return string.Format(DISPLAY_FORMAT, 4);
-                }
-            } catch { return this.DefaultValue; }
-        }
-
-        /// <summary>
-        /// Hides the base check: unset values are rejected and the value must be an enum; a null
-        /// value throws and the caller's catch returns the default.
-        /// </summary>
-        private static bool VerifyValue(object value) {
-            return value != DependencyProperty.UnsetValue && value.GetType().IsEnum;
-        }
-
-        /// <summary>
-        /// Fixed widths: the first group shows 5-bit, the second 10-bit.
-        /// </summary>
-        class DisplayCollection : Dictionary<ChipSeries, byte> {
-            internal DisplayCollection() {
-                this[ChipSeries.NY3DW20] =
-                    this[ChipSeries.NY3DW21] =
-                    this[ChipSeries.NY3DW23] =
-                    this[ChipSeries.KI] = 5;
-                this[ChipSeries.NY3DW21A] =
-                    this[ChipSeries.NY3DW25] =
-                    this[ChipSeries.NY3DW31A1002] = 10;
-            }
-        }
-    }
     internal class BooleanToGroupBoxBorderBrush : IValueConverters {
         public BooleanToGroupBoxBorderBrush() : base(Gui.Settings.BorderBrushBrush) { }
 
@@ -636,7 +552,7 @@ namespace Quaneno.QSpeech.Core {
             int value = (int)values[0];
             // Decimal uses group separators, e.g. 65535 gives "65,535" and length 6; hex gives
             // "FFFFH" and length 5.
-            string text = ((RadixType)values[1]) == RadixType.Decimal ? value.ToString("#,0") : value.ToString("X") + "H";
+            string text = ((RadixType)values[1]) == RadixType.Dec ? value.ToString("#,0") : value.ToString("X") + "H";
             return text.Length;
         }
     }

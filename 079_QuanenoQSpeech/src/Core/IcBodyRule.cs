@@ -15,7 +15,7 @@ namespace Quaneno.QSpeech.Core {
         internal ViewModelWrapper ViewModelWrapper { get; set; }
         public override ValidationResult Validate(object value, CultureInfo cultureInfo) {
             // The wrapper and its view model must be set, or this dereference throws.
-            if (value != null && value.GetType().IsEnum && ChipFactory.GetChipType(this.ViewModelWrapper.ViewModel.QSpeechProject.Chip.ICSeries) == ChipType.NY4) {
+            if (value != null && value.GetType().IsEnum && ChipFactory.GetChipType(this.ViewModelWrapper.ViewModel.QSpeechProject.Chip.ICSeries) == ChipType.NY4Series) {
                 var newPins = ChipFactory.DisplayPins(this.ViewModelWrapper.ViewModel.QSpeechProject, ((ICBody) value).GetDescription());
                 var currentPins = ChipFactory.DisplayPins(this.ViewModelWrapper.ViewModel.QSpeechProject, ((BaseOption<ICBody>) this.ViewModelWrapper.ViewModel.QSpeechProject.Chip).Value.GetDescription());
                 if (newPins.Length < currentPins.Length) {

@@ -19,7 +19,7 @@ namespace Quaneno.QSpeech.Core {
             var radixType = (RadixType) values[1];
             var xmlDataProvider = (XmlDataProvider) values[2];
             try {
-                return string.Format(radixType == RadixType.Decimalism ? GuiFactory.GetXmlDataProviderString(xmlDataProvider, "//MaxValueTitle") + "{0:#,0}" : GuiFactory.GetXmlDataProviderString(xmlDataProvider, "//MaxValueTitle") + "{0:X}H", sourceMax);
+                return string.Format(radixType == RadixType.Dec ? GuiFactory.GetXmlDataProviderString(xmlDataProvider, "//MaxValueTitle") + "{0:#,0}" : GuiFactory.GetXmlDataProviderString(xmlDataProvider, "//MaxValueTitle") + "{0:X}H", sourceMax);
             }
             catch {
                 return DefaultValue;

@@ -46,7 +46,7 @@ namespace Quaneno.QSpeech.Core
 			// wrap it.
 			var val = (int)values[0];
 
-			if (radix == RadixType.Decimal)
+			if (radix == RadixType.Dec)
 				return string.Format("{0:#,0}{1}", val, Unit);
 			if (radix == RadixType.Hex)
 				return string.Format("{0:X}H{1}", val, Unit);

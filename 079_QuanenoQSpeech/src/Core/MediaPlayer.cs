@@ -149,7 +149,7 @@ namespace Quaneno.QSpeech.Core
                 StartNotifyThread();
                 Dispatcher?.Invoke(
                     DispatcherPriority.Background,
-                    (Action)(() => mciSendString("resume " + ALIAS, null, 0, IntPtr.Zero)));
+                    (System.Action)(() => mciSendString("resume " + ALIAS, null, 0, IntPtr.Zero)));
                 break;
             }
         }
@@ -174,7 +174,7 @@ namespace Quaneno.QSpeech.Core
         {
             try
             {
-                Dispatcher?.Invoke(DispatcherPriority.Background, (Action)(() => {
+                Dispatcher?.Invoke(DispatcherPriority.Background, (System.Action)(() => {
                     if (new[] {
                             PlayState.Stopped, PlayState.Undefined
                         }.Any(state => state == State))
@@ -230,12 +230,12 @@ namespace Quaneno.QSpeech.Core
         {
             Dispatcher?.Invoke(
                 DispatcherPriority.Background,
-                (Action)(() => mciSendString("play " + ALIAS, null, 0, IntPtr.Zero)));
+                (System.Action)(() => mciSendString("play " + ALIAS, null, 0, IntPtr.Zero)));
         }
 
         private void OpenFile(string filePath)
         {
-            Dispatcher?.Invoke(DispatcherPriority.Background, (Action)(() => {
+            Dispatcher?.Invoke(DispatcherPriority.Background, (System.Action)(() => {
                 mciSendString("open \"" + filePath + "\" alias " + ALIAS, null, 0, IntPtr.Zero);
                 mciSendString("set " + ALIAS + " time format milliseconds", null, 0, IntPtr.Zero);
                 var retVal = new StringBuilder(256);
@@ -249,7 +249,7 @@ namespace Quaneno.QSpeech.Core
 
         private void CloseFile()
         {
-            Dispatcher?.Invoke(DispatcherPriority.Background, (Action)(() => {
+            Dispatcher?.Invoke(DispatcherPriority.Background, (System.Action)(() => {
                 mciSendString("stop " + ALIAS, null, 0, IntPtr.Zero);
                 mciSendString("close " + ALIAS, null, 0, IntPtr.Zero);
             }));
@@ -280,7 +280,7 @@ namespace Quaneno.QSpeech.Core
         {
             Application.Current?.Dispatcher?.Invoke(
                 DispatcherPriority.Background,
-                (Action)(() => mciSendString("pause " + ALIAS, null, 0, IntPtr.Zero)));
+                (System.Action)(() => mciSendString("pause " + ALIAS, null, 0, IntPtr.Zero)));
             StopNotifyThread();
         }
         #endregion

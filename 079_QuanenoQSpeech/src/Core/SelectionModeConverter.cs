@@ -5,7 +5,7 @@ using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.QSpeech.Core {
     /// <summary>
-    /// SingleCell mode allows one selection; every other mode allows extended selection.
+    /// Keyboard mode allows one selection; every other mode allows extended selection.
     /// </summary>
     class SelectionModeConverter : IValueConverters {
         public SelectionModeConverter()
@@ -15,7 +15,7 @@ namespace Quaneno.QSpeech.Core {
             if (!VerifyValue(value) || !value.GetType().IsEnum) {
                 return DefaultValue;
             }
-            return (((ActionModeType) value) == ActionModeType.SingleCell ? DataGridSelectionMode.Single : DataGridSelectionMode.Extended);
+            return (((ActionModeType) value) == ActionModeType.Keyboard ? DataGridSelectionMode.Single : DataGridSelectionMode.Extended);
         }
     }
 }

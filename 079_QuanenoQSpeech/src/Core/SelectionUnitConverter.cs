@@ -5,7 +5,7 @@ using Quaneno.Bin.Core.Options;
 
 namespace Quaneno.QSpeech.Core {
     /// <summary>
-    /// SingleCell mode selects cells; every other mode selects full rows.
+    /// Keyboard mode selects cells; every other mode selects full rows.
     /// </summary>
     class SelectionUnitConverter : IValueConverters {
         public SelectionUnitConverter()
@@ -15,7 +15,7 @@ namespace Quaneno.QSpeech.Core {
             if (!VerifyValue(value) || !value.GetType().IsEnum) {
                 return DefaultValue;
             }
-            return (((ActionModeType) value) == ActionModeType.SingleCell ? DataGridSelectionUnit.Cell : DataGridSelectionUnit.FullRow);
+            return (((ActionModeType) value) == ActionModeType.Keyboard ? DataGridSelectionUnit.Cell : DataGridSelectionUnit.FullRow);
         }
     }
 }

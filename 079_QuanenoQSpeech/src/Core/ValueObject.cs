@@ -29,7 +29,7 @@ namespace Quaneno.QSpeech.Core {
                 this.List[t] = new BaseOption<T>(t,
                     true,
                     this.COLLECTION.Items.ContainsKey(string.Format("{0}", t)) ? this.COLLECTION.Items[string.Format("{0}", t)] :
-                        (t is Enum ? Util.EnumEx.GetDescription(t as Enum) : string.Format("{0}", t)));
+                        (t is Enum ? Quaneno.Util.EnumEx.GetDescription(t as Enum) : string.Format("{0}", t)));
             }
         }
 
@@ -43,7 +43,7 @@ namespace Quaneno.QSpeech.Core {
             foreach(T t in Enum.GetValues(typeof(T))) {
                 if(this.List.ContainsKey(t)) {
                     this.List[t].Text = this.COLLECTION.Items.ContainsKey(string.Format("{0}", t)) ? this.COLLECTION.Items[string.Format("{0}", t)] :
-                        (t is Enum ? Util.EnumEx.GetDescription(t as Enum) : string.Format("{0}", t));
+                        (t is Enum ? Quaneno.Util.EnumEx.GetDescription(t as Enum) : string.Format("{0}", t));
                 }
             }
         }

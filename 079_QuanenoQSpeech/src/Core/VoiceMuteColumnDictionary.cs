@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Quaneno.QSpeech.Core {
     /// <summary>
-    /// Per-section column headers for the voice mute grid, covering only Special and CH1.
+    /// Per-section column headers for the voice mute grid, for the voice and the mute sections.
     /// </summary>
     public class VoiceMuteColumnDictionary : ObservableDictionary<SectionType, ObservableDictionary<ColumnType, Column>> {
         private readonly MessageCollection COLLECTION;
@@ -16,7 +16,7 @@ namespace Quaneno.QSpeech.Core {
         public VoiceMuteColumnDictionary(ChipSeries chipSeries) {
             this.COLLECTION = new MessageCollection(GuiFactory.GetResourcesString(this.COLUME_TYPE_COLLECTION_KEY_NAME));
             this.COLLECTION.ChangeCulture(Thread.CurrentThread.CurrentCulture);
-            foreach (var sectionType in new[] { SectionType.Special , SectionType.CH1}) {
+            foreach (var sectionType in new[] { SectionType.Voice , SectionType.Mute}) {
                 Add(sectionType, new ObservableDictionary<ColumnType, Column>());
                 var guiItems = ColumnFactory.GetItems<ColumnType, SectionType>(GuiItemType.VoiceMuteColumn, chipSeries,
                                                                               sectionType);
@@ -38,7 +38,7 @@ namespace Quaneno.QSpeech.Core {
             if (this.COLLECTION.CultureInfo == null || this.COLLECTION.CultureInfo.LCID != Thread.CurrentThread.CurrentCulture.LCID) {
                 this.COLLECTION.ChangeCulture(Thread.CurrentThread.CurrentCulture);
             }
-            foreach (var sectionType in new[] { SectionType.Special, SectionType.CH1 }) {
+            foreach (var sectionType in new[] { SectionType.Voice, SectionType.Mute }) {
                 if (this.ContainsKey(sectionType)) {
                     foreach (ColumnType columnType in Enum.GetValues(typeof(ColumnType))) {
                         // Title lookup prefers the localized resource and falls back to the enum

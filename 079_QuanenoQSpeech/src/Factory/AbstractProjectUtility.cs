@@ -9,7 +9,6 @@ using System.Windows.Input;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Core.Collection;
-using Quaneno.QSpeech.Core.Compatible;
 using Quaneno.QSpeech.Core.Factory;
 
 // ReSharper disable InconsistentNaming
@@ -21,6 +20,11 @@ namespace Quaneno.QSpeech.Factory
         internal bool OnlyReSave { get; private set; }
 
         protected XmlDataProvider XmlDataProvider { get; private set; }
+
+        /// <summary>
+        /// The project being filled by the running ReplaceQSpeechProject.
+        /// </summary>
+        protected QSpeechProject DestinationProject { get; private set; }
 
         /// <summary>
         /// Last answer to the missing source file prompt
@@ -45,6 +49,7 @@ namespace Quaneno.QSpeech.Factory
         public bool ReplaceQSpeechProject(QSpeechProject originProject, QSpeechProject destProject, XmlDataProvider xmlDataProvider)
         {
             XmlDataProvider = xmlDataProvider;
+            DestinationProject = destProject;
             OnlyReSave = false;
             SetChip(originProject, destProject);
             SetInfo(originProject, destProject);

@@ -21,6 +21,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Xml;
+using ChipSeries = Quaneno.QSpeech.Core.ChipSeries;
 
 namespace Quaneno.QSpeech.Factory
 {
@@ -123,7 +124,7 @@ namespace Quaneno.QSpeech.Factory
                 // The entry assembly is null when the code is hosted without one, for example
                 // under a designer, so the calling assembly is used instead.
                 var n = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute
-                    (Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
+                    (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly(), typeof(QuanenoProductNameAttribute));
                 if (n == null) return "Quaneno.QSpeech1.00";
                 return n.ProductName;
             }
@@ -146,18 +147,18 @@ namespace Quaneno.QSpeech.Factory
         /// </summary>
         internal static SentenceColumnDictionary GetSentenceColumn(this ChipSeries series)
         {
-            if (ChipFactory.GetChipType(series) == ChipType.EmbeddedDataReference)
+            if (ChipFactory.GetChipType(series) == ChipType.NY3Series)
                 return new SentenceColumnDictionary(series);
-            if (ChipFactory.GetChipType(series) == ChipType.BitData)
+            if (ChipFactory.GetChipType(series) == ChipType.NY4Series)
                 return new SentenceColumnDictionary(series);
             return null;
         }
 
         internal static VoiceMuteColumnDictionary GetVoiceMuteColumn(this ChipSeries series)
         {
-            if (ChipFactory.GetChipType(series) == ChipType.EmbeddedDataReference)
+            if (ChipFactory.GetChipType(series) == ChipType.NY3Series)
                 return new VoiceMuteColumnDictionary(series);
-            if (ChipFactory.GetChipType(series) == ChipType.BitData)
+            if (ChipFactory.GetChipType(series) == ChipType.NY4Series)
                 return new VoiceMuteColumnDictionary(series);
             return null;
         }
@@ -168,11 +169,11 @@ namespace Quaneno.QSpeech.Factory
         /// </summary>
         internal static void SetRanges(this ChipSeries series, ViewModel viewModel)
         {
-            if (ChipFactory.GetChipType(series) == ChipType.EmbeddedDataReference)
+            if (ChipFactory.GetChipType(series) == ChipType.NY3Series)
             {
                 SetNY3Ranges(viewModel);
             }
-            if (ChipFactory.GetChipType(series) == ChipType.BitData)
+            if (ChipFactory.GetChipType(series) == ChipType.NY4Series)
             {
                 SetNY4Ranges(viewModel);
             }
@@ -441,7 +442,7 @@ namespace Quaneno.QSpeech.Factory
             {
                 // The project is read again from disk, so the encoding trials below change this
                 // copy and not the caller's open project.
-                var project = QSpeechProjectManager.Read(inputProjectPath, ChipSeries.Unknown);
+                var project = QSpeechProjectManager.Read(inputProjectPath, ChipSeries.Unknow);
                 // Only the IsVirtualPath flag is taken from the caller's sections, matched by file
                 // name with the first match winning. Virtual-path files are not re-encoded in the
                 // trial loop.
@@ -712,7 +713,7 @@ namespace Quaneno.QSpeech.Factory
                 @"Software\Quaneno\Q-Speech", KEYNAME_QSPEECH_LAST_SERIES), out ChipSeries series) &&
                 chipSeries.Contains(series))
                 return series;
-            return ChipSeries.Unknown;
+            return ChipSeries.Unknow;
         }
     }
 }

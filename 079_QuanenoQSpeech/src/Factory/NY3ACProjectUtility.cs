@@ -1,6 +1,5 @@
 using System.Linq;
 using Quaneno.QSpeech.Core;
-using Quaneno.Bin.Core.Ny3.Options;
 using Quaneno.Bin.Core.Options;
 
 

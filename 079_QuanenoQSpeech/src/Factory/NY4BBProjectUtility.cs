@@ -1,8 +1,6 @@
 using Quaneno.Bin.Core.Options;
 using Quaneno.Core;
-using Quaneno.QSpeech.Compiler;
 using Quaneno.QSpeech.Core;
-using Quaneno.QSpeech.Utility;
 
 namespace Quaneno.QSpeech.Factory
 {

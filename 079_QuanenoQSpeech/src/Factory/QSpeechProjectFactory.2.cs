@@ -260,7 +260,7 @@ namespace Quaneno.QSpeech.Factory
             // True for any series other than the three listed. For those three, true only when
             // SentenceSeq is Off. When this is false, the Sentence and Order columns are hidden
             // from both export and import.
-            return new[] { ChipSeries.VALRATRA400, ChipSeries.VALRATRA540, ChipSeries.VALRATRA266 }.All(chipSeries => chipSeries != series) || sentenceSeq == SwitchType.Off;
+            return new[] { ChipSeries.NY3BB, ChipSeries.NY3BC, ChipSeries.NY3BD }.All(chipSeries => chipSeries != series) || sentenceSeq == SwitchType.Off;
         }
 
         internal static Tuple<bool, string> ImportSentence(ViewModel viewModel, NY3StepTable stepTable, string filePath)

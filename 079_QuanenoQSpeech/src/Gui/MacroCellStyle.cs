@@ -6,7 +6,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.ComponentModel;
-using Quaneno.Gui.Cell;
 using Quaneno.QSpeech.Factory;
 using Quaneno.QSpeech.Core;
 

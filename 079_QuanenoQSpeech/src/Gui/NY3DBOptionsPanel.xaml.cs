@@ -5,10 +5,8 @@ using Quaneno.Tools;
 using Color = System.Windows.Media.Color;
 using MessageBox = System.Windows.MessageBox;
 using Quaneno.Bin;
-using Quaneno.Tools.Command;
 
 using Quaneno.Gui.Wpf;
-using Quaneno.Gui.Wpf.Input;
 
 
 namespace Quaneno.QSpeech.Gui

@@ -114,7 +114,7 @@ namespace Quaneno.QSpeech.Gui
                 // drop-down right away, so picking a value ends the edit. The first selection,
                 // which removes nothing, leaves it open.
                 if (DataContext is ViewModel __View__ && sender is ComboBox __Box__)
-                    if (__View__.SettingViewModel.ActionMode.Value != ActionMode.Normal)
+                    if (__View__.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard)
                         if (e.RemovedItems.Count != 0)
                             __Box__.IsDropDownOpen = false;
             }
@@ -139,7 +139,7 @@ namespace Quaneno.QSpeech.Gui
                     {
                         var firstChildOfTypes = __Grid__.GetFirstChildOfTypes<RomSizeIntegerUpDown>();
                         if (firstChildOfTypes != null)
-                            if (view.SettingViewModel.ActionMode.Value == ActionMode.Normal)
+                            if (view.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard)
                                 _editRomSizeIntegerUpDown = firstChildOfTypes;
                     }
                 }
@@ -156,7 +156,7 @@ namespace Quaneno.QSpeech.Gui
                         // Outside Normal mode the combo opens its drop-down as soon as it is
                         // created; in Normal mode it is only remembered, so Space can open it
                         // later.
-                        if (view.SettingViewModel.ActionMode.Value != ActionMode.Normal)
+                        if (view.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard)
                         {
                             if (__ComboBox.IsEnabled)
                                 __ComboBox.IsDropDownOpen = true;
@@ -180,7 +180,7 @@ namespace Quaneno.QSpeech.Gui
                 keys.Add(e.Key);
             if (e.Key == Key.Space)
                 if (DataContext is ViewModel __Model__)
-                    if (__Model__.SettingViewModel.ActionMode.Value == ActionMode.Normal)
+                    if (__Model__.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard)
                     {
                         if (_editComboBox != null && !_editComboBox.IsFocused)
                             _editComboBox.Focus();
@@ -228,7 +228,7 @@ namespace Quaneno.QSpeech.Gui
 
             // Background priority runs the commit handling only after the dispatcher has processed
             // the click and the edit cancellation.
-            Dispatcher.BeginInvoke(new Action(() =>
+            Dispatcher.BeginInvoke(new System.Action(() =>
                                    {
                                        OnSpecialCellEditEnding(DataGridEditAction.Commit, !changValue ? new CellEditEndingConfig(_sentenceComboBox, (this as IMuteDataGrid)?.MuteLength ?? 0) : config);
                                    }), DispatcherPriority.Background);
@@ -241,7 +241,7 @@ namespace Quaneno.QSpeech.Gui
             // ending the edit.
             var config = new CellEditEndingConfig(_sentenceComboBox, (this as IMuteDataGrid)?.MuteLength ?? 0);
             base.OnCellEditEnding(e);
-            Dispatcher.BeginInvoke(new Action(() =>
+            Dispatcher.BeginInvoke(new System.Action(() =>
                                    {
                                        OnSpecialCellEditEnding(e.EditAction, config);
                                    }), DispatcherPriority.Background);
@@ -292,7 +292,7 @@ namespace Quaneno.QSpeech.Gui
             if (e.Key == Key.Space)
                 if (sender is ComboBox __Box__)
                     if (DataContext is ViewModel __Model__)
-                        if (__Model__.SettingViewModel.ActionMode.Value == ActionMode.Normal)
+                        if (__Model__.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard)
                             if (__Box__.IsEnabled)
                                 __Box__.IsDropDownOpen = true;
         }
@@ -588,7 +588,7 @@ namespace Quaneno.QSpeech.Gui
                             var index = newCell.Column?.DisplayIndex ?? 1;
                             GuiFactory.ChangeDataGridCurrentCell(this, newRow.GetIndex(), index);
 
-                            if (__View__.SettingViewModel.ActionMode.Value != ActionMode.Normal)
+                            if (__View__.SettingViewModel.ActionMode.Value != ActionModeType.Keyboard)
                                 newGrid.CancelEdit();
                         }
                 }

@@ -1,11 +1,7 @@
-using Quaneno.Gui.Collections;
-using Quaneno.Bin.Collections;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Struct;
 using Quaneno.Bin.Core.Options;
 using System.Windows;
 using System.Windows.Controls;
-using Quaneno.QSpeech.Core.Entiy;
 
 namespace Quaneno.QSpeech.Gui
 {

@@ -87,7 +87,7 @@ namespace Quaneno.QSpeech.Gui {
             if (!keys.Contains(e.Key))
                 keys.Add(e.Key);
 
-            if (e.Key == Key.Space && ViewModel != null && ViewModel.SettingViewModel.ActionMode.Value == ActionMode.Edit) {
+            if (e.Key == Key.Space && ViewModel != null && ViewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard) {
                 // In edit mode, Space acts like a left click on the current cell's label.
                 CellChange(Items.IndexOf(CurrentItem), CurrentCell.Column.DisplayIndex);
             }
@@ -137,7 +137,7 @@ namespace Quaneno.QSpeech.Gui {
         }
 
         protected virtual void DataGridGotFocus(object sender, RoutedEventArgs e) {
-            if (ViewModel != null && ViewModel.SettingViewModel.ActionMode.Value == ActionMode.Edit) {
+            if (ViewModel != null && ViewModel.SettingViewModel.ActionMode.Value == ActionModeType.Keyboard) {
                 var selectAll = false;
                 // Shift held with Down or Up while moving into a cell applies the change command
                 // to the label's Tag on the current item.

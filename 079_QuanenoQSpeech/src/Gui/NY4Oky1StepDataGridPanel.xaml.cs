@@ -1,16 +1,8 @@
-using Quaneno.Bin.Collections;
 using Quaneno.Bin.Core.Options;
 using System.Windows;
 using System.Windows.Controls;
-using Quaneno.Core.Classes.Events;
 using Quaneno.Bin.Core;
-using Quaneno.Gui.Classes;
-using Quaneno.Bin.Constant;
-using Quaneno.Bin.Core.Struct;
-using Quaneno.Core.Classes;
-using Quaneno.Bin.Core.Ini;
 using Quaneno.QSpeech.Core;
-using Quaneno.Gui.Collections;
 
 namespace Quaneno.QSpeech.Gui
 {

@@ -1,6 +1,7 @@
 using System;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
+using Quaneno.QSpeech.Core;
 using Quaneno.Util;
 
 namespace Quaneno.QSpeech.Gui
@@ -11,13 +12,13 @@ namespace Quaneno.QSpeech.Gui
     public class SentenceDemoDictionary : ObservableDictionary<StepTableType, Trim_ListOption>
     {
         /// <summary>
-        /// Every StepTableType key starts at Trim100, so lookups by any key never miss.
+        /// Every StepTableType key starts at TA0 (+0%), so lookups by any key never miss.
         /// </summary>
         public SentenceDemoDictionary()
         {
             foreach (StepTableType key in Enum.GetValues(typeof(StepTableType)))
             {
-                Add(key, new Trim_ListOption(Trim.Trim100));
+                Add(key, new Trim_ListOption(Trim.TA0));
             }
         }
 
@@ -29,7 +30,7 @@ namespace Quaneno.QSpeech.Gui
         {
             foreach (var deme in this)
             {
-                deme.Value.Value = Trim.Trim100;
+                deme.Value.Value = Trim.TA0;
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaneno.Bin.Core;
+using Quaneno.QSpeech.Core;
 using Quaneno.Util;
 
 namespace Quaneno.QSpeech.Gui

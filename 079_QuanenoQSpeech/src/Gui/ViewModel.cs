@@ -109,9 +109,9 @@ namespace Quaneno.QSpeech.Gui
                     if (!(_culturesHelper is CulturesHelper))
                     {
                         _culturesHelper = new CulturesHelper(new Dictionary<String, String> {
-                            {"en-US",Resources.Quaneno_QSpeech_Core_Ui_Language_en_US},
-                            {"zh-CN",Resources.Quaneno_QSpeech_Core_Ui_Language_zh_CN},
-                            {"zh-TW",Resources.Quaneno_QSpeech_Core_Ui_Language_zh_TW}
+                            {"en-US",Properties.Resources.Quaneno_QSpeech_Core_Ui_Language_en_US},
+                            {"zh-CN",Properties.Resources.Quaneno_QSpeech_Core_Ui_Language_zh_CN},
+                            {"zh-TW",Properties.Resources.Quaneno_QSpeech_Core_Ui_Language_zh_TW}
                         }, XmlLanguageDataProvider);
                     }
                     else _culturesHelper.ChangeCulture(null);

@@ -1,14 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Quaneno.Audio.Engines.Output;
-using Quaneno.Bin.Analyzers.Heuristic;
-using Quaneno.Bin.Analyzers.Heuristic.Connections;
-using Quaneno.Bin.Audio;
 using Quaneno.Bin.Core;
-using Quaneno.Bin.Core.Sentences;
-using Quaneno.Bin.Core.Structs;
-using Quaneno.Bin.Core.Themes;
-using Quaneno.Tools.Audio.Waveforms;
 
 namespace Quaneno.QSpeech.Gui
 {

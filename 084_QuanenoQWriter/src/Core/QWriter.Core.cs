@@ -170,6 +170,11 @@ namespace Quaneno.QWriter.Core
     /// </summary>
     public enum FdbVoltageEnum
     {
+        /// <summary>
+        /// No voltage chosen.
+        /// </summary>
+        None = -1,
+
         [Description("V45")]
         V45,
 

@@ -11,7 +11,7 @@ namespace Quaneno.Signal.Core
 		/// private buffer fields through reflection; this depends on those field names and is only
 		/// exact when one char is one byte.
 		/// </summary>
-		internal static int GetPosition(StreamReader streamReader)
+		internal static int GetPosition(this StreamReader streamReader)
 		{
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.DeclaredOnly;
 

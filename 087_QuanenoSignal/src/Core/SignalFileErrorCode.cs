@@ -22,6 +22,8 @@ namespace Quaneno.Signal.Core
 
 		[Description("There is not enough memory to complete this operation.")] ENOUGH_MEMORY,
 
-		[Description("\"FILE_NAME\" format error!")] FORMAT_ERROR
+		[Description("\"FILE_NAME\" format error!")] FORMAT_ERROR,
+
+		[Description("The CSV file holds more sync signals than can be taken.")] CsvSyncCountOver
 	}
 }

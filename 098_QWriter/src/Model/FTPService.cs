@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using Q_Writer.View;
+using Quaneno.Web.Plugin.View;
 
 namespace Q_Writer.Model
 {

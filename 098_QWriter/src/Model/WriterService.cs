@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Quaneno.Bin.Core;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Bin.Utils;
@@ -8,7 +8,6 @@ using Quaneno.Core;
 using Quaneno.Gui;
 using Quaneno.QWriter.Actions;
 using Quaneno.QWriter.Core;
-using Quaneno.QWriter.Core.Crypto.SignatureCore;
 using Quaneno.QWriter.Core.Factory;
 using Quaneno.Tools;
 using Quaneno.USBClassLibrary;
@@ -18,6 +17,7 @@ using Quaneno.Web.Plugin;
 using Quaneno.Windows;
 using QWriter;
 using Q_Writer.View;
+using Quaneno.Web.Plugin.View;
 using Q_Writer.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using MessageBoxService = QWriter.MessageBoxService;
+using MessageBoxService = Q_Writer.MessageBoxService;
 
 namespace Q_Writer.Model
 {
@@ -356,7 +356,7 @@ namespace Q_Writer.Model
 
             // A bug-list hit returns while the device lock is still held. The next DeviceIsLocked
             // call from this service succeeds because the lock is already owned.
-            if (BugCheckList.CheckBugList((int)deviceInfo.Device.GetDeviceEnum(), previewResult.GetOtp.Id, binFile, FunctionEnum.FdbWrite))
+            if (BugCheckList.CheckBugList((int)deviceInfo.Device.GetDeviceEnum(), previewResult.GetOtp.Id, binFile, FunctionEnum.FDBWrite))
                 return;
 
             OutputFdbFile(binFile, previewResult.GetEv, previewResult.GetOtp);

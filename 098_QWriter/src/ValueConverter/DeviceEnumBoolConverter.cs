@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Q_Writer.Container;
 using Quaneno.QWriter.Core;
 
 
@@ -10,13 +9,13 @@ namespace Q_Writer.ValueConverter
     public class DeviceEnumBoolConverter : IValueConverter
     {
         /// <summary>
-        /// A null parameter compares against DeviceEnum.None and a null value against
+        /// A null parameter compares against DeviceEnum.Unknown and a null value against
         /// default(DeviceEnum). A non-enum parameter such as a plain XAML string throws
         /// InvalidCastException.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            DeviceEnum parameterEnum = DeviceEnum.None;
+            DeviceEnum parameterEnum = DeviceEnum.Unknown;
             DeviceEnum argumentEnum = default(DeviceEnum);
             if (parameter != null)
             {

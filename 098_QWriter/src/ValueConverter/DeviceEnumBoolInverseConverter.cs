@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Q_Writer.Container;
 using Quaneno.QWriter.Core;
 
 
@@ -10,12 +9,12 @@ namespace Q_Writer.ValueConverter
     public class DeviceEnumBoolInverseConverter : IValueConverter
     {
         /// <summary>
-        /// The negation of DeviceEnumBoolConverter: a null parameter means None and a null value
+        /// The negation of DeviceEnumBoolConverter: a null parameter means Unknown and a null value
         /// means default(DeviceEnum). A string parameter throws InvalidCastException on unboxing.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            DeviceEnum parameterEnum = DeviceEnum.None;
+            DeviceEnum parameterEnum = DeviceEnum.Unknown;
             DeviceEnum argumentEnum = default(DeviceEnum);
             if (parameter != null)
             {

@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Quaneno.Bin.Core;
 using Quaneno.Core;
 using Quaneno.QWriter.Core;
@@ -70,7 +70,7 @@ namespace Q_Writer.ViewModel
             _binFile = binFile;
             _configData = config;
             _otpConfig = otpConfig;
-            RequireLicensePassWord = binFile.IsLicense && binFile.Chip.OtpPN == ChipPN.IN28S04_PN_32_E01;
+            RequireLicensePassWord = binFile.IsLicense && binFile.Chip.OtpPN == OtpId.IN28S04_PN_32_E01;
             _unlockMode = taiwanCpMode | engineerMode;
             CanInputRevision = _unlockMode;
             SupportSelectSpiFlashErase = QWriter.ApplicationInfo.TWSZOffice && (binFile.IsSpiFlashPackFile || binFile.Chip.ChipFamily == ChipFamily.FAMTNKASPI);

@@ -659,9 +659,9 @@ namespace Q_Writer.ViewModel
         /// </summary>
         private void ExecuteDeviceTabSelection(SelectionChangedEventArgs e)
         {
-            DeviceEnum deviceEnumSelect = DeviceEnum.None;
+            DeviceEnum deviceEnumSelect = DeviceEnum.Unknown;
 
-            // If no enum value equals the index, the selection stays None.
+            // If no enum value equals the index, the selection stays Unknown.
             foreach (DeviceEnum deviceEnum in Enum.GetValues(typeof(DeviceEnum)))
             {
                 if ((int)deviceEnum == DeviceSelectIndex)
@@ -718,7 +718,7 @@ namespace Q_Writer.ViewModel
 
         /// <summary>
         /// Turns on or off the single flag that belongs to the device's enum value. Every
-        /// DeviceEnum member other than None needs a case here; any member without one throws.
+        /// DeviceEnum member other than Unknown needs a case here; any member without one throws.
         /// </summary>
         private void TurnOnDeviceTab(IDevice device, bool turnOn)
         {
@@ -727,59 +727,57 @@ namespace Q_Writer.ViewModel
             switch (deviceEnum)
             {
                 // An unrecognised device changes no tab and does not throw.
-                case DeviceEnum.None:
+                case DeviceEnum.Unknown:
                     return;
-                case DeviceEnum.FdbWriter:
+                case DeviceEnum.FDB_WRITER:
                     EnablefdbWriter = turnOn;
                     break;
-                case DeviceEnum.QFdbWriter:
+                case DeviceEnum.QFDB_WRITER:
                     EnableQfdbWriter = turnOn;
                     break;
-                case DeviceEnum.Romter:
+                case DeviceEnum.ROMTER:
                     EnableRomter = turnOn;
                     break;
-                case DeviceEnum.OtpWriterB:
+                case DeviceEnum.OTP_WRITER_VERB:
                     EnableOtpWriterB = turnOn;
                     break;
-                case DeviceEnum.OtpWriterC:
+                case DeviceEnum.OTP_WRITER_VERC:
                     EnableOtpWriterC = turnOn;
                     break;
-                // The enum member Ny8OtpWriter drives the "A" flag; the names differ but they
-                // refer to the same device.
-                case DeviceEnum.Ny8OtpWriter:
+                case DeviceEnum.NY8_OTP_WRITER_VERA:
                     EnableNy8OtpWriterA = turnOn;
                     break;
-                case DeviceEnum.Ny8OtpWriterB:
+                case DeviceEnum.NY8_OTP_WRITER_VERB:
                     EnableNy8OtpWriterB = turnOn;
                     break;
-                case DeviceEnum.MultiOtpWriter:
+                case DeviceEnum.MULTI_OTP_WRITER:
                     EnableMultiOtpWriter = turnOn;
                     break;
-                case DeviceEnum.RomterNy3L:
+                case DeviceEnum.ROMTER_NY3L:
                     EnableRomterNy3L = turnOn;
                     break;
-                case DeviceEnum.NxProgrammer:
+                case DeviceEnum.NX_Programmer:
                     EnableNxProgrammer = turnOn;
                     break;
-                case DeviceEnum.LapisOtpWriter:
+                case DeviceEnum.LAPIS_OTP_WRITER:
                     EnableLapisOtpWriter = turnOn;
                     break;
-                case DeviceEnum.SmartWriterA:
+                case DeviceEnum.SMART_WRITER_VERA:
                     EnableSmartWriterA = turnOn;
                     break;
-                case DeviceEnum.RomterC:
+                case DeviceEnum.ROMTER_VERC:
                     EnableRomterC = turnOn;
                     break;
-                case DeviceEnum.QLink:
+                case DeviceEnum.QLINK_DEVICE:
                     EnableQLink = turnOn;
                     break;
-                case DeviceEnum.QLinkB:
+                case DeviceEnum.QLINK_DEVICE_VERB:
                     EnableQLinkB = turnOn;
                     break;
-                case DeviceEnum.McuWriter:
+                case DeviceEnum.MCU_WRITER:
                     EnableMcuWriter = turnOn;
                     break;
-                case DeviceEnum.NYLink:
+                case DeviceEnum.NYLINK_DEVICE:
                     EnableNYLink = turnOn;
                     break;
                 // Reached only by a DeviceEnum member added without a matching case above.

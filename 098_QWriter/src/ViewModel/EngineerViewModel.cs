@@ -17,6 +17,7 @@ using Q_Writer.Core;
 using Q_Writer.Model;
 using Q_Writer.Properties;
 using Q_Writer.View;
+using Quaneno.Web.Plugin.View;
 
 namespace Q_Writer.ViewModel
 {

@@ -203,7 +203,7 @@ namespace Q_Writer.ViewModel
                     continue;
                 }
 
-                IBinFile binOptionFile = BinFileFactory.GetBinFile(binFileResult.BinFile, file);
+                absBinFile binOptionFile = Quaneno.QWriter.Core.Factory.BinFileFactory.GetBinFile(binFileResult.BinFile, file);
                 if (binOptionFile.SupportBinOptionComare)
                 {
                     BinBufferResult programBuffer =
@@ -216,7 +216,7 @@ namespace Q_Writer.ViewModel
                     IBuffer buffer = programBuffer.Buffer;
                     var isSupportRollingCode = binFileResult.BinFile.IsSupportRollingCode;
                     IChecksumMethod method = new ChecksumXorMethod();
-                    int programChecksum = OtpUtils.BinProgramDataChecksum(buffer.ToArray(), isSupportRollingCode, programDataMap,
+                    long programChecksum = OtpUtils.BinProgramDataChecksum(buffer.ToArray(), isSupportRollingCode, programDataMap,
                         otp.RomWithOcdSize, method);
                     var optionChecksum = OtpUtils.NY8BinOptionDataChecksum(otp, buffer.ToArray(), size, configSize, optionDataMap, method);
                     // A match needs the program and option checksums to sum to the device

@@ -8,7 +8,6 @@ using Q_Writer.View;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Win32;
-using Quaneno.QWriter.ChipLibrary.Tools;
 using Quaneno.QWriter.Core;
 using Quaneno.USBClassLibrary;
 using System;
@@ -18,6 +17,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BinFileInfo = Quaneno.QWriter.Core.BinFileInfo;
 using System.IO;
 using OptionItems = Quaneno.Bin.Core.OptionItem;
 

@@ -158,7 +158,7 @@ namespace Q_Writer.ViewModel
         {
             // NY8 chips get an editable dialog. All other families get a read-only text summary of
             // the insert range.
-            if (_otpWriterConfigData.Chip.Family == SeriesType.NY8)
+            if (_otpWriterConfigData.Chip.Family == Quaneno.Core.ChipFamily.NY8)
             {
                 var viewModel = new UploadNY8RollingCodeViewModel(_otpWriterConfigData.RollingCodeConfig, true);
                 DialogService.ShowDialog<NY8RollingCode>(this, viewModel, true);

@@ -255,9 +255,9 @@ namespace Q_Writer.ViewModel
         {
             // The chip's limit is read only when a file is loaded and its chip has an OtpPN other
             // than -1; otherwise the default MaxValue stays.
-            if (binFile != null && binFile.Chip.OtpPN != -1)
+            if (binFile != null && binFile.Chip.OtpPN != (OtpId)(-1))
             {
-                byte[] body = OtpManager.GetBody(binFile.Chip.OtpPN);
+                Otp body = OtpManager.GetBody(binFile.Chip.OtpPN);
                 MaxValue = ChipInformationService.MaxRollingCodeValue(body);
             }
 

@@ -17,7 +17,7 @@ namespace Quaneno.ActionConverter.Action
     /// (message lists, _addCt, _vdxCt, singleActionDataSlices) is reused across calls, so one
     /// instance must not convert from several threads at once.
     /// </summary>
-    public class NY4Converter
+    public class NY4Converter : IConverter
     {
         public NY4Converter()
         {
@@ -5186,6 +5186,28 @@ namespace Quaneno.ActionConverter.Action
         }
 
         #region IConverter 成员
+        public string CurrentFilePath { get; private set; } = string.Empty;
+
+        public bool Encrypt { get; set; }
+
+        public string OutputDirectoryPath { private get; set; } = string.Empty;
+
+        /// <summary>
+        /// Bytes produced by the last conversion of a file.
+        /// </summary>
+        public ulong RomSize { get; private set; }
+
+        /// <summary>
+        /// Converts the file at path as vix; the data stays in memory and only its size is kept.
+        /// </summary>
+        public ConverterResult Convert(string path)
+        {
+            CurrentFilePath = path;
+            var result = Convert(path, out var convertedData);
+            RomSize = (ulong)convertedData.Values.Sum(data => (long)data.Count);
+            return result;
+        }
+
         /// <summary>
         /// Public SPI entry point. It accepts only NY5+ and NY6 settings and returns a result of
         /// the matching type, with data keyed by channel Label.

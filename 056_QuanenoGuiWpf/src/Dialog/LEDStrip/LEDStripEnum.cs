@@ -25,6 +25,36 @@ namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
         /// </summary>
         [Description("Scrolling-Text")]
         Scrolling_Text,
+
+        /// <summary>
+        /// Random-Bit.
+        /// </summary>
+        [Description("Random-Bit")]
+        RandomBit,
+
+        /// <summary>
+        /// Parallel-Bit.
+        /// </summary>
+        [Description("Parallel-Bit")]
+        ParallelBit,
+
+        /// <summary>
+        /// Keep.
+        /// </summary>
+        [Description("Keep")]
+        Keep,
+
+        /// <summary>
+        /// LDR.
+        /// </summary>
+        [Description("LDR")]
+        LDR,
+
+        /// <summary>
+        /// Decrease.
+        /// </summary>
+        [Description("Decrease")]
+        Decrease,
     }
 
     /// <summary>
@@ -86,6 +116,18 @@ namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
         /// </summary>
         [Description("Reverse")]
         Reverse,
+
+        /// <summary>
+        /// In order.
+        /// </summary>
+        [Description("In Order")]
+        InOrder,
+
+        /// <summary>
+        /// Odd-even alternating.
+        /// </summary>
+        [Description("Odd-Even Alternating")]
+        OddEvenAlternating,
     }
 
 
@@ -111,7 +153,13 @@ namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
         /// Positive.
         /// </summary>
         [Description("Positive")]
-        Positive
+        Positive,
+
+        /// <summary>
+        /// Positive-Negative.
+        /// </summary>
+        [Description("Positive-Negative")]
+        PositiveNegative
 
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 
 namespace Quaneno.QCode.Wpf.View.Template
 {
@@ -9,5 +10,10 @@ namespace Quaneno.QCode.Wpf.View.Template
         {
             Title = "Template";
         }
+    }
+
+    /// <summary>Its layout (XAML) is not in the sources: this plain control only carries the chip's template model its caller sets as DataContext.</summary>
+    public partial class TemplatePanel : UserControl
+    {
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 
 namespace Quaneno.QCode.Wpf.View.VR
 {
@@ -18,5 +19,10 @@ namespace Quaneno.QCode.Wpf.View.VR
         {
             Title = "VRFile";
         }
+    }
+
+    /// <summary>Its layout (XAML) is not in the sources: this plain control only carries the combo model its caller sets as DataContext (one per tab of VRComboWindow).</summary>
+    public partial class ComboStateControl : UserControl
+    {
     }
 }

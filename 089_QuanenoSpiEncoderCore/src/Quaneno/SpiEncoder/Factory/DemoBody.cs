@@ -15,7 +15,7 @@ namespace Quaneno.SpiEncoder.Factory
         /// </summary>
         public static XmlDocument XmlGenerate(SpiEncoderProject project)
         {
-            return ProjectFactory.GetDemoWriter(project.Info.Chip.Value).XmlGenerate(project);
+            return Core.Factory.ProjectFactory.GetDemoWriter(project.Info.Chip.Value).XmlGenerate(project);
         }
     }
 }

@@ -33,6 +33,12 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
     // The other names callers use for the same fields.
     StartLevel = InitialLevel,
     EndLevel = FinalLevel,
-    IsInvert = Invert
+    IsInvert = Invert,
+
+    // Further fields of the flashing and shift dialogs.
+    LoopTimes = 10,
+    FlashingLevel = 11,
+    PowerControl = 12,
+    ShiftType = 13
   }
 }

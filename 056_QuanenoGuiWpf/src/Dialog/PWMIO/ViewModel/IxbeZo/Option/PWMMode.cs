@@ -17,6 +17,12 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Option
         /// Sample.
         /// </summary>
         [Description("Sample")]
-        Sample
+        Sample,
+
+        [Description("HW")]
+        HW,
+
+        [Description("Compact")]
+        COMPACT
     }
 }
