@@ -210,7 +210,7 @@ namespace Quaneno.OTP_Writing_Times.Core
 				EditUser.Update(result.User);
 			}
 
-			return new Tuple<bool, ErrorCode>(result.Success, result.Success ? ErrorCode.I001F : ErrorCode.E0000);
+			return new Tuple<bool, ErrorCode>(result.Success, result.Success ? ErrorCode.I0006 : ErrorCode.E0000);
 		}
 		#endregion
 	}

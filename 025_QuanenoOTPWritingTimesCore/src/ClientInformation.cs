@@ -154,7 +154,7 @@ namespace Quaneno.OTP_Writing_Times.Core
 				User = result.User;
 			}
 
-			return new Tuple<bool, ErrorCode>(result.Success, result.Success ? ErrorCode.I001F : ErrorCode.E0010);
+			return new Tuple<bool, ErrorCode>(result.Success, result.Success ? ErrorCode.I0006 : ErrorCode.E0010);
 		}
 	}
 }

@@ -37,4 +37,13 @@ namespace Quaneno.OTP_Writing_Times.Core
         [Description("NX12P44A (VR royalty paid)")]
         NX12P44A_VR_Royalty_Paid,
     }
+
+    /// <summary>
+    /// Permission bits of a user record (User.Permissions).
+    /// </summary>
+    [System.Flags]
+    public enum Permission
+    {
+        CREATE_USER = 4,
+    }
 }

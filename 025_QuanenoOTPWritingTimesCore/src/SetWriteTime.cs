@@ -218,7 +218,7 @@ namespace Quaneno.OTP_Writing_Times.Core
             // 在 .Net 中這是內定會回傳呼叫端的Assembly
             // 但目前測試工具流程執行需看執行程式若是桌面執行檔則需用 Assembly.GetEntryAssembly(), 測試工具則需使用Assembly.GetCallingAssembly()
 
-            Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
 
             var productNameAttribute = (QuanenoProductNameAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
             var productInformationAttribute = (QuanenoProductVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));

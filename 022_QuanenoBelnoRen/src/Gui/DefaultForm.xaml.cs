@@ -13,7 +13,8 @@ namespace Quaneno.BelnoRen.Gui
         public DefaultForm()
         {
             InitializeComponent();
-            // The menu shortcuts (F1 About, F2 Open, ...) work on the whole window.
+            // The menu shortcuts (F1 About, F2 Open, ...) work on the whole window. Q-Writer takes
+            // the window as its parameter, as from the menu; the other commands take none.
             DataContextChanged += (sender, args) =>
             {
                 InputBindings.Clear();
@@ -21,7 +22,7 @@ namespace Quaneno.BelnoRen.Gui
                 foreach (var item in viewModel.MenuItems.Values)
                 {
                     if (item.Command != null && item.InputGesture != null)
-                        InputBindings.Add(new InputBinding(item.Command, item.InputGesture) { CommandParameter = this });
+                        InputBindings.Add(new InputBinding(item.Command, item.InputGesture) { CommandParameter = item.Command is QWriterCommand ? this : null });
                 }
             };
         }

@@ -29,7 +29,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 		{
 			// Any answer other than Yes, including closing the box, cancels without touching
 			// accounts.
-			if (MessageBoxFactory.MessageBoxShow(ErrorCode.Account_Delete, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+			if (MessageBoxFactory.MessageBoxShow(ErrorCode.W0002, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 			{
 				return;
 			}

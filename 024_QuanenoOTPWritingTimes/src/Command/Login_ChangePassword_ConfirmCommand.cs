@@ -54,7 +54,7 @@ namespace Quaneno.OTP_Writing_Times.Command
                     // Hidden rather than closed, and passed to ShowMainWindow along with the view
                     // model.
                     Window.SetValue(UIElement.VisibilityProperty, Visibility.Collapsed);
-                    _ = GuiFactory.ShowMainWindow(ViewModel, Window);
+                    GuiFactory.ShowMainWindow(ViewModel, Window);
                 }
             },
             DispatcherPriority.Send);
@@ -64,7 +64,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 
         private void ChangePassword()
         {
-            result = ViewModel.Project.Info.ChangePassword();
+            result = ViewModel.Project.Info.ChangePassword(false);
         }
 
         public override bool CanExecute(object? parameter)

@@ -29,7 +29,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 			// check runs.
 			if (this.ViewModel.Project.Info.Client.Value == "Quaneno" && !this.ViewModel.QuanenoUnlock)
 			{
-				MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.WrongPassword);
+				MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.E0001);
 
 				return;
 			}
@@ -54,7 +54,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 			{
 				// The login window is hidden, not closed, so the application does not shut down
 				// with it.
-				this.Window.Dispatcher.BeginInvoke(new Action(() => { this.Window.SetValue(UIElement.VisibilityProperty, Visibility.Collapsed); }), DispatcherPriority.Send);
+				this.Window.Dispatcher.BeginInvoke(new System.Action(() => { this.Window.SetValue(UIElement.VisibilityProperty, Visibility.Collapsed); }), DispatcherPriority.Send);
 				// Explicit shutdown keeps the process alive while windows are swapped or another
 				// dispatcher runs.
 				Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
@@ -82,7 +82,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 						changePasswordWindow.Show();
 						// Once the new window is shown, the login dispatcher is shut down and its
 						// view model disposed.
-						this.Window.Dispatcher.BeginInvoke(new Action(() => {
+						this.Window.Dispatcher.BeginInvoke(new System.Action(() => {
 							this.Window.Dispatcher.InvokeShutdown();
 							this.ViewModel.Dispose();
 						}), DispatcherPriority.Send);

@@ -1,4 +1,4 @@
-using Quaneno.Gui.Wpf;
+using Quaneno.Gui;
 using Quaneno.OTP_Writing_Times.Core;
 
 using System.Windows;

@@ -65,7 +65,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 
         private void ChangePassword()
         {
-            result = ViewModel.Project.Info.ChangePassword();
+            result = ViewModel.Project.Info.ChangePassword(false);
         }
 
         public override bool CanExecute(object? parameter)

@@ -33,7 +33,7 @@ namespace Quaneno.OTP_Writing_Times.Command
             {
                 // The entry assembly can be null when hosted from unmanaged code, so the calling
                 // assembly is the fallback source of the product attributes.
-                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetCallingAssembly();
                 QuanenoProductNameAttribute? productName = (QuanenoProductNameAttribute?)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductNameAttribute));
                 QuanenoProductVersionAttribute? version = (QuanenoProductVersionAttribute?)Attribute.GetCustomAttribute(assembly, typeof(QuanenoProductVersionAttribute));
                 if (productName is not null && version is not null)
@@ -51,7 +51,7 @@ namespace Quaneno.OTP_Writing_Times.Command
             }
             else
             {
-                MessageBoxFactory.MessageBoxShow(ErrorCode.CanNotStartTool);
+                MessageBoxFactory.MessageBoxShow(ErrorCode.E000E);
             }
         }
 

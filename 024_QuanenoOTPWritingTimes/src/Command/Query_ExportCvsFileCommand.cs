@@ -55,7 +55,7 @@ namespace Quaneno.OTP_Writing_Times.Command
                     if (SystemInfo.AreAccessRulesProtected(saveFileDialog.FileName))
                     {
                         // A path with protected access rules is reported and left unwritten.
-                        _ = MessageBoxFactory.MessageBoxShow(Window, ErrorCode.FileAccessRulesProtected, saveFileDialog.FileName);
+                        _ = MessageBoxFactory.MessageBoxShow(Window, ErrorCode.E0003, saveFileDialog.FileName);
                     }
                     else
                     {

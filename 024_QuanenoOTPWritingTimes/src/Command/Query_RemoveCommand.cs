@@ -24,7 +24,7 @@ namespace Quaneno.OTP_Writing_Times.Command
         public override void Execute(object? parameter)
         {
             // Any answer other than Yes aborts before work starts.
-            if (MessageBoxFactory.MessageBoxShow(ErrorCode.QueryRemoveQuestion, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
+            if (MessageBoxFactory.MessageBoxShow(ErrorCode.W0000, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
             {
                 return;
             }

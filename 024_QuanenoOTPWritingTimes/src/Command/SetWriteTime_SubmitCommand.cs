@@ -1,4 +1,3 @@
-using Quaneno.Framework.ManagementEx.Core;
 using Quaneno.OTP_Writing_Times.Core;
 using Quaneno.OTP_Writing_Times.Core.Collection;
 using Quaneno.OTP_Writing_Times.Factory;
@@ -30,7 +29,7 @@ internal class SetWriteTime_SubmitCommand : AbstractMenuItemCommand
         {
             MessageBoxResult mbr = MessageBoxFactory.MessageBoxShow(
             this.Window,
-            ErrorCode.SetWriteTime_SaveAs_FileIsExists,
+            ErrorCode.W0001,
             MessageBoxButton.YesNo
             );
 

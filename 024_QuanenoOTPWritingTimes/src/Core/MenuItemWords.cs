@@ -149,7 +149,7 @@ namespace Quaneno.OTP_Writing_Times.Core
       if (type == MenuItemType.Updates)
       {
         // CodeBase is a file URI, so LocalPath converts it into a directory that can be compared.
-        var mLocation = new Uri(Assembly.GetAssembly(typeof (MenuItemWords)).CodeBase);
+        var mLocation = new Uri(System.Reflection.Assembly.GetAssembly(typeof (MenuItemWords)).CodeBase);
 
         var path = System.IO.Path.GetDirectoryName(mLocation.LocalPath);
 

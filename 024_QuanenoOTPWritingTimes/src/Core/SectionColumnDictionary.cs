@@ -4,7 +4,7 @@ namespace Quaneno.OTP_Writing_Times.Core
   using System.Collections.Generic;
   using System.Threading;
   using System.Windows;
-  using Factory;
+  using Quaneno.OTP_Writing_Times.Factory;
   using Globalization;
   using Util;
 

@@ -6,7 +6,7 @@ namespace Quaneno.OTP_Writing_Times.Core
 {
   using System;
   using System.Globalization;
-  using Factory;
+  using Quaneno.OTP_Writing_Times.Factory;
   using Quaneno.Util;
 
   /// <summary>

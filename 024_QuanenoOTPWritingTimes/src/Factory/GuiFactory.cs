@@ -136,7 +136,7 @@ namespace Quaneno.OTP_Writing_Times.Factory
                 // CultureInfoChange can be raised from another thread, so the change is marshaled
                 // to the form's dispatcher. Send is the highest priority, so it runs ahead of
                 // other queued work.
-                dataContext.CultureInfoChange += (sender, args) => windowForm.Dispatcher.BeginInvoke(new Action(() => windowForm.CultureInfo = new System.Globalization.CultureInfo(args.CultureInfo.LCID)), DispatcherPriority.Send);
+                dataContext.CultureInfoChange += (sender, args) => windowForm.Dispatcher.BeginInvoke(new System.Action(() => windowForm.CultureInfo = new System.Globalization.CultureInfo(args.CultureInfo.LCID)), DispatcherPriority.Send);
 
                 // InvokeShutdown ends Dispatcher.Run below, letting this thread exit when the form
                 // closes. The copied model is disposed after that.
@@ -151,7 +151,7 @@ namespace Quaneno.OTP_Writing_Times.Factory
                 // on screen throughout.
                 foreach (Window window in windows)
                 {
-                    window.Dispatcher.BeginInvoke(new Action(() =>
+                    window.Dispatcher.BeginInvoke(new System.Action(() =>
                     {
                         window.Dispatcher.InvokeShutdown();
                         viewModel.Dispose();

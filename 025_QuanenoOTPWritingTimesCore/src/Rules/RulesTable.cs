@@ -93,11 +93,11 @@ namespace Quaneno.OTP_Writing_Times.Core.Rules
                     Project.SetWriteTime.PartNo.Value = binResult.BinFile.Chip.ChipName;
 
                     var isCyberBltVoiceRecognition = !string.IsNullOrEmpty(Project.SetWriteTime.CyberonVR.Value) &&
-                                                     binResult.BinFile.Chip.OtpPN == OtpPN.BLT &&
+                                                     binResult.BinFile.Chip.OtpPN == OtpId.NX12P44A &&
                                                      Project.Info.IsSupportRoyalty &&
                                                      !IsMarkup(Project.SetWriteTime.CyberonVR.Value, OtpMarkup.Bt5);
 
-                    Project.SetWriteTime.PartSelection.Value = isCyberBltVoiceRecognition ? PartSelectionType.F1_VR_508e : PartSelectionType.F0_CM_509;
+                    Project.SetWriteTime.PartSelection.Value = isCyberBltVoiceRecognition ? PartSelectionType.NX12P44A_VR_Royalty_Paid : PartSelectionType.NX12P44A;
                     Project.SetWriteTime.PartSelection.Enabled = isCyberBltVoiceRecognition;
                 }
             }

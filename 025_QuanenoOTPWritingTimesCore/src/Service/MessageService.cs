@@ -38,9 +38,9 @@ namespace Quaneno.OTP_Writing_Times.Core.Service
             return value == "Quaneno.OTP_Writing_Times.Core.Collection.ErrorCode."
                 ? new Dictionary<string, string>
                 {
-                    { "en-US", Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_en_US },
-                    { "zh-CN", Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_zh_CN },
-                    { "zh-TW", Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_zh_TW }
+                    { "en-US", Properties.Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_en_US },
+                    { "zh-CN", Properties.Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_zh_CN },
+                    { "zh-TW", Properties.Resource.Quaneno_OTPWritingTimes_Core_Collection_ErrorCode_Message_zh_TW }
                 }
                 : new Dictionary<string, string>
                 {

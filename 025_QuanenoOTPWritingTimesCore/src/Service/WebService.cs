@@ -12,7 +12,8 @@ namespace Quaneno.OTP_Writing_Times.Core.Service
 {
     internal static class WebService
     {
-        private static string serviceUrl = "http://203.0.113.22:9998/OtpWritingTime/OTPWriteService.svc/writingtimes/";
+        // The server's address is the application setting "OTPWritingTimesServiceUrl"; without one, this machine.
+        private static string serviceUrl = System.Configuration.ConfigurationManager.AppSettings["OTPWritingTimesServiceUrl"] ?? "http://localhost:9998/OtpWritingTime/OTPWriteService.svc/writingtimes/";
         private static string backupServiceUrl = "http://backup-service.example/OtpWritingTime/OTPWriteService.svc/writingtimes/";
 
         internal static Tuple<bool, ErrorCode> IsValidUser(string client, string password)

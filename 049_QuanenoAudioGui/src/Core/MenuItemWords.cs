@@ -13,7 +13,7 @@ namespace Quaneno.Audio.Gui.Core
         /// Builds the command for a menu item from the view model. The view model is cast with
         /// "as", so a view model of another type reaches the command as null.
         /// </summary>
-        public static ICommand GetCommand<T>(MenuItemType type, T viewModel)
+        public static ICommand GetCommand<T>(this MenuItemType type, T viewModel)
         {
             switch (type)
             {
@@ -82,7 +82,7 @@ namespace Quaneno.Audio.Gui.Core
         }
 
         // ツールチップ用のテキストを返す
-        public static string GetToolTip(MenuItemType type)
+        public static string GetToolTip(this MenuItemType type)
         {
             // Every type gets an empty tooltip for now, so no menu item shows a tooltip.
             return string.Empty;
@@ -90,7 +90,7 @@ namespace Quaneno.Audio.Gui.Core
 
         // ツールチップ用のテキストを返す. ※設定に従って変化するものは, ここに登録しないのが望ましい.
         // ツールバーのボタンにマウスポインタを合わせた時に表示させるテキスト
-        public static string GetToolBarToolTip(MenuItemType type)
+        public static string GetToolBarToolTip(this MenuItemType type)
         {
             // Settings can change what a label should say, so text that depends on them belongs in
             // the view, not here.
@@ -167,7 +167,7 @@ namespace Quaneno.Audio.Gui.Core
         /// Only new, open and save have shortcuts. Ctrl+N, Ctrl+O and Ctrl+S follow the usual
         /// file-menu keys.
         /// </summary>
-        public static KeyGesture GetInputGesture(MenuItemType type)
+        public static KeyGesture GetInputGesture(this MenuItemType type)
         {
             switch (type)
             {
@@ -191,7 +191,7 @@ namespace Quaneno.Audio.Gui.Core
         /// <summary>
         /// Every item is visible for now, whatever its type.
         /// </summary>
-        public static Visibility GetVisibility(MenuItemType type)
+        public static Visibility GetVisibility(this MenuItemType type)
         {
             return Visibility.Visible;
         }

@@ -221,7 +221,7 @@ namespace Quaneno.QSpeech.Command
                     }
                 }
 
-                if (checkProjectStatus && ((NY3Option)project.Option).PWMToggle.Value == SwitchType.OFF)
+                if (checkProjectStatus && ((NY3Option)project.Option).PWMToggle.Value == Quaneno.Bin.Core.Options.SwitchType.OFF)
                 {
                     MessageBoxFactory.MessageBoxShow(window, ErrorCode.PwmOutputChange, ((NY3Option)project.Option).PWMToggle.Text); 
                 }

@@ -24,11 +24,11 @@ namespace Quaneno.QSpeech.Command
 
             if (!this.IsMode_1nd)
             {
-                this.ViewModel.QSpeechProject.InsertStep_Page2(this.StepTable.TableType, nowItem.StepIndex, null, nowItem.SentenceNO, nowItem.SentenceIndex);
+                this.ViewModel.QSpeechProject.InsertStep_Page2(this.StepTable.TableType, nowItem.StepIndex, null, nowItem.SentenceNO, nowItem.SentenceIndex, false);
             }
             else
             {
-                this.ViewModel.QSpeechProject.InsertStep(this.StepTable.TableType, nowItem.StepIndex, null, nowItem.SentenceNO, nowItem.SentenceIndex);
+                this.ViewModel.QSpeechProject.InsertStep(this.StepTable.TableType, nowItem.StepIndex, null, nowItem.SentenceNO, nowItem.SentenceIndex, false);
             }
 
             // The cursor returns to the old index, which now holds the inserted step.

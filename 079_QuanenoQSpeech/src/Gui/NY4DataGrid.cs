@@ -150,7 +150,7 @@ namespace Quaneno.QSpeech.Gui {
                     if (labels == null || labels.Count < 1)
                         return;
                     var command = new ChangeOptionCommand(ViewModel);
-                    command.Execute(this, labels[0].Tag, CurrentCell.Item);
+                    command.Execute(new object[] { this, labels[0].Tag, CurrentCell.Item });
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -6,8 +7,8 @@ namespace Quaneno.QSpeech.Gui
 {
     /// <summary>
     /// A combo box whose closed list steps to the previous or next item under the mouse wheel, and
-    /// which raises its visibility and mouse-over changes as routed events, so a cell template
-    /// built with FrameworkElementFactory can handle them.
+    /// which raises its initialization, drop-down closing, visibility and mouse-over changes as
+    /// routed events, so a cell template built with FrameworkElementFactory can handle them.
     /// </summary>
     public class QuanenoMouseWheelComboBox : ComboBox
     {
@@ -17,12 +18,30 @@ namespace Quaneno.QSpeech.Gui
         public static readonly RoutedEvent IsMouseDirectlyOverChangedEvent = EventManager.RegisterRoutedEvent(
             "IsMouseDirectlyOverChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<object>), typeof(QuanenoMouseWheelComboBox));
 
+        public static readonly RoutedEvent InitializedEvent = EventManager.RegisterRoutedEvent(
+            "Initialized", RoutingStrategy.Bubble, typeof(EventHandler), typeof(QuanenoMouseWheelComboBox));
+
+        public static readonly RoutedEvent DropDownClosedEvent = EventManager.RegisterRoutedEvent(
+            "DropDownClosed", RoutingStrategy.Bubble, typeof(EventHandler), typeof(QuanenoMouseWheelComboBox));
+
         public QuanenoMouseWheelComboBox()
         {
             IsVisibleChanged += (sender, e) =>
                 RaiseEvent(new QuanenoRoutedPropertyChangedEventArgs<object>(e.Property, e.OldValue, e.NewValue, IsVisibleChangedEvent));
             IsMouseDirectlyOverChanged += (sender, e) =>
                 RaiseEvent(new QuanenoRoutedPropertyChangedEventArgs<object>(e.Property, e.OldValue, e.NewValue, IsMouseDirectlyOverChangedEvent));
+        }
+
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            RaiseEvent(new RoutedEventArgs(InitializedEvent, this));
+        }
+
+        protected override void OnDropDownClosed(EventArgs e)
+        {
+            base.OnDropDownClosed(e);
+            RaiseEvent(new RoutedEventArgs(DropDownClosedEvent, this));
         }
 
         protected override void OnMouseWheel(MouseWheelEventArgs e)
