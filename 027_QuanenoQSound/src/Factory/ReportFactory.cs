@@ -8,6 +8,7 @@ using Quaneno.QSound.Util;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using SectionType = Quaneno.Audio.Nyw.NywSection.SectionType;
 
 namespace Quaneno.QSound.Factory
 {

@@ -11,7 +11,7 @@ namespace Quaneno.QTone.Gui
     /// <summary>
     /// 控制ROM大小
     /// </summary>
-    public class RomSizeIntegerUpDown : IntegerUpDown
+    public class RomSizeIntegerUpDown : Quaneno.Gui.Wpf.IntegerUpDown
     {
         public static DependencyProperty RadixTypeProperty = DependencyProperty.Register("RadixType", typeof(RadixType), typeof(RomSizeIntegerUpDown), new PropertyMetadata(RadixType.Hex));
 

@@ -13,6 +13,7 @@ using Quaneno.Assembly.Service.details;
 
 using Quaneno.Core;
 using Quaneno.Util;
+using Quaneno.Tools;
 
 namespace Quaneno.Assembly.Linker
 {

@@ -111,12 +111,16 @@ namespace Quaneno.Audio.Gui.Rules
             RuleTable_OnValueChange[ItemType.SectionPath] = new NY6Rule_SectionPathChanged(project);
             // 3. 對 Split 分割的變更通知規則
             RuleTable_OnValueChange[ItemType.Split] = new NY6Rule_SectionSplitChanged(project);
-            // 4. 對 調整品質 的變更通知規則
-            RuleTable_OnValueChange[ItemType.Factor] = new NY6Rule_SectionFactorChanged(project);
+            // 4. 對 調整品質 的變更通知規則 (NY6 的 Section 以 NY6Factor 通知)
+            RuleTable_OnValueChange[ItemType.NY6Factor] = new NY6Rule_SectionFactorChanged(project);
             // 5. 對 移除資料 的變更通知規則
             RuleTable_OnValueChange[ItemType.RemoveSection] = new NY6Rule_RemoveSectionChanged(project);
             // 6. 對 IsSelected 是否選取的變更通知規則
             RuleTable_OnValueChange[ItemType.IsSelected] = new NY6Rule_SectionIsSelectedChanged(project);
+            // 7. 對 噪音過濾 / 最佳化器 / 標記 的變更通知規則
+            RuleTable_OnValueChange[ItemType.NoiseFilter] = new NY6Rule_SectionNoiseFilterChanged(project);
+            RuleTable_OnValueChange[ItemType.Optimizer] = new NY6Rule_SectionOptimizerChanged(project);
+            RuleTable_OnValueChange[ItemType.Mark] = new NY6Rule_SectionMarkChanged(project);
             #endregion
 
             #region 對指定內部通知建立的單一 Rule, (Before Value Changed Event)
@@ -124,6 +128,9 @@ namespace Quaneno.Audio.Gui.Rules
             RuleTable_BeforeValueChange[ItemType.SectionPath] = new NY6Rule_BeforeSectionPathChanged(project);
             // 2. 對 Split 分割的變更通知規則
             RuleTable_BeforeValueChange[ItemType.Info_Split] = new NY6Rule_InfSplitChanged(project);
+            // 3. 對 噪音過濾 / 標記 的變更前通知規則
+            RuleTable_BeforeValueChange[ItemType.Info_NoiseFilter] = new NY6Rule_InfNoiseFilterChanged(project);
+            RuleTable_BeforeValueChange[ItemType.Info_Mark] = new NY6Rule_InfMarkChanged(project);
             #endregion
 
         }

@@ -219,9 +219,7 @@ namespace Quaneno.Bin.Core
         protected void ReadQuanenoInfo()
         {
             ProductVersion = ReadProductVersion();
-            QuanenoInfo = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Bin),
-                enumBinFormVersion: QuanenoRiffFileInfo.QuanenoRiffFileVersion.Version_1,
-                enumFile: QuanenoRiffFileInfo.QuanenoRiffFileStructure.Word);
+            QuanenoInfo = new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(FileType.Bin), false, fileFormatVer: 1);
         }
         protected string ReadString(Int64 position = 0, Boolean isAbsolutePosition = false)
         {

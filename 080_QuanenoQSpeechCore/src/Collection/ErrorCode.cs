@@ -172,5 +172,6 @@ namespace Quaneno.QSpeech.Core.Collection
 		VoiceSectionFileEmpty,
 		VoiceSectionNotUsed,
 		WhetherToSaveOfQSpeechProject,
+		ActionIsCancled,
 	}
 }

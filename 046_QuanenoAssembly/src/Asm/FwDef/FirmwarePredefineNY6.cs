@@ -100,7 +100,7 @@ namespace Quaneno.Assembly.Asm.FwDef
         /// </summary>
         public static int ToAddrBit(NY6MaskRom mask)
         {
-            if (mask.Series == MicronSeries.NY6M5x)
+            if (mask.Series == ChipSeries.NY6M5x)
             {
                 return 21;
             }

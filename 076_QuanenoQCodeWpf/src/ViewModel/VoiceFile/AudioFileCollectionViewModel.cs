@@ -65,7 +65,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile
 
         public long TotalRomSize => this.Items.Sum(o => o.RomSize);
 
-        public event Action ScrollToView;
+        public event System.Action ScrollToView;
 
         public int IndexOf(T item) => this.Items.IndexOf(item);
 

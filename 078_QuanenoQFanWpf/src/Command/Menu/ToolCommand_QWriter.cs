@@ -45,7 +45,7 @@ namespace Quaneno.QFan.Wpf.Command.Menu
                 }
             }
 
-            if( !tool.Invoke( new QWriterInvokeParameter( folder, true ) ) )
+            if( !tool.Invoke( new QWriterInvokeParameter( folder ) { ShowDialog = true } ) )
             {
                 MessageService.Show( 22 );
             }

@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo
         /// The files the IxbeZo chips take: wave and NYW files to encode, V5PX files already
         /// encoded.
         /// </summary>
-        public static readonly FileType[] FileTypes = { FileType.Wave, FileType.NYW, FileType.V5PX };
+        public static readonly Quaneno.QCode.Core.FileType[] FileTypes = { Quaneno.QCode.Core.FileType.Wave, Quaneno.QCode.Core.FileType.NYW, Quaneno.QCode.Core.FileType.V5PX };
 
         public IxbeZoAudioFileCollectionViewModel(string initialDirectory, IEnumerable<IQCodeFile> files)
             : base(FileTypes, initialDirectory)

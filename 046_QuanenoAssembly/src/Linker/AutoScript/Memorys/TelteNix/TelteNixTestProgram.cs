@@ -13,7 +13,7 @@ namespace Quaneno.Assembly.Linker.AutoScript.Memorys.TelteNix
             Start = 0x300;
             // Region 0x300..0x7E0, which ends where the interrupt vectors begin.
             Size = 0x4E0; // 1248
-            if (micron.Series == MicronSeries.A072)
+            if (micron.Series == ChipSeries.A072)
             {
                 AddSegment("tstrsvstart", 0x0);
                 AddSegment("cb_section", 0x780);
