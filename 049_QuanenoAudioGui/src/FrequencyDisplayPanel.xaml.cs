@@ -217,7 +217,7 @@ namespace Quaneno.Audio.Gui
 					},
 					new Binding
 					{
-						Path=new PropertyPath(nameof(BaseProperty<double>.Value)),
+						Path=new PropertyPath(nameof(BaseOption<double>.Value)),
 						Source=_synthesizeLinearHRulerProperties.ValueScales,
 						Mode=BindingMode.OneWay
 					}
@@ -262,7 +262,7 @@ namespace Quaneno.Audio.Gui
 					},
 					new Binding
 					{
-						Path=new PropertyPath(nameof(BaseProperty<double>.Value)),
+						Path=new PropertyPath(nameof(BaseOption<double>.Value)),
 						Source=_synthesizeLogHRulerProperties.ValueScales,
 						Mode=BindingMode.OneWay
 					}
@@ -416,7 +416,7 @@ namespace Quaneno.Audio.Gui
 					},
 					new Binding
 					{
-						Path=new PropertyPath(nameof(BaseProperty<double>.Value)),
+						Path=new PropertyPath(nameof(BaseOption<double>.Value)),
 						Source=_synthesizeLinearHRulerProperties.ValueScales,
 						Mode=BindingMode.OneWay
 					}
@@ -455,7 +455,7 @@ namespace Quaneno.Audio.Gui
 					},
 					new Binding
 					{
-						Path=new PropertyPath(nameof(BaseProperty<double>.Value)),
+						Path=new PropertyPath(nameof(BaseOption<double>.Value)),
 						Source=_synthesizeLogHRulerProperties.ValueScales,
 						Mode=BindingMode.OneWay
 					}

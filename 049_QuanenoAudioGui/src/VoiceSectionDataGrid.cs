@@ -10,6 +10,7 @@ using Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Core;
 using ColumnWidth = Quaneno.Audio.Gui.Core.ColumnWidth;
+using VirtualMouse = Quaneno.SpiEncoder.Gui.VirtualMouse;
 
 namespace Quaneno.Audio.Gui
 {

@@ -685,7 +685,7 @@ namespace Quaneno.QCode.Compiler.NY6
 
 
             Option<Dictionary<string, long>> struSubArea;
-            BinFileManager.Read(spiBinFileName).BinFile.TryGetOption((OptionItem)ToolOption.BINOPT_STRUSUBAREA, out struSubArea);
+            BinFileManager.Read(spiBinFileName).BinFile.TryGetOption(OptionItem.ResourcesInformation, out struSubArea);
             // This assumes the sub-area option is present in the bin file; struSubArea.Value is
             // read without checking whether TryGetOption succeeded.
             foreach(var kv in struSubArea.Value)

@@ -49,6 +49,16 @@ namespace Quaneno.USBClassLibrary
       ExternalMemoryProgram  = External_Program,
       SpiVerify              = External_Verify,
       VerifyEeprom           = External_Verify,
-      ExternalMemoryVerify   = External_Verify
+      ExternalMemoryVerify   = External_Verify,
+      // The two passes of an EV board download: the first (registers, OTP id, config, external
+      // memory parameters) only reads the bin file and checks the chip and its buffer, the second
+      // writes the OTP data with its mask option and the external memory data.
+      EvRegister             = None,
+      OtpId                  = None,
+      OtpConfig              = None,
+      ExternalMemoryPara     = None,
+      OtpData                = Download,
+      OtpMask                = Download,
+      ExternalMemoryData     = External_Download
    }
 }

@@ -8,6 +8,10 @@ namespace Quaneno.USBClassLibrary
             Unknown = 0 ,                 
             ProgramMemoryBreak = 1,
             DataMemoryRwBreak = 2,
-            DataMemoryCmpBreak = 3
+            DataMemoryCmpBreak = 3,
+
+            // Names the tools use: each restates a member above and shares its value.
+            Inst = ProgramMemoryBreak,
+            Execution = ProgramMemoryBreak
         }
     }

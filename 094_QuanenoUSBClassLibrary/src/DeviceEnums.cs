@@ -23,6 +23,14 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         NY3_LINK_1 = 6,
         SMART_WRITER_C_1 = 7,
+        /// <summary>
+        /// Held by the MP3-Like tool while it writes an EV board, by CALVAVO while it lists its
+        /// MCU writer, and by an in-system programming run; like the two above they read as
+        /// OCCUPIED_BY_DOWNLOAD.
+        /// </summary>
+        FDB = 8,
+        CALVAVO = 9,
+        API_CALL = 10,
     }
 
     /// <summary>

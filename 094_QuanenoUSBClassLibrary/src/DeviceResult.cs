@@ -12,10 +12,10 @@ namespace Quaneno.USBClassLibrary
         private readonly bool hasMessage;
 
         /// <summary>
-        /// A failed result with the code's message.
+        /// A result with the code's message; it succeeds when the code is SUCCESS.
         /// </summary>
         public DeviceResult(MessageCode errorCode, string deviceName)
-            : this(errorCode, deviceName, false)
+            : this(errorCode, deviceName, errorCode == MessageCode.SUCCESS)
         {
         }
 
@@ -26,6 +26,14 @@ namespace Quaneno.USBClassLibrary
             this.Success = success;
             this.args = args ?? new object[0];
             this.ChangeLanguage();
+        }
+
+        /// <summary>
+        /// A failed result with the given text.
+        /// </summary>
+        public DeviceResult(MessageCode errorCode, string deviceName, string message)
+            : this(errorCode, deviceName, message, false)
+        {
         }
 
         public DeviceResult(MessageCode errorCode, string deviceName, string message, bool success)
@@ -61,6 +69,14 @@ namespace Quaneno.USBClassLibrary
             all[0] = this.DeviceName;
             arguments.CopyTo(all, 1);
             return all;
+        }
+
+        /// <summary>
+        /// A result reads as true when it succeeded.
+        /// </summary>
+        public static implicit operator bool(DeviceResult result)
+        {
+            return result != null && result.Success;
         }
 
         public override string ToString()

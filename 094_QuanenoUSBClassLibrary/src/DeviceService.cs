@@ -106,6 +106,14 @@ namespace Quaneno.USBClassLibrary
         public static event MCUWriterMassStorageStatusEventHandler MCUWriterMassStorageRemoved;
 
         /// <summary>
+        /// The name a device type is shown with.
+        /// </summary>
+        public static string GetDeviceName(DeviceType type)
+        {
+            return MessageFactory.Replace(Quaneno.Util.EnumEx.GetDescription(type));
+        }
+
+        /// <summary>
         /// Starts following the writers: the ones attached now are announced, then each arrival
         /// and removal. The writers that count writing times are made with this action; calling
         /// again announces only writers not announced yet.

@@ -63,6 +63,16 @@ namespace Quaneno.USBClassLibrary
         EVCHIP = 26,
         Express_Pro = 27,
         NEXXTOR_ROMTERCB = 28,
+        /// <summary>
+        /// The writers CALVAVO lists for in-system programming, by the way they are attached, and
+        /// the NY8D286 programmer whose use CALVAVO locks.
+        /// </summary>
+        [Description("Quaneno Managed Device (Bluetooth)")]
+        QuanenoManagedDevice_Bluetooth = 29,
+        [Description("Quaneno Managed Device (USB)")]
+        QuanenoManagedDevice_USB = 30,
+        [Description("NY8D286")]
+        NY8D286 = 31,
 
         // Names the tools use: each restates a member above and shares its value.
         Unknown = UNKNOWN,

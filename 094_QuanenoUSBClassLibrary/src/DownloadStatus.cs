@@ -134,6 +134,16 @@ namespace Quaneno.USBClassLibrary
       [Description("Finish")]
       Finish,
 
+      // The stages of an in-system programming run.
+      [Description("Open Program File")]
+      OpenProgramFile,
+
+      [Description("Initial Device")]
+      InitialDevice,
+
+      [Description("Compare Program")]
+      CompareProgram,
+
       // Names the tools use: each restates a member above and shares its value.
       Downloading = Download,
       BinFileDownload = Download,

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Core;
 using Quaneno.USBClassLibrary.Devices.Andes.OTP;
 using Quaneno.USBClassLibrary.USBClassBase;
@@ -7,10 +9,15 @@ namespace Quaneno.USBClassLibrary
 {
     /// <summary>
     /// The NX programmer adapter: an ICE for the NX1 evaluation chip that also writes OTP chips
-    /// and SPI flash through its writer commands (OtpCommand).
+    /// and SPI flash through its writer commands (OtpCommand). As an emulator it debugs through
+    /// the ICEman server and a GDB client (ICEManWrapper), started once the adapter is attached.
     /// </summary>
-    public class ICEMan : absDeviceBase, IEVDevice
+    public class ICEMan : absDeviceBase, IEVDevice, IEmulator
     {
+        private ICEManWrapper wrapper;
+
+        private readonly StopLocationInfo noLocation = new StopLocationInfo();
+
         /// <summary>
         /// The device class of the adapter's driver. Its .inf file is not among these sources, so
         /// this GUID is a new one that no driver has: the adapter is not found until the GUID of
@@ -119,6 +126,103 @@ namespace Quaneno.USBClassLibrary
         {
             ev = this.GetEv(false);
             return ev == null ? this.CreateDeviceResult(MessageCode.COB_NOT_FOUND, false) : this.CreateDeviceResult(MessageCode.SUCCESS, true);
+        }
+
+        public DeviceStatus CurrentStatus => this.Status;
+
+        /// <summary>
+        /// Where the program stopped last.
+        /// </summary>
+        public StopLocationInfo CurrentLocation => this.wrapper?.CurrentLocation ?? this.noLocation;
+
+        public List<BreakPointInfo> BreakPoints => this.wrapper?.BreakPoints ?? new List<BreakPointInfo>();
+
+        public List<int> BreakPointList => this.BreakPoints.Select(info => info.Address).ToList();
+
+        /// <summary>
+        /// Starts the debug server and its GDB client when the adapter is attached and they are
+        /// not running yet.
+        /// </summary>
+        private bool Connect()
+        {
+            if (!this.DeviceExist)
+            {
+                return false;
+            }
+            if (this.wrapper == null)
+            {
+                this.wrapper = new ICEManWrapper();
+            }
+            return this.wrapper.CreateConnected();
+        }
+
+        public IDeviceResult Run()
+        {
+            return this.Connect() && this.wrapper.Run()
+                ? this.CreateDeviceResult(MessageCode.SUCCESS, true)
+                : this.CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+        }
+
+        public IDeviceResult Pause()
+        {
+            return this.Connect() && this.wrapper.Pause()
+                ? this.CreateDeviceResult(MessageCode.SUCCESS, true)
+                : this.CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
+        }
+
+        public bool AddBreakPoint(int address) => this.Connect() && this.wrapper.AddBreakPoint(address);
+
+        public bool AddBreakPoint(string fileName, int lineNumber) => this.Connect() && this.wrapper.AddBreakPoint(fileName, lineNumber);
+
+        public bool RemoveBreakPoint(int address) => this.Connect() && this.wrapper.RemoveBreakPoint(address);
+
+        public bool RemoveBreakPointAt(int num) => this.Connect() && this.wrapper.RemoveBreakPointAt(num);
+
+        public bool SingleStep() => this.Connect() && this.wrapper.StepIn();
+
+        public bool StepOver() => this.Connect() && this.wrapper.StepOver();
+
+        /// <summary>
+        /// The GDB client here steps in and over only.
+        /// </summary>
+        public bool StepOut() => false;
+
+        public bool WriteBus(int address, int data) => this.Connect() && this.wrapper.SetRegister(address, data);
+
+        public bool GetRegister(out int[] reg, out int currentaddress)
+        {
+            reg = new int[0];
+            currentaddress = -1;
+            if (!this.Connect() || !this.wrapper.GetRegisters())
+            {
+                return false;
+            }
+            reg = this.wrapper.Registers.Values.ToArray();
+            currentaddress = this.wrapper.Registers["pc"];
+            return true;
+        }
+
+        /// <summary>
+        /// The adapter's firmware is not among these sources.
+        /// </summary>
+        public bool UpdateFirmware(bool isShowUI = true) => false;
+
+        public bool ManualUpdateFirmware(bool isShowUI = true) => false;
+
+        /// <summary>
+        /// Each opens a Bash console with the debug tools on its path, to run the debug server or
+        /// the GDB client by hand; false when the tools are not installed.
+        /// </summary>
+        public static bool CreateICEMan()
+        {
+            var loc = new AndesInstallLocation();
+            return loc.Query() && Devices.Andes.GDBProcess.Create(loc);
+        }
+
+        public static bool CreateGDB()
+        {
+            var loc = new AndesInstallLocation();
+            return loc.Query() && Devices.Andes.GDBProcess.Create(loc);
         }
 
         /// <summary>

@@ -443,5 +443,11 @@ namespace Quaneno.USBClassLibrary
         ExternalErroring = EEPROM_ERASE_FAIL,
         ExternalProgramFailure = EEPROM_PROGRAM_FAIL,
         ExternalVerifyFailure = EEPROM_VERIFY_FAIL,
+        DeviceOccupied = OCCUPIED_BY_DOWNLOAD,
+        /// <summary>
+        /// The data would reach into the SPI flash space reserved for bootloading: the user may
+        /// retry with a bigger flash or go on.
+        /// </summary>
+        AccessDenied = RESERVED_BOOTLOADING,
     }
 }

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace Quaneno.USBClassLibrary
 {
-    public class NxProgrammer : ICEMan, IOTPDevice, IDevice, IGetChip, Core.IReadOtpDevice, IEraseWriterConfig, ISPIFlashDevice, IReadDeviceConfig, IGetSPIFlash, IUpdateSPIFlash, Core.IWritingTimeDevice
+    public partial class NxProgrammer : ICEMan, IOTPDevice, IDevice, IGetChip, Core.IReadOtpDevice, IEraseWriterConfig, ISPIFlashDevice, IReadDeviceConfig, IGetSPIFlash, IUpdateSPIFlash, Core.IWritingTimeDevice
     {
         public int SupportMaxSpiFlashSize { get; } = StringUtils.ParseInteger("16m", 1024);
 

@@ -20,8 +20,8 @@ namespace Quaneno.OTP_Writing_Times.Command
 		{
 			try
 			{
-				// Clears the stored password first so the new window starts empty.
-				this.ViewModel.Project.Info.Password.Clear();
+				// Clears the three password-change fields first so the new window starts empty.
+				this.ViewModel.Project.Info.Clear();
 
 				// Language provider is passed only when the owner is a DefaultForm; otherwise
 				// null.

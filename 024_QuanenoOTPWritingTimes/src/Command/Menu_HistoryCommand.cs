@@ -29,7 +29,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 					WindowStartupLocation = WindowStartupLocation.CenterOwner
 				};
 				// A missing resource throws into the empty catch, so no dialog appears.
-				var array = (byte[])Resources.ResourceManager.GetObject("HistoryData");
+				var array = (byte[])Properties.Resources.ResourceManager.GetObject("HistoryData");
 				if (array == null)
 				{
 					throw new Exception();

@@ -18,7 +18,7 @@ namespace Quaneno.Audio.Gui.Command
 
 
         internal FilterMouseWheelCommand(UserControl userControl, Linear_RulerProperties rulerProperties) 
-            : base(default(EventHandler))
+            : base(viewModel: default)
         {
             this.RulerProperties = rulerProperties;
             this.UserControl = userControl;

@@ -7,6 +7,8 @@ using Quaneno.Audio.Gui.Collection;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Gui.Factory;
 using Quaneno.Audio.Gui.Properties;
+using InvokeOpenFileDialog = Quaneno.Quick_IO.Gui.InvokeOpenFileDialog;
+using Wpf32Window = Quaneno.Quick_IO.Gui.Wpf32Window;
 
 namespace Quaneno.Audio.Gui.Command
 {

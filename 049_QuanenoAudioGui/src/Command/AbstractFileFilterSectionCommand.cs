@@ -10,6 +10,8 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using Forms = global::System.Windows.Forms;
+using InvokeSaveFileDialog = Quaneno.Quick_IO.Gui.InvokeSaveFileDialog;
+using Wpf32Window = Quaneno.Quick_IO.Gui.Wpf32Window;
 
 namespace Quaneno.Audio.Gui.Command
 {

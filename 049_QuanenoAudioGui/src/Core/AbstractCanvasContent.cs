@@ -46,8 +46,8 @@ namespace Quaneno.Audio.Gui.Core
             // becomes 150 pixels. Right and Bottom are used so the margin offset is included.
             var dpiX = 96.0 * source.CompositionTarget.TransformToDevice.M11;
             var dpiY = 96.0 * source.CompositionTarget.TransformToDevice.M22;
-            var physicalWidth = Convert.ToInt32(Math.Ceiling(rect.Right * source.CompositionTarget.TransformToDevice.M11));
-            var physicalHeight = Convert.ToInt32(Math.Ceiling(rect.Bottom * source.CompositionTarget.TransformToDevice.M22));
+            var physicalWidth = System.Convert.ToInt32(Math.Ceiling(rect.Right * source.CompositionTarget.TransformToDevice.M11));
+            var physicalHeight = System.Convert.ToInt32(Math.Ceiling(rect.Bottom * source.CompositionTarget.TransformToDevice.M22));
 
             var renderBitmap = new RenderTargetBitmap(
                                                       physicalWidth,

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using QuanenoCanvas = Quaneno.Quick_IO.Gui.QuanenoCanvas;
 
 /// <summary>
 /// Takes the graphical drawing and puts a linear H-Ruler <see cref="UserControl"/> on it.<br/>

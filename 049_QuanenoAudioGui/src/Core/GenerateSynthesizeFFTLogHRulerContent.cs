@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Xml.Serialization;
+using QuanenoCanvas = Quaneno.Quick_IO.Gui.QuanenoCanvas;
 
 namespace Quaneno.Audio.Gui.Core
 {

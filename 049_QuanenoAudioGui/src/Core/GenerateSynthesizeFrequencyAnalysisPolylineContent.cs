@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
+using QuanenoCanvas = Quaneno.Quick_IO.Gui.QuanenoCanvas;
 
 /// <summary>
 /// Takes the graphical drawing and puts a Polyline <see cref="UserControl"/> on it.

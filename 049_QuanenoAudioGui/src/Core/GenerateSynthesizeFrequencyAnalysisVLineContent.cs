@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using QuanenoCanvas = Quaneno.Quick_IO.Gui.QuanenoCanvas;
 
 namespace Quaneno.Audio.Gui.Core
 {

@@ -55,6 +55,18 @@ namespace Quaneno.Audio.Gui.Core
             }
         }
 
+        /// <summary>
+        /// Q-Sound can edit the section when its file is a real file of a type Q-Sound opens.
+        /// </summary>
+        public bool IsSupportQSound
+        {
+            get
+            {
+                return !IsVirtualPath && !string.IsNullOrEmpty(Path.Value) &&
+                    Array.IndexOf(new[] { ".nyw", ".wav", ".mp3", ".wsk" }, System.IO.Path.GetExtension(Path.Value).ToLowerInvariant()) >= 0;
+            }
+        }
+
         public DateTime LastWriteTime { get; internal set; }
 
         /// <summary>

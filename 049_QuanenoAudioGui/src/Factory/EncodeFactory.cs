@@ -62,7 +62,7 @@ namespace Quaneno.Audio.Gui.Factory
                 {
                     // The first config comes from the path alone. It is replaced by a source-based
                     // config once the audio has been read.
-                    config = CHIP_FAMILY_CONSTANT_COLLECTION[family].GenerateFileConfig(filePath);
+                    config = CHIP_FAMILY_CONSTANT_COLLECTION[family].GenerateFileConfig(filePath, null);
 
                     if (is_encoded)
                     {
@@ -206,5 +206,20 @@ namespace Quaneno.Audio.Gui.Factory
             VoiceEncodingAlgorithm.NX1Subband,
             VoiceEncodingAlgorithm.NX1AddAuxiliaryBit
         };
+
+        /// <summary>
+        /// Gets the NX1 algorithms that take a QIO signal (the set of the voice encoder core).
+        /// </summary>
+        public static VoiceEncodingAlgorithm[] NX1_SUPPORT_QIO_ALGORITHM => Quaneno.VoiceEncoder.Core.Factory.EncodeFactory.NX1_SUPPORT_QIO_ALGORITHM;
+
+        /// <summary>
+        /// Gets the NX1 algorithms that can loop (the set of the voice encoder core).
+        /// </summary>
+        public static VoiceEncodingAlgorithm[] NX1_SUPPORT_LOOP_ALGORITHM => Quaneno.VoiceEncoder.Core.Factory.EncodeFactory.NX1_SUPPORT_LOOP_ALGORITHM;
+
+        /// <summary>
+        /// Gets the NX1 algorithms that have a bit rate table in the NX1 encoder.
+        /// </summary>
+        public static VoiceEncodingAlgorithm[] NX1_SUPPORT_BIT_RATE_ALGORITHM => new Quaneno.Audio.Encode.NX1.BitRateCollection().Keys.ToArray();
     }
 }

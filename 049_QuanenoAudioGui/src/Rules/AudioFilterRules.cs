@@ -173,6 +173,15 @@ namespace Quaneno.Audio.Gui.Rules
             }
 
             /// <summary>
+            /// A Delete filter keeps Gain2 equal to Gain1; any new type recalculates the section.
+            /// </summary>
+            public override void Excuse()
+            {
+                GlobalFilterRule.Section_GainRule(Section, Section.Gain2, Section.Gain1.Value);
+                GlobalFilterRule.Section_Calculation(Section);
+            }
+
+            /// <summary>
             /// Each of these helpers is true only when the given type equals the filter type held
             /// in Value.
             /// </summary>

@@ -39,7 +39,7 @@ namespace Quaneno.Audio.Gui.Rules
                     {
                         // Reads the file as an encoded voice file. A result that is not a VnxFile
                         // yields null, and the code then falls through to a raw read.
-                        vnx = AudioManager.Read(Value, new() { FileType = Quaneno.Core.FileType.NYVNX }).AudioSource as VnxFile;
+                        vnx = AudioManager.Read(Value, new Quaneno.Audio.Core.AudioReadConfigure { FileType = Quaneno.Core.FileType.VNX }).AudioSource as VnxFile;
 
 
                         if (vnx is not null)

@@ -26,7 +26,7 @@ namespace Quaneno.Gui.UpdateableResource.Converter
                 string filename = System.IO.Path.GetFileName(val);
                 // Folders run nearest-first after the reverse, so the last entry is the root-most
                 // folder (usually the drive).
-                List<string> direction = System.IO.Path.GetDirectoryName(val).Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries).Reverse().ToList();
+                List<string> direction = Enumerable.Reverse(System.IO.Path.GetDirectoryName(val).Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries)).ToList();
                 // With only a root folder there is nothing to elide.
                 if (direction.Count <= 1) return val;
 

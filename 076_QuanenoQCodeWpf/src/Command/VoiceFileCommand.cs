@@ -11,6 +11,13 @@ using System;
 using Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1;
 using System.Collections.Generic;
 using Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo;
+using Quaneno.QCode.Wpf.ViewModel.VoiceFile;
+using Quaneno.QCode.Wpf.View.VoiceFile;
+using Quaneno.QCode.Parser;
+using Quaneno.QCode.Core.Project;
+using Quaneno.QCode.Wpf.Service;
+using System.Windows;
+using System.Windows.Input;
 
 namespace Quaneno.QCode.Wpf.Command
 {
@@ -51,6 +58,39 @@ namespace Quaneno.QCode.Wpf.Command
 			if (noise == false)
 				return "ni";
 			return null;
+		}
+
+		/// <summary>
+		/// Shows the voice file dialog over the project's files and, unless it is cancelled,
+		/// rewrites the whole "Voice File" section from its rows: each file by its path relative to
+		/// the project, with the arguments getArgs gives it.
+		/// </summary>
+		internal static void EditVoiceFiles<TWindow, TItem>(IProject project, AudioFileCollectionViewModel<TItem> vm, Func<TItem, string[]> getArgs)
+			where TWindow : Window where TItem : AudioFileViewModel
+		{
+			// Drops the wait cursor set by Execute while the modal dialog is up.
+			Mouse.OverrideCursor = null;
+			if (ShowDialogService.ShowDialog<TWindow>(vm, true) != true)
+				return;
+
+			global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory = vm.InitialDirectory;
+			var section = CodeGenerator.CreateSection(SectionName);
+			foreach (var item in vm.Items)
+			{
+				var relativePath = QCodeUtil.GetRelativeFilePath(item.FileName, project.Directory);
+				section.Statements.Add(CodeGenerator.CreateFileAssignStatement(item.Label, relativePath, getArgs(item)));
+			}
+			LayoutManager.ReplaceSection(SectionName, section);
+		}
+
+		/// <summary>
+		/// The rows of the project's voice files, for the chips whose encode options the dialog
+		/// keeps as they are.
+		/// </summary>
+		internal static OptionAudioFileCollectionViewModel CreateOptionViewModel(IProject project, global::Quaneno.QCode.Core.FileType encoded)
+		{
+			var fileTypes = new[] { global::Quaneno.QCode.Core.FileType.Wave, global::Quaneno.QCode.Core.FileType.NYW, encoded };
+			return new OptionAudioFileCollectionViewModel(fileTypes, global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory, project.VoiceFiles.Files);
 		}
 	}
 
@@ -102,6 +142,12 @@ namespace Quaneno.QCode.Wpf.Command
 			// 4 Bits
 			{ VoiceEncodingFactor.FactorM2_0, "-2" }
 		};
+        public override void Run()
+        {
+            var vm = new NX1AudioFileCollectionViewModel(global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory, CurrentProject.VoiceFiles.Files);
+            absVoiceFileCommand.EditVoiceFiles<NX1QCodeFileWindow, NX1AudioFileViewModel>(CurrentProject, vm, GetArgs);
+        }
+
         /// <summary>
         /// Returns false when no algorithm argument is needed, as for ADPCM; MTPSBCSF is written as
         /// SBC2 and other algorithms by their description.
@@ -167,6 +213,12 @@ namespace Quaneno.QCode.Wpf.Command
 	}
 	class NY4VoiceFileCommand : absVoiceFileCommand
 	{
+		public override void Run()
+		{
+			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V4X);
+			EditVoiceFiles<NY4QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+		}
+
 		/// <summary>
 		/// Converts options to argument string.
 		/// </summary>
@@ -246,6 +298,15 @@ namespace Quaneno.QCode.Wpf.Command
 
 	class IxbeZoVoiceFileCommand : absVoiceFileCommand
 	{
+		/// <summary>
+		/// The IxbeZo chips are of the NY5 family and share its dialog.
+		/// </summary>
+		public override void Run()
+		{
+			var vm = new IxbeZoAudioFileCollectionViewModel(global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory, CurrentProject.VoiceFiles.Files);
+			EditVoiceFiles<NY5QCodeFileWindow, IxbeZoAudioFileViewModel>(CurrentProject, vm, CreateArgs);
+		}
+
 		private string[] CreateArgs(IxbeZoAudioFileViewModel vm)
 		{
 			var args = new List<string>();
@@ -263,6 +324,18 @@ namespace Quaneno.QCode.Wpf.Command
 	/// </summary>
 	class NY5VoiceFileCommand : absVoiceFileCommand
 	{
+		/// <summary>
+		/// A file that names no factor is written as PCM, as on the IxbeZo rows.
+		/// </summary>
+		public override void Run()
+		{
+			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V5X);
+			EditVoiceFiles<NY5QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(
+				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value ? value : VoiceEncodingFactor.Factor16_PCM,
+				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.SPLIT, out var split) && split is bool s && s,
+				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.MARK, out var mark) && mark is bool m && m));
+		}
+
 		/// <summary>
 		/// Converts options to argument string.
 		/// </summary>
@@ -283,6 +356,12 @@ namespace Quaneno.QCode.Wpf.Command
 
 	class NY6VoiceFileCommand : absVoiceFileCommand
 	{
+		public override void Run()
+		{
+			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V6X);
+			EditVoiceFiles<NY6QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+		}
+
 		/// <summary>
 		/// Converts options to argument string.
 		/// </summary>
@@ -340,6 +419,12 @@ namespace Quaneno.QCode.Wpf.Command
 
 	class NY7VoiceFileCommand : absVoiceFileCommand
 	{
+		public override void Run()
+		{
+			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V7X);
+			EditVoiceFiles<NY7QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+		}
+
 		/// <summary>
 		/// Converts options to argument string.
 		/// </summary>

@@ -98,9 +98,9 @@ namespace Quaneno.USBClassLibrary.Util
                 }
                 else
                 {
-                    // The nested image is read in boot mode and its own SPI section becomes the
-                    // buffer.
-                    var spiBinFileResult = BinFileManager.Read(new MemoryStream(rawDataResult.Buffer.ToArray()), boot: true);
+                    // The nested image is read as a bin file of its own and its SPI section
+                    // becomes the buffer.
+                    var spiBinFileResult = BinFileManager.Read(new MemoryStream(rawDataResult.Buffer.ToArray()));
 
                     if (spiBinFileResult.IsReadOk)
                     {
