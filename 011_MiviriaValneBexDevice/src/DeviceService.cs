@@ -169,7 +169,7 @@ namespace Miviria.ValneBex.Device
             Ice2 = new ICEDevice2(true);
             Devices[(int)DeviceTypes.Ice2] = Ice2;
             Ice2.StatusChanged += OnIceStatusChanged;
-            Ice3 = new NY8ICEDevice();
+            Ice3 = new NY8ICEDevice_VerA();
             Devices[(int)DeviceTypes.Ice3] = Ice3;
             Ice3.StatusChanged += OnIceStatusChanged;
             Ny9UbIce = new Ny9UbIceDevice();
@@ -495,7 +495,7 @@ namespace Miviria.ValneBex.Device
             // which sets the flag again.
             if (TargetDevice == DeviceTypes.Ice2 && BodyName.Contains("ny6") && Ice2.DeviceExist && _needCheckCpld)
             {
-                DeviceResult result = Ice2.CheckCpldVersion();
+                DeviceResult result = (DeviceResult)Ice2.CheckCpldVersion();
                 _needCheckCpld = false;
                 // Only DeviceOutOfDate marks the CPLD as out of date. Any other result, including
                 // an error, clears the flag.
@@ -1119,7 +1119,7 @@ namespace Miviria.ValneBex.Device
                 DeviceReset();
 
                 LoggingService.Debug("Device Service: Start Download");
-                DeviceResult result = (Devices[(int)_target] as IDownloadabledDevice).Download(fileName, MainForm);
+                DeviceResult result = (DeviceResult)(Devices[(int)_target] as IDownloadabledDevice).Download(fileName, MainForm);
 
                 // ICE II reads back the programmed image. It is copied into the processor's ROM
                 // data only after a successful download.
@@ -1160,7 +1160,7 @@ namespace Miviria.ValneBex.Device
             {
                 SetBusy(true);
                 LoggingService.Debug("Device Service: Start Reset");
-                DeviceResult result = Devices[(int)_target].Reset();
+                DeviceResult result = (DeviceResult)Devices[(int)_target].Reset();
                 LoggingService.Debug("Device Service: Reset Finish");
                 SetBusy(false);
                 return result;
@@ -1171,13 +1171,13 @@ namespace Miviria.ValneBex.Device
                 // Busy stays set after Run. It is cleared by DevicePause or when
                 // InitialState.Instance is requested.
                 SetBusy(true);
-                return Devices[(int)_target].Run();
+                return (DeviceResult)Devices[(int)_target].Run();
             }
 
             protected static DeviceResult DevicePause()
             {
                 // Busy is cleared after the pause attempt whatever its result.
-                DeviceResult result = Devices[(int)_target].Pause();
+                DeviceResult result = (DeviceResult)Devices[(int)_target].Pause();
                 SetBusy(false);
                 return result;
             }

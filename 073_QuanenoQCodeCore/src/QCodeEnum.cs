@@ -188,6 +188,19 @@ namespace Quaneno.QCode.Core
         OutputAnalogColorG = (1ul << 49) | (5ul << 60),
         OutputAnalogColorB = (1ul << 49) | (6ul << 60),
         OutputAnalogBrightness = (1ul << 49) | (7ul << 60),
+
+        /// <summary>
+        /// Pins of the NY5 package test mode and the NX1 external flash reset: bit 42 and their number
+        /// in bits 60-63. A direct key is the editor's direct-key input.
+        /// </summary>
+        DIRECT = UseDirectInput,
+        DO = (1ul << 42) | (1ul << 60),
+        OE = (1ul << 42) | (2ul << 60),
+        SOE = (1ul << 42) | (3ul << 60),
+        T8SEL = (1ul << 42) | (4ul << 60),
+        DI = (1ul << 42) | (5ul << 60),
+        GENERAL_IO = (1ul << 42) | (6ul << 60),
+        ExternalFlashReset = (1ul << 42) | (7ul << 60),
     }
 
     [DefaultValue(IOArgumentType.EMPTY)]

@@ -3,7 +3,7 @@ namespace Quaneno.Bin.UpdateableResource.Enum
     public enum SectionType
     {
         /// <summary>
-        /// Values 0 to 14 are low IDs, and the three main kinds sit at 252 to 254; keep these
+        /// Values 0 to 19 are low IDs, and the three main kinds sit at 252 to 254; keep these
         /// numbers stable.
         /// </summary>
         UnKnow = -1, 
@@ -37,6 +37,16 @@ namespace Quaneno.Bin.UpdateableResource.Enum
         QCodeReserved13 = 13,
 
         QCodeReserved14 = 14,
+
+        CompositeFile = 15,
+
+        CompositeResource = 16,
+
+        StringTable = 17,
+
+        ImageTable = 18,
+
+        MidiTable = 19,
 
         Action = 252,
 

@@ -1162,6 +1162,8 @@ namespace Quaneno.Core
         NY9TB = 0x9003,
         NY9TS02A = 0x9006,
         NY9UA = 0x9001,
+        V1_Series = 0x901A,
+        V3_Series = 0x901B,
         NY9UB = 0x9002,
         NY9US01A = 0x9007,
         NY9UP01A = 0x9004,

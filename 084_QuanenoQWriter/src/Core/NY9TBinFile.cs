@@ -74,7 +74,7 @@ namespace Quaneno.QWriter.Core
             get
             {
                 // V1 series chips do not offer OTP protection.
-                if (BinFile.Chip.ChipSeries == OtpId.V1_Series) return false;
+                if (BinFile.Chip.ChipSeries == ChipSeries.V1_Series) return false;
                 return true;
             }
         }

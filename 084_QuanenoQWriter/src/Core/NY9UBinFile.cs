@@ -50,7 +50,7 @@ namespace Quaneno.QWriter.Core
         /// <summary>
         /// IR code selection is offered only for V3 series chips.
         /// </summary>
-        public override bool SupportIrSelectedCode => Chip.ChipSeries == OtpId.V3_Series;
+        public override bool SupportIrSelectedCode => Chip.ChipSeries == ChipSeries.V3_Series;
 
         /// <summary>
         /// A new list is built on each read, so changes by a caller do not persist.

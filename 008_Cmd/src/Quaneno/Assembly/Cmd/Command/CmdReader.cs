@@ -187,9 +187,9 @@ namespace Quaneno.Assembly.Cmd.Command
 
         private class NoArgCmd : SimpleCommand
         {
-            private readonly Action _action;
+            private readonly System.Action _action;
 
-            public NoArgCmd(Action action)
+            public NoArgCmd(System.Action action)
             {
                 _action = action;
             }

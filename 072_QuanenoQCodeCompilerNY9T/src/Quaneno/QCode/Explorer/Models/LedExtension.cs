@@ -5,6 +5,11 @@ namespace Quaneno.QCode.Explorer.Models
     [DebuggerDisplay("Extension:{_value}")]
     public sealed class LedExtension : AbstractIntClass
     {
+        public static readonly LedExtension Ext1 = 1;
+        public static readonly LedExtension Ext2 = 2;
+        public static readonly LedExtension Ext3 = 3;
+        public static readonly LedExtension Ext4 = 4;
+
         private LedExtension(int value)
             : base(value)
         {
