@@ -15,7 +15,7 @@ namespace AutoUpdate.Service
         private const int TIMEOUT = 10000;
 
         /// <summary>
-        /// Lists the folder. The server's status comes back (ActionNotTakenFileUnavailable when the
+        /// Lists the folder. The server's answer comes back (ActionNotTakenFileUnavailable when the
         /// folder is not there); a server that cannot be reached throws.
         /// </summary>
         public FtpStatusCode CheckDirectory(FtpConnectInfo info)
@@ -27,7 +27,7 @@ namespace AutoUpdate.Service
                     return response.StatusCode;
                 }
             }
-            catch (WebException ex) when (ex.Response is FtpWebResponse response)
+            catch (WebException ex) when (ex.Status == WebExceptionStatus.ProtocolError && ex.Response is FtpWebResponse response)
             {
                 return response.StatusCode;
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -22,8 +23,10 @@ namespace AutoUpdate.Service
     {
         #region Fields
 
-        private const string FtpDomainName = "ftp.vendor.example";
-        private const string FtpIp = "172.16.200.7";
+        // The update server and its address inside the company network come from the settings
+        // (AutoUpdate.exe.config: FtpServer, FtpIntranetServer).
+        private static readonly string FtpDomainName = ConfigurationManager.AppSettings["FtpServer"] ?? "localhost";
+        private static readonly string FtpIp = ConfigurationManager.AppSettings["FtpIntranetServer"] ?? "localhost";
         private const string SoftwareDefaultFtpDirectory = "/DownLoad/Software/";
         // Vlan ftp路徑 sz
         private const string SzSoftwareFtpDirectory = "/SZDownload/Release_Client/";
