@@ -75,7 +75,7 @@ namespace Quaneno.QSound.Startup
             Application.Run(qsound);
         }
 
-        static Assembly CurrentDomain_ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args)
+        static System.Reflection.Assembly CurrentDomain_ReflectionOnlyAssemblyResolve(object sender, ResolveEventArgs args)
         {
             var token = args.Name.Split(',');
             var signName = token[0];
@@ -102,7 +102,7 @@ namespace Quaneno.QSound.Startup
                     asmName = new AssemblyName(args.Name)
                 })
                 .Where(e => string.Compare(e.asmName.Name, e.dllName, StringComparison.OrdinalIgnoreCase) == 0)
-                .Select(e => Assembly.LoadFrom(e.file))
+                .Select(e => System.Reflection.Assembly.LoadFrom(e.file))
                 .FirstOrDefault();
             return f;
         }
