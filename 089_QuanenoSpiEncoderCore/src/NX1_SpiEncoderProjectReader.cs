@@ -24,15 +24,14 @@ namespace Quaneno.SpiEncoder.Core
         /// </summary>
         protected override bool ModifyVoiceSectionOption(XmlElement xmlNode)
         {
-            // The "?." only guards a null node list; an absent attribute still gives an empty
-            // list, and indexing [0] on it throws instead of returning false.
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@algorithm")?[0].Value))
+            // An absent or empty attribute returns false.
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@algorithm")?[0]?.Value))
                 return false;
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0]?.Value))
                 return false;
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@noiseFilter")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@noiseFilter")?[0]?.Value))
                 return false;
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@optimizer")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@optimizer")?[0]?.Value))
                 return false;
 
             return true;

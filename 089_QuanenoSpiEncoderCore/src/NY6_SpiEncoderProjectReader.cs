@@ -20,9 +20,9 @@ namespace Quaneno.SpiEncoder.Core
         /// </summary>
         protected override bool ModifyVoiceSectionOption(XmlElement xmlNode)
         {
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0]?.Value))
                 return false;
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@noiseFilter")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@noiseFilter")?[0]?.Value))
                 return false;
             return true;
         }

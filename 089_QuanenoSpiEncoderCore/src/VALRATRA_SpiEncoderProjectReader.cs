@@ -17,9 +17,9 @@ namespace Quaneno.SpiEncoder.Core
         /// </summary>
         protected override bool ModifyVoiceSectionOption(XmlElement xmlNode)
         {
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@playspeed")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@playspeed")?[0]?.Value))
                 return false;
-            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0].Value))
+            if (string.IsNullOrEmpty(xmlNode.SelectNodes("@factor")?[0]?.Value))
                 return false;
             return true;
         }
