@@ -6,54 +6,101 @@ using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Core.Service;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Quaneno.Tests
 {
     /// <summary>
     /// The Q-Code compiler for VALRATRA (NY7) bodies, reached as the Q-Code editor's build command
-    /// reaches it: 065's QCodeBuilder with the editor's build settings and its chip service as the
-    /// body filter.
+    /// reaches it: 065's QCodeBuilder with the editor's debug-mode build settings and its chip
+    /// service as the body filter. The NYASM assembler is an outside program: a portable NYASM
+    /// folder beside the library (a version.txt, no program) lets the compiler run up to it.
     /// </summary>
+    [Collection("NYASM portable install")]
     public class QCodeValratraTests
     {
-        private readonly ITestOutputHelper output;
+        private const string Minimal = "[Option]\nICBody = NY7C520A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n";
 
-        public QCodeValratraTests(ITestOutputHelper output)
-        {
-            this.output = output;
-        }
+        private static readonly string NyasmDir =
+            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
 
-        private IBuildingResult Build(string text, List<string> log)
+        private static IBuildingResult Build(string text, string nyasmVersion, List<string> log, out string dir)
         {
-            var dir = Path.Combine(Path.GetTempPath(), "qc-ny7-" + Guid.NewGuid().ToString("N"));
+            dir = Path.Combine(Path.GetTempPath(), "qc-ny7-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Project.qc");
             File.WriteAllText(file, text);
-            var builder = new QCodeBuilder();
-            builder.BuildMessageAdded += (location, severity, message) => log.Add(severity + ": " + message);
-            builder.LogMessage += message => log.Add("log: " + message);
-            var config = new QCodeBuildConfig
+            var created = !Directory.Exists(NyasmDir);
+            try
             {
-                GenerateChecklist = false,
-                UseBuiltinKernel = true,
-                KeepIntermediateFiles = false,
-                ShowAssemblerError = false,
-                PackSpiFlashData = true,
-                Lang = "en-US",
-            };
-            config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
-            return builder.Build(file, config);
+                if (nyasmVersion != null)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                }
+                var builder = new QCodeBuilder();
+                builder.BuildMessageAdded += (location, severity, message) => log.Add(message);
+                var config = new QCodeBuildConfig
+                {
+                    GenerateChecklist = false,
+                    UseBuiltinKernel = true,
+                    KeepIntermediateFiles = true,
+                    ShowAssemblerError = true,
+                    PackSpiFlashData = true,
+                    Lang = "en-US",
+                    BuildingDirectory = dir,
+                };
+                config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+                return builder.Build(file, config);
+            }
+            finally
+            {
+                if (created && Directory.Exists(NyasmDir))
+                {
+                    Directory.Delete(NyasmDir, true);
+                }
+            }
         }
 
         [Fact]
-        public void MinimalProjectBuilds()
+        public void MinimalProjectCompilesToAssembler()
         {
             var log = new List<string>();
-            var result = Build("[Option]\nICBody = NY7C520A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n", log);
-            foreach (var line in log) output.WriteLine(line);
-            foreach (var m in result.Messages) output.WriteLine("msg: " + m.Message);
-            Assert.Equal(CompileResultCode.Success, result.Result);
+            string dir;
+            var result = Build(Minimal, "Version = 2.23", log, out dir);
+            // The compiler writes the assembler source for the body; the build then stops where
+            // the assembler's listing is missing.
+            var asm = File.ReadAllText(Path.Combine(dir, "build", "Project.asm"));
+            Assert.StartsWith("list p=NY7C520A", asm.TrimStart('\uFEFF'));
+            Assert.Contains("#include \"Header\\VALRATRA.h\"", asm);
+            Assert.Contains("D_SYS_CLK", asm);
+            Assert.Equal(CompileResultCode.GeneralError, result.Result);
+            Directory.Delete(dir, true);
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("Version = 2.22")]
+        public void RefusesWithoutAssembler(string nyasmVersion)
+        {
+            var log = new List<string>();
+            string dir;
+            var result = Build(Minimal, nyasmVersion, log, out dir);
+            Assert.Equal(CompileResultCode.FatalError, result.Result);
+            Assert.Contains("Cannot find nyasm tool.", log);
+            Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void UnknownOptionStopsBeforeCodeGeneration()
+        {
+            var log = new List<string>();
+            string dir;
+            var result = Build(Minimal.Replace("Voltage = 3.0V\n", "Voltage = 3.0V\nColour = Red\n"), "Version = 2.23", log, out dir);
+            Assert.NotEqual(CompileResultCode.Success, result.Result);
+            Assert.Contains("Unknown option: Colour.", log);
+            Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
+            Directory.Delete(dir, true);
         }
     }
 }

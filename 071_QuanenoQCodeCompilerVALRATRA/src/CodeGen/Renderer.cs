@@ -45,7 +45,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
         }
 
         /// <summary>
-        /// Only VALRATRA, NY5 and NSE16 are handled and all three share the VALRATRA bridge and processor;
+        /// Only VALRATRA (the NY7A, NY7B and NY7C series), NY5 and NSE16 are handled and all share the VALRATRA bridge and processor;
         /// any other chip series throws here, before rendering begins.
         /// </summary>
         public Renderer(IQCodeProgram program, BuildEnvironment context, TextWriter output)
@@ -59,6 +59,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
                 case Quaneno.QCode.ChipGroup.VALRATRA:
                 case Quaneno.QCode.ChipGroup.NY5:
                 case Quaneno.QCode.ChipGroup.NSE16:
+                case Quaneno.QCode.ChipGroup.NY7A:
+                case Quaneno.QCode.ChipGroup.NY7B:
+                case Quaneno.QCode.ChipGroup.NY7C:
                     brg = new NY7RenderBridge(context, output);
                     proc = new NY7RenderProcessor(prog, output, brg, context);
                     break;

@@ -46,8 +46,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             {
                 // With no chip set this returns the "unknown" body rather than null, so callers
                 // can always query it.
-                if (optionValues.ContainsKey(OptionId.Chip))
-                    return (IMaskRom)optionValues[OptionId.Chip];
+                if (optionValues.ContainsKey(OptionId.BODY))
+                    return (IMaskRom)optionValues[OptionId.BODY];
                 else
                     return MaskRomManager.GetBody("unknown");
             }
@@ -75,11 +75,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             {
                 if (optionValues.ContainsKey(OptionId.VddSelect)) return (VddVoltage)optionValues[OptionId.VddSelect];
                 else
-                    if (IsOptionSet(OptionId.Chip))
+                    if (IsOptionSet(OptionId.BODY))
                     {
                         // VddSelect has no default of its own. When neither a value nor a chip
                         // default exists, it returns -1 cast to the enum.
-                        var option_value = getDefaultValue(OptionId.VddSelect, (IMaskRom)optionValues[OptionId.Chip]);
+                        var option_value = getDefaultValue(OptionId.VddSelect, (IMaskRom)optionValues[OptionId.BODY]);
                         if (option_value != null)
                             return (VddVoltage)option_value;
                     }
@@ -93,9 +93,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             {
                 if (optionValues.ContainsKey(OptionId.Reset)) return (ResetMode)optionValues[OptionId.Reset];
                 else
-                    if (optionValues.ContainsKey(OptionId.Chip))
+                    if (optionValues.ContainsKey(OptionId.BODY))
                     {
-                        var option_value = getDefaultValue(OptionId.Reset, (IMaskRom)optionValues[OptionId.Chip]);
+                        var option_value = getDefaultValue(OptionId.Reset, (IMaskRom)optionValues[OptionId.BODY]);
                         if (option_value != null) return (ResetMode)option_value;
                         else return ResetMode.R2V8;
                     }
@@ -118,10 +118,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (optionValues.ContainsKey(OptionId.VoiceOutput)) return (VoiceOutput)optionValues[OptionId.VoiceOutput];
-                else if (!optionValues.ContainsKey(OptionId.Chip)) return VoiceOutput.None;
+                else if (!optionValues.ContainsKey(OptionId.BODY)) return VoiceOutput.None;
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.VoiceOutput, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.VoiceOutput, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (VoiceOutput)option_value;
                     else return VoiceOutput.None;
                 }
@@ -144,10 +144,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (optionValues.ContainsKey(OptionId.IR)) return (Quaneno.QCode.IR)optionValues[OptionId.IR];
-                else if (!optionValues.ContainsKey(OptionId.Chip)) return (Quaneno.QCode.IR)(0);
+                else if (!optionValues.ContainsKey(OptionId.BODY)) return (Quaneno.QCode.IR)(0);
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.IR, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.IR, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (Quaneno.QCode.IR)option_value;
                     else return (Quaneno.QCode.IR)(0);
                 }
@@ -159,10 +159,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (optionValues.ContainsKey(OptionId.Irdataformat)) return (IrBit)optionValues[OptionId.Irdataformat];
-                else if (!optionValues.ContainsKey(OptionId.Chip)) return (Quaneno.QCode.IrBit)(0);
+                else if (!optionValues.ContainsKey(OptionId.BODY)) return (Quaneno.QCode.IrBit)(0);
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.Irdataformat, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.Irdataformat, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (Quaneno.QCode.IrBit)option_value;
                     else return (Quaneno.QCode.IrBit)(0);
                 }
@@ -179,9 +179,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 if (optionValues.ContainsKey(OptionId.Ircarrierfmax)) return (IrFreq)optionValues[OptionId.Ircarrierfmax];
                 else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierFreq)) return (IrFreq)optionValues[OptionId.OptionsIrCarrierFreq];
                 else if (_internalIrFreqSetting != (IrFreq)(-1)) return _internalIrFreqSetting;
-                else if (optionValues.ContainsKey(OptionId.Chip))
+                else if (optionValues.ContainsKey(OptionId.BODY))
                 {
-                    var option_value = getDefaultValue(OptionId.OptionsIrCarrierFreq, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.OptionsIrCarrierFreq, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (IrFreq)option_value;
                 }
                 return IrFreq.Fmax_7p2k;
@@ -199,9 +199,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 if (optionValues.ContainsKey(OptionId.Ircarriercarryfreq)) return (IrCarry)optionValues[OptionId.Ircarriercarryfreq];
                 else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierCarry)) return (IrCarry)optionValues[OptionId.OptionsIrCarrierCarry];
                 else if (_internalIrCarrierSetting != IrCarry.Frac3) return _internalIrCarrierSetting;
-                else if (optionValues.ContainsKey(OptionId.Chip))
+                else if (optionValues.ContainsKey(OptionId.BODY))
                 {
-                    var option_value = getDefaultValue(OptionId.OptionsIrCarrierCarry, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.OptionsIrCarrierCarry, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (IrCarry)option_value;
                 }
                 return IrCarry.Frac3;
@@ -217,10 +217,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (optionValues.ContainsKey(OptionId.Oscillator)) return (OscMode)optionValues[OptionId.Oscillator];
-                else if (!optionValues.ContainsKey(OptionId.Chip)) return (OscMode)(-1);
+                else if (!optionValues.ContainsKey(OptionId.BODY)) return (OscMode)(-1);
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.Oscillator, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.Oscillator, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (OscMode)option_value;
                     else return (OscMode)(-1);
                 }
@@ -232,10 +232,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (IsOptionSet(OptionId.PwmCurrent)) return (PwmCurrent)GetValue(OptionId.PwmCurrent);
-                else if (!IsOptionSet(OptionId.Chip)) return (PwmCurrent)(-1);
+                else if (!IsOptionSet(OptionId.BODY)) return (PwmCurrent)(-1);
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.PwmCurrent, (IMaskRom)GetValue(OptionId.Chip));
+                    var option_value = getDefaultValue(OptionId.PwmCurrent, (IMaskRom)GetValue(OptionId.BODY));
                     if (option_value != null) return (PwmCurrent)option_value;
                     else return (PwmCurrent)(-1);
                 }
@@ -317,9 +317,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 }
                 else
                 {
-                    if (IsOptionSet(OptionId.Chip))
+                    if (IsOptionSet(OptionId.BODY))
                     {
-                        object oo = getDefaultValue(OptionId.ActionCompression, (IMaskRom)GetValue(OptionId.Chip));
+                        object oo = getDefaultValue(OptionId.ActionCompression, (IMaskRom)GetValue(OptionId.BODY));
                         return OptionSwitch.On.Equals(oo);
                     }
 
@@ -363,7 +363,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                         // This path needs a chip to have been set, because the dictionary indexer
                         // throws when the key is absent. A chip with no timebase default gives a
                         // null, which the unboxing cast rejects.
-                        obj = getDefaultValue(OptionId.Timebase, (IMaskRom)optionValues[OptionId.Chip]);
+                        obj = getDefaultValue(OptionId.Timebase, (IMaskRom)optionValues[OptionId.BODY]);
                         return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)obj);
                     }
                 }
@@ -392,7 +392,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 }
                 // As with Timebase, this reads the chip entry without checking for it, so a
                 // missing chip throws here.
-                var option_value = getDefaultValue(OptionId.ScanintRate, (IMaskRom)optionValues[OptionId.Chip]);
+                var option_value = getDefaultValue(OptionId.ScanintRate, (IMaskRom)optionValues[OptionId.BODY]);
                 if (option_value != null) return (int)option_value;
                 else return 0;
             }
@@ -435,10 +435,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get
             {
                 if (optionValues.ContainsKey(OptionId.InterruptService)) return (InterruptService)optionValues[OptionId.InterruptService];
-                else if (!optionValues.ContainsKey(OptionId.Chip)) return InterruptService.EachClock;
+                else if (!optionValues.ContainsKey(OptionId.BODY)) return InterruptService.EachClock;
                 else
                 {
-                    var option_value = getDefaultValue(OptionId.InterruptService, (IMaskRom)optionValues[OptionId.Chip]);
+                    var option_value = getDefaultValue(OptionId.InterruptService, (IMaskRom)optionValues[OptionId.BODY]);
                     if (option_value != null) return (InterruptService)option_value;
                     else return InterruptService.EachClock;
                 }
@@ -520,9 +520,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             {
                 return option_value;
             }
-            else if (optionValues.ContainsKey(OptionId.Chip))
+            else if (optionValues.ContainsKey(OptionId.BODY))
             {
-                option_value = getDefaultValue(key, (IMaskRom)optionValues[OptionId.Chip]);
+                option_value = getDefaultValue(key, (IMaskRom)optionValues[OptionId.BODY]);
                 return option_value;
             }
 
@@ -611,12 +611,17 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                     // Choosing the chip also fixes the family and series that later checks branch
                     // on. It hands the body to the program's messages as well. Any chip value read
                     // before this statement sees the "unknown" body.
-                    if (id == OptionId.Chip)
+                    if (id == OptionId.BODY)
                     {
                         IMaskRom body = optionValues[id] as IMaskRom;
                         //读取信息
                         family = body.Family;
                         series = body.GetChipGroup();
+                        // The body names give the groups NY7AX, NY7BX and NY7CX; the profiles,
+                        // validators and renderer of this compiler switch on NY7A, NY7B and NY7C.
+                        if (series == Quaneno.QCode.ChipGroup.NY7AX) series = Quaneno.QCode.ChipGroup.NY7A;
+                        else if (series == Quaneno.QCode.ChipGroup.NY7BX) series = Quaneno.QCode.ChipGroup.NY7B;
+                        else if (series == Quaneno.QCode.ChipGroup.NY7CX) series = Quaneno.QCode.ChipGroup.NY7C;
 
 
                         prog.Messages.Body = body as IMicronMaskRom;
@@ -812,7 +817,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
 
             // Push-pull input on any bidirectional direct-input pin is reported once, at the
             // DirectInput section, when the chip lacks push-pull support.
-            if (optionValues.ContainsKey(OptionId.Chip))
+            if (optionValues.ContainsKey(OptionId.BODY))
             {
                 if (!Body.Supports(HardwareFunction.PushPull))
                 {
@@ -832,7 +837,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 }
             }
 
-            if (optionValues.ContainsKey(OptionId.Chip))
+            if (optionValues.ContainsKey(OptionId.BODY))
             {
                 // The large current needs PWM support, and the ultra current needs the sixth PWM
                 // area. GetValue falls back to the chip default, so a default value is checked
