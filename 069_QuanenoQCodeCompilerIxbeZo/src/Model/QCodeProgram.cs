@@ -166,9 +166,15 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
 
         #region Qio Section
         /// <summary>
-        /// Gets the qio section.
+        /// Gets the qio section. Without a QIO section the hardware PWM ports run at 7.8 kHz, the
+        /// rate ports F and H always use.
         /// </summary>
-        public QioModel QioSection = new QioModel();
+        public QioModel QioSection = newQioSection();
+
+        private static QioModel newQioSection()
+        {
+            return new QioModel { HwPwmPBFrameRate = QCode.PWMFrameRate.ofFrame7800Hz, HwPwmPDFrameRate = QCode.PWMFrameRate.ofFrame7800Hz };
+        }
         #endregion
 
         #region IoExpander section
@@ -1075,7 +1081,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model
             this.option = new QCodeOption();
             this.PioSection = new PwmIoModel();
             this.AioSection = new ActionIoModel();
-            this.QioSection = new QioModel();
+            this.QioSection = newQioSection();
             this.IoExpanderSection = new IoExpanderModel();
             this.profile = null;
             this.Paths.Clear();

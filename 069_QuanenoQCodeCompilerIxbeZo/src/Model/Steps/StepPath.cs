@@ -35,9 +35,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             {
                 QCodePath p;
                 p = pathSvr.Get(Name, ThreadType.FG) as QCodePath;
-                // Only a global sequence may be run from this step; a name that is not found gets
-                // PathNotExists instead.
-                if (p.Type != PathType.GLOBAL)
+                // Only a normal sequence may be run from this step (a special one such as Wakeup
+                // may not); a name that is not found gets PathNotExists instead.
+                if (p.Type != PathType.NORMAL)
                     errColl.Add(this.Location, QCodeErrorId.IsLocalPath);
             }
         }

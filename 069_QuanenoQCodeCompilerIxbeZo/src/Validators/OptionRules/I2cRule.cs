@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators.OptionRules
             var mode = (I2cMode)option.GetValue(OptionId.I2cMode);
             // In these modes the I2C pin and address options have no use, so each one set is
             // reported as missing the I2C mode.
-            if (mode == I2cMode.NONE || mode == I2cMode.SUPERIO)
+            if (mode == I2cMode.DISABLE || mode == I2cMode.NONE || mode == I2cMode.SUPERIO)
             {
                 foreach(var id in new OptionId[] {OptionId.I2cSdaPin, OptionId.I2cSclPin, OptionId.I2cSlaveAddress}.Where(id => option.IsOptionSet(id)))
                 {

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quaneno.QCode.Compiler;
+using Quaneno.QCode.Compiler.Service;
+using Quaneno.QCode.Core.Service;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The IxbeZo (NY5+) Q-Code compiler, run as the editor runs it: 065's QCodeBuilder finds the
+    /// compiler through its plugin attribute, with the editor's chip service as body filter. The
+    /// compiler first asks for an installed assembler (a portable NYASM folder beside the library);
+    /// the tests register one there. The assembler program and the chip's kernel are not in the
+    /// tree, so a build ends with the generated assembly source.
+    /// </summary>
+    [Collection("NYASM portable install")]
+    public class QCodeIxbeZoTests : IDisposable
+    {
+        readonly List<string> folders = new List<string>();
+
+        public void Dispose()
+        {
+            foreach (var folder in folders.Where(Directory.Exists))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        const string Options = "[Option]\nICBody = NY5Q026A\nClient = Quaneno\nVoltage = 3.0V\n";
+
+        static string NyasmDir
+        {
+            get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM"); }
+        }
+
+        class Run
+        {
+            public IBuildingResult Result;
+            public List<string> Log = new List<string>();
+            public string Folder;
+            public IEnumerable<string> Errors
+            {
+                get { return Result.Messages.Where(m => m.Severity == Quaneno.Core.MessageSeverity.Error).Select(m => m.Message); }
+            }
+        }
+
+        /// <summary>
+        /// Builds the script in a fresh project folder with the editor's debug-mode settings (no
+        /// built-in kernel, intermediate files kept in the project folder). With install set, an
+        /// assembler 2.23 is registered beside the library when none is; it stays there, as other
+        /// compiler tests use it too.
+        /// </summary>
+        Run Build(string script, bool install = true)
+        {
+            var run = new Run { Folder = Path.Combine(Path.GetTempPath(), "qc-ixbezo-" + Guid.NewGuid().ToString("N")) };
+            folders.Add(run.Folder);
+            Directory.CreateDirectory(run.Folder);
+            var file = Path.Combine(run.Folder, "demo.qc");
+            File.WriteAllText(file, script);
+            if (install && !Directory.Exists(NyasmDir))
+            {
+                Directory.CreateDirectory(NyasmDir);
+                File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\n");
+            }
+            var builder = new QCodeBuilder();
+            builder.LogMessage += m => run.Log.Add(m);
+            var config = new QCodeBuildConfig
+            {
+                UseBuiltinKernel = false,
+                KeepIntermediateFiles = true,
+                GenerateChecklist = false,
+                BuildingDirectory = run.Folder,
+            };
+            config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+            run.Result = builder.Build(file, config);
+            return run;
+        }
+
+        [Fact]
+        public void MinimalProjectCompilesToAssembly()
+        {
+            var run = Build(Options + "\n[Path]\nPowerOn: Idle\nIdle: Idle\n");
+
+            Assert.Empty(run.Errors);
+            Assert.Equal(CompileResultCode.Success, run.Result.Result);
+            var asm = File.ReadAllText(Path.Combine(run.Folder, "build", "demo.asm"));
+            Assert.Contains("list p=NY5Q026A", asm);
+            Assert.Contains("@@PATH_IDLE:", asm);
+        }
+
+        [Fact]
+        public void MissingAssemblerStopsTheBuild()
+        {
+            // Runs only where no assembler is installed beside the library.
+            if (Directory.Exists(NyasmDir))
+            {
+                return;
+            }
+            var run = Build(Options + "\n[Path]\nPowerOn: Idle\nIdle: Idle\n", install: false);
+
+            Assert.Equal(CompileResultCode.CompileError, run.Result.Result);
+            Assert.Contains("Nyasm invalid.", run.Log);
+            Assert.False(File.Exists(Path.Combine(run.Folder, "build", "demo.asm")));
+        }
+
+        [Theory]
+        [InlineData("[Path]\nPowerOn: Idle\nIdle: Wakeup\nWakeup: Idle\n", "Is local path.")]
+        [InlineData("[Path]\nPowerOn: Nowhere\n", "Nowhere")]
+        [InlineData("I2cSdaPin = PA.1\n\n[Path]\nPowerOn: Idle\nIdle: Idle\n", "Necessary option missing: I2C_MODE.")]
+        public void ScriptFaultsAreReported(string rest, string error)
+        {
+            var run = Build(Options + rest);
+
+            Assert.Equal(CompileResultCode.CompileError, run.Result.Result);
+            Assert.Contains(run.Errors, e => e.Contains(error));
+        }
+    }
+}
