@@ -55,6 +55,7 @@ namespace Quaneno.ReadElf
                     commands.Add(new DwarfRawLineCommand());
             }
 
+#if DBG_FILE_READER
             //
             // DBG
             //
@@ -73,6 +74,7 @@ namespace Quaneno.ReadElf
             if (cmdModel.DbgFileSymbol)
                 result.DbgCommand.Add(new DbgSymbolCommand());
 
+#endif
             return result;
         }
 

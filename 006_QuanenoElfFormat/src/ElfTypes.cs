@@ -116,6 +116,20 @@ namespace Quaneno.ElfFormat
     }
 
     /// <summary>
+    /// Reserved section indexes of a symbol, as this suite writes them (see SectionName.Undef and
+    /// SectionName.Abs); the description is the text readelf shows for them.
+    /// </summary>
+    public enum SpecialSectionIndexes
+    {
+        [Description("UND")]
+        Null = 0,
+        [Description("UND")]
+        Undef = 0xFFF2,
+        [Description("ABS")]
+        Abs = 0xFFF1,
+    }
+
+    /// <summary>
     /// Names of the sections this suite writes and reads; the description is the name in the file.
     /// Undef and Abs double as the special section indexes of a symbol. Members that share a value
     /// are two names of one section.
@@ -243,24 +257,31 @@ namespace Quaneno.ElfFormat
     [Flags]
     public enum SectionFlag : uint
     {
+        [Description("W")]
         Write = 0x1,
+        [Description("A")]
         Alloc = 0x2,
+        [Description("X")]
         ExecuteInstruction = 0x4,
         SHF_EXECINSTR = ExecuteInstruction,
         /// <summary>
         /// The section bytes are stored encrypted.
         /// </summary>
+        [Description("E")]
         Encrypted = 0x10000000,
     }
 
     public enum SymbolBind : byte
     {
+        [Description("LOCAL")]
         STB_LOCAL = 0,
         LOCAL = STB_LOCAL,
         Local = STB_LOCAL,
+        [Description("GLOBAL")]
         STB_GLOBAL = 1,
         GLOBAL = STB_GLOBAL,
         Global = STB_GLOBAL,
+        [Description("WEAK")]
         STB_WEAK = 2,
         WEAK = STB_WEAK,
         Weak = STB_WEAK,
@@ -268,18 +289,24 @@ namespace Quaneno.ElfFormat
 
     public enum ElfSymbolType : byte
     {
+        [Description("NOTYPE")]
         STT_NOTYPE = 0,
         NOTYPE = STT_NOTYPE,
         NoType = STT_NOTYPE,
         Unspecified = STT_NOTYPE,
         UNSPEC_SYMBOL = STT_NOTYPE,
+        [Description("OBJECT")]
         STT_OBJECT = 1,
+        [Description("FUNC")]
         STT_FUNC = 2,
+        [Description("SECTION")]
         STT_SECTION = 3,
+        [Description("FILE")]
         STT_FILE = 4,
         /// <summary>
         /// A label that a banksel refers to.
         /// </summary>
+        [Description("BANK")]
         STT_Bank = 13,
     }
 

@@ -18,7 +18,7 @@ namespace Quaneno.ReadElf.Commands
             var console = new BufferedVerboseOutput("header");
             // The header text exists only in the verbose log, so the buffer must be passed to
             // Read.
-            var dbgFile = ZennonixDbgReader.Read(filename, console);
+            var dbgFile = NyasmDbgReader.Read(filename, console);
             
             if (!dbgFile.Success)
             {

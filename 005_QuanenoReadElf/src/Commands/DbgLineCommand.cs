@@ -15,7 +15,7 @@ namespace Quaneno.ReadElf.Commands
 
         public IResult Execute(string filename)
         {
-            var dbgFile = ZennonixDbgReader.Read(filename);
+            var dbgFile = NyasmDbgReader.Read(filename);
             if (!dbgFile.Success)
             {
                 return new Result("cannot open file " + dbgFile.AdditionalErrorMessage) { Success = false };
@@ -24,12 +24,12 @@ namespace Quaneno.ReadElf.Commands
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("{0,-30} {1,7} {2,9}", "file", "line", "address");
             sb.AppendLine();
-            foreach (ZennonixFile.ZennonixDbgLineNumItem item in dbgFile.LineList)
+            foreach (NyasmFile.NyasmDbgLineNumItem item in dbgFile.LineList)
             {
                 // Only the file name is printed so it fits in the 30-character column.
                 string shotrFileName = Path.GetFileName(item.FileName);
                 sb.AppendFormat("{0,-30} {1,7} {2,9:x}", shotrFileName, item.Line, item.Address);
-                if (item.Tag != ZennonixLineNumberTag.None)
+                if (item.Tag != NyasmLineNumberTag.None)
                     sb.AppendFormat(" {0,7}", TagToString(item.Tag));
                 sb.AppendLine();
             }
@@ -39,17 +39,17 @@ namespace Quaneno.ReadElf.Commands
         /// <summary>
         /// Tags not listed here, such as Cld, print as an empty label.
         /// </summary>
-        string TagToString(ZennonixLineNumberTag tag)
+        string TagToString(NyasmLineNumberTag tag)
         {
             switch (tag)
             {
-                case ZennonixLineNumberTag.Oscillator:
+                case NyasmLineNumberTag.LT_NY8_OSCCR:
                     return "OSCCR";
-                case ZennonixLineNumberTag.Sleep:
+                case NyasmLineNumberTag.Sleep:
                     return "SLEEP";
-                case ZennonixLineNumberTag.CallToGoto:
+                case NyasmLineNumberTag.LT_NY8_FGOTO_LOAD_MSB:
                     return "GOTO MSB";
-                case ZennonixLineNumberTag.Return:
+                case NyasmLineNumberTag.LT_NY8_RET:
                     return "RET";
             }
             return "";

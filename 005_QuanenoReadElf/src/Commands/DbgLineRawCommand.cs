@@ -13,7 +13,7 @@ namespace Quaneno.ReadElf.Commands
         public IResult Execute(string filename)
         {
             var console = new BufferedVerboseOutput("lns");
-            var dbgFile = ZennonixDbgReader.Read(filename, console);
+            var dbgFile = NyasmDbgReader.Read(filename, console);
             if (!dbgFile.Success)
             {
                 return new Result("cannot open file " + dbgFile.AdditionalErrorMessage) { Success = false };

@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 using Quaneno.Core;
 using Quaneno.QFile;
-using Quaneno.QFile.ZennonixFile;
+using Quaneno.QFile.NyasmFile;
 
 namespace Quaneno.ReadElf.Commands
 {
@@ -24,7 +24,7 @@ namespace Quaneno.ReadElf.Commands
         {
             sb = new StringBuilder();
 
-            var dbgFile = ZennonixDbgReader.Read(filename);
+            var dbgFile = NyasmDbgReader.Read(filename);
             if (!dbgFile.Success)
             {
                 return new Result("cannot open file " + dbgFile.AdditionalErrorMessage) { Success = false };
@@ -47,7 +47,7 @@ namespace Quaneno.ReadElf.Commands
         /// Recursion depth follows the nesting of macro expansions; level 1 gives a two-space
         /// indent.
         /// </summary>
-        void PrintMacro(ZennonixDbgMacroExpand macro, int level)
+        void PrintMacro(NyasmDbgMacroExpand macro, int level)
         {
             string headWhiteSpace = new string(' ', level * 2);
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Quaneno.Core;
 using Quaneno.QFile;
-using Quaneno.QFile.ZennonixFile;
+using Quaneno.QFile.NyasmFile;
 
 namespace Quaneno.ReadElf.Commands
 {
@@ -20,7 +20,7 @@ namespace Quaneno.ReadElf.Commands
         public IResult Execute(string filename)
         {
             _sb = new StringBuilder();
-            var dbgFile = ZennonixDbgReader.Read(filename);
+            var dbgFile = NyasmDbgReader.Read(filename);
             if (!dbgFile.Success)
             {
                 return new Result("cannot open file " + dbgFile.AdditionalErrorMessage) { Success = false };
@@ -42,7 +42,7 @@ namespace Quaneno.ReadElf.Commands
 
         #endregion
 
-        void ShowTitle(List<ZennonixDbgSymbol> table)
+        void ShowTitle(List<NyasmDbgSymbol> table)
         {
             _sb.AppendLine();
             _sb.AppendFormat("Symbol table contains {0} entries: ", table.Count);
@@ -57,7 +57,7 @@ namespace Quaneno.ReadElf.Commands
             _sb.AppendLine();
         }
 
-        void Show(ZennonixDbgSymbol symbol)
+        void Show(NyasmDbgSymbol symbol)
         {
             _sb.Append(" ");
             // Values print as eight zero-padded hex digits, e.g. 0x1A becomes 0000001a.
@@ -69,15 +69,15 @@ namespace Quaneno.ReadElf.Commands
             _sb.AppendLine();
         }
 
-        string SymbolTypeToString(ZennonixDbgSymbolType type)
+        string SymbolTypeToString(NyasmDbgSymbolType type)
         {
             switch (type)
             {
-                case ZennonixDbgSymbolType.Const:
+                case NyasmDbgSymbolType.ST_CONSTANT:
                     return "CONST";
-                case ZennonixDbgSymbolType.Label:
+                case NyasmDbgSymbolType.ST_LABEL:
                     return "LABEL";
-                case ZennonixDbgSymbolType.Variable:
+                case NyasmDbgSymbolType.ST_VARIABLE:
                     return "VAR";
                 default:
                     return "";

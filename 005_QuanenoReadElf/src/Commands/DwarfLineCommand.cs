@@ -45,7 +45,7 @@ namespace Quaneno.ReadElf.Commands
             sb.AppendFormat("{0,-30}", item.FileName);
             sb.AppendFormat("{0, 7}", item.Line);
             sb.AppendFormat("{0, 9:x}{1}", item.Address, ins);
-            if (item.Tag != ZennonixLineNumberTag.None)
+            if (item.Tag != NyasmLineNumberTag.None)
                 sb.AppendFormat(" {0,7}", TagToString(item.Tag));
 
             sb.AppendLine();
@@ -69,19 +69,19 @@ namespace Quaneno.ReadElf.Commands
         /// <summary>
         /// Unlike the .dbg version, this also labels the Cld tag.
         /// </summary>
-        string TagToString(ZennonixLineNumberTag tag)
+        string TagToString(NyasmLineNumberTag tag)
         {
             switch (tag)
             {
-                case ZennonixLineNumberTag.Oscillator:
+                case NyasmLineNumberTag.LT_NY8_OSCCR:
                     return "OSCCR";
-                case ZennonixLineNumberTag.Sleep:
+                case NyasmLineNumberTag.Sleep:
                     return "SLEEP";
-                case ZennonixLineNumberTag.CallToGoto:
+                case NyasmLineNumberTag.LT_NY8_FGOTO_LOAD_MSB:
                     return "GOTO MSB";
-                case ZennonixLineNumberTag.Return:
+                case NyasmLineNumberTag.LT_NY8_RET:
                     return "RET";
-                case ZennonixLineNumberTag.Cld:
+                case NyasmLineNumberTag.LT_TELTENIX_AUTO_CLD:
                     return "AUTO CLD";
             }
             return "";

@@ -93,13 +93,14 @@ namespace Quaneno.ReadElf.Commands
 
         /// <summary>
         /// Concatenates the description of every SectionFlag set on the header, in enum declaration
-        /// order.
+        /// order; a flag with two names counts once.
         /// </summary>
         private string GetFlag(Section sec)
         {
             // The int[] cast requires SectionFlag's underlying type to be int.
             return ((int[])Enum.GetValues(typeof(SectionFlag)))
                 .Select(value => (SectionFlag)value)
+                .Distinct()
                 .Where(f => sec.Header.Flags.HasFlag(f))
                 .Aggregate(string.Empty, (current, f) => current + EnumEx.GetDescription(f));
         }

@@ -9,8 +9,8 @@ namespace Quaneno.Ar.Command {
 
         private class NoArgCmd : SimpleCommand
         {
-            private readonly Action _action;
-            public NoArgCmd(Action action)
+            private readonly System.Action _action;
+            public NoArgCmd(System.Action action)
             {
                 _action = action;
             }

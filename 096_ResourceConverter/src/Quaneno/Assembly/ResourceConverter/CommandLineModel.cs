@@ -18,10 +18,10 @@ namespace Quaneno.Assembly.ResourceConverter
         [CmdArg("--icbody", "ICBODY")]
         public string IcBodyStr;
         /// <summary>
-        /// Stays _NULL_ until SetIcBody resolves IcBodyStr, so read it only after SetDepandentData
+        /// Stays UNKNOWN until SetIcBody resolves IcBodyStr, so read it only after SetDepandentData
         /// has returned true.
         /// </summary>
-        public MaskRomId Icbody = MaskRomId._NULL_;
+        public MaskRomId Icbody = MaskRomId.UNKNOWN;
 
         [CmdHelp("set client name.")]
         [CmdArg("--client", "NAME")]

@@ -96,9 +96,9 @@ namespace Quaneno.Assembly.ResourceConverter
             string name = model.IcBodyStr.ToUpper();
             name = ResourceMode.Instance.InvertReplace(name);
             var body = MaskRomManager.GetBody(name);
-            // A body that exists but has the _NULL_ id is rejected the same way as an unknown
-            // name.
-            if (body == null || body.Id == MaskRomId._NULL_) {
+            // A name GetBody does not know gives the body with the UNKNOWN id, which is rejected
+            // here.
+            if (body == null || body.Id == MaskRomId.UNKNOWN) {
                 writer.WriteLine("error: unknown icbody option: '" + name + "'");
                 return false;
             }

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Quaneno.ElfFormat;
+using Quaneno.ElfFormat.Core;
+using Quaneno.ElfFormat.Sections;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The ELF reader (readelf) as its Main runs it, on an object written by the ELF writer of 006.
+    /// </summary>
+    [Collection("Console")]
+    public class ReadElfTests
+    {
+        [Fact]
+        public void MainPrintsFileHeaderAndSymbolsOfAnObject()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".o");
+            var file = new ElfFile();
+            var section = new TextSection("resource", true);
+            file.Add(section);
+            section.AddData(new byte[] { 1, 2, 3, 4 });
+            file.Symtab.Add("lbl", new SymbolEntry
+            {
+                Shndx = section.SectIndex,
+                Type = ElfSymbolType.STT_OBJECT,
+                Bind = SymbolBind.STB_GLOBAL
+            });
+            file.Save(path);
+
+            string output = ConsoleRun.Main("readelf", "Quaneno.ReadElf.Program", "-h", "-s", path);
+
+            Assert.Contains("ELF Header:", output);
+            Assert.Contains("ET_REL", output);
+            Assert.Matches(@"OBJECT +GLOBAL +\d+ lbl", output);
+        }
+    }
+
+    /// <summary>
+    /// Runs a start's Main (internal in its exe) and returns what it printed and its exit code.
+    /// </summary>
+    static class ConsoleRun
+    {
+        public static object LastResult;
+
+        public static string Main(string assembly, string type, params string[] args)
+        {
+            var main = System.Reflection.Assembly.Load(assembly).GetType(type, true).GetMethod("Main",
+                System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            TextWriter saved = Console.Out;
+            var sw = new StringWriter();
+            Console.SetOut(sw);
+            try
+            {
+                LastResult = main.Invoke(null, new object[] { args });
+            }
+            finally
+            {
+                Console.SetOut(saved);
+            }
+            return sw.ToString();
+        }
+    }
+}
