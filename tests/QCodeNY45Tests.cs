@@ -1,57 +1,85 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Quaneno.Core;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Core.Service;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Quaneno.Tests
 {
     /// <summary>
-    /// A Q-Code project for an NY5 body, built through QCodeBuilder as the editor's build service does.
+    /// Q-Code projects for an NY4 body, built through QCodeBuilder as the editor's build service
+    /// does (its chip service as the body filter), so the NY4/NY5 compiler plug-in runs.
     /// </summary>
+    [Collection("NYASM portable install")]
     public class QCodeNY45Tests
     {
-        private readonly ITestOutputHelper output;
+        private const string Options = "[Option]\nICBody = NY4B105A\nClient = Quaneno\n";
 
-        public QCodeNY45Tests(ITestOutputHelper output)
-        {
-            this.output = output;
-        }
+        private static readonly string NyasmDir =
+            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
 
-        private IBuildingResult Build(string source, string dir)
+        private static IBuildingResult Build(string source, out string dir)
         {
+            dir = Path.Combine(Path.GetTempPath(), "qcny45-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "Song.qc");
             File.WriteAllText(file, source);
-            var builder = new QCodeBuilder();
             var config = new QCodeBuildConfig
             {
                 GenerateChecklist = false,
                 ShowNYASMDialog = false,
                 PackSpiFlashData = true,
-                BuildingDirectory = dir,
                 KeepIntermediateFiles = true,
+                BuildingDirectory = dir,
             };
             config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
-            builder.BuildMessageAdded += (loc, sev, msg) => output.WriteLine("{0} {1}: {2}", sev, loc, msg);
-            builder.LogMessage += msg => output.WriteLine("log: " + msg);
-            return builder.Build(file, config);
+            // The compiler asks the tool registry for NYASM 2.23 or later, here a portable folder
+            // beside the library; its program is not in the tree, so nothing is assembled.
+            bool created = !Directory.Exists(NyasmDir);
+            try
+            {
+                if (created)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
+                }
+                return new QCodeBuilder().Build(file, config);
+            }
+            finally
+            {
+                if (created)
+                    Directory.Delete(NyasmDir, true);
+            }
         }
 
         [Fact]
-        public void MinimalNY5ProjectBuilds()
+        public void MinimalProjectIsCompiledToAssemblerSource()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "qcny5-" + Guid.NewGuid().ToString("N"));
-            var result = Build("[Option]\nICBody = NY5C185B\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n", dir);
-            foreach (var m in result.Messages)
-                output.WriteLine("msg {0} {1}", m.Location, m.Message);
-            foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                output.WriteLine("file " + f);
-            Assert.Equal(CompileResultCode.Success, result.Result);
+            string dir;
+            var result = Build(Options + "Voltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n", out dir);
+
+            Assert.DoesNotContain(result.Messages, m => m.Severity == MessageSeverity.Error);
+            string asm = Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories).Single();
+            string[] lines = File.ReadAllLines(asm);
+            Assert.Equal("list p=NY4B105A,unlockrsvmem,c=off,m=y", lines[0].TrimStart('\uFEFF'));
+            Assert.Contains("#include \"_NY4B_REG.h\"", lines);
+        }
+
+        [Theory]
+        [InlineData("Voltage = 9.9V\n\n[Path]\nPowerOn: PowerOn\n", 4, "Config option value expected")]
+        [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: Missing\n", 7, "Not found identifier: Missing")]
+        [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n  Foo Bar (\n", 8, "Parse error")]
+        public void ErrorIsReportedAtItsLine(string rest, int line, string text)
+        {
+            string dir;
+            var result = Build(Options + rest, out dir);
+
+            Assert.NotEqual(CompileResultCode.OK, result.Result);
+            Assert.Contains(result.Messages, m => m.Severity == MessageSeverity.Error
+                && m.Location.StartLine == line && m.Message.Contains(text));
         }
     }
 }

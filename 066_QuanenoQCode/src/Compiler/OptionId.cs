@@ -731,7 +731,7 @@ namespace Quaneno.QCode.Compiler
         IrCheckCode,
         [Option(Name = "IrCrcMode", ConverterType = typeof(IrCrcConverter))]
         [QcText("IrCrcMode")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.QCode.IrCrc.None)]
         IrCrcMode,
         [Option(Name = "Irdataformat", ConverterType = typeof(IrBitConverter))]
         [QcText("Irdataformat")]

@@ -28,26 +28,26 @@ namespace Quaneno.QCode.Compiler.NY45.Chip
             // GenerateOption throws.
             switch(series)
             {
-                case ChipGroup.NY5A:
-                case ChipGroup.NY5E:
+                case ChipGroup.NY5AA:
+                case ChipGroup.NY5EA:
                     return new NY5AChipProfile();
-                case ChipGroup.NY5B:
+                case ChipGroup.NY5BX:
                     return new NY5BChipProfile();
                 case ChipGroup.NY5PJ:
                     return new NY5PJChipProfile();
-                case ChipGroup.NY5PJ2:
+                case ChipGroup.NY5PJ_2:
                     return new NY5PJ2ChipProfile();
-                case ChipGroup.NY5PJ3:
+                case ChipGroup.NY5PJ_3:
                     return new NY5PJ3ChipProfile();
-                case ChipGroup.NY5C:
+                case ChipGroup.NY5CX:
                     return new NY5CChipProfile();
                 case ChipGroup.NY5C640:
                     return new NY5C640ChipProfile();
                 case ChipGroup.NY5PC:
                     return new NY5PC60ChipProfile();
-                case ChipGroup.NY4A:
+                case ChipGroup.NY4AX:
                     return new NY4AChipProfile();
-                case ChipGroup.NY4B:
+                case ChipGroup.NY4BX:
                     return new NY4BChipProfile();
             }
             return new EmptyProfile();

@@ -53,23 +53,23 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
             // output goes to a single stream.
             switch (prog.Option.ChipGroup)
             {
-                case ChipGroup.NY5A:
+                case ChipGroup.NY5AA:
                     this.proc = new NY5ARenderProcessor(prog, output, brg, context);
                     break;
 
-                case ChipGroup.NY5A_B:
+                case ChipGroup.NY5AB:
                     this.proc = new NY5A_BRenderProcessor(prog, output, brg, context);
                     break;
 
-                case ChipGroup.NY5B:
+                case ChipGroup.NY5BX:
                     this.proc = new NY5BRenderProcessor(prog, output, brg, context);
                     break;
 
-                case ChipGroup.NY5C:
+                case ChipGroup.NY5CX:
                     this.proc = new NY5CRenderProcessor(prog, output, brg, context);
                     break;
 
-                case ChipGroup.NY5C2:
+                case ChipGroup.NY5CX_2:
                     this.proc = new NY5C2RenderProcessor(prog, output, brg, context);
                     break;
 
@@ -90,11 +90,11 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
                         }
                         break;
                     }
-                case ChipGroup.NY4A:
+                case ChipGroup.NY4AX:
                     this.proc = new NY4ARenderProcessor(prog, output, brg, context);
                     break;
 
-                case ChipGroup.NY4B:
+                case ChipGroup.NY4BX:
                     this.proc = new NY4BRenderProcessor(prog, output, brg, context);
                     break;
 

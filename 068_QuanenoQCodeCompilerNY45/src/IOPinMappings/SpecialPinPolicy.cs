@@ -6,7 +6,7 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
     internal static class SpecialPinPolicyFactory
     {
         /// <summary>
-        /// Maps each chip series to its special-pin layout; unlisted series get null, so callers
+        /// Maps each chip series (broad or specific, as the bodies carry it) to its special-pin layout; unlisted series get null, so callers
         /// must handle that case.
         /// </summary>
         public static ISpecialPinPolicy GetBy(IMaskRom body, bool useTxReset = false)
@@ -15,32 +15,48 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
             {
                 case ChipSeries.NY4A:
                 case ChipSeries.NY4AU:
+                case ChipSeries.NY4AA:
+                case ChipSeries.NY4AB:
                     return new NY4ASpecialPinPolicy();
 
                 case ChipSeries.NY4B:
                 case ChipSeries.NY4BU:
                 case ChipSeries.NY42:
                 case ChipSeries.NY4CU:
+                case ChipSeries.NY4BA:
+                case ChipSeries.NY4BB:
+                case ChipSeries.NY4BC:
                     return new NY4BSpecialPinPolicy();
 
                 case ChipSeries.NY5A:
                 case ChipSeries.NY5AU:
                 case ChipSeries.NY5AS:
+                case ChipSeries.NY5AA:
+                case ChipSeries.NY5AB:
+                case ChipSeries.NY5AC:
                     return new NY5ASpecialPinPolicy(useTxReset);
 
                 case ChipSeries.NY5B:
                 case ChipSeries.NY5BU:
                 case ChipSeries.NY5BS:
+                case ChipSeries.NY5BA:
+                case ChipSeries.NY5BB:
+                case ChipSeries.NY5BC:
                     return new NY5BSpecialPinPolicy(useTxReset);
 
                 case ChipSeries.NY5C:
                 case ChipSeries.NY5CU:
                 case ChipSeries.NY5S:
+                case ChipSeries.NY5CA:
+                case ChipSeries.NY5CB:
+                case ChipSeries.NY5CC:
                     return new NY5CSpecialPinPolicy(useTxReset);
 
                 case ChipSeries.NY5C2:
                 case ChipSeries.NY5CU2:
                 case ChipSeries.NY5S2:
+                case ChipSeries.NY5CA_2:
+                case ChipSeries.NY5CB_2:
                     return new NY5C2SpecialPinPolicy(useTxReset);
 
                 default:

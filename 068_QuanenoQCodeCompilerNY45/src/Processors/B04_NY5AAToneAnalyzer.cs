@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors
         public void Execute(IServiceProvider provider, QCodeProgramOld prog, IProgressHandler progress)
         {
             IOptionService option = provider.GetService<IOptionService>();
-            if (option.ChipGroup != ChipGroup.NY5A)
+            if (option.ChipGroup != ChipGroup.NY5AA)
             {
                 progress.ProgressChange(100);
                 return;

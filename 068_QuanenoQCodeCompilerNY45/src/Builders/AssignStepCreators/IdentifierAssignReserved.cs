@@ -81,7 +81,6 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
                             , new Operand("randomh") { Type = SymbolType.Reserved, Location = keyword.Location });
                     }
                 case ReservedWordId.Rx:
-                case ReservedWordId.DaR:
                     {
                         StepSystemFunctionReadRx step = new StepSystemFunctionReadRx();
                         // Without a register tuple the single target operand is used; with a

@@ -16,31 +16,24 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
             string name = null;
             switch (token.Id)
             {
-                case ReservedWordId.VOL:
                 case ReservedWordId.SYSVAR_VOL:
                     name = "vol";
                     break;
-                case ReservedWordId.PAM:
                 case ReservedWordId.SYSVAR_PAM:
                     name = "pam";
                     break;
-                case ReservedWordId.PBM:
                 case ReservedWordId.SYSVAR_PBM:
                     name = "pbm";
                     break;
-                case ReservedWordId.PCM:
                 case ReservedWordId.SYSVAR_PCM:
                     name = "pcm";
                     break;
-                case ReservedWordId.PDM:
                 case ReservedWordId.SYSVAR_PDM:
                     name = "pdm";
                     break;
-                case ReservedWordId.PEM:
                 case ReservedWordId.SYSVAR_PEM:
                     name = "pem";
                     break;
-                case ReservedWordId.PFM:
                 case ReservedWordId.SYSVAR_PFM:
                     name = "pfm";
                     break;
@@ -60,31 +53,24 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
             string name = null;
             switch (token.Id)
             {
-                case ReservedWordId.VOL:
                 case ReservedWordId.SYSVAR_VOL:
                     name = "vol";
                     break;
-                case ReservedWordId.PAM:
                 case ReservedWordId.SYSVAR_PAM:
                     name = "pam";
                     break;
-                case ReservedWordId.PBM:
                 case ReservedWordId.SYSVAR_PBM:
                     name = "pbm";
                     break;
-                case ReservedWordId.PCM:
                 case ReservedWordId.SYSVAR_PCM:
                     name = "pcm";
                     break;
-                case ReservedWordId.PDM:
                 case ReservedWordId.SYSVAR_PDM:
                     name = "pdm";
                     break;
-                case ReservedWordId.PEM:
                 case ReservedWordId.SYSVAR_PEM:
                     name = "pem";
                     break;
-                case ReservedWordId.PFM:
                 case ReservedWordId.SYSVAR_PFM:
                     name = "pfm";
                     break;

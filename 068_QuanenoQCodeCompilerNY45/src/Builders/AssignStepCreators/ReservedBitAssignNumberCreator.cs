@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
                       });
                     return true;
 
-                case ReservedWordId.PCM:
+                case ReservedWordId.SYSVAR_PCM:
                     step = new StepVarAssign(node.Location,
                       new Operand("pcm", resBit.Bit)
                       {

@@ -121,7 +121,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
                 case ReservedWordId.TICK:
                 case ReservedWordId.DELAY:
                     return new StepDoWhileDelay { Step = substep };
-                case ReservedWordId.ACTION:
+                case ReservedWordId.SYSVAR_ACTION:
                     return new StepDoWhileAction { Step = substep };
 
 
@@ -188,7 +188,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
                             Step = substep
                         };
                     }
-                case ReservedWordId.ACTION:
+                case ReservedWordId.SYSVAR_ACTION:
                     {
                         var valueExprs = parameters.Children.OfType<PrimitiveExpression>();
                         if(valueExprs.Count() != 1)

@@ -115,7 +115,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
                 case ReservedWordId.TICK:
                 case ReservedWordId.DELAY:
                     return new StepWhileDelay { Step = substep };
-                case ReservedWordId.ACTION:
+                case ReservedWordId.SYSVAR_ACTION:
                     return new StepWhileAction { Step = substep };
 
 
@@ -185,7 +185,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
                             Step = substep
                         };
                     }
-                case ReservedWordId.ACTION:
+                case ReservedWordId.SYSVAR_ACTION:
                     {
                         var valueExprs = parameters.Children.OfType<PrimitiveExpression>();
                         if(valueExprs.Count() != 1)

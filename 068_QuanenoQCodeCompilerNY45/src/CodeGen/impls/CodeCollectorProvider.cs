@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
             // group.
             if (option.ChipFamily == Quaneno.Core.ChipFamily.NY4)
                 return getCollectorsNY4(provider);
-            else if (option.ChipGroup == QCode.ChipGroup.NY5A)
+            else if (option.ChipGroup == QCode.ChipGroup.NY5AA)
                 return getCollectorsNY5A(provider);
             else
                 return getCollectorsNY5(provider);
