@@ -382,17 +382,19 @@ namespace Quaneno.NorriTec.Gui
             column.SortMode = DataGridViewColumnSortMode.NotSortable;
             column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             column.Width = 40;
-            base.Columns.Add(column);
-            // DataPropertyName binds this column to the DataTable column of that name.
+            // DataPropertyName binds this column to the DataTable column of that name. It is set
+            // before the column is added, so that the rows already bound take their values (Mono
+            // fills bound cells only for columns that have it when added).
             column.DataPropertyName = this.numberColumn.ColumnName;
+            base.Columns.Add(column);
             this.sentenceComboBoxColumn = new DataGridViewComboBoxColumn();
             this.sentenceComboBoxColumn.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
             this.sentenceComboBoxColumn.Name = "Sentence";
             this.sentenceComboBoxColumn.HeaderText = "Sentence";
             this.sentenceComboBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             this.sentenceComboBoxColumn.Width = 67;
-            base.Columns.Add(this.sentenceComboBoxColumn);
             this.sentenceComboBoxColumn.DataPropertyName = this.sentenceNameColumn.ColumnName;
+            base.Columns.Add(this.sentenceComboBoxColumn);
             // The sentence choices are 1 to Sentences.Count, for example "1","2","3" for three
             // sentences.
             this.sentenceNumberList.Clear();
@@ -409,15 +411,15 @@ namespace Quaneno.NorriTec.Gui
             column2.SortMode = DataGridViewColumnSortMode.NotSortable;
             column2.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             column2.Width = 44;
-            base.Columns.Add(column2);
             column2.DataPropertyName = this.stepNumberColumn.ColumnName;
+            base.Columns.Add(column2);
             this.sectionComboBoxColumn = new DataGridViewComboBoxColumn();
             this.sectionComboBoxColumn.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
             this.sectionComboBoxColumn.Name = "Section";
             this.sectionComboBoxColumn.HeaderText = "Section";
             this.sectionComboBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            base.Columns.Add(this.sectionComboBoxColumn);
             this.sectionComboBoxColumn.DataPropertyName = this.sectionColumn.ColumnName;
+            base.Columns.Add(this.sectionComboBoxColumn);
             this.sectionNameList.Clear();
             foreach (ISection section in Sections)
             {
@@ -431,8 +433,8 @@ namespace Quaneno.NorriTec.Gui
             column4.HeaderText = "Extension";
             column4.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             column4.Width = 68;
-            base.Columns.Add(column4);
             column4.DataPropertyName = this.extensionColumn.ColumnName;
+            base.Columns.Add(column4);
             column4.DataSource = this.extensionStringList;
 
             DataGridViewTextBoxColumn column5 = new DataGridViewTextBoxColumn();
@@ -445,8 +447,8 @@ namespace Quaneno.NorriTec.Gui
             // whenever the section changes.
             column5.MaxInputLength = 11;
             column5.Width = 81;
-            base.Columns.Add(column5);
             column5.DataPropertyName = this.lengthColumn.ColumnName;
+            base.Columns.Add(column5);
             foreach (Pin pin in OutputPins)
             {
                 DataGridViewComboBoxColumn column6 = new DataGridViewComboBoxColumn();
@@ -455,10 +457,10 @@ namespace Quaneno.NorriTec.Gui
                 column6.HeaderText = pin.Text;
                 column6.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                 column6.Width = 49;
+                column6.DataPropertyName = pin.Name;
                 base.Columns.Add(column6);
                 // Pin columns bind by pin.Name, and the header shows pin.Text. Export writes the
                 // Text and import maps it back to the Name.
-                column6.DataPropertyName = pin.Name;
                 column6.DataSource = this.outputPinStatusList;
             }
         }

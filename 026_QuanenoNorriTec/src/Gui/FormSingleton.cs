@@ -69,6 +69,10 @@ namespace Quaneno.NorriTec.Gui
         public static void Initialize()
         {
             MainForm = new DefaultForm();
+            // The handle is made here, on the UI thread: a project loaded before the form is shown
+            // (start with a project path) starts a build thread whose results must be marshalled
+            // through InvokeRequired/Invoke, which see no handle otherwise.
+            IntPtr handle = MainForm.Handle;
             // The caller is bound to the form created here, so its handle's thread receives every
             // queued call; SafeThreadAsyncCall before Initialize finds caller null and throws
             // NullReferenceException.

@@ -131,6 +131,10 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
         {
             // Unlike the connection-type binding, this has no null check and relies on
             // CreateOptions having created the combo box.
+            // The list was given in the constructor, before the panel had a parent: the binding
+            // context is handed over here so the list is filled before the index is pushed (Mono
+            // does not pass it down to a list control parented later).
+            this.outputCurrentComboBox.BindingContext = this.BindingContext;
             this.outputCurrentComboBox.DataBindings.Add(binding);
         }
 
