@@ -3,8 +3,8 @@ using System;
 namespace Quaneno.Assembly
 {
     /// <summary>
-    /// Flags enum, so kinds combine with bitwise OR; value 16 is not used, so Map is 8 and List is
-    /// 32.
+    /// Flags enum, so kinds combine with bitwise OR; Log (16) is the front end's request for the
+    /// build log.
     /// </summary>
     [Flags]
     public enum OutputFileType
@@ -13,6 +13,7 @@ namespace Quaneno.Assembly
         RiffBin = 2,
         Fpga = 4,
         Map = 8,
+        Log = 16,
         List = 32,
         Disassemble = 64
     }

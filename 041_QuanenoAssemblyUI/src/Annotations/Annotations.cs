@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 using System.Linq.Expressions;
 
 namespace Quaneno.Assembly.UI.Annotations

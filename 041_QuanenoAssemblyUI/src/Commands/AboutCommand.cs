@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Quaneno.Assembly.UI.ViewModel;
 using Quaneno.Gui.Wpf;
-using Quaneno.Util.Diagnostic;
+using Quaneno.Gui;
 
 namespace Quaneno.Assembly.UI.Commands;
 

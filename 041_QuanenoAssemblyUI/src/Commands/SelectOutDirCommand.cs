@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Quaneno.Assembly.UI.ViewModel;
-using Quaneno.Util.Diagnostic;
 
 namespace Quaneno.Assembly.UI.Commands;
 

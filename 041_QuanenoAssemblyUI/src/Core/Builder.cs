@@ -6,7 +6,9 @@ using Quaneno.Assembly.UI.ViewModel;
 using Quaneno.Core;
 using Quaneno.Core.Getopt;
 using Quaneno.Bin.Html;
-using Quaneno.Tools.Zennonix;
+using Quaneno.Tools.Nyasm;
+using Quaneno.Assembly.Asm.Configs;
+using Quaneno.Assembly.Asm.Util;
 using Quaneno.Assembly.Asm;
 using Quaneno.Assembly.Manager;
 using Quaneno.Windows;
@@ -90,11 +92,11 @@ namespace Quaneno.Assembly.UI.Core {
             // One error is counted per linker event, however many messages the event carries.
             file.ErrorCount += 1;
             foreach (var message in messageArgs.Message) {
-                var locations = new List<ZennonixLocation>();
+                var locations = new List<NyasmLocation>();
                 if (message.Location != null) {
-                    locations.Add(new ZennonixLocation(message.Location.File, message.Location.StartLine, message.Location.StartCol));
+                    locations.Add(new NyasmLocation(message.Location.File, message.Location.StartLine, message.Location.StartCol));
                 }
-                var error = new ZennonixConsoleError(true, (int)message.Id, message.ToString(), locations);
+                var error = new NyasmConsoleError(true, (int)message.Id, message.ToString(), locations);
                 _mw.WriteLine(error.GetConsoleText());
             }
         }
@@ -125,7 +127,7 @@ namespace Quaneno.Assembly.UI.Core {
             }
             // Assembly fills only 0 to 90% of the overall bar, so 49 becomes 44.
             progress = progress * 90 / 100;
-            var msg = new ZennonixConsoleProgress(progress);
+            var msg = new NyasmConsoleProgress(progress);
             _mw.WriteLine(msg.GetConsoleText());
         }
 
@@ -175,11 +177,11 @@ namespace Quaneno.Assembly.UI.Core {
             // raised.
             if (!SystemInfo.IsUserAdministrator) {
                 if (SystemInfo.AreAccessRulesProtected(_project.Data.SourceList[0])) {
-                    var errorMsg = new ZennonixConsoleError(
+                    var errorMsg = new NyasmConsoleError(
                         true,
                         10006,
                         "access system folder",
-                        new[] { new ZennonixLocation(_project.Data.SourceList[0], 1, 1) });
+                        new[] { new NyasmLocation(_project.Data.SourceList[0], 1, 1) });
                     var viewModel = _project.GetInputFileViewModel(0);
                     ++viewModel.ErrorCount;
                     viewModel.Status = InputFileStatus.Ok;
@@ -198,7 +200,7 @@ namespace Quaneno.Assembly.UI.Core {
                 OutputDir = _project.Data.OutputDir,
                 DebugInfo = _project.Data.DebugInfo,
                 DebugInfoFormat = _project.Data.DebugInfoFormat,
-                OutputFileType = OutputFileType.None,
+                OutputFileType = 0,
                 NoCfgBlk = _project.Data.NoCfgBlk,
                 UnlockRsvMem = _project.Data.UnlockRsvMem,
                 NoLinker = (_linkerMode != true),
@@ -209,9 +211,9 @@ namespace Quaneno.Assembly.UI.Core {
                 PackageTestMode = _project.Data.PackageTestMode,
                 IxbeZo_OptimizeMPG = _project.Data.IxbeZo_OptimizeMPG,
 
-                ZENNONIX_Company = "Sample Chipworks Inc.",
-                ZENNONIX_Name = "ZENNONIX",
-                ZENNONIX_Version = GlobalAssemblyInfo.ToProductVersion(),
+                NYASM_Company = "Sample Chipworks Inc.",
+                NYASM_Name = "ZENNONIX",
+                NYASM_Version = GlobalAssemblyInfo.ToProductVersion(),
                 ErrorMessageService = new ErrorMessageService(_project.Data.GuiLanguage)
             };
             config.IncludePath.AddRange(_project.Data.IncDir);
@@ -251,20 +253,20 @@ namespace Quaneno.Assembly.UI.Core {
             }
 
             if (_project.Data.BinFile) {
-                config.OutputFileType |= OutputFileType.BinFile;
+                config.OutputFileType |= OutputFileType.RiffBin;
             }
             if (_project.Data.ElfFile) {
-                config.OutputFileType |= OutputFileType.ElfFile;
+                config.OutputFileType |= OutputFileType.Elf;
             }
             if (_project.Data.FpgaFile) {
-                config.OutputFileType |= OutputFileType.FpgaFile;
+                config.OutputFileType |= OutputFileType.Fpga;
             }
             // A map file is asked for only in linker mode.
             if (_project.Data.MapFile && _linkerMode) {
-                config.OutputFileType |= OutputFileType.MapFile;
+                config.OutputFileType |= OutputFileType.Map;
             }
             if (_project.Data.ListFile) {
-                config.OutputFileType |= OutputFileType.ListFile;
+                config.OutputFileType |= OutputFileType.List;
             }
             // A log is produced only when ELF and FPGA output are both on in linker mode.
             if (_project.Data.ElfFile && _project.Data.FpgaFile && _linkerMode) {

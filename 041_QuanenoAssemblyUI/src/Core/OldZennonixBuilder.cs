@@ -15,7 +15,7 @@ using Quaneno.Assembly.Asm;
 using Quaneno.Util;
 using Quaneno.Tools;
 using Quaneno.Bin.Html;
-using Quaneno.Tools.Zennonix;
+using Quaneno.Tools.Nyasm;
 using Quaneno.Windows;
 
 namespace Quaneno.Assembly.UI.Core {
@@ -228,7 +228,7 @@ namespace Quaneno.Assembly.UI.Core {
             for (int i = 0; i < count; ++i) {
                 checksum += (int)(_project.GetInputFileViewModel(i).AsmPercentage * 100) / count;
             }
-            var msg = new ZennonixConsoleProgress(checksum);
+            var msg = new NyasmConsoleProgress(checksum);
             _mw.WriteLine(msg.GetConsoleText());
         }
 
@@ -265,11 +265,11 @@ namespace Quaneno.Assembly.UI.Core {
             if (SystemInfo.IsUserAdministrator == false) {
                 // Relative paths are resolved against the current folder before the access check.
                 if (SystemInfo.AreAccessRulesProtected(FindFile(_project.Data.SourceList[0]))) {
-                    var errorMsg = new ZennonixConsoleError(
+                    var errorMsg = new NyasmConsoleError(
                         true,
                         10006,
                         "access system folder",
-                        new[] { new ZennonixLocation(_project.Data.SourceList[0], 1, 1) } );
+                        new[] { new NyasmLocation(_project.Data.SourceList[0], 1, 1) } );
                     WarningOrError(errorMsg);
                     _project.GetInputFileViewModel(0).Status = InputFileStatus.Ok;
                     return;
@@ -294,7 +294,7 @@ namespace Quaneno.Assembly.UI.Core {
                 BinFilePath = binFilePath,
             };
 
-            var consoleParser = new ZennonixConsoleParser(
+            var consoleParser = new NyasmConsoleParser(
                 errorMsg => {
                     this.WarningOrError(errorMsg);
                     if (errorMsg.Severity == MessageSeverity.Error) {
@@ -343,7 +343,7 @@ namespace Quaneno.Assembly.UI.Core {
             FileEnd();
         }
 
-        private void WarningOrError(ZennonixConsoleError msg) {
+        private void WarningOrError(NyasmConsoleError msg) {
             var file = _project.GetInputFileViewModel(0);
             if (file == null) {
                 return;

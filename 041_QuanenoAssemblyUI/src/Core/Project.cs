@@ -124,11 +124,11 @@ namespace Quaneno.Assembly.UI.Core {
 
         bool CheckIcbodySupport(MaskRomId body) {
             if (!Miviria.Asm.Common.IcBodyListXmlSource.Instance.SupportBuild(body)) {
-                var errorMsg = new Quaneno.Tools.Zennonix.ZennonixConsoleError(
+                var errorMsg = new Quaneno.Tools.Nyasm.NyasmConsoleError(
                     true,
                     0,
                     "not support ic body",
-                    Enumerable.Empty<Quaneno.Tools.Zennonix.ZennonixLocation>() );
+                    Enumerable.Empty<Quaneno.Tools.Nyasm.NyasmLocation>() );
                 _mw.WriteLine(errorMsg.GetConsoleText());
                 return false;
             }
@@ -149,11 +149,11 @@ namespace Quaneno.Assembly.UI.Core {
                 // unlock check passes.
                 if (revWarning.Revision != "ZENNONIX 2.71 [Build 250909.00]") continue;
 
-                var errorMsg = new Quaneno.Tools.Zennonix.ZennonixConsoleError(
+                var errorMsg = new Quaneno.Tools.Nyasm.NyasmConsoleError(
                     false,
                     0,
                     revWarning.Message,
-                    Enumerable.Empty<Quaneno.Tools.Zennonix.ZennonixLocation>());
+                    Enumerable.Empty<Quaneno.Tools.Nyasm.NyasmLocation>());
                 _mw.WriteLine(errorMsg.GetConsoleText());
             }
         }

@@ -24,7 +24,7 @@ namespace Quaneno.Assembly.UI.Gui
 
         public void ScrollToEnd()
         {
-            Action action = () => richText.ScrollToEnd();
+            System.Action action = () => richText.ScrollToEnd();
             richText.Dispatcher.Invoke(action);
         }
 
@@ -43,12 +43,12 @@ namespace Quaneno.Assembly.UI.Gui
             Write(text + System.Environment.NewLine, foreground, fontSize);
         }
 
-        public void WriteLink(string text, Action click)
+        public void WriteLink(string text, System.Action click)
         {
             richText.Dispatcher.Invoke(writeLinkCallback, text, click);
         }
 
-        private void DoWriteLink(string text, Action click)
+        private void DoWriteLink(string text, System.Action click)
         {
             Run run = new Run(text);
             Hyperlink link = new Hyperlink(run);
@@ -80,7 +80,7 @@ namespace Quaneno.Assembly.UI.Gui
         }
 
         private delegate void writeTextDelegate(string text, Brush foreground, int fontSize);
-        private delegate void writeLinkDelegate(string text, Action click);
+        private delegate void writeLinkDelegate(string text, System.Action click);
 
         private readonly RichTextBox richText;
         private readonly FlowDocument document = new FlowDocument();

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Windows.Interop;
-using Quaneno.Assembly.Security;
 using Quaneno.Security;
 
 namespace Quaneno.Assembly.UI.Gui

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading;
-using Quaneno.Assembly.Security;
 using Quaneno.Core;
 using Quaneno.Security;
 

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using Quaneno.Assembly.UI.Annotations;
+using JetBrains.Annotations;
 
 namespace Quaneno.Assembly.UI.ViewModel
 {

@@ -53,9 +53,17 @@ namespace Quaneno.Assembly.Asm
                     case ChipFamily.NP71:
                     case ChipFamily.NP72:
                     case ChipFamily.NP80:
+                    // The NY families of the mask table (055 mask.xml) that this back end serves.
+                    case ChipFamily.NY4A:
+                    case ChipFamily.NY5A:
+                    case ChipFamily.IxbeZo:
+                    case ChipFamily.NY6A:
+                    case ChipFamily.NY7A:
+                    case ChipFamily.NY8A:
                         _impl = new NY45AssemblerImpl();
                         break;
                     case ChipFamily.NP13:
+                    case ChipFamily.TELTENIX:
                         _impl = new TELTENIXAssemblerImpl();
                         break;
                     // Families not listed return null without assembling or deleting anything, so

@@ -21,7 +21,7 @@ namespace Quaneno.Assembly.Cmd {
                 depFileList.Add(file);
             }
 
-            using (var output = new MakefileWriter(new System.IO.StreamWriter(depFileName, false, Encoding.UTF8))) {
+            using (var output = new MakefileWriter(new System.IO.StreamWriter(depFileName, false, new UTF8Encoding(false)))) {
                 output.Write("{0}: ", mainOutputName);
                 foreach (var file in depFileList) {
                     output.Write("{0} ", file);

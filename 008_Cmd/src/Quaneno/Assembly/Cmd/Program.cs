@@ -4,6 +4,8 @@ using System.Reflection;
 
 using Quaneno.Core.Getopt;
 using Quaneno.Assembly.Asm;
+using Quaneno.Assembly.Asm.Configs;
+using Quaneno.Assembly.Asm.Util;
 
 namespace Quaneno.Assembly.Cmd {
     class Program {

@@ -22,7 +22,7 @@ namespace Quaneno.Linker.Cmd.Command
             SearchPath = new List<string>();
             DefineSymbols = new Dictionary<string, int>();
             Icbody = MaskRomId.Invalid;
-            OutFileType = OutputFileType.None;
+            OutFileType = 0;
 
             var cParser = new CommandLineParser(cmds);
             _cmdList.AddRange(new ICmdOption[]
@@ -116,7 +116,7 @@ namespace Quaneno.Linker.Cmd.Command
                     LongName = "mapfile",
                     ShortName = 'M',
                     Description = "output map file.",
-                    Cmd = new NoArgCmd(() => OutFileType |= OutputFileType.MapFile)
+                    Cmd = new NoArgCmd(() => OutFileType |= OutputFileType.Map)
                 },
                 new CmdOption{
                     LongName = "client",
@@ -168,7 +168,7 @@ namespace Quaneno.Linker.Cmd.Command
         {
             // With no -E, -B or -M given, only the RIFF binary is produced; giving any of them
             // disables this default.
-            if (OutFileType == OutputFileType.None)
+            if (OutFileType == 0)
             {
                 OutFileType = OutputFileType.RiffBin;
             }

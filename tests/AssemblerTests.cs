@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quaneno.Core.Getopt;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The assembler (008, nyasm) and the linker (043, selsano) run through the Runner their Main
+    /// calls, on a small NY4 source (body NY4B105A, the chip with stand-in data).
+    /// </summary>
+    public class AssemblerTests : IDisposable
+    {
+        private const string Source = "start:\n\tMVLA\t5\n\tMVAM\t0x10\n\tNOP\n\tJMP\tstart\n";
+
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "asmtest-" + Guid.NewGuid().ToString("N"));
+
+        public AssemblerTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        private class LineWriter : IMessageWriter
+        {
+            public readonly List<string> Lines = new List<string>();
+
+            public void WriteLine(string text)
+            {
+                Lines.Add(text);
+            }
+        }
+
+        private string Write(string name, string text)
+        {
+            var path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void AssemblesSourceToObjectWithListing()
+        {
+            var src = Write("t.asm", Source);
+            var obj = Path.Combine(dir, "t.o");
+            var mw = new LineWriter();
+
+            int rc = new Quaneno.Assembly.Cmd.Runner(mw).Run(new[] { "-p", "NY4B105A", "-g", "-l", "-o", obj, src });
+
+            Assert.True(rc == 0, string.Join("\n", mw.Lines));
+            Assert.Equal(new byte[] { 0x7F, (byte)'E', (byte)'L', (byte)'F' }, File.ReadAllBytes(obj).Take(4).ToArray());
+            // MVLA 5 is 0x010 | 5 in the stand-in table.
+            Assert.Contains(File.ReadAllLines(Path.ChangeExtension(src, ".lst")), l => l.Contains("0015") && l.Contains("MVLA"));
+        }
+
+        [Fact]
+        public void ReportsErrorsWithTheirLines()
+        {
+            var src = Write("bad.asm", "start:\n\tMVLA\t5\n\tFOO\t3\n\tJMP\tnowhere\n");
+            var mw = new LineWriter();
+
+            int rc = new Quaneno.Assembly.Cmd.Runner(mw).Run(new[] { "-p", "NY4B105A", "--human-read-error", src });
+
+            Assert.Equal(-2, rc);
+            Assert.Contains(mw.Lines, l => l.StartsWith("E11009 ") && l.Contains("bad.asm:3:"));
+            Assert.Contains(mw.Lines, l => l.StartsWith("E11007 ") && l.Contains("bad.asm:4:") && l.Contains("nowhere"));
+        }
+
+        [Fact]
+        public void LinksObjectToBinaryAndMap()
+        {
+            var src = Write("t.asm", Source);
+            var obj = Path.Combine(dir, "t.o");
+            Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new LineWriter()).Run(new[] { "-p", "NY4B105A", "-o", obj, src }));
+            var output = Path.Combine(dir, "out");
+            var mw = new LineWriter();
+
+            int rc = new Quaneno.Linker.Lib.Runner(mw).Run(new[] { "-p", "NY4B105A", "-B", "-M", "-o", output, obj });
+
+            Assert.True(rc == 0, string.Join("\n", mw.Lines));
+            Assert.Equal("RIFF", new string(File.ReadAllBytes(output + ".bin").Take(4).Select(b => (char)b).ToArray()));
+            Assert.Contains("t.o:", File.ReadAllText(output + ".map"));
+        }
+    }
+}
