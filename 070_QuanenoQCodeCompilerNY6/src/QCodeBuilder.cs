@@ -72,9 +72,9 @@ namespace Quaneno.QCode.Compiler.NY6
 
             IToolInfo nyasmInfo;
             bool hasNyasm = ToolInfoManager.TryGetInfo(ToolId.NYASM, out nyasmInfo);
-            // Rejects a missing assembler and any version whose major is below 2 or minor below
-            // 23. The two parts are compared separately, so 3.5 is also rejected.
-            if (!hasNyasm || nyasmInfo.Version.MajorNumber < 2 || nyasmInfo.Version.MinorNumber < 23)
+            // Rejects a missing assembler and any version below 2.23.
+            if (!hasNyasm || nyasmInfo.Version.MajorNumber < 2
+                || (nyasmInfo.Version.MajorNumber == 2 && nyasmInfo.Version.MinorNumber < 23))
             {
                 string message = messageProvider.GetMessage(QCodeErrorId.TOOL_NYASM_NOT_FOUND);
                 var comp_result = new NY6BuildingResult() { Result = CompileResultCode.TaskFail };

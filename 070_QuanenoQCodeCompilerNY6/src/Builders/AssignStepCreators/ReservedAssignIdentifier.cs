@@ -47,14 +47,12 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.AssignStepCreators
         case ReservedWordId.DM: step = new StepVarAssign( node.Location, new Operand( "pdm" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
         case ReservedWordId.EM: step = new StepVarAssign( node.Location, new Operand( "pem" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
         case ReservedWordId.FM: step = new StepVarAssign( node.Location, new Operand( "pfm" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
-        case ReservedWordId.v0Volume:
-        case ReservedWordId.v1Volume:
-        case ReservedWordId.v2Volume:
-        case ReservedWordId.v3Volume:
-        case ReservedWordId.v4Volume:
-        case ReservedWordId.v5Volume:
-          // The register name is the enum member name, for example v0Volume.
-          step = new StepVarAssign( node.Location, new Operand( id.ToString() ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v0Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch0_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v1Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch1_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v2Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch2_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v3Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch3_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v4Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch4_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
+        case ReservedWordId.v5Volume: step = new StepVarAssign( node.Location, new Operand( "v_ch5_vol" ) { Type = SymbolType.UInt, Location = lhsToken.Location }, lhsOp ); break;
         case ReservedWordId.ch1Volume:
         case ReservedWordId.ch2Volume:
         case ReservedWordId.ch3Volume:

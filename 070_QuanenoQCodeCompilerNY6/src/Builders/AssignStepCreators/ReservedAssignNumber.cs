@@ -36,13 +36,12 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.AssignStepCreators
         case ReservedWordId.DM: return Assign( loc, "pdm", lhs, value );
         case ReservedWordId.EM: return Assign( loc, "pem", lhs, value );
         case ReservedWordId.FM: return Assign( loc, "pfm", lhs, value );
-        case ReservedWordId.v0Volume:
-        case ReservedWordId.v1Volume:
-        case ReservedWordId.v2Volume:
-        case ReservedWordId.v3Volume:
-        case ReservedWordId.v4Volume:
-        case ReservedWordId.v5Volume:
-          return Assign( loc, lhs.Id.ToString(), lhs, value );
+        case ReservedWordId.v0Volume: return Assign( loc, "v_ch0_vol", lhs, value );
+        case ReservedWordId.v1Volume: return Assign( loc, "v_ch1_vol", lhs, value );
+        case ReservedWordId.v2Volume: return Assign( loc, "v_ch2_vol", lhs, value );
+        case ReservedWordId.v3Volume: return Assign( loc, "v_ch3_vol", lhs, value );
+        case ReservedWordId.v4Volume: return Assign( loc, "v_ch4_vol", lhs, value );
+        case ReservedWordId.v5Volume: return Assign( loc, "v_ch5_vol", lhs, value );
         case ReservedWordId.ch1Volume:
         case ReservedWordId.ch2Volume:
         case ReservedWordId.ch3Volume:

@@ -147,24 +147,24 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
         }
 
         /// <summary>
-        /// Maps a threshold type to the type used on this chip; the mapping tables must contain
-        /// every type in the loop or the indexer throws.
+        /// Maps a threshold type to the type used on this chip.
         /// </summary>
         private PathType canonicalType(PathType type, IOptionService options)
         {
+            IDictionary<PathType, PathType> mapping = null;
             if (options.ChipSeries == ChipGroup.NY6BX || options.ChipSeries == ChipGroup.NY6CX)
-                return Info.LvdPathMappingNY6BC[type];
-
-            if (options.Body.Id == ChipId.NY6P025A)
+                mapping = Info.LvdPathMappingNY6BC;
+            else if (options.Body.Id == ChipId.NY6P025A)
             {
                 // On NY6P025A the mapping depends on the selected LVD source: LVD_AP3 uses table
                 // 1, anything else table 2.
-                if ((LvdSelect)options.GetValue(OptionId.LvdSelect) == LvdSelect.LVD_AP3)
-                    return Info.LvdPathMappingNY6P025A_LVD1[type];
-
-                return Info.LvdPathMappingNY6P025A_LVD2[type];
+                mapping = (LvdSelect)options.GetValue(OptionId.LvdSelect) == LvdSelect.LVD_AP3
+                    ? Info.LvdPathMappingNY6P025A_LVD1
+                    : Info.LvdPathMappingNY6P025A_LVD2;
             }
-            return type;
+            // The tables are keyed Voltage0..Voltage4; a type they do not name keeps its own type.
+            PathType mapped;
+            return mapping != null && mapping.TryGetValue(type, out mapped) ? mapped : type;
         }
 
         #endregion

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             var optionService = provider.GetService<IOptionService>();
             if (!optionService.Body.Supports (HardwareFunction.SPI)) {
                 ec.Add (Location, QCodeErrorId.ER_OPT_SPI_NOT_SUPPORTED);
-            } else if (!optionService.IsOptionSet (OptionId.OPT_SPI) || !OptionSwitch.ON.Equals (optionService.GetValue (OptionId.OPT_SPI))) {
+            } else if (!optionService.IsOptionSet (OptionId.OPT_SPI)) {
                 ec.Add (Location, QCodeErrorId.ER_OPT_SPI_DISABLED, OptionId.OPT_SPI.QcText());
             }
             // Each operand must be either exactly one immediate value in 0..255 or a register

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quaneno.QCode.Compiler;
+using Quaneno.QCode.Compiler.Service;
+using Quaneno.QCode.Core.Service;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The Q-Code compiler for NY6 bodies, reached as the Q-Code editor's build command reaches it:
+    /// 065's QCodeBuilder with the editor's debug-mode build settings and its chip service as the
+    /// body filter. The NYASM assembler is an outside program: a portable NYASM folder beside the
+    /// library (a version.txt, no program) lets the compiler run up to it.
+    /// </summary>
+    [Collection("NYASM portable install")]
+    public class QCodeNY6Tests
+    {
+        private const string Options = "[Option]\nICBody = NY6C345A\nClient = Quaneno\nVoltage = 3.0V\n";
+
+        private static readonly string NyasmDir =
+            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
+
+        private readonly ITestOutputHelper output;
+
+        public QCodeNY6Tests(ITestOutputHelper output)
+        {
+            this.output = output;
+        }
+
+        private IBuildingResult Build(string text, List<string> log, string nyasmVersion = "2.23")
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "qc-ny6-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Project.qc");
+            File.WriteAllText(file, text);
+            var created = !Directory.Exists(NyasmDir);
+            try
+            {
+                if (created && nyasmVersion != null)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = " + nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                }
+                var builder = new QCodeBuilder();
+                builder.BuildMessageAdded += (location, severity, message) => log.Add(severity + ": " + message);
+                builder.LogMessage += message => log.Add("log: " + message);
+                var config = new QCodeBuildConfig
+                {
+                    GenerateChecklist = false,
+                    UseBuiltinKernel = true,
+                    KeepIntermediateFiles = true,
+                    ShowAssemblerError = true,
+                    PackSpiFlashData = true,
+                    Lang = "en-US",
+                    BuildingDirectory = dir,
+                };
+                config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+                var result = builder.Build(file, config);
+                foreach (var line in log) output.WriteLine(line);
+                return result;
+            }
+            finally
+            {
+                if (created && Directory.Exists(NyasmDir))
+                {
+                    Directory.Delete(NyasmDir, true);
+                }
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// The NY6 compiler parses and checks the project; the assembler's chip list (046
+        /// mcuprofile.xml) names no NY6 body yet, so the script check stops the build there.
+        /// </summary>
+        [Fact]
+        public void MinimalProjectIsCheckedAgainstTheAssemblersChips()
+        {
+            var log = new List<string>();
+            var result = Build(Options + "\n[Path]\nPowerOn: PowerOn\n", log);
+
+            Assert.Contains("log: Script check.", log);
+            Assert.Contains("ERROR: Not supported body type: NY6C345A, NYASM.", log);
+            Assert.Equal(CompileResultCode.Failed, result.Result);
+        }
+
+        /// <summary>
+        /// The compiler needs NYASM 2.23 or later: a missing or older assembler stops the build
+        /// before the script is read; a later major version (3.5) is accepted.
+        /// </summary>
+        [Theory]
+        [InlineData(null, false)]
+        [InlineData("2.22", false)]
+        [InlineData("3.5", true)]
+        public void AssemblerVersionIsChecked(string version, bool accepted)
+        {
+            // An assembler installed beside the library (a real one, or another test's) is left
+            // as it is.
+            if (Directory.Exists(NyasmDir))
+            {
+                return;
+            }
+            var log = new List<string>();
+            var result = Build(Options + "\n[Path]\nPowerOn: PowerOn\n", log, version);
+
+            Assert.Equal(accepted, log.Contains("log: Script check."));
+            if (!accepted)
+            {
+                Assert.Equal(CompileResultCode.TaskFail, result.Result);
+                Assert.Contains("ERROR: Tool nyasm not found.", log);
+            }
+        }
+
+        /// <summary>
+        /// Faults in the script are reported with the body check, each as an error of the build.
+        /// </summary>
+        [Theory]
+        [InlineData("[Path]\nPowerOn: Nowhere\n", "Nowhere")]
+        [InlineData("[Path]\nPowerOn: PowerOn\nPowerOn: PowerOn\n", "PowerOn")]
+        public void ScriptFaultsAreReported(string rest, string word)
+        {
+            var log = new List<string>();
+            var result = Build(Options + "\n" + rest, log);
+
+            Assert.Contains(log, l => l.StartsWith("ERROR: ") && l.Contains(word));
+            Assert.NotEqual(CompileResultCode.Success, result.Result);
+        }
+    }
+}
