@@ -33,14 +33,22 @@ namespace Quaneno.USBClassLibrary
                 ManagementWatcher.EventArrived += ManagementWatcher_EventArrived;
                 ManagementWatcher.Start();
 
-                if (Application.Current != null)
-                {
-                    Application.Current.Exit += Current_Exit;
-                }
+                HookApplicationExit();
                 System.Windows.Forms.Application.ApplicationExit += Application_ApplicationExit;
             }
             catch
             { }
+        }
+
+        // The WPF application is reached in a method of its own, so that where WPF is missing (the
+        // command line under Mono) the load failure is one the try above swallows.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void HookApplicationExit()
+        {
+            if (Application.Current != null)
+            {
+                Application.Current.Exit += Current_Exit;
+            }
         }
 
         private static Dispatcher Dispatcher
