@@ -54,6 +54,9 @@ namespace Quaneno.QSound.Collection
                 BufferedGraphics buffer = Buffers[index];
                 if (index > 0)
                 {
+                    // The layer below is copied unflipped: Mono renders a buffer through the
+                    // target's transform, which a Draw method left set on this layer last time.
+                    buffer.Graphics.ResetTransform();
                     Buffers[index - 1].Render(buffer.Graphics);
                 }
 

@@ -26,10 +26,11 @@ class ImproveSoundService {
         }
     }
 
+    // Keys are the two algorithms SoundConfigure stores (codes 0 and 1); any other key reads back as EM.
     static IDictionary<VoiceEncodingAlgorithm,string> _algorithms = new Dictionary<VoiceEncodingAlgorithm,string>
     {
-        { VoiceEncodingAlgorithm.SBC, "SBC" },
-        { VoiceEncodingAlgorithm.ADPCM, "ADPCM" }
+        { VoiceEncodingAlgorithm.EM, "SBC" },
+        { VoiceEncodingAlgorithm.PSR, "ADPCM" }
     };
     public static IDictionary<VoiceEncodingAlgorithm,string> Algorithms { get { return _algorithms; } }
 

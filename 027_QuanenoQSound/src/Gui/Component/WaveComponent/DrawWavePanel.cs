@@ -1167,9 +1167,10 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
 
         protected override void OnResize(EventArgs eventargs)
         {
-            // Resizing to a zero-size client area, for example when minimized, would produce empty
-            // buffers and bounds, so it is skipped.
-            if (this.ClientRectangle.Height > 0 && this.ClientRectangle.Width > 0)
+            // Resizing to a zero-size client area, for example when minimized, or to one narrower
+            // than the 30-pixel level ruler (a passing layout size under Mono), would produce empty
+            // buffers and negative bounds, so it is skipped.
+            if (this.ClientRectangle.Height > 0 && this.ClientRectangle.Width > 30)
             {
                 Initialize();
 

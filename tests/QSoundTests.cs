@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using Quaneno.Audio.Core;
+using Quaneno.Audio.Nyw;
+using Quaneno.QSound.Core;
+using Quaneno.QSound.Factory;
+using Quaneno.QSound.Service;
+using Quaneno.Tools.QSound;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// Q-Sound (027): open a wave, split it at its quiet runs, save it as NYW and open that again,
+    /// through the services the main form's commands call (ProjectService, TrimFactory,
+    /// SplitFactory), and the "/e" export line the start prints for the calling tool.
+    /// </summary>
+    public class QSoundTests
+    {
+        private const int Rate = 16000;
+
+        /// <summary>0.4 s tone, 0.4 s silence, 0.4 s tone, 0.2 s silence: 16-bit mono PCM.</summary>
+        private static string MakeWave(string name = "voice.wav")
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "qsound-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var samples = Tone(0.4, 440).Concat(new short[Rate * 4 / 10]).Concat(Tone(0.4, 880)).Concat(new short[Rate * 2 / 10]).ToArray();
+            var path = Path.Combine(dir, name);
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2); writer.Write("WAVE".ToCharArray());
+                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
+                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
+                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
+                foreach (var s in samples) writer.Write(s);
+            }
+            return path;
+        }
+
+        private static short[] Tone(double seconds, double hz) =>
+            Enumerable.Range(0, (int)(seconds * Rate)).Select(i => (short)(12000 * Math.Sin(2 * Math.PI * hz * i / Rate))).ToArray();
+
+        /// <summary>The Splitter > Split command: marks from TrimFactory, then sections from SplitFactory.</summary>
+        private static void Split(QSoundFile file, TrimConfigure configure)
+        {
+            var cues = TrimFactory.Trim(file.Samples, file.Format, configure, 0).ToArray();
+            file.CuePoints.Clear();
+            file.CuePoints.AddRange(cues);
+            SplitFactory.Split(file, configure);
+        }
+
+        [Fact]
+        public void OpenWaveReadsSamplesAndFormat()
+        {
+            var path = MakeWave();
+            var file = ProjectService.Open(path);
+
+            Assert.Same(file, ProjectService.CurrentItem);
+            Assert.Equal(22400, file.Samples.Count);
+            Assert.Equal(Rate, file.Format.SampleRate);
+            Assert.Equal(16, file.Format.BitsPerSample);
+            Assert.Equal(path, file.FilePath);
+            Assert.False(file.IsFileChange);
+        }
+
+        [Fact]
+        public void SplitCutsVoiceAndMuteSectionsAtTheQuietRuns()
+        {
+            var file = ProjectService.Open(MakeWave());
+            Split(file, new TrimConfigure());
+
+            Assert.Equal(new[] { SectionType.Voice, SectionType.Mute, SectionType.Voice, SectionType.Mute },
+                file.Sections.Select(s => s.SectionType).ToArray());
+            Assert.Equal(new[] { "voice_Sub1", "voice_Sub2" },
+                file.Sections.Where(s => s.SectionType == SectionType.Voice).Select(s => s.SectionName).ToArray());
+            Assert.Equal(Enumerable.Range(0, 4), file.Segment);
+            // The second tone starts 0.8 s in; its section starts at the mark closing the quiet run.
+            Assert.InRange(file.Sections[2].SampleOffset, Rate * 8 / 10 - 400, Rate * 8 / 10);
+        }
+
+        [Fact]
+        public void SplitWithRunsShorterThanMiniLengthKeepsOneVoiceSection()
+        {
+            var file = ProjectService.Open(MakeWave());
+            Split(file, new TrimConfigure { MiniLength = 500 });
+
+            Assert.Empty(file.CuePoints);
+            Assert.Single(file.Sections);
+            Assert.Equal(SectionType.Voice, file.Sections[0].SectionType);
+            Assert.Equal(file.Samples.Count, file.Sections[0].Length);
+        }
+
+        [Fact]
+        public void SaveAsNywOpensAgainWithMarksAndSections()
+        {
+            var file = ProjectService.Open(MakeWave());
+            Split(file, new TrimConfigure());
+            var samples = file.Samples.ToArray();
+            var marks = file.CuePoints.Select(c => c.Position).OrderBy(p => p).ToArray();
+            var nyw = Path.ChangeExtension(file.FilePath, ".nyw");
+
+            ProjectService.Save(nyw);
+            Assert.False(file.IsFileChange);
+
+            var back = ProjectService.Open(nyw);
+            Assert.Equal(Quaneno.Core.FileType.Nyw, back.FileType);
+            Assert.Equal(samples, back.Samples);
+            Assert.Equal(marks, back.CuePoints.Select(c => c.Position).OrderBy(p => p).ToArray());
+            Assert.Equal(file.Sections.Select(s => s.SectionType), back.Sections.Select(s => s.SectionType));
+        }
+
+        [Fact]
+        public void AlgorithmChoiceIsKeptByTheSoundConfigure()
+        {
+            // The Algorithm Type box selects by the value the configure reads back.
+            foreach (var algorithm in ImproveSoundService.Algorithms.Keys)
+            {
+                ImproveSoundService.CurrentItem.Algorithm = algorithm;
+                Assert.True(ImproveSoundService.Algorithms.ContainsKey(ImproveSoundService.CurrentItem.Algorithm));
+                Assert.Equal(algorithm, ImproveSoundService.CurrentItem.Algorithm);
+            }
+        }
+
+        [Fact]
+        public void ExportLineGivesTheFileBackToTheCaller()
+        {
+            // "Q-Sound.exe <file> /e" prints this line when its window closes; the calling tool parses it.
+            var path = Path.Combine(Path.GetTempPath(), "Ton \"1\" 聲音.wav");
+            var line = new QSoundConsoleReturnFile(path).GetConsoleText();
+            QSoundConsoleReturnFile received = null;
+            var parser = new QSoundConsoleParser(new Handler(f => received = f));
+
+            Assert.True(parser.Parse(line));
+            Assert.Equal(path, received.FileName);
+        }
+
+        private sealed class Handler : IQSoundConsoleMessageHandler
+        {
+            private readonly Action<QSoundConsoleReturnFile> _action;
+            public Handler(Action<QSoundConsoleReturnFile> action) { _action = action; }
+            public void ReturnFile(QSoundConsoleReturnFile file) => _action(file);
+        }
+    }
+}
