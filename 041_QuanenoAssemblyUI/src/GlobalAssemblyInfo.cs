@@ -38,7 +38,7 @@ internal class GlobalAssemblyInfo
 	public static Quaneno.Core.ProductVersion ToProductVersion()
 	{
 		Quaneno.Core.ProductVersion productVersion = new Quaneno.Core.ProductVersion("2", GlobalAssemblyInfo.Minor, GlobalAssemblyInfo.QuanenoBuild, GlobalAssemblyInfo.QuanenoRevision);
-		productVersion.ReleaseType = (("ZENNONIX 2.71".Contains("Beta")) ? Quaneno.Core.ProductReleaseType.Preview : Quaneno.Core.ProductReleaseType.Release);
+		productVersion.ReleaseType = (("ZENNONIX 2.71".Contains("Beta")) ? Quaneno.Core.ProductReleaseType.Beta : Quaneno.Core.ProductReleaseType.Release);
 		return productVersion;
 	}
 }

@@ -126,7 +126,7 @@ namespace Quaneno.Assembly.UI.Core {
                 arg.AppendFormat(" /o=\"{0}\"", source);
             }
             MaskRomId icbody = _icbody;
-            if (!(argStr.Contains("/p")) && icbody != MaskRomId.NULL_ID) {
+            if (!(argStr.Contains("/p")) && icbody != MaskRomId.UNKNOWN) {
                 arg.AppendFormat(" /p={0}", icbody);
             }
             if (_project.Data.FpgaFile) {

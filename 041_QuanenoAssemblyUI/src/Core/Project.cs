@@ -60,7 +60,7 @@ namespace Quaneno.Assembly.UI.Core {
             var body = Data.IcBody;
             // When the project sets no IC body, it is taken from options parsed from the first
             // source.
-            if (body == MaskRomId.NULL_ID) {
+            if (body == MaskRomId.UNKNOWN) {
                 AsmOptionParser argParser = new AsmOptionParser();
                 argParser.Parse(Data.SourceList[0]);
                 body = argParser.IcBody;

@@ -267,7 +267,7 @@ namespace Quaneno.Assembly.UI.Gui
         #endregion
 
         /// <summary>
-        /// Without a saved config or server address, the built-in address is used.
+        /// Without a saved config or server address, the address in the settings is used.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -280,7 +280,7 @@ namespace Quaneno.Assembly.UI.Gui
                 GenerateFpga = config.GenerateFpga;
                 if (string.IsNullOrEmpty(config.ServerAddress))
                 {
-                    ServerUrl = "http://203.0.113.201:8732/ZennonixUnlock/";
+                    ServerUrl = Properties.Settings.Default.UnlockServerUrl;
                 }
                 else
                 {
@@ -289,7 +289,7 @@ namespace Quaneno.Assembly.UI.Gui
             }
             else
             {
-                ServerUrl = "http://203.0.113.201:8732/ZennonixUnlock/";
+                ServerUrl = Properties.Settings.Default.UnlockServerUrl;
             }
         }
 

@@ -13,7 +13,7 @@ namespace Quaneno.Assembly.UI.Model
         public ProjectModel()
         {
             // The IC body stays undefined until a project sets it.
-            IcBody = MaskRomId.UNDEFINED;
+            IcBody = MaskRomId.UNKNOWN;
             // The collections are created here and their fields are readonly. Callers fill them
             // rather than replace them, so they are never null after construction.
             SourceList = new List<string>();

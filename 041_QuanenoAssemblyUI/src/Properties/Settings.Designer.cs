@@ -17,5 +17,15 @@ namespace Quaneno.Assembly.UI.Properties
 				return defaultInstance;
 			}
 		}
+
+		[ApplicationScopedSetting]
+		[DefaultSettingValue("http://localhost:8732/ZennonixUnlock/")]
+		public string UnlockServerUrl
+		{
+			get
+			{
+				return (string)this["UnlockServerUrl"];
+			}
+		}
 	}
 }

@@ -131,22 +131,22 @@ namespace Quaneno.Assembly.UI.ViewModel
             List<BodyItem> bodies = new List<BodyItem>();
 
             string lastName = "";
-            bodies.Add(new BodyItem(MaskRomId.Auto, "Auto"));
+            bodies.Add(new BodyItem(MaskRomId.UNKNOWN, "Auto"));
             for (int i = 0; i < availableChips.Length; i++)
             {
                 MaskRomId mask = availableChips[i].MaskId;
                 IcSupportType supportType = Miviria.Asm.Common.IcBodyListXmlSource.Instance.GetSupportType(mask);
-                if (supportType == IcSupportType.Unavailable)
+                if (supportType == IcSupportType.NotSupport)
                     continue;
 
-                if (!showAll && supportType != IcSupportType.Available)
+                if (!showAll && supportType != IcSupportType.Normal)
                     continue;
 
                 string text = EnumEx.GetDescription(mask);
                 IMaskRom info = MaskRomManager.GetBody(mask);
                 if (ConvertFamilyToName(info.Family) != lastName)
                 {
-                    bodies.Add(new BodyItem(MaskRomId.Auto, string.Empty) { Header = ConvertFamilyToName(info.Family) });
+                    bodies.Add(new BodyItem(MaskRomId.UNKNOWN, string.Empty) { Header = ConvertFamilyToName(info.Family) });
                     lastName = ConvertFamilyToName(info.Family);
                 }
                 bodies.Add(new BodyItem(mask, text));

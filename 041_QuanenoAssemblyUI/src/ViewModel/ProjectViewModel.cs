@@ -99,9 +99,9 @@ namespace Quaneno.Assembly.UI.ViewModel
                 _model.SourceList.Add(i.Filename);
             }
 
-            if (Option.SelectedBody.Body == MaskRomId.Auto)
+            if (Option.SelectedBody.Body == MaskRomId.UNKNOWN)
             {
-                _model.IcBody = MaskRomId.Auto;
+                _model.IcBody = MaskRomId.UNKNOWN;
             }
         }
 

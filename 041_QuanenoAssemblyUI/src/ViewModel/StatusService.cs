@@ -12,7 +12,11 @@ namespace Quaneno.Assembly.UI.ViewModel
 			_model = model;
 		}
 
-		public Thread BuildThread { get; set; }
+		public Thread BuildThread
+		{
+			get { return _model.BuildThread; }
+			set { _model.BuildThread = value; }
+		}
 
 		public bool Executing
 		{

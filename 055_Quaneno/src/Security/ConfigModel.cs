@@ -70,6 +70,14 @@ namespace Quaneno.Security
             }
         }
 
+        /// <summary>
+        /// Full path of the saved token file.
+        /// </summary>
+        public static string GetAppDataFileName()
+        {
+            return FilePath;
+        }
+
         public static void SaveToAppData(ConfigModel model)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
