@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using Quaneno.BelnoRen.Core;
+using Quaneno.Core;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The NY8 Code Converter (019 start, 022 window, 023 core) as its convert command runs it:
+    /// open the source image, choose the source body (the window's body list), choose the target
+    /// (NY8A051A, the NY8 body of the mask table), enter the customer name, then
+    /// CodeConverterProject.Convert(false, null), which writes beside the source.
+    /// </summary>
+    public class NY8CodeConverterTests : IDisposable
+    {
+        // 12-bit program words: MOVLW 0; TRIS 6; CLRF 0x10; CALL 8; MOVWF 6; DECFSZ 0x10,1;
+        // GOTO 3; SLEEP; BSF 3,0; RETLW 0x55. The second record starts at byte 0x10 (word 8).
+        private const string Program =
+            ":10000000000C0600700008092600F002030A030035\n" +
+            ":040010000305550887\n" +
+            ":00000001FF\n";
+
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ny8cc-" + Guid.NewGuid().ToString("N"));
+
+        public NY8CodeConverterTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        private string Write(string name, string text)
+        {
+            var path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        private static CodeConverterProject Open(string path, string sourceBody)
+        {
+            var project = new CodeConverterProject();
+            Assert.True(project.Open(path).Item1);
+            project.ChangeIcBody(sourceBody);
+            project.TargetIcBody = MaskRomManager.GetBody(MaskRomId.NY8A051A) as IMicronMaskRom;
+            project.Client.Value = "ACME";
+            return project;
+        }
+
+        [Fact]
+        public void MicrochipHexIsConvertedToNY8Assembly()
+        {
+            var project = Open(Write("p.hex", Program), "PIC12F508");
+
+            project.Convert(false, null);
+
+            var asm = File.ReadAllText(Path.Combine(dir, "p-NY", "p.asm"));
+            // Words expand (MOVWF to the port keeps the top two bits), so the jumps name the new
+            // addresses: CALL 8 lands on word 0x1E, GOTO 3 on word 0x0C.
+            Assert.Contains("\tCALL\tL_001E", asm);
+            Assert.Contains("L_001E:\n\tBSR\t0x03, 0\n\tRETIA\t0x55", asm.Replace("\r", ""));
+            Assert.Contains("L_000C:", asm);
+            Assert.Contains("\tIOST\t0x06", asm);
+            Assert.Contains("\tDECRSZ\t0x10, 1\n\tGOTO\tL_000C", asm.Replace("\r", ""));
+            Assert.True(File.Exists(Path.Combine(dir, "p-NY", "p.cb")));
+            Assert.Contains("0908\t\t;CALL 0x008", File.ReadAllText(Path.Combine(dir, "p-NY", "p_source.txt")));
+        }
+
+        [Theory]
+        [InlineData("p.txt", true)]
+        [InlineData("missing.hex", false)]
+        public void OpenRefusesUnknownTypesAndMissingFiles(string name, bool create)
+        {
+            var path = create ? Write(name, Program) : Path.Combine(dir, name);
+
+            var result = new CodeConverterProject().Open(path);
+
+            Assert.False(result.Item1);
+            Assert.Equal(ErrorCode.E0001, result.Item2);
+        }
+
+        [Fact]
+        public void HexWithBadChecksumIsNotConverted()
+        {
+            // The window leaves the body list empty after a read error, so no body is chosen.
+            var project = Open(Write("p.hex", Program.Replace("0887", "0888")), string.Empty);
+
+            project.Convert(false, null);
+
+            Assert.Equal(Quaneno.Bin.Core.BinBufferErrorCode.ParseError, project.BinFile.ErrorCode);
+            Assert.False(Directory.Exists(Path.Combine(dir, "p-NY")));
+        }
+    }
+}
