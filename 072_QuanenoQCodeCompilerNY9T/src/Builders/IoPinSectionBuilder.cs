@@ -275,7 +275,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 			{
 				switch (keyword)
 				{
-					case ReservedWordId.PWM: this.Setting.Usage = NY9TSpecialUsage.PWM_OUTPUT; break;
+					case ReservedWordId.IOPIN_PWM: this.Setting.Usage = NY9TSpecialUsage.PWM_OUTPUT; break;
 					case ReservedWordId.HI_Z_SEL_POS: this.Setting.InputMode = PinInputMode.HI_Z_PLUSE; break;
 					case ReservedWordId.HI_Z_SEL_NEG: this.Setting.InputMode = PinInputMode.HI_Z_NEGATIVE; break;
 					case ReservedWordId.HI_Z_SEL_BOTH: this.Setting.InputMode = PinInputMode.HI_Z_BOTH; break;

@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
                                     setting.PinMode = NY9TPinMode.NORMAL_IO;
                                     break;
 
-                                case ReservedWordId.PWM:
+                                case ReservedWordId.IO_PWM:
                                     setting.PinMode = NY9TPinMode.PWM_OUTPUT;
                                     break;
 

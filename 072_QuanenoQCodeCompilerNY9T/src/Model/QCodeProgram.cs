@@ -217,10 +217,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
 		}
 
 		/// <summary>
-		/// False once any message is UnSolvable; lesser severities still allow code generation.
+		/// False once any message is an error; lesser severities still allow code generation.
 		/// </summary>
 		public bool CanCodeGen {
-			get { return !this.Messages.Any (msg => msg.Severity == Quaneno.Core.MessageSeverity.UnSolvable); }
+			get { return !this.Messages.Any (msg => msg.Severity == Quaneno.Core.MessageSeverity.Error); }
 		}
 
 		public int ActionFileCount

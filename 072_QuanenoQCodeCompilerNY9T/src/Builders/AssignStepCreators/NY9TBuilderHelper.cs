@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                     return new NY9TOperand("pam", token.Bit) { NY9TType = NY9TSymbolType.SYSVAR_BIT };
                 case ReservedWordId.PBM:
                     return new NY9TOperand("pbm", token.Bit) { NY9TType = NY9TSymbolType.SYSVAR_BIT };
-                case ReservedWordId.PCM:
+                case ReservedWordId.SYSVAR_PCM:
                     return new NY9TOperand("pcm", token.Bit) { NY9TType = NY9TSymbolType.SYSVAR_BIT };
                 case ReservedWordId.PDM:
                     return new NY9TOperand("pdm", token.Bit) { NY9TType = NY9TSymbolType.SYSVAR_BIT };

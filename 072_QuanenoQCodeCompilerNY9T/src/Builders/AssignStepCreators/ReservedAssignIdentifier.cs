@@ -58,7 +58,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                 case ReservedWordId.PBM:
                     step = new StepVarAssign(node.Location, new NY9TOperand("pbm") { NY9TType = NY9TSymbolType.SYSVAR, Location = lhs.Location }, rightOperand);
                     break;
-                case ReservedWordId.PCM:
+                case ReservedWordId.SYSVAR_PCM:
                     step = new StepVarAssign(node.Location, new NY9TOperand("pcm") { NY9TType = NY9TSymbolType.SYSVAR, Location = lhs.Location }, rightOperand);
                     break;
                 case ReservedWordId.PDM:

@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pam") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
                 case ReservedWordId.PBM:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pbm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
-                case ReservedWordId.PCM:
+                case ReservedWordId.SYSVAR_PCM:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pcm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
                 case ReservedWordId.PDM:
                     return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pdm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });

@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                     , new NY9TOperand(numToken.Value) { Location = numToken.Location }
                 );
                 return true;
-            case Syntax.ReservedWordId.PCM:
+            case Syntax.ReservedWordId.SYSVAR_PCM:
                 step = new StepVarAssign((node.Location)
                     , new NY9TOperand("pcm", reservedWord.Bit) { Type = SymbolType.STATUS, Location = reservedWord.Location }
                     , new NY9TOperand(numToken.Value) { Location = numToken.Location }

@@ -79,7 +79,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
 				// DELAY and STARTTHREAD both give a delay wait step.
 				case  ReservedWordId.DELAY: case ReservedWordId.STARTTHREAD: 
 					return new StepDoWhileDelay{ Step = substep };
-				case  ReservedWordId.ACTION: 
+				case  ReservedWordId.SYSVAR_ACTION: 
 					return new StepDoWhileAction{ Step = substep };
 				case  ReservedWordId.PAUSEA: 
 					return new StepDoWhilePauseA{ Step = substep };
@@ -124,7 +124,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.LoopStepCreators
 							Step = substep
 						};
 					}
-				case  ReservedWordId.ACTION: 
+				case  ReservedWordId.SYSVAR_ACTION: 
 					{
 					    var prims = parameters.Children.OfType<PrimitiveExpression>();
 						if (prims.Count() != 1) return null;

@@ -65,8 +65,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps {
                     );
                 return;
             }
-            // 判读路径类型
-            if(pathService.GetFgPath(this.Name).Type != PathType.FG){
+            // 判读路径类型: a foreground path is an ordinary path or PowerOn, the entry path.
+            var type = pathService.GetFgPath(this.Name).Type;
+            if(type != PathType.UNKNOWN && type != PathType.Power){
                 ec.Add(
                     this.Location,
                     QCodeErrorId.COMPILER_INVALID_FG_PATH

@@ -57,8 +57,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 
                 if (pathService.ContainsFgPath(name))
                 {
-                    // A name found through ContainsFgPath must also have type FG_PATH.
-                    if (pathService.GetFgPath(name).Type != PathType.FG_PATH)
+                    // A name found through ContainsFgPath must also be a foreground path: an
+                    // ordinary path or PowerOn, the entry path.
+                    var type = pathService.GetFgPath(name).Type;
+                    if (type != PathType.UNKNOWN && type != PathType.Power)
                     {
                         ec.Add(Location, QCodeErrorId.E0450);
                     }

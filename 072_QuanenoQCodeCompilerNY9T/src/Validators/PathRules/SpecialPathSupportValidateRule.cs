@@ -11,13 +11,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators.PathRules
 	internal class SpecialPathSupportValidateRule : AbstractPathValidateRule
 	{
 		/// <summary>
-		/// Reports path types the selected body does not support, then checks the special path name
-		/// whether or not that check failed.
+		/// Reports special path types the selected body does not support (an ordinary path has
+		/// none), then checks the special path name whether or not that check failed.
 		/// </summary>
 		protected override void validatePath(NY9TQCodePath path, IErrorCollect ec, IServiceProvider provider)
 		{
 			var option_svc = provider.GetService<IOptionService>();
-			if (!PathTypeUtil.Supports(path.Type, option_svc.Body.Id))
+			if (path.Type != PathType.UNKNOWN && !PathTypeUtil.Supports(path.Type, option_svc.Body.Id))
 			{
 				ec.Add(path.Location, QCodeErrorId.QCE_384_CLASSIC_TYPE_PATH_NOT_SUPPORT_TRAD, path.Type.QcText());
 			}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Quaneno.QCode.Compiler;
+using Quaneno.QCode.Compiler.Service;
+using Quaneno.QCode.Core.Service;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The Q-Code compiler for NY9T bodies, reached as the Q-Code editor's build command reaches
+    /// it: 065's QCodeBuilder with the editor's debug-mode build settings and its chip service as
+    /// the body filter. The NYASM assembler is an outside program: a portable NYASM folder beside
+    /// the library (a version.txt, no program) lets the compiler run up to it.
+    /// </summary>
+    [Collection("NYASM portable install")]
+    public class QCodeNY9TTests
+    {
+        private const string Options = "[Option]\nICBody = NY9T004A\nClient = Quaneno\nVoltage = 3.0V\n";
+        private const string Minimal = Options + "\n[Path]\nPowerOn: PowerOn\n";
+
+        private static readonly string NyasmDir =
+            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
+
+        private static IBuildingResult Build(string text, string nyasmVersion, List<string> log, out string dir)
+        {
+            dir = Path.Combine(Path.GetTempPath(), "qc-ny9t-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Project.qc");
+            File.WriteAllText(file, text);
+            var created = !Directory.Exists(NyasmDir);
+            var aside = NyasmDir + ".aside";
+            try
+            {
+                if (nyasmVersion == null && !created)
+                {
+                    // A portable install left by another run is put aside for this build.
+                    Directory.Move(NyasmDir, aside);
+                }
+                if (nyasmVersion != null)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                }
+                var builder = new QCodeBuilder();
+                builder.BuildMessageAdded += (location, severity, message) => log.Add(message);
+                var config = new QCodeBuildConfig
+                {
+                    GenerateChecklist = false,
+                    UseBuiltinKernel = true,
+                    KeepIntermediateFiles = true,
+                    ShowAssemblerError = true,
+                    PackSpiFlashData = true,
+                    Lang = "en-US",
+                    BuildingDirectory = dir,
+                };
+                config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+                return builder.Build(file, config);
+            }
+            finally
+            {
+                if (created && Directory.Exists(NyasmDir))
+                {
+                    Directory.Delete(NyasmDir, true);
+                }
+                if (Directory.Exists(aside))
+                {
+                    Directory.Move(aside, NyasmDir);
+                }
+            }
+        }
+
+        [Fact]
+        public void MinimalProjectCompilesToAssembler()
+        {
+            var log = new List<string>();
+            string dir;
+            Build(Minimal, "Version = 2.23", log, out dir);
+            var asm = File.ReadAllText(Path.Combine(dir, "build", "Project.asm"));
+            Assert.StartsWith("list p=NY9T004A", asm.TrimStart('\uFEFF'));
+            Assert.Contains("#include \"_NY9T_REG.h\"", asm);
+            Assert.Contains("TIMEBASE\tEQU\t0x200", asm);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void PathJumpsAndPortsReachTheAssemblerSource()
+        {
+            var log = new List<string>();
+            string dir;
+            Build(Options + "TouchKeyDebounceInFrame = 2\n\n[Path]\nPowerOn: Idle\nIdle: Idle\n", "Version = 2.23", log, out dir);
+            Assert.Empty(log);
+            var asm = File.ReadAllText(Path.Combine(dir, "build", "Project.asm"));
+            // Port aliases carry the assembler's port names (PA..PF).
+            Assert.Contains("PA_BUSYLOW\tEQU\t0x0", asm);
+            Assert.Contains("@@PATH_POWERON:\n\tJMP\t\t\t@@PATH_IDLE", asm.Replace("\r\n", "\n"));
+            Assert.Contains("@@PATH_IDLE:", asm);
+            Assert.EndsWith("end", asm.TrimEnd());
+            // The config block file is written beside the assembler source.
+            Assert.True(File.Exists(Path.Combine(dir, "build", "ny9t.cb")));
+            Directory.Delete(dir, true);
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("Version = 2.22")]
+        public void RefusesWithoutAssembler(string nyasmVersion)
+        {
+            var log = new List<string>();
+            string dir;
+            var result = Build(Minimal, nyasmVersion, log, out dir);
+            Assert.Equal(CompileResultCode.ErrorOccurred, result.Result);
+            Assert.Contains("9T nyasm require version.", log);
+            Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
+            Directory.Delete(dir, true);
+        }
+
+        [Theory]
+        [InlineData("Colour = Red\n\n[Path]\nPowerOn: PowerOn\n", "Qcbpo comp NY9 option invalid: Colour.")]
+        [InlineData("\n[Path]\nStart: Start\n", "Not entry power on path.")]
+        [InlineData("\n[Path]\nPowerOn: Missing\n", "Not found identifier: Missing.")]
+        public void ErrorsStopBeforeCodeGeneration(string rest, string message)
+        {
+            var log = new List<string>();
+            string dir;
+            var result = Build(Options + rest, "Version = 2.23", log, out dir);
+            Assert.Equal(CompileResultCode.Failed, result.Result);
+            Assert.Contains(message, log);
+            Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
+            Directory.Delete(dir, true);
+        }
+    }
+}
