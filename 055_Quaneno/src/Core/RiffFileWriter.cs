@@ -63,11 +63,12 @@ namespace Quaneno.Core
         }
 
         /// <summary>
-        /// "LIST", the size (which counts the list type) and the list type.
+        /// "LIST", the size and the list type. Callers give the size of what follows the list type;
+        /// the chunk's size counts the list type too, as the readers take it.
         /// </summary>
         public int WriteListChunkHeader(string listType, int size)
         {
-            return WriteChunkHeader("LIST", size) + WriteId(listType);
+            return WriteChunkHeader("LIST", size + 4) + WriteId(listType);
         }
 
         public int WriteValue8(byte value)

@@ -214,6 +214,12 @@ namespace Quaneno.Audio.Encode.Map
                     VoiceEncodingFactor.Ｃ,
                 };
             }
+
+            {
+                // NY5: the instrument encodings (AD, AD5, Pct) take no factor and always encode
+                // at the configure's default, which Verify looks up here.
+                this[ChipSeries.CWM8835] = new VoiceEncodingFactor[] { VoiceEncodingFactor.Sample11_51952Hz };
+            }
         }
     }
 }

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Quaneno.Audio;
+using Quaneno.Md2FileConverter;
+using Quaneno.QFile;
+using Quaneno.Resource.Convert;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The MIDI and Md2 converters (047, 058, 085) and the Md2/Qmd packages (004) they read and
+    /// write, each run on a small song made here.
+    /// </summary>
+    public class MidiConverterTests : IDisposable
+    {
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "midi-" + Guid.NewGuid().ToString("N"));
+
+        public MidiConverterTests()
+        {
+            Directory.CreateDirectory(directory);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(directory, true);
+        }
+
+        /// <summary>
+        /// One track: 4/4, tempo 120, program 5 on channel 1, then on the second beat one middle C of a
+        /// quarter note.
+        /// </summary>
+        private string WriteMidi(string name)
+        {
+            var path = Path.Combine(directory, name + ".mid");
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            events.AddTrack();
+            events.AddEvent(new NAudio.Midi.TimeSignatureEvent(0, 4, 2, 24, 8), 0);
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
+            var noteOn = new NAudio.Midi.NoteOnEvent(480, 1, 60, 100, 480);
+            events.AddEvent(noteOn, 0);
+            events.AddEvent(noteOn.OffEvent, 0);
+            events.PrepareForExport();
+            NAudio.Midi.MidiFile.Export(path, events);
+            return path;
+        }
+
+        /// <summary>
+        /// An instrument database (RIFF "IDB ") with instrument 5 "Piano": one sub patch of one
+        /// 8-bit attack-decay piece (mode 1) of 256 samples at 8000 Hz, base pitch 60.
+        /// </summary>
+        private string WriteIdb(string name)
+        {
+            Func<string, byte[]> text = value => Encoding.ASCII.GetBytes(value);
+            Func<string, byte[]> idName = value => { var bytes = new byte[20]; text(value).CopyTo(bytes, 0); return bytes; };
+            Func<int[], byte[]> ints = values => values.SelectMany(BitConverter.GetBytes).ToArray();
+            Func<string, byte[], byte[]> chunk = (id, data) => text(id).Concat(BitConverter.GetBytes(data.Length)).Concat(data).ToArray();
+            var body = text("IDB ")
+                .Concat(chunk("smpl", Enumerable.Range(0, 256).Select(i => (byte)(128 + (i % 16) * 4)).ToArray()))
+                .Concat(chunk("gnlh", idName("Piano").Concat(ints(new[] { 5, 0 })).ToArray()))
+                .Concat(chunk("shdr", idName("s1").Concat(ints(new[] { 8000, 60, 24, 119, 8, 1 })).Concat(idName("a1")).Concat(ints(new[] { 0, 256 })).ToArray()))
+                .Concat(chunk("pbag", ints(new[] { 0, 0 })))
+                .Concat(chunk("synt", ints(new[] { 0, -1, 0, 0, 1, 0, 256, 0 })))
+                .ToArray();
+            var path = Path.Combine(directory, name + ".idb");
+            File.WriteAllBytes(path, text("RIFF").Concat(BitConverter.GetBytes(body.Length)).Concat(body).ToArray());
+            return path;
+        }
+
+        private string WriteMd2()
+        {
+            var md2Path = Path.Combine(directory, "t.md2");
+            Quaneno.Audio.Md2.Md2FileWriter.CreateFile(md2Path, new[] { WriteMidi("song") }, WriteIdb("bank"));
+            return md2Path;
+        }
+
+        [Fact]
+        public void Md2PackageKeepsSongsAndDatabase()
+        {
+            var md2Path = WriteMd2();
+
+            var reader = Md2FileManager.Read(md2Path);
+            var song = Assert.Single(reader.MidiDatas);
+            Assert.Equal("song", Path.GetFileNameWithoutExtension(song.FileName));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(directory, "song.mid")), song.Datas);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(directory, "bank.idb")), reader.IdbDatas.Datas);
+        }
+
+        [Fact(Skip = "The NY5 quantization tables are not in the source: the instrument encoding stops with PROCESSING_FAILED.")]
+        public void Md2ConvertsToM5XSongAndTable()
+        {
+            var output = Path.Combine(directory, "out");
+            Directory.CreateDirectory(output);
+            // As the resource manager (015) runs it.
+            var options = new Md2FileConverterOptions { OutputPath = output, Listing = false };
+
+            var result = Quaneno.Md2FileConverter.Convert.ToM5XFile(WriteMd2(), options);
+
+            Assert.Empty(result.Errors.Where(error => !error.IsWarning).Select(error => error.FullDescription));
+            Assert.NotEqual(Md2FileConverterResults.Error, result.Result);
+            var song = Assert.Single(result.M5XFileFacts);
+            Assert.Equal("song", Path.GetFileNameWithoutExtension(song.Name));
+            Assert.True(song.UsedChannelCount >= 1);
+            Assert.NotEmpty(result.Exported.AsmFileNames);
+            Assert.True(File.Exists(Path.Combine(output, result.Exported.AsmFileNames[0])), result.Exported.AsmFileNames[0]);
+            Assert.True(File.Exists(Path.Combine(output, result.Exported.OutputM5XDirectoryPath, "song.m5x")), result.Exported.OutputM5XDirectoryPath);
+        }
+
+        [Fact]
+        public void Md2ConvertsToMelodyDatabasePackage()
+        {
+            var output = Path.Combine(directory, "qmd");
+            Directory.CreateDirectory(output);
+
+            Assert.True(ResourceConvertManager.MD2FileConvert(WriteMd2(), new MD2FileConvertConfig(new FileOutputStreamProvider(output))));
+
+            using (var reader = new QmdFileReader(Path.Combine(output, "t.qmd")))
+            {
+                Assert.Equal(new[] { "ConvertMd2", "song", "midiOption" }.OrderBy(name => name), reader.FileList.Select(file => file.FileName).OrderBy(name => name));
+                var song = new NAudio.Midi.MidiFile(reader.GetFullFilePath(reader.FileList.Single(file => file.FileName == "song")), false);
+                var notes = Enumerable.Range(0, song.Tracks).SelectMany(track => song.Events[track]).OfType<NAudio.Midi.NoteOnEvent>().Where(note => note.Velocity > 0);
+                Assert.Equal(60, Assert.Single(notes).NoteNumber);
+                Assert.Contains("<MIDIChannel>8</MIDIChannel>", File.ReadAllText(reader.GetFullFilePath(reader.FileList.Single(file => file.FileName == "midiOption"))));
+            }
+        }
+
+        [Fact]
+        public void MidiExportKeepsNotesAndPatches()
+        {
+            var target = Path.Combine(directory, "ny5.mid");
+
+            Assert.True(AudioManager.ConvertToNY5MIDIFile(new NAudio.Midi.MidiFile(WriteMidi("source"), false), target));
+
+            var back = new NAudio.Midi.MidiFile(target, false);
+            var all = Enumerable.Range(0, back.Tracks).SelectMany(track => back.Events[track]).ToList();
+            var note = Assert.Single(all.OfType<NAudio.Midi.NoteOnEvent>().Where(n => n.Velocity > 0));
+            Assert.Equal(60, note.NoteNumber);
+            Assert.Equal(480, note.NoteLength);
+            Assert.Contains(all.OfType<NAudio.Midi.PatchChangeEvent>(), change => change.Patch == 5);
+        }
+    }
+}
