@@ -120,21 +120,21 @@ namespace Quaneno.QTone.Core
 
             #endregion MuteSection
 
-            foreach (NY2Step step in project.Sentences[StepTableType.Normal])
+            foreach (NY2Step step in project.Sentences[StepTableType.Main])
             {
-                binFile.Sentences[StepTableType.Normal].Add(GetStep(step));
+                binFile.Sentences[StepTableType.Main].Add(GetStep(step));
             }
 
             // -1 marks the table as having no range limit, in the same way -1 marks a disabled pin
             // or power-on sentence below.
-            binFile.Range[StepTableType.Normal] = -1;
+            binFile.Range[StepTableType.Main] = -1;
 
-            var pin1 = project.Pins[PinType.Pin1] as NY2Pin;
+            var pin1 = project.Pins[PinType.B] as NY2Pin;
             var opt = project.Option as NY2Option;
             // Pin1 gets a trigger sentence (range 0) unless it is a plain output with internal
             // feedback disabled; when the pin or option is missing, it is always -1.
-            binFile.Pin_Sentence[PinType.Pin1] = new NYRange { Range = ((pin1 != null) && (opt != null) && ((pin1.IO.Value != PinIoModeType.Output) || (opt.InternalFeedback.Value != SwitchType.Disable))) ? 0 : -1 };
-            ((NYRange)binFile.POP_Sentence).Range = ((opt != null) && (opt.PowerOnPlay.Value == SwitchType.Enable)) ? 0 : -1;
+            binFile.Pin_Sentence[PinType.B] = new NYRange { Range = ((pin1 != null) && (opt != null) && ((pin1.IO.Value != PinIoModeType.Output) || (opt.InternalFeedback.Value != SwitchType.Off))) ? 0 : -1 };
+            ((NYRange)binFile.POP_Sentence).Range = ((opt != null) && (opt.PowerOnPlay.Value == SwitchType.On)) ? 0 : -1;
 
             binFile.EvData = ev;
             binFile.OtpData = otp;
@@ -209,7 +209,7 @@ namespace Quaneno.QTone.Core
             // Steps from all sentences are laid out back to back in sentence order, and each step
             // records its own address and running index so GenerateSentence can look them up
             // later; this method must therefore run before GenerateSentence.
-            foreach (NY2Step step in project.Sentences.Items[StepTableType.Normal].SentenceCollection.SelectMany(sentence => sentence))
+            foreach (NY2Step step in project.Sentences.Items[StepTableType.Main].SentenceCollection.SelectMany(sentence => sentence))
             {
                 step.Address = address;
                 step.BinIndex = stepIndex;
@@ -225,7 +225,7 @@ namespace Quaneno.QTone.Core
                 data[address++] = (byte)((step.Section.Value.Address >> 9) & 0xff);
                 // Bit 3 marks the last step of a sentence, the Pin1 output level starts at bit 4,
                 // and the top two bits are always set.
-                data[address++] = (byte)(((step.IsEndStep ? 1 : 0) << 3) | (GetStepIOOutput(step, PinType.Pin1) << 4) | 0xc0);
+                data[address++] = (byte)(((step.IsEndStep ? 1 : 0) << 3) | (GetStepIOOutput(step, PinType.B) << 4) | 0xc0);
                 // The same envelope-length value is written into both bits 0-1 and bits 2-3, which
                 // assumes GetStepEnvelopeLength returns 0 to 3; a larger value would spill into
                 // the other field and into the jump nibble.
@@ -251,10 +251,10 @@ namespace Quaneno.QTone.Core
         {
             var opt = project.Option as NY2Option;
 
-            var pin1 = project.Pins[PinType.Pin1] as NY2Pin;
+            var pin1 = project.Pins[PinType.B] as NY2Pin;
 
             int address = ADDRESS_SENTENCE_TABLE;
-            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Normal].SentenceCollection)
+            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
             {
                 // Each sentence takes one byte holding the BinIndex of its first step, so only
                 // step indexes 0 to 255 can be reached, and a sentence with no steps would throw
@@ -265,18 +265,18 @@ namespace Quaneno.QTone.Core
             // This condition is not the same as the one used for Pin_Sentence in GenerateBinFile,
             // which also counts an Output pin with feedback anywhere but Disable; keep the two in
             // step if either one changes.
-            if (((pin1 != null) && (pin1.IO.Value == PinIoModeType.Input)) || ((opt != null) && (opt.InternalFeedback.Value == SwitchType.Enable)))
+            if (((pin1 != null) && (pin1.IO.Value == PinIoModeType.Input)) || ((opt != null) && (opt.InternalFeedback.Value == SwitchType.On)))
             {
                 // The pin-trigger entry always starts the first sentence. It is written when Pin1
                 // is an input or internal feedback is on, and it needs at least one sentence with
                 // one step.
-                data[0x221E] = (byte)(project.Sentences.Items[StepTableType.Normal].SentenceCollection[0][0].BinIndex & 0xff);
+                data[0x221E] = (byte)(project.Sentences.Items[StepTableType.Main].SentenceCollection[0][0].BinIndex & 0xff);
             }
 
-            if ((opt != null) && (opt.PowerOnPlay.Value == SwitchType.Enable))
+            if ((opt != null) && (opt.PowerOnPlay.Value == SwitchType.On))
             {
                 // The power-on-play entry also points at the first step of the first sentence.
-                data[0x221F] = (byte)(project.Sentences.Items[StepTableType.Normal].SentenceCollection[0][0].BinIndex & 0xff);
+                data[0x221F] = (byte)(project.Sentences.Items[StepTableType.Main].SentenceCollection[0][0].BinIndex & 0xff);
             }
         }
 
@@ -297,14 +297,14 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2100] = 0x13;
-            if (pins[PinType.Pin1].IO.Value == PinIoModeType.Input)
+            if (pins[PinType.B].IO.Value == PinIoModeType.Input)
             {
                 data[0x2100] |= 0x20;
             }
 
             // Pull-up and pull-down use bits 6 and 7 here, and the same choice is encoded again in
             // bits 1 and 2 of 0x2101. Both switches have to stay in agreement.
-            switch (pins[PinType.Pin1].InputOption.InputType.Value)
+            switch (pins[PinType.B].InputOption.InputType.Value)
             {
                 case PinInputType.PullHigh:
                     data[0x2100] |= 0x40;
@@ -320,12 +320,12 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2101] = 0;
-            if (pins[PinType.Pin1].IO.Value == PinIoModeType.Input)
+            if (pins[PinType.B].IO.Value == PinIoModeType.Input)
             {
                 data[0x2101] |= 0x01;
             }
 
-            switch (pins[PinType.Pin1].InputOption.InputType.Value)
+            switch (pins[PinType.B].InputOption.InputType.Value)
             {
                 case PinInputType.PullHigh:
                     data[0x2101] |= 0x02;
@@ -340,26 +340,26 @@ namespace Quaneno.QTone.Core
                     break;
             }
 
-            if (option.PowerOnPlay.Value == SwitchType.Enable)
+            if (option.PowerOnPlay.Value == SwitchType.On)
             {
                 data[0x2101] |= 0x08;
             }
 
             data[0x2102] = 0;
             // Each trigger flag sets a matching bit in both nibbles of the byte.
-            if (pins[PinType.Pin1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
+            if (pins[PinType.B].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2102] |= 0x11;
             }
-            if (pins[PinType.Pin1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
+            if (pins[PinType.B].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2102] |= 0x22;
             }
-            if (pins[PinType.Pin1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
+            if (pins[PinType.B].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2102] |= 0x44;
             }
-            if (pins[PinType.Pin1].InputOption.Debounce.Value == DebounceType.Short)
+            if (pins[PinType.B].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2102] |= 0x88;
             }
@@ -374,20 +374,20 @@ namespace Quaneno.QTone.Core
             }
             // When Tone2 reuses the Tone1 patch, bit 3 follows Tone1's default setting instead of
             // Tone2's.
-            if (option.Tone2PatchAsTone1.Value == SwitchType.Enable
+            if (option.Tone2PatchAsTone1.Value == SwitchType.On
                     ? project.Tone1Patch.PatchSetting.Value == PatchSettingType.Default
                     : project.Tone2Patch.PatchSetting.Value == PatchSettingType.Default)
             {
                 data[0x2105] |= 0x08;
             }
-            if (pins[PinType.Pin1].OutputOption.ConnectType.Value == ConnectType.Source)
+            if (pins[PinType.B].OutputOption.ConnectType.Value == ConnectType.Source)
             {
                 data[0x2105] |= 0x10;
             }
             data[0x2105] |= 0xc0;
 
             data[0x2106] = 0x02;
-            switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Low:
                 case PinOutputType.High:
@@ -412,7 +412,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2107] = 0x50;
-            switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Tone1Inverse:
                     data[0x2107] |= 0x01;
@@ -427,29 +427,29 @@ namespace Quaneno.QTone.Core
                     data[0x2107] |= 0x08;
                     break;
             }
-            if (option.LVR.Value == SwitchType.Disable)
+            if (option.LVR.Value == SwitchType.Off)
             {
                 data[0x2107] |= 0x20;
             }
 
             data[0x2108] = 0x3f;
-            if ((option.PowerOnPlay.Value == SwitchType.Enable) && (option.PowerOnLoop.Value == SwitchType.Enable))
+            if ((option.PowerOnPlay.Value == SwitchType.On) && (option.PowerOnLoop.Value == SwitchType.On))
             {
                 data[0x2108] |= 0x40;
             }
 
             data[0x2109] = 0xf3;
-            if (option.InternalFeedback.Value != SwitchType.Enable)
+            if (option.InternalFeedback.Value != SwitchType.On)
             {
                 data[0x2109] |= 0x0c;
             }
             // These lines clear single bits out of the 0xf3 base, so they have to run after it is
             // assigned.
-            if (pins[PinType.Pin1].OutputOption.OutputType.Value == PinOutputType.Low)
+            if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.Low)
             {
                 data[0x2109] &= 0xef;
             }
-            else if (pins[PinType.Pin1].OutputOption.OutputType.Value == PinOutputType.Flash)
+            else if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.Flash)
             {
                 data[0x2109] &= 0xdf;
             }
@@ -457,7 +457,7 @@ namespace Quaneno.QTone.Core
             // 0x2111 and 0x2117 are changed in place and not overwritten, so any bits already in
             // the buffer are kept apart from the masked ones.
             data[0x2111] &= 0xfe;
-            if (pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.Sink)
+            if (pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.Sink)
             {
                 data[0x2111] |= 0x01;
             }
@@ -465,17 +465,17 @@ namespace Quaneno.QTone.Core
             data[0x2117] &= 0x2f;
 
             data[0x2118] = 0x3d;
-            if (option.LVR.Value == SwitchType.Enable)
+            if (option.LVR.Value == SwitchType.On)
             {
                 data[0x2118] |= 0xc0;
             }
-            if (pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.Sink)
+            if (pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.Sink)
             {
                 data[0x2118] |= 0x02;
             }
 
             data[0x2119] = 0x0f;
-            if (option.LVR.Value == SwitchType.Enable)
+            if (option.LVR.Value == SwitchType.On)
             {
                 data[0x2119] |= 0xf0;
             }
@@ -493,7 +493,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x211D] |= 0x20;
             }
-            if ((pins[PinType.Pin1].IO.Value == PinIoModeType.Input) || (pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.Sink))
+            if ((pins[PinType.B].IO.Value == PinIoModeType.Input) || (pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.Sink))
             {
                 data[0x211D] |= 0x40;
             }
@@ -544,17 +544,17 @@ namespace Quaneno.QTone.Core
                 }
             }
 
-            if (project.Sentences[StepTableType.Normal].SentenceCount > project.Sentences[StepTableType.Normal].MaxSentenceCount)
+            if (project.Sentences[StepTableType.Main].SentenceCount > project.Sentences[StepTableType.Main].MaxSentenceCount)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, project.Sentences[StepTableType.Normal].MaxSentenceCount));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, project.Sentences[StepTableType.Main].MaxSentenceCount));
             }
 
-            if (project.Sentences[StepTableType.Normal].SentenceCollection.Any(sentence => sentence.Count > project.Sentences[StepTableType.Normal].MaxStepCount))
+            if (project.Sentences[StepTableType.Main].SentenceCollection.Any(sentence => sentence.Count > project.Sentences[StepTableType.Main].MaxStepCount))
             {
                 throw
                     new Exception(
                         MessageFactory.GetMessage(ErrorCode.E0053,
-                                                  project.Sentences[StepTableType.Normal].MaxStepCount.ToString()));
+                                                  project.Sentences[StepTableType.Main].MaxStepCount.ToString()));
             }
 
             foreach (var section in project.MidiSection.Items.OfType<NY2MidiSection>())

@@ -17,11 +17,11 @@ namespace Quaneno.QTone.Core
         protected override void GenerateStartTable(byte[] data, QToneProject project)
         {
             var programOption = project.Option as NY2Option;
-            var outputPin4 = project.Pins[PinType.Output4] as NY2Pin;
+            var outputPin4 = project.Pins[PinType.B] as NY2Pin;
 
             int idx = ADDRESS_SENTENCE_TABLE;
 
-            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.MelodyTable].SentenceCollection)
+            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
             {
                 // Each entry is the sentence's first step position plus 0x50; for example BinIndex
                 // 0x10 gives 0x60, stored as bytes 0x00 then 0x60.
@@ -37,7 +37,7 @@ namespace Quaneno.QTone.Core
             {
                 // Indexes sentence 0 step 0 directly, so a project with no melody sentences throws
                 // here when this branch is taken.
-                uint address = (uint)(project.Sentences.Items[StepTableType.MelodyTable].SentenceCollection[0][0].BinIndex + 0x50);
+                uint address = (uint)(project.Sentences.Items[StepTableType.Main].SentenceCollection[0][0].BinIndex + 0x50);
                 // The fixed slots 630..631 and 638..639 get the first sentence's address only when
                 // their condition holds; otherwise they keep whatever the image already holds.
                 data[630] = (byte)((address >> 8) & 0xFF);
@@ -46,7 +46,7 @@ namespace Quaneno.QTone.Core
 
             if (programOption != null && programOption.PowerOnPlay.Value == SwitchType.Off)
             {
-                uint address = (uint)(project.Sentences.Items[StepTableType.MelodyTable].SentenceCollection[0][0].BinIndex + 0x50);
+                uint address = (uint)(project.Sentences.Items[StepTableType.Main].SentenceCollection[0][0].BinIndex + 0x50);
                 data[638] = (byte)((address >> 8) & 0xFF);
                 data[639] = (byte)((address >> 0) & 0xFF);
             }
@@ -68,13 +68,13 @@ namespace Quaneno.QTone.Core
             // Each option byte is first reset to a base value and then has bits ORed in, so the
             // order of reset then OR must be kept or stale bits survive.
             data[257] = 0x41;
-            if (outputPin[PinType.Output4].IO.Value == PinIoModeType.Output)
+            if (outputPin[PinType.B].IO.Value == PinIoModeType.Output)
             {
                 data[257] |= 0x02;
             }
 
             // No_Pull ORs zero, so it leaves the input bits of byte 257 clear.
-            switch (outputPin[PinType.Output4].InputOption.InputType.Value)
+            switch (outputPin[PinType.B].InputOption.InputType.Value)
             {
                 case PinInputType.Deactive:
                     data[257] |= 0x08;
@@ -108,22 +108,22 @@ namespace Quaneno.QTone.Core
 
             data[261] = 0x00;
 
-            if (outputPin[PinType.Output4].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Negative_Edge)
+            if (outputPin[PinType.B].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Negative_Edge)
             {
                 data[261] |= 0x04;
             }
 
-            if (outputPin[PinType.Output4].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Negative_Edge)
+            if (outputPin[PinType.B].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Negative_Edge)
             {
                 data[261] |= 0x08;
             }
 
-            if (outputPin[PinType.Output4].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Edge)
+            if (outputPin[PinType.B].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Edge)
             {
                 data[261] |= 0x10;
             }
 
-            if (outputPin[PinType.Output4].InputOption.Debounce.Value == DebounceType.Mode2)
+            if (outputPin[PinType.B].InputOption.Debounce.Value == DebounceType.Mode2)
             {
                 data[261] |= 0x20;
             }
@@ -173,19 +173,19 @@ namespace Quaneno.QTone.Core
 
             // Any connection other than CMOS sets bit 0x01, and Open_Drain_MT adds 0x08 on top of
             // it.
-            if (outputPin[PinType.Output4].OutputOption.ConnectType.Value != ConnectType.CMOS)
+            if (outputPin[PinType.B].OutputOption.ConnectType.Value != ConnectType.CMOS)
             {
                 data[273] |= 0x01;
             }
 
-            if (outputPin[PinType.Output4].OutputOption.ConnectType.Value == ConnectType.Open_Drain_MT)
+            if (outputPin[PinType.B].OutputOption.ConnectType.Value == ConnectType.Open_Drain_MT)
             {
                 data[273] |= 0x08;
             }
 
             // Byte 273's upper bits encode the output kind; all modulation kinds share 0x10 here
             // and are told apart only by byte 274.
-            switch (outputPin[PinType.Output4].OutputOption.OutputType.Value)
+            switch (outputPin[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Latch:
                 case PinOutputType.Latch_L:
@@ -210,7 +210,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[274] = 0x00;
-            switch (outputPin[PinType.Output4].OutputOption.OutputType.Value)
+            switch (outputPin[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Modulation_Toggle:
                     data[274] |= 0x01;
@@ -235,7 +235,7 @@ namespace Quaneno.QTone.Core
 
             // Non-CMOS connection is reflected a second time in byte 280, so both places must
             // change together.
-            if (outputPin[PinType.Output4].OutputOption.ConnectType.Value != ConnectType.CMOS)
+            if (outputPin[PinType.B].OutputOption.ConnectType.Value != ConnectType.CMOS)
             {
                 data[280] |= 0x02;
             }
@@ -278,7 +278,7 @@ namespace Quaneno.QTone.Core
             stepData[7] = (byte)((step.Section.Value.BinId & 0x7F) | 0x80);
 
             /* byte 8 */
-            stepData[8] = (byte)((GetStepPlayTempo(step) & 0x1F) | 0x20 | (GetStepIOOutput(step, PinType.Output4) << 6));
+            stepData[8] = (byte)((GetStepPlayTempo(step) & 0x1F) | 0x20 | (GetStepIOOutput(step, PinType.B) << 6));
 
             /* byte 9..15 */
             for (byte i = 9; i < 16; i++)

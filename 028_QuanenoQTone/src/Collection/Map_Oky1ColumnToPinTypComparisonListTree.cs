@@ -37,7 +37,7 @@ namespace Quaneno.QTone.Collection
                                     };
 
             this[ChipSeries.NY2D] = new Object[] {
-                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.Up_Oky1)
+                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.B)
                                     };
         }
     }

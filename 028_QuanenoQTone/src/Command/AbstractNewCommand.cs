@@ -140,7 +140,7 @@ namespace Quaneno.QTone.Command
             //初期の演奏テンポはデフォルト値で統一します。
             ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             // Every new project starts with one step at sentence 0 in the sentence list.
-            ViewModel.QToneProject.AddStep(StepTableType.SentenceList, 0, null);
+            ViewModel.QToneProject.AddStep(StepTableType.Main, 0, null);
         }
 
         /// <summary>

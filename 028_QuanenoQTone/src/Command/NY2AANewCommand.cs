@@ -32,7 +32,7 @@ namespace Quaneno.QTone.Command
             // AA projects also start with a default voice section, which the base class does not
             // add.
             ViewModel.QToneProject.AddVoiceSection(VoiceEncodingFactor.Default);
-            ViewModel.QToneProject.AddStep(StepTableType.SentenceList, 0, null);
+            ViewModel.QToneProject.AddStep(StepTableType.Main, 0, null);
         }
     }
 }

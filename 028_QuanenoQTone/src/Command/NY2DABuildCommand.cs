@@ -49,18 +49,18 @@ namespace Quaneno.QTone.Command
                 MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0054, Convert.ToString(qToneProject.MidiSection.Max));
                 return false;
             }
-            if (qToneProject.Sentences[StepTableType.SentenceList].SentenceCount > qToneProject.Sentences[StepTableType.SentenceList].MaxSentenceCount)
+            if (qToneProject.Sentences[StepTableType.Main].SentenceCount > qToneProject.Sentences[StepTableType.Main].MaxSentenceCount)
             {
                 TabItemFocus(window, MenuItemType.Sentences); ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxSentenceCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxSentenceCount));
                 return false;
             }
             // A step fails when its SentenceIndex exceeds MaxStepCount; an index equal to the
             // maximum is still accepted.
-            if (qToneProject.Sentences[StepTableType.SentenceList].Any(step => step.SentenceIndex > qToneProject.Sentences[StepTableType.SentenceList].MaxStepCount))
+            if (qToneProject.Sentences[StepTableType.Main].Any(step => step.SentenceIndex > qToneProject.Sentences[StepTableType.Main].MaxStepCount))
             {
                 TabItemFocus(window, MenuItemType.Sentences); ReLoadEmpty(qToneProject, result);
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, Convert.ToString(qToneProject.Sentences[StepTableType.SentenceList].MaxStepCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, Convert.ToString(qToneProject.Sentences[StepTableType.Main].MaxStepCount));
                 return false;
             }
             return true;

@@ -31,7 +31,7 @@ namespace Quaneno.QTone.Command
             // DA projects start with a mute section, whose count the DA build limits together with
             // the MIDI sections.
             ViewModel.QToneProject.AddMuteSection(0, PlayTempo.F117);
-            ViewModel.QToneProject.AddStep(StepTableType.SentenceList, 0, null);
+            ViewModel.QToneProject.AddStep(StepTableType.Main, 0, null);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Quaneno.QTone.Core.Collection {
             this[get::ItemType.MAXMuteSectionCount] = new object[] { 32 };
             // The pins listed here decide which pins GetPins builds for this series; NY2A has two.
             this[get::ItemType.Pins] = new object[] { PinType.P0, PinType.P1 };
-            this[get::ItemType.Sentence] = new object[] { StepTableType.Level };
+            this[get::ItemType.Sentence] = new object[] { StepTableType.Main };
             this[get::ItemType.MAXSentenceCount] = new object[] { 32 };
             this[get::ItemType.MAXStepCount] = new object[] { 256 };
             // Bodies allowed for NY2A; the default NY2A001A from InitialICBodyCollection is among
@@ -119,7 +119,7 @@ namespace Quaneno.QTone.Core.Collection {
             this[get::ItemType.MAXMuteSectionCount] = new object[] { 32 };
             // NY2B adds pin P2, and P2 is its only snooze key, whereas NY2A uses P1.
             this[get::ItemType.Pins] = new object[] { PinType.P0, PinType.P1, PinType.P2 };
-            this[get::ItemType.Sentence] = new object[] { StepTableType.Level };
+            this[get::ItemType.Sentence] = new object[] { StepTableType.Main };
             this[get::ItemType.MAXSentenceCount] = new object[] { 32 };
             this[get::ItemType.MAXStepCount] = new object[] { 256 };
             // NY2B offers more bodies than NY2A; its default NY2B001A from InitialICBodyCollection

@@ -16,7 +16,7 @@ namespace Quaneno.QTone.Core.Collection
             this[ItemType.Pins] = new object[] { PinType.B };
 
             // Only the Step table type is offered, which matches the sentence limit of 1 below.
-            this[ItemType.Sentence] = new object[] { StepTableType.Step };
+            this[ItemType.Sentence] = new object[] { StepTableType.Main };
             this[ItemType.MAXSentenceCount] = new object[] { 1 };
             this[ItemType.MAXStepCount] = new object[] { 16 };
             this[ItemType.ICBody] = new object[] { ICBody.NY2P010A, ICBody.NY2D001A };
@@ -71,7 +71,7 @@ namespace Quaneno.QTone.Core.Collection
             this[ItemType.StepEnvelopeLength] = new object[] { EnvelopeLengthType._1Add, EnvelopeLengthType._1Add2, EnvelopeLengthType._1Add4, EnvelopeLengthType._1Add8 };
             this[ItemType.TriggerFunction] = new object[] { PinTriggerFunciton.FallingEdge, PinTriggerFunciton.RisingEdge };
             this[ItemType.Reset] = new object[] { OKYResetSwitch.Output, OKYResetSwitch.ExOR };
-            this[ItemType.PinIOMode] = new object[] { PinIoModeType.Sense, PinIoModeType.Input };
+            this[ItemType.PinIOMode] = new object[] { PinIoModeType.Input, PinIoModeType.Output };
             this[ItemType.EL] = new object[] { PinTriggerMode1.Sense, PinTriggerMode1.Input };
             this[ItemType.UH] = new object[] { PinTriggerMode2.Sense, PinTriggerMode2.Input };
             this[ItemType.RI] = new object[] { PinTriggerMode3.Sense, PinTriggerMode3.Input };
@@ -84,7 +84,7 @@ namespace Quaneno.QTone.Core.Collection
                 PinOutputType.Output, PinOutputType.Output2,
                 PinOutputType.ComboA, PinOutputType.ComboB, PinOutputType.ComboC,
                 PinOutputType.BlueLED, PinOutputType.BlueLED_H};
-            this[ItemType.ConnectType] = new object[] { ConnectType.Sequential, ConnectType.Voice, ConnectType.Surround };
+            this[ItemType.ConnectType] = new object[] { ConnectType.OpenDrain, ConnectType.Inverter };
             this[ItemType.Tone2EnvelopeAsTone1] = new object[] { SwitchType.On, SwitchType.Off };
             this[ItemType.Tone2PatchAsTone1] = new object[] { SwitchType.On, SwitchType.Off };
             // This family offers PatchSettingType.New where NY2C offers None; there is no

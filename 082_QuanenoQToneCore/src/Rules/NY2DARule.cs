@@ -15,10 +15,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             // PowerOnLoop can only be chosen while PowerOnPlay is OFF; otherwise it is locked to
             // ON so power-on playback always loops.
-            option.PowerOnLoop.Enabled = option.PowerOnPlay.Value == SwitchType.OFF;
+            option.PowerOnLoop.Enabled = option.PowerOnPlay.Value == SwitchType.Off;
             if (!option.PowerOnLoop.Enabled)
             {
-                option.PowerOnLoop.Value = SwitchType.ON;
+                option.PowerOnLoop.Value = SwitchType.On;
             }
         }
 
@@ -26,10 +26,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             // PowerOnPlay needs an input pin; when the pin is not an input the option is disabled
             // and forced OFF.
-            option.PowerOnPlay.Enabled = pin.IO.Value == PinIoModeType.INPUT;
+            option.PowerOnPlay.Enabled = pin.IO.Value == PinIoModeType.Input;
             if (!option.PowerOnPlay.Enabled)
             {
-                option.PowerOnPlay.Value = SwitchType.OFF;
+                option.PowerOnPlay.Value = SwitchType.Off;
             }
         }
 
@@ -40,7 +40,7 @@ namespace Quaneno.QTone.Core.Rules
             option.Tone2EnvelopeAsTone1.Enabled = option.Channel.Value == ChannelModeType.MIXED;
             if (!option.Tone2EnvelopeAsTone1.Enabled)
             {
-                option.Tone2EnvelopeAsTone1.Value = SwitchType.OFF;
+                option.Tone2EnvelopeAsTone1.Value = SwitchType.Off;
             }
         }
 
@@ -48,7 +48,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // Edge/level trigger selection applies only to input pins; non-input pins fall back to
             // FALLING.
-            pin.InputOption.TriggerMode.EL.Enabled = pin.IO.Value == PinIoModeType.INPUT;
+            pin.InputOption.TriggerMode.EL.Enabled = pin.IO.Value == PinIoModeType.Input;
             if (!pin.InputOption.TriggerMode.EL.Enabled)
             {
                 pin.InputOption.TriggerMode.EL.Value = PinTriggerMode1.FALLING;
@@ -59,7 +59,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // UH is selectable on an input pin unless internal feedback is OFF and this pin is the
             // internal feedback key pin. That pin is reset to NORMAL.
-            pin.InputOption.TriggerMode.UH.Enabled = pin.IO.Value == PinIoModeType.INPUT && (option.InternalFeedback.Value != SwitchType.OFF || option.InternalFeedback.Key.Value != pin.PinType);
+            pin.InputOption.TriggerMode.UH.Enabled = pin.IO.Value == PinIoModeType.Input && (option.InternalFeedback.Value != SwitchType.Off || option.InternalFeedback.Key.Value != pin.PinType);
             if (!pin.InputOption.TriggerMode.UH.Enabled)
             {
                 pin.InputOption.TriggerMode.UH.Value = PinTriggerMode2.NORMAL;
@@ -70,7 +70,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // RI depends on UH, so run this after the UH rule. When UH is OR, RI is locked to R13
             // and stays disabled.
-            pin.InputOption.TriggerMode.RI.Enabled = pin.IO.Value == PinIoModeType.INPUT && pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2.OR;
+            pin.InputOption.TriggerMode.RI.Enabled = pin.IO.Value == PinIoModeType.Input && pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2.OR;
             if (!pin.InputOption.TriggerMode.RI.Enabled)
             {
                 if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.OR)
@@ -86,7 +86,7 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void PIN_InputType_Rule(NY2Option option, NY2Pin pin)
         {
-            pin.InputOption.InputType.Enabled = pin.IO.Value == PinIoModeType.INPUT;
+            pin.InputOption.InputType.Enabled = pin.IO.Value == PinIoModeType.Input;
             if (!pin.InputOption.InputType.Enabled)
             {
                 pin.InputOption.InputType.Value = PinInputType.PP;
@@ -95,7 +95,7 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void PIN_Debounce_Rule(NY2Option option, NY2Pin pin)
         {
-            pin.InputOption.Debounce.Enabled = pin.IO.Value == PinIoModeType.INPUT;
+            pin.InputOption.Debounce.Enabled = pin.IO.Value == PinIoModeType.Input;
             if (!pin.InputOption.Debounce.Enabled)
             {
                 pin.InputOption.Debounce.Value = DebounceType.SHORT;
@@ -106,10 +106,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             // Output type is selectable only on output pins while internal feedback is not OFF.
             // Otherwise it is PWM when feedback is OFF and CMOS when it is on.
-            pin.OutputOption.OutputType.Enabled = pin.IO.Value == PinIoModeType.OUTPUT && option.InternalFeedback.Value != SwitchType.OFF;
+            pin.OutputOption.OutputType.Enabled = pin.IO.Value == PinIoModeType.Output && option.InternalFeedback.Value != SwitchType.Off;
             if (!pin.OutputOption.OutputType.Enabled)
             {
-                pin.OutputOption.OutputType.Value = option.InternalFeedback.Value == SwitchType.OFF ? PinOutputType.PWM : PinOutputType.CMOS;
+                pin.OutputOption.OutputType.Value = option.InternalFeedback.Value == SwitchType.Off ? PinOutputType.PWM : PinOutputType.CMOS;
             }
         }
 
@@ -118,7 +118,7 @@ namespace Quaneno.QTone.Core.Rules
             // Connect type is selectable only for output types listed here. PWM and
             // EXTERNAL_FEEDBACK get Inverter when it is disabled; every other type gets OpenDrain.
             // This reads OutputType, so run it after the output type rule.
-            pin.OutputOption.ConnectType.Enabled = pin.IO.Value == PinIoModeType.OUTPUT && (pin.OutputOption.OutputType.Value == PinOutputType.INTERNAL_FEEDBACK ||
+            pin.OutputOption.ConnectType.Enabled = pin.IO.Value == PinIoModeType.Output && (pin.OutputOption.OutputType.Value == PinOutputType.INTERNAL_FEEDBACK ||
                 pin.OutputOption.OutputType.Value == PinOutputType.CMOS ||
 
                 pin.OutputOption.OutputType.Value == PinOutputType.VOL_0 ||
@@ -173,10 +173,10 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void OutputSignal_Rule(NY2Option option, NY2Pin pin)
         {
-            pin.OutputSignalEnabled = pin.IO.Value == PinIoModeType.OUTPUT;
+            pin.OutputSignalEnabled = pin.IO.Value == PinIoModeType.Output;
             // The second flag is also set for IO_1 when internal feedback is OFF, even if IO_1 is
             // not an output pin.
-            pin.OutputSignalEnabled2 = pin.IO.Value == PinIoModeType.OUTPUT || (option.InternalFeedback.Value == SwitchType.OFF && pin.PinType == PinType.IO_1);
+            pin.OutputSignalEnabled2 = pin.IO.Value == PinIoModeType.Output || (option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.B);
         }
 
         public static void Midi_Encode_Finally_Rule(QToneProject project, NY2MidiSection section, List<byte> evDataBuffer, List<byte> otpDataBuffer, short[] sourceData, int midiTempo, long playTime, int alignmentAddressCount, Dictionary<byte,List<NY2ConverterMessage>> outputSignalMessage,bool isChangePlayTempo = true)
@@ -202,7 +202,7 @@ namespace Quaneno.QTone.Core.Rules
                 project.CaculateTotalRomSize();
 
                 NY2Option option = project.Option as NY2Option;
-                foreach (NY2Step step in project.Sentences[StepTableType.MAIN])
+                foreach (NY2Step step in project.Sentences[StepTableType.Main])
                 {
                     // Reference comparison finds only the steps that point at this exact section
                     // object.
@@ -215,7 +215,7 @@ namespace Quaneno.QTone.Core.Rules
                                 // Output signal lists are rebuilt only when the option is an
                                 // NY2Option. ModifyOutputSignal still runs for every pin either
                                 // way.
-                                GlobalRule.ModifyOutputSignalList(project.Chip.ICSeries, step,(NY2Pin)project.Pins[pinType],option.InternalFeedback.Value == SwitchType.OFF && pinType == PinType.IO_1);
+                                GlobalRule.ModifyOutputSignalList(project.Chip.ICSeries, step,(NY2Pin)project.Pins[pinType],option.InternalFeedback.Value == SwitchType.Off && pinType == PinType.B);
                             }
                             GlobalRule.ModifyOutputSignal(step, pinType);
                         }

@@ -32,9 +32,9 @@ namespace Quaneno.QTone.Core.Rules
             NY2DARule.PIN_OutputType_Rule(option, pin);
             NY2DARule.PIN_ConnectedType_Rule(option, pin);
             NY2DARule.OutputSignal_Rule(option, pin);
-            foreach (var step in Project.Sentences[StepTableType.VoiceData])
+            foreach (var step in Project.Sentences[StepTableType.Main])
             {
-                GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, pin, option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.V1);
+                GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, pin, option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.B);
 
                 // When the pin becomes an input with output disabled, every voice step drops its
                 // signal on this pin to None.

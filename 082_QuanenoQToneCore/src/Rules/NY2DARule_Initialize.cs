@@ -13,7 +13,7 @@ namespace Quaneno.QTone.Core.Rules
         /// <summary>On/OFF</summary>
         public const SwitchType TOGGLEO_ON_OFF = SwitchType.On;
         /// <summary>On/OFF KEY</summary>
-        public const PinType TOGGLEO_ON_OFF_KEY = PinType.Pin0;
+        public const PinType TOGGLEO_ON_OFF_KEY = PinType.B;
         /// <summary>边沿循环播放状态</summary>
         public const SwitchType EDGE_LOOP = SwitchType.On;
         /// <summary>工作电压</summary>
@@ -49,11 +49,11 @@ namespace Quaneno.QTone.Core.Rules
         /// <summary>输出类型</summary>
         public const PinOutputType PIN_OUTPUT_TYPE = PinOutputType.Type_1;
         /// <summary>方向</summary>
-        public const PinIoModeType PIN_IO = PinIoModeType.OUT;
+        public const PinIoModeType PIN_IO = PinIoModeType.Output;
         /// <summary>驱动模式</summary>
         public const ConnectType PIN_CONNECT_TYPE = ConnectType.Type_1;
         /// <summary>内敛回路</summary>
-        public const PinType INTERNAL_FEEDBACK_KEY = PinType.Pin1;
+        public const PinType INTERNAL_FEEDBACK_KEY = PinType.B;
         /// <summary>编码模式</summary>
         public const ChannelModeType CHANNEL= ChannelModeType.Channel_2;
         /// <summary>掉电保存功能</summary>
@@ -132,9 +132,9 @@ namespace Quaneno.QTone.Core.Rules
             #endregion
             #region Pin 设置
             /// Pin 设置
-            if (Project.Pins.ContainsKey(PinType.Pin1))
+            if (Project.Pins.ContainsKey(PinType.B))
             {
-                var pin = Project.Pins[PinType.Pin1] as NY2Pin;
+                var pin = Project.Pins[PinType.B] as NY2Pin;
                 if (pin != null)
                 {
                     // 所有pin的初始化
@@ -167,7 +167,7 @@ namespace Quaneno.QTone.Core.Rules
 
             /// 鸣叫声配置
             Project.MuteSection.Enabled = false;
-            Project.Sentences[StepTableType.Page1].Enabled = true;
+            Project.Sentences[StepTableType.Main].Enabled = true;
             Project.Sentences.Initialize();
             // The ROM total is calculated last, after every section has been reset.
             Project.CaculateTotalRomSize();

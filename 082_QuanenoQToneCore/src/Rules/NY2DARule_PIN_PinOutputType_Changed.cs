@@ -29,12 +29,12 @@ namespace Quaneno.QTone.Core.Rules
             }
 
             NY2DARule.PIN_ConnectedType_Rule(option, pin);
-            foreach (var step in Project.Sentences[StepTableType.VoiceData])
+            foreach (var step in Project.Sentences[StepTableType.Main])
             {
                 var localPin = Project.Pins.ContainsKey(Pin) ? (NY2Pin)Project.Pins[Pin] : null;
                 if (localPin != null)
                 {
-                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, localPin, option.InternalFeedback.Value == SwitchType.Off && Pin == PinType.V1);
+                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, localPin, option.InternalFeedback.Value == SwitchType.Off && Pin == PinType.B);
                 }
 
                 // A step still on the old type's signal, or on a value no longer offered, moves to

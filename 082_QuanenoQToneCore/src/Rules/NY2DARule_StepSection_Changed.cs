@@ -26,7 +26,7 @@ namespace Quaneno.QTone.Core.Rules
                 {
                     // The list is rebuilt only for NY2 projects. ModifyOutputSignal still runs for
                     // every pin.
-                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, Step, (NY2Pin)pin.Value, option.InternalFeedback.Value == SwitchType.Off && pin.Key == PinType.V1);
+                    GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, Step, (NY2Pin)pin.Value, option.InternalFeedback.Value == SwitchType.Off && pin.Key == PinType.B);
                 }
 
                 GlobalRule.ModifyOutputSignal(Step, pin.Key);

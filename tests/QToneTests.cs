@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using Quaneno.Bin.Core.Options;
+using Quaneno.QTone.Core;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// Q-Tone core (082): a small NY2D project made as the window's New command makes it, saved and
+    /// opened as the start (036) opens it, exported, and built as the start's /hide mode builds it.
+    /// </summary>
+    public class QToneTests
+    {
+        private static string NewProjectFile(string client)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Demo.qtp");
+            // NY2DANewCommand.Initialize: one MIDI section, one mute section, one step.
+            var project = new QToneProject(ChipSeries.NY2D);
+            project.AddMidiSection(PlayTempo.F117);
+            project.AddMuteSection(0, PlayTempo.F117);
+            project.AddStep(StepTableType.Main, 0, null);
+            project.Info.Client.Value = client;
+            QToneProjectManager.Write(file, project);
+            return file;
+        }
+
+        [Fact]
+        public void NewProjectSavesAndOpensBack()
+        {
+            var file = NewProjectFile("Test");
+            Assert.Equal(ChipSeries.NY2D, QToneProjectManager.AnalysisProjectSeries(file));
+            var read = QToneProjectManager.Read(file);
+            Assert.Equal(ChipSeries.NY2D, read.Chip.ICSeries);
+            Assert.Equal("Test", read.Info.Client.Value);
+            Assert.True(read.Pins.ContainsKey(PinType.B));
+            Assert.Equal(1, read.MidiSection.Items.Count);
+            Assert.Equal(1, read.MuteSection.Items.Count);
+            Assert.Equal(1, read.Sentences[StepTableType.Main].Count);
+        }
+
+        [Fact]
+        public void ExportWritesAProjectThatOpens()
+        {
+            var file = NewProjectFile("Test");
+            var outDir = Path.Combine(Path.GetDirectoryName(file), "out");
+            Directory.CreateDirectory(outDir);
+            Assert.True(QToneProjectManager.Export(file, outDir));
+            Assert.Equal("Test", QToneProjectManager.Read(Path.Combine(outDir, "Demo.qtp")).Info.Client.Value);
+        }
+
+        [Theory]
+        [InlineData("", "client")]
+        [InlineData("Test", "T000")]
+        public void BuildStopsAtTheProjectCheck(string client, string expected)
+        {
+            // Without a client name, and then at the MIDI section that has no file yet.
+            var file = NewProjectFile(client);
+            var project = QToneProjectManager.Read(file);
+            var ex = Assert.Throws<Exception>(() => project.Build(file));
+            Assert.Contains(expected, ex.Message);
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(file)));
+        }
+    }
+}
