@@ -42,7 +42,7 @@ namespace Quaneno.Quick_IO.Core {
                     stream.Read(bytes, 0, (int)length);
                     memoryStream.Write(bytes, 0, (int)length);
                     memoryStream.Position = 0;
-                    var audioSourceResult = AudioManager.Read(new MemoryStream(memoryStream.ToArray()), new Audio.Core.AudioReadConfigure { FileType = FileType.RIFF });
+                    var audioSourceResult = AudioManager.Read(new MemoryStream(memoryStream.ToArray()), new Audio.Core.AudioReadConfigure { FileType = FileType.WAV });
                     // Only raw sample data can be turned into timelines, so any other audio source
                     // kind is rejected.
                     if (!audioSourceResult.IsReadOk || audioSourceResult.AudioSource is not Audio.Core.IRawAudioSource rawAudioSource) {

@@ -472,7 +472,7 @@ namespace Quaneno.Core
         QCD = 166,
         [FileExtension("qcol", "qcolor")]
         QColor = 167,
-        [FileExtension("qfil", "qfileattachedfile")]
+        [FileExtension("qio ", "qio")]
         QFileAttachedFile = 168,
         [FileExtension("qmd2", "qmd2")]
         QMD2 = 169,
@@ -512,7 +512,7 @@ namespace Quaneno.Core
         Quaneno_AudioFile = 184,
         [FileExtension("quic", "quickio")]
         QuickIO = 185,
-        [FileExtension("qio1", "quickio1")]
+        [FileExtension("qio ", "qio")]
         QuickIO1 = 186,
         [FileExtension("raw ", "raw")]
         RAW = 187,

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using Quaneno.Audio;
+using Quaneno.Audio.Core;
+using Quaneno.Audio.Telrevan;
+using Quaneno.Core;
+using Quaneno.Quick_IO.Core;
+using Quaneno.Quick_IO.Core.Util;
+using Quaneno.Util;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// Quick-IO (029/030): a project made from a sound, its IO table (one level timeline per IO
+    /// signal) edited as the menu actions do, saved, opened again and exported per IO signal.
+    /// The main window's view model needs WPF, so the tests make the calls it makes
+    /// (ViewModel.Open, the actions' AlgorithmUtil calls, ViewModel.Save, ExportQIOViewModel).
+    /// </summary>
+    public class QuickIOTests
+    {
+        private const int Rate = 8000;
+
+        private static string TempDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "quickio-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// 0.25 s of a 440 Hz tone, 16-bit mono PCM, written as a wave file; an extra chunk
+        /// (identifier and data) follows the samples when given.
+        /// </summary>
+        private static string MakeWave(string dir, string name = "voice.wav", string chunkId = null, byte[] chunk = null)
+        {
+            var samples = Enumerable.Range(0, Rate / 4).Select(i => (short)(10000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
+            var path = Path.Combine(dir, name);
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2 + (chunk == null ? 0 : 8 + chunk.Length)); writer.Write("WAVE".ToCharArray());
+                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
+                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
+                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
+                foreach (var s in samples) writer.Write(s);
+                if (chunk != null)
+                {
+                    writer.Write(chunkId.ToCharArray()); writer.Write(chunk.Length); writer.Write(chunk);
+                }
+            }
+            return path;
+        }
+
+        /// <summary>ViewModel.Open of a sound file: a new project with empty IO signals.</summary>
+        private static TelrevanFile OpenSound(string path)
+        {
+            var result = AudioManager.Read(path, new AudioReadConfigure());
+            Assert.True(result.IsReadOk);
+            return new TelrevanFile((IRawAudioSource)result.AudioSource);
+        }
+
+        [Fact]
+        public void EditIoTableSaveAndOpenAgain()
+        {
+            var dir = TempDir();
+            var file = OpenSound(MakeWave(dir));
+            Assert.Equal(Rate / 4, file.SampleDatas.Length);
+            Assert.Single(file.Syncs);
+
+            // Settings: four IO signals, each updated at the default 80 Hz (SettingsAction.Chnage).
+            for (var i = file.Syncs.Count; i < 4; i++)
+            {
+                file.Syncs.Add(i, new TelrevanSync(file.SampleDatas.Length, file.Format.SamplesPerSecond));
+            }
+            file.FileInfo.SyncCount = 4;
+            foreach (var item in file.Syncs)
+            {
+                item.Value.Rate = file.Format.SamplesPerSecond / 80;
+            }
+
+            // Level High on IO 2 over samples 100..999, then Invert over 500..1499 (menu actions).
+            var syncs = new ObservableCollection<int> { 1 };
+            var selected = new Selected { EndAddress = 999, StartAddress = 100 };
+            file.CalculateLevel(syncs, selected, LevelType.LEVEL_HIGH, 100);
+            file.CalculateInvert(syncs, new Selected { EndAddress = 1499, StartAddress = 500 });
+            var sync = file.Syncs[1];
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(300, true));
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(700, true));
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1200, true));
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1800, true));
+            Assert.Equal(LevelType.INVERT, sync.SignalActionData[700].Type);
+
+            // Save writes the project under the QIO extension; Open reads it back as a project.
+            var project = Path.Combine(dir, "show." + FileType.QIO.GetFileTypeExtension());
+            Assert.True(AudioManager.Write(file, project));
+            var reopened = AudioManager.Read(project, new AudioReadConfigure());
+            Assert.True(reopened.IsReadOk, reopened.Code.ToString());
+            var again = Assert.IsType<TelrevanFile>(reopened.AudioSource);
+            Assert.Equal(file.SampleDatas, again.SampleDatas);
+            Assert.Equal(4, again.FileInfo.SyncCount);
+            Assert.Equal(100, again.Syncs[1].Rate);
+            Assert.Equal(sync.DataTurningPoints.Select(n => (n.Sample, n.Level)), again.Syncs[1].DataTurningPoints.Select(n => (n.Sample, n.Level)));
+            Assert.Equal(LevelType.INVERT, again.Syncs[1].SignalActionData[700].Type);
+        }
+
+        /// <summary>
+        /// Export QIO (ExportQIOViewModel.Verify): one file per selected IO signal through
+        /// TelrevanFile.ExportSync; Import QIO reads such a file back through ImportSync.
+        /// </summary>
+        [Fact]
+        public void ExportIoSignalAndImportIt()
+        {
+            var dir = TempDir();
+            var file = OpenSound(MakeWave(dir));
+            file.CalculateLevel(new ObservableCollection<int> { 0 }, new Selected { EndAddress = 1199, StartAddress = 400 }, LevelType.LEVEL_CONTROL, 60);
+
+            var path = Path.Combine(dir, "voice_IO1." + FileType.QFileAttachedFile.GetFileTypeExtension());
+            using (var stream = new FileStream(path, FileMode.Create))
+            {
+                Assert.True(file.ExportSync(0, file.Format.SamplesPerSecond, stream));
+                Assert.False(file.ExportSync(5, file.Format.SamplesPerSecond, stream));
+            }
+
+            ExportQioFileResult result;
+            using (var stream = new FileStream(path, FileMode.Open))
+            {
+                result = file.ImportSync(stream);
+            }
+            Assert.True(result.IsReadOk);
+            Assert.Equal(0, result.Index);
+            Assert.Equal(Rate, result.AverageBytesPerSecond);
+            Assert.Equal(file.Syncs[0].DataTurningPoints.Select(n => (n.Sample, n.Level)), result.Sync.DataTurningPoints.Select(n => (n.Sample, n.Level)));
+            Assert.Equal(60, ((LevelControlSignalActionBlock)result.Sync.SignalActionData[800]).Level);
+        }
+
+        /// <summary>
+        /// The core's reader of sound files with a "gev2" event chunk (GeneralplusFileManager):
+        /// one "geio" block for IO key 2 holding a Level Control record (level 255 over samples
+        /// 200..799) becomes a timeline at 100 % there and 0 % elsewhere.
+        /// </summary>
+        [Fact]
+        public void ReadsEventChunkIntoIoTimeline()
+        {
+            var events = new MemoryStream();
+            using (var writer = new BinaryWriter(events))
+            {
+                writer.Write("geio".ToCharArray()); writer.Write(2 + 4 + 34);
+                writer.Write((short)2); writer.Write(1);
+                writer.Write((ushort)34); writer.Write((ushort)0x0001);
+                writer.Write(200); writer.Write(799); writer.Write(0); writer.Write(0);
+                writer.Write((ushort)0); writer.Write((ushort)0); writer.Write((ushort)255); writer.Write((ushort)0);
+                writer.Write(0); writer.Write((ushort)255);
+            }
+            var dir = TempDir();
+            var result = GeneralplusFileManager.Read(MakeWave(dir, "voice.wav", "gev2", events.ToArray()));
+
+            Assert.True(result.Item1);
+            var sync = result.Item2.Syncs[2];
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(100, true));
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(500, true));
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1500, true));
+            Assert.Equal(LevelType.LEVEL_HIGH, sync.SignalActionData[500].Type);
+
+            // A plain sound without the event chunk is refused.
+            Assert.False(GeneralplusFileManager.Read(MakeWave(dir, "plain.wav")).Item1);
+        }
+    }
+}
