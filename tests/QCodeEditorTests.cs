@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quaneno.QCode;
+using Quaneno.QCode.Compiler;
+using Quaneno.QCode.Core.Service;
+using Quaneno.QCode.Wpf.Model;
+using Quaneno.QCode.Wpf.Service;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The Q-Code editor's open and build jobs without its WPF window: File > Open loads the project
+    /// into the DataService; Build runs the BuildService's own builder with the config it makes (the
+    /// line its worker thread runs before handing the result to the WPF dispatcher), in the editor's
+    /// debug mode, which keeps the intermediate files in the project folder. The build log is what
+    /// the build message view shows; its summary texts (MessageService) hold WPF types, not read here.
+    /// </summary>
+    [Collection("NYASM portable install")]
+    public class QCodeEditorTests
+    {
+        private static readonly string NyasmDir =
+            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
+
+        [Fact]
+        public void OpenedProjectIsBuiltForItsChipAndReportsItsMessages()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "qcedit-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Song.qc");
+            File.WriteAllText(file, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
+            bool created = !Directory.Exists(NyasmDir);
+            try
+            {
+                // Open: File > Open loads the project of the file. (Its content comes from the
+                // editor parser's next pass, which 074 cannot make yet: its tables are missing.)
+                var data = new DataService();
+                data.LoadProject(file);
+                Assert.Equal(file, data.CurrentProject.FileName);
+
+                // Build: as BuildService.Build sets its project and its worker runs the builder.
+                if (created)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
+                }
+                ApplicationSetting.AsDebugMode = true;
+                var build = new BuildService();
+                typeof(BuildService).GetProperty("CurrentProject").SetValue(build, data.CurrentProject);
+                var log = new List<string>();
+                build.Builder.LogMessage += log.Add;
+                var result = build.Builder.Build(data.CurrentProject.FileName, build.CreateConfig(new ChipService()));
+
+                string asm = Directory.GetFiles(Path.Combine(dir, "build"), "*.asm").Single();
+                Assert.Equal("list p=NY4B105A,unlockrsvmem,c=off,m=y", File.ReadLines(asm).First().TrimStart('\uFEFF'));
+                // The log the build message view shows, up to where the assembler (outside
+                // program, absent here) takes over.
+                Assert.Equal(new[] { "Encoding data.", "Validating.", "Build references.", "Flow codegen start.", "Flow codegen completed." }, log);
+                Assert.DoesNotContain(result.Messages, m => m.Severity == Quaneno.Core.MessageSeverity.Error);
+            }
+            finally
+            {
+                ApplicationSetting.AsDebugMode = false;
+                if (created && Directory.Exists(NyasmDir))
+                    Directory.Delete(NyasmDir, true);
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
