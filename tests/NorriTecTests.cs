@@ -96,7 +96,7 @@ namespace Quaneno.Tests
             }
         }
 
-        [Fact(Skip = "The bin file needs the NY1 chip bodies (NY1A family) in 055's mask data, not there yet.")]
+        [Fact]
         public void BuildWritesBinBesideProject()
         {
             var file = NewProjectFile();

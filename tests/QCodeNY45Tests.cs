@@ -66,6 +66,8 @@ namespace Quaneno.Tests
             string[] lines = File.ReadAllLines(asm);
             Assert.Equal("list p=NY4B105A,unlockrsvmem,c=off,m=y", lines[0].TrimStart('\uFEFF'));
             Assert.Contains("#include \"_NY4B_REG.h\"", lines);
+            // The NY4 config block (pins from the chip profile) is written beside the source.
+            Assert.Single(Directory.GetFiles(dir, "*.cb", SearchOption.AllDirectories));
         }
 
         [Theory]

@@ -38,7 +38,7 @@ namespace Quaneno.Core
         ON = On,
         Switch = 5,
         SwitchOn = 6,
-        YES = 7,
+        YES = ENABLE,
         Yes = YES,
         active = 8,
         b10 = 9

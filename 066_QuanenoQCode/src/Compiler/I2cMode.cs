@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler
 		[QcText("Slave")]
 		SLAVE = 3,
 		// Names the chip compilers (068-072) and the editor (076) use.
-		NONE = 4,
+		NONE = DISABLE,
 		PHC_I2CMASTER = 5,
 		PHC_SMBus = 6,
 		PHC_SOFT = 7,

@@ -993,15 +993,15 @@ namespace Quaneno.QCode.Compiler
         MIDI_RAPID,
         [Option(Name = "MIDI_RAPID_TIME", ConverterType = typeof(StringConverter))]
         [QcText("MIDI_RAPID_TIME")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         MIDI_RAPID_TIME,
         [Option(Name = "MIDI_RAPID_VELOCITY", ConverterType = typeof(StringConverter))]
         [QcText("MIDI_RAPID_VELOCITY")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         MIDI_RAPID_VELOCITY,
         [Option(Name = "MIDI_SINGLE_NOTE_RELEASE_CHANNEL", ConverterType = typeof(StringConverter))]
         [QcText("MIDI_SINGLE_NOTE_RELEASE_CHANNEL")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         MIDI_SINGLE_NOTE_RELEASE_CHANNEL,
         [Option(Name = "MidiConcurrentNotetype8", ConverterType = typeof(IntegerConverter))]
         [QcText("MidiConcurrentNotetype8")]
@@ -1069,31 +1069,31 @@ namespace Quaneno.QCode.Compiler
         NY6_FFC_QFPLLL,
         [Option(Name = "oid_AcceleratedLevel", ConverterType = typeof(StringConverter))]
         [QcText("oid_AcceleratedLevel")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         oid_AcceleratedLevel,
         [Option(Name = "oid_AcceleratedRelease", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("oid_AcceleratedRelease")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.Core.OptionSwitch.Disable)]
         oid_AcceleratedRelease,
         [Option(Name = "oid_AcceleratedTime", ConverterType = typeof(StringConverter))]
         [QcText("oid_AcceleratedTime")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         oid_AcceleratedTime,
         [Option(Name = "oid_BgOnOffKeyNote", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("oid_BgOnOffKeyNote")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.Core.OptionSwitch.Disable)]
         oid_BgOnOffKeyNote,
         [Option(Name = "oid_DirectKeyPOT", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("oid_DirectKeyPOT")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.Core.OptionSwitch.Disable)]
         oid_DirectKeyPOT,
         [Option(Name = "oid_KeyPOT", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("oid_KeyPOT")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.Core.OptionSwitch.Disable)]
         oid_KeyPOT,
         [Option(Name = "oid_MatrixKeyPOT", ConverterType = typeof(OptionSwitchConverter))]
         [QcText("oid_MatrixKeyPOT")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = global::Quaneno.Core.OptionSwitch.Disable)]
         oid_MatrixKeyPOT,
         [Option(Name = "oid_MatrixOn", ConverterType = typeof(OptionValueConverter<global::Quaneno.QCode.MatrixScanDelay>))]
         [QcText("oid_MatrixOn")]
@@ -1101,7 +1101,7 @@ namespace Quaneno.QCode.Compiler
         oid_MatrixOn,
         [Option(Name = "oid_MaxNotes", ConverterType = typeof(StringConverter))]
         [QcText("oid_MaxNotes")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         oid_MaxNotes,
         [Option(Name = "oid_MidiAdjustChannel", ConverterType = typeof(IntegerConverter))]
         [QcText("oid_MidiAdjustChannel")]
@@ -1113,7 +1113,7 @@ namespace Quaneno.QCode.Compiler
         oid_MidiAdjustLevel,
         [Option(Name = "oid_MidiRepeatMark", ConverterType = typeof(StringConverter))]
         [QcText("oid_MidiRepeatMark")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         oid_MidiRepeatMark,
         [Option(Name = "oid_MidiStartChannel", ConverterType = typeof(IntegerConverter))]
         [QcText("oid_MidiStartChannel")]
@@ -1125,7 +1125,7 @@ namespace Quaneno.QCode.Compiler
         oid_SerialControlPinSclk,
         [Option(Name = "oid_SleepEffectTime", ConverterType = typeof(StringConverter))]
         [QcText("oid_SleepEffectTime")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 50)]
         oid_SleepEffectTime,
         [Option(Name = "oid_SpiOut2PinIndex", ConverterType = typeof(StringConverter))]
         [QcText("oid_SpiOut2PinIndex")]
@@ -1529,7 +1529,7 @@ namespace Quaneno.QCode.Compiler
         [Option(Name = "PWMSTEP", ConverterType = typeof(IntegerConverter))]
         [Option(Name = "PWMSTEP", ConverterType = typeof(IntegerConverter), Section = SectionId.PWM_IO)]
         [QcText("PWMSTEP")]
-        [OptionValue(true)]
+        [OptionValue(true, DefaultValue = 0)]
         PWMSTEP,
         [Option(Name = "PwmStepFunctionFrame", ConverterType = typeof(IntegerConverter))]
         [QcText("PwmStepFunctionFrame")]

@@ -43,8 +43,8 @@ namespace Quaneno.Configure.Core
         public QuanenoRiffIxbeZoConfigBlockInfo        ConfigBlockInfo         => InternalConfigBlockInfo as QuanenoRiffIxbeZoConfigBlockInfo;
 
         /// <summary>
-        /// The mask must map to NY5_Plus, or the writer throws.
+        /// The mask must map to IxbeZo, or the writer throws.
         /// </summary>
-        internal override ChipFamily                    DefaultChipFamily       => ChipFamily.NY5_Plus;
+        internal override ChipFamily                    DefaultChipFamily       => ChipFamily.IxbeZo;
     }
 }

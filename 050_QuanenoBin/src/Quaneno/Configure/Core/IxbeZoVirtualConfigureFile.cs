@@ -39,8 +39,8 @@ namespace Quaneno.Configure.Core
         public QuanenoRiffIxbeZoVirtualConfigBlockInfo ConfigBlockInfo             => InternalConfigBlockInfo as QuanenoRiffIxbeZoVirtualConfigBlockInfo;
 
         /// <summary>
-        /// The mask must map to NY5_Plus_Virtual, or the writer throws.
+        /// The mask must map to IxbeZoVirtual, or the writer throws.
         /// </summary>
-        internal override ChipFamily                    DefaultChipFamily           => ChipFamily.NY5_Plus_Virtual;
+        internal override ChipFamily                    DefaultChipFamily           => ChipFamily.IxbeZoVirtual;
     }
 }

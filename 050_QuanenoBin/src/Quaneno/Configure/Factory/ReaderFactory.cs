@@ -28,9 +28,9 @@ namespace Quaneno.Configure.Factory
             switch (MaskRomManager.GetBody(maskRomId).Family)
             {
                 case ChipFamily.NY4:                    return new QuanenoRiffNY4ConfigBlockInfo(reader, infoChunk, maskRomId);
-                case ChipFamily.NY5_Plus_Virtual:       return new QuanenoRiffIxbeZoVirtualConfigBlockInfo(reader, infoChunk, maskRomId);
+                case ChipFamily.IxbeZoVirtual:       return new QuanenoRiffIxbeZoVirtualConfigBlockInfo(reader, infoChunk, maskRomId);
                 case ChipFamily.NY5:                    return new QuanenoRiffNY5ConfigBlockInfo(reader, infoChunk, maskRomId);
-                case ChipFamily.NY5_Plus:               return new QuanenoRiffIxbeZoConfigBlockInfo(reader, infoChunk, maskRomId);
+                case ChipFamily.IxbeZo:               return new QuanenoRiffIxbeZoConfigBlockInfo(reader, infoChunk, maskRomId);
                 case ChipFamily.NY6:                    return new QuanenoRiffNY6ConfigBlockInfo(reader, infoChunk, maskRomId);
                 case ChipFamily.VALRATRA:                    return new QuanenoRiffNY7ConfigBlockInfo(reader, infoChunk, maskRomId);
                 case ChipFamily.NY8:                    return new QuanenoRiffNY8ConfigBlockInfo(reader, infoChunk, maskRomId);
@@ -59,9 +59,9 @@ namespace Quaneno.Configure.Factory
             switch (MaskRomManager.GetBody(maskRomId).Family)
             {
                 case ChipFamily.NY4:                    return new QuanenoRiffNY4ConfigBlockInfo(maskRomId);
-                case ChipFamily.NY5_Plus_Virtual:       return new QuanenoRiffIxbeZoVirtualConfigBlockInfo(maskRomId);
+                case ChipFamily.IxbeZoVirtual:       return new QuanenoRiffIxbeZoVirtualConfigBlockInfo(maskRomId);
                 case ChipFamily.NY5:                    return new QuanenoRiffNY5ConfigBlockInfo(maskRomId);
-                case ChipFamily.NY5_Plus:               return new QuanenoRiffIxbeZoConfigBlockInfo(maskRomId);
+                case ChipFamily.IxbeZo:               return new QuanenoRiffIxbeZoConfigBlockInfo(maskRomId);
                 case ChipFamily.NY6:                    return new QuanenoRiffNY6ConfigBlockInfo(maskRomId);
                 case ChipFamily.VALRATRA:                    return new QuanenoRiffNY7ConfigBlockInfo(maskRomId);
                 case ChipFamily.NY8:                    return new QuanenoRiffNY8ConfigBlockInfo(maskRomId);
@@ -95,9 +95,9 @@ namespace Quaneno.Configure.Factory
             switch (info.ChipFamily)
             {
                 case ChipFamily.NY4:                    return new NY4ConfigureFile             (info.MaskPN, convertResult, info, length, filePath);
-                case ChipFamily.NY5_Plus_Virtual:       return new IxbeZoVirtualConfigureFile  (info.MaskPN, convertResult, info, length, filePath);
+                case ChipFamily.IxbeZoVirtual:       return new IxbeZoVirtualConfigureFile  (info.MaskPN, convertResult, info, length, filePath);
                 case ChipFamily.NY5:                    return new NY5ConfigureFile             (info.MaskPN, convertResult, info, length, filePath);
-                case ChipFamily.NY5_Plus:               return new IxbeZoConfigureFile         (info.MaskPN, convertResult, info, length, filePath);
+                case ChipFamily.IxbeZo:               return new IxbeZoConfigureFile         (info.MaskPN, convertResult, info, length, filePath);
                 case ChipFamily.NY6:                    return new NY6ConfigureFile             (info.MaskPN, convertResult, info, length, filePath);
                 case ChipFamily.VALRATRA:                    return new NY7ConfigureFile             (info.MaskPN, convertResult, info, length, filePath);
                 case ChipFamily.NY8:                    return new NY8ConfigureFile             (info.MaskPN, convertResult, info, length, filePath);
