@@ -50,8 +50,7 @@ namespace Quaneno.Tests
         /// <summary>
         /// Builds the script in a fresh project folder with the editor's debug-mode settings (no
         /// built-in kernel, intermediate files kept in the project folder). With install set, an
-        /// assembler 2.23 is registered beside the library when none is; it stays there, as other
-        /// compiler tests use it too.
+        /// assembler 2.23 is registered beside the library when none is, and taken away after.
         /// </summary>
         Run Build(string script, bool install = true)
         {
@@ -60,7 +59,8 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(run.Folder);
             var file = Path.Combine(run.Folder, "demo.qc");
             File.WriteAllText(file, script);
-            if (install && !Directory.Exists(NyasmDir))
+            var created = install && !Directory.Exists(NyasmDir);
+            if (created)
             {
                 Directory.CreateDirectory(NyasmDir);
                 File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\n");
@@ -76,6 +76,10 @@ namespace Quaneno.Tests
             };
             config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
             run.Result = builder.Build(file, config);
+            if (created)
+            {
+                Directory.Delete(NyasmDir, true);
+            }
             return run;
         }
 

@@ -31,6 +31,8 @@ namespace Quaneno.Tests
             this.output = output;
         }
 
+        private string lastAsm;
+
         private IBuildingResult Build(string text, List<string> log, string nyasmVersion = "2.23")
         {
             var dir = Path.Combine(Path.GetTempPath(), "qc-ny6-" + Guid.NewGuid().ToString("N"));
@@ -61,6 +63,8 @@ namespace Quaneno.Tests
                 config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
                 var result = builder.Build(file, config);
                 foreach (var line in log) output.WriteLine(line);
+                var asm = Path.Combine(dir, "build", "Project.asm");
+                lastAsm = File.Exists(asm) ? File.ReadAllText(asm) : null;
                 return result;
             }
             finally
@@ -74,18 +78,20 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
-        /// The NY6 compiler parses and checks the project; the assembler's chip list (046
-        /// mcuprofile.xml) names no NY6 body yet, so the script check stops the build there.
+        /// The NY6 compiler parses and checks the project and writes its assembler source; the
+        /// build stops where the outside assembler would write its listing.
         /// </summary>
         [Fact]
-        public void MinimalProjectIsCheckedAgainstTheAssemblersChips()
+        public void MinimalProjectIsCompiledToAssemblerSource()
         {
             var log = new List<string>();
-            var result = Build(Options + "\n[Path]\nPowerOn: PowerOn\n", log);
+            Build(Options + "\n[Path]\nPowerOn: PowerOn\n", log);
 
             Assert.Contains("log: Script check.", log);
-            Assert.Contains("ERROR: Not supported body type: NY6C345A, NYASM.", log);
-            Assert.Equal(CompileResultCode.Failed, result.Result);
+            Assert.DoesNotContain(log, line => line.StartsWith("ERROR: Not supported body type"));
+            Assert.NotNull(lastAsm);
+            Assert.StartsWith("list p=NY6C345A", lastAsm.TrimStart());
+            Assert.Contains("#include \"Header\\NY6.h\"", lastAsm);
         }
 
         /// <summary>
