@@ -84,7 +84,7 @@ namespace Quaneno.Tests
             Assert.Equal("error: " + MessageTable.NO_BIN_FILE, output.Trim());
         }
 
-        [Fact(Skip = "The bin the linker writes (series NY4BA) has no reader in 050's ReaderFactory yet, so no bin loads here.")]
+        [Fact]
         public void CommandLineReportsNoWriterForALoadedBin()
         {
             var src = Path.Combine(dir, "t.asm");

@@ -9,9 +9,10 @@ namespace Quaneno.Tests
     /// The SPI encoder's command-line compiler (100_SPIEncoderCompiler, SPI_EncoderCompiler.exe): its own
     /// Main run on a tiny NY6 project with one resource (user-defined data) section.
     /// </summary>
+    [Collection("SPI encoder compiler")]
     public class SpiEncoderTests
     {
-        private const string Project =
+        internal const string Project =
             "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" +
             "<Project version=\"1.00\" product=\"SPI_Encoder\" productMajor=\"2\" productMinor=\"14\" productNyBuild=\"250828\" productRevision=\"00\">\n" +
             "  <InformationGroup>\n" +
@@ -35,7 +36,7 @@ namespace Quaneno.Tests
             "  <SentenceGroup />\n" +
             "</Project>\n";
 
-        private static string NewDir()
+        internal static string NewDir()
         {
             var dir = Path.Combine(Path.GetTempPath(), "spienc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -44,7 +45,7 @@ namespace Quaneno.Tests
         }
 
         /// <summary>Runs SPI_EncoderCompiler's Main (built beside the tests in bin/) and returns its exit code and error output.</summary>
-        private static int RunCompiler(out string error, params string[] args)
+        internal static int RunCompiler(out string error, params string[] args)
         {
             var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SPI_EncoderCompiler.exe"));
             var main = exe.GetType("SPI_EncoderCompiler.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);

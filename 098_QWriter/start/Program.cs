@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Quaneno.QWriter.Core;
@@ -36,7 +37,7 @@ namespace Q_Writer.Start
             var info = new ArgumentInfo(Array.Exists(args, a => string.Equals(a, "/show", StringComparison.OrdinalIgnoreCase)));
             foreach (var arg in args)
             {
-                if (!arg.StartsWith("/"))
+                if (!arg.StartsWith("/") || File.Exists(arg))
                 {
                     info.BinFilePath = arg;
                     continue;

@@ -33,10 +33,10 @@ namespace Mp3Like.Domain.Qcode.Build
             var message = builder.Build(projectFile, config);
 
             // ROM usage is read before the result is checked, so failed builds also report how
-            // many words they used.
+            // many words they used (none when the assembler did not run).
             var romSizeResult = message.GetExtraResult<IRomUsageResult>();
-            var usedProgramRomSize = romSizeResult.ProgramRomSizeInWord;
-            var usedDataRomSize = romSizeResult.DataRomSizeInWord;
+            var usedProgramRomSize = romSizeResult?.ProgramRomSizeInWord ?? 0;
+            var usedDataRomSize = romSizeResult?.DataRomSizeInWord ?? 0;
             if (message.Result != CompileResultCode.Success)
             {
                 var buildResultError = new QCodeBuildResult

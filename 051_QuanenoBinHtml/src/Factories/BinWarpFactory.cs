@@ -51,7 +51,7 @@ namespace Quaneno.Bin.Html.Factories
                 case ChipFamily.NX1:
                 case ChipFamily.NX1B: return new NX1Binfile(file, config, otp);
                     
-                case ChipFamily.NySpi: return new SpiBinfile(file, config, otp);
+                case ChipFamily.SPI: return new SpiBinfile(file, config, otp);
 
                 // Any family not listed falls back to the base wrapper instead of failing.
                 default: return new BinFileWrap(file, config, otp);

@@ -133,7 +133,7 @@ namespace Quaneno.Bin.Html.Factories
                         case ChipFamily.NX1B:
                         case ChipFamily.NX1: return new Ny45Reader(config, doc, new MicronOptionMap(), new NX1RuleMap());
                         // SPI is the only family using the SPI flash option map.
-                        case ChipFamily.NySpi: return new SpiReader(config, doc, new SpiFlashOptionMap(), new SpiRuleMap());
+                        case ChipFamily.SPI: return new SpiReader(config, doc, new SpiFlashOptionMap(), new SpiRuleMap());
                     }
 
                     // A family not listed here returns null, so callers must handle a null reader.

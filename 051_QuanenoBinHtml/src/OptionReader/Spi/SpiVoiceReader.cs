@@ -72,7 +72,7 @@ namespace Quaneno.Bin.Html.OptionReader.Spi
             }
 
             // Total length is only computed for SPI chips; other series get no subtitle.
-            if (binfile.GetChip().ChipFamily == ChipFamily.NySpi)
+            if (binfile.GetChip().ChipFamily == ChipFamily.SPI)
             {
                 ShowTotalVoiceTimeAsSubTitle(table, binfile);
             }

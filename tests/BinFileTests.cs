@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using Quaneno.Bin;
+using Quaneno.Bin.Html;
+using Quaneno.Core;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// Bin files that the tools here write (the linker's NY4 bin, the SPI encoder compiler's SPI image) are read
+    /// back by 050's BinFileManager, and 051's HtmlManager writes the check list report from them.
+    /// It shares the SPI encoder tests' collection: both redirect Console.Error around the compiler's Main.
+    /// </summary>
+    [Collection("SPI encoder compiler")]
+    public class BinFileTests
+    {
+        private class NullWriter : Quaneno.Core.Getopt.IMessageWriter
+        {
+            public void WriteLine(string text)
+            {
+            }
+        }
+
+        [Fact]
+        public void LinkerBinIsReadAndReported()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "bintest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var src = Path.Combine(dir, "t.asm");
+            File.WriteAllText(src, "start:\n\tMVLA\t5\n\tJMP\tstart\n");
+            var obj = Path.Combine(dir, "t.o");
+            var bin = Path.Combine(dir, "out.bin");
+            Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new NullWriter()).Run(new[] { "-p", "NY4B105A", "-o", obj, src }));
+            Assert.Equal(0, new Quaneno.Linker.Lib.Runner(new NullWriter()).Run(new[] { "-p", "NY4B105A", "-B", "-o", Path.Combine(dir, "out"), obj }));
+
+            var result = BinFileManager.Read(bin);
+
+            Assert.True(result.IsReadOk, result.BinFileErrorCode.ToString());
+            Assert.Equal(ChipSeries.NY4BA, result.BinFile.Chip.ChipSeries);
+            Assert.Equal(MaskRomId.NY4B105A, result.BinFile.Chip.MaskPN);
+            Assert.Equal("NYASM", result.BinFile.ApplicationName);
+
+            var html = Path.Combine(dir, "out.htm");
+            Assert.True(HtmlManager.GenerateHtml(bin, html));
+            Assert.Contains("<h1>NY4B105A Check List</h1>", File.ReadAllText(html));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void SpiEncoderImageIsReadAndReported()
+        {
+            var dir = SpiEncoderTests.NewDir();
+            var project = Path.Combine(dir, "tiny.spiprj");
+            File.WriteAllText(project, string.Format(SpiEncoderTests.Project, dir, ""));
+            Assert.Equal(0, SpiEncoderTests.RunCompiler(out var error, project));
+            var bin = Path.Combine(dir, "tiny_SPI.bin");
+
+            var result = BinFileManager.Read(bin);
+
+            Assert.True(result.IsReadOk, result.BinFileErrorCode.ToString());
+            Assert.Equal(ChipFamily.SPI, result.BinFile.Chip.ChipFamily);
+            Assert.Equal("SPI_Encoder", result.BinFile.ApplicationName);
+
+            var html = Path.Combine(dir, "tiny.htm");
+            Assert.True(HtmlManager.GenerateHtml(bin, html));
+            Assert.Contains("<h1>SPI Flash Check List</h1>", File.ReadAllText(html));
+            Directory.Delete(dir, true);
+        }
+    }
+}
