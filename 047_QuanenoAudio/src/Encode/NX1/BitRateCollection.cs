@@ -12,6 +12,8 @@ namespace Quaneno.Audio.Encode.NX1
 			// The highband variant shares the same instance as Subband, so any change to one table
 			// also changes the other.
 			this[VoiceEncodingAlgorithm.SubbandHighband] = this[VoiceEncodingAlgorithm.Subband];
+			// The subband rules (Util.Rule) read the NX1 subband rates under VEA_Subband8.
+			this[VoiceEncodingAlgorithm.VEA_Subband8] = this[VoiceEncodingAlgorithm.Subband];
 			this[VoiceEncodingAlgorithm.ADPCM4         ] = new ADPCM4BitRateCollection       ();
 			this[VoiceEncodingAlgorithm.ADPCM5         ] = new ADPCM5BitRateCollection       ();
 			this[VoiceEncodingAlgorithm.CELP           ] = new CELPBitRateCollection         ();	
