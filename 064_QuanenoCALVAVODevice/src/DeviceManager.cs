@@ -64,7 +64,7 @@ namespace Quaneno.CALVAVO.Device
         /// <summary>
         /// 序列埠事件監控
         /// </summary>
-        protected ManagementEventWatcher UARTWatcher = new ManagementEventWatcher(new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2 or EventType = 3"));
+        protected ManagementEventWatcher UARTWatcher;
 
         /// <summary>
         /// 更新畫面
@@ -91,12 +91,24 @@ namespace Quaneno.CALVAVO.Device
 
             }
 
+            // Without WMI (no device change events) the serial ports are listed once, at start.
+            try
+            {
+                this.UARTWatcher = new ManagementEventWatcher(new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2 or EventType = 3"));
+            }
+            catch
+            {
+            }
+
 
             this.InvalidateRequerySuggestedAction = invalidateRequerySuggestedAction;
             this.Project = project;
 
             //監聽系統裝置狀態
-            this.UARTWatcher.EventArrived += (sender, args) => this.DispatcherUARTTimerWatcher();
+            if (this.UARTWatcher != null)
+            {
+                this.UARTWatcher.EventArrived += (sender, args) => this.DispatcherUARTTimerWatcher();
+            }
 
             // Without a watcher there is no Bluetooth refresh at all, since the client may be null
             // here.

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Linq;
+using Quaneno.CALVAVO.Core;
+using Quaneno.CALVAVO.Core.Util;
+using Quaneno.CALVAVO.Device;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// CALVAVO (062 GUI over 063 core and 064 device layer), driven the way its view model and
+    /// commands drive the project: open a download file, export the update package, edit the
+    /// download steps and actions, and look for a device (the stand-ins answer that none is there).
+    /// </summary>
+    public class CalvavoTests
+    {
+        private class NullWriter : Quaneno.Core.Getopt.IMessageWriter
+        {
+            public void WriteLine(string text)
+            {
+            }
+        }
+
+        /// <summary>
+        /// OpenCommand: Project.Open returns the message to show, and a refused file leaves no path.
+        /// A bin file of a chip CALVAVO does not download (the linker's NY4 bin) is refused by chip.
+        /// </summary>
+        [Theory]
+        [InlineData("missing", ErrorCode.E0001)]
+        [InlineData("text", ErrorCode.E0003)]
+        [InlineData("ny4bin", ErrorCode.E0004)]
+        public void OpenRefusesFilesItCannotDownload(string kind, ErrorCode expected)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "calvavo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var path = Path.Combine(dir, "in.bin");
+            if (kind == "text")
+            {
+                File.WriteAllText(path, "not a bin file");
+            }
+            else if (kind == "ny4bin")
+            {
+                var src = Path.Combine(dir, "t.asm");
+                File.WriteAllText(src, "start:\n\tMVLA\t5\n\tJMP\tstart\n");
+                var obj = Path.Combine(dir, "t.o");
+                Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new NullWriter()).Run(new[] { "-p", "NY4B105A", "-o", obj, src }));
+                Assert.Equal(0, new Quaneno.Linker.Lib.Runner(new NullWriter()).Run(new[] { "-p", "NY4B105A", "-B", "-o", Path.Combine(dir, "in"), obj }));
+            }
+            using (var project = new CALVAVODeviceProject(() => { }))
+            {
+                var message = project.Open(path);
+
+                Assert.Equal(expected.GetMaessage(), message);
+                Assert.NotEqual(string.Empty, message);
+                Assert.Equal(string.Empty, project.DownloadFile.Value);
+                Assert.Null(project.DownloadFile.BinFile);
+                Assert.False(project.Memory.Enabled || project.SPIFlash.Enabled || project.MultiTimeProgramble.Enabled);
+            }
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// ExportCommand with no file loaded: neither memory is enabled, so no package is built.
+        /// </summary>
+        [Fact]
+        public void ExportWithoutFileBuildsNothing()
+        {
+            var target = Path.Combine(Path.GetTempPath(), "calvavo-" + Guid.NewGuid().ToString("N") + ".bin");
+            using (var project = new CALVAVODeviceProject(() => { }))
+            {
+                Assert.Equal(ErrorCode.E0006.GetMaessage(), project.Export(target, false));
+                Assert.False(File.Exists(target));
+            }
+        }
+
+        /// <summary>
+        /// The download step dialog: picking a type for the last selected step appends a blank step,
+        /// a type picked for one selected step goes to every selected step, and the tooltip lists
+        /// the steps without the trailing blank one.
+        /// </summary>
+        [Fact]
+        public void StepSettingsFollowTheRules()
+        {
+            var project = new CALVAVOProject();
+            var update = project.Memory.Update;
+            Assert.Equal("Voice,0,0", update.ToolTipText);
+
+            var last = update.Steps.Value[1];
+            last.IsSelected.Value = true;
+            last.Value = SectionType.MIDI;
+            Assert.Equal(3, update.Steps.Value.Count);
+            Assert.Equal(SectionType.Unknown, update.Steps.Value[2].Value);
+
+            update.Steps.Value[0].IsSelected.Value = true;
+            update.Steps.Value[0].Value = SectionType.Action;
+            Assert.Equal(SectionType.Action, update.Steps.Value[1].Value);
+            Assert.Equal(3, update.Steps.Value.Count);
+
+            update.Steps.Value[2].StartIndex.Value = 2;
+            update.Steps.Value[2].EndIndex.Value = 5;
+            update.Move(2, 0);
+            Assert.Equal(",2,5|Action,0,0|Action,0,0", update.ToolTipText);
+            update.RemoveStep(0);
+            Assert.Equal(new[] { "1", "2" }, update.Steps.Value.Select(step => step.Label));
+            Assert.True(update.Steps.Value[1].Last);
+        }
+
+        /// <summary>
+        /// The action check boxes: Program turns Erase on; Update switches between the source
+        /// (All) and the step list (Custom); each change selects its memory.
+        /// </summary>
+        [Fact]
+        public void ActionOptionsFollowTheRules()
+        {
+            var project = new CALVAVOProject();
+            project.Memory.Erase.Value = false;
+            project.Memory.Value = false;
+            project.Memory.Program.Value = false;
+            Assert.False(project.Memory.Erase.Value);
+            project.Memory.Program.Value = true;
+            Assert.True(project.Memory.Erase.Value);
+            Assert.True(project.Memory.Value);
+
+            project.SPIFlash.Value = false;
+            project.SPIFlash.Update.Value = UpdateType.Custom;
+            Assert.False(project.SPIFlash.Update.Source.Enabled);
+            Assert.True(project.SPIFlash.Update.Steps.Enabled);
+            Assert.True(project.SPIFlash.Value);
+            Assert.True(project.Memory.Update.Source.Enabled);
+        }
+
+        /// <summary>
+        /// The device path as the main window starts it: the device manager lists the serial ports,
+        /// paired Bluetooth devices and writers; the stand-ins answer that no writer and no paired
+        /// device is there, so those selectors stay off and nothing can be run on a device.
+        /// </summary>
+        [Fact]
+        public void NoDeviceIsListed()
+        {
+            using (var project = new CALVAVODeviceProject(() => { }))
+            {
+                Assert.Empty(project.Connection.SolsaTiaice.List);
+                Assert.False(project.Connection.SolsaTiaice.Enabled);
+                Assert.Null(project.Connection.SolsaTiaice.Value);
+                Assert.Empty(project.Connection.BluetoothDevice.List);
+                Assert.False(project.Connection.BluetoothDevice.Enabled);
+                Assert.False(project.Connection.IsBusy);
+            }
+        }
+    }
+}
