@@ -27,7 +27,7 @@ namespace Quaneno.QSpeech.Command
             // With both power-on play and power-on loop off, only a single sentence is allowed.
             if (((NY3Option)project.Option).PowerOnPlay.Value == SwitchType.Off
                 && ((NY3Option)project.Option).PowerOnLoop.Value == SwitchType.Off
-                && project.Sentences[StepTableType.Sentences].SentenceCount > 1)
+                && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
@@ -42,7 +42,7 @@ namespace Quaneno.QSpeech.Command
             // INIT as input and no power-on play, more than one sentence is rejected.
             if (((NY3Option)project.Option).PowerOnPlay.Value == SwitchType.Off
                 && project.Pins[PinType.INIT].IO.Value == PinIoModeType.InputMode
-                && project.Sentences[StepTableType.Sentences].SentenceCount > 1)
+                && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
@@ -85,22 +85,22 @@ namespace Quaneno.QSpeech.Command
         {
             // Checks the main sentence table only; other step tables are not checked on this
             // variant.
-            if (project.Sentences[StepTableType.Sentences].SentenceCount > project.Sentences[StepTableType.Sentences].MaxSentenceCount)
+            if (project.Sentences[StepTableType.OKY1].SentenceCount > project.Sentences[StepTableType.OKY1].MaxSentenceCount)
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesCountFail2, string.Format("{0}", project.Sentences[StepTableType.Sentences].MaxSentenceCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesCountFail2, string.Format("{0}", project.Sentences[StepTableType.OKY1].MaxSentenceCount));
 
                 return false;
             }
 
-            if (project.Sentences[StepTableType.Sentences].Any(step => step.SentenceIndex >= project.Sentences[StepTableType.Sentences].MaxStepCount))
+            if (project.Sentences[StepTableType.OKY1].Any(step => step.SentenceIndex >= project.Sentences[StepTableType.OKY1].MaxStepCount))
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesMaxSectionFail, string.Format("{0}", project.Sentences[StepTableType.Sentences].MaxStepCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesMaxSectionFail, string.Format("{0}", project.Sentences[StepTableType.OKY1].MaxStepCount));
 
                 return false;
             }

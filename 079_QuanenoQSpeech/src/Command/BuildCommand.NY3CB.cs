@@ -70,23 +70,23 @@ namespace Quaneno.QSpeech.Command
         {
             // The sentence table must not hold more sentences than its maximum, and no step may
             // point at an index at or past MaxStepCount.
-            if (project.Sentences[StepTableType.Sentences].SentenceCount > project.Sentences[StepTableType.Sentences].MaxSentenceCount)
+            if (project.Sentences[StepTableType.OKY1].SentenceCount > project.Sentences[StepTableType.OKY1].MaxSentenceCount)
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesCountFail2, string.Format("{0}", project.Sentences[StepTableType.Sentences].MaxSentenceCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesCountFail2, string.Format("{0}", project.Sentences[StepTableType.OKY1].MaxSentenceCount));
 
                 return false;
             }
 
             // SentenceIndex is zero-based, so with MaxStepCount 16 the last valid index is 15.
-            if (project.Sentences[StepTableType.Sentences].Any(step => step.SentenceIndex >= project.Sentences[StepTableType.Sentences].MaxStepCount))
+            if (project.Sentences[StepTableType.OKY1].Any(step => step.SentenceIndex >= project.Sentences[StepTableType.OKY1].MaxStepCount))
             {
                 TabItemFocus(window, MenuItemType.Sentences);
                 ReLoadEmpty(project, result);
 
-                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesMaxSectionFail, string.Format("{0}", project.Sentences[StepTableType.Sentences].MaxStepCount));
+                MessageBoxFactory.MessageBoxShow(window, ErrorCode.SentencesMaxSectionFail, string.Format("{0}", project.Sentences[StepTableType.OKY1].MaxStepCount));
 
                 return false;
             }

@@ -57,7 +57,7 @@ namespace Quaneno.QSpeech.Command
             // Every kind starts with one voice section at the default encoding factor and one
             // voice step at index 0. Subclasses only add entries after these.
             this.ViewModel.QSpeechProject.AddVoiceSection(VoiceEncodingFactor.DefaultValue);
-            this.ViewModel.QSpeechProject.AddStep(StepTableType.Voice, 0, null);
+            this.ViewModel.QSpeechProject.AddStep(StepTableType.OKY1, 0, null);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Quaneno.QSpeech.Core.Collection
             // Only the edge-triggered standard pin type is offered; level triggering and one-wire
             // are not.
             this[ItemType.Pins] = new object[] { PinType.StandardTacktOnRdge };
-            this[ItemType.Sentence] = new object[] { StepTableType.Standard };
+            this[ItemType.Sentence] = new object[] { StepTableType.OKY1 };
             this[ItemType.MAXSentenceCount] = new object[] { 16 };
             this[ItemType.MAXStepCount] = new object[] { 256 };
 

@@ -19,7 +19,7 @@ namespace Quaneno.QSpeech.Core.Collection
             // OptionTree_NY3AB allows 32.
             this[ItemType.MAXSectionCount] = new object[] { 16 };
             this[ItemType.Pins] = new object[] { PinType.StandardTacktOnRdge };
-            this[ItemType.Sentence] = new object[] { StepTableType.Standard };
+            this[ItemType.Sentence] = new object[] { StepTableType.OKY1 };
             this[ItemType.MAXSentenceCount] = new object[] { 16 };
             this[ItemType.MAXStepCount] = new object[] { 256 };
 

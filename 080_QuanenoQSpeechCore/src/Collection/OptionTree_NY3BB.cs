@@ -23,7 +23,7 @@ namespace Quaneno.QSpeech.Core.Collection
 
             // This has two entries, Standard and Extend; the two limit lists below also hold two
             // values each.
-            this[ItemType.Sentence] = new object[] { StepTableType.Standard, StepTableType.Extend };
+            this[ItemType.Sentence] = new object[] { StepTableType.OKY1, StepTableType.OKY2 };
 
             // Each table type allows a single sentence, far below the 16 or 32 of the other
             // families.

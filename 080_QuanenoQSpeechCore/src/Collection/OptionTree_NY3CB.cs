@@ -26,7 +26,7 @@ namespace Quaneno.QSpeech.Core.Collection
             // items below exist only here too.
             this[ItemType.Pins] = new object[] { PinType.StandardTacktOnRdge, PinType.StandardTackOnLevel, PinType.OneWire };
 
-            this[ItemType.Sentence] = new object[] { StepTableType.Standard };
+            this[ItemType.Sentence] = new object[] { StepTableType.OKY1 };
 
             this[ItemType.MAXStepCount] = new object[] { 892 };
 

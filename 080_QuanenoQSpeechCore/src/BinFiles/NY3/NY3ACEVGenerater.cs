@@ -95,7 +95,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         private void GenerateStep(byte[] data, QSpeechProject project)
         {
             var address = 0;
-            var dataTmp = project.Sentences.Items[StepTableType.Normal].SentenceCollection.SelectMany((NY3Sentence sentence) => sentence).ToList();
+            var dataTmp = project.Sentences.Items[StepTableType.OKY1].SentenceCollection.SelectMany((NY3Sentence sentence) => sentence).ToList();
             using (var enumerator = dataTmp.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -146,7 +146,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 data[2047] = TABLE_END_CODE_3;
             }
             var sentenceTableIndex = ADDRESS_SENTENCE_TABLE;
-            foreach (var sentence in project.Sentences.Items[StepTableType.Normal].SentenceCollection)
+            foreach (var sentence in project.Sentences.Items[StepTableType.OKY1].SentenceCollection)
             {
                 // Indexing sentence[0] requires every sentence to have at least one step.
                 data[sentenceTableIndex++] = (byte)((sentence[0].Address >> 3) & 0xFF);
@@ -159,23 +159,23 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             var prgOption = (NY3Option)project.Option;
 
-            if (project.Sentences[StepTableType.Normal].SentenceCount > project.Sentences[StepTableType.Normal].MaxSentenceCount)
+            if (project.Sentences[StepTableType.OKY1].SentenceCount > project.Sentences[StepTableType.OKY1].MaxSentenceCount)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, $"{project.Sentences[StepTableType.Normal].MaxSentenceCount}"));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, $"{project.Sentences[StepTableType.OKY1].MaxSentenceCount}"));
             }
 
-            if (project.Sentences[StepTableType.Normal].SentenceCollection.Any((sentence) => (sentence.Count > project.Sentences[StepTableType.Normal].MaxStepCount)))
+            if (project.Sentences[StepTableType.OKY1].SentenceCollection.Any((sentence) => (sentence.Count > project.Sentences[StepTableType.OKY1].MaxStepCount)))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, $"{project.Sentences[StepTableType.Normal].MaxStepCount}"));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, $"{project.Sentences[StepTableType.OKY1].MaxStepCount}"));
             }
 
             // With power-on play and loop both off, only one sentence is allowed.
-            if (prgOption.PowerOnPlay.Value == SwitchType.Off && prgOption.PowerOnLoop.Value == SwitchType.Off && project.Sentences[StepTableType.Normal].SentenceCount > 1)
+            if (prgOption.PowerOnPlay.Value == SwitchType.Off && prgOption.PowerOnLoop.Value == SwitchType.Off && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
             {
                 throw new Exception(MessageFactory.GetMessage(ErrorCode.E0032));
             }
 
-            if (prgOption.PowerOnPlay.Value == SwitchType.Off && project.Pins[PinType.IO].IO.Value == PinIoModeType.Input && project.Sentences[StepTableType.Normal].SentenceCount > 1)
+            if (prgOption.PowerOnPlay.Value == SwitchType.Off && project.Pins[PinType.IO].IO.Value == PinIoModeType.Input && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
             {
                 throw new Exception(MessageFactory.GetMessage(ErrorCode.E0050));
             }
@@ -360,13 +360,13 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     BaseMute = (byte)item2.BaseMute
                 });
             }
-            foreach (var item3 in project.Sentences[StepTableType.Normal])
+            foreach (var item3 in project.Sentences[StepTableType.OKY1])
             {
-                ny3BinFile.Sentences[StepTableType.Normal].Add(GetStep(item3));
+                ny3BinFile.Sentences[StepTableType.OKY1].Add(GetStep(item3));
             }
             var pin = project.Pins[PinType.IO] as NY3Pin;
             // A range of -1 is reported when power-on play is off or the IO pin is not an NY3Pin.
-            ny3BinFile.Range[StepTableType.Normal] = ((pin != null && ((NY3Option)project.Option).PowerOnPlay.Value != SwitchType.Off) ? pin.Range.Value : (-1));
+            ny3BinFile.Range[StepTableType.OKY1] = ((pin != null && ((NY3Option)project.Option).PowerOnPlay.Value != SwitchType.Off) ? pin.Range.Value : (-1));
             ny3BinFile.POP_Sentence.Range = ((((NY3Option)project.Option).PowerOnPlay.Value == SwitchType.Off) ? 0 : (-1));
             ny3BinFile.EvData = ev;
             ny3BinFile.OtpData = otp;

@@ -169,14 +169,14 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         protected override void GenerateStartTable(byte[] data, QSpeechProject project)
         {
             FillStartTable(data, 0, ADDRESS_SENTENCE_TABLE_OKY2, ADDRESS_STEP_AND_VOICE_ROM);
-            GenerateStartTable(data, 0, project.Sentences.Items[StepTableType.Normal].SentenceCollection);
+            GenerateStartTable(data, 0, project.Sentences.Items[StepTableType.OKY1].SentenceCollection);
             var flag = ADDRESS_STEP_AND_VOICE_ROM;
             var prgOption = project.Option as NY3Option;
             if (prgOption != null && prgOption.PowerOnPlay.Value == SwitchType.Off)
             {
                 // With power-on play off, the power-on table points at the first step of the first
                 // sentence, so at least one sentence with a step must exist.
-                flag = (int)project.Sentences.Items[StepTableType.Normal].SentenceCollection[0][0].Address;
+                flag = (int)project.Sentences.Items[StepTableType.OKY1].SentenceCollection[0][0].Address;
             }
             base.GenerateStartTable(data, ADDRESS_SENTENCE_TABLE_POP, flag);
         }

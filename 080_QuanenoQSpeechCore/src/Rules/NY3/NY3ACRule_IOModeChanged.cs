@@ -27,7 +27,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3 {
 
             // For each high-priority step, the output signal for this pin is enabled only in
             // PIN_MODE_1, and is cleared to None when the new mode is PIN_MODE_0.
-            foreach (var step in Project.Sentences[StepTableType.Priority_high]) { 
+            foreach (var step in Project.Sentences[StepTableType.OKY1]) { 
                 if (OptionFactory.TryGetPin<NY3Pin>(Project.Pins, Pin, out var nPin))
                     GlobalRule_NY3B.ModifyOutputSignalList_1(Project.Chip.ICSeries, step, nPin);
                 step.OutputSignal[Pin].Enabled = Project.Pins[Pin].IO.Value == PinIoModeType.PIN_MODE_1;

@@ -62,7 +62,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3 {
 
             // The high-priority step table is enabled before the sentences are initialized so it
             // is included in that reset.
-            Project.Sentences[StepTableType.Priority_high].Enabled = true;
+            Project.Sentences[StepTableType.OKY1].Enabled = true;
             Project.VoiceSection.Initialize();
 
             Project.MuteSection.Enabled = false;

@@ -17,7 +17,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3 {
 
             // Range must point at the last sentence index; for example, 5 sentences give a range
             // of 4.
-            int count = Project.Sentences[StepTableType.Priority_high].SentenceCollection.Count;
+            int count = Project.Sentences[StepTableType.OKY1].SentenceCollection.Count;
 
             if (nPin.Range.Value != count - 1) {
                 // The new index is added before the old entries are removed, so the list is never

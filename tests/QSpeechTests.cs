@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Quaneno.Bin.Core.Options;
+using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;
+using Quaneno.QSpeech.Core;
+using Quaneno.QSpeech.Core.Project;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// Q-Speech core (080): an NY3AD project made as the window's New command makes it, saved and
+    /// opened as the start (097) opens it, a wave added as Add Voice Files adds it, and built as the
+    /// start's /hide mode builds it.
+    /// </summary>
+    public class QSpeechTests
+    {
+        private const int Rate = 8000;
+
+        private static string NewDirectory()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "qspeech-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>0.2 s tone: 16-bit mono PCM.</summary>
+        private static string MakeWave(string dir)
+        {
+            var samples = Enumerable.Range(0, Rate / 5).Select(i => (short)(12000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
+            var path = Path.Combine(dir, "voice.wav");
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2); writer.Write("WAVE".ToCharArray());
+                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
+                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
+                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
+                foreach (var s in samples) writer.Write(s);
+            }
+            return path;
+        }
+
+        /// <summary>NY3NewCommand.Initialize: New, one voice section, one step; then Save.</summary>
+        private static string NewProjectFile(string dir, string client = "Test")
+        {
+            var project = new QSpeechProject(ChipSeries.NY3AD, true);
+            project.New();
+            project.AddVoiceSection(VoiceEncodingFactor.DefaultValue);
+            project.AddStep(StepTableType.Voice, 0, null);
+            project.Info.Client.Value = client;
+            var file = Path.Combine(dir, "Demo.qsp");
+            QSpeechProjectManager.Write(file, project);
+            return file;
+        }
+
+        [Fact]
+        public void NewProjectSavesAndOpensBack()
+        {
+            var file = NewProjectFile(NewDirectory());
+            Assert.Equal(ChipSeries.NY3AD, QSpeechProjectManager.AnalysisProjectSeries(file));
+            var read = QSpeechProjectManager.Read(file);
+            Assert.Equal(ChipSeries.NY3AD, read.Chip.ICSeries);
+            Assert.Single(read.VoiceSection.Items);
+        }
+
+        [Fact]
+        public void AddedVoiceFileIsSavedAndOpensBack()
+        {
+            var dir = NewDirectory();
+            var file = NewProjectFile(dir);
+            var wave = MakeWave(dir);
+            var project = QSpeechProjectManager.Read(file);
+            // AddVoiceFilesCommand: the blank last section takes the first file.
+            var last = project.VoiceSection.Items[project.VoiceSection.Items.Count - 1];
+            last.Path.Value = wave;
+            Assert.Equal(wave, project.VoiceSection.Items[0].Path.Value);
+            QSpeechProjectManager.Write(file, project);
+
+            var back = QSpeechProjectManager.Read(file);
+            Assert.Equal(wave, back.VoiceSection.Items[0].Path.Value);
+        }
+
+        [Fact]
+        public void BuildStopsWithoutAClientName()
+        {
+            // The start's /hide build (FormSingleton.Build, whose class holds a WPF window: its core calls).
+            var dir = NewDirectory();
+            var file = NewProjectFile(dir, "");
+            var project = QSpeechProjectManager.Read(file);
+            var ex = Assert.Throws<Exception>(() => project.Build(file, new QSpeechProjectBuildConfig(), CancellationToken.None));
+            Assert.Contains("W0009", ex.Message);
+            Assert.False(File.Exists(Path.ChangeExtension(file, "bin")));
+        }
+    }
+}
