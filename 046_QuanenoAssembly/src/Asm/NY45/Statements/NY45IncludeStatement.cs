@@ -48,6 +48,7 @@ namespace Quaneno.Assembly.Asm.NY45.Statements
                 y.ParserStack.Push(includeParser);
                 y.LexerStack.Push(includeLexer);
                 includeParser.Parse();
+                y.EndIncludeFile();
             }
         }
 
