@@ -7,27 +7,11 @@ namespace Miviria.ValneBex.Device
     /// <summary>
     /// Shows the target emulator: its name, whether it is connected, its status and firmware
     /// version. The device service points Ice at the target and calls GetDeviceInfo before the
-    /// dialog is shown.
+    /// dialog is shown; the window itself is made only when shown.
     /// </summary>
-    internal class DeviceInfoDialog : Form
+    internal class DeviceInfoDialog
     {
-        private readonly Label _infoLabel;
-
-        public DeviceInfoDialog()
-        {
-            Text = "Device Information";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(320, 120);
-
-            _infoLabel = new Label { Dock = DockStyle.Fill, Padding = new Padding(8) };
-            var okButton = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(_infoLabel);
-            Controls.Add(okButton);
-            AcceptButton = okButton;
-        }
+        private string _info = string.Empty;
 
         /// <summary>
         /// The emulator shown; null when the target slot holds none.
@@ -41,10 +25,28 @@ namespace Miviria.ValneBex.Device
         {
             if (Ice == null || !Ice.DeviceExist)
             {
-                _infoLabel.Text = Ice == null ? "No device" : Ice.DeviceName + "\r\nNot connected";
+                _info = Ice == null ? "No device" : Ice.DeviceName + "\r\nNot connected";
                 return;
             }
-            _infoLabel.Text = string.Format("{0}\r\nStatus: {1}\r\nFirmware version: {2}", Ice.DeviceName, Ice.Status, Ice.FirmwareVersion);
+            _info = string.Format("{0}\r\nStatus: {1}\r\nFirmware version: {2}", Ice.DeviceName, Ice.Status, Ice.FirmwareVersion);
+        }
+
+        public DialogResult ShowDialog(IWin32Window owner)
+        {
+            using (var form = new Form())
+            {
+                form.Text = "Device Information";
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.MaximizeBox = false;
+                form.MinimizeBox = false;
+                form.StartPosition = FormStartPosition.CenterParent;
+                form.ClientSize = new Size(320, 120);
+                var okButton = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                form.Controls.Add(new Label { Dock = DockStyle.Fill, Padding = new Padding(8), Text = _info });
+                form.Controls.Add(okButton);
+                form.AcceptButton = okButton;
+                return form.ShowDialog(owner);
+            }
         }
     }
 }
