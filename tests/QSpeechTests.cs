@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Quaneno.Bin.Core.Options;
+using Quaneno.Util;
+using FileType = Quaneno.Core.FileType;
 using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;
 using Quaneno.QSpeech.Core;
 using Quaneno.QSpeech.Core.Project;
@@ -83,6 +85,26 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void BuildWithAClientNameAndAVoiceWritesTheBin()
+        {
+            // As the start's /hide build runs it: open, encode the voices on load, build.
+            var dir = NewDirectory();
+            var file = NewProjectFile(dir);
+            var project = QSpeechProjectManager.Read(file);
+            project.VoiceSection.Items[project.VoiceSection.Items.Count - 1].Path.Value = MakeWave(dir);
+            QSpeechProjectManager.Write(file, project);
+
+            project = QSpeechProjectManager.Read(file);
+            project.Build(file, new QSpeechProjectBuildConfig(), CancellationToken.None);
+
+            var bin = Path.ChangeExtension(file, FileType.NY.GetFileTypeExtension());
+            Assert.True(File.Exists(bin));
+            // A RIFF bin file, as BinFileManager writes it.
+            Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(bin), 0, 4));
+            Assert.True(Quaneno.Bin.BinFileManager.Read(bin).IsReadOk);
+        }
+
+        [Fact]
         public void BuildStopsWithoutAClientName()
         {
             // The start's /hide build (FormSingleton.Build, whose class holds a WPF window: its core calls).
@@ -91,7 +113,7 @@ namespace Quaneno.Tests
             var project = QSpeechProjectManager.Read(file);
             var ex = Assert.Throws<Exception>(() => project.Build(file, new QSpeechProjectBuildConfig(), CancellationToken.None));
             Assert.Contains("W0009", ex.Message);
-            Assert.False(File.Exists(Path.ChangeExtension(file, "bin")));
+            Assert.False(File.Exists(Path.ChangeExtension(file, FileType.NY.GetFileTypeExtension())));
         }
     }
 }

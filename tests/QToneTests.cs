@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core;
+using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;
 using Xunit;
 
 namespace Quaneno.Tests
@@ -49,6 +50,43 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(outDir);
             Assert.True(QToneProjectManager.Export(file, outDir));
             Assert.Equal("Test", QToneProjectManager.Read(Path.Combine(outDir, "Demo.qtp")).Info.Client.Value);
+        }
+
+        [Theory]
+        [InlineData(ChipSeries.NY2A)]
+        [InlineData(ChipSeries.NY2B)]
+        [InlineData(ChipSeries.NY2D)]
+        public void NewProjectOfEachFamilySavesAndOpens(ChipSeries series)
+        {
+            // As the family's New command sets it up (NY2B takes NY2A's command).
+            var project = new QToneProject(series);
+            project.Initialize();
+            project.AddMidiSection(PlayTempo.F117);
+            if (series == ChipSeries.NY2D)
+            {
+                project.AddMuteSection(0, PlayTempo.F117);
+            }
+            else
+            {
+                project.AddVoiceSection(series == ChipSeries.NY2C ? VoiceEncodingFactor.F0_Q6 : VoiceEncodingFactor.Default);
+            }
+            // NY2C has two step tables, OKY1 and OKY2, on two pages; the others one table.
+            var table = series == ChipSeries.NY2C ? StepTableType.OKY1 : StepTableType.Main;
+            project.AddStep(table, 0, null);
+            if (series == ChipSeries.NY2C)
+            {
+                project.AddStep(StepTableType.OKY2, 0);
+                project.AddStep_Page2(StepTableType.OKY1, 0);
+                project.AddStep_Page2(StepTableType.OKY2, 0);
+            }
+            var dir = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Demo.qtp");
+            QToneProjectManager.Write(file, project);
+            var read = QToneProjectManager.Read(file);
+            Assert.Equal(series, read.Chip.ICSeries);
+            Assert.Equal(1, read.MidiSection.Items.Count);
+            Assert.Equal(1, read.Sentences[table].Count);
         }
 
         [Theory]

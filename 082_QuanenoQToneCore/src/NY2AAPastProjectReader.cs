@@ -46,7 +46,7 @@ namespace Quaneno.QTone.Core
 
         protected override void SetSentences()
         {
-            SetSentence(PastNodeName.SENTENCES_OKY1, QToneProject.Sentences, StepTableType.Level);
+            SetSentence(PastNodeName.SENTENCES_OKY1, QToneProject.Sentences, StepTableType.Main);
         }
 
         protected override void SetOption()

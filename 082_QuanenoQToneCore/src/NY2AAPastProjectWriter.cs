@@ -62,7 +62,7 @@ namespace Quaneno.QTone.Core
 
         protected override void WriterPinGroup(XmlNode element)
         {
-            element.AppendChild(WriterSentenceGroup(PastNodeName.SENTENCES_OKY1, StepTableType.Level, Project.Sentences, false));
+            element.AppendChild(WriterSentenceGroup(PastNodeName.SENTENCES_OKY1, StepTableType.Main, Project.Sentences, false));
         }
 
         protected override Dictionary<PinType, string> PinRangeCollection

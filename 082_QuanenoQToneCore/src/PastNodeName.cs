@@ -292,8 +292,8 @@ namespace Quaneno.QTone.Core
 
         /// <summary>edge level trigger type combobox select index list </summary>
         internal static Dictionary<PinTriggerMode1, string[]> EDGE_LEVEL_LIST = new Dictionary<PinTriggerMode1, string[]>() {
-        {PinTriggerMode1.Direct, new string[]{ "lur", "lui", "lhr", "lhi"}}, 
-        {PinTriggerMode1.En_trigger, new string[]{ "eur", "eui", "ehr", "ehi"}}
+        {PinTriggerMode1.Level, new string[]{ "lur", "lui", "lhr", "lhi"}}, 
+        {PinTriggerMode1.Edge, new string[]{ "eur", "eui", "ehr", "ehi"}}
     };
         /// <summary>
         /// Each array is a different four-code subset of the same eight codes used in
@@ -301,11 +301,11 @@ namespace Quaneno.QTone.Core
         /// </summary>
         internal static Dictionary<PinTriggerMode2, string[]> UNHOLD_HOLD_LIST = new Dictionary<PinTriggerMode2, string[]>() {
         {PinTriggerMode2.Hold, new string[]{ "lhr", "lhi", "ehr", "ehi"}}, 
-        {PinTriggerMode2.UnHold, new string[]{ "lur", "lui", "eur", "eui"}}
+        {PinTriggerMode2.Unhold, new string[]{ "lur", "lui", "eur", "eui"}}
     };
         internal static Dictionary<PinTriggerMode3, string[]> RETEIGGER_IRRETRIGGER_LIST = new Dictionary<PinTriggerMode3, string[]>() {
-        {PinTriggerMode3.Trigger, new string[]{ "lhr", "lur", "ehr", "eur"}}, 
-        {PinTriggerMode3.Ignore, new string[]{ "lhi", "lui", "ehi", "eui"}}
+        {PinTriggerMode3.Retrigger, new string[]{ "lhr", "lur", "ehr", "eur"}}, 
+        {PinTriggerMode3.Irretrigger, new string[]{ "lhi", "lui", "ehi", "eui"}}
     };
 
         /// <summary>output type combobox select index list </summary>

@@ -37,10 +37,10 @@ namespace Quaneno.QTone.Command
 
             ViewModel.QToneProject.AddMidiSection(PlayTempo.F117);
             ViewModel.QToneProject.AddVoiceSection(VoiceEncodingFactor.F0_Q6);
-            ViewModel.QToneProject.AddStep(StepTableType.Main, 0);
-            ViewModel.QToneProject.AddStep(StepTableType.Special, 0);
-            ViewModel.QToneProject.AddStep_Page2(StepTableType.Main, 0);
-            ViewModel.QToneProject.AddStep_Page2(StepTableType.Special, 0);
+            ViewModel.QToneProject.AddStep(StepTableType.OKY1, 0);
+            ViewModel.QToneProject.AddStep(StepTableType.OKY2, 0);
+            ViewModel.QToneProject.AddStep_Page2(StepTableType.OKY1, 0);
+            ViewModel.QToneProject.AddStep_Page2(StepTableType.OKY2, 0);
         }
 
         #endregion method

@@ -15,6 +15,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
@@ -43,8 +44,6 @@ namespace Startup {
         }
 
         static void Run(IList<string> args) {
-            ToolInfo writeRegisterTool = null;
-            ToolInfo toolInfo = null;
             bool showForm = true;
             bool buildHtmlReport = true;
             string projectFileName = string.Empty;
@@ -95,6 +94,15 @@ namespace Startup {
                 }
                 return;
             }
+            RunWindow(projectFileName);
+        }
+
+        // Kept out of Run so that the console build (/hide), which runs without WPF (under Mono),
+        // never loads the window's assemblies.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void RunWindow(string projectFileName) {
+            ToolInfo writeRegisterTool = null;
+            ToolInfo toolInfo = null;
             // Reads the culture possibly set by /language= and resets to en-US before choosing the
             // interface language.
             CultureInfo systemCulture = Thread.CurrentThread.CurrentCulture;

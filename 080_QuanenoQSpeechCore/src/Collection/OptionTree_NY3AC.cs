@@ -18,7 +18,7 @@ namespace Quaneno.QSpeech.Core.Collection
             // The 16-section limit is the smallest shown for a single-table family;
             // OptionTree_NY3AB allows 32.
             this[ItemType.MAXSectionCount] = new object[] { 16 };
-            this[ItemType.Pins] = new object[] { PinType.StandardTacktOnRdge };
+            this[ItemType.Pins] = new object[] { PinType.PIN0 };
             this[ItemType.Sentence] = new object[] { StepTableType.OKY1 };
             this[ItemType.MAXSentenceCount] = new object[] { 16 };
             this[ItemType.MAXStepCount] = new object[] { 256 };

@@ -87,9 +87,9 @@ namespace Quaneno.QTone.Core.Collection {
             this[get::ItemType.TriggerFunction] = new object[] { PinTriggerFunciton.Edge, PinTriggerFunciton.Level };
             this[get::ItemType.Reset] = new object[] { OKYResetSwitch.Off, OKYResetSwitch.On };
             this[get::ItemType.PinIOMode] = new object[] { PinIoModeType.Input, PinIoModeType.Output };
-            this[get::ItemType.EL] = new object[] { PinTriggerMode1.Low, PinTriggerMode1.High };
-            this[get::ItemType.UH] = new object[] { PinTriggerMode2.Up, PinTriggerMode2.Down };
-            this[get::ItemType.RI] = new object[] { PinTriggerMode3.Rising, PinTriggerMode3.Falling };
+            this[get::ItemType.EL] = new object[] { PinTriggerMode1.Edge, PinTriggerMode1.Level };
+            this[get::ItemType.UH] = new object[] { PinTriggerMode2.Unhold, PinTriggerMode2.Hold };
+            this[get::ItemType.RI] = new object[] { PinTriggerMode3.Retrigger, PinTriggerMode3.Irretrigger };
             this[get::ItemType.PIN_Debounce] = new object[] { DebounceType.Disable, DebounceType.Enable };
             this[get::ItemType.PinInputType] = new object[] {
                 PinInputType.GPIO_With_Pull_Down, PinInputType.GPIO_With_Pull_Up, PinInputType.Audio, PinInputType.SPL };
@@ -174,9 +174,9 @@ namespace Quaneno.QTone.Core.Collection {
             this[get::ItemType.TriggerFunction] = new object[] { PinTriggerFunciton.Edge, PinTriggerFunciton.Level };
             this[get::ItemType.Reset] = new object[] { OKYResetSwitch.Off, OKYResetSwitch.On };
             this[get::ItemType.PinIOMode] = new object[] { PinIoModeType.Input, PinIoModeType.Output };
-            this[get::ItemType.EL] = new object[] { PinTriggerMode1.Low, PinTriggerMode1.High };
-            this[get::ItemType.UH] = new object[] { PinTriggerMode2.Up, PinTriggerMode2.Down };
-            this[get::ItemType.RI] = new object[] { PinTriggerMode3.Rising, PinTriggerMode3.Falling };
+            this[get::ItemType.EL] = new object[] { PinTriggerMode1.Edge, PinTriggerMode1.Level };
+            this[get::ItemType.UH] = new object[] { PinTriggerMode2.Unhold, PinTriggerMode2.Hold };
+            this[get::ItemType.RI] = new object[] { PinTriggerMode3.Retrigger, PinTriggerMode3.Irretrigger };
             this[get::ItemType.PIN_Debounce] = new object[] { DebounceType.Disable, DebounceType.Enable };
             this[get::ItemType.PinInputType] = new object[] {
                 PinInputType.GPIO_With_Pull_Down, PinInputType.GPIO_With_Pull_Up, PinInputType.Audio, PinInputType.SPL };

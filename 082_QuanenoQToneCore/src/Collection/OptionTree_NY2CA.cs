@@ -13,15 +13,16 @@ namespace Quaneno.QTone.Core.Collection
             this[ItemType.MAXSectionCount] = new object[] { 128 };
             this[ItemType.MAXMuteSectionCount] = new object[] { 128 };
             this[ItemType.Pins] = new object[] { PinType.A, PinType.F, PinType.B, PinType.C, PinType.D, PinType.E };
-            // One array instance is shared by four keys through chained assignment, so mutating
-            // its contents through any one key changes all four.
+            // One array instance is shared by three keys through chained assignment, so mutating
+            // its contents through any one key changes all three.
             this[ItemType.LevelSequential_MotorSpeed] =
                 this[ItemType.LevelSequential_AdvanceTimer] =
-                this[ItemType.Sentence] =
                 this[ItemType.PatchSetting] =
                     new object[] { StepTableType.Step, StepTableType.Sentence};
             // Unlike the other limits this holds two entries, one per StepTableType offered under
             // Sentence, which keeps both at 64.
+            this[ItemType.Sentence] = this[ItemType.Sentence_Page2] =
+                this[ItemType.SentenceType] = this[ItemType.SentenceType_2nd] = new object[] { StepTableType.OKY1, StepTableType.OKY2 };
             this[ItemType.MAXSentenceCount] = new object[] { 64, 64 };
             this[ItemType.MAXStepCount] = new object[] { 512 };
             // NY2P010A is also listed by the NY2D tree, so a body shared between families must

@@ -204,7 +204,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
             //只有OKY編輯區範圍改變才需要進行此規則
-            if(Pin == PinType.IO_0)
+            if(Pin == PinType.P0)
             {
                 ResetRangeList_IO1();
                 ResetRangeList_POP();
@@ -233,45 +233,45 @@ namespace Quaneno.QTone.Core.Rules
 
         protected void ResetRangeList_OKY()
         {
-            if(Project.Pins[PinType.IO_0] is NY2Pin okyPin)
+            if(Project.Pins[PinType.P0] is NY2Pin okyPin)
             {
                 var range = okyPin.Range;
-                int sentenceCount = Project.Sentences[StepTableType.MAIN].SentenceCollection.Count;
-                ResetRangeList(range, Project.Sentences[StepTableType.MAIN].MaxSentenceCount, sentenceCount, okyPin.Range);
+                int sentenceCount = Project.Sentences[StepTableType.Main].SentenceCollection.Count;
+                ResetRangeList(range, Project.Sentences[StepTableType.Main].MaxSentenceCount, sentenceCount, okyPin.Range);
             }
         }
 
         protected void ResetRangeList_IO1()
         {
-            if(Project.Pins[PinType.IO_1] is NY2Pin io1Pin && Project.Pins[PinType.IO_0] is NY2Pin okyPin)
+            if(Project.Pins[PinType.P1] is NY2Pin io1Pin && Project.Pins[PinType.P0] is NY2Pin okyPin)
             {
                 var range = io1Pin.Range;
-                int sentenceCount = Project.Sentences[StepTableType.MAIN].SentenceCollection.Count;
+                int sentenceCount = Project.Sentences[StepTableType.Main].SentenceCollection.Count;
                 // Reserved sentence slots counted from MaxSentenceCount: IO1 uses max-2, POP uses
                 // max-1, JUMP uses max-3. With a max of 8 these are 6, 7 and 5.
-                int index = Project.Sentences[StepTableType.MAIN].MaxSentenceCount - 2;
+                int index = Project.Sentences[StepTableType.Main].MaxSentenceCount - 2;
                 ResetRangeList(range, index, sentenceCount, okyPin.Range);
             }
         }
 
         protected void ResetRangeList_POP()
         {
-            if(Project.Pins[PinType.IO_0] is NY2Pin okyPin)
+            if(Project.Pins[PinType.P0] is NY2Pin okyPin)
             {
                 var range = Project.Sentences.POPSentence;
-                int sentenceCount = Project.Sentences[StepTableType.MAIN].SentenceCollection.Count;
-                int index = Project.Sentences[StepTableType.MAIN].MaxSentenceCount - 1;
+                int sentenceCount = Project.Sentences[StepTableType.Main].SentenceCollection.Count;
+                int index = Project.Sentences[StepTableType.Main].MaxSentenceCount - 1;
                 ResetRangeList(range, index, sentenceCount, okyPin.Range);
             }
         }
 
         protected void ResetRangeList_JUMP()
         {
-            if(Project.Pins[PinType.IO_0] is NY2Pin okyPin)
+            if(Project.Pins[PinType.P0] is NY2Pin okyPin)
             {
                 var range = Project.Sentences.JumpSentence;
-                int sentenceCount = Project.Sentences[StepTableType.MAIN].SentenceCollection.Count;
-                int index = Project.Sentences[StepTableType.MAIN].MaxSentenceCount - 3;
+                int sentenceCount = Project.Sentences[StepTableType.Main].SentenceCollection.Count;
+                int index = Project.Sentences[StepTableType.Main].MaxSentenceCount - 3;
                 ResetRangeList(range, index, sentenceCount, okyPin.Range);
             }
         }

@@ -31,7 +31,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             option.AlarmSnooze.Enabled = 
                 option.PowerOnPlay.Value == SwitchType._1 &&
-                (Is_ToggleOnOff_Key(option, PinType.P01) == false && Is_EdgeLoop_Key(option, PinType.P01) == false) &&
+                (Is_ToggleOnOff_Key(option, PinType.P1) == false && Is_EdgeLoop_Key(option, PinType.P1) == false) &&
                 option.VoiceSelect.Value == SwitchType._1;
             if (!option.AlarmSnooze.Enabled)
             {
@@ -64,15 +64,15 @@ namespace Quaneno.QTone.Core.Rules
             pin.InputOption.TriggerMode.EL.Enabled = 
                 (pin.IO.Value == PinIoModeType._0 &&
                    ((
-                   option.LevelSequential.Value != SwitchType._0 || pin.PinType != PinType.P00
+                   option.LevelSequential.Value != SwitchType._0 || pin.PinType != PinType.P0
                    )
                    &&
-                   (option.AlarmSnooze.Value != SwitchType._0 || pin.PinType != PinType.P01)))
+                   (option.AlarmSnooze.Value != SwitchType._0 || pin.PinType != PinType.P1)))
                 ||
                 (
                     !pin.InputOption.TriggerMode.EL.Enabled &&
                     option.LevelSequential.Value == SwitchType._0 &&
-                    pin.PinType == PinType.P00 &&
+                    pin.PinType == PinType.P0 &&
                     option.EdgeLoop.Value == SwitchType._0 &&
                     option.ToggleOnOff.Key.Value == pin.PinType
                 );
@@ -93,7 +93,7 @@ namespace Quaneno.QTone.Core.Rules
                             Tuple.Create(option.InternalFeedback.Value, new[] {option.InternalFeedback.Key.Value}),
                             Tuple.Create(option.ToggleOnOff.Value, new[] {option.ToggleOnOff.Key.Value}),
                             Tuple.Create(option.EdgeLoop.Value, new[] {option.ToggleOnOff.Key.Value}),
-                            Tuple.Create(option.AlarmSnooze.Value, new[] {PinType.P01})
+                            Tuple.Create(option.AlarmSnooze.Value, new[] {PinType.P1})
                         }.All(item => item.Item1 != SwitchType._0 || item.Item2.All(type => type != pin.PinType))
                 );
             if (!pin.InputOption.TriggerMode.UH.Enabled)
@@ -111,7 +111,7 @@ namespace Quaneno.QTone.Core.Rules
                         {
                             Tuple.Create(option.ToggleOnOff.Value, new[] {option.ToggleOnOff.Key.Value}),
                             Tuple.Create(option.EdgeLoop.Value, new[] {option.ToggleOnOff.Key.Value}),
-                            Tuple.Create(option.AlarmSnooze.Value, new[] {PinType.P01})
+                            Tuple.Create(option.AlarmSnooze.Value, new[] {PinType.P1})
                         }.All(item => item.Item1 != SwitchType._0 || item.Item2.All(type => type != pin.PinType))
                     &&
                     pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2._1
@@ -152,7 +152,7 @@ namespace Quaneno.QTone.Core.Rules
             // P01 output type is locked while InternalFeedback is on. The forced value is _2 in
             // that case and _1 whenever the pin is disabled for other reasons.
             pin.OutputOption.OutputType.Enabled = pin.IO.Value == PinIoModeType._1 &&
-                                (option.InternalFeedback.Value != SwitchType._0 || pin.PinType != PinType.P01);
+                                (option.InternalFeedback.Value != SwitchType._0 || pin.PinType != PinType.P1);
             if (!pin.OutputOption.OutputType.Enabled)
             {
                 // This ternary sees InternalFeedback, so an input pin with feedback off also gets
@@ -206,7 +206,7 @@ namespace Quaneno.QTone.Core.Rules
 
             // The second flag also covers P01 when InternalFeedback is on, even if P01 is an
             // input. That matches the feedback flag passed to ModifyOutputSignalList below.
-            pin.OutputSignalEnabled2 = pin.IO.Value == PinIoModeType._1 || ((option.InternalFeedback.Value == SwitchType._0) && pin.PinType == PinType.P01);
+            pin.OutputSignalEnabled2 = pin.IO.Value == PinIoModeType._1 || ((option.InternalFeedback.Value == SwitchType._0) && pin.PinType == PinType.P1);
         }
 
 
@@ -237,7 +237,7 @@ namespace Quaneno.QTone.Core.Rules
 
                 // Only AA sentences bound to this section are refreshed. If Option is not an
                 // NY2Option, only ModifyOutputSignal runs.
-                foreach (var sentence in project.Sentences[StepTableType.AASentence])
+                foreach (var sentence in project.Sentences[StepTableType.Main])
                 {
                     if (sentence.Section.Value == section)
                     {
@@ -246,7 +246,7 @@ namespace Quaneno.QTone.Core.Rules
                             if (option != null)
                                 GlobalRule.ModifyOutputSignalList(project.Chip.ICSeries,
                                     sentence, (NY2Pin)project.Pins[p],
-                                    ((option.InternalFeedback.Value == SwitchType._0) && p == PinType.P01));
+                                    ((option.InternalFeedback.Value == SwitchType._0) && p == PinType.P1));
                             GlobalRule.ModifyOutputSignal(sentence, p);
                         }
                     }
@@ -273,7 +273,7 @@ namespace Quaneno.QTone.Core.Rules
 
                 var option = project.Option as NY2Option;
 
-                foreach (var sentence in project.Sentences[StepTableType.AASentence])
+                foreach (var sentence in project.Sentences[StepTableType.Main])
                 {
                     if (sentence.Section.Value != null && sentence.Section.Value == section)
                     {
@@ -282,7 +282,7 @@ namespace Quaneno.QTone.Core.Rules
                             if (option != null)
                                 GlobalRule.ModifyOutputSignalList(project.Chip.ICSeries,
                                     sentence, (NY2Pin)project.Pins[p],
-                                    ((option.InternalFeedback.Value == SwitchType._0) && p == PinType.P01));
+                                    ((option.InternalFeedback.Value == SwitchType._0) && p == PinType.P1));
                             GlobalRule.ModifyOutputSignal(sentence, p);
                         }
                     }
@@ -341,7 +341,7 @@ namespace Quaneno.QTone.Core.Rules
             }
             else
             {
-                option.ToggleOnOff.Key.Value = PinType.P00;
+                option.ToggleOnOff.Key.Value = PinType.P0;
             }
         }
 
@@ -349,7 +349,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // The rule does nothing when the project has no P00 pin, so EdgeLoop keeps its
             // previous Enabled state.
-            var p00 = project.Pins.ContainsKey(PinType.P00) ? project.Pins[PinType.P00] as NY2Pin : null;
+            var p00 = project.Pins.ContainsKey(PinType.P0) ? project.Pins[PinType.P0] as NY2Pin : null;
             if (p00 == null)
             {
                 return;
@@ -381,8 +381,8 @@ namespace Quaneno.QTone.Core.Rules
             pin.IO.Enabled = (option.EdgeLoop.Value != SwitchType._0 || option.ToggleOnOff.Key.Value != pin.PinType)
                         && (option.ToggleOnOff.Value != SwitchType._0 || option.ToggleOnOff.Key.Value != pin.PinType)
                         && (option.EdgeLoop.Value != SwitchType._0 || option.ToggleOnOff.Key.Value != pin.PinType)
-                        && (option.AlarmSnooze.Value != SwitchType._0 || pin.PinType != PinType.P01)
-                        && (!(option.VoiceSelect.Value == SwitchType._0 && pin.PinType == PinType.P01));
+                        && (option.AlarmSnooze.Value != SwitchType._0 || pin.PinType != PinType.P1)
+                        && (!(option.VoiceSelect.Value == SwitchType._0 && pin.PinType == PinType.P1));
 
 
             if (!pin.IO.Enabled)
@@ -425,7 +425,7 @@ namespace Quaneno.QTone.Core.Rules
         }
         public static void PIN_TriggerFunciton_Rule(NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.P00)
+            if (pin.PinType != PinType.P0)
             {
                 return;
             }
@@ -439,7 +439,7 @@ namespace Quaneno.QTone.Core.Rules
         }
         public static void PIN_ResetOnOff_Rule(QToneProject project, NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.P00)
+            if (pin.PinType != PinType.P0)
             {
                 return;
             }
@@ -469,7 +469,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // A range applies to input pins and to the InternalFeedback key pin while feedback is
             // on, except P01 while VoiceSelect is on.
-            pin.Range.Enabled = (pin.IO.Value == PinIoModeType._0 || (option.InternalFeedback.Value == SwitchType._0 && pin.PinType == option.InternalFeedback.Key.Value)) && (option.VoiceSelect.Value != SwitchType._0 || pin.PinType != PinType.P01);
+            pin.Range.Enabled = (pin.IO.Value == PinIoModeType._0 || (option.InternalFeedback.Value == SwitchType._0 && pin.PinType == option.InternalFeedback.Key.Value)) && (option.VoiceSelect.Value != SwitchType._0 || pin.PinType != PinType.P1);
         }
         #region Function
         /// <summary>
@@ -478,7 +478,7 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         static bool Is_AlarmSnooze_Key(NY2Option option, PinType pinType)
         {
-            return option.AlarmSnooze.Value == SwitchType._0 && pinType == PinType.P01;
+            return option.AlarmSnooze.Value == SwitchType._0 && pinType == PinType.P1;
         }
         static bool Is_EdgeLoop_Key(NY2Option option,PinType pinType)
         {

@@ -31,9 +31,9 @@ namespace Quaneno.QTone.Core.Rules
                 NY2AARule.OutputSignal_Rule(option, pin);
                 NY2AARule.SENTENCE_SentenceRange_Rule(option, pin);
 
-                foreach (var step in this.Project.Sentences[StepTableType.IC])
+                foreach (var step in this.Project.Sentences[StepTableType.Main])
                 {
-                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, pin, option.InternalFeedback.Value == SwitchType.OFF && pin.PinType == PinType.IO1);
+                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, pin, option.InternalFeedback.Value == SwitchType.OFF && pin.PinType == PinType.P1);
                     // An input pin without the second output enabled cannot drive a step signal,
                     // so the signal is cleared.
                     if (Value == PinIoModeType.Input && !pin.OutputSignalEnabled2)

@@ -17,7 +17,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
             var option = this.Project.Option as NY2Option;
-            var pin1 = this.Project.Pins.ContainsKey(PinType.IO1) ? this.Project.Pins[PinType.IO1] as NY2Pin : null;
+            var pin1 = this.Project.Pins.ContainsKey(PinType.P1) ? this.Project.Pins[PinType.P1] as NY2Pin : null;
             // IO1 must exist as an NY2Pin; without it nothing is changed.
             if (option != null && pin1 != null)
             {
@@ -29,10 +29,10 @@ namespace Quaneno.QTone.Core.Rules
                     NY2AARule.OutputSignal_Rule(option, pin);
                     NY2AARule.SENTENCE_SentenceRange_Rule(option, pin);
                 }
-                foreach (var step in this.Project.Sentences[StepTableType.IC])
+                foreach (var step in this.Project.Sentences[StepTableType.Main])
                 {
                     // IO1 gets the reduced list only while internal feedback is OFF.
-                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, pin1, option.InternalFeedback.Value == SwitchType.OFF && pin1.PinType == PinType.IO1);
+                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, pin1, option.InternalFeedback.Value == SwitchType.OFF && pin1.PinType == PinType.P1);
                     // The signal is reset to None when IO1 has neither output enabled or the
                     // current value is no longer in the list.
                     if (!pin1.OutputSignalEnabled2 && !pin1.OutputSignalEnabled || !step.OutputSignal[pin1.PinType].List.ContainsKey(step.OutputSignal[pin1.PinType].Value))

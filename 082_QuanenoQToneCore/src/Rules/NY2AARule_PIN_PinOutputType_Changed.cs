@@ -23,12 +23,12 @@ namespace Quaneno.QTone.Core.Rules
             if (option != null && pin != null)
             {
                 NY2AARule.PIN_ConnectedType_Rule(option, pin);
-                foreach (var step in this.Project.Sentences[StepTableType.IC])
+                foreach (var step in this.Project.Sentences[StepTableType.Main])
                 {
                     var targetPin = this.Project.Pins.ContainsKey(Pin) ? (NY2Pin)this.Project.Pins[Pin] : null;
                     if (targetPin != null)
                     {
-                        GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, targetPin, option.InternalFeedback.Value == SwitchType.OFF && Pin == PinType.IO1);
+                        GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, step, targetPin, option.InternalFeedback.Value == SwitchType.OFF && Pin == PinType.P1);
                     }
                     // A step is switched when it held the old type's signal or its value left the
                     // rebuilt list.

@@ -24,7 +24,7 @@ namespace Quaneno.QTone.Core.Rules
                 // Without an NY2Option the list is not rebuilt, but the signal is still adjusted.
                 if (option != null)
                 {
-                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, Step, (NY2Pin)localPin.Value, option.InternalFeedback.Value == SwitchType.OFF && localPin.Key == PinType.IO1);
+                    GlobalRule.ModifyOutputSignalList(this.Project.Chip.ICSeries, Step, (NY2Pin)localPin.Value, option.InternalFeedback.Value == SwitchType.OFF && localPin.Key == PinType.P1);
                 }
                 GlobalRule.ModifyOutputSignal(Step, localPin.Key);
             }

@@ -66,11 +66,11 @@ namespace Quaneno.QTone.Core.Rules
                 NY2BARule.OutputSignal_Rule( defaultOption, ny2Pin );
                 NY2BARule.SENTENCE_SentenceRange_Rule( defaultOption, ny2Pin );
 
-                foreach ( var step in Project.Sentences[ StepTableType.Sentence1 ] )
+                foreach ( var step in Project.Sentences[ StepTableType.Main ] )
                 {
                     // The output-signal list for each step is rebuilt for this pin. The last
                     // argument is true only when internal feedback is On and this pin is IRIN.
-                    GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, step, ny2Pin, defaultOption.InternalFeedback.Value == SwitchType.On && ( ny2Pin.PinType == PinType.IRIN ) );
+                    GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, step, ny2Pin, defaultOption.InternalFeedback.Value == SwitchType.On && ( ny2Pin.PinType == PinType.P2 ) );
                     // A pin switched to Input without OutputSignalEnabled2 must not keep an output
                     // signal on any step in Sentence1, so the signal is cleared to None.
                     if ( Value == PinIoModeType.Input && !ny2Pin.OutputSignalEnabled2 )
@@ -115,7 +115,7 @@ namespace Quaneno.QTone.Core.Rules
                     // A direct cast: every value in Project.Pins is expected to be an NY2Pin here,
                     // otherwise this throws.
                     var ny2Pin = (NY2Pin)item.Value;
-                    GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, Step, ny2Pin, defaultOption.InternalFeedback.Value == SwitchType.On && ( item.Key == PinType.IRIN ) );
+                    GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, Step, ny2Pin, defaultOption.InternalFeedback.Value == SwitchType.On && ( item.Key == PinType.P2 ) );
                 }
 
                 GlobalRule.ModifyOutputSignal( Step, item.Key );
@@ -149,12 +149,12 @@ namespace Quaneno.QTone.Core.Rules
             {
                 NY2BARule.PIN_ConnectedType_Rule( ny2Option, pin );
 
-                foreach ( var step in Project.Sentences[ StepTableType.Sentence1 ] )
+                foreach ( var step in Project.Sentences[ StepTableType.Main ] )
                 {
                     var localNy2Pin = Project.Pins.ContainsKey( Pin ) ? (NY2Pin)Project.Pins[ Pin ] : null;
                     if ( localNy2Pin != null )
                     {
-                        GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, step, localNy2Pin, ny2Option.InternalFeedback.Value == SwitchType.On && ( Pin == PinType.IRIN ) );
+                        GlobalRule.ModifyOutputSignalList( Project.Chip.ICSeries, step, localNy2Pin, ny2Option.InternalFeedback.Value == SwitchType.On && ( Pin == PinType.P2 ) );
                     }
                     // A step is switched to the new default when it still had the old default, or
                     // when its current value is no longer in the rebuilt list.

@@ -37,13 +37,13 @@ namespace Quaneno.QTone.Core.Rules
         {
             option.AlarmSnooze.Enabled = 
                 (option.PowerOnPlay.Value == SwitchType.DISABLE)
-                && (!Is_ToggleOnOff_Key(option, PinType.Pin7))
-                && (!Is_EdgeLoop_Key(option, PinType.Pin7))
+                && (!Is_ToggleOnOff_Key(option, PinType.P2))
+                && (!Is_EdgeLoop_Key(option, PinType.P2))
                 && (!((option.VoiceSelect.Value == SwitchType.ENABLE)
                      && ((option.ToggleOnOff.Value == SwitchType.ENABLE)
                        || (option.EdgeLoop.Value == SwitchType.DISABLE)))
-                    || ((option.ToggleOnOff.Key.Value != PinType.Pin7)
-                     && (option.ToggleOnOff.Key.Value != PinType.Pin4)));
+                    || ((option.ToggleOnOff.Key.Value != PinType.P2)
+                     && (option.ToggleOnOff.Key.Value != PinType.P1)));
 
             if (!option.AlarmSnooze.Enabled)
                 option.AlarmSnooze.Value = SwitchType.DISABLE;
@@ -80,7 +80,7 @@ namespace Quaneno.QTone.Core.Rules
             //腳位類型
             pin.InputOption.TriggerMode.EL.Enabled = 
                 (pin.IO.Value == PinIoModeType.InPut)
-                && ((option.LevelSequential.Value == SwitchType.DISABLE) || (pin.PinType != PinType.Pin3))
+                && ((option.LevelSequential.Value == SwitchType.DISABLE) || (pin.PinType != PinType.P0))
                 && (!Is_AlarmSnooze_Key(option, pin.PinType))
                 && !Is_Special_AlarmSnooze_Key(option, pin.PinType);
 
@@ -89,7 +89,7 @@ namespace Quaneno.QTone.Core.Rules
             // EdgeLoop is on, so that key pin keeps its Edge/Loop choice.
             if (!pin.InputOption.TriggerMode.EL.Enabled
                 && option.LevelSequential.Value == SwitchType.ENABLE
-                && pin.PinType == PinType.Pin3
+                && pin.PinType == PinType.P0
                 && option.EdgeLoop.Value == SwitchType.ENABLE
                 && option.ToggleOnOff.Key.Value == pin.PinType)
                 pin.InputOption.TriggerMode.EL.Enabled = true;
@@ -113,12 +113,12 @@ namespace Quaneno.QTone.Core.Rules
                     Tuple.Create(option.InternalFeedback.Value, new PinType[] { option.InternalFeedback.Key.Value }),
                     Tuple.Create(option.ToggleOnOff.Value, new PinType[] { option.ToggleOnOff.Key.Value }),
                     Tuple.Create(option.EdgeLoop.Value, new PinType[] { option.ToggleOnOff.Key.Value }),
-                    Tuple.Create(option.AlarmSnooze.Value, new PinType[] { PinType.Pin7})
+                    Tuple.Create(option.AlarmSnooze.Value, new PinType[] { PinType.P2})
                 }.All(item => ((item.Item1 == SwitchType.DISABLE) || item.Item2.All(type => type != pin.PinType)))
                 && (!Is_Special_AlarmSnooze_Key(option, pin.PinType));
 
             if (!pin.InputOption.TriggerMode.UH.Enabled)
-                pin.InputOption.TriggerMode.UH.Value = PinTriggerMode2.Up;
+                pin.InputOption.TriggerMode.UH.Value = PinTriggerMode2.Unhold;
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace Quaneno.QTone.Core.Rules
                 {
                     Tuple.Create(option.ToggleOnOff.Value, new PinType[] { option.ToggleOnOff.Key.Value }),
                     Tuple.Create(option.EdgeLoop.Value, new PinType[] { option.ToggleOnOff.Key.Value }),
-                    Tuple.Create(option.AlarmSnooze.Value, new PinType[] { PinType.Pin7})
+                    Tuple.Create(option.AlarmSnooze.Value, new PinType[] { PinType.P2})
                 }.All(item => ((item.Item1 == SwitchType.DISABLE) || item.Item2.All(type => type != pin.PinType)))
                 && (!Is_Special_AlarmSnooze_Key(option, pin.PinType))
                 && (pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2.Hold);
@@ -144,9 +144,9 @@ namespace Quaneno.QTone.Core.Rules
                 // When UH is Hold, RI is forced to Hold too, so the two modes stay consistent.
                 // Otherwise RI falls back to Edge.
                 if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
-                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Hold;
+                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Irretrigger;
                 else
-                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Edge;
+                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Retrigger;
             }
         }
 
@@ -183,7 +183,7 @@ namespace Quaneno.QTone.Core.Rules
                 &&
                 (
                 option.InternalFeedback.Value != SwitchType.ENABLE 
-                     || (pin.PinType != PinType.Pin7)
+                     || (pin.PinType != PinType.P2)
                 )
             ;
 
@@ -234,7 +234,7 @@ namespace Quaneno.QTone.Core.Rules
             // Pin7 test is passed to ModifyOutputSignalList in the encode rules below.
             pin.OutputSignalEnabled2 = ((pin.IO.Value == PinIoModeType.OutPut)
                 || ((option.InternalFeedback.Value == SwitchType.ENABLE)
-                && (pin.PinType == PinType.Pin7)));
+                && (pin.PinType == PinType.P2)));
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Quaneno.QTone.Core.Rules
                 // ModifyOutputSignal still runs for every pin.
                 var option = (project.Option as NY2Option);
 
-                foreach (NY2Step step in project.Sentences[StepTableType.TriggerSentence])
+                foreach (NY2Step step in project.Sentences[StepTableType.Main])
                 {
                     // Only trigger steps that play this section are refreshed. Steps with no
                     // section never match, because section is the encoded object.
@@ -292,7 +292,7 @@ namespace Quaneno.QTone.Core.Rules
                                     project.Chip.ICSeries,
                                     step, ((NY2Pin)project.Pins[pinType]),
                                     ((option.InternalFeedback.Value == SwitchType.ENABLE)
-                                    && (pinType == PinType.Pin7)));
+                                    && (pinType == PinType.P2)));
                             }
 
                             GlobalRule.ModifyOutputSignal(step, pinType);
@@ -326,7 +326,7 @@ namespace Quaneno.QTone.Core.Rules
 
                 var option = (project.Option as NY2Option);
 
-                foreach (NY2Step step in project.Sentences[StepTableType.TriggerSentence])
+                foreach (NY2Step step in project.Sentences[StepTableType.Main])
                 {
                     // The null check is redundant with the equality test when section is non-null.
                     // It keeps unassigned steps out explicitly.
@@ -340,7 +340,7 @@ namespace Quaneno.QTone.Core.Rules
                                     project.Chip.ICSeries,
                                     step, ((NY2Pin)project.Pins[pinType]),
                                     ((option.InternalFeedback.Value == SwitchType.ENABLE)
-                                    && (pinType == PinType.Pin7)));
+                                    && (pinType == PinType.P2)));
                             }
 
                             GlobalRule.ModifyOutputSignal(step, pinType);
@@ -362,7 +362,7 @@ namespace Quaneno.QTone.Core.Rules
             option.VoiceSelect.Enabled = 
                 (option.LevelSequential.Value == SwitchType.DISABLE)
                 && (!((option.AlarmSnooze.Value == SwitchType.ENABLE)
-                      && (option.ToggleOnOff.Key.Value == PinType.Pin7 || option.ToggleOnOff.Key.Value == PinType.Pin4))
+                      && (option.ToggleOnOff.Key.Value == PinType.P2 || option.ToggleOnOff.Key.Value == PinType.P1))
                     || ((option.ToggleOnOff.Value != SwitchType.ENABLE)
                         && (option.EdgeLoop.Value != SwitchType.ENABLE)));
 
@@ -429,7 +429,7 @@ namespace Quaneno.QTone.Core.Rules
             else
             {
                 // While the key is unused, it is parked on Pin3.
-                option.ToggleOnOff.Key.Value = PinType.Pin3;
+                option.ToggleOnOff.Key.Value = PinType.P0;
             }
         }
 
@@ -440,7 +440,7 @@ namespace Quaneno.QTone.Core.Rules
         {
             // On chips without an NY2 Pin3, this returns early and leaves EdgeLoop's state
             // untouched.
-            var pinA = project.Pins.ContainsKey(PinType.Pin3) ? (project.Pins[PinType.Pin3] as NY2Pin) : null;
+            var pinA = project.Pins.ContainsKey(PinType.P0) ? (project.Pins[PinType.P0] as NY2Pin) : null;
             if (pinA == null)
                 return;
 
@@ -481,11 +481,11 @@ namespace Quaneno.QTone.Core.Rules
 
                 && ((option.EdgeLoop.Value != SwitchType.ENABLE) || (option.ToggleOnOff.Key.Value != pin.PinType))
 
-                && ((option.AlarmSnooze.Value != SwitchType.ENABLE) || pin.PinType != PinType.Pin7)
+                && ((option.AlarmSnooze.Value != SwitchType.ENABLE) || pin.PinType != PinType.P2)
 
-                && ((option.VoiceSelect.Value != SwitchType.ENABLE) || pin.PinType != PinType.Pin7)
+                && ((option.VoiceSelect.Value != SwitchType.ENABLE) || pin.PinType != PinType.P2)
                 && (!((option.AlarmSnooze.Value == SwitchType.ENABLE) && (option.VoiceSelect.Value == SwitchType.ENABLE))
-                    || (pin.PinType != PinType.Pin4));
+                    || (pin.PinType != PinType.P1));
 
             if (!pin.IO.Enabled)
                 pin.IO.Value = PinIoModeType.InPut;
@@ -536,7 +536,7 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         public static void PIN_TriggerFunciton_Rule(NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.Pin3)
+            if (pin.PinType != PinType.P0)
                 return;
 
             // While EdgeLoop is on, Pin3 is held at RepeatTrigger. That keeps EdgeLoop's own
@@ -552,7 +552,7 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         public static void PIN_ResetOnOff_Rule(QToneProject project, NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.Pin3)
+            if (pin.PinType != PinType.P0)
                 return;
 
             // True when no pin other than Pin3 is an input.
@@ -603,14 +603,14 @@ namespace Quaneno.QTone.Core.Rules
             pin.Range.Enabled =
                 ((pin.IO.Value == PinIoModeType.InPut)
                 || ((option.InternalFeedback.Value == SwitchType.ENABLE) && (pin.PinType == option.InternalFeedback.Key.Value)))
-                && ((option.VoiceSelect.Value != SwitchType.ENABLE) || (pin.PinType != PinType.Pin7));
+                && ((option.VoiceSelect.Value != SwitchType.ENABLE) || (pin.PinType != PinType.P2));
         }
         #endregion
 
         #region 私有方法
         private static bool Is_AlarmSnooze_Key(NY2Option option, PinType pinType)
         {
-            return (option.AlarmSnooze.Value == SwitchType.ENABLE) && (pinType == PinType.Pin7); 
+            return (option.AlarmSnooze.Value == SwitchType.ENABLE) && (pinType == PinType.P2); 
         }
 
         private static bool Is_EdgeLoop_Key(NY2Option option, PinType pinType)
@@ -628,7 +628,7 @@ namespace Quaneno.QTone.Core.Rules
         private static bool Is_Special_AlarmSnooze_Key(NY2Option option, PinType pinType)
         {
             return (option.AlarmSnooze.Value == SwitchType.ENABLE&&option.VoiceSelect.Value == SwitchType.ENABLE)
-                &&(pinType == PinType.Pin4);
+                &&(pinType == PinType.P1);
         }
         #endregion
     }

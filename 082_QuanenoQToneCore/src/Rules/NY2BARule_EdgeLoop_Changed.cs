@@ -18,7 +18,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
             var option = this.Project.Option as NY2Option;
-            var pin = this.Project.Pins.ContainsKey(PinType.OKY) ? this.Project.Pins[PinType.OKY] as NY2Pin : null;
+            var pin = this.Project.Pins.ContainsKey(PinType.P0) ? this.Project.Pins[PinType.P0] as NY2Pin : null;
 
             // Nothing runs unless both the NY2 option and the OKY pin exist.
             if (option != null && pin != null)

@@ -31,17 +31,17 @@ namespace Quaneno.QTone.Core.Rules
         public const OKYResetSwitch PIN_RESET = OKYResetSwitch.OFF;
         public const PinTriggerFunciton PIN_TRIGGER_FUNCTION = PinTriggerFunciton.PULL_HIGH;
         public const PinTriggerMode1 PIN_EL = PinTriggerMode1.EDGE;
-        public const PinTriggerMode2 PIN_UH = PinTriggerMode2.UNAVAILABLE;
-        public const PinTriggerMode3 PIN_RI = PinTriggerMode3.OFF;
+        public const PinTriggerMode2 PIN_UH = PinTriggerMode2.Unhold;
+        public const PinTriggerMode3 PIN_RI = PinTriggerMode3.Retrigger;
         public const DebounceType PIN_DEBOUNCE = DebounceType._15;
         public const PinInputType PIN_INPUT_TYPE = PinInputType.PULL_HIGH;
         public const PinOutputType PIN_OUTPUT_TYPE = PinOutputType.NMOS_OD;
         public const PinIoModeType PIN_IO = PinIoModeType.INPUT;
         public const ConnectType PIN_CONNECT_TYPE = ConnectType.APP;
-        public const PinType INTERNAL_FEEDBACK_KEY = PinType.VOL;
-        public const PinType ALARM_SNOOZE_KEY = PinType.SPA;
+        public const PinType INTERNAL_FEEDBACK_KEY = PinType.P2;
+        public const PinType ALARM_SNOOZE_KEY = PinType.P2;
         public const PinType ALARM_SNOOZE_KEY_2ND = PinType.RST;
-        public const PinType VOICE_SELECT_PLAY_KEY = PinType.SPA;
+        public const PinType VOICE_SELECT_PLAY_KEY = PinType.P2;
         public const SwitchType LVR = SwitchType.OFF;
 
         public NY2BARule_Initialize(QToneProject project)
@@ -152,7 +152,7 @@ namespace Quaneno.QTone.Core.Rules
                     // A range of -1 means no sentence is chosen; it still points at the TONE1 step
                     // table.
                     pinConfigure.Range.Value = -1;
-                    pinConfigure.Range.SentenceType.Value = StepTableType.TONE1;
+                    pinConfigure.Range.SentenceType.Value = StepTableType.Main;
                     pinConfigure.Range.Enabled = true;
                 }
             }
@@ -190,7 +190,7 @@ namespace Quaneno.QTone.Core.Rules
                         pinConfigure.OutputOption.ConnectType.Enabled = false;
 
                         pinConfigure.Range.Value = -1;
-                        pinConfigure.Range.SentenceType.Value = StepTableType.TONE1;
+                        pinConfigure.Range.SentenceType.Value = StepTableType.Main;
                         pinConfigure.Range.Enabled = false;
                     }
                 }
@@ -198,11 +198,11 @@ namespace Quaneno.QTone.Core.Rules
 
             // Power-on-play and jump sentences start unselected (-1) and disabled.
             Project.Sentences.POPSentence.Value = -1;
-            Project.Sentences.POPSentence.SentenceType.Value = StepTableType.TONE1;
+            Project.Sentences.POPSentence.SentenceType.Value = StepTableType.Main;
             Project.Sentences.POPSentence.Enabled = false;
 
             Project.Sentences.JumpSentence.Value = -1;
-            Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.TONE1;
+            Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.Main;
             Project.Sentences.JumpSentence.Enabled = false;
 
             Project.VoiceSection.Initialize();
@@ -211,7 +211,7 @@ namespace Quaneno.QTone.Core.Rules
 
             // TONE1 is enabled before Sentences.Initialize runs, so initialisation sees that table
             // as active.
-            Project.Sentences[StepTableType.TONE1].Enabled = true;
+            Project.Sentences[StepTableType.Main].Enabled = true;
             Project.Sentences.Initialize();
 
             // Runs last, after every section has been cleared, so the total reflects the empty

@@ -35,7 +35,7 @@ namespace Quaneno.QTone.Core.Rules
                     NY2BARule.SENTENCE_SentenceRange_Rule(opt, pin);
                 }
 
-                foreach (var step in Project.Sentences[StepTableType.TONE1])
+                foreach (var step in Project.Sentences[StepTableType.Main])
                 {
                     // Output signals on P2 are restricted when internal feedback is OFF.
                     GlobalRule.ModifyOutputSignalList(Project.Chip.ICSeries, step, p2, opt.InternalFeedback.Value == SwitchType.OFF && p2.PinType == PinType.P2);

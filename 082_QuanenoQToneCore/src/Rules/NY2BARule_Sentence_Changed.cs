@@ -30,14 +30,14 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         private void ResetRangeList_OKY()
         {
-            var pin1 = this.Project.Pins[PinType.OKY] as NY2Pin;
+            var pin1 = this.Project.Pins[PinType.P0] as NY2Pin;
 
             if (pin1 != null)
             {
                 var oky = pin1.Range;
-                var byteCount = this.Project.Sentences[StepTableType.Custom01].SentenceCollection.Count;
+                var byteCount = this.Project.Sentences[StepTableType.Main].SentenceCollection.Count;
 
-                this.ResetRangeList(oky, this.Project.Sentences[StepTableType.Custom01].MaxSentenceCount, byteCount, pin1.Range);
+                this.ResetRangeList(oky, this.Project.Sentences[StepTableType.Main].MaxSentenceCount, byteCount, pin1.Range);
             }
         }
 
@@ -46,17 +46,17 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         protected void ResetRangeList_IO1()
         {
-            var pin2 = this.Project.Pins[PinType.IO1] as NY2Pin;
-            var pin1 = this.Project.Pins[PinType.OKY] as NY2Pin;
+            var pin2 = this.Project.Pins[PinType.P1] as NY2Pin;
+            var pin1 = this.Project.Pins[PinType.P0] as NY2Pin;
 
             if (pin2 != null && pin1 != null)
             {
                 var io1 = pin2.Range;
-                var byteCount = this.Project.Sentences[StepTableType.Custom01].SentenceCollection.Count;
+                var byteCount = this.Project.Sentences[StepTableType.Main].SentenceCollection.Count;
 
                 // IO1 is tied to the slot three below the table's maximum; with MaxSentenceCount
                 // 16 that is sentence 13.
-                this.ResetRangeList(io1, this.Project.Sentences[StepTableType.Custom01].MaxSentenceCount - 3, byteCount, pin1.Range);
+                this.ResetRangeList(io1, this.Project.Sentences[StepTableType.Main].MaxSentenceCount - 3, byteCount, pin1.Range);
             }
         }
 
@@ -65,17 +65,17 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         protected void ResetRangeList_IO2()
         {
-            var pin2 = this.Project.Pins[PinType.IO2] as NY2Pin;
-            var pin1 = this.Project.Pins[PinType.OKY] as NY2Pin;
+            var pin2 = this.Project.Pins[PinType.P2] as NY2Pin;
+            var pin1 = this.Project.Pins[PinType.P0] as NY2Pin;
 
             if (pin2 != null && pin1 != null)
             {
                 var io2 = pin2.Range;
-                var byteCount = this.Project.Sentences[StepTableType.Custom01].SentenceCollection.Count;
+                var byteCount = this.Project.Sentences[StepTableType.Main].SentenceCollection.Count;
 
                 // IO2 is tied to the slot two below the maximum, for example 14 when
                 // MaxSentenceCount is 16.
-                this.ResetRangeList(io2, this.Project.Sentences[StepTableType.Custom01].MaxSentenceCount - 2, byteCount, pin1.Range);
+                this.ResetRangeList(io2, this.Project.Sentences[StepTableType.Main].MaxSentenceCount - 2, byteCount, pin1.Range);
             }
         }
 
@@ -84,16 +84,16 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         protected void ResetRangeList_POP()
         {
-            var pin1 = this.Project.Pins[PinType.OKY] as NY2Pin;
+            var pin1 = this.Project.Pins[PinType.P0] as NY2Pin;
 
             if (pin1 != null)
             {
                 var pop = this.Project.Sentences.POPSentence;
-                var byteCount = this.Project.Sentences[StepTableType.Custom01].SentenceCollection.Count;
+                var byteCount = this.Project.Sentences[StepTableType.Main].SentenceCollection.Count;
 
                 // The POP sentence takes the slot one below the maximum, for example 15 when
                 // MaxSentenceCount is 16.
-                this.ResetRangeList(pop, this.Project.Sentences[StepTableType.Custom01].MaxSentenceCount - 1, byteCount, pin1.Range);
+                this.ResetRangeList(pop, this.Project.Sentences[StepTableType.Main].MaxSentenceCount - 1, byteCount, pin1.Range);
             }
         }
 
@@ -102,16 +102,16 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         protected void ResetRangeList_JUMP()
         {
-            var pin1 = this.Project.Pins[PinType.OKY] as NY2Pin;
+            var pin1 = this.Project.Pins[PinType.P0] as NY2Pin;
 
             if (pin1 != null)
             {
                 var jump = this.Project.Sentences.JumpSentence;
-                var byteCount = this.Project.Sentences[StepTableType.Custom01].SentenceCollection.Count;
+                var byteCount = this.Project.Sentences[StepTableType.Main].SentenceCollection.Count;
 
                 // The JUMP sentence takes the slot four below the maximum, for example 12 when
                 // MaxSentenceCount is 16.
-                this.ResetRangeList(jump, this.Project.Sentences[StepTableType.Custom01].MaxSentenceCount - 4, byteCount, pin1.Range);
+                this.ResetRangeList(jump, this.Project.Sentences[StepTableType.Main].MaxSentenceCount - 4, byteCount, pin1.Range);
             }
         }
 

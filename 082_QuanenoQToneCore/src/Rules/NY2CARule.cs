@@ -158,37 +158,37 @@ namespace Quaneno.QTone.Core.Rules
         {
             option.VoiceSelect.Enabled =
                 option.LevelSequential.Value == SwitchType.On &&
-                !Is_ModeSwitch_Key(option, PinType.IO1) &&
-                !Is_ModeSwitch_Key(option, PinType.IO3) &&
-                !Is_VoiceSelect_2nd_Key(option, PinType.IO1) &&
-                !Is_VoiceSelect_2nd_Key(option, PinType.IO3) &&
-                !Is_MotorRecover1_InputPin_Key(option, PinType.IO1) &&
-                !Is_MotorRecover1_InputPin_Key(option, PinType.IO3) &&
-                !Is_MotorRecover2_InputPin_Key(option, PinType.IO1) &&
-                !Is_MotorRecover2_InputPin_Key(option, PinType.IO3) &&
-                !Is_MotorRecover1_OutputPin_Key(option, PinType.IO1) &&
-                !Is_MotorRecover1_OutputPin_Key(option, PinType.IO3) &&
-                !Is_MotorRecover2_OutputPin_Key(option, PinType.IO1) &&
-                !Is_MotorRecover2_OutputPin_Key(option, PinType.IO3) &&
-                !Is_MatrixCombination(option, PinType.IO1) &&
-                !Is_MatrixCombination(option, PinType.IO3);
+                !Is_ModeSwitch_Key(option, PinType.A) &&
+                !Is_ModeSwitch_Key(option, PinType.C) &&
+                !Is_VoiceSelect_2nd_Key(option, PinType.A) &&
+                !Is_VoiceSelect_2nd_Key(option, PinType.C) &&
+                !Is_MotorRecover1_InputPin_Key(option, PinType.A) &&
+                !Is_MotorRecover1_InputPin_Key(option, PinType.C) &&
+                !Is_MotorRecover2_InputPin_Key(option, PinType.A) &&
+                !Is_MotorRecover2_InputPin_Key(option, PinType.C) &&
+                !Is_MotorRecover1_OutputPin_Key(option, PinType.A) &&
+                !Is_MotorRecover1_OutputPin_Key(option, PinType.C) &&
+                !Is_MotorRecover2_OutputPin_Key(option, PinType.A) &&
+                !Is_MotorRecover2_OutputPin_Key(option, PinType.C) &&
+                !Is_MatrixCombination(option, PinType.A) &&
+                !Is_MatrixCombination(option, PinType.C);
 
             option.VoiceSelect_2nd.Enabled =
                 option.LevelSequential_2nd.Value == SwitchType.On &&
-                !Is_ModeSwitch_Key(option, PinType.IOF) &&
-                !Is_ModeSwitch_Key(option, PinType.IO2) &&
-                !Is_VoiceSelect_Key(option, PinType.IOF) &&
-                !Is_VoiceSelect_Key(option, PinType.IO2) &&
-                !Is_MotorRecover1_InputPin_Key(option, PinType.IOF) &&
-                !Is_MotorRecover1_InputPin_Key(option, PinType.IO2) &&
-                !Is_MotorRecover2_InputPin_Key(option, PinType.IOF) &&
-                !Is_MotorRecover2_InputPin_Key(option, PinType.IO2) &&
-                !Is_MotorRecover1_OutputPin_Key(option, PinType.IOF) &&
-                !Is_MotorRecover1_OutputPin_Key(option, PinType.IO2) &&
-                !Is_MotorRecover2_OutputPin_Key(option, PinType.IOF) &&
-                !Is_MotorRecover2_OutputPin_Key(option, PinType.IO2) &&
-                !Is_MatrixCombination(option, PinType.IOF) &&
-                !Is_MatrixCombination(option, PinType.IO2)
+                !Is_ModeSwitch_Key(option, PinType.F) &&
+                !Is_ModeSwitch_Key(option, PinType.B) &&
+                !Is_VoiceSelect_Key(option, PinType.F) &&
+                !Is_VoiceSelect_Key(option, PinType.B) &&
+                !Is_MotorRecover1_InputPin_Key(option, PinType.F) &&
+                !Is_MotorRecover1_InputPin_Key(option, PinType.B) &&
+                !Is_MotorRecover2_InputPin_Key(option, PinType.F) &&
+                !Is_MotorRecover2_InputPin_Key(option, PinType.B) &&
+                !Is_MotorRecover1_OutputPin_Key(option, PinType.F) &&
+                !Is_MotorRecover1_OutputPin_Key(option, PinType.B) &&
+                !Is_MotorRecover2_OutputPin_Key(option, PinType.F) &&
+                !Is_MotorRecover2_OutputPin_Key(option, PinType.B) &&
+                !Is_MatrixCombination(option, PinType.F) &&
+                !Is_MatrixCombination(option, PinType.B)
                 ;
 
             // A disabled option is returned to On; this module uses On as the inactive default
@@ -302,8 +302,8 @@ namespace Quaneno.QTone.Core.Rules
         {
             NY2Pin edgeLoopPin;
 
-            edgeLoopPin = project.Pins.ContainsKey(PinType.IO1) ?
-                project.Pins[PinType.IO1] as NY2Pin : null;
+            edgeLoopPin = project.Pins.ContainsKey(PinType.A) ?
+                project.Pins[PinType.A] as NY2Pin : null;
 
             if (edgeLoopPin != null)
             {
@@ -357,8 +357,8 @@ namespace Quaneno.QTone.Core.Rules
                 }
             }
 
-            edgeLoopPin = project.Pins.ContainsKey(PinType.IOF) ?
-                project.Pins[PinType.IOF] as NY2Pin : null;
+            edgeLoopPin = project.Pins.ContainsKey(PinType.F) ?
+                project.Pins[PinType.F] as NY2Pin : null;
 
             if (edgeLoopPin != null)
             {
@@ -527,10 +527,10 @@ namespace Quaneno.QTone.Core.Rules
             // Pins wired to VDD by the active matrix get "->VDD" added to their display text.
             var normalPullUpList = new Dictionary<PinType, bool>()
             {
-                {PinType.IO1, Is_MatrixCombination_OKY(option, PinType.IO1)},
-                {PinType.IOF, Is_MatrixCombination_OKY(option, PinType.IOF)},
-                {PinType.IO2, Is_MatrixCombination_IO1(option, PinType.IO2)},
-                {PinType.IO3, Is_MatrixCombination_IO2(option, PinType.IO3)}
+                {PinType.A, Is_MatrixCombination_OKY(option, PinType.A)},
+                {PinType.F, Is_MatrixCombination_OKY(option, PinType.F)},
+                {PinType.B, Is_MatrixCombination_IO1(option, PinType.B)},
+                {PinType.C, Is_MatrixCombination_IO2(option, PinType.C)}
             };
 
             // Taken before the list changes so a value that was missing before can be re-announced
@@ -646,7 +646,7 @@ namespace Quaneno.QTone.Core.Rules
             if (!option.ToggleOnOff.Key.Enabled)
             {
                 // IO1 is the reset default for a disabled first key; the second group uses IOF.
-                option.ToggleOnOff.Key.Value = PinType.IO1;
+                option.ToggleOnOff.Key.Value = PinType.A;
             }
         }
 
@@ -654,10 +654,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             var normalPullUpList = new Dictionary<PinType, bool>()
             {
-                {PinType.IO1, Is_MatrixCombination_OKY(option, PinType.IO1)},
-                {PinType.IOF, Is_MatrixCombination_OKY(option, PinType.IOF)},
-                {PinType.IO2, Is_MatrixCombination_IO1(option, PinType.IO2)},
-                {PinType.IO3, Is_MatrixCombination_IO2(option, PinType.IO3)}
+                {PinType.A, Is_MatrixCombination_OKY(option, PinType.A)},
+                {PinType.F, Is_MatrixCombination_OKY(option, PinType.F)},
+                {PinType.B, Is_MatrixCombination_IO1(option, PinType.B)},
+                {PinType.C, Is_MatrixCombination_IO2(option, PinType.C)}
             };
 
             bool isInList = option.ToggleOnOff_2nd.Key.List.ContainsKey(option.ToggleOnOff_2nd.Key.Value);
@@ -764,7 +764,7 @@ namespace Quaneno.QTone.Core.Rules
 
             if (!option.ToggleOnOff_2nd.Key.Enabled)
             {
-                option.ToggleOnOff_2nd.Key.Value = PinType.IOF;
+                option.ToggleOnOff_2nd.Key.Value = PinType.F;
             }
         }
 
@@ -803,10 +803,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             // LoopEnd additionally requires the toggle key to be the group's OKY pin.
             option.LoopEnd.Enabled =
-                option.EdgeLoop.Value == SwitchType.Off && option.ToggleOnOff.Key.Value == PinType.IO1 && option.LoopOnOff.Value == SwitchType.On;
+                option.EdgeLoop.Value == SwitchType.Off && option.ToggleOnOff.Key.Value == PinType.A && option.LoopOnOff.Value == SwitchType.On;
 
             option.LoopEnd_2nd.Enabled =
-                option.EdgeLoop_2nd.Value == SwitchType.Off && option.ToggleOnOff_2nd.Key.Value == PinType.IOF && option.LoopOnOff_2nd.Value == SwitchType.On;
+                option.EdgeLoop_2nd.Value == SwitchType.Off && option.ToggleOnOff_2nd.Key.Value == PinType.F && option.LoopOnOff_2nd.Value == SwitchType.On;
 
             if (!option.LoopEnd.Enabled)
             {
@@ -829,7 +829,7 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         public static void PIN_TriggerFunciton_Rule(NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.IO1 && pin.PinType != PinType.IOF)
+            if (pin.PinType != PinType.A && pin.PinType != PinType.F)
             {
                 return;
             }
@@ -837,8 +837,8 @@ namespace Quaneno.QTone.Core.Rules
             pin.InputOption.TriggerFunction.Enabled =
                 pin.IO.Value == PinIoModeType.Input &&
                 !Is_MotorRecover1_InputPin_Key(option, pin.PinType) &&
-                ((pin.PinType == PinType.IO1 && option.EdgeLoop.Value == SwitchType.On) ||
-                    (pin.PinType != PinType.IO1 && option.EdgeLoop_2nd.Value == SwitchType.On));
+                ((pin.PinType == PinType.A && option.EdgeLoop.Value == SwitchType.On) ||
+                    (pin.PinType != PinType.A && option.EdgeLoop_2nd.Value == SwitchType.On));
 
             if (!pin.InputOption.TriggerFunction.Enabled)
             {
@@ -848,7 +848,7 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void PIN_ResetOnOff_Rule(QToneProject project, NY2Option option, NY2Pin pin)
         {
-            if (pin.PinType != PinType.IO1 && pin.PinType != PinType.IOF)
+            if (pin.PinType != PinType.A && pin.PinType != PinType.F)
             {
                 return;
             }
@@ -858,7 +858,7 @@ namespace Quaneno.QTone.Core.Rules
 
             // For IO1, Reset is offered when another pin is an input, or when another output pin
             // is the selected internal-feedback key.
-            if (pin.PinType == PinType.IO1)
+            if (pin.PinType == PinType.A)
             {
                 isInput1 = project.Pins
                     .All(localPin => localPin.Key == pin.PinType ||
@@ -907,12 +907,12 @@ namespace Quaneno.QTone.Core.Rules
 
             if (!project.Sentences.POPSentence.Enabled)
             {
-                project.Sentences.POPSentence.SentenceType.Value = StepTableType.Modify;
+                project.Sentences.POPSentence.SentenceType.Value = StepTableType.OKY1;
             }
 
             if (!project.Sentences_Page2.POPSentence.Enabled)
             {
-                project.Sentences_Page2.POPSentence.SentenceType.Value = StepTableType.Modify;
+                project.Sentences_Page2.POPSentence.SentenceType.Value = StepTableType.OKY1;
             }
         }
 
@@ -931,12 +931,12 @@ namespace Quaneno.QTone.Core.Rules
 
             if (!project.Sentences.JumpSentence.Enabled)
             {
-                project.Sentences.JumpSentence.SentenceType.Value = StepTableType.Modify;
+                project.Sentences.JumpSentence.SentenceType.Value = StepTableType.OKY1;
             }
 
             if (!project.Sentences_Page2.JumpSentence.Enabled)
             {
-                project.Sentences_Page2.JumpSentence.SentenceType.Value = StepTableType.Modify;
+                project.Sentences_Page2.JumpSentence.SentenceType.Value = StepTableType.OKY1;
             }
         }
 
@@ -956,8 +956,8 @@ namespace Quaneno.QTone.Core.Rules
                 !Is_ModeSwitch_Key(option, pin.PinType) &&
                 !Is_MotorRecover1_InputPin_Key(option, pin.PinType) &&
                 !Is_MotorRecover2_InputPin_Key(option, pin.PinType) &&
-                !(option.VoiceSelect.Value == SwitchType.Off && pin.PinType == PinType.IO3) &&
-                !(option.VoiceSelect_2nd.Value == SwitchType.Off && pin.PinType == PinType.IO2) &&
+                !(option.VoiceSelect.Value == SwitchType.Off && pin.PinType == PinType.C) &&
+                !(option.VoiceSelect_2nd.Value == SwitchType.Off && pin.PinType == PinType.B) &&
                 !Is_MatrixCombination_IO1(option, pin.PinType) &&
                 !Is_MatrixCombination_IO2(option, pin.PinType);
 
@@ -966,12 +966,12 @@ namespace Quaneno.QTone.Core.Rules
 
             if (!pin.Range.Enabled)
             {
-                pin.Range.SentenceType.Value = StepTableType.Modify;
+                pin.Range.SentenceType.Value = StepTableType.OKY1;
             }
 
             if (!pin.Range_2nd.Enabled)
             {
-                pin.Range_2nd.SentenceType.Value = StepTableType.Modify;
+                pin.Range_2nd.SentenceType.Value = StepTableType.OKY1;
             }
         }
 
@@ -986,14 +986,14 @@ namespace Quaneno.QTone.Core.Rules
 
             foreach (var runPin in pin.MatrixRange
                 .Where(runPin => runPin.Key != PinType.VDD ||
-                    (pin.PinType != PinType.IO1 && pin.PinType != PinType.IOF)))
+                    (pin.PinType != PinType.A && pin.PinType != PinType.F)))
             {
                 runPin.Value.Enabled = option.MatrixCombination.Value != MatrixCombinationType.Off;
             }
 
             foreach (var runPin in pin.MatrixRange_2nd
                 .Where(runPin => runPin.Key != PinType.VDD ||
-                    (pin.PinType != PinType.IO1 && pin.PinType != PinType.IOF)))
+                    (pin.PinType != PinType.A && pin.PinType != PinType.F)))
             {
                 runPin.Value.Enabled = option.MatrixCombination.Value != MatrixCombinationType.Off &&
                     option.ModeSwitch.Value == SwitchType.Off;
@@ -1010,12 +1010,12 @@ namespace Quaneno.QTone.Core.Rules
         public static void OPTION_InternalFeedback_Rule(QToneProject project, NY2Option option)
         {
             option.InternalFeedback.Enabled =
-                !Is_ModeSwitch_Key(option, PinType.IO3) &&
+                !Is_ModeSwitch_Key(option, PinType.C) &&
                 option.MotorRecover1.Value == SwitchType.On &&
                 option.MotorRecover2.Value == SwitchType.On;
 
             option.InternalFeedback_2nd.Enabled =
-                !Is_ModeSwitch_Key(option, PinType.IO5) &&
+                !Is_ModeSwitch_Key(option, PinType.E) &&
                 option.MotorRecover1.Value == SwitchType.On &&
                 option.MotorRecover2.Value == SwitchType.On;
         }
@@ -1024,10 +1024,10 @@ namespace Quaneno.QTone.Core.Rules
         {
             var normalPullUpList = new Dictionary<PinType, bool>()
             {
-                {PinType.IO1, Is_MatrixCombination_OKY(option, PinType.IO1)},
-                {PinType.IOF, Is_MatrixCombination_OKY(option, PinType.IOF)},
-                {PinType.IO2, Is_MatrixCombination_IO1(option, PinType.IO2)},
-                {PinType.IO3, Is_MatrixCombination_IO2(option, PinType.IO3)}
+                {PinType.A, Is_MatrixCombination_OKY(option, PinType.A)},
+                {PinType.F, Is_MatrixCombination_OKY(option, PinType.F)},
+                {PinType.B, Is_MatrixCombination_IO1(option, PinType.B)},
+                {PinType.C, Is_MatrixCombination_IO2(option, PinType.C)}
             };
 
             option.InternalFeedback.Key.Enabled = option.InternalFeedback.Value == SwitchType.Off;
@@ -1113,7 +1113,7 @@ namespace Quaneno.QTone.Core.Rules
             }
             else
             {
-                option.InternalFeedback_2nd.Key.Value = PinType.IOF;
+                option.InternalFeedback_2nd.Key.Value = PinType.F;
             }
 
             foreach (var item in option.InternalFeedback_2nd.Key.List)
@@ -1363,37 +1363,37 @@ namespace Quaneno.QTone.Core.Rules
                     }
                 }
 
-                project.Sentences_Page2[StepTableType.Modify].Enabled =
+                project.Sentences_Page2[StepTableType.OKY1].Enabled =
                         option.ModeSwitch.Value == SwitchType.Off;
 
                 // IOF counts as an input for Matrix1 unless motor recover 1 has taken it as its
                 // sensor.
-                bool isInput1 = pinDictionary.ContainsKey(PinType.IOF) &&
-                                pinDictionary[PinType.IOF].IO.Value == PinIoModeType.Input &&
-                                (option.MotorRecover1.Value != SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.IOF);
+                bool isInput1 = pinDictionary.ContainsKey(PinType.F) &&
+                                pinDictionary[PinType.F].IO.Value == PinIoModeType.Input &&
+                                (option.MotorRecover1.Value != SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.F);
 
-                project.Sentences[StepTableType.Matrix1].Enabled =
+                project.Sentences[StepTableType.OKY2].Enabled =
                     isInput1 ||
-                    (option.InternalFeedback_2nd.Value == SwitchType.Off && option.InternalFeedback_2nd.Key.Value == PinType.IOF) ||
-                    (pinDictionary[PinType.IO2].Range.Enabled && pinDictionary[PinType.IO2].Range.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO3].Range.Enabled && pinDictionary[PinType.IO3].Range.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO4].Range.Enabled && pinDictionary[PinType.IO4].Range.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO5].Range.Enabled && pinDictionary[PinType.IO5].Range.SentenceType.Value == StepTableType.Matrix1) ||
-                    (project.Sentences.POPSentence.Enabled && project.Sentences.POPSentence.SentenceType.Value == StepTableType.Matrix1) ||
-                    (project.Sentences.JumpSentence.Enabled && project.Sentences.JumpSentence.SentenceType.Value == StepTableType.Matrix1);
+                    (option.InternalFeedback_2nd.Value == SwitchType.Off && option.InternalFeedback_2nd.Key.Value == PinType.F) ||
+                    (pinDictionary[PinType.B].Range.Enabled && pinDictionary[PinType.B].Range.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.C].Range.Enabled && pinDictionary[PinType.C].Range.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.D].Range.Enabled && pinDictionary[PinType.D].Range.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.E].Range.Enabled && pinDictionary[PinType.E].Range.SentenceType.Value == StepTableType.OKY2) ||
+                    (project.Sentences.POPSentence.Enabled && project.Sentences.POPSentence.SentenceType.Value == StepTableType.OKY2) ||
+                    (project.Sentences.JumpSentence.Enabled && project.Sentences.JumpSentence.SentenceType.Value == StepTableType.OKY2);
 
                 bool isMatrix1Page2 =
                     isInput1 ||
-                    (option.InternalFeedback_2nd.Value == SwitchType.Off && option.InternalFeedback_2nd.Key.Value == PinType.IOF) ||
-                    (pinDictionary[PinType.IO2].Range_2nd.Enabled && pinDictionary[PinType.IO2].Range_2nd.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO3].Range_2nd.Enabled && pinDictionary[PinType.IO3].Range_2nd.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO4].Range_2nd.Enabled && pinDictionary[PinType.IO4].Range_2nd.SentenceType.Value == StepTableType.Matrix1) ||
-                    (pinDictionary[PinType.IO5].Range_2nd.Enabled && pinDictionary[PinType.IO5].Range_2nd.SentenceType.Value == StepTableType.Matrix1) ||
-                    (project.Sentences_Page2.POPSentence.Enabled && project.Sentences_Page2.POPSentence.SentenceType.Value == StepTableType.Matrix1) ||
-                    (project.Sentences_Page2.JumpSentence.Enabled && project.Sentences_Page2.JumpSentence.SentenceType.Value == StepTableType.Matrix1);
+                    (option.InternalFeedback_2nd.Value == SwitchType.Off && option.InternalFeedback_2nd.Key.Value == PinType.F) ||
+                    (pinDictionary[PinType.B].Range_2nd.Enabled && pinDictionary[PinType.B].Range_2nd.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.C].Range_2nd.Enabled && pinDictionary[PinType.C].Range_2nd.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.D].Range_2nd.Enabled && pinDictionary[PinType.D].Range_2nd.SentenceType.Value == StepTableType.OKY2) ||
+                    (pinDictionary[PinType.E].Range_2nd.Enabled && pinDictionary[PinType.E].Range_2nd.SentenceType.Value == StepTableType.OKY2) ||
+                    (project.Sentences_Page2.POPSentence.Enabled && project.Sentences_Page2.POPSentence.SentenceType.Value == StepTableType.OKY2) ||
+                    (project.Sentences_Page2.JumpSentence.Enabled && project.Sentences_Page2.JumpSentence.SentenceType.Value == StepTableType.OKY2);
 
                 // The non-short-circuit & only combines two booleans here.
-                project.Sentences_Page2[StepTableType.Matrix1].Enabled =
+                project.Sentences_Page2[StepTableType.OKY2].Enabled =
                     option.ModeSwitch.Value == SwitchType.Off & isMatrix1Page2;
             }
         }
@@ -1438,11 +1438,11 @@ namespace Quaneno.QTone.Core.Rules
         public static void ResetSentenceType(QToneProject project, PinType pinType, int subCount, bool isMode2)
         {
             var pin = project.Pins[pinType] as NY2Pin;
-            var pinOKY = project.Pins[PinType.IO1] as NY2Pin;
+            var pinOKY = project.Pins[PinType.A] as NY2Pin;
             var range = pin == null ? null : !isMode2 ? pin.Range : pin.Range_2nd;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
-            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.Modify].MaxSentenceCount :
-                project.Sentences_Page2[StepTableType.Modify].MaxSentenceCount;
+            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.OKY1].MaxSentenceCount :
+                project.Sentences_Page2[StepTableType.OKY1].MaxSentenceCount;
 
             if (range != null && okyRange != null)
             {
@@ -1460,15 +1460,15 @@ namespace Quaneno.QTone.Core.Rules
             var range = pin == null ? null : !isMode2 ? pin.Range : pin.Range_2nd;
             var sentenceTable = range == null ? null : !isMode2 ?
                 project.Sentences[range.SentenceType.Value] : project.Sentences_Page2[range.SentenceType.Value];
-            var pinOKY = range == null ? null : (range.SentenceType.Value == StepTableType.Modify ?
-                project.Pins[PinType.IO1] : project.Pins[PinType.IOF]) as NY2Pin;
+            var pinOKY = range == null ? null : (range.SentenceType.Value == StepTableType.OKY1 ?
+                project.Pins[PinType.A] : project.Pins[PinType.F]) as NY2Pin;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
 
             if (okyRange != null)
             {
                 ResetRangeList(
                     range,
-                    sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.Modify ? subCount : 0),
+                    sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.OKY1 ? subCount : 0),
                     sentenceTable.SentenceCollection.Count > sentenceTable.MaxSentenceCount ?
                         sentenceTable.MaxSentenceCount : sentenceTable.SentenceCollection.Count,
                     okyRange);
@@ -1484,14 +1484,14 @@ namespace Quaneno.QTone.Core.Rules
         {
             var pin = project.Pins.ContainsKey(pinType) ? project.Pins[pinType] as NY2Pin : null;
             // Indexes Pins without a ContainsKey check, so IOF must exist in Pins.
-            var pinOKY = project.Pins[PinType.IOF] as NY2Pin;
+            var pinOKY = project.Pins[PinType.F] as NY2Pin;
             bool contain = pin != null &&
                 (!isMode2 ? pin.MatrixRange.ContainsKey(matrixPinType) : pin.MatrixRange_2nd.ContainsKey(matrixPinType));
             var range = contain ? !isMode2 ? pin.MatrixRange[matrixPinType] : pin.MatrixRange_2nd[matrixPinType] : null;
             var okyRange = contain && pinOKY != null ? !isMode2 ? pinOKY.Range : pinOKY.Range_2nd : null;
             var maxSentenceCount = contain ?
-                    !isMode2 ? project.Sentences[StepTableType.Matrix1].MaxSentenceCount :
-                    project.Sentences_Page2[StepTableType.Matrix1].MaxSentenceCount : 0;
+                    !isMode2 ? project.Sentences[StepTableType.OKY2].MaxSentenceCount :
+                    project.Sentences_Page2[StepTableType.OKY2].MaxSentenceCount : 0;
 
             if (range != null && okyRange != null)
             {
@@ -1505,8 +1505,8 @@ namespace Quaneno.QTone.Core.Rules
             var pin = project.Pins.ContainsKey(pinType) ? project.Pins[pinType] as NY2Pin : null;
             var range = pin == null ? null : !isMode2 ? pin.MatrixRange.ContainsKey(matrixPinType) ? pin.MatrixRange[matrixPinType] : null
                 :  pin.MatrixRange_2nd.ContainsKey(matrixPinType) ? pin.MatrixRange_2nd[matrixPinType] : null;
-            var pinOKY = range == null ? null : (range.SentenceType.Value == StepTableType.Modify ?
-                project.Pins[PinType.IO1] : project.Pins[PinType.IOF]) as NY2Pin;
+            var pinOKY = range == null ? null : (range.SentenceType.Value == StepTableType.OKY1 ?
+                project.Pins[PinType.A] : project.Pins[PinType.F]) as NY2Pin;
             var sentenceTable = range == null ? null : !isMode2 ?
                 project.Sentences[range.SentenceType.Value] : project.Sentences_Page2[range.SentenceType.Value];
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
@@ -1515,7 +1515,7 @@ namespace Quaneno.QTone.Core.Rules
             {
                 ResetRangeList(
                     range,
-                    sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.Matrix1 ? subCount : 0),
+                    sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.OKY2 ? subCount : 0),
                     sentenceTable.SentenceCollection.Count > sentenceTable.MaxSentenceCount ?
                         sentenceTable.MaxSentenceCount : sentenceTable.SentenceCollection.Count,
                     okyRange);
@@ -1524,11 +1524,11 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void ResetSentenceType_POP(QToneProject project, bool isMode2)
         {
-            var pinOKY = project.Pins[PinType.IO1] as NY2Pin;
+            var pinOKY = project.Pins[PinType.A] as NY2Pin;
             var range = !isMode2 ? project.Sentences.POPSentence : project.Sentences_Page2.POPSentence;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
-            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.Modify].MaxSentenceCount :
-                project.Sentences_Page2[StepTableType.Modify].MaxSentenceCount;
+            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.OKY1].MaxSentenceCount :
+                project.Sentences_Page2[StepTableType.OKY1].MaxSentenceCount;
 
             if (range != null && okyRange != null)
             {
@@ -1544,14 +1544,14 @@ namespace Quaneno.QTone.Core.Rules
         {
             var range = !isMode2 ? project.Sentences.POPSentence : project.Sentences_Page2.POPSentence;
             var sentenceTable = !isMode2 ? project.Sentences[range.SentenceType.Value] : project.Sentences_Page2[range.SentenceType.Value];
-            var pinOKY = (range.SentenceType.Value == StepTableType.Modify ? project.Pins[PinType.IO1] : project.Pins[PinType.IOF]) as NY2Pin;
+            var pinOKY = (range.SentenceType.Value == StepTableType.OKY1 ? project.Pins[PinType.A] : project.Pins[PinType.F]) as NY2Pin;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
 
             if (okyRange != null)
             {
                 ResetRangeList(
                  range,
-                 sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.Modify ? 1 : 0),
+                 sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.OKY1 ? 1 : 0),
                  sentenceTable.SentenceCollection.Count > sentenceTable.MaxSentenceCount ?
                      sentenceTable.MaxSentenceCount : sentenceTable.SentenceCollection.Count,
                  okyRange);
@@ -1560,11 +1560,11 @@ namespace Quaneno.QTone.Core.Rules
 
         public static void ResetSentenceType_JUMP(QToneProject project, bool isMode2)
         {
-            var pinOKY = project.Pins[PinType.IO1] as NY2Pin;
+            var pinOKY = project.Pins[PinType.A] as NY2Pin;
             var range = !isMode2 ? project.Sentences.JumpSentence : project.Sentences_Page2.JumpSentence;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
-            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.Modify].MaxSentenceCount :
-                project.Sentences_Page2[StepTableType.Modify].MaxSentenceCount;
+            var maxSentenceCount = !isMode2 ? project.Sentences[StepTableType.OKY1].MaxSentenceCount :
+                project.Sentences_Page2[StepTableType.OKY1].MaxSentenceCount;
 
             if (range != null && okyRange != null)
             {
@@ -1578,14 +1578,14 @@ namespace Quaneno.QTone.Core.Rules
         {
             var range = !isMode2 ? project.Sentences.JumpSentence : project.Sentences_Page2.JumpSentence;
             var sentenceTable = !isMode2 ? project.Sentences[range.SentenceType.Value] : project.Sentences_Page2[range.SentenceType.Value];
-            var pinOKY = (range.SentenceType.Value == StepTableType.Modify ? project.Pins[PinType.IO1] : project.Pins[PinType.IOF]) as NY2Pin;
+            var pinOKY = (range.SentenceType.Value == StepTableType.OKY1 ? project.Pins[PinType.A] : project.Pins[PinType.F]) as NY2Pin;
             var okyRange = pinOKY == null ? null : !isMode2 ? pinOKY.Range : pinOKY.Range_2nd;
 
             if (okyRange != null)
             {
                 ResetRangeList(
                  range,
-                 sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.Modify ? 6 : 0),
+                 sentenceTable.MaxSentenceCount - (range.SentenceType.Value == StepTableType.OKY1 ? 6 : 0),
                  sentenceTable.SentenceCollection.Count > sentenceTable.MaxSentenceCount ?
                      sentenceTable.MaxSentenceCount : sentenceTable.SentenceCollection.Count,
                  okyRange);
@@ -1677,7 +1677,7 @@ namespace Quaneno.QTone.Core.Rules
             RuleOption_SentenceRange<int> range, int index, int sentenceCount,
             RuleOption_SentenceRange<int> okyRange, bool isPin)
         {
-            var key = isPin ? StepTableType.Matrix1 : StepTableType.Modify;
+            var key = isPin ? StepTableType.OKY2 : StepTableType.OKY1;
 
             // The alternate stays enabled only while sentenceCount - index is greater than OKY's
             // value. Example: max 64, index 6, OKY 57 gives 58 > 57, enabled; OKY 58 disables it.
@@ -1689,7 +1689,7 @@ namespace Quaneno.QTone.Core.Rules
             {
                 // If the range currently sits on the table just disabled, it is moved to the other
                 // table.
-                range.SentenceType.Value = isPin ? StepTableType.Modify : StepTableType.Matrix1;
+                range.SentenceType.Value = isPin ? StepTableType.OKY1 : StepTableType.OKY2;
             }
         }
 
@@ -1756,22 +1756,22 @@ namespace Quaneno.QTone.Core.Rules
 
         private static bool Is_VoiceSelect_Key(NY2Option option, PinType pinType)
         {
-            return option.VoiceSelect.Value == SwitchType.Off && (pinType == PinType.IO1 || pinType == PinType.IO3);
+            return option.VoiceSelect.Value == SwitchType.Off && (pinType == PinType.A || pinType == PinType.C);
         }
 
         private static bool Is_VoiceSelect_2nd_Key(NY2Option option, PinType pinType)
         {
-            return option.VoiceSelect_2nd.Value == SwitchType.Off && (pinType == PinType.IOF || pinType == PinType.IO2);
+            return option.VoiceSelect_2nd.Value == SwitchType.Off && (pinType == PinType.F || pinType == PinType.B);
         }
 
         private static bool Is_LevelSequential_Key(NY2Option option, PinType pinType)
         {
-            return option.LevelSequential.Value == SwitchType.Off && pinType == PinType.IO1;
+            return option.LevelSequential.Value == SwitchType.Off && pinType == PinType.A;
         }
 
         private static bool Is_LevelSequential_2nd_Key(NY2Option option, PinType pinType)
         {
-            return option.LevelSequential_2nd.Value == SwitchType.Off && pinType == PinType.IOF;
+            return option.LevelSequential_2nd.Value == SwitchType.Off && pinType == PinType.F;
         }
 
         private static bool Is_EdgeLoop_Key(NY2Option option, PinType pinType)
@@ -1799,12 +1799,12 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         private static bool Is_LoopEnd(NY2Option option, PinType pinType)
         {
-            return option.LoopEnd.Value == SwitchType.Off && pinType != PinType.IO1;
+            return option.LoopEnd.Value == SwitchType.Off && pinType != PinType.A;
         }
 
         private static bool Is_LoopEnd_2nd(NY2Option option, PinType pinType)
         {
-            return option.LoopEnd_2nd.Value == SwitchType.Off && pinType != PinType.IOF;
+            return option.LoopEnd_2nd.Value == SwitchType.Off && pinType != PinType.F;
         }
 
         /// <summary>
@@ -1817,7 +1817,7 @@ namespace Quaneno.QTone.Core.Rules
             {
                 if (!isSelectKey)
                 {
-                    return pinType == PinType.IO3;
+                    return pinType == PinType.C;
                 }
                 else
                 {
@@ -1834,7 +1834,7 @@ namespace Quaneno.QTone.Core.Rules
             {
                 if (!isSelectKey)
                 {
-                    return pinType == PinType.IO5;
+                    return pinType == PinType.E;
                 }
                 else
                 {
@@ -1862,7 +1862,7 @@ namespace Quaneno.QTone.Core.Rules
         private static bool Is_MatrixCombination_OKY(NY2Option option, PinType pinType)
         {
             return option.MatrixCombination.Value != MatrixCombinationType.Off &&
-                (pinType == PinType.IO1 || pinType == PinType.IOF);
+                (pinType == PinType.A || pinType == PinType.F);
         }
 
         private static bool Is_MatrixCombination_IO1(NY2Option option, PinType pinType)
@@ -1871,20 +1871,20 @@ namespace Quaneno.QTone.Core.Rules
                     option.MatrixCombination.Value == MatrixCombinationType.Mode6 ||
                     option.MatrixCombination.Value == MatrixCombinationType.Mode9 ||
                     option.MatrixCombination.Value == MatrixCombinationType.Mode10) &&
-                    pinType == PinType.IO2;
+                    pinType == PinType.B;
         }
 
         private static bool Is_MatrixCombination_IO2(NY2Option option, PinType pinType)
         {
             return (option.MatrixCombination.Value == MatrixCombinationType.Mode9 ||
                     option.MatrixCombination.Value == MatrixCombinationType.Mode10) &&
-                    pinType == PinType.IO3;
+                    pinType == PinType.C;
         }
 
         internal static bool Is_MatrixCombination_IO3(NY2Option option, PinType pinType)
         {
             return option.MatrixCombination.Value != MatrixCombinationType.Off &&
-                    pinType == PinType.IO4;
+                    pinType == PinType.D;
         }
 
         internal static bool Is_MatrixCombination_IO4(NY2Option option, PinType pinType)
@@ -1892,14 +1892,14 @@ namespace Quaneno.QTone.Core.Rules
             return (option.MatrixCombination.Value == MatrixCombinationType.Mode2 ||
                     option.MatrixCombination.Value == MatrixCombinationType.Mode6 ||
                     option.MatrixCombination.Value == MatrixCombinationType.Mode10) &&
-                    pinType == PinType.IO5;
+                    pinType == PinType.E;
         }
 
         private static bool Is_InternalFeedback_2nd(NY2Option option, PinType pinType)
         {
             return option.InternalFeedback_2nd.Value == SwitchType.Off &&
                 option.InternalFeedback_2nd.Key.Value == pinType &&
-                (pinType == PinType.IO4 || pinType == PinType.IO5);
+                (pinType == PinType.D || pinType == PinType.E);
         }
 
         #endregion Option_Combination
@@ -2026,13 +2026,13 @@ namespace Quaneno.QTone.Core.Rules
             else
             {
                 // IO2 is the reset default; AlarmLoop is enabled only when the key is IO2.
-                option.AlarmSnooze.Key.Value = PinType.IO2;
+                option.AlarmSnooze.Key.Value = PinType.B;
             }
         }
 
         public static void OPTION_AlarmLoop_Rule(NY2Option option)
         {
-            option.AlarmLoop.Enabled = Is_AlarmSnooze_Key(option, PinType.IO2);
+            option.AlarmLoop.Enabled = Is_AlarmSnooze_Key(option, PinType.B);
 
             if (!option.AlarmLoop.Enabled)
             {
@@ -2152,7 +2152,7 @@ namespace Quaneno.QTone.Core.Rules
             }
             else
             {
-                option.ModeSwitch.Key.Value = PinType.IO3;
+                option.ModeSwitch.Key.Value = PinType.C;
             }
         }
 
@@ -2191,22 +2191,22 @@ namespace Quaneno.QTone.Core.Rules
                 switch (item)
                 {
                     case MatrixCombinationType.Mode1:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO4 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.D };
                         break;
                     case MatrixCombinationType.Mode2:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO4, PinType.IO5 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.D, PinType.E };
                         break;
                     case MatrixCombinationType.Mode5:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO2, PinType.IO4 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.B, PinType.D };
                         break;
                     case MatrixCombinationType.Mode6:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO2, PinType.IO4, PinType.IO5 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.B, PinType.D, PinType.E };
                         break;
                     case MatrixCombinationType.Mode9:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO2, PinType.IO3, PinType.IO4 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.B, PinType.C, PinType.D };
                         break;
                     case MatrixCombinationType.Mode10:
-                        pinTypes = new[] { PinType.IO1, PinType.IOF, PinType.IO2, PinType.IO3, PinType.IO4, PinType.IO5 };
+                        pinTypes = new[] { PinType.A, PinType.F, PinType.B, PinType.C, PinType.D, PinType.E };
                         break;
                 }
 
@@ -2226,14 +2226,14 @@ namespace Quaneno.QTone.Core.Rules
 
             var exceptList = new List<MatrixCombinationType>();
 
-            if (Is_ToggleOnOff_Key(option, PinType.IO3) ||
-                Is_ToggleOnOff_Key(option, PinType.IO4) ||
-                Is_EdgeLoop_Key(option, PinType.IO3) ||
-                Is_EdgeLoop_Key(option, PinType.IO4) ||
-                Is_ToggleOnOff_2nd_Key(option, PinType.IO4) ||
-                Is_ToggleOnOff_2nd_Key(option, PinType.IO5) ||
-                Is_EdgeLoop_2nd_Key(option, PinType.IO4) ||
-                Is_EdgeLoop_2nd_Key(option, PinType.IO5))
+            if (Is_ToggleOnOff_Key(option, PinType.C) ||
+                Is_ToggleOnOff_Key(option, PinType.D) ||
+                Is_EdgeLoop_Key(option, PinType.C) ||
+                Is_EdgeLoop_Key(option, PinType.D) ||
+                Is_ToggleOnOff_2nd_Key(option, PinType.D) ||
+                Is_ToggleOnOff_2nd_Key(option, PinType.E) ||
+                Is_EdgeLoop_2nd_Key(option, PinType.D) ||
+                Is_EdgeLoop_2nd_Key(option, PinType.E))
             {
                 exceptList = new List<MatrixCombinationType>()
                 {
@@ -2246,8 +2246,8 @@ namespace Quaneno.QTone.Core.Rules
                 };
             }
 
-            if (Is_ToggleOnOff_Key(option, PinType.IO2) ||
-                Is_EdgeLoop_Key(option, PinType.IO2))
+            if (Is_ToggleOnOff_Key(option, PinType.B) ||
+                Is_EdgeLoop_Key(option, PinType.B))
             {
                 exceptList = new List<MatrixCombinationType>()
                 {
@@ -2256,8 +2256,8 @@ namespace Quaneno.QTone.Core.Rules
                 };
             }
 
-            if (Is_ToggleOnOff_2nd_Key(option, PinType.IO3) ||
-                Is_EdgeLoop_2nd_Key(option, PinType.IO3))
+            if (Is_ToggleOnOff_2nd_Key(option, PinType.C) ||
+                Is_EdgeLoop_2nd_Key(option, PinType.C))
             {
                 exceptList = new List<MatrixCombinationType>()
                 {
@@ -2323,8 +2323,8 @@ namespace Quaneno.QTone.Core.Rules
             // outputs.
             pin.OutputSignalEnabled2 =
                 pin.OutputSignalEnabled ||
-                    (option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.IO3) ||
-                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.PinType == PinType.IO5);
+                    (option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.C) ||
+                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.PinType == PinType.E);
         }
 
         #endregion 輸出訊號
@@ -2510,8 +2510,8 @@ namespace Quaneno.QTone.Core.Rules
                 // Feedback pins are forced to the Motor signal; every other disabled pin is forced
                 // to the Normal signal.
                 pin.OutputOption.OutputType.Value =
-                    (option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.IO3) ||
-                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.PinType == PinType.IO5) ?
+                    (option.InternalFeedback.Value == SwitchType.Off && pin.PinType == PinType.C) ||
+                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.PinType == PinType.E) ?
                         PinOutputType.Signal_Motor : PinOutputType.Signal_Normal;
             }
         }
@@ -2550,7 +2550,7 @@ namespace Quaneno.QTone.Core.Rules
                 //設為Pull low
                 if (pin.OutputOption.OutputType.Value == PinOutputType.Signal_Motor ||
                     pin.OutputOption.OutputType.Value == PinOutputType.None ||
-                    (pin.IO.Value == PinIoModeType.Input && pin.PinType==PinType.IO3))
+                    (pin.IO.Value == PinIoModeType.Input && pin.PinType==PinType.C))
                 {
                     pin.OutputOption.ConnectType.Value = ConnectType.Pull_low;
                 }

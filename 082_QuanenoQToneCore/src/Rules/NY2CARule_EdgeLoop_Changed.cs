@@ -34,7 +34,7 @@ namespace Quaneno.QTone.Core.Rules
 
                 // Only the OK and YES trigger functions depend on edge loop; pins that are missing
                 // or not NY2 are skipped.
-                foreach (var pin in new[] { PinType.OK, PinType.YES })
+                foreach (var pin in new[] { PinType.A, PinType.F })
                 {
                     var iPin = Project.Pins.ContainsKey(pin) ? Project.Pins[pin] as IPin : null;
                     if (iPin != null)

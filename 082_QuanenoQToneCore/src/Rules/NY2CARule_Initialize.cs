@@ -21,14 +21,14 @@ namespace Quaneno.QTone.Core.Rules
         /// </summary>
         public const SwitchType POWER_ON_PLAY = SwitchType.SWITCH_ENABLED;
         public const SwitchType ALARM_SNOOZE = SwitchType.SWITCH_ENABLED;
-        public const PinType ALARM_SNOOZE_KEY = PinType.PIN_01;
+        public const PinType ALARM_SNOOZE_KEY = PinType.B;
         public const SwitchType ALARM_LOOP = SwitchType.SWITCH_ENABLED;
         public const SwitchType MODE_SWITCH = SwitchType.SWITCH_ENABLED;
-        public const PinType MODE_SWITCH_KEY = PinType.PIN_02;
+        public const PinType MODE_SWITCH_KEY = PinType.C;
         public const SwitchType POP_MODE_SWITCH = SwitchType.SWITCH_ENABLED;
         public const SwitchType TOGGLEO_ON_OFF = SwitchType.SWITCH_ENABLED;
-        public const PinType TOGGLEO_ON_OFF_KEY_1ST = PinType.PIN_00;
-        public const PinType TOGGLEO_ON_OFF_KEY_2ND = PinType.PIN_05;
+        public const PinType TOGGLEO_ON_OFF_KEY_1ST = PinType.A;
+        public const PinType TOGGLEO_ON_OFF_KEY_2ND = PinType.F;
         public const SwitchType EDGE_LOOP = SwitchType.SWITCH_ENABLED;
         public const VoltageType VDD = VoltageType._4_2_;
         public const SwitchType POWER_ON_LOOP = SwitchType.SWITCH_ENABLED;
@@ -37,10 +37,10 @@ namespace Quaneno.QTone.Core.Rules
         public const SwitchType LEVEL_SEQUENTIAL = SwitchType.SWITCH_ENABLED;
         public const SwitchType NOISE_TRIGGER = SwitchType.SWITCH_ENABLED;
         public const SwitchType INTERNAL_FEEDBACK = SwitchType.SWITCH_ENABLED;
-        public const PinType INTERNAL_FEEDBACK_KEY_1ST = PinType.PIN_00;
-        public const PinType INTERNAL_FEEDBACK_KEY_2ND = PinType.PIN_05;
-        public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_1ST = PinType.PIN_02;
-        public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_2ND = PinType.PIN_04;
+        public const PinType INTERNAL_FEEDBACK_KEY_1ST = PinType.A;
+        public const PinType INTERNAL_FEEDBACK_KEY_2ND = PinType.F;
+        public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_1ST = PinType.C;
+        public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_2ND = PinType.E;
         public const SwitchType LOOP_END = SwitchType.SWITCH_ENABLED;
         public const PWMTypes PWM = PWMTypes.PWM_BTL;
         public const OKYResetSwitch PIN_RESET = OKYResetSwitch.RESET_ENABLED;
@@ -60,17 +60,17 @@ namespace Quaneno.QTone.Core.Rules
         /// Motor recover pins overlap the matrix pins PIN_01, PIN_02 and PIN_04 and the voice
         /// output PIN_05. Keep them in step if the pin layout changes.
         /// </summary>
-        public const PinType MOTOR_RECOVER_1_OUTPUT_PIN = PinType.PIN_01;
-        public const PinType MOTOR_RECOVER_2_OUTPUT_PIN = PinType.PIN_02;
-        public const PinType MOTOR_RECOVER_1_INPUT_PIN = PinType.PIN_05;
-        public const PinType MOTOR_RECOVER_2_INPUT_PIN = PinType.PIN_04;
+        public const PinType MOTOR_RECOVER_1_OUTPUT_PIN = PinType.B;
+        public const PinType MOTOR_RECOVER_2_OUTPUT_PIN = PinType.C;
+        public const PinType MOTOR_RECOVER_1_INPUT_PIN = PinType.F;
+        public const PinType MOTOR_RECOVER_2_INPUT_PIN = PinType.E;
         public const RecoverSignalType MOTOR_RECOVER_SIGNAL = RecoverSignalType.HIGH;
         public const TimeType MOTOR_RECOVER_TIME = TimeType._10_Minutes;
 
-        public const PinType VOICE_SELECT_RANGE_KEY_1ST = PinType.PIN_00;
-        public const PinType VOICE_SELECT_RANGE_KEY_2ND = PinType.PIN_05;
-        public const PinType VOICE_SELECT_PLAY_KEY_1ST = PinType.PIN_02;
-        public const PinType VOICE_SELECT_PLAY_KEY_2ND = PinType.PIN_01;
+        public const PinType VOICE_SELECT_RANGE_KEY_1ST = PinType.A;
+        public const PinType VOICE_SELECT_RANGE_KEY_2ND = PinType.F;
+        public const PinType VOICE_SELECT_PLAY_KEY_1ST = PinType.C;
+        public const PinType VOICE_SELECT_PLAY_KEY_2ND = PinType.B;
 
         /// <summary>
         /// LVR is the only switch here that defaults to disabled.
@@ -226,17 +226,17 @@ namespace Quaneno.QTone.Core.Rules
 
             // After the sentence tables are initialised, only the page-one TONE1 table is left
             // enabled.
-            this.Project.Sentences[StepTableType.TONE1].Enabled = true;
-            this.Project.Sentences[StepTableType.VOICE].Enabled = false;
-            this.Project.Sentences_Page2[StepTableType.TONE1].Enabled = false;
-            this.Project.Sentences_Page2[StepTableType.VOICE].Enabled = false;
+            this.Project.Sentences[StepTableType.OKY1].Enabled = true;
+            this.Project.Sentences[StepTableType.OKY2].Enabled = false;
+            this.Project.Sentences_Page2[StepTableType.OKY1].Enabled = false;
+            this.Project.Sentences_Page2[StepTableType.OKY2].Enabled = false;
 
             // PinPort
-            if (this.Project.Pins.ContainsKey(PinType.PIN_00))
+            if (this.Project.Pins.ContainsKey(PinType.A))
             {
-                if (this.Project.Pins[PinType.PIN_00] is NY2Pin)
+                if (this.Project.Pins[PinType.A] is NY2Pin)
                 {
-                    NY2Pin pin00 = (NY2Pin)this.Project.Pins[PinType.PIN_00];
+                    NY2Pin pin00 = (NY2Pin)this.Project.Pins[PinType.A];
 
                     // PIN_00 is the only trigger input. Its input options on both pages are left
                     // editable.
@@ -268,10 +268,10 @@ namespace Quaneno.QTone.Core.Rules
                     pin00.InputOption.Reset.Enabled = false;
                     // A value of -1 marks the range as unassigned, with no sentence selected.
                     pin00.Range.Value = -1;
-                    pin00.Range.SentenceType.Value = StepTableType.TONE1;
+                    pin00.Range.SentenceType.Value = StepTableType.OKY1;
                     pin00.Range.Enabled = true;
                     pin00.Range_2nd.Value = -1;
-                    pin00.Range_2nd.SentenceType.Value = StepTableType.TONE1;
+                    pin00.Range_2nd.SentenceType.Value = StepTableType.OKY1;
                     // The second-page range of PIN_00 is assigned like the first page but starts
                     // disabled.
                     pin00.Range_2nd.Enabled = false;                    
@@ -283,7 +283,7 @@ namespace Quaneno.QTone.Core.Rules
                         if (data.Key != PinType.PIN_45)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                     }
@@ -293,18 +293,18 @@ namespace Quaneno.QTone.Core.Rules
                         if (data.Key != PinType.PIN_45)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                     }
                 }
             }
             // Voice input & output
-            if (this.Project.Pins.ContainsKey(PinType.PIN_05))
+            if (this.Project.Pins.ContainsKey(PinType.F))
             {
-                if (this.Project.Pins[PinType.PIN_05] is NY2Pin)
+                if (this.Project.Pins[PinType.F] is NY2Pin)
                 {
-                    NY2Pin pin05 = (NY2Pin)this.Project.Pins[PinType.PIN_05];
+                    NY2Pin pin05 = (NY2Pin)this.Project.Pins[PinType.F];
 
                     pin05.IO.Value = PinIoModeType.PIN_OUTPUT;
                     pin05.IO.Enabled = true;
@@ -337,10 +337,10 @@ namespace Quaneno.QTone.Core.Rules
                     pin05.Range.Value = -1;
                     // The ranges of PIN_05 point at the VOICE table, whereas its matrix ranges
                     // below point at TONE1.
-                    pin05.Range.SentenceType.Value = StepTableType.VOICE;
+                    pin05.Range.SentenceType.Value = StepTableType.OKY2;
                     pin05.Range.Enabled = false;
                     pin05.Range_2nd.Value = -1;
-                    pin05.Range_2nd.SentenceType.Value = StepTableType.VOICE;
+                    pin05.Range_2nd.SentenceType.Value = StepTableType.OKY2;
                     pin05.Range_2nd.Enabled = false;
                     pin05.MatrixRange.Enabled = false;
                     foreach (var data in pin05.MatrixRange)
@@ -348,7 +348,7 @@ namespace Quaneno.QTone.Core.Rules
                         if (data.Key != PinType.PIN_45)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                     }
@@ -358,7 +358,7 @@ namespace Quaneno.QTone.Core.Rules
                         if (data.Key != PinType.PIN_45)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                     }
@@ -366,10 +366,10 @@ namespace Quaneno.QTone.Core.Rules
             }
 
             //  Matrix
-            foreach (var pinType in new PinType[] { PinType.PIN_01,
-                                                    PinType.PIN_02,
-                                                    PinType.PIN_03,
-                                                    PinType.PIN_04 })
+            foreach (var pinType in new PinType[] { PinType.B,
+                                                    PinType.C,
+                                                    PinType.D,
+                                                    PinType.E })
             {
                 if (this.Project.Pins.ContainsKey(pinType))
                 {
@@ -402,23 +402,23 @@ namespace Quaneno.QTone.Core.Rules
                         pinMatrix.OutputOption.ConnectType.Value = PIN_CONNECT_TYPE;
                         pinMatrix.OutputOption.ConnectType.Enabled = true;
                         pinMatrix.Range.Value = -1;
-                        pinMatrix.Range.SentenceType.Value = StepTableType.TONE1;
+                        pinMatrix.Range.SentenceType.Value = StepTableType.OKY1;
                         pinMatrix.Range.Enabled = false;
                         pinMatrix.Range_2nd.Value = -1;
-                        pinMatrix.Range_2nd.SentenceType.Value = StepTableType.TONE1;
+                        pinMatrix.Range_2nd.SentenceType.Value = StepTableType.OKY1;
                         pinMatrix.Range_2nd.Enabled = false;
                         pinMatrix.MatrixRange.Enabled = false;
                         foreach (var data in pinMatrix.MatrixRange)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                         pinMatrix.MatrixRange_2nd.Enabled = false;
                         foreach (var data in pinMatrix.MatrixRange_2nd)
                         {
                             data.Value.Value = -1;
-                            data.Value.SentenceType.Value = StepTableType.TONE1;
+                            data.Value.SentenceType.Value = StepTableType.OKY1;
                             data.Value.Enabled = false;
                         }
                     }
@@ -427,20 +427,20 @@ namespace Quaneno.QTone.Core.Rules
 
             // POP Sentence
             this.Project.Sentences.POPSentence.Value = -1;
-            this.Project.Sentences.POPSentence.SentenceType.Value = StepTableType.TONE1;
+            this.Project.Sentences.POPSentence.SentenceType.Value = StepTableType.OKY1;
             this.Project.Sentences.POPSentence.Enabled = false;
 
             this.Project.Sentences_Page2.POPSentence.Value = -1;
-            this.Project.Sentences_Page2.POPSentence.SentenceType.Value = StepTableType.TONE1;
+            this.Project.Sentences_Page2.POPSentence.SentenceType.Value = StepTableType.OKY1;
             this.Project.Sentences_Page2.POPSentence.Enabled = false;
 
             // Jump Sentence
             this.Project.Sentences.JumpSentence.Value = -1;
-            this.Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.TONE1;
+            this.Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.OKY1;
             this.Project.Sentences.JumpSentence.Enabled = false;
 
             this.Project.Sentences_Page2.JumpSentence.Value = -1;
-            this.Project.Sentences_Page2.JumpSentence.SentenceType.Value = StepTableType.TONE1;
+            this.Project.Sentences_Page2.JumpSentence.SentenceType.Value = StepTableType.OKY1;
             this.Project.Sentences_Page2.JumpSentence.Enabled = false;
 
             // Voice Section

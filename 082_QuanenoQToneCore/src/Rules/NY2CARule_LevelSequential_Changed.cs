@@ -17,7 +17,7 @@ namespace Quaneno.QTone.Core.Rules
             {
                 NY2CARule.OPTION_VoiceSelect_Rule(Project, opt);
 
-                foreach (var pin in new[] { PinType.OK, PinType.YES })
+                foreach (var pin in new[] { PinType.A, PinType.F })
                 {
                     // Missing or non-NY2 OK or YES pins are skipped.
                     var iPin = Project.Pins.ContainsKey(pin) ? Project.Pins[pin] as NY2Pin : null;

@@ -11,6 +11,8 @@ namespace Quaneno.QTone.Core.Rules
     /// </summary>
     internal class NY2CARule_ModeSwitch_Changed : AbstractRule<SwitchType>
     {
+        private const PinType MatrixCommonPin = (PinType)45;
+
         public NY2CARule_ModeSwitch_Changed(QToneProject project) : base(project)
         {
         }
@@ -42,16 +44,16 @@ namespace Quaneno.QTone.Core.Rules
                 NY2CARule.OPTION_POPModeSwitch_Rule(option);
                 
                 //Single                
-                this.Project.Sentences[StepTableType.Arrival].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Arrival) / 2 : ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Arrival);
+                this.Project.Sentences[StepTableType.OKY1].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY1) / 2 : ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY1);
                 // With the mode switch ON, each page gets half of the chip's maximum, rounded down
                 // by integer division; for example, a maximum of 9 gives page 1 four sentences and
                 // page 2 four sentences.
-                this.Project.Sentences[StepTableType.Power].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Power) / 2 : ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Power);
+                this.Project.Sentences[StepTableType.OKY2].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY2) / 2 : ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY2);
 
                 // With the mode switch OFF, page 2 gets zero capacity and page 1 gets the full
                 // chip maximum back.
-                this.Project.Sentences_Page2[StepTableType.Arrival].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Arrival) / 2 : 0;
-                this.Project.Sentences_Page2[StepTableType.Power].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.Power) / 2 : 0;
+                this.Project.Sentences_Page2[StepTableType.OKY1].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY1) / 2 : 0;
+                this.Project.Sentences_Page2[StepTableType.OKY2].MaxSentenceCount = Value == SwitchType.ON ? ChipSeriesFactory.GetMaxSentenceCount(this.Project.Chip.ICSeries, StepTableType.OKY2) / 2 : 0;
                 
                 foreach (NY2Pin pin in from localPin in (from localPin in this.Project.Pins select localPin.Value)
                     where localPin is NY2Pin
@@ -74,14 +76,14 @@ namespace Quaneno.QTone.Core.Rules
                 // Each reset is called once with false and once with true; this pairing appears to
                 // cover both pages. The number given with each pin goes from 5 for IO1 down to 2
                 // for IO4, and it must stay matched with the same number in ResetRangeList below.
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO1, 5, false);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO1, 5, true);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO2, 4, false);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO2, 4, true);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO3, 3, false);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO3, 3, true);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO4, 2, false);
-                NY2CARule.ResetSentenceType(base.Project, PinType.IO4, 2, true);
+                NY2CARule.ResetSentenceType(base.Project, PinType.B, 5, false);
+                NY2CARule.ResetSentenceType(base.Project, PinType.B, 5, true);
+                NY2CARule.ResetSentenceType(base.Project, PinType.C, 4, false);
+                NY2CARule.ResetSentenceType(base.Project, PinType.C, 4, true);
+                NY2CARule.ResetSentenceType(base.Project, PinType.D, 3, false);
+                NY2CARule.ResetSentenceType(base.Project, PinType.D, 3, true);
+                NY2CARule.ResetSentenceType(base.Project, PinType.E, 2, false);
+                NY2CARule.ResetSentenceType(base.Project, PinType.E, 2, true);
 
                 NY2CARule.ResetSentenceType_POP(base.Project, false);
                 NY2CARule.ResetSentenceType_POP(base.Project, true);
@@ -90,21 +92,21 @@ namespace Quaneno.QTone.Core.Rules
                 NY2CARule.ResetSentenceType_JUMP(base.Project, true);
 
                 // OKY is paired with the Arrival table and OKY2 with the Power table.
-                NY2CARule.ResetRangeList_OKY(base.Project, PinType.OKY, StepTableType.Arrival, false);
-                NY2CARule.ResetRangeList_OKY(base.Project, PinType.OKY, StepTableType.Arrival, true);
-                NY2CARule.ResetRangeList_OKY(base.Project, PinType.OKY2, StepTableType.Power, false);
-                NY2CARule.ResetRangeList_OKY(base.Project, PinType.OKY2, StepTableType.Power, true);
+                NY2CARule.ResetRangeList_OKY(base.Project, PinType.A, StepTableType.OKY1, false);
+                NY2CARule.ResetRangeList_OKY(base.Project, PinType.A, StepTableType.OKY1, true);
+                NY2CARule.ResetRangeList_OKY(base.Project, PinType.F, StepTableType.OKY2, false);
+                NY2CARule.ResetRangeList_OKY(base.Project, PinType.F, StepTableType.OKY2, true);
 
                 // Ranges are reset after the sentence types so they are rebuilt from the updated
                 // types.
-                NY2CARule.ResetRangeList(base.Project, PinType.IO1, 5, false);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO1, 5, true);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO2, 4, false);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO2, 4, true);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO3, 3, false);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO3, 3, true);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO4, 2, false);
-                NY2CARule.ResetRangeList(base.Project, PinType.IO4, 2, true);
+                NY2CARule.ResetRangeList(base.Project, PinType.B, 5, false);
+                NY2CARule.ResetRangeList(base.Project, PinType.B, 5, true);
+                NY2CARule.ResetRangeList(base.Project, PinType.C, 4, false);
+                NY2CARule.ResetRangeList(base.Project, PinType.C, 4, true);
+                NY2CARule.ResetRangeList(base.Project, PinType.D, 3, false);
+                NY2CARule.ResetRangeList(base.Project, PinType.D, 3, true);
+                NY2CARule.ResetRangeList(base.Project, PinType.E, 2, false);
+                NY2CARule.ResetRangeList(base.Project, PinType.E, 2, true);
 
                 NY2CARule.ResetRangeList_POP(base.Project, false);
                 NY2CARule.ResetRangeList_POP(base.Project, true);
@@ -114,51 +116,51 @@ namespace Quaneno.QTone.Core.Rules
 
 
                 //Matrix
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO4, 5, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO4, 5, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO4, 6, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO4, 6, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY2, PinType.IO4, 7, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY2, PinType.IO4, 7, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY, PinType.IO4, 8, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY, PinType.IO4, 8, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.E, 5, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.E, 5, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.E, 6, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.E, 6, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.F, PinType.E, 7, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.F, PinType.E, 7, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.E, 8, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.E, 8, true);
 
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO3, 9, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO3, 9, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO3, 10, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO3, 10, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY2, PinType.IO3, 11, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY2, PinType.IO3, 11, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY, PinType.IO3, 12, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.OKY, PinType.IO3, 12, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.D, 9, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.D, 9, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.D, 10, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.D, 10, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.F, PinType.D, 11, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.F, PinType.D, 11, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.D, 12, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.D, 12, true);
                 
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO5, 13, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO2, PinType.IO5, 13, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO5, 14, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.IO1, PinType.IO5, 14, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, MatrixCommonPin, 13, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, MatrixCommonPin, 13, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, MatrixCommonPin, 14, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, MatrixCommonPin, 14, true);
 
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO4, 5, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO4, 5, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO4, 6, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO4, 6, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY2, PinType.IO4, 7, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY2, PinType.IO4, 7, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY, PinType.IO4, 8, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY, PinType.IO4, 8, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.E, 5, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.E, 5, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.E, 6, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.E, 6, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.F, PinType.E, 7, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.F, PinType.E, 7, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.E, 8, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.E, 8, true);
 
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO3, 9, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO3, 9, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO3, 10, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO3, 10, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY2, PinType.IO3, 11, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY2, PinType.IO3, 11, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY, PinType.IO3, 12, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.OKY, PinType.IO3, 12, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.D, 9, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.D, 9, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.D, 10, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.D, 10, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.F, PinType.D, 11, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.F, PinType.D, 11, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.D, 12, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.D, 12, true);
 
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO5, 13, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO2, PinType.IO5, 13, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO5, 14, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.IO1, PinType.IO5, 14, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, MatrixCommonPin, 13, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, MatrixCommonPin, 13, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, MatrixCommonPin, 14, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, MatrixCommonPin, 14, true);
 
 
                 // This second pass takes in the sentence and range resets made above.

@@ -47,8 +47,8 @@ namespace Quaneno.QTone.Core.Rules
                                 GlobalRule.ModifyOutputSignalList(
                                 Project.Chip.ICSeries, sentence,
                                 thisPin,
-                                (option.InternalFeedback.Value == SwitchType.Off && nowPin.PinType == PinType.Pin2) ||
-                                (option.InternalFeedback_2nd.Value == SwitchType.Off && nowPin.PinType == PinType.PinB)
+                                (option.InternalFeedback.Value == SwitchType.Off && nowPin.PinType == PinType.A) ||
+                                (option.InternalFeedback_2nd.Value == SwitchType.Off && nowPin.PinType == PinType.F)
                                 );
                             /// 替换旧的显示资源到新的显示资源
                             if (sentence.OutputSignal[Pin].Value == option_old ||

@@ -31,8 +31,8 @@ namespace Quaneno.QTone.Core.Rules
                 GlobalRule.ModifyOutputSignalList(
                     Project.Chip.ICSeries, Step,
                     (NY2Pin)pin.Value,
-                    (option.InternalFeedback.Value == SwitchType.Off && pin.Key ==  PinType.Pin2) ||
-                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.Key == PinType.PinB)
+                    (option.InternalFeedback.Value == SwitchType.Off && pin.Key ==  PinType.A) ||
+                    (option.InternalFeedback_2nd.Value == SwitchType.Off && pin.Key == PinType.F)
                     );
                 GlobalRule.ModifyOutputSignal(Step, pin.Key);
             }

@@ -25,7 +25,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
             NY2Option option = (this.Project.Option as NY2Option);
-            NY2Pin pin = (this.Project.Pins.ContainsKey(PinType.Pin0) ? (this.Project.Pins[PinType.Pin0] as NY2Pin) : null);
+            NY2Pin pin = (this.Project.Pins.ContainsKey(PinType.P0) ? (this.Project.Pins[PinType.P0] as NY2Pin) : null);
             if (option != null && pin != null)
             {
                 // Dependent options are settled first, because the pin rules in the loop read the
@@ -91,7 +91,7 @@ namespace Quaneno.QTone.Core.Rules
         public override void Excuse()
         {
             NY2Option option = (this.Project.Option as NY2Option);
-            NY2Pin pin = (this.Project.Pins.ContainsKey(PinType.Pin0) ? (this.Project.Pins[PinType.Pin0] as NY2Pin) : null);
+            NY2Pin pin = (this.Project.Pins.ContainsKey(PinType.P0) ? (this.Project.Pins[PinType.P0] as NY2Pin) : null);
             if (option != null && pin != null)
             {
                 NY2AARule.OPTION_VoiceSelect_Rule(option);
@@ -241,7 +241,7 @@ namespace Quaneno.QTone.Core.Rules
         public const SwitchType POWER_ON_PLAY = SwitchType.On;
         public const SwitchType ALARM_SNOOZE = SwitchType.On;
         public const SwitchType TOGGLEO_ON_OFF = SwitchType.On;
-        public const PinType TOGGLEO_ON_OFF_KEY = PinType.Pin0;
+        public const PinType TOGGLEO_ON_OFF_KEY = PinType.P0;
         public const SwitchType EDGE_LOOP = SwitchType.On;
         public const VoltageType VDD = VoltageType.V4_8;
         public const SwitchType POWER_ON_LOOP = SwitchType.On;
@@ -261,8 +261,8 @@ namespace Quaneno.QTone.Core.Rules
         public const PinOutputType PIN_OUTPUT_TYPE = PinOutputType.CMOS;
         public const PinIoModeType PIN_IO = PinIoModeType.Input;
         public const ConnectType PIN_CONNECT_TYPE = ConnectType.None;
-        public const PinType INTERNAL_FEEDBACK_KEY = PinType.Pin1;
-        public const PinType ALARM_SNOOZE_KEY = PinType.Pin1;
+        public const PinType INTERNAL_FEEDBACK_KEY = PinType.P1;
+        public const PinType ALARM_SNOOZE_KEY = PinType.P1;
         public const SwitchType LVR = SwitchType.Off;
 
         protected QToneProject Project { get; private set; }
@@ -314,7 +314,7 @@ namespace Quaneno.QTone.Core.Rules
                 option.InternalFeedback.Enabled = true;
                 // The key is set here directly to Pin0 rather than to the INTERNAL_FEEDBACK_KEY
                 // constant.
-                option.InternalFeedback.Key.Value = PinType.Pin0;
+                option.InternalFeedback.Key.Value = PinType.P0;
                 option.InternalFeedback.Key.Enabled = false;
 
                 option.NoiseTrigger.Value = NOISE_TRIGGER;
@@ -351,9 +351,9 @@ namespace Quaneno.QTone.Core.Rules
 
             // Each pin is configured only if it is present and is an NY2Pin, so a project missing
             // either pin still initializes.
-            if (this.Project.Pins.ContainsKey(PinType.Pin0))
+            if (this.Project.Pins.ContainsKey(PinType.P0))
             {
-                NY2Pin pin = this.Project.Pins[PinType.Pin0] as NY2Pin;
+                NY2Pin pin = this.Project.Pins[PinType.P0] as NY2Pin;
 
                 if (pin != null)
                 {
@@ -389,15 +389,15 @@ namespace Quaneno.QTone.Core.Rules
                     // A range of -1 means no sentence is selected yet, and the range starts on the
                     // default step table.
                     pin.Range.Value = -1;
-                    pin.Range.SentenceType.Value = StepTableType.Default;
+                    pin.Range.SentenceType.Value = StepTableType.Main;
                     pin.Range.Enabled = true;
                 }
             }
 
 
-            if (this.Project.Pins.ContainsKey(PinType.Pin1))
+            if (this.Project.Pins.ContainsKey(PinType.P1))
             {
-                NY2Pin pin = this.Project.Pins[PinType.Pin1] as NY2Pin;
+                NY2Pin pin = this.Project.Pins[PinType.P1] as NY2Pin;
 
                 if (pin != null)
                 {
@@ -428,18 +428,18 @@ namespace Quaneno.QTone.Core.Rules
                     pin.OutputOption.ConnectType.Enabled = false;
 
                     pin.Range.Value = -1;
-                    pin.Range.SentenceType.Value = StepTableType.Default;
+                    pin.Range.SentenceType.Value = StepTableType.Main;
                     pin.Range.Enabled = false;
                 }
             }
 
             // The power-on and jump sentences also start at -1 (none selected) and are disabled.
             this.Project.Sentences.POPSentence.Value = -1;
-            this.Project.Sentences.POPSentence.SentenceType.Value = StepTableType.Default;
+            this.Project.Sentences.POPSentence.SentenceType.Value = StepTableType.Main;
             this.Project.Sentences.POPSentence.Enabled = false;
 
             this.Project.Sentences.JumpSentence.Value = -1;
-            this.Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.Default;
+            this.Project.Sentences.JumpSentence.SentenceType.Value = StepTableType.Main;
             this.Project.Sentences.JumpSentence.Enabled = false;
 
             this.Project.VoiceSection.Initialize();
@@ -447,7 +447,7 @@ namespace Quaneno.QTone.Core.Rules
             this.Project.MidiSection.Initialize();
 
             // The default step table is enabled before Sentences.Initialize runs.
-            this.Project.Sentences[StepTableType.Default].Enabled = true;
+            this.Project.Sentences[StepTableType.Main].Enabled = true;
             this.Project.Sentences.Initialize();
 
             // The total is calculated last, after every section has been reset, so it reflects the

@@ -220,6 +220,40 @@ namespace Quaneno.Audio.Encode.Map
                 // at the configure's default, which Verify looks up here.
                 this[ChipSeries.CWM8835] = new VoiceEncodingFactor[] { VoiceEncodingFactor.Sample11_51952Hz };
             }
+
+            {
+                // NY4: the factors the NY4 encoder has an encode action for.
+                this[ChipSeries.CWM8833] = new VoiceEncodingFactor[] {
+                    VoiceEncodingFactor.Factor7_3dB, VoiceEncodingFactor.Factor6_0dB, VoiceEncodingFactor.Factor5_3dB, VoiceEncodingFactor.Factor4_9dB,
+                    VoiceEncodingFactor.Factor4_5dB, VoiceEncodingFactor.Factor4_3dB, VoiceEncodingFactor.Factor4_1dB, VoiceEncodingFactor.Factor3_9dB,
+                    VoiceEncodingFactor.Factor3_0dB, VoiceEncodingFactor.Factor2_2dB, VoiceEncodingFactor.Factor1_4dB, VoiceEncodingFactor.Factor0_0dB,
+                    VoiceEncodingFactor.Disabled,
+                };
+            }
+
+            {
+                // NY6 and NX1: the factors the section grid (049) offers these families.
+                this[ChipSeries.Daltaza3] = new VoiceEncodingFactor[] { VoiceEncodingFactor.NyLmExt_0, VoiceEncodingFactor.CelpZ, VoiceEncodingFactor.Celpz2k };
+                this[CoreConstant.VNX_SERIES] = new VoiceEncodingFactor[] {
+                    VoiceEncodingFactor.FACTOR_21, VoiceEncodingFactor.FACTOR_20, VoiceEncodingFactor.FACTOR_19, VoiceEncodingFactor.FACTOR_18,
+                    VoiceEncodingFactor.FACTOR_12, VoiceEncodingFactor.FACTOR_11, VoiceEncodingFactor.FACTOR_10, VoiceEncodingFactor.FACTOR_9,
+                    VoiceEncodingFactor.FACTOR_8, VoiceEncodingFactor.FACTOR_7, VoiceEncodingFactor.FACTOR_6, VoiceEncodingFactor.FACTOR_5,
+                    VoiceEncodingFactor.FACTOR_4, VoiceEncodingFactor.FACTOR_3, VoiceEncodingFactor.FACTOR_2, VoiceEncodingFactor.FACTOR_1,
+                    VoiceEncodingFactor.FACTOR_26, VoiceEncodingFactor.FACTOR_25, VoiceEncodingFactor.FACTOR_24,
+                };
+            }
+
+            {
+                // NY3 AC: the encoder always encodes at Factor12, whatever the section holds. Verify
+                // takes the factors Q-Speech gives a section: DefaultValue (the New command), None
+                // (a project opened: the AC reader reads no factor) and Option6 (the project's
+                // default factor).
+                this[ChipSeries.NY22V_ACL02] = this[ChipSeries.NY22V_ACL02P] = this[ChipSeries.NYN_ACL02P] = new VoiceEncodingFactor[] {
+                    VoiceEncodingFactor.DefaultValue,
+                    VoiceEncodingFactor.None,
+                    VoiceEncodingFactor.Option6,
+                };
+            }
         }
     }
 }

@@ -84,7 +84,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             ny3ACStep.SectionIndex = step.Section.Value.Index;
             ny3ACStep.PlaySpeed = (int)step.PlaySpeed.Value;
             ny3ACStep.IsEnd = step.IsEndStep;
-            ny3ACStep.OutputSignal[PinType.IO] = step.OutputSignal[PinType.IO].Value.GetDescription();
+            ny3ACStep.OutputSignal[PinType.PIN0] = step.OutputSignal[PinType.PIN0].Value.GetDescription();
             return ny3ACStep;
         }
 
@@ -175,7 +175,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 throw new Exception(MessageFactory.GetMessage(ErrorCode.E0032));
             }
 
-            if (prgOption.PowerOnPlay.Value == SwitchType.Off && project.Pins[PinType.IO].IO.Value == PinIoModeType.Input && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
+            if (prgOption.PowerOnPlay.Value == SwitchType.Off && project.Pins[PinType.PIN0].IO.Value == PinIoModeType.Input && project.Sentences[StepTableType.OKY1].SentenceCount > 1)
             {
                 throw new Exception(MessageFactory.GetMessage(ErrorCode.E0050));
             }
@@ -207,33 +207,33 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             // 0x2100, InputTrig1
             data[ADDRESS_OPTION] = 0x00;
-            if (pins[PinType.IO].InputOption.TriggerMode.EL.Value == PinTriggerMode1.EL)
+            if (pins[PinType.PIN0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.EL)
             {
                 data[ADDRESS_OPTION] |= 0x01;
             }
-            if (pins[PinType.IO].InputOption.TriggerMode.UH.Value == PinTriggerMode2.UH)
+            if (pins[PinType.PIN0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.UH)
             {
                 data[ADDRESS_OPTION] |= 0x02;
             }
-            if (pins[PinType.IO].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Io)
+            if (pins[PinType.PIN0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Io)
             {
                 data[ADDRESS_OPTION] |= 0x04;
             }
-            if (pins[PinType.IO].InputOption.Debounce.Value == DebounceType.High)
+            if (pins[PinType.PIN0].InputOption.Debounce.Value == DebounceType.High)
             {
                 data[ADDRESS_OPTION] |= 0x08;
             }
-            if (pins[PinType.IO].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge)
+            if (pins[PinType.PIN0].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge)
             {
                 data[ADDRESS_OPTION] |= 0x10;
             }
             // Range is split across two bytes: bits 0..2 go to bits 5..7 here, and bit 3 goes to
             // bit 0 of 0x2101. For example, a range of 9 gives 0x20 here and 0x01 there.
-            data[ADDRESS_OPTION] |= (byte)((pins[PinType.IO].Range.Value & 0x07) << 5);
+            data[ADDRESS_OPTION] |= (byte)((pins[PinType.PIN0].Range.Value & 0x07) << 5);
 
             // 0x2101, InputTrig2
-            data[0x2101] = (byte)((pins[PinType.IO].Range.Value & 0x08) >> 3);
-            data[0x2101] += (byte)(GetInputType(pins[PinType.IO].InputOption.InputType.Value) << 4);
+            data[0x2101] = (byte)((pins[PinType.PIN0].Range.Value & 0x08) >> 3);
+            data[0x2101] += (byte)(GetInputType(pins[PinType.PIN0].InputOption.InputType.Value) << 4);
 
             // VRC1
             data[0x2102] = 0x00;
@@ -244,7 +244,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             // for every entry in the table.
             data[0x2103] += (byte)((opt.PowerOnPlay.Value == SwitchType.Off ? 0x01 : 0x00) << 4); // PO_INITIAL_STEP_REG
             data[0x2103] += (byte)((opt.PowerOnPlay.Value == SwitchType.Off && opt.PowerOnLoop.Value == SwitchType.Off ? 0x01 : 0x00) << 5); // AUTO_INIT_STEP_REG
-            data[0x2103] += (byte)(GetOutputType(pins[PinType.IO].OutputOption.OutputType.Value) << 6);
+            data[0x2103] += (byte)(GetOutputType(pins[PinType.PIN0].OutputOption.OutputType.Value) << 6);
 
             // 0x210E, Serial code
             data[0x210E] = 0x04;
@@ -364,7 +364,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 ny3BinFile.Sentences[StepTableType.OKY1].Add(GetStep(item3));
             }
-            var pin = project.Pins[PinType.IO] as NY3Pin;
+            var pin = project.Pins[PinType.PIN0] as NY3Pin;
             // A range of -1 is reported when power-on play is off or the IO pin is not an NY3Pin.
             ny3BinFile.Range[StepTableType.OKY1] = ((pin != null && ((NY3Option)project.Option).PowerOnPlay.Value != SwitchType.Off) ? pin.Range.Value : (-1));
             ny3BinFile.POP_Sentence.Range = ((((NY3Option)project.Option).PowerOnPlay.Value == SwitchType.Off) ? 0 : (-1));

@@ -21,7 +21,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             var prgOption = project.Option as NY3Option;
             if (prgOption != null && prgOption.PowerOnPlay.Value == SwitchType.Off)
             {
-                var prgPin = project.Pins[PinType.IO] as NY3Pin;
+                var prgPin = project.Pins[PinType.PIN0] as NY3Pin;
                 if (prgPin != null)
                 {
                     // Enum.Parse throws if the pin's output type has no StepOutputSignalType
@@ -66,7 +66,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             }
 
             // 0x203 input trigger
-            data[0x203] = OptionCode_InputType(pins[PinType.IO], true);
+            data[0x203] = OptionCode_InputType(pins[PinType.PIN0], true);
             data[0x203] += 0x08;
             data[0x203] += 0x70;
 
@@ -95,21 +95,21 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             data[0x209] = 0x0C;
 
             // 0x20A io sink
-            data[0x20A] = OptionCode_OutputType(pins[PinType.IO]);
-            data[0x20A] += (byte)(OptionCode_OutputType2(pins[PinType.IO]) << 5);
+            data[0x20A] = OptionCode_OutputType(pins[PinType.PIN0]);
+            data[0x20A] += (byte)(OptionCode_OutputType2(pins[PinType.PIN0]) << 5);
 
             data[0x20B] = 0x0C;
 
             // 0x20C trigger sel
             data[0x20C] = 0x01;
-            data[0x20C] += (byte)(pins[PinType.IO].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge ? 0x02 : 0x00);
+            data[0x20C] += (byte)(pins[PinType.PIN0].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge ? 0x02 : 0x00);
 
             // 0x20D Trigger function
-            data[0x20D] = (byte)GetValue_EL_HU_IR(pins[PinType.IO].InputOption.TriggerMode);
-            data[0x20D] += (byte)(GetValue_FS(pins[PinType.IO].InputOption.Debounce.Value) << 3);
+            data[0x20D] = (byte)GetValue_EL_HU_IR(pins[PinType.PIN0].InputOption.TriggerMode);
+            data[0x20D] += (byte)(GetValue_FS(pins[PinType.PIN0].InputOption.Debounce.Value) << 3);
             // The same trigger-mode and debounce values are written to both nibbles of this byte.
-            data[0x20D] += (byte)(GetValue_EL_HU_IR(pins[PinType.IO].InputOption.TriggerMode) << 4);
-            data[0x20D] += (byte)(GetValue_FS(pins[PinType.IO].InputOption.Debounce.Value) << 7);
+            data[0x20D] += (byte)(GetValue_EL_HU_IR(pins[PinType.PIN0].InputOption.TriggerMode) << 4);
+            data[0x20D] += (byte)(GetValue_FS(pins[PinType.PIN0].InputOption.Debounce.Value) << 7);
 
             // duty1 timing gen
             data[0x20E] = 0x11;
@@ -125,7 +125,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             // Stores 127 minus the range, so a range of 0 gives 127 and a range of 9 gives 118.
             // Ranges above 127 wrap when cast to byte.
-            data[0x212] = (byte)(128 - (pins[PinType.IO].Range.Value + 1));
+            data[0x212] = (byte)(128 - (pins[PinType.PIN0].Range.Value + 1));
 
             data[0x213] = 0x7F;
 
@@ -147,7 +147,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
             // 0x21B
             data[0x21B] = 0xE0;
-            data[0x21B] += (byte)GetValue_Sink0(pins[PinType.IO]);
+            data[0x21B] += (byte)GetValue_Sink0(pins[PinType.PIN0]);
             data[0x21B] += 0x02;
             data[0x21B] += 0x04;
             data[0x21B] += 0x08;
