@@ -20,10 +20,9 @@ namespace Quaneno.Tests
     public class VoiceEncoderTests
     {
         private const string Waiting =
-            "Waits on other parts: 055 mask.xml has no body MaskRomId.NX1 (032 NX1_DEFAULT_BODY: every VoiceEncoderProject stops in NX1InformationOption); " +
-            "049 NX1Rule.FactorRule reads NX1SubbandBitRate for NX1 factors (NyLmExt*) that 047's table keys as FACTOR_x (adding a section throws for every family); " +
-            "the factors the section grid offers (049) are not those the encoders' tables and Map lists take (047: NY4 Factor7_3dB.., NY6 ADPCM_4/Mix_*..), 055's VoiceEncodingFactor keeps them apart; " +
-            "NY5, NY5+ and VALRATRA scale tables are missing.";
+            "Adding a section works for every family now; encoding stops in 047: NY4 (ADPCM4 action, Get4BitSortedEE) throws IndexOutOfRange, " +
+            "NY6 ends UNKNOWN_ERROR, NX1 (NX1VoiceEncoder) VOICE_ENCODING_ERROR; NY5 AD5 reaches the NY5 quantization tables that are not in the tree; " +
+            "NY5, NY5 PCT, IxbeZo and VALRATRA stop at 047's factor/optimizer Map lists, which hold no entry for CWM8835 (factors), CWM8836 or Daltaza3_Plus.";
 
         [Theory(Skip = Waiting)]
         [InlineData(ChipSeries.NY4, "")]
@@ -56,8 +55,8 @@ namespace Quaneno.Tests
                 var project = new VoiceEncoderProject(series);
                 var sections = new VoiceSectionProject(Quaneno.Tools.ToolId.VoiceEncoder, Quaneno.VoiceEncoder.Factory.OptionFactory.GetChipFamily(series), project.VoiceSection);
                 project.Initialize();
-                // Section_AddCommand: the GUI's default factor, noise filter and optimizer.
-                sections.AddVoiceSection(wavePath, VoiceEncodingFactor.NY4_FR1k2, true, NoiseFilterEqOptimizerType.CEIGEN_4000_ED);
+                // Section_AddCommand, with a factor and optimizer of the section grid's lists for the family.
+                sections.AddVoiceSection(wavePath, series == ChipSeries.NY6 ? VoiceEncodingFactor.Celpz2k : series == ChipSeries.VALRATRA ? VoiceEncodingFactor.AdpcmExt_0 : VoiceEncodingFactor.NyLmExtG0_24, true, NoiseFilterEqOptimizerType.Optimizer3);
                 var section = Assert.Single(project.VoiceSection);
                 if (option == "AD5")
                 {

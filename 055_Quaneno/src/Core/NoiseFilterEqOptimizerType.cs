@@ -238,26 +238,19 @@ namespace Quaneno.Core
         [Description("Optimizer")]
         Optimizer = 68,
         /// <summary>Optimizer0</summary>
-        [Description("Optimizer0")]
-        Optimizer0 = 69,
+        Optimizer0 = Positive3,
         /// <summary>Optimizer1</summary>
-        [Description("Optimizer1")]
-        Optimizer1 = 70,
+        Optimizer1 = Positive2,
         /// <summary>Optimizer2</summary>
-        [Description("Optimizer2")]
-        Optimizer2 = 71,
+        Optimizer2 = Positive1,
         /// <summary>Optimizer3</summary>
-        [Description("Optimizer3")]
-        Optimizer3 = 72,
+        Optimizer3 = Positive0,
         /// <summary>Optimizer4</summary>
-        [Description("Optimizer4")]
-        Optimizer4 = 73,
+        Optimizer4 = Negative1,
         /// <summary>Optimizer5</summary>
-        [Description("Optimizer5")]
-        Optimizer5 = 74,
+        Optimizer5 = Negative2,
         /// <summary>Optimizer6</summary>
-        [Description("Optimizer6")]
-        Optimizer6 = 75,
+        Optimizer6 = Negative3,
         /// <summary>PARAMETER_3ポイントとアタックとスロープの6ポイントの周波数</summary>
         [Description("PARAMETER_3ポイントとアタックとスロープの6ポイントの周波数")]
         PARAMETER_3ポイントとアタックとスロープの6ポイントの周波数 = 76,

@@ -158,14 +158,10 @@ namespace Quaneno.Core
         Adpcm3Bit = 67,
         Adpcm4 = ADPCM4,
         Adpcm5 = ADPCM5,
-        [Description("AdpcmExtG3")]
-        AdpcmExtG3 = 68,
-        [Description("AdpcmExtG4")]
-        AdpcmExtG4 = 69,
-        [Description("AdpcmExtG6")]
-        AdpcmExtG6 = 70,
-        [Description("AdpcmExt_0")]
-        AdpcmExt_0 = 71,
+        AdpcmExtG3 = F2_Negative,
+        AdpcmExtG4 = F1_Negative,
+        AdpcmExtG6 = F0,
+        AdpcmExt_0 = DPCM,
         [Description("Anything")]
         Anything = 72,
         [Description("AsC009")]
@@ -256,10 +252,8 @@ namespace Quaneno.Core
         CELP53000 = 115,
         [Description("CVFACTOR_N6B1")]
         CVFACTOR_N6B1 = 116,
-        [Description("CelpZ")]
-        CelpZ = 117,
-        [Description("Celpz2k")]
-        Celpz2k = 118,
+        CelpZ = ADPCM5,
+        Celpz2k = ADPCM4,
         [Description("CompatibilityGPT")]
         CompatibilityGPT = 119,
         [Description("Copy")]
@@ -282,8 +276,7 @@ namespace Quaneno.Core
         Default = 128,
         [Description("DefaultValue")]
         DefaultValue = 129,
-        [Description("Disabled")]
-        Disabled = 130,
+        Disabled = PCM,
         [Description("E")]
         E = 131,
         EIGHT = F8,
@@ -344,21 +337,14 @@ namespace Quaneno.Core
         FACTOR_13 = F13,
         FACTOR_14 = F14,
         FACTOR_15 = F15,
-        [Description("FACTOR_18")]
-        FACTOR_18 = 154,
-        [Description("FACTOR_19")]
-        FACTOR_19 = 155,
+        FACTOR_18 = F13,
+        FACTOR_19 = F14,
         FACTOR_2 = F2,
-        [Description("FACTOR_20")]
-        FACTOR_20 = 156,
-        [Description("FACTOR_21")]
-        FACTOR_21 = 157,
-        [Description("FACTOR_24")]
-        FACTOR_24 = 158,
-        [Description("FACTOR_25")]
-        FACTOR_25 = 159,
-        [Description("FACTOR_26")]
-        FACTOR_26 = 160,
+        FACTOR_20 = F15,
+        FACTOR_21 = F16,
+        FACTOR_24 = F2_Negative,
+        FACTOR_25 = F1_Negative,
+        FACTOR_26 = F0,
         FACTOR_3 = F3,
         FACTOR_4 = F4,
         FACTOR_5 = F5,
@@ -421,8 +407,7 @@ namespace Quaneno.Core
         Fact9 = F9,
         Factor06 = F6,
         Factor0_0 = F0,
-        [Description("Factor0_0dB")]
-        Factor0_0dB = 180,
+        Factor0_0dB = F1,
         Factor1 = F1,
         Factor10 = F10,
         [Description("Factor10_11")]
@@ -454,8 +439,7 @@ namespace Quaneno.Core
         Factor1_1 = 190,
         [Description("Factor1_2")]
         Factor1_2 = 191,
-        [Description("Factor1_4dB")]
-        Factor1_4dB = 192,
+        Factor1_4dB = F2,
         Factor2 = F2,
         Factor20 = FACTOR_20,
         Factor21 = FACTOR_21,
@@ -468,8 +452,7 @@ namespace Quaneno.Core
         Factor24 = FACTOR_24,
         Factor25 = FACTOR_25,
         Factor26 = FACTOR_26,
-        [Description("Factor2_2dB")]
-        Factor2_2dB = 196,
+        Factor2_2dB = F3,
         [Description("Factor2_3")]
         Factor2_3 = 197,
         Factor3 = F3,
@@ -477,33 +460,25 @@ namespace Quaneno.Core
         Factor36dot10kHz_3bit = 198,
         [Description("Factor38")]
         Factor38 = 199,
-        [Description("Factor3_0dB")]
-        Factor3_0dB = 200,
+        Factor3_0dB = F4,
         [Description("Factor3_4")]
         Factor3_4 = 201,
-        [Description("Factor3_9dB")]
-        Factor3_9dB = 202,
+        Factor3_9dB = F5,
         Factor4 = F4,
         [Description("Factor46dot875kHz_3bit")]
         Factor46dot875kHz_3bit = 203,
-        [Description("Factor4_1dB")]
-        Factor4_1dB = 204,
-        [Description("Factor4_3dB")]
-        Factor4_3dB = 205,
+        Factor4_1dB = F6,
+        Factor4_3dB = F7,
         [Description("Factor4_5")]
         Factor4_5 = 206,
-        [Description("Factor4_5dB")]
-        Factor4_5dB = 207,
-        [Description("Factor4_9dB")]
-        Factor4_9dB = 208,
+        Factor4_5dB = F8,
+        Factor4_9dB = F9,
         Factor5 = F5,
-        [Description("Factor5_3dB")]
-        Factor5_3dB = 209,
+        Factor5_3dB = F10,
         [Description("Factor5_6")]
         Factor5_6 = 210,
         Factor6 = F6,
-        [Description("Factor6_0dB")]
-        Factor6_0dB = 211,
+        Factor6_0dB = F11,
         [Description("Factor6_7")]
         Factor6_7 = 212,
         [Description("Factor6x")]
@@ -511,8 +486,7 @@ namespace Quaneno.Core
         Factor7 = F7,
         [Description("Factor70")]
         Factor70 = 214,
-        [Description("Factor7_3dB")]
-        Factor7_3dB = 215,
+        Factor7_3dB = F12,
         [Description("Factor7_8")]
         Factor7_8 = 216,
         Factor8 = F8,
@@ -1141,40 +1115,23 @@ namespace Quaneno.Core
         Normal = 509,
         [Description("NotSet")]
         NotSet = 510,
-        [Description("NyLmExtG0_24")]
-        NyLmExtG0_24 = 511,
-        [Description("NyLmExtG1_12")]
-        NyLmExtG1_12 = 512,
-        [Description("NyLmExtG2_0")]
-        NyLmExtG2_0 = 513,
-        [Description("NyLmExtG2_24")]
-        NyLmExtG2_24 = 514,
-        [Description("NyLmExtG3_12")]
-        NyLmExtG3_12 = 515,
-        [Description("NyLmExtG3_36")]
-        NyLmExtG3_36 = 516,
-        [Description("NyLmExtG4_24")]
-        NyLmExtG4_24 = 517,
-        [Description("NyLmExtG4_48")]
-        NyLmExtG4_48 = 518,
-        [Description("NyLmExtG6_0")]
-        NyLmExtG6_0 = 519,
-        [Description("NyLmExtG6_16")]
-        NyLmExtG6_16 = 520,
-        [Description("NyLmExtG6_32")]
-        NyLmExtG6_32 = 521,
-        [Description("NyLmExtM1_12")]
-        NyLmExtM1_12 = 522,
-        [Description("NyLmExtM2_24")]
-        NyLmExtM2_24 = 523,
-        [Description("NyLmExtM3_36")]
-        NyLmExtM3_36 = 524,
-        [Description("NyLmExtM4_48")]
-        NyLmExtM4_48 = 525,
-        [Description("NyLmExtM6_32")]
-        NyLmExtM6_32 = 526,
-        [Description("NyLmExt_0")]
-        NyLmExt_0 = 527,
+        NyLmExtG0_24 = F6,
+        NyLmExtG1_12 = F7,
+        NyLmExtG2_0 = F8,
+        NyLmExtG2_24 = F9,
+        NyLmExtG3_12 = F10,
+        NyLmExtG3_36 = F11,
+        NyLmExtG4_24 = F12,
+        NyLmExtG4_48 = F13,
+        NyLmExtG6_0 = F14,
+        NyLmExtG6_16 = F15,
+        NyLmExtG6_32 = F16,
+        NyLmExtM1_12 = F5,
+        NyLmExtM2_24 = F4,
+        NyLmExtM3_36 = F3,
+        NyLmExtM4_48 = F2,
+        NyLmExtM6_32 = F1,
+        NyLmExt_0 = PCM,
         ONE = F1,
         [Description("ONE_OVER_SIX")]
         ONE_OVER_SIX = 528,
