@@ -101,5 +101,25 @@ namespace Quaneno.Tests
             Assert.Contains(expected, ex.Message);
             Assert.Single(Directory.GetFiles(Path.GetDirectoryName(file)));
         }
+
+        [Fact]
+        public void BuildWritesTheBin()
+        {
+            // A mute section of 100 on the one step, as the start's /hide mode builds it.
+            var dir = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "Demo.qtp");
+            var project = new QToneProject(ChipSeries.NY2D);
+            project.AddMuteSection(100, PlayTempo.F117);
+            project.AddStep(StepTableType.Main, 0, project.MuteSection.Items[0]);
+            project.Info.Client.Value = "Test";
+            QToneProjectManager.Write(file, project);
+            QToneProjectManager.Read(file).Build(file);
+            // The bin sits beside the project under the extension the generator writes it with.
+            var bin = Path.ChangeExtension(file, Quaneno.Util.EnumEx.GetFileTypeExtension(Quaneno.Core.FileType.NY2));
+            var result = Quaneno.Bin.BinFileManager.Read(bin);
+            Assert.True(result.IsReadOk, result.BinFileErrorCode.ToString());
+            Assert.Equal("Q-Tone", result.BinFile.ApplicationName);
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace Quaneno.QTone.Core
         public override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, IOTPBuilder iOtpBuilder)
         {
 
-            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.NY2_DA, iOtpBuilder);
+            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.NY2D, iOtpBuilder);
 
         }
 

@@ -22,7 +22,7 @@ namespace Quaneno.Bin.Factory
             { ChipSeries.Quaneno2, new[] { ChipSeries.Quaneno2, ChipSeries.Quaneno10V_NY2AA } },
             { ChipSeries.Quaneno2B, new[] { ChipSeries.Quaneno2B, ChipSeries.Quaneno2B_1, ChipSeries.Quaneno30V_NY2BA } },
             { ChipSeries.Quaneno2CA, new[] { ChipSeries.Quaneno2C, ChipSeries.QuanenoVoice2C } },
-            { ChipSeries.Quaneno2D, new[] { ChipSeries.Quaneno2CD, ChipSeries.Quaneno2D, ChipSeries.QuanenoVoice2D } },
+            { ChipSeries.Quaneno2D, new[] { ChipSeries.Quaneno2CD, ChipSeries.Quaneno2D, ChipSeries.QuanenoVoice2D, ChipSeries.NY2D } },
             { ChipSeries.Quaneno3AB, new[] { ChipSeries.Quaneno3A, ChipSeries.Quaneno3AB_1, ChipSeries.Quaneno3AACQA } },
             { ChipSeries.Quaneno3AC, new[] { ChipSeries.Quaneno3AC, ChipSeries.Quaneno3AC_1, ChipSeries.QuanenoSPLS301N02, ChipSeries.NY3AC, ChipSeries.NY3AD, ChipSeries.NY3AD1 } },
             { ChipSeries.Quaneno3BB, new[] { ChipSeries.Quaneno3B, ChipSeries.Quaneno3BB_1, ChipSeries.Quaneno3BBCQA1 } },

@@ -12,6 +12,8 @@ namespace Quaneno.Bin.Map
 	{
 		internal Map_SeriesPinTypeList()
 		{
+			// The NY2D tone chips (Q-Tone) trigger on pin B.
+			this[ChipSeries.NY2D] = new[] { PinType.B };
 			this[ChipSeries.NY1A051] = new[]
 			{
 				PinType.IO1,

@@ -416,9 +416,9 @@ namespace Quaneno.Core
         NX1 = 139,
         [FileExtension("nxp ", "nxp")]
         NXP = 140,
-        [FileExtension("ny  ", "ny")]
+        [FileExtension("ny  ", "bin")]
         NY = 141,
-        [FileExtension("ny2 ", "ny2")]
+        [FileExtension("ny2 ", "bin")]
         NY2 = 142,
         [FileExtension("ny2d", "ny2d")]
         NY2D = 143,
