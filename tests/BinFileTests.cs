@@ -15,13 +15,6 @@ namespace Quaneno.Tests
     [Collection("SPI encoder compiler")]
     public class BinFileTests
     {
-        private class NullWriter : Quaneno.Core.Getopt.IMessageWriter
-        {
-            public void WriteLine(string text)
-            {
-            }
-        }
-
         [Fact]
         public void LinkerBinIsReadAndReported()
         {

@@ -15,13 +15,6 @@ namespace Quaneno.Tests
     /// </summary>
     public class CalvavoTests
     {
-        private class NullWriter : Quaneno.Core.Getopt.IMessageWriter
-        {
-            public void WriteLine(string text)
-            {
-            }
-        }
-
         /// <summary>
         /// OpenCommand: Project.Open returns the message to show, and a refused file leaves no path.
         /// A bin file of a chip CALVAVO does not download (the linker's NY4 bin) is refused by chip.

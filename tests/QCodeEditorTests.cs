@@ -21,9 +21,6 @@ namespace Quaneno.Tests
     [Collection("NYASM portable install")]
     public class QCodeEditorTests
     {
-        private static readonly string NyasmDir =
-            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
-
         [Fact]
         public void OpenedProjectIsBuiltForItsChipAndReportsItsMessages()
         {
@@ -31,7 +28,7 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "Song.qc");
             File.WriteAllText(file, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
-            bool created = !Directory.Exists(NyasmDir);
+            bool created = !Directory.Exists(PortableNyasm.Dir);
             try
             {
                 // Open: File > Open loads the project of the file. (Its content comes from the
@@ -43,8 +40,8 @@ namespace Quaneno.Tests
                 // Build: as BuildService.Build sets its project and its worker runs the builder.
                 if (created)
                 {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
+                    Directory.CreateDirectory(PortableNyasm.Dir);
+                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
                 }
                 ApplicationSetting.AsDebugMode = true;
                 var build = new BuildService();
@@ -63,8 +60,8 @@ namespace Quaneno.Tests
             finally
             {
                 ApplicationSetting.AsDebugMode = false;
-                if (created && Directory.Exists(NyasmDir))
-                    Directory.Delete(NyasmDir, true);
+                if (created && Directory.Exists(PortableNyasm.Dir))
+                    Directory.Delete(PortableNyasm.Dir, true);
                 Directory.Delete(dir, true);
             }
         }

@@ -31,11 +31,6 @@ namespace Quaneno.Tests
 
         const string Options = "[Option]\nICBody = NY5Q026A\nClient = Quaneno\nVoltage = 3.0V\n";
 
-        static string NyasmDir
-        {
-            get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM"); }
-        }
-
         class Run
         {
             public IBuildingResult Result;
@@ -59,11 +54,11 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(run.Folder);
             var file = Path.Combine(run.Folder, "demo.qc");
             File.WriteAllText(file, script);
-            var created = install && !Directory.Exists(NyasmDir);
+            var created = install && !Directory.Exists(PortableNyasm.Dir);
             if (created)
             {
-                Directory.CreateDirectory(NyasmDir);
-                File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\n");
+                Directory.CreateDirectory(PortableNyasm.Dir);
+                File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = 2.23\n");
             }
             var builder = new QCodeBuilder();
             builder.LogMessage += m => run.Log.Add(m);
@@ -78,7 +73,7 @@ namespace Quaneno.Tests
             run.Result = builder.Build(file, config);
             if (created)
             {
-                Directory.Delete(NyasmDir, true);
+                Directory.Delete(PortableNyasm.Dir, true);
             }
             return run;
         }
@@ -99,7 +94,7 @@ namespace Quaneno.Tests
         public void MissingAssemblerStopsTheBuild()
         {
             // Runs only where no assembler is installed beside the library.
-            if (Directory.Exists(NyasmDir))
+            if (Directory.Exists(PortableNyasm.Dir))
             {
                 return;
             }

@@ -18,9 +18,6 @@ namespace Quaneno.Tests
     {
         private const string Options = "[Option]\nICBody = NY4B105A\nClient = Quaneno\n";
 
-        private static readonly string NyasmDir =
-            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
-
         private static IBuildingResult Build(string source, out string dir)
         {
             dir = Path.Combine(Path.GetTempPath(), "qcny45-" + Guid.NewGuid().ToString("N"));
@@ -38,20 +35,20 @@ namespace Quaneno.Tests
             config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
             // The compiler asks the tool registry for NYASM 2.23 or later, here a portable folder
             // beside the library; its program is not in the tree, so nothing is assembled.
-            bool created = !Directory.Exists(NyasmDir);
+            bool created = !Directory.Exists(PortableNyasm.Dir);
             try
             {
                 if (created)
                 {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
+                    Directory.CreateDirectory(PortableNyasm.Dir);
+                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
                 }
                 return new QCodeBuilder().Build(file, config);
             }
             finally
             {
                 if (created)
-                    Directory.Delete(NyasmDir, true);
+                    Directory.Delete(PortableNyasm.Dir, true);
             }
         }
 

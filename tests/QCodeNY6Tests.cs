@@ -21,9 +21,6 @@ namespace Quaneno.Tests
     {
         private const string Options = "[Option]\nICBody = NY6C345A\nClient = Quaneno\nVoltage = 3.0V\n";
 
-        private static readonly string NyasmDir =
-            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
-
         private readonly ITestOutputHelper output;
 
         public QCodeNY6Tests(ITestOutputHelper output)
@@ -39,28 +36,18 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Project.qc");
             File.WriteAllText(file, text);
-            var created = !Directory.Exists(NyasmDir);
+            var created = !Directory.Exists(PortableNyasm.Dir);
             try
             {
                 if (created && nyasmVersion != null)
                 {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = " + nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                    Directory.CreateDirectory(PortableNyasm.Dir);
+                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = " + nyasmVersion + "\nExecutableName = nyasm.exe\n");
                 }
                 var builder = new QCodeBuilder();
                 builder.BuildMessageAdded += (location, severity, message) => log.Add(severity + ": " + message);
                 builder.LogMessage += message => log.Add("log: " + message);
-                var config = new QCodeBuildConfig
-                {
-                    GenerateChecklist = false,
-                    UseBuiltinKernel = true,
-                    KeepIntermediateFiles = true,
-                    ShowAssemblerError = true,
-                    PackSpiFlashData = true,
-                    Lang = "en-US",
-                    BuildingDirectory = dir,
-                };
-                config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+                var config = PortableNyasm.DebugConfig(dir);
                 var result = builder.Build(file, config);
                 foreach (var line in log) output.WriteLine(line);
                 var asm = Path.Combine(dir, "build", "Project.asm");
@@ -69,9 +56,9 @@ namespace Quaneno.Tests
             }
             finally
             {
-                if (created && Directory.Exists(NyasmDir))
+                if (created && Directory.Exists(PortableNyasm.Dir))
                 {
-                    Directory.Delete(NyasmDir, true);
+                    Directory.Delete(PortableNyasm.Dir, true);
                 }
                 Directory.Delete(dir, true);
             }
@@ -106,7 +93,7 @@ namespace Quaneno.Tests
         {
             // An assembler installed beside the library (a real one, or another test's) is left
             // as it is.
-            if (Directory.Exists(NyasmDir))
+            if (Directory.Exists(PortableNyasm.Dir))
             {
                 return;
             }

@@ -20,53 +20,40 @@ namespace Quaneno.Tests
         private const string Options = "[Option]\nICBody = NY9T004A\nClient = Quaneno\nVoltage = 3.0V\n";
         private const string Minimal = Options + "\n[Path]\nPowerOn: PowerOn\n";
 
-        private static readonly string NyasmDir =
-            Path.Combine(Path.GetDirectoryName(new Uri(typeof(QCodeBuilder).Assembly.CodeBase).LocalPath), "NYASM");
-
         private static IBuildingResult Build(string text, string nyasmVersion, List<string> log, out string dir)
         {
             dir = Path.Combine(Path.GetTempPath(), "qc-ny9t-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Project.qc");
             File.WriteAllText(file, text);
-            var created = !Directory.Exists(NyasmDir);
-            var aside = NyasmDir + ".aside";
+            var created = !Directory.Exists(PortableNyasm.Dir);
+            var aside = PortableNyasm.Dir + ".aside";
             try
             {
                 if (nyasmVersion == null && !created)
                 {
                     // A portable install left by another run is put aside for this build.
-                    Directory.Move(NyasmDir, aside);
+                    Directory.Move(PortableNyasm.Dir, aside);
                 }
                 if (nyasmVersion != null)
                 {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                    Directory.CreateDirectory(PortableNyasm.Dir);
+                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), nyasmVersion + "\nExecutableName = nyasm.exe\n");
                 }
                 var builder = new QCodeBuilder();
                 builder.BuildMessageAdded += (location, severity, message) => log.Add(message);
-                var config = new QCodeBuildConfig
-                {
-                    GenerateChecklist = false,
-                    UseBuiltinKernel = true,
-                    KeepIntermediateFiles = true,
-                    ShowAssemblerError = true,
-                    PackSpiFlashData = true,
-                    Lang = "en-US",
-                    BuildingDirectory = dir,
-                };
-                config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
+                var config = PortableNyasm.DebugConfig(dir);
                 return builder.Build(file, config);
             }
             finally
             {
-                if (created && Directory.Exists(NyasmDir))
+                if (created && Directory.Exists(PortableNyasm.Dir))
                 {
-                    Directory.Delete(NyasmDir, true);
+                    Directory.Delete(PortableNyasm.Dir, true);
                 }
                 if (Directory.Exists(aside))
                 {
-                    Directory.Move(aside, NyasmDir);
+                    Directory.Move(aside, PortableNyasm.Dir);
                 }
             }
         }

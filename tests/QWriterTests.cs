@@ -99,13 +99,6 @@ namespace Quaneno.Tests
             Assert.Equal("error: " + MessageTable.DEVICE_NOT_CONNECT, printed.Trim());
         }
 
-        private class NullWriter : Quaneno.Core.Getopt.IMessageWriter
-        {
-            public void WriteLine(string text)
-            {
-            }
-        }
-
         public static IEnumerable<object[]> ProgramActions()
         {
             yield return new object[] { "otp", new OtpProgramAction(new NY8OTPWriterB(new WritingTimeAction()), new OtpSelectResult(true, false, null)) };

@@ -1,5 +1,5 @@
 // Stand-in for AvalonEdit's completion popups (ICSharpCode.AvalonEdit.CodeCompletion): plain windows over
-// a text area; choosing an item replaces the typed word through ICompletionData.Complete.
+// a text area.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -56,19 +56,6 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         }
 
         public CompletionList CompletionList { get; } = new CompletionList();
-
-        /// <summary>
-        /// Inserts the selected item in place of the typed text and closes the window.
-        /// </summary>
-        public void RequestInsertion(EventArgs e)
-        {
-            var item = CompletionList.SelectedItem;
-            if (item != null)
-            {
-                item.Complete(TextArea, new TextSegment(StartOffset, EndOffset - StartOffset), e);
-            }
-            Close();
-        }
     }
 
     public class InsightWindow : CompletionWindowBase

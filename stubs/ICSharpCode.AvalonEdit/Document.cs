@@ -193,8 +193,6 @@ namespace ICSharpCode.AvalonEdit.Document
 
         public string GetText(ISegment segment) => GetText(segment.Offset, segment.Length);
 
-        public char GetCharAt(int offset) => text[offset];
-
         public void Insert(int offset, string value)
         {
             Replace(offset, 0, value);
