@@ -347,10 +347,11 @@ namespace Quaneno.BelnoRen.Core
                 }
             }
 
+            var retiaAddresses = new HashSet<int>(lines.Where(line => line.Item3.IrType == IrType.RETIA).Select(line => line.Item1));
             var labels = new HashSet<int>(lines
                 .Where(line => jumps.Contains(line.Item3.IrType) && line.Item3.Constant != null)
                 .Select(line => (int)line.Item3.Constant.Value)
-                .Where(target => !(RetiaNotLabel.Value && lines.Any(line => line.Item1 == target && line.Item3.IrType == IrType.RETIA))));
+                .Where(target => !(RetiaNotLabel.Value && retiaAddresses.Contains(target))));
 
             sw.WriteLine($"; {ToolId.CodeConverter.GetDescription()}: {BinFile.FileName} ({BinFile.IcBody}) -> {_targetIcBody.Id.GetDescription()}");
             QuanenoInstruction previous = null;

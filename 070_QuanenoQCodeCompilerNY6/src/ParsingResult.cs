@@ -1,35 +1,10 @@
-using System.Collections.Generic;
-
 namespace Quaneno.QCode.Compiler.NY6
 {
     /// <summary>
-    /// Outcome of parsing and checking one script: the result code, the messages, the build
-    /// environment it ran in and the user RAM of each register page.
+    /// Outcome of parsing and checking one script, with the build environment it ran in.
     /// </summary>
-    internal class ParsingResult
+    internal class ParsingResult : Quaneno.QCode.Compiler.ParsingResult
     {
-        private readonly SortedDictionary<int, UserRamContext> userRamContexts = new SortedDictionary<int, UserRamContext>();
-
-        public CompileResultCode Result { get; set; }
-
-        public readonly List<QCodeMessage> Msgs = new List<QCodeMessage>();
-
         public BuildEnvironment Context { get; set; }
-
-        /// <summary>
-        /// User RAM by register page, in page order.
-        /// </summary>
-        public IEnumerable<KeyValuePair<int, UserRamContext>> UserRamContexts
-        {
-            get { return userRamContexts; }
-        }
-
-        /// <summary>
-        /// A second context for the same page replaces the first.
-        /// </summary>
-        public void AddRamContext(int page, UserRamContext context)
-        {
-            userRamContexts[page] = context;
-        }
     }
 }

@@ -16,14 +16,9 @@ namespace Quaneno.QCode.Compiler.NY6
         {
         }
 
-        /// <summary>
-        /// Starts from the result code and the messages of the parsing.
-        /// </summary>
         public NY6BuildingResult(ParsingResult result)
-            : base()
+            : base(result)
         {
-            Result = result.Result;
-            Msgs.AddRange(result.Msgs);
         }
 
         /// <summary>

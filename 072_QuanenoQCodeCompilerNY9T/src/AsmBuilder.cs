@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                 {
                     // Key combines port and pin, for example port A pin 3 gives
                     // NY9T_A3_OUTPUT_INITIAL.
-                    var k_name = string.Format("NY9T_{0}{1}_OUTPUT_INITIAL", pin.Port.PortName(), pin.Feet);
+                    var k_name = string.Format("NY9T_{0}{1}_OUTPUT_INITIAL", pin.Port, pin.Feet);
                     if (pin.Usage == NY9TSpecialUsage.DIRECT_OUTPUT || pin.Usage == NY9TSpecialUsage.PWM_OUTPUT)
                     {
                         // Output pins get "0" for low initial level and "1" otherwise; every other
@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                         r.CheckListDefinitions[k_name] = "2";
                     }
 
-                    k_name = string.Format("NY9T_{0}{1}_SINK_TYPE", pin.Port.PortName(), pin.Feet);
+                    k_name = string.Format("NY9T_{0}{1}_SINK_TYPE", pin.Port, pin.Feet);
                     var mode = pin.OutputMode;
                     // "1" for sink modes, including sink combined with GPIO, otherwise "0".
                     if (mode == PinOutputMode.Sink || mode == PinOutputMode.SinkAndGpio)

@@ -13,15 +13,6 @@ namespace Quaneno.QCode.Compiler.NY9T
 		}
 
 		/// <summary>
-		/// The port's name as the assembler and the bin options spell it (PA to PH): MicronPort
-		/// holds aliases of the same values, so ToString may give any of them.
-		/// </summary>
-		public static string PortName(this MicronPort p)
-		{
-			return p >= MicronPort.PA && p <= MicronPort.PH ? "P" + (char)('A' + (p - MicronPort.PA)) : p.ToString();
-		}
-
-		/// <summary>
 		/// Taken once from the assembly's code base URI; the "file:\\" prefix is stripped so the
 		/// result can be used as a plain directory path.
 		/// </summary>

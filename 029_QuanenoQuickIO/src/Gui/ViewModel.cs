@@ -242,8 +242,8 @@ namespace Quaneno.Quick_IO.Gui
         {
             try
             {
-                var result = AudioManager.Read(filePath, new AudioReadConfigure());
-                if (!result.IsReadOk || !(result.AudioSource is IRawAudioSource source) || source.SampleDatas == null || source.SampleDatas.Length == 0)
+                var source = ReadSource(filePath);
+                if (source == null)
                 {
                     return new KeyValuePair<bool, ErrorCode>(false, ErrorCode.E0005);
                 }
@@ -349,8 +349,8 @@ namespace Quaneno.Quick_IO.Gui
         {
             try
             {
-                var result = AudioManager.Read(filePath, new AudioReadConfigure());
-                if (!result.IsReadOk || !(result.AudioSource is IRawAudioSource source) || source.SampleDatas == null || source.SampleDatas.Length == 0)
+                var source = ReadSource(filePath);
+                if (source == null)
                 {
                     return new KeyValuePair<bool, ErrorCode>(false, ErrorCode.E0005);
                 }
@@ -471,7 +471,7 @@ namespace Quaneno.Quick_IO.Gui
                 nodes.Add(new TelrevanNode(start, level));
                 nodes.Add(new TelrevanNode(start + length, level));
                 nodes.AddRange(sync.Value.DataTurningPoints.Where(node => node.Sample > start).Select(node => new TelrevanNode(node.Sample + length, node.Level)));
-                AlgorithmUtilArrange(nodes);
+                AlgorithmUtil.ArrangeNodes(nodes);
                 sync.Value.DataTurningPoints = nodes;
                 var block = start < sync.Value.SignalActionData.Count ? sync.Value.SignalActionData[start] : new NormalSignalActionBlock(LevelType.LEVEL_LOW, start, start + length - 1);
                 sync.Value.SignalActionData.InsertRange(Math.Min(start, sync.Value.SignalActionData.Count), Enumerable.Repeat(block, length));
@@ -492,7 +492,18 @@ namespace Quaneno.Quick_IO.Gui
             TelrevanFile.ChangedSyncs();
         }
 
-        private static void AlgorithmUtilArrange(List<TelrevanNode> nodes) => Core.Util.AlgorithmUtil.ArrangeNodes(nodes);
+        /// <summary>
+        /// The sound of the file, or null when it cannot be read or holds no samples.
+        /// </summary>
+        private static IRawAudioSource ReadSource(string filePath)
+        {
+            var result = AudioManager.Read(filePath, new AudioReadConfigure());
+            if (!result.IsReadOk || !(result.AudioSource is IRawAudioSource source) || source.SampleDatas == null || source.SampleDatas.Length == 0)
+            {
+                return null;
+            }
+            return source;
+        }
 
         /// <summary>
         /// A copy of the cue point moved by the number of samples.

@@ -852,7 +852,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 // Ports whose initial value is zero get no alias.
                 if (io.Value != 0)
                 {
-                    brg.OutputAlias(io.Key.PortName() + "_Initial", io.Value, io.Key.PortName().Replace("P", "Port") + " initial value");
+                    brg.OutputAlias(io.Key + "_Initial", io.Value, io.Key.ToString().Replace("P", "Port") + " initial value");
                 }
             }
 
@@ -925,7 +925,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
             foreach (var kv in portAIO)
             {
-                brg.OutputAlias(String.Format("{0}IO_Initial", kv.Key.PortName()), kv.Value);
+                brg.OutputAlias(String.Format("{0}IO_Initial", kv.Key), kv.Value);
             }
 
             //reg tr
@@ -1077,11 +1077,11 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             {
                 if (portValues.ContainsKey(key))
                 {
-                    brg.OutputAlias(String.Format("{0}_BusyLow", key.PortName()), (int)portValues[key]);
+                    brg.OutputAlias(String.Format("{0}_BusyLow", key), (int)portValues[key]);
                 }
                 else
                 {
-                    brg.OutputAlias(String.Format("{0}_BusyLow", key.PortName()), 0);
+                    brg.OutputAlias(String.Format("{0}_BusyLow", key), 0);
                 }
             }
         }
@@ -2173,9 +2173,9 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                         socket1_TXtoDataTX_Out = (QCode.PinName)prog.Option.GetValue(OptionId.SocketTXPin2_UART);
                     }
 
-                    brg.OutputAlias("SC1_CLK_TX_PORT", socket1_TXtoCLKTX_in_complement.Port.PortName());
+                    brg.OutputAlias("SC1_CLK_TX_PORT", socket1_TXtoCLKTX_in_complement.Port.ToString());
                     brg.OutputAlias("SC1_CLK_TX_PIN", 1 << socket1_TXtoCLKTX_in_complement.Feet);
-                    brg.OutputAlias("SC1_DATA_TX_PORT", socket1_TXtoDataTX_Out.Port.PortName());
+                    brg.OutputAlias("SC1_DATA_TX_PORT", socket1_TXtoDataTX_Out.Port.ToString());
                     brg.OutputAlias("SC1_DATA_TX_PIN", 1 << socket1_TXtoDataTX_Out.Feet);
 
                     // In complement mode the carrier is always 2. Otherwise the UART clock trigger
@@ -2229,9 +2229,9 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                         socket2_DataTX_In_complement = (QCode.PinName)prog.Option.GetValue(OptionId.SocketTXPin1_in_SPI);
                     }
 
-                    brg.OutputAlias("SC2_RST_PORT", socket2_DataToRST_complement.Port.PortName());
+                    brg.OutputAlias("SC2_RST_PORT", socket2_DataToRST_complement.Port.ToString());
                     brg.OutputAlias("SC2_RST_PIN", 1 << socket2_DataToRST_complement.Feet);
-                    brg.OutputAlias("SC2_DATA_PORT", socket2_DataTX_In_complement.Port.PortName());
+                    brg.OutputAlias("SC2_DATA_PORT", socket2_DataTX_In_complement.Port.ToString());
                     brg.OutputAlias("SC2_DATA_PIN", 1 << socket2_DataTX_In_complement.Feet);
                     brg.OutputDirective("#define SC2_TX_Function");
                     brg.OutputAlias("Sc2_TX1", "@@SI_TX1");
@@ -2256,7 +2256,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                     }
 
                     var customer_socket3_busylow = prog.Option.GetValue(OptionId.SocketBusy3);
-                    brg.OutputAlias("SC3_DATA_TX_PORT", Customer_Socket3_DataTX_In_complement.Port.PortName());
+                    brg.OutputAlias("SC3_DATA_TX_PORT", Customer_Socket3_DataTX_In_complement.Port.ToString());
                     brg.OutputAlias("SC3_DATA_TX_PIN", 1 << Customer_Socket3_DataTX_In_complement.Feet);
 
                     if (mode.Contains(QCode.SerialControlMode.Complement))
@@ -2289,17 +2289,17 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                     var p2 = (QCode.PinName)prog.Option.GetValue(OptionId.SocketTXPin2_CTRL);
                     var p3 = (QCode.PinName)prog.Option.GetValue(OptionId.SocketTXPin3);
 
-                    brg.OutputAlias("serial_control_port1", p1.Port.PortName());
+                    brg.OutputAlias("serial_control_port1", p1.Port.ToString());
                     brg.OutputAlias("serial_control_pin1", 1 << p1.Feet);
-                    brg.OutputAlias("serial_control_port2", p2.Port.PortName());
+                    brg.OutputAlias("serial_control_port2", p2.Port.ToString());
                     brg.OutputAlias("serial_control_pin2", 1 << p2.Feet);
-                    brg.OutputAlias("serial_control_port3", p3.Port.PortName());
+                    brg.OutputAlias("serial_control_port3", p3.Port.ToString());
                     brg.OutputAlias("serial_control_pin3", 1 << p3.Feet);
 
                     ////to socket(1) output(only mcu tx)
-                    brg.OutputAlias("SC1_CLKB_TX_PORT", p2.Port.PortName());
+                    brg.OutputAlias("SC1_CLKB_TX_PORT", p2.Port.ToString());
                     brg.OutputAlias("SC1_CLKB_TX_PIN", 1 << p2.Feet);
-                    brg.OutputAlias("SC3_DATAB_TX_PORT", p3.Port.PortName());
+                    brg.OutputAlias("SC3_DATAB_TX_PORT", p3.Port.ToString());
                     brg.OutputAlias("SC3_DATAB_TX_PIN", 1 << p3.Feet);
                 }
                 else

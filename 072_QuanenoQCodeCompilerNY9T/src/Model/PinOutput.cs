@@ -84,7 +84,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
 
       if (Pin.Port.IsAllPortPWM(ioInfo))
       {
-        ec.Add(Location, QCodeErrorId.IllegalPwmPinUsage, Pin.Port.PortName());
+        ec.Add(Location, QCodeErrorId.IllegalPwmPinUsage, Pin.Port.ToString());
       }
     }
 

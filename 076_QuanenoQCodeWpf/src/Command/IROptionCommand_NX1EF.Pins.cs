@@ -1,5 +1,3 @@
-using System.Linq;
-using Quaneno.QCode.Core;
 using Quaneno.QCode.Wpf.ViewModel.Option.IR.NX1;
 
 namespace Quaneno.QCode.Wpf.Command
@@ -11,18 +9,6 @@ namespace Quaneno.QCode.Wpf.Command
         /// project uses stay chosen while they can, else the first candidate (for RX one that is
         /// not the TX pin).
         /// </summary>
-        private void InitializePin(IRViewModel_NX1 vm)
-        {
-            vm.Pins.TXPins = PinManager.GetPinsByCapability(IOPinUsedType.IR_TX);
-            vm.Pins.Normal_RX_Pins = PinManager.GetPinsByCapability(IOPinUsedType.IR_RX);
-            vm.Pins.SW_LPWR_RX_Pins = PinManager.GetPinsByCapability(IOPinUsedType.IR_Wakeup_SW_RX);
-            vm.Pins.HW_LPWR_RX_Pins = PinManager.GetPinsByCapability(IOPinUsedType.IR_Wakeup_HW_RX);
-
-            var tx = PinManager.GetPins(IOPinUsedType.IR_TX).FirstOrDefault();
-            var rx = PinManager.GetPins(IOPinUsedType.IR_RX, IOPinUsedType.IR_Wakeup_SW_RX, IOPinUsedType.IR_Wakeup_HW_RX).FirstOrDefault();
-            vm.Pins.TX = vm.Pins.TXPins.Contains(tx) ? tx : vm.Pins.TXPins.FirstOrDefault();
-            var rxPins = vm.Pins.RXPins ?? Enumerable.Empty<IoPin>();
-            vm.Pins.RX = rxPins.Contains(rx) ? rx : rxPins.FirstOrDefault(pin => !pin.Equals(vm.Pins.TX));
-        }
+        private void InitializePin(IRViewModel_NX1 vm) => NX1IrOptionCommand.InitializePin(PinManager, vm);
     }
 }

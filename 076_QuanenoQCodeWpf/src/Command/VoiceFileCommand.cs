@@ -15,9 +15,6 @@ using Quaneno.QCode.Wpf.ViewModel.VoiceFile;
 using Quaneno.QCode.Wpf.View.VoiceFile;
 using Quaneno.QCode.Parser;
 using Quaneno.QCode.Core.Project;
-using Quaneno.QCode.Wpf.Service;
-using System.Windows;
-using System.Windows.Input;
 
 namespace Quaneno.QCode.Wpf.Command
 {
@@ -61,18 +58,12 @@ namespace Quaneno.QCode.Wpf.Command
 		}
 
 		/// <summary>
-		/// Shows the voice file dialog over the project's files and, unless it is cancelled,
-		/// rewrites the whole "Voice File" section from its rows: each file by its path relative to
-		/// the project, with the arguments getArgs gives it.
+		/// Rewrites the whole "Voice File" section from the rows of the accepted dialog: each file
+		/// by its path relative to the project, with the arguments getArgs gives it.
 		/// </summary>
-		internal static void EditVoiceFiles<TWindow, TItem>(IProject project, AudioFileCollectionViewModel<TItem> vm, Func<TItem, string[]> getArgs)
-			where TWindow : Window where TItem : AudioFileViewModel
+		internal static void ReplaceVoiceFileSection<TItem>(IProject project, AudioFileCollectionViewModel<TItem> vm, Func<TItem, string[]> getArgs)
+			where TItem : AudioFileViewModel
 		{
-			// Drops the wait cursor set by Execute while the modal dialog is up.
-			Mouse.OverrideCursor = null;
-			if (ShowDialogService.ShowDialog<TWindow>(vm, true) != true)
-				return;
-
 			global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory = vm.InitialDirectory;
 			var section = CodeGenerator.CreateSection(SectionName);
 			foreach (var item in vm.Items)
@@ -145,7 +136,8 @@ namespace Quaneno.QCode.Wpf.Command
         public override void Run()
         {
             var vm = new NX1AudioFileCollectionViewModel(global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory, CurrentProject.VoiceFiles.Files);
-            absVoiceFileCommand.EditVoiceFiles<NX1QCodeFileWindow, NX1AudioFileViewModel>(CurrentProject, vm, GetArgs);
+            if (ShowDialog<NX1QCodeFileWindow>(vm))
+                absVoiceFileCommand.ReplaceVoiceFileSection(CurrentProject, vm, GetArgs);
         }
 
         /// <summary>
@@ -216,7 +208,8 @@ namespace Quaneno.QCode.Wpf.Command
 		public override void Run()
 		{
 			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V4X);
-			EditVoiceFiles<NY4QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+			if (ShowDialog<NY4QCodeFileWindow>(vm))
+				ReplaceVoiceFileSection(CurrentProject, vm, item => CreateArgs(item.Options));
 		}
 
 		/// <summary>
@@ -304,7 +297,8 @@ namespace Quaneno.QCode.Wpf.Command
 		public override void Run()
 		{
 			var vm = new IxbeZoAudioFileCollectionViewModel(global::Quaneno.QCode.ApplicationSetting.VoiceFileDirectory, CurrentProject.VoiceFiles.Files);
-			EditVoiceFiles<NY5QCodeFileWindow, IxbeZoAudioFileViewModel>(CurrentProject, vm, CreateArgs);
+			if (ShowDialog<NY5QCodeFileWindow>(vm))
+				ReplaceVoiceFileSection(CurrentProject, vm, CreateArgs);
 		}
 
 		private string[] CreateArgs(IxbeZoAudioFileViewModel vm)
@@ -330,10 +324,11 @@ namespace Quaneno.QCode.Wpf.Command
 		public override void Run()
 		{
 			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V5X);
-			EditVoiceFiles<NY5QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(
-				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value ? value : VoiceEncodingFactor.Factor16_PCM,
-				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.SPLIT, out var split) && split is bool s && s,
-				item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.MARK, out var mark) && mark is bool m && m));
+			if (ShowDialog<NY5QCodeFileWindow>(vm))
+				ReplaceVoiceFileSection(CurrentProject, vm, item => CreateArgs(
+					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value ? value : VoiceEncodingFactor.Factor16_PCM,
+					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.SPLIT, out var split) && split is bool s && s,
+					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.MARK, out var mark) && mark is bool m && m));
 		}
 
 		/// <summary>
@@ -359,7 +354,8 @@ namespace Quaneno.QCode.Wpf.Command
 		public override void Run()
 		{
 			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V6X);
-			EditVoiceFiles<NY6QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+			if (ShowDialog<NY6QCodeFileWindow>(vm))
+				ReplaceVoiceFileSection(CurrentProject, vm, item => CreateArgs(item.Options));
 		}
 
 		/// <summary>
@@ -422,7 +418,8 @@ namespace Quaneno.QCode.Wpf.Command
 		public override void Run()
 		{
 			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V7X);
-			EditVoiceFiles<NY7QCodeFileWindow, OptionAudioFileViewModel>(CurrentProject, vm, item => CreateArgs(item.Options));
+			if (ShowDialog<NY7QCodeFileWindow>(vm))
+				ReplaceVoiceFileSection(CurrentProject, vm, item => CreateArgs(item.Options));
 		}
 
 		/// <summary>

@@ -13,32 +13,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
         /// </summary>
         public static Operand CreateReservedBitOperand(ReservedWordBitToken token)
         {
-            string name = null;
-            switch (token.Id)
-            {
-                case ReservedWordId.SYSVAR_VOL:
-                    name = "vol";
-                    break;
-                case ReservedWordId.SYSVAR_PAM:
-                    name = "pam";
-                    break;
-                case ReservedWordId.SYSVAR_PBM:
-                    name = "pbm";
-                    break;
-                case ReservedWordId.SYSVAR_PCM:
-                    name = "pcm";
-                    break;
-                case ReservedWordId.SYSVAR_PDM:
-                    name = "pdm";
-                    break;
-                case ReservedWordId.SYSVAR_PEM:
-                    name = "pem";
-                    break;
-                case ReservedWordId.SYSVAR_PFM:
-                    name = "pfm";
-                    break;
-            }
-
+            string name = registerName(token.Id);
             if (name == null)
                 return null;
 
@@ -50,36 +25,37 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
         /// </summary>
         public static Operand CreateReservedOperand(ReservedWordToken token)
         {
-            string name = null;
-            switch (token.Id)
-            {
-                case ReservedWordId.SYSVAR_VOL:
-                    name = "vol";
-                    break;
-                case ReservedWordId.SYSVAR_PAM:
-                    name = "pam";
-                    break;
-                case ReservedWordId.SYSVAR_PBM:
-                    name = "pbm";
-                    break;
-                case ReservedWordId.SYSVAR_PCM:
-                    name = "pcm";
-                    break;
-                case ReservedWordId.SYSVAR_PDM:
-                    name = "pdm";
-                    break;
-                case ReservedWordId.SYSVAR_PEM:
-                    name = "pem";
-                    break;
-                case ReservedWordId.SYSVAR_PFM:
-                    name = "pfm";
-                    break;
-            }
-
+            string name = registerName(token.Id);
             if (name == null)
                 return null;
 
             return new Operand(name) { Type = SymbolType.Operand, Location = token.Location };
+        }
+
+        /// <summary>
+        /// The register name of a reserved word, or null for a word that is no register.
+        /// </summary>
+        private static string registerName(ReservedWordId id)
+        {
+            switch (id)
+            {
+                case ReservedWordId.SYSVAR_VOL:
+                    return "vol";
+                case ReservedWordId.SYSVAR_PAM:
+                    return "pam";
+                case ReservedWordId.SYSVAR_PBM:
+                    return "pbm";
+                case ReservedWordId.SYSVAR_PCM:
+                    return "pcm";
+                case ReservedWordId.SYSVAR_PDM:
+                    return "pdm";
+                case ReservedWordId.SYSVAR_PEM:
+                    return "pem";
+                case ReservedWordId.SYSVAR_PFM:
+                    return "pfm";
+                default:
+                    return null;
+            }
         }
     }
 }

@@ -6,8 +6,8 @@ using Quaneno.QCode.Syntax;
 namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 {
     // The code path sections. Every one turns its steps through the shared step builder; the
-    // 066 bases link each step to the path it is written in (ParentPath), which the IxbeZo steps
-    // read to find their thread.
+    // 066 bases link each step to the path it is written in (ParentPath) once BuildStep returns,
+    // which the IxbeZo steps read to find their thread.
 
     /// <summary>
     /// Foreground paths of the Path section.
@@ -23,9 +23,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -48,9 +46,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -73,9 +69,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -98,9 +92,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -123,9 +115,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -148,9 +138,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath parent)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = parent;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodePath CreatePath(IToken id, ITextLocation location)
@@ -173,9 +161,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         protected override IQCodeStep BuildStep(IStep step, IQCodePath path)
         {
-            var s = stepBuilder.BuildStep(step);
-            s.ParentPath = path;
-            return s;
+            return stepBuilder.BuildStep(step);
         }
 
         protected override IQCodeIrReceivePath CreatePath(IrPathNameToken id)

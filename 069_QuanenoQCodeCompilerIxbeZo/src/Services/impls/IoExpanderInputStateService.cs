@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Quaneno.QCode.Compiler.IxbeZo.Model;
 
 namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
@@ -7,7 +5,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 	/// <summary>
 	/// Looks up the input states declared for the four IO expanders.
 	/// </summary>
-	class IoExpanderInputStateService : IIoExpanderInputStateService
+	class IoExpanderInputStateService : IoExpanderStateServiceBase<IQCodeInputState>, IIoExpanderInputStateService
 	{
 		public IoExpanderInputStateService(QCodeProgram prog)
 		{
@@ -16,10 +14,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 
 		private QCodeProgram prog;
 
-		/// <summary>
-		/// The states of one expander, 0 to 3; any other id has none.
-		/// </summary>
-		private QCodeElementCollection<IQCodeInputState> statesOf(int expId)
+		protected override QCodeElementCollection<IQCodeInputState> statesOf(int expId)
 		{
 			switch (expId)
 			{
@@ -29,42 +24,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
 				case 3: return prog.Exp3InputStates;
 				default: return null;
 			}
-		}
-
-		public IEnumerable<IQCodeInputState> GetItems(int expId)
-		{
-			var states = statesOf(expId);
-			if (states == null)
-				return new IQCodeInputState[0];
-			return states.Select(o => o.Value).ToList();
-		}
-
-		public bool Exists(string name)
-		{
-			return FetchExpanderId(name) >= 0;
-		}
-
-		/// <summary>
-		/// The expander that declares the state, searched from 0 to 3; -1 when none does. Names
-		/// are matched lowercased and trimmed.
-		/// </summary>
-		public int FetchExpanderId(string name)
-		{
-			var key = name.ToLower().Trim();
-			for (int i = 0; i < 4; i++)
-			{
-				if (statesOf(i).ContainsKey(key))
-					return i;
-			}
-			return -1;
-		}
-
-		public IQCodeInputState Get(string name)
-		{
-			var id = FetchExpanderId(name);
-			if (id < 0)
-				return null;
-			return statesOf(id)[name.ToLower().Trim()];
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
 				// ignoring case; First throws if no member matches.
 				BIN.PinType pin_io = (from o in Enum.GetValues(typeof(BIN.PinType)).Cast<BIN.PinType>()
 										where string.Compare(o.ToString(), 
-											string.Format("{0}{1}", pin.Port.PortName(), pin.Feet), true) == 0
+											string.Format("{0}{1}", pin.Port, pin.Feet), true) == 0
 									select o).First();
 
 				// Only direct and PWM output pins get an initial level and output direction; every

@@ -124,7 +124,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
 
             // Builds the operand from the port's enum name plus "m", so PA becomes "PAm".
             return new NyasmCommand("PxM_Data",
-                CodegenHelper.AsExpression(string.Format("{0}m", targetPort.PortName())),
+                CodegenHelper.AsExpression(string.Format("{0}m", targetPort)),
                 CodegenHelper.AsExpression(SourceOp.NumberValue));
         }
     }

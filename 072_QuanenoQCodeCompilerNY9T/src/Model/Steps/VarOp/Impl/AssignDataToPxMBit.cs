@@ -117,12 +117,12 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             // the value at 0 or 1.
             if (SourceOp.NumberValue == 0)
                 return new NyasmCommand("PxM@n_0",
-                    CodegenHelper.AsExpression(string.Format("{0}M", targetPort.PortName())),
+                    CodegenHelper.AsExpression(string.Format("{0}M", targetPort)),
                     CodegenHelper.AsExpression(TargetOp.RegisterBitValue)
                     );
             else
                 return new NyasmCommand("PxM@n_1",
-                    CodegenHelper.AsExpression(string.Format("{0}M", targetPort.PortName())),
+                    CodegenHelper.AsExpression(string.Format("{0}M", targetPort)),
                     CodegenHelper.AsExpression(TargetOp.RegisterBitValue)
                     );
         }

@@ -128,7 +128,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             return new NyasmCommand("Ri_PxM",
                 CodegenHelper.AsPageExpression(r.Page),
                 CodegenHelper.AsExpression(TargetOp.RegisterValue),
-                CodegenHelper.AsExpression(string.Format("{0}M", targetPort.PortName())));
+                CodegenHelper.AsExpression(string.Format("{0}M", targetPort)));
         }
     }
 }

@@ -99,7 +99,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
             // The port enum name plus "M" forms the mode operand. For example, MicronPort.Pa
             // produces "PaM".
             return new NyasmCommand("PxM_Ri",
-                string.Format("{0}M", targetPort.PortName()).AsExpression(),
+                string.Format("{0}M", targetPort).AsExpression(),
                 reg.Page.AsPageExpression(),
                 SourceOp.RegisterValue.AsExpression());
         }
