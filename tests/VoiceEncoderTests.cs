@@ -14,30 +14,49 @@ namespace Quaneno.Tests
     /// <summary>
     /// Voice Encoder (031/032): a wave made here is added as a voice section the way the GUI's add
     /// command adds it (the section grid's project over the encoder project's sections, with the
-    /// GUI's default factor, noise filter and optimizer), the format option is set and the project
-    /// is encoded as the encode command does; the encoded file beside the wave is read back.
+    /// GUI's default factor, noise filter and optimizer), the noise filter and format options are
+    /// set and the project is encoded as the encode command does; the encoded file beside the wave
+    /// is read back.
     /// </summary>
     public class VoiceEncoderTests
     {
         private const string Waiting =
-            "Adding a section works for every family now; encoding stops in 047: NY4 (ADPCM4 action, Get4BitSortedEE) throws IndexOutOfRange, " +
-            "NY6 ends UNKNOWN_ERROR, NX1 (NX1VoiceEncoder) VOICE_ENCODING_ERROR; NY5 AD5 reaches the NY5 quantization tables that are not in the tree; " +
-            "NY5, NY5 PCT, IxbeZo and VALRATRA stop at 047's factor/optimizer Map lists, which hold no entry for CWM8835 (factors), CWM8836 or Daltaza3_Plus.";
+            "These stop at what is not in the tree. With the noise filter on (the GUI's default) NY4 and NY6 filter through the outside " +
+            "Quick-IO.SoundDecoder.exe, which yields no samples here (NY4 then throws IndexOutOfRange, NY6 ends UNKNOWN_ERROR). NY5 and NY5 AD5 " +
+            "read the NY5 quantization thresholds (047 NY5/Scale.cs: ScalerD4/ND4/D5/ND5) in NY5EncoderNoQio.EncodeSingleSample and " +
+            "CNY5_AD5_5BitDND.OptimumValueD; NY5 PCT writes the NY5 step tables (Scale.ScaleTable) in FileOutputer.ExportPCT. IxbeZo: the grid's " +
+            "factor levels are not among the IxbeZo encoder's levels (AUDIO256BIT_*), and its coder reads IxbeZo/Scale.cs (ScalerD4/D5). " +
+            "VALRATRA reads VALRATRA/Scale.cs (Scalar_Table_6Bit) in Encoder_VALRATRA. NX1 hands every algorithm to the outside AudioLibraryX.exe " +
+            "(Encoder_NX1.RunVoiceEncode), after DC removal or resampling through Quick-IO.SoundDecoder.exe; Quantization4 (Bit16_4) also has " +
+            "no frame-size row in NX1 Constants.MaxFrameSize.";
+
+        [Theory]
+        [InlineData(ChipSeries.NY4)]
+        [InlineData(ChipSeries.NY6)]
+        public void EncodesWaveIntoEachFormat(ChipSeries series)
+        {
+            Encode(series, "", false);
+        }
 
         [Theory(Skip = Waiting)]
-        [InlineData(ChipSeries.NY4, "")]
-        [InlineData(ChipSeries.NY5, "")]
-        [InlineData(ChipSeries.NY5, "AD5")]
-        [InlineData(ChipSeries.NY5, "PCT")]
-        [InlineData(ChipSeries.IxbeZo, "")]
-        [InlineData(ChipSeries.NY6, "")]
-        [InlineData(ChipSeries.VALRATRA, "")]
-        [InlineData(ChipSeries.NX1, "Subband_Float")]
-        [InlineData(ChipSeries.NX1, "Subband_Float2")]
-        [InlineData(ChipSeries.NX1, "Celp_2400_Float")]
-        [InlineData(ChipSeries.NX1, "Quantization4")]
-        [InlineData(ChipSeries.NX1, "ADPCM")]
-        public void EncodesWaveIntoEachFormat(ChipSeries series, string option)
+        [InlineData(ChipSeries.NY4, "", true)]
+        [InlineData(ChipSeries.NY6, "", true)]
+        [InlineData(ChipSeries.NY5, "", false)]
+        [InlineData(ChipSeries.NY5, "AD5", false)]
+        [InlineData(ChipSeries.NY5, "PCT", false)]
+        [InlineData(ChipSeries.IxbeZo, "", false)]
+        [InlineData(ChipSeries.VALRATRA, "", false)]
+        [InlineData(ChipSeries.NX1, "Subband_Float", false)]
+        [InlineData(ChipSeries.NX1, "Subband_Float2", false)]
+        [InlineData(ChipSeries.NX1, "Celp_2400_Float", false)]
+        [InlineData(ChipSeries.NX1, "Quantization4", false)]
+        [InlineData(ChipSeries.NX1, "ADPCM", false)]
+        public void EncodesWaveIntoFormatsThatNeedWhatIsNotInTheTree(ChipSeries series, string option, bool noiseFilter)
+        {
+            Encode(series, option, noiseFilter);
+        }
+
+        private static void Encode(ChipSeries series, string option, bool noiseFilter)
         {
             var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(directory);
@@ -58,6 +77,8 @@ namespace Quaneno.Tests
                 // Section_AddCommand, with a factor and optimizer of the section grid's lists for the family.
                 sections.AddVoiceSection(wavePath, series == ChipSeries.NY6 ? VoiceEncodingFactor.Celpz2k : series == ChipSeries.VALRATRA ? VoiceEncodingFactor.AdpcmExt_0 : VoiceEncodingFactor.NyLmExtG0_24, true, NoiseFilterEqOptimizerType.Optimizer3);
                 var section = Assert.Single(project.VoiceSection);
+                // The section's noise filter cell of the grid (a new section starts with it on).
+                section.NoiseFilter.Value = noiseFilter;
                 if (option == "AD5")
                 {
                     section.AD5.Value = true;

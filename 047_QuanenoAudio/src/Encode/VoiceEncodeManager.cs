@@ -90,6 +90,7 @@ namespace Quaneno.Audio.Encode
                 case ChipSeries.NY4_AR:
                 case ChipSeries.NY4_L3:
                 case ChipSeries.NY_I_4:
+                case ChipSeries.V4X:
                     return NY4.EncoderNY4.Scale as T;
                 case ChipSeries.NY5_A:
                 case ChipSeries.NY5_A_1:
@@ -103,20 +104,24 @@ namespace Quaneno.Audio.Encode
                 case ChipSeries.NY5_A_9:
                 case ChipSeries.NY5_A_10:
                 case ChipSeries.NY5_A_11:
+                case ChipSeries.V5X:
                     return NY5.Scale.ScaleTable as T;
                 case ChipSeries.NY5_APlus:
                 case ChipSeries.NY5_APlus_05:
                 case ChipSeries.NY5_APlus_20X:
                 case ChipSeries.NY5_APlus_AX:
+                case ChipSeries.V5PX:
                     return IxbeZo.Scale.ScaleTable as T;
                 case ChipSeries.NY6_A:
                 case ChipSeries.NY6_APure:
                 case ChipSeries.NY6_ANocons:
                 case ChipSeries.NY6_APurePlus:
+                case ChipSeries.V6X:
                     return NY6.Scale.ScaleTable as T;
                 case ChipSeries.VALRATRA_AL:
                 case ChipSeries.VALRATRA_AM:
                 case ChipSeries.VALRATRA_AH:
+                case ChipSeries.V7X:
                     return VALRATRA.Scale.Scalar_Table_6Bit as T;
                 case ChipSeries.TELTENIX_I:
                 case ChipSeries.TELTENIX_IB:

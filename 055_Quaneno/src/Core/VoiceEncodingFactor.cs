@@ -770,30 +770,18 @@ namespace Quaneno.Core
         L048M15_R16 = 345,
         [Description("L048M6_WAV32")]
         L048M6_WAV32 = 346,
-        [Description("Level1")]
-        Level1 = 347,
-        [Description("Level10")]
-        Level10 = 348,
-        [Description("Level11")]
-        Level11 = 349,
-        [Description("Level12")]
-        Level12 = 350,
-        [Description("Level2")]
-        Level2 = 351,
-        [Description("Level3")]
-        Level3 = 352,
-        [Description("Level4")]
-        Level4 = 353,
-        [Description("Level5")]
-        Level5 = 354,
-        [Description("Level6")]
-        Level6 = 355,
-        [Description("Level7")]
-        Level7 = 356,
-        [Description("Level8")]
-        Level8 = 357,
-        [Description("Level9")]
-        Level9 = 358,
+        Level1 = F1,
+        Level10 = F10,
+        Level11 = F11,
+        Level12 = F12,
+        Level2 = F2,
+        Level3 = F3,
+        Level4 = F4,
+        Level5 = F5,
+        Level6 = F6,
+        Level7 = F7,
+        Level8 = F8,
+        Level9 = F9,
         Level_1 = Level1,
         Level_10 = Level10,
         Level_11 = Level11,

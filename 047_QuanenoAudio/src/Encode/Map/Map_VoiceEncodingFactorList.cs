@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Quaneno.Core;
 
 namespace Quaneno.Audio.Encode.Map
@@ -217,8 +218,10 @@ namespace Quaneno.Audio.Encode.Map
 
             {
                 // NY5: the instrument encodings (AD, AD5, Pct) take no factor and always encode
-                // at the configure's default, which Verify looks up here.
-                this[ChipSeries.CWM8835] = new VoiceEncodingFactor[] { VoiceEncodingFactor.Sample11_51952Hz };
+                // at the configure's default, which Verify looks up here; voice sections take
+                // the levels the NY5 encoder has weights for. IxbeZo: the levels of its encoder.
+                this[ChipSeries.CWM8835] = new[] { VoiceEncodingFactor.Sample11_51952Hz }.Concat(NY5.Constants.ErrorWeightFactorvector.Keys).ToArray();
+                this[ChipSeries.CWM8836] = IxbeZo.Constants.EnocdeConstant.Keys.ToArray();
             }
 
             {
@@ -234,6 +237,8 @@ namespace Quaneno.Audio.Encode.Map
             {
                 // NY6 and NX1: the factors the section grid (049) offers these families.
                 this[ChipSeries.Daltaza3] = new VoiceEncodingFactor[] { VoiceEncodingFactor.NyLmExt_0, VoiceEncodingFactor.CelpZ, VoiceEncodingFactor.Celpz2k };
+                // VALRATRA: the factors the section grid (049) offers it.
+                this[ChipSeries.Daltaza3_Plus] = new VoiceEncodingFactor[] { VoiceEncodingFactor.NyLmExt_0, VoiceEncodingFactor.AdpcmExt_0 };
                 this[CoreConstant.VNX_SERIES] = new VoiceEncodingFactor[] {
                     VoiceEncodingFactor.FACTOR_21, VoiceEncodingFactor.FACTOR_20, VoiceEncodingFactor.FACTOR_19, VoiceEncodingFactor.FACTOR_18,
                     VoiceEncodingFactor.FACTOR_12, VoiceEncodingFactor.FACTOR_11, VoiceEncodingFactor.FACTOR_10, VoiceEncodingFactor.FACTOR_9,

@@ -11,8 +11,9 @@ namespace Quaneno.Audio.Encode.Map
     {
         public Map_VoiceEncodingNoiseFilterEqOptimizerList()
         {
-            // NY4 and NY6: the optimizers the section grid (049) offers them; NX1: the grid's NX1 list.
-            this[ChipSeries.CWM8833] = this[ChipSeries.Daltaza3] = new[] { NoiseFilterEqOptimizerType.Optimizer2, NoiseFilterEqOptimizerType.Optimizer3, NoiseFilterEqOptimizerType.Optimizer4 };
+            // NY4, NY6, IxbeZo and VALRATRA: the optimizers the section grid (049) offers them;
+            // NX1: the grid's NX1 list.
+            this[ChipSeries.CWM8833] = this[ChipSeries.Daltaza3] = this[ChipSeries.CWM8836] = this[ChipSeries.Daltaza3_Plus] = new[] { NoiseFilterEqOptimizerType.Optimizer2, NoiseFilterEqOptimizerType.Optimizer3, NoiseFilterEqOptimizerType.Optimizer4 };
             this[CoreConstant.VNX_SERIES] = new[] {
                 NoiseFilterEqOptimizerType.Optimizer0, NoiseFilterEqOptimizerType.Optimizer1, NoiseFilterEqOptimizerType.Optimizer2, NoiseFilterEqOptimizerType.Optimizer3,
                 NoiseFilterEqOptimizerType.Optimizer4, NoiseFilterEqOptimizerType.Optimizer5, NoiseFilterEqOptimizerType.Optimizer6 };
