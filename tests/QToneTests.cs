@@ -42,14 +42,19 @@ namespace Quaneno.Tests
             Assert.Equal(1, read.Sentences[StepTableType.Main].Count);
         }
 
-        [Fact]
-        public void ExportWritesAProjectThatOpens()
+        [Theory]
+        [InlineData(ChipSeries.NY2A)]
+        [InlineData(ChipSeries.NY2D)]
+        public void ExportWritesAProjectThatOpens(ChipSeries series)
         {
-            var file = NewProjectFile("Test");
+            // NY2D has its own project writer; NY2A/NY2B export through the older-format writer.
+            var file = BuildableProjectFile(series);
             var outDir = Path.Combine(Path.GetDirectoryName(file), "out");
             Directory.CreateDirectory(outDir);
             Assert.True(QToneProjectManager.Export(file, outDir));
-            Assert.Equal("Test", QToneProjectManager.Read(Path.Combine(outDir, "Demo.qtp")).Info.Client.Value);
+            var read = QToneProjectManager.Read(Path.Combine(outDir, "Demo.qtp"));
+            Assert.Equal(series, read.Chip.ICSeries);
+            Assert.Equal("Test", read.Info.Client.Value);
         }
 
         [Theory]
@@ -102,24 +107,69 @@ namespace Quaneno.Tests
             Assert.Single(Directory.GetFiles(Path.GetDirectoryName(file)));
         }
 
-        [Fact]
-        public void BuildWritesTheBin()
+        /// <summary>
+        /// One step on one section that needs no source file: a mute section on NY2D, a voice
+        /// section of silence only on NY2A/NY2B (its length a multiple of the 32 the bin reader
+        /// takes).
+        /// </summary>
+        private static string BuildableProjectFile(ChipSeries series)
         {
-            // A mute section of 100 on the one step, as the start's /hide mode builds it.
             var dir = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Demo.qtp");
-            var project = new QToneProject(ChipSeries.NY2D);
-            project.AddMuteSection(100, PlayTempo.F117);
-            project.AddStep(StepTableType.Main, 0, project.MuteSection.Items[0]);
+            var project = new QToneProject(series);
+            NY2Section section;
+            if (series == ChipSeries.NY2D)
+            {
+                project.AddMuteSection(100, PlayTempo.F117);
+                section = project.MuteSection.Items[0];
+            }
+            else
+            {
+                project.AddVoiceSection(VoiceEncodingFactor.Default);
+                section = project.VoiceSection.Items[0];
+                ((NY2VoiceSection)section).Mute.Value = 256;
+            }
+            project.AddStep(StepTableType.Main, 0, section);
             project.Info.Client.Value = "Test";
             QToneProjectManager.Write(file, project);
-            QToneProjectManager.Read(file).Build(file);
+            return file;
+        }
+
+        [Theory]
+        [InlineData(ChipSeries.NY2A)]
+        [InlineData(ChipSeries.NY2B)]
+        [InlineData(ChipSeries.NY2D)]
+        public void BuildWritesTheBinAndCheckList(ChipSeries series)
+        {
+            // As the start's /hide mode builds it: the bin, then the HTML check list beside it.
+            var file = BuildableProjectFile(series);
+            QToneProjectManager.Read(file).Build(file, true);
             // The bin sits beside the project under the extension the generator writes it with.
             var bin = Path.ChangeExtension(file, Quaneno.Util.EnumEx.GetFileTypeExtension(Quaneno.Core.FileType.NY2));
             var result = Quaneno.Bin.BinFileManager.Read(bin);
             Assert.True(result.IsReadOk, result.BinFileErrorCode.ToString());
             Assert.Equal("Q-Tone", result.BinFile.ApplicationName);
+            Assert.Contains("Check List", File.ReadAllText(Path.ChangeExtension(file, "htm")));
+        }
+
+        [Fact]
+        public void NY2CNewProjectSetsUp()
+        {
+            // As NY2CANewCommand.Initialize: the rules run through Initialize, then one MIDI
+            // section, one voice section and a step on each of the four tables (two pages).
+            var project = new QToneProject(ChipSeries.NY2C);
+            project.AddMidiSection(PlayTempo.F117);
+            project.AddVoiceSection(VoiceEncodingFactor.F0_Q6);
+            project.AddStep(StepTableType.OKY1, 0);
+            project.AddStep(StepTableType.OKY2, 0);
+            project.AddStep_Page2(StepTableType.OKY1, 0);
+            project.AddStep_Page2(StepTableType.OKY2, 0);
+            Assert.Equal(1, project.Sentences[StepTableType.OKY2].Count);
+            Assert.Equal(1, project.Sentences_Page2[StepTableType.OKY1].Count);
+            // The matrix pins start on the first table, the voice pin F on the second.
+            Assert.Equal(StepTableType.OKY1, ((NY2Pin)project.Pins[PinType.B]).Range.SentenceType.Value);
+            Assert.Equal(StepTableType.OKY2, ((NY2Pin)project.Pins[PinType.F]).Range.SentenceType.Value);
         }
     }
 }

@@ -158,21 +158,21 @@ namespace Quaneno.QTone.Core
 					});
 			}
 
-			foreach (NY2Step step in project.Sentences[StepTableType.NY])
+			foreach (NY2Step step in project.Sentences[StepTableType.Main])
 			{
-				binFile.Sentences[StepTableType.NY].Add(this.GetStep(step));
+				binFile.Sentences[StepTableType.Main].Add(this.GetStep(step));
 			}
 
-			NY2Pin pin = project.Pins[PinType.Alarm] as NY2Pin;
+			NY2Pin pin = project.Pins[PinType.P0] as NY2Pin;
 			// -1 marks "no range" when the Alarm pin is absent or is not an NY2Pin.
-			binFile.Range[StepTableType.NY] = pin?.Range.Value ?? -1;
+			binFile.Range[StepTableType.Main] = pin?.Range.Value ?? -1;
 
-			pin = project.Pins[PinType.SE] as NY2Pin;
+			pin = project.Pins[PinType.P1] as NY2Pin;
 			var option = project.Option as NY2Option;
-			binFile.Pin_Sentence[PinType.SE] = new Bin.Core.NYRange()
+			binFile.Pin_Sentence[PinType.P1] = new Bin.Core.NYRange()
 			{
 				Range = (pin != null && option != null)
-					&& (pin.IO.Value != PinIoModeType.Input || (option.InternalFeedback.Value == SwitchType.No && option.InternalFeedback.Key.Value == PinType.SE))
+					&& (pin.IO.Value != PinIoModeType.Input || (option.InternalFeedback.Value == SwitchType.No && option.InternalFeedback.Key.Value == PinType.P1))
 					? pin.Range.Value
 					: -1
 			};
@@ -224,7 +224,7 @@ namespace Quaneno.QTone.Core
 		{
 			int address = ADDRESS_STEP_TABLE;
 			int index = 0;
-			foreach (NY2Step step in project.Sentences[StepTableType.NY].SentenceCollection.SelectMany(sentence => sentence))
+			foreach (NY2Step step in project.Sentences[StepTableType.Main].SentenceCollection.SelectMany(sentence => sentence))
 			{
 				step.Address = address;
 				step.BinIndex = index;
@@ -256,7 +256,7 @@ namespace Quaneno.QTone.Core
 				// The flag byte: bits 6..7 always set, bit 4..5 SE output mode, bit 3 end-of-step,
 				// bit 2 voice, and bits 0..1 the voice kind from GetSectionType.
 				data[address++] = (byte)(((step.IsEndStep ? 1 : 0) << 3)
-					| (this.GetStepIOOutput(step, PinType.SE) << 4)
+					| (this.GetStepIOOutput(step, PinType.P1) << 4)
 					| 192
 					| this.GetSectionType(step.Section.Value)
 					| (step.Section.Value.SectionType == SectionType.Voice ? 1 : 0) << 2);
@@ -450,11 +450,11 @@ namespace Quaneno.QTone.Core
 		protected virtual void GenerateSentence(byte[] data, QToneProject project)
 		{
 			NY2Option option = project.Option as NY2Option;
-			NY2Pin sePin = project.Pins[PinType.SE] as NY2Pin;
+			NY2Pin sePin = project.Pins[PinType.P1] as NY2Pin;
 			int address = ADDRESS_SENTENCE_TABLE;
 			// One byte per sentence: the BinIndex of its first step, masked to 8 bits. An empty
 			// sentence would throw here.
-			foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.NY].SentenceCollection)
+			foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
 			{
 				data[address++] = (byte)(sentence[0].BinIndex & 0xFF);
 			}
@@ -463,22 +463,22 @@ namespace Quaneno.QTone.Core
 			// the index exists in the collection.
 			if (option != null && option.AlarmSnooze.Value == SwitchType.No
 				&& project.Sentences.JumpSentence.Value != -1
-				&& project.Sentences.Items[StepTableType.NY].SentenceCollection.Count
+				&& project.Sentences.Items[StepTableType.Main].SentenceCollection.Count
 					>= project.Sentences.JumpSentence.Value + 1)
 			{
 				data[ADDRESS_SENTENCE_TABLE + 0x1D] =
-					(byte)(project.Sentences.Items[StepTableType.NY]
+					(byte)(project.Sentences.Items[StepTableType.Main]
 						.SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex & 0xFF);
 			}
 
             // 嘴控 or 嘴控触发
-            if (sePin != null && (sePin.IO.Value == PinIoModeType.Mouth || (option != null && option.InternalFeedback.Value == SwitchType.No && option.InternalFeedback.Key.Value == PinType.SE)))
+            if (sePin != null && (sePin.IO.Value == PinIoModeType.Mouth || (option != null && option.InternalFeedback.Value == SwitchType.No && option.InternalFeedback.Key.Value == PinType.P1)))
             {
                 // VoiceSelect ALARM
                 if (option != null && option.VoiceSelect.Value != SwitchType.No && sePin != null && sePin.Range.Value != -1
-                && project.Sentences.Items[StepTableType.NY].SentenceCollection.Count >= sePin.Range.Value + 1)
+                && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= sePin.Range.Value + 1)
                 {
-                    data[ADDRESS_SENTENCE_TABLE + 0x1E] = (byte)(project.Sentences.Items[StepTableType.NY].SentenceCollection[sePin.Range.Value][0].BinIndex & 0xFF);
+                    data[ADDRESS_SENTENCE_TABLE + 0x1E] = (byte)(project.Sentences.Items[StepTableType.Main].SentenceCollection[sePin.Range.Value][0].BinIndex & 0xFF);
                 }
             }
 
@@ -487,9 +487,9 @@ namespace Quaneno.QTone.Core
             if (option != null && (option.PowerOnPlay.Value == SwitchType.No || option.AlarmSnooze.Value == SwitchType.No))
             {
                 if (project.Sentences.POPSentence.Value != -1
-                && project.Sentences.Items[StepTableType.NY].SentenceCollection.Count >= project.Sentences.POPSentence.Value + 1)
+                && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= project.Sentences.POPSentence.Value + 1)
                 {
-                    data[ADDRESS_SENTENCE_TABLE + 0x1F] = (byte)(project.Sentences.Items[StepTableType.NY].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex & 0xFF);
+                    data[ADDRESS_SENTENCE_TABLE + 0x1F] = (byte)(project.Sentences.Items[StepTableType.Main].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex & 0xFF);
                 }
             }
 		}
@@ -678,7 +678,7 @@ namespace Quaneno.QTone.Core
 
 			// Bit 0 is always set. Bits 1..2 carry the Alarm input type.
 			data[ADDRESS_OPTION] = 1;
-			switch (pins[PinType.Alarm].InputOption.InputType.Value)
+			switch (pins[PinType.P0].InputOption.InputType.Value)
 			{
 				case PinInputType.NoDebounce_NoPullUp:
 					data[ADDRESS_OPTION] |= 2;
@@ -701,17 +701,17 @@ namespace Quaneno.QTone.Core
 
 			// Bit 4 is set unless internal feedback is No and keyed on Alarm. Byte 9 applies the
 			// same test for SE.
-			if (option.InternalFeedback.Value == SwitchType.Yes || option.InternalFeedback.Key.Value != PinType.Alarm)
+			if (option.InternalFeedback.Value == SwitchType.Yes || option.InternalFeedback.Key.Value != PinType.P0)
 			{
 				data[ADDRESS_OPTION] |= 16;
 			}
 
-			if (pins[PinType.SE].IO.Value == PinIoModeType.Mouth)
+			if (pins[PinType.P1].IO.Value == PinIoModeType.Mouth)
 			{
 				data[ADDRESS_OPTION] |= 32;
 			}
 
-			switch (pins[PinType.SE].InputOption.InputType.Value)
+			switch (pins[PinType.P1].InputOption.InputType.Value)
 			{
 				case PinInputType.NoDebounce_NoPullUp:
 					data[ADDRESS_OPTION] |= 64;
@@ -730,12 +730,12 @@ namespace Quaneno.QTone.Core
 			// Byte 1's low 3 bits repeat the SE mode and input type from byte 0's upper bits, in
 			// Alarm-style positions.
 			data[ADDRESS_OPTION + 1] = 0;
-			if (pins[PinType.SE].IO.Value == PinIoModeType.Mouth)
+			if (pins[PinType.P1].IO.Value == PinIoModeType.Mouth)
 			{
 				data[ADDRESS_OPTION + 1]++;
 			}
 
-			switch (pins[PinType.SE].InputOption.InputType.Value)
+			switch (pins[PinType.P1].InputOption.InputType.Value)
 			{
 				case PinInputType.NoDebounce_NoPullUp:
 					data[ADDRESS_OPTION + 1] |= 2;
@@ -756,44 +756,44 @@ namespace Quaneno.QTone.Core
 				data[ADDRESS_OPTION + 1] |= 8;
 			}
 
-			if (pins[PinType.Alarm].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Rise)
+			if (pins[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Rise)
 			{
 				data[ADDRESS_OPTION + 1] |= 16;
 			}
 
-			if (pins[PinType.Alarm].InputOption.TriggerMode.UH.Value == PinTriggerMode2.NoHold)
+			if (pins[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.NoHold)
 			{
 				data[ADDRESS_OPTION + 1] |= 32;
 			}
 
-			if (pins[PinType.Alarm].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Priority)
+			if (pins[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Priority)
 			{
 				data[ADDRESS_OPTION + 1] |= 64;
 			}
 
-			if (pins[PinType.Alarm].InputOption.Debounce.Value == DebounceType.Long)
+			if (pins[PinType.P0].InputOption.Debounce.Value == DebounceType.Long)
 			{
 				data[ADDRESS_OPTION + 1] |= 128;
 			}
 
 			// Each SE trigger setting sets a bit in both nibbles of this byte.
 			data[ADDRESS_OPTION + 2] = 0;
-			if (pins[PinType.SE].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Rise)
+			if (pins[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Rise)
 			{
 				data[ADDRESS_OPTION + 2] |= 0x11;
 			}
 
-			if (pins[PinType.SE].InputOption.TriggerMode.UH.Value == PinTriggerMode2.NoHold)
+			if (pins[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.NoHold)
 			{
 				data[ADDRESS_OPTION + 2] |= 0x22;
 			}
 
-			if (pins[PinType.SE].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Priority)
+			if (pins[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Priority)
 			{
 				data[ADDRESS_OPTION + 2] |= 0x44;
 			}
 
-			if (pins[PinType.SE].InputOption.Debounce.Value == DebounceType.Long)
+			if (pins[PinType.P1].InputOption.Debounce.Value == DebounceType.Long)
 			{
 				data[ADDRESS_OPTION + 2] |= 0x88;
 			}
@@ -815,7 +815,7 @@ namespace Quaneno.QTone.Core
 				data[ADDRESS_OPTION + 3] |= 32;
 			}
 
-			if (option.ToggleOnOff.Key.Value == PinType.SE)
+			if (option.ToggleOnOff.Key.Value == PinType.P1)
 			{
 				data[ADDRESS_OPTION + 3] |= 192;
 			}
@@ -830,17 +830,17 @@ namespace Quaneno.QTone.Core
                 data[ADDRESS_OPTION + 4] |= 2;
             }
 
-            if (pins[PinType.Alarm].InputOption.TriggerFunction.Value == PinTriggerFunciton.StopOrFail)
+            if (pins[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.StopOrFail)
             {
                 data[ADDRESS_OPTION + 4] |= 4;
             }
             // The Alarm range fills bits 3..7, so only ranges 0..31 survive. -1 becomes 0xFF << 3,
             // which truncates to 0xF8 and sets all five bits. Range 2 gives 0x10.
-            data[ADDRESS_OPTION + 4] |= (byte)((pins[PinType.Alarm].Range.Value == -1 ? 0xFF : pins[PinType.Alarm].Range.Value) << 3);
+            data[ADDRESS_OPTION + 4] |= (byte)((pins[PinType.P0].Range.Value == -1 ? 0xFF : pins[PinType.P0].Range.Value) << 3);
 
 			// The base value 34 sets bits 1 and 5. Bits 6 and 7 are added unconditionally below.
 			data[ADDRESS_OPTION + 5] = 34;
-			if (pins[PinType.Alarm].InputOption.Reset.Value == OKYResetSwitch.EL)
+			if (pins[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.EL)
 			{
 				data[ADDRESS_OPTION + 5] |= 1;
 			}
@@ -857,7 +857,7 @@ namespace Quaneno.QTone.Core
 				data[ADDRESS_OPTION + 5] |= 8;
 			}
 
-			if (pins[PinType.SE].OutputOption.ConnectType.Value == ConnectType.B)
+			if (pins[PinType.P1].OutputOption.ConnectType.Value == ConnectType.B)
 			{
 				data[ADDRESS_OPTION + 5] |= 0x10;
 			}
@@ -871,7 +871,7 @@ namespace Quaneno.QTone.Core
 				data[ADDRESS_OPTION + 6] |= 1;
 			}
 
-			switch (pins[PinType.SE].OutputOption.OutputType.Value)
+			switch (pins[PinType.P1].OutputOption.OutputType.Value)
 			{
 				case PinOutputType.PWM3_IO_0:
 				case PinOutputType.PWM5_IO_0:
@@ -899,7 +899,7 @@ namespace Quaneno.QTone.Core
 			// The base value 80 sets bits 4 and 6. The low nibble selects one of the four PWM5
 			// N/P/OD variants.
 			data[ADDRESS_OPTION + 7] = 80;
-			switch (pins[PinType.SE].OutputOption.OutputType.Value)
+			switch (pins[PinType.P1].OutputOption.OutputType.Value)
 			{
 				case PinOutputType.PWM5_IO_N_1:
 					data[ADDRESS_OPTION + 7] |= 1;
@@ -933,22 +933,22 @@ namespace Quaneno.QTone.Core
             // The base value 242 already has bits 4 and 5 set. PWM3 IO0 clears bit 4, and PWM3 IO1
             // clears bit 5.
             data[ADDRESS_OPTION + 9] = 242;
-            if (option.InternalFeedback.Value == SwitchType.Yes || option.InternalFeedback.Key.Value != PinType.SE)
+            if (option.InternalFeedback.Value == SwitchType.Yes || option.InternalFeedback.Key.Value != PinType.P1)
             {
                 data[ADDRESS_OPTION + 9] |= 0x0c;
             }
 
-			if (pins[PinType.SE].OutputOption.OutputType.Value == PinOutputType.PWM3_IO_0)
+			if (pins[PinType.P1].OutputOption.OutputType.Value == PinOutputType.PWM3_IO_0)
 			{
 				data[ADDRESS_OPTION + 9] &= 0xEF;
 			}
-			else if (pins[PinType.SE].OutputOption.OutputType.Value == PinOutputType.PWM3_IO_1)
+			else if (pins[PinType.P1].OutputOption.OutputType.Value == PinOutputType.PWM3_IO_1)
 			{
 				data[ADDRESS_OPTION + 9] &= 0xDF;
 			}
 
 			data[ADDRESS_OPTION + 0x0a] = 254;
-			if (pins[PinType.SE].OutputOption.ConnectType.Value != ConnectType.A)
+			if (pins[PinType.P1].OutputOption.ConnectType.Value != ConnectType.A)
 			{
 				data[ADDRESS_OPTION + 0x0a] |= 1;
 			}
@@ -1014,14 +1014,14 @@ namespace Quaneno.QTone.Core
 				}
             }
 
-            if (project.Sentences[StepTableType.NY].SentenceCount > project.Sentences[StepTableType.NY].MaxSentenceCount)
+            if (project.Sentences[StepTableType.Main].SentenceCount > project.Sentences[StepTableType.Main].MaxSentenceCount)
 			{
-				throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, project.Sentences[StepTableType.NY].MaxSentenceCount));
+				throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, project.Sentences[StepTableType.Main].MaxSentenceCount));
 			}
 
-			if (project.Sentences[StepTableType.NY].SentenceCollection.Any(sentence => sentence.Count > project.Sentences[StepTableType.NY].MaxStepCount))
+			if (project.Sentences[StepTableType.Main].SentenceCollection.Any(sentence => sentence.Count > project.Sentences[StepTableType.Main].MaxStepCount))
 			{
-				throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, project.Sentences[StepTableType.NY].MaxStepCount.ToString()));
+				throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, project.Sentences[StepTableType.Main].MaxStepCount.ToString()));
 			}
 
 			foreach (var section in project.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.EncodeData_EV.Length * 2 > project.Chip.MaxVoiceLength))

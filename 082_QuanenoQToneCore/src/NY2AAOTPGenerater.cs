@@ -42,7 +42,7 @@ namespace Quaneno.QTone.Core
         protected override void GenerateStartTable(byte[] data, QToneProject project)
         {
             NY2Option option = project.Option as NY2Option;
-            NY2Pin pin2 = project.Pins[PinType.Pin2] as NY2Pin;
+            NY2Pin pin2 = project.Pins[PinType.P1] as NY2Pin;
 
             int dataIndex = ADDRESS_SENTENCE_TABLE;
             foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
@@ -66,7 +66,7 @@ namespace Quaneno.QTone.Core
             // Off and its key is Pin2. It also needs VoiceSelect enabled and a Pin2 range that
             // names an existing sentence.
             if ((pin2 != null && pin2.IO.Value == PinIoModeType.Input) ||
-                (option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.Pin2))
+                (option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.P1))
             {
                 if (option != null && option.VoiceSelect.Value != SwitchType.Off && pin2 != null && pin2.Range.Value != -1 &&
                     project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= pin2.Range.Value + 1)
@@ -107,7 +107,7 @@ namespace Quaneno.QTone.Core
             }
             // The low two bits encode the Pin1 input type: Level 3, Edge 2, Loop 1, None 0.
             data[0x0100] = 0xA0;
-            switch (pinSetting[PinType.Pin1].InputOption.InputType.Value)
+            switch (pinSetting[PinType.P0].InputOption.InputType.Value)
             {
                 case PinInputType.Level:
                     data[0x0100] |= 0x03;
@@ -128,17 +128,17 @@ namespace Quaneno.QTone.Core
             }
             // Bit 3 is set unless internal feedback is Off and assigned to Pin1. The Pin2 bit 4
             // below follows the same rule.
-            if (option.InternalFeedback.Value == SwitchType.On || option.InternalFeedback.Key.Value != PinType.Pin1)
+            if (option.InternalFeedback.Value == SwitchType.On || option.InternalFeedback.Key.Value != PinType.P0)
             {
                 data[0x0100] |= 0x08;
             }
             data[0x0101] = 0x41;
-            if (pinSetting[PinType.Pin2].IO.Value == PinIoModeType.Input)
+            if (pinSetting[PinType.P1].IO.Value == PinIoModeType.Input)
             {
                 data[0x0101] |= 0x02;
             }
             // Same two-bit input-type encoding as Pin1, shifted to bits 2-3.
-            switch (pinSetting[PinType.Pin2].InputOption.InputType.Value)
+            switch (pinSetting[PinType.P1].InputOption.InputType.Value)
             {
                 case PinInputType.Level:
                     data[0x0101] |= 0x0C;
@@ -153,7 +153,7 @@ namespace Quaneno.QTone.Core
                     data[0x0101] |= 0x00;
                     break;
             }
-            if (option.InternalFeedback.Value == SwitchType.On || option.InternalFeedback.Key.Value != PinType.Pin2)
+            if (option.InternalFeedback.Value == SwitchType.On || option.InternalFeedback.Key.Value != PinType.P1)
             {
                 data[0x0101] |= 0x10;
             }
@@ -164,36 +164,36 @@ namespace Quaneno.QTone.Core
             {
                 data[0x0104] |= 0x01;
             }
-            if (pinSetting[PinType.Pin1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.No)
+            if (pinSetting[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.No)
             {
                 data[0x0104] |= 0x04;
             }
-            if (pinSetting[PinType.Pin1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Low)
+            if (pinSetting[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Low)
             {
                 data[0x0104] |= 0x08;
             }
-            if (pinSetting[PinType.Pin1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Fix)
+            if (pinSetting[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Fix)
             {
                 data[0x0104] |= 0x10;
             }
-            if (pinSetting[PinType.Pin1].InputOption.Debounce.Value == DebounceType.No)
+            if (pinSetting[PinType.P0].InputOption.Debounce.Value == DebounceType.No)
             {
                 data[0x0104] |= 0x20;
             }
             data[0x0105] = 0x00;
-            if (pinSetting[PinType.Pin2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.No)
+            if (pinSetting[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.No)
             {
                 data[0x0105] |= 0x04;
             }
-            if (pinSetting[PinType.Pin2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Low)
+            if (pinSetting[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Low)
             {
                 data[0x0105] |= 0x08;
             }
-            if (pinSetting[PinType.Pin2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Fix)
+            if (pinSetting[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Fix)
             {
                 data[0x0105] |= 0x10;
             }
-            if (pinSetting[PinType.Pin2].InputOption.Debounce.Value == DebounceType.No)
+            if (pinSetting[PinType.P1].InputOption.Debounce.Value == DebounceType.No)
             {
                 data[0x0105] |= 0x20;
             }
@@ -206,7 +206,7 @@ namespace Quaneno.QTone.Core
             // EdgeLoop is Off.
             if (option.ToggleOnOff.Value == SwitchType.Off || option.EdgeLoop.Value == SwitchType.Off)
             {
-                if (option.ToggleOnOff.Key.Value == PinType.Pin2)
+                if (option.ToggleOnOff.Key.Value == PinType.P1)
                 {
                     data[0x010A] |= 0x04;
                 }
@@ -238,7 +238,7 @@ namespace Quaneno.QTone.Core
                 data[0x010C] |= 0x80;
             }
             data[0x010D] = 0x00;
-            if (pinSetting[PinType.Pin1].InputOption.TriggerFunction.Value == PinTriggerFunciton.On)
+            if (pinSetting[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.On)
             {
                 data[0x010D] |= 0x01;
             }
@@ -248,9 +248,9 @@ namespace Quaneno.QTone.Core
             }
             // The Pin1 range is shifted into bits 2 and above without masking. Negative or large
             // values would overwrite the other bits, and a value past 63 is lost by the byte cast.
-            data[0x010D] |= (byte)(pinSetting[PinType.Pin1].Range.Value << 2);
+            data[0x010D] |= (byte)(pinSetting[PinType.P0].Range.Value << 2);
             data[0x010E] = 0x00;
-            if (pinSetting[PinType.Pin1].InputOption.Reset.Value == OKYResetSwitch.Off)
+            if (pinSetting[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.Off)
             {
                 data[0x010E] |= 0x02;
             }
@@ -271,17 +271,17 @@ namespace Quaneno.QTone.Core
                 data[0x0110] |= 0x08;
             }
             data[0x0111] = 0x00;
-            if (pinSetting[PinType.Pin2].OutputOption.ConnectType.Value != ConnectType.D)
+            if (pinSetting[PinType.P1].OutputOption.ConnectType.Value != ConnectType.D)
             {
                 data[0x0111] |= 0x01;
             }
-            if (pinSetting[PinType.Pin2].OutputOption.ConnectType.Value == ConnectType.Ray)
+            if (pinSetting[PinType.P1].OutputOption.ConnectType.Value == ConnectType.Ray)
             {
                 data[0x0111] |= 0x08;
             }
             // All Switch outputs share the 0x10 code with O1 and O2. The specific switch is told
             // apart by byte 0x0112.
-            switch (pinSetting[PinType.Pin2].OutputOption.OutputType.Value)
+            switch (pinSetting[PinType.P1].OutputOption.OutputType.Value)
             {
                 case PinOutputType.O1:
                 case PinOutputType.O2:
@@ -305,7 +305,7 @@ namespace Quaneno.QTone.Core
                     break;
             }
             data[0x0112] = 0x00;
-            switch (pinSetting[PinType.Pin2].OutputOption.OutputType.Value)
+            switch (pinSetting[PinType.P1].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Switch1:
                     data[0x0112] |= 0x01;
@@ -390,7 +390,7 @@ namespace Quaneno.QTone.Core
             // The tempo keeps only its low 5 bits, bit 5 is always set, and the Pin2 output value
             // starts at bit 6.
             data[8] = (byte)((GetStepPlayTempo(step) & 0x1F) | 0x20 |
-                GetStepIOOutput(step, PinType.Pin2) << 6);
+                GetStepIOOutput(step, PinType.P1) << 6);
             // Bytes 9-15 of every 16-byte step record are filled with 0xFF.
             for (byte i = 9; i < 16; i++)
             {

@@ -87,14 +87,14 @@ namespace Quaneno.QTone.Core
                     OtpRomSize = midiSection.RomSize_OTP
                 });
             }
-            foreach (NY2Step step in project.Sentences[StepTableType.Step1])
+            foreach (NY2Step step in project.Sentences[StepTableType.Main])
             {
-                binFile.Sentences[StepTableType.Step1].Add(this.GetStep(step));
+                binFile.Sentences[StepTableType.Main].Add(this.GetStep(step));
             }
-            NY2Pin pin = project.Pins[PinType.VOICE] as NY2Pin;
-            binFile.Range[StepTableType.Step1] = (pin != null) ? pin.Range.Value : -1;
+            NY2Pin pin = project.Pins[PinType.P0] as NY2Pin;
+            binFile.Range[StepTableType.Main] = (pin != null) ? pin.Range.Value : -1;
             NY2Option option = project.Option as NY2Option;
-            foreach (PinType type in new PinType[] { PinType.IO1, PinType.IO2 })
+            foreach (PinType type in new PinType[] { PinType.P1, PinType.P2 })
             {
                 pin = project.Pins[type] as NY2Pin;
                 // An IO pin reports its range when it is not an input, or when it is the input
@@ -112,8 +112,8 @@ namespace Quaneno.QTone.Core
         {
             NY2Option item = project.Option as NY2Option;
             int address = ADDRESS_SENTENCE_TABLE;
-            NY2Pin pin = project.Pins[PinType.VOICE] as NY2Pin;
-            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Step1].SentenceCollection)
+            NY2Pin pin = project.Pins[PinType.P0] as NY2Pin;
+            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
             {
                 if (pin == null)
                 {
@@ -129,34 +129,34 @@ namespace Quaneno.QTone.Core
             // Each special slot is filled only when its sentence number is set and names an
             // existing sentence, so Count >= N+1 keeps the indexer in bounds. Otherwise the byte
             // keeps whatever it held before.
-            if (((item != null) && (item.AlarmSnooze.Value == SwitchType.OFF)) && ((project.Sentences.JumpSentence.Value != -1) && (project.Sentences.Items[StepTableType.Step1].SentenceCollection.Count >= (project.Sentences.JumpSentence.Value + 1))))
+            if (((item != null) && (item.AlarmSnooze.Value == SwitchType.OFF)) && ((project.Sentences.JumpSentence.Value != -1) && (project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= (project.Sentences.JumpSentence.Value + 1))))
             {
-                data[0x223c] = (byte) (project.Sentences.Items[StepTableType.Step1].SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex & 0xff);
+                data[0x223c] = (byte) (project.Sentences.Items[StepTableType.Main].SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex & 0xff);
             }
-            pin = project.Pins[PinType.IO1] as NY2Pin;
-            if (((pin != null) && (pin.IO.Value == PinIoModeType.Output)) || (((item != null) && (item.InternalFeedback.Value == SwitchType.OFF)) && (item.InternalFeedback.Key.Value == PinType.IO1)))
+            pin = project.Pins[PinType.P1] as NY2Pin;
+            if (((pin != null) && (pin.IO.Value == PinIoModeType.Output)) || (((item != null) && (item.InternalFeedback.Value == SwitchType.OFF)) && (item.InternalFeedback.Key.Value == PinType.P1)))
             {
-                if (((pin != null) && (pin.Range.Value != -1)) && (project.Sentences.Items[StepTableType.Step1].SentenceCollection.Count >= (pin.Range.Value + 1)))
+                if (((pin != null) && (pin.Range.Value != -1)) && (project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= (pin.Range.Value + 1)))
                 {
-                    data[0x223d] = (byte) (project.Sentences.Items[StepTableType.Step1].SentenceCollection[pin.Range.Value][0].BinIndex & 0xff);
+                    data[0x223d] = (byte) (project.Sentences.Items[StepTableType.Main].SentenceCollection[pin.Range.Value][0].BinIndex & 0xff);
                 }
             }
-            pin = project.Pins[PinType.IO2] as NY2Pin;
-            if (((pin != null) && (pin.IO.Value == PinIoModeType.Output)) || (((item != null) && (item.InternalFeedback.Value == SwitchType.OFF)) && (item.InternalFeedback.Key.Value == PinType.IO2)))
+            pin = project.Pins[PinType.P2] as NY2Pin;
+            if (((pin != null) && (pin.IO.Value == PinIoModeType.Output)) || (((item != null) && (item.InternalFeedback.Value == SwitchType.OFF)) && (item.InternalFeedback.Key.Value == PinType.P2)))
             {
                 // IO2 has an extra condition: its slot is filled only when VoiceSelect is not OFF.
-                if ((((item != null) && (item.VoiceSelect.Value != SwitchType.OFF)) && (pin != null)) && ((pin.Range.Value != -1) && (project.Sentences.Items[StepTableType.Step1].SentenceCollection.Count >= (pin.Range.Value + 1))))
+                if ((((item != null) && (item.VoiceSelect.Value != SwitchType.OFF)) && (pin != null)) && ((pin.Range.Value != -1) && (project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= (pin.Range.Value + 1))))
                 {
-                    data[0x223e] = (byte) (project.Sentences.Items[StepTableType.Step1].SentenceCollection[pin.Range.Value][0].BinIndex & 0xff);
+                    data[0x223e] = (byte) (project.Sentences.Items[StepTableType.Main].SentenceCollection[pin.Range.Value][0].BinIndex & 0xff);
                 }
             }
             if (item != null)
             {
                 // The power-on sentence is written when either power-on play or alarm snooze is
                 // switched OFF. BinFile's POP_Sentence range applies the same test.
-                if (((item.PowerOnPlay.Value == SwitchType.OFF) || (item.AlarmSnooze.Value == SwitchType.OFF)) && ((project.Sentences.POPSentence.Value != -1) && (project.Sentences.Items[StepTableType.Step1].SentenceCollection.Count >= (project.Sentences.POPSentence.Value + 1))))
+                if (((item.PowerOnPlay.Value == SwitchType.OFF) || (item.AlarmSnooze.Value == SwitchType.OFF)) && ((project.Sentences.POPSentence.Value != -1) && (project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= (project.Sentences.POPSentence.Value + 1))))
                 {
-                    data[0x223f] = (byte) (project.Sentences.Items[StepTableType.Step1].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex & 0xff);
+                    data[0x223f] = (byte) (project.Sentences.Items[StepTableType.Main].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex & 0xff);
                 }
             }
         }
@@ -173,7 +173,7 @@ namespace Quaneno.QTone.Core
                 // Bit 0 of 0x2100 is always set. The input-type bit patterns for the VOICE pin are
                 // repeated at bits 6-7 for IO1 and at bits 1-2 of 0x2101 for IO2.
                 data[0x2100] = 1;
-                switch (dictionary[PinType.VOICE].InputOption.InputType.Value)
+                switch (dictionary[PinType.P0].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2100] = (byte) (data[0x2100] | 2);
@@ -197,15 +197,15 @@ namespace Quaneno.QTone.Core
                 }
                 // Bit 0x10 is set unless internal feedback is OFF and targets the VOICE pin. The
                 // same inverted test gives bits 2 and 3 of 0x2109 for IO1 and IO2.
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.VOICE))
+                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P0))
                 {
                     data[0x2100] = (byte) (data[0x2100] | 0x10);
                 }
-                if (dictionary[PinType.IO1].IO.Value == PinIoModeType.Output)
+                if (dictionary[PinType.P1].IO.Value == PinIoModeType.Output)
                 {
                     data[0x2100] = (byte) (data[0x2100] | 0x20);
                 }
-                switch (dictionary[PinType.IO1].InputOption.InputType.Value)
+                switch (dictionary[PinType.P1].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2100] = (byte) (data[0x2100] | 0x40);
@@ -224,11 +224,11 @@ namespace Quaneno.QTone.Core
                         break;
                 }
                 data[0x2101] = 0;
-                if (dictionary[PinType.IO2].IO.Value == PinIoModeType.Output)
+                if (dictionary[PinType.P2].IO.Value == PinIoModeType.Output)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 1);
                 }
-                switch (dictionary[PinType.IO2].InputOption.InputType.Value)
+                switch (dictionary[PinType.P2].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2101] = (byte) (data[0x2101] | 2);
@@ -250,52 +250,52 @@ namespace Quaneno.QTone.Core
                 {
                     data[0x2101] = (byte) (data[0x2101] | 8);
                 }
-                if (dictionary[PinType.VOICE].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (dictionary[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x10);
                 }
-                if (dictionary[PinType.VOICE].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (dictionary[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x20);
                 }
-                if (dictionary[PinType.VOICE].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (dictionary[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x40);
                 }
-                if (dictionary[PinType.VOICE].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (dictionary[PinType.P0].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x80);
                 }
                 data[0x2102] = 0;
-                if (dictionary[PinType.IO1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (dictionary[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 1);
                 }
-                if (dictionary[PinType.IO1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (dictionary[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 2);
                 }
-                if (dictionary[PinType.IO1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (dictionary[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 4);
                 }
-                if (dictionary[PinType.IO1].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (dictionary[PinType.P1].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 8);
                 }
-                if (dictionary[PinType.IO2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (dictionary[PinType.P2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x10);
                 }
-                if (dictionary[PinType.IO2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (dictionary[PinType.P2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x20);
                 }
-                if (dictionary[PinType.IO2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (dictionary[PinType.P2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x40);
                 }
-                if (dictionary[PinType.IO2].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (dictionary[PinType.P2].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x80);
                 }
@@ -312,11 +312,11 @@ namespace Quaneno.QTone.Core
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x20);
                 }
-                if (item.ToggleOnOff.Key.Value == PinType.IO1)
+                if (item.ToggleOnOff.Key.Value == PinType.P1)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x40);
                 }
-                if (item.ToggleOnOff.Key.Value == PinType.IO2)
+                if (item.ToggleOnOff.Key.Value == PinType.P2)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x80);
                 }
@@ -329,15 +329,15 @@ namespace Quaneno.QTone.Core
                 {
                     data[0x2104] = (byte) (data[0x2104] | 2);
                 }
-                if (dictionary[PinType.VOICE].InputOption.TriggerFunction.Value == PinTriggerFunciton.TriggerSensor)
+                if (dictionary[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.TriggerSensor)
                 {
                     data[0x2104] = (byte) (data[0x2104] | 4);
                 }
                 // The voice range is shifted into bits 3-7, so only ranges 0-31 fit. A range of -1
                 // becomes 0xFF, and after the shift and byte cast it sets all five bits.
-                data[0x2104] = (byte) (data[0x2104] | ((byte) ((dictionary[PinType.VOICE].Range.Value == -1) ? 0xff : dictionary[PinType.VOICE].Range.Value) << 3));
+                data[0x2104] = (byte) (data[0x2104] | ((byte) ((dictionary[PinType.P0].Range.Value == -1) ? 0xff : dictionary[PinType.P0].Range.Value) << 3));
                 data[0x2105] = 2;
-                if (dictionary[PinType.VOICE].InputOption.Reset.Value == OKYResetSwitch.Enable)
+                if (dictionary[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.Enable)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 1);
                 }
@@ -351,11 +351,11 @@ namespace Quaneno.QTone.Core
                 {
                     data[0x2105] = (byte) (data[0x2105] | 8);
                 }
-                if (dictionary[PinType.IO1].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
+                if (dictionary[PinType.P1].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 0x10);
                 }
-                if (dictionary[PinType.IO2].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
+                if (dictionary[PinType.P2].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 0x20);
                 }
@@ -366,7 +366,7 @@ namespace Quaneno.QTone.Core
                 {
                     data[0x2106] = (byte) (data[0x2106] | 1);
                 }
-                switch (dictionary[PinType.IO1].OutputOption.OutputType.Value)
+                switch (dictionary[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.NotAllowedOutput:
                     case PinOutputType.Constant_Low:
@@ -396,7 +396,7 @@ namespace Quaneno.QTone.Core
                         break;
                 }
                 data[0x2107] = 0;
-                switch (dictionary[PinType.IO1].OutputOption.OutputType.Value)
+                switch (dictionary[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.TempoIndex:
                         data[0x2107] = (byte) (data[0x2107] | 1);
@@ -414,7 +414,7 @@ namespace Quaneno.QTone.Core
                         data[0x2107] = (byte) (data[0x2107] | 8);
                         break;
                 }
-                switch (dictionary[PinType.IO2].OutputOption.OutputType.Value)
+                switch (dictionary[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.NotAllowedOutput:
                     case PinOutputType.Constant_Low:
@@ -437,7 +437,7 @@ namespace Quaneno.QTone.Core
                     data[0x2107] = (byte) (data[0x2107] | 0x20);
                 }
                 data[0x2108] = 0;
-                switch (dictionary[PinType.IO2].OutputOption.OutputType.Value)
+                switch (dictionary[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.CP:
                         data[0x2108] = (byte) (data[0x2108] | 1);
@@ -474,32 +474,32 @@ namespace Quaneno.QTone.Core
                 // 0x2109 starts from a fixed 0xF2 base. The masks below clear bit 4 or 5 for IO1
                 // and bit 6 or 7 for IO2, so this assignment must stay ahead of them.
                 data[0x2109] = 0xf2;
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.IO1))
+                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P1))
                 {
                     data[0x2109] = (byte) (data[0x2109] | 4);
                 }
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.IO2))
+                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P2))
                 {
                     data[0x2109] = (byte) (data[0x2109] | 8);
                 }
-                if (dictionary[PinType.IO1].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
+                if (dictionary[PinType.P1].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xef);
                 }
-                else if (dictionary[PinType.IO1].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
+                else if (dictionary[PinType.P1].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xdf);
                 }
-                if (dictionary[PinType.IO2].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
+                if (dictionary[PinType.P2].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xbf);
                 }
-                else if (dictionary[PinType.IO2].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
+                else if (dictionary[PinType.P2].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0x7f);
                 }
                 data[0x210a] = 0xfe;
-                if (dictionary[PinType.IO1].OutputOption.ConnectType.Value != ConnectType.Digital)
+                if (dictionary[PinType.P1].OutputOption.ConnectType.Value != ConnectType.Digital)
                 {
                     data[0x210a] = (byte) (data[0x210a] | 1);
                 }
@@ -559,13 +559,13 @@ namespace Quaneno.QTone.Core
                     throw new Exception(MessageFactory.GetMessage(ErrorCode.W0006, new object[] { OptionFactory.GetOptionText<StepTableType>(project.Chip.ICSeries, pair.Key), string.Format("{0:D3}", step.StepIndex) }));
                 }
             }
-            if (project.Sentences[StepTableType.Step1].SentenceCount > project.Sentences[StepTableType.Step1].MaxSentenceCount)
+            if (project.Sentences[StepTableType.Main].SentenceCount > project.Sentences[StepTableType.Main].MaxSentenceCount)
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, new object[] { project.Sentences[StepTableType.Step1].MaxSentenceCount }));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0052, new object[] { project.Sentences[StepTableType.Main].MaxSentenceCount }));
             }
-            if (project.Sentences[StepTableType.Step1].SentenceCollection.Any<NY2Sentence>(sentence => sentence.Count > project.Sentences[StepTableType.Step1].MaxStepCount))
+            if (project.Sentences[StepTableType.Main].SentenceCollection.Any<NY2Sentence>(sentence => sentence.Count > project.Sentences[StepTableType.Main].MaxStepCount))
             {
-                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, new object[] { project.Sentences[StepTableType.Step1].MaxStepCount.ToString() }));
+                throw new Exception(MessageFactory.GetMessage(ErrorCode.E0053, new object[] { project.Sentences[StepTableType.Main].MaxStepCount.ToString() }));
             }
             foreach (NY2MidiSection longMidiSection in from section in project.MidiSection.Items.OfType<NY2MidiSection>()
                 where (section.EncodeData_EV.Length * 2) > project.Chip.MaxVoiceLength
@@ -609,7 +609,7 @@ namespace Quaneno.QTone.Core
         {
             int address = 0;
             int binIndex = 0;
-            foreach (NY2Step step in from sentence in project.Sentences.Items[StepTableType.Step1].SentenceCollection
+            foreach (NY2Step step in from sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection
                 from step in sentence
                 select step)
             {
@@ -651,7 +651,7 @@ namespace Quaneno.QTone.Core
                 // low bits, bit 2 set for voice sections, bit 3 marking the last step, the IO1
                 // output signal shifted to bits 4-5 and IO2 to bits 6-7. The OR mixes the fields
                 // unmasked, so each GetStepIOOutput value must fit in two bits.
-                data[address++] = (byte) ((((((step.IsEndStep ? 1 : 0) << 3) | (base.GetStepIOOutput(step, PinType.IO1) << 4)) | (base.GetStepIOOutput(step, PinType.IO2) << 6)) | base.GetSectionType(step.Section.Value)) | (((step.Section.Value.SectionType == SectionType.Voice) ? 1 : 0) << 2));
+                data[address++] = (byte) ((((((step.IsEndStep ? 1 : 0) << 3) | (base.GetStepIOOutput(step, PinType.P1) << 4)) | (base.GetStepIOOutput(step, PinType.P2) << 6)) | base.GetSectionType(step.Section.Value)) | (((step.Section.Value.SectionType == SectionType.Voice) ? 1 : 0) << 2));
                 if (step.Section.Value.SectionType == SectionType.Voice)
                 {
                     // The high nibble of romLength shares byte 4 with the play speed for voice

@@ -13,9 +13,9 @@ namespace Quaneno.QTone.Core
             NY2Option option = project.Option as NY2Option;
 
             int addr = ADDRESS_SENTENCE_TABLE;
-            NY2Pin startPin = project.Pins[PinType.Pin0] as NY2Pin;
+            NY2Pin startPin = project.Pins[PinType.P0] as NY2Pin;
 
-            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Start].SentenceCollection)
+            foreach (NY2Sentence sentence in project.Sentences.Items[StepTableType.Main].SentenceCollection)
             {
                 // With no Pin0 entry, every start sentence gets a slot. The table has no bound
                 // here, so the sentence count must fit the image.
@@ -41,40 +41,40 @@ namespace Quaneno.QTone.Core
                 // An index of -1 means none, and it leaves 0x274 and 0x275 untouched.
                 if (option.AlarmSnooze.Value == SwitchType.Off
                     && project.Sentences.JumpSentence.Value != -1
-                    && project.Sentences.Items[StepTableType.Start].SentenceCollection.Count >= project.Sentences.JumpSentence.Value + 1)
+                    && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= project.Sentences.JumpSentence.Value + 1)
                 {
-                    long sentAddr = project.Sentences.Items[StepTableType.Start].SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex + 80;
+                    long sentAddr = project.Sentences.Items[StepTableType.Main].SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex + 80;
                     data[0x274] = (byte)((sentAddr >> 8) & 0xff);
                     data[0x275] = (byte)(sentAddr & 0xff);
                 }
             }
 
-            startPin = project.Pins[PinType.Pin2] as NY2Pin;
+            startPin = project.Pins[PinType.P2] as NY2Pin;
             // The && conditions bind before the ||, so this is true for Pin2 set as input, or for
             // the internal feedback switch off and keyed to Pin2.
             if (startPin != null && startPin.IO.Value == PinIoModeType.Input
-                || option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.Pin2)
+                || option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.P2)
             {
                 // The inner test also needs startPin to be non-null, because the outer test can
                 // pass through the feedback branch with no Pin2 entry.
                 if (option != null && option.VoiceSelect.Value != SwitchType.Off
                     && startPin != null
-                    && startPin.Range.Value != -1 && project.Sentences.Items[StepTableType.Start].SentenceCollection.Count >= startPin.Range.Value + 1)
+                    && startPin.Range.Value != -1 && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= startPin.Range.Value + 1)
                 {
-                    long sentAddr = project.Sentences.Items[StepTableType.Start].SentenceCollection[startPin.Range.Value][0].BinIndex + 80;
+                    long sentAddr = project.Sentences.Items[StepTableType.Main].SentenceCollection[startPin.Range.Value][0].BinIndex + 80;
                     data[0x278] = (byte)((sentAddr >> 8) & 0xff);
                     data[0x279] = (byte)(sentAddr & 0xff);
                 }
             }
 
-            startPin = project.Pins[PinType.Pin1] as NY2Pin;
+            startPin = project.Pins[PinType.P1] as NY2Pin;
             if (startPin != null && startPin.IO.Value == PinIoModeType.Input
-                || option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.Pin1)
+                || option != null && option.InternalFeedback.Value == SwitchType.Off && option.InternalFeedback.Key.Value == PinType.P1)
             {
                 if (startPin != null
-                    && startPin.Range.Value != -1 && project.Sentences.Items[StepTableType.Start].SentenceCollection.Count >= startPin.Range.Value + 1)
+                    && startPin.Range.Value != -1 && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= startPin.Range.Value + 1)
                 {
-                    long sentAddr = project.Sentences.Items[StepTableType.Start].SentenceCollection[startPin.Range.Value][0].BinIndex + 80;
+                    long sentAddr = project.Sentences.Items[StepTableType.Main].SentenceCollection[startPin.Range.Value][0].BinIndex + 80;
                     data[0x276] = (byte)((sentAddr >> 8) & 0xff);
                     data[0x277] = (byte)(sentAddr & 0xff);
                 }
@@ -87,9 +87,9 @@ namespace Quaneno.QTone.Core
                 if (option.PowerOnPlay.Value == SwitchType.Off
                     || option.AlarmSnooze.Value == SwitchType.Off)
                 {
-                    if (project.Sentences.POPSentence.Value != -1 && project.Sentences.Items[StepTableType.Start].SentenceCollection.Count >= project.Sentences.POPSentence.Value + 1)
+                    if (project.Sentences.POPSentence.Value != -1 && project.Sentences.Items[StepTableType.Main].SentenceCollection.Count >= project.Sentences.POPSentence.Value + 1)
                     {
-                        long sentAddr = project.Sentences.Items[StepTableType.Start].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex + 80;
+                        long sentAddr = project.Sentences.Items[StepTableType.Main].SentenceCollection[project.Sentences.POPSentence.Value][0].BinIndex + 80;
                         data[0x27e] = (byte)((sentAddr >> 8) & 0xff);
                         data[0x27f] = (byte)(sentAddr & 0xff);
                     }
@@ -115,7 +115,7 @@ namespace Quaneno.QTone.Core
                 // none 0. Bit 3 is cleared only when feedback is Off and keyed to Pin0.
                 data[0x100] = 0xa0;
 
-                switch (pins[PinType.Pin0].InputOption.InputType.Value)
+                switch (pins[PinType.P0].InputOption.InputType.Value)
                 {
                     case PinInputType.Diode:
                         data[0x100] |= 3;
@@ -141,7 +141,7 @@ namespace Quaneno.QTone.Core
                 }
 
                 if (nyOption.InternalFeedback.Value == SwitchType.On
-                    || nyOption.InternalFeedback.Key.Value != PinType.Pin0)
+                    || nyOption.InternalFeedback.Key.Value != PinType.P0)
                 {
                     data[0x100] |= 1 << 3;
                 }
@@ -152,12 +152,12 @@ namespace Quaneno.QTone.Core
                 // two-bit input types are shifted by 2 and 6 so they don't overlap.
                 data[0x101] = 1;
 
-                if (pins[PinType.Pin1].IO.Value == PinIoModeType.Input)
+                if (pins[PinType.P1].IO.Value == PinIoModeType.Input)
                 {
                     data[0x101] |= 1 << 1;
                 }
 
-                switch (pins[PinType.Pin1].InputOption.InputType.Value)
+                switch (pins[PinType.P1].InputOption.InputType.Value)
                 {
                     case PinInputType.Diode:
                         data[0x101] |= 3 << 2;
@@ -178,17 +178,17 @@ namespace Quaneno.QTone.Core
                 }
 
                 if (nyOption.InternalFeedback.Value == SwitchType.On
-                    || nyOption.InternalFeedback.Key.Value != PinType.Pin1)
+                    || nyOption.InternalFeedback.Key.Value != PinType.P1)
                 {
                     data[0x101] |= 1 << 4;
                 }
 
-                if (pins[PinType.Pin2].IO.Value == PinIoModeType.Input)
+                if (pins[PinType.P2].IO.Value == PinIoModeType.Input)
                 {
                     data[0x101] |= 1 << 5;
                 }
 
-                switch (pins[PinType.Pin2].InputOption.InputType.Value)
+                switch (pins[PinType.P2].InputOption.InputType.Value)
                 {
                     case PinInputType.Diode:
                         data[0x101] |= 3 << 6;
@@ -215,7 +215,7 @@ namespace Quaneno.QTone.Core
                 data[0x102] = 14 << 4 | 10;
 
                 if (nyOption.InternalFeedback.Value == SwitchType.On
-                    || nyOption.InternalFeedback.Key.Value != PinType.Pin2)
+                    || nyOption.InternalFeedback.Key.Value != PinType.P2)
                 {
                     data[0x102] |= 1;
                 }
@@ -229,22 +229,22 @@ namespace Quaneno.QTone.Core
                 // Bit 1 is always set, and bit 0 is set when power-on play is Off.
                 data[0x104] = (byte)(2 | (nyOption.PowerOnPlay.Value == SwitchType.Off ? 1 : 0));
 
-                if (pins[PinType.Pin0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
+                if (pins[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
                 {
                     data[0x104] |= 1 << 2;
                 }
 
-                if (pins[PinType.Pin0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+                if (pins[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
                 {
                     data[0x104] |= 1 << 3;
                 }
 
-                if (pins[PinType.Pin0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
+                if (pins[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
                 {
                     data[0x104] |= 1 << 4;
                 }
 
-                if (pins[PinType.Pin0].InputOption.Debounce.Value == DebounceType.Debounce)
+                if (pins[PinType.P0].InputOption.Debounce.Value == DebounceType.Debounce)
                 {
                     data[0x104] |= 1 << 5;
                 }
@@ -253,34 +253,34 @@ namespace Quaneno.QTone.Core
             {
                 data[0x105] = 0;
 
-                if (pins[PinType.Pin1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
+                if (pins[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
                 {
                     data[0x105] |= 1 << 2;
                 }
 
-                if (pins[PinType.Pin1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+                if (pins[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
                 {
                     data[0x105] |= 1 << 3;
                 }
 
-                if (pins[PinType.Pin1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
+                if (pins[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
                 {
                     data[0x105] |= 1 << 4;
                 }
 
-                if (pins[PinType.Pin1].InputOption.Debounce.Value == DebounceType.Debounce)
+                if (pins[PinType.P1].InputOption.Debounce.Value == DebounceType.Debounce)
                 {
                     data[0x105] |= 1 << 5;
                 }
 
                 // Only two of the Pin2 trigger bits fit here. Its rising and debounce flags
                 // continue in bits 0 and 1 of 0x106.
-                if (pins[PinType.Pin2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
+                if (pins[PinType.P2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
                 {
                     data[0x105] |= 1 << 6;
                 }
 
-                if (pins[PinType.Pin2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+                if (pins[PinType.P2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
                 {
                     data[0x105] |= 1 << 7;
                 }
@@ -289,12 +289,12 @@ namespace Quaneno.QTone.Core
             {
                 data[0x106] = 0;
 
-                if (pins[PinType.Pin2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
+                if (pins[PinType.P2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising)
                 {
                     data[0x106] |= 1 << 0;
                 }
 
-                if (pins[PinType.Pin2].InputOption.Debounce.Value == DebounceType.Debounce)
+                if (pins[PinType.P2].InputOption.Debounce.Value == DebounceType.Debounce)
                 {
                     data[0x106] |= 1 << 1;
                 }
@@ -322,11 +322,11 @@ namespace Quaneno.QTone.Core
                 {
                     switch (nyOption.ToggleOnOff.Key.Value)
                     {
-                        case PinType.Pin1:
+                        case PinType.P1:
                             data[0x10a] |= 1 << 2;
                             break;
 
-                        case PinType.Pin2:
+                        case PinType.P2:
                             data[0x10a] |= 1 << 3;
                             break;
                     }
@@ -375,7 +375,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10d] = 0;
 
-                if (pins[PinType.Pin0].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge)
+                if (pins[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.Edge)
                 {
                     data[0x10d] |= 1 << 0;
                 }
@@ -387,13 +387,13 @@ namespace Quaneno.QTone.Core
 
                 // Pin0 Range is shifted into bits 2 and up, and the byte cast drops anything
                 // beyond 6 bits. A Range of -1 is not checked here and would set bits 2 to 7.
-                data[0x10d] |= (byte)(pins[PinType.Pin0].Range.Value << 2);
+                data[0x10d] |= (byte)(pins[PinType.P0].Range.Value << 2);
             }
 
             {
                 data[0x10e] = 0;
 
-                if (pins[PinType.Pin0].InputOption.Reset.Value == OKYResetSwitch.Off)
+                if (pins[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.Off)
                 {
                     data[0x10e] |= 1 << 1;
                 }
@@ -429,20 +429,20 @@ namespace Quaneno.QTone.Core
                 data[0x111] = 0;
 
                 // Bit 0 needs both output pins to be connected.
-                if (pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.None
-                    && pins[PinType.Pin2].OutputOption.ConnectType.Value != ConnectType.None)
+                if (pins[PinType.P1].OutputOption.ConnectType.Value != ConnectType.None
+                    && pins[PinType.P2].OutputOption.ConnectType.Value != ConnectType.None)
                 {
                     data[0x111] |= 1 << 0;
                 }
 
-                if (pins[PinType.Pin1].OutputOption.ConnectType.Value == ConnectType.DoubleTone)
+                if (pins[PinType.P1].OutputOption.ConnectType.Value == ConnectType.DoubleTone)
                 {
                     data[0x111] |= 1 << 3;
                 }
 
                 // The PWM motor modes share code 1 with the active levels here. Which motor mode
                 // it is goes into 0x112 for Pin1 and 0x113 for Pin2.
-                switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+                switch (pins[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.Active_low:
                     case PinOutputType.Active_high:
@@ -474,7 +474,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x112] = 0;
 
-                switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+                switch (pins[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.Push_pull_PWM_RUN_FORWARD:
                         data[0x112] |= 1 << 0;
@@ -493,14 +493,14 @@ namespace Quaneno.QTone.Core
                         break;
                 }
 
-                if (pins[PinType.Pin2].OutputOption.ConnectType.Value == ConnectType.DoubleTone)
+                if (pins[PinType.P2].OutputOption.ConnectType.Value == ConnectType.DoubleTone)
                 {
                     data[0x112] |= 1 << 6;
                 }
 
                 // Bit 7 marks Pin2 outputs other than push-pull PWM and open drain. Those two are
                 // flagged in bit 0 of 0x113.
-                switch (pins[PinType.Pin2].OutputOption.OutputType.Value)
+                switch (pins[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.Active_low:
                     case PinOutputType.Active_high:
@@ -518,7 +518,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x113] = 0;
 
-                switch (pins[PinType.Pin2].OutputOption.OutputType.Value)
+                switch (pins[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.Push_pull_pwm:
                     case PinOutputType.Open_drain:
@@ -659,10 +659,10 @@ namespace Quaneno.QTone.Core
             // Tempo takes bits 0 to 4 and bit 5 is always set. The Pin1 output code is shifted to
             // bit 6, so it must fit in two bits or it is lost in the byte cast.
             data[0x8] = (byte)((GetStepPlayTempo(step) & 0x1f) | 0x20    // tempo for voice step
-                                | (GetStepIOOutput(step, PinType.Pin1) << 6));  // IO output 1, IO output 2
+                                | (GetStepIOOutput(step, PinType.P1) << 6));  // IO output 1, IO output 2
             // Only bits 0 and 1 carry the Pin2 output, and the rest stay set. A code above 3 would
             // run into those set bits.
-            data[0x9] = (byte)(0xfc | GetStepIOOutput(step, PinType.Pin2));    // IO output 3
+            data[0x9] = (byte)(0xfc | GetStepIOOutput(step, PinType.P2));    // IO output 3
 
             // reserved all 1
             for (byte i = 0xa; i < 0x10; i++)

@@ -20,8 +20,9 @@ namespace Quaneno.QTone.Core
         {
             IsMode2 = isMode2;
 
-            // The sentence type starts as Voice and carries the same page-2 flag as its owner.
-            SentenceType = new ListRuleOption_StepTableType<StepTableType>(StepTableType.Voice, true, series, itemType, ruleTable, isMode2, ruleEnable);
+            // The sentence type starts as the voice table (OKY2) and carries the same page-2 flag as
+            // its owner.
+            SentenceType = new ListRuleOption_StepTableType<StepTableType>(StepTableType.OKY2, true, series, itemType, ruleTable, isMode2, ruleEnable);
             SentenceList = new ObservableCollection<int>();
         }
 

@@ -14,6 +14,9 @@ namespace Quaneno.Bin.Map
 		{
 			// The NY2D tone chips (Q-Tone) trigger on pin B.
 			this[ChipSeries.NY2D] = new[] { PinType.B };
+			// NY2A has pins P0 and P1, NY2B adds P2.
+			this[ChipSeries.NY2A] = new[] { PinType.P0, PinType.P1 };
+			this[ChipSeries.NY2B] = new[] { PinType.P0, PinType.P1, PinType.P2 };
 			this[ChipSeries.NY1A051] = new[]
 			{
 				PinType.IO1,

@@ -32,11 +32,14 @@ namespace Quaneno.Bin.Html.Factories
                 case ChipSeries.NY1TB:
                 case ChipSeries.NY1TD: return new Ny1Reader(config, doc, new NY1OptionMap(), new NY1BRuleMap());
                 
+                case ChipSeries.NY2A:
                 case ChipSeries.NY2AA:
                 case ChipSeries.NY2TA: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2AA_RuleMap());
+                case ChipSeries.NY2B:
                 case ChipSeries.NY2BA:
                 case ChipSeries.NY2TB: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2BA_RuleMap());
                 case ChipSeries.NY2CA: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2CA_RuleMap());
+                case ChipSeries.NY2D:
                 case ChipSeries.NY2DA: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2DA_RuleMap());
                 
                 case ChipSeries.NY3AA: return new Ny3Reader(config, doc, new NY3OptionMap(), new NY3AaRuleMap());

@@ -239,7 +239,7 @@ namespace Quaneno.Bin.Html.Maps
                 case DP.Sent_EnvLength: return new EnvelopeLengthColumn();
 
                 // misc
-                case DP.Misc_SectionSubTitle: return new Ny2SectionSubTitle(config, OptionItem.OP_SECTION_SUBTITLE);
+                case DP.Misc_SectionSubTitle: return new Ny2SectionSubTitle(config);
                 // Both the OKY1 and OKY2 max sentence length items build the same
                 // MaxSentenceLength field with no argument.
                 case DP.Misc_OKY1_MaxSentenceLength: return new MaxSentenceLength();

@@ -147,7 +147,8 @@ namespace Quaneno.QTone.Core.Collection
                 PinOutputType.Output, PinOutputType.Output2,
                 PinOutputType.ComboA, PinOutputType.ComboB, PinOutputType.ComboC, PinOutputType.ComboD,
                 PinOutputType.BlueLED, PinOutputType.BlueLED_H};
-            this[ItemType.ConnectType] = new object[] { ConnectType.Sequential, ConnectType.Voice, ConnectType.Surround };
+            // The drive modes the NY2C pin rules choose between.
+            this[ItemType.ConnectType] = new object[] { ConnectType.Open_Drain, ConnectType.Pull_low };
             this[ItemType.Tone2EnvelopeAsTone1] = new object[] { SwitchType.On, SwitchType.Off };
             this[ItemType.Tone2PatchAsTone1] = new object[] { SwitchType.On, SwitchType.Off };
             // This replaces the shared step/sentence array stored under PatchSetting above;

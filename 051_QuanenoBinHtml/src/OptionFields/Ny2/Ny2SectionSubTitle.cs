@@ -9,7 +9,7 @@ namespace Quaneno.Bin.Html.OptionFields.Ny2
     {
         private const int PaddingVoiceInByteOtp = 0x20;
 
-        public Ny2SectionSubTitle(ConfigData config, OptionItem maxSectionCount) : base(config, maxSectionCount)
+        public Ny2SectionSubTitle(ConfigData config) : base(config, null)
         {
         }
 
