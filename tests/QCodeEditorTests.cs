@@ -32,7 +32,7 @@ namespace Quaneno.Tests
             try
             {
                 // Open: File > Open loads the project of the file. (Its content comes from the
-                // editor parser's next pass, which 074 cannot make yet: its tables are missing.)
+                // editor parser's next pass.)
                 var data = new DataService();
                 data.LoadProject(file);
                 Assert.Equal(file, data.CurrentProject.FileName);

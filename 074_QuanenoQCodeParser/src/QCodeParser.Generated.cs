@@ -33,8 +33,8 @@ public enum Tokens {
   IOUseGND=214,OutputStateValue=215,Path_Command_Khz=216,Path_Command_Switch=217,Path_Command_TableH=218,
   Path_Command_TableL=219,Path_Command_TableM=220,QfidLabel=221,QfidStatePathFalling=222,QfidStatePathRising=223,
   QfidVariableName=224,QfidVariableValue=225,VariableName=226,VariableValue=227,
-  // Token names the scanner returns that the parser tables above do not know yet; they come
-  // after the parser's own codes so that those keep their numbers.
+  // Token names the scanner returns; they come after the older codes so that those keep their
+  // numbers (QCode.y declares the tokens in this order).
   ID=228,SWITCH=229,C_CODE=230,COMMENT=231,START_COMMENT=232,LABEL=233,PATH_LABEL=234,
   TABLE_LABEL=235,STAMENT_LABEL=236,SENTENCE_BANK_LABEL=237,VARIABLE_NAME=238,VARIABLE_TOKEN=239,
   QUOTED_STRING=240,ALPHA_ONLY=241,TIME_STRING=242,INCLUDE_PATH=243,INPUT_PIN=244,INPUT_PIN_MODE=245,

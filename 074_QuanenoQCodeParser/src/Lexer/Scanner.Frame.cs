@@ -10,9 +10,10 @@ namespace Quaneno.QCode.Parser.Lexer
     /// its specification that the actions in Scanner.cs call.
     /// </summary>
     /// <remarks>
-    /// The DFA tables of this scanner are generated from its lex specification, which the project
-    /// does not hold. Without them NextState finds no transition: each character is skipped and
-    /// the scan ends with EOF. Regenerating the scanner from a specification puts the tables back.
+    /// The DFA tables of this scanner were generated from a lex specification that the project
+    /// does not hold. In their place each start condition has a list of patterns (Scanner.Rules.cs),
+    /// each naming the accept state whose action in Scanner.cs handles the match; NextState walks
+    /// the longest match (the first pattern on a tie) through to that state.
     /// </remarks>
     public sealed partial class Scanner
     {
@@ -87,9 +88,11 @@ namespace Quaneno.QCode.Parser.Lexer
         const int EndOfFile = -1;
 
         /// <summary>
-        /// First DFA state of each start condition, and of each start condition at the beginning
-        /// of a line; the state number of a start condition is its ordinal until tables exist.
+        /// First state of each start condition, and of each start condition at the beginning of a
+        /// line: numbers above the accept states, so a start state never runs an action.
         /// </summary>
+        const int firstStartState = 1000;
+        const int inTokenState = 999;
         static readonly int[] startState = CreateStartStates();
         static readonly int[] anchorState = CreateStartStates();
 
@@ -142,21 +145,61 @@ namespace Quaneno.QCode.Parser.Lexer
             var states = new int[StartConditionCount];
             for (int i = 0; i < states.Length; i++)
             {
-                states[i] = i;
+                states[i] = firstStartState + i;
             }
             return states;
         }
 
+        /// <summary>
+        /// The token returned last, and the brackets open in the statement.
+        /// </summary>
+        int lastToken;
+        int bracketDepth;
+
         public override int yylex()
         {
-            return Scan();
+            lastToken = Scan();
+            if (lastToken == '[')
+            {
+                bracketDepth++;
+            }
+            else if (lastToken == ']' && bracketDepth > 0)
+            {
+                bracketDepth--;
+            }
+            else if (lastToken == (int)Tokens.LABEL || lastToken > (int)Tokens.Number && lastToken <= (int)Tokens.WaveMarkSectionName)
+            {
+                bracketDepth = 0;
+            }
+            return lastToken;
         }
+
+        /// <summary>
+        /// Characters of the matched token still to be walked, and the state it ends in.
+        /// </summary>
+        int tokenRest;
+        int tokenAccept;
 
         int NextState()
         {
-            if (code == EndOfFile)
+            if (state >= firstStartState)
             {
-                return state <= maxAccept ? eofNum : goStart;
+                if (code == EndOfFile)
+                {
+                    return eofNum;
+                }
+                int length = Match(currentScOrd, readPos, out tokenAccept);
+                if (length == 0)
+                {
+                    return goStart;
+                }
+                tokenRest = length - 1;
+                return tokenRest == 0 ? tokenAccept : inTokenState;
+            }
+            if (tokenRest > 0)
+            {
+                tokenRest--;
+                return tokenRest == 0 ? tokenAccept : inTokenState;
             }
             return goStart;
         }
@@ -367,11 +410,12 @@ namespace Quaneno.QCode.Parser.Lexer
 
         /// <summary>
         /// Comments are statements of their own in path bodies, so the editor keeps them there;
-        /// elsewhere they are skipped.
+        /// elsewhere they are skipped, as is a comment after a ',' that carries the statement on
+        /// to the next line.
         /// </summary>
-        static bool CommentSupports(int startCondition)
+        bool CommentSupports(int startCondition)
         {
-            return startCondition == PATH_STATEMENT || startCondition == GENERIC_PATH_STATEMENT;
+            return (startCondition == PATH_STATEMENT || startCondition == GENERIC_PATH_STATEMENT) && lastToken != ',';
         }
 
         LexLocation TokenSpan()

@@ -559,7 +559,7 @@ namespace Quaneno.QCode.Parser.Visitors
             this.CurrentSection = section;
 
             //Get All Input PIN Items.
-            var pins = PinManager.GetPins(Quaneno.QCode.Core.IOPinUsedType.GpioInput | Quaneno.QCode.Core.IOPinUsedType.KeyMatrixInput);
+            var pins = PinManager.GetPins(Quaneno.QCode.Core.IOPinUsedType.GpioInput, Quaneno.QCode.Core.IOPinUsedType.KeyMatrixInput);
             // The number of valid state indexes is the matrix key count (inputs × outputs) plus
             // the number of direct input pins. For example, 2×3 matrix keys and 4 pins allow
             // indexes 0 to 9.

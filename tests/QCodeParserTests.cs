@@ -1,0 +1,61 @@
+using System.Linq;
+using Quaneno.CodeDom;
+using Quaneno.CodeDom.QCode;
+using Quaneno.QCode.Parser;
+using Xunit;
+
+namespace Quaneno.Tests
+{
+    /// <summary>
+    /// The Q-Code parser (074) as MP3-Like's project save runs it: a script is parsed into a
+    /// compile unit whose statements carry the locations the save edits the text at.
+    /// </summary>
+    public class QCodeParserTests
+    {
+        [Fact]
+        public void ScriptIsParsedIntoSectionsWithLocations()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
+            parser.Parse();
+
+            var unit = (QCodeCodeCompilationUnit)parser.CompileUnit;
+            Assert.True(unit.TryGetSection("Option", out CodeSection option));
+            var assigns = option.Statements.Cast<CodeVariableAssignStatement>().ToList();
+            Assert.Equal(new[] { "ICBody", "Client", "Voltage" }, assigns.Select(a => a.Name));
+            Assert.Equal(new[] { "NY4B105A", "Quaneno", "3.0V" }, assigns.Select(a => a.InitExpression.ToString()));
+            Assert.Equal(3, assigns[1].StartLocation.Line);
+            Assert.Equal(0, assigns[1].StartLocation.Column);
+            Assert.Equal("Quaneno".Length + "Client = ".Length, assigns[1].EndLocation.Column);
+
+            Assert.True(unit.TryGetSection("Path", out CodeSection path));
+            var powerOn = Assert.IsType<CodePathStatement>(Assert.Single(path.Statements));
+            Assert.Equal("PowerOn", powerOn.Name);
+        }
+
+        [Fact]
+        public void InputStateCountsTheInputPinsOfTheIOSection()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[I/O]\n"
+                + "PA.0 = [Direction: Input, InputType: pull-high]\nPA.1 = [Direction: Input, InputType: pull-high]\n\n"
+                + "[Input State]\nKey1:\tTR1    TR2/TR2F\n\n[Path]\nPowerOn: Key1\nTR1: Key1\nTR2: Key1\nTR2F: Key1\n");
+            var info = parser.Parse();
+
+            Assert.Empty(parser.Errors);
+            var key1 = (Quaneno.QCode.Core.State<Quaneno.QCode.Core.InputState>)Assert.Single(info.InputStates);
+            Assert.Equal("TR2", key1.Pathes[1].FallingPath);
+            Assert.Equal("TR2F", key1.Pathes[1].RisingPath);
+        }
+
+        [Fact]
+        public void BadOptionNameIsReportedWithItsMessage()
+        {
+            var parser = new QCodeParser("[Option]\nIC-Body = NY4B105A\nClient = Quaneno\n");
+            parser.Parse();
+
+            var error = Assert.Single(parser.Errors, e => e.StartLocation.Line == 2);
+            Assert.Equal("Unknown option name.", error.Description);
+            Assert.True(((QCodeCodeCompilationUnit)parser.CompileUnit).TryGetSection("Option", out CodeSection option));
+            Assert.Equal("Client", Assert.IsType<CodeVariableAssignStatement>(Assert.Single(option.Statements)).Name);
+        }
+    }
+}
