@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mp3Like.Service;
 using Mp3Like.Utils;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
@@ -12,9 +13,9 @@ using Xunit;
 namespace Quaneno.Tests
 {
     /// <summary>
-    /// MP3-Like: a project is exported (saved) through the project service and built through the
-    /// build service, as the main window's data service does; the NY4 build runs the Q-Code
-    /// compiler in-process in the Q-Code domain.
+    /// MP3-Like: a project is exported (saved) and imported through the project service and built
+    /// through the build service, as the main window and its data service do; the NY4 build runs
+    /// the Q-Code compiler in-process in the Q-Code domain.
     /// </summary>
     [Collection("NYASM portable install")]
     public class Mp3LikeTests
@@ -29,30 +30,64 @@ namespace Quaneno.Tests
             return dir;
         }
 
-        [Fact]
-        public void ExportKeepsTheChipTemplateEncrypted()
+        /// <summary>
+        /// The export command's job: the chip family's project option takes the window's main
+        /// volume, the project service fills the family's stored template (written and kept
+        /// encrypted on first use) with the chip body, the volume and the clips and saves it as a
+        /// .qc; the import command reads the saved project back in as the family's template. NY4
+        /// carries the volume as its PWM current, NY5+ as Vol in the Initial path.
+        /// </summary>
+        [Theory]
+        [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C, "ICBody = NY4P065C", "PWM Current = Normal", "Initial:X0 = 0,X1 = 1")]
+        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A, "ICBody = NY5Q026A", "PWM Current = Large", "Initial:X0 = 0,X1 = 1,Vol = 2")]
+        public void ProjectIsCreatedAndSavedAsTheExportCommandDoes(NyChipFamily family, NyOtpId otpId, string body, string option, string initial)
         {
             var projectService = new ProjectService();
-            var option = (AbstractQcOption)projectService.GetProjectOption(NyChipFamily.Ny4A);
-            option.MainVolume = 1;
+            var projectOption = (AbstractQcOption)projectService.GetProjectOption(family);
+            projectOption.MainVolume = 1;
+            string dir = NewDirectory();
             var config = new ProjectConfig
             {
-                OtpId = NyOtpId.Ny4P065C,
+                OtpId = otpId,
                 ToolConfig = new ToolConfigFile(),
                 Account = AccountTypes.EndUser,
-                Option = option,
+                Option = projectOption,
             };
-            string template = PathInfoUtils.GetConfigPath(NyChipFamily.Ny4A);
+            config.AudioFiles.Add(new AudioFile { FilePath = Path.Combine(dir, "Hello.mp3") });
+            string template = PathInfoUtils.GetConfigPath(family);
             File.Delete(template);
+            string qc = Path.Combine(dir, "Song.qc");
 
-            // The .qc itself is filled through the Q-Code editor's parser (074), whose generated
-            // tables are not in the source: only the stored template is checked here.
-            projectService.ExportProject(config, Path.Combine(NewDirectory(), "Song.qc"), out _);
+            Assert.True(projectService.ExportProject(config, qc, out _));
 
+            string[] lines = File.ReadAllLines(qc).Select(l => l.Trim()).ToArray();
+            Assert.Contains(lines, l => string.Equals(l, body, StringComparison.OrdinalIgnoreCase));
+            Assert.Contains(option, lines);
+            Assert.Contains(lines, l => l.StartsWith("V0 = " + Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav")));
+            Assert.Contains(initial, lines);
             Assert.DoesNotContain("ICBody", File.ReadAllText(template));
+
+            Assert.True(projectService.ImportProject(family, qc));
             FileUtility.DecryptFile(template, out string plain);
-            Assert.Contains("ICBody = NY4B105A", File.ReadAllLines(plain));
+            Assert.Equal(File.ReadAllText(qc), File.ReadAllText(plain));
             File.Delete(plain);
+            File.Delete(template);
+        }
+
+        /// <summary>
+        /// The import dialog keeps a chosen project only when it is for the family's bodies (the
+        /// VALRATRA family's are named NY7...).
+        /// </summary>
+        [Theory]
+        [InlineData("NY7C520A", true)]
+        [InlineData("NY6C345A", false)]
+        public void ImportAcceptsOnlyProjectsOfTheFamily(string body, bool accepted)
+        {
+            string qc = Path.Combine(NewDirectory(), "Song.qc");
+            File.WriteAllText(qc, "[Option]\nICBody = " + body + "\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
+
+            Assert.Equal(accepted, new ProjectService().ParserProjectFile(NyChipFamily.Ny7A, qc, out string message));
+            Assert.Equal(accepted, message == string.Empty);
         }
 
         [Theory]

@@ -775,7 +775,7 @@ namespace Mp3Like.Domain.Qcode.Project
                         statements.Add(appendStatement1);
                     }
 
-                    if (family == ChipFamily.Nx3 || family == ChipFamily.Ny5 || family == ChipFamily.Ny6 || family == ChipFamily.Valratra)
+                    if (family == ChipFamily.Nx3 || family == ChipFamily.Ny5 || family == ChipFamily.IxbeZo || family == ChipFamily.Ny6 || family == ChipFamily.Valratra)
                     {
                         // A missing or non-QC option falls back to main volume 8.
                         int mainVolume = qcOption?.MainVolume ?? 8;

@@ -475,9 +475,9 @@ namespace Mp3Like.Domain.Qcode.Project
             {
                 QCodeParser result;
                 var information = GetParserInformation(filePath, out result);
-                // The check matches when the chip type name contains the Ny7A family name, so any
-                // chip type whose name includes it passes.
-                if (information == null || !information.CurrentChip.ChipType.ToString().Contains(ny7aMessageName))
+                // The family's bodies are named NY7..., while the family itself is shown by its
+                // own name in the message, so any chip type whose name holds "NY7" passes.
+                if (information == null || !information.CurrentChip.ChipType.ToString().Contains("NY7"))
                 {
                     //檔案格式錯誤
                     var msg = MessageDictionary.GetMessage(14);
