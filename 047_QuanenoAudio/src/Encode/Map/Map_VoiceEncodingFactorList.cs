@@ -249,6 +249,15 @@ namespace Quaneno.Audio.Encode.Map
             }
 
             {
+                // NY2 (NY2EncodingConfigure.Verify): the factors the NY2 encoder has a threshold for.
+                this[ChipSeries.VB2] = new VoiceEncodingFactor[] {
+                    VoiceEncodingFactor.Factor1, VoiceEncodingFactor.Factor2, VoiceEncodingFactor.Factor3, VoiceEncodingFactor.Factor4,
+                    VoiceEncodingFactor.Factor5, VoiceEncodingFactor.Factor6, VoiceEncodingFactor.Factor7, VoiceEncodingFactor.Factor8,
+                    VoiceEncodingFactor.Factor9, VoiceEncodingFactor.Factor10, VoiceEncodingFactor.Factor11, VoiceEncodingFactor.Factor12,
+                };
+            }
+
+            {
                 // NY3 AC: the encoder always encodes at Factor12, whatever the section holds. Verify
                 // takes the factors Q-Speech gives a section: DefaultValue (the New command), None
                 // (a project opened: the AC reader reads no factor) and Option6 (the project's
