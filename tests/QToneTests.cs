@@ -44,10 +44,11 @@ namespace Quaneno.Tests
 
         [Theory]
         [InlineData(ChipSeries.NY2A)]
+        [InlineData(ChipSeries.NY2C)]
         [InlineData(ChipSeries.NY2D)]
         public void ExportWritesAProjectThatOpens(ChipSeries series)
         {
-            // NY2D has its own project writer; NY2A/NY2B export through the older-format writer.
+            // NY2D has its own project writer; NY2A/NY2B/NY2C export through the older-format writer.
             var file = BuildableProjectFile(series);
             var outDir = Path.Combine(Path.GetDirectoryName(file), "out");
             Directory.CreateDirectory(outDir);
@@ -60,6 +61,7 @@ namespace Quaneno.Tests
         [Theory]
         [InlineData(ChipSeries.NY2A)]
         [InlineData(ChipSeries.NY2B)]
+        [InlineData(ChipSeries.NY2C)]
         [InlineData(ChipSeries.NY2D)]
         public void NewProjectOfEachFamilySavesAndOpens(ChipSeries series)
         {
@@ -109,8 +111,8 @@ namespace Quaneno.Tests
 
         /// <summary>
         /// One step on one section that needs no source file: a mute section on NY2D, a voice
-        /// section of silence only on NY2A/NY2B (its length a multiple of the 32 the bin reader
-        /// takes).
+        /// section of silence only on NY2A/NY2B/NY2C (its length a multiple of the 32 the bin
+        /// reader takes; on NY2C on the first table, OKY1).
         /// </summary>
         private static string BuildableProjectFile(ChipSeries series)
         {
@@ -126,11 +128,11 @@ namespace Quaneno.Tests
             }
             else
             {
-                project.AddVoiceSection(VoiceEncodingFactor.Default);
+                project.AddVoiceSection(series == ChipSeries.NY2C ? VoiceEncodingFactor.F0_Q6 : VoiceEncodingFactor.Default);
                 section = project.VoiceSection.Items[0];
                 ((NY2VoiceSection)section).Mute.Value = 256;
             }
-            project.AddStep(StepTableType.Main, 0, section);
+            project.AddStep(series == ChipSeries.NY2C ? StepTableType.OKY1 : StepTableType.Main, 0, section);
             project.Info.Client.Value = "Test";
             QToneProjectManager.Write(file, project);
             return file;
@@ -139,6 +141,7 @@ namespace Quaneno.Tests
         [Theory]
         [InlineData(ChipSeries.NY2A)]
         [InlineData(ChipSeries.NY2B)]
+        [InlineData(ChipSeries.NY2C)]
         [InlineData(ChipSeries.NY2D)]
         public void BuildWritesTheBinAndCheckList(ChipSeries series)
         {

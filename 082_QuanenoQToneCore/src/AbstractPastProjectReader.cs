@@ -134,10 +134,10 @@ namespace Quaneno.QTone.Core
         /// </summary>
         protected virtual void SetSentences()
         {
-            SetSentence("sentences", QToneProject.Sentences, StepTableType.NY1);
-            SetSentence("sentences_oky2", QToneProject.Sentences, StepTableType.NY2);
-            SetSentence("sentences_p1", QToneProject.Sentences_Page2, StepTableType.NY1);
-            SetSentence("sentences_p1", QToneProject.Sentences_Page2, StepTableType.NY2);
+            SetSentence("sentences", QToneProject.Sentences, StepTableType.OKY1);
+            SetSentence("sentences_oky2", QToneProject.Sentences, StepTableType.OKY2);
+            SetSentence("sentences_p1", QToneProject.Sentences_Page2, StepTableType.OKY1);
+            SetSentence("sentences_p1", QToneProject.Sentences_Page2, StepTableType.OKY2);
         }
 
         #region Set Sentence
@@ -1018,10 +1018,10 @@ namespace Quaneno.QTone.Core
                     solidPin.Range.Value = (value >= 0) ? value - 1 : value;
                 }
 
-                // The name with "_oky2" added picks between NY2 and NY1 for this range's sentence
+                // The name with "_oky2" added picks between OKY2 and OKY1 for this range's sentence
                 // type. It is read even when the range value itself is missing.
                 XmlDoc.SetPastValue(solidPin.Range.SentenceType,
-                    "qtone/other/" + pair.Value + "_oky2", StepTableType.NY2, StepTableType.NY1);
+                    "qtone/other/" + pair.Value + "_oky2", StepTableType.OKY2, StepTableType.OKY1);
             }
 
             foreach (var pair in this.PinRangeCollection_2nd)
@@ -1040,7 +1040,7 @@ namespace Quaneno.QTone.Core
                 }
 
                 XmlDoc.SetPastValue(solidPin.Range_2nd.SentenceType,
-                    "qtone/other/" + pair.Value + "_oky2", StepTableType.NY2, StepTableType.NY1);
+                    "qtone/other/" + pair.Value + "_oky2", StepTableType.OKY2, StepTableType.OKY1);
             }
 
             // Unlike the pin ranges, matrix and sentence ranges skip the sentence type as well
@@ -1060,7 +1060,7 @@ namespace Quaneno.QTone.Core
                 }
 
                 XmlDoc.SetPastValue(pair.Key.SentenceType,
-                    "qtone/other/" + pair.Value + "_oky2", StepTableType.NY2, StepTableType.NY1);
+                    "qtone/other/" + pair.Value + "_oky2", StepTableType.OKY2, StepTableType.OKY1);
             }
 
             foreach (var pair in this.MatrixRangeCollection_2nd)
@@ -1078,7 +1078,7 @@ namespace Quaneno.QTone.Core
                 }
 
                 XmlDoc.SetPastValue(pair.Key.SentenceType,
-                    "qtone/other/" + pair.Value + "_oky2", StepTableType.NY2, StepTableType.NY1);
+                    "qtone/other/" + pair.Value + "_oky2", StepTableType.OKY2, StepTableType.OKY1);
             }
 
             foreach (var pair in this.SentenceCollection)
@@ -1096,7 +1096,7 @@ namespace Quaneno.QTone.Core
                 }
 
                 XmlDoc.SetPastValue(pair.Key.SentenceType,
-                    "qtone/other/" + pair.Value + "_oky2", StepTableType.NY2, StepTableType.NY1);
+                    "qtone/other/" + pair.Value + "_oky2", StepTableType.OKY2, StepTableType.OKY1);
             }
         }
 

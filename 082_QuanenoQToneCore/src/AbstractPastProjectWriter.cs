@@ -291,7 +291,7 @@ namespace Quaneno.QTone.Core
 
         /// <summary>
         /// The ranges of qtone/other: values one-based (negatives as they are), and a "_oky2"
-        /// element beside a range whose sentence type is NY2.
+        /// element beside a range whose sentence type is OKY2.
         /// </summary>
         private void WriterOther(XmlElement root, NY2Option option)
         {
@@ -327,7 +327,7 @@ namespace Quaneno.QTone.Core
         private void WriterRange(XmlElement other, string name, RuleOption_SentenceRange<int> range)
         {
             XmlDoc.WriterPastElement(other, name, Convert.ToString(range.Value >= 0 ? range.Value + 1 : range.Value));
-            XmlDoc.WriterPastElement<StepTableType>(other, name + "_oky2", range.SentenceType, StepTableType.NY2, StepTableType.NY1);
+            XmlDoc.WriterPastElement<StepTableType>(other, name + "_oky2", range.SentenceType, StepTableType.OKY2, StepTableType.OKY1);
         }
 
         #endregion

@@ -52,11 +52,11 @@ namespace Quaneno.QTone.Core
             get { return 0x2600; }
         }
         /// <summary>
-        /// Public entry point. It pins the series to CA and delegates to the series-aware overload.
+        /// Public entry point. It stamps the series NY2C and delegates to the series-aware overload.
         /// </summary>
         public override NY2BinFile GenerateBinFile(QToneProject project, byte[] ev, byte[] otp, IOTPBuilder iOtpBuilder)
         {
-            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.CA, iOtpBuilder);
+            return GenerateBinFile(project, ev, otp, Quaneno.Core.ChipSeries.NY2C, iOtpBuilder);
 
         }
 
@@ -170,11 +170,11 @@ namespace Quaneno.QTone.Core
 				}
 
 				NY2Option option = project.Option as NY2Option;
-            // P00 and G00 are the pins bound to a whole table: P00 to OKY1 and G00 to OKY2. Their
+            // A and F are the pins bound to a whole table: A to OKY1 and F to OKY2. Their
             // range is the number of sentences the table exposes.
             Dictionary<PinType, StepTableType> pinPair = new Dictionary<PinType, StepTableType>();
-            pinPair.Add(PinType.P00, StepTableType.OKY1);
-            pinPair.Add(PinType.G00, StepTableType.OKY2);
+            pinPair.Add(PinType.A, StepTableType.OKY1);
+            pinPair.Add(PinType.F, StepTableType.OKY2);
             foreach (var item in pinPair)
             {
                 if (project.Pins[item.Key].Range.Enabled)
@@ -190,7 +190,7 @@ namespace Quaneno.QTone.Core
             }
             // These four pins each trigger a single sentence. The sentence can come from either
             // table, chosen by SentenceType.
-            foreach (var pin in new PinType[] { PinType.P01, PinType.P10, PinType.P11, PinType.P20 })
+            foreach (var pin in new PinType[] { PinType.B, PinType.C, PinType.D, PinType.E })
             {
                 file.Pin_Sentence[pin] = new NYRange()
                 {
@@ -275,10 +275,10 @@ namespace Quaneno.QTone.Core
             foreach (var step in project.Sentences.Items[StepTableType.OKY1].SentenceCollection)
             {
                 // An entry is written only while its index is below MaxSentenceCount and not past
-                // the P00 range (the range is inclusive). Once either limit is reached, the
+                // the A range (the range is inclusive). Once either limit is reached, the
                 // address stops advancing, so the remaining sentences are skipped.
                 if (project.Sentences.Items[StepTableType.OKY1].Enabled && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE) / 2 < project.Sentences.Items[StepTableType.OKY1].MaxSentenceCount
-                    && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE) / 2 <= project.Pins[PinType.P00].Range.Value)
+                    && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE) / 2 <= project.Pins[PinType.A].Range.Value)
                 {
                     // High byte first. For example, BinIndex 0x0123 is stored as 0x01, 0x23.
                     data[CurrentAddress++] = (byte)((step[0].BinIndex >> 8) & 0xFF);
@@ -288,9 +288,9 @@ namespace Quaneno.QTone.Core
             CurrentAddress = ADDRESS_SENTENCE_OKY2_TABLE;
             foreach (var step in project.Sentences.Items[StepTableType.OKY2].SentenceCollection)
             {
-                // Same rule for OKY2, bounded by the G00 range.
+                // Same rule for OKY2, bounded by the F range.
                 if (project.Sentences.Items[StepTableType.OKY2].Enabled && ((CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE) / 2 < project.Sentences.Items[StepTableType.OKY2].MaxSentenceCount
-                    && (CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE) / 2 <= project.Pins[PinType.G00].Range.Value))
+                    && (CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE) / 2 <= project.Pins[PinType.F].Range.Value))
                 {
                     data[CurrentAddress++] = (byte)((step[0].BinIndex >> 8) & 0xFF);
                     data[CurrentAddress++] = (byte)(step[0].BinIndex & 0xFF);
@@ -309,9 +309,9 @@ namespace Quaneno.QTone.Core
                 data[CurrentAddress] = (byte)(project.Sentences.Items[project.Sentences.JumpSentence.SentenceType.Value].SentenceCollection[project.Sentences.JumpSentence.Value][0].BinIndex & 0xFF);
             }
 						// The four single-sentence pins take the consecutive slots 27 to 30, or 59
-						// to 62 without the mode switch, in the order P01, P10, P11, P20.
+						// to 62 without the mode switch, in the order B, C, D, E.
 						CurrentAddress = ADDRESS_SENTENCE_OKY1_TABLE + (option != null && option.ModeSwitch.Value == SwitchType.Enable ? 27 : 59) * 2;
-            foreach (var pin in new PinType[] { PinType.P01, PinType.P10, PinType.P11, PinType.P20 })
+            foreach (var pin in new PinType[] { PinType.B, PinType.C, PinType.D, PinType.E })
             {
                 // An unassigned or out-of-range pin still consumes its 2 bytes. This keeps the
                 // following pins at fixed slots.
@@ -344,9 +344,9 @@ namespace Quaneno.QTone.Core
                 CurrentAddress = ADDRESS_SENTENCE_OKY1_TABLE_2ND;
                 foreach (var step in project.Sentences_Page2.Items[StepTableType.OKY1].SentenceCollection)
                 {
-                    // Bounded by the second-page P00 range rather than the first-page range.
+                    // Bounded by the second-page A range rather than the first-page range.
                     if (project.Sentences_Page2.Items[StepTableType.OKY1].Enabled && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE_2ND) / 2 < project.Sentences_Page2.Items[StepTableType.OKY1].MaxSentenceCount
-                        && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE_2ND) / 2 <= project.Pins[PinType.P00].Range_2nd.Value)
+                        && (CurrentAddress - ADDRESS_SENTENCE_OKY1_TABLE_2ND) / 2 <= project.Pins[PinType.A].Range_2nd.Value)
                     {
                         data[CurrentAddress++] = (byte)((step[0].BinIndex >> 8) & 0xFF);
                         data[CurrentAddress++] = (byte)(step[0].BinIndex & 0xFF);
@@ -356,7 +356,7 @@ namespace Quaneno.QTone.Core
                 foreach (var step in project.Sentences_Page2.Items[StepTableType.OKY2].SentenceCollection)
                 {
                     if (project.Sentences_Page2.Items[StepTableType.OKY2].Enabled && ((CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE_2ND) / 2 < project.Sentences_Page2.Items[StepTableType.OKY2].MaxSentenceCount
-                        && (CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE_2ND) / 2 <= project.Pins[PinType.G00].Range_2nd.Value))
+                        && (CurrentAddress - ADDRESS_SENTENCE_OKY2_TABLE_2ND) / 2 <= project.Pins[PinType.F].Range_2nd.Value))
                     {
                         data[CurrentAddress++] = (byte)((step[0].BinIndex >> 8) & 0xFF);
                         data[CurrentAddress++] = (byte)(step[0].BinIndex & 0xFF);
@@ -370,7 +370,7 @@ namespace Quaneno.QTone.Core
                     data[CurrentAddress] = (byte)(project.Sentences_Page2.Items[project.Sentences_Page2.JumpSentence.SentenceType.Value].SentenceCollection[project.Sentences_Page2.JumpSentence.Value][0].BinIndex & 0xFF);
                 }
                 CurrentAddress = ADDRESS_SENTENCE_OKY1_TABLE_2ND + 27 * 2;
-                foreach (var pin in new PinType[] { PinType.P01, PinType.P10, PinType.P11, PinType.P20 })
+                foreach (var pin in new PinType[] { PinType.B, PinType.C, PinType.D, PinType.E })
                 {
                     if (project.Pins.ContainsKey(pin) && project.Pins[pin].Range_2nd.Enabled && project.Pins[pin].Range_2nd.Value != -1 && project.Sentences_Page2.Items[project.Pins[pin].Range_2nd.SentenceType.Value].SentenceCollection.Count >= project.Pins[pin].Range_2nd.Value + 1)
                     {
@@ -456,12 +456,12 @@ namespace Quaneno.QTone.Core
                 return;
             }
 
-            //P00
+            //A
             data[0x2100] = 0x00;
             // The input type takes a 2-bit field per pin: DoubleClickMode = 0, H = 1, L = 2, NF =
-            // 3. The field is shifted to the pin's position, so G00 uses bits 5 and 6 (for
+            // 3. The field is shifted to the pin's position, so F uses bits 5 and 6 (for
             // example, NF gives 0x60).
-            switch (pins[PinType.P00].InputOption.InputType.Value)
+            switch (pins[PinType.A].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2100] |= 0x01;
@@ -484,16 +484,16 @@ namespace Quaneno.QTone.Core
             // The internal feedback bit is set when feedback is off or is assigned to another pin,
             // so a cleared bit marks the pin that owns it. The same pattern applies to the other
             // feedback, mode switch, motor-recover and alarm bits below.
-            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.P00)               
+            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.A)               
             {
                 data[0x2100] |= 0x08;
             }
 
-            if (pins[PinType.G00].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.F].IO.Value == PinIoModeType.Output)
             {
                 data[0x2100] |= 0x10;
             }
-            switch (pins[PinType.G00].InputOption.InputType.Value)
+            switch (pins[PinType.F].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2100] |= 0x20;
@@ -508,23 +508,23 @@ namespace Quaneno.QTone.Core
                     data[0x2100] |= 0x40;
                     break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.G00)
+            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.F)
             {
                 data[0x2100] |= 0x80;
             }
-            //P01
+            //B
             data[0x2101] = 0x00;
-            // Motor recover 1 is checked against G00 here and against P11 at 0x2102.
-            if (option.MotorRecover1.Value == SwitchType.Disable || option.MotorRecover1.InputPin.Value != PinType.G00)
+            // Motor recover 1 is checked against F here and against D at 0x2102.
+            if (option.MotorRecover1.Value == SwitchType.Disable || option.MotorRecover1.InputPin.Value != PinType.F)
             {
                 data[0x2101] |= 0x01;
             }
 
-            if (pins[PinType.P01].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.B].IO.Value == PinIoModeType.Output)
             {
                 data[0x2101] |= 0x02;
             }
-            switch (pins[PinType.P01].InputOption.InputType.Value)
+            switch (pins[PinType.B].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2101] |= 0x04;
@@ -539,15 +539,15 @@ namespace Quaneno.QTone.Core
                     data[0x2101] |= 0x08;
                     break;
             }
-            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.P01)
+            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.B)
             {
                 data[0x2101] |= 0x10;
             }
-            if (pins[PinType.P10].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.C].IO.Value == PinIoModeType.Output)
             {
                 data[0x2101] |= 0x20;
             }
-            switch (pins[PinType.P10].InputOption.InputType.Value)
+            switch (pins[PinType.C].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2101] |= 0x40;
@@ -563,21 +563,21 @@ namespace Quaneno.QTone.Core
                     break;
             }
 
-            //P10
+            //C
             data[0x2102] = 0x00;
-            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.P10)
+            if (option.InternalFeedback.Value == SwitchType.Disable || option.InternalFeedback.Key.Value != PinType.C)
             {
                 data[0x2102] |= 0x01;
             }
-            if (option.ModeSwitch.Value == SwitchType.Disable || option.ModeSwitch.Key.Value != PinType.P10)
+            if (option.ModeSwitch.Value == SwitchType.Disable || option.ModeSwitch.Key.Value != PinType.C)
             {
                 data[0x2102] |= 0x02;
             }
-            if (pins[PinType.P11].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.D].IO.Value == PinIoModeType.Output)
             {
                 data[0x2102] |= 0x04;
             }
-            switch (pins[PinType.P11].InputOption.InputType.Value)
+            switch (pins[PinType.D].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2102] |= 0x08;
@@ -592,12 +592,12 @@ namespace Quaneno.QTone.Core
                     data[0x2102] |= 0x10;
                     break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.P11)               
+            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.D)               
             {
                 data[0x2102] |= 0x20;
             }
 
-            if (option.MotorRecover1.Value == SwitchType.Disable || option.MotorRecover1.InputPin.Value != PinType.P11)
+            if (option.MotorRecover1.Value == SwitchType.Disable || option.MotorRecover1.InputPin.Value != PinType.D)
             {
                 data[0x2102] |= 0x40;
             }
@@ -605,13 +605,13 @@ namespace Quaneno.QTone.Core
             {
                 data[0x2102] |= 0x80;
             }
-            //P20
+            //E
             data[0x2103] = 0x01;
-            if (pins[PinType.P20].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.E].IO.Value == PinIoModeType.Output)
             {
                 data[0x2103] |= 0x02;
             }
-            switch (pins[PinType.P20].InputOption.InputType.Value)
+            switch (pins[PinType.E].InputOption.InputType.Value)
             {
                 case PinInputType.H:
                     data[0x2103] |= 0x04;
@@ -626,16 +626,16 @@ namespace Quaneno.QTone.Core
                     data[0x2103] |= 0x08;
                     break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.P20)               
+            if (option.InternalFeedback_2nd.Value == SwitchType.Disable || option.InternalFeedback_2nd.Key.Value != PinType.E)               
             {
                 data[0x2103] |= 0x10;
             }
-            if (option.ModeSwitch.Value == SwitchType.Disable || option.ModeSwitch.Key.Value != PinType.P20)
+            if (option.ModeSwitch.Value == SwitchType.Disable || option.ModeSwitch.Key.Value != PinType.E)
             {
                 data[0x2103] |= 0x20;
             }
 
-            if (option.MotorRecover2.Value == SwitchType.Disable || option.MotorRecover2.InputPin.Value != PinType.P20)               
+            if (option.MotorRecover2.Value == SwitchType.Disable || option.MotorRecover2.InputPin.Value != PinType.E)               
             {
                 data[0x2103] |= 0x40;
             }
@@ -651,248 +651,248 @@ namespace Quaneno.QTone.Core
             {
                 data[0x2104] |= 0x01;
             }          
-            // Each pin has four trigger flags in a fixed order: edge, level, immediate and
-            // debounce. The fields run consecutively from P00 through P20, first for the primary
+            // Each pin has four trigger flags in a fixed order: Edge, Hold, Irretrigger and
+            // debounce. The fields run consecutively from A through E, first for the primary
             // input options and then, from 0x2107 bit 2, for InputOption_2nd. Because of this, one
             // pin's flags can straddle a byte boundary.
-            if (pins[PinType.P00].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.A].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2104] |= 0x04;
             }
-            if (pins[PinType.P00].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.A].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2104] |= 0x08;
             }
-            if (pins[PinType.P00].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.A].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2104] |= 0x10;
             }
-            if (pins[PinType.P00].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.A].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2104] |= 0x20;
             }
-            if (pins[PinType.G00].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.F].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2104] |= 0x40;
             }
-            if (pins[PinType.G00].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.F].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2104] |= 0x80;
             }
 
             data[0x2105] = 0x00;
-            if (pins[PinType.G00].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.F].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2105] |= 0x01;
             }
-            if (pins[PinType.G00].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.F].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2105] |= 0x02;
             }
-            if (pins[PinType.P01].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.B].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2105] |= 0x04;
             }
-            if (pins[PinType.P01].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.B].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2105] |= 0x08;
             }
-            if (pins[PinType.P01].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.B].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2105] |= 0x10;
             }
-            if (pins[PinType.P01].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.B].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2105] |= 0x20;
             }
-            if (pins[PinType.P10].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.C].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2105] |= 0x40;
             }
-            if (pins[PinType.P10].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.C].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2105] |= 0x80;
             }
 
             data[0x2106] = 0x00;
-            if (pins[PinType.P10].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.C].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2106] |= 0x01;
             }
-            if (pins[PinType.P10].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.C].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2106] |= 0x02;
             }
-            if (pins[PinType.P11].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.D].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2106] |= 0x04;
             }
-            if (pins[PinType.P11].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.D].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2106] |= 0x08;
             }
-            if (pins[PinType.P11].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.D].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2106] |= 0x10;
             }
-            if (pins[PinType.P11].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.D].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2106] |= 0x20;
             }
-            if (pins[PinType.P20].InputOption.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.E].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2106] |= 0x40;
             }
-            if (pins[PinType.P20].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.E].InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2106] |= 0x80;
             }
 
             data[0x2107] = 0x00;
-            if (pins[PinType.P20].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.E].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2107] |= 0x01;
             }
-            if (pins[PinType.P20].InputOption.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.E].InputOption.Debounce.Value == DebounceType.Short)
             {
                 data[0x2107] |= 0x02;
             }
-            if (pins[PinType.P00].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2107] |= 0x04;
             }
-            if (pins[PinType.P00].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2107] |= 0x08;
             }
-            if (pins[PinType.P00].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2107] |= 0x10;
             }
-            if (pins[PinType.P00].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.A].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x2107] |= 0x20;
             }
-            if (pins[PinType.G00].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2107] |= 0x40;
             }
-            if (pins[PinType.G00].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2107] |= 0x80;
             }
 
             data[0x2108] = 0x00;
-            if (pins[PinType.G00].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2108] |= 0x01;
             }
-            if (pins[PinType.G00].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.F].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x2108] |= 0x02;
             }
-            if (pins[PinType.P01].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2108] |= 0x04;
             }
-            if (pins[PinType.P01].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2108] |= 0x08;
             }
-            if (pins[PinType.P01].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2108] |= 0x10;
             }
-            if (pins[PinType.P01].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.B].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x2108] |= 0x20;
             }
-            if (pins[PinType.P10].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2108] |= 0x40;
             }
-            if (pins[PinType.P10].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2108] |= 0x80;
             }
 
             data[0x2109] = 0x00;
-            if (pins[PinType.P10].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2109] |= 0x01;
             }
-            if (pins[PinType.P10].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.C].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x2109] |= 0x02;
             }
-            if (pins[PinType.P11].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2109] |= 0x04;
             }
-            if (pins[PinType.P11].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2109] |= 0x08;
             }
-            if (pins[PinType.P11].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x2109] |= 0x10;
             }
-            if (pins[PinType.P11].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.D].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x2109] |= 0x20;
             }
-            if (pins[PinType.P20].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.LeadingEdge)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Edge)
             {
                 data[0x2109] |= 0x40;
             }
-            if (pins[PinType.P20].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Level)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
             {
                 data[0x2109] |= 0x80;
             }
 
             data[0x210A] = 0x00;
-            if (pins[PinType.P20].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Immediately)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Irretrigger)
             {
                 data[0x210A] |= 0x01;
             }
-            if (pins[PinType.P20].InputOption_2nd.Debounce.Value == DebounceType.Enable)
+            if (pins[PinType.E].InputOption_2nd.Debounce.Value == DebounceType.Short)
             {
                 data[0x210A] |= 0x02;
             }
-            // The toggle pin index is encoded in bits 2 and 3 (P00 = 0, P01 = 1, P10 = 2, P11 =
-            // 3). Any other pin leaves the field at 0, the same as P00.
+            // The toggle pin index is encoded in bits 2 and 3 (A = 0, B = 1, C = 2, D =
+            // 3). Any other pin leaves the field at 0, the same as A.
             if (option.ToggleOnOff.Value == SwitchType.Enable || option.EdgeLoop.Value == SwitchType.Enable)
             {
                 switch (option.ToggleOnOff.Key.Value)
                 {
-                    case PinType.P00:
+                    case PinType.A:
                         break;
-                    case PinType.P01:
+                    case PinType.B:
                         data[0x210A] |= 0x04;
                         break;
-                    case PinType.P10:
+                    case PinType.C:
                         data[0x210A] |= 0x08;
                         break;
-                    case PinType.P11:
+                    case PinType.D:
                         data[0x210A] |= 0x0C;
                         break;
                 }
             }
-            // The second toggle field is bits 4 and 5 with G00 = 0, P20 = 1, P10 = 2 and P11 = 3,
+            // The second toggle field is bits 4 and 5 with F = 0, E = 1, C = 2 and D = 3,
             // which is a different pin order from the first field.
             if (option.ToggleOnOff_2nd.Value == SwitchType.Enable || option.EdgeLoop_2nd.Value == SwitchType.Enable)
             {
                 switch (option.ToggleOnOff_2nd.Key.Value)
                 {
-                    case PinType.G00:
+                    case PinType.F:
                         break;
-                    case PinType.P20:
+                    case PinType.E:
                         data[0x210A] |= 0x10;
                         break;
-                    case PinType.P10:
+                    case PinType.C:
                         data[0x210A] |= 0x20;
                         break;
-                    case PinType.P11:
+                    case PinType.D:
                         data[0x210A] |= 0x30;
                         break;
                 }
@@ -958,8 +958,8 @@ namespace Quaneno.QTone.Core
             {
                 data[0x210C] |= 0x20;
             }
-            // The alarm bit is set when snooze is off or when its key pin is P01.
-            if (option.AlarmSnooze.Value == SwitchType.Disable || option.AlarmSnooze.Key.Value == PinType.P01)
+            // The alarm bit is set when snooze is off or when its key pin is B.
+            if (option.AlarmSnooze.Value == SwitchType.Disable || option.AlarmSnooze.Key.Value == PinType.B)
             {
                 data[0x210C] |= 0x40;
             }
@@ -969,7 +969,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x210D] = 0x00;
-            if (pins[PinType.P00].InputOption.TriggerFunction.Value == PinTriggerFunciton.Repeat)
+            if (pins[PinType.A].InputOption.TriggerFunction.Value == PinTriggerFunciton.Repeat)
             {
                 data[0x210D] |= 0x01;
             }
@@ -977,24 +977,24 @@ namespace Quaneno.QTone.Core
             {
                 data[0x210D] |= 0x02;
             }
-            // The P00 range goes into bits 2 to 7. A range of -1 becomes 0xFF, and 0xFF << 2 =
+            // The A range goes into bits 2 to 7. A range of -1 becomes 0xFF, and 0xFF << 2 =
             // 0x3FC truncates to 0xFC, so all six bits are filled. Ranges above 63 would lose
-            // their high bits. Unlike G00 below, Range.Enabled is not consulted.
-            data[0x210D] |= (byte)((pins[PinType.P00].Range.Value == -1 ? 0xFF : pins[PinType.P00].Range.Value) << 2);
+            // their high bits. Unlike F below, Range.Enabled is not consulted.
+            data[0x210D] |= (byte)((pins[PinType.A].Range.Value == -1 ? 0xFF : pins[PinType.A].Range.Value) << 2);
 
             data[0x210E] = 0x00;
             if (option.MatrixCombination.Value != MatrixCombinationType.NoCombination)
 			{
 				data[0x210E] |= 0x01;
 			}
-            if (pins[PinType.P00].InputOption.Reset.Value == OKYResetSwitch.Enable)
+            if (pins[PinType.A].InputOption.Reset.Value == OKYResetSwitch.Enable)
             {
                 data[0x210E] |= 0x02;
             }
 
-            // The G00 range is written to bits 2 to 7 in the same way, but a disabled range writes
+            // The F range is written to bits 2 to 7 in the same way, but a disabled range writes
             // 0.
-            data[0x210E] |= (byte)(((!pins[PinType.G00].Range.Enabled) ? 0 : (pins[PinType.G00].Range.Value == -1 ? 0xFF : pins[PinType.G00].Range.Value)) << 2);
+            data[0x210E] |= (byte)(((!pins[PinType.F].Range.Enabled) ? 0 : (pins[PinType.F].Range.Value == -1 ? 0xFF : pins[PinType.F].Range.Value)) << 2);
 
             // 0x210F starts with bits 5 and 7 set. Bit 6 is set when LVR is not enabled.
             data[0x210F] = 0xA0;
@@ -1002,7 +1002,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x210F] |= 0x01;
             }
-            if (pins[PinType.G00].InputOption.TriggerFunction.Value == PinTriggerFunciton.Repeat)
+            if (pins[PinType.F].InputOption.TriggerFunction.Value == PinTriggerFunciton.Repeat)
             {
                 data[0x210F] |= 0x02;
             }
@@ -1014,7 +1014,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x210F] |= 0x08;
             }
-            if (pins[PinType.G00].InputOption.Reset.Value == OKYResetSwitch.Enable)
+            if (pins[PinType.F].InputOption.Reset.Value == OKYResetSwitch.Enable)
             {
                 data[0x210F] |= 0x10;
             }
@@ -1049,12 +1049,12 @@ namespace Quaneno.QTone.Core
 
             data[0x2111] = 0x00;
             // Bit 0 is set only when no pin's output connects to GND.
-            if (pins[PinType.P00].OutputOption.ConnectType.Value != ConnectType.GND &&
-                pins[PinType.G00].OutputOption.ConnectType.Value != ConnectType.GND &&
-                pins[PinType.P01].OutputOption.ConnectType.Value != ConnectType.GND &&
-                pins[PinType.P10].OutputOption.ConnectType.Value != ConnectType.GND &&
-                pins[PinType.P11].OutputOption.ConnectType.Value != ConnectType.GND &&
-                pins[PinType.P20].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.A].OutputOption.ConnectType.Value != ConnectType.GND &&
+                pins[PinType.F].OutputOption.ConnectType.Value != ConnectType.GND &&
+                pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.GND &&
+                pins[PinType.C].OutputOption.ConnectType.Value != ConnectType.GND &&
+                pins[PinType.D].OutputOption.ConnectType.Value != ConnectType.GND &&
+                pins[PinType.E].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2111] |= 0x01;
             }
@@ -1066,14 +1066,14 @@ namespace Quaneno.QTone.Core
             {
                 data[0x2111] |= 0x04;
             }
-            if (pins[PinType.P01].OutputOption.ConnectType.Value == ConnectType.NFET)
+            if (pins[PinType.B].OutputOption.ConnectType.Value == ConnectType.NFET)
             {
                 data[0x2111] |= 0x08;
             }
 
-            // The P01 output type maps to 0x10 for push-pull variants, 0x20 for open-drain and
+            // The B output type maps to 0x10 for push-pull variants, 0x20 for open-drain and
             // 0x50 or 0x90 for the Clike types. The FET variants also set one bit each in 0x2112.
-            switch (pins[PinType.P01].OutputOption.OutputType.Value)
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.PushPull:
                 case PinOutputType.PushPullWithNfet:
@@ -1096,7 +1096,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2112] = 0x00;
-            switch (pins[PinType.P01].OutputOption.OutputType.Value)
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.FetPushPull_High:
                     data[0x2112] |= 0x01;
@@ -1126,13 +1126,13 @@ namespace Quaneno.QTone.Core
                         break;
                 }
             }
-            if (pins[PinType.P10].OutputOption.ConnectType.Value == ConnectType.NFET)
+            if (pins[PinType.C].OutputOption.ConnectType.Value == ConnectType.NFET)
             {
                 data[0x2112] |= 0x40;
             }
-            // The P10 output fields are split across two bytes. Bit 7 of 0x2112 marks the
+            // The C output fields are split across two bytes. Bit 7 of 0x2112 marks the
             // push-pull-style types, and 0x2113 holds one bit per remaining type.
-            switch (pins[PinType.P10].OutputOption.OutputType.Value)
+            switch (pins[PinType.C].OutputOption.OutputType.Value)
             {
                 case PinOutputType.PushPull:
                 case PinOutputType.PushPullWithNfet:
@@ -1147,7 +1147,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2113] = 0x00;
-            switch (pins[PinType.P10].OutputOption.OutputType.Value)
+            switch (pins[PinType.C].OutputOption.OutputType.Value)
             {
                 case PinOutputType.OpenDrain:
                 case PinOutputType.OpenDrainWithNfet:
@@ -1172,7 +1172,7 @@ namespace Quaneno.QTone.Core
                     data[0x2113] |= 0x40;
                     break;
             }
-            // For motor recover 2, only the P01 signal sets a bit here (0x80). The P11 signal sets
+            // For motor recover 2, only the B signal sets a bit here (0x80). The D signal sets
             // bit 0 of 0x2114 below, and H sets nothing.
             if (option.MotorRecover2.Value == SwitchType.Enable)
             {
@@ -1206,13 +1206,13 @@ namespace Quaneno.QTone.Core
                         break;
                 }
             }
-            if (pins[PinType.P11].OutputOption.ConnectType.Value == ConnectType.NFET)
+            if (pins[PinType.D].OutputOption.ConnectType.Value == ConnectType.NFET)
             {
                 data[0x2114] |= 0x02;
             }
-            // For P11, Clike and FetPushPull types include the push-pull bit 0x04 in their code
+            // For D, Clike and FetPushPull types include the push-pull bit 0x04 in their code
             // (for example, 0x14 and 0x44). The FetOutpush types use 0x2115 instead.
-            switch (pins[PinType.P11].OutputOption.OutputType.Value)
+            switch (pins[PinType.D].OutputOption.OutputType.Value)
             {
                 case PinOutputType.PushPull:
                 case PinOutputType.PushPullWithNfet:
@@ -1239,7 +1239,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2115] = 0x00;
-            switch (pins[PinType.P11].OutputOption.OutputType.Value)
+            switch (pins[PinType.D].OutputOption.OutputType.Value)
             {
                 case PinOutputType.FetOutpush_High:
                     data[0x2115] |= 0x01;
@@ -1248,13 +1248,13 @@ namespace Quaneno.QTone.Core
                     data[0x2115] |= 0x02;
                     break;
             }
-            if (pins[PinType.P20].OutputOption.ConnectType.Value == ConnectType.NFET)
+            if (pins[PinType.E].OutputOption.ConnectType.Value == ConnectType.NFET)
             {
                 data[0x2115] |= 0x04;
             }
-            // P20 groups FetPushPull_Low with push-pull but gives FetPushPull_High its own code,
+            // E groups FetPushPull_Low with push-pull but gives FetPushPull_High its own code,
             // 0x88. The remaining FET bits go into 0x2116.
-            switch (pins[PinType.P20].OutputOption.OutputType.Value)
+            switch (pins[PinType.E].OutputOption.OutputType.Value)
             {
                 case PinOutputType.PushPull:
                 case PinOutputType.PushPullWithNfet:
@@ -1279,7 +1279,7 @@ namespace Quaneno.QTone.Core
             }
 
             data[0x2116] = 0x00;
-            switch (pins[PinType.P20].OutputOption.OutputType.Value)
+            switch (pins[PinType.E].OutputOption.OutputType.Value)
             {
                 case PinOutputType.FetPushPull_Low:
                     data[0x2116] |= 0x01;
@@ -1291,11 +1291,11 @@ namespace Quaneno.QTone.Core
                     data[0x2116] |= 0x04;
                     break;
             }
-            if (pins[PinType.G00].OutputOption.ConnectType.Value == ConnectType.NFET)
+            if (pins[PinType.F].OutputOption.ConnectType.Value == ConnectType.NFET)
             {
                 data[0x2116] |= 0x08;
             }
-            switch (pins[PinType.G00].OutputOption.OutputType.Value)
+            switch (pins[PinType.F].OutputOption.OutputType.Value)
             {
                 case PinOutputType.PushPull:
                 case PinOutputType.PushPullWithNfet:
@@ -1319,7 +1319,7 @@ namespace Quaneno.QTone.Core
 
             // The high nibble of 0x2117 is fixed at 0xF0.
             data[0x2117] = 0xF0;
-            switch (pins[PinType.G00].OutputOption.OutputType.Value)
+            switch (pins[PinType.F].OutputOption.OutputType.Value)
             {
                 case PinOutputType.FetPushPull_High:
                     data[0x2117] |= 0x01;
@@ -1338,23 +1338,23 @@ namespace Quaneno.QTone.Core
             // 0x2118 starts at 0xC0. Each bit is set for a pin whose output is not connected to
             // GND.
             data[0x2118] = 0xC0;
-            if (pins[PinType.P01].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2118] |= 0x02;
             }
-            if (pins[PinType.P10].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.C].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2118] |= 0x04;
             }
-            if (pins[PinType.P11].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.D].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2118] |= 0x08;
             }
-            if (pins[PinType.P20].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.E].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2118] |= 0x10;
             }
-            if (pins[PinType.G00].OutputOption.ConnectType.Value != ConnectType.GND)
+            if (pins[PinType.F].OutputOption.ConnectType.Value != ConnectType.GND)
             {
                 data[0x2118] |= 0x20;
             }
@@ -1401,69 +1401,69 @@ namespace Quaneno.QTone.Core
             {
                 data[0x211A] |= 0x02;
             }
-            // The second-page P00 range goes into bits 2 to 6. A range of -1 becomes 0x1F, giving
+            // The second-page A range goes into bits 2 to 6. A range of -1 becomes 0x1F, giving
             // 0x7C after the shift, and a disabled range gives 0.
-            data[0x211A] |= (byte)(((!pins[PinType.P00].Range_2nd.Enabled) ? 0 : (pins[PinType.P00].Range_2nd.Value == -1 ? 0x1F : pins[PinType.P00].Range_2nd.Value)) << 2);
+            data[0x211A] |= (byte)(((!pins[PinType.A].Range_2nd.Enabled) ? 0 : (pins[PinType.A].Range_2nd.Value == -1 ? 0x1F : pins[PinType.A].Range_2nd.Value)) << 2);
 
             data[0x211B] = 0xE0;
-            // The second-page G00 range uses the low 5 bits under a fixed 0xE0.
-            data[0x211B] |= (byte)((!pins[PinType.G00].Range_2nd.Enabled) ? 0 : (pins[PinType.G00].Range_2nd.Value == -1 ? 0x1F : pins[PinType.G00].Range_2nd.Value));
+            // The second-page F range uses the low 5 bits under a fixed 0xE0.
+            data[0x211B] |= (byte)((!pins[PinType.F].Range_2nd.Enabled) ? 0 : (pins[PinType.F].Range_2nd.Value == -1 ? 0x1F : pins[PinType.F].Range_2nd.Value));
 
             // 0x211C starts at 0x7C. Bits 0 and 1 are set when the mode switch is off or is keyed
-            // to a pin other than P10 or P20 respectively.
+            // to a pin other than C or E respectively.
             data[0x211C] = 0x7C;
-            if (option.ModeSwitch.Value != SwitchType.Enable || option.ModeSwitch.Key.Value != PinType.P10)
+            if (option.ModeSwitch.Value != SwitchType.Enable || option.ModeSwitch.Key.Value != PinType.C)
             {
                 data[0x211C] |= 0x01;
             }
 
-            if (option.ModeSwitch.Value != SwitchType.Enable || option.ModeSwitch.Key.Value != PinType.P20)
+            if (option.ModeSwitch.Value != SwitchType.Enable || option.ModeSwitch.Key.Value != PinType.E)
             {
                 data[0x211C] |= 0x02;
             }
             // From here on, bits are only cleared in 0x211E and 0x211F, never set. The remaining
             // bits keep whatever value the buffer already holds.
-            if (pins[PinType.P01].OutputOption.OutputType.Value == PinOutputType.PushPull)
+            if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.PushPull)
             {
                 data[0x211E] &= 0xBF;
             }
-            else if (pins[PinType.P01].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
+            else if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
             {
                 data[0x211E] &= 0x7F;
             }
 
-            if (pins[PinType.P10].OutputOption.OutputType.Value == PinOutputType.PushPull)
+            if (pins[PinType.C].OutputOption.OutputType.Value == PinOutputType.PushPull)
             {
                 data[0x211F] &= 0xFE;
             }
-            else if (pins[PinType.P10].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
+            else if (pins[PinType.C].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
             {
                 data[0x211F] &= 0xFD;
             }
 
-            if (pins[PinType.P11].OutputOption.OutputType.Value == PinOutputType.PushPull)
+            if (pins[PinType.D].OutputOption.OutputType.Value == PinOutputType.PushPull)
             {
                 data[0x211F] &= 0xFB;
 				}
-				else if (pins[PinType.P11].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
+				else if (pins[PinType.D].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
             {
                 data[0x211F] &= 0xF7;
             }
 
-            if (pins[PinType.P20].OutputOption.OutputType.Value == PinOutputType.PushPull)
+            if (pins[PinType.E].OutputOption.OutputType.Value == PinOutputType.PushPull)
             {
                 data[0x211F] &= 0xEF;
             }
-            else if (pins[PinType.P20].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
+            else if (pins[PinType.E].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
             {
                 data[0x211F] &= 0xDF;
             }
 
-            if (pins[PinType.G00].OutputOption.OutputType.Value == PinOutputType.PushPull)
+            if (pins[PinType.F].OutputOption.OutputType.Value == PinOutputType.PushPull)
             {
                 data[0x211F] &= 0xBF;
             }
-            else if (pins[PinType.G00].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
+            else if (pins[PinType.F].OutputOption.OutputType.Value == PinOutputType.OpenDrain)
             {
                 data[0x211F] &= 0x7F;
             }
@@ -1627,11 +1627,11 @@ namespace Quaneno.QTone.Core
                 data[CurrentAddress++] = (byte)(((step.Section.Value.SectionType == SectionType.Voice ? GetStepPlaySpeed(step) : GetStepEnvelopeLength(step) | (GetStepEnvelopeLength(step) << 2)) << 4) | ((step.IsEndStep ? 1 : 0) << 3) | ((step.Section.Value.SectionType == SectionType.Voice ? 1 : 0) << 2) | GetSectionType(step.Section.Value));
                 // Only 7 bits of BinId fit, so IDs above 127 wrap. Bit 7 is always set.
                 data[CurrentAddress++] = (byte)((step.Section.Value.BinId & 0x7F) | 0x80);
-                // The P01 output occupies bits 6 and 7, and the tempo occupies bits 0 to 4 (a
+                // The B output occupies bits 6 and 7, and the tempo occupies bits 0 to 4 (a
                 // 5-bit mask). Bit 5 is always set.
-                data[CurrentAddress++] = (byte)((GetStepIOOutput(step, PinType.P01) << 6) | (GetStepPlayTempo(step) & 0x1F) | 0x20);
-                // Four pin outputs of 2 bits each: G00, P20, P11 and P10 from the high bits down.
-                data[CurrentAddress++] = (byte)((GetStepIOOutput(step, PinType.G00) << 6) | (GetStepIOOutput(step, PinType.P20) << 4) | (GetStepIOOutput(step, PinType.P11) << 2) | GetStepIOOutput(step, PinType.P10));
+                data[CurrentAddress++] = (byte)((GetStepIOOutput(step, PinType.B) << 6) | (GetStepPlayTempo(step) & 0x1F) | 0x20);
+                // Four pin outputs of 2 bits each: F, E, D and C from the high bits down.
+                data[CurrentAddress++] = (byte)((GetStepIOOutput(step, PinType.F) << 6) | (GetStepIOOutput(step, PinType.E) << 4) | (GetStepIOOutput(step, PinType.D) << 2) | GetStepIOOutput(step, PinType.C));
                 // The last 6 bytes of each 16-byte record are skipped and keep their existing
                 // content.
                 CurrentAddress += 6;
@@ -1648,52 +1648,52 @@ namespace Quaneno.QTone.Core
             switch (option.MatrixCombination.Value)
             {
                 case MatrixCombinationType.NoCloseOthers:
-                    return new MatrixSentenceType[] { MatrixSentenceType.Pin10_45, MatrixSentenceType.Pin11_45, MatrixSentenceType.Pin10_4G, MatrixSentenceType.Pin11_4G, MatrixSentenceType.Pin00_43, MatrixSentenceType.PinG0_43, MatrixSentenceType.Pin10_43, MatrixSentenceType.Pin11_43 };
+                    return new MatrixSentenceType[] { MatrixSentenceType.Matrix_VDD_IO1, MatrixSentenceType.Matrix_VDD_IO2, MatrixSentenceType.Matrix_IO3_IO1, MatrixSentenceType.Matrix_IO3_IO2, MatrixSentenceType.Matrix_IO4_OKY1, MatrixSentenceType.Matrix_IO4_OKY2, MatrixSentenceType.Matrix_IO4_IO1, MatrixSentenceType.Matrix_IO4_IO2 };
                 case MatrixCombinationType.NoCloseOthersAndChack:
-                    return new MatrixSentenceType[] { MatrixSentenceType.Pin10_45, MatrixSentenceType.Pin11_45, MatrixSentenceType.Pin10_4G, MatrixSentenceType.Pin11_4G, MatrixSentenceType.Pin10_43, MatrixSentenceType.Pin11_43 };
+                    return new MatrixSentenceType[] { MatrixSentenceType.Matrix_VDD_IO1, MatrixSentenceType.Matrix_VDD_IO2, MatrixSentenceType.Matrix_IO3_IO1, MatrixSentenceType.Matrix_IO3_IO2, MatrixSentenceType.Matrix_IO4_IO1, MatrixSentenceType.Matrix_IO4_IO2 };
                 case MatrixCombinationType.NoCloseOthersForTwoPin:
-                    return new MatrixSentenceType[] { MatrixSentenceType.Pin11_45, MatrixSentenceType.Pin11_4G, MatrixSentenceType.Pin00_43, MatrixSentenceType.PinG0_43, MatrixSentenceType.Pin10_43, MatrixSentenceType.Pin11_43 };
+                    return new MatrixSentenceType[] { MatrixSentenceType.Matrix_VDD_IO2, MatrixSentenceType.Matrix_IO3_IO2, MatrixSentenceType.Matrix_IO4_OKY1, MatrixSentenceType.Matrix_IO4_OKY2, MatrixSentenceType.Matrix_IO4_IO1, MatrixSentenceType.Matrix_IO4_IO2 };
                 case MatrixCombinationType.NoCombinationForTwoPin:
-                    return new MatrixSentenceType[] { MatrixSentenceType.Pin11_45, MatrixSentenceType.Pin11_4G, MatrixSentenceType.Pin11_43 };
+                    return new MatrixSentenceType[] { MatrixSentenceType.Matrix_VDD_IO2, MatrixSentenceType.Matrix_IO3_IO2, MatrixSentenceType.Matrix_IO4_IO2 };
                 case MatrixCombinationType.NoCloseOthersAndOpend:
-                    return new MatrixSentenceType[] { MatrixSentenceType.Pin00_43, MatrixSentenceType.PinG0_43, MatrixSentenceType.Pin10_43, MatrixSentenceType.Pin11_43 };
+                    return new MatrixSentenceType[] { MatrixSentenceType.Matrix_IO4_OKY1, MatrixSentenceType.Matrix_IO4_OKY2, MatrixSentenceType.Matrix_IO4_IO1, MatrixSentenceType.Matrix_IO4_IO2 };
             }
             return new MatrixSentenceType[0];
         }
 
         /// <summary>
-        /// Maps each matrix slot to the range on the row pin keyed by the column pin: P45, P11 or
-        /// P20. The isModeSwitch parameter selects the second-page ranges.
+        /// Maps each matrix slot to the range on the row pin keyed by the column pin: VDD, D or
+        /// E. The isModeSwitch parameter selects the second-page ranges.
         /// </summary>
         private Dictionary<MatrixSentenceType, RuleOption_PinSentenceRange<int>> GetMatrixCombinationRanges(QToneProject project, bool isModeSwitch)
         {
             if (isModeSwitch)
                 return new Dictionary<MatrixSentenceType, RuleOption_PinSentenceRange<int>>()
             {
-                { MatrixSentenceType.Pin10_45, project.Pins[PinType.P01].MatrixRange_2nd[PinType.P45] },
-                { MatrixSentenceType.Pin11_45, project.Pins[PinType.P10].MatrixRange_2nd[PinType.P45] },
-                { MatrixSentenceType.Pin00_4G, project.Pins[PinType.P00].MatrixRange_2nd[PinType.P11] },
-                { MatrixSentenceType.PinG0_4G, project.Pins[PinType.G00].MatrixRange_2nd[PinType.P11] },
-                { MatrixSentenceType.Pin10_4G, project.Pins[PinType.P01].MatrixRange_2nd[PinType.P11] },
-                { MatrixSentenceType.Pin11_4G, project.Pins[PinType.P10].MatrixRange_2nd[PinType.P11] },
-                { MatrixSentenceType.Pin00_43, project.Pins[PinType.P00].MatrixRange_2nd[PinType.P20] },
-                { MatrixSentenceType.PinG0_43, project.Pins[PinType.G00].MatrixRange_2nd[PinType.P20] },
-                { MatrixSentenceType.Pin10_43, project.Pins[PinType.P01].MatrixRange_2nd[PinType.P20] },
-                { MatrixSentenceType.Pin11_43, project.Pins[PinType.P10].MatrixRange_2nd[PinType.P20] }
+                { MatrixSentenceType.Matrix_VDD_IO1, project.Pins[PinType.B].MatrixRange_2nd[PinType.VDD] },
+                { MatrixSentenceType.Matrix_VDD_IO2, project.Pins[PinType.C].MatrixRange_2nd[PinType.VDD] },
+                { MatrixSentenceType.Matrix_IO3_OKY1, project.Pins[PinType.A].MatrixRange_2nd[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_OKY2, project.Pins[PinType.F].MatrixRange_2nd[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_IO1, project.Pins[PinType.B].MatrixRange_2nd[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_IO2, project.Pins[PinType.C].MatrixRange_2nd[PinType.D] },
+                { MatrixSentenceType.Matrix_IO4_OKY1, project.Pins[PinType.A].MatrixRange_2nd[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_OKY2, project.Pins[PinType.F].MatrixRange_2nd[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_IO1, project.Pins[PinType.B].MatrixRange_2nd[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_IO2, project.Pins[PinType.C].MatrixRange_2nd[PinType.E] }
             };
 
             return new Dictionary<MatrixSentenceType, RuleOption_PinSentenceRange<int>>()
             {
-                { MatrixSentenceType.Pin10_45, project.Pins[PinType.P01].MatrixRange[PinType.P45] },
-                { MatrixSentenceType.Pin11_45, project.Pins[PinType.P10].MatrixRange[PinType.P45] },
-                { MatrixSentenceType.Pin00_4G, project.Pins[PinType.P00].MatrixRange[PinType.P11] },
-                { MatrixSentenceType.PinG0_4G, project.Pins[PinType.G00].MatrixRange[PinType.P11] },
-                { MatrixSentenceType.Pin10_4G, project.Pins[PinType.P01].MatrixRange[PinType.P11] },
-                { MatrixSentenceType.Pin11_4G, project.Pins[PinType.P10].MatrixRange[PinType.P11] },
-                { MatrixSentenceType.Pin00_43, project.Pins[PinType.P00].MatrixRange[PinType.P20] },
-                { MatrixSentenceType.PinG0_43, project.Pins[PinType.G00].MatrixRange[PinType.P20] },
-                { MatrixSentenceType.Pin10_43, project.Pins[PinType.P01].MatrixRange[PinType.P20] },
-                { MatrixSentenceType.Pin11_43, project.Pins[PinType.P10].MatrixRange[PinType.P20] }
+                { MatrixSentenceType.Matrix_VDD_IO1, project.Pins[PinType.B].MatrixRange[PinType.VDD] },
+                { MatrixSentenceType.Matrix_VDD_IO2, project.Pins[PinType.C].MatrixRange[PinType.VDD] },
+                { MatrixSentenceType.Matrix_IO3_OKY1, project.Pins[PinType.A].MatrixRange[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_OKY2, project.Pins[PinType.F].MatrixRange[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_IO1, project.Pins[PinType.B].MatrixRange[PinType.D] },
+                { MatrixSentenceType.Matrix_IO3_IO2, project.Pins[PinType.C].MatrixRange[PinType.D] },
+                { MatrixSentenceType.Matrix_IO4_OKY1, project.Pins[PinType.A].MatrixRange[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_OKY2, project.Pins[PinType.F].MatrixRange[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_IO1, project.Pins[PinType.B].MatrixRange[PinType.E] },
+                { MatrixSentenceType.Matrix_IO4_IO2, project.Pins[PinType.C].MatrixRange[PinType.E] }
             };
         }
 
@@ -1707,30 +1707,30 @@ namespace Quaneno.QTone.Core
             {
                 return new Dictionary<MatrixSentenceType, int>()
                 {
-                    { MatrixSentenceType.Pin10_45, 0x12},
-                    { MatrixSentenceType.Pin11_45, 0x13},
-                    { MatrixSentenceType.Pin00_4G, 0x14},
-                    { MatrixSentenceType.PinG0_4G, 0x15},
-                    { MatrixSentenceType.Pin10_4G, 0x16},
-                    { MatrixSentenceType.Pin11_4G, 0x17},
-                    { MatrixSentenceType.Pin00_43, 0x18},
-                    { MatrixSentenceType.PinG0_43, 0x19},
-                    { MatrixSentenceType.Pin10_43, 0x1A},
-                    { MatrixSentenceType.Pin11_43, 0x1B}
+                    { MatrixSentenceType.Matrix_VDD_IO1, 0x12},
+                    { MatrixSentenceType.Matrix_VDD_IO2, 0x13},
+                    { MatrixSentenceType.Matrix_IO3_OKY1, 0x14},
+                    { MatrixSentenceType.Matrix_IO3_OKY2, 0x15},
+                    { MatrixSentenceType.Matrix_IO3_IO1, 0x16},
+                    { MatrixSentenceType.Matrix_IO3_IO2, 0x17},
+                    { MatrixSentenceType.Matrix_IO4_OKY1, 0x18},
+                    { MatrixSentenceType.Matrix_IO4_OKY2, 0x19},
+                    { MatrixSentenceType.Matrix_IO4_IO1, 0x1A},
+                    { MatrixSentenceType.Matrix_IO4_IO2, 0x1B}
                 };
             }
             return new Dictionary<MatrixSentenceType, int>()
             {
-                { MatrixSentenceType.Pin10_45, 0x32},
-                { MatrixSentenceType.Pin11_45, 0x33},
-                { MatrixSentenceType.Pin00_4G, 0x34},
-                { MatrixSentenceType.PinG0_4G, 0x35},
-                { MatrixSentenceType.Pin10_4G, 0x36},
-                { MatrixSentenceType.Pin11_4G, 0x37},
-                { MatrixSentenceType.Pin00_43, 0x38},
-                { MatrixSentenceType.PinG0_43, 0x39},
-                { MatrixSentenceType.Pin10_43, 0x3A},
-                { MatrixSentenceType.Pin11_43, 0x3B}
+                { MatrixSentenceType.Matrix_VDD_IO1, 0x32},
+                { MatrixSentenceType.Matrix_VDD_IO2, 0x33},
+                { MatrixSentenceType.Matrix_IO3_OKY1, 0x34},
+                { MatrixSentenceType.Matrix_IO3_OKY2, 0x35},
+                { MatrixSentenceType.Matrix_IO3_IO1, 0x36},
+                { MatrixSentenceType.Matrix_IO3_IO2, 0x37},
+                { MatrixSentenceType.Matrix_IO4_OKY1, 0x38},
+                { MatrixSentenceType.Matrix_IO4_OKY2, 0x39},
+                { MatrixSentenceType.Matrix_IO4_IO1, 0x3A},
+                { MatrixSentenceType.Matrix_IO4_IO2, 0x3B}
             };
         }
     }

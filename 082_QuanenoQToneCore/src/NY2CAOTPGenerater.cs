@@ -57,8 +57,8 @@ namespace Quaneno.QTone.Core
             bool isModeSwitch = option != null && option.ModeSwitch.Value == SwitchType.On;
 
             // page 1 sentence tables.
-            GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY1_TABLE, project.Sentences.Items[StepTableType.OKY1], project.Pins[PinType.Pin6].Range.Value);
-            GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY2_TABLE, project.Sentences.Items[StepTableType.OKY2], project.Pins[PinType.Pin8].Range.Value);
+            GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY1_TABLE, project.Sentences.Items[StepTableType.OKY1], project.Pins[PinType.A].Range.Value);
+            GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY2_TABLE, project.Sentences.Items[StepTableType.OKY2], project.Pins[PinType.F].Range.Value);
 
             if (project.Sentences.JumpSentence.Enabled)
             {
@@ -67,10 +67,10 @@ namespace Quaneno.QTone.Core
                 WriteSentenceAddress(data, ADDRESS_SENTENCE_OKY1_TABLE + (isModeSwitch ? 26 : 58) * 2, GetSentence(project.Sentences.Items, project.Sentences.JumpSentence.SentenceType.Value, project.Sentences.JumpSentence.Value));
             }
 
-            // Pin10, Pin4, Pin2 and Pin1 take four consecutive slots, 27..30 or 59..62, in that
+            // B, C, D and E take four consecutive slots, 27..30 or 59..62, in that
             // fixed order.
             int address = ADDRESS_SENTENCE_OKY1_TABLE + (isModeSwitch ? 27 : 59) * 2;
-            foreach (PinType pinType in new PinType[] { PinType.Pin10, PinType.Pin4, PinType.Pin2, PinType.Pin1 })
+            foreach (PinType pinType in new PinType[] { PinType.B, PinType.C, PinType.D, PinType.E })
             {
                 if (project.Pins.ContainsKey(pinType) && project.Pins[pinType].Range.Enabled)
                 {
@@ -90,8 +90,8 @@ namespace Quaneno.QTone.Core
             // page 2 sentence tables.
             if (isModeSwitch)
             {
-                GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY1_TABLE_2ND, project.Sentences_Page2.Items[StepTableType.OKY1], project.Pins[PinType.Pin6].Range_2nd.Value);
-                GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY2_TABLE_2ND, project.Sentences_Page2.Items[StepTableType.OKY2], project.Pins[PinType.Pin8].Range_2nd.Value);
+                GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY1_TABLE_2ND, project.Sentences_Page2.Items[StepTableType.OKY1], project.Pins[PinType.A].Range_2nd.Value);
+                GenerateSentenceTable(data, ADDRESS_SENTENCE_OKY2_TABLE_2ND, project.Sentences_Page2.Items[StepTableType.OKY2], project.Pins[PinType.F].Range_2nd.Value);
 
                 if (project.Sentences_Page2.JumpSentence.Enabled)
                 {
@@ -103,7 +103,7 @@ namespace Quaneno.QTone.Core
 
                 // These are slots 59..62 from 0x200, which equal slots 27..30 of the 0x240 table.
                 address = ADDRESS_SENTENCE_OKY1_TABLE + 59 * 2;
-                foreach (PinType pinType in new PinType[] { PinType.Pin10, PinType.Pin4, PinType.Pin2, PinType.Pin1 })
+                foreach (PinType pinType in new PinType[] { PinType.B, PinType.C, PinType.D, PinType.E })
                 {
                     if (project.Pins.ContainsKey(pinType) && project.Pins[pinType].Range_2nd.Enabled)
                     {
@@ -223,8 +223,8 @@ namespace Quaneno.QTone.Core
             // 0x100 input mode/noise trigger
             data[0x100] = 0x00;
             // Each pin's input type is a 2-bit field: PWM 3, Analog 2, Edge 1, None 0. Here it
-            // takes bits 0-1; Pin8 uses bits 5-6 and the others shift the same codes.
-            switch (pins[PinType.Pin6].InputOption.InputType.Value)
+            // takes bits 0-1; F uses bits 5-6 and the others shift the same codes.
+            switch (pins[PinType.A].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x100] |= 0x03; break;
                 case PinInputType.Analog: data[0x100] |= 0x02; break;
@@ -237,54 +237,54 @@ namespace Quaneno.QTone.Core
             }
             // Many flags below are set when a feature is off or assigned to another pin. A cleared
             // bit means "enabled on this pin".
-            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.Pin6)
+            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.A)
             {
                 data[0x100] |= 0x08;
             }
-            if (pins[PinType.Pin8].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.F].IO.Value == PinIoModeType.Output)
             {
                 data[0x100] |= 0x10;
             }
-            switch (pins[PinType.Pin8].InputOption.InputType.Value)
+            switch (pins[PinType.F].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x100] |= 0x60; break;
                 case PinInputType.Analog: data[0x100] |= 0x40; break;
                 case PinInputType.Edge: data[0x100] |= 0x20; break;
                 case PinInputType.None: data[0x100] |= 0x00; break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.Pin8)
+            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.F)
             {
                 data[0x100] |= 0x80;
             }
 
             // 0x101 motor recover/ input mode.
             data[0x101] = 0x00;
-            // Motor recover 1 is checked against Pin8 here and against Pin2 in 0x102. Motor
-            // recover 2 is checked against Pin1 in 0x103.
-            if (option.MotorRecover1.Value == SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.Pin8)
+            // Motor recover 1 is checked against F here and against D in 0x102. Motor
+            // recover 2 is checked against E in 0x103.
+            if (option.MotorRecover1.Value == SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.F)
             {
                 data[0x101] |= 0x01;
             }
-            if (pins[PinType.Pin10].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.B].IO.Value == PinIoModeType.Output)
             {
                 data[0x101] |= 0x02;
             }
-            switch (pins[PinType.Pin10].InputOption.InputType.Value)
+            switch (pins[PinType.B].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x101] |= 0x0C; break;
                 case PinInputType.Analog: data[0x101] |= 0x08; break;
                 case PinInputType.Edge: data[0x101] |= 0x04; break;
                 case PinInputType.None: data[0x101] |= 0x00; break;
             }
-            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.Pin10)
+            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.B)
             {
                 data[0x101] |= 0x10;
             }
-            if (pins[PinType.Pin4].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.C].IO.Value == PinIoModeType.Output)
             {
                 data[0x101] |= 0x20;
             }
-            switch (pins[PinType.Pin4].InputOption.InputType.Value)
+            switch (pins[PinType.C].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x101] |= 0xC0; break;
                 case PinInputType.Analog: data[0x101] |= 0x80; break;
@@ -294,30 +294,30 @@ namespace Quaneno.QTone.Core
 
             // 0x102 feedback/mode switch/input mode.
             data[0x102] = 0x00;
-            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.Pin4)
+            if (option.InternalFeedback.Value == SwitchType.Off || option.InternalFeedback.Key.Value != PinType.C)
             {
                 data[0x102] |= 0x01;
             }
-            if (option.ModeSwitch.Value == SwitchType.Off || option.ModeSwitch.Key.Value != PinType.Pin4)
+            if (option.ModeSwitch.Value == SwitchType.Off || option.ModeSwitch.Key.Value != PinType.C)
             {
                 data[0x102] |= 0x02;
             }
-            if (pins[PinType.Pin2].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.D].IO.Value == PinIoModeType.Output)
             {
                 data[0x102] |= 0x04;
             }
-            switch (pins[PinType.Pin2].InputOption.InputType.Value)
+            switch (pins[PinType.D].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x102] |= 0x18; break;
                 case PinInputType.Analog: data[0x102] |= 0x10; break;
                 case PinInputType.Edge: data[0x102] |= 0x08; break;
                 case PinInputType.None: data[0x102] |= 0x00; break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.Pin2)
+            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.D)
             {
                 data[0x102] |= 0x20;
             }
-            if (option.MotorRecover1.Value == SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.Pin2)
+            if (option.MotorRecover1.Value == SwitchType.Off || option.MotorRecover1.InputPin.Value != PinType.D)
             {
                 data[0x102] |= 0x40;
             }
@@ -328,26 +328,26 @@ namespace Quaneno.QTone.Core
 
             // 0x103 input mode
             data[0x103] = 0x01;
-            if (pins[PinType.Pin1].IO.Value == PinIoModeType.Output)
+            if (pins[PinType.E].IO.Value == PinIoModeType.Output)
             {
                 data[0x103] |= 0x02;
             }
-            switch (pins[PinType.Pin1].InputOption.InputType.Value)
+            switch (pins[PinType.E].InputOption.InputType.Value)
             {
                 case PinInputType.PWM: data[0x103] |= 0x0C; break;
                 case PinInputType.Analog: data[0x103] |= 0x08; break;
                 case PinInputType.Edge: data[0x103] |= 0x04; break;
                 case PinInputType.None: data[0x103] |= 0x00; break;
             }
-            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.Pin1)
+            if (option.InternalFeedback_2nd.Value == SwitchType.Off || option.InternalFeedback_2nd.Key.Value != PinType.E)
             {
                 data[0x103] |= 0x10;
             }
-            if (option.ModeSwitch.Value == SwitchType.Off || option.ModeSwitch.Key.Value != PinType.Pin1)
+            if (option.ModeSwitch.Value == SwitchType.Off || option.ModeSwitch.Key.Value != PinType.E)
             {
                 data[0x103] |= 0x20;
             }
-            if (option.MotorRecover2.Value == SwitchType.Off || option.MotorRecover2.InputPin.Value != PinType.Pin1)
+            if (option.MotorRecover2.Value == SwitchType.Off || option.MotorRecover2.InputPin.Value != PinType.E)
             {
                 data[0x103] |= 0x40;
             }
@@ -363,237 +363,237 @@ namespace Quaneno.QTone.Core
             {
                 data[0x104] |= 0x01;
             }
-            if (pins[PinType.Pin6].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.A].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x104] |= 0x04;
             }
-            if (pins[PinType.Pin6].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.A].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x104] |= 0x08;
             }
-            if (pins[PinType.Pin6].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.A].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x104] |= 0x10;
             }
-            if (pins[PinType.Pin6].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.A].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x104] |= 0x20;
             }
-            if (pins[PinType.Pin8].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.F].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x104] |= 0x40;
             }
-            if (pins[PinType.Pin8].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.F].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x104] |= 0x80;
             }
 
             // 0x105 input trigger mode.
             data[0x105] = 0x00;
-            if (pins[PinType.Pin8].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.F].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x105] |= 0x01;
             }
-            if (pins[PinType.Pin8].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.F].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x105] |= 0x02;
             }
-            if (pins[PinType.Pin10].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.B].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x105] |= 0x04;
             }
-            if (pins[PinType.Pin10].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.B].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x105] |= 0x08;
             }
-            if (pins[PinType.Pin10].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.B].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x105] |= 0x10;
             }
-            if (pins[PinType.Pin10].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.B].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x105] |= 0x20;
             }
-            if (pins[PinType.Pin4].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.C].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x105] |= 0x40;
             }
-            if (pins[PinType.Pin4].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.C].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x105] |= 0x80;
             }
 
             // 0x106 input trigger mode.
             data[0x106] = 0x00;
-            if (pins[PinType.Pin4].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.C].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x106] |= 0x01;
             }
-            if (pins[PinType.Pin4].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.C].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x106] |= 0x02;
             }
-            if (pins[PinType.Pin2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.D].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x106] |= 0x04;
             }
-            if (pins[PinType.Pin2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.D].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x106] |= 0x08;
             }
-            if (pins[PinType.Pin2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.D].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x106] |= 0x10;
             }
-            if (pins[PinType.Pin2].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.D].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x106] |= 0x20;
             }
-            if (pins[PinType.Pin1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.E].InputOption.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x106] |= 0x40;
             }
-            if (pins[PinType.Pin1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.E].InputOption.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x106] |= 0x80;
             }
 
             // 0x107 input trigger mode.
             data[0x107] = 0x00;
-            if (pins[PinType.Pin1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.E].InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x107] |= 0x01;
             }
-            if (pins[PinType.Pin1].InputOption.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.E].InputOption.Debounce.Value == DebounceType.Off)
             {
                 data[0x107] |= 0x02;
             }
-            if (pins[PinType.Pin6].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x107] |= 0x04;
             }
-            if (pins[PinType.Pin6].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x107] |= 0x08;
             }
-            if (pins[PinType.Pin6].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.A].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x107] |= 0x10;
             }
-            if (pins[PinType.Pin6].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.A].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x107] |= 0x20;
             }
-            if (pins[PinType.Pin8].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x107] |= 0x40;
             }
-            if (pins[PinType.Pin8].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x107] |= 0x80;
             }
 
             // 0x108 input trigger mode.
             data[0x108] = 0x00;
-            if (pins[PinType.Pin8].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.F].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x108] |= 0x01;
             }
-            if (pins[PinType.Pin8].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.F].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x108] |= 0x02;
             }
-            if (pins[PinType.Pin10].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x108] |= 0x04;
             }
-            if (pins[PinType.Pin10].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x108] |= 0x08;
             }
-            if (pins[PinType.Pin10].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.B].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x108] |= 0x10;
             }
-            if (pins[PinType.Pin10].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.B].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x108] |= 0x20;
             }
-            if (pins[PinType.Pin4].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x108] |= 0x40;
             }
-            if (pins[PinType.Pin4].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x108] |= 0x80;
             }
 
             // 0x109 input trigger mode.
             data[0x109] = 0x00;
-            if (pins[PinType.Pin4].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.C].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x109] |= 0x01;
             }
-            if (pins[PinType.Pin4].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.C].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x109] |= 0x02;
             }
-            if (pins[PinType.Pin2].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x109] |= 0x04;
             }
-            if (pins[PinType.Pin2].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x109] |= 0x08;
             }
-            if (pins[PinType.Pin2].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.D].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x109] |= 0x10;
             }
-            if (pins[PinType.Pin2].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.D].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x109] |= 0x20;
             }
-            if (pins[PinType.Pin1].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.EL.Value == PinTriggerMode1.Low)
             {
                 data[0x109] |= 0x40;
             }
-            if (pins[PinType.Pin1].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.High)
             {
                 data[0x109] |= 0x80;
             }
 
             // 0x10A input trigger mode.
             data[0x10A] = 0x00;
-            if (pins[PinType.Pin1].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
+            if (pins[PinType.E].InputOption_2nd.TriggerMode.RI.Value == PinTriggerMode3.Rise)
             {
                 data[0x10A] |= 0x01;
             }
-            if (pins[PinType.Pin1].InputOption_2nd.Debounce.Value == DebounceType.Off)
+            if (pins[PinType.E].InputOption_2nd.Debounce.Value == DebounceType.Off)
             {
                 data[0x10A] |= 0x02;
             }
-            // The toggle key is a 2-bit field at bits 2-3: Pin6 0, Pin10 1, Pin4 2, Pin2 3. A key
-            // not listed leaves the field 0, the same code as Pin6.
+            // The toggle key is a 2-bit field at bits 2-3: A 0, B 1, C 2, D 3. A key
+            // not listed leaves the field 0, the same code as A.
             if (option.ToggleOnOff.Value == SwitchType.On || option.EdgeLoop.Value == SwitchType.On)
             {
                 switch (option.ToggleOnOff.Key.Value)
                 {
-                    case PinType.Pin6: data[0x10A] |= 0x00; break;
-                    case PinType.Pin10: data[0x10A] |= 0x04; break;
-                    case PinType.Pin4: data[0x10A] |= 0x08; break;
-                    case PinType.Pin2: data[0x10A] |= 0x0C; break;
+                    case PinType.A: data[0x10A] |= 0x00; break;
+                    case PinType.B: data[0x10A] |= 0x04; break;
+                    case PinType.C: data[0x10A] |= 0x08; break;
+                    case PinType.D: data[0x10A] |= 0x0C; break;
                 }
             }
-            // The second toggle key sits at bits 4-5: Pin8 0, Pin1 1, Pin4 2, Pin2 3.
+            // The second toggle key sits at bits 4-5: F 0, E 1, C 2, D 3.
             if (option.ToggleOnOff_2nd.Value == SwitchType.On || option.EdgeLoop_2nd.Value == SwitchType.On)
             {
                 switch (option.ToggleOnOff_2nd.Key.Value)
                 {
-                    case PinType.Pin8: data[0x10A] |= 0x00; break;
-                    case PinType.Pin1: data[0x10A] |= 0x10; break;
-                    case PinType.Pin4: data[0x10A] |= 0x20; break;
-                    case PinType.Pin2: data[0x10A] |= 0x30; break;
+                    case PinType.F: data[0x10A] |= 0x00; break;
+                    case PinType.E: data[0x10A] |= 0x10; break;
+                    case PinType.C: data[0x10A] |= 0x20; break;
+                    case PinType.D: data[0x10A] |= 0x30; break;
                 }
             }
             if (option.MatrixCombination.Value == MatrixCombinationType.Off)
@@ -658,8 +658,8 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10C] |= 0x20;
             }
-            // This bit is also set when alarm snooze is on with Pin10 as its key.
-            if (option.AlarmSnooze.Value == SwitchType.Off || option.AlarmSnooze.Key.Value == PinType.Pin10)
+            // This bit is also set when alarm snooze is on with B as its key.
+            if (option.AlarmSnooze.Value == SwitchType.Off || option.AlarmSnooze.Key.Value == PinType.B)
             {
                 data[0x10C] |= 0x40;
             }
@@ -670,7 +670,7 @@ namespace Quaneno.QTone.Core
 
             //0x10D 
             data[0x10D] = 0x00;
-            if (pins[PinType.Pin6].InputOption.TriggerFunction.Value == PinTriggerFunciton.Skip)
+            if (pins[PinType.A].InputOption.TriggerFunction.Value == PinTriggerFunciton.Skip)
             {
                 data[0x10D] |= 0x01;
             }
@@ -678,9 +678,9 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10D] |= 0x02;
             }
-            // Pin6's range value is shifted into bits 2 and up, and the cast keeps only the low
+            // A's range value is shifted into bits 2 and up, and the cast keeps only the low
             // byte.
-            data[0x10D] |= (byte)(pins[PinType.Pin6].Range.Value << 2);
+            data[0x10D] |= (byte)(pins[PinType.A].Range.Value << 2);
 
             // 0x10E Input Trigger Function.
             data[0x10E] = 0x00;
@@ -688,13 +688,13 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10E] |= 0x01;
             }
-            if (pins[PinType.Pin6].InputOption.Reset.Value == OKYResetSwitch.Off)
+            if (pins[PinType.A].InputOption.Reset.Value == OKYResetSwitch.Off)
             {
                 data[0x10E] |= 0x02;
             }
-            // A disabled Pin8 range gives 0 and a range of -1 gives 0xFF before the shift. The
+            // A disabled F range gives 0 and a range of -1 gives 0xFF before the shift. The
             // byte cast keeps only the low 8 bits.
-            data[0x10E] |= (byte)((!pins[PinType.Pin8].Range.Enabled ? 0 : (pins[PinType.Pin8].Range.Value == -1 ? 0xFF : pins[PinType.Pin8].Range.Value)) << 2);
+            data[0x10E] |= (byte)((!pins[PinType.F].Range.Enabled ? 0 : (pins[PinType.F].Range.Value == -1 ? 0xFF : pins[PinType.F].Range.Value)) << 2);
 
             // 0x10F
             data[0x10F] = 0xA0;
@@ -702,7 +702,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10F] |= 0x01;
             }
-            if (pins[PinType.Pin8].InputOption.TriggerFunction.Value == PinTriggerFunciton.Skip)
+            if (pins[PinType.F].InputOption.TriggerFunction.Value == PinTriggerFunciton.Skip)
             {
                 data[0x10F] |= 0x02;
             }
@@ -714,7 +714,7 @@ namespace Quaneno.QTone.Core
             {
                 data[0x10F] |= 0x08;
             }
-            if (pins[PinType.Pin8].InputOption.Reset.Value == OKYResetSwitch.Off)
+            if (pins[PinType.F].InputOption.Reset.Value == OKYResetSwitch.Off)
             {
                 data[0x10F] |= 0x10;
             }
@@ -751,7 +751,7 @@ namespace Quaneno.QTone.Core
             // 0x111 io connect.
             data[0x111] = 0x00;
             // Bit 0 is set only when none of the five pins is connected as a plain output.
-            if (pins[PinType.Pin8].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.Pin10].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.Pin2].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.Pin4].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.F].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.D].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.C].OutputOption.ConnectType.Value != ConnectType.Output && pins[PinType.E].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x111] |= 0x01;
             }
@@ -763,14 +763,14 @@ namespace Quaneno.QTone.Core
             {
                 data[0x111] |= 0x04;
             }
-            if (pins[PinType.Pin10].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
+            if (pins[PinType.B].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
             {
                 data[0x111] |= 0x08;
             }
-            // Pin10's output type sets a bit group in 0x111, and the M3TMX variants add a one-hot
-            // bit in 0x112. Pin4 follows with bits in 0x112 and 0x113, Pin2 in 0x114 and 0x115,
-            // Pin1 in 0x115 and 0x116, and Pin8 in 0x116 and 0x117.
-            switch (pins[PinType.Pin10].OutputOption.OutputType.Value)
+            // B's output type sets a bit group in 0x111, and the M3TMX variants add a one-hot
+            // bit in 0x112. C follows with bits in 0x112 and 0x113, D in 0x114 and 0x115,
+            // E in 0x115 and 0x116, and F in 0x116 and 0x117.
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.HighSpeed:
                 case PinOutputType.LowSpeed:
@@ -796,7 +796,7 @@ namespace Quaneno.QTone.Core
 
             // 0x112 io connect, PWM
             data[0x112] = 0x00;
-            switch (pins[PinType.Pin10].OutputOption.OutputType.Value)
+            switch (pins[PinType.B].OutputOption.OutputType.Value)
             {
                 case PinOutputType.M3TMX1: data[0x112] |= 0x01; break;
                 case PinOutputType.M3TMX2: data[0x112] |= 0x02; break;
@@ -814,11 +814,11 @@ namespace Quaneno.QTone.Core
                     case RecoverSignalType.LowLevelMaintain: data[0x112] |= 0x20; break;
                 }
             }
-            if (pins[PinType.Pin4].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
+            if (pins[PinType.C].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
             {
                 data[0x112] |= 0x40;
             }
-            switch (pins[PinType.Pin4].OutputOption.OutputType.Value)
+            switch (pins[PinType.C].OutputOption.OutputType.Value)
             {
                 case PinOutputType.HighSpeed:
                 case PinOutputType.LowSpeed:
@@ -834,7 +834,7 @@ namespace Quaneno.QTone.Core
 
             // 0x113 PWM
             data[0x113] = 0x00;
-            switch (pins[PinType.Pin4].OutputOption.OutputType.Value)
+            switch (pins[PinType.C].OutputOption.OutputType.Value)
             {
                 case PinOutputType.Timer:
                 case PinOutputType.TriggerTimer: data[0x113] |= 0x01; break;
@@ -868,11 +868,11 @@ namespace Quaneno.QTone.Core
                     case RecoverSignalType.LowLevelMaintain: data[0x114] |= 0x01; break;
                 }
             }
-            if (pins[PinType.Pin2].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
+            if (pins[PinType.D].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
             {
                 data[0x114] |= 0x02;
             }
-            switch (pins[PinType.Pin2].OutputOption.OutputType.Value)
+            switch (pins[PinType.D].OutputOption.OutputType.Value)
             {
                 case PinOutputType.HighSpeed:
                 case PinOutputType.LowSpeed:
@@ -900,16 +900,16 @@ namespace Quaneno.QTone.Core
 
             // 0x115
             data[0x115] = 0x00;
-            switch (pins[PinType.Pin2].OutputOption.OutputType.Value)
+            switch (pins[PinType.D].OutputOption.OutputType.Value)
             {
                 case PinOutputType.M3TMX9: data[0x115] |= 0x01; break;
                 case PinOutputType.M3TMX10: data[0x115] |= 0x02; break;
             }
-            if (pins[PinType.Pin1].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
+            if (pins[PinType.E].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
             {
                 data[0x115] |= 0x04;
             }
-            switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+            switch (pins[PinType.E].OutputOption.OutputType.Value)
             {
                 case PinOutputType.HighSpeed:
                 case PinOutputType.LowSpeed:
@@ -935,17 +935,17 @@ namespace Quaneno.QTone.Core
 
             // 0x116
             data[0x116] = 0x00;
-            switch (pins[PinType.Pin1].OutputOption.OutputType.Value)
+            switch (pins[PinType.E].OutputOption.OutputType.Value)
             {
                 case PinOutputType.M3TMX2: data[0x116] |= 0x01; break;
                 case PinOutputType.M3TMX9: data[0x116] |= 0x02; break;
                 case PinOutputType.M3TMX10: data[0x116] |= 0x04; break;
             }
-            if (pins[PinType.Pin8].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
+            if (pins[PinType.F].OutputOption.ConnectType.Value == ConnectType.OutputInverted)
             {
                 data[0x116] |= 0x08;
             }
-            switch (pins[PinType.Pin8].OutputOption.OutputType.Value)
+            switch (pins[PinType.F].OutputOption.OutputType.Value)
             {
                 case PinOutputType.HighSpeed:
                 case PinOutputType.LowSpeed:
@@ -969,7 +969,7 @@ namespace Quaneno.QTone.Core
 
             // 0x117
             data[0x117] = 0xB0;
-            switch (pins[PinType.Pin8].OutputOption.OutputType.Value)
+            switch (pins[PinType.F].OutputOption.OutputType.Value)
             {
                 case PinOutputType.M3TMX1: data[0x117] |= 0x01; break;
                 case PinOutputType.M3TMX2: data[0x117] |= 0x02; break;
@@ -979,23 +979,23 @@ namespace Quaneno.QTone.Core
 
             // 0x118 io connect.
             data[0x118] = 0xC0;
-            if (pins[PinType.Pin10].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.B].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x118] |= 0x02;
             }
-            if (pins[PinType.Pin4].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.C].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x118] |= 0x04;
             }
-            if (pins[PinType.Pin2].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.D].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x118] |= 0x08;
             }
-            if (pins[PinType.Pin1].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.E].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x118] |= 0x10;
             }
-            if (pins[PinType.Pin8].OutputOption.ConnectType.Value != ConnectType.Output)
+            if (pins[PinType.F].OutputOption.ConnectType.Value != ConnectType.Output)
             {
                 data[0x118] |= 0x20;
             }
@@ -1035,70 +1035,70 @@ namespace Quaneno.QTone.Core
             {
                 data[0x11A] |= 0x02;
             }
-            // Pin6's page-2 range goes in bits 2 and up. A range of -1 becomes 0x1F and a disabled
+            // A's page-2 range goes in bits 2 and up. A range of -1 becomes 0x1F and a disabled
             // range becomes 0. The cast keeps only the low byte.
-            data[0x11A] |= (byte)((!pins[PinType.Pin6].Range_2nd.Enabled ? 0 : pins[PinType.Pin6].Range_2nd.Value == -1 ? 0x1F : pins[PinType.Pin6].Range_2nd.Value) << 2);
+            data[0x11A] |= (byte)((!pins[PinType.A].Range_2nd.Enabled ? 0 : pins[PinType.A].Range_2nd.Value == -1 ? 0x1F : pins[PinType.A].Range_2nd.Value) << 2);
 
             // 0x11B 
             data[0x11B] = 0xE0;
-            // Pin8's page-2 range goes in the low 5 bits, with 0x1F for -1. Bits 5..7 are always
+            // F's page-2 range goes in the low 5 bits, with 0x1F for -1. Bits 5..7 are always
             // set.
-            data[0x11B] |= (byte)(!pins[PinType.Pin8].Range_2nd.Enabled ? 0 : pins[PinType.Pin8].Range_2nd.Value == -1 ? 0x1F : pins[PinType.Pin8].Range_2nd.Value);
+            data[0x11B] |= (byte)(!pins[PinType.F].Range_2nd.Enabled ? 0 : pins[PinType.F].Range_2nd.Value == -1 ? 0x1F : pins[PinType.F].Range_2nd.Value);
             
             // 0x11C 
             data[0x11C] = 0x7C;
-            if (option.ModeSwitch.Value != SwitchType.On || option.ModeSwitch.Key.Value != PinType.Pin4)
+            if (option.ModeSwitch.Value != SwitchType.On || option.ModeSwitch.Key.Value != PinType.C)
             {
                 data[0x11C] |= 0x01;
             }
-            if (option.ModeSwitch.Value != SwitchType.On || option.ModeSwitch.Key.Value != PinType.Pin1)
+            if (option.ModeSwitch.Value != SwitchType.On || option.ModeSwitch.Key.Value != PinType.E)
             {
                 data[0x11C] |= 0x02;
             }
 
             // 0x11E and 0x11F are not reset here. Only single bits are cleared, so the result
             // depends on what data already held at those addresses.
-            if (pins[PinType.Pin10].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
+            if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
             {
                 data[0x11E] &= 0xBF;
             }
-            else if (pins[PinType.Pin10].OutputOption.OutputType.Value == PinOutputType.Timer)
+            else if (pins[PinType.B].OutputOption.OutputType.Value == PinOutputType.Timer)
             {
                 data[0x11E] &= 0x7F;
             }
 
-            if (pins[PinType.Pin4].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
+            if (pins[PinType.C].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
             {
                 data[0x11F] &= 0xFE;
             }
-            else if (pins[PinType.Pin4].OutputOption.OutputType.Value == PinOutputType.Timer)
+            else if (pins[PinType.C].OutputOption.OutputType.Value == PinOutputType.Timer)
             {
                 data[0x11F] &= 0xFD;
             }
 
-            if (pins[PinType.Pin2].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
+            if (pins[PinType.D].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
             {
                 data[0x11F] &= 0xFB;
             }
-            else if (pins[PinType.Pin2].OutputOption.OutputType.Value == PinOutputType.Timer)
+            else if (pins[PinType.D].OutputOption.OutputType.Value == PinOutputType.Timer)
             {
                 data[0x11F] &= 0xF7;
             }
 
-            if (pins[PinType.Pin1].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
+            if (pins[PinType.E].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
             {
                 data[0x11F] &= 0xEF;
             }
-            else if (pins[PinType.Pin1].OutputOption.OutputType.Value == PinOutputType.Timer)
+            else if (pins[PinType.E].OutputOption.OutputType.Value == PinOutputType.Timer)
             {
                 data[0x11F] &= 0xDF;
             }
 
-            if (pins[PinType.Pin8].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
+            if (pins[PinType.F].OutputOption.OutputType.Value == PinOutputType.HighSpeed)
             {
                 data[0x11F] &= 0xBF;
             }
-            else if (pins[PinType.Pin8].OutputOption.OutputType.Value == PinOutputType.Timer)
+            else if (pins[PinType.F].OutputOption.OutputType.Value == PinOutputType.Timer)
             {
                 data[0x11F] &= 0x7F;
             }
@@ -1162,10 +1162,10 @@ namespace Quaneno.QTone.Core
 
             // Only the low 7 bits of BinId are kept, and bit 7 is always set.
             stepData[7] = (byte)((step.Section.Value.BinId & 0x7F) | 0x80);
-            stepData[8] = (byte)((GetStepPlayTempo(step) & 0x1F) | 0x20 | (GetStepIOOutput(step, PinType.Pin10) << 6));
-            // Each pin's output code takes 2 bits: Pin8 bits 6-7, Pin1 4-5, Pin2 2-3, Pin4 0-1.
-            // Pin10's code is in bits 6-7 of byte 8.
-            stepData[9] = (byte)((GetStepIOOutput(step, PinType.Pin8) << 6 | GetStepIOOutput(step, PinType.Pin1) << 4) | (GetStepIOOutput(step, PinType.Pin2) << 2) | GetStepIOOutput(step, PinType.Pin4));
+            stepData[8] = (byte)((GetStepPlayTempo(step) & 0x1F) | 0x20 | (GetStepIOOutput(step, PinType.B) << 6));
+            // Each pin's output code takes 2 bits: F bits 6-7, E 4-5, D 2-3, C 0-1.
+            // B's code is in bits 6-7 of byte 8.
+            stepData[9] = (byte)((GetStepIOOutput(step, PinType.F) << 6 | GetStepIOOutput(step, PinType.E) << 4) | (GetStepIOOutput(step, PinType.D) << 2) | GetStepIOOutput(step, PinType.C));
             // Bytes 10..15 are unused and filled with 0xFF.
             for (byte i = 10; i < 16; i++)
             {
@@ -1200,28 +1200,28 @@ namespace Quaneno.QTone.Core
         {
             return isModeSwitch ? new Dictionary<MatrixSentenceType, RuleOption_PinSentenceRange<int>>()
             {
-                {MatrixSentenceType.ModeSwitch_Pin6And8, project.Pins[PinType.Pin10].MatrixRange_2nd[PinType.ModeSwitch_1P]},
-                {MatrixSentenceType.ModeSwitch_Pin8And6, project.Pins[PinType.Pin4].MatrixRange_2nd[PinType.ModeSwitch_1P]},
-                {MatrixSentenceType.Pin8_Pin6, project.Pins[PinType.Pin6].MatrixRange_2nd[PinType.Pin2]},
-                {MatrixSentenceType.Pin10_Pin6, project.Pins[PinType.Pin8].MatrixRange_2nd[PinType.Pin2]},
-                {MatrixSentenceType.Pin2_Pin6, project.Pins[PinType.Pin10].MatrixRange_2nd[PinType.Pin2]},
-                {MatrixSentenceType.Pin1_Pin6, project.Pins[PinType.Pin4].MatrixRange_2nd[PinType.Pin2]},
-                {MatrixSentenceType.Pin6_Pin8, project.Pins[PinType.Pin6].MatrixRange_2nd[PinType.Pin1]},
-                {MatrixSentenceType.Pin10_Pin8, project.Pins[PinType.Pin8].MatrixRange_2nd[PinType.Pin1]},
-                {MatrixSentenceType.Pin2_Pin8, project.Pins[PinType.Pin10].MatrixRange_2nd[PinType.Pin1]},
-                {MatrixSentenceType.Pin1_Pin8, project.Pins[PinType.Pin4].MatrixRange_2nd[PinType.Pin1]}
+                {MatrixSentenceType.ModeSwitch_Pin6And8, project.Pins[PinType.B].MatrixRange_2nd[PinType.VDD]},
+                {MatrixSentenceType.ModeSwitch_Pin8And6, project.Pins[PinType.C].MatrixRange_2nd[PinType.VDD]},
+                {MatrixSentenceType.Pin8_Pin6, project.Pins[PinType.A].MatrixRange_2nd[PinType.D]},
+                {MatrixSentenceType.Pin10_Pin6, project.Pins[PinType.F].MatrixRange_2nd[PinType.D]},
+                {MatrixSentenceType.Pin2_Pin6, project.Pins[PinType.B].MatrixRange_2nd[PinType.D]},
+                {MatrixSentenceType.Pin1_Pin6, project.Pins[PinType.C].MatrixRange_2nd[PinType.D]},
+                {MatrixSentenceType.Pin6_Pin8, project.Pins[PinType.A].MatrixRange_2nd[PinType.E]},
+                {MatrixSentenceType.Pin10_Pin8, project.Pins[PinType.F].MatrixRange_2nd[PinType.E]},
+                {MatrixSentenceType.Pin2_Pin8, project.Pins[PinType.B].MatrixRange_2nd[PinType.E]},
+                {MatrixSentenceType.Pin1_Pin8, project.Pins[PinType.C].MatrixRange_2nd[PinType.E]}
             } : new Dictionary<MatrixSentenceType, RuleOption_PinSentenceRange<int>>()
             {
-                {MatrixSentenceType.ModeSwitch_Pin6And8, project.Pins[PinType.Pin10].MatrixRange[PinType.ModeSwitch_1P]},
-                {MatrixSentenceType.ModeSwitch_Pin8And6, project.Pins[PinType.Pin4].MatrixRange[PinType.ModeSwitch_1P]},
-                {MatrixSentenceType.Pin8_Pin6, project.Pins[PinType.Pin6].MatrixRange[PinType.Pin2]},
-                {MatrixSentenceType.Pin10_Pin6, project.Pins[PinType.Pin8].MatrixRange[PinType.Pin2]},
-                {MatrixSentenceType.Pin2_Pin6, project.Pins[PinType.Pin10].MatrixRange[PinType.Pin2]},
-                {MatrixSentenceType.Pin1_Pin6, project.Pins[PinType.Pin4].MatrixRange[PinType.Pin2]},
-                {MatrixSentenceType.Pin6_Pin8, project.Pins[PinType.Pin6].MatrixRange[PinType.Pin1]},
-                {MatrixSentenceType.Pin10_Pin8, project.Pins[PinType.Pin8].MatrixRange[PinType.Pin1]},
-                {MatrixSentenceType.Pin2_Pin8, project.Pins[PinType.Pin10].MatrixRange[PinType.Pin1]},
-                {MatrixSentenceType.Pin1_Pin8, project.Pins[PinType.Pin4].MatrixRange[PinType.Pin1]}
+                {MatrixSentenceType.ModeSwitch_Pin6And8, project.Pins[PinType.B].MatrixRange[PinType.VDD]},
+                {MatrixSentenceType.ModeSwitch_Pin8And6, project.Pins[PinType.C].MatrixRange[PinType.VDD]},
+                {MatrixSentenceType.Pin8_Pin6, project.Pins[PinType.A].MatrixRange[PinType.D]},
+                {MatrixSentenceType.Pin10_Pin6, project.Pins[PinType.F].MatrixRange[PinType.D]},
+                {MatrixSentenceType.Pin2_Pin6, project.Pins[PinType.B].MatrixRange[PinType.D]},
+                {MatrixSentenceType.Pin1_Pin6, project.Pins[PinType.C].MatrixRange[PinType.D]},
+                {MatrixSentenceType.Pin6_Pin8, project.Pins[PinType.A].MatrixRange[PinType.E]},
+                {MatrixSentenceType.Pin10_Pin8, project.Pins[PinType.F].MatrixRange[PinType.E]},
+                {MatrixSentenceType.Pin2_Pin8, project.Pins[PinType.B].MatrixRange[PinType.E]},
+                {MatrixSentenceType.Pin1_Pin8, project.Pins[PinType.C].MatrixRange[PinType.E]}
             };
         }
 

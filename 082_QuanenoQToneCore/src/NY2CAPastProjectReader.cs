@@ -13,27 +13,26 @@ namespace Quaneno.QTone.Core
         protected override Dictionary<PinType, string> OutputSignalPinCollection
         {
             get { return new Dictionary<PinType, string> {
-            { PinType.IO1, "out1" },
-            { PinType.IO2, "out2" },
-            { PinType.IO3, "out3" },
-            { PinType.IO4, "out4" },
-            { PinType.OKY2, "out5" }
+            { PinType.B, "out1" },
+            { PinType.C, "out2" },
+            { PinType.D, "out3" },
+            { PinType.E, "out4" },
+            { PinType.F, "out5" }
         };
                 
             }
         }
 
         /// <summary>
-        /// Reads one pin's modes from the legacy XML. Pins that are not NY2Pin are skipped. OKY2
-        /// maps to legacy node prefix "io5"; other pins use their lowercased description, so IO1
-        /// reads "io1_type".
+        /// Reads one pin's modes from the legacy XML. Pins that are not NY2Pin are skipped. The node
+        /// prefix is the pin's stored name: F (OKY2) reads "io5_type", B (IO1) "io1_type".
         /// </summary>
         protected override void SetPin(PinType key)
         {
             var p = this.QToneProject.Pins[key] as NY2Pin;
             if (p == null)
                 return;
-            string name = p.PinType == PinType.OKY2 ? "io5" : p.PinType.GetDescription().ToLower();
+            string name = PastNodeName.PIN_TYPE_LIST[p.PinType];
             XmlDoc.SetPastValue<PinIoModeType>(p.IO, string.Format(@"qtone/option/{0}_type", name), PastNodeName.IO_LIST);
 
             XmlDoc.SetPastValue<PinInputType>(p.InputOption.InputType, string.Format(@"qtone/option/{0}_input", name), PastNodeName.INPUT_TYPE_LIST);
@@ -58,14 +57,14 @@ namespace Quaneno.QTone.Core
 
             // Trigger function and sequence reset exist only for the two OKY pins and come from
             // separately named nodes for each.
-            if (p.PinType == PinType.OKY1)
+            if (p.PinType == PinType.A)
             {
                 XmlDoc.SetPastValue<PinTriggerFunciton>(p.InputOption.TriggerFunction, @"qtone/option/random", PinTriggerFunciton.Retrigger, PinTriggerFunciton.Colliding);
 
                 XmlDoc.SetPastValue<OKYResetSwitch>(p.InputOption.Reset, @"qtone/option/seqreset", OKYResetSwitch.Disable, OKYResetSwitch.Enable);
             }
 
-            if (p.PinType == PinType.OKY2)
+            if (p.PinType == PinType.F)
             {
                 XmlDoc.SetPastValue<PinTriggerFunciton>(p.InputOption.TriggerFunction, @"qtone/option/random2", PinTriggerFunciton.Retrigger, PinTriggerFunciton.Colliding);
 
@@ -79,10 +78,10 @@ namespace Quaneno.QTone.Core
         /// </summary>
         protected override void SetSentences()
         {
-            this.SetSentence(@"sentences", this.QToneProject.Sentences, StepTableType.Normal);
-            this.SetSentence(@"sentences_oky2", this.QToneProject.Sentences, StepTableType.EachIO);
-            this.SetSentence(@"sentences_p1", this.QToneProject.Sentences_Page2, StepTableType.Normal);
-            this.SetSentence(@"sentences_p1_oky2", this.QToneProject.Sentences_Page2, StepTableType.EachIO);
+            this.SetSentence(@"sentences", this.QToneProject.Sentences, StepTableType.OKY1);
+            this.SetSentence(@"sentences_oky2", this.QToneProject.Sentences, StepTableType.OKY2);
+            this.SetSentence(@"sentences_p1", this.QToneProject.Sentences_Page2, StepTableType.OKY1);
+            this.SetSentence(@"sentences_p1_oky2", this.QToneProject.Sentences_Page2, StepTableType.OKY2);
         }
 
         protected override void SetOption()
@@ -193,24 +192,24 @@ namespace Quaneno.QTone.Core
             var feedbackIO2_2nd = XmlDoc.GetPastValue(@"qtone/option/io2in2", null, false);
 
             SwitchType switchInternal = SwitchType.Enable;
-            PinType pinInternal = PinType.OKY1;
+            PinType pinInternal = PinType.A;
             // Each later match overrides the earlier one, so when several feedback nodes select
             // Disable the pin is taken from the last matching list: IO2 wins over IO1, which wins
             // over OKY1. Without any match the result is Enable with OKY1.
             if (PastNodeName.INTERNAL_FEEDBACK_OKY1_LIST.Any(list => feedbackOKY == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.OKY1;
+                pinInternal = PinType.A;
             }
             if (PastNodeName.INTERNAL_FEEDBACK_IO1_LIST.Any(list => feedbackIO1_2nd == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.IO1;
+                pinInternal = PinType.B;
             }
             if (PastNodeName.INTERNAL_FEEDBACK_IO2_LIST.Any(list => feedbackIO2_2nd == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.IO2;
+                pinInternal = PinType.C;
             }
             _option.InternalFeedback.Value = switchInternal;
             _option.InternalFeedback.Key.Value = pinInternal;
@@ -226,21 +225,21 @@ namespace Quaneno.QTone.Core
             // hold the first group's result. The default is Enable with OKY2, and the precedence
             // is IO4 over IO3 over OKY2.
             switchInternal = SwitchType.Enable;
-            pinInternal = PinType.OKY2;
+            pinInternal = PinType.F;
             if (PastNodeName.INTERNAL_FEEDBACK_OKY2_LIST.Any(list => feedbackOKY2 == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.OKY2;
+                pinInternal = PinType.F;
             }
             if (PastNodeName.INTERNAL_FEEDBACK_IO3_LIST.Any(list => feedbackIO3_2nd == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.IO3;
+                pinInternal = PinType.D;
             }
             if (PastNodeName.INTERNAL_FEEDBACK_IO4_LIST.Any(list => feedbackIO4_2nd == list.Value && list.Key == SwitchType.Disable))
             {
                 switchInternal = SwitchType.Disable;
-                pinInternal = PinType.IO4;
+                pinInternal = PinType.E;
             }
 
             _option.InternalFeedback_2nd.Value = switchInternal;
@@ -294,12 +293,12 @@ namespace Quaneno.QTone.Core
             get
             {
                 return new Dictionary<PinType, string> {
-            { PinType.OKY1, "oky_range" },
-            { PinType.OKY2, "oky2_range" },
-            { PinType.IO1, "io1_sentence"},
-            { PinType.IO2, "io2_sentence" },
-            { PinType.IO3, "io3_sentence"},
-            { PinType.IO4, "io4_sentence" }
+            { PinType.A, "oky_range" },
+            { PinType.F, "oky2_range" },
+            { PinType.B, "io1_sentence"},
+            { PinType.C, "io2_sentence" },
+            { PinType.D, "io3_sentence"},
+            { PinType.E, "io4_sentence" }
         };
             }
         }
@@ -312,12 +311,12 @@ namespace Quaneno.QTone.Core
             get
             {
                 return new Dictionary<PinType, string> {
-            { PinType.OKY1, "p1_oky_range" },
-            { PinType.OKY2, "p1_oky2_range" },
-            { PinType.IO1, "p1_io1_sentence"},
-            { PinType.IO2, "p1_io2_sentence" },
-            { PinType.IO3, "p1_io3_sentence"},
-            { PinType.IO4, "p1_io4_sentence" }
+            { PinType.A, "p1_oky_range" },
+            { PinType.F, "p1_oky2_range" },
+            { PinType.B, "p1_io1_sentence"},
+            { PinType.C, "p1_io2_sentence" },
+            { PinType.D, "p1_io3_sentence"},
+            { PinType.E, "p1_io4_sentence" }
         };
             }
         }
@@ -340,24 +339,24 @@ namespace Quaneno.QTone.Core
         }
 
         /// <summary>
-        /// Matrix range slots for page one; the indexer keys combine pins with a bitwise OR, so IO1
-        /// | IO2 must match the key the pin's MatrixRange holds. The node numbering starts at mtx2.
+        /// Matrix range slots for page one, keyed by the matrix columns VDD, D (IO3) and E (IO4).
+        /// The node numbering starts at mtx2.
         /// </summary>
         protected override Dictionary<RuleOption_SentenceRange<int>, string> MatrixRangeCollection
         {
             get
             {
                 return new Dictionary<RuleOption_SentenceRange<int>, string> {
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange[PinType.IO4_IO5], "mtx2_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange[PinType.IO4_IO5], "mtx3_sentence" },
-            { this.QToneProject.Pins[PinType.OKY1].MatrixRange[(PinType.IO1 | PinType.IO2)], "mtx4_sentence" },
-            { this.QToneProject.Pins[PinType.OKY2].MatrixRange[(PinType.IO1 | PinType.IO2)], "mtx5_sentence" },
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange[(PinType.IO1 | PinType.IO2)], "mtx6_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange[(PinType.IO1 | PinType.IO2)], "mtx7_sentence" },
-            { this.QToneProject.Pins[PinType.OKY1].MatrixRange[PinType.IO4],"mtx8_sentence" },
-            { this.QToneProject.Pins[PinType.OKY2].MatrixRange[PinType.IO4], "mtx9_sentence" },
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange[PinType.IO4], "mtx10_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange[PinType.IO4], "mtx11_sentence" }
+            { this.QToneProject.Pins[PinType.B].MatrixRange[PinType.VDD], "mtx2_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange[PinType.VDD], "mtx3_sentence" },
+            { this.QToneProject.Pins[PinType.A].MatrixRange[PinType.D], "mtx4_sentence" },
+            { this.QToneProject.Pins[PinType.F].MatrixRange[PinType.D], "mtx5_sentence" },
+            { this.QToneProject.Pins[PinType.B].MatrixRange[PinType.D], "mtx6_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange[PinType.D], "mtx7_sentence" },
+            { this.QToneProject.Pins[PinType.A].MatrixRange[PinType.E],"mtx8_sentence" },
+            { this.QToneProject.Pins[PinType.F].MatrixRange[PinType.E], "mtx9_sentence" },
+            { this.QToneProject.Pins[PinType.B].MatrixRange[PinType.E], "mtx10_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange[PinType.E], "mtx11_sentence" }
         };
             }
         }
@@ -371,16 +370,16 @@ namespace Quaneno.QTone.Core
             get
             {
                 return new Dictionary<RuleOption_SentenceRange<int>, string> {
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange_2nd[PinType.IO4_IO5], "p1_mtx2_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange_2nd[PinType.IO4_IO5], "p1_mtx3_sentence" },
-            { this.QToneProject.Pins[PinType.OKY1].MatrixRange_2nd[(PinType.IO1 | PinType.IO2)], "p1_mtx4_sentence" },
-            { this.QToneProject.Pins[PinType.OKY2].MatrixRange_2nd[(PinType.IO1 | PinType.IO2)], "p1_mtx5_sentence" },
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange_2nd[(PinType.IO1 | PinType.IO2)], "p1_mtx6_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange_2nd[(PinType.IO1 | PinType.IO2)], "p1_mtx7_sentence" },
-            { this.QToneProject.Pins[PinType.OKY1].MatrixRange_2nd[PinType.IO4],"p1_mtx8_sentence" },
-            { this.QToneProject.Pins[PinType.OKY2].MatrixRange_2nd[PinType.IO4], "p1_mtx9_sentence" },
-            { this.QToneProject.Pins[PinType.IO1].MatrixRange_2nd[PinType.IO4], "p1_mtx10_sentence" },
-            { this.QToneProject.Pins[PinType.IO2].MatrixRange_2nd[PinType.IO4], "p1_mtx11_sentence" }
+            { this.QToneProject.Pins[PinType.B].MatrixRange_2nd[PinType.VDD], "p1_mtx2_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange_2nd[PinType.VDD], "p1_mtx3_sentence" },
+            { this.QToneProject.Pins[PinType.A].MatrixRange_2nd[PinType.D], "p1_mtx4_sentence" },
+            { this.QToneProject.Pins[PinType.F].MatrixRange_2nd[PinType.D], "p1_mtx5_sentence" },
+            { this.QToneProject.Pins[PinType.B].MatrixRange_2nd[PinType.D], "p1_mtx6_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange_2nd[PinType.D], "p1_mtx7_sentence" },
+            { this.QToneProject.Pins[PinType.A].MatrixRange_2nd[PinType.E],"p1_mtx8_sentence" },
+            { this.QToneProject.Pins[PinType.F].MatrixRange_2nd[PinType.E], "p1_mtx9_sentence" },
+            { this.QToneProject.Pins[PinType.B].MatrixRange_2nd[PinType.E], "p1_mtx10_sentence" },
+            { this.QToneProject.Pins[PinType.C].MatrixRange_2nd[PinType.E], "p1_mtx11_sentence" }
         };
             }
         }

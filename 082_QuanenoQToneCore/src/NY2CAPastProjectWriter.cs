@@ -10,9 +10,8 @@ namespace Quaneno.QTone.Core
   {
     protected override void WriterPin(XmlElement element, System.Tuple<PinType, NY2Pin> value, bool isModeSwitch = false)
     {
-      // IO5 is always written as "io5" rather than through GetDescription. Every other pin's
-      // element prefix comes from its lower-cased description.
-      string pinName = value.Item1 == PinType.IO5 ? "io5" : value.Item1.GetDescription().ToLower();
+      // The element prefix is the pin's stored name ("oky", "io5", "io1" to "io4").
+      string pinName = PastNodeName.PIN_TYPE_LIST[value.Item1];
       XmlDoc.WriterPastElement<PinIoModeType>(element, string.Format("{0}_type", pinName), value.Item2.IO, PastNodeName.IO_LIST);
       XmlDoc.WriterPastElement<PinInputType>(element, string.Format("{0}_input", pinName), value.Item2.InputOption.InputType, PastNodeName.INPUT_TYPE_LIST);
       XmlDoc.WriterPastElement<DebounceType>(element, string.Format("{0}_short_debounce", pinName), value.Item2.InputOption.Debounce, DebounceType.None, DebounceType.Type1);
@@ -23,18 +22,18 @@ namespace Quaneno.QTone.Core
       // edge/level choice, then those also in the unhold/hold list, then those also in the
       // retrigger/irretrigger list. For example, if the edge list holds {a, b, c}, the hold list
       // {b, c} and the retrigger list {c}, the result is {c}.
-      List<string> targetList = PastNodeName.EDGE_LEVEL_LIST[value.Item2.InputOption.TriggerMode.EL.Value].ToList();
+      List<string> targetList = PastNodeName.EDGE_LEVEL_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.EL.Value).SelectMany(pair => pair.Value).ToList();
       // The list is copied before it is cleared. The Where filter reads compareList lazily during
       // AddRange, so filtering a list that is being cleared would lose every element.
       List<string> compareList = targetList.ToList();
       targetList.Clear();
-      targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST[value.Item2.InputOption.TriggerMode.UH.Value].Any(uh => el == uh)));
+      targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.UH.Value).SelectMany(pair => pair.Value).Any(uh => el == uh)));
       compareList = targetList.ToList();
       targetList.Clear();
-      targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST[value.Item2.InputOption.TriggerMode.RI.Value].Any(ri => el == ri)));
+      targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.RI.Value).SelectMany(pair => pair.Value).Any(ri => el == ri)));
 
-      // Only the first surviving name is written. If the three choices share no name, no
-      // "_trigger" element is written for this pin at all.
+      // Only the first surviving name is written. If the three choices share no name, or one of
+      // them has no code in its list, no "_trigger" element is written for this pin at all.
       if (targetList.Count > 0)
         XmlDoc.WriterPastElement(element, string.Format("{0}_trigger", pinName), targetList[0]);
 
@@ -42,13 +41,13 @@ namespace Quaneno.QTone.Core
       // intersection steps as above, but read InputOption_2nd and carry a "p1" prefix.
       if (isModeSwitch)
       {
-        targetList = PastNodeName.EDGE_LEVEL_LIST[value.Item2.InputOption_2nd.TriggerMode.EL.Value].ToList();
+        targetList = PastNodeName.EDGE_LEVEL_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.EL.Value).SelectMany(pair => pair.Value).ToList();
         compareList = targetList.ToList();
         targetList.Clear();
-        targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST[value.Item2.InputOption_2nd.TriggerMode.UH.Value].Any(uh => el == uh)));
+        targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.UH.Value).SelectMany(pair => pair.Value).Any(uh => el == uh)));
         compareList = targetList.ToList();
         targetList.Clear();
-        targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST[value.Item2.InputOption_2nd.TriggerMode.RI.Value].Any(ri => el == ri)));
+        targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.RI.Value).SelectMany(pair => pair.Value).Any(ri => el == ri)));
 
         // As on the first page, an empty intersection leaves out the "p1..._trigger" element.
         if (targetList.Count > 0)
@@ -60,13 +59,13 @@ namespace Quaneno.QTone.Core
       // OKY and IO5 each carry their own random/sequential and sequence-reset settings. OKY writes
       // "random" and "seqreset". IO5 writes "random2" and "seqreset2". No other pin writes these
       // elements.
-      if (value.Item1 == PinType.OKY)
+      if (value.Item1 == PinType.A)
       {
         XmlDoc.WriterPastElement<PinTriggerFunciton>(element, "random", value.Item2.InputOption.TriggerFunction, PinTriggerFunciton.OKYRandom, PinTriggerFunciton.OKYSequential);
         XmlDoc.WriterPastElement<OKYResetSwitch>(element, "seqreset",value.Item2.InputOption.Reset, OKYResetSwitch.Off, OKYResetSwitch.On);
       }
 
-      if (value.Item1 == PinType.IO5)
+      if (value.Item1 == PinType.F)
       {
         XmlDoc.WriterPastElement<PinTriggerFunciton>(element, "random2", value.Item2.InputOption.TriggerFunction, PinTriggerFunciton.OKYRandom, PinTriggerFunciton.OKYSequential);
         XmlDoc.WriterPastElement<OKYResetSwitch>(element, "seqreset2", value.Item2.InputOption.Reset, OKYResetSwitch.Off, OKYResetSwitch.On);
@@ -118,12 +117,12 @@ namespace Quaneno.QTone.Core
       {
         switch (option.InternalFeedback.Key.Value)
         {
-          case PinType.IO1:
+          case PinType.B:
             XmlDoc.WriterPastElement<SwitchType>(element, "oky_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_OKY1_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io1in2", SwitchType.Off, PastNodeName.INTERNAL_FEEDBACK_IO1_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io2in2", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_IO2_LIST);
             break;
-          case PinType.IO2:
+          case PinType.C:
             XmlDoc.WriterPastElement<SwitchType>(element, "oky_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_OKY1_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io1in2", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_IO1_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io2in2", SwitchType.Off, PastNodeName.INTERNAL_FEEDBACK_IO2_LIST);
@@ -148,12 +147,12 @@ namespace Quaneno.QTone.Core
       {
         switch (option.InternalFeedback_2nd.Key.Value)
         {
-          case PinType.IO3:
+          case PinType.D:
             XmlDoc.WriterPastElement<SwitchType>(element, "oky2_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_OKY2_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io3_in", SwitchType.Off, PastNodeName.INTERNAL_FEEDBACK_IO3_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io4_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_IO4_LIST);
             break;
-          case PinType.IO4:
+          case PinType.E:
             XmlDoc.WriterPastElement<SwitchType>(element, "oky2_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_OKY2_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io3_in", SwitchType.On, PastNodeName.INTERNAL_FEEDBACK_IO3_LIST);
             XmlDoc.WriterPastElement<SwitchType>(element, "io4_in", SwitchType.Off, PastNodeName.INTERNAL_FEEDBACK_IO4_LIST);
@@ -257,10 +256,10 @@ namespace Quaneno.QTone.Core
     /// </summary>
     protected override void WriterPinGroup(XmlNode element)
     {
-      element.AppendChild(WriterSentenceGroup("sentences", StepTableType.OKY, this.Project.Sentences, false));
+      element.AppendChild(WriterSentenceGroup("sentences", StepTableType.OKY1, this.Project.Sentences, false));
       element.AppendChild(WriterSentenceGroup("sentences_oky2", StepTableType.OKY2, this.Project.Sentences, false));
 
-      element.AppendChild(WriterSentenceGroup("sentences_p1", StepTableType.OKY, this.Project.Sentences_Page2, false));
+      element.AppendChild(WriterSentenceGroup("sentences_p1", StepTableType.OKY1, this.Project.Sentences_Page2, false));
       element.AppendChild(WriterSentenceGroup("sentences_p1_oky2", StepTableType.OKY2, this.Project.Sentences_Page2, false));
     }
 
@@ -274,11 +273,11 @@ namespace Quaneno.QTone.Core
       {
         return new Dictionary<PinType, string>()
         {
-          { PinType.IO1, "out1" },
-          { PinType.IO2, "out2" },
-          { PinType.IO3, "out3" },
-          { PinType.IO4, "out4" },
-          { PinType.IO5, "out5" }
+          { PinType.B, "out1" },
+          { PinType.C, "out2" },
+          { PinType.D, "out3" },
+          { PinType.E, "out4" },
+          { PinType.F, "out5" }
         };
       }
     }
@@ -294,12 +293,12 @@ namespace Quaneno.QTone.Core
       {
         return new Dictionary<PinType, string>()
         {
-          { PinType.OKY, "oky_range" },
-          { PinType.IO5, "oky2_range" },
-          { PinType.IO1, "io1_sentence" },
-          { PinType.IO2, "io2_sentence" },
-          { PinType.IO3, "io3_sentence" },
-          { PinType.IO4, "io4_sentence" }
+          { PinType.A, "oky_range" },
+          { PinType.F, "oky2_range" },
+          { PinType.B, "io1_sentence" },
+          { PinType.C, "io2_sentence" },
+          { PinType.D, "io3_sentence" },
+          { PinType.E, "io4_sentence" }
         };
       }
     }
@@ -314,12 +313,12 @@ namespace Quaneno.QTone.Core
       {
         return new Dictionary<PinType, string>()
         {
-          { PinType.OKY, "p1_oky_range" },
-          { PinType.IO5, "p1_oky2_range" },
-          { PinType.IO1, "p1_io1_sentence" },
-          { PinType.IO2, "p1_io2_sentence" },
-          { PinType.IO3, "p1_io3_sentence" },
-          { PinType.IO4, "p1_io4_sentence" }
+          { PinType.A, "p1_oky_range" },
+          { PinType.F, "p1_oky2_range" },
+          { PinType.B, "p1_io1_sentence" },
+          { PinType.C, "p1_io2_sentence" },
+          { PinType.D, "p1_io3_sentence" },
+          { PinType.E, "p1_io4_sentence" }
         };
       }
     }
@@ -356,16 +355,16 @@ namespace Quaneno.QTone.Core
       {
         return new Dictionary<RuleOption_SentenceRange<int>, string>()
         {
-          { this.Project.Pins[PinType.IO1].MatrixRange[PinType.VSS], "mtx2_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange[PinType.VSS], "mtx3_sentence" },
-          { this.Project.Pins[PinType.OKY].MatrixRange[PinType.IO3], "mtx4_sentence" },
-          { this.Project.Pins[PinType.IO5].MatrixRange[PinType.IO3], "mtx5_sentence" },
-          { this.Project.Pins[PinType.IO1].MatrixRange[PinType.IO3], "mtx6_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange[PinType.IO3], "mtx7_sentence" },
-          { this.Project.Pins[PinType.OKY].MatrixRange[PinType.IO4], "mtx8_sentence" },
-          { this.Project.Pins[PinType.IO5].MatrixRange[PinType.IO4], "mtx9_sentence" },
-          { this.Project.Pins[PinType.IO1].MatrixRange[PinType.IO4], "mtx10_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange[PinType.IO4], "mtx11_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange[PinType.VDD], "mtx2_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange[PinType.VDD], "mtx3_sentence" },
+          { this.Project.Pins[PinType.A].MatrixRange[PinType.D], "mtx4_sentence" },
+          { this.Project.Pins[PinType.F].MatrixRange[PinType.D], "mtx5_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange[PinType.D], "mtx6_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange[PinType.D], "mtx7_sentence" },
+          { this.Project.Pins[PinType.A].MatrixRange[PinType.E], "mtx8_sentence" },
+          { this.Project.Pins[PinType.F].MatrixRange[PinType.E], "mtx9_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange[PinType.E], "mtx10_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange[PinType.E], "mtx11_sentence" },
         };
       }
     }
@@ -381,16 +380,16 @@ namespace Quaneno.QTone.Core
       {
         return new Dictionary<RuleOption_SentenceRange<int>, string>()
         {
-          { this.Project.Pins[PinType.IO1].MatrixRange_2nd[PinType.VSS], "p1_mtx2_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange_2nd[PinType.VSS], "p1_mtx3_sentence" },
-          { this.Project.Pins[PinType.OKY].MatrixRange_2nd[PinType.IO3], "p1_mtx4_sentence" },
-          { this.Project.Pins[PinType.IO5].MatrixRange_2nd[PinType.IO3], "p1_mtx5_sentence" },
-          { this.Project.Pins[PinType.IO1].MatrixRange_2nd[PinType.IO3], "p1_mtx6_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange_2nd[PinType.IO3], "p1_mtx7_sentence" },
-          { this.Project.Pins[PinType.OKY].MatrixRange_2nd[PinType.IO4], "p1_mtx8_sentence" },
-          { this.Project.Pins[PinType.IO5].MatrixRange_2nd[PinType.IO4], "p1_mtx9_sentence" },
-          { this.Project.Pins[PinType.IO1].MatrixRange_2nd[PinType.IO4], "p1_mtx10_sentence" },
-          { this.Project.Pins[PinType.IO2].MatrixRange_2nd[PinType.IO4], "p1_mtx11_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange_2nd[PinType.VDD], "p1_mtx2_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange_2nd[PinType.VDD], "p1_mtx3_sentence" },
+          { this.Project.Pins[PinType.A].MatrixRange_2nd[PinType.D], "p1_mtx4_sentence" },
+          { this.Project.Pins[PinType.F].MatrixRange_2nd[PinType.D], "p1_mtx5_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange_2nd[PinType.D], "p1_mtx6_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange_2nd[PinType.D], "p1_mtx7_sentence" },
+          { this.Project.Pins[PinType.A].MatrixRange_2nd[PinType.E], "p1_mtx8_sentence" },
+          { this.Project.Pins[PinType.F].MatrixRange_2nd[PinType.E], "p1_mtx9_sentence" },
+          { this.Project.Pins[PinType.B].MatrixRange_2nd[PinType.E], "p1_mtx10_sentence" },
+          { this.Project.Pins[PinType.C].MatrixRange_2nd[PinType.E], "p1_mtx11_sentence" },
         };
       }
     }

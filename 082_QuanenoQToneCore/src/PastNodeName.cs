@@ -248,16 +248,16 @@ namespace Quaneno.QTone.Core
         {SwitchType.Close, "io4_io4"}
     };
         /// <summary>
-        /// OKY1 is stored as "oky" and IO5 as "io5". MATRIX_COMBINATION_OKY2 also uses the "io5"
-        /// prefix for the second OKY pin.
+        /// The NY2C pins: A (OKY1) is stored as "oky" and F, the second OKY pin, as "io5", as
+        /// MATRIX_COMBINATION_OKY2 names it; B to E are IO1 to IO4.
         /// </summary>
         internal static Dictionary<PinType, string> PIN_TYPE_LIST = new Dictionary<PinType, string>() {
-        {PinType.OKY1, "oky"}, 
-        {PinType.IO5, "io5"}, 
-        {PinType.IO1, "io1"}, 
-        {PinType.IO2, "io2"}, 
-        {PinType.IO3, "io3"}, 
-        {PinType.IO4, "io4"}
+        {PinType.A, "oky"}, 
+        {PinType.F, "io5"}, 
+        {PinType.B, "io1"}, 
+        {PinType.C, "io2"}, 
+        {PinType.D, "io3"}, 
+        {PinType.E, "io4"}
     };
         internal static Dictionary<RecoverSignalType, string> MOTOR_RECOVER_SIGNAL_LIST = new Dictionary<RecoverSignalType, string>() {
         {RecoverSignalType.DC,"dc"}, 

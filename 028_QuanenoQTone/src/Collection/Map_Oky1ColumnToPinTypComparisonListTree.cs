@@ -27,13 +27,14 @@ namespace Quaneno.QTone.Collection
                                         ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.Down_Oky1)
                                     };
 
-            // On NY2C the O5 column maps to the Oky2 pin.
+            // On NY2C the columns O1 to O4 are the pins B to E (IO1 to IO4) and O5 the second OKY
+            // pin F, as the project file's out1 to out5 name them.
             this[ChipSeries.NY2C] = new Object[] {
-                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.Up_Oky1)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.Down_Oky1)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O3, PinType.O3)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O4, PinType.O4)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O5, PinType.Oky2)
+                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.B)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.C)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O3, PinType.D)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O4, PinType.E)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O5, PinType.F)
                                     };
 
             this[ChipSeries.NY2D] = new Object[] {

@@ -22,11 +22,11 @@ namespace Quaneno.QTone.Collection
             this[ChipSeries.NY2B] = new Object[0];
 
             this[ChipSeries.NY2C] = new Object[] {
-                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.Up_Oky1)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.Down_Oky1)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O3, PinType.O3)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O4, PinType.O4)
-                                        ,new Tuple_ColumnIsPin(ColumnType.O5, PinType.Oky2)
+                                        new Tuple_ColumnIsPin(ColumnType.O1, PinType.B)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O2, PinType.C)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O3, PinType.D)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O4, PinType.E)
+                                        ,new Tuple_ColumnIsPin(ColumnType.O5, PinType.F)
                                     };
 
             this[ChipSeries.NY2D] = new Object[0];

@@ -21,7 +21,7 @@ namespace Quaneno.Bin.Factory
             { ChipSeries.Quaneno1C, new[] { ChipSeries.Quaneno1C } },
             { ChipSeries.Quaneno2, new[] { ChipSeries.Quaneno2, ChipSeries.Quaneno10V_NY2AA, ChipSeries.NY2A } },
             { ChipSeries.Quaneno2B, new[] { ChipSeries.Quaneno2B, ChipSeries.Quaneno2B_1, ChipSeries.Quaneno30V_NY2BA, ChipSeries.NY2B } },
-            { ChipSeries.Quaneno2CA, new[] { ChipSeries.Quaneno2C, ChipSeries.QuanenoVoice2C } },
+            { ChipSeries.Quaneno2CA, new[] { ChipSeries.Quaneno2C, ChipSeries.QuanenoVoice2C, ChipSeries.NY2C } },
             { ChipSeries.Quaneno2D, new[] { ChipSeries.Quaneno2CD, ChipSeries.Quaneno2D, ChipSeries.QuanenoVoice2D, ChipSeries.NY2D } },
             { ChipSeries.Quaneno3AB, new[] { ChipSeries.Quaneno3A, ChipSeries.Quaneno3AB_1, ChipSeries.Quaneno3AACQA } },
             { ChipSeries.Quaneno3AC, new[] { ChipSeries.Quaneno3AC, ChipSeries.Quaneno3AC_1, ChipSeries.QuanenoSPLS301N02, ChipSeries.NY3AC, ChipSeries.NY3AD, ChipSeries.NY3AD1 } },
@@ -55,7 +55,7 @@ namespace Quaneno.Bin.Factory
                 case ChipSeries.Quaneno2B:
                 case ChipSeries.Quaneno30V_NY2BA:
                     return new NY2BABinFileReader(stream, releaseStream);
-                case ChipSeries.Quaneno2C:
+                case ChipSeries.Quaneno2CA:
                     return new NY2CABinFileReader(stream, releaseStream);
                 case ChipSeries.Quaneno2D:
                     return new NY2DABinFileReader(stream, releaseStream);

@@ -5,8 +5,8 @@ namespace Quaneno.Bin.Map
 	using System.Collections.Generic;
 
 	/// <summary>
-	/// Key-matrix combinations per series. Only NY8A051H_TypeS has an entry, so a lookup for any
-	/// other series throws unless TryGetValue or ContainsKey is used.
+	/// Key-matrix combinations per series. Only NY8A051H_TypeS and NY2C (Q-Tone) have an entry, so
+	/// a lookup for any other series throws unless TryGetValue or ContainsKey is used.
 	/// </summary>
 	internal class Map_SeriesMatrixSentenceTypeList : Dictionary<ChipSeries, MatrixSentenceType[]>
 	{
@@ -14,7 +14,7 @@ namespace Quaneno.Bin.Map
 		{
 			// Ten combinations: VDD with IO1 and IO2, then IO3 and IO4 each paired with OKY1,
 			// OKY2, IO1 and IO2.
-			this[ChipSeries.NY8A051H_TypeS] = new[]
+			this[ChipSeries.NY2C] = this[ChipSeries.NY8A051H_TypeS] = new[]
 			{
 				MatrixSentenceType.Matrix_VDD_IO1,
 				MatrixSentenceType.Matrix_VDD_IO2,

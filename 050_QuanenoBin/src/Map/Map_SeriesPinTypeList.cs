@@ -17,6 +17,8 @@ namespace Quaneno.Bin.Map
 			// NY2A has pins P0 and P1, NY2B adds P2.
 			this[ChipSeries.NY2A] = new[] { PinType.P0, PinType.P1 };
 			this[ChipSeries.NY2B] = new[] { PinType.P0, PinType.P1, PinType.P2 };
+			// NY2C's pins B to E (IO1 to IO4) each play one sentence.
+			this[ChipSeries.NY2C] = new[] { PinType.B, PinType.C, PinType.D, PinType.E };
 			this[ChipSeries.NY1A051] = new[]
 			{
 				PinType.IO1,

@@ -38,6 +38,7 @@ namespace Quaneno.Bin.Html.Factories
                 case ChipSeries.NY2B:
                 case ChipSeries.NY2BA:
                 case ChipSeries.NY2TB: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2BA_RuleMap());
+                case ChipSeries.NY2C:
                 case ChipSeries.NY2CA: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2CA_RuleMap());
                 case ChipSeries.NY2D:
                 case ChipSeries.NY2DA: return new Ny2Reader(config, doc, new NY2OptionMap(), new NY2DA_RuleMap());

@@ -81,6 +81,9 @@ namespace Quaneno.QTone.Core.Collection
             this[ItemType.MotorRecover2_RecoveringSignal] = this[ItemType.MotorRecover1_RecoveringSignal];
 
             this[ItemType.MotorRecover_Time] = new object[] { TimeType._0400sec, TimeType._0500sec, TimeType._0600sec, TimeType._0700sec };
+            // The matrix columns each pin's matrix ranges are keyed by: VDD, D (IO3) and E (IO4),
+            // as the bin's matrix sentences and the project file's mtx names pair them.
+            this[ItemType.MatrixSentenceRange] = this[ItemType.MatrixSentenceRange_2nd] = new object[] { PinType.VDD, PinType.D, PinType.E };
             this[ItemType.MatrixCombination] = new object[] { MatrixCombinationType.R_0_L_1, MatrixCombinationType.R_1_L_0, MatrixCombinationType.R_2_L_2, MatrixCombinationType.R_5_L_5, MatrixCombinationType.R_6_L_6, MatrixCombinationType.R_9_L_9, MatrixCombinationType.R_10_L_10 };
 
             // PinType.None comes first so these two settings can be left unassigned; both keys
@@ -133,10 +136,12 @@ namespace Quaneno.QTone.Core.Collection
             this[ItemType.StepEnvelopeLength] = new object[] { EnvelopeLengthType._1Add, EnvelopeLengthType._1Add2, EnvelopeLengthType._1Add4, EnvelopeLengthType._1Add8 };
             this[ItemType.TriggerFunction] = new object[] { PinTriggerFunciton.FallingEdge, PinTriggerFunciton.RisingEdge };
             this[ItemType.Reset] = new object[] { OKYResetSwitch.Output, OKYResetSwitch.ExOR };
-            this[ItemType.PinIOMode] = new object[] { PinIoModeType.Sense, PinIoModeType.Input };
-            this[ItemType.EL] = new object[] { PinTriggerMode1.Sense, PinTriggerMode1.Input };
-            this[ItemType.UH] = new object[] { PinTriggerMode2.Sense, PinTriggerMode2.Input };
-            this[ItemType.RI] = new object[] { PinTriggerMode3.Sense, PinTriggerMode3.Input };
+            // The directions the NY2C rules set, and the trigger modes the window names (Edge/Level,
+            // Unhold/Hold, Retrigger/Irretrigger), in the order of the NY2A and NY2B lists.
+            this[ItemType.PinIOMode] = new object[] { PinIoModeType.Input, PinIoModeType.Output };
+            this[ItemType.EL] = new object[] { PinTriggerMode1.Edge, PinTriggerMode1.Level };
+            this[ItemType.UH] = new object[] { PinTriggerMode2.Unhold, PinTriggerMode2.Hold };
+            this[ItemType.RI] = new object[] { PinTriggerMode3.Retrigger, PinTriggerMode3.Irretrigger };
             this[ItemType.PIN_Debounce] = new object[] { DebounceType.NoDebounceFunction, DebounceType.Debounce };
             // Floating and Input2 appear only in this family; the NY2D tree offers PullHigh and
             // Gated in their places.

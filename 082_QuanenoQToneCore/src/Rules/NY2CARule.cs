@@ -2407,12 +2407,12 @@ namespace Quaneno.QTone.Core.Rules
 
             if (!pin.InputOption.TriggerMode.UH.Enabled)
             {
-                pin.InputOption.TriggerMode.UH.Value = PinTriggerMode2.LEL;
+                pin.InputOption.TriggerMode.UH.Value = PinTriggerMode2.Unhold;
             }
 
             if (!pin.InputOption_2nd.TriggerMode.UH.Enabled)
             {
-                pin.InputOption_2nd.TriggerMode.UH.Value = PinTriggerMode2.LEL;
+                pin.InputOption_2nd.TriggerMode.UH.Value = PinTriggerMode2.Unhold;
             }
         }
 
@@ -2430,34 +2430,34 @@ namespace Quaneno.QTone.Core.Rules
                 !Is_ModeSwitch_Key(option, pin.PinType) &&
                 !Is_AlarmSnooze_Key(option, pin.PinType);
 
-            // RI is locked while UH is HEL and is then made to match it.
+            // RI is locked while UH is Hold, and is then Irretrigger (Retrigger otherwise).
             pin.InputOption.TriggerMode.RI.Enabled = isEnabled &&
-                pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2.HEL;
+                pin.InputOption.TriggerMode.UH.Value != PinTriggerMode2.Hold;
 
             pin.InputOption_2nd.TriggerMode.RI.Enabled = isEnabled &&
-                pin.InputOption_2nd.TriggerMode.UH.Value != PinTriggerMode2.HEL;
+                pin.InputOption_2nd.TriggerMode.UH.Value != PinTriggerMode2.Hold;
 
             if (!pin.InputOption.TriggerMode.RI.Enabled)
             {
-                if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.HEL)
+                if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.Hold)
                 {
-                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.HEL;
+                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Irretrigger;
                 }
                 else
                 {
-                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.LEL;
+                    pin.InputOption.TriggerMode.RI.Value = PinTriggerMode3.Retrigger;
                 }
             }
 
             if (!pin.InputOption_2nd.TriggerMode.RI.Enabled)
             {
-                if (pin.InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.HEL)
+                if (pin.InputOption_2nd.TriggerMode.UH.Value == PinTriggerMode2.Hold)
                 {
-                    pin.InputOption_2nd.TriggerMode.RI.Value = PinTriggerMode3.HEL;
+                    pin.InputOption_2nd.TriggerMode.RI.Value = PinTriggerMode3.Irretrigger;
                 }
                 else
                 {
-                    pin.InputOption_2nd.TriggerMode.RI.Value = PinTriggerMode3.LEL;
+                    pin.InputOption_2nd.TriggerMode.RI.Value = PinTriggerMode3.Retrigger;
                 }
             }
         }

@@ -19,29 +19,29 @@ namespace Quaneno.QTone.Core.Rules
         /// Default values only. Several of these constants are written with Enabled set to false,
         /// so the value is stored but cannot be edited.
         /// </summary>
-        public const SwitchType POWER_ON_PLAY = SwitchType.SWITCH_ENABLED;
-        public const SwitchType ALARM_SNOOZE = SwitchType.SWITCH_ENABLED;
+        public const SwitchType POWER_ON_PLAY = SwitchType.On;
+        public const SwitchType ALARM_SNOOZE = SwitchType.On;
         public const PinType ALARM_SNOOZE_KEY = PinType.B;
-        public const SwitchType ALARM_LOOP = SwitchType.SWITCH_ENABLED;
-        public const SwitchType MODE_SWITCH = SwitchType.SWITCH_ENABLED;
+        public const SwitchType ALARM_LOOP = SwitchType.On;
+        public const SwitchType MODE_SWITCH = SwitchType.On;
         public const PinType MODE_SWITCH_KEY = PinType.C;
-        public const SwitchType POP_MODE_SWITCH = SwitchType.SWITCH_ENABLED;
-        public const SwitchType TOGGLEO_ON_OFF = SwitchType.SWITCH_ENABLED;
+        public const SwitchType POP_MODE_SWITCH = SwitchType.On;
+        public const SwitchType TOGGLEO_ON_OFF = SwitchType.On;
         public const PinType TOGGLEO_ON_OFF_KEY_1ST = PinType.A;
         public const PinType TOGGLEO_ON_OFF_KEY_2ND = PinType.F;
-        public const SwitchType EDGE_LOOP = SwitchType.SWITCH_ENABLED;
+        public const SwitchType EDGE_LOOP = SwitchType.On;
         public const VoltageType VDD = VoltageType._4_2_;
-        public const SwitchType POWER_ON_LOOP = SwitchType.SWITCH_ENABLED;
-        public const SwitchType VOICE_SELECT = SwitchType.SWITCH_ENABLED;
-        public const SwitchType LOOP_ON_OFF = SwitchType.SWITCH_ENABLED;
-        public const SwitchType LEVEL_SEQUENTIAL = SwitchType.SWITCH_ENABLED;
-        public const SwitchType NOISE_TRIGGER = SwitchType.SWITCH_ENABLED;
-        public const SwitchType INTERNAL_FEEDBACK = SwitchType.SWITCH_ENABLED;
+        public const SwitchType POWER_ON_LOOP = SwitchType.On;
+        public const SwitchType VOICE_SELECT = SwitchType.On;
+        public const SwitchType LOOP_ON_OFF = SwitchType.On;
+        public const SwitchType LEVEL_SEQUENTIAL = SwitchType.On;
+        public const SwitchType NOISE_TRIGGER = SwitchType.On;
+        public const SwitchType INTERNAL_FEEDBACK = SwitchType.On;
         public const PinType INTERNAL_FEEDBACK_KEY_1ST = PinType.A;
         public const PinType INTERNAL_FEEDBACK_KEY_2ND = PinType.F;
         public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_1ST = PinType.C;
         public const PinType INTERNAL_FEEDBACK_TRIGGER_KEY_2ND = PinType.E;
-        public const SwitchType LOOP_END = SwitchType.SWITCH_ENABLED;
+        public const SwitchType LOOP_END = SwitchType.On;
         public const PWMTypes PWM = PWMTypes.PWM_BTL;
         public const OKYResetSwitch PIN_RESET = OKYResetSwitch.RESET_ENABLED;
         public const PinTriggerFunciton PIN_TRIGGER_FUNCTION = PinTriggerFunciton.FIRST_FUNCTION;
@@ -51,10 +51,10 @@ namespace Quaneno.QTone.Core.Rules
         public const DebounceType PIN_DEBOUNCE = DebounceType.DEBOUNCE_ENABLED;
         public const PinInputType PIN_INPUT_TYPE = PinInputType.NONE;
         public const PinOutputType PIN_OUTPUT_TYPE = PinOutputType.OTXP;
-        public const PinIoModeType PIN_IO = PinIoModeType.PIN_TRIGGER;
+        public const PinIoModeType PIN_IO = PinIoModeType.Input;
         public const ConnectType PIN_CONNECT_TYPE = ConnectType.NONE;
         public const MatrixCombinationType MATRIX_COMBINATION = MatrixCombinationType.SINGLE_PIN;
-        public const SwitchType MOTOR_RECOVER = SwitchType.SWITCH_ENABLED;
+        public const SwitchType MOTOR_RECOVER = SwitchType.On;
 
         /// <summary>
         /// Motor recover pins overlap the matrix pins PIN_01, PIN_02 and PIN_04 and the voice
@@ -75,7 +75,7 @@ namespace Quaneno.QTone.Core.Rules
         /// <summary>
         /// LVR is the only switch here that defaults to disabled.
         /// </summary>
-        public const SwitchType LVR = SwitchType.SWITCH_DISABLE;
+        public const SwitchType LVR = SwitchType.Off;
 
         protected QToneProject Project
         { get; }
@@ -193,9 +193,9 @@ namespace Quaneno.QTone.Core.Rules
                 qToneOpt.MotorRecoverTime.Enabled = false;
 
                 // Tone 2 starts out sharing the envelope and patch of tone 1.
-                qToneOpt.Tone2EnvelopeAsTone1.Value = SwitchType.SWITCH_ENABLED; 
+                qToneOpt.Tone2EnvelopeAsTone1.Value = SwitchType.On; 
                 qToneOpt.Tone2EnvelopeAsTone1.Enabled = true;
-                qToneOpt.Tone2PatchAsTone1.Value = SwitchType.SWITCH_ENABLED;
+                qToneOpt.Tone2PatchAsTone1.Value = SwitchType.On;
                 qToneOpt.Tone2PatchAsTone1.Enabled = true;
             }
 
@@ -240,7 +240,7 @@ namespace Quaneno.QTone.Core.Rules
 
                     // PIN_00 is the only trigger input. Its input options on both pages are left
                     // editable.
-                    pin00.IO.Value = PinIoModeType.PIN_TRIGGER;
+                    pin00.IO.Value = PinIoModeType.Input;
                     pin00.IO.Enabled = true;
                     pin00.OutputOption.OutputType.Value = PIN_OUTPUT_TYPE;
                     pin00.OutputOption.OutputType.Enabled = false;
@@ -276,11 +276,11 @@ namespace Quaneno.QTone.Core.Rules
                     // disabled.
                     pin00.Range_2nd.Enabled = false;                    
                     pin00.MatrixRange.Enabled = false;
-                    // PIN_45 entries in the matrix range are skipped and keep their existing
+                    // VDD entries in the matrix range are skipped and keep their existing
                     // values.
                     foreach (var data in pin00.MatrixRange)
                     {
-                        if (data.Key != PinType.PIN_45)
+                        if (data.Key != PinType.VDD)
                         {
                             data.Value.Value = -1;
                             data.Value.SentenceType.Value = StepTableType.OKY1;
@@ -290,7 +290,7 @@ namespace Quaneno.QTone.Core.Rules
                     pin00.MatrixRange_2nd.Enabled = false;
                     foreach (var data in pin00.MatrixRange_2nd)
                     {
-                        if (data.Key != PinType.PIN_45)
+                        if (data.Key != PinType.VDD)
                         {
                             data.Value.Value = -1;
                             data.Value.SentenceType.Value = StepTableType.OKY1;
@@ -306,7 +306,7 @@ namespace Quaneno.QTone.Core.Rules
                 {
                     NY2Pin pin05 = (NY2Pin)this.Project.Pins[PinType.F];
 
-                    pin05.IO.Value = PinIoModeType.PIN_OUTPUT;
+                    pin05.IO.Value = PinIoModeType.Output;
                     pin05.IO.Enabled = true;
                     pin05.InputOption.TriggerMode.EL.Value = PIN_EL;
                     pin05.InputOption.TriggerMode.EL.Enabled = false;
@@ -345,7 +345,7 @@ namespace Quaneno.QTone.Core.Rules
                     pin05.MatrixRange.Enabled = false;
                     foreach (var data in pin05.MatrixRange)
                     {
-                        if (data.Key != PinType.PIN_45)
+                        if (data.Key != PinType.VDD)
                         {
                             data.Value.Value = -1;
                             data.Value.SentenceType.Value = StepTableType.OKY1;
@@ -355,7 +355,7 @@ namespace Quaneno.QTone.Core.Rules
                     pin05.MatrixRange_2nd.Enabled = false;
                     foreach (var data in pin05.MatrixRange_2nd)
                     {
-                        if (data.Key != PinType.PIN_45)
+                        if (data.Key != PinType.VDD)
                         {
                             data.Value.Value = -1;
                             data.Value.SentenceType.Value = StepTableType.OKY1;
@@ -377,7 +377,7 @@ namespace Quaneno.QTone.Core.Rules
                     {
                         NY2Pin pinMatrix = (NY2Pin)this.Project.Pins[pinType];
 
-                        pinMatrix.IO.Value = PinIoModeType.PIN_OUTPUT;
+                        pinMatrix.IO.Value = PinIoModeType.Output;
                         pinMatrix.IO.Enabled = true;
                         pinMatrix.InputOption.TriggerMode.EL.Value = PIN_EL;
                         pinMatrix.InputOption.TriggerMode.EL.Enabled = false;
