@@ -31,18 +31,41 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
-        /// The export command's job: the chip family's project option takes the window's main
-        /// volume, the project service fills the family's stored template (written and kept
-        /// encrypted on first use) with the chip body, the volume and the clips and saves it as a
-        /// .qc; the import command reads the saved project back in as the family's template. NY4
-        /// carries the volume as its PWM current, NY5+ as Vol in the Initial path.
+        /// The build command's call. The compiler asks the tool registry for NYASM, here a
+        /// portable folder beside the library; its program is not in the tree, so nothing is
+        /// assembled and no bin comes.
         /// </summary>
-        [Theory]
-        [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C, "ICBody = NY4P065C", "PWM Current = Normal", "Initial:X0 = 0,X1 = 1")]
-        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A, "ICBody = NY5Q026A", "PWM Current = Large", "Initial:X0 = 0,X1 = 1,Vol = 2")]
-        public void ProjectIsCreatedAndSavedAsTheExportCommandDoes(NyChipFamily family, NyOtpId otpId, string body, string option, string initial)
+        private static AbstractBuildResult Build(string qc, NyChipFamily family, NyOtpId otpId)
         {
-            var projectService = new ProjectService();
+            bool created = !Directory.Exists(NyasmDir);
+            try
+            {
+                if (created)
+                {
+                    Directory.CreateDirectory(NyasmDir);
+                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
+                }
+                return new BuildService().Build(new BuildConfig
+                {
+                    ProjectFilePath = qc,
+                    BinFilePath = Path.Combine(Path.GetDirectoryName(qc), "Song_out.bin"),
+                    NyChipFamily = family,
+                    IcBody = otpId,
+                });
+            }
+            finally
+            {
+                if (created)
+                    Directory.Delete(NyasmDir, true);
+            }
+        }
+
+        /// <summary>
+        /// The export command: the chip family's project option takes the window's main volume and
+        /// the project service saves the family's stored template, filled in, as a .qc.
+        /// </summary>
+        private static string Save(ProjectService projectService, NyChipFamily family, NyOtpId otpId)
+        {
             var projectOption = (AbstractQcOption)projectService.GetProjectOption(family);
             projectOption.MainVolume = 1;
             string dir = NewDirectory();
@@ -54,19 +77,39 @@ namespace Quaneno.Tests
                 Option = projectOption,
             };
             config.AudioFiles.Add(new AudioFile { FilePath = Path.Combine(dir, "Hello.mp3") });
-            string template = PathInfoUtils.GetConfigPath(family);
-            File.Delete(template);
+            File.Delete(PathInfoUtils.GetConfigPath(family));
             string qc = Path.Combine(dir, "Song.qc");
 
             Assert.True(projectService.ExportProject(config, qc, out _));
+            return qc;
+        }
+
+        /// <summary>
+        /// The export command's job: the project service fills the family's stored template
+        /// (written and kept encrypted on first use) with the chip body, the volume and the clips
+        /// and saves it; the import dialog accepts the saved project for the family and the import
+        /// command reads it back in as the family's template. NY4 carries the volume as its PWM
+        /// current, NY5+ as Vol in the Initial path; a template that holds the PWM current keeps
+        /// one such line.
+        /// </summary>
+        [Theory]
+        [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C, "ICBody = NY4P065C", "PWM Current = Normal", "Initial:X0 = 0,X1 = 1")]
+        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A, "ICBody = NY5Q026A", "PWM Current = Large", "Initial:X0 = 0,X1 = 1,Vol = 2")]
+        public void ProjectIsCreatedAndSavedAsTheExportCommandDoes(NyChipFamily family, NyOtpId otpId, string body, string option, string initial)
+        {
+            var projectService = new ProjectService();
+            string qc = Save(projectService, family, otpId);
+            string template = PathInfoUtils.GetConfigPath(family);
 
             string[] lines = File.ReadAllLines(qc).Select(l => l.Trim()).ToArray();
             Assert.Contains(lines, l => string.Equals(l, body, StringComparison.OrdinalIgnoreCase));
             Assert.Contains(option, lines);
+            Assert.Single(lines, l => l.StartsWith("PWM Current"));
             Assert.Contains(lines, l => l.StartsWith("V0 = " + Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav")));
             Assert.Contains(initial, lines);
             Assert.DoesNotContain("ICBody", File.ReadAllText(template));
 
+            Assert.True(projectService.ParserProjectFile(family, qc, out string message), message);
             Assert.True(projectService.ImportProject(family, qc));
             FileUtility.DecryptFile(template, out string plain);
             Assert.Equal(File.ReadAllText(qc), File.ReadAllText(plain));
@@ -75,11 +118,37 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// The build command on a saved project, its clip converted to a wave by the audio step
+        /// (here 0.1 s of silence).
+        /// </summary>
+        [Theory(Skip = "Pending on the Q-Code compilers (066 and the family compilers): they refuse lines of the families' own default templates, e.g. the I/O pin lines \"PA.1 = [Direction:Input, ...]\" (Err invalid symbol: Direction) and, on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
+        [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C)]
+        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
+        public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)
+        {
+            string qc = Save(new ProjectService(), family, otpId);
+            File.Delete(PathInfoUtils.GetConfigPath(family));
+            using (var writer = new BinaryWriter(File.Create(Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav"))))
+            {
+                writer.Write("RIFF".ToCharArray()); writer.Write(36 + 1600); writer.Write("WAVE".ToCharArray());
+                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
+                writer.Write(8000); writer.Write(16000); writer.Write((short)2); writer.Write((short)16);
+                writer.Write("data".ToCharArray()); writer.Write(1600); writer.Write(new byte[1600]);
+            }
+
+            AbstractBuildResult result = Build(qc, family, otpId);
+
+            Assert.Empty(result.Errors);
+            Assert.Equal(ResultType.Success, result.Result);
+        }
+
+        /// <summary>
         /// The import dialog keeps a chosen project only when it is for the family's bodies (the
-        /// VALRATRA family's are named NY7...).
+        /// VALRATRA family's are named NY7..., the OTP bodies as the export spells them Ny7P...).
         /// </summary>
         [Theory]
         [InlineData("NY7C520A", true)]
+        [InlineData("Ny7P021A", true)]
         [InlineData("NY6C345A", false)]
         public void ImportAcceptsOnlyProjectsOfTheFamily(string body, bool accepted)
         {
@@ -90,38 +159,19 @@ namespace Quaneno.Tests
             Assert.Equal(accepted, message == string.Empty);
         }
 
+        /// <summary>
+        /// The build command through the Q-Code compiler; a body whose family has no compiler
+        /// (NX1 here) ends as the build's error, not as an exception.
+        /// </summary>
         [Theory]
-        [InlineData("PowerOn: PowerOn\n", ResultType.Success, null)]
-        [InlineData("PowerOn: Missing\n", ResultType.Error, "Not found identifier: Missing")]
-        public void ProjectIsBuiltThroughTheQCodeCompiler(string path, ResultType expected, string error)
+        [InlineData("NY4B105A", "PowerOn: PowerOn\n", ResultType.Success, null)]
+        [InlineData("NY4B105A", "PowerOn: Missing\n", ResultType.Error, "Not found identifier: Missing")]
+        [InlineData("NX12P88A", "PowerOn: PowerOn\n", ResultType.Error, "Compile check generate files exception: NX1, ")]
+        public void ProjectIsBuiltThroughTheQCodeCompiler(string body, string path, ResultType expected, string error)
         {
-            string dir = NewDirectory();
-            string qc = Path.Combine(dir, "Song.qc");
-            File.WriteAllText(qc, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\n" + path);
-            // The compiler asks the tool registry for NYASM, here a portable folder beside the
-            // library; its program is not in the tree, so nothing is assembled and no bin comes.
-            bool created = !Directory.Exists(NyasmDir);
-            AbstractBuildResult result;
-            try
-            {
-                if (created)
-                {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
-                }
-                result = new BuildService().Build(new BuildConfig
-                {
-                    ProjectFilePath = qc,
-                    BinFilePath = Path.Combine(dir, "Song_out.bin"),
-                    NyChipFamily = NyChipFamily.Ny4A,
-                    IcBody = NyOtpId.Ny4P065C,
-                });
-            }
-            finally
-            {
-                if (created)
-                    Directory.Delete(NyasmDir, true);
-            }
+            string qc = Path.Combine(NewDirectory(), "Song.qc");
+            File.WriteAllText(qc, "[Option]\nICBody = " + body + "\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\n" + path);
+            AbstractBuildResult result = Build(qc, NyChipFamily.Ny4A, NyOtpId.Ny4P065C);
 
             Assert.IsType<QCodeBuildResult>(result);
             Assert.Equal(expected, result.Result);

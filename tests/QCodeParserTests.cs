@@ -15,14 +15,14 @@ namespace Quaneno.Tests
         [Fact]
         public void ScriptIsParsedIntoSectionsWithLocations()
         {
-            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
+            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\nPWM Current = Large\n\n[Path]\nPowerOn: PowerOn\n");
             parser.Parse();
 
             var unit = (QCodeCodeCompilationUnit)parser.CompileUnit;
             Assert.True(unit.TryGetSection("Option", out CodeSection option));
             var assigns = option.Statements.Cast<CodeVariableAssignStatement>().ToList();
-            Assert.Equal(new[] { "ICBody", "Client", "Voltage" }, assigns.Select(a => a.Name));
-            Assert.Equal(new[] { "NY4B105A", "Quaneno", "3.0V" }, assigns.Select(a => a.InitExpression.ToString()));
+            Assert.Equal(new[] { "ICBody", "Client", "Voltage", "PWM Current" }, assigns.Select(a => a.Name));
+            Assert.Equal(new[] { "NY4B105A", "Quaneno", "3.0V", "Large" }, assigns.Select(a => a.InitExpression.ToString()));
             Assert.Equal(3, assigns[1].StartLocation.Line);
             Assert.Equal(0, assigns[1].StartLocation.Column);
             Assert.Equal("Quaneno".Length + "Client = ".Length, assigns[1].EndLocation.Column);

@@ -131,9 +131,9 @@ namespace Mp3Like.Domain.Qcode.Project
                 errorMsg = string.Empty;
                 QCodeParser parser;
                 var parseInformation = GetParserInformation(filePath, out parser);
-                // The chip check is a substring match on the chip type name against the NX1A
-                // family string.
-                if (parseInformation == null || !parseInformation.CurrentChip.ChipType.ToString().Contains(chipName))
+                // The chip check is a substring match on the upper-cased chip type name (the enum
+                // spells the OTP bodies Nx1...) against the NX1A family string.
+                if (parseInformation == null || !parseInformation.CurrentChip.ChipType.ToString().ToUpper().Contains(chipName))
                 {
                     var msg = MessageDictionary.GetMessage(14);
                     errorMsg = string.Format(msg, chipName);

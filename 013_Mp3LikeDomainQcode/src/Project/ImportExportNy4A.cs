@@ -105,7 +105,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // A null parse result and a wrong chip family give the same message. The
                 // thrown-exception path below gives it too, so callers cannot tell these cases
                 // apart.
-                if (parserInfo == null || !parserInfo.CurrentChip.ChipType.ToString().Contains(chipName))
+                if (parserInfo == null || !parserInfo.CurrentChip.ChipType.ToString().ToUpper().Contains(chipName))
                 {
                     var currentMsg = MessageDictionary.GetMessage(14);
                     errorMsg = string.Format(currentMsg, chipName);

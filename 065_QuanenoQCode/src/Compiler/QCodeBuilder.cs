@@ -281,10 +281,10 @@ namespace Quaneno.QCode.Compiler
                 {
                     return TryBuildBody(filename, tempFamily, config, cancel);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     var message = string.Format(CultureInfo.InvariantCulture,
-                        msgProvider.GetMessage(QCodeErrorId.Compile_checkGenerateFilesException), tempFamily.QcText());
+                        msgProvider.GetMessage(QCodeErrorId.Compile_checkGenerateFilesException), tempFamily.QcText(), ex.Message);
                     var result = new BuildingResultImpl
                     {
                         Result = CompileResultCode.Failed

@@ -108,6 +108,8 @@ namespace Quaneno.QCode.Parser.Lexer
             foreach (int sc in assignSections)
             {
                 Add(all[sc], Name, 100);
+                // Option names of more words, as "PWM Current" or "RampUp/Down", before their '='.
+                Add(all[sc], Name + @"(?:[ \t]+" + Name + "|/" + Name + @")+(?=[ \t]*=)", 100);
                 Add(all[sc], @"\n", 2);
             }
             foreach (int sc in new[] { INITIAL, I2C_SECTION, IO_SECTION, IOPIN_SECTION, IOEXPANDER_SECTION, OPTION_SECTION,

@@ -75,7 +75,10 @@ namespace Quaneno.QSpeech.Domain.Detail
             }
         }
 
-        private const string DLL_ASSEMBLY_NAME = "Quaneno.QSpeech.Domain.dll";
+        /// <summary>
+        /// The Q-Speech back end is built into the library assembly that holds this loader.
+        /// </summary>
+        private static readonly string DLL_ASSEMBLY_NAME = Path.GetFileName(typeof(SelfLoader).Assembly.Location);
         /// <summary>
         /// The domain name is a label only; it does not need to be unique.
         /// </summary>

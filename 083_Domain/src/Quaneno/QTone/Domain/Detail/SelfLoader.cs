@@ -19,9 +19,9 @@ namespace Quaneno.QTone.Domain.Detail
                 };
             }
 
-            // A directory without this assembly counts as not installed, the same as a missing
-            // directory.
-            string file = Path.Combine(toolDirectory, "Quaneno.QTone.Domain.dll");
+            // A directory without this assembly (the library the domain is built into) counts as
+            // not installed, the same as a missing directory.
+            string file = Path.Combine(toolDirectory, Path.GetFileName(typeof(SelfLoader).Assembly.Location));
             if (!File.Exists(file))
             {
                 return new LoadResult_MP3Like()
