@@ -18,12 +18,10 @@ namespace Quaneno.Tests
     public class QToneConversionTests
     {
         private const string WaitingForTables =
-            "Q-Tone's own values are not those the converters read, and no code ties them: a MIDI section hands the project's " +
-            "patch setting (Up/Down, Old/None, Old/New in the option lists; PERCUSSION, Custom, Length2_Duty2__or__Length3_Duty1, " +
-            "Default from the New rules) to 060's Utility.GetOctaveIndex, which takes only Alto/Lower/Higher (E0102 'Specified " +
-            "argument was out of the range'); a voice section starts at High (the section's default) and the lists offer " +
-            "V01-V12 (NY2C/NY2D) and EncodeRate* (NY2A/NY2B), while the NY2 encoder has thresholds for Factor1-Factor12 only, so " +
-            "the old-format reader (path set before the factor) fails at NY2EncodingConfigure.Verify and the project does not open.";
+            "Q-Tone's MIDI patch values are not those the converter reads, and no code ties them: a MIDI section hands the " +
+            "project's patch setting (Up/Down, Old/None, Old/New in the option lists; PERCUSSION, Custom, " +
+            "Length2_Duty2__or__Length3_Duty1, Default from the New rules) to 060's Utility.GetOctaveIndex, which takes only " +
+            "Alto/Lower/Higher (E0102 'Specified argument was out of the range'), so the read project does not build.";
 
         private static string NewDirectory()
         {
@@ -86,10 +84,10 @@ namespace Quaneno.Tests
             Assert.True(voice.RomSize > 0);
         }
 
-        [Theory(Skip = WaitingForTables)]
+        [Theory]
         [InlineData(ChipSeries.NY2A, "voice")]
-        [InlineData(ChipSeries.NY2A, "midi")]
-        [InlineData(ChipSeries.NY2D, "midi")]
+        [InlineData(ChipSeries.NY2A, "midi", Skip = WaitingForTables)]
+        [InlineData(ChipSeries.NY2D, "midi", Skip = WaitingForTables)]
         public void SectionFileBuildsAsTheStartBuildsIt(ChipSeries series, string kind)
         {
             // As the start's /hide mode: the saved project is read, then built.

@@ -736,8 +736,7 @@ namespace Quaneno.Core
         H = 328,
         [Description("Hbasic")]
         Hbasic = 329,
-        [Description("High")]
-        High = 330,
+        High = F12,
         [Description("Highest")]
         Highest = 331,
         [Description("Hless")]
@@ -794,8 +793,7 @@ namespace Quaneno.Core
         Level_7 = Level7,
         Level_8 = Level8,
         Level_9 = Level9,
-        [Description("Low")]
-        Low = 359,
+        Low = F1,
         [Description("Lowest")]
         Lowest = 360,
         [Description("Lv7_PP_15_2400bps")]
@@ -1462,32 +1460,20 @@ namespace Quaneno.Core
         Unknow = UNKNOWN,
         Unknown = UNKNOWN,
         Unset = UNSET,
-        [Description("V01")]
-        V01 = 688,
-        [Description("V02")]
-        V02 = 689,
-        [Description("V03")]
-        V03 = 690,
-        [Description("V04")]
-        V04 = 691,
-        [Description("V05")]
-        V05 = 692,
-        [Description("V06")]
-        V06 = 693,
-        [Description("V07")]
-        V07 = 694,
-        [Description("V08")]
-        V08 = 695,
-        [Description("V09")]
-        V09 = 696,
+        V01 = F1,
+        V02 = F2,
+        V03 = F3,
+        V04 = F4,
+        V05 = F5,
+        V06 = F6,
+        V07 = F7,
+        V08 = F8,
+        V09 = F9,
         [Description("V1")]
         V1 = 697,
-        [Description("V10")]
-        V10 = 698,
-        [Description("V11")]
-        V11 = 699,
-        [Description("V12")]
-        V12 = 700,
+        V10 = F10,
+        V11 = F11,
+        V12 = F12,
         [Description("V2")]
         V2 = 701,
         [Description("V3")]
