@@ -71,6 +71,10 @@ namespace Quaneno.Tests
         [InlineData("Voltage = 9.9V\n\n[Path]\nPowerOn: PowerOn\n", 4, "Config option value expected")]
         [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: Missing\n", 7, "Not found identifier: Missing")]
         [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n  Foo Bar (\n", 8, "Parse error")]
+        // A two-word option name of the option table is read as that option, and its value checked.
+        [InlineData("Voltage = 3.0V\nPWM Current = Huge\n\n[Path]\nPowerOn: PowerOn\n", 5, "Config option value not recognized")]
+        // An assignment no instruction takes, even through the temporary, ends in an error.
+        [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: Vol = PB\n", 7, "Gen invalid result type")]
         public void ErrorIsReportedAtItsLine(string rest, int line, string text)
         {
             string dir;

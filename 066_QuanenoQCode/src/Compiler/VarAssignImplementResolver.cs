@@ -20,7 +20,8 @@ namespace Quaneno.QCode.Compiler
         private const int TempIndex = 3;
 
         /// <summary>
-        /// maxDepth bounds how often a copy may itself go through a temporary.
+        /// With maxDepth above 0 the copy may go through the temporary; the copies to and from the
+        /// temporary take native instructions only.
         /// </summary>
         public IEnumerable<IOperandCommand> FindImplements(IServiceProvider provider, IExpression ex, IEnumerable<IOperandCommand> implementations, int maxDepth)
         {
@@ -41,13 +42,16 @@ namespace Quaneno.QCode.Compiler
                 return new IOperandCommand[0];
             }
             var regRequester = provider.GetService<ITempRegisterService>();
-            foreach (var bits in new[] { lhs.Op.BitWidth, rhs.Op.BitWidth, 8, 4 }.Distinct())
+            var temps = new[] { lhs.Op.BitWidth, rhs.Op.BitWidth, 8, 4 }.Distinct()
+                .Select(bits => requestTemp(regRequester, bits)).Where(tmp => tmp != null).ToList();
+            // A copy to or from the temporary (of any width) does not go through it again. Each
+            // request makes a new operand, so the temporary is told by its register name.
+            if (temps.Any(tmp => tmp.RegisterValue == lhs.Op.RegisterValue || tmp.RegisterValue == rhs.Op.RegisterValue))
             {
-                var tmp = requestTemp(regRequester, bits);
-                if (tmp == null || tmp.Equals(lhs.Op) || tmp.Equals(rhs.Op))
-                {
-                    continue;
-                }
+                return new IOperandCommand[0];
+            }
+            foreach (var tmp in temps)
+            {
                 var load = this.FindImplements(provider, new AssignExpression
                 {
                     Lhs = new SingleVariableExpression { Op = tmp },

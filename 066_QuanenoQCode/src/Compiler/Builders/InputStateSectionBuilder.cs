@@ -99,7 +99,7 @@ namespace Quaneno.QCode.Compiler.Builders
         {
             if (expr is PrimitiveExpression)
             {
-                return new QCodeInputStatePath { UpPath = pathName((PrimitiveExpression)expr), Location = expr.Location };
+                return new QCodeInputStatePath { UpPath = pathName((PrimitiveExpression)expr), DownPath = string.Empty, Location = expr.Location };
             }
             if (expr is BinaryOperatorExpression)
             {
@@ -119,7 +119,7 @@ namespace Quaneno.QCode.Compiler.Builders
                 var operand = ((UnaryOperatorExpression)expr).Expression as PrimitiveExpression;
                 if (operand != null)
                 {
-                    return new QCodeInputStatePath { DownPath = pathName(operand), Location = expr.Location };
+                    return new QCodeInputStatePath { UpPath = string.Empty, DownPath = pathName(operand), Location = expr.Location };
                 }
             }
             context.AddError(expr.Location, QCodeErrorId.PARSE_ERROR);

@@ -30,7 +30,7 @@ OPTION_FREQ_125 : '125' [kK] {isOptionSection()}? ;
 OPTION_OHM : DIGIT+ ('.' DIGIT+)? [kK]? HWS* O H M {isOptionSection()}? -> type(C_RAW_TEXT) ;
 OPTION_BPS : DIGIT+ [a-zA-Z]* B P S {isOptionSection()}? -> type(C_RAW_TEXT) ;
 OPTION_SIZE : DIGIT+ [kKmMgG]? B (I T)? {isOptionSection()}? -> type(SIZE) ;
-OPTION_KEY : WORD ('-' [a-zA-Z0-9_]+)+ (':' [a-zA-Z]+)? {isOptionSection()}? -> type(ID) ;
+OPTION_KEY : ( WORD ('-' [a-zA-Z0-9_]+)+ (':' [a-zA-Z]+)? | P W M ' ' C U R R E N T ) {isOptionSection()}? -> type(ID) ;
 OPTION_RAW_KEY : C L I E N T {isOptionSection()}? -> type(ID), pushMode(OPTION_RAW_TEXT) ;
 
 // 15 - 18: I/O pin section
