@@ -121,7 +121,7 @@ namespace Quaneno.Tests
         /// The build command on a saved project, its clip converted to a wave by the audio step
         /// (here 0.1 s of silence).
         /// </summary>
-        [Theory(Skip = "Pending on the Q-Code compilers (066 and the family compilers): they refuse lines of the families' own default templates, e.g. the I/O pin lines \"PA.1 = [Direction:Input, ...]\" (Err invalid symbol: Direction) and, on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
+        [Theory(Skip = "Pending on the Q-Code core and the audio encoder: the NY4 template's I/O pin lines are refused at their InputType key (Err invalid symbol: InputType), its [Voice File] section is listed for other chip families only (Invalid section: [Voice File]), the assembler's chip list lacks the OTP body Ny4P065C (Body x not support by y), and the NY4 encoder refuses the voice line's default factor (Cannot perse instrument); on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
         [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C)]
         [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
         public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)
@@ -161,11 +161,14 @@ namespace Quaneno.Tests
 
         /// <summary>
         /// The build command through the Q-Code compiler; a body whose family has no compiler
-        /// (NX1 here) ends as the build's error, not as an exception.
+        /// (NX1 here) ends as the build's error, not as an exception. The NY4 paths use the X and R
+        /// registers, Delay and Stop as the saved NY4 template does.
         /// </summary>
         [Theory]
         [InlineData("NY4B105A", "PowerOn: PowerOn\n", ResultType.Success, null)]
         [InlineData("NY4B105A", "PowerOn: Missing\n", ResultType.Error, "Not found identifier: Missing")]
+        [InlineData("NY4B105A", "PowerOn: X0 = 0,X1 = 2,X0++,X0--,X0!=X1?PowerOn,X0=255?PowerOn\n", ResultType.Success, null)]
+        [InlineData("NY4B105A", "PowerOn: R5 = 1,R5!=1?PowerOn,Delay(0.1),Stop\n", ResultType.Success, null)]
         [InlineData("NX12P88A", "PowerOn: PowerOn\n", ResultType.Error, "Compile check generate files exception: NX1, ")]
         public void ProjectIsBuiltThroughTheQCodeCompiler(string body, string path, ResultType expected, string error)
         {

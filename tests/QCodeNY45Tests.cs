@@ -84,5 +84,20 @@ namespace Quaneno.Tests
             Assert.Contains(result.Messages, m => m.Severity == MessageSeverity.Error
                 && m.Location.StartLine == line && m.Message.Contains(text));
         }
+
+        [Theory]
+        // The I/O section's Direction key is the pin direction the NY4/NY5 pin statement reads.
+        [InlineData("Voltage = 3.0V\n\n[I/O]\nPA.0 = [Direction: Input, Initial: low, Busy: low]\n\n[Path]\nPowerOn: PowerOn\n")]
+        // A number is the data operand the NY4/NY5 subtraction takes.
+        [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: R4 = R5 - 1\n")]
+        // An X register is the 8-bit register those instructions take.
+        [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: X0 = X1 - 1\n")]
+        public void ScriptIsCompiledWithoutError(string rest)
+        {
+            string dir;
+            var result = Build(Options + rest, out dir);
+
+            Assert.DoesNotContain(result.Messages, m => m.Severity == MessageSeverity.Error);
+        }
     }
 }

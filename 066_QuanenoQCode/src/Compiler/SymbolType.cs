@@ -59,7 +59,6 @@ namespace Quaneno.QCode.Compiler
         ConstNumber,
         ConstString,
         Control,
-        Data,
         Data16,
         DataLiteral,
         DataNumber,
@@ -177,7 +176,6 @@ namespace Quaneno.QCode.Compiler
         REG16MUTABLE,
         Reg24,
         REG4BIT,
-        REG8,
         REG8BIT,
         REG8MUTABLE,
         RegBit,
@@ -313,6 +311,7 @@ namespace Quaneno.QCode.Compiler
         // and a register.
         [QcText("number")] IMM = NUMBER,
         [QcText("number")] Immediate = NUMBER,
+        [QcText("number")] Data = NUMBER,
         Register1Bit = REGISTER_BIT,
         // The registers an assignment can write, as the NY4/NY5 instructions name them.
         Assignment = REGISTER,
@@ -333,7 +332,9 @@ namespace Quaneno.QCode.Compiler
         [QcText("port")] port = PORT,
         Reg = REG,
         Reg4Bit = REG4BIT,
-        Reg8 = REG8,
+        // The 8-bit register as the chip compilers' instructions ask for it.
+        REG8 = REGISTER8,
+        Reg8 = REGISTER8,
         Reg8Bit = REG8BIT,
         [QcText("register")] Register = REGISTER,
         [QcText("register")] register = REGISTER,

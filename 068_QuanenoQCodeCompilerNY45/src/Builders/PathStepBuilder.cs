@@ -24,7 +24,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
             this.ec = ec;
             // The first handler in the chain that accepts a node creates the step; the
             // syntax-error handler is placed last so it sees only what no other handler took.
-            _handler = new CommandStepHandler(new StepParameterPatternFactory());
+            _handler = new CommandStepHandler(new NY45StepParameterPatternFactory());
             _handler.SetNext(new DirectPlayCommandHandler());
             _handler.SetNext(new UnknownCommandHandler());
             _handler.SetNext(new VarAssignStepHandler());

@@ -45,15 +45,21 @@ namespace Quaneno.QCode.Compiler.Builders
             Ch_Id_Freq_Storage,
             Ch_Id_Id,
             Ch_Id_Id_Storage,
-            // Names the chip compilers (068-072) and the editor (076) use.
-            Chno_Chno_Chno_Chno_Vflg,
-            Chno_Chno_Chno_Chno_Vflg_Chno,
-            Chno_Chno_Chno_Vflg,
-            Chno_Chno_Chno_Vflg_Chno_Chno,
-            Chno_Chno_Vflg,
-            Chno_Chno_Vflg_Chno,
-            Chno_Chno_Vflg_Chno_Chno,
-            Chno_Vflg,
+            // The NY4/NY5 compiler (068) names the layouts above by its own words: [channel,] alias [, speed];
+            // [channel,] registers [, speed]; [channel,] alias, speed registers; [channel,] registers, registers.
+            VflgChno = Alias,
+            VflgChno_Vflg = Ch_Alias,
+            VflgChno_Chno = Alias_Freq,
+            VflgChno_Chno_Vflg = Ch_Alias_Freq,
+            Chno_Vflg = Id,
+            Chno_Chno_Vflg = Ch_Id,
+            Chno_Chno_Chno_Vflg = Id_Freq,
+            Chno_Chno_Chno_Chno_Vflg = Ch_Id_Freq,
+            Chno_Chno_Vflg_Chno = Alias_Id,
+            Chno_Chno_Chno_Chno_Vflg_Chno = Ch_Alias_Id,
+            Chno_Chno_Vflg_Chno_Chno = Id_Id,
+            Chno_Chno_Chno_Vflg_Chno_Chno = Ch_Id_Id,
+            // Names the other chip compilers (069-072) and the editor (076) use.
             R1s,
             R1seLx,
             R2p,
@@ -78,10 +84,6 @@ namespace Quaneno.QCode.Compiler.Builders
             Registers4V3V,
             Registers4VAlt,
             Registers5V,
-            VflgChno,
-            VflgChno_Chno,
-            VflgChno_Chno_Vflg,
-            VflgChno_Vflg,
         }
 
         /// <summary>

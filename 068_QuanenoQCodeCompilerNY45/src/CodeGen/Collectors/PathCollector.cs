@@ -34,9 +34,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
             var paths = provider.GetService<IPathService>();
             foreach (var p in paths.Paths)
             {
-                // Only constructor paths are emitted here, each as its own routine and in the
+                // Only normal paths are emitted here, each as its own routine and in the
                 // order the path service lists them.
-                if (p.Type == PathType.Constructor)
+                if (p.Type == PathType.NORMAL)
                 {
                     this.routines.Add(new NyasmCodeCollection()
                         .AddCode(collectSinglePath(p, provider))

@@ -170,7 +170,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 			IVoiceFileService vfs = provider.GetService<IVoiceFileService>();
 	
 			//Validate Parameters
-			ParameterRules.Apply(ParameterRules.Bitwidth(ParameterRules.OfType(SymbolType.GovernmentVarible, SymbolType.UnsignedWord) ,8),
+			ParameterRules.Apply(ParameterRules.Bitwidth(ParameterRules.OfType(SymbolType.Register, SymbolType.Register8) ,8),
 				new [] {speedOp1, speedOp2}.Where(o => o != null)
 			).PopulateTo(ec);
 			

@@ -135,10 +135,10 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             if (op4 != null)
                 os.validateOperand(ec, op4);
 
-            // Each register operand must be a government variable or unsigned word of at most 16
+            // Each register operand must be a register or 8-bit register of at most 16
             // bits; the list is built in reverse order and nulls are dropped before the rule runs.
             ParameterRules
-            .Apply(ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.GovernmentVarible, SymbolType.UnsignedWord), 16),
+            .Apply(ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.Register, SymbolType.Register8), 16),
                    new Operand[] { op4, op3, op2, op1 }.Where(o => o != null)).PopulateTo(ec);
 
 
@@ -249,10 +249,10 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             else if (op1 != null && op2 != null)
             {
 
-                // With two operands, a government variable takes one pair each, while an unsigned
-                // word is split into its high and low byte registers, filling all four pairs. Any
+                // With two operands, a register takes one pair each, while an 8-bit
+                // register is split into its high and low byte registers, filling all four pairs. Any
                 // other type adds no pairs.
-                if (op1.Type == SymbolType.GovernmentVarible)
+                if (op1.Type == SymbolType.Register)
                 {
                     var reg = regService.GetRegisterByName(op1.RegisterValue);
                     var reg2 = regService.GetRegisterByName(op2.RegisterValue);
@@ -269,7 +269,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                             CodegenHelper.AsExpression(op2.RegisterValue)
                          });
                 }
-                else if (op1.Type == SymbolType.UnsignedWord)
+                else if (op1.Type == SymbolType.Register8)
                 {
                     // Byte registers are looked up with lowercase h or l suffixes, but the emitted
                     // symbol uses uppercase H or L; for a word named w, lookup uses wh and wl and
@@ -299,7 +299,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             {
                 // This branch is also reached when op2 is null but op3 or op4 is set; those later
                 // operands are then ignored.
-                if (op1.Type == SymbolType.GovernmentVarible)
+                if (op1.Type == SymbolType.Register)
                 {
 
                     var reg = regService.GetRegisterByName(op1.RegisterValue);
@@ -318,7 +318,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
                 }
 
-                else if (op1.Type == SymbolType.UnsignedWord)
+                else if (op1.Type == SymbolType.Register8)
                 {
 
                     var reg = regService.GetRegisterByName(op1.RegisterValue + "h");

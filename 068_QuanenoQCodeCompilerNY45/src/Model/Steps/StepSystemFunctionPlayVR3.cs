@@ -148,13 +148,13 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
             // Play operands are limited to 16 bits, the same rule as in R2.
             ParameterRules
-                .Apply(ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.GovernmentVarible, SymbolType.UnsignedWord), 16),
+                .Apply(ParameterRules.BitsMax(ParameterRules.OfType(SymbolType.Register, SymbolType.Register8), 16),
                        new Operand[] { op4, op3, op2, op1 }.Where(o => o != null)).PopulateTo(ec);
 
             // Speed operands use a Bitwidth rule with width 8, a different check from the BitsMax
             // limit applied to the play operands.
             ParameterRules
-               .Apply(ParameterRules.Bitwidth(ParameterRules.OfType(SymbolType.GovernmentVarible, SymbolType.UnsignedWord), 8),
+               .Apply(ParameterRules.Bitwidth(ParameterRules.OfType(SymbolType.Register, SymbolType.Register8), 8),
                       new Operand[] { speedOp2, speedOp1 }.Where(o => o != null)).PopulateTo(ec);
 
 
@@ -234,7 +234,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             else if (op1 != null && op2 != null)
             {
 
-                if (op1.Type == SymbolType.GovernmentVarible)
+                if (op1.Type == SymbolType.Register)
                 {
                     var reg = regService.GetRegisterByName(op1.RegisterValue);
                     var reg2 = regService.GetRegisterByName(op2.RegisterValue);
@@ -251,9 +251,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                         CodegenHelper.AsExpression(op2.RegisterValue)
                         });
                 }
-                else if (op1.Type == SymbolType.UnsignedWord)
+                else if (op1.Type == SymbolType.Register8)
                 {
-                    // The unsigned word case builds four pairs from two words, looking up
+                    // The 8-bit register case builds four pairs from two registers, looking up
                     // lowercase h and l registers and emitting uppercase H and L symbols.
                     var reg = regService.GetRegisterByName(op1.RegisterValue + "h");
                     var reg3 = regService.GetRegisterByName(op1.RegisterValue + "l");
@@ -274,7 +274,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             }
             else
             {
-                if (op1.Type == SymbolType.GovernmentVarible)
+                if (op1.Type == SymbolType.Register)
                 {
 
                     var reg = regService.GetRegisterByName(op1.RegisterValue);
@@ -292,7 +292,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
                 }
 
-                else if (op1.Type == SymbolType.UnsignedWord)
+                else if (op1.Type == SymbolType.Register8)
                 {
 
                     var reg = regService.GetRegisterByName(op1.RegisterValue + "h");

@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 					case SymbolType.Number: op.NumberValue = symbol.NumberValue; break;
 					case SymbolType.Port: op.PortValue = symbol.PortValue; break;
 					case SymbolType.Register:
-					case SymbolType.RegisterXX:
+					case SymbolType.Register8:
 					case SymbolType.Builtin:
 					case SymbolType.BuiltinReadOnly: op.RegisterValue = symbol.Name; break;
 				}
@@ -255,8 +255,8 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 						op.Type = SymbolType.Register;
 						op.RegisterValue = sym.RegisterValue.ToLower();
 						break;
-					case SymbolType.RegisterXX:
-						op.Type = SymbolType.RegisterXX;
+					case SymbolType.Register8:
+						op.Type = SymbolType.Register8;
 						op.RegisterValue = sym.RegisterValue.ToLower();
 						break;
 				}
@@ -289,8 +289,8 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 						op.Type = SymbolType.RegisterBit;
 						op.RegisterValue = sym.RegisterValue.ToLower();
 						break;
-					case SymbolType.RegisterXX:
-						op.Type = SymbolType.RegisterBitXX;
+					case SymbolType.Register8:
+						op.Type = SymbolType.Register8Bit;
 						op.RegisterValue = sym.RegisterValue.ToLower();
 						break;
 				}
@@ -332,12 +332,12 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 					var m = r_register_bank2.Match(value);
 					var bank2 = int.Parse(m.Groups["Index"].Value);
 					// "x3h" names one half of a pair and is typed as a plain Register, while "x3"
-					// below names the whole pair as RegisterXX.
+					// below names the whole pair as Register8 (the core's 8-bit register).
 					op.RegisterValue = string.Format("x{0}{1}", bank2, m.Groups["LH"].Value);
 				}
 				else if (r_register2.IsMatch(value))
 				{
-					op.Type = SymbolType.RegisterXX;
+					op.Type = SymbolType.Register8;
 					var m = r_register2.Match(value);
 					var bank2 = int.Parse(m.Groups["Index"].Value);
 					op.RegisterValue = string.Format("x{0}", bank2);
@@ -416,7 +416,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 				}
 				else if (r_register2.IsMatch(value))
 				{
-					op.Type = SymbolType.RegisterBitXX;
+					op.Type = SymbolType.Register8Bit;
 					var m = r_register2.Match(value);
 					var bank2 = int.Parse(m.Groups["Index"].Value);
 					op.RegisterValue = string.Format("x{0}", bank2);
@@ -524,8 +524,8 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 						}
 					}
 					break;
-				case SymbolType.RegisterXX:
-				case SymbolType.RegisterBitXX:
+				case SymbolType.Register8:
+				case SymbolType.Register8Bit:
 					{
 						// A pair xN is present when its low register r(2N) exists, e.g. x5 needs
 						// r10.
@@ -558,7 +558,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 						}
 
 						// A pair spans two 4-bit registers, so its bits run 0 to 7.
-						if (op.Type == SymbolType.RegisterBitXX && op.RegisterBitValue > 7)
+						if (op.Type == SymbolType.Register8Bit && op.RegisterBitValue > 7)
 						{
 							ec.Add(op.Location, QCodeErrorId.QCODE0161, op.RegisterValue, "7");
 						}

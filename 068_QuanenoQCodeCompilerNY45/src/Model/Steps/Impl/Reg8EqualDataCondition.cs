@@ -20,8 +20,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
         {
             if (!(expr is BinaryEqualExpression)) return false;
             var t = expr as BinaryEqualExpression;
-            return (t.Op1.Type == SymbolType.RegisterBit8 && t.Op2.Type == SymbolType.Number
-                    || t.Op1.Type == SymbolType.Number && t.Op2.Type == SymbolType.RegisterBit8);
+            return (t.Op1.Type == SymbolType.Register8 && t.Op2.Type == SymbolType.Number
+                    || t.Op1.Type == SymbolType.Number && t.Op2.Type == SymbolType.Register8);
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
         public override IOperandCommand CreateInstance(IExpression expr)
         {
             var t = expr as BinaryEqualExpression;
-            if (t.Op1.Type == SymbolType.RegisterBit8)
+            if (t.Op1.Type == SymbolType.Register8)
                 return new Reg8EqualDataCondition()
                 {
                     Op1 = t.Op1,

@@ -26,8 +26,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
 
             var eqExpr = expr as BinaryEqualExpression;
 
-            if (eqExpr.Op1.Type == SymbolType.Register &&
-                 eqExpr.Op2.Type == SymbolType.Register)
+            if (eqExpr.Op1.Type == SymbolType.Register8 &&
+                 eqExpr.Op2.Type == SymbolType.Register8)
                 return true;
 
             return false;

@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
 
             var geqExpr = expr as BinaryGreaterOrEqualExpression;
 
-            if (geqExpr.Op1.Type == SymbolType.Register &&  
+            if (geqExpr.Op1.Type == SymbolType.Register8 &&  
                  geqExpr.Op2.Type == SymbolType.Number)
                 return true;
 

@@ -26,8 +26,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
 
             var geqExpr = expr as BinaryGreaterExpression;
 
-            if (geqExpr.Op1.Type == SymbolType.Register &&  
-                 geqExpr.Op2.Type == SymbolType.Register)
+            if (geqExpr.Op1.Type == SymbolType.Register8 &&  
+                 geqExpr.Op2.Type == SymbolType.Register8)
                 return true;
 
             return false;

@@ -22,10 +22,10 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
 
             var eqExpr = expr as BinaryNotEqualExpression;
 
-            if ((eqExpr.Op1.Type == SymbolType.Register &&
+            if ((eqExpr.Op1.Type == SymbolType.Register8 &&
                  eqExpr.Op2.Type == SymbolType.Number)
                    || (eqExpr.Op1.Type == SymbolType.Number &&
-                 eqExpr.Op2.Type == SymbolType.Register)
+                 eqExpr.Op2.Type == SymbolType.Register8)
                 )
                 return true;
 
@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var eqExpr = expr as BinaryNotEqualExpression;
 
             // Already in register-first order, so the operands are kept as given.
-            if (eqExpr.Op1.Type == SymbolType.Register)
+            if (eqExpr.Op1.Type == SymbolType.Register8)
             {
                 return new Reg8NotEqualDataCondition()
                 {

@@ -29,8 +29,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var eqExpr = expr as BinaryEqualExpression;
 
             // Exactly one side must be a register bit and the other a number, in either order.
-            if (!((eqExpr.Op1.Type == SymbolType.Rbit && eqExpr.Op2.Type == SymbolType.Number)|| //AAr==0
-                (eqExpr.Op1.Type == SymbolType.Number && eqExpr.Op2.Type == SymbolType.Rbit)))//0==AAr
+            if (!((eqExpr.Op1.Type == SymbolType.RegisterBit && eqExpr.Op2.Type == SymbolType.Number)|| //AAr==0
+                (eqExpr.Op1.Type == SymbolType.Number && eqExpr.Op2.Type == SymbolType.RegisterBit)))//0==AAr
                 return false;
 
             // Numbers wider than one bit are rejected, so that a bit is compared only with a
@@ -52,7 +52,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
         {
             var eqExpr = expr as BinaryEqualExpression;
 
-            if(eqExpr.Op1.Type == SymbolType.Rbit)
+            if(eqExpr.Op1.Type == SymbolType.RegisterBit)
                 return new RegBitEqualDataCondition() { Op1 = eqExpr.Op1, Op2 = eqExpr.Op2 };
 
             return new RegBitEqualDataCondition() { Op1 = eqExpr.Op2, Op2 = eqExpr.Op1 };

@@ -24,15 +24,15 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             // The register may stand on either side of the comparison; CreateInstance puts it back
             // into Op1.
             var isRegVal = 
-                (cmpExpr.Op1.Type == SymbolType.PhScalarRegister && cmpExpr.Op2.Type == SymbolType.Scalar) 
-                || (cmpExpr.Op1.Type == SymbolType.Scalar && cmpExpr.Op2.Type == SymbolType.PhScalarRegister);
+                (cmpExpr.Op1.Type == SymbolType.RegisterBit && cmpExpr.Op2.Type == SymbolType.Number) 
+                || (cmpExpr.Op1.Type == SymbolType.Number && cmpExpr.Op2.Type == SymbolType.RegisterBit);
             if (!isRegVal)
             {
                 return false;
             }
             // The width checked is that of the constant side, so only one-bit constants are
             // accepted.
-            var regName = (cmpExpr.Op1.Type == SymbolType.PhScalarRegister ? cmpExpr.Op2 : cmpExpr.Op1).BitWidth;
+            var regName = (cmpExpr.Op1.Type == SymbolType.RegisterBit ? cmpExpr.Op2 : cmpExpr.Op1).BitWidth;
             return regName == 1;
         }
         public override IOperandCommand CreateInstance(IExpression expr)
@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var e = expr as BinaryNotEqualExpression;
             // Putting the register into Op1 lets Codegen read Op1 as the register and Op2 as the
             // constant.
-            if (e.Op1.Type == SymbolType.PhScalarRegister)
+            if (e.Op1.Type == SymbolType.RegisterBit)
             {
                 return new RegBitNotEqualDataCondition {Op1 = e.Op1, Op2 = e.Op2};
             }

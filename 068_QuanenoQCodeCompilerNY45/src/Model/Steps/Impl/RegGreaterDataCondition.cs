@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var cmpExpr = expr as BinaryGreaterExpression;
             // Only the register-first form is accepted, since swapping the operands would reverse
             // the comparison.
-            return (cmpExpr.Op1.Type == SymbolType.ScalarRegister && cmpExpr.Op2.Type == SymbolType.Scalar);
+            return (cmpExpr.Op1.Type == SymbolType.Register && cmpExpr.Op2.Type == SymbolType.Number);
         }
         public override IOperandCommand CreateInstance(IExpression expr)
         {

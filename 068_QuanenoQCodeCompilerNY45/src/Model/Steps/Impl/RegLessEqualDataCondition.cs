@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var cmpExpr = expr as BinaryLessOrEqualExpression;
             // Only the register-first form is accepted; a constant-first form would need the
             // reverse comparison.
-            return (cmpExpr.Op1.Type == SymbolType.ScalarRegister && cmpExpr.Op2.Type == SymbolType.Scalar);
+            return (cmpExpr.Op1.Type == SymbolType.Register && cmpExpr.Op2.Type == SymbolType.Number);
         }
         public override IOperandCommand CreateInstance(IExpression expr)
         {

@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var cmpExpr = expr as BinaryLessExpression;
             // Operand order is kept as written, because swapping the operands would change the
             // result.
-            return (cmpExpr.Op1.Type == SymbolType.ScalarRegister && cmpExpr.Op2.Type == SymbolType.ScalarRegister);
+            return (cmpExpr.Op1.Type == SymbolType.Register && cmpExpr.Op2.Type == SymbolType.Register);
         }
         public override IOperandCommand CreateInstance(IExpression expr)
         {

@@ -20,15 +20,15 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.Impl
             var cmpExpr = expr as BinaryNotEqualExpression;
             // The register may stand on either side, since inequality does not depend on operand
             // order.
-            return (cmpExpr.Op1.Type == SymbolType.ScalarRegister && cmpExpr.Op2.Type == SymbolType.Scalar) 
-                || (cmpExpr.Op1.Type == SymbolType.Scalar && cmpExpr.Op2.Type == SymbolType.ScalarRegister);
+            return (cmpExpr.Op1.Type == SymbolType.Register && cmpExpr.Op2.Type == SymbolType.Number) 
+                || (cmpExpr.Op1.Type == SymbolType.Number && cmpExpr.Op2.Type == SymbolType.Register);
         }
         public override IOperandCommand CreateInstance(IExpression expr)
         {
             var e = expr as BinaryNotEqualExpression;
             // Putting the register into Op1 keeps Codegen independent of how the source was
             // written.
-            if (e.Op1.Type == SymbolType.ScalarRegister)
+            if (e.Op1.Type == SymbolType.Register)
             {
                 return new RegNotEqualDataCondition { Op1 = e.Op1, Op2 = e.Op2 };
             }

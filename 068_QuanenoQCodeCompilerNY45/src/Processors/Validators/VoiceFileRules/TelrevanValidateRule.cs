@@ -46,8 +46,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
             {
                 encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(existfileName, false, false));
             }
-            // Only WAVE_TELREVAN_CODING passes silently; every code not listed falls to the default and
-            // reports NyCodingAgainst with the bare file name.
+            // Only a file the chip's encoder takes (Success) or TELREVAN coding passes silently; every
+            // code not listed falls to the default and reports NyCodingAgainst with the bare file name.
             switch (encodingResult.Code)
             {
                 case EncodingResultCode.WAVE_CODING_NORMAL:
@@ -74,6 +74,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
                 default:
                     ec.Add(target.Location, QCodeError.NyCodingAgainst, Path.GetFileName(target.FileName.Text));
                     break;
+                case EncodingResultCode.Success:
                 case EncodingResultCode.WAVE_TELREVAN_CODING:
                     break;
             }

@@ -39,8 +39,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
             {
                 encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(existfileName, false, false));
             }
-            // Only WAVE_TELREVAN_CODING passes; any code not listed reports NyCodingAgainst through the
-            // default.
+            // Only a file the chip's encoder takes (Success) or TELREVAN coding passes; any code not
+            // listed reports NyCodingAgainst through the default.
             switch (encodingResult.Code)
             {
                 case EncodingResultCode.WAVE_CODING_NORMAL:
@@ -66,6 +66,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.VoiceFileRules
                 default:
                     ec.Add(target.Location, QCodeError.NyCodingAgainst, Path.GetFileName(target.FileName.Text));
                     break;
+                case EncodingResultCode.Success:
                 case EncodingResultCode.WAVE_TELREVAN_CODING:
                     break;
             }

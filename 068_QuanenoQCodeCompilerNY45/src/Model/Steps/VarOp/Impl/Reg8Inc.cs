@@ -14,7 +14,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     internal class Reg8Inc : AbstractUnaryOperationCommand
 {
     
-    public override SymbolType RequiredTargetType { get; } = SymbolType.Integer8;
+    public override SymbolType RequiredTargetType { get; } = SymbolType.Assinment8Bit;
 
     public override INyasmCode Codegen(IServiceProvider provider)
     {
