@@ -121,7 +121,7 @@ namespace Quaneno.Tests
         /// The build command on a saved project, its clip converted to a wave by the audio step
         /// (here 0.1 s of silence).
         /// </summary>
-        [Theory(Skip = "Pending on the Q-Code core and the audio encoder: the NY4 template's I/O pin lines are refused at their InputType key (Err invalid symbol: InputType), its [Voice File] section is listed for other chip families only (Invalid section: [Voice File]), the assembler's chip list lacks the OTP body Ny4P065C (Body x not support by y), and the NY4 encoder refuses the voice line's default factor (Cannot perse instrument); on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
+        [Theory(Skip = "The saved NY4 template compiles up to its voice line: the compiler hands the NY4 encoder its default factor (Quad), which no code ties to the NY4 encoder's factors (Cannot perse instrument), and the assembler's chip list lacks the OTP body Ny4P065C (Body x not support by y); on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
         [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C)]
         [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
         public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)

@@ -86,8 +86,9 @@ namespace Quaneno.Tests
         }
 
         [Theory]
-        // The I/O section's Direction key is the pin direction the NY4/NY5 pin statement reads.
-        [InlineData("Voltage = 3.0V\n\n[I/O]\nPA.0 = [Direction: Input, Initial: low, Busy: low]\n\n[Path]\nPowerOn: PowerOn\n")]
+        // The I/O section's Direction and InputType keys are the pin direction and input mode the
+        // NY4/NY5 pin statement reads.
+        [InlineData("Voltage = 3.0V\n\n[I/O]\nPA.0 = [Direction: Input, InputType: pull-high, Initial: low, Busy: low]\n\n[Path]\nPowerOn: PowerOn\n")]
         // A number is the data operand the NY4/NY5 subtraction takes.
         [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: R4 = R5 - 1\n")]
         // An X register is the 8-bit register those instructions take.

@@ -33,9 +33,9 @@ namespace Quaneno.QCode
 
 		/// <summary>
 		/// The family list is matched member by member, so adding a chip family means adding it to
-		/// each section it should accept.
+		/// each section it should accept. NY4 and NY5 (068) build voice files too.
 		/// </summary>
-		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF })]
+		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF, Quaneno.Core.ChipFamily.NY4A, Quaneno.Core.ChipFamily.NY5A })]
 		[QcText("[Voice File]")]
 		VOICE_FILE = 3,
 
@@ -393,8 +393,8 @@ namespace Quaneno.QCode
 		[Supports(true)] [QcText("[Symbol]")] SYMBOL_SECTION = SYMBOL,
 		[Supports(true)] [QcText("[Table]")] Table = TABLE,
 		[Supports(true)] [QcText("[Table]")] TABLE_SECTION = TABLE,
-		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF })] [QcText("[Voice File]")] VOICE_SECTION = VOICE_FILE,
-		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF })] [QcText("[Voice File]")] VoiceFile = VOICE_FILE,
+		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF, Quaneno.Core.ChipFamily.NY4A, Quaneno.Core.ChipFamily.NY5A })] [QcText("[Voice File]")] VOICE_SECTION = VOICE_FILE,
+		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2, Quaneno.Core.ChipFamily.NY2PD, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF, Quaneno.Core.ChipFamily.NY4A, Quaneno.Core.ChipFamily.NY5A })] [QcText("[Voice File]")] VoiceFile = VOICE_FILE,
 		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF })] [QcText("[Wave Mark]")] WaveMark = WAVEMARK_STATE,
 		[Supports(TargetFamilies = new[] { Quaneno.Core.ChipFamily.NY2LB, Quaneno.Core.ChipFamily.NY2LC, Quaneno.Core.ChipFamily.NY2PC, Quaneno.Core.ChipFamily.NY2PB, Quaneno.Core.ChipFamily.F2L, Quaneno.Core.ChipFamily.F2LF })] [QcText("[Wave Mark]")] WAVEMARK_STATE_SECTION = WAVEMARK_STATE,
 	}

@@ -276,6 +276,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
 
                     // INPUT種類指定
                     case ReservedWordId.INT:
+                    case ReservedWordId.INPUT_TYPE:
                         this.processInputType(context, targetPin, setting, ope1, ope2);
                         break;
 
@@ -473,6 +474,9 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
                     break;
                 case ReservedWordId.TTL:
                     setting.InputMode = PinInputMode.TTL;
+                    break;
+                case ReservedWordId.PULL_HIGH:
+                    setting.InputMode = PinInputMode.PULLHIGH;
                     break;
                 default:
                     context.AddError(op2.Location, QCodeErrorId.ERR_INVALID_OPTION_VALUE, op1.OriginalText, op2.OriginalText);
