@@ -36,5 +36,31 @@ namespace Quaneno.QCode.Compiler.Builders
         {
             return null;
         }
+
+        /// <summary>
+        /// A command whose creator reads the arguments itself; written without arguments it makes
+        /// no step, so the error step lists the formats.
+        /// </summary>
+        protected class CreatorPattern : IArgPattern
+        {
+            private readonly ICommandStepCreator creator;
+            private readonly string[] formats;
+
+            public CreatorPattern(ICommandStepCreator creator, params string[] formats)
+            {
+                this.creator = creator;
+                this.formats = formats;
+            }
+
+            public IEnumerable<string> AcceptFormats()
+            {
+                return formats;
+            }
+
+            public ICommandStepCreator GetCreator(ICommandStepParameter parameter)
+            {
+                return parameter == null ? null : creator;
+            }
+        }
     }
 }

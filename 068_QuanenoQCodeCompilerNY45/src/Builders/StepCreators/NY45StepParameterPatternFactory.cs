@@ -47,30 +47,5 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
                 return new T();
             }
         }
-
-        /// <summary>
-        /// A command whose creator reads the arguments itself.
-        /// </summary>
-        private class CreatorPattern : IArgPattern
-        {
-            private readonly ICommandStepCreator creator;
-            private readonly string[] formats;
-
-            public CreatorPattern(ICommandStepCreator creator, params string[] formats)
-            {
-                this.creator = creator;
-                this.formats = formats;
-            }
-
-            public IEnumerable<string> AcceptFormats()
-            {
-                return formats;
-            }
-
-            public ICommandStepCreator GetCreator(ICommandStepParameter parameter)
-            {
-                return parameter == null ? null : creator;
-            }
-        }
     }
 }

@@ -644,30 +644,5 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
                 return null;
             }
         }
-
-        /// <summary>
-        /// Wraps a creator that reads the arguments itself.
-        /// </summary>
-        private class CreatorPattern : IArgPattern
-        {
-            private readonly ICommandStepCreator creator;
-            private readonly string[] formats;
-
-            public CreatorPattern(ICommandStepCreator creator, params string[] formats)
-            {
-                this.creator = creator;
-                this.formats = formats;
-            }
-
-            public IEnumerable<string> AcceptFormats()
-            {
-                return formats;
-            }
-
-            public ICommandStepCreator GetCreator(ICommandStepParameter parameter)
-            {
-                return creator;
-            }
-        }
     }
 }
