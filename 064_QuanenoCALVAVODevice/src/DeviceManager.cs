@@ -95,6 +95,8 @@ namespace Quaneno.CALVAVO.Device
             try
             {
                 this.UARTWatcher = new ManagementEventWatcher(new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2 or EventType = 3"));
+                //監聽系統裝置狀態
+                this.UARTWatcher.EventArrived += (sender, args) => this.DispatcherUARTTimerWatcher();
             }
             catch
             {
@@ -103,12 +105,6 @@ namespace Quaneno.CALVAVO.Device
 
             this.InvalidateRequerySuggestedAction = invalidateRequerySuggestedAction;
             this.Project = project;
-
-            //監聽系統裝置狀態
-            if (this.UARTWatcher != null)
-            {
-                this.UARTWatcher.EventArrived += (sender, args) => this.DispatcherUARTTimerWatcher();
-            }
 
             // Without a watcher there is no Bluetooth refresh at all, since the client may be null
             // here.

@@ -18,19 +18,22 @@ namespace Quaneno.QTone.Core
       XmlDoc.WriterPastElement<PinOutputType>(element, string.Format("{0}_fix", pinName), value.Item2.OutputOption.OutputType, PastNodeName.OUTPUT_TYPE_LIST);
       XmlDoc.WriterPastElement<ConnectType>(element, string.Format("{0}_output", pinName), value.Item2.OutputOption.ConnectType, PastNodeName.CONNECTED_TYPE_LIST);
 
+      // A trigger choice with no code in its list gives no codes.
+      string[] Codes<T>(Dictionary<T, string[]> list, T key) => list.TryGetValue(key, out var codes) ? codes : new string[0];
+
       // The trigger name is the intersection of three lists, narrowed in order: names for the
       // edge/level choice, then those also in the unhold/hold list, then those also in the
       // retrigger/irretrigger list. For example, if the edge list holds {a, b, c}, the hold list
       // {b, c} and the retrigger list {c}, the result is {c}.
-      List<string> targetList = PastNodeName.EDGE_LEVEL_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.EL.Value).SelectMany(pair => pair.Value).ToList();
+      List<string> targetList = Codes(PastNodeName.EDGE_LEVEL_LIST, value.Item2.InputOption.TriggerMode.EL.Value).ToList();
       // The list is copied before it is cleared. The Where filter reads compareList lazily during
       // AddRange, so filtering a list that is being cleared would lose every element.
       List<string> compareList = targetList.ToList();
       targetList.Clear();
-      targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.UH.Value).SelectMany(pair => pair.Value).Any(uh => el == uh)));
+      targetList.AddRange(compareList.Where(el => Codes(PastNodeName.UNHOLD_HOLD_LIST, value.Item2.InputOption.TriggerMode.UH.Value).Any(uh => el == uh)));
       compareList = targetList.ToList();
       targetList.Clear();
-      targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST.Where(pair => pair.Key == value.Item2.InputOption.TriggerMode.RI.Value).SelectMany(pair => pair.Value).Any(ri => el == ri)));
+      targetList.AddRange(compareList.Where(el => Codes(PastNodeName.RETEIGGER_IRRETRIGGER_LIST, value.Item2.InputOption.TriggerMode.RI.Value).Any(ri => el == ri)));
 
       // Only the first surviving name is written. If the three choices share no name, or one of
       // them has no code in its list, no "_trigger" element is written for this pin at all.
@@ -41,13 +44,13 @@ namespace Quaneno.QTone.Core
       // intersection steps as above, but read InputOption_2nd and carry a "p1" prefix.
       if (isModeSwitch)
       {
-        targetList = PastNodeName.EDGE_LEVEL_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.EL.Value).SelectMany(pair => pair.Value).ToList();
+        targetList = Codes(PastNodeName.EDGE_LEVEL_LIST, value.Item2.InputOption_2nd.TriggerMode.EL.Value).ToList();
         compareList = targetList.ToList();
         targetList.Clear();
-        targetList.AddRange(compareList.Where(el => PastNodeName.UNHOLD_HOLD_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.UH.Value).SelectMany(pair => pair.Value).Any(uh => el == uh)));
+        targetList.AddRange(compareList.Where(el => Codes(PastNodeName.UNHOLD_HOLD_LIST, value.Item2.InputOption_2nd.TriggerMode.UH.Value).Any(uh => el == uh)));
         compareList = targetList.ToList();
         targetList.Clear();
-        targetList.AddRange(compareList.Where(el => PastNodeName.RETEIGGER_IRRETRIGGER_LIST.Where(pair => pair.Key == value.Item2.InputOption_2nd.TriggerMode.RI.Value).SelectMany(pair => pair.Value).Any(ri => el == ri)));
+        targetList.AddRange(compareList.Where(el => Codes(PastNodeName.RETEIGGER_IRRETRIGGER_LIST, value.Item2.InputOption_2nd.TriggerMode.RI.Value).Any(ri => el == ri)));
 
         // As on the first page, an empty intersection leaves out the "p1..._trigger" element.
         if (targetList.Count > 0)

@@ -81,16 +81,19 @@ namespace Quaneno.QCode.Parser.Lexer
 
         static List<Pattern>[] CreatePatterns()
         {
+            // Every start condition begins with the section headers, blanks and comments; a regex
+            // never changes once made, so they are made once and shared.
+            var common = new List<Pattern>();
+            for (int i = 0; i < sectionHeaders.GetLength(0); i++)
+            {
+                Add(common, @"^[ \t]*\[[ \t]*(" + sectionHeaders[i, 0] + @")[ \t]*\]", int.Parse(sectionHeaders[i, 1]), RegexOptions.IgnoreCase);
+            }
+            Add(common, @"[ \t\r]+", 1);
+            Add(common, Comment, 4);
             var all = new List<Pattern>[StartConditionCount];
             for (int sc = 0; sc < all.Length; sc++)
             {
-                all[sc] = new List<Pattern>();
-                for (int i = 0; i < sectionHeaders.GetLength(0); i++)
-                {
-                    Add(all[sc], @"^[ \t]*\[[ \t]*(" + sectionHeaders[i, 0] + @")[ \t]*\]", int.Parse(sectionHeaders[i, 1]), RegexOptions.IgnoreCase);
-                }
-                Add(all[sc], @"[ \t\r]+", 1);
-                Add(all[sc], Comment, 4);
+                all[sc] = new List<Pattern>(common);
             }
 
             // Sections of "name = value" lines; file sections also take a bare file per line.

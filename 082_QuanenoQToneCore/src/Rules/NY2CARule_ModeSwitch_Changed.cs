@@ -11,7 +11,6 @@ namespace Quaneno.QTone.Core.Rules
     /// </summary>
     internal class NY2CARule_ModeSwitch_Changed : AbstractRule<SwitchType>
     {
-        private const PinType MatrixCommonPin = (PinType)45;
 
         public NY2CARule_ModeSwitch_Changed(QToneProject project) : base(project)
         {
@@ -91,7 +90,7 @@ namespace Quaneno.QTone.Core.Rules
                 NY2CARule.ResetSentenceType_JUMP(base.Project, false);
                 NY2CARule.ResetSentenceType_JUMP(base.Project, true);
 
-                // OKY is paired with the Arrival table and OKY2 with the Power table.
+                // Pin A (OKY) is paired with the OKY1 table and pin F (OKY2) with the OKY2 table.
                 NY2CARule.ResetRangeList_OKY(base.Project, PinType.A, StepTableType.OKY1, false);
                 NY2CARule.ResetRangeList_OKY(base.Project, PinType.A, StepTableType.OKY1, true);
                 NY2CARule.ResetRangeList_OKY(base.Project, PinType.F, StepTableType.OKY2, false);
@@ -134,10 +133,10 @@ namespace Quaneno.QTone.Core.Rules
                 NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.D, 12, false);
                 NY2CARule.MatrixResetSentenceType(base.Project, PinType.A, PinType.D, 12, true);
                 
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, MatrixCommonPin, 13, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, MatrixCommonPin, 13, true);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, MatrixCommonPin, 14, false);
-                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, MatrixCommonPin, 14, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.VDD, 13, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.C, PinType.VDD, 13, true);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.VDD, 14, false);
+                NY2CARule.MatrixResetSentenceType(base.Project, PinType.B, PinType.VDD, 14, true);
 
                 NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.E, 5, false);
                 NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.E, 5, true);
@@ -157,10 +156,10 @@ namespace Quaneno.QTone.Core.Rules
                 NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.D, 12, false);
                 NY2CARule.MatrixResetRangeList(base.Project, PinType.A, PinType.D, 12, true);
 
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, MatrixCommonPin, 13, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, MatrixCommonPin, 13, true);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, MatrixCommonPin, 14, false);
-                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, MatrixCommonPin, 14, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.VDD, 13, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.C, PinType.VDD, 13, true);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.VDD, 14, false);
+                NY2CARule.MatrixResetRangeList(base.Project, PinType.B, PinType.VDD, 14, true);
 
 
                 // This second pass takes in the sentence and range resets made above.

@@ -250,11 +250,7 @@ namespace Quaneno.Audio.Encode.Map
 
             {
                 // NY2 (NY2EncodingConfigure.Verify): the factors the NY2 encoder has a threshold for.
-                this[ChipSeries.VB2] = new VoiceEncodingFactor[] {
-                    VoiceEncodingFactor.Factor1, VoiceEncodingFactor.Factor2, VoiceEncodingFactor.Factor3, VoiceEncodingFactor.Factor4,
-                    VoiceEncodingFactor.Factor5, VoiceEncodingFactor.Factor6, VoiceEncodingFactor.Factor7, VoiceEncodingFactor.Factor8,
-                    VoiceEncodingFactor.Factor9, VoiceEncodingFactor.Factor10, VoiceEncodingFactor.Factor11, VoiceEncodingFactor.Factor12,
-                };
+                this[ChipSeries.VB2] = NY2.NY2Encoder._thresholds.Keys.ToArray();
             }
 
             {

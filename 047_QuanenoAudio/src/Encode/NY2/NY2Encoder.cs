@@ -245,7 +245,7 @@ namespace Quaneno.Audio.Encode.NY2
         /// scale changes. For example, with Factor12 (8) a single sample that misses by 3 already
         /// uses 9.
         /// </summary>
-        private static readonly Dictionary<VoiceEncodingFactor, int> _thresholds = new Dictionary<VoiceEncodingFactor, int>
+        internal static readonly Dictionary<VoiceEncodingFactor, int> _thresholds = new Dictionary<VoiceEncodingFactor, int>
         {
             { VoiceEncodingFactor.Factor1, 940 },
             { VoiceEncodingFactor.Factor2, 780 },
