@@ -27,16 +27,6 @@ namespace Quaneno.Tests
             Directory.Delete(dir, true);
         }
 
-        private class LineWriter : IMessageWriter
-        {
-            public readonly List<string> Lines = new List<string>();
-
-            public void WriteLine(string text)
-            {
-                Lines.Add(text);
-            }
-        }
-
         private string Write(string name, string text)
         {
             var path = Path.Combine(dir, name);

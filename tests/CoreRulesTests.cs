@@ -110,16 +110,6 @@ namespace Quaneno.Tests
             }
         }
 
-        private class LineWriter : IMessageWriter
-        {
-            public readonly List<string> Lines = new List<string>();
-
-            public void WriteLine(string text)
-            {
-                Lines.Add(text);
-            }
-        }
-
         [Theory]
         [InlineData(new[] { "-o", "x.o", "--debug", "a.asm" }, true, "g=True l=False warn=True wa=False o=x.o e=-1 I= in=a.asm", "")]
         [InlineData(new[] { "-gl", "--nowarn", "-Wa" }, true, "g=True l=True warn=False wa=True o=null e=-1 I= in=null", "")]

@@ -41,13 +41,6 @@ namespace Quaneno.Tests
             Directory.Delete(dir, true);
         }
 
-        private class NoWriter : IMessageWriter
-        {
-            public void WriteLine(string text)
-            {
-            }
-        }
-
         private class ErrorLogger : ILogger
         {
             public readonly List<string> Errors = new List<string>();
@@ -70,7 +63,7 @@ namespace Quaneno.Tests
         {
             // An ELF-family body: the assembler's -g output holds the line table the debugger reads.
             var src = Write("t.asm", Source);
-            Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new NoWriter()).Run(new[] { "-p", "NY6C345A", "-g", "-o", Path.Combine(dir, "t.elf"), src }));
+            Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new NullWriter()).Run(new[] { "-p", "NY6C345A", "-g", "-o", Path.Combine(dir, "t.elf"), src }));
             var projectFile = Write("t.prj", "<Project><PropertyGroup><ChipId>NY6C345A</ChipId><EntryPath>t.asm</EntryPath></PropertyGroup></Project>");
             ProjectService.OpenSolution = new Solution { StartupProject = new AsmNy9TLanguageBinding().LoadProject(projectFile, "t") };
 
@@ -118,14 +111,7 @@ namespace Quaneno.Tests
             const int rate = 16000;
             var samples = Enumerable.Range(0, rate / 2).Select(i => (short)(12000 * Math.Sin(2 * Math.PI * 440 * i / rate))).ToArray();
             var wav = Path.Combine(dir, "voice.wav");
-            using (var writer = new BinaryWriter(File.Create(wav)))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2); writer.Write("WAVE".ToCharArray());
-                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
-                writer.Write(rate); writer.Write(rate * 2); writer.Write((short)2); writer.Write((short)16);
-                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
-                foreach (var s in samples) writer.Write(s);
-            }
+            TestWave.Write(wav, rate, samples);
             var info = new VoiceFileInformation("Voice1", wav, dir, rate, VoiceEncodingFactor.Sample11_51952Hz, NY4VoiceFrameSize.FrameSize32, false, false, 0);
 
             // The converter hands a copy of the wave to the NY5 encoder, whose quantization tables

@@ -7,10 +7,6 @@ using System.Threading.Tasks;
 using Quaneno.Common.Web.Json;
 using Xunit;
 
-// The programs' entries write to the console and share the bin/ folder (a portable NYASM beside the
-// library), so the test classes run one after another.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Quaneno.Tests
 {
     /// <summary>

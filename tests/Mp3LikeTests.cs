@@ -20,9 +20,6 @@ namespace Quaneno.Tests
     [Collection("NYASM portable install")]
     public class Mp3LikeTests
     {
-        private static readonly string NyasmDir =
-            Path.Combine(Path.GetDirectoryName(new Uri(typeof(BuildService).Assembly.CodeBase).LocalPath), "NYASM");
-
         private static string NewDirectory()
         {
             string dir = Path.Combine(Path.GetTempPath(), "mp3like-" + Guid.NewGuid().ToString("N"));
@@ -37,14 +34,8 @@ namespace Quaneno.Tests
         /// </summary>
         private static AbstractBuildResult Build(string qc, NyChipFamily family, NyOtpId otpId)
         {
-            bool created = !Directory.Exists(NyasmDir);
-            try
+            using (PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n"))
             {
-                if (created)
-                {
-                    Directory.CreateDirectory(NyasmDir);
-                    File.WriteAllText(Path.Combine(NyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
-                }
                 return new BuildService().Build(new BuildConfig
                 {
                     ProjectFilePath = qc,
@@ -52,11 +43,6 @@ namespace Quaneno.Tests
                     NyChipFamily = family,
                     IcBody = otpId,
                 });
-            }
-            finally
-            {
-                if (created)
-                    Directory.Delete(NyasmDir, true);
             }
         }
 
@@ -128,13 +114,7 @@ namespace Quaneno.Tests
         {
             string qc = Save(new ProjectService(), family, otpId);
             File.Delete(PathInfoUtils.GetConfigPath(family));
-            using (var writer = new BinaryWriter(File.Create(Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav"))))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + 1600); writer.Write("WAVE".ToCharArray());
-                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
-                writer.Write(8000); writer.Write(16000); writer.Write((short)2); writer.Write((short)16);
-                writer.Write("data".ToCharArray()); writer.Write(1600); writer.Write(new byte[1600]);
-            }
+            TestWave.Write(Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav"), 8000, new short[800]);
 
             AbstractBuildResult result = Build(qc, family, otpId);
 

@@ -28,7 +28,7 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "Song.qc");
             File.WriteAllText(file, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n");
-            bool created = !Directory.Exists(PortableNyasm.Dir);
+            IDisposable nyasm = null;
             try
             {
                 // Open: File > Open loads the project of the file. (Its content comes from the
@@ -38,11 +38,7 @@ namespace Quaneno.Tests
                 Assert.Equal(file, data.CurrentProject.FileName);
 
                 // Build: as BuildService.Build sets its project and its worker runs the builder.
-                if (created)
-                {
-                    Directory.CreateDirectory(PortableNyasm.Dir);
-                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
-                }
+                nyasm = PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n");
                 ApplicationSetting.AsDebugMode = true;
                 var build = new BuildService();
                 typeof(BuildService).GetProperty("CurrentProject").SetValue(build, data.CurrentProject);
@@ -60,8 +56,7 @@ namespace Quaneno.Tests
             finally
             {
                 ApplicationSetting.AsDebugMode = false;
-                if (created && Directory.Exists(PortableNyasm.Dir))
-                    Directory.Delete(PortableNyasm.Dir, true);
+                nyasm?.Dispose();
                 Directory.Delete(dir, true);
             }
         }

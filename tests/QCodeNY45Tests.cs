@@ -35,20 +35,9 @@ namespace Quaneno.Tests
             config.ServiceInstance.Add(new Tuple<Type, object>(typeof(IBodyFilter), new ChipService()));
             // The compiler asks the tool registry for NYASM 2.23 or later, here a portable folder
             // beside the library; its program is not in the tree, so nothing is assembled.
-            bool created = !Directory.Exists(PortableNyasm.Dir);
-            try
+            using (PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n"))
             {
-                if (created)
-                {
-                    Directory.CreateDirectory(PortableNyasm.Dir);
-                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
-                }
                 return new QCodeBuilder().Build(file, config);
-            }
-            finally
-            {
-                if (created)
-                    Directory.Delete(PortableNyasm.Dir, true);
             }
         }
 

@@ -36,30 +36,23 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, "Project.qc");
             File.WriteAllText(file, text);
-            var created = !Directory.Exists(PortableNyasm.Dir);
             try
             {
-                if (created && nyasmVersion != null)
+                using (nyasmVersion == null ? null : PortableNyasm.Install("Version = " + nyasmVersion + "\nExecutableName = nyasm.exe\n"))
                 {
-                    Directory.CreateDirectory(PortableNyasm.Dir);
-                    File.WriteAllText(Path.Combine(PortableNyasm.Dir, "version.txt"), "Version = " + nyasmVersion + "\nExecutableName = nyasm.exe\n");
+                    var builder = new QCodeBuilder();
+                    builder.BuildMessageAdded += (location, severity, message) => log.Add(severity + ": " + message);
+                    builder.LogMessage += message => log.Add("log: " + message);
+                    var config = PortableNyasm.DebugConfig(dir);
+                    var result = builder.Build(file, config);
+                    foreach (var line in log) output.WriteLine(line);
+                    var asm = Path.Combine(dir, "build", "Project.asm");
+                    lastAsm = File.Exists(asm) ? File.ReadAllText(asm) : null;
+                    return result;
                 }
-                var builder = new QCodeBuilder();
-                builder.BuildMessageAdded += (location, severity, message) => log.Add(severity + ": " + message);
-                builder.LogMessage += message => log.Add("log: " + message);
-                var config = PortableNyasm.DebugConfig(dir);
-                var result = builder.Build(file, config);
-                foreach (var line in log) output.WriteLine(line);
-                var asm = Path.Combine(dir, "build", "Project.asm");
-                lastAsm = File.Exists(asm) ? File.ReadAllText(asm) : null;
-                return result;
             }
             finally
             {
-                if (created && Directory.Exists(PortableNyasm.Dir))
-                {
-                    Directory.Delete(PortableNyasm.Dir, true);
-                }
                 Directory.Delete(dir, true);
             }
         }

@@ -19,26 +19,17 @@ namespace Quaneno.Tests
     public class QFanTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "qfan-" + Guid.NewGuid().ToString("N"));
-        private readonly string nyasmDir = Path.Combine(Path.GetDirectoryName(new Uri(typeof(QFanConverter).Assembly.CodeBase).LocalPath), "NYASM");
-        private readonly bool created;
+        private readonly IDisposable nyasm;
 
         public QFanTests()
         {
             Directory.CreateDirectory(dir);
-            created = !Directory.Exists(nyasmDir);
-            if (created)
-            {
-                Directory.CreateDirectory(nyasmDir);
-                File.WriteAllText(Path.Combine(nyasmDir, "version.txt"), "Version = 2.23\nExecutableName = nyasm.exe\n");
-            }
+            nyasm = PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n");
         }
 
         public void Dispose()
         {
-            if (created && Directory.Exists(nyasmDir))
-            {
-                Directory.Delete(nyasmDir, true);
-            }
+            nyasm.Dispose();
             Directory.Delete(dir, true);
         }
 

@@ -27,14 +27,7 @@ namespace Quaneno.Tests
             Directory.CreateDirectory(dir);
             var samples = Tone(0.4, 440).Concat(new short[Rate * 4 / 10]).Concat(Tone(0.4, 880)).Concat(new short[Rate * 2 / 10]).ToArray();
             var path = Path.Combine(dir, name);
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2); writer.Write("WAVE".ToCharArray());
-                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
-                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
-                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
-                foreach (var s in samples) writer.Write(s);
-            }
+            TestWave.Write(path, Rate, samples);
             return path;
         }
 

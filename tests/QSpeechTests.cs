@@ -33,14 +33,7 @@ namespace Quaneno.Tests
         {
             var samples = Enumerable.Range(0, Rate / 5).Select(i => (short)(12000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
             var path = Path.Combine(dir, "voice.wav");
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2); writer.Write("WAVE".ToCharArray());
-                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
-                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
-                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
-                foreach (var s in samples) writer.Write(s);
-            }
+            TestWave.Write(path, Rate, samples);
             return path;
         }
 

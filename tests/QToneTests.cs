@@ -159,8 +159,10 @@ namespace Quaneno.Tests
         [Fact]
         public void NY2CNewProjectSetsUp()
         {
-            // As NY2CANewCommand.Initialize: the rules run through Initialize, then one MIDI
-            // section, one voice section and a step on each of the four tables (two pages).
+            // As NY2CANewCommand.Initialize, on a freshly constructed project (its constructor runs
+            // the Initialize rule; the command's project.Initialize() call and last-body reload are
+            // not made here): one MIDI section, one voice section, and a step on the OKY1 and OKY2
+            // tables of each of the two pages.
             var project = new QToneProject(ChipSeries.NY2C);
             project.AddMidiSection(PlayTempo.F117);
             project.AddVoiceSection(VoiceEncodingFactor.F0_Q6);

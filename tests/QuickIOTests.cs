@@ -38,18 +38,7 @@ namespace Quaneno.Tests
         {
             var samples = Enumerable.Range(0, Rate / 4).Select(i => (short)(10000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
             var path = Path.Combine(dir, name);
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length * 2 + (chunk == null ? 0 : 8 + chunk.Length)); writer.Write("WAVE".ToCharArray());
-                writer.Write("fmt ".ToCharArray()); writer.Write(16); writer.Write((short)1); writer.Write((short)1);
-                writer.Write(Rate); writer.Write(Rate * 2); writer.Write((short)2); writer.Write((short)16);
-                writer.Write("data".ToCharArray()); writer.Write(samples.Length * 2);
-                foreach (var s in samples) writer.Write(s);
-                if (chunk != null)
-                {
-                    writer.Write(chunkId.ToCharArray()); writer.Write(chunk.Length); writer.Write(chunk);
-                }
-            }
+            TestWave.Write(path, Rate, samples, chunkId, chunk);
             return path;
         }
 
