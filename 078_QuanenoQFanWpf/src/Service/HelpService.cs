@@ -13,9 +13,9 @@ namespace Quaneno.QFan.Wpf.Service
         public void ShowHistory()
         {
             RevisionHistoryWpf History = new RevisionHistoryWpf() { Owner = Application.Current.MainWindow };
-            // The history is read from an embedded resource in this assembly, so History.xml must
-            // stay built as a Resource.
-            Uri uri = new Uri("pack://application:,,,/Quaneno.QFan.Wpf;component/Service/Help/History.xml");
+            // The history is read from a Resource of the library, so History.xml must stay built
+            // as a Resource.
+            Uri uri = new Uri("pack://application:,,,/Quaneno;component/078_QuanenoQFanWpf/src/Service/Help/History.xml");
             StreamResourceInfo info = Application.GetResourceStream(uri);
             History.LoadHistory(info.Stream);
             History.ShowDialog();

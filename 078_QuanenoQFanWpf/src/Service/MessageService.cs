@@ -100,8 +100,17 @@ namespace Quaneno.QFan.Wpf.Service
             return GetMessage((Id)id, args);
         }
 
+        /// <summary>
+        /// May be called from a worker thread: the main window is read and the box shown on the UI
+        /// thread.
+        /// </summary>
         public static MessageBoxResult Show(Id id, params object[] args)
         {
+            var app = Application.Current;
+            if (app != null && !app.Dispatcher.CheckAccess())
+            {
+                return (MessageBoxResult)app.Dispatcher.Invoke(new Func<MessageBoxResult>(() => Show(id, args)));
+            }
             messages.TryGetValue(id, out Entry entry);
             entry = entry ?? new Entry();
             return ShowDialog(GetMessage(id, args), entry.Buttons, entry.Icon, Application.Current?.MainWindow);
