@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Collections;
 using System.Resources;
+using System.Xml;
 using Quaneno.Core;
 using Quaneno.QFan.Converter;
+using Quaneno.QFan.Wpf.Core;
 using Xunit;
 
 namespace Quaneno.Tests
@@ -65,6 +68,47 @@ namespace Quaneno.Tests
             Assert.Equal(ChipFamily.IxbeZo, model.ChipFamily);
             Assert.Equal(1, picture.Id);
             Assert.False(File.Exists(Path.ChangeExtension(source, ".bin")));
+        }
+    }
+
+    /// <summary>
+    /// Jobs of Q-Fan's window that run without WPF: New's chip and the History list.
+    /// </summary>
+    public class QFanWindowTests
+    {
+        [Fact]
+        public void NewMakesItsProjectOnAKnownChip()
+        {
+            // FileCommand_New makes its project on this chip.
+            var chip = new ChipBody(MaskRomId.Rom64k);
+            Assert.Equal(ChipFamily.NY4A, chip.Family);
+            Assert.Equal(65536, chip.RomSize);
+            Assert.Equal(7, chip.MaxLEDCount);
+        }
+
+        [Fact]
+        public void HistoryListIsAResourceOfTheLibrary()
+        {
+            // HelpService.ShowHistory: pack://application:,,,/Quaneno;component/078_QuanenoQFanWpf/src/Service/Help/History.xml
+            var library = typeof(ChipBody).Assembly;
+            using (var reader = new ResourceReader(library.GetManifestResourceStream("Quaneno.g.resources")))
+            {
+                foreach (DictionaryEntry entry in reader)
+                {
+                    if ((string)entry.Key == "078_quanenoqfanwpf/src/service/help/history.xml")
+                    {
+                        var doc = new XmlDocument();
+                        doc.Load((Stream)entry.Value);
+                        Assert.Equal("history_list", doc.DocumentElement.Name);
+                        // RevisionHistoryWpf.LoadHistory inserts the contact elements after the
+                        // list's first child.
+                        Assert.NotNull(doc.DocumentElement.FirstChild);
+                        Assert.Empty(doc.DocumentElement.GetElementsByTagName("history_item"));
+                        return;
+                    }
+                }
+            }
+            Assert.Fail("History.xml is not in Quaneno.g.resources");
         }
     }
 }

@@ -8,8 +8,8 @@ using Quaneno.QFan.Wpf.ViewModel;
 namespace Quaneno.QFan.Wpf
 {
     /// <summary>
-    /// The main window: the menu of the Q-Fan commands and the status of the last build, over the
-    /// main view model. Opening, the close check and dropped files go to the view model's
+    /// The main window: the menu of the Q-Fan commands, the work area and the status of the last
+    /// build, over the main view model. Opening, the close check and dropped files go to the view model's
     /// commands; Parameters holds the command line (a project to open).
     /// </summary>
     public class QFanWindow : Window
@@ -52,7 +52,7 @@ namespace Quaneno.QFan.Wpf
             DockPanel.SetDock(status, Dock.Bottom);
             panel.Children.Add(menu);
             panel.Children.Add(status);
-            panel.Children.Add(new Grid());
+            panel.Children.Add(new View.WorkArea(locator));
             Content = panel;
         }
 
