@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
 using Mp3Like.Model.FileExplorerModel;
 
 namespace Mp3Like.View
@@ -14,6 +17,15 @@ namespace Mp3Like.View
             var root = new DriveRootItem(string.Empty);
             root.RefreshChildren();
             FileTreeView.ItemsSource = root.Children;
+        }
+
+        /// <summary>
+        /// Dragging an audio file hands its path to the audio list's drop as a List&lt;string&gt;.
+        /// </summary>
+        private void FileTreeViewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton != MouseButtonState.Pressed || !((e.OriginalSource as FrameworkElement)?.DataContext is FileItem file)) return;
+            DragDrop.DoDragDrop(FileTreeView, new DataObject(typeof(List<string>), new List<string> { file.FullPathName }), DragDropEffects.Copy);
         }
     }
 }

@@ -925,10 +925,10 @@ namespace Mp3Like.ViewModel
                     return;
                 }
 
-                // Only drag data stored as a List<string> is accepted. Any other format gives
-                // null, and the drop is ignored.
+                // Drag data stored as a List<string> (the file explorer's) or a file manager's
+                // list of paths is accepted. Any other format gives null, and the drop is ignored.
                 var mStrings = e.Data.GetData(typeof(List<string>)) as List<string>;
-                var aStrings = mStrings?.ToArray();
+                var aStrings = mStrings?.ToArray() ?? e.Data.GetData(DataFormats.FileDrop) as string[];
                 if (aStrings == null)
                 {
                     return;

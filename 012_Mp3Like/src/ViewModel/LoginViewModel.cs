@@ -3,15 +3,14 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Mp3Like.Service;
-using Quaneno.Mp3Like.Core.Data;
 using Quaneno.Mp3Like.Core.Dictionary;
 using Quaneno.Mp3Like.Core.Enums;
 
 namespace Mp3Like.ViewModel
 {
     /// <summary>
-    /// Login of an agent: the client name and password must match the ones the tool config holds.
-    /// Only a matching login closes the dialog with a true result and the Agents account.
+    /// Login of an agent. No code in the tree says how an agent is checked, so every login is
+    /// refused: the dialog never closes with a true result and the account stays EndUser.
     /// </summary>
     public class LoginViewModel : ViewModelBase
     {
@@ -28,14 +27,12 @@ namespace Mp3Like.ViewModel
         public ICommand OkButtonCommand => _okBtnCommand ?? (_okBtnCommand = new RelayCommand<Window>(OkClick));
 
         /// <summary>
-        /// The checks run in order and the first failure is shown: no client name, no password,
-        /// wrong client name, wrong password.
+        /// The first failure is shown: no client name, no password, else the refusal.
         /// </summary>
         private void OkClick(Window e)
         {
             if (e == null) return;
 
-            ToolConfigFile toolConfig = new ToolConfigService().Load() ?? new ToolConfigFile();
             int messageKey;
             if (string.IsNullOrEmpty(ClientName))
             {
@@ -45,19 +42,9 @@ namespace Mp3Like.ViewModel
             {
                 messageKey = 10;
             }
-            else if (ClientName != toolConfig.Id)
-            {
-                messageKey = 11;
-            }
-            else if (Password != toolConfig.Password)
-            {
-                messageKey = 12;
-            }
             else
             {
-                AccountType = AccountTypes.Agents;
-                e.DialogResult = true;
-                return;
+                messageKey = 13;
             }
 
             new DialogService().ShowMessageBox(this, MessageDictionary.GetMessage(messageKey), ToolTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
