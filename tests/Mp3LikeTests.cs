@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using Mp3Like.Service;
 using Mp3Like.Utils;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
@@ -163,6 +165,37 @@ namespace Quaneno.Tests
                 Assert.Empty(result.Errors);
             else
                 Assert.Contains(result.Errors, e => e.FileName == qc && e.Message.Contains(error));
+        }
+        /// <summary>
+        /// A drop on the audio list (the explorer's List&lt;string&gt; or a file manager's paths)
+        /// goes to the data service's AddAudio, which adds the paths the audio service accepts.
+        /// (The data service itself does not load under Mono.)
+        /// </summary>
+        [Fact]
+        public void DroppedWaveIsAcceptedForTheAudioList()
+        {
+            string wav = Path.Combine(NewDirectory(), "Hello.wav");
+            TestWave.Write(wav, 8000, new short[800]);
+
+            var messages = new AudioService().VerifyAudioFiles(new List<AudioFile>(), new List<string> { wav }, out var accepted);
+
+            Assert.Empty(messages);
+            Assert.Equal(wav, Assert.Single(accepted));
+        }
+
+        /// <summary>
+        /// The History command's list ships with no entries, yet holds the child node after which
+        /// the history window inserts the tool's contact fields.
+        /// </summary>
+        [Fact]
+        public void HistoryListHasNoEntries()
+        {
+            var doc = new XmlDocument();
+            doc.Load(new MemoryStream(global::Mp3Like.Properties.Resources.History));
+
+            Assert.Equal("history_list", doc.DocumentElement.Name);
+            Assert.Empty(doc.GetElementsByTagName("history_item"));
+            Assert.True(doc.DocumentElement.HasChildNodes);
         }
     }
 }
