@@ -67,8 +67,8 @@ namespace Quaneno.VoiceEncoder.Core
             }
 
             //コードビルドツールのバージョンを確認する。
-            if ((!ToolInfoManager.TryGetInfo(ToolId.QCode, out info)) || (info.Version.CompareTo(1, 51) < 0))
-                this.ShowToolUpdateMessage(new[] { new Tuple<ToolId, ProductVersion>(ToolId.QCode, new ProductVersion("1", "51", "0", "00")) });
+            if ((!ToolInfoManager.TryGetInfo(ToolId.QTone, out info)) || (info.Version.CompareTo(1, 51) < 0))
+                this.ShowToolUpdateMessage(new[] { new Tuple<ToolId, ProductVersion>(ToolId.QTone, new ProductVersion("1", "51", "0", "00")) });
         }
 
 
@@ -104,7 +104,7 @@ namespace Quaneno.VoiceEncoder.Core
                 // 呼び出し元のスレッドのカルチャを取得
                 CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 
-                if (ToolInfoManager.TryGetInfo(ToolId.QCode, out info))
+                if (ToolInfoManager.TryGetInfo(ToolId.QTone, out info))
                 {
                     // The tool runs without a dialog and without an HTML report.
                     QToneInvokeParameter parameter = new QToneInvokeParameter(prjPath, culture) { ShowDialog = false, GenerateHtml = false };
@@ -167,7 +167,7 @@ namespace Quaneno.VoiceEncoder.Core
                 string htmPath = Path.ChangeExtension(prjPath, "htm");
                 OptionFactory.SecurityDeleteFilePath(htmPath);
             }
-            // This is reached only when no QCode tool info is registered.
+            // This is reached only when no Q-Tone tool info is registered.
             return new BuildResult(MessageFactory.GetMaessage(ErrorCode.E000E));
         }
 
