@@ -5,6 +5,7 @@ using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Core;
+using Quaneno.Util;
 using Quaneno.VoiceEncoder.Core;
 using Xunit;
 using ChipSeries = Quaneno.VoiceEncoder.Core.ChipSeries;
@@ -54,6 +55,94 @@ namespace Quaneno.Tests
         public void EncodesWaveIntoFormatsThatNeedWhatIsNotInTheTree(ChipSeries series, string option, bool noiseFilter)
         {
             Encode(series, option, noiseFilter);
+        }
+
+        /// <summary>
+        /// The section grid: its rows are the section project's items (the grid's ItemsSource), and a
+        /// row the user selects sets the section's IsSelected (the row style), which Remove reads and
+        /// removes from the encoder project's sections.
+        /// </summary>
+        [Fact]
+        public void GridRowSelectedIsRemoved()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                var project = new VoiceEncoderProject(ChipSeries.NY4);
+                var sections = new VoiceSectionProject(Quaneno.Tools.ToolId.VoiceEncoder, Quaneno.VoiceEncoder.Factory.OptionFactory.GetChipFamily(ChipSeries.NY4), project.VoiceSection);
+                project.Initialize();
+                sections.AddVoiceSection(WriteWave(directory, "a.wav", 16000), VoiceEncodingFactor.NyLmExtG0_24, true, NoiseFilterEqOptimizerType.Optimizer3);
+                sections.AddVoiceSection(WriteWave(directory, "b.wav", 16000), VoiceEncodingFactor.NyLmExtG0_24, true, NoiseFilterEqOptimizerType.Optimizer3);
+                var row = sections.VoiceSection.Items[1];
+                Assert.Equal("b.wav", row.FileName);
+                Assert.Equal(16000, row.SampleRate);
+                Assert.Contains(row.Factor.Value, row.Factor.List.Keys);
+
+                row.IsSelected.Value = true;
+                // Section_RemoveCommand: the selected items, by descending index.
+                foreach (var item in sections.VoiceSection.Items.Where(item => item.IsSelected.Value).OrderByDescending(item => item.Index).ToList())
+                {
+                    sections.RemoveVoiceSection(item.Index);
+                }
+
+                Assert.Single(sections.VoiceSection.Items);
+                Assert.Single(project.VoiceSection);
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        /// <summary>
+        /// NY2 demo export (the play list's Export OK): the project with one voice step is built as
+        /// a Q-Tone project and handed to Q-Tone (the program built beside the library, found through
+        /// a portable tool folder), which writes the bin.
+        /// </summary>
+        [Fact(Skip = "Q-Tone now starts and reads the project, then refuses it (its E0016, \"Demo.qtp\" is not a Q-Tone project file): the older " +
+            "format's icbody (NY2A, the MaskRomId description) finds no body in the chip database stand-in (MaskRomManager.GetBody, 055 mask.xml).")]
+        public void NY2DemoExportBuildsThroughQTone()
+        {
+            var library = Path.GetDirectoryName(new Uri(typeof(VoiceEncoderProject).Assembly.CodeBase).LocalPath);
+            var qtone = Path.Combine(library, "Q-Tone.exe");
+            var tool = Path.Combine(library, Quaneno.Tools.ToolId.QTone.GetDescription());
+            Assert.False(Directory.Exists(tool));
+            var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            Directory.CreateDirectory(tool);
+            try
+            {
+                File.WriteAllText(Path.Combine(tool, "version.txt"), "Version = 1.78\nExecutableName = " + qtone + "\n");
+                var wavePath = WriteWave(directory, "a.wav", 8000);
+                var project = new VoiceEncoderProject(ChipSeries.NY2);
+                var sections = new VoiceSectionProject(Quaneno.Tools.ToolId.VoiceEncoder, Quaneno.VoiceEncoder.Factory.OptionFactory.GetChipFamily(ChipSeries.NY2), project.VoiceSection);
+                project.Initialize();
+                project.AddSentence();
+                sections.AddVoiceSection(wavePath, VoiceEncodingFactor._4, false, NoiseFilterEqOptimizerType.Optimizer3);
+                project.AddStep(0, new Quaneno.VoiceEncoder.Core.Section(sections.VoiceSection.Items[0].InternalGuiVoiceSection));
+
+                var prjPath = Path.Combine(directory, "Demo.qtp");
+                project.Build(prjPath, null, false, false);
+
+                Assert.NotEmpty(Directory.GetFiles(directory, "*.bin"));
+            }
+            finally
+            {
+                Directory.Delete(tool, true);
+                Directory.Delete(directory, true);
+            }
+        }
+
+        private static string WriteWave(string directory, string name, int sampleRate)
+        {
+            var wavePath = Path.Combine(directory, name);
+            var samples = Enumerable.Range(0, 4000).Select(i => (short)(Math.Sin(i / 5.0) * 12000 + (i % 7) * 10)).ToArray();
+            using (var stream = File.Create(wavePath))
+            {
+                Assert.True(AudioManager.Write(new WavFile(sampleRate, samples), stream));
+            }
+            return wavePath;
         }
 
         private static void Encode(ChipSeries series, string option, bool noiseFilter)
