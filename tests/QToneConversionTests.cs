@@ -114,5 +114,31 @@ namespace Quaneno.Tests
             var bin = ReadBin(file);
             Assert.Single(kind == "voice" ? bin.VoiceSections.Cast<object>() : bin.MidiSections);
         }
+            [Fact]
+        public void TwoVoiceProjectBuildsBothVoicesFromTheConsole()
+        {
+            // As the start's /hide mode (036 Startup.Run): a saved project of two voice sections
+            // is read and built at once; the bin holds both encoded voices.
+            var dir = NewDirectory();
+            var file = Path.Combine(dir, "Demo.qtp");
+            var project = new QToneProject(ChipSeries.NY2A);
+            project.Initialize();
+            var wave = WriteWave(dir);
+            File.Copy(wave, Path.Combine(dir, "b.wav"));
+            project.AddVoiceSection(wave, VoiceEncodingFactor.Factor_6);
+            project.AddVoiceSection(Path.Combine(dir, "b.wav"), VoiceEncodingFactor.Factor_6);
+            foreach (var section in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+            {
+                section.Wait();
+            }
+            project.AddStep(StepTableType.Main, 0, project.VoiceSection.Items[0]);
+            project.AddStep(StepTableType.Main, 1, project.VoiceSection.Items[1]);
+            project.Info.Client.Value = "Test";
+            QToneProjectManager.Write(file, project);
+            QToneProjectManager.Read(file).Build(file, true);
+            var voices = ReadBin(file).VoiceSections.ToList();
+            Assert.Equal(2, voices.Count);
+            Assert.All(voices, voice => Assert.True(voice.RomSize > 0));
+        }
     }
 }

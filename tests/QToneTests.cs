@@ -176,5 +176,35 @@ namespace Quaneno.Tests
             Assert.Equal(StepTableType.OKY1, ((NY2Pin)project.Pins[PinType.B]).Range.SentenceType.Value);
             Assert.Equal(StepTableType.OKY2, ((NY2Pin)project.Pins[PinType.F]).Range.SentenceType.Value);
         }
+            [Fact]
+        public void VoiceSectionsAddInsertAndRemove()
+        {
+            // As the sections grid's Add, Insert and Remove Section items run them on the project.
+            var project = new QToneProject(ChipSeries.NY2A);
+            project.Initialize();
+            project.AddVoiceSection(VoiceEncodingFactor.Normal);
+            project.AddVoiceSection(VoiceEncodingFactor.Normal);
+            project.InsertVoiceSection(1, VoiceEncodingFactor.Normal);
+            Assert.Equal(3, project.VoiceSection.Items.Count);
+            project.RemoveVoiceSection(0);
+            Assert.Equal(2, project.VoiceSection.Items.Count);
+            Assert.Equal("V000", project.VoiceSection.Items[0].Label);
+        }
+
+        [Fact]
+        public void MuteSectionsAndStepsAddInsertAndRemove()
+        {
+            // As the NY2D grids' Add/Insert/Remove Section and Step items run them on the project.
+            var project = new QToneProject(ChipSeries.NY2D);
+            project.AddMuteSection(0, PlayTempo.F117);
+            project.InsertMuteSection(0, 100);
+            Assert.Equal(100, ((NY2MuteSection)project.MuteSection.Items[0]).Mute.Value);
+            project.RemoveMuteSection(1);
+            Assert.Single(project.MuteSection.Items);
+            project.AddStep(StepTableType.Main, 0, project.MuteSection.Items[0]);
+            project.AddStep(StepTableType.Main, 0, null);
+            project.RemoveStep(StepTableType.Main, 1);
+            Assert.Equal(1, project.Sentences[StepTableType.Main].Count);
+        }
     }
 }
