@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Resources;
+using System.Xml;
 using Quaneno.BelnoRen.Core;
 using Quaneno.Core;
 using Xunit;
@@ -92,6 +94,65 @@ namespace Quaneno.Tests
 
             Assert.Equal(Quaneno.Bin.Core.BinBufferErrorCode.ParseError, project.BinFile.ErrorCode);
             Assert.False(Directory.Exists(Path.Combine(dir, "p-NY")));
+        }
+
+        [Fact]
+        public void ConvertWritesTheConfigBlockOfTheOptionsChosenInItsWindow()
+        {
+            var project = Open(Write("p.hex", Program), "PIC12F508");
+            var body = (NY8MaskRom)project.TargetIcBody;
+            var before = ConfigBlockConverter.ConvertTo(body);
+            // OK in the option window (OkCommand) saves its choices into the target body, here the
+            // watchdog turned off, before the conversion runs.
+            body.Wdt = OptionSwitch.DISABLE;
+
+            project.Convert(false, null);
+
+            var cb = File.ReadAllBytes(Path.Combine(dir, "p-NY", "p.cb"));
+            Assert.NotEqual(before, cb);
+            Assert.Equal(ConfigBlockConverter.ConvertTo(body), cb);
+        }
+
+        [Fact]
+        public void ConvertAsWritesBesideTheChosenFile()
+        {
+            var project = Open(Write("p.hex", Program), "PIC12F508");
+
+            // Convert As hands the file chosen in its save dialog to the convert command.
+            project.Convert(true, Path.Combine(dir, "out", "q.nya"));
+
+            Assert.Contains("\tCALL\tL_001E", File.ReadAllText(Path.Combine(dir, "out", "q.asm")));
+            Assert.True(File.Exists(Path.Combine(dir, "out", "q.cb")));
+            Assert.False(Directory.Exists(Path.Combine(dir, "p-NY")));
+        }
+
+        [Fact]
+        public void AboutReadsNameVersionAndCopyrightOfTheExe()
+        {
+            // The About dialog reads these three attributes of the entry assembly, BelnoRen.exe.
+            var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BelnoRen.exe"));
+
+            var name = (QuanenoProductNameAttribute)exe.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true)[0];
+            var version = (QuanenoProductVersionAttribute)exe.GetCustomAttributes(typeof(QuanenoProductVersionAttribute), true)[0];
+            var copyright = (QuanenoCopyrightAttribute)exe.GetCustomAttributes(typeof(QuanenoCopyrightAttribute), true)[0];
+
+            Assert.Equal("NY8 Code Converter 3.20", name.ProductName);
+            Assert.Equal("3.20.250904", version.Version.BuildVersion);
+            Assert.Equal("Copyright (C) 2025 Quaneno", copyright.ToString());
+        }
+
+        [Fact]
+        public void HistoryDataIsAListTheHistoryWindowCanLoad()
+        {
+            // History hands these bytes to the history window, which inserts its tool lines after
+            // the first child of the list and shows each history_item.
+            var data = (byte[])new ResourceManager("Quaneno.BelnoRen.Properties.Resources", typeof(CodeConverterProject).Assembly).GetObject("HistoryData");
+            var doc = new XmlDocument();
+            doc.Load(new MemoryStream(data));
+
+            Assert.Equal("history_list", doc.DocumentElement.Name);
+            Assert.NotNull(doc.DocumentElement.FirstChild);
+            Assert.Equal(0, doc.GetElementsByTagName("history_item").Count);
         }
     }
 }

@@ -15,9 +15,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.View.UserControls
         /// </summary>
         private Dictionary<string, string> UiLanguageDictionary => new Dictionary<string, string>
         {
-            {"en-US", "/Quaneno.Chips.Gui;component/Languages/HwOptionUi.en-US.xaml"},
-            {"zh-CN", "/Quaneno.Chips.Gui;component/Languages/HwOptionUi.zh-CN.xaml"},
-            {"zh-TW", "/Quaneno.Chips.Gui;component/Languages/HwOptionUi.zh-TW.xaml"}
+            {"en-US", "/Quaneno;component/053_quanenochipsguimaskoptionwindows/src/languages/hwoptionui.en-us.xaml"},
+            {"zh-CN", "/Quaneno;component/053_quanenochipsguimaskoptionwindows/src/languages/hwoptionui.zh-cn.xaml"},
+            {"zh-TW", "/Quaneno;component/053_quanenochipsguimaskoptionwindows/src/languages/hwoptionui.zh-tw.xaml"}
         };
 
         public LvrView()
