@@ -23,9 +23,9 @@ namespace Quaneno.QCode.Wpf.Editor
                 if (Highlight != body.Template.Highlight)
                 {
                     Highlight = body.Template.Highlight;
-                    // The Highlight value of the template is used as the file name of an embedded
-                    // .xshd resource. A missing resource throws out of this method.
-                    Load(("pack://application:,,,/Quaneno.QCode.Wpf;component/Editor/Highlighting/" + Highlight) + ".xshd");
+                    // The Highlight value of the template is used as the file name of an .xshd
+                    // resource of the library. A missing resource throws out of this method.
+                    Load(("pack://application:,,,/Quaneno;component/076_QuanenoQCodeWpf/src/Editor/Highlighting/" + Highlight) + ".xshd");
                     LayoutManager.Content.SyntaxHighlighting = SyntaxHighlighting;
                 }
                 else

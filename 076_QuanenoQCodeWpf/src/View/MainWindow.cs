@@ -10,11 +10,11 @@ using Xceed.Wpf.AvalonDock.Layout;
 namespace Quaneno.QCode.Wpf.View
 {
     /// <summary>
-    /// Main window of the editor. Its layout (XAML) is not in the sources: this is a plain docking
-    /// layout, the code editor as the document and the parse, build and log messages as panes
-    /// below it, all bound to the view models of the locator.
+    /// Main window of the editor: its menu, keys and list bar (MainWindow.xaml) bind the main view
+    /// model; the docking layout set here holds the code editor as the document and the parse,
+    /// build and log messages as panes below it, all bound to the view models of the locator.
     /// </summary>
-    public class MainWindow : Window
+    public partial class MainWindow : Window
     {
         readonly DockingManager dock = new DockingManager();
         readonly LayoutDocument editor = new LayoutDocument { ContentId = "Editor", Title = "Editor" };
@@ -27,6 +27,7 @@ namespace Quaneno.QCode.Wpf.View
             var locator = (ViewModelLocator)Application.Current.Resources["Locator"];
             var main = locator.Main;
             DataContext = main;
+            InitializeComponent();
             SetBinding(TitleProperty, new Binding(nameof(MainViewModel.Description)));
             Width = 1024;
             Height = 768;
@@ -36,7 +37,7 @@ namespace Quaneno.QCode.Wpf.View
             buildMessage.Content = Text(locator.BuildMessage, nameof(BuildMessageViewModel.Message));
             logMessage.Content = Text(locator.LogMessage, nameof(LogMessageViewModel.Text));
             ResumeLayout();
-            Content = dock;
+            host.Content = dock;
 
             // The editor shows each file the layout manager opens.
             LayoutManager.OnCreateEditor += textEditor => editor.Content = textEditor;

@@ -187,7 +187,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
                 {
                     this.Template = e.Template.ListBar;
 
-                    this.Update(ListBarFactory.GetItemInfo("pack://application:,,,/Quaneno.QCode.Wpf;component/ViewModel/ListBar/Resource/" + this.Template + ".xml"));
+                    this.Update(ListBarFactory.GetItemInfo("pack://application:,,,/Quaneno;component/076_QuanenoQCodeWpf/src/ViewModel/ListBar/Resource/" + this.Template + ".xml"));
                 }
             }
             else
