@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX1
+Client = Quaneno

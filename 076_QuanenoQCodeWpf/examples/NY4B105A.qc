@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY4B105A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY5C185B
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY5Q026A
+Client = Quaneno

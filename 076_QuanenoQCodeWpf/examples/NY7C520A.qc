@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY7C520A
+Client = Quaneno

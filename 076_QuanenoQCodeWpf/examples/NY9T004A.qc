@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY9T004A
+Client = Quaneno
