@@ -22,7 +22,7 @@ namespace Quaneno.OTP_Writing_Times.Gui {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Quaneno.OTP_Writing-Times;component/gui/panel/accountpanel.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Quaneno;component/024_quanenootpwritingtimes/src/gui/accountpanel.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Gui\Panel\AccountPanel.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -32,7 +32,7 @@ namespace Quaneno.OTP_Writing_Times.Gui {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Quaneno.OTP_Writing-Times;component/gui/dialog/editpasswordwindow.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Quaneno;component/024_quanenootpwritingtimes/src/gui/editpasswordwindow.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\Gui\Dialog\EditPasswordWindow.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);
