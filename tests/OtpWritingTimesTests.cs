@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Quaneno.Core.Getopt;
 using Quaneno.OTP_Writing_Times.Core;
 using Quaneno.OTP_Writing_Times.Core.Collection;
@@ -120,6 +121,78 @@ namespace Quaneno.Tests
 
             Assert.False(result.Item1);
             Assert.Equal(ErrorCode.E000F, result.Item2);
+        }
+
+        [Fact]
+        public void DetailOfTheTickedRecordNeedsTheServer()
+        {
+            // Query_DetailCommand: the ticked row of the query grid, then Query.Detail.
+            var project = new OTPWritingTimesProject();
+            var file = new FileInfoViewModel(new Quaneno.Web.Core.FileInfoEx { FileId = "1" }) { IsSelected = true };
+            project.Query.Files.Value.Add(file);
+
+            var result = project.Query.Detail(project.Query.Files.Value.Where(f => f.IsSelected));
+
+            Assert.Equal(ErrorCode.E0000, result.Item2);
+            Assert.Empty(project.Query.Details.Value);
+        }
+
+        [Fact]
+        public void RemoveKeepsTheRecordsTheServerDidNotDelete()
+        {
+            // Query_RemoveCommand: the rows of the grid and the ticked one.
+            var project = new OTPWritingTimesProject();
+            var file = new FileInfoViewModel(new Quaneno.Web.Core.FileInfoEx { FileId = "1" }) { IsSelected = true };
+            project.Query.Files.Value.Add(file);
+
+            var result = project.Query.Remove(project.Query.Files.Value.ToList(), project.Query.Files.Value.Where(f => f.IsSelected));
+
+            Assert.False(result.Item1);
+            Assert.Same(file, Assert.Single(project.Query.Files.Value));
+        }
+
+        [Fact]
+        public void EditClientChangesACopyUntilTheServerSavesIt()
+        {
+            // Account_EditClientCommand (and Account_ViewClientCommand) copy the ticked client;
+            // Account_EditClientConfirmCommand then runs Account.Edit.
+            var project = new OTPWritingTimesProject();
+            var client = new UserViewModel(new Quaneno.Web.Core.User { UserName = "sub", Remark = "old" }) { IsSelected = true };
+            project.Account.Users.Value.Add(client);
+
+            Assert.True(project.Account.EditClient(project.Account.Users.Value.Where(u => u.IsSelected)).Item1);
+            project.Account.User.Value.EditRemark = "new";
+            var result = project.Account.Edit();
+
+            Assert.Equal(ErrorCode.E0000, result.Item2);
+            Assert.Equal("old", client.Remark);
+        }
+
+        [Fact]
+        public void EditPasswordOfAClientNeedsTheSameNewPasswordTwice()
+        {
+            // Account_EditPasswordConfirmCommand on the copy made by Account_EditPasswordCommand.
+            var project = new OTPWritingTimesProject();
+            var client = new UserViewModel(new Quaneno.Web.Core.User { UserName = "sub" }) { IsSelected = true };
+            project.Account.EditClient(new[] { client });
+            project.Account.User.Value.NewPassword = "a";
+            project.Account.User.Value.ConfirmNewPassword = "b";
+
+            Assert.Equal(ErrorCode.E0011, project.Account.EditPassword().Item2);
+        }
+
+        [Fact]
+        public void RemoveClientKeepsTheClientsTheServerDidNotDelete()
+        {
+            // Account_RemoveCommand: the rows of the account grid and the ticked one.
+            var project = new OTPWritingTimesProject();
+            var client = new UserViewModel(new Quaneno.Web.Core.User { UserName = "sub" }) { IsSelected = true };
+            project.Account.Users.Value.Add(client);
+
+            var result = project.Account.Remove(project.Account.Users.Value.ToList(), project.Account.Users.Value.Where(u => u.IsSelected));
+
+            Assert.False(result.Item1);
+            Assert.Same(client, Assert.Single(project.Account.Users.Value));
         }
     }
 }
