@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core;
 using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;
@@ -189,6 +190,31 @@ namespace Quaneno.Tests
             project.RemoveVoiceSection(0);
             Assert.Equal(2, project.VoiceSection.Items.Count);
             Assert.Equal("V000", project.VoiceSection.Items[0].Label);
+        }
+
+        private const string NoFactorNumbers =
+            "NY2A/NY2B sections offer the factors EncodeRateCommentaryMax to EncodeRateLowRepeatFold (136-147), while the project " +
+            "file's compress table (PastNodeName.SECTION_FACTOR_LIST) and the NY2 encoder take factors 1-12; nothing in the tree " +
+            "ties one to the other, so a picked factor is saved as compress=\"\" and opens as the default (12).";
+
+        [Theory]
+        [InlineData(ChipSeries.NY2C)]
+        [InlineData(ChipSeries.NY2A, Skip = NoFactorNumbers)]
+        [InlineData(ChipSeries.NY2B, Skip = NoFactorNumbers)]
+        public void PickedVoiceFactorSavesAndOpensBack(ChipSeries series)
+        {
+            // As the sections grid's Factor column sets it (another entry of the section's own
+            // list), then Save and Open.
+            var project = new QToneProject(series);
+            project.Initialize();
+            project.AddVoiceSection();
+            var section = (NY2VoiceSection)project.VoiceSection.Items[0];
+            var factor = section.Factor.List.Select(item => item.Key).First(key => key != section.Factor.Value);
+            section.Factor.Value = factor;
+            var file = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N") + ".qtp");
+            QToneProjectManager.Write(file, project);
+            var read = (NY2VoiceSection)QToneProjectManager.Read(file).VoiceSection.Items[0];
+            Assert.Equal(factor, read.Factor.Value);
         }
 
         [Fact]
