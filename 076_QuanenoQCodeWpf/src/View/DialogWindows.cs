@@ -11,21 +11,21 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is FindAndReplaceWindow.xaml.</summary>
     public partial class FindAndReplaceWindow : Window
     {
         public FindAndReplaceWindow()
         {
-            Title = "Find And Replace";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IxbezoConverterWindow.xaml.</summary>
     public partial class IxbezoConverterWindow : Window
     {
         public IxbezoConverterWindow()
         {
-            Title = "Ixbezo Converter";
+            InitializeComponent();
         }
     }
 
@@ -47,12 +47,12 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY5ConveterView.xaml.</summary>
     public partial class NY5ConveterView : Window
     {
         public NY5ConveterView()
         {
-            Title = "NY5 Converter";
+            InitializeComponent();
         }
     }
 }

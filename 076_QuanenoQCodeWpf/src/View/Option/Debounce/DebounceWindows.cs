@@ -2,39 +2,59 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Debounce
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY4DebounceWindow.xaml.</summary>
     public partial class NY4DebounceWindow : Window
     {
         public NY4DebounceWindow()
         {
-            Title = "NY4Debounce";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7DebounceWindow.xaml.</summary>
     public partial class NY7DebounceWindow : Window
     {
         public NY7DebounceWindow()
         {
-            Title = "NY7Debounce";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY9TDebounceWindow.xaml.</summary>
     public partial class NY9TDebounceWindow : Window
     {
         public NY9TDebounceWindow()
         {
-            Title = "NY9TDebounce";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1DebounceWindow.xaml.</summary>
     public partial class NX1DebounceWindow : Window
     {
         public NX1DebounceWindow()
         {
-            Title = "NX1Debounce";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

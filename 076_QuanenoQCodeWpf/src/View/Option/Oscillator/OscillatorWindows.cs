@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Oscillator
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IxbeZoOscillatorWindow.xaml.</summary>
     public partial class IxbeZoOscillatorWindow : Window
     {
         public IxbeZoOscillatorWindow()
         {
-            Title = "Ixbe Zo Oscillator";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
@@ -29,30 +34,45 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY5OscillatorWindow.xaml.</summary>
     public partial class NY5OscillatorWindow : Window
     {
         public NY5OscillatorWindow()
         {
-            Title = "NY5Oscillator";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7OscillatorWindow.xaml.</summary>
     public partial class NY7OscillatorWindow : Window
     {
         public NY7OscillatorWindow()
         {
-            Title = "NY7Oscillator";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY9TOscillatorWindow.xaml.</summary>
     public partial class NY9TOscillatorWindow : Window
     {
         public NY9TOscillatorWindow()
         {
-            Title = "NY9TOscillator";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -2,30 +2,45 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Reset
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1ResetWindow.xaml.</summary>
     public partial class NX1ResetWindow : Window
     {
         public NX1ResetWindow()
         {
-            Title = "NX1Reset";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY9TResetWindow.xaml.</summary>
     public partial class NY9TResetWindow : Window
     {
         public NY9TResetWindow()
         {
-            Title = "NY9TReset";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ResetWindow.xaml.</summary>
     public partial class ResetWindow : Window
     {
         public ResetWindow()
         {
-            Title = "Reset";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

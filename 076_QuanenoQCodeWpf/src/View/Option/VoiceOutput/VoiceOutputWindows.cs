@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IxbeZoVoiceOutputWindow.xaml.</summary>
     public partial class IxbeZoVoiceOutputWindow : Window
     {
         public IxbeZoVoiceOutputWindow()
         {
-            Title = "Ixbe Zo Voice Output";
+            InitializeComponent();
         }
     }
 
@@ -29,39 +29,39 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY5VoiceOutputWindow.xaml.</summary>
     public partial class NY5VoiceOutputWindow : Window
     {
         public NY5VoiceOutputWindow()
         {
-            Title = "NY5Voice Output";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY6VoiceOutputWindow.xaml.</summary>
     public partial class NY6VoiceOutputWindow : Window
     {
         public NY6VoiceOutputWindow()
         {
-            Title = "NY6Voice Output";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7VoiceOutputWindow.xaml.</summary>
     public partial class NY7VoiceOutputWindow : Window
     {
         public NY7VoiceOutputWindow()
         {
-            Title = "NY7Voice Output";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is VoiceOutputWindow_NY4.xaml.</summary>
     public partial class VoiceOutputWindow_NY4 : Window
     {
         public VoiceOutputWindow_NY4()
         {
-            Title = "Voice Output NY4";
+            InitializeComponent();
         }
     }
 }
