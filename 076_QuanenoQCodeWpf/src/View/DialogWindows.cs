@@ -29,21 +29,21 @@ namespace Quaneno.QCode.Wpf.View
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LabeledFileWindow.xaml.</summary>
     public partial class LabeledFileWindow : Window
     {
         public LabeledFileWindow()
         {
-            Title = "Labeled File";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is TableWindow.xaml.</summary>
     public partial class TableWindow : Window
     {
         public TableWindow()
         {
-            Title = "Table";
+            InitializeComponent();
         }
     }
 

@@ -2,30 +2,45 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IO.InputResistor
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY4InputResistorWindow.xaml.</summary>
     public partial class NY4InputResistorWindow : Window
     {
         public NY4InputResistorWindow()
         {
-            Title = "NY4Input Resistor";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7InputResistorWindow.xaml.</summary>
     public partial class NY7InputResistorWindow : Window
     {
         public NY7InputResistorWindow()
         {
-            Title = "NY7Input Resistor";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1InputResistorWindow.xaml.</summary>
     public partial class NX1InputResistorWindow : Window
     {
         public NX1InputResistorWindow()
         {
-            Title = "NX1InputResistor";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -2,21 +2,21 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.FD
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is FDWindow.xaml.</summary>
     public partial class FDWindow : Window
     {
         public FDWindow()
         {
-            Title = "FD";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is FDWindow_IxbeZo.xaml.</summary>
     public partial class FDWindow_IxbeZo : Window
     {
         public FDWindow_IxbeZo()
         {
-            Title = "FD Ixbe Zo";
+            InitializeComponent();
         }
     }
 }

@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.I2C
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is I2CWindow.xaml.</summary>
     public partial class I2CWindow : Window
     {
         public I2CWindow()
         {
-            Title = "I2C";
+            InitializeComponent();
         }
     }
 

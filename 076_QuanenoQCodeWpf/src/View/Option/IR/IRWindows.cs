@@ -11,12 +11,12 @@ namespace Quaneno.QCode.Wpf.View.Option.IR
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IRWindow_VALRATRA.xaml.</summary>
     public partial class IRWindow_VALRATRA : Window
     {
         public IRWindow_VALRATRA()
         {
-            Title = "IR VALRATRA";
+            InitializeComponent();
         }
     }
 }

@@ -2,21 +2,21 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.UART
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY6UARTWindow.xaml.</summary>
     public partial class NY6UARTWindow : Window
     {
         public NY6UARTWindow()
         {
-            Title = "NY6UART";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is UARTWindow.xaml.</summary>
     public partial class UARTWindow : Window
     {
         public UARTWindow()
         {
-            Title = "UART";
+            InitializeComponent();
         }
     }
 

@@ -11,12 +11,17 @@ namespace Quaneno.QCode.Wpf.View.Option.Voltage
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is VoltageWindow.xaml.</summary>
     public partial class VoltageWindow : Window
     {
         public VoltageWindow()
         {
-            Title = "Voltage";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
