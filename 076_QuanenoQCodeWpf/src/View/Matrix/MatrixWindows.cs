@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Matrix
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is MatrixWindow.xaml.</summary>
     public partial class MatrixWindow : Window
     {
         public MatrixWindow()
         {
-            Title = "Matrix";
+            InitializeComponent();
         }
     }
 }

@@ -2,30 +2,45 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IO.DirectKey
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY5DirectWindow.xaml.</summary>
     public partial class NY5DirectWindow : Window
     {
         public NY5DirectWindow()
         {
-            Title = "NY5Direct";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7DirectWindow.xaml.</summary>
     public partial class NY7DirectWindow : Window
     {
         public NY7DirectWindow()
         {
-            Title = "NY7Direct";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY9TDirectWindow.xaml.</summary>
     public partial class NY9TDirectWindow : Window
     {
         public NY9TDirectWindow()
         {
-            Title = "NY9TDirect";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
