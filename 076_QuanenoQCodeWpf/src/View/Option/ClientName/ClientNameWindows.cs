@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.ClientName
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ClientWindow.xaml.</summary>
     public partial class ClientWindow : Window
     {
         public ClientWindow()
         {
-            Title = "Client";
+            InitializeComponent();
         }
     }
 }
