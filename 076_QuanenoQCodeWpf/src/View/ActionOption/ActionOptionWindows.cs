@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.ActionOption
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ActionWindow.xaml.</summary>
     public partial class ActionWindow : Window
     {
         public ActionWindow()
         {
-            Title = "Action";
+            InitializeComponent();
         }
     }
 

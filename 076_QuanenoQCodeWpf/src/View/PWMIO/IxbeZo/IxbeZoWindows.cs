@@ -2,21 +2,21 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.PWMIO.IxbeZo
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ConfigureWindow.xaml.</summary>
     public partial class ConfigureWindow : Window
     {
         public ConfigureWindow()
         {
-            Title = "Configure";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is PWMIOWindow.xaml.</summary>
     public partial class PWMIOWindow : Window
     {
         public PWMIOWindow()
         {
-            Title = "PWMIO";
+            InitializeComponent();
         }
     }
 }
