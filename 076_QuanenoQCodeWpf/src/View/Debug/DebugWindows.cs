@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Debug
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LogSettingsWindow.xaml.</summary>
     public partial class LogSettingsWindow : Window
     {
         public LogSettingsWindow()
         {
-            Title = "Log Settings";
+            InitializeComponent();
         }
     }
 }

@@ -2,21 +2,26 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Message
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LimitedMessageWindow.xaml.</summary>
     public partial class LimitedMessageWindow : Window
     {
         public LimitedMessageWindow()
         {
-            Title = "Limited Message";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is MessageWindow.xaml.</summary>
     public partial class MessageWindow : Window
     {
         public MessageWindow()
         {
-            Title = "Message";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -2,21 +2,31 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.PWMIO
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7PWMIOWindow.xaml.</summary>
     public partial class NY7PWMIOWindow : Window
     {
         public NY7PWMIOWindow()
         {
-            Title = "NY7PWMIO";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY9TPWMIOWindow.xaml.</summary>
     public partial class NY9TPWMIOWindow : Window
     {
         public NY9TPWMIOWindow()
         {
-            Title = "NY9TPWMIO";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -11,12 +11,17 @@ namespace Quaneno.QCode.Wpf.View.TouchKey
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is TouchKeyWindow.xaml.</summary>
     public partial class TouchKeyWindow : Window
     {
         public TouchKeyWindow()
         {
-            Title = "Touch Key";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

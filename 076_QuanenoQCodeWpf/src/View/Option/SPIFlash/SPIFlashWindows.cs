@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SPIFlashWindow.xaml.</summary>
     public partial class SPIFlashWindow : Window
     {
         public SPIFlashWindow()
         {
-            Title = "SPIFlash";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
@@ -29,12 +34,17 @@ namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SPIFlashWindow_NY6.xaml.</summary>
     public partial class SPIFlashWindow_NY6 : Window
     {
         public SPIFlashWindow_NY6()
         {
-            Title = "SPIFlash NY6";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -11,12 +11,12 @@ namespace Quaneno.QCode.Wpf.View.QIOTable.NX1
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is QIOWindow.xaml.</summary>
     public partial class QIOWindow : Window
     {
         public QIOWindow()
         {
-            Title = "QIO";
+            InitializeComponent();
         }
     }
 }
