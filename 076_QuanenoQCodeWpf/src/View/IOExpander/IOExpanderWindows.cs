@@ -2,21 +2,21 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IOExpander
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IOExpanderWindow.xaml.</summary>
     public partial class IOExpanderWindow : Window
     {
         public IOExpanderWindow()
         {
-            Title = "IOExpander";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IOExpanderWindow_IxbeZo.xaml.</summary>
     public partial class IOExpanderWindow_IxbeZo : Window
     {
         public IOExpanderWindow_IxbeZo()
         {
-            Title = "IOExpander Ixbe Zo";
+            InitializeComponent();
         }
     }
 }

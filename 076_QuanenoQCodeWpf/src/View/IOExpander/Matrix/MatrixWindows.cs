@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.IOExpander.Matrix
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IoExpanderMatrixKeyWindow.xaml.</summary>
     public partial class IoExpanderMatrixKeyWindow : Window
     {
         public IoExpanderMatrixKeyWindow()
         {
-            Title = "Io Expander Matrix Key";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

@@ -2,21 +2,31 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.QFID.VALRATRA
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY7QFIDWindow.xaml.</summary>
     public partial class NY7QFIDWindow : Window
     {
         public NY7QFIDWindow()
         {
-            Title = "NY7QFID";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is QFIDStateWindow.xaml.</summary>
     public partial class QFIDStateWindow : Window
     {
         public QFIDStateWindow()
         {
-            Title = "QFIDState";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
