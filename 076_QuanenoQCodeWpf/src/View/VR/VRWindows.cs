@@ -3,26 +3,30 @@ using System.Windows.Controls;
 
 namespace Quaneno.QCode.Wpf.View.VR
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is VRComboWindow.xaml.</summary>
     public partial class VRComboWindow : Window
     {
         public VRComboWindow()
         {
-            Title = "VRCombo";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is VRFileWindow.xaml.</summary>
     public partial class VRFileWindow : Window
     {
         public VRFileWindow()
         {
-            Title = "VRFile";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain control only carries the combo model its caller sets as DataContext (one per tab of VRComboWindow).</summary>
+    /// <summary>Its layout is ComboStateControl.xaml (one per tab of VRComboWindow).</summary>
     public partial class ComboStateControl : UserControl
     {
+        public ComboStateControl()
+        {
+            InitializeComponent();
+        }
     }
 }
