@@ -2,48 +2,48 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.LEDStrip
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LEDStripFileWindow.xaml.</summary>
     public partial class LEDStripFileWindow : Window
     {
         public LEDStripFileWindow()
         {
-            Title = "LEDStrip File";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is POVPendulumWindow.xaml.</summary>
     public partial class POVPendulumWindow : Window
     {
         public POVPendulumWindow()
         {
-            Title = "POVPendulum";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ScrollingTextWindow.xaml.</summary>
     public partial class ScrollingTextWindow : Window
     {
         public ScrollingTextWindow()
         {
-            Title = "Scrolling Text";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SingleStringWindow.xaml.</summary>
     public partial class SingleStringWindow : Window
     {
         public SingleStringWindow()
         {
-            Title = "Single String";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SyncPlayWindow.xaml.</summary>
     public partial class SyncPlayWindow : Window
     {
         public SyncPlayWindow()
         {
-            Title = "Sync Play";
+            InitializeComponent();
         }
     }
 }
