@@ -11,12 +11,12 @@ namespace Quaneno.QCode.Wpf.View.Option.I2C
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is I2CWindow_NX1.xaml.</summary>
     public partial class I2CWindow_NX1 : Window
     {
         public I2CWindow_NX1()
         {
-            Title = "I2C NX1";
+            InitializeComponent();
         }
     }
 }

@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.RFC.NX1
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is RFCWindow_NX1.xaml.</summary>
     public partial class RFCWindow_NX1 : Window
     {
         public RFCWindow_NX1()
         {
-            Title = "RFC NX1";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
