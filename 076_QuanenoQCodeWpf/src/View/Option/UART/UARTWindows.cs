@@ -20,12 +20,12 @@ namespace Quaneno.QCode.Wpf.View.Option.UART
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is UARTWindow_NX1.xaml.</summary>
     public partial class UARTWindow_NX1 : Window
     {
         public UARTWindow_NX1()
         {
-            Title = "UART NX1";
+            InitializeComponent();
         }
     }
 }

@@ -11,21 +11,21 @@ namespace Quaneno.QCode.Wpf.View.Option.VoiceOutput
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1EFVoiceOutputWindow.xaml.</summary>
     public partial class NX1EFVoiceOutputWindow : Window
     {
         public NX1EFVoiceOutputWindow()
         {
-            Title = "NX1EFVoice Output";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1VoiceOutputWindow.xaml.</summary>
     public partial class NX1VoiceOutputWindow : Window
     {
         public NX1VoiceOutputWindow()
         {
-            Title = "NX1Voice Output";
+            InitializeComponent();
         }
     }
 

@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.Voltage
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1VoltageWindow.xaml.</summary>
     public partial class NX1VoltageWindow : Window
     {
         public NX1VoltageWindow()
         {
-            Title = "NX1Voltage";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
