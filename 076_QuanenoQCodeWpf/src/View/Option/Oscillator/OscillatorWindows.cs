@@ -16,21 +16,21 @@ namespace Quaneno.QCode.Wpf.View.Option.Oscillator
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1EFOscillatorWindow.xaml.</summary>
     public partial class NX1EFOscillatorWindow : Window
     {
         public NX1EFOscillatorWindow()
         {
-            Title = "NX1EFOscillator";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1OscillatorWindow.xaml.</summary>
     public partial class NX1OscillatorWindow : Window
     {
         public NX1OscillatorWindow()
         {
-            Title = "NX1Oscillator";
+            InitializeComponent();
         }
     }
 
