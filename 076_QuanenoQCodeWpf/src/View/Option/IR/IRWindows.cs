@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.IR
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IRWindow_NX1.xaml.</summary>
     public partial class IRWindow_NX1 : Window
     {
         public IRWindow_NX1()
         {
-            Title = "IR NX1";
+            InitializeComponent();
         }
     }
 
