@@ -16,21 +16,21 @@ namespace Quaneno.QCode.Wpf.View.Option.SPIFlash
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SPIFlashWindow_NX1.xaml.</summary>
     public partial class SPIFlashWindow_NX1 : Window
     {
         public SPIFlashWindow_NX1()
         {
-            Title = "SPIFlash NX1";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SPIFlashWindow_NX1EF.xaml.</summary>
     public partial class SPIFlashWindow_NX1EF : Window
     {
         public SPIFlashWindow_NX1EF()
         {
-            Title = "SPIFlash NX1EF";
+            InitializeComponent();
         }
     }
 
