@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Memory
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is MemoryWindow.xaml.</summary>
     public partial class MemoryWindow : Window
     {
         public MemoryWindow()
         {
-            Title = "Memory";
+            InitializeComponent();
         }
     }
 }

@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Option.SoundLocalization
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SoundLocalizationWindow.xaml.</summary>
     public partial class SoundLocalizationWindow : Window
     {
         public SoundLocalizationWindow()
         {
-            Title = "Sound Localization";
+            InitializeComponent();
         }
     }
 }
