@@ -11,21 +11,21 @@ namespace Quaneno.QCode.Wpf.View.ActionOption
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1ActionWindow.xaml.</summary>
     public partial class NX1ActionWindow : Window
     {
         public NX1ActionWindow()
         {
-            Title = "NX1Action";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1EFActionWindow.xaml.</summary>
     public partial class NX1EFActionWindow : Window
     {
         public NX1EFActionWindow()
         {
-            Title = "NX1EFAction";
+            InitializeComponent();
         }
     }
 }

@@ -16,12 +16,17 @@ namespace Quaneno.QCode.Wpf.View.SPIFile
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is SPIFileWindow_NX1.xaml.</summary>
     public partial class SPIFileWindow_NX1 : Window
     {
         public SPIFileWindow_NX1()
         {
-            Title = "SPIFile NX1";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }

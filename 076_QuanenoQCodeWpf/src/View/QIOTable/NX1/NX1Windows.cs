@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.QIOTable.NX1
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is ConfigureWindow.xaml.</summary>
     public partial class ConfigureWindow : Window
     {
         public ConfigureWindow()
         {
-            Title = "Configure";
+            InitializeComponent();
         }
     }
 
