@@ -2,21 +2,31 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.QFID.NX1
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NX1QFIDStateWindow.xaml.</summary>
     public partial class NX1QFIDStateWindow : Window
     {
         public NX1QFIDStateWindow()
         {
-            Title = "NX1QFIDState";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is QFIDWindow.xaml.</summary>
     public partial class QFIDWindow : Window
     {
         public QFIDWindow()
         {
-            Title = "QFID";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
