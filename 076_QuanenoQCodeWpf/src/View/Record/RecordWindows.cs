@@ -2,12 +2,12 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.Record
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is RecordWindow_NX1.xaml.</summary>
     public partial class RecordWindow_NX1 : Window
     {
         public RecordWindow_NX1()
         {
-            Title = "Record NX1";
+            InitializeComponent();
         }
     }
 }
