@@ -2,12 +2,17 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View.LedSentence
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LedSentenceWindow.xaml.</summary>
     public partial class LedSentenceWindow : Window
     {
         public LedSentenceWindow()
         {
-            Title = "Led Sentence";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 }
