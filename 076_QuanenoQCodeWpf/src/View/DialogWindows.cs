@@ -2,57 +2,62 @@ using System.Windows;
 
 namespace Quaneno.QCode.Wpf.View
 {
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is AddWatchWindow.xaml.</summary>
     public partial class AddWatchWindow : Window
     {
         public AddWatchWindow()
         {
-            Title = "Add Watch";
+            InitializeComponent();
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is FindAndReplaceWindow.xaml.</summary>
     public partial class FindAndReplaceWindow : Window
     {
         public FindAndReplaceWindow()
         {
-            Title = "Find And Replace";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is IxbezoConverterWindow.xaml.</summary>
     public partial class IxbezoConverterWindow : Window
     {
         public IxbezoConverterWindow()
         {
-            Title = "Ixbezo Converter";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is LabeledFileWindow.xaml.</summary>
     public partial class LabeledFileWindow : Window
     {
         public LabeledFileWindow()
         {
-            Title = "Labeled File";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is TableWindow.xaml.</summary>
     public partial class TableWindow : Window
     {
         public TableWindow()
         {
-            Title = "Table";
+            InitializeComponent();
         }
     }
 
-    /// <summary>Its layout (XAML) is not in the sources: this plain window only carries the view model its caller sets as DataContext.</summary>
+    /// <summary>Its layout is NY5ConveterView.xaml.</summary>
     public partial class NY5ConveterView : Window
     {
         public NY5ConveterView()
         {
-            Title = "NY5 Converter";
+            InitializeComponent();
         }
     }
 }
