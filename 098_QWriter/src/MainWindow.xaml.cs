@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using Quaneno.Bin.Core;
 using Quaneno.Gui.Wpf;
+using Quaneno.QWriter.Core;
 using Quaneno.USBClassLibrary;
 using Quaneno.Web.Plugin;
 using Q_Writer.ViewModel;
@@ -38,6 +39,10 @@ namespace Q_Writer {
 
         private void MinButtonBase_OnClick(object sender, RoutedEventArgs e) {
             WindowState = WindowState.Minimized;
+        }
+
+        private void Language_OnClick(object sender, RoutedEventArgs e) {
+            LanguageService.SetLanguage ( sender == Tw ? LanguageMessage.ZhTw : sender == Ch ? LanguageMessage.ZhCn : LanguageMessage.EnUs );
         }
 
         private void TextBox_OnPreviewDragOver(object sender, DragEventArgs e) {
