@@ -99,6 +99,30 @@ namespace Quaneno.Tests
             Assert.Equal("error: " + MessageTable.DEVICE_NOT_CONNECT, printed.Trim());
         }
 
+        [Fact]
+        public void LanguageMenuFindsItsDictionaryAndSwitchesTheCulture()
+        {
+            // MainWindow's En/Tw/Ch items: LanguageService.SetLanguage loads the dictionary at
+            // GetLanguageSourceString from the application's resources, then changes the culture.
+            var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Q-Writer.exe"));
+            var keys = new List<string>();
+            using (var reader = new System.Resources.ResourceReader(exe.GetManifestResourceStream("Q-Writer.g.resources")))
+            {
+                foreach (System.Collections.DictionaryEntry entry in reader)
+                {
+                    keys.Add((string)entry.Key);
+                }
+            }
+            foreach (var language in new[] { LanguageMessage.EnUs, LanguageMessage.ZhTw, LanguageMessage.ZhCn })
+            {
+                Assert.Contains(LanguageMessage.GetLanguageSourceString(language).ToLowerInvariant().Replace(".xaml", ".baml"), keys);
+            }
+
+            LanguageMessage.ChangeCulture(LanguageMessage.ZhTw);
+            Assert.Equal(LanguageMessage.ZhTw, System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
+            LanguageMessage.ChangeCulture(LanguageMessage.EnUs);
+        }
+
         public static IEnumerable<object[]> ProgramActions()
         {
             yield return new object[] { "otp", new OtpProgramAction(new NY8OTPWriterB(new WritingTimeAction()), new OtpSelectResult(true, false, null)) };
