@@ -25,3 +25,9 @@ using System.Windows;
 [assembly: CLSCompliant(true)]
 
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
+// The About dialog and the History window read the product name, version and copyright from the
+// entry assembly.
+[assembly: Quaneno.Core.QuanenoProductName(QuanenoAssemblyInfo.QuanenoProductName)]
+[assembly: Quaneno.Core.QuanenoProductVersion(GlobalAssemblyInfo.Major, GlobalAssemblyInfo.Minor, QuanenoAssemblyInfo.QuanenoBuild, QuanenoAssemblyInfo.QuanenoRevision)]
+[assembly: Quaneno.Core.QuanenoCopyright("2006-2025")]
