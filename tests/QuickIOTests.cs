@@ -2,8 +2,11 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
+using Quaneno.Audio.Encode;
+using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
 using Quaneno.Quick_IO.Core;
@@ -154,6 +157,62 @@ namespace Quaneno.Tests
 
             // A plain sound without the event chunk is refused.
             Assert.False(GeneralplusFileManager.Read(MakeWave(dir, "plain.wav")).Item1);
+        }
+
+        /// <summary>
+        /// Ascend dialog, OK (AscendViewModel.Verify, AscendAction): AlgorithmUtil.CalculateSlope
+        /// of the selection from the initial to the final level. Descend and Cue to QIO's ramps
+        /// take the same call.
+        /// </summary>
+        [Fact]
+        public void AscendRampsTheSelection()
+        {
+            var file = OpenSound(MakeWave(TempDir()));
+            file.CalculateSlope(new ObservableCollection<int> { 0 }, new Selected { EndAddress = 1999, StartAddress = 1000 }, LevelType.ASCEND, 20, 80);
+
+            var sync = file.Syncs[0];
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(500, true));
+            Assert.Equal(20, (int)sync.DataTurningPoints.GetData(1000, true));
+            Assert.InRange((int)sync.DataTurningPoints.GetData(1500, true), 45, 55);
+            Assert.Equal(80, (int)sync.DataTurningPoints.GetData(1999, true));
+            Assert.Equal(LevelType.ASCEND, sync.SignalActionData[1500].Type);
+        }
+
+        /// <summary>Offset dialog, OK (OffsetAction): CalculateOffsetLevel raises the selection's levels.</summary>
+        [Fact]
+        public void OffsetRaisesTheSelection()
+        {
+            var file = OpenSound(MakeWave(TempDir()));
+            var syncs = new ObservableCollection<int> { 0 };
+            file.CalculateLevel(syncs, new Selected { EndAddress = 1999, StartAddress = 0 }, LevelType.LEVEL_CONTROL, 40);
+            file.CalculateOffsetLevel(syncs, new Selected { EndAddress = 999, StartAddress = 500 }, 20);
+
+            var sync = file.Syncs[0];
+            Assert.Equal(60, (int)sync.DataTurningPoints.GetData(700, true));
+            Assert.Equal(40, (int)sync.DataTurningPoints.GetData(1500, true));
+        }
+
+        /// <summary>Shift dialog, OK (ShiftAction): CalculateShifterLeft moves the selection's curve left.</summary>
+        [Fact]
+        public void ShiftMovesTheCurveLeft()
+        {
+            var file = OpenSound(MakeWave(TempDir()));
+            var syncs = new ObservableCollection<int> { 0 };
+            file.CalculateLevel(syncs, new Selected { EndAddress = 1499, StartAddress = 1000 }, LevelType.LEVEL_HIGH, 100);
+            file.CalculateShifterLeft(syncs, new Selected { EndAddress = 1999, StartAddress = 0 }, 200);
+
+            var sync = file.Syncs[0];
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(900, true));
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1400, true));
+        }
+
+        /// <summary>Resample dialog, OK (ViewModel.ResampleVoice): the samples at the new rate.</summary>
+        [Fact]
+        public void ResampleHalvesTheRate()
+        {
+            var file = OpenSound(MakeWave(TempDir()));
+            var samples = file.SampleDatas.ReSampleRate(file.Format.SamplesPerSecond, Rate / 2, new AlgorithmConfigure(CancellationToken.None));
+            Assert.InRange(samples.Length, Rate / 8 - 2, Rate / 8 + 2);
         }
     }
 }
