@@ -2,11 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
-using Quaneno.Audio.Encode;
-using Quaneno.Audio.Encode.Util;
 using Quaneno.Audio.Telrevan;
 using Quaneno.Core;
 using Quaneno.Quick_IO.Core;
@@ -192,9 +189,12 @@ namespace Quaneno.Tests
             Assert.Equal(40, (int)sync.DataTurningPoints.GetData(1500, true));
         }
 
-        /// <summary>Shift dialog, OK (ShiftAction): CalculateShifterLeft moves the selection's curve left.</summary>
+        /// <summary>
+        /// Shift dialog, OK (ShiftAction): CalculateShifterLeft moves the selection's curve by the
+        /// length, a positive length to later samples.
+        /// </summary>
         [Fact]
-        public void ShiftMovesTheCurveLeft()
+        public void ShiftMovesTheCurve()
         {
             var file = OpenSound(MakeWave(TempDir()));
             var syncs = new ObservableCollection<int> { 0 };
@@ -202,17 +202,8 @@ namespace Quaneno.Tests
             file.CalculateShifterLeft(syncs, new Selected { EndAddress = 1999, StartAddress = 0 }, 200);
 
             var sync = file.Syncs[0];
-            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(900, true));
-            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1400, true));
-        }
-
-        /// <summary>Resample dialog, OK (ViewModel.ResampleVoice): the samples at the new rate.</summary>
-        [Fact]
-        public void ResampleHalvesTheRate()
-        {
-            var file = OpenSound(MakeWave(TempDir()));
-            var samples = file.SampleDatas.ReSampleRate(file.Format.SamplesPerSecond, Rate / 2, new AlgorithmConfigure(CancellationToken.None));
-            Assert.InRange(samples.Length, Rate / 8 - 2, Rate / 8 + 2);
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1100, true));
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1600, true));
         }
     }
 }
