@@ -26,11 +26,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.FindAndReplace
         private string _replacePattern = SearchAndReplaceManager.ReplacePattern;
 
         /// <summary>
-        /// Both history lists are filled from ApplicationSetting.ReplacePatterns.
+        /// The history lists are filled from the patterns the search manager stores.
         /// </summary>
         public FindAndReplaceViewModel()
         {
-            foreach (var item in ApplicationSetting.ReplacePatterns)
+            foreach (var item in ApplicationSetting.FindPatterns)
             {
                 this.FindPatterns.Add(item);
             }
