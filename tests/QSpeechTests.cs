@@ -108,5 +108,54 @@ namespace Quaneno.Tests
             Assert.Contains("W0009", ex.Message);
             Assert.False(File.Exists(Path.ChangeExtension(file, FileType.NY.GetFileTypeExtension())));
         }
+
+        [Fact]
+        public void ExportCopiesTheSavedProjectToTheChosenFolder()
+        {
+            // ExportCommand: the saved project, to the folder the user picks.
+            var dir = NewDirectory();
+            var file = NewProjectFile(dir);
+            var project = QSpeechProjectManager.Read(file);
+            project.VoiceSection.Items[project.VoiceSection.Items.Count - 1].Path.Value = MakeWave(dir);
+            QSpeechProjectManager.Write(file, project);
+            var outDir = NewDirectory();
+
+            Assert.True(QSpeechProjectManager.Export(ChipSeries.NY3AD, file, outDir, true));
+            var exported = QSpeechProjectManager.Read(Path.Combine(outDir, Path.GetFileName(file)));
+            Assert.True(File.Exists(exported.VoiceSection.Items[0].Path.Value));
+        }
+
+        [Fact]
+        public void InsertVoiceAddsASectionAtTheRow()
+        {
+            // InsertVoiceCommand: a section at the current row's index, with the project's default factor.
+            var project = QSpeechProjectManager.Read(NewProjectFile(NewDirectory()));
+            var first = project.VoiceSection.Items[0];
+            project.InsertVoiceSection(0, project.DefaultFactor);
+            Assert.Equal(2, project.VoiceSection.Items.Count);
+            Assert.Same(first, project.VoiceSection.Items[1]);
+        }
+
+        [Fact]
+        public void RemoveVoiceTakesOutTheSectionAtTheRow()
+        {
+            // RemoveVoiceCommand: the section of the current row goes.
+            var project = QSpeechProjectManager.Read(NewProjectFile(NewDirectory()));
+            project.AddVoiceSection(project.DefaultFactor);
+            var second = project.VoiceSection.Items[1];
+            project.RemoveVoiceSection(0);
+            Assert.Same(second, Assert.Single(project.VoiceSection.Items));
+        }
+
+        [Fact]
+        public void AddStepAppendsAStepToTheLastSentence()
+        {
+            // AddStepCommand on the window's step grid (the OKY1 table of NY3AD).
+            var project = QSpeechProjectManager.Read(NewProjectFile(NewDirectory()));
+            var table = project.Sentences[StepTableType.OKY1];
+            var count = table.Count;
+            project.AddStep(StepTableType.OKY1, project.Sentences[StepTableType.OKY1].SentenceCount - 1, null);
+            Assert.Equal(count + 1, table.Count);
+        }
     }
 }
