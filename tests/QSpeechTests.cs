@@ -43,7 +43,7 @@ namespace Quaneno.Tests
             var project = new QSpeechProject(ChipSeries.NY3AD, true);
             project.New();
             project.AddVoiceSection(VoiceEncodingFactor.DefaultValue);
-            project.AddStep(StepTableType.Voice, 0, null);
+            project.AddStep(StepTableType.OKY1, 0, null);
             project.Info.Client.Value = client;
             var file = Path.Combine(dir, "Demo.qsp");
             QSpeechProjectManager.Write(file, project);
@@ -85,6 +85,8 @@ namespace Quaneno.Tests
             var file = NewProjectFile(dir);
             var project = QSpeechProjectManager.Read(file);
             project.VoiceSection.Items[project.VoiceSection.Items.Count - 1].Path.Value = MakeWave(dir);
+            // The step grid's Section column: the new step plays the voice.
+            project.Sentences[StepTableType.OKY1][0].Section.Value = project.VoiceSection.Items[0];
             QSpeechProjectManager.Write(file, project);
 
             project = QSpeechProjectManager.Read(file);
