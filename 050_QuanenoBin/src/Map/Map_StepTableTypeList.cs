@@ -19,6 +19,8 @@ namespace Quaneno.Bin.Map
 			this[ChipSeries.NY2A] = this[ChipSeries.NY2B] = this[ChipSeries.NY2D] = new[] { StepTableType.Main };
 			// NY2C plays from two tables, OKY1 and OKY2.
 			this[ChipSeries.NY2C] = new[] { StepTableType.OKY1, StepTableType.OKY2 };
+			// The NY3A voice chips (Q-Speech) play from their OKY1 step table.
+			this[ChipSeries.NY3AC] = this[ChipSeries.NY3AD] = this[ChipSeries.NY3AE] = this[ChipSeries.NY3AD1] = this[ChipSeries.NY3AE1] = new[] { StepTableType.OKY1 };
 			this[ChipSeries.NY1A051] = this[ChipSeries.NY51A] = new StepTableType[1];
 			// This reads NY1A051 from the line above, so the order matters. NY1A051, NY51A,
 			// NY1A051B, NY51B and NY51B_TypeS all end up sharing one array.
