@@ -205,5 +205,24 @@ namespace Quaneno.Tests
             Assert.Equal(0, (int)sync.DataTurningPoints.GetData(1100, true));
             Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1600, true));
         }
+
+        /// <summary>
+        /// Q-Color take-turn dialog, OK (ColorTakeTurnViewModel.Verify, QColorTakeTurnAction):
+        /// each colour's level curve goes to its IO signal through AlgorithmUtil.CalculateTakeTurn,
+        /// ramping between the colour points. The on-route and power-gauge dialogs end in the
+        /// same call.
+        /// </summary>
+        [Fact]
+        public void TakeTurnRampsTheColourCurve()
+        {
+            var file = OpenSound(MakeWave(TempDir()));
+            var curve = new ObservableCollection<TelrevanNode> { new TelrevanNode(1000, 0), new TelrevanNode(1999, 100) };
+            file.CalculateTakeTurn(0, new Selected { EndAddress = 1999, StartAddress = 1000 }, curve);
+
+            var sync = file.Syncs[0];
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(500, true));
+            Assert.InRange((int)sync.DataTurningPoints.GetData(1500, true), 45, 55);
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1999, true));
+        }
     }
 }

@@ -150,7 +150,7 @@ namespace Quaneno.Quick_IO.Gui
             // dictionary must be set before the swatches are built.
             Resources = new ResourceDictionary
             {
-                Source = new Uri("/Quaneno.Quick-IO;component/Gui/Style/Border3DStyle.xaml", UriKind.Relative),
+                Source = new Uri("/Quaneno;component/029_quanenoquickio/src/gui/style/border3dstyle.xaml", UriKind.Relative),
             };
             var ColorPickerControlPanel_Grid = new Grid();
             ColorPickerControlPanel_Grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
