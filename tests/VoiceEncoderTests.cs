@@ -100,8 +100,8 @@ namespace Quaneno.Tests
         /// a Q-Tone project and handed to Q-Tone (the program built beside the library, found through
         /// a portable tool folder), which writes the bin.
         /// </summary>
-        [Fact(Skip = "Q-Tone now starts and reads the project, then refuses it (its E0016, \"Demo.qtp\" is not a Q-Tone project file): the older " +
-            "format's icbody (NY2A, the MaskRomId description) finds no body in the chip database stand-in (MaskRomManager.GetBody, 055 mask.xml).")]
+        [Fact(Skip = "Q-Tone starts and reads the project, then refuses it: the icbody the export writes (NY2A, NY2B, NY2C: the names of " +
+            "the MaskRomId members its constants give) is none of Q-Tone's ICBody bodies (NY2A001A ...), and nothing ties the one to the other.")]
         public void NY2DemoExportBuildsThroughQTone()
         {
             var library = Path.GetDirectoryName(new Uri(typeof(VoiceEncoderProject).Assembly.CodeBase).LocalPath);
