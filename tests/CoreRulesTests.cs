@@ -324,5 +324,36 @@ namespace Quaneno.Tests
         }
 
         #endregion
+
+        #region Revision history lists
+
+        /// <summary>
+        /// The History commands hand these lists to the history window (056 RevisionHistoryWpf), which
+        /// steps onto the list's first child, inserts the tool's lines after it and rewrites each
+        /// history_item: each list loads that way, with no entry of its own.
+        /// </summary>
+        [Theory]
+        [InlineData("Quaneno.BelnoRen.Properties.Resources", "HistoryData")]
+        [InlineData("Quaneno.CALVAVO.Properties.Resources", "HistoryData")]
+        [InlineData("Quaneno.SpiEncoder.Properties.Resources", "HistoryData")]
+        [InlineData("Quaneno.Quick_IO.Properties.Resources", "HistoryData")]
+        [InlineData("Quaneno.VoiceEncoder.Properties.Resources", "HistoryData")]
+        [InlineData("Mp3Like.Properties.Resources", "History")]
+        public void HistoryListTakesTheHistoryWindowsLines(string resources, string key)
+        {
+            var data = (byte[])new System.Resources.ResourceManager(resources, typeof(ChipSeries).Assembly).GetObject(key);
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(new MemoryStream(data));
+            var navigator = doc.CreateNavigator();
+            navigator.MoveToRoot();
+            navigator.MoveToFirstChild();
+            navigator.MoveToFirstChild();
+            navigator.InsertElementAfter(string.Empty, "toolname", string.Empty, "tool");
+
+            Assert.Equal("history_list", doc.DocumentElement.Name);
+            Assert.Empty(doc.GetElementsByTagName("history_item"));
+        }
+
+        #endregion
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml;
 using Mp3Like.Service;
 using Mp3Like.Utils;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
@@ -181,21 +180,6 @@ namespace Quaneno.Tests
 
             Assert.Empty(messages);
             Assert.Equal(wav, Assert.Single(accepted));
-        }
-
-        /// <summary>
-        /// The History command's list ships with no entries, yet holds the child node after which
-        /// the history window inserts the tool's contact fields.
-        /// </summary>
-        [Fact]
-        public void HistoryListHasNoEntries()
-        {
-            var doc = new XmlDocument();
-            doc.Load(new MemoryStream(global::Mp3Like.Properties.Resources.History));
-
-            Assert.Equal("history_list", doc.DocumentElement.Name);
-            Assert.Empty(doc.GetElementsByTagName("history_item"));
-            Assert.True(doc.DocumentElement.HasChildNodes);
         }
     }
 }

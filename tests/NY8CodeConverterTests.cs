@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Resources;
-using System.Xml;
 using Quaneno.BelnoRen.Core;
 using Quaneno.Core;
 using Xunit;
@@ -139,20 +137,6 @@ namespace Quaneno.Tests
             Assert.Equal("NY8 Code Converter 3.20", name.ProductName);
             Assert.Equal("3.20.250904", version.Version.BuildVersion);
             Assert.Equal("Copyright (C) 2025 Quaneno", copyright.ToString());
-        }
-
-        [Fact]
-        public void HistoryDataIsAListTheHistoryWindowCanLoad()
-        {
-            // History hands these bytes to the history window, which inserts its tool lines after
-            // the first child of the list and shows each history_item.
-            var data = (byte[])new ResourceManager("Quaneno.BelnoRen.Properties.Resources", typeof(CodeConverterProject).Assembly).GetObject("HistoryData");
-            var doc = new XmlDocument();
-            doc.Load(new MemoryStream(data));
-
-            Assert.Equal("history_list", doc.DocumentElement.Name);
-            Assert.NotNull(doc.DocumentElement.FirstChild);
-            Assert.Equal(0, doc.GetElementsByTagName("history_item").Count);
         }
     }
 }
