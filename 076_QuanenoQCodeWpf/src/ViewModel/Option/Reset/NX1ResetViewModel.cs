@@ -45,6 +45,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Reset
                 {
                     _enabled = value;
                     RaisePropertyChanged("Enabled");
+                    RaisePropertyChanged("MessageVisible");
                 }
             }
         }
@@ -75,5 +76,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Reset
             // first Pin read.
             get { return MessageService.GetMessage(79, Pin); }
         }
+        /// <summary>
+        /// The window (shared with the NX1EF reset) shows the message only while the option is
+        /// disabled.
+        /// </summary>
+        public Boolean MessageVisible => !Enabled;
     }
 }

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NT94101_40
+Client = Quaneno

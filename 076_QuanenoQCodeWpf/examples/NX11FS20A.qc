@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11FS20A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11FS23A
+Client = Quaneno

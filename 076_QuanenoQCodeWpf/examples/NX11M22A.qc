@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11M22A
+Client = Quaneno

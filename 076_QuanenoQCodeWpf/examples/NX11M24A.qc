@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11M24A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11P22A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX11S21A
+Client = Quaneno

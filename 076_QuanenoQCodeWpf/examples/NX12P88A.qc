@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX12P88A
+Client = Quaneno

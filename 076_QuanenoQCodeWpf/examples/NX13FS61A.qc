@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX13FS61A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX13M53A
+Client = Quaneno

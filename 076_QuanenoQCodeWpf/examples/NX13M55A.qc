@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX13M55A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NX13P44A
+Client = Quaneno

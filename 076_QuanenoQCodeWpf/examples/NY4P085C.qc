@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY4P085C
+Client = Quaneno

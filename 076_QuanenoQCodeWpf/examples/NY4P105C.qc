@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY4P105C
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY5P185B
+Client = Quaneno

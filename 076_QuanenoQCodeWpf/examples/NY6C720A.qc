@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY6C720A
+Client = Quaneno

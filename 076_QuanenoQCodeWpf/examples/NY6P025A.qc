@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY6P025A
+Client = Quaneno

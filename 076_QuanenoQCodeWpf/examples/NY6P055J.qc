@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY6P055J
+Client = Quaneno

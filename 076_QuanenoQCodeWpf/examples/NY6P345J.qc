@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY6P345J
+Client = Quaneno

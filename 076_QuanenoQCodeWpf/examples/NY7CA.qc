@@ -1,0 +1,3 @@
+[Option]
+ICBody = NY7CA
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx11FS21A
+Client = Quaneno

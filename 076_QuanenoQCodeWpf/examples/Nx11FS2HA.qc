@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx11FS2HA
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx11M25A
+Client = Quaneno

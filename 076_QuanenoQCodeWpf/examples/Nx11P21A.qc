@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx11P21A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx11S22A
+Client = Quaneno

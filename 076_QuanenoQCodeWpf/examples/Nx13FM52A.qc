@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx13FM52A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx13FM54A
+Client = Quaneno

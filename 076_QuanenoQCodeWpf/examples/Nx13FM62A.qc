@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx13FM62A
+Client = Quaneno

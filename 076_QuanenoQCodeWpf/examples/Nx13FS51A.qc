@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx13FS51A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Nx13M52A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny4P065C
+Client = Quaneno

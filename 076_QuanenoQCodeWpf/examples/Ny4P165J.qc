@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny4P165J
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny5P345J
+Client = Quaneno

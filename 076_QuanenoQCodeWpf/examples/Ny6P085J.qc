@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny6P085J
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny7P065A
+Client = Quaneno

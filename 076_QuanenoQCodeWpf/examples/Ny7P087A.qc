@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny7P087A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny7P170A
+Client = Quaneno

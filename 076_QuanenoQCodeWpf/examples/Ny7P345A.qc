@@ -1,0 +1,3 @@
+[Option]
+ICBody = Ny7P345A
+Client = Quaneno

@@ -1,0 +1,3 @@
+[Option]
+ICBody = Rom64k
+Client = Quaneno
