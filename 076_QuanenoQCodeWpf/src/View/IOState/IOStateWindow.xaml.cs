@@ -29,6 +29,9 @@ public partial class IOStateWindow : Window
             IOStateViewModel viewModel = this.DataContext as IOStateViewModel;
             viewModel.Input.StateModel.CurrentCellChanged += Input_SetCurrentCell1;
             viewModel.Output.StateModel.CurrentCellChanged += Output_SetCurrentCell;
+            // Delete State and Clear State work on the cells selected in each grid.
+            viewModel.Input.StateModel.SelectionCells = dataGrid_input.SelectedCells;
+            viewModel.Output.StateModel.SelectionCells = dataGrid.SelectedCells;
         };
     }
 

@@ -22,6 +22,8 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 			Loaded += (sender, e) =>
 			{
 				(DataContext as IStateEditor).CurrentCellChanged += Vm_CurrentCellChanged;
+				// Delete State and Clear State work on the cells selected in the grid.
+				(DataContext as IStateEditor).SelectionCells = Grid.SelectedCells;
 			};
 		}
 
