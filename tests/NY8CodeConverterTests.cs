@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Quaneno.BelnoRen.Core;
 using Quaneno.Core;
 using Xunit;
@@ -8,8 +10,9 @@ namespace Quaneno.Tests
 {
     /// <summary>
     /// The NY8 Code Converter (019 start, 022 window, 023 core) as its convert command runs it:
-    /// open the source image, choose the source body (the window's body list), choose the target
-    /// (NY8A051A, the NY8 body of the mask table), enter the customer name, then
+    /// open the source image, choose the source body (the window's body list), take the target the
+    /// window picks (the source's recommended body, NY8A051S for a PIC12F508), enter the customer
+    /// name, then
     /// CodeConverterProject.Convert(false, null), which writes beside the source.
     /// </summary>
     public class NY8CodeConverterTests : IDisposable
@@ -33,6 +36,8 @@ namespace Quaneno.Tests
             Directory.Delete(dir, true);
         }
 
+        private static string Root([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));
+
         private string Write(string name, string text)
         {
             var path = Path.Combine(dir, name);
@@ -45,7 +50,7 @@ namespace Quaneno.Tests
             var project = new CodeConverterProject();
             Assert.True(project.Open(path).Item1);
             project.ChangeIcBody(sourceBody);
-            project.TargetIcBody = MaskRomManager.GetBody(MaskRomId.NY8A051A) as IMicronMaskRom;
+            project.TargetIcBody = MaskRomManager.GetBody(MaskRomId.NY8A051S) as IMicronMaskRom;
             project.Client.Value = "ACME";
             return project;
         }
@@ -67,6 +72,51 @@ namespace Quaneno.Tests
             Assert.Contains("\tDECRSZ\t0x10, 1\n\tGOTO\tL_000C", asm.Replace("\r", ""));
             Assert.True(File.Exists(Path.Combine(dir, "p-NY", "p.cb")));
             Assert.Contains("0908\t\t;CALL 0x008", File.ReadAllText(Path.Combine(dir, "p-NY", "p_source.txt")));
+        }
+
+        [Fact]
+        public void EveryTargetTheWindowOffersOpensItsOptionControlAndConverts()
+        {
+            var project = Open(Write("p.hex", Program), "PIC12F508");
+            // The window's target list (ViewModel.MaskRomIdsChange): the shown bodies of the
+            // source's group and the recommended one.
+            var offered = BodyConstantService.BodyList(project.BinFile).Where(BodyConstantService.GetMaskRomDisplay)
+                .Concat(new[] { project.BinFile.RecommendedIc }).Distinct().ToList();
+            // The ids MaskOptionWindowManager.GetNy8UserControl opens a control for.
+            var source = File.ReadAllText(Path.Combine(Root(), "053_QuanenoChipsGuiMaskOptionWindows/src/Quaneno/Chips/Gui/Microns/MaskOptionWindowManager.cs"));
+            var ny8 = source.Substring(source.IndexOf("GetNy8UserControl(IMicronMaskRom"));
+            var controlIds = Regex.Matches(ny8.Substring(0, ny8.IndexOf("default:")), @"case MaskRomId\.(\w+):").Cast<Match>()
+                .Select(m => (MaskRomId)Enum.Parse(typeof(MaskRomId), m.Groups[1].Value)).ToList();
+
+            Assert.Equal(6, offered.Count);
+            foreach (var id in offered)
+            {
+                // ConverterCommand opens MaskOptionWindowManager.CreateWindow on the target body.
+                var body = MaskRomManager.GetBody(id) as NY8MaskRom;
+                Assert.NotNull(body);
+                Assert.Equal(ChipFamily.NY8A, body.Family);
+                Assert.Contains(body.Id, controlIds);
+
+                project.TargetIcBody = body;
+                var folder = Path.Combine(dir, ((int)id).ToString("X"));
+                project.Convert(true, Path.Combine(folder, "p.nya"));
+
+                Assert.Contains("\tCALL\tL_001E", File.ReadAllText(Path.Combine(folder, "p.asm")));
+            }
+        }
+
+        [Fact]
+        public void SourceWithNoTableForTheTargetWritesNothing()
+        {
+            // PIC16F54 converts only to the NY8A051A_* bodies its register table lists, so its
+            // recommended NY8A056H has no table: the conversion reports it and writes no file.
+            var project = Open(Write("p.hex", Program), "PIC16F54");
+            project.TargetIcBody = MaskRomManager.GetBody(project.BinFile.RecommendedIc) as IMicronMaskRom;
+            Assert.Equal(MaskRomId.NY8A056H, project.TargetIcBody.Id);
+
+            project.Convert(false, null);
+
+            Assert.False(Directory.Exists(Path.Combine(dir, "p-NY")));
         }
 
         [Theory]

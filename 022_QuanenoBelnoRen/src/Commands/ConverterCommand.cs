@@ -51,6 +51,13 @@ namespace Quaneno.BelnoRen.Commands
                     // message.
                     viewModel.CodeConverterProject.Messages.Add(new MessageInformation(MessageType.Error, ErrorCode.CODE60005, new object[] { "\\/=\"" })); return;
                 }
+                // A target with no chip body (none chosen, or a recommended body the chip data does
+                // not hold) has no option window; the run ends as the conversion ends it then.
+                if (viewModel.CodeConverterProject.TargetIcBody == null)
+                {
+                    viewModel.CodeConverterProject.Messages.Add(new MessageInformation(MessageType.Error, ErrorCode.E0005));
+                    return;
+                }
 
                 viewModel.CodeConverterProject.Messages.Clear();
                 viewModel.CodeConverterProject.Messages.Add(new MessageInformation(MessageType.Information, ErrorCode.CODE60049));
