@@ -105,6 +105,48 @@ namespace Quaneno.Tests
             }
         }
 
+        [Theory]
+        [InlineData("HwOptionNy8A050DControl", "HwOptionNy8A050DViewModel")]
+        [InlineData("HwOptionNy8A051EControl", "HwOptionNy8A051EViewModel")]
+        [InlineData("HwOptionNy8A051_053AControl", "HwOptionNy8ViewModelBase")]
+        [InlineData("HwOptionNy8A052EControl", "HwOptionNy8A052EViewModel")]
+        [InlineData("HwOptionNy8A053EControl", "HwOptionNy8A053EViewModel")]
+        [InlineData("HwOptionNy8A053BDControl", "HwOptionNy8A053BDViewModel")]
+        [InlineData("HwOptionNy8A056AControl", "HwOptionNy8A056AViewModel")]
+        public void OptionControlOfAnOfferedBodyBindsEachOptionToItsViewModel(string control, string viewModel)
+        {
+            // Each view the control places takes a view model of the control's view model, and
+            // each binding of that view names a member of it.
+            const string View = "053_QuanenoChipsGuiMaskOptionWindows/src/HWOptionsNY8/View/";
+            var placed = Regex.Matches(File.ReadAllText(Path.Combine(Root(), View + control + ".xaml")), @"<uc:(\w+) x:Name=""\w+"" DataContext=""\{Binding (\w+)\}""").Cast<Match>().ToList();
+            Assert.NotEmpty(placed);
+            foreach (Match view in placed)
+            {
+                var part = PropertyType(viewModel, view.Groups[2].Value);
+                Assert.True(part != null, view.Groups[2].Value);
+                var paths = Regex.Matches(File.ReadAllText(Path.Combine(Root(), View + "UserControls/" + view.Groups[1].Value + ".xaml")), @"\{Binding (\w+)").Cast<Match>().Select(m => m.Groups[1].Value).Where(p => p != "Source").ToList();
+                Assert.NotEmpty(paths);
+                Assert.All(paths, p => Assert.True(PropertyType(part, p) != null, view.Groups[1].Value + "." + p));
+            }
+        }
+
+        /// <summary>
+        /// The type name of a public property of a view model class or of its bases, read from the
+        /// part's sources: the view models hold WPF types, which do not load under Mono.
+        /// </summary>
+        private static string PropertyType(string type, string property)
+        {
+            var sources = Directory.GetFiles(Path.Combine(Root(), "053_QuanenoChipsGuiMaskOptionWindows/src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
+            while (type != null)
+            {
+                var files = sources.Where(text => Regex.IsMatch(text, @"\bclass " + type + @"\b")).ToList();
+                var match = files.Select(text => Regex.Match(text, @"public (?:override |virtual )?([\w.]+) " + property + @"\s*(?:\{|=>)")).FirstOrDefault(m => m.Success);
+                if (match != null) return match.Groups[1].Value.Split('.').Last();
+                type = files.Select(text => Regex.Match(text, @"\bclass " + type + @"\s*:\s*([\w.]+)")).Where(m => m.Success).Select(m => m.Groups[1].Value.Split('.').Last()).FirstOrDefault();
+            }
+            return null;
+        }
+
         [Fact]
         public void SourceWithNoTableForTheTargetWritesNothing()
         {
