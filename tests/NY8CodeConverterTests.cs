@@ -102,6 +102,7 @@ namespace Quaneno.Tests
                 project.Convert(true, Path.Combine(folder, "p.nya"));
 
                 Assert.Contains("\tCALL\tL_001E", File.ReadAllText(Path.Combine(folder, "p.asm")));
+                Assert.Equal(ConfigBlockConverter.ConvertTo(body), File.ReadAllBytes(Path.Combine(folder, "p.cb")));
             }
         }
 
