@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Quaneno.Bin.Core.Options;
 using Quaneno.Util;
@@ -158,6 +160,107 @@ namespace Quaneno.Tests
             var count = table.Count;
             project.AddStep(StepTableType.OKY1, project.Sentences[StepTableType.OKY1].SentenceCount - 1, null);
             Assert.Equal(count + 1, table.Count);
+        }
+
+        static string Gui([System.Runtime.CompilerServices.CallerFilePath] string file = "") =>
+            Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(file)), "079_QuanenoQSpeech/src/Gui");
+
+        /// <summary>The content of the window's tab whose Source binding carries the menu type (as TabItemFocus finds it).</summary>
+        static string Tab(string windowXaml, string menuItemType)
+        {
+            var m = Regex.Match(windowXaml, @"<local:SpecialTabItem [^>]*MenuItemType\." + menuItemType + @"\}\}"">(.*?)</local:SpecialTabItem>", RegexOptions.Singleline);
+            Assert.True(m.Success, menuItemType);
+            return m.Groups[1].Value;
+        }
+
+        /// <summary>The binding paths of a view under the window's view model, from its QSpeechProject on.</summary>
+        static string[] ProjectPaths(string xaml) =>
+            Regex.Matches(xaml, @"\{Binding (QSpeechProject\.[\w.]+)").Cast<Match>().Select(m => m.Groups[1].Value).Distinct().ToArray();
+
+        /// <summary>Follows a path as WPF does, member by member, from the view model's project.</summary>
+        static PropertyInfo Member(object project, string path, out object owner)
+        {
+            owner = project;
+            PropertyInfo member = null;
+            foreach (var name in path.Split('.').Skip(1))
+            {
+                if (member != null) owner = member.GetValue(owner);
+                member = owner.GetType().GetProperty(name);
+                Assert.True(member != null, path);
+            }
+            return member;
+        }
+
+        [Fact]
+        public void ANewProjectGetsItsClientInTheInformationTabAndBuilds()
+        {
+            // The window's Information tab: the box ClientFail looks for (its Text bound to a path
+            // with Info.Client.Value), written back to the project as the user types.
+            var info = Tab(File.ReadAllText(Path.Combine(Gui(), "NY3ADWindow.xaml")), "Information");
+            var client = Regex.Match(info, @"<local:TextBoxGroupBox [^>]*Text=""\{Binding (QSpeechProject\.[\w.]*Info\.Client\.Value), Mode=TwoWay\}""");
+            Assert.True(client.Success);
+
+            // NY3NewCommand: a new project, its voice section and step; the grids give them a wave.
+            var dir = NewDirectory();
+            var project = new QSpeechProject(ChipSeries.NY3AD, true);
+            project.New();
+            project.AddVoiceSection(VoiceEncodingFactor.DefaultValue);
+            project.AddStep(StepTableType.OKY1, 0, null);
+            project.VoiceSection.Items[0].Path.Value = MakeWave(dir);
+            project.Sentences[StepTableType.OKY1][0].Section.Value = project.VoiceSection.Items[0];
+            var file = Path.Combine(dir, "Demo.qsp");
+            QSpeechProjectManager.Write(file, project);
+            Assert.Contains("W0009", Assert.Throws<Exception>(() => QSpeechProjectManager.Read(file).Build(file, new QSpeechProjectBuildConfig(), CancellationToken.None)).Message);
+
+            // The client typed into the box, then Save and Build (absBuildCommand: project.Build).
+            Member(project, client.Groups[1].Value, out object owner).SetValue(owner, "Client A");
+            QSpeechProjectManager.Write(file, project);
+            project = QSpeechProjectManager.Read(file);
+            Assert.Equal("Client A", project.Info.Client.Value);
+            project.Build(file, new QSpeechProjectBuildConfig(), CancellationToken.None);
+            Assert.True(Quaneno.Bin.BinFileManager.Read(Path.ChangeExtension(file, FileType.NY.GetFileTypeExtension())).IsReadOk);
+        }
+
+        [Fact]
+        public void EveryWindowPlacesItsInformationAndOptionsBoundToTheProject()
+        {
+            var panels = Directory.GetFiles(Gui(), "*.xaml").ToDictionary(f => Regex.Match(File.ReadAllText(f), @"x:Class=""Quaneno\.QSpeech\.Gui\.(\w+)""").Groups[1].Value, File.ReadAllText);
+            var windows = Directory.GetFiles(Gui(), "NY*Window.xaml");
+            Assert.Equal(20, windows.Length);
+            foreach (var window in windows)
+            {
+                string xaml = File.ReadAllText(window);
+                var panel = Regex.Match(Tab(xaml, "Options"), @"<local:(\w+OptionsPanel) />").Groups[1].Value;
+                var paths = ProjectPaths(Tab(xaml, "Information")).Concat(ProjectPaths(panels[panel])).ToArray();
+                Assert.Contains("QSpeechProject.Chip.Value", paths);
+                // The options object of the series' family, as OptionFactory.GetOption gives it.
+                var option = Path.GetFileName(window).StartsWith("NY4") ? typeof(NY4Option) : typeof(NY3Option);
+                foreach (var path in paths)
+                {
+                    Type type = typeof(QSpeechProject);
+                    foreach (var name in path.Split('.').Skip(1))
+                    {
+                        type = name == "Option" && type == typeof(QSpeechProject) ? option : type.GetProperty(name)?.PropertyType;
+                        Assert.True(type != null, Path.GetFileName(window) + ": " + path);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void AnOptionPickedInTheOptionsPanelIsSavedWithTheProject()
+        {
+            // NY3ADWindow's options panel: the VDD box lists the option's values and binds its Value.
+            var xaml = File.ReadAllText(Path.Combine(Gui(), "NY3ACOptionsPanel.xaml"));
+            Assert.Contains("ItemsSource=\"{Binding QSpeechProject.Option.VDD.List}\"", xaml);
+            var dir = NewDirectory();
+            var project = QSpeechProjectManager.Read(NewProjectFile(dir));
+            var vdd = ((NY3Option)project.Option).VDD;
+            var other = vdd.List.Keys.First(k => !k.Equals(vdd.Value));
+            Member(project, "QSpeechProject.Option.VDD.Value", out object owner).SetValue(owner, other);
+            var file = Path.Combine(dir, "Demo.qsp");
+            QSpeechProjectManager.Write(file, project);
+            Assert.Equal(other, ((NY3Option)QSpeechProjectManager.Read(file).Option).VDD.Value);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Quaneno.QSpeech.Gui
     public partial class NY4PlusOptionsPanel : UserControl
     {
         /// <summary>
-        /// Markup declares no content, so InitializeComponent builds an empty control.
+        /// InitializeComponent loads the option rows of the markup.
         /// </summary>
         public NY4PlusOptionsPanel()
         {

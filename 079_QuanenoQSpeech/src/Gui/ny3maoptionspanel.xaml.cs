@@ -10,7 +10,7 @@ namespace Quaneno.QSpeech.Gui
     {
         public NY3MAOptionsPanel()
         {
-            // The markup declares no content, so this panel stays empty once the component loads.
+            // Loads the option rows of the markup.
             InitializeComponent();
         }
     }

@@ -11,8 +11,8 @@ namespace Quaneno.QSpeech.Gui
 	{
         public NY3MASentences2ndPanel()
         {
-            // Like the first sentence panel, the markup adds nothing, so all content comes from
-            // NY3Panel.
+            // Like the first sentence panel, the markup holds the step buttons and the step grid
+            // (of page 2).
             InitializeComponent();
         }
     }

@@ -11,8 +11,7 @@ namespace Quaneno.QSpeech.Gui
 	{
         public NY3MASentencesPanel()
         {
-            // Loads the markup, which declares no children, so this sentence panel shows only what
-            // NY3Panel itself provides.
+            // Loads the markup: the step buttons and the step grid.
             InitializeComponent();
         }
     }
