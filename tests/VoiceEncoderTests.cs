@@ -96,14 +96,19 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
-        /// NY2 demo export (the play list's Export OK): the project with one voice step is built as
-        /// a Q-Tone project and handed to Q-Tone (the program built beside the library, found through
-        /// a portable tool folder), which writes the bin.
+        /// NY2 demo export: the Export dialog's OK binds the play list's Export OK command with the
+        /// dialog as parameter; that command (without its file and progress dialogs, which are WPF)
+        /// names the file from the chip's demo export option and builds the project with a voice
+        /// and a mute step as a Q-Tone project, which it hands to Q-Tone (the program built beside
+        /// the library, found through a portable tool folder); Q-Tone writes the bin beside it.
         /// </summary>
-        [Fact(Skip = "Q-Tone starts and reads the project, then refuses it: the icbody the export writes (NY2A, NY2B, NY2C: the names of " +
-            "the MaskRomId members its constants give) is none of Q-Tone's ICBody bodies (NY2A001A ...), and nothing ties the one to the other.")]
+        [Fact]
         public void NY2DemoExportBuildsThroughQTone()
         {
+            var xaml = File.ReadAllText(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(SourceFile())), "031_QuanenoVoiceEncoder/src/Gui/ExportForm.xaml"));
+            var ok = System.Text.RegularExpressions.Regex.Match(xaml, @"Command=""\{Binding Commands\[(\w+)\]\.Command\}"" CommandParameter=""\{Binding RelativeSource=\{RelativeSource AncestorType=Window\}\}""");
+            Assert.Equal(Quaneno.VoiceEncoder.Core.MenuItemType.PlayList_Export_Ok, Enum.Parse(typeof(Quaneno.VoiceEncoder.Core.MenuItemType), ok.Groups[1].Value));
+
             var library = Path.GetDirectoryName(new Uri(typeof(VoiceEncoderProject).Assembly.CodeBase).LocalPath);
             var qtone = Path.Combine(library, "Q-Tone.exe");
             var tool = Path.Combine(library, Quaneno.Tools.ToolId.QTone.GetDescription());
@@ -121,11 +126,16 @@ namespace Quaneno.Tests
                 project.AddSentence();
                 sections.AddVoiceSection(wavePath, VoiceEncodingFactor._4, false, NoiseFilterEqOptimizerType.Optimizer3);
                 project.AddStep(0, new Quaneno.VoiceEncoder.Core.Section(sections.VoiceSection.Items[0].InternalGuiVoiceSection));
+                project.AddMuteStep(0);
 
-                var prjPath = Path.Combine(directory, "Demo.qtp");
-                project.Build(prjPath, null, false, false);
+                // Gui_PlayList_Export_OkCommand.Execute: the save dialog's file name, the build,
+                // and the bin it then checks for.
+                var option = Quaneno.VoiceEncoder.Factory.OptionFactory.GetDemoExportOption(project.Info.Chip.Value);
+                var prjPath = Path.Combine(directory, option.FileName + "." + option.Extension.ToLower());
+                project.Build(prjPath, new System.Threading.CancellationTokenSource(), false, false);
 
-                Assert.NotEmpty(Directory.GetFiles(directory, "*.bin"));
+                Assert.Equal(ExportTypes.WithBinFile, project.Info.Export.Value);
+                Quaneno.VoiceEncoder.GuiFactory.VerifyHasBinFile(Path.ChangeExtension(prjPath, EnumEx.GetFileTypeExtension(FileType.Bin)), false);
             }
             finally
             {
@@ -133,6 +143,8 @@ namespace Quaneno.Tests
                 Directory.Delete(directory, true);
             }
         }
+
+        private static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string file = "") => file;
 
         private static string WriteWave(string directory, string name, int sampleRate)
         {

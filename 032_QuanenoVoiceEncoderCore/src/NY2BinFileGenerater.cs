@@ -213,12 +213,17 @@ namespace Quaneno.VoiceEncoder.Core
                     sw.WriteLine("  <version>1.80</version>");
                     sw.WriteLine("  <client>Quaneno</client>");
                     sw.WriteLine($"  <icbody>{System.Security.SecurityElement.Escape(constant.ICBody)}</icbody>");
+                    sw.WriteLine("  <project_name />");
+                    sw.WriteLine("  <project_no />");
+                    sw.WriteLine("  <description />");
                     sw.WriteLine("  <option>");
                     foreach (string line in constant.Option)
                     {
                         sw.WriteLine(line);
                     }
                     sw.WriteLine("  </option>");
+                    sw.WriteLine("  <envelope />");
+                    sw.WriteLine("  <patch />");
 
                     sw.WriteLine("  <voice>");
                     foreach (Section section in sections)
@@ -285,14 +290,15 @@ namespace Quaneno.VoiceEncoder.Core
 
         private static AbstractNY2BinFileConstant GetConstant(Quaneno.Core.ChipSeries chipSeries)
         {
-            // NY2C and any series not listed here share the NY2C constants.
+            // NY2C and any series not listed here share the NY2C constants. The bodies are the
+            // Voice Encoder's NY2A, NY2B and NY2C (CollectionText_NY2).
             switch (chipSeries)
             {
-                case Quaneno.Core.ChipSeries.NY2AA:
+                case Quaneno.Core.ChipSeries.N900A:
                     return new NY2AABinFileConstant();
-                case Quaneno.Core.ChipSeries.NY2BA:
+                case Quaneno.Core.ChipSeries.NY2B:
                     return new NY2BABinFileConstant();
-                case Quaneno.Core.ChipSeries.NY2CA:
+                case Quaneno.Core.ChipSeries.N900MA:
                 default:
                     return new NY2CABinFileConstant();
             }
