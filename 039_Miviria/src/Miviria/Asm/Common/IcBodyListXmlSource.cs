@@ -43,7 +43,7 @@ namespace Miviria.Asm.Common
 
         public IcSupportType GetSupportType(MaskRomId body)
         {
-            XmlNode body_node = doc.DocumentElement.SelectSingleNode("ic[@name='" + body.ToString() + "']");
+            XmlNode body_node = doc.DocumentElement.SelectSingleNode("ic[@name='" + Quaneno.Util.EnumEx.GetDescription(body) + "']");
             if (body_node == null)
             {
                 return IcSupportType.NotSupport;
