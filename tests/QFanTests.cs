@@ -1,11 +1,20 @@
 using System;
 using System.IO;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Resources;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Xml;
 using Quaneno.Core;
 using Quaneno.QFan.Converter;
+using Quaneno.QFan.Wpf.Command.Menu;
 using Quaneno.QFan.Wpf.Core;
+using Quaneno.QFan.Wpf.Model;
+using Quaneno.QFan.Wpf.Service;
+using Quaneno.QFan.Wpf.ViewModel;
+using Quaneno.QFan.Wpf.ViewModel.Menu;
 using Xunit;
 
 namespace Quaneno.Tests
@@ -72,10 +81,87 @@ namespace Quaneno.Tests
     }
 
     /// <summary>
-    /// Jobs of Q-Fan's window that run without WPF: New's chip and the History list.
+    /// Jobs of Q-Fan's window that run without WPF: New's chip, the History list, and the menu's
+    /// Recent Files, Language and Engineer Mode items through the menu view model the window binds.
     /// </summary>
     public class QFanWindowTests
     {
+        /// <summary>The binding paths QFanWindow gives its menu (from the window's DataContext, MainViewModel, or a recent-file item).</summary>
+        static List<string> MenuBindings([System.Runtime.CompilerServices.CallerFilePath] string test = "") =>
+            Regex.Matches(File.ReadAllText(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(test)), "078_QuanenoQFanWpf/src/View/QFanWindow.cs")),
+                @"(?:SetBinding\([\w.]+, |new Binding\(|CreateCheck\(""[^""]*"", )""([\w.]+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+
+        [Fact]
+        public void RecentFilesMenuListsTheExistingFilesEachWithItsOpenCommand()
+        {
+            Assert.Contains("Menu.RecentFiles", MenuBindings());
+            Assert.True(QCodeEditorWindowTests.Resolves(typeof(MainViewModel), "Menu.RecentFiles"));
+            Assert.True(QCodeEditorWindowTests.Resolves(typeof(RecentFileViewModel), "Header"));
+            Assert.True(QCodeEditorWindowTests.Resolves(typeof(RecentFileViewModel), "OpenCommand"));
+
+            var recent = new RecentFileService();
+            var menu = new QFanMenuViewModel(new DataService(), new BuildService(), recent);
+            var raised = new List<string>();
+            menu.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            string project = Path.GetTempFileName();
+            try
+            {
+                // Open and Save put the file first in the list; a file gone from the disk is left out.
+                recent.InsertRecentFile(project + ".gone");
+                recent.InsertRecentFile(project);
+                Assert.Contains("RecentFiles", raised);
+                var item = Assert.Single(menu.RecentFiles);
+                Assert.Equal(Path.GetFileName(project), item.Header);
+                // The item's command opens its own file (FileCommand_Open.Open, which loads the project
+                // behind WPF's progress dialog).
+                Assert.Equal(project, Assert.IsType<FileCommand_RecentFile>(item.OpenCommand).FileName);
+                Assert.True(item.OpenCommand.CanExecute(null));
+            }
+            finally
+            {
+                File.Delete(project);
+            }
+        }
+
+        [Fact]
+        public void LanguageItemsSwitchTheCultureAsARadioGroup()
+        {
+            var menu = new QFanMenuViewModel(new DataService(), new BuildService(), new RecentFileService());
+            foreach (var path in new[] { "Menu.EnUS", "Menu.ZhTW", "Menu.ZhCN" })
+            {
+                Assert.Contains(path, MenuBindings());
+                Assert.True(QCodeEditorWindowTests.Resolves(typeof(MainViewModel), path));
+            }
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                menu.ZhCN = true;
+                Assert.Equal("zh-CN", Thread.CurrentThread.CurrentUICulture.Name);
+                Assert.Equal("zh_CN", Quaneno.QFan.Wpf.Properties.Settings.Default.Culture);
+                Assert.False(menu.EnUS);
+                // Unticking the ticked item keeps the language.
+                menu.ZhCN = false;
+                Assert.True(menu.ZhCN);
+            }
+            finally
+            {
+                menu.EnUS = true;
+                Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = culture;
+            }
+        }
+
+        [Fact]
+        public void EngineerModeIsRefusedByTheLocker()
+        {
+            var builder = new BuildService();
+            var menu = new QFanMenuViewModel(new DataService(), builder, new RecentFileService());
+            menu.EngineerModeCommand.Execute(null);
+            Assert.False(menu.Engineer);
+            Assert.False(builder.Engineer);
+            // Outside engineer mode the build keeps its fixed speed.
+            Assert.Equal(3500, builder.RPM);
+        }
+
         [Fact]
         public void NewMakesItsProjectOnAKnownChip()
         {

@@ -32,12 +32,23 @@ namespace Quaneno.QFan.Wpf
             Drop += (s, e) => main.DropCommand.Execute(e);
 
             var menu = new System.Windows.Controls.Menu();
-            menu.Items.Add(CreateMenu("_File",
+            var file = CreateMenu("_File",
                 ("_New", main.Menu.New), ("_Open", main.Menu.Open), ("_Save", main.Menu.Save), ("Save _As", main.Menu.SaveAs),
                 ("_Export", main.Menu.Export), ("_Import Sentence", main.Menu.ImportSentence), ("E_xport Sentence", main.Menu.ExportSentence),
-                ("E_xit", main.Menu.Exit)));
+                ("E_xit", main.Menu.Exit));
+            var recent = new MenuItem { Header = "_Recent Files", ItemContainerStyle = new Style(typeof(MenuItem)) };
+            recent.ItemContainerStyle.Setters.Add(new Setter(HeaderedItemsControl.HeaderProperty, new Binding("Header")));
+            recent.ItemContainerStyle.Setters.Add(new Setter(MenuItem.CommandProperty, new Binding("OpenCommand")));
+            recent.SetBinding(ItemsControl.ItemsSourceProperty, "Menu.RecentFiles");
+            file.Items.Insert(file.Items.Count - 1, recent);
+            menu.Items.Add(file);
             menu.Items.Add(CreateMenu("_View", ("_Default Layout", main.Menu.DefaultLayout)));
-            menu.Items.Add(CreateMenu("_Tool", ("_Build", main.Menu.Build), ("_Q-Writer", main.Menu.QWriter)));
+            menu.Items.Add(CreateMenu("_Tool", ("_Build", main.Menu.Build), ("_Q-Writer", main.Menu.QWriter), ("Engineer Mode", main.Menu.EngineerModeCommand)));
+            var language = new MenuItem { Header = "_Language" };
+            language.Items.Add(CreateCheck("English", "Menu.EnUS"));
+            language.Items.Add(CreateCheck("Chinese (Traditional)", "Menu.ZhTW"));
+            language.Items.Add(CreateCheck("Chinese (Simplified)", "Menu.ZhCN"));
+            menu.Items.Add(language);
             menu.Items.Add(CreateMenu("_Help",
                 ("_History", main.Menu.History), ("_Update", main.Menu.Update), ("Update _NYASM", main.Menu.Update_NYASM),
                 ("Update _DALSAFEN_NX1", main.Menu.Update_NYCNX1), ("_About", main.Menu.About)));
@@ -81,6 +92,13 @@ namespace Quaneno.QFan.Wpf
                 menu.Items.Add(new MenuItem { Header = item.Header, Command = item.Command });
             }
             return menu;
+        }
+
+        private static MenuItem CreateCheck(string header, string path)
+        {
+            var item = new MenuItem { Header = header, IsCheckable = true };
+            item.SetBinding(MenuItem.IsCheckedProperty, path);
+            return item;
         }
 
         private static StatusBarItem CreateStatus(string format, string path)
