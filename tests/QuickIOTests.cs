@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Quaneno.Audio;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Telrevan;
@@ -223,6 +224,70 @@ namespace Quaneno.Tests
             Assert.Equal(0, (int)sync.DataTurningPoints.GetData(500, true));
             Assert.InRange((int)sync.DataTurningPoints.GetData(1500, true), 45, 55);
             Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1999, true));
+        }
+            /// <summary>
+        /// The bindings of a window's XAML (its DataContext is the main view model): each path
+        /// resolves to a member of the main view model, and each bound attribute of the given
+        /// panel's element is a dependency property the panel registers.
+        /// </summary>
+        private static void PanelBindsTheViewModel(string window, string panel, params string[] properties)
+        {
+            var gui = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Source())), "029_QuanenoQuickIO/src/Gui/");
+            var xaml = File.ReadAllText(gui + window + ".xaml");
+            Assert.All(QCodeEditorWindowTests.BindingPaths(xaml), p => Assert.True(QCodeEditorWindowTests.Resolves(typeof(Quaneno.Quick_IO.Gui.ViewModel), p), p));
+            var element = Regex.Match(xaml, "<local:" + panel + @"\b.*?/>", RegexOptions.Singleline).Value;
+            var code = File.ReadAllText(gui + panel + (File.Exists(gui + panel + ".cs") ? ".cs" : ".xaml.cs"));
+            var bound = Regex.Matches(element, @"(\w+)=""\{Binding ([^,}]*)").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+            Assert.Equal(properties.OrderBy(p => p), bound.Keys.OrderBy(p => p));
+            foreach (var pair in bound)
+            {
+                Assert.True(code.Contains("Register(\"" + pair.Key + "\"") || code.Contains("Register(nameof(" + pair.Key + ")"), pair.Key);
+                Assert.True(QCodeEditorWindowTests.Resolves(typeof(Quaneno.Quick_IO.Gui.ViewModel), pair.Value), pair.Value);
+            }
+        }
+
+        private static string Source([System.Runtime.CompilerServices.CallerFilePath] string file = "") => file;
+
+        /// <summary>
+        /// View > Frequency Analysis (FrequencyAnalysisCommand): the window places the spectrum panel
+        /// on the view model's spectrum of the open sound, its Scan and LinearView, the selection and
+        /// the sound's sample rate. The spectrum the panel shows (GenerateDisplaySpectrum: the
+        /// selection's range while scanning, else the frame at its start) is computed by the outside
+        /// Quick-IO.SoundDecoder.exe (Algorithm.FFTSpectrum), which is not in the tree: it stops there.
+        /// </summary>
+        [Fact]
+        public void FrequencyAnalysisPanelShowsTheSpectrumOfTheSelection()
+        {
+            PanelBindsTheViewModel("FrequencyAnalysisWindow", "FrequencyAnalysisPanel", "FrequencyAnalysis", "Scan", "LinearView", "Selected", "SampleRate");
+
+            var spectrum = new Spectrum(OpenSound(MakeWave(TempDir())));
+            Assert.Equal(512, new Spectrum(null)[100].Length);
+            var stop = Record.Exception(() => spectrum.GetRange(100, 900));
+            Assert.IsType<System.ComponentModel.Win32Exception>(stop);
+        }
+
+        /// <summary>
+        /// Signal > Non-Linear (NonLinearCommand): the window places the curve editor on the
+        /// NonLinearViewModel's nodes and type, the selection and the sample rate; OK
+        /// (NonLinearVerifyCommand, NonLinearAction) applies the edited nodes of the selection to
+        /// the selected IO signals through AlgorithmUtil.CalculateNonLinear, a straight ramp from
+        /// node to node.
+        /// </summary>
+        [Fact]
+        public void NonLinearPanelCurveIsAppliedByOk()
+        {
+            PanelBindsTheViewModel("NonLinearWindow", "NonLinearPanel", "CoordinateCollection", "NonLinearType", "Selected", "SampleRate");
+
+            var file = OpenSound(MakeWave(TempDir()));
+            var curve = new ObservableCollection<TelrevanNode> { new TelrevanNode(1000, 0), new TelrevanNode(1500, 100), new TelrevanNode(1999, 20) };
+            file.CalculateNonLinear(new ObservableCollection<int> { 0 }, new Selected { EndAddress = 1999, StartAddress = 1000 }, curve);
+
+            var sync = file.Syncs[0];
+            Assert.Equal(0, (int)sync.DataTurningPoints.GetData(500, true));
+            Assert.InRange((int)sync.DataTurningPoints.GetData(1250, true), 49, 51);
+            Assert.Equal(100, (int)sync.DataTurningPoints.GetData(1500, true));
+            Assert.InRange((int)sync.DataTurningPoints.GetData(1750, true), 59, 61);
+            Assert.Equal(20, (int)sync.DataTurningPoints.GetData(1999, true));
         }
     }
 }
