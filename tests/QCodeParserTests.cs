@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Quaneno.CodeDom;
 using Quaneno.CodeDom.QCode;
@@ -56,6 +58,36 @@ namespace Quaneno.Tests
             Assert.Equal("Unknown option name.", error.Description);
             Assert.True(((QCodeCodeCompilationUnit)parser.CompileUnit).TryGetSection("Option", out CodeSection option));
             Assert.Equal("Client", Assert.IsType<CodeVariableAssignStatement>(Assert.Single(option.Statements)).Name);
+        }
+
+        /// <summary>
+        /// A voice line as the editor's voice dialogs and MP3-Like's export write it, each option
+        /// after the file name behind " /", goes through the NY5+ compiler (QCodeBuilder, as the
+        /// editor builds) as far as the same line with its option after a comma: the file name ends
+        /// before the options, so the voice is opened and its factor taken to the encoder.
+        /// </summary>
+        [Fact]
+        public void VoiceLineWithSlashOptionsCompilesAsItsCommaForm()
+        {
+            Func<string, string[]> build = line =>
+            {
+                string dir = Path.Combine(Path.GetTempPath(), "qc-voice-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                TestWave.Write(Path.Combine(dir, "x.wav"), 16000, new short[8000]);
+                string file = Path.Combine(dir, "Song.qc");
+                File.WriteAllText(file, "[Option]\nICBody = NY5Q026A\nClient = Quaneno\nVoltage = 3.0V\n\n[Voice File]\n" + line + "\n\n[Path]\nPowerOn: PowerOn\n");
+                using (PortableNyasm.Install("Version = 2.23\nExecutableName = nyasm.exe\n"))
+                {
+                    var result = new Quaneno.QCode.Compiler.QCodeBuilder().Build(file, PortableNyasm.DebugConfig(dir));
+                    Directory.Delete(dir, true);
+                    return result.Messages.Select(m => m.Location.StartLine + ": " + m.Message).ToArray();
+                }
+            };
+
+            string[] slash = build("V0 = x.wav /5");
+
+            Assert.DoesNotContain(slash, m => m.Contains("Invalid open file") || m.Contains("Parse error"));
+            Assert.Equal(build("V0 = x.wav, 5"), slash);
         }
     }
 }

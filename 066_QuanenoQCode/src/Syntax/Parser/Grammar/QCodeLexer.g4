@@ -540,7 +540,7 @@ VF_WS : [ \t]+ -> type(WS), channel(WHITE) ;
 VF_NL : ('\r'? '\n' | '\r') -> type(NL), channel(NEWLINE), popMode ;
 VF_COMMENT : ';' ~[\r\n]* -> channel(HIDDEN) ;
 VF_COMMA : ',' -> type(COMMA), mode(VOICE_FILE_PARAM) ;
-VF_FILENAME : ~[,;\r\n \t] (~[,;\r\n]* ~[,;\r\n \t])? -> type(ID) ;
+VF_FILENAME : ~[,;\r\n \t] ~[,;\r\n \t]* ([ \t]+ ~[,;\r\n \t/] ~[,;\r\n \t]*)* -> type(ID), mode(VOICE_FILE_PARAM) ;
 VF_OTHER : . ;
 
 // value of a VR statement
@@ -556,8 +556,9 @@ VFP_WS : [ \t]+ -> channel(WHITE) ;
 VFP_NL : ('\r'? '\n' | '\r') -> type(NL), channel(NEWLINE), popMode ;
 VFP_COMMENT : ';' ~[\r\n]* -> channel(HIDDEN) ;
 VFP_COMMA : ',' -> type(COMMA) ;
+VFP_SLASH : '/' -> type(SLASH) ;
 VFP_EQU : '=' -> type(EQU) ;
-VFP_NUMBER : DIGIT+ -> type(NUMBER) ;
+VFP_NUMBER : '-'? DIGIT+ -> type(NUMBER) ;
 VFP_ID : [a-zA-Z_] [a-zA-Z0-9_.\-]* -> type(ID) ;
 VFP_UNKNOWN : . ;
 

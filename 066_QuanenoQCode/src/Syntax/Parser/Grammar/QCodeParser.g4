@@ -1,7 +1,7 @@
 /*
  * Parser grammar of the Q-Code script language. SyntaxTreeVisitor builds the syntax tree from the
  * contexts of these rules; the labels (#...) are the visitor methods of the alternatives.
- *   antlr4 -Dlanguage=CSharp -package Quaneno.QCode.Syntax.Parser -no-listener -no-visitor QCodeParser.g4
+ *   antlr4 -Dlanguage=CSharp -package Quaneno.QCode.Syntax.Parser -visitor QCodeParser.g4
  */
 parser grammar QCodeParser;
 
@@ -165,7 +165,7 @@ voice_file_section : VOICE_FILE_SECTION voice_file* ;
 
 instrument_section : INSTRUMENT_SECTION voice_file* ;
 
-voice_file : ID EQU ID ( COMMA voice_param? )* ;
+voice_file : ID EQU ID ( ( COMMA | SLASH ) voice_param? )* ;
 
 voice_param
     : ID EQU ( ID | NUMBER )                    # voice_param_keyval
