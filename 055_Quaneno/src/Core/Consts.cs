@@ -345,14 +345,10 @@ namespace Quaneno.Core
         NA51084 = 0x180,
         [Description("NA51089")]
         NA51089 = 0x181,
-        [Description("NBxB1008")]
-        NBxB1008 = 0x182,
-        [Description("NBxE0904")]
-        NBxE0904 = 0x183,
-        [Description("NBxE0908")]
-        NBxE0908 = 0x184,
-        [Description("NBxE1008")]
-        NBxE1008 = 0x185,
+        NBxB1008 = Nx1,
+        NBxE0904 = Ny5d,
+        NBxE0908 = Ny6,
+        NBxE1008 = Valratra,
         [Description("ND0")]
         ND0 = 0x186,
         [Description("NIL")]
