@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Quaneno.Bin.Core.Options;
 using Quaneno.QTone.Core;
 using VoiceEncodingFactor = Quaneno.Core.VoiceEncodingFactor;
@@ -117,9 +121,22 @@ namespace Quaneno.Tests
         /// </summary>
         private static string BuildableProjectFile(ChipSeries series)
         {
+            var file = NewFile();
+            var project = BuildableProject(series);
+            project.Info.Client.Value = "Test";
+            QToneProjectManager.Write(file, project);
+            return file;
+        }
+
+        private static string NewFile()
+        {
             var dir = Path.Combine(Path.GetTempPath(), "qtone-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            var file = Path.Combine(dir, "Demo.qtp");
+            return Path.Combine(dir, "Demo.qtp");
+        }
+
+        private static QToneProject BuildableProject(ChipSeries series)
+        {
             var project = new QToneProject(series);
             NY2Section section;
             if (series == ChipSeries.NY2D)
@@ -134,9 +151,7 @@ namespace Quaneno.Tests
                 ((NY2VoiceSection)section).Mute.Value = 256;
             }
             project.AddStep(series == ChipSeries.NY2C ? StepTableType.OKY1 : StepTableType.Main, 0, section);
-            project.Info.Client.Value = "Test";
-            QToneProjectManager.Write(file, project);
-            return file;
+            return project;
         }
 
         [Theory]
@@ -231,6 +246,127 @@ namespace Quaneno.Tests
             project.AddStep(StepTableType.Main, 0, null);
             project.RemoveStep(StepTableType.Main, 1);
             Assert.Equal(1, project.Sentences[StepTableType.Main].Count);
+        }
+
+        static string Gui([System.Runtime.CompilerServices.CallerFilePath] string file = "") =>
+            Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(file)), "028_QuanenoQTone", "src", "Gui");
+
+        /// <summary>The view of a class the window places, by its x:Class.</summary>
+        static XDocument View(string className) =>
+            Directory.GetFiles(Gui(), "*.xaml").Select(XDocument.Load)
+                .Single(x => (string)x.Root.Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml")) == "Quaneno.QTone.Gui." + className);
+
+        /// <summary>Each "{Binding path...}" of an element's attributes, with the element.</summary>
+        static IEnumerable<(XElement Element, string Attribute, string Path)> Bindings(XContainer view) =>
+            from e in view.Descendants()
+            from a in e.Attributes()
+            let m = Regex.Match(a.Value, @"^\{Binding ([\w.\[\]]+)")
+            where m.Success
+            select (e, a.Name.LocalName, m.Groups[1].Value);
+
+        /// <summary>Follows a binding path as WPF does: properties of the runtime type, and indexers.</summary>
+        static object Follow(object source, string path)
+        {
+            foreach (var part in path.Split('.'))
+            {
+                var m = Regex.Match(part, @"^(\w+)(?:\[(\w+)\])?$");
+                var property = source.GetType().GetProperty(m.Groups[1].Value);
+                Assert.True(property != null, source.GetType().Name + " has no " + part);
+                source = property.GetValue(source);
+                if (m.Groups[2].Success)
+                {
+                    var indexer = source.GetType().GetProperties().First(p => p.GetIndexParameters().Length == 1);
+                    var keyType = indexer.GetIndexParameters()[0].ParameterType;
+                    source = indexer.GetValue(source, new[] { Enum.Parse(keyType, m.Groups[2].Value) });
+                }
+            }
+            return source;
+        }
+
+        static void Set(object source, string path, object value)
+        {
+            int dot = path.LastIndexOf('.');
+            var owner = Follow(source, path.Substring(0, dot));
+            owner.GetType().GetProperty(path.Substring(dot + 1)).SetValue(owner, value);
+        }
+
+        [Theory]
+        [InlineData(ChipSeries.NY2A, "NY2AAWindow")]
+        [InlineData(ChipSeries.NY2B, "NY2BAWindow")]
+        [InlineData(ChipSeries.NY2C, "NY2CAWindow")]
+        [InlineData(ChipSeries.NY2D, "NY2DAWindow")]
+        public void ProjectMadeInTheWindowTakesItsClientAndOptionsAndBuilds(ChipSeries series, string window)
+        {
+            // The panels the window places, with the view model's project as their source.
+            var panels = Regex.Matches(View(window).ToString(), @"<local:(\w+Panel) ").Cast<Match>()
+                .Select(m => m.Groups[1].Value).Where(name => name != "MenuPanel" && name != "ToolBarPanel").Select(View).ToList();
+            var project = BuildableProject(series);
+            var bindings = panels.SelectMany(Bindings).ToList();
+
+            // The build's client check (AbstractBuildCommand.ClientFail) finds the text box bound to
+            // Info.Client.Value on the Information tab.
+            var client = bindings.Single(b => b.Element.Name.LocalName == "TextBoxGroupBox" && b.Path.Contains("Info.Client.Value"));
+            foreach (var b in bindings.Where(b => b.Path.StartsWith("QToneProject.")))
+            {
+                var target = Follow(project, b.Path.Substring("QToneProject.".Length));
+                // An option box's style binds Text, List, Value and Enabled of its DataContext.
+                if (b.Attribute == "DataContext")
+                    foreach (var setter in panels.SelectMany(Bindings).Where(s => s.Element.Name.LocalName == "Setter"))
+                        Follow(target, setter.Path);
+            }
+            // The pin rows of the Sentences (NY2C: Alone_Matrix) tab bind each pin's Range.
+            var pinRows = bindings.Where(b => b.Path.StartsWith("Value.")).Select(b => b.Path.Substring("Value.".Length)).ToList();
+            foreach (var pin in project.Pins.Values)
+                pinRows.ForEach(path => Follow(pin, path));
+
+            // What the user types and picks, written back as the bindings write it: the client, the
+            // LVR box's other entry, and the sentence of each pin the build's check needs (NY2D's
+            // check passes over its pin).
+            Set(project, client.Path.Substring("QToneProject.".Length), "Test");
+            var first = bindings.Single(b => b.Attribute == "DataContext" && b.Path.EndsWith(".LVR")).Path.Substring("QToneProject.".Length);
+            var picked = ((IEnumerable)Follow(project, first + ".List")).Cast<object>().Select(item => item.GetType().GetProperty("Key").GetValue(item))
+                .First(key => !key.Equals(Follow(project, first + ".Value")));
+            Set(project, first + ".Value", picked);
+            foreach (var pin in project.Pins.Values.Where(pin => pin.Range.Enabled && pin.Range.Value == -1 && pinRows.Contains("Range.Value")))
+                Set(pin, "Range.Value", pin.Range.SentenceList.First());
+            Assert.True(series == ChipSeries.NY2D || project.Pins.Values.All(pin => !pin.Range.Enabled || pin.Range.Value != -1));
+
+            // Save, as the build asks first, and build the saved project beside it.
+            var file = NewFile();
+            QToneProjectManager.Write(file, project);
+            Assert.Equal(picked, Follow(QToneProjectManager.Read(file), first + ".Value"));
+            project.Build(file, true);
+            var bin = Quaneno.Bin.BinFileManager.Read(Path.ChangeExtension(file, Quaneno.Util.EnumEx.GetFileTypeExtension(Quaneno.Core.FileType.NY2)));
+            Assert.True(bin.IsReadOk, bin.BinFileErrorCode.ToString());
+            Assert.Equal("Test", bin.BinFile.Client);
+        }
+
+        [Fact]
+        public void SettingOkStoresTheChoicesTheNextWindowReads()
+        {
+            var bindings = Bindings(View("SettingWindow")).Where(b => b.Path.StartsWith("SettingViewModel.")).ToList();
+            // SettingCommand reloads the stored values before the dialog shows.
+            var setting = new Quaneno.QTone.Gui.SettingViewModel(null);
+            setting.Cancel();
+            var stored = Tuple.Create(setting.ActionMode.Value, setting.PlaySpeedSyncMode.Value);
+            foreach (var b in bindings)
+                Follow(setting, b.Path.Substring("SettingViewModel.".Length));
+            Assert.Contains(bindings, b => b.Path == "SettingViewModel.VerifyCommand");
+            try
+            {
+                // The checked radio button writes its choice to the temporary copy; OK stores it.
+                // (A changed play speed sync is pushed into the window's project, which needs WPF.)
+                setting.TempActionMode.Value = Quaneno.QTone.Core.ActionModeType.Mouse;
+                setting.Verify();
+                var next = new Quaneno.QTone.Gui.SettingViewModel(null);
+                Assert.Equal(Quaneno.QTone.Core.ActionModeType.Mouse, next.ActionMode.Value);
+                Assert.Equal(stored.Item2, next.TempPlaySpeedSyncMode.Value);
+            }
+            finally
+            {
+                setting.TempActionMode.Value = stored.Item1;
+                setting.Verify();
+            }
         }
     }
 }
