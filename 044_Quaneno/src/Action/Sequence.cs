@@ -12,8 +12,8 @@ namespace Quaneno.Action
         [Description("Reverse")]
         Reverse,
         [Description("In Order")]
-        InOrder,
+        InOrder = Normal,
         [Description("Odd-Even Alternating")]
-        OddEvenAlternating
+        OddEvenAlternating = Reverse
     }
 }

@@ -121,13 +121,13 @@ namespace Quaneno.Gui.Wpf.Dialog.LEDStrip
         /// In order.
         /// </summary>
         [Description("In Order")]
-        InOrder,
+        InOrder = Normal,
 
         /// <summary>
         /// Odd-even alternating.
         /// </summary>
         [Description("Odd-Even Alternating")]
-        OddEvenAlternating,
+        OddEvenAlternating = Reverse,
     }
 
 
