@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Ioc;
 using Mp3Like.Model.FileExplorerModel;
+using Mp3Like.Service;
 
 namespace Mp3Like.View
 {
@@ -17,6 +19,8 @@ namespace Mp3Like.View
             var root = new DriveRootItem(string.Empty);
             root.RefreshChildren();
             FileTreeView.ItemsSource = root.Children;
+            // The main window's Refresh raises the data service's event; the tree is filled again.
+            SimpleIoc.Default.GetInstance<DataService>().RefreshFileBrowsers += sender => root.RefreshChildren();
         }
 
         /// <summary>
