@@ -1210,8 +1210,7 @@ namespace Quaneno.Core
         Q9 = 571,
         [Description("QioS16Full")]
         QioS16Full = 572,
-        [Description("Quad")]
-        Quad = 573,
+        Quad = F5,
         [Description("Quaneno_NY6_1")]
         Quaneno_NY6_1 = 574,
         [Description("Quaneno_NY6_2")]
