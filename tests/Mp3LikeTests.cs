@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Mp3Like.Service;
 using Mp3Like.Utils;
+using Mp3Like.ViewModel;
 using Quaneno.Mp3Like.Core.Build.BuildResult;
 using Quaneno.Mp3Like.Core.Data;
 using Quaneno.Mp3Like.Core.Enums;
@@ -108,19 +110,76 @@ namespace Quaneno.Tests
         /// The build command on a saved project, its clip converted to a wave by the audio step
         /// (here 0.1 s of silence).
         /// </summary>
-        [Theory(Skip = "The saved NY4 template compiles up to its voice line: the compiler hands the NY4 encoder its default factor (Quad), which no code ties to the NY4 encoder's factors (Cannot perse instrument), and the assembler's chip list lacks the OTP body Ny4P065C (Body x not support by y); on NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
-        [InlineData(NyChipFamily.Ny4A, NyOtpId.Ny4P065C)]
-        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
-        public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)
+        private static AbstractBuildResult BuildSaved(NyChipFamily family, NyOtpId otpId)
         {
             string qc = Save(new ProjectService(), family, otpId);
             File.Delete(PathInfoUtils.GetConfigPath(family));
             TestWave.Write(Path.Combine(Path.GetTempPath(), "Hello_tmp1.wav"), 8000, new short[800]);
+            return Build(qc, family, otpId);
+        }
 
-            AbstractBuildResult result = Build(qc, family, otpId);
+        /// <summary>
+        /// A saved NY4 project: its body is in the assembler's chip list, and its voice line, which
+        /// names no factor, reaches the NY4 encoder with the factor and optimizer the compiler
+        /// gives it. The encoder's noise filter runs the outside Quick-IO.SoundDecoder.exe, which
+        /// is not in the tree, so the encoding gets no samples and the build stops there.
+        /// </summary>
+        [Fact]
+        public void SavedNy4ProjectIsBuiltUpToTheNoiseFilter()
+        {
+            AbstractBuildResult result = BuildSaved(NyChipFamily.Ny4A, NyOtpId.Ny4P065C);
+
+            Assert.Equal(ResultType.Error, result.Result);
+            Assert.StartsWith("Cannot convert audio file with details: Encoding voice error: Encoding \"Hello_tmp1.wav\" went wrong!", Assert.Single(result.Errors).Message);
+        }
+
+        [Theory(Skip = "On NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
+        [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
+        public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)
+        {
+            AbstractBuildResult result = BuildSaved(family, otpId);
 
             Assert.Empty(result.Errors);
             Assert.Equal(ResultType.Success, result.Result);
+        }
+
+        private static string[] MenuCommands([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            string xaml = File.ReadAllText(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(file)), "012_Mp3Like/src/MainWindow.xaml"));
+            return Regex.Matches(xaml, @"<MenuItem [^>]*Command=""\{Binding (\w+)\}""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        /// <summary>
+        /// The File menu offers the engineer login (the login dialog, which refuses every login)
+        /// and the unlock through the locker (whose stand-in refuses); the switch to the maker's
+        /// account without a check stays unbound. The view model loads WPF, which Mono lacks, so
+        /// the commands are checked as the window binds them.
+        /// </summary>
+        [Fact]
+        public void MenuOffersTheEngineerLoginAndUnlockButNotTheUncheckedSwitch()
+        {
+            string[] commands = MenuCommands();
+
+            Assert.Contains(nameof(MainViewModel.EngineerModeCommand), commands);
+            Assert.Contains(nameof(MainViewModel.EngineerModeHideCommand), commands);
+            Assert.DoesNotContain(nameof(MainViewModel.FastEngineerModeCommand), commands);
+        }
+
+        /// <summary>
+        /// File > Refresh: the command has the data service raise the event the file explorer
+        /// fills its tree again on.
+        /// </summary>
+        [Fact]
+        public void MenuRefreshRaisesTheEventTheExplorerRefillsOn()
+        {
+            Assert.Contains(nameof(MainViewModel.RefreshCommand), MenuCommands());
+            var dataService = new DataService();
+            object raised = null;
+            dataService.RefreshFileBrowsers += sender => raised = sender;
+
+            dataService.RefreshBrowsers(this);
+
+            Assert.Same(this, raised);
         }
 
         /// <summary>
