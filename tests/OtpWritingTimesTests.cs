@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Quaneno.Core.Getopt;
 using Quaneno.OTP_Writing_Times.Core;
 using Quaneno.OTP_Writing_Times.Core.Collection;
@@ -193,6 +194,39 @@ namespace Quaneno.Tests
 
             Assert.False(result.Item1);
             Assert.Same(client, Assert.Single(project.Account.Users.Value));
+        }
+        [Fact]
+        public void HistoryListTakesTheHistoryWindowsLines()
+        {
+            // Menu_HistoryCommand reads HistoryData and hands it to RevisionHistoryWpf.LoadHistory,
+            // which steps onto the list's first child and inserts the tool's lines after it.
+            var array = (byte[])Quaneno.OTP_Writing_Times.Properties.Resources.ResourceManager.GetObject("HistoryData");
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(new MemoryStream(Encoding.UTF8.GetBytes(Encoding.UTF8.GetChars(array))));
+            var navigator = doc.CreateNavigator();
+            navigator.MoveToRoot();
+            navigator.MoveToFirstChild();
+            navigator.MoveToFirstChild();
+            navigator.InsertElementAfter(string.Empty, "toolname", string.Empty, "OTP_Writing-Times");
+
+            Assert.Equal("history_list", doc.DocumentElement.Name);
+            Assert.Empty(doc.GetElementsByTagName("history_item"));
+        }
+
+        [Fact]
+        public void AboutReadsNameVersionAndCopyrightOfTheExe()
+        {
+            // Menu_AboutCommand opens AboutDialogWpf, which reads these three attributes of the entry
+            // assembly, OTP_Writing-Times.exe.
+            var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OTP_Writing-Times.exe"));
+
+            var name = (Quaneno.Core.QuanenoProductNameAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductNameAttribute), true)[0];
+            var version = (Quaneno.Core.QuanenoProductVersionAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductVersionAttribute), true)[0];
+            var copyright = (Quaneno.Core.QuanenoCopyrightAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoCopyrightAttribute), true)[0];
+
+            Assert.Equal("OTP_Writing-Times 2.39", name.ProductName);
+            Assert.Equal("2.39.250822", version.Version.BuildVersion);
+            Assert.Equal("Copyright (C) 2025 Quaneno", copyright.ToString());
         }
     }
 }
