@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Quaneno.CALVAVO.Core;
 using Quaneno.CALVAVO.Core.Util;
 using Quaneno.CALVAVO.Device;
+using Quaneno.Windows;
 using Xunit;
 
 namespace Quaneno.Tests
@@ -139,6 +142,51 @@ namespace Quaneno.Tests
                 Assert.Empty(project.Connection.BluetoothDevice.List);
                 Assert.False(project.Connection.BluetoothDevice.Enabled);
                 Assert.False(project.Connection.IsBusy);
+            }
+        }
+        [Fact]
+        public void AboutReadsNameVersionAndCopyrightOfTheExe()
+        {
+            // AboutCommand opens AboutDialogWpf, and CheckUpdatesCommand builds the updater's request,
+            // from these attributes of the entry assembly, CALVAVO.exe.
+            var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CALVAVO.exe"));
+
+            var name = (Quaneno.Core.QuanenoProductNameAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductNameAttribute), true)[0];
+            var version = (Quaneno.Core.QuanenoProductVersionAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoProductVersionAttribute), true)[0];
+            var copyright = (Quaneno.Core.QuanenoCopyrightAttribute)exe.GetCustomAttributes(typeof(Quaneno.Core.QuanenoCopyrightAttribute), true)[0];
+
+            Assert.Equal("CALVAVO 1.40", name.ProductName);
+            Assert.Equal("1.40.250904", version.Version.BuildVersion);
+            Assert.Equal("Copyright (C) 2025 Quaneno", copyright.ToString());
+        }
+
+        static string Root([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));
+
+        /// <summary>
+        /// Help > Language sets ViewModel.CultureInfo, which saves the choice; its type holds WPF
+        /// fields that do not load under Mono, so the save is taken as its source writes it. The
+        /// start (CALVAVO.exe's Main) then takes that language before it opens the WPF window.
+        /// </summary>
+        [Fact]
+        public void LanguageTheMenuSavesIsTheOneTheStartReads()
+        {
+            var source = File.ReadAllText(Path.Combine(Root(), "062_QuanenoCALVAVO/src/Core/ViewModel.cs"));
+            var save = Regex.Match(source, @"Registry\.SetValue\(RegistryLocation\.(\w+), \$@""(.+?)"", ""Language""");
+            Registry.SetValue((RegistryLocation)Enum.Parse(typeof(RegistryLocation), save.Groups[1].Value), save.Groups[2].Value, "Language", "zh-TW");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var uiCulture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                var exe = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CALVAVO.exe"));
+                exe.GetType("Startup.Startup").GetMethod("Main").Invoke(null, new object[] { new string[0] });
+
+                Assert.Equal("zh-TW", Thread.CurrentThread.CurrentUICulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(save.Groups[2].Value, false);
             }
         }
     }

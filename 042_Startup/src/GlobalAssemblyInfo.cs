@@ -1,4 +1,5 @@
 using System.Reflection;
+using Quaneno.Core;
 
 [assembly: AssemblyVersion(GlobalAssemblyInfo.MainVersion + "." + GlobalAssemblyInfo.Build + "." + GlobalAssemblyInfo.Revision)]
 [assembly: AssemblyFileVersion(GlobalAssemblyInfo.MainVersion + "." + GlobalAssemblyInfo.Build + "." + GlobalAssemblyInfo.Revision)]
@@ -8,6 +9,11 @@ using System.Reflection;
 [assembly: AssemblyCompany(GlobalAssemblyInfo.Company)]
 [assembly: AssemblyCopyright("Copyright © 2025 Quaneno Technology Co., Ltd.")]
 [assembly: AssemblyTrademark("QUANENO")]
+// The About dialog and Check for Updates read the product name, version and copyright from the
+// entry assembly; the build is the one of QuanenoBuildVersion, the year that of the copyright.
+[assembly: QuanenoProductName(QuanenoAssemblyInfo.QuanenoProductName)]
+[assembly: QuanenoProductVersion(GlobalAssemblyInfo.Major, GlobalAssemblyInfo.Minor, QuanenoAssemblyInfo.NyBuild, QuanenoAssemblyInfo.QuanenoRevision)]
+[assembly: QuanenoCopyright("2025")]
 
 
 internal class GlobalAssemblyInfo

@@ -63,7 +63,7 @@ namespace Quaneno.CALVAVO.Core
                     Thread.CurrentThread.CurrentCulture = value;
                     Thread.CurrentThread.CurrentUICulture = value;
                     // Stores the culture name so the choice is persisted for the next run.
-                    Registry.SetValue(RegistryLocation.LocalMachine, $@"Software\Quaneno\CALVAVO", "Language", value.Name);
+                    Registry.SetValue(RegistryLocation.CurrentUser, $@"Software\Quaneno\CALVAVO", "Language", value.Name);
                     Dictionary<string, string> languages = GuiUtil.GetResourcesString($@"{nameof(Quaneno)}.{nameof(CALVAVO)}.{nameof(Core)}.Ui.");
                     // A culture with no embedded resource keeps the current dictionary, but
                     // commands and the project still switch language.
