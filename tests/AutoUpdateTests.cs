@@ -133,6 +133,18 @@ namespace Quaneno.Tests
             }
         }
 
+        [Fact]
+        public void ServerSettingsShipBesideTheExe()
+        {
+            // UiService reads FtpServer and FtpIntranetServer, NetEnvironment VlanGateways, from
+            // AutoUpdate.exe.config: the servers are this machine.
+            var settings = System.Configuration.ConfigurationManager.OpenExeConfiguration(Exe.Location).AppSettings.Settings;
+
+            Assert.Equal("localhost", settings["FtpServer"].Value);
+            Assert.Equal("127.0.0.1", settings["FtpIntranetServer"].Value);
+            Assert.Equal(string.Empty, settings["VlanGateways"].Value);
+        }
+
         /// <summary>
         /// A small FTP server on localhost: one folder with file names (NLST), files to fetch (SIZE,
         /// RETR), passive mode only.
