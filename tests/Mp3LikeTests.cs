@@ -133,7 +133,7 @@ namespace Quaneno.Tests
             Assert.StartsWith("Cannot convert audio file with details: Encoding voice error: Encoding \"Hello_tmp1.wav\" went wrong!", Assert.Single(result.Errors).Message);
         }
 
-        [Theory(Skip = "On NY5+, the voice line \"V0 = <file> /5\" (Invalid open file with error.)")]
+        [Theory(Skip = "On NY5+, the voice line stops at the encoder: the compiler's factors are not the IxbeZo codec's (set factor not support this function.)")]
         [InlineData(NyChipFamily.IxbeZo, NyOtpId.Ny5Q026A)]
         public void SavedProjectIsBuiltThroughTheQCodeCompiler(NyChipFamily family, NyOtpId otpId)
         {
