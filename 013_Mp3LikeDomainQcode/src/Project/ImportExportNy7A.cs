@@ -478,7 +478,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // The family's bodies are named NY7..., while the family itself is shown by its
                 // own name in the message, so any chip type whose name holds "NY7", in any case
                 // (the enum spells the OTP bodies Ny7P...), passes.
-                if (information == null || !information.CurrentChip.ChipType.ToString().ToUpper().Contains("NY7"))
+                if (information == null || !Quaneno.Util.EnumEx.GetDescription(information.CurrentChip.ChipType).ToUpper().Contains("NY7"))
                 {
                     //檔案格式錯誤
                     var msg = MessageDictionary.GetMessage(14);

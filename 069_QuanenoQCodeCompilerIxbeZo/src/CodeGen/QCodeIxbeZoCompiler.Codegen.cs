@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
                 // them.
                 var formatter = new NyasmFormatterProvider();
                 var optionService = provider.GetService<IOptionService>();
-                brg.OutputDirective(string.Format("list p={0},c=off,m=y", optionService.Body.Id));
+                brg.OutputDirective(string.Format("list p={0},c=off,m=y", Quaneno.Util.EnumEx.GetDescription(optionService.Body.Id)));
                 brg.OutputBlankLine();
 
                 brg.OutputDirective("#include \"Header\\IxbeZo.h\"");

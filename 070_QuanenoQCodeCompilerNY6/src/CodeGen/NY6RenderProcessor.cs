@@ -80,7 +80,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
         /// </summary>
         public void RenderHeader()
         {
-            this.brg.OutputDirective("list p=" + this.prog.Option.Body.Id + ",unlockrsvmem");
+            this.brg.OutputDirective("list p=" + Quaneno.Util.EnumEx.GetDescription(this.prog.Option.Body.Id) + ",unlockrsvmem");
             this.brg.OutputBlankLine();
 
             this.brg.IncludeFile(@"Header\NY6.h");

@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
         public void RenderHeader()
         {
             // The processor id from the options sets the listing target.
-            brg.OutputDirective("list p=" + prog.Option.Body.Id.ToString() + ",unlockrsvmem,c=off");
+            brg.OutputDirective("list p=" + Quaneno.Util.EnumEx.GetDescription(prog.Option.Body.Id) + ",unlockrsvmem,c=off");
             brg.OutputBlankLine();
 
             brg.OutputDirective("#include \"Header\\VALRATRA.h\"");

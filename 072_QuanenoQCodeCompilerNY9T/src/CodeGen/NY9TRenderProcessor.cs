@@ -86,7 +86,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
         {
             // The processor list directive must come first, before the register header is
             // included. The remaining defines depend on the names it brings in.
-            brg.OutputDirective("list p=" + prog.Option.Body.Id.ToString() + ",unlockrsvmem,c=off");
+            brg.OutputDirective("list p=" + Quaneno.Util.EnumEx.GetDescription(prog.Option.Body.Id) + ",unlockrsvmem,c=off");
             brg.IncludeFile("_NY9T_REG.h");
 
             renderReservedRegisters();

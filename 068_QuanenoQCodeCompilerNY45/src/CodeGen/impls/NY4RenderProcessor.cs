@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 		/// </summary>
 		public void RenderHeader()
 		{
-			brg.OutputDirective("list p=" + prog.Option.Body.Id + ",unlockrsvmem,c=off,m=y");
+			brg.OutputDirective("list p=" + Quaneno.Util.EnumEx.GetDescription(prog.Option.Body.Id) + ",unlockrsvmem,c=off,m=y");
 			brg.IncludeFile("_NY4B_REG.h");
 
 			renderReservedRegisters();

@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
         {
             // The processor id is taken from the selected body, and the options are passed to the
             // assembler on the list directive.
-            brg.OutputDirective("list p=" + prog.Option.Body.Id + ",unlockrsvmem,c=off,m=y");
+            brg.OutputDirective("list p=" + Quaneno.Util.EnumEx.GetDescription(prog.Option.Body.Id) + ",unlockrsvmem,c=off,m=y");
 
             // The Middle group uses the NY5A register header and every other group uses NY5B.
             // RenderRoutine makes the same choice for the CALL file.
