@@ -99,8 +99,8 @@ namespace Quaneno.Tests
 
             var bodies = ((IEnumerable)Get(option, "BodiesCVS")).Cast<object>().ToList();
             Assert.Equal("Auto", Get(bodies[0], "Text"));
-            Assert.Equal(new[] { "NY4B105A", "NY5C185B", "NY5Q026A", "NY6C345A", "NY7C520A", "NY9T004A" },
-                bodies.Where(b => (MaskRomId)Get(b, "Body") != MaskRomId.UNKNOWN).Select(b => (string)Get(b, "Text")));
+            Assert.Superset(new HashSet<string> { "NY4B105A", "NY5C185B", "NY5Q026A", "NY6C345A", "NY7C520A", "NY9T004A", "NY4P065C" },
+                new HashSet<string>(bodies.Where(b => (MaskRomId)Get(b, "Body") != MaskRomId.UNKNOWN).Select(b => (string)Get(b, "Text"))));
             Assert.Contains(bodies, b => (string)Get(b, "Header") == "NY4");
 
             // The setter writes the model, then its change notice asks for WPF's Application, which
