@@ -75,6 +75,22 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void PanelShowsTheRecommendedBodyByItsName()
+        {
+            // The constructor builds the menu's WPF images, which do not load under Mono; the panel
+            // reads the project. OpenCommand opens the file, then sets the source body it names.
+            var viewModel = (Quaneno.BelnoRen.Gui.ViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Quaneno.BelnoRen.Gui.ViewModel));
+            typeof(Quaneno.BelnoRen.Gui.ViewModel).GetField("<CodeConverterProject>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(viewModel, new CodeConverterProject());
+            Assert.True(viewModel.CodeConverterProject.Open(Write("p.hex", Program)).Item1);
+            viewModel.IcBody = "PIC12F508";
+
+            // NY8A051S, the recommended body, is NY8A051A's value, whose declared name the target
+            // list shows too; ToString gave any name of the value.
+            Assert.Equal("NY8A051A", viewModel.RecommendedIc);
+        }
+
+        [Fact]
         public void EveryTargetTheWindowOffersOpensItsOptionControlAndConverts()
         {
             var project = Open(Write("p.hex", Program), "PIC12F508");

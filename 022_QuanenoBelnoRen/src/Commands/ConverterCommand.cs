@@ -69,7 +69,7 @@ namespace Quaneno.BelnoRen.Commands
                         null, null, ToolId.CodeConverter),
                         viewModel.UserEngineeringUnlock, false, "", "", false);
                 window.Title = EnumEx.Replace(viewModel.IcBody) + " → "
-                        + EnumEx.Replace(Convert.ToString(viewModel.CodeConverterProject.TargetIcBody.Id))
+                        + EnumEx.Replace(viewModel.CodeConverterProject.TargetIcBody.Id.GetDescription())
                         + " " + viewModel.CodeConverterProject.FilePath.Value;
 
                 window.Owner = FormSingleton.MainForm;

@@ -57,6 +57,7 @@ namespace Quaneno.BelnoRen.Gui
                 _icBody = value ?? string.Empty;
                 if (_icBody != string.Empty) CodeConverterProject.ChangeIcBody(_icBody);
                 OnPropertyChanged(nameof(IcBody));
+                OnPropertyChanged(nameof(RecommendedIc));
             }
         }
 
@@ -64,6 +65,11 @@ namespace Quaneno.BelnoRen.Gui
         /// Target bodies offered for the opened file, with their display text.
         /// </summary>
         public ObservableDictionary<MaskRomId, string> MaskRomIds { get; } = new ObservableDictionary<MaskRomId, string>();
+
+        /// <summary>
+        /// The opened file's recommended body, named as the target list names it.
+        /// </summary>
+        public string RecommendedIc => CodeConverterProject.BinFile?.RecommendedIc.GetDescription().Replace();
 
         private MaskRomId _targetIcBody = (MaskRomId)(-1);
 

@@ -80,7 +80,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
             {
                 // Without a project name the title ends in a trailing space, with no dash.
                 var correctProjectName = string.IsNullOrEmpty(projectName) ? string.Empty : "- " + projectName;
-                var projectBody = vm.MaskRom.Id.ToString();
+                var projectBody = Quaneno.Util.EnumEx.GetDescription(vm.MaskRom.Id);
                 var resourceMode = new ResourceModeHelper();
                 if (string.IsNullOrEmpty(bodyRename))
                 {
