@@ -56,6 +56,20 @@ namespace Quaneno.Tests
             Assert.Single(Directory.GetFiles(dir, "*.cb", SearchOption.AllDirectories));
         }
 
+        [Fact]
+        public void Ny4pBodyIsCompiledAsNy4b()
+        {
+            // An NY4P body has ports A and B (its mask profile is NY4B's), so it is built as NY4B.
+            string dir;
+            var result = Build(Options.Replace("NY4B105A", "NY4P045C") + "Voltage = 3.0V\n\n[Path]\nPowerOn: PowerOn\n", out dir);
+
+            Assert.DoesNotContain(result.Messages, m => m.Severity == MessageSeverity.Error);
+            string[] lines = File.ReadAllLines(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories).Single());
+            Assert.Equal("list p=NY4P045C,unlockrsvmem,c=off,m=y", lines[0].TrimStart('\uFEFF'));
+            Assert.Contains("#define NY4B", lines);
+            Assert.Single(Directory.GetFiles(dir, "*.cb", SearchOption.AllDirectories));
+        }
+
         [Theory]
         [InlineData("Voltage = 9.9V\n\n[Path]\nPowerOn: PowerOn\n", 4, "Config option value expected")]
         [InlineData("Voltage = 3.0V\n\n[Path]\nPowerOn: Missing\n", 7, "Not found identifier: Missing")]

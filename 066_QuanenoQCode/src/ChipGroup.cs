@@ -18,7 +18,7 @@ namespace Quaneno.QCode
         /// </summary>
         [Description("NY4Axxxx")]
         NY4AX = 0x4000,
-        [Description("NY4Bxxxx")]
+        [Description("NY4Bxxxx / NY4Pxxxx / Ny4Pxxxx")]
         NY4BX = 0x4001,
         [Description("NY5AxxxA")]
         NY5AA = 0x5000,
