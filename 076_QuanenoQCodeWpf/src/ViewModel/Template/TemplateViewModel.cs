@@ -89,6 +89,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Template
                     this.ItemSource.Add(new TemplateModelCollection(item));
                 }
             }
+            // The first category starts selected, as the first template of each category does.
+            this.SelectedItem = this.ItemSource.FirstOrDefault();
 
             // Each chip gets its own panel bound to this model, created up front for every chip in
             // the series.
