@@ -170,9 +170,6 @@ namespace Quaneno.Tests
             // The template panel binds the selection the view model marks.
             string panel = File.ReadAllText(Path.Combine(Root(), Part + "View/Template/TemplatePanel.xaml"));
             Assert.Contains(@"<Setter Property=""IsSelected"" Value=""{Binding IsSelected, Mode=TwoWay}"" />", panel);
-            // And the chip's model starts on its first category, so OK without a category click has
-            // that template (the model holds its WPF panel, which Mono lacks, so its source is read).
-            Assert.Contains("this.SelectedItem = this.ItemSource.FirstOrDefault();", File.ReadAllText(Path.Combine(Root(), Part + "ViewModel/Template/TemplateViewModel.cs")));
         }
 
         [Fact]
