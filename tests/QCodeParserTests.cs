@@ -61,6 +61,28 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// A voice line with its options after the file behind " /", as the tree's writers put it,
+        /// parses in the editor (as ParserService parses) with no message, and the voice visitor
+        /// takes each option.
+        /// </summary>
+        [Fact]
+        public void VoiceOptionsAfterTheFileReachTheVoiceVisitor()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "qc-voice-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            TestWave.Write(Path.Combine(dir, "x.wav"), 16000, new short[8000]);
+            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Voice File]\nV0 = x.wav /5 /i=-3 /s\n\n[Path]\nPowerOn: PowerOn\n", Path.Combine(dir, "Song.qc"));
+            var info = parser.Parse();
+            Directory.Delete(dir, true);
+
+            Assert.Empty(parser.Errors);
+            var options = ((Quaneno.QCode.Core.EncodableFile)Assert.Single(info.VoiceFiles.Files)).EncodeOptions;
+            Assert.Equal((Quaneno.Core.VoiceEncodingFactor)5, options["FACTOR"]);
+            Assert.Equal(Quaneno.Core.NoiseFilterEqOptimizerType.Level7, options["OPTIMIZER"]);
+            Assert.Equal(true, options["SPLIT"]);
+        }
+
+        /// <summary>
         /// A voice line as the editor's voice dialogs and MP3-Like's export write it, each option
         /// after the file name behind " /", goes through the NY5+ compiler (QCodeBuilder, as the
         /// editor builds) as far as the same line with its option after a comma: the file name ends

@@ -162,6 +162,8 @@ namespace Quaneno.QCode.Parser.Lexer
             Add(all[FILE_PATH_EXPRESSION], "\"[^\"\\n]*\"|[^\\s;,\"]+", 855);
             Add(all[FILE_PATH_EXPRESSION], @"\n", 856);
             Add(all[FILE_PATH_ARGS_EXPRESSION], @"[A-Za-z]+", 857);
+            // An option as the writers put it after the file, "/5", "/i=-3" or "/s", is one argument.
+            Add(all[FILE_PATH_ARGS_EXPRESSION], @"/[ \t]*[\w.-]+(?:[ \t]*=[ \t]*[\w.-]+)?", 857);
             Add(all[FILE_PATH_ARGS_EXPRESSION], @",", 1);
             Add(all[FILE_PATH_ARGS_EXPRESSION], @"[^\s;,A-Za-z]+", 859);
             Add(all[FILE_PATH_ARGS_EXPRESSION], @"\n", 864);
