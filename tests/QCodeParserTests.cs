@@ -80,6 +80,14 @@ namespace Quaneno.Tests
             Assert.Equal((Quaneno.Core.VoiceEncodingFactor)5, options["FACTOR"]);
             Assert.Equal(Quaneno.Core.NoiseFilterEqOptimizerType.Level7, options["OPTIMIZER"]);
             Assert.Equal(true, options["SPLIT"]);
+
+            // The NX1 dialog writes the subband algorithm by its name, "SBC-1".
+            TestWave.Write(Path.Combine(Directory.CreateDirectory(dir).FullName, "x.wav"), 16000, new short[8000]);
+            parser = new QCodeParser("[Option]\nICBody = NX11FS23A\nClient = Quaneno\nVoltage = 3.0V\n\n[Voice File]\nV0 = x.wav /algorithm=SBC-1\n\n[Path]\nPowerOn: PowerOn\n", Path.Combine(dir, "Song.qc"));
+            info = parser.Parse();
+            Directory.Delete(dir, true);
+            Assert.Empty(parser.Errors);
+            Assert.Equal(Quaneno.Core.VoiceEncodingAlgorithm.SBC1, ((Quaneno.QCode.Core.EncodableFile)Assert.Single(info.VoiceFiles.Files)).EncodeOptions["ALGORITHM"]);
         }
 
         /// <summary>

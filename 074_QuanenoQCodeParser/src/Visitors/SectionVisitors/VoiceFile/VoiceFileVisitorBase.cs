@@ -112,9 +112,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.VoiceFile
 
         /// <summary>
         /// Captures options of the form "/name" or "/name=value"; both parts are word characters
-        /// with an optional leading minus, e.g. "/F=-2" gives param F and value -2.
+        /// with an optional leading minus, e.g. "/F=-2" gives param F and value -2; a value may
+        /// hold inner minus signs too, as "/algorithm=SBC-1" does.
         /// </summary>
-        public static Regex ParamRegex { get; } = new Regex("\\/[\\t ]*(?<param>(\\-?\\w+))([\\t ]*=(?<value>(\\-?\\w+)))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+        public static Regex ParamRegex { get; } = new Regex("\\/[\\t ]*(?<param>(\\-?\\w+))([\\t ]*=(?<value>(\\-?\\w+(\\-\\w+)*)))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
         /// <summary>
         /// The option helpers return true when they handle param, so callers can try them in turn.
