@@ -145,7 +145,7 @@ namespace Quaneno.QTone.Command
             {
                 this.SentencesUsedStatus_2nd.Add(tabel.Key, new List<bool>(new bool[qToneProject.Sentences_Page2[tabel.Key].SentenceCount]));
                 // The first step with no section fails the check; the grid moves to that row,
-                // column 2, and the message gives the step number padded to three digits, for
+                // column 3, and the message gives the step number padded to three digits, for
                 // example 7 becomes "007".
                 foreach (var step in tabel.Value.Where(step => { return step.Section.Value == null; }))
                 {
@@ -158,7 +158,7 @@ namespace Quaneno.QTone.Command
                             case StepTableType.Sentences_2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
                             default: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky1StepDataGridPanel>(tabItem); break;
                         }
-                        GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 2);
+                        GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 3);
                     }
                     // Trailing empty entries dropped by BuildRemoveEmpty are put back before the
                     // message, so the user sees the project as it was.
@@ -193,7 +193,7 @@ namespace Quaneno.QTone.Command
                             case StepTableType.Sentences_2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
                             default: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky1StepDataGridPanel>(tabItem); break;
                         }
-                        GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 2);
+                        GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 3);
                     }
                     ReLoadEmpty(qToneProject, result);
                     MessageBoxFactory.MessageBoxShow(window, ErrorCode.W0006, tabel.Value.Text, string.Format("{0:000}", step.StepIndex));
