@@ -234,8 +234,8 @@ namespace Quaneno.QCode.Wpf.Command
 				if(obj is VoiceEncodingFactor)
 				{
 					factor = (VoiceEncodingFactor)obj;
-					// PCM is written by enum name and other factors by integer value.
-					LayoutManager.AddArg(list, factor == VoiceEncodingFactor.Factor16_PCM ? factor.ToString() : String.Format("{0}", (int)factor));
+					// PCM is written by name and other factors by integer value, as the visitor reads them.
+					LayoutManager.AddArg(list, factor == VoiceEncodingFactor.PCM ? "PCM" : String.Format("{0}", (int)factor));
 				}
 			}
 			if (args.ContainsKey("FRAMESIZE"))
@@ -305,7 +305,7 @@ namespace Quaneno.QCode.Wpf.Command
 		{
 			var args = new List<string>();
 			// Same factor rule as the NY5 and NY4 commands: PCM by name, others by number.
-			var arg = vm.Factor.Value == VoiceEncodingFactor.Factor16_PCM ? vm.Factor.Value.ToString() : String.Format("{0}", (int)vm.Factor.Value);
+			var arg = vm.Factor.Value == VoiceEncodingFactor.PCM ? "PCM" : String.Format("{0}", (int)vm.Factor.Value);
 			LayoutManager.AddArg(args, arg);
 			LayoutManager.AddArg(args, vm.Split.Value ? "s" : null);
 			LayoutManager.AddArg(args, vm.Mark.Value ? "m" : null);
@@ -326,7 +326,7 @@ namespace Quaneno.QCode.Wpf.Command
 			var vm = CreateOptionViewModel(CurrentProject, global::Quaneno.QCode.Core.FileType.V5X);
 			if (ShowDialog<NY5QCodeFileWindow>(vm))
 				ReplaceVoiceFileSection(CurrentProject, vm, item => CreateArgs(
-					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value ? value : VoiceEncodingFactor.Factor16_PCM,
+					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value ? value : VoiceEncodingFactor.PCM,
 					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.SPLIT, out var split) && split is bool s && s,
 					item.Options.TryGetValue(global::Quaneno.QCode.Core.EncodableFile.MARK, out var mark) && mark is bool m && m));
 		}
@@ -341,7 +341,7 @@ namespace Quaneno.QCode.Wpf.Command
 		public static string[] CreateArgs(VoiceEncodingFactor factor, bool split, bool mark)
 		{
 			var args = new List<string>();			
-			var arg = factor == VoiceEncodingFactor.Factor16_PCM ? factor.ToString() : String.Format("{0}", (int)factor);
+			var arg = factor == VoiceEncodingFactor.PCM ? "PCM" : String.Format("{0}", (int)factor);
 			LayoutManager.AddArg(args, arg);
 			LayoutManager.AddArg(args, split ? "s" : null);
 			LayoutManager.AddArg(args, mark ? "m" : null);
@@ -378,8 +378,9 @@ namespace Quaneno.QCode.Wpf.Command
 				if(obj is VoiceEncodingFactor)
 				{
 					factor = (VoiceEncodingFactor)obj;
-					// Here the factor is always written by enum name, never by number.
-					LayoutManager.AddArg(list, factor.ToString());
+					// Written by its description (PCM, ADPCM4, ADPCM5), as the visitor reads it; ToString
+					// may give another name that shares the value.
+					LayoutManager.AddArg(list, factor.GetDescription());
 				}
 			}
 			if (args.ContainsKey("NOISEFILTER"))
@@ -443,7 +444,7 @@ namespace Quaneno.QCode.Wpf.Command
 				{
 					factor = (VoiceEncodingFactor)obj;
 					// Factor14_15 is passed as null, so no factor argument is written for it.
-					LayoutManager.AddArg(args, factor == VoiceEncodingFactor.Factor14_15 ? null : factor.ToString());
+					LayoutManager.AddArg(args, factor == VoiceEncodingFactor.Factor14_15 ? null : factor.GetDescription());
 				}
 			}
 			if (options.ContainsKey("NOISEFILTER"))

@@ -198,9 +198,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile
         protected override bool GetFileInfo(IAudioSource audioSource)
         {
             this.Options.Clear();
-            if (this.QCodeFile is EncodableFile encodable && encodable.EncodeOptions != null)
+            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? (this.QCodeFile as MissingFile)?.EncodeOptions;
+            if (options != null)
             {
-                foreach (var pair in encodable.EncodeOptions)
+                foreach (var pair in options)
                     this.Options[pair.Key] = pair.Value;
             }
             if (audioSource == null)

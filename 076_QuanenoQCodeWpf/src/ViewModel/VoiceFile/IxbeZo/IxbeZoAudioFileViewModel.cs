@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo
         /// <summary>
         /// The coding factor; PCM when the file names none.
         /// </summary>
-        public FactorItemViewModel Factor { get; } = new FactorItemViewModel { Value = VoiceEncodingFactor.Factor16_PCM, Text = "PCM" };
+        public FactorItemViewModel Factor { get; } = new FactorItemViewModel { Value = VoiceEncodingFactor.PCM, Text = "PCM" };
 
         public BooleanOptionViewModel Split { get; } = new BooleanOptionViewModel();
 
@@ -54,11 +54,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo
 
         protected override bool GetFileInfo(IAudioSource audioSource)
         {
-            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? new Dictionary<string, object>();
+            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? (this.QCodeFile as MissingFile)?.EncodeOptions ?? new Dictionary<string, object>();
             if (options.TryGetValue(EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value)
             {
                 this.Factor.Value = value;
-                this.Factor.Text = value == VoiceEncodingFactor.Factor16_PCM ? "PCM" : ((int)value).ToString();
+                this.Factor.Text = value == VoiceEncodingFactor.PCM ? "PCM" : ((int)value).ToString();
             }
             this.Split.SetValue(options.TryGetValue(EncodableFile.SPLIT, out var split) && split is bool s && s, false);
             this.Mark.SetValue(options.TryGetValue(EncodableFile.MARK, out var mark) && mark is bool m && m, false);
