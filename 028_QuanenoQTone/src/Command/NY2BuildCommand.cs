@@ -155,7 +155,7 @@ namespace Quaneno.QTone.Command
                         DataGrid dataGrid;
                         switch (tabel.Value.TableType)
                         {
-                            case StepTableType.Sentences_2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
+                            case StepTableType.OKY2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
                             default: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky1StepDataGridPanel>(tabItem); break;
                         }
                         GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 3);
@@ -190,7 +190,7 @@ namespace Quaneno.QTone.Command
                         DataGrid dataGrid;
                         switch (tabel.Value.TableType)
                         {
-                            case StepTableType.Sentences_2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
+                            case StepTableType.OKY2: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky2StepDataGridPanel>(tabItem); break;
                             default: dataGrid = DependencyFactory.GetFirstChildOfTypes<Oky1StepDataGridPanel>(tabItem); break;
                         }
                         GuiFactory.ChangeDataGridCurrentCell(dataGrid, step.StepIndex, 3);
