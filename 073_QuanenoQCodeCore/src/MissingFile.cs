@@ -4,9 +4,10 @@ namespace Quaneno.QCode.Core
 {
     /// <summary>
     /// Stands for a project file whose type could not be recognised, or a file that no longer
-    /// exists on disk.
+    /// exists on disk. It keeps the encoding options the script gives the file, as an encodable
+    /// file does, so the voice dialogs write them back.
     /// </summary>
-    public class MissingFile : QCodeFileBase
+    public class MissingFile : QCodeFileBase, IEncodableFile
     {
         public MissingFile()
         {

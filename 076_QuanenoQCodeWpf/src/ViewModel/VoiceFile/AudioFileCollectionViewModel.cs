@@ -198,7 +198,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile
         protected override bool GetFileInfo(IAudioSource audioSource)
         {
             this.Options.Clear();
-            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? (this.QCodeFile as MissingFile)?.EncodeOptions;
+            var options = (this.QCodeFile as IEncodableFile)?.EncodeOptions;
             if (options != null)
             {
                 foreach (var pair in options)

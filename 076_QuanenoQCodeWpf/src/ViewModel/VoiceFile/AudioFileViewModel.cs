@@ -143,7 +143,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile
         /// </summary>
         public void ChangeFile(string path)
         {
-            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? (this.QCodeFile as MissingFile)?.EncodeOptions;
+            var options = (this.QCodeFile as IEncodableFile)?.EncodeOptions;
             this.Load(QCodeFileFactory.Create(this.Label, path, path, options));
         }
 

@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.IxbeZo
 
         protected override bool GetFileInfo(IAudioSource audioSource)
         {
-            var options = (this.QCodeFile as EncodableFile)?.EncodeOptions ?? (this.QCodeFile as MissingFile)?.EncodeOptions ?? new Dictionary<string, object>();
+            var options = (this.QCodeFile as IEncodableFile)?.EncodeOptions ?? new Dictionary<string, object>();
             if (options.TryGetValue(EncodableFile.FACTOR, out var factor) && factor is VoiceEncodingFactor value)
             {
                 this.Factor.Value = value;
