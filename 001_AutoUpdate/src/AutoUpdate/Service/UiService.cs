@@ -66,7 +66,12 @@ namespace AutoUpdate.Service
                 // 沒有再回傳向內網
                 try
                 {
-                    return CheckFtpDirectory(FtpUserName, FtpPassword, list);
+                    var isConnected = CheckFtpDirectory(FtpUserName, FtpPassword, list);
+                    if (isConnected)
+                    {
+                        FtpAddressList = list;
+                    }
+                    return isConnected;
                 }
                 catch (Exception fe)
                 {
