@@ -335,7 +335,7 @@ namespace AutoUpdate
                 { s++; }
 
                 e = str.IndexOf(" ", s);
-                while (Char.IsDigit(str[e + 1]) == false)
+                while (e >= 0 && Char.IsDigit(str[e + 1]) == false)
                 { e = str.IndexOf(" ", e + 1); }
 
                 if (e > s)
