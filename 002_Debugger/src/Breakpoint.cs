@@ -84,9 +84,10 @@ namespace Debugger
 
 		public override int GetHashCode()
 		{
-			// The hash is identity-based, so two breakpoints that are Equal can land in different
-			// hash buckets.
-			return base.GetHashCode();
+			// The hash uses the file name (ignoring case), line and column, so two breakpoints that
+			// are Equal land in the same hash bucket.
+			int hash = (_fileName == null) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(_fileName);
+			return ((hash * 397) ^ _lineNumber) * 397 ^ _columnNumber;
 		}
 
 		/// <summary>
