@@ -46,8 +46,8 @@ namespace Debugger.DebugInfomation
 
             _alreadyParsed = _parsers[FileType.D].ParseDebugInfoFile(debugInfoFileName);
             // The ternary binds looser than &&: the listing file is skipped only when listings are
-            // supported and no name is given. Otherwise it is parsed and its result is ANDed in.
-            _alreadyParsed &= _isListingFileValid && string.IsNullOrEmpty(listingFileName)
+            // not supported and no name is given. Otherwise it is parsed and its result is ANDed in.
+            _alreadyParsed &= !_isListingFileValid && string.IsNullOrEmpty(listingFileName)
                 ? true : _parsers[FileType.Ln].ParseListingFile(listingFileName);
 
             return _alreadyParsed;
