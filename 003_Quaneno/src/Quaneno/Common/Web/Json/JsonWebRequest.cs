@@ -88,11 +88,11 @@ namespace Quaneno.Common.Web.Json
             {
                 //Request Data Setting
                 HttpWebRequest httpWebRequest = WebRequest.Create(uri) as HttpWebRequest;
-                // With null data, Method and ContentType stay at their defaults, so the request
-                // goes out as a bodyless GET whatever method was passed.
+                // With null data, ContentType stays at its default and the request goes out
+                // without a body, using the method that was passed.
+                httpWebRequest.Method = method;
                 if (data != null)
                 {
-                    httpWebRequest.Method = method;
                     httpWebRequest.ContentType = "application/json";
                     // Serialized by the runtime type of data, not by a declared type.
                     DataContractJsonSerializer dcSerializer = new DataContractJsonSerializer(data.GetType());
@@ -103,13 +103,17 @@ namespace Quaneno.Common.Web.Json
                 }
 
                 //Read Response Data
-                HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
-                DataContractJsonSerializer dcSerializerRes = new DataContractJsonSerializer(typeof(T));
-                Stream inStream = httpWebResponse.GetResponseStream();
-                T res = (T)dcSerializerRes.ReadObject(inStream);
-                inStream.Close();
-                httpWebResponse.Close();
-                return res;
+                using (HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse)
+                {
+                    DataContractJsonSerializer dcSerializerRes = new DataContractJsonSerializer(typeof(T));
+                    using (Stream inStream = httpWebResponse.GetResponseStream())
+                    {
+                        T res = (T)dcSerializerRes.ReadObject(inStream);
+                        inStream.Close();
+                        httpWebResponse.Close();
+                        return res;
+                    }
+                }
             }
             catch (WebException webEx)
             {
