@@ -37,8 +37,8 @@ namespace Quaneno.QFile
         private FormatException ErrorMessageException { get; } = new FormatException("not a md file format.");
 
         /// <summary>
-        /// Builds and writes the whole container in the constructor; any exception is swallowed
-        /// after closing, so a failed write can leave a partial file with no error raised.
+        /// Builds and writes the whole container in the constructor; any exception is rethrown
+        /// after closing, so a failed write raises an error to the caller.
         /// </summary>
         protected AbstractMdFileWriter(Stream outStream, QmdFile qmdFile, QuanenoRiffFileInfo info) : base(outStream, info)
         {
@@ -82,6 +82,7 @@ namespace Quaneno.QFile
             catch
             {
                Close();
+               throw;
             }
         }
 
