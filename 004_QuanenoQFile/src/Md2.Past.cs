@@ -381,6 +381,7 @@ namespace Quaneno.QFile
         #region Constructor
 
         public Md2MidiData(string filePath)
+            : this()
         {
             string fileExtension = Path.GetExtension(filePath);
             string fileName = Path.GetFileNameWithoutExtension(filePath);
