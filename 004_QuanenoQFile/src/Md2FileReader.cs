@@ -64,9 +64,8 @@ namespace Quaneno.QFile
                 }
             }
 
-            // The check is on base.Info rather than FileInfo, so a file without a bif chunk can
-            // still pass here.
-            if (base.Info == null)
+            // A file without a bif chunk is rejected here as well.
+            if (base.Info == null || FileInfo == null)
             {
                 throw ErrorMessageException;
             }
