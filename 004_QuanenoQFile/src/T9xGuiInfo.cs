@@ -214,6 +214,7 @@ namespace Quaneno.QFile
                 // Version 4 has the per-key enlarge field but nothing after version 3's fields.
                 if (3 == t9XFileVersion || 4 == t9XFileVersion)
                 {
+                    this.EnlargeEnable = isEnlargeSettingFromKeyAndGroup;
                     chunk.EndChunk = true;
                     reader.BaseStream.Position = lastStremPosition;
                     return;
