@@ -87,8 +87,8 @@ namespace Quaneno.ElfFormat.DwarfFormat
 
 		private IDieAttr GetDieValue(AttrPair form, byte[] data, int offset, out int len)
 		{
-			// Forms not listed return null with length 0, which puts every following attribute of
-			// the record out of step.
+			// Codes that DwarfForm does not name return null with length 0, which puts every
+			// following attribute of the record out of step.
 			IDieAttr dieValue = null;
 			len = 0;
 			DwarfAttrName name = form.Name;
@@ -96,12 +96,31 @@ namespace Quaneno.ElfFormat.DwarfFormat
 			{
 				case DwarfForm.data1:
 				case DwarfForm.flag:
+				case DwarfForm.ref1:
 					CheckRange(data, offset, 1);
 					// data1 and flag keep a single byte, which is always 0 to 255.
 					dieValue = new DataDieAttr { Name = name, Data = data[offset] };
 					len = 1;
 					break;
+				case DwarfForm.flag_present:
+					// flag_present has no bytes in the record; its presence means true.
+					dieValue = new DataDieAttr { Name = name, Data = 1 };
+					len = 0;
+					break;
+				case DwarfForm.udata:
+					CheckRange(data, offset, 1);
+					int uv = LEB128.DecodeUnsigned(data, offset);
+					dieValue = new DataDieAttr { Name = name, Data = uv };
+					len = LEB128.GetLength(data, offset);
+					break;
+				case DwarfForm.sdata:
+					CheckRange(data, offset, 1);
+					int sv = LEB128.Decode(new BinaryReader(new MemoryStream(data, offset, data.Length - offset)));
+					dieValue = new DataDieAttr { Name = name, Data = sv };
+					len = LEB128.GetLength(data, offset);
+					break;
 				case DwarfForm.data2:
+				case DwarfForm.ref2:
 					CheckRange(data, offset, 2);
 					ushort v1 = BitConverter.ToUInt16(data, offset);
 					dieValue = new DataDieAttr { Name = name, Data = v1 };
@@ -110,11 +129,19 @@ namespace Quaneno.ElfFormat.DwarfFormat
 				case DwarfForm.addr:
 				case DwarfForm.data4:
 				case DwarfForm.ref4:
+				case DwarfForm.ref_addr:
 				case DwarfForm.sec_offset:
 					CheckRange(data, offset, 4);
 					int v2 = BitConverter.ToInt32(data, offset);
 					dieValue = new DataDieAttr { Name = name, Data = v2 };
 					len = 4;
+					break;
+				case DwarfForm.data8:
+					CheckRange(data, offset, 8);
+					// Data holds the low 32 bits.
+					int v4 = BitConverter.ToInt32(data, offset);
+					dieValue = new DataDieAttr { Name = name, Data = v4 };
+					len = 8;
 					break;
 				case DwarfForm.String:
 					string str = GetString(data, offset, out len);
@@ -138,14 +165,17 @@ namespace Quaneno.ElfFormat.DwarfFormat
 					dieValue = dieValue2;
 					break;
 				case DwarfForm.block2:
-					CheckRange(data, offset, 2);
-					len = BitConverter.ToInt16(data, offset);
-					offset += 2;
+				case DwarfForm.block4:
+					// block2 has a 2-byte length, block4 a 4-byte one.
+					int width = form.DataForm == DwarfForm.block2 ? 2 : 4;
+					CheckRange(data, offset, width);
+					len = width == 2 ? BitConverter.ToInt16(data, offset) : BitConverter.ToInt32(data, offset);
+					offset += width;
 					CheckRange(data, offset, len);
 					dieValue2 = new ByteArrayDieAttr { Name = name };
 					dieValue2.Data = new byte[len];
 					Array.Copy(data, offset, dieValue2.Data, 0, len);
-					len = len + 2;
+					len = len + width;
 					dieValue = dieValue2;
 					break;
 				case DwarfForm.block:

@@ -69,6 +69,7 @@ namespace Quaneno.ElfFormat.DwarfFormat
         ref4 = 0x13,
         sec_offset = 0x17,
         DW_FORM_sec_offset = sec_offset,
+        flag_present = 0x19,
     }
 
     /// <summary>
