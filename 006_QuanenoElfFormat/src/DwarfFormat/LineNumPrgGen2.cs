@@ -238,11 +238,15 @@ namespace Quaneno.ElfFormat.DwarfFormat
             int value = targetAddress - _address;
 
             // The check uses value + 1 as a safety margin; a negative delta is never advanced,
-            // since advance_pc operands are unsigned.
+            // since advance_pc operands are unsigned, so the address is set directly instead.
             bool overSpecialOpcode = (value + 1) * Header.LineRange + Header.OpcodeBase > 255;
             if (overSpecialOpcode && value >= 0)
             {
                 AdjustAddress(targetAddress, opcodes);
+            }
+            else if (value < 0)
+            {
+                opcodes.AddRange(SetAddress(targetAddress));
             }
         }
 
