@@ -319,8 +319,10 @@ namespace Quaneno.ElfFormat
                 sect.SerializeHeader(bwriter);
             }
 
-            bwriter.BaseStream.Seek(this.Symtab.Header.Offset, SeekOrigin.Begin);
-            this.Symtab.Serialize(bwriter);
+            if (this.Symtab != null) {
+                bwriter.BaseStream.Seek(this.Symtab.Header.Offset, SeekOrigin.Begin);
+                this.Symtab.Serialize(bwriter);
+            }
 
             this.ElfHeader.Shentsize = 40;
             bwriter.BaseStream.Seek(0, SeekOrigin.Begin);
