@@ -164,9 +164,10 @@ namespace Quaneno.ElfFormat.LibDwarf
 
 
             //source file list
-            if (LibdwarfWrapper.dwarf_srcfiles(die, out linebuf, out srccount, out _) != ResultType.DW_DLV_OK)
+            var srcFilesRet = LibdwarfWrapper.dwarf_srcfiles(die, out linebuf, out srccount, out _);
+            if (srcFilesRet != ResultType.DW_DLV_OK)
             {
-                return false;
+                return srcFilesRet == ResultType.DW_DLV_NO_ENTRY;
             }
             for (int i = 0; i < srccount; ++i)
             {
@@ -176,9 +177,10 @@ namespace Quaneno.ElfFormat.LibDwarf
 
             //source row
             IntPtr lineTable;
-            if (LibdwarfWrapper.dwarf_srclines_b(die, out _, out linecount, out lineTable, out err) != ResultType.DW_DLV_OK)
+            var srcLinesRet = LibdwarfWrapper.dwarf_srclines_b(die, out _, out linecount, out lineTable, out err);
+            if (srcLinesRet != ResultType.DW_DLV_OK)
             {
-                return false;
+                return srcLinesRet == ResultType.DW_DLV_NO_ENTRY;
             }
                 
             var lineCountVal = linecount.ToInt32();
@@ -511,7 +513,7 @@ namespace Quaneno.ElfFormat.LibDwarf
             if (LibdwarfWrapper.dwarf_get_loclist_c(attrbuf, out var locListHead, out var locListCount, out err) ==
                 ResultType.DW_DLV_OK)
             {
-                for (uint indexLocList = 0; indexLocList < locListCount; indexLocList++)
+                for (uint indexLocList = 0; indexLocList < locListCount && locListHead != IntPtr.Zero; indexLocList++)
                 {
                     if (LibdwarfWrapper.dwarf_get_locdesc_entry_d(locListHead, indexLocList, out var lleValue,
                                                                   out _, out _, out var isDefaultEntry,
@@ -543,12 +545,15 @@ namespace Quaneno.ElfFormat.LibDwarf
                             else
                             {
                                 LibdwarfWrapper.dwarf_dealloc_loc_head_c(locListHead);
+                                locListHead = IntPtr.Zero;
+                                break;
                             }
                         }
                     }
                     else
                     {
                         LibdwarfWrapper.dwarf_dealloc_loc_head_c(locListHead);
+                        locListHead = IntPtr.Zero;
                     }
                 }
             }
@@ -592,7 +597,10 @@ namespace Quaneno.ElfFormat.LibDwarf
 
             tmpSymbol.Size = CalculateSymbolSize(tmpSymbol.CType);
             SymbolList.Add(tmpSymbol);
-            LibdwarfWrapper.dwarf_dealloc_loc_head_c(locListHead);
+            if (locListHead != IntPtr.Zero)
+            {
+                LibdwarfWrapper.dwarf_dealloc_loc_head_c(locListHead);
+            }
         }
 
         private int CalculateSymbolSize(CType type)
@@ -966,6 +974,14 @@ namespace Quaneno.ElfFormat.LibDwarf
                     return new CStruct(actualName, fieldList);
                 
                 case TagType.DW_TAG_pointer_type:
+                    if (LibdwarfWrapper.dwarf_bytesize(outDie, out size, out err) != ResultType.DW_DLV_OK)
+                    {
+                        return null;
+                    }
+                    return new CBaseType {
+                        Size = (int)size,
+                        Encoding = CVariableEncoding.Unsigned
+                    };
                 case TagType.DW_TAG_typedef:
                 case TagType.DW_TAG_const_type:
                 case TagType.DW_TAG_volatile_type:
@@ -1052,7 +1068,17 @@ namespace Quaneno.ElfFormat.LibDwarf
         {
             try
             {
-                var bytes = Encoding.Unicode.GetBytes(Marshal.PtrToStringUni(ptr));
+                var byteList = new List<byte>();
+                for (int i = 0; ; ++i)
+                {
+                    byte b = Marshal.ReadByte(ptr, i);
+                    if (b == 0)
+                    {
+                        break;
+                    }
+                    byteList.Add(b);
+                }
+                var bytes = byteList.ToArray();
                 var tmpPtr = Encoding.UTF8.GetString(bytes);
 
                 if (tmpPtr.Contains("\0"))
