@@ -25,7 +25,7 @@ namespace Quaneno.ElfFormat.Sections {
         public override void LoadBytes(byte[] data) { }
 
         public void AddData(byte[] data) {
-            this.Header.Size = data.Length;
+            this.Header.Size += data.Length;
         }
 
         #endregion Methods
