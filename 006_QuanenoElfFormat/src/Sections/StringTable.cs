@@ -132,5 +132,7 @@ public class StringTable : Section
             _strList.Add(tstr);
             idx = i + 1;
         }
+
+        _idx = idx;
     }
 }
