@@ -64,7 +64,7 @@ public class SymbolTable : Section, IEnumerable<SymbolEntry>
 
         //有可能存在 xxx\0xx 的情况, 所以需要用到Name String的映射来
         //确切的搜索.
-        return _nameMap[strp];
+        return _nameMap.TryGetValue(strp, out var sym) ? sym : null;
     }
 
     public override byte[] GetBytes()
