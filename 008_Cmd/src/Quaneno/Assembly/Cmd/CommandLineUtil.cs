@@ -154,18 +154,24 @@ namespace Quaneno.Assembly.Cmd {
                 writer.WriteLine("error: define symbol must assign a value. use -h to show the command line help.");
                 return false;
             }
-            // An invalid number throws from Int32.Parse rather than returning false.
+            // An invalid number writes an error and returns false.
             string name = pair[0].Trim(new[] { '\0', ' ' });
             string value = pair[1].Trim(new[] { '\0', ' ' });
             int intValue;
+            bool parsed;
             if (value.StartsWith("$", StringComparison.Ordinal))
             {
                 // hex
-                intValue = Int32.Parse(value.Substring(1, value.Length - 1), System.Globalization.NumberStyles.HexNumber);
+                parsed = Int32.TryParse(value.Substring(1, value.Length - 1), System.Globalization.NumberStyles.HexNumber, NumberFormatInfo.CurrentInfo, out intValue);
             }
             else
             {
-                intValue = Int32.Parse(value, System.Globalization.NumberStyles.Integer);
+                parsed = Int32.TryParse(value, System.Globalization.NumberStyles.Integer, NumberFormatInfo.CurrentInfo, out intValue);
+            }
+            if (!parsed)
+            {
+                writer.WriteLine("error: define symbol value is not a valid number: " + arg);
+                return false;
             }
             model.DefineSymbol[name] = intValue;
             return true;
