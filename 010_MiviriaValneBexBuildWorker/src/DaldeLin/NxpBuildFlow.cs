@@ -216,13 +216,14 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
             _curErrorNum++;
         }
         /// <summary>
-        /// Splits a gcc style message on ':'. With four parts the first part is skipped, so
+        /// Splits a gcc style message on ':'. With four or more parts and a one-letter drive as
+        /// the first part, that part is skipped, so
         /// "C:\a.c:12: msg" gives file " \a.c", line "12" and text " msg". With fewer than three
         /// parts, all outputs stay empty.
         /// </summary>
         private void ParsingMessage(string message, out string fileName, out string line, out string description)
         {
-            System.Windows.Forms.MessageBox.Show(message);
+            System.Diagnostics.Debug.WriteLine(message);
             fileName = string.Empty;
             line = string.Empty;
             description = string.Empty;
@@ -232,7 +233,7 @@ namespace Miviria.ValneBex.BuildWorker.DaldeLin
                 return;
             }
             int defaultIndex = 0;
-            if( temp.Length == 4)
+            if( temp.Length >= 4 && temp[0].Trim().Length == 1)
             {
                 defaultIndex = 1;
             }
