@@ -18,7 +18,7 @@ namespace Miviria.ValneBex.BuildWorker {
 		protected override string GetArg() {
 			// "-O binary" writes the loadable contents of the ELF input to the output path as a
 			// raw image.
-			return string.Format("-O binary {0} {1}", this._input, this._output);
+			return string.Format("-O binary \"{0}\" \"{1}\"", this._input, this._output);
 		}
 	}
 }
