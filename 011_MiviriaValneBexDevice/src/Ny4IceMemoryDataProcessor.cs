@@ -30,8 +30,8 @@ namespace Miviria.ValneBex.Device
 
         #region 靜態欄位
         /// <summary>
-        /// This list is static and filled from instance constructors, so its contents depend on how
-        /// many processors have been created.
+        /// This list is static and refilled by each instance constructor, so it holds the groups of
+        /// the most recently created processor.
         /// </summary>
         internal static List<IceRegister[]> Ny4RegisterGroup = new List<IceRegister[]>();
 
@@ -376,8 +376,8 @@ namespace Miviria.ValneBex.Device
             : base(iceDevice, bodyName)
         {
             // The register group list is static and shared by every instance. Each construction
-            // appends three more arrays without clearing the list, so a second processor doubles
-            // the entries that ParseRegisterValue and the lookups walk.
+            // clears the list and adds its three arrays, so it holds the latest processor's groups.
+            Ny4RegisterGroup.Clear();
             Ny4RegisterGroup.Add(Ny4Register);
             Ny4RegisterGroup.Add(Ny4State);
 
@@ -408,8 +408,7 @@ namespace Miviria.ValneBex.Device
                 groupIdx = 2;
             }
             // The index into the shared list assumes the three groups this constructor adds sit at
-            // positions 0-2. If the list has been filled by more than one instance, those first
-            // three entries still come from the first instance.
+            // positions 0-2. Those entries come from the most recently constructed instance.
             registerGroup = Ny4RegisterGroup[groupIdx];
             return true;
         }
@@ -552,8 +551,8 @@ namespace Miviria.ValneBex.Device
 
         protected void ParseRegisterValue(Int32[] regData)
         {
-            // The walk visits every group in the shared list, including duplicates added by later
-            // instances, so repeated construction repeats this work.
+            // The walk visits every group in the shared list, which holds the three groups of the
+            // most recently constructed instance.
             foreach (var registerGroup in Ny4RegisterGroup)
             {
                 foreach (var registerData in registerGroup)
