@@ -400,13 +400,12 @@ namespace Miviria.ValneBex.Device
         { 
             // Each 34-byte record in the dump is 32 data bytes followed by 2 bytes of extra bits.
             // For example, a 3400-byte dump holds 100 records: the rom buffer is 100 * 2 + 1 = 201
-            // bytes and the dat buffer is 3400 - 201 = 3199 bytes. Only the first 3200 - 1
-            // positions matter, because the loop writes just 100 * 32 = 3200 data bytes.
+            // bytes and the dat buffer is at least 100 * 32 = 3200 bytes, because the loop writes
+            // 100 * 32 = 3200 data bytes.
             var rom = new byte[receive.Length / 34 * 2 + 1];
-            // dat is sized from what remains after rom, so it comes out one byte short of records
-            // * 32. A dump whose length is an exact multiple of 34 therefore writes past the end
-            // of dat on its last data byte.
-            var dat = new byte[receive.Length - rom.Length];
+            // dat is sized from what remains after rom, but never less than records * 32, so a
+            // dump whose length is an exact multiple of 34 still has room for its last data byte.
+            var dat = new byte[Math.Max(receive.Length - rom.Length, receive.Length / 34 * 32)];
 
             int dest = 0, romDest = 0, src = 0;
             // A trailing partial record (receive.Length % 34 bytes) is ignored, since the loop
