@@ -362,11 +362,12 @@ namespace Miviria.ValneBex.Device
         public Ny7IceMemoryDataProcessor(IEmulator iceDevice, string bodyName)
             : base(iceDevice, bodyName)
         {
+            Ny7RegisterGroup.Clear();
             Ny7RegisterGroup.Add(Ny7Register);
             Ny7RegisterGroup.Add(Ny7State);
             Ny7RegisterGroup.Add(Ny7Channel);
-            // The list is static, so each new processor appends four more arrays to the same list.
-            // Lookups by index keep seeing the first four that were added. The order of these
+            // The list is static, so each new processor empties it and adds its own four arrays.
+            // Lookups by index see the groups of the most recent processor. The order of these
             // calls fixes the index of each group: register, then state, then channel, then port.
             string typeName = this.BodyName.ToUpper();
             //根据不同的芯片，区分Port的情况
@@ -613,8 +614,7 @@ namespace Miviria.ValneBex.Device
         /// </summary>
         protected void ParseRegisterValue(int[] regData)
         {
-            // Every group in the shared list is walked, including any duplicates added by later
-            // instances.
+            // Every group in the shared list is walked, as set up by the most recent instance.
             foreach (IceRegister[] iceRegisterGroup in Ny7RegisterGroup)
             {
                 foreach (IceRegister iceRegister in iceRegisterGroup)
