@@ -831,7 +831,7 @@ namespace Miviria.ValneBex.Device
         {
             // The output buffer keeps the input length; bytes the loop does not write stay 0.
             var buffer = new byte[receive.Length];
-            for (var i = 0; i < receive.Length / 2; i+=2)
+            for (var i = 0; i + 1 < receive.Length; i+=2)
             {
                 buffer[i] = (byte)(~receive[i+1]);
                 buffer[i+1] = (byte)((~receive[i])&0x3F);
