@@ -58,9 +58,12 @@ namespace Mp3Like.Project
                 }
                 else
                 {
-                    // LoadProjectProfiler swallows its own errors, so a failed load still reaches
-                    // encryption below and returns true.
-                    LoadProjectProfiler(filePath, configPath, projDir, toolPath);
+                    // LoadProjectProfiler rethrows its errors and reports a failed export, so a
+                    // failed load skips encryption below and returns false.
+                    if (!LoadProjectProfiler(filePath, configPath, projDir, toolPath))
+                    {
+                        return false;
+                    }
                 }
                 // The configuration is always stored encrypted. Export decrypts it again before
                 // merging.
@@ -387,21 +390,22 @@ namespace Mp3Like.Project
 
         /// <summary>
         /// Extracts the project into the configuration file and its resources into resourceDir.
-        /// Errors are swallowed, so callers cannot see a failure.
+        /// Errors are rethrown to the caller; false means the export failed.
         /// </summary>
-        private void LoadProjectProfiler(string filePath, string configFilePath, string resourceDir, string toolPath)
+        private bool LoadProjectProfiler(string filePath, string configFilePath, string resourceDir, string toolPath)
         {
             try
             {
                 using (var domain = new DomainApi_MP3Like(toolPath))
                 {
                     domain.Load();
-                    domain.ExportProject(filePath, configFilePath, resourceDir);
+                    return domain.ExportProject(filePath, configFilePath, resourceDir);
                 }
             }
             catch (Exception ex)
             {
                 var errorMessage = ex.Message;
+                throw;
             }
         }
         #endregion
