@@ -104,9 +104,9 @@ namespace Mp3Like.Project
                 {
                     WriteDefaultFile(configPath, toolPath);
                 }
-                else
+                else if (!LoadProjectProfiler(filePath, configPath, toolPath))
                 {
-                    LoadProjectProfiler(filePath, configPath, toolPath);
+                    return false;
                 }
                 FileUtility.EncryptFile(configPath);
 
@@ -457,19 +457,20 @@ namespace Mp3Like.Project
 
         #region Parser
 
-        private void LoadProjectProfiler(string filePath, string configFilePath, string toolPath)
+        private bool LoadProjectProfiler(string filePath, string configFilePath, string toolPath)
         {
             try
             {
                 using (var domain = new DomainApi_MP3Like(toolPath))
                 {
                     domain.Load();
-                    domain.ExportProject(filePath, configFilePath);
+                    return domain.ExportProject(filePath, configFilePath);
                 }
             }
             catch (Exception ex)
             {
                 var errorMessage = ex.Message;
+                throw;
             }
         }
 
