@@ -139,8 +139,8 @@ namespace Mp3Like.Project
     }
 
     /// <summary>
-    /// This only checks that the file exists and that the domain loads; the ExportProject result is
-    /// ignored, so true does not prove the extraction worked.
+    /// This checks that the file exists, that the domain loads and that the ExportProject
+    /// extraction succeeds.
     /// </summary>
     public bool Import(string filePath)
     {
@@ -162,7 +162,10 @@ namespace Mp3Like.Project
             return false;
           }
 
-          domain.ExportProject(spiprjPath, projectPath);
+          if (!domain.ExportProject(spiprjPath, projectPath))
+          {
+            return false;
+          }
         }
 
         return true;
