@@ -1577,9 +1577,11 @@ namespace Mp3Like.Service
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
-                // Rethrown after logging. The finally block still sends the end signal, but the
-                // exception ends the thread.
-                throw;
+                // Logged and reported as a failed download. The finally block still sends the end
+                // signal.
+                ProgressBarValue = 100;
+                ProgressChanged(this, ProgressBarValue);
+                SendDownloadMessage(deviceType, false, ex.Message);
             }
             finally
             {
