@@ -416,7 +416,7 @@ namespace Mp3Like.Service
                 writer.WriteAttributeString("version", _toolConfig.ProductVersion);
                 // One decimal place, so for example 1.0 is written as "1.0". Load compares this
                 // value against the current FileVersion to decide whether to skip the file.
-                writer.WriteAttributeString("fileversion", _toolConfig.FileVersion.ToString("F1"));
+                writer.WriteAttributeString("fileversion", _toolConfig.FileVersion.ToString("F1", CultureInfo.InvariantCulture));
 
                 //Append the schema location to the document
                 writer.WriteStartAttribute("xsi", "noNamespaceSchemaLocation");
@@ -468,9 +468,9 @@ namespace Mp3Like.Service
 
                 //write BandwidthSettings element
                 writer.WriteStartElement("BandwidthSettings");
-                writer.WriteAttributeString("HighBandwidth", Convert.ToString(_toolConfig.HighBandwidth));
-                writer.WriteAttributeString("MiddleBandwidth", Convert.ToString(_toolConfig.MiddleBandwidth));
-                writer.WriteAttributeString("LowBandwidth", Convert.ToString(_toolConfig.LowBandwidth));
+                writer.WriteAttributeString("HighBandwidth", Convert.ToString(_toolConfig.HighBandwidth, CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("MiddleBandwidth", Convert.ToString(_toolConfig.MiddleBandwidth, CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("LowBandwidth", Convert.ToString(_toolConfig.LowBandwidth, CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 //write SpiEncoderSettings element
@@ -499,7 +499,7 @@ namespace Mp3Like.Service
                 writer.WriteStartElement("SpeakerSettings");
                 writer.WriteAttributeString("MinSize", Convert.ToString(_speaker.MinSize));
                 writer.WriteAttributeString("MaxSize", Convert.ToString(_speaker.MaxSize));
-                writer.WriteAttributeString("Watt", Convert.ToString(_speaker.Watt));
+                writer.WriteAttributeString("Watt", Convert.ToString(_speaker.Watt, CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("Magnet", Convert.ToString(_speaker.MagnetType));
                 writer.WriteAttributeString("Frame", Convert.ToString(_speaker.FrameType));
                 writer.WriteAttributeString("Diaphragm", Convert.ToString(_speaker.DiaphragmType));
