@@ -751,7 +751,10 @@ namespace Mp3Like.ViewModel
             };
 
             List<string> messageList;
-            projectService.ExportProject(config, path, out messageList);
+            if (projectService.ExportProject(config, path, out messageList) == false)
+            {
+                dialogService.ShowMessageBox(this, MessageDictionary.GetMessage(21), ToolTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private SaveFileInfo GetSaveFileInfo(NyChipFamily chipType)
@@ -852,15 +855,15 @@ namespace Mp3Like.ViewModel
                 switch (audioFile.QualityType)
                 {
                     case QualityTypes.High:
-                        audioFile.IsNeedToRebuilded = (isHighIfResult || isHighBaResult);
+                        audioFile.IsNeedToRebuilded |= (isHighIfResult || isHighBaResult);
                         break;
 
                     case QualityTypes.Middle:
-                        audioFile.IsNeedToRebuilded = (isMidIfResult || isMidBaResult);
+                        audioFile.IsNeedToRebuilded |= (isMidIfResult || isMidBaResult);
                         break;
 
                     case QualityTypes.Low:
-                        audioFile.IsNeedToRebuilded = (isLowIfResult || isLowBaResult);
+                        audioFile.IsNeedToRebuilded |= (isLowIfResult || isLowBaResult);
                         break;
                 }
             }
