@@ -80,6 +80,7 @@ namespace Mp3Like.Domain.Qcode.Build
             // The HTML report is always deleted. The temporary binary is deleted only after it has
             // been copied to a different path.
             var deleteFiles = new List<string> { tempHtmlFile };
+            string copyError = null;
 
             if (!String.IsNullOrEmpty(tempBinFile) && File.Exists(tempBinFile))
             {
@@ -90,13 +91,13 @@ namespace Mp3Like.Domain.Qcode.Build
                     try
                     {
                         // A copy that fails leaves the temporary binary in place, and the build
-                        // still returns Success.
+                        // returns Error.
                         File.Copy(tempBinFile, binFile, true);
                         deleteFiles.Add(tempBinFile);
                     }
                     catch (Exception ex)
                     {
-                        var t = ex.Message;
+                        copyError = ex.Message;
                     }
                 }
             }
@@ -116,10 +117,15 @@ namespace Mp3Like.Domain.Qcode.Build
             {
                 ProjectFilePath = projectFile,
                 BinFilePath = binFile,
-                Result = ResultType.Success,
+                Result = copyError == null ? ResultType.Success : ResultType.Error,
                 UsedProgramRomSize = usedProgramRomSize,
                 UsedDataRomSize = usedDataRomSize
             };
+
+            if (copyError != null)
+            {
+                buildResult.Errors.Add(new DefaultBuildError(binFile, copyError));
+            }
 
             return buildResult;
         }
