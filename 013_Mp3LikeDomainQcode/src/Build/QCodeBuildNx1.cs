@@ -96,6 +96,7 @@ namespace Mp3Like.Domain.Qcode.Build
 
             // These side outputs are always removed, whether or not the packed binary exists.
             var deleteFiles = new List<string> { tempHtmlFile, tempDebugFile, tempSpiBinFile, tempSpiNyBinFile, tempSpiNyHtmlFile };
+            Exception copyError = null;
 
             if (!String.IsNullOrEmpty(tempPackBinFile) && File.Exists(tempPackBinFile))
             {
@@ -111,6 +112,7 @@ namespace Mp3Like.Domain.Qcode.Build
                     catch (Exception ex)
                     {
                         var t = ex.Message;
+                        copyError = ex;
                     }
                 }
                 else
@@ -126,6 +128,7 @@ namespace Mp3Like.Domain.Qcode.Build
                     catch (Exception ex)
                     {
                         var t = ex.Message;
+                        copyError = ex;
                     }
                 }
             }
@@ -148,10 +151,15 @@ namespace Mp3Like.Domain.Qcode.Build
             {
                 ProjectFilePath = projectFile,
                 BinFilePath = binFile,
-                Result = ResultType.Success,
+                Result = copyError == null ? ResultType.Success : ResultType.Error,
                 UsedProgramRomSize = usedProgramRomSize,
                 UsedDataRomSize = usedDataRomSize
             };
+
+            if (copyError != null)
+            {
+                buildResult.Errors.Add(new DefaultBuildError(binFile, copyError.Message));
+            }
 
             return buildResult;
         }
