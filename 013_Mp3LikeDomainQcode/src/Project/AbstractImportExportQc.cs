@@ -1194,10 +1194,8 @@ namespace Mp3Like.Domain.Qcode.Project
             //源文件宿主创建
             String tempFilePath = Path.GetTempFileName();
             byte[] buffer;
-            // The source is opened with read-write access, so a source the process may only read
-            // throws here. OpenOrCreate would create a missing file, but its existence was checked
-            // above.
-            using (FileStream fs = new FileStream(srcFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            // The source is opened for reading only; its existence was checked above.
+            using (FileStream fs = new FileStream(srcFilePath, FileMode.Open, FileAccess.Read))
             {
                 buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, buffer.Length);
@@ -1242,11 +1240,11 @@ namespace Mp3Like.Domain.Qcode.Project
             {
                 //源文件创建
                 String sourceFilePath = Path.IsPathRooted(item.ToString()) ? item.ToString() : Path.Combine(Path.GetDirectoryName(filepath), item.ToString());
-                if (File.Exists(sourceFilePath))
+                if (File.Exists(sourceFilePath) && !resourceListCorresMap.ContainsKey(item.ToString()))
                 {
                     String tempFilePath = Path.GetTempFileName();
                     byte[] buffer;
-                    using (FileStream fs = new FileStream(sourceFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                    using (FileStream fs = new FileStream(sourceFilePath, FileMode.Open, FileAccess.Read))
                     {
                         buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
@@ -1256,9 +1254,8 @@ namespace Mp3Like.Domain.Qcode.Project
                         fs.Write(buffer, 0, buffer.Length);
                     }
 
-                    // The key is the reference text as written. The same reference listed twice
-                    // throws on Add and stops the import partway, leaving the temp files already
-                    // made.
+                    // The key is the reference text as written. A reference listed again is
+                    // skipped above, so only its first occurrence is copied.
                     resourceListCorresMap.Add(item.ToString(), tempFilePath);
                 }
             }
@@ -1316,11 +1313,11 @@ namespace Mp3Like.Domain.Qcode.Project
             {
                 //源文件创建
                 String sourceFilePath = Path.IsPathRooted(item.ToString()) ? item.ToString() : Path.Combine(Path.GetDirectoryName(filepath), item.ToString());
-                if (File.Exists(sourceFilePath))
+                if (File.Exists(sourceFilePath) && !resourceListCorresMap.ContainsKey(item.ToString()))
                 {
                     String tempFilePath = Path.GetTempFileName();
                     byte[] buffer;
-                    using (FileStream fs = new FileStream(sourceFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                    using (FileStream fs = new FileStream(sourceFilePath, FileMode.Open, FileAccess.Read))
                     {
                         buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
