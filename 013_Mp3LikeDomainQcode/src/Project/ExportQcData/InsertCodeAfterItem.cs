@@ -57,9 +57,10 @@ namespace Mp3Like.Domain.Qcode.Project.ExportQcData
             }
 
             var targetLine = document.GetLine(targetObj.StartLocation.Line);
-            // The index is found in the trimmed text but added to the untrimmed line offset, so it
-            // only lands after the colon when the line has no leading whitespace.
-            var index = targetLine.Text.Trim().IndexOf(":", StringComparison.Ordinal);
+            // The index is found in the line text and added to the line offset, so it lands right
+            // after the colon.
+            var index = targetLine.Text.IndexOf(":", StringComparison.Ordinal);
+            if (index < 0) return;
 
             var insertOffset = targetLine.Offset + index + 1;
 
