@@ -36,6 +36,8 @@ namespace Debugger.AddIn
                 {
                     t = t.Parent;
                 }
+                watchnode = t as TreeViewVarNode;
+                if (watchnode == null) return;
                 // A watch already first stays where it is.
                 if (t.Index == 0) return;
 
