@@ -403,7 +403,7 @@ namespace Miviria.ValneBex.Gui.Pads {
 							if (register.SubRegister.HasSubRegisters) {
 								var subRegisterNodeArray = new List<ValueNode>();
 								IceRegister[] prevSubRegister = null;
-								if (ignoreBeforeData && _prevIceRegisterDictionary != null) {
+								if (_prevIceRegisterDictionary != null) {
 									_prevIceRegisterDictionary.TryGetValue(register.SubRegister.SearchKey, out prevSubRegister);
 								}
 								// A register with sub-registers but no snapshot for them is left
