@@ -390,9 +390,8 @@ namespace Miviria.ValneBex.ResourceManager
                     }
                 }
             }
-            // The file is written back with the writer's default encoding, not Encoding.Default,
-            // so the text encoding may differ from the one used to read it.
-            using (StreamWriter writer = new StreamWriter(includeAsmFilePath))
+            // The file is written back with Encoding.Default, the same encoding used to read it.
+            using (StreamWriter writer = new StreamWriter(includeAsmFilePath, false, System.Text.Encoding.Default))
             {
                 writer.Write(tempFileContents);
             }
