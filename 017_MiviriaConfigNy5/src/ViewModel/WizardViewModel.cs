@@ -135,6 +135,7 @@ namespace Miviria.Config.Ny5.ViewModel
                 if (_maskRom != value)
                 {
                     _maskRom = value;
+                    ChipId = _maskRom.Id.ToString();
                     _chipPageVm.Load(value);
                 }
             }
