@@ -40,7 +40,7 @@ namespace Quaneno.NXProgramer
 		/// </summary>
 		private void CalculateProgress(int current, int total)
 		{
-			int newProgress = (current * 100) / total;
+			int newProgress = (int)(((long)current * 100) / total);
 
 			if (_lastProgress != newProgress)
 			{
@@ -494,9 +494,10 @@ namespace Quaneno.NXProgramer
 				// Determine data size
 				int writeSize;
 				var restSize = size - count;
-				if (restSize >= WRITE_BLOCK_SIZE)
+				int pageRest = WRITE_BLOCK_SIZE - ((address + count) % WRITE_BLOCK_SIZE);
+				if (restSize >= pageRest)
 				{
-					writeSize = WRITE_BLOCK_SIZE;
+					writeSize = pageRest;
 				}
 				else
 				{
