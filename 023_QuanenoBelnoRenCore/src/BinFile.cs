@@ -479,12 +479,12 @@ namespace Quaneno.BelnoRen.Core
                     }
                 case ClockSourceTypes.And:
                     {
-                        if ((OscTypes)Config[ConfigTypes.Osc] == OscTypes.IRC2)
+                        if (Config[ConfigTypes.Osc] as OscTypes? == OscTypes.IRC2)
                         {
                             Config[ConfigTypes.Osc] = OscTypes.ERC;
                         }
 
-                        var osc = (OscTypes)Config[ConfigTypes.Osc];
+                        var osc = Config[ConfigTypes.Osc] as OscTypes?;
                         // Depends on the enum order: every value from LF_XTAL to HF_XTAL counts as
                         // a crystal, so the system clock falls back to IRC.
                         if(osc >= OscTypes.LF_XTAL && osc <= OscTypes.HF_XTAL)
@@ -525,7 +525,7 @@ namespace Quaneno.BelnoRen.Core
         }
         private void CheckConfigUnAM8EC()
         {
-            var type = (OscTypes)Config[ConfigTypes.Osc];
+            var type = Config[ConfigTypes.Osc] as OscTypes?;
             // Depends on the enum order of OscTypes, from LF_XTAL to ERC. Non-IRC oscillators do
             // not use the IRC frequency.
             if(type >= OscTypes.LF_XTAL && type <= OscTypes.ERC)
@@ -538,8 +538,12 @@ namespace Quaneno.BelnoRen.Core
             OriginalInstructions.ChangeMaxRegister(config.UnlimitedRegisterOfSourceBody);
             var saveQuanenoInstructionCount = OriginalInstructions.QuanenoInstructionCount;
             OriginalInstructions.DeleteLastJump = config.DeleteLastJump;
-            // This returns null for AM8EC bodies, so ic.Convert below throws for them.
+            // This returns null for AM8EC bodies, so conversion reports failure for them.
             var ic = GetIcBodyFactory((IcBodyTypes)Config[ConfigTypes.IcBody]);
+            if (ic == null)
+            {
+                return Tuple.Create(false, new List<MessageInformation>());
+            }
             // Converted instructions are reused only when the target body has not changed. A
             // different target clears them and forces a new conversion.
             if(saveQuanenoInstructionCount != 0)
