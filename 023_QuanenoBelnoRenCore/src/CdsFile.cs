@@ -476,7 +476,7 @@ namespace Quaneno.BelnoRen.Core
         {
             protected override void Oscillator(CdsFile binFile)
             {
-                switch ((byte)binFile.Config[ConfigTypes.Oscillator])
+                switch ((byte?)binFile.Config[ConfigTypes.Oscillator])
                 {
                     case 0:
                         binFile.Config[ConfigTypes.Oscillator] = OscillatorType.IRC;
@@ -489,7 +489,7 @@ namespace Quaneno.BelnoRen.Core
 
                 // A crystal setting is refined by the Frequency byte: 0 selects low-speed and 1
                 // high-speed. Other values keep XTAL.
-                if (binFile.Config[ConfigTypes.Oscillator].Equals(OscillatorType.XTAL))
+                if (OscillatorType.XTAL.Equals(binFile.Config[ConfigTypes.Oscillator]))
                 {
                     switch ((byte?)binFile.Config[ConfigTypes.Frequency])
                     {
@@ -631,7 +631,7 @@ namespace Quaneno.BelnoRen.Core
             // Without a body entry, the candidates are the bodies whose instruction size equals
             // the file's word count. They are deduplicated by display name and ordered by
             // BodySortComparer.
-            if (Config.ContainsKey(ConfigTypes.IcBody) && (IcBodyTypes)Config[ConfigTypes.IcBody] == IcBodyTypes.UNKNOWN)
+            if (Config.ContainsKey(ConfigTypes.IcBody) && (Config[ConfigTypes.IcBody] as IcBodyTypes? ?? IcBodyTypes.UNKNOWN) == IcBodyTypes.UNKNOWN)
             {
                 foreach (var type in Enum.GetValues(typeof(IcBodyTypes)).Cast<IcBodyTypes>()
                     .Where(type => Collection.ContainsKey(type) && Collection[type].InstructionSize == FileInstructionSize && !IcBodys.Contains(IConstant.ToFirstString(type))))
