@@ -47,9 +47,9 @@ namespace Quaneno.BelnoRen.Core.Collection
                         instruction.QuanenoInstructions.Add(IrType.SMOVAR, null, null, null, true);
                         instruction.QuanenoInstructions.Add(IrType.CLRR, 9, null, null);
                         // Register 9 was just cleared. It only receives the complemented value
-                        // when bit 0 of slot 0 is clear, because BTRSC skips the COMR otherwise.
-                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, dict), null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.COMR, ReadNewDynamicRegisters(0, instruction, dict), null, 1);
+                        // when bit 7 of slot 0 is set, because BTRSC skips the COMR otherwise.
+                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, dict), null, 7);
+                        instruction.QuanenoInstructions.Add(IrType.COMR, 9, null, 1);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dict), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null);
                         // Two SWAPR on the same register swap its nibbles twice, so slot 0 ends
@@ -166,10 +166,10 @@ namespace Quaneno.BelnoRen.Core.Collection
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 127, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dict), null, null);
 
-                        // Bit 0 of register 9 is carried into bit 0 of slot 1 before the original
+                        // Bit 0 of register 9 is carried into bit 7 of slot 1 before the original
                         // operation runs on slot 1.
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, 9, null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, dict), null, 0);
+                        instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, dict), null, 7);
                         if (IsLoadStatusRegister(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, dict), null, 0);
