@@ -349,6 +349,10 @@ namespace Quaneno.BelnoRen.Core
                             instructions[i + 1].QuanenoInstructions.Clear();
                             instructions[i + 1].QuanenoInstructions.Add(IrType.LGOTO, default, (ushort)target, default, true, false);
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                 }
             }
@@ -412,14 +416,13 @@ namespace Quaneno.BelnoRen.Core
                             uint Offset = 0;
                             // Turns an original instruction index into a word address by adding up
                             // the expanded sizes of all earlier instructions. Indices past the end
-                            // count one word each. Only the first move instruction in each
-                            // expansion is adjusted.
+                            // count one word each. Every move instruction in each expansion is
+                            // adjusted.
                             for (int i = 0; i < nyqustInstruction.Constant; i++)
                             {
                                 Offset += (uint)(instructions.Count <= i ? 1 : instructions[i].QuanenoInstructions.Count);
                             }
                             nyqustInstruction.Constant = (ushort)Offset;
-                            break;
                         }
                     }
                 }
