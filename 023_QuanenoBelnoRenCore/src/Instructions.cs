@@ -73,9 +73,8 @@ internal class Instructions : List<Instruction>
                 foreach (var instruction in
                         this.Where(instruction => instruction.IrType == IrType.LONG_H))
                 {
-                    // A LONG_H with no LCALL or LGOTO after it, or with its partner only at the
-                    // last position, is kept as plain DW data.
-                    if (instruction.Index + 1 >= Count - 1
+                    // A LONG_H with no LCALL or LGOTO after it is kept as plain DW data.
+                    if (instruction.Index + 1 >= Count
                         || (this[instruction.Index + 1].IrType != IrType.LCALL
                         && this[instruction.Index + 1].IrType != IrType.LGOTO))
                         longTuples.Add(instruction.Index, new Instruction(
