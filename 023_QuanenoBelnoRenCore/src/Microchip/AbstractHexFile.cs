@@ -68,8 +68,8 @@ namespace Quaneno.BelnoRen.Core.Microchip
             hexFile.MemoryStream.Read(buffer, 0, buffer.Length);
             hexFile.MemoryStream.Position = 0L;
             this.MemoryStream = new MemoryStream(buffer);            
-            // This parses the source's stream, not the copy held here.
-            this.Instructions(hexFile.MemoryStream);
+            // This parses a separate stream over the copied bytes, so neither reader's stream is closed.
+            this.Instructions(new MemoryStream(buffer));
         }
 
         /// <summary>
