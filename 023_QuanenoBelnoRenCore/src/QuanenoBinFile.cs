@@ -50,7 +50,7 @@ namespace Quaneno.BelnoRen.Core
                             // A SwitchType result of NoOption is skipped so that a later pin with
                             // a real setting can win. If every pin reports NoOption, the last of
                             // those values is returned with true.
-                            if (bk.Value != SwitchType.NoOption) continue;
+                            if (bk.Value == SwitchType.NoOption) continue;
                             return true;
                         }
                         return true;
