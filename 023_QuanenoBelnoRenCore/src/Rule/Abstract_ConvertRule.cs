@@ -1529,8 +1529,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, movDestinationSaveDic), null, null, false, false);
 
                         instruction.QuanenoInstructions.Add(IrType.IOSTR, newRegister, null, null, true, false);
-                        // No mask instruction is emitted here, so the value from IOSTR is stored
-                        // unmasked.
+                        // The value from IOSTR is masked before it is stored.
+                        instruction.QuanenoInstructions.Add(complementSet ? IrType.IORIA : IrType.ANDIA, null, (ushort)mask, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, movDestinationSaveDic), null, null, false, false);
 
                         //退避していたステータスレジスタを復元
@@ -1912,7 +1912,7 @@ namespace Quaneno.BelnoRen.Core.Rule
             {
                 // Arithmetic and register operations count as overwriting only when the result
                 // goes to the register (bit 1). BSR always counts.
-                if (new IrType[] { IrType.MOVR, IrType.ADDAR, IrType.SUBAR, IrType.INCR, IrType.DECR, IrType.COMR, IrType.IORAR,
+                if (new IrType[] { IrType.MOVR, IrType.ADDAR, IrType.SUBAR, IrType.INCR, IrType.DECR, IrType.COMR, IrType.IORAR, IrType.ANDAR,
                     IrType.XORAR, IrType.RRR, IrType.RLR, IrType.SWAPR, IrType.INCRSZ, IrType.DECRSZ, IrType.ADCAR, IrType.SBCAR }.Any(type => instruction.IsInstruction(type) && (GetBit(instruction) == 1)) ||
                     instruction.IsInstruction(IrType.BSR))
                 {
@@ -2098,7 +2098,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                             }
                             // Any other instruction that is neither skipped nor a load ends the
                             // search with no result.
-                            return new KeyValuePair<bool, byte>(false, 0);
+                            if (!yesLoad.Any(instruction.Instructions[address].IsInstruction))
+                            {
+                                return new KeyValuePair<bool, byte>(false, 0);
+                            }
                         }
                     }
                 }
