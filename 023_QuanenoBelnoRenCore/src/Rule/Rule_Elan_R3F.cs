@@ -357,9 +357,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                         {
                             instruction.QuanenoInstructions.Add(IrType.CLRA);
                         }
-                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, registerDicionary), null, 3);
+                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, registerDicionary), null, 3);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, null, 4);
-                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, registerDicionary), null, 0);
+                        instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, registerDicionary), null, 0);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, null, 1);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 15);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, registerDicionary), null, 0);
