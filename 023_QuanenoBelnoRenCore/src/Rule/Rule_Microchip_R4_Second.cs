@@ -99,10 +99,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, 7, true, false);
                             return true;
                         case 7:
-                            // Bit 7 has no target counterpart: a set or clear is dropped, a BTRSS
+                            // Bit 7 has no target counterpart: a set or clear is dropped, a BTRSC
                             // never skips, and other tests always skip via a jump past the next
                             // instruction.
-                            if (IsBSCRInstruction(instruction) || instruction.IsInstruction(IrType.BTRSS))
+                            if (IsBSCRInstruction(instruction) || instruction.IsInstruction(IrType.BTRSC))
                             {
                                 instruction.QuanenoInstructions.Add(IrType.NOP, null, null, null, true, false);
                             }
