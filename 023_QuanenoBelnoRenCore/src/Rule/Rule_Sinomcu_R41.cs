@@ -245,7 +245,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         if (Config.OptimizationCodeSize == false)
                         {
-                            instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, replace), null, 0);
+                            instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(2, instruction, replace), null, 0);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
                         }
@@ -362,7 +362,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                             // When the operation changes status, the new 0x3 value replaces the
                             // earlier saved one so that the result's flags survive the restore.
-                            if (IsChangeStatus(instruction) && Config.OptimizationCodeSize == false)
+                            if ((IsChangeStatus(instruction) && Config.OptimizationCodeSize == false) || (IsDECINCRSZInstruction(instruction) && Config.OptimizationCodeSize))
                             {
                                 instruction.QuanenoInstructions.Add(IrType.MOVR, 0x3, null, 0);
 
