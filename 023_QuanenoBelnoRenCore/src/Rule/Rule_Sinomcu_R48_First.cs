@@ -134,9 +134,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.SFUNR, (byte)0x01);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x7D);
                     instruction.QuanenoInstructions.Add(IrType.IORIA, null, (ushort)0x02);
-                    // This path uses 0x0A, not 0x01 as the other SFUN calls do. Keep that value
-                    // when aligning the paths.
-                    instruction.QuanenoInstructions.Add(IrType.SFUN, 0x0A);
+                    // This path uses 0x01, as the other SFUN calls do.
+                    instruction.QuanenoInstructions.Add(IrType.SFUN, (byte)0x01);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, indexReplaceDic), null, (byte)0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, (byte)3);
                     instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, indexReplaceDic), null, (byte)0x01);
