@@ -66,7 +66,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                         instruction.QuanenoInstructions.Add(IrType.SFUNR, 0x09, null, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x7D, null, false, false);
-                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, b, null, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, (byte)(((address & 0x01) != 0) ? 0x80 : 0x00), null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.SFUN, 0x09, null, null, false, false);
 
                         // Restore status from slot 1 before the accumulator, because the MOVR and
