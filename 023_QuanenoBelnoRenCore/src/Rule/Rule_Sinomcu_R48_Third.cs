@@ -74,7 +74,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.SFUN, 0x01);
                             instruction.QuanenoInstructions.Add(IrType.SFUNR, 0x0A);
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0b0111_1101);
-                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, (ushort)data0);
+                            instruction.QuanenoInstructions.Add(IrType.IORIA, null, (ushort)((handle2 & 0x01) != 0 ? 0b1000_0000 : 0));
                             instruction.QuanenoInstructions.Add(IrType.SFUN, 0x0A);
                             // Status is restored before the accumulator because fetching the saved
                             // status through MOVR overwrites A.
