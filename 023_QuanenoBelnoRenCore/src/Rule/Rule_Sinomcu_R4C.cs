@@ -48,11 +48,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, tmpVarIndex), null, null, false, false);
 
                             // The control byte packs two fields from the constant. The low three
-                            // bits become the field value minus one, and 0 becomes 8. Bits 3 and 4
-                            // move up one place, to bits 4 and 5. Example: 0x1D has low bits 5 and
+                            // bits become the field value minus one, and 0 becomes 8. Bits 4 and 5
+                            // are always set. Example: 0x1D has low bits 5 and
                             // top bits 0x18, so ctrl = 4 | 0x30 = 0x34.
                             var ctrl = (byte)((search.Value & 0x07) == 0 ? 8 : (search.Value & 0x07) - 1);
-                            ctrl |= (byte)((search.Value & 0x18) << 1);
+                            ctrl |= 0x30;
                             instruction.QuanenoInstructions.Add(IrType.SFUNR, 2, null, null, false, false);
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xC0, null, false, false);
                             instruction.QuanenoInstructions.Add(IrType.IORIA, null, ctrl, null, false, false);
@@ -499,11 +499,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, varIndex), null, null, false, false);
                     instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0x07, null, false, false);
                     instruction.QuanenoInstructions.Add(IrType.CMPAR, ReadNewDynamicRegisters(2, instruction, varIndex), null, null, false, false);
-                    // The increment here uses destination 1, not 0 as in the other sequences. That
-                    // difference means the result goes into the register, so the following IORAR
+                    // The increment here uses destination 0, as in the other sequences. The result
+                    // therefore goes into the accumulator, so the following IORAR
                     // can merge it.
                     instruction.QuanenoInstructions.Add(IrType.BTRSS, 3, null, 2, false, false);
-                    instruction.QuanenoInstructions.Add(IrType.INCR, ReadNewDynamicRegisters(2, instruction, varIndex), null, 1, false, false);
+                    instruction.QuanenoInstructions.Add(IrType.INCR, ReadNewDynamicRegisters(2, instruction, varIndex), null, 0, false, false);
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, varIndex), null, 1, false, false);
 
                     // Status is restored before the target instruction only when that instruction
@@ -525,7 +525,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     //DECSZ or INCSZ
                     if (IsLoadRRegister(instruction) && IsDECINCRSZInstruction(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCRSZ : IrType.DECRSZ, ReadNewDynamicRegisters(1, instruction, varIndex), instruction.Constant, instruction.NewBit ?? instruction.Bit, true, false);
+                        instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, varIndex), instruction.Constant, instruction.NewBit ?? instruction.Bit, true, false);
                     }
                     else
                     {
