@@ -339,7 +339,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, (byte)3, null, null, false, false);
                         }
 
-                        if (IsLoadACCRegister(instruction))
+                        if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                         {
                             instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newALData), null, (byte)1, false, false);
                             instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, newALData), null, (byte)0, false, false);
