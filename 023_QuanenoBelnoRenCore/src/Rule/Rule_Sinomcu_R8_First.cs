@@ -521,9 +521,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 8);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dictionary), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 3);
-                    // Inside this block IsLoadRRegister is true, so this SWAPR is never emitted
-                    // here.
-                    if (!IsLoadRRegister(instruction))
+                    // The in-place SWAPR is emitted only when the earlier accumulator restore has
+                    // not already swapped slot 0.
+                    if (!IsLoadACCRegister(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary), null, 1);
                     }
