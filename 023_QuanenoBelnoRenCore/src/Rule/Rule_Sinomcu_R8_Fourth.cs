@@ -385,8 +385,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, 8, null, null, false, false);
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, switchRegister), null, 0, false, false);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
-                            // This branch uses only one SWAPR, with destination 0, so the
-                            // accumulator is not rebuilt from slot 0 at this point.
+                            // Slot 0 is swapped in place first unless the earlier pair already
+                            // left it swapped, so the SWAPR with destination 0 rebuilds the
+                            // accumulator from slot 0.
+                            if (!IsLoadACCRegister(instruction))
+                            {
+                                instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, switchRegister), null, 1, false, false);
+                            }
                             instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, switchRegister), null, 0, false, false);
 
                             if (IsDECINCRSZInstruction(instruction))
