@@ -404,9 +404,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, preserveRegisters), default, 0, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x03, default, default, false, false);
 
-                        // Only the final swap to the accumulator is emitted here. Line 274 already
-                        // performed the register-destination swap when the instruction also loads
-                        // the accumulator.
+                        // The register-destination swap is emitted here only when line 274 has not
+                        // already performed it, that is when the instruction does not also load the
+                        // accumulator. The final swap to the accumulator always follows.
+                        if (!IsLoadACCRegister(instruction))
+                        {
+                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, preserveRegisters), default, 1, false, false);
+                        }
                         instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, preserveRegisters), default, 0, false, false);
 
                         if (IsDECINCRSZInstruction(instruction))
