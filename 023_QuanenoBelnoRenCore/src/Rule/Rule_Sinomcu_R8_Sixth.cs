@@ -372,7 +372,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 
                             instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, keyValues), null, 0);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x3, null, null);
-                            if (!IsLoadRRegister(instruction))
+                            if (!IsLoadACCRegister(instruction))
                                 instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, keyValues), null, 1);
                             instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, keyValues), null, 0);
                             // After DEC/INC the skip is decided by bit 2 of slot 3. This must be
