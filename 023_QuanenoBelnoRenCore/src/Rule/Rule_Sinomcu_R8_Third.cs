@@ -345,7 +345,7 @@ namespace Quaneno.BelnoRen.Core.Rule
 						// value saved after the operation.
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dictionary6), null, 0, false, false);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
-						if (!IsLoadRRegister(instruction))
+						if (!IsLoadACCRegister(instruction))
 						{
 							instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary6), null, 1, false, false);
 						}
