@@ -63,9 +63,9 @@ namespace Quaneno.BelnoRen.Core
                         // The text is refreshed from the option type, not the value, and is reset
                         // on every accepted or rejected set.
                         Text = OptionFactory.GetOptionText(_optionType);
-                        // The after-rule receives the requested value even when the before-rule
-                        // rejected it and _value did not change.
-                        OnValueChanged(oldValue, value);
+                        // The after-rule receives the stored value, as OptionBase passes it: a
+                        // rejected value is not handed on, and bindings snap back.
+                        OnValueChanged(oldValue, _value);
                     }
                 }
                 catch (Exception ex)
