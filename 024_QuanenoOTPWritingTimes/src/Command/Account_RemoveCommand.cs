@@ -20,6 +20,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 		internal Window Window { get; private set; }
 		internal DataGrid DataGrid { get; private set; }
 		private Tuple<bool, ErrorCode> _result;
+		private System.Collections.Generic.List<UserViewModel> _rows;
 
 		internal Account_RemoveCommand(ViewModel viewModel) : base(viewModel, MenuItemType.AccountRemove)
 		{
@@ -39,6 +40,8 @@ namespace Quaneno.OTP_Writing_Times.Command
 			var waitWindow = new WaitWindow() { Owner = this.Window };
 			waitWindow.ContentRendered += (sender, args) =>
 			{
+				// The grid's default view is read here, on the UI thread, before the worker starts.
+				this._rows = ((System.Collections.IEnumerable)System.Windows.Data.CollectionViewSource.GetDefaultView(this.DataGrid.ItemsSource)).OfType<UserViewModel>().ToList();
 				// Culture is copied so result text follows the selected language.
 				var thread = new Thread(this.AccountRemove) { CurrentUICulture = this.ViewModel.CultureInfo, CurrentCulture = this.ViewModel.CultureInfo };
 				thread.Start();
@@ -59,7 +62,7 @@ namespace Quaneno.OTP_Writing_Times.Command
 		{
 			// Passes the rows as the grid's default view currently lists them, plus the selected
 			// users.
-			this._result = this.ViewModel.Project.Account.Remove(((System.Collections.IEnumerable)System.Windows.Data.CollectionViewSource.GetDefaultView(this.DataGrid.ItemsSource)).OfType<UserViewModel>().ToList(), this.ViewModel.Project.Account.Users.Value.Where(user => user.IsSelected));
+			this._result = this.ViewModel.Project.Account.Remove(this._rows, this.ViewModel.Project.Account.Users.Value.Where(user => user.IsSelected));
 		}
 
 		public override bool CanExecute(object parameter)
