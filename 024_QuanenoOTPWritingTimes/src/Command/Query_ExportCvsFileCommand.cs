@@ -125,8 +125,9 @@ namespace Quaneno.OTP_Writing_Times.Command
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _ = System.Windows.MessageBox.Show(ex.Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
