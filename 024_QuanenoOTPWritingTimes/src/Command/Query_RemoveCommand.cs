@@ -28,6 +28,7 @@ namespace Quaneno.OTP_Writing_Times.Command
             {
                 return;
             }
+            _viewFiles = CollectionViewSource.GetDefaultView(DataGrid.ItemsSource).OfType<FileInfoViewModel>().ToList();
             WaitWindow waitWindow = new()
             {
                 Owner = Window
@@ -53,11 +54,13 @@ namespace Quaneno.OTP_Writing_Times.Command
 
         private Tuple<bool, ErrorCode>? _result;
 
+        private System.Collections.Generic.List<FileInfoViewModel>? _viewFiles;
+
         private void QueryRemove()
         {
-            // Runs on the worker thread but reads the grid's current view, i.e. the filtered and
-            // sorted list, and passes it with the selected records.
-            _result = ViewModel.Project.Query.Remove(CollectionViewSource.GetDefaultView(DataGrid.ItemsSource).OfType<FileInfoViewModel>().ToList(), ViewModel.Project.Query.Files.Value!.Where(fileInfo => fileInfo.IsSelected));
+            // Runs on the worker thread and uses the grid's current view, i.e. the filtered and
+            // sorted list taken on the UI thread, and passes it with the selected records.
+            _result = ViewModel.Project.Query.Remove(_viewFiles!, ViewModel.Project.Query.Files.Value!.Where(fileInfo => fileInfo.IsSelected));
         }
 
         public override bool CanExecute(object? parameter)
