@@ -71,8 +71,8 @@ namespace Quaneno.OTP_Writing_Times.Core
 		}
 
 		/// <summary>
-		/// Deletes each selected user in turn; only the last call's result decides whether the view
-		/// list is filtered and what is returned.
+		/// Deletes each selected user in turn; the first failure, or else the last call's result,
+		/// decides whether the view list is filtered and what is returned.
 		/// </summary>
 		public Tuple<bool, ErrorCode> Remove(IList<UserViewModel> viewLists, IEnumerable<UserViewModel> selectedItems)
 		{
@@ -85,7 +85,9 @@ namespace Quaneno.OTP_Writing_Times.Core
 
 			foreach (var item in selectedItems)
 			{
-				result = WebService.DeleteUser(item.UserName, item.CreateDate);
+				var deleteResult = WebService.DeleteUser(item.UserName, item.CreateDate);
+				if (result.Item1)
+					result = deleteResult;
 			}
 
 			if (result.Item1)
@@ -104,7 +106,7 @@ namespace Quaneno.OTP_Writing_Times.Core
 			EditUser = selectedItems.FirstOrDefault();
 			User.Value = EditUser == null ? (UserViewModel)null : new UserViewModel(EditUser);
 
-			if (User.Value != null)
+			if (EditUser != null)
 				return new Tuple<bool, ErrorCode>(true, ErrorCode.I0000);
 
 			return new Tuple<bool, ErrorCode>(false, ErrorCode.E0000);
