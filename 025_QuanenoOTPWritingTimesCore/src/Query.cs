@@ -42,8 +42,8 @@ namespace Quaneno.OTP_Writing_Times.Core
 
 		#region public mehtod
 		/// <summary>
-		/// Each selected record is deleted in turn; only the last result decides the return value
-		/// and whether the list is filtered.
+		/// Each selected record is deleted in turn; the first failure, or else the last result,
+		/// decides the return value and whether the list is filtered.
 		/// </summary>
 		public Tuple<bool, ErrorCode> Remove(IList<FileInfoViewModel> viewLists, IEnumerable<FileInfoViewModel> selectedItems)
 		{
@@ -56,7 +56,9 @@ namespace Quaneno.OTP_Writing_Times.Core
 
 			foreach (var item in selectedItems)
 			{
-				result = WebService.DeleteRecord(item.FileId);
+				var deleteResult = WebService.DeleteRecord(item.FileId);
+				if (result.Item1)
+					result = deleteResult;
 			}
 
 			if (result.Item1)
