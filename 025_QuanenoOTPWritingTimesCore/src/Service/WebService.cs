@@ -18,7 +18,7 @@ namespace Quaneno.OTP_Writing_Times.Core.Service
 
         internal static Tuple<bool, ErrorCode> IsValidUser(string client, string password)
         {
-            var serviceSubUrl = $"CheckEx/{client}/{password}";
+            var serviceSubUrl = $"CheckEx/{Uri.EscapeDataString(client)}/{Uri.EscapeDataString(password)}";
             var logSubUrl = $"CheckEx/{client}/***";
             try
             {
