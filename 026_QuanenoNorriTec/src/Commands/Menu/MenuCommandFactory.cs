@@ -47,7 +47,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                 case MenuCommandType.EndMsTime:
                     return new EndMsTimeCommand();
                 case MenuCommandType.EndTime:
-                    return new StartTimeCommand();
+                    return new EndTimeCommand();
                 case MenuCommandType.Exit:
                     return new ExitCommand();
                 case MenuCommandType.Export:
@@ -78,7 +78,7 @@ namespace Quaneno.NorriTec.Commands.Menu
                 case MenuCommandType.LengthMsTime:
                     return new LengthMsTimeCommand();
                 case MenuCommandType.LengthTime:
-                    return new StartTimeCommand();
+                    return new LengthTimeCommand();
                 case MenuCommandType.LevelControl:
                     return new LevelControlCommand();
                 case MenuCommandType.LevelHigh:
