@@ -20,8 +20,8 @@ using Quaneno.NorriTec.Gui.TabManagerWindow;
       {
         DesignTabPage _designTab = FormSingleton.MainForm.SelectedTabPage as DesignTabPage;
 
-        // Unlike IsEnabled, this does not check CurrentSection for null before using it.
-        if (_designTab.SectionEditor.CurrentSection.Focused && _designTab.SectionEditor.CurrentSection.CanUndo)
+        // Like IsEnabled, this checks CurrentSection for null before using it.
+        if (_designTab.SectionEditor.CurrentSection != null && _designTab.SectionEditor.CurrentSection.Focused && _designTab.SectionEditor.CurrentSection.CanUndo)
         {
             _designTab.SectionEditor.CurrentSection.Undo();
         }
