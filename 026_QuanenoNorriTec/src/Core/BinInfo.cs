@@ -347,12 +347,13 @@ namespace Quaneno.NorriTec.Core {
         }
 
         private void ParseBinInfoData(List<byte> binInfoData) {
+            List<byte> clientData = null;
             for (var i = 0; i < binInfoData.Count; i++) {
                 // Fields are found by their 0xFF marker pair. The check at i + 1 assumes a marker
                 // byte is never the last byte of the block.
                 if (binInfoData[i] == 0xff && binInfoData[i + 1] == 0x01) {
                     var length = GetLength(binInfoData.GetRange(i + 2, 4));
-                    this.ProductInfo.Client = GetText(binInfoData.GetRange(i + 6, (int)length));
+                    clientData = binInfoData.GetRange(i + 6, (int)length);
                     i += (6 + (Int32)length - 1);
                 } else if (binInfoData[i] == 0xff && binInfoData[i + 1] == 0x02) {
                     var length = GetLength(binInfoData.GetRange(i + 2, 4));
@@ -367,6 +368,9 @@ namespace Quaneno.NorriTec.Core {
                     OptionInfo.EnLightDimming = Convert.ToBoolean(GetLength(binInfoData.GetRange((Int32)(i + 3), 1)));
                     i += 3;
                 }
+            }
+            if (clientData != null) {
+                this.ProductInfo.Client = GetText(clientData);
             }
         }
 
@@ -710,7 +714,7 @@ namespace Quaneno.NorriTec.Core {
                 // Each address is two bytes, high byte first. It is narrowed to Int16, so a high
                 // byte of 0x80 or more gives a negative value before the 0x40 offset is taken off.
                 // For example, 0x00 0x50 becomes 0x50 - 0x40 = 0x10.
-                var startRom = Convert.ToInt16(((Int32)startRomData[i] | 0) << 8 | ((Int32)startRomData[i + 1] | 0));
+                var startRom = unchecked((Int16)(((Int32)startRomData[i] | 0) << 8 | ((Int32)startRomData[i + 1] | 0)));
                 var startRomAddress = (startRom - 0x40);
                 StartRomAddress.Add(startRomAddress);
             }
