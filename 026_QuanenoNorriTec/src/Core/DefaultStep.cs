@@ -62,14 +62,14 @@ namespace Quaneno.NorriTec.Core
         public bool IsMute
         {
             get { return isMute; }
-            // Setting IsMute to either value disables every output; setting it to false does not
-            // enable them again.
+            // Setting IsMute to true disables every output; setting it to false enables them
+            // again.
             set
             {
                 isMute = value;
                 foreach (var str in Enum.GetNames(typeof (PinNames)))
                 {
-                    EnableOutputs[str] = false;
+                    EnableOutputs[str] = !value;
                 }
             }
         }
