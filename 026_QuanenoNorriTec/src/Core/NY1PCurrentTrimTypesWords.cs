@@ -40,30 +40,30 @@ namespace Quaneno.NorriTec.Core
 
         public static string GetString(NY1PCurrentTrimTypes type)
         {
-            // Values 7 to 22 map to labels 0 to 15; values below 7 count down from 15, so 6 gives
-            // "-29%" and 0 gives "-39%".
-            if ((int)type >= 7)
+            // Codes 9 to 15 index the list directly; lower codes are mirrored around 8, so 0
+            // gives "0%" and 8 gives "+49%".
+            if ((int)type >= 9)
             {
-                return WordList[(int)type - 7];
+                return WordList[(int)type];
             }
             else
             {
-                return WordList[System.Math.Abs((int)type - 15)];
+                return WordList[System.Math.Abs((int)type - 8)];
             }
         }
 
         /// <summary>
-        /// Same mapping as the enum overload; values outside -1 to 22 throw.
+        /// Same mapping as the enum overload; values above 15 or below -7 throw.
         /// </summary>
         public static string GetString(int value)
         {
-            if (value >= 7)
+            if (value >= 9)
             {
-                return WordList[value - 7];
+                return WordList[value];
             }
             else
             {
-                return WordList[System.Math.Abs(value - 15)];
+                return WordList[System.Math.Abs(value - 8)];
             }
         }
     }
