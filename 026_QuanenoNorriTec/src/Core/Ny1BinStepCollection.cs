@@ -105,9 +105,9 @@ namespace Quaneno.NorriTec.Core
                 return;
             }
             this.steps.Insert(index, item);
-            // Renumbering starts after the inserted item. Only steps of the same sentence get a
-            // new Order, but every later step gets a new Id.
-            this.ReOrderBy(item.Sentence, index + 1);
+            // Renumbering starts at the inserted item. It and every later step get a new Id and
+            // Order.
+            this.ReOrderBy(item.Sentence, index);
         }
 
         public bool Remove(Ny1BinStep item)
@@ -150,10 +150,7 @@ namespace Quaneno.NorriTec.Core
                 now = this.steps[i];
                 before = i > 0 ? this.steps[i - 1] : null;
                 now.Id = i;
-                if (now.Sentence == sentence)
-                {
-                    now.Order = before != null && before.Sentence == sentence ? before.Order + 1 : 1;
-                }
+                now.Order = before != null && before.Sentence == now.Sentence ? before.Order + 1 : 1;
             }
         }
     }
