@@ -134,9 +134,11 @@ namespace Quaneno.NorriTec.Generator
                 }
 
 
-                // The result is ignored, so a failed conversion still takes part in the layout
-                // using whatever data it returned.
-                sectionInfo.GetBinaryCode(out sectionData);
+                // A failed conversion stops the layout and the method reports failure.
+                if (!sectionInfo.GetBinaryCode(out sectionData))
+                {
+                    return false;
+                }
                 //修改长度
                 sectionInfo.Length = sectionData.Count - 1;
 
