@@ -884,7 +884,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 						// last node before End and places a new node there by straight-line
 						// interpolation. Example: nodes (0,0) and (10,100) with End 4 give 0 + 4 *
 						// 100 / 10 = 40, so a node (4,40) is inserted at index i+1.
-						EndLevel = ChannelData.Nodes[i].Level + (End - ChannelData.Nodes[i].Time) * (ChannelData.Nodes[i + 1].Level - ChannelData.Nodes[i].Level) / (ChannelData.Nodes[i + 1].Time - ChannelData.Nodes[i].Time);
+						EndLevel = i + 1 < ChannelData.Nodes.Count ? ChannelData.Nodes[i].Level + (End - ChannelData.Nodes[i].Time) * (ChannelData.Nodes[i + 1].Level - ChannelData.Nodes[i].Level) / (ChannelData.Nodes[i + 1].Time - ChannelData.Nodes[i].Time) : ChannelData.Nodes[i].Level;
 						ChannelData.Nodes.Insert(i + 1, new Quaneno.Action.Core.GeneralNode(End, EndLevel));
 						break;
 					}
@@ -900,8 +900,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 						// Start is placed by interpolating between the node before it and the
 						// first node after it. Example: nodes (2,20) and (6,60) with Start 3 give
 						// 20 + 1 * 40 / 4 = 30. When i is 0 there is no node before Start and
-						// Nodes[i - 1] throws.
-						StartLevel = ChannelData.Nodes[i - 1].Level + (Start - ChannelData.Nodes[i - 1].Time) * (ChannelData.Nodes[i].Level - ChannelData.Nodes[i - 1].Level) / (ChannelData.Nodes[i].Time - ChannelData.Nodes[i - 1].Time);
+						// the first node's level is used.
+						StartLevel = i > 0 ? ChannelData.Nodes[i - 1].Level + (Start - ChannelData.Nodes[i - 1].Time) * (ChannelData.Nodes[i].Level - ChannelData.Nodes[i - 1].Level) / (ChannelData.Nodes[i].Time - ChannelData.Nodes[i - 1].Time) : ChannelData.Nodes[i].Level;
 						ChannelData.Nodes.Insert(i, new Quaneno.Action.Core.GeneralNode(Start, StartLevel));
 						break;
 					}
