@@ -1176,7 +1176,11 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                         break;
                     }
                     // Quick-select works on the most recently picked channel, the last entry in
-                    // SelectedChannels. The list must not be empty here.
+                    // SelectedChannels. With no picked channel there is nothing to do.
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range qqq = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeInward, SelectedChannels[SelectedChannels.Count - 1]);
                     if (qqq != null)
                     {
@@ -1197,6 +1201,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     {
                         break;
                     }
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range www = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeOutward, SelectedChannels[SelectedChannels.Count - 1]);
                     if (www != null)
                     {
@@ -1211,6 +1219,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeLeftSideToLeft:
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range ccc = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToLeft, SelectedChannels[SelectedChannels.Count - 1]);
                     if (ccc != null)
                     {
@@ -1226,6 +1238,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
                     break;
                 case EditType.SelectedRangeLeftSideToRight:
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range ddd = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToRight, SelectedChannels[SelectedChannels.Count - 1]);
                     if (ddd != null)
                     {
@@ -1240,6 +1256,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeRightSideToLeft:
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range ccc2 = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToLeft, SelectedChannels[SelectedChannels.Count - 1]);
                     if (ccc2 != null)
                     {
@@ -1254,6 +1274,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeRightSideToRight:
+                    if (SelectedChannels.Count == 0)
+                    {
+                        break;
+                    }
                     Range xxx = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToRight, SelectedChannels[SelectedChannels.Count - 1]);
                     if (xxx != null)
                     {
@@ -3354,6 +3378,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
             //設置選取範圍起始位置及結束位置
             SelectedRange = new Range(Start, End);
+            hasSelectedRange = HasSelectedRange;
 
             //設置游標線的位置
             this.CursorLineOffset = End;
