@@ -271,6 +271,11 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
                 // Each repaint allocates a new buffer. Refresh then calls OnPaint, which renders
                 // it, and the temporary Graphics is disposed only after that.
+                if (this.Bg_ActionInfoPanel != null)
+                {
+                    this.Bg_ActionInfoPanel.Dispose();
+                    this.Bg_ActionInfoPanel = null;
+                }
                 this.Bg_ActionInfoPanel = this.Context_ActionInfoPanel.Allocate(g, new Rectangle(0, 0, this.Width, this.Height));
                 DrawActionInfoPanelToBuffer(this.Bg_ActionInfoPanel.Graphics);
 
