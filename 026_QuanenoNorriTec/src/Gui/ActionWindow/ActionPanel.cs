@@ -1001,6 +1001,9 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 			Context_ActionPanel = BufferedGraphicsManager.Current;
 			Context_ActionPanel.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
 			tempGraphic = this.CreateGraphics();
+			if (Bg_ActionPanel != null) {
+				Bg_ActionPanel.Dispose();
+			}
 			Bg_ActionPanel = Context_ActionPanel.Allocate(tempGraphic,
 				new Rectangle(0, 0, this.Width, this.Height));
 			#endregion
