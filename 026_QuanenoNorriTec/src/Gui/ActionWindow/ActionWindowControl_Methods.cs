@@ -394,7 +394,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                 }
             }
-            if (ContentChanged != null)
+            if (revValue && ContentChanged != null)
             {
                 if (actionChannelGroup.HasSelectedRange)
                     ae.NewSelectedRange = actionChannelGroup.SelectedRange;
@@ -403,7 +403,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
             }
             // Stored length is aligned again using rounding half up, as GetAlignmentTimeBaseValue
             // does.
-            sectionData.Length = GetAlignmentTimeBaseValue(NewLength);
+            if (revValue)
+                sectionData.Length = GetAlignmentTimeBaseValue(NewLength);
             return revValue;
         }
 
