@@ -258,7 +258,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
         #endregion
         #region range nodes mode
         /// <summary>
-        /// The channel name is only set by the nodes constructor and is not used in Undo or Redo.
+        /// The channel name is only set by the nodes constructor and is used by Undo and Redo in that mode.
         /// </summary>
         private string selectedChannelName = "";
         #endregion
@@ -297,7 +297,12 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
 
         public override void Undo() {
             // Undo and Redo rely on the channel lists. A record built with the nodes constructor
-            // leaves both lists null and will fail here.
+            // leaves both lists null and replaces the range with its stored node lists instead.
+            if (this.originalChannels == null) {
+                this.actionWindow.ReplaceDragNodes(this.selectedChannelName, this.selectedRange, this.originalNodes);
+                this.actionWindow.SetSelectedChannels(this.selectedChannelName);
+                return;
+            }
             this.actionWindow.RemoveAssignRange(this.selectedRange, this.ChangedChannels);
             this.actionWindow.AddAssignNodes(this.originalChannels); 
             // Nodes are added back before they are optimised, and the range is selected only after
@@ -313,6 +318,11 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
         }
 
         public override void Redo() {
+            if (this.originalChannels == null) {
+                this.actionWindow.ReplaceDragNodes(this.selectedChannelName, this.selectedRange, this.ChangedNodes);
+                this.actionWindow.SetSelectedChannels(this.selectedChannelName);
+                return;
+            }
             this.actionWindow.RemoveAssignRange(this.selectedRange, this.originalChannels);
             this.actionWindow.AddAssignNodes(this.ChangedChannels); 
             this.actionWindow.OptimizeNodes(this.ChangedChannels);            
