@@ -181,7 +181,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                 point = Value.IndexOf(".");
                 decimalPart = Value.Substring(point + 1, Value.Length - (point + 1));
                 //小数是否全为0
-                if (Convert.ToInt32(decimalPart) == 0)
+                if (decimalPart.Trim('0').Length == 0)
                 {
                     decimalPart = Value.Substring(0, point);
                     if (decimalPart.Length > 3)
@@ -482,8 +482,9 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
             // direction, so a buffer the size of the control can be allocated from it.
             Context_HorizontalRuler.MaximumBuffer = new Size(Width + 1, Height + 1);
             tempGraphic = CreateGraphics();
-            // A new buffer is allocated on every call, and the old one is replaced without being
-            // disposed.
+            // A new buffer is allocated on every call, and the old one is disposed before it is
+            // replaced.
+            Bg_HorizontalRuler?.Dispose();
             Bg_HorizontalRuler = Context_HorizontalRuler.Allocate(tempGraphic, new Rectangle(0, 0, Width, Height));
             DrawHorizontalRulerToBuffer(Bg_HorizontalRuler.Graphics);
             // Refresh makes OnPaint copy the new buffer to the screen straight away.
