@@ -348,7 +348,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
             this.tempGraphic = this.CreateGraphics();
             
             // A new buffer is allocated on every repaint and the previous Bg_VerticalRuler is
-            // replaced without Dispose.
+            // disposed before it is replaced.
+            if (this.Bg_VerticalRuler != null) {
+                this.Bg_VerticalRuler.Dispose();
+            }
             this.Bg_VerticalRuler = this.Context_VerticalRuler.Allocate(this.tempGraphic, new Rectangle(0, 0, this.Width, this.Height));
             this.DrawVerticalRulerToBuffer(this.Bg_VerticalRuler.Graphics);
 
@@ -381,10 +384,10 @@ namespace Quaneno.NorriTec.Gui.ActionWindow {
         /// </summary>
         /// <param name="VScale">VerticalScale</param>
         public void LoadProperties(VerticalScale VScale) {
-            // Replacing the scale object takes effect at once; no step is recomputed here, so the
-            // current DrawPixelPerScale and DrawValuePerScale are kept until the next resize.
+            // Replacing the scale object takes effect at once; the step is recomputed here, so
+            // DrawPixelPerScale and DrawValuePerScale follow the new scale right away.
             this.Property = VScale;
-            this.PaintScale();
+            this.AdjustScaleFormat();
         }
         #endregion
     }
