@@ -1248,6 +1248,7 @@ namespace Quaneno.NorriTec.Gui
         private void DoIcSeriesChanged(object sender, ProjectEventArgs e)
         {
             InitializeToolbar();
+            ChangeIcSeriesHandle();
         }
 
         private void DoImmediateBuilded(object sender, RomInfoEventArgs e)
