@@ -113,11 +113,11 @@ namespace Quaneno.NorriTec.Gui.Dialog
 			if (this.section != null && this.gammaAdjustSettings != null)
 			{
 				// A section shorter than one 30 ms step shrinks the interval to the section length
-				// so at least one tick falls inside it; a section length below 1 would cast to an
-				// interval of 0, which Timer rejects.
+				// so at least one tick falls inside it; a section length below 1 is held at an
+				// interval of 1, since Timer rejects 0.
 				if (this.section.Length < this.simualationTimer.Interval)
 				{
-					this.simualationTimer.Interval = (int)this.section.Length;
+					this.simualationTimer.Interval = Math.Max(1, (int)this.section.Length);
 				}
 				this.currentTime = 0d;
 				this.simualationTimer.Start();
@@ -181,7 +181,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 											break;
 										case SimulationColor.Green:
 											//rgb grid distinguish by color
-											int g = (int)(Color.Green.G * (value / 100d) + 0.5);
+											int g = (int)(Color.Lime.G * (value / 100d) + 0.5);
 											if (g < 0) g = 0;
 											else if (g > 255) g = 255;
 											if (control.Color.G != g)
@@ -683,7 +683,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
 											break;
 										case SimulationColor.Green:
 											//rgb grid distinguish by color
-											int g = (int)(Color.Green.G * (value / 100d) + 0.5);
+											int g = (int)(Color.Lime.G * (value / 100d) + 0.5);
 											if (g < 0) g = 0;
 											else if (g > 255) g = 255;
 											box.Color = Color.FromArgb(0, g, 0);
