@@ -104,18 +104,26 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             // close button. Docked panels also get the hide and pin buttons.
             if (this.Parent == tempForm)
             {
-                // A new Bitmap and resource stream are opened on every paint and never disposed.
-                e.Graphics.DrawImage(new Bitmap(typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png")), closeRectangle);
+                // A Bitmap and resource stream are opened on every paint and disposed after drawing.
+                DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", closeRectangle);
             }
             else if (this.Parent.GetType().Name == "TabPage" && this.Parent.Parent.Parent.GetType().Name == "Form")
             {
-                e.Graphics.DrawImage(new Bitmap(typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png")), closeRectangle);
+                DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", closeRectangle);
             }
             else
             {
-                e.Graphics.DrawImage(new Bitmap(typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.down.png")), downRectangle);
-                e.Graphics.DrawImage(new Bitmap(typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.locked.png")), lockRectangle);
-                e.Graphics.DrawImage(new Bitmap(typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png")), closeRectangle);
+                DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.down.png", downRectangle);
+                DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.locked.png", lockRectangle);
+                DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", closeRectangle);
+            }
+        }
+        private static void DrawResourceImage(Graphics g, string resourceName, Rectangle rect)
+        {
+            using (System.IO.Stream stream = typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream(resourceName))
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                g.DrawImage(bitmap, rect);
             }
         }
         /// <summary>
