@@ -13,16 +13,16 @@ namespace Quaneno.NorriTec.Gui.DockWindow
 
 
         /// <summary>
-        /// The loop reads positions from DockContents[3] for each entry but keeps no result, so
-        /// only the base handling affects behaviour; fewer than four contents throws here.
+        /// The loop reads positions from each entry in DockContents but keeps no result, so
+        /// only the base handling affects behaviour.
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {     
             for (int i = 0; i < DockContainer.DockContents.Count; i++)
             {
                 Point currentPosition = this.PointToScreen(this.Location);
-                int dockposition = this.PointToScreen(DockContainer.DockContents[3].DockControl.Location).X;
-                int dockwidth = DockContainer.DockContents[3].DockControl.Width;
+                int dockposition = this.PointToScreen(DockContainer.DockContents[i].DockControl.Location).X;
+                int dockwidth = DockContainer.DockContents[i].DockControl.Width;
             }
             base.OnMouseDown(e);
         }
