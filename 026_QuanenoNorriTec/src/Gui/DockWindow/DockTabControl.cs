@@ -81,6 +81,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     // The first child of the DockControl is docked to Bottom once the panel
                     // floats.
                     now.TabPages[i].Controls[0].Controls[0].Dock = DockStyle.Bottom;
+                    now.ElementList.RemoveAll(x => x.ID == ((DockControl)now.TabPages[i].Controls[0]).content.ID);
                     ((DockControl)now.TabPages[i].Controls[0]).tempForm.Controls.Add(now.TabPages[i].Controls[0]);
                     
                     //删除结点
@@ -177,6 +178,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                         // one.
                         int dif = this.SelectedIndex - i;
                         TabPage newTab = this.TabPages[i];
+                        int selectedID = ((DockControl)this.TabPages[this.SelectedIndex].Controls[0]).content.ID;
                         // After RemoveAt, SelectedIndex may move. Both insert branches below rely
                         // on the value it has after the removal.
                         this.TabPages.RemoveAt(i);
@@ -188,18 +190,14 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                             this.TabPages.Insert(this.SelectedIndex + 1, newTab);
 
                             //由于结点显示会出错，所以移动结点
-                            Element tempElement = ElementList[this.SelectedIndex];
-                            ElementList[this.SelectedIndex] = ElementList[this.SelectedIndex + 1];
-                            ElementList[this.SelectedIndex + 1] = tempElement;
+                            SwapElements(selectedID, ((DockControl)newTab.Controls[0]).content.ID);
                         }
                         else
                         {
                             // The target tab is to the right, so it goes back just before the
                             // selected tab, and the ElementList entries swap to match.
                             this.TabPages.Insert(this.SelectedIndex, newTab);
-                            Element tempElement = ElementList[this.SelectedIndex];
-                            ElementList[this.SelectedIndex] = ElementList[this.SelectedIndex - 1];
-                            ElementList[this.SelectedIndex - 1] = tempElement;
+                            SwapElements(selectedID, ((DockControl)newTab.Controls[0]).content.ID);
                         }
                         // Only one swap happens per mouse move. The next move re-tests against the
                         // new layout.
@@ -241,6 +239,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     // below its top.
                     newForm.Location = new Point(Cursor.Position.X - 50, Cursor.Position.Y - 10);
                     //删除结点
+                    ElementList.RemoveAll(x => x.ID == ((DockControl)newForm.Controls[0]).content.ID);
                     this.TabPages.Remove(this.TabPages[index]);
                     // The drag is ended now so that later mouse moves do not tear off another tab.
                     this.mouseDown = false;
@@ -298,6 +297,14 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             newElement.IsShow = true;
             ElementList.Add(newElement);
             base.OnControlAdded(e);
+        }
+        private void SwapElements(int firstID, int secondID)
+        {
+            int a = ElementList.FindIndex(x => x.ID == firstID);
+            int b = ElementList.FindIndex(x => x.ID == secondID);
+            Element temp = ElementList[a];
+            ElementList[a] = ElementList[b];
+            ElementList[b] = temp;
         }
         #endregion
         #region 接口
@@ -519,8 +526,8 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             //add结点到tabcontrol
             int TabIndex = 0;
             // The insert position equals the number of shown entries that come before this ID in
-            // ElementList, so the tab goes back to its old place. IsShow is never set back to true
-            // here.
+            // ElementList, so the tab goes back to its old place. IsShow is set back to true for
+            // the restored entry.
             for (int i = 0; i < ElementList.Count; i++)
             {
                 if (ElementList[i].ID == ID)
@@ -528,6 +535,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     TabPage page = new TabPage(DockContainer.DockContents[ID].Text);
                     DockContainer.DockContents[ID].DockControl.Visible = true;
 
+                    ElementList[i].IsShow = true;
                     page.Controls.Add(DockContainer.DockContents[ID].DockControl);
                     this.TabPages.Insert(TabIndex, page);
                     this.SelectedIndex = TabIndex;
