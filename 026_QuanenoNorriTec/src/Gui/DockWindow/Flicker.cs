@@ -288,9 +288,21 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                 e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(0xcc, 0xc7, 0xba)), 0, 0, base.Width, 20);
             }
             e.Graphics.DrawString(content.Text, this.Font, new SolidBrush(Color.White), (float) 2f, (float) 4f);
-            e.Graphics.DrawImage(new Bitmap(typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.down.png")), this.downRectangle);
-            e.Graphics.DrawImage(new Bitmap(typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.unlocked.png")), this.lockRectangle);
-            e.Graphics.DrawImage(new Bitmap(typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png")), this.closeRectangle);
+            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.down.png"))
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                e.Graphics.DrawImage(bitmap, this.downRectangle);
+            }
+            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.unlocked.png"))
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                e.Graphics.DrawImage(bitmap, this.lockRectangle);
+            }
+            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png"))
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                e.Graphics.DrawImage(bitmap, this.closeRectangle);
+            }
             base.OnPaint(e);
         }
 
@@ -377,7 +389,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
-            if (focusButton.Focused)
+            if (focusButton.Focused || base.ContainsFocus)
             {
                 ((Timer) sender).Dispose();
             }
