@@ -1005,8 +1005,8 @@ namespace Quaneno.NorriTec.Gui
                             IStep step = null;
                             if (sentence.Steps.Count > 0)
                             {
-                                step = sentence.Steps[sentence.Steps.Count - 1];
-                                sentence.Steps.RemoveAt(sentence.Steps.Count - 1);
+                                step = sentence.Steps[0];
+                                sentence.Steps.RemoveAt(0);
                             }
                             if (step != null)
                             {
@@ -2888,8 +2888,8 @@ namespace Quaneno.NorriTec.Gui
                             IStep step = null;
                             if (sentence.Steps.Count > 0)
                             {
-                                step = sentence.Steps[sentence.Steps.Count - 1];
-                                sentence.Steps.RemoveAt(sentence.Steps.Count - 1);
+                                step = sentence.Steps[0];
+                                sentence.Steps.RemoveAt(0);
                             }
                             if (step != null)
                             {
