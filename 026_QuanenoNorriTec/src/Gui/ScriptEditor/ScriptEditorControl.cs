@@ -211,6 +211,10 @@ namespace Quaneno.NorriTec.Gui.ScriptEditor {
             }
             else {
                 vScrollBar.Enabled = false;
+                if (vScrollBar.Value != 0) {
+                    vScrollBar.Value = 0;
+                    Positioner();
+                }
             }
         }
 
