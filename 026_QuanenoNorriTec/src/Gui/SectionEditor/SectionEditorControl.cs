@@ -49,12 +49,12 @@ namespace Quaneno.NorriTec.Gui.SectionEditor {
 
         /// <summary>
         /// Cut needs Normal mode and a selection. In Insert mode a selection that spans the whole
-        /// signal (End - Start == SignalLength) cannot be cut. This code does not check
-        /// CurrentSection for null.
+        /// signal (End - Start == SignalLength) cannot be cut. It returns false when no editor is
+        /// current.
         /// </summary>
         public bool CanCut {
             get {
-                if (CurrentSection.OperatingMode == ChannelMode.Normal) {
+                if (CurrentSection != null && CurrentSection.OperatingMode == ChannelMode.Normal) {
                     if (CurrentSection.PasteMethod == PasteType.Replace && CurrentSection.HasSelectedRange) {
                         return true;
                     }
@@ -148,6 +148,9 @@ namespace Quaneno.NorriTec.Gui.SectionEditor {
                     nCtrlIndex = this.Controls.IndexOf(ctrl);
 
                     this.Controls.Remove(ctrl);
+                    if (ctrl == this.CurrentSection) {
+                        this.CurrentSection = this.Controls.Count > 0 ? this.Controls[0] as ActionWindowControl : null;
+                    }
 
                     if (nCtrlIndex == -1) {
                         break;
@@ -473,7 +476,7 @@ namespace Quaneno.NorriTec.Gui.SectionEditor {
                 }
                 if (!hasControl) {
                     this.Controls.Remove(this.Controls[i]);
-                    i = 0;
+                    i = -1;
                 }
             }
        
