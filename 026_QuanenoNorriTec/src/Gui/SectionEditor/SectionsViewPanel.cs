@@ -132,6 +132,8 @@ namespace Quaneno.NorriTec.Gui.SectionEditor
             // fits within the shared context's limit.
             sectionsViewPanelBufferedGraphicsContext.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
             tempGraphic = this.CreateGraphics();
+            if (sectionsViewPanelBufferedGraphics != null)
+                sectionsViewPanelBufferedGraphics.Dispose();
             // A new buffer is allocated on every call, so each layout or mouse action redraws
             // every tile from scratch.
             sectionsViewPanelBufferedGraphics = sectionsViewPanelBufferedGraphicsContext.Allocate(tempGraphic, new Rectangle(0, 0, this.Width, this.Height));
@@ -460,6 +462,8 @@ namespace Quaneno.NorriTec.Gui.SectionEditor
                             }
                             break;
                     }
+
+                    RefreshSentenceContent();
                 }
             }
             else
