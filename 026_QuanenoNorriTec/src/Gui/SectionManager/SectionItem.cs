@@ -305,7 +305,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
 					this.baseOffset = ( this.margin + this.nameHeight + ( this.i ) * ( this.channelHeight + 3 ) );
 					// Horizontal scale is the drawable width over the last node time of the row's
 					// channel. For the default width that is (159 - 20 + 4) / time, or 143 / time.
-					this.drawPixelPerHScaleValue = ( this.size.Width - 2 * this.arcRadius + 4 ) / this.sectionContent.Channels[ this.i ].Nodes[ this.sectionContent.Channels[ this.i ].Nodes.Count - 1 ].Time; 
+					this.drawPixelPerHScaleValue = this.sectionContent.Channels[ this.i ].Nodes.Count > 0 ? ( this.size.Width - 2 * this.arcRadius + 4 ) / this.sectionContent.Channels[ this.i ].Nodes[ this.sectionContent.Channels[ this.i ].Nodes.Count - 1 ].Time : 0; 
 					// startChannelIndex carries over between rows, so each row takes the next
 					// enabled channel after the one the previous row used and skips disabled ones.
 					for( this.j = this.startChannelIndex ; this.j < this.sectionContent.Channels.Count ; this.j ++ )
