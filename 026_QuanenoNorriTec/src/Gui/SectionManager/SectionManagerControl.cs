@@ -1299,6 +1299,10 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             /*
              * In here pop up dialog box to allow user to modify selected section item properties
              * */
+            if (sectionsView.SelectedItem == null)
+            {
+                return;
+            }
             SectionPropertiesDialog spd = new SectionPropertiesDialog((sectionsView.SelectedItem as SectionItem).SectionContent, ProjectServices.GetMaxMuteLength());
             spd.ShowInTaskbar = false;
 
