@@ -69,6 +69,10 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             {
                 tempString = returnValue.ToString("N0");
             }
+            else
+            {
+                tempString = returnValue.ToString("F0");
+            }
 
             return tempString;
         }
