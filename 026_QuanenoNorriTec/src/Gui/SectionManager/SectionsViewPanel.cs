@@ -371,6 +371,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             sectionsViewPanelBufferedGraphicsContext.MaximumBuffer = new Size(Width + 1, Height + 1);
 
             tempGraphic = CreateGraphics();
+            sectionsViewPanelBufferedGraphics?.Dispose();
             //緩衝實際可視區的描繪器
             sectionsViewPanelBufferedGraphics = sectionsViewPanelBufferedGraphicsContext.
                 Allocate(tempGraphic, new Rectangle(0, 0, Width, Height));
@@ -693,7 +694,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             // DefaultSection means a copy.
             if (drgevent.Data.GetDataPresent(typeof(DefaultSection)))
             {
-                if ((DefaultSection)drgevent.Data.GetData(typeof(DefaultSection)) == (selectedItem as SectionItem).SectionContent)
+                if (selectedItem != null && (DefaultSection)drgevent.Data.GetData(typeof(DefaultSection)) == (selectedItem as SectionItem).SectionContent)
                 {
                     drgevent.Effect = DragDropEffects.Move;
                      
@@ -716,7 +717,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
         {  
             if (drgevent.Data.GetDataPresent(typeof(DefaultSection)))
             {
-                if ((DefaultSection)drgevent.Data.GetData(typeof(DefaultSection)) == (selectedItem as SectionItem).SectionContent)
+                if (selectedItem != null && (DefaultSection)drgevent.Data.GetData(typeof(DefaultSection)) == (selectedItem as SectionItem).SectionContent)
                 {
                     drgevent.Effect = DragDropEffects.Move;
 
@@ -811,10 +812,9 @@ namespace Quaneno.NorriTec.Gui.SectionManager
                     base.OnDragDrop(drgevent);
                     return;
                 }
-                // Copy path. It reads the data as a SectionItem, even though the checks above
-                // tested for DefaultSection.
+                // Copy path. It reads the data as the DefaultSection the checks above tested for.
                 drgevent.Effect = DragDropEffects.Copy;
-                SectionItem itemCopy = (SectionItem)drgevent.Data.GetData(typeof(SectionItem));
+                DefaultSection itemCopy = (DefaultSection)drgevent.Data.GetData(typeof(DefaultSection));
                 ISection sectionTemp = new DefaultSection(itemCopy.Name);
                 // Makes new channels, but the node objects are added by reference, so the copy and
                 // the source share their nodes.
@@ -994,6 +994,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
                         tempStrList.Add(item.Name);
                     }
                 }
+                editingSectionIndex = -1;
                 renameTextBox.Enabled = true;
                 renameTextBox.Text = selectedItem.Name; 
                 renameTextBox.Location = new Point((int)selectedItem.Location.X + 3, (int)selectedItem.Location.Y + 3);
@@ -1049,8 +1050,8 @@ namespace Quaneno.NorriTec.Gui.SectionManager
 
         /// <summary>
         /// Sorts names, not items, and then picks for each name the first item with that exact
-        /// name. Items with equal names would all map to the first one, and the others would be
-        /// lost. None only records the order and leaves the items as they are.
+        /// name that has not been picked yet. None only records the order and leaves the items
+        /// as they are.
         /// </summary>
         public void Sort(SortOrder Order)
         {
@@ -1096,6 +1097,7 @@ namespace Quaneno.NorriTec.Gui.SectionManager
                 {
                     if (item2.Name == item)
                     {
+                        tempSectionItems.Remove(item2);
                         items.Add(item2); 
                         break; 
                     }
