@@ -257,8 +257,11 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
             // maximum and does not fall back to a temporary buffer.
             sectionsViewPanelBufferedGraphicsContext.MaximumBuffer = new Size(Width + 1, Height + 1);
             tempGraphic = CreateGraphics();
-            // A new buffer is allocated on every call and the previous one is replaced without
-            // being disposed.
+            // A new buffer is allocated on every call and the previous one is disposed first.
+            if (sectionsViewPanelBufferedGraphics != null)
+            {
+                sectionsViewPanelBufferedGraphics.Dispose();
+            }
             sectionsViewPanelBufferedGraphics = sectionsViewPanelBufferedGraphicsContext.Allocate(tempGraphic, new Rectangle(0, 0, Width, Height));
             DrawSectionsViewPanelToBuffer(sectionsViewPanelBufferedGraphics.Graphics);
             Refresh();
@@ -524,6 +527,7 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
                                     }
                                 }
                                 // add action
+                                RefreshSentenceContent();
                                 args.NewContent = GetCurrentSentenceContent();
                                 if (ContentChanged != null)
                                 {
@@ -564,6 +568,7 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
                                     }
                                 }
                                 // add action
+                                RefreshSentenceContent();
                                 args.NewContent = GetCurrentSentenceContent();
                                 if (ContentChanged != null)
                                 {
@@ -573,8 +578,7 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
                                 break;
                             }
                     }
-                    // After a move, the sentence is rebuilt from tile names as new DefaultSteps.
-                    // This drops any per-step settings such as extension and channel outputs.
+                    // After a move, the sentence is rebuilt from the tiles' steps in display order.
                     RefreshSentenceContent();
                     if (SenetenceContentChanged != null)
                     {
@@ -726,14 +730,14 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
         }
 
         /// <summary>
-        /// Replaces the sentence's steps with fresh steps named after the tiles, in display order.
+        /// Replaces the sentence's steps with the tiles' steps, in display order.
         /// </summary>
         private void RefreshSentenceContent()
         {
             SentenceContent.ClearSteps();
             foreach (SectionItem item in items)
             {
-                SentenceContent.AddStep(new DefaultStep(item.Name));
+                SentenceContent.AddStep(item.SectionContent);
             }
         }
 
