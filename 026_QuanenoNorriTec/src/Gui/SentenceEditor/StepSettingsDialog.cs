@@ -104,15 +104,18 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
             this.cancelButton.AutoSize = false;
             this.cancelButton.Size = new Size(70,24);
             this.cancelButton.Text = "Cancel";
+            this.cancelButton.DialogResult = DialogResult.Cancel;
+            this.cancelButton.Location = new Point(this.ClientSize.Width - cancelButton.Width - 10, playSpeedCombox.Location.Y);
 
             this.Controls.Add(cancelButton);
 
             this.okButton = new Button();
             this.okButton.AutoSize = false;
             this.okButton.Size = new Size(70,24);
-            // cancelButton has no location set, so both buttons end up near the top-left corner.
+            // cancelButton sits at the top right, and okButton is placed just to its left.
             this.okButton.Location = new Point(cancelButton.Location.X-cancelButton.Width-5,cancelButton.Location.Y);
             this.okButton.Text = "OK";
+            this.okButton.DialogResult = DialogResult.OK;
 
             this.Controls.Add(okButton);
         }
