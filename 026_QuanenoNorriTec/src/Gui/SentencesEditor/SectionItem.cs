@@ -264,7 +264,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
             // the tile. A tile is filled for a pause only when it has no image.
             if (this.PreviewImage != null)
                 g.DrawImage(this.PreviewImage, this.location);
-            else if (this.sectionContent.IsMute)
+            else if (this.sectionContent != null && this.sectionContent.IsMute)
             {
                 // Two crossing rectangles, each inset by arcRadius on one axis, plus four quarter
                 // pies give rounded corners. Example: a 100 x 40 tile gets an 80 x 40 and a 100 x
