@@ -155,9 +155,6 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                         SentenceEditPanelEventArgs editItemEvent
                             = new SentenceEditPanelEventArgs();
                         editItemEvent.EditAction = EditType.SettingsChanged;
-                        // The old state is captured before the dialog opens, so cancelling raises
-                        // no event and the old state is simply dropped.
-                        editItemEvent.OldContent = GetCurrentSentenceContent();
 
                         stepSettingsDialog = new StepSettingsDialog();
                         stepSettingsDialog.LoadData((selectedItem as SectionItem).SectionContent,
@@ -165,6 +162,10 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
 
                         if (stepSettingsDialog.ShowDialog() == DialogResult.OK)
                         {
+                            // The old state is captured from rebuilt steps before the item is changed, so
+                            // it does not share the changed step; cancelling raises no event.
+                            RefreshSentenceContent();
+                            editItemEvent.OldContent = GetCurrentSentenceContent();
                             // Mute steps only take the extension and pause length from the dialog.
                             // Other steps take the extension and one output flag per chip pin.
                             if ((selectedItem as SectionItem).SectionContent.IsMute)
@@ -502,6 +503,11 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
 
             tempGraphic = CreateGraphics();
 
+            if (sectionsViewPanelBufferedGraphics != null)
+            {
+                sectionsViewPanelBufferedGraphics.Dispose();
+            }
+
             sectionsViewPanelBufferedGraphics
                 = sectionsViewPanelBufferedGraphicsContext.Allocate(tempGraphic,
                 new Rectangle(0, 0, Width, Height));
@@ -710,6 +716,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                                 }
                             }
 
+                            RefreshSentenceContent();
                             dragEvent.NewContent = GetCurrentSentenceContent();
                             if (ContentChanged != null)
                             {
@@ -752,6 +759,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                                 }
                             }
 
+                            RefreshSentenceContent();
                             vdragEvent.NewContent = GetCurrentSentenceContent();
                             if (ContentChanged != null)
                             {
@@ -760,7 +768,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                             break;
                     }
                     // The drag only reordered items, so the sentence's steps are rebuilt here from
-                    // the new item order. Until this runs, SentenceContent keeps the old order.
+                    // the new item order.
                     RefreshSentenceContent();
 
                     if (SenetenceContentChanged != null)
@@ -945,6 +953,13 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                 {
                     step.IsMute = true;
                     step.MuteLength = (item as SectionItem).SectionContent.MuteLength;
+                }
+                else
+                {
+                    foreach (Pin pin in ChipSpecification.ChipInfo.Io.Pins)
+                    {
+                        step.EnableOutputs[pin.Name] = (item as SectionItem).SectionContent.EnableOutputs[pin.Name];
+                    }
                 }
                 step.Extension = (item as SectionItem).SectionContent.Extension;
 
