@@ -466,6 +466,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                     i = 0;
                 }
             }
+            this.SelectedSentence = null;
         }
 
         /// <summary>
