@@ -176,7 +176,7 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                 muteLengthNumericUpDown.Minimum = 15.625m;
                 // Value is assigned before ValueChanged is subscribed, so loading the stored
                 // length does not write back to the step.
-                muteLengthNumericUpDown.Value = Decimal.Parse(this.StepContent.MuteLength.ToString());
+                muteLengthNumericUpDown.Value = (decimal)(double)this.StepContent.MuteLength;
                 muteLengthNumericUpDown.Increment = 15.625m;
                 muteLengthNumericUpDown.ValueChanged += new EventHandler(muteLengthNumericUpDown_ValueChanged);
                 Controls.Add(muteLengthNumericUpDown);
