@@ -233,8 +233,8 @@ namespace Quaneno.NorriTec.Gui.SettingsGridViewControl
         }
 
         /// <summary>
-        /// Builds fresh settings from the rows. Name and Enable are carried over from the loaded
-        /// pin with the same Text, and stay at their defaults when none matches. This needs
+        /// Builds fresh settings from the rows. Name, Enable and Percentage are carried over from the
+        /// loaded pin with the same Text, and stay at their defaults when none matches. This needs
         /// LoadData to have run first.
         /// </summary>
         private SimulationSettings GetSimulationSettings()
@@ -258,6 +258,7 @@ namespace Quaneno.NorriTec.Gui.SettingsGridViewControl
                         {
                             setting.Name = curSetting.Name;
                             setting.Enable = curSetting.Enable;
+                            setting.Percentage = curSetting.Percentage;
                             break;
                         }
                     }
