@@ -113,6 +113,9 @@ namespace Quaneno.NorriTec.Gui
 
                 }
 
+                if (red == null || green == null || blue == null)
+                    return;
+
                 // The int cast truncates toward zero, so 42.9 shows as 42.
                 percentageRed = (int)red.Percentage;
                 percentageGreen = (int)green.Percentage;
@@ -160,6 +163,9 @@ namespace Quaneno.NorriTec.Gui
                     }
 
                 }
+
+                if (red == null || green == null || blue == null)
+                    return;
 
                 // The title is the name, a colon, then the red, green and blue pin texts in that
                 // order.
