@@ -59,6 +59,7 @@ namespace Quaneno.NorriTec.Gui.StateWindow
                 startTimeTextBox.Text = startTime.ToString("G");
                 lengthTextBox.Text = "0";
                 endTime = 0.0f;
+                endTimeTextBox.Text = endTime.ToString("G");
             }
         }
 
