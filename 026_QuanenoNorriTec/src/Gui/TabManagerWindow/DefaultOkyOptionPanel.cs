@@ -120,7 +120,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
         internal void EdgeLoopRule(bool enToggle)
         {
             ToggleWithEdgeLoopRule(enToggle, 
-                                    Convert.ToBoolean(edgeRadioGroupBox.SelectedIndex), 
+                                    Convert.ToBoolean(edgeLoopRadioGroupBox.SelectedIndex), 
                                     !Convert.ToBoolean(pauseRadioGroupBox.SelectedIndex)
                                     );
 
@@ -224,12 +224,14 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
         }
 
         /// <summary>
-        /// Pause-resume is editable only when toggle, edge-loop and loop on/off are all off. Any
-        /// one of them being on locks it without changing its selection.
+        /// Pause-resume is editable when toggle, edge-loop and loop on/off are all off, or while
+        /// pause-resume itself is on so it can be turned off again. Otherwise any one of them
+        /// being on locks it without changing its selection.
         /// </summary>
         internal void PauseResumeRule(bool enToggle, bool enEdgeLoop, bool enLoopOnOff)
         {
-            if (enToggle == false && enEdgeLoop == false && enLoopOnOff == false )
+            if (!Convert.ToBoolean(pauseRadioGroupBox.SelectedIndex) ||
+                (enToggle == false && enEdgeLoop == false && enLoopOnOff == false ))
             {
                 pauseNormalRadioButton.Enabled = true;
                 pauseRadioButton.Enabled = true;
