@@ -1093,8 +1093,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                     // Runs last so that a Hold pin ends with the retrigger buttons disabled and
                     // Irretrigger selected, even where RetriggerRule or HoldRule enabled them
                     // above.
-                    HoldIrretriggerRule(nY1OptionInfo.Oky1OptionInfo.TriggerMode2.IsHold, okyRetrigger2RadioButton, 
-                        okyIretrigger2RadioButton, okyRetrigger2RadioGroupBox);
+                    if (nY1OptionInfo.Oky1OptionInfo.TriggerMode2.IsHold)
+                        HoldIrretriggerRule(nY1OptionInfo.Oky1OptionInfo.TriggerMode2.IsHold, okyRetrigger2RadioButton, 
+                            okyIretrigger2RadioButton, okyRetrigger2RadioGroupBox);
                 }
             }
 
@@ -1208,8 +1209,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                         }
                     }
 
-                    HoldIrretriggerRule(nY1OptionInfo.Oky2OptionInfo.TriggerMode2.IsHold, oky2Retrigger2RadioButton,
-                        oky2Iretrigger2RadioButton, oky2Retrigger2RadioGroupBox);
+                    if (nY1OptionInfo.Oky2OptionInfo.TriggerMode2.IsHold)
+                        HoldIrretriggerRule(nY1OptionInfo.Oky2OptionInfo.TriggerMode2.IsHold, oky2Retrigger2RadioButton,
+                            oky2Iretrigger2RadioButton, oky2Retrigger2RadioGroupBox);
                 }
             }
             #endregion
@@ -1281,7 +1283,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
         }
 
         /// <summary>
-        /// Applied once at load for each input pin, after the other rules, so the Hold lock has the
+        /// Applied once at load for each IO input pin and each Hold OKY input pin, after the other rules, so the Hold lock has the
         /// last word on the retrigger group whatever LevelRuleBy, HoldRule or RetriggerRule set
         /// before it.
         /// </summary>
