@@ -883,7 +883,13 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                 this.constantCurrent30mARadioButton.Text = "30mA";
             }
             this.constantCurrent30mARadioButton.Visible = true;
-            this.constantCurrentRadioGroupBox.Visible = true;
+            this.constantCurrentRadioGroupBox.Visible =
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1A003A ||
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1A103A ||
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1A003B ||
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1A103B ||
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1C007A ||
+                ProjectServices.CurrentProject.IcName == IcSeries.NY1A104B;
 
             // NY1C007A uses 1.5V/3.0V labels for the same two VDD indexes, hides LVR and shows the
             // Vout and pull-low groups. Every other chip restores the defaults, so switching chips
@@ -1672,6 +1678,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 		private void DoProjectLoaded(object sender, ProjectEventArgs e)
 		{
 			this.Initialize();
+			this.nY1OptionInfo = e.Project.Settings;
 			this.InitializeOptions();
 			this.LoadBy(e.Project.Settings);
 			if (this.pinManagerTabControl != null)
