@@ -272,10 +272,10 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                 }
                 else
                 {
-                    nY1OptionInfo.Oky1OptionInfo.IsPullLow2 = true;
-                    nY1OptionInfo.Io3.IsPullLow2 = true;
-                    nY1OptionInfo.Io4.IsPullLow2 = true;
-                    nY1OptionInfo.Io5.IsPullLow2 = true;
+                    nY1OptionInfo.Oky1OptionInfo.IsPullLow2 = nY1OptionInfo.Oky1OptionInfo.IsPullLow;
+                    nY1OptionInfo.Io3.IsPullLow2 = nY1OptionInfo.Io3.IsPullLow;
+                    nY1OptionInfo.Io4.IsPullLow2 = nY1OptionInfo.Io4.IsPullLow;
+                    nY1OptionInfo.Io5.IsPullLow2 = nY1OptionInfo.Io5.IsPullLow;
                 }
             }
             else
