@@ -131,7 +131,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 }
                                                                 else
                                                                 {
-                                                                    limit = false;
                                                                     break;
                                                                 }
                                                             }
@@ -269,7 +268,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 }
                                                                 else
                                                                 {
-                                                                    limit = false;
                                                                     break;
                                                                 }
                                                             }
@@ -388,7 +386,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -500,7 +497,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -607,7 +603,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -702,7 +697,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -826,7 +820,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -940,7 +933,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -1058,7 +1050,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -1169,7 +1160,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -1277,7 +1267,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
@@ -1389,7 +1378,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     }
                                                                     else
                                                                     {
-                                                                        limit = false;
                                                                         break;
                                                                     }
                                                                 }
