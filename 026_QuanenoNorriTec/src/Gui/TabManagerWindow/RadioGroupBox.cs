@@ -32,7 +32,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
             }
             set
             {
-                if (value != selectedIndex)
+                if (value != SelectedIndex)
                 {
                     // Clearing unchecks the current button, found by the cached index, so the
                     // cache must point at a checked button.
