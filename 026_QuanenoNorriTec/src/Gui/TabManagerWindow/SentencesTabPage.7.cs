@@ -1151,6 +1151,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                             // The title has no Sequential or Random wording; EnRandom is not read
                             // for this series.
                             G1OKYGroupBox.Text = ny1AOKYPinText + " Sentence";
+                            G1OKYLabel = new System.Windows.Forms.Label();
 
                             G1OKYCombox = new Quaneno.NorriTec.Gui.SentenceComboBox.FastComboBox();
                             G1OKYCombox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -2107,6 +2108,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                             G2POPComboBox.LostFocus += new System.EventHandler(G2POPCombobox_LostFocus);
                             G2POPComboBox.KeyDown += new KeyEventHandler(G2POPCombobox_KeyDown);
 
+                            this.Controls.Add(G2POPGroupBox);
+                            G2POPGroupBox.Location = new System.Drawing.Point(G2IO1GroupBox.Location.X + G2IO1GroupBox.Width + 10, G2IO1GroupBox.Location.Y);
+                            G2POPGroupBox.Size = G2IO1GroupBox.Size;
 
                             //Forced Setting
                             SetSentenceStartEnd("POP", "POP_Page1", "0", "0");
