@@ -1936,12 +1936,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                 // The project's sentence lists are trimmed before the pages reload. If this ran
                 // after LoadData, the pages would show sentences above the new limit of one.
                 CheckNoInputPin(ProjectServices.CurrentProject);
-                okyPage0.SentencesTable.Editable = true;
-                okyPage0.LoadData(ProjectServices.CurrentProject);
-                // The limit is set after LoadData, so it governs later edits and the refresh that
-                // follows.
-                okyPage0.SentencesTable.SentencesLimit = 1;
-                okyPage0.RefreshPinsSentenceSetting();
+                if (okyPage0 != null)
+                {
+                    okyPage0.SentencesTable.Editable = true;
+                    okyPage0.LoadData(ProjectServices.CurrentProject);
+                    // The limit is set after LoadData, so it governs later edits and the refresh that
+                    // follows.
+                    okyPage0.SentencesTable.SentencesLimit = 1;
+                    okyPage0.RefreshPinsSentenceSetting();
+                }
                 if (okyPage1 != null)
                 {
                     okyPage1.LoadData(ProjectServices.CurrentProject);
