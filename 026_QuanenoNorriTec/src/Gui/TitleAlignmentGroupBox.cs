@@ -79,6 +79,7 @@ namespace Quaneno.NorriTec.Gui
                 // held here and drawn in OnPaint.
                 base.Text = string.Empty;
                 text = value;
+                this.Invalidate();
             }
         }
         public Color TitleColor { get; set; }
