@@ -631,7 +631,7 @@ namespace Quaneno.NorriTec.Project
                                     {
                                         pinSenstep.IsMute = true;
                                         // 請一併把輸出開關斷開
-                                        foreach (var pair in pinSenstep.EnableOutputs)
+                                        foreach (var pair in System.Linq.Enumerable.ToList(pinSenstep.EnableOutputs))
                                         {
                                             pinSenstep.EnableOutputs[pair.Key] = false;
                                         }
