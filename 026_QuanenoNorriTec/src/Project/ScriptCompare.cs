@@ -12,7 +12,7 @@ namespace Quaneno.NorriTec.Project
     {
         public int Compare(IScript script1, IScript script2)
         {
-            // A script compared with itself gives 0. Every later path returns 1 or -1.
+            // A script compared with itself gives 0. Later paths order by pin, then by name.
             if (script1.Equals(script2)) return 0;
 
             // Each pair of checks decides the order only when exactly one of the two names
@@ -47,9 +47,10 @@ namespace Quaneno.NorriTec.Project
 
             // POP goes after any script that is not named POP.
             if (string.Compare(script1.Name, "POP", true) == 0 && string.Compare(script2.Name, "POP", true) != 0) return 1;
+            if (string.Compare(script2.Name, "POP", true) == 0 && string.Compare(script1.Name, "POP", true) != 0) return -1;
 
-            // Any other pair keeps script1 first.
-            return -1;
+            // Any other pair is ordered by name, ignoring case.
+            return string.Compare(script1.Name, script2.Name, true);
         }
     }
 }
