@@ -87,8 +87,8 @@ namespace Quaneno.NorriTec.Services.ActionWave
             graphic.FillPie(GraphicProperties.BackgroundColor, 0 + GraphicProperties.GraphicSize.Width - 2 * arcRadius, 0, 2 * arcRadius, 2 * arcRadius, 270, 90);
             graphic.FillPie(GraphicProperties.BackgroundColor, 0 + GraphicProperties.GraphicSize.Width - 2 * arcRadius, 0 + GraphicProperties.GraphicSize.Height - 2 * arcRadius - 1, 2 * arcRadius, 2 * arcRadius, 0, 90);
 
-            // When SectionData is null, only the row count check is skipped; the loop below still
-            // reads SectionData.
+            // When SectionData is null, the row count check is skipped and the loop below draws
+            // no rows.
             if (SectionData != null)
             {
                 if (SectionData.Channels.Count < ChannelNumber)
@@ -100,12 +100,9 @@ namespace Quaneno.NorriTec.Services.ActionWave
             graphic.DrawLine(GraphicProperties.BorderColor, 0 + arcRadius, 0 + fMargin - 1, 0 + GraphicProperties.GraphicSize.Width - arcRadius, 0 + fMargin - 1);
             graphic.DrawLine(GraphicProperties.BorderColor, 0 + arcRadius, 0 + GraphicProperties.GraphicSize.Height - fMargin, 0 + GraphicProperties.GraphicSize.Width - arcRadius, 0 + GraphicProperties.GraphicSize.Height - fMargin);
 
-            for (i = 0; i < ChannelNumber; i++)
+            for (i = 0; SectionData != null && i < ChannelNumber; i++)
             {
                 dPreview = fMargin + (i * (dSectionHeght + 3));
-                // Time is scaled so the last node of row i reaches the right inner edge. A last
-                // time of zero gives an infinite scale.
-                dSectionWidth = (GraphicProperties.GraphicSize.Width - (2 * arcRadius)) / SectionData.Channels[i].Nodes[(int)SectionData.Channels[i].Nodes.Count - 1].Time;
 
                 // Row i plots the next enabled channel after the last one drawn, so disabled
                 // channels take no row and the rows stay packed.
@@ -113,6 +110,10 @@ namespace Quaneno.NorriTec.Services.ActionWave
                 {
                     if (SectionData.Channels[j].Enable == true)
                     {
+                        // Time is scaled so the last node of the drawn channel reaches the right
+                        // inner edge. A channel with no nodes or a last time of zero gets no scale.
+                        double dLastTime = SectionData.Channels[j].Nodes.Count > 0 ? SectionData.Channels[j].Nodes[(int)SectionData.Channels[j].Nodes.Count - 1].Time : 0;
+                        dSectionWidth = dLastTime > 0 ? (GraphicProperties.GraphicSize.Width - (2 * arcRadius)) / dLastTime : 0;
                         for (int x = 0; x < SectionData.Channels[j].Nodes.Count - 1; x++)
                         {
                             // Y is flipped with 100 - Level because screen Y grows downward.
