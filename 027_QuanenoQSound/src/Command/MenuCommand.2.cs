@@ -599,9 +599,9 @@ namespace Quaneno.QSound.Command
             {
                 return null;
             }
-            // The sample count is the byte length divided by the current file's BlockAlign, while
-            // each read takes two bytes; the two match only when BlockAlign is 2.
-            var samples = new short[stream.Length / CurrentFile.Format.BlockAlign];
+            // The sample count is the byte length divided by the size of one short, matching the
+            // two bytes written per sample on copy and the two bytes taken by each read.
+            var samples = new short[stream.Length / sizeof(short)];
             using (var reader = new BinaryReader(stream))
             {
                 for (int i = 0; i < samples.Length; i++)
