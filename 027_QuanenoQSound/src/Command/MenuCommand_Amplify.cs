@@ -88,7 +88,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, e) => process.Start();
 
                     // Blocks this method until the worker closes the dialog, so the refresh below
                     // sees the processed samples.
