@@ -81,7 +81,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, e) => process.Start();
 
                     // Waits modally until the worker has finished before refreshing the views.
                     waitDialog.ShowDialog();
