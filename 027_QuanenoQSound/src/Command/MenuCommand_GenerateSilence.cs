@@ -29,7 +29,7 @@ namespace Quaneno.QSound.Command
         }
 
         /// <summary>
-        /// Inserts length zero samples at offset, shifts every cue point by length and records each
+        /// Inserts length zero samples at offset, shifts cue points at or after offset by length and records each
         /// shift in modifyCues.
         /// </summary>
         public void GenerateSilence(int offset, int length, List<ModifyCuePoint> modifyCues)
@@ -39,7 +39,9 @@ namespace Quaneno.QSound.Command
 
             foreach (WaveCuePoint cue in CurrentFile.CuePoints)
             {
-                // Every cue point is shifted, including ones before the offset.
+                // Only cue points at or after the offset are shifted.
+                if (cue.SampleOffset < offset)
+                    continue;
                 ModifyCuePoint modify = new ModifyCuePoint(cue, cue.SampleOffset + length);
                 modifyCues.Add(modify);
 
