@@ -79,7 +79,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, e) => process.Start();
 
                     // Waits modally for the worker before the waveform is redrawn.
                     waitDialog.ShowDialog();
