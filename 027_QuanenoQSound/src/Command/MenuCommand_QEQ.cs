@@ -30,9 +30,8 @@ namespace Quaneno.QSound.Command
                 return;
             }
 
-            // No forward selection selects the entire file, so a backward selection is replaced as
-            // well.
-            if (FormSingleton.WaveComponent.SelectedLength <= 0)
+            // No selection selects the entire file; a backward selection is kept.
+            if (FormSingleton.WaveComponent.SelectedLength == 0)
             {
                 FormSingleton.WaveComponent.SetSelect(0, this.CurrentFile.Samples.Count);
             }
@@ -83,7 +82,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, e) => process.Start();
 
                     waitDialog.ShowDialog(FormSingleton.MainForm);
 
