@@ -59,7 +59,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, a) => process.Start();
 
                     waitDialog.ShowDialog(FormSingleton.MainForm);
                     
