@@ -43,9 +43,9 @@ namespace Quaneno.QSound.Core
         {
             if (sampleCount <= 0)
                 return false;
-            // Example: 4410 samples at 44100 Hz is 100 ms. The product overflows int once
-            // sampleCount exceeds about 2.1 million.
-            return sampleCount * 1000 / sampleRate >= MiniLength;
+            // Example: 4410 samples at 44100 Hz is 100 ms. The product is computed as long
+            // so that it cannot overflow int.
+            return (long)sampleCount * 1000 / sampleRate >= MiniLength;
         }
 
         public bool IsMatch(short[] samples,int sampleRate,int bitPerSample)
@@ -53,7 +53,7 @@ namespace Quaneno.QSound.Core
             if(IsMatchMiniLength(sampleRate,samples.Length))
             {
                 int range = GetVolumeRange(bitPerSample);
-                return samples.All(sample => Math.Abs(sample) <= range);
+                return samples.All(sample => Math.Abs((int)sample) <= range);
             }
             return false;
         }
