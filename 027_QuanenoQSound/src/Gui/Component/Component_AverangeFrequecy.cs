@@ -51,6 +51,7 @@ namespace Quaneno.QSound.Gui.Component
         /// </summary>
         private void DrawData()
         {
+            bmp_Data?.Dispose();
             bmp_Data = (Bitmap)bmp_BackGround.Clone();
             var graphic = Graphics.FromImage(bmp_Data);
             if (scale == FrequencyScale.Log)
@@ -68,6 +69,7 @@ namespace Quaneno.QSound.Gui.Component
                         DrawData_Linear(graphic, lockData[i], penCollection[i]);
 
             }
+            graphic.Dispose();
         }
         private void DrawData_Linear(Graphics graphic, FrameData frame, Pen pen)
         {
@@ -81,10 +83,10 @@ namespace Quaneno.QSound.Gui.Component
                 for (int i = 0; i < frame.Length; i++)
                 {
                     float x = (float)(i * unit * scale);
-                    // Clamped dB (0 or below) divided by MIN_DB gives a 0..1 fraction of the plot
+                    // Clamped dB (0 or below) over the ruler's 126 dB span gives a fraction of the plot
                     // height, so 0 dB is at the top; the +5 matches the ruler's first tick at y =
                     // 5.
-                    float y = Math.Abs((AligmentData(frame[i]) * (heigh / MIN_DB)));
+                    float y = Math.Abs((AligmentData(frame[i]) * (heigh / 126f)));
                     list.Add(new PointF(x, y + 5));
                 }
                 // DrawLines needs at least two points, so a frame of fewer than two bins throws
@@ -104,7 +106,7 @@ namespace Quaneno.QSound.Gui.Component
                 {
                     // Bins below 40 Hz give negative x and are drawn off the left edge.
                     float x = (float)((Math.Log10(i * frequcheck) - Math.Log10(SHIFT_FREQUENCY)) / unit * (width - 1));
-                    float y = Math.Abs((AligmentData(frame[i]) * (heigh / MIN_DB)));
+                    float y = Math.Abs((AligmentData(frame[i]) * (heigh / 126f)));
                     list.Add(new PointF(x, y + 5));
                 }
                 graphic.DrawCurve(pen, list.ToArray());
@@ -117,6 +119,7 @@ namespace Quaneno.QSound.Gui.Component
         private float MIN_DB = -126;
         private void DrawBackGound()
         {
+            bmp_BackGround?.Dispose();
             bmp_BackGround = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
             var graphic = Graphics.FromImage(bmp_BackGround);
             graphic.Clear(Color.Black);
@@ -128,6 +131,7 @@ namespace Quaneno.QSound.Gui.Component
             else
                 DrawHRuler_Linear(graphic);
             DrawVRuler(graphic);
+            graphic.Dispose();
         }
         private void DrawVRuler(Graphics graphic)
         {
@@ -149,6 +153,8 @@ namespace Quaneno.QSound.Gui.Component
             }
 
             // Three minor ticks per step when a step is wider than 15 px, else two.
+            if (dieu <= 0)
+                return;
             int spaceCount = (dieu / 5) > 3 ? 3 : 2;
             double spaceStep = dieu / spaceCount;
 
@@ -202,6 +208,8 @@ namespace Quaneno.QSound.Gui.Component
                     break;
             }
 
+            if (xold <= 0)
+                return;
             int spaceCount = (xold / 5) > 7 ? 5 : 2;
             double spaceStep = xold / spaceCount;
 
@@ -421,8 +429,11 @@ namespace Quaneno.QSound.Gui.Component
         {
             // Both bitmaps follow the new client size before base resize handling, and so before
             // ResizeRedraw repaints.
-            DrawBackGound();
-            DrawData();
+            if (this.ClientSize.Width > 0 && this.ClientSize.Height > 0)
+            {
+                DrawBackGound();
+                DrawData();
+            }
 
             base.OnResize(eventargs);
         }
