@@ -10,9 +10,8 @@ namespace Miviria.ValneBex.Device
   internal class Ny9TIceMemoryDataProcessor : IceMemoryDataProcessor
   {
     /// <summary>
-    /// Static and shared by every instance, yet each constructor appends the four arrays again.
-    /// After two instances it holds eight entries, and lookups that walk the list meet each
-    /// register twice.
+    /// Static and shared by every instance; each constructor clears it and adds the four arrays,
+    /// so it holds four entries however many instances were made.
     /// </summary>
     internal static List<IceRegister[]> Ny9TRegisterGroup = new List<IceRegister[]>();
 
@@ -197,6 +196,7 @@ namespace Miviria.ValneBex.Device
     public Ny9TIceMemoryDataProcessor(IEmulator iceDevice, string bodyName)
       : base(iceDevice, bodyName)
     {
+      Ny9TRegisterGroup.Clear();
       Ny9TRegisterGroup.Add(Ny9TRegister);
       Ny9TRegisterGroup.Add(Ny9TState);
       Ny9TRegisterGroup.Add(Ny9TTouch);
@@ -372,8 +372,7 @@ namespace Miviria.ValneBex.Device
     }
 
     /// <summary>
-    /// Every register in every group is decoded, including duplicates if the static group list has
-    /// grown.
+    /// Every register in every group is decoded.
     /// </summary>
     protected void ParseRegisterValue(int[] regData)
     {
