@@ -10,8 +10,8 @@ namespace Miviria.ValneBex.Device
   internal class Ny9UbIceMemoryDataProcessor : IceMemoryDataProcessor
   {
     /// <summary>
-    /// Static and shared by every instance, and the constructor appends to it each time. Repeated
-    /// construction therefore duplicates the groups.
+    /// Static and shared by every instance; the constructor clears it before adding its groups, so
+    /// repeated construction does not duplicate them.
     /// </summary>
     internal static List<IceRegister[]> Ny9UbRegisterGroup = new List<IceRegister[]>();
 
@@ -92,6 +92,7 @@ namespace Miviria.ValneBex.Device
     public Ny9UbIceMemoryDataProcessor(IEmulator iceDevice, string bodyName)
       : base(iceDevice, bodyName)
     {
+      Ny9UbRegisterGroup.Clear();
       Ny9UbRegisterGroup.Add(Ny9UbRegister);
       Ny9UbRegisterGroup.Add(Ny9UbState);
       Ny9UbRegisterGroup.Add(Ny9UbPort);
