@@ -122,6 +122,40 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void DeviceConvertsNy5IceRomRecord()
+        {
+            // One 34-byte record of the ICE's ROM read (32 data bytes, 2 extra-bit bytes) gives 32
+            // bytes: each word 0x3FF as 0xFF, 0x03.
+            var ny5 = IceMemoryDataProcessorFactory.CreateIceMemoryDataProcessor(null, "ny5c185b");
+            var receive = Enumerable.Repeat((byte)0x3F, 32).Concat(new byte[2]).ToArray();
+            byte[] rom;
+            Assert.True(ny5.UpdateRomData(receive));
+            Assert.True(ny5.GetRomData(out rom));
+            Assert.Equal(Enumerable.Repeat(new byte[] { 0xFF, 0x03 }, 16).SelectMany(b => b), rom);
+        }
+
+        [Fact]
+        public void DeviceConvertsEveryNy8IceRomWord()
+        {
+            var ny8 = IceMemoryDataProcessorFactory.CreateIceMemoryDataProcessor(null, "ny8a051a");
+            byte[] rom;
+            Assert.True(ny8.UpdateRomData(new byte[] { 0x00, 0xFF, 0x00, 0xFF, 0x00, 0xFF, 0x00, 0xFF }));
+            Assert.True(ny8.GetRomData(out rom));
+            Assert.Equal(new byte[] { 0x00, 0x3F, 0x00, 0x3F, 0x00, 0x3F, 0x00, 0x3F }, rom);
+        }
+
+        [Fact]
+        public void DeviceShowsPortsOfTheNewNy4Body()
+        {
+            // The body changes from an NY4B (ports A and B) to an NY4A (port A alone).
+            IceRegister[] ports;
+            IceMemoryDataProcessorFactory.CreateIceMemoryDataProcessor(null, "ny4b105a");
+            var ny4a = IceMemoryDataProcessorFactory.CreateIceMemoryDataProcessor(null, "ny4a008a");
+            Assert.True(ny4a.GetRegisterGroup(IceRegisterType.Port, out ports));
+            Assert.Equal(new[] { "PA" }, ports.Select(r => r.Name));
+        }
+
+        [Fact]
         public void ConfigOptionPagesReadAndWriteChipOptions()
         {
             // The option pages of the wizards (their chip pages use WPF brushes, which Mono lacks):
