@@ -60,6 +60,12 @@ namespace Quaneno.Tests
             Assert.Equal(-2, rc);
             Assert.Contains(mw.Lines, l => l.StartsWith("E11009 ") && l.Contains("bad.asm:3:"));
             Assert.Contains(mw.Lines, l => l.StartsWith("E11007 ") && l.Contains("bad.asm:4:") && l.Contains("nowhere"));
+
+            // A define whose value is no number is reported as an option error, not thrown.
+            mw = new LineWriter();
+            rc = new Quaneno.Assembly.Cmd.Runner(mw).Run(new[] { "-p", "NY4B105A", "-D", "N=$", src });
+            Assert.Equal(-1, rc);
+            Assert.Contains(mw.Lines, l => l.StartsWith("error: define symbol value"));
         }
 
         [Fact]
