@@ -22,7 +22,7 @@ namespace Miviria.ValneBex.BuildWorker {
 		}
 
 		protected override string GetArg() {
-			return this._binfile;
+			return string.Format("\"{0}\"", this._binfile);
 		}
 
 		protected override int RunProcess(Process proc) {
