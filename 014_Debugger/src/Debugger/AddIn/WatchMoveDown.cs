@@ -36,6 +36,8 @@ namespace Debugger.AddIn
                 {
                     t = t.Parent;
                 }
+                watchnode = t as TreeViewVarNode;
+                if (watchnode == null) return;
                 // The last position is Watches.Count - 1. For example, with 3 watches a row at
                 // index 2 stays put.
                 if (t.Index == watchpad.Watches.Count - 1) return;
