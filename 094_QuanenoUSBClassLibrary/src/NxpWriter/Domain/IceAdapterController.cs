@@ -533,9 +533,9 @@ namespace NxpWriter.Domain
         }
 
         /// <summary>
-        /// Programs in 256-byte chunks, each with its own write-enable. Chunks are not aligned to
-        /// page boundaries, so a start address that is not page-aligned can cross a page within one
-        /// command.
+        /// Programs in chunks of at most 256 bytes, each with its own write-enable. Each chunk ends at
+        /// a page boundary, so a start address that is not page-aligned never crosses a page within
+        /// one command.
         /// </summary>
         public int EvSpiWrite(byte[] data, int offset, int size, int address)
         {
@@ -546,7 +546,8 @@ namespace NxpWriter.Domain
             while (written < size)
             {
                 var remain = size - written;
-                var toWrite = remain >= WRITE_BLOCK_SIZE ? WRITE_BLOCK_SIZE : remain;
+                var pageRest = WRITE_BLOCK_SIZE - ((address + written) % WRITE_BLOCK_SIZE);
+                var toWrite = remain >= pageRest ? pageRest : remain;
 
                 PacketBuilder.EvSpiCmd(_packet, _cmdSet.EnableWrite);
 
