@@ -167,6 +167,10 @@ namespace Quaneno.Tests
 
             Assert.Equal(ErrorCode.E0000, result.Item2);
             Assert.Equal("old", client.Remark);
+
+            // With no client ticked any more, the edit is refused, though the last copy stays.
+            client.IsSelected = false;
+            Assert.Equal(ErrorCode.E0000, project.Account.EditClient(project.Account.Users.Value.Where(u => u.IsSelected)).Item2);
         }
 
         [Fact]
