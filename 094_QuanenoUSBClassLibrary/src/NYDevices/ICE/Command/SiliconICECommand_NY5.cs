@@ -29,7 +29,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.ICE.Command
         {
             // One more slot than the two extra bytes per full 34-byte block.
             byte[] data5D = new byte[receive.Length / 34 * 2 + 1];
-            byte[] dataFF = new byte[receive.Length - data5D.Length];
+            byte[] dataFF = new byte[System.Math.Max(receive.Length - data5D.Length, receive.Length / 34 * 32)];
             int ffIndex = 0;
             int dataIndex = 0;
             int pos = 0;
