@@ -71,7 +71,7 @@ namespace Quaneno.QSound.Command
                     })
                     { IsBackground = true };
 
-                    process.Start();
+                    waitDialog.Shown += (s, e) => process.Start();
 
                     // Waits modally for the worker before the views are refreshed.
                     waitDialog.ShowDialog();
