@@ -39,7 +39,7 @@ namespace Quaneno.QSound.Factory
                 // End marks the last quiet sample seen; a loud sample pulls it back one and closes
                 // the run. Runs shorter than MiniLength milliseconds are discarded.
                 section.End = i;
-                if (Math.Abs(samples[i]) <= value) continue;
+                if (Math.Abs((int)samples[i]) <= value) continue;
                 section.End = section.End - 1;
                 if (configure.IsMatchMiniLength(format.SampleRate, section.Length))
                     collection.Add(section);
