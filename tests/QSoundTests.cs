@@ -85,6 +85,30 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void SplitFindsAQuietRunOfMoreThanTwoMillionSamples()
+        {
+            // 2.2 million samples times 1000 passed int's range, so the run counted as too short.
+            var file = ProjectService.Open(MakeWave());
+            file.Samples.InsertRange(Rate * 4 / 10, new short[2200000]);
+            Split(file, new TrimConfigure());
+
+            Assert.Equal(new[] { SectionType.Voice, SectionType.Mute, SectionType.Voice, SectionType.Mute },
+                file.Sections.Select(s => s.SectionType).ToArray());
+        }
+
+        [Fact]
+        public void SplitTakesAFullScaleNegativeSample()
+        {
+            // -32768 has no positive short: Math.Abs on the short threw.
+            var file = ProjectService.Open(MakeWave());
+            file.Samples[0] = short.MinValue;
+            Split(file, new TrimConfigure());
+
+            Assert.Equal(new[] { SectionType.Voice, SectionType.Mute, SectionType.Voice, SectionType.Mute },
+                file.Sections.Select(s => s.SectionType).ToArray());
+        }
+
+        [Fact]
         public void SaveAsNywOpensAgainWithMarksAndSections()
         {
             var file = ProjectService.Open(MakeWave());
