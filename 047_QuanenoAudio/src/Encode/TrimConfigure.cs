@@ -113,7 +113,7 @@ namespace Quaneno.Audio.Encode
                 int range = GetVolumeRange(bitPerSample);
 
                 // A clip matches only if it is long enough and every sample is within ±range.
-                return samples.All((sample) => { return Math.Abs(sample) <= range; });
+                return samples.All((sample) => { return Math.Abs((int)sample) <= range; });
             }
 
             return false;
