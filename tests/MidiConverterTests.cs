@@ -128,6 +128,21 @@ namespace Quaneno.Tests
             }
         }
 
+        /// <summary>
+        /// A package whose song cannot be read (another program holds it open) raises an error
+        /// instead of leaving a package without the song.
+        /// </summary>
+        [Fact]
+        public void QmdPackageWriteFailureIsReported()
+        {
+            var song = WriteMidi("song");
+            using (new FileStream(song, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (var stream = new FileStream(Path.Combine(directory, "w.qmd"), FileMode.Create))
+            {
+                Assert.ThrowsAny<Exception>(() => new QmdFileWriter(stream, new QmdFile(new List<string> { song })));
+            }
+        }
+
         [Fact]
         public void MidiExportKeepsNotesAndPatches()
         {
