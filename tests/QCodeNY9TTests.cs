@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Quaneno.QCode.Compiler;
 using Quaneno.QCode.Compiler.Service;
 using Quaneno.QCode.Core.Service;
@@ -116,6 +117,22 @@ namespace Quaneno.Tests
             Assert.Contains(message, log);
             Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// A version 4 touch-key layout (one key, enlarge code 0 = Double) has no global enlarge
+        /// flag: it is taken from the keys, as for version 5.
+        /// </summary>
+        [Fact]
+        public void T9xVersion4KeyEnlargeSetsEnlargeEnable()
+        {
+            var values = new[] { 1, 0, 10, 4, 1000, 100, 200, 30, 40, 50, 0, 0, 0, 300, 400, 0, 0, 0 }.Concat(new int[16]);
+            var bytes = values.SelectMany(BitConverter.GetBytes).ToArray();
+
+            var info = new Quaneno.QFile.T9xGuiInfo(new BinaryReader(new MemoryStream(bytes)), new Quaneno.Core.RiffChunk(0, bytes.Length, 0, false), 4);
+
+            Assert.Equal(Quaneno.Core.TouchKeyScanTimeFactor.Double, info.KeyInfoList.Single().EnlargeMode);
+            Assert.True(info.EnlargeEnable);
         }
     }
 }
