@@ -214,7 +214,10 @@ namespace Mp3Like.Project
 
                 foreach (string spiFilePath in spiProjectList)
                 {
-                    spi.Import(spiFilePath);
+                    if (spi.Import(spiFilePath) == false)
+                    {
+                        return false;
+                    }
                 }
 
                 return true;
