@@ -171,12 +171,13 @@ namespace Mp3Like.Styles.WindowStyle
                     // window's edge or buttons.
                     percentage_width = percentage_width > 0.9 ? 0.9 : percentage_width < 0.05 ? 0.05 : percentage_width;
 
+                    var restoredWidth = w.RestoreBounds.Width;
                     w.WindowState = WindowState.Normal;
 
-                    // The cursor is read again after the restore, and ActualWidth is the width WPF
-                    // reports at this point.
+                    // The cursor is read again after the restore, and the width is the restored
+                    // width taken from RestoreBounds before the state change.
                     NativeMethods.GetCursorPos(out var mouse2);
-                    w.Left = (mouse2.X - w.ActualWidth * percentage_width);
+                    w.Left = (mouse2.X - restoredWidth * percentage_width);
                     // Top is pinned to 0 so the restored window starts at the screen top before
                     // DragMove takes over.
                     w.Top = 0;
