@@ -63,9 +63,10 @@ namespace Mp3Like.Styles.SliderStyle
             var scrollViewer = UiHelpers.TryFindParent<ScrollViewer>(grid);
             // Hides the tooltip when the thumb lies past the visible right edge of the scrolled
             // area, so it does not float over clipped content.
-            var widthLeft = dataGrid.ActualWidth - grid.ActualWidth;
+            var widthLeft = (dataGrid?.ActualWidth ?? 0) - grid.ActualWidth;
             var point = VisualTreeHelper.GetOffset(thumb);
-            if (scrollViewer.ActualWidth - scrollViewer.ScrollableWidth + scrollViewer.HorizontalOffset - widthLeft < point.X)
+            if (dataGrid != null && scrollViewer != null &&
+                scrollViewer.ActualWidth - scrollViewer.ScrollableWidth + scrollViewer.HorizontalOffset - widthLeft < point.X)
             {
                 popup.BringIntoView();
                 popup.IsOpen = false;
