@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Mp3Like.Service;
 using Mp3Like.Utils;
 using Mp3Like.ViewModel;
@@ -224,6 +226,32 @@ namespace Quaneno.Tests
             else
                 Assert.Contains(result.Errors, e => e.FileName == qc && e.Message.Contains(error));
         }
+        /// <summary>
+        /// The settings dialog's save and the next start's load on a machine whose culture writes
+        /// decimals with a comma: the settings come back.
+        /// </summary>
+        [Fact]
+        public void ToolConfigIsReadBackUnderACommaDecimalCulture()
+        {
+            var service = new ToolConfigService();
+            typeof(ToolConfigService).GetProperty(nameof(ToolConfigService.FilePath)).SetValue(service, Path.Combine(NewDirectory(), "tool.config"));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.True(service.Save(new ToolConfigFile { HighBandwidth = 10.5 }));
+
+                ToolConfigFile loaded = service.Load();
+
+                Assert.NotNull(loaded);
+                Assert.Equal(10.5, loaded.HighBandwidth);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         /// <summary>
         /// A drop on the audio list (the explorer's List&lt;string&gt; or a file manager's paths)
         /// goes to the data service's AddAudio, which adds the paths the audio service accepts.
