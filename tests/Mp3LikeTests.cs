@@ -253,6 +253,40 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// The export command on an imported NY4 project whose Initial path is indented and sets
+        /// neither count: both go in right after the path's colon.
+        /// </summary>
+        [Fact]
+        public void ExportPutsTheCountsAfterTheColonOfAnIndentedInitialPath()
+        {
+            var projectService = new ProjectService();
+            string qc = Path.Combine(NewDirectory(), "Song.qc");
+            File.WriteAllText(qc, "[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[Subroutine]\n  Initial:R5=1\n\n[Path]\nPowerOn:Initial\n");
+            Assert.True(projectService.ImportProject(NyChipFamily.Ny4A, qc));
+            var config = new ProjectConfig { OtpId = NyOtpId.Ny4P065C, ToolConfig = new ToolConfigFile(), Account = AccountTypes.EndUser, Option = (AbstractQcOption)projectService.GetProjectOption(NyChipFamily.Ny4A) };
+
+            Assert.True(projectService.ExportProject(config, qc, out _));
+            File.Delete(PathInfoUtils.GetConfigPath(NyChipFamily.Ny4A));
+            Assert.Contains("Initial:X0 = 0,X1 = 0,R5=1", File.ReadAllLines(qc).Select(l => l.Trim()));
+        }
+
+        /// <summary>
+        /// The import command on an NX1 project that lists one voice file twice: the project is
+        /// taken and the file copied into the project folder.
+        /// </summary>
+        [Fact]
+        public void ImportTakesAProjectThatListsAVoiceFileTwice()
+        {
+            string dir = NewDirectory();
+            TestWave.Write(Path.Combine(dir, "Hello.wav"), 8000, new short[800]);
+            string qc = Path.Combine(dir, "Song.qc");
+            File.WriteAllText(qc, "[Option]\nICBody = NX12P88A\n\n[Voice File]\nHello.wav\nHello.wav\n\n[Path]\nPowerOn:PowerOn\n");
+
+            Assert.True(new ProjectService().ImportProject(NyChipFamily.Nx1A, qc));
+            File.Delete(PathInfoUtils.GetConfigPath(NyChipFamily.Nx1A));
+            Assert.True(File.Exists(Path.Combine(PathInfoUtils.GetProjectDirectory(NyChipFamily.Nx1A), "Hello.wav")));
+        }
+        /// <summary>
         /// A drop on the audio list (the explorer's List&lt;string&gt; or a file manager's paths)
         /// goes to the data service's AddAudio, which adds the paths the audio service accepts.
         /// (The data service itself does not load under Mono.)
