@@ -230,6 +230,8 @@ namespace Quaneno.NorriTec.Gui.SentencesTable
             if (this.Width > 0 && this.Height > 0)
             {
                 sentencesTableBufferedGraphicsContext.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
+                if (sentencesTableBufferedGraphics != null)
+                    sentencesTableBufferedGraphics.Dispose();
                 sentencesTableBufferedGraphics = sentencesTableBufferedGraphicsContext.Allocate(this.CreateGraphics(),
                     new Rectangle(0, 0, this.Width, this.Height));
             }
