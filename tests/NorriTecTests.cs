@@ -96,6 +96,26 @@ namespace Quaneno.Tests
             }
         }
 
+        /// <summary>
+        /// Open repairs a step that plays a mute section but is not marked mute: it is muted and
+        /// all of its outputs are switched off (DefaultProject.RecorrectStepIsMute).
+        /// </summary>
+        [Fact]
+        public void LoadMutesStepOfMuteSection()
+        {
+            var file = NewProjectFile();
+            CreateProject(true, true);
+            ProjectServices.CurrentProject.Sections[0].IsMute = true;
+            ProjectServices.SaveAsProject(file);
+            ProjectServices.CloseProject();
+
+            Assert.True(ProjectServices.LoadProject(file));
+            var step = ProjectServices.CurrentProject.Pins.First(p => p.Name == "OKY").SentenceGroup[0].Sentences[0].Steps[0];
+            Assert.True(step.IsMute);
+            Assert.DoesNotContain(true, step.EnableOutputs.Values);
+            ProjectServices.CloseProject();
+        }
+
         [Fact]
         public void BuildWritesBinBesideProject()
         {
