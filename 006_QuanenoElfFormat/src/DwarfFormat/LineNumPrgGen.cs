@@ -186,8 +186,8 @@ namespace Quaneno.ElfFormat.DwarfFormat
         {
             int aaddr1 = aaddr - _address;
 
-            // Same headroom test as the special-opcode formula; negative deltas are left for the
-            // special opcode.
+            // Same headroom test as the special-opcode formula; negative deltas are set directly,
+            // since advance_pc operands are unsigned.
             bool cross = (aaddr1 + 1) * Header.LineRange + Header.OpcodeBase > 255;
             if (cross && aaddr1 >= 0)
             {
@@ -195,6 +195,10 @@ namespace Quaneno.ElfFormat.DwarfFormat
                 opcodes.AddRange(LEB128.EncodeUnsigned(aaddr1 / Header.MinimumInstructionLength));
 
                 _address = aaddr;
+            }
+            else if (aaddr1 < 0)
+            {
+                opcodes.AddRange(this.SetAddress(aaddr));
             }
         }
 
