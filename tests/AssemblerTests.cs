@@ -83,5 +83,16 @@ namespace Quaneno.Tests
             Assert.Equal("RIFF", new string(File.ReadAllBytes(output + ".bin").Take(4).Select(b => (char)b).ToArray()));
             Assert.Contains("t.o:", File.ReadAllText(output + ".map"));
         }
+
+        [Fact]
+        public void BssLabelFollowsAllEarlierReservations()
+        {
+            var src = Write("b.asm", "\tsegment\t\"bss\"\nv1:\n\tres\t2\nv2:\n\tres\t3\nv3:\n\tres\t1\n\tsegment\t\"code\"\nstart:\n\tNOP\n\tJMP\tstart\n");
+            var obj = Path.Combine(dir, "b.o");
+            Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new LineWriter()).Run(new[] { "-p", "NY4B105A", "-o", obj, src }));
+
+            // res 2 and res 3 reserve 4 and 6 bytes on this word ROM, so v3 sits at 10.
+            Assert.Equal(10, new Quaneno.ElfFormat.ElfFile(obj).Symtab.Find("v3").Value);
+        }
     }
 }
