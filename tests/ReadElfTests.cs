@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Quaneno.ElfFormat;
 using Quaneno.ElfFormat.Core;
+using Quaneno.ElfFormat.DwarfFormat;
 using Quaneno.ElfFormat.Sections;
 using Xunit;
 
@@ -34,6 +35,51 @@ namespace Quaneno.Tests
             Assert.Contains("ELF Header:", output);
             Assert.Contains("ET_REL", output);
             Assert.Matches(@"OBJECT +GLOBAL +\d+ lbl", output);
+        }
+
+        [Fact]
+        public void MainPrintsDebugInfoAttributesAfterAnUdataValue()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".o");
+            var file = new ElfFile();
+            var info = new DebugInfo();
+            var abbrev = new DebugAbbrev();
+            file.Add(info);
+            file.Add(abbrev);
+            info.DebugAbbrev = abbrev;
+            info.AddCompilationUnit(new CompilationUnit());
+            info.Add(new UdataDie());
+            file.Save(path);
+
+            string output = ConsoleRun.Main("readelf", "Quaneno.ReadElf.Program", "-w", path);
+
+            Assert.Matches(@"byte_size +: 0x12c", output);
+            Assert.Matches(@"name +: wide", output);
+        }
+
+        /// <summary>
+        /// A base type whose byte size is written as ULEB128 (300 = AC 02), then its name.
+        /// </summary>
+        private class UdataDie : DieWriter
+        {
+            public override AbbrevItem CreateAbbrevItem()
+            {
+                var item = new AbbrevItem { Tag = DwarfTag.DW_TAG_base_type };
+                item.Add(DwarfAttrName.DW_AT_byte_size, DwarfForm.udata);
+                item.Add(DwarfAttrName.DW_AT_name, DwarfForm.String);
+                return item;
+            }
+
+            protected override int GetDataLength()
+            {
+                return 2 + 5;
+            }
+
+            protected override void WriteData(BinaryWriter writer)
+            {
+                writer.Write(new byte[] { 0xAC, 0x02 });
+                WriteString(writer, "wide");
+            }
         }
     }
 
