@@ -192,6 +192,26 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void AlphaImageWithInternalRcSystemClockOpens()
+        {
+            // An AM8EC704X image (1024 words of 0x3FFF), its DEVC tag and its CNFG: system clock
+            // code 2 (IRC2, for which Osc has no value) and clock source "And" (bit 6 clear).
+            var image = new System.Collections.Generic.List<byte>();
+            for (var i = 0; i < 1024; i++) image.AddRange(new byte[] { 0xFF, 0x3F });
+            image.AddRange(System.Text.Encoding.ASCII.GetBytes("DEVC"));
+            image.AddRange(new byte[] { 0, 0, 0, 3, 0x02, 0x01, 0x05 });
+            image.AddRange(System.Text.Encoding.ASCII.GetBytes("CNFG"));
+            image.AddRange(new byte[] { 0, 0, 0, 0, 0x82, 0x0E });
+            var path = Path.Combine(dir, "a.bin");
+            File.WriteAllBytes(path, image.ToArray());
+
+            var project = new CodeConverterProject();
+
+            Assert.True(project.Open(path).Item1);
+            Assert.Equal("AM8EC704X", project.BinFile.IcBody);
+        }
+
+        [Fact]
         public void HexWithBadChecksumIsNotConverted()
         {
             // The window leaves the body list empty after a read error, so no body is chosen.
