@@ -212,6 +212,25 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void CdsWithSettingsButNoBodyEntryOffersTheBodiesOfItsSize()
+        {
+            // 0x400 words, then the memo: its length field and two settings, no MICRO/MCU entry.
+            var memo = System.Text.Encoding.ASCII.GetBytes("CLOCK:1\0WATCHDOG:0\0");
+            var image = new System.Collections.Generic.List<byte> { 0x00, 0x04 };
+            image.AddRange(new byte[0x800]);
+            var length = memo.Length + 2 + image.Count + 4;
+            image.AddRange(new byte[] { 0, 0, (byte)(length >> 8), (byte)length });
+            image.AddRange(memo);
+            var path = Path.Combine(dir, "e.cds");
+            File.WriteAllBytes(path, image.ToArray());
+
+            var project = new CodeConverterProject();
+
+            Assert.True(project.Open(path).Item1);
+            Assert.NotEmpty(project.BinFile.IcBody);
+        }
+
+        [Fact]
         public void HexWithBadChecksumIsNotConverted()
         {
             // The window leaves the body list empty after a read error, so no body is chosen.
