@@ -192,6 +192,20 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void MovedCodeJumpsBackToTheWordsAfterTheSkippedInstruction()
+        {
+            // MOVWF 6; BTFSC 3,0; DECFSZ 6,1; SLEEP; RETLW 0x55. The skipped DECFSZ expands and
+            // ends in a bit test, so its moved block jumps back to SLEEP and, skipping, to RETLW.
+            var project = Open(Write("d.hex", ":0A00000026000306E602030055087F\n:00000001FF\n"), "PIC12F508");
+
+            project.Convert(false, null);
+
+            var asm = File.ReadAllText(Path.Combine(dir, "d-NY", "d.asm")).Replace("\r", "");
+            Assert.Contains("L_0010:\n\tSLEEP\t\nL_0011:\n\tRETIA\t0x55\n", asm);
+            Assert.EndsWith("\tLGOTO\tL_0010\n\tLGOTO\tL_0011\n", asm);
+        }
+
+        [Fact]
         public void AlphaImageWithInternalRcSystemClockOpens()
         {
             // An AM8EC704X image (1024 words of 0x3FFF), its DEVC tag and its CNFG: system clock
