@@ -1109,6 +1109,9 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
         void newChannel_HotkeyEdit(object sender, ActionChannelEventArgs e)
         {
             EditType action = e.EditAction;
+            // Quick-select works on the most recently picked channel, the last entry in
+            // SelectedChannels; with none picked, GetSectionSelectedRange gives no range.
+            IChannel lastPicked = SelectedChannels.Count > 0 ? SelectedChannels[SelectedChannels.Count - 1] : null;
 
             switch (action)
             {
@@ -1175,13 +1178,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     {
                         break;
                     }
-                    // Quick-select works on the most recently picked channel, the last entry in
-                    // SelectedChannels. With no picked channel there is nothing to do.
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range qqq = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeInward, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range qqq = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeInward, lastPicked);
                     if (qqq != null)
                     {
                         if (qqq.Start == qqq.End)
@@ -1201,11 +1198,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     {
                         break;
                     }
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range www = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeOutward, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range www = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeOutward, lastPicked);
                     if (www != null)
                     {
                         if (www.Start == www.End)
@@ -1219,11 +1212,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeLeftSideToLeft:
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range ccc = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToLeft, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range ccc = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToLeft, lastPicked);
                     if (ccc != null)
                     {
                         if (ccc.Start == ccc.End)
@@ -1238,11 +1227,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
 
                     break;
                 case EditType.SelectedRangeLeftSideToRight:
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range ddd = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToRight, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range ddd = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeLeftSideToRight, lastPicked);
                     if (ddd != null)
                     {
                         if (ddd.Start == ddd.End)
@@ -1256,11 +1241,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeRightSideToLeft:
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range ccc2 = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToLeft, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range ccc2 = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToLeft, lastPicked);
                     if (ccc2 != null)
                     {
                         if (ccc2.Start == ccc2.End)
@@ -1274,11 +1255,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                     }
                     break;
                 case EditType.SelectedRangeRightSideToRight:
-                    if (SelectedChannels.Count == 0)
-                    {
-                        break;
-                    }
-                    Range xxx = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToRight, SelectedChannels[SelectedChannels.Count - 1]);
+                    Range xxx = GetSectionSelectedRange(QuickSelectCommandType.SelectedRangeRightSideToRight, lastPicked);
                     if (xxx != null)
                     {
                         if (xxx.Start == xxx.End)
