@@ -578,8 +578,8 @@ namespace Quaneno.NorriTec.Gui.SentenceEditor
                                 break;
                             }
                     }
-                    // After a move, the sentence is rebuilt from the tiles' steps in display order.
-                    RefreshSentenceContent();
+                    // The sentence was rebuilt from the tiles' steps in display order inside each
+                    // layout case, before its new content was taken.
                     if (SenetenceContentChanged != null)
                     {
                         SenetenceContentChanged(this, null);
