@@ -118,7 +118,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                 DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", closeRectangle);
             }
         }
-        private static void DrawResourceImage(Graphics g, string resourceName, Rectangle rect)
+        internal static void DrawResourceImage(Graphics g, string resourceName, Rectangle rect)
         {
             using (System.IO.Stream stream = typeof(MenuSubItemFactory).Assembly.GetManifestResourceStream(resourceName))
             using (Bitmap bitmap = new Bitmap(stream))

@@ -288,21 +288,9 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                 e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(0xcc, 0xc7, 0xba)), 0, 0, base.Width, 20);
             }
             e.Graphics.DrawString(content.Text, this.Font, new SolidBrush(Color.White), (float) 2f, (float) 4f);
-            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.down.png"))
-            using (Bitmap bitmap = new Bitmap(stream))
-            {
-                e.Graphics.DrawImage(bitmap, this.downRectangle);
-            }
-            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.unlocked.png"))
-            using (Bitmap bitmap = new Bitmap(stream))
-            {
-                e.Graphics.DrawImage(bitmap, this.lockRectangle);
-            }
-            using (System.IO.Stream stream = typeof(Quaneno.NorriTec.Commands.Menu.MenuSubItemFactory).Assembly.GetManifestResourceStream("Quaneno.QPlayer.Resources.TestPhoto.close.png"))
-            using (Bitmap bitmap = new Bitmap(stream))
-            {
-                e.Graphics.DrawImage(bitmap, this.closeRectangle);
-            }
+            DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.down.png", this.downRectangle);
+            DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.unlocked.png", this.lockRectangle);
+            DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", this.closeRectangle);
             base.OnPaint(e);
         }
 
