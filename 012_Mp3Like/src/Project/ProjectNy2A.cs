@@ -58,8 +58,8 @@ namespace Mp3Like.Project
                 }
                 else
                 {
-                    // LoadProjectProfiler rethrows its errors and reports a failed export, so a
-                    // failed load skips encryption below and returns false.
+                    // LoadProjectProfiler lets its errors through and reports a failed export, so
+                    // a failed load skips encryption below and returns false.
                     if (!LoadProjectProfiler(filePath, configPath, projDir, toolPath))
                     {
                         return false;
@@ -390,22 +390,14 @@ namespace Mp3Like.Project
 
         /// <summary>
         /// Extracts the project into the configuration file and its resources into resourceDir.
-        /// Errors are rethrown to the caller; false means the export failed.
+        /// Errors reach the caller; false means the export failed.
         /// </summary>
         private bool LoadProjectProfiler(string filePath, string configFilePath, string resourceDir, string toolPath)
         {
-            try
+            using (var domain = new DomainApi_MP3Like(toolPath))
             {
-                using (var domain = new DomainApi_MP3Like(toolPath))
-                {
-                    domain.Load();
-                    return domain.ExportProject(filePath, configFilePath, resourceDir);
-                }
-            }
-            catch (Exception ex)
-            {
-                var errorMessage = ex.Message;
-                throw;
+                domain.Load();
+                return domain.ExportProject(filePath, configFilePath, resourceDir);
             }
         }
         #endregion

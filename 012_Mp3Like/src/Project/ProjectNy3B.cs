@@ -459,18 +459,10 @@ namespace Mp3Like.Project
 
         private bool LoadProjectProfiler(string filePath, string configFilePath, string toolPath)
         {
-            try
+            using (var domain = new DomainApi_MP3Like(toolPath))
             {
-                using (var domain = new DomainApi_MP3Like(toolPath))
-                {
-                    domain.Load();
-                    return domain.ExportProject(filePath, configFilePath);
-                }
-            }
-            catch (Exception ex)
-            {
-                var errorMessage = ex.Message;
-                throw;
+                domain.Load();
+                return domain.ExportProject(filePath, configFilePath);
             }
         }
 
