@@ -108,10 +108,7 @@ namespace Quaneno.Common.Web.Json
                     DataContractJsonSerializer dcSerializerRes = new DataContractJsonSerializer(typeof(T));
                     using (Stream inStream = httpWebResponse.GetResponseStream())
                     {
-                        T res = (T)dcSerializerRes.ReadObject(inStream);
-                        inStream.Close();
-                        httpWebResponse.Close();
-                        return res;
+                        return (T)dcSerializerRes.ReadObject(inStream);
                     }
                 }
             }
