@@ -96,7 +96,7 @@ namespace Mp3Like.Domain.Qcode.Build
 
             // These side outputs are always removed, whether or not the packed binary exists.
             var deleteFiles = new List<string> { tempHtmlFile, tempDebugFile, tempSpiBinFile, tempSpiNyBinFile, tempSpiNyHtmlFile };
-            Exception copyError = null;
+            string copyError = null;
 
             if (!String.IsNullOrEmpty(tempPackBinFile) && File.Exists(tempPackBinFile))
             {
@@ -111,8 +111,7 @@ namespace Mp3Like.Domain.Qcode.Build
                     }
                     catch (Exception ex)
                     {
-                        var t = ex.Message;
-                        copyError = ex;
+                        copyError = ex.Message;
                     }
                 }
                 else
@@ -127,8 +126,7 @@ namespace Mp3Like.Domain.Qcode.Build
                     }
                     catch (Exception ex)
                     {
-                        var t = ex.Message;
-                        copyError = ex;
+                        copyError = ex.Message;
                     }
                 }
             }
@@ -158,7 +156,7 @@ namespace Mp3Like.Domain.Qcode.Build
 
             if (copyError != null)
             {
-                buildResult.Errors.Add(new DefaultBuildError(binFile, copyError.Message));
+                buildResult.Errors.Add(new DefaultBuildError(binFile, copyError));
             }
 
             return buildResult;
