@@ -94,6 +94,10 @@ namespace Quaneno.QSound.Gui.Component
 
             // Drawing goes onto a fresh copy of the background, so curves and points from earlier
             // redraws do not pile up.
+            if (this.bmp_Data != null)
+            {
+                this.bmp_Data.Dispose();
+            }
             this.bmp_Data = (Bitmap)this.bmp_BackGround.Clone();
             Graphics graphic = Graphics.FromImage(bmp_Data);
 
@@ -115,6 +119,7 @@ namespace Quaneno.QSound.Gui.Component
             {
                 rectangleCollection.Add(point.DrawLabel(graphic, this.Font, ConvertToX, ConverTodY));
             }
+            graphic.Dispose();
         }
 
         private void DrawBackGound()
@@ -240,6 +245,10 @@ namespace Quaneno.QSound.Gui.Component
 
         protected override void OnResize(System.EventArgs eventargs)
         {
+            if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+            {
+                return;
+            }
             this.DrawBackGound();
             this.DrawEQPoints();
             this.Refresh();
