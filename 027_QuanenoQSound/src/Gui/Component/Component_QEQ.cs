@@ -36,6 +36,8 @@ namespace Quaneno.QSound.Gui.Component
 
         private void DrawBackGound()
         {
+            if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+                return;
             this.bmp_BackGround = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
             Graphics graphic = Graphics.FromImage(this.bmp_BackGround);
             graphic.Clear(Color.FromArgb(0xff, 128, 128, 128));
