@@ -105,9 +105,8 @@ namespace Quaneno.QSound.Gui.Component
             {
                 try
                 {
-                    // Parsed with the current culture, while the setter writes the invariant form,
-                    // so in cultures with a comma decimal point a read-back value can differ.
-                    return Convert.ToDouble(this.Text);
+                    // Parsed with the invariant culture, matching the form the setter writes.
+                    return Convert.ToDouble(this.Text, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
