@@ -36,6 +36,7 @@ namespace Quaneno.QSound.Gui.Component
             Label = label;
             _Gain = dB;
             _Frequency = frequency;
+            _Q = q;
         }
 
         public EQPoint(string label, float dB, float frequency, float q, bool enabled)
