@@ -108,6 +108,7 @@ namespace Quaneno.QSound.Gui.Component
         {
             // Read before the rows are cleared, because clearing resets the scroll position.
             var limit = this.FirstDisplayedScrollingRowIndex;
+            var selected = this.SelectedIndex;
             this.muteTime_split = 0;
             this.voiceTime_split = 0;
             this.muteTime_repeat = 0;
@@ -134,7 +135,7 @@ namespace Quaneno.QSound.Gui.Component
 
             // Reapplies the current selection so that AddItem's ClearSelection leaves no stray
             // highlight. Indexes that are no longer in range are dropped by the overload.
-            this.SetSelectIndex(this.SelectedRows.Cast<DataGridViewRow>().Select(row => row.Index).ToArray());
+            this.SetSelectIndex(selected);
             this.ResumeLayout();
         }
 
@@ -246,11 +247,11 @@ namespace Quaneno.QSound.Gui.Component
 
             // Split to Final depends on the add-replace command being valid. Final to Split is a
             // move. Every other column pair refuses the drop.
-            if (node.ColumnIndex == (int)ColumnType.FileSplit && row.ColumnIndex == (int)ColumnType.FileRepeat)
+            if (node != null && node.ColumnIndex == (int)ColumnType.FileSplit && row.ColumnIndex == (int)ColumnType.FileRepeat)
             {
                 drgevent.Effect = new Command.MenuCommand_AddReplace().Valid() ? DragDropEffects.All : DragDropEffects.None;
             }
-            else if (node.ColumnIndex == (int)ColumnType.FileRepeat && row.ColumnIndex == (int)ColumnType.FileSplit)
+            else if (node != null && node.ColumnIndex == (int)ColumnType.FileRepeat && row.ColumnIndex == (int)ColumnType.FileSplit)
             {
                 drgevent.Effect = DragDropEffects.Move;
             }
