@@ -194,7 +194,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             if (startPixel > 0)
             {
                 // Pixel offset of the next main mark, e.g. spacing 50 and startPixel 120 gives 30.
-                initValue = mainScale_Horizontal - startPixel % mainScale_Horizontal;
+                initValue = (mainScale_Horizontal - startPixel % mainScale_Horizontal) % mainScale_Horizontal;
                 // The division is already a float, so Ceiling gives the index of the next main
                 // mark, e.g. 120/50 gives 3.
                 mainScaleCount = (int)Math.Ceiling((double)(startPixel / mainScale_Horizontal));
