@@ -103,9 +103,9 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             {
                 #region 以点的方式绘制
                 int index1 = index;
-                // At scales of 1 or less one entry is emitted per sample; this assumes the samples
-                // reach the window edge, otherwise the indexing runs past the list.
-                while (pixel < width - 1)
+                // At scales of 1 or less one entry is emitted per sample; if the samples do not
+                // reach the window edge, the loop stops at the end of the list.
+                while (pixel < width - 1 && index1 < this.Samples.Count)
                 {
                     float value = (float)this.Samples[index1] / (float)this.MaxmumAmplitue;
                     pixel = this.SampleToPixel(index1, scale) - startPixel;
