@@ -142,7 +142,7 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             this.start.Value = Start > -1 ? Start + 1 : Start;
             this.end.Value = End > -1 ? End + 1 : End;
             // Inclusive span of the 0-based inputs; the length is 0 when End is shown empty.
-            this.length.Value = this.end.Value > 0 ? Math.Abs(Start - End + 1) : 0;
+            this.length.Value = this.end.Value > 0 ? Math.Abs(End - Start) + 1 : 0;
         }
 
         public int Start
