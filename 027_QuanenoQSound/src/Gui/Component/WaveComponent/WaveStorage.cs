@@ -158,19 +158,19 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             // place.
             if (samples == null) return;
             storage_Sample.Samples = samples;
-            // A new file opens fully zoomed out to fit Width. The first layout pass uses start 0,
-            // while marks and ruler use the old StartPixel until it is reset below.
+            // A new file opens fully zoomed out to fit Width. Samples, marks and ruler are all
+            // laid out from start 0, matching the StartPixel reset below.
             this.Scale = storage_Sample.CalculateMaxScale(Bound.Width);
             storage_Sample.Calculate(Bound.Width, Scale, 0);
             storage_Mark.CuePoints = cuePoints;
-            storage_Mark.Calculate(Scale, StartPixel,  IsMaxScale);
+            storage_Mark.Calculate(Scale, 0,  IsMaxScale);
             storage_Ruler.Format = format;
             storage_Ruler.HorizontalScale = Scale;
-            storage_Ruler.Calculate_Horizontal(_startPixel, _bound.Width);
+            storage_Ruler.Calculate_Horizontal(0, _bound.Width);
             storage_Ruler.Calculate_Vertical(1, _bound.Height);
             // Resets the play line, the scroll position and the selection for the new data.
             PlayIndex = -1;
-            StartPixel = 0;
+            _startPixel = 0;
             BaseLineOffset = 0;
             SelesctedLength = 0;
         }
@@ -196,9 +196,9 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
             Scale = storage_Sample.CalculateScale(Scale);
             storage_Ruler.HorizontalScale = Scale;
             // Writes the field directly to pull the window back inside the possibly shorter wave,
-            // without the lower clamp.
-            _startPixel = StartPixel + Bound.Width > MaxPixel ? MaxPixel - Bound.Width : StartPixel;
-            storage_Sample.Calculate(Bound.Width, Scale, 0);
+            // but not below 0, where the sample layout can start.
+            _startPixel = System.Math.Max(0, StartPixel + Bound.Width > MaxPixel ? MaxPixel - Bound.Width : StartPixel);
+            storage_Sample.Calculate(Bound.Width, Scale, _startPixel);
             storage_Mark.Calculate(Scale, StartPixel,  IsMaxScale);
             storage_Ruler.Calculate_Horizontal(_startPixel, _bound.Width);
             storage_Ruler.Calculate_Vertical(1, _bound.Height);
