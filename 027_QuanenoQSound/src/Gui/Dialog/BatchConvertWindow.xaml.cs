@@ -17,6 +17,7 @@ namespace Quaneno.QSound.Gui.Dialog
             var ms = new MemoryStream();
             // Written to a stream so WPF can decode it as the window's icon.
             Properties.Resources.Q_Sound.Save(ms);
+            ms.Seek(0, SeekOrigin.Begin);
             Icon = System.Windows.Media.Imaging.BitmapFrame.Create(ms);
         }
 
