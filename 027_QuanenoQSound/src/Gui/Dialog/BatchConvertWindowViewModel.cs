@@ -927,12 +927,13 @@ namespace Quaneno.QSound.Gui.Dialog
                         // The source is listed for removal and deleted only after Save returns; if
                         // Save throws, the file stays in the list and on disk.
                         removeFiles.Add(filePath);
-                        if (DeleteSourceFile)
+                        if (DeleteSourceFile &&
+                            !string.Equals(Path.GetFullPath(filePath), Path.GetFullPath(outputPath), StringComparison.OrdinalIgnoreCase))
                             FileUtil.Delete(filePath);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // nop.
+                        SetMessage(ex.Message, filePath);
                     }
                     finally
                     {
