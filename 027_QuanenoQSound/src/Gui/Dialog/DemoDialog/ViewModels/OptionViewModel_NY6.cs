@@ -54,10 +54,9 @@ namespace Quaneno.QSound.Gui.Dialog.DemoDialog.ViewModels
         /// </summary>
         public IList<string> Factors { get; } = new List<string>() { "   ADPCM4", "   ADPCM5", "   PCM" };
         /// <summary>
-        /// Only index 0 yields a list name, "ADPCM4"; index 1 gives "2" and index 2 gives "1", not
-        /// the names shown.
+        /// Yields the trimmed name of the selected list entry, such as "ADPCM4".
         /// </summary>
-        public string Factor => SelectedIndexFactor > 0 ? (Factors.Count - SelectedIndexFactor).ToString() : Factors[SelectedIndexFactor].Trim();
+        public string Factor => Factors[SelectedIndexFactor].Trim();
         public int SelectedIndexFactor
         {
             get
