@@ -44,7 +44,7 @@ namespace Quaneno.QSound.Gui.Dialog.DemoDialog.ViewModels
         /// </summary>
         private List<string> _Factors { get; } = new List<string> { "   PCM", "   ADPCM" };
         public IList<string> Factors => _Factors.AsReadOnly();
-        public string Factor => _Factors[SelectedIndexFactor].Trim();
+        public string Factor => _Factors[Math.Min(SelectedIndexFactor, _Factors.Count - 1)].Trim();
         public int SelectedIndexFactor
         {
             get => Settings.Default.DownloadFactorVALRATRA;
