@@ -128,10 +128,11 @@ namespace Quaneno.QSound.Gui.PanelComponent
             frameList.Enabled = EV == EVType.NY4;
             largePWM.Enabled = EV == EVType.NY3CB || EV == EVType.NY3DB || EV == EVType.NY4 || EV == EVType.NY5;
 
-            if(EV == EVType.NY3DB || EV == EVType.NY4 || EV == EVType.NY5 || EV == EVType.NY6)
+            if(EV == EVType.NY3DB || EV == EVType.NY4 || EV == EVType.NY5 || EV == EVType.NY6
+                || (EV == EVType.NY3CB && factorList.SelectedIndex < 0))
             {
-                // NY3CB keeps its current index here; the other factor1 chips default to index 7,
-                // which Factor reports as "6".
+                // NY3CB keeps its current index here unless the list was reloaded; the other
+                // factor1 chips default to index 7, which Factor reports as "6".
                 factorList.SelectedIndex = 7;
             }
 
