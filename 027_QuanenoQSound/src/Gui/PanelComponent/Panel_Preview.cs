@@ -224,7 +224,7 @@ namespace Quaneno.QSound.Gui.PanelComponent
             {
                 if (mea.Button == MouseButtons.Left)
                 {
-                    if (DisplayRectangle.Contains(mea.Y, mea.Y - 25) && !doDragDrop && SelectedRows.Count > 0)
+                    if (DisplayRectangle.Contains(mea.X, mea.Y - 25) && !doDragDrop && SelectedRows.Count > 0)
                     {
                         // DoDragDrop returns only after the drop ends, so the flag is set once the
                         // drag is finished.
