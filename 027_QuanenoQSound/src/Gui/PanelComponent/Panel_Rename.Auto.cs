@@ -417,6 +417,10 @@ namespace Quaneno.QSound.Gui.PanelComponent
                     #region Initialize
                     SuspendLayout();
                     Controls.AddRange(new Control[] { CaseMatch, LabelReplace, LabelWith, Replace, With });
+                    // A click that does not check the lone radio button unchecks it.
+                    var checkedByClick = false;
+                    CaseMatch.CheckedChanged += (s, e) => checkedByClick = CaseMatch.Checked;
+                    CaseMatch.Click += (s, e) => { if (!checkedByClick) CaseMatch.Checked = false; checkedByClick = false; };
                     Size = new Size(140, 80);
                     ResumeLayout();
                     #endregion
