@@ -115,8 +115,9 @@ namespace Quaneno.QSound.Gui.PanelComponent
                     }
                     else
                     {
-                        // Int32.Parse throws on text that is not a whole number, such as "44.1k".
-                        return Int32.Parse(resample.Text);
+                        // Text that is not a whole number, such as "44.1k", also reads as -1.
+                        Int32 rate;
+                        return Int32.TryParse(resample.Text, out rate) ? rate : -1;
 
                     }
                 }
