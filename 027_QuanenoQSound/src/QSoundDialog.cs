@@ -259,9 +259,13 @@ namespace Quaneno.QSound
 
       RefreshTimer.Stop();
       // Closing is cancelled when closing the current file does not succeed. The refresh timer is
-      // already stopped by then and is not restarted.
+      // started again when closing is cancelled.
       e.Cancel = !new CloseCommand().CloseCurrentFile();
       base.OnFormClosing(e);
+      if (e.Cancel)
+      {
+        RefreshTimer.Start();
+      }
     }
 
     protected override void OnLoad(EventArgs e)
