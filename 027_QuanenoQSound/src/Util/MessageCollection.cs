@@ -89,6 +89,9 @@ namespace Quaneno.QSound.Util
 
             foreach (XmlNode node in doc.DocumentElement.ChildNodes)
             {
+                if (node.NodeType != XmlNodeType.Element)
+                    continue;
+
                 // The Text attribute takes precedence over the node's inner text.
                 QuanenoMessage message = QuanenoMessage.Create(
                                             node.Attributes[Text] == null ? node.InnerText : node.Attributes[Text].Value,
