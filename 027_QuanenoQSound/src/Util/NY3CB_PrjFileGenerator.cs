@@ -86,6 +86,7 @@ namespace Quaneno.QSound.Util
                     {
                         return NY3XB_PLAY_SPEED2[i];
                     }
+                    return NY3XB_PLAY_SPEED2[i - 1];
                 }
             }
 
