@@ -21,7 +21,7 @@ namespace Quaneno.QSound.Util
                 CreateNoWindow = true,
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true
+                RedirectStandardError = false
             };
         }
 
