@@ -169,7 +169,7 @@ public class SplitMethod {
             iCTime = ((section.Length * 1000000L) / this.splitFile.SampleRate) / BaseTime;
             // Accumulates the dropped fraction so that later mutes are lengthened once a whole
             // unit has built up, keeping the total duration from drifting.
-            TrimmedCount += ((section.Length * 1e+006f) / this.splitFile.AverageBitsPerSecond) % BaseTime;
+            TrimmedCount += ((section.Length * 1e+006f) / this.splitFile.SampleRate) % BaseTime;
             int counte = (int)(Math.Floor(TrimmedCount / BaseTime));
             if (counte > 0) {
                 iCTime += counte;
