@@ -871,6 +871,7 @@ namespace Quaneno.QSound.WSK
             list.AddRange(WaveConverter.ConverToByte(chunk_Format.ByteRate));
             list.AddRange(WaveConverter.ConverToByte(Convert.ToInt16(chunk_Format.BlockAlign)));
             list.AddRange(WaveConverter.ConverToByte(Convert.ToInt16(chunk_Format.BitsPerSample))); ;
+            list.AddRange(new byte[Math.Max(0, chunk_Format.Size - 16)]);
             list.AddRange(WaveConverter.ConverToByte(ChunkFactory.GetString(ChunkType.Data)));
             list.AddRange(WaveConverter.ConverToByte(Data.Length));
             list.AddRange(Data);
