@@ -81,11 +81,11 @@ namespace Quaneno.QTone.Collection
 
             int muteCount = project.MuteSection.Items.Count;
 
-            // The add check limits the shared total by the music maximum, while the insert check
-            // below uses the mute maximum.
+            // The add check limits the shared total by the mute maximum, as does the insert check
+            // below.
             return (project.MuteSection.Items.Count + 1 > project.MuteSection.Max)
                     ? false
-                        : (midiCount + muteCount + 1 > project.MidiSection.Max)
+                        : (midiCount + muteCount + 1 > project.MuteSection.Max)
                             ? false
                                 : true;
         }
