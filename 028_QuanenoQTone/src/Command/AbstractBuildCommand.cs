@@ -99,9 +99,9 @@ namespace Quaneno.QTone.Command
                 // check holds the last step that ran, so the completion message appears only if
                 // both the format check and the build succeed.
                 bool check;
-                if ((check = CheckProjectFormat(window, qToneProject, result)))
+                if ((check = CheckProjectFormat((Window)window, qToneProject, result)))
                 {
-                    if ((check = Build(window, qToneProject, result)))
+                    if ((check = Build((Window)window, qToneProject, result)))
                     {
                         // Restored only after a successful build; failing checks call ReLoadEmpty
                         // themselves before showing their message, and a failed Build is left to
