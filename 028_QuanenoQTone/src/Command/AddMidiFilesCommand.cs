@@ -108,7 +108,10 @@ namespace Quaneno.QTone.Command
                                 // Drops an empty, idle last row that setting the path left behind,
                                 // but never the only row (count - 1 >= 1).
                                 if (@new != null && !@new.IsEncodeing && string.IsNullOrEmpty(@new.Path.Value) && ViewModel.QToneProject.MidiSection.Items.Count - 1 >= 1)
+                                {
                                     ViewModel.QToneProject.RemoveMidiSection(ViewModel.QToneProject.MidiSection.Items.Count - 1);
+                                    oldPath = false;
+                                }
                                 // Once the placeholder is taken, later files go through the add
                                 // branch.
                                 if (@new == null || @new.IsEncodeing || !string.IsNullOrEmpty(@new.Path.Value))
