@@ -88,10 +88,10 @@ namespace Quaneno.QTone.Command
                                                             mainWindowBase.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
                                                             // The window is registered before Show so the
                                                             // culture broadcast and the Closed cleanup can find
-                                                            // it. OpenWindows is written here from the editor
-                                                            // thread, while the other handlers change it through
-                                                            // the form's dispatcher.
-                                                            _form.OpenWindows.Add( mainWindowBase, viewModel );
+                                                            // it. OpenWindows is changed only on the form's
+                                                            // thread, so the entry is added through the form's
+                                                            // dispatcher and this thread waits for it.
+                                                            _form.Dispatcher.Invoke( new System.Action( () => _form.OpenWindows.Add( mainWindowBase, viewModel ) ), System.Windows.Threading.DispatcherPriority.Send );
                                                             mainWindowBase.Show();
 
                                                             // Messages can arrive from any thread, so they are
