@@ -41,11 +41,11 @@ namespace Quaneno.QTone.Command
         {
             // Mute and MIDI sections share one budget. For example, 3 mute plus 5 MIDI sections
             // against a maximum of 7 fails.
-            if (qToneProject.MuteSection.Items.Count + qToneProject.MidiSection.Items.Count > qToneProject.VoiceSection.Max)
+            if (qToneProject.MuteSection.Items.Count + qToneProject.MidiSection.Items.Count > qToneProject.MidiSection.Max)
             {
                 TabItemFocus(window, MenuItemType.Sections); ReLoadEmpty(qToneProject, result);
-                // The message shows the MIDI section maximum, while the test compares against the
-                // voice section maximum.
+                // The message shows the MIDI section maximum, the same limit the test compares
+                // against.
                 MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0054, Convert.ToString(qToneProject.MidiSection.Max));
                 return false;
             }
