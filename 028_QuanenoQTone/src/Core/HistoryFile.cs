@@ -397,9 +397,8 @@ namespace Quaneno.QTone.Core
 		{
 			if (_viewModel?.Commands == null)
 				return;
-			// Indexing uses the Reopen key even when only HistoryFile is not null, and reads
-			// HistoryProject even when only the key is present.
-			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) || _viewModel.HistoryFile != null)
+			// Reopen is updated only when both the Reopen key and HistoryFile are present.
+			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
 				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Close))
 				_viewModel.Commands[MenuItemType.Close].IsEnabled = false;
@@ -419,7 +418,7 @@ namespace Quaneno.QTone.Core
 		{
 			if (_viewModel?.Commands == null)
 				return;
-			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) || _viewModel.HistoryFile != null)
+			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
 				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Close))
 				_viewModel.Commands[MenuItemType.Close].IsEnabled = true;
@@ -435,7 +434,7 @@ namespace Quaneno.QTone.Core
 
 		public void LoadStatus()
 		{
-			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) || _viewModel.HistoryFile != null)
+			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
 				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
 		}
 
