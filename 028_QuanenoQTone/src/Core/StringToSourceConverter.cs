@@ -27,8 +27,10 @@ namespace Quaneno.QTone.Core
         {
             if (!VerifyValue(value)) return DefaultValue;
 
-            // A parameter that is not a MenuItemType throws, because nothing catches it here.
-            return GuiFactory.StringToBitmapImage(MenuItemWords.GetResourceIconName((MenuItemType)parameter), DecodePixelHeight, DecodePixelWidth);
+            // A parameter that is neither a MenuItemType nor its name throws, because nothing catches it here.
+            string parameterText = parameter as string;
+            MenuItemType itemType = parameterText != null ? (MenuItemType)Enum.Parse(typeof(MenuItemType), parameterText) : (MenuItemType)parameter;
+            return GuiFactory.StringToBitmapImage(MenuItemWords.GetResourceIconName(itemType), DecodePixelHeight, DecodePixelWidth);
         }
     }
 }
