@@ -136,7 +136,7 @@ namespace Quaneno.QTone.Gui
                 // mousedown
                 EventTrigger mousedownTrigger = new EventTrigger(UIElement.MouseDownEvent) { SourceName = "Grid" };
                 BooleanAnimationUsingKeyFrames keyFrames = new BooleanAnimationUsingKeyFrames();
-                Storyboard storyboard = new Storyboard();
+                Storyboard storyboard = new Storyboard() { FillBehavior = FillBehavior.Stop };
                 // No target is set, so the storyboard acts on the templated ComboBox that owns the
                 // trigger.
                 Storyboard.SetTargetProperty(keyFrames, new PropertyPath("IsDropDownOpen"));
@@ -325,6 +325,7 @@ namespace Quaneno.QTone.Gui
         FrameworkElementFactory GetContentPresenterFrameworkElementFactory {
             get {
                 var factory = new FrameworkElementFactory(typeof(ContentPresenter));
+                factory.SetValue(UIElement.IsHitTestVisibleProperty, false);
                 factory.SetBinding(ContentPresenter.ContentProperty, new Binding()
                 {
                     Path = new PropertyPath(nameof(ComboBox.SelectionBoxItem)),
