@@ -187,9 +187,9 @@ namespace Quaneno.QTone.Gui
             MouseWheelComboBox comboBox = new MouseWheelComboBox() { };
             Grid.SetRow(comboBox, 2);
             Grid.SetColumn(comboBox, 0);
-            // Spanning all item columns keeps the list full width; with no items the span is set
-            // to zero.
-            Grid.SetColumnSpan(comboBox, config.Items.Count);
+            // Spanning all item columns keeps the list full width; with no items the span is kept
+            // at one.
+            Grid.SetColumnSpan(comboBox, Math.Max(1, config.Items.Count));
             comboBox.SetValue(ComboBox.FontFamilyProperty, Settings.FontFamily);
             comboBox.SetValue(ComboBox.PaddingProperty, new Thickness(3));
             comboBox.SetBinding(ComboBox.SelectedValuePathProperty, new Binding { Source = this, Path = new PropertyPath("SelectedValuePath") });
@@ -209,7 +209,7 @@ namespace Quaneno.QTone.Gui
             TextBlock textBlock = new TextBlock();
             Grid.SetRow(textBlock, 1);
             Grid.SetColumn(textBlock, 0);
-            Grid.SetColumnSpan(textBlock, config.Items.Count);
+            Grid.SetColumnSpan(textBlock, Math.Max(1, config.Items.Count));
             // Taking Background and Foreground from this control keeps the header in line with the
             // box's colours.
             textBlock.SetBinding(TextBlock.BackgroundProperty, new Binding { Source = this, Path = new PropertyPath("Background") });
