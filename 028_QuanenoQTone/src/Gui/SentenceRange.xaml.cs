@@ -383,14 +383,20 @@ namespace Quaneno.QTone.Gui
         protected virtual Config GetConfig(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
             Config config = new Config(dependencyObject);
-            // Items must be an IDictionary and Texts a List<object>, not just any IList. Other
-            // types make these casts throw, and this rebuild path has no catch.
-            config.Items = e.Property != null && e.Property == RadioItemsSourceProperty ? (IDictionary)e.NewValue : (IDictionary)dependencyObject.GetValue(RadioItemsSourceProperty);
-            config.Texts = e.Property != null && e.Property == TextsProperty ? (List<object>)e.NewValue : (List<object>)dependencyObject.GetValue(TextsProperty);
+            // Items must be an IDictionary, and a null one counts as empty. Texts is copied into a
+            // List<object>. Other types make these casts throw, and this rebuild path has no catch.
+            config.Items = (e.Property != null && e.Property == RadioItemsSourceProperty ? (IDictionary)e.NewValue : (IDictionary)dependencyObject.GetValue(RadioItemsSourceProperty)) ?? new Hashtable();
+            config.Texts = ToObjectList(e.Property != null && e.Property == TextsProperty ? (IList<object>)e.NewValue : (IList<object>)dependencyObject.GetValue(TextsProperty));
             config.Vertical= e.Property != null && e.Property == VerticalProperty ? (bool)e.NewValue : (bool)dependencyObject.GetValue(VerticalProperty);
             config.Keep= e.Property != null && e.Property == KeepProperty ? (double)e.NewValue : (double)dependencyObject.GetValue(KeepProperty);
             config.IsOkyRange = e.Property != null && e.Property == IsOkyRangeProperty ? (bool)e.NewValue : (bool)dependencyObject.GetValue(IsOkyRangeProperty);
             return config;
+        }
+
+        private static List<object> ToObjectList(IList<object> list)
+        {
+            if (list == null) return null;
+            return list as List<object> ?? new List<object>(list);
         }
         /// <summary>
         /// RadioButton改变时触发
