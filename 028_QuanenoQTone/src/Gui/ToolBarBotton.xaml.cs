@@ -37,7 +37,7 @@ namespace Quaneno.QTone.Gui
                                         new PropertyMetadata(Visibility.Hidden));
         /// <summary>
         /// Registered under the name "ContextMenuItem". The default collection is created once in
-        /// the metadata, so every button that never assigns its own shares that one instance.
+        /// the metadata, so the constructor gives each button its own instance.
         /// </summary>
         public static DependencyProperty ContextMenuItemsSplitterProperty =
             DependencyProperty.Register("ContextMenuItem",
@@ -99,12 +99,16 @@ namespace Quaneno.QTone.Gui
 
         /// <summary>
         /// Runs only when the whole collection is replaced. Adds and removes are tracked by the
-        /// handler attached in the constructor.
+        /// handler moved here from the old collection to the new one.
         /// </summary>
         private static void ContextMenuItemsPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             if (obj == null) return;
+            var button = (ToolBarButton)obj;
+            var old = args.OldValue as ObservableCollection<ContextMenuItem>;
+            if (old != null) old.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
             var item = (ObservableCollection<ContextMenuItem>)args.NewValue;
+            item.CollectionChanged += button.ContextMenuItem_CollectionChanged;
             obj.SetValue(ShowProperty, item.Count == 0 ? Visibility.Collapsed : Visibility.Visible);
         }
 
@@ -129,6 +133,8 @@ namespace Quaneno.QTone.Gui
             // Subscribes to the collection present at construction, which is the shared default
             // unless one was already set.
             ContextMenuItem.CollectionChanged += ContextMenuItem_CollectionChanged;
+            if (ReadLocalValue(ContextMenuItemsSplitterProperty) == DependencyProperty.UnsetValue)
+                ContextMenuItem = new ObservableCollection<ContextMenuItem>();
             ToolStripDropDown = new Command.ToolStripDropDownCommand(this);
         }
 
