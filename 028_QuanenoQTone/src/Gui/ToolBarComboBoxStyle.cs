@@ -72,7 +72,7 @@ namespace Quaneno.QTone.Gui {
 				// ever sets true, so closing depends on the popup's own behaviour.
 				EventTrigger isMouseDownEventTrigger = new EventTrigger( UIElement.MouseDownEvent ) { SourceName = "Grid" };
 				BooleanAnimationUsingKeyFrames booleanAnimationUsingKeyFrames = new BooleanAnimationUsingKeyFrames();
-				Storyboard storyboard = new Storyboard();
+				Storyboard storyboard = new Storyboard { FillBehavior = FillBehavior.Stop };
 
 				Storyboard.SetTargetProperty( booleanAnimationUsingKeyFrames, new PropertyPath( "IsDropDownOpen", new object[ 0 ] ) );
 
@@ -99,6 +99,7 @@ namespace Quaneno.QTone.Gui {
 		private FrameworkElementFactory GetComboBoxGridFrameworkElementFactory {
 			get {
 				FrameworkElementFactory factory = new FrameworkElementFactory( typeof( Grid ) ) { Name = "Grid" };
+				factory.AddHandler( UIElement.MouseDownEvent, new MouseButtonEventHandler( OnGridMouseDown ) );
 				// The second column is 0* wide with a 14 px minimum, so it stays exactly as wide
 				// as the arrow and the first column takes the rest.
 				FrameworkElementFactory factory2 = new FrameworkElementFactory( typeof( ColumnDefinition ) );
@@ -117,6 +118,13 @@ namespace Quaneno.QTone.Gui {
 				factory.AppendChild( GetComboBoxPopupFrameworkElementFactory );
 
 				return factory;
+			}
+		}
+
+		private static void OnGridMouseDown( object sender, MouseButtonEventArgs e ) {
+			ComboBox comboBox = ( (FrameworkElement) sender ).TemplatedParent as ComboBox;
+			if ( comboBox != null ) {
+				comboBox.SetCurrentValue( ComboBox.IsDropDownOpenProperty, true );
 			}
 		}
 
