@@ -32,7 +32,8 @@ namespace Quaneno.QTone.Gui
                 Enumerable.Max(
                            ((ObservableDictionary<int, string>) sender.ItemsSource)
                                .Select(item => item.Key).Concat(new[] {1}));
-            sender.Text = senderItemsSource[firstKey];
+            if (senderItemsSource.ContainsKey(firstKey))
+                sender.Text = senderItemsSource[firstKey];
         }
     }
 }
