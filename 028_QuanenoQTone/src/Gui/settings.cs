@@ -230,7 +230,7 @@ namespace Quaneno.QTone.Gui
             return new InvokeSaveFileDialog
                    {
                        Title = GuiFactory.GetXmlDataProviderString(xmlDataProvider, @"//SaveSentencesTitle") ?? string.Empty,
-                       DefaultExt = string.Join("|", SentenceExtensions),
+                       DefaultExt = Path.GetExtension(SentenceExtensions[0]).TrimStart('.'),
                        Filter = filter,
                    };
         }
@@ -302,7 +302,7 @@ namespace Quaneno.QTone.Gui
             return new InvokeSaveFileDialog
                    {
                        Title = GuiFactory.GetXmlDataProviderString(xmlDataProvider, @"//SaveAsTitle") ?? string.Empty,
-                       DefaultExt = string.Join("|", ProjectExtensions),
+                       DefaultExt = Path.GetExtension(ProjectExtensions[0]).TrimStart('.'),
                        Filter = filter
                    };
         }
