@@ -78,7 +78,10 @@ namespace Quaneno.Quick_IO.Command
                         Filter = FilterName
                     };
                     if (dlg.Invoke(new Wpf32Window(FormSingleton.MainForm)) != DialogResult.OK)
+                    {
+                        if (EventArgs != null) EventArgs.Cancel = true;
                         return;
+                    }
 
                     path = dlg.InvokeDialog.FileName;
                 }
