@@ -87,7 +87,7 @@ namespace Quaneno.Quick_IO.Command
         {
             return ViewModel.TelrevanFile != null &&
                    ViewModel.TelrevanFile.SampleDatas.Length > 0 &&
-                   ViewModel.Selected.Length > 10;
+                   ViewModel.Selected.Length > 0;
         }
 
         #endregion
