@@ -38,10 +38,13 @@ namespace Quaneno.Quick_IO.Command
                     ViewModel.Player.Stop();
 
 
-                // With more or fewer than one sync selected, only a warning is shown; the cut
-                // still goes ahead afterwards.
+                // With more or fewer than one sync selected, a warning is shown and the cut
+                // does not go ahead.
                 if (ViewModel.SelectSyncIndexs.Value.Count != 1)
+                {
                     MessageFactory.MessageBoxShow(ErrorCode.W0001, FormSingleton.MainForm, MessageBoxButton.OK);
+                    return;
+                }
 
                 CutAction action = new CutAction(ViewModel);
                 if (action.Execute())
