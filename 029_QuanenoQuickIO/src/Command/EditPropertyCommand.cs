@@ -332,7 +332,9 @@ namespace Quaneno.Quick_IO.Command
       if (!canExecute)
         return canExecute;
 
-      // This indexer still throws if no block starts at Selected.StartAddress.
+      // Returns false when no block lies at Selected.StartAddress.
+      if (this.ViewModel.Selected.StartAddress < 0 || this.ViewModel.Selected.StartAddress >= this.ViewModel.TelrevanFile!.Syncs[this.ViewModel.SelectSyncIndexs!.Value[this.ViewModel.SelectSyncIndexs.Value.Count - 1]].SignalActionData.Count)
+        return false;
       var signalActionBlock = this.ViewModel.TelrevanFile!.Syncs[this.ViewModel.SelectSyncIndexs!.Value[this.ViewModel.SelectSyncIndexs.Value.Count - 1]].SignalActionData[this.ViewModel.Selected.StartAddress];
       // Rejects blocks with zero length, reversed bounds, or either bound at or past the end of
       // the sample data. For example, with 1000 samples an end address of 1000 is rejected.
