@@ -37,9 +37,9 @@ namespace Quaneno.Quick_IO.Command {
 
                 ViewModel.Player?.Stop();
 
-                // The ruler is first reset to the whole data range, ending at length - 2; for 1000
-                // samples that is 0 to 998.
-                EditPanel.SynthesizeHRulerProperties.SampleCahnge(0, EditPanel.SampleDatas.Length - 2, 1);
+                // The ruler is first reset to the whole data range, ending at length - 1; for 1000
+                // samples that is 0 to 999.
+                EditPanel.SynthesizeHRulerProperties.SampleCahnge(0, EditPanel.SampleDatas.Length - 1, 1);
                 // A wheel delta of -120 is one notch back, the same value used for zoom out.
                 Command.Execute(new MouseWheelEventArgs(InputManager.Current.PrimaryMouseDevice, 0, -120));
             } finally {
