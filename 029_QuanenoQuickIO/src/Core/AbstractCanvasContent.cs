@@ -55,6 +55,7 @@ namespace Quaneno.Quick_IO.Core
             png.Frames.Add(BitmapFrame.Create(bitmap));
             MemoryStream ms = new MemoryStream();
             png.Save(ms);
+            ms.Position = 0;
             // OnLoad reads the stream fully before it is used. Nearest-neighbour scaling keeps
             // pixel edges sharp.
             Image image = new Image{Source = BitmapFrame.Create(ms,BitmapCreateOptions.None,BitmapCacheOption.OnLoad)};
