@@ -70,6 +70,7 @@ namespace Quaneno.Quick_IO.Core
                 double positionY = ((Size.Height - VRulerProperties.TotalOffset) / VRulerProperties.Range * VRulerProperties.Maximum) + VRulerProperties.StartOffset;
                 int count = (int)((temRange) / (Size.Width - HRulerProperties.TotalOffset)) * 2;
                 temRange = temRange + min;
+                int rangeEnd = temRange;
                 foreach (int selectIndex in SelectIndexs)
                 {
                     // One missing key discards all curves, not just that one.
@@ -77,9 +78,9 @@ namespace Quaneno.Quick_IO.Core
                         return DefaultValue;
                     List<TelrevanNode> sync = Syncs[selectIndex];
                     ObservableCollection<PointStatus> col = new ObservableCollection<PointStatus>();
-                    // The window is clipped to one past the last node's sample. Because temRange
-                    // is shared and is not reset between curves, a shorter earlier curve also
-                    // shortens the later ones.
+                    // The window is clipped to one past the last node's sample. temRange is
+                    // reset for each curve, so one curve's clip does not shorten the others.
+                    temRange = rangeEnd;
                     if (temRange >= sync[sync.Count - 1].Sample)
                         temRange = (int)(sync[sync.Count - 1].Sample + 1);
                     byte preVal = 0;
