@@ -139,7 +139,7 @@ namespace Quaneno.Quick_IO.Core
                         else
                         {
                             //对数制坐标横轴尺寸除以（最大值和最小值的10为底的对数相减）
-                            horizonX = HRulerProperties.StartOffset + (Size.Width - HRulerProperties.TotalOffset) / (Math.Log10(HRulerProperties.Maximum / 10) - Math.Log10(HRulerProperties.Minimum / 10)) * Math.Log10(horizonX / 10);
+                            horizonX = HRulerProperties.StartOffset + (Size.Width - HRulerProperties.TotalOffset) / (Math.Log10(HRulerProperties.Maximum / 10) - Math.Log10(HRulerProperties.Minimum / 10)) * (Math.Log10(horizonX / 10) - Math.Log10(HRulerProperties.Minimum / 10));
                         }
                     }
                     else
