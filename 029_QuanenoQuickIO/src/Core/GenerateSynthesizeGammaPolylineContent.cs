@@ -72,11 +72,15 @@ namespace Quaneno.Quick_IO.Core
                 }
             }
 
+            if (synthesizeGammaPoints.Count == 0)
+            {
+                return DefaultValue;
+            }
+
             // The first and last input points are added around the smoothed points, so the curve
             // passes through both ends.
             var synthesizeBezierPoints = GuiCalculateUtil.SynthesizeBezierPoint(synthesizeGammaPoints);
-            // If no point survived the range filter, indexing [0] throws, and this method does not
-            // catch it.
+            // At least one point survived the range filter here, so indexing [0] is safe.
             synthesizeBezierPoints.Insert(0, synthesizeGammaPoints[0]);
             synthesizeBezierPoints.Add(synthesizeGammaPoints[synthesizeGammaPoints.Count - 1]);
             var polyline = new Polyline();
