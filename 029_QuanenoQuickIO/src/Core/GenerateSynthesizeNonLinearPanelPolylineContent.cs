@@ -103,7 +103,11 @@ namespace Quaneno.Quick_IO.Core
             }
 
             // The two smoothing branches read points[0] and the last point, so an empty collection
-            // throws there; this method has no catch block.
+            // returns the default value before reaching them; this method has no catch block.
+            if (points.Count == 0 && (NonLinearType == NonLinearType.CubicBezier || NonLinearType == NonLinearType.CubicSpline))
+            {
+                return DefaultValue;
+            }
             PointCollection results;
             // The Bezier result is framed by the first and last control points so the curve starts
             // and ends exactly on them.
