@@ -23,6 +23,7 @@ namespace Quaneno.Quick_IO.Core
       // The list is read once here and again by Read, so the registry is queried twice during
       // construction.
       Initialization();
+      Writer();
       _viewModel = viewModel;
       Read();
       // Writing right after reading folds any imported legacy paths into the registry values.
