@@ -39,7 +39,16 @@ namespace Quaneno.Quick_IO.Core
                 return value;
             }
 
-            // Once text is stored it is shown instead of the source value, so what the user typed
+            bool matches = StringUtils.TryParseDouble(_text, out double parsed)
+                ? value is double d && d.Equals(parsed)
+                : Equals(value, DefaultValue);
+            if (!matches)
+            {
+                _text = string.Empty;
+                return value;
+            }
+
+            // While the stored text still matches the source value it is shown instead, so what the user typed
             // stays as typed, e.g. "1.50" is not reformatted to 1.5.
             return _text ?? "";
         }
