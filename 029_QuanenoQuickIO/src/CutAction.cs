@@ -131,8 +131,8 @@ namespace Quaneno.Quick_IO {
             foreach(int index in this.SelectSyncIndex.Where(index => this.UndoSyncs.ContainsKey(index))) {
                 ViewModel.TelrevanFile.Syncs[index].DataTurningPoints = this.UndoSyncs[index].Select(point => point.Clone()).ToList();
                 ViewModel.TelrevanFile.Syncs[index].SignalActionData.InsertRange(this.Selected.StartAddress, this.UndoSignalActionBlocks[index]);
-                ViewModel.TelrevanFile.Syncs[index].SignalActionData.RemoveRange(ViewModel.TelrevanFile.Syncs[index].SignalActionData.Count - this.UndoSyncs[index].Count - 1,
-                    this.UndoSyncs[index].Count);
+                ViewModel.TelrevanFile.Syncs[index].SignalActionData.RemoveRange(ViewModel.TelrevanFile.Syncs[index].SignalActionData.Count - (this.Selected.Length + 1),
+                    this.Selected.Length + 1);
             }
             ViewModel.TelrevanFile.ChangedSyncs();
         }
