@@ -278,10 +278,9 @@ namespace Quaneno.Quick_IO.Factory
                     {
                         localValue = (valueArray[i - 1].Value - valueArray[i].Value) / (valueArray[i - 1].Key - valueArray[i].Key) * (angleRotation - valueArray[i].Key) + valueArray[i].Value;
 
-                        // At distance 0 this gives 1 and at distance 1 the curve value; larger
-                        // distances push the result past the range, where the clamps below catch
-                        // it.
-                        localValue = ((localValue - 1) * distance) + 1;
+                        // At distance 0 this gives 1 and at distance 220, the edge of the wheel,
+                        // the curve value; the clamps below keep the result in range.
+                        localValue = ((localValue - 1) * (distance / 220D)) + 1;
 
                         if (localValue > maxValue)
                         {
@@ -462,7 +461,7 @@ namespace Quaneno.Quick_IO.Factory
                     {
                         // Drops out-of-range points and works on clones, so the nodes the sync
                         // held before are left unchanged.
-                        List<TelrevanNode> points = sync.Value.DataTurningPoints.Where(point => point.Sample >= 0 && point.Sample <= (telrevanFile.Format.SampleCount - 1)).Select(point => point.Clone()).ToList();
+                        List<TelrevanNode> points = sync.Value.DataTurningPoints.Where(point => point.Sample >= 0 && point.Sample <= (telrevanFile.Format.SampleCount - 1)).GroupBy(point => point.Sample).Select(group => group.First().Clone()).ToList();
 
                         if (points.Count == 0)
                         {
