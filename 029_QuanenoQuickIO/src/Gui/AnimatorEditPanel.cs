@@ -265,7 +265,7 @@ namespace Quaneno.Quick_IO.Gui
                 if (userControl != null)
                 {
                     BindingExpressionBase? bindingExpression = BindingOperations.GetMultiBindingExpression(userControl, UserControl.ContentProperty);
-                    bindingExpression?.UpdateSource();
+                    bindingExpression?.UpdateTarget();
                 }
                 EditPoint = false;
                 MouseHook.GlobalMouseUp -= MouseHookOnOnMouseUp;
