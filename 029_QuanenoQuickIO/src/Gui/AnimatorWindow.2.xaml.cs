@@ -321,7 +321,7 @@ namespace Quaneno.Quick_IO.Gui
 
             // When the saved length equals the current selection, node samples are only shifted
             // from the saved start to the current start, with no scaling.
-            if (fileInfo.SampleLength == this.ViewModel.Selected.Length)
+            else if (fileInfo.SampleLength == this.ViewModel.Selected.Length)
             {
                 foreach (var node in nodes)
                 {
@@ -774,6 +774,9 @@ namespace Quaneno.Quick_IO.Gui
                             Mouse.OverrideCursor = cursor;
 
                             MessageFactory.MessageBoxShow(ErrorCode.E0013, this.Window, MessageBoxButton.OK);
+                        }
+                        catch
+                        {
                         }
                     }
                 }
