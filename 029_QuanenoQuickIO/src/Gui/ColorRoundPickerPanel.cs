@@ -80,6 +80,7 @@ namespace Quaneno.Quick_IO.Gui
             // The control size is wrapped so it can be a binding source, and SizeChanged pushes
             // each new size into it.
             BaseOption<Size> contentSize = new BaseOption<Size>(Size.Empty, true);
+            SetCurrentValue(PointCollectionProperty, new ObservableCollection<Point>(){new Point(121,320.5),new Point(320.5,121)});
             SizeChanged += (sender, e) => { contentSize.Value = e.NewSize; };
             // Content is regenerated from size, color type, ShowOnDisabled and Loop, and the panel
             // itself is the converter parameter. PointCollection is not among these bindings, so
