@@ -122,6 +122,7 @@ namespace Quaneno.Quick_IO.Gui
                 CanClose = true
             };
             Audio.Encode.FlashingLightsAnalyzerResult result = null;
+            Exception error = null;
             progressBarWindow.ContentRendered += (sender, e) =>
             {
                 //カレンチャーを取得する
@@ -152,6 +153,10 @@ namespace Quaneno.Quick_IO.Gui
                         speec.ProgressChange += (sender2, e2) => rangeHandler.ProgressChange(e2.ProgressPercentage);
                         result = Quaneno.Audio.Encode.Util.Rule.FlashingLightsAnalyzer(speec);
                     }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
                     finally
                     {
                         relayProgressHandler.ProgressChange(100);
@@ -163,9 +168,9 @@ namespace Quaneno.Quick_IO.Gui
             progressBarWindow.ShowDialog();
             // ShowDialog returns only after the dialog closes; if the task threw before assigning
             // result, result is still null here.
-            if (!result.Success)
+            if (result is null || !result.Success)
             {
-                System.Windows.MessageBox.Show(window, result.Message, System.Windows.Forms.Application.ProductName, MessageBoxButton.OK, MessageBoxImage.Error);
+                System.Windows.MessageBox.Show(window, result?.Message ?? error?.Message ?? string.Empty, System.Windows.Forms.Application.ProductName, MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
             var time = new List<Tuple<int, int, int, int>>();
