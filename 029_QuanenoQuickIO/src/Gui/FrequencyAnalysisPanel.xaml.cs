@@ -102,6 +102,7 @@ namespace Quaneno.Quick_IO.Gui
                     new Binding()
                     {
                         Path = new PropertyPath("Selected.StartAddress"),
+                        Source = this,
                         Mode = BindingMode.OneWay
                     }
                 }
@@ -497,7 +498,7 @@ namespace Quaneno.Quick_IO.Gui
                                         if (startHertz <= Hertz && Hertz <= endHertz)
                                         {
                                             double slope = ((double)DisplaySpectrum[i + 1] - (double)DisplaySpectrum[i]) / (endHertz - startHertz);
-                                            Decibel = (slope * (Hertz - startHertz)) + DisplaySpectrum[i + 1];
+                                            Decibel = (slope * (Hertz - startHertz)) + DisplaySpectrum[i];
                                         }
                                     }
                                     else
