@@ -781,7 +781,7 @@ namespace Quaneno.Quick_IO.Gui
                     var temp = GetCoordinate(_ellipseAction.MovePoint);
                     // A pinned end node keeps its fixed sample whatever the pointer X is.
                     if (isOnRange) temp.Sample = range;
-                    temp.Copy(tempCollection[index]);
+                    tempCollection[index] = temp;
                     CoordinateCollectionTemp = tempCollection;
                 };
                 synthesizeEllipseContent.MouseDown += (sender, args) =>
