@@ -93,10 +93,9 @@ namespace Quaneno.Quick_IO.Gui
                             {
                                 if (temp == null)
                                 {
-                                    // This is sized from the first series, so a later series with
-                                    // more points indexes past the end; the exception returns the
-                                    // default.
-                                    temp = new bool[pair.Value.Count][];
+                                    // This is sized from the longest series, so every point index
+                                    // of every series has a slot.
+                                    temp = new bool[SyncsPointCollection.Values.Max(v => v.Count)][];
                                 }
 
                                 for (int i = 0; i < pair.Value.Count; i++)
