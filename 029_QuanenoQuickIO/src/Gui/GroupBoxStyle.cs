@@ -60,6 +60,10 @@ public class GroupBoxStyle : Style
             row1_def.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Pixel));
             row2_def.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Pixel));
 
+            factory.AppendChild(row0_def);
+            factory.AppendChild(row1_def);
+            factory.AppendChild(row2_def);
+
             // The darker grid gets row 1 and the lighter one row 2, giving a two-tone bottom edge.
             factory.AppendChild(GetInternalGridFrameworkElementFactory("#FF777777", 1));
             factory.AppendChild(GetInternalGridFrameworkElementFactory("#FFF3F3F3", 2));
