@@ -350,6 +350,7 @@ namespace Quaneno.Quick_IO.Gui
                     this.TempCommonCount = this.CommonCount;
                     this.TempSegmentCount = this.SegmentCount;
                     this.TempGrid = new Grid();
+                    this.Coordinates = null;
                     for (int i = 0; i < this.CommonCount; i++)
                     {
                         this.TempGrid.RowDefinitions.Add(new RowDefinition
