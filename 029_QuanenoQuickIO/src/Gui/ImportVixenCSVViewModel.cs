@@ -193,7 +193,7 @@ namespace Quaneno.Quick_IO.Gui // ViewModelだけど、PCLで使いにくいの�
       progressBarWindow.ShowDialog();
       // result and convertResult are written on the worker and read only after ShowDialog returns,
       // when the worker has finished.
-      if (!(result?.SignalFile is LEDStripFile) || !(result.IsReadOk))
+      if (!(result?.SignalFile is LEDStripFile) || !(result.IsReadOk) || convertResult?.Item2 == null || convertResult.Item1 != SignalFileErrorCode.NO_ERROR || cancellationTokenSource.IsCancellationRequested)
       {
         // A CSV conversion error from either the read or the conversion step gets E0016; every
         // other failure, including cancellation, gets E0000.
