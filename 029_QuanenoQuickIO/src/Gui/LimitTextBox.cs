@@ -50,9 +50,9 @@ namespace Quaneno.Quick_IO.Gui
                 BindingOperations.GetMultiBindingExpression(this, TextProperty)?.UpdateSource();
                 BindingOperations.GetBindingExpression(this, TextProperty)?.UpdateSource();
                 var viewModel = DataContext as ViewModel;
-                viewModel.Focusable.Value = false;
+                if (viewModel != null) viewModel.Focusable.Value = false;
                 GuiFactory.ClearFocus(this);
-                viewModel.Focusable.Value = true;
+                if (viewModel != null) viewModel.Focusable.Value = true;
             }
         }
 
