@@ -78,7 +78,7 @@ namespace Quaneno.Quick_IO.Gui
             // Mark as well.
             if (!(Mark is null) && Mark.Number == ushort.MaxValue)
                 {
-                    var action = new InsertMarkAction(ViewModel, Number.Value, int.MinValue);
+                    var action = new InsertMarkAction(ViewModel, Number.Value, (int)Mark.Position);
                     // Only actions that report success go on the undo stack, so Undo never reverts
                     // a change that did not happen.
                     if (action.Execute())
