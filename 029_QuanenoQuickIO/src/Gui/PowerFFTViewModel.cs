@@ -98,10 +98,11 @@ namespace Quaneno.Quick_IO.Gui
                     // maxSample is 22050 and a node at 4000 lands in bin 185.
                     int leftIndex = (int)(CoordinateCollection.Value[j].Sample * 1023d / maxSample);
                     int rightIndex = (int)(CoordinateCollection.Value[j + 1].Sample * 1023d / maxSample);
-                    // If two nodes fall into the same bin the divisor is zero; the slope becomes
-                    // infinite or NaN, but the inner loop then runs once with i - leftIndex equal
+                    // If two nodes fall into the same bin the divisor is zero; the slope is then
+                    // taken as zero, and the inner loop runs once with i - leftIndex equal
                     // to zero.
-                    double slope = (CoordinateCollection.Value[j + 1].Level - CoordinateCollection.Value[j].Level) /
+                    double slope = rightIndex == leftIndex ? 0d :
+                                   (CoordinateCollection.Value[j + 1].Level - CoordinateCollection.Value[j].Level) /
                                    (double)(rightIndex - leftIndex);
 
                     for (var i = leftIndex; i <= rightIndex; i++)
