@@ -135,7 +135,10 @@ namespace Quaneno.Quick_IO.Gui
         }
 
         protected static void RadioButtonChecked(object sender, RoutedEventArgs e)
-            => (sender as RadioButton)?.Focus();
+        {
+            if (sender is RadioButton radioButton && radioButton.IsMouseOver && InputManager.Current.MostRecentInputDevice is MouseDevice)
+                radioButton.Focus();
+        }
 
         /// <summary>
         /// Focus moved by an arrow key selects the button; focus gained by Tab or by mouse does
