@@ -132,15 +132,17 @@ namespace Quaneno.Quick_IO.Gui
                     // Progress is mapped into 0 to 99 so the finally block alone reports 100, once
                     // the work is really over.
                     var progressHandler = new RangeProgressHandler(new OnceProgressHandler(internalProgressHandler), 0, 99);
-                    // Starts as success so a thrown exception, already handled in catch, does not
-                    // also show an error box.
+                    // Starts as success; a thrown exception is recorded in catch and reported on
+                    // its own.
                     var Result = new KeyValuePair<bool, ErrorCode>(true, ErrorCode.I0000);
+                    Exception thrownException = null;
                     try
                     {
                          Result = ViewModel.Verify(progressBarWindow, progressHandler, cancellationTokenSource);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        thrownException = ex;
                         progressBarWindow?.Dispatcher?.BeginInvoke(new System.Action(() =>
                         {
                             progressBarWindow?.EnforceClose();
@@ -158,7 +160,11 @@ namespace Quaneno.Quick_IO.Gui
                         (progressBarWindow as DispatcherObject).Dispatcher?.Invoke(new System.Action(() => progressBarWindow?.EnforceClose()), DispatcherPriority.Send);
                         // Success closes the resample window; failure keeps it open and shows the
                         // error with the file name.
-                        if (Result.Key)
+                        if (thrownException != null)
+                            window?.Dispatcher?.Invoke(new System.Action(() =>
+                                MessageBox.Show(window, thrownException.Message)),
+                                DispatcherPriority.Send);
+                        else if (Result.Key)
                             window.Dispatcher?.Invoke(new System.Action(() => window?.Close()), DispatcherPriority.Send);
                         else
                             window?.Dispatcher?.Invoke(new System.Action(() => 
