@@ -121,6 +121,7 @@ namespace Quaneno.Quick_IO.Gui
  
         public ToolBarButton()
         {
+            SetValue(ContextMenuItemsSplitterProperty, new ObservableCollection<ContextMenuItem>());
             InitializeComponent();
             // Subscribes to the collection in place at construction time; a collection assigned
             // later is checked only at assignment, not as it changes.
