@@ -129,6 +129,9 @@ namespace Quaneno.Quick_IO.Gui
                                 }
                             }
                         }); ;
+            SizeChanged += (sender, e) => SetBinding(FrameworkElementCollectionProperty,
+                SourceBinding(nameof(SamplePointCollection),
+                    new GenerateSamplePointFrameworkElementCollection(hRulerProperties, e.NewSize)));
             #endregion
 
             #endregion
@@ -206,6 +209,9 @@ namespace Quaneno.Quick_IO.Gui
                     }
                 });
                 ContainerGrid.Children.Add(Waveform);
+                SizeChanged += (sender, e) => Waveform.SetBinding(ContentProperty,
+                    SourceBinding(nameof(FrameworkElementCollection),
+                        new GenerateSynthesizeWaveformContent(hRulerProperties, e.NewSize)));
             }
             #endregion
 
@@ -346,6 +352,9 @@ namespace Quaneno.Quick_IO.Gui
                 });
                 // Added after the band so that the selected samples remain visible on top of it.
                 ContainerGrid.Children.Add(Waveform);
+                SizeChanged += (sender, e) => Waveform.SetBinding(ContentProperty,
+                    SourceBinding(nameof(FrameworkElementCollection),
+                        new GenerateSynthesizeWaveformForegroundContent(hRulerProperties, e.NewSize)));
             }
             #endregion
 
@@ -434,5 +443,23 @@ namespace Quaneno.Quick_IO.Gui
             };
         }
         #endregion
+
+        private MultiBinding SourceBinding(string path, IMultiValueConverter converter)
+        {
+            return new MultiBinding()
+            {
+                Mode = BindingMode.OneWay,
+                Converter = converter,
+                Bindings =
+                {
+                    new Binding()
+                    {
+                        Path = new PropertyPath(path),
+                        Source = this,
+                        Mode = BindingMode.OneWay
+                    }
+                }
+            };
+        }
     }
 }
