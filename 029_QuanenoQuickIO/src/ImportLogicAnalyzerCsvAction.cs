@@ -74,21 +74,20 @@ namespace Quaneno.Quick_IO
             // without a replace target.
             int logicAnalyzerChannelNumber = ViewModel.TelrevanFile.FileInfo.SyncCount + CsvSignals.Where(signal => string.IsNullOrEmpty(signal.ReplaceSignal)).Count();
             // The count is rounded up to the next supported size. For example, 6 syncs plus 5 new
-            // signals makes 11, which gives Eight. Only counts of 16 or more reach Sixteen,
-            // because of the order of the checks.
-            if (logicAnalyzerChannelNumber >= 32)
+            // signals makes 11, which gives Sixteen. Counts above 32 stay at ThirtyTwo.
+            if (logicAnalyzerChannelNumber > 24)
             {
                 qioSignalNumber = QioSignalNumber.ThirtyTwo;
             }
-            else if (logicAnalyzerChannelNumber >= 24)
+            else if (logicAnalyzerChannelNumber > 16)
             {
                 qioSignalNumber = QioSignalNumber.TwentyFour;
             }
-            else if (logicAnalyzerChannelNumber >= 16)
+            else if (logicAnalyzerChannelNumber > 8)
             {
                 qioSignalNumber = QioSignalNumber.Sixteen;
             }
-            else if (logicAnalyzerChannelNumber >= 8)
+            else if (logicAnalyzerChannelNumber > 4)
             {
                 qioSignalNumber = QioSignalNumber.Eight;
             }
@@ -155,7 +154,7 @@ namespace Quaneno.Quick_IO
             // sample length.
             int endPoint = signal.Points[signal.Points.Count - 1].X;
             List<TelrevanNode> telrevanNodes;
-            if (endPoint > ViewModel.TelrevanFile.SampleDatas.Length)
+            if (endPoint >= ViewModel.TelrevanFile.SampleDatas.Length)
             {
                 telrevanNodes = TelrevanFile.ExportActionNode(new TelrevanSync(signal.Points.Select(point => new TelrevanNode(point.X, Convert.ToInt32(Math.Round(point.Y * 100.0 / Convert.ToDouble(byte.MaxValue), MidpointRounding.AwayFromZero)))).ToList(), false, 0), ViewModel.TelrevanFile.SampleDatas.Length);
             }
