@@ -64,21 +64,21 @@ namespace Quaneno.Quick_IO
             // replacement name.
             var count = ViewModel.TelrevanFile.FileInfo.SyncCount + CsvSignals.Where(signal => string.IsNullOrEmpty(signal.ReplaceSignal)).Count();
 
-            // The count is rounded down to the supported channel widths 4, 8, 16, 24 and 32. With
-            // 10 existing channels and 7 new signals, count 17 selects Sixteen.
-            if (count >= 32)
+            // The count is rounded up to the supported channel widths 4, 8, 16, 24 and 32. With
+            // 10 existing channels and 7 new signals, count 17 selects TwentyFour.
+            if (count > 24)
             {
                 qioSignalNumber = QioSignalNumber.ThirtyTwo;
             }
-            else if (count >= 24)
+            else if (count > 16)
             {
                 qioSignalNumber = QioSignalNumber.TwentyFour;
             }
-            else if (count >= 16)
+            else if (count > 8)
             {
                 qioSignalNumber = QioSignalNumber.Sixteen;
             }
-            else if (count >= 8)
+            else if (count > 4)
             {
                 qioSignalNumber = QioSignalNumber.Eight;
             }
