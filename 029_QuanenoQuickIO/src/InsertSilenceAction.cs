@@ -57,7 +57,7 @@ namespace Quaneno.Quick_IO {
             // × 250 ms / 1000 = 11025 samples, with halves rounded away from zero.
             this.InsertLength = (int)ViewModel.InsertSilenceViewModel.ViewType.Value == 0 ? ViewModel.InsertSilenceViewModel.Length.Value
                 : System.Convert.ToInt32(System.Math.Round(ViewModel.TelrevanFile.Format.SamplesPerSecond *
-                ViewModel.InsertSilenceViewModel.Length.Value / 1000d, System.MidpointRounding.AwayFromZero));
+                (double)ViewModel.InsertSilenceViewModel.Length.Value / 1000d, System.MidpointRounding.AwayFromZero));
             ViewModel.InsertSilence(this.InsertLength);
             return true;
         }
