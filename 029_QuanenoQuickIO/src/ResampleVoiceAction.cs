@@ -152,7 +152,7 @@ namespace Quaneno.Quick_IO
                     telrevanFile.CuePoints = cuePoints.ToArray();
                 }
             }
-            handler.ProgressChange(10);
+            handler?.ProgressChange(10);
             // Per-channel progress is mapped into the 10 to 90 percent span of the overall
             // handler.
             var multiTaskProcessProvider = new MultiTaskProgressProvider(telrevanFile.Syncs.Count, new RangeProgressHandler(handler, 10, 90));
@@ -249,7 +249,7 @@ namespace Quaneno.Quick_IO
                 }
                 statusHandler.ProgressChange(100);
             }
-            handler.ProgressChange(90);
+            handler?.ProgressChange(90);
             ViewModel.TelrevanFile = telrevanFile;
             ViewModel.Selected.Clear();
             // The redo state is captured from the file as it stands after the swap, so Redo
@@ -276,7 +276,7 @@ namespace Quaneno.Quick_IO
             // The file is flagged as edited before listeners are told that the syncs changed.
             ViewModel.Editing.Value = true;
             ViewModel.TelrevanFile.ChangedSyncs();
-            handler.ProgressChange(100);
+            handler?.ProgressChange(100);
             return true;
         }
 
