@@ -227,6 +227,10 @@ namespace Quaneno.Quick_IO
 
             var old = this.ViewModel.TelrevanFile.FileInfo.SyncCount;
             this.ViewModel.TelrevanFile.FileInfo.SyncCount = count;
+            if (isUnRedo && gammaDatas != null)
+            {
+                this.ViewModel.SettingsViewModel.QioSignalNumber.Value = qioSignalNumber;
+            }
             var selectSyncIndexs = new ObservableCollection<int>(this.ViewModel.SelectSyncIndexs.Value);
             // Selected indices at or above the new count are dropped. If none remain, channel 0 is
             // selected so the selection is never empty.
