@@ -59,7 +59,7 @@ namespace Quaneno.Quick_IO.Core
             }
             var result = new List<TelrevanNode>();
             for (int i = StartAddress; i <= EndAddress && i < syncCount; i++)
-                AlgorithmUtil.SetNodes(result, i, (byte)AlgorithmUtil.GetData(nodes, Math.Abs(sampleDatas[i])));
+                AlgorithmUtil.SetNodes(result, i, (byte)AlgorithmUtil.GetData(nodes, Math.Abs((int)sampleDatas[i])));
             if (Invert)
             {
                 var block = new NormalSignalActionBlock(LevelType.INVERT, StartAddress, EndAddress);
