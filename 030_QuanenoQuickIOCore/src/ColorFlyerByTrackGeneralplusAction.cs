@@ -107,13 +107,13 @@ namespace Quaneno.Quick_IO.Core
                 }
 
 
-                // If two channels share an index, this initializer throws on the duplicate key.
+                // If two channels share an index, the later entry replaces the earlier one.
                 // The map is never read afterwards.
                 var fileIndex = new Dictionary<int, string>()
                 {
-                    { ChannelIndexs.Item1, "R" },
-                    { ChannelIndexs.Item2, "G" },
-                    { ChannelIndexs.Item3, "B" },
+                    [ChannelIndexs.Item1] = "R",
+                    [ChannelIndexs.Item2] = "G",
+                    [ChannelIndexs.Item3] = "B",
                 }.OrderBy(data => data.Key).ToDictionary(item => item.Key, item => item.Value);
                 // Channels are sorted in ascending order and clamped to 255 to fit in a byte. For
                 // example 300 becomes 255.
