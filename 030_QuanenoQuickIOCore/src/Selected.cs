@@ -144,9 +144,9 @@ namespace Quaneno.Quick_IO.Core
                 }
                 else
                 {
-                    // A start at or past the end becomes the new end, so the first assignment is
-                    // overwritten at once and the start does not change.
-                    _endAddress = _startAddress;
+                    // A start at or past the end becomes the new end, and the old end becomes the
+                    // new start.
+                    _startAddress = _endAddress;
                     _endAddress = address;
 
                     StartSampleText.Value = $"{StartAddress}";
