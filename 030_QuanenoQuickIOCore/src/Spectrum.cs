@@ -48,7 +48,10 @@ namespace Quaneno.Quick_IO.Core
                     return new float[512];
                 else
                 {
-                    _dataBuffer.Add(new KeyValuePair<int, float[][]>(index / _framSize, CalculateFrequencyAnalysis(index / _framSize)));
+                    float[][] block = CalculateFrequencyAnalysis(index / _framSize);
+                    if (block.Length == 0)
+                        return new float[512];
+                    _dataBuffer.Add(new KeyValuePair<int, float[][]>(index / _framSize, block));
                     while (_dataBuffer.Count > _framBufferCount)
                         _dataBuffer.RemoveAt(0);
                     return this[index];
