@@ -23,6 +23,7 @@ namespace Quaneno.Quick_IO.Core
         internal SynFile(IRawAudioSource rawAudioSource)
         {
             FilePath = rawAudioSource.FilePath;
+            RelativeFilePath = rawAudioSource.RelativeFilePath;
             SampleDatas = rawAudioSource.SampleDatas;
             Format = rawAudioSource.Format;
             // A source without cue points gets an empty array, so readers never see null here.
