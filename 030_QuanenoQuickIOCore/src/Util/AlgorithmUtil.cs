@@ -462,9 +462,9 @@ namespace Quaneno.Quick_IO.Core.Util
             dataChange.Add(new TelrevanNode(temporaryNodes[subIndex].Sample, color ? 100 : 0));
             for (var sample = temporaryNodes[subIndex].Sample + 1; sample < temporaryNodes[subIndex + 1].Sample; sample++)
             {
-              // GetData is called without clamping here, so an out-of-range node can be matched
-              // against the exact 100 or 0 crossing.
-              if (GetData(temporaryNodes, sample, false) == (color ? 100 : 0))
+              // The level is interpolated without clamping here, so the first sample at or inside
+              // the 100 or 0 bound is found even on a steep segment.
+              if (color ? InterpolateLevel(temporaryNodes[subIndex], temporaryNodes[subIndex + 1], sample) <= 100 : InterpolateLevel(temporaryNodes[subIndex], temporaryNodes[subIndex + 1], sample) >= 0)
               {
                 dataChange.Add(new TelrevanNode(sample, color ? 100 : 0));
                 lastSample = sample;
@@ -483,7 +483,7 @@ namespace Quaneno.Quick_IO.Core.Util
           {
             for (var sample = temporaryNodes[subIndex + 1].Sample - 1; sample > lastSample; sample--)
             {
-              if (GetData(temporaryNodes, sample, false) == (color ? 100 : 0))
+              if (color ? InterpolateLevel(temporaryNodes[subIndex], temporaryNodes[subIndex + 1], sample) <= 100 : InterpolateLevel(temporaryNodes[subIndex], temporaryNodes[subIndex + 1], sample) >= 0)
               {
                 dataChange.Add(new TelrevanNode(sample, color ? 100 : 0));
                 break;
@@ -691,7 +691,7 @@ namespace Quaneno.Quick_IO.Core.Util
           temporaryNodes.Add(new TelrevanNode(selected.EndAddress, temporaryNodes[temporaryNodes.Count - 1].Level));
         }
 
-        foreach (var syncIndex in syncIndexs)
+        foreach (var syncIndex in syncIndexs.Where(syncIndex => file.Syncs.ContainsKey(syncIndex) && blockInfo.ContainsKey(syncIndex)))
         {
           AddNodesRange(file.Syncs[syncIndex].DataTurningPoints, file.Format.SampleCount, selected, temporaryNodes);
         }
@@ -784,12 +784,13 @@ namespace Quaneno.Quick_IO.Core.Util
         var avg = 0;
         // The first 15 entries use only the current value and the five following ones. Their
         // weights 1 + 0.95 + 0.7 + 0.4 + 0.1 + 0.05 sum to 3.2, which is the divisor. This reads
-        // up to index + 5, so an input shorter than about six blocks runs past the array.
+        // up to index + 5, so an entry with fewer than five following ones is left unsmoothed.
         if (index < 16)
         {
-          // An entry of exactly 128 is passed through unsmoothed. Since baseEnvelope never exceeds
-          // 127, this branch does not trigger for values produced above.
-          if (baseEnvelope[index] == 128)
+          // An entry of exactly 128, or one near the end of a short input, is passed through
+          // unsmoothed. Since baseEnvelope never exceeds 127, the first case does not trigger for
+          // values produced above.
+          if (baseEnvelope[index] == 128 || index + 5 >= maxMinData)
           {
             avg = baseEnvelope[index];
           }
@@ -837,7 +838,7 @@ namespace Quaneno.Quick_IO.Core.Util
       var select = sampleDatas.ToList().GetRange(selected.StartAddress, selected.Length + 1);
       // Each data row is [envelope block index, state 0/1]. The first detected swing writes two
       // rows: one at block 0 with the opposite state, and one at the turning point.
-      var maxMinData = (int)(select.Count() / 33.0) + 1; //33個取一次最高最低值，轉為包絡線使用，每1秒幾個最大最小值
+      var maxMinData = Convert.ToInt32(Math.Ceiling(select.Count() / 33d)); //33個取一次最高最低值，轉為包絡線使用，每1秒幾個最大最小值
       var envelopes = CalculateBaseEnvelope(select);
 
       for (long index = 0; index < maxMinData; index++)
@@ -1655,6 +1656,15 @@ namespace Quaneno.Quick_IO.Core.Util
         }
       }
       return 0;
+    }
+
+    /// <summary>
+    /// Returns the unclamped level at sample on the line from one node to the next, rounded away
+    /// from zero.
+    /// </summary>
+    private static double InterpolateLevel(TelrevanNode from, TelrevanNode to, long sample)
+    {
+      return Math.Round(from.Level + (sample - from.Sample) * (double)(to.Level - from.Level) / (to.Sample - from.Sample), MidpointRounding.AwayFromZero);
     }
 
     /// <summary>
