@@ -163,6 +163,7 @@ namespace Quaneno.VoiceEncoder.Command.Gui
                 // handlers on the same project.
                 progressBarDialog.Closed += (sender, args) => { ViewModel.VoiceEncoderProject.ProgressChanged -= projectProgressHandler; ViewModel.VoiceEncoderProject.WarningMessage -= projectWarningHandler; };
                 progressBarDialog.ShowDialog();
+                Mouse.OverrideCursor = default(Cursor);
 
                 // Only binary exports have a bin file to update. The bin file sits next to the
                 // chosen file with the bin extension, or is named "<name>_Pack" when
