@@ -110,7 +110,7 @@ namespace Quaneno.VoiceEncoder.Command {
             finally {
                 this.ViewModel.VoiceSectionViewModel.AllowDrop = true;
                 Mouse.OverrideCursor = cursorBackUp;
-                if(this.Window.IsActive) {
+                if(this.Window != null && this.Window.IsActive) {
                     this.Window?.LoadTimerStart();
                 }
             }
@@ -247,6 +247,7 @@ namespace Quaneno.VoiceEncoder.Command {
                         MessageBoxFactory.MessageBoxShow(ErrorCode.E0001);
                         continue;
                     }
+                    var countBeforeAdd = this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count;
                     try {
                         // # 確認此次編碼滿足聲音序列可用數量條件
                         if(this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Max >= this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count + 1) {
@@ -297,8 +298,8 @@ namespace Quaneno.VoiceEncoder.Command {
                     }
                     catch(Exception e) {
                         // On failure, the last section is removed as the probable partial add,
-                        // guarded against an empty list.
-                        if(this.ViewModel.VoiceEncoderProject.VoiceSection.Count - 1 >= 0) {
+                        // only if the list grew during this add.
+                        if(this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count > countBeforeAdd) {
                             this.ViewModel.VoiceSectionViewModel.Project.RemoveVoiceSection(this.ViewModel.VoiceEncoderProject.VoiceSection.Count - 1);
                         }
                         MessageBoxFactory.ErrorMessageBoxShow(e.Message);
