@@ -52,6 +52,7 @@ namespace Quaneno.VoiceEncoder.Command
 
                 // The work starts only once the dialog is rendered, so progress and close calls
                 // never reach a dialog that is not yet shown.
+                Exception encodeException = null;
                 progressBarDialog.ContentRendered += (sender, args) =>
                 {
                     // The UI thread's culture is captured here and applied on the worker thread,
@@ -66,10 +67,12 @@ namespace Quaneno.VoiceEncoder.Command
                             Thread.CurrentThread.CurrentUICulture = currentCulture;
                             ViewModel.VoiceEncoderProject.Encode(cancellationTokenSource);
                         }
-                        catch
+                        catch (Exception ex)
                         {
                             // On failure the dialog is closed asynchronously and the token is
-                            // cancelled; the exception itself is dropped.
+                            // cancelled; the exception is kept and shown once the dialog closes.
+                            if (!cancellationTokenSource.IsCancellationRequested)
+                                encodeException = ex;
                             progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog?.EnforceClose();
@@ -97,6 +100,9 @@ namespace Quaneno.VoiceEncoder.Command
 
                 // This blocks until the worker closes the dialog or the user closes it.
                 progressBarDialog.ShowDialog();
+
+                if (encodeException != null)
+                    MessageBoxFactory.ErrorMessageBoxShow(Window, encodeException.Message);
 
                 ViewModel.VoiceSectionViewModel.AllowDrop = true;
             }
