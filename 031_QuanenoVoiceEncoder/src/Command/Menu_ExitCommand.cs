@@ -194,7 +194,7 @@ namespace Quaneno.VoiceEncoder.Command {
         #region CanExecute
         public override Boolean CanExecute(Object parameter) {
             // # Check
-            if(!parameter.GetType().IsEnum) {
+            if(parameter == null || !parameter.GetType().IsEnum) {
                 return this.SetEnabled(false);
             }
             this.Language = (MenuItemType)parameter;
