@@ -137,6 +137,7 @@ namespace Quaneno.VoiceEncoder.Command
                                         // to the next file.
                                         return;
                                     }
+                                    int countBefore = this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count;
                                     try
                                     {
                                         // A file is added only while the section count stays
@@ -215,10 +216,10 @@ namespace Quaneno.VoiceEncoder.Command
                                     }
                                     catch (Exception ex)
                                     {
-                                        // Any failure removes the last section, on the assumption
-                                        // that it is the one just added, and the error joins the
-                                        // list instead of stopping the loop.
-                                        if ((this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count - 1) >= 0)
+                                        // A failure removes the last section only when one was
+                                        // just added, and the error joins the list instead of
+                                        // stopping the loop.
+                                        if (this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count > countBefore)
                                         {
                                             this.ViewModel.VoiceSectionViewModel.Project.RemoveVoiceSection(this.ViewModel.VoiceSectionViewModel.Project.VoiceSection.Items.Count - 1);
                                         }
