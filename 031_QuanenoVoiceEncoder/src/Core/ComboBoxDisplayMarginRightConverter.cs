@@ -12,7 +12,7 @@ namespace Quaneno.VoiceEncoder.Core
 	internal class ComboBoxDisplayMarginRightConverter : IMultiValueConverters
 	{
 		public ComboBoxDisplayMarginRightConverter()
-			: base(5, new Thickness(0))
+			: base(6, new Thickness(0))
 		{
 		}
 
