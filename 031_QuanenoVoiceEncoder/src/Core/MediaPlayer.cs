@@ -122,6 +122,7 @@ namespace Quaneno.VoiceEncoder.Core
             {
                 case PlayState.Opened:
                 case PlayState.Stopped:
+                case PlayState.Undefined:
                     // Playback starts only when the list is not empty; the timer opens and plays
                     // the first file on its first tick.
                     if (PlayList.Count > PlayIndex)
