@@ -148,8 +148,8 @@ namespace Quaneno.VoiceEncoder.Core
             try
             {
                 // Wait throws an AggregateException when a task is cancelled or faults. That
-                // exception is swallowed, and the outcome is read from the token and buildResult
-                // below instead.
+                // exception is swallowed, and the outcome is read from the token, the task faults
+                // and buildResult below instead.
                 continueTask.Wait();
             }
             catch { }
@@ -159,6 +159,12 @@ namespace Quaneno.VoiceEncoder.Core
             if (cancellationTokenSource.Token.IsCancellationRequested)
             {
                 throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0016));
+            }
+
+            var fault = buildTask.Exception ?? continueTask.Exception;
+            if (fault != null)
+            {
+                throw new Exception(fault.GetBaseException().Message, fault.GetBaseException());
             }
 
             if (buildResult != null && !buildResult.Success)
