@@ -85,7 +85,7 @@ namespace Quaneno.VoiceEncoder.Core
             // per section. That gives each task its own slice of the combined progress.
             var taskList = targetSectionList.Select(item => new Tuple<IGuiVoiceSection, IProgressHandler>(item, provider.CreateWrapperHandlerForTask()));
 
-            handler.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
+            handler?.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
             // Worker threads do not inherit the caller's culture, so it is captured here and set
             // in every task. This keeps formatted status texts and numbers consistent with the
             // calling thread.
@@ -124,7 +124,7 @@ namespace Quaneno.VoiceEncoder.Core
             var provider = new MultiTaskProgressProvider(sections.Count(), handler);
             var taskList = sections.Select(item => new Tuple<IGuiVoiceSection, IProgressHandler>(item, provider.CreateWrapperHandlerForTask()));
 
-            handler.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
+            handler?.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
             var ci = Thread.CurrentThread.CurrentCulture;
             var tasks = taskList.Select(list => new Task(() =>
             {
@@ -156,7 +156,7 @@ namespace Quaneno.VoiceEncoder.Core
             var provider = new MultiTaskProgressProvider(targetSectionList.Count(), handler);
             var taskList = targetSectionList.Select(item => new Tuple<IGuiVoiceSection, IProgressHandler>(item, provider.CreateWrapperHandlerForTask()));
 
-            handler.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
+            handler?.ProgressChange(0, OptionFactory.GetOptionText(project.Info.Chip.Value, BuildStatusTypes.Encode));
             var ci = Thread.CurrentThread.CurrentCulture;
             var tasks = taskList.Select(list => new Task(() =>
             {
