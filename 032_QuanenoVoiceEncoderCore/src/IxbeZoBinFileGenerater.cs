@@ -320,7 +320,7 @@ namespace Quaneno.VoiceEncoder.Core
         /// <param name="project">VoiceEncoderProject</param>
         protected override void VerifyTool(VoiceEncoderProject project, bool download = false)
         {
-            base.VerifyEdit(project);
+            base.VerifyTool(project, download);
 
             // PWMがUltraの場合
             if ((project.Info.Options[ChipSeries.IxbeZo] as IxbeZoInformationOption)?.PWM.Value == PWMTypes.Ultra)
