@@ -62,7 +62,7 @@ namespace Quaneno.VoiceEncoder.Core
                 // or newer is required.
                 if (!ToolInfoManager.TryGetInfo(ToolId.Combine, out info))
                     this.ShowToolUpdateMessage(new[] { new Tuple<ToolId, ProductVersion>(ToolId.Combine, new ProductVersion("4", "70", "0", "00")) });
-                if (info.Version.CompareTo(4, 70) < 0)
+                else if (info.Version.CompareTo(4, 70) < 0)
                     this.ShowToolUpdateMessage(new[] { new Tuple<ToolId, ProductVersion>(ToolId.Combine, new ProductVersion("4", "70", "0", "00")) });
             }
 
