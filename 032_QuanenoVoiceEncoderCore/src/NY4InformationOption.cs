@@ -22,7 +22,7 @@ namespace Quaneno.VoiceEncoder.Core
         public void ChangeRuleTable(Rules.RulesTable ruleTable)
         {
             // Only the table type checked here triggers an update. Any other table is ignored.
-            if (ruleTable is Rules.RuleTable_NY6)
+            if (ruleTable is Rules.RuleTable_NY4)
             {
                 PWM.ChangeRuleTable(ruleTable);
             }
