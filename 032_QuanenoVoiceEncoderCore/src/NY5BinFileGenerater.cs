@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
+using System.Globalization;
 
 using Quaneno.Core;
 using Quaneno.Util;
@@ -149,7 +150,7 @@ namespace Quaneno.VoiceEncoder.Core
                                             }
                                             else if (sub.Mute >= 1000000)
                                             {
-                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : $" delay({sub.Mute / 1000000.0:N3}s)");
+                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : $" delay({(sub.Mute / 1000000.0).ToString("F3", CultureInfo.InvariantCulture)}s)");
                                             }
                                             else
                                             {
@@ -176,7 +177,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     {
                                         // Step mute lengths are milliseconds. For example, 1500
                                         // gives delay(1.500s).
-                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : $" delay({(step.MuteLength.Value / 1000.0):N3}s)");
+                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : $" delay({(step.MuteLength.Value / 1000.0).ToString("F3", CultureInfo.InvariantCulture)}s)");
                                     }
                                     else
                                     {
