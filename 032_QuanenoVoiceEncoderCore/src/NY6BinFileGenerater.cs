@@ -287,9 +287,9 @@ namespace Quaneno.VoiceEncoder.Core
                                     sw.Write(i != item.Count() - 1 ? "," : "\n");
                                     break;
                                 case SectionType.Mute:
-                                    // Mute steps never write the filter prefix, but noiseFilter is
-                                    // still updated for them, so a change is first written on a
-                                    // later voice step.
+                                    // Mute steps write the filter prefix like voice steps, so the
+                                    // recorded state always matches the script.
+                                    sw.Write(addnoiseFilter ? noiseFilter : string.Empty);
                                     if (s.MuteLength.Value >= 1000)
                                     {
                                         sw.Write((s.MuteLength.Value % 1000) == 0 ?
