@@ -51,6 +51,7 @@ namespace Quaneno.VoiceEncoder.Core
                 {
                     Insert(sentenceIndex, new Sentence(_series, this));
                     _ruleTable.GetOnValueChangeRule(ItemType.SentenceType).Excuse();
+                    OnSentenceLabelChanged();
                 }
 
                 var step = new Step(_series, chipSerie, this[sentenceIndex], section, _ruleTable);
@@ -148,6 +149,7 @@ namespace Quaneno.VoiceEncoder.Core
             _ruleTable.GetOnValueChangeRule(ItemType.SentenceType).Excuse();
             // Removing a sentence renumbers every later one, so all labels are refreshed.
             OnSentenceLabelChanged();
+            OnSentenNOChanged();
         }
         internal void OnSentenceLabelChanged()
         {
