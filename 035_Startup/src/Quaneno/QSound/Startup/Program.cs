@@ -38,11 +38,11 @@ namespace Quaneno.QSound.Startup
             QSoundDialog qsound;
             if (args.Length > 0)
             {
-                // The "/e" switch takes the export path: only the first argument is tried, since
-                // both branches break after it.
+                // The "/e" switch takes the export path: only the first existing file argument is
+                // tried, since both branches break after it.
                 if (args.Any(value => !string.IsNullOrEmpty(value) && value == "/e"))
                 { 
-                    foreach (var path in args)
+                    foreach (var path in args.Where(File.Exists))
                     {
                         if (File.Exists(path))
                         {
