@@ -33,13 +33,15 @@ namespace Startup {
             // on the machine locale.
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
-            // Any exception from Run is swallowed, so the process exits quietly with no message.
+            // Any exception from Run is reported and the process exits with a failure code.
             try {
                 // Must be hooked before Run touches any type from an assembly that is only found
                 // in the shared folder.
                 AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_ReflectionOnlyAssemblyResolve;
                 Run(args);
-            } catch (Exception) {
+            } catch (Exception ex) {
+                if (args.Contains("/hide")) Console.WriteLine(ex.Message); else ShowError(ex.Message);
+                Environment.ExitCode = 1;
             }
         }
 
@@ -59,7 +61,7 @@ namespace Startup {
                 buildHtmlReport = false;
             }
             // The last /language= argument wins; an unknown culture name throws and ends the
-            // program silently.
+            // program with an error.
             Regex regex = new Regex("^/language=(.*)$");
             foreach (var arg in args) {
                 Match match = regex.Match(arg);
@@ -86,7 +88,7 @@ namespace Startup {
                                                                         qToneProject.Chip.RomSize));
                     } catch (Exception ex) {
                         // Build errors become a console message instead of leaving through Main's
-                        // silent catch.
+                        // catch.
                         Console.WriteLine(new QCodeConsoleMessage(ex.Message).GetConsoleText());
                     } finally {
                         Console.WriteLine(new NyasmConsoleProgress(100).GetConsoleText());
@@ -95,6 +97,12 @@ namespace Startup {
                 return;
             }
             RunWindow(projectFileName);
+        }
+
+        // Kept out of Main, as RunWindow is, so that the console build never loads WPF.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void ShowError(string message) {
+            MessageBox.Show(message);
         }
 
         // Kept out of Run so that the console build (/hide), which runs without WPF (under Mono),
