@@ -37,8 +37,9 @@ internal class OpenCommand : CommandBase
         if (dialog.ShowDialog() != true)
             return;
 
-        // Only FileName is used, so with multiple selection just the first chosen file is added.
-        _project.AddFile(dialog.FileName);
+        // Every selected file is added, in the order the dialog returns them.
+        foreach (var fileName in dialog.FileNames)
+            _project.AddFile(fileName);
     }
 
     private static OpenFileDialog CreateOpenFileDialog()
