@@ -317,9 +317,9 @@ namespace Quaneno.Assembly.UI.Core {
             _zennonixProcess = p;
             p.Start();
             p.BeginOutputReadLine();
-            // Waits up to 30 s. If the process exits in that time, the call without a timeout then
-            // waits for the redirected output to finish so no parsed lines are lost.
-            if (p.WaitForExit(30000)) { p.WaitForExit(); }
+            // Waits until the process exits; the call without a timeout also waits for the
+            // redirected output to finish so no parsed lines are lost.
+            p.WaitForExit();
             lock (_zennonixProcess) {
                 p.Close();
                 _zennonixProcess = null;
