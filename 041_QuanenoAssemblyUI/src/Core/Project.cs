@@ -102,8 +102,8 @@ namespace Quaneno.Assembly.UI.Core {
             }
         }
         public void SetCbFile(string value) {
-            // GetExtension includes the dot, so this compares ".t9x" with "t9x".
-            if (Path.GetExtension(value).Equals("t9x", StringComparison.OrdinalIgnoreCase)) {
+            // GetExtension includes the dot, so this compares against ".t9x".
+            if (Path.GetExtension(value).Equals(".t9x", StringComparison.OrdinalIgnoreCase)) {
                 AddFile(value);
                 return;
             }
