@@ -23,13 +23,12 @@ namespace Quaneno.Action.ActionConverter
                     INode endNode = channel.Nodes[i];
 
                     // The first node at or after the time closes the segment. A time before the
-                    // first node at index 0 must equal it exactly, otherwise Nodes[i - 1] is read
-                    // at index -1.
+                    // first node gives 0, as a time past the last node does.
                     if (endNode.Time >= time)
                     {
                         if (endNode.Time == time)
                             endLevel = endNode.Level;
-                        else
+                        else if (i > 0)
                         {
                             INode startNode = channel.Nodes[i - 1];
 
