@@ -760,8 +760,8 @@ namespace Quaneno.Action.ActionConverter
                         string endCodeStr = "11001";
                         // Uses the caller's unaligned final node, so the end flag follows the
                         // level as drawn.
-                        INode finalNode = channel.Nodes[channel.Nodes.Count - 1];
-                        if (finalNode.Level == 100)
+                        INode? finalNode = channel.Nodes.Count > 0 ? channel.Nodes[channel.Nodes.Count - 1] : null;
+                        if (finalNode != null && finalNode.Level == 100)
                             endCodeStr += "1";
                         else
                             endCodeStr += "0";
@@ -908,9 +908,9 @@ namespace Quaneno.Action.ActionConverter
                 double countRatio = duration / (timeBase * countMaxInOneByte);
                 int countRatioVal = (int)countRatio;
                 double countRemainDuration = duration - timeBase * countMaxInOneByte * countRatioVal;
-                int countRemainVal = (int)(countRemainDuration / timeBase);
+                int countRemainVal = (int)((decimal)countRemainDuration / (decimal)timeBase);
                 // Rounds up, e.g. 8.6 ms at 0.5 ms gives 18 ticks rather than 17.
-                if (countRemainDuration % timeBase != 0)
+                if ((decimal)countRemainDuration % (decimal)timeBase != 0)
                     countRemainVal += 1;
                 if (countRemainVal > 0)
                 {
@@ -1078,14 +1078,15 @@ namespace Quaneno.Action.ActionConverter
             return b;
         }
         /// <summary>
-        /// Mark byte: "111" followed by the binary digits of the number, with numbers above 32
-        /// capped at 32.
+        /// Mark byte: "111" followed by the number as five binary digits, with numbers above 31
+        /// capped at 31.
         /// </summary>
         private byte GetActionDataSliceActionMarkByte(int number)
         {
-            if (number > 32)
-                number = 32;
+            if (number >= _actionMarkMaxNumber)
+                number = (int)_actionMarkMaxNumber - 1;
             string str = Convert.ToString(number, 2);
+            str = str.PadLeft(_actionMarkNumberBits, '0');
             str = "111" + str;
             byte b = Convert.ToByte(str, 2);
             return b;
@@ -1316,6 +1317,8 @@ namespace Quaneno.Action.ActionConverter
                     }
                     else
                     {
+                        if (i == 0)
+                            break;
                         INode prev = channel.Nodes[i - 1];
                         if (prev.Type == NodeType.General && node.Type == NodeType.General)
                         {
@@ -2701,14 +2704,15 @@ namespace Quaneno.Action.ActionConverter
         }
 
         /// <summary>
-        /// Same layout as the single-channel mark byte: "111" followed by the number's binary
-        /// digits, with numbers capped at 32.
+        /// Same layout as the single-channel mark byte: "111" followed by the number as five
+        /// binary digits, with numbers capped at 31.
         /// </summary>
         private byte GetMultiChannelActionMarkByte(int number)
         {
-            if (number > 32)
-                number = 32;
+            if (number >= _actionMarkMaxNumber)
+                number = (int)_actionMarkMaxNumber - 1;
             string str = Convert.ToString(number, 2);
+            str = str.PadLeft(_actionMarkNumberBits, '0');
             str = "111" + str;
             byte b = Convert.ToByte(str, 2);
             return b;
