@@ -56,7 +56,7 @@ namespace Quaneno.Action.Commands.Menu
             // Each word maps to its position in wordList, and that position is used as the
             // MenuCommandType value. The list order must match the enum order, or GetType and
             // GetString return the wrong command.
-            for (int i = 0; i < wordList.Length; ++i)
+            for (int i = wordList.Length - 1; i >= 0; --i)
             {
                 words[wordList[i]] = i;
             }
