@@ -71,8 +71,6 @@ namespace Quaneno.Action.Core
                     keyword = keyword.ToUpper(CultureInfo.InvariantCulture);
                 }
 
-                Count++;
-
                 for (int i = 0; i < keyword.Length; i++)
                 {
                     int hash = keyword[i] % 256;
@@ -82,6 +80,7 @@ namespace Quaneno.Action.Core
                     {
                         // The new key is parked whole at the first free slot on its path.
                         parent.leaf[hash] = new Node(value, keyword);
+                        Count++;
                         return;
                     }
                     else
@@ -94,6 +93,7 @@ namespace Quaneno.Action.Core
                             int oldValue = node.val;
                             node.val = -1;
                             node.word = null;
+                            Count--;
                             this[oldKeyword] = oldValue;
                         }
                     }
@@ -102,6 +102,10 @@ namespace Quaneno.Action.Core
                     // held.
                     if (i == keyword.Length - 1)
                     {
+                        if (node.word != keyword)
+                        {
+                            Count++;
+                        }
                         node.word = keyword;
                         node.val = value;
                         return;
