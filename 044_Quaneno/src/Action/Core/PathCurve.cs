@@ -174,7 +174,7 @@ namespace Quaneno.Action.Core
                     {
                         // Where two neighbours share an abscissa, the right-hand ordinate is
                         // taken, giving a vertical step.
-                        if(pathDots[i].Abscissa != pathDots[i - 1].Abscissa)
+                        if(i > 0 && pathDots[i].Abscissa != pathDots[i - 1].Abscissa)
                             ordinate = pathDots[i - 1].Ordinate + ((pathDots[i].Ordinate - pathDots[i - 1].Ordinate) * (Abscissa - pathDots[i - 1].Abscissa) / (pathDots[i].Abscissa - pathDots[i - 1].Abscissa));
                         else
                             ordinate = pathDots[i].Ordinate;
