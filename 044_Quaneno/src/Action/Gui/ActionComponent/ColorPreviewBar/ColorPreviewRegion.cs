@@ -304,6 +304,7 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                                                 B = (int) (tempMark.Color.B + i * stepCountB + 0.5f);
                                                 brush = new SolidBrush(Color.FromArgb(R, G, B));
                                                 Graphic.FillRectangle(brush, point + i, Location.Y, 1, Size.Height);
+                                                brush.Dispose();
                                             }
                                         }
 
@@ -515,6 +516,8 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                                                     Graphic.FillRectangle(renderBrush, (float) point, Location.Y,
                                                         (float) deltaWidth, Size.Height);
                                                 }
+
+                                                renderBrush.Dispose();
                                             }
 
                                             // point advances for skipped slices too, so later
