@@ -253,15 +253,18 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                             {
                                 float size = 9;
                                 Font renderFont = null;
-                                while (nameSize.Width > this.size.Width + 3)
+                                SizeF fitSize = nameSize;
+                                while (fitSize.Width > this.size.Width + 3)
                                 {
                                     size -= 0.02f;
+                                    renderFont?.Dispose();
                                     renderFont = new Font("Arial", size, FontStyle.Regular);
-                                    nameSize = graphic.MeasureString(id, renderFont);
+                                    fitSize = graphic.MeasureString(id, renderFont);
                                 }
 
                                 graphic.DrawString(id, renderFont, selectedStringBrush,
-                                    location.X - nameSize.Width / 2, location.Y + (this.size.Height - nameSize.Height) / 2);
+                                    location.X - fitSize.Width / 2, location.Y + (this.size.Height - fitSize.Height) / 2);
+                                renderFont.Dispose();
                             }
                             else
                                 graphic.DrawString(id, font, selectedStringBrush, location.X - nameSize.Width / 2,
@@ -274,15 +277,18 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                             {
                                 float size = 9;
                                 Font renderFont = null;
-                                while (nameSize.Width > this.size.Width + 3)
+                                SizeF fitSize = nameSize;
+                                while (fitSize.Width > this.size.Width + 3)
                                 {
                                     size -= 0.02f;
+                                    renderFont?.Dispose();
                                     renderFont = new Font("Arial", size, FontStyle.Regular);
-                                    nameSize = graphic.MeasureString(id, renderFont);
+                                    fitSize = graphic.MeasureString(id, renderFont);
                                 }
 
                                 graphic.DrawString(id, renderFont, stringBrush,
-                                    location.X - nameSize.Width / 2, location.Y + (this.size.Height - nameSize.Height) / 2);
+                                    location.X - fitSize.Width / 2, location.Y + (this.size.Height - fitSize.Height) / 2);
+                                renderFont.Dispose();
                             }
                             else
                                 graphic.DrawString(id, font, stringBrush, location.X - nameSize.Width / 2,
