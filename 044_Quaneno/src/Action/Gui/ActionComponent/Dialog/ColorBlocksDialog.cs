@@ -42,12 +42,11 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             object sender,
             PaintEventArgs e)
         {
-            // Painting indexes colors[0] to colors[9] directly, so a non-empty list needs at least
-            // ten entries.
+            // Painting fills the rows of five only as far as the list reaches.
             if (colors != null && colors.Count > 0)
             {
                 //draw color blocks
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < Math.Min(5, colors.Count); i++)
                 {
                     e.Graphics.FillRectangle(new System.Drawing.SolidBrush(
                         colors[i]),
@@ -62,7 +61,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                         16,
                         16);
                 }
-                for (int i = 5; i < 10; i++)
+                for (int i = 5; i < Math.Min(10, colors.Count); i++)
                 {
                     e.Graphics.FillRectangle(
                         new System.Drawing.SolidBrush(
@@ -128,17 +127,16 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
                 colorBlocks.Add(colorGrid);
             }
 
-            // Positions are assigned only when there are at least 15 colours. With fewer, every
-            // block stays at (0,0), and a click in that square picks the first colour.
-            if (colorBlocks.Count >= 15)
+            // Positions are assigned row by row for however many colours there are.
+            if (colorBlocks.Count > 0)
             {
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < Math.Min(5, colorBlocks.Count); i++)
                 {
                     colorBlocks[i].Location = new PointF(
                         3.5f + i * 22.5f,
                         3);
                 }
-                for (int i = 5; i < 10; i++)
+                for (int i = 5; i < Math.Min(10, colorBlocks.Count); i++)
                 {
                     colorBlocks[i].Location = new PointF(
                         3.5f + (i - 5) * 22.5f,
