@@ -2330,6 +2330,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             {
                 // Without pin settings at least three channel names are required, or setting
                 // SelectedIndex throws.
+                Settings.Pins = new PinSettings();
                 redPinComboBox.SelectedIndex = 0;
                 greenPinComboBox.SelectedIndex = 1;
                 bluePinComboBox.SelectedIndex = 2;
@@ -2713,18 +2714,21 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
         private void RefreshColorGroup(Color CurrentColor)
         {
             var selectedColorMark = qColorWheelControl.CurrentColorPoint;
+            condition = RefreCondition.HSBChanged;
             hueNumericUpDown.Value = (decimal)selectedColorMark.Color.Hue;
             saturationNumericUpDown.Value = (decimal)selectedColorMark.Color.Saturation;
             brightnessNumericUpDown.Value = (decimal)selectedColorMark.Color.Value;
             hueNumericUpDown.Refresh();
             saturationNumericUpDown.Refresh();
             brightnessNumericUpDown.Refresh();
+            condition = RefreCondition.RGBChanged;
             rNumericUpDown.Value = selectedColorMark.Color.R;
             rNumericUpDown.Refresh();
             gNumericUpDown.Value = selectedColorMark.Color.G;
             gNumericUpDown.Refresh();
             bNumericUpDown.Value = selectedColorMark.Color.B;
             bNumericUpDown.Refresh();
+            condition = RefreCondition.None;
             colorPreviewPictureBoxBrush = new SolidBrush(CurrentColor);
             colorPreviewPictureBox.Refresh();
         }
@@ -2974,6 +2978,11 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && updateTimer != null)
+            {
+                updateTimer.Stop();
+                updateTimer.Dispose();
             }
             base.Dispose(disposing);
         }
