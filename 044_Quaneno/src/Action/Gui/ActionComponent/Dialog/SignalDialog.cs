@@ -886,18 +886,17 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
         }
 
         /// <summary>
-        /// Rounds to the nearest multiple of timeBase, with halves going up, by truncating the
+        /// Rounds to the nearest multiple of timeBase, with halves going up, by flooring the
         /// quotient to int. Example with timeBase 0.078125 and Value 0.1: 0.1 / 0.078125 = 1.28,
-        /// truncated to 1, remainder 0.021875 is below 0.0390625, so the result is 0.078125. For a
-        /// negative Value the truncation is toward zero, so the remainder is negative and the else
-        /// branch always runs.
+        /// floored to 1, remainder 0.021875 is below 0.0390625, so the result is 0.078125. For a
+        /// negative Value the floor keeps the remainder non-negative, so the same test applies.
         /// </summary>
         private double GetAlignmentValue(double Value)
         {
-            if ((Value - ((int)(Value / timeBase)) * timeBase) >= (0.5 * timeBase))
-                Value = ((int)(Value / timeBase) + 1) * timeBase;
+            if ((Value - ((int)Math.Floor(Value / timeBase)) * timeBase) >= (0.5 * timeBase))
+                Value = ((int)Math.Floor(Value / timeBase) + 1) * timeBase;
             else
-                Value = (int)(Value / timeBase) * timeBase;
+                Value = (int)Math.Floor(Value / timeBase) * timeBase;
 
             return Value;
         }
