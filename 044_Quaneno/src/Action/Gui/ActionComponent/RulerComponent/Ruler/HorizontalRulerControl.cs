@@ -134,7 +134,7 @@ namespace Quaneno.Action.Gui.ActionComponent.RulerComponent.Ruler
                 tempStr = Value.Substring(tempInt + 1, Value.Length - (tempInt + 1));
                 // A fractional part that is all zeros is treated as an integer, so "12.000" gives
                 // "12".
-                if (System.Convert.ToInt32(tempStr) == 0)       //若小數點後為0，則為整數
+                if (tempStr.TrimEnd('0').Length == 0)       //若小數點後為0，則為整數
                 {
                     tempStr = Value.Substring(0, tempInt);
                     tempStr = tempStr.Length <= 3 ? Value : System.Convert.ToDouble(tempStr).ToString("N0");    //N0=> "999,999,999"
@@ -403,8 +403,9 @@ namespace Quaneno.Action.Gui.ActionComponent.RulerComponent.Ruler
                 // client rectangle fits inside it.
                 this.Context_HorizontalRuler.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
                 tempGraphic = this.CreateGraphics();
-                // A new buffer is allocated on every repaint, and the previous one is replaced
-                // without being disposed.
+                // A new buffer is allocated on every repaint, and the previous one is disposed
+                // before being replaced.
+                this.Bg_HorizontalRuler?.Dispose();
                 this.Bg_HorizontalRuler = Context_HorizontalRuler.Allocate(tempGraphic, new Rectangle(0, 0, this.Width, this.Height));
                 this.DrawHorizontalRulerToBuffer(this.Bg_HorizontalRuler.Graphics);
                 this.Refresh();
