@@ -269,6 +269,8 @@ namespace Quaneno.Action.Gui.ActionComponent.RulerComponent.Ruler
             // fits.
             Context_VerticalRuler.MaximumBuffer = new Size(Width + 1, Height + 1);
             tempGraphic = CreateGraphics();
+            if (Bg_VerticalRuler != null)
+                Bg_VerticalRuler.Dispose();
             Bg_VerticalRuler = Context_VerticalRuler.Allocate(tempGraphic, new Rectangle(0, 0, Width, Height));
             DrawVerticalRulerToBuffer(Bg_VerticalRuler.Graphics);
             // Refresh is called before tempGraphic is disposed, so the paint renders the freshly
@@ -285,13 +287,12 @@ namespace Quaneno.Action.Gui.ActionComponent.RulerComponent.Ruler
             return tempRev;
         }
         /// <summary>
-        /// Replaces the scale settings and repaints at once, but does not recompute the tick step.
-        /// AdjustScaleFormat runs only on resize.
+        /// Replaces the scale settings, recomputes the tick step and repaints at once.
         /// </summary>
         public void LoadProperties(Scale.VerticalScale VScale)
         {
             Property = VScale;
-            PaintScale();
+            AdjustScaleFormat();
         }
     }
 }
