@@ -114,8 +114,10 @@ namespace Quaneno.Action.Gui.ColorPlateComponent
         {
             base.OnResize(e);
             this.colorPlateBufferedGraphicsContext.MaximumBuffer = new System.Drawing.Size(this.Width + 1, this.Height + 1);
-            this.colorPlateBufferedGraphics = this.colorPlateBufferedGraphicsContext.Allocate(this.CreateGraphics(),
-                new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
+            this.colorPlateBufferedGraphics?.Dispose();
+            using (Graphics targetGraphics = this.CreateGraphics())
+                this.colorPlateBufferedGraphics = this.colorPlateBufferedGraphicsContext.Allocate(targetGraphics,
+                    new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
 
             this.Paint();
         }
