@@ -138,10 +138,14 @@ namespace Quaneno.Action.Gui.CustomListViewComponent
             drawingGraphics = drawingContext.Allocate(this.CreateGraphics(),
                 new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
 
+            drawingGraphics.Graphics.FillRectangle(backgroundBrush, 0, 0, this.Width, this.Height);
+
             // Drawing must happen before Refresh, or the repaint would copy an empty buffer.
             DrawToBuffer(drawingGraphics.Graphics);
 
             this.Refresh();
+
+            base.OnResize(e);
         }
         #endregion
 
@@ -428,12 +432,12 @@ namespace Quaneno.Action.Gui.CustomListViewComponent
 
         #region <Helper>
         /// <summary>
-        /// The point is tested against the control's Location and size, with the edges included.
+        /// The point is tested against the control's client area, with the edges included.
         /// The result also overwrites rev.
         /// </summary>
         private bool IsVisible(PointF Position) =>
-            rev = (this.Location.Y <= Position.Y && Position.Y <= this.Location.Y + this.Height) &&
-                (this.Location.X <= Position.X && Position.X <= this.Location.X + this.Width) ? true : false;
+            rev = (0 <= Position.Y && Position.Y <= this.Height) &&
+                (0 <= Position.X && Position.X <= this.Width) ? true : false;
         #endregion
     }
 
