@@ -59,9 +59,11 @@ namespace Quaneno.Action.Gui.DrawingGraphic
                 drawingGraphics.Dispose();
                 drawingGraphics = null;
             }
-            drawingGraphics = drawingContext.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+            using (Graphics targetGraphics = CreateGraphics())
+                drawingGraphics = drawingContext.Allocate(targetGraphics, new Rectangle(0, 0, Width, Height));
             DrawToBuffer(drawingGraphics.Graphics);
             Refresh();
+            base.OnResize(e);
         }
 
         protected override bool IsInputKey(Keys keyData)
