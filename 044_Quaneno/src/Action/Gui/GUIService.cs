@@ -1743,14 +1743,15 @@ namespace Quaneno.Action.Gui
 		*************************************************************************/
 		private static void SolveTriDiagonalMatrix(double[] SubDiag, double[] Diag, double[] SuperDiag, double[] Results)
 		{
-			// This is a Thomas-style elimination, but it does not write back the reduced pivot r.
-			// Results depends on Diag and SuperDiag being read as given.
+			// This is a Thomas-style elimination. The reduced pivot r is written back into Diag,
+			// which the back substitution then reads.
 			int n = Results.Length - 1;
 			double r = Diag[0];
 			for (int k = 1; k <= n; k++)
 			{
 				double factor = SubDiag[k] / r;
-				r = Diag[k] - factor * SuperDiag[k - 1];
+				Diag[k] -= factor * SuperDiag[k - 1];
+				r = Diag[k];
 				Results[k] -= factor * Results[k - 1];
 			}
 			Results[n] /= Diag[n];
@@ -2264,7 +2265,7 @@ namespace Quaneno.Action.Gui
 				}
 				else if (NewNodes.Count > 0)
 				{
-					if (NewNodes[0].Time > Start)
+					if (NewNodes[0].Time > Start && Nodes[0].Time < Start)
 					{
 						for (int i = 0; i < Nodes.Count; i++)
 						{
@@ -2319,7 +2320,7 @@ namespace Quaneno.Action.Gui
 							}
 						}
 					}
-					if (NewNodes[NewNodes.Count - 1].Time < End)
+					if (NewNodes[NewNodes.Count - 1].Time < End && Nodes[Nodes.Count - 1].Time > End)
 					{
 						for (int i = Nodes.Count - 1; i >= 0; i--)
 						{
@@ -2995,8 +2996,8 @@ namespace Quaneno.Action.Gui
 				if (Section.Channels[0].Nodes.Count > 0)
 					GraphicProperties.ScaleMaxValue.HorizontalMax = Section.Channels[0].Nodes[Section.Channels[0].Nodes.Count - 1].Time;
 			}
-			// Section is dereferenced here without a null check, unlike the checks above.
-			float nameCount = Section.Channels.Where(ch => ch.Enable).Aggregate(0f, (current, ch) => current + 1);
+			// A null Section counts as having no enabled channels.
+			float nameCount = Section?.Channels.Where(ch => ch.Enable).Aggregate(0f, (current, ch) => current + 1) ?? 0f;
 			if (nameCount > 7)
 				nameCount = 7;
 			int DrawNameStartIndex = 0;
@@ -3022,13 +3023,15 @@ namespace Quaneno.Action.Gui
 				double baseOffset = 6 + nameHeight + i * (pixelHeight + 3);
 				// Each lane is scaled to its own channel's length, so lanes with different lengths
 				// all fill the full width.
-				double drawPixelPerHScaleValue = (GraphicProperties.GraphicSize.Width - 2 * arcRadius) / (Section.Channels[i].Nodes[Section.Channels[i].Nodes.Count - 1].Time);
+				double drawPixelPerHScaleValue = 0;
 				// Resuming from DrawNameStartIndex pairs the i-th lane with the i-th enabled
 				// channel. Disabled channels are skipped.
 				for (j = DrawNameStartIndex; j < Section.Channels.Count; j++)
 				{
 					if (Section.Channels[j].Enable)
 					{
+						if (Section.Channels[j].Nodes.Count > 0)
+							drawPixelPerHScaleValue = (GraphicProperties.GraphicSize.Width - 2 * arcRadius) / (Section.Channels[j].Nodes[Section.Channels[j].Nodes.Count - 1].Time);
 						List<NodeSection> NodeSections = AnalyzeDataNodes(Section.Channels[j].Nodes);
 						List<PointF> pointFs = new ();
 						foreach (NodeSection section in NodeSections)
@@ -3289,6 +3292,7 @@ namespace Quaneno.Action.Gui
 								else end = nnodes[1].Time;
 							}
 							else end = nnodes[0].Time;
+							break;
 						}
 					}
 					if (end == 0)//由于T2的长度，最后几个数均不变，而非周期点
@@ -3391,7 +3395,7 @@ namespace Quaneno.Action.Gui
 				{
 					// For odd counts the pairing starts at index 1 and compares i with Count−i.
 					// Node 0 stands in for both extremes from the start.
-					for (int i = 1; i < (Nodes.Count - 1) / 2; i++)
+					for (int i = 1; i <= (Nodes.Count - 1) / 2; i++)
 					{
 						if (Nodes[i].Level > Nodes[Nodes.Count - i].Level)
 						{
