@@ -129,11 +129,11 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                         result = pathNodes[i].Y;
                         break;
                     }
-                    // When the first node's X is already above X, i is 0 and the [i - 1] lookup
-                    // goes out of range.
+                    // When the first node's X is already above X, i is 0 and the first node's Y
+                    // is returned.
                     if (pathNodes[i].X > X)
                     {
-                        if (pathNodes[i].X != pathNodes[i - 1].X)
+                        if (i > 0 && pathNodes[i].X != pathNodes[i - 1].X)
                             result = pathNodes[i - 1].Y + (pathNodes[i].Y - pathNodes[i - 1].Y) * (X - pathNodes[i - 1].X) / (pathNodes[i].X - pathNodes[i - 1].X);
                         else
                             result = pathNodes[i].Y;
