@@ -228,7 +228,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
 
                     //如果单击点在NewNode的范围内，则增加节点
 
-                    if (NewNode.Contains(e.Location))
+                    if (NewNode.Contains(e.Location) && this.HorizontalScale.PixelToScaleValue(e.X) >= this.HorizontalScale.Minimum && this.HorizontalScale.PixelToScaleValue(e.X) <= this.HorizontalScale.Maximum)
                     {
                         IDot AddDot = new Dot();
                         NewNode.Tag = AddDot;
@@ -451,9 +451,9 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                                 Dot.Ordinate = VerticalScale.Maximum;
 
                             // The dragged dot may have passed a neighbour, so PathDots is
-                            // re-sorted; drawNodes is not re-sorted, so its order can drift from
-                            // PathDots until GenerateDrawNodes runs.
+                            // re-sorted; drawNodes is then reordered to match PathDots.
                             this.curve.PathDots.Sort(CompareAbscissa);
+                            this.drawNodes = this.curve.PathDots.Select(dot => this.drawNodes.First(node => node.Tag == dot)).ToList();
 
                             this.Paint();
 
@@ -571,7 +571,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
 
                 // The sampling loop stops before the last column, so the last node is added when
                 // the curve does not already end at its Y.
-                if (points[points.Count - 1].Y != this.drawNodes[this.drawNodes.Count - 1].Y)
+                if (points.Count == 0 || points[points.Count - 1].Y != this.drawNodes[this.drawNodes.Count - 1].Y)
                     points.Add(new PointF(this.drawNodes[this.drawNodes.Count - 1].X, this.drawNodes[this.drawNodes.Count - 1].Y));
 
                 if (points.Count >= 2)
