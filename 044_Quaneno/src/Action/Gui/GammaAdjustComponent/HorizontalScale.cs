@@ -99,7 +99,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                                             break;
                                     }
 
-                                    this.startPos = this.startPos + this.PixelPerMajorScale;
+                                    this.startPos = this.startPos + this.PixelPerMajorScale * this.ZoomRatio;
                                     this.startVal += this.ValuePerMajorScale;
                                 }
 
@@ -107,7 +107,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                                 this.startVal = this.StartValue;
                                 // Minor tick spacing in pixels; with the defaults 10 * (5 / 10) =
                                 // 5 px.
-                                this.minorScaleOffset = this.PixelPerMajorScale * (this.ValuePerMinorScale / this.ValuePerMajorScale);
+                                this.minorScaleOffset = this.PixelPerMajorScale * this.ZoomRatio * (this.ValuePerMinorScale / this.ValuePerMajorScale);
 
                                 while(this.startPos <= this.Width - this.EndOffset)
                                 {
