@@ -35,9 +35,8 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
         public override bool Contains(PointF Position)
         {
             myRegion.MakeEmpty();
-            // The hit rectangle starts at Location minus 1, not minus half the size, so it lies
-            // mostly below and right of the drawn square centred on Location.
-            myRegion.Union(new RectangleF(this.location.X - 1, this.location.Y - 1, this.size.Width + 2, this.size.Height + 2));
+            // The hit rectangle is centred on Location, covering the drawn square and its margin.
+            myRegion.Union(new RectangleF(this.location.X - this.size.Width / 2 - 1, this.location.Y - this.size.Height / 2 - 1, this.size.Width + 2, this.size.Height + 2));
 
             return this.myRegion.IsVisible(Position);
         }
