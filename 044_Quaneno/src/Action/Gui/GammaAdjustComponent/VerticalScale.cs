@@ -100,7 +100,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                                         case StringDock.Bottom:
                                             break;
                                     }
-                                    startPos += PixelPerMajorScale;
+                                    startPos += PixelPerMajorScale * ZoomRatio;
                                     // Repeated subtraction can show rounding error in labels when
                                     // the step is fractional, such as 0.1.
                                     startVal -= ValuePerMajorScale;
@@ -111,7 +111,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                                 // minor tick falls under a major tick. ValuePerMinorScale must be
                                 // above zero, or startPos never advances and the loop does not
                                 // end.
-                                minorScaleOffset = PixelPerMajorScale * (ValuePerMinorScale / ValuePerMajorScale);
+                                minorScaleOffset = PixelPerMajorScale * ZoomRatio * (ValuePerMinorScale / ValuePerMajorScale);
                                 while (startPos <= Height - EndOffset)
                                 {
                                     // Minor ticks are shorter (4 px), so where they overlap a
@@ -266,7 +266,7 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
         /// <summary>
         /// 눈금자에서 표현되는 일정한 간격의 스케일 값
         /// </summary>
-        public double VisibleScaleValueOffset { get => (Size.Width - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale; }
+        public double VisibleScaleValueOffset { get => (Size.Height - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale; }
 
         /// <summary>
         /// 눈금자의 끝에 해당하는 스케일 값
@@ -278,9 +278,9 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                 switch (ScaleOrder)
                 {
                     case ScaleOrder.Ascend:
-                        return StartValue + (Size.Width - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale;
+                        return StartValue + (Size.Height - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale;
                     case ScaleOrder.Descend:
-                        return StartValue - (Size.Width - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale;
+                        return StartValue - (Size.Height - StartOffset - EndOffset) / (PixelPerMajorScale * ZoomRatio) * ValuePerMajorScale;
                 }
                 // Reached only for an order that is neither Ascend nor Descend.
                 return 0;
