@@ -473,12 +473,15 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
             itemViewControlBufferedGraphicsContext = BufferedGraphicsManager.Current;
             itemViewControlBufferedGraphicsContext.MaximumBuffer = new Size(this.Width + 1, this.Height + 1);
             tempGraphic = this.CreateGraphics();
+            if (this.itemViewControlBufferedGraphics != null)
+                this.itemViewControlBufferedGraphics.Dispose();
             this.itemViewControlBufferedGraphics = itemViewControlBufferedGraphicsContext.Allocate(tempGraphic,
                 new Rectangle(0, 0, this.Width, this.Height));
             DrawitemViewControlToBuffer(itemViewControlBufferedGraphics.Graphics);
             // Refresh paints synchronously, so OnPaint renders the buffer that was just filled.
             this.Refresh();
 
+            tempGraphic.Dispose();
             tempGraphic = null;
         }
         private void viewItemGroup_ItemsCountChanged(object sender, ViewItemGroupEventArgs e)
