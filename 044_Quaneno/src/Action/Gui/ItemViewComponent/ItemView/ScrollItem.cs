@@ -100,19 +100,19 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
                     case ScrollItemLayoutType.Previous:
                         // Horizontal arrows span the box width minus the pads, and the base is as
                         // tall as that span. Example: width 20, pad 3 gives a base 14 tall.
-                        arrowPointArrary[0] = new PointF(location.X + pads.Left, size.Height / 2f);
+                        arrowPointArrary[0] = new PointF(location.X + pads.Left, location.Y + size.Height / 2f);
                         arrowPointArrary[1] = new PointF(location.X + size.Width - (pads.Left+1),
-                            size.Height / 2f - (size.Width - 2 * pads.Left) / 2f);
+                            location.Y + size.Height / 2f - (size.Width - 2 * pads.Left) / 2f);
                         arrowPointArrary[2] = new PointF(location.X + size.Width - (pads.Left+1),
-                            size.Height / 2f + (size.Width - 2 * pads.Left) / 2f);
+                            location.Y + size.Height / 2f + (size.Width - 2 * pads.Left) / 2f);
                         break;
                     case ScrollItemLayoutType.Next:
                         arrowPointArrary[0] = new PointF(location.X + size.Width - (pads.Right + 1),
-                            size.Height / 2f);
+                            location.Y + size.Height / 2f);
                         arrowPointArrary[1] = new PointF(location.X + pads.Right,
-                            size.Height / 2f - (size.Width - 2 * pads.Right) / 2f);
+                            location.Y + size.Height / 2f - (size.Width - 2 * pads.Right) / 2f);
                         arrowPointArrary[2] = new PointF(location.X + pads.Right,
-                            size.Height / 2f + (size.Width - 2 * pads.Right) / 2f);
+                            location.Y + size.Height / 2f + (size.Width - 2 * pads.Right) / 2f);
                         break;
                 }
             }
