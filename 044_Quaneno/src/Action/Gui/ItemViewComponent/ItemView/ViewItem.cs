@@ -116,7 +116,7 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
                     this.graphic.FillRectangle(selectedBackgroundColor, location.X, location.Y, size.Width, size.Height);
                     this.graphic.DrawRectangle(borderColor, location.X, location.Y, size.Width, size.Height);
                 }
-                if (nameSize != null)
+                if (stringFormat != null)
                 {
                     // Centres the measured text. Example: box at x 3, width 200, text 60 wide
                     // gives x = 3 + 100 - 30 = 73.
