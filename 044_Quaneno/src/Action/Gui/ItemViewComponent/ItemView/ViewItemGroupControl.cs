@@ -34,6 +34,12 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
         /// </summary>
         private void items_ViewItemsCountChanged(object sender, ViewItemCollectionEventArgs e)
         {
+            if (Items.Count > 0)
+            {
+                var pad = 2 * Items[0].Pads.All;
+                if (LayoutStyle == ItemViewLayoutType.Horizontial) itemSize = new SizeF(Height - pad, Height - pad);
+                else if (LayoutStyle == ItemViewLayoutType.Vertical) itemSize = new SizeF(Width - pad, Width - pad);
+            }
             EventArgs = new ViewItemGroupEventArgs()
             {
                 ItemSize = new SizeF(itemSize.Width, itemSize.Height)
