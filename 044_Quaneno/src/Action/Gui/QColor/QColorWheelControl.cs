@@ -981,17 +981,16 @@ namespace Quaneno.Action.Gui.QColor
 				// Example: 3 points, length 100, interval 25 gives pathLength 50 and count 4.
 				// Samples i = 0..2 fall on the first segment, i = 3 starts the second, and the
 				// last point's colour is appended, for five colours.
-				for (int i = 0, p = 1, r = 0; i < count && p < colors.Count; i++, r++)
+				for (int i = 0, p = 1; i < count && p < colors.Count; i++)
 				{
-					// r counts steps from the current segment's start and restarts at 0 once
-					// i*interval passes the segment boundary.
+					// p moves to the next segment once i*interval passes the segment boundary.
 					if (i * interval > p * pathLength)
 					{
 						p++;
-						r = 0;
 					}
 					QColorWheelControlColorPoint startPoint = colors[p - 1];
 					QColorWheelControlColorPoint endPoint = colors[p];
+					double offset = i * interval - (p - 1) * pathLength;
 					double a = (double)(endPoint.Y - startPoint.Y) / (double)(endPoint.X - startPoint.X);
 					double x, y;
 					// Vertical segment, or two coincident points (0/0): x is held and only y is
@@ -999,13 +998,13 @@ namespace Quaneno.Action.Gui.QColor
 					if (double.IsInfinity(a) || double.IsNaN(a))
 					{
 						x = endPoint.X;
-						y = startPoint.Y + (endPoint.Y - startPoint.Y) * (interval * r) / (pathLength);
+						y = startPoint.Y + (endPoint.Y - startPoint.Y) * offset / (pathLength);
 					}
 					else
 					{
 						double c = endPoint.Y - a * endPoint.X;
 
-						x = startPoint.X + (endPoint.X - startPoint.X) * (interval * r) / (pathLength);
+						x = startPoint.X + (endPoint.X - startPoint.X) * offset / (pathLength);
 						y = a * x + c;
 					}
 					Color color = this.owner.ColorWheel.GetColor(new Point((int)x, (int)y));
