@@ -130,10 +130,12 @@ namespace Quaneno.Action.Gui.QColor
         }
 
         /// <summary>
-        /// The state comes from the owner's collection, which rebuilds it from Selected alone.
+        /// With an owner, the state comes from the owner's collection, which rebuilds it from Selected alone.
         /// </summary>
         private QColorWheelControlColorPointStates GetState(int index)
         {
+            if (QColorWheelControl == null)
+                return state;
             if (QColorWheelControl != null && (index < 0 || index >= QColorWheelControl.ColorPoints.Count))
                 throw new ArgumentOutOfRangeException(nameof(index));
             return QColorWheelControl.ColorPoints.GetColorPointState(index);
