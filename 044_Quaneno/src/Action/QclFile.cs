@@ -80,7 +80,7 @@ namespace Quaneno.Action
                                 if (string.Compare(attribute.Name, "name", StringComparison.OrdinalIgnoreCase) == 0)
                                     singleSetting.Name = attribute.Value;
                                 if (string.Compare(attribute.Name, "length", StringComparison.OrdinalIgnoreCase) == 0)
-                                    singleSetting.Length = Convert.ToDouble(attribute.Value);
+                                    singleSetting.Length = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                 else if (string.Compare(attribute.Name, "loop", StringComparison.OrdinalIgnoreCase) == 0)
                                     if (attribute.Value == "True")
                                         singleSetting.Loop = true;
@@ -89,28 +89,27 @@ namespace Quaneno.Action
                             }
                             // The ratio is taken only when there is exactly one Ratio element.
                             // Zero or duplicate elements leave the defaults. Values are parsed
-                            // with the current culture, while Save writes them with the invariant
-                            // culture.
+                            // with the invariant culture, the same culture Save writes them with.
                             var ratioNodes = settingNode.SelectNodes("Ratio");
                             if (ratioNodes.Count == 1)
                                 foreach (XmlAttribute attribute in ratioNodes[0].Attributes)
                                     if (string.Compare(attribute.Name, "red", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Ratios.RedRatio = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Ratios.RedRatio = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                     else if (string.Compare(attribute.Name, "green", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Ratios.GreenRatio = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Ratios.GreenRatio = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                     else if (string.Compare(attribute.Name, "blue", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Ratios.BlueRatio = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Ratios.BlueRatio = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                             // Same rule as Ratio: exactly one Offset element, otherwise the
                             // defaults stay.
                             var offsetNodes = settingNode.SelectNodes("Offset");
                             if (offsetNodes.Count == 1)
                                 foreach (XmlAttribute attribute in offsetNodes[0].Attributes)
                                     if (string.Compare(attribute.Name, "red", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Offsets.RedOffset = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Offsets.RedOffset = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                     else if (string.Compare(attribute.Name, "green", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Offsets.GreenOffset = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Offsets.GreenOffset = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                     else if (string.Compare(attribute.Name, "blue", StringComparison.OrdinalIgnoreCase) == 0)
-                                        singleSetting.Offsets.BlueOffset = Convert.ToDouble(attribute.Value);
+                                        singleSetting.Offsets.BlueOffset = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                             // Pin names are kept as raw strings. They are read only when there is
                             // exactly one Target element.
                             var pinNodes = settingNode.SelectNodes("Target");
@@ -149,7 +148,7 @@ namespace Quaneno.Action
                                                 }
                                             }
                                             else if (string.Compare(attribute.Name, "offset", StringComparison.OrdinalIgnoreCase) == 0)
-                                                mark.Offset = Convert.ToDouble(attribute.Value);
+                                                mark.Offset = Convert.ToDouble(attribute.Value, CultureInfo.InvariantCulture);
                                         }
 
                                         // If a mark has several Color children, the last one wins.
@@ -300,7 +299,7 @@ namespace Quaneno.Action
             writer.WriteEndElement();
             writer.Flush();
             writer.Close();
-            return false;
+            return true;
         }
 
         /// <summary>
