@@ -186,10 +186,10 @@ namespace Quaneno.Action
             return TypeData & 0xFF;
         }
         /// <summary>
-        /// High byte kept in place: 0x1234 gives 0x1200.
+        /// High byte shifted down: 0x1234 gives 0x12.
         /// </summary>
         private UInt32 getType(UInt32 TypeData) {
-            return TypeData & 0xFF00;
+            return (TypeData & 0xFF00) >> 8;
         }
 
         private QioNodeType getNodeType(UInt32 TypeData) {
