@@ -913,7 +913,7 @@ namespace Quaneno.Action
                 TimeBase = settings.TimeBase,
                 Period = settings.Period,
                 OutputListFile = settings.OutputListFile,
-                ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath),
+                ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath),
                 MultiChannelListFileName = settings.ListFilePath,
                 PortsState = OutputPortsToPortsState(outputState)
             };
@@ -979,7 +979,7 @@ namespace Quaneno.Action
                 TimeBase = settings.TimeBase,
                 Period = settings.Period,
                 OutputListFile = settings.OutputListFile,
-                ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath),
+                ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath),
                 MultiChannelListFileName = settings.ListFilePath,
                 PortsState = OutputPortsToPortsState(outputState)
             };
@@ -1046,7 +1046,7 @@ namespace Quaneno.Action
                 TimeBase = settings.TimeBase,
                 Period = settings.Period,
                 OutputListFile = settings.OutputListFile,
-                ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath),
+                ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath),
                 MultiChannelListFileName = settings.ListFilePath,
                 DiscardRemainder = false,
                 PortsState = OutputPortsToPortsState(outputState)
@@ -1113,7 +1113,7 @@ namespace Quaneno.Action
                 TimeBase = settings.TimeBase,
                 Period = settings.Period,
                 OutputListFile = settings.OutputListFile,
-                ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath),
+                ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath),
                 MultiChannelListFileName = settings.ListFilePath,
                 DiscardRemainder = false,
                 PortsState = OutputPortsToPortsState(outputState)
@@ -1313,7 +1313,7 @@ namespace Quaneno.Action
                     Period = settings.Period,
                     Extension = settings.Extension,
                     OutputListFile = settings.OutputListFile,
-                    ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath)
+                    ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath)
                 };
                 Dictionary<string, List<byte>> dict;
                 var converter = new Quaneno.ActionConverter.Action.Ny9TActionConverter();
@@ -1388,7 +1388,7 @@ namespace Quaneno.Action
                     Period = settings.Period,
                     Extension = settings.Extension,
                     OutputListFile = settings.OutputListFile,
-                    ListFileDirectory = System.IO.Path.GetFileName(settings.ListFilePath),
+                    ListFileDirectory = System.IO.Path.GetDirectoryName(settings.ListFilePath),
                     MultiChannelListFileName = settings.ListFilePath,
                     PortsState = OutputPortsToPortsState(outputState)
                 };
