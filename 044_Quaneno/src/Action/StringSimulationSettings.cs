@@ -119,7 +119,7 @@ namespace Quaneno.Action
         public PointF BottomLeft { get; set; } = new PointF(0.0f, 60.0f);
         public PointF BottomRight { get; set; } = new PointF(60.0f, 60.0f);
         public PointF TopLeft { get; set; } = new PointF(0.0f, 0);
-        public PointF TopRight { get; set; } = new PointF(0.0f, 0.0f);
+        public PointF TopRight { get; set; } = new PointF(60.0f, 0.0f);
 
     }
 
