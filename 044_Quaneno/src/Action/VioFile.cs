@@ -349,15 +349,14 @@ namespace Quaneno.Action
                         {
                             if (string.Compare(attribute.Name, "FrameRate", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                // double.Parse and float.Parse use the current culture, while Save
-                                // writes these values with InvariantCulture. They read back
-                                // unchanged only where '.' is the decimal separator.
-                                FrameRate = double.Parse(attribute.Value);
+                                // Parsed with InvariantCulture, the same culture Save writes these
+                                // values with.
+                                FrameRate = double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                             }
 
                             if (string.Compare(attribute.Name, "TimeBase", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                TimeBase = float.Parse(attribute.Value);
+                                TimeBase = float.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                             }
 
                             if (string.Compare(attribute.Name, "Invert", StringComparison.OrdinalIgnoreCase) == 0)
@@ -435,11 +434,11 @@ namespace Quaneno.Action
                                         {
                                             // Both time and level are snapped to 0.5 steps on
                                             // load, so a level of 0.7 comes back as 0.5.
-                                            vioNode.Time = AlignToTimeBase(double.Parse(attribute.Value));
+                                            vioNode.Time = AlignToTimeBase(double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                         else if (string.Compare(attribute.Name, "level", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            vioNode.Level = AlignToTimeBase(double.Parse(attribute.Value));
+                                            vioNode.Level = AlignToTimeBase(double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                         else if (string.Compare(attribute.Name, "type", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
@@ -489,7 +488,7 @@ namespace Quaneno.Action
                                                 }
                                                 else if (string.Compare(attribute.Name, "Offset", StringComparison.OrdinalIgnoreCase) == 0)
                                                 {
-                                                    vioMark.Offset = AlignToTimeBase(double.Parse(attribute.Value));
+                                                    vioMark.Offset = AlignToTimeBase(double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                                 }
                                             }
                                         }
