@@ -192,9 +192,9 @@ namespace Quaneno.ActionConverter
         protected void AddConvertedMessage(Severity type, string message, int trackIdx, double time, bool isChecked)
         {
             bool isExists = false;
-            // The message text is built as empty here, so the duplicate check compares empty
+            // The message text is stored as given, so the duplicate check compares the message
             // strings.
-            var convertedMessage = new SignalMessage(type, string.Empty)
+            var convertedMessage = new SignalMessage(type, message)
             {
                 FilePath = Path.GetFileName(CurrentFilePath)
             };
