@@ -137,9 +137,9 @@ namespace Quaneno.ActionConverter.Action
                                     // Scans from the back and inserts after the last mark with an
                                     // offset that is not greater. Marks with equal offsets keep
                                     // the order in which they were found.
-                                    for (int i = marks.Count - 1; i >= 0; i--)
+                                    for (int i = marks.Count - 1; i >= -1; i--)
                                     {
-                                        if (marks[i].Offset <= mark.Offset)
+                                        if (i < 0 || marks[i].Offset <= mark.Offset)
                                         {
                                             marks.Insert(i + 1, mark);
                                             break;
@@ -158,9 +158,9 @@ namespace Quaneno.ActionConverter.Action
                                 }
                                 else//保证添加的顺序正确
                                 {
-                                    for (int i = marks.Count - 1; i >= 0; i--)
+                                    for (int i = marks.Count - 1; i >= -1; i--)
                                     {
-                                        if (marks[i].Offset <= mark.Offset)
+                                        if (i < 0 || marks[i].Offset <= mark.Offset)
                                         {
                                             marks.Insert(i + 1, mark);
                                             break;
@@ -176,11 +176,11 @@ namespace Quaneno.ActionConverter.Action
                 foreach (IMark item in marks)
                 {
                     // Scans the level list backwards and inserts the mark after the last entry
-                    // whose time is not earlier than the mark's offset.
-                    for (int i = levels.Count - 1; i >= 0; i--)
+                    // whose time is not later than the mark's offset.
+                    for (int i = levels.Count - 1; i >= -1; i--)
                     {
-                        KeyValuePair<string, double> pr = levels[i];
-                        if (item.Offset <= pr.Value)
+                        KeyValuePair<string, double> pr = i >= 0 ? levels[i] : default(KeyValuePair<string, double>);
+                        if (i < 0 || pr.Value <= item.Offset)
                         {
                             // The "M" prefix marks this entry as a mark rather than a channel
                             // label. The output loop tests for it.
