@@ -732,7 +732,7 @@ namespace Quaneno.ActionConverter.Action
       {
         if (String.IsNullOrEmpty(ch.Label) || String.IsNullOrEmpty(ch.Name))
         {
-          if (result.Result != ConverterResults.Success)
+          if (result.Result == ConverterResults.Success)
             result.Result = ConverterResults.Fail;
           SignalMessage message = new SignalMessage(Severity.Error, "Action label or name cann't be null or empty.");
           bool bExist = false;
@@ -753,7 +753,7 @@ namespace Quaneno.ActionConverter.Action
       // 檢查輸入參數, 採樣週期必須介於指定時間.
       if (!_samplePeriods.Contains(samplePeriod))
       {
-        if (result.Result != ConverterResults.Success)
+        if (result.Result == ConverterResults.Success)
           result.Result = ConverterResults.Fail;
         string message = _samplePeriods[0].ToString();
         for (int i = 1; i < _samplePeriods.Count; i++)
@@ -1750,18 +1750,28 @@ namespace Quaneno.ActionConverter.Action
             PwmIoSection section0 = sections[sections.Count - 1];
             if (section0.Type == PwmIoSectionType.DeltaTime)
             {
-              section0.EndTime = GUIService.AlignToTimeBase(section0.EndTime + samplePeriod, samplePeriod);
-              // After extending, the encoded duration is the span minus one sample, because the
-              // first sample was already covered by the duty record.
-              double duration = GUIService.AlignToTimeBase(section0.EndTime - section0.StartTime - samplePeriod, samplePeriod);
+              // After extending, the encoded duration is the whole span, because the delta section
+              // already starts after the sample covered by the duty record.
+              double duration = GUIService.AlignToTimeBase(section0.EndTime + samplePeriod - section0.StartTime, samplePeriod);
               double maxDuration = 16 * samplePeriod;
-              // Values up to one 16-sample block use the short form. Above that, the long form
-              // encodes multiples of 16 samples.
-              int pwmValue = (int)(duration / maxDuration);
-              if (pwmValue <= 1)
+              // Values up to one 16-sample block use the short form. A span that would grow beyond
+              // that gets the extra sample as its own short delta record.
+              if (duration <= maxDuration)
+              {
+                section0.EndTime = GUIService.AlignToTimeBase(section0.EndTime + samplePeriod, samplePeriod);
                 section0.Bytes = ConvertMultiChannelShortDeltaTime(duration, samplePeriod);
+              }
               else
-                section0.Bytes = ConvertMultiChannelLongDeltaTime(duration, samplePeriod);
+              {
+                PwmIoSection section1 = new PwmIoSection
+                {
+                  Type = PwmIoSectionType.DeltaTime,
+                  StartTime = section0.EndTime,
+                  EndTime = GUIService.AlignToTimeBase(section0.EndTime + samplePeriod, samplePeriod),
+                  Bytes = ConvertMultiChannelShortDeltaTime(samplePeriod, samplePeriod)
+                };
+                sections.Add(section1);
+              }
             }
           }
         }
@@ -2148,7 +2158,7 @@ namespace Quaneno.ActionConverter.Action
                 // 2025.05.07, 少20.94, 可轉換範圍為20.513 ~ 99.61.
                 if (0 < node2.Level && node2.Level < 100)
                 {   // 註冊: From LEVEL_SET
-                  ev.Bytes = ConvertSlopeModeSingleChannelSetDuty(node.Level);
+                  ev.Bytes = ConvertSlopeModeSingleChannelSetDuty(node2.Level);
                 }
                 else if (node2.Level <= 0)
                 {
@@ -2711,18 +2721,18 @@ namespace Quaneno.ActionConverter.Action
                       {
                         PwmIoEvent ev = new PwmIoEvent { Type = PwmIoEventType.SetDuty, Channel = channelIndex, StartTime = node.Time, StartLevel = nextNode.Level };
                         // 初始化 DUTY 輸出.
-                        if (node.Level == 0)
+                        if (nextNode.Level == 0)
                         {
                           ev.Type = PwmIoEventType.OutputLow;
                           ev.Bytes = ConvertOutputLow(channelIndex);
                         }
-                        else if (node.Level == 100)
+                        else if (nextNode.Level == 100)
                         {
                           ev.Type = PwmIoEventType.OutputHigh;
                           ev.Bytes = ConvertOutputHigh(channelIndex);
                         }
                         else
-                          ev.Bytes = ConvertSlopeModeMultiChannelSetDuty(channelIndex, node.Level);
+                          ev.Bytes = ConvertSlopeModeMultiChannelSetDuty(channelIndex, nextNode.Level);
                         events.Add(ev);
                       }
                     }
