@@ -178,7 +178,7 @@ namespace Quaneno.ActionConverter.Action
                                 // The round trip through an invariant-culture string rounds the
                                 // float's shortest text form rather than its binary value, with
                                 // halves rounded away from zero.
-                                convEvent.Level = (int)Math.Round(double.Parse(node1.Level.ToString(CultureInfo.InvariantCulture)), MidpointRounding.AwayFromZero);
+                                convEvent.Level = (int)Math.Round(double.Parse(node1.Level.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), MidpointRounding.AwayFromZero);
                                 if (sameLevelCount == maxRepeatLength)
                                 {
                                     convEvent.Length = NY1SignalConverterDef.TimeBase * 8;
@@ -198,7 +198,7 @@ namespace Quaneno.ActionConverter.Action
                             convEvent.Channel = channelIndex;
                             convEvent.ChannelName = currentChannel.Name;
                             convEvent.Time = node1.Time;
-                            convEvent.Level = (int)Math.Round(double.Parse(node1.Level.ToString(CultureInfo.InvariantCulture)), MidpointRounding.AwayFromZero);
+                            convEvent.Level = (int)Math.Round(double.Parse(node1.Level.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), MidpointRounding.AwayFromZero);
                             if (sameLevelCount == maxRepeatLength)
                             {
                                 convEvent.Length = NY1SignalConverterDef.TimeBase * 8;
