@@ -156,5 +156,17 @@ namespace Quaneno.Tests
             Assert.Null(Builder(project, model));
             Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("not support ic body")), Assert.Single(messages));
         }
+
+        [Fact]
+        public void ConfigBlockSwitchTakesAT9xFileAsASource()
+        {
+            var project = NewProject(out var model);
+            var t9x = Path.Combine(dir, "t.t9x");
+            File.WriteAllText(t9x, "");
+            Call(New("CommandLine.OldFormatCommandParser", new[] { "/bypass", "/f=" + t9x }, project), "Parse");
+
+            Assert.Equal(new[] { t9x }, (List<string>)Get(model, "SourceList"));
+            Assert.Null(Get(model, "CbFileName"));
+        }
     }
 }
