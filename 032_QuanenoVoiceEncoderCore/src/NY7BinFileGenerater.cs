@@ -224,6 +224,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     sw.Write(count != sentence.Count - 1 ? "," : "\n");
                                     break;
                                 case SectionType.Mute:
+                                    sw.Write(isPush ? noiseFilterString : string.Empty);
                                     if (step.MuteLength.Value >= 1000)
                                     {
                                         // Mute step lengths are in milliseconds: 3000 prints "
