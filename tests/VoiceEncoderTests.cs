@@ -144,6 +144,101 @@ namespace Quaneno.Tests
             }
         }
 
+        /// <summary>
+        /// Export of the script alone (the Export dialog's choice without the bin) with a mute step
+        /// of 1250 ms, on a thread whose culture writes decimals with a comma (the culture the
+        /// start sets from /language= or the system): the delay must stay a decimal point, as a
+        /// comma separates the steps of a sentence.
+        /// </summary>
+        [Theory]
+        [InlineData(ChipSeries.NY4)]
+        [InlineData(ChipSeries.NY5)]
+        [InlineData(ChipSeries.IxbeZo)]
+        [InlineData(ChipSeries.NY6)]
+        [InlineData(ChipSeries.VALRATRA)]
+        [InlineData(ChipSeries.NX1)]
+        public void MuteDelayIsWrittenWithADecimalPoint(ChipSeries series)
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                var project = new VoiceEncoderProject(series);
+                project.Initialize();
+                project.AddMuteStep(0);
+                project.Sentences[0][0].MuteLength.Value = 1250;
+                project.Info.Export.Value = ExportTypes.WithoutBinFile;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var qcPath = Path.Combine(directory, "a.qc");
+                project.Build(qcPath);
+
+                Assert.Contains(File.ReadAllLines(qcPath), line => line.EndsWith(" delay(1.250s)"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                Directory.Delete(directory, true);
+            }
+        }
+
+        /// <summary>
+        /// A sentence that begins with a mute step and then plays a voice with the noise filter off:
+        /// its script line must set the filter, or the chip keeps the state of the sentence before.
+        /// </summary>
+        [Theory]
+        [InlineData(ChipSeries.NY6)]
+        [InlineData(ChipSeries.VALRATRA)]
+        public void SentenceStartingWithMuteSetsTheNoiseFilter(ChipSeries series)
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                var project = new VoiceEncoderProject(series);
+                var sections = new VoiceSectionProject(Quaneno.Tools.ToolId.VoiceEncoder, Quaneno.VoiceEncoder.Factory.OptionFactory.GetChipFamily(series), project.VoiceSection);
+                project.Initialize();
+                sections.AddVoiceSection(WriteWave(directory, "a.wav", 16000), series == ChipSeries.NY6 ? VoiceEncodingFactor.Celpz2k : VoiceEncodingFactor.AdpcmExt_0, true, NoiseFilterEqOptimizerType.Optimizer3);
+                project.VoiceSection.Single().NoiseFilter.Value = false;
+                project.AddMuteStep(0);
+                project.AddStep(0, new Quaneno.VoiceEncoder.Core.Section(sections.VoiceSection.Items[0].InternalGuiVoiceSection));
+                project.Info.Export.Value = ExportTypes.WithoutBinFile;
+                var qcPath = Path.Combine(directory, "a.qc");
+                project.Build(qcPath);
+
+                Assert.Contains("NoiseFilter_Off,", File.ReadAllLines(qcPath).Single(line => line.StartsWith("SS1:")));
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        /// <summary>
+        /// An IxbeZo build with the bin (Build in the play list's Download) checks first for the
+        /// Q-Code compiler version it needs; none is installed here, so it asks for that update.
+        /// </summary>
+        [Fact]
+        public void IxbeZoBuildAsksForTheCompilerItNeeds()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "venc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                var project = new VoiceEncoderProject(ChipSeries.IxbeZo);
+                project.Initialize();
+                project.AddMuteStep(0);
+
+                var error = Assert.Throws<Exception>(() => project.Build(Path.Combine(directory, "a.qc"), null, true, false));
+                Assert.Equal(Quaneno.VoiceEncoder.Core.Factory.MessageFactory.GetMaessage(Quaneno.VoiceEncoder.Core.Collection.ErrorCode.E0002,
+                    Quaneno.Tools.ToolId.QCodeCompiler.GetDescription(), new ProductVersion("6", "60", "0", "00").MainVersion), error.Message);
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
         private static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string file = "") => file;
 
         private static string WriteWave(string directory, string name, int sampleRate)
