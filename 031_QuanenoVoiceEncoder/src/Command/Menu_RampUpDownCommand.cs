@@ -52,6 +52,7 @@ namespace Quaneno.VoiceEncoder.Command
 
                 this.ViewModel.VoiceEncoderProject.ProgressChanged += projectProgressHandler;
 
+                Exception encodeException = null;
                 // The task starts after the dialog renders; the culture is captured on the UI
                 // thread at that moment.
                 progressBarDialog.ContentRendered += (sender, args) =>
@@ -75,10 +76,12 @@ namespace Quaneno.VoiceEncoder.Command
                                                                                                                    .ToList(),
                                                                                                                    cancellationTokenSource);
                         }
-                        catch
+                        catch (Exception ex)
                         {
                             // Any exception closes the dialog asynchronously and cancels the
-                            // token; nothing is reported to the user.
+                            // token; the exception is kept and shown once the dialog closes.
+                            if (!cancellationTokenSource.IsCancellationRequested)
+                                encodeException = ex;
                             progressBarDialog?.Dispatcher?.BeginInvoke(new System.Action(() =>
                             {
                                 progressBarDialog?.EnforceClose();
@@ -105,6 +108,9 @@ namespace Quaneno.VoiceEncoder.Command
                 };
 
                 progressBarDialog.ShowDialog();
+
+                if (encodeException != null)
+                    MessageBoxFactory.ErrorMessageBoxShow(Window, encodeException.Message);
 
                 ViewModel.VoiceSectionViewModel.AllowDrop = true;
             }
