@@ -304,4 +304,22 @@ namespace Quaneno.Tests
             }
         }
     }
+
+    /// <summary>
+    /// Voice Encoder program (031): jobs of its commands that run without a window.
+    /// </summary>
+    public class VoiceEncoderAppTests
+    {
+        /// <summary>
+        /// Menu > Language: WPF asks the language command before its command parameter is set
+        /// (null); the item is disabled instead of CanExecute throwing.
+        /// </summary>
+        [Fact]
+        public void LanguageItemWithoutParameterIsDisabled()
+        {
+            // As MenuItemWords.GetCommand makes it for English, Traditional and Simplified Chinese.
+            var command = new Quaneno.VoiceEncoder.Command.Menu_LanguageCommand(null);
+            Assert.False(command.CanExecute(null));
+        }
+    }
 }
