@@ -789,13 +789,13 @@ namespace Quaneno.Action
                                     {
                                         if (string.Compare(attribute.Name, "X", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            // Dot coordinates are parsed in the current culture,
-                                            // but Save writes them with InvariantCulture.
-                                            dotTmp.Abscissa = double.Parse(attribute.Value);
+                                            // Dot coordinates are parsed with InvariantCulture, the culture Save writes
+                                            // them with.
+                                            dotTmp.Abscissa = double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                         else if (string.Compare(attribute.Name, "Y", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            dotTmp.Ordinate = double.Parse(attribute.Value);
+                                            dotTmp.Ordinate = double.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                     }
                                     pathDotsTmp.Add(dotTmp);
@@ -883,7 +883,7 @@ namespace Quaneno.Action
                                         {
                                             // The cursor offset is snapped to 0.5 steps, like node
                                             // times.
-                                            this.UISettings.SwitchActionEditWindowStatus.Single.CursorLineoffset = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            this.UISettings.SwitchActionEditWindowStatus.Single.CursorLineoffset = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                     }
                                 }
@@ -902,11 +902,11 @@ namespace Quaneno.Action
                                     {
                                         if (string.Compare(attribute.Name, "start", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            tmpStart = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            tmpStart = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                         else if (string.Compare(attribute.Name, "end", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            tmpEnd = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            tmpEnd = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                     }
 
@@ -965,7 +965,7 @@ namespace Quaneno.Action
                                     {
                                         if (string.Compare(attribute.Name, "offset", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            this.UISettings.SwitchActionEditWindowStatus.Multi.CursorLineoffset = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            this.UISettings.SwitchActionEditWindowStatus.Multi.CursorLineoffset = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                     }
                                 }
@@ -980,11 +980,11 @@ namespace Quaneno.Action
                                     {
                                         if (string.Compare(attribute.Name, "start", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            tmpStart = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            tmpStart = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                         else if (string.Compare(attribute.Name, "end", StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            tmpEnd = this.AlignToTimeBase(Convert.ToDouble(attribute.Value));
+                                            tmpEnd = this.AlignToTimeBase(Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                     }
 
@@ -1244,11 +1244,11 @@ namespace Quaneno.Action
                                     // are matched case-sensitively.
                                     if (attribute.Name == "Start")
                                     {
-                                        Start = Convert.ToDouble(attribute.Value);
+                                        Start = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     else if (attribute.Name == "End")
                                     {
-                                        End = Convert.ToDouble(attribute.Value);
+                                        End = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                 }
                                 // Both ends are required, and each is snapped to 0.5 steps only
@@ -1275,15 +1275,15 @@ namespace Quaneno.Action
                                 {
                                     if (attribute.Name == "R")
                                     {
-                                        R = Convert.ToDouble(attribute.Value);
+                                        R = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     else if (attribute.Name == "G")
                                     {
-                                        G = Convert.ToDouble(attribute.Value);
+                                        G = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     else if (attribute.Name == "B")
                                     {
-                                        B = Convert.ToDouble(attribute.Value);
+                                        B = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                 }
                                 // All three components must be present. A partial set leaves every
@@ -1310,15 +1310,15 @@ namespace Quaneno.Action
                                 {
                                     if (attribute.Name == "R")
                                     {
-                                        R = Convert.ToDouble(attribute.Value);
+                                        R = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     else if (attribute.Name == "G")
                                     {
-                                        G = Convert.ToDouble(attribute.Value);
+                                        G = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     else if (attribute.Name == "B")
                                     {
-                                        B = Convert.ToDouble(attribute.Value);
+                                        B = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                 }
                                 if (R != -1 &&
@@ -1459,7 +1459,7 @@ namespace Quaneno.Action
                                     }
                                     else if (string.Compare(attribute.Name, "Offset", StringComparison.OrdinalIgnoreCase) == 0)
                                     {
-                                        Offset = Convert.ToDouble(attribute.Value);
+                                        Offset = Convert.ToDouble(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                 }
 
