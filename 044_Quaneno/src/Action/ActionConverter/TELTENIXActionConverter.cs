@@ -854,8 +854,8 @@ namespace Quaneno.Action.ActionConverter
                     double remainDuration = duration - periodDurationCount * periodMinDuration;
                     // The leftover time is rounded up to whole ticks, so a partial tick still
                     // produces a byte.
-                    int remainCount = (int)(remainDuration / timeBase);
-                    if (remainDuration % timeBase != 0)
+                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
+                    if ((decimal)remainDuration % (decimal)timeBase != 0)
                         remainCount += 1;
                     if (remainCount > 0)
                     {
@@ -987,8 +987,8 @@ namespace Quaneno.Action.ActionConverter
                 {
                     int dutyOffDurationCount = (int)(duration / periodMinDuration);
                     double remainDuration = duration - dutyOffDurationCount * periodMinDuration;
-                    int remainCount = (int)(remainDuration / timeBase);
-                    if (remainDuration % timeBase != 0)
+                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
+                    if ((decimal)remainDuration % (decimal)timeBase != 0)
                         remainCount += 1;
                     if (remainCount > 0)
                     {
@@ -1038,8 +1038,8 @@ namespace Quaneno.Action.ActionConverter
                 double countRatio = duration / (timeBase * countMaxInOneByte);
                 int countRatioVal = (int)countRatio;
                 double countRemainDuration = duration - timeBase * countMaxInOneByte * countRatioVal;
-                int countRemainVal = (int)(countRemainDuration / timeBase);
-                if (countRemainDuration % timeBase != 0)
+                int countRemainVal = (int)((decimal)countRemainDuration / (decimal)timeBase);
+                if ((decimal)countRemainDuration % (decimal)timeBase != 0)
                     countRemainVal += 1;
                 if (countRemainVal > 0)
                 {
@@ -2763,9 +2763,9 @@ namespace Quaneno.Action.ActionConverter
                 {
                     int ratio = (int)(duration / intervalDuration);
                     double remainDuration = duration - ratio * intervalDuration;
-                    int remainCount = (int)(remainDuration / timeBase);
+                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
                     // A partial tick is rounded up to a whole tick.
-                    if (remainDuration % timeBase != 0)
+                    if ((decimal)remainDuration % (decimal)timeBase != 0)
                         remainCount++;
                     if (remainCount > 0)
                     {
@@ -2815,8 +2815,8 @@ namespace Quaneno.Action.ActionConverter
                     double ratio = duration / (timeBase * maxDuration);
                     int ratioInt = (int)ratio;
                     double remainDuration = duration - timeBase * maxDuration * ratioInt;
-                    int remainCount = (int)(remainDuration / timeBase);
-                    if (remainDuration % timeBase != 0)
+                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
+                    if ((decimal)remainDuration % (decimal)timeBase != 0)
                         remainCount++;
                     if (remainCount > 0)
                     {
