@@ -375,6 +375,7 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                                                     brush = new SolidBrush(Color.FromArgb(R, G, B));
                                                     Graphic.FillRectangle(brush, point + i, Location.Y, 1,
                                                         Size.Height);
+                                                    brush.Dispose();
                                                 }
                                             }
                                         }
@@ -621,6 +622,8 @@ namespace Quaneno.Action.Gui.ActionComponent.ColorPreviewBar
                                                         Graphic.FillRectangle(renderBrush, (float) point, Location.Y,
                                                             (float) deltaWidth, Size.Height);
                                                     }
+
+                                                    renderBrush.Dispose();
                                                 }
 
                                                 point += deltaX;
