@@ -135,8 +135,9 @@ namespace Quaneno.Action.Gui.CustomListViewComponent
                 drawingGraphics.Dispose();
                 drawingGraphics = null;
             }
-            drawingGraphics = drawingContext.Allocate(this.CreateGraphics(),
-                new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
+            using (Graphics targetGraphics = this.CreateGraphics())
+                drawingGraphics = drawingContext.Allocate(targetGraphics,
+                    new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
 
             drawingGraphics.Graphics.FillRectangle(backgroundBrush, 0, 0, this.Width, this.Height);
 
