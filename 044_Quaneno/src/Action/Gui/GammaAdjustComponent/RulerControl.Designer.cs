@@ -65,7 +65,8 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                 drawingGraphics.Dispose();
                 drawingGraphics = null;
             }
-            drawingGraphics = drawingContext.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+            using (Graphics targetGraphics = CreateGraphics())
+                drawingGraphics = drawingContext.Allocate(targetGraphics, new Rectangle(0, 0, Width, Height));
             DrawToBuffer(drawingGraphics.Graphics);
             Refresh();
         }
