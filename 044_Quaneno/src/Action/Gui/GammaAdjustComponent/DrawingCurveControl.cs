@@ -139,7 +139,8 @@ namespace Quaneno.Action.Gui.GammaAdjustComponent
                 this.drawingGraphics.Dispose();
                 this.drawingGraphics = null;
             }
-            this.drawingGraphics = this.drawingContext.Allocate(this.CreateGraphics(), new Rectangle(0, 0, this.Width, this.Height));
+            using (Graphics targetGraphics = this.CreateGraphics())
+                this.drawingGraphics = this.drawingContext.Allocate(targetGraphics, new Rectangle(0, 0, this.Width, this.Height));
 
             DrawToBuffer(this.drawingGraphics.Graphics);
 
