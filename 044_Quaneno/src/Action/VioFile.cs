@@ -254,7 +254,7 @@ namespace Quaneno.Action
                     productVersion = productVersion.Trim();
                 }
 
-                result = Convert.ToDouble(productVersion);
+                result = Convert.ToDouble(productVersion, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return result;
