@@ -128,3 +128,79 @@ namespace Quaneno.Tests
         }
     }
 }
+
+namespace Quaneno.Tests
+{
+    using System.Collections.Generic;
+    using System.Globalization;
+    using Quaneno.Action;
+    using Quaneno.Action.ActionConverter;
+    using Quaneno.Action.Core;
+
+    /// <summary>
+    /// The shared lighting-action library (044) under Q-Light's jobs: its action files and
+    /// converters.
+    /// </summary>
+    public class ActionLibraryTests
+    {
+        /// <summary>
+        /// A vio file saved and opened again on a machine whose culture writes a comma as the
+        /// decimal separator keeps its node times and levels (VioFile.Load).
+        /// </summary>
+        [Fact]
+        public void VioFileLoadsItsSavedNodesUnderCommaCulture()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "action-" + Guid.NewGuid().ToString("N") + ".vio");
+            var channel = new DefaultChannel { Label = "A", Name = "A" };
+            channel.Nodes.Add(new GeneralNode(0, 0));
+            channel.Nodes.Add(new GeneralNode(12.5, 37.5));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var file = new VioFile(new List<IChannel> { channel }) { ProductName = "Q-Light", ProductVersion = "1.80 [Build 180511.00]", FilePath = path };
+                Assert.True(file.Save());
+                var node = new VioFile(path).Channels[0].Nodes[1];
+                Assert.Equal(12.5, node.Time);
+                Assert.Equal(37.5, node.Level);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// A TELTENIX single-channel conversion writes a channel mark as its mark byte: "111" and
+        /// the number in five bits, so mark 5 is 0xE5.
+        /// </summary>
+        [Fact]
+        public void TeltenixWritesMarkFiveAsMarkByte()
+        {
+            var channel = new DefaultChannel { Label = "A", Name = "A" };
+            channel.Nodes.Add(new GeneralNode(0, 100));
+            channel.Nodes.Add(new GeneralNode(100, 100));
+            channel.Marks.Add(new DefaultMark(1, 5, 50));
+            var data = new TELTENIXActionConverter().ConvertSingleChannel(new TelteNixConvertSettings(), channel);
+            Assert.Contains((byte)0xE5, data);
+        }
+
+        /// <summary>
+        /// An IxbeZo single-channel slope conversion sends a step to 50 within one sample as a
+        /// Set Duty of 50 (level byte 128: 0x01, 0x04, revision, 0x08).
+        /// </summary>
+        [Fact]
+        public void IxbeZoSlopeStepWithinOneSampleSetsNewDuty()
+        {
+            var channel = new DefaultChannel { Label = "PIO_A0", Name = "PIO_A0" };
+            channel.Nodes.Add(new GeneralNode(0, 0));
+            channel.Nodes.Add(new GeneralNode(10.24, 0));
+            channel.Nodes.Add(new GeneralNode(15.36, 50));
+            channel.Nodes.Add(new GeneralNode(30.72, 50));
+            var result = new Quaneno.ActionConverter.Action.IxbeZoConverter().ConvertPwmIO(new List<IChannel> { channel }, Quaneno.ActionConverter.Action.ConvertMode.Slope, 5.12);
+            var data = result.Datas["PIO_A0"];
+            Assert.Contains(Enumerable.Range(0, data.Count - 3), i => data[i] == 0x01 && data[i + 1] == 0x04 && data[i + 3] == 0x08);
+        }
+    }
+}
