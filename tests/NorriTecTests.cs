@@ -172,6 +172,32 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// Q-Light's NY1 build converts a section with a fractional level to the same bytes on a
+        /// machine whose culture writes a comma as the decimal separator (NY1Converter).
+        /// </summary>
+        [Fact]
+        public void NY1ConverterGivesSameBytesUnderCommaCulture()
+        {
+            var channel = new DefaultChannel { Label = "A", Name = "A" };
+            channel.Nodes.Add(new GeneralNode(0, 37.5));
+            channel.Nodes.Add(new GeneralNode(100, 37.5));
+            var section = new DefaultSection("Sec1");
+            section.Channels.Add(channel);
+            new Quaneno.ActionConverter.Action.NY1Converter().Convert(section, out List<byte> expected);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new Quaneno.ActionConverter.Action.NY1Converter().Convert(section, out List<byte> data);
+                Assert.Equal(expected, data);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>
         /// A TELTENIX single-channel conversion writes a channel mark as its mark byte: "111" and
         /// the number in five bits, so mark 5 is 0xE5.
         /// </summary>
