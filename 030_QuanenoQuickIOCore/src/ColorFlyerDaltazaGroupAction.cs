@@ -53,8 +53,8 @@ namespace Quaneno.Quick_IO.Core
             }
             else
             {
-                // Duplicate channel indexes make this initializer throw.
-                var dictionary = new Dictionary<int, string> { { ChannelIndexes[0], "R" }, { ChannelIndexes[1], "G" }, { ChannelIndexes[2], "B" } };
+                // With duplicate channel indexes the later name replaces the earlier one.
+                var dictionary = new Dictionary<int, string> { [ChannelIndexes[0]] = "R", [ChannelIndexes[1]] = "G", [ChannelIndexes[2]] = "B" };
                 // Sorting orders the channel names by channel number, e.g. indexes 5,2,9 give
                 // "GRB".
                 sortChannelIndexes.Sort();
