@@ -34,6 +34,7 @@ namespace Quaneno.Quick_IO.Core
         internal GeaxFile(IRawAudioSource rawAudioSource)
         {
             FilePath = rawAudioSource.FilePath;
+            RelativeFilePath = rawAudioSource.RelativeFilePath;
             // The sample array is shared with the source, not copied.
             SampleDatas = rawAudioSource.SampleDatas;
             Format = rawAudioSource.Format;

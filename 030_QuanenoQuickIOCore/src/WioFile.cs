@@ -27,6 +27,7 @@ namespace Quaneno.Quick_IO.Core
         internal WioFile(IRawAudioSource rawAudioSource)
         {
             this.FilePath = rawAudioSource.FilePath;
+            this.RelativeFilePath = rawAudioSource.RelativeFilePath;
             this.SampleDatas = rawAudioSource.SampleDatas;
             this.Format = rawAudioSource.Format;
             // A missing cue point list becomes an empty array, so callers never need to check for
