@@ -1075,7 +1075,7 @@ namespace Quaneno.Quick_IO.Core.Util
     #region 快速左移
     public static void CalculateShifterLeft(this TelrevanFile file, ObservableCollection<int> syncIndexs, Selected selected, int shifterSampleNum)
     {
-      foreach (var index in syncIndexs)
+      foreach (var index in syncIndexs.Where(index => file.Syncs.ContainsKey(index)))
       {
         CalculateBaseShifterLeft(file.SampleDatas, file.Syncs[index].DataTurningPoints, file.Syncs[index].SignalActionData, selected, -shifterSampleNum, false, true);
       }
