@@ -291,3 +291,67 @@ namespace Quaneno.Tests
         }
     }
 }
+
+namespace Quaneno.Tests
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Quick-IO core (030): the Power dialog's Capture and the Shift dialog on a sound that is
+    /// silent, then loud.
+    /// </summary>
+    public class QuickIOCoreJobTests
+    {
+        private const int Rate = 8000;
+
+        /// <summary>A 0.25 s sound of 16-bit mono PCM: silence, then a loud 440 Hz tone from sample 165.</summary>
+        private static string MakeWave()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "quickiocore-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var samples = Enumerable.Range(0, Rate / 4).Select(i => i < 165 ? (short)0 : (short)(30000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
+            var path = Path.Combine(dir, "voice.wav");
+            TestWave.Write(path, Rate, samples);
+            return path;
+        }
+
+        private static TelrevanFile OpenSound(string path)
+        {
+            var result = AudioManager.Read(path, new AudioReadConfigure());
+            Assert.True(result.IsReadOk);
+            return new TelrevanFile((IRawAudioSource)result.AudioSource);
+        }
+
+        /// <summary>
+        /// Power dialog, Capture (PowerViewModel.Capture): AlgorithmUtil.CalculatePower on a
+        /// selection of 330 samples (ten envelope blocks), silence and then a loud tone: the light
+        /// goes on with the tone.
+        /// </summary>
+        [Fact]
+        public void PowerCaptureOfAShortSelection()
+        {
+            var file = OpenSound(MakeWave());
+            var sync = new List<TelrevanNode> { new TelrevanNode(0, 0), new TelrevanNode(file.SampleDatas.Length - 1, 0) };
+            AlgorithmUtil.CalculatePower(file.SampleDatas, sync, Rate, 50, 0, 100, new Selected { EndAddress = 329, StartAddress = 0 });
+
+            Assert.Equal(0, (int)sync.GetData(20, true));
+            Assert.Equal(100, (int)sync.GetData(300, true));
+            Assert.Equal(0, (int)sync.GetData(1500, true));
+        }
+
+        /// <summary>
+        /// Shift dialog, OK (ShiftAction) while the IO selection still names a channel that the
+        /// project does not have: the project's own channels are shifted.
+        /// </summary>
+        [Fact]
+        public void ShiftSkipsAChannelThatIsNotThere()
+        {
+            var file = OpenSound(MakeWave());
+            file.CalculateLevel(new ObservableCollection<int> { 0 }, new Selected { EndAddress = 1499, StartAddress = 1000 }, LevelType.LEVEL_HIGH, 100);
+            file.CalculateShifterLeft(new ObservableCollection<int> { 0, 3 }, new Selected { EndAddress = 1999, StartAddress = 0 }, 200);
+
+            Assert.Equal(0, (int)file.Syncs[0].DataTurningPoints.GetData(1100, true));
+            Assert.Equal(100, (int)file.Syncs[0].DataTurningPoints.GetData(1600, true));
+        }
+    }
+}
