@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Nyw;
 using Quaneno.QSound.Core;
 using Quaneno.QSound.Factory;
+using Quaneno.QSound.Gui.Component.WaveComponent;
 using Quaneno.QSound.Service;
+using Quaneno.QSound.Util;
 using Quaneno.Tools.QSound;
 using Xunit;
 
@@ -150,6 +154,57 @@ namespace Quaneno.Tests
 
             Assert.True(parser.Parse(line));
             Assert.Equal(path, received.FileName);
+        }
+
+        [Fact]
+        public void WavePanelLaysOutAWaveThatEndsShortOfItsRightEdge()
+        {
+            // 500 samples on 1000 pixels: at scale 1/2 the last sample lands on pixel 998, and the
+            // layout ran past the samples.
+            var storage = new WaveStorage { Bound = new Rectangle(0, 0, 1000, 200) };
+            storage.Load(Tone(500.0 / Rate, 440).ToList(), new NAudio.Wave.WaveFormat(Rate, 16, 1), new List<Quaneno.Audio.Wave.WaveCue.WaveCuePoint>());
+
+            Assert.Equal(Enumerable.Range(0, 500), storage.SampleList.Select(s => s.Index));
+        }
+
+        [Fact]
+        public void EditKeepsTheWaveLaidOutAtTheScrolledPosition()
+        {
+            var storage = new WaveStorage { Bound = new Rectangle(0, 0, 1000, 200) };
+            storage.Load(Tone(100000.0 / Rate, 440).ToList(), new NAudio.Wave.WaveFormat(Rate, 16, 1), new List<Quaneno.Audio.Wave.WaveCue.WaveCuePoint>());
+            storage.ZoomIn(0);
+            storage.Move(500);
+            var shown = storage.SampleList.Select(s => s.Index).ToArray();
+            Assert.True(shown[0] > 0);
+
+            storage.ModifyData();
+
+            Assert.Equal(500, storage.StartPixel);
+            Assert.Equal(shown, storage.SampleList.Select(s => s.Index));
+        }
+
+        [Fact]
+        public void NY3CBDemoTakesTheNearestPlayRate()
+        {
+            // 16100 Hz lies between 17100 and 15000, nearer 17100; the pick fell through to 3800.
+            Assert.Equal(17100, PlayRate.Of(16100));
+            Assert.Equal(15000, PlayRate.Of(16000));
+        }
+
+        [Fact]
+        public void MessagesLoadFromALanguageFileWithAComment()
+        {
+            var messages = new MessageCollection(new Dictionary<string, string>
+            {
+                { "en-US", "<?xml version=\"1.0\" encoding=\"utf-8\"?><LangSettings><!-- file messages --><M0001 Text=\"Saved.\" /></LangSettings>" },
+            });
+
+            Assert.Equal("Saved.", messages.Messages["M0001"].Text);
+        }
+
+        private sealed class PlayRate : NY3CB_PrjFileGenerator
+        {
+            public static int Of(int sampleRate) => GetSampleRate(sampleRate);
         }
 
         private sealed class Handler : IQSoundConsoleMessageHandler
