@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -289,37 +290,14 @@ namespace Quaneno.Tests
             Assert.InRange((int)sync.DataTurningPoints.GetData(1750, true), 59, 61);
             Assert.Equal(20, (int)sync.DataTurningPoints.GetData(1999, true));
         }
-    }
-}
 
-namespace Quaneno.Tests
-{
-    using System.Collections.Generic;
-
-    /// <summary>
-    /// Quick-IO core (030): the Power dialog's Capture and the Shift dialog on a sound that is
-    /// silent, then loud.
-    /// </summary>
-    public class QuickIOCoreJobTests
-    {
-        private const int Rate = 8000;
-
-        /// <summary>A 0.25 s sound of 16-bit mono PCM: silence, then a loud 440 Hz tone from sample 165.</summary>
-        private static string MakeWave()
+        /// <summary>0.25 s of 16-bit mono PCM: silence, then a loud 440 Hz tone from sample 165.</summary>
+        private static string QuietThenLoudWave()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "quickiocore-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
             var samples = Enumerable.Range(0, Rate / 4).Select(i => i < 165 ? (short)0 : (short)(30000 * Math.Sin(2 * Math.PI * 440 * i / Rate))).ToArray();
-            var path = Path.Combine(dir, "voice.wav");
+            var path = Path.Combine(TempDir(), "voice.wav");
             TestWave.Write(path, Rate, samples);
             return path;
-        }
-
-        private static TelrevanFile OpenSound(string path)
-        {
-            var result = AudioManager.Read(path, new AudioReadConfigure());
-            Assert.True(result.IsReadOk);
-            return new TelrevanFile((IRawAudioSource)result.AudioSource);
         }
 
         /// <summary>
@@ -330,7 +308,7 @@ namespace Quaneno.Tests
         [Fact]
         public void PowerCaptureOfAShortSelection()
         {
-            var file = OpenSound(MakeWave());
+            var file = OpenSound(QuietThenLoudWave());
             var sync = new List<TelrevanNode> { new TelrevanNode(0, 0), new TelrevanNode(file.SampleDatas.Length - 1, 0) };
             AlgorithmUtil.CalculatePower(file.SampleDatas, sync, Rate, 50, 0, 100, new Selected { EndAddress = 329, StartAddress = 0 });
 
@@ -346,7 +324,7 @@ namespace Quaneno.Tests
         [Fact]
         public void ShiftSkipsAChannelThatIsNotThere()
         {
-            var file = OpenSound(MakeWave());
+            var file = OpenSound(MakeWave(TempDir()));
             file.CalculateLevel(new ObservableCollection<int> { 0 }, new Selected { EndAddress = 1499, StartAddress = 1000 }, LevelType.LEVEL_HIGH, 100);
             file.CalculateShifterLeft(new ObservableCollection<int> { 0, 3 }, new Selected { EndAddress = 1999, StartAddress = 0 }, 200);
 
