@@ -332,10 +332,11 @@ namespace Quaneno.Quick_IO.Command
       if (!canExecute)
         return canExecute;
 
+      var signalActionData = this.ViewModel.TelrevanFile!.Syncs[this.ViewModel.SelectSyncIndexs!.Value[this.ViewModel.SelectSyncIndexs.Value.Count - 1]].SignalActionData;
       // Returns false when no block lies at Selected.StartAddress.
-      if (this.ViewModel.Selected.StartAddress < 0 || this.ViewModel.Selected.StartAddress >= this.ViewModel.TelrevanFile!.Syncs[this.ViewModel.SelectSyncIndexs!.Value[this.ViewModel.SelectSyncIndexs.Value.Count - 1]].SignalActionData.Count)
+      if (this.ViewModel.Selected.StartAddress < 0 || this.ViewModel.Selected.StartAddress >= signalActionData.Count)
         return false;
-      var signalActionBlock = this.ViewModel.TelrevanFile!.Syncs[this.ViewModel.SelectSyncIndexs!.Value[this.ViewModel.SelectSyncIndexs.Value.Count - 1]].SignalActionData[this.ViewModel.Selected.StartAddress];
+      var signalActionBlock = signalActionData[this.ViewModel.Selected.StartAddress];
       // Rejects blocks with zero length, reversed bounds, or either bound at or past the end of
       // the sample data. For example, with 1000 samples an end address of 1000 is rejected.
       if (signalActionBlock.EndAddress - signalActionBlock.StartAddress == 0 || signalActionBlock.StartAddress > signalActionBlock.EndAddress || signalActionBlock.StartAddress >= this.ViewModel.TelrevanFile!.SampleDatas.Length || signalActionBlock.EndAddress >= this.ViewModel.TelrevanFile!.SampleDatas.Length)
