@@ -240,10 +240,9 @@ namespace Quaneno.ActionConverter.Action
                 data.Add((byte)0x00);
                 dutyOffCount++;
 
-                // This path groups periods by 16 rather than 15, while 0x2F still has a low nibble
-                // of 15.
-                int periodTimeCount = (int)(periodLength / 16);
-                int periodTimeCountExtra = (int)(periodLength % 16);
+                // This path groups periods by 15 as well, matching the low nibble of 0x2F.
+                int periodTimeCount = (int)(periodLength / 15);
+                int periodTimeCountExtra = (int)(periodLength % 15);
                 if (periodTimeCount > 0)
                 {
                     for (int i = 0; i < periodTimeCount; i++)
@@ -400,7 +399,7 @@ namespace Quaneno.ActionConverter.Action
                 // Pins are padded with zeros to fill a byte. For example, 5 pins get 3 zeros.
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count);
+                    int AN = Math.Abs(8 - stateItems.Count % 8);
                     for (int i = 0; i < AN % 8; i++)
                     {
                         stateItems.Add(0);
@@ -455,8 +454,8 @@ namespace Quaneno.ActionConverter.Action
                     data.Add((byte)0x00);
                     dutyOnCount++;
 
-                    int periodTimeCount = (int)(periodLength / 16);
-                    int periodTimeCountExtra = (int)(periodLength % 16);
+                    int periodTimeCount = (int)(periodLength / 15);
+                    int periodTimeCountExtra = (int)(periodLength % 15);
                     if (periodTimeCount > 0)
                     {
                         for (int i = 0; i < periodTimeCount; i++)
@@ -560,7 +559,7 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count);
+                    int AN = Math.Abs(8 - stateItems.Count % 8);
                     for (int i = 0; i < AN % 8; i++)
                     {
                         stateItems.Add(0);
@@ -614,8 +613,8 @@ namespace Quaneno.ActionConverter.Action
                     data.Add((byte)0x00);
                     dutyOnCount++;
 
-                    int periodTimeCount = (int)(periodLength / 16);
-                    int periodTimeCountExtra = (int)(periodLength % 16);
+                    int periodTimeCount = (int)(periodLength / 15);
+                    int periodTimeCountExtra = (int)(periodLength % 15);
                     if (periodTimeCount > 0)
                     {
                         for (int i = 0; i < periodTimeCount; i++)
@@ -769,7 +768,7 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems2.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems2.Count);
+                        int AN = Math.Abs(8 - stateItems2.Count % 8);
                         for (int j = 0; j < AN % 8; j++)
                         {
                             stateItems2.Add(0);
@@ -1064,7 +1063,7 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count);
+                int AN = Math.Abs(8 - stateItems.Count % 8);
                 for (int j = 0; j < AN % 8; j++)
                 {
                     stateItems.Add(0);
@@ -1137,7 +1136,7 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count);
+                        int AN = Math.Abs(8 - stateItems.Count % 8);
                         for (int j = 0; j < AN % 8; j++)
                         {
                             stateItems.Add(0);
@@ -1210,7 +1209,7 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count);
+                        int AN = Math.Abs(8 - stateItems.Count % 8);
                         for (int j = 0; j < AN % 8; j++)
                         {
                             stateItems.Add(0);
@@ -1418,7 +1417,7 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count);
+                int AN = Math.Abs(8 - stateItems.Count % 8);
                 for (int j = 0; j < AN % 8; j++)
                 {
                     stateItems.Add(0);
@@ -1576,7 +1575,7 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count);
+                    int AN = Math.Abs(8 - stateItems.Count % 8);
                     for (int j = 0; j < AN % 8; j++)
                     {
                         stateItems.Add(0);
@@ -1723,6 +1722,8 @@ namespace Quaneno.ActionConverter.Action
                                             break;
                                         }
                                     }
+                                    if (mark.Offset < listMarks[0].Offset)
+                                        listMarks.Insert(0, mark);
                                 }
                             }
                         }
@@ -1743,6 +1744,8 @@ namespace Quaneno.ActionConverter.Action
                                             break;
                                         }
                                     }
+                                    if (mark.Offset < listMarks[0].Offset)
+                                        listMarks.Insert(0, mark);
                                 }
                             }
                         }
@@ -1806,7 +1809,7 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count);
+                    int AN = Math.Abs(8 - stateItems.Count % 8);
                     for (int j = 0; j < AN % 8; j++)
                     {
                         stateItems.Add(0);
@@ -1959,7 +1962,7 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count);
+                        int AN = Math.Abs(8 - stateItems.Count % 8);
                         for (int j = 0; j < AN % 8; j++)
                         {
                             stateItems.Add(0);
@@ -2061,7 +2064,7 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count);
+                int AN = Math.Abs(8 - stateItems.Count % 8);
                 for (int i = 0; i < AN % 8; i++)
                 {
                     stateItems.Add(0);
