@@ -336,8 +336,10 @@ namespace Quaneno.ActionConverter.Action
                         }
                         else
                         {
-                            // Reached only when node i is later than the requested time, so there
-                            // is a node before it.
+                            // Reached when node i is later than the requested time. Before the
+                            // first node the level stays 0.
+                            if (i == 0)
+                                break;
                             INode preNode = channel.Nodes[i - 1];
 
                             if (preNode.Type == NodeType.General && node.Type == NodeType.General)
@@ -445,6 +447,8 @@ namespace Quaneno.ActionConverter.Action
                     }
                     else
                     {
+                        if (i == 0)
+                            break;
                         INode preNode = nodes[i - 1];
 
                         if (preNode.Type == NodeType.General && node.Type == NodeType.General)
@@ -2027,9 +2031,8 @@ namespace Quaneno.ActionConverter.Action
             {
                 if (ch.Nodes.Count >= 2)
                 {
-                    INode startNode = ch.Nodes[0];
                     INode endNode = ch.Nodes[ch.Nodes.Count - 1];
-                    double len = endNode.Time - startNode.Time;
+                    double len = endNode.Time;
                     if (len > maxOffset)
                         maxOffset = len;
                 }
@@ -4251,11 +4254,11 @@ namespace Quaneno.ActionConverter.Action
                             string lastByteStr = "1";
 
 
-                            INode lastNode = channel.Nodes[channel.Nodes.Count - 1];
+                            INode lastNode = channel.Nodes.Count > 0 ? channel.Nodes[channel.Nodes.Count - 1] : null;
 
                             // The second-highest bit of the end code is 1 only when the original
                             // last level is exactly 100. Example: 100 gives 11000000, or 0xC0.
-                            if (lastNode.Level == 100)
+                            if (lastNode != null && lastNode.Level == 100)
                                 lastByteStr += "1";
                             else
                                 lastByteStr += "0";
