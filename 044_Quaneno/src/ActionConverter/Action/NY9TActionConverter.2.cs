@@ -66,9 +66,10 @@ namespace Quaneno.ActionConverter.Action
                 string filename = String.Empty;
                 if (sourceFilePath != String.Empty)
                 {
-                    // Only ".vio" is swapped for ".lst". A path without ".vio" keeps its own name,
-                    // and the existing source file would then be deleted and overwritten.
+                    // Only ".vio" is swapped for ".lst". A path without ".vio" gets ".lst" appended
+                    // instead, so the source file itself is never deleted or overwritten.
                     filename = sourceFilePath.Replace(".vio", ".lst");
+                    if (String.Equals(filename, sourceFilePath, StringComparison.OrdinalIgnoreCase)) filename = sourceFilePath + ".lst";
                 }
                 else
                 {
@@ -682,7 +683,7 @@ namespace Quaneno.ActionConverter.Action
                     foreach (IChannel channel in newChannels)
                     {
                         Ny9TSignalConvertEvent signalConverterEvent = new Ny9TSignalConvertEvent();
-                        signalConverterEvent.Channel = Channels.IndexOf(channel);
+                        signalConverterEvent.Channel = newChannels.IndexOf(channel);
                         INode theNode = channel.Nodes[channel.Nodes.Count - 1];
                         signalConverterEvent.Time = theNode.Time;
                         signalConverterEvent.Level = this.GetAdjustValue(theNode.Level, this.levelBase);
@@ -709,7 +710,7 @@ namespace Quaneno.ActionConverter.Action
                                     if (preEvt.Level != lastNode.Level)
                                     {
                                         Ny9TSignalConvertEvent signalConverterEvent = new Ny9TSignalConvertEvent();
-                                        signalConverterEvent.Channel = Channels.IndexOf(channel);
+                                        signalConverterEvent.Channel = newChannels.IndexOf(channel);
                                         signalConverterEvent.Time = lastNode.Time;
                                         signalConverterEvent.Level = this.GetAdjustValue(lastNode.Level, this.levelBase);
                                         signalConverterEvent.Length = this.timeBase;
