@@ -69,10 +69,10 @@ namespace Quaneno.ActionConverter.Action
             if (debugEvents != null && debugEvents.Count > 0)
             {
                 string outputPath;
-                // Replace swaps every ".vio" in the path, not just the extension. A source path
-                // without ".vio" would make the listing path equal to the source path.
+                // Only the extension of the source path is swapped for ".lst", so the listing
+                // never shares the source path.
                 if (this.SourceFilePath != string.Empty)
-                    outputPath = this.SourceFilePath.Replace(".vio", ".lst");
+                    outputPath = Path.ChangeExtension(this.SourceFilePath, ".lst");
                 else
                     outputPath = OutputDirectory + "\\record.lst";
                 // File.OpenWrite does not truncate an existing file. Deleting it first keeps stale
@@ -625,14 +625,6 @@ namespace Quaneno.ActionConverter.Action
                                 scEvent.Label = channel.Label;
                                 this.signalConverterEvents.Add(scEvent);
                             }
-                            // The levels at the current run start become the reference for the
-                            // next comparison. Note that this reads the position before the
-                            // counter moves on.
-                            prevChannelLevels.Clear();
-                            foreach (IChannel channel in channels)
-                            {
-                                prevChannelLevels.Add(channel.Name, channel.Nodes[sameLevelDiffNodesCounter].Level);
-                            }
                             if (triggerCounter == 32)
                             {
                                 // Rewinds i so the next iteration (after i++) resumes just after
@@ -654,6 +646,14 @@ namespace Quaneno.ActionConverter.Action
                             else
                                 sameLevelDiffNodesCounter++;
                             triggerCounter = 0;
+                            // The levels at the next run start become the reference for the
+                            // next comparison. Note that this reads the position after the
+                            // counter moves on.
+                            prevChannelLevels.Clear();
+                            foreach (IChannel channel in channels)
+                            {
+                                prevChannelLevels.Add(channel.Name, channel.Nodes[sameLevelDiffNodesCounter].Level);
+                            }
                         }
                     }
                 }
