@@ -138,6 +138,11 @@ namespace Quaneno.ActionConverter.Action
                 }
                 else
                 {
+                    if (j == 0)
+                    {
+                        break;
+                    }
+
                     // Despite its name, this is the node before the requested time. The
                     // interpolation runs between it and the current node.
                     var nextNode = channel.Nodes[j - 1];
@@ -702,7 +707,7 @@ namespace Quaneno.ActionConverter.Action
             List<byte> allBuf = null;
             // Validation errors are collected rather than thrown. The method then returns null and
             // Convert reports Fail.
-            if (settings == null || channel == null)
+            if (settings == null || channel == null || channel.Nodes.Count < 2)
             {
                 if (settings == null)
                 {
