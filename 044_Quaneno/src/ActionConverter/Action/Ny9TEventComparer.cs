@@ -46,6 +46,8 @@ namespace Quaneno.ActionConverter.Action
                     // Sort mark event before level or ramp events with same time
                     if ((event1 is SignalConverterMarkEvent) && ((event2 is SignalConverterLevelEvent) || (event2 is SignalConverterRampEvent)))
                         return -1;
+                    else if ((event2 is SignalConverterMarkEvent) && ((event1 is SignalConverterLevelEvent) || (event1 is SignalConverterRampEvent)))
+                        return 1;
                     else
                         return 0;
                 }
