@@ -91,7 +91,9 @@ namespace Quaneno.AdminProxy
 				AsyncCallback waitConnect = new AsyncCallback(result => {
 					NamedPipeServerStream p = result.AsyncState as NamedPipeServerStream;
 					p.EndWaitForConnection(result);
-					sem.Release();
+					try {
+						sem.Release();
+					} catch (ObjectDisposedException) {}
 					bool flag = p.IsConnected;
 					return;
 				});
