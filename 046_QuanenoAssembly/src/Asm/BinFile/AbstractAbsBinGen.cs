@@ -36,6 +36,8 @@ namespace Quaneno.Assembly.Asm.BinFile
         /// -1 means no macro expansion is being recorded.
         /// </summary>
         int _beginMacroPc = -1;
+        HashSet<int> _macroSectionKeys;
+        DataSection _beginMacroSection;
         DataSection _currentSection;
         NoteSection _note;
         bool _pass2;
@@ -265,6 +267,8 @@ namespace Quaneno.Assembly.Asm.BinFile
         public void BeginMacro()
         {
             _beginMacroPc = Pc;
+            _macroSectionKeys = new HashSet<int>(_sections.Keys);
+            _beginMacroSection = _currentSection;
         }
 
         public void BeginPass2(IServiceProvider provider)
@@ -350,17 +354,17 @@ namespace Quaneno.Assembly.Asm.BinFile
 
         public void RollBackMacro()
         {
-            // Drops every section that starts after the macro began, then trims the bytes the
-            // macro wrote past _beginMacroPc from the last remaining section.
+            // Drops every section created since the macro began, then trims the bytes the
+            // macro wrote past _beginMacroPc from the section that was current when it began.
             foreach (var i in (from kvp in _sections
-                               where kvp.Value.StartAddr > _beginMacroPc
+                               where !_macroSectionKeys.Contains(kvp.Key)
                                select kvp.Key).ToList())
             {
                 _sections.Remove(i);
             }
             if (_sections.Count > 0)
             {
-                _currentSection = _sections.Last().Value;
+                _currentSection = _beginMacroSection;
                 // Bytes written past the macro start, e.g. start 0x100 with 0x30 bytes and macro
                 // at 0x120 gives 0x10.
                 var removedLength = _currentSection.StartAddr + _currentSection.Datas.Count - _beginMacroPc;
@@ -431,7 +435,12 @@ namespace Quaneno.Assembly.Asm.BinFile
                 offset = 0x80;
             var section = new DataSection { StartAddr = offset, IsConfig = true };
             section.Datas.AddRange(riffConfigBlock.Data);
-            // SortedList.Add throws if a section already starts at this offset.
+            // A section already starting at this offset is reported as an overlap.
+            if (_sections.ContainsKey(offset))
+            {
+                ErrorCollect.AddMessage(MessageCode.E00147, string.Format("0x{0:X}", offset));
+                return false;
+            }
             _sections.Add(offset, section);
             return true;
         }
