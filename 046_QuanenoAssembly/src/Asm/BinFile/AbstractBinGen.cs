@@ -319,6 +319,7 @@ namespace Quaneno.Assembly.Asm.BinFile
         public void Reset(IServiceProvider provider)
         {
             Initial();
+            Pass2 = false;
             _symList.Clear();
         }
 
