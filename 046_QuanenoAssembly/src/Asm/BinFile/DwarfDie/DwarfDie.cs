@@ -93,11 +93,11 @@ namespace Quaneno.Assembly.Asm.BinFile.DwarfDie {
         public byte ByteSize;
 
         /// <summary>
-        /// The tag is array_type while the attributes describe a pointer; both data1 forms match
+        /// The tag is pointer_type and the attributes describe a pointer; both data1 forms match
         /// the two bytes written below.
         /// </summary>
         public override AbbrevItem CreateAbbrevItem() {
-            var abbrev = new AbbrevItem { Tag = DwarfTag.DW_TAG_array_type, HasChildren = true };
+            var abbrev = new AbbrevItem { Tag = DwarfTag.pointer_type, HasChildren = true };
             abbrev.Add(DwarfAttrName.DW_AT_address_class, DwarfForm.DW_FORM_data1);      //ubyte              //PointerType
             abbrev.Add(DwarfAttrName.DW_AT_byte_size, DwarfForm.DW_FORM_data1);            //ubyte
             return abbrev;
