@@ -75,11 +75,11 @@ namespace Quaneno.Assembly.Asm.Expressions
         }
 
         /// <summary>
-        /// Unlike the other expressions, this one returns itself without expanding its operands.
+        /// Like the other expressions, this one returns a copy with its operands expanded.
         /// </summary>
         public IExpression ExpandExpression(IAssemblingContext context) 
         {
-            return this;
+            return new AddExpression(Location, _rhs.ExpandExpression(context), _lhs.ExpandExpression(context));
         }
 
         public string ToListingString()
