@@ -39,9 +39,9 @@ namespace Quaneno.Assembly.Asm.Expressions
         	{
         		result = eResult;
         	}
-        	// This checks the result rather than the operand. When evaluation failed, it is the
+        	// This checks the operand rather than the result. When evaluation failed, it is the
         	// failed result that gets inspected.
-        	if (result.ResultAsNumber.IsFloat)
+        	if (eResult.ResultAsNumber.IsFloat)
         	{
         		result.SetMessage(MessageCode.E11030);
         	}
