@@ -59,11 +59,11 @@ internal class StringCombineExpression : IExpression, IStringExpression
   }
 
   /// <summary>
-  /// The node is returned as is; its operands are not expanded here.
+  /// A new node is returned whose operands are both expanded.
   /// </summary>
   public IExpression ExpandExpression(IAssemblingContext context)
   {
-    return this;
+    return new StringCombineExpression(this.Location, _str1.ExpandExpression(context), _str2.ExpandExpression(context));
   }
 
   public string ToListingString()
