@@ -36,7 +36,7 @@ namespace Quaneno.Assembly.Asm.FwDef
             List<KeyValuePair<string, int>> options = new List<KeyValuePair<string, int>>();
             // Symbol names are lowercased by AddTo, so the spelling here only needs to match the
             // .def file ignoring case.
-            AddTo(options, "OPT_VDD", mask.VddVoltage == VddVoltage.V4p8 ? 0x001e : 0x002d);
+            AddTo(options, "OPT_VDD", mask.VddVoltage == VddVoltage.V3_0 ? 0x001e : 0x002d);
             AddTo(options, "OPT_PWM_Current", Common.ToPwmCurrent(mask.PwmCurrent));
             AddTo(options, "OPT_PWM_SndQlty", (mask.PwmHighQuality == OptionSwitch.On) ? 1 : 0);
             // The IR enable flag and the two IR address symbols all depend on the same pin lookup,
