@@ -29,7 +29,7 @@ namespace Quaneno.Assembly.Asm.FwDef
             
             // 操作配置
             List<KeyValuePair<string, int>> options = new List<KeyValuePair<string, int>>();
-            AddTo(options, "OPT_VDD", mask.VDD == VddVoltage.V4p8 ? 0x001e : 0x002d);
+            AddTo(options, "OPT_VDD", mask.VDD == VddVoltage.V3_0 ? 0x001e : 0x002d);
             AddTo(options, "OPT_PWM_Current", Common.ToPwmCurrent(mask.PwmCurrent));
             AddTo(options, "OPT_PPGain_Opt", Common.ToPpGain(mask.Gain));
             AddTo(options, "OPT_IR_En", (ir == null) ? 0 : 1);
