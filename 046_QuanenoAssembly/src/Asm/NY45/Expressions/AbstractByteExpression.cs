@@ -53,12 +53,12 @@ namespace Quaneno.Assembly.Asm.NY45.Expressions
         }
 
         /// <summary>
-        /// Expanding returns the expanded operand, not the wrapper, so the extraction is dropped
-        /// from the expanded form.
+        /// Expanding returns the expanded shift/mask form, so the extraction is kept
+        /// in the expanded form.
         /// </summary>
         public IExpression ExpandExpression(IAssemblingContext context)
         {
-            return Expr.ExpandExpression(context);
+            return GetExpressionImpl().ExpandExpression(context);
         }
 
         public IElfExpr GetElfExpr(IAssemblingContext context)
