@@ -230,8 +230,8 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions
         {
             public WordRelocInfo(IcProfile ic)
             {
-                Width = ic.MaskRom.RomBusWidth;
-                InstBusWidth = ic.MaskRom.RomBusWidth;
+                Width = ic?.MaskRom.RomBusWidth ?? 16;
+                InstBusWidth = ic?.MaskRom.RomBusWidth ?? 16;
                 InstWordLength = 1;
                 Offset = 0;
                 RelType = RelocType.Absolute;
