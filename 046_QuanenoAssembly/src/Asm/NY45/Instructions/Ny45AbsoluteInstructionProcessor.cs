@@ -35,6 +35,7 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions {
             var endPc = context.GetCurrentPc().RomAddress;
             var maskRom = context.Config.GetMaskRom();
             if (maskRom == null) {
+                context.AcceptMacro();
                 insideMacro = false;
                 return;
             }
