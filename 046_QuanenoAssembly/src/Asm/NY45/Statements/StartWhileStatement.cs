@@ -46,7 +46,7 @@ namespace Quaneno.Assembly.Asm.NY45.Statements
                 return;
             }
 
-            context.ListingWriter.LeaveMacroDefine();
+            context.ListingWriter.EnterMacroDefine();
             // The unevaluated expression is handed to the state, so the condition is not evaluated
             // while this statement is processed.
             stack.PushState(new WhileLoopState(stack.CurrentState, _expr, Location));
