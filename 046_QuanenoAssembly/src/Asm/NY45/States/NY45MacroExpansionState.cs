@@ -43,8 +43,7 @@ namespace Quaneno.Assembly.Asm.NY45.States
             if (IgnoreCase) name = name.ToLower();
             if (TargetMacro.IsSymbolLocal(name) == false)
             {
-                base.AddSymbol(symbol);
-                return true;
+                return base.AddSymbol(symbol);
             }
             // A name that is local but missing from _localMap throws KeyNotFoundException.
             symbol.Name = string.Format(_localPattern, _localMap[name]);
