@@ -11,7 +11,7 @@ namespace Quaneno.Assembly.Asm.Service.details
     class ResetVectorModNY4 : IResetVectorMod
     {
 		/// <summary>
-		/// Padding takes this many bytes off the gap for the jump.
+		/// Padding takes LGOTO_INST_LEN_IN_BYTE bytes off the gap for the jump.
 		/// </summary>
 		const int JUMP_INST_LEN_IN_BYTE = 4;
 		const int LGOTO_INST_LEN_IN_BYTE = 14;
@@ -86,7 +86,7 @@ namespace Quaneno.Assembly.Asm.Service.details
 
 			if (this.paddingAfterVector >= 0x12)
 			{
-				this.paddingAfterVector -= JUMP_INST_LEN_IN_BYTE;
+				this.paddingAfterVector -= LGOTO_INST_LEN_IN_BYTE;
 			}
 			return 0;
         }
