@@ -83,7 +83,7 @@ namespace Quaneno.Assembly.Asm.Service.details
             // unchanged.
             if (this.paddingAfterVector >= 0x16)
             {
-                this.paddingAfterVector -= JUMP_INST_LEN_IN_BYTE;
+                this.paddingAfterVector -= LGOTO_INST_LEN_IN_BYTE;
             }
             return 0;
         }
