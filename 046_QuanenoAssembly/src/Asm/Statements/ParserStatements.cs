@@ -832,7 +832,7 @@ namespace Quaneno.Assembly.Asm.Statements
             foreach (var label in _labels)
             {
                 // Only a name that already exists as something other than an extern gives an
-                // error; either way processing stops and later names in the list are not handled.
+                // error; either way that name is skipped and later names in the list are handled.
                 if (stack.CheckSymbolExists(label))
                 {
                     var existingSymbol = stack.FindSymbol(label);
@@ -840,7 +840,7 @@ namespace Quaneno.Assembly.Asm.Statements
                     {
                         ((IErrorCollect)context).AddMessage(Location, MessageCode.E11235);
                     }
-                    return;
+                    continue;
                 }
 
                 var symbol = CreateExternalSymbol(label);
