@@ -67,8 +67,8 @@ namespace Quaneno.Assembly.Asm.Statements
 			var result = _expression.EvalAsBool(context);
 			if (result.EvalOk == false)
 				context.AddMessage(this.Location, result.Message.Code, result.Message.Args);
-			else {
-				if (result.ResultAsBool) {
+			{
+				if (result.EvalOk && result.ResultAsBool) {
 					stack.PushState(new ElseIfTrueState(stack.CurrentState, previousState, this.Location));
 				} else {
 					stack.PushState(new ElseIfFalseState(stack.CurrentState, previousState, this.Location));
