@@ -64,7 +64,7 @@ namespace Quaneno.Assembly.Asm.Symbols
             var macroParameterFail = ExtSymbol as MacroParameterFail;
             if (macroParameterFail != null)
             {
-                macroParameterFail.Fix(value, extSymbol);
+                macroParameterFail.Fix(value, macroParameterFail.ExtSymbol);
             }
         }
     }
