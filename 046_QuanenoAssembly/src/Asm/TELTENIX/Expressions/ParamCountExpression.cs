@@ -37,10 +37,14 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Expressions
             ISymbol symbol;
             if (context.ServiceProvider.GetService<ISymbolService>().TryLookupSymbol(context.ServiceProvider, ".paramcount", out symbol))
             {
-                // A MacroParameter that is not a DefinitionSymbol makes the cast below throw.
-                if (symbol is DefinitionSymbol || symbol is MacroParameter)
+                // A MacroParameter is read through its own value, as in EvalAsNumber.
+                if (symbol is DefinitionSymbol)
                 {
                     return new EvalResult(((DefinitionSymbol)symbol).NumberValue);
+                }
+                if (symbol is MacroParameter)
+                {
+                    return new EvalResult(((MacroParameter)symbol).Value);
                 }
             }
             // Outside a macro, or for any other symbol kind, the result is 0 with error E11104.
