@@ -13,14 +13,15 @@ namespace Quaneno.Assembly
     {
         public static IResult Build(IList<string> asmSource, string client, IConfig config)
         {
+            BuilderSetting setting = new BuilderSetting(config, asmSource, client);
             if (config.IcBody == MaskRomId.NYXXX)
             {
                 var parser = new AsmOptionParser(asmSource[0]);
                 parser.Parse();
                 var body = parser.IcBody;
+                setting.IcBody = body;
             }
 
-            BuilderSetting setting = new BuilderSetting(config, asmSource, client);
             IBuilder builder = new Builder(setting);
             // The result comes from the builder; this class adds nothing beyond choosing the
             // setting.
