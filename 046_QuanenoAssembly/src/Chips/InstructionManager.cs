@@ -186,8 +186,8 @@ namespace Quaneno.Assembly.Chips
                 case "ZEROPAGE_Y_INDEXED": return new TelteNixZeropageYIndexedInstruction(mnemonic, opcode);
                 case "ZEROPAGE_X_INDEXED_INDIRECT": return new TelteNixZeropageXIndexedIndirectInstruction(mnemonic, opcode);
                 case "ZEROPAGE_INDIRECT_Y_INDEXED": return new TelteNixZeropageIndirectYIndexedInstruction(mnemonic, opcode);
-                // INDIRECT_Y_INDEXED builds the same type as ZEROPAGE_Y_INDEXED.
-                case "INDIRECT_Y_INDEXED": return new TelteNixZeropageYIndexedInstruction(mnemonic, opcode);
+                // INDIRECT_Y_INDEXED builds the same type as ZEROPAGE_INDIRECT_Y_INDEXED.
+                case "INDIRECT_Y_INDEXED": return new TelteNixZeropageIndirectYIndexedInstruction(mnemonic, opcode);
                 case "RELATIVE": return new TelteNixRelativeInstruction(mnemonic, opcode);
             }
             return null;
