@@ -56,7 +56,7 @@ namespace Quaneno.Assembly.Chips
 
         public override int GetHashCode()
         {
-            return Name.GetHashCode();
+            return Sfr.Count;
         }
     }
 }
