@@ -128,9 +128,9 @@ namespace Quaneno.Assembly.Chips.Micron.Instructions
         case "ZEROPAGE_INDIRECT_Y_INDEXED":
           inst = new TelteNixZeropageIndirectYIndexedInstruction(mnemonic, opcode);
           break;
-        // Mapped to the zero-page Y-indexed class, the same as ZEROPAGE_Y_INDEXED.
+        // Mapped to the zero-page indirect Y-indexed class, the same as ZEROPAGE_INDIRECT_Y_INDEXED.
         case "INDIRECT_Y_INDEXED":
-          inst = new TelteNixZeropageYIndexedInstruction(mnemonic, opcode);
+          inst = new TelteNixZeropageIndirectYIndexedInstruction(mnemonic, opcode);
           break;
         case "RELATIVE":
           inst = new TelteNixRelativeInstruction(mnemonic, opcode);
