@@ -202,11 +202,14 @@ namespace Quaneno.Assembly.Chips.Micron.Instructions
 
         private const string ErrOperandSomeSfrUnimpStringFmt = "operand {0} accesses the partial implemented SFR(0x{1:X})";
         /// <summary>
-        /// Indexes the SFR list directly, so a param past the list throws
-        /// ArgumentOutOfRangeException instead of warning.
+        /// A param outside the SFR list is not a partially implemented SFR, so it passes here.
         /// </summary>
         private void CheckSomeSfrUnimp(int index, Icprofile.Operand operand, int param)
         {
+            if(param < 0 || param >= Ic.Sfrs.Sfr.Count)
+            {
+                return;
+            }
             var sfrRule = Ic.Sfrs.Sfr[param].AccessRules;
             // Any bit marked '0' in the access rule, within the RAM bus width, makes the whole
             // register count as partially implemented.
