@@ -142,7 +142,7 @@ namespace Quaneno.Assembly.Chips
 				var op2 = macro.InstList[1].Operand[0];
 				// 先把Arg1的位置留出来，再留出行数
 				int rom_width = Ic.MaskRom.RomBusWidth;
-				return ~((1 << op1.Width << rom_width) | (1 << op2.Width));
+				return ~((((1 << op1.Width) - 1) << rom_width) | ((1 << op2.Width) - 1));
 			}
 			return 0xFFFFFFFFL;
 		}
