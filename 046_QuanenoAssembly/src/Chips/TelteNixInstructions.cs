@@ -509,11 +509,11 @@ namespace Quaneno.Assembly.Chips
         public bool TryGet(string mnemonic, TelteNixAddressingMode addressing, out ITelteNixInstruction result)
         {
             mnemonic = mnemonic.ToLower();
-            // An addressing mode with no entries at all throws KeyNotFoundException rather than
-            // returning false.
-            if (_instMap[addressing].ContainsKey(mnemonic))
+            // An addressing mode with no entries at all returns false.
+            Dictionary<string, ITelteNixInstruction> map;
+            if (_instMap.TryGetValue(addressing, out map) && map.ContainsKey(mnemonic))
             {
-                result = _instMap[addressing][mnemonic];
+                result = map[mnemonic];
                 return true;
             }
             result = null;
@@ -1225,8 +1225,13 @@ namespace Quaneno.Assembly.Chips
 
         private void CheckSomeSfrUnimp(IErrorCollect ec, ISrcLoc loc, int index, Operand operand, int param)
         {
-            // Unlike CheckAllSfrUnimp there is no bound check first, so param must be a valid SFR
-            // index here.
+            // An address at or past the end of the SFR list is reported as unimplemented.
+            if (param >= Ic.Sfrs.Sfr.Count)
+            {
+                ec.AddMessage(loc, MessageCode.W32804, string.Format("0x{0:X}", param));
+                return;
+            }
+
             string rules = Ic.Sfrs.Sfr[param].AccessRules;
             for (int i = 0; i < Ic.MaskRom.RamBusWidth; i++)
             {
