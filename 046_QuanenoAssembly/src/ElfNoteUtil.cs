@@ -88,7 +88,7 @@ namespace Quaneno.Assembly
             {
                 return false;
             }
-            var el = XDocument.Parse(((StringNoteItem)item).Description);
+            var el = XDocument.Parse(((StringNoteItem)item).Description.TrimEnd('\0', ' '));
             var subels = el.Descendants("comp_info").Where(e => e.Attribute("icbody") != null);
             foreach (var subel in subels)
             {
