@@ -34,8 +34,7 @@ namespace Quaneno.Assembly.Files
             stream.Seek(60, SeekOrigin.Current);
 
             // Members are read until the stream ends. The odd-size padding byte of the ar format
-            // is never skipped here, so a member whose size is odd shifts every header that
-            // follows.
+            // is skipped by ReadSubFile.
             while (stream.Position < stream.Length)
             {
                 arfile.SubFiles.Add(ReadSubFile(stream));
@@ -74,6 +73,12 @@ namespace Quaneno.Assembly.Files
             byte[] buffer = new byte[size];
             stream.Read(buffer, 0, size);
             subfile.Data = buffer;
+            // Archives written before the padding byte was added have none, so only a newline
+            // is taken as padding.
+            if (size % 2 != 0 && stream.Position < stream.Length && stream.ReadByte() != 0x0a)
+            {
+                stream.Seek(-1, SeekOrigin.Current);
+            }
 
             return subfile;
         }
@@ -88,12 +93,17 @@ namespace Quaneno.Assembly.Files
         }
 
         /// <summary>
-        /// Parses the field as decimal, so an empty or non-numeric field throws a FormatException.
+        /// Parses the field as decimal; an empty field reads as 0 and a non-numeric field throws a FormatException.
         /// </summary>
         private static int ReadFixWidthStringInt(Stream stream, int width)
         {
             int val;
-            if (!int.TryParse(ReadFixWidthString(stream, width), out val))
+            string text = ReadFixWidthString(stream, width);
+            if (text.Length == 0)
+            {
+                return 0;
+            }
+            if (!int.TryParse(text, out val))
             {
                 throw new FormatException("subfile error");
             }
