@@ -57,8 +57,12 @@ namespace Quaneno.Assembly.Files
             // 0x60 0x0a is the backquote and newline that close every ar header.
             bwriter.Write((byte)0x60);
             bwriter.Write((byte)0x0a);
-            // No padding byte is written after odd-sized data.
+            // A newline padding byte follows odd-sized data so the next header starts on an even offset.
             bwriter.Write(subFile.Data);
+            if (subFile.Data.Length % 2 != 0)
+            {
+                bwriter.Write((byte)0x0a);
+            }
             bwriter.Flush();
         }
         private static void GlobalHeader(ArFile arFile, Stream stream)
