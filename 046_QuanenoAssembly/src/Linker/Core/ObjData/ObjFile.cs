@@ -35,7 +35,7 @@ namespace Quaneno.Assembly.Linker.Core.ObjData
             _context = context;
             this.Name = Path.GetFileName(path);
             // FileMode.Open throws if the file does not exist.
-            using (var fs = new System.IO.FileStream(path, System.IO.FileMode.Open))
+            using (var fs = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 LoadData(fs);
             }
