@@ -107,8 +107,9 @@ namespace Quaneno.Assembly.Linker.Core.Segments {
             }
 
             _size = 0;
-            // Offsets of the sections inside the segment are not recomputed here.
+            // Offsets of the sections inside the segment are recomputed here as well.
             foreach (var section in _sections) {
+                section.OffsetOfSegment = _size;
                 _size += section.GetSize();
             }
         }
