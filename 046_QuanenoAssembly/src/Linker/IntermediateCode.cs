@@ -88,8 +88,8 @@ namespace Quaneno.Assembly.Linker
 			result.RefByList = new LinkedList<IntermediateCode>();
 			result.MacroEnterList = new LinkedList<Tuple<string, int, string>>();
 
-			// This throws if the source's MacroEnterList is null, since only Clone ever creates
-			// that list.
+			// The source's MacroEnterList may be null, since only Clone ever creates that list.
+			if (MacroEnterList != null)
 			foreach (Tuple<string, int, string> strings in MacroEnterList)
 			{
 				result.MacroEnterList.AddLast(strings);
