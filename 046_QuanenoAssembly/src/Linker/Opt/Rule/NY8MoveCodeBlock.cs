@@ -209,9 +209,12 @@ namespace Quaneno.Assembly.Linker.Opt.Rule
                 var nextIt1 = it1.Next;
 
                 // The node is relinked rather than copied, so other references to it stay valid.
-                iCodeList.Remove(it1);
+                if (insertBefore != moveBegin)
+                {
+                    iCodeList.Remove(it1);
 
-                iCodeList.AddBefore(insertBefore, it1);
+                    iCodeList.AddBefore(insertBefore, it1);
+                }
                 it1.Value.AddressInByte = insertAddr;
                 insertAddr += it1.Value.ByteSize;
 
