@@ -23,7 +23,7 @@ namespace Quaneno.Assembly.Linker
 		public IOutputFile GetOutputFile(List<IExternalRiffSerializable> extChunks)
 		{
 			// The cast yields null for a body that is not a micron mask rom, and the Fpga branch
-			// then fails on icbody.Family.
+			// then writes the generic FPGA image for it.
 			var icbody = MaskRomManager.GetBody(config.Icbody) as IMicronMaskRom;
 
 			var result = new MultipleOutput();
@@ -39,7 +39,7 @@ namespace Quaneno.Assembly.Linker
 			{
 				// NY6 writes two FPGA images: the generic one as ".fpga2" and the NY6-specific one
 				// under the usual ".fpga" name.
-				if (icbody.Family == ChipFamily.NY6)
+				if (icbody != null && icbody.Family == ChipFamily.NY6)
 				{
 					result.Add(new FileOutput(config.OutFilePath + ".fpga2", new FpgaOutput(formater)));
 					result.Add(new FileOutput(config.OutFilePath + ".fpga", new Ny6FpgaOutput(formater)));
