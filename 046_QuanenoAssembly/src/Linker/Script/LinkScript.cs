@@ -78,10 +78,10 @@ namespace Quaneno.Assembly.Linker.Script {
 
 
 			if (Memorys != null) {
-				// index > 0 ignores a "cb" memory that is the first entry; removing it triples the
+				// A "cb" memory at any position is removed; removing it triples the
 				// program size, e.g. 1024 becomes 3072.
 				int index = Memorys.FindIndex(x => x.Name == "cb");  // "cb" メモリがあれば取り除き、"program" のサイズを 3 倍にする
-				if (index > 0) {
+				if (index >= 0) {
 					Memorys.RemoveAt(index);
 
 					ScriptMemory programMemory = Memorys.Find(x => x.Name == "program") as ScriptMemory;
