@@ -40,7 +40,7 @@ namespace Quaneno.Audio.Core
 
                 // Matches quoted or unquoted CSV fields; a quoted value is taken from VALUE2,
                 // otherwise from VALUE1.
-                Regex all = new Regex("(?:,|\\\\n|^)(\\\"(?<VALUE2>(?:(?:\\\"\\\")*[^\"]*)*)\\\"" + "|(?<VALUE1>[^\\\",\\\\n]*)|(?:\\\\n|$))");
+                Regex all = new Regex("(?:,|\\\\n|^)(\\\"(?<VALUE2>(?:\\\"\\\"|[^\"])*)\\\"" + "|(?<VALUE1>[^\\\",\\\\n]*)|(?:\\\\n|$))");
                 Regex range = new Regex(@"^(\d{1,3})$");
 
                 string temp;
