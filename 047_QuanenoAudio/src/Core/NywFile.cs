@@ -155,10 +155,10 @@ namespace Quaneno.Audio.Core
                     if ( replacedSection.SectionType == SectionType.Voice ) {
                         newSection.ReplacePath = Path.GetFullPath( replacedSection.SectionName + ".wav" );
                     } else {
-                        var muteTime = this.GetMuteTime( section.Length );
+                        var muteTime = replacedSection.Length * 1000000L / this.Format.SamplesPerSecond;
                         // The mute time is in microseconds. Adding 0.5 rounds it to whole
                         // milliseconds, for example 1,002,496 becomes "Mute (1002ms)". The length
-                        // used comes from the referenced section, not the replaced one.
+                        // used comes from the replaced section, not the referenced one.
                         newSection.ReplacePath = string.Format( "Mute ({0}ms)", (Int32)( muteTime / 1000.0 + 0.5 ) );
                     }
                 }
