@@ -190,9 +190,9 @@ namespace Quaneno.Audio.Core
             var chunk = this.SelectDataChunk(chunks);
 
             var bytes = new QuanenoRiffBytes(reader, chunk).Bytes;
-            // The count divides by BlockAlign while BlockCopy copies every byte, which fits only
-            // when BlockAlign is 2; with 4000 bytes and BlockAlign 2 this gives 2000 shorts.
-            var src = new short[bytes.Length / this.Format.BlockAlign];
+            // The count divides by the size of a short, as BlockCopy copies every byte, so it fits
+            // whatever BlockAlign is; with 4000 bytes this gives 2000 shorts.
+            var src = new short[bytes.Length / sizeof(short)];
             Buffer.BlockCopy(bytes, 0, src, 0, bytes.Length);
 
             return src;
