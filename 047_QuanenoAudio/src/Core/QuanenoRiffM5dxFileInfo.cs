@@ -77,7 +77,7 @@ namespace Quaneno.Audio.Core
         {
             long Size = 0;
 
-            Size += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Minor);
+            Size += writer.WriteValue16((ushort)Math.Max(FileInfo.FileFormatVersion.Minor, 1));
             Size += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Major);
 
             // The flag is always written, so the minor version must be at least 1 for the reader
