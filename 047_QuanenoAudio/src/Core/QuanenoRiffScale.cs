@@ -110,8 +110,9 @@ namespace Quaneno.Audio.Core
             finally
             {
                 // Runs on both success and failure. If reading failed before Scale was assigned,
-                // the check itself can throw, and that exception replaces the one in flight.
+                // the check throws the scale format exception.
                 if (
+                    this.Scale == null ||
                     new
                     object[]
                         {
