@@ -97,13 +97,13 @@ namespace Quaneno.Audio.Core
             size += writer.WriteValue8((byte)this.Gamma.Datas.Count);
             // The Byte loop counter matches the one-byte count, and Datas is read by keys 0 to
             // Count minus 1.
-            for (var i = (Byte)0; i < this.Gamma.Datas.Count; i++)
+            for (var i = (Byte)0; i < (Byte)this.Gamma.Datas.Count; i++)
             {
                 size += writer.WriteValue8(this.Gamma.Datas[i]);
             }
 
             size += writer.WriteValue8((Byte)this.Gamma.Points.Count);
-            for (var i = (Byte)0; i < this.Gamma.Points.Count; i++)
+            for (var i = (Byte)0; i < (Byte)this.Gamma.Points.Count; i++)
             {
                 // X and Y are truncated to one byte each, e.g. 300 would be stored as 44.
                 size += writer.WriteValue8((Byte)this.Gamma.Points[i].X);
