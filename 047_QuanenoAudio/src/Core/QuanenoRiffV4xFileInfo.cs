@@ -49,7 +49,7 @@ namespace Quaneno.Audio.Core
                 FileInfo.SamplesPerSecond = reader.ReadInt32();
                 FileInfo.HasQio = reader.ReadByte() != 0;
 
-                // This count sizes both the used-channel list and, from minor 4 on, the mask list.
+                // This count sizes the used-channel list.
                 var qioCannelCount = reader.ReadInt32();
                 FileInfo.SoftwareQioUsedChannel = new List<int>();
                 for (var index = 0; index < qioCannelCount; index++)
@@ -79,13 +79,12 @@ namespace Quaneno.Audio.Core
                     FileInfo.HasMarkOnly = reader.ReadByte() != 0;
                 }
 
-                // The stored mask count is skipped; the mask list is read using the used-channel
-                // count, so both lists must be the same length.
+                // The mask list is present from minor 4 on and is read using its stored count.
                 if (FileInfo.FileFormatVersion.Minor > 3)
                 {
-                    reader.ReadInt32();
+                    var maskCount = reader.ReadInt32();
                     FileInfo.QioMaskChannel = new List<int>();
-                    for (var index = 0; index < qioCannelCount; index++)
+                    for (var index = 0; index < maskCount; index++)
                         FileInfo.QioMaskChannel.Add(reader.ReadInt32());
                 }
 
@@ -246,8 +245,8 @@ namespace Quaneno.Audio.Core
         /// </summary>
         public long Serialize(RiffFileWriter writer)
         {
-            // Always writes the full, newest layout, with every optional field, whatever minor
-            // version was read.
+            // Writes the layout of the minor version that is stored, so the optional fields
+            // match what the reader expects for that minor version.
             long length = 0;
             length += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Minor);
             length += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Major);
@@ -265,19 +264,26 @@ namespace Quaneno.Audio.Core
             length += writer.WriteValue8(FileInfo.NoiseFilter);
             length += writer.WriteValue8(FileInfo.IsDifferentialMode);
             length += writer.WriteValue8(FileInfo.NoiseFilterEq);
-            length += writer.WriteValue8(NoiseFilterEqOptimizerTypeConverter.Convert(FileInfo.NoiseFilterEqValue));
+            if (FileInfo.FileFormatVersion.Minor > 0)
+                length += writer.WriteValue8(NoiseFilterEqOptimizerTypeConverter.Convert(FileInfo.NoiseFilterEqValue));
 
-            length += writer.WriteValue32(FileInfo.MarkIndex.Count);
-            length += FileInfo.MarkIndex.Sum(writer.WriteValue32);
-
-            length += writer.WriteValue8(FileInfo.HasMarkOnly);
-
-            // The reader ignores this count and reads as many entries as the used-channel count,
-            // so the two lists must be the same length for a round trip.
-            length += writer.WriteValue32(FileInfo.QioMaskChannel.Count);
-            for (int i = 0; i < FileInfo.QioMaskChannel.Count; i++)
+            if (FileInfo.FileFormatVersion.Minor > 1)
             {
-                length += writer.WriteValue32(FileInfo.QioMaskChannel[i]);
+                length += writer.WriteValue32(FileInfo.MarkIndex.Count);
+                length += FileInfo.MarkIndex.Sum(writer.WriteValue32);
+            }
+
+            if (FileInfo.FileFormatVersion.Minor > 2)
+                length += writer.WriteValue8(FileInfo.HasMarkOnly);
+
+            // The reader uses this count to read the mask entries.
+            if (FileInfo.FileFormatVersion.Minor > 3)
+            {
+                length += writer.WriteValue32(FileInfo.QioMaskChannel.Count);
+                for (int i = 0; i < FileInfo.QioMaskChannel.Count; i++)
+                {
+                    length += writer.WriteValue32(FileInfo.QioMaskChannel[i]);
+                }
             }
 
             // ExtraData is written last, after all known fields, matching where the reader takes
