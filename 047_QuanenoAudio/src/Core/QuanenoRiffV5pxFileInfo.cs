@@ -314,7 +314,7 @@ namespace Quaneno.Audio.Core
             // fields. Readers choose fields by the stored minor, so the stored minor must be high
             // enough to cover every field written here.
             var count = 0L;
-            count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Minor);
+            count += writer.WriteValue16((ushort)FileInfo.Version.Minor);
             count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Major);
             count += writer.WriteValue8(QuanenoRiffV5pxFileInfo.VoiceEncodingFactorConverter.Convert(FileInfo.Factor));
             count += writer.WriteValue32(FileInfo.SamplesPerSecond);
