@@ -174,7 +174,7 @@ namespace Quaneno.Audio.Core
         /// <returns>实际写入的字节</returns>
         public long Serialize(RiffFileWriter writer)
         {
-            // Every field up to minor 3 is always written, whatever the stored minor version is.
+            // Each field after the Qio channels is written only when the stored minor version covers it.
             var count = 0L;
             count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Minor);
             count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Major);
@@ -186,14 +186,21 @@ namespace Quaneno.Audio.Core
             // many entries.
             for (var i = 0; i < FileInfo.SoftwareQioChannelCount; i++)
                 count += writer.WriteValue32(FileInfo.SoftwareQioUsedChannel[i]);
-            count += writer.WriteValue32(FileInfo.MarkIndex.Count);
-            count += FileInfo.MarkIndex.Sum(index => writer.WriteValue32(index));
-            count += writer.WriteValue8(FileInfo.HasMarkOnly);
+            if (FileInfo.FileFormatVersion.Minor > 0)
+            {
+                count += writer.WriteValue32(FileInfo.MarkIndex.Count);
+                count += FileInfo.MarkIndex.Sum(index => writer.WriteValue32(index));
+            }
+            if (FileInfo.FileFormatVersion.Minor > 1)
+                count += writer.WriteValue8(FileInfo.HasMarkOnly);
             // QioMaskChannel must not be null here, unlike the V5PX writer, which turns null into
             // 0.
-            count += writer.WriteValue32(FileInfo.QioMaskChannel.Count);
-            for (var i = 0; i < FileInfo.QioMaskChannel.Count; i++)
-                count += writer.WriteValue32(FileInfo.QioMaskChannel[i]);
+            if (FileInfo.FileFormatVersion.Minor > 2)
+            {
+                count += writer.WriteValue32(FileInfo.QioMaskChannel.Count);
+                for (var i = 0; i < FileInfo.QioMaskChannel.Count; i++)
+                    count += writer.WriteValue32(FileInfo.QioMaskChannel[i]);
+            }
             // ExtraData must not be null.
             count += writer.Write(FileInfo.ExtraData, 0, FileInfo.ExtraData.Length);
             return count;
