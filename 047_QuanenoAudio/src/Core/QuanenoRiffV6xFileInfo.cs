@@ -270,7 +270,7 @@ namespace Quaneno.Audio.Core
         public long Serialize(RiffFileWriter writer)
         {
             var count = 0L;
-            // The writer always emits the minor 2 layout, whatever minor version is stored.
+            // The writer emits the layout that matches the stored minor version.
             count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Minor);
             count += writer.WriteValue16((ushort)FileInfo.FileFormatVersion.Major);
             count += writer.WriteValue8(QuanenoRiffV6xFileInfo.VoiceEncodingFactorConverter.Convert(FileInfo.Factor));
@@ -279,13 +279,19 @@ namespace Quaneno.Audio.Core
             count += writer.WriteValue8(NoiseFilterEqOptimizerTypeConverter.Convert(FileInfo.NoiseFilterEqValue));
             count += writer.WriteValue8(PlayModeConverter.Convert(FileInfo.PlayMode));
             count += writer.WriteValue8(FileInfo.HasHeader);
-            count += writer.WriteValue8(FileInfo.HasQio);
-            count += writer.WriteValue32(FileInfo.SoftwareQioChannelCount);
-            // SoftwareQioUsedChannel must hold at least SoftwareQioChannelCount entries.
-            for (var i = 0; i < FileInfo.SoftwareQioChannelCount; i++)
-                count += writer.WriteValue32(FileInfo.SoftwareQioUsedChannel[i]);
-            count += writer.WriteValue32(FileInfo.MarkIndex.Count);
-            count += FileInfo.MarkIndex.Sum(index => writer.WriteValue32(index));
+            if (FileInfo.FileFormatVersion.Minor > 0)
+            {
+                count += writer.WriteValue8(FileInfo.HasQio);
+                count += writer.WriteValue32(FileInfo.SoftwareQioChannelCount);
+                // SoftwareQioUsedChannel must hold at least SoftwareQioChannelCount entries.
+                for (var i = 0; i < FileInfo.SoftwareQioChannelCount; i++)
+                    count += writer.WriteValue32(FileInfo.SoftwareQioUsedChannel[i]);
+            }
+            if (FileInfo.FileFormatVersion.Minor > 1)
+            {
+                count += writer.WriteValue32(FileInfo.MarkIndex.Count);
+                count += FileInfo.MarkIndex.Sum(index => writer.WriteValue32(index));
+            }
             // ExtraData must not be null.
             count += writer.Write(FileInfo.ExtraData, 0, FileInfo.ExtraData.Length);
             return count;
