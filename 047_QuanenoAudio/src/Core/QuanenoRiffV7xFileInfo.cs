@@ -285,7 +285,7 @@ namespace Quaneno.Audio.Core
         }
         /// <summary>
         /// Returns the sum of the writer's return values, in the same field order the reader uses.
-        /// The EQ value byte is always written, so the output has the layout of minor 1 or later.
+        /// The EQ value byte is written only from minor 1 on, matching the layout the reader expects.
         /// </summary>
         public
         long
@@ -341,7 +341,13 @@ namespace Quaneno.Audio.Core
                     .NoiseFilterEq
                     )
 
-                + writer.WriteValue8 //noiseFilterEqValue
+                + (FileInfo
+                    .FileFormatVersion
+                    .Minor
+                    >
+                    0
+                    ?
+                    writer.WriteValue8 //noiseFilterEqValue
                     (
                     NoiseFilterEqOptimizerTypeConverter
                     .Convert
@@ -350,6 +356,8 @@ namespace Quaneno.Audio.Core
                         .NoiseFilterEqValue
                         )
                     )
+                    :
+                    0)
 
                 + writer.Write
                     (
