@@ -77,9 +77,9 @@ namespace Quaneno.Audio.Core
         /// <param name="start">Start Offset in Sample units.</param>
         /// <param name="length">Section length in Sample units.</param>
         public Byte[] GetSectionData ( Int32 start, Int32 length ) {
-            // The buffer size is computed from length minus start, so length here works as an end
-            // offset. Each sample takes 2 bytes.
-            var byteDatas = new Byte[ ( length - start ) * 2 ];
+            // The buffer size is computed from length alone, so length counts samples from start.
+            // Each sample takes 2 bytes.
+            var byteDatas = new Byte[ length * 2 ];
             Buffer.BlockCopy( this.SampleDatas.ToArray(), start * 2, byteDatas, 0, byteDatas.Length );
 
             return byteDatas.ToArray();
