@@ -633,7 +633,7 @@ namespace Quaneno.Audio.Decode
                 Scale = frameInfo.Item4,
                 Mode = isMuteMode ? VoiceEncodingFactor.Mute : nextMode,
                 Magnification = frameInfo.Item1,
-                IsMuteMode = false
+                IsMuteMode = isMuteMode
             });
             // A muted frame decodes as Mute but keeps the ADPCM mode chosen by its header in
             // NextMode. Frames that follow the mute run take their mode from there.
@@ -654,7 +654,7 @@ namespace Quaneno.Audio.Decode
                 Scale = frameInfo.Item4,
                 Mode = isMuteMode ? VoiceEncodingFactor.Mute : nextMode,
                 Magnification = frameInfo.Item1,
-                IsMuteMode = false
+                IsMuteMode = isMuteMode
             });
             if (isMuteMode) frameDatas[frameDatas.Count - 1].NextMode = nextMode;
 
