@@ -156,6 +156,7 @@ namespace Quaneno.Audio.Decode
             public override NY4VoiceDecodeActionResult Execute(NY4VoiceDecodeActionConfig config, VoiceEncodingFactor type, int offset)
             {
                 NY4VoiceDecodeActionResult result = base.Execute(config, type, offset);
+                if (result.DecodeType == VoiceEncodingFactor.PCM) return result;
                 ushort code;
                 if (!TryRead(ReadCode(config.BinaryReader, 1), 0, out code)) return result;
                 if ((code & 495) == 264)
