@@ -101,6 +101,7 @@ namespace Quaneno.Audio.Decode
                                     // and PCM decoding carries on.
                                     if ((data_H & 0x3E0) == 0x80)
                                     {
+                                        isBreakNextFrame = false;
                                         break;
                                     }
                                     if ((data_H & 0x320) == 0x20)
