@@ -154,8 +154,8 @@ namespace Quaneno.Audio.Decode
                             }
                         }
 
-                        // Only the inner loop is left here, so words after the end marker are
-                        // still read into later frames.
+                        // The inner loop is left here; the outer loop stops after this frame, so
+                        // words after the end marker are not read.
                         if (sameDataCount == 4)
                         {
                             break;
@@ -163,10 +163,11 @@ namespace Quaneno.Audio.Decode
                     }
                     // Frames left empty, for instance by marker removal, are skipped so the
                     // decoder never sees a frame without codes.
-                    if (frameData.DataList.Count == 0)
-                        continue;
+                    if (frameData.DataList.Count > 0)
+                        frameDatas.Add(frameData);
 
-                    frameDatas.Add(frameData);
+                    if (sameDataCount == 4)
+                        break;
                 }
                 return new DecodingResult
                 {
