@@ -145,6 +145,10 @@ namespace Quaneno.Audio.Decode
                                 // nibbles so the outer loop reads it as a command.
                                 while (nibble != 0xf)
                                 {
+                                    if (nibble == 0xff)
+                                    {
+                                        return new DecodingResult();
+                                    }
                                     pcmList.Add((short) ((CalculatePcmData(nibble, scale, scaleNumber, signCode) - 256) << 7));
                                     nibble = (byte) buffer.ReadByte();
                                     while (nibble == 0xf)
