@@ -1,3 +1,4 @@
+using System.Threading;
 using Quaneno.Core;
 using Quaneno.Audio.Encode.Factory;
 namespace Quaneno.Audio.Encode
@@ -9,7 +10,7 @@ namespace Quaneno.Audio.Encode
     abstract public class AbstractNXPSPIEncodingConfigure : AbstractSPIEncodingConfigure
     {
         protected AbstractNXPSPIEncodingConfigure(string filePath, VoiceEncodingFactor factor)
-            : base(filePath, factor)
+            : base(filePath, factor, CancellationToken.None)
         {
         }
 
