@@ -469,7 +469,7 @@ namespace Quaneno.Audio.Encode.Core.IxbeZo
                         double[] errorSumList = new double[sizeScaleLength];
                         for (byte size = 0; size < sizeScaleLength; size++)
                         {
-                            for (byte i = 0; i < tempsample.Count; i++)
+                            for (int i = 0; i < tempsample.Count; i++)
                             {
                                 // The very first 5-bit frame predicts from the midpoint 512. Later
                                 // ones continue from the previous frame's last decoded value.
