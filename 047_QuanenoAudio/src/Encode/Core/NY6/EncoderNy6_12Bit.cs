@@ -409,7 +409,7 @@ namespace Quaneno.Audio.Encode.Core.NY6 {
                     // Each sample is run through all 4 filters, and every residual is stored so
                     // the best filter can be chosen afterwards without encoding again.
                     int reg32 = (samples[i] << CN) + predictDly[delayIndex] * coef[delayIndex] + predictDly[delayIndex + 1] * coef[delayIndex + 1];
-                    reg32 >>= (CN + bsf);
+                    reg32 = (CN + bsf >= 0) ? reg32 >> (CN + bsf) : reg32 << -(CN + bsf);
                     temp_reg32[j] = reg32;
                     j++;
 
