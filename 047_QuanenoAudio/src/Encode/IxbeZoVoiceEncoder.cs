@@ -253,7 +253,7 @@ namespace Quaneno.Audio.Encode
                 }
 
                 //計算QIO佔有空間
-                int finalOffsetQIO1 = fileInfo.HasQio ? encodeResult.Count / 2 + (qio2.Length != 0 ? 3 : 0) : 0;//最後一個QIO位置
+                int finalOffsetQIO1 = fileInfo.HasQio ? (encodeResult.Count - (configure.HasEndCode ? 0 : 2)) / 2 + (qio2.Length != 0 ? 3 : 0) : 0;//最後一個QIO位置
                 // qio2 is only dereferenced here when finalOffsetQIO1 is non-zero, which needs
                 // HasQio. That short-circuit matters because qio1 and qio2 stay null when QIO is
                 // off. readIndex is where the second track begins: just past the first track.
@@ -335,8 +335,8 @@ namespace Quaneno.Audio.Encode
                 if (!configure.HasEndCode)
                 {
                     // Drops the two trailing end-code bytes. This assumes the encoder returned at
-                    // least two bytes. It runs after the QIO offset was computed from the full
-                    // length.
+                    // least two bytes. The QIO offset computed above already leaves out these
+                    // two bytes.
                     encodeResult.RemoveRange(encodeResult.Count - 2, 2);
                 }
 
