@@ -92,13 +92,13 @@ namespace Quaneno.Audio.Encode
 
         /// <summary>
         /// Returns three flags; every caller shown reads Item2 as bandwidth OK and Item3 as factor
-        /// OK. Only PCM and PCMV are checked against the sample rate.
+        /// OK. Only SBC and SBC2 are checked against the sample rate.
         /// </summary>
         public static Tuple<bool, bool, bool> Verify(int sampleRate, VoiceEncodingAlgorithm algorithm, VoiceEncodingBandwidth bandwidth, VoiceEncodingFactor factor)
         {
-            // Any algorithm other than PCM or PCMV passes unconditionally, so its bandwidth and
-            // factor are never checked here.
-            if (!new[] { VoiceEncodingAlgorithm.PCM, VoiceEncodingAlgorithm.PCMV }.Any(item => algorithm == item))
+            // Any algorithm other than SBC or SBC2 passes unconditionally, as in
+            // NX1SampleCountRomSizeConfig, since only subband coding has these rules.
+            if (!new[] { VoiceEncodingAlgorithm.SBC, VoiceEncodingAlgorithm.SBC2 }.Any(item => algorithm == item))
                 return Tuple.Create(true, true, true);
 
             return Rule.VerifySubbandSetting(sampleRate, bandwidth, factor);
