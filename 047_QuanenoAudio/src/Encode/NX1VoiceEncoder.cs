@@ -624,6 +624,12 @@ namespace Quaneno.Audio.Encode
             var encodedInformation = encoder.Encode_ULaw(source, configure.NoiseFilterEq, true, IsSupportedQio(configure.EnableQio, false, null, source), configure.FillChannel, source.FileType == FileType.WAV ? configure.IoUsedChannel : new List<int>(), handler, configure.Token);
             var buffer = encodedInformation.Item1.ToArray();
 
+            if (configure.Token.IsCancellationRequested)
+                throw new FaultException<EncodingResultCode>(EncodingResultCode.CANCEL_ENCODING);
+
+            if (buffer.Length == 0)
+                return new SPIEncodingResult(EncodingResultCode.VOICE_ENCODING_ERROR, configure.FilePath, null);
+
             result.Data = buffer.ToList();
             result.Factor = configure.Factor;
 
