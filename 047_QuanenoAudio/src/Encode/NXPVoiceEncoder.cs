@@ -354,7 +354,7 @@ namespace Quaneno.Audio.Encode
                 // Splitting needs the sample data, so a raw source that holds only format cannot
                 // be estimated when Split is set.
                 if ((config.Split && config.IsReadFormat) || 
-                    !this.VerifyFileSupport(new NXPFileConfig(iFileRomSizeConfig.RawAudioSource)))
+                    this.VerifyFileSupportResult(new NXPFileConfig(iFileRomSizeConfig.RawAudioSource)).Code != EncodingResultCode.OK)
                 {
                     return -1;
                 }
@@ -368,7 +368,7 @@ namespace Quaneno.Audio.Encode
 
                 // A format-only read is enough unless splitting, because splitting needs the
                 // sample data.
-                if (!this.VerifyFileSupport(new NXPFileConfig(config.FilePath, !config.Split && config.IsReadFormat)))
+                if (this.VerifyFileSupportResult(new NXPFileConfig(config.FilePath, !config.Split && config.IsReadFormat)).Code != EncodingResultCode.OK)
                 {
                     return -1;
                 }
