@@ -250,8 +250,8 @@ namespace Quaneno.Audio.Encode.NY3
                     ushort tmp = (ushort)((ushort)(wavInfo.SampleDatas[i] + 32768) & 0xFFFF);
                     // Keeps the top 9 bits of the offset sample, giving a value from 0 to 0x1FF.
                     ushort tmp2 = (ushort)((tmp >> 7) & 0x1FF);
-                    // When bit 0x100 of the offset sample is set, adds one, but never past 0x1FF.
-                    if ((tmp & 0x100) == 0x100)
+                    // When bit 0x40 of the offset sample is set, adds one, but never past 0x1FF.
+                    if ((tmp & 0x40) == 0x40)
                     {
                         if (tmp2 != 0x1FF)
                         {
@@ -288,7 +288,7 @@ namespace Quaneno.Audio.Encode.NY3
                 for (int i = 0; i < wavInfo.SampleDatas.Length; i++)
                 {
                     // 9bit
-                    ushort tmp2 = (ushort)((((wavInfo.SampleDatas[i] + 0x40) >> 7) + 0x100) & 0xFFFF);
+                    ushort tmp2 = (ushort)Math.Min((((wavInfo.SampleDatas[i] + 0x40) >> 7) + 0x100) & 0xFFFF, 0x1FF);
                     sourceDatas.Add(tmp2);
                     encodeDatas.Add(tmp2);
                 }
