@@ -248,7 +248,7 @@ namespace Quaneno.Audio.Encode.NY3
 			byte Value = (byte)(prevDecodedData > data ? 0 : 0x10);
 			byte tmpData = (byte)Math.Abs(data - prevDecodedData);
 			if (tmpData > Max) return (byte)(MaxCompressValue | Value);
-			if (tmpData < Min) return (byte)(MinCompressValue | Value);
+			if (tmpData <= Min) return (byte)(MinCompressValue | Value);
 			// Finds the interval (scale[i], scale[i+1]] that holds the step and returns code i.
 			// This assumes the scale table is in ascending order.
 			for (int i = 0; i < _scaler[type].Count - 1; i++)
