@@ -152,8 +152,8 @@ namespace Quaneno.Audio.Encode.NY3
                                                   // nibble.
                                                   tempDatas[j].Add((byte)((frameDatas[j].ScaleCode << 4) | frameDatas[j].DataList[0]));
                                                   // Samples after the first are packed two per byte.
-                                                  // The last sample is written separately below with a
-                                                  // 7 in its high nibble.
+                                                  // When the count is even, the last sample is written
+                                                  // separately below with a 7 in its high nibble.
                                                   for (var i = 1; i < frameDatas[j].DataList.Count - 1; i += 2)
                                                   {
                                                       // 0xF in QIOData means no control code for that
@@ -179,7 +179,10 @@ namespace Quaneno.Audio.Encode.NY3
                                                           tempDatas[j].Add((byte)((qio << 4) | frameDatas[j].DataList[i + 1]));
                                                       }
                                                   }
-                                                  tempDatas[j].Add((byte)(((byte)(7 << 4)) | frameDatas[j].DataList[frameDatas[j].DataList.Count - 1]));
+                                                  if (frameDatas[j].DataList.Count % 2 == 0)
+                                                  {
+                                                      tempDatas[j].Add((byte)(((byte)(7 << 4)) | frameDatas[j].DataList[frameDatas[j].DataList.Count - 1]));
+                                                  }
                                               });
             foreach (var t in tempDatas)
             {
@@ -253,7 +256,10 @@ namespace Quaneno.Audio.Encode.NY3
                                                           tempDatas[j].Add((byte)frameDatas[j].DataList[i + 1]);
                                                       }
                                                   }
-                                                  tempDatas[j].Add((byte)frameDatas[j].DataList[frameDatas[j].DataList.Count - 1]);
+                                                  if (frameDatas[j].DataList.Count % 2 == 0)
+                                                  {
+                                                      tempDatas[j].Add((byte)frameDatas[j].DataList[frameDatas[j].DataList.Count - 1]);
+                                                  }
                                                   // 0x0F closes each frame.
                                                   tempDatas[j].Add(0x0F);
                                               });
