@@ -86,7 +86,9 @@ namespace Quaneno.Audio.Encode.NY3
             { VoiceEncodingFactor.Level_11,6},
             { VoiceEncodingFactor.Level_12,4},
         };
+        [ThreadStatic]
         private static int _maxScalerCount;
+        [ThreadStatic]
         private static int _maxScalrNumber;
 
         internal NY3LAEncoder(EncodeAudioSource wavInfo) : base(wavInfo, ChipSeries.NX500)
@@ -130,8 +132,8 @@ namespace Quaneno.Audio.Encode.NY3
 
             var scalers = Scale[optionType];
 
-            // These static fields are shared by every instance. Encoders for different option
-            // types running at the same time would overwrite each other's table sizes.
+            // These static fields are kept per thread, so encoders for different option types
+            // running at the same time keep their own table sizes.
             _maxScalerCount = scalers.GetLength(0);
             _maxScalrNumber = scalers.GetLength(1);
 
@@ -662,14 +664,15 @@ namespace Quaneno.Audio.Encode.NY3
                     throw new FaultException<EncodingResultCode>(EncodingResultCode.CANCEL_ENCODING);
                 }
                 var temp = new List<byte>();
+                datas = 0;
                 int j;
                 for (j = 0; j < pioCountTable[type]; j++)
                 {
                     // The Second group reads channels 3 and up, shifted right by 3 so they line up
                     // with the First group's bit positions.
                     temp.Add((byte)(pioDatas[j + ((int)type == 0 ? 0 : 3)][1] >> ((int)type == 0 ? 0 : 3)));
-                    // datas is not reset before this accumulation, so the Second group's first
-                    // code also includes the bits left over from the First group.
+                    // datas is reset before this accumulation, so each group's first code holds
+                    // only its own channels' bits.
                     datas |= temp[j];
                 }
 
