@@ -6,7 +6,7 @@ namespace Quaneno.Audio.Encode.NY3
     /// </summary>
     internal enum SignEV : byte
     {
-        PATTERN_TONE = 0x1B, PATTERN_SILENT = 0x19, PATTERN_EXTEND = 0x05,
+        PATTERN_TONE = 0x1B, PATTERN_SILENT = 0x19, PATTERN_EXTEND = 0x1C,
         PATTERN_EXTEND_REPEAT = 0x1A,
         PATTERN_PCM = 0x1E, ACTIVE = 0x1F, SYNC_C1 = 0x1F,
         SYNC_C2 = 0x10, SYNC_C3 = 0x3E, SYNC_END = 0x1F
