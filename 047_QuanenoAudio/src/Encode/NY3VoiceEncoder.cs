@@ -103,8 +103,8 @@ namespace Quaneno.Audio.Encode
                 }
                 var rawData = new EncodeAudioSource(source);
                 var encodingResult = new NY3EncodingResult(EncodingResultCode.OK, source);
-                // Only assigned inside the switch. A series not listed below leaves EvData and
-                // OtpData unset, yet the result still returns OK.
+                // Only assigned inside the switch. A series not listed below throws from the
+                // default case, so no OK result is returned for it.
                 CompressDataResult ret;
 
                 switch (nY3EncodingConfigure.Series)
@@ -212,6 +212,8 @@ namespace Quaneno.Audio.Encode
                         encodingResult.OtpData = ret.Datas[EncodeType.OTP];
                         encodingResult.AlignmentAddressCount = ret.AlignmentAddressCount;
                         break;
+                    default:
+                        throw new Exception("NY3 not support this function.");
 
                 }
                 // Code is set to OK at construction and not changed in between, so this only
