@@ -146,6 +146,7 @@ namespace Quaneno.Audio.Encode.NY4
 			// starts from empty lists.
 			_QioDataTable.Clear();
 			_sampleHasQio.Clear();
+			_QioModuleData1.Clear();
 		}
 
 		/// <summary>
@@ -743,6 +744,8 @@ namespace Quaneno.Audio.Encode.NY4
 					runLength++;
 				}
 			}
+			values.Add(current);
+			lengths.Add(runLength);
 			// Rounding to the nearest multiple passes the amount moved on to the next run, so the
 			// total length stays the same. With rate 4 and runs of 6 and 3, the first becomes 8
 			// and the second 3-2=1, which rounds to 0.
