@@ -983,7 +983,7 @@ namespace Quaneno.Audio.Encode.NY4
         {
             // signalTypes holds each channel's last non-NONE state, so a NONE sample keeps the
             // previous level in the packed byte.
-            var signalTypes = new QIOSignalType[8];
+            var signalTypes = new QIOSignalType[Math.Max(8, channelLength)];
 
             var sampleHasQio = new List<bool>();
             var qioDatas = new List<byte>();
