@@ -142,9 +142,9 @@ namespace Quaneno.Audio.Encode.NY4
                     break;
                 }
 
-                // The last frame is left out here again, because the skip loop above may stop on
-                // it.
-                if (info.FrameIndex < source.FrameCount - 1)
+                // The first and last frames are left out here again, because the skip loop above
+                // may stop on them.
+                if (info.FrameIndex != 0 && info.FrameIndex < source.FrameCount - 1)
                 {
                     // 最終フレームではない
                     // リストに追加
@@ -783,9 +783,9 @@ namespace Quaneno.Audio.Encode.NY4
                         dwFrameIndex++;
 
                         // Mute, QIO-free frames that follow are joined into one run. This stops
-                        // before the final frame, because the main loop never reaches FrameCount -
-                        // 1.
-                        while (source.CheckMuteFrameArray[dwFrameIndex + 1] && source.QIOCountInFrameArray[dwFrameIndex + 1] == 0)
+                        // before the final frame, which the tail code after the main loop encodes.
+                        while (dwFrameIndex + 1 < source.FrameCount - 1
+                            && source.CheckMuteFrameArray[dwFrameIndex + 1] && source.QIOCountInFrameArray[dwFrameIndex + 1] == 0)
                         {
                             if (cancellationToken.IsCancellationRequested)
                             {
@@ -1556,6 +1556,11 @@ namespace Quaneno.Audio.Encode.NY4
 
                         dwPosition++;
                         Encodedcount = 1;
+                    }
+                    else if (forcedToPCMNum < forcedToPCMFrameIndexList.Count - 1)
+                    {
+                        forcedToPCMNum++;
+                        forcedToPCMNextTableIndex = forcedToPCMFrameIndexList[forcedToPCMNum];
                     }
 
                     // The raw block breaks the slot pairing, the same as the run-length boundary
