@@ -4520,7 +4520,7 @@ namespace Quaneno.Audio.Encode.NY5
                                          : TempEncodedVector[Current_temp_IndexInArray];
                             tempData = (ushort)(curBuf < 0 ? (-curBuf & 0x1F) | 0x10 : curBuf & 0x1F);
 
-                            if (dataPositionMask[(2 * nFillPosition)] == 1)
+                            if ((2 * nFillPosition) < dataPositionMask.Length && dataPositionMask[(2 * nFillPosition)] == 1)
                             {
                                 curBuf = 0x10;
                             }
