@@ -60,7 +60,7 @@ namespace Quaneno.Audio.Encode.NY5
                             break;
                     }
 
-                    if (a < 0)
+                    if (a < 0 && sign != 0)
                     {
                         // Unlike D4, the column is sign itself, not sign * 2.
                         scrn[i] = (short)(oldscrn - Scale.DifferentialTable[scale, sign]);
