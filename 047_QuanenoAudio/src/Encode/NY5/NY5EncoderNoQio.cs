@@ -189,9 +189,8 @@ namespace Quaneno.Audio.Encode.NY5
             double[] normalError = new double[64];
             double[] accumulatedError = new double[64];
             short[,] encodedSample = new short[64, sampleCount];
-            // Allocating sampleCount - 2 entries means sampleCount must be at least 2. A shorter
-            // count gives a negative array size, which throws.
-            short[,] encodedSamplePrev = new short[64, sampleCount - 2];
+            // Allocates sampleCount - 2 entries, or none when sampleCount is below 2.
+            short[,] encodedSamplePrev = new short[64, Math.Max(sampleCount - 2, 0)];
             double[] baseweight = new double[sampleCount];
             short[] diffSample = new short[sampleCount];
             double baseNormalError = Double.MaxValue;
@@ -238,7 +237,7 @@ namespace Quaneno.Audio.Encode.NY5
                     throw new FaultException<EncodingResultCode>(EncodingResultCode.CANCEL_ENCODING);
                 }
                 short[] decodedSample = new short[sampleCount];
-                short[] decodedSamplePrev = new short[sampleCount - 2];
+                short[] decodedSamplePrev = new short[Math.Max(sampleCount - 2, 0)];
                 error[j] = 0.0;
                 // Differential prediction continues from the last decoded sample already
                 // committed. This needs _decodedVector.Count to equal startIndex, which is why
