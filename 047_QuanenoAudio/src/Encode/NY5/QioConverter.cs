@@ -744,7 +744,7 @@ namespace Quaneno.Audio.Encode.NY5
                                 i++;
                             }
                         }
-                        else if ((byte)(HLRn & HLRn1) == 0)
+                        else if ((HLRn & HLRn1) == 0)
                         {
                             for (var m = 0; m < this._syncs.Count; m++)
                             {
