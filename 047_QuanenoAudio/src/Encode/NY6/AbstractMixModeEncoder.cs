@@ -145,7 +145,7 @@ namespace Quaneno.Audio.Encode.NY6
                         var baseRom = CalculateRomSize(source, Reselcet, lastfactor);
                         // Compared as truncated integers, so estimates differing by less than one
                         // per-mille count as equal.
-                        return (int)pre <= (int)baseRom ? this.CalculateMixModeResult(source, Reselcet, lastfactor, cancellationToken) : mixCodeResult;
+                        return (int)pre <= (int)baseRom ? mixCodeResult : this.CalculateMixModeResult(source, Reselcet, lastfactor, cancellationToken);
                     }
                     else
                         return mixCodeResult;
@@ -247,10 +247,10 @@ namespace Quaneno.Audio.Encode.NY6
                 short _ZCR = 0;
                 // Takes the magnitude of the frame's last sample, which counts as a padded zero
                 // when the final frame is partial.
-                int _endPHis = Math.Abs(_32Frame[31]);
+                int _endPHis = Math.Abs((int)_32Frame[31]);
                 for (int _ZCR4_i = 0; _ZCR4_i < _32Frame.Length; _ZCR4_i++)
                 {
-                    _preFrameVolume += Math.Abs(_32Frame[_ZCR4_i]);
+                    _preFrameVolume += Math.Abs((int)_32Frame[_ZCR4_i]);
 
                     int _currentSymbol = Math.Sign(_32Frame[_ZCR4_i]);
                     // Only non-negative against negative counts as a crossing, so 0 and positive
@@ -404,7 +404,7 @@ namespace Quaneno.Audio.Encode.NY6
                                     else
                                     {
                                         _missmatch = _missmatch > _lastMissmatch ? _lastMissmatch : _missmatch;
-                                        if (_missmatch <= _lastMissmatch)
+                                        if (_missmatch >= _lastMissmatch)
                                             lastFactor = VoiceEncodingFactor.Adpcm4;
                                     }
                                 }
