@@ -498,10 +498,10 @@ namespace Quaneno.Audio.Encode.NY6
                     int di = fty * 2;
 
                     // The sample is scaled up by 2^6, and the filter terms are added to form the
-                    // residual for this predictor. The result is then scaled back down, including
+                    // residual for this predictor. The result is then rescaled by fshift and
                     // the block exponent xop.
                     int over_reg32 = (sample[samIndex] << fshift) + (predictDly[di] * table[di]) + (predictDly[di + 1] * table[di + 1]);
-                    over_reg32 >>= fshift + xop;
+                    over_reg32 = fshift + xop >= 0 ? over_reg32 >> (fshift + xop) : over_reg32 << -(fshift + xop);
                     datasss[indexX++] = over_reg32;
                     int cx1 = Math.Abs(over_reg32);
                     if (cx1 > bMax[fty])
