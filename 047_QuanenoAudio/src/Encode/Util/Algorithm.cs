@@ -119,8 +119,8 @@ namespace Quaneno.Audio.Encode.Util
                 if (!TryReadData(memoryMappedConfig, out byte[] data)) return Tuple.Create(false, default(double[]));
 
                 // Eight bytes per double. Trailing bytes that do not make up a whole double are
-                // dropped, for example 20 bytes → 2 values. A null result from a failed read
-                // throws here.
+                // dropped, for example 20 bytes → 2 values. A failed read has already returned
+                // above.
                 var result = new double[data.Length / 8];
                 Buffer.BlockCopy(data, 0, result, 0, result.Length * 8);
 
@@ -188,8 +188,8 @@ namespace Quaneno.Audio.Encode.Util
                     ProcessKill(memoryMappedConfig, process);
                 }))
                 {
-                    // A read failure after a successful signal can still yield null here, because
-                    // TryReadData returns true with null data.
+                    // A read failure after a successful signal returns an empty array here, because
+                    // TryReadData then returns false.
                     if (!TryReadData(memoryMappedConfig, out short[] data)) return new short[] { };
 
                     process.WaitForExit();
@@ -1170,8 +1170,7 @@ namespace Quaneno.Audio.Encode.Util
         /// Handshake with the decoder: blocks on the input semaphore until the decoder signals (or
         /// cancellation releases it), reads a 4-byte length then that many bytes of T from the
         /// output map, and finally releases the output semaphore so the decoder can exit. Returns
-        /// false only on cancellation; a read failure still returns true with outData null or
-        /// partly filled.
+        /// false on cancellation or when the output map cannot be opened or read.
         /// </summary>
         private static bool TryReadData<T>(MemoryMappedConfigure config, out T[] outData) where T : unmanaged
         {
@@ -1189,6 +1188,7 @@ namespace Quaneno.Audio.Encode.Util
             // produced.
             if (config.Token.IsCancellationRequested) return false;
 
+            var readFailed = false;
             try
             {
                 config.OutputMemoryMappedFile = MemoryMappedFile.OpenExisting(config.OutputMemoryMappedFileName);
@@ -1239,7 +1239,7 @@ namespace Quaneno.Audio.Encode.Util
                     }
                 }
             }
-            catch { }
+            catch { readFailed = true; }
 
             try
             {
@@ -1251,7 +1251,7 @@ namespace Quaneno.Audio.Encode.Util
             }
             catch { }
 
-            return true;
+            return !readFailed;
         }
 
         private static void DeleteFile(string filePath)
