@@ -11,8 +11,8 @@ namespace Quaneno.Audio.Encode.Util
             var len = Marshal.SizeOf(obj);
             var bytes = new byte[len];
             IntPtr ptr = Marshal.AllocHGlobal(len);
-            // Passing true frees any contents already at the pointer before the copy.
-            Marshal.StructureToPtr(obj, ptr, true);
+            // Passing false leaves the freshly allocated memory untouched before the copy.
+            Marshal.StructureToPtr(obj, ptr, false);
             Marshal.Copy(ptr, bytes, 0, len);
             Marshal.FreeHGlobal(ptr);
             return bytes;
