@@ -396,7 +396,7 @@ namespace Quaneno.Audio.Encode.VALRATRA
                 {
                     Int32 posi = frame.DataList[0] & 0x1f;
                     int p = Scale.Scalar_Table_6Bit[frame.ScaleCode, posi - 1];
-                    int n = Scale.Scalar_Table_6Bit[frame.ScaleCode, posi + 1];
+                    int n = Scale.Scalar_Table_6Bit[frame.ScaleCode, Math.Min(posi + 1, 31)];
                     if ((frame.DataList[0] & 0x20) > 0)
                     {
                         p = -p;
@@ -411,7 +411,7 @@ namespace Quaneno.Audio.Encode.VALRATRA
                     }
                     // Keeps only the sign bit, then puts in the new index.
                     frame.DataList[0] = frame.DataList[0] & 0x20;
-                    frame.DataList[0] = (Math.Abs(c - p) > Math.Abs(c - n)) ? (frame.DataList[0] | (posi + 1)) : (frame.DataList[0] | (posi - 1));
+                    frame.DataList[0] = (posi < 31 && Math.Abs(c - p) > Math.Abs(c - n)) ? (frame.DataList[0] | (posi + 1)) : (frame.DataList[0] | (posi - 1));
                 }
             }
             else if (frame.FrameType == NY7FrameType.TYPE_PCM_FRAME)
