@@ -53,9 +53,9 @@ namespace Quaneno.Audio.Idb2
             // 產生Release Section
             ConvertEnvFormat(ReleaseData, ref envData);
 
-            // AdData must not be empty here, even though an empty AdData is allowed for the count
-            // above.
-            var initialValue = AdData[0].EnvValue;
+            // The initial value is taken from the first section that has data, since an empty
+            // AdData is allowed for the count above.
+            var initialValue = (AdData.Count != 0 ? AdData : SustainData.Count != 0 ? SustainData : ReleaseData)[0].EnvValue;
 
             using (var en6Dataprint = new En6DataPrint(this.OutputFile))
             {
