@@ -104,6 +104,10 @@ namespace Quaneno.Audio.Idb2.MetaData
 
             // A head-only patch with no envelope gets a flat 100% envelope spanning the whole
             // source file. This adds the points to the stored list itself.
+            if (this.SynthesizedAmplitudePoints == null)
+            {
+                this.SynthesizedAmplitudePoints = new List<AmplitudeNode>();
+            }
             if ((this.SynthesizedAmplitudePoints.Count == 0) && (this.UsedWaveMode == SourceWaveMode.HeadOnly))
             {
                 SynthesizedAmplitudePoints.Add(new AmplitudeNode(0, 100));
