@@ -133,8 +133,9 @@ namespace Quaneno.Audio.Idb2
                 }
 
                 var hasSample = false;
+                isGlobalZone = false;
                 var subPatchInfo = new SubPatchInfo();
-                var envelopeInfo = new EnvelopeInfo();
+                var envelopeInfo = globalEnvelopeInfo.Clone() as EnvelopeInfo;
                 foreach (var zoneGenerator in zone.Generators)
                 {
                     switch (zoneGenerator.GeneratorType)
