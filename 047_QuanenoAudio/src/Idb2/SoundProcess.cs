@@ -376,15 +376,15 @@ namespace Quaneno.Audio.Idb2
         /// </summary>
         private static short[] Resample(short[] inData, double factor, int inCount)
         {
-            int inOffset = 0;
+            long inOffset = 0;
             List<short> outputSampleRateList = new List<short>();
             long deltaS = (int)((1 / factor) * 4096 + 0.5);
-            long offsetW = inOffset + ((1 << 12) * inCount);
+            long offsetW = inOffset + ((1L << 12) * inCount);
 
             while (inOffset < offsetW)
             {
-                int nOffset = inOffset & 0xfff;
-                int index = inOffset >> 12;
+                int nOffset = (int)(inOffset & 0xfff);
+                int index = (int)(inOffset >> 12);
 
                 short save1 = inData[index];
                 int save2 = inData[index + 1];
@@ -395,7 +395,7 @@ namespace Quaneno.Audio.Idb2
                 int temp = temp1 + save2;
                 outputSampleRateList.Add((short)(temp >> 12));
 
-                inOffset += (int)deltaS; //累加
+                inOffset += deltaS; //累加
             }
 
             return outputSampleRateList.ToArray();
