@@ -575,9 +575,14 @@ namespace Quaneno.Audio.Idb3
 			if (subPatch.HasAdPatch)
 			{
 				var synthesizeNode1 = new AmplitudeNode(0, 100, AmplitudeNodeType.Line);
-				// Head length in milliseconds, using the rate after any resampling while the byte
-				// length is from before it.
-				var v = (double)subPatch.AdPatch.Length / 2 / subPatch.SampleRate;
+				// Head length in milliseconds; after a resample the head sample count is scaled by
+				// the ratio of sample counts so it matches the new rate.
+				var headSamples = (double)subPatch.AdPatch.Length / 2;
+				if (reampleLoop.Item1)
+				{
+					headSamples = headSamples * sampleCount / ((double)(subPatch.AdPatch.Length + (subPatch.HasSrPatch ? subPatch.SrPatch.Length : 0)) / 2);
+				}
+				var v = headSamples / subPatch.SampleRate;
 				var synthesizeNode2 = new AmplitudeNode(v * 1000, 100, AmplitudeNodeType.Line);
 				patch.SynthesizeNodes.Add(synthesizeNode1);
 				patch.SynthesizeNodes.Add(synthesizeNode2);
@@ -596,9 +601,9 @@ namespace Quaneno.Audio.Idb3
 					loopActualTime *= 1000;
 
 					// Short loops are stretched to a whole multiple of the loop time of at least
-					// 10 ms, e.g. a 3 ms loop becomes 12 ms; a zero-length loop would never leave
-					// the while.
-					if (loopActualTime < 10)
+					// 10 ms, e.g. a 3 ms loop becomes 12 ms; a loop of zero or negative length is
+					// left as it is.
+					if (loopActualTime > 0 && loopActualTime < 10)
 					{
 						var n = 2;
 						var p = loopActualTime;
@@ -651,7 +656,7 @@ namespace Quaneno.Audio.Idb3
 					var loopActualTime = (double)(patch.LoopRange.EndIndex - patch.LoopRange.StartIndex + 1) / subPatch.SampleRate;
 					loopActualTime *= 1000;
 
-					if (loopActualTime < 10)
+					if (loopActualTime > 0 && loopActualTime < 10)
 					{
 						var n = 2;
 						var p = loopActualTime;
