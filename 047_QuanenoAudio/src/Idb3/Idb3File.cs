@@ -54,7 +54,7 @@ namespace Quaneno.Audio.Idb3
         /// <exception cref="Exception">The specified idb3 file is not valid.</exception>
         public Idb3File(string filePath)
         {
-            using (var fStream = new FileStream(filePath, FileMode.Open))
+            using (var fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 if (!Read(fStream))
                 {
@@ -90,7 +90,7 @@ namespace Quaneno.Audio.Idb3
 
         public bool Read(string filePath)
         {
-            using (var fStream = new FileStream(filePath, FileMode.Open))
+            using (var fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 return Read(fStream);
             }
