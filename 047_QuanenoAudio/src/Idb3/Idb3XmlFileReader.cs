@@ -432,7 +432,7 @@ namespace Quaneno.Audio.Idb3
             var synthesizeWavTimeAttribute = subPatchElement.Attribute(name: "SynthesizeWavTime");
             if (synthesizeWavTimeAttribute != null)
             {
-                subPatch.SynthesizedWavTime = Convert.ToDouble(value: synthesizeWavTimeAttribute.Value);
+                subPatch.SynthesizedWavTime = Convert.ToDouble(value: synthesizeWavTimeAttribute.Value, provider: CultureInfo.InvariantCulture);
             }
 
             var pitchElement = subPatchElement.Element(name: "Pitch");
@@ -651,13 +651,13 @@ namespace Quaneno.Audio.Idb3
                     var abscissaAttribute = node.Attribute(name: "Abscissa");
                     if (abscissaAttribute != null)
                     {
-                        abscissa = Convert.ToDouble(value: abscissaAttribute.Value);
+                        abscissa = Convert.ToDouble(value: abscissaAttribute.Value, provider: CultureInfo.InvariantCulture);
                     }
 
                     var ordinateAttribute = node.Attribute(name: "Ordinate");
                     if (ordinateAttribute != null)
                     {
-                        ordinate = Convert.ToDouble(value: ordinateAttribute.Value);
+                        ordinate = Convert.ToDouble(value: ordinateAttribute.Value, provider: CultureInfo.InvariantCulture);
                     }
 
                     var typeAttribute = node.Attribute(name: "Type");
@@ -797,7 +797,7 @@ namespace Quaneno.Audio.Idb3
                 var delayAttribute = vibratoElement.Attribute(name: "Delay");
                 if (delayAttribute != null)
                 {
-                    vibratoConfig.Delay = Convert.ToDouble(value: delayAttribute.Value);
+                    vibratoConfig.Delay = Convert.ToDouble(value: delayAttribute.Value, provider: CultureInfo.InvariantCulture);
                 }
             }
 
