@@ -266,6 +266,10 @@ namespace Quaneno.Audio.Md2
         {
             private const string myChunkId = "mhdr";
 
+            /// <summary>Song titles already written in the current 'mhdr' list</summary>
+            [ThreadStatic]
+            private static Dictionary<string, Md2MidiFile> titleKeys;
+
             #region 'MHDr' LIST チャンクを書き出す
 
             /// <summary>
@@ -276,6 +280,7 @@ namespace Quaneno.Audio.Md2
                 long posSizePartHead = writer.Position;
                 writer.WriteListChunkHeader(myChunkId, 0);
 
+                titleKeys = new Dictionary<string, Md2MidiFile>();
                 // Sum calls Write once per song, in order, so the 'midi' lists follow the order of
                 // the collection. An empty collection leaves an empty 'mhdr' list of size 0.
                 int size = midiFileInfoCollection.Sum(md2MidiFileInfo => MidiHeaderItemsChunkWriter.Write(writer, md2MidiFileInfo));
@@ -313,7 +318,7 @@ namespace Quaneno.Audio.Md2
                 /// </summary>
                 public static int Write(Riff.RiffFileWriter writer, Md2MidiFile midiFile)
                 {
-                    var keys = new Dictionary<string, Md2MidiFile>();
+                    var keys = titleKeys ?? new Dictionary<string, Md2MidiFile>();
 
                     long posSizePartHead = writer.Position;
                     writer.WriteListChunkHeader("midi", 0);
