@@ -24,13 +24,13 @@ namespace Quaneno.Audio.Midi
             get
             {
                 // The getter never returns an empty list. On the first read of an empty list it
-                // stores 1,000,000 microseconds per quarter note at tick 0, which is 60 BPM, and
+                // stores 500,000 microseconds per quarter note at tick 0, which is 120 BPM, and
                 // that entry stays in the list.
                 if (_tempoEventList.Count == 0)
                 {
                     // MIDIファイルにデフォルトテンポ（Format SMF Level 0, Format SMF Level 1)
                     // 未定義の場合相当のテンポ情報を付与する。
-                    _tempoEventList.Add(new TempoEvent(1000000, 0));
+                    _tempoEventList.Add(new TempoEvent(500000, 0));
                 }
 
                 return _tempoEventList;
@@ -584,9 +584,9 @@ namespace Quaneno.Audio.Midi
         protected void OverMaxChannelList(NoteOnEvent currentNote, int limitedMaxChannel)
         {
             var simultaneousKeyPressCount = 0; //同時に押鍵している数の初期化
-            // Track 0 is skipped, and notes without an off event never count. Each call scans
+            // Every track is scanned, and notes without an off event never count. Each call scans
             // every note, so checking all notes takes quadratic time.
-            for (var track = 1; track < Tracks; track++)
+            for (var track = 0; track < Tracks; track++)
             {
                 foreach (var midiEvent in Events.GetTrackEvents(track))
                 {
