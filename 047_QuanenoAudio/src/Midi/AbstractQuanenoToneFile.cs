@@ -19,10 +19,10 @@ namespace Quaneno.Audio.Midi
 
 		#region 构造函数
 		/// <summary>
-		/// The stream opened here is never disposed in this class; the base is given false as its
+		/// The file is read into memory here, so no file handle stays open; the base is given false as its
 		/// second argument.
 		/// </summary>
-		protected AbstractQuanenoToneFile(string midiFile) : this(new FileStream(midiFile, FileMode.Open, FileAccess.Read), midiFile) { }
+		protected AbstractQuanenoToneFile(string midiFile) : this(new MemoryStream(File.ReadAllBytes(midiFile)), midiFile) { }
 
 		protected AbstractQuanenoToneFile(Stream stream, string fileName) : base(stream, false)
 		{
