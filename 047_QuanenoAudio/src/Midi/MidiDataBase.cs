@@ -160,6 +160,7 @@ namespace Quaneno.Audio.Midi
                 else
                 {
                     // チャンネル情報と絶対時間でパッチ判定
+                    noteOnData = new NoteOnData(noteOnEvent, 0);
                     foreach (var changeEvent in _patchChangeEvents)
                     {
                         if (noteOnEvent.Channel == changeEvent.Channel && noteOnEvent.AbsoluteTime >= changeEvent.AbsoluteTime)
