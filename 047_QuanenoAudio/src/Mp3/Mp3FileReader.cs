@@ -111,9 +111,9 @@ namespace Quaneno.Audio.Mp3
                         short[] array = new short[] { };
                         if (!isReadFormat)
                         {
-                            // The array length is frames, not samples: for stereo this holds half
-                            // of the interleaved shorts, and Read fills only that many.
-                            array = new short[reader.Length / reader.BlockAlign];
+                            // The array length is frames times channels, so it holds every
+                            // interleaved short, and Read fills that many.
+                            array = new short[reader.Length / reader.BlockAlign * reader.WaveFormat.Channels];
                             reader.Read(array, array.Length);
                         }
 
