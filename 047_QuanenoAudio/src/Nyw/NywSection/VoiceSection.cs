@@ -67,8 +67,10 @@ namespace Quaneno.Audio.Nyw.NywSection
             writer.Write(SampleOffset);
             writer.Write(Length);
 
-            // Unlike NywFileWriter's section layout, no name byte count precedes these bytes.
-            writer.Write(Encoding.UTF8.GetBytes(SectionName));
+            // As in NywFileWriter's section layout, the name byte count precedes these bytes.
+            byte[] nameBytes = Encoding.UTF8.GetBytes(SectionName);
+            writer.Write(nameBytes.Length);
+            writer.Write(nameBytes);
         }
 
         public SectionType SectionType { get; set; }
