@@ -63,7 +63,7 @@ namespace Quaneno.Audio.Split
             List<int> samples = new List<int>();
             for (int i = 0; i < data.Length; i += blockAlign)
             {
-                samples.Add(BitConverter.ToInt16(data, i));
+                samples.Add(blockAlign == 1 ? (data[i] - 128) << 8 : BitConverter.ToInt16(data, i));
             }
 
             return samples;
