@@ -102,7 +102,7 @@ namespace Quaneno.Audio.Split
         {
             // Calculate Microsecond.
             long microsecond = sampleCount * 1000000L / format.SampleRate / (long)timeBase;
-            trimCount += sampleCount * 1000000.0f / format.AverageBytesPerSecond % timeBase;
+            trimCount += sampleCount * 1000000.0f / format.SampleRate % timeBase;
 
             int th = (int)Math.Floor(trimCount / timeBase);
             if (th > 0)
@@ -648,7 +648,7 @@ namespace Quaneno.Audio.Nyw
         {
             // Calculate Microsecond.
             long microsecond = sampleCount * 1000000L / this.Format.SampleRate / TimeBase;
-            trimCount += sampleCount * 1000000.0f / this.Format.AverageBytesPerSecond % TimeBase;
+            trimCount += sampleCount * 1000000.0f / this.Format.SampleRate % TimeBase;
 
             int th = (int)Math.Floor(trimCount / TimeBase);
             if(th > 0)
