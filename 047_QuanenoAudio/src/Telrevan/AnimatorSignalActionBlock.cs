@@ -275,6 +275,7 @@ namespace Quaneno.Audio.Telrevan
         {
             var temp = StartAddress;
             base.ChangeLength(originalLength, targetLength);
+            Length = (int)(EndAddress - StartAddress);
 
             var timeMultiple = targetLength / ((double)originalLength);
             var dummyData = new List<TelrevanAnimatorPoint>();
