@@ -97,11 +97,11 @@ namespace Quaneno.Audio.Telrevan
         }
 
         /// <summary>
-        /// Stretches node positions by targetLength / originalLength around the old start address.
+        /// Stretches node positions by targetLength / originalLength relative to the block start.
         /// </summary>
         public override void ChangeLength(Int64 originalLength, Int64 targetLength)
         {
-            // The start must be captured first because the base call moves it.
+            // The start is captured before the base call moves it.
             Int64 tempStartAddress = this.StartAddress;
 
             base.ChangeLength(originalLength, targetLength);
@@ -110,9 +110,9 @@ namespace Quaneno.Audio.Telrevan
             List<TelrevanNode> temp = new List<TelrevanNode>();
             foreach (TelrevanNode node in this.Nodes)
             {
-                // Example: old start 1000, new start 2000, rate 2, node at 300 gives round(1000 +
-                // 600) - 2000 = -400, which is clamped to 0.
-                Int64 newAddress = Convert.ToInt64(Math.Round(tempStartAddress + (node.Sample * rate), MidpointRounding.AwayFromZero)) - this.StartAddress;
+                // Example: old start 1000, new start 2000, rate 2, node at 300 gives round(300 * 2)
+                // = 600 relative to the new start.
+                Int64 newAddress = Convert.ToInt64(Math.Round(node.Sample * rate, MidpointRounding.AwayFromZero));
                 newAddress = newAddress < 0 ? 0 : newAddress;
                 // Clamps each node so it never lies past the new end address.
                 newAddress = newAddress + this.StartAddress > this.EndAddress ? this.EndAddress - this.StartAddress : newAddress;
