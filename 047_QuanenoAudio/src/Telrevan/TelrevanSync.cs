@@ -84,6 +84,7 @@ namespace Quaneno.Audio.Telrevan
             this.SignalActionData = Enumerable.Repeat((ISignalActionBlock)defaultActionBlock, (int)this.DataTurningPoints[this.DataTurningPoints.Count - 1].Sample + 1).ToList();
             this.InvertFlag = false;
             this.Rate = samplesPerSecond / 80;
+            this._hasRunDataConvert = false;
 
             if (null == this.Gamma)
             {
