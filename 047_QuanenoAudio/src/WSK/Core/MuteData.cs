@@ -52,6 +52,7 @@ namespace Quaneno.Audio.WSK.Core
                     if (tempvalue != string.Empty)
                     {
                         this.volumn = int.Parse(tempvalue);
+                        this.UpdateMuteRange(this.volumn);
                     }
 
                 }
