@@ -214,7 +214,7 @@ namespace Quaneno.Audio.WSK.Util
             {
                 //計算靜音片段時間
                 count = section.Length * 1000000L / this.splitFile.SampleRate / (long)this.BaseTime;
-                this.TrimmedCount += section.Length * 1e+06f / this.splitFile.AverageBitsPerSecond % this.BaseTime;//浮點數 * 1e+06
+                this.TrimmedCount += section.Length * 1e+06f / this.splitFile.SampleRate % this.BaseTime;//浮點數 * 1e+06
                 int deff = (int)Math.Floor((double)(this.TrimmedCount / this.BaseTime));
                 if (deff > 0)
                 {
