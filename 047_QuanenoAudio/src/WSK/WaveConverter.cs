@@ -101,9 +101,9 @@ namespace Quaneno.Audio.WSK {
         /// </summary>
         /// <param name="Integer16">The integer16.</param>
         public static Byte[] ConverToByte(Int16 Integer16) {
-            // 300 gives {0x2C, 0x01}. As above, a negative value throws OverflowException.
-            int l = Integer16 % (256);
-            int h = Integer16 / (256);
+            // 300 gives {0x2C, 0x01}. A negative value gives its two's-complement bytes: -1 gives {0xFF, 0xFF}.
+            int l = Integer16 & 0xFF;
+            int h = (Integer16 >> 8) & 0xFF;
             return new[] { Convert.ToByte(l), Convert.ToByte(h) };
         }
 
