@@ -51,13 +51,13 @@ namespace Quaneno.Audio.Wave.WaveCue
 
         internal void Serialize(BinaryWriter writer)
         {
-            // The chunk size is written before the body. With no points it is still 4, but the
-            // count is then left out, so the body written is shorter than the size says.
+            // The chunk size is written before the body. With no points it is still 4, and a
+            // count of 0 is written.
             writer.Write(ChunkSize);
+            writer.Write(CuePoints == null ? 0 : CuePoints.Length);
 
             if (CuePoints != null)
             {
-                writer.Write(CuePoints.Length);
 
                 foreach (WaveCuePoint aP in CuePoints)
                 {
