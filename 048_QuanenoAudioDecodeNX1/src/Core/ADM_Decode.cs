@@ -68,7 +68,7 @@ namespace Quaneno.Audio.Decode.NX1.Core {
                 }
 
                 if ((n == 7) && (range == 0)) {
-                    mu = adpcmData[i++];
+                    mu = (Byte)adpcmData[i++];
                     j = 1;
                 }
 
