@@ -189,8 +189,10 @@ namespace Quaneno.Audio.Decode.NX1.Core
         *****************************************/
         private void CELPDecode(long samples, Byte[] psrc, Int16[] pdst)
         {
-            // The do/while decodes at least one frame even when SampleCount is zero. With fewer
-            // than 12 bytes of frame data, BlockCopy then reads past the end of psrc and throws.
+            // With no samples requested nothing is decoded, so fewer than 12 bytes of frame data
+            // yield no output instead of a read past the end of psrc.
+            if (samples <= 0)
+                return;
             UInt32 srcLocation = 0;
             do
             {
