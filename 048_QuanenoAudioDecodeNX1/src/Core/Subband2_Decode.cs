@@ -127,7 +127,7 @@ namespace Quaneno.Audio.Decode.NX1.Core
                         break;
                     }
 
-                    Buffer.BlockCopy(encodedData, currentWordIndex, decodedData, 2, tmp2 * 2);
+                    Buffer.BlockCopy(encodedData, currentWordIndex, decodedData, 0, tmp2 * 2);
                 }
 
                 if (flag != 3)
@@ -185,6 +185,7 @@ namespace Quaneno.Audio.Decode.NX1.Core
                 vbrMode,
                 decoder_power_categories,
                 decoder_mlt_coefs);
+            Array.Clear(decoder_mlt_coefs, 0, decoder_mlt_coefs.Length);
             decode_vector_quantized_mlt_indices(bitobj, randobj, number_of_regions, decoder_region_standard_deviation, decoder_power_categories, decoder_mlt_coefs);
         }
 
