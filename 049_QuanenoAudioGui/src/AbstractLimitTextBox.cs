@@ -24,11 +24,11 @@ namespace Quaneno.Audio.Gui
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
-            // Non-matching text is reverted only when an earlier non-empty snapshot exists.
+            // Non-matching text is reverted to the last snapshot, or to empty text when none exists.
             // Setting Text re-enters this method.
-            if (!this.InputMatchRegex.Match(this.Text).Success && !String.IsNullOrEmpty(this.Temp.Item1))
+            if (!this.InputMatchRegex.Match(this.Text).Success)
             {
-                this.Text = this.Temp.Item1;
+                this.Text = this.Temp.Item1 ?? String.Empty;
                 this.CaretIndex = this.Temp.Item2;
             }
 
