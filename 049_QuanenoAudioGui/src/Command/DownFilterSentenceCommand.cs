@@ -117,9 +117,10 @@ namespace Quaneno.Audio.Gui.Command
                 }
                 // A run of selected sentences at the very bottom cannot move. For example, with
                 // Count 5 and selection {4,3,1}, both 4 and 3 are removed and only 1 moves.
-                if (this.ActionIndex[0] == this.ViewModel.Sentences.Count - 1)
+                Int32 lastSentence = this.DataGrid.Items.OfType<AudioFilterSection>().Max(item => item.SentenceNO);
+                if (this.ActionIndex[0] == lastSentence)
                 {
-                    for (int c = this.ViewModel.Sentences.Count - 1; c >= 0; c--)
+                    for (int c = lastSentence; c >= 0; c--)
                     {
                         if (this.ActionIndex.Count == 0 || this.ActionIndex[0] != c)
                         {
