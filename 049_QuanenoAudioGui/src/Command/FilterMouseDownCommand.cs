@@ -39,9 +39,11 @@ namespace Quaneno.Audio.Gui.Command
         {
             try
             {
-                // If the view model cannot be resolved, this throws into the empty catch, and
-                // finally then throws again on the same null.
-                this.ViewModel.AllowDrop = false;
+                // The view model may not be resolved yet; it is set once CanExecute finds it.
+                if (this.ViewModel != null)
+                {
+                    this.ViewModel.AllowDrop = false;
+                }
                 if (this.CanExecute(parameter) == false)
                 {
                     return;
@@ -62,7 +64,10 @@ namespace Quaneno.Audio.Gui.Command
             }
             finally
             {
-                this.ViewModel.AllowDrop = true;
+                if (this.ViewModel != null)
+                {
+                    this.ViewModel.AllowDrop = true;
+                }
             }
         }
 
