@@ -36,7 +36,7 @@ namespace Quaneno.Audio.Gui.Command
         {
             try
             {
-                this.ViewModel.AllowDrop = false;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = false;
                 if (this.CanExecute(parameter) == false)
                 {
                     return;
@@ -89,7 +89,7 @@ namespace Quaneno.Audio.Gui.Command
             }
             finally
             {
-                this.ViewModel.AllowDrop = true;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = true;
             }
         }
 
