@@ -65,6 +65,7 @@ namespace Quaneno.Audio.Gui.Core
             // decoded pixels and does not depend on the stream.
             var memoryStream = new MemoryStream();
             png.Save(memoryStream);
+            memoryStream.Position = 0;
 
             var image = new Image();
             image.Source = BitmapFrame.Create(memoryStream,
