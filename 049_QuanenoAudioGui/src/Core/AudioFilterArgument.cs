@@ -363,45 +363,51 @@ namespace Quaneno.Audio.Gui.Core
 
         public void AddStep(int sentenceIndex)
         {
-            var maxCount = MAX_STEP_COUNT;
+            lock (SentenceCollection)
+            {
+                var maxCount = MAX_STEP_COUNT;
 
-            // An index at or past the end appends one new stage; an index further out than that
-            // fails below.
-            if (sentenceIndex >= SentenceCollection.Count)
-                SentenceCollection.Add(new AudioFilterSentence(SentenceCollection, RuleTable));
+                // An index at or past the end appends one new stage; an index further out than that
+                // fails below.
+                if (sentenceIndex >= SentenceCollection.Count)
+                    SentenceCollection.Add(new AudioFilterSentence(SentenceCollection, RuleTable));
 
-            AudioFilterSection section = new AudioFilterSection(this, SentenceCollection[sentenceIndex], RuleTable);
+                AudioFilterSection section = new AudioFilterSection(this, SentenceCollection[sentenceIndex], RuleTable);
 
-            SentenceCollection[sentenceIndex].Add(section);
+                SentenceCollection[sentenceIndex].Add(section);
 
-            Add(section);
+                Insert(SentenceCollection.Take(sentenceIndex + 1).Sum(item => item.Count) - 1, section);
 
-            section.OnentencePropertyChanged();
+                section.OnentencePropertyChanged();
 
-            Calculation(maxCount, SentenceCollection[sentenceIndex]);
+                Calculation(maxCount, SentenceCollection[sentenceIndex]);
+            }
         }
 
         internal void InsertStep(int stepIndex,int sentenceIndex,int stepIndexOfSentence,bool isNewSentence)
         {
             var maxCount = MAX_STEP_COUNT;
 
-            if (sentenceIndex < SentenceCollection.Count)
+            lock (SentenceCollection)
             {
-                if (isNewSentence) SentenceCollection.Insert(sentenceIndex, new AudioFilterSentence(SentenceCollection, RuleTable));
+                if (sentenceIndex < SentenceCollection.Count)
+                {
+                    if (isNewSentence) SentenceCollection.Insert(sentenceIndex, new AudioFilterSentence(SentenceCollection, RuleTable));
 
-                var sentence = SentenceCollection[sentenceIndex];
+                    var sentence = SentenceCollection[sentenceIndex];
 
-                var section = new AudioFilterSection(this, sentence, RuleTable);
+                    var section = new AudioFilterSection(this, sentence, RuleTable);
 
-                sentence.Insert(stepIndexOfSentence, section);
+                    sentence.Insert(stepIndexOfSentence, section);
 
-                Insert(stepIndex, section);
+                    Insert(stepIndex, section);
 
-                // Steps after the inserted one shift position, so each has its bindings refreshed.
-                for (int index = stepIndex; index < Count; index++)
-                    this[index].OnentencePropertyChanged();
+                    // Steps after the inserted one shift position, so each has its bindings refreshed.
+                    for (int index = stepIndex; index < Count; index++)
+                        this[index].OnentencePropertyChanged();
 
-                Calculation(maxCount, sentence);
+                    Calculation(maxCount, sentence);
+                }
             }
         }
 
@@ -411,62 +417,68 @@ namespace Quaneno.Audio.Gui.Core
         /// </summary>
         internal void RemoveStep(int index)
         {
-            var item = this[index];
-
-            RemoveAt(index);
-
-            var sentence = SentenceCollection[item.SentenceNO];
-
-            if (sentence.Contains(item))
+            lock (SentenceCollection)
             {
-                var maxCount = MAX_STEP_COUNT;
+                var item = this[index];
 
-                sentence.Remove(item);
+                RemoveAt(index);
 
-                // An emptied stage is dropped, which renumbers the stages after it.
-                if (sentence.Count == 0)
-                    SentenceCollection.Remove(sentence);
+                var sentence = SentenceCollection[item.SentenceNO];
 
-                for (int subIndex = index; subIndex < Count; subIndex++)
-                    this[subIndex].OnentencePropertyChanged();
+                if (sentence.Contains(item))
+                {
+                    var maxCount = MAX_STEP_COUNT;
 
-                Calculation(maxCount, sentence);
+                    sentence.Remove(item);
+
+                    // An emptied stage is dropped, which renumbers the stages after it.
+                    if (sentence.Count == 0)
+                        SentenceCollection.Remove(sentence);
+
+                    for (int subIndex = index; subIndex < Count; subIndex++)
+                        this[subIndex].OnentencePropertyChanged();
+
+                    Calculation(maxCount, sentence);
+                }
             }
         }
 
         internal void ModifySentence(AudioFilterSection section, int sentenceIndex, int index)
         {
-            if (section.SentenceNO != sentenceIndex)
+            lock (SentenceCollection)
             {
-                var maxCount = MAX_STEP_COUNT;
+                if (section.SentenceNO != sentenceIndex)
+                {
+                    var maxCount = MAX_STEP_COUNT;
 
-                // A target past the end creates a new stage seeded with the step's sample rate and
-                // bandwidth.
-                if (sentenceIndex >= SentenceCollection.Count)
-                    SentenceCollection.Add(new AudioFilterSentence(SentenceCollection, RuleTable, section));
+                    // A target past the end creates a new stage seeded with the step's sample rate and
+                    // bandwidth.
+                    if (sentenceIndex >= SentenceCollection.Count)
+                        SentenceCollection.Add(new AudioFilterSentence(SentenceCollection, RuleTable, section));
 
-                var oldSentence = SentenceCollection[section.SentenceNO];
+                    var oldSentence = SentenceCollection[section.SentenceNO];
 
-                oldSentence.Remove(section);
+                    // The target index is read before the old stage may be removed, so it refers to
+                    // the unshifted list.
+                    var newSentence = SentenceCollection[sentenceIndex];
 
-                if (oldSentence.Count == 0)
-                    SentenceCollection.Remove(oldSentence);
+                    oldSentence.Remove(section);
 
-                // The target index is read after the old stage may have been removed, so it then
-                // refers to the shifted list.
-                var newSentence = SentenceCollection[sentenceIndex];
+                    if (oldSentence.Count == 0)
+                        SentenceCollection.Remove(oldSentence);
 
-                newSentence.Insert(index, section);
+                    newSentence.Insert(index, section);
 
-                section.Sentence = newSentence;
+                    section.Sentence = newSentence;
 
-                foreach (var item in oldSentence)
-                    item.OnentencePropertyChanged();
+                    foreach (var item in oldSentence)
+                        item.OnentencePropertyChanged();
 
-                foreach (var item in newSentence)
-                    item.OnentencePropertyChanged();
+                    foreach (var item in newSentence)
+                        item.OnentencePropertyChanged();
 
-                Calculation(maxCount, oldSentence, newSentence);
+                    Calculation(maxCount, oldSentence, newSentence);
+                }
             }
         }
 
