@@ -35,8 +35,8 @@ namespace Quaneno.Audio.Gui.Core
 
                 Style dataGridColumnHeaderStyle = values[0] as Style;
                 bool isCheckBoxColumn = (bool)values[1];
-                // Check-box columns get no style here, and the default value is returned for them.
-                if (dataGridColumnHeaderStyle == null || isCheckBoxColumn || dataGridColumnHeaderStyle.TargetType !=
+                // Only check-box columns get a style here, and the default value is returned for others.
+                if (dataGridColumnHeaderStyle == null || !isCheckBoxColumn || dataGridColumnHeaderStyle.TargetType !=
                     typeof(DataGridColumnHeader))
                     return DefaultValue;
 
