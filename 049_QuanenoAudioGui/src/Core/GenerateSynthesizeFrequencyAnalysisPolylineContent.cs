@@ -85,9 +85,9 @@ internal class GenerateSynthesizeFrequencyAnalysisPolylineContent : AbstractCanv
                     }
                 }
                 else {
-                    // Linear view spreads bins over 0 to Maximum by i/n, not by sample rate; bins
+                    // Linear view maps bin i to frequency i/(n-1) of Nyquist, as the log view does; bins
                     // below Minimum are skipped.
-                    X = i * (double)HRulerProperties.Maximum / (double)Collection.Length;
+                    X = (double)i / (Collection.Length - 1) * (SampleRate / 2.0);
                     if(X < HRulerProperties.Minimum)
                         continue;
                     X = HRulerProperties.StartOffset + ((Size.Width - HRulerProperties.TotalOffset) / (HRulerProperties.Maximum - (double)HRulerProperties.Minimum)) * (X - (double)HRulerProperties.Minimum);
