@@ -146,16 +146,20 @@ namespace Quaneno.Audio.Gui.Core
             switch (ChipFamily)
             {
                 case ChipFamily.NY6:
-                    section.NY6Factor.Value = factor;
+                    if (section.NY6Factor.List.ContainsKey(factor))
+                        section.NY6Factor.Value = factor;
                     break;
                 case ChipFamily.VALRATRA:
-                    section.NY7Factor.Value = factor;
+                    if (section.NY7Factor.List.ContainsKey(factor))
+                        section.NY7Factor.Value = factor;
                     break;
                 case ChipFamily.NX1:
-                    section.NX1Factor.Value = factor;
+                    if (section.NX1Factor.List.ContainsKey(factor) && section.NX1Factor.List[factor].Enabled)
+                        section.NX1Factor.Value = factor;
                     break;
                 default:
-                    section.Factor.Value = factor;
+                    if (section.Factor.List.ContainsKey(factor))
+                        section.Factor.Value = factor;
                     break;
             }
 
@@ -208,7 +212,10 @@ namespace Quaneno.Audio.Gui.Core
         public Section this[int index] => Items[index];
 
         internal void Initialize()
-            => Items.Clear();
+        {
+            Items.Clear();
+            Sections?.Clear();
+        }
 
         /// <summary>
         /// Returns the label of the first section already using the path, or null when none does.
