@@ -223,7 +223,7 @@ namespace Quaneno.Audio.Gui
             {
                 XmlDocument xmlDocument = new FilterProjectWriter().XmlGenerate(Sections);
                 // A path that no longer exists on disk always counts as unsaved.
-                return !File.Exists(FilePath.Value) || _xmlDocument.OuterXml != xmlDocument.OuterXml;
+                return !File.Exists(FilePath.Value) || _xmlDocument == null || _xmlDocument.OuterXml != xmlDocument.OuterXml;
             }
             else
             {
