@@ -546,7 +546,7 @@ namespace Quaneno.Audio.Gui
 						if (startFrequency <= Hertz && Hertz <= endFrequency)
 						{
 							var slope = (DisplaySpectrum[i + 1] - DisplaySpectrum[i]) / (endFrequency - startFrequency);
-							Decibel =  slope * (Hertz - startFrequency) + DisplaySpectrum[(i + 1)];
+							Decibel =  slope * (Hertz - startFrequency) + DisplaySpectrum[i];
 						}
 					}
 					else
@@ -559,7 +559,7 @@ namespace Quaneno.Audio.Gui
 
 						if (startFrequency <= frequency && frequency <= endFrequency)
 						{
-							var prevAmp = DisplaySpectrum[(i + 1)];
+							var prevAmp = DisplaySpectrum[i];
 							if (i == 0)
 							{
 								// For bin 0, the value at 10 Hz is extrapolated from the slope of
@@ -571,7 +571,7 @@ namespace Quaneno.Audio.Gui
 							var slope = (DisplaySpectrum[(i + 1)] - prevAmp) / (endFrequency - startFrequency);
 
 
-							Decibel = slope * (frequency - startFrequency) + DisplaySpectrum[(i + 1)];
+							Decibel = slope * (frequency - startFrequency) + prevAmp;
 						}
 					}
 				}
