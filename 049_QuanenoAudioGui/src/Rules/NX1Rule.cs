@@ -66,8 +66,8 @@ namespace Quaneno.Audio.Gui.Rules
 				if (section.NX1Factor.List.ContainsKey(factor.Key))
 					section.NX1Factor.List[factor.Key].Enabled = factor.Value;
 
-				// The indexer throws if a factor in the source has no entry in NX1SubbandBitRate,
-				// so every listed factor needs a bit rate mapping.
+				// Factors without an entry in NX1SubbandBitRate have no subband bit rate to update.
+				if (!Rule.NX1SubbandBitRate.ContainsKey(factor.Key)) continue;
 				var bitRate = OptionFactory.GetBitRate(Rule.NX1SubbandBitRate[factor.Key]);
 				if (option.SubbandBitRate.List.ContainsKey(bitRate))
 					option.SubbandBitRate.List[bitRate].Enabled = factor.Value;
@@ -99,8 +99,8 @@ namespace Quaneno.Audio.Gui.Rules
 			// The default replaces the current factor only when it is still offered and differs
 			// from it; a disabled current factor is always replaced.
 			var canUseCurrentFactor = list.Contains(defaultFactor) && currentFactor != defaultFactor;
-			// The indexer throws if the current factor was removed from the list above.
-			if ((canUseCurrentFactor && isDefaultValue) || !section.NX1Factor.List[currentFactor].Enabled) {
+			// A current factor removed from the list above is also replaced.
+			if ((canUseCurrentFactor && isDefaultValue) || !section.NX1Factor.List.ContainsKey(currentFactor) || !section.NX1Factor.List[currentFactor].Enabled) {
 				section.NX1Factor.Value = defaultFactor;
 				return;
 			}
