@@ -25,7 +25,7 @@ namespace Quaneno.Audio.Gui.Rules
 
                 IRawAudioSource source;
 
-                if (record != null)
+                if (record != null && record.Item2 != null)
                     source = record.Item2.Source;
                 else
                 {
