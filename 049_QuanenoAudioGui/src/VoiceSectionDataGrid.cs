@@ -663,13 +663,15 @@ namespace Quaneno.Audio.Gui
 
         /// <summary>
         /// A cell is editable only if it is writable, no drop-down is open, its row is a Section,
-        /// its column's option is enabled, and the section is Editable. The casts assume the NX1,
-        /// NY4 and NY5 option entries exist and have those types.
+        /// its column's option is enabled, and the section is Editable. The casts assume the NX1
+        /// and NY4 option entries exist and have those types.
         /// </summary>
         private bool IsCellEditable(DataGridCell cell)
         {
             if (cell.IsReadOnly || (_editComboBox?.IsDropDownOpen ?? false)) return false;
             if (!(cell.DataContext is Section section)) return false;
+
+            var ny5Family = section.Options.ContainsKey(ChipFamily.NY5) ? section.Options[ChipFamily.NY5] as NY5Option : null;
 
             var allOptions = new Dictionary<DataGridColumn, IOptionBase>
             {
@@ -687,13 +689,13 @@ namespace Quaneno.Audio.Gui
                 {COLUMN_OPTIMIZER_NAME, section.Optimizer},
                 {COLUMN_LOOP_NAME, section.Loop},
                 {COLUMN_SPLIT_NAME, section.Split},
-                {COLUMN_PCT_NAME, ((NY5Option)section.Options[ChipFamily.NY5]).PCT},
-                {COLUMN_AD5_NAME, ((NY5Option)section.Options[ChipFamily.NY5]).AD5},
+                {COLUMN_PCT_NAME, ny5Family?.PCT},
+                {COLUMN_AD5_NAME, ny5Family?.AD5},
             };
 
             foreach (var option in allOptions)
             {
-                if (cell.Column == option.Key && !option.Value.Enabled)
+                if (cell.Column == option.Key && option.Value?.Enabled != true)
                 {
                     return false;
                 }
