@@ -36,7 +36,7 @@ namespace Quaneno.Bin.Core {
             private static readonly Dictionary<OscillatorClockType, double> COLLECTION =
                 new Dictionary<OscillatorClockType, double>
                 {
-                    {OscillatorClockType.K455,600000d},
+                    {OscillatorClockType.K455,455000d},
                     {OscillatorClockType.M1,1000000d},
                     {OscillatorClockType.M2,2000000d},
                     {OscillatorClockType.M4,4000000d},
