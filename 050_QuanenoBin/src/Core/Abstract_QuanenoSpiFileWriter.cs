@@ -126,6 +126,7 @@ namespace Quaneno.Bin.Core
             catch
             {
                 Dispose();
+                throw;
             }
         }
 
