@@ -41,6 +41,7 @@ namespace Quaneno.Bin.Core
             RiffFileWriter writer = null;
 
             string tempDirectory = string.Empty;
+            bool isOutputMoving = false;
 
             try
             {
@@ -211,15 +212,16 @@ namespace Quaneno.Bin.Core
 
                 // The output is built in a temp file and moved into place only at the end, so a
                 // failure never leaves a half-written output.
+                isOutputMoving = true;
                 File.Move(tempOutFilePath, OutBinFilePath);
 
                 return true;
             }
             catch
             {
-                // Any exception removes the output file and returns false, so a failed call leaves
-                // no output behind.
-                if (File.Exists(OutBinFilePath))
+                // Any exception returns false; only a failed move removes the output file, so an
+                // untouched output or the input file itself is kept.
+                if (isOutputMoving && File.Exists(OutBinFilePath))
                 {
                     File.Delete(OutBinFilePath);
                 }
