@@ -34,6 +34,7 @@ namespace Quaneno.Bin.Core
             RiffFileWriter writer = null;
 
             string tempDirectory = string.Empty;
+            bool outputWritten = false;
 
             try
             {
@@ -85,13 +86,14 @@ namespace Quaneno.Bin.Core
 
                 // The output is assembled in a temp file and moved into place last, so a failure
                 // never leaves a partial output.
+                outputWritten = true;
                 File.Move(tempOutFilePath, OutBinFilePath);
 
                 return true;
             }
             catch
             {
-                if (File.Exists(OutBinFilePath))
+                if (outputWritten && File.Exists(OutBinFilePath))
                 {
                     File.Delete(OutBinFilePath);
                 }
