@@ -268,7 +268,7 @@ namespace Quaneno.Bin.Core
 					return _checksum;
 				}
 
-				return LimitInfo.Checksum;
+				return LimitInfo != null ? LimitInfo.Checksum : _checksum;
 			}
 			internal set => _checksum = value;
 		}
@@ -289,8 +289,8 @@ namespace Quaneno.Bin.Core
 		}
 
 		/// <summary>
-		/// A missing BinFileInfo, or a limit flag with no limit info, counts as limited, so FileId,
-		/// Checksum and LimitInformation then read LimitInfo, which can still be null.
+		/// A missing BinFileInfo, or a limit flag with no limit info, counts as limited, so FileId
+		/// then reads LimitInfo, which can still be null; Checksum and LimitInformation check it.
 		/// </summary>
 		public bool IsLimitWriteTime
 		{ 
@@ -381,7 +381,7 @@ namespace Quaneno.Bin.Core
 					return null;
 				}
 
-				return new LimitInformation(LimitInfo.Agent, Path.GetFileName(LimitInfo.FilePath));
+				return LimitInfo == null ? null : new LimitInformation(LimitInfo.Agent, Path.GetFileName(LimitInfo.FilePath));
 			}
 		}
 
