@@ -510,7 +510,7 @@ namespace Quaneno.Bin.Core
             // but the text shows the whole number with at least 4 digits. For example, "12345"
             // gives the text "12345" and the value 0x2345.
             if (!string.IsNullOrEmpty(checkSum) && StringUtils.TryParseInteger($"0x{checkSum}", out var checksumValue))
-                BaseViewBinFile.Option.Add(OptionItem.ProgramChecksum, string.Format("{0:X4}", checksumValue), (ushort)(checksumValue & 0xFFFF));
+                baseview?.Option.Add(OptionItem.ProgramChecksum, string.Format("{0:X4}", checksumValue), (ushort)(checksumValue & 0xFFFF));
         }
 
 
