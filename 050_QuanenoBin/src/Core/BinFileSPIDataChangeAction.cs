@@ -28,6 +28,7 @@ namespace Quaneno.Bin.Core
             BinaryReader binRd = null;
             RiffFileWriter fileWr = null;
             string tempDirectoryPath = string.Empty;
+            bool isMoving = false;
 
             try
             {
@@ -95,13 +96,14 @@ namespace Quaneno.Bin.Core
                     File.Delete(this.OutBinFilePath);
                 }
                 // Move fails if the target exists, so any old output is deleted first.
+                isMoving = true;
                 File.Move(filePath, this.OutBinFilePath);
 
                 return true;
             }
             catch
             {
-                if (File.Exists(this.OutBinFilePath))
+                if (isMoving && File.Exists(this.OutBinFilePath))
                 {
                     File.Delete(this.OutBinFilePath);
                 }
