@@ -32,6 +32,7 @@ namespace Quaneno.Bin.Core
             string tempDirectoryPath = string.Empty;
             BinaryReader binRd = null;
             RiffFileWriter fileWr = null;
+            bool outBinFileReplaced = false;
 
             var binFileResult = BinFileManager.Read(this.BinFilePath);
             if (!(binFileResult.BinFile is BaseViewBinFile binFile) || !binFileResult.IsReadOk || this.UpdateableResourceData == null || this.EmbeddedFlashUserDefinedDataTransferInformation == null || binFile == null || binFileResult.BinFile.Chip.ChipFamily != ChipFamily.NX7 || !binFile.TryGetOption(OptionItem.EmbeddedFlashUserDefinedDataStartAddress, out Option<uint> embeddedFlashUserDefinedDataStartAddressOption))
@@ -162,11 +163,12 @@ namespace Quaneno.Bin.Core
                 {
                     File.Delete(this.OutBinFilePath);
                 }
+                outBinFileReplaced = true;
                 File.Move(filePath, this.OutBinFilePath);
             }
             catch
             {
-                if (File.Exists(this.OutBinFilePath))
+                if (outBinFileReplaced && File.Exists(this.OutBinFilePath))
                 {
                     File.Delete(this.OutBinFilePath);
                 }
