@@ -35,6 +35,7 @@ namespace Quaneno.Bin.Core
         public bool Execute()
         {
             string tempDirectoryPath = string.Empty;
+            bool outFileWritten = false;
             BinaryReader binRd = null;
             RiffFileWriter fileWr = null;
 
@@ -141,11 +142,12 @@ namespace Quaneno.Bin.Core
                 {
                     File.Delete(this.OutBinFilePath);
                 }
+                outFileWritten = true;
                 File.Move(filePath, this.OutBinFilePath);
             }
             catch
             {
-                if (File.Exists(this.OutBinFilePath))
+                if (outFileWritten && File.Exists(this.OutBinFilePath))
                 {
                     File.Delete(this.OutBinFilePath);
                 }
