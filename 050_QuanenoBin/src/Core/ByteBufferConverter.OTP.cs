@@ -204,7 +204,7 @@ namespace Quaneno.Bin.Core
     }
 
     /// <summary>Otp 3BUS+/PLUS/Pro</summary>
-    internal class IxbeZoOtpBuffer : NY5OtpBuffer, IOtpTrimVDDBuffer
+    internal class IxbeZoOtpBuffer : NY5OtpBuffer, IOtpTrimVDDBuffer, IOtpReorderBuffer
     {
         private readonly int[] _checksumSikp;
 
@@ -245,6 +245,10 @@ namespace Quaneno.Bin.Core
         /// This family needs no bit reordering, so the words are left as they are.
         /// </summary>
         protected internal override void Permutation(ref int word1, ref int word2, int scale)
+        {
+        }
+
+        void IOtpReorderBuffer.Reorder()
         {
         }
 
@@ -439,9 +443,8 @@ namespace Quaneno.Bin.Core
                  value2 = (byte)((rolliingCode >> 8) & 0xFF),
                  value1 = (byte)((rolliingCode >> 16) & 0xFF),
                  value0 = (byte)((rolliingCode >> 24) & 0xFF);
-            // Because | binds looser than +, value1 and value0 << 8 are ORed onto the sum of the
-            // lower two bytes, not added as separate fields.
-            int a_b_c_d = (value3 & 0xFF) + ((value2 & 0xFF) << 8) + ((value1 & 0xFF)) | ((value0 & 0xFF) << 8);
+            // The upper 16-bit half (value1 and value0 << 8) is added to the lower 16-bit half.
+            int a_b_c_d = (value3 & 0xFF) + ((value2 & 0xFF) << 8) + ((value1 & 0xFF) | ((value0 & 0xFF) << 8));
             // The combined value is shifted into bits 6-17 to line up with the 18-bit checksum,
             // whose low 6 bits hold the trim value.
             a_b_c_d = ((a_b_c_d << 6) & 0x03FFC0);
