@@ -63,6 +63,7 @@ namespace Quaneno.Bin.Core
                 var riffChunkCollections = riffFileHeader.Chunks;
                 RiffChunk riffChunk = null;
                 List<RiffChunk> externalRiffChunkList = new List<RiffChunk>();
+                List<IExternalRiffSerializable> externalChunkList = this.ExternalChunkList;
                 if (this.ExternalChunkList != null && this.ExternalChunkList.Count > 0)
                 {
                     ulong maxLimitVersion = 0;
@@ -83,7 +84,7 @@ namespace Quaneno.Bin.Core
                         }
                     }
 
-                    var externalChunkList = this.ExternalChunkList.ToList();
+                    externalChunkList = this.ExternalChunkList.ToList();
 
                     if (chunkNames.Count != 0)
                     {
@@ -128,7 +129,7 @@ namespace Quaneno.Bin.Core
                         chunkNames.Add(chunkNames[chunkNames.Count - 1].StartsWith("x") ? " " + chunk.GetChunkId().Substring(1, 3) : "x" + chunk.GetChunkId().Substring(1, 3));
                     }
 
-                    externalRiffChunkList.AddRange(chunkNames.Where(id => riffChunkCollections.TryGetChunk(id, out riffChunk)).Select(id => riffChunk));
+                    externalRiffChunkList.AddRange(chunkNames.Distinct().Where(id => riffChunkCollections.TryGetChunk(id, out riffChunk)).Select(id => riffChunk));
                 }
 
                 // Chunks are removed from the highest position down so earlier removals do not
@@ -147,7 +148,7 @@ namespace Quaneno.Bin.Core
                 riffFileWriter.Write(readbuffer.ToArray(), 0, readbuffer.Count);
                 if (this.ExternalChunkList != null && this.ExternalChunkList.Count > 0)
                 {
-                    foreach(var chunk in this.ExternalChunkList)
+                    foreach(var chunk in externalChunkList)
                     {
                         long now = riffFileWriter.Position;
                         int length = riffFileWriter.WriteChunkBy(chunk.GetChunkId(), chunk);
