@@ -204,7 +204,7 @@ namespace Quaneno.Bin.Core
             // Reset so the second set builds its own list from its own first step.
             pinList = null;
 
-            foreach (var steps in this.Sentences_2nd)
+            foreach (var steps in this.Sentences_2nd ?? new Dictionary<StepTableType, List<IStep>>())
             {
                 IEnumerable<IxbeZoStep> views = steps.Value.OfType<IxbeZoStep>();
 
