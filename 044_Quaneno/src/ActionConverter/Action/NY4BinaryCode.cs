@@ -829,8 +829,8 @@ namespace Quaneno.ActionConverter.Action
                         data.Add((byte)0x00);
                         dutyOnCount++;
 
-                        int periodTimeCount = (int)(periodLength / 16);
-                        int periodTimeCountExtra = (int)(periodLength % 16);
+                        int periodTimeCount = (int)(periodLength / 15);
+                        int periodTimeCountExtra = (int)(periodLength % 15);
                         if (periodTimeCount > 0)
                         {
                             for (int j = 0; j < periodTimeCount; j++)
