@@ -645,11 +645,6 @@ namespace Quaneno.ActionConverter.Action
                                 signalConverterEvent.Label = channel.Label;
                                 this.signalConverterEvents.Add(signalConverterEvent);
                             }
-                            lastLevel.Clear();
-                            foreach (IChannel channel in newChannels)
-                            {
-                                lastLevel.Add(channel.Name, channel.Nodes[start].Level);
-                            }
                             // Only a 32, 8, 2 or 1 length can be encoded, so just that many slots
                             // are used. The loop index is rewound so that the remaining slots of
                             // the run are scanned again. Example: with start 0 and count 5, one
@@ -674,6 +669,11 @@ namespace Quaneno.ActionConverter.Action
                                 start++;
                             }
                             count = 0;
+                            lastLevel.Clear();
+                            foreach (IChannel channel in newChannels)
+                            {
+                                lastLevel.Add(channel.Name, channel.Nodes[start].Level);
+                            }
                         }
                     }
                 }
