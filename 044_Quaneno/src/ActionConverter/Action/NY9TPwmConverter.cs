@@ -665,9 +665,7 @@ namespace Quaneno.ActionConverter.Action
                     foreach (IChannel channel in channels)
                     {
                         Ny9TSignalConvertEvent tEvent = new Ny9TSignalConvertEvent();
-                        // The event's channel index is looked up in the caller's list. It is -1
-                        // there, since channels holds new objects.
-                        tEvent.Channel = Channels.IndexOf(channel);
+                        tEvent.Channel = channels.IndexOf(channel);
                         INode lastNode = channel.Nodes[channel.Nodes.Count - 1];
                         tEvent.Time = lastNode.Time;
                         tEvent.Level = GetAdjustValue(lastNode.Level, this.levelBase);
@@ -696,7 +694,7 @@ namespace Quaneno.ActionConverter.Action
                                     if(Math.Abs(scEvent.Level - lastNode.Level) > 0.000001)
                                     {
                                         Ny9TSignalConvertEvent tEvent = new Ny9TSignalConvertEvent();
-                                        tEvent.Channel = Channels.IndexOf(channel);
+                                        tEvent.Channel = channels.IndexOf(channel);
                                         tEvent.Time = lastNode.Time;
                                         tEvent.Level = GetAdjustValue(lastNode.Level, this.levelBase);
                                         tEvent.Length = this.timeBase;
