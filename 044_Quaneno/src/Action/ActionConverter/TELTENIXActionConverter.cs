@@ -2205,9 +2205,8 @@ namespace Quaneno.Action.ActionConverter
             {
                 if (ch.Nodes.Count < 2)
                     continue;
-                INode firstNode = ch.Nodes[0];
                 INode lastNode = ch.Nodes[ch.Nodes.Count - 1];
-                double duration = lastNode.Time - firstNode.Time;
+                double duration = lastNode.Time;
                 if (duration > longestDuration)
                     longestDuration = duration;
             }

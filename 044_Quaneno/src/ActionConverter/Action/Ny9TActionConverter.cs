@@ -1894,9 +1894,8 @@ namespace Quaneno.ActionConverter.Action
             {
                 if (ch.Nodes.Count >= 2)
                 {
-                    var sNode = ch.Nodes[0];
                     var eNode = ch.Nodes[ch.Nodes.Count - 1];
-                    var tt = eNode.Time - sNode.Time;
+                    var tt = eNode.Time;
                     if (tt > maxTime)
                     {
                         maxTime = tt;
