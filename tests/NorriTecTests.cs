@@ -228,5 +228,31 @@ namespace Quaneno.Tests
             var data = result.Datas["PIO_A0"];
             Assert.Contains(Enumerable.Range(0, data.Count - 3), i => data[i] == 0x01 && data[i + 1] == 0x04 && data[i + 3] == 0x08);
         }
+
+        /// <summary>
+        /// A multi-channel NY4 or NY9T conversion in which one channel's first node lies after
+        /// time 0 converts: before its first node the channel's level is 0 (NY4Converter,
+        /// Ny9TActionConverter).
+        /// </summary>
+        [Fact]
+        public void MultiChannelConvertsChannelStartingAfterZero()
+        {
+            foreach (IActionConvertSettings settings in new IActionConvertSettings[] { new Ny4ActionConvertSettings { ListFilePath = "motion" }, new Ny9TActionConvertSettings { ListFilePath = "motion" } })
+            {
+                var first = new DefaultChannel { Label = "A", Name = "A" };
+                first.Nodes.Add(new GeneralNode(0, 100));
+                first.Nodes.Add(new GeneralNode(100, 100));
+                var later = new DefaultChannel { Label = "B", Name = "B" };
+                later.Nodes.Add(new GeneralNode(50, 0));
+                later.Nodes.Add(new GeneralNode(150, 100));
+                var port = new OutputPort("PA", 2);
+                port.OutputPins[0].ActionLabel = "A";
+                port.OutputPins[1].ActionLabel = "B";
+                var state = new OutputState();
+                state.OutputPorts.Add(port);
+                var result = new QuanenoActionConverter().ConvertMultiChannel(settings, new List<IChannel> { first, later }, state);
+                Assert.Equal(Quaneno.Action.ConvertResult.Success, result.Result);
+            }
+        }
     }
 }
