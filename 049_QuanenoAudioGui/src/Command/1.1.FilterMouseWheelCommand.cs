@@ -62,7 +62,7 @@ namespace Quaneno.Audio.Gui.Command
             {
                 // Drag and drop stays off during the zoom; the finally block always turns it back
                 // on.
-                this.ViewModel.AllowDrop = false;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = false;
 
                 if (!this.CanExecute(parameter))
                     return;
@@ -101,7 +101,7 @@ namespace Quaneno.Audio.Gui.Command
             catch { } 
             finally
             {
-                this.ViewModel.AllowDrop = true;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = true;
 
                 // The hand cursor appears only while the ruler is zoomed in, that is, when the
                 // range is smaller than the full span.

@@ -35,7 +35,7 @@ namespace Quaneno.Audio.Gui.Command
         {
             try
             {
-                this.ViewModel.AllowDrop = false;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = false;
                 if (this.CanExecute(parameter) == false)
                 {
                     return;
@@ -56,7 +56,7 @@ namespace Quaneno.Audio.Gui.Command
             }
             finally
             {
-                this.ViewModel.AllowDrop = true;
+                if (this.ViewModel != null) this.ViewModel.AllowDrop = true;
             }
         }
 
