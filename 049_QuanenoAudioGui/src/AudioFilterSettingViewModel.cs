@@ -258,7 +258,7 @@ namespace Quaneno.Audio.Gui
             {
                 XmlDocument xmlDocument = new FilterProjectWriter().XmlGenerate(Sentences);
                 // A path that no longer exists on disk always counts as unsaved.
-                return !File.Exists(FilePath.Value) || _xmlDocument.OuterXml != xmlDocument.OuterXml;
+                return !File.Exists(FilePath.Value) || _xmlDocument == null || _xmlDocument.OuterXml != xmlDocument.OuterXml;
             }
             // Without a path, any step at all counts as unsaved work.
             return Sentences.Count > 0;
