@@ -566,7 +566,7 @@ namespace Quaneno.Audio.Gui
 								// the first two points. This gives a finite left end for the log
 								// interpolation.
 								var slope2 = (DisplaySpectrum[1] - DisplaySpectrum[0]) / ((SampleRate / 2d) / (DisplaySpectrum.Length - 1) - 0.0d);
-								prevAmp = slope2 * 10.0d + DisplaySpectrum[1];
+								prevAmp = slope2 * 10.0d + DisplaySpectrum[0];
 							}
 							var slope = (DisplaySpectrum[(i + 1)] - prevAmp) / (endFrequency - startFrequency);
 
