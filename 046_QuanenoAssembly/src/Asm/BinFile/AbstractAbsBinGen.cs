@@ -349,6 +349,7 @@ namespace Quaneno.Assembly.Asm.BinFile
         public void Reset(IServiceProvider provider)
         {
             Initial();
+            _pass2 = false;
             _symList.Clear();
         }
 
