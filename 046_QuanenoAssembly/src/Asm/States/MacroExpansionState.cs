@@ -84,16 +84,14 @@ namespace Quaneno.Assembly.Asm.States
 
         public override bool AddSymbol(ISymbol symbol)
         {
-            // Returns true even if the parent rejected the symbol as a duplicate.
+            // Returns false if the parent rejected the symbol as a duplicate.
             if (!TargetMacro.IsSymbolLocal(symbol.Name))
             {
-                Parent.AddSymbol(symbol);
-                return true;
+                return Parent.AddSymbol(symbol);
             }
             // For local symbol in Macro, ensure unique name for the symbol.
             symbol.Name = string.Format(LocalPattern, TargetMacro.Name, TargetMacro.ExpandCount, symbol.Name);
-            Parent.AddSymbol(symbol);
-            return true;
+            return Parent.AddSymbol(symbol);
         }
     }
 }

@@ -59,8 +59,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.ProcessState
             // Renames the symbol itself; callers holding the symbol see the qualified name
             // afterwards.
             symbol.Name = GetSymbolName(symbol.Name);
-            Parent.AddSymbol(symbol);
-            return true;
+            return Parent.AddSymbol(symbol);
         }
 
         private string GetSymbolName(string name)
