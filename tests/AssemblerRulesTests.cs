@@ -155,5 +155,46 @@ namespace Quaneno.Tests
             var rel = (NyRelSection)elf.GetSection(".nyrel.text").Single();
             Assert.Equal(new[] { 2, 4 }, rel.Select(r => r.Offset).ToArray());
         }
+
+        [Fact]
+        public void ExternListDeclaresTheNamesAfterOneDeclaredBefore()
+        {
+            var src = Write("x.asm", "\tEXTERN\tfar\n\tEXTERN\tfar, near\n\tJMP\tfar\n\tJMP\tnear\n");
+            var obj = Path.Combine(dir, "x.o");
+            var mw = new LineWriter();
+
+            Assert.True(Assemble(src, mw, "-o", obj) == 0, string.Join("\n", mw.Lines));
+
+            Assert.Equal(SymbolBind.STB_GLOBAL, new ElfFile(obj).Symtab.Find("near").Bind);
+        }
+
+        [Fact]
+        public void ConstantOfAMacroParameterRelocatesAgainstTheArgument()
+        {
+            var src = Write("m.asm", "mk\tMACRO\tv\nY\tEQU\tv+1\n\tENDM\nstart:\n\tNOP\n\tmk\tstart\n\tJMP\tY\n");
+            var obj = Path.Combine(dir, "m.o");
+            var mw = new LineWriter();
+            Assert.True(Assemble(src, mw, "-o", obj) == 0, string.Join("\n", mw.Lines));
+
+            var elf = new ElfFile(obj);
+            var exprs = (ExprTable)elf.GetSectionByType(ElfSectionType.ExprTable).Single();
+            var rel = ((NyRelSection)elf.GetSection(".nyrel.text").Single()).Single();
+
+            Assert.Equal("((start + 0x1) & 0xff)", exprs.GetExprByOffset(rel.InfoExprOffset).GetText(new SymbolNames(elf)));
+        }
+
+        private class SymbolNames : IExprSymbolFinder
+        {
+            private readonly ElfFile elf;
+
+            public SymbolNames(ElfFile elf)
+            {
+                this.elf = elf;
+            }
+
+            public int GetSymbolValue(int symIndex) => elf.Symtab[symIndex].Value;
+
+            public string GetSymbolName(int symIndex) => elf.Strtab[elf.Symtab[symIndex].Name];
+        }
     }
 }
