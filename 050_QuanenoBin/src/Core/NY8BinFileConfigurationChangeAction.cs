@@ -36,6 +36,7 @@ namespace Quaneno.Bin.Core
             }
             BinaryReader fileStream = null;
             RiffFileWriter fileWriter = null;
+            bool isOutputMoving = false;
             try
             {
                 BinFileResult readResult = BinFileManager.Read(this.BinFilePath);
@@ -153,13 +154,14 @@ namespace Quaneno.Bin.Core
                 {
                     File.Delete(this.OutBinFilePath);
                 }
+                isOutputMoving = true;
                 File.Move(outFile, this.OutBinFilePath);
                 return true;
             }
             catch
             {
-                // On any failure an existing output file is deleted.
-                if (File.Exists(this.OutBinFilePath))
+                // A failed move deletes the output file it left behind.
+                if (isOutputMoving && File.Exists(this.OutBinFilePath))
                 {
                     File.Delete(this.OutBinFilePath);
                 }
