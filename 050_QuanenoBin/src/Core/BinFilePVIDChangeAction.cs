@@ -37,6 +37,7 @@ namespace Quaneno.Bin.Core
             RiffFileWriter writer = null;
 
             string tempDirectory = string.Empty;
+            bool isOutputMoving = false;
 
             try
             {
@@ -181,13 +182,14 @@ namespace Quaneno.Bin.Core
                     File.Delete(OutBinFilePath);
                 }
 
+                isOutputMoving = true;
                 File.Move(tempOutFilePath, OutBinFilePath);
 
                 return true;
             }
             catch
             {
-                if (File.Exists(OutBinFilePath))
+                if (isOutputMoving && File.Exists(OutBinFilePath))
                 {
                     File.Delete(OutBinFilePath);
                 }
