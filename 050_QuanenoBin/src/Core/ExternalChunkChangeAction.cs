@@ -39,6 +39,7 @@ namespace Quaneno.Bin.Core
             BinaryReader binaryReader = null;
             RiffFileWriter riffFileWriter = null;
             string tempDirectoryPath = string.Empty;
+            bool isOutputMoving = false;
             try
             {
                 var readResult = BinFileManager.Read(BinFilePath);
@@ -172,14 +173,15 @@ namespace Quaneno.Bin.Core
                     File.Delete(this.OutBinFilePath);
                 }
 
+                isOutputMoving = true;
                 File.Move(tempFilePath, this.OutBinFilePath);
                 return true;
             }
             catch
             {
-                // On failure the output path is deleted even if it existed before this call; the
-                // temp directory is always removed in finally.
-                if (File.Exists(this.OutBinFilePath))
+                // A failed move deletes the output file it left behind; the temp directory is
+                // always removed in finally.
+                if (isOutputMoving && File.Exists(this.OutBinFilePath))
                 {
                     File.Delete(this.OutBinFilePath);
                 }
