@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Quaneno.Bin;
 using Quaneno.Bin.Html;
@@ -37,6 +38,18 @@ namespace Quaneno.Tests
             var html = Path.Combine(dir, "out.htm");
             Assert.True(HtmlManager.GenerateHtml(bin, html));
             Assert.Contains("<h1>NY4B105A Check List</h1>", File.ReadAllText(html));
+
+            // Bins carry one tool-version limit chunk per tool, all under one chunk id. Putting two limits into a
+            // bin that has one already, in place (input and output the same path), replaces the old chunk by the two.
+            Func<string, string, QuanenoRiffToolVersionLimitInfo> limit = (tool, build) =>
+                new QuanenoRiffToolVersionLimitInfo { ToolName = tool, Version = new ProductVersion("1", "0", build, "0") };
+            Assert.True(BinFileManager.ExternalChunkChange(bin, bin, new List<IExternalRiffSerializable> { limit("NYASM", "1") }));
+            Assert.True(BinFileManager.ExternalChunkChange(bin, bin, new List<IExternalRiffSerializable> { limit("NYASM", "2"), limit("Q-Writer", "3") }));
+            Assert.True(BinFileManager.Read(bin).IsReadOk);
+            using (var stream = File.OpenRead(bin))
+            {
+                Assert.Equal(2, RiffFileManager.ReadHeader(stream).Chunks["xtvl"].Count);
+            }
             Directory.Delete(dir, true);
         }
 
