@@ -83,7 +83,7 @@ namespace Quaneno.Bin.Core
 
             // The list is reset so the second sentence set computes its own unused pins.
             unusedPin = null; // 記錄未選取的Pin腳，並將其在Step中output刪除
-            foreach (var stepSpeech in Sentences_2nd)
+            foreach (var stepSpeech in Sentences_2nd ?? new Dictionary<StepTableType, List<IStep>>())
             {
                 foreach (var item in stepSpeech.Value.OfType<IxbeZoVirtualStep>())
                 {

@@ -193,7 +193,7 @@ namespace Quaneno.Bin.Core
                 }
                 // Reset so the second set computes its own hidden signal list from its first step.
                 infoOutput = null;
-                foreach (var table in Sentences_2nd)
+                foreach (var table in Sentences_2nd ?? new Dictionary<StepTableType, List<IStep>>())
                 {
                     foreach (var step in table.Value.OfType<NY4plusStep>())
                     {
