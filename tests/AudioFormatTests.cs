@@ -240,5 +240,23 @@ namespace Quaneno.Tests
             Assert.Equal(samples, headerResult.SampleDatas);
             Assert.Equal(16000, headerResult.SamplesPerSecond);
         }
+
+        [Fact]
+        public void Nx1AdmSilenceBlockOf200KeepsItsLength()
+        {
+            // Header as above, bytes 12..15 the data length, 16..19 the block and frame sizes;
+            // data: one silence block (0xE0) with its count byte 200.
+            var data = new byte[34];
+            data[3] = 32;
+            BitConverter.GetBytes(200).CopyTo(data, 8);
+            BitConverter.GetBytes(2).CopyTo(data, 12);
+            BitConverter.GetBytes((short)17).CopyTo(data, 16);
+            BitConverter.GetBytes((short)32).CopyTo(data, 18);
+            data[32] = 0xE0;
+            data[33] = 200;
+            var result = VoiceDecodeManager.Decode(new NX1DecodingConfigure(data, true, DecodeType.ADM));
+            Assert.True(result.Success);
+            Assert.Equal(new short[200], result.SampleDatas);
+        }
     }
 }
