@@ -619,7 +619,7 @@ namespace Quaneno.Audio.Nyw
                     }
                     else
                     {
-                        var data = this.GetMuteTime(sec.Length);
+                        var data = replaceSec.Length * 1000000L / this.Format.SampleRate;
                         info.ReplacePath = string.Format("Mute ({0}ms)", (int)((data / 1000d) + 0.5));
                     }
                 }
