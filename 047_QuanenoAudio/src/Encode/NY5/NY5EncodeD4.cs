@@ -61,7 +61,7 @@ namespace Quaneno.Audio.Encode.NY5
                             break;
                     }
 
-                    if (a < 0)
+                    if (a < 0 && sign != 0)
                     {
                         // The 4-bit table is read at even columns only (sign * 2); the result is
                         // clamped to the 0..1023 range of a 10-bit sample.
