@@ -177,6 +177,23 @@ namespace Quaneno.Tests
             }
         }
 
+        public static IEnumerable<object[]> OlderMinorSources()
+        {
+            return EncodedSources().Where(row => row[0] is M5pxFile || row[0] is V4xFile || row[0] is V5xFile || row[0] is V5pxFile || row[0] is V6xFile || row[0] is V7xFile).Select(row => new[] { row[0] });
+        }
+
+        [Theory]
+        [MemberData(nameof(OlderMinorSources))]
+        public void EncodedFileOfAnOlderMinorSavesAgainUnchanged(IEncodedSource source)
+        {
+            // A file loaded at minor 0 and saved again: no field of a newer minor may come back as
+            // extra data, which would grow the info chunk on every save.
+            var info = source.GetType().GetProperty("FileInfo").GetValue(source);
+            ((Quaneno.Core.Version)info.GetType().GetProperty("FileFormatVersion").GetValue(info)).Minor = 0;
+            var bytes = Write(source);
+            Assert.Equal(bytes.Length, Write(Read(bytes)).Length);
+        }
+
         [Fact]
         public void Idb3PackageKeepsPatchesSourceFilesAndWaves()
         {
