@@ -34,12 +34,7 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
         /// </summary>
         private void items_ViewItemsCountChanged(object sender, ViewItemCollectionEventArgs e)
         {
-            if (Items.Count > 0)
-            {
-                var pad = 2 * Items[0].Pads.All;
-                if (LayoutStyle == ItemViewLayoutType.Horizontial) itemSize = new SizeF(Height - pad, Height - pad);
-                else if (LayoutStyle == ItemViewLayoutType.Vertical) itemSize = new SizeF(Width - pad, Width - pad);
-            }
+            UpdateItemSize();
             EventArgs = new ViewItemGroupEventArgs()
             {
                 ItemSize = new SizeF(itemSize.Width, itemSize.Height)
@@ -58,6 +53,12 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
         protected override void OnResize(EventArgs eventargs)
         {
             base.OnResize(eventargs);
+            UpdateItemSize();
+            Refresh();
+        }
+
+        private void UpdateItemSize()
+        {
             switch (LayoutStyle)
             {
                 case ItemViewLayoutType.Horizontial:
@@ -76,7 +77,6 @@ namespace Quaneno.Action.Gui.ItemViewComponent.ItemView
                     }
                     break;
             }
-            Refresh();
         }
         protected override void OnPaint(PaintEventArgs e)
         {
