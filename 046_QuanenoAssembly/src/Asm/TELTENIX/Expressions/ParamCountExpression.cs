@@ -34,23 +34,8 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Expressions
 
         public EvalResult EvalAsBool(IAssemblingContext context)
         {
-            ISymbol symbol;
-            if (context.ServiceProvider.GetService<ISymbolService>().TryLookupSymbol(context.ServiceProvider, ".paramcount", out symbol))
-            {
-                // A MacroParameter is read through its own value, as in EvalAsNumber.
-                if (symbol is DefinitionSymbol)
-                {
-                    return new EvalResult(((DefinitionSymbol)symbol).NumberValue);
-                }
-                if (symbol is MacroParameter)
-                {
-                    return new EvalResult(((MacroParameter)symbol).Value);
-                }
-            }
-            // Outside a macro, or for any other symbol kind, the result is 0 with error E11104.
-            var result = new EvalResult(0);
-            result.SetMessage(MessageCode.E11104);
-            return result;
+            // Read as a number: outside a macro, or for any other symbol kind, 0 with error E11104.
+            return EvalAsNumber(context);
         }
 
         public EvalResult EvalAsNumber(IAssemblingContext context)
