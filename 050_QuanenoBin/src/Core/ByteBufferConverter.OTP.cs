@@ -244,10 +244,6 @@ namespace Quaneno.Bin.Core
         /// <summary>
         /// This family needs no bit reordering, so the words are left as they are.
         /// </summary>
-        protected internal override void Permutation(ref int word1, ref int word2, int scale)
-        {
-        }
-
         void IOtpReorderBuffer.Reorder()
         {
         }
