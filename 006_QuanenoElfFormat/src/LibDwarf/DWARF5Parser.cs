@@ -1078,17 +1078,8 @@ namespace Quaneno.ElfFormat.LibDwarf
                     }
                     byteList.Add(b);
                 }
-                var bytes = byteList.ToArray();
-                var tmpPtr = Encoding.UTF8.GetString(bytes);
-
-                if (tmpPtr.Contains("\0"))
-                {
-                    return tmpPtr.Substring(0, tmpPtr.IndexOf('\0'));
-                }
-                else
-                {
-                    return tmpPtr;
-                }
+                // The loop stops at the terminating 0, so the text holds no '\0'.
+                return Encoding.UTF8.GetString(byteList.ToArray());
             }
             catch
             {
