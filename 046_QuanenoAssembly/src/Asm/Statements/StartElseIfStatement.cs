@@ -67,20 +67,18 @@ namespace Quaneno.Assembly.Asm.Statements
 			var result = _expression.EvalAsBool(context);
 			if (result.EvalOk == false)
 				context.AddMessage(this.Location, result.Message.Code, result.Message.Args);
-			{
-				if (result.EvalOk && result.ResultAsBool) {
-					stack.PushState(new ElseIfTrueState(stack.CurrentState, previousState, this.Location));
-				} else {
-					stack.PushState(new ElseIfFalseState(stack.CurrentState, previousState, this.Location));
-				}
-
-				// The skip started by the previous branch is ended, then restarted if the new
-				// state does not process statements.
-				context.EndIfFalse();
-
-				if (!stack.CanProcessStatement && !_inMacro)
-					context.StartIfFalse();
+			if (result.EvalOk && result.ResultAsBool) {
+				stack.PushState(new ElseIfTrueState(stack.CurrentState, previousState, this.Location));
+			} else {
+				stack.PushState(new ElseIfFalseState(stack.CurrentState, previousState, this.Location));
 			}
+
+			// The skip started by the previous branch is ended, then restarted if the new
+			// state does not process statements.
+			context.EndIfFalse();
+
+			if (!stack.CanProcessStatement && !_inMacro)
+				context.StartIfFalse();
 		}
 		#endregion
 	}
