@@ -183,9 +183,7 @@ namespace Quaneno.Audio.Decode.NX1.Core
                 absolute_region_power_index,
                 out p_mag_shift,
                 vbrMode,
-                decoder_power_categories,
-                decoder_mlt_coefs);
-            Array.Clear(decoder_mlt_coefs, 0, decoder_mlt_coefs.Length);
+                decoder_power_categories);
             decode_vector_quantized_mlt_indices(bitobj, randobj, number_of_regions, decoder_region_standard_deviation, decoder_power_categories, decoder_mlt_coefs);
         }
 
@@ -196,8 +194,7 @@ namespace Quaneno.Audio.Decode.NX1.Core
             IList<short> absolute_region_power_index,
             out short p_mag_shift,
             short vbrMode,
-            IList<short> decoder_power_categories,
-            IList<short> decoder_mlt_coefs)
+            IList<short> decoder_power_categories)
         {
             short j;
             var power_index = new short[number_of_regions];
@@ -285,17 +282,6 @@ namespace Quaneno.Audio.Decode.NX1.Core
                     index > 0 && index < 32
                         ? int_region_standard_deviation_table_R[index]
                         : (short)0;
-            }
-
-            decoder_mlt_coefs[0] = j;
-            decoder_mlt_coefs[1] = index;
-            decoder_mlt_coefs[2] = absolute_index;
-            decoder_mlt_coefs[3] = v26;
-            decoder_mlt_coefs[4] = v33;
-            decoder_mlt_coefs[5] = v30;
-            for (j = 0; j < number_of_regions; j++)
-            {
-                decoder_mlt_coefs[7 + j] = power_index[j];
             }
         }
 
