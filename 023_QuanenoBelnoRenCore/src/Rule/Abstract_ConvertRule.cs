@@ -2092,15 +2092,15 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     jmp = true;
                                 }
                             }
+                            else
+                            {
+                                // Any other instruction that is neither skipped nor a load ends the
+                                // search with no result.
+                                return new KeyValuePair<bool, byte>(false, 0);
+                            }
                             if (jmp)
                             {
                                 break;
-                            }
-                            // Any other instruction that is neither skipped nor a load ends the
-                            // search with no result.
-                            if (!yesLoad.Any(instruction.Instructions[address].IsInstruction))
-                            {
-                                return new KeyValuePair<bool, byte>(false, 0);
                             }
                         }
                     }
