@@ -68,7 +68,7 @@ namespace Quaneno.BelnoRen.Core.Microchip
             hexFile.MemoryStream.Read(buffer, 0, buffer.Length);
             hexFile.MemoryStream.Position = 0L;
             this.MemoryStream = new MemoryStream(buffer);            
-            // This parses a separate stream over the copied bytes, so neither reader's stream is closed.
+            // This parses a stream over the copied bytes, not the source's stream.
             this.Instructions(new MemoryStream(buffer));
         }
 

@@ -47,10 +47,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0, false, false);
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, tmpVarIndex), null, null, false, false);
 
-                            // The control byte packs two fields from the constant. The low three
-                            // bits become the field value minus one, and 0 becomes 8. Bits 4 and 5
-                            // are always set. Example: 0x1D has low bits 5 and
-                            // top bits 0x18, so ctrl = 4 | 0x30 = 0x34.
+                            // Only the low three bits of the control byte come from the constant:
+                            // the field value minus one, and 0 becomes 8. Bits 4 and 5 are always
+                            // set. Example: 0x1D has low bits 5, so ctrl = 4 | 0x30 = 0x34.
                             var ctrl = (byte)((search.Value & 0x07) == 0 ? 8 : (search.Value & 0x07) - 1);
                             ctrl |= 0x30;
                             instruction.QuanenoInstructions.Add(IrType.SFUNR, 2, null, null, false, false);
