@@ -44,16 +44,13 @@ namespace Quaneno.QSound.Startup
                 { 
                     foreach (var path in args.Where(File.Exists))
                     {
-                        if (File.Exists(path))
+                        qsound = new QSoundDialog(true);
+                        if (qsound.OpenFile(path))
                         {
-                            qsound = new QSoundDialog(true);
-                            if (qsound.OpenFile(path))
-                            {
-                                Application.Run(qsound);
-                                // The result is printed only after the dialog closes.
-                                Console.WriteLine(new QSoundConsoleReturnFile(qsound.CurrentPath).GetConsoleText());
-                                break;
-                            }
+                            Application.Run(qsound);
+                            // The result is printed only after the dialog closes.
+                            Console.WriteLine(new QSoundConsoleReturnFile(qsound.CurrentPath).GetConsoleText());
+                            break;
                         }
                         break;
                     }
