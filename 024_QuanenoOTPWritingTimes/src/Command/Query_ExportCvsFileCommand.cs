@@ -127,7 +127,7 @@ namespace Quaneno.OTP_Writing_Times.Command
             }
             catch (Exception ex)
             {
-                _ = System.Windows.MessageBox.Show(ex.Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBoxFactory.ErrorMessageBoxShow(Window, ex.Message);
             }
         }
 
