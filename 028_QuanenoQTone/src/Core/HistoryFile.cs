@@ -397,9 +397,7 @@ namespace Quaneno.QTone.Core
 		{
 			if (_viewModel?.Commands == null)
 				return;
-			// Reopen is updated only when both the Reopen key and HistoryFile are present.
-			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
-				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
+			LoadStatus();
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Close))
 				_viewModel.Commands[MenuItemType.Close].IsEnabled = false;
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Save))
@@ -418,8 +416,7 @@ namespace Quaneno.QTone.Core
 		{
 			if (_viewModel?.Commands == null)
 				return;
-			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
-				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
+			LoadStatus();
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Close))
 				_viewModel.Commands[MenuItemType.Close].IsEnabled = true;
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Save))
@@ -434,6 +431,7 @@ namespace Quaneno.QTone.Core
 
 		public void LoadStatus()
 		{
+			// Reopen is updated only when both the Reopen key and HistoryFile are present.
 			if (_viewModel.Commands.ContainsKey(MenuItemType.Reopen) && _viewModel.HistoryFile != null)
 				_viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
 		}
