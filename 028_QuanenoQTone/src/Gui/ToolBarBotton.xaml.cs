@@ -130,9 +130,6 @@ namespace Quaneno.QTone.Gui
         public ToolBarButton()
         {
             InitializeComponent();
-            // Subscribes to the collection present at construction, which is the shared default
-            // unless one was already set.
-            ContextMenuItem.CollectionChanged += ContextMenuItem_CollectionChanged;
             if (ReadLocalValue(ContextMenuItemsSplitterProperty) == DependencyProperty.UnsetValue)
                 ContextMenuItem = new ObservableCollection<ContextMenuItem>();
             ToolStripDropDown = new Command.ToolStripDropDownCommand(this);
