@@ -68,8 +68,9 @@ namespace Quaneno.QTone.Gui {
 				isMouseOverTrigger.Setters.Add( new Setter( Control.BorderBrushProperty, SystemColors.MenuHighlightBrush, "Border" ) );
 				isMouseOverTrigger.Setters.Add( new Setter( Control.BorderBrushProperty, SystemColors.MenuHighlightBrush, "ToggleButton" ) );
 
-				// Mouse down anywhere in the template grid opens the drop-down. The animation only
-				// ever sets true, so closing depends on the popup's own behaviour.
+				// Mouse down anywhere in the template grid opens the drop-down through OnGridMouseDown.
+				// This storyboard also sets true then, but it stops at once (FillBehavior.Stop, one key
+				// frame at zero) and leaves no lasting value; closing is the popup's own behaviour.
 				EventTrigger isMouseDownEventTrigger = new EventTrigger( UIElement.MouseDownEvent ) { SourceName = "Grid" };
 				BooleanAnimationUsingKeyFrames booleanAnimationUsingKeyFrames = new BooleanAnimationUsingKeyFrames();
 				Storyboard storyboard = new Storyboard { FillBehavior = FillBehavior.Stop };
