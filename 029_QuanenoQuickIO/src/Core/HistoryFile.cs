@@ -20,8 +20,9 @@ namespace Quaneno.Quick_IO.Core
   {
     public HistoryFile(ViewModel viewModel)
     {
-      // The list is read once here and again by Read, so the registry is queried twice during
-      // construction.
+      // The first read imports (and deletes) the legacy file, and writing it back at once keeps
+      // those paths for Read, which reads the registry again; so construction reads the registry
+      // twice and writes it twice.
       Initialization();
       Writer();
       _viewModel = viewModel;
