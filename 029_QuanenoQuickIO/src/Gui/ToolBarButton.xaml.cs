@@ -65,7 +65,7 @@ namespace Quaneno.Quick_IO.Gui
         
         /// <summary>
         /// Registered under the name ContextMenuItem, which is the path the XAML binds to. The
-        /// default collection is one instance shared by every button that does not replace it.
+        /// constructor gives each button its own empty collection instead of the metadata default.
         /// </summary>
         public static DependencyProperty ContextMenuItemsSplitterProperty = DependencyProperty.Register(nameof(ContextMenuItem), typeof(ObservableCollection<ContextMenuItem>), typeof(ToolBarButton), new PropertyMetadata(new ObservableCollection<ContextMenuItem>(), ContextMenuItemsPropertyChanged));
 
