@@ -55,7 +55,13 @@ namespace Quaneno.Quick_IO.Gui
 
         public static DependencyProperty PointCollectionProperty =
             DependencyProperty.Register("PointCollection", typeof(ObservableCollection<Point>), typeof(ColorRoundPickerPanel),
-                new PropertyMetadata(new ObservableCollection<Point>(){new Point(121,320.5),new Point(320.5,121)}));
+                new PropertyMetadata(NewDefaultPointCollection()));
+
+        /// <summary>
+        /// The two default anchor points, as a new collection on every call.
+        /// </summary>
+        private static ObservableCollection<Point> NewDefaultPointCollection() =>
+            new ObservableCollection<Point>(){new Point(121,320.5),new Point(320.5,121)};
 
         internal ObservableCollection<Point> PointCollection
         {
@@ -80,7 +86,7 @@ namespace Quaneno.Quick_IO.Gui
             // The control size is wrapped so it can be a binding source, and SizeChanged pushes
             // each new size into it.
             BaseOption<Size> contentSize = new BaseOption<Size>(Size.Empty, true);
-            SetCurrentValue(PointCollectionProperty, new ObservableCollection<Point>(){new Point(121,320.5),new Point(320.5,121)});
+            SetCurrentValue(PointCollectionProperty, NewDefaultPointCollection());
             SizeChanged += (sender, e) => { contentSize.Value = e.NewSize; };
             // Content is regenerated from size, color type, ShowOnDisabled and Loop, and the panel
             // itself is the converter parameter. PointCollection is not among these bindings, so
