@@ -16,25 +16,26 @@ namespace Quaneno.Quick_IO.Gui
     internal class GenerateSamplePointFrameworkElementCollection : IMultiValueConverters<List<IElement>>
     {
         protected Linear_RulerProperties RulerProperties { get; }
-        protected Size Size { get; }
+        protected Size Size { get; private set; }
         protected ObservableCollection<PointStatus> EditSamplePointCollection { get; private set; }
 
-        public GenerateSamplePointFrameworkElementCollection(Linear_RulerProperties rulerProperties, Size size) : base(1, new List<IElement>())
+        public GenerateSamplePointFrameworkElementCollection(Linear_RulerProperties rulerProperties) : base(2, new List<IElement>())
         {
             RulerProperties = rulerProperties;
-            Size = size;
         }
 
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             try
             {
-                if (!(VerifyValues(values) && values[0].GetType() == typeof(ObservableCollection<PointStatus>)))
+                if (!(VerifyValues(values) && values[0].GetType() == typeof(ObservableCollection<PointStatus>)
+                      && values[1].GetType() == typeof(Size)))
                 {
                     return DefaultValue;
                 }
 
                 EditSamplePointCollection = (ObservableCollection<PointStatus>)values[0];
+                Size = (Size)values[1];
                 List<IElement> returnList = new List<IElement>();
                 System.Windows.Media.PointCollection points = new System.Windows.Media.PointCollection();
 

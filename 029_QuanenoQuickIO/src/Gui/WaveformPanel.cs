@@ -112,13 +112,13 @@ namespace Quaneno.Quick_IO.Gui
             #endregion
 
             #region 参数区域
-            // This binds only to SamplePointCollection. The size and range arrive as constructor
-            // arguments of the converter.
+            // This binds to SamplePointCollection and the size, so a resize rebuilds the elements.
+            // The range arrives as a constructor argument of the converter.
             SetBinding(FrameworkElementCollectionProperty, new MultiBinding()
                         {
                             Mode = BindingMode.OneWay,
                             Converter = new GenerateSamplePointFrameworkElementCollection(
-                                                        hRulerProperties, UserControlSize.Value),
+                                                        hRulerProperties),
                             Bindings =
                             {
                                 new Binding()
@@ -126,12 +126,15 @@ namespace Quaneno.Quick_IO.Gui
                                     Path=new PropertyPath(nameof(SamplePointCollection)),
                                     Source=this,
                                     Mode=BindingMode.OneWay
+                                },
+                                new Binding()
+                                {
+                                    Path=new PropertyPath(nameof(UserControlSize.Value)),
+                                    Source=UserControlSize,
+                                    Mode=BindingMode.OneWay
                                 }
                             }
                         }); ;
-            SizeChanged += (sender, e) => SetBinding(FrameworkElementCollectionProperty,
-                SourceBinding(nameof(SamplePointCollection),
-                    new GenerateSamplePointFrameworkElementCollection(hRulerProperties, e.NewSize)));
             #endregion
 
             #endregion
@@ -209,9 +212,6 @@ namespace Quaneno.Quick_IO.Gui
                     }
                 });
                 ContainerGrid.Children.Add(Waveform);
-                SizeChanged += (sender, e) => Waveform.SetBinding(ContentProperty,
-                    SourceBinding(nameof(FrameworkElementCollection),
-                        new GenerateSynthesizeWaveformContent(hRulerProperties, e.NewSize)));
             }
             #endregion
 
@@ -352,9 +352,6 @@ namespace Quaneno.Quick_IO.Gui
                 });
                 // Added after the band so that the selected samples remain visible on top of it.
                 ContainerGrid.Children.Add(Waveform);
-                SizeChanged += (sender, e) => Waveform.SetBinding(ContentProperty,
-                    SourceBinding(nameof(FrameworkElementCollection),
-                        new GenerateSynthesizeWaveformForegroundContent(hRulerProperties, e.NewSize)));
             }
             #endregion
 
@@ -443,23 +440,5 @@ namespace Quaneno.Quick_IO.Gui
             };
         }
         #endregion
-
-        private MultiBinding SourceBinding(string path, IMultiValueConverter converter)
-        {
-            return new MultiBinding()
-            {
-                Mode = BindingMode.OneWay,
-                Converter = converter,
-                Bindings =
-                {
-                    new Binding()
-                    {
-                        Path = new PropertyPath(path),
-                        Source = this,
-                        Mode = BindingMode.OneWay
-                    }
-                }
-            };
-        }
     }
 }
