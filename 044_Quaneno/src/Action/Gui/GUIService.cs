@@ -1743,15 +1743,13 @@ namespace Quaneno.Action.Gui
 		*************************************************************************/
 		private static void SolveTriDiagonalMatrix(double[] SubDiag, double[] Diag, double[] SuperDiag, double[] Results)
 		{
-			// This is a Thomas-style elimination. The reduced pivot r is written back into Diag,
-			// which the back substitution then reads.
+			// This is a Thomas-style elimination. The reduced pivot is written back into Diag,
+			// which the next elimination step and the back substitution then read.
 			int n = Results.Length - 1;
-			double r = Diag[0];
 			for (int k = 1; k <= n; k++)
 			{
-				double factor = SubDiag[k] / r;
+				double factor = SubDiag[k] / Diag[k - 1];
 				Diag[k] -= factor * SuperDiag[k - 1];
-				r = Diag[k];
 				Results[k] -= factor * Results[k - 1];
 			}
 			Results[n] /= Diag[n];
