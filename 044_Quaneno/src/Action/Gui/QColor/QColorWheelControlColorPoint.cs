@@ -136,7 +136,7 @@ namespace Quaneno.Action.Gui.QColor
         {
             if (QColorWheelControl == null)
                 return state;
-            if (QColorWheelControl != null && (index < 0 || index >= QColorWheelControl.ColorPoints.Count))
+            if (index < 0 || index >= QColorWheelControl.ColorPoints.Count)
                 throw new ArgumentOutOfRangeException(nameof(index));
             return QColorWheelControl.ColorPoints.GetColorPointState(index);
         }
