@@ -2708,13 +2708,7 @@ namespace Quaneno.Action.ActionConverter
         /// </summary>
         private byte GetMultiChannelActionMarkByte(int number)
         {
-            if (number >= _actionMarkMaxNumber)
-                number = (int)_actionMarkMaxNumber - 1;
-            string str = Convert.ToString(number, 2);
-            str = str.PadLeft(_actionMarkNumberBits, '0');
-            str = "111" + str;
-            byte b = Convert.ToByte(str, 2);
-            return b;
+            return GetActionDataSliceActionMarkByte(number);
         }
 
         /// <summary>
