@@ -799,6 +799,18 @@ namespace Quaneno.Action.ActionConverter
         }
 
         /// <summary>
+        /// Number of whole ticks of timeBase in duration, rounded up when a partial tick remains.
+        /// The arithmetic is done in decimal.
+        /// </summary>
+        private static int TicksRoundedUp(double duration, double timeBase)
+        {
+            int count = (int)((decimal)duration / (decimal)timeBase);
+            if ((decimal)duration % (decimal)timeBase != 0)
+                count += 1;
+            return count;
+        }
+
+        /// <summary>
         /// Encodes an on run as count bytes of the form "01" + six-bit tick count. Counts above 63
         /// are split into several bytes.
         /// </summary>
@@ -854,9 +866,7 @@ namespace Quaneno.Action.ActionConverter
                     double remainDuration = duration - periodDurationCount * periodMinDuration;
                     // The leftover time is rounded up to whole ticks, so a partial tick still
                     // produces a byte.
-                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
-                    if ((decimal)remainDuration % (decimal)timeBase != 0)
-                        remainCount += 1;
+                    int remainCount = TicksRoundedUp(remainDuration, timeBase);
                     if (remainCount > 0)
                     {
                         string str = Convert.ToString(remainCount, 2);
@@ -908,10 +918,8 @@ namespace Quaneno.Action.ActionConverter
                 double countRatio = duration / (timeBase * countMaxInOneByte);
                 int countRatioVal = (int)countRatio;
                 double countRemainDuration = duration - timeBase * countMaxInOneByte * countRatioVal;
-                int countRemainVal = (int)((decimal)countRemainDuration / (decimal)timeBase);
                 // Rounds up, e.g. 8.6 ms at 0.5 ms gives 18 ticks rather than 17.
-                if ((decimal)countRemainDuration % (decimal)timeBase != 0)
-                    countRemainVal += 1;
+                int countRemainVal = TicksRoundedUp(countRemainDuration, timeBase);
                 if (countRemainVal > 0)
                 {
                     string str = Convert.ToString(countRemainVal, 2);
@@ -987,9 +995,7 @@ namespace Quaneno.Action.ActionConverter
                 {
                     int dutyOffDurationCount = (int)(duration / periodMinDuration);
                     double remainDuration = duration - dutyOffDurationCount * periodMinDuration;
-                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
-                    if ((decimal)remainDuration % (decimal)timeBase != 0)
-                        remainCount += 1;
+                    int remainCount = TicksRoundedUp(remainDuration, timeBase);
                     if (remainCount > 0)
                     {
                         string str = Convert.ToString(remainCount, 2);
@@ -1038,9 +1044,7 @@ namespace Quaneno.Action.ActionConverter
                 double countRatio = duration / (timeBase * countMaxInOneByte);
                 int countRatioVal = (int)countRatio;
                 double countRemainDuration = duration - timeBase * countMaxInOneByte * countRatioVal;
-                int countRemainVal = (int)((decimal)countRemainDuration / (decimal)timeBase);
-                if ((decimal)countRemainDuration % (decimal)timeBase != 0)
-                    countRemainVal += 1;
+                int countRemainVal = TicksRoundedUp(countRemainDuration, timeBase);
                 if (countRemainVal > 0)
                 {
                     string str = Convert.ToString(countRemainVal, 2);
@@ -2756,10 +2760,8 @@ namespace Quaneno.Action.ActionConverter
                 {
                     int ratio = (int)(duration / intervalDuration);
                     double remainDuration = duration - ratio * intervalDuration;
-                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
                     // A partial tick is rounded up to a whole tick.
-                    if ((decimal)remainDuration % (decimal)timeBase != 0)
-                        remainCount++;
+                    int remainCount = TicksRoundedUp(remainDuration, timeBase);
                     if (remainCount > 0)
                     {
                         string str = Convert.ToString(remainCount, 2);
@@ -2808,9 +2810,7 @@ namespace Quaneno.Action.ActionConverter
                     double ratio = duration / (timeBase * maxDuration);
                     int ratioInt = (int)ratio;
                     double remainDuration = duration - timeBase * maxDuration * ratioInt;
-                    int remainCount = (int)((decimal)remainDuration / (decimal)timeBase);
-                    if ((decimal)remainDuration % (decimal)timeBase != 0)
-                        remainCount++;
+                    int remainCount = TicksRoundedUp(remainDuration, timeBase);
                     if (remainCount > 0)
                     {
                         string str = Convert.ToString(remainCount, 2);
