@@ -128,27 +128,24 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             }
 
             // Positions are assigned row by row for however many colours there are.
-            if (colorBlocks.Count > 0)
+            for (int i = 0; i < Math.Min(5, colorBlocks.Count); i++)
             {
-                for (int i = 0; i < Math.Min(5, colorBlocks.Count); i++)
-                {
-                    colorBlocks[i].Location = new PointF(
-                        3.5f + i * 22.5f,
-                        3);
-                }
-                for (int i = 5; i < Math.Min(10, colorBlocks.Count); i++)
-                {
-                    colorBlocks[i].Location = new PointF(
-                        3.5f + (i - 5) * 22.5f,
-                        25);
-                }
-                // A third row wider than five entries would extend past the 119 px dialog width.
-                for (int i = 10; i < colors.Count; i++)
-                {
-                    colorBlocks[i].Location = new PointF(
-                        3.5f + (i - 10) * 22.5f,
-                        47);
-                }
+                colorBlocks[i].Location = new PointF(
+                    3.5f + i * 22.5f,
+                    3);
+            }
+            for (int i = 5; i < Math.Min(10, colorBlocks.Count); i++)
+            {
+                colorBlocks[i].Location = new PointF(
+                    3.5f + (i - 5) * 22.5f,
+                    25);
+            }
+            // A third row wider than five entries would extend past the 119 px dialog width.
+            for (int i = 10; i < colors.Count; i++)
+            {
+                colorBlocks[i].Location = new PointF(
+                    3.5f + (i - 10) * 22.5f,
+                    47);
             }
         }
     }
