@@ -399,8 +399,8 @@ namespace Quaneno.ActionConverter.Action
                 // Pins are padded with zeros to fill a byte. For example, 5 pins get 3 zeros.
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count % 8);
-                    for (int i = 0; i < AN % 8; i++)
+                    int AN = 8 - stateItems.Count % 8;
+                    for (int i = 0; i < AN; i++)
                     {
                         stateItems.Add(0);
                     }
@@ -559,8 +559,8 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count % 8);
-                    for (int i = 0; i < AN % 8; i++)
+                    int AN = 8 - stateItems.Count % 8;
+                    for (int i = 0; i < AN; i++)
                     {
                         stateItems.Add(0);
                     }
@@ -768,8 +768,8 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems2.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems2.Count % 8);
-                        for (int j = 0; j < AN % 8; j++)
+                        int AN = 8 - stateItems2.Count % 8;
+                        for (int j = 0; j < AN; j++)
                         {
                             stateItems2.Add(0);
                         }
@@ -1063,8 +1063,8 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count % 8);
-                for (int j = 0; j < AN % 8; j++)
+                int AN = 8 - stateItems.Count % 8;
+                for (int j = 0; j < AN; j++)
                 {
                     stateItems.Add(0);
                 }
@@ -1136,8 +1136,8 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count % 8);
-                        for (int j = 0; j < AN % 8; j++)
+                        int AN = 8 - stateItems.Count % 8;
+                        for (int j = 0; j < AN; j++)
                         {
                             stateItems.Add(0);
                         }
@@ -1209,8 +1209,8 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count % 8);
-                        for (int j = 0; j < AN % 8; j++)
+                        int AN = 8 - stateItems.Count % 8;
+                        for (int j = 0; j < AN; j++)
                         {
                             stateItems.Add(0);
                         }
@@ -1417,8 +1417,8 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count % 8);
-                for (int j = 0; j < AN % 8; j++)
+                int AN = 8 - stateItems.Count % 8;
+                for (int j = 0; j < AN; j++)
                 {
                     stateItems.Add(0);
                 }
@@ -1575,8 +1575,8 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count % 8);
-                    for (int j = 0; j < AN % 8; j++)
+                    int AN = 8 - stateItems.Count % 8;
+                    for (int j = 0; j < AN; j++)
                     {
                         stateItems.Add(0);
                     }
@@ -1809,8 +1809,8 @@ namespace Quaneno.ActionConverter.Action
                 }
                 if (stateItems.Count % 8 != 0)
                 {
-                    int AN = Math.Abs(8 - stateItems.Count % 8);
-                    for (int j = 0; j < AN % 8; j++)
+                    int AN = 8 - stateItems.Count % 8;
+                    for (int j = 0; j < AN; j++)
                     {
                         stateItems.Add(0);
                     }
@@ -1962,8 +1962,8 @@ namespace Quaneno.ActionConverter.Action
                     }
                     if (stateItems.Count % 8 != 0)
                     {
-                        int AN = Math.Abs(8 - stateItems.Count % 8);
-                        for (int j = 0; j < AN % 8; j++)
+                        int AN = 8 - stateItems.Count % 8;
+                        for (int j = 0; j < AN; j++)
                         {
                             stateItems.Add(0);
                         }
@@ -2064,8 +2064,8 @@ namespace Quaneno.ActionConverter.Action
             }
             if (stateItems.Count % 8 != 0)
             {
-                int AN = Math.Abs(8 - stateItems.Count % 8);
-                for (int i = 0; i < AN % 8; i++)
+                int AN = 8 - stateItems.Count % 8;
+                for (int i = 0; i < AN; i++)
                 {
                     stateItems.Add(0);
                 }
