@@ -508,6 +508,15 @@ namespace Quaneno.VoiceEncoder.Core
             }
             return string.Empty;
         }
+
+        /// <summary>
+        /// A fractional delay in seconds, with three decimals and a decimal point
+        /// whatever the current culture: 1.5 gives " delay(1.500s)".
+        /// </summary>
+        protected static string FractionalDelay(double seconds)
+        {
+            return string.Format(CultureInfo.InvariantCulture, " delay({0:F3}s)", seconds);
+        }
         #endregion
         #region NYPreset_EnumString
 

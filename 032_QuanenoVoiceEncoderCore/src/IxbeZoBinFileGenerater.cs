@@ -196,7 +196,7 @@ namespace Quaneno.VoiceEncoder.Core
                                                 // below a second 250,000 gives delay(250ms).
                                                 sw.Write((section.Mute % (1000 * 1000)) == 0 ?
                                                     string.Format(" delay({0}s)", section.Mute / (1000 * 1000)) :
-                                                    string.Format(System.Globalization.CultureInfo.InvariantCulture, " delay({0:F3}s)", section.Mute / (1000.0 * 1000.0)));
+                                                    FractionalDelay(section.Mute / (1000.0 * 1000.0)));
                                             }
                                             else
                                             {
@@ -229,7 +229,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     {
                                         sw.Write((s.MuteLength.Value % 1000) == 0 ?
                                             string.Format(" delay({0}s)", s.MuteLength.Value / 1000) :
-                                            string.Format(System.Globalization.CultureInfo.InvariantCulture, " delay({0:F3}s)", s.MuteLength.Value / 1000.0));
+                                            FractionalDelay(s.MuteLength.Value / 1000.0));
                                     }
                                     else
                                     {

@@ -311,7 +311,7 @@ namespace Quaneno.VoiceEncoder.Core
                                                 // a second. Whole seconds are written as integers,
                                                 // and other values get three decimals. For example,
                                                 // 2000000 gives 2s and 1500000 gives 1.500s.
-                                                sw.Write(splitSection.Mute % 1000000 == 0 ? $" delay({splitSection.Mute / 1000000}s)" : $" delay({(splitSection.Mute / 1000000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}s)");
+                                                sw.Write(splitSection.Mute % 1000000 == 0 ? $" delay({splitSection.Mute / 1000000}s)" : FractionalDelay(splitSection.Mute / 1000000.0));
                                             }
                                             else
                                             {
@@ -348,7 +348,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     // and 2500 gives 2.500s.
                                     if (step.MuteLength.Value >= 1000)
                                     {
-                                        sw.Write((step.MuteLength.Value % 1000) == 0 ? $" delay({step.MuteLength.Value / 1000}s)" : $" delay({(step.MuteLength.Value / 1000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}s)");
+                                        sw.Write((step.MuteLength.Value % 1000) == 0 ? $" delay({step.MuteLength.Value / 1000}s)" : FractionalDelay(step.MuteLength.Value / 1000.0));
                                     }
                                     else
                                     {

@@ -159,7 +159,7 @@ namespace Quaneno.VoiceEncoder.Core
                                             }
                                             else if (sub.Mute >= 1000000)
                                             {
-                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : $" delay({(sub.Mute / 1000000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}s)");
+                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : FractionalDelay(sub.Mute / 1000000.0));
 
                                             }
                                             else
@@ -191,7 +191,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     // delay(300ms).
                                     if (step.MuteLength.Value >= 1000)
                                     {
-                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : $" delay({(step.MuteLength.Value / 1000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}s)");
+                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : FractionalDelay(step.MuteLength.Value / 1000.0));
                                     }
                                     else
                                     {

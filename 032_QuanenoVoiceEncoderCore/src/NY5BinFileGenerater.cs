@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using System.Globalization;
 
 using Quaneno.Core;
 using Quaneno.Util;
@@ -150,7 +149,7 @@ namespace Quaneno.VoiceEncoder.Core
                                             }
                                             else if (sub.Mute >= 1000000)
                                             {
-                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : $" delay({(sub.Mute / 1000000.0).ToString("F3", CultureInfo.InvariantCulture)}s)");
+                                                sw.Write(sub.Mute % 1000000 == 0 ? $" delay({sub.Mute / 1000000}s)" : FractionalDelay(sub.Mute / 1000000.0));
                                             }
                                             else
                                             {
@@ -177,7 +176,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     {
                                         // Step mute lengths are milliseconds. For example, 1500
                                         // gives delay(1.500s).
-                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : $" delay({(step.MuteLength.Value / 1000.0).ToString("F3", CultureInfo.InvariantCulture)}s)");
+                                        sw.Write((step.MuteLength.Value % 1000 == 0) ? $" delay({step.MuteLength.Value / 1000}s)" : FractionalDelay(step.MuteLength.Value / 1000.0));
                                     }
                                     else
                                     {

@@ -4,7 +4,6 @@ using Quaneno.Tools;
 using Quaneno.Util;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -194,7 +193,7 @@ namespace Quaneno.VoiceEncoder.Core
                                                     // prints " delay(2s)", 1500000 prints "
                                                     // delay(1.500s)" with the invariant culture's number
                                                     // format.
-                                                    sw.Write(splitFile.Mute % 1000000L == 0L ? string.Format(" delay({0}s)", splitFile.Mute / 1000000) : string.Format(CultureInfo.InvariantCulture, " delay({0:F3}s)", splitFile.Mute / 1000000d));
+                                                    sw.Write(splitFile.Mute % 1000000L == 0L ? string.Format(" delay({0}s)", splitFile.Mute / 1000000) : FractionalDelay(splitFile.Mute / 1000000d));
                                                 }
                                                 else
                                                 {
@@ -229,7 +228,7 @@ namespace Quaneno.VoiceEncoder.Core
                                     {
                                         // Mute step lengths are in milliseconds: 3000 prints "
                                         // delay(3s)", 1250 prints " delay(1.250s)".
-                                        sw.Write(step.MuteLength.Value % 1000 == 0 ? string.Format(" delay({0}s)", step.MuteLength.Value / 1000) : string.Format(CultureInfo.InvariantCulture, " delay({0:F3}s)", step.MuteLength.Value / 1000d));
+                                        sw.Write(step.MuteLength.Value % 1000 == 0 ? string.Format(" delay({0}s)", step.MuteLength.Value / 1000) : FractionalDelay(step.MuteLength.Value / 1000d));
                                     }
                                     else
                                     {
