@@ -856,7 +856,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 
 
             this.constantCurrent30mARadioButton.Visible = false;
-            this.constantCurrentRadioGroupBox.Visible = false;
 
             // The constant current group is placed per chip. NY1A104B gets a taller box with the
             // 30mA choice on its own line for its longer label, NY1C007A sits below the VDD group
@@ -883,13 +882,6 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                 this.constantCurrent30mARadioButton.Text = "30mA";
             }
             this.constantCurrent30mARadioButton.Visible = true;
-            this.constantCurrentRadioGroupBox.Visible =
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1A003A ||
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1A103A ||
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1A003B ||
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1A103B ||
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1C007A ||
-                ProjectServices.CurrentProject.IcName == IcSeries.NY1A104B;
 
             // NY1C007A uses 1.5V/3.0V labels for the same two VDD indexes, hides LVR and shows the
             // Vout and pull-low groups. Every other chip restores the defaults, so switching chips
