@@ -767,9 +767,6 @@ namespace Quaneno.NorriTec.Gui.SentencesEditor
                             }
                             break;
                     }
-                    // The drag only reordered items, so the sentence's steps are rebuilt here from
-                    // the new item order.
-                    RefreshSentenceContent();
 
                     if (SenetenceContentChanged != null)
                     {
