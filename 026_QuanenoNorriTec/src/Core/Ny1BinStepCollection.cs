@@ -95,8 +95,9 @@ namespace Quaneno.NorriTec.Core
             }
             else if (this.steps.Count - 1 >= index)
             {
-                // The new item takes over the displaced step's Id and Order, and the steps after
-                // it are renumbered.
+                // ReOrderBy below renumbers the new item too, so these copied values are always
+                // overwritten. Reading them first makes a null item or a negative index throw
+                // before the list is changed.
                 item.Id = this.steps[index].Id;
                 item.Order = this.steps[index].Order;
             }
