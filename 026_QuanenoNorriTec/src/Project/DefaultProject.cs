@@ -629,12 +629,10 @@ namespace Quaneno.NorriTec.Project
                                 {
                                     if (section.IsMute && !pinSenstep.IsMute)
                                     {
+                                        // 請一併把輸出開關斷開: setting IsMute on a DefaultStep does
+                                        // that for every PinNames output, the only keys a loaded
+                                        // step's EnableOutputs holds.
                                         pinSenstep.IsMute = true;
-                                        // 請一併把輸出開關斷開
-                                        foreach (var pair in System.Linq.Enumerable.ToList(pinSenstep.EnableOutputs))
-                                        {
-                                            pinSenstep.EnableOutputs[pair.Key] = false;
-                                        }
                                     }
 
                                     break;
