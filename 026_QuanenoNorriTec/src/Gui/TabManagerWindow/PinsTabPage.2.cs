@@ -96,12 +96,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 if (o3.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
-                                                                    break;
                                                                 }
-                                                                else
-                                                                {
-                                                                    break;
-                                                                }
+                                                                break;
                                                             }
                                                         }
                                                         // This leaves the pin loop after the first pin named
@@ -127,12 +123,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 if (o5.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
-                                                                    break;
                                                                 }
-                                                                else
-                                                                {
-                                                                    break;
-                                                                }
+                                                                break;
                                                             }
                                                         }
                                                         break;
@@ -209,12 +201,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 if (o3.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
-                                                                    break;
                                                                 }
-                                                                else
-                                                                {
-                                                                    break;
-                                                                }
+                                                                break;
                                                             }
                                                         }
                                                         break;
@@ -239,12 +227,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 if (o31.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
-                                                                    break;
                                                                 }
-                                                                else
-                                                                {
-                                                                    break;
-                                                                }
+                                                                break;
                                                             }
                                                         }
                                                         break;
@@ -264,12 +248,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                 if (o5.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
-                                                                    break;
                                                                 }
-                                                                else
-                                                                {
-                                                                    break;
-                                                                }
+                                                                break;
                                                             }
                                                         }
                                                         break;
@@ -332,12 +312,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -357,12 +333,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -382,12 +354,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -443,12 +411,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -468,12 +432,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -493,12 +453,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -574,12 +530,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -599,12 +551,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -667,12 +615,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -693,12 +637,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -764,12 +704,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -791,12 +727,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -816,12 +748,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -877,12 +805,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -904,12 +828,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -929,12 +849,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -996,12 +912,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1021,12 +933,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1046,12 +954,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1106,12 +1010,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1131,12 +1031,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1156,12 +1052,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1213,12 +1105,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1238,12 +1126,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1263,12 +1147,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1324,12 +1204,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o3.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1349,12 +1225,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o31.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
@@ -1374,12 +1246,8 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                                     if (o5.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
-                                                                        break;
                                                                     }
-                                                                    else
-                                                                    {
-                                                                        break;
-                                                                    }
+                                                                    break;
                                                                 }
                                                             }
                                                             break;
