@@ -50,9 +50,9 @@ namespace Quaneno.Audio.Encode.NY4
             int reserved = original_filesize - new_size;
             // Frames that may be sent as raw PCM scale with how much smaller the ADPCM output is
             // than the reference size. Subtracting the same term at index 12 makes the count 0 for
-            // the highest factor. Both branches divide in floating point, so the quotient
+            // the highest factor. The division is in floating point, so the quotient
             // is scaled before truncation.
-            source.ForcedToPCMFrameCount = parameter.EnableQIO ? (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(parameter.FactorIndex, 13))) - (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(12, 13))) : (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(parameter.FactorIndex, 13))) - (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(12, 13)));
+            source.ForcedToPCMFrameCount = (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(parameter.FactorIndex, 13))) - (int)((reserved / (121d * parameter.FrameSize)) * (35 / Math.Log(12, 13)));
 
             // Reports completion after the 0 to 99 range given to the search.
             handler.ProgressChange(100);
