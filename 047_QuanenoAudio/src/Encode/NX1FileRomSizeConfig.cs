@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Quaneno.Audio.Core;
 using Quaneno.Audio.Encode.Util;
 using Quaneno.Core;
@@ -96,12 +95,9 @@ namespace Quaneno.Audio.Encode
         /// </summary>
         public static Tuple<bool, bool, bool> Verify(int sampleRate, VoiceEncodingAlgorithm algorithm, VoiceEncodingBandwidth bandwidth, VoiceEncodingFactor factor)
         {
-            // Any algorithm other than SBC or SBC2 passes unconditionally, as in
-            // NX1SampleCountRomSizeConfig, since only subband coding has these rules.
-            if (!new[] { VoiceEncodingAlgorithm.SBC, VoiceEncodingAlgorithm.SBC2 }.Any(item => algorithm == item))
-                return Tuple.Create(true, true, true);
-
-            return Rule.VerifySubbandSetting(sampleRate, bandwidth, factor);
+            // Same rules as NX1SampleCountRomSizeConfig: any algorithm other than SBC or SBC2
+            // passes unconditionally, since only subband coding has these rules.
+            return NX1SampleCountRomSizeConfig.Verify(sampleRate, algorithm, bandwidth, factor);
         }
     }
 }
