@@ -152,7 +152,7 @@ namespace Quaneno.Audio.Midi
             if (noteOnEvent.Velocity != 0)
             {
                 // NoteOnData 挿入
-                NoteOnData noteOnData = null;
+                NoteOnData noteOnData;
                 if (isPercussion == true)
                 {
                     noteOnData = new NoteOnData(noteOnEvent, noteOnEvent.NoteNumber);
@@ -167,12 +167,8 @@ namespace Quaneno.Audio.Midi
                             noteOnData = new NoteOnData(noteOnEvent, changeEvent.Patch);
                     }
                 }
-                // noteOnData が NullじゃなかったらListに突っ込む
-                if (noteOnData != null)
-                {
-                    _noteOnEventsByTrack[track].Add(noteOnData);
-                    _noteOnEventsByChannel[channel].Add(noteOnData);
-                }
+                _noteOnEventsByTrack[track].Add(noteOnData);
+                _noteOnEventsByChannel[channel].Add(noteOnData);
             }
         }
 
