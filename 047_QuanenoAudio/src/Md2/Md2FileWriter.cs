@@ -266,10 +266,6 @@ namespace Quaneno.Audio.Md2
         {
             private const string myChunkId = "mhdr";
 
-            /// <summary>Song titles already written in the current 'mhdr' list</summary>
-            [ThreadStatic]
-            private static Dictionary<string, Md2MidiFile> titleKeys;
-
             #region 'MHDr' LIST チャンクを書き出す
 
             /// <summary>
@@ -280,10 +276,11 @@ namespace Quaneno.Audio.Md2
                 long posSizePartHead = writer.Position;
                 writer.WriteListChunkHeader(myChunkId, 0);
 
-                titleKeys = new Dictionary<string, Md2MidiFile>();
+                // Song titles already written in this 'mhdr' list
+                var titleKeys = new Dictionary<string, Md2MidiFile>();
                 // Sum calls Write once per song, in order, so the 'midi' lists follow the order of
                 // the collection. An empty collection leaves an empty 'mhdr' list of size 0.
-                int size = midiFileInfoCollection.Sum(md2MidiFileInfo => MidiHeaderItemsChunkWriter.Write(writer, md2MidiFileInfo));
+                int size = midiFileInfoCollection.Sum(md2MidiFileInfo => MidiHeaderItemsChunkWriter.Write(writer, md2MidiFileInfo, titleKeys));
 
                 long posEnd = writer.Position;
                 writer.Position = posSizePartHead;
@@ -316,10 +313,8 @@ namespace Quaneno.Audio.Md2
                 /// <summary>
                 /// LIST チャンク ('midi') を書き出す
                 /// </summary>
-                public static int Write(Riff.RiffFileWriter writer, Md2MidiFile midiFile)
+                public static int Write(Riff.RiffFileWriter writer, Md2MidiFile midiFile, Dictionary<string, Md2MidiFile> keys)
                 {
-                    var keys = titleKeys ?? new Dictionary<string, Md2MidiFile>();
-
                     long posSizePartHead = writer.Position;
                     writer.WriteListChunkHeader("midi", 0);
 
