@@ -86,10 +86,6 @@ namespace Quaneno.Audio.Encode.NY3
             { VoiceEncodingFactor.Level_11,6},
             { VoiceEncodingFactor.Level_12,4},
         };
-        [ThreadStatic]
-        private static int _maxScalerCount;
-        [ThreadStatic]
-        private static int _maxScalrNumber;
 
         internal NY3LAEncoder(EncodeAudioSource wavInfo) : base(wavInfo, ChipSeries.NX500)
         {
@@ -132,10 +128,7 @@ namespace Quaneno.Audio.Encode.NY3
 
             var scalers = Scale[optionType];
 
-            // These static fields are kept per thread, so encoders for different option types
-            // running at the same time keep their own table sizes.
-            _maxScalerCount = scalers.GetLength(0);
-            _maxScalrNumber = scalers.GetLength(1);
+            var maxScalerCount = scalers.GetLength(0);
 
             //フレーム単位のサイズ(サンプル数)見積もりリストを返す
             var frameSizes = FrameSizeEstimates(qioDatas, factor, cancellationToken);
@@ -149,7 +142,7 @@ namespace Quaneno.Audio.Encode.NY3
                 }
                 // Total absolute quantisation error per scaler row over this frame. The row with
                 // the smallest total is used for the whole frame.
-                var hazureSums = new int[_maxScalerCount];
+                var hazureSums = new int[maxScalerCount];
 
                 //フレームサイズより圧縮データ一時配列の作成
                 var tempDatas = new byte[frameSizes[frameNo]][];
@@ -159,9 +152,9 @@ namespace Quaneno.Audio.Encode.NY3
                     //ホワイトノイズ抑制
                     var absValue = Math.Abs(EncodeDatas[offset + dataNo] - 256);
 
-                    tempDatas[dataNo] = new byte[_maxScalerCount];
+                    tempDatas[dataNo] = new byte[maxScalerCount];
                     //適正スケーラ選択
-                    for (var i = 0; i < _maxScalerCount; i++)
+                    for (var i = 0; i < maxScalerCount; i++)
                     {
                         //ホワイトノイズ抑制(オフセット位置)
                         if (EncodeDatas[offset + dataNo] != 256)
@@ -186,7 +179,7 @@ namespace Quaneno.Audio.Encode.NY3
                 //適正スケール選択
                 var minValue = int.MaxValue;
                 var minScaler = 0;
-                for (var i = 0; i < _maxScalerCount; i++)
+                for (var i = 0; i < maxScalerCount; i++)
                 {
                     // Uses <= so that on a tie the highest-index scaler (the larger gain) wins.
                     if (hazureSums[i] <= minValue)
@@ -308,13 +301,15 @@ namespace Quaneno.Audio.Encode.NY3
 
             var hazureMax = int.MaxValue;
 
+            var maxScalrNumber = scaler.GetLength(1);
+
             // Values above the largest step clamp to the top index (7 in every table).
-            if (sourceData > scaler[scalerCount, _maxScalrNumber - 1])
+            if (sourceData > scaler[scalerCount, maxScalrNumber - 1])
             {
-                return (byte)(_maxScalrNumber - 1);
+                return (byte)(maxScalrNumber - 1);
             }
 
-            for (byte i = 0; i < _maxScalrNumber; i++)
+            for (byte i = 0; i < maxScalrNumber; i++)
             {
                 var hazure = Math.Abs(sourceData - scaler[scalerCount, i]);
                 //スケーラ終値検出の場合
