@@ -123,7 +123,6 @@ namespace Quaneno.Audio.Idb2
             }
 
             var instrument = generator.Instrument;
-            bool isGlobalZone = false;
             EnvelopeInfo globalEnvelopeInfo = new EnvelopeInfo();
             foreach (var zone in instrument.Zones)
             {
@@ -133,7 +132,6 @@ namespace Quaneno.Audio.Idb2
                 }
 
                 var hasSample = false;
-                isGlobalZone = false;
                 var subPatchInfo = new SubPatchInfo();
                 var envelopeInfo = globalEnvelopeInfo.Clone() as EnvelopeInfo;
                 foreach (var zoneGenerator in zone.Generators)
@@ -238,18 +236,9 @@ namespace Quaneno.Audio.Idb2
                 if (!hasSample)
                 {
                     globalEnvelopeInfo = envelopeInfo.Clone() as EnvelopeInfo;
-                    isGlobalZone = true;
                 }
 
-                if (isGlobalZone)
-                {
-                    subPatchInfo.EnvelopeInfo = globalEnvelopeInfo?.Clone() as EnvelopeInfo;
-                }
-                else
-                {
-                    subPatchInfo.EnvelopeInfo = envelopeInfo.Clone() as EnvelopeInfo;
-
-                }
+                subPatchInfo.EnvelopeInfo = envelopeInfo.Clone() as EnvelopeInfo;
 
                 if (subPatchInfo.EnvelopeInfo?.Sustain > 0.2)
                 {
