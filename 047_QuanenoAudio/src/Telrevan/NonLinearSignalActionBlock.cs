@@ -101,9 +101,6 @@ namespace Quaneno.Audio.Telrevan
         /// </summary>
         public override void ChangeLength(Int64 originalLength, Int64 targetLength)
         {
-            // The start is captured before the base call moves it.
-            Int64 tempStartAddress = this.StartAddress;
-
             base.ChangeLength(originalLength, targetLength);
 
             Double rate = targetLength / (Double)originalLength;
