@@ -403,7 +403,6 @@ namespace Quaneno.Audio.Encode.NY6
                                         _lastMissmatch = _missmatch;
                                     else
                                     {
-                                        _missmatch = _missmatch > _lastMissmatch ? _lastMissmatch : _missmatch;
                                         if (_missmatch >= _lastMissmatch)
                                             lastFactor = VoiceEncodingFactor.Adpcm4;
                                     }
