@@ -75,7 +75,7 @@ namespace Quaneno.Audio.Core
             finally
             {
                 // This runs after success as well, so any missing part rejects the whole file.
-                if (new object[] { Data, Scales, FileInfo, FileInfo?.SamplesPerSecond }.Any(obj => obj == null))
+                if (new object[] { Data, Scales, FileInfo }.Any(obj => obj == null))
                     throw ErrorMessageException;
             }
         } //Init()

@@ -123,7 +123,7 @@ namespace Quaneno.Audio.Core
             finally
             {
                 // Scales must exist but may hold only one of the two tables.
-                if (new object[] { Data, Scales, FileInfo, FileInfo?.SamplesPerSecond, FileInfo?.Factor }.Any(obj => obj == null))
+                if (new object[] { Data, Scales, FileInfo }.Any(obj => obj == null))
                     throw ErrorMessageException;
             }
         } //Init()

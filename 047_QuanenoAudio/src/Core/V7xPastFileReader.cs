@@ -94,7 +94,7 @@ namespace Quaneno.Audio.Core
             finally
             {
                 // A missing "ndtb" chunk leaves Scale null, which rejects the file.
-                if (new object[] { Data, Scale, FileInfo, FileInfo?.SamplesPerSecond, FileInfo?.Factor, FileInfo?.NoiseFilter }.Any(obj => obj == null))
+                if (new object[] { Data, Scale, FileInfo }.Any(obj => obj == null))
                     throw ErrorMessageException;
             }
         } //Init()
