@@ -108,9 +108,18 @@ namespace Quaneno.Audio.Gui.Core
             if (!string.IsNullOrEmpty(section.Path.Value))
                 section.FileSize = new FileInfo(section.Path.Value).Length;
 
-            // Each chip family has its own factor list. A factor missing from that list leaves the
-            // default in place. For NX1 the entry must also be enabled.
-            switch (ChipFamily)
+            SetFactor(section, ChipFamily, factor);
+
+            return section;
+        }
+
+        /// <summary>
+        /// Each chip family has its own factor list. A factor missing from that list leaves the
+        /// default in place. For NX1 the entry must also be enabled.
+        /// </summary>
+        private static void SetFactor(Section section, ChipFamily family, VoiceEncodingFactor factor)
+        {
+            switch (family)
             {
                 case ChipFamily.NY6:
                     if (section.NY6Factor.List.ContainsKey(factor))
@@ -129,8 +138,6 @@ namespace Quaneno.Audio.Gui.Core
                         section.Factor.Value = factor;
                     break;
             }
-
-            return section;
         }
 
         internal Section Insert(int index, string path, VoiceEncodingFactor factor, bool noiseFilter, NoiseFilterEqOptimizerType optimizer)
@@ -143,25 +150,7 @@ namespace Quaneno.Audio.Gui.Core
             Sections?.Insert(index, section.InternalGuiVoiceSection);
 
             section.NoiseFilter.Value = noiseFilter;
-            switch (ChipFamily)
-            {
-                case ChipFamily.NY6:
-                    if (section.NY6Factor.List.ContainsKey(factor))
-                        section.NY6Factor.Value = factor;
-                    break;
-                case ChipFamily.VALRATRA:
-                    if (section.NY7Factor.List.ContainsKey(factor))
-                        section.NY7Factor.Value = factor;
-                    break;
-                case ChipFamily.NX1:
-                    if (section.NX1Factor.List.ContainsKey(factor) && section.NX1Factor.List[factor].Enabled)
-                        section.NX1Factor.Value = factor;
-                    break;
-                default:
-                    if (section.Factor.List.ContainsKey(factor))
-                        section.Factor.Value = factor;
-                    break;
-            }
+            SetFactor(section, ChipFamily, factor);
 
             if (section.Optimizer.List.ContainsKey(optimizer))
                 section.Optimizer.Value = optimizer;
