@@ -117,7 +117,7 @@ namespace Quaneno.Audio.Gui.Command
                 }
                 // A run of selected sentences at the very bottom cannot move. For example, with
                 // Count 5 and selection {4,3,1}, both 4 and 3 are removed and only 1 moves.
-                Int32 lastSentence = this.DataGrid.Items.OfType<AudioFilterSection>().Max(item => item.SentenceNO);
+                Int32 lastSentence = this.ViewModel.Sentences.SentenceCount - 1;
                 if (this.ActionIndex[0] == lastSentence)
                 {
                     for (int c = lastSentence; c >= 0; c--)
