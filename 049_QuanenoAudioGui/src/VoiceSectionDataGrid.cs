@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using Quaneno.Audio.Gui.Core;
 using Quaneno.Audio.Gui.Factory;
+using Quaneno.Audio.Gui.Rules;
 using Quaneno.Core;
 using ColumnWidth = Quaneno.Audio.Gui.Core.ColumnWidth;
 using VirtualMouse = Quaneno.SpiEncoder.Gui.VirtualMouse;
@@ -671,7 +672,7 @@ namespace Quaneno.Audio.Gui
             if (cell.IsReadOnly || (_editComboBox?.IsDropDownOpen ?? false)) return false;
             if (!(cell.DataContext is Section section)) return false;
 
-            var ny5Family = section.Options.ContainsKey(ChipFamily.NY5) ? section.Options[ChipFamily.NY5] as NY5Option : null;
+            var ny5Family = GlobalRule.GetOption<NY5Option>(section, ChipFamily.NY5);
 
             var allOptions = new Dictionary<DataGridColumn, IOptionBase>
             {
@@ -737,7 +738,7 @@ namespace Quaneno.Audio.Gui
 
             // NY5 options may be absent here, and AD5 and PCT then map to null. The ?.Enabled
             // check below keeps those cells from toggling.
-            var ny5Family = section.Options.ContainsKey(ChipFamily.NY5) ? section.Options[ChipFamily.NY5] as NY5Option : null;
+            var ny5Family = GlobalRule.GetOption<NY5Option>(section, ChipFamily.NY5);
 
             var allOption = new Dictionary<ColumnType, RuleOption_Section<bool>>
             {

@@ -1075,7 +1075,7 @@ namespace Quaneno.Audio.Gui.Rules
         /// This returns null when the family key is missing or the stored option is of another
         /// type.
         /// </summary>
-        private static T GetOption<T>(Section section, ChipFamily family) where T : class, IOption
+        internal static T GetOption<T>(Section section, ChipFamily family) where T : class, IOption
         {
             if (section.Options.ContainsKey(family))
             {
