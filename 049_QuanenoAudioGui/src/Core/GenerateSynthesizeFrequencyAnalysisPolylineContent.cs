@@ -66,11 +66,10 @@ internal class GenerateSynthesizeFrequencyAnalysisPolylineContent : AbstractCanv
                 new Point(Size.Width - HRulerProperties.EndOffset, Size.Height - VRulerProperties.StartOffset))));
             PointCollection points = [];
             for(int i = 0; i < Collection.Length; i++) {
-                double X;
+                // Bin i maps to frequency i/(n-1) of Nyquist (SampleRate/2), e.g. 1025 bins at
+                // 48000 gives 23.4375 Hz per bin.
+                double X = (double)i / (Collection.Length - 1) * (SampleRate / 2.0);
                 if(!LinearView) {
-                    // Log view: bin i maps to frequency i/(n-1) of Nyquist (SampleRate/2), e.g.
-                    // 1025 bins at 48000 gives 23.4375 Hz per bin.
-                    X = (double)i / (Collection.Length - 1) * (SampleRate / 2.0);
                     if(X < HRulerProperties.Minimum) {
                         // Each bin below Minimum is pinned to the left edge, and the earlier
                         // pinned point is dropped, so only one edge point stays.
@@ -85,9 +84,7 @@ internal class GenerateSynthesizeFrequencyAnalysisPolylineContent : AbstractCanv
                     }
                 }
                 else {
-                    // Linear view maps bin i to frequency i/(n-1) of Nyquist, as the log view does; bins
-                    // below Minimum are skipped.
-                    X = (double)i / (Collection.Length - 1) * (SampleRate / 2.0);
+                    // Linear view: bins below Minimum are skipped.
                     if(X < HRulerProperties.Minimum)
                         continue;
                     X = HRulerProperties.StartOffset + ((Size.Width - HRulerProperties.TotalOffset) / (HRulerProperties.Maximum - (double)HRulerProperties.Minimum)) * (X - (double)HRulerProperties.Minimum);
