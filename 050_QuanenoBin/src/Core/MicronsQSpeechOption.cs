@@ -92,7 +92,7 @@ namespace Quaneno.Bin.Core
         /// </summary>
         public ListOption<SwitchType> TestMode { get; }
         /// <summary>
-        /// Split across bytes 6 and 7: bits 4 to 6 of byte 6 plus bit 0 of byte 7.
+        /// Split across bytes 6 and 7: bits 4 to 7 of byte 6 plus bit 0 of byte 7.
         /// </summary>
         public ListOption<PinType> TestMode_OutputPin { get; }
         /// <summary>
@@ -669,7 +669,7 @@ namespace Quaneno.Bin.Core
                         {22, PinType.PF2},
                         {23, PinType.PF3},
                     },
-                    new IntRegister(6, 4, 3),
+                    new IntRegister(6, 4, 4),
                     new IntRegister(7, 0, 1)
                 )
             );
