@@ -295,12 +295,14 @@ namespace Quaneno.Bin.Core
         /// </summary>
         internal void Clone(ConfigData config)
         {
-            // Copies into an existing instance. HaltModeCurrent and Protect are not copied here,
-            // unlike the object Clone.
+            // Copies into an existing instance. HaltModeCurrent and Protect are copied here,
+            // as in the object Clone.
             config.WritingTimes = (ConfigWritingTimes)this.WritingTimes.Clone();
             config.RollingCode = (ConfigRollingCode)this.RollingCode.Clone();
 
             config.TrimVDD = this.TrimVDD;
+            config.HaltModeCurrent = this.HaltModeCurrent;
+            config.Protect = this.Protect;
             config.IsSupportWritingTimes = this.IsSupportWritingTimes;
             config.IsSupportRollingCode = this.IsSupportRollingCode;
             config.TrimOffset = this.TrimOffset;
