@@ -14,7 +14,7 @@ namespace Quaneno.Bin.Core
     internal NX1DebugBinFile BinFile { get; }
 
     /// <summary>
-    /// Constructors without a bin file leave BinFile null, and Dispose and Encrypt dereference it.
+    /// Constructors without a bin file leave BinFile null; Dispose then writes no chunks and Encrypt uses the base.
     /// </summary>
     public NX1DebugBinFileWriter(Stream outStream) : base(outStream) { }
 
@@ -39,7 +39,7 @@ namespace Quaneno.Bin.Core
     /// </summary>
     protected override void Encrypt(string chunkId, byte[] chunkData)
     {
-      if (BinFile.QuanenoInfo.EncryptVer > 1 && chunkId == BinFileChunkId.EvData_Encrypt.GetDescription())
+      if (BinFile != null && BinFile.QuanenoInfo.EncryptVer > 1 && chunkId == BinFileChunkId.EvData_Encrypt.GetDescription())
         Cryptor.Encrypt(chunkData, new Quaneno.Core.Version(BinFile.QuanenoInfo.Version.CompareTo(0, 0) <= 0 ? BinFile.QuanenoInfo.ToolVersion.MajorNumber : BinFile.QuanenoInfo.Version.MajorNumber, BinFile.QuanenoInfo.Version.CompareTo(0, 0) <= 0 ? BinFile.QuanenoInfo.ToolVersion.MinorNumber : BinFile.QuanenoInfo.Version.MinorNumber, 0, 0));
       else
         base.Encrypt(chunkId, chunkData);
@@ -50,6 +50,9 @@ namespace Quaneno.Bin.Core
     {
       try
       {
+        if (BinFile == null)
+          return;
+
         WriteChunkBy(BinFileChunkId.Info_Encrypt.GetDescription(), new QuanenoRiffBinFileInfo(BinFile.BinFileInfo));
 
         if (BinFile.EvData != null)
