@@ -32,7 +32,7 @@ public class NY1AAStep : NY1BaseStep
         // ArgumentException when the table is built.
         var table = new Dictionary<OptionItem, BaseOption>()
         {
-            {OptionItem.Length, new Option<int>(Sentence, Sentence)},
+            {OptionItem.Sentence, new Option<int>(Sentence, Sentence)},
             {OptionItem.SectionName, new Option<string>(SectionName)},
             {OptionItem.PlayTime, new Option<long>(PlayTime, PlayTime )},
 
