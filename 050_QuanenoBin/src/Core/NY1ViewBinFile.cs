@@ -200,6 +200,10 @@ namespace Quaneno.Bin.Core
                                             new Dictionary<string, string> { { "OTP_ID", id.GetDescription() ?? "" } });
             }
             var otp                                                                     = OtpManager.GetBody(id, revision);
+            if (OtpBuffer == null)
+            {
+                return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
+            }
             // The size is checked before and after the modify step, because Execute can make the
             // buffer grow past the ROM size.
             if (otp.RomSizeInByte < OtpBuffer.Length)
