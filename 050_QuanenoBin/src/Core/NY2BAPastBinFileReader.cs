@@ -217,7 +217,7 @@ namespace Quaneno.Bin.Core
 
         protected override Dictionary<PinType, BaseOptionRegister> PinsOptionRegister { get { return new Map_NY2BA_PinsOptionRegister(); } }
 
-        protected override MatrixSentenceType[] MatrixSentenceTypes { get { return Factory.ChipSeriesFactory.MatrixSentenceTypes(Quaneno.Core.ChipSeries.NY5BA); } }
+        protected override MatrixSentenceType[] MatrixSentenceTypes { get { return Factory.ChipSeriesFactory.MatrixSentenceTypes(Quaneno.Core.ChipSeries.NY2BA); } }
 
         #endregion
     }
