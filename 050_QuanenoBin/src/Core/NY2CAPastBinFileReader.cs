@@ -802,10 +802,10 @@ namespace Quaneno.Bin.Core
             // result.
             get
             {
-                // An IO2 feedback key needs a sentence only with a 4x2 or 4x3 matrix and voice
-                // select 1 off.
+                // An IO2 feedback key needs a sentence only when the matrix is not 4x2 or 4x3 and
+                // voice select 1 is off.
                 if (BinFile.GetOption<SwitchType>(OptionItem.InternalFeedback1).Value == SwitchType.Enabled && BinFile.GetOption<PinType>(OptionItem.InternalFeedbackKey).Value == PinType.IO2)
-                    return (BinFile.GetOption<MatrixCombinationType>(OptionItem.MatrixCombination).Value == MatrixCombinationType.x42 || BinFile.GetOption<MatrixCombinationType>(OptionItem.MatrixCombination).Value == MatrixCombinationType.x43)
+                    return (BinFile.GetOption<MatrixCombinationType>(OptionItem.MatrixCombination).Value != MatrixCombinationType.x42 && BinFile.GetOption<MatrixCombinationType>(OptionItem.MatrixCombination).Value != MatrixCombinationType.x43)
                         && BinFile.GetOption<SwitchType>(OptionItem.VoiceSelect1).Value == SwitchType.Disabled;
                 // IO2 used as the mode-switch key has no sentence.
                 if (BinFile.GetOption<SwitchType>(OptionItem.ModeSwitch).Value != SwitchType.Disabled && BinFile.GetOption<PinType>(OptionItem.ModeSwitchKey).Value == PinType.IO2)
