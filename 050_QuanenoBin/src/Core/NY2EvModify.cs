@@ -140,7 +140,7 @@ namespace Quaneno.Bin.Core
                 }
 
                 // In single-channel mode every event is written twice: once with tone 1's octave
-                // rule and once with the always-applied decrement rule below. The result is twice
+                // rule and once with tone 2's octave rule below. The result is twice
                 // as long as the source.
                 if (opt_uni.Value == ChannelModeType.Single)
                 {
@@ -197,7 +197,7 @@ namespace Quaneno.Bin.Core
                             // from the first copy.
                             octave = (ushort)((evts >> 4) & 0x0007);
 
-                            if (opt_tone1.Value == PatchSettingType.Advance)
+                            if (opt_tone2.Value == PatchSettingType.Advance)
                             {
                                 if (octave == 0) octave = 1;
                                 octave--;
