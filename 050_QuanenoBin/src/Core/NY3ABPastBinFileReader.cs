@@ -238,9 +238,13 @@ namespace Quaneno.Bin.Core
                         var data = Enumerable.Repeat<byte>(0xFF, 8).ToArray();
                         // Records filled entirely with 0xFF are skipped, so each step takes the
                         // next non-blank 8-byte record.
-                        while (data.All(value => value == 0xFF))
+                        while (data.Length == 8 && data.All(value => value == 0xFF))
                         {
                             data = dataBinaryReader.ReadBytes(8);
+                        }
+                        if (data.Length < 8)
+                        {
+                            break;
                         }
                         // Bits 1-9 of the first word, shifted left by 7, give the ROM address. A
                         // word of 0x0006 gives 0x0006 << 7 = 0x300.
