@@ -150,10 +150,11 @@ namespace Quaneno.Bin.Core
                         byte[] array = Enumerable.Repeat<byte>(255, 8).ToArray<byte>();
                         // All-0xFF 8-byte records are skipped, so each step takes the next
                         // non-blank record.
-                        while (array.All((byte item) => item == byte.MaxValue))
+                        while (array.Length == 8 && array.All((byte item) => item == byte.MaxValue))
                         {
                             array = re.ReadBytes(8);
                         }
+                        if (array.Length < 8) break;
                         // The low 10 bits of the first word are counted in 128-byte units; a value
                         // of 3 gives 384.
                         var size = (BitConverter.ToUInt16(array, 0) & 0x3FF) << 7;
