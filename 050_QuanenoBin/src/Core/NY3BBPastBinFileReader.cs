@@ -291,7 +291,7 @@ namespace Quaneno.Bin.Core
             // the step records.
             byte[] buffer = Enumerable.Repeat((byte)0xFF, 8).ToArray();
 
-            while (buffer.All(item => item == 0xFF))
+            while (buffer.Length > 0 && buffer.All(item => item == 0xFF))
             {
               buffer = br.ReadBytes(8);
             }
@@ -304,10 +304,15 @@ namespace Quaneno.Bin.Core
               byte[] buffer = Enumerable.Repeat((byte)0xFF, 8).ToArray();
 
               // Blank records that are all 0xFF are skipped. If the data runs out, ReadBytes
-              // returns fewer than 8 bytes, and an empty array passes All, so the loop never ends.
-              while (buffer.All(item => item == 0xFF))
+              // returns fewer than 8 bytes, and the remaining steps keep their header sizes.
+              while (buffer.Length > 0 && buffer.All(item => item == 0xFF))
               {
                 buffer = br.ReadBytes(8);
+              }
+
+              if (buffer.Length < 2)
+              {
+                break;
               }
 
               // Bits 1-10 of the first little-endian word, shifted left by 7, give the size. For
