@@ -284,13 +284,14 @@ namespace Quaneno.Bin.Core
 
 			for (long i = 0; i < length; i++)
 			{
-				// Bytes 0x2200 to 0x2203 are skipped, but their reads are skipped too. The bytes
-				// after them are therefore read shifted by four positions.
+				// Bytes 0x2200 to 0x2203 are read but left out of the sum, so the bytes
+				// after them keep their positions.
+				var value = BinaryReader.ReadByte();
 				if ((i == 0x2200) || (i == 0x2201) || (i == 0x2202) || (i == 0x2203))
 				{
 					continue;
 				}
-				checksum += BinaryReader.ReadByte();
+				checksum += value;
 			}
 			BinaryReader.BaseStream.Position = oldPosition;
 			// The uint sum wraps on overflow, and only its low 24 bits are shown as six hex
