@@ -356,8 +356,7 @@ namespace Quaneno.Bin.Core
                 if (!BaseViewBinFile.Option.ContainsKey(OptionItem.OscillatorClock))
                     return 2000000;
 
-                // Any clock value without its own case, such as M6, M10 or M12, also gives the 2
-                // MHz default.
+                // Any clock value without its own case also gives the 2 MHz default.
                 switch (((Option<OscillatorClockType>)BaseViewBinFile.Option[OptionItem.OscillatorClock]).Value)
                 {
                     case OscillatorClockType.M1:
@@ -369,8 +368,17 @@ namespace Quaneno.Bin.Core
                     case OscillatorClockType.M4:
                         return 4000000;
 
+                    case OscillatorClockType.M6:
+                        return 6000000;
+
                     case OscillatorClockType.M8: //Restrict from UI setting range
                         return 8000000;
+
+                    case OscillatorClockType.M10:
+                        return 10000000;
+
+                    case OscillatorClockType.M12:
+                        return 12000000;
 
                     case OscillatorClockType.M16:
                         return 16000000;
