@@ -58,7 +58,7 @@ namespace Quaneno.Bin.Core
                         // listed functions, so a pin with only OSCO keeps the oscillator option.
                         removeOptionList.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction>() { MicronPinFunction.OSCI, MicronPinFunction.OSCO }, new List<OptionItem>() { OptionItem.External_OscillatorClock }));
                         removeOptionList.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction>() { MicronPinFunction.RESET }, new List<OptionItem>() { OptionItem.Reset }));
-                        removeOptionList.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction>() { MicronPinFunction.PA4, MicronPinFunction.INT0, MicronPinFunction.INT1, MicronPinFunction.INT2, MicronPinFunction.INT3, MicronPinFunction.INT4, MicronPinFunction.INT5, }, new List<OptionItem>() { OptionItem.INT }));
+                        removeOptionList.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction>() { MicronPinFunction.PA4, MicronPinFunction.INT0, MicronPinFunction.INT1, MicronPinFunction.INT2, MicronPinFunction.INT3, MicronPinFunction.INT4, MicronPinFunction.INT5, MicronPinFunction.INT6, }, new List<OptionItem>() { OptionItem.INT }));
                         foreach (Tuple<List<MicronPinFunction>, List<OptionItem>> current in removeOptionList)
                         {
                             if (current.Item1.All(function => !definitionPin.Supports(function)))
