@@ -71,7 +71,7 @@ namespace Quaneno.Bin.Core
         {
             get
             {
-                return Tuple.Create<OptionItem, BaseRegister>(OptionItem.CCP_P1B_Pin, new MultiRegister<PinType>(PinType.PB2, new Dictionary<int, PinType>
+                return Tuple.Create<OptionItem, BaseRegister>(OptionItem.CCP_P1B_Pin, new MultiRegister<PinType>(PinType.PA5, new Dictionary<int, PinType>
                 {
                     {0, PinType.PA6},
                     {1, PinType.PA6},
