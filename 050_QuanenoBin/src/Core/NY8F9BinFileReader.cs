@@ -93,7 +93,7 @@ namespace Quaneno.Bin.Core
                         // of the group's functions.
                         compareList.Add(Tuple.Create(new List<MicronPinFunction> { MicronPinFunction.XIN, MicronPinFunction.XOUT }, new List<OptionItem> { OptionItem.External_OscillatorClock }));
                         compareList.Add(Tuple.Create(new List<MicronPinFunction> { MicronPinFunction.RESET }, new List<OptionItem> { OptionItem.Reset }));
-                        compareList.Add(Tuple.Create(new List<MicronPinFunction> { MicronPinFunction.INTE_0, MicronPinFunction.INTE_1, MicronPinFunction.INTE_2, MicronPinFunction.INTE_3, MicronPinFunction.INTE_4, MicronPinFunction.INTE_5, MicronPinFunction.INTE_6 }, new List<OptionItem> { OptionItem.INT }));
+                        compareList.Add(Tuple.Create(new List<MicronPinFunction> { MicronPinFunction.INTE_0, MicronPinFunction.INTE_1, MicronPinFunction.INTE_2, MicronPinFunction.INTE_3, MicronPinFunction.INTE_4, MicronPinFunction.INTE_5, MicronPinFunction.INTE_6, MicronPinFunction.INTE_7 }, new List<OptionItem> { OptionItem.INT }));
                         foreach (var compare in compareList)
                         {
                             if (compare.Item1.All(function => !definitionPin.Supports(function)))
