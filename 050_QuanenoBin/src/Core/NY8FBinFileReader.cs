@@ -85,7 +85,7 @@ namespace Quaneno.Bin.Core
                         var noPinFunction = new List<Tuple<List<MicronPinFunction>, List<OptionItem>>>();
                         noPinFunction.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction> { MicronPinFunction.OSCI, MicronPinFunction.OSCO }, new List<OptionItem> { OptionItem.External_OscillatorClock }));
                         noPinFunction.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction> { MicronPinFunction.Nres }, new List<OptionItem> { OptionItem.Reset }));
-                        noPinFunction.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction> { MicronPinFunction.Nint, MicronPinFunction.Nint1, MicronPinFunction.Nint2, MicronPinFunction.Nint3, MicronPinFunction.Nint4, MicronPinFunction.Nint5, MicronPinFunction.Nint6 }, new List<OptionItem> { OptionItem.INT }));
+                        noPinFunction.Add(new Tuple<List<MicronPinFunction>, List<OptionItem>>(new List<MicronPinFunction> { MicronPinFunction.Nint, MicronPinFunction.Nint1, MicronPinFunction.Nint2, MicronPinFunction.Nint3, MicronPinFunction.Nint4, MicronPinFunction.Nint5, MicronPinFunction.Nint6, MicronPinFunction.Nint7 }, new List<OptionItem> { OptionItem.INT }));
                         foreach (var noPinFunctionItem in noPinFunction)
                         {
                             if (noPinFunctionItem.Item1.All((function) => { return !definitionPin.Supports(function); }))
