@@ -59,7 +59,12 @@ namespace Quaneno.Bin.Core
             // EV buffer is loaded from raw data only on first request; later calls reuse it.
             if (this.EvBuffer == null)
             {
-                this.SetEvBuffer((ByteBuffer)this.GetRawData(RawDataType.Ev).Buffer);
+                var rawBin = this.GetRawData(RawDataType.Ev);
+                if (rawBin.Ok == false)
+                {
+                    return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
+                }
+                this.SetEvBuffer((ByteBuffer)rawBin.Buffer);
             }
             var evGen = this.GetEvModify(id, revision, config);
             evGen.Execute();
