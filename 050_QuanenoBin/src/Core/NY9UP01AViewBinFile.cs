@@ -366,6 +366,10 @@ namespace Quaneno.Bin.Core
 
             var buffer = GetOtpModify(id, revision, config);
             buffer.Execute();
+            if (OtpManager.GetBody(id, revision).RomSizeInByte < buffer.OtpBuffer.Length)
+            {
+                return new BinBufferResult(BinBufferErrorCode.BUFFER_OVER_ROMSIZE);
+            }
             return new BinBufferResult(buffer.OtpBuffer);
         }
 
