@@ -81,7 +81,7 @@ namespace Quaneno.Bin.Core
         /// Usa Bin檔案分析物件。
         /// </summary>
         /// <param name="fileName">需要分析的Bin檔案路徑。</param>
-        internal PastBaseBinFileReader(string fileName) : this(File.OpenRead(fileName))
+        internal PastBaseBinFileReader(string fileName) : this(File.OpenRead(fileName), true)
         {
         }
 
@@ -89,7 +89,11 @@ namespace Quaneno.Bin.Core
         /// Usa Bin檔案分析物件。
         /// </summary>
         /// <param name="inStream">需要分析的Quaneno Bin檔案。</param>
-        internal PastBaseBinFileReader(Stream inStream)
+        internal PastBaseBinFileReader(Stream inStream) : this(inStream, false)
+        {
+        }
+
+        private PastBaseBinFileReader(Stream inStream, bool ownsStream)
         {
             // The whole source is copied into a private MemoryStream, so later in-place decrypt
             // and encrypt writes never touch the caller's stream or file.
@@ -112,7 +116,17 @@ namespace Quaneno.Bin.Core
             byte[] buffers = new byte[length];
             // A single Read call is trusted to fill the buffer, and the cast to int caps usable
             // files below 2 GB.
-            inStream.Read(buffers, 0, (int) length);
+            try
+            {
+                inStream.Read(buffers, 0, (int) length);
+            }
+            finally
+            {
+                if (ownsStream)
+                {
+                    inStream.Dispose();
+                }
+            }
             _fileChecksum = (uint)(buffers.Sum(data => (long)data) & 0xFFFFFF);
             memoryStream.Write(buffers, 0, (int) length);
             memoryStream.Position = 0;
@@ -622,6 +636,8 @@ namespace Quaneno.Bin.Core
                             break;
                     }
                 }
+                ChipSeries = chipSeries;
+                ChipName = ChipName;
                 EncryptInformationBlock();
                 return chipSeries;
             }
