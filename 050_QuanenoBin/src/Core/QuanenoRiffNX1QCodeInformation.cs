@@ -34,9 +34,9 @@ namespace Quaneno.Bin.Core
 		public override long Serialize(RiffFileWriter writer)
 		{
 			long length = 0;
-			// Every field is always written, with the version stored as is, so a version below 3
-			// stored here makes the reader skip bytes that were written.
-			length += writer.WriteValue32(QCodeInformationVersion);
+			// Every field is always written, so the version is stored as at least 3 and the
+			// reader reads every field that was written.
+			length += writer.WriteValue32(Math.Max(QCodeInformationVersion, 3));
 			length += writer.WriteValue32(ComparisonData.Length);
 			length += writer.Write(ComparisonData, 0, ComparisonData.Length);
 			length += writer.WriteValue8(TimeTypeConverter.Convert(TimeBase));
