@@ -89,7 +89,7 @@ namespace Quaneno.Bin.Core
 
         readonly FormatException ErrorMessageException = new FormatException("not a ny5 qCode format.");
         /// <summary>
-        /// The DAC volume flag is always written, whatever the version. The reader only takes it
+        /// The DAC volume flag is written only when the version is above 0. The reader only takes it
         /// when the version is above 0.
         /// </summary>
         public override long Serialize(RiffFileWriter writer)
@@ -99,7 +99,10 @@ namespace Quaneno.Bin.Core
             fileLength = fileLength + writer.WriteValue32(this.QCodeInfoVer);
 
             fileLength = fileLength + writer.WriteValue8(VoiceOutputTypeConverter.Convert(this.VoiceOutput));
-            fileLength = fileLength + writer.WriteValue8(this.DacVolumeControl);
+            if (this.QCodeInfoVer > 0)
+            {
+                fileLength = fileLength + writer.WriteValue8(this.DacVolumeControl);
+            }
 
             fileLength = fileLength + writer.Write(this.ExtraData, 0, this.ExtraData.Length);
 
