@@ -96,7 +96,7 @@ namespace Quaneno.Bin.Core
             fileLength = this.OutputInitial.Aggregate(
                 fileLength,
                 (current, outputInitialType) =>
-                    current + writer.WriteValue8((byte)(outputInitialType.Value == OutputInitialType.Low ? 0x00 : 0x01))
+                    current + writer.WriteValue8((byte)(outputInitialType.Value == OutputInitialType.High ? 0x00 : 0x01))
             );
 
             fileLength = this.Direction.Aggregate(
