@@ -58,8 +58,8 @@ public class QuanenoRiffNY9TQCodeInformation : ExternalRiffFormatSerializable
     {
         long write = 0;
 
-        // Version comes first. Only version 1 carries the sink bytes, and they are never written
-        // back.
+        // Version comes first. Only version 1 carries the sink bytes, written after the direction
+        // bytes.
         write += writer.WriteValue32(QCodeInformationVersion);
 
 #pragma warning disable CS0618 // 类型或成员已过时
@@ -81,6 +81,14 @@ public class QuanenoRiffNY9TQCodeInformation : ExternalRiffFormatSerializable
                 current + writer.WriteValue8((byte)(pinIoModeType.Value == PinIoModeType.Input
                     ? 0
                     : 1)));
+
+        // Sink byte for version 1 only: Constant is 0, Normal is 1. One byte per pin.
+        if (QCodeInformationVersion == 1)
+            write = OutputSinkType.Aggregate(write,
+                (current, sinkType) =>
+                    current + writer.WriteValue8((byte)(sinkType.Value == SinkCurrentType.Constant
+                        ? 0
+                        : 1)));
 #pragma warning restore CS0618 // 类型或成员已过时
         // Trailing bytes are written back unchanged so that data not parsed here is kept.
         write += writer.Write(ExtraData, 0, ExtraData.Length);
