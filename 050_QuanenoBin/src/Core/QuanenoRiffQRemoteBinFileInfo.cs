@@ -203,7 +203,7 @@ public class QuanenoRiffQRemoteBinFileInfo : ExternalRiffFormatSerializable
 	    public long Serialize(RiffFileWriter writer)
 	    {
 		    long len = 0L;
-		    len += writer.WriteValue32(this.BinFileBaseInfo.QRemoteBinFileFormatVer);
+		    len += writer.WriteValue32(Math.Max(this.BinFileBaseInfo.QRemoteBinFileFormatVer, 1));
 		    len += writer.WriteValue8(IRSelectedCodeConverter.Convert(this.BinFileBaseInfo.SelectedCode));
 		    len += writer.WriteValue8(KeyNumberConverter.Convert(this.BinFileBaseInfo.KeyNumber));
 		    len += writer.WriteValue8(TimeConverter.Convert(this.BinFileBaseInfo.DebounceTime));
