@@ -208,8 +208,8 @@ namespace Quaneno.Bin.Core
         }
 
         /// <summary>
-        /// Option and pin bytes are regenerated from Option and Pins, not from the OptionData and
-        /// PinsData read at load.
+        /// Option and pin bytes are regenerated from Option and Pins; an info read from a file has
+        /// neither and writes back the OptionData and PinsData it read.
         /// </summary>
         public override long Serialize(RiffFileWriter writer)
             => (0
@@ -218,8 +218,8 @@ namespace Quaneno.Bin.Core
                 + writer.WriteChunkBy("muts", new QuanenoRiffMuteSections(MuteSections))
                 + writer.WriteChunkBy("senf", new QuanenoRiffSentences(Sentences))
                 + writer.WriteChunkBy("sens", new QuanenoRiffSentences(Sentences_2nd))
-                + writer.WriteChunkBy("optn", new QuanenoRiffBytes(Option.GenerateDatas()))
-                + writer.WriteChunkBy("pins", new QuanenoRiffPins(Pins.GenerateDatas()))
+                + writer.WriteChunkBy("optn", new QuanenoRiffBytes(Option?.GenerateDatas() ?? OptionData))
+                + writer.WriteChunkBy("pins", new QuanenoRiffPins(Pins?.GenerateDatas() ?? PinsData))
                 + writer.WriteChunkBy("dpis", new QuanenoRiffDisplayPins(DisplayPins))
                 );
     }
