@@ -40,9 +40,9 @@ namespace Quaneno.Bin.Core
                 var startPosition = reader.BaseStream.Position;
                 Section.FileName = BinFiles.ReadString(reader);
                 Section.Alignment = reader.ReadInt32();
-                // The single byte is mapped to Adapt, with zero read as Enabled; the writer below
+                // The single byte is mapped to Adapt, with nonzero read as Enabled; the writer below
                 // stores this flag and must stay consistent with this mapping.
-                Section.Adapt = reader.ReadByte() == 0
+                Section.Adapt = reader.ReadByte() != 0
                     ? Options.SwitchType.Enabled
                     : Options.SwitchType.Disabled;
                 Section.FileChecksum = BinFiles.ReadString(reader);
