@@ -126,7 +126,7 @@ namespace Quaneno.Bin.Core
                 // ReservedSections are not in this list, so their chunks can be absent without a
                 // format error. This check also runs after an exception in the try block, so its
                 // throw replaces the one from the catch.
-                if ((new object[] { this.SPIBinFIleInfo, this.VoiceSections, this.MuteSections, this.MidiSections,
+                if ((new object[] { this.SPIBinFIleInfo, this.VoiceSections, this.MidiSections,
                     this.ActionSections, this.CyberonVoiceRecognitionSections,
                     this.RecordSections,
                     this.UserDefinedSections, this.Sentences,})
