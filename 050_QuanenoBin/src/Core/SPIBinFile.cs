@@ -137,6 +137,7 @@ namespace Quaneno.Bin.Core
             {
                 { OptionItem.FileName, this.FileName, 0},
                 { OptionItem.SampleRate, this.SampleRate, this.SampleRate },
+                { OptionItem.PlaySpeed, this.PlaySpeed, this.PlaySpeed },
                 { OptionItem.VoiceAlgorithm, this.Algorithm, 0 },
                 { OptionItem.VoiceBandwidth, this.Bandwidth, this.Bandwidth },
                 { OptionItem.Factor, this.Factor, 0 },
