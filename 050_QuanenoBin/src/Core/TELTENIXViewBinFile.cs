@@ -167,8 +167,7 @@ namespace Quaneno.Bin.Core {
 
         public override long GetOtpBufferSize {
             get {
-                var response = this.GetRawData( RawDataType.Ev );
-                return response.Ok ? response.Buffer.Length : 0;
+                return this.OtpBuffer?.Length ?? 0;
             }
         }
 
