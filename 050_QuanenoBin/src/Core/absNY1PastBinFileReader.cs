@@ -400,7 +400,7 @@ namespace Quaneno.Bin.Core
 												// by commas. A pin is assigned when its enum name
 												// contains the text before the underscore and the
 												// step already has that pin as a key.
-												foreach (var pin in ReadString(reader).Split(','))
+												foreach (var pin in ReadString(reader).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 												{
 													var values = pin.Split('_');
 
