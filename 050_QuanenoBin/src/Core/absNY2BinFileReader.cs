@@ -71,7 +71,7 @@ namespace Quaneno.Bin.Core {
       // For non-mask chips from NY2 versions 1.50 to 1.70, UsedRom is reduced by the sentence-step
       // space. It is left as is if the subtraction would go negative.
       if (Info.ToolName == ToolId.NY2.GetDescription() && ((ProductVersion)Info.Version).CompareTo(1, 50) >= 0 && ((ProductVersion)Info.Version).CompareTo(1, 70) <= 0 && !BinFile.Chip.IsMaskChip) {
-        var num1 = BinFile.GetSentences<NY2BaseStep>().Sum(stepsTable => stepsTable.Value.Count);
+        var num1 = BinFile.GetSentences<NY2BaseStep>().Sum(sentencesModes => sentencesModes.Value.Sum(stepsTable => stepsTable.Value.Count()));
         // Step count times 16, padded to a multiple of 32 and doubled. For example, 3 steps gives
         // 48, which is not a multiple of 32, so (3+1)*16*2 = 128.
         var num2 = num1 * 16 % 32 == 0 ? num1 * 16 * 2 : (num1 + 1) * 16 * 2;
