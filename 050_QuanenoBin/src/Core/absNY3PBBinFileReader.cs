@@ -49,7 +49,7 @@ namespace Quaneno.Bin.Core
                 // A missing POP range is stored as 0 and its step table falls back to OKY1 with
                 // raw value 0x01.
                 this.BaseViewBinFile.Option.Add(item.Item1, item.Item3?.Range ?? 0, item.Item3?.Range ?? 0, null);
-                this.BaseViewBinFile.Option.Add(item.Item2, item.Item3?.StepTableType ?? StepTableType.OKY1, (long)(item.Item3?.StepTableType == StepTableType.OKY1 ? 0x01 : 0x00));
+                this.BaseViewBinFile.Option.Add(item.Item2, item.Item3?.StepTableType ?? StepTableType.OKY1, (long)((item.Item3?.StepTableType ?? StepTableType.OKY1) == StepTableType.OKY1 ? 0x01 : 0x00));
             }
         }
         protected virtual Dictionary<SentencesModeType, Tuple<Dictionary<PinType, IRange>, Dictionary<StepTableType, int>>> Pin_Sentence => new Dictionary<SentencesModeType, Tuple<Dictionary<PinType, IRange>, Dictionary<StepTableType, int>>>
