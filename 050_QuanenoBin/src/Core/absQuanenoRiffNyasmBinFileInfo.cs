@@ -94,17 +94,23 @@ namespace Quaneno.Bin.Core
         /// <returns>寫入資料的位置</returns>
         public virtual long Serialize(RiffFileWriter writer)
         {
-            // Every field is written whatever NyasmBinFileFormatVer says, so a file with a low
-            // version number still carries the later fields; ExtraData must not be null.
+            // The header fields are written as NyasmBinFileFormatVer allows, matching how they
+            // are read; ExtraData must not be null.
             return writer.WriteValue32(this.NyasmBinFileInfo.NyasmBinFileFormatVer)
                 + writer.WriteValue32(ToolIdConverter.Convert(this.NyasmBinFileInfo.ToolType ?? ToolId.TypeError))
                 + writer.WriteValue32(this.NyasmBinFileInfo.UsedRom)
                 + writer.WriteString(this.NyasmBinFileInfo.ToolName)
-                + writer.WriteValue8(this.NyasmBinFileInfo.SupportReadCodeChecksum)
-                + writer.WriteValue8(this.NyasmBinFileInfo.SupportProgramChecksum)
-                + writer.WriteString(this.NyasmBinFileInfo.Company)
-                + writer.WriteString(this.NyasmBinFileInfo.ProgramChecksum)
-                + writer.WriteValue32(this.NyasmBinFileInfo.ExpandUsedRom)
+                + (this.NyasmBinFileInfo.NyasmBinFileFormatVer > 1
+                    ? writer.WriteValue8(this.NyasmBinFileInfo.SupportReadCodeChecksum)
+                      + writer.WriteValue8(this.NyasmBinFileInfo.SupportProgramChecksum)
+                    : 0L)
+                + (this.NyasmBinFileInfo.NyasmBinFileFormatVer > 2
+                    ? writer.WriteString(this.NyasmBinFileInfo.Company)
+                    : 0L)
+                + (this.NyasmBinFileInfo.NyasmBinFileFormatVer > 3
+                    ? writer.WriteString(this.NyasmBinFileInfo.ProgramChecksum)
+                      + writer.WriteValue32(this.NyasmBinFileInfo.ExpandUsedRom)
+                    : 0L)
                 + this.Write(writer)
                 + writer.Write(this.NyasmBinFileInfo.ExtraData, 0, this.NyasmBinFileInfo.ExtraData.Length);
         }
