@@ -63,13 +63,13 @@ namespace Quaneno.Bin.Factory
                     // Entries whose value is not a Pin carry no option table and are skipped.
                     if (!(pair.Value is Pin pin)) continue;
                     // Copies each first-set value onto its _2nd counterpart, and only where the
-                    // pin holds both keys.
-                    foreach (var tuple in reviseGlobalOptions.Where(tuple => pin.Option.ContainsKey(tuple.Item1) && pin.Option.ContainsKey(tuple.Item2)))
+                    // pin holds the first key but not the _2nd one.
+                    foreach (var tuple in reviseGlobalOptions.Where(tuple => pin.Option.ContainsKey(tuple.Item1) && !pin.Option.ContainsKey(tuple.Item2)))
                         pin.Option.Add(tuple.Item2, pin.Option[tuple.Item1]);
                 }
 
                 // 處理 liveView json 中 basefile[bin] 的全域性參數集合。
-                foreach (var tuple in reviseGlobalOptions.Where(tuple => configure.BaseViewBinFile.Option.ContainsKey(tuple.Item1) && configure.BaseViewBinFile.Option.ContainsKey(tuple.Item2)))
+                foreach (var tuple in reviseGlobalOptions.Where(tuple => configure.BaseViewBinFile.Option.ContainsKey(tuple.Item1) && !configure.BaseViewBinFile.Option.ContainsKey(tuple.Item2)))
                     configure.BaseViewBinFile.Option.Add(tuple.Item2, configure.BaseViewBinFile.Option[tuple.Item1]);
             }
         }
