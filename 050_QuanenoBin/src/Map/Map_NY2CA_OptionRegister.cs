@@ -114,7 +114,7 @@ namespace Quaneno.Bin.Map
                 [1] = OpplType.Gp
             }, 8452, 1, 1);
             // Two bits at 8458, bits 2 to 3, choosing among four pins.
-            this[OptionItem.ToggleOnOff1Key] = new Register<PinType>(PinType.OKY2, new Dictionary<int, PinType>
+            this[OptionItem.ToggleOnOff1Key] = new Register<PinType>(PinType.OKY1, new Dictionary<int, PinType>
             {
                 [0] = PinType.OKY1,
                 [1] = PinType.IO1,
