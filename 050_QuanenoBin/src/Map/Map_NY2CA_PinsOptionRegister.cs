@@ -266,7 +266,7 @@ namespace Quaneno.Bin.Map {
                 new IntRegister[] {
                     //　[0]010での出力初期状態
                     new IntRegister(8470, 4, 2), // [0]010での出力初期状態  0:OFF 1:ON
-                    new IntRegister(8479, 4, 2) // [0]010での出力初期状態 2:0 HIGH   3:0 LOW
+                    new IntRegister(8479, 6, 2) // [0]010での出力初期状態 2:0 HIGH   3:0 LOW
                 }
                 );
 
