@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Map
             {
                 {0, SwitchType.Disabled},
                 {1, SwitchType.Enabled}
-            }, 4, 2,1);
+            }, 4, 1,1);
             // Low and high input levels share byte 6, using bits 6 and 7 respectively, so moving
             // one must not overlap the other.
             this[OptionItem.VoltageInputLowLevel] = new Register<InputVoltageLevel>(InputVoltageLevel.CMOS_LowLevel, new Dictionary<int, InputVoltageLevel>()
