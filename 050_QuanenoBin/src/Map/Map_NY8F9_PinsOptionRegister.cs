@@ -72,7 +72,7 @@ namespace Quaneno.Bin.Map
 
                 // The six bits are split over 0x403 bits 0-2, 4-5 and 7, which skips bits 3 and 6,
                 // so they must be gathered in this order to form the index.
-                this[OptionItem.Reset] = new MultiRegister<SwitchType>(SwitchType.Disabled, dic, new IntRegister[]
+                this[OptionItem.Reset] = new MultiRegister<SwitchType>(SwitchType.Enabled, dic, new IntRegister[]
                 {
                     new IntRegister(0x403, 0, 3),
                     new IntRegister(0x403, 4, 2),
