@@ -530,7 +530,7 @@ namespace Quaneno.Bin.Map
                     {  7, CurrentType.A160000 }
                 }, OUTPUT_CURRENT_ADDRESS, OUTPUT_CURRENT_OFFSET, 3);
 
-                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A160000, new Dictionary<int, CurrentType>
+                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A220000, new Dictionary<int, CurrentType>
                 {
                     {  0, CurrentType.A40000 },
                     {  1, CurrentType.A90000 },
@@ -584,7 +584,7 @@ namespace Quaneno.Bin.Map
                     {  7, CurrentType.A160000 }
                 }, OUTPUT_CURRENT_ADDRESS, OUTPUT_CURRENT_OFFSET, 3);
 
-                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A160000, new Dictionary<int, CurrentType>
+                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A220000, new Dictionary<int, CurrentType>
                 {
                     {  0, CurrentType.A40000 },
                     {  1, CurrentType.A90000 },
@@ -633,7 +633,7 @@ namespace Quaneno.Bin.Map
                     {  7, CurrentType.A160000 }
                 }, OUTPUT_CURRENT_ADDRESS, OUTPUT_CURRENT_OFFSET, 3);
 
-                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A160000, new Dictionary<int, CurrentType>
+                this[OptionItem.SinkCurrent] = new Register<CurrentType>(CurrentType.A220000, new Dictionary<int, CurrentType>
                 {
                     {  0, CurrentType.A40000 },
                     {  1, CurrentType.A90000 },
