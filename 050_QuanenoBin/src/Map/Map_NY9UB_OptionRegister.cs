@@ -53,7 +53,7 @@ namespace Quaneno.Bin.Map
 
                // Bit 3 of 0x4E, next to LvrSetting (bit 0) and LVR (bit 1).
                this[OptionItem.LVD] = new Register<VoltageType>
-                    ( VoltageType.V24,
+                    ( VoltageType.V23,
                     new Dictionary<int, VoltageType>
                         { { 0, VoltageType.V22 }, { 1, VoltageType.V23 }
                         }, 0x4E, 3, 1
