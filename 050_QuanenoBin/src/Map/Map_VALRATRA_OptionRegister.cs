@@ -147,7 +147,7 @@ namespace Quaneno.Bin.Map
                     { 3, VoiceOutputType.Pwm_Pp },
                     { 6, VoiceOutputType.Pwm_Dac }
                 },
-                67, 3, 1);
+                67, 3, 3);
 
             // This is a plain integer field with no value table, so it passes null where the other
             // registers pass a mapping.
