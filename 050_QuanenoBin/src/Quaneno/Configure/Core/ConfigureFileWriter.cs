@@ -39,15 +39,30 @@ namespace Quaneno.Configure.Core
         internal ConfigureFileWriter(string path, AbstractConfigureFile configureFile)
             : this
                 (
-                    new FileStream
-                    (
-                        Path.ChangeExtension(path, $".{EnumEx.GetFileTypeExtension(FileType.ConfigFile)}"), 
-                        FileMode.Create
-                    ),
+                    OpenConfigureStream(path, configureFile),
                     configureFile
                 )
         {
         }
+
+        private static Stream OpenConfigureStream(string path, AbstractConfigureFile configureFile)
+        {
+            // 檢查 ChipFamily 及 DefaultChipFamily，通過後才開啟檔案
+            if
+                (   configureFile.ChipFamily != configureFile.DefaultChipFamily
+                ||  configureFile.Data          == null 
+                ||  configureFile.Data.Length   == 0
+                )
+                throw new Exception("組態檔案建置錯誤");
+
+            return new FileStream
+                    (
+                        Path.ChangeExtension(path, $".{EnumEx.GetFileTypeExtension(FileType.ConfigFile)}"), 
+                        FileMode.Create
+                    );
+        }
+
+        private bool disposed;
 
         void WriteDataChunk
             (
@@ -60,6 +75,10 @@ namespace Quaneno.Configure.Core
         /// </summary>
         public override void Dispose()
         {
+            if (disposed)
+                return;
+            disposed = true;
+
             try
             {
                 // Written under the encrypted body id; the reader accepts either body id.
@@ -95,7 +114,7 @@ namespace Quaneno.Configure.Core
         }
 
         /// <summary>
-        /// Close and Dispose share one path, so calling both writes the chunks twice.
+        /// Close and Dispose share one path; the chunks are written only on the first call.
         /// </summary>
         public override void Close() => Dispose();
     }
