@@ -189,8 +189,8 @@ namespace Quaneno.Configure.Core
             }
         }
         /// <summary>
-        /// Writes every field up to Protect, then ExtraData. The order must match the reader's
-        /// parse order.
+        /// Writes the fields present for ConfigBlockInfoVer, then ExtraData. The order must match
+        /// the reader's parse order.
         /// </summary>
         public long Serialize(RiffFileWriter writer)
         {
@@ -205,9 +205,9 @@ namespace Quaneno.Configure.Core
                 + writer.WriteValue32(VoltageConverter.Convert(ConifgFile.TrimVDD))
                 + writer.WriteValue32(TrimOffsetConverter.Convert(ConifgFile.TrimOffset))
                 + writer.WriteValue8(IRSelectedCodeConverter.Convert(ConifgFile.IRSelectedCode))
-                + writer.WriteString(ConifgFile.Body)
-                + writer.WriteValue8(HaltModeCurrentConverter.Convert(ConifgFile.HaltModeCurrent))
-                + writer.WriteValue8(ConifgFile.Protect == SwitchType.Enabled)
+                + (ConifgFile.ConfigBlockInfoVer > 0 ? writer.WriteString(ConifgFile.Body) : 0)
+                + (ConifgFile.ConfigBlockInfoVer > 1 ? writer.WriteValue8(HaltModeCurrentConverter.Convert(ConifgFile.HaltModeCurrent)) : 0)
+                + (ConifgFile.ConfigBlockInfoVer > 2 ? writer.WriteValue8(ConifgFile.Protect == SwitchType.Enabled) : 0)
                 + writer.Write(ConifgFile.ExtraData, 0, ConifgFile.ExtraData.Length);
 
         }
