@@ -50,11 +50,14 @@ namespace Quaneno.Configure.Core
             length += writer.WriteValue8(OscillatorClockConverter.Convert(ExternalOscillatorClock));
             length += writer.WriteValue8(CyberonVREnable);
             length += writer.WriteValue8((byte)(CyberonVRType == CyberonVRType.Smart ? 1 : 0));
-            length += writer.WriteValue8(VrRamSaving);
-            length += writer.WriteValue8(VrAdapt);
-            length += writer.WriteValue8(VoltageConverter.Convert(this.LVR));
-            length += writer.WriteValue32(this.ComparisonData.Length);
-            length += writer.Write(this.ComparisonData, 0, this.ComparisonData.Length);
+            if (ConfigBlockInfoVer > 0) { length += writer.WriteValue8(VrRamSaving); }
+            if (ConfigBlockInfoVer > 1) { length += writer.WriteValue8(VrAdapt); }
+            if (ConfigBlockInfoVer > 2) { length += writer.WriteValue8(VoltageConverter.Convert(this.LVR)); }
+            if (ConfigBlockInfoVer > 5)
+            {
+                length += writer.WriteValue32(this.ComparisonData.Length);
+                length += writer.Write(this.ComparisonData, 0, this.ComparisonData.Length);
+            }
             return length;
         }
         internal QuanenoRiffNX1ConfigBlockInfo(BinaryReader reader, RiffChunk infoChunk, MaskRomId maskRomId) : base(reader, infoChunk, maskRomId) { }
