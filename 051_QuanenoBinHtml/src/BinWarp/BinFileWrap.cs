@@ -149,7 +149,7 @@ namespace Quaneno.Bin.Html.BinWarp
             {
                 // This reads the file option, or its user override, not the trimmed _frequency
                 // that GetOption reports for the same item.
-                return this.GetFileOption<double>(OptionItem.HOT_5V_SOURCE_FRQ).Value;
+                return this.GetFileOption<double>(OptionItem.HOT_5V_SOURCE_FRQ)?.Value ?? 0.0;
             }
         }
 
