@@ -17,7 +17,7 @@ namespace Quaneno.Bin.Html.Core
         public BinFileReader(string path, IConfig config, OtpId? otp)
         {
             BinFileResult readindResult = BinFileManager.Read(path);
-            // A failed path read throws with the reader's error code, unlike the stream
+            // A failed path read throws with the reader's error code, like the stream
             // constructor.
             if (!readindResult.IsReadOk)
             {
@@ -36,8 +36,11 @@ namespace Quaneno.Bin.Html.Core
         public BinFileReader(Stream stream, IConfig config, OtpId? otp)
         {
             BinFileResult readindResult = BinFileManager.Read(stream, true);
-            // On a failed stream read no exception is thrown and _fileWarp stays null, so
-            // GetBinFile returns null and GetOptionReader receives null.
+            // A failed stream read throws with the reader's error code.
+            if (!readindResult.IsReadOk)
+            {
+                throw new FaultException<BinFileErrorCode>(readindResult.BinFileErrorCode);
+            }
             if (readindResult.IsReadOk)
             {
                 var file = readindResult.BinFile;
