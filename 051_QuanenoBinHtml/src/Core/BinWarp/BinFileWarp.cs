@@ -92,8 +92,8 @@ namespace Quaneno.Bin.Html.Core.BinWarp
 			}
 			else
 			{
-				// A configured frequency takes this branch, which reads the file's frequency
-				// without a null check, so a file lacking the Frequency option throws here.
+				// A configured frequency takes this branch; a file lacking the Frequency option
+				// counts as a file frequency of 1, as in the branch above.
 				var sourceFrequency = GetFileOption<double>(OptionItem.Frequency);
 				// The trim is applied to the configured frequency before the ratio is taken, so
 				// the reported Frequency option already includes it.
@@ -101,7 +101,7 @@ namespace Quaneno.Bin.Html.Core.BinWarp
 				// Trim percentage is the trimmed configured frequency over the file's own
 				// frequency. For example, 4.2 configured with a trim factor of 1.0 against a file
 				// value of 4.0 gives 1.05.
-				TrimPercentage = _frequency / sourceFrequency.Value;
+				TrimPercentage = _frequency / (sourceFrequency != null ? sourceFrequency.Value : 1);
 			}
 		}
 
@@ -618,13 +618,13 @@ namespace Quaneno.Bin.Html.Core.BinWarp
 					// When the coder config's Vdd differs from the file's value, the config value
 					// is reported with the fixed raw value 0xaa. Without a coder config, the
 					// file's value is returned as it is. If the file has no Vdd option, the
-					// comparison throws.
+					// config value is reported.
 					ITypeResult<VoltageType> type = GetFileOption<VoltageType>(option);
 
 					if (!(_config is ICoderConfig)) return type;
 
 					ICoderConfig config = (ICoderConfig)_config;
-					if (type.Value != config.Vdd)
+					if (type == null || type.Value != config.Vdd)
 					{
 						return new VddResult(config.Vdd, 0xaa);
 					}
