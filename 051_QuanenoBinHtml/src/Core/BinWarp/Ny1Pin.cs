@@ -65,9 +65,9 @@ namespace Quaneno.Bin.Html.Core.BinWarp
             AsicPinIoOnly isApplyRule = new AsicPinIoOnly(dict[_pinType], AsicPortModeType.In);
             if (isApplyRule.True(this, _binfile))
             {
-                // For an input-only pin, the first "I" is dropped from the name, so "IO" becomes
-                // "O"; names with no "I" stay as they are.
-                int index = name.IndexOf("I");
+                // For an input-only pin, the first "O" is dropped from the name, so "IO" becomes
+                // "I"; names with no "O" stay as they are.
+                int index = name.IndexOf("O");
                 if (index != -1)
                     name = name.Remove(index, 1);
             }
