@@ -189,12 +189,12 @@ namespace Quaneno.Bin.Html.Core.OptionReader
 
             var text = string.Format("( {0} Sentence Count: {1}{2} ) ( {0} Step Count: {3}{4} )",
                 stepTableShortName,
-                lastSent, sentMax.GetText(),
+                lastSent, sentMax != null ? sentMax.GetText() : "",
                 stepNum, appendText);
             table.SetSubTitle(text);
             // Raw form is type, last sentence in hex, max length raw text, step count in hex; for
             // example 3 and 16 become "3" and "10".
-            table.SetRaw(string.Format("{0},{1:x},{2},{3:x}", tableType, lastSent, sentMax.GetRawText(), stepNum));
+            table.SetRaw(string.Format("{0},{1:x},{2},{3:x}", tableType, lastSent, sentMax != null ? sentMax.GetRawText() : "", stepNum));
         }
 
         /// <summary>
