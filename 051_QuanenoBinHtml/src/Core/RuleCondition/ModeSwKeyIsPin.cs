@@ -17,9 +17,13 @@ namespace Quaneno.Bin.Html.Core.RuleCondition
 
         public bool True(IGetOptionable target, IBinFileWarp binfile)
         {
-            // A direct cast is used, so a missing option or a result of another type throws
-            // instead of returning false.
-            var pinResult = ((Result<PinType>) binfile.GetOption(OptionItem.ModSwKey));
+            // A missing option or a result of another type returns false.
+            var option = binfile.GetOption(OptionItem.ModSwKey);
+            if (!(option is Result<PinType>))
+            {
+                return false;
+            }
+            var pinResult = ((Result<PinType>) option);
             if (pinResult.Value == _pin)
             {
                 return true;
