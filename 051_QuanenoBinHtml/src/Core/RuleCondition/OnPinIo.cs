@@ -27,9 +27,9 @@ namespace Quaneno.Bin.Html.Core.RuleCondition
                 return false;
             }
 
-            // The 'as' cast gives null when the pin's IO mode has another result type, and reading
-            // Value then throws.
-            if ((pins.First().GetOption(OptionItem.IOMode) as Result<PinIoModeType>).Value == _io)
+            // The 'as' cast gives null when the pin's IO mode has another result type, and the
+            // condition is then false.
+            if ((pins.First().GetOption(OptionItem.IOMode) as Result<PinIoModeType>)?.Value == _io)
             {
                 return true;
             }
