@@ -27,6 +27,10 @@ namespace Quaneno.Bin.Html.Core.Rules.Ny3
             public override IResult GetOption(IGetOptionable target, IBinFileWarp binfile)
             {
                 var result = base.GetOption(target, binfile) as Result<SwitchType>;
+                if (result == null)
+                {
+                    return null;
+                }
                 if (result.Value == SwitchType.Enable)
                 {
                     // The numeric value of the original result is kept; only the text changes.
