@@ -39,7 +39,7 @@ namespace Quaneno.Bin.Html.Core.Rules.Ny3
                 // An unparsable version leaves toolVer at 0, which counts as older than 2.0 and
                 // forces "Disable".
                 double.TryParse(binfile.ToolVersion, out toolVer);
-                if (toolVer >= 2.0 && _config.DocType != DocType.InternalConfirmTable)
+                if (toolVer >= 2.0 && (_config.DocType != DocType.InternalConfirmTable || result == null))
                 {
                     return result;
                 }
