@@ -47,13 +47,13 @@ namespace Quaneno.Bin.Html
 
         public HtmlGenerator(Stream stream, ConfigData config, OtpId? otp)
         {
-            // If the stream cannot be read, _fileWarp stays null and a later call to GenerateHtml
-            // or GenerateXml fails on it.
+            // If the stream cannot be read, construction stops with the file's error code.
             var result = BinFileManager.Read(stream, true);
-            if (result.IsReadOk)
+            if (!result.IsReadOk)
             {
-                _fileWarp = Factories.BinWarpFactory.Get(result.BinFile, config, otp);
+                throw new FaultException<BinFileErrorCode>(result.BinFileErrorCode);
             }
+            _fileWarp = Factories.BinWarpFactory.Get(result.BinFile, config, otp);
             _config = config;
             _otp = otp;
         }
