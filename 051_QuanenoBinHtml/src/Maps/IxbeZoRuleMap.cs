@@ -112,7 +112,7 @@ namespace Quaneno.Bin.Html.Maps
 			Set(DP.QSO_Oky2Key, Rule.ForceNa(oky_2_disable));
 
 			var output_disable = _2nd_disable
-				.OR.OptionEqual(OpP.Pin_0_Mode, When.OptionEqual(OpP.Pin_0_Mode, PinIoModeType.Output));
+				.OR.OptionEqual(OpP.Pin_0_Mode, PinIoModeType.Output);
 			Set(DP.QSP2_EdgeLoop, Rule.ForceNa(output_disable));
 			Set(DP.QSP2_LevelSequential, Rule.ForceNa(output_disable));
 			Set(DP.QSP2_LoopEnd, Rule.ForceNa(output_disable));
