@@ -98,15 +98,15 @@ namespace Quaneno.Bin.Html.Maps
             Set(DP.ScInput, Rule.ForceNa(When.GlobalOptionEqual(OP.ClsType, SwitchType.Enable)));
             // These follow the Hide rules on the same items, so the Hide and N/A rules are
             // registered together and whichever one's condition holds decides the display.
-            Set(DP.Pin_TriggerMode, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
-            Set(DP.Pin_Debounce, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
-            Set(DP.Pin_InputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
-            Set(DP.Pin_TriggerFunction, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
-            Set(DP.Pin_Reset, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
-            Set(DP.Pin_OutputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
-            Set(DP.Pin_SinkCurrent, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
-            Set(DP.Pin_QioOutputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
-            // Registered after the output-mode N/A rule on purpose, so sink current is governed by
+            Set(DP.Pin_TriggerMode, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
+            Set(DP.Pin_Debounce, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
+            Set(DP.Pin_InputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
+            Set(DP.Pin_TriggerFunction, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
+            Set(DP.Pin_Reset, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output)));
+            Set(DP.Pin_OutputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
+            Set(DP.Pin_SinkCurrent, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
+            Set(DP.Pin_QioOutputType, Rule.ForceNa(When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input)));
+            // Registered after the input-mode N/A rule on purpose, so sink current is governed by
             // this rule in modes where the N/A rule would otherwise apply.
             Set(DP.Pin_SinkCurrent, new Ny3SinkCurrentRule());// sink current laws over riding force na rule in disabled modes
 
