@@ -70,8 +70,8 @@ namespace Quaneno.Bin.Html.Maps
             var pinInput = When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Input);
             var pinOutput = When.OptionEqual(OP.Pin1IoMode, PinIoModeType.Output);
 
-            var c1 = new CondAnd(notScAndCapacitance, pinInput); 
-            var c2 = new CondAnd(notScAndCapacitance, pinOutput);
+            var c1 = new CondAnd(notScAndCapacitance, pinOutput); 
+            var c2 = new CondAnd(notScAndCapacitance, pinInput);
 
             Set(DP.Pin_TriggerMode, Rule.ForceNa(c1));
             Set(DP.Pin_Debounce, Rule.ForceNa(c1));
@@ -79,7 +79,7 @@ namespace Quaneno.Bin.Html.Maps
             Set(DP.Pin_TriggerFunction, Rule.ForceNa(c1));
             Set(DP.Pin_Reset, Rule.ForceNa(c1));
             Set(DP.Pin_OutputType, Rule.ForceNa(c2));
-            // For Capacitance pins, sink current is N/A when the pin is an output or oprcv
+            // For Capacitance pins, sink current is N/A when the pin is an input or oprcv
             // recovery is on; for other pins the c2 rule below applies.
             Set(DP.Pin_SinkCurrent, Rule.ForceNa(new OpRcvInput(OP.Oprcv, PinType.Capacitance)));
             Set(DP.Pin_SinkCurrent, Rule.ForceNa(c2));
@@ -110,8 +110,8 @@ namespace Quaneno.Bin.Html.Maps
             var oprcvCond = new OpRcvInput(OP.Oprcv, PinType.Capacitance);
             var opCondRcv = new OpRcvOutput(OP.Oprcv, PinType.Capacitance);
 
-            // Input-side items are N/A when the Capacitance pin is an output or recovery is on;
-            // output-side items are N/A in the opposite case.
+            // Output-side items are N/A when the Capacitance pin is an input or recovery is on;
+            // input-side items are N/A in the opposite case.
             var pin1CondInput = oprcvCond;
             var pin1CondOutput = opCondRcv;
 
@@ -163,8 +163,8 @@ namespace Quaneno.Bin.Html.Maps
         }
 
         /// <summary>
-        /// For pins of the given type only: true if the pin is in output mode or the recovery
-        /// option is On. If the recovery option cannot be read, only the output-mode test counts.
+        /// For pins of the given type only: true if the pin is in input mode or the recovery
+        /// option is On. If the recovery option cannot be read, only the input-mode test counts.
         /// Pins of any other type give false.
         /// </summary>
         class OpRcvInput : IRuleCondition
@@ -189,7 +189,7 @@ namespace Quaneno.Bin.Html.Maps
                 var ioMode = (Result<PinIoModeType>)pin.GetOption(OP.Pin1IoMode);
                 var oprcv = (Result<RecoverType>)binfile.GetOption(_oprcv);
 
-                bool cond1 = ioMode.Value == PinIoModeType.Output;
+                bool cond1 = ioMode.Value == PinIoModeType.Input;
                 bool cond2 = oprcv != null && oprcv.Value == RecoverType.On;
 
                 // The non-short-circuit OR still evaluates both sides, but both are plain bools
