@@ -157,7 +157,7 @@ namespace Quaneno.Bin.Html.Maps
 					if(((Result<PinInputType>)orig).Value != PinInputType.CurrentSenseFromPad)
 						return orig;
 
-					var switchCtrl = binfile.GetOption(OpP.Pin_0_Normal);
+					var switchCtrl = target.GetOption(OpP.Pin_0_Normal);
 					return new ChangeTextResult(string.Format("{0} {1}", switchCtrl.GetText(), orig.GetText()), orig);
 				}
 			}
