@@ -26,12 +26,12 @@ namespace Quaneno.Bin.Html.OptionFields.Misc
 			}
 
 			sreso = binfile.GetOption(OptionItem.MFCC_LogEnergyPowerSum);
-			if (sreso == null) return new GeneralResult("");
+			if (sreso == null) return new GeneralResult("", 0);
 
 			var mac = sreso.GetValue();
 			// A missing or zero limit gives an empty cell. In stereo the limit is halved, so 300
 			// becomes " / 150".
-			if (mac == 0) return new GeneralResult("");
+			if (mac == 0) return new GeneralResult("", mac);
 			if (stereo)
 			{
 				mac = mac / 2;
