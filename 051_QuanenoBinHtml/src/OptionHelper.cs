@@ -48,6 +48,10 @@ namespace Quaneno.Bin.Html
         {
             get
             {
+                if (_option == null)
+                {
+                    return default;
+                }
                 return _option.Value;
             }
 
