@@ -196,10 +196,15 @@ namespace Quaneno.Bin.Html.OptionReader.QSpeech
                 return;    
             }
 
-            // With one table, the mute step goes into it only if its title names IO1; otherwise a
-            // new IO1 table is added and receives the step. With several, the last table receives
-            // it.
-            if (sentenceTables.Count == 1)
+            // With no table, a new IO1 table is added and receives the step. With one table, the
+            // mute step goes into it only if its title names IO1; otherwise a new IO1 table is
+            // added and receives the step. With several, the last table receives it.
+            if (sentenceTables.Count == 0)
+            {
+                XmlElement newSection = AddIo1SentenceTable(xml, sections[2]);
+                InsertMuteStepToTable(xml, newSection);
+            }
+            else if (sentenceTables.Count == 1)
             {
                 XmlNode title = sentenceTables[0].SelectSingleNode("title");
                 if (title == null)
