@@ -30,14 +30,14 @@ namespace Quaneno.Bin.Html.Rules
 
             public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
             {
-                // A null condition hides the field always. Once hidden, _hide is never reset, so
-                // later rows also report an empty name and id even if the condition no longer
-                // holds.
+                // A null condition hides the field always. _hide is set again for every row, so
+                // name and id follow the condition of the row last processed.
                 if (_cond == null || _cond.True(target, binfile))
                 {
                     _hide = true;
                     return null;
                 }
+                _hide = false;
                 return base.GetOption(target, binfile);
             }
 
