@@ -44,6 +44,8 @@ namespace Quaneno.Bin.Html.Rules.Ny3
                 // Before tool 2.0 the setting always reads "Disable", whatever the stored value.
                 if (ver < 2.0)
                     text = "Disable";
+                else if (orig == null)
+                    return orig;
                 else
                     text = orig.GetText();
 
