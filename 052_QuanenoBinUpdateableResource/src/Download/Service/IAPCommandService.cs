@@ -523,9 +523,9 @@ namespace Quaneno.Bin.UpdateableResource.Download.Service
                     readStatusByte = new byte[bytesToRead];
                     serialPort.Read(readStatusByte, 0, readStatusByte.Length);
 
-                    // Bytes that are read only after the wait has run out are discarded as a short
-                    // or late reply. Their count is reported in the message.
-                    if (isTimerOut)
+                    // A short reply that is read after the wait has run out is discarded. Its
+                    // byte count is reported in the message.
+                    if (isTimerOut && bytesToRead < resultReplyCountValue)
                     {
                         isReading = false;
                         isTimeOut = true;
