@@ -1332,10 +1332,8 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
                     continue;
                 }
 
-                // MIDI paths are used exactly as stored, with no resolution against the project
-                // path. MidiGroupElement writes only the bare file name, so after a round trip a
-                // MIDI entry resolves relative to the process working directory.
-                string absolutePath = relativePath;
+                // MIDI paths are resolved against the project path, like the other sections.
+                string absolutePath = FileUtility.AbsoluteFilePath(projectPath, relativePath);
 
                 XElement? groupElement = item?.Element("SetterGroup");
                 bool isSuccess = int.TryParse(ReadSetterValue(groupElement, "Alignment"), out var alignment);
@@ -1700,9 +1698,9 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
         /// <returns></returns>
         private XElement BuildOptionGroupElemenet(ProjectFileInfo projectInfo)
         {
-            // The whole build option group is omitted unless all three LED options are set. A
-            // project with only one of them loses it on save.
-            if ((projectInfo.LedScrollingTextOption is null) || (projectInfo.LedSingleStringOption is null) || (projectInfo.LedSyncPlayOption is null))
+            // The whole build option group is omitted only when none of the three LED options is
+            // set.
+            if ((projectInfo.LedScrollingTextOption is null) && (projectInfo.LedSingleStringOption is null) && (projectInfo.LedSyncPlayOption is null))
             {
                 return null;
             }
@@ -2034,9 +2032,13 @@ namespace Quaneno.Bin.UpdateableResource.File.Project
                     continue;
                 }
 
-                // Only the file name is stored, not a path relative to the project. Any folder
-                // information in FilePath is dropped.
-                string path = name;
+                // The path is stored relative to the project, falling back to the full path.
+                string path = FileUtility.RelativeFilePath(projectPath, filePath);
+
+                if (string.IsNullOrEmpty(path))
+                {
+                    path = filePath;
+                }
 
 
                 XElement fileElement = new XElement("Midi", new XAttribute("Name", name),
