@@ -515,8 +515,15 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.Common
                 saveFileDialog.Title = this.GetResourceDictionaryString("EXPORTWINDOWTITLE");
                 if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    // Save exceptions here are not caught, unlike Load exceptions in Import.
-                    this.Save(saveFileDialog.FileName);
+                    // Save exceptions here are shown to the user as a message, like Load exceptions in Import.
+                    try
+                    {
+                        this.Save(saveFileDialog.FileName);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageService.ShowError(ex.Message, saveFileDialog.Title);
+                    }
                 }
             }
         }
