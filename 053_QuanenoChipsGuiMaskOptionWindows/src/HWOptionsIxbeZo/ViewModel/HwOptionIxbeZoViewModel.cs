@@ -131,10 +131,10 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsIxbeZo.ViewModel
             LvdVm.ControlVisibility = Visibility.Visible;
             LvdVm.DefaultOption = OptionSwitch.Enable;
             LvdVm.HeaderText = "LVD";
-            // LVD is forced on at every load regardless of the stored value, and Save writes LvdVm
-            // back, so LVD always ends up enabled unless changed in the dialog.
+            // LVD shows the stored value, and Save writes LvdVm back, so LVD keeps its stored
+            // setting unless changed in the dialog.
             LvdVm.IsEnable = true;
-            LvdVm.Option = OptionSwitch.Enable;
+            LvdVm.Option = maskRom.LvdEnable;
             DacVm.ControlVisibility = Visibility.Collapsed;
             DacVm.DefaultOption = OptionSwitch.Enable;
             DacVm.HeaderText = "DAC";
