@@ -34,6 +34,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNX1.ViewModel.UserControl
                     // while selection is locked.
                     if (_spiFlashSizeIndexMapping.TryGetValue(size, out int flashSizeIndex))
                     {
+                        CanSelectSpiFlashSize = true;
                         SelectedSpiFlashSizeIndex = flashSizeIndex;
                     }
                 }
