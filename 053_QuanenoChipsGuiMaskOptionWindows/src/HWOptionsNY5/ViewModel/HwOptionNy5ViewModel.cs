@@ -293,6 +293,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY5.ViewModel
                 // IoType is set after the IR callback is attached, so loading also refreshes the
                 // IR option state.
                 ioModel.IoType = GetIoType(ny5MicronPin);
+                CheckOptionEnableState(ioModel);
                 _ioModelGroup.Add(ioModel);
 
                 index++;
