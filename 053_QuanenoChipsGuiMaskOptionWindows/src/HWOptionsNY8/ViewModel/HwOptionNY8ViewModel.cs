@@ -1640,7 +1640,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     }
                     // Matches only if the function list holds this entry. IsSupportSpecialFunction
                     // adds exactly the values it tests for.
-                    if (functionList.Contains(MicronPinFunction.IrOutput))
+                    if (functionList.Contains(MicronPinFunction.IrTx))
                     {
                         ioModel.IrVisibility = Visibility.Visible;
                         IrTxColumnVisibility = Visibility.Visible;
@@ -2074,6 +2074,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                 functionList.Add(MicronPinFunction.Reset);
             if (pin.Supports(MicronPinFunction.IrTx))
                 functionList.Add(MicronPinFunction.IrTx);
+            if (pin.Supports(MicronPinFunction.ControlOutput))
+                functionList.Add(MicronPinFunction.ControlOutput);
             if (pin.Supports(MicronPinFunction.AnalogInput))
                 functionList.Add(MicronPinFunction.AnalogInput);
             if (pin.Supports(MicronPinFunction.InputPullHighResistor))
