@@ -73,6 +73,17 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
         {
         }
 
+        /// <summary>
+        /// The sync mode's lock follows the loaded Timer0 source, and the callback keeps it in
+        /// step with later source changes.
+        /// </summary>
+        protected override void Load(string filePath)
+        {
+            base.Load(filePath);
+            SetExCkiSyncModeStatus();
+            Timer0SourceVm.Timer0SourceChangedAction = SetExCkiSyncModeStatus;
+        }
+
         protected override void LayoutChange()
         {
             StartupTimeVm.LowTimeVisibility = System.Windows.Visibility.Visible;
