@@ -328,8 +328,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
             {
                 if (item.PwmVisibility != Visibility.Visible) return;
 
-                // Toggling goes from PWM to CMOS, or from anything else to PWM with pull-up.
-                item.IoType = item.IoType == IoType.Pwm ? IoType.Cmos : IoType.PwmWithPullUp;
+                // Toggling goes from PWM (with or without pull-up) to CMOS, or from anything else to PWM with pull-up.
+                item.IoType = item.IoType == IoType.Pwm || item.IoType == IoType.PwmWithPullUp ? IoType.Cmos : IoType.PwmWithPullUp;
             }
         }
 
