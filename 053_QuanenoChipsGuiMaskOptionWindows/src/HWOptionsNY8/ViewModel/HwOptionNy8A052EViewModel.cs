@@ -64,9 +64,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     return;
                 }
 
-                // Toggles between None and Small3; any sink type other than Small, including
-                // Small3, becomes Small3.
-                item.SinkType = item.SinkType == SinkType.Small ? SinkType.None : SinkType.Small3;
+                // Toggles between None and Small3; Small and Small3 become None, any other
+                // sink type becomes Small3.
+                item.SinkType = (item.SinkType == SinkType.Small || item.SinkType == SinkType.Small3) ? SinkType.None : SinkType.Small3;
             }
         }
     }
