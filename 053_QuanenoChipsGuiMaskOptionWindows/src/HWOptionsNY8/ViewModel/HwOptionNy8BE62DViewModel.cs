@@ -243,6 +243,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                         microPin.ExVHRef = ExVhrefLocationVm.Option == OptionSelect.OptionTwo ? OptionSwitch.Enable : OptionSwitch.Disable;
                         microPin.PwmOutput = Pwm1LocationVm.Option == OptionSelect.OptionOne ? OptionSwitch.Enable : OptionSwitch.Disable;
                         microPin.ExtIntInput = ExtInt1LocationVm.Option == OptionSelect.OptionTwo ? OptionSwitch.Enable : OptionSwitch.Disable;
+                        microPin.IrTx = IrLocationVm.Option == OptionSelect.OptionOne ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
 
                     if (microPin.Port == MicronPort.PortB && microPin.Feet == 4)
@@ -343,8 +344,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     return;
                 }
 
-                // Small switches to Normal, and any other type switches to SmallOnly.
-                item.SinkType = item.SinkType == SinkType.Small
+                // Small or SmallOnly switches to Normal, and any other type switches to SmallOnly.
+                item.SinkType = item.SinkType == SinkType.Small || item.SinkType == SinkType.SmallOnly
                       ? SinkType.Normal
                       : SinkType.SmallOnly;
             }
