@@ -645,7 +645,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     if (pin.Port == MicronPort.PortB && pin.Feet == 5)
                     {
                         pin.PwmOutput = (Pwm2LocationVm.Option == OptionSelect.OptionTwo) ? OptionSwitch.Enable : OptionSwitch.Disable;
-                        pin.ExtIntInput = (ExtInt0LocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
+                        pin.ExtIntInput = (ExtInt0LocationVm.Option == OptionSelect.OptionTwo) ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
                     if (pin.Port == MicronPort.PortA && pin.Feet == 2)
                     {
@@ -662,7 +662,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     }
                     if (pin.Port == MicronPort.PortA && pin.Feet == 3)
                     {
-                        pin.ExtIntInput = (ExtInt1LocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
+                        pin.ExtIntInput = (ExtInt1LocationVm.Option == OptionSelect.OptionTwo) ? OptionSwitch.Enable : OptionSwitch.Disable;
                         pin.IrTx = (IrLocationVm.Option == OptionSelect.OptionTwo) ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
                     if (pin.Port == MicronPort.PortA && pin.Feet == 5)
