@@ -808,9 +808,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     AnalogColumnVisibility = System.Windows.Visibility.Visible;
                 }
 
-                // The sink column depends on the last pin processed: a pin without NMOS, CMOS or
-                // wakeup support collapses SinkColumnVisibility even if an earlier pin made it
-                // visible.
+                // The sink column is collapsed by the first listed pin when it lacks NMOS, CMOS
+                // and wakeup support; any pin that has them makes SinkColumnVisibility visible,
+                // and later pins without them do not collapse it again.
                 if (functionList.Contains(MicronPinFunction.NMOS) ||
                     functionList.Contains(MicronPinFunction.CMOS) ||
                     maskRom.Supports(HardwareFunction.WAKEUP01) ||
@@ -836,7 +836,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                         ioModel.SinkType = SinkType.Small;
                     }
                 }
-                else
+                else if (count == 0)
                 {
                     SinkColumnVisibility = System.Windows.Visibility.Collapsed;
                 }
