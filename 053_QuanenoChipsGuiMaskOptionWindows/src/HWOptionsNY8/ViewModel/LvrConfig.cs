@@ -79,10 +79,10 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                 // Returns -1 when DefaultLvr is not in voltageTable, for example NA.
                 var defaultIndex = Array.IndexOf(voltageTable, DefaultLvr);
                 //the highest option is default
-                if (index == defaultIndex)
+                if (index == defaultIndex || defaultIndex <= 0)
                 {
-                    // The first enabled option is the default itself, so there is nothing to warn
-                    // about.
+                    // The first enabled option is the default itself, or no voltage lies below the
+                    // default, so there is nothing to warn about.
                     WarningLvr = LvrVoltage.NA;
                 }
                 else
