@@ -372,7 +372,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
 
                     pinOption.TScanEnable = ioModel.TScanEnable;
                     // P0.3, PD.0은 wakeupEnable 1로 설정해도 IOB에서는 항상 비활성화입니다.
-                    pinOption.WakeupEnable = pinOption.Port == MicronPort.P0 && pinOption.Feet == 3
+                    // Only PA pins and PD.0 offer the wake-up choice in the grid; every other pin
+                    // is written as wake-up enabled.
+                    pinOption.WakeupEnable = pinOption.Port == MicronPort.P0
                                              || pinOption.Port == MicronPort.PD && pinOption.Feet == 0
                                                  ? ioModel.WakeupEnable
                                                  : OptionSwitch.Enable;
