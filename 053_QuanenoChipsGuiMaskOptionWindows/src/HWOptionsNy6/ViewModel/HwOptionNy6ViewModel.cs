@@ -212,14 +212,14 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNy6.ViewModel
             _maskRom.VddVoltage = VddVm.Vdd;
             _maskRom.PwmCurrent = PwmCurrentVm.PwmCurrent == Common.ViewModel.PwmCurrent.Large ? Quaneno.Core.PwmCurrent.Ultra : Quaneno.Core.PwmCurrent.Normal;
             _maskRom.SpiClockSource = SpiOptionVm.SystemClock;
-            // These switches are written as Enable no matter what the panels show, so the loaded
-            // PhCounter, SPI enable, play mode and PowerOk values are never saved back.
-            _maskRom.PhCounterFunction = OptionSwitch.Enable;
-            _maskRom.SpiEnable = OptionSwitch.Enable;
+            // These switches are written from what the panels show, so the PhCounter, SPI
+            // enable, play mode and PowerOk values are saved back.
+            _maskRom.PhCounterFunction = PhCounterFunctionVm.PhCounterFunction;
+            _maskRom.SpiEnable = SpiOptionVm.SpiEnable;
             _maskRom.SpiSupplyVdd = SpiOptionVm.SpiSupplyVdd;
-            _maskRom.SpiPlayMode = OptionSwitch.Enable;
+            _maskRom.SpiPlayMode = SpiOptionVm.SpiPlayMode;
             _maskRom.SpiClockSource = SpiOptionVm.SystemClock;
-            _maskRom.PowerOk = OptionSwitch.Enable;
+            _maskRom.PowerOk = PowerOkVm.PowerOk;
             _maskRom.MemLockFunction = MemLockFunctionVm.MemLockFunction;
             _maskRom.LvdSelectSet1 = LvdLevelSelectionVm.Option == OptionSelect.OptionTwo ? OptionSwitch.Disable : OptionSwitch.Enable;
 
