@@ -382,8 +382,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.ViewModel
                 return;
             }
 
-            // The Reset column toggles between Output and Input; an IR pin therefore becomes
-            // Output.
+            // The Reset column toggles between Reset and Input; an IR pin therefore becomes
+            // Reset.
             if (cellInfo.Column.Header.Equals("Reset") && tempIoMode.ResetEnable)
             {
                 if (tempIoMode.ResetVisibility != Visibility.Visible)
@@ -391,9 +391,9 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsVALRATRA.ViewModel
                     return;
                 }
 
-                tempIoMode.IoType = tempIoMode.IoType == MicronPinType.Output
+                tempIoMode.IoType = tempIoMode.IoType == MicronPinType.Reset
                                         ? MicronPinType.Input
-                                        : MicronPinType.Output;
+                                        : MicronPinType.Reset;
             }
             else if (cellInfo.Column.Header.ToString().Contains("IR") && tempIoMode.IrEnable)
             {
