@@ -210,7 +210,7 @@ namespace Quaneno.Chips.Microns.ConfigBlock
                     builder.Set(pbxOnH, 0);
                     builder.Set(pcxOn, 0);
                     builder.Set(tmr2Set, 0);
-                    builder.Set(roms, ROMS_32K);
+                    builder.Set(roms, ROMS_16K);
                     builder.Set(rams, RAMS_4K);
                     break;
                 //128ロム32kb
@@ -229,7 +229,7 @@ namespace Quaneno.Chips.Microns.ConfigBlock
                 //512ロム128kb
                 case MaskRomId.NXP12P46A:
                     builder.Set(pcxOn, 0);
-                    builder.Set(roms, ROMS_96K);
+                    builder.Set(roms, ROMS_128K);
                     builder.Set(rams, RAMS_8K);
                     break;
 
