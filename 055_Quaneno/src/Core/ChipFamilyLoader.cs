@@ -166,10 +166,10 @@ namespace Quaneno.Core
                 var fw = FIRMWARE_COLLECTION.ContainsKey( family ) ? FIRMWARE_COLLECTION[ family ] : null;
                 var hw = HARDWARE_COLLECTION.ContainsKey( family ) ? HARDWARE_COLLECTION[ family ] : null;
 
-                // fw?.Item1 can still be an empty resource string; the IsNullOrEmpty checks below
-                // skip that side rather than the stream.
-                using ( var fwStream = new MemoryStream( Encoding.UTF8.GetBytes( fw?.Item1 ?? whiteSpaceXmlString ) ) )
-                using ( var hwStream = new MemoryStream( Encoding.UTF8.GetBytes( hw?.Item1 ?? whiteSpaceXmlString ) ) )
+                // An empty resource string also loads the empty otps root; the IsNullOrEmpty checks
+                // below skip that side.
+                using ( var fwStream = new MemoryStream( Encoding.UTF8.GetBytes( string.IsNullOrEmpty( fw?.Item1 ) ? whiteSpaceXmlString : fw.Item1 ) ) )
+                using ( var hwStream = new MemoryStream( Encoding.UTF8.GetBytes( string.IsNullOrEmpty( hw?.Item1 ) ? whiteSpaceXmlString : hw.Item1 ) ) )
                 {
                     var fwDoc = new XmlDocument();
                     fwDoc.Load( fwStream );
@@ -337,14 +337,14 @@ namespace Quaneno.Core
                                         break;
                                     }
 
-                                    // Throws KeyNotFoundException when the child name is not one
-                                    // of this family's required trim descriptions, because the Add
-                                    // runs before the ContainsKey check below; a tolerance tag for
-                                    // an unlisted trim type aborts the whole load.
-                                    versionMap.Add( needTrims[ child.Name ] , tolerance );
-
-                                    if ( needTrims.ContainsKey( child.Name ) )
+                                    // Only tags naming one of this family's required trim
+                                    // descriptions are recorded; an unlisted or repeated tag is
+                                    // skipped.
+                                    if ( needTrims.TryGetValue( child.Name , out TrimType trimType ) )
+                                    {
+                                        versionMap.Add( trimType , tolerance );
                                         needTrims.Remove( child.Name );
+                                    }
                                 }
 
                                 if ( versionMap.Count > 0 )
