@@ -451,6 +451,7 @@ namespace Quaneno.Core
             // 0x20000 or less matches no threshold and keeps Ptr18Bit.
             var ptrDic = new Dictionary<uint, uint>();
             ptrDic.Add(0x200000, Ptr22Bit);
+            ptrDic.Add(0x100000, Ptr21Bit);
             ptrDic.Add(0x080000, Ptr20Bit);
             ptrDic.Add(0x040000, Ptr19Bit);
             ptrDic.Add(0x020000, Ptr18Bit);
