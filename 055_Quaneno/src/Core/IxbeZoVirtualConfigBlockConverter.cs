@@ -680,6 +680,7 @@ namespace Quaneno.Core
             var capacity = new Dictionary<uint, uint>
                                          {
                                              { 0x200000, 0x7 },
+                                             { 0x100000, 0x6 },
                                              { 0x80000, 0x5 },
                                              { 0x40000, 0x4 },
                                              { 0x20000, 0x3 },
