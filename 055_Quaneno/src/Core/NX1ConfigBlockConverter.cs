@@ -794,6 +794,8 @@ namespace Quaneno.Core
 				}
 			}
 
+			_mask.LvrVoltage = LvrVoltageConverter.Convert((byte)regs.Get(trimdLvr));
+
 			return _mask;
 		}
 
