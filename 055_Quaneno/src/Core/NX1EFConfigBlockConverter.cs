@@ -313,7 +313,7 @@ namespace Quaneno.Core
                 Nx1MicronPin pin = item as Nx1MicronPin;
                 if (pin?.Supports(MicronPinFunction.RESET) == true)
                 {
-                    pin.Type = gpio == 0 ? MicronPinType.GPIO_PD_50K : MicronPinType.RESET;
+                    pin.Type = gpio == 0 ? MicronPinType.RESET : MicronPinType.GPIO_PD_50K;
                     break;
                 }
             }
