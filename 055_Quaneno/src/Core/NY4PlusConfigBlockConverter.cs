@@ -308,6 +308,7 @@ namespace Quaneno.Core
             Dictionary<uint, uint> romSizeMappingDict = new Dictionary<uint, uint>
                                                             {
                                                                 {0x200000, Ptr22Bit},
+                                                                {0x100000, Ptr21Bit },
                                                                 {0x80000, Ptr20Bit },
                                                                 {0x40000, Ptr19Bit },
                                                                 {0x20000, Ptr18Bit },
