@@ -149,7 +149,7 @@ namespace Quaneno.Core
                 new[]
                 {
                     MaskRomId.NY8B072A, MaskRomId.NY8BM72A, MaskRomId.NY8TM52D, MaskRomId.NY8TM53D, MaskRomId.NY8BE64A,
-                    MaskRomId.NY8TE64A
+                    MaskRomId.NY8TE64A, MaskRomId.NY8TM64A
                 }.Any(body => body == maskRom.Id))
             {
                 return portAAnalogInput72ARegGroup;
