@@ -653,12 +653,10 @@ namespace Quaneno.Core
             _ny8MaskRom.InputVoltageHighLevel = value1 == 1u ? InputVoltageLevel.Schmitt : InputVoltageLevel.CMOS;
             _ny8MaskRom.InputVoltageLowLevel = value0 == 1u ? InputVoltageLevel.Schmitt : InputVoltageLevel.CMOS;
 
-            // Only pins whose bit is 1 are changed, to ENABLE. Pins with 0 keep their current
-            // LargeDrive value and are not reset to DISABLE.
-            foreach (var pin in _ny8MaskRom.Pins.Cast<NY8MicronPin>().Where(pin => pin.Supports(MicronPinFunction.OUTPUT_LARGEDRIVE))
-                .Where(pin => helper.Get(pin.Feet == 1 ? pb1DriveBufferSizeReg : pb2DriveBufferSizeReg) == 1u))
+            // Pins whose bit is 1 are set to ENABLE, and pins whose bit is 0 are set to DISABLE.
+            foreach (var pin in _ny8MaskRom.Pins.Cast<NY8MicronPin>().Where(pin => pin.Supports(MicronPinFunction.OUTPUT_LARGEDRIVE)))
             {
-                pin.LargeDrive = OptionSwitch.ENABLE;
+                pin.LargeDrive = helper.Get(pin.Feet == 1 ? pb1DriveBufferSizeReg : pb2DriveBufferSizeReg) == 1u ? OptionSwitch.ENABLE : OptionSwitch.DISABLE;
             }
 
             // The enhance bit is inverted: 0 means STRONG and 1 means WEAK.
