@@ -159,14 +159,14 @@ namespace Quaneno.Core
             var fOh = GetOscFrequency();
 
             _ny8MaskRom.LvrVoltage = new NY8A051GLvrList().GetLvrVoltageType((byte)rh.Get(lvrRegGroup[0]), fOh, _ny8MaskRom.InstructionClock);
-            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.WEAK : SinkDriveCurrentType.SMALL;
+            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.SMALL : SinkDriveCurrentType.WEAK;
 
             var dt = rh.Get(inputVoltageLevelReg);
             var schmH = (dt & 0b0000_0001);
             var schmL = ((dt & 0b0000_0010) >> 1);
 
-            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
-            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
+            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
 
             _ny8MaskRom.Schmit = rh.Get(schmitReg) == 0 ? OptionSwitch.DISABLE : OptionSwitch.ENABLE;
             if (_ny8MaskRom.Schmit == OptionSwitch.DISABLE)
@@ -355,14 +355,14 @@ namespace Quaneno.Core
             var fOh = GetOscFrequency();
 
             _ny8MaskRom.LvrVoltage = new NY8B062ELvrList().GetLvrVoltageType((byte)rh.Get(lvrRegGroup[0]), fOh, _ny8MaskRom.InstructionClock);
-            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.WEAK : SinkDriveCurrentType.SMALL;
+            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.SMALL : SinkDriveCurrentType.WEAK;
 
             var dt = rh.Get(inputVoltageLevelReg);
             var schmH = (dt & 0b0000_0001);
             var schmL = ((dt & 0b0000_0010) >> 1);
 
-            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
-            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
+            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
 
             _ny8MaskRom.Schmit = rh.Get(schmitReg) == 0 ? OptionSwitch.DISABLE : OptionSwitch.ENABLE;
             if (_ny8MaskRom.Schmit == OptionSwitch.DISABLE)
@@ -477,14 +477,14 @@ namespace Quaneno.Core
             var fOh = GetOscFrequency();
 
             _ny8MaskRom.LvrVoltage = new NY8A051KLvrList().GetLvrVoltageType((byte)rh.Get(lvrRegGroup[0]), fOh, _ny8MaskRom.InstructionClock);
-            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.WEAK : SinkDriveCurrentType.SMALL;
+            _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.SMALL : SinkDriveCurrentType.WEAK;
 
             var dt = rh.Get(inputVoltageLevelReg);
             var schmH = (dt & 0b0000_0001);
             var schmL = ((dt & 0b0000_0010) >> 1);
 
-            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
-            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
+            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
 
             _ny8MaskRom.Schmit = rh.Get(schmitReg) == 0 ? OptionSwitch.DISABLE : OptionSwitch.ENABLE;
             if (_ny8MaskRom.Schmit == OptionSwitch.DISABLE)
@@ -635,8 +635,8 @@ namespace Quaneno.Core
             var schmH = (dt & 0b0000_0001);
             var schmL = ((dt & 0b0000_0010) >> 1);
 
-            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
-            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
+            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
 
             _ny8MaskRom.Schmit = rh.Get(schmitReg) == 0 ? OptionSwitch.DISABLE : OptionSwitch.ENABLE;
             if (_ny8MaskRom.Schmit == OptionSwitch.DISABLE)
