@@ -83,7 +83,7 @@ namespace Quaneno.Core
             LvrHaltModeGenerator(registerHelper, maskRom);
             // This body-select bit must agree with the PwmMappingBody branch below, since the
             // reader uses it to choose the decoding.
-            registerHelper.Set(bodySelReg, (uint)(maskRom.PwmMappingBody == MaskRomId.NY8B062F ? 0 : 1));
+            registerHelper.Set(bodySelReg, (uint)(maskRom.PwmMappingBody == MaskRomId.NY8B062F ? 1 : 0));
 
 
             // Interrupt and external-clock pin selects are forced to 0 under the NY8B062F mapping,
