@@ -234,7 +234,7 @@ namespace Quaneno.Core
 				{
 					// Both choices here are coded in a single bit. On NY9UP08A, 0 means 1.55 V and
 					// 1 means 1.6 V. Elsewhere 0 means 2.2 V and 1 means 2.4 V.
-					reg.Set(LvrVoltageRegister, (uint)(_maskRom.LvrVoltage == LvrVoltage.V155 ? V155: V16));
+					reg.Set(LvrVoltageRegister, (uint)(_maskRom.LvrVoltage == LvrVoltage.V155 ? V155: 1U));
                 }
 				else
 				{
@@ -358,7 +358,7 @@ namespace Quaneno.Core
 			reg.Set(DumpCommandRegister, (uint)(_maskRom.DumpCommand == OptionSwitch.ENABLE ? 0U : 1U));
 			reg.Set(TxDataDumpRegister, (uint)(_maskRom.TxToPD0 == OptionSwitch.ENABLE ? 0U : 1U));
 			reg.Set(LvrEnableRegister, (uint)(_maskRom.LvrEnable == OptionSwitch.DISABLE ? Disable : Enable));
-			reg.Set(LvrVoltageRegister, (uint)(_maskRom.LvrVoltage == LvrVoltage.V15 ? V155 : V16));
+			reg.Set(LvrVoltageRegister, (uint)(_maskRom.LvrVoltage == LvrVoltage.V15 ? V155 : V18));
 			// The instruction clock bit is 0 for 1 MHz and 1 otherwise. ConvertBackNY9UP02A reads
 			// 1 back as 2 MHz.
 			reg.Set(InstClockRegister, (uint)(_maskRom.SystemClock == SystemClock.CLOCK_1MHZ ? Clock16M: Clock8M));
