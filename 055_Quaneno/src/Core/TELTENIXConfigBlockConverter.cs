@@ -1458,7 +1458,7 @@ namespace Quaneno.Core
                 }
             }
 
-            _telteNixMask.SlowClockSource = rh.Get(_slowClockSource) == Xtal32K ? SlowClockSource.Iosc : SlowClockSource.Xtal;
+            _telteNixMask.SlowClockSource = rh.Get(_slowClockSource) == Xtal32K ? SlowClockSource.Xtal : SlowClockSource.Iosc;
             var fastClock = rh.Get(_fastClockSource);
             // Decoded before the IR timing, which depends on it. Code 0 and anything unknown read
             // as 500 kHz.
