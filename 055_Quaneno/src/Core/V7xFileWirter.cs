@@ -108,6 +108,10 @@ namespace Quaneno.Core
             }
             // Adds the 4-byte count field that comes before the marks.
             chunkSize_WaveMark += 4; //+ wav count
+            long endPosition = Position;
+            Position = chunkSizePosition_WaveMark;
+            WriteValue32(chunkSize_WaveMark);
+            Position = endPosition;
         }
 
         /// <summary>
