@@ -383,7 +383,10 @@ namespace Quaneno.Globalization
 					}
 				}
 
-				newValue = newValue.Replace(System.Net.WebUtility.HtmlDecode(replaceSetting.NewValue), System.Net.WebUtility.HtmlDecode(replaceSetting.OldValue));
+				if (!string.IsNullOrEmpty(replaceSetting.NewValue))
+				{
+					newValue = newValue.Replace(System.Net.WebUtility.HtmlDecode(replaceSetting.NewValue), System.Net.WebUtility.HtmlDecode(replaceSetting.OldValue));
+				}
 			}
 
 			return newValue;
@@ -498,6 +501,7 @@ namespace Quaneno.Globalization
 				foreach (System.Xml.XmlNode node in doc.DocumentElement.ChildNodes)
 				{
 
+					if (node.NodeType == System.Xml.XmlNodeType.Comment) continue;
 					string[] buff = node.Name.Split('.');
 					if (buff.Length > 1) // 傳小寫元件名稱數字 , 此通常為工具列提示訊息，是toolStrip的子元件
 						toolTipCollection.Add(buff[0], node.InnerText);
