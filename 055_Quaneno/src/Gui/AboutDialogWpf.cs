@@ -612,7 +612,8 @@ namespace Quaneno.Gui
                 // A System.Drawing.Icon cannot be bound in WPF, so it is written out in ICO format
                 // and read back as a BitmapFrame.
                 icon.Save(stream);
-                result = BitmapFrame.Create(stream);
+                stream.Position = 0;
+                result = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             }
 
             result.Freeze();
