@@ -159,6 +159,7 @@ namespace Quaneno.Gui {
                 // The stylesheet output is written into the memory stream that the browser reads
                 // below.
                 translator.Transform(doc, writer);
+                writer.Flush();
                 // This flag is set only in the constructor, to false, so the error branch never
                 // runs.
                 if (this.historyContentValidationFail) {
@@ -169,7 +170,7 @@ namespace Quaneno.Gui {
                 } else {
                     // write the body of the history
                     this.browser.Document?.Write(
-                        this.Helper.Replace(Encoding.UTF8.GetString(target.GetBuffer())));
+                        this.Helper.Replace(Encoding.UTF8.GetString(target.GetBuffer(), 0, (int) target.Length)));
                 }
             }
         }
