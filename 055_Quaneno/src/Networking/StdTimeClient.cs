@@ -31,8 +31,9 @@ namespace Quaneno.Networking
                 Socket sSocket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
                 //Send blank ntp packet to the time server
                 sSocket.Connect(ipEndPoint);
+                sSocket.ReceiveTimeout = 3000;
                 sSocket.Send(ntpData);
-                // Receive has no timeout set, so an unanswered request blocks this thread; the
+                // Receive times out on an unanswered request, which throws and yields MinValue; the
                 // reply overwrites the request buffer in place.
                 sSocket.Receive(ntpData);
                 sSocket.Close();//Close the socket connection
