@@ -66,7 +66,7 @@ namespace Quaneno.Notification
         }
 
         /// <summary>
-        /// Subject, body and cc must be non-null, since their Length is read; a null one lands in
+        /// Subject and body must be non-null, since their Length is read; a null one lands in
         /// the catch and shows the error box.
         /// </summary>
         public static void AskToMail(string to, string cc, string subject, string body)
@@ -91,7 +91,7 @@ namespace Quaneno.Notification
                     msg += "&body=";
                     msg += Uri.EscapeDataString(body);
                 }
-                if (cc.Length != 0)
+                if (!string.IsNullOrEmpty(cc))
                 {
                     msg += "&cc=";
                     msg += cc;
