@@ -659,6 +659,7 @@ namespace Quaneno.Gui.Wpf.Core
                 // With the header found, the payload starts after it, and the header size is taken
                 // off the selection length.
                 var position2 = isBiControll ? stream.Position : 0;
+                stream.Position = position2;
                 stream.CopyTo(_stream);
                 // Selects exactly the pasted bytes. With the 3-byte example and startoffset 10,
                 // the range is 10 to 12.
@@ -2542,13 +2543,13 @@ namespace Quaneno.Gui.Wpf.Core
                 if (!this.CanExecute(parameter)) { return; }
 
                 if (this.ByteProvider != null && this.ByteProvider.IsSave() && MessageBox.Show(
-                    string.IsNullOrEmpty(this.ByteProvider.FilePath) ? Messages["W0001"] : string.Format(Messages["W0000"], this.ByteProvider.FilePath),
+                    string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly ? Messages["W0001"] : string.Format(Messages["W0000"], this.ByteProvider.FilePath),
                     this.ToolName, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                 {
                     var text = string.Empty;
-                    // A Save As dialog is shown only when there is no path; a path set up for
-                    // save-as only is written in place here.
-                    if (string.IsNullOrEmpty(this.ByteProvider.FilePath))
+                    // A Save As dialog is shown when there is no path or the file must be saved
+                    // under a new name.
+                    if (string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly)
                     {
                         var outFileDialog = new SaveFileDialog() { Title = Messages["SaveAs"] };
                         if (outFileDialog.ShowDialog(this.Window) == true)
