@@ -109,7 +109,7 @@ public class ContextCommandDictionary : ObservableDictionary<CommandType, Contex
         {
             this[type].Title = string.Format(_collections[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items.ContainsKey(type.ToString()) 
                 ? _collections[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items[type.ToString()]
-                : type.GetDescription());
+                : type.GetDescription(), string.Empty);
             this[type].ToolTip = _collections[MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME].Items.ContainsKey(type.ToString()) 
                 ? _collections[MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME].Items[type.ToString()]
                 : string.Empty;
