@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Quaneno.Gui.Wpf.Core.Mvvm;
@@ -39,6 +40,9 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
                                       { AutoCompleteModelType.Enum, "Quaneno.Gui.Wpf.Dialog.AutoComplete.Icons.Enum_16x16.png" },
                                       { AutoCompleteModelType.Union, "Quaneno.Gui.Wpf.Dialog.AutoComplete.Icons.Union_16x16.png" },
                                   };
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private string _name;
 
@@ -91,7 +95,15 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
                     // The icon is loaded again on every Type change; a missing resource gives a
                     // null stream, which Bitmap rejects.
                     System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(imagePath));
-                    ImageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = bitmap.GetHbitmap();
+                    try
+                    {
+                        ImageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
             }
         }
