@@ -817,7 +817,8 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
 					  	dataContext.ParameterForeground[index] = (index == parameterCount - 1 ? Brushes.DarkRed : Brushes.DarkBlue);
 					}
 
-					dataContext.ParametersTooltip = currentFunctionItem.Parameters[parameterCount - 1].Tooltip;
+					if (parameterCount > 0)
+						dataContext.ParametersTooltip = currentFunctionItem.Parameters[parameterCount - 1].Tooltip;
 				}
 
 				currentItem = currentParameterItem != null ? currentParameterItem : currentFunctionItem;
@@ -959,7 +960,7 @@ namespace Quaneno.Gui.Wpf.Dialog.AutoComplete
 				var containIndex = _currentText.LastIndexOf(_currentItem.Name);
 				var realIndex = containIndex + _currentItem.Name.Length;
 
-				if (realIndex < _currentText.Length)
+				if (containIndex >= 0 && realIndex < _currentText.Length)
 				{
 					_realCurrentText = _currentText.Substring(realIndex);
 				}
