@@ -21,7 +21,9 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.View.IxbeZo.File
         /// </summary>
         void VioFileControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            (this.DataContext as VioFileViewModel).ScrollToView += LabeledFileWindow_ScrollToView;
+            var viewModel = this.DataContext as VioFileViewModel;
+            if (viewModel != null)
+                viewModel.ScrollToView += LabeledFileWindow_ScrollToView;
         }
 
         void LabeledFileWindow_ScrollToView()
