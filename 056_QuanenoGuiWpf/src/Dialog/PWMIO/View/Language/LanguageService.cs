@@ -31,7 +31,7 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.View.Language
                 // Acts only when the value differs from the stored culture.
                 if (_Culture != value)
                 {
-                    Helper.ChangeCulture(null);
+                    Helper.ChangeCulture(value);
                     // Stores the culture the helper settled on, not the assigned value, so the
                     // getter returns the helper's choice.
                     _Culture = Helper.CultureInfo;
