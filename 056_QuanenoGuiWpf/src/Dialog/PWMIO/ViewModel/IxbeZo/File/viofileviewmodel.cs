@@ -263,8 +263,8 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.File
 
                 if (dialog.ShowDialog() == true && FindItem(dialog.FileName) == null)
                 {
-                    // Assumes a row is selected. With nothing selected this throws.
-                    SelectedItem.FileName = dialog.FileName;
+                    // Uses the row being edited, falling back to the first selected row.
+                    ((e.Row.Item as IFileModel) ?? SelectedItem).FileName = dialog.FileName;
                 }
             }
         }
