@@ -670,10 +670,11 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi
 
                 // Items is a flat, row-major list, so a cell sits at row * PinCount + column. For
                 // example, with 4 pins, an anchor at (1, 2) and a copied offset of (row +1, column
-                // +1), the index is (2 + 1) * 4 + 1 + 1 = 14. Targets that fall before or after
-                // the whole list are skipped.
-                var index = (int)((selectedStartItem.Location.Y + offsetRow) * PinCount + selectedStartItem.Location.X + offsetColumn);
-                if (index >= 0 && index < Items.Count)
+                // +1), the index is (2 + 1) * 4 + 1 + 1 = 14. Targets whose column lies outside
+                // the grid, or that fall before or after the whole list, are skipped.
+                var column = selectedStartItem.Location.X + offsetColumn;
+                var index = (int)((selectedStartItem.Location.Y + offsetRow) * PinCount + column);
+                if (column >= 0 && column < PinCount && index >= 0 && index < Items.Count)
                 {
                     var item = Items[index];
                     com.Data.Add(new SignalData
