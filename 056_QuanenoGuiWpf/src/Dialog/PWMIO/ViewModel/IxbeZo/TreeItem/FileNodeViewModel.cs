@@ -49,7 +49,7 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem
                 return true;
             }
 
-            if (PIO != null)
+            if (PIO != null && PIO.Signals != null)
             {
                 for (int w = 0; w < PIO.Signals.Count; w++)
                 {
