@@ -37,9 +37,9 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem
 
             foreach (FileNodeViewModel item in NodeList)
             {
-                // The file name is used as an anchored, case-insensitive regex. The first matching
+                // The file name is matched literally as a whole, case-insensitive. The first matching
                 // file decides the result, and later files are not checked.
-                if (Regex.IsMatch(label, "^" + item.Name + "$", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(label, "^" + Regex.Escape(item.Name) + "$", RegexOptions.IgnoreCase))
                 {
                     return item.ContainsSignal(signal);
                 }
