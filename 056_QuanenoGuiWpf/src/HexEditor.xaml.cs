@@ -308,6 +308,9 @@ namespace Quaneno.Gui.Wpf
                 var oldHexEditor = sender as HexEditor;
                 if (oldHexEditor != null)
                 {
+                    oldHexEditor.LinesInfoStackPanel.Children.Clear();
+                    oldHexEditor.StringDataStackPanel.Children.Clear();
+                    oldHexEditor.HexDataStackPanel.Children.Clear();
                     oldHexEditor.RefreshView();
                 }
             };
