@@ -15,9 +15,16 @@ public partial class HexEditorWindow : Window
     {
         // Base closing handling runs only when the data is a ByteProvider whose Close returns
         // true.
-        if (DataContext is ByteProvider byteProvider && byteProvider.Close(this))
+        if (DataContext is ByteProvider byteProvider)
         {
-            base.OnClosing(e);
+            if (byteProvider.Close(this))
+            {
+                base.OnClosing(e);
+            }
+            else
+            {
+                e.Cancel = true;
+            }
         }
     }
 }
