@@ -254,6 +254,7 @@ namespace Quaneno.Gui.Forms
                 // The stream is left open because Image.FromStream needs it for the image's
                 // lifetime.
                 memoryStream.Write(bytes, 0, bytes.Length);
+                memoryStream.Position = 0;
                 return Image.FromStream(memoryStream, true);
             }
             catch (Exception)
