@@ -60,10 +60,10 @@ namespace Quaneno.Gui.Forms
 
             // A disabled cell, or one with a null value, always looks unchecked and disabled,
             // whatever its value.
-            if (Enabled && Value != null)
+            if (Enabled && value != null)
             {
                 // A non-null value must be a bool or the cast throws.
-                if ((bool)Value)
+                if ((bool)value)
                 {
                     CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.CheckedNormal);
                 }
@@ -84,14 +84,22 @@ namespace Quaneno.Gui.Forms
             // Hidden or disabled cells ignore the click, including the base handling.
             if (!CanVisable || !Enabled) return;
 
-            if (Value != null)
+            if (Value != null && !(DataGridView.IsCurrentCellInEditMode && DataGridView.CurrentCellAddress == new Point(ColumnIndex, e.RowIndex)))
             {
-                // The value is toggled here on click; a null value is left as is.
+                // The value is toggled here on click outside edit mode; a null value is left as is.
                 var value = (bool)Value;
                 Value = !value;
                 DataGridView.InvalidateCell(this);
             }
             base.OnClick(e);
+        }
+
+        protected override void OnContentClick(DataGridViewCellEventArgs e)
+        {
+            // Hidden or disabled cells ignore content clicks from the mouse or the space key.
+            if (!CanVisable || !Enabled) return;
+
+            base.OnContentClick(e);
         }
     }
 }
