@@ -35,11 +35,11 @@ namespace Quaneno.Gui.Forms
 
             // A hidden cell still paints its background and border so it looks empty.
             if (!CanVisable) return;
-            if (Value != null)
+            if (Value != null && !(Value is System.DBNull))
             {
                 if (Enabled)
                 {
-                    // A non-null value must be a bool or the cast throws.
+                    // A non-null, non-DBNull value must be a bool or the cast throws.
                     if ((bool)Value)
                     {
                         CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.CheckedNormal);
@@ -59,15 +59,15 @@ namespace Quaneno.Gui.Forms
                     return;
                 }
             }
-            // A null value is drawn as unchecked and disabled.
+            // A null or DBNull value is drawn as unchecked and disabled.
             CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.UncheckedDisabled);
         }
 
         protected override void OnContentClick(DataGridViewCellEventArgs e)
         {
-            // Base content-click handling runs only when the cell is both hidden and disabled; in
+            // Base content-click handling runs only when the cell is both visible and enabled; in
             // every other state it is skipped.
-            if (CanVisable || Enabled) return;
+            if (!CanVisable || !Enabled) return;
             base.OnContentClick(e);
         }
     }
