@@ -100,6 +100,16 @@ namespace Quaneno.Gui.Wpf
             var contextMenuItems = (ObservableCollection<ContextMenuItem>) args.NewValue;
             // A null collection would throw here on Count.
             obj?.SetValue(ShowProperty, contextMenuItems.Count == 0 ? Visibility.Collapsed : Visibility.Visible);
+
+            var button   = obj as ToolBarButton;
+            var oldItems = args.OldValue as ObservableCollection<ContextMenuItem>;
+            if (button != null && oldItems != null)
+                oldItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
+            if (button != null && contextMenuItems != null)
+            {
+                contextMenuItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
+                contextMenuItems.CollectionChanged += button.ContextMenuItem_CollectionChanged;
+            }
         }
 
 
@@ -108,11 +118,8 @@ namespace Quaneno.Gui.Wpf
             this.InitializeComponent();
 
             // Assigning a new collection raises the property-changed callback, which collapses the
-            // drop-down for zero items.
+            // drop-down for zero items and attaches the handler that watches its adds and removes.
             ContextMenuItem                   =  new ObservableCollection<ContextMenuItem>();
-            // The handler is attached only to this collection; a collection assigned later through
-            // the setter is not watched for adds or removes.
-            ContextMenuItem.CollectionChanged += ContextMenuItem_CollectionChanged;
             // Created after InitializeComponent, so the drop-down button binding resolves only
             // once this property is read again; it raises no change notification.
             ToolStripDropDown                 =  new ToolStripDropDownCommand(this);
