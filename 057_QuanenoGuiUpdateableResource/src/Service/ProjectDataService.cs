@@ -397,8 +397,8 @@ namespace Quaneno.Gui.UpdateableResource.Service
         }
 
         /// <summary>
-        /// After the write, the project is marked clean and listeners are notified even when the
-        /// write failed. ProjectPath only changes on success.
+        /// After the write, listeners are notified even when the write failed. The project is
+        /// marked clean and ProjectPath changes only on success.
         /// </summary>
         public void SaveProject(System.Action<bool, string> action, object sender, string projectPath)
         {
@@ -414,7 +414,10 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     ProjectPath = projectPath;
                 }
                 action(isSuccess, message);
-                ProjectIsDirty(this, false);
+                if (isSuccess)
+                {
+                    ProjectIsDirty(this, false);
+                }
                 ChangeProjectSourceData(sender);
             }
             catch (Exception ex)
@@ -550,7 +553,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 return false;
             }
             QmdFile = result.Item1;
-            List<MidiModel> midiModels = result.Item2;
+            List<MidiModel> midiModels = result.Item2 ?? new List<MidiModel>();
             var oldMidiModels = MidiCollection.ToList();
             MidiCollection.Clear();
             foreach (var model in midiModels)
@@ -1820,9 +1823,10 @@ namespace Quaneno.Gui.UpdateableResource.Service
                 return result;
             }
             // Puts the MIDI models read from the QMD file back into the saved order by moving each
-            // saved entry to index i. Saved entries not found in the file are skipped, and models
-            // the file has but the project does not list keep their position after those that were
-            // placed.
+            // found saved entry to the next placed position. Saved entries not found in the file
+            // are skipped, and models the file has but the project does not list keep their position
+            // after those that were placed.
+            int placeIndex = 0;
             for (int i = 0; i < midiDatas.Count; i++)
             {
                 MidiData midiData = midiDatas[i];
@@ -1832,11 +1836,12 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     model.IsAlignment = midiData.Alignment > 1;
                     model.Padding = midiData.Padding;
                     int sourceIndex = midiModels.IndexOf(model);
-                    if (i != sourceIndex)
+                    if (placeIndex != sourceIndex)
                     {
                         midiModels.Remove(model);
-                        midiModels.Insert(i, model);
+                        midiModels.Insert(placeIndex, model);
                     }
+                    placeIndex++;
                 }
             }
             return new Tuple<QmdModel, List<MidiModel>>(qmdModel, midiModels);
@@ -1903,8 +1908,8 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     new SingleStringEncodingConfigure(ledstrip.ColorOrder),
                     new SyncPlayEncodingConfigure(ledstripp.ColorOrder,ledstripp.LedDataList.ToArray(),null),
                     new ScrollingTextEncodingConfigure(ledstrippp.ColorOrder,ConvertMatrixFormat(ledstrippp.MatrixFormat),
-                    Convert.ToByte(ledstrippp.MatrixUnit), (ushort)Convert.ToByte(ledstrippp.MatrixWidth),
-                    (ushort)Convert.ToByte(ledstrippp.MatrixLength),null,ledstrippp.MatrixRotate)});
+                    Convert.ToByte(ledstrippp.MatrixUnit), (ushort)Convert.ToUInt16(ledstrippp.MatrixWidth),
+                    (ushort)Convert.ToUInt16(ledstrippp.MatrixLength),null,ledstrippp.MatrixRotate)});
 
                 byte[] gvoiceConfig = VoiceConfigService.GenerateGlobalVoiceEncodingConfigData(new IGlobalVoiceEncodingConfigure[]
                 {
