@@ -706,9 +706,9 @@ namespace Quaneno.Gui.UpdateableResource.ViewModel
 
                 };
                 insertStepModels.Add(insertStepModel);
-                // Every item goes in at the same index, so each one lands before the one added
-                // just before it. Inserting [A, B] at index 2 yields B at 2 and A at 3.
-                list.Insert(selectedIndex, insertStepModel);
+                // Each item goes in just after the one added before it, so the requested order is
+                // kept. Inserting [A, B] at index 2 yields A at 2 and B at 3.
+                list.Insert(selectedIndex++, insertStepModel);
             }
 
             // Raised by hand after the inserts, so bindings on SentenceCollection re-read the
