@@ -176,10 +176,9 @@ namespace Quaneno.Md2FileConverter.Conversions
     /// <returns>参照されている場合は <c>true</c> を返します。</returns>
     public bool ContainsPatch(IdbFileV2Patch patch)
     {
-      // Throws when a channel has no patch map yet, because PatchMap is read without a null check.
-      // A null patch always gives false.
+      // A channel that has no patch yet is skipped. A null patch always gives false.
       return this.conversionChannelInfoTable.Values.Select(info => info.PatchMap.ConversionPatch)
-        .Any(p => patch != null && p.Id == patch.Id && p.IsPercussion == patch.IsPercussion);
+        .Any(p => patch != null && p != null && p.Id == patch.Id && p.IsPercussion == patch.IsPercussion);
     }
 
     /// <summary>最後のイベント状態を更新します。</summary>
