@@ -148,7 +148,11 @@ namespace Quaneno.Md2FileConverter.Conversions
                 }
             }
         }
-        internal void NoteOn(NoteOnEventCode eventCode)
+        /// <summary>
+        /// Returns false when the note overlaps the channel's last state and is left out, so the
+        /// caller adds no continue codes for it.
+        /// </summary>
+        internal bool NoteOn(NoteOnEventCode eventCode)
         {
             if(!TryNewState(new NoteOnOnlyConversionState(eventCode)))
             {
@@ -160,8 +164,10 @@ namespace Quaneno.Md2FileConverter.Conversions
                 catch(ConversionStateException ex)
                 {
                     this.CatchConversionStateException(ex);
+                    return false;
                 }
             }
+            return true;
         }
         internal void SetControl(ControlEventCode eventCode)
         {
@@ -543,8 +549,8 @@ namespace Quaneno.Md2FileConverter.Conversions
         }
 
         /// <summary>
-        /// Returns false when the new state does not start after the channel's last state and no
-        /// split applied; the caller then hands the event to that state.
+        /// Returns false when the new state does not start after the channel's last state has
+        /// ended and no split applied; the caller then hands the event to that state.
         /// </summary>
         private bool TryNewState(IEventCodeState newState)
         {
@@ -559,7 +565,7 @@ namespace Quaneno.Md2FileConverter.Conversions
                 }
 
                 //最後のイベント以降ならば新規の状態を挿入できる
-                if(lastEventState.Offset < newState.Offset)
+                if(lastEventState.Offset < newState.Offset && lastEventState.Bounds.Right <= newState.Offset)
                 {
                     NewState(newState);
 

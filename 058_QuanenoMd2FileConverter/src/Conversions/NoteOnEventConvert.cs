@@ -104,7 +104,9 @@ namespace Quaneno.Md2FileConverter.Conversions
         isPercussion,
         length > 255
       );
-      this.Conversion.NoteOn(eventCode);
+      // A note left out as overlapping the channel's last state gets no continue codes either.
+      if (!this.Conversion.NoteOn(eventCode))
+        return Md2FileConverterResults.Warning;
 
       if (length <= 255)
         return Md2FileConverterResults.Success;
