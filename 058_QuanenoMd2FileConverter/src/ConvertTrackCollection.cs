@@ -65,8 +65,8 @@ namespace Quaneno.Md2FileConverter
                     innerArray.Add(item);
                 }
             }
-            // The copy goes into a new temporary array, so the caller's array is left unchanged.
-            innerList.CopyTo(innerArray.ToArray(), arrayIndex);
+            // The items are copied into the caller's array starting at arrayIndex.
+            innerList.CopyTo(array, arrayIndex);
         }
 
         public bool Remove(Int32 item)
