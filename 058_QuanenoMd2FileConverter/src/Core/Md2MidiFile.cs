@@ -84,8 +84,8 @@ namespace Quaneno.Md2FileConverter.Core
         }
 
         /// <summary>
-        /// Converts an absolute tick time to a 1-based measure and beat and a 0-based tick. Needs
-        /// at least one time signature, because index 0 is read unconditionally.
+        /// Converts an absolute tick time to a 1-based measure and beat and a 0-based tick. Assumes
+        /// 4/4 when the file has no time signature.
         /// </summary>
         public static MidiLocation CreateLocation(Md2MidiFile md2MidiFile, int track, long time)
         {
@@ -93,7 +93,7 @@ namespace Quaneno.Md2FileConverter.Core
             var deltaTicksPerQuarterNote = md2MidiFile.DeltaTicksPerQuarterNote;
             long timeValue = 0;
             int index = 0;
-            var timeSignature = timeSignatureCollection[index];
+            var timeSignature = timeSignatureCollection.Count > 0 ? timeSignatureCollection[index] : new TimeSignature(0, 4, 2, 24, 8);
             // Despite the name, this is ticks per beat unit, with Denominator used as a power of
             // two. For Denominator 3 at 480 ticks per quarter, 4/8*480 gives 240.
             var deltaTicksPerMeasure = (int)((4.0 / Math.Pow(2.0, timeSignature.Denominator)) * deltaTicksPerQuarterNote);
@@ -101,7 +101,7 @@ namespace Quaneno.Md2FileConverter.Core
 
             // Steps forward one unit at a time, and switches to the next signature once the walk
             // reaches its Offset.
-            while (time > timeValue)
+            while (time >= timeValue)
             {
                 if (index + 1 < timeSignatureCollection.Count && timeValue >= timeSignatureCollection[index + 1].Offset)
                 {
