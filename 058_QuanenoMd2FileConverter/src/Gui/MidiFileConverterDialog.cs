@@ -213,6 +213,7 @@ namespace Quaneno.Md2FileConverter.Gui {
 		private void md2GroupRadio_CheckedChanged(object sender, EventArgs e) {
 			EnableUseMd2(md2GroupRadio.Checked);
 			EnableUseMidi(! md2GroupRadio.Checked);
+			EnableConvertState();
 		}
 
 		private void EnableUseMd2( bool en ) {
@@ -224,6 +225,7 @@ namespace Quaneno.Md2FileConverter.Gui {
 		private void midiIdbGroupRadio_CheckedChanged(object sender, EventArgs e) {
 			EnableUseMidi(midiIdbGroupRadio.Checked);
 			EnableUseMd2(!midiIdbGroupRadio.Checked);
+			EnableConvertState();
 		}
 
 		private void EnableUseMidi(bool en) {
