@@ -173,7 +173,7 @@ namespace Quaneno.Md2FileConverter.SoundFile
 
                 // Example with len 25 and Step 10 (xc 2, rest 0.5): the picked indices are 0, 2,
                 // 5, 7, 10, 12, 15, 17, 20, 22, and then 24 lands in the spare slot.
-                while (a < len)
+                while (a < len && k < rtnEnvPoint.Length)
                 {
                     x += rest;
                     if (x > 1)
