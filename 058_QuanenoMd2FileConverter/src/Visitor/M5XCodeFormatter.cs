@@ -614,6 +614,7 @@ namespace Quaneno.Md2FileConverter.Visitor
 
         public void VisitNoteOnWithControlState(NoteOnWithControlState state)
         {
+            Cal(state.ControlEventCodes);
         }
 
         public void VisitControlOnlyState(ControlOnlyState state)
