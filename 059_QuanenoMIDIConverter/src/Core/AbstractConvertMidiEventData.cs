@@ -195,7 +195,7 @@ namespace Quaneno.MIDIConverter.Core
 
             return idbPatches.PercussionPatches
                 .Where(patch => noteOn.NoteNumber == patch?.Id)
-                .Select(patch => patch.SubPatches.First())
+                .Select(patch => patch.SubPatches.FirstOrDefault())
                 .FirstOrDefault();
         }
 
