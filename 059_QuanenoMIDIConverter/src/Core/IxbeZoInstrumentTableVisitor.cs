@@ -505,16 +505,31 @@ namespace Quaneno.MIDIConverter.Core
             foreach (var headTable in _headFileNameTable)
             {
                 if (headTable.Value.SubPatchData.UsedWaveMode != SourceWaveMode.Normal ||
+                    headTable.Value.Reuse ||
                     _tailFileNameTable.ContainsKey(headTable.Key))
                 {
                     continue;
                 }
 
                 _formatter.PrintLabel(_formatter.HeadTableName(headTable.Value.Index));
+                foreach (var headTable1 in _headFileNameTable)
+                {
+                    if (headTable1.Value.SourceName == headTable.Key && headTable1.Value.Reuse)
+                    {
+                        _formatter.PrintLabel(_formatter.HeadTableName(headTable1.Value.Index));
+                    }
+                }
 
                 _formatter.PrintIncludeDataFile(headTable.Value.IncludeFileName, false,
                     headTable.Value.SubPatchData);
                 _formatter.PrintLabel(_formatter.TailTableName(headTable.Value.Index));
+                foreach (var headTable1 in _headFileNameTable)
+                {
+                    if (headTable1.Value.SourceName == headTable.Key && headTable1.Value.Reuse)
+                    {
+                        _formatter.PrintLabel(_formatter.TailTableName(headTable1.Value.Index));
+                    }
+                }
                 _formatter.PrintNewLine(false);
             }
         }
