@@ -437,7 +437,10 @@ namespace Quaneno.MIDIConverter.Core
                 }
 
                 // 出力時にファームのシリアルナンバーとあわせるため、減算
-                this.DuplicateSnNumberByChannel.Add(channelNumber - 1, isDuplicate);
+                if (channelNumber != -1)
+                {
+                    this.DuplicateSnNumberByChannel.Add(channelNumber - 1, isDuplicate);
+                }
             }
         }
 
