@@ -177,7 +177,7 @@ namespace Quaneno.MIDIConverter.Core
         /// <param name="index">TMRテーブルインデックス</param>
         public override string FreqTableName(int index)
         {
-            return string.Format("L_MID_TimerTab{0:D3}", index);
+            return string.Format("L_MID_TimerTab{0:X2}", index);
         }
 
         /// <summary>
