@@ -213,13 +213,17 @@ namespace Quaneno.MIDIConverter.Core
                                 break;
                             }
                         }
+                        // With no patch at any of the four pitches, the first patch fills every slot.
+                        testPatchTable ??= inst.PatchTables.FirstOrDefault();
                         foreach (var basePitch in ChromaticPitchNames)
                         {
                             var patchTable = inst.PatchTables.FirstOrDefault(pitch => Services.GetPitchName(pitch.PatchBase.BasePitch) == basePitch);
                             if (patchTable == null)
                             {
-                                // If no slot matches at all, testPatchTable is null here.
-                                this.VisitSubPatchTable(testPatchTable, true);
+                                if (testPatchTable != null)
+                                {
+                                    this.VisitSubPatchTable(testPatchTable, true);
+                                }
                                 continue;
                             }
                             this.VisitSubPatchTable(patchTable, false);
@@ -453,15 +457,13 @@ namespace Quaneno.MIDIConverter.Core
 
                 // Nodes closer than 2 ticks are pushed apart by 2, and the offset carries forward
                 // to every later node. This keeps the divisor in the slope below from being zero.
-                if ((node2.Time - node1.Time) < 2)
+                if ((node2.Time + addbit - node1.Time) < 2)
                 {
-                    node1.Time += addbit;
                     addbit += 2;
                     node2.Time += addbit;
                 }
                 else
                 {
-                    node1.Time += addbit;
                     node2.Time += addbit;
                 }
 
