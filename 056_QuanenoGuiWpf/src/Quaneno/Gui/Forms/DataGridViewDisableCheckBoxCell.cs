@@ -58,11 +58,11 @@ namespace Quaneno.Gui.Forms
             // A hidden cell still paints its background and border so it looks empty.
             if (!CanVisable) return;
 
-            // A disabled cell, or one with a null value, always looks unchecked and disabled,
-            // whatever its value.
-            if (Enabled && value != null)
+            // A disabled cell, or one with a null or DBNull value, always looks unchecked and
+            // disabled, whatever its value.
+            if (Enabled && value != null && !(value is System.DBNull))
             {
-                // A non-null value must be a bool or the cast throws.
+                // A non-null, non-DBNull value must be a bool or the cast throws.
                 if ((bool)value)
                 {
                     CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.CheckedNormal);
@@ -84,9 +84,10 @@ namespace Quaneno.Gui.Forms
             // Hidden or disabled cells ignore the click, including the base handling.
             if (!CanVisable || !Enabled) return;
 
-            if (Value != null && !(DataGridView.IsCurrentCellInEditMode && DataGridView.CurrentCellAddress == new Point(ColumnIndex, e.RowIndex)))
+            if (Value != null && !(Value is System.DBNull) && !(DataGridView.IsCurrentCellInEditMode && DataGridView.CurrentCellAddress == new Point(ColumnIndex, e.RowIndex)))
             {
-                // The value is toggled here on click outside edit mode; a null value is left as is.
+                // The value is toggled here on click outside edit mode; a null or DBNull value is
+                // left as is.
                 var value = (bool)Value;
                 Value = !value;
                 DataGridView.InvalidateCell(this);
