@@ -35,12 +35,12 @@ namespace Quaneno.Gui.Forms
 
             // A hidden cell still paints its background and border so it looks empty.
             if (!CanVisable) return;
-            if (Value != null && !(Value is System.DBNull))
+            if (value != null && !(value is System.DBNull))
             {
                 if (Enabled)
                 {
                     // A non-null, non-DBNull value must be a bool or the cast throws.
-                    if ((bool)Value)
+                    if ((bool)value)
                     {
                         CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.CheckedNormal);
                         return;
@@ -50,7 +50,7 @@ namespace Quaneno.Gui.Forms
                 }
                 else
                 {
-                    if ((bool)Value)
+                    if ((bool)value)
                     {
                         CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.CheckedDisabled);
                         return;
