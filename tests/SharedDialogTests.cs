@@ -164,5 +164,41 @@ namespace Quaneno.Tests
                 ixbezo + "Signal.Multi.MultisignalViewModel", ixbezo + "Signal.Multi.GridViewModel", ixbezo + "Cell.HeaderCell", ixbezo + "Signal.Multi.PinCell",
                 ixbezo + "Cell.LabelCell", ixbezo + "Signal.Multi.PWMSignalCell", ixbezo + "TreeItem.FileNodeViewModel");
         }
+
+        [Fact]
+        public void HexEditorPastesClipboardBytesThatCarryNoLengthHeader()
+        {
+            // A stream format another program put on the clipboard: six plain bytes, no 4-byte header.
+            var provider = (ByteProvider)FormatterServices.GetUninitializedObject(typeof(ByteProvider));
+            provider.Load(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+            typeof(ByteProvider).GetMethod("Paste", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(provider, new object[] { new MemoryStream(new byte[] { 0x10, 0x20, 0x30, 0x40, 0x50, 0x60 }), false });
+            Assert.Equal(new byte[] { 0x10, 0x20, 0x30, 0x40, 0x50, 0x60, 7, 8 }, provider.Read().Item2);
+        }
+
+        class PioFile : IPIOFile
+        {
+            public IList<string> Signals { get; set; }
+        }
+
+        /// <summary>The signal tree's check of a grid cell's file label and signal, as the cell colours it.</summary>
+        static bool TreeContains(string label, IPIOFile pio, string signal)
+        {
+            var tree = new Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.TreeItem.PWMSignalTreeViewModel();
+            tree.GetType().GetMethod("AddFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { label, pio });
+            return (bool)tree.GetType().GetMethod("Contains", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { label, signal });
+        }
+
+        [Fact]
+        public void PwmIoSignalTreeFindsAFileByItsLiteralLabel()
+        {
+            Assert.True(TreeContains("Song(1)", new PioFile { Signals = new List<string> { "S0" } }, "S0"));
+        }
+
+        [Fact]
+        public void PwmIoSignalTreeAnswersForAFileWithoutSignals()
+        {
+            Assert.False(TreeContains("PIO0", new PioFile(), "S0"));
+        }
     }
 }
