@@ -20,8 +20,8 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi.UndoRedo
         public PinCell Pin { get; set; }
 
         /// <summary>
-        /// Call this in ascending index order. Undo inserts in reverse and AddColumn.Redo inserts
-        /// forward, and both rely on that order.
+        /// GridViewModel.RemoveColumn calls this from the last row to the first, in descending
+        /// index order, and Undo relies on that order: it inserts in reverse, so ascending.
         /// </summary>
         public void AddItem(int index, PWMSignalCell cell)
         {
