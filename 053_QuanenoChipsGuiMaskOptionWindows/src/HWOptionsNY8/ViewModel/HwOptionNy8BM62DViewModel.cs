@@ -626,13 +626,14 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     {
                         pin.ExVHRef = (ExVhrefLocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
-                    // PB.1 carries three functions on 062D, so VREFH, PWM1 and INT1 are all
+                    // PB.1 carries four functions on 062D, so VREFH, PWM1, INT1 and IR are all
                     // written on this pin.
                     if (pin.Port == MicronPort.PortB && pin.Feet == 1)
                     {
                         pin.ExVHRef = (ExVhrefLocationVm.Option == OptionSelect.OptionTwo) ? OptionSwitch.Enable : OptionSwitch.Disable;
                         pin.PwmOutput = (Pwm1LocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
                         pin.ExtIntInput = (ExtInt1LocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
+                        pin.IrTx = (IrLocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
                     if (pin.Port == MicronPort.PortB && pin.Feet == 4)
                     {
@@ -679,6 +680,10 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                 {
                     // On 062F, only the PWM2, PWM4 and IR pins are written; the other functions
                     // are fixed by the layout.
+                    if (pin.Port == MicronPort.PortB && pin.Feet == 1)
+                    {
+                        pin.IrTx = (IrLocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
+                    }
                     if (pin.Port == MicronPort.PortA && pin.Feet == 3)
                     {
                         pin.PwmOutput = (Pwm4LocationVm.Option == OptionSelect.OptionOne) ? OptionSwitch.Enable : OptionSwitch.Disable;
