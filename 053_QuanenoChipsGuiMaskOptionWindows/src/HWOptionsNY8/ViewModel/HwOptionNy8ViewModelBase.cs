@@ -762,7 +762,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     }
                 }
 
-                if (functionList.Contains(MicronPinFunction.INST))
+                if (functionList.Contains(MicronPinFunction.InstructionClock))
                 {
                     ioModel.InstClockVisibility = System.Windows.Visibility.Visible;
                     InstClockColumnVisibility = System.Windows.Visibility.Visible;
