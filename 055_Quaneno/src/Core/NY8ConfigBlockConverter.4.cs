@@ -24,13 +24,13 @@ namespace Quaneno.Core
             _ny8MaskRom.SinkDriveCurrent = rh.Get(sinkDriveCurrentReg) == 0 ? SinkDriveCurrentType.WEAK : SinkDriveCurrentType.SMALL;
 
             // Bit 0 of this field drives the low-level setting and bit 1 drives the high-level
-            // setting; a set bit reads as CMOS. For example, 0b10 gives high = CMOS and low = TTL.
+            // setting; a set bit reads as TTL. For example, 0b10 gives high = TTL and low = CMOS.
             var dt = rh.Get(inputVoltageLevelReg);
             var schmH = (dt & 0b0000_0001);
             var schmL = ((dt & 0b0000_0010) >> 1);
 
-            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
-            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.CMOS : InputVoltageLevel.TTL;
+            _ny8MaskRom.InputVoltageHighLevel = schmL == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageLowLevel = schmH == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
 
             _ny8MaskRom.Schmit = rh.Get(schmitReg) == 0 ? OptionSwitch.DISABLE : OptionSwitch.ENABLE;
             // With Schmitt disabled, the stored level bits are ignored and both levels are
