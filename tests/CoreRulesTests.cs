@@ -355,5 +355,50 @@ namespace Quaneno.Tests
         }
 
         #endregion
+
+        #region 055 config blocks read back
+
+        /// <summary>
+        /// A block the mask option window saves (ConfigBlockConverter.ConvertTo, body header of 8
+        /// bytes) is read back into the body when a project or bin file opens (LoadFrom).
+        /// </summary>
+        private static T ReadBack<T>(byte[] block, T body) where T : class, IMicronMaskRom
+        {
+            IMicronMaskRom read = body;
+            Assert.True(ConfigBlockConverter.LoadFrom(block, ref read, 8));
+            return (T)read;
+        }
+
+        [Theory]
+        [InlineData(MicronPinType.RESET)]
+        [InlineData(MicronPinType.GPIO_PD_50K)]
+        public void Nx1EfBlock_ReadsTheResetPinBack(MicronPinType type)
+        {
+            var body = (Nx1MaskRom)MaskRomManager.GetBody(MaskRomId.NX11FS20A);
+            var pin = (Nx1MicronPin)body.GetPin(MicronPort.PA, 0);
+            Assert.True(pin.Supports(MicronPinFunction.RESET));
+            pin.Type = type;
+            var block = ConfigBlockConverter.ConvertTo(body);
+            Assert.True(block.Length > 8);
+
+            pin.Type = type == MicronPinType.RESET ? MicronPinType.GPIO_PD_50K : MicronPinType.RESET;
+            Assert.Equal(type, ((Nx1MicronPin)ReadBack(block, body).GetPin(MicronPort.PA, 0)).Type);
+        }
+
+        [Theory]
+        [InlineData(LvrVoltage.V24, LvrVoltage.V30)]
+        [InlineData(LvrVoltage.V30, LvrVoltage.V18)]
+        public void Nx1Block_ReadsTheLvrVoltageBack(LvrVoltage saved, LvrVoltage before)
+        {
+            var body = (Nx1MaskRom)MaskRomManager.GetBody(MaskRomId.NX11P22A);
+            body.LvrVoltage = saved;
+            var block = ConfigBlockConverter.ConvertTo(body);
+            Assert.True(block.Length > 8);
+
+            body.LvrVoltage = before;
+            Assert.Equal(saved, ReadBack(block, body).LvrVoltage);
+        }
+
+        #endregion
     }
 }
