@@ -36,7 +36,7 @@ public class NY1BAStep : NY1BaseStep
         // constructor adds all seven pins listed in PinTypes.
         var table = new Dictionary<OptionItem, BaseOption>()
         {
-            {OptionItem.Length, new Option<int>(Sentence, Sentence)},
+            {OptionItem.Sentence, new Option<int>(Sentence, Sentence)},
             {OptionItem.SectionName, new Option<string>(SectionName)},
             {OptionItem.SectionIndex, new Option<int>(SectionIndex, SectionIndex) },
             {OptionItem.PlayTime, new Option<long>(PlayTime, PlayTime )},
