@@ -146,7 +146,7 @@ namespace Quaneno.Bin.Core
             // Bins that use features needing a later EV revision are refused on older boards.
             if (revision < MinEvRevision)
                 return new BinBufferResult(BinBufferErrorCode.BIN_USES_NEW_FUNCTION);
-            if (EvBuffer == null)
+            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok)
                 SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);

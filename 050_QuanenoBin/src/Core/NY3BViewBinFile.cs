@@ -65,9 +65,9 @@ namespace Quaneno.Bin.Core
         public override BinBufferResult GetEvBuffer(EvId id, ChipRevision revision, IConfigData config)
         {
             if (id != EvId.EV) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
-            // The buffer is set even when the raw lookup gives null, so the null check after it
+            // The buffer is set only when the raw EV data can be read, so the null check after it
             // catches a missing EV image.
-            if (EvBuffer == null) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null) return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             if (revision < ChipRevision.RevC && NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_OLD_FDB);
             if (revision >= ChipRevision.RevC && !NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_NEW_FDB);

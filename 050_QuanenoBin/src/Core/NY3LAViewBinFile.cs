@@ -44,7 +44,7 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             // The EV buffer is built once on first request and reused; each caller gets a fresh
             // wrapper around it.
-            if (EvBuffer == null)
+            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok)
                 SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
