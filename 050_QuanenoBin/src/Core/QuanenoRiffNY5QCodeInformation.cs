@@ -31,9 +31,9 @@ namespace Quaneno.Bin.Core
 
             length += writer.WriteValue32(this.QCodeInformationVersion);
             length += writer.WriteValue8(VoiceOutputTypeConverter.Convert(this.VoiceOutput));
-            // Always written, so a version-0 chunk loaded and saved keeps version 0 but gains this
-            // byte; the loader then treats it as ExtraData.
-            length += writer.WriteValue8(this.DacVolumeControl);
+            // Written only above version 0, as the loader reads it.
+            if (this.QCodeInformationVersion > 0)
+                length += writer.WriteValue8(this.DacVolumeControl);
             length += writer.Write(this.ExtraData, 0, this.ExtraData.Length);
 
             return length;
