@@ -25,9 +25,10 @@ namespace Quaneno.Bin.Core
         {
             long length = 0;
 
-            // Written as a single byte unconditionally, and the returned 1 is added to the chunk
-            // length by the caller.
-            length += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
+            // Written as a single byte above format version 4, as Load reads it, and the returned
+            // 1 is added to the chunk length by the caller.
+            if (NyasmBinFileInfo.NyasmBinFileFormatVer > 4)
+                length += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
 
             return length;
         }

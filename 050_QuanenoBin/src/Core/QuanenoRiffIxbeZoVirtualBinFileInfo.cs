@@ -25,9 +25,9 @@ namespace Quaneno.Bin.Core
         {
             long length = 0;
 
-            // Write always emits the byte regardless of version, so the chunk grows by one byte
-            // compared with what a version-4 or older load consumed.
-            length += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
+            // The byte is written only above format version 4, matching what Load consumes.
+            if (NyasmBinFileInfo.NyasmBinFileFormatVer > 4)
+                length += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
 
             return length;
         }

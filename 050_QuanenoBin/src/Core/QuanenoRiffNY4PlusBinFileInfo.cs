@@ -26,13 +26,16 @@ namespace Quaneno.Bin.Core
         }
 
         /// <summary>
-        /// Always writes the flag, which matches readers using format version 5 or later.
+        /// Writes the flag only above format version 4, as Load reads it.
         /// </summary>
         protected override long Write(RiffFileWriter writer)
         {
             var size = 0L;
 
-            size += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
+            if (this.NyasmBinFileInfo.NyasmBinFileFormatVer > 4)
+            {
+                size += writer.WriteValue8(NyasmBinFileInfo.CodeSizeOptimization);
+            }
 
             return size;
         }
