@@ -83,8 +83,8 @@ namespace Quaneno.Bin.Core
         readonly FormatException ErrorMessageException = new FormatException("not a ny9t qCode format.");
         /// <summary>
         /// Layout: a 32-bit version, a one-byte pin count, one level byte per pin, one direction
-        /// byte per pin, then the kept trailing bytes. Both per-pin lists use dictionary
-        /// enumeration order, which must match the reader's order.
+        /// byte per pin, for version 1 one sink byte per pin, then the kept trailing bytes. The
+        /// per-pin lists use dictionary enumeration order, which must match the reader's order.
         /// </summary>
         public override long Serialize(RiffFileWriter writer)
         {
@@ -104,6 +104,15 @@ namespace Quaneno.Bin.Core
                 (current, pinIoModeType) => 
                     current + writer.WriteValue8((byte)(pinIoModeType.Value == PinIoModeType.Input ? 0x00 : 0x01))
             );
+
+            if (this.QCodeInfoVer == 0x01)
+            {
+                fileLength = this.OutputSinkType.Aggregate(
+                    fileLength,
+                    (current, outputSinkType) =>
+                        current + writer.WriteValue8((byte)(outputSinkType.Value == SinkCurrentType.Constant ? 0x00 : 0x01))
+                );
+            }
 
             fileLength = fileLength + writer.Write(this.ExtraData, 0, this.ExtraData.Length);
 
