@@ -73,5 +73,59 @@ namespace Quaneno.Tests
             Assert.Contains("<h1>SPI Flash Check List</h1>", File.ReadAllText(html));
             Directory.Delete(dir, true);
         }
+
+        // A Q-Speech option block keeps a test mode output pin whose code needs five bits (PE0 is 16).
+        [Fact]
+        public void QSpeechTestModeOutputPinKeepsItsFifthBit()
+        {
+            var info = new Quaneno.Bin.Core.QuanenoRiffNY4QSpeechInfo(ChipSeries.NY4BB);
+            info.Option.TestMode_OutputPin.Value = Quaneno.Bin.Core.Options.PinType.PE0;
+
+            var options = new Quaneno.Bin.Core.MicronsQSpeechOption(ChipSeries.NY4BB).GetOption(info.Option.GenerateDatas());
+
+            Assert.Equal(Quaneno.Bin.Core.Options.PinType.PE0, ((Quaneno.Bin.Core.Option<Quaneno.Bin.Core.Options.PinType>)options[Quaneno.Bin.Core.OptionItem.QSpeech_TestModeKey]).Value);
+        }
+
+        // An SPI image's speech recognition section keeps its Adapt setting when it is written and read back.
+        [Fact]
+        public void SpiVoiceRecognitionSectionKeepsAdapt()
+        {
+            var section = new Quaneno.Bin.Core.SpiCyberonVoiceRecognitionSection { FileName = "vr.bin", Adapt = Quaneno.Bin.Core.Options.SwitchType.Enabled };
+            var stream = new MemoryStream();
+            new Quaneno.Bin.Core.QuanenoRiffSPICyberonVoiceRecognitionSection(section, 9).Serialize(new RiffFileWriter(stream));
+            stream.Position = 0;
+
+            var back = new Quaneno.Bin.Core.QuanenoRiffSPICyberonVoiceRecognitionSection(new BinaryReader(stream), 9).Section;
+
+            Assert.Equal(Quaneno.Bin.Core.Options.SwitchType.Enabled, back.Adapt);
+        }
+
+        // A version-3 assembler info block is written back in the layout it was read in: nothing is left over as extra data.
+        [Fact]
+        public void OlderNyasmInfoIsWrittenInItsOwnLayout()
+        {
+            var info = new Quaneno.Bin.Core.NyasmBinFileInfo { NyasmBinFileFormatVer = 3, ToolName = "NYASM", Company = "Quaneno", ProgramChecksum = "1234", ExpandUsedRom = 7 };
+            var stream = new MemoryStream();
+            var length = new Quaneno.Bin.Core.QuanenoRiffNY4PlusBinFileInfo(info).Serialize(new RiffFileWriter(stream));
+
+            var back = new Quaneno.Bin.Core.QuanenoRiffNY4PlusBinFileInfo(new BinaryReader(stream), new RiffChunk(0, (int)length, 0, false)).NyasmBinFileInfo;
+
+            Assert.Equal("Quaneno", back.Company);
+            Assert.Empty(back.ExtraData);
+        }
+
+        // An NX1 Q-Code info block of an older version keeps an AGC setting that is changed and saved.
+        [Fact]
+        public void OlderNx1QCodeInfoKeepsAgc()
+        {
+            var info = new Quaneno.Bin.Core.QuanenoRiffNX1QCodeInformation { QCodeInformationVersion = 1, AutoGainControl = Quaneno.Bin.Core.Options.SwitchType.Enabled };
+            var stream = new MemoryStream();
+            var length = info.Serialize(new RiffFileWriter(stream));
+
+            var back = new Quaneno.Bin.Core.QuanenoRiffNX1QCodeInformation(new BinaryReader(stream), new RiffChunk(0, (int)length, 0, false));
+
+            Assert.Equal(Quaneno.Bin.Core.Options.SwitchType.Enabled, back.AutoGainControl);
+            Assert.Empty(back.ExtraData);
+        }
     }
 }
