@@ -312,9 +312,10 @@ namespace Quaneno.MIDIConverter.Core
                         isUsed = true;
                     }
                 }
-                // Channel is -1 when a channel has no notes, giving key -2; a second such channel
-                // would throw on the duplicate key.
-                DuplicateSnNumberByChannel.Add(channel - 1, isUsed);
+                if (channel != -1)
+                {
+                    DuplicateSnNumberByChannel.Add(channel - 1, isUsed);
+                }
             }
         }
 
