@@ -157,5 +157,128 @@ namespace Quaneno.Tests
             Assert.Equal(480, note.NoteLength);
             Assert.Contains(all.OfType<NAudio.Midi.PatchChangeEvent>(), change => change.Patch == 5);
         }
+
+        /// <summary>
+        /// One track: a middle C on channel 1, and on channels 2 and 3 only a volume change each.
+        /// </summary>
+        private static System.IO.MemoryStream MidiWithVolumeOnlyChannels()
+        {
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            events.AddTrack();
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
+            events.AddEvent(new NAudio.Midi.ControlChangeEvent(0, 2, NAudio.Midi.MidiController.MainVolume, 100), 0);
+            events.AddEvent(new NAudio.Midi.ControlChangeEvent(0, 3, NAudio.Midi.MidiController.MainVolume, 90), 0);
+            var noteOn = new NAudio.Midi.NoteOnEvent(0, 1, 60, 100, 480);
+            events.AddEvent(noteOn, 0);
+            events.AddEvent(noteOn.OffEvent, 0);
+            events.PrepareForExport();
+            var path = Path.Combine(Path.GetTempPath(), "midi-" + Guid.NewGuid().ToString("N") + ".mid");
+            try
+            {
+                NAudio.Midi.MidiFile.Export(path, events);
+                return new MemoryStream(File.ReadAllBytes(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// Channels that carry only volume changes take no note slots, and two of them in one song
+        /// do not stop the song from being read (IxbeZo format V1 and NY6).
+        /// </summary>
+        [Fact]
+        public void SongWithTwoVolumeOnlyChannelsIsRead()
+        {
+            var ixbeZo = new Quaneno.MIDIConverter.Core.IxbeZoMidiInfoProvider(MidiWithVolumeOnlyChannels(), "song.mid", 4, Quaneno.MIDIConverter.Core.MidiFormatVersion.V1);
+            Assert.Equal(new[] { 0 }, ixbeZo.DuplicateSnNumberByChannel.Keys);
+
+            var ny6 = new Quaneno.MIDIConverter.Core.NY6MidiInfoProvider(MidiWithVolumeOnlyChannels(), "song.mid", 4);
+            Assert.Equal(new[] { 0 }, ny6.DuplicateSnNumberByChannel.Keys);
+        }
+
+        /// <summary>
+        /// The instrument table of an IxbeZo tone conversion (no full MIDI) of the song of
+        /// WriteMidi, as the exporter writes it: instrument 5 "Piano" has one sub patch at the given
+        /// base pitch (16000 Hz, head only), played with the envelope "env" of the given nodes
+        /// (ms, %).
+        /// </summary>
+        private string ToneInstrumentTable(int subPatchLimit, int basePitch, params double[] envelope)
+        {
+            var config = new Quaneno.MIDIConverter.Core.IxbeZoQMidiConfig(new List<Quaneno.MIDIConverter.Core.MIDIConverterFileData>(), null)
+            {
+                IsFullMidi = false,
+                SubPatchLimitCount = subPatchLimit,
+            };
+            var env = new Quaneno.Audio.Idb3.EvFile { Name = "env" };
+            for (var i = 0; i < envelope.Length; i += 2)
+            {
+                env.EnvNodes.Add(new Quaneno.Audio.Idb2.AmplitudeNode(envelope[i], envelope[i + 1]));
+            }
+            config.EnvFiles = new List<Quaneno.Audio.Idb3.EvFile> { env };
+            var subPatch = new Quaneno.Audio.Idb2.SubPatchDataBase("Piano_" + basePitch)
+            {
+                BasePitch = basePitch,
+                MinPitch = 24,
+                MaxPitch = 119,
+                SourceFileInfo = new Quaneno.Audio.Idb3.SourceFile { Name = "s1", SampleRate = 16000, Length = 512 },
+                UsedWaveMode = Quaneno.Audio.Idb2.SourceWaveMode.Single,
+                EnvFileName = "env",
+            };
+            var patches = new Quaneno.MIDIConverter.PatchTableCollection
+            {
+                new Quaneno.Audio.Idb2.IdbFileV2Patch(5, "Piano", new[] { subPatch }, false),
+            };
+            var song = new Quaneno.MIDIConverter.Core.IxbeZoMidiInfoProvider(WriteMidi("song"), 4);
+            var midiInfo = new Quaneno.MIDIConverter.Core.IxbeZoConvertedMidiInfo(new List<Quaneno.MIDIConverter.Core.IxbeZoMidiInfoProvider> { song }, patches);
+            var output = Path.Combine(directory, "tone");
+            new Quaneno.MIDIConverter.Core.IxbeZoInstrumentTableOutputter(patches, midiInfo, config)
+                .Export(new Quaneno.MIDIConverter.FileOutputStreamProvider(output), out var names, new Quaneno.Core.NullProgressHandler());
+            return File.ReadAllText(Path.Combine(output, Assert.Single(names)));
+        }
+
+        /// <summary>
+        /// A quick attack: 0 ms 0 %, 5.12 ms 100 %, 10.24 ms 50 %, 51.2 ms 0 %, that is ticks 0, 1, 2
+        /// and 10 of 5.12 ms. The first gap is 1 tick, so the nodes from the second on move 2 ticks
+        /// later; the second gap is then 1 tick again and the later nodes move 2 more: ticks 0, 3,
+        /// 6, 14. Each row is slope * 256 (low, high byte) and target level of 255.
+        /// </summary>
+        [Fact]
+        public void ToneEnvelopeNodesCloseTogetherKeepTheirTimes()
+        {
+            var text = ToneInstrumentTable(2, 60, 0, 0, 5.12, 100, 10.24, 50, 51.2, 0);
+
+            var lines = text.Split('\n').Select(line => line.Trim()).ToList();
+            var table = lines.IndexOf("L_MID_EnvTab00:");
+            Assert.True(table >= 0, text);
+            Assert.Equal(
+                new[]
+                {
+                    "dw 0x0003", "dw 0x0000",
+                    "dw 0x0000", "dw 0x0055", "dw 0x00FF", // 255 in 3 ticks: 85 = 0x5500
+                    "dw 0x0055", "dw 0x00D5", "dw 0x007F", // -128 in 3 ticks: -10923 = 0xD555
+                    "dw 0x0020", "dw 0x00F0", "dw 0x0000", // -127 in 8 ticks: -4064 = 0xF020
+                },
+                lines.Skip(table + 1).Take(11));
+        }
+
+        /// <summary>
+        /// With four sub patches an instrument has four entries, even when its only sub patch lies
+        /// at none of the fixed pitches C2, C4, C6 and C7 (here A4).
+        /// </summary>
+        [Fact]
+        public void ToneInstrumentOfFourSubPatchesWithoutFixedPitchIsWritten()
+        {
+            var text = ToneInstrumentTable(4, 69, 0, 100, 51.2, 0);
+
+            var lines = text.Split('\n').Select(line => line.Trim()).ToList();
+            var instrument = lines.IndexOf("L_MID_InstIndexTab000:");
+            Assert.True(instrument >= 0, text);
+            var entries = lines.Skip(instrument + 1).TakeWhile(line => !line.StartsWith(";")).Where(line => line.StartsWith("dw ")).ToList();
+            Assert.Equal(8, entries.Count);
+            Assert.All(entries, entry => Assert.Contains("L_MID_Address00", entry));
+        }
     }
 }
