@@ -17,9 +17,8 @@ namespace Quaneno.Bin.Html.RuleCondition
 
         public bool True(IGetOptionable target, IBinFileWrap binfile)
         {
-            // The direct cast throws if the option is of another type, and a missing option throws
-            // too.
-            if (((Result<PinType>)binfile.GetOption(OptionItem.MODE_SW_KEY)).Value== _pin)
+            // A missing option or a result of another type yields false.
+            if ((binfile.GetOption(OptionItem.MODE_SW_KEY) as Result<PinType>)?.Value == _pin)
             {
                 return true;
             }
