@@ -28,10 +28,9 @@ namespace Quaneno.Bin.Html.RuleCondition
                 return false;
             }
             var o = pinInfos.First();
-            // The result is not null-checked, so a missing option or a mismatched type throws
-            // below.
+            // A missing option or a result of another type yields false.
             ITypeResult<T> result = o.GetOption(option) as ITypeResult<T>;
-            if(expected.Equals(result.Value))
+            if(result != null && expected.Equals(result.Value))
             {
                 return true;
             }
