@@ -26,9 +26,10 @@ namespace Quaneno.Bin.Html.Rules.Ny3
             /// </summary>
             public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
             {
-                // Assumes the underlying option is always a switch result; another type or null
-                // would fail here.
+                // A missing option or a result of another type gives no option.
                 var res = base.GetOption(target, binfile) as Result<SwitchType>;
+                if (res == null)
+                    return null;
                 if (res.Value == Enable)
                     return new GeneralResult("Enable(SYSEN)", res.GetValue());
                 return new GeneralResult("Disable(KEY)", res.GetValue());
