@@ -147,7 +147,7 @@ namespace Quaneno.Bin.Html.BinWrap
         {
             // This reads the file's trim target directly, not the adjusted frequency that
             // GetOption returns for NYTrimTarget.
-            get { return GetFileOption<double>(OptionItem.NYTrimTarget).Value; }
+            get { return GetFileOption<double>(OptionItem.NYTrimTarget)?.Value ?? 0.0; }
         }
 
         public string ToolName
