@@ -129,3 +129,163 @@ namespace Quaneno.Tests
         }
     }
 }
+
+namespace Quaneno.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using Quaneno.Bin.Core;
+    using Quaneno.Bin.Core.Options;
+    using Quaneno.Bin.Html;
+    using Quaneno.Core;
+    using Xunit;
+    using Html = Quaneno.Bin.Html;
+
+    /// <summary>
+    /// The report's rules and conditions (051) on pins and bin files whose options are set here.
+    /// </summary>
+    public class BinReportRuleTests
+    {
+        [Fact]
+        public void Ny3PinRowsAreNaOnTheSideTheIoModeDoesNotUse()
+        {
+            var bin = new FakeBin();
+            Func<Html.Maps.AbstractRuleMap, DP, FakePin, string> text = (map, dp, pin) =>
+                map[dp].Convert(new Html.OptionFields.OptionField("Item", OptionItem.PinName)).GetOption(pin, bin).GetText();
+            var ma = NewMap(new Html.Maps.NY3MA_RuleMap());
+            var pd = NewMap(new Html.Maps.NY3PD_RuleMap());
+            foreach (var map in new Html.Maps.AbstractRuleMap[] { ma, pd })
+            {
+                Assert.Equal("N/A", text(map, DP.Pin_TriggerMode, FakePin.Io(PinType.IO1, PinIoModeType.Output)));
+                Assert.Equal("value", text(map, DP.Pin_OutputType, FakePin.Io(PinType.IO1, PinIoModeType.Output)));
+                Assert.Equal("value", text(map, DP.Pin_TriggerMode, FakePin.Io(PinType.IO1, PinIoModeType.Input)));
+                Assert.Equal("N/A", text(map, DP.Pin_OutputType, FakePin.Io(PinType.IO1, PinIoModeType.Input)));
+            }
+
+            // An NY3PD Capacitance pin in output mode with recovery off drives its output; recovery on makes it an input.
+            bin.Options[OptionItem.Oprcv] = Typed(RecoverType.Normal);
+            Assert.Equal("N/A", text(pd, DP.Pin_TriggerMode, FakePin.Io(PinType.Capacitance, PinIoModeType.Output)));
+            Assert.Equal("value", text(pd, DP.Pin_OutputType, FakePin.Io(PinType.Capacitance, PinIoModeType.Output)));
+            bin.Options[OptionItem.Oprcv] = Typed(RecoverType.On);
+            Assert.Equal("value", text(pd, DP.Pin_TriggerMode, FakePin.Io(PinType.Capacitance, PinIoModeType.Output)));
+            Assert.Equal("N/A", text(pd, DP.Pin_OutputType, FakePin.Io(PinType.Capacitance, PinIoModeType.Output)));
+        }
+
+        [Fact]
+        public void IxbeZoSecondTriggerItemsAreNaForAnOutputPin()
+        {
+            var bin = new FakeBin();
+            bin.Options[OptionItem.QSO_SecondaryTrigger_OnOff] = Typed(SwitchType.ENABLE);
+            var map = NewMap(new Html.Maps.IxbeZoRuleMap(), Quaneno.Tools.ToolId.Dac5_1);
+            Func<PinIoModeType, string> text = mode =>
+            {
+                var pin = new FakePin(PinType.IO1);
+                pin.Options[OptionItem.Pin_0_Mode] = Typed(mode);
+                return map[DP.QSP2_TriggerMode].Convert(new Html.OptionFields.OptionField("Item", OptionItem.PinName)).GetOption(pin, bin).GetText();
+            };
+
+            Assert.Equal("N/A", text(PinIoModeType.Output));
+            Assert.Equal("value", text(PinIoModeType.Input));
+        }
+
+        [Fact]
+        public void AHiddenRowLeavesTheNameOfLaterRows()
+        {
+            var hideOutputs = Html.When.OptionEqual(OptionItem.Pin1IoMode, PinIoModeType.Output);
+            var field = Html.Rule.Hide(hideOutputs).Convert(new Html.OptionFields.OptionField("Item", OptionItem.PinName));
+
+            Assert.Null(field.GetOption(FakePin.Io(PinType.IO1, PinIoModeType.Output), new FakeBin()));
+            Assert.Equal("", field.GetId());
+            Assert.Equal("value", field.GetOption(FakePin.Io(PinType.IO2, PinIoModeType.Input), new FakeBin()).GetText());
+            Assert.Equal("item", field.GetId());
+            Assert.Equal("Item:", field.GetName());
+        }
+
+        [Fact]
+        public void MissingOptionsMakeConditionsFalseInsteadOfThrowing()
+        {
+            var bin = new FakeBin();
+            bin.Pins.Add(new FakePin(PinType.PIN5));
+
+            Assert.False(Html.When.PinOptionEqual(PinType.PIN5, OptionItem.ProdPinIoMode, PinIoModeType.Output).True(bin, bin));
+            Assert.False(new Html.RuleCondition.ModeSwKeyIsPin(PinType.PIN5).True(bin, bin));
+            Assert.Null(new Html.Rules.Ny3.Ny3AntiNoiseDebounceRule().Convert(new Html.OptionFields.OptionField("Item", OptionItem.AntiNoise)).GetOption(bin, bin));
+        }
+
+        private static T NewMap<T>(T map, Quaneno.Tools.ToolId tool = Quaneno.Tools.ToolId.None) where T : Html.Maps.AbstractRuleMap
+        {
+            map.Init(new Html.ConfigData(new CheckListConfig(null, tool)));
+            return map;
+        }
+
+        private static IResult Typed<T>(T value)
+        {
+            return new Html.Result<T>(new Option<T>(value));
+        }
+
+        private class FakePin : Html.IPinWarp
+        {
+            public readonly Dictionary<OptionItem, IResult> Options = new Dictionary<OptionItem, IResult>();
+            private readonly PinType _type;
+
+            public FakePin(PinType type)
+            {
+                _type = type;
+                Options[OptionItem.PinName] = new Html.OptionFields.GeneralResult("value", 1);
+            }
+
+            public static FakePin Io(PinType type, PinIoModeType mode)
+            {
+                var pin = new FakePin(type);
+                pin.Options[OptionItem.Pin1IoMode] = Typed(mode);
+                pin.Options[OptionItem.ProdPinIoMode] = Typed(mode);
+                return pin;
+            }
+
+            public bool HideOption => false;
+            public string GetName() => _type.ToString();
+            public string GetFullName() => _type.ToString();
+            public PinType GetPinType() => _type;
+            public IResult GetOption(OptionItem option) => Options.TryGetValue(option, out var r) ? r : null;
+            public IResult GetExtOption(Html.ExtOptionItem option) => null;
+        }
+
+        private class FakeBin : Html.IBinFileWrap
+        {
+            public readonly Dictionary<OptionItem, IResult> Options = new Dictionary<OptionItem, IResult>();
+            public readonly List<Html.IPinWarp> Pins = new List<Html.IPinWarp>();
+
+            public IResult GetOption(OptionItem option) => Options.TryGetValue(option, out var r) ? r : null;
+            public IResult GetExtOption(Html.ExtOptionItem option) => null;
+            public IList<Html.IPinWarp> GetPins() => Pins;
+            public IBinFile BinFile => throw new NotSupportedException();
+            public string CheckSum => throw new NotSupportedException();
+            public string Client => throw new NotSupportedException();
+            public string FileName => throw new NotSupportedException();
+            public string FileSize => throw new NotSupportedException();
+            public string IcName => throw new NotSupportedException();
+            public bool IsSupportOtp => throw new NotSupportedException();
+            public bool IsSupportRollingCode => throw new NotSupportedException();
+            public IEnumerable<QuanenoLicense> Licenses => throw new NotSupportedException();
+            public double SourceFrequecny => throw new NotSupportedException();
+            public string ToolName => throw new NotSupportedException();
+            public string ToolVerInternal => throw new NotSupportedException();
+            public string ToolVersion => throw new NotSupportedException();
+            public double TrimPercentage => throw new NotSupportedException();
+            public string UsedRom { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public Chip GetChip() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetMelodySection() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetMuteSection() => throw new NotSupportedException();
+            public OtpId GetRecommendedOtp() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetSentences(SentencesModeType mode, StepTableType table) => throw new NotSupportedException();
+            public ChipSeries GetSeries() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetSpiActionSection() => throw new NotSupportedException();
+            public List<Html.ISectionItem> GetSpiResourceCvrSection() => throw new NotSupportedException();
+            public List<Html.ISectionItem> GetSpiResourceLedStringSection() => throw new NotSupportedException();
+            public List<Html.ISectionItem> GetSpiResourceRecordSection() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetSpiResourceSection() => throw new NotSupportedException();
+            public List<Html.ISectionItem> GetSpiResourceVoiceTagSection() => throw new NotSupportedException();
+            public IList<Html.ISectionItem> GetVoiceSection() => throw new NotSupportedException();
+        }
+    }
+}
