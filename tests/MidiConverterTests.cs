@@ -280,5 +280,116 @@ namespace Quaneno.Tests
             Assert.Equal(8, entries.Count);
             Assert.All(entries, entry => Assert.Contains("L_MID_Address00", entry));
         }
+
+        /// <summary>
+        /// One track at 480 ticks per quarter, program 5 on channel 1, and the given notes as
+        /// (start, length) in ticks; a 4/4 time signature and further ones at the given ticks
+        /// (3/4 each) when asked.
+        /// </summary>
+        private string WriteNotes(string name, bool timeSignature, long[] threeFourAt, params long[][] notes)
+        {
+            var path = Path.Combine(directory, name + ".mid");
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            events.AddTrack();
+            if (timeSignature)
+                events.AddEvent(new NAudio.Midi.TimeSignatureEvent(0, 4, 2, 24, 8), 0);
+            foreach (var at in threeFourAt)
+                events.AddEvent(new NAudio.Midi.TimeSignatureEvent(at, 3, 2, 24, 8), 0);
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
+            foreach (var note in notes)
+            {
+                var noteOn = new NAudio.Midi.NoteOnEvent(note[0], 1, 60, 100, (int)note[1]);
+                events.AddEvent(noteOn, 0);
+                events.AddEvent(noteOn.OffEvent, 0);
+            }
+            events.PrepareForExport();
+            NAudio.Midi.MidiFile.Export(path, events);
+            return path;
+        }
+
+        /// <summary>
+        /// As WriteIdb, but instrument 5 has one sustain piece (mode 0) whose envelope, (0,100) to
+        /// (4,0), gives five values, fewer than its step of 10.
+        /// </summary>
+        private string WriteSustainIdb(string name)
+        {
+            Func<string, byte[]> text = value => Encoding.ASCII.GetBytes(value);
+            Func<string, byte[]> idName = value => { var bytes = new byte[20]; text(value).CopyTo(bytes, 0); return bytes; };
+            Func<int[], byte[]> ints = values => values.SelectMany(BitConverter.GetBytes).ToArray();
+            Func<string, byte[], byte[]> chunk = (id, data) => text(id).Concat(BitConverter.GetBytes(data.Length)).Concat(data).ToArray();
+            var body = text("IDB ")
+                .Concat(chunk("smpl", Enumerable.Range(0, 256).Select(i => (byte)(128 + (i % 16) * 4)).ToArray()))
+                .Concat(chunk("envp", ints(new[] { 0, 100, 4, 0 })))
+                .Concat(chunk("gnlh", idName("Organ").Concat(ints(new[] { 5, 0 })).ToArray()))
+                .Concat(chunk("shdr", idName("s1").Concat(ints(new[] { 8000, 60, 24, 119, 8, 1 })).Concat(idName("a1")).Concat(ints(new[] { 0, 256 })).ToArray()))
+                .Concat(chunk("pbag", ints(new[] { 0, 0 })))
+                .Concat(chunk("ebag", ints(new[] { 0, 1 })))
+                .Concat(chunk("synt", ints(new[] { 0, 0, 1, 10, 0, 0, 256, 0 })))
+                .ToArray();
+            var path = Path.Combine(directory, name + ".idb");
+            File.WriteAllBytes(path, text("RIFF").Concat(BitConverter.GetBytes(body.Length)).Concat(body).ToArray());
+            return path;
+        }
+
+        private Md2FileConvertToM5XFileResult ConvertNotes(string idbPath, params string[] midiPaths)
+        {
+            var output = Path.Combine(directory, "out-" + Path.GetFileNameWithoutExtension(idbPath));
+            Directory.CreateDirectory(output);
+            return Quaneno.Md2FileConverter.Convert.ToM5XFile(midiPaths, idbPath, new Md2FileConverterOptions { OutputPath = output, Listing = false });
+        }
+
+        /// <summary>
+        /// A song without a time signature is located in 4/4: the skipped second note (it starts
+        /// inside the first) is on the third beat.
+        /// </summary>
+        [Fact]
+        public void Md2ConversionLocatesNotesWithoutTimeSignature()
+        {
+            var result = ConvertNotes(WriteIdb("bank"), WriteNotes("plain", false, new long[0], new long[] { 480, 960 }, new long[] { 960, 480 }));
+
+            var warning = Assert.Single(result.Errors.OfType<Md2ConverterMidiError>().Where(error => error.IsWarning));
+            Assert.Equal(new[] { 1, 3, 0 }, new[] { warning.Location.Measure, warning.Location.Beat, warning.Location.Tick });
+        }
+
+        /// <summary>
+        /// A note exactly where 3/4 follows 4/4 is located in the 3/4 signature, as the notes just
+        /// after it are.
+        /// </summary>
+        [Fact]
+        public void Md2ConversionLocatesNoteAtSignatureChangeInNewSignature()
+        {
+            var result = ConvertNotes(WriteIdb("bank"), WriteNotes("change", true, new long[] { 1920 }, new long[] { 1440, 960 }, new long[] { 1920, 480 }));
+
+            var warning = Assert.Single(result.Errors.OfType<Md2ConverterMidiError>().Where(error => error.IsWarning));
+            Assert.Equal(new[] { 1, 1, 0 }, new[] { warning.Location.Measure, warning.Location.Beat, warning.Location.Tick });
+        }
+
+        /// <summary>
+        /// A long note is held by continue codes (at most 255 units of 1/24 quarter each). A second
+        /// note that starts while the last of them sounds, and one that starts in an earlier one and
+        /// is long itself, are each reported as starting inside the previous note.
+        /// </summary>
+        [Fact]
+        public void Md2ConversionReportsNoteStartingInsideHeldNote()
+        {
+            var lastPiece = WriteNotes("last", true, new long[0], new long[] { 480, 12000 }, new long[] { 10880, 800 });
+            var earlierPiece = WriteNotes("earlier", true, new long[0], new long[] { 480, 12000 }, new long[] { 6480, 6000 });
+
+            var result = ConvertNotes(WriteIdb("bank"), lastPiece, earlierPiece);
+
+            Assert.Equal(2, result.Errors.Count(error => error.IsWarning && error.Description.Contains("starts inside the previous note")));
+        }
+
+        /// <summary>
+        /// An instrument whose sustain envelope has fewer values than its step is read.
+        /// </summary>
+        [Fact]
+        public void Md2ConversionReadsShortSustainEnvelope()
+        {
+            var result = ConvertNotes(WriteSustainIdb("sustain"), WriteNotes("held", true, new long[0], new long[] { 480, 480 }));
+
+            Assert.Equal("held", Path.GetFileNameWithoutExtension(Assert.Single(result.M5XFileFacts).Name));
+        }
     }
 }
