@@ -41,11 +41,9 @@ namespace Quaneno.Bin.Html.Core
             {
                 throw new FaultException<BinFileErrorCode>(readindResult.BinFileErrorCode);
             }
-            if (readindResult.IsReadOk)
-            {
-                var file = readindResult.BinFile;
-                _fileWarp = BinWarpFactory.Get(file, config, otp);
-            }
+
+            var file = readindResult.BinFile;
+            _fileWarp = BinWarpFactory.Get(file, config, otp);
         }
         #endregion
 
