@@ -29,8 +29,8 @@ namespace Quaneno.Bin.Html.Rules.Ny3
 
             public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
             {
-                // The original result is read with GetText, so it must not be null in the cases
-                // that change the text.
+                // The original result is read with GetText only from tool 2.0 on; a null result
+                // is then returned as it is.
                 var orig = base.GetOption(target, binfile);
 
                 // A tool version that does not parse leaves ver at 0, which is treated as older

@@ -481,8 +481,8 @@ namespace Quaneno.Bin.UpdateableResource.Download.Service
 
         /// <summary>
         /// Polls up to 5 times with 20 ms sleeps, about 100 ms in total, until byteLength bytes are
-        /// buffered. Returns null and reports a message if no data arrives, the reply is late, or
-        /// the header is bad.
+        /// buffered. Returns null and reports a message if no data arrives, the reply is still
+        /// short when the wait runs out, or the header is bad.
         /// </summary>
         private byte[] ReadStatusByteArray(Action<string> message, SerialPort serialPort, int byteLength)
         {
