@@ -237,7 +237,7 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                         microPin.ExVHRef = ExVhrefLocationVm.Option == OptionSelect.OptionOne ? OptionSwitch.Enable : OptionSwitch.Disable;
                     }
 
-                    // PB.1 serves as VREFH choice two, PWM1 choice one and INT1 choice two.
+                    // PB.1 serves as VREFH choice two, PWM1 choice one, INT1 choice two and IR choice one.
                     if (microPin.Port == MicronPort.PortB && microPin.Feet == 1)
                     {
                         microPin.ExVHRef = ExVhrefLocationVm.Option == OptionSelect.OptionTwo ? OptionSwitch.Enable : OptionSwitch.Disable;
