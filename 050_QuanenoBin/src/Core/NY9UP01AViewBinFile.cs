@@ -357,8 +357,7 @@ namespace Quaneno.Bin.Core
             {
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             }
-            // This check uses the unmodified buffer, unlike the base class, which checks after
-            // Execute.
+            // The size is checked on the unmodified buffer here and again after Execute.
             if (OtpManager.GetBody(id, revision).RomSizeInByte < OtpBuffer.Length)
             {
                 return new BinBufferResult(BinBufferErrorCode.BUFFER_OVER_ROMSIZE);
