@@ -122,10 +122,10 @@ namespace Quaneno.Bin.Core
             finally
             {
                 // This runs even after a successful read. A required chunk that is absent leaves
-                // its property null and rejects the file. LEDStripSections, VoiceTagSections and
-                // ReservedSections are not in this list, so their chunks can be absent without a
-                // format error. This check also runs after an exception in the try block, so its
-                // throw replaces the one from the catch.
+                // its property null and rejects the file. MuteSections, which this reader never
+                // fills, LEDStripSections, VoiceTagSections and ReservedSections are not in this
+                // list, so their chunks can be absent without a format error. This check also runs
+                // after an exception in the try block, so its throw replaces the one from the catch.
                 if ((new object[] { this.SPIBinFIleInfo, this.VoiceSections, this.MidiSections,
                     this.ActionSections, this.CyberonVoiceRecognitionSections,
                     this.RecordSections,
