@@ -16,7 +16,7 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.View.IxbeZo.File
         }
 
         /// <summary>
-        /// Expects the DataContext to be a VioFileViewModel. A new DataContext subscribes again
+        /// Subscribes only when the DataContext is a VioFileViewModel. A new one subscribes again
         /// without unsubscribing from the old one.
         /// </summary>
         void VioFileControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -16,8 +16,8 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.View.IxbeZo.File
         }
 
         /// <summary>
-        /// Expects the DataContext to be a VioFileViewModel. Each DataContext change adds another
-        /// subscription.
+        /// Subscribes only when the DataContext is a VioFileViewModel. Each change to one adds
+        /// another subscription.
         /// </summary>
         void VioFileControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
