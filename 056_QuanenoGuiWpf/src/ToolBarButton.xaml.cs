@@ -105,7 +105,7 @@ namespace Quaneno.Gui.Wpf
             var oldItems = args.OldValue as ObservableCollection<ContextMenuItem>;
             if (button != null && oldItems != null)
                 oldItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
-            if (button != null && contextMenuItems != null)
+            if (button != null)
             {
                 contextMenuItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
                 contextMenuItems.CollectionChanged += button.ContextMenuItem_CollectionChanged;
