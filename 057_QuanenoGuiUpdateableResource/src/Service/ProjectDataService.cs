@@ -1908,8 +1908,8 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     new SingleStringEncodingConfigure(ledstrip.ColorOrder),
                     new SyncPlayEncodingConfigure(ledstripp.ColorOrder,ledstripp.LedDataList.ToArray(),null),
                     new ScrollingTextEncodingConfigure(ledstrippp.ColorOrder,ConvertMatrixFormat(ledstrippp.MatrixFormat),
-                    Convert.ToByte(ledstrippp.MatrixUnit), (ushort)Convert.ToUInt16(ledstrippp.MatrixWidth),
-                    (ushort)Convert.ToUInt16(ledstrippp.MatrixLength),null,ledstrippp.MatrixRotate)});
+                    Convert.ToByte(ledstrippp.MatrixUnit), Convert.ToUInt16(ledstrippp.MatrixWidth),
+                    Convert.ToUInt16(ledstrippp.MatrixLength),null,ledstrippp.MatrixRotate)});
 
                 byte[] gvoiceConfig = VoiceConfigService.GenerateGlobalVoiceEncodingConfigData(new IGlobalVoiceEncodingConfigure[]
                 {
