@@ -21,7 +21,8 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Multi.UndoRedo
 
         /// <summary>
         /// GridViewModel.RemoveColumn calls this from the last row to the first, in descending
-        /// index order, and Undo relies on that order: it inserts in reverse, so ascending.
+        /// index order, and Undo inserts in reverse, so ascending. AddColumn calls it in ascending
+        /// order, which AddColumn.Redo relies on as it inserts forward.
         /// </summary>
         public void AddItem(int index, PWMSignalCell cell)
         {
