@@ -161,7 +161,7 @@ namespace Quaneno.Tests
         /// <summary>
         /// One track: a middle C on channel 1, and on channels 2 and 3 only a volume change each.
         /// </summary>
-        private static System.IO.MemoryStream MidiWithVolumeOnlyChannels()
+        private MemoryStream MidiWithVolumeOnlyChannels()
         {
             var events = new NAudio.Midi.MidiEventCollection(1, 480);
             events.AddTrack();
@@ -173,16 +173,9 @@ namespace Quaneno.Tests
             events.AddEvent(noteOn, 0);
             events.AddEvent(noteOn.OffEvent, 0);
             events.PrepareForExport();
-            var path = Path.Combine(Path.GetTempPath(), "midi-" + Guid.NewGuid().ToString("N") + ".mid");
-            try
-            {
-                NAudio.Midi.MidiFile.Export(path, events);
-                return new MemoryStream(File.ReadAllBytes(path));
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            var path = Path.Combine(directory, "volume.mid");
+            NAudio.Midi.MidiFile.Export(path, events);
+            return new MemoryStream(File.ReadAllBytes(path));
         }
 
         /// <summary>
