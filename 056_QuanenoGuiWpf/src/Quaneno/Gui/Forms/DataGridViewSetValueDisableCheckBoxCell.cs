@@ -62,13 +62,5 @@ namespace Quaneno.Gui.Forms
             // A null or DBNull value is drawn as unchecked and disabled.
             CheckBoxRenderer.DrawCheckBox(graphics, glyphLocation, CheckBoxState.UncheckedDisabled);
         }
-
-        protected override void OnContentClick(DataGridViewCellEventArgs e)
-        {
-            // Base content-click handling runs only when the cell is both visible and enabled; in
-            // every other state it is skipped.
-            if (!CanVisable || !Enabled) return;
-            base.OnContentClick(e);
-        }
     }
 }
