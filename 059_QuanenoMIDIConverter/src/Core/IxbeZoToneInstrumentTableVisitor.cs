@@ -460,12 +460,8 @@ namespace Quaneno.MIDIConverter.Core
                 if ((node2.Time + addbit - node1.Time) < 2)
                 {
                     addbit += 2;
-                    node2.Time += addbit;
                 }
-                else
-                {
-                    node2.Time += addbit;
-                }
+                node2.Time += addbit;
 
                 var p = node2.Time - node1.Time;
                 // Integer slope per tick. A change smaller than the gap truncates to 0 and is then
