@@ -101,13 +101,14 @@ namespace Quaneno.Gui.Wpf
             // A null collection would throw here on Count.
             obj?.SetValue(ShowProperty, contextMenuItems.Count == 0 ? Visibility.Collapsed : Visibility.Visible);
 
+            // The callback runs only when the instance changes, so the handler is on the old
+            // collection and not yet on the new one.
             var button   = obj as ToolBarButton;
             var oldItems = args.OldValue as ObservableCollection<ContextMenuItem>;
-            if (button != null && oldItems != null)
-                oldItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
             if (button != null)
             {
-                contextMenuItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
+                if (oldItems != null)
+                    oldItems.CollectionChanged -= button.ContextMenuItem_CollectionChanged;
                 contextMenuItems.CollectionChanged += button.ContextMenuItem_CollectionChanged;
             }
         }
