@@ -66,7 +66,7 @@ namespace Quaneno.Bin.Html.Core.Util
 
         public static int GetOtpMax(IBinFileWarp binfile, IConfig config)
         {
-            return OtpManager.GetBody(binfile.GetRecommendedOtp()).RomSizeInByte / 2;
+            return OtpManager.GetBody(binfile.GetRecommendedOtp()).RomSizeInWord;
         }
     }
 
