@@ -18,12 +18,11 @@ namespace Quaneno.Bin.Html.Core.RuleCondition
         public bool True(IGetOptionable target, IBinFileWarp binfile)
         {
             // A missing option or a result of another type returns false.
-            var option = binfile.GetOption(OptionItem.ModSwKey);
-            if (!(option is Result<PinType>))
+            var pinResult = binfile.GetOption(OptionItem.ModSwKey) as Result<PinType>;
+            if (pinResult == null)
             {
                 return false;
             }
-            var pinResult = ((Result<PinType>) option);
             if (pinResult.Value == _pin)
             {
                 return true;
