@@ -72,6 +72,19 @@ namespace Quaneno.Bin.Core
 		protected abstract void SetEvBuffer(ByteBuffer buffer);
 
 		/// <summary>
+		/// Builds EvBuffer from the Ev raw data on first use. When that data cannot be read,
+		/// EvBuffer stays null, so the caller's null check reports the missing image.
+		/// </summary>
+		protected void SetEvBufferFromRawData()
+		{
+			if (EvBuffer != null)
+				return;
+			var evResult = GetRawData(RawDataType.Ev);
+			if (evResult.Ok)
+				SetEvBuffer((ByteBuffer)evResult.Buffer);
+		}
+
+		/// <summary>
 		/// Past-format files carry no header info, so BinFileInfo stays null and IsLimitWriteTime
 		/// and IsLicense both report true.
 		/// </summary>

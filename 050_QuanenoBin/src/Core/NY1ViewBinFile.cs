@@ -237,7 +237,7 @@ namespace Quaneno.Bin.Core
             {
                 // The buffer is built lazily from the Ev raw data on first use. If it is still
                 // null, NO_OTP_DATA is returned.
-                if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+                SetEvBufferFromRawData();
                 if (EvBuffer == null)             return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
                 var modify                          = GetEvModify(id, revision, config);
                 modify.Execute();

@@ -264,11 +264,7 @@ namespace Quaneno.Bin.Core
             {
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB, null);
             }
-            if (EvBuffer == null)
-            {
-                var evResult                                            = GetRawData(RawDataType.Ev);
-                if (evResult.Ok)            SetEvBuffer((ByteBuffer)evResult.Buffer);
-            }
+            SetEvBufferFromRawData();
             if (EvBuffer == null)           return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
             // Chips before revision 1E cannot have voice select and motor recover 1 on together.
             // Voice select counts as on unless bits 4 to 5 at 0x2110 are both set, and motor

@@ -146,8 +146,7 @@ namespace Quaneno.Bin.Core
             // Bins that use features needing a later EV revision are refused on older boards.
             if (revision < MinEvRevision)
                 return new BinBufferResult(BinBufferErrorCode.BIN_USES_NEW_FUNCTION);
-            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok)
-                SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+            SetEvBufferFromRawData();
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             return new BinBufferResult(new ByteBuffer(EvBuffer, 1));

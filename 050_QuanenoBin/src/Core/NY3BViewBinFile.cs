@@ -67,7 +67,7 @@ namespace Quaneno.Bin.Core
             if (id != EvId.EV) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             // The buffer is set only when the raw EV data can be read, so the null check after it
             // catches a missing EV image.
-            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+            SetEvBufferFromRawData();
             if (EvBuffer == null) return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             if (revision < ChipRevision.RevC && NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_OLD_FDB);
             if (revision >= ChipRevision.RevC && !NewPlaySpeed) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_NY3PB_COB_NEW_FDB);

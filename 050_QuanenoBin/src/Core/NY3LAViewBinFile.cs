@@ -44,8 +44,7 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             // The EV buffer is built once on first request and reused; each caller gets a fresh
             // wrapper around it.
-            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok)
-                SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+            SetEvBufferFromRawData();
             if (EvBuffer == null)
                 return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
             return new BinBufferResult(new ByteBuffer(EvBuffer, 1));

@@ -40,7 +40,7 @@ namespace Quaneno.Bin.Core
         {
             if (id != EvId.EV) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
             if (revision < ChipRevision.RevD) return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB);
-            if (EvBuffer == null && GetRawData(RawDataType.Ev).Ok) SetEvBuffer((ByteBuffer)GetRawData(RawDataType.Ev).Buffer);
+            SetEvBufferFromRawData();
             if (EvBuffer == null) return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA);
 
             absEvModify modify = GetEvModify(id, revision, config);

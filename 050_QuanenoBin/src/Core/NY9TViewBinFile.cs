@@ -57,14 +57,10 @@ namespace Quaneno.Bin.Core
                 return new BinBufferResult(BinBufferErrorCode.NOT_MATCH_CHIP_EV_BOARD_OR_FDB, null);
             }
             // EV buffer is loaded from raw data only on first request; later calls reuse it.
+            this.SetEvBufferFromRawData();
             if (this.EvBuffer == null)
             {
-                var rawBin = this.GetRawData(RawDataType.Ev);
-                if (rawBin.Ok == false)
-                {
-                    return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
-                }
-                this.SetEvBuffer((ByteBuffer)rawBin.Buffer);
+                return new BinBufferResult(BinBufferErrorCode.NO_OTP_DATA, null);
             }
             var evGen = this.GetEvModify(id, revision, config);
             evGen.Execute();
