@@ -23,12 +23,19 @@ namespace Quaneno.Configure.Core
             // written.
             ConfigureFile               = configureFile;
 
-            // 檢查 ChipFamily 及 DefaultChipFamily
-            // 若兩樣不同代表不應用該介面
+            CheckConfigureFile(ConfigureFile);
+        }
+
+        /// <summary>
+        /// 檢查 ChipFamily 及 DefaultChipFamily
+        /// 若兩樣不同代表不應用該介面
+        /// </summary>
+        private static void CheckConfigureFile(AbstractConfigureFile configureFile)
+        {
             if
-                (   ConfigureFile.ChipFamily != ConfigureFile.DefaultChipFamily
-                ||  ConfigureFile.Data          == null 
-                ||  ConfigureFile.Data.Length   == 0
+                (   configureFile.ChipFamily != configureFile.DefaultChipFamily
+                ||  configureFile.Data          == null 
+                ||  configureFile.Data.Length   == 0
                 )
                 throw new Exception("組態檔案建置錯誤");
         }
@@ -48,12 +55,7 @@ namespace Quaneno.Configure.Core
         private static Stream OpenConfigureStream(string path, AbstractConfigureFile configureFile)
         {
             // 檢查 ChipFamily 及 DefaultChipFamily，通過後才開啟檔案
-            if
-                (   configureFile.ChipFamily != configureFile.DefaultChipFamily
-                ||  configureFile.Data          == null 
-                ||  configureFile.Data.Length   == 0
-                )
-                throw new Exception("組態檔案建置錯誤");
+            CheckConfigureFile(configureFile);
 
             return new FileStream
                     (
