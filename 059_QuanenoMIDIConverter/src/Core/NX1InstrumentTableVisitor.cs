@@ -89,6 +89,7 @@ namespace Quaneno.MIDIConverter.Core
             EnvFileNameTable.Clear();
             TailFileNameTable.Clear();
             HeadFileNameTable.Clear();
+            _replaceInstNameList.Clear();
             var dataTable = new System.Collections.Generic.Dictionary<string,
                 Quaneno.Audio.Idb2.SubPatchDataBase>();
             // Work out which subpatches can share one sample. A later subpatch reuses an earlier
