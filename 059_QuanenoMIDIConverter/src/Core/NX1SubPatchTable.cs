@@ -236,11 +236,11 @@ internal class NX1SubPatchTable
         }
         else
         {
-            // Attack runs through to the end of decay, so it covers both phases. This reads Decay
-            // without a null check, so an Attack without a Decay throws.
-            if (maybeAdsr.Attack is not null && maybeAdsr.Attack.StartIndex != maybeAdsr.Decay.EndIndex)
+            // Attack runs through to the end of decay, so it covers both phases. Without a Decay it
+            // runs to the end of attack.
+            if (maybeAdsr.Attack is not null && maybeAdsr.Attack.StartIndex != (maybeAdsr.Decay?.EndIndex ?? maybeAdsr.Attack.EndIndex))
             {
-                for (int i = maybeAdsr.Attack.StartIndex; i <= maybeAdsr.Decay.EndIndex; i++)
+                for (int i = maybeAdsr.Attack.StartIndex; i <= (maybeAdsr.Decay?.EndIndex ?? maybeAdsr.Attack.EndIndex); i++)
                 {
                     attackData.Add(new EnvRawData((int)envelopePoints[i].Time, (int)envelopePoints[i].Percentage));
                 }
