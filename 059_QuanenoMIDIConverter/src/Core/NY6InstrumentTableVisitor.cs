@@ -71,7 +71,7 @@ namespace Quaneno.MIDIConverter.Core
                 if (inst.IsPercussion)
                 {
                     this._formatter.PrintNewLine();
-                    this.VisitInstrument(inst);
+                    this.VisitDrum(inst);
                 }
             }
 
