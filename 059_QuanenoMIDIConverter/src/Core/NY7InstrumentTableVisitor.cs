@@ -57,7 +57,7 @@ namespace Quaneno.MIDIConverter.Core
                 if (instrument.IsPercussion)
                 {
                     _formatter.PrintNewLine(false);
-                    VisitInstrument(instrument);
+                    VisitDrum(instrument);
                 }
             }
             _formatter.PrintNewLine(false);
