@@ -103,7 +103,7 @@ namespace Quaneno.MIDIConverter.Core
                     // from the first available one; with none, they stay null.
                     if (version < 4)
                     {
-                        var config = Options.Select(option => option.Value).FirstOrDefault();
+                        var config = Options.Select(option => option.Value).FirstOrDefault(value => value != null);
                         var convertConfig = config != null ? Services.GetConvertQmdFileConfig(Services.GetQmdFileConfig(config)) : null;
                         if (convertConfig != null)
                         {
