@@ -209,6 +209,7 @@ namespace Quaneno.MIDIConverter.Core
             if (len < 2 * crossLen)
             {
                 crossLen = len - crossLen;
+                fadeLevel = 1.0 / crossLen;
                 lag = true;
             }
             var coef = new double[crossLen];
