@@ -66,8 +66,9 @@ namespace Quaneno.MIDIConverter.Core
                 foreach (var midiEventData in midiFile.ConvertedMidiEvents)
                 {
 
-                    // Note-on events with a length of 0 produce no tone data.
-                    if (midiEventData.CommandCode == MidiCommandCode.NoteOn && midiEventData is TELTENIXNoteOnEvent telteNixNoteOnEvent && telteNixNoteOnEvent.NoteLength == 0)
+                    // Note-on events with a length of 0 produce no tone data; the paired note-offs,
+                    // which also have a length of 0, are still converted.
+                    if (midiEventData.CommandCode == MidiCommandCode.NoteOn && midiEventData is TELTENIXNoteOnEvent telteNixNoteOnEvent && telteNixNoteOnEvent.IsNoteOnEvent && telteNixNoteOnEvent.NoteLength == 0)
                     {
                         continue;
                     }
