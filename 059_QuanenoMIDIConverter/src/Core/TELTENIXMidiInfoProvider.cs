@@ -66,8 +66,8 @@ namespace Quaneno.MIDIConverter.Core
             ConvertedMidiEvents = CustomMidiEventComparison.SortEvents(ConvertedMidiEvents).ToList();
             if (TempoEvents.Count == 0)
             {
-                // With no tempo event, one of 1000000 µs per quarter note is added at time 0.
-                TempoEvents.Add(new TempoEvent(1000000, 0L));
+                // With no tempo event, one of 500000 µs per quarter note is added at time 0.
+                TempoEvents.Add(new TempoEvent(500000, 0L));
             }
         }
 
