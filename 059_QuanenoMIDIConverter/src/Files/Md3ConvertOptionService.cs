@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
 using Quaneno.MIDIConverter.Utils;
@@ -43,7 +44,7 @@ namespace Quaneno.MIDIConverter.Files
 
         /// <summary>
         /// Reads fields one by one so that missing elements keep their defaults. Malformed values
-        /// throw from Parse, and the number parsing follows the current culture.
+        /// throw from Parse, and decimal values are parsed with the invariant culture.
         /// </summary>
         public static Md3FileConverterOptions ReadMd3Options(string filePath)
         {
@@ -90,7 +91,7 @@ namespace Quaneno.MIDIConverter.Files
                 var timeBase = md3OptionXElement.Element("TimeBase");
                 if (timeBase != null)
                 {
-                    reulst.TimeBase = double.Parse(timeBase.Value);
+                    reulst.TimeBase = double.Parse(timeBase.Value, CultureInfo.InvariantCulture);
                 }
 
                 var initialVolume = md3OptionXElement.Element("InitialVolume");
@@ -136,7 +137,7 @@ namespace Quaneno.MIDIConverter.Files
                 var service = md3OptionXElement.Element("MIDIServiceTime");
                 // Read from the MIDIServiceTime element, not EnvelopeServiceTime; when it is
                 // absent the value is 5.12.
-                reulst.EnvelopeServiceTime = service == null ? 5.12 : double.Parse(service.Value);
+                reulst.EnvelopeServiceTime = service == null ? 5.12 : double.Parse(service.Value, CultureInfo.InvariantCulture);
                 return reulst;
             }
         }
