@@ -23,7 +23,7 @@ namespace Quaneno.MIDIConverter.IxbeZoTone
 
         internal override void ConvertToChip(IPrintData writer, List<IdbFileV2Patch> instruments, List<IdbFileV2Patch> percussions, IxbeZoQMidiConfig config)
         {
-            ushort[] codes = new ushort[2];
+            ushort[] codes = new ushort[1];
 
             int toneEventValue = MidiEventServices.GetToneEventValue(MidiEventConvertType, ChipFamily);
             int markerNumber = _insertMarker.Number;
