@@ -42,7 +42,7 @@ namespace Quaneno.MIDIConverter
 					// An empty tempo list gets one default entry at tick 0, so readers always see
 					// at least one tempo. The entry is added to the stored list, so it stays after
 					// the first read.
-					TempoEventList.Add(new TempoEvent(1000000, 0));
+					TempoEventList.Add(new TempoEvent(500000, 0));
 				}
 				return TempoEventList;
 			}
