@@ -13,6 +13,7 @@ namespace Quaneno.MIDIConverter {
         private Dictionary<string, string> _envFileNameTable = new Dictionary<string, string>();
         private Dictionary<string, Quaneno.Audio.Idb2.MetaData.PatchBase> _tailFileNameTable = new Dictionary<string, Quaneno.Audio.Idb2.MetaData.PatchBase>();
         private Dictionary<string, Quaneno.Audio.Idb2.MetaData.PatchBase> _headFileNameTable = new Dictionary<string, Quaneno.Audio.Idb2.MetaData.PatchBase>();
+        private Dictionary<string, Quaneno.Core.VoiceEncodingFactor> _tailQualityTable = new Dictionary<string, Quaneno.Core.VoiceEncodingFactor>();
         private NY6InstrumentTableOutputFormatter _formatter = null;
         private readonly string _outputInstFileFolderPath = string.Empty;
         private const string InstFolderName = "Inst_Lib";
@@ -39,6 +40,7 @@ namespace Quaneno.MIDIConverter {
             this._envFileNameTable.Clear();
             this._tailFileNameTable.Clear();
             this._headFileNameTable.Clear();
+            this._tailQualityTable.Clear();
             // Melodic instruments are listed first and percussion after, each under its own label,
             // so the indexes in each list follow that split.
             this._formatter.PrintLabel("T_InstTab");
@@ -199,7 +201,7 @@ namespace Quaneno.MIDIConverter {
 
         public void VisitTailTable(InstrumentTable.TailTable tailTable) {
             Quaneno.Audio.Idb2.MetaData.PatchBase.SourceWaveMode waveMode = tailTable.PatchContentPair.PatchContent.PatchBase.UsedWaveMode;
-            Quaneno.Core.VoiceEncodingFactor quality = tailTable.PatchContentPair.PatchContent.AdPatchQulity;
+            Quaneno.Core.VoiceEncodingFactor quality = tailTable.PatchContentPair.PatchContent.SrPatchQulity;
             int loopStart = tailTable.PatchContentPair.PatchContent.PatchBase.LoopStart;
             int loopEnd = tailTable.PatchContentPair.PatchContent.PatchBase.LoopEnd;
             this._formatter.PrintLabel(this._formatter.TailTableName(tailTable.Index));
@@ -216,7 +218,7 @@ namespace Quaneno.MIDIConverter {
             string pName = tailTable.WavName;
             // Tails match on loop end as well as encoding and loop start, because the loop end
             // changes the tail data.
-            while (this._tailFileNameTable.ContainsKey(pName) && (this._tailFileNameTable[pName].HeadAudioSourceEncodeMode != quality || this._tailFileNameTable[pName].LoopStart != loopStart || this._tailFileNameTable[pName].LoopEnd != loopEnd)) {
+            while (this._tailFileNameTable.ContainsKey(pName) && (this._tailQualityTable[pName] != quality || this._tailFileNameTable[pName].LoopStart != loopStart || this._tailFileNameTable[pName].LoopEnd != loopEnd)) {
                 pName += "_1";
             }
             string fileName = string.Format("\\{0}_SR.v6x", pName);
@@ -224,10 +226,12 @@ namespace Quaneno.MIDIConverter {
             fileName = string.Format("{0}{1}", NY6InstrumentTableVisitor.InstFolderName, fileName);
             tailTable.Export(outputFilePath);
 
-            // The head check compares HeadAudioSourceEncodeMode, but the include is written with
-            // the SR quality.
+            // The tail check compares the SR quality, which the include is written with.
             this._formatter.PrintIncludeDataFile(fileName, tailTable.PatchContentPair.PatchContent.SrPatchQulity, waveMode);
-            if (!this._tailFileNameTable.ContainsKey(pName)) this._tailFileNameTable.Add(pName, tailTable.PatchContentPair.PatchContent.PatchBase);
+            if (!this._tailFileNameTable.ContainsKey(pName)) {
+                this._tailFileNameTable.Add(pName, tailTable.PatchContentPair.PatchContent.PatchBase);
+                this._tailQualityTable.Add(pName, quality);
+            }
         }
         #endregion IInstrumentTableVisitor インターフェイス の実装
 
