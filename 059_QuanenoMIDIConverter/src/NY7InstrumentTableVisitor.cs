@@ -19,6 +19,7 @@ namespace Quaneno.MIDIConverter
         private readonly Dictionary<string, string> _envFileNameTable = new Dictionary<string, string>();
         private readonly Dictionary<string, PatchBase> _tailFileNameTable = new Dictionary<string, PatchBase>();
         private readonly Dictionary<string, PatchBase> _headFileNameTable = new Dictionary<string, PatchBase>();
+        private readonly Dictionary<string, VoiceEncodingFactor> _tailQualityTable = new Dictionary<string, VoiceEncodingFactor>();
         private readonly string _outputInstFileFolderPath = string.Empty;
 
         public NY7InstrumentTableVisitor(string outputFileName)
@@ -44,6 +45,7 @@ namespace Quaneno.MIDIConverter
             // export.
             _envFileNameTable.Clear();
             _tailFileNameTable.Clear();
+            _tailQualityTable.Clear();
             _headFileNameTable.Clear();
             // Melodic instruments go under T_InstTab and percussion under T_DrumTab, so each list
             // keeps its own order from Instruments.
@@ -268,7 +270,7 @@ namespace Quaneno.MIDIConverter
         public void VisitTailTable(InstrumentTable.TailTable tailTable)
         {
             PatchBase.SourceWaveMode usedWaveMode = tailTable.PatchContentPair.PatchContent.PatchBase.UsedWaveMode;
-            VoiceEncodingFactor qulity = tailTable.PatchContentPair.PatchContent.AdPatchQulity;
+            VoiceEncodingFactor qulity = tailTable.PatchContentPair.PatchContent.SrPatchQulity;
             int loopStart = tailTable.PatchContentPair.PatchContent.PatchBase.LoopStart;
             int loopEnd = tailTable.PatchContentPair.PatchContent.PatchBase.LoopEnd;
 
@@ -287,7 +289,7 @@ namespace Quaneno.MIDIConverter
             string waveName = tailTable.WavName;
             // Tail files are shared only when encoding, loop start and loop end all match.
             while (_tailFileNameTable.ContainsKey(waveName)
-                && (_tailFileNameTable[waveName].HeadAudioSourceEncodeMode != qulity ||
+                && (_tailQualityTable[waveName] != qulity ||
                 _tailFileNameTable[waveName].LoopStart != loopStart || _tailFileNameTable[waveName].LoopEnd != loopEnd))
             {
                 waveName += "_1";
@@ -297,13 +299,13 @@ namespace Quaneno.MIDIConverter
             string fullFileName = string.Format("{0}{1}", _outputInstFileFolderPath, fileName);
             fileName = string.Format("{0}{1}", InstFolderName, fileName);
             tailTable.Export(fullFileName);
-            // The tail include passes the SR quality, while the name check above compares against
-            // the AD quality.
+            // The tail include passes the SR quality, which the name check above also compares.
             _formatter.PrintIncludeDataFile(fileName, tailTable.PatchContentPair.PatchContent.SrPatchQulity, usedWaveMode);
 
             if (!_tailFileNameTable.ContainsKey(waveName))
             {
                 _tailFileNameTable.Add(waveName, tailTable.PatchContentPair.PatchContent.PatchBase);
+                _tailQualityTable.Add(waveName, qulity);
             }
         }
 
