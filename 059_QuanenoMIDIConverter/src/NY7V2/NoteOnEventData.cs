@@ -98,14 +98,14 @@ namespace Quaneno.MIDIConverter.NY7V2
                 newLine: true);
 
             // On the percussion channel, the index in the percussion list replaces pitch and
-            // octave. A missing id gives -1, and masking then yields pi 15 and ot 0x70.
+            // octave. A missing id gives -1, and masking then yields pi 15 and ot 7.
             if (MidiEventHelper.IsPercussionChannel(NoteOnEvent.Channel))
             {
                 int index = percussions.IndexOf(percussions.Find(x => { return x.Id == NoteOnEvent.NoteNumber; }));
                 pi = index & 0xf;
-                // ot keeps bits 4 to 6 of the index unshifted; the later << 8 and & 0x700 keep
-                // only bits 8 to 10.
-                ot = index & 0x70;
+                // ot takes bits 4 to 6 of the index, shifted down so the later << 8 and & 0x700
+                // place them in bits 8 to 10.
+                ot = (index >> 4) & 0x7;
             }
 
             if (MidiEventConvertType == MidiEventConvertType.NoteOnWithoutVelocity)
