@@ -26,8 +26,8 @@ namespace Quaneno.MIDIConverter.NY7V2
 
             IdbFileV2Patch usedPatch;
             int channel = _noteOnEvent.Channel;
-            // The velocity is mapped through a lookup table before being stored or compared.
-            int velocity = VelocityTable.VelocityTab3[_noteOnEvent.Velocity];
+            // The raw velocity is stored and compared, since the emitted value depends on the velocity mode.
+            int velocity = _noteOnEvent.Velocity;
             MidiEventConvertType type;
 
             // On the percussion channel the note number selects the patch, so a synthetic patch
