@@ -698,7 +698,7 @@ namespace Quaneno.MIDIConverter.Utils
                                             // Finds the first node at or after the note-off time
                                             // and reads the previous node as the segment start.
                                             // This needs a node earlier than the note-off point.
-                                            if (Node2.Time >= noteOffDelta)
+                                            if (i > 0 && Node2.Time >= noteOffDelta)
                                             {
                                                 AmplitudeNode Node1 = adsr.SynthesizeNodes[i - 1];
 
@@ -856,7 +856,7 @@ namespace Quaneno.MIDIConverter.Utils
             {
                 foreach (var p in idbFile.PercussionPatches)
                 {
-                    if (p.Id != ev.PatchId) continue;
+                    if (p.Id != ev.NoteNumber) continue;
                     // Percussion patches are assumed to hold one usable sub-patch. First() throws
                     // if the list is empty.
                     var adsr = p.SubPatches.First();
@@ -870,7 +870,7 @@ namespace Quaneno.MIDIConverter.Utils
                             for (int i = 0; i < adsr.SynthesizeNodes.Count; i++)
                             {
                                 AmplitudeNode Node2 = adsr.SynthesizeNodes[i];
-                                if (Node2.Time >= noteOffDelta)
+                                if (i > 0 && Node2.Time >= noteOffDelta)
                                 {
                                     AmplitudeNode Node1 = adsr.SynthesizeNodes[i - 1];
 
@@ -1095,8 +1095,8 @@ namespace Quaneno.MIDIConverter.Utils
                         double noteOnTime = midFile.CalculateTickToTime(noteOnEv.AbsoluteTime);
 
                         // This note and all later ones start after the section. Before moving on,
-                        // the resume index is stepped back to a note that ended before this
-                        // section. Earlier notes can still sound into the next section, so they
+                        // the resume index is stepped back to the earliest note still sounding in
+                        // this section. Such notes can still sound into the next section, so they
                         // must be scanned again.
                         if (noteOnTime > ns.End)
                         {
@@ -1104,14 +1104,6 @@ namespace Quaneno.MIDIConverter.Utils
                             indices[kv.Key] = i;
                             for (int j = i - 1; j >= 0; j--)
                             {
-                                // Reaching index 0 restarts the next scan from the beginning of
-                                // the list.
-                                if (j == 0)
-                                {
-                                    indices[kv.Key] = 0;
-                                    break;
-                                }
-
                                 NoteOnEventInfo ev = kv.Value[j];
                                 double evOffTime = midFile.CalculateTickToTime(ev.AbsoluteTime + ev.NoteLength);
                                 if (releaseTimeDictionary.ContainsKey(ev))
@@ -1119,10 +1111,9 @@ namespace Quaneno.MIDIConverter.Utils
                                     evOffTime += releaseTimeDictionary[ev];
                                 }
 
-                                if (evOffTime < ns.Start)
+                                if (evOffTime >= ns.Start)
                                 {
                                     indices[kv.Key] = j;
-                                    break;
                                 }
                             }
                             break;
