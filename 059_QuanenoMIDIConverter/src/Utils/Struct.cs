@@ -15,9 +15,9 @@ namespace Quaneno.MIDIConverter.Utils
             var size = Marshal.SizeOf(obj);
             var target = new byte[size];
             var structPtr = Marshal.AllocHGlobal(size);
-            // Passing true frees any old contents of the block first, even though this block has
-            // only just been allocated.
-            Marshal.StructureToPtr(obj, structPtr, true);
+            // Passing false leaves the block's contents unfreed, since this block has only just
+            // been allocated.
+            Marshal.StructureToPtr(obj, structPtr, false);
             Marshal.Copy(structPtr, target, 0, size);
             Marshal.FreeHGlobal(structPtr);
             return target;
