@@ -5,7 +5,7 @@ namespace Quaneno.MIDIConverter.VALRATRA
     /// <summary>
     /// Receives each converted VALRATRA event; one method per NY7MidiEventConvertType value.
     /// </summary>
-    public interface INY7MidiEventConvertData
+    internal interface INY7MidiEventConvertData
     {
         void PrintPlayNoteEvent(NoteOnEventData noteOnEvent);
         void PrintSetTempoCountEvent(TempoCountEventData tempoCountEvent);
