@@ -22,13 +22,13 @@ namespace Quaneno.MIDIConverter.VALRATRA
         {
             if (_pitchWheelChangeEvent != null)
             {
-                // Two semitones applies when no range setting for this channel comes earlier.
+                // Two semitones applies when no range setting for this channel comes at or before the bend.
                 var range = 2;
                 foreach (var setting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)
                 {
-                    // Settings at the same tick as the bend are skipped; of the rest, the last one
+                    // Settings after the bend are skipped; of the rest, the last one
                     // in list order wins.
-                    if (_pitchWheelChangeEvent.AbsoluteTime <= setting.AbsoluteTime || _pitchWheelChangeEvent.Channel != setting.Channel)
+                    if (_pitchWheelChangeEvent.AbsoluteTime < setting.AbsoluteTime || _pitchWheelChangeEvent.Channel != setting.Channel)
                     {
                         continue;
                     }
