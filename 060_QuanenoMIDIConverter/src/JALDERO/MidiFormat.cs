@@ -242,8 +242,8 @@ namespace Quaneno.MIDIConverter.NY2
 	}
 
 	/// <summary>
-	/// Not a consistent ordering: two events that do not differ are never reported equal, which the
-	/// sort methods in the framework do not expect.
+	/// Orders channel events by channel, then events by time; events that do not differ are
+	/// reported equal.
 	/// </summary>
 	internal class MidiEventComparerByChannel : IComparer<IMidiEvent>
 	{
@@ -254,6 +254,11 @@ namespace Quaneno.MIDIConverter.NY2
 			{
 				return -1;
 			}
+			else if (MidiDef.IsChannelEvent((int)iMidiEvent1.EventType) && MidiDef.IsChannelEvent((int)iMidiEvent2.EventType)
+				&& ((IMidiChannelEvent)iMidiEvent1).Channel > ((IMidiChannelEvent)iMidiEvent2).Channel)
+			{
+				return 1;
+			}
 			else if (iMidiEvent1.Time < iMidiEvent2.Time)
 			{
 				return -1;
@@ -262,7 +267,7 @@ namespace Quaneno.MIDIConverter.NY2
 			{
 				return 1;
 			}
-			return 1;
+			return 0;
 		}
 	}
 
