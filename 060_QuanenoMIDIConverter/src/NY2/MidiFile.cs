@@ -192,7 +192,7 @@ namespace Quaneno.MIDIConverter.NY2
                 cID[index] = (Char)byData[index];
             }
 
-            if ((cID.ToString()).CompareTo(MidiDef.MthdChunkID.ToString()) == 0)
+            if ((new String(cID)).CompareTo(new String(MidiDef.MthdChunkID)) == 0)
             {
                 m_stMthdChunk.ID = new Char[MidiDef.IDSize];
                 cID.CopyTo(m_stMthdChunk.ID, 0);
@@ -241,7 +241,7 @@ namespace Quaneno.MIDIConverter.NY2
                     ++index;
                 }
 
-                if ((cID.ToString()).CompareTo(MidiDef.MtrkChunkID.ToString()) == 0)
+                if ((new String(cID)).CompareTo(new String(MidiDef.MtrkChunkID)) == 0)
                 {
                     m_stMtrkChunk[count].ID = new Char[MidiDef.IDSize];
                     cID.CopyTo(m_stMtrkChunk[count].ID, 0);
@@ -330,7 +330,7 @@ namespace Quaneno.MIDIConverter.NY2
                                         // EventType == eME_NoteAftertouch
                                         //           || EventType == eME_ChannelAftertouch
                                         //           || EventType == eME_PitchBend
-                                        index += (uint)this.SkipEvent(eventType, m_stMtrkChunk[track].Data, index);
+                                        index += (uint)this.SkipEvent(eventType & 0xF0, m_stMtrkChunk[track].Data, index);
                                         break;
                                     }
                             }
