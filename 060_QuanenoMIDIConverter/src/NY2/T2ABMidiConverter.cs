@@ -1358,7 +1358,10 @@ namespace Quaneno.MIDIConverter.NY2
                     // DeltaTime set to that gap. For example, a note at 0 lasting 480 followed by
                     // one at 960 leaves a 480-tick rest. Notes that touch get a rest of 0.
                     double dLength = pairiEvent.Time - (dicChannelEvent[pairiEvent.Track].Time + dicChannelEvent[pairiEvent.Track].DeltaTime);
-                    notePair[dicChannelEvent[pairiEvent.Track]].DeltaTime = dLength;
+                    if (notePair[dicChannelEvent[pairiEvent.Track]] != null)
+                    {
+                        notePair[dicChannelEvent[pairiEvent.Track]].DeltaTime = dLength;
+                    }
                     dicChannelEvent[pairiEvent.Track] = pairiEvent;
                 }
                 else
