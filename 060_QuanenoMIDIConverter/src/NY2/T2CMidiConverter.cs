@@ -221,7 +221,7 @@ namespace Quaneno.MIDIConverter.NY2
 						{
 							IMidiNoteEvent midiNoteEvent = (IMidiNoteEvent)eventInTrack;
 							// A note-on with velocity 0 counts as a note-off, as in standard MIDI.
-							IMidiConverterEvent midiConverterEvent = midiNoteEvent.Velocity <= 0
+							IMidiConverterEvent midiConverterEvent = eventInTrack.EventType == E_MidiEvents.eME_NoteOff || midiNoteEvent.Velocity <= 0
 								? new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 								: new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOn);
 							((IMidiConverterNoteEvent)midiConverterEvent).Pitch = midiNoteEvent.NoteNumber;
