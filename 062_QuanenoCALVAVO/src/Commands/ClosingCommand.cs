@@ -44,7 +44,7 @@ namespace Quaneno.CALVAVO.Commands
             finally
             {
                 // Drag and drop is restored only when the window stays open.
-                if (!CancelEventArgs.Cancel)
+                if (CancelEventArgs.Cancel)
                 {
                     FormSingleton.MainForm.AllowDrop = true;
                 }
