@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 
 namespace Quaneno.CALVAVO.Core
 {
@@ -28,8 +29,8 @@ namespace Quaneno.CALVAVO.Core
         {
             // Returning DefaultValue (false) hands a bool back to the source on bad input.
             if (!VerifyValue(value) || value.GetType() != typeof(bool)) { return DefaultValue; }
-            // An unchecked button returns null, so the source is not set to that button's value.
-            if (!value.Equals(true)) { return null; }
+            // An unchecked button returns Binding.DoNothing, so the source is not set to that button's value.
+            if (!value.Equals(true)) { return Binding.DoNothing; }
             return parameter;
         }
 
