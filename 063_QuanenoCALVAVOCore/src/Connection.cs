@@ -933,7 +933,7 @@ namespace Quaneno.CALVAVO.Core
                 // example, a length of 40960 gives 409600 / 40960 = 10, so the rewrite fills 0..10
                 // and the erase fills 10..100. The value is clamped to 1..99 so neither part gets
                 // an empty range.
-                int progressSize = (int)(102400 /* 100K */ * 4 / xipUpgradbleLength);
+                int progressSize = (xipUpgradbleLength == 0) ? 99 : (int)(102400 /* 100K */ * 4 / xipUpgradbleLength);
                 if (progressSize == 0)
                 {
                     progressSize = 1;
@@ -946,9 +946,9 @@ namespace Quaneno.CALVAVO.Core
                 {
                     return false;
                 }
-                // A single-sector length needs no erase after the rewrite. Otherwise every sector
-                // from 4096 onward is erased.
-                return (xipUpgradbleLength == 4096 || EraseData(action, serialPort, receiveBuffer, 4096, xipUpgradbleLength - 4096, 4096, new RangeProgressHandler(handler, progressSize, 100), bodyName, engineering, ref messageFlag));
+                // A zero or single-sector length needs no erase after the rewrite. Otherwise every
+                // sector from 4096 onward is erased.
+                return (xipUpgradbleLength <= 4096 || EraseData(action, serialPort, receiveBuffer, 4096, xipUpgradbleLength - 4096, 4096, new RangeProgressHandler(handler, progressSize, 100), bodyName, engineering, ref messageFlag));
             }
         }
 
