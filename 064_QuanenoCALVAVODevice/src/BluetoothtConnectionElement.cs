@@ -52,7 +52,7 @@ namespace Quaneno.CALVAVO.Device
 		/// <summary>
 		/// 当在派生类中被重写时，获取值，该值指示连接连接元素的开闭状态。
 		/// </summary>
-		public bool IsOpen => BluetoothDeviceInformation?.Connected ?? false;
+		public bool IsOpen => BluetoothClient?.Connected ?? false;
 
 		/// <summary>
 		/// 当在派生类中被重写时，获取待读取數據的字節數目。
@@ -117,8 +117,7 @@ namespace Quaneno.CALVAVO.Device
 			}
 			if (!(BluetoothDeviceInformation is null))
 			{
-				// Connects using the serial port profile. Refresh updates the cached device info,
-				// which is what IsOpen reads.
+				// Connects using the serial port profile. Refresh updates the cached device info.
 				BluetoothClient?.Connect(BluetoothDeviceInformation.DeviceAddress, BluetoothService.SerialPort);
 				BluetoothDeviceInformation.Refresh();
 			}

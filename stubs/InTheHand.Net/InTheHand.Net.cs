@@ -89,6 +89,11 @@ namespace InTheHand.Net.Sockets
         private bool _disposed;
 
         /// <summary>
+        /// Whether the client has an open connection: never, as no device is there to answer.
+        /// </summary>
+        public bool Connected => false;
+
+        /// <summary>
         /// The devices paired with this machine: none, as there is no radio.
         /// </summary>
         public IEnumerable<BluetoothDeviceInfo> PairedDevices
