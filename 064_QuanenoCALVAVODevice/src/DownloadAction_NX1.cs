@@ -513,7 +513,7 @@ namespace Quaneno.CALVAVO.Device
             }
             if (option.Value)
             {
-                long range = information.Item1 + information.Item2;
+                long range = (long)information.Item3 + information.Item2;
                 // For the embedded flash sector size the end is allowed 8 bytes past the body
                 // size. For SPI flash the end must fit in the body exactly.
                 if (range - (blockSize == IC_SECTOR_SIZE ? 8 : 0) > bodyResult.Item2)
@@ -806,8 +806,8 @@ namespace Quaneno.CALVAVO.Device
                 buffer.AddRange(source.Item2);
                 // 0x64000 is 100 * 0x1000, so this is the first sector's share of the area in
                 // percent. For example, an area end of 0x10000 gives 6. The value is kept between
-                // 1 and 99 so that both sub-ranges are non-empty.
-                var percent = (int)(0x64000 / range);
+                // 1 and 99 so that both sub-ranges are non-empty. An area end of 0 gives 99.
+                var percent = range == 0 ? 99 : (int)(0x64000 / range);
                 if (percent == 0)
                     percent = 1;
                 if (percent == RESET_TIME_OUT_COMMAND_SEND_AGAIN_MILLISECOND)
@@ -815,9 +815,9 @@ namespace Quaneno.CALVAVO.Device
                 if (!UpdateData(action, connectionElement, receiveBuffer, buffer.ToArray(), 0, 0, new RangeProgressHandler(handler,
                     0, percent), option, bodyName, engineering, ref messageFlag))
                     return false;
-                // When the area is exactly one sector there is nothing left to erase after the
-                // rewritten header.
-                return range == 0x1000 ? true : EraseData(action, connectionElement, receiveBuffer, 0x1000, range - 0x1000, SPI_FLASH_SECTOR_SIZE,
+                // When the area is exactly one sector, or its end is 0, there is nothing left to
+                // erase after the rewritten header.
+                return range <= 0x1000 ? true : EraseData(action, connectionElement, receiveBuffer, 0x1000, range - 0x1000, SPI_FLASH_SECTOR_SIZE,
                     new RangeProgressHandler(handler, percent, RESET_TIME_OUT_COMMAND_SEND_AGAIN_MILLISECOND), bodyName, engineering, ref messageFlag);
             }
         }
