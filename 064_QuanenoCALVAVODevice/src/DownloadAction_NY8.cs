@@ -77,7 +77,7 @@ namespace Quaneno.CALVAVO.Device
 						[DownloadStatus.InitialDevice] = ErrorCode.I0043,
 						[DownloadStatus.CompareProgram] = ErrorCode.I0044,
 					};
-					InSystemProgramingConfigure configure = new InSystemProgramingConfigure(cancellationToken)
+					InSystemProgramingConfigure configure = new InSystemProgramingConfigure(Connection.CancellationTokenSource.Token)
 					{
 						Offline = !Project.MultiTimeProgramble.Program.Value,
 						Protect = Project.MultiTimeProgramble.Protect.Value,
