@@ -333,9 +333,9 @@ namespace Quaneno.QCode.Compiler
                         else
                             body = MaskRomManager.GetBody(bodyName);
 
-                        // Find returns null when no IBodyFilter is registered, so reading Item2
-                        // then throws and the catch reports the file as unopenable.
-                        var serviceInstance = (IBodyFilter)config.ServiceInstance.Find(o => o.Item1 == typeof(IBodyFilter)).Item2;
+                        // Find returns null when no IBodyFilter is registered, so the filter
+                        // is then null as well.
+                        var serviceInstance = (IBodyFilter)config.ServiceInstance.Find(o => o.Item1 == typeof(IBodyFilter))?.Item2;
 
                         // A body the filter rejects is skipped and the scan goes on to later
                         // icbody lines.
