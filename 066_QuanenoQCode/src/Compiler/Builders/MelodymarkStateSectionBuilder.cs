@@ -45,7 +45,12 @@ namespace Quaneno.QCode.Compiler.Builders
 
 		private void buildEmptyStatement(BuildContext context, Statement stmt, QCodeElementCollection<IQCodeMarkState> collection)
 		{
-			var name = stmt.Children.OfType<IdentifierToken>().First();
+			var name = stmt.Children.OfType<IdentifierToken>().FirstOrDefault();
+			if (name == null)
+			{
+				context.AddError(stmt.Location, QCodeErrorId.PARSE_ERROR);
+				return;
+			}
 			// The first definition of a name wins; a later one in this section or anywhere in the
 			// model is reported and dropped.
 			if (context.Model.CheckLabelExists(name.Name) || collection.ContainsKey(name.Name))
