@@ -166,9 +166,14 @@ namespace Quaneno.QCode.Compiler.Builders
 			var state = this.CreateState(label.Location);
 			state.Name = label.Name;
 
-			// Keys here use OriginalText while assignments use Name, and there is no redefinition
-			// check.
-			collection.Add(label.OriginalText, state);
+			// Keys use Name as assignments do, with the same redefinition check.
+			if (context.Model.CheckLabelExists(label.Name) || collection.ContainsKey(label.Name))
+			{
+				context.AddError(label.Location, QCodeErrorId.REDEFINED_LABEL, label);
+				return;
+			}
+
+			collection.Add(label.Name, state);
 		}
 		/// <summary>文の構築
 		/// </summary>
