@@ -46,7 +46,12 @@ namespace Quaneno.QCode.Compiler.Builders
 
 		private void buildEmptyStatement(BuildContext context, Statement stmt, QCodeElementCollection<IQCodeMarkState> collection)
 		{
-			var name = stmt.Children.OfType<IdentifierToken>().First();
+			var name = stmt.Children.OfType<IdentifierToken>().FirstOrDefault();
+			if (name == null)
+			{
+				context.AddError(stmt.Location, QCodeErrorId.PARSE_ERROR);
+				return;
+			}
 			// A name already used anywhere in the program model, or earlier in this section, is
 			// rejected and the first definition wins.
 			if (context.Model.CheckLabelExists(name.Name) || collection.ContainsKey(name.Name))
