@@ -57,8 +57,12 @@ namespace Quaneno.QCode.Compiler.Builders
 			// On a failed conversion the converter reports the error itself and nothing is stored.
 			if (converter.TryConvertFrom(value, valLoc, ec, out optValue))
 			{
-				// Dictionary.Add throws on a second setting of the same option; a repeated option
-				// is not reported as an error.
+				// A repeated option is reported as an error and the first setting is kept.
+				if (this.mapping.ContainsKey(optId))
+				{
+					ec.Add(stmtLocation, QCodeErrorId.REDEFINED_OPTION, key);
+					return;
+				}
 				this.mapping.Add(optId, new QioOptionItem { Value = optValue, Location = valLoc });
 			}
 		}
