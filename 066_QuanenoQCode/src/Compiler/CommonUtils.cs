@@ -75,9 +75,7 @@ namespace Quaneno.QCode.Compiler
         {
             switch (me)
             {
-                // The 0.0625 base is truncated to 62, and FromInt has no case for 62 or 64.
-                // Converting TIMEBASE_0_0625 or TIMEBASE_0_064 to int and back therefore yields
-                // NOT_SET.
+                // The 0.0625 base is truncated to 62, which FromInt maps back to TIMEBASE_0_0625.
                 case ClockTimeBase.TIMEBASE_0_0625: return 62;
                 case ClockTimeBase.TIMEBASE_0_064: return 64;
                 case ClockTimeBase.TIMEBASE_0_125: return 125;
@@ -101,6 +99,8 @@ namespace Quaneno.QCode.Compiler
         {
             switch (value)
             {
+                case 62: return ClockTimeBase.TIMEBASE_0_0625;
+                case 64: return ClockTimeBase.TIMEBASE_0_064;
                 case 125: return ClockTimeBase.TIMEBASE_0_125;
                 case 128: return ClockTimeBase.TIMEBASE_0_128;
                 case 250: return ClockTimeBase.TIMEBASE_0_250;
@@ -111,7 +111,7 @@ namespace Quaneno.QCode.Compiler
                 case 2048: return ClockTimeBase.TIMEBASE_2_048;
                 case 4096: return ClockTimeBase.TIMEBASE_4_096;
             }
-            // Unmatched numbers, including 62, 64 and 0, map to NOT_SET.
+            // Unmatched numbers, including 0, map to NOT_SET.
             return ClockTimeBase.NOT_SET;
         }
         #endregion
