@@ -75,8 +75,8 @@ namespace Quaneno.QCode.Compiler
             var withdrawBitWidth = maxBitWidth == 4 ? 4 : 8;    // binary不会执行16位或32位的操作
             var regs = new List<Operand>();
             // regs keeps the order high result, low result, dividend, divisor, which the indexing
-            // below depends on. If ElevateTo returns null in the second branch, nothing is added,
-            // the indexes shift, and fewer than four entries can cause an out-of-range access.
+            // below depends on. If ElevateTo returns null in the second branch, no implementation
+            // is produced.
             foreach (var op in new[]{hiAdValue, loAdValue, lhs, rhs})
             {
                 // At 8 bits a plain 4-bit register is always replaced by an 8-bit temporary.
@@ -89,10 +89,11 @@ namespace Quaneno.QCode.Compiler
                        && !CheckOperandType(op, SymbolType.NUMBER))
                 {
                     var tmp = ElevateTo(withdrawBitWidth, op, nextIndex++, regRequester);
-                    if (tmp != null)
+                    if (tmp == null)
                     {
-                        regs.Add(tmp);
+                        return new IOperandCommand[0];
                     }
+                    regs.Add(tmp);
                 }
                 else
                 {
@@ -257,12 +258,12 @@ namespace Quaneno.QCode.Compiler
                         Lhs = new SingleVariableExpression { Op = operand },
                         Rhs = new SingleVariableExpression { Op = hiOperand },
                     });
-                    // This copy is placed before the division in the list.
-                    if (impl2 != null)
+                    // This copy is placed after the division in the list.
+                    if (impl2 != null && impl2.Any())
                     {
                         var implList = new List<IOperandCommand>();
-                        implList.AddRange(impl2);
                         implList.AddRange(impl1);
+                        implList.AddRange(impl2);
                         return implList;
                     }
                 }
