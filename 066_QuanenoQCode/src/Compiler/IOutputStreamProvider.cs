@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Compiler
         public Stream Open()
         {
             var path = Path.GetDirectoryName(_filename);
-            if (!Directory.Exists(path)) Directory.CreateDirectory(path);
+            if (!string.IsNullOrEmpty(path) && !Directory.Exists(path)) Directory.CreateDirectory(path);
             return new FileStream(_filename, FileMode.Create, FileAccess.ReadWrite);
         }
     }
