@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler
         public TextWriter Open()
         {
             var path = Path.GetDirectoryName(filename);
-            if (!Directory.Exists(path)) Directory.CreateDirectory(path);
+            if (!string.IsNullOrEmpty(path) && !Directory.Exists(path)) Directory.CreateDirectory(path);
             return new StreamWriter(filename, false, Encoding.Default);
         }
     }
