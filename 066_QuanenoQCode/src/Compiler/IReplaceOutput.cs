@@ -41,8 +41,7 @@ namespace Quaneno.QCode.Compiler
             var backFileName = $"{filename}~qc.bak";
             BackupFile(filename, backFileName);
 
-            // If the backup move failed silently, the file is still here and gets deleted without
-            // a backup.
+            // A failed backup move throws, so the file is normally gone by this point.
             if (!System.IO.File.Exists(filename)) 
               return;
 
@@ -60,7 +59,7 @@ namespace Quaneno.QCode.Compiler
             }
             catch
             {
-                // ignored
+                throw;
             }
         }
 
