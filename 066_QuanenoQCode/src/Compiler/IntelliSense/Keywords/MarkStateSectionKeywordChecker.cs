@@ -10,12 +10,24 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
     {
         private List<ITokenTypeChecker> checkers = new List<ITokenTypeChecker>();
 
+        private DeclarationNameTokenChecker declarationChecker = new DeclarationNameTokenChecker();
+
+        private IMaskRom body;
+
         public MarkStateSectionKeywordChecker()
         {
-            checkers.Add(new DeclarationNameTokenChecker());
+            checkers.Add(declarationChecker);
         }
 
-        public IMaskRom Body { get; set; }
+        public IMaskRom Body
+        {
+            get { return body; }
+            set
+            {
+                body = value;
+                declarationChecker.Body = value;
+            }
+        }
 
         public KeywordType GetKeywordType(string keyword)
         {
