@@ -28,10 +28,10 @@ namespace Quaneno.QCode.Compiler
                 return new IOperandCommand[0];
             }
             var rhsExp = rhs as IBinaryOperationExpression;
-            // The wider operand decides the working width; only widths from 5 to 7 choose 8-bit
-            // registers, and everything else, including 8, falls to 4 bits.
+            // The wider operand decides the working width; only widths from 5 to 8 choose 8-bit
+            // registers, and everything else falls to 4 bits.
             var targetBit = (rhsExp.Lhs.BitWidth > rhsExp.Rhs.BitWidth ? rhsExp.Lhs.BitWidth : rhsExp.Rhs.BitWidth);
-            if (targetBit < 8 && targetBit > 4)
+            if (targetBit <= 8 && targetBit > 4)
             {
                 targetBit = 8;
             }
