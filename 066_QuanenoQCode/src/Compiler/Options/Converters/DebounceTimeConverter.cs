@@ -15,9 +15,9 @@ namespace Quaneno.QCode.Compiler.Options.Converters
             var match = regex.Match(value);
             if (match.Success)
             {
-                // Replace is case sensitive, so an uppercase MS suffix stays and is passed to
+                // The unit is removed in any letter case before the value is passed to
                 // ParseInteger.
-                var t = StringUtils.ParseInteger(value.Replace("ms", "").Trim(), 1024);
+                var t = StringUtils.ParseInteger(Regex.Replace(value, "ms", "", RegexOptions.IgnoreCase).Trim(), 1024);
                 // Values above 16 round up to a multiple of 4; 17 gives 20 and 20 stays 20. Values
                 // up to 16 pass unchanged.
                 if (t > 16 && t % 4 != 0)
