@@ -89,9 +89,9 @@ namespace Quaneno.QCode.Compiler.Resources
             var success = new VixConvertResult(slot) { Success = true };
 
             // Splits the last 30 percent among the channels; integer division leaves a remainder,
-            // so progress may stop short of 100 until the final call, and zero channels throws
-            // DivideByZeroException.
-            int delta = 30 / labels.Count;
+            // so progress may stop short of 100 until the final call, and zero channels leaves it
+            // at 70 until then.
+            int delta = labels.Count == 0 ? 0 : 30 / labels.Count;
             int progress = 70;
             foreach (var label in labels)
             {
