@@ -30,11 +30,15 @@ namespace Quaneno.QCode.Compiler.Validators
             var opr = parameters.FirstOrDefault(o => o.Type == SymbolType.NUMBER);
             if(opr == null || !channels.Contains(opr.NumberValue))
             {
-               ret.Add(new CheckErrorItem()
+               var item = new CheckErrorItem()
                {
-                   Location = TextLocationUtil.Merge(parameters.First().Location, parameters.Last().Location),
                    ErrorCode = QCodeErrorId.INVALID_CHANNEL_OUT_OF_RANGE,
-               }.AddParameter(string.IsNullOrEmpty(Message)?string.Join(" | ", channels.Select(o => string.Format("Ch{0}", o))):Message));
+               };
+               if(parameters.Length > 0)
+               {
+                   item.Location = TextLocationUtil.Merge(parameters.First().Location, parameters.Last().Location);
+               }
+               ret.Add(item.AddParameter(string.IsNullOrEmpty(Message)?string.Join(" | ", channels.Select(o => string.Format("Ch{0}", o))):Message));
             }
             return ret;
         }
