@@ -28,11 +28,15 @@ namespace Quaneno.QCode.Compiler.Validators
 
             if (parameters.Length != count)
             {
-                ret.Add(new CheckErrorItem()
+                var item = new CheckErrorItem()
                 {
-                    Location = TextLocationUtil.Merge(parameters.First().Location, parameters.Last().Location),
                     ErrorCode = QCodeErrorId.INVALID_PARAMETER
-                }.AddParameter(string.Format("{0} operand(s)", count)));
+                };
+                if (parameters.Length > 0)
+                {
+                    item.Location = TextLocationUtil.Merge(parameters.First().Location, parameters.Last().Location);
+                }
+                ret.Add(item.AddParameter(string.Format("{0} operand(s)", count)));
             }
             return ret;
         }
