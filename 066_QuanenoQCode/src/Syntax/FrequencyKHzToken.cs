@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 using Quaneno.QCode.Compiler;
@@ -27,7 +28,7 @@ namespace Quaneno.QCode.Syntax
 				if (match.Groups[2].Success == true)
 				{
 					double value = 0;
-					if (double.TryParse(match.Groups[1].Value, out value) == true)
+					if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value) == true)
 					{
 						token.ValueInKHz = value;
 					}
