@@ -29,9 +29,9 @@ namespace Quaneno.QCode.Syntax
         public Location(ITextLocation start, ITextLocation end)
         {
             sLin = start.StartLine;
-            sCol = start.StartCol;
+            sCol = start.StartCol - 1;
             eLin = end.EndLine;
-            eCol = end.EndCol;
+            eCol = end.EndCol - 1;
         }
 
         public int StartLine
