@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Syntax
             if (index >= _elements.Count)
             {
                 _elements.Add(element);
-                _location = _location.Merge(element.Location);
+                _location = _location != Location.NO_LOCATION ? _location.Merge(element.Location) : element.Location;
             }
             else
             {
