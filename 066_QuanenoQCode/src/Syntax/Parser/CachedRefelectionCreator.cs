@@ -11,17 +11,18 @@ namespace Quaneno.QCode.Syntax.Parser
     class CachedRefelectionCreator : ISyntaxReflectionCreator
     {
         /// <summary>
-        /// CreateNode and CreateToken share this one map, so a type used by both gets whichever
-        /// constructor was looked up first.
+        /// CreateNode and CreateToken each keep their own map, so a type used by both gets the
+        /// constructor matching each call.
         /// </summary>
         private Dictionary<Type, ConstructorInfo> _cacheMap = new Dictionary<Type, ConstructorInfo>();
+        private Dictionary<Type, ConstructorInfo> _tokenCacheMap = new Dictionary<Type, ConstructorInfo>();
 
         public INode CreateNode(Type type)
         {
             ConstructorInfo info;
             if (!_cacheMap.TryGetValue(type, out info))
             {
-                info = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance, null, new Type[0], null);
+                info = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, new Type[0], null);
                 _cacheMap[type] = info;
             }
             if (info != null)
@@ -33,11 +34,11 @@ namespace Quaneno.QCode.Syntax.Parser
         public IToken CreateToken(Type type, string yytext, Location loc)
         {
             ConstructorInfo info;
-            if (!_cacheMap.TryGetValue(type, out info))
+            if (!_tokenCacheMap.TryGetValue(type, out info))
             {
                 info = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance, null,
                     new Type[] { typeof(string), typeof(Location) }, null);
-                _cacheMap[type] = info;
+                _tokenCacheMap[type] = info;
             }
             if (info != null)
                 return (IToken)info.Invoke(new object[] { yytext, loc });
