@@ -180,11 +180,11 @@ namespace  Quaneno.QCode.Syntax.Parser
 	    private static readonly string[] _LiteralNames = {
 		null, null, null, null, null, null, null, null, null, null, null, null, 
 		null, null, null, null, null, null, null, null, null, null, null, null, 
-		null, null, null, null, null, "'for'", "'if'", "'else'", "'step'", "'in'", 
-		"'do'", "'while'", null, null, "alias", "'@'", "','", "'..'", "':'", "'='", 
+		null, null, null, null, null, null, "'for'", "'if'", "'else'", "'step'", "'in'", 
+		"'do'", "'while'", null, null, null, "alias", "'@'", "','", "'..'", "':'", "'='", 
 		"'+'", "'-'", "'&'", "'|'", "'^'", "'!'", "'!='", "'>'", "'>='", "'<'", 
 		"'<='", "'?'", "'<<'", "'>>'", "'*'", "'/'", "'%'", "'+='", "'-='", "'++'", 
-		"'--'", "'{'", "'}'", "'['", "']'"
+		"'--'", "'{'", "'}'", "'('", "')'", "'['", "']'"
 	};
 	    private static readonly string[] _SymbolicNames = {
 		null, "OPTION_V30", "OPTION_V45", "OPTION_FD", "OPTION_PW", "OPTION_PS", 
