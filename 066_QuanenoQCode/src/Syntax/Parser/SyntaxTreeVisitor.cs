@@ -1504,7 +1504,7 @@ namespace Quaneno.QCode.Syntax.Parser
             // option_value(0) is handled above. funcIndex points at the value after the separator:
             // ADD(i-1) is followed by option_value(i). All the ADD pairs are read first, then all
             // the COMMA pairs, and the count carries on from the ADD loop. For example, "a+b,c"
-            // gives ADD(0) then value 1, and COMMA(1) then value 2.
+            // gives ADD(0) then value 1, and COMMA(0) then value 2.
             int funcIndex = 1;
             ITerminalNode funcNode;
             while ((funcNode = context.ADD(funcIndex - 1)) != null)
@@ -1524,9 +1524,10 @@ namespace Quaneno.QCode.Syntax.Parser
                 funcIndex++;
             }
 
-            // The COMMA index carries on from funcIndex, not from zero. So a comma only counts if
-            // there are at least as many commas as ADD separators before it.
-            while ((funcNode = context.COMMA(funcIndex - 1)) != null)
+            // The COMMA tokens are counted from zero, while the value index carries on from
+            // funcIndex.
+            int commaIndex = 0;
+            while ((funcNode = context.COMMA(commaIndex)) != null)
             {
                 optionValues.AppendChildren(VisitTerminal(funcNode));
 
@@ -1541,6 +1542,7 @@ namespace Quaneno.QCode.Syntax.Parser
                 }
 
                 funcIndex++;
+                commaIndex++;
             }
 
             return optionValues;
