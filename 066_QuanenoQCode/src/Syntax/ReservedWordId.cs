@@ -52,10 +52,10 @@ namespace Quaneno.QCode.Syntax
         [KeyWord("FD", SectionId.PATH_LIKE)]
         FD,
         /// <summary>
-        /// The spelling here is the one attribute text that differs from the member name beyond
-        /// case and separators. Scripts must use the spelling as it is written in the attribute.
+        /// The spelling here matches the member name apart from case. Scripts must use the
+        /// spelling as it is written in the attribute.
         /// </summary>
-        [KeyWord("Rrame", SectionId.OPTION)]
+        [KeyWord("Frame", SectionId.OPTION)]
         FRAME,
         [KeyWord("FrameRate", SectionId.OPTION)]
         FRAME_RATE,
