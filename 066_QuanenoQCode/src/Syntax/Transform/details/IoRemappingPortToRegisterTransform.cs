@@ -16,6 +16,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
     {
         private ITemporaryRegisterService tmpRegService;
         private ParserRuleContext current_switch_context = null;
+        private List<ITemporaryRegister> switch_registers = new List<ITemporaryRegister>();
 
         public IoRemappingPortToRegisterTransform(ITemporaryRegisterService tmpRegService)
         {
@@ -85,6 +86,9 @@ namespace Quaneno.QCode.Syntax.Transform.details
 
         public override void ExitCmd_switch(QCodeParser.Cmd_switchContext context)
         {
+            foreach (var tr in this.switch_registers)
+                tr.Release();
+            this.switch_registers.Clear();
             this.current_switch_context = null;
         }
 
@@ -93,7 +97,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             var idp = context.id_port();
 
             if (idp.PORT() != null)
-                this.TransformDataInputPortToTemporaryRegister(idp, this.current_switch_context).Release();
+                this.switch_registers.Add(this.TransformDataInputPortToTemporaryRegister(idp, this.current_switch_context));
         }
 
         public override void EnterSwitch_cond_id_port_mask(QCodeParser.Switch_cond_id_port_maskContext context)
@@ -101,7 +105,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             var idp = context.id_port();
 
             if (idp.PORT() != null)
-                this.TransformDataInputPortToTemporaryRegister(idp, this.current_switch_context).Release();
+                this.switch_registers.Add(this.TransformDataInputPortToTemporaryRegister(idp, this.current_switch_context));
         }
 
         /// <summary>
