@@ -86,6 +86,8 @@ namespace Quaneno.QCode.Syntax.Transform.details
 
                     Rewriter.Delete(startTokenIndex, context.Stop.TokenIndex);
                 }
+                else
+                    Rewriter.Delete(context.Start.TokenIndex, context.Stop.TokenIndex);
             }
         }
 
