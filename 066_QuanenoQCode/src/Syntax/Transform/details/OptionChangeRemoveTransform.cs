@@ -52,8 +52,8 @@ namespace Quaneno.QCode.Syntax.Transform.details {
                 // Removal deletes from the key to the last hidden token after the value, taking
                 // its trailing whitespace and line break with it.
                 var hiddens = Tokens.GetHiddenTokensToRight(valueConext.Stop.TokenIndex);
-                // Last() throws when no hidden token follows the value, as at the end of input.
-                Rewriter.Replace(keyNode.Symbol, hiddens.Last(), "");
+                // When no hidden token follows the value, as at the end of input, removal ends at the value.
+                Rewriter.Replace(keyNode.Symbol, hiddens != null && hiddens.Count > 0 ? hiddens.Last() : valueConext.Stop, "");
             }
         }
     }
