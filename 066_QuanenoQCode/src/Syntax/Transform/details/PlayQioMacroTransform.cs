@@ -265,7 +265,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
             {
                 sb.AppendFormat("{0}={1}, ", qio.VarNameQioChannel, macro.Channel);
             }
-            else
+            else if (outputStates.Count > 0)
             {
                 sb.AppendFormat("{0}={1}?{{",qio.VarNameQioChannel, macro.Channel);
             }
@@ -287,7 +287,7 @@ namespace Quaneno.QCode.Syntax.Transform.details
                 sb.Append("}, ");
             }
             // Only the unmapped branch opened an outer "?{" block that now needs closing.
-            if (!hasVoiceQioMapping)
+            if (!hasVoiceQioMapping && outputStates.Count > 0)
             {
                 sb.Remove(sb.Length - 2, 1);
                 sb.Append("}, ");
