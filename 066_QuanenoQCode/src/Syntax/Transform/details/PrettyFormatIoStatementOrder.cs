@@ -39,8 +39,8 @@ namespace Quaneno.QCode.Syntax.Transform.details
         }
 
         /// <summary>
-        /// The collected statements are not cleared here, so a second IO section in the same file
-        /// would reuse the first section's statements.
+        /// The collected statements are cleared here, so a second IO section in the same file
+        /// starts with only its own statements.
         /// </summary>
         public override void ExitIo_section(
                            [NotNull] QCodeParser.Io_sectionContext context) {
@@ -56,6 +56,11 @@ namespace Quaneno.QCode.Syntax.Transform.details
             // Replaces the whole span from the first statement to the last one, so any comments
             // lying between statements are dropped.
             Rewriter.Replace(start, stop, getContent());
+
+            pinContexts.Clear();
+            inputRContext = null;
+            matrixContext = null;
+            inputRContext2.Clear();
 
         }
 
