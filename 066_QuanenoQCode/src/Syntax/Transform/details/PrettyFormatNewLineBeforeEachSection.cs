@@ -94,6 +94,8 @@ namespace Quaneno.QCode.Syntax.Transform.details {
                 firstTokenInWS--;
             }
             firstTokenInWS++;
+            if (firstTokenInWS == hidden.Count)
+                return;
             
             // The whole run becomes two line breaks, so any number of blank lines collapses into a
             // single one.
