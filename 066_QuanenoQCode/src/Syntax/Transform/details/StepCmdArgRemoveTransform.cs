@@ -84,9 +84,16 @@ namespace Quaneno.QCode.Syntax.Transform.details
             {
                 // The first argument has no comma before it, so the comma after it is removed
                 // instead.
+                // A colon right after the first token (a register pair) keeps the special case
+                // below; otherwise the comma is looked for after the whole argument.
                 int commaIndex = arg.Start.TokenIndex + 1;
                 IToken nextToken;
                 while ((nextToken = Tokens.Get(commaIndex)).Channel != Lexer.DefaultTokenChannel) commaIndex++;
+                if (nextToken.Type != QCodeLexer.COLON)
+                {
+                    commaIndex = arg.Stop.TokenIndex + 1;
+                    while ((nextToken = Tokens.Get(commaIndex)).Channel != Lexer.DefaultTokenChannel) commaIndex++;
+                }
                 if (nextToken.Type == QCodeLexer.COMMA)
                 {
                     Rewriter.Delete(arg.Start, nextToken);
