@@ -42,7 +42,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.AssignStepCreators
                     {
                         return new StepVarAssign(node.Location
                             , query.Operand
-                            , new Operand("pacm") { Type = SymbolType.Reserved, Location = keyword.Location });
+                            , new Operand("pcm") { Type = SymbolType.Reserved, Location = keyword.Location });
                     }
                 case ReservedWordId.Oib:
                     {
