@@ -41,10 +41,9 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators
                 return false;
            
             var finalOPType = StepCreatorUtil.ConvertToOpType(binaryCondition.Id);
-            // An unmapped operator returns true with a null step, so the node counts as handled
-            // without producing a step.
+            // An unmapped operator is refused so that another creator can try.
             if (finalOPType == null)
-                return true;
+                return false;
 
             // create and build the step
             var op1 = StepCreatorUtil.CreateOperand(priEx1);
