@@ -44,8 +44,13 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
             foreach(var stmt in section.Statements)
             {
                 // The cast is "as", so a statement that is not an assignment gives null here and
-                // the next line dereferences it.
+                // is reported as invalid.
                 var assignStmt = stmt as ExpressionAssignStatement;
+                if (assignStmt == null)
+                {
+                    context.AddError(((Node)(object)stmt).Location, QCodeErrorId.ERR_INVALID_STATEMENT);
+                    continue;
+                }
                 ReservedWordToken target = ((Node)assignStmt).Children.OfType<ReservedWordToken>().FirstOrDefault();
                 PinToken targetPin = ((Node)assignStmt).Children.OfType<PinToken>().FirstOrDefault();
                 // Reserved words are checked before pins, so a statement holding both is treated
@@ -341,10 +346,10 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
                 return;
             }
 
-            // First() throws rather than giving null when no array is present, so the null check
-            // below only matters if the arrays are null themselves.
-            ArrayExpression lhs = bExpr.Expressions.OfType<ArrayExpression>().First();
-            ArrayExpression rhs = bExpr.Expressions.OfType<ArrayExpression>().Last();
+            // FirstOrDefault() gives null when no array is present, so the null check below
+            // reports it.
+            ArrayExpression lhs = bExpr.Expressions.OfType<ArrayExpression>().FirstOrDefault();
+            ArrayExpression rhs = bExpr.Expressions.OfType<ArrayExpression>().LastOrDefault();
             if (lhs == null || rhs == null)
             {
                 context.AddError(((Node)assignStmt).Location, QCodeErrorId.ERR_INVALID_STATEMENT);
