@@ -70,6 +70,8 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
                             }
                             if (pin.OutputMode==PinOutputMode.Strong){
                                 maskpin.LargeSink=OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         }
                     }else if (pin.Mode == PinMode.RESET) {
