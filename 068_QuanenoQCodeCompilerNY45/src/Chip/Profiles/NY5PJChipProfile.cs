@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles
                         else if (pin.InputMode == PinInputMode.PIM_PULLUP_NMOS_SCHMITT)
                         {
                             pinCfg.Type = MicronPinType.NmosOutput0or0z;
-                            pinCfg.InputType = MicronPinInputType.Floating;
+                            pinCfg.InputType = MicronPinInputType.PullHigh;
                             if (pin.OutputMode == PinOutputMode.POM_NMOS_SINK)
                             {
                                 pinCfg.LargeSink = OptionSwitch.Enable;
