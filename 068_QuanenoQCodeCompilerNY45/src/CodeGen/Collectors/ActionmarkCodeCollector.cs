@@ -182,7 +182,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
             {
                 // The same choice applies to all states. For example, one state with path 17 makes
                 // every state use two levels.
-                code.AddRange(singleStateCodes(state, provider, maxPathNumber > 16));
+                code.AddRange(singleStateCodes(state, provider, maxPathNumber > 15));
             }
 
             return code;
