@@ -112,11 +112,11 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
         }
 
         /// <summary>
-        /// CMD captures "#include" or "includata"; because of the alternation, "includata" matches
-        /// without a leading '#'. The file name may not contain quotes, and an optional trailing
+        /// CMD captures "#include" or "includata"; "includata" matches with or without a
+        /// leading '#'. The file name may not contain quotes, and an optional trailing
         /// ';' comment is allowed.
         /// </summary>
-        static Regex includeStmtRegex = new Regex(@"^(?<CMD>#(include)|(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
+        static Regex includeStmtRegex = new Regex(@"^(?<CMD>#(include)|#?(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
         public static INyasmCode ConvertLine(string line, IServiceProvider provider)
         {
             var svc = provider.GetService<IFindUserFileService>();
