@@ -186,14 +186,14 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 
     public virtual IEnumerable<INyasmDefinition> GetDefinitions_ResumeD( IProgramConfig config, IOptionService options )
     {
-      // A plain pause on a channel that also has a delay brings in the shared resume routine.
-      // GetDefinitions_PauseD makes the same test.
+      // A plain resume on a channel that also has a delay brings in the shared resume routine.
+      // GetDefinitions_PauseD makes the matching test with pause flags.
       if ( config.hasResumeD1 ||
            config.hasResumeD2 ||
            config.hasResumeD3 ||
-           ( config.hasPause1 && config.hasFgDelay ) ||
-           ( config.hasPause2 && config.hasBg1Delay ) ||
-           ( config.hasPause3 && config.hasBg2Delay )
+           ( config.hasResume1 && config.hasFgDelay ) ||
+           ( config.hasResume2 && config.hasBg1Delay ) ||
+           ( config.hasResume3 && config.hasBg2Delay )
       )
         yield return new NyasmDefinition { Name = "ResumeD_Function" };
 
