@@ -474,8 +474,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                         }
                     }
 
-                    // This suffix is appended again on every pass of the channel loop, so the name
-                    // keeps growing with each channel.
+                }
+
+                    // The state suffix is appended once, after every channel has been spelled.
                     switch ((ExtensionStateType)state.Name)
                     {
                         case ExtensionStateType.XBxGPIO:
@@ -514,9 +515,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                         default:
                             break;
                     }
-                    // One definition is yielded per channel value, each holding the name
-                    // accumulated so far. _qio is the last port name from the loop above, or "" if
-                    // there were no Qios.
+                    // One definition is yielded per state, holding the complete name. _qio is the
+                    // last port name from the loop above, or "" if there were no Qios.
                     yield return new NyasmDefinition { Name = (mixin_name.Length < 16 ? mixin_name.Substring(0) : mixin_name.Substring(0, 16)), Value = new NyasmSymbolExpression(_qio) };
                     if (is_special_hook)
                     {
@@ -525,7 +525,6 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                         yield return new NyasmDefinition { Name = (mixin_name.Length < 16 ? mixin_name.Substring(0) : mixin_name.Substring(0, 16)).ToUpper(), Value = new NyasmSymbolExpression(_qio + "-xbxGpio") };
                         is_special_hook = false;
                     }
-                }
             }
         }
 
@@ -704,7 +703,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
         private IEnumerable<INyasmDefinition> internalOffPctClearPlayMF(IProgramConfig config)
         {
             // OFF,PCT,CLEAR,PLAY-MF
-            yield return new NyasmDefinition { Name = "OFF", Value = new NyasmNumberExpression(config.HardwareVersion == QCodeHardwareVersion.NY4 ? 253 : 202) };
+            yield return new NyasmDefinition { Name = "OFF", Value = new NyasmNumberExpression(config.HardwareVersion == QCodeHardwareVersion.NY4 ? 253 : 203) };
             yield return new NyasmDefinition { Name = "PCT", Value = new NyasmNumberExpression(config.HardwareVersion == QCodeHardwareVersion.NY4 ? 255 : 205) };
             yield return new NyasmDefinition { Name = "CLEAR", Value = new NyasmNumberExpression(config.HardwareVersion == QCodeHardwareVersion.NY4 ? 254 : 204) };
             yield return new NyasmDefinition { Name = "PLAY-MF", Value = new NyasmNumberExpression(config.HardwareVersion == QCodeHardwareVersion.NY4 ? 252 : 202) };
