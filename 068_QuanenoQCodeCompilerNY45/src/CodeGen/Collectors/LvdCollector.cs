@@ -194,12 +194,12 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 
         private void collectEmptyPath(PathInfo info)
         {
-            // Stub that only jumps back to @@main, keeping the L_QCP_LVD label defined for code
+            // Stub that only jumps to its ReturnLabel, keeping the L_QCP_LVD label defined for code
             // that jumps to it.
             routines.Add(new NyasmCodeCollection()
                 .AddCode(new NyasmLabel(info.AsmLabel))
                 .AddCode(NyasmBeginGroupCode.Instance)
-                .AddCode(new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression("@@main")))
+                .AddCode(new NyasmCommand(AsmCommandNY45.XJMP, CodegenHelper.AsExpression(info.ReturnLabel)))
                 .AddCode(NyasmEndGroupCode.Instance)
                 .AddCode(NyasmLineSeparator.Instance));
         }
