@@ -169,7 +169,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                     }
                     else
                     {
-                        nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression("@@PLAYV_R2_0_0_0")));
+                        nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression(string.Format("@@PLAYV_R2_{0}_{1}_{2}", v3.Key, v2.Key, v2.Value.First().Key))));
                     }
                     nasms.AddCode(NyasmLineSeparator.Instance);
                 }
@@ -197,7 +197,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                 }
                 else
                 {
-                    nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression("@@PLAYV_R2_0_0")));
+                    nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression(string.Format("@@PLAYV_R2_{0}_{1}", v3.Key, v3.Value.First().Key))));
                 }
                 nasms.AddCode(NyasmLineSeparator.Instance);
             }
@@ -217,7 +217,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
             }
             else
             {
-                nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression("@@PLAYV_R2_0")));
+                nasms.AddCode(new NyasmCommand(AsmCommandNY45.XJMPMAIN, CodegenHelper.AsExpression(count == 1 ? string.Format("@@PLAYV_R2_{0}", pvs.First().Key) : "@@CHECK_PLAYVS_R_RET")));
             }
 
             nasms.AddCode(NyasmLineSeparator.Instance);
