@@ -65,9 +65,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
             paValue = pa.PAInitial;
             pbValue = pa.PBInitial;
 
-            // The guard tests "PA_initial" while the body loads "PA_Initial"; symbol case decides
+            // The guard tests "PA_Initial" and the body loads "PA_Initial"; symbol case decides
             // whether the fallback value is used.
-            this.brg.OutputDirective("ifdef PA_initial");
+            this.brg.OutputDirective("ifdef PA_Initial");
             this.brg.OutputCommand(AsmCommandNY45.MVLA, "PA_Initial");
             this.brg.OutputDirective("else");
             // The collected value is emitted only when the assembly source does not define the
