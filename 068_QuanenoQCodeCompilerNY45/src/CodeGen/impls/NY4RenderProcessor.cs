@@ -724,7 +724,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 				brg.OutputDirective("#define StopBG1_Delay_Function");
 			}
 			if (prog.hasStopDelay ||
-				(prog.hasBg1Delay && (prog.hasBg2PlayV || prog.hasBg2PlayVR1 || prog.hasBg2PlayVR2 || prog.hasBg2PlayVR3 || prog.hasBg2PlayVS || prog.hasBg2MultiPlayV)))
+				(prog.hasBg2Delay && (prog.hasBg2PlayV || prog.hasBg2PlayVR1 || prog.hasBg2PlayVR2 || prog.hasBg2PlayVR3 || prog.hasBg2PlayVS || prog.hasBg2MultiPlayV)))
 			{
 				brg.OutputDirective("#define StopBG2_Delay_Function");
 			}
