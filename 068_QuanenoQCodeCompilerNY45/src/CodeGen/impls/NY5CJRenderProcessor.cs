@@ -416,7 +416,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     countptr = 0;
 
                     var sreglist = new List<String>();
-                    foreach (var melodyState in melodystatus.MELODYSTATEPTR.Where(kvp => countptr < MelodyMarkStateNum))
+                    foreach (var melodyState in melodystatus.MELODYSTATEPTR.Where(kvp => countptr <= MelodyMarkStateNum))
                     {
                         if (countptr%16 == 0)
                         {
@@ -1065,11 +1065,11 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     }
                     else
                     {
-                        // The single-child shortcut here targets @@PLAYT_R_0_0_0 whatever the
-                        // current keys are.
+                        // The single-child shortcut here targets the sole child of the current
+                        // group.
                         brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
                                           String.Format("@@PLAYT_R_{0}_{1}_{2}",
-                                                        0, 0, 0));
+                                                        pair.Key, pair2.Key, pair2.Value.Keys.First()));
                     }
                     brg.OutputBlankLine();
                 }
@@ -1097,7 +1097,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 else
                 {
                     brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
-                                      String.Format("@@PLAYT_R_{0}_{1}", 0, 0));
+                                      String.Format("@@PLAYT_R_{0}_{1}", pair.Key, pair.Value.Keys.First()));
                 }
                 brg.OutputBlankLine();
             }
