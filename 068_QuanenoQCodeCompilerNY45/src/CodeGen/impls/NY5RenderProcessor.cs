@@ -468,7 +468,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     countptr = 0;
                     var menus = new List<string>();
 
-                    foreach (var entry in status.MELODYSTATEPTR.Where(kvp => countptr < MelodyMarkStateNum))
+                    foreach (var entry in status.MELODYSTATEPTR.Where(kvp => countptr <= MelodyMarkStateNum))
                     {
                         if (countptr % 16 == 0)
                         {
@@ -1127,7 +1127,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                         brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
                     }
                     else
-                        brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{0}_{0}_{0}");
+                        brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{kv.Key}_{kv2.Key}_{kv2.Value.Keys.First()}");
 
                     brg.OutputBlankLine();
                 }
