@@ -193,7 +193,7 @@ namespace Quaneno.QCode.Compiler.NY45.IOPinMappings
             }
             else if (usage == NY45SpecialUsage.OSCILLATOR)
             {
-                return PinName.Get(MicronPort.P3, 2);
+                return PinName.Get(MicronPort.P3, 3);
             }
 
             return null;
