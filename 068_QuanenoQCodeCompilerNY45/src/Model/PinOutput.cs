@@ -195,9 +195,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model
             // added per file lacking the signal.
             foreach (var f in vioFileService.AllVioFiles.Where(o => o.Item2.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.VioAction2)))
             {
-                // A file also passes if any of its labels has a name equal to its own label text,
+                // A file passes only if one of its labels equals the signal,
                 // ignoring case.
-                if (!f.Item2.Labels.Any(o => string.Compare(o.Label, vioSignal, true) == 0 || string.Compare(o.Name, o.Label, true) == 0))
+                if (!f.Item2.Labels.Any(o => string.Compare(o.Label, vioSignal, true) == 0))
                 {
                     ec.Add(this.Location, QCodeErrorId.E138_ActionMustBeUsed, vioSignal, f.Item1);
                 }
