@@ -635,7 +635,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model
             // only records that at least one matched.
             bool hasRiff = false;
             foreach (var voice in this.VoiceFiles.Cast<KeyValuePair<string, IQCodeVoiceFile>>()
-                .Where(vf => vf.Value.FileType != QCodeVoiceFileType.RIFF))
+                .Where(vf => vf.Value.FileType == QCodeVoiceFileType.RIFF))
             {
                 hasRiff = true;
             }
@@ -805,7 +805,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model
             // in lower case. The registerMap keys must therefore be stored in lower case.
             registerName = registerName.ToLower();
 
-            Regex generalRegexp = new Regex(@"[Rr][0-9]+");
+            Regex generalRegexp = new Regex(@"^[Rr][0-9]+$");
             Regex semiGeneralRegexp = new Regex(@"[Xx][0-9]+[HhLl]");
 
             if (generalRegexp.IsMatch(registerName))
