@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
         public StepBgDecorator(Step target, BgSpec bg)
         {
-            this.targetStep = target;
+            this.Target = target;
             this.Bg1 = bg.Bg1;
             this.Bg2 = bg.Bg2;
 
