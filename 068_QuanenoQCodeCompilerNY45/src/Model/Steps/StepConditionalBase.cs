@@ -198,7 +198,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 #region macro call
                 QCodeMacro macro = serviceMacro.GetMacro(TruePath.Text);
                 // CurrentId is the id that StepMacro.codegen most recently gave this macro.
-                // Reusing it makes these labels match the expansion currently being generated.
+                // Reusing it makes the endless label match the expansion currently being generated.
                 int id = macro.CurrentId;
                 bool isEndlessCallback = false;
                 // The step sits inside the same macro it targets. Expanding it again would recurse
@@ -210,8 +210,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 // The format must stay identical to labelMacro in StepMacro.codegen, for example
                 // macro "beep" with id 3 gives "@@MACRObeep_LABEL3".
                 string endless_label = string.Format("@@MACRO{0}_LABEL{1}", TruePath.Text, id); // endless
-                string macro_start_label = string.Format("@@MACRO_{0}_START_{1}", TruePath.Text, id);
-                string macro_end_label = string.Format("@@MACRO_{0}_END_{1}", TruePath.Text, id);
+                int labelSeq = StepIdCounter.GetId();
+                string macro_start_label = string.Format("@@MACRO_{0}_START_{1}_{2}", TruePath.Text, id, labelSeq);
+                string macro_end_label = string.Format("@@MACRO_{0}_END_{1}_{2}", TruePath.Text, id, labelSeq);
 
                 var pp = new List<INyasmExpression>(param);
                 // The command branches to the inlined body's start label rather than to a named
@@ -565,8 +566,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 }
                 // Must match the label that StepMacro.codegen emits for this macro's CurrentId.
                 string endless_label = string.Format("@@MACRO{0}_LABEL{1}", FalsePath.Text, id); // endless
-                string macro_start_label = string.Format("@@MACRO_{0}_START_{1}", FalsePath.Text, id);
-                string macro_end_label = string.Format("@@MACRO_{0}_END_{1}", FalsePath.Text, id);
+                int labelSeq = StepIdCounter.GetId();
+                string macro_start_label = string.Format("@@MACRO_{0}_START_{1}_{2}", FalsePath.Text, id, labelSeq);
+                string macro_end_label = string.Format("@@MACRO_{0}_END_{1}_{2}", FalsePath.Text, id, labelSeq);
 
                 // Unlike codegenBody, no skip jump is emitted before the body, so the inlined
                 // steps run as the false branch's fall-through code.
