@@ -190,7 +190,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                     if (optionService.ChipFamily == Quaneno.Core.ChipFamily.EM78F6xxN)
                     {
                         rslt.
-                        AddCode(new NyasmCommand(AsmCommandNY45.MVAM, reg.AsExpression())).
+                        AddCode(new NyasmCommand(AsmCommandNY45.MVMA, reg.AsExpression())).
                         AddCode(new NyasmCommand(AsmCommandNY45.CAJNE, 0.AsExpression(), labelLoop.AsExpression()));
                     }
                     else
