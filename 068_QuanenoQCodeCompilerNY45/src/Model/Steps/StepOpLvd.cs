@@ -34,9 +34,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 ec.Add(Location, QCodeErrorId.CallbackNotSupported);
             }
             // Custom job validator
-            else if (!OptionSwitch.Enabled.Equals(optionService.GetValue(OptionId.LCD)))
+            else if (!OptionSwitch.Enabled.Equals(optionService.GetValue(OptionId.LVD)))
             {
-                ec.Add(Location, QCodeErrorId.UseCaseNotMatch, OptionId.LCD.QcText());
+                ec.Add(Location, QCodeErrorId.UseCaseNotMatch, OptionId.LVD.QcText());
             }
 
             operandValidator.validateOperand(ec, Operand);
