@@ -39,7 +39,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 // A pin the chip does not have is accepted only when its path is NO_CHANGE; any
                 // other value on a missing pin falls through to the normal output so its own
                 // validation can report it.
-                if (!io.Pins.Any(p => p.Port == pin.Port && p.Feet == pin.Feet) && tuple.Item2.Type == QCodeOutputStateValueType.NO_CHANGE) {
+                if (!io.Pins.Any(p => p.Port == pin.Port && p.Feet == pin.Feet) && tuple.Item2 != null && tuple.Item2.Type == QCodeOutputStateValueType.NO_CHANGE) {
                     OutputList.Add(this.createNonExistPinOutput(pin));
                 } else {
                     var path = tuple.Item2;
