@@ -36,7 +36,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
         public override void collectInformation(IServiceProvider provider) {
             base.collectInformation(provider);
-            provider.GetService<IOperandService>().findOperand(Op);
+            Op = provider.GetService<IOperandService>().findOperand(Op);
             // Each SET pin doubles the reachable values; e.g. two SET pins give 1 << 2 = 4 paths,
             // and none gives 1.
             maxPath = 1;
