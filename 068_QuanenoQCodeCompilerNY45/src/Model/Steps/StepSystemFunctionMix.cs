@@ -78,7 +78,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 // packing to be unique. For example, (1,1,2) becomes 0x112.
                 long ch = (ch0 << 8) + (ch1 << 4) + (ch2 << 0);// hex digits
                 if (ch == 0x002 || ch == 0x004 || ch == 0x112 || // 0_0_2 0_0_4 1_1_2
-                    ch == 0x202 || ch == 0x220 || ch == 0x400) // 2_0_2 2_2_0 4_0_0
+                    ch == 0x202 || ch == 0x220 || ch == 0x400 || ch == 0x110) // 2_0_2 2_2_0 4_0_0 1_1_0
                 {
                     // empty by purpose
                 }
