@@ -145,6 +145,12 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             if (op4 != null)
                 os.validateOperand(ec, op4);
 
+            if (speedOp1 != null)
+                os.validateOperand(ec, speedOp1);
+
+            if (speedOp2 != null)
+                os.validateOperand(ec, speedOp2);
+
 
             // Play operands are limited to 16 bits, the same rule as in R2.
             ParameterRules
