@@ -311,13 +311,13 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
             else if (FgPath is QCodeSubroutine)
             {
                 QCodeSubroutine sub = FgPath as QCodeSubroutine;
-                // A subroutine used in BG1 sets the BG1 flag, and the foreground flag is set only
-                // when it is not used in BG2, whether or not it is used in BG1.
+                // A subroutine can run in several paths, so each path it is used in gets its own
+                // flag.
                 if (sub.UsedInBg1)
                     refs.hasBg1WaitDN = true;
                 if (sub.UsedInBg2)
                     refs.hasBg2WaitDN = true;
-                else
+                if (sub.UsedInFg)
                     refs.hasFgWaitDN = true;
             }
             else
