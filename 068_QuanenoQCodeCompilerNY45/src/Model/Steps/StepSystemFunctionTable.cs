@@ -110,9 +110,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
 
 
-			// A constant row with a register column is rejected, so codegen picks the constant
+			// A constant index mixed with a register index is rejected, so codegen picks the constant
 			// form only when both indices are constants.
-			if (Row.Type == SymbolType.CONSTANT && Row.Type != Col.Type)
+			if ((Row.Type == SymbolType.CONSTANT || Col.Type == SymbolType.CONSTANT) && Row.Type != Col.Type)
 			{
 				ec.Add(Row.Location.Merge(Col.Location), QCodeErrorId.P482);
 			}
