@@ -91,9 +91,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 				ec.Add(Location, QCodeErrorId.P481);
 			}
 
-			// A constant row with a non-constant column is rejected so codegen never mixes the
+			// A constant index paired with a non-constant one is rejected so codegen never mixes the
 			// constant and register forms.
-			if (Row.Type == SymbolType.CONSTANT && Row.Type != Col.Type)
+			if ((Row.Type == SymbolType.CONSTANT || Col.Type == SymbolType.CONSTANT) && Row.Type != Col.Type)
 			{
 				ec.Add(Location, QCodeErrorId.P482);
 			}
