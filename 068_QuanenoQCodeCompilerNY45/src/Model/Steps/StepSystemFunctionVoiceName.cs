@@ -296,7 +296,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                         int delay = 15;
                                         // The mute time is divided as a whole number, so any
                                         // fraction of a unit is dropped before calcArgs sees it.
-                                        StepSystemFunctionDelay.calcArgs(block.MuteTimeInUs / 1000000, ref delay);
+                                        StepSystemFunctionDelay.calcArgs(block.MuteTimeInUs / 1000, ref delay);
                                         if (IsBg1)
                                         {
                                             collection.AddCode
@@ -382,8 +382,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                 {
                                     case VoiceSplitPartType.Mute:
                                         int delay = 15;
-                                        // For Nyw files the mute time is divided by 1000 rather
-                                        // than 1000000 before being passed to calcArgs. The
+                                        // For Nyw files, as for wav files, the mute time is
+                                        // divided by 1000 before being passed to calcArgs. The
                                         // division is a whole-number one, so remainders are
                                         // dropped.
                                         StepSystemFunctionDelay.calcArgs(block.MuteTimeInUs / 1000, ref delay);
