@@ -12,7 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
     /// </summary>
     internal class AssignPortToReg : AbstractSingleOperandAssignCommand
     {
-        protected override SymbolType RequiredTargetOpType => SymbolType.Assignment;
+        protected override SymbolType RequiredTargetOpType => SymbolType.Register;
 
         protected override SymbolType RequiredSourceOpType => SymbolType.Port;
 
