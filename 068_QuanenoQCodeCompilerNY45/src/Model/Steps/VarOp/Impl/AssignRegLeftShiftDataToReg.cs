@@ -15,9 +15,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
         public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Reg;
 
         /// <summary>
-        /// No initializer is given, so this keeps the default enum value.
+        /// The shift amount is a constant data operand.
         /// </summary>
-        public override SymbolType RequiredSourceOp2Type { get; }
+        public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Data;
 
         public override SymbolType RequiredTargetType { get; } = SymbolType.Reg;
 
