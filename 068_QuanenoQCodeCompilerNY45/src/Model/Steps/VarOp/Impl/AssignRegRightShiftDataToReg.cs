@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps.VarOp.Impl
         #region Overrides of AbstractCommutativeAssignCommand
 
         public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Reg;
-        public override SymbolType RequiredSourceOp2Type { get; }
+        public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Data;
 
         public override INyasmCode Codegen(IServiceProvider provider)
         {
