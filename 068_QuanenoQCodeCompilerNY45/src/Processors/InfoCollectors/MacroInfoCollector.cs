@@ -70,8 +70,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
             public override void VisitStep(IQCodeStep step)
             {
                 base.VisitStep(step);
-                // Steps that are not Step reach the handler as null.
-                Handler?.Invoke(step as Step);
+                // Steps that are not Step do not reach the handler.
+                var s = step as Step;
+                if (s != null)
+                    Handler?.Invoke(s);
             }
         }
     }
