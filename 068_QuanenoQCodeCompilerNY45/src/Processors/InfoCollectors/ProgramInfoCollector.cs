@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
                             // When the port changes but the pin is not the 3-to-0 step, the offset
                             // is 3 - previous feet + feet; for example feet 2 on one port then 1
                             // on the next adds 2.
-                            var diff = 3 - prevPin.Feet + pin.Feet;
+                            var diff = 3 - prevPin.Feet + pin.Feet + (pin.Port - prevPin.Port - 1) * 4;
                             endValor += diff;
                         }
                         else if (pin.Port != prevPin.Port && (pin.Port - prevPin.Port) > 1)
@@ -171,43 +171,43 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
             if(prog.QioCustom != null)
             {
                 var qio = prog.Context.ServiceProvider.GetService<IQioService>();
-                if (prog.maxQioChannel >= 0)
+                if (prog.maxQioChannel >= 0 && prog.maxQioChannel < 4)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortA, 0)
                         );
                 }
-                else if(prog.maxQioChannel >= 4)
+                else if(prog.maxQioChannel >= 4 && prog.maxQioChannel < 8)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortB, 0)
                         );
                 }
-                else if (prog.maxQioChannel >= 8)
+                else if (prog.maxQioChannel >= 8 && prog.maxQioChannel < 12)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortC, 0)
                         );
                 }
-                else if (prog.maxQioChannel >= 12)
+                else if (prog.maxQioChannel >= 12 && prog.maxQioChannel < 16)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortD, 0)
                         );
                 }
-                else if (prog.maxQioChannel >= 16)
+                else if (prog.maxQioChannel >= 16 && prog.maxQioChannel < 20)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortE, 0)
                         );
                 }
-                else if (prog.maxQioChannel >= 20)
+                else if (prog.maxQioChannel >= 20 && prog.maxQioChannel < 24)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortF, 0)
                         );
                 }
-                else if (prog.maxQioChannel >= 24)
+                else if (prog.maxQioChannel >= 24 && prog.maxQioChannel < 28)
                 {
                     qio.UseQioPin(
                         PinName.Get(MicronPort.PortG, 0)
