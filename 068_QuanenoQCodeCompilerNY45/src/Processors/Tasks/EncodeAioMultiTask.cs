@@ -61,7 +61,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Tasks
             var src = new MultiFileSource();
 
             // Only items with output take part. Matching by label ignores case, and one unknown
-            // label ends the whole task with no progress message or error.
+            // label ends the whole task with a failure progress message.
             foreach (var item in source.Items.Where(item => item.HasOutput()))
             {
                 string fileLabel = item.VioFile.Text;
@@ -70,6 +70,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Tasks
 
                 if (vio == null)
                 {
+                    progress.ProgressChange(100, string.Format(messageProvider.GetMessage(QCodeLogId.VDX_CONVERT_FAIL), source.Label));
                     return;
                 }
 
