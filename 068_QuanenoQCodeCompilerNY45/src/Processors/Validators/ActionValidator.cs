@@ -204,13 +204,16 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             var locations = new List<ITextLocation>();
             foreach (var vdxPin in vdxService.VdxPins)
             {
-                // If no signals are found on any vdx pin the list stays empty and First will
-                // throw.
+                // If no signals are found on any vdx pin the list stays empty and nothing is
+                // reported.
                 locations.AddRange(vdxService.SignalsOnPin(vdxPin).Select(kvp => kvp.Item2));
             }
 
-            var firstLocation = locations.OrderBy(loc => loc.StartLine).First();
-            ec.Add(firstLocation, QCodeErrorId.E_VdxPinConflictWithAction);
+            var firstLocation = locations.OrderBy(loc => loc.StartLine).FirstOrDefault();
+            if (firstLocation != null)
+            {
+                ec.Add(firstLocation, QCodeErrorId.E_VdxPinConflictWithAction);
+            }
         }
 
         private interface IValidatePolicy
