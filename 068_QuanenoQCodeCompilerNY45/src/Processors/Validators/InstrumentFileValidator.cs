@@ -47,10 +47,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 			{
 				ec.Add(inst.Location, QCodeErrorId.E_InstrumentDefinitionInvalidLabel);
 			}
-			string text = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(inst.FileName).ToLower();
-			// Internal instruments need no file on disk; the existence check uses the name as
-			// written, not the resolved path.
-			if (!inst.FileName.Equals(inst.InternalFileName) && !File.Exists(inst.FileName))
+			string text = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(inst.FileName);
+			// Internal instruments need no file on disk; the existence check uses the resolved
+			// path.
+			if (!inst.FileName.Equals(inst.InternalFileName) && !File.Exists(text))
 			{
 				ec.Add(inst.Location, QCodeErrorId.E_InstrumentDefinitionFileNotExist, Path.GetFileName(inst.FileName));
 			}
@@ -62,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 					// see a set factor.
 					inst.Factor = VoiceEncodingFactor.Factor_1;
 				}
-				IEncodingResult encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(inst.FileName, false, false));
+				IEncodingResult encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(text, false, false));
 				if (encodingResult.Code == EncodingResultCode.WavInvalidRate)
 				{
 					ec.Add(inst.Location, QCodeErrorId.E_InstrumentInvalidInstrumentSampleRate);
