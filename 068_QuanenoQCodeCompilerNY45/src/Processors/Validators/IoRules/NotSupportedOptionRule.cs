@@ -374,6 +374,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules
                 }
 
                 var src = (node as ExpressionAssignStatement).Expression as BinaryOperatorExpression;
+                if (src == null)
+                {
+                    return;
+                }
                 var inputArray = src.Expressions.First() as ArrayExpression;
                 var outputArray = src.Expressions.Last() as ArrayExpression;
 
