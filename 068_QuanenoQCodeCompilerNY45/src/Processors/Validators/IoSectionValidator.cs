@@ -55,9 +55,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                     }
                 }
 
-                // Any resistor value on a pin outside NY3 is rejected, independent of the input
+                // Any resistor value on a pin outside NY3 and NY2 is rejected, independent of the input
                 // mode check above.
-                if (pinSetting.PullHighResistSetted && prog.Body.Family != ChipFamily.NY3)
+                if (pinSetting.PullHighResistSetted && prog.Body.Family != ChipFamily.NY3 &&
+                    prog.Option.ChipFamily != ChipFamily.NY2)
                     ec.Add(
                         IoValidateRuleHelper.FindReservedIdLocationOfPinStatement(iopinSetting, pin,
                             pinSetting.PullHighResist == PullHighR.Ohm370K ? ReservedWordId.PH_370K : ReservedWordId.PH_80K),
