@@ -39,11 +39,14 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 
             public void Visit(IEnumerable<Step> steps)
             {
-                // Depth counts nesting of Visit calls; the early return skips the decrement, which
-                // is harmless because that call adds nothing deeper.
+                // Depth counts nesting of Visit calls; the early return undoes its increment so
+                // later branches keep their full depth.
                 currentDepth++;
                 if (currentDepth > maxDepth)
+                {
+                    currentDepth--;
                     return;
+                }
 
                 foreach (var step in steps)
                 {
