@@ -19,7 +19,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.OptionRules
 		/// </summary>
 		private void checkOscillator(IErrorCollect ec, QCodeOption option)
 		{
-			if (option.IsOptionSet(OptionId.Osc))
+			if (option.IsOptionSet(OptionId.Osc) && option.IsOptionSet(OptionId.Body))
 			{
 				var value = (OscMode)option.GetValue(OptionId.Osc);
 				var supports = option.Body.Supports(HardwareFunction.RC_OSC);
