@@ -11,8 +11,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.OptionRules
     /// </summary>
     class NY4PackageTestModeValidateRule : IOptionValidateRule
     {
-        static PinName FIXED_INPUT_PIN = PinName.Get(MicronPort.P0, 0);
-        static PinName FIXED_OUTPUT_PIN = PinName.Get(MicronPort.P0, 1);
+        static PinName FIXED_INPUT_PIN = PinName.Get(MicronPort.P0, 1);
+        static PinName FIXED_OUTPUT_PIN = PinName.Get(MicronPort.P0, 0);
 
         readonly INY45IoInfo pinMapping;
 
@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.OptionRules
                     ec.Add(option.GetOptionLocation(OptionId.TestOutPin), QCodeErrorId.OPT_X_NEED_TO_ENABLE_Y, OptionId.TestMode.QcText());
                 }
 
-                // The same rule applies to the output pin, which must be the fixed P0 pin 1.
+                // The same rule applies to the output pin, which must be the fixed P0 pin 0.
                 if (option.GetValue(OptionId.TestOutPin) != FIXED_OUTPUT_PIN)
                 {
                     ec.Add(option.GetOptionLocation(OptionId.TestOutPin), QCodeErrorId.NY4_TO_MUST_USE_P0F0);
