@@ -42,8 +42,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
             }
             switch (sym.Type)
             {
-                // Memory symbols get the register check but createTempOperand throws for them,
-                // since only the user register types are handled there.
+                // Memory symbols get the register check; only the user register types are also
+                // validated as operands, since createTempOperand handles only those.
                 case SymbolType.SYM_SPECIAL_RMEM:
                 case SymbolType.SYM_SPECIAL_WMEM:
                 case SymbolType.SYM_USER_REG_G:
@@ -63,9 +63,12 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 ec.Add(sym.Location, QCodeErrorId.E0502, sym.RegisterValue);
             }
 
-            var opService = provider.GetService<IOperandService>();
-            var operand = createTempOperand(sym);
-            opService.validateOperand(ec, operand);
+            if (sym.Type == SymbolType.SYM_USER_REG_G || sym.Type == SymbolType.SYM_USER_REG_L)
+            {
+                var opService = provider.GetService<IOperandService>();
+                var operand = createTempOperand(sym);
+                opService.validateOperand(ec, operand);
+            }
         }
 
         /// <summary>
