@@ -142,9 +142,9 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter {
       var convertResultService = provider.GetService<IConvertResultService>();
       var vioService = provider.GetService<IVoiceFileService>();
       var mdb = provider.GetService<IMdbService>();
-      // This map is made relative to the source file's folder, unlike the action-file map, which
-      // uses the target's folder.
-      var projDir = Path.GetDirectoryName(config.SourceFileName);
+      // This map is made relative to the target file's folder, like the action-file map, since it
+      // is written into the target script.
+      var projDir = Path.GetDirectoryName(config.TargetFileName);
 
       var dic = new Dictionary<string, string>();
       // Every voice file is expected to have a result; a missing target name reaches
