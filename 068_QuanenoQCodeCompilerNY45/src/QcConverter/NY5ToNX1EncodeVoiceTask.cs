@@ -132,23 +132,23 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
                 // the target folder.
                 foreach (var part in result.Parts)
                 {
-                    // A path that was copied before keeps its original value on later parts and is
-                    // not rewritten.
-                    if (part.VoicePath != null && !allTargetFileName.Contains(part.VoicePath))
+                    // A path that was copied before is not copied again on later parts, but is
+                    // still rewritten.
+                    if (part.VoicePath != null)
                     {
                         // Parts keep their own file names, not the source's base name. Parts with
                         // the same file name from different folders overwrite each other.
                         var newFileName = Path.Combine(targetPath, Path.GetFileName(part.VoicePath));
-                        fs.FileCopy(part.VoicePath, newFileName, true);
-                        allTargetFileName.Add(part.VoicePath);
+                        if (allTargetFileName.Add(part.VoicePath) && allTargetFileName.Add(newFileName))
+                            fs.FileCopy(part.VoicePath, newFileName, true);
                         part.VoicePath = newFileName;
                     }
 
-                    if (part.VoiceSrcPath != null && !allTargetFileName.Contains(part.VoiceSrcPath))
+                    if (part.VoiceSrcPath != null)
                     {
                         var newFileName = Path.Combine(targetPath, Path.GetFileName(part.VoiceSrcPath));
-                        fs.FileCopy(part.VoiceSrcPath, newFileName, true);
-                        allTargetFileName.Add(part.VoiceSrcPath);
+                        if (allTargetFileName.Add(part.VoiceSrcPath) && allTargetFileName.Add(newFileName))
+                            fs.FileCopy(part.VoiceSrcPath, newFileName, true);
                         part.VoiceSrcPath = newFileName;
                     }
                 }
