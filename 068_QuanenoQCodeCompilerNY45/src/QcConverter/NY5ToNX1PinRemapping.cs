@@ -47,7 +47,8 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
                 avaiablePins = avaiablePins.Where(o => o != getNX1ResetPin(targetBody));
             }
 
-            // This count is taken before P1.0 to P1.5 are excluded, so it does not prove enough
+            avaiablePins = avaiablePins.Where(o => o.Port != MicronPort.P1 || o.Feet > 5);
+            // This count is taken after P1.0 to P1.5 are excluded, so it proves enough
             // pins remain for the loop below.
             if (avaiablePins.Count() < io.Pins.Count())
             {
@@ -55,19 +56,17 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
                 return;
             }
 
-            avaiablePins = avaiablePins.Where(o => o.Port != MicronPort.P1 || o.Feet > 5);
             int originalPinIndex = 0;
             int bestPinIndex = 0;
-            // The do/while runs once before checking the count, so a source with no pins still
-            // reads its first pin.
-            do
+            // The loop checks the count first, so a source with no pins maps nothing.
+            while (originalPinIndex < io.Pins.Count())
             {
                 PinName originalPin = io.Pins.ElementAt(originalPinIndex).Name;
                 PinName bestPin = PinName.Get(avaiablePins.ElementAt(bestPinIndex).Port, avaiablePins.ElementAt(bestPinIndex).Feet);
                 mapping[originalPin] = bestPin;
                 originalPinIndex++;
                 bestPinIndex++;
-            } while (originalPinIndex < io.Pins.Count());
+            }
         }
 
         public PinName GetRemappingPin(PinName originalPin)
