@@ -393,11 +393,21 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.ToIxbeZo
             var mountCounter = 0;
             var bodyPinIndex = 0;
 
-            // Pins are paired by position: the n-th source pin gets the n-th remaining target pin.
-            // The do-while runs at least once, so an empty source pin list would throw.
-            do 
+            // An IR TX or reset source pin goes to the target's matching pin when it has one.
+            // Other pins are paired by position: the n-th source pin gets the n-th remaining target pin.
+            while (mountCounter < io.Pins.Count())
             {
-                var originalPin = io.Pins.ElementAt(mountCounter).Name;
+                var sourcePin = io.Pins.ElementAt(mountCounter);
+                var originalPin = sourcePin.Name;
+                var specialPin = sourcePin == irTxPin ? getIrTxPin(targetBody) : (sourcePin == resetPin ? getResetPin(targetBody) : null);
+
+                if (specialPin != null)
+                {
+                    mapping[originalPin] = specialPin;
+                    ++mountCounter;
+                    continue;
+                }
+
                 var on = bodyPins.ElementAt(bodyPinIndex);
                 var newPin = PinName.Get(on.Port, on.Feet);
                 
@@ -405,7 +415,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter.ToIxbeZo
                 
                 ++mountCounter;
                 ++bodyPinIndex;
-            } while (mountCounter < io.Pins.Count());
+            }
         }
 
         /// <summary>
