@@ -18,16 +18,16 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 		public override bool Equals(object obj)
 		{
 			AbstractTelrevanConvertConfig abstractTelrevanConvertConfig = obj as AbstractTelrevanConvertConfig;
-			// The channel test only checks that this list has no channel missing from the other,
-			// so [1] equals [1,2] one way but not the other; order and duplicates are ignored.
-			return !(abstractTelrevanConvertConfig == null) && abstractTelrevanConvertConfig.Factor == this.Factor && !this.channels.Except(abstractTelrevanConvertConfig.GetUsedChannels()).Any<int>() && abstractTelrevanConvertConfig.MaskedChannel == this.MaskedChannel;
+			// The channel test checks that both lists hold the same set of channels;
+			// order and duplicates are ignored.
+			return !(abstractTelrevanConvertConfig == null) && abstractTelrevanConvertConfig.Factor == this.Factor && !this.channels.Except(abstractTelrevanConvertConfig.GetUsedChannels()).Any<int>() && !abstractTelrevanConvertConfig.GetUsedChannels().Except(this.channels).Any<int>() && abstractTelrevanConvertConfig.MaskedChannel == this.MaskedChannel;
 		}
 
 		public override int GetHashCode()
 		{
-			// The channel hash follows list order, so equal configs whose channels are listed
-			// differently can hash differently.
-			int hashCode = HashCodeHelper.GetHashCode(this.channels.Select((int o) => (object)o).ToArray<object>());
+			// The channel hash uses the distinct channels in sorted order, so equal configs
+			// hash alike however their channels are listed.
+			int hashCode = HashCodeHelper.GetHashCode(this.channels.Distinct<int>().OrderBy((int o) => o).Select((int o) => (object)o).ToArray<object>());
 			return HashCodeHelper.GetHashCode(new object[]
 			{
 				hashCode,
