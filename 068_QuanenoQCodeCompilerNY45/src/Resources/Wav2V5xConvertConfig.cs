@@ -5,8 +5,8 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 		public override bool Equals(object obj)
 		{
 			Wav2V5xConvertConfig wav2V5xConvertConfig = obj as Wav2V5xConvertConfig;
-			// Equality compares only the marks flag.
-			return !(wav2V5xConvertConfig == null) && wav2V5xConvertConfig.EnableMarks == this.EnableMarks;
+			// Equality compares the base settings and the marks flag.
+			return !(wav2V5xConvertConfig == null) && base.Equals(obj) && wav2V5xConvertConfig.EnableMarks == this.EnableMarks;
 		}
 
 		public override int GetHashCode()
