@@ -372,6 +372,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 					if (C_V_TIMBROR_READONLY.Any(o => string.Compare(value, o, true) == 0))
 					{
 						op.Type = SymbolType.BuiltinReadOnly;
+						op.RegisterValue = value;
 					}
 					else if (C_V_TIMBROR.Any(o => string.Compare(value, o, true) == 0))
 					{
@@ -424,6 +425,7 @@ namespace Quaneno.QCode.Compiler.NY45.Services.impls
 				else if (r_pm_state.IsMatch(value))
 				{
 					op.Type = SymbolType.BuiltinBit;
+					op.RegisterValue = value;
 				}
 			}
 
