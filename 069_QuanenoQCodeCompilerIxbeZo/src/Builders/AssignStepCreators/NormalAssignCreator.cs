@@ -54,7 +54,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                     Operand right_op = StepCreatorUtil.CreateOperand(rightkids[1]);
 
                     // Only multiply and divide have a pair-target form here. Any other operator
-                    // leaves step null but still returns true.
+                    // leaves step null and is declined.
                     if (e.Id == OperatorId.Multiply)
                     {
                         step = new StepVarOpPairMultiply(node.Location, ch, reg, left_op, right_op);
@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                         step = new StepVarOpPairDivide(node.Location, ch, reg, left_op, right_op);
                     }
 
-                    return true;
+                    return step != null;
                 }
                 
             }
@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                     Operand right_op = StepCreatorUtil.CreateOperand(rightkids[1]);
 
                     // Each supported operator maps to its own step. An operator not listed here
-                    // leaves step null while the method still reports success.
+                    // leaves step null and is declined.
                     if (e.Id == OperatorId.ShiftLeft)
                     {
                         step = new StepVarOpLeftShift(node.Location, lhs, left_op, right_op);
@@ -144,7 +144,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                         step = new StepVarOpMod(lhs, left_op, right_op);
                     }
                     
-                    return true;
+                    return step != null;
                 }
             }
            
