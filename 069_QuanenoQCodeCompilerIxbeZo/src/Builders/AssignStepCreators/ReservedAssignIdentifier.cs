@@ -183,9 +183,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                     }
             }
 
-            // Always returns true, even when the reserved word hit no case and step is still null.
-            // A caller cannot tell from the result alone.
-            return true;
+            // Returns false when the reserved word hit no case and step is still null.
+            // A caller can tell from the result alone.
+            return step != null;
 
         }
     }
