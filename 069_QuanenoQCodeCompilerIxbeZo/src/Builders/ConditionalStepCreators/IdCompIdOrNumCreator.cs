@@ -103,10 +103,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
             }
 
 
-            // When the operator is not a comparison, the method returns true but leaves step null.
+            // When the operator is not a comparison, the method returns false and leaves step null.
             var opType = StepCreatorUtil.ConvertToOpType(binaryExpr.Id);
             if (opType == null)
-                return true;
+                return false;
 
             var operand1 = StepCreatorUtil.CreateOperand(lhs);
             var operand2 = StepCreatorUtil.CreateOperand(rhs);
