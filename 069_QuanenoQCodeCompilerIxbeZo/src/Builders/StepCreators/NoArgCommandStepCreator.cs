@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
             // throws.
             if (_info == null)
                 _info = _type.GetConstructor(
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static |
+                    System.Reflection.BindingFlags.Instance |
                     System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new Type[0], null);
             return (IQCodeStep)_info.Invoke(new object[0]);
         }
