@@ -200,14 +200,15 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
                     // 2" sets only the type.
                     pwmout.TypeOp = StepCreatorUtil.CreateOperand(expr);
                     NextState = new EndState();
+                    return true;
                 }
                 else
                 {
                     return false;
                 }
 
-                // This overrides every NextState chosen above; a number followed by more arguments
-                // now goes to TypeState instead of EndState.
+                // This overrides every NextState chosen above except for a bare number, which has
+                // already returned with EndState.
                 if (isLast)
                     NextState = new EndState();
                 else
