@@ -11,11 +11,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
     static class AsmCodegenHelper
     {
         /// <summary>
-        /// The alternation splits as "#(include)" or "(includata)", so "includata" matches without
-        /// a leading '#', and the ^ and $ anchors do not apply to both branches equally; CMD keeps
-        /// the matched text as written.
+        /// The alternation splits as "#(include)" or "#?(includata)", so "includata" matches with or
+        /// without a leading '#'; CMD keeps the matched text as written.
         /// </summary>
-        static Regex includeStmtRegex = new Regex("^(?<CMD>#(include)|(includata))[ \t]*\\\"(?<FILE>[^\\\"]*)\\\"[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
+        static Regex includeStmtRegex = new Regex("^(?<CMD>#(include)|#?(includata))[ \t]*\\\"(?<FILE>[^\\\"]*)\\\"[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
         public static IEnumerable<Compiler.Model.QCodeAsm> GetAsmsAsMacro(IServiceProvider provider)
         {
             var service = provider.GetService<IAsmService>();
