@@ -178,11 +178,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
             var max = 0;
             foreach (var melodyMarkState in service.States)
             {
-                if (melodyMarkState.Paths.Any())
+                if (melodyMarkState.Paths.Any(o => !o.IsNoPath))
                 {
                     // Pairs each path with its 1-based slot number before dropping no-path slots,
-                    // so min and max are slot numbers. If a state has paths but every one is a
-                    // no-path, this sequence is empty and Max throws.
+                    // so min and max are slot numbers. A state whose paths are all no-paths is
+                    // skipped above, so this sequence is never empty here.
                     var xs = melodyMarkState.Paths.Select((o, i) => new Tuple<Int32, QCodeStatePath>(i + 1, o)).Where(o => !o.Item2.IsNoPath);
                     var xsMax = xs.Max(o => o.Item1);
                     var xsMin = xs.Min(o => o.Item1);
