@@ -179,10 +179,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
         {
             if (options.IsOptionSet(OptionId.RAMPDNDELAY))
             {
-                // An explicitly set RAMPDNDELAY value is emitted unchanged, without the
-                // milliseconds conversion or margin used for the computed value below.
+                // An explicitly set RAMPDNDELAY value is converted to milliseconds like the
+                // computed value below, but without its margin.
                 int delayInUs = (int)options.GetValue(OptionId.RAMPDNDELAY);
-                this.defs.Add(new NyasmDefinition { Name = "D_SYS_RampDnDelay", Value = CodegenHelper.AsExpression(delayInUs) });
+                this.defs.Add(new NyasmDefinition { Name = "D_SYS_RampDnDelay", Value = CodegenHelper.AsExpression((int) (delayInUs / 1000f)) });
                 return;
             }
 
