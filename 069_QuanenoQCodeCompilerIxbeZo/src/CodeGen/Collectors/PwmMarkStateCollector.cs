@@ -98,10 +98,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                 table.AddCode(new NyasmLabel(tableName));
                 foreach (var mark_state in pioMarkService.Items)
                 {
-                    // A mark state with fewer paths than this mark number writes no entry at all,
-                    // so sub-tables can differ in length.
+                    // A mark state with fewer paths than this mark number writes the placeholder
+                    // pair, so every sub-table has one entry per mark state.
                     if (num > mark_state.Paths.Count)
+                    {
+                        table.AddCode(new NyasmCommand(AsmCommand.DW, new INyasmExpression[] { 768.AsExpression(), 0.AsExpression() }));
                         continue;
+                    }
 
                     var path = mark_state.Paths[num - 1];
                     // Each real path becomes two words. The first is the thread selector shifted
