@@ -188,6 +188,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
                 // This directive closes the source; nothing written after it belongs to the
                 // assembly.
                 brg.OutputDirective("end");
+                progValue = 100;
             }
             catch (Exception e)
             {
@@ -195,9 +196,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
                 // written up to that point stays as it is.
                 Logger.Logger.Error(e.StackTrace);
                 prog.Messages.Add(Location.NO_LOCATION, QCodeErrorId.INTERNALCOMPILER_ERROR, e.StackTrace);
-                // Progress reads 100 on failure and 0 on success, and both report the succeeded
-                // message.
-                progValue = 100;
+                // Progress reads 100 with the succeeded message on success; a failure reports no
+                // progress.
+                return;
             }
 
             if (progress != null)
