@@ -340,7 +340,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model {
                 o => o.Item2.UserPlayMode.HasFlag(QCodeActionFile.ActionPlayMode.DIRECT_OUT));
             foreach (var ac in acs) {
                 if (!(ac.Item2.Labels.Where(o => String.Compare(o.Label, ln, true) == 0
-                    || String.Compare(o.Name, o.Label, true) == 0)).Any()) {
+                    || String.Compare(o.Name, ln, true) == 0)).Any()) {
                     ec.Add(Location, QCodeErrorId.SignalLabelNotFoundInActionFile, ln, ac.Item1);
                 }
             }
