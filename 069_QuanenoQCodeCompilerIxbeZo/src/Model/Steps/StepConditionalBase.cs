@@ -345,9 +345,16 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             else if (labelService.Exists(FalsePath.Text))
             {
                 var testLabel = labelService.Get(FalsePath.Text);
-                // Unlike TruePathLabel, there is no IR receive path special case here, so th comes
-                // only from the path service.
-                pathService.TryGetThreadType(testLabel.ParentPath.Name, out th);
+                // As in TruePathLabel, labels inside an IR receive path are treated as foreground
+                // without asking the path service.
+                if (testLabel.ParentPath is IQCodeIrReceivePath)
+                {
+                    th = ThreadType.FG;
+                }
+                else
+                {
+                    pathService.TryGetThreadType(testLabel.ParentPath.Name, out th);
+                }
 
                 expr = CodegenHelper.AsExpression(RenderFormat.LABEL_PREFIX + FalsePath.Text);
                 
