@@ -107,7 +107,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
             else
             {
-                parameters.Add(CodegenHelper.AsExpression("R_SYS_Random"));
+                parameters.Add(CodegenHelper.AsExpression("R_SYS_RANDOM"));
             }
             parameters.Add(CodegenHelper.AsExpression(this.Paths.Count));
             parameters.Add(CodegenHelper.AsExpression(RenderFormat.SWITCH_TABLE_LABEL(cgwkId)));
