@@ -57,7 +57,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         /// </summary>
         protected override IEnumerable<PathType> ForbiddenInPaths => new List<PathType>()
         {
-            PathType.FG, PathType.BG1, PathType.BG2, PathType.System,
+            PathType.System,
             PathType.SFX1, PathType.SFX2, PathType.SFX3, PathType.SFX4, PathType.SFX5
         };
     }
