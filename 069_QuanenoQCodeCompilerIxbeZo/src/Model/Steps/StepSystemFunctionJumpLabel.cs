@@ -35,7 +35,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
         public override INyasmCode codegen(IServiceProvider provider)
         {
             var label = provider.GetService<ILabelService>()
-                .Get(this.Name);
+                .Get(this.Name.ToLower());
 
             var code = new NyasmCodeCollection();
 
@@ -48,18 +48,18 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 if (IsFg)
                     code.AddCode(
                         new NyasmCommand("M_QCI_FGJump",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()));
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()));
                 else if (IsBg1)
                     code.AddCode(
                         new NyasmCommand("M_QCI_FGPlay",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.BG1));
                 else if (IsBg2)
                     code.AddCode(
                         new NyasmCommand("M_QCI_FGPlay",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.BG2));
@@ -71,18 +71,18 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 if (IsFg)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG1Play",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.FG));
                 else if (IsBg1)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG1Jump",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()));
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()));
                 else if (IsBg2)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG1Play",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.BG2));
@@ -94,21 +94,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 if (IsFg)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG2Play",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.FG));
                 else if (IsBg1)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG2Play",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()))
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()))
                         .AddCode(
                             new NyasmCommand("M_QCI_End",
                                              FirmwareApi.BG1));
                 else if (IsBg2)
                     code.AddCode(
                         new NyasmCommand("M_QCI_BG2Jump",
-                                         (RenderFormat.LABEL_PREFIX + this.Name).AsExpression()));
+                                         (RenderFormat.LABEL_PREFIX + this.Name.ToLower()).AsExpression()));
             }
 
 
