@@ -119,7 +119,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             args.Add(VoiceChannelHelper.GetChannelExpression(this.Channel, provider));
             args.Add(CodegenHelper.AsExpression(255));                          // #
             args.Add(CodegenHelper.AsExpression(1));                  // #
-            args.Add(CodegenHelper.AsExpression(RenderFormat.FormatVoiceLabel(targetVoice.Label)));                     // ラベル
+            args.Add(CodegenHelper.AsExpression(RenderFormat.FormatVoiceLabel(voicename)));                     // ラベル
             args.Add(FirmwareApi.RamNoUsed);
             args.Add(FirmwareApi.RamNoUsed);
             args.Add(FirmwareApi.RamNoUsed);
@@ -180,7 +180,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                         {
                             rst.AddCode(
                                 codegenPlayBody(
-                                    prepareCodegenParameters(registers, voiceName + "_" + i, provider)
+                                    prepareCodegenParameters(registers, targetVoice.Label + "_" + i, provider)
                                 )
                             );
                         }
@@ -189,7 +189,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                             int repeatCount = part.Repeat.Index;
                             rst.AddCode(
                                 codegenPlayBody(
-                                    prepareCodegenParameters(registers, voiceName + "_" + i, provider)
+                                    prepareCodegenParameters(registers, targetVoice.Label + "_" + repeatCount, provider)
                                 )
                             );
                         }
@@ -203,7 +203,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
             return
                 codegenPlayBody(
-                    prepareCodegenParameters(registers, voiceName, provider)
+                    prepareCodegenParameters(registers, targetVoice.Label, provider)
                 );
         }
 
