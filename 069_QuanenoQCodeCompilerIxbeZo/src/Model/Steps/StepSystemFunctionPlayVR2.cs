@@ -185,9 +185,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
             else if (op1 != null && op2 != null)
             {
-                // With two operands, only op1's type picks the layout; a type other than VARW or
-                // VARD adds no index slots and shifts every later parameter.
-                if (op1.Type == SymbolType.VARW)
+                // With two operands, only op1's type picks the layout; a VARD takes two slots per
+                // operand, any other type takes one.
+                if (op1.Type != SymbolType.VARD)
                 {
                     regService.GetRegisterByName(op1.RegisterValue);
                     regService.GetRegisterByName(op2.RegisterValue);
@@ -218,7 +218,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                     });
                 }
             }
-            else if (op1.Type == SymbolType.VARW)
+            else if (op1.Type != SymbolType.VARD)
             {
                 regService.GetRegisterByName(op1.RegisterValue);
 
