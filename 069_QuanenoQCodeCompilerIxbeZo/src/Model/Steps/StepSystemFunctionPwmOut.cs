@@ -231,11 +231,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             codegen.Add(new NyasmNumberExpression(this.Pin.PinValue.Feet, 16, 4));
             codegen.AddRange(this.collectDutyAndTimeParameters(provider));
 
-            // An explicit TypeOp is passed through as written. Otherwise the hardware/software
-            // choice made in collectInformation is emitted.
+            // An explicit TypeOp has already narrowed the choice in collectInformation, so the
+            // hardware/software choice made there is emitted.
             if (this.TypeOp != default(Operand))
             {
-                codegen.Add(CodegenHelper.AsExpression(this.TypeOp.NumberValue));
+                codegen.Add(CodegenHelper.AsExpression(this.useHwPwm ? 1 : 0));
             }
             else
             {
