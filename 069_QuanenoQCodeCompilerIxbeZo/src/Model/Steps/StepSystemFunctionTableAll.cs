@@ -200,17 +200,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             var totalLen = allRets.Sum(o => o.BitWidth);
             if (totalLen < 12)
             {
-                // If no return operand is present the sequence is empty, its sum is 0, and First()
-                // throws instead of reporting an error.
-                ec.Add(TextLocationUtil.Merge(allRets.First().Location, allRets.Last().Location), QCodeErrorId.TABLE_RET_LENGTH_TOO_SHORT, 10);
+                // If no return operand is present the sequence is empty, its sum is 0, and the
+                // error is reported at the step itself.
+                ec.Add(allRets.Any() ? TextLocationUtil.Merge(allRets.First().Location, allRets.Last().Location) : base.Location, QCodeErrorId.TABLE_RET_LENGTH_TOO_SHORT, 10);
             } else if (totalLen > 12)
             {
-                // An over-long result is reported only when a middle return is given; without it
-                // the excess is not flagged here.
-                if (retM != null)
-                {
-                    ec.Add(TextLocationUtil.Merge(allRets.First().Location, allRets.Last().Location), QCodeErrorId.TABLE_RET_LENGTH_TOO_LONG, 12);
-                }
+                // An over-long result is reported whether or not a middle return is given.
+                ec.Add(TextLocationUtil.Merge(allRets.First().Location, allRets.Last().Location), QCodeErrorId.TABLE_RET_LENGTH_TOO_LONG, 12);
             }
 
 
@@ -310,12 +306,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 exps.Add(CodegenHelper.AsExpression(retH.RegisterValue));
             } else
             {
-                var re1 = CodegenHelper.AsExpression(retL.RegisterValue + "l");
-                var re2 = CodegenHelper.AsExpression(retL.RegisterValue + "h");
+                var re1 = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "l");
+                var re2 = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "h");
                 exps.Add(re1);
                 exps.Add(re2);
-                exps.Add(FirmwareApi.Var8Bit);
-                exps.Add(CodegenHelper.AsExpression(retH.RegisterValue + "l"));
+                exps.AddRange(testK(retH));
             }
 
             // If the row and column kinds were mixed, cmd is still empty at this point; validate
