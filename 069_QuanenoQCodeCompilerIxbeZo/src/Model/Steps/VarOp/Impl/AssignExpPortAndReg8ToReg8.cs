@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
                 Target = (assign.Lhs as SingleVariableExpression).Op,
             };
             // Normalisation makes Lhs the port and Rhs the Var8 operand.
-            if (binOp.Lhs.Type == SymbolType.Port)
+            if (IoExpanderHelper.IsExpanderPort(binOp.Lhs))
             {
                 result.Lhs = binOp.Lhs;
                 result.Rhs = binOp.Rhs;
