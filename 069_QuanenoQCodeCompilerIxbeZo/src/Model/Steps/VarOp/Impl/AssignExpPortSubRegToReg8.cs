@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             if (rhs == null) return false;
 
             // Accept only reg8 destinations
-            if (lhs.Op.Type != SymbolType.Port8Bit) return false;
+            if (lhs.Op.Type != SymbolType.Reg8Bit) return false;
 
             // Accept only [exp - reg4]
             if (!IoExpanderHelper.IsExpanderPort(rhs.Lhs)) return false;
