@@ -85,9 +85,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             SingleVariableExpression lhs = exp.Lhs as SingleVariableExpression;
             IBinaryOperationExpression ope = exp.Rhs as IBinaryOperationExpression;
             // XOR is commutative, so "p = 3 ^ q" and "p = q ^ 3" both become Lhs = port q, Rhs =
-            // 3. Only Type == Port is tested here, which works because Supports required the other
+            // 3. Only IsExpanderPort is tested here, which works because Supports required the other
             // side to be a Number.
-            if (ope.Lhs.Type == SymbolType.Port)
+            if (ope.Lhs.IsExpanderPort())
             {
                 return new AssignExpPortXorDataToExpPort { Target = lhs.Op, Lhs = ope.Lhs, Rhs = ope.Rhs };
             }
