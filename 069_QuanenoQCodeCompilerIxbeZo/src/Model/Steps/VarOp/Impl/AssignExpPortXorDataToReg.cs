@@ -77,7 +77,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             SingleVariableExpression lhs = exp.Lhs as SingleVariableExpression;
             IBinaryOperationExpression ope = exp.Rhs as IBinaryOperationExpression;
             // Puts the port in Lhs and the constant in Rhs whatever the source order was.
-            if (ope.Lhs.Type == SymbolType.Port)
+            if (ope.Lhs.IsExpanderPort())
             {
                 return new AssignExpPortXorDataToReg { Target = lhs.Op, Lhs = ope.Lhs, Rhs = ope.Rhs };
             }
