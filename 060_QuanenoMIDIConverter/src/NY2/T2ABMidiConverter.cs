@@ -616,7 +616,7 @@ namespace Quaneno.MIDIConverter.NY2
                         {
                             // A NoteOn with velocity 0 is treated as a NoteOff, as the MIDI
                             // standard allows.
-                            IMidiConverterNoteEvent iConverterEvent = ((IMidiNoteEvent)iEvent).Velocity <= 0 ? new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff) : new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOn);
+                            IMidiConverterNoteEvent iConverterEvent = iEvent.EventType == E_MidiEvents.eME_NoteOff || ((IMidiNoteEvent)iEvent).Velocity <= 0 ? new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff) : new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOn);
                             iConverterEvent.Pitch = ((IMidiNoteEvent)iEvent).NoteNumber;
 
                             // In a format 0 file all voices share one track. MIDI channels are
