@@ -629,9 +629,9 @@ namespace Quaneno.CALVAVO.Core
             }
             if (option.Value)
             {
-                // The image's end offset must fit within the device body. The internal flash check
+                // The image's end address must fit within the device body. The internal flash check
                 // allows 8 extra bytes, matching the extra 8 bytes of the first IC packet.
-                ulong sum = information.Item1 + information.Item2;
+                ulong sum = (ulong)information.Item3 + information.Item2;
                 if (((long)sum - (blockSize == IC_SECTOR_SIZE ? 8 : 0)) > bodySize.Item2)
                 {
                     ShowMessage(action, new MessageInformation(MessageSeverity.Error, ErrorCode.E001D, bodyName), ref messageFlag);
