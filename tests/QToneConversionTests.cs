@@ -114,6 +114,28 @@ namespace Quaneno.Tests
             var bin = ReadBin(file);
             Assert.Single(kind == "voice" ? bin.VoiceSections.Cast<object>() : bin.MidiSections);
         }
+
+        [Theory]
+        [InlineData(Quaneno.MIDIConverter.NY2.NY2Body.NY2AB, 500u)]
+        [InlineData(Quaneno.MIDIConverter.NY2.NY2Body.NY2C, 1000u)]
+        public void MidiWithPitchBendAndReleaseVelocityIsTimedByItsNote(Quaneno.MIDIConverter.NY2.NY2Body body, uint playTime)
+        {
+            // As a MIDI section's check (082 EncodeFactory): a pitch bend on the second channel
+            // comes before a note whose note-off has a release velocity, as many editors write;
+            // NY2AB times the song to its last note, NY2C to the end of its track.
+            var path = Path.Combine(NewDirectory(), "a.mid");
+            var events = new NAudio.Midi.MidiEventCollection(0, 480);
+            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            events.AddEvent(new NAudio.Midi.PitchWheelChangeEvent(0, 2, 0x2000), 0);
+            events.AddEvent(new NAudio.Midi.NoteEvent(0, 1, NAudio.Midi.MidiCommandCode.NoteOn, 60, 100), 0);
+            events.AddEvent(new NAudio.Midi.NoteEvent(480, 1, NAudio.Midi.MidiCommandCode.NoteOff, 60, 64), 0);
+            events.AddEvent(new NAudio.Midi.MetaEvent(NAudio.Midi.MetaEventType.EndTrack, 0, 960), 0);
+            NAudio.Midi.MidiFile.Export(path, events);
+            var result = Quaneno.MIDIConverter.NY2.ToneMelodyEncodeManager.IsFileSupportResult(new Quaneno.MIDIConverter.NY2.ToneMelodyFileConfig(path, body));
+            Assert.Equal(Quaneno.MIDIConverter.NY2.MessageCode.OK, result.Code);
+            Assert.Equal(playTime, result.FileInfo.PlayTime);
+        }
+
             [Fact]
         public void TwoVoiceProjectBuildsBothVoicesFromTheConsole()
         {
