@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Quaneno.CALVAVO.Core;
@@ -187,6 +189,176 @@ namespace Quaneno.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
                 Thread.CurrentThread.CurrentUICulture = uiCulture;
                 Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(save.Groups[2].Value, false);
+            }
+        }
+
+        /// <summary>
+        /// Whole-image download (DownloadAction_NX1.AllAction): the block goes to its write
+        /// address, so that address plus the length must fit the device body, whatever the block's
+        /// offset in the image. A block for 0x8000 does not fit a 0x4000 body and nothing is
+        /// written; a block that sits at image offset 0x9000 but goes to address 0 fits.
+        /// </summary>
+        [Theory]
+        [InlineData(0x20u, 0x8000u, false)]
+        [InlineData(0x9000u, 0x0u, true)]
+        public void WholeImageMustFitTheBodyAtItsWriteAddress(uint imageOffset, uint address, bool fits)
+        {
+            using (var project = new CALVAVODeviceProject(() => { }))
+            {
+                var device = new FakeWriter { BodySize = 0x4000 };
+                var information = Tuple.Create<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>>(imageOffset, 0x1000, address, null);
+                var args = new object[] { project.TotalProgress, device, new List<byte>(), (Action<System.Action>)(a => a()),
+                    (Func<byte[]>)UARTCommand.GenerateSPIFlashModeCommand, new OptionBase<bool>(true, true), "SPI Flash",
+                    new byte[0xA000], information, 4096, false, false };
+
+                var result = (bool)typeof(DownloadAction_NX1).GetMethod("AllAction", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new DownloadAction_NX1(project.Connection, project), args);
+
+                Assert.Equal(fits, result);
+                Assert.Equal(fits ? 0x1000 : 0, device.Written.Count(b => b.Key >= address && b.Key < address + 0x1000));
+                Assert.Equal(!fits, project.Messages.Any(m => m.Code == ErrorCode.OperatingRangeGreatertThanMaximum));
+            }
+        }
+
+        /// <summary>
+        /// XIP erase (DownloadAction_NX1.XIPAction) on a device whose header reports an area end of
+        /// 0, which the header checks let through: the header sector is written back with the XIP
+        /// fields cleared and nothing further is erased.
+        /// </summary>
+        [Fact]
+        public void XipEraseWithAreaEndZeroRewritesTheHeaderOnly()
+        {
+            using (var project = new CALVAVODeviceProject(() => { }))
+            {
+                var device = new FakeWriter();
+                BitConverter.GetBytes(0x1234u).CopyTo(device.Memory, 1008);
+                BitConverter.GetBytes(1230217836u).CopyTo(device.Memory, 996);
+                BitConverter.GetBytes(0x800u).CopyTo(device.Memory, 1012);
+                BitConverter.GetBytes(0u).CopyTo(device.Memory, 1020);
+                device.Memory[0x800] = 0x11;
+                var information = Tuple.Create<uint, uint, uint, Tuple<byte, OptionBase<SectionType>, int>>(0, 0x100, 0, null);
+                var args = new object[] { project.TotalProgress, device, new List<byte>(), (Action<System.Action>)(a => a()),
+                    (Func<byte[]>)UARTCommand.GenerateSPIFlashModeCommand, new OptionBase<bool>(false, true), "SPI Flash",
+                    new byte[0x100], information, 0u, 0u, false, false };
+
+                var result = (bool)typeof(DownloadAction_NX1).GetMethod("XIPAction", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new DownloadAction_NX1(project.Connection, project), args);
+
+                Assert.True(result);
+                Assert.False((bool)args[args.Length - 1]);
+                Assert.Equal(4096, device.Written.Count);
+                Assert.Equal(0u, BitConverter.ToUInt32(device.Memory, 1008));
+                Assert.Equal(0xFF, device.Memory[0x800]);
+                Assert.Empty(device.Erased);
+            }
+        }
+
+        /// <summary>
+        /// A writer on the serial link, answering the commands DownloadAction_NX1 sends as a device
+        /// does: mode change, body size, read, write and sector erase.
+        /// </summary>
+        private sealed class FakeWriter : IConnectionElement
+        {
+            private readonly Queue<byte> replies = new Queue<byte>();
+
+            public uint BodySize { get; set; }
+
+            public byte[] Memory { get; } = Enumerable.Repeat((byte)0xFF, 0x10000).ToArray();
+
+            public Dictionary<uint, byte> Written { get; } = new Dictionary<uint, byte>();
+
+            public List<uint> Erased { get; } = new List<uint>();
+
+            public int DataTimeOutMillisecond => 2000;
+
+            public int WriteTimeout { get; set; }
+
+            public bool IsOpen => true;
+
+            public int BytesToRead => replies.Count;
+
+            public void Open() { }
+
+            public void Close(int timeout) { }
+
+            public void Reconnect() { }
+
+            public void Dispose() { }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                var n = 0;
+                for (; n < count && replies.Count > 0; n++)
+                {
+                    buffer[offset + n] = replies.Dequeue();
+                }
+                return n;
+            }
+
+            public void Write(byte[] buffer, int offset, int count)
+            {
+                var key = System.Text.Encoding.ASCII.GetString(buffer, offset, 7);
+                var at = offset + 14;
+                switch (key)
+                {
+                    case "NYISPEF":
+                    case "NYISPSF":
+                        Reply(0x02, new byte[0]);
+                        break;
+                    case "NYISPGS":
+                        Reply(0x07, BitConverter.GetBytes(BodySize));
+                        break;
+                    case "NYISPRD":
+                        {
+                            var address = BitConverter.ToUInt32(buffer, at + 1);
+                            var length = BitConverter.ToUInt16(buffer, at + 5);
+                            var payload = new List<byte>(BitConverter.GetBytes((ushort)address));
+                            payload.AddRange(BitConverter.GetBytes(length));
+                            payload.AddRange(Memory.Skip((int)address).Take(length));
+                            payload.AddRange(BitConverter.GetBytes((uint)payload.Sum(b => (int)b)));
+                            replies.Enqueue((byte)'N');
+                            replies.Enqueue((byte)'Y');
+                            replies.Enqueue(0x85);
+                            replies.Enqueue(0);
+                            replies.Enqueue(8);
+                            foreach (var b in payload)
+                            {
+                                replies.Enqueue(b);
+                            }
+                            break;
+                        }
+                    case "NYISPWR":
+                        {
+                            var source = BitConverter.ToUInt32(buffer, at + 1);
+                            var size = BitConverter.ToUInt16(buffer, at + 5);
+                            var target = BitConverter.ToUInt32(buffer, at + 7);
+                            for (var i = 0; i < size; i++)
+                            {
+                                Written[(uint)(target + i)] = buffer[at + 11 + i];
+                                if (target + i < Memory.Length)
+                                {
+                                    Memory[target + i] = buffer[at + 11 + i];
+                                }
+                            }
+                            Reply(0x03, BitConverter.GetBytes((ushort)source));
+                            break;
+                        }
+                    case "NYISPSE":
+                        {
+                            var address = BitConverter.ToUInt32(buffer, at + 1);
+                            Erased.Add(address);
+                            Reply(0x06, BitConverter.GetBytes((ushort)address));
+                            break;
+                        }
+                }
+            }
+
+            private void Reply(byte type, byte[] payload)
+            {
+                foreach (var b in new byte[] { (byte)'N', (byte)'Y', type, 0, (byte)payload.Length }.Concat(payload))
+                {
+                    replies.Enqueue(b);
+                }
             }
         }
     }
