@@ -58,8 +58,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             return new AssignExpPortOrDataToExpPort
             {
                 Target = lhsVar.Op,
-                Lhs = rhs.Lhs.Type == SymbolType.ExpansionPort ? rhs.Lhs : rhs.Rhs,
-                Rhs = rhs.Lhs.Type != SymbolType.ExpansionPort ? rhs.Lhs:rhs.Rhs
+                Lhs = IoExpanderHelper.IsExpanderPort(rhs.Lhs) ? rhs.Lhs : rhs.Rhs,
+                Rhs = !IoExpanderHelper.IsExpanderPort(rhs.Lhs) ? rhs.Lhs:rhs.Rhs
             };
         }
 
