@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 
             provider.GetService<IIoExpanderService>().TryGetCodegenParam(Lhs.PortValue, out bitIndexFirstIndependent, out bitIndexSecondIndependent);
 
-            return new NyasmCommand("M_QCI_EXPxAddDat", new INyasmExpression[]
+            return new NyasmCommand("M_QCI_EXPxOrDat", new INyasmExpression[]
             {
                 FirmwareApi.Var8Bit,
                 CodegenHelper.AsExpression(Target.RegisterValue),
