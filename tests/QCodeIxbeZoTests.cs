@@ -105,6 +105,18 @@ namespace Quaneno.Tests
             Assert.False(File.Exists(Path.Combine(run.Folder, "build", "demo.asm")));
         }
 
+        [Fact]
+        public void ExplicitRampDownDelayIsEmittedInMilliseconds()
+        {
+            // RAMPDNDELAY is given in microseconds, while D_SYS_RampDnDelay counts milliseconds,
+            // as the delay worked out from split voices does: 20000 us gives 20 (0x14).
+            var run = Build(Options + "RAMPDNDELAY = 20000\n\n[Path]\nPowerOn: Idle\nIdle: Idle\n");
+
+            Assert.Empty(run.Errors);
+            var asm = File.ReadAllLines(Path.Combine(run.Folder, "build", "demo.asm"));
+            Assert.Equal(new[] { "D_SYS_RAMPDNDELAY\tEQU\t0x14" }, asm.Where(l => l.ToUpper().Contains("RAMPDN")));
+        }
+
         [Theory]
         [InlineData("[Path]\nPowerOn: Idle\nIdle: Wakeup\nWakeup: Idle\n", "Is local path.")]
         [InlineData("[Path]\nPowerOn: Nowhere\n", "Nowhere")]
