@@ -73,7 +73,7 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen.Collectors
         }
 
         private static Regex includeStmtRegex =
-            new Regex(@"^(?<CMD>#(include)|(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$",
+            new Regex(@"^(?<CMD>#(include)|#?(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$",
                       RegexOptions.IgnoreCase);
 
         #endregion

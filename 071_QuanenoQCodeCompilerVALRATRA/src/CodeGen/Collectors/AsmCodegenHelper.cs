@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors
     internal static class AsmCodegenHelper
     {
         private static Regex includeStmtRegex =
-            new Regex(@"^(?<CMD>#(include)|(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$",
+            new Regex(@"^(?<CMD>#(include)|#?(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$",
                       RegexOptions.IgnoreCase);
 
         /// <summary>

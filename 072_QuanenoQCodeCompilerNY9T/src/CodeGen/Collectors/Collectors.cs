@@ -59,10 +59,10 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors {
     }
 
     /// <summary>
-    /// Matches a whole #include or includata line with a quoted file name and an optional trailing
+    /// Matches a whole #include or #includata line with a quoted file name and an optional trailing
     /// ; comment, ignoring case.
     /// </summary>
-    static Regex includeStmtRegex = new Regex (@"^[ \t]*(?<CMD>#(include)|(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
+    static Regex includeStmtRegex = new Regex (@"^[ \t]*(?<CMD>#(include)|#?(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
 
     public static INyasmCode ConvertLine (string line, IServiceProvider provider) {
       var fileFinder = provider.GetService<IFindUserFileService> ();
