@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators
             {
                 // Resolved once on first use and reused; the lookup accepts a parameterless
                 // constructor of any visibility.
-                _info = _type.GetConstructor(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null);
+                _info = _type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null);
             }
             return (IQCodeStep)_info.Invoke(new object[0]);
 

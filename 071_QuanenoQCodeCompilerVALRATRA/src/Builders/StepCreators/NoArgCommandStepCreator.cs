@@ -33,8 +33,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
                 _info = _type.GetConstructor(
                     BindingFlags.Public |
                     BindingFlags.NonPublic |
-                    BindingFlags.Instance |
-                    BindingFlags.Static,
+                    BindingFlags.Instance,
                     null,
                     new Type[0],
                     null);

@@ -35,7 +35,6 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators
             {
                 _info = _type.GetConstructor(
                     BindingFlags.Public
-                    | BindingFlags.Static
                     | BindingFlags.Instance
                     | BindingFlags.NonPublic,
                     null,
