@@ -35,13 +35,13 @@ internal class PitchWheelChangeEventDataConvert : NX1MidiEventConvertFunctionBas
                 prevFactor = 1;
             }
 
-            // Without a range setting strictly earlier on this channel, the bend range defaults to
-            // 2 semitones.
+            // Without a range setting at or before the bend on this channel, the bend range
+            // defaults to 2 semitones.
             var semitoneNumber = 2;
 
             foreach (var pitchWheelRangeSetting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)
             {
-                if (_pitchWheelChangeEvent.AbsoluteTime > pitchWheelRangeSetting.AbsoluteTime &&
+                if (_pitchWheelChangeEvent.AbsoluteTime >= pitchWheelRangeSetting.AbsoluteTime &&
                     _pitchWheelChangeEvent.Channel == pitchWheelRangeSetting.Channel)
                 {
                     semitoneNumber = pitchWheelRangeSetting.SemitoneNumber;

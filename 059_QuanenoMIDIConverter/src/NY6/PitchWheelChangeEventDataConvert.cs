@@ -43,9 +43,9 @@ namespace Quaneno.MIDIConverter.NY6
 
                 foreach (PitchWheelRangeSetting pitchWheelRangeSetting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)
                 {
-                    // The comparison is strict, so a range setting at the same tick as the bend
-                    // does not apply to it; the last earlier setting in list order wins.
-                    if (_pitchWheelChangeEvent.AbsoluteTime > pitchWheelRangeSetting.AbsoluteTime)
+                    // A range setting at the same tick as the bend applies to it too; the last
+                    // such setting in list order wins.
+                    if (_pitchWheelChangeEvent.AbsoluteTime >= pitchWheelRangeSetting.AbsoluteTime)
                     {
                         if (_pitchWheelChangeEvent.Channel == pitchWheelRangeSetting.Channel)
                         {

@@ -23,9 +23,8 @@ namespace Quaneno.MIDIConverter.NY7V2
                 int num = 2;
                 foreach (PitchWheelRangeSetting pwSetting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)
                 {
-                    // A range setting at the same tick as the bend does not apply to it; only
-                    // strictly earlier settings count.
-                    if (_pitchWheelChangeEvent.AbsoluteTime > pwSetting.AbsoluteTime && _pitchWheelChangeEvent.Channel == pwSetting.Channel)
+                    // Range settings at or before the bend's tick apply to it.
+                    if (_pitchWheelChangeEvent.AbsoluteTime >= pwSetting.AbsoluteTime && _pitchWheelChangeEvent.Channel == pwSetting.Channel)
                     {
                         num = pwSetting.SemitoneNumber;
                     }
