@@ -277,6 +277,7 @@ namespace Quaneno.MIDIConverter.Core
             // bounds the tail data.
             while (_tailFileNameTable.ContainsKey(testWaveName) &&
                    (_tailFileNameTable[testWaveName].SubPatchData.HeadAudioSourceEncodeMode != encodeFormat ||
+                    _tailFileNameTable[testWaveName].SubPatchData.TailAudioSourceEncodeMode != subPatchData.TailAudioSourceEncodeMode ||
                     _tailFileNameTable[testWaveName].SubPatchData.LoopRange.StartIndex != loopStart ||
                     _tailFileNameTable[testWaveName].SubPatchData.LoopRange.EndIndex != loopEnd ||
                     !Services.CompareSourceNode(_tailFileNameTable[testWaveName].SubPatchData.SourceNodes, nodes)))

@@ -252,6 +252,7 @@ namespace Quaneno.MIDIConverter.Core
             // depends on it.
             while (_tailFileNameTable.ContainsKey(fileName) &&
                 (_tailFileNameTable[fileName].HeadAudioSourceEncodeMode != headAudioSourceEncodeMode ||
+                _tailFileNameTable[fileName].TailAudioSourceEncodeMode != patch.TailAudioSourceEncodeMode ||
                 _tailFileNameTable[fileName].LoopRange.StartIndex != loopPoint ||
                 _tailFileNameTable[fileName].LoopRange.EndIndex != loopEnd ||
                 !Utils.Services.CompareSourceNode(_tailFileNameTable[fileName].SourceNodes, sourceNodes)))
