@@ -93,7 +93,8 @@ namespace Quaneno.MIDIConverter.Core
             var dataTable = new System.Collections.Generic.Dictionary<string,
                 Quaneno.Audio.Idb2.SubPatchDataBase>();
             // Work out which subpatches can share one sample. A later subpatch reuses an earlier
-            // entry only when the file name, head encoding, loop range and source nodes all match.
+            // entry only when the file name, head and tail encoding, loop range and source nodes all
+            // match.
             foreach (var subpatch in instTable.Instruments
                          .SelectMany(inst => inst.PatchTables, (inst, subpatch) => subpatch.PatchBase).ToList())
             {
@@ -115,6 +116,7 @@ namespace Quaneno.MIDIConverter.Core
                 NxVariableName variableName;
                 if (dataTable.ContainsKey(subPatchName)
                     && dataTable[subPatchName].HeadAudioSourceEncodeMode == headEncode
+                    && dataTable[subPatchName].TailAudioSourceEncodeMode == subpatch.TailAudioSourceEncodeMode
                     && dataTable[subPatchName].LoopRange.StartIndex == startIndex
                     && dataTable[subPatchName].LoopRange.EndIndex == endIndex
                     && Utils.Services.CompareSourceNode(dataTable[subPatchName].SourceNodes, sourceNodes))
