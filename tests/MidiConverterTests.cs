@@ -384,5 +384,93 @@ namespace Quaneno.Tests
 
             Assert.Equal("held", Path.GetFileNameWithoutExtension(Assert.Single(result.M5XFileFacts).Name));
         }
+
+        /// <summary>
+        /// One track with no tempo event: program 5 on channel 1, then on the second beat one middle
+        /// C of a quarter note.
+        /// </summary>
+        private string WriteMidiWithoutTempo(string name)
+        {
+            var path = Path.Combine(directory, name + ".mid");
+            var events = new NAudio.Midi.MidiEventCollection(1, 480);
+            events.AddTrack();
+            events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
+            var noteOn = new NAudio.Midi.NoteOnEvent(480, 1, 60, 100, 480);
+            events.AddEvent(noteOn, 0);
+            events.AddEvent(noteOn.OffEvent, 0);
+            events.PrepareForExport();
+            NAudio.Midi.MidiFile.Export(path, events);
+            return path;
+        }
+
+        /// <summary>
+        /// A song without a tempo event is read by the TELTENIX tone provider at the MIDI default of
+        /// 120 BPM, 500000 us a quarter.
+        /// </summary>
+        [Fact]
+        public void SongWithoutTempoIsReadAt120Bpm()
+        {
+            var path = WriteMidiWithoutTempo("notempo");
+
+            var tone = new Quaneno.MIDIConverter.Core.TELTENIXMidiInfoProvider(new MemoryStream(File.ReadAllBytes(path)), "notempo.mid");
+
+            Assert.Equal(500000, Assert.Single(tone.TempoEvents).MicrosecondsPerQuarterNote);
+        }
+
+        /// <summary>
+        /// A TELTENIX tone conversion of the song of WriteMidi writes the note and, where it ends, a
+        /// mute of its track.
+        /// </summary>
+        [Fact]
+        public void TelteNixToneConversionMutesNoteAtItsEnd()
+        {
+            var song = new Quaneno.MIDIConverter.Core.TELTENIXMidiInfoProvider(new MemoryStream(File.ReadAllBytes(WriteMidi("song"))), "song.mid");
+            var config = new Quaneno.MIDIConverter.Core.TELTENIXToneConfig(new List<Quaneno.MIDIConverter.Core.MIDIConverterFileData>(), null);
+            var conversion = new Quaneno.MIDIConverter.Core.TELTENIXConvertToneEventData(new[] { song }, config);
+
+            conversion.Convert();
+
+            var stream = new MemoryStream();
+            using (var writer = new Quaneno.MIDIConverter.Core.ConvertTextWriter(new StreamWriter(stream)))
+            {
+                foreach (var eventState in conversion.EventStates)
+                {
+                    eventState.ConvertToChip(writer, config);
+                }
+            }
+            var text = Encoding.UTF8.GetString(stream.ToArray());
+            Assert.Equal(2, conversion.EventStates.OfType<Quaneno.MIDIConverter.TELTENIX.TonePitchEventData>().Count());
+            Assert.Contains("Mute", text);
+        }
+
+        /// <summary>
+        /// The NX1 envelope of a looped sub patch with an attack, a sustain and a release but no
+        /// decay is converted.
+        /// </summary>
+        [Fact]
+        public void Nx1EnvelopeWithoutDecayIsConverted()
+        {
+            var subPatch = new Quaneno.Audio.Idb2.SubPatchDataBase("Organ_60")
+            {
+                UsedWaveMode = Quaneno.Audio.Idb2.SourceWaveMode.HeadTail,
+                SynthesizeNodes = new List<Quaneno.Audio.Idb2.AmplitudeNode>
+                {
+                    new Quaneno.Audio.Idb2.AmplitudeNode(0, 0),
+                    new Quaneno.Audio.Idb2.AmplitudeNode(20.48, 100),
+                    new Quaneno.Audio.Idb2.AmplitudeNode(40.96, 100),
+                    new Quaneno.Audio.Idb2.AmplitudeNode(81.92, 0),
+                },
+                ADSR = new Quaneno.Audio.Idb3.AdsrSynthesize
+                {
+                    Attack = new Quaneno.Audio.Idb2.Range(0, 1),
+                    Sustain = new Quaneno.Audio.Idb2.Range(1, 2),
+                    Release = new Quaneno.Audio.Idb2.Range(2, 3),
+                },
+            };
+            var envConfigure = new Quaneno.MIDIConverter.Core.EnvConfigure(subPatch.UsedWaveMode,
+                new Quaneno.MIDIConverter.Core.ChangeNameOutputStreamProvider("Env_Organ_60", new Quaneno.MIDIConverter.Core.OutputStream()), 4.0, 50.0);
+
+            Assert.True(Quaneno.MIDIConverter.Core.NX1SubPatchTable.EnvelopeConvert(subPatch, envConfigure).EnvelopeCount > 0);
+        }
     }
 }
