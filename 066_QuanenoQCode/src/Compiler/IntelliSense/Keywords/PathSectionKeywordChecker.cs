@@ -12,15 +12,27 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
     {
         private List<ITokenTypeChecker> checkers = new List<ITokenTypeChecker>();
 
+        private DeclarationNameTokenChecker declarationChecker = new DeclarationNameTokenChecker();
+
+        private IMaskRom body;
+
         public PathSectionKeywordChecker()
         {
             checkers.Add(new NumberTokenChecker());
             checkers.Add(new ChannelTokenChecker(new Channel[0]));
-            checkers.Add(new DeclarationNameTokenChecker());
+            checkers.Add(declarationChecker);
             checkers.Add(new CommandTokenChecker());
         }
 
-        public IMaskRom Body { get; set; }
+        public IMaskRom Body
+        {
+            get { return body; }
+            set
+            {
+                body = value;
+                declarationChecker.Body = value;
+            }
+        }
 
         public KeywordType GetKeywordType(string keyword)
         {
