@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Quaneno.QCode.Syntax
 {
@@ -8,8 +9,8 @@ namespace Quaneno.QCode.Syntax
             : base(text, location)
         {
             double d;
-            // Parses with the current culture; on failure ValueNumber stays 0.
-            if (Double.TryParse(text, out d))
+            // Parses with the invariant culture; on failure ValueNumber stays 0.
+            if (Double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 this.ValueNumber = d;
             }

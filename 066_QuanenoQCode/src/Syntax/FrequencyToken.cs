@@ -1,5 +1,6 @@
 using Quaneno.Core;
 using Quaneno.QCode.Compiler;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Quaneno.QCode.Syntax
@@ -40,7 +41,7 @@ namespace Quaneno.QCode.Syntax
                 if (match.Groups[2].Success)
                 {                    
                     double value1;
-                    if (double.TryParse(match.Groups[1].Value, out value1))
+                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value1))
                         rslt.ValueInHz = value1;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);

@@ -1,5 +1,6 @@
 using Quaneno.QCode.Compiler;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Syntax
@@ -36,7 +37,7 @@ namespace Quaneno.QCode.Syntax
                 if (match.Groups[2].Success)
                 {
                     double d;
-                    if (double.TryParse(match.Groups[1].Value, out d))
+                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                         rslt.TimeInSeconds = d;
 
                     // Value truncates toward zero, so "1.5s" gives TimeInSeconds 1.5 and Value 1.

@@ -1,5 +1,6 @@
 using Quaneno.QCode.Compiler;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using Quaneno.Core;
 
 namespace Quaneno.QCode.Syntax
@@ -37,7 +38,7 @@ namespace Quaneno.QCode.Syntax
                 if (match.Groups[2].Success)
                 {
                     double d;
-                    if (double.TryParse(match.Groups[1].Value, out d))
+                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                         rslt.TimeInUs = d;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);
