@@ -119,5 +119,47 @@ namespace Quaneno.Tests
             Assert.DoesNotContain(slash, m => m.Contains("Invalid open file") || m.Contains("Parse error"));
             Assert.Equal(build("V0 = x.wav, 5"), slash);
         }
+
+        /// <summary>
+        /// The compilers' own parser (066) keeps every value of an option value list that uses a
+        /// plus before a comma.
+        /// </summary>
+        [Fact]
+        public void OptionValueListWithPlusThenCommaKeepsEveryValue()
+        {
+            var ec = new Quaneno.QCode.Compiler.BufferedErrorCollect();
+            var tree = new Quaneno.QCode.Syntax.QcParser(ec).Parse(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("[Option]\nPins = PA0+PA1,PA2\n")));
+
+            var statement = tree.Sections.Single().Statements.Single();
+            var texts = statement.Descendant().OfType<Quaneno.QCode.Syntax.IToken>().Select(t => t.OriginalText).ToList();
+            Assert.Contains("PA1", texts);
+            Assert.Contains("PA2", texts);
+        }
+
+        /// <summary>
+        /// Decimal time and frequency literals, and a debounce time with its unit in capitals, read
+        /// the same on a machine whose culture writes decimals with a comma.
+        /// </summary>
+        [Fact]
+        public void DecimalLiteralsAndUnitsReadTheSameInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var ec = new Quaneno.QCode.Compiler.BufferedErrorCollect();
+                var loc = new Quaneno.QCode.Syntax.Location(1, 0, 1, 5);
+                Assert.Equal(1.5, Quaneno.QCode.Syntax.TimeMsToken.CreateToken(ec, "1.5ms", loc).TimeInMs);
+                Assert.Equal(2.5, Quaneno.QCode.Syntax.FrequencyKHzToken.CreateToken(ec, "2.5kHz", loc).ValueInKHz);
+
+                object value;
+                Assert.True(new Quaneno.QCode.Compiler.Options.Converters.DebounceTimeConverter().TryConvertFrom("20MS", loc, ec, out value));
+                Assert.Equal(20, value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
