@@ -263,6 +263,7 @@ namespace Quaneno.Audio.Idb2
             if (dataCount < (2 * sampleLoopCount))
             {
                 sampleLoopCount = dataCount - sampleLoopCount;
+                accuracy = 1.0 / sampleLoopCount;
                 isTimesLoopOutOfRange = true;
             }
 
