@@ -39,15 +39,17 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
                             maskpin.Type=MicronPinType.IOpin;
                             maskpin.InputType = MicronPinInputType.Float;
                             if (pin.OutputMode == PinOutputMode.Strong) {
-                                // LargeSink is only ever switched on in this method. Otherwise it
-                                // keeps its previous value.
                                 maskpin.LargeSink = OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         } else if (pin.InputMode == PinInputMode.InputPullUp) {
                             maskpin.Type = MicronPinType.IOpin;
                             maskpin.InputType=MicronPinInputType.PullUp;
                             if (pin.OutputMode == PinOutputMode.Strong) {
                                 maskpin.LargeSink = OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         } else {
                             maskpin.Type=MicronPinType.Input;
@@ -69,6 +71,8 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
                             }
                             if (pin.OutputMode==PinOutputMode.Strong){
                                 maskpin.LargeSink=OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         }
                     }else if (pin.Mode == PinMode.RESET) {

@@ -39,15 +39,17 @@ namespace Quaneno.QCode.Compiler.NY45.Chip.Profiles {
                             maskpin.Type = MicronPinType.IOpin;
                             maskpin.InputType = MicronPinInputType.Float;
                             if (pin.OutputMode == PinOutputMode.Strong) {
-                                // LargeSink is never cleared here. Pins without Strong output keep
-                                // the value already in the block.
                                 maskpin.LargeSink = OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         } else if (pin.InputMode == PinInputMode.InputPullUp) {
                             maskpin.Type = MicronPinType.IOpin;
                             maskpin.InputType=MicronPinInputType.PullUp;
                             if (pin.OutputMode == PinOutputMode.Strong) {
                                 maskpin.LargeSink = OptionSwitch.Enable;
+                            }else{
+                                maskpin.LargeSink=OptionSwitch.Disable;
                             }
                         }else{
                             maskpin.Type=MicronPinType.Input;
