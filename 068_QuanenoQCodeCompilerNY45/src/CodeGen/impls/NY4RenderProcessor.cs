@@ -719,7 +719,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 				brg.OutputDirective("#define StopFG_Delay_Function");
 			}
 			if (prog.hasStopDelay ||
-				(prog.hasBg1Delay && (prog.hasBg1PlayV || prog.hasBg1PlayVR1 || prog.hasBg1PlayVR2 || prog.hasBg2PlayVR3 || prog.hasBg1PlayVS || prog.hasBg1MultiPlayV)))
+				(prog.hasBg1Delay && (prog.hasBg1PlayV || prog.hasBg1PlayVR1 || prog.hasBg1PlayVR2 || prog.hasBg1PlayVR3 || prog.hasBg1PlayVS || prog.hasBg1MultiPlayV)))
 			{
 				brg.OutputDirective("#define StopBG1_Delay_Function");
 			}
