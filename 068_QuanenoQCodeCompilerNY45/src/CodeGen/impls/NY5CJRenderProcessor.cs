@@ -879,7 +879,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                                                   pair.Key,
                                                   pair2.Key));
                     // When a level has only one child, no compare is emitted; it jumps straight to
-                    // the child with nibble 0. This holds only if that sole child's key is 0.
+                    // that sole child.
                     if (offset > 1)
                     {
                         brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage._TEMP2_PAGE);
@@ -896,7 +896,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     {
                         brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
                                           String.Format("@@PLAYM_R_{0}_{1}_{2}",
-                                                        pair.Key, pair2.Key, 0));
+                                                        pair.Key, pair2.Key, pair2.Value.Keys.First()));
                     }
                     brg.OutputBlankLine();
                 }
@@ -925,7 +925,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 else
                 {
                     brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
-                                      String.Format("@@PLAYM_R_{0}_{1}", pair.Key, 0));
+                                      String.Format("@@PLAYM_R_{0}_{1}", pair.Key, pair.Value.Keys.First()));
                 }
                 brg.OutputBlankLine();
             }
@@ -951,7 +951,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
             else
             {
                 brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
-                                  String.Format("@@PLAYM_R_{0}", 0));
+                                  String.Format("@@PLAYM_R_{0}", lookupTable.Keys.FirstOrDefault()));
             }
             brg.OutputBlankLine();
 
@@ -1121,7 +1121,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
             else
             {
                 brg.OutputCommand(AsmCommandNY45.XJMPMAIN,
-                                  String.Format("@@PLAYT_R_{0}", 0));
+                                  String.Format("@@PLAYT_R_{0}", lookupTable.Keys.FirstOrDefault()));
             }
             brg.OutputBlankLine();
 

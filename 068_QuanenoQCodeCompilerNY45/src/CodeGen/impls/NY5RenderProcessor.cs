@@ -967,8 +967,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     brg.OutputLabel($"@@PLAYM_R_{kv.Key}_{kv2.Key}");
 
                     // When more than one third-level table exists under this prefix, _TEMP2
-                    // selects among them. Otherwise the code jumps straight to the table with
-                    // nibble 0.
+                    // selects among them. Otherwise the code jumps straight to the sole table.
                     if (count > 1)
                     {
                         brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage._TEMP2_PAGE);
@@ -980,7 +979,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                         brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
                     }
                     else
-                        brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{kv.Key}_{kv2.Key}_{0}");
+                        brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{kv.Key}_{kv2.Key}_{kv2.Value.Keys.First()}");
 
                     brg.OutputBlankLine();
                 }
@@ -1005,7 +1004,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
                 }
                 else
-                    brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{kv.Key}_{0}");
+                    brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{kv.Key}_{kv.Value.Keys.First()}");
 
                 brg.OutputBlankLine();
             }
@@ -1015,7 +1014,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
             brg.OutputLabel($"@@PLAYM_R_TABLE");
 
             // _TEMP7 selects the top nibble only when more than one high nibble is in use.
-            // Otherwise it jumps to the high-0 table.
+            // Otherwise it jumps to the sole high-nibble table.
             if (count2 > 1)
             {
                 brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage._TEMP7_PAGE);
@@ -1027,7 +1026,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
             }
             else
-                brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{0}");
+                brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYM_R_{playMap.Keys.FirstOrDefault()}");
 
             brg.OutputBlankLine();
         }
@@ -1150,7 +1149,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
                 }
                 else
-                    brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{0}_{0}");
+                    brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{kv.Key}_{kv.Value.Keys.First()}");
 
                 brg.OutputBlankLine();
             }
@@ -1170,7 +1169,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 brg.OutputCommand(AsmCommandNY45.XJMPMAIN, "@@MAIN");
             }
             else
-                brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{0}");
+                brg.OutputCommand(AsmCommandNY45.XJMPMAIN, $"@@PLAYT_R_{playMap.Keys.FirstOrDefault()}");
 
             brg.OutputBlankLine();
         }
