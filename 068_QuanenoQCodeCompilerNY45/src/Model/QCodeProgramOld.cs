@@ -806,7 +806,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model
             registerName = registerName.ToLower();
 
             Regex generalRegexp = new Regex(@"^[Rr][0-9]+$");
-            Regex semiGeneralRegexp = new Regex(@"[Xx][0-9]+[HhLl]");
+            Regex semiGeneralRegexp = new Regex(@"^[Xx][0-9]+[HhLl]$");
 
             if (generalRegexp.IsMatch(registerName))
             {
