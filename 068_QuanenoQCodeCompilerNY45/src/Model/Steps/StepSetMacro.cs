@@ -184,7 +184,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
 						// NY64 has no decrement-jump form here, so the decremented value is read
 						// back and compared with 0; other chips test memory directly with JMNZ.
 						if (op.ChipFamily == ChipFamily.NY64) {
-							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVAM, "BG1_LOOP".AsExpression()));
+							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVMA, "BG1_LOOP".AsExpression()));
 							fragment.AddCode(new NyasmCommand(AsmCommandNY45.CAJNE, CodegenHelper.AsExpression(0), macro_label.AsExpression()));
 						} else {
 							fragment.AddCode(new NyasmCommand(AsmCommandNY45.JMNZ, "BG1_LOOP".AsExpression(), macro_label.AsExpression()));
@@ -203,7 +203,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
 							.AddCode(new NyasmCommand(AsmCommandNY45.MPG, RegisterPage.BG2_LOOP_PAGE.AsExpression()))
 							.AddCode(new NyasmCommand(AsmCommandNY45.DECM, "BG2_LOOP".AsExpression()));
 						if (op.ChipFamily == ChipFamily.NY64) {
-							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVAM, CodegenHelper.AsExpression("BG2_LOOP")));
+							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVMA, CodegenHelper.AsExpression("BG2_LOOP")));
 							fragment.AddCode(new NyasmCommand(AsmCommandNY45.CAJNE, CodegenHelper.AsExpression(0), macro_label.AsExpression()));
 						}
 						else {
@@ -223,7 +223,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps {
 							.AddCode(new NyasmCommand(AsmCommandNY45.MPG, RegisterPage.FG_LOOP_PAGE.AsExpression()))
 							.AddCode(new NyasmCommand(AsmCommandNY45.DECM, CodegenHelper.AsExpression("FG_LOOP")));
 						if (op.ChipFamily == ChipFamily.NY64) {
-							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVAM, "FG_LOOP".AsExpression()));
+							fragment.AddCode(new NyasmCommand(AsmCommandNY45.MVMA, "FG_LOOP".AsExpression()));
 							fragment.AddCode(new NyasmCommand(AsmCommandNY45.CAJNE, CodegenHelper.AsExpression(0), macro_label.AsExpression()));
 						} else {
 							fragment.AddCode(new NyasmCommand(AsmCommandNY45.JMNZ, CodegenHelper.AsExpression("FG_LOOP"), macro_label.AsExpression()));
