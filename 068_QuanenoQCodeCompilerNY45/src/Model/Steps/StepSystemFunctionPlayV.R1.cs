@@ -226,9 +226,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 							
 							
 							int t = 15;
-							// The mute time is divided by 1,000,000 here, so for example 250000 µs
-							// becomes 0.
-							StepSystemFunctionDelay.calcArgs(part.MuteTimeInUs/1000000, ref t);
+							// The mute time is given to calcArgs in milliseconds, so for example
+							// 250000 µs becomes 250.
+							StepSystemFunctionDelay.calcArgs(part.MuteTimeInUs/1000, ref t);
 							
 							if (IsBg1) {
 								ret.AddCode(new NyasmCommand("BG1_Delay", CodegenHelper.AsExpression(t)));

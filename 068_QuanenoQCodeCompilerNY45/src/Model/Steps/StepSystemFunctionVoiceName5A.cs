@@ -250,9 +250,9 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     // 15 is the starting value handed to calcArgs by reference.
                                     // calcArgs then sets the delay argument from the mute length.
                                     int args2 = 15;
-                                    // Wav mute time in microseconds is divided by 1,000,000 with
-                                    // integer truncation, so 2,500,000 us gives 2.
-                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000000), ref args2);
+                                    // Wav mute time in microseconds is divided by 1000, so
+                                    // 2,500,000 us gives 2500.
+                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref args2);
                                     if (IsBg1)
                                     {
                                         nyasm.AddCode(new NyasmCommand("BG1_Delay", args2.AsExpression() ));
