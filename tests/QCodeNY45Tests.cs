@@ -103,5 +103,21 @@ namespace Quaneno.Tests
 
             Assert.DoesNotContain(result.Messages, m => m.Severity == MessageSeverity.Error);
         }
+
+        [Fact]
+        public void ConditionalStepsOnOneMacroGetTheirOwnLabels()
+        {
+            // Two conditional steps branch to the same macro with no macro expansion between
+            // them; each inlined copy of the macro needs its own start and end labels.
+            string dir;
+            var result = Build(Options + "Voltage = 3.0V\n\n[Path]\nPowerOn: R1 = 1 ? Beep, R2 = 1 ? Beep\n\n[Macro]\nBeep: R3 = 1\n", out dir);
+
+            Assert.DoesNotContain(result.Messages, m => m.Severity == MessageSeverity.Error);
+            string[] labels = File.ReadAllLines(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories).Single())
+                .Where(l => l.StartsWith("@@MACRO_BEEP_", StringComparison.OrdinalIgnoreCase) && l.TrimEnd().EndsWith(":"))
+                .ToArray();
+            Assert.Equal(4, labels.Length);
+            Assert.Equal(labels.Length, labels.Distinct(StringComparer.OrdinalIgnoreCase).Count());
+        }
     }
 }
