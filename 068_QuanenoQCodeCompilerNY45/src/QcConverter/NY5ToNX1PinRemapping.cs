@@ -58,10 +58,19 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
 
             int originalPinIndex = 0;
             int bestPinIndex = 0;
-            // The loop checks the count first, so a source with no pins maps nothing.
+            // The loop checks the count first, so a source with no pins maps nothing. An IR TX or
+            // reset source pin goes to the target's matching pin when it has one.
             while (originalPinIndex < io.Pins.Count())
             {
-                PinName originalPin = io.Pins.ElementAt(originalPinIndex).Name;
+                Pin sourcePin = io.Pins.ElementAt(originalPinIndex);
+                PinName originalPin = sourcePin.Name;
+                PinName specialPin = sourcePin == irTx ? getNX1IrTxPin(targetBody) : (sourcePin == reset ? getNX1ResetPin(targetBody) : null);
+                if (specialPin != null)
+                {
+                    mapping[originalPin] = specialPin;
+                    originalPinIndex++;
+                    continue;
+                }
                 PinName bestPin = PinName.Get(avaiablePins.ElementAt(bestPinIndex).Port, avaiablePins.ElementAt(bestPinIndex).Feet);
                 mapping[originalPin] = bestPin;
                 originalPinIndex++;
