@@ -49,10 +49,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
 
             var value = StepCreatorUtil.ConvertToOpType(bin.Id);
 
-            // An operator with no comparison type still returns true with a null step, so no later
-            // creator gets the node.
+            // An operator with no comparison type is refused so that another creator can try.
             if (value == null)
-                return true;
+                return false;
 
             var op1 = NY9TOperandConverter.Convert(StepCreatorUtil.CreateOperand(expr1));
             var op2 = NY9TOperandConverter.Convert(StepCreatorUtil.CreateOperand(expr2));
