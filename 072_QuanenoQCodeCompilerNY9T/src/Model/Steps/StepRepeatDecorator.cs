@@ -161,7 +161,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             string l_loop = RenderFormat.FormatPathLabel("STEP_LOOP" + id);
             // The counter is loaded from the low part of repeat, which is why the value is capped
             // at 15. The page is selected again after the body because the body may switch pages.
-            // The counter is decremented and stored, and the loop jumps back while it is not 0.
+            // The counter is decremented and read back, and the loop jumps back while it is not 0.
             // For example, repeat=3 runs the body three times.
             codeColl
             .AddCode(new NyasmComment("repeat=" + repeat))
@@ -172,7 +172,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             .AddCode(targetStep.codegen(provider))
             .AddCode(new NyasmCommand(AsmCommand.MPG, CodegenHelper.AsExpression(pageLocal.ToString())))
             .AddCode(new NyasmCommand(AsmCommand.DECM, CodegenHelper.AsExpression(varLocal.ToString())))
-            .AddCode(new NyasmCommand(AsmCommand.MVAM, CodegenHelper.AsExpression(varLocal.ToString())))
+            .AddCode(new NyasmCommand(AsmCommand.MVMA, CodegenHelper.AsExpression(varLocal.ToString())))
             .AddCode(new NyasmCommand(AsmCommand.CAJNE, CodegenHelper.AsExpression(0), CodegenHelper.AsExpression(l_loop)))
             .AddCode(NyasmLineSeparator.Instance);
             return codeColl;

@@ -114,17 +114,17 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             if (this.IsBg1)
                 code.AddCode(new NyasmCommand(AsmCommand.MPG, CodegenHelper.AsExpression(RegisterPage.BG1_LOOP_PAGE.ToString())))
                     .AddCode(new NyasmCommand(AsmCommand.DECM, CodegenHelper.AsExpression(RegisterName.BG1_LOOP.ToString())))
-                    .AddCode(new NyasmCommand(AsmCommand.MVAM, CodegenHelper.AsExpression("BG1_LOOP")))
+                    .AddCode(new NyasmCommand(AsmCommand.MVMA, CodegenHelper.AsExpression("BG1_LOOP")))
                     .AddCode(new NyasmCommand(AsmCommand.CAJNE, CodegenHelper.AsExpression(0), CodegenHelper.AsExpression(label)));
             else if (this.IsBg2)
                 code.AddCode(new NyasmCommand(AsmCommand.MPG, CodegenHelper.AsExpression(RegisterPage.BG2_LOOP_PAGE.ToString())))
                     .AddCode(new NyasmCommand(AsmCommand.DECM, CodegenHelper.AsExpression("BG2_LOOP")))
-                    .AddCode(new NyasmCommand(AsmCommand.MVAM, CodegenHelper.AsExpression("BG2_LOOP")))
+                    .AddCode(new NyasmCommand(AsmCommand.MVMA, CodegenHelper.AsExpression("BG2_LOOP")))
                     .AddCode(new NyasmCommand(AsmCommand.CAJNE, CodegenHelper.AsExpression(0), CodegenHelper.AsExpression(label)));
             else
                 code.AddCode(new NyasmCommand(AsmCommand.MPG, CodegenHelper.AsExpression(RegisterPage.FG_LOOP_PAGE.ToString())))
                     .AddCode(new NyasmCommand(AsmCommand.DECM, CodegenHelper.AsExpression("FG_LOOP")))
-                    .AddCode(new NyasmCommand(AsmCommand.MVAM, CodegenHelper.AsExpression("FG_LOOP")))
+                    .AddCode(new NyasmCommand(AsmCommand.MVMA, CodegenHelper.AsExpression("FG_LOOP")))
                     .AddCode(new NyasmCommand(AsmCommand.CAJNE, CodegenHelper.AsExpression(0), CodegenHelper.AsExpression(label)));
 
             return code;
