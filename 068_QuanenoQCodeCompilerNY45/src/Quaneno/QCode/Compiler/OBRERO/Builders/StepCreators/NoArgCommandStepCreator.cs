@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
         {
             // The parameterless constructor is looked up once and cached; non-public constructors
             // are included, so step types need not expose a public one.
-            if (_info == null) _info = _type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance, null, new Type[0], null);
+            if (_info == null) _info = _type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
             return (Step)_info.Invoke(new object[0]);
         }
 
