@@ -31,15 +31,18 @@ namespace Quaneno.Tests
 
         /// <summary>
         /// One track: 4/4, tempo 120, program 5 on channel 1, then on the second beat one middle C of a
-        /// quarter note.
+        /// quarter note; without tempo, the song has no tempo event.
         /// </summary>
-        private string WriteMidi(string name)
+        private string WriteMidi(string name, bool withTempo = true)
         {
             var path = Path.Combine(directory, name + ".mid");
             var events = new NAudio.Midi.MidiEventCollection(1, 480);
             events.AddTrack();
             events.AddEvent(new NAudio.Midi.TimeSignatureEvent(0, 4, 2, 24, 8), 0);
-            events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            if (withTempo)
+            {
+                events.AddEvent(new NAudio.Midi.TempoEvent(500000, 0), 0);
+            }
             events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
             var noteOn = new NAudio.Midi.NoteOnEvent(480, 1, 60, 100, 480);
             events.AddEvent(noteOn, 0);
@@ -386,31 +389,13 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
-        /// One track with no tempo event: program 5 on channel 1, then on the second beat one middle
-        /// C of a quarter note.
-        /// </summary>
-        private string WriteMidiWithoutTempo(string name)
-        {
-            var path = Path.Combine(directory, name + ".mid");
-            var events = new NAudio.Midi.MidiEventCollection(1, 480);
-            events.AddTrack();
-            events.AddEvent(new NAudio.Midi.PatchChangeEvent(0, 1, 5), 0);
-            var noteOn = new NAudio.Midi.NoteOnEvent(480, 1, 60, 100, 480);
-            events.AddEvent(noteOn, 0);
-            events.AddEvent(noteOn.OffEvent, 0);
-            events.PrepareForExport();
-            NAudio.Midi.MidiFile.Export(path, events);
-            return path;
-        }
-
-        /// <summary>
         /// A song without a tempo event is read by the TELTENIX tone provider at the MIDI default of
         /// 120 BPM, 500000 us a quarter.
         /// </summary>
         [Fact]
         public void SongWithoutTempoIsReadAt120Bpm()
         {
-            var path = WriteMidiWithoutTempo("notempo");
+            var path = WriteMidi("notempo", false);
 
             var tone = new Quaneno.MIDIConverter.Core.TELTENIXMidiInfoProvider(new MemoryStream(File.ReadAllBytes(path)), "notempo.mid");
 
