@@ -273,8 +273,8 @@ namespace Quaneno.MIDIConverter.Core
 
             var testWaveName = tailTable.WavName;
 
-            // Same dedup rule as the head tables, but the loop end must also match, since it
-            // bounds the tail data.
+            // Same dedup rule as the head tables, but the tail encoding and loop end must also
+            // match, since they shape the tail data.
             while (_tailFileNameTable.ContainsKey(testWaveName) &&
                    (_tailFileNameTable[testWaveName].SubPatchData.HeadAudioSourceEncodeMode != encodeFormat ||
                     _tailFileNameTable[testWaveName].SubPatchData.TailAudioSourceEncodeMode != subPatchData.TailAudioSourceEncodeMode ||

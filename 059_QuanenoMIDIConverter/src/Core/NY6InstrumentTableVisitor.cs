@@ -300,7 +300,7 @@ namespace Quaneno.MIDIConverter.Core
             }
 
             var name = tailTable.WavName;
-            // Same reuse rule as the heads, but the loop end must match as well.
+            // Same reuse rule as the heads, but the tail encoding and loop end must match as well.
             while (this._tailFileNameTable.ContainsKey(name) && (this._tailFileNameTable[name].HeadAudioSourceEncodeMode != encode || this._tailFileNameTable[name].TailAudioSourceEncodeMode != patchBase.TailAudioSourceEncodeMode || this._tailFileNameTable[name].LoopRange.StartIndex != startIndex || this._tailFileNameTable[name].LoopRange.EndIndex != endIndex || !Services.CompareSourceNode(this._tailFileNameTable[name].SourceNodes, dataSource)))
             {
                 name = name + "_1";

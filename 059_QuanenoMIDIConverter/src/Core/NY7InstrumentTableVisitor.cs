@@ -248,8 +248,8 @@ namespace Quaneno.MIDIConverter.Core
             }
             
             string fileName = tailTable.WavName;
-            // Matching also compares the loop end, unlike head matching, because the tail data
-            // depends on it.
+            // Matching also compares the tail encoding and loop end, unlike head matching, because
+            // the tail data depends on them.
             while (_tailFileNameTable.ContainsKey(fileName) &&
                 (_tailFileNameTable[fileName].HeadAudioSourceEncodeMode != headAudioSourceEncodeMode ||
                 _tailFileNameTable[fileName].TailAudioSourceEncodeMode != patch.TailAudioSourceEncodeMode ||

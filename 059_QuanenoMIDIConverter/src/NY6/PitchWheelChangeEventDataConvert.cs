@@ -37,8 +37,8 @@ namespace Quaneno.MIDIConverter.NY6
         {
             if (_pitchWheelChangeEvent != null)
             {
-                // The default bend range is 2 semitones when no range setting precedes this event
-                // on its channel.
+                // The default bend range is 2 semitones when no range setting at or before this
+                // event's tick is on its channel.
                 int semitoneNumber = 2;
 
                 foreach (PitchWheelRangeSetting pitchWheelRangeSetting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)

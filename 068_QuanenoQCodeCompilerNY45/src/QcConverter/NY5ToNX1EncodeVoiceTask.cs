@@ -118,7 +118,7 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
             if (result.Success)
             {
                 var fs = this.provider.GetService<Service.IFsService>();
-                // Tracks source paths that have already been copied, so a file shared by several
+                // Tracks source and target paths already copied, so a file shared by several
                 // parts is copied only once.
                 HashSet<string> allTargetFileName = new HashSet<string>();
                 if (result.TargetFileName != null)
@@ -136,8 +136,8 @@ namespace Quaneno.QCode.Compiler.NY45.QcConverter
                     // still rewritten.
                     if (part.VoicePath != null)
                     {
-                        // Parts keep their own file names, not the source's base name. Parts with
-                        // the same file name from different folders overwrite each other.
+                        // Parts keep their own file names, not the source's base name. Of parts with
+                        // the same file name from different folders, only the first is copied.
                         var newFileName = Path.Combine(targetPath, Path.GetFileName(part.VoicePath));
                         if (allTargetFileName.Add(part.VoicePath) && allTargetFileName.Add(newFileName))
                             fs.FileCopy(part.VoicePath, newFileName, true);

@@ -12,7 +12,8 @@ using Quaneno.QCode.Syntax.Transform;
 namespace Quaneno.QCode.Compiler.NY45.QcConverter
 {
     /// <summary>
-    /// Assigns each source I/O pin, in order, to the next free target pin and keeps the mapping.
+    /// Assigns IR TX and reset source pins to the target's matching pins and every other source
+    /// I/O pin, in order, to the next free target pin, and keeps the mapping.
     /// </summary>
     class NY5ToNX1PinRemapping : IPinRemappingService
     {

@@ -180,7 +180,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
 
             foreach (var state in svc.States)
             {
-                // The same choice applies to all states. For example, one state with path 17 makes
+                // The same choice applies to all states. For example, one state with path 16 makes
                 // every state use two levels.
                 code.AddRange(singleStateCodes(state, provider, maxPathNumber > 15));
             }

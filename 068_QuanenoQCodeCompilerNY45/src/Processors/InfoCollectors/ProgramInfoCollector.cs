@@ -38,8 +38,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.InfoCollectors
                         else if (pin.Port != prevPin.Port && !(pin.Feet == 0 && prevPin.Feet == 3))
                         {
                             // When the port changes but the pin is not the 3-to-0 step, the offset
-                            // is 3 - previous feet + feet; for example feet 2 on one port then 1
-                            // on the next adds 2.
+                            // is 3 - previous feet + feet, plus 4 for each port skipped between;
+                            // for example feet 2 on one port then 1 on the next adds 2.
                             var diff = 3 - prevPin.Feet + pin.Feet + (pin.Port - prevPin.Port - 1) * 4;
                             endValor += diff;
                         }

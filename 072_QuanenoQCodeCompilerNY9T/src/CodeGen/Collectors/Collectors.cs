@@ -59,8 +59,8 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen.Collectors {
     }
 
     /// <summary>
-    /// Matches a whole #include or #includata line with a quoted file name and an optional trailing
-    /// ; comment, ignoring case.
+    /// Matches a whole #include or includata (with or without '#') line with a quoted file name
+    /// and an optional trailing ; comment, ignoring case.
     /// </summary>
     static Regex includeStmtRegex = new Regex (@"^[ \t]*(?<CMD>#(include)|#?(includata))[ \t]*\""(?<FILE>[^\""]*)\""[ \t]*(?<COMMENT>;.*)?$", RegexOptions.IgnoreCase);
 

@@ -65,8 +65,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY4
             paValue = pa.PAInitial;
             pbValue = pa.PBInitial;
 
-            // The guard tests "PA_Initial" and the body loads "PA_Initial"; symbol case decides
-            // whether the fallback value is used.
+            // The guard tests "PA_Initial" and the body loads it; the fallback value is used only
+            // when the source does not define it.
             this.brg.OutputDirective("ifdef PA_Initial");
             this.brg.OutputCommand(AsmCommandNY45.MVLA, "PA_Initial");
             this.brg.OutputDirective("else");
