@@ -52,15 +52,8 @@ namespace Quaneno.QCode.Compiler
         {
             // Any older backup is deleted first, because File.Move throws when the destination
             // exists.
-            try
-            {
-                if (File.Exists(backFileName)) File.Delete(backFileName);
-                File.Move(filename, backFileName);
-            }
-            catch
-            {
-                throw;
-            }
+            if (File.Exists(backFileName)) File.Delete(backFileName);
+            File.Move(filename, backFileName);
         }
 
         /// <summary>

@@ -233,14 +233,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 
             // An explicit TypeOp has already narrowed the choice in collectInformation, so the
             // hardware/software choice made there is emitted.
-            if (this.TypeOp != default(Operand))
-            {
-                codegen.Add(CodegenHelper.AsExpression(this.useHwPwm ? 1 : 0));
-            }
-            else
-            {
-                codegen.Add(CodegenHelper.AsExpression(this.useHwPwm ? 1 : 0));
-            }
+            codegen.Add(CodegenHelper.AsExpression(this.useHwPwm ? 1 : 0));
 
             return new NyasmCommand(fn, codegen);
         }
