@@ -523,7 +523,6 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.Collectors
                         // For XBxGPIO states an extra upper-case copy is emitted. It points at the
                         // same symbol plus "-xbxGpio".
                         yield return new NyasmDefinition { Name = (mixin_name.Length < 16 ? mixin_name.Substring(0) : mixin_name.Substring(0, 16)).ToUpper(), Value = new NyasmSymbolExpression(_qio + "-xbxGpio") };
-                        is_special_hook = false;
                     }
             }
         }

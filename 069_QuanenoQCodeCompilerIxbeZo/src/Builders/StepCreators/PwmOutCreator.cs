@@ -207,12 +207,6 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
                     return false;
                 }
 
-                // This overrides every NextState chosen above except for a bare number, which has
-                // already returned with EndState.
-                if (isLast)
-                    NextState = new EndState();
-                else
-                    NextState = new TypeState();
                 return true;
             }
         }

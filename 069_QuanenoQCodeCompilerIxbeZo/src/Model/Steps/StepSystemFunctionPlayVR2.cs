@@ -201,7 +201,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 
                     });
                 }
-                else if (op1.Type == SymbolType.VARD)
+                else
                 {
                     // A VARD operand is referenced as two halves, looked up with lower-case h/l
                     // suffixes but emitted with upper-case L/H, low half first.
@@ -231,7 +231,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 
                 });
             }
-            else if (op1.Type == SymbolType.VARD)
+            else
             {
                 regService.GetRegisterByName(op1.RegisterValue + "h");
                 regService.GetRegisterByName(op1.RegisterValue + "l");

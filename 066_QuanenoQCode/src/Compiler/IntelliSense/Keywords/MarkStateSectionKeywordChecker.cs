@@ -12,8 +12,6 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
 
         private DeclarationNameTokenChecker declarationChecker = new DeclarationNameTokenChecker();
 
-        private IMaskRom body;
-
         public MarkStateSectionKeywordChecker()
         {
             checkers.Add(declarationChecker);
@@ -21,12 +19,8 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
 
         public IMaskRom Body
         {
-            get { return body; }
-            set
-            {
-                body = value;
-                declarationChecker.Body = value;
-            }
+            get { return declarationChecker.Body; }
+            set { declarationChecker.Body = value; }
         }
 
         public KeywordType GetKeywordType(string keyword)

@@ -14,8 +14,6 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
 
         private DeclarationNameTokenChecker declarationChecker = new DeclarationNameTokenChecker();
 
-        private IMaskRom body;
-
         public PathSectionKeywordChecker()
         {
             checkers.Add(new NumberTokenChecker());
@@ -26,12 +24,8 @@ namespace Quaneno.QCode.Compiler.IntelliSense.Keywords
 
         public IMaskRom Body
         {
-            get { return body; }
-            set
-            {
-                body = value;
-                declarationChecker.Body = value;
-            }
+            get { return declarationChecker.Body; }
+            set { declarationChecker.Body = value; }
         }
 
         public KeywordType GetKeywordType(string keyword)
