@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 
             Operand opr = (rhs as SingleVariableExpression).Op;
 
-            if (opr.Type != SymbolType.TEMP_REGISTER)
+            if (opr.Type == SymbolType.TEMP_REGISTER || opr.RegisterValue == null)
             {
                 return false;
             }
