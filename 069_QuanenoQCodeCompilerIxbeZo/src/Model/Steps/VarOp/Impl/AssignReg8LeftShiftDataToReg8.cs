@@ -13,9 +13,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Reg8;
 
         /// <summary>
-        /// This property has no initializer, so it keeps the default value of SymbolType.
+        /// The shift amount is a constant number.
         /// </summary>
-        public override SymbolType RequiredSourceOp2Type { get; }
+        public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Number;
 
         public override SymbolType RequiredTargetType { get; } = SymbolType.Reg8;
 
