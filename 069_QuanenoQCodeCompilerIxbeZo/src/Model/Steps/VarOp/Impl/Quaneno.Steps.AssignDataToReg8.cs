@@ -34,6 +34,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
             };
         }
 
+        /// <inheritdoc />
+        public override void Validate(IErrorCollect ec, IServiceProvider provider)
+        {
+            base.Validate(ec, provider);
+            validate(ec, provider);
+        }
+
         /// <summary>
         /// The upper bound is 0xFF, which is 255, the largest value 8 bits can hold.
         /// </summary>
