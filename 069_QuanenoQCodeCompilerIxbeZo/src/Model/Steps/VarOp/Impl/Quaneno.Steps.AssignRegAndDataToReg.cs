@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         /// </summary>
         public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Reg;
 
-        public override SymbolType RequiredSourceOp2Type { get; }
+        public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Number;
 
         public override SymbolType RequiredTargetType { get; } = SymbolType.Reg;
 
