@@ -21,8 +21,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors {
 			//リセットの露骨な予約
 			var isNY3plusResetPinChangePolicy = optionService.IsOptionSet(OptionId.ModifyResetToUseForBinSize);
 			// The NY3+ reset pin policy applies only when the reset option is set and the brain
-			// chip is BcNp or Leapster.
-			var bcNY5orNp = IR.BcNp.Equals(optionService.GetValue(OptionId.BrainChip)) || IR.Leapster.Equals(optionService.GetValue(OptionId.BrainChip));
+			// chip is BcNp or BcNy5.
+			var bcNY5orNp = IR.BcNp.Equals(optionService.GetValue(OptionId.BrainChip)) || IR.BcNy5.Equals(optionService.GetValue(OptionId.BrainChip));
 			var policy = SpecialPinPolicyFactory.GetBy(optionService.Body, isNY3plusResetPinChangePolicy & bcNY5orNp);
 
 			{
