@@ -72,9 +72,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.EncodeTasks
 				var fileLabel = item.VioFile.Text;
 				// File labels are matched case-insensitively.
 				var fileSetItem = fileService.ActionFiles.FirstOrDefault(f => string.Compare(f.Item1, fileLabel, true) == 0);
-				// If any item's label has no action file, Execute returns before any progress
-				// report, so neither the start nor the end message is sent.
-				if(fileSetItem == null) return;
+				// If any item's label has no action file, Execute reports the start and the failure
+				// message and returns without converting.
+				if(fileSetItem == null)
+				{
+					this.progress.ProgressChange(0, string.Format(this.messageProvider.GetMessage(QCodeLogId.SC1000), source.Label));
+					this.progress.ProgressChange(100, string.Format(messageProvider.GetMessage(QCodeLogId.SC1002), source.Label));
+					return;
+				}
 				var filePath = finder.FindUserFile(fileSetItem.Item2.FileName);
 				fsc.Add(fileSetItem.Item1, filePath);
 			}
