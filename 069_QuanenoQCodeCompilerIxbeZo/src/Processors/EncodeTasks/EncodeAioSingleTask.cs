@@ -64,8 +64,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.EncodeTasks
 
 			var fileLabel = item.VioFile.Text;
 			var fileSetItem = fileService.ActionFiles.FirstOrDefault(f => string.Compare(f.Item1, fileLabel, true) == 0);
-			// If the label is not found, Execute returns before the start progress message.
-			if(fileSetItem == null) return;
+			// If the label is not found, the failure is reported and Execute returns before the start progress message.
+			if(fileSetItem == null)
+			{
+				this.progress.ProgressChange(100, string.Format(this.messageProvider.GetMessage(QCodeLogId.SC1002), source.Label));
+				return;
+			}
 
 			this.progress.ProgressChange(0, string.Format(this.messageProvider.GetMessage(QCodeLogId.SC1000), source.Label));
 			
