@@ -136,6 +136,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers
 					{
 						//		確保された位置に使用状況を記録する
 						success = true;
+						regGroup.AssignedPage = page;
 						foreach (var reg in regs)
 						{
 							// reg.Address is an absolute address inside [StartAddress,
