@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo
 
         public override int GetHashCode()
         {
-            return Name.GetHashCode();
+            return Name.ToLower().GetHashCode();
         }
     }
 }
