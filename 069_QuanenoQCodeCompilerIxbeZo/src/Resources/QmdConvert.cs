@@ -379,9 +379,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Resources
 				// Only the first data stream of the converter output is written to the table file.
 				writeDataToFile(targetFileName, enc.Datas.First().Value.ToArray());
 				result.Success = true;
-				// The output is assembler text, not raw binary, so half the file length in bytes
-				// is taken as the word count.
-				result.RomSizeInWord = (int)(new FileInfo(targetFileName).Length / 2);
+				// The output is assembler text, not raw binary, so the word count is taken from
+				// the data bytes, two bytes per word.
+				result.RomSizeInWord = enc.Datas.First().Value.ToArray().Length / 2;
 				// The converter works in milliseconds, so the interval is divided by 1000 on the
 				// way in and the maximum delta is multiplied by 1000 on the way out, e.g. 500 us
 				// goes in as 0.5 and 2.5 comes back as 2500 us.
