@@ -182,12 +182,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                         }
                         break;
                     }
-                // An 8-bit operand "xN" is checked through its low register r(2N). Only lowercase
-                // "x" is stripped here, so "X3" fails to parse and is checked as "r2048".
+                // An 8-bit operand "xN" is checked through its low register r(2N). Either case of
+                // "x" is stripped here, so "X3" is checked as "r6".
                 case SymbolType.DFUREG8:
                 case SymbolType.UFUREG8: {
 
-                        var num = StringUtils.ParseInteger(op.RegisterValue.Replace("x", ""), 1024);
+                        var num = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", ""), 1024);
                         num *= 2;
                         if (!registers.Any(o => string.Compare(o.Name,
                                 "r" + num, true) == 0))
