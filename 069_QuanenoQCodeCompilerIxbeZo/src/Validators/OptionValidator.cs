@@ -109,15 +109,15 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             }
             else
             {
-                // Tx validates the receive settings and Rx validates none (validateTx is empty);
+                // Rx validates the receive settings and Tx validates none (validateTx is empty);
                 // other IR values skip both.
                 switch ((IR)option.GetValue(OptionId.QOP_IR))
                 {
                     case IR.Tx:
-                        validateRx(ec, option);
+                        validateTx(ec, option);
                         break;
                     case IR.Rx:
-                        validateTx(ec, option);
+                        validateRx(ec, option);
                         break;
                     case IR.RxTx:
                         validateRx(ec, option);
@@ -268,9 +268,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
                     }
                     var name = option.GetValue(item) as PinName;
                     if (name == null) continue;
-                    // Assumes Body implements IMicronMaskRom; an unknown pin is skipped rather
-                    // than reported.
-                    var micronPin = ((IMicronMaskRom)option.Body).GetPin(name.Port, name.Feet);
+                    // Without a body option Body is the unknown body, which is no mask ROM; such a
+                    // body and an unknown pin are skipped rather than reported.
+                    var rom = option.Body as IMicronMaskRom;
+                    if (rom == null) continue;
+                    var micronPin = rom.GetPin(name.Port, name.Feet);
                     if (micronPin == null) continue;
                     switch (item)
                     {
