@@ -81,7 +81,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 
     private void validatePins(IErrorCollect ec, IPioService service, IOptionService options)
     {
-      ReadOnlyCollection<MicronPin> pins = (options.Body as IMicronMaskRom).Pins;
+      IMicronMaskRom rom = options.Body as IMicronMaskRom;
+      ReadOnlyCollection<MicronPin> pins = rom != null ? rom.Pins : new ReadOnlyCollection<MicronPin>(new MicronPin[0]);
       // A single pin is reported, but an empty pin list is not.
       if (service.Pins.Any() && service.Pins.Count() < 2)
       {
