@@ -97,8 +97,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
         if (options.IsOptionSet(o))
         {
           var pn = (PinName)options.GetValue(o);
-          // This cast assumes the body is a mask ROM.
-          if (((IMicronMaskRom)options.Body).Pins.Any(o1 => o1.Port == pn.Port && o1.Feet == pn.Feet) == false)
+          // A body that is not a mask ROM has no compatible pins.
+          var rom = options.Body as IMicronMaskRom;
+          if (rom == null || rom.Pins.Any(o1 => o1.Port == pn.Port && o1.Feet == pn.Feet) == false)
           {
             ec.Add(options.GetLocation(o), QCodeErrorId.PioNotCompatibleWithBody, pn.ToString());
           }
