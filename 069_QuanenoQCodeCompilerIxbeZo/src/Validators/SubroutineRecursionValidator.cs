@@ -80,13 +80,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             /// </summary>
             public void Accept(IEnumerable<Step> steps)
             {
-                // Raised on entry and lowered at the end; an early return leaves it raised, which
-                // only matters to later siblings in the same walk.
+                // Raised on entry and lowered on leaving; a return after a flag is set leaves it
+                // raised, which only matters to later siblings in the same walk.
                 currentDepth++;
                 // Beyond twenty nested lists the rest of that list is not inspected and nothing is
                 // reported for it.
                 if (currentDepth > maxDepth)
                 {
+                    currentDepth--;
                     return;
                 }
                 foreach (var step in steps)
