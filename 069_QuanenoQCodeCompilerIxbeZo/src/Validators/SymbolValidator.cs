@@ -37,8 +37,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
 
             switch (sym.Type)
             {
-                // COND and REGS also reach checkSymRegister, but createTempOperand throws
-                // ArgumentException for any type other than REGN and REG.
+                // COND and REGS also reach checkSymRegister, but only REGN and REG are
+                // validated there as register operands.
                 case SymbolType.REGS:
                 case SymbolType.REGN:
                 case SymbolType.REG:
@@ -60,8 +60,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
             }
             var registerValidator = provider.GetService<IRegisterService>();
 
-            var operand = createTempOperand(sym);
-            registerValidator.ValidateRegister(provider, operand);
+            if (sym.Type == SymbolType.REGN || sym.Type == SymbolType.REG)
+            {
+                var operand = createTempOperand(sym);
+                registerValidator.ValidateRegister(provider, operand);
+            }
         }
 
         private Operand createTempOperand(QCodeSymbol sym)
