@@ -46,13 +46,14 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.AssignStepCreators
         else if( rhs is BinaryOperatorExpression )
         {
           var rhsOperator = ( BinaryOperatorExpression )rhs;
-          // Unlike the single-target branch, this list's count is not checked before both items
+          // As in the single-target branch, this list's count is checked before both items
           // are indexed.
           var rhsOpHead = rhsOperator.Expressions.OfType<PrimitiveExpression>().ToList();
+          if( rhsOpHead.Count != 2 ) return false;
           Operand varHead = StepCreatorUtil.CreateOperand( rhsOpHead[ 0 ] );
           Operand varTail = StepCreatorUtil.CreateOperand( rhsOpHead[ 1 ] );
-          // Only pair multiply and divide are mapped here; other operators still return true with
-          // a null step.
+          // Only pair multiply and divide are mapped here; other operators leave step null and
+          // return false.
           if( rhsOperator.Id == OperatorId.ProdTesla )
           {
             step = new StepVarOpPairMultiply( node.Location, head, tail, varHead, varTail );
@@ -61,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.AssignStepCreators
           {
             step = new StepVarOpPairDivide( node.Location, head, tail, varHead, varTail );
           }
-          return true;
+          return step != null;
         }
 
       }
@@ -138,9 +139,8 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.AssignStepCreators
             // This is the only step here built without the statement location.
             step = new StepVarOpMod( lhs1, varHead, varTail );
           }
-          // True is returned even for an unmapped operator, leaving step null and stopping later
-          // creators.
-          return true;
+          // An unmapped operator leaves step null and returns false, so later creators may try.
+          return step != null;
         }
       }
 
