@@ -52,9 +52,9 @@ namespace Quaneno.QCode.Compiler.NY6.Builders.StepCreators
         public IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node)
         {
             var parameters = node.Expressions;
-            // Only the single-argument form is taken; more than one argument returns null so
+            // Only the single-argument form is taken; any other argument count returns null so
             // another creator or handler can take the command.
-            if (parameters.Count() > 1) { return null; }
+            if (parameters.Count() != 1) { return null; }
             StepSystemFunctionSpiRdp step = new StepSystemFunctionSpiRdp() 
             {
                 Location = node.Location,
