@@ -145,6 +145,8 @@ namespace Quaneno.QCode.Compiler.NY6.CodeGen
             {
                 Logger.Logger.Error(e.StackTrace);
                 prog.Messages.Add(Location.NO_LOCATION, QCodeErrorId.RenderFatal, e.StackTrace);
+                messages.Clear();
+                preProcess();
                 currentProgress = 100;
             }
             progressHandler.ProgressChange(currentProgress, msg.GetMessage(QCodeLogId.RenderCompleted));
