@@ -107,8 +107,8 @@ namespace Quaneno.QCode.Compiler.NY6.IOPinMappings {
 
                 if (pin == null)
                     break;
-                // Mode stays Input while OutputMode is set to PWCK.
-                pin.Mode = PinMode.Input;
+                // Mode is Output and OutputMode is set to PWCK.
+                pin.Mode = PinMode.Output;
                 pin.OutputMode = PinOutputMode.PWCK;
                 this.AddMatrixOutputPins(new[] { pin.Name });
             }
