@@ -30,7 +30,12 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Paths
             {
                 // A name not starting with "code", in any case, fails here and the Id range checks
                 // are skipped.
-                ec.Add(Location, QCodeErrorId.Invalid_number_range__0__1, Name);
+                object irBit = opts.GetValue(OptionId.IR_BIT);
+                string max = IrBit.BIT4.Equals(irBit) ? "15"
+                    : IrBit.BIT8.Equals(irBit) ? "255"
+                    : IrBit.BIT16.Equals(irBit) ? "65535"
+                    : "4095";
+                ec.Add(Location, QCodeErrorId.Invalid_number_range__0__1, Name, max);
             }
             else
             {
