@@ -928,8 +928,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model
                     {
                         if (dataName.Port != clockName.Port)
                         {
-                            collect.Add(optionLocations[OptionId.SerialRxClock], QCodeErrorId.E0090);
-                            collect.Add(optionLocations[OptionId.SerialRxData], QCodeErrorId.E0090);
+                            collect.Add(GetOptionLocation(OptionId.SerialRxClock), QCodeErrorId.E0090);
+                            collect.Add(GetOptionLocation(OptionId.SerialRxData), QCodeErrorId.E0090);
                         }
                     }
 
@@ -945,15 +945,15 @@ namespace Quaneno.QCode.Compiler.NY6.Model
                 // filled in as a default, is reported as needing the serial option.
                 if (optionValues.ContainsKey(OptionId.SerialRxClock))
                 {
-                    collect.Add(optionLocations[OptionId.SerialRxClock], QCodeErrorId.E0054, "serial_rx");
+                    collect.Add(GetOptionLocation(OptionId.SerialRxClock), QCodeErrorId.E0054, "serial_rx");
                 }
                 if (optionValues.ContainsKey(OptionId.SerialRxData))
                 {
-                    collect.Add(optionLocations[OptionId.SerialRxData], QCodeErrorId.E0054, "serial_rx");
+                    collect.Add(GetOptionLocation(OptionId.SerialRxData), QCodeErrorId.E0054, "serial_rx");
                 }
                 if (optionValues.ContainsKey(OptionId.SerialRxClockTrigger))
                 {
-                    collect.Add(optionLocations[OptionId.SerialRxClockTrigger], QCodeErrorId.E0054, "serial_rx");
+                    collect.Add(GetOptionLocation(OptionId.SerialRxClockTrigger), QCodeErrorId.E0054, "serial_rx");
                 }
             }
 
