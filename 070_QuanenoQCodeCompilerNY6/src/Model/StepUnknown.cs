@@ -136,6 +136,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model {
 			// Type stays UNKNOWN when nothing matched, and targetStep stays null.
 			if (targetStep != null) {
 				this.Type = targetStep.Type;
+				targetStep.Macro = base.Macro;
 			}
 		}
 
