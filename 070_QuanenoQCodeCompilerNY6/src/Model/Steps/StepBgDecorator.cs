@@ -138,8 +138,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 		{
 			var config = provider.GetService<IProgramConfigService>();
 
-            // Outside the foreground, an "off" in either slot asks for the matching stop support.
-            if (!this.IsFg) {
+            // In the foreground, an "off" in either slot asks for the matching stop support.
+            if (this.IsFg) {
 			if (Bg1.Equals("off"))
 				config.Set(ConfigId.STOP_BG1);
 			if (Bg2.Equals("off"))
