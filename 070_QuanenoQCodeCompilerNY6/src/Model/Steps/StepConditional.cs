@@ -393,9 +393,16 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             else if (labelService.Exists(FalsePath.Text))
             {
                 QCodeLabel qcodeLabel = labelService.Get(FalsePath.Text);
-                // A label takes the thread of its parent path; unlike TruePathLabel there is no IR
-                // receive case, so such a label takes whatever thread the lookup returns.
-                pathService.TryGetThreadType(qcodeLabel.ParentPath.Name, out threadType);
+                // A label takes the thread of its parent path; as in TruePathLabel, a label inside
+                // an IR receive routine is always treated as FG.
+                if (qcodeLabel.ParentPath is IQCodeIrReceivePath)
+                {
+                    threadType = ThreadType.FG;
+                }
+                else
+                {
+                    pathService.TryGetThreadType(qcodeLabel.ParentPath.Name, out threadType);
+                }
                 nyasmExpr = CodegenHelper.AsExpression(RenderFormat.LABEL_PREFIX + FalsePath.Text);
 
             }
