@@ -243,15 +243,15 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 TruePath = new NameModel(code_label, Quaneno.QCode.Syntax.Location.NO_LOCATION),
                 FalsePath = new NameModel(end_label, Quaneno.QCode.Syntax.Location.NO_LOCATION)
             };
-            // A negative step turns the test into Equal, so its branch sense is the reverse of the
-            // positive case.
+            // A negative step uses the same NotEqual test, so the body runs until Op reaches End
+            // in either direction.
             if (i >= 0)
             {
                 r.OpType = ConditionalOpType.NotEqual;
             }
             else
             {
-                r.OpType = ConditionalOpType.Equal;
+                r.OpType = ConditionalOpType.NotEqual;
             }
             return r;
         }
