@@ -109,9 +109,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps {
                 } else {
                     config.Set(ConfigId.BG2_PLAYA);
                     if (vdxMode) {
-                        // This sets BG2_PLAYAS_VIO, where the BG1 and FG branches set the
+                        // This sets BG2_PLAYA_VIO, as the BG1 and FG branches set the
                         // PLAYA_VIO form.
-                        config.Set(ConfigId.BG2_PLAYAS_VIO);
+                        config.Set(ConfigId.BG2_PLAYA_VIO);
                     }
                     // 書式を用いたWaitコマンド集合を用いている場合は、 sモードのようにカーソルをキャンセルする
                     if (
