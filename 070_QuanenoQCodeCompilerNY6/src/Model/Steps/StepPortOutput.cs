@@ -44,6 +44,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         /// </summary>
         public StepPortOutput(IList<QCodeOutputStateValue> states)
         {
+            Type = StepType.OUTPUT_STATE;
             _states.AddRange(states);
         }
 
@@ -72,15 +73,15 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             OutputList.Clear();
             if (Port.Value != MicronPort.Undefined)
             {
-                // The list is reversed, so the last state maps to foot 0. For example, states
-                // [A,B,C,D] give foot 0 = D and foot 3 = A.
-                foreach (var o in _states.Reverse<QCodeOutputStateValue>().Select((o, i) => Tuple.Create(i, o)))
+                // The paths are taken in reverse, so Path3 maps to foot 0. For example, states
+                // [A,B,C,D] give foot 0 = D and foot 3 = A. A missing path counts as no change.
+                foreach (var o in new QCodeOutputStateValue[] { Path3, Path2, Path1, Path0 }.Select((o, i) => Tuple.Create(i, o)))
                 {
                     var pin = PinName.Get(Port.Value, o.Item1);
                     // A no-change on a pin the chip lacks becomes a placeholder output. Any other
                     // value on such a pin keeps its real output, which its own validation can
                     // reject.
-                    if ( !ioserv.Pins.Any(p=>(p.Port == pin.Port)&&(p.Feet==pin.Feet)) && (o.Item2.Type == QCodeOutputStateValueType.NOCHANGE))
+                    if ( !ioserv.Pins.Any(p=>(p.Port == pin.Port)&&(p.Feet==pin.Feet)) && (o.Item2 == null || o.Item2.Type == QCodeOutputStateValueType.NOCHANGE))
                     {
                         //disable invalid pins
                         OutputList.Add(createNoExistPinOutput(pin));
