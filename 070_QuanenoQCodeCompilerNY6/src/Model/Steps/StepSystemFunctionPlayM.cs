@@ -208,7 +208,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 var md3 = infoSvc[spropSvc.AsMd3()];
                 // Swaps in the label's casing from the bank before emitting it, so the symbol
                 // matches the bank's label.
-                var p = md3
+                var p = md3 == null ? null : md3
                     .Entries
                     .Select(o => o.Value)
                     .FirstOrDefault(o => string.Compare(o.Label, melodyName, true) == 0);
