@@ -47,6 +47,22 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 {
                     sentence.UsedInBg2 = true;
                 }
+                else if (FgPath is QCodeSubroutine)
+                {
+                    QCodeSubroutine subroutine = (FgPath as QCodeSubroutine);
+                    if (subroutine.UsedInBg1)
+                    {
+                        sentence.UsedInBg1 = true;
+                    }
+                    if (subroutine.UsedInBg2)
+                    {
+                        sentence.UsedInBg2 = true;
+                    }
+                    if (subroutine.UsedInFg)
+                    {
+                        sentence.UsedInFg = true;
+                    }
+                }
                 else
                 {
                     sentence.UsedInFg = true;
