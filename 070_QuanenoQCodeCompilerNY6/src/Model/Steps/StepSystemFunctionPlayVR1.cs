@@ -219,7 +219,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 			// 4.	発声エンコード長格納先 - p15 (RamPageNoUsed)
 			parameters.Add(FirmwareApi.RamPageNoUsed);
 			// 5.	発声ラベル or 発声ラベル番号 指定
-			parameters.Add(CodegenHelper.AsExpression(RenderFormat.FormatVoiceLabel(targetVoice.Label)));
+			parameters.Add(CodegenHelper.AsExpression(RenderFormat.FormatVoiceLabel(targetVoice.EnableSplit ? voicename : targetVoice.Label)));
 
 			// 6.	発声先頭スタックNo格納先 - p15 (RamPageNoUsed)
 			//		発声先頭スタックNo格納先 - $01 (RamNoUsed)
@@ -293,20 +293,21 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 						}
 						else if (part.Type == VoiceSplitPartType.SPEAK)
 						{
-							// Every SPEAK part gets the same argument list: the voice label comes
-							// from targetVoice.Label, and the per-part name built here is passed
-							// but not read by prepareCodegenParameters.
-							codes.AddCode((codegenPlayBody(prepareCodegenParameters(registers, voiceName + "_" + i))));
+							// Each SPEAK part plays its own label, the voice label plus the part
+							// index, as VoiceFileCollector names the parts.
+							codes.AddCode((codegenPlayBody(prepareCodegenParameters(registers, targetVoice.Label + "_" + i))));
 						}
 						else if (part.Type == VoiceSplitPartType.REPEAT)
 						{
+							// A repeat plays the part it repeats, so it takes that part's index.
 							var checking = part.Repeat.Index;
-							codes.AddCode(codegenPlayBody(prepareCodegenParameters(registers, voiceName + "_" + i)));
+							codes.AddCode(codegenPlayBody(prepareCodegenParameters(registers, targetVoice.Label + "_" + checking)));
 						}
 					}
 					catch (Exception e)
 					{
 						Console.WriteLine(e.Message);
+						throw;
 					}
 				}
 				return codes;
