@@ -92,9 +92,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             var reg = provider.GetService<IRegisterService>();
             var opExprList = new List<INyasmExpression>();
-            // ops is not null-checked here, unlike in collectInformation and validate, so this
-            // step assumes AddOperands was called.
-            foreach (var op in ops)
+            // Operands yields an empty array when AddOperands was never called, so the
+            // arguments are then all padding.
+            foreach (var op in Operands)
             {
                 if (op.Type == SymbolType.Reg)
                 {
