@@ -32,6 +32,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // Each operand is looked up once here so the operand service knows every operand
             // before validation.
             ops.ForEach (o => operand.FindOperand (o));
+            if (Address != null) {
+                operand.FindOperand (Address);
+            }
         }
         public override void validate (IErrorCollect ec, IServiceProvider provider)
         {
