@@ -150,8 +150,10 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
             // if widths add that way; any sum under 12 is reported as too narrow, and a sum over
             // 12 is an error only when the middle register is used.
             int total = regs.Sum(o => o.BitWidth);
-            // If all three return registers are null, regs is empty and First throws here.
-            if (total < 12)
+            // If all three return registers are null, regs is empty and the step location is used.
+            if (!regs.Any())
+                ec.Add(Location, QCodeErrorId.OPD005, 10);
+            else if (total < 12)
                 ec.Add(TextLocationUtil.Merge(regs.First().Location, regs.Last().Location), QCodeErrorId.OPD005, 10);
             else if (total > 12 && retM != null)
                 ec.Add(TextLocationUtil.Merge(regs.First().Location, regs.Last().Location), QCodeErrorId.OPD006, 12);
@@ -274,8 +276,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
                 output.Add(FirmwareApi.RamNoUsed);
             }
 
-            // result.Last() is retH, so this throws when no high register is given.
-            if (result.Last().Type == SymbolType.Register24)
+            // result.Last() is retH, so it is skipped when no high register is given.
+            if (result.Last() != null && result.Last().Type == SymbolType.Register24)
             {
                 var e0 = output[4] as NyasmNumberExpression;
                 var e1 = output[5] as NyasmIdentifierExpression;
