@@ -43,34 +43,36 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             // The per-thread flag depends on which thread runs the code that holds this wait.
             IProgramConfigService configService = provider.GetService<IProgramConfigService>();
-            if (this.IsBg1)
+            // A subroutine is tested first, because IsBg1 and IsBg2 already answer from its usage
+            // and would leave out the foreground of a subroutine that also runs in a background.
+            if (this.FgPath is QCodeSubroutine)
             {
-                configService.Set(ConfigId.BG1_WAITD_N);
-            }
-            else if (this.IsBg2)
-            {
-                configService.Set(ConfigId.BG2_WAITD_N);
-            }
-            else if (this.FgPath is QCodeSubroutine)
-            {
-                // A subroutine called from the foreground may also run in background threads, so
-                // it takes the flag of each thread that uses it.
+                // A subroutine may run in several threads, so it takes the flag of each thread
+                // that uses it.
                 var temp = this.FgPath as QCodeSubroutine;
                 if (temp.UsedInBg1)
                 {
                     configService.Set(ConfigId.BG1_WAITD_N);
                 }
 
-                // FG_WAITD_N is set here only when the subroutine is not used in BG2. A subroutine
-                // used in both BG1 and BG2 sets only the two background flags.
                 if (temp.UsedInBg2)
                 {
                     configService.Set(ConfigId.BG2_WAITD_N);
                 }
-                else
+                // FG_WAITD_N is set when the subroutine runs in the foreground, or has no
+                // background use.
+                if (temp.UsedInFg || !(temp.UsedInBg1 || temp.UsedInBg2))
                 {
                     configService.Set(ConfigId.FG_WAITD_N);
                 }
+            }
+            else if (this.IsBg1)
+            {
+                configService.Set(ConfigId.BG1_WAITD_N);
+            }
+            else if (this.IsBg2)
+            {
+                configService.Set(ConfigId.BG2_WAITD_N);
             }
             else
             {
