@@ -9,7 +9,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl
     /// </summary>
     class AssignReg8AndDataToReg8 : AbstractCommutativeBinaryOperandAssignCommand
     {
-        public override SymbolType RequiredSourceOp2Type { get; }
+        public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Number;
 
         public override INyasmCode Codegen(IServiceProvider provider)
         {
