@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl
         public override SymbolType RequiredSourceOp2Type
         {
             get;
-        }
+        } = SymbolType.Number;
 
         public override INyasmCode Codegen(IServiceProvider provider)
         {
