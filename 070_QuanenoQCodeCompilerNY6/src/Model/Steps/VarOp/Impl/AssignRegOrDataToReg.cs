@@ -10,7 +10,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps.VarOp.Impl
   {
     public override SymbolType RequiredSourceOp1Type { get; } = SymbolType.Register;
 
-    public override SymbolType RequiredSourceOp2Type { get; }
+    public override SymbolType RequiredSourceOp2Type { get; } = SymbolType.Number;
 
     public override SymbolType RequiredTargetType { get; } = SymbolType.Register;
 
