@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Compiler.NY6
     }
 
     /// <summary>
-    /// Equality is by name ignoring case, while the hash code uses the name as written.
+    /// Equality is by name ignoring case, and the hash code uses the lower-cased name to match.
     /// </summary>
     internal class Register
     {
@@ -133,9 +133,8 @@ namespace Quaneno.QCode.Compiler.NY6
 
         public override int GetHashCode()
         {
-            // Two names differing only in case are equal here but may hash differently, so hashed
-            // collections can keep both.
-            return Name.GetHashCode();
+            // Two names differing only in case are equal here and hash the same, as Equals requires.
+            return Name.ToLower().GetHashCode();
         }
     }
 }
