@@ -57,9 +57,12 @@ namespace Quaneno.QCode.Compiler.NY6.Parse {
                 string fileLabel = item.VioFile.Text;
                 // Action files are matched by label, ignoring case.
                 var registedFileEntry = actFileManager.ActionFiles.FirstOrDefault(f => string.Compare(f.Item1, fileLabel, true) == 0);
-                // An unregistered file ends the whole conversion without any progress or error
+                // An unregistered file ends the whole conversion with a failure progress
                 // report.
-                if (registedFileEntry == null) return;
+                if (registedFileEntry == null) {
+                    progress.ProgressChange(100, string.Format(messageProvider.GetMessage(QCodeLogId.FAIL_AIO_CONVERT_N), source.Label));
+                    return;
+                }
                 var targetFile = finder.FindUserFile(registedFileEntry.Item2.FileName);
                 mfs.Add(registedFileEntry.Item1, targetFile);
             }
