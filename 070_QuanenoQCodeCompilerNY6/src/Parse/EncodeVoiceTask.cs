@@ -129,6 +129,7 @@ namespace Quaneno.QCode.Compiler.NY6.Parse
             }
             catch
             {
+                ec.Add(voice.Location, QCodeErrorId.CONVERSION_FAILED, voice.FileName.Text);
                 return false;
             }
         }
