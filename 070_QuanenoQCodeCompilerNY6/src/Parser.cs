@@ -9,6 +9,7 @@ using Quaneno.QCode.Compiler.NY6.Parse;
 using Quaneno.QCode.Syntax;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 #endregion
 
@@ -74,6 +75,7 @@ namespace Quaneno.QCode.Compiler.NY6
                 var tree = new QcParser(checkError).Parse(stream);
 
                 result.Msgs.AddRange(currentProgram.Messages);
+                var earlyMsgCount = currentProgram.Messages.Count();
                 // Syntax errors stop here, before any model is built; messages already collected
                 // are still returned.
                 if (checkError.HasError)
@@ -109,7 +111,7 @@ namespace Quaneno.QCode.Compiler.NY6
 
                 ProgressHandler.ProgressChange(95);
 
-                foreach (var msg in currentProgram.Messages)
+                foreach (var msg in currentProgram.Messages.Skip(earlyMsgCount))
                 {
                     result.Msgs.Add(msg);
                 }
