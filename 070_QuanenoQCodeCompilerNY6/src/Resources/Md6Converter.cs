@@ -100,7 +100,7 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
 			}
 			string internalFileName = string.Empty;
 			// Takes the last output path ending in the first exported asm file name. If nothing
-			// matches, the name stays empty and reading it below throws outside the try.
+			// matches, the name stays empty and reading it below fails, which is returned as an error.
 			if(flam.Exported.AsmFileNames.Count > 0){
 				foreach (var i in list) {
 					if (i.EndsWith (flam.Exported.AsmFileNames [0])) {
@@ -119,7 +119,16 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
 			Regex reg = new Regex("^[ \\t]*(?<CMD>(#include)|(#includata))[ \\t]*\\\"(?<FILE>[^\\\"]*)\\\"[ \\t]*(;.*)?$", RegexOptions.IgnoreCase);
 
 			List<string> ll = new List<string>();
-			foreach (var i in File.ReadLines(resResult.InternalFileName)) {
+			IEnumerable<string> lines;
+			try{
+				lines = File.ReadAllLines(resResult.InternalFileName);
+			}catch(System.Exception e){
+				if (context.Progress != null) {
+					context.Progress.ProgressChange (100);
+				}
+				return new Md6ConvertResult(slot, new string[]{e.Message});
+			}
+			foreach (var i in lines) {
 				var iv = reg.Match(i);
 				if (iv.Success) {
 					var f = Path.Combine(slot.Path, iv.Groups["FILE"].Value);
