@@ -101,7 +101,7 @@ namespace Quaneno.QCode.Compiler.NY6.Services.impls
             {
                 // A bare action name is accepted only when there is a single action file. With
                 // several files the name would be ambiguous, so the lookup fails.
-                if (prog.ActionFiles.Count > 1)
+                if (prog.ActionFiles.Count != 1)
                 {
                     entry = null;
                     file = null;
