@@ -57,12 +57,13 @@ namespace Quaneno.QCode.Compiler.NY6.Services.impls
         }
 
         /// <summary>
-        /// Unlike Exists, the name is used as given, without lower-casing or trimming, so a
-        /// mixed-case name finds no match here. Foreground is searched first, then BG1, then BG2,
+        /// As in Exists, the name is lower-cased and trimmed before lookup, so a
+        /// mixed-case name finds its path. Foreground is searched first, then BG1, then BG2,
         /// and the first table holding the name decides the type.
         /// </summary>
         public bool TryGetThreadType(string pathName, out ThreadType type)
         {
+            pathName = pathName.ToLower().Trim();
             if (this.prog.Paths.ContainsKey(pathName))
             {
                 type = ThreadType.FG;
