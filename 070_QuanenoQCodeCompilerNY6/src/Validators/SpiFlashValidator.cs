@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
       // The SpiVerify option value is cast straight to MessageSeverity; None turns off the
       // alignment check.
       MessageSeverity severity = (MessageSeverity)provider.GetService<IOptionService>().GetValue(OptionId.SpiVerify);
-      if (severity != MessageSeverity.None &&
+      if (infos != null && severity != MessageSeverity.None &&
           configService.IsAnySet(
           ConfigId.SPI_BLOCK_ERASE,
           ConfigId.SPI_SECTOR_ERASE))
@@ -87,8 +87,8 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
           block = false;
         }
 
-        // Runs only when severity is not None and an erase mode is set, and dereferences infos
-        // without a null check.
+        // Runs only when a converted result exists, severity is not None and an erase mode is
+        // set.
         foreach (var p in infos.UserDefinedSections)
         {
           if (p.Alignment != 0)
