@@ -67,11 +67,13 @@ namespace Quaneno.QCode.Compiler.NY6.Validators {
 		}
 		//レジスタとして利用できるかのチェック用に OPERAND を作る
 		Operand createTempOperand( QCodeSymbol sym ) {
-			// Only REG16MUTABLE and REG16MI8REG build an operand; any other type throws
+			// Only the four register-valued types build an operand; any other type throws
 			// ArgumentException.
 			switch( sym.Type ) {
 				case SymbolType.REG16MUTABLE:
 				case SymbolType.REG16MI8REG:
+				case SymbolType.REG16MI16REG:
+				case SymbolType.REG8MUTABLE:
 					return new Operand( sym.RegisterValue ) { Type = sym.Type, Location = sym.Location };
 				default:
 					throw new ArgumentException( "not register type symbol" );
