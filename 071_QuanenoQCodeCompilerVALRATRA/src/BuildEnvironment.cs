@@ -167,7 +167,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
             {
                 return filename;
             }
-            return dir + Path.DirectorySeparatorChar + filename;
+            return Path.Combine(dir ?? string.Empty, filename);
         }
 
         public void SetNY7UserRamStartAddress(int Page0Start, int Page1Start)
