@@ -71,8 +71,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                 {
                     var binaryOperators = (BinaryOperatorExpression)rhsExps;
                     var rhsRegisters = binaryOperators.Expressions.OfType<PrimitiveExpression>().ToList();
-                    // Indexes [0] and [1] are read without a count check, so fewer than two
-                    // primitive operands throws instead of returning false.
+                    // Fewer than two primitive operands leaves the node to the next creator.
+                    if (rhsRegisters.Count != 2)
+                    {
+                        return false;
+                    }
+
                     var rightLeftRegIndex = StepCreatorUtil.CreateOperand(rhsRegisters[0]);
                     var rightRightRegIndex = StepCreatorUtil.CreateOperand(rhsRegisters[1]);
                     if (binaryOperators.Id == OperatorId.Multiply)
@@ -87,9 +91,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                             node.Location, leftRegIndex, rightRegIndex, rightLeftRegIndex, rightRightRegIndex);
                     }
 
-                    // Returns true even when the operator is neither multiply nor divide, in which
-                    // case step is still null.
-                    return true;
+                    // Succeeds only when the operator is multiply or divide, so step is set.
+                    return step != null;
                 }
             }
 
@@ -193,9 +196,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                         step = new StepVarOpMod(leftRegIndex, rightLeftRegIndex, rightRightRegIndex);
                     }
                     
-                    // Returns true for any operator, including ones not matched above, leaving
-                    // step null in that case.
-                    return true;
+                    // Succeeds only for the operators matched above, so step is set.
+                    return step != null;
                 }
             }
 
