@@ -95,8 +95,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.AssignStepCreators
                     }
             }
 
-            // Returns true even when no case matched, leaving step null.
-            return true;
+            // Returns false when no case matched, leaving step null.
+            return step != null;
         }
 
         #endregion
