@@ -107,7 +107,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
         /// </summary>
         void buildOptionStmt(BuildContext context, DeclarationStatement stmt)
         {
-            var expr = stmt.Children.OfType<INode>().First();
+            var expr = stmt.Children.OfType<INode>().FirstOrDefault();
             if (expr == null) return;
             var tokens = expr.Children.OfType<Token>();
             var prog = context.Model as QCodeProgram;
