@@ -169,7 +169,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen.Collectors
                                 type = "bg1";
                                 label = RenderFormat.FormatBgPathLabel(path.Name);
                             }
-                            else if (hdService.ContainsBg1Path(path.Name))
+                            else if (hdService.ContainsBg2Path(path.Name))
                             {
                                 type = "bg2";
                                 label = RenderFormat.FormatBgPathLabel(path.Name);
