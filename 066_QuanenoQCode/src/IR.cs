@@ -37,6 +37,7 @@ namespace Quaneno.QCode
         HK_3Bit,
         Hybrid,
         input_1200,
+        input_2400,
         IO,
         IR,
         Ir_Mit_38K,

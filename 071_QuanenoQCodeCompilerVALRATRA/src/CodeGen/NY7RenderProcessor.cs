@@ -693,7 +693,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
             // itself is not in use.
             brg.OutputAlias("IR", (int)prog.Option.IR != 0 || spiMode ? 1 : 0);
             brg.OutputAlias("IR_TxEn", prog.Option.IR == IR.output_1200 || prog.Option.IR == IR.output_2400 ? 1 : 0);
-            brg.OutputAlias("IR_RxEn", (prog.Option.IR == IR.input_1200 || prog.Option.IR == IR.output_2400) || spiMode ? 1 : 0);
+            brg.OutputAlias("IR_RxEn", (prog.Option.IR == IR.input_1200 || prog.Option.IR == IR.input_2400) || spiMode ? 1 : 0);
 
             brg.OutputAlias("IR_Carrier", prog.Option.IrCarry == IrCarry.enable_38khz || irCarry ? 1 : 0);
 
