@@ -134,6 +134,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
             {
                 Logger.Logger.Error(e.StackTrace);
                 prog.Messages.Add(Location.NO_LOCATION, QCodeErrorId.CodegenFail, e.StackTrace);
+                messages.Add(prog.Messages.Last());
                 currentProgress = 100;
             }
 
@@ -170,7 +171,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 
         /// <summary>
         /// Copies the program messages as they stand when rendering starts; messages added to the
-        /// program later, including a CodegenFail from the catch above, do not reach this list.
+        /// program later are not copied here; the catch above adds its CodegenFail to this list itself.
         /// </summary>
         void preProcess()
         {
