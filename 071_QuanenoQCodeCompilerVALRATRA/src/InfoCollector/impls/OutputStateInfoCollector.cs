@@ -32,6 +32,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector.impls
         }
         public void ProcessState(QCodeOutputState state)
         {
+            if (state == null)
+                return;
             var vdx = provider.GetService<IVdxService>();
             var io = provider.GetService<INY7IoInfo>();
             var conf = provider.GetService<IProgramConfig>();
