@@ -122,9 +122,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA
         public static ITextLocation FindReservedIdLocationOfPinStatement(NY7IoSetting ioSetting, PinName pin, 
             ReservedWordId reservedId)
         {
-            // The statement is cast without a null check, so a pin whose statement is missing
-            // throws here instead of giving no location.
+            // A pin whose statement is missing gives no location.
             var expressionAssign = ioSetting.GetStatementNodes(NY7IoStatementTypeUtil.GetIoStatementType(pin)) as INode;
+
+            if (expressionAssign == null)
+                return Location.NO_LOCATION;
 
             var divideExpression = expressionAssign.Children.OfType<ArrayExpression>().FirstOrDefault();
 
