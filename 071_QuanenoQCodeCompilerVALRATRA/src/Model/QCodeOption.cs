@@ -23,7 +23,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
         ChipFamily family = ChipFamily.Unknown;
         
         IrFreq _internalIrFreqSetting = (IrFreq)(-1);
-        IrCarry _internalIrCarrierSetting = IrCarry.Frac3;
+        IrCarry _internalIrCarrierSetting = (IrCarry)(-1);
 
         int _timebaseInternalSetting = -1;
 
@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                 // the internal setting, and then to the chip default. The -1 value in
                 // _internalIrFreqSetting means "not set by the internal setter".
                 if (optionValues.ContainsKey(OptionId.Ircarrierfmax)) return (IrFreq)optionValues[OptionId.Ircarrierfmax];
-                else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierFreq)) return (IrFreq)optionValues[OptionId.OptionsIrCarrierFreq];
+                else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierFreq) && (IsOptionSet(OptionId.OptionsIrCarrierFreq) || _internalIrFreqSetting == (IrFreq)(-1))) return (IrFreq)optionValues[OptionId.OptionsIrCarrierFreq];
                 else if (_internalIrFreqSetting != (IrFreq)(-1)) return _internalIrFreqSetting;
                 else if (optionValues.ContainsKey(OptionId.BODY))
                 {
@@ -197,8 +197,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get 
             {
                 if (optionValues.ContainsKey(OptionId.Ircarriercarryfreq)) return (IrCarry)optionValues[OptionId.Ircarriercarryfreq];
-                else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierCarry)) return (IrCarry)optionValues[OptionId.OptionsIrCarrierCarry];
-                else if (_internalIrCarrierSetting != IrCarry.Frac3) return _internalIrCarrierSetting;
+                else if (optionValues.ContainsKey(OptionId.OptionsIrCarrierCarry) && (IsOptionSet(OptionId.OptionsIrCarrierCarry) || _internalIrCarrierSetting == (IrCarry)(-1))) return (IrCarry)optionValues[OptionId.OptionsIrCarrierCarry];
+                else if (_internalIrCarrierSetting != (IrCarry)(-1)) return _internalIrCarrierSetting;
                 else if (optionValues.ContainsKey(OptionId.BODY))
                 {
                     var option_value = getDefaultValue(OptionId.OptionsIrCarrierCarry, (IMaskRom)optionValues[OptionId.BODY]);
@@ -345,7 +345,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
             get 
             {
                 object obj ;
-                if (optionValues.TryGetValue(OptionId.Timebase, out obj))
+                if (optionValues.TryGetValue(OptionId.Timebase, out obj) && (IsOptionSet(OptionId.Timebase) || _timebaseInternalSetting <= 0))
                 {
                     return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)obj);
                 }
@@ -903,7 +903,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                     // IR만 불능
                     if (this.IR == Quaneno.QCode.IR.IR || this.IR == Quaneno.QCode.IR.IRandUIP)
                     {
-                        err.Add(optionLocations[OptionId.IR],QCodeErrorId.PCLinkFunctionConflict);
+                        err.Add(GetOptionLocation(OptionId.IR),QCodeErrorId.PCLinkFunctionConflict);
                         err.Add(optionLocations[OptionId.SerialControl], QCodeErrorId.PCLinkFunctionConflict);
                     }
                     if (IsOptionSet(OptionId.SerialTxClock))
