@@ -719,9 +719,9 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
 
             if (reg.IsMatch(registerName))
             {
-                // registerMap is indexed directly, so an Rn with no entry throws
-                // KeyNotFoundException here rather than returning null.
-                return registerMap[registerName.ToLower()];
+                // An Rn with no entry in registerMap yields null.
+                Register found;
+                return registerMap.TryGetValue(registerName.ToLower(), out found) ? found : null;
             }
             else if (wreg.IsMatch(registerName))
             {
