@@ -34,6 +34,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
 
         public override void validate(IErrorCollect ec, IServiceProvider provider) {
             base.validate(ec, provider);
+            var operands = provider.GetService<IOperandService>();
+            addrOpsHigh2Low.ForEach(o => operands.validateOperand(ec, o));
+            targetOpsHigh2Low.ForEach(o => operands.validateOperand(ec, o));
 
             // Address operands may be a label, a variable, or exactly one constant from 0 to
             // 16777215 (2^24 - 1), and together they may be at most 24 bits wide.
