@@ -211,7 +211,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
             var sp = provider.GetService<IProgramConfig>();
 
             // Bg1 and Bg2 must be non-null here, since Equals is called on them directly.
-            if (!this.IsFg) {
+            if (this.IsFg) {
                 if (this.Bg1.Equals("off")) {
                     sp.Set(ConfigId.STOP_BG1);
                 }
