@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps {
                 new NyasmCommand(
                     "M_QCI_JmpPlayCh",
                     Enumerable.Concat(
-                    new INyasmExpression[] { FBG, new NyasmNumberExpression(this.Channel == null ? 8 : this.Channel.NumberValue, 16, 4) },
+                    new INyasmExpression[] { FBG, new NyasmNumberExpression(this.Channel == null ? 8 : this.Channel.NumberValue - 1, 16, 4) },
                     PathUtils.ConvertToPathParameter(provider, this.TruePath.Text)
                     ).ToArray()
                     )
