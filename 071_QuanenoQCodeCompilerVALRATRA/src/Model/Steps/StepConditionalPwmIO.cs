@@ -14,6 +14,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
     {
         public override void collectInformation(System.IServiceProvider provider)
         {
+            base.collectInformation(provider);
         }
 
         public override void validate(IErrorCollect ec, System.IServiceProvider provider)
