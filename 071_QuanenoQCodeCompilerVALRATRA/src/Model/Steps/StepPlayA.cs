@@ -351,7 +351,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     config.Set(ConfigId.BG2_PLAYA);
                     if (vdxMode)
                     {
-                        config.Set(ConfigId.BG2_PLAYAS_VIO);
+                        config.Set(ConfigId.BG2_PLAYA_VIO);
                     }
                 }
             }
