@@ -93,7 +93,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 }
                 // Fills with unused page/RAM pairs; for example, four expressions get one pair to
                 // reach six.
-                while (ops.Count != 6)
+                while (ops.Count < 6)
                 {
                     ops.Add(FirmwareApi.RamPageNoUsed);
                     ops.Add(FirmwareApi.RamNoUsed);
