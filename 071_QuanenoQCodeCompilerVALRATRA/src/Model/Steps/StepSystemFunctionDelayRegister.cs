@@ -99,11 +99,17 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 
             var list = new List<INyasmExpression>();
 
-            // Operands are taken from the high part down: op3, op2, op1. Nulls are dropped rather
-            // than left as gaps, so the present operands move toward the front.
-            var operands = new[] { op3, op2, op1 }.Where(o => o != null);
+            // Operands are taken from the high part down: op3, op2, op1. An absent operand is
+            // filled in place with an unused page/RAM pair, so each part keeps its own slot.
+            var operands = new[] { op3, op2, op1 };
             foreach (var o in operands)
             {
+                if (o == null)
+                {
+                    list.Add(FirmwareApi.RamPageNoUsed);
+                    list.Add(FirmwareApi.RamNoUsed);
+                    continue;
+                }
                 list.AddRange(o.ToParameters(provider, true));
             }
 
