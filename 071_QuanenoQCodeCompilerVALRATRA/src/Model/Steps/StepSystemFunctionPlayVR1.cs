@@ -406,6 +406,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                     }catch(Exception e)
                     {
                         Console.WriteLine( e.Message);
+                        throw;
                     }
                 }
 
