@@ -214,7 +214,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             args.Add(this.autoInc ? CodegenHelper.AsExpression(1) : CodegenHelper.AsExpression(0));
             // A nonzero speed is cast to long, which drops any fraction, and converted to a
             // firmware phase value. Zero means no speed was given and emits the constant 3 with an
-            // unused address in its place.
+            // unused page in its page slot.
             if (this.speed != 0)
             {
                 int ph = Utility.convertPh((long)this.speed);
@@ -223,8 +223,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             }
             else
             {
+                args.Add(FirmwareApi.RamPageNoUsed);
                 args.Add(CodegenHelper.AsExpression(3));
-                args.Add(FirmwareApi.RamNoUsed);
             }
             args.Add(FirmwareApi.RamPageNoUsed);
             args.Add(FirmwareApi.RamNoUsed);
