@@ -306,7 +306,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // The zero-based SPI index comes first. Unlike the play steps, FBG is not passed.
             collect.Add(SpiIndex == null ? CodegenHelper.AsExpression(0) : CodegenHelper.AsExpression(SpiIndex.NumberValue-1));
 
-            foreach(Operand o in ops)
+            foreach(Operand o in Operands)
             {
                 if(o.Type == SymbolType.REGISTER)
                 {
