@@ -107,6 +107,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 {
                     if (!(col.Type == SymbolType.Variable || col.Type == SymbolType.MediumVariable)) ec.Add(Location, QCodeErrorId.ReadTableColHighVarFalse);
                 }
+                else if (row.Type == SymbolType.Number)
+                {
+                    if (col.Type == SymbolType.Variable || col.Type == SymbolType.MediumVariable) ec.Add(Location, QCodeErrorId.ReadTableInvalidRow);
+                }
 
                 // MEDIUM writes a single result slot, so a medium variable, which has separate low
                 // and high registers, is rejected as the return.
