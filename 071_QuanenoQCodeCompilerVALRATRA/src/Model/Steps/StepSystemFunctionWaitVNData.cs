@@ -54,9 +54,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
 		{
 			IProgramConfig config = provider.GetService<IProgramConfig>();
 			IOptionService option = provider.GetService<IOptionService>();
-			// On bodies with this hardware function, the channel argument is reported as
+			// On bodies without this hardware function, the channel argument is reported as
 			// unsupported.
-			if(option.Body.Supports(Quaneno.Core.HardwareFunction.PC98_EACH_CH_FADEOUT_PROCESS))
+			if(Channel != null && !option.Body.Supports(Quaneno.Core.HardwareFunction.PC98_EACH_CH_FADEOUT_PROCESS))
 				ec.Add(this.GetChannelArgLocation(), QCodeErrorId.UNSUPPORTED_ARG, new object[0]);
 			// The range is checked only when a channel was written.
 			if(Channel != null)
