@@ -70,7 +70,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             {
                 parameters.Add(new NyasmNumberExpression(2, 16, 4));
                 parameters.Add(new NyasmNumberExpression(Op.NumberValue, 16, 4));
-            } else if (Op.Type == SymbolType.RegisterId)
+            } else if (Op.Type == SymbolType.RegisterId || Op.Type == SymbolType.RegisterIndirect)
             {
                 Register regHL = rs.GetRegisterByName(Op.RegisterValue);
                 parameters.Add(new NyasmNumberExpression(regHL.Page, 16, 4));
