@@ -22,7 +22,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         public override SymbolType RequiredSourceOp2Type
         {
             get;
-        }
+        } = SymbolType.NUMBER;
         public override INyasmCode Codegen(System.IServiceProvider provider)
         {
             var opt = provider.GetService<IOptionService>();
