@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps.VarOp.Impl
         }
         public override SymbolType RequiredSourceOp2Type
         {
-            get;
+            get { return SymbolType.NUMBER; }
         }
         public override SymbolType RequiredTargetType
         {
