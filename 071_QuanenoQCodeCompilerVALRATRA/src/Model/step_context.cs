@@ -345,6 +345,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
    if (targetStep != null)
    {
     this.Type = targetStep.Type;
+    if (base.Macro != null)
+     targetStep.Macro = base.Macro;
    }
   }
 
