@@ -112,9 +112,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA
                     if (item.IsUserRegister)
                     {
                         var page = item.Page;
-                        // The index comes from the register name with every "r" removed, e.g. "r7"
+                        // The index comes from the register name with every "r" or "R" removed, e.g. "r7"
                         // gives 7, so indexX is 3 and it is the high half because 7 is odd.
-                        var index = StringUtils.ParseInteger(item.Name.Replace("r", ""), 1024);
+                        var index = StringUtils.ParseInteger(item.Name.ToLower().Replace("r", ""), 1024);
                         var indexX = index / 2;
                         var xType = index % 2 == 0 ? UserRamXType.Low : UserRamXType.High;
                         var userRam = new UserRam(item.Name.ToLower(), index, indexX, xType, item.Address);
