@@ -67,9 +67,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA
 
       this.messageProvider = createMessageProvider(config.Lang);
 
-      // Nyasm must be at least 2.23, but the major and minor numbers are checked one by one, so
-      // any version whose minor number is under 23 is refused whatever its major number.
-      if (!ToolInfoManager.TryGetInfo(ToolId.Nyasm, out var nyasmInfo) || nyasmInfo.Version.MajorNumber < 2 || nyasmInfo.Version.MinorNumber < 23)
+      // Nyasm must be at least 2.23; the minor number is checked only when the major number is 2.
+      if (!ToolInfoManager.TryGetInfo(ToolId.Nyasm, out var nyasmInfo) || nyasmInfo.Version.MajorNumber < 2 || (nyasmInfo.Version.MajorNumber == 2 && nyasmInfo.Version.MinorNumber < 23))
       { 
         return handleError(
             this.messageProvider.GetMessage(QCodeErrorId.CANNOT_FIND_NYASM_TOOL),
@@ -319,7 +318,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA
           return handleError(compileResult.Messages, result);
         }
         if (cancel.IsCancellationRequested)
+        {
+          result.Result = CompileResultCode.Cancellation;
           return handleCancel(result);
+        }
 
         nyasmConfig = new NyasmInvokeParameter(asmFileName, clientName, getToolName(config))
         {
@@ -360,7 +362,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA
           nyasmInfo.Kill();
         }
         if (cancel.IsCancellationRequested)
+        {
+          result.Result = CompileResultCode.Cancellation;
           return handleCancel(result);
+        }
 
         asmErrFileName = Path.ChangeExtension(asmFileName, ".err");
         if (File.Exists(asmErrFileName))
@@ -469,9 +474,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA
         {
           var checkListConfig = new CheckListConfig(null, ToolId.NONE);
           checkListConfig.ForceClientName = clientName;
-          // This reads the .bin beside the .asm. When intermediate files are not kept, that file
-          // has already been moved to outputBin above.
-          HtmlManager.GenerateHtml(Path.ChangeExtension(asmFileName, ".bin"), Path.ChangeExtension(outputBin, ".htm"), checkListConfig);
+          // This reads the .bin beside the .asm, or outputBin when intermediate files are not kept,
+          // since that file has already been moved there above.
+          HtmlManager.GenerateHtml(config.KeepIntermediateFiles ? Path.ChangeExtension(asmFileName, ".bin") : outputBin, Path.ChangeExtension(outputBin, ".htm"), checkListConfig);
         }
 
         reportProgress(100);
