@@ -115,7 +115,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Resources
         {
             if (EnableSplit)
             {
-                foreach (var part in parts)
+                foreach (var part in parts ?? new List<VoiceSplitPart>())
                 {
                     if (part.Type == VoiceSplitPartType.Voice && !System.IO.File.Exists(part.VoicePath))
                         return false;
