@@ -46,11 +46,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators {
 			public bool IsUsed { get; private set; }
 
 			public void Visit(IEnumerable<Step> steps) {
-				// When the depth cap stops a visit, the early return skips the decrement, so the
-				// count never falls back after the cap is hit.
+				// When the depth cap stops a visit, the count is lowered before the early return.
 				currentDepth++;
-				if (currentDepth > maxDepth)
+				if (currentDepth > maxDepth) {
+					currentDepth--;
 					return;
+				}
 
 				foreach (var step in steps) {
 					if (step is StepMacro) {
