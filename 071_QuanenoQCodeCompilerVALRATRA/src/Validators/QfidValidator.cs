@@ -108,8 +108,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
 
             foreach (var optionId in new[]{
                 OptionId.QFID_SND,
-                OptionId.QFID_SND_LEVEL,
-                OptionId.QFID_PWM3_FREQ
+                OptionId.QFID_SND_LEVEL
             })
             {
                 if (option.IsOptionSet(optionId))
