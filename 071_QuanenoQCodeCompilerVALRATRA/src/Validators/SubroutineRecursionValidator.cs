@@ -157,6 +157,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
                                 Accept(path.StepsImpl);
                             }
                         }
+                        else if ((step as StepConditionalBase).TruePath == null && (step as StepConditionalBase).TrueSteps != null)
+                        {
+                            Accept((step as StepConditionalBase).TrueSteps);
+                        }
                         if (!string.IsNullOrEmpty(falsePath))
                         {
                             if (subService.Contains(falsePath))
@@ -199,6 +203,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
                                 var path = macroService.GetMacro(falsePath);
                                 Accept(path.StepsImpl);
                             }
+                        }
+                        else if ((step as StepConditionalBase).FalsePath == null && (step as StepConditionalBase).FalseSteps != null)
+                        {
+                            Accept((step as StepConditionalBase).FalseSteps);
                         }
                     }
                 }
