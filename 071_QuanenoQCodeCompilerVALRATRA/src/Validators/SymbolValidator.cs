@@ -73,8 +73,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             opSvc.validateOperand(ec, temp);
         }
         /// <summary>
-        /// Only SymbolIndirect and SymbolLabelIndirect are handled here. The two "2" variants that
-        /// ValidateSymbol routes to checkSymRegister end in the ArgumentException.
+        /// Handles the indirect symbol types, including the two "2" variants that ValidateSymbol
+        /// routes to checkSymRegister; any other type ends in the ArgumentException.
         /// </summary>
         private Operand createTempOperand(QCodeSymbol sym)
         {
@@ -82,6 +82,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             {
                 case SymbolType.SymbolIndirect:
                 case SymbolType.SymbolLabelIndirect:
+                case SymbolType.SymbolIndirect2:
+                case SymbolType.SymbolLabelIndirect2:
                     return new Operand(sym.RegisterValue)
                     {
                         Type = sym.Type,
