@@ -222,13 +222,17 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             var visitor = new MatrixVisitor();
             node.Accept(visitor);
 
+            var inputSeen = new HashSet<PinName>();
             foreach (var item in visitor.InputPins)
             {
-                safeAddUsage(PinName.Get(item.Port, item.Feet), NY7SpecialUsage.MATRIX_INPUT, item.Location);
+                if (inputSeen.Add(PinName.Get(item.Port, item.Feet)))
+                    safeAddUsage(PinName.Get(item.Port, item.Feet), NY7SpecialUsage.MATRIX_INPUT, item.Location);
             }
+            var outputSeen = new HashSet<PinName>();
             foreach (var item in visitor.OutputPins)
             {
-                safeAddUsage(PinName.Get(item.Port, item.Feet), NY7SpecialUsage.MATRIX_OUTPUT, item.Location);
+                if (outputSeen.Add(PinName.Get(item.Port, item.Feet)))
+                    safeAddUsage(PinName.Get(item.Port, item.Feet), NY7SpecialUsage.MATRIX_OUTPUT, item.Location);
             }
         }
 
