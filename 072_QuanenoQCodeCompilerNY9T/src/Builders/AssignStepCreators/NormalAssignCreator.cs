@@ -75,7 +75,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                     {
                         step = new StepVarOpDivide(node.Location, port, n, src1, src2);
                     }
-                    return true;
+                    return step != null;
                 }
             }
             else if (lhs is PrimitiveExpression)
@@ -160,7 +160,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                         step = new StepVarOpMod(left, src1, src2);
                     }
 
-                    return true;
+                    return step != null;
                 }
             }
 
