@@ -73,6 +73,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
                 // The mode step from CreateMode is stored as returned.
                 case ReservedWordId.CarMOde:
                     step = CreateMode(rhs);
+                    if (step == null)
+                    {
+                        return false;
+                    }
                     break;
                 default:
                     return false;
