@@ -109,9 +109,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
                     {
                         case ReservedWordId.TYPE:
 
-                            // Unrecognised TYPE and DIR values are silently ignored yet still
-                            // count as processed, unlike the other properties, which report
-                            // InvalidPinSetting.
+                            // Unrecognised TYPE and DIR values report InvalidPinSetting and still
+                            // count as processed, like the other properties.
                             switch (op2.Id)
                             {
                                 case ReservedWordId.NORMAL:
@@ -124,6 +123,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 
                                 case ReservedWordId.TOUCH:
                                     setting.PinMode = NY9TPinMode.TOUCH;
+                                    break;
+
+                                default:
+                                    context.AddError(op2.Location, QCodeErrorId.InvalidPinSetting, op1.OriginalText, op2.OriginalText);
                                     break;
                             }
 
@@ -141,6 +144,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 
                                 case ReservedWordId.OUTPUT:
                                     setting.Direction = PinDirection.OUTPUT;
+                                    break;
+
+                                default:
+                                    context.AddError(op2.Location, QCodeErrorId.InvalidPinSetting, op1.OriginalText, op2.OriginalText);
                                     break;
                             }
                             processed.Add(op1.Id);
