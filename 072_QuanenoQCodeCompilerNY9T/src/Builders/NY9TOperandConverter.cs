@@ -42,9 +42,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
                     nop = new NY9TOperand(operand.RegisterValue){NY9TType = NY9TSymbolType.SYSVAR, Location = operand.Location};
                     break;
                 case SymbolType.SYSVAR_BIT:
-                    // A SYSVAR_BIT operand is built from RegisterValue alone; RegisterBitValue is
-                    // not passed.
-                    nop = new NY9TOperand(operand.RegisterValue){NY9TType = NY9TSymbolType.SYSVAR_BIT, Location = operand.Location};
+                    // A SYSVAR_BIT operand is built from RegisterValue and RegisterBitValue.
+                    nop = new NY9TOperand(operand.RegisterValue, operand.RegisterBitValue){NY9TType = NY9TSymbolType.SYSVAR_BIT, Location = operand.Location};
                     break;
                 case SymbolType.TOUCHKEY:
                     nop = new NY9TOperand(operand.RegisterValue){Location = operand.Location};
