@@ -1220,6 +1220,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                     prog.Config.IsSet(ConfigId.BG1_PLAYA) ||
                     prog.Config.IsSet(ConfigId.BG1_PLAYAS) ||
                     prog.Config.IsSet(ConfigId.BG1_PLAYPWM) ||
+                    prog.Config.IsSet(ConfigId.BG1_PLAYPWMS) ||
                     prog.Config.IsSet(ConfigId.BG1_PLAYS) ||
                     prog.Config.IsSet(ConfigId.BG1_WAITA_N) ||
                     prog.Config.IsSet(ConfigId.BG1_WAITD_N) ||
@@ -1970,7 +1971,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             }
 
             var swResetLevel = -1;
-            swResetLevel = (Int32)prog.Option.GetValue(OptionId.SWResetLevel);
+            swResetLevel = (Int32)(prog.Option.GetValue(OptionId.SWResetLevel) ?? swResetLevel);
             if (swResetLevel != -1 && swResetLevel != (Int32)QCode.SWResetLevel.Disable)
             {
                 if (OptionSwitch.On.Equals(prog.Option.GetValue(OptionId.SWReset)))
