@@ -128,6 +128,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                     Location.NO_LOCATION,
                     QCodeErrorId.IE_ERROR_OCCURED,
                     e.StackTrace);
+                messages.Add(prog.Messages.Last());
                 progressUpdate(++currentProgress);
             }
 
@@ -160,8 +161,8 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
         }
 
         /// <summary>
-        /// Program messages are copied here before rendering, so errors added to the program during
-        /// rendering do not appear in Messages.
+        /// Program messages are copied here before rendering, so errors added to the program by the
+        /// render steps do not appear in Messages; only a render failure is added to both.
         /// </summary>
         private void preProcess()
         {
