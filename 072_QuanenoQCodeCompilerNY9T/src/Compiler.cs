@@ -168,7 +168,7 @@ namespace Quaneno.QCode.Compiler.NY9T
         /// <summary>
         /// Copies the stream to the working file, installs the resource providers and parses that
         /// file. Any exception becomes a FAILED result. The finally block removes the working file,
-        /// its .asm sibling and the "qc_parser" folder, and swallows cleanup errors so they never
+        /// its .asm sibling and this call's own "qc_parser_" folder, and swallows cleanup errors so they never
         /// hide the parse result.
         /// </summary>
         internal NY9TParsingResult Parse(Stream stream, BuildEnvironment env)
@@ -178,7 +178,7 @@ namespace Quaneno.QCode.Compiler.NY9T
             ResourceSession rs = new ResourceSession();
 
 
-            String tempFileName = Path.Combine(Path.GetTempPath(), "qc_parser");
+            String tempFileName = Path.Combine(Path.GetTempPath(), "qc_parser_" + Path.GetRandomFileName());
             try
             {
                 var de = new List<byte>();
