@@ -92,9 +92,8 @@ namespace Quaneno.QCode.Compiler.NY9T.IOPinMappings {
 			DoAllocate();
 
 			// Every pin not reserved, touch, direct input or PWM becomes a plain output. PWM pins
-			// are excluded here, but direct-output pins picked in DoAllocate were never added to a
-			// list, so they get listed again here.
-			AddOutputPins(Pins.Where(o => !IsUsed(o.Name)).Select(o => o.Name));
+			// and direct-output pins already picked in DoAllocate are excluded here.
+			AddOutputPins(Pins.Where(o => !IsUsed(o.Name) && !outputPins.Any(p => p == o.Name)).Select(o => o.Name).ToList());
 
 			//special
 			foreach (var t in ReservedPins) {
