@@ -380,7 +380,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
                 case NY9TSymbolType.REGISTER:
                 case NY9TSymbolType.REGISTER8:
                 case NY9TSymbolType.UNKNOWN:
+                case NY9TSymbolType.LABEL:
+                case NY9TSymbolType.NY9T_PWM_PXEN:
                     return this.RegisterValue;
+                case NY9TSymbolType.SC_MODE:
+                    return this.ScMode.ToString();
+                case NY9TSymbolType.DONT_CARE:
+                    return this.NY9TType.ToString();
                 case NY9TSymbolType.SYSVAR_BIT:
                 case NY9TSymbolType.REGISTER_BIT:
                 case NY9TSymbolType.REGISTER8_BIT:
