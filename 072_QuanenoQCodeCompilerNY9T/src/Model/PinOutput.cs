@@ -281,9 +281,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
       {
 
         // Only files whose UserPlayMode has Anim are checked, and each failing file adds its own
-        // error. A file passes if any label matches signalName ignoring case, or if any label's
-        // Name equals its Label.
-        if (!vioFile.Item2.Labels.Any(o => string.Compare(o.Label, signalName, true) == 0 || string.Compare(o.Name, o.Label, true) == 0
+        // error. A file passes if any label's Label or Name matches signalName ignoring case.
+        if (!vioFile.Item2.Labels.Any(o => string.Compare(o.Label, signalName, true) == 0 || string.Compare(o.Name, signalName, true) == 0
           ))
         {
           ec.Add(Location, QCodeErrorId.VioSignalNotFound, signalName, vioFile.Item1);
