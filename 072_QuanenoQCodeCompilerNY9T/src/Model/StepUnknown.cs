@@ -101,6 +101,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model
 				step.Name = Name;
 				step.FgPath = FgPath;
 				step.BgPath = BgPath;
+				step.Macro = Macro;
 				step.Location = Location;
 				step.ParentPath = Subroutine;
 				Type = step.Type;
