@@ -246,7 +246,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
             }
             if (IsBg2)
             {
-                if (!"".Equals(bg2) && !"x".Equals(bg2) && !"off".Equals(bg2) && pathServ.ContainsBg2Path(bg1))
+                if (!"".Equals(bg2) && !"x".Equals(bg2) && !"off".Equals(bg2) && pathServ.ContainsBg2Path(bg2))
                 {
                     ec.Add(Location, QCodeErrorId.BG1X_Cmd_Not_Allow_Bg2_1param_In_Bg2);
                 }
