@@ -105,7 +105,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
         os.validateOperand(ec, Op2);
       }
       // Validation stops at this point, so the implementations are not checked after this error.
-      if (this.Op1.NY9TType == NY9TSymbolType.NUMBER) {
+      if (this.Op1 != null && this.Op1.NY9TType == NY9TSymbolType.NUMBER) {
         // 對於數字開頭的暫存器而言, 這其實是意義不大的。
         ec.Add(Op1.Location, QCodeErrorId.INVALID_REGISTER_ADDRESS_OP,
           Op1.RegisterValue);
