@@ -251,11 +251,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                     else
                     {
                         config.Set(ConfigId.BG2_PLAYA);
-                        // Only BG2 sets the PLAYAS_VIO flag even in plain PlayA mode. FG and BG1
-                        // set PLAYA_VIO instead.
+                        // As in FG and BG1, plain PlayA mode sets the PLAYA_VIO flag.
                         if (this.vdxMode)
                         {
-                            config.Set(ConfigId.BG2_PLAYAS_VIO);
+                            config.Set(ConfigId.BG2_PLAYA_VIO);
                         }
 
                         if (config.IsSet(ConfigId.BG2_WAITA_N) || config.IsSet(ConfigId.BG2_WAITD_N) || config.IsSet(ConfigId.BG2_WAITM_N) || config.IsSet(ConfigId.BG2_WAITT_N) || config.IsSet(ConfigId.BG2_WAITV_N))
@@ -333,9 +332,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                     config.Set(ConfigId.BG2_PLAYA);
                     if (this.vdxMode)
                     {
-                        // As in the subroutine block, BG2 in plain PlayA mode sets the PLAYAS_VIO
+                        // As in the subroutine block, BG2 in plain PlayA mode sets the PLAYA_VIO
                         // flag.
-                        config.Set(ConfigId.BG2_PLAYAS_VIO);
+                        config.Set(ConfigId.BG2_PLAYA_VIO);
                     }
 
                     if (config.IsSet(ConfigId.BG2_WAITA_N) || config.IsSet(ConfigId.BG2_WAITD_N) || config.IsSet(ConfigId.BG2_WAITM_N) || config.IsSet(ConfigId.BG2_WAITT_N) || config.IsSet(ConfigId.BG2_WAITV_N))
