@@ -29,19 +29,19 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       var option = provider.GetService<IOptionService>();
       var config = provider.GetService<IProgramConfig>();
 
-      // Unlike WaitPN, only the first matching caller context is flagged here; a subroutine used
-      // in both fg and bg1 sets only the fg flag.
+      // As with WaitPN, every caller context of the subroutine is flagged; a subroutine used
+      // in both fg and bg1 sets both flags.
       if(InSubroutine)
       {
         if(Subroutine.UsedInFg)
         {
           config.Set(ConfigId.FG_SERIAL_TRIGGER);
         }
-        else if(Subroutine.UsedInBg1)
+        if(Subroutine.UsedInBg1)
         {
           config.Set(ConfigId.BG1_SERIAL_TRIGGER);
         }
-        else if(Subroutine.UsedInBg2)
+        if(Subroutine.UsedInBg2)
         {
           config.Set(ConfigId.BG2_SERIAL_TRIGGER);
         }
