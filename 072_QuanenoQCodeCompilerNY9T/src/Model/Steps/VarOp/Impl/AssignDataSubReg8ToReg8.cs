@@ -18,7 +18,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
         /// 第一个子项的类型要求
         /// </summary>
         public override NY9TSymbolType RequiredSourceOp1Type
-        { get; }
+        { get; } = NY9TSymbolType.NUMBER;
 
         /// <summary>
         /// 第二个子项的类型要求 只能是寄存器
