@@ -14,10 +14,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
         public override NY9TSymbolType RequiredSourceOp1Type { get; } = NY9TSymbolType.REGISTER8;
 
         /// <summary>
-        /// Left at its default value because the second operand is the number, read through
+        /// Set to NUMBER because the second operand is the number, read through
         /// NumberValue in Codegen.
         /// </summary>
-        public override NY9TSymbolType RequiredSourceOp2Type { get; }
+        public override NY9TSymbolType RequiredSourceOp2Type { get; } = NY9TSymbolType.NUMBER;
 
         public override NY9TSymbolType RequiredTargetType { get; } = NY9TSymbolType.REGISTER8;
 
