@@ -19,10 +19,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps.VarOp.Impl
         public override NY9TSymbolType RequiredSourceOp1Type => NY9TSymbolType.REGISTER8;
 
         /// <summary>
-        /// Without an initializer this property returns the enum's default value, and the base
+        /// This property returns the number type, and the base
         /// class compares that value against the constant operand.
         /// </summary>
-        public override NY9TSymbolType RequiredSourceOp2Type { get; }
+        public override NY9TSymbolType RequiredSourceOp2Type => NY9TSymbolType.NUMBER;
 
         /// <summary>
         /// The target and the first source are each split into "h" and "l" halves. The constant is
