@@ -15,6 +15,8 @@ namespace Quaneno.QCode.Compiler.NY9T
             // TouchEnabled is only ever set here and never cleared, so it keeps its earlier value
             // on non-touch pins.
             mpin.PinType = NY9TSpecialUsageUtil.ToPinType(pin.Usage);
+            if (pin.Usage == NY9TSpecialUsage.TOUCH)
+                mpin.PinType = MicronPinType.InputOutputTouch;
             //触摸型输入引脚输入类型应为the inpus type should be select to Input/Output and Touch enable, not touch Input
             if(mpin.PinType == MicronPinType.InputOutputTouch)
                 mpin.TouchEnabled=OptionSwitch.Enabled;
