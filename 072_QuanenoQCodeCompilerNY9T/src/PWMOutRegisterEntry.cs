@@ -126,7 +126,7 @@ namespace Quaneno.QCode.Compiler.NY9T
 
         public override int GetHashCode()
         {
-            var H = Quaneno.HashCodeHelper.GetHashCode(timeInMs, ext);
+            var H = Quaneno.HashCodeHelper.GetHashCode(timeInMs > 16 ? timeInMs : 16, ext);
             return H;
         }
 
