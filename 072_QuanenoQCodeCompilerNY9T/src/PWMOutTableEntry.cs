@@ -542,11 +542,12 @@ namespace Quaneno.QCode.Compiler.NY9T {
         }
 
         /// <summary>
-        /// Combines the duty indices in order with the duration.
+        /// Combines the duty indices in order with the duration, counting any duration of 16 ms or
+        /// less as 16 ms.
         /// </summary>
         public override int GetHashCode() {
             int pwmHash = Quaneno.HashCodeHelper.GetHashCode(Array.ConvertAll(pwmIndexValues.ToArray(), x => (object) x));
-            return Quaneno.HashCodeHelper.GetHashCode(pwmHash,  timeInMs);
+            return Quaneno.HashCodeHelper.GetHashCode(pwmHash,  timeInMs <= 16 ? 16 : timeInMs);
         }
     }
 }
