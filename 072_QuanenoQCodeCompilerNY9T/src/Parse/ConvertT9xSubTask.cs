@@ -91,6 +91,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
             catch (Exception)
             {
                 Progress.ProgressChange(100, string.Format(messageProvider.GetMessage(QCodeLogId.LOG_INFORMATION_CONVERT_TO_TOUCH_FAILED), targetFile.FileName));
+
+                ec.Add(targetFile.Location, QCodeErrorId.COMPILER_CIRCAL_REF_BODY);
             }
         }
     }
