@@ -33,9 +33,9 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
             foreach(var v in vio.AllVioFiles)
             {
                 var f = pg.Context.FindUserFile(v.Item2.FileName);
-                // A missing file stops the whole stage, so files after it are not read either.
+                // A missing file is skipped, so files after it are still read.
                 if (!File.Exists(f))
-                    return;
+                    continue;
                 try
                 {
                     var vf = new VioFile();
