@@ -1082,9 +1082,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse.Register
             {
                 // These share DEBOC_PAGE with the direct-input debounce group above. addRegs keeps
                 // only the first group for a page.
-                addRegs(RegisterPage.DEBOC_PAGE, RegisterName.DEBOUNCE_L);
                 if (prog.DebounceUnit > 15)
-                    addRegs(RegisterPage.DEBOC_PAGE, RegisterName.DEBOUNCE_H);
+                    addRegs(RegisterPage.DEBOC_PAGE, RegisterName.DEBOUNCE_L, RegisterName.DEBOUNCE_H);
+                else
+                    addRegs(RegisterPage.DEBOC_PAGE, RegisterName.DEBOUNCE_L);
             }
 
 
