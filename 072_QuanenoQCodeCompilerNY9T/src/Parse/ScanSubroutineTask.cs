@@ -79,18 +79,23 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse
             {
                 currentLevel++;
                 if (currentLevel > MAX_LEVEL)
+                {
+                    currentLevel--;
                     return;
+                }
                 var subroutine = this.ServiceProvider.GetService<ISubroutineService>();
                 foreach (var c in steps)
                 {
                     if (c.Type == Model.StepType.SUBROUTINE)
                     {
                         if (subroutine.Contains(c.Name))
+                        {
                             this.Execute?.Invoke(subroutine.GetSubroutine(c.Name), c);
-                        // The called subroutine is looked up and walked even when Contains was
-                        // false.
-                        var paths = subroutine.GetSubroutine(c.Name);
-                        this.Visit(paths.StepsImpl);
+                            // The called subroutine is looked up and walked only when Contains
+                            // was true.
+                            var paths = subroutine.GetSubroutine(c.Name);
+                            this.Visit(paths.StepsImpl);
+                        }
                     }
                     else if (c.Type == Model.StepType.STEP_COLLECTION)
                         this.Visit((c as Model.Steps.StepSetMacro).Steps);
