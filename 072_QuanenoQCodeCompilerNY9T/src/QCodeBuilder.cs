@@ -58,6 +58,7 @@ namespace Quaneno.QCode.Compiler.NY9T
 
         public IBuildingResult Build(string filename, ICompileConfig config, ICancellationTokenSource cancel)
         {
+            isCancelled = false;
             return buildBody(filename, config, cancel);
         }
         #endregion
@@ -156,7 +157,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                     return handleError(compileResult.Messages, compileResult);
                 }
 
-                if (isCancelled) return handleCancel(new NY9TBuildingResult { Result = CompileResultCode.Cancelled});
+                if (isCancelled || cancel.Token.IsCancellationRequested) return handleCancel(new NY9TBuildingResult { Result = CompileResultCode.Cancelled});
 
                 reportProgress(35, messageProvider.GetMessage(QCodeLogId._02_COMPILING));
 
@@ -290,7 +291,7 @@ namespace Quaneno.QCode.Compiler.NY9T
                     }
                 }
 
-                if(isCancelled)
+                if(isCancelled || cancel.Token.IsCancellationRequested)
                 {
                     return handleCancel(new NY9TBuildingResult { Result = CompileResultCode.Cancelled});
                 }
@@ -300,8 +301,9 @@ namespace Quaneno.QCode.Compiler.NY9T
                 string outputBinFileName = Path.ChangeExtension(qcFileName, ".bin");
 
                 // With intermediates kept, the binary is left under its random name and renamed to
-                // the source name by the finally block; otherwise it is moved next to the source
-                // here.
+                // the source name by the finally block, so the checklist and tool stamping below
+                // act on it there; otherwise it is moved next to the source here.
+                string binFileName = config.KeepIntermediateFiles ? Path.ChangeExtension(nyasmFileName, ".bin") : outputBinFileName;
                 try
                 {
                     if (config.KeepIntermediateFiles)
@@ -327,11 +329,11 @@ namespace Quaneno.QCode.Compiler.NY9T
                 if (config.GenerateChecklist)
                 {
                     var checklistConfig = new CheckListConfig(null, ToolId.Unknown) { ForceClientName = clientName };
-                    HtmlManager.GenerateHtml(outputBinFileName, Path.ChangeExtension(outputBinFileName, ".htm"), checklistConfig);
+                    HtmlManager.GenerateHtml(binFileName, Path.ChangeExtension(outputBinFileName, ".htm"), checklistConfig);
                 }
 
                 // Adds a tool and kernel identification to the binary, writing it back in place.
-                BinFileManager.AnnexationToolInformation(outputBinFileName, outputBinFileName, string.Format("{0} {1}", "Quaneno.QCode.Compiler.NY9T", "1.32.0.32323"), string.Format("{0}.FwKernel {1}", "Quaneno.QCode.Compiler.NY9T", "v4.50_v4"));
+                BinFileManager.AnnexationToolInformation(binFileName, binFileName, string.Format("{0} {1}", "Quaneno.QCode.Compiler.NY9T", "1.32.0.32323"), string.Format("{0}.FwKernel {1}", "Quaneno.QCode.Compiler.NY9T", "v4.50_v4"));
 
                 reportProgress(99);
 
@@ -402,7 +404,13 @@ namespace Quaneno.QCode.Compiler.NY9T
                             {
                             }
                         }
-                        Directory.Delete(config.BuildingDirectory, true);
+                        try
+                        {
+                            Directory.Delete(config.BuildingDirectory, true);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
                 else
