@@ -27,9 +27,9 @@ namespace Quaneno.QCode.Compiler.NY9T
         /// </summary>
         private RegisterName(string name)
         {
-            // Upper-casing uses the current culture because no culture is passed. Emitted names
-            // can therefore depend on the culture of the machine running the compiler.
-            this.name = name.ToUpper();
+            // Upper-casing uses the invariant culture, so emitted names do not depend on the
+            // culture of the machine running the compiler.
+            this.name = name.ToUpperInvariant();
         }
         /// <summary>
         /// Used only for user registers. The text is stored as given, with no upper-casing, so a
