@@ -218,9 +218,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
                 }
                 else if (sysvarRegex.IsMatch(name))
                 {
-                    // RegisterValue is not changed here, so later checks see the name as typed,
-                    // already lower-cased.
+                    // RegisterValue is stored trimmed and lower-cased, so later checks see the
+                    // normalised name.
                     op.NY9TType = NY9TSymbolType.SYSVAR_BIT;
+                    op.RegisterValue = name;
                 }
             }
         }
