@@ -471,10 +471,14 @@ namespace Quaneno.QCode.Compiler.NY9T.Resources
                 }
             }
             // When no group list is present, one default GroupInfo is added per touch key, so a
-            // program with 4 touch keys ends up with 4 groups. A null list reaches the Add call
-            // unchanged, so only an empty list gets filled here.
+            // program with 4 touch keys ends up with 4 groups. A null list is first replaced by an
+            // empty one, which then gets filled here.
             if ((reader.GuiInfo.GroupInfoList == null) || (reader.GuiInfo.GroupInfoList.Count == 0))
             {
+                if (reader.GuiInfo.GroupInfoList == null)
+                {
+                    reader.GuiInfo.GroupInfoList = new List<GroupInfo>();
+                }
                 int keyCount = reader.GuiInfo.TouchKeyNumber;
                 for (int i = 0; i < keyCount; i++)
                 {
