@@ -22,13 +22,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
             registerName = registerName.ToLower();
 
             System.Text.RegularExpressions.Regex rReg = 
-                new System.Text.RegularExpressions.Regex("[Rr][0-9]+");
+                new System.Text.RegularExpressions.Regex("^[Rr][0-9]+$");
 
             System.Text.RegularExpressions.Regex xReg =
                 new System.Text.RegularExpressions.Regex("[Xx][0-9]+[HhLl]");
 
-            // IsMatch is unanchored, so any name containing r followed by digits takes this path
-            // and throws KeyNotFoundException if registerMap lacks that key.
+            // The pattern is anchored, so only a whole "rN" name takes this path,
+            // and it throws KeyNotFoundException if registerMap lacks that key.
             if (rReg.IsMatch(registerName))
             {
                 return this.prog.registerMap[registerName.ToLower()];
