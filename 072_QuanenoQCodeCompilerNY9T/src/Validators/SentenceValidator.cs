@@ -47,10 +47,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
             // times, and each pass overwrites FgPath, BgPath and ParentPath.
             if (sentence.UsedInFg)
             {
-                // In the foreground pass ParentPath keeps whatever value the step already had.
+                // In the foreground pass ParentPath is the new foreground path.
                 step.FgPath = new NY9TQCodePath();
                 step.BgPath = null;
-                step.ParentPath = step.ParentPath;
+                step.ParentPath = step.FgPath;
                 step.validate(ec,provider);
             }
             if (sentence.UsedInBg1)
