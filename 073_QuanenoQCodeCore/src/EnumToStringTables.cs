@@ -130,9 +130,9 @@ namespace Quaneno.QCode.Core
             Ny4VoiceFrameSize[Quaneno.Core.NY4VoiceFrameSize._64ms] = "fl";
 
             Split[SplitEnum.Enable] = "s";
-            Split[SplitEnum.Enable] = string.Empty;
+            Split[SplitEnum.Disable] = string.Empty;
             NoiseFilter[NoiseFilterEnum.Enable] = "i";
-            NoiseFilter[NoiseFilterEnum.Enable] = string.Empty;
+            NoiseFilter[NoiseFilterEnum.Disable] = string.Empty;
         }
     }
 }
