@@ -133,7 +133,7 @@ namespace Quaneno.QCode.Core
                     foreach (var item in Pins)
                     {
                         var p = item.Value;
-                        if (p.Value == value)
+                        if (p.Value == value && p != Pins[pin])
                             p.Value = IOPinUsedType.None;
                     }
                 }
