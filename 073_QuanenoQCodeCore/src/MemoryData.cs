@@ -60,8 +60,8 @@ namespace Quaneno.QCode.Core
                     {
                         FileName = Path.GetFileName(value);
                         Directory = Path.GetDirectoryName(value);
-                        // Each new path creates a new watcher; the earlier one is not stopped or
-                        // disposed here.
+                        // Each new path whose directory exists creates a new watcher; the earlier
+                        // one is not stopped or disposed here.
                         SetBuiltFileWatcher();
                     }
                 }
@@ -76,8 +76,11 @@ namespace Quaneno.QCode.Core
 
         private void SetBuiltFileWatcher()
         {
+            var watchDir = string.IsNullOrEmpty(Directory) ? System.IO.Directory.GetCurrentDirectory() : Directory;
+            if (!System.IO.Directory.Exists(watchDir))
+                return;
             FileWatcher = new System.IO.FileSystemWatcher();
-            FileWatcher.Path = Directory;
+            FileWatcher.Path = watchDir;
             FileWatcher.Filter = FileName;
             FileWatcher.NotifyFilter = NotifyFilters.LastWrite;
             FileWatcher.Changed += OnFileWatcherChanged;
