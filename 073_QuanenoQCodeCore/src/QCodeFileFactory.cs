@@ -31,8 +31,8 @@ namespace Quaneno.QCode.Core
         #region 
 
         /// <summary>
-        /// Dialog label for each type. Action and LEDStrip have no entry here, so GetFilter cannot
-        /// describe them.
+        /// Dialog label for each type. Action and LEDStrip have no entry here, so GetFilter labels
+        /// them by their type name.
         /// </summary>
         static readonly Dictionary<FileType, string> DescriptionTable = new Dictionary<FileType, string>
         {
@@ -92,9 +92,9 @@ namespace Quaneno.QCode.Core
             if (types == null || !types.Any())
                 return null;
 
-            // exts and fileExts are indexed by the same i below. A type missing from either table
-            // throws there, because the lists are then shorter than types.
-            var exts = types.Where(type => DescriptionTable.ContainsKey(type)).ToList();
+            // exts and fileExts are indexed by the same i below. A type missing from ExtNameTable
+            // throws there, because fileExts is then shorter than types.
+            var exts = types.Select(type => DescriptionTable.ContainsKey(type) ? DescriptionTable[type] : type.ToString()).ToList();
 
             var fileExts = new List<string>();
 
