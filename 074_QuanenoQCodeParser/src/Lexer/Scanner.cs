@@ -217,9 +217,9 @@ public sealed partial class Scanner: ScanBase
  case 62: case 445: case 460: case 474: case 491: case 492: case 493: case 899:
  case 900: case 933: case 934: case 935: case 936: case 937: case 938: case 939:
 { yylval.sval = yytext;
-           // The match is unanchored and ignores case, so any identifier that contains "switch"
-           // anywhere, for example "MySwitch2", becomes SWITCH and not ID.
-           if(Regex.IsMatch(yytext,"switch",RegexOptions.IgnoreCase))
+           // The match is anchored and ignores case, so only the whole word "switch" becomes
+           // SWITCH; a name that merely contains it, for example "MySwitch2", stays ID.
+           if(Regex.IsMatch(yytext,"^switch$",RegexOptions.IgnoreCase))
            {
              return (int) Tokens.SWITCH;
            }
