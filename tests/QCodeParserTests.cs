@@ -48,6 +48,20 @@ namespace Quaneno.Tests
             Assert.Equal("TR2F", key1.Pathes[1].RisingPath);
         }
 
+        /// <summary>
+        /// Only the whole word "switch" is the switch keyword: a state and path name that merely
+        /// contains it stays a name.
+        /// </summary>
+        [Fact]
+        public void NameContainingSwitchIsNotTheSwitchKeyword()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY4B105A\nClient = Quaneno\nVoltage = 3.0V\n\n[I/O]\n"
+                + "PA.0 = [Direction: Input, InputType: pull-high]\n\n[Input State]\nKeySwitch:\tTR1\n\n[Path]\nPowerOn: KeySwitch\nTR1: KeySwitch\n");
+            parser.Parse();
+
+            Assert.Empty(parser.Errors);
+        }
+
         [Fact]
         public void BadOptionNameIsReportedWithItsMessage()
         {
