@@ -128,5 +128,27 @@ namespace Quaneno.Tests
             Assert.Equal(CompileResultCode.CompileError, run.Result.Result);
             Assert.Contains(run.Errors, e => e.Contains(error));
         }
+
+        [Theory]
+        [InlineData("tx", null)]
+        [InlineData("rx", "Option required e: QOP_RX_IR_DURATION.")]
+        public void OnlyInfraredReceiveNeedsTheReceiveDuration(string ir, string error)
+        {
+            var run = Build(Options + "IR = " + ir + "\n\n[Path]\nPowerOn: Idle\nIdle: Idle\n");
+
+            Assert.Equal(error == null ? new string[0] : new[] { error }, run.Errors);
+        }
+
+        [Fact]
+        public void NestedCallIsReportedAfterBranchesToASelfLoopingPath()
+        {
+            // Each branch to P follows P's branch to itself down to the walk's depth limit; the
+            // call of S2 through Q after nineteen of them is still seen.
+            var branches = string.Join(", ", Enumerable.Repeat("Delay ? P", 19));
+            var run = Build(Options + "\n[Path]\nPowerOn: S1, Idle\nIdle: Idle\nP: Delay ? P\nQ: S2\n\n[Subroutine]\nS1: "
+                + branches + ", Delay ? Q\nS2: Idle\n");
+
+            Assert.Equal(new[] { "Error E_QC_302." }, run.Errors);
+        }
     }
 }
