@@ -26,8 +26,7 @@ namespace Quaneno.QCode.Compiler.NY6.IOPinMappings {
         }
 
         /// <summary>
-        /// These match the modes DoAllocate gives matrix pins, except that DoAllocate leaves matrix
-        /// outputs in Input mode.
+        /// PopulatePinSetting gives these to the matrix pins after DoAllocate has chosen them.
         /// </summary>
         public static PinIOSetting ForMatrixInput {
             get {
