@@ -60,8 +60,11 @@ namespace Quaneno.QCode.Compiler.NY6.Parse {
             QCodeAioConfigItem item = source.Items.First();
             string fileLabel = item.VioFile.Text;
             var registedFileEntry = actFileManager.ActionFiles.FirstOrDefault(f => string.Compare(f.Item1, fileLabel, true) == 0);
-            // An unregistered action file ends the task without any progress report.
-            if (registedFileEntry == null) return;
+            // An unregistered action file ends the task with a failure progress report.
+            if (registedFileEntry == null) {
+                progress.ProgressChange(100, string.Format(messageProvider.GetMessage(QCodeLogId.FAIL_AIO_CONVERT_N), source.Label));
+                return;
+            }
 
 
             progress.ProgressChange(0, string.Format(messageProvider.GetMessage(QCodeLogId.STARTING_AIO_CONVERT_N),source.Label));
