@@ -115,5 +115,19 @@ namespace Quaneno.Tests
             Assert.Contains(log, l => l.StartsWith("ERROR: ") && l.Contains(word));
             Assert.NotEqual(CompileResultCode.Success, result.Result);
         }
+
+        /// <summary>
+        /// A port may be written with fewer values than it has pins; the path's code is still
+        /// generated whole, with the port output before the jump that ends the path.
+        /// </summary>
+        [Fact]
+        public void PortWrittenWithFewerValuesThanPinsIsCompiled()
+        {
+            var log = new List<string>();
+            Build(Options + "\n[Path]\nPowerOn: PA = [1, 0], PowerOn\n", log);
+
+            Assert.NotNull(lastAsm);
+            Assert.Matches(@"@@PATH_POWERON:\s+M_QCI_SETPXOUT\s+PA,[^\n]*\n\s+M_QCI_FGJUMP\s+@@PATH_POWERON", lastAsm);
+        }
     }
 }
