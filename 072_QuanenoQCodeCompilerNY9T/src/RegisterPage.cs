@@ -459,7 +459,7 @@ namespace Quaneno.QCode.Compiler.NY9T
 		/// </summary>
 		public override string ToString()
 		{
-			return name.ToUpper();
+			return name.ToUpperInvariant();
 		}
 
 		/// <summary>

@@ -107,38 +107,38 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
         public void OutputAlias(string key, object value)
         {
             // Writes an equate such as "FOO\tEQU\t0x1F" when the value is the int 31.
-            output.WriteLine(key.ToUpper() + "\t" + "EQU" + "\t" + convertParams(value));
+            output.WriteLine(key.ToUpperInvariant() + "\t" + "EQU" + "\t" + convertParams(value));
         }
 
         public void OutputAlias(string key, object value, string comment)
         {
-            output.WriteLine(key.ToUpper() + "\t" + "EQU" + "\t" + convertParams(value) + "\t; " + comment);
+            output.WriteLine(key.ToUpperInvariant() + "\t" + "EQU" + "\t" + convertParams(value) + "\t; " + comment);
         }
 
         public void OutputCommand(string name)
         {
-            outputText(name.ToUpper());
+            outputText(name.ToUpperInvariant());
         }
 
         public void OutputCommand(string name, params object[] param)
         {
-            outputText(name.ToUpper() + " " + convertParams(param));
+            outputText(name.ToUpperInvariant() + " " + convertParams(param));
         }
 
         public void OutputCommandWithComment(string comment, string name)
         {
-            outputText(name.ToUpper() + "\t" + "; " + comment);
+            outputText(name.ToUpperInvariant() + "\t" + "; " + comment);
         }
 
         public void OutputCommandWithComment(string comment, string name, params object[] param)
         {
-            outputText(name.ToUpper() + " " + convertParams(param) + "\t" + "; " + comment);
+            outputText(name.ToUpperInvariant() + " " + convertParams(param) + "\t" + "; " + comment);
         }
 
         public void OutputLabel(string label)
         {
             // A label line has no indent, so it starts in the first column.
-            output.WriteLine(label.Trim().ToUpper() + ":");
+            output.WriteLine(label.Trim().ToUpperInvariant() + ":");
         }
 
         public void OutputComment(string comment)
@@ -346,7 +346,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             {
                 if (param[i] is string)
                 {
-                    sb.Append("," + ((string)param[i]).ToUpper());
+                    sb.Append("," + ((string)param[i]).ToUpperInvariant());
                     continue;
                 }
                 if (param[i] is int)
@@ -356,7 +356,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 }
 
                 // A null element throws here.
-                sb.Append("," + param[i].ToString().ToUpper());
+                sb.Append("," + param[i].ToString().ToUpperInvariant());
             }
 
             // With no parameters the builder is empty and Substring(1) throws.
