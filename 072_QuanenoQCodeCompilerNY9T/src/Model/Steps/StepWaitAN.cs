@@ -28,8 +28,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
 
         /// <summary>
         /// Records which runtime wait and play features the calling thread needs. A subroutine
-        /// takes the flags of the first thread that uses it in the order FG, BG1, BG2, and only
-        /// that one.
+        /// takes the flags of every thread that uses it.
         /// </summary>
         public override void collectInformation(IServiceProvider provider)
         {
@@ -51,7 +50,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                     if (config.IsSet(ConfigId.FG_PLAYA))
                         config.Set(ConfigId.FG_PLAYAS);
                 }
-                else if (Subroutine.UsedInBg1)
+                if (Subroutine.UsedInBg1)
                 {
                     config.Set(ConfigId.BG1_WAITA_N);
                     if (config.IsSet(ConfigId.BG1_PLAYV))
@@ -63,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                     if (config.IsSet(ConfigId.BG1_PLAYA))
                         config.Set(ConfigId.BG1_PLAYAS);
                 }
-                else if (Subroutine.UsedInBg2)
+                if (Subroutine.UsedInBg2)
                 {
                     config.Set(ConfigId.BG2_WAITA_N);
                     if (config.IsSet(ConfigId.BG2_PLAYV))
