@@ -89,5 +89,32 @@ namespace Quaneno.Tests
             Assert.Empty(Directory.GetFiles(dir, "*.asm", SearchOption.AllDirectories));
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void SubroutineCallInInlineBranchOfSubroutineIsReported()
+        {
+            // A subroutine may not call another one, also not from an inline branch of a
+            // conditional, and a conditional without an else branch is walked as well.
+            var log = new List<string>();
+            string dir;
+            var text = Minimal.Replace("PowerOn: PowerOn\n", "PowerOn: Sub1\n\n[Subroutine]\nSub1: r0 = 1 ? {Sub2}\nSub2: r1 = 1\n");
+            var result = Build(text, "Version = 2.23", log, out dir);
+            Assert.Equal(CompileResultCode.ExceptionError, result.Result);
+            Assert.Contains("Invalid subroutine in subroutine.", log);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void NewerAssemblerIsAccepted()
+        {
+            // 3.0 is newer than the 2.23 the compiler needs, though its minor number is lower.
+            var log = new List<string>();
+            string dir;
+            var result = Build(Minimal, "Version = 3.0", log, out dir);
+            Assert.DoesNotContain("Cannot find nyasm tool.", log);
+            Assert.True(File.Exists(Path.Combine(dir, "build", "Project.asm")));
+            Assert.Equal(CompileResultCode.GeneralError, result.Result);
+            Directory.Delete(dir, true);
+        }
     }
 }
