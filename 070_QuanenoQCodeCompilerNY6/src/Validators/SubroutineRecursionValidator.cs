@@ -78,12 +78,13 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
 
       public void Accept(IEnumerable<Step> steps)
       {
-        // currentDepth is raised before the limit test, and the early return skips the decrement,
-        // so a walk that hits the limit leaves the count raised for the rest of this visitor.
+        // currentDepth is raised before the limit test and lowered again when a walk hits the
+        // limit, so later lists of this visitor are still walked.
         currentDepth++;
 
         if (currentDepth > maxDepth)
         {
+          currentDepth--;
           return;
         }
 

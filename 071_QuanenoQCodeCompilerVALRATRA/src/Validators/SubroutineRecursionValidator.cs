@@ -71,6 +71,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
                 currentDepth++;
                 if (currentDepth > maxDepth) // depth が規定数を超えてしまったので板を降りる。それにより解析しないステップが存在してしまう可能性があるが、仕様が正気と狂気の境目に立っているのでこの件に関しては考えないものとする。
                 {
+                    currentDepth--;
                     return;
                 }
 

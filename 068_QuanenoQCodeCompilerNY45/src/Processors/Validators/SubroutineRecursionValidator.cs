@@ -75,6 +75,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 // Past 20 nested lists the rest is skipped silently and no error is raised for it.
                 if (currentDepth > maxDepth)
                 {
+                    currentDepth--;
                     return;
                 }
                 foreach (var item in steps)
