@@ -173,6 +173,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
                                 Accept(nextPath.StepsImpl);
                             }
                         }
+                        else if ((step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).TruePath == null && (step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).TrueSteps != null)
+                        {
+                            Accept((step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).TrueSteps);
+                        }
 
                         if (!string.IsNullOrEmpty(falsePath))
                         {
@@ -215,6 +219,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators
                                 var nextPath = macroService.Get(falsePath);
                                 Accept(nextPath.StepsImpl);
                             }
+                        }
+                        else if ((step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).FalsePath == null && (step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).FalseSteps != null)
+                        {
+                            Accept((step as Quaneno.QCode.Compiler.IxbeZo.Model.Steps.StepConditionalBase).FalseSteps);
                         }
                     }
                 }

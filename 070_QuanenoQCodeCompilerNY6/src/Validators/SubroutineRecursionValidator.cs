@@ -119,8 +119,7 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
           }
           else if (item is StepConditionalBase)
           {
-            // Only named branch targets are followed; inline true and false steps are not walked
-            // here.
+            // Named branch targets are followed; a branch without a target walks its inline steps.
             string truePath = (item as StepConditionalBase).TruePath?.Text;
             string falsePath = (item as StepConditionalBase).FalsePath?.Text;
 
@@ -173,6 +172,10 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
                 Accept(path.StepsImpl);
               }
             }
+            else if ((item as StepConditionalBase).TruePath == null && (item as StepConditionalBase).TrueSteps != null)
+            {
+              Accept((item as StepConditionalBase).TrueSteps);
+            }
 
             if (!string.IsNullOrEmpty(falsePath))
             {
@@ -216,6 +219,10 @@ namespace Quaneno.QCode.Compiler.NY6.Validators
                 var path = mSrv.Get(falsePath);
                 Accept(path.StepsImpl);
               }
+            }
+            else if ((item as StepConditionalBase).FalsePath == null && (item as StepConditionalBase).FalseSteps != null)
+            {
+              Accept((item as StepConditionalBase).FalseSteps);
             }
           }
         }

@@ -157,6 +157,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                                 Accept(macro.StepsImpl);
                             }
                         }
+                        else if (((StepConditionalBase)item).TruePath == null && ((StepConditionalBase)item).TrueSteps != null)
+                        {
+                            Accept(((StepConditionalBase)item).TrueSteps);
+                        }
                         // The false branch is checked even if the true branch already entered a
                         // subroutine, unless an error made Accept return.
                         if (!string.IsNullOrEmpty(falseSymbol))
@@ -198,6 +202,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                                 var macro = macroService.GetMacro(falseSymbol);
                                 Accept(macro.StepsImpl);
                             }
+                        }
+                        else if (((StepConditionalBase)item).FalsePath == null && ((StepConditionalBase)item).FalseSteps != null)
+                        {
+                            Accept(((StepConditionalBase)item).FalseSteps);
                         }
                     }
                 }
