@@ -34,9 +34,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
 
         public override int GetHashCode()
         {
-            // The hash is taken from the name as written, so two registers that Equals calls equal
-            // but that differ in case can hash differently and be missed in a dictionary.
-            return Name.GetHashCode();
+            return Name.ToLower().GetHashCode();
         }
     }
 
