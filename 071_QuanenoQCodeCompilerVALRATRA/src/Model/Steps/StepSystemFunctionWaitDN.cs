@@ -25,7 +25,28 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             var pc = provider.GetService<IProgramConfig>();
 
             // The flag is chosen by the thread this step runs on, not by the Thread argument.
-            if (IsBg1)
+            // A subroutine is tested first, because IsBg1 and IsBg2 already answer from its usage
+            // and would leave out the foreground of a subroutine that also runs in a background.
+            if (FgPath is QCodeSubroutine)
+            {
+                // あちこちから呼ばれている関数である。
+                var sub = (QCodeSubroutine)FgPath;
+                if (sub.UsedInBg1)
+                {
+                    pc.Set(ConfigId.BG1_WAITD_N);
+                }
+                if (sub.UsedInBg2)
+                {
+                    pc.Set(ConfigId.BG2_WAITD_N);
+                }
+                // FG_WAITD_N is set when the subroutine runs in the foreground, or has no
+                // background use.
+                if (sub.UsedInFg || !(sub.UsedInBg1 || sub.UsedInBg2))
+                {
+                    pc.Set(ConfigId.FG_WAITD_N);
+                }
+            }
+            else if (IsBg1)
             {
                 pc.Set(ConfigId.BG1_WAITD_N);
             }
@@ -34,30 +55,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
                 pc.Set(ConfigId.BG2_WAITD_N);
             }
             else
-            { 
-                // For a subroutine, the else belongs only to the UsedInBg2 test. Used in BG1 only
-                // sets BG1 and FG, used in both sets BG1 and BG2, and used in neither sets FG.
-                if (FgPath is QCodeSubroutine)
-                {
-                    // あちこちから呼ばれている関数である。
-                    if (((QCodeSubroutine)FgPath).UsedInBg1)
-                    {
-                        pc.Set(ConfigId.BG1_WAITD_N);
-                    }
-                    if (((QCodeSubroutine)FgPath).UsedInBg2)
-                    {
-                        pc.Set(ConfigId.BG2_WAITD_N);
-                    }
-                    else
-                    {
-                        pc.Set(ConfigId.FG_WAITD_N);
-                    }
-                }
-                else
-                {
-                    // 明らかにFGで実行されている
-                    pc.Set(ConfigId.FG_WAITD_N); 
-                }
+            {
+                // 明らかにFGで実行されている
+                pc.Set(ConfigId.FG_WAITD_N); 
             }
 
             // Waiting with no thread given also needs ALL_WAITD_N.
