@@ -111,9 +111,9 @@ namespace Quaneno.QCode.Compiler.NY45.RennezaLibrary
                 for (i = 0; i < STATELABELACTIONMARK.Length; i++)
                 {
                     MelodyMarkTable mmtstate = new MelodyMarkTable();
-                    // The keys are taken from STATELABEL here, so this branch stores the same
-                    // melody-mark keys that mode 1 builds.
-                    string s = STATELABEL[i];
+                    // The keys are taken from STATELABELACTIONMARK here, so this branch stores the
+                    // action-state keys.
+                    string s = STATELABELACTIONMARK[i];
 
                     MELODYSTATEPTR[s] = mmtstate;
 
