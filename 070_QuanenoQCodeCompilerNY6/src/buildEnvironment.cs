@@ -137,7 +137,7 @@ namespace Quaneno.QCode.Compiler.NY6
 			var bd = Path.GetDirectoryName(WorkingFileName);
 			if (Path.IsPathRooted(filename))
 				return filename;
-			return bd + Path.DirectorySeparatorChar + filename;
+			return Path.Combine(bd ?? string.Empty, filename);
 		}
 
 
