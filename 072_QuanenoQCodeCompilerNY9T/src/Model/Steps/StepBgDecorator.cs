@@ -166,9 +166,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
                 }
             }
 
-            // Both BG1 and BG2 contexts reach this block too, so "off" can set both stop flags
-            // there.
-            if (!IsFg)
+            // In the foreground, an "off" in either slot asks for the matching stop support.
+            if (IsFg)
             {
                 if (bg1.Equals("off"))
                 {
