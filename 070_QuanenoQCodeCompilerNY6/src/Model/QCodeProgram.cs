@@ -1029,9 +1029,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model
         internal Register GetRegisterByName(String registerName)
         {
             registerName = registerName.ToLower();
-            // These patterns are not anchored, so any name containing e.g. "r1" (like "ptr1")
-            // takes the registerMap path and may throw on a missing key.
-            Regex rref = new Regex("[Rr][0-9]+");
+            // The r pattern is anchored, so only a whole "rN" name takes the registerMap path; a
+            // name such as "ptr1" is looked up by name.
+            Regex rref = new Regex("^[Rr][0-9]+$");
             Regex xref = new Regex("[Xx][0-9]+[HhLl]");
 
             if (rref.IsMatch(registerName))

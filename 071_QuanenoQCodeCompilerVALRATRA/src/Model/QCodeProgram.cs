@@ -714,7 +714,7 @@ namespace  Quaneno.QCode.Compiler.VALRATRA.Model
         internal Register GetRegisterByName(String registerName)
         {
             registerName = registerName.ToLower();
-            Regex reg = new Regex(@"[Rr][0-9]+");
+            Regex reg = new Regex(@"^[Rr][0-9]+$");
             Regex wreg = new Regex(@"[Xx][0-9]+[HhLl]");
 
             if (reg.IsMatch(registerName))
