@@ -82,7 +82,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		{
 			// Key and value are upper-cased, as command operands are: "key", "0x1a" gives
 			// "KEY\tEQU\t0X1A".
-			this.output.WriteLine(key.ToUpper() + "\tEQU\t" + convertParams(value));
+			this.output.WriteLine(key.ToUpperInvariant() + "\tEQU\t" + convertParams(value));
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		/// <param name="comment">Comment</param>
 		public void OutputAlias(string key, string value, string comment)
 		{
-			this.output.WriteLine(key.ToUpper() + "\tEQU\t" + convertParams(value) + "\t; " + comment);
+			this.output.WriteLine(key.ToUpperInvariant() + "\tEQU\t" + convertParams(value) + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -104,7 +104,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		{
 			// This overload writes no operands; convertParams is not reached, so it does not need
 			// the non-empty parameter rule.
-			this.outputText(name.ToUpper());
+			this.outputText(name.ToUpperInvariant());
 		}
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		{
 			// The params array needs at least one element, because convertParams cuts the leading
 			// comma with Substring(1) and that throws on an empty string.
-			outputText(name.ToUpper() + " " + convertParams(param));
+			outputText(name.ToUpperInvariant() + " " + convertParams(param));
 		}
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		/// <param name="name">command</param>
 		public void OutputCommandWithComment(string comment, string name)
 		{
-			this.outputText(name.ToUpper() + "\t; " + comment);
+			this.outputText(name.ToUpperInvariant() + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -137,7 +137,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		/// <param name="param">params</param>
 		public void OutputCommandWithComment(string comment, string name, params Object[] param)
 		{
-			outputText(name.ToUpper() + " " + convertParams(param) + "\t; " + comment);
+			outputText(name.ToUpperInvariant() + " " + convertParams(param) + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -146,7 +146,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 		/// <param name="label">label</param>
 		public void OutputLabel(string label)
 		{
-			this.output.WriteLine(label.Trim().ToUpper() + ":");
+			this.output.WriteLine(label.Trim().ToUpperInvariant() + ":");
 		}
 
 		/// <summary>
@@ -367,7 +367,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 			{
 				if (param[i] is string)
 				{
-					sb.Append("," + ((string)param[i]).ToUpper());
+					sb.Append("," + ((string)param[i]).ToUpperInvariant());
 				}
 				else if (param[i] is int)
 				{
@@ -377,7 +377,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
 				}
 				else
 				{
-					sb.Append("," + param[i].ToString().ToUpper());
+					sb.Append("," + param[i].ToString().ToUpperInvariant());
 				}
 			}
 			return sb.ToString().Substring(1);

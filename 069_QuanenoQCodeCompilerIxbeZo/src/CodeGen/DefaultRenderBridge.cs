@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
         public void OutputAlias(string key, object value)
         {
             // Example: key "foo" with int 255 is written as "FOO\tEQU\t0xFF".
-            output.WriteLine(key.ToUpper() + "\tEQU\t" + convertParams(value));
+            output.WriteLine(key.ToUpperInvariant() + "\tEQU\t" + convertParams(value));
         }
 
         public void OutputBlankLine()
@@ -88,7 +88,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
             {
                 if (param[i] is string)
                 {
-                    buffer.Append("," + ((string)param[i]).ToUpper());
+                    buffer.Append("," + ((string)param[i]).ToUpperInvariant());
                 }
                 else if (param[i] is int)
                 {
@@ -96,7 +96,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen
                 }
                 else
                 {
-                    buffer.Append("," + param[i].ToString().ToUpper());
+                    buffer.Append("," + param[i].ToString().ToUpperInvariant());
                 }
             }
             return buffer.ToString().Substring(1);

@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		{
 			// The key is upper-cased and the value goes through the same formatting as command
 			// operands, so an int value 26 is written as "KEY\tEQU\t0x1A".
-			this.output.WriteLine(key.ToUpper() + "\tEQU\t" + convertParams(value));
+			this.output.WriteLine(key.ToUpperInvariant() + "\tEQU\t" + convertParams(value));
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		/// <param name="comment">Comment</param>
 		public void OutputAlias(string key, object value, string comment)
 		{
-			this.output.WriteLine(key.ToUpper() + "\tEQU\t" + convertParams(value) + "\t; " + comment);
+			this.output.WriteLine(key.ToUpperInvariant() + "\tEQU\t" + convertParams(value) + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -107,7 +107,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		{
 			// This overload writes no operands; convertParams is not reached, so it does not need
 			// the non-empty parameter rule.
-			this.outputText(name.ToUpper());
+			this.outputText(name.ToUpperInvariant());
 		}
 
 		/// <summary>
@@ -119,7 +119,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		{
 			// The params array needs at least one element, because convertParams cuts the leading
 			// comma with Substring(1) and that throws on an empty string.
-			outputText(name.ToUpper() + " " + convertParams(param));
+			outputText(name.ToUpperInvariant() + " " + convertParams(param));
 		}
 
 		/// <summary>
@@ -129,7 +129,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		/// <param name="name">command</param>
 		public void OutputCommandWithComment(string comment, string name)
 		{
-			this.outputText(name.ToUpper() + "\t; " + comment);
+			this.outputText(name.ToUpperInvariant() + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		/// <param name="param">params</param>
 		public void OutputCommandWithComment(string comment, string name, params Object[] param)
 		{
-			outputText(name.ToUpper() + " " + convertParams(param) + "\t; " + comment);
+			outputText(name.ToUpperInvariant() + " " + convertParams(param) + "\t; " + comment);
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 		/// <param name="label">label</param>
 		public void OutputLabel(string label)
 		{
-			this.output.WriteLine(label.Trim().ToUpper() + ":");
+			this.output.WriteLine(label.Trim().ToUpperInvariant() + ":");
 		}
 
 		/// <summary>
@@ -397,7 +397,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 			{
 				if (param[i] is string)
 				{
-					sb.Append("," + ((string)param[i]).ToUpper());
+					sb.Append("," + ((string)param[i]).ToUpperInvariant());
 				}
 				else if (param[i] is int)
 				{
@@ -407,7 +407,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
 				}
 				else
 				{
-					sb.Append("," + param[i].ToString().ToUpper());
+					sb.Append("," + param[i].ToString().ToUpperInvariant());
 				}
 			}
 			return sb.ToString().Substring(1);

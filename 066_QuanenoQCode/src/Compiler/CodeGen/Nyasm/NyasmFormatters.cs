@@ -96,7 +96,7 @@ namespace Quaneno.QCode.Compiler.CodeGen.Nyasm
         {
             // Identifiers are uppercased when written, so names that differ only in case produce
             // the same symbol.
-            return (element as NyasmIdentifierExpression).Identifier.ToUpper();
+            return (element as NyasmIdentifierExpression).Identifier.ToUpperInvariant();
         }
     }
 
@@ -215,7 +215,7 @@ namespace Quaneno.QCode.Compiler.CodeGen.Nyasm
         {
             // Labels are written at column 0 with no indent and uppercased, so "loop" becomes
             // "LOOP:".
-            return (element as NyasmLabel).Name.ToUpper() + ":";
+            return (element as NyasmLabel).Name.ToUpperInvariant() + ":";
         }
     }
 
@@ -257,11 +257,11 @@ namespace Quaneno.QCode.Compiler.CodeGen.Nyasm
             if (cmd.Parameters.Expressions.Count() > 0)
             {
                 String parameters = string.Join(string.Empty, provider.Format(cmd.Parameters).ToArray());
-                return bs + cmd.Command.ToUpper() + separator + parameters;
+                return bs + cmd.Command.ToUpperInvariant() + separator + parameters;
             }
             else
             {
-                return bs + cmd.Command.ToUpper();
+                return bs + cmd.Command.ToUpperInvariant();
 
             }
         }
@@ -317,11 +317,11 @@ namespace Quaneno.QCode.Compiler.CodeGen.Nyasm
             if (def.Value != null)
             {
                 String e = String.Join(String.Empty, provider.Format(def.Value).ToArray());
-                return def.Name.ToUpper() + "\tEQU\t" + e + (String.IsNullOrEmpty(def.Comment) ? string.Empty : " ; " + def.Comment);
+                return def.Name.ToUpperInvariant() + "\tEQU\t" + e + (String.IsNullOrEmpty(def.Comment) ? string.Empty : " ; " + def.Comment);
             }
             else
             {
-                return "#DEFINE\t" + def.Name.ToUpper() + (String.IsNullOrEmpty(def.Comment) ? string.Empty : " ; " + def.Comment);
+                return "#DEFINE\t" + def.Name.ToUpperInvariant() + (String.IsNullOrEmpty(def.Comment) ? string.Empty : " ; " + def.Comment);
             }
         }
     }
