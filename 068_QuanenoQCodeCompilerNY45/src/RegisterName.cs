@@ -38,7 +38,7 @@ namespace Quaneno.QCode.Compiler.NY45
         /// upper-case form unless the assembler ignores case.
         /// </summary>
         private RegisterName(string name) {
-            this.name = name.ToUpper();
+            this.name = name.ToUpperInvariant();
 
         }
 

@@ -42,7 +42,7 @@ namespace Quaneno.QCode.Compiler.NY45
         /// </summary>
         public override string ToString()
         {
-            return name.ToUpper();
+            return name.ToUpperInvariant();
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo
         /// </summary>
         private RegisterName(string name)
         {
-            this.name = name.ToUpper();
+            this.name = name.ToUpperInvariant();
         }
 
         /// <summary>

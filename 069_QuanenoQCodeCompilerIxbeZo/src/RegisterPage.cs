@@ -44,7 +44,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo
         /// </summary>
         public override string ToString()
         {
-            return this.name.ToUpper();
+            return this.name.ToUpperInvariant();
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Quaneno.QCode.Compiler.NY6
         /// </summary>
         private RegisterName(string name)
         {
-            this.name = name.ToUpper();
+            this.name = name.ToUpperInvariant();
         }
 
 

@@ -41,7 +41,7 @@ namespace Quaneno.QCode.Compiler.NY6
         public override string ToString()
         {
             // Always upper-cased on output, so user page 3 prints as "R3_PAGE".
-            return name.ToUpper();
+            return name.ToUpperInvariant();
         }
 
         public int CompareTo(object obj)

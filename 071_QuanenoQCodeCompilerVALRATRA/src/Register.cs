@@ -51,7 +51,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
         {
             // Reserved names are upper-cased, while user names from the two-argument constructor
             // keep their case, such as "r3".
-            this.name = name.ToUpper();
+            this.name = name.ToUpperInvariant();
         }
 
         private RegisterName(string name, bool isUser)
@@ -148,7 +148,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA
         {
             // The name is stored as given and only upper-cased on output, so user pages come out
             // as, for example, "R2_PAGE".
-            return name.ToUpper();
+            return name.ToUpperInvariant();
         }
 
         /// <summary>
