@@ -179,6 +179,15 @@ namespace Quaneno.QCode.Compiler.NY45
                     };
                     renderer.render(new RangeProgressHandler(this.ProgressHandler, 90, 99));
                     result.garbageFiles.AddRange(renderer.TobeDeleted);
+                    if (renderer.CodegenFail)
+                    {
+                        foreach (QCodeMessage msg in renderer.Messages)
+                        {
+                            result.Msgs.Add(msg);
+                        }
+                        result.Result = CompileResultCode.COMPLIE_ERROR;
+                        return result;
+                    }
                 }
 
                 

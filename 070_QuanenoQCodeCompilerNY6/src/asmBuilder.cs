@@ -85,6 +85,13 @@ namespace Quaneno.QCode.Compiler.NY6
 					asmenv.render(new RangeProgressHandler(hnd, 85, 100));
 					// Files the renderer wants removed are added to the build's garbage list.
 					result.garbageFiles.AddRange(asmenv.TobeDeleted);
+					if (asmenv.CodegenFail)
+					{
+						foreach (var msg in asmenv.Messages)
+							result.Msgs.Add(msg);
+						result.Result = CompileResultCode.ERROR;
+						return result;
+					}
 				}
 
 				result.garbageFiles.AddRange(context.GarbageFiles);

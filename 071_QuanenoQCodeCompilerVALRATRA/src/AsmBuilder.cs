@@ -114,6 +114,15 @@ namespace Quaneno.QCode.Compiler.VALRATRA
                     // Files the renderer marks for deletion are listed before the environment's
                     // own garbage files.
                     result.garbageFiles.AddRange(ren.TobeDeleted);
+                    if (ren.CodegenFail)
+                    {
+                        foreach (QCodeMessage msg in ren.Messages)
+                        {
+                            result.Msgs.Add(msg);
+                        }
+                        result.Result = CompileResultCode.Error;
+                        return result;
+                    }
                 }
                 result.garbageFiles.AddRange(context.GarbageFiles);
                 if (prog.MdbFile != null)

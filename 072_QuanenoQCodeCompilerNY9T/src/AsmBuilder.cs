@@ -167,6 +167,15 @@ namespace Quaneno.QCode.Compiler.NY9T
 
                     // renderer에서 생성된 임시 파일
                     r.garbageFiles.AddRange(ren.TobeDeleted);
+                    if (ren.CodegenFail)
+                    {
+                        foreach (var m in ren.Messages)
+                        {
+                            r.Msgs.Add(m);
+                        }
+                        r.Result = CompileResultCode.Fail;
+                        return r;
+                    }
                 }
 
                 // parser에서 생성된 임시 파일 추가

@@ -165,6 +165,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
             {
                 Logger.Logger.Error(e.StackTrace);
                 prog.Messages.Add(Location.NO_LOCATION, QCodeErrorId.InternalError, e.StackTrace);
+                messages.Add(prog.Messages.Last());
                 currentProgress = 100;
             }
             if (handler != null)
@@ -192,8 +193,8 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen
             int count = prog.Messages.Count;
 
             string dir = context.TargetDirectory;
-            // Copies the program messages at this point; messages added to the program later,
-            // including internal errors from rendering, do not appear here.
+            // Copies the program messages at this point; messages added to the program later do
+            // not appear here, but for the internal error that the render catch adds itself.
             Messages.AddRange(prog.Messages);
             // The step collection is built before the header so all stages see the collected port
             // outputs.
