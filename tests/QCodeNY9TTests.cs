@@ -59,6 +59,21 @@ namespace Quaneno.Tests
             }
         }
 
+        /// <summary>
+        /// Code generation that stops part-way (here at the touch-key debounce alias, which a
+        /// project without that option has no value for) fails the build instead of handing on
+        /// the cut assembler source as a success.
+        /// </summary>
+        [Fact]
+        public void FailedCodeGenerationFailsTheBuild()
+        {
+            var log = new List<string>();
+            string dir;
+            var result = Build(Minimal, "Version = 2.23", log, out dir);
+            Assert.Equal(CompileResultCode.Fail, result.Result);
+            Directory.Delete(dir, true);
+        }
+
         [Fact]
         public void MinimalProjectCompilesToAssembler()
         {
