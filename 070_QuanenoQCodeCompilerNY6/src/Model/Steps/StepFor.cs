@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
     /// step Op, jump back. ExpandSteps must run before Accept, collectInformation, validate or
     /// codegen, since those walk _steps.
     /// </summary>
-    internal class StepFor : Step, IForStep
+    internal class StepFor : Step, IForStep, ILoopStep
     {
 
         private List<Step> _steps;
