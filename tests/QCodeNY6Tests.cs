@@ -129,5 +129,19 @@ namespace Quaneno.Tests
             Assert.NotNull(lastAsm);
             Assert.Matches(@"@@PATH_POWERON:\s+M_QCI_SETPXOUT\s+PA,[^\n]*\n\s+M_QCI_FGJUMP\s+@@PATH_POWERON", lastAsm);
         }
+
+        /// <summary>
+        /// A for loop in a path is expanded before the post-parse walk reaches its steps, so the
+        /// build goes on to the script check instead of failing inside the loop step.
+        /// </summary>
+        [Fact]
+        public void ForLoopInPathReachesScriptCheck()
+        {
+            var log = new List<string>();
+            var result = Build(Options + "\n[Path]\nPowerOn: FOR(R0 IN [0..3]) { }, PowerOn\n", log);
+
+            Assert.Contains("log: Script check.", log);
+            Assert.NotEqual(CompileResultCode.INTERNAL_ERROR, result.Result);
+        }
     }
 }
