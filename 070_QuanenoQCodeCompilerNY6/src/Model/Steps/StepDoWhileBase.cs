@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
     /// run before Accept, collectInformation, validate or codegen, because _steps stays null until
     /// then.
     /// </summary>
-    abstract class StepDoWhileBase : Step, IDoWhileStep, ICompositeStepAllowsConditionalJump
+    abstract class StepDoWhileBase : Step, IDoWhileStep, ICompositeStepAllowsConditionalJump, ILoopStep
     {
         private List<Step> _steps;
 

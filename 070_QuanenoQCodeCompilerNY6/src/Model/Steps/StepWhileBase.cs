@@ -13,7 +13,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
     /// Expands a while loop into labels, a condition and jumps. The subclass supplies the
     /// condition. ExpandSteps must run before the other phases read _steps.
     /// </summary>
-    internal abstract class StepWhileBase : Step, IWhileStep
+    internal abstract class StepWhileBase : Step, IWhileStep, ILoopStep
     {
         private List<Step> _steps;
         public bool IsInvert { get; set; }
