@@ -131,14 +131,17 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
-        /// A for loop in a path is expanded before the post-parse walk reaches its steps, so the
-        /// build goes on to the script check instead of failing inside the loop step.
+        /// A for, while or do-while loop in a path is expanded before the post-parse walk reaches
+        /// its steps, so the build goes on to the script check instead of failing inside the loop.
         /// </summary>
-        [Fact]
-        public void ForLoopInPathReachesScriptCheck()
+        [Theory]
+        [InlineData("FOR(R0 IN [0..3]) { }")]
+        [InlineData("WHILE(R0 < 3) { }")]
+        [InlineData("DO { } WHILE(R0 < 3)")]
+        public void LoopInPathReachesScriptCheck(string loop)
         {
             var log = new List<string>();
-            var result = Build(Options + "\n[Path]\nPowerOn: FOR(R0 IN [0..3]) { }, PowerOn\n", log);
+            var result = Build(Options + "\n[Path]\nPowerOn: " + loop + ", PowerOn\n", log);
 
             Assert.Contains("log: Script check.", log);
             Assert.NotEqual(CompileResultCode.INTERNAL_ERROR, result.Result);
