@@ -39,7 +39,6 @@ namespace Quaneno.QCode.Compiler
         ASC,
         BIT,
         BitArray,
-        BitSymbolName,
         BONDINGREGISTER,
         Bool,
         Builtin,
@@ -249,7 +248,6 @@ namespace Quaneno.QCode.Compiler
         SymbolIndirect2,
         SymbolLabelIndirect,
         SymbolLabelIndirect2,
-        SymbolName,
         System,
         SystemVar,
         SystemVar5,
@@ -355,10 +353,13 @@ namespace Quaneno.QCode.Compiler
         RegPair = REGPAIR,
         Reserved = RESERVED,
         [QcText("status")] Status = STATUS,
-        // A name not yet resolved (the chip compilers resolve Symbol and SymbolBit operands).
+        // A name not yet resolved (the chip compilers resolve Symbol and SymbolBit operands;
+        // IxbeZo names them SymbolName and BitSymbolName).
         SYMBOL = UNKNOWN,
         SymbolBit = UNKNOWN_BIT,
         Symbol = SYMBOL,
+        SymbolName = SYMBOL,
+        BitSymbolName = SymbolBit,
         [QcText("system variable")] SysVar = SYSVAR,
         Unknown = UNKNOWN,
         UnknownBit = UNKNOWN_BIT,
