@@ -150,5 +150,16 @@ namespace Quaneno.Tests
 
             Assert.Equal(new[] { "Error E_QC_302." }, run.Errors);
         }
+
+        [Fact]
+        public void RegisterNamesResolveInAssignmentsAndComparisons()
+        {
+            var run = Build(Options + "\n[Path]\nPowerOn: R0 = R1, R0 = 1 ? Idle, Idle\nIdle: Idle\n");
+
+            Assert.Empty(run.Errors);
+            var asm = File.ReadAllText(Path.Combine(run.Folder, "build", "demo.asm"));
+            Assert.Contains("M_QCI_VARTOVAR\t0x0, R0, R1, 0x0", asm);
+            Assert.Contains("M_QCI_JMPVARNEQDAT\t0x0, FG, R0, 0x1, FG, @@PATH_IDLE, 0x0", asm);
+        }
     }
 }
