@@ -45,9 +45,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
                     // A SYSVAR_BIT operand is built from RegisterValue and RegisterBitValue.
                     nop = new NY9TOperand(operand.RegisterValue, operand.RegisterBitValue){NY9TType = NY9TSymbolType.SYSVAR_BIT, Location = operand.Location};
                     break;
+                case SymbolType.UNKNOWN:
                 case SymbolType.TOUCHKEY:
                     nop = new NY9TOperand(operand.RegisterValue){Location = operand.Location};
                     break;
+                case SymbolType.UNKNOWN_BIT:
                 case SymbolType.TOUCHKEY_KEYNO:
                     nop = new NY9TOperand(operand.RegisterValue, operand.RegisterBitValue){Location = operand.Location};
                     break;
