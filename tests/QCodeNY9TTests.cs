@@ -105,6 +105,18 @@ namespace Quaneno.Tests
             Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void RegisterAssignmentReachesTheAssemblerSource()
+        {
+            var log = new List<string>();
+            string dir;
+            Build(Options + "TouchKeyDebounceInFrame = 2\n\n[Path]\nPowerOn: r1 = 3, Idle\nIdle: Idle\n", "Version = 2.23", log, out dir);
+            Assert.Empty(log);
+            var asm = File.ReadAllText(Path.Combine(dir, "build", "Project.asm"));
+            Assert.Contains("@@PATH_POWERON:\n\tRI_DATA\t\tPAGE0, R1, 0x3", asm.Replace("\r\n", "\n"));
+            Directory.Delete(dir, true);
+        }
+
         [Theory]
         [InlineData(null)]
         [InlineData("Version = 2.22")]
