@@ -108,7 +108,16 @@ namespace Quaneno.QCode.Parser.Service
         {
             if (GetValue(statement, out string str))
             {
-                return double.TryParse(str, out value) || double.TryParse(str.TrimStart('0', 'x', 'X'), NumberStyles.HexNumber, null, out value);
+                if (double.TryParse(str, out value))
+                {
+                    return true;
+                }
+                if (long.TryParse(str.TrimStart('0', 'x', 'X'), NumberStyles.HexNumber, null, out long hex))
+                {
+                    value = hex;
+                    return true;
+                }
+                return false;
             }
             value = -1.0D;
             return false;
