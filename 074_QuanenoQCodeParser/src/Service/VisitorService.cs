@@ -46,6 +46,11 @@ namespace Quaneno.QCode.Parser.Service
                     var visitor = child.Attributes[VISITOR] == null ? string.Empty : child.Attributes[VISITOR].Value;
                     foreach (XmlNode item in child.ChildNodes)
                     {
+                        if (item.Name == COMMENT)
+                        {
+                            continue;
+                        }
+
                         var text = item.Attributes[TEXT].Value;
                         this.Visitors[text] = visitor;
                     }
