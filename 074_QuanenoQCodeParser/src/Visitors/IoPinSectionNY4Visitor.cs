@@ -37,8 +37,8 @@ namespace Quaneno.QCode.Parser.Visitors
                 {
                     var lefexp = bexp.Left;
                     var rightexp = bexp.Right;
-                    int input = ( int )( double )( lefexp as CodePrimitiveExpression ).Value;
-                    int output = ( int )( double )( rightexp as CodePrimitiveExpression ).Value;
+                    int input = lefexp is CodePrimitiveExpression ? ( int )( double )( ( CodePrimitiveExpression )lefexp ).Value : 0;
+                    int output = rightexp is CodePrimitiveExpression ? ( int )( double )( ( CodePrimitiveExpression )rightexp ).Value : 0;
 
                     var pins = PinManager.GetPins( IOPinUsedType.AllMask );
                     if ( input < 1 )
