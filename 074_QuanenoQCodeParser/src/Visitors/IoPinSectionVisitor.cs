@@ -108,9 +108,9 @@ namespace Quaneno.QCode.Parser.Visitors
             bool ispbinput = false;
             foreach ( var iopin in pins )
             {
-                // Compares the remaining counts with the list sizes, which already include any GND
-                // output and pins added earlier.
-                if ( input <= PinManager.MatrixInputs.Count && output <= PinManager.MatrixOutputs.Count )
+                // Stops once no inputs or outputs remain to be assigned; any GND output was
+                // already subtracted above.
+                if ( input < 1 && output < 1 )
                 {
                     break;
                 }
