@@ -50,9 +50,9 @@ namespace Quaneno.QCode.Parser.Visitors
                 ERROR_PIN_NOT_EXIST(stmt, pin);
                 return;
             }
-            // Any existing entry means the pin was already configured, so a second definition is
-            // rejected and leaves the first one intact.
-            if (ioArgs.Count > 0)
+            // Any existing entry other than a resistor setting means the pin was already configured,
+            // so a second definition is rejected and leaves the first one intact.
+            if (ioArgs.Count > (ioArgs.ContainsKey(IoDirectTokens.RESISTOR) ? 1 : 0))
             {
                 ERROR_PIN_HAS_DEFINE(stmt, pin);
                 return;
@@ -223,9 +223,14 @@ namespace Quaneno.QCode.Parser.Visitors
 
             for (var i = 0; i < valueArrays.Initializers.Count; i++)
             {
-                // Each inner entry is assumed to be an array of at least two elements. Any other
-                // shape fails here instead of being reported.
+                // Each inner entry must be an array of at least two elements. Any other
+                // shape is reported as an invalid value.
                 CodeArrayInitializerExpression valueArray = valueArrays.Initializers[i] as CodeArrayInitializerExpression;
+                if (valueArray == null || valueArray.Initializers.Count < 2)
+                {
+                    this.ERROR_INVALID_VALUE(valueArrays.Initializers[i], stmt.Name);
+                    continue;
+                }
                 string pinName = valueArray.Initializers[0].ToString();
                 string pinValue = valueArray.Initializers[1].ToString().ToLower();                
                 IoPin pin;
