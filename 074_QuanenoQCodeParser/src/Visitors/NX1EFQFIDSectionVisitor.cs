@@ -370,7 +370,8 @@ namespace Quaneno.QCode.Parser.Visitors
                 // The digits are taken as the group index as written.
                 int.TryParse(match.Groups[1].Value, out index);
                 string value;
-                if (CodeVariableAssignStmtService.GetValue(stmt, out value))
+                if (ParseInfo.QFID.Groups.ContainsKey(index) && ParseInfo.QFID.Groups[index] != null
+                    && CodeVariableAssignStmtService.GetValue(stmt, out value))
                 {
                     Match match2 = Regex.Match(value, @"^((?<id>ID)|(?<all>(ID\s*\+\s*Input)|(Input\s*\+\s*ID)))$", RegexOptions.IgnoreCase);
                     if (match2.Success)
@@ -408,7 +409,8 @@ namespace Quaneno.QCode.Parser.Visitors
                 int index;
                 int.TryParse(match.Groups[1].Value, out index);
                 int value;
-                if (CodeVariableAssignStmtService.GetValue(stmt, out value))
+                if (ParseInfo.QFID.Groups.ContainsKey(index) && ParseInfo.QFID.Groups[index] != null
+                    && CodeVariableAssignStmtService.GetValue(stmt, out value))
                 {
                     // Tags must be between 1 and 16 (0x10).
                     if (0 < value && value <= 0x10)
