@@ -119,8 +119,8 @@ namespace Quaneno.QCode.Parser.Visitors
                         {
                             Dictionary<string, object> inside;
                             var used = PinManager.GetPin(pin, out inside);
-                            // A pin already used as VDD can never join the matrix.
-                            if (used == Core.IOPinUsedType.VDD)
+                            // A pin already used as VDD or by a touch pad can never join the matrix.
+                            if (used == Core.IOPinUsedType.VDD || used == Core.IOPinUsedType.Touch)
                             {
                                 ERROR_INVALID_MATRIX_VALUE(expr);
                                 continue;
@@ -153,7 +153,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         {
                             Dictionary<string, object> inside;
                             var used = PinManager.GetPin(pin, out inside);
-                            if (used == Core.IOPinUsedType.VDD)
+                            if (used == Core.IOPinUsedType.VDD || used == Core.IOPinUsedType.Touch)
                             {
                                 ERROR_INVALID_MATRIX_VALUE(expr);
                                 continue;
