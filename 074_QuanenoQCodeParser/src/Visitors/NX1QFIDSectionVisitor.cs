@@ -312,7 +312,7 @@ using Quaneno.QCode.Parser.Converter;
                     // else, including "Disable", fails the match and is reported below.
                     var ma = Regex.Match(value, @"^((?<id>ID)|(?<all>(ID\s*\+\s*Input)|(Input\s*\+\s*ID)))$", RegexOptions.IgnoreCase);
 
-                    if (ma.Success)
+                    if (ma.Success && ParseInfo.QFID.Groups.ContainsKey(groupId))
                     {
                         if (IsMatch(ma.Groups[1].Value, "Disable"))
                             ParseInfo.QFID.Groups[groupId].Mode = QFIDGroupMode.Disable;
@@ -339,7 +339,7 @@ using Quaneno.QCode.Parser.Converter;
 
                 int tags;
                 // Tags must be 1..16. With 5 meaning bits 0 and 2, this caps the mask at 16.
-                if (CodeVariableAssignStmtService.GetValue(stmt, out tags) && tags > 0 && tags <= 16)
+                if (CodeVariableAssignStmtService.GetValue(stmt, out tags) && tags > 0 && tags <= 16 && ParseInfo.QFID.Groups.ContainsKey(groupId))
                     ParseInfo.QFID.Groups[groupId].Tags = tags;
                 else
                     ERROR_INVALID_VALUE(stmt);
