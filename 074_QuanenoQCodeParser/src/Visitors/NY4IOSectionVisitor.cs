@@ -278,7 +278,7 @@ namespace Quaneno.QCode.Parser.Visitors
 
         /// <summary>
         /// Each item must itself be an array whose first entry is a pin name and whose second is
-        /// weak or strong. An item with fewer than two entries throws on indexing.
+        /// weak or strong. An item that is not an array or has fewer than two entries is reported.
         /// </summary>
         private void VisitResistor(CodeVariableAssignStatement stmt)
         {
@@ -294,8 +294,16 @@ namespace Quaneno.QCode.Parser.Visitors
 
             Dictionary<string, object> args;
 
-            foreach (CodeArrayInitializerExpression expr in expression.Initializers)
+            foreach (CodeExpression item in expression.Initializers)
             {
+                CodeArrayInitializerExpression expr = item as CodeArrayInitializerExpression;
+                if (null == expr || expr.Initializers.Count < 2)
+                {
+                    ERROR_INVALID_VALUE(item, stmt.Name);
+
+                    continue;
+                }
+
                 // 获取数组第一个成语
                 string name = expr.Initializers[0].ToString();
                 string value = expr.Initializers[1].ToString();
