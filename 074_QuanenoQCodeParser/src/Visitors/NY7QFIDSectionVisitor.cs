@@ -148,6 +148,7 @@ namespace Quaneno.QCode.Parser.Visitors
                         ParseInfo.QFID.VID = result;
                         return;
                     }
+                    ERROR_INVALID_VALUE(stmt);
                 }
                 catch { ERROR_INVALID_VALUE(stmt); }
             }
