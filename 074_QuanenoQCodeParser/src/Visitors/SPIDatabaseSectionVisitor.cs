@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Parser.Visitors
                     {
                         if (File.Exists(fullPath))
                         {
-                            ParseInfo.Memory.SPI_Flash_0.FilePath = fileName;
+                            ParseInfo.Memory.SPI_Flash_0.FilePath = fullPath;
                         }
                         else
                         {
