@@ -17,7 +17,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
             : base(visitor)
         {
             this.Service.TokenTable.AddRange(
-                Tokens_PWM.PWMIO_SW_FrameRate
+                Tokens_PWM.PWMIO_SW_FrameRate,
+                Tokens_PWM.PWMIO_PB_FrameRate,
+                Tokens_PWM.PWMIO_PD_FrameRate
                 );
         }
 
