@@ -80,6 +80,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.IxbeZo
                     ParseInfo.Options.UART.Mode = UARTMode.TX;
                     return;
                 }
+
+                ERROR_INVALID_VALUE(stmt);
             }
         }
 
