@@ -41,6 +41,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         public override void Visit()
         {
+            this.echoDelayUserDefine = false;
             //[Option:RealTimePlay]
             //Echo_Quality = "High";  // "High", "Low"
 
@@ -94,6 +95,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
         #endregion
         
         #region 工具
+        private bool echoDelayUserDefine;
+
         void Sampling_Rate(CodeVariableAssignStatement stmt)
         {
             int value;
@@ -247,6 +250,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 {
                     // UserDefine requires both the UD delay and the UD repeat to be present; it
                     // sets no values itself.
+                    this.echoDelayUserDefine = true;
                     if (
                         !this.Service.Contains(
                         Tokens_RealTimePlay.ECHO_UD_Repeat)
@@ -270,7 +274,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
         /// </summary>
         void Echo_UD_DELAY(CodeVariableAssignStatement stmt)
         {
-            // The user-defined delay is rejected when ECHO_DELAY or ECHO_DelayTime also appears,
+            // The user-defined delay is rejected when a preset ECHO_DELAY or ECHO_DelayTime also appears,
             // since each would write DelayTime.
             if (
                 this.Service.Contains(
@@ -278,6 +282,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 ||
                 this.Service.Contains(
                 Tokens_RealTimePlay.ECHO_DELAY)
+                && !this.echoDelayUserDefine
                 )
             {
                 ERROR_INVALID_VALUE(stmt);
@@ -302,7 +307,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         void Echo_UD_Repeat(CodeVariableAssignStatement stmt)
         {
-            // The user-defined repeat is rejected alongside ECHO_Repeat or ECHO_DELAY, which also
+            // The user-defined repeat is rejected alongside ECHO_Repeat or a preset ECHO_DELAY, which also
             // set RepeatTimes.
             if (
                 this.Service.Contains(
@@ -310,6 +315,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
                 ||
                 this.Service.Contains(
                 Tokens_RealTimePlay.ECHO_DELAY)
+                && !this.echoDelayUserDefine
                 )
             {
                 ERROR_INVALID_VALUE(stmt);
