@@ -38,8 +38,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             Visit(ADPCM_Echo_DelayTime, Tokens_SoundEffect.ADPCM_Echo_DelayTime);
             Visit(ADPCM_Echo_Repeat, Tokens_SoundEffect.ADPCM_Echo_Repeat);
             // A preset overrides both delay time and repeat count, so it is rejected when
-            // DelayTime or Repeat is also given; the UD_ entries instead require this entry to be
-            // absent.
+            // DelayTime or Repeat is also given; the UserDefine preset instead requires the UD_
+            // entries to be present.
             Visit(ADPCM_Echo_Delay, Tokens_SoundEffect.ADPCM_Echo_Delay);
             Visit(ADPCM_Echo_UD_Delay, Tokens_SoundEffect.ADPCM_Echo_UD_Delay);
             Visit(ADPCM_Echo_UD_Repeat, Tokens_SoundEffect.ADPCM_Echo_UD_Repeat);
@@ -154,11 +154,23 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
             }
         }
 
+        /// <summary>
+        /// True when the preset entry is given with any value other than UserDefine.
+        /// </summary>
+        private bool EchoDelayIsPreset()
+        {
+            CodeVariableAssignStatement delay;
+            string value;
+            return Service.Contains(Tokens_SoundEffect.ADPCM_Echo_Delay) &&
+                !(Service.GetValue(Tokens_SoundEffect.ADPCM_Echo_Delay, out delay, out value) == true &&
+                  Regex.IsMatch(value, "^UserDefine$", RegexOptions.IgnoreCase));
+        }
+
         private void ADPCM_Echo_UD_Delay(CodeVariableAssignStatement stmt)
         {
-            // A user-defined delay conflicts with the preset entry and with the plain DelayTime
-            // entry, either of which would also set the delay.
-            if (Service.Contains(Tokens_SoundEffect.ADPCM_Echo_Delay) ||
+            // A user-defined delay conflicts with a preset other than UserDefine and with the plain
+            // DelayTime entry, either of which would also set the delay.
+            if (EchoDelayIsPreset() ||
                 Service.Contains(Tokens_SoundEffect.ADPCM_Echo_DelayTime)) 
             { ERROR_INVALID_VALUE(stmt); return; }
             float ms;
@@ -169,9 +181,9 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         private void ADPCM_Echo_UD_Repeat(CodeVariableAssignStatement stmt)
         {
-            // A user-defined repeat conflicts with the preset entry and with the plain Repeat
-            // entry.
-            if (Service.Contains(Tokens_SoundEffect.ADPCM_Echo_Delay) ||
+            // A user-defined repeat conflicts with a preset other than UserDefine and with the
+            // plain Repeat entry.
+            if (EchoDelayIsPreset() ||
                 Service.Contains(Tokens_SoundEffect.ADPCM_Echo_Repeat))
             { ERROR_INVALID_VALUE(stmt); return; }
             int value;
