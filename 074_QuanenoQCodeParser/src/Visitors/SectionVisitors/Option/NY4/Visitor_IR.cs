@@ -133,8 +133,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				if (!ParseInfo.Options.IR.Enable) {
 					ERROR_IR_MODE_IS_NOT_SET(stmt);
 				}
-				// Only 4, 8, 12 and 16 are stored; any other number is dropped with no error
-				// reported.
+				// Only 4, 8, 12 and 16 are stored; any other number is reported as an invalid
+				// value.
 				switch (bit) {
 					case 4:
 					case 8:
@@ -143,6 +143,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 						ParseInfo.Options.IR.Bit = bit;
 						break;
 					default:
+						ERROR_INVALID_VALUE(stmt);
 						break;
 				}
 			}
