@@ -102,10 +102,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
                     if (!Service.Contains(Tokens_IR.RX_Pin))
                     {
                         var pins = ParseInfo.IoPinManager.GetPinsByCapability(IOPinUsedType.IR_RX);
-                        if (pins.Count > 0)
+                        if (pins.Any(p => p.Feet == 1))
                         {
                             // Last(predicate) throws if no IR_RX-capable pin has Feet equal to 1,
-                            // even when the list is not empty.
+                            // so the check above requires at least one such pin.
                             var pin = pins.Last(p => p.Feet == 1);
                             if (!SetPin(pin, IOPinUsedType.IR_RX))
                             {
