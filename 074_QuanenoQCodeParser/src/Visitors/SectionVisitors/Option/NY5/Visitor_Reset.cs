@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY5
             string value;
             if (GetValue(stmt, out value))
             {
-                if (Regex.IsMatch(value, "^((PULL\\-HIGH)|P)|^((floating)|F)$", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(value, "^((PULL\\-HIGH)|P)$|^((floating)|F)$", RegexOptions.IgnoreCase))
                 {
                     ParseInfo.Options.Reset = value;
                     if (!Service.Contains(Tokens_Reset.Pin))
