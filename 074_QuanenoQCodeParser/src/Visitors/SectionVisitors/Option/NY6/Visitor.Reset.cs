@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY6
             if (!GetValue(Tokens_Reset.Switch, out stmt, out strValue))
                 return;
             // Accepts PULL-HIGH, P, floating or F, ignoring case; the text is stored as given.
-            if (Regex.IsMatch(strValue, @"^((PULL\-HIGH)|P)|^((floating)|F)$", RegexOptions.IgnoreCase))
+            if (Regex.IsMatch(strValue, @"^((PULL\-HIGH)|P)$|^((floating)|F)$", RegexOptions.IgnoreCase))
             {
                 ParseInfo.Options.Reset = strValue;
                 IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.Reset);
