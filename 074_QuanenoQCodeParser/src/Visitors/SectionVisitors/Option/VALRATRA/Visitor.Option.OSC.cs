@@ -9,14 +9,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
     {
         public Visitor_OSC(OptionAndIOPinSectionsVisitor visitor) : base(visitor)
         {
-            // Registers the Clock token, but Visit reads High_Clock_Frequency; only registered
-            // tokens count as known items.
+            // Registers the Clock and TimeBase tokens that Visit reads; only registered tokens
+            // count as known items.
             Service.TokenTable.AddRange(new string[] { Tokens_OSC.Clock, Tokens_OSC.TimeBase });
         }
 
         public override void Visit()
         {
-            Visit(Clock, Tokens_OSC.High_Clock_Frequency);
+            Visit(Clock, Tokens_OSC.Clock);
             Visit(TimeBase, Tokens_OSC.TimeBase);
         }
 
