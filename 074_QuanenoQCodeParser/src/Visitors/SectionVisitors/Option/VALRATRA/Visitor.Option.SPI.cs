@@ -64,9 +64,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.VALRATRA
         {
             try
             {
-                // Enum.Parse is case-sensitive here, so a lower-case value that passed the regex
-                // can still fail and be reported as invalid.
-                port = (MicronPort)(System.Enum.Parse(typeof(MicronPort), value));
+                // Enum.Parse ignores case here, matching the case-insensitive regex check.
+                port = (MicronPort)(System.Enum.Parse(typeof(MicronPort), value, true));
                 return true;
             }
             catch { }
