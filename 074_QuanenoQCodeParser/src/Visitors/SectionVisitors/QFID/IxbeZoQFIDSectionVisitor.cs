@@ -266,6 +266,8 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.QFID
                 for (int i = 0; i < state.Initializers.Count; i++)
                 {
                     var node = state.Initializers[i] as CodeIOStateSubExpression;
+                    if (node == null)
+                        continue;
                     var item = new InputState();
                     // Position 0 is the falling path and position 1 the rising path. Later entries
                     // and non-snippet entries are ignored.
