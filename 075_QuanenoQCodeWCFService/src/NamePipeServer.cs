@@ -19,13 +19,23 @@ namespace Quaneno.QCode.WCFService
         {
         }
 
+        private void OnServiceConnect(object sender, NamePipeConnectEventArgs e)
+        {
+            CilentConnectEvent?.Invoke(sender, e);
+        }
+
+        private void OnServiceDisconnect(object sender, NamePipeConnectEventArgs e)
+        {
+            ClientDisConnentEvent?.Invoke(sender, e);
+        }
+
 
         public NamePipeServer(string chanelName)
         {
             // The service events are static, so each server instance adds its own handlers and
-            // they are never removed.
-            NamePipeService.ConnectEvent += (sender, e) => { CilentConnectEvent?.Invoke(sender, e); };
-            NamePipeService.DisconnectEvent += (sender, e) => { ClientDisConnentEvent?.Invoke(sender, e); };
+            // removes them when it is closed.
+            NamePipeService.ConnectEvent += OnServiceConnect;
+            NamePipeService.DisconnectEvent += OnServiceDisconnect;
 
             // MaxValue keeps idle client sessions from being dropped by the receive timeout.
             var binding = new NetNamedPipeBinding {ReceiveTimeout = TimeSpan.MaxValue};
@@ -55,6 +65,8 @@ namespace Quaneno.QCode.WCFService
 
         public void Close()
         {
+            NamePipeService.ConnectEvent -= OnServiceConnect;
+            NamePipeService.DisconnectEvent -= OnServiceDisconnect;
             try
             {
                 ServiceHost.Close();
