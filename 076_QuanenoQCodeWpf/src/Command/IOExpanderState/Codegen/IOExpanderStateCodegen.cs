@@ -131,6 +131,7 @@ namespace Quaneno.QCode.Wpf.Command.IOExpanderState.Codegen
 
                 // Second pass: a known path is removed unless it is a reserve path or some item
                 // matches its name.
+                if (pathCollection != null)
                 foreach (var e in pathCollection)
                 {
                     bool found = false;
