@@ -64,6 +64,7 @@ namespace Quaneno.QCode.Wpf.Command {
                 items.Add(new AppendCodeItem(section, appendStatements.ToArray()));
 
                 //remove
+                if (pathCollection != null)
                 foreach (IPath p in pathCollection) {
                     var hasfind = false;
                     // Reserved paths are never removed, even when absent from the dialog list.
