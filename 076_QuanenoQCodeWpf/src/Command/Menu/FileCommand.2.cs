@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Wpf.Command.Menu
                 switch (messageResult)
                 {
                     case MessageBoxResult.Yes:
-                        SaveFile(data);
+                        if (!TrySaveFile(data)) { return false; }
                         break;
                     case MessageBoxResult.No:
                         break;
@@ -73,6 +73,17 @@ namespace Quaneno.QCode.Wpf.Command.Menu
                         return false;
                 }
             }
+            return true;
+        }
+
+        private bool TrySaveFile(IProject data)
+        {
+            if (File.Exists(LayoutManager.Content.FileName))
+            {
+                return FileService.SaveFile(LayoutManager.Content.FileName, data);
+            }
+            if (!FileService.SaveAs(data)) { return false; }
+            Debugger?.SaveDBG();
             return true;
         }
 
