@@ -43,7 +43,7 @@ namespace Quaneno.QCode.Wpf.Command
                 int feet = 1;
                 foreach (var pin in pins)
                 {
-                    if (pin.Port == Quaneno.Core.MicronPort.REG_P1D)
+                    if (pin.Port == Quaneno.Core.MicronPort.REG_P1D && port != "B")
                     {
                         port = "B";
                         feet = 1;
