@@ -37,12 +37,12 @@ namespace Quaneno.QCode.Wpf.Command
             if (pins.Count > 0)
             {
                 // Pin labels follow the NX1 scheme: the prefix becomes "B" and the count restarts
-                // at 1 on a REG_P1D pin.
+                // at 1 on the first REG_P1D pin.
                 string port = "A";
                 int feet = 1;
                 foreach (var pin in pins)
                 {
-                    if (pin.Port == Quaneno.Core.MicronPort.REG_P1D)
+                    if (pin.Port == Quaneno.Core.MicronPort.REG_P1D && port != "B")
                     {
                         port = "B";
                         feet = 1;
