@@ -2,6 +2,7 @@ using Quaneno.QCode.Core.Project;
 using Quaneno.QCode.Wpf.Editor;
 using Quaneno.QCode.Wpf.ViewModel.TagGenerator;
 using Quaneno.QCode.Wpf.View.TagGenerator;
+using System;
 using System.Threading;
 using System.Windows;
 using Quaneno.TagGenerator;
@@ -34,6 +35,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 DisplayText = "Generating...."
             };
+            Exception? error = null;
             // Runs on a worker thread while the modal progress window blocks the caller, keeping
             // the UI responsive.
             new Thread(new ThreadStart(() =>
@@ -41,7 +43,12 @@ namespace Quaneno.QCode.Wpf.Command
                 try
                 {
                     GenerateTag(vm);
-                }finally
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
                 {
                     // Closing goes through the dispatcher since the window belongs to the UI
                     // thread; finally makes the blocking ShowDialog return even on failure.
@@ -49,8 +56,15 @@ namespace Quaneno.QCode.Wpf.Command
                 }
             })).Start();
             dialog.ShowDialog();
-            // Shown after the worker ends, even if generation threw on the worker thread.
-            MessageService.Show("M0052");
+            // Shown after the worker ends; if generation threw on the worker thread, its message is shown instead.
+            if (error != null)
+            {
+                MessageBox.Show(error.Message);
+            }
+            else
+            {
+                MessageService.Show("M0052");
+            }
             LayoutManager.Focus();
         }
 
