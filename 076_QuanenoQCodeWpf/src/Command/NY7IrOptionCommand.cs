@@ -67,12 +67,12 @@ namespace Quaneno.QCode.Wpf.Command
             // first capable pin is used, or null if there is none.
             vm.TX = vm.TXPins.Contains(default_tx)
                 ? default_tx : vm.TXPins.FirstOrDefault();
-            // RX falls back first to the chip's default RX pin, but only when that pin equals the
+            // RX falls back first to the chip's default RX pin, but only when that pin differs from the
             // chosen TX pin and can do RX, and then to the first RX-capable pin that differs from
             // TX. If TX is null, this last lookup throws on vm.TX.Equals.
             vm.RX = vm.RXPins.Contains(default_rx)
                 ? default_rx
-                : (DafaultRX.Equals(vm.TX) && vm.RXPins.Contains(DafaultRX) ? DafaultRX :
+                : (!DafaultRX.Equals(vm.TX) && vm.RXPins.Contains(DafaultRX) ? DafaultRX :
                 vm.RXPins.FirstOrDefault(pin => !vm.TX.Equals(pin)));
         }
         public IoPin DafaultRX
