@@ -52,9 +52,10 @@ namespace Quaneno.QCode.Wpf.Command
 
             for (int i = 0; i < model.Items.Count; i++)
             {
-                // Assumes the project has a group for every dialog tab index; a missing key
-                // throws.
-                var set = CurrentProject.QFID.Groups[i];
+                // Dialog tabs follow the project's groups in key order, and the keys may have
+                // gaps, so each tab is paired with its group by position in that order.
+                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var set = entry.Value;
                 var group = new QFIDGroup { Mode = set.Mode, Tags = set.Tags };
                 IGroupModel groupModel = model.Items[i];
                 // Column 0 of each row is the state name and columns 1 onward are its paths, e.g.
@@ -68,7 +69,7 @@ namespace Quaneno.QCode.Wpf.Command
                     }
                     group.AddState(row[0].ToString(), pathes);
                 }
-                codo.Groups[i] = group;
+                codo.Groups[entry.Key] = group;
             }
             // Each path list is regenerated only when the dialog produced one.
             if (model.PathModel.Foreground != null)
