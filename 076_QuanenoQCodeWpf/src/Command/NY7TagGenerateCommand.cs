@@ -33,6 +33,7 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 DisplayText = "Generating...."
             };
+            System.Exception? error = null;
             // Runs on a worker thread while the modal progress window blocks the caller.
             new Thread(new ThreadStart(() =>
             {
@@ -53,7 +54,12 @@ namespace Quaneno.QCode.Wpf.Command
                         g.Generator(CurrentProject.QFID.Groups[0].Tags);
                         g.GreneratorSchematic(CurrentProject.QFID.Groups[0].Mode == Core.QFIDGroupMode.Schematic1);
                     }
-                }finally
+                }
+                catch (System.Exception ex)
+                {
+                    error = ex;
+                }
+                finally
                 {
                     // Closing goes through the dispatcher; finally makes the blocking ShowDialog
                     // return even on failure.
@@ -61,7 +67,14 @@ namespace Quaneno.QCode.Wpf.Command
                 }
             })).Start();
             dialog.ShowDialog();
-            MessageService.Show("M0052");
+            if (error != null)
+            {
+                System.Windows.MessageBox.Show(error.Message);
+            }
+            else
+            {
+                MessageService.Show("M0052");
+            }
             LayoutManager.Focus();
         }
     }
