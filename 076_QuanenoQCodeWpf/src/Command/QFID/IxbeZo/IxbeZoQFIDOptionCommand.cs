@@ -121,15 +121,24 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
 
 
 
-            for (int i = 0; i < CurrentProject.QFID.Groups.Count; i++)
+            int groupCount = CurrentProject.QFID.Groups.Count == 0 ? 0 : CurrentProject.QFID.Groups.Keys.Max() + 1;
+
+            for (int i = 0; i < groupCount; i++)
             {
                 GroupViewModel data = new NY7GroupViewModel
                 {
-                    Label = String.Format("Group {0}", i),
-                    Count = CurrentProject.QFID.Groups[i].Tags
+                    Label = String.Format("Group {0}", i)
                 };
 
-                data.Mode.Current = CurrentProject.QFID.Groups[i].Mode;
+                if (CurrentProject.QFID.Groups.ContainsKey(i))
+                {
+                    data.Count = CurrentProject.QFID.Groups[i].Tags;
+                    data.Mode.Current = CurrentProject.QFID.Groups[i].Mode;
+                }
+                else
+                {
+                    data.Mode.Current = QFIDGroupMode.Diabed;
+                }
 
                 viewModel.AddGroup(data);
             }
