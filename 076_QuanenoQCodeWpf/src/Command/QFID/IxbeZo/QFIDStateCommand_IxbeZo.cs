@@ -62,11 +62,12 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
                 PID = CurrentProject.QFID.Enabled_VIDPID ? CurrentProject.QFID.PID.ToString("X") : null
             };
 
-            // Groups are looked up by the model's position, so the model's items must line up
-            // one-to-one with the project groups.
+            // The model's items follow the project groups in key order, and the keys may have
+            // gaps, so each item is paired with its group by position in that order.
             for (int i = 0; i < model.Items.Count; i++)
             {
-                QFIDGroupDataSet data = CurrentProject.QFID.Groups[i];
+                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                QFIDGroupDataSet data = entry.Value;
                 QFIDGroup group = new QFIDGroup
                 {
                     Mode = data.Mode,
@@ -88,7 +89,7 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
                     group.AddState(row[0].ToString(), pathes);
                 }
 
-                generator.Groups[i] = group;
+                generator.Groups[entry.Key] = group;
             }
 
             // Background3 is not edited from this dialog, so only the foreground and the first two
