@@ -51,7 +51,7 @@ namespace Quaneno.QCode.Wpf.Command
                 bool sameVR = string.Compare(vrPath, vm.FilePath, true) == 0;
 
                 // Nothing new to link, so only the voice-recognition section is regenerated.
-                if (sameSpi && sameVR)
+                if (sameSpi && sameVR && adapt == vm.Adapt)
                 {
                     LayoutManager.ReplaceSection(VRCodeGenerator.SectionName, CreatSection(vm));
                 }
