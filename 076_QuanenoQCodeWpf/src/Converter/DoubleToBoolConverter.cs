@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Wpf.Converter
             }
             else
             {
-                return parameter;
+                return double.Parse((string)parameter);
             }
         }
     }
