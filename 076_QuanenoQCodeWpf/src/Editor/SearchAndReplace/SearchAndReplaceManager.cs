@@ -226,7 +226,8 @@ namespace Quaneno.QCode.Wpf.Editor.SearchAndReplace
             {
                 // Wrap pass: restarts from the far end and stops at the original offset.
                 var start = Direction == SearchAndReplaceDirection.Backward ? CurrentText.Length - FindPattern.Length : 0;
-                result = InternalFindNext(Direction, start, offset);
+                var wrapEnd = Direction == SearchAndReplaceDirection.Backward ? offset : Math.Min(offset, end);
+                result = InternalFindNext(Direction, start, wrapEnd);
                 if (result != null)
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
