@@ -41,7 +41,7 @@ namespace Quaneno.QCode
             }
             // A null sender is a synthetic event, such as the one raised when no device remains,
             // and always passes this check.
-            if (sender != null && sender != CurrentDebugger.Device)
+            if (sender != null && sender != CurrentDebugger?.Device)
             {
                 return;
             }
