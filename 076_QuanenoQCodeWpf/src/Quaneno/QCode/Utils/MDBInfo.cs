@@ -36,6 +36,11 @@ namespace Quaneno.QCode.Utils
 
             Int32 i = 0;
 
+            if (strs.Length == 0)
+            {
+                return false;
+            }
+
             // The first non-blank line must carry the version marker, else the file is rejected.
             while (String.IsNullOrEmpty(strs[i].Trim()))
             {
