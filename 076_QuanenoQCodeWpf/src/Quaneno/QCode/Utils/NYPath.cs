@@ -16,7 +16,7 @@ namespace Quaneno.QCode.Utils
             Uri full = new Uri(fullPath);
             Uri bas = new Uri(basePath);
 
-            var value = bas.MakeRelativeUri(full).ToString().Replace("/", "\\");
+            var value = Uri.UnescapeDataString(bas.MakeRelativeUri(full).ToString()).Replace("/", "\\");
 
             if (value.Contains("..\\") & limitSubfolder)
             {
