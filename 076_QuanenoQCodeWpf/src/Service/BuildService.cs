@@ -108,6 +108,7 @@ namespace Quaneno.QCode.Wpf.Service
         void BuildWork(ChipService service)
         {
             BuildResult=null;
+            bool failed = false;
             try
             {
                 BuildResult = Builder.Build(CurrentProject.FileName, CreateConfig(service));
@@ -166,8 +167,10 @@ namespace Quaneno.QCode.Wpf.Service
 
                 GenerateTXBin();
             }
-            catch
+            catch (Exception ex)
             {
+                failed = true;
+                this.BuildingMeaasge?.Invoke(ex.Message);
             }
             finally
             {
@@ -177,6 +180,14 @@ namespace Quaneno.QCode.Wpf.Service
                 // raised.
                 if (BuildResult != null)
                 {
+                    // A failed post-processing step turns the result into a failure, so the
+                    // handlers neither report success nor download the bin.
+                    if (failed && BuildResult.Result == CompileResultCode.Success)
+                    {
+                        var failedResult = new BuildingResultImpl { Result = CompileResultCode.BUILD_ERROR };
+                        failedResult.Msgs.AddRange(BuildResult.Messages);
+                        BuildResult = failedResult;
+                    }
                     this.CurrentProject.HasBuild = BuildResult.Result == CompileResultCode.Success;
                     // Completion handlers run on the UI thread.
                     Application.Current.Dispatcher.Invoke(new Action(() => {
