@@ -230,6 +230,8 @@ namespace Quaneno.QCode.Wpf.Service.Completion
                     out ICSharpCode.AvalonEdit.CodeCompletion.CompletionWindow comp)
                     )
             {
+                if (this.completionWindow != null)
+                    this.completionWindow.Close();
                 this.completionWindow = comp;
                 this.completionWindow.Show();
             }
