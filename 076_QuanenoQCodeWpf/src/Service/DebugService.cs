@@ -353,7 +353,7 @@ namespace Quaneno.QCode.Wpf.Service
         public void StepOut()
         {
             // Device is dereferenced without a null check here, unlike the other commands.
-            Device.StepOver();
+            Device.StepOut();
         }
         #endregion
 
