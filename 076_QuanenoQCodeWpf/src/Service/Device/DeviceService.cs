@@ -83,9 +83,9 @@ namespace Quaneno.QCode.Wpf.Service.Device
                 catch
                 {
                     DeviceService.Release();
-                    // After an exception this returns the earlier successful lock result, so the
-                    // caller sees Success.
-                    return _result;
+                    // After an exception the lock is released and the exception is passed on to
+                    // the caller.
+                    throw;
                 }
                 finally
                 {
