@@ -60,6 +60,13 @@ namespace Quaneno.QCode.Wpf.Service.Device
                 // Reset also clears IsBusy, so the flag stays false until the finally block runs.
                 Reset();
 
+                // A null result is returned as a failed one carrying message 41, which the caller
+                // shows, so the caller never reads Success on null.
+                if (excuseResult == null)
+                {
+                    return new Quaneno.USBClassLibrary.DeviceResult(Quaneno.USBClassLibrary.MessageCode.FAIL, DeviceType.ToString(), MessageService.GetMessage(41));
+                }
+
                 // Call Run
                 if (excuseResult.Success == true && options.AutoRun == true)
                 {
