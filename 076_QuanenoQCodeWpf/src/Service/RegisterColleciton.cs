@@ -44,9 +44,9 @@ namespace Quaneno.QCode.Wpf.Service
             }
             else
             {
-                // Strict '<' skips an item whose bytes end exactly at the buffer end, leaving its
+                // An item whose bytes run past the buffer end is skipped, leaving its
                 // old Value unchanged.
-                if (item.Address + item.Length < Memory.Length)
+                if (item.Address + item.Length <= Memory.Length)
                 {
                     byte[] Data = new byte[item.Length];
                     Array.Copy(Memory, item.Address, Data, 0, item.Length);
