@@ -23,11 +23,11 @@ namespace Quaneno.QCode.Wpf.Service.Template
         {
             get
             {
-                // Falls back to the entry under LCID 0, so a template needs one. Without it, this
-                // throws KeyNotFoundException when the UI culture has no entry.
+                // Falls back to the entry under LCID 0, or else the first entry, when the UI
+                // culture has no entry.
                 return Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Name
-                     : Collection[0].Name;
+                     : FallbackItem()?.Name;
             }
         }
         /// <summary>
@@ -39,8 +39,17 @@ namespace Quaneno.QCode.Wpf.Service.Template
             {
                 return Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Description
-                     : Collection[0].Description;
+                     : FallbackItem()?.Description;
             }
+        }
+
+        private LanguageItem FallbackItem()
+        {
+            if (Collection.ContainsKey(0))
+                return Collection[0];
+            foreach (LanguageItem item in Collection.Values)
+                return item;
+            return null;
         }
 
         /// <summary>
@@ -101,11 +110,20 @@ namespace Quaneno.QCode.Wpf.Service.Template
         private Dictionary<int, LanguageItem> Collection { get; } = new Dictionary<int, LanguageItem>();
 
         /// <summary>
-        /// Same rule as TemplateInfo.Text: a category needs a name under LCID 0 as the fallback.
+        /// Same rule as TemplateInfo.Text: falls back to the name under LCID 0, or else the first name.
         /// </summary>
         public String Text => Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Name
-                     : Collection[0].Name;
+                     : FallbackItem()?.Name;
+
+        private LanguageItem FallbackItem()
+        {
+            if (Collection.ContainsKey(0))
+                return Collection[0];
+            foreach (LanguageItem item in Collection.Values)
+                return item;
+            return null;
+        }
 
         public void AddName(int LCID, string name)
         {
