@@ -17,7 +17,7 @@ namespace Quaneno.QCode.Wpf.Utils
             doc.XmlResolver = null;
             // Malformed XML or a bad hex value throws to the caller.
             doc.Load(stream);
-            foreach (var node in doc.DocumentElement.ChildNodes.OfType<XmlNode>())
+            foreach (var node in doc.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
                 list.Add(CreatItem(node, null));
             }
@@ -48,7 +48,7 @@ namespace Quaneno.QCode.Wpf.Utils
                 }
             }
 
-            foreach (var node in root.ChildNodes.OfType<XmlNode>())
+            foreach (var node in root.ChildNodes.OfType<XmlElement>())
             {
                 item.Children.Add(CreatItem(node, item));
             }
