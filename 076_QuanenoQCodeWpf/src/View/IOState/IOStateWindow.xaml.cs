@@ -188,7 +188,7 @@ public partial class IOStateWindow : Window
         // else cancels it.
         if (focused != null && !(focused is TextBox) && !(focused is DataGridCell))
         {
-            (e.Source as DataGrid).CancelEdit();
+            (sender as DataGrid).CancelEdit();
         }
     }
 
