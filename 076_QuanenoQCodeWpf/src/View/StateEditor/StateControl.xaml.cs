@@ -192,7 +192,7 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 			// TextBox or another cell.
 			if (e.NewFocus != null && !(e.NewFocus is TextBox) && !(e.NewFocus is DataGridCell))
 			{
-				(e.Source as DataGrid).CancelEdit();
+				(sender as DataGrid).CancelEdit();
 			}
 		}
 	}
