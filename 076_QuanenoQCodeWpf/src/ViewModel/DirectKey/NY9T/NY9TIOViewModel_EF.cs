@@ -210,7 +210,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             }
             else
             {
-                _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising };
+                _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising, IOArgumentType.FALL };
                 _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.FALL : IOArgumentType.Rising;
             }
         }
