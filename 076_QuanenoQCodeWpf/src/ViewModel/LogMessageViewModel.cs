@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
 
         private void ReadLine()
         {
-            while (Serialport.IsOpen)
+            while (Serialport.IsOpen && ReadThread == Thread.CurrentThread)
             {
                 try
                 {
@@ -98,9 +98,10 @@ namespace Quaneno.QCode.Wpf.ViewModel
                 }
                 catch (Exception)
                 {
-                    // Any error other than a read timeout closes the port, so the while condition
-                    // fails and the loop ends.
-                    Disconnect();
+                    // Any error other than a read timeout closes the port when this is still the
+                    // current reader, so the while condition fails and the loop ends.
+                    if (ReadThread == Thread.CurrentThread)
+                        Disconnect();
                 }
             }
         }
@@ -132,6 +133,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
                         return;
 
                     Disconnect();
+                    ReadThread = null;
                 }
                 Serialport.Open();
                 Status = MessageService.GetMessage(123);
@@ -155,7 +157,7 @@ namespace Quaneno.QCode.Wpf.ViewModel
                 // ReadThread is only aborted while it is Running. A thread blocked inside
                 // Serialport.ReadLine reports WaitSleepJoin and is left alone; it exits once the
                 // port closes.
-                if (ReadThread?.ThreadState == ThreadState.Running)
+                if (ReadThread?.ThreadState == ThreadState.Running && ReadThread != Thread.CurrentThread)
                 {
                     ReadThread.Abort();
                 }
