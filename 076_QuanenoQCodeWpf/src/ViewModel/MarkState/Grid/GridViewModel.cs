@@ -645,10 +645,11 @@ namespace Quaneno.QCode.Wpf.ViewModel.MarkState.Grid {
                 var offsetCol = ordered[i].Column - ordered[0].Column;
 
                 // Converts the offset into a row-major index, e.g. anchor (1,2), offset (1,1), 4
-                // columns gives (3)*4+2 = 14. Indices outside the grid are skipped, but a column
-                // overflow wraps into the next row.
+                // columns gives (3)*4+2 = 14. Positions outside the grid, including columns past
+                // either edge, are skipped.
                 var x = (int)((first.Location.Y + offsetRow) * ColumnHeaders.Count + first.Location.X + offsetCol);
-                if(x >= 0 && x < Items.Count) {
+                var col = first.Location.X + offsetCol;
+                if(x >= 0 && x < Items.Count && col >= 0 && col < ColumnHeaders.Count) {
                     var cell = Items[x];
                     com.Data.Add(new UndoRedo.ValueData { OldValue = cell.Text, NewValue = ordered[i].Value, Index = x });
                     cell.Text = ordered[i].Value;
