@@ -18,8 +18,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.MarkState.Grid.UndoRedo {
         }
 
         public void Undo() {
-            foreach(var item in Collection) {
-                item?.Undo();
+            for (var i = Collection.Count - 1; i >= 0; i--) {
+                Collection[i]?.Undo();
             }
         }
     }
