@@ -214,12 +214,15 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.IR.NX1
 					RaisePropertyChanged("RXPins");
 					RaisePropertyChanged("TX");
 					// Turning hardware wake-up on always resets GND and RX to the first hardware
-					// candidates; turning it off keeps them as they were.
+					// candidates; turning it off keeps GND, and keeps RX only if it is still in the
+					// RX list.
 					if (value)
 					{
 						GND = HW_GDN_Pins?.FirstOrDefault();
 						RX = HW_LPWR_RX_Pins?.FirstOrDefault();
 					}
+					else if (RXPins?.Contains(RX) == false)
+						RX = RXPins.FirstOrDefault();
 				}
 			}
 		}
