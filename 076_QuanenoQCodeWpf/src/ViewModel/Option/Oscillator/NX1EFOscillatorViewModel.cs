@@ -64,6 +64,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.Oscillator
                     _TouchMode = value;
 
                     RaisePropertyChanged(nameof(TouchMode));
+                    RaisePropertyChanged(nameof(NormalMode));
 
                     // Turning touch mode on forces Halt_Touch sleep; turning it off leaves Sleep as it
                     // was.
