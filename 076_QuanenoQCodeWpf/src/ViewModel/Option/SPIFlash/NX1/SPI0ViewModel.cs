@@ -58,6 +58,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SPIFlash.NX1
                 {
                     _NotMCP = value;
                     RaisePropertyChanged(nameof(NotMCP));
+                    RaisePropertyChanged(nameof(EnablePB4PB5));
+                    RaisePropertyChanged(nameof(SupportPB4PB5));
                 }
             }
         }
