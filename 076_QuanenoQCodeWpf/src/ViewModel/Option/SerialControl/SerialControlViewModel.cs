@@ -118,6 +118,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SerialControl
                     if (Mode != Core.SerialControlMode.Spi) return string.Empty;
                     // Message 96 is checked before 97, so a pin used for both clock and data
                     // reports the duplicate rather than the port mismatch.
+                    if (SpiLikeModeClock is null || SpiLikeModeData is null) return string.Empty;
                     if (SpiLikeModeClock!.Equals(SpiLikeModeData)) return MessageService.GetMessage(96);
                     if (SpiLikeModeClock!.Port != SpiLikeModeData!.Port) return MessageService.GetMessage(97);
                 }
