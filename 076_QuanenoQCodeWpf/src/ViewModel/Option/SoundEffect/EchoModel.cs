@@ -83,7 +83,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SoundEffect
     /// <summary>
     /// Recomputes which sampling rates are allowed from the total echo length (DelayTime *
     /// RepeatTimes). 16K needs a length of at most 320, 10K and 12K at most 800. A rate that is no
-    /// longer allowed steps down: 16000 becomes 12000, and 12000 or 10000 becomes 8000.
+    /// longer allowed steps down: 16000 becomes 12000 (or 8000 above 800), and 12000 or 10000 becomes 8000.
     /// </summary>
     private void InitializeSamplingRate()
     {
@@ -104,10 +104,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.SoundEffect
       }
       else
       {
-        // When the length is over 800, this 12000 is still above the 10K limit; that case is
-        // handled by a second pass, because the SamplingRate setter does not run this method
+        // When the length is over 800, 12000 is above the 10K limit too, so the rate steps
+        // straight down to 8000, because the SamplingRate setter does not run this method
         // again.
-        samplingRate = 12000;
+        samplingRate = Enabled_10K ? 12000 : 8000;
       }
 
       SamplingRate = samplingRate;
