@@ -57,6 +57,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
                 {
                     _PWM10BitIndex = value;
                     RaisePropertyChanged(nameof(PWM10BitIndex));
+                    RaisePropertyChanged(nameof(PWM10Bit));
                     // MessageEnable reads this index, so its notification must be raised as well.
                     RaisePropertyChanged(nameof(MessageEnable));
                 }
@@ -101,6 +102,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Option.VoiceOutput
                 {
                     _VolumeControlSelectIndex = value;
                     RaisePropertyChanged(nameof(VolumeControlSelectIndex));
+                    RaisePropertyChanged(nameof(VolumeControl));
                     // MessageEnable reads VolumeControl, which is derived from this index.
                     RaisePropertyChanged(nameof(MessageEnable));
                 }
