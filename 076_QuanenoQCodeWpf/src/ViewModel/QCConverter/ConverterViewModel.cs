@@ -98,16 +98,18 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
             this.Chips = chips;
             // The sample-rate field is shown only when the project's melody database file exists.
             this.Visible_MidiOutputSampleRate = System.IO.File.Exists(this.Data.CurrentProject.MelodyDatabase);
-            // PinManager is only created by the CurrentChip setter at the end of this constructor,
-            // so it is null at this point.
-            var pins = this.PinManager.IoPins;
+            // The source pins come from the project: PinManager (the target's) is only created by
+            // the CurrentChip setter at the end of this constructor. The list is a copy, so the
+            // removals below leave the project's pins alone.
+            var source = this.Data.CurrentProject.IoPinManager;
+            var pins = source.IoPins.ToList();
 
             // Drops the last three characters of the project file name (".qc") and appends
             // "_NX1.qc", e.g. "song.qc" gives "song_NX1.qc".
             this.TargetFile = this.Data.CurrentProject.FileName.Substring(0, this.Data.CurrentProject.FileName.Length - 3) + "_NX1.qc";
 
             //單一接腳
-            var OneList = this.PinManager.GetPins(IOPinUsedType.Reset);
+            var OneList = source.GetPins(IOPinUsedType.Reset);
 
             // Reset, IR TX and IR RX are taken off the pin list so they are not counted again as
             // direct outputs.
@@ -117,7 +119,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                 pins.Remove(this.Reset);
             }
 
-            OneList = this.PinManager.GetPins(IOPinUsedType.IR_TX);
+            OneList = source.GetPins(IOPinUsedType.IR_TX);
 
             if (OneList.Count > 0)
             {
@@ -125,7 +127,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
                 pins.Remove(this.IR_TX);
             }
 
-            OneList = this.PinManager.GetPins(IOPinUsedType.MJNX1_IRInput);
+            OneList = source.GetPins(IOPinUsedType.MJNX1_IRInput);
 
             if (OneList.Count > 0)
             {
@@ -135,11 +137,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
 
             // What remains after removing matrix and direct-input pins is treated as direct
             // outputs.
-            pins = pins.Except(this.PinManager.MatrixInputs).ToList();
-            pins = pins.Except(this.PinManager.MatrixOutputs).ToList();
-            pins = pins.Except(this.PinManager.GetPins(IOPinUsedType.GpioInput)).ToList();
+            pins = pins.Except(source.MatrixInputs).ToList();
+            pins = pins.Except(source.MatrixOutputs).ToList();
+            pins = pins.Except(source.GetPins(IOPinUsedType.GpioInput)).ToList();
 
             this.DirectOutput = pins;
+            this.MatrixInput = source.MatrixInputs.ToList();
+            this.MatrixOutput = source.MatrixOutputs.ToList();
+            this.DirectInput = source.GetPins(IOPinUsedType.GpioInput).ToList();
 
             // Setting the chip last builds the target pin manager and the rows, so all source pins
             // above must already be known.
