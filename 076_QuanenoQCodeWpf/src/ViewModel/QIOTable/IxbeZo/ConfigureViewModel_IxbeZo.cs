@@ -15,7 +15,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QIOTable.IxbeZo
     {
         public int PB_HW_PWM_FrameRate
         {
-            // The getter indexes the list directly. A negative index is not rejected by the
+            // The getter indexes the list directly. A negative index is rejected by the
             // setter.
             get => PWMW_FrameRateList[this.PB_PWM_FrameRate_SelectIndex];
             set
@@ -32,7 +32,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QIOTable.IxbeZo
             get => _PB_PWM_Frame_Rate_SelectIndex;
             set
             {
-                if (_PB_PWM_Frame_Rate_SelectIndex != value && value < PWMW_FrameRateList.Count)
+                if (_PB_PWM_Frame_Rate_SelectIndex != value && value >= 0 && value < PWMW_FrameRateList.Count)
                 {
                     _PB_PWM_Frame_Rate_SelectIndex = value;
                     RaisePropertyChanged("PB_PWM_FrameRate_SelectIndex");
@@ -56,7 +56,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.QIOTable.IxbeZo
             get => _PD_PWM_Frame_Rate_SelectIndex;
             set
             {
-                if (_PD_PWM_Frame_Rate_SelectIndex != value && value < PWMW_FrameRateList.Count)
+                if (_PD_PWM_Frame_Rate_SelectIndex != value && value >= 0 && value < PWMW_FrameRateList.Count)
                 {
                     _PD_PWM_Frame_Rate_SelectIndex = value;
                     RaisePropertyChanged("PD_PWM_FrameRate_SelectIndex");
