@@ -290,6 +290,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.Table
 
         void CellEditEnding(DataGridCellEditEndingEventArgs args)
         {
+            if (args.EditAction == DataGridEditAction.Cancel)
+            {
+                return;
+            }
             var edit = args.EditingElement as TextBox;
             var input = edit.Text.Trim();
 
@@ -434,8 +438,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Table
             if (Scrapbook.Count > 0)
             {
                 var oldTable = Table.Copy();
-                var first = Scrapbook.First();
-                // The block is moved by the offset from the first scrapbook entry to the first
+                var first = Scrapbook.OrderBy(kv => kv.Key.X).ThenBy(kv => kv.Key.Y).First();
+                // The block is moved by the offset from the topmost scrapbook entry to the first
                 // selected cell. Example: copied (2,3),(2,4) with (5,1) selected gives offset
                 // (3,-2), so the values land at (5,1),(5,2).
                 var deltaX = SelectedCells[0].X - first.Key.X;
