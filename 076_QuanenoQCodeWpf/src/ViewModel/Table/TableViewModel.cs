@@ -248,8 +248,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Table
             }
             else
             {
-                // With no tables left, the grid is given an empty table so it stops showing the
-                // removed one.
+                // With no tables left, the selection is cleared and the grid is given an empty
+                // table so it stops showing the removed one.
+                SelectedItem = null;
                 GridViewModel.Table = new DataTable();
             }
         }
