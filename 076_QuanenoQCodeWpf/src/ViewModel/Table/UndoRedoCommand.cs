@@ -15,12 +15,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.Table
         
         public void Redo(DataTable table)
         {
-            table = New.Copy();
+            table.Reset();
+            table.Merge(New);
         }
 
         public void Undo(DataTable table)
         {
-            table = Old.Copy();
+            table.Reset();
+            table.Merge(Old);
         }
     }
 }
