@@ -227,7 +227,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.Touch
 				}
 				else if (match == null)
 				{
-					newItems.Add(new TouchPinModel(FreePins) { PIN0 = pin0, PIN1 = pin1, DiffCount0 = (uint)k.Threshold, PAD = 1, Index = newItems.Count });
+					newItems.Add(new TouchPinModel(FreePins) { PIN0 = pin0, PIN1 = pin1, DiffCount0 = (uint)k.Threshold, PAD = 1, Index = newItems.Count * 2 });
 					++cnt;
 				}
 				else
@@ -252,7 +252,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.Touch
 
 			// The collection is swapped in only after all checks pass, so a failed import keeps
 			// the old layout; _Count is set directly to skip the Count setter's rebuild.
-			Items = newItems;
+			Items = new ObservableCollection<TouchPinModel>();
+			foreach (var p in newItems)
+				Add(p);
 			_Count = cnt;
 			RaisePropertyChanged(nameof(Count));
 		}
