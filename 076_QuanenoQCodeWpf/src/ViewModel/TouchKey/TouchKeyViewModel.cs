@@ -213,7 +213,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.TouchKey
         }
         /// <summary>
         /// Keeps FrameTime within the current FrameTimes. With 16 or more keys it is pinned to the
-        /// second entry, which is 16 in both groups. Otherwise the current value is kept if
+        /// 16 entry, which both groups hold. Otherwise the current value is kept if
         /// present, or the first entry is taken. FrameTimes must be set and hold at least two
         /// entries before this runs.
         /// </summary>
@@ -223,7 +223,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.TouchKey
             {
                 // Setting FrameTime here recomputes DebounceTime and DetectTime through its
                 // setter.
-                this.FrameTime = this.FrameTimes[1].Value;
+                this.FrameTime = _frametimeVMs[1].Value;
             }
             else
             {
