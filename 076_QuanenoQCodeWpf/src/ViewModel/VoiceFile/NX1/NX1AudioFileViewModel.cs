@@ -177,7 +177,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1
             };
             this._BitRate.SelectedChangedCallback = () =>
             {
-                if (this._Factor.Visible)
+                if (this._Factor.Visible && this._Algorithm.IsSubband)
                 {
                     // Looks up the factor whose subband bit rate matches; if nothing matches,
                     // FirstOrDefault gives the default factor key.
@@ -255,7 +255,10 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1
                 if (this._Loop.Visible && this._Loop.Value)
                 {
                     if (this._Split.Visible && this._Split.Value)
+                    {
                         this._Split.SetValue(false, false);
+                        this.CalculateRomSize();
+                    }
                     // Looping forces the optimizer to No; the Editable line below then locks it.
                     if (this._Optimizer.Visible)
                         this._Optimizer.SetValue(NoiseFilterEqOptimizerType.No, false);
@@ -474,7 +477,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.VoiceFile.NX1
             this._NoiseFilter.SetValue((!options?.ContainsKey("NOISEFILTER") ?? true) || (bool)options["NOISEFILTER"], false);
             this._Optimizer.SetValue((options?.ContainsKey("OPTIMIZER") ?? false) && options["OPTIMIZER"] is NoiseFilterEqOptimizerType type
                                     ? type
-                                    : NoiseFilterEqOptimizerType.Invalid, true);
+                                    : NoiseFilterEqOptimizerType.Invalid, false);
 
             this.CalculateRomSize();
         }
