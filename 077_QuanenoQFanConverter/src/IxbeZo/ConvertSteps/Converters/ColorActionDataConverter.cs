@@ -179,12 +179,12 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
                 // Every mask row uses mode 5; only the final mask of the last step takes the full
                 // mode word, which carries the 0x100 last flag.
                 var tempModeWord = 5;
+                var maskIndex = 0;
                 foreach (var mask in act.SteppingMasks)
                 {
-                    // The test compares by value, so an earlier mask equal to the final one also
-                    // gets the last-step mode word.
-                    if (mask == act.SteppingMasks[act.SteppingMasks.Count - 1] && isLast)
-                        tempModeWord = modeWord;
+                    // The test compares by position, so only the final mask row gets the
+                    // last-step mode word.
+                    tempModeWord = (maskIndex++ == act.SteppingMasks.Count - 1 && isLast) ? modeWord : 5;
                     var ledSwitch = getActionLedSwitch(model, mask);
                     // The high time byte is masked to 4 bits here but to 8 bits in the
                     // non-stepping branch.
