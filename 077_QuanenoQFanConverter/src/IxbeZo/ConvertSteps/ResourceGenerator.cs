@@ -76,9 +76,14 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
 				if (model.ColorScheme == ColorScheme.IXBEZO_MONO) {
 					ret = ret.Concat(new IPicture[] {  new MonoPicture(model) { Id = 0, }, });
 				} else {
-					// The blank colour picture copies the first picture's resolution, so this
-					// needs at least one model picture.
-					ret = ret.Concat(new IPicture[] {  new ColorPicture() { Id = 0, Resolution = ret.First().Resolution, }, });
+					// The blank colour picture copies the first picture's resolution, or the
+					// model's when the model has no picture.
+					IPicture first = ret.FirstOrDefault();
+					ColorPicture pic0 = new ColorPicture() { Id = 0, Resolution = model.Resolution, };
+					if (first != null) {
+						pic0.Resolution = first.Resolution;
+					}
+					ret = ret.Concat(new IPicture[] {  pic0, });
 				}
 			}
 			return ret;
