@@ -557,9 +557,9 @@ namespace Quaneno.QFan.Converter.Kernel {
         /// <returns>圖片指標移位參數。</returns>
         private int getActionParam1(QFanModel model, Action action, int CountShift) {
             if (action is RotationAction || action is FlowingAction) {
-                // Shift count times bytes per column, ceil(pins / 8). For example, 25 pins and
-                // shift 2 give 4 * 2 = 8.
-                int length = (int)Math.Ceiling((double)(model.Chip.Pins.Count) / 8);
+                // Shift count times bytes per column, ceil((pins - 1) / 8). For example, 25 pins
+                // and shift 2 give 3 * 2 = 6.
+                int length = (int)Math.Ceiling((double)(model.Chip.Pins.Count - 1) / 8);
                 return CountShift * length;
             }
             return 0;
