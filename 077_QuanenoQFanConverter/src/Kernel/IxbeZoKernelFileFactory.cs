@@ -400,9 +400,9 @@ namespace Quaneno.QFan.Converter.Kernel
                 {
                     sb.AppendLine(string.Format("@@RX_Low{0}:", outerIndex));
                     sb.AppendLine("   MVMA   RX_DataL0");
-                    // This bound uses ActionTable.Count, not the capped count. When the cap
-                    // applies, it can emit jumps to RX_CODE labels that were never generated.
-                    for (int index = outerIndex * 16; index < (outerIndex + 1) * 16 && index <= model.ActionTable.Count; index++)
+                    // This bound uses the capped count, so only generated RX_CODE labels are
+                    // targeted.
+                    for (int index = outerIndex * 16; index < (outerIndex + 1) * 16 && index <= Math.Min(model.ActionTable.Count, model.MaxSentenceCount); index++)
                     {
                         sb.AppendLine(String.Format("   JAEL    0x{0},@@RX_CODE{1}", (index % 16).ToString("X"), index));
                     }
@@ -461,7 +461,7 @@ namespace Quaneno.QFan.Converter.Kernel
                 {
                     sb.AppendLine(string.Format("@@RX_LOW{0}:", outerIndex));
                     sb.AppendLine("   MVMA   RX_DataL0");
-                    for (int index = outerIndex * 16; index < (outerIndex + 1) * 16 && index <= model.ActionTable.Count; index++)
+                    for (int index = outerIndex * 16; index < (outerIndex + 1) * 16 && index <= Math.Min(model.ActionTable.Count, model.MaxSentenceCount); index++)
                     {
                         sb.AppendLine(string.Format("   JAEL    0x{0},@@RX_CODE{1}", (index % 16).ToString("X"), index));
                     }
