@@ -149,7 +149,7 @@ namespace Quaneno.QFan.Converter.Kernel {
                             break;
                         }
                         pictureList.Append("0x" + words[value].ToString("X"));
-                        if (word < wordsPerLine - 1) {
+                        if (word < wordsPerLine - 1 && value < words.Length - 1) {
                             pictureList.Append(", ");
                         }
                     }
@@ -166,6 +166,7 @@ namespace Quaneno.QFan.Converter.Kernel {
                 if (words.Length % wordsPerLine > 0) {
                     lines++;
                 }
+                int lastWord = words.Length - 1;
                 
                 for (int line = 0; line < lines; line++) {
                     pictureList.Append("dw ");
@@ -175,7 +176,7 @@ namespace Quaneno.QFan.Converter.Kernel {
                             break;
                         }
                         pictureList.Append("0x" + words[value].ToString("X"));
-                        if (word < wordsPerLine - 1) {
+                        if (word < wordsPerLine - 1 && value < lastWord) {
                             pictureList.Append(", ");
                         }
                     }
