@@ -127,9 +127,8 @@ namespace Quaneno.QFan.Converter.Kernel
                         if (pos >= picturedata.Length)
                             break;
                         builder.Append("0x" + picturedata[pos].ToString("X"));
-                        // The row is not padded; a short last row ends on a comma after its last
-                        // value.
-                        if (k < MaxWords - 1)
+                        // The row is not padded; a short last row ends at its last value.
+                        if (k < MaxWords - 1 && pos < picturedata.Length - 1)
                             builder.Append(", ");
                     }
                     builder.Append("\n");
@@ -154,7 +153,7 @@ namespace Quaneno.QFan.Converter.Kernel
                         if (pos >= picturedata.Length)
                             break;
                         builder.Append("0x" + picturedata[pos].ToString("X"));
-                        if (k < MaxWords - 1)
+                        if (k < MaxWords - 1 && pos < picturedata.Length - 1)
                             builder.Append(", ");
                     }
                     builder.Append("\n");
@@ -326,9 +325,9 @@ namespace Quaneno.QFan.Converter.Kernel
                 {
                     rx_high.AppendLine(String.Format("@@RX_Low{0}:", i));
                     rx_high.AppendLine("   MVMA   RX_DataL0");
-                    // Blocks compare the low nibble (j % 16). The upper bound here is the uncapped
-                    // ActionTable.Count, not the capped count.
-                    for (int j = i * 16; j < (i + 1) * 16 && j <= model.ActionTable.Count; j++)
+                    // Blocks compare the low nibble (j % 16). The upper bound here is the capped
+                    // sentence count.
+                    for (int j = i * 16; j < (i + 1) * 16 && j <= Math.Min(model.ActionTable.Count, model.MaxSentenceCount); j++)
                         rx_high.AppendLine(String.Format("   XCAJE2    0x{0},@@RX_CODE{1}", (j % 16).ToString("X"), j));
                     rx_high.AppendLine("   XJMP2     @@Choose_Mode");
                 }
@@ -373,7 +372,7 @@ namespace Quaneno.QFan.Converter.Kernel
                 {
                     rx_low.AppendLine(String.Format("@@RX_LOW{0}:", i));
                     rx_low.AppendLine("   MVMA   RX_DataL0");
-                    for (int j = i * 16; j < (i + 1) * 16 && j <= model.ActionTable.Count; j++)
+                    for (int j = i * 16; j < (i + 1) * 16 && j <= Math.Min(model.ActionTable.Count, model.MaxSentenceCount); j++)
                         rx_low.AppendLine(String.Format("   XCAJE2    0x{0},@@RX_CODE{1}", (j % 16).ToString("X"), j));
                     rx_low.AppendLine("   XJMP2     @@Choose_Mode");
                 }
