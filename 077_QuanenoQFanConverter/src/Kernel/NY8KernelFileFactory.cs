@@ -162,8 +162,8 @@ namespace Quaneno.QFan.Converter.Kernel
         }
 
         /// <summary>
-        /// Every sentence reuses the labels "Action_Table_StepN" and "Action_Table_END". With more
-        /// than one sentence, the labels repeat.
+        /// Step labels "Action_Table_StepN" are numbered across all sentences, and
+        /// "Action_Table_END" is emitted once, before the terminator of the last sentence.
         /// </summary>
         public string GenerateASM_ActionData(QFanModel model, ActionModeCollection modes, out bool generatePic0)
         {
@@ -172,9 +172,10 @@ namespace Quaneno.QFan.Converter.Kernel
 
             sb.AppendLine("Action_Table:");
             sb.AppendLine();
+            int step = 1;
+            int remaining = model.ActionTable.Count;
             foreach (var sentence in model.ActionTable)
             {
-                int step = 1;
                 foreach (var action in sentence)
                 {
                     sb.AppendLine(string.Format("Action_Table_Step{0}:", step++));
@@ -184,7 +185,10 @@ namespace Quaneno.QFan.Converter.Kernel
                     sb.AppendLine(GenerateAction(model, action, isLast, sentence));
                 }
 
-                sb.AppendLine("Action_Table_END:");
+                if (--remaining == 0)
+                {
+                    sb.AppendLine("Action_Table_END:");
+                }
                 if (sentence.Loop)
                 {
                     sb.AppendLine("dw ((Mid(Action_Table)<<8)+Low(Action_Table))");
@@ -293,7 +297,7 @@ namespace Quaneno.QFan.Converter.Kernel
                         }
 
                         sb.Append("0x" + p[index].ToString("X04"));
-                        if (j < counter - 1)
+                        if (j < counter - 1 && index < p.Length - 1)
                         {
                             sb.Append(", ");
                         }
