@@ -308,7 +308,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps
                 }
                 else if (match.Groups[2].Value == "S")
                 {
-                    icNumber = "0x" + match.Groups[1].Value + "C" + match.Groups[3].Value;
+                    icNumber = string.Format("0x{0}C{1}", match.Groups[1].Value == "13" ? "12" : match.Groups[1].Value, match.Groups[3].Value);
                 }
                 else if (match.Groups[2].Value == "FS")
                 {
