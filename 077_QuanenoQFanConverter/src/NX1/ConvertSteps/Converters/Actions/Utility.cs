@@ -51,9 +51,9 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Actions {
         /// </summary>
         /// <param name="roundPerSecond">每秒轉數</param>
         public static int CalcSpeed(float roundPerSecond) {
-            // This multiplies, so 0.05 rps gives 50, which lies between the table entries 55.55
+            // This divides, so 20 rps gives 50, which lies between the table entries 55.55
             // (level 6) and 47.6 (level 7). 55.55 is nearer, so the result is level 6.
-            var time = roundPerSecond * 1000;
+            var time = 1000 / roundPerSecond;
             float[] def = new float[]{
                 333.33f,
                 166.67f,
