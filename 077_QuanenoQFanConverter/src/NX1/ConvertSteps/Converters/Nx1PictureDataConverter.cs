@@ -103,7 +103,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps.Converters {
                         lineCount = 0;
                     }
                 }
-            } while (temp != colCount - 1);
+            } while (pinIndex != 0 || temp != colCount - 1);
             if (bitCount > 0) {
                 bitsOfLines.Add(currentByte);
             }
