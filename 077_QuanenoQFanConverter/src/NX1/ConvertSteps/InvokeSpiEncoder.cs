@@ -38,7 +38,7 @@ namespace Quaneno.QFan.Converter.NX1.ConvertSteps
             if (!createEmpty(spiPrjFileName, spiencoder, result)) return false;
             progress.ProgressChange(5);
             
-            addHeader(spiPrjFileName, results.HeaderFile, spiencoder, result);
+            if (!addHeader(spiPrjFileName, results.HeaderFile, spiencoder, result)) return false;
             progress.ProgressChange(10);
 
             // (1) Sentence data
