@@ -21,27 +21,31 @@ namespace Quaneno.QFan.Converter.NY8.ConvertSteps.Converters
             sb.AppendLine("Action_Table:");
             sb.AppendLine();
 
+            int sentenceNo = 0;
             foreach (var sentence in model.ActionTable)
             {
+                sentenceNo++;
+                sb.AppendLine(string.Format("Action_Table_S{0}:", sentenceNo));
+
                 // Step numbering restarts in every sentence.
                 int step = 1;
 
                 foreach (var action in sentence)
                 {
-                    sb.AppendLine(string.Format("Action_Table_Step{0}:", step++));
+                    sb.AppendLine(string.Format("Action_Table_S{0}_Step{1}:", sentenceNo, step++));
 
                     // Found by reference equality, so a repeated action object also counts as last
                     // wherever it appears.
                     var isLast = action == sentence[sentence.Count - 1] && (sentence == model.ActionTable[model.ActionTable.Count - 1]);
                     sb.AppendLine(GenerateAction(model, action, isLast, sentence));
                 }
-                sb.AppendLine("Action_Table_END:");
+                sb.AppendLine(string.Format("Action_Table_S{0}_END:", sentenceNo));
 
                 if (sentence.Loop)
                 {
-                    // A looping sentence ends with the address of Action_Table split into mid and
+                    // A looping sentence ends with the address of its own first row split into mid and
                     // low bytes.
-                    sb.AppendLine("DW\t((Mid(Action_Table)<<8)+Low(Action_Table))");
+                    sb.AppendLine(string.Format("DW\t((Mid(Action_Table_S{0})<<8)+Low(Action_Table_S{0}))", sentenceNo));
                 }
                 else
                 {
