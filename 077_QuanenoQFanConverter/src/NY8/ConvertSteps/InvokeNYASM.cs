@@ -58,9 +58,13 @@ namespace Quaneno.QFan.Converter.NY8.ConvertSteps
 
             CancellationToken cancelToken = CancellationToken.None;
 
-            // The return value is ignored, so nyasmInfo is used even if the lookup did not
-            // succeed.
-            ToolInfoManager.TryGetInfo(ToolId.Nyasm_160, out nyasmInfo);
+            // The step stops here if the lookup does not succeed.
+            if (!ToolInfoManager.TryGetInfo(ToolId.Nyasm_160, out nyasmInfo) || nyasmInfo == null)
+            {
+                result.Message = "Generate .bin file error!";
+                result.Ok = false;
+                return false;
+            }
             Task NyasmTask = new Task(() =>
             {
                 nyasmInfo.Invoke(nyasmConfig);
