@@ -80,6 +80,7 @@ namespace Quaneno.QFan.Converter
             }
             // convert to ASM
             string asmFileName = Path.ChangeExtension(binFileName, ".asm");
+            string externalSource = model.External_Path;
 
             if (!EngineerMode)
             {
@@ -182,6 +183,7 @@ namespace Quaneno.QFan.Converter
                 {
                     File.Delete(model.External_Path);
                 }
+                model.External_Path = externalSource;
                 
             }
             // remove the temp files if not in engineer mode ex : bin,log...
