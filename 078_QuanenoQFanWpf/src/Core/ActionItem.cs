@@ -164,10 +164,9 @@ namespace Quaneno.QFan.Wpf.Core
 		public float MAX_DURATION => this.Data == null ? 240 : this.PicService.Resolution == 128 ? 120 : this.Data.Chip.MAX_DURATION;
 
 		/// <summary>
-		/// Reads Graphic.PictureFile without a null check, so clamping Duration or VixenDuration
-		/// with no graphic throws.
+		/// Reads Graphic.PictureFile when a graphic is set; with no graphic the lower bound is 0.1.
 		/// </summary>
-		public float MIN_DUARTION => !this.Graphic.PictureFile && this.Data != null ? this.Data.Chip.MIN_DUARTION_Vixen : 0.1f;
+		public float MIN_DUARTION => this.Graphic != null && !this.Graphic.PictureFile && this.Data != null ? this.Data.Chip.MIN_DUARTION_Vixen : 0.1f;
 		public float Duration
 		{
 			get => this._duration;
