@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Collections;
+using System.Globalization;
 using Quaneno.QFan.Wpf.Core;
 using NYEnum = Quaneno.QFan.Wpf.NYEnum;
 
@@ -159,7 +160,7 @@ namespace Quaneno.QFan.Wpf.Files.CSV
                 }
                 if (GetValue(columns, items, Duration, out value))
                 {
-                    if (!float.TryParse(value, out float duration))
+                    if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float duration))
                     {
                         return false;
                     }
@@ -167,7 +168,7 @@ namespace Quaneno.QFan.Wpf.Files.CSV
                 }
                 if (GetValue(columns, items, VixenDuration, out value))
                 {
-                    if (!float.TryParse(value, out float duration))
+                    if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float duration))
                     {
                         return false;
                     }
@@ -175,7 +176,7 @@ namespace Quaneno.QFan.Wpf.Files.CSV
                 }
                 if (GetValue(columns, items, Frequency, out value))
                 {
-                    if (!float.TryParse(value, out float freq))
+                    if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float freq))
                     {
                         return false;
                     }
@@ -305,9 +306,9 @@ namespace Quaneno.QFan.Wpf.Files.CSV
                                   $", {p.Invert}" +
                                   $", " + loop +
 
-                                  $", {p.Duration}" +
-                                  $", {p.VixenDuration}" +
-                                  $", {p.Frequency}" +
+                                  $", {p.Duration.ToString(CultureInfo.InvariantCulture)}" +
+                                  $", {p.VixenDuration.ToString(CultureInfo.InvariantCulture)}" +
+                                  $", {p.Frequency.ToString(CultureInfo.InvariantCulture)}" +
                                   $", {p.Direction}" +
                                   $", {p.FlowingEffect}" +
                                   $", {p.RotationEffect}" +
