@@ -27,7 +27,7 @@ namespace Quaneno.QFan.Wpf.Files.CSV
             Regex regex = new Regex(@"(\d{1,3}),?");
             int LED_Count = item.PicService.LedCount;
             int step = item.PicService.Resolution;
-            using (StreamReader read = new StreamReader(new FileStream(path, FileMode.Open)))
+            using (StreamReader read = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
                 string temp;
                 while ((temp = read.ReadLine()) != null)
