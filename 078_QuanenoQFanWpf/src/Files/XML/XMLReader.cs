@@ -104,7 +104,7 @@ namespace Quaneno.QFan.Wpf.Files.XML
 		/// <returns></returns>
 		static bool ReadAttribute(XmlNode node, AttributeType type, out XmlAttribute att)
 		{
-			if (node != null)
+			if (node != null && node.Attributes != null)
 			{
 				// The attribute is first looked up by the enum name and then by the name
 				// XMLFactory maps it to, so both spellings of a file can be read.
