@@ -61,8 +61,8 @@ namespace Quaneno.QFan.Wpf.Service
         }
         public bool ValidIndex(int index)
         {
-            // Items is dereferenced here, so this throws when there is no current sentence.
-            return index >= 0 && index < Items.Count;
+            // Returns false when there is no current sentence.
+            return Items != null && index >= 0 && index < Items.Count;
         }
         public LogService Log { get; } = new LogService();
         public void AddStep(ActionItem obj)
@@ -100,7 +100,7 @@ namespace Quaneno.QFan.Wpf.Service
         }
         public void RemoveStep(ActionItem item)
         {
-            if (Items.Contains(item))
+            if (Items != null && Items.Contains(item))
             {
                 Items.Remove(item);
                 RaiseProjectChange();
@@ -156,10 +156,9 @@ namespace Quaneno.QFan.Wpf.Service
         }
         public bool InsertSentence(int index, Sentence sen)
         {
-            // The end of the list and the last slot are both rejected, so a sentence cannot be
-            // inserted before the final one and an insert into a list of one or fewer sentences
-            // always fails.
-            if (index >= 0 && index < (Sentences.Count - 1))
+            // The index must already exist, so a sentence cannot be appended at Count through
+            // this method.
+            if (index >= 0 && index < Sentences.Count)
             {
                 Sentences.Insert(index, sen);
                 RaiseProjectChange();
@@ -172,8 +171,9 @@ namespace Quaneno.QFan.Wpf.Service
         {
             if (ValidSentenceIndex(index))
             {
-                // No project change is raised for a removal.
+                // A removal raises a project change.
                 Sentences.RemoveAt(index);
+                RaiseProjectChange();
                 CalculateTime();
             }
         }
