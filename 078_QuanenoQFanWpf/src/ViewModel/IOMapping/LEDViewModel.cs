@@ -139,9 +139,9 @@ namespace Quaneno.QFan.Wpf.ViewModel.IOMapping
       var data = e.Data.GetData("Object") as LEDViewModel;
       if (data != null)
       {
-        // Detect may only be dropped on slots that allow a detect pin; all other values may move
-        // anywhere.
-        if (data.Used == LEDNO.Detect && !CanDetectPin)
+        // Detect may only land on slots that allow a detect pin, whether dropped here or swapped
+        // back into the source slot.
+        if ((data.Used == LEDNO.Detect && !CanDetectPin) || (Used == LEDNO.Detect && !data.CanDetectPin))
         {
           e.Effects = System.Windows.DragDropEffects.None;
         }
