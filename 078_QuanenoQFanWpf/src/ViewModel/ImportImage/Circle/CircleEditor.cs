@@ -241,7 +241,7 @@ namespace Quaneno.QFan.Wpf.ViewModel.ImportImage.Circle
             // width 4 and spacing 1: offset 13 gives 13 % 5 = 3, inside.
             bool a1 = (r - InRadius) % (LedWidth + Spacing) <= (LedWidth);
 
-            int row = (int)((r - InRadius) / (LedWidth + Spacing));
+            int row = (int)Math.Floor((r - InRadius) / (LedWidth + Spacing));
             // A negative row means the point is inside InRadius.
             if (row >= LedCount || row < 0 || !a1)
             {
