@@ -54,9 +54,10 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     _Enable_External_Path = value;
                     RaisePropertyChanged("Enable_External_Path");
-                    // Current is null before the first load, so changing this or the path before
-                    // then throws.
-                    Current.Enable_External_Path = value;
+                    // Current is null before the first load, so this and the path are only
+                    // written to it once a project is loaded.
+                    if (Current != null)
+                        Current.Enable_External_Path = value;
                 }
             }
         }
@@ -70,7 +71,8 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     _External_Path = value;
                     RaisePropertyChanged("External_Path");
-                    Current.External_Path = value;
+                    if (Current != null)
+                        Current.External_Path = value;
                 }
             }
         }
