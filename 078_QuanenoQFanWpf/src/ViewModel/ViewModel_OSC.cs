@@ -53,6 +53,10 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                     this.RaisePropertyChanged("Value");
 
                     this.LVR_Visible = value == ChipFamily.NX11;
+                } else {
+                    // Same family, but the chip (and so its list) may still differ.
+                    this.Items = this.Current.Chip.SupportOSC;
+                    this.RaisePropertyChanged("Value");
                 }
             }
         }
