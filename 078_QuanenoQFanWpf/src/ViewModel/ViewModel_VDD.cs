@@ -22,10 +22,11 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             service.OnLoad += (DataItem obj) =>
             {
                 this.Current = obj;
-                // Value is set before Family; raising Value afterwards re-runs the getter, which
-                // replaces a voltage the family does not support.
-                this.Value = obj.VDD;
+                // The stored voltage is read before Family is set, since raising Value re-runs the
+                // getter, which replaces a voltage the family does not support.
+                var vdd = obj.VDD;
                 this.Family = obj.Chip.Family;
+                this.Value = vdd;
             };
         }
 
