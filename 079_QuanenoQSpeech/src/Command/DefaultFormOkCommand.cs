@@ -99,7 +99,8 @@ namespace Quaneno.QSpeech.Command
 
                     // The window is registered before it is shown, so the culture fan-out reaches
                     // it as soon as it is visible.
-                    _form.OpenWindows.Add(mainWindowBase, viewModel);
+                    _form.Dispatcher.Invoke((System.Action)(() => _form.OpenWindows.Add(mainWindowBase, viewModel)),
+                                            DispatcherPriority.Send);
 
                     mainWindowBase.Show();
 
