@@ -60,11 +60,15 @@ namespace Quaneno.QSpeech.Command
                 GuiFactory.CancelUiEdit(window);
                 if (QSpeechProjectFactory.IsSave(ViewModel))
                 {
-                    // Answering No throws the changes away; the temporary project is deleted
-                    // either way.
+                    // Answering No throws the changes away; a save that leaves changes pending
+                    // keeps the current project, otherwise the temporary project is deleted.
                     if (MessageBoxFactory.MessageBoxShow(window, ErrorCode.HaveChanges, System.Windows.MessageBoxButton.YesNo,
                         ViewModel.ProjectStatus.ProjectPath == string.Empty ? ViewModel.ProjectStatus.DefaultProjectName : ViewModel.ProjectStatus.ProjectPath) == System.Windows.MessageBoxResult.Yes)
+                    {
                         new SaveCommand(ViewModel).Execute(new Object[] { window, ViewModel.QSpeechProject });
+                        if (QSpeechProjectFactory.IsSave(ViewModel))
+                            return;
+                    }
                 }
                 ViewModel.ProjectStatus.DeleTempProject();
             }
