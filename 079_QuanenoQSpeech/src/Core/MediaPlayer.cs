@@ -217,9 +217,9 @@ namespace Quaneno.QSpeech.Core
             }
             finally
             {
-                // The timer is restarted after every tick, even one that failed, unless the device
-                // is stopped; after Stop the timer is null, so nothing restarts.
-                if (State != PlayState.Stopped)
+                // The timer is restarted after every tick, even one that failed, unless it has been
+                // released; after Stop or Pause the timer is null, so nothing restarts.
+                if (NotifyThread != null)
                 {
                     NotifyThread?.Start();
                 }
