@@ -34,8 +34,8 @@ namespace Quaneno.QSpeech.Core
 
 				var size = (int)values[1];
 				var rom = (int)values[0];
-				// The error brush appears when the size is strictly less than the ROM value.
-				return (size < rom) ? Settings.ErrorBrush : defaultBrush;
+				// The error brush appears when the size is strictly greater than the ROM value.
+				return (size > rom) ? Settings.ErrorBrush : defaultBrush;
 			}
 			catch
 			{
