@@ -130,10 +130,10 @@ namespace Quaneno.QSpeech.Core
                 return;
             }
 
-            // The || means the Reopen command is indexed even when it may be missing, and
-            // HistoryFile may be null here.
+            // The Reopen command is indexed only when it is present, and HistoryFile may be
+            // null here.
             if ((_viewModel.Commands.ContainsKey(MenuItemType.Reopen)
-                || _viewModel.HistoryFile != null)
+                && _viewModel.HistoryFile != null)
                 )
             {
                 _viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
@@ -172,7 +172,7 @@ namespace Quaneno.QSpeech.Core
             }
 
             if ((_viewModel.Commands.ContainsKey(MenuItemType.Reopen)
-                || _viewModel.HistoryFile != null)
+                && _viewModel.HistoryFile != null)
                 )
             {
                 _viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
@@ -209,7 +209,7 @@ namespace Quaneno.QSpeech.Core
         public void LoadStatus()
         {
             if ((_viewModel.Commands.ContainsKey(MenuItemType.Reopen)
-                || _viewModel.HistoryFile != null)
+                && _viewModel.HistoryFile != null)
                 )
             {
                 _viewModel.Commands[MenuItemType.Reopen].IsEnabled = _viewModel.HistoryFile.HistoryProject.Count > 0;
