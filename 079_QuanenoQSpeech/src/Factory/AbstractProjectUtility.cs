@@ -352,13 +352,14 @@ namespace Quaneno.QSpeech.Factory
                                     // the run is in Cancel mode, no prompt is shown. With a lock
                                     // folder, a missing file is looked up there by file name only.
                                     // After the first answer is Cancel, every later missing file
-                                    // in this run is kept as a virtual path under the lock folder.
+                                    // in this run is kept as a virtual path, under the lock folder
+                                    // when one is set.
                                     if ((LockPath.Item1 && showLockedMessageBox && File.Exists(Path.Combine(LockPath.Item2, Path.GetFileName(tempPath)))) || ErrorActionResult == System.Windows.MessageBoxResult.Cancel)
                                     {
                                         showLockedMessageBox = false;
                                         _oldCursor = Mouse.OverrideCursor;
                                         Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
-                                        tempPath = Path.Combine(LockPath.Item2, Path.GetFileName(tempPath));
+                                        tempPath = LockPath.Item1 ? Path.Combine(LockPath.Item2, Path.GetFileName(tempPath)) : tempPath;
                                         if (ErrorActionResult == System.Windows.MessageBoxResult.Cancel)
                                         {
                                             destSection.IsVirtualPath = true;
