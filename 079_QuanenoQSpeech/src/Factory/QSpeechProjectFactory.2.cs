@@ -401,7 +401,11 @@ namespace Quaneno.QSpeech.Factory
                     var sentenceNo = 1;
                     if (columnsIndex.ContainsKey(ColumnType.Sentence))
                     {
-                        sentenceNo = int.Parse(columnsIndex[ColumnType.Sentence].Item2.Item2);
+                        if (!int.TryParse(columnsIndex[ColumnType.Sentence].Item2.Item2, out sentenceNo))
+                        {
+                            messages.Add(MessageFactory.GetMessage(ErrorCode.IsNullOrEmptyInputValue, lineCount, columnsIndex[ColumnType.Sentence].Item2.Item1));
+                            continue;
+                        }
                         // A sentence is added only when the table has room for both one more step
                         // and one more sentence. One sentence is added per row at most, so a row
                         // that skips ahead (for example from 2 to 4) is rejected.
@@ -423,7 +427,12 @@ namespace Quaneno.QSpeech.Factory
                     }
                     // Without an Order column, the step position falls back to lineCount - 1,
                     // which is 1 for the first data row.
-                    var sentenceIndex = columnsIndex.ContainsKey(ColumnType.Order) ? int.Parse(columnsIndex[ColumnType.Order].Item2.Item2) : lineCount - 1;
+                    var sentenceIndex = lineCount - 1;
+                    if (columnsIndex.ContainsKey(ColumnType.Order) && !int.TryParse(columnsIndex[ColumnType.Order].Item2.Item2, out sentenceIndex))
+                    {
+                        messages.Add(MessageFactory.GetMessage(ErrorCode.IsNullOrEmptyInputValue, lineCount, columnsIndex[ColumnType.Order].Item2.Item1));
+                        continue;
+                    }
                     // Steps are added to this sentence until it holds sentenceIndex steps or the
                     // table reaches MaxStepCount. Only then is the Order value treated as out of
                     // range.
