@@ -58,9 +58,9 @@ namespace Quaneno.QSpeech.Factory
                     }
                 }
             }
-            // Loops over a single list, the main sentence table. The same body serves both step
-            // tables.
-            foreach (var sentence in new[] { destProject.Sentences })
+            // Loops over both lists, the main sentence table and the page 2 table. The same body
+            // serves both step tables.
+            foreach (var sentence in new[] { destProject.Sentences, destProject.Sentences_Page2 })
             {
                 foreach (var key in new[] { Bin.Core.Options.StepTableType.Table0, Bin.Core.Options.StepTableType.Table1 })
                 {
