@@ -66,7 +66,7 @@ namespace Quaneno.QSpeech.Gui {
                         // Guards Columns[column] against an out-of-range index; the second lookup
                         // still runs and simply yields null.
                         if (Columns.Count > column)
-                            ScrollIntoView(rowContainer, Columns[column]);
+                            ScrollIntoView(rowContainer.Item, Columns[column]);
                         // Retried after scrolling because the cell container may only be generated
                         // once the column is brought into view.
                         cell = presenter.ItemContainerGenerator.ContainerFromIndex(column) as DataGridCell;
