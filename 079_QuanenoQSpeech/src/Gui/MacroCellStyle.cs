@@ -145,7 +145,7 @@ namespace Quaneno.QSpeech.Gui
 
                 // Width becomes {0} and height becomes {1}. For example, "M{0},0 V {1}" with 80
                 // and 24 yields "M80,0 V 24".
-                return Geometry.Parse(string.Format(formatStr, valueWidth, valueHeight));
+                return Geometry.Parse(string.Format(System.Globalization.CultureInfo.InvariantCulture, formatStr, valueWidth, valueHeight));
             }
         }
     }
@@ -347,7 +347,7 @@ namespace Quaneno.QSpeech.Gui
                 var valueHeight = (double)values[1];
                 if (formatStr == null) { return DefaultValue; }
 
-                return Geometry.Parse(string.Format(formatStr, valueWidth, valueHeight));
+                return Geometry.Parse(string.Format(System.Globalization.CultureInfo.InvariantCulture, formatStr, valueWidth, valueHeight));
             }
         }
     }
@@ -373,19 +373,8 @@ namespace Quaneno.QSpeech.Gui
             {
                 FrameworkElementFactory border = new FrameworkElementFactory(typeof(Grid));
 
-                // These are RowDefinition factories appended as children of the Grid factory. They
-                // are meant to define the header's rows.
-                FrameworkElementFactory col = new FrameworkElementFactory(typeof(RowDefinition));
-                col.SetValue(RowDefinition.HeightProperty, new GridLength(2.0));
-                border.AppendChild(col);
-
-                col = new FrameworkElementFactory(typeof(RowDefinition));
-                col.SetValue(RowDefinition.HeightProperty, new GridLength(1.0, GridUnitType.Star));
-                border.AppendChild(col);
-
-                col = new FrameworkElementFactory(typeof(RowDefinition));
-                col.SetValue(RowDefinition.HeightProperty, new GridLength(2.0));
-                border.AppendChild(col);
+                // The header's rows are added to the Grid when it is loaded.
+                border.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(AddHeaderRows));
                 
                 // The canvas is given no row. Its drawings are not clipped, so they still cover
                 // the whole header.
@@ -480,6 +469,15 @@ namespace Quaneno.QSpeech.Gui
             }
         }
 
+        private static void AddHeaderRows(object sender, RoutedEventArgs e)
+        {
+            Grid grid = sender as Grid;
+            if (grid == null || grid.RowDefinitions.Count > 0) { return; }
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2.0) });
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1.0, GridUnitType.Star) });
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2.0) });
+        }
+
         protected FrameworkElementFactory ContentPresenterFrameworkElementFactory
         {
             get
@@ -517,7 +515,7 @@ namespace Quaneno.QSpeech.Gui
                 var valueHeight = (double)values[1];
                 if (formatStr == null) { return DefaultValue; }
 
-                return Geometry.Parse(string.Format(formatStr, valueWidth, valueHeight));
+                return Geometry.Parse(string.Format(System.Globalization.CultureInfo.InvariantCulture, formatStr, valueWidth, valueHeight));
             }
         }
     }
