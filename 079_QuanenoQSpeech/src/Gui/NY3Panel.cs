@@ -18,12 +18,15 @@ namespace Quaneno.QSpeech.Gui
         private void ComboBoxSelectorOnSelectionChanged(ComboBox sender)
         {
             ObservableDictionary<int, string> sList = (ObservableDictionary<int, string>) sender.ItemsSource;
-            // Empty text, or text whose number is already a key, is left as it is.
-            if (String.IsNullOrEmpty(sender.Text)||sList.ContainsKey(Convert.ToInt32(sender.Text)))
+            // Empty or non-numeric text, or text whose number is already a key, is left as it is.
+            int n;
+            if (String.IsNullOrEmpty(sender.Text)||!int.TryParse(sender.Text, out n)||sList.ContainsKey(n))
                 return;
             // Appending 1 keeps Max from failing on an empty list. For example, keys {3, 7} give
             // 7, and no keys give 1.
             int c = ((ObservableDictionary<int, string>)sender.ItemsSource).Select(item => item.Key).Concat(new [] {1}).Max();
+            if (!sList.ContainsKey(c))
+                return;
             sender.Text = ((ObservableDictionary<int, string>) sender.ItemsSource)[c];
         }
     }
