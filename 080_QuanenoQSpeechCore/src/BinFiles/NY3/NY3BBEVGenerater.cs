@@ -343,7 +343,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 					index = this.GenerateVoiceStep(data, index, project.Sentences.Items[StepTableType.IO1].SentenceCollection[0], !isIO2);
 					if (isIO2 == true)
 					{
-						this.GenerateVoiceStep(data, index, project.Sentences.Items[StepTableType.IO1].SentenceCollection[1], true);
+						index = this.GenerateVoiceStep(data, index, project.Sentences.Items[StepTableType.IO1].SentenceCollection[1], true);
 					}
 				}
 
