@@ -429,9 +429,9 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 							result += STEP_LENGTH;
 						}
 
-						// A step whose section is a voice that also has mute is counted twice
-						// here, while GenerateStep writes only one 8-byte step for it.
-						if (step.Section.Value.Mute.Value > 0) {
+						// Every other step is counted once too, as GenerateStep writes one
+						// 8-byte step for each.
+						else {
 							result += STEP_LENGTH;
 						}
 					}
@@ -825,9 +825,9 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3 {
 
 				alignmentStart = resultList.Count - alignmentStart;
 
-				// Steps whose Section.Value is null are not skipped here, although
+				// Steps whose Section.Value is null are skipped here, as
 				// CaculateStepSize skips them.
-				foreach (NY3Step step in sentence.Where(step => step.Section != null)) {
+				foreach (NY3Step step in sentence.Where(step => step.Section.Value != null)) {
 					step.Address = (ADDRESS_STEP_AND_VOICE_ROM + resultList.Count);
 
 					byte[] singleResult = new byte[0x08];
