@@ -450,7 +450,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             //構音停止
             stepData.AddRange(GenerateReserveStep(0xFF));
 
-            foreach (NY3Sentence section in project.Sentences.Items.SelectMany(kvp => kvp.Value.SentenceCollection))
+            foreach (NY3Sentence section in project.Sentences.Items.Where(kvp => kvp.Value.Enabled).SelectMany(kvp => kvp.Value.SentenceCollection))
             {
                 int address = stepData.Count;
                 if (option != null
@@ -472,6 +472,8 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     // The address is taken before the step's bytes are added, so it points at the
                     // first byte written for this step.
                     step.Address = ADDRESS_STEP_AND_VOICE_ROM + stepData.Count;
+                    if (step.Section.Value == null)
+                        continue;
                     if (step.Section.Value.SectionType != default(SectionType))
                     {
                         byte[] voiceStep = GenerateVoiceStep(step);
