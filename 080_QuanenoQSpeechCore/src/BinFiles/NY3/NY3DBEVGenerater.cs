@@ -273,7 +273,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
                 sentenceStepOffset = datas.Count - sentenceStepOffset;
 
-                foreach (var step in sentence.Where(step => step.Section != null))
+                foreach (var step in sentence.Where(step => step.Section?.Value != null))
                 {
                     // The address is absolute: the base of the step ROM, plus the caller's running
                     // offset, plus this sentence's bytes so far. Steps without a section get no
