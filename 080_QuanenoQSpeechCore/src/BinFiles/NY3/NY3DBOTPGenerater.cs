@@ -550,7 +550,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     data.AddRange(GenerateVirtualMuteSection(false));
                 }
                 var e = data.Count - originData;
-                foreach (var step in sentence.Where(step => step.Section != null))
+                foreach (var step in sentence.Where(step => step.Section?.Value != null))
                 {
                     step.Address = ADDRESS_STEP_AND_VOICE_ROM + offset + data.Count;
 
