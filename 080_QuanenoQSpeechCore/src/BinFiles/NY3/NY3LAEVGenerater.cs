@@ -360,7 +360,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 // signals is chosen.
                 int outputQio = GetStepOutput_QIO(step.OutputSignal[PinType.QIO_PIN8].Value);
                 outputQio += GetStepOutput_QIO(step.OutputSignal[PinType.QIO_PIN9].Value) << 1;
-                outputQio += GetStepOutput_QIO(step.OutputSignal[PinType.IO_PIN3].Value) << 2;
+                outputQio += GetStepOutput_QIO(step.OutputSignal[PinType.QIO_PIN7].Value) << 2;
                 data[offset++] = (byte)(outputQio);
 
                 // Bit order here is PIN8, PIN9, PIN3, PIN4, PIN7, which differs from the QIO byte
