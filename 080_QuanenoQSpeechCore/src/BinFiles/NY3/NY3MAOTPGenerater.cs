@@ -271,7 +271,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     stepStart = results.Count;
                 }
                 // Steps with no section produce no bytes and keep their old address.
-                foreach (var step in sentence.Where(step => step.Section != null))
+                foreach (var step in sentence.Where(step => step.Section != null && step.Section.Value != null))
                 {
                     // Address = start of step ROM + bytes before this sentence + bytes already
                     // emitted in it, including any leading mute.
