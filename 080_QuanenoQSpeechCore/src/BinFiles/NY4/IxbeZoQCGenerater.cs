@@ -930,7 +930,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
             // Exactly one code per requested pin, in the order of pinTypes. This keeps the four
             // values on each M_STC_Output line matched to bits 0 to 3 of the port.
             foreach (var pin in pinTypes)
-                if (!outputSignals.ContainsKey(pin))
+                if (!outputSignals.ContainsKey(pin) || !outputSignals[pin].Enabled)
                     result.Add("0");
                 else if (collection.ContainsKey(outputSignals[pin].Value))
                     result.Add(collection[outputSignals[pin].Value]);
