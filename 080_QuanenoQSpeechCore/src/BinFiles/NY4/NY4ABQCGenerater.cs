@@ -1074,7 +1074,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 
 				// AppendLine here puts the OKY2 label on a new line after the OKY1 entry in the
 				// same block.
-				table1.AppendLine("Play_OKY2_1st: ");
+				table1.AppendLine().Append("Play_OKY2_1st: ");
 
 				if (option.TableRandom.Value == SwitchType.OFF || Mode1_OKY2_Pin.InputOption.TriggerFunction.Value == PinTriggerFunciton.RANDOM)
 				{
@@ -1093,13 +1093,13 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 				if (option.ModeSwitch.Value == SwitchType.OFF)
 				{
 					// 第2線路
-					table2.AppendLine("Play_OKY2_2nd: ");
+					table2.AppendLine().Append("Play_OKY2_2nd: ");
 					if (option.TableRandom.Value == SwitchType.OFF || Mode1_OKY2_Pin.InputOption_2nd.TriggerFunction.Value == PinTriggerFunciton.RANDOM)
 					{
 						table2.Append("Mod_OKY2_2nd, ");
 					}
 
-					table2.Append("Switch(OKY2_INDEX) = [" + GetOKY_Sentence(Mode1_OKY2_Pin.Range, "Mode2", "OKY2") + "], OKY2_INDEX = 0,");
+					table2.Append("Switch(OKY2_INDEX) = [" + GetOKY_Sentence(Mode1_OKY2_Pin.Range_2nd, "Mode2", "OKY2") + "], OKY2_INDEX = 0,");
 
 					if (Mode1_OKY2_Pin.InputOption_2nd.LoopEnd.Value == SwitchType.OFF)
 					{
