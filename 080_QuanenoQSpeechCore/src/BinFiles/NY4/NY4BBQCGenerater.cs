@@ -924,9 +924,12 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 					OKY2 = null;
 				}
 
-				// AppendLine here puts the OKY2 label on a new line after the OKY1 text, and it
-				// also breaks the line after the label itself.
-				oky1.AppendLine("Play_OKY2_1st: ");
+				// A line break puts the OKY2 label on a new line after any OKY1 text.
+				if (oky1.Length > 0)
+				{
+					oky1.AppendLine();
+				}
+				oky1.Append("Play_OKY2_1st: ");
 				if (option.TableRandom.Value == SwitchType.On || OKY2.InputOption.TriggerFunction.Value == PinTriggerFunciton.RANDOM)
 				{
 					oky1.Append("Mod_OKY2_1st, ");
@@ -940,12 +943,16 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 
 				if (option.ModeSwitch.Value == SwitchType.On)
 				{
-					oky2.AppendLine("Play_OKY2_2nd: ");
+					if (oky2.Length > 0)
+					{
+						oky2.AppendLine();
+					}
+					oky2.Append("Play_OKY2_2nd: ");
 					if (option.TableRandom.Value == SwitchType.On || OKY2.InputOption_2nd.TriggerFunction.Value == PinTriggerFunciton.RANDOM)
 					{
 						oky2.Append("Mod_OKY2_2nd, ");
 					}
-					oky2.Append("Switch(OKY2_INDEX) = [" + this.GetOKY_Sentence(OKY2.Range, "Mode2", "OKY2") + "], OKY2_INDEX = 0,");
+					oky2.Append("Switch(OKY2_INDEX) = [" + this.GetOKY_Sentence(OKY2.Range_2nd, "Mode2", "OKY2") + "], OKY2_INDEX = 0,");
 					if (OKY2.InputOption_2nd.LoopEnd.Value == SwitchType.On)
 					{
 						oky2.Append($" OKY2_INDEX!=Mode2_OKY2_Range?Play_OKY2_2nd, Key{this.Collection_Pin3[OKY2.PinType]}_2_2nd,");
@@ -1393,7 +1400,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		{
 			Int32 pinIndex = this.Collection_Pin3[pin.PinType];
 			NY4PinInputOption inputOption = type == ModeSwitchType.Mode1 ? pin.InputOption : pin.InputOption_2nd;
-			String oky = pin.Range.SentenceType.Value == StepTableType.OKY2 ? "OKY2" : "OKY1";
+			String oky = (type == ModeSwitchType.Mode1 ? pin.Range : pin.Range_2nd).SentenceType.Value == StepTableType.OKY2 ? "OKY2" : "OKY1";
 			Int32 range = type == ModeSwitchType.Mode1 ? pin.Range.Value + 1 : pin.Range_2nd.Value + 1;
 			StringBuilder builder = new StringBuilder();
 			builder.Append($"{this.ModeString2[(Int32)type]}_TR{pinIndex}_End: ");
