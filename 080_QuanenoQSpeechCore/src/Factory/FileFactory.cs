@@ -40,7 +40,7 @@ namespace Quaneno.QSpeech.Core.Factory
         internal static string CalculateMD5Crypto(string filePath)
         {
             // FileMode.Open throws if the file is missing.
-            using (FileStream stream = new FileStream(filePath, FileMode.Open))
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 // Returns the hash as 32 uppercase hex digits with the dashes removed.
                 return BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(stream)).Replace("-", string.Empty);
