@@ -175,7 +175,7 @@ namespace Quaneno.QSpeech.Core
                 stringBuilder.Append("POP:");
                 // The POP sentence value is used directly as the index into the user sentence
                 // collection.
-                foreach (var step in project.Sentences[StepTableType.User].SentenceCollection[project.Sentences.POPSentence.Value])
+                foreach (var step in project.Sentences[StepTableType.User].SentenceCollection[project.Sentences.POPSentence.Value].Where(step => step.Section.Value != null))
                 {
                     stringBuilder.AppendLine();
                     stringBuilder.Append(this.GetStep(step, OptionFactory.GetPins<NY3Pin>(project.Pins), project.VoiceSection));
