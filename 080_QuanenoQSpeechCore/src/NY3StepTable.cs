@@ -195,17 +195,17 @@ namespace Quaneno.QSpeech.Core
                     SentenceCollection.Add(new NY3Sentence(Series,SentenceCollection));
                 }
                 // When the source sentence becomes empty it is removed, and every later sentence
-                // shifts down by one. A target index above the source then refers to a different
-                // sentence than the one the caller meant.
+                // shifts down by one, so the target sentence is taken before the removal.
+                var lTarget = SentenceCollection[sentenceIndex];
                 SentenceCollection[step.SentenceNO].Remove(step);
                 if (SentenceCollection[step.SentenceNO].Count == 0)
                 {
                     SentenceCollection.RemoveAt(step.SentenceNO);
                 }
-                SentenceCollection[sentenceIndex].Insert(index, step);
+                lTarget.Insert(index, step);
                 // The step's Sentence property is updated last, so SentenceNO reflects the new
                 // grouping.
-                step.Sentence = SentenceCollection[sentenceIndex];
+                step.Sentence = lTarget;
                 Rule.GetOnValueChangeRule(OptionType).Excuse();
                 OnPropertyChanged(new PropertyChangedEventArgs("SentenceCount"));
                 OnSentenNOChanged();
