@@ -278,7 +278,8 @@ namespace Quaneno.QSpeech.Core.Project
 
                 // A missing or empty age entry converts to 0. A negative age is clamped to 0
                 // before it is turned into a time.
-                var age = Convert.ToInt32(GetValue("Voice Section", string.Format("VRow{0}iAgeStamp", i)));
+                var ageString = GetValue("Voice Section", string.Format("VRow{0}iAgeStamp", i));
+                var age = string.IsNullOrEmpty(ageString) ? 0 : Convert.ToInt32(ageString);
                 if (age < 0)
                     age = 0;
                 QSpeechProject.VoiceSection[i - 1].LastWriteTime = FileFactory.FileAgeToDateTime(age);
