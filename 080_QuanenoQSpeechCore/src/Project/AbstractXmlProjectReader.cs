@@ -712,8 +712,8 @@ namespace Quaneno.QSpeech.Core.Project
                 _basePath = XmlDoc.GetValue("Information", "ProjectDir");
             }
 
-            // This flag is never reset inside the loop. Once one sound file fails
-            // VerifyFileSupport, every later node is also marked pathError="True".
+            // This flag is reset for each node, so only a node whose sound file fails
+            // VerifyFileSupport is marked pathError="True".
             bool exisFalseOnce = false;
             XmlNodeList nodeList = XmlDoc.GetXmlElement(XmlDoc.XmlDocument.DocumentElement, "Section", "Voice").SelectNodes("Node");
             if (nodeList == null || nodeList.Count == 0)
@@ -726,6 +726,7 @@ namespace Quaneno.QSpeech.Core.Project
             for (int secNo = 0; secNo < nodeList.Count; secNo++)
             {
                 bool relativeFlag = false;
+                exisFalseOnce = false;
                 XmlElement node = (XmlElement)nodeList[secNo];
 
                 //パス
@@ -736,7 +737,7 @@ namespace Quaneno.QSpeech.Core.Project
                 }
 
                 //ミュート
-                nodelist = node.SelectNodes("@Mute");
+                nodelist = node.SelectNodes($"@{"Mute".ToLower()}");
                 if (string.IsNullOrEmpty(nodelist?[0].Value))
                 {
                     return false;
