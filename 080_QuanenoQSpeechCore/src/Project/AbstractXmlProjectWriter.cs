@@ -127,12 +127,13 @@ namespace Quaneno.QSpeech.Core.Project
             catch
             {
                 // When releaseStream is set the stream is closed here and again in finally, and
-                // the exception is swallowed. When it is false the caller keeps the stream and
-                // gets no sign of the failure.
+                // the exception is rethrown, so Writer(path) deletes the truncated file. When it
+                // is false the caller keeps the stream and judges the write by its length.
                 if (releaseStream)
                 {
                     stream.Close();
                     stream.Dispose();
+                    throw;
                 }
             }
             finally
