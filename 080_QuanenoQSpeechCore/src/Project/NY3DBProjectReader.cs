@@ -265,9 +265,10 @@ namespace Quaneno.QSpeech.Core.Project
 				// are read.
 				for (int i = 1; i < Convert.ToUInt32(count); i++)
 				{
-					// A step is added only while the table has room. The row is still read against
-					// step i - 1 either way.
+					// A step is added only while the table has room. Once it is full, no further
+					// rows are read.
 					if (QSpeechProject.Sentences[StepTableType.PreOKY2].MaxStepCount > s.Count) QSpeechProject.Sentences.AddStep(s.TableType, s.Count == 0 ? 0 : s[s.Count - 1].SentenceNO);
+					else break;
 					int sentenceNo = Convert.ToInt32(GetValue("OKY2Sentence", string.Format("Row{0}Sentence", i))) - 1;
 					int nextSentenceNo = s[i - 1].SentenceNO;
 					if (QSpeechProject.Sentences[StepTableType.PreOKY2].MaxSentenceCount < sentenceNo) continue;
@@ -399,6 +400,7 @@ namespace Quaneno.QSpeech.Core.Project
 				for (int i = 1; i < Convert.ToUInt32(count); i++)
 				{
 					if (QSpeechProject.Sentences_Page2[StepTableType.PreOKY2].MaxStepCount > s.Count) QSpeechProject.Sentences_Page2.AddStep(s.TableType, s.Count == 0 ? 0 : s[s.Count - 1].SentenceNO);
+					else break;
 					int sentenceNo = Convert.ToInt32(GetValue("OKY2Sentence_2nd", string.Format("Row{0}Sentence", i))) - 1;
 					int nextSentenceNo = s[i - 1].SentenceNO;
 					if (QSpeechProject.Sentences_Page2[StepTableType.PreOKY2].MaxSentenceCount < sentenceNo) continue;
