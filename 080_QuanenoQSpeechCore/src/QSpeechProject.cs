@@ -256,7 +256,7 @@ namespace Quaneno.QSpeech.Core
             }
             // A trailing section with no path is left out. For example, 3 sections with the last
             // one empty must match a result of 1 + 2 entries.
-            if (string.IsNullOrEmpty(VoiceSection.Items[VoiceSection.Items.Count - 1].Path.Value))
+            if (VoiceSection.Items.Count > 0 && string.IsNullOrEmpty(VoiceSection.Items[VoiceSection.Items.Count - 1].Path.Value))
                 samples.RemoveAt(samples.Count - 1);
 
             if (samples.Where(@file => string.IsNullOrEmpty(@file)).Count() > 0 || samples.Count != result.Item2.Count - 1)
