@@ -234,8 +234,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 // file must exist at the path.
                 section.Reload(new FileInfo(section.Path.Value).LastWriteTime);
 
-                // The section's play speed follows the project option, only for NY3 projects.
-                if (project.Option is NY3Option option)
+                // The section's play speed follows the project option, only for NY3 projects and
+                // only when a play-speed change is requested.
+                if (isChangePlaySpeed && project.Option is NY3Option option)
                     section.PlaySpeed.Value = option.PlaySpeed.Value;
             }
 
