@@ -84,8 +84,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             pin.InputOption.TriggerMode.UH.Value = NY3BBRule_Initialize.PIN_UH;
             pin.InputOption.TriggerMode.RI.Value = NY3BBRule_Initialize.PIN_RI;
             pin.InputOption.Debounce.Value = NY3BBRule_Initialize.PIN_DEBOUNCE;
-            // Input type is set to pull-high here instead of the PIN_INPUT_TYPE constant.
-            pin.InputOption.InputType.Value = BinOptions.PinInputType.PULL_HIGH;
+            // Input type is set from the PIN_INPUT_TYPE constant.
+            pin.InputOption.InputType.Value = NY3BBRule_Initialize.PIN_INPUT_TYPE;
             pin.OutputOption.OutputType.Value = NY3BBRule_Initialize.PIN_OUTPUT_TYPE;
             // Turns off the sentence range on the pin; the sentence change rule keeps its value at
             // the last OKY index.
