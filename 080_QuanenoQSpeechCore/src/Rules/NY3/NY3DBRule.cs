@@ -258,7 +258,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 option.ModeSwitch.Key.List.IoPinSort(OptionFactory.GetList<PinType>(ChipSeries.NY3DB, ItemType.Pins));
                 if (!enabledPinTypes.Contains(type) && option.ModeSwitch.Key.List.ContainsKey(type)) option.ModeSwitch.Key.List.Remove(type);
             }
-            if (!enabledPinTypes.Contains(option.ModeSwitch.Key.Value))
+            if (enabledPinTypes.Count > 0 && !enabledPinTypes.Contains(option.ModeSwitch.Key.Value))
                 option.ModeSwitch.Key.Value = enabledPinTypes[0];
         }
 
