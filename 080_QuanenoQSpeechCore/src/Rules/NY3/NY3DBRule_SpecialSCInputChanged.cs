@@ -26,14 +26,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 NY3DBRule.OPTION_OKY1Sentence(Project);
 
                 // The old pin is handled first, so its IO, trigger and input type are recalculated
-                // without the special SC role; the method returns early if either pin is absent.
-                if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, ExValue, out var pinEx))
-                    return;
-
-                NY3DBRule.PIN_IOModeRule(pinEx, option);
-                NY3DBRule.PIN_TriggerModeRule(pinEx, option);
-                NY3DBRule.PIN_TriggerMode_2ndRule(pinEx, option);
-                NY3DBRule.PIN_InputTypeRule(pinEx, option);
+                // without the special SC role; the method returns early if the new pin is absent.
+                if (OptionFactory.TryGetPin<NY3Pin>(Project.Pins, ExValue, out var pinEx))
+                {
+                    NY3DBRule.PIN_IOModeRule(pinEx, option);
+                    NY3DBRule.PIN_TriggerModeRule(pinEx, option);
+                    NY3DBRule.PIN_TriggerMode_2ndRule(pinEx, option);
+                    NY3DBRule.PIN_InputTypeRule(pinEx, option);
+                }
 
                 if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, Value, out var pin))
                     return;
