@@ -10,14 +10,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         }
 
         /// <summary>
-        /// Only reacts while motor recover is OFF. Both the old and the new input pin are passed
+        /// Only reacts while motor recover is ON. Both the old and the new input pin are passed
         /// through the sensor rule, so the pin that was released is restored as well.
         /// </summary>
         public override void Excuse()
         {
             var option = (NY3Option)Project.Option;
 
-            if (option.MotorRecover.Value == SwitchType.OFF)
+            if (option.MotorRecover.Value == SwitchType.ON)
             {
                 NY3PDRule.OPTION_MotorRecover_SensorInputRule(Project, ExValue);
                 NY3PDRule.OPTION_MotorRecover_SensorInputRule(Project, Value);
