@@ -726,6 +726,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
                 if (_options.Contains(option.VolumeSelect.Key.Value))
                     _options.Remove(option.VolumeSelect.Key.Value);
             }
+            ClearMatrixCombinationPins(option, _options);
 
             if (option.MotorRecover1.Enabled) {
                 foreach (var pin in defaultPins) {
