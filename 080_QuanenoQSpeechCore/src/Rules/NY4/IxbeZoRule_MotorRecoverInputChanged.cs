@@ -85,29 +85,28 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 return;
             // 変更前
             NY4Pin pin1;
-            // If the old pin is not found, the new pin is also skipped, since the method returns
-            // here.
-            if (!OptionFactory.TryGetPin<NY4Pin>(
+            // If the old pin is not found, only the old-pin rules are skipped.
+            if (OptionFactory.TryGetPin<NY4Pin>(
                 this.Project.Pins,
                 this.ExValue,
                 out pin1))
-                return;
+            {
+                IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, pin1, option, null);
 
-            IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, pin1, option, null);
-
-            IxbeZoRule.PIN_TriggerModeRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_TriggerMode_2ndRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_DebounceRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_InputTypeRule(pin1, option, this.Project);
-            IxbeZoRule.PIN_ToggleOnOffRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_TriggerFunctionRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_OKYResetOnOffRule(pin1, this.Project);
-            IxbeZoRule.PIN_LevelSequentialRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_EdgeLoopRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_LoopOnOffRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.PIN_LoopEndRule(this.Project.Chip.Value, pin1, option);
-            IxbeZoRule.SentenceRangeRule(pin1, this.Project, false);
-            IxbeZoRule.OKYStepTableRule(this.Project);
+                IxbeZoRule.PIN_TriggerModeRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_TriggerMode_2ndRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_DebounceRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_InputTypeRule(pin1, option, this.Project);
+                IxbeZoRule.PIN_ToggleOnOffRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_TriggerFunctionRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_OKYResetOnOffRule(pin1, this.Project);
+                IxbeZoRule.PIN_LevelSequentialRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_EdgeLoopRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_LoopOnOffRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.PIN_LoopEndRule(this.Project.Chip.Value, pin1, option);
+                IxbeZoRule.SentenceRangeRule(pin1, this.Project, false);
+                IxbeZoRule.OKYStepTableRule(this.Project);
+            }
 
             // 変更後
             NY4Pin pin2;
