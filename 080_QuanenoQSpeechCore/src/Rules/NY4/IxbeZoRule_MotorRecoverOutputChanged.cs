@@ -83,14 +83,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             NY4Pin pin;
             // The old output pin gets only mode and output type checks; its ranges are not
             // rebuilt.
-            if (!OptionFactory.TryGetPin<NY4Pin>(
+            if (OptionFactory.TryGetPin<NY4Pin>(
                 this.Project.Pins,
                 this.ExValue,
                 out pin))
-                return;
-
-            IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, pin, option, null);
-            IxbeZoRule.PIN_OutputTypeRule(pin, this.Project);
+            {
+                IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, pin, option, null);
+                IxbeZoRule.PIN_OutputTypeRule(pin, this.Project);
+            }
 
             // 変更後
             if (!OptionFactory.TryGetPin<NY4Pin>(
