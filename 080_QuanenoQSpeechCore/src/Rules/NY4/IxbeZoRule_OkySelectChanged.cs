@@ -67,9 +67,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             var tabletype = StepTableType.OKY1;
 
             NY4Pin pin;
-            // The key 1 pin is looked up even when key 2 changed; if it is missing, the rule stops
-            // before key 2's pin is checked.
-            if (!OptionFactory.TryGetPin<NY4Pin>(this.Project.Pins, option.Oky1Select.Key.Value, out pin))
+            // The pin of the key that changed is looked up; if it is missing, the rule stops.
+            if (!OptionFactory.TryGetPin<NY4Pin>(this.Project.Pins, option.Oky2Select.Equals(this.Option) ? option.Oky2Select.Key.Value : option.Oky1Select.Key.Value, out pin))
                 return;
 
             if (option.Oky2Select.Equals(this.Option))
