@@ -37,8 +37,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 IxbeZoRule.OPTION_MatrixCombinationRule(Project.Chip.Value, option);
 
                 // The old pin is processed first and releases its Pause/Resume role. If it is not
-                // found, the method returns before the new pin is handled.
-                if (!OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k)) { return; }
+                // found, it is skipped and the new pin is still handled.
+                if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k))
                 {
                     //Pin_IO
                     IxbeZoRule.PIN_IOModeRule(Project.Chip.Value, k, option);
