@@ -113,9 +113,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 //Option_MatrixCombination
                 IxbeZoRule.OPTION_MatrixCombinationRule(Project.Chip.Value, option);
 
-                // The released pin is processed first. If it is not found, the method returns
-                // before the new pin is handled.
-                if (!OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k)) { return; }
+                // The released pin is processed first. If it is not found, only the new pin is
+                // handled.
+                if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k))
                 {
                     //Pin_IO
                     IxbeZoRule.PIN_IOModeRule(Project.Chip.Value, k, option);
