@@ -29,27 +29,27 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             NY4ABRule.OPTION_MatrixCombinationRule(option);
 
             // 取消台前輸入，重置台前
-            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var exPin) == false)
-                return;
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var exPin))
+            {
+                // 重新設定I/O Mode
+                NY4ABRule.PIN_IOModeRule(exPin, option);
 
-            // 重新設定I/O Mode
-            NY4ABRule.PIN_IOModeRule(exPin, option);
+                // 重新設定PIN
+                NY4ABRule.PIN_TriggerModeRule(exPin, option);
+                NY4ABRule.PIN_TriggerMode_2ndRule(exPin, option);
+                NY4ABRule.PIN_DebounceRule(exPin, option);
+                NY4ABRule.PIN_InputTypeRule(exPin, option, Project);
+                NY4ABRule.PIN_ToggleOnOffRule(exPin, option);
+                NY4ABRule.PIN_TriggerFunctionRule(exPin, option);
+                NY4ABRule.PIN_OKYResetOnOffRule(exPin, Project);
+                NY4ABRule.PIN_LevelSequentialRule(exPin, option);
+                NY4ABRule.PIN_EdgeLoopRule(exPin, option);
+                NY4ABRule.PIN_LoopOnOffRule(exPin, option);
+                NY4ABRule.PIN_LoopEndRule(exPin, option);
 
-            // 重新設定PIN
-            NY4ABRule.PIN_TriggerModeRule(exPin, option);
-            NY4ABRule.PIN_TriggerMode_2ndRule(exPin, option);
-            NY4ABRule.PIN_DebounceRule(exPin, option);
-            NY4ABRule.PIN_InputTypeRule(exPin, option, Project);
-            NY4ABRule.PIN_ToggleOnOffRule(exPin, option);
-            NY4ABRule.PIN_TriggerFunctionRule(exPin, option);
-            NY4ABRule.PIN_OKYResetOnOffRule(exPin, Project);
-            NY4ABRule.PIN_LevelSequentialRule(exPin, option);
-            NY4ABRule.PIN_EdgeLoopRule(exPin, option);
-            NY4ABRule.PIN_LoopOnOffRule(exPin, option);
-            NY4ABRule.PIN_LoopEndRule(exPin, option);
-
-            //   語音Range
-            NY4ABRule.SentenceRangeRule(exPin, Project, false);
+                //   語音Range
+                NY4ABRule.SentenceRangeRule(exPin, Project, false);
+            }
 
             // 開啟台前輸入，檢查是否為TogglePlay
             if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Value, out var newPin) == false)
