@@ -36,7 +36,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             // 重設定開啟的輸入
             NY4ABRule.OPTION_TableRandomRule(option);
 
-            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, option.Oky1Select.Key.Value, out var pin1) == false)
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, option.Oky1Select.Key.Value, out var pin1) == false
+                && option.Oky2Select.Equals(Option) == false)
                 return;
             if (option.Oky2Select.Equals(Option) == true)
             {
