@@ -35,24 +35,25 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         private void ChangedAction(NY4Option option)
         {
             // 重設定舊Pin
-            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var oldPin) == false)
-                return;
-            NY4ABRule.PIN_IOModeRule(oldPin, option);
-            NY4ABRule.PIN_TriggerModeRule(oldPin, option);
-            NY4ABRule.PIN_TriggerMode_2ndRule(oldPin, option);
-            NY4ABRule.PIN_ToggleOnOffRule(oldPin, option);
-            NY4ABRule.PIN_TriggerFunctionRule(oldPin, option);
-            NY4ABRule.PIN_OKYResetOnOffRule(oldPin, Project);
-            NY4ABRule.PIN_LevelSequentialRule(oldPin, option);
-            NY4ABRule.PIN_EdgeLoopRule(oldPin, option);
-            NY4ABRule.PIN_LoopOnOffRule(oldPin, option);
-            NY4ABRule.PIN_LoopEndRule(oldPin, option);
-            NY4ABRule.PIN_InputTypeRule(oldPin, option, Project);
-            NY4ABRule.PIN_OutputTypeRule(oldPin, Project);
-            NY4ABRule.PIN_DebounceRule(oldPin, option);
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var oldPin) == true)
+            {
+                NY4ABRule.PIN_IOModeRule(oldPin, option);
+                NY4ABRule.PIN_TriggerModeRule(oldPin, option);
+                NY4ABRule.PIN_TriggerMode_2ndRule(oldPin, option);
+                NY4ABRule.PIN_ToggleOnOffRule(oldPin, option);
+                NY4ABRule.PIN_TriggerFunctionRule(oldPin, option);
+                NY4ABRule.PIN_OKYResetOnOffRule(oldPin, Project);
+                NY4ABRule.PIN_LevelSequentialRule(oldPin, option);
+                NY4ABRule.PIN_EdgeLoopRule(oldPin, option);
+                NY4ABRule.PIN_LoopOnOffRule(oldPin, option);
+                NY4ABRule.PIN_LoopEndRule(oldPin, option);
+                NY4ABRule.PIN_InputTypeRule(oldPin, option, Project);
+                NY4ABRule.PIN_OutputTypeRule(oldPin, Project);
+                NY4ABRule.PIN_DebounceRule(oldPin, option);
 
-            //   語音Range
-            NY4ABRule.SentenceRangeRule(oldPin, Project, Project.RuleEnable);
+                //   語音Range
+                NY4ABRule.SentenceRangeRule(oldPin, Project, Project.RuleEnable);
+            }
 
 
             // 重設定新Pin
