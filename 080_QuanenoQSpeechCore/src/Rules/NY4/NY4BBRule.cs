@@ -431,6 +431,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             if (option.Reset.Value == SwitchType.Off) {
                 if (inputPins.Contains(RESET_PIN)) inputPins.Remove(RESET_PIN);
             }
+            ClearMatrixCombinationPins(option, inputPins);
             if (option.MotorRecover1.Enabled) {
                 foreach (var pinType in array) {
                     if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.MotorRecover1.OutputPin.Value)) {
