@@ -59,12 +59,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
                 // 有可能切出来的口子为 IO Pin
                 if (!OptionFactory.TryGetPin(Project.Pins, Value, out pin)) return;
-                // The new pin's IO mode rule runs before the input check, so the check sees the
-                // mode this rule sets.
+                // The new pin's IO mode rule runs first, then the pin is forced to input before
+                // the input check.
                 NY4BBRule.PIN_IOModeRule(pin, option);
+                pin.IO.Value = PinIoModeType.Input;
 
-                // The input rules run only if the pin is already input before the line below
-                // forces it, so a pin that was output skips them.
+                // The pin is already input here, so the input rules run even for a pin that was
+                // output.
                 if (pin.IO.Value == PinIoModeType.Input)
                 {
                     NY4BBRule.PIN_TriggerModeRule(pin, option);
