@@ -18,8 +18,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 		public override void Excuse()
 		{
 			NY4Option option = (NY4Option)Project.Option;
-			// When pause/resume is ON, nothing is re-checked here.
-			if (option.PauseResume.Value == SwitchType.OFF)
+			// When pause/resume is OFF, nothing is re-checked here.
+			if (option.PauseResume.Value == SwitchType.ON)
 			{
 				// The chip options go first, because the pin rules below read the option state
 				// they settle.
