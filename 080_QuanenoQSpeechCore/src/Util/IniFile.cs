@@ -236,7 +236,7 @@ namespace Quaneno.QSpeech.Core.Util
 							// The returned count leaves out the final NUL. Dropping one more byte
 							// stops Split from yielding a trailing empty name. Example: "A\0B\0\0"
 							// returns 4; decoding 3 bytes gives "A\0B", which splits into A and B.
-							var dummy = Encoding.UTF8.GetString(buffer, 0, bytesReturned - (bytesReturned > 0 ? 1 : 0));
+							var dummy = Encoding.Default.GetString(buffer, 0, bytesReturned - (bytesReturned > 0 ? 1 : 0));
 							return string.IsNullOrEmpty(dummy) ? new string[0] : dummy.Split('\0');
 						}
 
@@ -280,7 +280,7 @@ namespace Quaneno.QSpeech.Core.Util
 
 						if (bytesReturned < MAX_BUFFER - 2)
 						{
-							var dummy = Encoding.UTF8.GetString(buffer, 0, bytesReturned - (bytesReturned > 0 ? 1 : 0));
+							var dummy = Encoding.Default.GetString(buffer, 0, bytesReturned - (bytesReturned > 0 ? 1 : 0));
 							return string.IsNullOrEmpty(dummy) ? new string[0] : dummy.Split('\0');
 						}
 
