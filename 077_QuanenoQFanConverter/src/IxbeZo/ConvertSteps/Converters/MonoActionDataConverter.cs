@@ -231,14 +231,12 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
                 // action in a sentence takes the full mode word, so the 0x100 end bit appears once
                 // per sentence.
                 int MD_CODE = 5;
+                int maskIndex = 0;
 
                 foreach (SteppingMask mask in shiftingAction.SteppingMasks)
                 {
-                    //set mode if this is the last mask of shifting mode
-                    if (mask == shiftingAction.SteppingMasks[shiftingAction.SteppingMasks.Count - 1] && isLast)
-                    {
-                        MD_CODE = modeWord;
-                    }
+                    //set mode if this is the last mask of shifting mode (by position)
+                    MD_CODE = (maskIndex++ == shiftingAction.SteppingMasks.Count - 1 && isLast) ? modeWord : 5;
 
                     int ledSwitch = this.getActionLedSwitch(model, mask);
 
