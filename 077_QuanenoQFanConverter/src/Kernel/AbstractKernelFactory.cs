@@ -230,10 +230,9 @@ namespace Quaneno.QFan.Converter.Kernel {
                 // 0x100 end flag, except that the last mask of the last action takes the full mode
                 // word.
                 int tmpMode = 5;
+                int maskIndex = 0;
                 foreach (var mask in steppingAction.SteppingMasks) {
-                    if (mask == steppingAction.SteppingMasks[steppingAction.SteppingMasks.Count - 1] && isLast) {
-                        tmpMode = actionModeWord;
-                    }
+                    tmpMode = (maskIndex++ == steppingAction.SteppingMasks.Count - 1 && isLast) ? actionModeWord : 5;
                     int ledSwitch = getActionLedSwitch(model, mask);
                     // In this record only the low nibble of the time high byte is kept. The LED
                     // switch word is written low byte first.
