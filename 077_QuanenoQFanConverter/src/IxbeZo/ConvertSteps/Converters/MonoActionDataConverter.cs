@@ -597,8 +597,8 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
         }
 
         /// <summary>
-        /// The shift count is multiplied by the number of bytes needed to hold one bit per chip
-        /// pin. For example, 12 pins need 2 bytes, so shift 5 gives 10.
+        /// The shift count is multiplied by the bytes of one picture column, one bit per chip pin
+        /// but one. For example, 12 pins need 2 bytes, so shift 5 gives 10.
         /// </summary>
         private int getActionParam2(QFanModel model, Action action, int CountShift)
         {
@@ -606,7 +606,7 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps.Converters
 
             if (action is RotationAction || action is FlowingAction)
             {
-                int pinByteCount = (int)Math.Ceiling((double)(model.Chip.Pins.Count / 8D));
+                int pinByteCount = (int)Math.Ceiling((double)((model.Chip.Pins.Count - 1) / 8D));
                 result = CountShift * pinByteCount;
             }
             else
