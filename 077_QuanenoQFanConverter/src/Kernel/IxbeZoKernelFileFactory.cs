@@ -557,8 +557,8 @@ namespace Quaneno.QFan.Converter.Kernel
                 sb.AppendLine("PICTURE_0:");
                 int[] p = convertPictureWords(model, new MonoPicture(model));
                 int counter = 16;
-                // Data is written as 16 words per dw line. The last line is partial, but it still
-                // ends with a ", " separator before the newline when it stops early.
+                // Data is written as 16 words per dw line. The last line is partial and ends at
+                // its last value.
                 int times = (p.Length / counter);
                 if (p.Length % counter > 0)
                 {
@@ -577,7 +577,7 @@ namespace Quaneno.QFan.Converter.Kernel
                         }
 
                         sb.Append("0x" + p[index].ToString("X"));
-                        if (j < counter - 1)
+                        if (j < counter - 1 && index < p.Length - 1)
                         {
                             sb.Append(", ");
                         }
@@ -611,7 +611,7 @@ namespace Quaneno.QFan.Converter.Kernel
                         }
 
                         sb.Append("0x" + p[index].ToString("X"));
-                        if (j < counter - 1)
+                        if (j < counter - 1 && index < p.Length - 1)
                         {
                             sb.Append(", ");
                         }
