@@ -63,7 +63,12 @@ namespace Quaneno.QFan.Converter.IxbeZo.ConvertSteps
             // With CancellationToken.None the wait is never cancelled. A fault in the task
             // surfaces as an exception and the tool process is killed.
             CancellationToken source = CancellationToken.None;
-            ToolInfoManager.TryGetInfo(ToolId.NYASM, out nyasmInfo);
+            if (!ToolInfoManager.TryGetInfo(ToolId.NYASM, out nyasmInfo))
+            {
+                result.Message = "Generate .bin file error!";
+                result.Ok = false;
+                return false;
+            }
             Task task = new Task(() =>
             {
                 nyasmInfo.Invoke(nyasmConfig);
