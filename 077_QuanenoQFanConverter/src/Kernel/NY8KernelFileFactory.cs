@@ -174,8 +174,11 @@ namespace Quaneno.QFan.Converter.Kernel
             sb.AppendLine();
             int step = 1;
             int remaining = model.ActionTable.Count;
+            int sentenceNo = 0;
             foreach (var sentence in model.ActionTable)
             {
+                // A looping sentence jumps back to its own first row.
+                sb.AppendLine(string.Format("Action_Table_S{0}:", ++sentenceNo));
                 foreach (var action in sentence)
                 {
                     sb.AppendLine(string.Format("Action_Table_Step{0}:", step++));
@@ -191,7 +194,7 @@ namespace Quaneno.QFan.Converter.Kernel
                 }
                 if (sentence.Loop)
                 {
-                    sb.AppendLine("dw ((Mid(Action_Table)<<8)+Low(Action_Table))");
+                    sb.AppendLine(string.Format("dw ((Mid(Action_Table_S{0})<<8)+Low(Action_Table_S{0}))", sentenceNo));
                 }
                 else
                 {
