@@ -81,6 +81,39 @@ namespace Quaneno.Tests
     }
 
     /// <summary>
+    /// What the converter (077) writes for a chip's kernel from the model the build hands it.
+    /// </summary>
+    public class QFanConverterOutputTests
+    {
+        [Fact]
+        public void Nx1PictureDataCarriesTheLastBitOfEveryLedString()
+        {
+            // Two LED strings as LedStringPinConverter maps them: LED 1 on PA0, LED 2 on PA1.
+            var mapping = new LedStringPinMapping();
+            mapping.Add(PinId.PA0, new[] { 1 });
+            mapping.Add(PinId.PA1, new[] { 2 });
+            var picture = new ColorPicture { Id = 1, Resolution = 128, LedCount = 2 };
+            picture[127, 1] = new ColorPictureDot { B = 255 };
+            var config = new Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Nx1PictureDataConvertConfig(mapping)
+            {
+                Resolution = 128,
+                Direction = RotationDirection.CLOCKWISE,
+                LedValueMapping = new Quaneno.QFan.Converter.Services.impl.NX1NullColorLedMapping(),
+                BrightnessPercent = 100,
+                LEDType = ColorLEDType.R_G_B,
+            };
+
+            byte[] data = new Quaneno.QFan.Converter.NX1.ConvertSteps.Converters.Nx1PictureDataConverter().Convert(picture, config);
+
+            // 128 columns of 24 bits on each string, the strings' bits taken in turn from bit 0 up:
+            // PA1's blue of the last column is bits 1, 3, 5 and 7 of the last two bytes.
+            Assert.Equal(128 * 24 * 2 / 8, data.Length);
+            Assert.Equal(new byte[] { 0, 0xAA, 0xAA }, data.Skip(data.Length - 3));
+            Assert.All(data.Take(data.Length - 2), b => Assert.Equal(0, b));
+        }
+    }
+
+    /// <summary>
     /// Jobs of Q-Fan's window that run without WPF: New's chip, the History list, and the menu's
     /// Recent Files, Language and Engineer Mode items through the menu view model the window binds.
     /// </summary>
