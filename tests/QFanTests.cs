@@ -111,6 +111,39 @@ namespace Quaneno.Tests
             Assert.Equal(new byte[] { 0, 0xAA, 0xAA }, data.Skip(data.Length - 3));
             Assert.All(data.Take(data.Length - 2), b => Assert.Equal(0, b));
         }
+
+        [Fact]
+        public void NY8ActionTableGivesEachSentenceItsOwnLabelsAndLoop()
+        {
+            // An NY8A054E project (QFanConverter's own NY8 converter) of two sentences, the second
+            // one looping.
+            var chip = MaskRomManager.GetBody(MaskRomId.NY8A054E) as IMicronMaskRom;
+            var model = new QFanModel { ClientName = "ACME", Chip = chip, LedCount = 4, Resolution = 128 };
+            model.ColorScheme = ColorScheme.IXBEZO_MONO;
+            var factory = new ConverterFactory(model);
+            IPicture picture = factory.CreatePicture();
+            picture.Id = 1;
+            model.Pictures.Add(picture);
+            foreach (var durations in new[] { new[] { 1000, 500 }, new[] { 2000, 300 } })
+            {
+                var sentence = new SubActionCollection { Loop = model.ActionTable.Count == 1 };
+                foreach (int duration in durations)
+                {
+                    sentence.Add(factory.CreateStaticAction(picture, duration));
+                }
+                model.ActionTable.Add(sentence);
+            }
+
+            string asm = new Quaneno.QFan.Converter.NY8.ConvertSteps.Converters.NY8ActionConverter().Convert(model);
+
+            // The assembler refuses a label defined twice.
+            var labels = Regex.Matches(asm, @"^(\w+):", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(labels.Distinct(), labels);
+            // The second sentence loops back to its own first step (2000 ms, 20 ticks of 100 ms).
+            string target = Regex.Match(asm, @"DW\t\(\(Mid\((\w+)\)").Groups[1].Value;
+            string loopStart = asm.Substring(asm.IndexOf(target + ":", StringComparison.Ordinal));
+            Assert.Equal("0x0014", Regex.Match(loopStart, @"DW\t0x\w+, (0x\w+)").Groups[1].Value);
+        }
     }
 
     /// <summary>
