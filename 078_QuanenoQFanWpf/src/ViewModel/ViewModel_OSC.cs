@@ -22,8 +22,11 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             service.OnLoad += (DataItem obj) =>
             {
                 this.Current = obj;
+                // The stored frequency is read before Family is set, since raising Value re-runs
+                // the getter, which replaces a frequency the new list does not hold.
+                var osc = obj.OSC;
                 this.Family = obj.Chip.Family;
-                this.Value = obj.OSC;
+                this.Value = osc;
                 this.NX12M = obj.Chip.MIC;
                 this.LvrVoltage = obj.LvrVoltage;
             };
