@@ -83,9 +83,10 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     clientName = value;
                     RaisePropertyChanged("ClientName");
-                    // Current is null until the first load, so setting this before then throws;
-                    // the same goes for PowerOnDelay and ImageType.
-                    Current.ClientName = value;
+                    // Current is null until the first load, so this, PowerOnDelay and ImageType
+                    // are only written to it once a project is loaded.
+                    if (Current != null)
+                        Current.ClientName = value;
                 }
             }
         }
@@ -123,7 +124,8 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     powerOnDelay = value;
                     RaisePropertyChanged("PowerOnDelay");
-                    Current.PowerOnDelay = value;
+                    if (Current != null)
+                        Current.PowerOnDelay = value;
                 }
             }
         }
@@ -139,7 +141,8 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     _ImageType = value;
                     RaisePropertyChanged("ImageType");
-                    Current.ImageType = value;
+                    if (Current != null)
+                        Current.ImageType = value;
                 }
             }
         }
