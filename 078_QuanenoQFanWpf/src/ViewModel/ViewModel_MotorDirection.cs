@@ -49,9 +49,10 @@ namespace Quaneno.QFan.Wpf.ViewModel
                 {
                     motorDirection = value;
                     RaisePropertyChanged("MotorDirection");
-                    // Current is set only by OnLoad, so changing the direction before any project
-                    // is loaded makes this line dereference null.
-                    Current.MotorDirection = value;
+                    // Current is set only by OnLoad, so before any project is loaded the
+                    // direction is only shown.
+                    if (Current != null)
+                        Current.MotorDirection = value;
                 }
             }
         }
