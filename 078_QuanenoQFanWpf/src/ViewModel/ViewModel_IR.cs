@@ -120,7 +120,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this._RX_Enabled != value) {
                     this._RX_Enabled = value;
                     this.RaisePropertyChanged("RX_Enabled");
-                    this.Current.RX_Enabled = value;
+                    if (this.Current != null) {
+                        this.Current.RX_Enabled = value;
+                    }
                 }
             }
         }
@@ -134,7 +136,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this._Bit != value) {
                     this._Bit = value;
                     this.RaisePropertyChanged("Bit");
-                    this.Current.RX_Bit = value;
+                    if (this.Current != null) {
+                        this.Current.RX_Bit = value;
+                    }
 
                     // The CRC is read before the list is swapped so that a choice valid in both
                     // lists survives. For example, BIT4 stays when moving from BIT12 to BIT4,
@@ -173,7 +177,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this._CRC != value && this.CRC_List.Contains(value)) {
                     this._CRC = value;
                     this.RaisePropertyChanged("CRC");
-                    this.Current.CRC = value;
+                    if (this.Current != null) {
+                        this.Current.CRC = value;
+                    }
                 }
             }
         }
