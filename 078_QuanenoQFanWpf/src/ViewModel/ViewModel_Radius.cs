@@ -45,7 +45,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this.inside != value) {
                     this.inside = value;
                     this.RaisePropertyChanged("Inside");
-                    this.Service.Inside = value;
+                    if (this.Service != null) {
+                        this.Service.Inside = value;
+                    }
                 }
             }
         }
@@ -60,7 +62,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this.ledLength != value) {
                     this.ledLength = value;
                     this.RaisePropertyChanged("LED_Width");
-                    this.Service.LED_Width = value;
+                    if (this.Service != null) {
+                        this.Service.LED_Width = value;
+                    }
                 }
             }
         }
@@ -78,7 +82,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
                 if (this._LedGap != value) {
                     this._LedGap = value;
                     this.RaisePropertyChanged("LED_Gap");
-                    this.Service.LED_Gap = value;
+                    if (this.Service != null) {
+                        this.Service.LED_Gap = value;
+                    }
                 }
             }
         }
