@@ -73,7 +73,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             set {
                 if (this._Mode != value) {
                     this._Mode = value;
-                    this.Current.Mode = this._Mode;
+                    if (this.Current != null) {
+                        this.Current.Mode = this._Mode;
+                    }
                     this.RaisePropertyChanged("Mode");
                     this.RaiseVisible();
                 }
