@@ -70,6 +70,9 @@ namespace Quaneno.QSpeech.Command
                     if (MessageBoxFactory.MessageBoxShow(this.Window, ErrorCode.AskSave, MessageBoxButton.YesNo, this.ViewModel.ProjectStatus.ProjectPath == string.Empty ? this.ViewModel.ProjectStatus.DefaultProjectName : this.ViewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
                     {
                         new SaveCommand(this.ViewModel).Execute(new object[] { this.Window, this.ViewModel.QSpeechProject });
+                        // A save that leaves changes pending keeps the current project open.
+                        if (QSpeechProjectFactory.IsSave(this.ViewModel))
+                            return;
                     }
                 }
 
