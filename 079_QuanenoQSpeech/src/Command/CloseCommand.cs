@@ -51,7 +51,12 @@ namespace Quaneno.QSpeech.Command
                           _viewModel.ProjectStatus.ProjectPath ==  string.Empty
                         ? _viewModel.ProjectStatus.DefaultProjectName
                         : _viewModel.ProjectStatus.ProjectPath) == MessageBoxResult.Yes)
+                    {
                         new SaveCommand(_viewModel).Execute(new object[] {window, _viewModel.QSpeechProject});
+                        // A save that leaves changes pending keeps the project open.
+                        if (QSpeechProjectFactory.IsSave(_viewModel))
+                            return;
+                    }
                 }
 
                 // The last project is recorded before the temporary project is deleted and the
