@@ -191,7 +191,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     offset_Srt = stepData.Count;
                 }
 
-                foreach (NY3Step step in sentence.Where(step => step.Section != null))
+                foreach (NY3Step step in sentence.Where(step => step.Section.Value != null))
                 {
 
                     // The address includes any virtual mute already added to stepData, so every
