@@ -526,7 +526,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                         stepActionCodeSize = data.Count - stepActionCodeSize;
 
                         //section
-                        foreach (var step in sentence.Where(step => step.Section != null))
+                        foreach (var step in sentence.Where(step => step.Section.Value != null))
                         {
                             step.Address = ADDRESS_STEP_AND_VOICE_ROM + data.Count;
                             byte[] item = new byte[STEP_LENGTH * 2];
