@@ -1497,7 +1497,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 			// The table is OKY2 when the range points at OTH1, and OKY1 otherwise.
 			if (OKY == string.Empty)
 			{
-				string mode = pin.Range.SentenceType.Value == StepTableType.OTH1 ? "OKY2" : "OKY1";
+				string mode = (type == ModeSwitchType.Mode1 ? pin.Range : pin.Range_2nd).SentenceType.Value == StepTableType.OTH1 ? "OKY2" : "OKY1";
 				int temp = type == ModeSwitchType.Mode1 ? pin.Range.Value + 1 : pin.Range_2nd.Value + 1;
 				TRnF.Append(string.Format(", {0}_{1}_Sentence{2}", ModeString2[(int)type], mode, temp));
 			}
@@ -1603,7 +1603,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 			var range = type == ModeSwitchType.Mode1 ? pin.Range.Value + 1 : pin.Range_2nd.Value + 1;
 			var inputOption = type == ModeSwitchType.Mode1 ? pin.InputOption : pin.InputOption_2nd;
 
-			string mode = pin.Range.SentenceType.Value == StepTableType.OTH1 ? "OKY2" : "OKY1";
+			string mode = (type == ModeSwitchType.Mode1 ? pin.Range : pin.Range_2nd).SentenceType.Value == StepTableType.OTH1 ? "OKY2" : "OKY1";
 
 			var TRn_End = new StringBuilder();
 			TRn_End.Append(string.Format("{0}_TR{1}_End: ", ModeString2[(int)type], value));
