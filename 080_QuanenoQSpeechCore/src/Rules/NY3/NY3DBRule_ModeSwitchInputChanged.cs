@@ -24,14 +24,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 NY3DBRule.OPTION_ToggleOnOffRule(Project);
 
                 // The previous pin is re-evaluated first, so it loses the mode-switch role before
-                // the new pin takes it; if either pin is absent, the rest is skipped.
-                if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, ExValue, out var pinEx))
-                    return;
-
-                NY3DBRule.PIN_IOModeRule(pinEx, option);
-                NY3DBRule.PIN_TriggerModeRule(pinEx, option);
-                NY3DBRule.PIN_TriggerMode_2ndRule(pinEx, option);
-                NY3DBRule.SENTENCE_PIN_RangeRule(pinEx.PinType, Project);
+                // the new pin takes it; an absent old pin is skipped, an absent new pin ends the rule.
+                if (OptionFactory.TryGetPin<NY3Pin>(Project.Pins, ExValue, out var pinEx))
+                {
+                    NY3DBRule.PIN_IOModeRule(pinEx, option);
+                    NY3DBRule.PIN_TriggerModeRule(pinEx, option);
+                    NY3DBRule.PIN_TriggerMode_2ndRule(pinEx, option);
+                    NY3DBRule.SENTENCE_PIN_RangeRule(pinEx.PinType, Project);
+                }
 
                 if (!OptionFactory.TryGetPin<NY3Pin>(Project.Pins, Value, out var pin))
                     return;
