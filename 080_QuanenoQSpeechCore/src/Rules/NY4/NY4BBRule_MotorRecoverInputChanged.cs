@@ -68,21 +68,22 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
             // ExValue is the old pin, now released, so its full input rule set is recalculated
             // first.
-            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
-
-            NY4BBRule.PIN_IOModeRule(pin, option);
-            NY4BBRule.PIN_TriggerModeRule(pin, option);
-            NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
-            NY4BBRule.PIN_DebounceRule(pin, option);
-            NY4BBRule.PIN_InputTypeRule(pin, option, Project);
-            NY4BBRule.PIN_ToggleOnOffRule(pin, option);
-            NY4BBRule.PIN_TriggerFunctionRule(pin, option);
-            NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
-            NY4BBRule.PIN_LevelSequentialRule(pin, option);
-            NY4BBRule.PIN_EdgeLoopRule(pin, option);
-            NY4BBRule.PIN_LoopOnOffRule(pin, option);
-            NY4BBRule.PIN_LoopEndRule(pin, option);
-            NY4BBRule.SentenceRangeRule(pin, Project);
+            if (OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin))
+            {
+                NY4BBRule.PIN_IOModeRule(pin, option);
+                NY4BBRule.PIN_TriggerModeRule(pin, option);
+                NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
+                NY4BBRule.PIN_DebounceRule(pin, option);
+                NY4BBRule.PIN_InputTypeRule(pin, option, Project);
+                NY4BBRule.PIN_ToggleOnOffRule(pin, option);
+                NY4BBRule.PIN_TriggerFunctionRule(pin, option);
+                NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
+                NY4BBRule.PIN_LevelSequentialRule(pin, option);
+                NY4BBRule.PIN_EdgeLoopRule(pin, option);
+                NY4BBRule.PIN_LoopOnOffRule(pin, option);
+                NY4BBRule.PIN_LoopEndRule(pin, option);
+                NY4BBRule.SentenceRangeRule(pin, Project);
+            }
 
             // Value is the newly chosen pin; if it is not in the pin list, the old pin stays
             // updated and the new one is left alone.
