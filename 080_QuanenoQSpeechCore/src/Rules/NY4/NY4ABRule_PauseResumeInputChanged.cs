@@ -28,25 +28,25 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 NY4ABRule.OPTION_MatrixCombinationRule(option);
 
                 // 取消舊輸入，重置舊輸入
-                if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var pin1) == false)
-                    return;
+                if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var pin1))
+                {
+                    // 重設定PIN
+                    NY4ABRule.PIN_IOModeRule(pin1, option);
+                    NY4ABRule.PIN_TriggerModeRule(pin1, option);
+                    NY4ABRule.PIN_TriggerMode_2ndRule(pin1, option);
+                    NY4ABRule.PIN_DebounceRule(pin1, option);
+                    NY4ABRule.PIN_InputTypeRule(pin1, option, Project);
+                    NY4ABRule.PIN_ToggleOnOffRule(pin1, option);
+                    NY4ABRule.PIN_TriggerFunctionRule(pin1, option);
+                    NY4ABRule.PIN_OKYResetOnOffRule(pin1, Project);
+                    NY4ABRule.PIN_LevelSequentialRule(pin1, option);
+                    NY4ABRule.PIN_EdgeLoopRule(pin1, option);
+                    NY4ABRule.PIN_LoopOnOffRule(pin1, option);
+                    NY4ABRule.PIN_LoopEndRule(pin1, option);
 
-                // 重設定PIN
-                NY4ABRule.PIN_IOModeRule(pin1, option);
-                NY4ABRule.PIN_TriggerModeRule(pin1, option);
-                NY4ABRule.PIN_TriggerMode_2ndRule(pin1, option);
-                NY4ABRule.PIN_DebounceRule(pin1, option);
-                NY4ABRule.PIN_InputTypeRule(pin1, option, Project);
-                NY4ABRule.PIN_ToggleOnOffRule(pin1, option);
-                NY4ABRule.PIN_TriggerFunctionRule(pin1, option);
-                NY4ABRule.PIN_OKYResetOnOffRule(pin1, Project);
-                NY4ABRule.PIN_LevelSequentialRule(pin1, option);
-                NY4ABRule.PIN_EdgeLoopRule(pin1, option);
-                NY4ABRule.PIN_LoopOnOffRule(pin1, option);
-                NY4ABRule.PIN_LoopEndRule(pin1, option);
-
-                //   語音Range
-                NY4ABRule.SentenceRangeRule(pin1, Project, false);
+                    //   語音Range
+                    NY4ABRule.SentenceRangeRule(pin1, Project, false);
+                }
 
                 // 開啟新輸入，檢查是否為TogglePlay
                 if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Value, out var pin2) == false)
