@@ -33,23 +33,24 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 return;
 
             // 重設定舊Pin
-            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var myPin) == false)
-                return;
-            NY4ABRule.PIN_IOModeRule(myPin, option);
-            NY4ABRule.PIN_TriggerModeRule(myPin, option);
-            NY4ABRule.PIN_TriggerMode_2ndRule(myPin, option);
-            NY4ABRule.PIN_DebounceRule(myPin, option);
-            NY4ABRule.PIN_InputTypeRule(myPin, option, Project);
-            NY4ABRule.PIN_ToggleOnOffRule(myPin, option);
-            NY4ABRule.PIN_TriggerFunctionRule(myPin, option);
-            NY4ABRule.PIN_OKYResetOnOffRule(myPin, Project);
-            NY4ABRule.PIN_LevelSequentialRule(myPin, option);
-            NY4ABRule.PIN_EdgeLoopRule(myPin, option);
-            NY4ABRule.PIN_LoopOnOffRule(myPin, option);
-            NY4ABRule.PIN_LoopEndRule(myPin, option);
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var myPin))
+            {
+                NY4ABRule.PIN_IOModeRule(myPin, option);
+                NY4ABRule.PIN_TriggerModeRule(myPin, option);
+                NY4ABRule.PIN_TriggerMode_2ndRule(myPin, option);
+                NY4ABRule.PIN_DebounceRule(myPin, option);
+                NY4ABRule.PIN_InputTypeRule(myPin, option, Project);
+                NY4ABRule.PIN_ToggleOnOffRule(myPin, option);
+                NY4ABRule.PIN_TriggerFunctionRule(myPin, option);
+                NY4ABRule.PIN_OKYResetOnOffRule(myPin, Project);
+                NY4ABRule.PIN_LevelSequentialRule(myPin, option);
+                NY4ABRule.PIN_EdgeLoopRule(myPin, option);
+                NY4ABRule.PIN_LoopOnOffRule(myPin, option);
+                NY4ABRule.PIN_LoopEndRule(myPin, option);
 
-            //   語音Range
-            NY4ABRule.SentenceRangeRule(myPin, Project, false);
+                //   語音Range
+                NY4ABRule.SentenceRangeRule(myPin, Project, false);
+            }
 
             // 重設定新Pin
             if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Value, out myPin) == false)
