@@ -33,10 +33,11 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 return;
 
             // 重設定舊Pin
-            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var oldPin) == false)
-                return;
-            NY4ABRule.PIN_IOModeRule(oldPin, option);
-            NY4ABRule.PIN_OutputTypeRule(oldPin, Project);
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out var oldPin))
+            {
+                NY4ABRule.PIN_IOModeRule(oldPin, option);
+                NY4ABRule.PIN_OutputTypeRule(oldPin, Project);
+            }
 
             // 重設新Pin
             if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Value, out var newPin) == false)
