@@ -63,10 +63,11 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
             // The old output pin gets only its IO mode and output type recalculated; its sentence
             // range is left as it was.
-            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
-
-            NY4BBRule.PIN_IOModeRule(pin, option);
-            NY4BBRule.PIN_OutputTypeRule(pin, Project);
+            if (OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin))
+            {
+                NY4BBRule.PIN_IOModeRule(pin, option);
+                NY4BBRule.PIN_OutputTypeRule(pin, Project);
+            }
 
             // The new output pin also has its sentence range updated.
             if (!OptionFactory.TryGetPin(Project.Pins, Value, out pin)) return;
