@@ -35,28 +35,29 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         private void ChangedAction(NY4Option option)
         {
-            // The old key pin (ExValue) is recalculated first; if it is missing, the new pin and
-            // option rules are skipped too.
-            if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
+            // The old key pin (ExValue) is recalculated first; if it is missing, only the new
+            // pin and the option rules run.
+            if (OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin))
+            {
+                NY4BBRule.PIN_IOModeRule(pin, option);
 
-            NY4BBRule.PIN_IOModeRule(pin, option);
+                NY4BBRule.PIN_TriggerModeRule(pin, option);
+                NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
 
-            NY4BBRule.PIN_TriggerModeRule(pin, option);
-            NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
-
-            NY4BBRule.PIN_ToggleOnOffRule(pin, option);
-            NY4BBRule.PIN_TriggerFunctionRule(pin, option);
-            NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
-            NY4BBRule.PIN_LevelSequentialRule(pin, option);
-            NY4BBRule.PIN_EdgeLoopRule(pin, option);
-            NY4BBRule.PIN_LoopOnOffRule(pin, option);
-            NY4BBRule.PIN_LoopEndRule(pin, option);
-            // Here both the input and output type rules run, unlike in the other handlers, because
-            // the released or new pin may be in either mode.
-            NY4BBRule.PIN_InputTypeRule(pin, option, Project);
-            NY4BBRule.PIN_OutputTypeRule(pin, Project);
-            NY4BBRule.PIN_DebounceRule(pin, option);
-            NY4BBRule.SentenceRangeRule(pin, Project, Project.RuleEnable);
+                NY4BBRule.PIN_ToggleOnOffRule(pin, option);
+                NY4BBRule.PIN_TriggerFunctionRule(pin, option);
+                NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
+                NY4BBRule.PIN_LevelSequentialRule(pin, option);
+                NY4BBRule.PIN_EdgeLoopRule(pin, option);
+                NY4BBRule.PIN_LoopOnOffRule(pin, option);
+                NY4BBRule.PIN_LoopEndRule(pin, option);
+                // Here both the input and output type rules run, unlike in the other handlers,
+                // because the released or new pin may be in either mode.
+                NY4BBRule.PIN_InputTypeRule(pin, option, Project);
+                NY4BBRule.PIN_OutputTypeRule(pin, Project);
+                NY4BBRule.PIN_DebounceRule(pin, option);
+                NY4BBRule.SentenceRangeRule(pin, Project, Project.RuleEnable);
+            }
 
             if (!OptionFactory.TryGetPin(Project.Pins, Value, out pin)) return;
 
