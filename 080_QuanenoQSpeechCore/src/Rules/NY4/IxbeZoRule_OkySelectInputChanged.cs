@@ -54,10 +54,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 pinSelect = option.Oky2Select.Value;
             }
 
-            // Returning here when the old pin is not found also skips the new pin, the
-            // Output-dependent options and the range reset. The rules run on the pin that was just
-            // released so it leaves the OKY role.
-            if (!OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k)) { return; }
+            // An old pin that is not found is skipped; the new pin is still handled. The rules run
+            // on the pin that was just released so it leaves the OKY role.
+            if (OptionFactory.TryGetPin<NY4Pin>(Project.Pins, ExValue, out NY4Pin k))
             {
                 //Pin_IO
                 IxbeZoRule.PIN_IOModeRule(Project.Chip.Value, k, option);
@@ -92,8 +91,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             }
 
 
-            // A missing new pin also returns early. The option rules and the range reset below run
-            // only when both the old pin and the new pin are found.
+            // A missing new pin returns early. The option rules and the range reset below run only
+            // when the new pin is found.
             if (!OptionFactory.TryGetPin<NY4Pin>(Project.Pins, Value, out NY4Pin v)) { return; }
             {
                 //Pin_IO
