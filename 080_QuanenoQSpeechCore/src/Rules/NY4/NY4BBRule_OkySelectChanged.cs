@@ -53,13 +53,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             NY4BBRule.OPTION_MatrixCombinationRule(option);
             NY4BBRule.OPTION_TableRandomRule(option);
 
-            // Select 1's key pin is the default; select 2's key pin replaces it only when select 2
-            // changed. A missing pin skips the remaining rules, including sentences and the step
-            // table.
-            if (!OptionFactory.TryGetPin(Project.Pins, option.Oky1Select.Key.Value, out NY4Pin pin)) return;
-
-            if (option.Oky2Select.Equals(Option) &&
-                !OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Key.Value, out pin)) return;
+            // The key pin of the select that changed is used. A missing pin skips the remaining
+            // rules, including sentences and the step table.
+            if (!OptionFactory.TryGetPin(Project.Pins, option.Oky2Select.Equals(Option) ? option.Oky2Select.Key.Value : option.Oky1Select.Key.Value, out NY4Pin pin)) return;
 
             NY4BBRule.PIN_IOModeRule(pin, option);
             NY4BBRule.PIN_TriggerModeRule(pin, option);
