@@ -41,21 +41,22 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
                 // ExValue is the pin previously used by the switch; it is recalculated as a freed
                 // pin before the new pin is handled.
-                if (!OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin)) return;
-
-                NY4BBRule.PIN_IOModeRule(pin, option);
-                NY4BBRule.PIN_TriggerModeRule(pin, option);
-                NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
-                NY4BBRule.PIN_DebounceRule(pin, option);
-                NY4BBRule.PIN_InputTypeRule(pin, option, Project);
-                NY4BBRule.PIN_ToggleOnOffRule(pin, option);
-                NY4BBRule.PIN_TriggerFunctionRule(pin, option);
-                NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
-                NY4BBRule.PIN_LevelSequentialRule(pin, option);
-                NY4BBRule.PIN_EdgeLoopRule(pin, option);
-                NY4BBRule.PIN_LoopOnOffRule(pin, option);
-                NY4BBRule.PIN_LoopEndRule(pin, option);
-                NY4BBRule.SentenceRangeRule(pin, Project);
+                if (OptionFactory.TryGetPin(Project.Pins, ExValue, out NY4Pin pin))
+                {
+                    NY4BBRule.PIN_IOModeRule(pin, option);
+                    NY4BBRule.PIN_TriggerModeRule(pin, option);
+                    NY4BBRule.PIN_TriggerMode_2ndRule(pin, option);
+                    NY4BBRule.PIN_DebounceRule(pin, option);
+                    NY4BBRule.PIN_InputTypeRule(pin, option, Project);
+                    NY4BBRule.PIN_ToggleOnOffRule(pin, option);
+                    NY4BBRule.PIN_TriggerFunctionRule(pin, option);
+                    NY4BBRule.PIN_OKYResetOnOffRule(pin, Project);
+                    NY4BBRule.PIN_LevelSequentialRule(pin, option);
+                    NY4BBRule.PIN_EdgeLoopRule(pin, option);
+                    NY4BBRule.PIN_LoopOnOffRule(pin, option);
+                    NY4BBRule.PIN_LoopEndRule(pin, option);
+                    NY4BBRule.SentenceRangeRule(pin, Project);
+                }
 
                 // 有可能切出来的口子为 IO Pin
                 if (!OptionFactory.TryGetPin(Project.Pins, Value, out pin)) return;
