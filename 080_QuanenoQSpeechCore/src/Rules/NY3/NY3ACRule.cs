@@ -217,7 +217,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             {
                 section.ModifySectionData(result.Info.SampleDatas.ToArray(), result.EvData.ToArray(), result.OtpData.ToArray(), result.Info.FileType, result.Info.Format.SamplesPerSecond, result.AlignmentAddressCount);
                 section.Reload(System.IO.File.GetLastWriteTime(section.Path.Value));
-                if (project.Option is NY3Option option)
+                if (isChangePlaySpeed && project.Option is NY3Option option)
                 {
                     section.PlaySpeed.Value = option.PlaySpeed.Value;
                 }
