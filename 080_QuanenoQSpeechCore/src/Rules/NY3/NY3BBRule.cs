@@ -584,7 +584,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 section.ModifySectionData(sampleDatas, result.EvData.ToArray(), result.OtpData.ToArray(), result.Info.FileType, result.Info.Format.SamplesPerSecond, result.AlignmentAddressCount);
                 section.Reload(System.IO.File.GetLastWriteTime(section.Path.Value));
                 NY3Option option = project.Option as NY3Option;
-                if (option != null)
+                if (isChangePlaySpeed && option != null)
                 {
                     section.PlaySpeed.Value = option.PlaySpeed.Value;
                 }
