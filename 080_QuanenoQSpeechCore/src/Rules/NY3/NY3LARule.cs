@@ -626,13 +626,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             lock (section)
             {
                 // The section data is replaced first, then the section is reloaded using the
-                // file's timestamp, and the play speed is copied from the project option.
+                // file's timestamp, and the play speed is copied from the project option when a
+                // play-speed change is requested.
                 section.ModifySectionData(result.Info.SampleDatas.ToArray(), result.EvData.ToArray(), result.OtpData.ToArray(), result.Info.FileType, result.Info.Format.SamplesPerSecond, result.AlignmentAddressCount);
                 // File.GetLastWriteTime does not throw for a missing file; it returns a fixed
                 // placeholder time.
                 section.Reload(File.GetLastWriteTime(section.Path.Value));
                 NY3Option nyopt = project.Option as NY3Option;
-                if (nyopt != null)
+                if (isChangePlaySpeed && nyopt != null)
                 {
                     section.PlaySpeed.Value = nyopt.PlaySpeed.Value;
                 }
