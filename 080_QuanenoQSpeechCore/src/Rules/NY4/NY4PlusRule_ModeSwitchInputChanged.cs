@@ -51,8 +51,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
                 pin = (this.Project.Pins[this.Value] as NY4Pin);
                 NY4PlusRule.PIN_IOModeRule(this.Project.Chip.Value, pin, option);
-                // The trigger and range rules apply only if the new pin is already an Input; an
-                // Output pin skips them.
+                pin.IO.Value = PinIoModeType.Input;
+                // The new pin is made an Input before the input check, so the trigger and range
+                // rules run even for a pin that was an Output.
                 if (pin.IO.Value == PinIoModeType.Input)
                 {
                     NY4PlusRule.PIN_TriggerModeRule(this.Project.Chip.Value, pin, option);
@@ -69,8 +70,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                     NY4PlusRule.SentenceRangeRule(pin, this.Project, false);
                     NY4PlusRule.OKYStepTableRule(this.Project);
                 }
-                // The new pin is always made an Input at the end, after its rules have run, so any
-                // trigger settings it picked up earlier remain from its previous state.
+                // The new pin always ends as an Input.
                 pin.IO.Value = PinIoModeType.Input;
             }
         }
