@@ -83,9 +83,10 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                     return;
 
                 IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, modeSwitchPin, option, null);
+                modeSwitchPin.IO.Value = PinIoModeType.Input;
 
-                // The input-only rules run only when the mode rule has left the new pin as an
-                // input.
+                // The new pin is made an input first, so the input-only rules run even for a pin
+                // the mode rule left as an output.
                 if (modeSwitchPin.IO.Value == PinIoModeType.Input)
                 {
                     IxbeZoRule.PIN_TriggerModeRule(this.Project.Chip.Value, modeSwitchPin, option);
