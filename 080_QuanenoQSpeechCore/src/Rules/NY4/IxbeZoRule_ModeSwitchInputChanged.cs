@@ -50,30 +50,29 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                 // ExValue is the pin used before the change; it is released and re-checked as an
                 // ordinary pin.
                 NY4Pin modeSwitchPin;
-                // If the old pin is not found, the new pin is also left unchecked, since the
-                // method returns here.
-                if (!OptionFactory.TryGetPin<NY4Pin>(
+                // If the old pin is not found, it is skipped and the new pin is still checked.
+                if (OptionFactory.TryGetPin<NY4Pin>(
                     this.Project.Pins,
                     this.ExValue,
                     out modeSwitchPin))
-                    return;
+                {
+                    IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, modeSwitchPin, option, null);
 
-                IxbeZoRule.PIN_IOModeRule(this.Project.Chip.Value, modeSwitchPin, option, null);
+                    IxbeZoRule.PIN_TriggerModeRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_TriggerMode_2ndRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_DebounceRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_InputTypeRule(modeSwitchPin, option, this.Project);
 
-                IxbeZoRule.PIN_TriggerModeRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_TriggerMode_2ndRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_DebounceRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_InputTypeRule(modeSwitchPin, option, this.Project);
-
-                IxbeZoRule.PIN_ToggleOnOffRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_TriggerFunctionRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_OKYResetOnOffRule(modeSwitchPin, this.Project);
-                IxbeZoRule.PIN_LevelSequentialRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_EdgeLoopRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_LoopOnOffRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.PIN_LoopEndRule(this.Project.Chip.Value, modeSwitchPin, option);
-                IxbeZoRule.SentenceRangeRule(modeSwitchPin, this.Project, false);
-                IxbeZoRule.OKYStepTableRule(this.Project);
+                    IxbeZoRule.PIN_ToggleOnOffRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_TriggerFunctionRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_OKYResetOnOffRule(modeSwitchPin, this.Project);
+                    IxbeZoRule.PIN_LevelSequentialRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_EdgeLoopRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_LoopOnOffRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.PIN_LoopEndRule(this.Project.Chip.Value, modeSwitchPin, option);
+                    IxbeZoRule.SentenceRangeRule(modeSwitchPin, this.Project, false);
+                    IxbeZoRule.OKYStepTableRule(this.Project);
+                }
 
                 // 変更後
                 if (!OptionFactory.TryGetPin<NY4Pin>(
