@@ -57,6 +57,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
             // 重新設定I/O Mode
             NY4ABRule.PIN_IOModeRule(newPin, option);
+            newPin.IO.Value = PinIoModeType.Input;
 
             if (newPin.IO.Value == PinIoModeType.Input)
             {
