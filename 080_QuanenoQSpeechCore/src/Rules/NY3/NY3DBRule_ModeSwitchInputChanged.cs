@@ -37,9 +37,10 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                     return;
 
                 NY3DBRule.PIN_IOModeRule(pin, option);
+                pin.IO.Value = PinIoModeType.Input;
 
-                // Trigger rules run only when the IO rule left the pin as an input; afterwards it
-                // is forced to input regardless.
+                // The pin is made an input before the check, so the trigger rules run even for a
+                // pin the IO rule left as an output; it stays an input afterwards.
                 if (pin.IO.Value == PinIoModeType.Input)
                 {
                     NY3DBRule.PIN_TriggerModeRule(pin, option);
