@@ -152,6 +152,27 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void MovingTheOnlyStepOfASentenceIntoTheNextKeepsItThere()
+        {
+            // SelectionChangedCommand on the step grid's Sentence column: a step alone in its
+            // sentence gets the next sentence's number and goes to the front of that sentence.
+            var project = QSpeechProjectManager.Read(NewProjectFile(NewDirectory()));
+            var table = project.Sentences[StepTableType.OKY1];
+            var s = table.SentenceCount;
+            project.AddStep(StepTableType.OKY1, s, null);
+            project.AddStep(StepTableType.OKY1, s + 1, null);
+            var moved = table.SentenceCollection[s][0];
+            var next = table.SentenceCollection[s + 1][0];
+
+            project.ModifySentence_Insert_Front(StepTableType.OKY1, moved, s + 1);
+
+            // The emptied sentence is gone, so the next one now has index s.
+            Assert.Equal(s + 1, table.SentenceCount);
+            Assert.Equal(new[] { moved, next }, table.SentenceCollection[s].ToArray());
+            Assert.Equal(s, moved.SentenceNO);
+        }
+
+        [Fact]
         public void AddStepAppendsAStepToTheLastSentence()
         {
             // AddStepCommand on the window's step grid (the OKY1 table of NY3AD).
