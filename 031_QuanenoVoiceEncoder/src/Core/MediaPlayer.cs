@@ -210,9 +210,9 @@ namespace Quaneno.VoiceEncoder.Core
             }
             finally
             {
-                // Polling goes on until the device reports Stopped; Stop also disposes the timer,
-                // so Start on the null reference is skipped.
-                if (State != PlayState.Stopped)
+                // Polling goes on until the timer is released; Stop and Pause dispose it, so Start
+                // on the null reference is skipped.
+                if (NotifyThread != null)
                 {
                     NotifyThread?.Start();
                 }
