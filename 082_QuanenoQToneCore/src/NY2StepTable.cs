@@ -194,18 +194,19 @@ namespace Quaneno.QTone.Core
             {
                 if (sentenceIndex >= SentenceCollection.Count)
                 {
-                    // A target at or past the end gets one new sentence at the end. Indexes are
-                    // read before the source sentence is removed, so if removing it shifts later
-                    // sentences, the step may land one sentence off.
+                    // A target at or past the end gets one new sentence at the end.
                     SentenceCollection.Add(new NY2Sentence(_series, this.SentenceCollection));
                 }
+                // The target is taken before the source sentence may be removed and shift later
+                // sentences down by one.
+                var target = SentenceCollection[sentenceIndex];
                 SentenceCollection[step.SentenceNO].Remove(step);
                 if (SentenceCollection[step.SentenceNO].Count == 0)
                 {
                     SentenceCollection.RemoveAt(step.SentenceNO);
                 }
-                SentenceCollection[sentenceIndex].Insert(index, step);
-                step.Sentence = SentenceCollection[sentenceIndex];
+                target.Insert(index, step);
+                step.Sentence = target;
                 OnValueChanged();
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(SentenceCount)));
                 OnSentenChanged();
