@@ -170,16 +170,16 @@ namespace Quaneno.SpiEncoder.Core
             // within one sentence.
             if (step.SentenceNO != sentenceIndex)
             {
-                // The new sentence is added before removal so the index stays valid at the end;
-                // removing an emptied earlier sentence shifts later indexes down by one, making
-                // sentenceIndex then point to the following sentence.
+                // The new sentence is added, and the target taken, before removal: removing an
+                // emptied earlier sentence shifts later indexes down by one.
                 if (sentenceIndex >= SentenceCollection.Count) { SentenceCollection.Add(new Sentence(SentenceCollection)); }
+                var target = SentenceCollection[sentenceIndex];
                 SentenceCollection[step.SentenceNO].Remove(step);
                 if (SentenceCollection[step.SentenceNO].Count == 0) { SentenceCollection.RemoveAt(step.SentenceNO); }
                 // The step's sentence is changed after insert so the setter's notices report the
                 // new place.
-                SentenceCollection[sentenceIndex].Insert(index, step);
-                step.Sentence = SentenceCollection[sentenceIndex];
+                target.Insert(index, step);
+                step.Sentence = target;
                 (rules?.GetOnValueChangeRule(optionType) ?? new NullRule()).Excuse();
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(SentenceCount)));
                 OnSentenNOChanged();
