@@ -229,6 +229,32 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void UserAssemblyCanBeTickedBeforeAProjectIsLoaded()
+        {
+            // The window shows the option panel before File > New or Open has loaded a project.
+            var path = new ViewModel_ExrernalPath(new DataService());
+            path.Enable_External_Path = true;
+            path.External_Path = "user.asm";
+            Assert.True(path.Enable_External_Path);
+            Assert.Equal("user.asm", path.External_Path);
+        }
+
+        [Fact]
+        public void SentenceCanBeInsertedBeforeTheLastOne()
+        {
+            var actions = new ActionService();
+            var changes = 0;
+            actions.Changed += changed => changes++;
+            var last = new Sentence(null);
+            actions.AddSentence(last);
+            // SentenceTableViewModel.InsertCommand inserts before the selected sentence, here the only (so last) one.
+            var inserted = new Sentence(null);
+            Assert.True(actions.InsertSentence(0, inserted));
+            Assert.Equal(new[] { inserted, last }, actions.Sentences);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
         public void NewMakesItsProjectOnAKnownChip()
         {
             // FileCommand_New makes its project on this chip.
