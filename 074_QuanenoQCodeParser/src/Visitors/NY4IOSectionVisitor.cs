@@ -60,8 +60,8 @@ namespace Quaneno.QCode.Parser.Visitors
                 return;
             }
 
-            // IO端口已经设置过了
-            if (args.Count > 0)
+            // IO端口已经设置过了 (an Input_Resistor entry given earlier does not count)
+            if (args.Count > (args.ContainsKey(IoDirectTokens.RESISTOR) ? 1 : 0))
             {
                 ERROR_PIN_HAS_DEFINE(stmt, pin);
 
