@@ -135,6 +135,20 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// The NY7 clock is the "Clock" line the NY7 oscillator dialog writes: it is a known
+        /// option and its value reaches the project options.
+        /// </summary>
+        [Fact]
+        public void NY7ClockOptionReachesTheOptions()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY7C520A\nClient = Quaneno\nVoltage = 3.0V\nClock = 2MHz\n\n[Path]\nPowerOn: PowerOn\n");
+            var info = parser.Parse();
+
+            Assert.Empty(parser.Errors);
+            Assert.Equal(Quaneno.QCode.Core.ClockMode.C_2MHz, info.Options.OSC.Clock);
+        }
+
+        /// <summary>
         /// The compilers' own parser (066) keeps every value of an option value list that uses a
         /// plus before a comma.
         /// </summary>
