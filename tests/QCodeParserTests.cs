@@ -149,6 +149,20 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// An Input_Resistor line before a pin's option list does not make the pin count as
+        /// already defined.
+        /// </summary>
+        [Fact]
+        public void InputResistorBeforeThePinKeepsThePinDefinition()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY5Q026A\nClient = Quaneno\nVoltage = 3.0V\n\n[I/O]\n"
+                + "Input_Resistor = [PA.0:strong]\nPA.0 = [Direction: Input]\n\n[Path]\nPowerOn: PowerOn\n");
+            parser.Parse();
+
+            Assert.Empty(parser.Errors);
+        }
+
+        /// <summary>
         /// The compilers' own parser (066) keeps every value of an option value list that uses a
         /// plus before a comma.
         /// </summary>
