@@ -163,6 +163,20 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// A 2 x 2 key matrix on a 16-pin chip takes two inputs and two outputs with no message.
+        /// </summary>
+        [Fact]
+        public void TwoByTwoMatrixOnASixteenPinChipIsPlaced()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NY5Q026A\nClient = Quaneno\nVoltage = 3.0V\n\n[I/O Pin]\nMatrix = 2*2\n\n[Path]\nPowerOn: PowerOn\n");
+            var info = parser.Parse();
+
+            Assert.Empty(parser.Errors);
+            Assert.Equal(2, info.IoPinManager.MatrixInputs.Count);
+            Assert.Equal(2, info.IoPinManager.MatrixOutputs.Count);
+        }
+
+        /// <summary>
         /// The compilers' own parser (066) keeps every value of an option value list that uses a
         /// plus before a comma.
         /// </summary>
