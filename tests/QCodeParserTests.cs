@@ -177,6 +177,29 @@ namespace Quaneno.Tests
         }
 
         /// <summary>
+        /// The UserDefine echo preset takes its delay and repeat from the user-defined entries it
+        /// asks for.
+        /// </summary>
+        [Fact]
+        public void UserDefinedEchoDelayAndRepeatAreTaken()
+        {
+            var parser = new QCodeParser("[Option]\nICBody = NX12P88A\nClient = Quaneno\nVoltage = 3.0V\n"
+                + "SFX_ADPCM_Echo_Delay = UserDefine\nSFX_ADPCM_Echo_UD_Delay = 300ms\nSFX_ADPCM_Echo_UD_Repeat = 3\n\n[Path]\nPowerOn: PowerOn\n");
+            var info = parser.Parse();
+
+            Assert.Empty(parser.Errors);
+            Assert.Equal(300, info.Options.SoundEffect.ADPCM_CH1_Echo.DelayTime);
+            Assert.Equal(3, info.Options.SoundEffect.ADPCM_CH1_Echo.RepeatTimes);
+
+            // Beside a preset other than UserDefine the user-defined entries still clash.
+            parser = new QCodeParser("[Option]\nICBody = NX12P88A\nClient = Quaneno\nVoltage = 3.0V\n"
+                + "SFX_ADPCM_Echo_Delay = Short\nSFX_ADPCM_Echo_UD_Delay = 300ms\nSFX_ADPCM_Echo_UD_Repeat = 3\n\n[Path]\nPowerOn: PowerOn\n");
+            info = parser.Parse();
+            Assert.Equal(new[] { 6, 7 }, parser.Errors.Select(e => e.StartLocation.Line).OrderBy(l => l));
+            Assert.Equal(160, info.Options.SoundEffect.ADPCM_CH1_Echo.DelayTime);
+        }
+
+        /// <summary>
         /// The compilers' own parser (066) keeps every value of an option value list that uses a
         /// plus before a comma.
         /// </summary>
