@@ -54,11 +54,12 @@ namespace Quaneno.QCode.Wpf.Command
                 PID = CurrentProject.QFID.Enabled_VIDPID ? CurrentProject.QFID.PID.ToString("X") : null
             };
 
-            // Assumes vm.Items matches the project's group list by index; more items than groups
-            // would overrun Groups[i].
+            // vm.Items follow the project's groups in key order, and the keys may have gaps, so
+            // each item is paired with its group by position in that order.
             for (int i = 0; i < vm.Items.Count; i++)
             {
-                var group = CurrentProject.QFID.Groups[i];
+                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var group = entry.Value;
                 var qfidGroup = new QFIDGroup()
                 {
                     Mode = group.Mode,
@@ -78,7 +79,7 @@ namespace Quaneno.QCode.Wpf.Command
                     qfidGroup.AddState(row[0].ToString(), list);
                 }
 
-                generator.Groups[i] = qfidGroup;
+                generator.Groups[entry.Key] = qfidGroup;
             }
 
             // Each path kind is generated only when the dialog returns a model for it.
