@@ -54,8 +54,10 @@ namespace Quaneno.QCode.Wpf.Command
 
             for (int i = 0; i < stateModel.Items.Count; i++)
             {
-                // This assumes that every dialog tab index has a matching key in QFID.Groups.
-                var group = CurrentProject.QFID.Groups[i];
+                // The dialog tabs follow the groups in key order, and the keys may have gaps, so
+                // each tab is paired with its group by position in that order.
+                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var group = entry.Value;
                 var grp = new QFIDGroup()
                 {
                     Mode = group.Mode,
@@ -77,7 +79,7 @@ namespace Quaneno.QCode.Wpf.Command
                     grp.AddState(row[0].ToString(), cellList);
                 }
 
-                gen.Groups[i] = grp;
+                gen.Groups[entry.Key] = grp;
 
 
             }
