@@ -55,8 +55,8 @@ namespace Quaneno.QCode.Wpf.Command
             vm.TX = vm.TXPins.Contains(TX) ? TX : vm.TXPins.FirstOrDefault();
             // RX order of preference: the pin already assigned to IR RX if it is still capable,
             // then the chip's default RX if it differs from TX, then the first RX-capable pin
-            // other than TX. This throws if vm.TX is null at that last step.
-            vm.RX = vm.RXPins.Contains(RX)?RX:(!DafaultRX.Equals(vm.TX) && vm.RXPins.Contains(DafaultRX))?DafaultRX:vm.RXPins.FirstOrDefault(pin => !vm.TX.Equals(pin));
+            // other than TX. That last step also works when vm.TX is null.
+            vm.RX = vm.RXPins.Contains(RX)?RX:(!DafaultRX.Equals(vm.TX) && vm.RXPins.Contains(DafaultRX))?DafaultRX:vm.RXPins.FirstOrDefault(pin => !pin.Equals(vm.TX));
         }
         private IoPin _DafaultRX;
         private IoPin DafaultRX
