@@ -56,8 +56,8 @@ namespace Quaneno.QCode.Wpf.Command
             vm.TX = vm.TXPins.Contains(TX) ? TX : vm.TXPins.FirstOrDefault();
             // The assigned RX is kept if still capable; otherwise the default RX is used unless it
             // equals TX or is not capable, and then the first capable pin other than TX. That last
-            // fallback throws when vm.TX is null.
-            vm.RX = vm.RXPins.Contains(RX) ? RX : DafaultRX.Equals(vm.TX) || !vm.RXPins.Contains(DafaultRX) ? vm.RXPins.FirstOrDefault(pin => !vm.TX.Equals(pin)) : DafaultRX;
+            // fallback also works when vm.TX is null.
+            vm.RX = vm.RXPins.Contains(RX) ? RX : DafaultRX.Equals(vm.TX) || !vm.RXPins.Contains(DafaultRX) ? vm.RXPins.FirstOrDefault(pin => !pin.Equals(vm.TX)) : DafaultRX;
         }
     }
 }
