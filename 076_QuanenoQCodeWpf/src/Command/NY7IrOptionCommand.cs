@@ -69,11 +69,11 @@ namespace Quaneno.QCode.Wpf.Command
                 ? default_tx : vm.TXPins.FirstOrDefault();
             // RX falls back first to the chip's default RX pin, but only when that pin differs from the
             // chosen TX pin and can do RX, and then to the first RX-capable pin that differs from
-            // TX. If TX is null, this last lookup throws on vm.TX.Equals.
+            // TX. This last lookup also works when TX is null.
             vm.RX = vm.RXPins.Contains(default_rx)
                 ? default_rx
                 : (!DafaultRX.Equals(vm.TX) && vm.RXPins.Contains(DafaultRX) ? DafaultRX :
-                vm.RXPins.FirstOrDefault(pin => !vm.TX.Equals(pin)));
+                vm.RXPins.FirstOrDefault(pin => !pin.Equals(vm.TX)));
         }
         public IoPin DafaultRX
         {
