@@ -67,9 +67,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T
             }
             else
             {
-                _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising };
+                _inputType.Options = new[] { IOArgumentType.Both, IOArgumentType.Rising, IOArgumentType.FALL };
                 // Current is set every time mode or direction changes, so a user's earlier
-                // input-type choice is replaced. Falling is assigned even though it is not in the
+                // input-type choice is replaced. FALL, the value an input gets, is among the
                 // options.
                 _inputType.Current = _direct.Current == IOPinUsedType.GpioInput ? IOArgumentType.FALL : IOArgumentType.Rising;
             }
