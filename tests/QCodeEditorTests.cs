@@ -60,5 +60,23 @@ namespace Quaneno.Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>
+        /// The Echo rows of the Sound Effect dialog: a total echo length (delay x repeats) over
+        /// 800 ms allows only 8 kHz, so a row at 16 kHz whose repeats make it longer falls to
+        /// 8 kHz, the rate the dialog then writes.
+        /// </summary>
+        [Fact]
+        public void EchoLongerThan800msDropsA16kHzRowTo8kHz()
+        {
+            var echo = new Quaneno.QCode.Wpf.ViewModel.Option.SoundEffect.EchoModel { SamplingRate = 16000 };
+            echo.DelayTime = 300;
+            Assert.Equal(16000, echo.SamplingRate);
+
+            echo.RepeatTimes = 3;
+
+            Assert.False(echo.Enabled_10K);
+            Assert.Equal(8000, echo.SamplingRate);
+        }
     }
 }
