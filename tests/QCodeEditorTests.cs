@@ -78,5 +78,29 @@ namespace Quaneno.Tests
             Assert.False(echo.Enabled_10K);
             Assert.Equal(8000, echo.SamplingRate);
         }
+
+        /// <summary>
+        /// The NY9T Direct Key dialog of a project: a GPIO pin turned to input gets the input type
+        /// FALL, which its input-type cell offers, so a click steps through the offered types and
+        /// comes back to it.
+        /// </summary>
+        [Fact]
+        public void NY9TPinTurnedToInputOffersTheInputTypeItGets()
+        {
+            var project = new Quaneno.QCode.Project.DefaultProject(ParserService.Parse(Path.Combine(Path.GetTempPath(), "test.qc"),
+                "[Option]\nICBody = NY9T004A\nClient = Quaneno\n").ParseInfo);
+            var vm = Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T.NY9TDirectViewModel.CreateViewModelCollection(project);
+            var pin = vm.Pins.OfType<Quaneno.QCode.Wpf.ViewModel.DirectKey.NY9T.NY9TIOViewModel_EF>().First();
+
+            pin.Mode.Current = Quaneno.QCode.Core.IOPinUsedType.Gpio;
+            pin.Direct.Current = Quaneno.QCode.Core.IOPinUsedType.GpioOutput;
+            pin.Direct.Current = Quaneno.QCode.Core.IOPinUsedType.GpioInput;
+
+            Assert.Equal(Quaneno.QCode.Core.IOArgumentType.FALL, pin.InputType.Current);
+            Assert.Contains(pin.InputType.Current, pin.InputType.Options);
+            for (int i = 0; i < pin.InputType.Options.Length; i++)
+                pin.InputType.Next();
+            Assert.Equal(Quaneno.QCode.Core.IOArgumentType.FALL, pin.InputType.Current);
+        }
     }
 }
