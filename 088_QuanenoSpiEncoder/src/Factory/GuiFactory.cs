@@ -54,7 +54,7 @@ namespace Quaneno.SpiEncoder.Factory
                     {
                         // Under column virtualization the cell may not exist until its column is
                         // scrolled into view.
-                        dataGrid.ScrollIntoView(rowContainer, dataGrid.Columns[column]);
+                        dataGrid.ScrollIntoView(rowContainer.Item, dataGrid.Columns[column]);
                         cell = presenter.ItemContainerGenerator.ContainerFromIndex(column) as DataGridCell;
                     }
 
@@ -81,7 +81,7 @@ namespace Quaneno.SpiEncoder.Factory
                 var cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
                 if (cell == null)
                 {
-                    dataGrid.ScrollIntoView(rowContainer, dataGrid.Columns[column]);
+                    dataGrid.ScrollIntoView(rowContainer.Item, dataGrid.Columns[column]);
                     cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
                 }
                 return cell;
