@@ -169,9 +169,9 @@ namespace Quaneno.SpiEncoder.Core
             }
             finally
             {
-                // Polling continues until the device reports Stopped. After Stop the timer is
+                // Polling continues until the timer is released. After Stop or Pause the timer is
                 // null, so nothing restarts.
-                if (State != PlayState.Stopped)
+                if (NotifyThread != null)
                 NotifyThread?.Start();
             }
         }
