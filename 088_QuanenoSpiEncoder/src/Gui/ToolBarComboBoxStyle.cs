@@ -104,13 +104,8 @@ namespace Quaneno.SpiEncoder.Gui
             {
                 FrameworkElementFactory elementFactory = new FrameworkElementFactory(typeof(Grid));
                 elementFactory.Name = "Grid";
-                FrameworkElementFactory column2 = new FrameworkElementFactory(typeof(ColumnDefinition));
-                column2.SetValue(ColumnDefinition.MinWidthProperty, 14.0);
-                // A zero star width leaves column 1 at its 14 minimum, and the first (default
-                // star) column takes the rest of the width.
-                column2.SetValue(ColumnDefinition.WidthProperty, new GridLength(0, GridUnitType.Star));
-                elementFactory.AppendChild(new FrameworkElementFactory(typeof(ColumnDefinition)));
-                elementFactory.AppendChild(column2);
+                // The columns are added to the Grid when it is loaded.
+                elementFactory.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(AddColumns));
 
                 // Children are added in order of drawing. The border and the toggle come first, so
                 // the ContentPresenter is drawn on top of them.
@@ -121,6 +116,15 @@ namespace Quaneno.SpiEncoder.Gui
                 elementFactory.AppendChild(GetComboBoxPopupFrameworkElementFactory);
                 return elementFactory;
             }
+        }
+        static void AddColumns(object sender, RoutedEventArgs e)
+        {
+            Grid grid = sender as Grid;
+            if (grid == null || grid.ColumnDefinitions.Count > 0) { return; }
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            // A zero star width leaves column 1 at its 14 minimum, and the first (default
+            // star) column takes the rest of the width.
+            grid.ColumnDefinitions.Add(new ColumnDefinition { MinWidth = 14.0, Width = new GridLength(0, GridUnitType.Star) });
         }
         FrameworkElementFactory GetComboBoxBorderFrameworkElementFactory
         {
