@@ -204,8 +204,8 @@ namespace Quaneno.Quick_IO.Core
       catch { }
       finally
       {
-        // Polling continues until the device reports Stopped, even when the dispatch above failed.
-        if (State != PlayState.Stopped)
+        // Polling continues until the timer is released by Stop or Pause, even when the dispatch above failed.
+        if (NotifyThread != null)
           NotifyThread?.Start();
       }
     }
