@@ -50,19 +50,8 @@ public class GroupBoxStyle : Style
         {
             var factory = new FrameworkElementFactory(typeof(Grid));
 
-            var row0_def = new FrameworkElementFactory(typeof(RowDefinition));
-            var row1_def = new FrameworkElementFactory(typeof(RowDefinition));
-            var row2_def = new FrameworkElementFactory(typeof(RowDefinition));
-
-            // The first row takes all remaining height, and the other two are one pixel each,
-            // intended as thin lines under the content.
-            row0_def.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Star));
-            row1_def.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Pixel));
-            row2_def.SetValue(RowDefinition.HeightProperty, new GridLength(1, GridUnitType.Pixel));
-
-            factory.AppendChild(row0_def);
-            factory.AppendChild(row1_def);
-            factory.AppendChild(row2_def);
+            // The rows are added to the Grid when it is loaded.
+            factory.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(AddRows));
 
             // The darker grid gets row 1 and the lighter one row 2, giving a two-tone bottom edge.
             factory.AppendChild(GetInternalGridFrameworkElementFactory("#FF777777", 1));
@@ -71,6 +60,17 @@ public class GroupBoxStyle : Style
 
             return factory;
         }
+    }
+
+    // The first row takes all remaining height, and the other two are one pixel each,
+    // intended as thin lines under the content.
+    private static void AddRows(object sender, RoutedEventArgs e)
+    {
+        var grid = sender as Grid;
+        if (grid == null || grid.RowDefinitions.Count > 0) { return; }
+        grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+        grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Pixel) });
+        grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Pixel) });
     }
 
     /// <summary>
