@@ -72,7 +72,7 @@ namespace Quaneno.QCode.Utils
       }
 
       // bring the column into view
-      dataGrid.ScrollIntoView(rowContainer, dataGrid.Columns[column]);
+      dataGrid.ScrollIntoView(rowContainer.Item, dataGrid.Columns[column]);
       // Scrolling the column into view lets the presenter generate the cell container.
       cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
       return cell;
