@@ -80,14 +80,8 @@ namespace Quaneno.Audio.Gui.Core
 
                 #region Rows & Columns
 
-                FrameworkElementFactory columnDefinitionTemplate = new(typeof(ColumnDefinition));
-                // The star column gives the content all spare space, and the auto column fits the
-                // gripper.
-                columnDefinitionTemplate.SetValue(ColumnDefinition.WidthProperty, new GridLength(1, GridUnitType.Star));
-                cellGridTemplate.AppendChild(columnDefinitionTemplate);
-                columnDefinitionTemplate = new FrameworkElementFactory(typeof(ColumnDefinition));
-                columnDefinitionTemplate.SetValue(ColumnDefinition.WidthProperty, new GridLength(1, GridUnitType.Auto));
-                cellGridTemplate.AppendChild(columnDefinitionTemplate);
+                // The header's columns are added to the Grid when it is loaded.
+                cellGridTemplate.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(AddHeaderColumns));
 
                 #endregion
 
@@ -154,5 +148,15 @@ namespace Quaneno.Audio.Gui.Core
         }
 
         #endregion
+
+        private static void AddHeaderColumns(object sender, RoutedEventArgs e)
+        {
+            Grid grid = sender as Grid;
+            if (grid == null || grid.ColumnDefinitions.Count > 0) { return; }
+            // The star column gives the content all spare space, and the auto column fits the
+            // gripper.
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
+        }
     }
 }
