@@ -353,10 +353,10 @@ namespace Quaneno.QTone.Factory
                                         backup = Mouse.OverrideCursor;
                                         Mouse.OverrideCursor = Cursors.Wait;
 
-                                        // With no locked folder, as after Cancel, this is only the
-                                        // file name, and it is stored as a virtual placeholder
+                                        // With no locked folder, as after Cancel, the path is kept
+                                        // as it was, and it is stored as a virtual placeholder
                                         // path.
-                                        actionPath = Path.Combine(this.LockPath.Item2, Path.GetFileName(actionPath));
+                                        actionPath = this.LockPath.Item1 ? Path.Combine(this.LockPath.Item2, Path.GetFileName(actionPath)) : actionPath;
                                         if (this.ErrorActionResult == MessageBoxResult.Cancel)
                                         {
                                             destSection.IsVirtualPath = true;
@@ -548,10 +548,9 @@ namespace Quaneno.QTone.Factory
                                         Mouse.OverrideCursor = Cursors.Wait;
 
                                         // When the branch is entered only because of Cancel and no
-                                        // folder is locked, LockPath.Item2 is empty, so the path
-                                        // reduces to the bare file name and is kept as a
+                                        // folder is locked, the path is kept as it was, as a
                                         // placeholder marked IsVirtualPath.
-                                        actionPath = Path.Combine(this.LockPath.Item2, Path.GetFileName(actionPath));
+                                        actionPath = this.LockPath.Item1 ? Path.Combine(this.LockPath.Item2, Path.GetFileName(actionPath)) : actionPath;
                                         if (this.ErrorActionResult == MessageBoxResult.Cancel)
                                         {
                                             destSection.IsVirtualPath = true;
