@@ -86,6 +86,9 @@ namespace Quaneno.QTone.Command
                         == MessageBoxResult.Yes)
                     {
                         new SaveCommand(ViewModel).Execute(new object[] { window, ViewModel.QToneProject });
+                        // A save that leaves changes pending keeps the current project.
+                        if (QToneProjectFactory.IsSave(ViewModel))
+                            return;
                     }
                 }
 
