@@ -146,6 +146,9 @@ namespace Quaneno.QTone.Command
                         == MessageBoxResult.Yes)
                     {
                         new SaveCommand(_viewModel).Execute(new object[] { window, _viewModel.QToneProject });
+                        // A save that leaves changes pending keeps the current project open.
+                        if (QToneProjectFactory.IsSave(_viewModel))
+                            return;
                     }
                 }
                 _viewModel.ProjectStatus.DeleTempProject();
