@@ -77,8 +77,13 @@ namespace Quaneno.QTone.Command
                     == MessageBoxResult.Yes)
                 {
                     // Saving is offered but never required; declining still goes on to close the
-                    // project.
+                    // project, while a save that leaves changes pending keeps it open.
                     new SaveCommand(ViewModel).Execute(new object[] { window, ViewModel.QToneProject });
+                    if (QToneProjectFactory.IsSave(ViewModel))
+                    {
+                        ViewModel.AllowDrop = true;
+                        return;
+                    }
                 }
             }
             // The last body is recorded before the temporary project is deleted and HaveProject is
