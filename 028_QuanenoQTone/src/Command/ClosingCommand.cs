@@ -15,8 +15,8 @@ namespace Quaneno.QTone.Command
     {
         /// <summary>
         /// Expects a KeyValuePair&lt;Window, CancelEventArgs&gt;. Any other type, or a window
-        /// without a ViewModel, does nothing. Closing is never cancelled here, and choosing No
-        /// skips the save.
+        /// without a ViewModel, does nothing. Choosing No skips the save, and a save that leaves
+        /// changes pending cancels the closing.
         /// </summary>
         public override void Execute( object parameter )
         {
@@ -35,7 +35,15 @@ namespace Quaneno.QTone.Command
                 // default project name instead.
                 var result = MessageBoxFactory.MessageBoxShow( e.Key, ErrorCode.W0004, MessageBoxButton.YesNo, viewModel.ProjectStatus.ProjectPath == string.Empty ? viewModel.ProjectStatus.DefaultProjectName : viewModel.ProjectStatus.ProjectPath );
 
-                if( result == MessageBoxResult.Yes ) new SaveCommand( viewModel ).Execute( new object[] {e.Key, viewModel.QToneProject} );
+                if( result == MessageBoxResult.Yes )
+                {
+                    new SaveCommand( viewModel ).Execute( new object[] {e.Key, viewModel.QToneProject} );
+                    if( QToneProjectFactory.IsSave( viewModel ) )
+                    {
+                        e.Value.Cancel = true;
+                        return;
+                    }
+                }
             }
 
             // Records the last project body and deletes the temp project whether or not the user
