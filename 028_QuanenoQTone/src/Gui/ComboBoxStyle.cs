@@ -182,15 +182,9 @@ namespace Quaneno.QTone.Gui
         {
             get
             {
-                var columnDefinition1 = new FrameworkElementFactory(typeof(ColumnDefinition));
-                columnDefinition1.SetValue(ColumnDefinition.WidthProperty, new GridLength(1, GridUnitType.Star));
-                var columnDefinition2 = new FrameworkElementFactory(typeof(ColumnDefinition));
-                columnDefinition2.SetValue(ColumnDefinition.WidthProperty, new GridLength(0));
-                columnDefinition2.SetValue(ColumnDefinition.MinWidthProperty, SystemParameters.VerticalScrollBarWidth);
-
                 var gridFactory = new FrameworkElementFactory(typeof(Grid)) { Name = "Grid" };
-                gridFactory.AppendChild(columnDefinition1);
-                gridFactory.AppendChild(columnDefinition2);
+                // The columns are added to the Grid when it is loaded.
+                gridFactory.AddHandler(FrameworkElement.LoadedEvent, new RoutedEventHandler(AddGridColumns));
                 // Children are added in z-order. The toggle is added first so the content grid
                 // draws on top of it, and the popup comes last.
                 gridFactory.AppendChild(GetToggleButtonFrameworkElementFactory);
@@ -198,6 +192,13 @@ namespace Quaneno.QTone.Gui
                 gridFactory.AppendChild(GetPopupFrameworkElementFactory);
                 return gridFactory;
             }
+        }
+        private static void AddGridColumns(object sender, RoutedEventArgs e)
+        {
+            Grid grid = sender as Grid;
+            if (grid == null || grid.ColumnDefinitions.Count > 0) { return; }
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0), MinWidth = SystemParameters.VerticalScrollBarWidth });
         }
         FrameworkElementFactory GetToggleButtonFrameworkElementFactory
         {
