@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Wpf.Service.Template
                 // culture has no entry.
                 return Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Name
-                     : FallbackItem()?.Name;
+                     : LanguageItem.Fallback(Collection)?.Name;
             }
         }
         /// <summary>
@@ -39,17 +39,8 @@ namespace Quaneno.QCode.Wpf.Service.Template
             {
                 return Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Description
-                     : FallbackItem()?.Description;
+                     : LanguageItem.Fallback(Collection)?.Description;
             }
-        }
-
-        private LanguageItem FallbackItem()
-        {
-            if (Collection.ContainsKey(0))
-                return Collection[0];
-            foreach (LanguageItem item in Collection.Values)
-                return item;
-            return null;
         }
 
         /// <summary>
@@ -103,6 +94,18 @@ namespace Quaneno.QCode.Wpf.Service.Template
         public Int32 LCID { get; set; }
         public String Name { get; set; }
         public String Description { get; set; }
+
+        /// <summary>
+        /// The entry under LCID 0, or else the first entry; null when there is none.
+        /// </summary>
+        internal static LanguageItem Fallback(Dictionary<int, LanguageItem> collection)
+        {
+            if (collection.ContainsKey(0))
+                return collection[0];
+            foreach (LanguageItem item in collection.Values)
+                return item;
+            return null;
+        }
     }
 
     class TemplateCollection : List<TemplateInfo>
@@ -114,16 +117,7 @@ namespace Quaneno.QCode.Wpf.Service.Template
         /// </summary>
         public String Text => Collection.ContainsKey(CultureService.CultureInfo.LCID)
                      ? Collection[CultureService.CultureInfo.LCID].Name
-                     : FallbackItem()?.Name;
-
-        private LanguageItem FallbackItem()
-        {
-            if (Collection.ContainsKey(0))
-                return Collection[0];
-            foreach (LanguageItem item in Collection.Values)
-                return item;
-            return null;
-        }
+                     : LanguageItem.Fallback(Collection)?.Name;
 
         public void AddName(int LCID, string name)
         {
