@@ -137,14 +137,14 @@ namespace Quaneno.QCode.Wpf.ViewModel.QCConverter
 
             // What remains after removing matrix and direct-input pins is treated as direct
             // outputs.
-            pins = pins.Except(source.MatrixInputs).ToList();
-            pins = pins.Except(source.MatrixOutputs).ToList();
-            pins = pins.Except(source.GetPins(IOPinUsedType.GpioInput)).ToList();
-
-            this.DirectOutput = pins;
             this.MatrixInput = source.MatrixInputs.ToList();
             this.MatrixOutput = source.MatrixOutputs.ToList();
             this.DirectInput = source.GetPins(IOPinUsedType.GpioInput).ToList();
+            pins = pins.Except(this.MatrixInput).ToList();
+            pins = pins.Except(this.MatrixOutput).ToList();
+            pins = pins.Except(this.DirectInput).ToList();
+
+            this.DirectOutput = pins;
 
             // Setting the chip last builds the target pin manager and the rows, so all source pins
             // above must already be known.
