@@ -712,9 +712,6 @@ namespace Quaneno.QSpeech.Core.Project
                 _basePath = XmlDoc.GetValue("Information", "ProjectDir");
             }
 
-            // This flag is reset for each node, so only a node whose sound file fails
-            // VerifyFileSupport is marked pathError="True".
-            bool exisFalseOnce = false;
             XmlNodeList nodeList = XmlDoc.GetXmlElement(XmlDoc.XmlDocument.DocumentElement, "Section", "Voice").SelectNodes("Node");
             if (nodeList == null || nodeList.Count == 0)
             {
@@ -726,7 +723,9 @@ namespace Quaneno.QSpeech.Core.Project
             for (int secNo = 0; secNo < nodeList.Count; secNo++)
             {
                 bool relativeFlag = false;
-                exisFalseOnce = false;
+                // Only a node whose own sound file fails VerifyFileSupport is marked
+                // pathError="True".
+                bool exisFalseOnce = false;
                 XmlElement node = (XmlElement)nodeList[secNo];
 
                 //パス
