@@ -50,11 +50,12 @@ namespace Quaneno.QCode.Wpf.Command
                 PID = CurrentProject.QFID.Enabled_VIDPID ? CurrentProject.QFID.PID.ToString("X") : null,
             };
 
+            var groups = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ToList();
             for (int i = 0; i < model.Items.Count; i++)
             {
                 // Dialog tabs follow the project's groups in key order, and the keys may have
                 // gaps, so each tab is paired with its group by position in that order.
-                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var entry = groups[i];
                 var set = entry.Value;
                 var group = new QFIDGroup { Mode = set.Mode, Tags = set.Tags };
                 IGroupModel groupModel = model.Items[i];

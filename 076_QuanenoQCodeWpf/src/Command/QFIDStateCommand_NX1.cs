@@ -56,9 +56,10 @@ namespace Quaneno.QCode.Wpf.Command
 
             // vm.Items follow the project's groups in key order, and the keys may have gaps, so
             // each item is paired with its group by position in that order.
+            var groups = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ToList();
             for (int i = 0; i < vm.Items.Count; i++)
             {
-                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var entry = groups[i];
                 var group = entry.Value;
                 var qfidGroup = new QFIDGroup()
                 {

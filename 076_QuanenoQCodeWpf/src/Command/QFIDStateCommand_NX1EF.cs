@@ -52,11 +52,12 @@ namespace Quaneno.QCode.Wpf.Command
             };
 
 
+            var groups = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ToList();
             for (int i = 0; i < stateModel.Items.Count; i++)
             {
                 // The dialog tabs follow the groups in key order, and the keys may have gaps, so
                 // each tab is paired with its group by position in that order.
-                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var entry = groups[i];
                 var group = entry.Value;
                 var grp = new QFIDGroup()
                 {

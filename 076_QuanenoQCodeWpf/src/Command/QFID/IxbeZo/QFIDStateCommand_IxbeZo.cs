@@ -64,9 +64,10 @@ namespace Quaneno.QCode.Wpf.Command.QFID.IxbeZo
 
             // The model's items follow the project groups in key order, and the keys may have
             // gaps, so each item is paired with its group by position in that order.
+            var groups = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ToList();
             for (int i = 0; i < model.Items.Count; i++)
             {
-                var entry = CurrentProject.QFID.Groups.OrderBy(g => g.Key).ElementAt(i);
+                var entry = groups[i];
                 QFIDGroupDataSet data = entry.Value;
                 QFIDGroup group = new QFIDGroup
                 {
