@@ -64,7 +64,7 @@ namespace Quaneno.QCode.Wpf.Command.Menu
                 switch (messageResult)
                 {
                     case MessageBoxResult.Yes:
-                        if (!TrySaveFile(data)) { return false; }
+                        if (!SaveFile(data)) { return false; }
                         break;
                     case MessageBoxResult.No:
                         break;
@@ -76,24 +76,16 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             return true;
         }
 
-        private bool TrySaveFile(IProject data)
-        {
-            if (File.Exists(LayoutManager.Content.FileName))
-            {
-                return FileService.SaveFile(LayoutManager.Content.FileName, data);
-            }
-            if (!FileService.SaveAs(data)) { return false; }
-            Debugger?.SaveDBG();
-            return true;
-        }
-
-        protected void SaveFile(IProject data)
+        /// <summary>
+        /// Returns false when the save fails or Save As is cancelled.
+        /// </summary>
+        protected bool SaveFile(IProject data)
         {
             // An existing file is saved in place. Otherwise Save As prompts, and debug data is
             // saved only if that succeeds.
             if (File.Exists(LayoutManager.Content.FileName))
             {
-                FileService.SaveFile(LayoutManager.Content.FileName, data);
+                return FileService.SaveFile(LayoutManager.Content.FileName, data);
             }
             else
             {
@@ -101,8 +93,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
                 {
                     // Debugger can be null here, as it is for export.
                     Debugger?.SaveDBG();
+                    return true;
                 }
-                return;
+                return false;
             }
         }
     }
