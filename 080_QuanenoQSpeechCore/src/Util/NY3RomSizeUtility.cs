@@ -49,12 +49,12 @@ namespace Quaneno.QSpeech.Core.Util
             var combinationUpperBound = voiceSection.ToDictionary(section => section, section => minFactor);
             var upperSum = SumRomSize(baseRomSize, combinationUpperBound, voiceRomSize);
             // If even the smallest assignment reaches or exceeds the budget, it is returned as-is
-            // with Item1 true, including when it does not fit.
+            // with Item1 true only when it fits exactly.
             if (maxRomSize - upperSum <= 0)
             {
                 optimumCombinations = combinationUpperBound.ToDictionary(combination => combination.Key,
                     combination => combination.Value);
-                return Tuple.Create(true, optimumCombinations);
+                return Tuple.Create(maxRomSize - upperSum == 0, optimumCombinations);
             }
 
             // 启动组合优化迭代算法
