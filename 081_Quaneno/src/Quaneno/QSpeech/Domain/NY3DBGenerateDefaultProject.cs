@@ -188,7 +188,7 @@ namespace Quaneno.QSpeech.Domain
                 foreach(var item in project.VoiceSection.Items)
                 {
                     // The mute section is left out of the report when its FileName is empty.
-                    if(!string.IsNullOrEmpty(item.FileName))
+                    if(!string.IsNullOrEmpty(item.FileName)&&!result.VoiceSectionInformation.ContainsKey(item.FileName))
                     {
                         result.VoiceSectionInformation.Add(item.FileName,new VoiceSectionInformation()
                         {                            
