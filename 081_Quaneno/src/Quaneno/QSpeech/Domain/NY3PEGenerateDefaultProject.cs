@@ -157,11 +157,11 @@ namespace Quaneno.QSpeech.Domain
                 {
                     if(!string.IsNullOrEmpty(item.FileName))
                     {
-                        result.VoiceSectionInformation.Add(item.FileName,new VoiceSectionInformation()
+                        result.VoiceSectionInformation[item.FileName]=new VoiceSectionInformation()
                         {                            
                             RomSize=item.RomSize_OTP,
                             Factor=item.Factor.Value,
-                        });
+                        };
                     }
                 }                
 
