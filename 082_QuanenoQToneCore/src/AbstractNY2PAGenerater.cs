@@ -226,6 +226,10 @@ namespace Quaneno.QTone.Core
                 else
                 {
                     var nextNode = nodes[i + 1];
+                    if (nextNode.Ordinate > 0x7F)
+                    {
+                        nextNode.Ordinate = 0x7F;
+                    }
                     var stepLength = nextNode.Abscissa - node.Abscissa;
                     var stepSize = nextNode.Ordinate - node.Ordinate;
                     for (var j = node.Abscissa; j < nextNode.Abscissa; j++)
