@@ -15,8 +15,8 @@ namespace Quaneno.QTone.Core.Collection
         {
             TABLE[ChipSeries.NY2A] = new Dictionary<PinOutputType, StepOutputSignalType>()
             {
-                {PinOutputType.LowActiveVoiceBusy,StepOutputSignalType.Busy_HighActive},
-                {PinOutputType.HighActiveVoiceBusy,StepOutputSignalType.Busy_LowActive},
+                {PinOutputType.LowActiveVoiceBusy,StepOutputSignalType.Busy_LowActive},
+                {PinOutputType.HighActiveVoiceBusy,StepOutputSignalType.Busy_HighActive},
                 {PinOutputType.HighVoiceStop,StepOutputSignalType.Stop_HighPulse},
                 {PinOutputType.LowVoiceStop,StepOutputSignalType.Stop_LowPulse},
 
