@@ -229,7 +229,14 @@ namespace Quaneno.QTone.Core.Factory
 			{
 				Thread.CurrentThread.CurrentCulture = culture;
 				Thread.CurrentThread.CurrentUICulture = culture;
-				return Tuple.Create<IEncodingResult, Exception>(VoiceEncodeManager.Encode(config.VoiceSection.Configure), default(Exception));
+				try
+				{
+					return Tuple.Create<IEncodingResult, Exception>(VoiceEncodeManager.Encode(config.VoiceSection.Configure), default(Exception));
+				}
+				catch (Exception ex)
+				{
+					return Tuple.Create<IEncodingResult, Exception>(null, ex);
+				}
 			}
 			, config.VoiceSection.Configure.Token);
 			// エンコード小分類
@@ -1086,7 +1093,7 @@ namespace Quaneno.QTone.Core.Factory
 					task.Result.DataBuffer.Add(255);
 				}
 				var OTPDataList = task.Result.OTPData;
-				while (OTPDataList.Count % divCount != 0)
+				while (OTPDataList.Count % 16 != 0)
 				{
 					OTPDataList.Add(255);
 				}
