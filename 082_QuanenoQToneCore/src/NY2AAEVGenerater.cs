@@ -651,7 +651,7 @@ namespace Quaneno.QTone.Core
 				CurveNode nextNode = nodes[i + 1];
 
 				int absDiff = nextNode.Abscissa - currentNode.Abscissa;
-				int ordDiff = nextNode.Ordinate - currentNode.Ordinate;
+				int ordDiff = Math.Min(nextNode.Ordinate, 127) - currentNode.Ordinate;
 
 				// Equal abscissas give an empty loop, so absDiff never divides by zero here.
 				for (int j = currentNode.Abscissa; j < nextNode.Abscissa; j++)
