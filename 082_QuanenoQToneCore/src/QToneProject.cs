@@ -268,8 +268,10 @@ namespace Quaneno.QTone.Core
         public void ModifyMidiSection(int index, NY2Section sourceSection)
         {
             // Moves the section from its current index to the target index; the sentence pages are
-            // not refreshed here.
+            // refreshed because section indexes shift.
             MidiSection.Move(sourceSection.Index, index);
+            Sentences.OnSectionChanged();
+            Sentences_Page2.OnSectionChanged();
         }
 
         /// <summary>
@@ -280,6 +282,8 @@ namespace Quaneno.QTone.Core
         public void ModifyVoiceSection(int index, NY2Section sourceSection)
         {
             VoiceSection.Move(sourceSection.Index, index);
+            Sentences.OnSectionChanged();
+            Sentences_Page2.OnSectionChanged();
         }
 
         public void AddStep(StepTableType tableType, int sentenceKey, NY2Section section = null)
