@@ -41,7 +41,7 @@ namespace Quaneno.QTone.Core.Rules
                 && (!Is_EdgeLoop_Key(option, PinType.P2))
                 && (!((option.VoiceSelect.Value == SwitchType.ENABLE)
                      && ((option.ToggleOnOff.Value == SwitchType.ENABLE)
-                       || (option.EdgeLoop.Value == SwitchType.DISABLE)))
+                       || (option.EdgeLoop.Value == SwitchType.ENABLE)))
                     || ((option.ToggleOnOff.Key.Value != PinType.P2)
                      && (option.ToggleOnOff.Key.Value != PinType.P1)));
 
