@@ -365,6 +365,15 @@ namespace Quaneno.QTone.Domain.Detail
                     pin.Range.SentenceType.Value = StepTableType.Sentences2;
                     pin.Range.Value = sections.Count;
                 }
+                project.RunAllRule();
+                foreach (var item in project.VoiceSection.Items.OfType<NY2VoiceSection>())
+                {
+                    item.Wait();
+                }
+                foreach (var item in project.MidiSection.Items.OfType<NY2MidiSection>())
+                {
+                    item.Wait();
+                }
 
                 var result = new BuildProjectResult { UsedRomSize = project.Chip.RomUsed_OTP, MaxRomSize = project.Chip.RomSize_OTP };
                 foreach (var item in project.VoiceSection.Items.OfType<NY2VoiceSection>())
