@@ -100,7 +100,7 @@ namespace Quaneno.QWriter.Core
 					using (AesCryptoServiceProvider aesCryptoServiceProvider = new AesCryptoServiceProvider())
 					{
 						memoryStream.Position = 0L;
-						byte[] array = binaryReader.ReadBytes(4);
+						byte[] array = binaryReader.ReadBytes(ID.Length);
 						if (ID.Length != array.Length || ID.Where((byte t, int index) => array[index] != t).Any())
 						{
 							return false;
