@@ -18,9 +18,8 @@ namespace Quaneno.QWriter.Core
         public DeviceType DeviceType { get; set; } = DeviceType.Unknown;
         internal DeviceEnumAttribute()
         {
-            Name = DeviceType.GetDescription();
         }
-        public string Name { get; }
+        public string Name => DeviceType.GetDescription();
     }
 
 }
