@@ -195,6 +195,8 @@ namespace Quaneno.QWriter.Core
         {
             if (string.IsNullOrEmpty(value)) { return; }
 
+            UpdateRecentFiles();
+
             // Removing an existing copy first means re-adding a file moves it to the front instead
             // of duplicating it.
             if (RecentFileList.Contains(value))
