@@ -13,12 +13,12 @@ namespace Quaneno.QWriter.Core
     {
         public string Execute(Abstract_GlobalOptionCollection options, IOptionResult option)
         {
-            OptionResult<PinType> dAConvertorInputPinSelect;
-            if (options.TryGetOptionResult<PinType>(OptionItem.DAConvertorInputPinSelect, out dAConvertorInputPinSelect))
+            OptionResult<PinType> pwmOutputPin;
+            if (options.TryGetOptionResult<PinType>(OptionItem.PwmOutputPin, out pwmOutputPin))
             {
                 Regex pattern = new Regex(@"([A-Za-z]+)([0-9]+)");
                 // Only the first letter-digit run is used. A name without digits gives empty text.
-                Match match = pattern.Match($"{dAConvertorInputPinSelect.Value}");
+                Match match = pattern.Match($"{pwmOutputPin.Value}");
                 if (match.Success)
                 {
                     return $"{match.Groups[1]}.{match.Groups[2]}";
