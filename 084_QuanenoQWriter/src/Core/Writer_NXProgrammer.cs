@@ -175,7 +175,7 @@ namespace Quaneno.QWriter.Core
                 // The IC, chip ID and SPI flash lines are left out.
                 Ev tempEv = null;
                 (Device as IEVDevice)?.GetEvType(out tempEv);
-                if (tempEv.IsOtp == false)
+                if (tempEv != null && tempEv.IsOtp == false)
                 {
                     tmp.Add("FDB: " + ConvertFdbName(tempEv));
                     return tmp;
