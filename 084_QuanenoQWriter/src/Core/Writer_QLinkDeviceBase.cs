@@ -54,8 +54,8 @@ internal abstract class Writer_QLinkDeviceBase : AbstractWriter_Device
         var fdb = Device as QLinkOCDDevice;
         // The 16-bit flag is set on the device before detection so GetEvType and GetChip run in
         // that mode.
-        if( fdb is not null && otp.Generation == ChipGeneration.Ny8_16bit )
-            fdb.IsNY816BitBody = true;
+        if( fdb is not null )
+            fdb.IsNY816BitBody = otp.Generation == ChipGeneration.Ny8_16bit;
 
         var iFdb = fdb as IEVDevice;
         var iOtp = fdb as IGetChip;
