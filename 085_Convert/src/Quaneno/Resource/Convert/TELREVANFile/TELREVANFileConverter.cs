@@ -78,6 +78,8 @@ namespace Quaneno.Resource.Convert.TELREVANFile
 
 		internal int[] OutputChannelIndex { get; }
 
+		private int sourceChannelIndex;
+
 		internal TELREVANFileConverter(TelrevanFile telrevanFile, IOutputStreamProvider outputStreamProvider, params int[] outputChannelIndex)
 		{
 			TelrevanFile = telrevanFile;
@@ -220,6 +222,7 @@ namespace Quaneno.Resource.Convert.TELREVANFile
 
 				if (channelList.Contains(i) || isOutputAllChannel)
 				{
+					sourceChannelIndex = i;
 					element.AppendChild(WriterChannel(xmlDoc, autoNum, string.Format("Q{0}", i + 1), false));
 					autoNum++;
 
@@ -328,7 +331,7 @@ namespace Quaneno.Resource.Convert.TELREVANFile
 			// Node offsets are exported at a 1000 Hz rate, which matches the millisecond scale
 			// used for the action marks.
 			var nNodes = TelrevanFile.ExportActionNode(
-				TelrevanFile.Syncs[isMute ? 0 : (int)index],
+				TelrevanFile.Syncs[isMute ? 0 : sourceChannelIndex],
 				TelrevanFile.Format.SamplesPerSecond,
 				1000,
 				true);
