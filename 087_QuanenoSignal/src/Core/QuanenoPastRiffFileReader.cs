@@ -19,15 +19,20 @@ namespace Quaneno.Signal.Core
         protected BinaryReader BinaryReader;
 
         protected QuanenoPastRiffFileReader(string filePath, SignalReadConfigure configure)
-            : this(File.OpenRead(filePath), configure)
+            : this(File.OpenRead(filePath), configure, true)
 		{
 		}
 
         protected QuanenoPastRiffFileReader(System.IO.Stream inStream, SignalReadConfigure configure)
+            : this(inStream, configure, false)
         {
-            // Taken from the configure before reading, because a failed read calls Dispose, which
+        }
+
+        private QuanenoPastRiffFileReader(System.IO.Stream inStream, SignalReadConfigure configure, bool ownsStream)
+        {
+            // Set before reading, because a failed read calls Dispose, which
             // checks this flag.
-            this._releaseStream = configure.ReleaseStream;
+            this._releaseStream = configure.ReleaseStream || ownsStream;
 			if (inStream is FileStream)
 			{
 				this.FilePath = (inStream as FileStream).Name;
@@ -122,8 +127,8 @@ namespace Quaneno.Signal.Core
                     this.BinaryReader.Close();
                     this.BinaryReader = null;
                 }
-                // The source stream is closed only when the configure asked for it, so a
-                // caller-owned stream can stay open.
+                // The source stream is closed when the configure asked for it or when this reader
+                // opened it from a path, so a caller-owned stream can stay open.
                 if (this.SrcStream != null && this._releaseStream)
                 {
                     this.SrcStream.Close();
