@@ -6,6 +6,7 @@ using Quaneno.Core;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
+using System.Globalization;
 
 
 namespace Quaneno.Signal
@@ -55,7 +56,7 @@ namespace Quaneno.Signal
                         var datas_ = line.Split(specials);
                         // Seconds to milliseconds; any unparsable field ends with INVALID_FILE
                         // through the catch-all.
-                        var time = Convert.ToDouble(datas_[0]) * 1000;
+                        var time = Convert.ToDouble(datas_[0], CultureInfo.InvariantCulture) * 1000;
 
                         var data = new LogicAnalyzerData()
                         {
