@@ -2,6 +2,7 @@ using Quaneno.Core;
 using Quaneno.Core.Files;
 using Quaneno.Util;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -28,8 +29,8 @@ namespace Quaneno.Signal
             PdxFileFormatMinorVer = (ushort)Version.Minor;
         }
         /// <summary>
-        /// The read order is minor, major, sample period, mode, channel count. Serialize writes the
-        /// mode before the sample period, so this order and that one differ.
+        /// The read order is minor, major, mode, sample period, channel count, matching the order
+        /// that Serialize writes.
         /// </summary>
         internal PdxFileInfo(BinaryReader reader, RiffChunk infoChunk) : this()
         {
@@ -49,10 +50,10 @@ namespace Quaneno.Signal
                 {
                     throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
-                // The period is read as text and parsed with the current culture, so a value
-                // written under a culture with another decimal separator may fail to parse.
-                SamplePeriod = Convert.ToDouble(ReadString(reader));
                 Mode = reader.ReadByte() != 0;
+                // The period is read as text and parsed culture-independently, accepting either
+                // a comma or a dot as the decimal separator.
+                SamplePeriod = Convert.ToDouble(ReadString(reader).Replace(',', '.'), CultureInfo.InvariantCulture);
                 ChannelCount = reader.ReadUInt32();
                 infoChunk.EndChunk = true;
                 reader.BaseStream.Position = position;
@@ -91,9 +92,9 @@ namespace Quaneno.Signal
                 key += writer.WriteValue16(fileData.PdxFileFormatMinorVer);
                 key += writer.WriteValue16(fileData.PdxFileFormatMajorVer);
                 key += writer.WriteValue8(fileData.Mode);
-                // Written with the current culture's number format, so the reader must run under a
-                // matching culture.
-                key += WriteString(writer, string.Format("{0}", fileData.SamplePeriod));
+                // Written with the invariant culture's number format, independent of the current
+                // culture.
+                key += WriteString(writer, string.Format(CultureInfo.InvariantCulture, "{0}", fileData.SamplePeriod));
                 key += writer.WriteValue32(fileData.ChannelCount);
                 return key;
             }
