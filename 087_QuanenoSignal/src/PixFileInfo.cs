@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Quaneno.Core;
@@ -69,11 +70,13 @@ namespace Quaneno.Signal
                 }
 
 
-                // Sample period is read as length-prefixed UTF-8 text and parsed with the current
-                // culture; bad text falls to the generic format error.
-                SamplePeriod = Convert.ToDouble(ReadString(reader));
-                // Any nonzero byte means IQ mode.
+                // Any nonzero byte means IQ mode. It comes before the sample period, as Serialize
+                // writes it.
                 Mode = reader.ReadByte() != 0;
+                // Sample period is read as length-prefixed UTF-8 text and parsed with the invariant
+                // culture, taking a comma as the decimal point as well; bad text falls to the
+                // generic format error.
+                SamplePeriod = Convert.ToDouble(ReadString(reader).Replace(',', '.'), CultureInfo.InvariantCulture);
                 infoChunk.EndChunk = true;
                 reader.BaseStream.Position = orgPos;
             }
@@ -124,13 +127,13 @@ namespace Quaneno.Signal
         {
             public static int Serialize(RiffFileWriter writer, PixFileInfo fileData)
             {
-                // The write order here differs from the read order: mode is written before the
-                // sample period, while the reader reads the period first.
+                // The write order matches the read order: the mode is written before the sample
+                // period.
                 return  0
                         + writer.WriteValue16(fileData.PixFileFormatMinorVer)
                         + writer.WriteValue16(fileData.PixFileFormatMajorVer)
                         + writer.WriteValue8(fileData.Mode)
-                        + WriteString(writer, $"{fileData.SamplePeriod}");
+                        + WriteString(writer, fileData.SamplePeriod.ToString(CultureInfo.InvariantCulture));
             }
 
             private static int WriteString(RiffFileWriter writer, string text)
