@@ -32,7 +32,7 @@ namespace Quaneno.Signal
             try
             {
                 if (!File.Exists(filePath))
-                    throw new FaultException<SignalFileErrorCode>(SignalFileErrorCode.FILE_NOT_FOUND);
+                    return new SignalFileResult(SignalFileErrorCode.FILE_NOT_FOUND, filePath);
 
                 // The FileStream is handed to the stream overload. It is disposed there only when
                 // configure.ReleaseStream is true, and that is the default when configure is null.
