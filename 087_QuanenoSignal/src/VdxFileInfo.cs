@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -53,11 +54,10 @@ namespace Quaneno.Signal
                 if ((VdxFileFormatMajorVer < Version.Major))
                     throw new Util.FaultException<Quaneno.Core.Files.FileFormatErrorCode>(Quaneno.Core.Files.FileFormatErrorCode.FILE_FORMAT_OLD);
 
-                // Numbers are stored as text and parsed with the current culture. A decimal
-                // separator that differs from the one used when writing throws and is reported as
-                // "not a vdx file format".
-                FrameRate = Convert.ToDouble(ReadString(reader));
-                TimeBase = Convert.ToDouble(ReadString(reader));
+                // Numbers are stored as invariant-culture text. Older files were written with the
+                // current culture, so a comma is taken as the decimal point as well.
+                FrameRate = ParseNumber(ReadString(reader));
+                TimeBase = ParseNumber(ReadString(reader));
                 Invert = reader.ReadByte() != 0x0000;
                 Reverse = reader.ReadByte() != 0x0000;
                 Period = reader.ReadByte() != 0x0000;
@@ -96,6 +96,11 @@ namespace Quaneno.Signal
             return Encoding.UTF8.GetString(stringBytes);
         }
 
+        private static Double ParseNumber(String text)
+        {
+            return Convert.ToDouble(text.Replace(',', '.'), CultureInfo.InvariantCulture);
+        }
+
         public long Serialize(RiffFileWriter writer)
         {
             return VdxFileInfoSerializer.Serialize(writer, this);
@@ -108,8 +113,8 @@ namespace Quaneno.Signal
                 var sum = 0x0000;
                 sum += writer.WriteValue16(fileData.VdxFileFormatMinorVer);
                 sum += writer.WriteValue16(fileData.VdxFileFormatMajorVer);
-                sum += WriteString(writer, $"{fileData.FrameRate}");
-                sum += WriteString(writer, $"{fileData.TimeBase}");
+                sum += WriteString(writer, fileData.FrameRate.ToString(CultureInfo.InvariantCulture));
+                sum += WriteString(writer, fileData.TimeBase.ToString(CultureInfo.InvariantCulture));
                 sum += writer.WriteValue8(fileData.Invert);
                 sum += writer.WriteValue8(fileData.Reverse);
                 sum += writer.WriteValue8(fileData.Period);
