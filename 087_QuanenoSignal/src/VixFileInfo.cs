@@ -99,8 +99,8 @@ namespace Quaneno.Signal
                     throw new FaultException<FileFormatErrorCode>(FileFormatErrorCode.FILE_FORMAT_OLD);
                 }
 
-                FrameRate = Convert.ToDouble(ReadString(reader));
-                TimeBase = Convert.ToDouble(ReadString(reader));
+                FrameRate = Convert.ToDouble(ReadString(reader).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+                TimeBase = Convert.ToDouble(ReadString(reader).Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                 Invert = reader.ReadByte() != 0;
                 Reverse = reader.ReadByte() != 0;
                 Period = reader.ReadByte() != 0;
@@ -157,8 +157,8 @@ namespace Quaneno.Signal
                 0 +
                 writer.WriteValue16(fileData.VixFileFormatMinorVer) +
                 writer.WriteValue16(fileData.VixFileFormatMajorVer) +
-                WriteString(writer, $"{fileData.FrameRate}") +
-                WriteString(writer, $"{fileData.TimeBase}") +
+                WriteString(writer, fileData.FrameRate.ToString(System.Globalization.CultureInfo.InvariantCulture)) +
+                WriteString(writer, fileData.TimeBase.ToString(System.Globalization.CultureInfo.InvariantCulture)) +
                 writer.WriteValue8(fileData.Invert) +
                 writer.WriteValue8(fileData.Reverse) +
                 writer.WriteValue8(fileData.Period) +
