@@ -71,7 +71,7 @@ namespace Quaneno.SpiEncoder
             if (project.Sentences.Items.Count == 0 ||
                 project.Sentences.Items.Where((t, index) => t.SentenceNO != steps[index].SentenceNO).Any())
             {
-                while (steps.Count < project.Sentences.Items.Count)
+                while (project.Sentences.Items.Count > 0)
                 {
                     project.RemoveStep(project.Sentences.Items.Count - 1);
                 }
