@@ -66,9 +66,9 @@ namespace Quaneno.SpiEncoder
                             else
                                 return 0;
                         }
-                        else if ((string.IsNullOrEmpty(x.ActionLabel) && !string.IsNullOrEmpty(y.ActionLabel)) || ((xMatch.Success && !yMatch.Success) || (xp && !yp)))
+                        else if ((!string.IsNullOrEmpty(x.ActionLabel) && string.IsNullOrEmpty(y.ActionLabel)) || ((xMatch.Success && !yMatch.Success) || (xp && !yp)))
                             return -1;
-                        else if ((!string.IsNullOrEmpty(x.ActionLabel) && string.IsNullOrEmpty(y.ActionLabel)) || ((!xMatch.Success && yMatch.Success) || (!xp && yp)))
+                        else if ((string.IsNullOrEmpty(x.ActionLabel) && !string.IsNullOrEmpty(y.ActionLabel)) || ((!xMatch.Success && yMatch.Success) || (!xp && yp)))
                             return 1;
                         else if (xi < yi)
                             return -1;
