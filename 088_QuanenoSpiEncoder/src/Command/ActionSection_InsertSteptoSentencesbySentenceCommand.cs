@@ -85,15 +85,15 @@ namespace Quaneno.SpiEncoder.Command
                 // Only a last sentence whose Section has no value counts as a slot to insert into;
                 // otherwise this stays null.
                 Step sampleStep = this.ViewModel?.Project?.Sentences.Items.Count > 0 && this.ViewModel.Project.Sentences.Items[this.ViewModel.Project.Sentences.Items.Count - 1].Section.Value == null ? this.ViewModel.Project.Sentences.Items[this.ViewModel.Project.Sentences.Items.Count - 1] : null;
-                // && binds tighter than ||, so the command is also enabled whenever one more step
-                // and one more sentence still fit under their maxima, even with no selection.
+                // With rows selected in both grids, the command is enabled when a free last sentence
+                // exists or one more step and one more sentence still fit under their maxima.
                 return this.ActionIndex.Count != 0 &&
                     this.StepTableDataGrid?.SelectedItems.Count > 0 &&
-                    sampleStep != null ||
+                    (sampleStep != null ||
                     (
                         this.ViewModel?.Project?.Sentences.StepCount + 1 <= this.ViewModel?.Project?.Sentences.Items.MaxStepCount &&
                         this.ViewModel?.Project?.Sentences.SentenceCount + 1 <= this.ViewModel?.Project?.Sentences.Items.MaxSentenceCount
-                    );
+                    ));
             }
             catch
             {
