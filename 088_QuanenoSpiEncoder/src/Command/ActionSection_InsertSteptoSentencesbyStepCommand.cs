@@ -83,14 +83,14 @@ namespace Quaneno.SpiEncoder.Command
                 // A last sentence whose Section has no value is the only slot accepted here;
                 // otherwise null.
                 Step sampleStep = this.ViewModel?.Project?.Sentences.Items.Count > 0 && this.ViewModel.Project.Sentences.Items[this.ViewModel.Project.Sentences.Items.Count - 1].Section.Value == null ? this.ViewModel.Project.Sentences.Items[this.ViewModel.Project.Sentences.Items.Count - 1] : null;
-                // Because && binds tighter than ||, room for one more step alone also enables the
-                // command. Unlike the per-sentence variant, the sentence limit is not checked.
+                // With rows selected in both grids, a free last sentence or room for one more step
+                // enables the command. Unlike the per-sentence variant, the sentence limit is not checked.
                 return this.ActionIndex.Count != 0 &&
                     this.StepTableDataGrid?.SelectedItems.Count > 0 &&
-                    sampleStep != null ||
+                    (sampleStep != null ||
                     (
                         this.ViewModel?.Project?.Sentences.StepCount + 1 <= this.ViewModel?.Project?.Sentences.Items.MaxStepCount
-                    );
+                    ));
             }
             catch
             {
