@@ -50,8 +50,8 @@ namespace Quaneno.SpiEncoder.Command {
                 if (this.DataGrid == null) {
                     return false;
                 }
-                // A missing project makes the comparison false, which leaves the command enabled.
-                return this.ViewModel?.Project?.ActionSection.Items.Count == 0 ? false : true;
+                // A missing project counts as an empty list, which leaves the command disabled.
+                return (this.ViewModel?.Project?.ActionSection.Items.Count ?? 0) == 0 ? false : true;
             } catch {
                 return false;
             }
