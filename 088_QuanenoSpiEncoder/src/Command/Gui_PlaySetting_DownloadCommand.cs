@@ -149,7 +149,7 @@ namespace Quaneno.SpiEncoder.Command
                         throw new Exception( MessageFactory.GetMaessage( ErrorCode.CouldNotCreateEnvBinFile ) );
                     }
 
-                    if( !this.CancellationTokenSource.IsCancellationRequested || buildSuccessState )
+                    if( !this.CancellationTokenSource.IsCancellationRequested && buildSuccessState )
                     {
                         if( this.HasPackBinFile && !this.OnlyPackBinFile )
                         {
