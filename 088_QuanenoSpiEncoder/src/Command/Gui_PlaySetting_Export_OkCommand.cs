@@ -165,7 +165,7 @@ namespace Quaneno.SpiEncoder.Command
           var binFilePath = OnlyPackBinFile ? Path.Combine(Path.GetDirectoryName(DemoBinFilePath), IOUtils.CombineExtension(Path.GetFileNameWithoutExtension(DemoBinFilePath) + "_Pack", FileType.Bin)) : Path.ChangeExtension(DemoBinFilePath, FileType.Bin.GetFileTypeExtension());
           // A finished, uncancelled build that left no bin file is reported as an error.
           if (!CancellationTokenSource.IsCancellationRequested && !File.Exists(binFilePath) && isBuilded) throw new Exception(Quaneno.SpiEncoder.Core.Factory.MessageFactory.GetMaessage(Quaneno.SpiEncoder.Core.Collection.ErrorCode.BuildBinFileNotExist));
-          if (!CancellationTokenSource.IsCancellationRequested || isBuilded) ViewModel.ProjectStatus.UpdateDemoBinFile(binFilePath, xml, false);
+          if (!CancellationTokenSource.IsCancellationRequested && isBuilded) ViewModel.ProjectStatus.UpdateDemoBinFile(binFilePath, xml, false);
           _ = this.ProgressBarDialog?.Dispatcher.BeginInvoke(new System.Action(() =>
           {
             this.ProgressBarDialog?.EnforceClose();
