@@ -397,9 +397,9 @@ namespace Quaneno.SpiEncoder.Command
         {
             bool isSentenceChanged = false;
             // This runs only for a committed edit whose last recorded selection change came from
-            // the combo box captured on focus. SentenceSelectionChangedEventArgs is dereferenced
-            // without a null check, so a selection-changed event must already have been stored.
-            if (DataGridCellEditEndingEventArgs.EditAction is DataGridEditAction.Commit && ViewModel.StepTableViewModel.SentenceComboBox is not null && ViewModel.StepTableViewModel.SentenceSelectionChangedEventArgs.Item2 is not null && ViewModel.StepTableViewModel.SentenceSelectionChangedEventArgs.Item1.Equals(ViewModel.StepTableViewModel.SentenceComboBox))
+            // the combo box captured on focus. Nothing is done when no selection-changed event
+            // has been stored yet.
+            if (DataGridCellEditEndingEventArgs.EditAction is DataGridEditAction.Commit && ViewModel.StepTableViewModel.SentenceComboBox is not null && ViewModel.StepTableViewModel.SentenceSelectionChangedEventArgs is not null && ViewModel.StepTableViewModel.SentenceSelectionChangedEventArgs.Item2 is not null && ViewModel.StepTableViewModel.SentenceSelectionChangedEventArgs.Item1.Equals(ViewModel.StepTableViewModel.SentenceComboBox))
             {
                 Step step = (Step)DataGridCellEditEndingEventArgs.Row.Item;
                 int pre = step.SentenceNO;
