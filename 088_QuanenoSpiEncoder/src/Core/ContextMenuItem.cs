@@ -209,14 +209,14 @@ namespace Quaneno.SpiEncoder.Core
             var enums = Enum.GetValues(typeof(MenuItemType)).Cast<MenuItemType>().Where(this.ContainsKey);
             foreach (var value in enums)
             {
-                // Unlike the constructor, no format argument is passed here, so a title text
-                // containing {0} would throw a FormatException.
+                // As in the constructor, the product name is passed as the format argument for a
+                // title text containing {0}.
                 this[value].Title = string.Format(
                     this._collections[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items.ContainsKey(value.ToString())
                         ?
                         this._collections[MENUITEM_TYPE_COLLECTION_KEY_NAME].Items[value.ToString()]
                         :
-                        value.GetDescription());
+                        value.GetDescription(), @"SPI_Encoder");
                 this[value].ToolTip =
                     this._collections[MENUITEM_TYPE_TOOLTIP_COLLECTION_KEY_NAME].Items.ContainsKey(value.ToString())
                         ?
