@@ -91,7 +91,7 @@ namespace Quaneno.SpiEncoder.Core
         public void Play(bool loop = false)
         {
             var state = State;
-            if (state.OrIsEq(PlayState.Opened, PlayState.Stopped))
+            if (state.OrIsEq(PlayState.Opened, PlayState.Stopped) || state == PlayState.Undefined)
             {
                 // An empty playlist does nothing. Playback starts from the polling timer, which
                 // finds the device stopped or undefined and opens the first file.
