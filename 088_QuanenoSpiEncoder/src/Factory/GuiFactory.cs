@@ -420,7 +420,7 @@ namespace Quaneno.SpiEncoder.Factory
                 // A segment that added nothing after the start was found contributes its left
                 // node. This keeps the original curve shape between start and end. If no segment
                 // holds the end time, the result stops at the last interior node passed.
-                if ((result.Count > 0) && (temp == result.Count))
+                if ((result.Count > 0) && (temp == result.Count) && !ReferenceEquals(result[result.Count - 1], lists[i]))
                 {
                     result.Add(lists[i]);
                 }
