@@ -43,6 +43,12 @@ namespace Quaneno.SpiEncoder.Gui
             // The getter builds a new template and element tree on every read, so each instance of
             // this style gets its own copy.
             Setters.Add(new Setter(Control.TemplateProperty, ComboBoxControlTemplate));
+            Setters.Add(new EventSetter(UIElement.MouseDownEvent, new MouseButtonEventHandler(OpenDropDown)) { HandledEventsToo = true });
+        }
+        static void OpenDropDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.OriginalSource != sender)
+                ((ComboBox)sender).SetCurrentValue(ComboBox.IsDropDownOpenProperty, true);
         }
         ControlTemplate ComboBoxControlTemplate
         {
@@ -71,12 +77,12 @@ namespace Quaneno.SpiEncoder.Gui
                 highTrigger.Setters.Add(new Setter(Control.BorderBrushProperty, SystemColors.MenuHighlightBrush, "Border"));
                 highTrigger.Setters.Add(new Setter(Control.BorderBrushProperty, SystemColors.MenuHighlightBrush, "ToggleButton"));
                 // A mouse-down anywhere on the root "Grid" opens the list by animating
-                // IsDropDownOpen to true at time zero. It only ever sets true; nothing here sets
-                // it back to false.
+                // IsDropDownOpen to true at time zero. The animation does not hold the value; the
+                // MouseDown handler sets it, so the ComboBox can set it back to false.
                 EventTrigger openTrigger = new EventTrigger(UIElement.MouseDownEvent) { SourceName = "Grid" };
                 {
                     BooleanAnimationUsingKeyFrames animation = new BooleanAnimationUsingKeyFrames();
-                    Storyboard storyboard = new Storyboard();
+                    Storyboard storyboard = new Storyboard { FillBehavior = FillBehavior.Stop };
                     Storyboard.SetTargetProperty(animation, new PropertyPath("IsDropDownOpen"));
                     DiscreteBooleanKeyFrame keyFrame = new DiscreteBooleanKeyFrame();
                     keyFrame.SetValue(DiscreteBooleanKeyFrame.KeyTimeProperty, KeyTime.FromTimeSpan(new TimeSpan(0)));
