@@ -160,6 +160,15 @@ namespace Quaneno.SpiEncoder.Gui
                 // Blocks until the dialog closes, whether by completion, cancellation or the user.
                 progressBarDialog?.ShowDialog();
 
+                // The dialog may close before the task ends, so the dispatcher keeps running until
+                // the task has finished adding to the messages.
+                if (task.Status != TaskStatus.Created)
+                {
+                    var frame = new DispatcherFrame();
+                    task.ContinueWith(t => frame.Continue = false);
+                    System.Windows.Threading.Dispatcher.PushFrame(frame);
+                }
+
                 // Messages collected during the add are shown together in one window, and only
                 // when there are any.
                 if (messages.Count > 0)
