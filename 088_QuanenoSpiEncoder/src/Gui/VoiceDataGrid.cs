@@ -342,8 +342,8 @@ public partial class VoiceDataGrid : absDataGrid
                                             try
                                             {
                                                 // Further drops are refused while the files are
-                                                // being added. AllowDrop is restored only when the
-                                                // loop finishes without throwing.
+                                                // being added. AllowDrop is restored once the
+                                                // loop ends, whether or not it throws.
                                                 viewModel.AllowDrop = false;
                                                 // One backup before the loop and one PushAction
                                                 // after it make a whole multi-file drop a single
@@ -374,20 +374,25 @@ public partial class VoiceDataGrid : absDataGrid
                                                     // The window timer is stopped around each AddVoices
                                                     // call and restarted after it.
                                                     GuiFactory.LoadTimerStop(window);
-                                                    voiceSection_Add.AddVoices([csvPath],
-                                                                               OnDragControl.InsertIndex,
-                                                                               progressHandler,
-                                                                               tokenSource,
-                                                                               window,
-                                                                               spiEncoderMessages);
-                                                    GuiFactory.LoadTimerStart(window);
+                                                    try
+                                                    {
+                                                        voiceSection_Add.AddVoices([csvPath],
+                                                                                   OnDragControl.InsertIndex,
+                                                                                   progressHandler,
+                                                                                   tokenSource,
+                                                                                   window,
+                                                                                   spiEncoderMessages);
+                                                    }
+                                                    finally
+                                                    {
+                                                        GuiFactory.LoadTimerStart(window);
+                                                    }
                                                 }
-
-                                                voiceSection_Add.PushAction();
-                                                viewModel.AllowDrop = true;
                                             }
                                             finally
                                             {
+                                                voiceSection_Add.PushAction();
+                                                viewModel.AllowDrop = true;
                                                 // This reports 100 even if adding throws, so the
                                                 // progress always reaches its end.
                                                 handler.ProgressChange(100);
