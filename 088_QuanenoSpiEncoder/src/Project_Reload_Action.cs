@@ -208,9 +208,9 @@ namespace Quaneno.SpiEncoder
                         {
                             var voice = item.Section.Value as Voice_Section;
                             // Sentences drop a voice section whose index is -1. They also drop one
-                            // with an empty path and a mute value of 0; this part also applies
-                            // when the section is not a Voice_Section.
-                            if (item.Section.Value != null && (item.Section.Value.Index == -1 || ((voice == null || voice.Path == string.Empty) && (voice == null || voice.Mute.Value == 0))))
+                            // with an empty path and a mute value of 0; this part applies only
+                            // when the section is a Voice_Section.
+                            if (item.Section.Value != null && (item.Section.Value.Index == -1 || (voice != null && voice.Path == string.Empty && voice.Mute.Value == 0)))
                             {
                                 item.Section.Value = null;
                             }
