@@ -174,8 +174,8 @@ namespace Quaneno.SpiEncoder.Core
         {
             get
             {
-                // This flag is declared once for the section. Every node in the section is written
-                // with its current value.
+                // This flag is declared once for the section and reset for each node before its
+                // file check, so every node is written with its own result.
                 bool pathError = false;
                 string projectDir = this.GetValue("Information", "ProjectDir");
 
@@ -249,6 +249,7 @@ namespace Quaneno.SpiEncoder.Core
                     try
                     {
                         //檔案支援驗證
+                        pathError = false;
                         this.VerifyVoiceFileSupport(path);
                     }
                     catch
@@ -334,6 +335,7 @@ namespace Quaneno.SpiEncoder.Core
                     try
                     {
                         //檔案支援驗證
+                        pathError = false;
                         this.VerifyActionFileSupport(path);
                     }
                     catch
@@ -364,9 +366,9 @@ namespace Quaneno.SpiEncoder.Core
                 {
                     int sourceIndex = 0;
                     XmlNodeList tmpNode = xmlSection.SelectNodes("@sourceIndex");
-                    if (string.IsNullOrEmpty(tmpNode != null ? tmpNode[0].Value : null))
+                    if (!string.IsNullOrEmpty(tmpNode != null && tmpNode.Count > 0 ? tmpNode[0].Value : null))
                     {
-                        if (int.TryParse(tmpNode != null ? tmpNode[0].Value : null, out sourceIndex))
+                        if (!int.TryParse(tmpNode[0].Value, out sourceIndex))
                             return false;
                     }
 
@@ -514,6 +516,7 @@ namespace Quaneno.SpiEncoder.Core
                     try
                     {
                         //檔案支援驗證
+                        pathError = false;
                         this.VerifyCyberonVoiceRecognitionFileSupport(path);
                     }
                     catch
