@@ -74,9 +74,10 @@ namespace Quaneno.SpiEncoder.Core
                 catch
                 {
                     // Any failure deletes the partial project file, and the exception is
-                    // swallowed, so the caller is not told.
+                    // passed on to the caller.
                     if (File.Exists(path))
                         File.Delete(path);
+                    throw;
                 }
             }
         }
@@ -109,8 +110,8 @@ namespace Quaneno.SpiEncoder.Core
                 element.AppendChild(WriterSectionGroup());
                 element.AppendChild(WriterSentenceGroup());
 
-                // A failure during building or saving is swallowed here; callers see only a stream
-                // that may hold partial content.
+                // A failure during building or saving is passed on to the caller; the stream may
+                // hold partial content.
                 XmlDoc.Save(stream);
             }
             catch
@@ -122,6 +123,7 @@ namespace Quaneno.SpiEncoder.Core
                     stream.Close();
                     stream.Dispose();
                 }
+                throw;
             }
             finally
             {
