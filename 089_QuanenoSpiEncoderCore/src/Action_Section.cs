@@ -210,6 +210,8 @@ public class Action_Section : AbstractSection<Action_Section>, IUserDefinedSecti
     internal override void ChangeRuleTable(ChipSeries chipSeries, Rules.RulesTable ruleTable)
     {
         base.ChangeRuleTable(chipSeries, ruleTable);
+        MaxAlignment = new(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxAlignment), true);
+        MaxPadding = new(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxPadding), true);
         Padding.ChangeRuleTable(ruleTable);
     }
     #endregion
