@@ -77,7 +77,8 @@ namespace Quaneno.SpiEncoder.Core.Core
 		{
 			_series = series;
 			this.Chip.ChangeRuleTable(ruleTable);
-			// MaskRomBody is not switched here and keeps the table it was built with.
+			// MaskRomBody is switched here as well, so it no longer keeps the table it was built with.
+			this.MaskRomBody.ChangeRuleTable(ruleTable);
 			this.ICBody.ChangeRuleTable(ruleTable);
 			this.SPIFlashSize.ChangeRuleTable(ruleTable);
 			this.Export.ChangeRuleTable(ruleTable);
