@@ -225,8 +225,8 @@ public class CyberonVoiceRecognition_Section : NotifyData, IComparable<CyberonVo
     #endregion
 
     /// <summary>
-    /// The limit options are replaced by new objects, while Path and Padding keep their instances
-    /// and switch rules.
+    /// The limit options are replaced by new objects, while Path, Padding and VRAdapt keep their
+    /// instances and switch rules.
     /// </summary>
     internal void ChangeRuleTable(ChipSeries chipSeries, Rules.RulesTable ruleTable)
     {
@@ -237,6 +237,7 @@ public class CyberonVoiceRecognition_Section : NotifyData, IComparable<CyberonVo
         MaxPadding = new(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxPadding), true);
         Path.ChangeRuleTable(ruleTable);
         Padding.ChangeRuleTable(ruleTable);
+        VRAdapt.ChangeRuleTable(ruleTable);
         #endregion
     }
 
