@@ -1515,7 +1515,7 @@ namespace Quaneno.SpiEncoder.Core
 					if (string.IsNullOrEmpty(sourceIndexText) || string.IsNullOrEmpty(label) || !int.TryParse(sourceIndexText, out resourceIndex)
 						|| resourceIndex >= resourceSourceNodes.Count || resourceAallActionSectionDatas[resourceIndex].Item2.Any(item => item.Item1 == label))
 					{
-						resourceActionSectionDatas.Add(Tuple.Create((XmlElement)null, new List<Tuple<string, int, int>>()));
+						resourceActionSectionDatas.Add(Tuple.Create((XmlElement)null, new List<Tuple<string, int, int>> { Tuple.Create(label, alignment, padding) }));
 						continue;
 					}
 
@@ -1568,9 +1568,9 @@ namespace Quaneno.SpiEncoder.Core
 					// Channels are pre-seeded from the referenced labels only when no value-change
 					// rule handles the path. Otherwise the rule is expected to fill channels once
 					// Path is set.
-					if (((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule) && sectionIsSongFileNull != null && resourceActionSectionDatas.Count > i)
+					if (((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule) && sectionIsSongFileNull != null)
 					{
-						sectionIsSongFileNull.ModifyActionSourceData(resourceActionSectionDatas[i].Item2
+						sectionIsSongFileNull.ModifyActionSourceData(resourceActionSectionData.Item2
 							.Select(item => new DefaultChannel { Label = item.Item1 }).Cast<IChannel>().ToList(), 80, (int)Project.ActionSection.TimeBase.Value / 1000.0);
 					}
 
@@ -1650,10 +1650,9 @@ namespace Quaneno.SpiEncoder.Core
 				for (var j = 0; j < resourceAallActionSectionDatas.Count; j++)
 				{
 					var section = resourceAallActionSectionDatas[j];
-					// Rejected nodes carry a null Item1, so Equals on them throws a
-					// NullReferenceException before index can stay -1. Placeholder entries
-					// therefore only reach the fallback branch when Item1 is non-null.
-					if (resourceActionSectionDatas[i].Item1.Equals(section.Item1))
+					// Rejected nodes carry a null Item1, so index stays -1 and they reach the
+					// fallback branch.
+					if (resourceActionSectionDatas[i].Item1 != null && resourceActionSectionDatas[i].Item1.Equals(section.Item1))
 					{
 						index = j;
 						break;
