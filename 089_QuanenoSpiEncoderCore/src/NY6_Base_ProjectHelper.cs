@@ -333,9 +333,9 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 			// still leaves an object to attach sections to.
 			ActionSource? actionSource2 = Project.ActionSection.Add(text4, false);
 
-			if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule && actionSource2 != null && list.Count > index)
+			if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule && actionSource2 != null)
 			{
-				actionSource2.ModifyActionSourceData(list[index].Item2.Select(
+				actionSource2.ModifyActionSourceData(tuple.Item2.Select(
 					item => new DefaultChannel() { Label = item.Item1 }).Cast<IChannel>().ToList(), 80, 0.256);
 			}
 
