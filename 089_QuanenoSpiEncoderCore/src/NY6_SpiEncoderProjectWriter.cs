@@ -128,8 +128,8 @@ namespace Quaneno.SpiEncoder.Core
                 this.WriterAttribute(instruction, "songFile", section.Path);
                 // The age stamp is the file's last-write ticks, or 0 when the path is empty.
                 WriterAttribute(instruction, "ageStamp", Convert.ToString(string.IsNullOrEmpty(section.Path.Value) ? 0 : File.GetLastWriteTime(section.Path.Value).Ticks));
-                WriterAttribute(xmlSection, "alignment", Convert.ToString(section.Alignment.Value));
-                WriterAttribute(xmlSection, "padding", Convert.ToString(section.Padding.Value));
+                WriterAttribute(instruction, "alignment", Convert.ToString(section.Alignment.Value));
+                WriterAttribute(instruction, "padding", Convert.ToString(section.Padding.Value));
                 xmlSection.AppendChild(instruction);
             }
             return xmlSection;
