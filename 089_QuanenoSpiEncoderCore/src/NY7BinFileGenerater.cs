@@ -567,10 +567,10 @@ namespace Quaneno.SpiEncoder.Core
                         case SectionTypes.Voice:
                             sectionType = 0;
                             // The index is taken from the same filtered list that was encoded
-                            // (clips with a path and used by some step), so it matches the order
-                            // of the VoiceSections table written below. A clip absent from that
-                            // list yields -1.
-                            sectionIndex = voiceSections.IndexOf(step.Section.Value as Voice_Section);
+                            // (clips with a path, used by some step and carrying an VALRATRA option),
+                            // so it matches the order of the VoiceSections table written above. A
+                            // clip absent from that list yields -1.
+                            sectionIndex = voiceSections.Where(item => item.Options.GetOption<NY7Option>() != null).ToList().IndexOf(step.Section.Value as Voice_Section);
                             break;
 
                         case SectionTypes.Mute:
@@ -636,9 +636,9 @@ namespace Quaneno.SpiEncoder.Core
             if (configure.Token.IsCancellationRequested == true)
                 throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0058));
 
-            // The log is rewritten for the current chip with an empty record list, so records read
-            // at the start are not carried into the next build.
-            ResourceLogManager.Writer(configure.ResourceLogStream, new ResourceLogManager.ResourceLogInformation() { ChipSeries = project.Info.Chip.Value }, new List<EncodeRecord>(), null);
+            // The log is rewritten for the current chip with the records of this build, so only
+            // records of clips encoded here are carried into the next build.
+            ResourceLogManager.Writer(configure.ResourceLogStream, new ResourceLogManager.ResourceLogInformation() { ChipSeries = project.Info.Chip.Value }, records, null);
 
             #region Output
 
@@ -713,9 +713,9 @@ namespace Quaneno.SpiEncoder.Core
             List<string> dataCollection = new List<string>();
 
             int voiceCount = 0;
-            // A clip is listed once for every step that uses it, and voiceCount advances even for
-            // clips without an VALRATRA option, so identifiers may skip numbers.
-            foreach (Voice_Section item in project.VoiceSection.Items.SelectMany(section => project.Sentences.Items, (section, step) => new { section = section, step = step }).Where(pair => pair.section.Equals(pair.step.Section.Value)).Select(pair => pair.section))
+            // Each used clip with a path is listed once, and voiceCount advances only for clips
+            // with an VALRATRA option, so identifiers match the bin voice table indexes.
+            foreach (Voice_Section item in project.VoiceSection.Items.Where(section => string.IsNullOrEmpty(section?.Path) == false && project.Sentences.Items.Any(step => step.Section.Value == section) == true))
             {
                 NY7Option option = item?.Options.GetOption<NY7Option>();
                 if (option != null)
@@ -731,9 +731,8 @@ namespace Quaneno.SpiEncoder.Core
                     dataCollection.Add(string.Format("@@{0}_SR   EQU   {1}   ; Play Speed = {2:F3} KHz", identifier, PlaySpeedConverter.Convert(option.PlaySpeed.Value), (int)option.PlaySpeed.Value / 1000.0));
                     dataCollection.Add(string.Format("@@{0}_DT   EQU   {1}   ; Data type = {2}bit {3}", identifier, VoiceEncodingFactorConverter.EquConvert(option.Factor.Value), VoiceEncodingFactorConverter.BitConvert(option.Factor.Value), VoiceEncodingFactorConverter.AlgorithmConvert(option.Factor.Value)));
                     dataCollection.Add(string.Empty);
+                    ++voiceCount;
                 }
-
-                ++voiceCount;
             }
 
             return dataCollection;
@@ -817,7 +816,7 @@ namespace Quaneno.SpiEncoder.Core
 
                     // X0 and X1 form the sentence position that the keys step through; X2 and X3
                     // hold the bounds that Play_Next and Play_Previous use to wrap around.
-                    string powerOnInstruction = "PowerOn:ChMode(" + ChModeTypesConverter.Convert(option.ChMode.Value) + "), Vol=" + volume + ", X0=0, " + SentencesCountInstruction + "(X1:X2), KEY1";
+                    string powerOnInstruction = "PowerOn:ChMode(" + ChModeTypesConverter.Convert(option.ChMode.Value) + "), Vol=" + volume + ", X0=0, X1=0, " + SentencesCountInstruction + "(X3:X2), KEY1";
                     writer.WriteLine("Check_Play:Stop, SPIPlay(X1:X0)");
                     writer.WriteLine("");
                     writer.WriteLine(powerOnInstruction);
