@@ -235,8 +235,7 @@ namespace Quaneno.SpiEncoder.Core
         }
 
         /// <summary>
-        /// Uses the stored ChipSeries for the sections, not the series argument, so the series is
-        /// kept.
+        /// Passes the series argument on to the sections, so the series changes with the rules.
         /// </summary>
         internal override void ChangeRuleTable(ChipSeries series, RulesTable ruleTable)
         {
@@ -246,7 +245,7 @@ namespace Quaneno.SpiEncoder.Core
                 item.ChangeRuleTable(ruleTable);
             }
 
-            base.ChangeRuleTable(ChipSeries, ruleTable);
+            base.ChangeRuleTable(series, ruleTable);
         }
     }
 }
