@@ -147,8 +147,8 @@ namespace Quaneno.SpiEncoder.Core
         }
 
         /// <summary>
-        /// Labels are renumbered before the path is set. The size is read whenever the path is
-        /// non-empty, so a missing file makes FileInfo.Length throw.
+        /// Labels are renumbered before the path is set. The size is read only for an existing,
+        /// non-virtual file.
         /// </summary>
         internal LEDStrip_Section Insert(int index, string path)
         {
@@ -163,7 +163,7 @@ namespace Quaneno.SpiEncoder.Core
                 }
 
                 section.Path.Value = path;
-                if (!string.IsNullOrEmpty(section.Path.Value))
+                if (!string.IsNullOrEmpty(section.Path.Value) && !section.IsVirtualPath && System.IO.File.Exists(section.Path.Value))
                 {
                     section.FileSize = new System.IO.FileInfo(section.Path.Value).Length;
                 }
