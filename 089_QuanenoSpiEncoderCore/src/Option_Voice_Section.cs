@@ -49,9 +49,9 @@ namespace Quaneno.SpiEncoder.Core
                 }
                 section.Path = path;
 
-                if (!string.IsNullOrEmpty(section.Path))
+                if (!string.IsNullOrEmpty(section.Path) && !section.IsVirtualPath && System.IO.File.Exists(section.Path))
                 {
-                    // A non-empty path whose file is missing makes FileInfo.Length throw.
+                    // Only a real file that exists has its size read.
                     section.FileSize = new System.IO.FileInfo(section.Path).Length;
                 }
 
@@ -131,7 +131,7 @@ namespace Quaneno.SpiEncoder.Core
                 }
                 section.Path = path;
 
-                if (!string.IsNullOrEmpty(section.Path))
+                if (!string.IsNullOrEmpty(section.Path) && !section.IsVirtualPath && System.IO.File.Exists(section.Path))
                 {
                     section.FileSize = new System.IO.FileInfo(section.Path).Length;
                 }
