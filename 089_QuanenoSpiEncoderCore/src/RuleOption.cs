@@ -60,9 +60,9 @@ namespace Quaneno.SpiEncoder.Core
         {
             try
             {
-                // Only a null current value fires the rules again, with the old and new values
-                // both null; any other value does nothing.
-                if (this.Value == null)
+                // A non-null current value fires the rules again, with the old and new values
+                // both set to it; a null value does nothing.
+                if (this.Value != null)
                 {
                     T exValue = base._value;
                     this.OnBeforeValueChanged(exValue, this.Value);
