@@ -33,8 +33,7 @@ namespace Quaneno.SpiEncoder.Core.Rules
 
                 // The MIDI list is rebuilt from the file, so sections that are no longer in the
                 // file disappear. The index restarts at zero and follows the file order.
-                project.MidiSection.Items.Clear();
-                int index = 0;
+                var parsedMidi = new List<Tuple<QmdFileData, int>>();
 
                 // ToArray takes a snapshot of the reader's file list before filtering. Only
                 // entries of type Midi become sections.
@@ -42,8 +41,8 @@ namespace Quaneno.SpiEncoder.Core.Rules
                 {
                     int totalTime;
                     // Parsing each MIDI file gives its total time. Any parse failure becomes error
-                    // E0002 naming the file, and that stops the whole reload midway with the list
-                    // already cleared.
+                    // E0002 naming the file, and that stops the whole reload before the list is
+                    // cleared.
                     try
                     {
                         totalTime = (int)Math.Round(new NormalMidiFile(new System.IO.MemoryStream(fileData.Datas), fileData.FileName.CombineExtension(fileData.FileType)).TotalTime);
@@ -52,9 +51,16 @@ namespace Quaneno.SpiEncoder.Core.Rules
                     {
                         throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, fileData.FileName));
                     }
+                    parsedMidi.Add(Tuple.Create(fileData, totalTime));
+                }
+
+                project.MidiSection.Items.Clear();
+                int index = 0;
+                foreach (var parsed in parsedMidi)
+                {
                     // The section label is the file name with its type's extension, which is the
                     // same label the sentence mapping is compared against.
-                    project.AddMidiSection(fileData.FileName.CombineExtension(fileData.FileType), totalTime, fileData.Datas, index++);
+                    project.AddMidiSection(parsed.Item1.FileName.CombineExtension(parsed.Item1.FileType), parsed.Item2, parsed.Item1.Datas, index++);
                 }
 
                 // Only sentences that pointed at a MIDI section are relinked. The first rebuilt
