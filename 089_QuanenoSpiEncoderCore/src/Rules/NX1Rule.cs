@@ -633,8 +633,12 @@ namespace Quaneno.SpiEncoder.Core.Rules
                 {
                     option.Factor.List[item.Key].Enabled = item.Value;
                 }
-                // Rule.NX1SubbandBitRate is indexed directly, so every key yielded by this loop
-                // must exist in that table or a KeyNotFoundException is thrown.
+                // Factors without an entry in Rule.NX1SubbandBitRate have no sub-band bit rate
+                // to enable or disable.
+                if (!Rule.NX1SubbandBitRate.ContainsKey(item.Key))
+                {
+                    continue;
+                }
                 BitRateTypes bitRate = OptionFactory.GetBitRate(Rule.NX1SubbandBitRate[item.Key]);
                 if (option.SubbandBitRate.List.ContainsKey(bitRate))
                 {
