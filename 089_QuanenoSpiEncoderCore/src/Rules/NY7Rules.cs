@@ -29,12 +29,13 @@ namespace Quaneno.SpiEncoder.Core.Rules {
 							if (!audioSourceResult.IsReadOk)
 								throw new Exception(audioSourceResult.Message);
 							// If the source is not an IRawAudioSource, this is null and the Reload
-							// call below dereferences it.
+							// call below is skipped.
 							IRawAudioSource rawAudioSource = audioSourceResult.AudioSource as IRawAudioSource;
 							// 註冊資料暫存
 							if (rawAudioSource != null)
 								EncodeFactory.AudioSourceRecord.Add(section.Path, rawAudioSource);
 							// 修改資訊
+							if (rawAudioSource != null)
 							section.Reload(
 								newDateTime,
 								rawAudioSource.Format.SamplesPerSecond,
