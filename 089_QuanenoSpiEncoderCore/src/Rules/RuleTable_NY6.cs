@@ -341,7 +341,7 @@ namespace Quaneno.SpiEncoder.Core.Rules
             // Must follow ModifySectionData, because the play speed is derived from the sample
             // rate that call has just refreshed.
             Section.PlaySpeed.Value = GlobalRule_NY6.GetPlaySpeed(Section.SampleRate);
-            if (!Section.IsVirtualPath && !string.IsNullOrEmpty(Section.Path))
+            if (!Section.IsVirtualPath && File.Exists(Section.Path))
             {
                 IRawAudioSource audioSource;
                 // On a cache miss the freshly read source is stored under the key returned by
@@ -524,7 +524,7 @@ namespace Quaneno.SpiEncoder.Core.Rules
         public override void Excuse()
         {
             NY6Rule.ModifySectionData(Project, Source);
-            if (!Source.IsVirtualPath && !string.IsNullOrEmpty(Source.Path.Value))
+            if (!Source.IsVirtualPath && File.Exists(Source.Path.Value))
             {
                 Source.FileSize = new System.IO.FileInfo(Source.Path.Value).Length;
             }
