@@ -1049,6 +1049,8 @@ namespace Quaneno.SpiEncoder.Core
             CyberonVoiceRecognitionSection.ChangeRuleTable(series, RuleTable);
             LEDStringSection.ChangeRuleTable(series, RuleTable);
             LEDStripSection.ChangeRuleTable(series, RuleTable);
+            VoiceTagSection.ChangeRuleTable(series, RuleTable);
+            RecordSection.ChangeRuleTable(series, RuleTable);
             Sentences.ChangeRuleTable(RuleTable);
             ToneFile.ChangeRuleTable(RuleTable);
 
