@@ -82,8 +82,8 @@ namespace Quaneno.SpiEncoder.Core
                 this.WriterAttribute(element, "songFile", sectionItem.Path);
                 // An empty path writes "0" instead of reading the file's last-write ticks.
                 WriterAttribute(element, "ageStamp", Convert.ToString(string.IsNullOrEmpty(sectionItem.Path.Value) ? 0 : new FileInfo(sectionItem.Path.Value).LastWriteTime.Ticks));
-                WriterAttribute(rootSection, "alignment", Convert.ToString(sectionItem.Alignment.Value));
-                WriterAttribute(rootSection, "padding", Convert.ToString(sectionItem.Padding.Value));
+                WriterAttribute(element, "alignment", Convert.ToString(sectionItem.Alignment.Value));
+                WriterAttribute(element, "padding", Convert.ToString(sectionItem.Padding.Value));
 
                 rootSection.AppendChild(element);
             }
