@@ -179,6 +179,8 @@ namespace Quaneno.SpiEncoder.Domain
         {
             var functions = new HashSet<ToolFunction>();
             switch (GetApiLevel()) {
+                case 0:
+                    break;
                 default:
                 case 30: functions.Add(ToolFunction.EnableRatioCalculate); functions.Add(ToolFunction.WebSocket);
                     goto case 29;
