@@ -40,7 +40,7 @@ namespace Quaneno.Tools.DALSAFEN_NX1.Details
             XmlNamespaceManager nsm = new XmlNamespaceManager(doc.NameTable);
             // The document's own namespace is bound to prefix "x" so the XPath queries match
             // elements in a default namespace.
-            nsm.AddNamespace("x", doc.NamespaceURI);
+            nsm.AddNamespace("x", doc.DocumentElement.NamespaceURI);
 
             NDS32CocInfo info;
             info = default(NDS32CocInfo);
