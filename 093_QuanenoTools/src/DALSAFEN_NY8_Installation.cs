@@ -26,6 +26,7 @@ namespace Quaneno.Tools
             {
                 var file = new DALSAFEN.VersionFile();
                 file.DALSAFEN_NY8_Version = info.Version;
+                Version = info.Version;
                 // The version file can override the tool info's version; seeding it first keeps
                 // that value when the file lacks the entry.
                 var normalPath = Path.Combine(InstallDir, "lib", "version");
@@ -122,7 +123,10 @@ namespace Quaneno.Tools
             {
                 map = icXmlFile.GetIcMap();
             }
-            LoadLLVM_XmlFile(map);
+            if (map != null)
+            {
+                LoadLLVM_XmlFile(map);
+            }
 
             // Only versions from 1.33 up to but not including 1.90 ship the support database file;
             // outside that range the preset list is used instead.
@@ -144,8 +148,7 @@ namespace Quaneno.Tools
         }
 
         /// <summary>
-        /// Entries in the llvm list overwrite same-key entries, so its verdict wins. A null map
-        /// with this file present throws.
+        /// Entries in the llvm list overwrite same-key entries, so its verdict wins.
         /// </summary>
         void LoadLLVM_XmlFile(SortedDictionary<MaskRomId, IcSupportSituation> map)
         {
