@@ -18,9 +18,9 @@ namespace Quaneno.Tools.QCode.BuildService
             var bResult = true;
             parameter.Message += (s, m) =>
             {
-                // Every message overwrites the flag, so only the last message decides. Example:
-                // "OVER_ROM_SIZE" then "done" gives true.
-                bResult = (m.MsgText != "OVER_ROM_SIZE");
+                // Any "OVER_ROM_SIZE" message clears the flag, whatever follows. Example:
+                // "OVER_ROM_SIZE" then "done" gives false.
+                if (m.MsgText == "OVER_ROM_SIZE") bResult = false;
             };
             toolinfo.Invoke(parameter);
             toolinfo.WaitForExit();
