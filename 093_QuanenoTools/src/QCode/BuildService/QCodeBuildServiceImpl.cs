@@ -81,8 +81,11 @@ namespace Quaneno.Tools.QCode.BuildService
         /// </summary>
         public void Shutdown()
         {
-            // Throws NullReferenceException if no Build has run yet, because the channel is
-            // created there.
+            // Does nothing if no Build has run yet, because the channel is created there.
+            if (target_service == null)
+            {
+                return;
+            }
             target_service.Shutdown();
         }
 
