@@ -408,6 +408,10 @@ namespace Quaneno.Tools
 			{
 				InstallDir = (string) Registry.GetValue(RegistryLocation.CurrentUser, KEYNAME_QCODE4, "InstallDir")
 			};
+			if (result.InstallDir == null)
+			{
+				return null;
+			}
 			result.InstallDir = result.InstallDir.Replace("\0","");
 			result.Version.ReleaseType = ProductReleaseType.OfficialRelease;
 
@@ -466,6 +470,7 @@ namespace Quaneno.Tools
 		static void ParseRegistry_ExecutableName(ToolInfo result, string default_value, object registry_obj)
 		{
 			var v = registry_obj as string;
+			v = v?.Replace("\0", "");
 
 			// A registry ExecutableName replaces the default. Path.Combine returns the second part
 			// unchanged when it is rooted, so an absolute value ignores InstallDir.
