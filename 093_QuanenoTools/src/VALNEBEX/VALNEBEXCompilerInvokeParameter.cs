@@ -59,8 +59,11 @@ namespace Quaneno.Tools.VALNEBEX
                 // The COC flag is always sent explicitly as "Enable" or "Disable".
                 cmdParam.AppendFormat(@" ""{0}""", COC ? "Enable" : "Disable");
             }
-            // Strips the leading space. When the builder is empty this gives ToString(1, -1),
-            // which throws ArgumentOutOfRangeException.
+            // Strips the leading space. When the builder is empty, null is returned.
+            if (cmdParam.Length == 0)
+            {
+                return null;
+            }
             return cmdParam.ToString(1, cmdParam.Length - 1);
         }
 
