@@ -24,9 +24,9 @@ namespace Quaneno.USBClassLibrary.Devices.Andes.GDBParser
                 return;
             }
 
-            // Any line containing "return_func_state" also contains "return_func", so this branch
-            // takes it first and the later branch is reached only for "func_state".
-            if (value.Contains("return_func"))
+            // Any line containing "return_func_state" also contains "return_func", so such lines
+            // are excluded here and left to the later branch.
+            if (value.Contains("return_func") && !value.Contains("return_func_state"))
             {
                 var temp = value.Trim('"').Split('=');
                 temp = temp[1].Split(' ');
