@@ -26,9 +26,9 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
         public const string EXE_BASH = "Bash";
 
         /// <summary>
-        /// Counts reconnects that TargetRemote has started. Each one lets one later "Target
-        /// disconnected." line go by without raising ConnectionLost, because reconnecting can make
-        /// GDB print that line for the old link.
+        /// Counts reconnects that TargetRemote has in flight. Each one lets one "Target
+        /// disconnected." line seen before its reply go by without raising ConnectionLost, because
+        /// reconnecting can make GDB print that line for the old link.
         /// </summary>
         private int _skipTargetErrorCount = 0;
         public System.Action ConnectionLost { get; set; }
@@ -285,6 +285,7 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
                 this.Bash.StandardInput.WriteLine($"target remote :{port}");
 
                 ParserManager.WaitForParse(parser);
+                _skipTargetErrorCount = 0;
 
                 return parser.Success;
             }
@@ -510,7 +511,7 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
                 if (breakInMain)
                     this.InserBreakPointInMain(isNX1F);
 
-                return parser.Success;
+                return isNX1F || parser.Success;
             }
             catch
             {
