@@ -36,7 +36,8 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
                     _watch.ThreadId = GDBInfoUtility.GetIntHexFirst(kvp.Value.ToString());
                     return;
                 case "numchild":
-                    _watch.ChildNum = GDBInfoUtility.GetIntHexFirst(kvp.Value.ToString());
+                    int childNum;
+                    _watch.ChildNum = int.TryParse(kvp.Value.ToString(), out childNum) ? childNum : GDBInfoUtility.GetIntHexFirst(kvp.Value.ToString());
                     return;
                 case "value":
                     double convertValue;
