@@ -59,6 +59,8 @@ namespace Quaneno.USBClassLibrary
                 if (kernel.Setup_Download_Flag())
                 {
                     var ddialog = new UpgradeDialog(this);
+                    var handleReady = new System.Threading.ManualResetEvent(ddialog.IsHandleCreated);
+                    ddialog.HandleCreated += (s, e) => handleReady.Set();
                     // The transfer runs on a background thread so the modal dialog can pump
                     // messages. The thread closes the dialog when it finishes, which lets
                     // ShowDialog return.
@@ -76,6 +78,7 @@ namespace Quaneno.USBClassLibrary
                         {
                             // The dialog is closed through BeginInvoke because this runs on the
                             // worker thread and the form belongs to the UI thread.
+                            handleReady.WaitOne();
                             ddialog.BeginInvoke(new Action(ddialog.Close));
                         }
                     })
@@ -109,6 +112,8 @@ namespace Quaneno.USBClassLibrary
         public DeviceResult Download(String path, Object obj)
         {
             var ddialog = new DownloadingDialog(this, obj);
+            var handleReady = new System.Threading.ManualResetEvent(ddialog.IsHandleCreated);
+            ddialog.HandleCreated += (s, e) => handleReady.Set();
             // Pre-set to failure so that a dialog closed early still reports a failed download.
             DeviceResult result = new DeviceResult(MessageCode.DOWNLOAD_FAIL, DeviceName);
             new System.Threading.Thread(() =>
@@ -124,11 +129,9 @@ namespace Quaneno.USBClassLibrary
                 finally
                 {
                     // The worker can finish before ShowDialog has created the handle. BeginInvoke
-                    // needs a handle, so the close is skipped in that case.
-                    if (ddialog.IsHandleCreated)
-                    {
-                        ddialog.BeginInvoke(new Action(ddialog.Close));
-                    }
+                    // needs a handle, so the close waits until the handle exists.
+                    handleReady.WaitOne();
+                    ddialog.BeginInvoke(new Action(ddialog.Close));
                 }
             })
             { IsBackground = true, CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture, CurrentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture }.Start();
