@@ -236,12 +236,14 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
         }
         else if (bin.Chip.ChipFamily == ChipFamily.FAMILY_DATA && bin.Chip.ChipSeries == ChipSeries.NY1_DATA && ev.Id == EvId.EV_NY1_VDD)
         {
+            CSIFDBCommand spiCommand = Command;
             CSIFDBCommand command = GetCommand(ev);
             var datas = Array.Empty<DataBuffer>();
             // The check may fill datas with something to write back once the SPI transfer ends; if
             // the EV does not support SPI VDD, datas is downloaded back after the transfer, and a
             // failure there turns the whole call into DOWNLOAD_FAIL.
             bool hasSupport = command.SupportSpiVdd(ev, ref datas);
+            Command = spiCommand;
 
             IDeviceResult result = new Nnormal_Data_SPIFlash(this).Download(bin.Chip.ChipFamily, buffer, ev, bin, action, commandId, null, voltageType, out _, handle, cancellationToken);
 
