@@ -673,9 +673,11 @@ namespace Quaneno.USBClassLibrary.NYDevices.ICE.Command
         public virtual bool SpiErase(int startAddress, int length, IProgressHandler handle,
             CancellationToken cancellationToken)
         {
-            // The start is first rounded up to a 64 KiB boundary. If that result is nonzero, one
-            // block is subtracted. For example, 0x12345 becomes 0x20000, then 0x10000.
-            startAddress = ((startAddress + 0xFFFF) / SpiEraseBlockLength) * SpiEraseBlockLength;
+            // The length is extended by the offset of the start within its block.
+            length += startAddress % SpiEraseBlockLength;
+            // The start is first rounded down to a 64 KiB boundary plus one block. If that result
+            // is nonzero, one block is subtracted. For example, 0x12345 becomes 0x20000, then 0x10000.
+            startAddress = ((startAddress + SpiEraseBlockLength) / SpiEraseBlockLength) * SpiEraseBlockLength;
             if (startAddress != 0)
             {
                 startAddress -= SpiEraseBlockLength;
