@@ -109,8 +109,9 @@ namespace Quaneno.USBClassLibrary
                 return this.CreateDeviceResult(MessageCode.BIN_FILE_NY8_NOT_SUPPORTED_ON_MULTI_OTP_WRITER, false);
             // The configuration is cloned so that the changes below apply only to this run and
             // never reach the caller's object.
-            WriterConfigData writerConfig = (WriterConfigData)config_orig.Clone();
-            writerConfig.RollingCode.Enable = false;
+            WriterConfigData writerConfig = (WriterConfigData)config_orig?.Clone();
+            if (writerConfig != null)
+                writerConfig.RollingCode.Enable = false;
             // TurnON is added after the support check above, so it always runs here even though
             // callers may not request it. It writes the chip configuration once the download is
             // done.
