@@ -350,6 +350,7 @@ namespace Quaneno.USBClassLibrary
                             Buffer.BlockCopy(BitConverter.GetBytes((uint)xipFlashBuffer.Length), 0, getData[0].Data, SPI_FLASH_XIP_LENGTH_ADDRESS, 4);
                             Buffer.BlockCopy(BitConverter.GetBytes((uint)bootBuffer.Buffer.Length), 0, getData[0].Data, SPI_FLASH_XIP_START_ADDRESS, 4);
                             Buffer.BlockCopy(bootBuffer.Buffer.ToArray(), SPI_FLASH_XIP_FEATURE_ADDRESS, getData[0].Data, SPI_FLASH_XIP_FEATURE_ADDRESS, 3);
+                            Buffer.BlockCopy(bootBuffer.Buffer.ToArray(), 973, getData[0].Data, 973, 3);
                             // The data area's location and checksums read from the flash are
                             // written back, so the header still points at the data that was kept.
                             Buffer.BlockCopy(BitConverter.GetBytes(blockInfos[SPIFlashBlockType.Data].Length), 0, getData[0].Data, SPI_FLASH_DATA_LENGTH_ADDRESS, 4);
