@@ -110,6 +110,9 @@ namespace Quaneno.USBClassLibrary
                 Buffer.BlockCopy(buffer.ToArray(), 0, datas[1].Data, 0, (int)buffer.Length);
             }
             else {
+                if (((int)ev.Revision <= 26 ? uploadSpiFlash.ROM : uploadSpiFlash.ROM / 2) < NX1_PROGRAM_MAX_SIZE) {
+                    return CreateDeviceResult(MessageCode.BIN_FILE_OVER_SIZE);
+                }
                 // Reads the whole first block so that the bytes after the boot setup, including
                 // the Data and XIP descriptors, are written back unchanged.
                 infos = new DataInfomation[] { new DataInfomation(Device.Command.BLOCK_SIZE, 0) };
