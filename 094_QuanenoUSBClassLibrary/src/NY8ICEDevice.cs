@@ -1158,7 +1158,7 @@ namespace Quaneno.USBClassLibrary
                         break;
                     if (counter == 5)
                     {
-                        if (_fpgaVersion != 0xFFFF)
+                        if (_fpgaVersion != 0xFFFF && _fpgaVersion != (0xFFFF & 0x3FF))
                             break;
                         else
                             _fpgaVersion = CURRENT_FPGA_OLD - 1;
