@@ -249,7 +249,7 @@ namespace Quaneno.USBClassLibrary
             GetCurrentChipInfoFromName(bodyName, out series, out bodyId, out version);
 
             // Chip names missing from the FPGA table are rejected as not matching the emulator.
-            if (series == -1 || bodyId == -1 || version == -1)
+            if (series == -1 || bodyId == -1)
             {
                 return CreateDeviceResult(MessageCode.BIN_FILE_NOT_MATCH_COB, false);
             }
@@ -282,7 +282,7 @@ namespace Quaneno.USBClassLibrary
             _mappingOtpId = OtpId.NONE;
             if (_bodyOtpIdMapping.TryGetValue(bodyName, out OtpId mappingName))
             {
-                bodyName = mappingName.ToString();
+                bodyName = mappingName.ToString().Replace("ICE_", string.Empty);
                 _mappingOtpId = mappingName;
             }
 
