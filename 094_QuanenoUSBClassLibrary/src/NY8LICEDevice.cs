@@ -159,6 +159,7 @@ namespace Quaneno.USBClassLibrary
                 var d = com as ARMBaseICECommand;
                 if (d == null)
                 {
+                    kernel.Cancel_Download_Flag();
                     return CreateDeviceResult(MessageCode.RESET_FAIL, false);
                 }
 
@@ -189,7 +190,16 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         public IDeviceResult GetEvType(out Ev ev)
         {
-            ev = com.GetEv();
+            lock (_getIcStatusLock)
+            {
+                if (!SetFlag())
+                {
+                    ev = null;
+                    return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+                }
+                ev = com.GetEv();
+                kernel.Cancel_Download_Flag();
+            }
             if (ev != null && ev.Id != EvId.None)
             {
                 return CreateDeviceResult(MessageCode.SUCCESS, true);
@@ -827,7 +837,7 @@ namespace Quaneno.USBClassLibrary
 
         /// <summary>
         /// The monitor is static, so opening it on one instance replaces the timer of another. The
-        /// replaced timer is not disposed.
+        /// replaced timer is disposed first.
         /// </summary>
         static Timer ConditionMonitor { get; set; }
 
@@ -837,6 +847,7 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         void OpenConditionMonitor()
         {
+            CloseConditionMonitor();
             ConditionMonitor = new Timer((sender) =>
             {
                 lock (_getIcStatusLock)
