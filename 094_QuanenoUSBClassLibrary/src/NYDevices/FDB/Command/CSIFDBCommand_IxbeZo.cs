@@ -36,18 +36,18 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
 
         /// <summary>
         /// Packs each pair: bits 6-7 of the even byte plus bits 0-3 of the odd byte, shifted up by
-        /// 2, go in the first wire byte; the second carries bits 0-5. An odd length reads past the
-        /// end of the array.
+        /// 2, go in the first wire byte; the second carries bits 0-5. An odd length is padded with
+        /// a zero byte to a full pair.
         /// </summary>
         protected override unsafe byte[] ReorderData(byte[] data)
         {
             if (data != null && data.Length > 0)
             {
-                byte[] outData = new byte[data.Length];
+                byte[] outData = new byte[(data.Length + 1) & ~1];
                 for (int i = 0; i < data.Length; i += 2)
                 {
                     outData[i] = (byte)(((data[i] & 0xc0) >> 6) & 0x03); // 将伪buffer bit0-bit1 保存到 pBufferByte bit0-bit1   14
-                    outData[i] |= (byte)(((data[i + 1] & 0x0f) << 2) & 0x3c);
+                    outData[i] |= (byte)((((i + 1 < data.Length ? data[i + 1] : 0) & 0x0f) << 2) & 0x3c);
                     outData[i + 1] = (byte)(data[i] & 0x3f);	// 将伪buffer bit2-bit7 保存到 pBufferByte bit2-bit7
                 }
                 return outData;
