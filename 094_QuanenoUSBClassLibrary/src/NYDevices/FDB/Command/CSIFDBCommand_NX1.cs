@@ -73,9 +73,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                         // so block numbers at or above 65536 wrap.
                         byte[] command = GenerateEraseCommand(chipID, j + lengths[i].StartBlock);
 
-                        // A block that fails is skipped without stopping the loop. Still, true
-                        // comes only from the final block's success, and a failure there gives
-                        // false.
+                        // A block that fails stops the loop and gives false. True comes only
+                        // after the final block succeeds.
                         if (Kernel.DeviceWrite_BULK(command, 5000) && Kernel.DeviceRead_BULK(1, out byte[] buf) && buf[0] == 0xF0)
                         {
                             if (j == count - 1 && i == lengths.Length - 1)
@@ -83,6 +82,10 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                                 handle.ProgressChange(progress = 100);
                                 return true;
                             }
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                 }
@@ -224,12 +227,20 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                                 return true;
                             }
                         }
+                        else
+                        {
+                            return false;
+                        }
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 read += counts[i];
             }
-            // Also returns false when a page transfer fails partway, because that page is never
-            // copied and the loop moves on. A failed read therefore cannot report success.
+            // A page transfer that fails partway returns false at once, so a failed read cannot
+            // report success.
             return false;
         }
         internal override bool GetSPIID(out byte[] buf)
@@ -349,6 +360,10 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                         {
                             return false;
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 write += counts[i];
