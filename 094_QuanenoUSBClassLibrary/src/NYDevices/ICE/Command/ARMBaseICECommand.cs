@@ -468,8 +468,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.ICE.Command
             int index = startAddress;
             int filledIndex = 0;
             // Sends 32 data bytes per packet in a 64-byte frame; the loop runs from startAddress
-            // to data.Length while filledIndex counts from 0.
-            for (; index < data.Length; index += 32)
+            // to startAddress + data.Length while filledIndex counts from 0.
+            for (; index < startAddress + data.Length; index += 32)
             {
                 byte[] command = new byte[DataProtocolLength];
                 command[0] = 0x07;
