@@ -30,9 +30,9 @@ namespace Quaneno.USBClassLibrary.NYDevices.ICE.Command
             byte[] data = new byte[receive.Length];
             for (int j = 0; j < data.Length; j += 2)
             {
-                int value = ((receive[j] & 0x0F) << 6) | (receive[j + 1] & 0x3f);
+                int value = ((receive[j] & 0x3F) << 6) | (receive[j + 1] & 0x3f);
                 data[j] = (byte)(value & 0xFF);
-                data[j + 1] = (byte)((value >> 8) & 0x3);
+                data[j + 1] = (byte)((value >> 8) & 0x0F);
             }
             return data;
         }
