@@ -185,7 +185,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             byte[] readContent;
             if (ReadFlashContent(firmware.Length, out readContent, new RangeProgressHandler(handle, 0, 99)))
             {
-                if (!readContent.Where((t, i) => t != firmware[i]).Any())
+                if (readContent.Length == firmware.Length && !readContent.Where((t, i) => t != firmware[i]).Any())
                 {
                     handle.ProgressChange(100);
                     return true;
@@ -272,7 +272,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             byte[] returnData;
 
             // Byte 0 of the reply is the status, and 0x80 means accepted.
-            if (kernel.DeviceWrite_BULK(configData, 5000) && kernel.DeviceRead_BULK(1, out returnData, TimeOut, true, null) && returnData[0] != 0x80)
+            if (!kernel.DeviceWrite_BULK(configData, 5000) || !kernel.DeviceRead_BULK(1, out returnData, TimeOut, true, null) || returnData[0] != 0x80)
                 return false;
 
             byte[] readData;
@@ -604,7 +604,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             {
                 // The device type is written only when the bin file has that option. Otherwise
                 // bytes 111-112 stay 0 while bytes 113-115 are still set.
-                if (config.BinFile.TryGetOption<long>(OptionItem.DeviceType, out var generalOption3))
+                if (config.BinFile != null && config.BinFile.TryGetOption<long>(OptionItem.DeviceType, out var generalOption3))
                 {
                     var val = generalOption3.Value;
 
