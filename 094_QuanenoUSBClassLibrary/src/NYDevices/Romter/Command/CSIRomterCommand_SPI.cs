@@ -134,14 +134,15 @@ namespace Quaneno.USBClassLibrary.NYDevices.Romter.Command
             // at 99 until the reply arrives.
             Timer timer = new Timer((sender) =>
             {
-                if (++progress < 100) handle.ProgressChange(progress);
+                if (++progress < 100) handle?.ProgressChange(progress);
             }, null, 0, 300);
             try
             {
                 // Success needs a single reply byte equal to 0x80.
                 if (Kernel.DeviceWrite_BULK(command, 5000) && Kernel.DeviceRead_BULK(0x1, out byte[] bytes) && bytes[0] == 0x80)
                 {
-                    handle.ProgressChange(progress = 100);
+                    progress = 100;
+                    handle?.ProgressChange(progress);
                     return true;
                 }
                 return false;
