@@ -100,9 +100,8 @@ namespace Quaneno.USBClassLibrary
         {
             get
             {
-                // The command object is rebuilt here because an SPI operation may have left it as
-                // the SPI variant.
-                com = new CSIRomterCommand(kernel);
+                // The command object is rebuilt in GetEvType, once the busy flag is held, because an
+                // SPI operation may have left it as the SPI variant.
                 Ev ev;
                 var result = GetEvType(out ev);
                 return result.Success;
@@ -439,7 +438,7 @@ namespace Quaneno.USBClassLibrary
                 var evPair = GetEV();
                 var ev = evPair.Key;
                 if (!evPair.Value &&
-                    binFile.Chip.ChipFamily == ChipFamily.VALRATRA && ev.Family == binFile.Chip.ChipFamily)
+                    binFile.Chip.ChipFamily == ChipFamily.VALRATRA && (ev == null || ev.Family == binFile.Chip.ChipFamily))
                 {
                     return CreateDeviceResult(MessageCode.ROMTER_VERA_NOT_SUPPORT_VALRATRA, false);
                 }
@@ -595,6 +594,7 @@ namespace Quaneno.USBClassLibrary
         {
             if (kernel.Setup_Download_Flag())
             {
+                com = new CSIRomterCommand(kernel);
                 var evPair = GetEV();
                 ev = evPair.Key;
                 if (!evPair.Value)
@@ -689,13 +689,13 @@ namespace Quaneno.USBClassLibrary
         {
             get
             {
-                com = new CSIRomterCommand(kernel);
                 // check connection
                 if (!DeviceExist)
                     return false;
 
                 if (!kernel.Setup_Download_Flag())
                     return false;
+                com = new CSIRomterCommand(kernel);
                 try
                 {
                     if (!com.Reset())
