@@ -35,6 +35,7 @@ namespace NxpWriter.Domain
                 _process.StartInfo.FileName = adapterPath;
                 _process.StartInfo.WorkingDirectory = Path.GetDirectoryName(adapterPath);
                 _process.Start();
+                _process.BeginErrorReadLine();
 
                 // The base streams are used so that raw bytes pass through with no text encoding.
                 _reader = new BinaryReader(_process.StandardOutput.BaseStream);
