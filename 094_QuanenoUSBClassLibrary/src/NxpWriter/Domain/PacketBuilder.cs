@@ -191,7 +191,7 @@ namespace NxpWriter.Domain
         {
             _innerPacket.Clear();
             AddHeader(_innerPacket, CustomCmdIdx.WRITE_MISC, TargetType.ICE, 0, 4);
-            var ctrl = value ? 1 : 0;
+            var ctrl = Ctrl(value ? 1 : 0, false, 0, false, FrameForm.OP, 7);
             _innerPacket.Add((uint)ctrl, true);
             BuildCustomPacket(packet, _innerPacket);
             return true;
