@@ -822,9 +822,9 @@ namespace Quaneno.USBClassLibrary
                         while (siliconCom.CheckFpgaBusy()) { }
                     }
                     if (handle != null) handle.ProgressChange(76);
-                    // UsbReset takes the flag again through SetFlag. The flag held by this method
-                    // is therefore released before this method's own final Cancel_Download_Flag.
-                    UsbReset();
+                    // The USB reset is sent directly under the flag this method already holds,
+                    // which is released by this method's own final Cancel_Download_Flag.
+                    _com.UsbReset();
                     System.Threading.Thread.Sleep(1000);
                     if (handle != null) handle.ProgressChange(80);
                     System.Threading.Thread.Sleep(1000);
@@ -882,7 +882,7 @@ namespace Quaneno.USBClassLibrary
                     {
                         while (siliconCom.CheckFpgaBusy()) { }
                     }
-                    UsbReset();
+                    _com.UsbReset();
                     System.Threading.Thread.Sleep(6000);
                 }
                 if (result && firmware != null && firmware.Length != 0)
