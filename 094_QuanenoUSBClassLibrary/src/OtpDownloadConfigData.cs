@@ -369,7 +369,7 @@ namespace Quaneno.USBClassLibrary
                 }
 
                 // L maps to 0, H maps to 2, and any other value maps to 1.
-                switch (ConfigData.TrimVDD)
+                switch (ConfigData?.TrimVDD)
                 {
                     case VoltageType.L:
                         return 0;
