@@ -547,6 +547,11 @@ namespace Quaneno.USBClassLibrary
             byte[] highVoltageBytes = BitConverter.GetBytes(69UL);
             if (useMcuTrimConfig)
             {
+                if (otpBuffer == null)
+                {
+                    return false;
+                }
+
                 IOtpDownloadInformation otpDownloadInformation = downloadConfig.Chip.OtpDownloadInformation;
                 otpDownloadInformation.TryGetOption<ulong>("TRIM_COMMAND_BIT", out var trimCommandValue);
                 otpDownloadInformation.TryGetOption<IOtpOption>("IHRC_TRIM", out var ihrcTrim);
