@@ -37,7 +37,7 @@ namespace Quaneno.USBClassLibrary
         /// 設定硬體 ID 屬性值
         /// <para>Sets the hardware ID attribute value</para>
         /// </summary>
-        public override string HardwareID { get; } = @"VID_0097&PID_0104";
+        public override string HardwareID { get; } = @"VID_0097&PID_0D01";
 
         /// <summary>
         /// 設定裝置名稱屬性值
