@@ -100,11 +100,11 @@ namespace Quaneno.USBClassLibrary.USBClassBase
             List<byte> oList = new List<byte>();
             for (int i = 0; i < data.Length; i++)
             {
-                // Lines are split only on CR LF pairs; a lone LF stays inside the line, and an
-                // empty line yields an empty array.
-                if (data[i] == 0x0d && i + 1 < data.Length && data[i + 1] == 0x0a)
+                // Lines are split on CR LF pairs or a lone LF, and an empty line yields an
+                // empty array.
+                if ((data[i] == 0x0d && i + 1 < data.Length && data[i + 1] == 0x0a) || data[i] == 0x0a)
                 {
-                    i++;
+                    if (data[i] == 0x0d) { i++; }
                     oStrs.Add(oList.ToArray());
                     oList.Clear();
                 }
@@ -119,10 +119,9 @@ namespace Quaneno.USBClassLibrary.USBClassBase
             }
             foreach (byte[] one in oStrs)
             {
-                // Only records starting with ':' are read. The address is the 16-bit field only,
-                // and the record type is not checked, so every record's data bytes are written to
-                // that address.
-                if (one[0] == 0x3a)
+                // Only data records (type 00) starting with ':' are read. The address is the
+                // 16-bit field only, and each data record's bytes are written to that address.
+                if (one.Length > 8 && one[0] == 0x3a && one[7] == 0x30 && one[8] == 0x30)
                 {
                     // The count and address are taken from fixed character positions, and data
                     // starts at position 9, after the count, address and type fields.
