@@ -165,10 +165,9 @@ namespace Quaneno.USBClassLibrary
                     }
                     if (deviceDiskDriveDescription == DeviceSystemName)
                     {
-                        // Only the first digit after "PHYSICALDRIVE" is kept. PHYSICALDRIVE12
-                        // becomes 1, so numbers of 10 and above collide. A duplicate number makes
-                        // Add throw, and the outer catch ends the whole WMI scan.
-                        deviceNumberStr = mo.ToString().Trim().Replace("PHYSICALDRIVE", "$").Split('$')[1].Substring(0, 1);
+                        // All digits after "PHYSICALDRIVE" are kept, up to the closing quote. A
+                        // duplicate number makes Add throw, and the outer catch ends the whole WMI scan.
+                        deviceNumberStr = new string(mo.ToString().Trim().Replace("PHYSICALDRIVE", "$").Split('$')[1].TakeWhile(char.IsDigit).ToArray());
                         deviceNumberDic.Add(Convert.ToInt32(deviceNumberStr), DeviceSystemName);
                     }
                 }
@@ -248,16 +247,19 @@ namespace Quaneno.USBClassLibrary
                     //读写模式
                     if (scsiMode == UsbScsiMode.Normalmode)
                     {
-                        // In Normalmode the drive letter is opened as a volume. Otherwise the same
-                        // string is appended to PhysicalDrive, so it has to be a drive number
-                        // there. The share mode of 0 asks for exclusive access.
+                        // In Normalmode the drive letter is opened as a volume. Otherwise the
+                        // letter's physical drive number is looked up and that PhysicalDrive is
+                        // opened. The share mode of 0 asks for exclusive access.
                         Mass_Storage = WIN32API.CreateFile(@"\\.\" + massDevice + ":", WIN32API.GENERIC_READ | WIN32API.GENERIC_WRITE,
                               0, IntPtr.Zero, WIN32API.OPEN_EXISTING, FILE_FLAG_NO_BUFFERING, IntPtr.Zero);
                     }
                     else
                     {
-                        Mass_Storage = WIN32API.CreateFile(@"\\.\PhysicalDrive" + massDevice, WIN32API.GENERIC_READ | WIN32API.GENERIC_WRITE,
-                            0, IntPtr.Zero, WIN32API.OPEN_EXISTING, FILE_FLAG_NO_BUFFERING, IntPtr.Zero);
+                        Tuple<bool, int> driveNumber = GetPhysicalDriveNumber(massDevice);
+                        Mass_Storage = driveNumber.Item1
+                            ? WIN32API.CreateFile(@"\\.\PhysicalDrive" + driveNumber.Item2, WIN32API.GENERIC_READ | WIN32API.GENERIC_WRITE,
+                                0, IntPtr.Zero, WIN32API.OPEN_EXISTING, FILE_FLAG_NO_BUFFERING, IntPtr.Zero)
+                            : new IntPtr(-1);
                     }
                     // Only handles that opened successfully are stored. Mass_Storage keeps the
                     // last handle attempted.
