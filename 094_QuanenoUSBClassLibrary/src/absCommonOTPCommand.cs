@@ -482,7 +482,7 @@ namespace Quaneno.USBClassLibrary
         }
 
         /// <summary>
-        /// Returns true even when the exchange itself fails. Only a mismatched echo yields false.
+        /// Returns false when the exchange itself fails or the echo does not match.
         /// </summary>
         internal bool SetDeviceConfig(uint deviceConfig)
         {
@@ -498,8 +498,9 @@ namespace Quaneno.USBClassLibrary
                 {
                     return false;
                 }
+                return true;
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// Succeeds only when the command is echoed and status byte 2 is zero.
