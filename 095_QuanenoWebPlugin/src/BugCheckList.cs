@@ -255,9 +255,10 @@ namespace Quaneno.Web.Plugin
                     Match match = Regex.Match(fileNameWithoutExtended, @"^("+fileName+@")(\d+)$", RegexOptions.IgnoreCase);
                     if (match.Success)
                     {
-                        foundVersion = new Tuple<bool, string, int>(true, ftpFile, int.Parse(match.Groups[2].Value));
-                        // The first matching name in the listing is used, not the highest number.
-                        break;
+                        int number = int.Parse(match.Groups[2].Value);
+                        // The matching name with the highest number in the listing is used.
+                        if (foundVersion.Item1 && number <= foundVersion.Item3) continue;
+                        foundVersion = new Tuple<bool, string, int>(true, ftpFile, number);
                     }
                 }
             }
