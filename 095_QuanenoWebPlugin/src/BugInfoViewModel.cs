@@ -33,7 +33,7 @@ namespace Quaneno.Web.Plugin
                     OtpId otpId = ChipUtility.ConvertOtpId(item2);
 
                     // Either the chip family or the OTP id is enough for a match.
-                    if (binFile.Chip.ChipFamily == chipFamily || otp == otpId)
+                    if ((chipFamily != ChipFamily.ChipFamilyUnknown && binFile.Chip.ChipFamily == chipFamily) || (otpId != OtpId.Unregisted && otp == otpId))
                     {
                         // Black is kept when the item has no colour or its colour string cannot be
                         // converted.
