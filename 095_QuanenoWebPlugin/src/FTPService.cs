@@ -121,7 +121,9 @@ namespace Quaneno.Web.Plugin
                     request.KeepAlive = true;
                     // The size is requested first so that progress can be scaled. It is cast to
                     // int.
-                    int fileSize = (int)request.GetResponse().ContentLength;
+                    WebResponse sizeResponse = request.GetResponse();
+                    int fileSize = (int)sizeResponse.ContentLength;
+                    sizeResponse.Close();
 
                     if (fileSize <= 0)
                     {
