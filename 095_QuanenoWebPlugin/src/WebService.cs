@@ -298,23 +298,24 @@ namespace Quaneno.Web.Plugin
         internal static DownloadTimesSimpleDetailResult GetLastRecallWritingTimes(string downloadTimeID, bool backupService = false)
         {
             Uri uri = null;
+            DownloadTimesSimpleDetailResult result = null;
             bool isWcfServiceFailed = false;
 
             try
             {
-                uri = new Uri(ServiceUrl + "ReportInfo/DownloadTime/" + downloadTimeID);
+                uri = new Uri((backupService ? BackupServiceUrl : ServiceUrl) + "ReportInfo/DownloadTime/" + downloadTimeID);
+                result = JsonWebRequest.Get<DownloadTimesSimpleDetailResult>(uri);
             }
             catch (Exception)
             {
                 isWcfServiceFailed = true;
             }
 
-            if (isWcfServiceFailed || uri == null)
+            if (isWcfServiceFailed || result == null)
             {
-                uri = new Uri(ServiceUrl2 + "ReportInfo/DownloadTime/" + downloadTimeID);
+                uri = new Uri((backupService ? BackupServiceUrl2 : ServiceUrl2) + "ReportInfo/DownloadTime/" + downloadTimeID);
+                result = JsonWebRequest.Get<DownloadTimesSimpleDetailResult>(uri);
             }
-
-            var result = JsonWebRequest.Get<DownloadTimesSimpleDetailResult>(uri);
 
             return result ?? new DownloadTimesSimpleDetailResult { ErrorCode = GetMessage("E0000") };
         }
