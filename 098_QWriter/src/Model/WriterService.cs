@@ -369,10 +369,13 @@ namespace Q_Writer.Model
                 SetLanguage = RegistryService.Language
             };
 
+            _fdbActionDevice = ActiveDevice;
             action.ActionStarted += FdbActionStarted;
             action.ActionEnded += FdbActionEnded;
             action.Execute(binFile, configData);
         }
+
+        private IDevice _fdbActionDevice;
 
         private void FdbActionStarted(IDevice device)
         {
@@ -382,10 +385,10 @@ namespace Q_Writer.Model
 
         private void FdbActionEnded(ActionResult result)
         {
-            // Unsubscribes from ActiveDevice, not from the device that started the action. If the
-            // active device changed meanwhile, the handler stays attached to the old one.
-            ActiveDevice.DeviceMessageEvent -= Device_MessageEvent;
-            DeviceLockRelease(ActiveDevice);
+            // Unsubscribes from the device that started the action, even if the active device
+            // changed meanwhile.
+            _fdbActionDevice.DeviceMessageEvent -= Device_MessageEvent;
+            DeviceLockRelease(_fdbActionDevice);
             FdbDeviceEndExecuteEvent?.Invoke(result);
         }
 
@@ -1197,9 +1200,9 @@ namespace Q_Writer.Model
                 MessageBoxService.ShowError(MessageTable.NotSupportEeprom);
                 return;
             }
-            // EEPROM program and verify read binFile before the null check in CheckDeviceAndBin.
-            // They need either an EEPROM pack or a custom EEPROM setting.
-            if (!binFile.IsEepromPackFile && !config.EnableCustomEEPROM)
+            // EEPROM program and verify need either an EEPROM pack or a custom EEPROM setting. A
+            // missing bin is left to CheckDeviceAndBin.
+            if (binFile != null && !binFile.IsEepromPackFile && !config.EnableCustomEEPROM)
             {
                 MessageBoxService.ShowError(MessageTable.DEVICE_NOT_SUPPORT_OPERATION);
                 return;
@@ -1254,7 +1257,7 @@ namespace Q_Writer.Model
                 MessageBoxService.ShowError(MessageTable.NotSupportEeprom);
                 return;
             }
-            if (!binFile.IsEepromPackFile && !config.EnableCustomEEPROM)
+            if (binFile != null && !binFile.IsEepromPackFile && !config.EnableCustomEEPROM)
             {
                 MessageBoxService.ShowError(MessageTable.DEVICE_NOT_SUPPORT_OPERATION);
                 return;
