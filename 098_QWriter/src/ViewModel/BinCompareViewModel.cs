@@ -140,7 +140,12 @@ namespace Q_Writer.ViewModel
             {
                 // Blue means the device matches the image and red means it differs; IsComparing is
                 // cleared only after the result is shown.
-                if (result.Success)
+                if (args.Error != null)
+                {
+                    CompareColor = Brushes.Red;
+                    CompareText = args.Error.Message;
+                }
+                else if (result != null && result.Success)
                 {
                     CompareColor = Brushes.Blue;
                     CompareText = Quaneno.QWriter.Core.MessageTable.ContentIdentical;
