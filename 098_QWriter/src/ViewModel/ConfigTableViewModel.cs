@@ -289,7 +289,8 @@ namespace Q_Writer.ViewModel
 
         /// <summary>
         /// When SelectChipFamily is set, every body of the selected body's family is exported,
-        /// again skipping ChipId0 4094. Otherwise only the selected body is exported. The CSV is
+        /// again skipping ChipId0 4094 and bodies without download information. Otherwise only the
+        /// selected body is exported. The CSV is
         /// built before the save dialog opens, so a cancelled save discards it.
         /// </summary>
         private void ExecuteExportCsvCommand()
@@ -310,7 +311,7 @@ namespace Q_Writer.ViewModel
                 var chips = OtpManager.GetBodies(otp.Family);
                 foreach (var chip in chips)
                 {
-                    if (chip.ChipId0 == 4094)
+                    if (chip.ChipId0 == 4094 || chip.OtpDownloadInformation == null)
                     {
                         continue;
                     }
