@@ -712,8 +712,13 @@ namespace Q_Writer.ViewModel
                 DeviceSelectIndex = (int)DeviceHelp.GetDeviceEnum(_writerService.ConnectedDevices.First());
             }
 
-            // The tab is turned off after the selection has moved away from it.
-            TurnOnDeviceTab(device, false);
+            // The tab is turned off after the selection has moved away from it, unless another
+            // device of the same type is still connected.
+            DeviceEnum removedEnum = DeviceHelp.GetDeviceEnum(device);
+            if (!_writerService.ConnectedDevices.Any(o => !ReferenceEquals(o, device) && DeviceHelp.GetDeviceEnum(o) == removedEnum))
+            {
+                TurnOnDeviceTab(device, false);
+            }
         }
 
         /// <summary>
