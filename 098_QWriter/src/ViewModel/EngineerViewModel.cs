@@ -189,6 +189,11 @@ namespace Q_Writer.ViewModel
                 internet.Close();
                 // Runs on the UI thread after the worker finishes; the progress window is closed
                 // first so the message boxes are not hidden behind it.
+                if (args.Error != null)
+                {
+                    MessageBoxService.ShowError(args.Error.Message);
+                    return;
+                }
                 if (!result.Success)
                 {
                     MessageBoxService.ShowError(result.Messages);
