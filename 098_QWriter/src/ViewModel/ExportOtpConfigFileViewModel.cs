@@ -281,7 +281,7 @@ namespace Q_Writer.ViewModel
             }
 
             //TrimOffset
-            SelectTrimOffset = string.Format("{0}{1:0.0}",
+            SelectTrimOffset = string.Format(CultureInfo.InvariantCulture, "{0}{1:0.0}",
                 configData.TrimOffset <= 0 ? string.Empty : "+", configData.TrimOffset);
 
             //TrimVDD
