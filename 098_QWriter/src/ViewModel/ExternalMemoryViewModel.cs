@@ -728,7 +728,7 @@ namespace Q_Writer.ViewModel
                 }
                 catch (Exception)
                 {
-                    args.Result = new DeviceResult(MessageCode.FAILURE, _device.DeviceName, false);
+                    args.Result = new DeviceResult(MessageCode.FAILURE, (eepromDevice as IDevice)?.DeviceName, false);
                 }
             };
 
