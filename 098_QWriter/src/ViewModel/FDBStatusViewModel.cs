@@ -519,15 +519,15 @@ namespace Q_Writer.ViewModel
                 {
                     if (this.EraseBarVisible)
                     {
-                        this.EraseStatus = MessageTable.EraseOk + Environment.NewLine + MessageTable.SessionCancel;
+                        this.EraseStatus = this.EraseStatus + Environment.NewLine + MessageTable.SessionCancel;
                     }
                     else if (this.WriteBarVisible)
                     {
-                        this.WriteStatus = MessageTable.WriteOk + Environment.NewLine + MessageTable.SessionCancel;
+                        this.WriteStatus = this.WriteStatus + Environment.NewLine + MessageTable.SessionCancel;
                     }
                     else if (this.VerifyBarVisible)
                     {
-                        this.VerifyStatus = MessageTable.VerifyOk + Environment.NewLine + MessageTable.SessionCancel;
+                        this.VerifyStatus = this.VerifyStatus + Environment.NewLine + MessageTable.SessionCancel;
                     }
                 }
                 else
