@@ -355,6 +355,12 @@ namespace Q_Writer.ViewModel
                 isCancel = false;
             }
 
+            if (e.Error != null)
+            {
+                OtpLogStatusList.Add(new OtpLogStatus(MessageTable.FAIL + " : " + e.Error.Message, Brushes.Red));
+                return;
+            }
+
             // With no device list the worker returns before setting e.Result, so results is null
             // here.
             List<IDeviceResult> results = (List<IDeviceResult>)e.Result;
