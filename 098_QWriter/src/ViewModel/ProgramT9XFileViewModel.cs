@@ -197,8 +197,14 @@ namespace Q_Writer.ViewModel
             var background = new BackgroundWorker();
             background.DoWork += (sender, args) =>
             {
-                getOtpDataResult = getOtpDataDevice.GetOtpData(ReadOptionPalSize, out otpOptionData);
-                doneEvent.Set();
+                try
+                {
+                    getOtpDataResult = getOtpDataDevice.GetOtpData(ReadOptionPalSize, out otpOptionData);
+                }
+                finally
+                {
+                    doneEvent.Set();
+                }
             };
 
             background.RunWorkerCompleted += (sender, args) =>
@@ -212,6 +218,12 @@ namespace Q_Writer.ViewModel
             hiddenWindow.ShowDialog();
             // Wait until the worker has set both results before they are read.
             doneEvent.WaitOne();
+
+            if (getOtpDataResult == null)
+            {
+                MessageBoxService.ShowError(MessageTable.DEVICE_NOT_CONNECT);
+                return;
+            }
 
             if (!getOtpDataResult.Success || otpOptionData == null)
             {
