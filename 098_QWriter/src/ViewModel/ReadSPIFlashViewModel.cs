@@ -108,10 +108,19 @@ namespace Q_Writer.ViewModel
                 return;
             }
 
-            // Both fields are parsed as hex. An empty or null field converts to 0, and a value
-            // above 0x7FFFFFFF throws an overflow exception.
-            var address = Convert.ToInt32(StartAddress, 16);
-            var len = Convert.ToInt32(Length, 16);
+            // Both fields are parsed as hex. A null field converts to 0; a field that does not
+            // convert (empty, not hex, or too long) shows the failure message.
+            int address, len;
+            try
+            {
+                address = Convert.ToInt32(StartAddress, 16);
+                len = Convert.ToInt32(Length, 16);
+            }
+            catch (Exception)
+            {
+                MessageBoxService.ShowError(MessageTable.FAIL);
+                return;
+            }
             byte[] data;
             var result = _smartWriter.GetSpiData(address, len, out data);
             if (!result.Success)
