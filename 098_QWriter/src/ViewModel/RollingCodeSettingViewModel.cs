@@ -267,7 +267,7 @@ namespace Q_Writer.ViewModel
             EndValue = config.InsertValue.EndValue;
             // Reset explicitly, because the StartValue setter returns early, leaving CurrentValue
             // as it was, when the config value equals the field's current value.
-            CurrentValue = config.InsertValue.StartValue;
+            CurrentValue = StartValue;
             StepValue = config.InsertValue.StepValue;
             SupportRepeatRollingCode = supportRepeatRollingCode;
             RepeatRollingCode = config.RepeatRollingCode;
