@@ -147,6 +147,11 @@ namespace Quaneno.QSpeech.Domain
                     pin.Range.Value=configure.Sections.Count;   
                 }
 
+                // Setting a factor or speed starts a new encoding, so sizes are read once all
+                // sections are done.
+                project.RunAllRule();
+                foreach(var item in project.VoiceSection.Items)item.Wait();
+
                 BuildProjectResult result= new BuildProjectResult()
                 {
                     UsedRomSize=project.Chip.RomUsed_OTP,
