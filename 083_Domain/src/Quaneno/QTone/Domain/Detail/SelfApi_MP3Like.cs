@@ -65,7 +65,7 @@ namespace Quaneno.QTone.Domain.Detail
                 var result = new BuildProjectResult { UsedRomSize = project.Chip.RomUsed_OTP, MaxRomSize = project.Chip.RomSize_OTP };
                 foreach (var item in project.VoiceSection.Items.OfType<NY2VoiceSection>())
                 {
-                    if (!string.IsNullOrEmpty(item.FileName))
+                    if (!string.IsNullOrEmpty(item.FileName) && !result.VoiceSectionInformation.ContainsKey(item.FileName))
                     {
                         result.VoiceSectionInformation.Add(item.FileName, new VoiceSectionInformation
                         {
@@ -211,7 +211,7 @@ namespace Quaneno.QTone.Domain.Detail
                 var result1 = new BuildProjectResult { UsedRomSize = project.Chip.RomUsed_OTP, MaxRomSize = project.Chip.RomSize_OTP };
                 foreach (var item in project.VoiceSection.Items.OfType<NY2VoiceSection>())
                 {
-                    if (!string.IsNullOrEmpty(item.FileName))
+                    if (!string.IsNullOrEmpty(item.FileName) && !result1.VoiceSectionInformation.ContainsKey(item.FileName))
                     {
                         result1.VoiceSectionInformation.Add(item.FileName, new VoiceSectionInformation
                         {
@@ -378,7 +378,7 @@ namespace Quaneno.QTone.Domain.Detail
                 var result = new BuildProjectResult { UsedRomSize = project.Chip.RomUsed_OTP, MaxRomSize = project.Chip.RomSize_OTP };
                 foreach (var item in project.VoiceSection.Items.OfType<NY2VoiceSection>())
                 {
-                    if (!string.IsNullOrEmpty(item.FileName))
+                    if (!string.IsNullOrEmpty(item.FileName) && !result.VoiceSectionInformation.ContainsKey(item.FileName))
                     {
                         result.VoiceSectionInformation.Add(item.FileName, new VoiceSectionInformation
                         {
