@@ -109,11 +109,9 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 //需要紀錄VoiceSection資訊
                 foreach (var voiceSection in project.VoiceSection.Items)
                 {
-                    // Sections with no file name are skipped, and so are sections whose NX1
-                    // option is missing or not an NX1Option. Dictionary.Add throws on a repeated
-                    // file name, and the outer catch then turns the whole build into a failed
-                    // result.
-                    if (string.IsNullOrEmpty(voiceSection.FileName)) continue;
+                    // Sections with no file name or a file already reported are skipped, and so are
+                    // sections whose NX1 option is missing or not an NX1Option.
+                    if (string.IsNullOrEmpty(voiceSection.FileName) || Result.VoiceSectionInformation.ContainsKey(voiceSection.FileName)) continue;
                     if (voiceSection.Options.ContainsKey(ChipSeries.NX1))
                     {
                         var option = voiceSection.Options[ChipSeries.NX1] as NX1Option;
@@ -278,8 +276,7 @@ namespace Quaneno.SpiEncoder.Domain.Detail
                 //需要紀錄VoiceSection資訊
                 foreach (var voiceSection in project.VoiceSection.Items)
                 {
-                    // Repeated file names make Add throw, which turns into an empty failed result.
-                    if (string.IsNullOrEmpty(voiceSection.FileName)) continue;
+                    if (string.IsNullOrEmpty(voiceSection.FileName) || Result.VoiceSectionInformation.ContainsKey(voiceSection.FileName)) continue;
                     if (voiceSection.Options.ContainsKey(ChipSeries.NX1))
                     {
                         var voiceSectionOption = voiceSection.Options[ChipSeries.NX1] as NX1Option;
