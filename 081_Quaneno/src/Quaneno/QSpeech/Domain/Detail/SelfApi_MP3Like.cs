@@ -116,13 +116,11 @@ namespace Quaneno.QSpeech.Domain.Detail
                 foreach (var section in project.VoiceSection.Items)
                 {
                     // Sections without a recording are left out of the report and take no part in
-                    // the size check.
-                    if (string.IsNullOrEmpty(section.FileName))
+                    // the size check; a file used twice is reported once.
+                    if (string.IsNullOrEmpty(section.FileName) || result.VoiceSectionInformation.ContainsKey(section.FileName))
                     {
                         continue;
                     }
-                    // The report is keyed by file name, so two sections with the same FileName
-                    // would make Add throw and fall into the catch.
                     result.VoiceSectionInformation.Add(section.FileName, new VoiceSectionInformation
                     {
                         RomSize = (int)section.RomSize_OTP,
@@ -270,7 +268,7 @@ namespace Quaneno.QSpeech.Domain.Detail
                 //檢查有效記錄長度
                 foreach (var section in project.VoiceSection.Items)
                 {
-                    if (string.IsNullOrEmpty(section.FileName))
+                    if (string.IsNullOrEmpty(section.FileName) || result.VoiceSectionInformation.ContainsKey(section.FileName))
                     {
                         continue;
                     }
