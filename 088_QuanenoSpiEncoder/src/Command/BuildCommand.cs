@@ -801,6 +801,12 @@ internal class BuildCommand : Abstract_MenuItemCommand
                         {
                             EncodeFactory.ToneSourceRecord.Add(cache.Item1, midiConvertResult);
                         }
+                        else
+                        {
+                            MessageBoxFactory.MessageBoxShow(defaultForm, ErrorCode.E000B);
+                            ViewModel.AllowDrop = true;
+                            return false;
+                        }
                     }
 
                     var supportChipFamilies = midiConvertResult.SupportChipFamilyInformation.Keys.ToList();
