@@ -35,9 +35,8 @@ namespace Quaneno.SpiEncoder.Command
                 this.DataGrid = this.DataGrid ?? this.Window.GetFirstChildOfTypes<LEDStripDataGrid>();
                 if (DataGrid == null)
                     return false;
-                // A null project gives null, which differs from 0, so the command stays enabled
-                // and Execute then relies on the action.
-                return (ViewModel?.Project?.LEDStripSection.Items.Count != 0);
+                // A missing project counts as an empty list, which leaves the command disabled.
+                return ((ViewModel?.Project?.LEDStripSection.Items.Count ?? 0) != 0);
             }
             catch
             {
