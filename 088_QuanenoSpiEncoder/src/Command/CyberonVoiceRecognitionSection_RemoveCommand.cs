@@ -75,7 +75,7 @@ namespace Quaneno.SpiEncoder.Command
                 this.DataGrid = this.DataGrid ?? this.Window.GetFirstChildOfTypes<CyberonVoiceRecognitionDataGrid>();
                 if (DataGrid == null)
                     return false;
-                return (ViewModel?.Project?.CyberonVoiceRecognitionSection.Items.Count != 0);
+                return ((ViewModel?.Project?.CyberonVoiceRecognitionSection.Items.Count ?? 0) != 0);
             }
             catch
             {
