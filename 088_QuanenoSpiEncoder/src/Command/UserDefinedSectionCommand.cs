@@ -217,7 +217,7 @@ namespace Quaneno.SpiEncoder.Command {
                     return false;
                 }
 
-                return (this.ViewModel?.Project?.UserDefinedSection.Items.Count == 0) == false;
+                return ((this.ViewModel?.Project?.UserDefinedSection.Items.Count ?? 0) == 0) == false;
             } catch {
                 return false;
             }
