@@ -47,7 +47,7 @@ internal class VoiceSection_RemoveAllCommand : Abstract_Window_MenuItemCommand
                 return false;
             }
 
-            return ViewModel == null || ViewModel.Project?.VoiceSection.Items.Count != 0;
+            return ViewModel == null || (ViewModel.Project?.VoiceSection.Items.Count ?? 0) != 0;
         }
         catch
         {
