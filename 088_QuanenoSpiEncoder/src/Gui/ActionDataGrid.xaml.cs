@@ -245,8 +245,15 @@ namespace Quaneno.SpiEncoder.Gui
                 // reach.
                 progressBarDialog.ContentRendered += (sender, args) => { task.Start(); };
                 progressBarDialog?.ShowDialog();
-                // This is read only after ShowDialog returns, when the task has stopped adding to
-                // the list in the normal path.
+                // The dialog may close before the task ends, so the dispatcher keeps running until
+                // the task has finished adding to the messages.
+                if (task.Status != TaskStatus.Created)
+                {
+                    var frame = new System.Windows.Threading.DispatcherFrame();
+                    task.ContinueWith(t => frame.Continue = false);
+                    System.Windows.Threading.Dispatcher.PushFrame(frame);
+                }
+                // This is read only after the task has ended, so the list is no longer changed.
                 if (messages.Count != 0)
                 {
                     var mesWindow = new NormalMessageWindow()
