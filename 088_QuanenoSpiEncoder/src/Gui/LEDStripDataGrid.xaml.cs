@@ -156,8 +156,18 @@ public partial class LEDStripDataGrid : absDataGrid
             {
                 task.Start();
             };
-            // Blocks until the dialog closes. messageList is read only after this returns.
+            // Blocks until the dialog closes.
             progressBarDialog?.ShowDialog();
+
+            // The dialog may close before the task ends, so the dispatcher keeps running until
+            // the task has finished adding to the messages.
+            if (task.Status != TaskStatus.Created)
+            {
+                var frame = new System.Windows.Threading.DispatcherFrame();
+                task.ContinueWith(t => frame.Continue = false);
+                System.Windows.Threading.Dispatcher.PushFrame(frame);
+            }
+
             if (messageList.Count != 0)
             {
                 new NormalMessageWindow
