@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -104,6 +105,32 @@ namespace Quaneno.Tests
 
             Assert.Contains(exitCode == 1 ? "is not a valid SPI Encoder project file" : "Usage:", error);
             Assert.False(File.Exists(Path.Combine(dir, "tiny_SPI.bin")));
+        }
+
+        /// <summary>
+        /// Undo of a step edit puts the step table back as the encoder's snapshot holds it: two steps
+        /// that the edit had joined into one sentence are again in sentences 0 and 1.
+        /// </summary>
+        [Fact]
+        public void UndoRestoresTheSentenceNumbersOfTheSnapshot()
+        {
+            var library = typeof(Quaneno.SpiEncoder.Core.SpiEncoderProject).Assembly;
+            var project = new Quaneno.SpiEncoder.Core.SpiEncoderProject(Quaneno.Core.ChipSeries.Ny6);
+            project.Initialize();
+            project.AddStep(0, null);
+            project.AddStep(1, null);
+            var snapshot = library.GetType("Quaneno.SpiEncoder.Factory.ProjectFactory", true)
+                .GetMethod("BackupSteps", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { project.Sentences.Items });
+
+            // The edit: both steps now in sentence 0.
+            project.RemoveStep(1);
+            project.AddStep(0, null);
+            Assert.Equal(new[] { 0, 0 }, project.Sentences.Items.Select(step => step.SentenceNO));
+
+            library.GetType("Quaneno.SpiEncoder.Abstract_StepAction", true)
+                .GetMethod("UpdateSteps", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { project, snapshot });
+
+            Assert.Equal(new[] { 0, 1 }, project.Sentences.Items.Select(step => step.SentenceNO));
         }
     }
 }
