@@ -283,5 +283,18 @@ namespace Quaneno.Tests
             QSpeechProjectManager.Write(file, project);
             Assert.Equal(other, ((NY3Option)QSpeechProjectManager.Read(file).Option).VDD.Value);
         }
+
+        [Fact]
+        public void OptimizeFindsNoFitWhenEvenTheSmallestEncodingIsOverTheBudget()
+        {
+            // GuiFactory.Optimize keeps the search's factors only when Item1 says they fit.
+            var sizes = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<VoiceEncodingFactor, int>>
+            {
+                { "voice.wav", new System.Collections.Generic.Dictionary<VoiceEncodingFactor, int> { { VoiceEncodingFactor.V41, 600 }, { VoiceEncodingFactor.Dac5Bit, 400 } } },
+            };
+            var factors = new[] { VoiceEncodingFactor.V41, VoiceEncodingFactor.Dac5Bit };
+            Assert.False(Quaneno.QSpeech.Core.Util.NY3RomSizeUtility.Combination(300, 0, sizes, factors).Item1);
+            Assert.True(Quaneno.QSpeech.Core.Util.NY3RomSizeUtility.Combination(400, 0, sizes, factors).Item1);
+        }
     }
 }
