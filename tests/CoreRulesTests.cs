@@ -323,6 +323,62 @@ namespace Quaneno.Tests
             }
         }
 
+        [Fact]
+        public void CocInfoFile_ReadsListsUnderADefaultNamespace()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "<coc xmlns=\"urn:coc\"><jmp-table><func name=\"main\"/><func name=\"isr\"/></jmp-table>"
+                    + "<otp-func><func name=\"boot\"/></otp-func></coc>");
+                var info = Quaneno.Tools.DALSAFEN_NX1.Details.CocInfoFileReader.ReadCocInfoXml(path);
+                Assert.Equal(new[] { "main", "isr" }, info.JumpTable);
+                Assert.Equal(new[] { "boot" }, info.OtpFuncCalledByXip);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>Stands in for the Q-Code compiler: writes the given console lines, then exits.</summary>
+        private class ConsoleLinesTool : IToolInfo
+        {
+            private readonly string[] _lines;
+            public ConsoleLinesTool(params string[] lines) { _lines = lines; }
+            public event EventHandler ProcessExited { add { } remove { } }
+            public string ExecutableName => "qcode.exe";
+            public ToolId Id => ToolId.QCode;
+            public string InstallDir => "";
+            public ProductVersion Version => new ProductVersion();
+            public bool HasExited => true;
+            public bool Invoke() => Invoke(new DefaultInvokeParameter());
+            public bool Invoke(AbstractInvokeParameter config)
+            {
+                foreach (var line in _lines) config.StdOut(null, line);
+                config.StdOut(null, null);
+                return true;
+            }
+            public void Kill() { }
+            public void WaitForExit() { }
+        }
+
+        [Fact]
+        public void QCodeLegacyBuild_OverRomSizeFollowedByOtherMessagesFails()
+        {
+            var tool = new ConsoleLinesTool(new Quaneno.Tools.QCode.QCodeConsoleMessage("OVER_ROM_SIZE").GetConsoleText(),
+                new Quaneno.Tools.QCode.QCodeConsoleMessage("done").GetConsoleText());
+            var build = new Quaneno.Tools.QCode.BuildService.QCodeBuildLegacyImpl(tool);
+            Assert.False(build.Build(new Quaneno.Tools.QCode.QCodeCompilerInvokeParameter("a.prj")));
+        }
+
+        [Fact]
+        public void NycIdeInvokeParameter_BelowVersion472GivesNoCommandLine()
+        {
+            var parameter = new Quaneno.Tools.VALNEBEX.VALNEBEXCompilerInvokeParameter("C:\\a.nyprj");
+            Assert.Null(parameter.GetCmdParam(ToolId.NYCIDE, new ProductVersion("4", "71", "0", "00")));
+        }
+
         #endregion
 
         #region Revision history lists
