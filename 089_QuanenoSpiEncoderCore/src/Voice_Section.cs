@@ -262,6 +262,8 @@ namespace Quaneno.SpiEncoder.Core
         internal override void ChangeRuleTable(ChipSeries chipSeries, RulesTable ruleTable)
         {
             base.ChangeRuleTable(chipSeries, ruleTable);
+            MaxAlignment = new BaseOption<int>(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxAlignment), true);
+            MaxPadding = new BaseOption<int>(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxPadding), true);
             InternalPath.ChangeRuleTable(ruleTable);
             foreach (var item in Options)
             {
