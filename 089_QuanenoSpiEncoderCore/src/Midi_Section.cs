@@ -55,6 +55,8 @@ namespace Quaneno.SpiEncoder.Core
         internal override void ChangeRuleTable(ChipSeries chipSeries, RulesTable ruleTable)
         {
             base.ChangeRuleTable(chipSeries, ruleTable);
+            this.MaxAlignment = new BaseOption<int>(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxAlignment), true);
+            this.MaxPadding = new BaseOption<int>(OptionFactory.GetMaxValue<int>(chipSeries, ItemType.MaxPadding), true);
             this.Padding.ChangeRuleTable(ruleTable);
         }
 
