@@ -69,7 +69,7 @@ namespace Quaneno.SpiEncoder.Core
         protected override string DemoPowerOnInstruction(SpiEncoderProject project)
         {
             var option = project.Info.Options[ChipSeries.NX1] as NX1InformationOption;
-            return "PowerOn:Vol=" + VolumeTypesConverter.Convert(option?.Volume.Value ?? VolumeTypes.Volume15) + ", X0=0, " + SentencesCountInstruction + "(X1:X2), KEY1";
+            return "PowerOn:Vol=" + VolumeTypesConverter.Convert(option?.Volume.Value ?? VolumeTypes.Volume15) + ", X0=0, X1=0, " + SentencesCountInstruction + "(X3:X2), KEY1";
         }
     }
 }
