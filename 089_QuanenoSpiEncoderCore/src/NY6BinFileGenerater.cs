@@ -53,7 +53,7 @@ namespace Quaneno.SpiEncoder.Core
         protected override string DemoPowerOnInstruction(SpiEncoderProject project)
         {
             var option = project.Info.Options[ChipSeries.NY6] as NY6InformationOption;
-            return "PowerOn:ChMode(" + ChModeTypesConverter.Convert(option?.ChMode.Value ?? ChModeTypes.ChMode8) + "), Vol=" + VolumeTypesConverter.Convert(option?.Volume.Value ?? VolumeTypes.Volume15) + ", X0=0, " + SentencesCountInstruction + "(X1:X2), KEY1";
+            return "PowerOn:ChMode(" + ChModeTypesConverter.Convert(option?.ChMode.Value ?? ChModeTypes.ChMode8) + "), Vol=" + VolumeTypesConverter.Convert(option?.Volume.Value ?? VolumeTypes.Volume15) + ", X0=0, X1=0, " + SentencesCountInstruction + "(X3:X2), KEY1";
         }
     }
 }
