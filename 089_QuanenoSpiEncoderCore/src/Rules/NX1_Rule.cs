@@ -272,7 +272,7 @@ namespace Quaneno.SpiEncoder.Core.Rules
             NX1Option option = this.Section.Options.GetOption<NX1Option>();
             if (option != null) option.PlaySpeed.Value = GlobalRule_NX1.GetPlaySpeed(option.Algorithm.Value, option.Factor.Value, this.Section.SampleRate);
             //路徑非空白的情況進行處理
-            if (!this.Section.IsVirtualPath && !String.IsNullOrEmpty(this.Section.Path))
+            if (!this.Section.IsVirtualPath && File.Exists(this.Section.Path))
             {
                 //檔案大小
                 this.Section.FileSize = new FileInfo(this.Section.Path).Length;
@@ -329,9 +329,9 @@ namespace Quaneno.SpiEncoder.Core.Rules
             //修改Section
             NX1Rule.ModifySectionData(this.Project, this.Source);
             //路徑非空白的情況進行處理
-            if (!this.Source.IsVirtualPath && !String.IsNullOrEmpty(this.Source.Path.Value))
+            if (!this.Source.IsVirtualPath && File.Exists(this.Source.Path.Value))
             {
-                // File size is recorded only for real, non-empty paths.
+                // File size is recorded only for real paths whose file exists.
                 this.Source.FileSize = new FileInfo(this.Source.Path.Value).Length;
             }
         }
