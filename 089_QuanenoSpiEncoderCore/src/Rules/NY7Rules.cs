@@ -187,7 +187,7 @@ namespace Quaneno.SpiEncoder.Core.Rules {
 
 			#region 與音源形態相依設定修改
 			// 虛擬音檔
-			if (!Section.IsVirtualPath && !string.IsNullOrEmpty(Section.Path)) {
+			if (!Section.IsVirtualPath && File.Exists(Section.Path)) {
 				IRawAudioSource? rawAudioSource;
 				// 讀取暫存資料
 				Tuple<ResourceInformation<IRawAudioSource>, ResourceInformation<IRawAudioSource>?>? record = EncodeFactory.AudioSourceRecord.Search(Section.Path);
