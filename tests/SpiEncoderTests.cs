@@ -132,5 +132,38 @@ namespace Quaneno.Tests
 
             Assert.Equal(new[] { 0, 1 }, project.Sentences.Items.Select(step => step.SentenceNO));
         }
+
+        /// <summary>
+        /// Saving an NY6 project keeps each resource item's own alignment and padding on its node, where
+        /// the project reader takes them from.
+        /// </summary>
+        [Fact]
+        public void SavedNy6ProjectKeepsAlignmentAndPaddingOfEachResourceItem()
+        {
+            var dir = NewDir();
+            File.WriteAllBytes(Path.Combine(dir, "data2.bin"), new byte[] { 1, 2, 3, 4 });
+            var project = Path.Combine(dir, "tiny.spiprj");
+            File.WriteAllText(project, string.Format(Project, dir, "").Replace(
+                "<Node songFile=\"" + dir + "/data.bin\" ageStamp=\"0\" />",
+                "<Node songFile=\"" + dir + "/data.bin\" ageStamp=\"0\" alignment=\"4\" padding=\"2\" />" +
+                "<Node songFile=\"" + dir + "/data2.bin\" ageStamp=\"0\" alignment=\"16\" padding=\"8\" />"));
+
+            var series = Quaneno.SpiEncoder.Core.Factory.ProjectFactory.GetChipSeries(project);
+            var spiProject = new Quaneno.SpiEncoder.Core.SpiEncoderProject(series);
+            spiProject.Initialize();
+            Quaneno.SpiEncoder.Core.Factory.ProjectFactory.XmlDocumentToProject(spiProject, Quaneno.SpiEncoder.Core.Factory.ProjectFactory.ReaderXml(project), series, false);
+            var saved = new System.Xml.XmlDocument();
+            using (var stream = new MemoryStream())
+            {
+                spiProject.WriterXmlDocument(stream);
+                saved.LoadXml(System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF'));
+            }
+
+            var nodes = saved.SelectNodes("//Section[@name='Resource']/Node");
+            Assert.Equal(2, nodes.Count);
+            Assert.Equal(new[] { "4", "2", "16", "8" }, new[] {
+                ((System.Xml.XmlElement)nodes[0]).GetAttribute("alignment"), ((System.Xml.XmlElement)nodes[0]).GetAttribute("padding"),
+                ((System.Xml.XmlElement)nodes[1]).GetAttribute("alignment"), ((System.Xml.XmlElement)nodes[1]).GetAttribute("padding") });
+        }
     }
 }
