@@ -35,7 +35,7 @@ namespace Q_Writer.Model
         #region Fields
 
         /// <summary>
-        /// Holds at most one entry per device instance. Removal works by device type, see
+        /// Holds at most one entry per device instance. Removal works by instance, see
         /// DeviceRemovedFunction.
         /// </summary>
         internal List<IDevice> ConnectedDevices { get; } = new List<IDevice>();
@@ -182,12 +182,12 @@ namespace Q_Writer.Model
         }
 
         /// <summary>
-        /// Removes every connected device of the same type, not only this instance. With two
-        /// identical writers plugged in, unplugging one drops both from the list.
+        /// Removes only this instance. With two identical writers plugged in, unplugging one keeps
+        /// the other in the list.
         /// </summary>
         private void DeviceRemovedFunction(IDevice device)
         {
-            ConnectedDevices.RemoveAll(x => x.Type == device.Type);
+            ConnectedDevices.Remove(device);
 
             HasDevice = ConnectedDevices.Count != 0;
 
