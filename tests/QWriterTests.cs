@@ -143,5 +143,23 @@ namespace Quaneno.Tests
             Assert.False(result.Success, kind);
             Assert.Equal(MessageTable.OTP_WRITER_NOT_CONNECTED, result.Message);
         }
+
+        [Fact]
+        public void ExportConfigKeepsATrimOffsetPointUnderACommaLocale()
+        {
+            // The offset shown is parsed back with the invariant culture when the file is written.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var dialog = new Q_Writer.ViewModel.ExportOtpConfigFileViewModel(new UnknownBinFile(), new ConfigData { TrimOffset = 0.5f });
+
+                Assert.Equal("+0.5", dialog.SelectTrimOffset);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
