@@ -251,6 +251,8 @@ namespace Quaneno.QWriter.Core
         {
             if (string.IsNullOrEmpty(value)) { return; }
 
+            UpdateRecentFiles();
+
             RecentFileList.Remove(value);
 
             if (!Registry.CheckKeyExist(RegistryLocation.CurrentUser, RegistryKey))
