@@ -161,5 +161,18 @@ namespace Quaneno.Tests
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void CryptoServiceDecryptsWhatItEncrypted()
+        {
+            // The OTP download log is kept encrypted and read back before new lines are added.
+            var plain = System.Text.Encoding.UTF8.GetBytes("\"Date\",\"Result\"\n\"2026/12/14\",\"OK\"\n");
+            var encrypted = new MemoryStream();
+            Assert.True(CryptoService.Encrypt(new MemoryStream(plain), encrypted));
+
+            var decrypted = new MemoryStream();
+            Assert.True(CryptoService.Decrypt(encrypted, decrypted));
+            Assert.Equal(plain, decrypted.ToArray());
+        }
     }
 }
