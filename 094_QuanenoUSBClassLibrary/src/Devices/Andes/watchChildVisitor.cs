@@ -27,7 +27,8 @@ namespace Quaneno.USBClassLibrary.Devices.Andes
                     _watchChildInfo.Expression = kvp.Value.ToString();
                     return;
                 case "numchild":
-                    _watchChildInfo.ChildNum = GDBInfoUtility.GetIntHexFirst(kvp.Value.ToString());
+                    int childNum;
+                    _watchChildInfo.ChildNum = int.TryParse(kvp.Value.ToString(), out childNum) ? childNum : GDBInfoUtility.GetIntHexFirst(kvp.Value.ToString());
                     return;
                 case "type":
                     _watchChildInfo.Type = kvp.Value.ToString();
