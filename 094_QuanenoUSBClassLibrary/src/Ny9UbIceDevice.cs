@@ -395,7 +395,13 @@ namespace Quaneno.USBClassLibrary
         /// </summary>
         public IDeviceResult GetEvType(out Ev ev)
         {
+            if (!SetFlag())
+            {
+                ev = null;
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
             ev = _com.GetEv();
+            _kernel.Cancel_Download_Flag();
             return ev != null && ev.Id != EvId.None ? CreateDeviceResult(MessageCode.SUCCESS, true) : CreateDeviceResult(MessageCode.COB_NOT_FOUND, false);
         }
 
@@ -897,11 +903,12 @@ namespace Quaneno.USBClassLibrary
 
         /// <summary>
         /// The timer is static, so only one status poll exists at a time. Opening a new poll
-        /// replaces the reference without disposing the old timer.
+        /// disposes the old timer first.
         /// </summary>
         private static Timer ConditionMonitor { get; set; } = null;
         private void OpenConditionMonitor()
         {
+            this.CloseConditionMonitor();
             // Polls the IC status every 300 ms. It skips a tick if the flag is busy, rather than
             // waiting, so the poll never blocks a command.
             ConditionMonitor = new Timer((sender) =>
