@@ -568,7 +568,13 @@ namespace Quaneno.USBClassLibrary
 
         public IDeviceResult GetEvType(out Ev ev)
         {
+            if (!SetFlag())
+            {
+                ev = null;
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
             ev = com.GetEv();
+            kernel.Cancel_Download_Flag();
             if (ev != null && ev.Id != EvId.UNKNOWN)
             {
                 return CreateDeviceResult(MessageCode.SUCCESS, true);
@@ -701,6 +707,7 @@ namespace Quaneno.USBClassLibrary
         private void OpenConditionMonitor()
         {
             // Polls every 300 ms, starting immediately.
+            CloseConditionMonitor();
             ConditionMonitor = new Timer(timer_Tick, null, 0, 300);
         }
 
