@@ -575,7 +575,13 @@ namespace Quaneno.USBClassLibrary
 
 		public IDeviceResult GetEvType(out Ev ev)
 		{
+			if (!SetFlag())
+			{
+				ev = null;
+				return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+			}
 			ev = com.GetEv();
+			kernel.Cancel_Download_Flag();
 
 			if (ev != null && ev.Id != EvId.NONE)
 				return CreateDeviceResult(MessageCode.SUCCESS, true);
