@@ -47,7 +47,13 @@ namespace Quaneno.USBClassLibrary
         public IDeviceResult GetEvType(out Ev ev)
         {
             // A null Ev or the _8Label id counts as no chip being fitted.
+            if (!SetFlag())
+            {
+                ev = null;
+                return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            }
             ev = com.GetEv();
+            kernel.Cancel_Download_Flag();
             if (ev != null && ev.Id != EvId._8Label)
             {
                 return CreateDeviceResult(MessageCode.SUCCESS, true);
