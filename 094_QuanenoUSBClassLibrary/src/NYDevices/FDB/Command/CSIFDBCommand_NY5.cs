@@ -145,9 +145,9 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                 for (int i = 0; i < datas[0].Data.Length; i++, i++)
                 {
                     int Temp1 = (datas[0].Data[i] & 0x000000ff);
-                    Temp1 = (((datas[0].Data[i + 1] & 0x03) << 8) | Temp1);
+                    Temp1 = ((((i + 1 < datas[0].Data.Length) ? datas[0].Data[i + 1] : 0xff) & 0x03) << 8) | Temp1;
                     int Temp2 = (tmp[0].Data[i] & 0x000000ff);
-                    Temp2 = (((tmp[0].Data[i + 1] & 0x03) << 8) | Temp2);
+                    Temp2 = ((((i + 1 < tmp[0].Data.Length) ? tmp[0].Data[i + 1] : 0xff) & 0x03) << 8) | Temp2;
                     if (Temp1 != Temp2)
                         return false;
                 }
