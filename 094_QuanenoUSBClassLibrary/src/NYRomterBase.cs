@@ -177,10 +177,6 @@ namespace Quaneno.USBClassLibrary
             {
                 return CreateDeviceResult(MessageCode.BIN_FILE_ERROR, false);
             }
-            // Starts from the plain command object, in case an earlier SPI download left the SPI
-            // variant in place.
-            com = new CSIRomterCommand(kernel);
-
             // check connection
             if (!DeviceExist)
                 return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
@@ -191,6 +187,9 @@ namespace Quaneno.USBClassLibrary
 
             if (!kernel.Setup_Download_Flag())
                 return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            // Starts from the plain command object, in case an earlier SPI download left the SPI
+            // variant in place.
+            com = new CSIRomterCommand(kernel);
             try
             {
                 if (!com.Reset())
@@ -422,7 +421,6 @@ namespace Quaneno.USBClassLibrary
             // This is read before the busy flag is taken, because the HasSpiFlashChip getter takes
             // and releases the flag itself.
             var isHaveSpiFlashChip = HasSpiFlashChip;
-            com = new CSIRomterCommand(kernel);
 
             // check connection
             if (!DeviceExist)
@@ -430,6 +428,7 @@ namespace Quaneno.USBClassLibrary
 
             if (!kernel.Setup_Download_Flag())
                 return CreateDeviceResult(MessageCode.DEVICE_IS_BUSY, false);
+            com = new CSIRomterCommand(kernel);
             var progress = new USBProgressHandle(Handle, DownloadStatus.Verify);
             try
             {
