@@ -395,12 +395,12 @@ namespace NxpWriter.Domain
             var size = (int)_packet.Read4Byte(true);
 
             int bits;
-            // Bit 31 set means the low bits hold N and the size is 2^N bits, computed as 2 << N.
+            // Bit 31 set means the low bits hold N and the size is 2^N bits, computed as 1 << N.
             // Otherwise the value is the bit count minus 1. For example, 0x00FFFFFF gives
             // 16,777,216 bits, which is 2 MB.
             if ((size & ((uint)1 << 31)) != 0)
             {
-                bits = 2 << (size & unchecked(~(1 << 31)));
+                bits = 1 << (size & unchecked(~(1 << 31)));
             }
             else
             {
