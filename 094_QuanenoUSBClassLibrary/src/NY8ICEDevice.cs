@@ -1385,8 +1385,9 @@ namespace Quaneno.USBClassLibrary
                     Thread.Sleep(1000);
                     handle?.ProgressChange(80);
 
-                    // A USB reset is issued after the FPGA load, whether or not it succeeded.
-                    UsbReset(handle);
+                    // A USB reset is issued after the FPGA load, whether or not it succeeded. It is
+                    // sent directly under the flag this method already holds.
+                    com.UsbReset();
 
                     Thread.Sleep(1000);
                     handle?.ProgressChange(84);
@@ -1429,7 +1430,7 @@ namespace Quaneno.USBClassLibrary
                     Thread.Sleep(2000);
                     success = com.DownloadFpga(fpga, handle);
                     Thread.Sleep(5000);
-                    UsbReset();
+                    com.UsbReset();
                     Thread.Sleep(4000);
                 }
                 if (success && firmware != null && firmware.Length != 0)
