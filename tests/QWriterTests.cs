@@ -174,5 +174,16 @@ namespace Quaneno.Tests
             Assert.True(CryptoService.Decrypt(encrypted, decrypted));
             Assert.Equal(plain, decrypted.ToArray());
         }
+
+        [Fact]
+        public void Ny4IceVerifyAcceptsTheHighNibbleItEncodes()
+        {
+            // An NY4 word keeps 4 bits in its odd byte; ConvertToICData sends all of them, so the
+            // read-back of 0x0C must verify as 0x0C.
+            var command = new Quaneno.USBClassLibrary.NYDevices.ICE.Command.SiliconICECommand_NY4(null);
+            var image = new byte[] { 0x95, 0x0C, 0x12, 0x07 };
+
+            Assert.True(command.Verify(image, command.ConvertToICData(image)));
+        }
     }
 }
