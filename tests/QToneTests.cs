@@ -368,5 +368,45 @@ namespace Quaneno.Tests
                 setting.Verify();
             }
         }
+
+        [Fact]
+        public void NY2AEnvelopeNodeAbove127GivesNoLevelAbove127()
+        {
+            // A Tone1 envelope whose last node lies above 127 (as the option panel's envelope
+            // editor can leave it): the levels interpolated toward it stay within 0..127 in both
+            // the EV and the OTP image.
+            var ev = new NY2AAEVGenerater().Build(EnvelopeProject());
+            Assert.All(ev.Skip(7680).Take(256), level => Assert.InRange((int)level, 0, 127));
+            var otp = new NY2AAOTPGenerater().Build(EnvelopeProject());
+            Assert.All(otp.Skip(AbstractNY2PAGenerater.ADDRESS_ENVELOPE_1).Take(256), level => Assert.InRange((int)level, 0, 127));
+        }
+
+        private static QToneProject EnvelopeProject()
+        {
+            var project = BuildableProject(ChipSeries.NY2A);
+            project.Tone1Envelope.Items.Value.Clear();
+            project.Tone1Envelope.Add(0, 0);
+            project.Tone1Envelope.Add(255, 254);
+            return project;
+        }
+
+        [Fact]
+        public void NY2BAlarmSnoozeIsLockedWhileVoiceSelectAndEdgeLoopKeyOnPin4()
+        {
+            // The options panel: voice select on, edge loop on with its key on Pin4. Alarm snooze
+            // is then locked, as the voice select rule locks voice select the other way round.
+            var project = new QToneProject(ChipSeries.NY2B);
+            project.Initialize();
+            var option = (NY2Option)project.Option;
+            option.PowerOnPlay.Value = SwitchType.DISABLE;
+            option.LevelSequential.Value = SwitchType.DISABLE;
+            option.VoiceSelect.Value = SwitchType.ENABLE;
+            option.ToggleOnOff.Value = SwitchType.DISABLE;
+            option.EdgeLoop.Value = SwitchType.ENABLE;
+            option.ToggleOnOff.Key.Value = PinType.P1;
+            Assert.Equal(PinType.P1, option.ToggleOnOff.Key.Value);
+            Assert.Equal(SwitchType.ENABLE, option.VoiceSelect.Value);
+            Assert.False(option.AlarmSnooze.Enabled);
+        }
     }
 }
