@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Quaneno.Util;
 using Quaneno.Signal.Core;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.IO;
@@ -63,9 +64,9 @@ namespace Quaneno.Signal
                             string EndStr = datas[1];
                             double start = 0, end = 0;
 
-                            bool startflag = double.TryParse(StartStr, out start);
+                            bool startflag = double.TryParse(StartStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out start);
 
-                            bool endflag = double.TryParse(EndStr, out end);
+                            bool endflag = double.TryParse(EndStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out end);
 
                             if (startflag == true && endflag == true)
                             {
