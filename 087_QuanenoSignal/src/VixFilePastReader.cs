@@ -71,11 +71,11 @@ namespace Quaneno.Signal
                                     break;
                                 // frame rate
                                 case "frrt":
-                                    vixFile.Info.FrameRate = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text);
+                                    vixFile.Info.FrameRate = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 // time base scale
                                 case "tmbs":
-                                    vixFile.Info.TimeBase = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text);
+                                    vixFile.Info.TimeBase = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 // invert data? 
                                 case "invt":
