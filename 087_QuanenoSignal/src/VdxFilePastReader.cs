@@ -66,11 +66,11 @@ namespace Quaneno.Signal
                             {
                                 // frame rate
                                 case "frrt":
-                                    vdxFile.Info.FrameRate = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text);
+                                    vdxFile.Info.FrameRate = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 // time base scale
                                 case "tmbs":
-                                    vdxFile.Info.TimeBase = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text);
+                                    vdxFile.Info.TimeBase = Convert.ToDouble(new QuanenoRiffFileText(BinaryReader, childRiffChunk).Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 // invert data? 
                                 case "invt":
