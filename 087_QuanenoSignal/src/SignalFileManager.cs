@@ -34,9 +34,10 @@ namespace Quaneno.Signal
                 if (!File.Exists(filePath))
                     return new SignalFileResult(SignalFileErrorCode.FILE_NOT_FOUND, filePath);
 
-                // The FileStream is handed to the stream overload. It is disposed there only when
-                // configure.ReleaseStream is true, and that is the default when configure is null.
-                return Read(new FileStream(filePath, FileMode.Open, FileAccess.Read), configure);
+                // The FileStream is opened here, so it is closed here too, even when
+                // configure.ReleaseStream is false.
+                using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                    return Read(stream, configure);
             }
             catch (FaultException<Quaneno.Core.Files.FileFormatErrorCode> exception)
             {
