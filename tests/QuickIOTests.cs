@@ -331,5 +331,75 @@ namespace Quaneno.Tests
             Assert.Equal(0, (int)file.Syncs[0].DataTurningPoints.GetData(1100, true));
             Assert.Equal(100, (int)file.Syncs[0].DataTurningPoints.GetData(1600, true));
         }
+
+        /// <summary>
+        /// A header with encrypted chunks, as the other Quaneno writers make it, so that the reader
+        /// decrypts what the writer encrypted.
+        /// </summary>
+        private static QuanenoRiffFileInfo SignalHeader(FileType fileType)
+        {
+            return new QuanenoRiffFileInfo(new QuanenoRiffFileInfo.QuanenoRiffFileType(fileType), true);
+        }
+
+        /// <summary>
+        /// A pix and a pdx file saved through SignalFileManager.Write open again with their mode and
+        /// sample period.
+        /// </summary>
+        [Fact]
+        public void SavedPixAndPdxFilesOpenAgain()
+        {
+            var dir = TempDir();
+            var pix = new Quaneno.Signal.PixFile(SignalHeader(FileType.PIX)) { Datas = new byte[] { 1, 2, 3 } };
+            pix.Info.Mode = true;
+            pix.Info.SamplePeriod = 0.25;
+            Assert.True(Quaneno.Signal.SignalFileManager.Write(Path.Combine(dir, "a.pix"), pix));
+            var pdx = new Quaneno.Signal.PdxFile(SignalHeader(FileType.PDX)) { Datas = new byte[] { 4, 5 } };
+            pdx.Info.Mode = true;
+            pdx.Info.SamplePeriod = 0.5;
+            pdx.Info.ChannelCount = 3;
+            Assert.True(Quaneno.Signal.SignalFileManager.Write(Path.Combine(dir, "a.pdx"), pdx));
+
+            var pixResult = Quaneno.Signal.SignalFileManager.Read(Path.Combine(dir, "a.pix"));
+            Assert.True(pixResult.IsReadOk);
+            var pixInfo = ((Quaneno.Signal.PixFile)pixResult.SignalFile).Info;
+            Assert.True(pixInfo.Mode);
+            Assert.Equal(0.25, pixInfo.SamplePeriod);
+            var pdxResult = Quaneno.Signal.SignalFileManager.Read(Path.Combine(dir, "a.pdx"));
+            Assert.True(pdxResult.IsReadOk);
+            var pdxInfo = ((Quaneno.Signal.PdxFile)pdxResult.SignalFile).Info;
+            Assert.True(pdxInfo.Mode);
+            Assert.Equal(0.5, pdxInfo.SamplePeriod);
+            Assert.Equal(3u, pdxInfo.ChannelCount);
+        }
+
+        /// <summary>
+        /// A vdx file saved on a machine with a decimal comma and opened on one with a decimal point
+        /// keeps its frame rate and time base.
+        /// </summary>
+        [Fact]
+        public void VdxSavedUnderACommaLocaleOpensUnderADotLocale()
+        {
+            var path = Path.Combine(TempDir(), "a.vdx");
+            var vdx = new Quaneno.Signal.VdxFile(SignalHeader(FileType.VDX)) { Datas = new byte[] { 1, 2, 3 } };
+            vdx.Info.FrameRate = 29.97;
+            vdx.Info.TimeBase = 0.5;
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.True(Quaneno.Signal.SignalFileManager.Write(path, vdx));
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                var result = Quaneno.Signal.SignalFileManager.Read(path);
+
+                Assert.True(result.IsReadOk);
+                var info = ((Quaneno.Signal.VdxFile)result.SignalFile).Info;
+                Assert.Equal(29.97, info.FrameRate);
+                Assert.Equal(0.5, info.TimeBase);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
