@@ -36,10 +36,11 @@ namespace Quaneno.QTone.Core.Util
             currentCombinations = voiceSections.ToDictionary(section => section, section => minFactor);
             // If even every section at the minimum factor does not leave free space, the minimum
             // set is returned, with Item1 true only when it fits exactly.
-            if (maxRomSize - SumRomSize(baseRomSize, currentCombinations, voiceRomSize) <= 0)
+            var minSpace = maxRomSize - SumRomSize(baseRomSize, currentCombinations, voiceRomSize);
+            if (minSpace <= 0)
             {
                 optimumCombinations = currentCombinations.ToDictionary(combination => combination.Key, combination => combination.Value);
-                return Tuple.Create(maxRomSize - SumRomSize(baseRomSize, currentCombinations, voiceRomSize) == 0, optimumCombinations);
+                return Tuple.Create(minSpace == 0, optimumCombinations);
             }
 
             currentCombinations = new Dictionary<string, VoiceEncodingFactor>();
