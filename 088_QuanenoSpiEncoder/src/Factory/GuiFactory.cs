@@ -149,6 +149,18 @@ namespace Quaneno.SpiEncoder.Factory
             window.GetType().GetMethod("LoadTimerStart")?.Invoke(window, null);
         }
 
+        /// <summary>
+        /// Keeps the dispatcher running until a started task has ended, so what the task adds is
+        /// complete when it is read. A task that never started is not waited for.
+        /// </summary>
+        internal static void PumpUntilEnded(System.Threading.Tasks.Task task)
+        {
+            if (task.Status == System.Threading.Tasks.TaskStatus.Created) return;
+            var frame = new System.Windows.Threading.DispatcherFrame();
+            task.ContinueWith(t => frame.Continue = false);
+            System.Windows.Threading.Dispatcher.PushFrame(frame);
+        }
+
         internal static Window GetWindow(this object obj)
         {
             if (obj is DependencyObject dependencyObject)

@@ -247,12 +247,7 @@ namespace Quaneno.SpiEncoder.Gui
                 progressBarDialog?.ShowDialog();
                 // The dialog may close before the task ends, so the dispatcher keeps running until
                 // the task has finished adding to the messages.
-                if (task.Status != TaskStatus.Created)
-                {
-                    var frame = new System.Windows.Threading.DispatcherFrame();
-                    task.ContinueWith(t => frame.Continue = false);
-                    System.Windows.Threading.Dispatcher.PushFrame(frame);
-                }
+                GuiFactory.PumpUntilEnded(task);
                 // This is read only after the task has ended, so the list is no longer changed.
                 if (messages.Count != 0)
                 {

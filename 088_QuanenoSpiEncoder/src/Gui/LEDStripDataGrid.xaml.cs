@@ -161,12 +161,7 @@ public partial class LEDStripDataGrid : absDataGrid
 
             // The dialog may close before the task ends, so the dispatcher keeps running until
             // the task has finished adding to the messages.
-            if (task.Status != TaskStatus.Created)
-            {
-                var frame = new System.Windows.Threading.DispatcherFrame();
-                task.ContinueWith(t => frame.Continue = false);
-                System.Windows.Threading.Dispatcher.PushFrame(frame);
-            }
+            GuiFactory.PumpUntilEnded(task);
 
             if (messageList.Count != 0)
             {

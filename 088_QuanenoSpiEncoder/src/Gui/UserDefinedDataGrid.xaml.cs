@@ -162,12 +162,7 @@ namespace Quaneno.SpiEncoder.Gui
 
                 // The dialog may close before the task ends, so the dispatcher keeps running until
                 // the task has finished adding to the messages.
-                if (task.Status != TaskStatus.Created)
-                {
-                    var frame = new DispatcherFrame();
-                    task.ContinueWith(t => frame.Continue = false);
-                    System.Windows.Threading.Dispatcher.PushFrame(frame);
-                }
+                GuiFactory.PumpUntilEnded(task);
 
                 // Messages collected during the add are shown together in one window, and only
                 // when there are any.
