@@ -36,13 +36,13 @@ namespace Quaneno.QWriter.Core
 						inputStream.Position = 0L;
 						inputStream.CopyTo(memoryStream);
 						byte[] array = memoryStream.ToArray();
-						uint num = CalculationFeature(array);
-						byte[] bytes = Encoding.UTF8.GetBytes(GeneratePassword(16));
-						aesCryptoServiceProvider.Key = bytes;
+						uint feature = CalculationFeature(array);
+						byte[] key = Encoding.UTF8.GetBytes(GeneratePassword(16));
+						aesCryptoServiceProvider.Key = key;
 						aesCryptoServiceProvider.IV = Encoding.UTF8.GetBytes(KEY);
-						using (MemoryStream memoryStream2 = new MemoryStream())
+						using (MemoryStream encryptedStream = new MemoryStream())
 						{
-							using (CryptoStream stream = new CryptoStream(memoryStream2, aesCryptoServiceProvider.CreateEncryptor(aesCryptoServiceProvider.Key, aesCryptoServiceProvider.IV), CryptoStreamMode.Write))
+							using (CryptoStream stream = new CryptoStream(encryptedStream, aesCryptoServiceProvider.CreateEncryptor(aesCryptoServiceProvider.Key, aesCryptoServiceProvider.IV), CryptoStreamMode.Write))
 							{
 								inputStream.Position = 0L;
 								using (BinaryWriter binaryWriter = new BinaryWriter(stream))
@@ -57,25 +57,25 @@ namespace Quaneno.QWriter.Core
 								outputStream.Write(BitConverter.GetBytes(0), 0, 4);
 								long position3 = outputStream.Position;
 								outputStream.Write(BitConverter.GetBytes(0), 0, 4);
-								outputStream.Write(bytes, 0, bytes.Length);
-								outputStream.Write(BitConverter.GetBytes(num), 0, 4);
-								byte[] bytes2 = BitConverter.GetBytes((uint)outputStream.Position + 12u);
-								outputStream.Write(bytes2, 0, bytes2.Length);
-								byte[] bytes3 = BitConverter.GetBytes((uint)array.Length);
-								outputStream.Write(bytes3, 0, bytes3.Length);
-								array = memoryStream2.ToArray();
-								bytes3 = BitConverter.GetBytes((uint)array.Length);
-								outputStream.Write(bytes3, 0, bytes3.Length);
+								outputStream.Write(key, 0, key.Length);
+								outputStream.Write(BitConverter.GetBytes(feature), 0, 4);
+								byte[] offsetBytes = BitConverter.GetBytes((uint)outputStream.Position + 12u);
+								outputStream.Write(offsetBytes, 0, offsetBytes.Length);
+								byte[] lengthBytes = BitConverter.GetBytes((uint)array.Length);
+								outputStream.Write(lengthBytes, 0, lengthBytes.Length);
+								array = encryptedStream.ToArray();
+								lengthBytes = BitConverter.GetBytes((uint)array.Length);
+								outputStream.Write(lengthBytes, 0, lengthBytes.Length);
 								outputStream.Write(array, 0, array.Length);
-								bytes2 = BitConverter.GetBytes((int)outputStream.Position);
-								int num2 = (int)outputStream.Position;
-								bytes3 = BitConverter.GetBytes((int)outputStream.Position - num2);
+								offsetBytes = BitConverter.GetBytes((int)outputStream.Position);
+								int endPosition = (int)outputStream.Position;
+								lengthBytes = BitConverter.GetBytes((int)outputStream.Position - endPosition);
 								outputStream.Position = position;
-								outputStream.Write(bytes2, 0, bytes2.Length);
+								outputStream.Write(offsetBytes, 0, offsetBytes.Length);
 								outputStream.Position = position2;
-								outputStream.Write(bytes3, 0, bytes3.Length);
+								outputStream.Write(lengthBytes, 0, lengthBytes.Length);
 								outputStream.Position = position3;
-								outputStream.Write(bytes3, 0, bytes3.Length);
+								outputStream.Write(lengthBytes, 0, lengthBytes.Length);
 							}
 						}
 					}
@@ -112,27 +112,27 @@ namespace Quaneno.QWriter.Core
 						byte[] key = binaryReader.ReadBytes(16);
 						aesCryptoServiceProvider.Key = key;
 						aesCryptoServiceProvider.IV = Encoding.UTF8.GetBytes(KEY);
-						uint num = binaryReader.ReadUInt32();
-						int num2 = binaryReader.ReadInt32();
-						int num3 = binaryReader.ReadInt32();
+						uint feature = binaryReader.ReadUInt32();
+						int dataOffset = binaryReader.ReadInt32();
+						int plainLength = binaryReader.ReadInt32();
 						int count = binaryReader.ReadInt32();
-						binaryReader.BaseStream.Position = num2;
+						binaryReader.BaseStream.Position = dataOffset;
 						array = new byte[count];
 						binaryReader.Read(array, 0, array.Length);
 						using (MemoryStream stream = new MemoryStream(array))
 						{
-							using (CryptoStream stream2 = new CryptoStream(stream, aesCryptoServiceProvider.CreateDecryptor(aesCryptoServiceProvider.Key, aesCryptoServiceProvider.IV), CryptoStreamMode.Read))
+							using (CryptoStream cryptoStream = new CryptoStream(stream, aesCryptoServiceProvider.CreateDecryptor(aesCryptoServiceProvider.Key, aesCryptoServiceProvider.IV), CryptoStreamMode.Read))
 							{
-								using (BinaryReader binaryReader2 = new BinaryReader(stream2))
+								using (BinaryReader decryptedReader = new BinaryReader(cryptoStream))
 								{
-									array = binaryReader2.ReadBytes(num3);
-									if (CalculationFeature(array) != num)
+									array = decryptedReader.ReadBytes(plainLength);
+									if (CalculationFeature(array) != feature)
 									{
 										return false;
 									}
 									if (header != null)
 									{
-										byte[] bytes = Encoding.UTF8.GetBytes(string.Join(",", header.Select(list => "\"" + list + "\"")));
+										byte[] bytes = Encoding.UTF8.GetBytes(string.Join(",", header.Select(field => "\"" + field + "\"")));
 										outputStream.Write(bytes, 0, bytes.Length);
 										outputStream.Write(new byte[1] { 10 }, 0, 1);
 									}
@@ -163,39 +163,39 @@ namespace Quaneno.QWriter.Core
 		private static int Next(int max)
 		{
 			RNG_CRYPTO_SERVICE_PROVIDER.GetBytes(RANDOM_BUFFER);
-			int num = BitConverter.ToInt32(RANDOM_BUFFER, 0);
-			num %= max + 1;
-			if (num < 0)
+			int value = BitConverter.ToInt32(RANDOM_BUFFER, 0);
+			value %= max + 1;
+			if (value < 0)
 			{
-				num = -num;
+				value = -value;
 			}
-			return num;
+			return value;
 		}
 
 		private static uint CalculationFeature(byte[] bytes)
 		{
-			uint num = 0u;
-			using (MD5CryptoServiceProvider mD5CryptoServiceProvider = new MD5CryptoServiceProvider())
+			uint sum = 0u;
+			using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
 			{
-				using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(mD5CryptoServiceProvider.ComputeHash(bytes))))
+				using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(md5.ComputeHash(bytes))))
 				{
 					while (binaryReader.BaseStream.Position + 4 <= binaryReader.BaseStream.Length)
 					{
-						num += binaryReader.ReadUInt32();
+						sum += binaryReader.ReadUInt32();
 					}
 				}
 			}
-			return num;
+			return sum;
 		}
 
 		public static KeyValuePair<bool, Quaneno.Configure.Core.OTPConifgFile> ReadOTPConifgFile(string filePath)
 		{
 			try
 			{
-				OTPConifgFileResult oTPConifgFileResult = OTPConifgFileManager.Read(filePath);
-				if (oTPConifgFileResult.IsReadOk)
+				OTPConifgFileResult readResult = OTPConifgFileManager.Read(filePath);
+				if (readResult.IsReadOk)
 				{
-					return new KeyValuePair<bool, Quaneno.Configure.Core.OTPConifgFile>(true, oTPConifgFileResult.ConfigureFile);
+					return new KeyValuePair<bool, Quaneno.Configure.Core.OTPConifgFile>(true, readResult.ConfigureFile);
 				}
 				return new KeyValuePair<bool, Quaneno.Configure.Core.OTPConifgFile>(false, null);
 			}
