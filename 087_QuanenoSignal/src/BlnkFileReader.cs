@@ -89,13 +89,13 @@ namespace Quaneno.Signal
                                 // first appearance.
                                 for (int i = 2; i < datas.Length; i++)
                                 {
-                                    int num = -1;
-                                    if (int.TryParse(datas[i], out num))
+                                    int number = -1;
+                                    if (int.TryParse(datas[i], out number))
                                     {
-                                        blnk.Numbers.Add(num);
-                                        if (!SENSORS.Contains(num))
+                                        blnk.Numbers.Add(number);
+                                        if (!SENSORS.Contains(number))
                                         {
-                                            SENSORS.Add(num);
+                                            SENSORS.Add(number);
                                         }
                                     }
                                 }
@@ -112,12 +112,12 @@ namespace Quaneno.Signal
                                     if (lastBlnk.End == blnk.Start && lastBlnk.Numbers.Count == blnk.Numbers.Count)
                                     {
                                         var hasData = new List<bool>();
-                                        foreach (var num1 in lastBlnk.Numbers)
+                                        foreach (var lastNumber in lastBlnk.Numbers)
                                         {
                                             var isExist = false;
-                                            foreach (var num2 in blnk.Numbers)
+                                            foreach (var number in blnk.Numbers)
                                             {
-                                                if (num1 == num2)
+                                                if (lastNumber == number)
                                                 {
                                                     isExist = true;
                                                     break;
