@@ -604,12 +604,12 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
             {
                 // The device type is written only when the bin file has that option. Otherwise
                 // bytes 111-112 stay 0 while bytes 113-115 are still set.
-                if (config.BinFile != null && config.BinFile.TryGetOption<long>(OptionItem.DeviceType, out var generalOption3))
+                if (config.BinFile != null && config.BinFile.TryGetOption<long>(OptionItem.DeviceType, out var deviceTypeOption))
                 {
-                    var val = generalOption3.Value;
+                    var deviceType = deviceTypeOption.Value;
 
-                    configData[111] = (byte)(val & 0xFF);
-                    configData[112] = (byte)((val & 0xFF00) >> 8);
+                    configData[111] = (byte)(deviceType & 0xFF);
+                    configData[112] = (byte)((deviceType & 0xFF00) >> 8);
                 }
                 configData[113] = 0xDE;
                 configData[114] = 0x07;
@@ -652,20 +652,20 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                 // partial chunk, so count is 3: 4096, 4096 and 1808 bytes.
                 var count = length / MAX_PACKET_SIZE_WRITE + (((length % MAX_PACKET_SIZE_WRITE) > 0) ? 1 : 0);
                 var index = 0;
-                var flag2 = true;
+                var written = true;
                 // Stops at the first failed chunk. The final check then needs both all chunks sent
                 // and the last write succeeding.
-                while ((index < count) & flag2)
+                while ((index < count) & written)
                 {
                     var destinationIndex = MAX_PACKET_SIZE_WRITE * index++;
                     var destinationLength = ((length - destinationIndex) <= MAX_PACKET_SIZE_WRITE) ? (length - destinationIndex) : MAX_PACKET_SIZE_WRITE;
                     var destinationArray = new byte[destinationLength];
                     Array.Copy(data, destinationIndex, destinationArray, 0, destinationLength);
-                    flag2 = kernel.DeviceWrite_BULK(destinationArray, 5000);
+                    written = kernel.DeviceWrite_BULK(destinationArray, 5000);
                     // Progress runs in whole percent of chunks, so 3 chunks report 33, 66 and 100.
                     handle.ProgressChange((index * 100) / count);
                 }
-                return (index == count) & flag2;
+                return (index == count) & written;
             }
             return false;
         }
@@ -690,27 +690,27 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                 byte[] buffer;
                 if (kernel.DeviceRead_BULK(5, out buffer,TimeOut, true, null))
                 {
-                    var val = buffer[1] & 0xff | ((buffer[2] << 8) & 0xff00) | ((buffer[3] << 16) & 0x00ff0000);
+                    var reportedLength = buffer[1] & 0xff | ((buffer[2] << 8) & 0xff00) | ((buffer[3] << 16) & 0x00ff0000);
                     // Block count rounds up. For example, a reported 70000 bytes gives 2 blocks,
                     // 65536 and 4464.
-                    var num5 = ((uint)val / 65536) + ((val % 65536) > 0 ? 1 : 0);
+                    var dataBlockCount = ((uint)reportedLength / 65536) + ((reportedLength % 65536) > 0 ? 1 : 0);
                     var index = 0;
-                    while (count < num5)
+                    while (count < dataBlockCount)
                     {
-                        long num;
+                        long dataBlockLength;
                         // The offset only advances on a full block. The short final block is
                         // therefore the remainder and is always the last one.
-                        if((long)(uint)val - index < MAX_PACKET_SIZE_READ)
+                        if((long)(uint)reportedLength - index < MAX_PACKET_SIZE_READ)
                         {
-                            num = val - index;
+                            dataBlockLength = reportedLength - index;
                         }
                         else
                         {
-                            num = 65536;
+                            dataBlockLength = 65536;
                             index += 0x10000;
                         }
 
-                        if (kernel.DeviceRead_BULK((uint)num, out buffer,TimeOut,true,null))
+                        if (kernel.DeviceRead_BULK((uint)dataBlockLength, out buffer,TimeOut,true,null))
                         {
                             // Returned data is the concatenation of the blocks in order. Any
                             // failed block discards everything and yields an empty array.
@@ -722,7 +722,7 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                             return false;
                         }
                         count++;
-                        handle.ProgressChange((int)((count * 100L) / num5));
+                        handle.ProgressChange((int)((count * 100L) / dataBlockCount));
                     }
                     data = list.ToArray();
                     return true;
@@ -766,15 +766,15 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                 byte[] buffer;
                 if (kernel.DeviceRead_BULK(7, out buffer,TimeOut,true,null))
                 {
-                    var length2 = buffer[1] & 0xff | ((buffer[2] << 8) & 0xff00) | ((buffer[3] << 16) & 0x00ff0000);
-                    var dataBlockCount = ((uint)length2 / 65536) + ((length2 % 65536) > 0 ? 1 : 0);
+                    var reportedLength = buffer[1] & 0xff | ((buffer[2] << 8) & 0xff00) | ((buffer[3] << 16) & 0x00ff0000);
+                    var dataBlockCount = ((uint)reportedLength / 65536) + ((reportedLength % 65536) > 0 ? 1 : 0);
                     var dataBlockIndex = 0;
                     while (currentCheckedDataBlock < dataBlockCount)
                     {
                         long dataBlockLength;
-                        if ((long)(uint)length2 - dataBlockIndex < MAX_PACKET_SIZE_READ)
+                        if ((long)(uint)reportedLength - dataBlockIndex < MAX_PACKET_SIZE_READ)
                         {
-                            dataBlockLength = length2 - dataBlockIndex;
+                            dataBlockLength = reportedLength - dataBlockIndex;
                         }
                         else
                         {
