@@ -30,33 +30,33 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 	protected override void SetActionOption(XmlDocument xmlDocument) {
 		Abstract_ProjectHelper.SetValue(Project.ActionSection.TimeBase, xmlDocument, "Information", "TimeBase");
 		string value = GetValue(xmlDocument, "Information", "FrameRate");
-		if (string.IsNullOrEmpty(value) || !int.TryParse(value, out var result)) {
+		if (string.IsNullOrEmpty(value) || !int.TryParse(value, out var frameRate)) {
 			return;
 		} else {
-			Project.ActionSection.FrameRate.Value = result;
+			Project.ActionSection.FrameRate.Value = frameRate;
 		}
 	}
 
 	protected override void SetTone(XmlDocument xmlDocument) {
 		XmlElement xmlElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFile", true);
-		string text = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement) : string.Empty);
-		if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var result))
+		string savedPath = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement) : string.Empty);
+		if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var pathRelatively))
 		{
-			result = false;
+			pathRelatively = false;
 		}
-		string @string = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
+		string songFileBackground = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
 
-		XmlElement xmlElement2 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileAgeStamp", true);
-		string text2 = ((xmlElement2 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement2) : string.Empty);
+		XmlElement ageStampElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileAgeStamp", true);
+		string ageStampText = ((ageStampElement != null) ? Abstract_ProjectHelper.GetValue("text", ageStampElement) : string.Empty);
 		// The age stamp is stored as DateTime ticks. An empty or zero stamp falls back to now, so
 		// the later modified-time check compares against the load time.
-		DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
-			? new DateTime(Convert.ToInt64(text2))
+		DateTime ageStamp = ((!string.IsNullOrEmpty(ageStampText) && Convert.ToInt64(ageStampText) != 0L)
+			? new DateTime(Convert.ToInt64(ageStampText))
 			: DateTime.Now);
 
 		bool setMessage = true;
 
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(savedPath))
 		{
 			Project.ToneFile.Value = string.Empty;
 		}
@@ -65,33 +65,33 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 			// An absolute stored path is re-expressed relative to BasePath. It is then re-anchored
 			// at the folder of the loaded XML document, so a project moved together with its files
 			// still resolves.
-			if (!string.IsNullOrEmpty(BasePath) && !result)
+			if (!string.IsNullOrEmpty(BasePath) && !pathRelatively)
 			{
-				var s2 = ProjectFactory.GetRelativePath(BasePath, text); text = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+				var relativePath = ProjectFactory.GetRelativePath(BasePath, savedPath); savedPath = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, relativePath);
 			}
 
 			string tempPath = string.Empty;
-			bool flag = false;
+			bool isDone = false;
 			bool showMessage = false;
-			// This retries until a pass completes. ToneErrorAction can also end it by setting flag
-			// through its ref parameter, and can supply a new path through tempPath/text.
-			while (!flag)
+			// This retries until a pass completes. ToneErrorAction can also end it by setting isDone
+			// through its ref parameter, and can supply a new path through tempPath/savedPath.
+			while (!isDone)
 			{
 				SaveMouse();
 				try
 				{
 					// On the first pass tempPath is empty, so the stored path is checked. On later
 					// passes the replacement path from the error hook is checked instead.
-					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text)))
+					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : savedPath)))
 					{
-						tempPath = text;
+						tempPath = savedPath;
 						throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(tempPath)));
 					}
 					SaveMouse();
 					MouseWait();
 
 					string? orgPath = Project.ToneFile.Value;
-					string filePath = ((tempPath != string.Empty) ? tempPath : text);
+					string filePath = ((tempPath != string.Empty) ? tempPath : savedPath);
 
 					bool isSuccess = true;
 					try
@@ -109,19 +109,19 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 						Project.ToneFile.Value = filePath;
 						Project.ToneFile.Sort();
 
-						XmlElement? xmlElement3 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
-						string[] array = ((xmlElement3 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement3) : string.Empty).Split(new char[1] { ',' });
+						XmlElement? sortElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
+						string[] sortValueArray = ((sortElement != null) ? Abstract_ProjectHelper.GetValue("text", sortElement) : string.Empty).Split(new char[1] { ',' });
 
 						// Sections are created from the saved ToneFileSort list only when no
 						// value-change rule is registered for ToneFile. Parsing stops at the first
 						// entry that is not an integer.
 						if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ToneFile) ?? new NullRule()) is NullRule)
 						{
-							var tempArray = array;
-							foreach (string text3 in tempArray)
+							var tempArray = sortValueArray;
+							foreach (string sortValue in tempArray)
 							{
-								if (!int.TryParse(text3, out var num)) { break; } else {
-									Project.AddMidiSection($"{num}", 0, new byte[0], num);
+								if (!int.TryParse(sortValue, out var index)) { break; } else {
+									Project.AddMidiSection($"{index}", 0, new byte[0], index);
 								}
 							}
 						}
@@ -130,27 +130,27 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 						// exactly. Each slot whose OriginalIndex differs is refilled with the
 						// section carrying the saved index. For example, with saved order "2,0,1",
 						// slot 0 gets the section whose OriginalIndex is 2.
-						if (Project.MidiSection.Items.Count == array.Length)
+						if (Project.MidiSection.Items.Count == sortValueArray.Length)
 						{
-							bool flag2 = true;
+							bool isInOrder = true;
 							for (int k = 0; k < Project.MidiSection.Items.Count; k++)
 							{
-								if (!int.TryParse(array[k], out var num2)) { break; }
-								if (Project.MidiSection.Items[k].OriginalIndex != num2) { flag2 = false; break; }
+								if (!int.TryParse(sortValueArray[k], out var index)) { break; }
+								if (Project.MidiSection.Items[k].OriginalIndex != index) { isInOrder = false; break; }
 							}
 
-							if (!flag2)
+							if (!isInOrder)
 							{
-								for (int l = 0; l < array.Length; l++)
+								for (int l = 0; l < sortValueArray.Length; l++)
 								{
-									if (!int.TryParse(array[l], out var num3)) { break; }
-									if (Project.MidiSection.Items[l].OriginalIndex != num3)
+									if (!int.TryParse(sortValueArray[l], out var index)) { break; }
+									if (Project.MidiSection.Items[l].OriginalIndex != index)
 									{
-										foreach (Midi_Section item2 in Project.MidiSection.Items)
+										foreach (Midi_Section section in Project.MidiSection.Items)
 										{
-											if (item2.OriginalIndex == num3)
+											if (section.OriginalIndex == index)
 											{
-												Project.ModifyMidiSection(l, item2);
+												Project.ModifyMidiSection(l, section);
 												break;
 											}
 										}
@@ -187,20 +187,20 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 					// stamp by 2 seconds or more. This margin absorbs timestamp rounding.
 					// setMessage limits the prompt so it can be turned off for the rest of this
 					// load.
-					if (setMessage & isSuccess && !string.IsNullOrEmpty(Project.ToneFile.Value) && File.Exists(Project.ToneFile.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(Project.ToneFile.Value).Ticks - t.Ticks).TotalSeconds) >= 2.0)
+					if (setMessage & isSuccess && !string.IsNullOrEmpty(Project.ToneFile.Value) && File.Exists(Project.ToneFile.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(Project.ToneFile.Value).Ticks - ageStamp.Ticks).TotalSeconds) >= 2.0)
 					{
 						if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0009, ErrorCode.I0005 })) { setMessage = false; }
 						OnlySave = true;
 					}
 
-					flag = true;
+					isDone = true;
 				}
 				catch (Exception ex)
 				{
 					LoadMouse();
 					var cs = 0;
 					if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
-					ToneErrorAction(xmlDocument, cs, ref tempPath, ref text, ref flag);
+					ToneErrorAction(xmlDocument, cs, ref tempPath, ref savedPath, ref isDone);
 					if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
 					LastMessageBox = cs;
 					if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { SetMidiSections(xmlDocument); }
@@ -212,7 +212,7 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 
 			// If the stored background path differs from the path finally used, the project is
 			// flagged so it will be saved again.
-			if (!string.IsNullOrEmpty(@string) && Project.ToneFile.Value != @string) { OnlySave = true; }
+			if (!string.IsNullOrEmpty(songFileBackground) && Project.ToneFile.Value != songFileBackground) { OnlySave = true; }
 		}
 	}
 
@@ -220,15 +220,15 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 	{
 		Project.ToneFile.Sort();
 
-		XmlElement? xmlElement3 = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
-		string[] map = ((xmlElement3 != null) ? Abstract_ProjectHelper.GetValue("text", xmlElement3) : string.Empty).Split(new char[1] { ',' });
+		XmlElement? sortElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
+		string[] map = ((sortElement != null) ? Abstract_ProjectHelper.GetValue("text", sortElement) : string.Empty).Split(new char[1] { ',' });
 
 		var tempArray = map;
-		foreach (string text3 in tempArray)
+		foreach (string sortValue in tempArray)
 		{
-			if (!int.TryParse(text3, out var num)) { break; } else {
+			if (!int.TryParse(sortValue, out var index)) { break; } else {
 				// Names are zero-padded to three digits, so index 7 becomes "M007".
-				Project.AddMidiSection($"M{num:D3}", 0, new byte[0], num);
+				Project.AddMidiSection($"M{index:D3}", 0, new byte[0], index);
 			}
 		}
 	}
@@ -249,121 +249,121 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 		bool setMessage = true;
 		ActionSource? actionSource = null;
 		XmlElement? xmlElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Section", "Action", true);
-		XmlNodeList? list1 = xmlElement?.SelectNodes("ResourceSource");
-		XmlNodeList? list2 = xmlElement?.SelectNodes("Node");
-		if (list2 == null || list2.Count == 0 || list1 == null || list1.Count == 0) { return; }
+		XmlNodeList? sourceNodeList = xmlElement?.SelectNodes("ResourceSource");
+		XmlNodeList? nodeList = xmlElement?.SelectNodes("Node");
+		if (nodeList == null || nodeList.Count == 0 || sourceNodeList == null || sourceNodeList.Count == 0) { return; }
 
 		// Each ResourceSource element is paired with the list of (label, alignment, padding)
 		// entries that refer to it.
-		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> sourceList = list1.OfType<XmlElement>().Select(xmlNode => Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(xmlNode, new List<Tuple<string, int, int>>())).ToList();
-		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> list = new List<Tuple<XmlElement, List<Tuple<string, int, int>>>>();
+		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> sourceList = sourceNodeList.OfType<XmlElement>().Select(xmlNode => Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(xmlNode, new List<Tuple<string, int, int>>())).ToList();
+		List<Tuple<XmlElement, List<Tuple<string, int, int>>>> nodeSources = new List<Tuple<XmlElement, List<Tuple<string, int, int>>>>();
 
-		foreach (XmlElement xmlNode in list2.OfType<XmlElement>()) {
+		foreach (XmlElement xmlNode in nodeList.OfType<XmlElement>()) {
 			// Nodes beyond ActionSection.Max are skipped.
-			if (Project.ActionSection.Max > list.Count) {
+			if (Project.ActionSection.Max > nodeSources.Count) {
 				string? sourceIndex = GetValue("sourceIndex", xmlNode);
 				string? label = GetValue("label", xmlNode);
 				int alignment = 0;
 				string? value = GetValue("alignment", xmlNode);
-				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var n ) ) { alignment = n; }
+				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var parsedAlignment ) ) { alignment = parsedAlignment; }
 				int padding = 0;
 				value = GetValue("padding", xmlNode);
-				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var n2 ) ) { padding = n2; }
+				if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var parsedPadding ) ) { padding = parsedPadding; }
 
 				// A node is valid only if it has a parseable sourceIndex within range and a label
 				// not already used for that source. Otherwise a placeholder with a null element is
-				// added, so positions in list still follow node order.
+				// added, so positions in nodeSources still follow node order.
 				if (
 					!(
 						!string.IsNullOrEmpty(sourceIndex) && !string.IsNullOrEmpty(label)
-						&& int.TryParse(sourceIndex, out var i2) && i2 < list1.Count
-						&& !sourceList[i2].Item2.Any((Tuple<string, int, int> item) => item.Item1 == label)
+						&& int.TryParse(sourceIndex, out var parsedSourceIndex) && parsedSourceIndex < sourceNodeList.Count
+						&& !sourceList[parsedSourceIndex].Item2.Any((Tuple<string, int, int> item) => item.Item1 == label)
 					)
 					)
 				{
-					list.Add(Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(null, new List<Tuple<string, int, int>>()));
+					nodeSources.Add(Tuple.Create<XmlElement, List<Tuple<string, int, int>>>(null, new List<Tuple<string, int, int>>()));
 				}
 				else
 				{
-					list.Add(sourceList[i2]);
-					list[list.Count - 1].Item2.Add(Tuple.Create(label, alignment, padding));
+					nodeSources.Add(sourceList[parsedSourceIndex]);
+					nodeSources[nodeSources.Count - 1].Item2.Add(Tuple.Create(label, alignment, padding));
 				}
 			}
 		}
 
-		string text = string.Empty;
-		Tuple<ActionSource, DateTime, bool>[] array = new Tuple<ActionSource, DateTime, bool>[sourceList.Count];
+		string acceptedPath = string.Empty;
+		Tuple<ActionSource, DateTime, bool>[] loadedSources = new Tuple<ActionSource, DateTime, bool>[sourceList.Count];
 		for (int index = 0; index < sourceList.Count; index++)
 		{
-			array[index] = Tuple.Create<ActionSource, DateTime, bool>(null, DateTime.Now, false);
+			loadedSources[index] = Tuple.Create<ActionSource, DateTime, bool>(null, DateTime.Now, false);
 			Tuple<XmlElement, List<Tuple<string, int, int>>> tuple = sourceList[index];
 			// Sources that no node refers to are never loaded.
 			if (tuple.Item2.Count <= 0) { continue; }
 
-			string? text2 = GetValue("ageStamp", tuple.Item1);
-			DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
-				? new DateTime(Convert.ToInt64(text2))
+			string? ageStampText = GetValue("ageStamp", tuple.Item1);
+			DateTime ageStamp = ((!string.IsNullOrEmpty(ageStampText) && Convert.ToInt64(ageStampText) != 0L)
+				? new DateTime(Convert.ToInt64(ageStampText))
 				: DateTime.Now);
-			string? text3 = GetValue("songFile", tuple.Item1);
-			if (!bool.TryParse(((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", tuple.Item1) : null) ?? "false", out var result))
+			string? songFile = GetValue("songFile", tuple.Item1);
+			if (!bool.TryParse(((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", tuple.Item1) : null) ?? "false", out var pathRelatively))
 			{
-				result = false;
+				pathRelatively = false;
 			}
-			string @string = ((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", tuple.Item1) : null);
+			string songFileBackground = ((tuple.Item1 != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", tuple.Item1) : null);
 
 
-			if (string.IsNullOrEmpty(text3)) { continue; }
+			if (string.IsNullOrEmpty(songFile)) { continue; }
 
-			if (!string.IsNullOrEmpty(BasePath) && !result)
+			if (!string.IsNullOrEmpty(BasePath) && !pathRelatively)
 			{
-				var s2 = ProjectFactory.GetRelativePath(BasePath, text3); text3 = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+				var relativePath = ProjectFactory.GetRelativePath(BasePath, songFile); songFile = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, relativePath);
 			}
 
 			// If the user already accepted another folder for an earlier source, a missing file is
 			// looked for there by file name.
-			if (!File.Exists(text3) && !string.IsNullOrEmpty(text)) { text3 = Path.Combine(Path.GetDirectoryName(text), Path.GetFileName(text3)); }
+			if (!File.Exists(songFile) && !string.IsNullOrEmpty(acceptedPath)) { songFile = Path.Combine(Path.GetDirectoryName(acceptedPath), Path.GetFileName(songFile)); }
 
 			string tempPath = string.Empty;
-			bool flag = false;
+			bool isDone = false;
 			bool isSetNewData = false;
-			string text4 = string.Empty;
+			string currentPath = string.Empty;
 			bool showMessage = false;
 
 			// The source is added with an empty path before the file is checked, so a failed load
 			// still leaves an object to attach sections to.
-			ActionSource? actionSource2 = Project.ActionSection.Add(text4, false);
+			ActionSource? newSource = Project.ActionSection.Add(currentPath, false);
 
-			if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule && actionSource2 != null)
+			if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ActionSectionPath) ?? new NullRule()) is NullRule && newSource != null)
 			{
-				actionSource2.ModifyActionSourceData(tuple.Item2.Select(
+				newSource.ModifyActionSourceData(tuple.Item2.Select(
 					item => new DefaultChannel() { Label = item.Item1 }).Cast<IChannel>().ToList(), 80, 0.256);
 			}
 
-			while (!flag)
+			while (!isDone)
 			{
 				SaveMouse();
 				try
 				{
-					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text3)))
+					if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : songFile)))
 					{
-						tempPath = text3;
-						text4 = tempPath;
+						tempPath = songFile;
+						currentPath = tempPath;
 						throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(tempPath)));
 					}
 					SaveMouse();
 					MouseWait();
 
-					text4 = ((tempPath != string.Empty) ? tempPath : text3);
-					actionSource2.Path.Value = text4;
+					currentPath = ((tempPath != string.Empty) ? tempPath : songFile);
+					newSource.Path.Value = currentPath;
 
-					if (!string.IsNullOrEmpty(actionSource2.Path.Value))
+					if (!string.IsNullOrEmpty(newSource.Path.Value))
 					{
-						List<string> labels = actionSource2.ActionChannels.Select((IChannel channel) => channel.Label).ToList();
+						List<string> labels = newSource.ActionChannels.Select((IChannel channel) => channel.Label).ToList();
 						// Every label saved for this source must exist among the file's channels.
 						// Otherwise E0012 is raised and the same retry path is taken.
 						if (tuple.Item2.Any((Tuple<string, int, int> item) => !labels.Contains(item.Item1)))
 						{
-							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0012, Path.GetFileName(text4)));
+							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0012, Path.GetFileName(currentPath)));
 						}
 					}
 
@@ -371,75 +371,75 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 
 					// This applies only after a missing-file error followed by success. The user
 					// may then reuse this file's folder for the remaining sources.
-					if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0009)) { text = text4; }
+					if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0009)) { acceptedPath = currentPath; }
 
-					flag = true;
-					array[index] = Tuple.Create(actionSource2, t, false);
+					isDone = true;
+					loadedSources[index] = Tuple.Create(newSource, ageStamp, false);
 				}
 				catch (Exception ex)
 				{
 					LoadMouse();
 					// isSetNewData is true only when the failure was the missing-file message for
 					// this path.
-					isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4));
+					isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(currentPath));
 					var cs = 0;
 					if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
-					ActionSectionErrorAction(xmlDocument, actionSource2, cs, ref tempPath, ref text3, ref flag);
+					ActionSectionErrorAction(xmlDocument, newSource, cs, ref tempPath, ref songFile, ref isDone);
 					if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
 					LastMessageBox = cs;
-					if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { array[index] = Tuple.Create(actionSource2, t, false); }
+					if (ShowMessage && IsNotShowMessageChangePath && LastMessageBox == CancelMessageBox) { loadedSources[index] = Tuple.Create(newSource, ageStamp, false); }
 				}
 				if (showMessage && !ShowMessage) { break; }
 			}
 
-			if (!string.IsNullOrEmpty(@string) && actionSource2.Path.Value != @string) { OnlySave = true; }
+			if (!string.IsNullOrEmpty(songFileBackground) && newSource.Path.Value != songFileBackground) { OnlySave = true; }
 		}
 
 		// Sections are added in saved node order. Each entry is linked back to its source by
 		// element identity.
-		foreach (var k in list)
+		foreach (var nodeSource in nodeSources)
 		{
-			int num = -1;
+			int sourceListIndex = -1;
 			for (int j = 0; j < sourceList.Count; j++)
 			{
-				Tuple<XmlElement, List<Tuple<string, int, int>>> tuple2 = sourceList[j];
-				if (k.Item1 != null && k.Item1.Equals(tuple2.Item1))
+				Tuple<XmlElement, List<Tuple<string, int, int>>> candidate = sourceList[j];
+				if (nodeSource.Item1 != null && nodeSource.Item1.Equals(candidate.Item1))
 				{
-					num = j;
+					sourceListIndex = j;
 					break;
 				}
 			}
 
-			ActionSource? actionSource3;
-			if (num == -1 || array[num].Item1 == null)
+			ActionSource? sectionSource;
+			if (sourceListIndex == -1 || loadedSources[sourceListIndex].Item1 == null)
 			{
 				// All placeholders and unloaded sources share a single empty-path source, created
 				// the first time it is needed.
 				if (actionSource == null) { actionSource = Project.ActionSection.Add(string.Empty, false); }
-				actionSource3 = actionSource;
+				sectionSource = actionSource;
 			}
 			else
 			{
-				actionSource3 = array[num].Item1;
+				sectionSource = loadedSources[sourceListIndex].Item1;
 			}
 
 			// A section on a source with no path gets an empty label. Otherwise it takes the next
 			// pending label for that source.
-			Project.AddActionSection(actionSource3, string.IsNullOrEmpty(actionSource3.Path.Value) ? string.Empty : k.Item2[0].Item1);
-			if (k.Item2.Count > 0)
+			Project.AddActionSection(sectionSource, string.IsNullOrEmpty(sectionSource.Path.Value) ? string.Empty : nodeSource.Item2[0].Item1);
+			if (nodeSource.Item2.Count > 0)
 			{
-				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Alignment.Value = k.Item2[0].Item2;
-				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Padding.Value = k.Item2[0].Item3;
+				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Alignment.Value = nodeSource.Item2[0].Item2;
+				Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Padding.Value = nodeSource.Item2[0].Item3;
 				// Removing the consumed entry means the next section using the same source takes
 				// that source's next label.
-				k.Item2.RemoveAt(0);
+				nodeSource.Item2.RemoveAt(0);
 			}
 
-			if (setMessage && !string.IsNullOrEmpty(actionSource3.Path.Value) && File.Exists(actionSource3.Path.Value) && !array[num].Item3 && Math.Abs(new TimeSpan(File.GetLastWriteTime(actionSource3.Path.Value).Ticks - array[num].Item2.Ticks).TotalSeconds) >= 2.0)
+			if (setMessage && !string.IsNullOrEmpty(sectionSource.Path.Value) && File.Exists(sectionSource.Path.Value) && !loadedSources[sourceListIndex].Item3 && Math.Abs(new TimeSpan(File.GetLastWriteTime(sectionSource.Path.Value).Ticks - loadedSources[sourceListIndex].Item2.Ticks).TotalSeconds) >= 2.0)
 			{
 				// Item3 marks that the changed-file warning was already shown for this source, so
 				// it appears at most once per source.
-				array[num] = Tuple.Create(array[num].Item1, array[num].Item2, true);
+				loadedSources[sourceListIndex] = Tuple.Create(loadedSources[sourceListIndex].Item1, loadedSources[sourceListIndex].Item2, true);
 				if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0000, ErrorCode.I0005 }, Project.ActionSection.Items[Project.ActionSection.Items.Count - 1].Label)) { setMessage = false; }
 				OnlySave = true;
 			}
@@ -459,7 +459,7 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 		XmlNodeList? nodeList = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Section", "Resource", true)?.SelectNodes("Node");
 		if (nodeList == null || nodeList.Count == 0) { return; }
 
-		string text = string.Empty;
+		string acceptedPath = string.Empty;
 
 		for ( int i = 0; i < nodeList.Count; i++ ) {
 			// Loading stops entirely once UserDefinedSection.Max is reached. Later nodes are
@@ -472,94 +472,94 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 			// Alignment and padding are applied before the path is resolved.
 			SetBeforeUserDefinedSectionOption(userDefinedSection, xmlElement);
 
-			string? text2 = GetValue("ageStamp", xmlElement);
-			DateTime t = ((!string.IsNullOrEmpty(text2) && Convert.ToInt64(text2) != 0L)
-				? new DateTime(Convert.ToInt64(text2))
+			string? ageStampText = GetValue("ageStamp", xmlElement);
+			DateTime ageStamp = ((!string.IsNullOrEmpty(ageStampText) && Convert.ToInt64(ageStampText) != 0L)
+				? new DateTime(Convert.ToInt64(ageStampText))
 				: DateTime.Now);
-			string? text3 = GetValue("songFile", xmlElement);
-			if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var result))
+			string? songFile = GetValue("songFile", xmlElement);
+			if (!bool.TryParse(((xmlElement != null) ? Abstract_ProjectHelper.GetValue("pathRelatively", xmlElement) : null) ?? "false", out var pathRelatively))
 			{
-				result = false;
+				pathRelatively = false;
 			}
-			string @string = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
+			string songFileBackground = ((xmlElement != null) ? Abstract_ProjectHelper.GetValue("songFileBackground", xmlElement) : null);
 
 
-			if (!string.IsNullOrEmpty(text3))
+			if (!string.IsNullOrEmpty(songFile))
 			{
-				if (!string.IsNullOrEmpty(BasePath) && !result)
+				if (!string.IsNullOrEmpty(BasePath) && !pathRelatively)
 				{
-					var s2 = ProjectFactory.GetRelativePath(BasePath, text3); text3 = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, s2);
+					var relativePath = ProjectFactory.GetRelativePath(BasePath, songFile); songFile = ProjectFactory.ConvertToAbsoluteURL(new Uri(xmlDocument.BaseURI).LocalPath, relativePath);
 				}
 
 				// As with action sources, an earlier accepted folder is tried for a missing file.
-				if (!File.Exists(text3) && !string.IsNullOrEmpty(text)) { text3 = Path.Combine(Path.GetDirectoryName(text), Path.GetFileName(text3)); }
+				if (!File.Exists(songFile) && !string.IsNullOrEmpty(acceptedPath)) { songFile = Path.Combine(Path.GetDirectoryName(acceptedPath), Path.GetFileName(songFile)); }
 
 				string tempPath = string.Empty;
-				bool flag = false;
+				bool isDone = false;
 				bool isSetNewData = false;
-				string text4 = string.Empty;
+				string currentPath = string.Empty;
 				bool showMessage = false; 
 
-				while (!flag)
+				while (!isDone)
 				{
 					SaveMouse();
 					try
 					{
-						if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : text3)))
+						if (!File.Exists((!string.IsNullOrEmpty(tempPath) ? tempPath : songFile)))
 						{
-							tempPath = text3;
-							text4 = tempPath;
-							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4)));
+							tempPath = songFile;
+							currentPath = tempPath;
+							throw new Exception(MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(currentPath)));
 						}
 						SaveMouse();
 						MouseWait();
 
-						text4 = ((tempPath != string.Empty) ? tempPath : text3);
-						userDefinedSection.Path.Value = text4;
+						currentPath = ((tempPath != string.Empty) ? tempPath : songFile);
+						userDefinedSection.Path.Value = currentPath;
 						LoadMouse();
 						// A new folder is offered for reuse only after a missing-file error.
-						if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0008)) { text = text4; }
-						if (setMessage && !string.IsNullOrEmpty(userDefinedSection.Path.Value) && File.Exists(userDefinedSection.Path.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(userDefinedSection.Path.Value).Ticks - t.Ticks).TotalSeconds) >= 2.0)
+						if (isSetNewData && YesNoMessageBoxShow(ErrorCode.I0008)) { acceptedPath = currentPath; }
+						if (setMessage && !string.IsNullOrEmpty(userDefinedSection.Path.Value) && File.Exists(userDefinedSection.Path.Value) && Math.Abs(new TimeSpan(File.GetLastWriteTime(userDefinedSection.Path.Value).Ticks - ageStamp.Ticks).TotalSeconds) >= 2.0)
 						{
 							if (MessageBoxShow(new ErrorCode[] { ErrorCode.W0000, ErrorCode.I0005 }, userDefinedSection.Label)) { setMessage = false; }
 							OnlySave = true;
 						}
 
-						flag = true;
+						isDone = true;
 					}
 					catch (Exception ex)
 					{
 						LoadMouse();
-						isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(text4));
+						isSetNewData = ex.Message == MessageFactory.GetMaessage(ErrorCode.E0002, Path.GetFileName(currentPath));
 						var cs = 0;
 						if (ShowMessage) { cs = !IsNotShowMessageChangePath ? ErrorMessageBoxShow(ex.Message) : LastMessageBox; } else { showMessage = true; }
-						UserDefinedSectionErrorAction(xmlDocument, userDefinedSection, cs, ref tempPath, ref text3, ref flag);
+						UserDefinedSectionErrorAction(xmlDocument, userDefinedSection, cs, ref tempPath, ref songFile, ref isDone);
 						if (ShowMessage && !IsNotShowMessageChangePath) { IsNotShowMessageChangePath = (cs == NoMessageBox || cs == CancelMessageBox); }
 						LastMessageBox = cs;
 					}
 					if (showMessage && !ShowMessage) { break; }
 				}
 
-				if (!string.IsNullOrEmpty(@string) && userDefinedSection.Path.Value != @string) { OnlySave = true; }
+				if (!string.IsNullOrEmpty(songFileBackground) && userDefinedSection.Path.Value != songFileBackground) { OnlySave = true; }
 			}
 			else { userDefinedSection.Path.Value = string.Empty; }
 		}
 	}
 
 	protected internal void SetBeforeMidiOption(Midi_Section section, XmlElement xmlNode) {
-		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		string? value = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
 		// Values above the section maximum are ignored, and the current value is kept. Non-numeric
 		// values are ignored too.
-		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result) && result <= section.MaxAlignment.Value) { section.Alignment.Value = result; }
-		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
-		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+		if (!string.IsNullOrEmpty(value) && int.TryParse(value, out var alignment) && alignment <= section.MaxAlignment.Value) { section.Alignment.Value = alignment; }
+		value = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(value) && int.TryParse(value, out var padding) && padding <= section.MaxPadding.Value) { section.Padding.Value = padding; }
 	}
 
 	protected internal void SetBeforeUserDefinedSectionOption(Abstract_UserDefined_Section<UserDefined_Section> section, XmlElement xmlNode) {
-		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
-		if ( !string.IsNullOrEmpty( text ) && int.TryParse( text, out var result ) && result <= section.MaxAlignment.Value ) { section.Alignment.Value = result; }
-		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
-		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+		string? value = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		if ( !string.IsNullOrEmpty( value ) && int.TryParse( value, out var alignment ) && alignment <= section.MaxAlignment.Value ) { section.Alignment.Value = alignment; }
+		value = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(value) && int.TryParse(value, out var padding) && padding <= section.MaxPadding.Value) { section.Padding.Value = padding; }
 	}
 	protected override void SetCyberonVoiceRecognitionSection(XmlDocument xmlDocument) {
 	}
@@ -586,21 +586,21 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 		if (option == null) { return; }
 		// The prior factor is kept so it can be restored if the saved one is not offered for this
 		// chip.
-		VoiceEncodingFactor value = option.Factor.Value;
+		VoiceEncodingFactor priorFactor = option.Factor.Value;
 		Abstract_ProjectHelper.SetValue(option.Factor, "factor", xmlNode, showMessage: false);
 		// A generic ADPCM value is mapped to the chip's own ADPCM variant.
 		if (option.Factor.Value == VoiceEncodingFactor.ADPCM) { option.Factor.Value = VoiceEncodingFactor.NY6_ADPCM; }
 		// MaximumValue is treated as unset and falls back to NY6_PWM.
 		if (option.Factor.Value == VoiceEncodingFactor.MaximumValue) { option.Factor.Value = VoiceEncodingFactor.NY6_PWM; }
-		if (!option.Factor.List.ContainsKey(option.Factor.Value)) { option.Factor.Value = value; }
-		if (bool.TryParse(Abstract_ProjectHelper.GetValue("noiseFilter", xmlNode), out var result)) { section.NoiseFilter.Value = result; }
+		if (!option.Factor.List.ContainsKey(option.Factor.Value)) { option.Factor.Value = priorFactor; }
+		if (bool.TryParse(Abstract_ProjectHelper.GetValue("noiseFilter", xmlNode), out var noiseFilter)) { section.NoiseFilter.Value = noiseFilter; }
 		Abstract_ProjectHelper.SetValue(section.Optimizer, "optimizer", xmlNode, true);
 	}
 	protected internal override void SetAfterVoiceSectionOption(Voice_Section section, XmlElement xmlNode, ProductVersion product) {
-		string? text = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
-		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result) && result <= section.MaxAlignment.Value) { section.Alignment.Value = result; }
-		text = Abstract_ProjectHelper.GetValue("padding", xmlNode);
-		if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var result2) && result2 <= section.MaxPadding.Value) { section.Padding.Value = result2; }
+		string? value = Abstract_ProjectHelper.GetValue("alignment", xmlNode);
+		if (!string.IsNullOrEmpty(value) && int.TryParse(value, out var alignment) && alignment <= section.MaxAlignment.Value) { section.Alignment.Value = alignment; }
+		value = Abstract_ProjectHelper.GetValue("padding", xmlNode);
+		if (!string.IsNullOrEmpty(value) && int.TryParse(value, out var padding) && padding <= section.MaxPadding.Value) { section.Padding.Value = padding; }
 	}
 
 	/// <summary>
