@@ -183,14 +183,14 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                     if (Kernel.DeviceWrite_BULK(command, 5000))
                     {
                         bool success = true;
-                        int i2 = 0;
+                        int packetIndex = 0;
                         // A 4096-byte buffer is split into MAX_PACKET_SIZE reads. The last read
                         // takes only the remainder.
-                        int num = (buffer.Length / MAX_PACKET_SIZE) + ((buffer.Length % MAX_PACKET_SIZE > 0) ? (1) : (0));
-                        while (i2 < num & success)
+                        int numPackets = (buffer.Length / MAX_PACKET_SIZE) + ((buffer.Length % MAX_PACKET_SIZE > 0) ? (1) : (0));
+                        while (packetIndex < numPackets & success)
                         {
-                            int offset = MAX_PACKET_SIZE * i2++;
-                            int length = i2 >= num ? (buffer.Length - offset) : (MAX_PACKET_SIZE);
+                            int offset = MAX_PACKET_SIZE * packetIndex++;
+                            int length = packetIndex >= numPackets ? (buffer.Length - offset) : (MAX_PACKET_SIZE);
 
                             success = Kernel.DeviceRead_BULK((uint)length, out byte[] buf);
                             if (success)
@@ -202,10 +202,10 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                             }
                             // Progress is capped at 99 and counts packets across every range. The
                             // read variable holds the page count of the ranges already finished.
-                            int progress = (100 - 1) * (i2 + (j + read) * num) / (num * total);
+                            int progress = (100 - 1) * (packetIndex + (j + read) * numPackets) / (numPackets * total);
                             handle?.ProgressChange(progress);
                         }
-                        if ((success) && i2 == num)
+                        if ((success) && packetIndex == numPackets)
                         {
                             int length = READ_WRITE_BLOCK_SIZE;
                             if (j == counts[i] - 1)
@@ -315,11 +315,11 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                         if (buffer.Length > MAX_PACKET_SIZE)
                         {
                             int numPackets = buffer.Length / MAX_PACKET_SIZE + ((buffer.Length % MAX_PACKET_SIZE > 0) ? (1) : (0));
-                            int i2 = 0;
-                            while (i2 < numPackets)
+                            int packetIndex = 0;
+                            while (packetIndex < numPackets)
                             {
-                                int offset = MAX_PACKET_SIZE * i2++;
-                                int length = i2 >= numPackets ? (buffer.Length - offset) : (MAX_PACKET_SIZE);
+                                int offset = MAX_PACKET_SIZE * packetIndex++;
+                                int length = packetIndex >= numPackets ? (buffer.Length - offset) : (MAX_PACKET_SIZE);
                                 byte[] packePush = new byte[length];
                                 Array.Copy(buffer, offset, packePush, 0, length);
 
@@ -328,11 +328,11 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                                     return false;
                                 }
                                 // Progress runs from 10 to 99 across all packets of all ranges.
-                                int progress = i2 + (j + write) * numPackets;
+                                int progress = packetIndex + (j + write) * numPackets;
                                 progress = progress * 89 / (numPackets * total) + 10;
                                 handle.ProgressChange(progress);
                             }
-                            if (i2 == numPackets)
+                            if (packetIndex == numPackets)
                             {
                                 // Each page gets one ack byte after its last packet, and 0x80
                                 // means it was accepted.
