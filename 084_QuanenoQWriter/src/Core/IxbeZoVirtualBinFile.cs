@@ -111,8 +111,8 @@ namespace Quaneno.QWriter.Core
         public override Tuple<string, bool> ShowOtpWarningMessage( Otp targetOtp )
         {
             var bodyOtp = OtpManager.GetBody( Chip.ChipName );
-            bool flag = bodyOtp.PinCount != targetOtp.PinCount;
-            if( flag )
+            bool pinCountDiffers = bodyOtp.PinCount != targetOtp.PinCount;
+            if( pinCountDiffers )
             {
                 return new Tuple<string, bool>( string.Format( MessageTable.NY5QBodyDifferent, targetOtp.Id.GetDescription(), bodyOtp.Id.GetDescription() ), true );
             }
