@@ -117,8 +117,7 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 						// entry that is not an integer.
 						if ((Project.RuleTable?.GetOnValueChangeRule(ItemType.ToneFile) ?? new NullRule()) is NullRule)
 						{
-							var tempArray = sortValueArray;
-							foreach (string sortValue in tempArray)
+							foreach (string sortValue in sortValueArray)
 							{
 								if (!int.TryParse(sortValue, out var index)) { break; } else {
 									Project.AddMidiSection($"{index}", 0, new byte[0], index);
@@ -223,8 +222,7 @@ public class NY6_Base_ProjectHelper: Abstract_ProjectHelper
 		XmlElement? sortElement = Abstract_ProjectHelper.GetXmlElement(xmlDocument.DocumentElement, "Information", "ToneFileSort", true);
 		string[] map = ((sortElement != null) ? Abstract_ProjectHelper.GetValue("text", sortElement) : string.Empty).Split(new char[1] { ',' });
 
-		var tempArray = map;
-		foreach (string sortValue in tempArray)
+		foreach (string sortValue in map)
 		{
 			if (!int.TryParse(sortValue, out var index)) { break; } else {
 				// Names are zero-padded to three digits, so index 7 becomes "M007".
