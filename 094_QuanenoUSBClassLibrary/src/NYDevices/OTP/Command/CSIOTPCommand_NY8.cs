@@ -706,8 +706,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                         }
                         else
                         {
-                            dataBlockLength = 65536;
-                            index += 0x10000;
+                            dataBlockLength = MAX_PACKET_SIZE_READ;
+                            index += MAX_PACKET_SIZE_READ;
                         }
 
                         if (kernel.DeviceRead_BULK((uint)dataBlockLength, out buffer,TimeOut,true,null))
