@@ -569,16 +569,16 @@ namespace Quaneno.Gui.Wpf
             {
                 // Same value-to-pixel mapping as the ruler. Lines outside the range from
                 // StartOffset to width minus EndOffset are skipped.
-                double num2 = ((_areaSelectedRectanglesSize.Width - _editorHRulerProperties.TotalOffset) - _editorHRulerProperties.StartOffset) / (_editorHRulerProperties.Maximum - _editorHRulerProperties.Minimum) * value + _synthesizeEditorHRulerProperties.StartOffset;
-                if ((_synthesizeEditorHRulerProperties.StartOffset <= num2) && (num2 < (_areaSelectedRectanglesSize.Width - _synthesizeEditorHRulerProperties.EndOffset)))
+                double lineX = ((_areaSelectedRectanglesSize.Width - _editorHRulerProperties.TotalOffset) - _editorHRulerProperties.StartOffset) / (_editorHRulerProperties.Maximum - _editorHRulerProperties.Minimum) * value + _synthesizeEditorHRulerProperties.StartOffset;
+                if ((_synthesizeEditorHRulerProperties.StartOffset <= lineX) && (lineX < (_areaSelectedRectanglesSize.Width - _synthesizeEditorHRulerProperties.EndOffset)))
                 {
                     Line newChild = new Line
                     {
                         Stroke = SystemColors.ControlDarkDarkBrush,
                         StrokeThickness = 1.0,
-                        X1 = num2,
+                        X1 = lineX,
                         Y1 = 0.0,
-                        X2 = num2,
+                        X2 = lineX,
                         Y2 = _areaSelectedRectanglesSize.Height,
                         SnapsToDevicePixels = true
                     };
@@ -589,20 +589,20 @@ namespace Quaneno.Gui.Wpf
                 }
             }
 
-            double num3 = (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * _editorVRulerProperties.Maximum;
+            double height = (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * _editorVRulerProperties.Maximum;
             foreach (int value in _editorVRulerProperties.ValueScales)
             {
-                double num5 = (num3) - (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * value + _editorVRulerProperties.StartOffset;
-                if ((_editorVRulerProperties.StartOffset <= num5) && (num5 < (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.EndOffset)))
+                double lineY = (height) - (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * value + _editorVRulerProperties.StartOffset;
+                if ((_editorVRulerProperties.StartOffset <= lineY) && (lineY < (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.EndOffset)))
                 {
                     Line newChild2 = new Line
                     {
                         Stroke = SystemColors.ControlDarkDarkBrush,
                         StrokeThickness = 1.0,
                         X1 = 0.0,
-                        Y1 = num5,
+                        Y1 = lineY,
                         X2 = _areaSelectedRectanglesSize.Width,
-                        Y2 = num5,
+                        Y2 = lineY,
                         SnapsToDevicePixels = true
                     };
                     newChild2.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
@@ -610,9 +610,9 @@ namespace Quaneno.Gui.Wpf
                 }
             }
 
-            Polyline Line = new Polyline() { Stroke = _lineBrush, StrokeThickness = 1.0 };
-            Line.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
-            Line.SetBinding(Polyline.PointsProperty, new Binding()
+            Polyline polyline = new Polyline() { Stroke = _lineBrush, StrokeThickness = 1.0 };
+            polyline.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+            polyline.SetBinding(Polyline.PointsProperty, new Binding()
             {
                 RelativeSource = new RelativeSource() { AncestorType = typeof(EnvelopeEditor) },
                 Path = new PropertyPath(nameof(EnvelopePoints)),
@@ -624,7 +624,7 @@ namespace Quaneno.Gui.Wpf
             // Called before the polyline and ItemsControl are added, so EnvelopeEllipses and
             // EnvelopePoints already match the new size when the bindings attach.
             GenerateEditTailAreaPencilModeCanvas();
-            _editAreaSelectedRectanglesContent.Children.Add(Line);
+            _editAreaSelectedRectanglesContent.Children.Add(polyline);
 
             // The ellipses are shown through an ItemsControl with a Canvas panel. The ellipses are
             // UIElements, so they appear directly and keep their Canvas.Left/Top.
@@ -677,19 +677,19 @@ namespace Quaneno.Gui.Wpf
                     (_synthesizeEditorHRulerSize.Height <= 0f))
                 return;
 
-            double ScaleLength = _synthesizeEditorHRulerProperties.ScaleLength;
+            double scaleLength = _synthesizeEditorHRulerProperties.ScaleLength;
             foreach (int value in _synthesizeEditorHRulerProperties.ValueScales)
             {
-                double num2 = ((_synthesizeEditorHRulerSize.Width - _synthesizeEditorHRulerProperties.TotalOffset) - _synthesizeEditorHRulerProperties.StartOffset) / (_synthesizeEditorHRulerProperties.Maximum - _synthesizeEditorHRulerProperties.Minimum) * value + _synthesizeEditorHRulerProperties.StartOffset;
-                if ((_synthesizeEditorHRulerProperties.StartOffset <= num2) && (num2 < (_synthesizeEditorHRulerSize.Width - _synthesizeEditorHRulerProperties.EndOffset)))
+                double tickX = ((_synthesizeEditorHRulerSize.Width - _synthesizeEditorHRulerProperties.TotalOffset) - _synthesizeEditorHRulerProperties.StartOffset) / (_synthesizeEditorHRulerProperties.Maximum - _synthesizeEditorHRulerProperties.Minimum) * value + _synthesizeEditorHRulerProperties.StartOffset;
+                if ((_synthesizeEditorHRulerProperties.StartOffset <= tickX) && (tickX < (_synthesizeEditorHRulerSize.Width - _synthesizeEditorHRulerProperties.EndOffset)))
                 {
                     Line newChild = new Line
                     {
                         Stroke = Brushes.Black,
                         StrokeThickness = 1.0,
-                        X1 = num2,
+                        X1 = tickX,
                         Y1 = 0.0,
-                        X2 = num2,
+                        X2 = tickX,
                         Y2 = _synthesizeEditorHRulerProperties.ScaleLength,
                         SnapsToDevicePixels = true
                     };
@@ -707,11 +707,11 @@ namespace Quaneno.Gui.Wpf
 
                 // A label is skipped if centering it on its tick would push it past either edge of
                 // the ruler. The tick line itself may still be drawn.
-                if (!(((num2 - formattedText.Width / 2d) < 0.0) || (((num2 + formattedText.Width / 2d) > _synthesizeEditorHRulerSize.Width))))
+                if (!(((tickX - formattedText.Width / 2d) < 0.0) || (((tickX + formattedText.Width / 2d) > _synthesizeEditorHRulerSize.Width))))
                 {
                     _synthesizeEditorHRulerContent.Children.Add(textBlock);
-                    Canvas.SetLeft(textBlock, num2 - formattedText.Width / 2d);
-                    Canvas.SetTop(textBlock, ScaleLength - 2);
+                    Canvas.SetLeft(textBlock, tickX - formattedText.Width / 2d);
+                    Canvas.SetTop(textBlock, scaleLength - 2);
                 }
             }
         }
@@ -732,20 +732,20 @@ namespace Quaneno.Gui.Wpf
                 _fontSize,
                 Brushes.Black, VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
-            double num = ((_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.TotalOffset) - _synthesizeEditorVRulerProperties.StartOffset) / (_synthesizeEditorVRulerProperties.Maximum - _synthesizeEditorVRulerProperties.Minimum) * _synthesizeEditorVRulerProperties.Maximum;
+            double height = ((_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.TotalOffset) - _synthesizeEditorVRulerProperties.StartOffset) / (_synthesizeEditorVRulerProperties.Maximum - _synthesizeEditorVRulerProperties.Minimum) * _synthesizeEditorVRulerProperties.Maximum;
             foreach (int value in _synthesizeEditorVRulerProperties.ValueScales)
             {
-                double num2 = (num) - ((_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.TotalOffset) - _synthesizeEditorVRulerProperties.StartOffset) / (_synthesizeEditorVRulerProperties.Maximum - _synthesizeEditorVRulerProperties.Minimum) * value + _synthesizeEditorVRulerProperties.StartOffset;
-                if ((_synthesizeEditorVRulerProperties.StartOffset <= num2) && (num2 < (_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.EndOffset)))
+                double tickY = (height) - ((_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.TotalOffset) - _synthesizeEditorVRulerProperties.StartOffset) / (_synthesizeEditorVRulerProperties.Maximum - _synthesizeEditorVRulerProperties.Minimum) * value + _synthesizeEditorVRulerProperties.StartOffset;
+                if ((_synthesizeEditorVRulerProperties.StartOffset <= tickY) && (tickY < (_synthesizeEditorVRulerSize.Height - _synthesizeEditorVRulerProperties.EndOffset)))
                 {
                     Line newChild = new Line
                     {
                         Stroke = Brushes.Black,
                         StrokeThickness = 1.0,
                         X1 = 0.0,
-                        Y1 = num2,
+                        Y1 = tickY,
                         X2 = _synthesizeEditorVRulerProperties.ScaleLength,
-                        Y2 = num2,
+                        Y2 = tickY,
                         SnapsToDevicePixels = true,
                         
                     };
@@ -760,7 +760,7 @@ namespace Quaneno.Gui.Wpf
                     _synthesizeEditorVRulerContent.Children.Add(textBlock);
 
                     Canvas.SetLeft(textBlock, _synthesizeEditorVRulerProperties.ScaleLength + 3);
-                    Canvas.SetTop(textBlock, num2 - formattedText.Height / 2 + 1);
+                    Canvas.SetTop(textBlock, tickY - formattedText.Height / 2 + 1);
                 }
             }
         }
@@ -777,11 +777,11 @@ namespace Quaneno.Gui.Wpf
             double height = (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * _editorVRulerProperties.Maximum;
             foreach (CurveNode node in EnvelopeNodes)
             {
-                // num2 is the node's pixel x and num3 its pixel y, from the same mapping the grid
+                // nodeX is the node's pixel x and nodeY its pixel y, from the same mapping the grid
                 // lines use.
-                double num2 = ((_areaSelectedRectanglesSize.Width - _editorHRulerProperties.TotalOffset) - _editorHRulerProperties.StartOffset) / (_editorHRulerProperties.Maximum - _editorHRulerProperties.Minimum) * node.Abscissa + _synthesizeEditorHRulerProperties.StartOffset;
-                double num3 = (height) - ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * node.Ordinate + _editorVRulerProperties.StartOffset;
-                if ((_synthesizeEditorHRulerProperties.StartOffset <= num2) && (num2 < (_areaSelectedRectanglesSize.Width - _synthesizeEditorHRulerProperties.EndOffset)) && (_editorVRulerProperties.StartOffset <= num3) && (num3 < (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.EndOffset)))
+                double nodeX = ((_areaSelectedRectanglesSize.Width - _editorHRulerProperties.TotalOffset) - _editorHRulerProperties.StartOffset) / (_editorHRulerProperties.Maximum - _editorHRulerProperties.Minimum) * node.Abscissa + _synthesizeEditorHRulerProperties.StartOffset;
+                double nodeY = (height) - ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * node.Ordinate + _editorVRulerProperties.StartOffset;
+                if ((_synthesizeEditorHRulerProperties.StartOffset <= nodeX) && (nodeX < (_areaSelectedRectanglesSize.Width - _synthesizeEditorHRulerProperties.EndOffset)) && (_editorVRulerProperties.StartOffset <= nodeY) && (nodeY < (_areaSelectedRectanglesSize.Height - _editorVRulerProperties.EndOffset)))
                 {
                     Ellipse item = new Ellipse()
                     {
@@ -809,9 +809,9 @@ namespace Quaneno.Gui.Wpf
 
                     // The ellipse is placed at center minus half its size plus 1, and the polyline
                     // vertex at center plus 1. Every reverse conversion undoes this same offset.
-                    Canvas.SetLeft(item, (num2 - _ellipseSize.Width / 2) + 1d);
-                    Canvas.SetTop(item, (num3 - _ellipseSize.Height / 2) + 1d);
-                    EnvelopePoints.Add(new Point(num2 + 1.0, num3 + 1.0));
+                    Canvas.SetLeft(item, (nodeX - _ellipseSize.Width / 2) + 1d);
+                    Canvas.SetTop(item, (nodeY - _ellipseSize.Height / 2) + 1d);
+                    EnvelopePoints.Add(new Point(nodeX + 1.0, nodeY + 1.0));
                 }
             }
             // A new instance is assigned so the polyline binding sees a property change.
@@ -865,9 +865,9 @@ namespace Quaneno.Gui.Wpf
         /// </summary>
         private CurveNode GetNode(Point point)
         {
-            double num = ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * _editorVRulerProperties.Maximum;
+            double height = ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) / (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum) * _editorVRulerProperties.Maximum;
             int x = (int)Math.Round(((point.X - _synthesizeEditorHRulerProperties.StartOffset) / (((_areaSelectedRectanglesSize.Width - _editorHRulerProperties.TotalOffset) - _editorHRulerProperties.StartOffset) / (_editorHRulerProperties.Maximum - _editorHRulerProperties.Minimum))), MidpointRounding.AwayFromZero);
-            int y = (int)Math.Round(((num + -point.Y + _editorVRulerProperties.StartOffset) / ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) * (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum)), MidpointRounding.AwayFromZero);
+            int y = (int)Math.Round(((height + -point.Y + _editorVRulerProperties.StartOffset) / ((_areaSelectedRectanglesSize.Height - _editorVRulerProperties.TotalOffset) - _editorVRulerProperties.StartOffset) * (_editorVRulerProperties.Maximum - _editorVRulerProperties.Minimum)), MidpointRounding.AwayFromZero);
             if (y < _editorVRulerProperties.Minimum)
                 y = (int)_editorVRulerProperties.Minimum;
 
