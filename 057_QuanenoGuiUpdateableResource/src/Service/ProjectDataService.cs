@@ -435,11 +435,11 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public bool ChangeAudioFile(System.Action<Dictionary<string, string>> callBack, string filePath, AudioModel model)
         {
             ObservableCollection<AudioModel> audioModels = AudioCollection;
-            List<IFileModel> list2 = audioModels.Cast<IFileModel>().ToList();
-            list2.Remove(model);
+            List<IFileModel> otherModels = audioModels.Cast<IFileModel>().ToList();
+            otherModels.Remove(model);
 
             var messageDictionary = new Dictionary<string, string>();
-            var sourceFilePaths = ParseSourceFileName(ref messageDictionary, new List<string> { filePath }, list2);
+            var sourceFilePaths = ParseSourceFileName(ref messageDictionary, new List<string> { filePath }, otherModels);
             if (messageDictionary.Count > 0)
             {
                 callBack(messageDictionary);
@@ -483,8 +483,8 @@ namespace Quaneno.Gui.UpdateableResource.Service
             {
                 return false;
             }
-            var list2 = AudioCollection.Cast<IFileModel>().ToList();
-            List<string> sourceFilePaths = ParseSourceFileName(ref messageDictionary, filePaths, list2);
+            var existingModels = AudioCollection.Cast<IFileModel>().ToList();
+            List<string> sourceFilePaths = ParseSourceFileName(ref messageDictionary, filePaths, existingModels);
             var audioSources = AudioService.ReadAudioList(ref messageDictionary, sourceFilePaths);
             List<AudioModel> newModels = AudioService.AudioSourceConvertToModel(audioSources, option);
             List<AudioModel> list = new List<AudioModel>();
@@ -617,11 +617,11 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public bool ChangeActionFile(System.Action<Dictionary<string, string>> callBack, string filePath, ActionModel model)
         {
             ObservableCollection<ActionModel> actionModels = ActionCollection;
-            List<IFileModel> list2 = actionModels.Cast<IFileModel>().ToList();
-            list2.Remove(model);
+            List<IFileModel> otherModels = actionModels.Cast<IFileModel>().ToList();
+            otherModels.Remove(model);
 
             var messageDictionary = new Dictionary<string, string>();
-            if (list2.Any(a => a.FilePath == filePath))
+            if (otherModels.Any(a => a.FilePath == filePath))
             {
                 string message = string.Format(MessageResourceDictionary["UDRUiM0012"].ToString(), filePath);
                 messageDictionary.Add(filePath, message);
@@ -731,10 +731,10 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public bool ChangeCvrFile(System.Action<Dictionary<string, string>> callBack, string filePath, CvrModel model)
         {
             ObservableCollection<CvrModel> cvrModels = CvrCollection;
-            List<IFileModel> list2 = cvrModels.Cast<IFileModel>().ToList();
-            list2.Remove(model);
+            List<IFileModel> otherModels = cvrModels.Cast<IFileModel>().ToList();
+            otherModels.Remove(model);
             var messageDictionary = new Dictionary<string, string>();
-            if (list2.Any(a => a.FilePath == filePath))
+            if (otherModels.Any(a => a.FilePath == filePath))
             {
                 string message = string.Format(MessageResourceDictionary["UDRUiM0012"].ToString(), filePath);
                 messageDictionary.Add(filePath, message);
@@ -839,10 +839,10 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public bool ChangeUserDefinedFile(System.Action<Dictionary<string, string>> callBack, string filePath, UserDefinedModel model)
         {
             ObservableCollection<UserDefinedModel> userDefinedModels = UserDefindCollection;
-            List<IFileModel> list2 = userDefinedModels.Cast<IFileModel>().ToList();
-            list2.Remove(model);
+            List<IFileModel> otherModels = userDefinedModels.Cast<IFileModel>().ToList();
+            otherModels.Remove(model);
             var messageDictionary = new Dictionary<string, string>();
-            if (list2.Any(a => a.FilePath == filePath))
+            if (otherModels.Any(a => a.FilePath == filePath))
             {
                 string message = string.Format(MessageResourceDictionary["UDRUiM0012"].ToString(), filePath);
                 messageDictionary.Add(filePath, message);
@@ -981,10 +981,10 @@ namespace Quaneno.Gui.UpdateableResource.Service
         public bool ChangeLedStripFile(System.Action<Dictionary<string, string>> callBack, string filePath, LedStripModel model)
         {
             ObservableCollection<LedStripModel> ledstripModels = LedStripCollection;
-            List<IFileModel> list2 = ledstripModels.Cast<IFileModel>().ToList();
-            list2.Remove(model);
+            List<IFileModel> otherModels = ledstripModels.Cast<IFileModel>().ToList();
+            otherModels.Remove(model);
             var messageDictionary = new Dictionary<string, string>();
-            if (list2.Any(a => a.FilePath == filePath))
+            if (otherModels.Any(a => a.FilePath == filePath))
             {
                 string message = string.Format(MessageResourceDictionary["UDRUiM0012"].ToString(), filePath);
                 messageDictionary.Add(filePath, message);
