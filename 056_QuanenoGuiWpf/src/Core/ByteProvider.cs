@@ -658,12 +658,12 @@ namespace Quaneno.Gui.Wpf.Core
                 }
                 // With the header found, the payload starts after it, and the header size is taken
                 // off the selection length.
-                var position2 = isBiControll ? stream.Position : 0;
-                stream.Position = position2;
+                var payloadStart = isBiControll ? stream.Position : 0;
+                stream.Position = payloadStart;
                 stream.CopyTo(_stream);
                 // Selects exactly the pasted bytes. With the 3-byte example and startoffset 10,
                 // the range is 10 to 12.
-                this.Select(startoffset, stream.Length - position2 - 1 + startoffset);
+                this.Select(startoffset, stream.Length - payloadStart - 1 + startoffset);
                 this.CaretOffset = this.SelectEnd;
 
                 OnPropertyChanged("ViewBuffer");
@@ -1399,10 +1399,10 @@ namespace Quaneno.Gui.Wpf.Core
                     }
                 }
                 //ファイルを開く
-                OpenFileDialog outFileDialog2 = new OpenFileDialog();
-                if (outFileDialog2.ShowDialog(Window) == true)
+                OpenFileDialog openFileDialog = new OpenFileDialog();
+                if (openFileDialog.ShowDialog(Window) == true)
                 {
-                    var text = outFileDialog2.FileName;
+                    var text = openFileDialog.FileName;
                     if (!string.IsNullOrEmpty(text))
                     {
                         this.ByteProvider.OpenFile(text);
