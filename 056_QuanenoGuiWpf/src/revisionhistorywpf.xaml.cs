@@ -116,39 +116,39 @@ namespace Quaneno.Gui.Wpf
             {
                 var doc = new XmlDocument();
                 doc.Load(content);
-                var doc2 = doc.CreateNavigator();
+                var navigator = doc.CreateNavigator();
                 // Moves to the first child of the document element; the contact elements are
                 // inserted as its following siblings.
-                doc2.MoveToRoot();
-                doc2.MoveToFirstChild();
-                doc2.MoveToFirstChild();
-                doc2.InsertElementAfter(string.Empty, "toolname", string.Empty,
+                navigator.MoveToRoot();
+                navigator.MoveToFirstChild();
+                navigator.MoveToFirstChild();
+                navigator.InsertElementAfter(string.Empty, "toolname", string.Empty,
                     toolName);
-                doc2.InsertElementAfter(string.Empty, "company", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "company", string.Empty,
                     company);
-                doc2.InsertElementAfter(string.Empty, "copyright", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "copyright", string.Empty,
                     copyright);
-                doc2.InsertElementAfter(string.Empty, "email", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "email", string.Empty,
                     email);
-                doc2.InsertElementAfter(string.Empty, "web", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "web", string.Empty,
                     web);
-                doc2.InsertElementAfter(string.Empty, "telephone", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "telephone", string.Empty,
                     telephone);
-                doc2.InsertElementAfter(string.Empty, "fax", string.Empty,
+                navigator.InsertElementAfter(string.Empty, "fax", string.Empty,
                     fax);
                 // Walks the siblings at this level, including the ones just inserted, and rewrites
                 // only history_item elements.
                 do
                 {
-                    if (doc2.IsNode && string.Compare("history_item", doc2.Name, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (navigator.IsNode && string.Compare("history_item", navigator.Name, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         // Assumes each history_item has at least one child; the loop below always
                         // calls MoveToParent to return to the item.
-                        doc2.MoveToFirstChild();
+                        navigator.MoveToFirstChild();
                         do
                         {
-                            if (doc2.IsNode)
-                                if (string.Compare("date", doc2.Name, StringComparison.OrdinalIgnoreCase) == 0)
+                            if (navigator.IsNode)
+                                if (string.Compare("date", navigator.Name, StringComparison.OrdinalIgnoreCase) == 0)
                                 {
                                     var monthName = new[]
                                     {
@@ -157,23 +157,23 @@ namespace Quaneno.Gui.Wpf
                                     };
                                     // Parses with the current culture, so a date string the
                                     // culture cannot read throws and aborts the load.
-                                    var date = DateTime.Parse(doc2.Value);
+                                    var date = DateTime.Parse(navigator.Value);
                                     // Example: 2020-03-05 becomes "March 5, 2020" regardless of
                                     // culture.
                                     var displayDate = $"{monthName[date.Month - 1]} {date.Day}, {date.Year}";
                                     // The new build_date follows this date, so the loop then
                                     // visits it and strips any weekday from it too.
-                                    doc2.InsertElementAfter("", "build_date", string.Empty,
+                                    navigator.InsertElementAfter("", "build_date", string.Empty,
                                         displayDate);
                                 }
-                                else if (string.Compare("build_date", doc2.Name, StringComparison.OrdinalIgnoreCase) ==
+                                else if (string.Compare("build_date", navigator.Name, StringComparison.OrdinalIgnoreCase) ==
                                          0)
                                 {
                                     var weekdays = new[]
                                     {
                                         "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday"
                                     };
-                                    var value = doc2.Value;
+                                    var value = navigator.Value;
                                     foreach (var weekday in weekdays.Where(weekday =>
                                                  value.IndexOf(weekday, StringComparison.Ordinal) != -1))
                                     {
@@ -182,14 +182,14 @@ namespace Quaneno.Gui.Wpf
                                         value = value.Replace(weekday + ", ", "");
                                     }
 
-                                    doc2.SetValue(value);
+                                    navigator.SetValue(value);
                                 }
 
-                        } while (doc2.MoveToNext());
+                        } while (navigator.MoveToNext());
 
-                        doc2.MoveToParent();
+                        navigator.MoveToParent();
                     }
-                } while (doc2.MoveToNext());
+                } while (navigator.MoveToNext());
 
                 // The writer is not flushed or disposed before the buffer is read below.
                 var writer = XmlWriter.Create(stream);
