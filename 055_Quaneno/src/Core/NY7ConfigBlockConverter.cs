@@ -523,9 +523,9 @@ namespace Quaneno.Core
 
             // Same reset as in Convert: the shared ioRegs addresses were advanced by the previous
             // pass and must point back at word 32 before pin words are read.
-            foreach (Register val2 in ioRegs)
+            foreach (Register ioReg in ioRegs)
             {
-                val2.Address = 32;
+                ioReg.Address = 32;
             }
 
             // set Ios
@@ -580,9 +580,9 @@ namespace Quaneno.Core
 
                 // Advancing in step with the pin index keeps the read layout identical to the
                 // write layout, pin i in word 32 + i.
-                foreach (Register val2 in ioRegs)
+                foreach (Register ioReg in ioRegs)
                 {
-                    val2.Address += 1;
+                    ioReg.Address += 1;
                 }
             }
 
