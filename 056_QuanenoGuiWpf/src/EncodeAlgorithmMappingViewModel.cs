@@ -173,10 +173,10 @@ namespace Quaneno.Gui.Wpf
                 case ChipFamily.Valratra:
                     // For Valratra, OptionText returns "ADPCM" for AdpcmVolume. This gives "ADPCM +
                     // ADPCM", which GetEncodeAlgorithm maps back to AdpcmVolume for Valratra.
-                    string adpcm2 = OptionText.GetText(VoiceEncodingAlgorithm.AdpcmVolume);
-                    string pcm162 = OptionText.GetText(VoiceEncodingAlgorithm.PCM16);
-                    mappingEncodeAlgorithms.Add(adpcm2 + " + " + adpcm2);
-                    mappingEncodeAlgorithms.Add(pcm162 + " + " + pcm162);
+                    string valratraAdpcm = OptionText.GetText(VoiceEncodingAlgorithm.AdpcmVolume);
+                    string valratraPcm16 = OptionText.GetText(VoiceEncodingAlgorithm.PCM16);
+                    mappingEncodeAlgorithms.Add(valratraAdpcm + " + " + valratraAdpcm);
+                    mappingEncodeAlgorithms.Add(valratraPcm16 + " + " + valratraPcm16);
                     break;
 
                 case ChipFamily.Nx1:
