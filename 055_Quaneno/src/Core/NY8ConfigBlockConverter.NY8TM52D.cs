@@ -342,10 +342,10 @@ namespace Quaneno.Core
             var v = rh.Get(triggerLevelReg);
             // Bit 0 holds the low level and bit 1 the high level; a set bit means TTL, for
             // example 2 gives TTL high and CMOS low.
-            uint temp1 = (v & 0x01);
-            uint temp2 = ((v >> 1) & 0x01);
-            _ny8MaskRom.InputVoltageLowLevel = temp1 == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
-            _ny8MaskRom.InputVoltageHighLevel = temp2 == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            uint lowLevelBit = (v & 0x01);
+            uint highLevelBit = ((v >> 1) & 0x01);
+            _ny8MaskRom.InputVoltageLowLevel = lowLevelBit == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
+            _ny8MaskRom.InputVoltageHighLevel = highLevelBit == 1 ? InputVoltageLevel.TTL : InputVoltageLevel.CMOS;
             // With Schmitt trigger off, the generator writes 2 regardless of the levels, so both
             // levels are reported as CMOS instead of being decoded from those bits.
             if (_ny8MaskRom.Schmit == OptionSwitch.DISABLE)
