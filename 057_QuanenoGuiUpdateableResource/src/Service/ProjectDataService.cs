@@ -1150,7 +1150,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
         private System.Collections.IList MoveFile<T>(List<int> index, bool isUp, System.Collections.IList source)
         {
             ObservableCollection<T> models = source as ObservableCollection<T>;
-            List<T> list = new List<T>();
+            List<T> movedItems = new List<T>();
             int addIndex = isUp ? -1 : 1;
             foreach (int i in index)
             {
@@ -1160,25 +1160,25 @@ namespace Quaneno.Gui.UpdateableResource.Service
                     // Reserve-option rows stay pinned: neither the selected row nor the row it
                     // would swap with may be a reserve entry. This keeps the reserve rows inserted
                     // at index 0 by SetReserveData in front of the user files.
-                    if (indexModel is UserDefinedModel udModel1 && udModel1.IsReserveOption)
+                    if (indexModel is UserDefinedModel selectedUserDefined && selectedUserDefined.IsReserveOption)
                     {
                         continue;
                     }
-                    if (models[i + addIndex] is UserDefinedModel udModel2 && udModel2.IsReserveOption)
+                    if (models[i + addIndex] is UserDefinedModel neighbourUserDefined && neighbourUserDefined.IsReserveOption)
                     {
                         continue;
                     }
                     // With indexes [2,3] and isUp, item 2 goes to 1 and then item 3 goes to 2, so
                     // the block keeps its internal order.
                     models.Move(i, i + addIndex);
-                    list.Add(indexModel);
+                    movedItems.Add(indexModel);
                 }
                 catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
             }
-            return list;
+            return movedItems;
         }
 
         /// <summary>
