@@ -77,8 +77,7 @@ namespace Quaneno.Core
 
         public override object Clone()
         {
-            var romtype = (IxbeZoMaskRom)base.Clone();
-            return romtype;
+            return (IxbeZoMaskRom)base.Clone();
         }
 
         #endregion

@@ -71,8 +71,7 @@ namespace Quaneno.Core
 
         public override object Clone()
         {
-            var romtype = (IxbeZoVirtualMaskRom)base.Clone();
-            return romtype;
+            return (IxbeZoVirtualMaskRom)base.Clone();
         }
 
         #endregion

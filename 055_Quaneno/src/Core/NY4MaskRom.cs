@@ -69,8 +69,7 @@ namespace Quaneno.Core
         public override object Clone()
         {
             // No NY4-specific state needs copying beyond what the base clone does.
-            var romtype = (NY4MaskRom)base.Clone();
-            return romtype;
+            return (NY4MaskRom)base.Clone();
         }
 
         #endregion

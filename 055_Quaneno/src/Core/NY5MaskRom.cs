@@ -224,8 +224,7 @@ namespace Quaneno.Core
 
         public override object Clone()
         {
-            var romtype = (NY5MaskRom)base.Clone();
-            return romtype;
+            return (NY5MaskRom)base.Clone();
         }
     }
 }
