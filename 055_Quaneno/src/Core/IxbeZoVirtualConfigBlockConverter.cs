@@ -716,8 +716,7 @@ namespace Quaneno.Core
             helper.Set(preChargePulseReg, 0x01);
 
             // Registers that were never Set keep whatever initial value the helper gives them.
-            var bytes = helper.ToBytes();
-            return bytes;
+            return helper.ToBytes();
         }
 
         /// <summary>
