@@ -122,8 +122,7 @@ namespace Quaneno.Gui.UpdateableResource.Service
             try
             {
                 //load resource dictionary
-                var rd = new ResourceDictionary() { Source = path };
-                return rd;
+                return new ResourceDictionary() { Source = path };
             }
             catch (Exception ex)
             {
