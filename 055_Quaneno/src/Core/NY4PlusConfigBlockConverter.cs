@@ -290,17 +290,17 @@ namespace Quaneno.Core
             }
 
             rh.Set(passwordReg, (uint)Password);
-            rh.Set(trimVDReg, (uint)TrimVDDefault);
+            rh.Set(trimVDReg, TrimVDDefault);
             rh.Set(vdFuseReg, Disable);
             rh.Set(lvdSelectReg, VDSelectNew);
-            rh.Set(constCurrentReg, (uint)ConstantCurrentOpt);
-            rh.Set(pwmEnReg, (uint)Enable);
-            rh.Set(lDDAVerifyEnReg, (uint)Disable);
-            rh.Set(pwmBitNumReg, (uint)Pwm12Bit);
-            rh.Set(compensationReg, (uint)PwmSelectSdPwm);
-            rh.Set(orderReg, (uint)SdpwmOrder2);
-            rh.Set(dacCurrentFTReg, (uint)DacCurrentFineTune);
-            rh.Set(dacCurrentCtrlReg, (uint)DacCurrentControl);
+            rh.Set(constCurrentReg, ConstantCurrentOpt);
+            rh.Set(pwmEnReg, Enable);
+            rh.Set(lDDAVerifyEnReg, Disable);
+            rh.Set(pwmBitNumReg, Pwm12Bit);
+            rh.Set(compensationReg, PwmSelectSdPwm);
+            rh.Set(orderReg, SdpwmOrder2);
+            rh.Set(dacCurrentFTReg, DacCurrentFineTune);
+            rh.Set(dacCurrentCtrlReg, DacCurrentControl);
 
             // Checked in insertion order from the largest size down, so the first size not above
             // RomSizeInWord - 1 wins. Example: 0x80000 words gives 0x7FFFF, which fails 0x200000
@@ -325,11 +325,11 @@ namespace Quaneno.Core
             }
             rh.Set(ptrReg, ptrValue);
 
-            rh.Set(lvrEnReg, (uint)Enable);
-            rh.Set(lvrEnInHaltReg, (uint)Disable);
-            rh.Set(fqtReg, (uint)Disable);
-            rh.Set(lvpReg, (uint)Lvp);
-            rh.Set(lvnReg, (uint)Lvn);
+            rh.Set(lvrEnReg, Enable);
+            rh.Set(lvrEnInHaltReg, Disable);
+            rh.Set(fqtReg, Disable);
+            rh.Set(lvpReg, Lvp);
+            rh.Set(lvnReg, Lvn);
             rh.Set(preChargePulseReg, 1u);
 
             switch (_ny4Plus.VddVoltage)
