@@ -61,11 +61,11 @@ namespace Quaneno.Core.Getopt
         {
             foreach (DisplayField info in optionTable.OptionList)
             {
-                int num = info.Field.Count;
+                int count = info.Field.Count;
                 string code = "";
-                for (int column = 0; column < num; column++)
+                for (int column = 0; column < count; column++)
                 {
-                    bool last_one = column == num - 1;
+                    bool last_one = column == count - 1;
                     OptionField field = info.Field[column];
                     string text = field.GetSyntaxExample();
                     if (field.ArgAlias != "")
@@ -81,8 +81,8 @@ namespace Quaneno.Core.Getopt
                         output.WriteLine(string.Format("    {0}", text));
                     }
                 }
-                num = info.HelpText.Count;
-                for (int i = 0; i < num; i++)
+                count = info.HelpText.Count;
+                for (int i = 0; i < count; i++)
                 {
                     string text = info.HelpText[i];
                     output.WriteLine(string.Format("    {0,-18} {1}", code, text));
