@@ -166,70 +166,70 @@ namespace Quaneno.NorriTec.Gui
                 return;
             }
             DataRow row = this.sentencesDataTable.Rows[startAdjustRowIndex];
-            int num = Convert.ToInt32(row[this.numberColumn]);
-            int num2 = Convert.ToInt32(row[this.sentenceNameColumn]);
-            int num3 = Convert.ToInt32(row[this.stepNumberColumn]);
+            int number = Convert.ToInt32(row[this.numberColumn]);
+            int sentenceNumber = Convert.ToInt32(row[this.sentenceNameColumn]);
+            int stepNumber = Convert.ToInt32(row[this.stepNumberColumn]);
             // The first row must always be row 000, sentence 1, step 1.
             if (startAdjustRowIndex == 0)
             {
-                if (num != 0)
+                if (number != 0)
                 {
-                    num = 0;
-                    row[this.numberColumn] = num.ToString("D3");
+                    number = 0;
+                    row[this.numberColumn] = number.ToString("D3");
                 }
-                if (num2 != 1)
+                if (sentenceNumber != 1)
                 {
-                    num2 = 1;
-                    row[this.sentenceNameColumn] = num2.ToString();
+                    sentenceNumber = 1;
+                    row[this.sentenceNameColumn] = sentenceNumber.ToString();
                 }
-                if (num3 != 1)
+                if (stepNumber != 1)
                 {
-                    num3 = 1;
-                    row[this.stepNumberColumn] = num3.ToString();
+                    stepNumber = 1;
+                    row[this.stepNumberColumn] = stepNumber.ToString();
                 }
             }
             for (int i = startAdjustRowIndex + 1; i < this.sentencesDataTable.Rows.Count; i++)
             {
-                DataRow row2 = this.sentencesDataTable.Rows[i];
-                int num5 = Convert.ToInt32(row2[this.numberColumn]);
-                int num6 = Convert.ToInt32(row2[this.sentenceNameColumn]);
-                int num7 = Convert.ToInt32(row2[this.stepNumberColumn]);
+                DataRow nextRow = this.sentencesDataTable.Rows[i];
+                int nextNumber = Convert.ToInt32(nextRow[this.numberColumn]);
+                int nextSentenceNumber = Convert.ToInt32(nextRow[this.sentenceNameColumn]);
+                int nextStepNumber = Convert.ToInt32(nextRow[this.stepNumberColumn]);
                 // The expected Number is the previous row's value plus one, for example 004 after
                 // 003.
-                if (num5 != (num + 1))
+                if (nextNumber != (number + 1))
                 {
-                    row2[this.numberColumn] = (num + 1).ToString("D3");
+                    nextRow[this.numberColumn] = (number + 1).ToString("D3");
                 }
-                num++;
+                number++;
                 // A jump of more than one is pulled down to the next number. For example,
                 // sentences 1,1,3 become 1,1,2. The step number is left as it was on this path.
-                if ((num6 - num2) > 1)
+                if ((nextSentenceNumber - sentenceNumber) > 1)
                 {
-                    row2[this.sentenceNameColumn] = (num2 + 1).ToString();
-                    num2++;
-                    num3 = 1;
+                    nextRow[this.sentenceNameColumn] = (sentenceNumber + 1).ToString();
+                    sentenceNumber++;
+                    stepNumber = 1;
                     continue;
                 }
                 // The next sentence starts here, so its step number is forced to 1.
-                if ((num6 - num2) == 1)
+                if ((nextSentenceNumber - sentenceNumber) == 1)
                 {
-                    row2[this.stepNumberColumn] = 1.ToString();
-                    num2++;
-                    num3 = 1;
+                    nextRow[this.stepNumberColumn] = 1.ToString();
+                    sentenceNumber++;
+                    stepNumber = 1;
                     continue;
                 }
                 // A sentence number lower than the row above is left untouched.
-                if ((num6 - num2) != 0)
+                if ((nextSentenceNumber - sentenceNumber) != 0)
                 {
                     continue;
                 }
                 // Same sentence: the step number must be the previous one plus one, for example
                 // 1,2,2 becomes 1,2,3.
-                if ((num7 - num3) != 1)
+                if ((nextStepNumber - stepNumber) != 1)
                 {
-                    row2[this.stepNumberColumn] = (num3 + 1).ToString();
+                    nextRow[this.stepNumberColumn] = (stepNumber + 1).ToString();
                 }
-                num3++;
+                stepNumber++;
             }
         }
         /// <summary>
