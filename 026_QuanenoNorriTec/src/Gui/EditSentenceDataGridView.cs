@@ -265,12 +265,12 @@ namespace Quaneno.NorriTec.Gui
         {
             // Only the disable mark "-" means off. Any other text, including empty text, counts as
             // enabled.
-            bool flag1 = true;
+            bool enabled = true;
             if (str == "-")
             {
                 return false;
             }
-            return flag1;
+            return enabled;
         }
         /// <summary>
         /// 將輸出啟用布林值轉換為字串。
