@@ -476,18 +476,18 @@ namespace Quaneno.NorriTec.Gui
             List<ISentence> list = new List<ISentence>();
             foreach (DataRow row in this.sentencesDataTable.Rows)
             {
-                string str = row[this.sentenceNameColumn].ToString();
-                int sentenceNum = Convert.ToInt32(str);
-                string str2 = row[this.sectionColumn].ToString();
+                string sentenceName = row[this.sentenceNameColumn].ToString();
+                int sentenceNum = Convert.ToInt32(sentenceName);
+                string sectionName = row[this.sectionColumn].ToString();
                 Extensions extension = this.ConvertStringToExtension(row[this.extensionColumn].ToString());
                 DefaultStep item = new DefaultStep();
-                item.SectionName = str2;
+                item.SectionName = sectionName;
                 item.Extension = extension;
 
                 double length;
                 // Mute and mute length come from the section list, not from the stored step, so a
                 // section that is no longer mute gives a step that is not mute.
-                item.IsMute = this.IsMuteSection(str2, out length);
+                item.IsMute = this.IsMuteSection(sectionName, out length);
                 item.MuteLength = length;
                 foreach (Pin pin in this.outputPins)
                 {
@@ -501,31 +501,31 @@ namespace Quaneno.NorriTec.Gui
                         item.EnableOutputs.Add(pin.Name, enable);
                     }
                 }
-                bool flag2 = false;
+                bool found = false;
                 for (int i = list.Count - 1; i >= 0; i--)
                 {
-                    ISentence sentence2 = list[i];
-                    if (sentence2.Name == str)
+                    ISentence existingSentence = list[i];
+                    if (existingSentence.Name == sentenceName)
                     {
-                        flag2 = true;
-                        sentence2.Steps.Add(item);
+                        found = true;
+                        existingSentence.Steps.Add(item);
                         break;
                     }
                 }
-                if (!flag2)
+                if (!found)
                 {
-                    DefaultSentence sentence = new DefaultSentence(str);
+                    DefaultSentence sentence = new DefaultSentence(sentenceName);
                     sentence.Steps.Add(item);
                     list.Add(sentence);
                 }
             }
             // Marks the final step of each sentence as the end. The other steps keep the default
             // from DefaultStep.
-            foreach (ISentence sentence3 in list)
+            foreach (ISentence builtSentence in list)
             {
-                if (sentence3.Steps.Count > 0)
+                if (builtSentence.Steps.Count > 0)
                 {
-                    sentence3.Steps[sentence3.Steps.Count - 1].IsEnd = true;
+                    builtSentence.Steps[builtSentence.Steps.Count - 1].IsEnd = true;
                 }
             }
             GC.Collect();
