@@ -739,9 +739,9 @@ namespace Quaneno.NorriTec.Gui
                     DataRowCollection rows = this.sentencesDataTable.Rows;
                     Point cur = this.CurrentCellAddress;
                     List<string> sentenceNumberList = this.GetSentenceNumberList(rows[cur.Y]);
-                    foreach (object obj2 in sentenceNumberList)
+                    foreach (object sentenceNumber in sentenceNumberList)
                     {
-                        cell.Items.Add(obj2);
+                        cell.Items.Add(sentenceNumber);
                     }
                     cell.DataSource = sentenceNumberList;
                     int count = this.GetLastSentenceNumber() + 1;
@@ -781,8 +781,8 @@ namespace Quaneno.NorriTec.Gui
                 // For the remaining combo columns, which in practice are pin cells of rows that
                 // have a section, a mute section offers only "-", and other sections offer "On"
                 // and "-".
-                DataGridViewComboBoxCell cell2 = this.CurrentRow.Cells[this.CurrentCell.ColumnIndex] as DataGridViewComboBoxCell;
-                if (cell2 != null)
+                DataGridViewComboBoxCell pinCell = this.CurrentRow.Cells[this.CurrentCell.ColumnIndex] as DataGridViewComboBoxCell;
+                if (pinCell != null)
                 {
                     string sectionName = this.sentencesDataTable.Rows[this.CurrentCell.RowIndex][this.sectionColumn].ToString();
                     bool IsMute = false;
@@ -794,23 +794,23 @@ namespace Quaneno.NorriTec.Gui
                             break;
                         }
                     }
-                    cell2.DataSource = null;
-                    cell2.Items.Clear();
-                    List<string> list2 = new List<string>();
+                    pinCell.DataSource = null;
+                    pinCell.Items.Clear();
+                    List<string> statusChoices = new List<string>();
                     if (IsMute)
                     {
-                        list2.Add(outputPinDisableString);
+                        statusChoices.Add(outputPinDisableString);
                     }
                     else
                     {
-                        foreach (object obj3 in this.outputPinStatusList)
+                        foreach (object status in this.outputPinStatusList)
                         {
-                            list2.Add(obj3.ToString());
+                            statusChoices.Add(status.ToString());
                         }
                     }
-                    foreach (string str2 in list2)
+                    foreach (string choice in statusChoices)
                     {
-                        cell2.Items.Add(str2);
+                        pinCell.Items.Add(choice);
                     }
                 }
             }
