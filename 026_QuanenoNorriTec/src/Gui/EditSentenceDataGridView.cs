@@ -829,17 +829,17 @@ namespace Quaneno.NorriTec.Gui
                 DataGridViewComboBoxCell cell = this.CurrentRow.Cells[1] as DataGridViewComboBoxCell;
                 if (cell != null)
                 {
-                    int num = this.GetLastSentenceNumber() + 1;
+                    int count = this.GetLastSentenceNumber() + 1;
                     this.sentenceNumberList.Clear();
-                    for (int i = 1; i <= num; i++)
+                    for (int i = 1; i <= count; i++)
                     {
                         this.sentenceNumberList.Add(i.ToString());
                     }
                     cell.DataSource = null;
                     cell.Items.Clear();
-                    foreach (object obj2 in this.sentenceNumberList)
+                    foreach (object sentenceNumber in this.sentenceNumberList)
                     {
-                        cell.Items.Add(obj2);
+                        cell.Items.Add(sentenceNumber);
                     }
                     cell.DataSource = this.sentenceNumberList;
                     this.sentenceComboBoxColumn.DataSource = this.sentenceNumberList;
@@ -849,14 +849,14 @@ namespace Quaneno.NorriTec.Gui
             {
                 // Restores the full On/- list that CellBeginEdit may have cut down to "-" for a
                 // mute section.
-                DataGridViewComboBoxCell cell2 = this.CurrentRow.Cells[this.CurrentCell.ColumnIndex] as DataGridViewComboBoxCell;
-                cell2.DataSource = null;
-                cell2.Items.Clear();
-                foreach (object obj3 in this.outputPinStatusList)
+                DataGridViewComboBoxCell pinCell = this.CurrentRow.Cells[this.CurrentCell.ColumnIndex] as DataGridViewComboBoxCell;
+                pinCell.DataSource = null;
+                pinCell.Items.Clear();
+                foreach (object status in this.outputPinStatusList)
                 {
-                    cell2.Items.Add(obj3);
+                    pinCell.Items.Add(status);
                 }
-                cell2.DataSource = this.outputPinStatusList;
+                pinCell.DataSource = this.outputPinStatusList;
             }
         }
         /// <summary>
