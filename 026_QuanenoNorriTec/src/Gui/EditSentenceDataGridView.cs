@@ -878,12 +878,12 @@ namespace Quaneno.NorriTec.Gui
         {
             // Returns 0 for an empty table. Otherwise it returns the sentence number of the last
             // row, which AdjustStepSentenceOrder keeps as the highest.
-            int num = 0;
+            int lastSentenceNumber = 0;
             if (this.sentencesDataTable.Rows.Count > 0)
             {
-                num = Convert.ToInt32(this.sentencesDataTable.Rows[this.sentencesDataTable.Rows.Count - 1][this.sentenceNameColumn].ToString());
+                lastSentenceNumber = Convert.ToInt32(this.sentencesDataTable.Rows[this.sentencesDataTable.Rows.Count - 1][this.sentenceNameColumn].ToString());
             }
-            return num;
+            return lastSentenceNumber;
         }
         /// <summary>
         /// 取得序列的數字集合。
