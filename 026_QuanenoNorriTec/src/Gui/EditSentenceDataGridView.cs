@@ -925,7 +925,7 @@ namespace Quaneno.NorriTec.Gui
         {
             if (e.RowIndex >= 0)
             { 
-                int num = e.RowIndex;
+                int rowIndex = e.RowIndex;
                 int rowCount = this.sentencesDataTable.Rows.Count;
             }
 
