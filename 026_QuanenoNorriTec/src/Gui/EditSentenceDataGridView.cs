@@ -1303,12 +1303,12 @@ namespace Quaneno.NorriTec.Gui
                 foreach (int rowIndex in list)
                 {
                     DataRow row = this.sentencesDataTable.Rows[rowIndex];
-                    string str = row[this.sentenceNameColumn].ToString();
-                    int sentenceNum = Convert.ToInt32(str);
+                    string txtSentenceName = row[this.sentenceNameColumn].ToString();
+                    int sentenceNum = Convert.ToInt32(txtSentenceName);
                     int stepIndex = Convert.ToInt32(row[this.stepNumberColumn]) - 1;
                     foreach (ISentence sentence in this.sentences)
                     {
-                        if (sentence.Name == str)
+                        if (sentence.Name == txtSentenceName)
                         {
                             if (stepIndex >= sentence.Steps.Count)
                             {
@@ -1323,14 +1323,14 @@ namespace Quaneno.NorriTec.Gui
                                 sentence.Steps[sentence.Steps.Count - 1].IsEnd = true;
                                 break;
                             }
-                            int num4 = this.sentences.IndexOf(sentence);
-                            this.sentences.RemoveAt(num4);
-                            for (int j = num4; j < this.sentences.Count; j++)
+                            int sentencePosition = this.sentences.IndexOf(sentence);
+                            this.sentences.RemoveAt(sentencePosition);
+                            for (int j = sentencePosition; j < this.sentences.Count; j++)
                             {
-                                string str2 = (j + 1).ToString();
-                                if (this.sentences[j].Name != str2)
+                                string expectedName = (j + 1).ToString();
+                                if (this.sentences[j].Name != expectedName)
                                 {
-                                    this.sentences[j].Name = str2;
+                                    this.sentences[j].Name = expectedName;
                                 }
                             }
                             break;
@@ -1339,10 +1339,10 @@ namespace Quaneno.NorriTec.Gui
                     this.sentencesDataTable.Rows.RemoveAt(rowIndex);
                     if ((this.sentencesDataTable.Rows.Count > 0) && (rowIndex < this.sentencesDataTable.Rows.Count))
                     {
-                        DataRow row2 = this.sentencesDataTable.Rows[rowIndex];
+                        DataRow nextRow = this.sentencesDataTable.Rows[rowIndex];
                         // The new first row must be sentence 1. When it begins a sentence, every
                         // row from it down is shifted by -1.
-                        if ((Convert.ToInt32(row2[this.stepNumberColumn].ToString()) == 1) && (rowIndex == 0))
+                        if ((Convert.ToInt32(nextRow[this.stepNumberColumn].ToString()) == 1) && (rowIndex == 0))
                         {
                             this.ShiftSentenceNumber(rowIndex, -1);
                             if (this.sentenceNumberList.Count > 0)
@@ -1352,11 +1352,11 @@ namespace Quaneno.NorriTec.Gui
                         }
                         if ((rowIndex - 1) >= 0)
                         {
-                            int num6 = Convert.ToInt32(row2[this.sentenceNameColumn].ToString());
-                            int num7 = Convert.ToInt32(this.sentencesDataTable.Rows[rowIndex - 1][this.sentenceNameColumn].ToString());
+                            int nextSentenceNum = Convert.ToInt32(nextRow[this.sentenceNameColumn].ToString());
+                            int previousSentenceNum = Convert.ToInt32(this.sentencesDataTable.Rows[rowIndex - 1][this.sentenceNameColumn].ToString());
                             // If a removed sentence leaves a gap, for example rows 1 then 3, the
                             // rows from here down are shifted by -1 to close it.
-                            if ((num6 - num7) > 1)
+                            if ((nextSentenceNum - previousSentenceNum) > 1)
                             {
                                 this.ShiftSentenceNumber(rowIndex, -1);
                                 if (this.sentenceNumberList.Count > 0)
