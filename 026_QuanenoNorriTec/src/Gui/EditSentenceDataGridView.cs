@@ -1395,36 +1395,36 @@ namespace Quaneno.NorriTec.Gui
         {
             // Removes every sentence that has any selected cell. First the sentence numbers are
             // collected, then every row with one of those numbers is deleted.
-            List<int> list = new List<int>();
+            List<int> rowIndexes = new List<int>();
             foreach (DataGridViewCell cell in this.SelectedCells)
             {
-                if (!list.Contains(cell.RowIndex))
+                if (!rowIndexes.Contains(cell.RowIndex))
                 {
-                    list.Add(cell.RowIndex);
+                    rowIndexes.Add(cell.RowIndex);
                 }
             }
-            list.Sort();
-            List<int> list2 = new List<int>();
-            foreach (int num in list)
+            rowIndexes.Sort();
+            List<int> removedSentenceNums = new List<int>();
+            foreach (int rowIndex in rowIndexes)
             {
-                int item = Convert.ToInt32(this.sentencesDataTable.Rows[num][this.sentenceNameColumn]);
-                if (!list2.Contains(item))
+                int item = Convert.ToInt32(this.sentencesDataTable.Rows[rowIndex][this.sentenceNameColumn]);
+                if (!removedSentenceNums.Contains(item))
                 {
-                    list2.Add(item);
+                    removedSentenceNums.Add(item);
                 }
             }
-            list.Clear();
+            rowIndexes.Clear();
             for (int i = 0; i < this.sentencesDataTable.Rows.Count; i++)
             {
-                int num4 = Convert.ToInt32(this.sentencesDataTable.Rows[i][this.sentenceNameColumn]);
-                if (list2.Contains(num4))
+                int sentenceNum = Convert.ToInt32(this.sentencesDataTable.Rows[i][this.sentenceNameColumn]);
+                if (removedSentenceNums.Contains(sentenceNum))
                 {
-                    list.Add(i);
+                    rowIndexes.Add(i);
                 }
             }
-            list.Sort();
-            list.Reverse();
-            foreach (int index in list)
+            rowIndexes.Sort();
+            rowIndexes.Reverse();
+            foreach (int index in rowIndexes)
             {
                 this.sentencesDataTable.Rows.RemoveAt(index);
             }
@@ -1432,44 +1432,44 @@ namespace Quaneno.NorriTec.Gui
             // rows that begins at Order 1 gets the next sentence number. For example, runs
             // starting at rows 0, 2 and 5 in 7 rows get sentence 1 for rows 0–1, sentence 2 for
             // rows 2–4 and sentence 3 for rows 5–6.
-            List<int> list3 = new List<int>();
+            List<int> sentenceStartRows = new List<int>();
             foreach (DataRow row in this.sentencesDataTable.Rows)
             {
                 if (Convert.ToInt32(row[this.stepNumberColumn]) == 1)
                 {
-                    list3.Add(this.sentencesDataTable.Rows.IndexOf(row));
+                    sentenceStartRows.Add(this.sentencesDataTable.Rows.IndexOf(row));
                 }
                 row[this.numberColumn] = this.sentencesDataTable.Rows.IndexOf(row).ToString("D3");
             }
-            int num6 = 1;
-            for (int j = 0; j < list3.Count; j++)
+            int newSentenceNum = 1;
+            for (int j = 0; j < sentenceStartRows.Count; j++)
             {
-                int num8 = list3[j];
-                int num9 = this.sentencesDataTable.Rows.Count - 1;
-                if ((j + 1) < list3.Count)
+                int firstRow = sentenceStartRows[j];
+                int lastRow = this.sentencesDataTable.Rows.Count - 1;
+                if ((j + 1) < sentenceStartRows.Count)
                 {
-                    num9 = list3[j + 1] - 1;
+                    lastRow = sentenceStartRows[j + 1] - 1;
                 }
-                for (int k = num8; k <= num9; k++)
+                for (int k = firstRow; k <= lastRow; k++)
                 {
-                    this.sentencesDataTable.Rows[k][this.sentenceNameColumn] = num6.ToString();
+                    this.sentencesDataTable.Rows[k][this.sentenceNameColumn] = newSentenceNum.ToString();
                 }
-                num6++;
+                newSentenceNum++;
             }
-            if (list2.Count > 0)
+            if (removedSentenceNums.Count > 0)
             {
                 // One choice is dropped from the sentence number list for each sentence removed.
-                for (int m = 0; m < list2.Count; m++)
+                for (int m = 0; m < removedSentenceNums.Count; m++)
                 {
                     this.sentenceNumberList.RemoveAt(this.sentenceNumberList.Count - 1);
                 }
                 this.bindingSrc.ResetBindings(true);
             }
-            foreach (int num12 in list2)
+            foreach (int removedSentenceNum in removedSentenceNums)
             {
                 foreach (ISentence sentence in this.sentences)
                 {
-                    if (sentence.Name == num12.ToString())
+                    if (sentence.Name == removedSentenceNum.ToString())
                     {
                         int index = this.sentences.IndexOf(sentence);
                         this.sentences.RemoveAt(index);
@@ -1481,10 +1481,10 @@ namespace Quaneno.NorriTec.Gui
             // again.
             for (int n = 0; n < this.sentences.Count; n++)
             {
-                string str = (n + 1).ToString();
-                if (this.sentences[n].Name != str)
+                string expectedName = (n + 1).ToString();
+                if (this.sentences[n].Name != expectedName)
                 {
-                    this.sentences[n].Name = str;
+                    this.sentences[n].Name = expectedName;
                 }
             }
             if (this.ContentChanged != null)
