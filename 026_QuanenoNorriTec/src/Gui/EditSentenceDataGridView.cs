@@ -1519,61 +1519,61 @@ namespace Quaneno.NorriTec.Gui
                     DataRowCollection rows = this.sentencesDataTable.Rows;
                     Point currentCellAddress = this.CurrentCellAddress;
                     DataRow row = rows[currentCellAddress.Y];
-                    string str = row[this.sentenceNameColumn].ToString();
-                    int sentenceNum = Convert.ToInt32(str);
+                    string txtSentenceName = row[this.sentenceNameColumn].ToString();
+                    int sentenceNum = Convert.ToInt32(txtSentenceName);
 
                     int stepIndex = Convert.ToInt32(row[this.stepNumberColumn]) - 1;
                     // A new step uses the first section and x1. All of its outputs are on, or all
                     // are off when that section is mute.
-                    DefaultStep item = new DefaultStep();
+                    DefaultStep newStep = new DefaultStep();
                     if (this.sectionNameList.Count > 0)
                     {
-                        item.SectionName = this.sectionNameList[0];
+                        newStep.SectionName = this.sectionNameList[0];
                         foreach (ISection section in this.sections)
                         {
-                            if (section.Name == item.SectionName)
+                            if (section.Name == newStep.SectionName)
                             {
-                                item.IsMute = section.IsMute;
+                                newStep.IsMute = section.IsMute;
                                 break;
                             }
                         }
                     }
-                    item.IsEnd = true;
+                    newStep.IsEnd = true;
                     foreach (Pin pin in this.outputPins)
                     {
-                        if (item.EnableOutputs.ContainsKey(pin.Name))
+                        if (newStep.EnableOutputs.ContainsKey(pin.Name))
                         {
-                            item.EnableOutputs[pin.Name] = !item.IsMute;
+                            newStep.EnableOutputs[pin.Name] = !newStep.IsMute;
                         }
                         else
                         {
-                            item.EnableOutputs.Add(pin.Name, !item.IsMute);
+                            newStep.EnableOutputs.Add(pin.Name, !newStep.IsMute);
                         }
                     }
                     foreach (ISentence sentence in this.sentences)
                     {
-                        if (sentence.Name == str)
+                        if (sentence.Name == txtSentenceName)
                         {
                             // Insert places the new step at the current step's position, moving
                             // the current step back by one.
-                            sentence.Steps.Insert(stepIndex, item);
+                            sentence.Steps.Insert(stepIndex, newStep);
                             break;
                         }
                     }
                     for (int i = 0; i < this.sentences.Count; i++)
                     {
-                        ISentence sentence2 = this.sentences[i];
-                        string str2 = (i + 1).ToString();
-                        sentence2.Name = str2;
-                        for (int j = 0; j < sentence2.Steps.Count; j++)
+                        ISentence renamedSentence = this.sentences[i];
+                        string newName = (i + 1).ToString();
+                        renamedSentence.Name = newName;
+                        for (int j = 0; j < renamedSentence.Steps.Count; j++)
                         {
-                            if (j == (sentence2.Steps.Count - 1))
+                            if (j == (renamedSentence.Steps.Count - 1))
                             {
-                                sentence2.Steps[j].IsEnd = true;
+                                renamedSentence.Steps[j].IsEnd = true;
                             }
                             else
                             {
-                                sentence2.Steps[j].IsEnd = false;
+                                renamedSentence.Steps[j].IsEnd = false;
                             }
                         }
                     }
@@ -1610,11 +1610,11 @@ namespace Quaneno.NorriTec.Gui
                     if (this.sectionNameList.Count > 0)
                     {
                         newRow[this.sectionColumn.ColumnName] = this.sectionNameList[0];
-                        foreach (ISection section2 in this.sections)
+                        foreach (ISection section in this.sections)
                         {
-                            if (section2.Name == this.sectionNameList[0])
+                            if (section.Name == this.sectionNameList[0])
                             {
-                                isMute = section2.IsMute;
+                                isMute = section.IsMute;
                                 break;
                             }
                         }
@@ -1627,15 +1627,15 @@ namespace Quaneno.NorriTec.Gui
                         // same order.
                         newRow[this.lengthColumn.ColumnName] = Math.Round(this.sections[0].Length, MidpointRounding.AwayFromZero);
                     }
-                    foreach (Pin pin2 in this.outputPins)
+                    foreach (Pin pin in this.outputPins)
                     {
                         if (isMute)
                         {
-                            newRow[pin2.Name] = outputPinDisableString;
+                            newRow[pin.Name] = outputPinDisableString;
                         }
                         else
                         {
-                            newRow[pin2.Name] = outputPinEnableString;
+                            newRow[pin.Name] = outputPinEnableString;
                         }
                     }
                     // InsertAt puts the new row above the current row. The repair starts one row
