@@ -1681,19 +1681,19 @@ namespace Quaneno.NorriTec.Gui
                 }
                 else
                 {
-                    int num = this.GetLastSentenceNumber() + 1;
-                    if (!this.sentenceNumberList.Contains(num.ToString()))
+                    int newSentenceNum = this.GetLastSentenceNumber() + 1;
+                    if (!this.sentenceNumberList.Contains(newSentenceNum.ToString()))
                     {
-                        this.sentenceNumberList.Add(num.ToString());
+                        this.sentenceNumberList.Add(newSentenceNum.ToString());
                         DataRowCollection rows = this.sentencesDataTable.Rows;
                         Point currentCellAddress = this.CurrentCellAddress;
                         if (Convert.ToInt32(rows[currentCellAddress.Y][this.stepNumberColumn].ToString()) != 1)
                         {
-                            this.sentenceNumberList.Add((num + 1).ToString());
+                            this.sentenceNumberList.Add((newSentenceNum + 1).ToString());
                         }
                     }
-                    int item = -1;
-                    int index = -1;
+                    int splitSentenceIndex = -1;
+                    int splitStepIndex = -1;
                     DataRow newRow = this.sentencesDataTable.NewRow();
                     int rowIndex = -1;
                     if (this.sentencesDataTable.Rows.Count > 0)
@@ -1701,13 +1701,13 @@ namespace Quaneno.NorriTec.Gui
                         Point currentCellAddress = this.CurrentCellAddress;
                         rowIndex = currentCellAddress.Y;
                         DataRow currentRow = this.sentencesDataTable.Rows[rowIndex];
-                        int num3 = Convert.ToInt32(currentRow[this.sentenceNameColumn.ColumnName]);
-                        int num4 = Convert.ToInt32(currentRow[this.stepNumberColumn.ColumnName]);
+                        int currentSentenceNum = Convert.ToInt32(currentRow[this.sentenceNameColumn.ColumnName]);
+                        int currentStepNum = Convert.ToInt32(currentRow[this.stepNumberColumn.ColumnName]);
                         newRow[this.numberColumn.ColumnName] = rowIndex.ToString("D3");
                         newRow[this.stepNumberColumn.ColumnName] = 1.ToString();
-                        if (num4 == 1)
+                        if (currentStepNum == 1)
                         {
-                            newRow[this.sentenceNameColumn.ColumnName] = num3.ToString();
+                            newRow[this.sentenceNameColumn.ColumnName] = currentSentenceNum.ToString();
                             this.ShiftSentenceNumber(rowIndex, 1);
                         }
                         else
@@ -1715,9 +1715,9 @@ namespace Quaneno.NorriTec.Gui
                             // Inserting in the middle of a sentence records where to split it. The
                             // steps from there onward become a sentence of their own after the new
                             // one.
-                            item = num3 - 1;
-                            index = num4 - 1;
-                            newRow[this.sentenceNameColumn.ColumnName] = (num3 + 1).ToString();
+                            splitSentenceIndex = currentSentenceNum - 1;
+                            splitStepIndex = currentStepNum - 1;
+                            newRow[this.sentenceNameColumn.ColumnName] = (currentSentenceNum + 1).ToString();
                             this.ShiftSentenceNumber(rowIndex, 1);
                         }
                     }
@@ -1760,53 +1760,53 @@ namespace Quaneno.NorriTec.Gui
                     this.sentencesDataTable.Rows.InsertAt(newRow, rowIndex);
                     this.AdjustStepSentenceOrder(rowIndex);
                     base.CurrentCell = base.Rows[rowIndex].Cells[colIndex];
-                    string str2 = newRow[this.sentenceNameColumn].ToString();
-                    int sentenceIndex = Convert.ToInt32(str2) - 1;
-                    DefaultSentence item2 = new DefaultSentence(str2);
+                    string newSentenceName = newRow[this.sentenceNameColumn].ToString();
+                    int sentenceIndex = Convert.ToInt32(newSentenceName) - 1;
+                    DefaultSentence newSentence = new DefaultSentence(newSentenceName);
                     DefaultStep step = new DefaultStep();
                     if (this.sectionNameList.Count > 0)
                     {
                         step.SectionName = this.sectionNameList[0];
-                        foreach (ISection section2 in this.sections)
+                        foreach (ISection section in this.sections)
                         {
-                            if (section2.Name == step.SectionName)
+                            if (section.Name == step.SectionName)
                             {
-                                step.IsMute = section2.IsMute;
+                                step.IsMute = section.IsMute;
                                 break;
                             }
                         }
                     }
                     step.IsEnd = true;
-                    foreach (Pin pin2 in this.outputPins)
+                    foreach (Pin pin in this.outputPins)
                     {
-                        if (step.EnableOutputs.ContainsKey(pin2.Name))
+                        if (step.EnableOutputs.ContainsKey(pin.Name))
                         {
-                            step.EnableOutputs[pin2.Name] = !step.IsMute;
+                            step.EnableOutputs[pin.Name] = !step.IsMute;
                         }
                         else
                         {
-                            step.EnableOutputs.Add(pin2.Name, !step.IsMute);
+                            step.EnableOutputs.Add(pin.Name, !step.IsMute);
                         }
                     }
-                    item2.Steps.Add(step);
-                    this.sentences.Insert(sentenceIndex, item2);
-                    if ((item != -1) && (index != -1))
+                    newSentence.Steps.Add(step);
+                    this.sentences.Insert(sentenceIndex, newSentence);
+                    if ((splitSentenceIndex != -1) && (splitStepIndex != -1))
                     {
-                        List<IStep> list = new List<IStep>();
-                        ISentence sentence = this.sentences[item];
-                        for (int i = index; i < sentence.Steps.Count; i++)
+                        List<IStep> movedSteps = new List<IStep>();
+                        ISentence splitSentence = this.sentences[splitSentenceIndex];
+                        for (int i = splitStepIndex; i < splitSentence.Steps.Count; i++)
                         {
-                            list.Add(sentence.Steps[i]);
+                            movedSteps.Add(splitSentence.Steps[i]);
                         }
-                        sentence.Steps.RemoveRange(index, sentence.Steps.Count - index);
-                        if (list.Count > 0)
+                        splitSentence.Steps.RemoveRange(splitStepIndex, splitSentence.Steps.Count - splitStepIndex);
+                        if (movedSteps.Count > 0)
                         {
-                            DefaultSentence sentence2 = new DefaultSentence((sentenceIndex + 2).ToString());
-                            foreach (IStep step2 in list)
+                            DefaultSentence restSentence = new DefaultSentence((sentenceIndex + 2).ToString());
+                            foreach (IStep movedStep in movedSteps)
                             {
-                                sentence2.Steps.Add(step2);
+                                restSentence.Steps.Add(movedStep);
                             }
-                            this.sentences.Insert(sentenceIndex + 1, sentence2);
+                            this.sentences.Insert(sentenceIndex + 1, restSentence);
                         }
                     }
                     this.AdjustSentenceName();
