@@ -1842,15 +1842,15 @@ namespace Quaneno.NorriTec.Gui
                     {
                         colIndex = CurrentCell.ColumnIndex;
                     }
-                    int num = this.GetLastSentenceNumber() + 1;
-                    if (!this.sentenceNumberList.Contains(num.ToString()))
+                    int newSentenceNum = this.GetLastSentenceNumber() + 1;
+                    if (!this.sentenceNumberList.Contains(newSentenceNum.ToString()))
                     {
-                        this.sentenceNumberList.Add(num.ToString());
+                        this.sentenceNumberList.Add(newSentenceNum.ToString());
                     }
-                    // item and index stay -1 in this handler, so the split block below never runs
+                    // splitSentenceIndex and splitStepIndex stay -1 in this handler, so the split block below never runs
                     // here.
-                    int item = -1;
-                    int index = -1;
+                    int splitSentenceIndex = -1;
+                    int splitStepIndex = -1;
                     DataRow newRow = this.sentencesDataTable.NewRow();
                     int rowIndex = -1;
                     if (this.sentencesDataTable.Rows.Count > 0)
@@ -1858,16 +1858,16 @@ namespace Quaneno.NorriTec.Gui
                         Point currentCellAddress = this.CurrentCellAddress;
                         rowIndex = currentCellAddress.Y;
                         DataRow currentRow = this.sentencesDataTable.Rows[rowIndex];
-                        int num3 = Convert.ToInt32(currentRow[this.sentenceNameColumn.ColumnName]);
+                        int sentenceNum = Convert.ToInt32(currentRow[this.sentenceNameColumn.ColumnName]);
                         // From a later step, the search walks back to the sentence's first row, so
                         // the insert always lands on a sentence boundary and never splits one.
                         if (Convert.ToInt32(currentRow[this.stepNumberColumn.ColumnName]) != 1)
                         {
                             for (int i = rowIndex - 1; i >= 0; i--)
                             {
-                                DataRow row3 = this.sentencesDataTable.Rows[i];
-                                num3 = Convert.ToInt32(row3[this.sentenceNameColumn.ColumnName]);
-                                if (Convert.ToInt32(row3[this.stepNumberColumn.ColumnName]) == 1)
+                                DataRow previousRow = this.sentencesDataTable.Rows[i];
+                                sentenceNum = Convert.ToInt32(previousRow[this.sentenceNameColumn.ColumnName]);
+                                if (Convert.ToInt32(previousRow[this.stepNumberColumn.ColumnName]) == 1)
                                 {
                                     rowIndex = i;
                                     break;
@@ -1876,7 +1876,7 @@ namespace Quaneno.NorriTec.Gui
                         }
                         newRow[this.numberColumn.ColumnName] = rowIndex.ToString("D3");
                         newRow[this.stepNumberColumn.ColumnName] = 1.ToString();
-                        newRow[this.sentenceNameColumn.ColumnName] = num3.ToString();
+                        newRow[this.sentenceNameColumn.ColumnName] = sentenceNum.ToString();
                         this.ShiftSentenceNumber(rowIndex, 1);
                     }
                     else
@@ -1919,53 +1919,53 @@ namespace Quaneno.NorriTec.Gui
                     this.AdjustStepSentenceOrder(rowIndex);
                     // The current cell is moved to the inserted row in the same column as before.
                     base.CurrentCell = base.Rows[rowIndex].Cells[colIndex];
-                    string str2 = newRow[this.sentenceNameColumn].ToString();
-                    int sentenceIndex = Convert.ToInt32(str2) - 1;
-                    DefaultSentence item2 = new DefaultSentence(str2);
+                    string newSentenceName = newRow[this.sentenceNameColumn].ToString();
+                    int sentenceIndex = Convert.ToInt32(newSentenceName) - 1;
+                    DefaultSentence newSentence = new DefaultSentence(newSentenceName);
                     DefaultStep step = new DefaultStep();
                     if (this.sectionNameList.Count > 0)
                     {
                         step.SectionName = this.sectionNameList[0];
-                        foreach (ISection section2 in this.sections)
+                        foreach (ISection section in this.sections)
                         {
-                            if (section2.Name == step.SectionName)
+                            if (section.Name == step.SectionName)
                             {
-                                step.IsMute = section2.IsMute;
+                                step.IsMute = section.IsMute;
                                 break;
                             }
                         }
                     }
                     step.IsEnd = true;
-                    foreach (Pin pin2 in this.outputPins)
+                    foreach (Pin pin in this.outputPins)
                     {
-                        if (step.EnableOutputs.ContainsKey(pin2.Name))
+                        if (step.EnableOutputs.ContainsKey(pin.Name))
                         {
-                            step.EnableOutputs[pin2.Name] = !step.IsMute;
+                            step.EnableOutputs[pin.Name] = !step.IsMute;
                         }
                         else
                         {
-                            step.EnableOutputs.Add(pin2.Name, !step.IsMute);
+                            step.EnableOutputs.Add(pin.Name, !step.IsMute);
                         }
                     }
-                    item2.Steps.Add(step);
-                    this.sentences.Insert(sentenceIndex, item2);
-                    if ((item != -1) && (index != -1))
+                    newSentence.Steps.Add(step);
+                    this.sentences.Insert(sentenceIndex, newSentence);
+                    if ((splitSentenceIndex != -1) && (splitStepIndex != -1))
                     {
-                        List<IStep> list = new List<IStep>();
-                        ISentence sentence = this.sentences[item];
-                        for (int i = index; i < sentence.Steps.Count; i++)
+                        List<IStep> movedSteps = new List<IStep>();
+                        ISentence splitSentence = this.sentences[splitSentenceIndex];
+                        for (int i = splitStepIndex; i < splitSentence.Steps.Count; i++)
                         {
-                            list.Add(sentence.Steps[i]);
+                            movedSteps.Add(splitSentence.Steps[i]);
                         }
-                        sentence.Steps.RemoveRange(index, sentence.Steps.Count - index);
-                        if (list.Count > 0)
+                        splitSentence.Steps.RemoveRange(splitStepIndex, splitSentence.Steps.Count - splitStepIndex);
+                        if (movedSteps.Count > 0)
                         {
-                            DefaultSentence sentence2 = new DefaultSentence((sentenceIndex + 2).ToString());
-                            foreach (IStep step2 in list)
+                            DefaultSentence restSentence = new DefaultSentence((sentenceIndex + 2).ToString());
+                            foreach (IStep movedStep in movedSteps)
                             {
-                                sentence2.Steps.Add(step2);
+                                restSentence.Steps.Add(movedStep);
                             }
-                            this.sentences.Insert(sentenceIndex + 1, sentence2);
+                            this.sentences.Insert(sentenceIndex + 1, restSentence);
                         }
                     }
                     this.AdjustSentenceName();
