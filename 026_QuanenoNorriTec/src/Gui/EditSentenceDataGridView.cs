@@ -2044,47 +2044,47 @@ namespace Quaneno.NorriTec.Gui
                     }
                 }
                 this.sentencesDataTable.Rows.Add(newRow);
-                DefaultStep item = new DefaultStep();
+                DefaultStep newStep = new DefaultStep();
                 if (this.sectionNameList.Count > 0)
                 {
-                    item.SectionName = this.sectionNameList[0];
-                    foreach (ISection section2 in this.sections)
+                    newStep.SectionName = this.sectionNameList[0];
+                    foreach (ISection section in this.sections)
                     {
-                        if (section2.Name == item.SectionName)
+                        if (section.Name == newStep.SectionName)
                         {
-                            item.IsMute = section2.IsMute;
+                            newStep.IsMute = section.IsMute;
                             break;
                         }
                     }
                 }
-                item.Extension = Quaneno.NorriTec.Core.Extensions.Extension1;
-                item.IsEnd = true;
-                foreach (Pin pin2 in this.outputPins)
+                newStep.Extension = Quaneno.NorriTec.Core.Extensions.Extension1;
+                newStep.IsEnd = true;
+                foreach (Pin pin in this.outputPins)
                 {
-                    if (item.EnableOutputs.ContainsKey(pin2.Name))
+                    if (newStep.EnableOutputs.ContainsKey(pin.Name))
                     {
-                        item.EnableOutputs[pin2.Name] = !item.IsMute;
+                        newStep.EnableOutputs[pin.Name] = !newStep.IsMute;
                     }
                     else
                     {
-                        item.EnableOutputs.Add(pin2.Name, !item.IsMute);
+                        newStep.EnableOutputs.Add(pin.Name, !newStep.IsMute);
                     }
                 }
                 if (this.sentences.Count > 0)
                 {
                     ISentence sentence = this.sentences[this.sentences.Count - 1];
                     // Earlier steps lose their end mark, and the appended step becomes the end.
-                    foreach (IStep step2 in sentence.Steps)
+                    foreach (IStep step in sentence.Steps)
                     {
-                        step2.IsEnd = false;
+                        step.IsEnd = false;
                     }
-                    sentence.Steps.Add(item);
+                    sentence.Steps.Add(newStep);
                 }
                 else
                 {
-                    DefaultSentence sentence2 = new DefaultSentence("1");
-                    sentence2.Steps.Add(item);
-                    this.sentences.Add(sentence2);
+                    DefaultSentence newSentence = new DefaultSentence("1");
+                    newSentence.Steps.Add(newStep);
+                    this.sentences.Add(newSentence);
                 }
                 if (this.ContentChanged != null)
                 {
