@@ -2108,17 +2108,17 @@ namespace Quaneno.NorriTec.Gui
             }
             else
             {
-                int item = this.GetLastSentenceNumber() + 1;
-                if (!this.sentenceNumberList.Contains(item.ToString()))
+                int newSentenceNum = this.GetLastSentenceNumber() + 1;
+                if (!this.sentenceNumberList.Contains(newSentenceNum.ToString()))
                 {
-                    this.sentenceNumberList.Add(item.ToString());
+                    this.sentenceNumberList.Add(newSentenceNum.ToString());
                 }
                 DataRow newRow = this.sentencesDataTable.NewRow();
                 if (this.sentencesDataTable.Rows.Count > 0)
                 {
-                    int num2 = Convert.ToInt32(this.sentencesDataTable.Rows[this.sentencesDataTable.Rows.Count - 1][this.sentenceNameColumn.ColumnName]);
+                    int lastSentenceNum = Convert.ToInt32(this.sentencesDataTable.Rows[this.sentencesDataTable.Rows.Count - 1][this.sentenceNameColumn.ColumnName]);
                     newRow[this.numberColumn.ColumnName] = this.sentencesDataTable.Rows.Count.ToString("D3");
-                    newRow[this.sentenceNameColumn.ColumnName] = (num2 + 1).ToString();
+                    newRow[this.sentenceNameColumn.ColumnName] = (lastSentenceNum + 1).ToString();
                     newRow[this.stepNumberColumn.ColumnName] = 1.ToString();
                 }
                 else
@@ -2157,36 +2157,36 @@ namespace Quaneno.NorriTec.Gui
                     }
                 }
                 this.sentencesDataTable.Rows.Add(newRow);
-                int num3 = this.sentences.Count + 1;
-                DefaultSentence item2 = new DefaultSentence(num3.ToString());
+                int modelSentenceNum = this.sentences.Count + 1;
+                DefaultSentence newSentence = new DefaultSentence(modelSentenceNum.ToString());
                 DefaultStep step = new DefaultStep();
                 if (this.sectionNameList.Count > 0)
                 {
                     step.SectionName = this.sectionNameList[0];
-                    foreach (ISection section2 in this.sections)
+                    foreach (ISection section in this.sections)
                     {
-                        if (section2.Name == step.SectionName)
+                        if (section.Name == step.SectionName)
                         {
-                            step.IsMute = section2.IsMute;
+                            step.IsMute = section.IsMute;
                             break;
                         }
                     }
                 }
                 step.Extension = Quaneno.NorriTec.Core.Extensions.Extension1;
                 step.IsEnd = true;
-                foreach (Pin pin2 in this.outputPins)
+                foreach (Pin pin in this.outputPins)
                 {
-                    if (step.EnableOutputs.ContainsKey(pin2.Name))
+                    if (step.EnableOutputs.ContainsKey(pin.Name))
                     {
-                        step.EnableOutputs[pin2.Name] = !step.IsMute;
+                        step.EnableOutputs[pin.Name] = !step.IsMute;
                     }
                     else
                     {
-                        step.EnableOutputs.Add(pin2.Name, !step.IsMute);
+                        step.EnableOutputs.Add(pin.Name, !step.IsMute);
                     }
                 }
-                item2.Steps.Add(step);
-                this.sentences.Add(item2);
+                newSentence.Steps.Add(step);
+                this.sentences.Add(newSentence);
                 if (this.ContentChanged != null)
                 {
                     this.ContentChanged(this, null);
