@@ -2201,8 +2201,8 @@ namespace Quaneno.NorriTec.Gui
         /// <param name="e">取消事件參數。</param>
         private void popMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            int num = this.GetTotalStepCount();
-            if (num >= this.StepsLimit)
+            int totalStepCount = this.GetTotalStepCount();
+            if (totalStepCount >= this.StepsLimit)
             {
                 this.addStepToolStripMenuItem.Enabled = false;
                 this.insertStepToolStripMenuItem.Enabled = false;
@@ -2219,7 +2219,7 @@ namespace Quaneno.NorriTec.Gui
                 this.addSentenceToolStripMenuItem.Enabled = false;
                 this.insertSentenceToolStripMenuItem.Enabled = false;
             }
-            else if (num >= this.StepsLimit)
+            else if (totalStepCount >= this.StepsLimit)
             {
                 this.addSentenceToolStripMenuItem.Enabled = false;
                 this.insertSentenceToolStripMenuItem.Enabled = false;
@@ -2230,7 +2230,7 @@ namespace Quaneno.NorriTec.Gui
                 this.insertSentenceToolStripMenuItem.Enabled = true;
             }
             // The remove items are disabled when there are no steps at all.
-            if (num <= 0)
+            if (totalStepCount <= 0)
             {
                 this.removeSentenceToolStripMenuItem.Enabled = false;
                 this.removeStepToolStripMenuItem.Enabled = false;
