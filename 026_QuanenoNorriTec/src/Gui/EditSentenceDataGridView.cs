@@ -2628,11 +2628,11 @@ namespace Quaneno.NorriTec.Gui
                         for (int i = 0; i < sentences.Count; i++)
                         {
                             ISentence sentence = sentences[i];
-                            int num = i + 1;
-                            string str2 = num.ToString();
-                            if (sentence.Name != str2)
+                            int sentenceNumber = i + 1;
+                            string expectedName = sentenceNumber.ToString();
+                            if (sentence.Name != expectedName)
                             {
-                                sentence.Name = str2;
+                                sentence.Name = expectedName;
                             }
                             if (sentence.Steps.Count > 0)
                             {
