@@ -2675,8 +2675,8 @@ namespace Quaneno.NorriTec.Gui
                     // expects.
                     using (StreamWriter sw = new StreamWriter(diagSave.FileName, false, Encoding.UTF8))
                     {
-                        string str = "Q-Light 1.76 [Build 230823.00]";
-                        string stateStr = "Version," + str;
+                        string versionText = "Q-Light 1.76 [Build 230823.00]";
+                        string stateStr = "Version," + versionText;
                         sw.WriteLine(stateStr);
                         IcSeries icSeriesSeries = ProjectServices.CurrentProject.IcName;
                         string icSeries = icSeriesSeries.ToString();
@@ -2696,7 +2696,7 @@ namespace Quaneno.NorriTec.Gui
                         sw.WriteLine(pinTitle);
                         foreach (DataRow row in this.sentencesDataTable.Rows)
                         {
-                            string num = row[this.numberColumn].ToString().PadLeft(4, '0');
+                            string numberText = row[this.numberColumn].ToString().PadLeft(4, '0');
                             string sentence = row[this.sentenceNameColumn].ToString();
                             string step = row[this.stepNumberColumn].ToString();
                             string section = row[this.sectionColumn].ToString();
