@@ -2857,19 +2857,19 @@ namespace Quaneno.NorriTec.Gui
                 {
                     rowIndex2 = Convert.ToInt32(this.sentencesDataTable.Rows[rowIndex - 1][this.stepNumberColumn].ToString());
                     row[this.stepNumberColumn] = (rowIndex2 + 1).ToString();
-                    bool flag = true;
+                    bool oldSentenceGone = true;
                     for (int i = rowIndex + 1; i < this.sentencesDataTable.Rows.Count; i++)
                     {
-                        DataRow row2 = this.sentencesDataTable.Rows[i];
-                        if (Convert.ToInt32(row2[this.sentenceNameColumn].ToString()) != (sentenceNum + 1))
+                        DataRow nextRow = this.sentencesDataTable.Rows[i];
+                        if (Convert.ToInt32(nextRow[this.sentenceNameColumn].ToString()) != (sentenceNum + 1))
                         {
                             break;
                         }
-                        int num3 = Convert.ToInt32(row2[this.stepNumberColumn].ToString());
-                        row2[this.stepNumberColumn] = (num3 - 1).ToString();
-                        flag = false;
+                        int stepNumber = Convert.ToInt32(nextRow[this.stepNumberColumn].ToString());
+                        nextRow[this.stepNumberColumn] = (stepNumber - 1).ToString();
+                        oldSentenceGone = false;
                     }
-                    if (flag)
+                    if (oldSentenceGone)
                     {
                         this.ShiftSentenceNumber(rowIndex + 1, -1);
                         if (this.sentenceNumberList.Count > 0)
@@ -2879,11 +2879,11 @@ namespace Quaneno.NorriTec.Gui
                     }
                     this.AdjustStepSentenceOrder(rowIndex);
                     this.bindingSrc.ResetBindings(true);
-                    int num5 = sentenceNum + 1;
-                    string str = num5.ToString();
+                    int oldSentenceNum = sentenceNum + 1;
+                    string oldSentenceName = oldSentenceNum.ToString();
                     foreach (ISentence sentence in this.sentences)
                     {
-                        if (sentence.Name == str)
+                        if (sentence.Name == oldSentenceName)
                         {
                             IStep step = null;
                             if (sentence.Steps.Count > 0)
@@ -2893,10 +2893,10 @@ namespace Quaneno.NorriTec.Gui
                             }
                             if (step != null)
                             {
-                                int num6 = this.sentences.IndexOf(sentence);
-                                if ((num6 - 1) >= 0)
+                                int sentencePosition = this.sentences.IndexOf(sentence);
+                                if ((sentencePosition - 1) >= 0)
                                 {
-                                    this.sentences[num6 - 1].Steps.Add(step);
+                                    this.sentences[sentencePosition - 1].Steps.Add(step);
                                 }
                             }
                             if (sentence.Steps.Count <= 0)
@@ -2911,52 +2911,52 @@ namespace Quaneno.NorriTec.Gui
                 }
                 else
                 {
-                    int num7 = 1;
-                    row[this.stepNumberColumn] = num7.ToString();
-                    num7++;
+                    int newStepNum = 1;
+                    row[this.stepNumberColumn] = newStepNum.ToString();
+                    newStepNum++;
                     this.sentencesDataTable.Columns.IndexOf(this.sentenceNameColumn);
                     this.sentencesDataTable.Columns.IndexOf(this.stepNumberColumn);
                     for (int j = rowIndex + 1; j < this.sentencesDataTable.Rows.Count; j++)
                     {
-                        DataRow row3 = this.sentencesDataTable.Rows[j];
-                        if (Convert.ToInt32(row3[this.sentenceNameColumn].ToString()) != (sentenceNum - 1))
+                        DataRow nextRow = this.sentencesDataTable.Rows[j];
+                        if (Convert.ToInt32(nextRow[this.sentenceNameColumn].ToString()) != (sentenceNum - 1))
                         {
                             break;
                         }
-                        row3[this.sentenceNameColumn] = txtSentenceName;
-                        row3[this.stepNumberColumn] = num7.ToString();
-                        num7++;
+                        nextRow[this.sentenceNameColumn] = txtSentenceName;
+                        nextRow[this.stepNumberColumn] = newStepNum.ToString();
+                        newStepNum++;
                     }
                     this.AdjustStepSentenceOrder(rowIndex);
                     this.bindingSrc.ResetBindings(true);
-                    int num9 = sentenceNum - 1;
-                    string str2 = num9.ToString();
-                    foreach (ISentence sentence2 in this.sentences)
+                    int oldSentenceNum = sentenceNum - 1;
+                    string oldSentenceName = oldSentenceNum.ToString();
+                    foreach (ISentence oldSentence in this.sentences)
                     {
-                        if (sentence2.Name == str2)
+                        if (oldSentence.Name == oldSentenceName)
                         {
-                            List<IStep> list = new List<IStep>();
+                            List<IStep> movedSteps = new List<IStep>();
                             int index = stepNum - 1;
-                            for (int k = index; k < sentence2.Steps.Count; k++)
+                            for (int k = index; k < oldSentence.Steps.Count; k++)
                             {
-                                list.Add(sentence2.Steps[k]);
+                                movedSteps.Add(oldSentence.Steps[k]);
                             }
-                            sentence2.Steps.RemoveRange(index, sentence2.Steps.Count - index);
-                            int num13 = this.sentences.IndexOf(sentence2);
-                            if ((num13 + 1) < this.sentences.Count)
+                            oldSentence.Steps.RemoveRange(index, oldSentence.Steps.Count - index);
+                            int oldSentenceIndex = this.sentences.IndexOf(oldSentence);
+                            if ((oldSentenceIndex + 1) < this.sentences.Count)
                             {
-                                this.sentences[num13 + 1].Steps.InsertRange(0, list);
+                                this.sentences[oldSentenceIndex + 1].Steps.InsertRange(0, movedSteps);
                             }
                             else
                             {
-                                int num14 = num13 + 1 + 1;
-                                DefaultSentence sentence = new DefaultSentence(num14.ToString());
-                                sentence.Steps.AddRange(list);
+                                int newSentenceNum = oldSentenceIndex + 1 + 1;
+                                DefaultSentence sentence = new DefaultSentence(newSentenceNum.ToString());
+                                sentence.Steps.AddRange(movedSteps);
                                 this.sentences.Add(sentence);
                             }
-                            if (sentence2.Steps.Count <= 0)
+                            if (oldSentence.Steps.Count <= 0)
                             {
-                                this.sentences.Remove(sentence2);
+                                this.sentences.Remove(oldSentence);
                             }
                             this.AdjustSentenceName();
                             this.AdjustIsEndStep();
@@ -2981,76 +2981,76 @@ namespace Quaneno.NorriTec.Gui
             if (columnIndex == rowIndex2)
             {
                 string sectionName = row[this.sectionColumn].ToString();
-                foreach (ISentence sentence3 in this.sentences)
+                foreach (ISentence sentence in this.sentences)
                 {
-                    if (sentence3.Name == txtSentenceName)
+                    if (sentence.Name == txtSentenceName)
                     {
-                        if (stepIndex >= sentence3.Steps.Count)
+                        if (stepIndex >= sentence.Steps.Count)
                         {
                             break;
                         }
-                        sentence3.Steps[stepIndex].SectionName = sectionName;
-                        string str4 = row[this.extensionColumn].ToString();
-                        sentence3.Steps[stepIndex].Extension = this.ConvertStringToExtension(str4);
+                        sentence.Steps[stepIndex].SectionName = sectionName;
+                        string extensionText = row[this.extensionColumn].ToString();
+                        sentence.Steps[stepIndex].Extension = this.ConvertStringToExtension(extensionText);
                         foreach (ISection section in this.sections)
                         {
                             if (section.Name == sectionName)
                             {
-                                string str5 = row[this.lengthColumn].ToString();
+                                string lengthText = row[this.lengthColumn].ToString();
                                 double length = section.Length;
-                                if (str5 != length.ToString())
+                                if (lengthText != length.ToString())
                                 {
                                     row[this.lengthColumn] = section.Length.ToString();
                                 }
                                 if (section.IsMute)
                                 {
-                                    if (!sentence3.Steps[stepIndex].IsMute)
+                                    if (!sentence.Steps[stepIndex].IsMute)
                                     {
-                                        sentence3.Steps[stepIndex].IsMute = true;
+                                        sentence.Steps[stepIndex].IsMute = true;
                                     }
-                                    sentence3.Steps[stepIndex].MuteLength = section.Length;
+                                    sentence.Steps[stepIndex].MuteLength = section.Length;
                                     foreach (Pin pin in this.outputPins)
                                     {
                                         row[pin.Name] = outputPinDisableString;
                                     }
-                                    IStep step2 = sentence3.Steps[stepIndex];
-                                    string[] strArray = new string[step2.EnableOutputs.Keys.Count];
-                                    step2.EnableOutputs.Keys.CopyTo(strArray, 0);
-                                    foreach (string str6 in strArray)
+                                    IStep muteStep = sentence.Steps[stepIndex];
+                                    string[] mutedOutputNames = new string[muteStep.EnableOutputs.Keys.Count];
+                                    muteStep.EnableOutputs.Keys.CopyTo(mutedOutputNames, 0);
+                                    foreach (string mutedOutputName in mutedOutputNames)
                                     {
-                                        step2.EnableOutputs[str6] = false;
+                                        muteStep.EnableOutputs[mutedOutputName] = false;
                                     }
                                     break;
                                 }
-                                if (sentence3.Steps[stepIndex].IsMute)
+                                if (sentence.Steps[stepIndex].IsMute)
                                 {
-                                    sentence3.Steps[stepIndex].IsMute = false;
+                                    sentence.Steps[stepIndex].IsMute = false;
                                 }
-                                foreach (Pin pin2 in this.outputPins)
+                                foreach (Pin pin in this.outputPins)
                                 {
-                                    row[pin2.Name] = outputPinEnableString;
+                                    row[pin.Name] = outputPinEnableString;
                                 }
-                                IStep step3 = sentence3.Steps[stepIndex];
-                                string[] strArray2 = new string[step3.EnableOutputs.Keys.Count];
-                                step3.EnableOutputs.Keys.CopyTo(strArray2, 0);
-                                foreach (string str7 in strArray2)
+                                IStep step = sentence.Steps[stepIndex];
+                                string[] outputNames = new string[step.EnableOutputs.Keys.Count];
+                                step.EnableOutputs.Keys.CopyTo(outputNames, 0);
+                                foreach (string outputName in outputNames)
                                 {
-                                    bool flag2 = false;
-                                    foreach (Pin pin3 in this.outputPins)
+                                    bool isCurrentPin = false;
+                                    foreach (Pin outputPin in this.outputPins)
                                     {
-                                        if (pin3.Name == str7)
+                                        if (outputPin.Name == outputName)
                                         {
-                                            flag2 = true;
+                                            isCurrentPin = true;
                                             break;
                                         }
                                     }
-                                    if (flag2)
+                                    if (isCurrentPin)
                                     {
-                                        step3.EnableOutputs[str7] = true;
+                                        step.EnableOutputs[outputName] = true;
                                     }
                                     else
                                     {
-                                        step3.EnableOutputs[str7] = false;
+                                        step.EnableOutputs[outputName] = false;
                                     }
                                 }
                                 break;
@@ -3067,17 +3067,17 @@ namespace Quaneno.NorriTec.Gui
             rowIndex2 = this.sentencesDataTable.Columns.IndexOf(this.extensionColumn);
             if (columnIndex == rowIndex2)
             {
-                string str8 = row[this.extensionColumn].ToString();
-                Extensions extension = this.ConvertStringToExtension(str8);
-                foreach (ISentence sentence4 in this.sentences)
+                string extensionText = row[this.extensionColumn].ToString();
+                Extensions extension = this.ConvertStringToExtension(extensionText);
+                foreach (ISentence sentence in this.sentences)
                 {
-                    if (sentence4.Name == txtSentenceName)
+                    if (sentence.Name == txtSentenceName)
                     {
-                        if (stepIndex >= sentence4.Steps.Count)
+                        if (stepIndex >= sentence.Steps.Count)
                         {
                             break;
                         }
-                        sentence4.Steps[stepIndex].Extension = extension;
+                        sentence.Steps[stepIndex].Extension = extension;
                         if (this.ContentChanged != null)
                         {
                             this.ContentChanged(this, null);
@@ -3086,22 +3086,22 @@ namespace Quaneno.NorriTec.Gui
                     }
                 }
             }
-            foreach (Pin pin4 in this.outputPins)
+            foreach (Pin pin in this.outputPins)
             {
-                int num19 = this.sentencesDataTable.Columns.IndexOf(pin4.Name);
-                if ((num19 != -1) && (columnIndex == num19))
+                int pinColumnIndex = this.sentencesDataTable.Columns.IndexOf(pin.Name);
+                if ((pinColumnIndex != -1) && (columnIndex == pinColumnIndex))
                 {
-                    string str9 = row[pin4.Name].ToString();
-                    bool enable = this.ConvertOutputPinEnable(str9);
-                    foreach (ISentence sentence5 in this.sentences)
+                    string enableText = row[pin.Name].ToString();
+                    bool enable = this.ConvertOutputPinEnable(enableText);
+                    foreach (ISentence sentence in this.sentences)
                     {
-                        if (sentence5.Name == txtSentenceName)
+                        if (sentence.Name == txtSentenceName)
                         {
-                            if (stepIndex >= sentence5.Steps.Count)
+                            if (stepIndex >= sentence.Steps.Count)
                             {
                                 break;
                             }
-                            sentence5.Steps[stepIndex].EnableOutputs[pin4.Name] = enable;
+                            sentence.Steps[stepIndex].EnableOutputs[pin.Name] = enable;
                             if (this.ContentChanged != null)
                             {
                                 this.ContentChanged(this, null);
