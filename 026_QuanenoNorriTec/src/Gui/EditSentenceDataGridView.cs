@@ -3351,16 +3351,16 @@ namespace Quaneno.NorriTec.Gui
         /// <returns>目前編輯項目的所有步驟數量。</returns>
         public int GetTotalStepCount()
         {
-            int num = 0;
+            int stepCount = 0;
             // Returns 0 before anything is loaded.
             if (this.sentences != null)
             {
                 foreach (ISentence sentence in this.sentences)
                 {
-                    num += sentence.Steps.Count;
+                    stepCount += sentence.Steps.Count;
                 }
             }
-            return num;
+            return stepCount;
         }
         /// <summary>
         /// 加入一個步驟。
