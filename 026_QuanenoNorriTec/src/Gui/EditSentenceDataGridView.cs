@@ -93,10 +93,10 @@ namespace Quaneno.NorriTec.Gui
             for (int i = 0; i < this.sentences.Count; i++)
             {
                 ISentence sentenceTable = this.sentences[i];
-                string str = (i + 1).ToString();
-                if (sentenceTable.Name != str)
+                string expectedName = (i + 1).ToString();
+                if (sentenceTable.Name != expectedName)
                 {
-                    sentenceTable.Name = str;
+                    sentenceTable.Name = expectedName;
                 }
             }
         }
