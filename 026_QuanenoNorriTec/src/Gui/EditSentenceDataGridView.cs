@@ -139,13 +139,13 @@ namespace Quaneno.NorriTec.Gui
                 for (int i = startIndex; i < this.sentencesDataTable.Rows.Count; i++)
                 {
                     DataRow row = this.sentencesDataTable.Rows[i];
-                    string str = (Convert.ToInt32(row[this.sentenceNameColumn]) + offset).ToString();
+                    string shiftedName = (Convert.ToInt32(row[this.sentenceNameColumn]) + offset).ToString();
                     // Each row is rebuilt from a copy of its values and put back at the same index
                     // instead of being edited in place. The row order stays the same.
                     DataRow newRow = this.sentencesDataTable.NewRow();
-                    object[] objArray = (object[])row.ItemArray.Clone();
-                    objArray[sentenceIndex] = str;
-                    newRow.ItemArray = objArray;
+                    object[] values = (object[])row.ItemArray.Clone();
+                    values[sentenceIndex] = shiftedName;
+                    newRow.ItemArray = values;
                     this.sentencesDataTable.Rows.RemoveAt(i);
                     this.sentencesDataTable.Rows.InsertAt(newRow, i);
                 }
