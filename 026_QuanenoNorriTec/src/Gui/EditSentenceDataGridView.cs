@@ -295,13 +295,13 @@ namespace Quaneno.NorriTec.Gui
         {
             // A section name that is not found, or is not mute, returns false with length 0. Only
             // the first section with a matching name is checked.
-            bool flag = false;
+            bool isMute = false;
             length = 0.0;
             foreach (ISection section in this.sections)
             {
                 if (section.Name == sectionName)
                 {
-                    flag = section.IsMute;
+                    isMute = section.IsMute;
                     if (section.IsMute)
                     {
                         length = section.Length;
@@ -310,7 +310,7 @@ namespace Quaneno.NorriTec.Gui
                     break;
                 }
             }
-            return flag;
+            return isMute;
         }
         /// <summary>
         /// 判斷是否為輸出啟用字串。
