@@ -319,12 +319,12 @@ namespace Quaneno.NorriTec.Gui
         /// <returns>輸出啟用字串判斷結果。</returns>
         private bool IsOutputEnableString(string str)
         {
-            bool flag = false;
+            bool isOutputString = false;
             if ((str == outputPinDisableString) || (str == outputPinEnableString))
             {
-                flag = true;
+                isOutputString = true;
             }
-            return flag;
+            return isOutputString;
         }
         /// <summary>
         /// 判斷信號延展字串長度是否符合規定。
