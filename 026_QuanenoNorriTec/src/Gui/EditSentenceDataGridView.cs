@@ -333,16 +333,16 @@ namespace Quaneno.NorriTec.Gui
         /// <returns>信號延展判斷結果。</returns>
         private bool IsExtensionString(string str)
         {
-            bool flag = false;
-            foreach (string str2 in this.extensionStringList)
+            bool found = false;
+            foreach (string extensionString in this.extensionStringList)
             {
-                if (str2 == str)
+                if (extensionString == str)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
         /// <summary>
         /// 判斷是否為區段名稱。
