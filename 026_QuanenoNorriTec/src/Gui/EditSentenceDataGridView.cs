@@ -351,16 +351,16 @@ namespace Quaneno.NorriTec.Gui
         /// <returns>區段名稱判斷結果。</returns>
         private bool IsSectionName(string name)
         {
-            bool flag = false;
+            bool found = false;
             foreach (ISection section in this.sections)
             {
                 if (section.Name == name)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
         /// <summary>
         /// 使用資料集來初始化編輯項目的DataGridView。
