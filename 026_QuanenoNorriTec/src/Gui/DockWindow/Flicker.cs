@@ -189,11 +189,11 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                         // 20-pixel caption.
                         for (int i = 0; i < ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages.Count; i++)
                         {
-                            int num3 = ((DockControl) ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages[i].Controls[0]).content.ID;
-                            DockContainer.DockContents[num3].Displayed = true;
+                            int tabContentId = ((DockControl) ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages[i].Controls[0]).content.ID;
+                            DockContainer.DockContents[tabContentId].Displayed = true;
                             ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).SelectedIndex = i;
-                            DockContainer.DockContents[num3].DockControl.Visible = true;
-                            DockContainer.DockContents[num3].DockControl.Controls[0].Height = DockContainer.DockContents[num3].DockControl.Height - 20;
+                            DockContainer.DockContents[tabContentId].DockControl.Visible = true;
+                            DockContainer.DockContents[tabContentId].DockControl.Controls[0].Height = DockContainer.DockContents[tabContentId].DockControl.Height - 20;
                         }
                         // Then reselects the tab of the pinned panel, so it ends up in front.
                         for (int j = 0; j < ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages.Count; j++)
@@ -213,11 +213,11 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     DockContainer.mainControl.Controls["Splitter" + DockContainer.DockContents[content.ID].DockControl.Parent.Parent.Name].Visible = true;
                     for (int k = 0; k < ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages.Count; k++)
                     {
-                        int num7 = ((DockControl) ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages[k].Controls[0]).content.ID;
-                        DockContainer.DockContents[num7].Displayed = true;
+                        int tabContentId = ((DockControl) ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages[k].Controls[0]).content.ID;
+                        DockContainer.DockContents[tabContentId].Displayed = true;
                         ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).SelectedIndex = k;
-                        DockContainer.DockContents[num7].DockControl.Visible = true;
-                        DockContainer.DockContents[num7].DockControl.Controls[0].Height = DockContainer.DockContents[num7].DockControl.Height - 20;
+                        DockContainer.DockContents[tabContentId].DockControl.Visible = true;
+                        DockContainer.DockContents[tabContentId].DockControl.Controls[0].Height = DockContainer.DockContents[tabContentId].DockControl.Height - 20;
                     }
                     for (int m = 0; m < ((DockTabControl) DockContainer.DockContents[content.ID].DockControl.Parent.Parent).TabPages.Count; m++)
                     {
