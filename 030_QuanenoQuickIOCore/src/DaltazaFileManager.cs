@@ -194,38 +194,38 @@ namespace Quaneno.Quick_IO.Core
                         {
                             foreach (var group in syncGroups)
                             {
-                                bool flag2 = true;
+                                bool usable = true;
                                 // A group is only numbered if no two of its existing members
                                 // already share the same colour.
-                                for (var i = 0; i < group.Length - 1 && flag2; i++)
+                                for (var i = 0; i < group.Length - 1 && usable; i++)
                                 {
                                     if (file.Syncs.ContainsKey(group[i]))
-                                        for (var j = i + 1; j < group.Length && flag2; j++)
+                                        for (var j = i + 1; j < group.Length && usable; j++)
                                         {
                                             if (file.Syncs.ContainsKey(group[j]))
                                                 if (file.Syncs[group[i]].Color.ToArgb() == file.Syncs[group[j]].Color.ToArgb())
                                                 {
-                                                    flag2 = false;
+                                                    usable = false;
                                                     break;
                                                 }
                                         }
                                 }
-                                if (flag2)
+                                if (usable)
                                 {
                                     // Group labels 1 to 11 are tried in order, and the first one
                                     // not used by any signal outside this group is taken. If all
                                     // are used, the group keeps its current labels.
                                     for (int i = 1; i <= 11; i++)
                                     {
-                                        flag2 = true;
+                                        usable = true;
                                         foreach (var sync in file.Syncs.Where(item => item.Value.Group != "-" && !group.ToList().Contains((byte)item.Key)))
                                             if (int.TryParse(sync.Value.Group, out int value))
                                                 if (value == i)
                                                 {
-                                                    flag2 = false;
+                                                    usable = false;
                                                     break;
                                                 }
-                                        if (flag2)
+                                        if (usable)
                                         {
                                             foreach (var index in group.Where(item => file.Syncs.ContainsKey(item)))
                                                 file.Syncs[index].Group = $"{i}";
