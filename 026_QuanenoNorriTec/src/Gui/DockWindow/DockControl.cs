@@ -998,7 +998,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     DockContainer.leftSensor.Visible = false;
                     DockContainer.rightSensor.Visible = false;
                 }
-                bool b2 = false;
+                bool targetFound = false;
                 for (int i = 0; i < DockContainer.DockContents.Count; i++)
                 {
                     // The first other panel under the cursor that is not itself floating gets the
@@ -1022,7 +1022,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                             }
                         }
                         
-                        b2 = true;
+                        targetFound = true;
                           DockContainer.localTopSensor.Visible = true;
                           DockContainer.localBottomSensor.Visible = true;
                           DockContainer.localLeftSensor.Visible = true;
@@ -1043,7 +1043,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                           break;
                     }                   
                 }
-                if (b2 == false)
+                if (targetFound == false)
                 {
                     DockContainer.localTopSensor.Visible = false;
                     DockContainer.localBottomSensor.Visible = false;
