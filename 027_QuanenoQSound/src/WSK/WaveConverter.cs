@@ -103,12 +103,12 @@ namespace Quaneno.QSound.WSK
             var retV = new byte[4];
             // Little-endian by division, e.g. 70000 gives {0x70, 0x11, 0x01, 0x00}. A negative
             // input leaves negative remainders and Convert.ToByte throws.
-            var i = Integer % 65536;
-            var i1 = Integer / 65536;
-            retV[0] = Convert.ToByte(i % 256);
-            retV[1] = Convert.ToByte(i / 256);
-            retV[2] = Convert.ToByte(i1 % 256);
-            retV[3] = Convert.ToByte(i1 / 256);
+            var lowWord = Integer % 65536;
+            var highWord = Integer / 65536;
+            retV[0] = Convert.ToByte(lowWord % 256);
+            retV[1] = Convert.ToByte(lowWord / 256);
+            retV[2] = Convert.ToByte(highWord % 256);
+            retV[3] = Convert.ToByte(highWord / 256);
             return retV;
         }
 
