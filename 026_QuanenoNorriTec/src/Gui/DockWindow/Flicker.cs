@@ -287,7 +287,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             {
                 e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(0xcc, 0xc7, 0xba)), 0, 0, base.Width, 20);
             }
-            e.Graphics.DrawString(content.Text, this.Font, new SolidBrush(Color.White), (float) 2f, (float) 4f);
+            e.Graphics.DrawString(content.Text, this.Font, new SolidBrush(Color.White), 2f, 4f);
             DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.down.png", this.downRectangle);
             DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.unlocked.png", this.lockRectangle);
             DockControl.DrawResourceImage(e.Graphics, "Quaneno.QPlayer.Resources.TestPhoto.close.png", this.closeRectangle);
