@@ -993,8 +993,7 @@ namespace Quaneno.NorriTec.Gui
                     // Rebinding makes the grid redraw the rows that were renumbered directly in
                     // the table.
                     this.bindingSrc.ResetBindings(true);
-                    int oldSentenceNum = sentenceNum + 1;
-                    string oldSentenceName = oldSentenceNum.ToString();
+                    string oldSentenceName = (sentenceNum + 1).ToString();
                     // Applies the same merge to the model. One step is taken from sentence
                     // sentenceNum+1 and appended to the sentence before it, and the source
                     // sentence is removed if it is now empty.
@@ -1049,8 +1048,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                     this.AdjustStepSentenceOrder(e.RowIndex);
                     this.bindingSrc.ResetBindings(true);
-                    int oldSentenceNum = sentenceNum - 1;
-                    string oldSentenceName = oldSentenceNum.ToString();
+                    string oldSentenceName = (sentenceNum - 1).ToString();
                     foreach (ISentence oldSentence in this.sentences)
                     {
                         if (oldSentence.Name == oldSentenceName)
@@ -1076,8 +1074,7 @@ namespace Quaneno.NorriTec.Gui
                                 // oldSentenceIndex is zero-based, so the new last sentence is named oldSentenceIndex +
                                 // 2. For example, splitting the second sentence gives "3".
                                 // AdjustSentenceName renames it afterward anyway.
-                                int newSentenceNum = oldSentenceIndex + 1 + 1;
-                                DefaultSentence sentence = new DefaultSentence(newSentenceNum.ToString());
+                                DefaultSentence sentence = new DefaultSentence((oldSentenceIndex + 1 + 1).ToString());
                                 sentence.Steps.AddRange(movedSteps);
                                 this.sentences.Add(sentence);
                             }
@@ -1127,8 +1124,7 @@ namespace Quaneno.NorriTec.Gui
                             if (section.Name == sectionName)
                             {
                                 string lengthText = row[this.lengthColumn].ToString();
-                                double length = section.Length;
-                                if (lengthText != length.ToString())
+                                if (lengthText != section.Length.ToString())
                                 {
                                     row[this.lengthColumn] = section.Length.ToString();
                                 }
@@ -2157,8 +2153,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                 }
                 this.sentencesDataTable.Rows.Add(newRow);
-                int modelSentenceNum = this.sentences.Count + 1;
-                DefaultSentence newSentence = new DefaultSentence(modelSentenceNum.ToString());
+                DefaultSentence newSentence = new DefaultSentence((this.sentences.Count + 1).ToString());
                 DefaultStep step = new DefaultStep();
                 if (this.sectionNameList.Count > 0)
                 {
@@ -2628,8 +2623,7 @@ namespace Quaneno.NorriTec.Gui
                         for (int i = 0; i < sentences.Count; i++)
                         {
                             ISentence sentence = sentences[i];
-                            int sentenceNumber = i + 1;
-                            string expectedName = sentenceNumber.ToString();
+                            string expectedName = (i + 1).ToString();
                             if (sentence.Name != expectedName)
                             {
                                 sentence.Name = expectedName;
@@ -2879,8 +2873,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                     this.AdjustStepSentenceOrder(rowIndex);
                     this.bindingSrc.ResetBindings(true);
-                    int oldSentenceNum = sentenceNum + 1;
-                    string oldSentenceName = oldSentenceNum.ToString();
+                    string oldSentenceName = (sentenceNum + 1).ToString();
                     foreach (ISentence sentence in this.sentences)
                     {
                         if (sentence.Name == oldSentenceName)
@@ -2929,8 +2922,7 @@ namespace Quaneno.NorriTec.Gui
                     }
                     this.AdjustStepSentenceOrder(rowIndex);
                     this.bindingSrc.ResetBindings(true);
-                    int oldSentenceNum = sentenceNum - 1;
-                    string oldSentenceName = oldSentenceNum.ToString();
+                    string oldSentenceName = (sentenceNum - 1).ToString();
                     foreach (ISentence oldSentence in this.sentences)
                     {
                         if (oldSentence.Name == oldSentenceName)
@@ -2949,8 +2941,7 @@ namespace Quaneno.NorriTec.Gui
                             }
                             else
                             {
-                                int newSentenceNum = oldSentenceIndex + 1 + 1;
-                                DefaultSentence sentence = new DefaultSentence(newSentenceNum.ToString());
+                                DefaultSentence sentence = new DefaultSentence((oldSentenceIndex + 1 + 1).ToString());
                                 sentence.Steps.AddRange(movedSteps);
                                 this.sentences.Add(sentence);
                             }
@@ -2997,8 +2988,7 @@ namespace Quaneno.NorriTec.Gui
                             if (section.Name == sectionName)
                             {
                                 string lengthText = row[this.lengthColumn].ToString();
-                                double length = section.Length;
-                                if (lengthText != length.ToString())
+                                if (lengthText != section.Length.ToString())
                                 {
                                     row[this.lengthColumn] = section.Length.ToString();
                                 }
