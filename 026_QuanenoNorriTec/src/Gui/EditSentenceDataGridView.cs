@@ -241,7 +241,6 @@ namespace Quaneno.NorriTec.Gui
         {
             // Any text other than "x2", "x4" or "x8" becomes Extension1, including empty text and
             // "x1".
-            Extensions extension1 = Extensions.Extension1;
             if (str == "x2")
             {
                 return Extensions.Extension2;
@@ -254,7 +253,7 @@ namespace Quaneno.NorriTec.Gui
             {
                 return Extensions.Extension8;
             }
-            return extension1;
+            return Extensions.Extension1;
         }
         /// <summary>
         /// 將輸出啟用字串轉換為布林值。
@@ -265,12 +264,11 @@ namespace Quaneno.NorriTec.Gui
         {
             // Only the disable mark "-" means off. Any other text, including empty text, counts as
             // enabled.
-            bool enabled = true;
             if (str == "-")
             {
                 return false;
             }
-            return enabled;
+            return true;
         }
         /// <summary>
         /// 將輸出啟用布林值轉換為字串。
