@@ -27,14 +27,14 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             // Blocks the UI thread for 400 ms on every mouse move, which serves as a crude hover
             // delay.
             Thread.Sleep(400);
-            bool flag = false;
+            bool overTag = false;
             for (int i = 0; i < DockContainer.DockContents.Count; i++)
             {
                 // The mouse position is converted to this strip's coordinates, the same space the
                 // tag rectangles are stored in.
                 if (DockContainer.DockContents[i].TagRectangle.Contains(base.PointToClient(Control.MousePosition)) && (DockContainer.DockContents[i].InitialDock == base.Dock))
                 {
-                    flag = true;
+                    overTag = true;
                     // Hovering the tab that is already previewed does nothing, so the preview is
                     // not rebuilt.
                     if (Flicker.content.ID == DockContainer.DockContents[i].ID)
@@ -43,7 +43,7 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     }
                 }
             }
-            if (flag)
+            if (overTag)
             {
                 for (int j = 0; j < DockContainer.DockContents.Count; j++)
                 {
@@ -84,12 +84,12 @@ namespace Quaneno.NorriTec.Gui.DockWindow
             // Tabs are defaultLenght wide with a 2-pixel gap. For example, with a length of 100,
             // the third tab starts at x 204. Only panels that are available and not displayed get
             // tabs.
-            int num = 0;
+            int tagCount = 0;
             for (int i = 0; i < DockContainer.DockContents.Count; i++)
             {
                 if (((DockContainer.DockContents[i].InitialDock == dock) && !DockContainer.DockContents[i].Displayed) && DockContainer.DockContents[i].Availability)
                 {
-                    Rectangle rectangle = new Rectangle((num * DockContainer.defaultLenght) + (num * 2), 2, DockContainer.defaultLenght, DockContainer.defaultWidth - 4);
+                    Rectangle rectangle = new Rectangle((tagCount * DockContainer.defaultLenght) + (tagCount * 2), 2, DockContainer.defaultLenght, DockContainer.defaultWidth - 4);
                     // The rectangle painted here is the one hit-tested by OnMouseMove, so the
                     // hover test depends on a prior paint.
                     DockContainer.DockContents[i].TagRectangle = rectangle;
@@ -103,12 +103,12 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     {
                         e.Graphics.DrawString(DockContainer.DockContents[i].Text, this.Font, new SolidBrush(Color.FromArgb(0x71, 0x6f, 100)), (float) (rectangle.X + 2), (float) ((DockContainer.defaultWidth / 2) - 7));
                     }
-                    num++;
+                    tagCount++;
                 }
             }
             // An empty strip shrinks to 1 pixel but stays, so it can still be refreshed and grow
             // back.
-            if (num == 0)
+            if (tagCount == 0)
             {
                 base.Height = 1;
             }
@@ -120,13 +120,13 @@ namespace Quaneno.NorriTec.Gui.DockWindow
 
         public void TagVertical(PaintEventArgs e, DockStyle dock)
         {
-            int num = 0;
+            int tagCount = 0;
             for (int i = 0; i < DockContainer.DockContents.Count; i++)
             {
                 if (((DockContainer.DockContents[i].InitialDock == dock) && !DockContainer.DockContents[i].Displayed) && DockContainer.DockContents[i].Availability)
                 {
                     // Vertical tabs are offset by the top strip's height so they line up below it.
-                    Rectangle rectangle = new Rectangle(2, ((num * DockContainer.defaultLenght) + (num * 2)) + DockContainer.tagTop.Height, DockContainer.defaultWidth - 4, DockContainer.defaultLenght);
+                    Rectangle rectangle = new Rectangle(2, ((tagCount * DockContainer.defaultLenght) + (tagCount * 2)) + DockContainer.tagTop.Height, DockContainer.defaultWidth - 4, DockContainer.defaultLenght);
                     DockContainer.DockContents[i].TagRectangle = rectangle;
                     e.Graphics.DrawRectangle(new Pen(Color.FromArgb(0xac, 0xa8, 0x99)), rectangle);
                     if (DockContainer.DockContents[i].Image != null)
@@ -138,10 +138,10 @@ namespace Quaneno.NorriTec.Gui.DockWindow
                     {
                         e.Graphics.DrawString(DockContainer.DockContents[i].Text, this.Font, new SolidBrush(Color.FromArgb(0x71, 0x6f, 100)), (float) ((DockContainer.defaultWidth / 2) - 7), (float) (rectangle.Y + 2), new StringFormat(StringFormatFlags.DirectionVertical));
                     }
-                    num++;
+                    tagCount++;
                 }
             }
-            if (num == 0)
+            if (tagCount == 0)
             {
                 base.Width = 1;
             }
