@@ -1005,8 +1005,7 @@ namespace Quaneno.NorriTec.Gui.SentencesTable
                 undoInt = 0;
                 if (editSentenceDataGridView.RowCount > 0)
                 {
-                    int num = Convert.ToInt32(editSentenceDataGridView.Rows[editSentenceDataGridView.RowCount - 1].Cells[1].Value.ToString());
-                    undoInt = num;
+                    undoInt = Convert.ToInt32(editSentenceDataGridView.Rows[editSentenceDataGridView.RowCount - 1].Cells[1].Value.ToString());
                 }
             }
             return undoInt;
@@ -2939,8 +2938,7 @@ namespace Quaneno.NorriTec.Gui.SentencesTable
             emptyStepCount = StepsLimit - totalStepCount;
             if (editSentenceDataGridView.Rows.Count > 0)
             {
-                int num = Convert.ToInt32(editSentenceDataGridView.Rows[editSentenceDataGridView.Rows.Count - 1].Cells[1].Value.ToString());
-                sentenceCountNumber = num;
+                sentenceCountNumber = Convert.ToInt32(editSentenceDataGridView.Rows[editSentenceDataGridView.Rows.Count - 1].Cells[1].Value.ToString());
             }
             else
             {
