@@ -3546,10 +3546,10 @@ namespace Quaneno.NorriTec.Gui.SentencesTable
                             foreach (int i in columnList)
                             {
                                 DataGridViewComboBoxCell outputValue_dataGridComboBoxCell = dataGridView.Rows[currentRowIndex].Cells[i] as DataGridViewComboBoxCell;
-                                string flag = string.Empty;
+                                string previousValue = string.Empty;
                                 if (outputValue_dataGridComboBoxCell.Value != null)
                                 {
-                                    flag = outputValue_dataGridComboBoxCell.Value.ToString();
+                                    previousValue = outputValue_dataGridComboBoxCell.Value.ToString();
                                 }
                                 outputValue_dataGridComboBoxCell.Value = null;
                                 outputValue_dataGridComboBoxCell.Items.Clear();
@@ -3557,7 +3557,7 @@ namespace Quaneno.NorriTec.Gui.SentencesTable
                                 outputValue_dataGridComboBoxCell.Items.Add("-");
                                 if (outputValue_dataGridComboBoxCell.Value != null)
                                 {
-                                    outputValue_dataGridComboBoxCell.Value = flag;
+                                    outputValue_dataGridComboBoxCell.Value = previousValue;
                                 }
                                 else
                                 {
