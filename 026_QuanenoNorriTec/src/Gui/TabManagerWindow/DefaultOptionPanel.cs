@@ -263,14 +263,14 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
             // The DataSource is reassigned only when the entries differ. Reassigning resets the
             // selection and fires SelectedIndexChanged, which would raise ContentChanged and
             // disturb the bound value even when nothing really changed.
-            var flag = false;
-            if (this.outputCurrentComboBox.DataSource == null) flag = true;
-            if (!flag)
+            var changed = false;
+            if (this.outputCurrentComboBox.DataSource == null) changed = true;
+            if (!changed)
             {
                 // The cast assumes the DataSource was only ever set by this method. Any other list
                 // type assigned from outside would throw here.
                 var datasource = (BindingList<string>)this.outputCurrentComboBox.DataSource;
-                if (datasource.Count != data.Count) flag = true;
+                if (datasource.Count != data.Count) changed = true;
                 else 
                 {
                     for (var i = 0; i < datasource.Count; i++)
@@ -279,13 +279,13 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                         // labels count as unchanged even when they come from a new list.
                         if (datasource[i] != data[i])
                         {
-                            flag = true;
+                            changed = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag)
+            if (changed)
             {
                 this.outputCurrentComboBox.DataSource = data;
             }
