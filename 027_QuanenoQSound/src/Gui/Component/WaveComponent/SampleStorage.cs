@@ -214,21 +214,21 @@ namespace Quaneno.QSound.Gui.Component.WaveComponent
         /// <returns></returns>
         public int PixelToSample(int pixel,double scale)
         {
-            int num = (int)((double)pixel * scale);
+            int sampleIndex = (int)((double)pixel * scale);
             if (this.Remain > 0)
             {
                 if (pixel < this.Remain)
                 {
-                    num += pixel;
+                    sampleIndex += pixel;
                 }
                 else
                 {
-                    num += this.Remain;
+                    sampleIndex += this.Remain;
                 }
             }
-            if (num < this.Samples.Count)
+            if (sampleIndex < this.Samples.Count)
             {
-                return num;
+                return sampleIndex;
             }
             return this.Samples.Count - 1;
         }
