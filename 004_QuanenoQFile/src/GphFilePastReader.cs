@@ -41,13 +41,13 @@ namespace Quaneno.QFile
 
             // The whole file is copied into memory before parsing; lengths over int range are not
             // handled.
-            var stream2 = new MemoryStream();
-            long num = inStream.Length;
-            var array = new byte[num];
-            inStream.Read(array, 0, (int)num);
-            stream2.Write(array, 0, (int)num);
-            stream2.Position = 0L;
-            _binaryReader = new BinaryReader(stream2);
+            var memoryStream = new MemoryStream();
+            long length = inStream.Length;
+            var buffer = new byte[length];
+            inStream.Read(buffer, 0, (int)length);
+            memoryStream.Write(buffer, 0, (int)length);
+            memoryStream.Position = 0L;
+            _binaryReader = new BinaryReader(memoryStream);
 
             // The length must be 1 plus a multiple of 4, and the count byte must match it;
             // otherwise the file is rejected.
@@ -63,26 +63,26 @@ namespace Quaneno.QFile
             };
 
             Nodes = new List<GphNode>();
-            byte b = _binaryReader.ReadByte();
-            if ((FileSize - 1L) / 4L != b)
+            byte nodeCount = _binaryReader.ReadByte();
+            if ((FileSize - 1L) / 4L != nodeCount)
             {
                 throw ErrorMessageException;
             }
 
-            for (int i = 0; i < b; i++)
+            for (int i = 0; i < nodeCount; i++)
             {
                 ushort x = _binaryReader.ReadUInt16();
-                ushort num2 = _binaryReader.ReadUInt16();
+                ushort y = _binaryReader.ReadUInt16();
                 // Converts y into a level from 0 to 100 on a 370-unit-high canvas, offset by 27.
                 // Example: y = 212 gives (370 - 212 + 27) / 370 * 100 = 50.
-                int num3 = (int)Math.Round((FileInfo.Height - num2 + 27.0d) / FileInfo.Height * 100.0d,
+                int level = (int)Math.Round((FileInfo.Height - y + 27.0d) / FileInfo.Height * 100.0d,
                     MidpointRounding.AwayFromZero);
-                if (num3 < 0) num3 = 0;
-                if (num3 > 100) num3 = 100;
+                if (level < 0) level = 0;
+                if (level > 100) level = 100;
                 Nodes.Add(new GphNode()
                 {
                     Sample = (long)Math.Round(x - 23.0d, MidpointRounding.AwayFromZero),
-                    Level = (byte)num3
+                    Level = (byte)level
                 });
             }
         }
