@@ -180,7 +180,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 // referenced file is missing, and true means the files exist. A script with
                 // neither an SPI flash section nor an SPI0 memory entry leaves it null and fails
                 // the check at 216.
-                bool? flag = null;
+                bool? spiFilesExist = null;
                 if (unit.TryGetSection(SpiFlashSectionName, out var spiSection))
                 {
                     if (spiSection.Statements.Count > 0)
@@ -192,17 +192,17 @@ namespace Mp3Like.Domain.Qcode.Project
                             var filename = Path.IsPathRooted(flashCodeExpressionStatement.ToString()) ? flashCodeExpressionStatement.ToString() : Path.Combine(Path.GetDirectoryName(filePath), flashCodeExpressionStatement.ToString());
                             if (!File.Exists(filename))
                             {
-                                flag = false;
+                                spiFilesExist = false;
                                 break;
                             }
                         }
 
-                        if (!flag.HasValue)
+                        if (!spiFilesExist.HasValue)
                         {
-                            flag = true;
+                            spiFilesExist = true;
                         }
 
-                        if (flag == false)
+                        if (spiFilesExist == false)
                         {
                             var msg = MessageDictionary.GetMessage(15);
                             errorMsg = string.Format(msg, "Spiprj");
@@ -213,7 +213,7 @@ namespace Mp3Like.Domain.Qcode.Project
 
                 // The Memory section is consulted only when the SPI flash section gave no answer,
                 // which happens when it is absent or empty.
-                if (!flag.HasValue && unit.TryGetSection(MemorySectionName, out var memorySection))
+                if (!spiFilesExist.HasValue && unit.TryGetSection(MemorySectionName, out var memorySection))
                 {
                     if (memorySection.Statements.Count > 0)
                     {
@@ -223,7 +223,7 @@ namespace Mp3Like.Domain.Qcode.Project
                         // as file paths. A Memory section without one fails the check.
                         if (!spiLabelCodeByteAssignStatements.Any(i => i.Name == spiLabelName))
                         {
-                            flag = false;
+                            spiFilesExist = false;
                         }
                         else
                         {
@@ -234,18 +234,18 @@ namespace Mp3Like.Domain.Qcode.Project
                                 var filename = Path.IsPathRooted(flashCodeByteAssignStatement.InitExpression.ToString()) ? flashCodeByteAssignStatement.InitExpression.ToString() : Path.Combine(Path.GetDirectoryName(filePath), flashCodeByteAssignStatement.InitExpression.ToString());
                                 if (!File.Exists(filename))
                                 {
-                                    flag = false;
+                                    spiFilesExist = false;
                                     break;
                                 }
                             }
                         }
 
-                        if (!flag.HasValue)
+                        if (!spiFilesExist.HasValue)
                         {
-                            flag = true;
+                            spiFilesExist = true;
                         }
 
-                        if (flag == false)
+                        if (spiFilesExist == false)
                         {
                             var msg = MessageDictionary.GetMessage(15);
                             errorMsg = string.Format(msg, "Spiprj");
@@ -256,7 +256,7 @@ namespace Mp3Like.Domain.Qcode.Project
 
                 // At least one flash source is required, so the voice data always comes from
                 // either the SPI flash section or the SPI0 memory entry.
-                if (flag != true)
+                if (spiFilesExist != true)
                 {
                     var msg = MessageDictionary.GetMessage(15);
                     errorMsg = string.Format(msg, "Spiprj");
@@ -272,20 +272,20 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (melodyDatabaseSection != null && melodyDatabaseSection.Statements.Count > 0)
                 {
                     var melodyCodes = melodyDatabaseSection.Statements.OfType<CodeExpressionStatement>();
-                    var flag1 = true;
+                    var allMelodyFilesExist = true;
                     foreach (var flashCodeExpressionStatement in melodyCodes)
                     {
                         var filename = Path.IsPathRooted(flashCodeExpressionStatement.ToString()) ? flashCodeExpressionStatement.ToString() : Path.Combine(Path.GetDirectoryName(filePath), flashCodeExpressionStatement.ToString());
                         if (!File.Exists(filename))
                         {
-                            flag1 = false;
+                            allMelodyFilesExist = false;
                             break;
                         }
                     }
 
                     // An empty or absent melody section passes, because only files that are named
                     // must exist.
-                    if (!flag1)
+                    if (!allMelodyFilesExist)
                     {
                         var msg = MessageDictionary.GetMessage(15);
                         errorMsg = string.Format(msg, "Melody");
@@ -302,7 +302,7 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (voiceFileSection != null && voiceFileSection.Statements.Count > 0)
                 {
                     var voiceFileCodeExpressionStatements = voiceFileSection.Statements.OfType<CodeExpressionStatement>();
-                    var flag1 = true;
+                    var allVoiceFilesExist = true;
                     // The voice check reports the file name of the first missing file, while the
                     // other checks report a section label.
                     var notExitsfileName = string.Empty;
@@ -311,13 +311,13 @@ namespace Mp3Like.Domain.Qcode.Project
                         var filename = Path.IsPathRooted(flashCodeExpressionStatement.ToString()) ? flashCodeExpressionStatement.ToString() : Path.Combine(Path.GetDirectoryName(filePath), flashCodeExpressionStatement.ToString());
                         if (!File.Exists(filename))
                         {
-                            flag1 = false;
+                            allVoiceFilesExist = false;
                             notExitsfileName = Path.GetFileName(filename);
                             break;
                         }
                     }
 
-                    if (!flag1)
+                    if (!allVoiceFilesExist)
                     {
                         var msg = MessageDictionary.GetMessage(15);
                         errorMsg = string.Format(msg, notExitsfileName);
