@@ -489,10 +489,10 @@ namespace Mp3Like.Domain.Qcode.Project
                 CodeSection section;
                 // A script with no melody section, or an empty one, passes without any file
                 // checks.
-                if (!((result.CompileUnit is QCodeCodeCompilationUnit unit1) && unit1.TryGetSection(melodyDatabaseSectionName, out section) && section.Statements.Count != 0)) return true;
+                if (!((result.CompileUnit is QCodeCodeCompilationUnit unit) && unit.TryGetSection(melodyDatabaseSectionName, out section) && section.Statements.Count != 0)) return true;
 
                 var paths = section.Statements.OfType<CodeExpressionStatement>();
-                var flag = true;
+                var allMelodyFilesExist = true;
                 foreach (var statement in paths)
                 {
                     // Relative melody paths are resolved against the directory of the script being
@@ -500,12 +500,12 @@ namespace Mp3Like.Domain.Qcode.Project
                     var fullPath = Path.IsPathRooted(statement.ToString()) ? statement.ToString() : Path.Combine(Path.GetDirectoryName(filePath), statement.ToString());
                     if (!File.Exists(fullPath))
                     {
-                        flag = false;
+                        allMelodyFilesExist = false;
                         break;
                     }
                 }
 
-                if (!flag)
+                if (!allMelodyFilesExist)
                 {
                     //匯入失敗 請確認檔案路徑存在
                     var fileTypeMsg = MessageDictionary.GetMessage(15);
