@@ -235,12 +235,12 @@ namespace Mp3Like.Domain.Qcode.Project
                 if (checkResult == null && unit.TryGetSection(MemorySectionName, out memSection) && memSection != null && memSection.Statements.Count > 0)
                 {
                     string spiLabelName = Spi0FileName;
-                    var q1 = memSection.Statements.OfType<CodeVariableAssignStatement>();
-                    bool any1 = q1.Any(i => i.Name == spiLabelName);
+                    var memoryAssignments = memSection.Statements.OfType<CodeVariableAssignStatement>();
+                    bool hasSpiLabel = memoryAssignments.Any(i => i.Name == spiLabelName);
                     // At least one assignment to Spi0FileName must exist. Every such assignment
                     // must name an existing file, and other Memory entries are ignored.
-                    if (!any1) { checkResult = false; }
-                    foreach (var item in q1)
+                    if (!hasSpiLabel) { checkResult = false; }
+                    foreach (var item in memoryAssignments)
                     {
                         if (item.Name != spiLabelName)
                         {
