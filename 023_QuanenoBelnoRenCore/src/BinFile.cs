@@ -609,8 +609,8 @@ namespace Quaneno.BelnoRen.Core
                             }
                         case OscTypes.HF_XTAL:
                             {
-                                var flag = mask.Pins.Any(item => item.Supports(MicronPinFunction.XI));
-                                if (flag && OptionFactory.NOT_EHXT_BODY.All(item => item != mask.Id))
+                                var hasXiPin = mask.Pins.Any(item => item.Supports(MicronPinFunction.XI));
+                                if (hasXiPin && OptionFactory.NOT_EHXT_BODY.All(item => item != mask.Id))
                                 {
                                     mask.HighOsc = OscMode.XTAL;
                                 }
