@@ -38,8 +38,8 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // Key tells whether a matching MOVIA was found, and Value carries its operand.
                     // That lets the constant be folded into an immediate instead of being copied
                     // bit by bit at run time.
-                    var i = Search_MOVIA(instruction, IrType.MOVAR);
-                    if (i.Key)
+                    var moviaSearch = Search_MOVIA(instruction, IrType.MOVAR);
+                    if (moviaSearch.Key)
                     {
                         // Maps slot index to the register chosen for it. A null value means no
                         // scratch register was free, and the final All() check reports that as
@@ -53,15 +53,15 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1,instruction ,registers), null, null, false, false);
                         // Two 2-bit fields are ORed into one. For 0x61 the result is 0x01 | 0x03 =
                         // 0x03.
-                        var address = (i.Value & 0x03) | ((i.Value >> 5) & 0x03);
+                        var address = (moviaSearch.Value & 0x03) | ((moviaSearch.Value >> 5) & 0x03);
                         // Bit 1 of the mask is always set, and bit 7 is set only when bit 1 of
-                        // address is set. For address 0x03, b = 0x82. For 0x01, b = 0x02.
-                        byte b = (byte)((((address & 0x02) != 0) ? 0x80 : 0x00) | 0x02);
+                        // address is set. For address 0x03, mask = 0x82. For 0x01, mask = 0x02.
+                        byte mask = (byte)((((address & 0x02) != 0) ? 0x80 : 0x00) | 0x02);
                         instruction.QuanenoInstructions.Add(IrType.SFUNR, 0x01, null, null, false, false);
                         // 0x7D clears bits 7 and 1 so that the following IORIA decides both of
                         // them.
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, null,0x7D , null, false,false);
-                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, b, null, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.IORIA, null, mask, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.SFUN, 0x01, null, null, false, false);
 
                         instruction.QuanenoInstructions.Add(IrType.SFUNR, 0x09, null, null, false, false);
@@ -98,7 +98,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.SFUNR, 0x01, null, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x7D, null, false, false);
                         // Bit 1 of SFUN 0x01 is forced on regardless of the source value. This
-                        // mirrors the constant path, where b always has bit 1 set.
+                        // mirrors the constant path, where mask always has bit 1 set.
                         instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x02, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, registers), null, 0x00, false, false);
                         instruction.QuanenoInstructions.Add(IrType.SFUN, 0x01, null, null, false, false);
