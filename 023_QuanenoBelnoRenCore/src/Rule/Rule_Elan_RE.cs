@@ -270,9 +270,9 @@ namespace Quaneno.BelnoRen.Core.Rule
                 // The "Common" section handles everything that is not MOVAR, CLRR or MOVR. Bit
                 // instructions that have a bit operand take the first branch, and everything else
                 // takes the generic register-access emulation.
-                var b = instruction.Bit;
+                var bitOperand = instruction.Bit;
 
-                if (b != null && IsBitInstruction(instruction))
+                if (bitOperand != null && IsBitInstruction(instruction))
                 {
                     Dictionary<int, byte?> valueOfNewDynamicRegister = new Dictionary<int, byte?>();
                     #region BSR/BCR
