@@ -119,26 +119,26 @@ namespace Quaneno.BelnoRen.Core
 
             try
             {
-                foreach (object obj in value.GetType().GetField(value.ToString()).GetCustomAttributes(attributeType, false))
+                foreach (object attribute in value.GetType().GetField(value.ToString()).GetCustomAttributes(attributeType, false))
                 {
-                    if (!myDisplayDic.ContainsKey(obj.GetType()))
+                    if (!myDisplayDic.ContainsKey(attribute.GetType()))
                     {
-                        myDisplayDic.Add(obj.GetType(), new Dictionary<object, List<string>>());
+                        myDisplayDic.Add(attribute.GetType(), new Dictionary<object, List<string>>());
                     }
-                    NameDisplayAttribute Display = obj as NameDisplayAttribute;
+                    NameDisplayAttribute Display = attribute as NameDisplayAttribute;
                     if (Display != null)
                     {
-                        foreach (object array in Display.IcBodys)
+                        foreach (object icBody in Display.IcBodys)
                         {
-                            myDisplayDic[obj.GetType()].Add(array, Display.DisplayValues.ToList());
+                            myDisplayDic[attribute.GetType()].Add(icBody, Display.DisplayValues.ToList());
                         }
                     }
-                    ParsKeyAttribute Pars = obj as ParsKeyAttribute;
+                    ParsKeyAttribute Pars = attribute as ParsKeyAttribute;
                     if (Pars != null)
                     {
-                        foreach (object array in Pars.IcBodys)
+                        foreach (object icBody in Pars.IcBodys)
                         {
-                            myDisplayDic[obj.GetType()].Add(array, Pars.DisplayValues.ToList());
+                            myDisplayDic[attribute.GetType()].Add(icBody, Pars.DisplayValues.ToList());
                         }
                     }
                 }
