@@ -32,9 +32,9 @@ namespace Quaneno.QFile
         protected override void Init()
         {
             var enumValues = System.Enum.GetValues(typeof(ChunkId));
-            foreach (var obj in enumValues)
+            foreach (var value in enumValues)
             {
-                var chunkid = (ChunkId)obj;
+                var chunkid = (ChunkId)value;
                 if (this.Chunks.TryGetChunks(chunkid.GetDescription(), out _))
                 {
                     // Both the encrypted and plain info ids are accepted. When several are
@@ -51,9 +51,9 @@ namespace Quaneno.QFile
                 throw this.ErrorMessageException;
             }
 
-            foreach (var obj in enumValues)
+            foreach (var value in enumValues)
             {
-                var chunkid = (ChunkId)obj;
+                var chunkid = (ChunkId)value;
                 if (this.Chunks.TryGetChunks(chunkid.GetDescription(), out _))
                 {
                     foreach (var chunk in Chunks[chunkid.GetDescription()])
