@@ -57,8 +57,7 @@ namespace Quaneno.BelnoRen.Core.Rules
             // Items without an entry get a new NullRule rather than a KeyNotFoundException.
             if (!RuleTable_OnValueChange.ContainsKey(item))
             {
-                IRule result = new NullRule();
-                return result;
+                return new NullRule();
             }
 
             return RuleTable_OnValueChange[item];
@@ -69,8 +68,7 @@ namespace Quaneno.BelnoRen.Core.Rules
             // As above. With an empty table this branch is always taken.
             if (!RuleTable_BeforeValueChange.ContainsKey(item))
             {
-                IRule result = new NullRule();
-                return result;
+                return new NullRule();
             }
 
             return RuleTable_BeforeValueChange[item];
