@@ -425,8 +425,7 @@ namespace Quaneno.BelnoRen.Core.Microchip
         #region Warning Message
         public override List<MessageInformation> GenerateConvertWarningMessage(MaskRomId targetIcBody)
         {
-            List<MessageInformation> warnings = new List<MessageInformation>();
-            return warnings;
+            return new List<MessageInformation>();
         }
         #endregion
 
