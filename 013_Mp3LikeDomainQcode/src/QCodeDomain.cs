@@ -107,8 +107,7 @@ namespace Mp3Like.Domain.Qcode
 
                 // The "as" cast turns an unsupported family or a non-IBuild object into null
                 // rather than an exception; callers must handle null.
-                var builder = CreatBuilder(family, domain, nameSpace, currentPath) as Quaneno.Mp3Like.Core.Build.IBuild;
-                return builder;
+                return CreatBuilder(family, domain, nameSpace, currentPath) as Quaneno.Mp3Like.Core.Build.IBuild;
             }
             catch (System.Exception ex)
             {
@@ -138,8 +137,7 @@ namespace Mp3Like.Domain.Qcode
                 var nameSpace = type.Namespace;
                 var currentPath = GetCurrentAssemblyPath(type);
 
-                var builder = CreateImportExportFile(family, domain, nameSpace, currentPath) as Quaneno.Mp3Like.Core.Project.IImportExportFile;
-                return builder;
+                return CreateImportExportFile(family, domain, nameSpace, currentPath) as Quaneno.Mp3Like.Core.Project.IImportExportFile;
             }
             catch (System.Exception ex)
             {
