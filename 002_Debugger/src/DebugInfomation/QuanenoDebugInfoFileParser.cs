@@ -39,7 +39,7 @@ namespace Debugger.DebugInfomation
                     for (int i = 0; i < headerSize; i++)
                     {
                         // revert bit value
-                        valueArray[i] = (int)br.ReadInt32() ^ (~0);
+                        valueArray[i] = br.ReadInt32() ^ (~0);
                     }
                     br.Close();
 
