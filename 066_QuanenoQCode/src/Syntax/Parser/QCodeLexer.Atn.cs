@@ -1,7 +1,7 @@
 // Serialized ATN of the Q-Code lexer, taken from the lexer that ANTLR 4.7.2 generates from
 // Grammar/QCodeLexer.g4 (antlr4 -Dlanguage=CSharp -package Quaneno.QCode.Syntax.Parser QCodeLexer.g4).
 // Regenerate it together with the grammar: the rule, action and predicate indices of
-// QCodeLexer.2.cs and the token numbers of QCodeLexer.cs must stay those of the grammar.
+// QCodeLexer.RuleActions.cs and the token numbers of QCodeLexer.cs must stay those of the grammar.
 using Antlr4.Runtime.Atn;
 using DFA = Antlr4.Runtime.Dfa.DFA;
 

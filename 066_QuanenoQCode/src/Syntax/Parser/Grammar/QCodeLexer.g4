@@ -4,7 +4,7 @@
  * Token numbers are fixed by QCodeTokens.tokens (the constants of QCodeLexer.cs); the visitors
  * and the error listener use them as numbers. Section header rules record the current section
  * (actions), and section-specific tokens are gated on it (predicates); both are dispatched by
- * QCodeLexer.2.cs through rule, action and predicate indices, so rules keep this order.
+ * QCodeLexer.RuleActions.cs through rule, action and predicate indices, so rules keep this order.
  * The C# code taken from the generated lexer is only its serialized ATN (QCodeLexer.Atn.cs):
  *   antlr4 -Dlanguage=CSharp -package Quaneno.QCode.Syntax.Parser QCodeLexer.g4
  */
