@@ -32,17 +32,17 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 				throw new ArgumentException("not md2 config");
 			}
 			SingleMd2Resource singleMd2Resource = s as SingleMd2Resource;
-			ICompileConfig service = context.Provider.GetService<ICompileConfig>();
+			ICompileConfig compileConfig = context.Provider.GetService<ICompileConfig>();
 			ResourceSlot resourceSlot = context.Provider.GetService<IResourceSlotProvider>().Request();
 			// A random name in the slot lets repeated runs copy the same source without colliding.
-			string text = Path.Combine(resourceSlot.Path, Path.ChangeExtension(Path.GetRandomFileName(), ".md2"));
-			File.Copy(singleMd2Resource.SourceFileName, text);
+			string md2FileName = Path.Combine(resourceSlot.Path, Path.ChangeExtension(Path.GetRandomFileName(), ".md2"));
+			File.Copy(singleMd2Resource.SourceFileName, md2FileName);
 			Md2ConvertResult md2ConvertResult = new Md2ConvertResult(resourceSlot);
 			try
 			{
 				Md2FileConverterOptions options = new Md2FileConverterOptions(new Quaneno.Md2FileConverter.FileOutputStreamProvider(resourceSlot.Path), false, false, default(CancellationToken));
-				Md2FileConvertToM5XFileResult md2FileConvertToM5XFileResult = Quaneno.Md2FileConverter.Convert.ToM5XFile(text, options);
-				bool flag = false;
+				Md2FileConvertToM5XFileResult md2FileConvertToM5XFileResult = Quaneno.Md2FileConverter.Convert.ToM5XFile(md2FileName, options);
+				bool hasError = false;
 				// Warnings are dropped; any error is recorded and ends the conversion early
 				// without setting Success.
 				foreach (Quaneno.Md2FileConverter.Md2ConverterError md2ConverterError in md2FileConvertToM5XFileResult.Errors)
@@ -50,68 +50,68 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 					if (!md2ConverterError.IsWarning)
 					{
 						md2ConvertResult.AddMessage(md2ConverterError.FullDescription);
-						flag = true;
+						hasError = true;
 					}
 				}
-				if (flag)
+				if (hasError)
 				{
 					return md2ConvertResult;
 				}
 				// Only the first generated asm file is rewritten and used as the target.
 				if (md2FileConvertToM5XFileResult.Exported.AsmFileNames.Count > 0)
 				{
-					string text2 = Path.Combine(resourceSlot.Path, md2FileConvertToM5XFileResult.Exported.AsmFileNames[0]);
+					string asmFileName = Path.Combine(resourceSlot.Path, md2FileConvertToM5XFileResult.Exported.AsmFileNames[0]);
 					// Matches #include or #includata with a quoted path and an optional trailing ;
 					// comment, case-insensitive.
 					Regex re = new Regex("^[ \\t]*(?<CMD>(#include)|(#includata))[ \\t]*\\\"(?<FILE>[^\\\"]*)\\\"[ \\t]*(;.*)?$", RegexOptions.IgnoreCase);
-					List<string> list = new List<string>();
-					foreach (string text3 in File.ReadLines(text2))
+					List<string> asmLines = new List<string>();
+					foreach (string line in File.ReadLines(asmFileName))
 					{
-						Match match = re.Match(text3);
+						Match match = re.Match(line);
 						if (match.Success)
 						{
-							string text4 = match.Groups["FILE"].Value;
+							string includePath = match.Groups["FILE"].Value;
 							// A leading backslash is stripped so the path is joined under the slot
 							// instead of resolving to a root.
-							if (text4.StartsWith("\\"))
+							if (includePath.StartsWith("\\"))
 							{
-								text4 = text4.Substring(1);
+								includePath = includePath.Substring(1);
 							}
 							// Include paths are made relative to the building directory so the asm
 							// can be assembled from there.
-							string str = Utility.GetRelativePath(Path.Combine(resourceSlot.Path, text4), service.BuildingDirectory);
-							string value = match.Groups["CMD"].Value;
-							if (string.Compare("#include", value, true) == 0)
+							string relativePath = Utility.GetRelativePath(Path.Combine(resourceSlot.Path, includePath), compileConfig.BuildingDirectory);
+							string includeCommand = match.Groups["CMD"].Value;
+							if (string.Compare("#include", includeCommand, true) == 0)
 							{
-								list.Add("#include \"" + str + "\"");
+								asmLines.Add("#include \"" + relativePath + "\"");
 							}
-							else if (string.Compare("#includata", value, true) == 0)
+							else if (string.Compare("#includata", includeCommand, true) == 0)
 							{
-								list.Add("#includata \"" + str + "\"");
+								asmLines.Add("#includata \"" + relativePath + "\"");
 							}
 						}
 						else
 						{
 							// Lines that are not includes are copied unchanged.
-							list.Add(text3);
+							asmLines.Add(line);
 						}
 					}
-					File.WriteAllLines(text2, list, Encoding.Default);
-					md2ConvertResult.TargetFileName = text2;
+					File.WriteAllLines(asmFileName, asmLines, Encoding.Default);
+					md2ConvertResult.TargetFileName = asmFileName;
 				}
-				int num = 0;
-				int num2 = 0;
+				int entryIndex = 0;
+				int playIndex = 0;
 				// Entries get ids m0, m1 and so on, with the play index counting in step from 0.
 				foreach (IM5XFileInfo im5XFileInfo in md2FileConvertToM5XFileResult.M5XFileFacts)
 				{
-					string id = "m" + num.ToString();
-					num++;
+					string id = "m" + entryIndex.ToString();
+					entryIndex++;
 					string name = im5XFileInfo.Name;
 					// Names that don't already end in .mid are given the MIDI extension.
 					QCodeMd2FileEntry entry = new QCodeMd2FileEntry(id, im5XFileInfo.Name.EndsWith(".mid", StringComparison.OrdinalIgnoreCase) ? im5XFileInfo.Name : Path.ChangeExtension(im5XFileInfo.Name, EnumEx.GetFileTypeExtension(FileType.MIDI)))
 					{
 						ChannelNumber = ((IMd2FileConvertedInfoProvider)im5XFileInfo).UsedChannelCount,
-						RegisterPlayIndex = num2,
+						RegisterPlayIndex = playIndex,
 						UseAdsr = ((IMd2FileConvertedInfoProvider)im5XFileInfo).UsedAdsr,
 						InternalFileName = Path.Combine(resourceSlot.Path, md2FileConvertToM5XFileResult.Exported.OutputM5XDirectoryPath, Path.ChangeExtension(name, EnumEx.GetFileTypeExtension(FileType.M5X)))
 					};
@@ -126,7 +126,7 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 					{
 						md2ConvertResult.EnableTempoMessage = true;
 					}
-					num2++;
+					playIndex++;
 				}
 				md2ConvertResult.InstrumentCount = md2FileConvertToM5XFileResult.UsedPatchCount;
 				md2ConvertResult.EnableAdsrMode = md2FileConvertToM5XFileResult.UsedAdsr;
