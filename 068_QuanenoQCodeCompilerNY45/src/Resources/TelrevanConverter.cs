@@ -34,38 +34,38 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 			}
 			SingleTelrevanResource singleTelrevanResource = s as SingleTelrevanResource;
 			ResourceSlot resourceSlot = context.Provider.GetService<IResourceSlotProvider>().Request();
-			string text = Path.Combine(resourceSlot.Path, Path.ChangeExtension(Path.GetRandomFileName(), ".telrevan"));
-			File.Copy(singleTelrevanResource.SourceFileName, text);
+			string copiedFileName = Path.Combine(resourceSlot.Path, Path.ChangeExtension(Path.GetRandomFileName(), ".telrevan"));
+			File.Copy(singleTelrevanResource.SourceFileName, copiedFileName);
 			// The highest mark number is read from the source; a file with no marks yields 0.
-			ushort num = (AudioManager.Read(singleTelrevanResource.SourceFileName, null).AudioSource as TelrevanFile).Marks.Select((Mark o) => o.Number).DefaultIfEmpty<ushort>().Max<ushort>();
-			EncodingResult encodingResult = VoiceEncodeManager.Encode(this.getConfig(config, text)) as EncodingResult;
+			ushort maxMarkNumber = (AudioManager.Read(singleTelrevanResource.SourceFileName, null).AudioSource as TelrevanFile).Marks.Select((Mark o) => o.Number).DefaultIfEmpty<ushort>().Max<ushort>();
+			EncodingResult encodingResult = VoiceEncodeManager.Encode(this.getConfig(config, copiedFileName)) as EncodingResult;
 			if (encodingResult.Code == EncodingResultCode.Success)
 			{
-				string text2 = string.Empty;
+				string targetFileName = string.Empty;
 				if (config is Telrevan2V4xConvertConfig)
 				{
 					// Output names follow the encoder's convention of the copied file's name with
 					// the target extension.
-					text2 = Path.ChangeExtension(text, ".v4x");
+					targetFileName = Path.ChangeExtension(copiedFileName, ".v4x");
 				}
 				else if (config is Telrevan2V5xConvertConfig)
 				{
-					text2 = Path.ChangeExtension(text, ".v5x");
+					targetFileName = Path.ChangeExtension(copiedFileName, ".v5x");
 				}
 				// The table file is expected beside the output as <name>_qm.tbl.
-				string text3 = Path.Combine(Path.GetDirectoryName(text), Path.GetFileNameWithoutExtension(text) + "_qm.tbl");
+				string tableFileName = Path.Combine(Path.GetDirectoryName(copiedFileName), Path.GetFileNameWithoutExtension(copiedFileName) + "_qm.tbl");
 				return new TelrevanConvertResult(resourceSlot)
 				{
 					RomSizeInWord = encodingResult.SizeInWord,
 					QioChannelCount = ((TelrevanFile)encodingResult.Info).Syncs.Count,
 					SampleRate = ((SpeechAudioFormatInfo)((TelrevanFile)encodingResult.Info).Format).SamplesPerSecond,
-					TargetFileName = text2,
-					TableFileName = text3,
-					MaxMarkNumber = (int)num,
+					TargetFileName = targetFileName,
+					TableFileName = tableFileName,
+					MaxMarkNumber = (int)maxMarkNumber,
 					Success = true
 				};
 			}
-			IMessageProvider service = context.Provider.GetService<IMessageProvider>();
+			IMessageProvider messageProvider = context.Provider.GetService<IMessageProvider>();
 			// A samples error has its own message naming the file; other codes go through the
 			// shared mapping.
 			if (encodingResult.Code == EncodingResultCode.Telrevan_Error_Samples)
@@ -73,12 +73,12 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 				return new TelrevanConvertResult(resourceSlot)
 				{
 					Success = false
-				}.AddMessage(string.Format(service.GetMessage(QCodeErrorId.VoiceLevelTooLarge), Path.GetFileName(singleTelrevanResource.SourceFileName)));
+				}.AddMessage(string.Format(messageProvider.GetMessage(QCodeErrorId.VoiceLevelTooLarge), Path.GetFileName(singleTelrevanResource.SourceFileName)));
 			}
 			return new TelrevanConvertResult(resourceSlot)
 			{
 				Success = false
-			}.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(encodingResult, service, singleTelrevanResource.SourceFileName));
+			}.AddMessage(VoiceEncodeResultCodeUtil.ConvertToErrorMessage(encodingResult, messageProvider, singleTelrevanResource.SourceFileName));
 		}
 
 		protected override bool Support(Resource src, ResourceConvertConfig config)
