@@ -212,8 +212,8 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         private INyasmCode codegenPlayPart(IEnumerable<INyasmExpression> args, IServiceProvider provider)
         {
             var optService = provider.GetService<IOptionService>();
-            IVoiceFileService rc = provider.GetService<IVoiceFileService>();
-            IQCodeVoiceFile voiceFile = rc.GetVoice(VoiceName);
+            IVoiceFileService voiceFileService = provider.GetService<IVoiceFileService>();
+            IQCodeVoiceFile voiceFile = voiceFileService.GetVoice(VoiceName);
             if(!voiceFile.EnableSplit)
             {
                 if (IsBg1)
@@ -249,21 +249,21 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                 case VoiceSplitPartType.Mute:
                                     // 15 is the starting value handed to calcArgs by reference.
                                     // calcArgs then sets the delay argument from the mute length.
-                                    int args2 = 15;
+                                    int delayArg = 15;
                                     // Wav mute time in microseconds is divided by 1000, so
                                     // 2,500,000 us gives 2500.
-                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref args2);
+                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref delayArg);
                                     if (IsBg1)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG1_Delay", args2.AsExpression() ));
+                                        nyasm.AddCode(new NyasmCommand("BG1_Delay", delayArg.AsExpression() ));
                                     }
                                     else if (IsBg2)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG2_DELAY", args2.AsExpression()));
+                                        nyasm.AddCode(new NyasmCommand("BG2_DELAY", delayArg.AsExpression()));
                                     }
                                     else
                                     {
-                                        nyasm.AddCode(new NyasmCommand("FG_DELAY", args2.AsExpression()));
+                                        nyasm.AddCode(new NyasmCommand("FG_DELAY", delayArg.AsExpression()));
                                     }
                                     break;
                                 case VoiceSplitPartType.Play:
@@ -296,29 +296,29 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                 case VoiceSplitPartType.Repeat:
                                     // A repeat part plays the label of an earlier part, chosen by
                                     // that part's stored index, not by its own position.
-                                    int num2 = part.Repeat.Index;
-                                    List<INyasmExpression> l = new List<INyasmExpression>(args);
+                                    int repeatIndex = part.Repeat.Index;
+                                    List<INyasmExpression> repeatArgs = new List<INyasmExpression>(args);
                                     if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
-                                        l[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), num2).AsExpression();
+                                        repeatArgs[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), repeatIndex).AsExpression();
                                     }
                                     else
                                     {
-                                        l[1] = string.Format("{0}_{1}", args.ToList()[1].ToString(), num2).AsExpression();
+                                        repeatArgs[1] = string.Format("{0}_{1}", args.ToList()[1].ToString(), repeatIndex).AsExpression();
                                     }
                                     if (IsBg1)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG1_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("BG1_Voicename", repeatArgs));
 
                                     }
                                     else if (IsBg2)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG2_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("BG2_Voicename", repeatArgs));
                                     }
                                     else
                                     {
-                                        nyasm.AddCode(new NyasmCommand("FG_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("FG_Voicename", repeatArgs));
                                     }
                                     break;
                             }
@@ -344,21 +344,21 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                             switch (part.Type)
                             {
                                 case VoiceSplitPartType.Mute:
-                                    int args2 = 15;
+                                    int delayArg = 15;
                                     // Nyw mute time in microseconds is divided by 1000, so
                                     // 2,500,000 us gives 2500.
-                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref args2);
+                                    StepSystemFunctionDelay.calcArgs((int)((UInt64)part.MuteTimeInUs / 1000), ref delayArg);
                                     if (IsBg1)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG1_Delay", args2.AsExpression()));
+                                        nyasm.AddCode(new NyasmCommand("BG1_Delay", delayArg.AsExpression()));
                                     }
                                     else if (IsBg2)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG2_DELAY", args2.AsExpression()));
+                                        nyasm.AddCode(new NyasmCommand("BG2_DELAY", delayArg.AsExpression()));
                                     }
                                     else
                                     {
-                                        nyasm.AddCode(new NyasmCommand("FG_DELAY", args2.AsExpression()));
+                                        nyasm.AddCode(new NyasmCommand("FG_DELAY", delayArg.AsExpression()));
                                     }
                                     break;
                                 case VoiceSplitPartType.Play:
@@ -386,29 +386,29 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                                     }
                                     break;
                                 case VoiceSplitPartType.Repeat:
-                                    int num2 = part.Repeat.Index;
-                                    List<INyasmExpression> l = new List<INyasmExpression>(args);
+                                    int repeatIndex = part.Repeat.Index;
+                                    List<INyasmExpression> repeatArgs = new List<INyasmExpression>(args);
                                     if (optService.ChipGroup == ChipGroup.G82JNS8872 ||
                                             optService.ChipFamily == ChipFamily.F_841AB)
                                     {
-                                        l[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), num2).AsExpression();
+                                        repeatArgs[0] = string.Format("{0}_{1}", args.ToList()[0].ToString(), repeatIndex).AsExpression();
                                     }
                                     else
                                     {
-                                        l[1] = string.Format("{0}_{1}", args.ToList()[1].ToString(), num2).AsExpression();
+                                        repeatArgs[1] = string.Format("{0}_{1}", args.ToList()[1].ToString(), repeatIndex).AsExpression();
                                     }
                                     if (IsBg1)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG1_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("BG1_Voicename", repeatArgs));
 
                                     }
                                     else if (IsBg2)
                                     {
-                                        nyasm.AddCode(new NyasmCommand("BG2_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("BG2_Voicename", repeatArgs));
                                     }
                                     else
                                     {
-                                        nyasm.AddCode(new NyasmCommand("FG_Voicename", l));
+                                        nyasm.AddCode(new NyasmCommand("FG_Voicename", repeatArgs));
                                     }
                                     break;
                             }
