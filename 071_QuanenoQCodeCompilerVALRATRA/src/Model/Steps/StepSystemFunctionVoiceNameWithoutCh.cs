@@ -46,14 +46,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // with their directory stripped. For example "voices\a.wav" compares as "a.wav".
             if (!voiceFileService.Contains(this.voiceName))
             {
-                foreach (IQCodeVoiceFile allVoiceFile in (IEnumerable<IQCodeVoiceFile>)voiceFileService.AllVoiceFile)
+                foreach (IQCodeVoiceFile voiceFile in (IEnumerable<IQCodeVoiceFile>)voiceFileService.AllVoiceFile)
                 {
-                    if (new Regex(".*[\\\\/]").Replace(allVoiceFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
+                    if (new Regex(".*[\\\\/]").Replace(voiceFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
                     {
                         // From here on the step holds the label, so later lookups by label find
                         // the voice.
-                        this.voiceName = allVoiceFile.Label;
-                        if (!allVoiceFile.EnableSplit)
+                        this.voiceName = voiceFile.Label;
+                        if (!voiceFile.EnableSplit)
                             break;
                         // Only split-enabled voices need the DELAY and STOPD features. An
                         // unmatched name leaves necessity false and records only PLAYV.
@@ -93,30 +93,30 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             provider.GetService<IOptionService>();
-            IVoiceFileService service = provider.GetService<IVoiceFileService>();
+            IVoiceFileService voiceFileService = provider.GetService<IVoiceFileService>();
             ec.Add(this.Location, QCodeErrorId.VIOLATE_DATACH_VALUE, new object[0]);
-            bool flag1 = false;
+            bool voiceFound = false;
             // Labels are compared ignoring case. A file-name match also rewrites voiceName to the
             // label before GetVoice runs.
-            foreach (IQCodeVoiceFile allVoiceFile in (IEnumerable<IQCodeVoiceFile>)service.AllVoiceFile)
+            foreach (IQCodeVoiceFile voiceFile in (IEnumerable<IQCodeVoiceFile>)voiceFileService.AllVoiceFile)
             {
-                if (allVoiceFile.Label.Equals(this.voiceName, StringComparison.OrdinalIgnoreCase))
+                if (voiceFile.Label.Equals(this.voiceName, StringComparison.OrdinalIgnoreCase))
                 {
-                    flag1 = true;
+                    voiceFound = true;
                     break;
                 }
-                if (new Regex(".*[\\\\/]").Replace(allVoiceFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
+                if (new Regex(".*[\\\\/]").Replace(voiceFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
                 {
-                    flag1 = true;
-                    this.voiceName = allVoiceFile.Label;
+                    voiceFound = true;
+                    this.voiceName = voiceFile.Label;
                     break;
                 }
             }
-            if (!flag1)
+            if (!voiceFound)
                 ec.Add(this.Location, QCodeErrorId.NOT_DEFINED_PATH, (object)this.voiceName);
             // GetVoice is reached only when a voice was found, so HasQIO stays false for an
             // undefined name.
-            if (!flag1 || !service.GetVoice(this.voiceName).SupportQIO)
+            if (!voiceFound || !voiceFileService.GetVoice(this.voiceName).SupportQIO)
                 return;
             this.hasQIO = true;
         }
