@@ -38,8 +38,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 				}
 				// Every e is removed before parsing, so the label must give 0 to 15; e3 passes and
 				// e16 fails, and text that does not parse is caught below.
-				int num = StringUtils.ParseInteger(envFile.Label.ToLower().Replace("e", ""), 1024);
-				if (num < 0 || num > 15)
+				int envelopeNumber = StringUtils.ParseInteger(envFile.Label.ToLower().Replace("e", ""), 1024);
+				if (envelopeNumber < 0 || envelopeNumber > 15)
 				{
 					ec.Add(envFile.Location, QCodeErrorId.E_EnvelopeDefinitionInvalidLabel);
 				}
@@ -54,18 +54,18 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 				ec.Add(envFile.Location, QCodeErrorId.E_EnvelopeDefinitionInvalidFileExtension);
 				return;
 			}
-			string text = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(envFile.FileName);
-			string fileName = Path.GetFileName(text);
-			if (!File.Exists(text))
+			string userFilePath = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(envFile.FileName);
+			string fileName = Path.GetFileName(userFilePath);
+			if (!File.Exists(userFilePath))
 			{
 				// A missing file named denv followed by a number is accepted, for example
 				// denv2.env; only a denv name whose rest does not parse is reported.
 				if (fileName.ToLower().StartsWith("denv"))
 				{
-					string text2 = fileName.ToLower().Replace("denv", "").Replace(".env", "");
+					string denvNumberText = fileName.ToLower().Replace("denv", "").Replace(".env", "");
 					try
 					{
-						StringUtils.ParseInteger(text2, 1024);
+						StringUtils.ParseInteger(denvNumberText, 1024);
 					}
 					catch (Exception)
 					{
