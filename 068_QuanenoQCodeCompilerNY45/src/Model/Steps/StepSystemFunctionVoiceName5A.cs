@@ -141,7 +141,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
         public override void validate(IErrorCollect ec, IServiceProvider provider)
         {
             IOptionService optService = provider.GetService<IOptionService>();
-            IVoiceFileService voice = provider.GetService<IVoiceFileService>();
+            IVoiceFileService voiceFileService = provider.GetService<IVoiceFileService>();
                 if (optService.ChipGroup != ChipGroup.G82JNS8872 &&
                     optService.ChipFamily != ChipFamily.F_841AB)
                 {
@@ -149,34 +149,34 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
                 }
 
 
-            bool find = false;
+            bool found = false;
             // A label match is tried first for each file. A file-name match rewrites VoiceName to
             // that file's lowercased label, so GetVoice below is called with a label.
-            foreach (IQCodeVoiceFile item in voice.AllVoiceFile)
+            foreach (IQCodeVoiceFile item in voiceFileService.AllVoiceFile)
             {
                 if (item.Label.Equals(VoiceName, StringComparison.OrdinalIgnoreCase))
                 {
-                    find = true;
+                    found = true;
                     break;
                 }
                 else if (new Regex(@".*[\\/]").Replace(item.FileName.Text, "").ToLower().Equals(VoiceName.ToLower()))
                 {
-                    find = true;
+                    found = true;
 
                     VoiceName = item.Label.ToLower();
                     break;
                 }
             }
 
-            if (!find)
+            if (!found)
             {
                 // An unknown voice is only reported here. It is not replaced, so codegen must not
                 // run after this error.
                 ec.Add(Location, QCodeErrorId.ERROR_HAVE_NO_SUCH_VOICE, VoiceName);
             }
-            if (find)
+            if (found)
             {
-                IQCodeVoiceFile voiceFile = voice.GetVoice(VoiceName);
+                IQCodeVoiceFile voiceFile = voiceFileService.GetVoice(VoiceName);
                 // Voices with QIO or wavemark support need their QIO table loaded before playback.
                 if (voiceFile.SupportQIO || voiceFile.SupportWavemark)
                 {
