@@ -46,7 +46,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             // with their directory stripped. For example "voices\a.wav" compares as "a.wav".
             if (!voiceFileService.Contains(this.voiceName))
             {
-                foreach (IQCodeVoiceFile voiceFile in (IEnumerable<IQCodeVoiceFile>)voiceFileService.AllVoiceFile)
+                foreach (IQCodeVoiceFile voiceFile in voiceFileService.AllVoiceFile)
                 {
                     if (new Regex(".*[\\\\/]").Replace(voiceFile.FileName.Text, "").ToLower().Equals(this.voiceName.ToLower()))
                     {
@@ -98,7 +98,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model.Steps
             bool voiceFound = false;
             // Labels are compared ignoring case. A file-name match also rewrites voiceName to the
             // label before GetVoice runs.
-            foreach (IQCodeVoiceFile voiceFile in (IEnumerable<IQCodeVoiceFile>)voiceFileService.AllVoiceFile)
+            foreach (IQCodeVoiceFile voiceFile in voiceFileService.AllVoiceFile)
             {
                 if (voiceFile.Label.Equals(this.voiceName, StringComparison.OrdinalIgnoreCase))
                 {
