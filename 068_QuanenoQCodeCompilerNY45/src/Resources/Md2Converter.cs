@@ -110,9 +110,9 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 					// Names that don't already end in .mid are given the MIDI extension.
 					QCodeMd2FileEntry entry = new QCodeMd2FileEntry(id, im5XFileInfo.Name.EndsWith(".mid", StringComparison.OrdinalIgnoreCase) ? im5XFileInfo.Name : Path.ChangeExtension(im5XFileInfo.Name, EnumEx.GetFileTypeExtension(FileType.MIDI)))
 					{
-						ChannelNumber = ((IMd2FileConvertedInfoProvider)im5XFileInfo).UsedChannelCount,
+						ChannelNumber = im5XFileInfo.UsedChannelCount,
 						RegisterPlayIndex = playIndex,
-						UseAdsr = ((IMd2FileConvertedInfoProvider)im5XFileInfo).UsedAdsr,
+						UseAdsr = im5XFileInfo.UsedAdsr,
 						InternalFileName = Path.Combine(resourceSlot.Path, md2FileConvertToM5XFileResult.Exported.OutputM5XDirectoryPath, Path.ChangeExtension(name, EnumEx.GetFileTypeExtension(FileType.M5X)))
 					};
 					md2ConvertResult.AddEntry(entry);
