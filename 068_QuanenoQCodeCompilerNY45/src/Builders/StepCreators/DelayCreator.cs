@@ -15,8 +15,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
         {
             var visitor = new ParamVisitor();
             node.Parameter.Accept(visitor);
-            var step = new StepSystemFunctionDelay {Time = visitor.Value};
-            return step;
+            return new StepSystemFunctionDelay {Time = visitor.Value};
         }
 
         /// <summary>
