@@ -12,8 +12,7 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
     {
         public IQCodeStep CreateStep(ReservedWordId keyword, CommandStep node)
         {
-            var step = new StepSystemFunctionWaitVN();
-            return step;
+            return new StepSystemFunctionWaitVN();
         }
     }
 }
