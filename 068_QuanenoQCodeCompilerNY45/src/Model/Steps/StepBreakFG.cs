@@ -58,8 +58,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            var ret = new NyasmCommand("Break_FG");
-            return ret;
+            return new NyasmCommand("Break_FG");
         }
     }
 }
