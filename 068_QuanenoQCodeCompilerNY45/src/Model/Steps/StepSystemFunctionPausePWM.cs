@@ -50,8 +50,7 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            var code = new NyasmCommand("M_QCI_PausePWM");
-            return code;
+            return new NyasmCommand("M_QCI_PausePWM");
         }
     }
 }
