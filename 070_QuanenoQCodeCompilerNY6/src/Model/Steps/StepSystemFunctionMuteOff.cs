@@ -54,8 +54,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             // A missing channel emits 15, which is outside the 0-based range made from script
             // channels.
-            var pop = new NyasmCommand("M_QCI_MidChMuteOff", CodegenHelper.AsExpression(this.Channel == null ? 15 : this.Channel.NumberValue - 1));
-            return pop;
+            return new NyasmCommand("M_QCI_MidChMuteOff", CodegenHelper.AsExpression(this.Channel == null ? 15 : this.Channel.NumberValue - 1));
         }
 
         protected override System.Collections.Generic.IEnumerable<PathType> ForbiddenInPaths
