@@ -50,8 +50,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         public override INyasmCode codegen(IServiceProvider provider)
         {
             // Script channel n is emitted as n - 1; with no channel, 15 is emitted instead.
-            var pop = new NyasmCommand("M_QCI_MidChMuteOn", CodegenHelper.AsExpression(this.Channel == null ? 15 : this.Channel.NumberValue - 1));
-            return pop;
+            return new NyasmCommand("M_QCI_MidChMuteOn", CodegenHelper.AsExpression(this.Channel == null ? 15 : this.Channel.NumberValue - 1));
         }
 
         protected override System.Collections.Generic.IEnumerable<PathType> ForbiddenInPaths
