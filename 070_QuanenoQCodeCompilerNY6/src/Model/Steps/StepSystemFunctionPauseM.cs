@@ -40,8 +40,7 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
 
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            var pop = new NyasmCommand("M_QCI_PauseM");
-            return pop;
+            return new NyasmCommand("M_QCI_PauseM");
         }
 
         protected override System.Collections.Generic.IEnumerable<PathType> ForbiddenInPaths
