@@ -31,9 +31,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         {
             // The firmware takes 255 as one step up or down, as against the amount of TempoUp and
             // TempoDown with data.
-            NyasmCommand command = new NyasmCommand(
+            return new NyasmCommand(
                 "M_QCI_TempoUp", 255.AsExpression());
-            return command;
         }
 
         protected override IEnumerable<PathType> ForbiddenInPaths
