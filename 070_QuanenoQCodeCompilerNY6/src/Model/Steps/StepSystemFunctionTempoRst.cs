@@ -36,9 +36,8 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         /// </summary>
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            NyasmCommand command = new NyasmCommand(
+            return new NyasmCommand(
                 "M_QCI_TempoRst");
-            return command;
         }
 
         protected override IEnumerable<PathType> ForbiddenInPaths
