@@ -48,10 +48,9 @@ namespace Quaneno.QCode.Compiler.NY6.Model.Steps
         /// </summary>
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            NyasmCommand command = new NyasmCommand(
+            return new NyasmCommand(
                 "M_QCI_TempoDn",
                 this.Data.NumberValue.AsExpression());
-            return command;
         }
 
         protected override IEnumerable<PathType> ForbiddenInPaths
