@@ -42,11 +42,11 @@ namespace Quaneno.Bin.Core
 				{
 					// The option image is the first 384 bytes of the patched program code, so the
 					// program code must be at least that long or the copy throws.
-					byte[] array = new byte[384];
-					Buffer.BlockCopy(this.GetProgramCode().ToArray<byte>(), 0, array, 0, array.Length);
+					byte[] optionImage = new byte[384];
+					Buffer.BlockCopy(this.GetProgramCode().ToArray<byte>(), 0, optionImage, 0, optionImage.Length);
 					// 356 is the offset handed to the option buffer; it is where the option bytes
 					// patched in GetProgramCode begin.
-					base.EvBuffer = new NX1EvOptionBuffer(array, 356);
+					base.EvBuffer = new NX1EvOptionBuffer(optionImage, 356);
 					return;
 				}
 				case NXConfigType.Program:
@@ -84,17 +84,17 @@ namespace Quaneno.Bin.Core
 					binaryReader.BaseStream.Position = 996L;
 					// Without the marker at 996 the buffer has no usable header, so a fresh boot
 					// block is laid down and all three sections start empty.
-					bool flag = binaryReader.ReadUInt32() == 1230217836U;
-					byte[] array = new byte[nx_Config.Buffer.Length];
-					ByteBuffer byteBuffer = new ByteBuffer(0L);
-					ByteBuffer byteBuffer2 = new ByteBuffer(0L);
-					ByteBuffer byteBuffer3 = new ByteBuffer(0L);
-					if (!flag)
+					bool hasHeader = binaryReader.ReadUInt32() == 1230217836U;
+					byte[] image = new byte[nx_Config.Buffer.Length];
+					ByteBuffer programBuffer = new ByteBuffer(0L);
+					ByteBuffer xipBuffer = new ByteBuffer(0L);
+					ByteBuffer spiBuffer = new ByteBuffer(0L);
+					if (!hasHeader)
 					{
 						ByteBuffer bootCode = this.GetBootCode(nx_Config.ByteMode);
 						for (int i = 0; i < bootCode.Length; i++)
 						{
-							array[i] = bootCode[i];
+							image[i] = bootCode[i];
 						}
 					}
 					else
@@ -102,119 +102,119 @@ namespace Quaneno.Bin.Core
 						binaryReader.BaseStream.Position = 0L;
 						// With the marker, the existing boot block and header are copied and each
 						// section is read back using its stored size and offset.
-						binaryReader.Read(array, 0, 1024);
+						binaryReader.Read(image, 0, 1024);
 						binaryReader.BaseStream.Position = 1000L;
-						uint num = binaryReader.ReadUInt32();
-						uint num2 = binaryReader.ReadUInt32();
-						uint num3 = binaryReader.ReadUInt32();
-						uint num4 = binaryReader.ReadUInt32();
-						uint num5 = binaryReader.ReadUInt32();
-						uint num16 = binaryReader.ReadUInt32();
-						byte[] array2 = NX1EvModify.ReadBlock(binaryReader, num, num2);
-						byteBuffer = new ByteBuffer(array2);
-						array2 = NX1EvModify.ReadBlock(binaryReader, num3, num4);
-						byteBuffer2 = new ByteBuffer(array2);
-						array2 = NX1EvModify.ReadBlock(binaryReader, num5, num16);
-						byteBuffer3 = new ByteBuffer(array2);
+						uint programSize = binaryReader.ReadUInt32();
+						uint programOffset = binaryReader.ReadUInt32();
+						uint xipSize = binaryReader.ReadUInt32();
+						uint xipOffset = binaryReader.ReadUInt32();
+						uint spiSize = binaryReader.ReadUInt32();
+						uint spiOffset = binaryReader.ReadUInt32();
+						byte[] block = NX1EvModify.ReadBlock(binaryReader, programSize, programOffset);
+						programBuffer = new ByteBuffer(block);
+						block = NX1EvModify.ReadBlock(binaryReader, xipSize, xipOffset);
+						xipBuffer = new ByteBuffer(block);
+						block = NX1EvModify.ReadBlock(binaryReader, spiSize, spiOffset);
+						spiBuffer = new ByteBuffer(block);
 					}
 					if (program)
 					{
 						// Program code goes at the very end of the image. For example, with a
 						// 65536-byte image and 8192 bytes of code, the code starts at 57344, which
 						// is the value stored at 1004.
-						byteBuffer = this.GetProgramCode();
+						programBuffer = this.GetProgramCode();
 					}
-					for (int j = 0; j < byteBuffer.Length; j++)
+					for (int j = 0; j < programBuffer.Length; j++)
 					{
-						array[array.Length - byteBuffer.Length + j] = byteBuffer[j];
+						image[image.Length - programBuffer.Length + j] = programBuffer[j];
 					}
 					// An empty section stores offset 0 rather than the image length.
-					byte[] bytes = BitConverter.GetBytes((byteBuffer.Length == 0L) ? 0U : ((uint)(array.Length - byteBuffer.Length)));
-					for (int k = 0; k < bytes.Length; k++)
+					byte[] programOffsetBytes = BitConverter.GetBytes((programBuffer.Length == 0L) ? 0U : ((uint)(image.Length - programBuffer.Length)));
+					for (int k = 0; k < programOffsetBytes.Length; k++)
 					{
-						array[1004 + k] = bytes[k];
+						image[1004 + k] = programOffsetBytes[k];
 					}
-					byte[] bytes2 = BitConverter.GetBytes((uint)byteBuffer.Length);
-					for (int l = 0; l < bytes2.Length; l++)
+					byte[] programSizeBytes = BitConverter.GetBytes((uint)programBuffer.Length);
+					for (int l = 0; l < programSizeBytes.Length; l++)
 					{
-						array[1000 + l] = bytes2[l];
+						image[1000 + l] = programSizeBytes[l];
 					}
 					if (xip)
 					{
-						byteBuffer2 = this.GetXipData();
+						xipBuffer = this.GetXipData();
 					}
-					for (int m = 0; m < byteBuffer2.Length; m++)
+					for (int m = 0; m < xipBuffer.Length; m++)
 					{
 						// XIP data always starts right after the 1024-byte header.
-						array[1024 + m] = byteBuffer2[m];
+						image[1024 + m] = xipBuffer[m];
 					}
-					byte[] bytes3 = BitConverter.GetBytes((byteBuffer2.Length == 0L) ? 0U : 1024U);
+					byte[] xipOffsetBytes = BitConverter.GetBytes((xipBuffer.Length == 0L) ? 0U : 1024U);
 					// The sum wraps as a uint, and only its low three bytes are stored.
-					byte[] bytes4 = BitConverter.GetBytes(byteBuffer2.Aggregate(0U, (uint current, byte data) => current + (uint)data));
+					byte[] xipSumBytes = BitConverter.GetBytes(xipBuffer.Aggregate(0U, (uint current, byte data) => current + (uint)data));
 					for (int n = 0; n < 3; n++)
 					{
-						array[973 + n] = bytes4[n];
+						image[973 + n] = xipSumBytes[n];
 					}
 					// This writes the same four bytes twice; the second loop changes nothing.
-					for (int num6 = 0; num6 < bytes3.Length; num6++)
+					for (int i = 0; i < xipOffsetBytes.Length; i++)
 					{
-						array[1012 + num6] = bytes3[num6];
+						image[1012 + i] = xipOffsetBytes[i];
 					}
-					for (int num7 = 0; num7 < bytes3.Length; num7++)
+					for (int i = 0; i < xipOffsetBytes.Length; i++)
 					{
-						array[1012 + num7] = bytes3[num7];
+						image[1012 + i] = xipOffsetBytes[i];
 					}
-					byte[] bytes5 = BitConverter.GetBytes((uint)byteBuffer2.Length);
-					for (int num8 = 0; num8 < bytes5.Length; num8++)
+					byte[] xipSizeBytes = BitConverter.GetBytes((uint)xipBuffer.Length);
+					for (int i = 0; i < xipSizeBytes.Length; i++)
 					{
-						array[1008 + num8] = bytes5[num8];
+						image[1008 + i] = xipSizeBytes[i];
 					}
 					if (spiData)
 					{
 						// The SPI offset passed to GetSpiData is rounded up to a 4096-byte
 						// boundary when XIP data is present. For example, 1024 + 5000 = 6024
 						// becomes 8192.
-						long num9 = 1024L + byteBuffer2.Length;
-						if (byteBuffer2.Length != 0L && num9 % 4096L != 0L)
+						long alignedSpiOffset = 1024L + xipBuffer.Length;
+						if (xipBuffer.Length != 0L && alignedSpiOffset % 4096L != 0L)
 						{
-							num9 += 4096L - num9 % 4096L;
+							alignedSpiOffset += 4096L - alignedSpiOffset % 4096L;
 						}
-						byteBuffer3 = this.GetSpiData((int)num9);
+						spiBuffer = this.GetSpiData((int)alignedSpiOffset);
 					}
 					// The data is placed at 1024 + XIP length without that rounding, so this
 					// placement can differ from the offset given to GetSpiData.
-					uint num10 = (uint)(1024L + (long)byteBuffer2.Length);
-					for (int num11 = 0; num11 < byteBuffer3.Length; num11++)
+					uint spiStart = (uint)(1024L + (long)xipBuffer.Length);
+					for (int i = 0; i < spiBuffer.Length; i++)
 					{
-						array[(long)((ulong)num10) + (long)num11] = byteBuffer3[num11];
+						image[(long)((ulong)spiStart) + (long)i] = spiBuffer[i];
 					}
-					byte[] bytes6 = BitConverter.GetBytes((byteBuffer3.Length == 0L) ? 0U : num10);
+					byte[] spiOffsetBytes = BitConverter.GetBytes((spiBuffer.Length == 0L) ? 0U : spiStart);
 					// Four bytes, 16 from the end of the SPI data, are zeroed before summing. This
 					// needs at least 16 bytes of SPI data and changes the buffer itself.
-					if (byteBuffer3.Length != 0L)
+					if (spiBuffer.Length != 0L)
 					{
-						for (int num12 = 0; num12 < 4; num12++)
+						for (int i = 0; i < 4; i++)
 						{
-							byteBuffer3[byteBuffer3.Length - 16L + num12] = 0;
+							spiBuffer[spiBuffer.Length - 16L + i] = 0;
 						}
 					}
 					// Only the low 24 bits of the SPI sum are kept, matching the three bytes
 					// written at 976.
-					byte[] bytes7 = BitConverter.GetBytes((byteBuffer3.Length == 0L) ? 0U : (byteBuffer3.Aggregate(0U, (uint current, byte data) => current + (uint)data) & 16777215U));
-					for (int num13 = 0; num13 < 3; num13++)
+					byte[] spiSumBytes = BitConverter.GetBytes((spiBuffer.Length == 0L) ? 0U : (spiBuffer.Aggregate(0U, (uint current, byte data) => current + (uint)data) & 16777215U));
+					for (int i = 0; i < 3; i++)
 					{
-						array[976 + num13] = bytes7[num13];
+						image[976 + i] = spiSumBytes[i];
 					}
-					for (int num14 = 0; num14 < bytes6.Length; num14++)
+					for (int i = 0; i < spiOffsetBytes.Length; i++)
 					{
-						array[1020 + num14] = bytes6[num14];
+						image[1020 + i] = spiOffsetBytes[i];
 					}
-					byte[] bytes8 = BitConverter.GetBytes((uint)byteBuffer3.Length);
-					for (int num15 = 0; num15 < bytes8.Length; num15++)
+					byte[] spiSizeBytes = BitConverter.GetBytes((uint)spiBuffer.Length);
+					for (int i = 0; i < spiSizeBytes.Length; i++)
 					{
-						array[1016 + num15] = bytes8[num15];
+						image[1016 + i] = spiSizeBytes[i];
 					}
-					result = new ByteBuffer(array);
+					result = new ByteBuffer(image);
 				}
 				return result;
 			}
@@ -227,11 +227,11 @@ namespace Quaneno.Bin.Core
 		/// </summary>
 		protected ByteBuffer GetBootCode(byte byteMode)
 		{
-			byte[] array = new byte[1024];
-			byte[] array2 = this.GetBaseBootCode(byteMode).ToArray<byte>();
-			Buffer.BlockCopy(array2, 0, array, 0, array2.Length);
-			byte[] bytes = BitConverter.GetBytes(1230217836U);
-			Buffer.BlockCopy(bytes, 0, array, 996, bytes.Length);
+			byte[] bootBlock = new byte[1024];
+			byte[] baseBootCode = this.GetBaseBootCode(byteMode).ToArray<byte>();
+			Buffer.BlockCopy(baseBootCode, 0, bootBlock, 0, baseBootCode.Length);
+			byte[] marker = BitConverter.GetBytes(1230217836U);
+			Buffer.BlockCopy(marker, 0, bootBlock, 996, marker.Length);
 			BinBufferResult rawData = this.ViewBinFile.GetRawData(RawDataType.SPI);
 			// Outside this chip family the SPI raw data is itself a bin file; its own SPI section
 			// is used, and if it fails to parse the block is returned without bytes 973..995.
@@ -242,7 +242,7 @@ namespace Quaneno.Bin.Core
 					BinFileResult binFileResult = BinFileManager.Read(memoryStream, true);
 					if (!binFileResult.IsReadOk)
 					{
-						return new ByteBuffer(array);
+						return new ByteBuffer(bootBlock);
 					}
 					rawData = binFileResult.BinFile.GetRawData(RawDataType.SPI);
 				}
@@ -253,10 +253,10 @@ namespace Quaneno.Bin.Core
 				// fields stay those of this block.
 				for (int i = 973; i < 996; i++)
 				{
-					array[i] = rawData.Buffer[i];
+					bootBlock[i] = rawData.Buffer[i];
 				}
 			}
-			return new ByteBuffer(array);
+			return new ByteBuffer(bootBlock);
 		}
 
 		private ByteBuffer GetBaseBootCode(byte byteMode)
@@ -278,24 +278,24 @@ namespace Quaneno.Bin.Core
 			}
 			// The resource array is patched directly, not copied. The 1024-byte target means the
 			// resource must not be longer than that.
-			byte[] array = Properties.Resources.ResourceManager.GetObject(tuple.Item1) as byte[];
-			if (array != null && tuple.Item2)
+			byte[] bootBlock = Properties.Resources.ResourceManager.GetObject(tuple.Item1) as byte[];
+			if (bootBlock != null && tuple.Item2)
 			{
 				if (byteMode == 4)
 				{
 					// Byte mode 4 clears bit 0 of byte 495; any other mode sets it.
-					array[495] = (byte)((int)array[495] & 254);
+					bootBlock[495] = (byte)((int)bootBlock[495] & 254);
 				}
 				else
 				{
-					array[495] = (byte)((int)array[495] | 1);
+					bootBlock[495] = (byte)((int)bootBlock[495] | 1);
 				}
 			}
-			if (array == null)
+			if (bootBlock == null)
 			{
 				return new ByteBuffer(0L);
 			}
-			return new ByteBuffer(array);
+			return new ByteBuffer(bootBlock);
 		}
 
 		/// <summary>
@@ -305,139 +305,139 @@ namespace Quaneno.Bin.Core
 		/// </summary>
 		protected virtual ByteBuffer GetProgramCode()
 		{
-			byte[] array = this.ViewBinFile.EvBuffer.ToArray<byte>();
+			byte[] programCode = this.ViewBinFile.EvBuffer.ToArray<byte>();
 			if (this.Revision <= 0)
 			{
 				// Bit 7 of byte 368 records whether the revision is greater than 0.
-				array[368] &= 127;
+				programCode[368] &= 127;
 			}
 			else
 			{
-				array[368] |= 128;
+				programCode[368] |= 128;
 			}
 			// LVR codes per voltage: the first table is for revision 0 or below, the second for
 			// later revisions.
-			Dictionary<VoltageType, byte> dictionary = new Dictionary<VoltageType, byte>();
-			dictionary.Add(VoltageType.V30, 127);
-			dictionary.Add(VoltageType.V29, 207);
-			dictionary.Add(VoltageType.V28, 111);
-			dictionary.Add(VoltageType.V27, 254);
-			dictionary.Add(VoltageType.V26, 63);
-			dictionary.Add(VoltageType.V25, 235);
-			dictionary.Add(VoltageType.V24, 79);
-			dictionary.Add(VoltageType.V23, 243);
-			dictionary.Add(VoltageType.V22, 233);
-			dictionary.Add(VoltageType.V21, 166);
-			dictionary.Add(VoltageType.V20, 51);
-			dictionary.Add(VoltageType.V19, 23);
-			dictionary.Add(VoltageType.V18, 64);
-			dictionary.Add(VoltageType.V17, 16);
-			dictionary.Add(VoltageType.V16, 1);
-			Dictionary<VoltageType, byte> dictionary2 = new Dictionary<VoltageType, byte>();
-			dictionary2.Add(VoltageType.V30, 62);
-			dictionary2.Add(VoltageType.V29, 102);
-			dictionary2.Add(VoltageType.V28, 59);
-			dictionary2.Add(VoltageType.V27, 46);
-			dictionary2.Add(VoltageType.V26, 44);
-			dictionary2.Add(VoltageType.V25, 99);
-			dictionary2.Add(VoltageType.V24, 31);
-			dictionary2.Add(VoltageType.V23, 29);
-			dictionary2.Add(VoltageType.V22, 27);
-			dictionary2.Add(VoltageType.V21, 25);
-			dictionary2.Add(VoltageType.V20, 36);
-			dictionary2.Add(VoltageType.V19, 80);
-			dictionary2.Add(VoltageType.V18, 11);
-			dictionary2.Add(VoltageType.V17, 33);
-			dictionary2.Add(VoltageType.V16, 6);
-			Dictionary<VoltageType, byte> dictionary3 = new Dictionary<VoltageType, byte>();
-			dictionary3.Add(VoltageType.V33, 239);
-			dictionary3.Add(VoltageType.V30, 255);
-			dictionary3.Add(VoltageType.V28, 223);
-			dictionary3.Add(VoltageType.V27, 223);
-			dictionary3.Add(VoltageType.V25, 207);
-			dictionary3.Add(VoltageType.V23, 207);
-			Dictionary<OscillatorClockType, byte> dictionary4 = new Dictionary<OscillatorClockType, byte>();
-			dictionary4.Add(OscillatorClockType.M32, dictionary3[VoltageType.V33]);
-			dictionary4.Add(OscillatorClockType.M24, dictionary3[VoltageType.V27]);
-			dictionary4.Add(OscillatorClockType.M16, dictionary3[VoltageType.V25]);
-			dictionary4.Add(OscillatorClockType.M12, dictionary3[VoltageType.V25]);
-			Dictionary<OscillatorClockType, byte> dictionary5 = new Dictionary<OscillatorClockType, byte>();
-			dictionary5.Add(OscillatorClockType.M32, dictionary3[VoltageType.V33]);
-			dictionary5.Add(OscillatorClockType.M24, dictionary3[VoltageType.V27]);
-			dictionary5.Add(OscillatorClockType.M16, dictionary3[VoltageType.V27]);
-			dictionary5.Add(OscillatorClockType.M12, dictionary3[VoltageType.V23]);
-			Option<OscillatorClockType> option;
+			Dictionary<VoltageType, byte> lvrCodesRevision0 = new Dictionary<VoltageType, byte>();
+			lvrCodesRevision0.Add(VoltageType.V30, 127);
+			lvrCodesRevision0.Add(VoltageType.V29, 207);
+			lvrCodesRevision0.Add(VoltageType.V28, 111);
+			lvrCodesRevision0.Add(VoltageType.V27, 254);
+			lvrCodesRevision0.Add(VoltageType.V26, 63);
+			lvrCodesRevision0.Add(VoltageType.V25, 235);
+			lvrCodesRevision0.Add(VoltageType.V24, 79);
+			lvrCodesRevision0.Add(VoltageType.V23, 243);
+			lvrCodesRevision0.Add(VoltageType.V22, 233);
+			lvrCodesRevision0.Add(VoltageType.V21, 166);
+			lvrCodesRevision0.Add(VoltageType.V20, 51);
+			lvrCodesRevision0.Add(VoltageType.V19, 23);
+			lvrCodesRevision0.Add(VoltageType.V18, 64);
+			lvrCodesRevision0.Add(VoltageType.V17, 16);
+			lvrCodesRevision0.Add(VoltageType.V16, 1);
+			Dictionary<VoltageType, byte> lvrCodesLaterRevisions = new Dictionary<VoltageType, byte>();
+			lvrCodesLaterRevisions.Add(VoltageType.V30, 62);
+			lvrCodesLaterRevisions.Add(VoltageType.V29, 102);
+			lvrCodesLaterRevisions.Add(VoltageType.V28, 59);
+			lvrCodesLaterRevisions.Add(VoltageType.V27, 46);
+			lvrCodesLaterRevisions.Add(VoltageType.V26, 44);
+			lvrCodesLaterRevisions.Add(VoltageType.V25, 99);
+			lvrCodesLaterRevisions.Add(VoltageType.V24, 31);
+			lvrCodesLaterRevisions.Add(VoltageType.V23, 29);
+			lvrCodesLaterRevisions.Add(VoltageType.V22, 27);
+			lvrCodesLaterRevisions.Add(VoltageType.V21, 25);
+			lvrCodesLaterRevisions.Add(VoltageType.V20, 36);
+			lvrCodesLaterRevisions.Add(VoltageType.V19, 80);
+			lvrCodesLaterRevisions.Add(VoltageType.V18, 11);
+			lvrCodesLaterRevisions.Add(VoltageType.V17, 33);
+			lvrCodesLaterRevisions.Add(VoltageType.V16, 6);
+			Dictionary<VoltageType, byte> voltageCodes = new Dictionary<VoltageType, byte>();
+			voltageCodes.Add(VoltageType.V33, 239);
+			voltageCodes.Add(VoltageType.V30, 255);
+			voltageCodes.Add(VoltageType.V28, 223);
+			voltageCodes.Add(VoltageType.V27, 223);
+			voltageCodes.Add(VoltageType.V25, 207);
+			voltageCodes.Add(VoltageType.V23, 207);
+			Dictionary<OscillatorClockType, byte> clockCodes = new Dictionary<OscillatorClockType, byte>();
+			clockCodes.Add(OscillatorClockType.M32, voltageCodes[VoltageType.V33]);
+			clockCodes.Add(OscillatorClockType.M24, voltageCodes[VoltageType.V27]);
+			clockCodes.Add(OscillatorClockType.M16, voltageCodes[VoltageType.V25]);
+			clockCodes.Add(OscillatorClockType.M12, voltageCodes[VoltageType.V25]);
+			Dictionary<OscillatorClockType, byte> clockCodesA00001BG = new Dictionary<OscillatorClockType, byte>();
+			clockCodesA00001BG.Add(OscillatorClockType.M32, voltageCodes[VoltageType.V33]);
+			clockCodesA00001BG.Add(OscillatorClockType.M24, voltageCodes[VoltageType.V27]);
+			clockCodesA00001BG.Add(OscillatorClockType.M16, voltageCodes[VoltageType.V27]);
+			clockCodesA00001BG.Add(OscillatorClockType.M12, voltageCodes[VoltageType.V23]);
+			Option<OscillatorClockType> clockOption;
 			// Byte 369 is chosen by clock, with the table depending on mask ROM id; an unlisted
 			// clock gets the V30 value.
-			if (this.BinFile.TryGetOption<OscillatorClockType>(OptionItem.OscillatorClock, out option))
+			if (this.BinFile.TryGetOption<OscillatorClockType>(OptionItem.OscillatorClock, out clockOption))
 			{
 				IMaskRom body = MaskRomManager.GetBody(this.BinFile.Chip.ChipName);
-				Dictionary<OscillatorClockType, byte> dictionary6 = (new MaskRomId[]
+				Dictionary<OscillatorClockType, byte> bodyClockCodes = (new MaskRomId[]
 				{
 					MaskRomId.A00001B,
 					MaskRomId.A00001G
-				}.Any((MaskRomId id) => id == ((body != null) ? new MaskRomId?(body.Id) : null))) ? dictionary5 : dictionary4;
-				array[369] = (dictionary6.ContainsKey(option.Value) ? dictionary6[option.Value] : dictionary3[VoltageType.V30]);
-				this.SetLVR(array, body, option.Value, (this.Revision <= 0) ? dictionary : dictionary2);
+				}.Any((MaskRomId id) => id == ((body != null) ? new MaskRomId?(body.Id) : null))) ? clockCodesA00001BG : clockCodes;
+				programCode[369] = (bodyClockCodes.ContainsKey(clockOption.Value) ? bodyClockCodes[clockOption.Value] : voltageCodes[VoltageType.V30]);
+				this.SetLVR(programCode, body, clockOption.Value, (this.Revision <= 0) ? lvrCodesRevision0 : lvrCodesLaterRevisions);
 			}
-			Option<VoltageType> option2;
-			if (this.BinFile.TryGetOption<VoltageType>(OptionItem.CoreSPIFlashVoltage, out option2))
+			Option<VoltageType> flashVoltageOption;
+			if (this.BinFile.TryGetOption<VoltageType>(OptionItem.CoreSPIFlashVoltage, out flashVoltageOption))
 			{
 				// When a core SPI flash voltage option exists it replaces the clock-based value,
 				// and an unlisted voltage falls back to V28.
-				array[369] = dictionary3[dictionary3.ContainsKey(option2.Value) ? option2.Value : VoltageType.V28];
+				programCode[369] = voltageCodes[voltageCodes.ContainsKey(flashVoltageOption.Value) ? flashVoltageOption.Value : VoltageType.V28];
 			}
-			Option<OscillatorType> option3;
-			Option<int> option4;
-			// This block reads option.Value from the oscillator clock option, so it relies on that
+			Option<OscillatorType> highOscillatorOption;
+			Option<int> configurationVersionOption;
+			// This block reads clockOption.Value from the oscillator clock option, so it relies on that
 			// option having been found above.
-			if (this.BinFile.TryGetOption<OscillatorType>(OptionItem.HighOscillatorFrequency, out option3) && this.BinFile.TryGetOption<int>(OptionItem.Configuration_Version, out option4) && option4.Value <= 6 && new OscillatorType[]
+			if (this.BinFile.TryGetOption<OscillatorType>(OptionItem.HighOscillatorFrequency, out highOscillatorOption) && this.BinFile.TryGetOption<int>(OptionItem.Configuration_Version, out configurationVersionOption) && configurationVersionOption.Value <= 6 && new OscillatorType[]
 			{
 				OscillatorType.E_XT,
 				OscillatorType.E_HXT
-			}.Any((OscillatorType type) => type == option3.Value))
+			}.Any((OscillatorType type) => type == highOscillatorOption.Value))
 			{
-				Dictionary<OscillatorClockType, byte> dictionary7 = new Dictionary<OscillatorClockType, byte>();
-				dictionary7.Add(OscillatorClockType.M32, 3);
-				dictionary7.Add(OscillatorClockType.M24, 2);
-				dictionary7.Add(OscillatorClockType.M16, 1);
-				dictionary7.Add(OscillatorClockType.M12, 0);
-				Dictionary<OscillatorClockType, byte> dictionary8 = dictionary7;
+				Dictionary<OscillatorClockType, byte> externalClockCodeTable = new Dictionary<OscillatorClockType, byte>();
+				externalClockCodeTable.Add(OscillatorClockType.M32, 3);
+				externalClockCodeTable.Add(OscillatorClockType.M24, 2);
+				externalClockCodeTable.Add(OscillatorClockType.M16, 1);
+				externalClockCodeTable.Add(OscillatorClockType.M12, 0);
+				Dictionary<OscillatorClockType, byte> externalClockCodes = externalClockCodeTable;
 				// A two-bit clock code is split up: bit 0 goes to bit 3 of byte 357, and bit 1 to
 				// bit 3 of byte 365.
-				byte b = dictionary8[dictionary8.ContainsKey(option.Value) ? option.Value : OscillatorClockType.M32];
-				array[357] = (byte)((int)array[357] & 247);
-				array[357] = (byte)((int)array[357] | (int)((b & 1) << 3));
-				array[365] = (byte)((int)array[365] & 247);
-				array[365] = (byte)((int)array[365] | (int)((b & 2) << 2));
+				byte externalClockCode = externalClockCodes[externalClockCodes.ContainsKey(clockOption.Value) ? clockOption.Value : OscillatorClockType.M32];
+				programCode[357] = (byte)((int)programCode[357] & 247);
+				programCode[357] = (byte)((int)programCode[357] | (int)((externalClockCode & 1) << 3));
+				programCode[365] = (byte)((int)programCode[365] & 247);
+				programCode[365] = (byte)((int)programCode[365] | (int)((externalClockCode & 2) << 2));
 			}
-			array[375] = byte.MaxValue;
-			array[376] = 85;
-			array[377] = (byte)((int)(array[377] & 128) | 34);
-			array[378] = (byte)((int)(array[378] & 248) | 3);
-			array[379] = (byte)((int)(array[379] & 240) | 2);
+			programCode[375] = byte.MaxValue;
+			programCode[376] = 85;
+			programCode[377] = (byte)((int)(programCode[377] & 128) | 34);
+			programCode[378] = (byte)((int)(programCode[378] & 248) | 3);
+			programCode[379] = (byte)((int)(programCode[379] & 240) | 2);
 			if (this.BinFile.Chip.OtpPN == OtpId.A00001C1B1869)
 			{
-				Option<string> option5;
-				if (this.BinFile.TryGetOption<string>(OptionItem.ToolName, out option5))
+				Option<string> toolNameOption;
+				if (this.BinFile.TryGetOption<string>(OptionItem.ToolName, out toolNameOption))
 				{
-					ProductVersion productVersion = ParseFactory.ParseVersionString(option5.Value, null);
-					ToolId toolId = ParseFactory.ParseToolNameToolId(option5.Value);
+					ProductVersion productVersion = ParseFactory.ParseVersionString(toolNameOption.Value, null);
+					ToolId toolId = ParseFactory.ParseToolNameToolId(toolNameOption.Value);
 					if (productVersion != null)
 					{
-						Dictionary<ToolId, Quaneno.Core.Version> dictionary9 = new Dictionary<ToolId, Quaneno.Core.Version>();
-						dictionary9.Add(ToolId.NyPlanEF, new Quaneno.Core.Version(1, 0, 0, 0));
-						dictionary9.Add(ToolId.NyPlanG2, new Quaneno.Core.Version(2, 70, 0, 0));
+						Dictionary<ToolId, Quaneno.Core.Version> patchedToolVersions = new Dictionary<ToolId, Quaneno.Core.Version>();
+						patchedToolVersions.Add(ToolId.NyPlanEF, new Quaneno.Core.Version(1, 0, 0, 0));
+						patchedToolVersions.Add(ToolId.NyPlanG2, new Quaneno.Core.Version(2, 70, 0, 0));
 						// The tool patch applies only when the tool version is at or below its
 						// listed major.minor.
-						if (dictionary9.Any((KeyValuePair<ToolId, Quaneno.Core.Version> tool) => toolId == tool.Key && !(productVersion.CompareTo(tool.Value.Major, tool.Value.Minor) > 0)))
+						if (patchedToolVersions.Any((KeyValuePair<ToolId, Quaneno.Core.Version> tool) => toolId == tool.Key && !(productVersion.CompareTo(tool.Value.Major, tool.Value.Minor) > 0)))
 						{
-							array[364] = 0;
-							array[365] = (byte)((int)array[365] & 191);
-							array[366] = (byte)((int)array[366] & 254);
-							array[367] = (byte)((int)array[367] & 223);
-							array[358] = (byte)((int)(array[358] & 192) | 3);
-							array[358] = (byte)((int)array[358] | 24);
+							programCode[364] = 0;
+							programCode[365] = (byte)((int)programCode[365] & 191);
+							programCode[366] = (byte)((int)programCode[366] & 254);
+							programCode[367] = (byte)((int)programCode[367] & 223);
+							programCode[358] = (byte)((int)(programCode[358] & 192) | 3);
+							programCode[358] = (byte)((int)programCode[358] | 24);
 						}
 					}
 				}
@@ -447,7 +447,7 @@ namespace Quaneno.Bin.Core
 				OtpId.A000010C1913
 			}.Any((OtpId id) => id == this.BinFile.Chip.OtpPN))
 			{
-				array[356] &= 223;
+				programCode[356] &= 223;
 			}
 			if (new OtpId[]
 			{
@@ -455,15 +455,15 @@ namespace Quaneno.Bin.Core
 				OtpId.A00001G1S1911
 			}.Any((OtpId id) => id == this.BinFile.Chip.OtpPN))
 			{
-				array[356] &= 223;
-				array[368] = (byte)((int)array[368] & 243);
-				array[372] = (byte)((int)array[372] & 127);
+				programCode[356] &= 223;
+				programCode[368] = (byte)((int)programCode[368] & 243);
+				programCode[372] = (byte)((int)programCode[372] & 127);
 			}
 			Otp otp = OtpManager.GetBody(this.BinFile.Chip.OtpPN);
 			if (this.BinFile.Chip.OtpPN == OtpId.A00001C1A1867 || NX1EvModify.IsGroup(otp, OtpId.A00001C2B1867))
 			{
-				array[356] = (byte)((int)array[356] & 191);
-				array[357] = (byte)((int)array[357] & 191);
+				programCode[356] = (byte)((int)programCode[356] & 191);
+				programCode[357] = (byte)((int)programCode[357] & 191);
 			}
 			if (new OtpId[]
 			{
@@ -472,17 +472,17 @@ namespace Quaneno.Bin.Core
 				OtpId.A000010C1913
 			}.Any((OtpId id) => id == this.BinFile.Chip.OtpPN) || otp.IsMCP)
 			{
-				array[373] = (byte)((int)array[373] & 251);
+				programCode[373] = (byte)((int)programCode[373] & 251);
 			}
 			// Bit 4 of byte 357 is moved to bit 7 of byte 359 before bit 4 is forced on. Swapping
 			// these two steps would lose the original bit.
 			if (new List<OtpId>(OtpManager.GetRealSameGroup(OtpId.A00001E1B1976)).Any((OtpId localOtp) => localOtp == otp.Id) && this.Revision > 0)
 			{
-				array[359] = (byte)((int)array[359] & 127);
-				array[359] = (byte)((int)array[359] | ((int)(array[357] & 16) << 3));
-				array[357] = (byte)((int)(array[357] & 239) | 16);
+				programCode[359] = (byte)((int)programCode[359] & 127);
+				programCode[359] = (byte)((int)programCode[359] | ((int)(programCode[357] & 16) << 3));
+				programCode[357] = (byte)((int)(programCode[357] & 239) | 16);
 			}
-			return new ByteBuffer(array);
+			return new ByteBuffer(programCode);
 		}
 
 		/// <summary>
@@ -508,22 +508,22 @@ namespace Quaneno.Bin.Core
 
 		private void SetLVR(byte[] outBuffer, IMaskRom rom, OscillatorClockType osc, IDictionary<VoltageType, byte> lvrTable)
 		{
-			Dictionary<OscillatorClockType, Tuple<byte, byte>> dictionary = new Dictionary<OscillatorClockType, Tuple<byte, byte>>();
-			dictionary.Add(OscillatorClockType.M32, Tuple.Create<byte, byte>(lvrTable[VoltageType.V27], lvrTable[VoltageType.V28]));
-			dictionary.Add(OscillatorClockType.M24, Tuple.Create<byte, byte>(lvrTable[VoltageType.V24], lvrTable[VoltageType.V24]));
-			dictionary.Add(OscillatorClockType.M16, Tuple.Create<byte, byte>(lvrTable[VoltageType.V20], lvrTable[VoltageType.V20]));
-			dictionary.Add(OscillatorClockType.M12, Tuple.Create<byte, byte>(lvrTable[VoltageType.V18], lvrTable[VoltageType.V18]));
-			if (dictionary.ContainsKey(osc))
+			Dictionary<OscillatorClockType, Tuple<byte, byte>> clockLvrCodes = new Dictionary<OscillatorClockType, Tuple<byte, byte>>();
+			clockLvrCodes.Add(OscillatorClockType.M32, Tuple.Create<byte, byte>(lvrTable[VoltageType.V27], lvrTable[VoltageType.V28]));
+			clockLvrCodes.Add(OscillatorClockType.M24, Tuple.Create<byte, byte>(lvrTable[VoltageType.V24], lvrTable[VoltageType.V24]));
+			clockLvrCodes.Add(OscillatorClockType.M16, Tuple.Create<byte, byte>(lvrTable[VoltageType.V20], lvrTable[VoltageType.V20]));
+			clockLvrCodes.Add(OscillatorClockType.M12, Tuple.Create<byte, byte>(lvrTable[VoltageType.V18], lvrTable[VoltageType.V18]));
+			if (clockLvrCodes.ContainsKey(osc))
 			{
 				// A ROM that supports LVR_V20AsV32_ takes the second value of the pair; this
 				// matters only for M32.
-				outBuffer[370] = (rom == null || !rom.Supports(HardwareFunction.LVR_V20AsV32_)) ? dictionary[osc].Item1 : dictionary[osc].Item2;
+				outBuffer[370] = (rom == null || !rom.Supports(HardwareFunction.LVR_V20AsV32_)) ? clockLvrCodes[osc].Item1 : clockLvrCodes[osc].Item2;
 			}
-			Option<VoltageType> option;
+			Option<VoltageType> lvrOption;
 			// An explicit LVR option that is in the table overrides the clock default.
-			if (this.BinFile.TryGetOption<VoltageType>(OptionItem.LVR, out option) && option.Value != VoltageType.UNKNOWN && lvrTable.ContainsKey(option.Value))
+			if (this.BinFile.TryGetOption<VoltageType>(OptionItem.LVR, out lvrOption) && lvrOption.Value != VoltageType.UNKNOWN && lvrTable.ContainsKey(lvrOption.Value))
 			{
-				outBuffer[370] = lvrTable[option.Value];
+				outBuffer[370] = lvrTable[lvrOption.Value];
 			}
 		}
 
@@ -543,35 +543,35 @@ namespace Quaneno.Bin.Core
 							if (binaryReader.ReadUInt32() == 1230217836U)
 							{
 								binaryReader.BaseStream.Position = 1016L;
-								uint num = binaryReader.ReadUInt32();
-								uint num2 = binaryReader.ReadUInt32();
+								uint spiSize = binaryReader.ReadUInt32();
+								uint spiOffset = binaryReader.ReadUInt32();
 								binaryReader.BaseStream.Position = 1L;
 								// Bit 2 of byte 1 decides whether the user-defined section is
 								// adjusted for the new offset.
-								bool flag = ((int)binaryReader.ReadByte() & 4) != 0;
-								if (num2 != 0U)
+								bool adjustUserDefinedSection = ((int)binaryReader.ReadByte() & 4) != 0;
+								if (spiOffset != 0U)
 								{
-									byte[] array = NX1EvModify.ReadBlock(binaryReader, num, num2);
-									if (array.Length > 32)
+									byte[] spiBlock = NX1EvModify.ReadBlock(binaryReader, spiSize, spiOffset);
+									if (spiBlock.Length > 32)
 									{
-										uint num3 = BitConverter.ToUInt32(array, 10);
+										uint sectionTableAddress = BitConverter.ToUInt32(spiBlock, 10);
 										// The section pointer at byte 10 must be nonzero and leave
 										// room for the 16-bit length it points to. Otherwise the
 										// data is returned unchanged.
-										if (!flag || num3 == 0U || num3 > (uint)(array.Length - 2))
+										if (!adjustUserDefinedSection || sectionTableAddress == 0U || sectionTableAddress > (uint)(spiBlock.Length - 2))
 										{
 											// When nothing is adjusted, the buffer carries the
 											// stored SPI offset rather than the requested one.
-											return new NX1EvOptionBuffer(array, (int)num2);
+											return new NX1EvOptionBuffer(spiBlock, (int)spiOffset);
 										}
-										ushort num4 = BitConverter.ToUInt16(array, (int)num3);
-										if (num4 == 0)
+										ushort sectionCount = BitConverter.ToUInt16(spiBlock, (int)sectionTableAddress);
+										if (sectionCount == 0)
 										{
-											return new NX1EvOptionBuffer(array, (int)num2);
+											return new NX1EvOptionBuffer(spiBlock, (int)spiOffset);
 										}
-										return new NX1EvOptionBuffer(NX1SPIFunction.AdjustmentUserDefinedSection(array, offset, num3, num4), offset);
+										return new NX1EvOptionBuffer(NX1SPIFunction.AdjustmentUserDefinedSection(spiBlock, offset, sectionTableAddress, sectionCount), offset);
 									}
-									return new NX1EvOptionBuffer(array, (int)num2);
+									return new NX1EvOptionBuffer(spiBlock, (int)spiOffset);
 								}
 							}
 						}
@@ -601,12 +601,12 @@ namespace Quaneno.Bin.Core
 							if (binaryReader.ReadUInt32() == 1230217836U)
 							{
 								binaryReader.BaseStream.Position = 1008L;
-								uint num = binaryReader.ReadUInt32();
-								uint num2 = binaryReader.ReadUInt32();
-								if (num != 0U && num2 != 0U)
+								uint xipSize = binaryReader.ReadUInt32();
+								uint xipOffset = binaryReader.ReadUInt32();
+								if (xipSize != 0U && xipOffset != 0U)
 								{
-									byte[] array = NX1EvModify.ReadBlock(binaryReader, num, num2);
-									return new ByteBuffer(array);
+									byte[] xipBlock = NX1EvModify.ReadBlock(binaryReader, xipSize, xipOffset);
+									return new ByteBuffer(xipBlock);
 								}
 							}
 						}
