@@ -71,11 +71,11 @@ namespace Quaneno.Bin.Core {
       // For non-mask chips from NY2 versions 1.50 to 1.70, UsedRom is reduced by the sentence-step
       // space. It is left as is if the subtraction would go negative.
       if (Info.ToolName == ToolId.NY2.GetDescription() && ((ProductVersion)Info.Version).CompareTo(1, 50) >= 0 && ((ProductVersion)Info.Version).CompareTo(1, 70) <= 0 && !BinFile.Chip.IsMaskChip) {
-        var num1 = BinFile.GetSentences<NY2BaseStep>().Sum(sentencesModes => sentencesModes.Value.Sum(stepsTable => stepsTable.Value.Count()));
+        var stepCount = BinFile.GetSentences<NY2BaseStep>().Sum(sentencesModes => sentencesModes.Value.Sum(stepsTable => stepsTable.Value.Count()));
         // Step count times 16, padded to a multiple of 32 and doubled. For example, 3 steps gives
         // 48, which is not a multiple of 32, so (3+1)*16*2 = 128.
-        var num2 = num1 * 16 % 32 == 0 ? num1 * 16 * 2 : (num1 + 1) * 16 * 2;
-        QToneBinFile.QToneBinFileInfo.UsedRom = QToneBinFile.QToneBinFileInfo.UsedRom - num2 >= 0L ? QToneBinFile.QToneBinFileInfo.UsedRom - num2 : QToneBinFile.QToneBinFileInfo.UsedRom;
+        var stepRomSize = stepCount * 16 % 32 == 0 ? stepCount * 16 * 2 : (stepCount + 1) * 16 * 2;
+        QToneBinFile.QToneBinFileInfo.UsedRom = QToneBinFile.QToneBinFileInfo.UsedRom - stepRomSize >= 0L ? QToneBinFile.QToneBinFileInfo.UsedRom - stepRomSize : QToneBinFile.QToneBinFileInfo.UsedRom;
       }
 
       BaseViewBinFile.Option.Add(OptionItem.UsedRom, QToneBinFile.QToneBinFileInfo.UsedRom, QToneBinFile.QToneBinFileInfo.UsedRom, "{0:X}");
@@ -110,25 +110,25 @@ namespace Quaneno.Bin.Core {
             break;
         }
       foreach (var section in QToneBinFile.VoiceSections) {
-        var num = GetStartAddress(QToneBinFile.VoiceSections.IndexOf(section), 0);
-        if (num != -1)
-          section.StartAddress = num;
+        var startAddress = GetStartAddress(QToneBinFile.VoiceSections.IndexOf(section), 0);
+        if (startAddress != -1)
+          section.StartAddress = startAddress;
         // A JumpRomSize that is not a multiple of 32 rejects the file as BIN_FILE_OLD.
         if (section.JumpRomSize % 32L != 0L)
           throw new FaultException<BinFileErrorCode>(BinFileErrorCode.BIN_FILE_OLD);
       }
       foreach (var section in QToneBinFile.MidiSections) {
-        var num = GetStartAddress(QToneBinFile.MidiSections.IndexOf(section), 1);
-        if (num != -1)
-          section.StartAddress = num;
+        var startAddress = GetStartAddress(QToneBinFile.MidiSections.IndexOf(section), 1);
+        if (startAddress != -1)
+          section.StartAddress = startAddress;
         // Only at exactly version 1.50 is a tempo of 95 rewritten to 65.
         if (((ProductVersion)Info.Version).CompareTo(1, 50) == 0 && section.PlayTempo == 95)
           section.PlayTempo = 65;
       }
       foreach (var section in QToneBinFile.MuteSections) {
-        var num = GetStartAddress(QToneBinFile.MuteSections.IndexOf(section), 2);
-        if (num != -1)
-          section.StartAddress = num;
+        var startAddress = GetStartAddress(QToneBinFile.MuteSections.IndexOf(section), 2);
+        if (startAddress != -1)
+          section.StartAddress = startAddress;
       }
     }
 
@@ -139,26 +139,26 @@ namespace Quaneno.Bin.Core {
     protected virtual int GetStartAddress(int sectionIndex, int sectionType) {
       if (sectionIndex == -1)
         return -1;
-      var num = 0;
-      foreach (var sentences in QToneBinFile.Sentences.SelectMany(sentences => sentences.Value.OfType<NY2BaseStep>())) {
-        if (sectionIndex == sentences.SectionIndex && sentences.SectionType == sectionType) {
+      var stepIndex = 0;
+      foreach (var step in QToneBinFile.Sentences.SelectMany(sentences => sentences.Value.OfType<NY2BaseStep>())) {
+        if (sectionIndex == step.SectionIndex && step.SectionType == sectionType) {
           // Byte 1 gives bits 5 to 8 (upper nibble shifted left by 1), and byte 2 gives bits 9 and
           // up. For example, 0x30 and 0x02 give 0x60 | 0x400 = 0x460.
-          var num1 = EvData[num * 8 + 1] & 240;
-          var num2 = EvData[num * 8 + 2];
-          return num1 << 1 | num2 << 9;
+          var lowBits = EvData[stepIndex * 8 + 1] & 240;
+          var highBits = EvData[stepIndex * 8 + 2];
+          return lowBits << 1 | highBits << 9;
         }
-        ++num;
+        ++stepIndex;
       }
 
       // The index continues from the first list, so second-list steps map to the entries after it.
-      foreach (var sentences in QToneBinFile.Sentences_2nd.SelectMany(sentences => sentences.Value.OfType<NY2BaseStep>())) {
-        if (sectionIndex == sentences.SectionIndex && sentences.SectionType == sectionType) {
-          var num1 = EvData[num * 8 + 1] & 240;
-          var num2 = EvData[num * 8 + 2];
-          return num1 << 1 | num2 << 9;
+      foreach (var step in QToneBinFile.Sentences_2nd.SelectMany(sentences => sentences.Value.OfType<NY2BaseStep>())) {
+        if (sectionIndex == step.SectionIndex && step.SectionType == sectionType) {
+          var lowBits = EvData[stepIndex * 8 + 1] & 240;
+          var highBits = EvData[stepIndex * 8 + 2];
+          return lowBits << 1 | highBits << 9;
         }
-        ++num;
+        ++stepIndex;
       }
 
       return -1;
@@ -170,7 +170,7 @@ namespace Quaneno.Bin.Core {
     /// </summary>
     protected void FixInternalFeedbackSentenceRange<T>(Dictionary<PinType, int> collection) where T : NY2BaseStep {
       foreach (var item in collection)
-        if (QToneBinFile.Pin_Sentence.ContainsKey(item.Key) && BinFile.TryGetOption(OptionItem.InternalFeedback1, out Option<SwitchType> option) && BinFile.TryGetOption(OptionItem.InternalFeedbackKey, out Option<PinType> option2) && option.Value == SwitchType.Off && option2.Value == item.Key) {
+        if (QToneBinFile.Pin_Sentence.ContainsKey(item.Key) && BinFile.TryGetOption(OptionItem.InternalFeedback1, out Option<SwitchType> feedbackOption) && BinFile.TryGetOption(OptionItem.InternalFeedbackKey, out Option<PinType> feedbackKeyOption) && feedbackOption.Value == SwitchType.Off && feedbackKeyOption.Value == item.Key) {
           var nyRange = QToneBinFile.Pin_Sentence[item.Key] as NYRange;
           var rawData = BinFile.GetRawData(RawDataType.Ev);
           if (nyRange != null && rawData.Ok && nyRange.Range == -1) {
