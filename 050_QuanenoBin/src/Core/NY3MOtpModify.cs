@@ -46,7 +46,7 @@ namespace Quaneno.Bin.Core
                     12
                 }
             };
-            byte num2 = lowVoltageLevel[VoltageType.V15];
+            byte lvrLevel = lowVoltageLevel[VoltageType.V15];
             // The user's LVR level is used only on PD0x/UD0x chips when the config does not ask
             // for the default voltage; a level not in the table keeps V15.
             if (new[] { ChipGeneration.NY3PD0x, ChipGeneration.NY3UD0x }.Any(generation => generation == body.Generation) && !(config?.IsDefaultLVRVoltage ?? false))
@@ -54,7 +54,7 @@ namespace Quaneno.Bin.Core
                 Option<VoltageType> option;
                 if (base.BinFile.TryGetOption<VoltageType>(OptionItem.LvrLevel, out option) && lowVoltageLevel.ContainsKey(option.Value))
                 {
-                    num2 = lowVoltageLevel[option.Value];
+                    lvrLevel = lowVoltageLevel[option.Value];
                 }
             }
             // Bit 3 of byte 512 is cleared only when bit 4 is clear.
@@ -64,7 +64,7 @@ namespace Quaneno.Bin.Core
             }
             if (new[] { ChipGeneration.NY3PD0x, ChipGeneration.NY3UD0x }.Any(generation => generation == body.Generation))
             {
-                this.OtpBuffer[0x219] = num2;
+                this.OtpBuffer[0x219] = lvrLevel;
             }
             if (body.Generation == ChipGeneration.NY3MD0x)
             {
@@ -90,8 +90,8 @@ namespace Quaneno.Bin.Core
             }
             else
             {
-                ByteBuffer buffer2 = this.OtpBuffer;
-                buffer2[0x21d] = (byte) (buffer2[0x21d] | ((byte) (flag ? 5 : 10)));
+                ByteBuffer otpBuffer = this.OtpBuffer;
+                otpBuffer[0x21d] = (byte) (otpBuffer[0x21d] | ((byte) (flag ? 5 : 10)));
             }
             if (new[] { ChipGeneration.NY3PD0x, ChipGeneration.NY3UD0x }.Any(generation => generation == body.Generation))
             {
@@ -99,45 +99,45 @@ namespace Quaneno.Bin.Core
                 this.OtpBuffer[0x209] = (byte) (this.OtpBuffer[0x209] & 0x3f);
                 this.OtpBuffer[0x20b] = (byte) (this.OtpBuffer[0x20b] & 0x3f);
                 this.OtpBuffer[0x217] = (byte) (this.OtpBuffer[0x217] & 0x3f);
-                byte num;
+                byte antiNoiseCode;
                 // PWM anti-noise code from 0 to 2 goes in bits 7 and 6 of four bytes. For example,
                 // the default of 2 becomes 0x80, and -6 dB gives 0 on every model.
                 switch (this.Id)
                 {
                     case OtpId.NY3PD02_K15PI_SOP14:
                     case OtpId.NY3PD02_K15PI_SOP18:
-                        num = 0;
+                        antiNoiseCode = 0;
                         break;
 
                     case OtpId.NY3PD02_K15P_TSSOP24:
                     case OtpId.NY3PD02_K15PI_IOIO_QFN22:
-                        num = 1;
+                        antiNoiseCode = 1;
                         if ((config?.PWMAntiNoise == Decibel.Negative6DB))
                         {
-                            num = 0;
+                            antiNoiseCode = 0;
                             break;
                         }
                         break;
 
                     default:
-                        num = 2;
+                        antiNoiseCode = 2;
                         switch (config?.PWMAntiNoise)
                         {
                             case Decibel.Negative6DB:
-                                num = 0;
+                                antiNoiseCode = 0;
                                 break;
 
                             case Decibel.Negative3DB:
-                                num = 1;
+                                antiNoiseCode = 1;
                                 break;
                         }
                         break;
                 }
-                num = (byte) (num << 6);
-                this.OtpBuffer[520] = (byte) (this.OtpBuffer[520] | num);
-                this.OtpBuffer[0x209] = (byte) (this.OtpBuffer[0x209] | num);
-                this.OtpBuffer[0x20b] = (byte) (this.OtpBuffer[0x20b] | num);
-                this.OtpBuffer[0x217] = (byte) (this.OtpBuffer[0x217] | num);
+                antiNoiseCode = (byte) (antiNoiseCode << 6);
+                this.OtpBuffer[520] = (byte) (this.OtpBuffer[520] | antiNoiseCode);
+                this.OtpBuffer[0x209] = (byte) (this.OtpBuffer[0x209] | antiNoiseCode);
+                this.OtpBuffer[0x20b] = (byte) (this.OtpBuffer[0x20b] | antiNoiseCode);
+                this.OtpBuffer[0x217] = (byte) (this.OtpBuffer[0x217] | antiNoiseCode);
             }
             if ((this.OtpBuffer[512] & 0x20) == 0)
             {
@@ -145,14 +145,14 @@ namespace Quaneno.Bin.Core
                 // becomes 0xAA.
                 for (int i = 0x20d; i <= 0x211; i++)
                 {
-                    byte num4 = (byte) (this.OtpBuffer[i] & 15);
-                    num4 = (byte) (num4 | ((byte) (num4 << 4)));
-                    this.OtpBuffer[i] = (byte) num4;
+                    byte nibbles = (byte) (this.OtpBuffer[i] & 15);
+                    nibbles = (byte) (nibbles | ((byte) (nibbles << 4)));
+                    this.OtpBuffer[i] = (byte) nibbles;
                 }
                 this.OtpBuffer[0x20c] = (byte) (this.OtpBuffer[0x20c] & 0x7f);
-                ByteBuffer buffer4 = this.OtpBuffer;
+                ByteBuffer otpBuffer = this.OtpBuffer;
                 // Bit 6 of 0x20c is copied into bit 7.
-                buffer4[0x20c] = (byte) (buffer4[0x20c] | ((this.OtpBuffer[0x20c] & 0x40) == 0 ? 0 : 0x80));
+                otpBuffer[0x20c] = (byte) (otpBuffer[0x20c] | ((this.OtpBuffer[0x20c] & 0x40) == 0 ? 0 : 0x80));
             }
             if ((this.OtpBuffer[512] & 0x20) != 0)
             {
