@@ -50,18 +50,18 @@ namespace Quaneno.Audio.Encode.Core.NXP
         /// </summary>
         private static long GetSubBandBandwidthValue(VoiceEncodingFactor factor, int sampleRate)
         {
-            int sampleRate1 = Quaneno.Audio.Encode.Util.Rule.GetTargetSampleRate(VoiceEncodingAlgorithm.Subband_NXP, sampleRate);
-            double num1 = (double)sampleRate1 / 32.0;
+            int targetSampleRate = Quaneno.Audio.Encode.Util.Rule.GetTargetSampleRate(VoiceEncodingAlgorithm.Subband_NXP, sampleRate);
+            double bandwidthStep = (double)targetSampleRate / 32.0;
             // Example: target 16000 gives a step of 500; 14400 bps / 1000 = 14.4, rounded to 14,
             // so the bandwidth is 7000.
-            int num2 = (int)Math.Round((double)Quaneno.Audio.Encode.Util.Rule.GetBaseBitRateValue(VoiceEncodingAlgorithm.Subband_NXP, factor) / (2.0 * num1), 0);
-            long num3 = (long)(num1 * (double)num2);
-            if (num3 > (long)(sampleRate / 2))
-                num3 = (long)(sampleRate / 2);
-            int num4 = sampleRate1 / 2;
-            if (num2 <= 16 && (long)num4 < num3)
-                num3 = (long)num4;
-            return num3 ;
+            int stepCount = (int)Math.Round((double)Quaneno.Audio.Encode.Util.Rule.GetBaseBitRateValue(VoiceEncodingAlgorithm.Subband_NXP, factor) / (2.0 * bandwidthStep), 0);
+            long bandwidth = (long)(bandwidthStep * (double)stepCount);
+            if (bandwidth > (long)(sampleRate / 2))
+                bandwidth = (long)(sampleRate / 2);
+            int halfTargetRate = targetSampleRate / 2;
+            if (stepCount <= 16 && (long)halfTargetRate < bandwidth)
+                bandwidth = (long)halfTargetRate;
+            return bandwidth ;
         }
 
         internal List<byte> Encode_Subband(Quaneno.Audio.Core.IRawAudioSource rawAudioSource, VoiceEncodingFactor factor, bool noiseFilter)
@@ -69,12 +69,12 @@ namespace Quaneno.Audio.Encode.Core.NXP
             int nDstBitRate = Quaneno.Audio.Encode.NXP.Constants.SubbandBitRate[factor];
             // The cast to short assumes the bandwidth fits in 16 bits, which holds while it stays
             // at or below half a sample rate.
-            short num1 = (short)Encoder_NXP.GetSubBandBandwidthValue(factor, rawAudioSource.Format.SamplesPerSecond);
+            short bandwidth = (short)Encoder_NXP.GetSubBandBandwidthValue(factor, rawAudioSource.Format.SamplesPerSecond);
             // Subband frames are always 320 samples.
-            int num2 = 320;
+            int frameSamples = 320;
             // Bytes per frame at 50 frames per second, e.g. 14400 / 50 / 8 = 36; bit rates not
             // divisible by 400 lose the remainder.
-            short num3 = (short)(nDstBitRate / 50 / 8);
+            short frameBytes = (short)(nDstBitRate / 50 / 8);
             short[] sampleDatas = rawAudioSource.SampleDatas;
             int targetSampleRate = Quaneno.Audio.Encode.Util.Rule.GetTargetSampleRate(VoiceEncodingAlgorithm.Subband_NXP, rawAudioSource.Format.SamplesPerSecond);
             // Resamples only when the source rate differs from the rate the subband rule selects;
@@ -82,23 +82,23 @@ namespace Quaneno.Audio.Encode.Core.NXP
             if (rawAudioSource.Format.SamplesPerSecond != targetSampleRate)
                 sampleDatas = Quaneno.Audio.Encode.Util.Algorithm.ReSampleRate(rawAudioSource.SampleDatas, rawAudioSource.Format.SamplesPerSecond, targetSampleRate);
             int length = sampleDatas.Length;
-            int num4 = length % num2 != 0 ? (length / num2 + 1) * (int)num3 : length / num2 * (int)num3;
+            int encodedSize = length % frameSamples != 0 ? (length / frameSamples + 1) * (int)frameBytes : length / frameSamples * (int)frameBytes;
             // One extra whole frame is always appended beyond the rounded-up length.
-            int num5 = num4 + (int)num3;
+            int fileSize = encodedSize + (int)frameBytes;
             // Padded input length in samples, e.g. 1000 samples at 36 bytes/frame: 4 frames + 1 =
             // 5, 5*320 = 1600.
-            int g7721Samples = num5 / (int)num3 * num2;
+            int g7721Samples = fileSize / (int)frameBytes * frameSamples;
             NXPVoiceEncodeConfig config = new NXPVoiceEncodeConfig()
             {
                 Function = EncodeFunctionType.G7221_Encode,
-                DecodeOutSize = (short)num2,
-                DecodeInSize = num3,
-                G7721_BandWidth = num1,
+                DecodeOutSize = (short)frameSamples,
+                DecodeInSize = frameBytes,
+                G7721_BandWidth = bandwidth,
                 G7721_BitRate = nDstBitRate,
                 G7721_Samples = g7721Samples,
                 SampleRate = (ushort)targetSampleRate,
                 SampleCount = sampleDatas.Length,
-                FileSize = num5,
+                FileSize = fileSize,
                 NoiseFilter = noiseFilter
             };
             return this.RunVoiceEncode(config, sampleDatas);
@@ -150,20 +150,20 @@ namespace Quaneno.Audio.Encode.Core.NXP
             {
                 path = TempFileManager.GetTempDirectory();
                 Directory.CreateDirectory(path);
-                string directoryTempFilePath1 = TempFileManager.RequestDirectoryTempFilePath(path, "config");
-                using (binaryWriter = new BinaryWriter((Stream)new FileStream(directoryTempFilePath1, FileMode.Create, FileAccess.Write)))
+                string configPath = TempFileManager.RequestDirectoryTempFilePath(path, "config");
+                using (binaryWriter = new BinaryWriter((Stream)new FileStream(configPath, FileMode.Create, FileAccess.Write)))
                     binaryWriter.Write(config.GenerateVoiceEncodeConfigData);
-                string directoryTempFilePath2 = TempFileManager.RequestDirectoryTempFilePath(path, "exe");
-                using (binaryWriter = new BinaryWriter((Stream)new FileStream(directoryTempFilePath2, FileMode.Create, FileAccess.Write)))
+                string encoderPath = TempFileManager.RequestDirectoryTempFilePath(path, "exe");
+                using (binaryWriter = new BinaryWriter((Stream)new FileStream(encoderPath, FileMode.Create, FileAccess.Write)))
                     binaryWriter.Write(Resources.NxpAudioLib);
-                string directoryTempFilePath3 = TempFileManager.RequestDirectoryTempFilePath(path, "hex");
-                using (binaryWriter = new BinaryWriter((Stream)new FileStream(directoryTempFilePath3, FileMode.Create, FileAccess.Write)))
+                string inputPath = TempFileManager.RequestDirectoryTempFilePath(path, "hex");
+                using (binaryWriter = new BinaryWriter((Stream)new FileStream(inputPath, FileMode.Create, FileAccess.Write)))
                 {
                     // Samples are written as little-endian 16-bit values; the loops below pad with
                     // zeros up to the padded sample count the caller computed, in bytes
                     // (samples*2).
-                    foreach (short num in datas)
-                        binaryWriter.Write(num);
+                    foreach (short sample in datas)
+                        binaryWriter.Write(sample);
                     switch (config.Function)
                     {
                         case EncodeFunctionType.G7221_Encode:
@@ -180,12 +180,12 @@ namespace Quaneno.Audio.Encode.Core.NXP
                             break;
                     }
                 }
-                string directoryTempFilePath4 = TempFileManager.RequestDirectoryTempFilePath(path, "hex");
+                string outputPath = TempFileManager.RequestDirectoryTempFilePath(path, "hex");
                 process = new Process()
                 {
                     StartInfo = {
-            Arguments = string.Format("\"{0}\" \"{1}\" \"{2}\"", (object) directoryTempFilePath1, (object) directoryTempFilePath3, (object) directoryTempFilePath4),
-            FileName = directoryTempFilePath2,
+            Arguments = string.Format("\"{0}\" \"{1}\" \"{2}\"", (object) configPath, (object) inputPath, (object) outputPath),
+            FileName = encoderPath,
             CreateNoWindow = true,
             UseShellExecute = false
           }
@@ -200,41 +200,41 @@ namespace Quaneno.Audio.Encode.Core.NXP
                     // For subband the encoder output begins with 6 bytes of metadata that replace
                     // the frame values in the header before the payload is copied.
                     case EncodeFunctionType.G7221_Encode:
-                        List<byte> list2;
-                        using (binaryReader = new BinaryReader((Stream)new FileStream(directoryTempFilePath4, FileMode.Open, FileAccess.Read)))
+                        List<byte> subbandOutput;
+                        using (binaryReader = new BinaryReader((Stream)new FileStream(outputPath, FileMode.Open, FileAccess.Read)))
                         {
-                            byte num1 = binaryReader.ReadByte();
-                            byte num2 = binaryReader.ReadByte();
+                            byte lowByte = binaryReader.ReadByte();
+                            byte highByte = binaryReader.ReadByte();
                             // Bit 15 is always set in BitPeFrame on top of the two bytes read low
                             // byte first.
-                            config.BitPeFrame = (short)((int)num1 | (int)num2 << 8 | 32768);
+                            config.BitPeFrame = (short)((int)lowByte | (int)highByte << 8 | 32768);
                             config.DecodeInSize = binaryReader.ReadInt16();
                             config.DecodeOutSize = binaryReader.ReadInt16();
                             // FileSize becomes the remaining payload length after the 6 metadata
                             // bytes, and must be set before the header is generated.
                             config.FileSize = (int)(binaryReader.BaseStream.Length - binaryReader.BaseStream.Position);
-                            list2 = config.GenerateVoiceHeaderConfigData.ToList<byte>();
+                            subbandOutput = config.GenerateVoiceHeaderConfigData.ToList<byte>();
                             // The header is zero-padded up to HeaderSize; a longer header is kept
                             // as is.
-                            if (config.HeaderSize - list2.Count > 0)
-                                list2.AddRange((IEnumerable<byte>)new byte[config.HeaderSize - list2.Count]);
+                            if (config.HeaderSize - subbandOutput.Count > 0)
+                                subbandOutput.AddRange((IEnumerable<byte>)new byte[config.HeaderSize - subbandOutput.Count]);
                             byte[] buffer = new byte[binaryReader.BaseStream.Length - binaryReader.BaseStream.Position];
                             // A single Read is assumed to fill the buffer.
                             binaryReader.Read(buffer, 0, buffer.Length);
-                            list2.AddRange((IEnumerable<byte>)buffer);
+                            subbandOutput.AddRange((IEnumerable<byte>)buffer);
                         }
-                        return list2;
+                        return subbandOutput;
                     default:
-                        List<byte> list1 = config.GenerateVoiceHeaderConfigData.ToList<byte>();
-                        if (config.HeaderSize - list1.Count > 0)
-                            list1.AddRange((IEnumerable<byte>)new byte[config.HeaderSize - list1.Count]);
-                        using (binaryReader = new BinaryReader((Stream)new FileStream(directoryTempFilePath4, FileMode.Open, FileAccess.Read)))
+                        List<byte> output = config.GenerateVoiceHeaderConfigData.ToList<byte>();
+                        if (config.HeaderSize - output.Count > 0)
+                            output.AddRange((IEnumerable<byte>)new byte[config.HeaderSize - output.Count]);
+                        using (binaryReader = new BinaryReader((Stream)new FileStream(outputPath, FileMode.Open, FileAccess.Read)))
                         {
                             byte[] buffer = new byte[binaryReader.BaseStream.Length];
                             binaryReader.Read(buffer, 0, buffer.Length);
-                            list1.AddRange((IEnumerable<byte>)buffer);
+                            output.AddRange((IEnumerable<byte>)buffer);
                         }
-                        return list1;
+                        return output;
                 }
             }
             catch
