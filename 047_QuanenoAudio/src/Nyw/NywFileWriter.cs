@@ -456,25 +456,25 @@ namespace Quaneno.Audio.Nyw
         public byte[] envListData(NywInfo nyw)
         {
             List<byte> lsits = new List<byte>();
-            int num = nyw.EnvList.Count;
-            int temp = num % 65536;
-            int high = num / 65536;
+            int pointCount = nyw.EnvList.Count;
+            int temp = pointCount % 65536;
+            int high = pointCount / 65536;
             lsits.Add(Convert.ToByte(temp % 256));
             lsits.Add(Convert.ToByte(temp / 256));
             lsits.Add(Convert.ToByte(high % 256));
             lsits.Add(Convert.ToByte(high / 256));
             foreach (PointF cur in nyw.EnvList)
             {
-                int num2 = (int)cur.X;
-                temp = num2 % 65536;
-                high = num2 / 65536;
+                int x = (int)cur.X;
+                temp = x % 65536;
+                high = x / 65536;
                 lsits.Add(Convert.ToByte(temp % 256));
                 lsits.Add(Convert.ToByte(temp / 256));
                 lsits.Add(Convert.ToByte(high % 256));
                 lsits.Add(Convert.ToByte(high / 256));
-                int num3 = (int)cur.Y;
-                temp = num3 % 65536;
-                high = num3 / 65536;
+                int y = (int)cur.Y;
+                temp = y % 65536;
+                high = y / 65536;
                 lsits.Add(Convert.ToByte(temp % 256));
                 lsits.Add(Convert.ToByte(temp / 256));
                 lsits.Add(Convert.ToByte(high % 256));
