@@ -82,18 +82,18 @@ namespace Quaneno.Audio.Encode
         public override int GetTargetROMSize(ISampleCountRomSizeConfig configure)
         {
             // The sample count is rounded up to even, so 85 samples are costed as 86.
-            int num = configure.SampleCount + (configure.SampleCount % 2 == 0 ? 0 : 1);
-            int num2 = (int)((double)num * NY5.Constants.TargetRomSizeFactorVector[configure.Factor]);
-            num2 += 2;
+            int evenSampleCount = configure.SampleCount + (configure.SampleCount % 2 == 0 ? 0 : 1);
+            int wordCount = (int)((double)evenSampleCount * NY5.Constants.TargetRomSizeFactorVector[configure.Factor]);
+            wordCount += 2;
             if (configure.Factor == VoiceEncodingFactor.Fact13)
             {
-                num2 += 2;
+                wordCount += 2;
             }
 
             // The size is counted in 16-bit words and returned in bytes. For 86 samples and a
             // factor value of 0.5, that gives 43 + 2 = 45 words and 90 bytes, or 94 bytes at
             // Fact13.
-            return num2 * 2;
+            return wordCount * 2;
         }
 
         public override bool VerifyFileSupport(IFileConfig configure)
