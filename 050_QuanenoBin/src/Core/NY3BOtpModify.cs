@@ -24,9 +24,8 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected int ChangeOptionAddress(Otp body, int address)
         {
-            int num1 = address;
             int? offsetOrDefault = body.OtpDownloadInformation?.OptionAddressOffset;
-            return ((offsetOrDefault == null) ? null : (num1 + offsetOrDefault)).GetValueOrDefault();
+            return ((offsetOrDefault == null) ? null : (address + offsetOrDefault)).GetValueOrDefault();
         }
     }
 }
