@@ -605,8 +605,7 @@ namespace Quaneno.Bin.Core
 								uint xipOffset = binaryReader.ReadUInt32();
 								if (xipSize != 0U && xipOffset != 0U)
 								{
-									byte[] xipBlock = NX1EvModify.ReadBlock(binaryReader, xipSize, xipOffset);
-									return new ByteBuffer(xipBlock);
+									return new ByteBuffer(NX1EvModify.ReadBlock(binaryReader, xipSize, xipOffset));
 								}
 							}
 						}
