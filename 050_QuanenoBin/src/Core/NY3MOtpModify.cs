@@ -147,7 +147,7 @@ namespace Quaneno.Bin.Core
                 {
                     byte nibbles = (byte) (this.OtpBuffer[i] & 15);
                     nibbles = (byte) (nibbles | ((byte) (nibbles << 4)));
-                    this.OtpBuffer[i] = (byte) nibbles;
+                    this.OtpBuffer[i] = nibbles;
                 }
                 this.OtpBuffer[0x20c] = (byte) (this.OtpBuffer[0x20c] & 0x7f);
                 ByteBuffer otpBuffer = this.OtpBuffer;
