@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Core
             this.OtpBuffer = new NX1OtpBuffer(this.ViewBinFile.OtpBuffer, 4, 0xFF, body);
             // Low-voltage reset table: one byte per voltage choice, used by SetLVR for every chip
             // except NY3AU01_K31CI_IOIO_QFN24.
-            Dictionary<VoltageType, byte> dictionary = new Dictionary<VoltageType, byte> {
+            Dictionary<VoltageType, byte> lvrCodes = new Dictionary<VoltageType, byte> {
                 { 
                     VoltageType.V16,
                     6
@@ -90,7 +90,7 @@ namespace Quaneno.Bin.Core
             };
             // Low-voltage reset table used only for NY3AU01_K31CI_IOIO_QFN24; it has the same keys
             // as the first table so SetLVR can index either.
-            Dictionary<VoltageType, byte> dictionary2 = new Dictionary<VoltageType, byte> {
+            Dictionary<VoltageType, byte> lvrCodesK31CI = new Dictionary<VoltageType, byte> {
                 { 
                     VoltageType.V16,
                     1
@@ -154,7 +154,7 @@ namespace Quaneno.Bin.Core
             };
             // Clock byte written to 370 (0x172) only on NY3AU01_K31CA_IOIO_QFN24 revision Z; 12
             // and 16 MHz share one value, and 24 and 32 MHz share another.
-            Dictionary<OscillatorClockType, byte> dictionary3 = new Dictionary<OscillatorClockType, byte> {
+            Dictionary<OscillatorClockType, byte> clockCodesRevisionZ = new Dictionary<OscillatorClockType, byte> {
                 { 
                     OscillatorClockType.M12,
                     0x79
@@ -174,7 +174,7 @@ namespace Quaneno.Bin.Core
             };
             // Flash-voltage byte for 0x171. V30 is the fallback for keys that are missing, so it
             // must stay in this table.
-            Dictionary<VoltageType, byte> dictionary4 = new Dictionary<VoltageType, byte> {
+            Dictionary<VoltageType, byte> flashVoltageCodes = new Dictionary<VoltageType, byte> {
                 { 
                     VoltageType.V23,
                     0xcf
@@ -202,62 +202,62 @@ namespace Quaneno.Bin.Core
             };
             // Default flash-voltage byte per clock, taken from the table above; the tables below
             // reuse its entries, so changing that table changes them too.
-            Dictionary<OscillatorClockType, byte> dictionary5 = new Dictionary<OscillatorClockType, byte> {
+            Dictionary<OscillatorClockType, byte> clockFlashCodes = new Dictionary<OscillatorClockType, byte> {
                 { 
                     OscillatorClockType.M12,
-                    dictionary4[VoltageType.V25]
+                    flashVoltageCodes[VoltageType.V25]
                 },
                 { 
                     OscillatorClockType.M16,
-                    dictionary4[VoltageType.V25]
+                    flashVoltageCodes[VoltageType.V25]
                 },
                 { 
                     OscillatorClockType.M24,
-                    dictionary4[VoltageType.V27]
+                    flashVoltageCodes[VoltageType.V27]
                 },
                 { 
                     OscillatorClockType.M32,
-                    dictionary4[VoltageType.V33]
+                    flashVoltageCodes[VoltageType.V33]
                 }
             };
             // Used instead for NY3AU02_K27CA SOP16/SOP18 on any revision but Z: at 16 MHz it takes
             // the V27 byte rather than V25.
-            Dictionary<OscillatorClockType, byte> dictionary6 = new Dictionary<OscillatorClockType, byte> {
+            Dictionary<OscillatorClockType, byte> clockFlashCodesK27CA = new Dictionary<OscillatorClockType, byte> {
                 { 
                     OscillatorClockType.M12,
-                    dictionary4[VoltageType.V23]
+                    flashVoltageCodes[VoltageType.V23]
                 },
                 { 
                     OscillatorClockType.M16,
-                    dictionary4[VoltageType.V27]
+                    flashVoltageCodes[VoltageType.V27]
                 },
                 { 
                     OscillatorClockType.M24,
-                    dictionary4[VoltageType.V27]
+                    flashVoltageCodes[VoltageType.V27]
                 },
                 { 
                     OscillatorClockType.M32,
-                    dictionary4[VoltageType.V33]
+                    flashVoltageCodes[VoltageType.V33]
                 }
             };
             // Used for NY3AU01_K31CA_IOIO_QFN24 revision Z: at 24 MHz it takes the V33 byte rather
             // than V27.
-            Dictionary<OscillatorClockType, byte> dictionary7 = new Dictionary<OscillatorClockType, byte> {
+            Dictionary<OscillatorClockType, byte> clockFlashCodesRevisionZ = new Dictionary<OscillatorClockType, byte> {
                 { 
                     OscillatorClockType.M12,
-                    dictionary4[VoltageType.V25]
+                    flashVoltageCodes[VoltageType.V25]
                 },
                 { 
                     OscillatorClockType.M16,
-                    dictionary4[VoltageType.V25]
+                    flashVoltageCodes[VoltageType.V25]
                 },
                 { 
                     OscillatorClockType.M24,
-                    dictionary4[VoltageType.V33]
+                    flashVoltageCodes[VoltageType.V33]
                 },
                 { 
                     OscillatorClockType.M32,
-                    dictionary4[VoltageType.V33]
+                    flashVoltageCodes[VoltageType.V33]
                 }
             };
             // Trim offset is applied here and again at the end of Execute, so the bytes changed in
@@ -279,25 +279,25 @@ namespace Quaneno.Bin.Core
             {
                 if ((this.Id == OtpId.NY3AU01_K31CA_IOIO_QFN24) && (this.Revision == ChipRevision.Z))
                 {
-                    if (dictionary7.ContainsKey(oscillatorClock.Value))
+                    if (clockFlashCodesRevisionZ.ContainsKey(oscillatorClock.Value))
                     {
-                        this.OtpBuffer[0x171] = dictionary7[oscillatorClock.Value];
+                        this.OtpBuffer[0x171] = clockFlashCodesRevisionZ[oscillatorClock.Value];
                     }
-                    if (dictionary3.ContainsKey(oscillatorClock.Value))
+                    if (clockCodesRevisionZ.ContainsKey(oscillatorClock.Value))
                     {
                         // 370 is the same byte as 0x172, so on this chip the clock byte takes the
                         // place of any LVR byte.
-                        this.OtpBuffer[370L] = dictionary3[oscillatorClock.Value];
+                        this.OtpBuffer[370L] = clockCodesRevisionZ[oscillatorClock.Value];
                     }
                 }
                 else
                 {
-                    Dictionary<OscillatorClockType, byte> dictionary8 = (new OtpId[] { OtpId.NY3AU02_K27CA_SOP16, OtpId.NY3AU02_K27CA_SOP18 }.Any<OtpId>(id => id == this.Id) && (this.Revision != ChipRevision.Z)) ? dictionary6 : dictionary5;
+                    Dictionary<OscillatorClockType, byte> chosenClockFlashCodes = (new OtpId[] { OtpId.NY3AU02_K27CA_SOP16, OtpId.NY3AU02_K27CA_SOP18 }.Any<OtpId>(id => id == this.Id) && (this.Revision != ChipRevision.Z)) ? clockFlashCodesK27CA : clockFlashCodes;
                     // A clock missing from the chosen table gets the V30 byte (0xff).
-                    this.OtpBuffer[0x171] = dictionary8.ContainsKey(oscillatorClock.Value) ? dictionary8[oscillatorClock.Value] : dictionary4[VoltageType.V30];
+                    this.OtpBuffer[0x171] = chosenClockFlashCodes.ContainsKey(oscillatorClock.Value) ? chosenClockFlashCodes[oscillatorClock.Value] : flashVoltageCodes[VoltageType.V30];
                     IMaskRom maskRom = MaskRomManager.GetBody(EnumEx.GetDescription(this.Id));
                     // SetLVR writes 0x172 and may overwrite it again from the user's LVR option.
-                    this.SetLVR(maskRom, oscillatorClock.Value, (this.Id == OtpId.NY3AU01_K31CI_IOIO_QFN24) ? dictionary2 : dictionary);
+                    this.SetLVR(maskRom, oscillatorClock.Value, (this.Id == OtpId.NY3AU01_K31CI_IOIO_QFN24) ? lvrCodesK31CI : lvrCodes);
                 }
             }
             Option<int> configurationVersion;
@@ -305,7 +305,7 @@ namespace Quaneno.Bin.Core
             // the clock code split across 0x165 and 0x16d.
             if (base.BinFile.TryGetOption<OscillatorType>(OptionItem.HighOscillatorFrequency, out highOscillatorFrequency) && base.BinFile.TryGetOption<int>(OptionItem.Configuration_Version, out configurationVersion) && (configurationVersion.Value <= 6) && new OscillatorType[] { OscillatorType.E_XT, OscillatorType.E_HXT }.Any<OscillatorType>(type => type == highOscillatorFrequency.Value))
             {
-                Dictionary<OscillatorClockType, byte> dictionary9 = new Dictionary<OscillatorClockType, byte> {
+                Dictionary<OscillatorClockType, byte> externalClockCodes = new Dictionary<OscillatorClockType, byte> {
                     { 
                         OscillatorClockType.M12,
                         0
@@ -325,24 +325,24 @@ namespace Quaneno.Bin.Core
                 };
                 // oscillatorClock is read here even if the clock option was not found above; any
                 // clock not in the table counts as M32 (code 3).
-                byte num = dictionary9[dictionary9.ContainsKey(oscillatorClock.Value) ? oscillatorClock.Value : OscillatorClockType.M32];
+                byte externalClockCode = externalClockCodes[externalClockCodes.ContainsKey(oscillatorClock.Value) ? oscillatorClock.Value : OscillatorClockType.M32];
                 this.OtpBuffer[0x165] = (byte) (this.OtpBuffer[0x165] & 0xf7);
                 // Bit 0 of the code goes to bit 3 of 0x165. For example, M16 = 1 sets 0x165 bit 3
                 // and clears 0x16d bit 3.
-                this.OtpBuffer[0x165] = (byte) (this.OtpBuffer[0x165] | ((num & 1) << 3));
+                this.OtpBuffer[0x165] = (byte) (this.OtpBuffer[0x165] | ((externalClockCode & 1) << 3));
                 this.OtpBuffer[0x16d] = (byte) (this.OtpBuffer[0x16d] & 0xf7);
                 // Bit 1 of the code moves to bit 3 of 0x16d. For example, M24 = 2 shifted left by
                 // 2 gives 0x08.
-                this.OtpBuffer[0x16d] = (byte) (this.OtpBuffer[0x16d] | ((num & 2) << 2));
+                this.OtpBuffer[0x16d] = (byte) (this.OtpBuffer[0x16d] | ((externalClockCode & 2) << 2));
             }
             // The flash-voltage option runs after the clock step, so it overrides the 0x171 value
             // chosen by clock; it is skipped on NY3AU01_K31CA_IOIO_QFN24 revision Z.
             if ((this.Id != OtpId.NY3AU01_K31CA_IOIO_QFN24) || (this.Revision != ChipRevision.Z))
             {
-                Option<VoltageType> option3;
-                if (base.BinFile.TryGetOption<VoltageType>(OptionItem.CoreSPIFlashVoltage, out option3))
+                Option<VoltageType> flashVoltageOption;
+                if (base.BinFile.TryGetOption<VoltageType>(OptionItem.CoreSPIFlashVoltage, out flashVoltageOption))
                 {
-                    this.OtpBuffer[0x171] = dictionary4[dictionary4.ContainsKey(option3.Value) ? option3.Value : VoltageType.V30];
+                    this.OtpBuffer[0x171] = flashVoltageCodes[flashVoltageCodes.ContainsKey(flashVoltageOption.Value) ? flashVoltageOption.Value : VoltageType.V30];
                 }
             }
             // For the K26CA QFN40 group after revision A, bit 4 of 0x165 is copied to bit 7 of
@@ -376,7 +376,7 @@ namespace Quaneno.Bin.Core
         /// </summary>
         private void SetLVR(IMaskRom maskRom, OscillatorClockType osc, IDictionary<VoltageType, byte> lvrTable)
         {
-            Dictionary<OscillatorClockType, Tuple<byte, byte>> dictionary = new Dictionary<OscillatorClockType, Tuple<byte, byte>> {
+            Dictionary<OscillatorClockType, Tuple<byte, byte>> clockLvrCodes = new Dictionary<OscillatorClockType, Tuple<byte, byte>> {
                 { 
                     OscillatorClockType.M12,
                     Tuple.Create<byte, byte>(lvrTable[VoltageType.V18], lvrTable[VoltageType.V18])
@@ -394,18 +394,18 @@ namespace Quaneno.Bin.Core
                     Tuple.Create<byte, byte>(lvrTable[VoltageType.V27], lvrTable[VoltageType.V28])
                 }
             };
-            if (dictionary.ContainsKey(osc))
+            if (clockLvrCodes.ContainsKey(osc))
             {
                 // At 32 MHz the V28 byte is used when the mask ROM supports content protection,
                 // and V27 is used otherwise or when there is no mask ROM. For the other clocks
                 // both items are equal.
-                this.OtpBuffer[0x172] = ((maskRom == null) || !maskRom.Supports(HardwareFunction.ContentProtection)) ? dictionary[osc].Item1 : dictionary[osc].Item2;
+                this.OtpBuffer[0x172] = ((maskRom == null) || !maskRom.Supports(HardwareFunction.ContentProtection)) ? clockLvrCodes[osc].Item1 : clockLvrCodes[osc].Item2;
             }
-            Option<VoltageType> option;
+            Option<VoltageType> lvrOption;
             // UNKNOWN and any voltage not in the table leave the default from the clock in place.
-            if (base.BinFile.TryGetOption<VoltageType>(OptionItem.LVR, out option) && (option.Value != VoltageType.UNKNOWN) && lvrTable.ContainsKey(option.Value))
+            if (base.BinFile.TryGetOption<VoltageType>(OptionItem.LVR, out lvrOption) && (lvrOption.Value != VoltageType.UNKNOWN) && lvrTable.ContainsKey(lvrOption.Value))
             {
-                this.OtpBuffer[370L] = lvrTable[option.Value];
+                this.OtpBuffer[370L] = lvrTable[lvrOption.Value];
             }
         }
     }
