@@ -85,11 +85,11 @@ namespace Quaneno.Bin.Core
 		protected override void SpecialOptionSetting()
 		{
 			NYASMOptionSetting();
-			if (BinFile.TryGetOption<string>(OptionItem.ToolName, out Option<string> option))
+			if (BinFile.TryGetOption<string>(OptionItem.ToolName, out Option<string> toolNameOption))
 			{
 				Otp body = OtpManager.GetBody(BinFile.Chip.ChipName);
-				ProductVersion version = ParseFactory.ParseVersionString(option.Value);
-				ToolId toolId = ParseFactory.ParseToolNameToolId(option.Value);
+				ProductVersion version = ParseFactory.ParseVersionString(toolNameOption.Value);
+				ToolId toolId = ParseFactory.ParseToolNameToolId(toolNameOption.Value);
 				// The result is discarded; this call has no effect on the steps below.
 				GetObject<BaseViewBinFile>((IBinFile)BinFile);
 				// For UVLogic up to 7.10 and IOLogic up to 4.61, the used-ROM figures include the
@@ -106,36 +106,36 @@ namespace Quaneno.Bin.Core
 					}
 				}.Any((KeyValuePair<ToolId, Quaneno.Core.Version> tool) => toolId == tool.Key && version.CompareTo(tool.Value.Major, tool.Value.Minor) <= 0))
 				{
-					OptionItem[] array = new OptionItem[2]
+					OptionItem[] usedRomItems = new OptionItem[2]
 					{
 						OptionItem.UsedRom,
 						OptionItem.ExpandUsedRom
 					};
-					foreach (OptionItem optionItem in array)
+					foreach (OptionItem optionItem in usedRomItems)
 					{
-						if (BinFile.TryGetOption<long>(optionItem, out Option<long> option2))
+						if (BinFile.TryGetOption<long>(optionItem, out Option<long> usedRomOption))
 						{
 							// Example: a UsedRom of 70000 with a 4096-byte NVR becomes 65904. A
 							// negative result leaves the option unchanged.
-							long num = option2.Value - (long)body.NvrSizeInByte;
-							if (num >= 0)
+							long usedRom = usedRomOption.Value - (long)body.NvrSizeInByte;
+							if (usedRom >= 0)
 							{
 								// The option is removed before it is added again, so the new value
 								// replaces the old one.
 								BaseViewBinFile.Option.Remove(optionItem);
-								BaseViewBinFile.Option.Add(optionItem, num, num, (string)null);
+								BaseViewBinFile.Option.Add(optionItem, usedRom, usedRom, (string)null);
 							}
 						}
 					}
 				}
 			}
-			Option<string> option3;
+			Option<string> checksumOption;
 			// Files that carry a voice recognition checksum and an in-system programming reserved
 			// length are rejected when built with UVLogic older than 7.80.
-			if (BinFile.TryGetOption<string>(OptionItem.ToolName, out option) && BinFile.TryGetOption<string>(OptionItem.CyberonVoiceRecognitionFileChecksum, out option3) && base.BinFile.TryGetOption<int>(OptionItem.InSystemProgramingReservedLength, out Option<int> option4))
+			if (BinFile.TryGetOption<string>(OptionItem.ToolName, out toolNameOption) && BinFile.TryGetOption<string>(OptionItem.CyberonVoiceRecognitionFileChecksum, out checksumOption) && base.BinFile.TryGetOption<int>(OptionItem.InSystemProgramingReservedLength, out Option<int> reservedLengthOption))
 			{
-				ProductVersion productVersion = ParseFactory.ParseVersionString(option.Value);
-				if (ParseFactory.ParseToolNameToolId(option.Value) == ToolId.UVLogic && productVersion.CompareTo(7, 80) < 0)
+				ProductVersion productVersion = ParseFactory.ParseVersionString(toolNameOption.Value);
+				if (ParseFactory.ParseToolNameToolId(toolNameOption.Value) == ToolId.UVLogic && productVersion.CompareTo(7, 80) < 0)
 				{
 					throw new FaultException<BinFileErrorCode>(BinFileErrorCode.BIN_FILE_OLD);
 				}
@@ -148,24 +148,24 @@ namespace Quaneno.Bin.Core
 					where pin.Value.GetOption<PinType>(OptionItem.PinType).Text == $"{definitionPin.Port}{definitionPin.Feet}"
 					select pin)
 				{
-					if (!(item.Value is Pin pin2))
+					if (!(item.Value is Pin viewPin))
 					{
 						continue;
 					}
 					// A Reset option on a pin that cannot reset is dropped, so it is never shown
 					// and never sets the mode to Reset.
-					if (!definitionPin.Supports(MicronPinFunction.Reset) && pin2.Option.ContainsKey(OptionItem.Reset))
+					if (!definitionPin.Supports(MicronPinFunction.Reset) && viewPin.Option.ContainsKey(OptionItem.Reset))
 					{
-						pin2.Option.Remove(OptionItem.Reset);
+						viewPin.Option.Remove(OptionItem.Reset);
 					}
-					if (pin2.Option.ContainsKey(OptionItem.Reset) && pin2.TryGetOption<SwitchType>(OptionItem.Reset, out Option<SwitchType> option5) && option5.Value == SwitchType.Enabled)
+					if (viewPin.Option.ContainsKey(OptionItem.Reset) && viewPin.TryGetOption<SwitchType>(OptionItem.Reset, out Option<SwitchType> resetOption) && resetOption.Value == SwitchType.Enabled)
 					{
-						pin2.Option.Add(OptionItem.PinIOMode, PinIoModeType.Reset, 0L, (string)null);
+						viewPin.Option.Add(OptionItem.PinIOMode, PinIoModeType.Reset, 0L, (string)null);
 						BaseViewBinFile.Option.Add(OptionItem.ExternalReset, SwitchType.Enabled, 1L, (string)null);
 					}
 					else
 					{
-						pin2.Option.Add(OptionItem.PinIOMode, PinIoModeType.InOut, 0L, (string)null);
+						viewPin.Option.Add(OptionItem.PinIOMode, PinIoModeType.InOut, 0L, (string)null);
 					}
 				}
 			}
@@ -175,18 +175,18 @@ namespace Quaneno.Bin.Core
 			{
 				BaseViewBinFile.Option.Add(OptionItem.ExternalReset, SwitchType.Disabled, 0L, (string)null);
 			}
-			IMaskRom body2 = MaskRomManager.GetBody(BinFile.Chip.ChipName);
+			IMaskRom maskRom = MaskRomManager.GetBody(BinFile.Chip.ChipName);
 			// An Id of -1 skips the pruning below. Otherwise, options for hardware the mask ROM
 			// lacks are removed. Both SPI1 options depend on the same function.
-			if (body2.Id != (MaskRomId)(-1))
+			if (maskRom.Id != (MaskRomId)(-1))
 			{
-				List<Tuple<HardwareFunction, OptionItem>> list = new List<Tuple<HardwareFunction, OptionItem>>();
-				list.Add(Tuple.Create((HardwareFunction)43, OptionItem.IRAM));
-				list.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1Function));
-				list.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1IOMode));
-				foreach (Tuple<HardwareFunction, OptionItem> item2 in list.Where((Tuple<HardwareFunction, OptionItem> item) => !body2.Supports(item.Item1) && BaseViewBinFile.Option.ContainsKey(item.Item2)))
+				List<Tuple<HardwareFunction, OptionItem>> hardwareOptions = new List<Tuple<HardwareFunction, OptionItem>>();
+				hardwareOptions.Add(Tuple.Create((HardwareFunction)43, OptionItem.IRAM));
+				hardwareOptions.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1Function));
+				hardwareOptions.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1IOMode));
+				foreach (Tuple<HardwareFunction, OptionItem> unsupportedOption in hardwareOptions.Where((Tuple<HardwareFunction, OptionItem> item) => !maskRom.Supports(item.Item1) && BaseViewBinFile.Option.ContainsKey(item.Item2)))
 				{
-					BaseViewBinFile.Option.Remove(item2.Item2);
+					BaseViewBinFile.Option.Remove(unsupportedOption.Item2);
 				}
 			}
 		}
