@@ -88,14 +88,14 @@ namespace Quaneno.Bin.Core
             // The base settings run first so the chip-specific steps below can read and override
             // the options it has already added.
             base.SpecialOptionSetting();
-            Option<OscillatorType> option1;
+            Option<OscillatorType> highOscillatorOption;
             // The TryGetOption results are not checked. If an option is absent its variable is
             // left null, so everything below must accept null.
-            BaseViewBinFile.TryGetOption(OptionItem.HighOscillatorFrequency, out option1);
-            Option<OscillatorType> option2;
-            BaseViewBinFile.TryGetOption(OptionItem.LowOscillatorFrequency, out option2);
-            Option<int> option3;
-            BaseViewBinFile.TryGetOption(OptionItem.Configuration_Version, out option3);
+            BaseViewBinFile.TryGetOption(OptionItem.HighOscillatorFrequency, out highOscillatorOption);
+            Option<OscillatorType> lowOscillatorOption;
+            BaseViewBinFile.TryGetOption(OptionItem.LowOscillatorFrequency, out lowOscillatorOption);
+            Option<int> configurationVersionOption;
+            BaseViewBinFile.TryGetOption(OptionItem.Configuration_Version, out configurationVersionOption);
             INY8BodyConstants bodyConstants = null;
             // Chips not listed here leave bodyConstants null. For them the LVR, optimisation and
             // display steps are skipped, but the age check at the end still runs.
@@ -174,8 +174,8 @@ namespace Quaneno.Bin.Core
                 // 平臺優化
                 OptimizationOption(bodyConstants);
                 // A missing Configuration_Version option counts as version 0.
-                OptimizationSpecialRegister(bodyConstants, option3?.Value ?? 0);
-                OptimizationPinOption(bodyConstants, option1, option2);
+                OptimizationSpecialRegister(bodyConstants, configurationVersionOption?.Value ?? 0);
+                OptimizationPinOption(bodyConstants, highOscillatorOption, lowOscillatorOption);
 
                 //特殊設定
                 bodyConstants.SpecialOptionSetting(BaseViewBinFile);
