@@ -40,42 +40,42 @@ namespace Quaneno.Bin.Core
 		protected override void SpecialOptionSetting()
 		{
 			base.SpecialOptionSetting();
-			List<Tuple<OptionItem, OptionItem, NYRange>> list = new List<Tuple<OptionItem, OptionItem, NYRange>>();
+			List<Tuple<OptionItem, OptionItem, NYRange>> popSentenceOptions = new List<Tuple<OptionItem, OptionItem, NYRange>>();
 			// The first and second POP sentences use the same defaults when absent: range 0, step
 			// table type OKY1.
-			list.Add(Tuple.Create(OptionItem.POP_Sentence, OptionItem.POP_Sentence_StepTableType, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence)));
-			list.Add(Tuple.Create(OptionItem.POP_Sentence_2nd, OptionItem.POP_Sentence_StepTableType_2nd, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence_2nd)));
-			foreach (Tuple<OptionItem, OptionItem, NYRange> item in list)
+			popSentenceOptions.Add(Tuple.Create(OptionItem.POP_Sentence, OptionItem.POP_Sentence_StepTableType, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence)));
+			popSentenceOptions.Add(Tuple.Create(OptionItem.POP_Sentence_2nd, OptionItem.POP_Sentence_StepTableType_2nd, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence_2nd)));
+			foreach (Tuple<OptionItem, OptionItem, NYRange> item in popSentenceOptions)
 			{
 				BaseViewBinFile.Option.Add(item.Item1, item.Item3?.Range ?? 0, (long)(item.Item3?.Range ?? 0), (string)null);
 				BaseViewBinFile.Option.Add(item.Item2, item.Item3?.StepTableType ?? StepTableType.OKY1, (long)((item.Item3?.StepTableType == StepTableType.OKY1) ? 1 : 0), (string)null);
 			}
-			foreach (KeyValuePair<PinType, IRange> item2 in from pin_Sentence in NorriTecBinFile.Pin_Sentence
+			foreach (KeyValuePair<PinType, IRange> pinSentence in from pin_Sentence in NorriTecBinFile.Pin_Sentence
 				where BaseViewBinFile.Pins.ContainsKey(pin_Sentence.Key)
 				select pin_Sentence)
 			{
-				GetPin(item2.Key)?.SetRange(item2.Value, SentencesModeType.First);
+				GetPin(pinSentence.Key)?.SetRange(pinSentence.Value, SentencesModeType.First);
 			}
 			// The second-table pin ranges are applied in Second mode so they do not overwrite the
 			// first-table ranges.
-			foreach (KeyValuePair<PinType, IRange> item3 in from pin_Sentence in NorriTecBinFile.Pin_Sentence_2nd
+			foreach (KeyValuePair<PinType, IRange> pinSentence in from pin_Sentence in NorriTecBinFile.Pin_Sentence_2nd
 				where BaseViewBinFile.Pins.ContainsKey(pin_Sentence.Key)
 				select pin_Sentence)
 			{
-				GetPin(item3.Key)?.SetRange(item3.Value, SentencesModeType.Second);
+				GetPin(pinSentence.Key)?.SetRange(pinSentence.Value, SentencesModeType.Second);
 			}
-			foreach (KeyValuePair<StepTableType, int> item4 in NorriTecBinFile.Range)
+			foreach (KeyValuePair<StepTableType, int> range in NorriTecBinFile.Range)
 			{
-				if (item4.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
+				if (range.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
 				{
-					GetPin(PinType.OKY1)?.SetRange(item4.Value, item4.Key, SentencesModeType.First);
+					GetPin(PinType.OKY1)?.SetRange(range.Value, range.Key, SentencesModeType.First);
 				}
 			}
-			foreach (KeyValuePair<StepTableType, int> item5 in NorriTecBinFile.Range_2nd)
+			foreach (KeyValuePair<StepTableType, int> range in NorriTecBinFile.Range_2nd)
 			{
-				if (item5.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
+				if (range.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
 				{
-					GetPin(PinType.OKY1)?.SetRange(item5.Value, item5.Key, SentencesModeType.Second);
+					GetPin(PinType.OKY1)?.SetRange(range.Value, range.Key, SentencesModeType.Second);
 				}
 			}
 			// IO3 gets a mode only if the file did not set one: Input when ModeSwitch is Enabled,
