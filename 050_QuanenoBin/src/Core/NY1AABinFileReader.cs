@@ -52,19 +52,19 @@ namespace Quaneno.Bin.Core
 				BaseViewBinFile.Option.Add(item.Item1, item.Item3?.Range ?? 0, (long)(item.Item3?.Range ?? 0), (string)null);
 				BaseViewBinFile.Option.Add(item.Item2, item.Item3?.StepTableType ?? StepTableType.OKY1, (long)((item.Item3?.StepTableType == StepTableType.OKY1) ? 1 : 0), (string)null);
 			}
-			foreach (KeyValuePair<PinType, IRange> item2 in from pin_Sentence in NorriTecBinFile.Pin_Sentence
+			foreach (KeyValuePair<PinType, IRange> pinSentence in from pin_Sentence in NorriTecBinFile.Pin_Sentence
 				where BaseViewBinFile.Pins.ContainsKey(pin_Sentence.Key)
 				select pin_Sentence)
 			{
-				GetPin(item2.Key)?.SetRange(item2.Value, SentencesModeType.First);
+				GetPin(pinSentence.Key)?.SetRange(pinSentence.Value, SentencesModeType.First);
 			}
-			foreach (KeyValuePair<StepTableType, int> item3 in NorriTecBinFile.Range)
+			foreach (KeyValuePair<StepTableType, int> range in NorriTecBinFile.Range)
 			{
 				// Only the OKY1 entry of the range table is applied, and only when the chip has an
 				// OKY1 pin.
-				if (item3.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
+				if (range.Key == StepTableType.OKY1 && BaseViewBinFile.Pins.ContainsKey(PinType.OKY1))
 				{
-					GetPin(PinType.OKY1)?.SetRange(item3.Value, item3.Key, SentencesModeType.First);
+					GetPin(PinType.OKY1)?.SetRange(range.Value, range.Key, SentencesModeType.First);
 				}
 			}
 		}
