@@ -84,23 +84,23 @@ namespace Quaneno.Bin.Core
 				{
 					continue;
 				}
-				foreach (KeyValuePair<StepTableType, List<IStep>> sentence2 in Sentences)
+				foreach (KeyValuePair<StepTableType, List<IStep>> stepTable in Sentences)
 				{
-					foreach (NY1BAStep item2 in sentence2.Value.Cast<NY1BAStep>())
+					foreach (NY1BAStep step in stepTable.Value.Cast<NY1BAStep>())
 					{
-						if (item2.OutputSignal.ContainsKey(pin.Key))
+						if (step.OutputSignal.ContainsKey(pin.Key))
 						{
-							item2.OutputSignal[pin.Key] = "-";
+							step.OutputSignal[pin.Key] = "-";
 						}
 					}
 				}
-				foreach (KeyValuePair<StepTableType, List<IStep>> item3 in Sentences_2nd)
+				foreach (KeyValuePair<StepTableType, List<IStep>> stepTable in Sentences_2nd)
 				{
-					foreach (NY1BAStep item4 in item3.Value.Cast<NY1BAStep>())
+					foreach (NY1BAStep step in stepTable.Value.Cast<NY1BAStep>())
 					{
-						if (item4.OutputSignal.ContainsKey(pin.Key))
+						if (step.OutputSignal.ContainsKey(pin.Key))
 						{
-							item4.OutputSignal[pin.Key] = "-";
+							step.OutputSignal[pin.Key] = "-";
 						}
 					}
 				}
