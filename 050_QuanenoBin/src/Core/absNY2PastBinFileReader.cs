@@ -601,9 +601,9 @@ namespace Quaneno.Bin.Core
                                     switch (step.SectionType)
                                     {
                                         case 0:
-                                            foreach (var item in this._voiceSectionSorts)
+                                            foreach (var sectionSort in this._voiceSectionSorts)
                                             {
-                                                if (item.Item1 == step.SectionIndex)
+                                                if (sectionSort.Item1 == step.SectionIndex)
                                                 {
                                                     step.SectionIndex = sortIndex;
                                                     break;
@@ -612,9 +612,9 @@ namespace Quaneno.Bin.Core
                                             }
                                             break;
                                         case 1:
-                                            foreach (var item2 in this._midiSectionSorts)
+                                            foreach (var sectionSort in this._midiSectionSorts)
                                             {
-                                                if (item2.Item1 == step.SectionIndex)
+                                                if (sectionSort.Item1 == step.SectionIndex)
                                                 {
                                                     step.SectionIndex = sortIndex;
                                                     break;
@@ -640,21 +640,21 @@ namespace Quaneno.Bin.Core
                         {
                             int sectionAddress = this.InformationBlockShift + 34 + 64 * j;
                             this.BinaryReader.BaseStream.Position = sectionAddress;
-                            string section2 = Encoding.UTF8.GetString(this.BinaryReader.ReadBytes(4));
-                            if (GetSectionType(section2) == step.SectionType)
+                            string section = Encoding.UTF8.GetString(this.BinaryReader.ReadBytes(4));
+                            if (GetSectionType(section) == step.SectionType)
                             {
                                 int muteEnd = ReadInt32(sectionAddress + 35, 4);
                                 string sectionFileName = GetFileName(ReadInt32(sectionAddress + 4, 4));
                                 if ((muteEnd - muteEnd % 32) / 2 == muteEndAddress && !(sectionFileName != string.Empty))
                                 {
-                                    step.SectionIndex = Convert.ToInt32(section2.Replace("V", string.Empty).Replace("T", string.Empty));
+                                    step.SectionIndex = Convert.ToInt32(section.Replace("V", string.Empty).Replace("T", string.Empty));
                                     int sortIndex = 0;
                                     switch (step.SectionType)
                                     {
                                         case 0:
-                                            foreach (var item3 in this._voiceSectionSorts)
+                                            foreach (var sectionSort in this._voiceSectionSorts)
                                             {
-                                                if (item3.Item1 == step.SectionIndex)
+                                                if (sectionSort.Item1 == step.SectionIndex)
                                                 {
                                                     step.SectionIndex = sortIndex;
                                                     break;
@@ -663,9 +663,9 @@ namespace Quaneno.Bin.Core
                                             }
                                             break;
                                         case 1:
-                                            foreach (var item4 in this._midiSectionSorts)
+                                            foreach (var sectionSort in this._midiSectionSorts)
                                             {
-                                                if (item4.Item1 == step.SectionIndex)
+                                                if (sectionSort.Item1 == step.SectionIndex)
                                                 {
                                                     step.SectionIndex = sortIndex;
                                                     break;
@@ -761,9 +761,9 @@ namespace Quaneno.Bin.Core
             switch (sectionType)
             {
                 case 0:
-                    foreach (var item in this._voiceSectionSorts)
+                    foreach (var sectionSort in this._voiceSectionSorts)
                     {
-                        if (item.Item1 == step.SectionIndex)
+                        if (sectionSort.Item1 == step.SectionIndex)
                         {
                             step.SectionIndex = sortIndex;
                             break;
@@ -772,9 +772,9 @@ namespace Quaneno.Bin.Core
                     }
                     break;
                 case 1:
-                    foreach (var item2 in this._midiSectionSorts)
+                    foreach (var sectionSort in this._midiSectionSorts)
                     {
-                        if (item2.Item1 == step.SectionIndex)
+                        if (sectionSort.Item1 == step.SectionIndex)
                         {
                             step.SectionIndex = sortIndex;
                             break;
@@ -825,8 +825,8 @@ namespace Quaneno.Bin.Core
                     {
                         int sectionAddress = this.InformationBlockShift + 34 + 64 * i;
                         this.BinaryReader.BaseStream.Position = sectionAddress;
-                        string section2 = Encoding.UTF8.GetString(this.BinaryReader.ReadBytes(4));
-                        if (GetSectionType(section2) == step.SectionType)
+                        string section = Encoding.UTF8.GetString(this.BinaryReader.ReadBytes(4));
+                        if (GetSectionType(section) == step.SectionType)
                         {
                             int voiceStart = ReadInt32(sectionAddress + 43, 4);
                             int muteEnd = ReadInt32(sectionAddress + 35, 4);
@@ -840,7 +840,7 @@ namespace Quaneno.Bin.Core
                                 {
                                     continue;
                                 }
-                                step.SectionIndex = Convert.ToInt32(section2.Replace("V", string.Empty).Replace("T", string.Empty));
+                                step.SectionIndex = Convert.ToInt32(section.Replace("V", string.Empty).Replace("T", string.Empty));
                                 ChangeSectionIndex(step);
                                 break;
                             }
@@ -848,7 +848,7 @@ namespace Quaneno.Bin.Core
                             {
                                 if (muteEnd == muteEndAddress && fileName == string.Empty)
                                 {
-                                    step.SectionIndex = Convert.ToInt32(section2.Replace("V", string.Empty).Replace("T", string.Empty));
+                                    step.SectionIndex = Convert.ToInt32(section.Replace("V", string.Empty).Replace("T", string.Empty));
                                     ChangeSectionIndex(step);
                                     break;
                                 }
