@@ -176,10 +176,10 @@ namespace Quaneno.Bin.Core
             get
             {
                 // 當不含One Wire選項或One Wire不為OFF時
-                if (!BinFile.TryGetOption(OptionItem.OneWire, out Option<SwitchType> option) || option.Value != SwitchType.Disabled)
+                if (!BinFile.TryGetOption(OptionItem.OneWire, out Option<SwitchType> oneWireOption) || oneWireOption.Value != SwitchType.Disabled)
                 {
                     // 取OKY Sentence選項
-                    if (BinFile.TryGetOption(OptionItem.OKYSentence, out Option<OKYSentenceType> option2) && option2.Value == OKYSentenceType.T64)
+                    if (BinFile.TryGetOption(OptionItem.OKYSentence, out Option<OKYSentenceType> okySentenceOption) && okySentenceOption.Value == OKYSentenceType.T64)
                     {
                         return 64;
                     }
