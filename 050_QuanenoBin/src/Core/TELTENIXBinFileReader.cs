@@ -205,27 +205,27 @@ namespace Quaneno.Bin.Core
             // byte OptionAddress + 27, bits 2..3.
             for (int idx = 0; idx < 16; idx++)
             {
-                var option1 = new Register<PercentageType>(PercentageType.C100, new Dictionary<int, PercentageType>
+                var tone1Option = new Register<PercentageType>(PercentageType.C100, new Dictionary<int, PercentageType>
                 {
                     {0,  PercentageType.C100},
                     {1,  PercentageType.C50},
                     {2,  PercentageType.C25},
                     {3,  PercentageType.C00}
                 }, constant.OptionAddress + 26 + idx / 4, idx % 4 * 2, 2).GetOption(EvData, BinFileInfo.ChipSeries, OptionItem.PatchPercentage) as Option<PercentageType>;
-                if (option1 != null)
+                if (tone1Option != null)
                 {
-                    tone1Patch.Add(option1);
+                    tone1Patch.Add(tone1Option);
                 }
-                var option2 = new Register<PercentageType>(PercentageType.C100, new Dictionary<int, PercentageType>
+                var tone2Option = new Register<PercentageType>(PercentageType.C100, new Dictionary<int, PercentageType>
                 {
                     {0,  PercentageType.C100},
                     {1,  PercentageType.C50},
                     {2,  PercentageType.C25},
                     {3,  PercentageType.C00}
                 }, constant.OptionAddress + 30 + idx / 4, idx % 4 * 2, 2).GetOption(EvData, BinFileInfo.ChipSeries, OptionItem.PatchPercentage) as Option<PercentageType>;
-                if (option2 != null)
+                if (tone2Option != null)
                 {
-                    tone2Patch.Add(option2);
+                    tone2Patch.Add(tone2Option);
                 }
             }
 
