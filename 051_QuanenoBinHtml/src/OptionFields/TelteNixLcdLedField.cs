@@ -9,22 +9,22 @@ namespace Quaneno.Bin.Html.OptionFields
     {
         public override IResult GetOption(IGetOptionable target, IBinFileWrap binfile)
         {
-            var option1 = (binfile.GetOption(OptionItem.enable_led_lcd)) as ITypeResult<Core.Options.SwitchType>;
-            var option2 = (binfile.GetOption((OptionItem.led_lcd_mode))) as ITypeResult<Core.Options.SwitchType>;
+            var enableOption = (binfile.GetOption(OptionItem.enable_led_lcd)) as ITypeResult<Core.Options.SwitchType>;
+            var modeOption = (binfile.GetOption((OptionItem.led_lcd_mode))) as ITypeResult<Core.Options.SwitchType>;
             // Both switches must exist, otherwise no result.
-            if (option1 == null || option2 == null)
+            if (enableOption == null || modeOption == null)
             {
                 return null;
             }
 
             // An enabled mode switch means LED; every other mode value means LCD.
-            if (option2.Value == Core.Options.SwitchType.Enable)
+            if (modeOption.Value == Core.Options.SwitchType.Enable)
             {
-                return new MyResult(option1, option2, "LED");
+                return new MyResult(enableOption, modeOption, "LED");
             }
             else
             {
-                return new MyResult(option1, option2, "LCD");
+                return new MyResult(enableOption, modeOption, "LCD");
             }
         }
 
