@@ -181,9 +181,9 @@ namespace Quaneno.Bin.Core
 			if (maskRom.Id != (MaskRomId)(-1))
 			{
 				List<Tuple<HardwareFunction, OptionItem>> hardwareOptions = new List<Tuple<HardwareFunction, OptionItem>>();
-				hardwareOptions.Add(Tuple.Create((HardwareFunction)43, OptionItem.IRAM));
-				hardwareOptions.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1Function));
-				hardwareOptions.Add(Tuple.Create((HardwareFunction)22, OptionItem.SPI1IOMode));
+				hardwareOptions.Add(Tuple.Create(HardwareFunction.IRAM, OptionItem.IRAM));
+				hardwareOptions.Add(Tuple.Create(HardwareFunction.SPI1, OptionItem.SPI1Function));
+				hardwareOptions.Add(Tuple.Create(HardwareFunction.SPI1, OptionItem.SPI1IOMode));
 				foreach (Tuple<HardwareFunction, OptionItem> unsupportedOption in hardwareOptions.Where((Tuple<HardwareFunction, OptionItem> item) => !maskRom.Supports(item.Item1) && BaseViewBinFile.Option.ContainsKey(item.Item2)))
 				{
 					BaseViewBinFile.Option.Remove(unsupportedOption.Item2);
