@@ -456,7 +456,7 @@ namespace Quaneno.Bin.Core
             BaseViewBinFile.Option.Add(OptionItem.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, QSpeechBinFile.QSpeechBinFileInfo.RecommendedUsedRom, "{0:X}");
             BaseViewBinFile.Option.Add(OptionItem.POP_Sentence, ((NYRange)QSpeechBinFile.POP_Sentence).Range, (long)((NYRange)QSpeechBinFile.POP_Sentence).Range);
             // The value is 1 only when the POP step-table type is the zero value, and 0 otherwise.
-            BaseViewBinFile.Option.Add((OptionItem)313, ((NYRange)QSpeechBinFile.POP_Sentence).StepTableType, (long)((int)((NYRange)QSpeechBinFile.POP_Sentence).StepTableType != 0 ? 0 : 1));
+            BaseViewBinFile.Option.Add(OptionItem.POP_Sentence_StepTableType, ((NYRange)QSpeechBinFile.POP_Sentence).StepTableType, (long)((int)((NYRange)QSpeechBinFile.POP_Sentence).StepTableType != 0 ? 0 : 1));
 
             // The older layout never reports support for reading the code checksum.
             BaseViewBinFile.Option.Add(OptionItem.SupportReadCodeChecksum, false, 0);
