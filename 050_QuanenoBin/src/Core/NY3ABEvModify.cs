@@ -97,11 +97,11 @@ namespace Quaneno.Bin.Core
                 tList[2] += 1;
 
             var mult = 10000;
-            var num = 0;
+            var tempoValue = 0;
 
             for (var j = 0; j < 3; j++)
             {
-                num += (tList[j] * mult);
+                tempoValue += (tList[j] * mult);
                 mult /= 10;
             }
 
@@ -171,8 +171,8 @@ namespace Quaneno.Bin.Core
                 dict_tempo.Add(17100, 25);
                 dict_tempo.Add(20000, 26);
             }
-            if (dict_tempo.ContainsKey(num))
-                tempo = dict_tempo[num];
+            if (dict_tempo.ContainsKey(tempoValue))
+                tempo = dict_tempo[tempoValue];
 
             EvBuffer[0x210E] = ViewBinFile.EvBuffer[0x210E];
             // The speed code fills the low 5 bits. Every code in both tables is 27 or less, so it
