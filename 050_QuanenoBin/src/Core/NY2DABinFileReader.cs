@@ -85,15 +85,15 @@ namespace Quaneno.Bin.Core {
       if (BaseViewBinFile.Option.ContainsKey(OptionItem.PiezoBuzzer))
         BaseViewBinFile.Option.Remove(OptionItem.PiezoBuzzer);
       BaseViewBinFile.Option.Add(OptionItem.PiezoBuzzer, PiezoBuzzerType.Qpwm, 1, null);
-      var num = true;
+      var toneOnly = true;
       // Envelope becomes ToneOnly only when every byte from 7680 to 8191 of the Ev data is 127;
       // any other byte leaves it unchanged.
       for (var index = 7680; index < 8192; index++)
         if (EvData[index] != 127) {
-          num = false;
+          toneOnly = false;
           break;
         }
-      if (!num)
+      if (!toneOnly)
         return;
       if (BaseViewBinFile.Option.ContainsKey(OptionItem.Envelope))
         BaseViewBinFile.Option.Remove(OptionItem.Envelope);
