@@ -39,7 +39,7 @@ namespace Quaneno.Audio.Nyw
         { }
         private void StartWrite(NywFormat format, string fileName, byte[] dataArray)
         {
-            int num = 0;
+            int size = 0;
             // Keep a record of where we are on the start of the RIFF block, but
             // write zero for now
             long posRiffSizeEntry = writer.Position;
@@ -48,13 +48,13 @@ namespace Quaneno.Audio.Nyw
 
             // Serialize fmt chunk where the wave format is described
 
-            num += WritefmtChunk(format);
+            size += WritefmtChunk(format);
 
             // Serialize audio data chunk where the PCM samples are stored
 
-            num += WritedataChunk(dataArray);
+            size += WritedataChunk(dataArray);
 
-            num += WritePropertiesChunk(format);
+            size += WritePropertiesChunk(format);
             // Back up to where we stored the entire file length RIFF size entry,
             // and write its size now we know the actual value
 
@@ -66,7 +66,7 @@ namespace Quaneno.Audio.Nyw
 
             // RIFF size counts the 4-byte form type plus every chunk that follows, so 4 is added
             // to the sum of the chunk sizes, each header included.
-            writer.WriteRiffHeaderChunk(num + 4, "NYW ");
+            writer.WriteRiffHeaderChunk(size + 4, "NYW ");
 
             // Restore the writer position
             writer.Position = saveWriterPosition;
@@ -162,7 +162,7 @@ namespace Quaneno.Audio.Nyw
         /// </summary>
         internal int WritefmtChunk(NywFormat properties)
         {
-            int num = 0;
+            int size = 0;
 
             // Keep a record of where we are on the start of the FORMAT block, but
             // write zero for now
@@ -170,7 +170,7 @@ namespace Quaneno.Audio.Nyw
 
             writer.WriteChunkHeader("fmt ", 0);
 
-            num += writer.WriteStream(new MemoryStream(this.fmtData(properties)));
+            size += writer.WriteStream(new MemoryStream(this.fmtData(properties)));
 
             // Seek back to the FORMAT block length, so that the wave blobk length can be
             // corrected now that we know how large it is.
@@ -178,15 +178,15 @@ namespace Quaneno.Audio.Nyw
 
             writer.Position = posFormatLengthEntry;
             // Write the FORMAT block length
-            num += writer.WriteChunkHeader("fmt ", num);
+            size += writer.WriteChunkHeader("fmt ", size);
 
             // Restore the writer position
             writer.Position = saveWriterPosition;
-            return num;
+            return size;
         }
         internal int WritedataChunk(byte[] dataArray)
         {
-            int num = 0;
+            int size = 0;
 
             // Keep a record of where we are on the start of the WAVE block, but
             // write zero for now
@@ -194,7 +194,7 @@ namespace Quaneno.Audio.Nyw
 
             writer.WriteChunkHeader("data", 0);
 
-            num += writer.WriteStream(new MemoryStream(dataArray));
+            size += writer.WriteStream(new MemoryStream(dataArray));
 
             // Seek back to the WAVE block length, so that the length entry can be
             // corrected now that we know how large it is.
@@ -202,11 +202,11 @@ namespace Quaneno.Audio.Nyw
 
             writer.Position = posDataLengthEntry;
             // Write the WAVE block length
-            num += writer.WriteChunkHeader("data", num);
+            size += writer.WriteChunkHeader("data", size);
 
             // Restore the writer position
             writer.Position = saveWriterPosition;
-            return num;
+            return size;
         }
 
         private int WriteSectionChunk(ICollection<VoiceSection> sections)
@@ -216,7 +216,7 @@ namespace Quaneno.Audio.Nyw
                 //No need to write anything
                 return 0;
 
-            int num = 0;
+            int size = 0;
 
             // Keep a record of where we are on the start of the WAVE block, but
             // write zero for now
@@ -237,7 +237,7 @@ namespace Quaneno.Audio.Nyw
                 sectionInfo.AddRange(BitConverter.GetBytes(nameBytes.Length));
                 sectionInfo.AddRange(nameBytes);
             }
-            num += writer.WriteStream(new MemoryStream(sectionInfo.ToArray()));
+            size += writer.WriteStream(new MemoryStream(sectionInfo.ToArray()));
 
             // Seek back to the WAVE block length, so that the length entry can be
             // corrected now that we know how large it is.
@@ -245,11 +245,11 @@ namespace Quaneno.Audio.Nyw
 
             writer.Position = posSectionLengthEntry;
             // Write the WAVE block length
-            num += writer.WriteChunkHeader("sect", num);
+            size += writer.WriteChunkHeader("sect", size);
 
             // Restore the writer position
             writer.Position = saveWriterPosition;
-            return num;
+            return size;
         }
 
         private int WriteSegmentChunk(int[] segments)
@@ -259,7 +259,7 @@ namespace Quaneno.Audio.Nyw
                 //No need to write anything
                 return 0;
 
-            int num = 0;
+            int size = 0;
 
             // Keep a record of where we are on the start of the WAVE block, but
             // write zero for now
@@ -276,7 +276,7 @@ namespace Quaneno.Audio.Nyw
                 sectionInfo.AddRange(BitConverter.GetBytes(item));
             }
 
-            num += writer.WriteStream(new MemoryStream(sectionInfo.ToArray()));
+            size += writer.WriteStream(new MemoryStream(sectionInfo.ToArray()));
 
             // Seek back to the WAVE block length, so that the length entry can be
             // corrected now that we know how large it is.
@@ -284,11 +284,11 @@ namespace Quaneno.Audio.Nyw
 
             writer.Position = posSegmentLengthEntry;
             // Write the WAVE block length
-            num += writer.WriteChunkHeader(NywSegment.SegmentChunk.CHUNK_ID, num);
+            size += writer.WriteChunkHeader(NywSegment.SegmentChunk.CHUNK_ID, size);
 
             // Restore the writer position
             writer.Position = saveWriterPosition;
-            return num;
+            return size;
         }
         private int WriteCueChunk(ICollection<WaveCuePoint> cuePoints)
         {
@@ -296,7 +296,7 @@ namespace Quaneno.Audio.Nyw
             {
                 return 0;
             }
-            int num = 0;
+            int size = 0;
             long posCUELengthEntry = writer.Position;
             writer.WriteChunkHeader("cue ", 0);
             List<byte> cueInfo = new List<byte>();
@@ -312,12 +312,12 @@ namespace Quaneno.Audio.Nyw
                 cueInfo.AddRange(BitConverter.GetBytes(item.BlockStart));
                 cueInfo.AddRange(BitConverter.GetBytes(item.SampleOffset));
             }
-            num += writer.WriteStream(new MemoryStream(cueInfo.ToArray()));
+            size += writer.WriteStream(new MemoryStream(cueInfo.ToArray()));
             long saveWriterPosition = writer.Position;
             writer.Position = posCUELengthEntry;
-            num += writer.WriteChunkHeader("cue ", num);
+            size += writer.WriteChunkHeader("cue ", size);
             writer.Position = saveWriterPosition;
-            return num;
+            return size;
         }
         internal int WriteenvListChunk(NywInfo properties)
         {
@@ -339,69 +339,69 @@ namespace Quaneno.Audio.Nyw
         {
             long position = this.writer.Position;
             this.writer.WriteListChunkHeader("info", 0);
-            int num = 0;
+            int size = 0;
             // Each subchunk is an "iver" header with a 4-byte size followed by a 32-bit value.
-            num += this.writer.WriteChunkHeader("iver", 4);
-            num += this.writer.WriteValue32(properties.Version);
+            size += this.writer.WriteChunkHeader("iver", 4);
+            size += this.writer.WriteValue32(properties.Version);
             long position2 = this.writer.Position;
             this.writer.Position = position;
-            int result = this.writer.WriteListChunkHeader("info", num);
+            int result = this.writer.WriteListChunkHeader("info", size);
             this.writer.Position = position2;
             // Returns the list header size plus the subchunk bytes, matching how the other
             // Write*Chunk methods report their totals.
-            return result + num;
+            return result + size;
         }
         internal int WritePropertiesChunk(NywFormat format, NywInfo Qformat)
         {
             long position = this.writer.Position;
             this.writer.WriteListChunkHeader("info", 0);
-            int num = 0;
-            num += this.writer.WriteChunkHeader("iver", 4);
-            num += this.writer.WriteValue32(format.Version);
-            num += this.writer.WriteChunkHeader("pmod", 4);
-            num += this.writer.WriteValue32(Qformat.PlayMode);
+            int size = 0;
+            size += this.writer.WriteChunkHeader("iver", 4);
+            size += this.writer.WriteValue32(format.Version);
+            size += this.writer.WriteChunkHeader("pmod", 4);
+            size += this.writer.WriteValue32(Qformat.PlayMode);
             // A value of -1 marks an unset property; that subchunk is then omitted entirely rather
             // than written as -1.
             if (Qformat.BasePitch != -1)
             {
-                num += this.writer.WriteChunkHeader("bapc", 4);
-                num += this.writer.WriteValue32(Qformat.BasePitch);
+                size += this.writer.WriteChunkHeader("bapc", 4);
+                size += this.writer.WriteValue32(Qformat.BasePitch);
             }
             if (Qformat.MaxPitch != -1)
             {
-                num += this.writer.WriteChunkHeader("mxpc", 4);
-                num += this.writer.WriteValue32(Qformat.MaxPitch);
+                size += this.writer.WriteChunkHeader("mxpc", 4);
+                size += this.writer.WriteValue32(Qformat.MaxPitch);
             }
             if (Qformat.MinPitch != -1)
             {
-                num += this.writer.WriteChunkHeader("mnpc", 4);
-                num += this.writer.WriteValue32(Qformat.MinPitch);
+                size += this.writer.WriteChunkHeader("mnpc", 4);
+                size += this.writer.WriteValue32(Qformat.MinPitch);
             }
             if (Qformat.Facotr != -1)
             {
-                num += this.writer.WriteChunkHeader("fact", 4);
-                num += this.writer.WriteValue32(Qformat.Facotr);
+                size += this.writer.WriteChunkHeader("fact", 4);
+                size += this.writer.WriteValue32(Qformat.Facotr);
             }
             if (Qformat.Tempo != -1)
             {
-                num += this.writer.WriteChunkHeader("tmpo", 4);
-                num += this.writer.WriteValue32(Qformat.Tempo);
+                size += this.writer.WriteChunkHeader("tmpo", 4);
+                size += this.writer.WriteValue32(Qformat.Tempo);
             }
             if (Qformat.Step != -1)
             {
-                num += this.writer.WriteChunkHeader("step", 4);
-                num += this.writer.WriteValue32(Qformat.Step);
+                size += this.writer.WriteChunkHeader("step", 4);
+                size += this.writer.WriteValue32(Qformat.Step);
             }
             if (Qformat.Interval != -1)
             {
-                num += this.writer.WriteChunkHeader("itvl", 4);
-                num += this.writer.WriteValue32(Qformat.Interval);
+                size += this.writer.WriteChunkHeader("itvl", 4);
+                size += this.writer.WriteValue32(Qformat.Interval);
             }
             long position2 = this.writer.Position;
             this.writer.Position = position;
-            int result = this.writer.WriteListChunkHeader("info", num);
+            int result = this.writer.WriteListChunkHeader("info", size);
             this.writer.Position = position2;
-            return result + num;
+            return result + size;
         }    
 
 
