@@ -46,9 +46,9 @@ namespace Quaneno.Audio.Core
                 }
 
                 Envelopes.Clear();
-                var num = reader.ReadInt32();
+                var envelopeCount = reader.ReadInt32();
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < envelopeCount; i++)
                 {
                     Envelopes.Add(new PointF(reader.ReadInt32(), reader.ReadInt32()));
                 }
