@@ -49,8 +49,8 @@ namespace Quaneno.Audio.Core
                 this.Section.SampleOffset = reader.ReadInt32();
                 this.Section.Length = reader.ReadInt32();
 
-                int num = reader.ReadInt32();
-                this.Section.SectionName = Encoding.UTF8.GetString(reader.ReadBytes(num));
+                int nameLength = reader.ReadInt32();
+                this.Section.SectionName = Encoding.UTF8.GetString(reader.ReadBytes(nameLength));
 
                 infoChunk.EndChunk = true;
                 reader.BaseStream.Position = position;
