@@ -45,9 +45,9 @@ namespace Quaneno.Audio.Core
                 }
 
                 Segments.Clear();
-                var num = reader.ReadInt32();
+                var segmentCount = reader.ReadInt32();
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < segmentCount; i++)
                 {
                     Segments.Add(reader.ReadInt32());
                 }
