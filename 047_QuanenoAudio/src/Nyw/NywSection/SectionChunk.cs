@@ -18,11 +18,11 @@ namespace Quaneno.Audio.Nyw.NywSection
         /// </summary>
         public SectionChunk(BinaryReader br)
         {
-            int num = br.ReadInt32();
-            if (num < 0)
+            int sectionCount = br.ReadInt32();
+            if (sectionCount < 0)
                 throw new InvalidDataException();
             var sections = new List<VoiceSection>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sectionCount; i++)
             {
                 sections.Add(new VoiceSection(br));
             }
