@@ -17,11 +17,11 @@ namespace Quaneno.Audio.Nyw.NywSegment
         /// </summary>
         public SegmentChunk(BinaryReader br)
         {
-            int num = br.ReadInt32();
-            if (num < 0)
+            int indexCount = br.ReadInt32();
+            if (indexCount < 0)
                 throw new InvalidDataException();
             var indexs = new List<int>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < indexCount; i++)
             {
                 indexs.Add(br.ReadInt32());
             }
