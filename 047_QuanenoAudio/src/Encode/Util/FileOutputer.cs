@@ -17,8 +17,8 @@ namespace Quaneno.Audio.Encode.Util
 		{
 			// The V5PW form is used only when the format has QIO and its QIO encode format is not
 			// Software. In every other case a plain V5PX is written.
-			bool flag = format.HasQio && format.QIOEncodeFormat != QIOEncodeFormatType.Software;
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			bool isV5pw = format.HasQio && format.QIOEncodeFormat != QIOEncodeFormatType.Software;
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Default,
@@ -27,7 +27,7 @@ namespace Quaneno.Audio.Encode.Util
 			};
 			// Both branches go through the same V5pxFile variable, so the tool-version chunks and
 			// the write below apply to either type.
-			V5pxFile v5pxFile = ((!flag) ? new V5pxFile(data.ToList(), value, qioData.ToList(), format, null) : new V5pwFile(data.ToList(), value, qioData.ToList(), format, null));
+			V5pxFile v5pxFile = ((!isV5pw) ? new V5pxFile(data.ToList(), scales, qioData.ToList(), format, null) : new V5pwFile(data.ToList(), scales, qioData.ToList(), format, null));
 			// Each tool in minVersion becomes one version-limit chunk. An empty dictionary adds
 			// none.
 			foreach (KeyValuePair<ToolId, ProductVersion> item in minVersion)
@@ -46,7 +46,7 @@ namespace Quaneno.Audio.Encode.Util
 				// object is never saved under the V5PX extension. If the source has no relative
 				// path, only the file name of configure.FilePath is used, so "dir\song.wav" is
 				// saved as "song" with the new extension, at the root of the output provider.
-				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), (flag ? FileType.V5PW : FileType.V5PX).GetFileTypeExtension());
+				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), (isV5pw ? FileType.V5PW : FileType.V5PX).GetFileTypeExtension());
 				using Stream stream = configure.OutputStreamProvider.Open(relativeFilePath);
 				AudioManager.Write(v5pxFile, stream);
 			}
@@ -79,7 +79,7 @@ namespace Quaneno.Audio.Encode.Util
 		{
 			// The V8LX table set is looked up once per scale type. Both Bit4 and Bit5 entries must
 			// exist, or the indexer throws.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Bit4,
@@ -90,7 +90,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(0, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, byte[,]>>(ChipSeries.V8LX)[ScaleType.Bit5]))
 				}
 			};
-			V8lxFile v8lxFile = new V8lxFile(data.ToList(), value, fileInfo, null);
+			V8lxFile v8lxFile = new V8lxFile(data.ToList(), scales, fileInfo, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.V8LX.GetFileTypeExtension());
@@ -104,7 +104,7 @@ namespace Quaneno.Audio.Encode.Util
 		{
 			// Here short[] tables go through the IEnumerable<short> overload with the default
 			// factor of 1.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Bit4,
@@ -115,7 +115,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(0, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, short[]>>(ChipSeries.V6X)[ScaleType.Bit5]))
 				}
 			};
-			V6xFile v6xFile = new V6xFile(data.ToList(), value, fileInfo, null);
+			V6xFile v6xFile = new V6xFile(data.ToList(), scales, fileInfo, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.V6X.GetFileTypeExtension());
@@ -127,14 +127,14 @@ namespace Quaneno.Audio.Encode.Util
 
 		internal static V7xFile ExportV7X(EncodeAudioSource source, V7xFileInfo format, byte[] data, AbstractNY7EncodingConfigure configure)
 		{
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Default,
 					new Scale(0, ScaleToBytes(VoiceEncodeManager.GetScale<int[,]>(ChipSeries.V7X), 1))
 				}
 			};
-			V7xFile v7xFile = new V7xFile(data.ToList(), value, format, null);
+			V7xFile v7xFile = new V7xFile(data.ToList(), scales, format, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.V7X.GetFileTypeExtension());
@@ -148,7 +148,7 @@ namespace Quaneno.Audio.Encode.Util
 		{
 			// The two V5X tables carry different first Scale arguments (3 and 2), and PCT and AD5
 			// repeat the same pair.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Differential,
@@ -159,7 +159,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(2, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, int[,]>>(ChipSeries.V5X)[ScaleType.Non_Differential]))
 				}
 			};
-			V5xFile v5xFile = new V5xFile(data.ToList(), value, qioData.ToList(), format, null);
+			V5xFile v5xFile = new V5xFile(data.ToList(), scales, qioData.ToList(), format, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.V5X.GetFileTypeExtension());
@@ -172,7 +172,7 @@ namespace Quaneno.Audio.Encode.Util
 		internal static V4xFile ExportV4X(EncodeAudioSource source, V4xFileInfo format, byte[] data, byte[] qioData, NY4EncodingConfigure configure)
 		{
 			// V4X tables are written with every entry doubled before narrowing to short.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Bit4,
@@ -183,7 +183,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(1, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, int[,]>>(ChipSeries.V4X)[ScaleType.Bit5], 2))
 				}
 			};
-			V4xFile v4xFile = new V4xFile(data.ToList(), value, qioData.ToList(), format, null);
+			V4xFile v4xFile = new V4xFile(data.ToList(), scales, qioData.ToList(), format, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.V4X.GetFileTypeExtension());
@@ -196,7 +196,7 @@ namespace Quaneno.Audio.Encode.Util
 		internal static PctFile ExportPCT(EncodeAudioSource source, PctFileInfo format, byte[] data, AbstractNY5EncodingConfigure configure)
 		{
 			// PCT reuses the V5X differential and non-differential tables.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Differential,
@@ -207,7 +207,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(2, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, int[,]>>(ChipSeries.V5X)[ScaleType.Non_Differential]))
 				}
 			};
-			PctFile pctFile = new PctFile(data.ToList(), value, format, null);
+			PctFile pctFile = new PctFile(data.ToList(), scales, format, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.PCT.GetFileTypeExtension());
@@ -220,7 +220,7 @@ namespace Quaneno.Audio.Encode.Util
 		internal static Ad5File ExportAD5(EncodeAudioSource source, Ad5FileInfo format, byte[] data, AbstractNY5EncodingConfigure configure)
 		{
 			// AD5 reuses the same V5X tables as PCT.
-			Dictionary<ScaleType, Scale> value = new Dictionary<ScaleType, Scale>
+			Dictionary<ScaleType, Scale> scales = new Dictionary<ScaleType, Scale>
 			{
 				{
 					ScaleType.Differential,
@@ -231,7 +231,7 @@ namespace Quaneno.Audio.Encode.Util
 					new Scale(2, ScaleToBytes(VoiceEncodeManager.GetScale<Dictionary<ScaleType, int[,]>>(ChipSeries.V5X)[ScaleType.Non_Differential]))
 				}
 			};
-			Ad5File ad5File = new Ad5File(data.ToList(), value, format, null);
+			Ad5File ad5File = new Ad5File(data.ToList(), scales, format, null);
 			if (configure.OutputStreamProvider != null)
 			{
 				string relativeFilePath = Path.ChangeExtension((!string.IsNullOrEmpty(source.RelativeFilePath)) ? source.RelativeFilePath : Path.GetFileName(configure.FilePath), FileType.AD5.GetFileTypeExtension());
@@ -276,10 +276,10 @@ namespace Quaneno.Audio.Encode.Util
 			// The writer leaves the stream position at the end. Rewinding to 0 lets the Read below
 			// copy the whole buffer; without it, Read would return nothing and the array would
 			// stay zeroed.
-			byte[] array = new byte[binaryWriter.BaseStream.Length];
+			byte[] bytes = new byte[binaryWriter.BaseStream.Length];
 			binaryWriter.BaseStream.Position = 0L;
-			binaryWriter.BaseStream.Read(array, 0, array.Length);
-			return array;
+			binaryWriter.BaseStream.Read(bytes, 0, bytes.Length);
+			return bytes;
 		}
 
 		/// <summary>
@@ -290,14 +290,14 @@ namespace Quaneno.Audio.Encode.Util
 		private static byte[] ScaleToBytes(ushort[,] scale, int extension = 1)
 		{
 			using BinaryWriter binaryWriter = new BinaryWriter(new MemoryStream());
-			foreach (ushort num in scale)
+			foreach (ushort entry in scale)
 			{
-				binaryWriter.Write((ushort)(num * extension));
+				binaryWriter.Write((ushort)(entry * extension));
 			}
-			byte[] array = new byte[binaryWriter.BaseStream.Length];
+			byte[] bytes = new byte[binaryWriter.BaseStream.Length];
 			binaryWriter.BaseStream.Position = 0L;
-			binaryWriter.BaseStream.Read(array, 0, array.Length);
-			return array;
+			binaryWriter.BaseStream.Read(bytes, 0, bytes.Length);
+			return bytes;
 		}
 
 		/// <summary>
@@ -307,14 +307,14 @@ namespace Quaneno.Audio.Encode.Util
 		private static byte[] ScaleToBytes(int[,] scale, int extension = 1)
 		{
 			using BinaryWriter binaryWriter = new BinaryWriter(new MemoryStream());
-			foreach (int num in scale)
+			foreach (int entry in scale)
 			{
-				binaryWriter.Write((short)(num * extension));
+				binaryWriter.Write((short)(entry * extension));
 			}
-			byte[] array = new byte[binaryWriter.BaseStream.Length];
+			byte[] bytes = new byte[binaryWriter.BaseStream.Length];
 			binaryWriter.BaseStream.Position = 0L;
-			binaryWriter.BaseStream.Read(array, 0, array.Length);
-			return array;
+			binaryWriter.BaseStream.Read(bytes, 0, bytes.Length);
+			return bytes;
 		}
 
 		/// <summary>
@@ -324,14 +324,14 @@ namespace Quaneno.Audio.Encode.Util
 		private static byte[] ScaleToBytes(byte[,] scale)
 		{
 			using BinaryWriter binaryWriter = new BinaryWriter(new MemoryStream());
-			foreach (byte value in scale)
+			foreach (byte entry in scale)
 			{
-				binaryWriter.Write(value);
+				binaryWriter.Write(entry);
 			}
-			byte[] array = new byte[binaryWriter.BaseStream.Length];
+			byte[] bytes = new byte[binaryWriter.BaseStream.Length];
 			binaryWriter.BaseStream.Position = 0L;
-			binaryWriter.BaseStream.Read(array, 0, array.Length);
-			return array;
+			binaryWriter.BaseStream.Read(bytes, 0, bytes.Length);
+			return bytes;
 		}
 	}
 }
