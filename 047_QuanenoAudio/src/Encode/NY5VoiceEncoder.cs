@@ -288,13 +288,13 @@ namespace Quaneno.Audio.Encode
                     voiceSource.PCM16BitVector = source.SampleDatas.ToArray();
                     // Timing-mark (QIO) data is built only when software QIO is enabled, the clip
                     // is IxbeZo or carries marks, and no split is requested.
-                    bool flag = configure.SoftwareQioConfigure.Enable && (source.FileType == Quaneno.Core.FileType.IxbeZo || source.Marks.Count > 0) && !configure.Split;
+                    bool qioEnable = configure.SoftwareQioConfigure.Enable && (source.FileType == Quaneno.Core.FileType.IxbeZo || source.Marks.Count > 0) && !configure.Split;
                     // A non-IxbeZo clip that has marks uses marks only. In that case both channel
                     // lists are left empty.
                     bool hasMarkOnly = configure.SoftwareQioConfigure.Enable && source.FileType != Quaneno.Core.FileType.IxbeZo && source.Marks.Count > 0 && !configure.Split;
                     List<int> ioUsedChannel = ((configure.SoftwareQioConfigure.Enable && source.FileType == Quaneno.Core.FileType.IxbeZo) ? configure.SoftwareQioConfigure.IoUsedChannel : new List<int>());
                     List<int> ioMaskChannel = ((configure.SoftwareQioConfigure.Enable && source.FileType == Quaneno.Core.FileType.IxbeZo) ? configure.SoftwareQioConfigure.IoMaskChannel : new List<int>());
-                    if (flag)
+                    if (qioEnable)
                     {
                         // The 16-bit sample vector is padded with one zero sample to an even
                         // length before the QIO tables are built from it. For example, 1001
@@ -308,14 +308,14 @@ namespace Quaneno.Audio.Encode
 
                         // Both the original sample count and the padded length are passed. The
                         // second QioConfigure is always disabled.
-                        Tuple<ushort[], ushort[], bool[]> result = QioConverter.Execute(source.Syncs, source.Marks, source.OriginalSource.SampleDatas.Length, voiceSource.PCM16BitVector.Length, source.Format.SamplesPerSecond, new QioConfigure(flag, ioUsedChannel, ioMaskChannel, configure.SoftwareQioConfigure.FillChannel, configure.SoftwareQioConfigure.MaximumLevelFunction, configure.SoftwareQioConfigure.MinimumLevelFunction), new QioConfigure(false, null, null, false, null, null), configure.Token);
+                        Tuple<ushort[], ushort[], bool[]> result = QioConverter.Execute(source.Syncs, source.Marks, source.OriginalSource.SampleDatas.Length, voiceSource.PCM16BitVector.Length, source.Format.SamplesPerSecond, new QioConfigure(qioEnable, ioUsedChannel, ioMaskChannel, configure.SoftwareQioConfigure.FillChannel, configure.SoftwareQioConfigure.MaximumLevelFunction, configure.SoftwareQioConfigure.MinimumLevelFunction), new QioConfigure(false, null, null, false, null, null), configure.Token);
                         voiceSource.QIOTableVector = result.Item1;
                         voiceSource.QIOVector = result.Item3;
                     }
 
                     voiceSource.SampleRate = source.Format.SamplesPerSecond;
                     voiceSource.EncodeAudioSource = source;
-                    voiceSource.QioEnable = flag;
+                    voiceSource.QioEnable = qioEnable;
                     voiceSource.GetPCM10BtiVector();
                     handler.ProgressChange(5);
                     Tuple<int, IEncodedSource> encodeResult = new Tuple<int, IEncodedSource>(0, null);
