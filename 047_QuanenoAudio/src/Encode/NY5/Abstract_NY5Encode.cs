@@ -66,7 +66,7 @@ namespace Quaneno.Audio.Encode.NY5
         protected short OptimumValueD(short value, int iScalerIndex, int bitMode, bool differential)
         {
             short sign = 0;
-            bool flag = false;
+            bool found = false;
 
             // スケーラフレームサイズ
             short scaleFrameSize = (short)(bitMode == 5 ? 16 : 8);
@@ -78,12 +78,12 @@ namespace Quaneno.Audio.Encode.NY5
             // range.
             short iValue = value < 0 ? (short)(-value) : value;
 
-            while (!flag && sign < scaleFrameSize)
+            while (!found && sign < scaleFrameSize)
             {
                 // 符号なしの場合
                 if (iValue < vscaler[iScalerIndex, sign])
                 {
-                    flag = true;
+                    found = true;
                 }
                 else
                 {
@@ -92,7 +92,7 @@ namespace Quaneno.Audio.Encode.NY5
             }
 
             // 最大値を探している場合
-            if (!flag)
+            if (!found)
             {
                 sign--;
             }
