@@ -32,36 +32,36 @@ namespace Quaneno.Bin.Core
 			// before a sentence change.
 			foreach (KeyValuePair<StepTableType, List<IStep>> sentence in Sentences)
 			{
-				NY1BAStep nY1BAStep = null;
+				NY1BAStep previousStep = null;
 				for (int i = 0; i < sentence.Value.Count; i++)
 				{
-					NY1BAStep nY1BAStep2 = (NY1BAStep)sentence.Value[i];
+					NY1BAStep step = (NY1BAStep)sentence.Value[i];
 					if (i == sentence.Value.Count - 1)
 					{
-						nY1BAStep2.IsEnd = true;
+						step.IsEnd = true;
 					}
-					if (nY1BAStep != null && nY1BAStep.Sentence != nY1BAStep2.Sentence)
+					if (previousStep != null && previousStep.Sentence != step.Sentence)
 					{
-						nY1BAStep.IsEnd = true;
+						previousStep.IsEnd = true;
 					}
-					nY1BAStep = nY1BAStep2;
+					previousStep = step;
 				}
 			}
-			foreach (KeyValuePair<StepTableType, List<IStep>> item in Sentences_2nd)
+			foreach (KeyValuePair<StepTableType, List<IStep>> stepTable in Sentences_2nd)
 			{
-				NY1BAStep nY1BAStep3 = null;
-				for (int j = 0; j < item.Value.Count; j++)
+				NY1BAStep previousStep = null;
+				for (int j = 0; j < stepTable.Value.Count; j++)
 				{
-					NY1BAStep nY1BAStep4 = (NY1BAStep)item.Value[j];
-					if (j == item.Value.Count - 1)
+					NY1BAStep step = (NY1BAStep)stepTable.Value[j];
+					if (j == stepTable.Value.Count - 1)
 					{
-						nY1BAStep4.IsEnd = true;
+						step.IsEnd = true;
 					}
-					if (nY1BAStep3 != null && nY1BAStep3.Sentence != nY1BAStep4.Sentence)
+					if (previousStep != null && previousStep.Sentence != step.Sentence)
 					{
-						nY1BAStep3.IsEnd = true;
+						previousStep.IsEnd = true;
 					}
-					nY1BAStep3 = nY1BAStep4;
+					previousStep = step;
 				}
 			}
 			// The IO3 mode must be settled before the output-pin pass, so that an IO3 defaulted to
