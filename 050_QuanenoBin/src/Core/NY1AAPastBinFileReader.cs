@@ -34,19 +34,19 @@ namespace Quaneno.Bin.Core
 			// are marked.
 			foreach (KeyValuePair<StepTableType, List<IStep>> sentence in Sentences)
 			{
-				NY1AAStep nY1AAStep = null;
+				NY1AAStep previousStep = null;
 				for (int i = 0; i < sentence.Value.Count; i++)
 				{
-					NY1AAStep nY1AAStep2 = (NY1AAStep)sentence.Value[i];
+					NY1AAStep step = (NY1AAStep)sentence.Value[i];
 					if (i == sentence.Value.Count - 1)
 					{
-						nY1AAStep2.IsEnd = true;
+						step.IsEnd = true;
 					}
-					if (nY1AAStep != null && nY1AAStep.Sentence != nY1AAStep2.Sentence)
+					if (previousStep != null && previousStep.Sentence != step.Sentence)
 					{
-						nY1AAStep.IsEnd = true;
+						previousStep.IsEnd = true;
 					}
-					nY1AAStep = nY1AAStep2;
+					previousStep = step;
 				}
 			}
 			// On pins used as outputs, the signal in every step is shown as "-".
@@ -56,13 +56,13 @@ namespace Quaneno.Bin.Core
 				{
 					continue;
 				}
-				foreach (KeyValuePair<StepTableType, List<IStep>> sentence2 in Sentences)
+				foreach (KeyValuePair<StepTableType, List<IStep>> stepTable in Sentences)
 				{
-					foreach (NY1AAStep item in sentence2.Value.Cast<NY1AAStep>())
+					foreach (NY1AAStep step in stepTable.Value.Cast<NY1AAStep>())
 					{
-						if (item.OutputSignal.ContainsKey(pin.Key))
+						if (step.OutputSignal.ContainsKey(pin.Key))
 						{
-							item.OutputSignal[pin.Key] = "-";
+							step.OutputSignal[pin.Key] = "-";
 						}
 					}
 				}
