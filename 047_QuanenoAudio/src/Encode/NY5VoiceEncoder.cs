@@ -339,9 +339,9 @@ namespace Quaneno.Audio.Encode
                             // that encoder.
                             if (voiceSource.QioEnable)
                             {
-                                using (NY5EncoderWithQio voiceEncoder2 = new NY5EncoderWithQio(voiceSource))
+                                using (NY5EncoderWithQio voiceEncoder = new NY5EncoderWithQio(voiceSource))
                                 {
-                                    V5xFileInfo v5xConfigure3 = new V5xFileInfo
+                                    V5xFileInfo fileInfo = new V5xFileInfo
                                     {
                                         Factor = configure.Factor,
                                         HasQio = true,
@@ -350,22 +350,22 @@ namespace Quaneno.Audio.Encode
                                         QioMaskChannel = ioMaskChannel,
                                         SamplesPerSecond = voiceSource.SampleRate
                                     };
-                                    if (v5xConfigure3.HasQio)
+                                    if (fileInfo.HasQio)
                                     {
                                         // Mark numbers are collected once each and sorted
                                         // ascending, so MarkIndex holds no duplicates.
                                         foreach (Quaneno.Audio.Telrevan.Mark mark in source.Marks)
                                         {
-                                            if (!v5xConfigure3.MarkIndex.Contains((int)mark.Number))
+                                            if (!fileInfo.MarkIndex.Contains((int)mark.Number))
                                             {
-                                                v5xConfigure3.MarkIndex.Add((int)mark.Number);
+                                                fileInfo.MarkIndex.Add((int)mark.Number);
                                             }
                                         }
 
-                                        v5xConfigure3.MarkIndex.Sort();
+                                        fileInfo.MarkIndex.Sort();
                                     }
 
-                                    encodeResult = voiceEncoder2.Compress(v5xConfigure3, configure, new Quaneno.Core.RangeProgressHandler(handler, 5, 99));
+                                    encodeResult = voiceEncoder.Compress(fileInfo, configure, new Quaneno.Core.RangeProgressHandler(handler, 5, 99));
                                 }
 
                                 break;
@@ -373,9 +373,9 @@ namespace Quaneno.Audio.Encode
 
                             voiceSource.AdjustPCM10BitVectorToEvenByDuplicateLast();
                             handler.ProgressChange(10);
-                            using (NY5EncoderNoQio voiceEncoder3 = new NY5EncoderNoQio(voiceSource))
+                            using (NY5EncoderNoQio voiceEncoder = new NY5EncoderNoQio(voiceSource))
                             {
-                                V5xFileInfo v5xConfigure4 = new V5xFileInfo
+                                V5xFileInfo fileInfo = new V5xFileInfo
                                 {
                                     Factor = configure.Factor,
                                     HasQio = false,
@@ -383,7 +383,7 @@ namespace Quaneno.Audio.Encode
                                     SoftwareQioUsedChannel = new List<int>(),
                                     SamplesPerSecond = voiceSource.SampleRate
                                 };
-                                encodeResult = voiceEncoder3.Compress(v5xConfigure4, configure, new Quaneno.Core.RangeProgressHandler(handler, 10, 99));
+                                encodeResult = voiceEncoder.Compress(fileInfo, configure, new Quaneno.Core.RangeProgressHandler(handler, 10, 99));
                             }
 
                             break;
@@ -391,9 +391,9 @@ namespace Quaneno.Audio.Encode
                             {
                                 voiceSource.AdjustPCM10BitVectorToOddByAddMuteFront();
                                 handler.ProgressChange(10);
-                                using (CNY5_AD5_5BitDND voiceEncoder5 = new CNY5_AD5_5BitDND(voiceSource))
+                                using (CNY5_AD5_5BitDND voiceEncoder = new CNY5_AD5_5BitDND(voiceSource))
                                 {
-                                    encodeResult = voiceEncoder5.MakeAD5(configure);
+                                    encodeResult = voiceEncoder.MakeAD5(configure);
                                 }
 
                                 break;
@@ -402,9 +402,9 @@ namespace Quaneno.Audio.Encode
                             {
                                 voiceSource.AdjustPCM10BitVectorToEvenByAddMuteFront();
                                 handler.ProgressChange(10);
-                                using (CNY5_AD5_5BitDND voiceEncoder4 = new CNY5_AD5_5BitDND(voiceSource))
+                                using (CNY5_AD5_5BitDND voiceEncoder = new CNY5_AD5_5BitDND(voiceSource))
                                 {
-                                    encodeResult = voiceEncoder4.MakeAD(configure);
+                                    encodeResult = voiceEncoder.MakeAD(configure);
                                 }
 
                                 break;
@@ -412,9 +412,9 @@ namespace Quaneno.Audio.Encode
                         // The ramp table is built from the vector without any even or odd
                         // adjustment.
                         case TargetFileType.RampTable:
-                            using (NY5EncoderNoQio voiceEncoder6 = new NY5EncoderNoQio(voiceSource))
+                            using (NY5EncoderNoQio voiceEncoder = new NY5EncoderNoQio(voiceSource))
                             {
-                                encodeResult = voiceEncoder6.MakeRampUpDownTable(false, configure);
+                                encodeResult = voiceEncoder.MakeRampUpDownTable(false, configure);
                             }
 
                             break;
