@@ -63,29 +63,29 @@ namespace Quaneno.QSpeech.Core
             #region **ShortDebounce**
 
             var shortDebounce = string.Empty;
-            var stringBuilder1 = new StringBuilder();
-            var num1 = 0;
-            var num2 = 0;
+            var shortDebouncePins = new StringBuilder();
+            var pamMask = 0;
+            var paMask = 0;
             foreach (var key in pins)
             {
                 if (key.Key == Quaneno.Bin.Core.Options.PinType.OKY)
                 {
                     if (key.Value.InputOption.Debounce.Value == DebounceType.None)
-                        stringBuilder1.Append($" {PinCollectionping[key.Key]},");
+                        shortDebouncePins.Append($" {PinCollectionping[key.Key]},");
                     Generate_OKY(ref data, key.Value, option);
                 }
                 if (key.Key == Quaneno.Bin.Core.Options.PinType.IO1 && key.Value.OutputOption.OutputType.Value != PinOutputType.CMOS)
-                    ++num2;
+                    ++paMask;
                 if (key.Key == Quaneno.Bin.Core.Options.PinType.IO2 && key.Value.OutputOption.OutputType.Value != PinOutputType.CMOS)
-                    num2 += 2;
+                    paMask += 2;
                 if (key.Key == Quaneno.Bin.Core.Options.PinType.IO3)
                 {
                     if (key.Value.InputOption.Debounce.Value == DebounceType.None)
-                        stringBuilder1.Append($" {this.PinCollectionping[key.Key]},");
+                        shortDebouncePins.Append($" {this.PinCollectionping[key.Key]},");
                     if (key.Value.IO.Value == PinIoModeType.Input)
-                        num1 += 4;
+                        pamMask += 4;
                     if (key.Value.OutputOption.OutputType.Value != PinOutputType.CMOS)
-                        num2 += 4;
+                        paMask += 4;
                     // Reading OKY from the pins dictionary here assumes OKY is present in it,
                     // whatever order the loop visits the pins in.
                     this.Generate_IO3(ref data, key.Value, option, pins[Quaneno.Bin.Core.Options.PinType.OKY].InputOption.Reset.Value == OKYResetSwitch.Enable);
@@ -93,11 +93,11 @@ namespace Quaneno.QSpeech.Core
                 if (key.Key == Quaneno.Bin.Core.Options.PinType.IO4)
                 {
                     if (key.Value.InputOption.Debounce.Value == DebounceType.None)
-                        stringBuilder1.Append($" {this.PinCollectionping[key.Key]},");
+                        shortDebouncePins.Append($" {this.PinCollectionping[key.Key]},");
                     if (key.Value.IO.Value == PinIoModeType.Input)
-                        num1 += 8;
+                        pamMask += 8;
                     if (key.Value.OutputOption.OutputType.Value != PinOutputType.CMOS)
-                        num2 += 8;
+                        paMask += 8;
                     this.Generate_IO4(ref data, key.Value, option, pins[Quaneno.Bin.Core.Options.PinType.OKY].InputOption.Reset.Value == OKYResetSwitch.Enable);
                 }
             }
@@ -105,13 +105,13 @@ namespace Quaneno.QSpeech.Core
             data = data.Replace("{#DynamicSink}", dynamicSink);
             // The trailing comma of the last pin is trimmed, so " TR3, TR1," becomes
             // "ShortDebounce = TR3, TR1". The string is left empty when every pin has debounce.
-            data = data.Replace("{#ShortDebounce}", stringBuilder1.Length > 0 ? "ShortDebounce =" + string.Format("{0}", stringBuilder1).Trim(',') : string.Empty);
+            data = data.Replace("{#ShortDebounce}", shortDebouncePins.Length > 0 ? "ShortDebounce =" + string.Format("{0}", shortDebouncePins).Trim(',') : string.Empty);
             // The PAM mask sets bit 4 for IO3 and bit 8 for IO4 when the pin is an input. Example:
             // both inputs give 0xC.
-            data = data.Replace("{#PAM}", $"0x{num1:X}");
+            data = data.Replace("{#PAM}", $"0x{pamMask:X}");
             // The PA mask sets bit 1 for IO1, bit 2 for IO2, bit 4 for IO3 and bit 8 for IO4 when
             // the pin is not CMOS. Example: IO1 and IO4 give 0x9.
-            data = data.Replace("{#PA}", $"0x{num2:X}");
+            data = data.Replace("{#PA}", $"0x{paMask:X}");
             // Speeds below 4000 are raised to F4000 for the template. Generate_Background_1 still
             // reads the raw option value.
             var playSpeed = (int)option.PlaySpeed.Value < 4000 ? PlaySpeed.F4000 : option.PlaySpeed.Value;
@@ -209,50 +209,50 @@ namespace Quaneno.QSpeech.Core
         {
             var option = (NY3Option)project.Option;
             var pin = project.Pins[PinType.OKY];
-            StringBuilder stringBuilder1 = new StringBuilder();
-            int num = pin.Range.Enabled ? pin.Range.Value + 1 : 1;
+            StringBuilder sentenceNames = new StringBuilder();
+            int sentenceCount = pin.Range.Enabled ? pin.Range.Value + 1 : 1;
 
             // Names run from Sentence1 up to Sentence(range+1). Every multiple of 7 starts a new
             // line before its name. The last trailing comma is trimmed.
-            for (var index = 1; index <= num; ++index)
+            for (var index = 1; index <= sentenceCount; ++index)
                 if (index % 7 == 0)
                 {
-                    stringBuilder1 = stringBuilder1.AppendLine();
-                    stringBuilder1 = stringBuilder1.Append(string.Format("Sentence{0},", index));
+                    sentenceNames = sentenceNames.AppendLine();
+                    sentenceNames = sentenceNames.Append(string.Format("Sentence{0},", index));
                 }
                 else
-                    stringBuilder1 = stringBuilder1.Append(string.Format("Sentence{0},", index));
+                    sentenceNames = sentenceNames.Append(string.Format("Sentence{0},", index));
 
-            data = data.Replace("{#SentenceNum}", string.Format("{0}", stringBuilder1).Trim(','));
+            data = data.Replace("{#SentenceNum}", string.Format("{0}", sentenceNames).Trim(','));
 
-            var num2 = 1;
-            var stringBuilder2 = new StringBuilder();
+            var sentenceNumber = 1;
+            var sentenceBlocks = new StringBuilder();
 
             // Sentence labels are numbered from 1 in collection order, so label N is collection
             // index N-1.
             foreach (var sentence in project.Sentences[StepTableType.User].SentenceCollection)
             {
-                stringBuilder2.Append($"Sentence{num2}: ");
+                sentenceBlocks.Append($"Sentence{sentenceNumber}: ");
                 // The sentence numbered range+1 is the last one for the OKY pin. With LoopEnd
                 // enabled it gets an Edge_Loop guard that branches to a _1 label before its steps.
-                if (num2 == pin.Range.Value + 1 && option.LoopEnd.Value == SwitchType.Enable)
+                if (sentenceNumber == pin.Range.Value + 1 && option.LoopEnd.Value == SwitchType.Enable)
                 {
-                    stringBuilder2.Append(option.AntiNoise.Value == SwitchType.Enable ? $"Edge_Loop!=1?Sentence{num2}_1, Key3_2, Anti_Irrtrigger = 2,Sentence{num2}_1" : $"Edge_Loop!=1?Sentence{num2}_1, Key3_2, Sentence{num2}_1");
-                    stringBuilder2.AppendLine();
-                    stringBuilder2.Append($"Sentence{num2}_1: ");
+                    sentenceBlocks.Append(option.AntiNoise.Value == SwitchType.Enable ? $"Edge_Loop!=1?Sentence{sentenceNumber}_1, Key3_2, Anti_Irrtrigger = 2,Sentence{sentenceNumber}_1" : $"Edge_Loop!=1?Sentence{sentenceNumber}_1, Key3_2, Sentence{sentenceNumber}_1");
+                    sentenceBlocks.AppendLine();
+                    sentenceBlocks.Append($"Sentence{sentenceNumber}_1: ");
                 }
                 // Steps that have no section are skipped. GetStep dereferences the section.
                 foreach (var step in sentence.Where(step => step.Section.Value != null))
                 {
-                    stringBuilder2.AppendLine();
-                    stringBuilder2.Append(this.GetStep(step, OptionFactory.GetPins<NY3Pin>(project.Pins), project.VoiceSection));
+                    sentenceBlocks.AppendLine();
+                    sentenceBlocks.Append(this.GetStep(step, OptionFactory.GetPins<NY3Pin>(project.Pins), project.VoiceSection));
                 }
-                stringBuilder2.Append(" Sentence_End");
-                stringBuilder2.AppendLine();
-                stringBuilder2.AppendLine();
-                ++num2;
+                sentenceBlocks.Append(" Sentence_End");
+                sentenceBlocks.AppendLine();
+                sentenceBlocks.AppendLine();
+                ++sentenceNumber;
             }
-            data = data.Replace("{#Sentence}", string.Format("{0}", stringBuilder2));
+            data = data.Replace("{#Sentence}", string.Format("{0}", sentenceBlocks));
         }
 
         private void Generate_OKY(ref string data, NY3Pin pin, NY3Option option)
@@ -393,8 +393,8 @@ namespace Quaneno.QSpeech.Core
                     stringBuilder.Append(" Edge_Loop = 0,");
                 if (option.AntiNoise.Value == SwitchType.Enable)
                 {
-                    int num = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
-                    stringBuilder.Append($" Anti_Irrtrigger = {num},");
+                    int antiIrrtrigger = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
+                    stringBuilder.Append($" Anti_Irrtrigger = {antiIrrtrigger},");
                 }
                 stringBuilder.Append($" Initial_IO, Sentence{(pin.Range.Value + 1)}");
                 str1 = "KeyPress.0 = 0";
@@ -429,8 +429,8 @@ namespace Quaneno.QSpeech.Core
                     stringBuilder.Append(" Edge_Loop = 0,");
                 if (option.AntiNoise.Value == SwitchType.Enable)
                 {
-                    var num = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
-                    stringBuilder.Append($" Anti_Irrtrigger = {num},");
+                    var antiIrrtrigger = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
+                    stringBuilder.Append($" Anti_Irrtrigger = {antiIrrtrigger},");
                 }
                 stringBuilder.Append($" Initial_IO, Sentence{(pin.Range.Value + 1)}");
                 str1 = "KeyPress.1 = 0";
@@ -462,12 +462,12 @@ namespace Quaneno.QSpeech.Core
                     stringBuilder.Append("Stop, " + this.GetTR_KeyMode1(option.ToggleOnOff.Value == SwitchType.Enable, pin.InputOption.TriggerMode.RI.Value, 3) + ", KeyID= 3, KeyPress.2 = 1,");
                 if (option.AntiNoise.Value == SwitchType.Enable)
                 {
-                    var num = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
+                    var antiIrrtrigger = pin.InputOption.TriggerMode.RI.Value == PinTriggerMode3.Rising ? 1 : 0;
                     // Toggle or loop mode forces Anti_Irrtrigger to 2, overriding the edge-based 0
                     // or 1.
                     if (option.ToggleOnOff.Value == SwitchType.Enable || option.LoopOnOff.Value == SwitchType.Enable)
-                        num = 2;
-                    stringBuilder.Append($" Anti_Irrtrigger = {num},");
+                        antiIrrtrigger = 2;
+                    stringBuilder.Append($" Anti_Irrtrigger = {antiIrrtrigger},");
                 }
                 // Random mode loads the counter from RandomL. Otherwise each press advances to the
                 // next sentence.
@@ -537,12 +537,12 @@ namespace Quaneno.QSpeech.Core
 
         private void Generate_Background_1(ref string data, NY3Option option)
         {
-            int num = (int)option.PlaySpeed.Value;
+            int playSpeed = (int)option.PlaySpeed.Value;
             // Rounds to the nearest millisecond by adding 0.5 before truncating. Example: at a
             // play speed of 6000 the value is 996000/6000 = 166.0, so 166 + 0.5 gives 166 ms. At
             // 4000 it is 249 ms. A play speed of 0 would divide by zero and give an out-of-range
             // cast.
-            var delay = (int)(996000f / num + 0.5f);
+            var delay = (int)(996000f / playSpeed + 0.5f);
             data = data.Replace("{#3HzDelay}", $"Delay({delay}ms),");
         }
 
@@ -599,7 +599,7 @@ namespace Quaneno.QSpeech.Core
                 stringBuilder.Append(" " + string.Format($"$V{voiceSection.Items.IndexOf(step.Section.Value)}", voiceSection.Items.IndexOf(step.Section.Value)) + ",");
             if (step.Section.Value.Mute.Value > 0)
             {
-                var stringBuilder1 = new StringBuilder();
+                var muteDelays = new StringBuilder();
                 // Mute times under 4 become a single SDelay, raised to at least MIN_SDELAY. Times
                 // of 4 and up take the Delay path below.
                 if ((double)step.Section.Value.MuteTime < 4)
@@ -607,7 +607,7 @@ namespace Quaneno.QSpeech.Core
                     var muteTime = step.Section.Value.MuteTime;
                     if (muteTime < MIN_SDELAY)
                         muteTime = MIN_SDELAY;
-                    stringBuilder1.Append($" SDelay({muteTime}ms),");
+                    muteDelays.Append($" SDelay({muteTime}ms),");
                 }
                 else
                 {
@@ -615,12 +615,12 @@ namespace Quaneno.QSpeech.Core
                     // chunks plus a remainder. Example: 37000 gives 37, which emits Delay(15)
                     // twice and then Delay(7). The remainder is a float, so 37500 gives 37.5 and
                     // ends with Delay(7.5).
-                    var num = step.Section.Value.MuteTime / 1000;
-                    for (var index = 0; index < (int)((double)(num / (float)MAX_DELAY)); ++index)
-                        stringBuilder1.Append($" Delay({((int)MAX_DELAY)}),");
-                    stringBuilder1.Append($" Delay({num % (float)MAX_DELAY}),");
+                    var muteSeconds = step.Section.Value.MuteTime / 1000;
+                    for (var index = 0; index < (int)((double)(muteSeconds / (float)MAX_DELAY)); ++index)
+                        muteDelays.Append($" Delay({((int)MAX_DELAY)}),");
+                    muteDelays.Append($" Delay({muteSeconds % (float)MAX_DELAY}),");
                 }
-                stringBuilder.Append(stringBuilder1);
+                stringBuilder.Append(muteDelays);
             }
             // StopBG1 is added only when a 3 Hz output was started in this step.
             if (signal3Hz != string.Empty)
@@ -659,18 +659,18 @@ namespace Quaneno.QSpeech.Core
         /// </summary>
         private string GetOutputSignal_3Hz(Dictionary<PinType, ListRuleOption_Step<StepOutputSignalType>> signals)
         {
-            var num1 = 0;
+            var paMask = 0;
             if (signals[PinType.IO1].Value == StepOutputSignalType.LED_SinkSignal_30)
-                num1 = 1;
+                paMask = 1;
             if (signals[PinType.IO2].Value == StepOutputSignalType.LED_SinkSignal_30)
-                num1 += 2;
+                paMask += 2;
             if (signals[PinType.IO3].Value == StepOutputSignalType.LED_SinkSignal_30)
-                num1 += 4;
+                paMask += 4;
             if (signals[PinType.IO4].Value == StepOutputSignalType.LED_SinkSignal_30)
-                num1 += 8;
-            var num2 = signals[PinType.OKY].Value == StepOutputSignalType.LED_SinkSignal_30 ? 1 : 0;
-            if (num1 > 0 || num2 > 0)
-                return $"PA_3Hz = 0x{num1:X}, PB_3Hz = 0x{num2:X}, _3Hz_Out";
+                paMask += 8;
+            var pbMask = signals[PinType.OKY].Value == StepOutputSignalType.LED_SinkSignal_30 ? 1 : 0;
+            if (paMask > 0 || pbMask > 0)
+                return $"PA_3Hz = 0x{paMask:X}, PB_3Hz = 0x{pbMask:X}, _3Hz_Out";
             return string.Empty;
         }
 
