@@ -1905,7 +1905,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                           item.Key == RESET_PIN))
                 .All(item => item.Value.IO.Value != PinIoModeType.Input);
 
-            bool flag2 = pin.IO.Value == PinIoModeType.Input &&
+            bool isOkyKeyInput = pin.IO.Value == PinIoModeType.Input &&
                         ((option.Oky1Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky1Select.Key.Value)) ||
                          (option.Oky2Select.Value == SwitchType.Enable &&
@@ -1928,14 +1928,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             var item = pin.InputOption.Reset;
             // TriggerFunction is compared through its int value with SwitchType.Enable; the two
             // enums are matched by number.
-            item.Enabled = flag2 && !flag && (int)pin.InputOption.TriggerFunction.Value != (int)SwitchType.Enable;
+            item.Enabled = isOkyKeyInput && !flag && (int)pin.InputOption.TriggerFunction.Value != (int)SwitchType.Enable;
             if (!pin.InputOption.Reset.Enabled)
             {
                 pin.InputOption.Reset.Value = SwitchType.Disable;
             }
 
             var item2 = pin.InputOption_2nd.Reset;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag2 && !flag && (int)pin.InputOption_2nd.TriggerFunction.Value != (int)SwitchType.Enable;
+            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && !flag && (int)pin.InputOption_2nd.TriggerFunction.Value != (int)SwitchType.Enable;
             if (!pin.InputOption_2nd.Reset.Enabled)
             {
                 pin.InputOption_2nd.Reset.Value = SwitchType.Disable;
@@ -2254,31 +2254,31 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         {
             NY4Option option = (NY4Option)project.Option;
             Dictionary<PinType, NY4Pin> pins = OptionFactory.GetPins<NY4Pin>(project.Pins);
-            bool flag = option.Oky1Select.Value == SwitchType.Enable ||
+            bool torUsed = option.Oky1Select.Value == SwitchType.Enable ||
                         (project.Sentences.POPSentence.Enabled &&
                          project.Sentences.POPSentence.SentenceType.Value == StepTableType.TOR);
-            bool flag2 = option.Oky1Select.Value == SwitchType.Enable ||
+            bool torUsedPage2 = option.Oky1Select.Value == SwitchType.Enable ||
                          (project.Sentences_Page2.POPSentence.Enabled &&
                           project.Sentences_Page2.POPSentence.SentenceType.Value == StepTableType.TOR);
-            bool flag3 = option.Oky2Select.Value == SwitchType.Enable ||
+            bool pcmUsed = option.Oky2Select.Value == SwitchType.Enable ||
                          (project.Sentences.POPSentence.Enabled &&
                           project.Sentences.POPSentence.SentenceType.Value == StepTableType.PCM);
-            bool flag4 = option.Oky2Select.Value == SwitchType.Enable ||
+            bool pcmUsedPage2 = option.Oky2Select.Value == SwitchType.Enable ||
                          (project.Sentences_Page2.POPSentence.Enabled &&
                           project.Sentences_Page2.POPSentence.SentenceType.Value == StepTableType.PCM);
             foreach (KeyValuePair<PinType, NY4Pin> pin in pins)
             {
-                flag |= (pin.Value.Range.Enabled && pin.Value.Range.SentenceType.Value == StepTableType.TOR);
-                flag2 |= (pin.Value.Range_2nd.Enabled &&
+                torUsed |= (pin.Value.Range.Enabled && pin.Value.Range.SentenceType.Value == StepTableType.TOR);
+                torUsedPage2 |= (pin.Value.Range_2nd.Enabled &&
                           pin.Value.Range_2nd.SentenceType.Value == StepTableType.TOR);
-                flag3 |= (pin.Value.Range.Enabled && pin.Value.Range.SentenceType.Value == StepTableType.PCM);
-                flag4 |= (pin.Value.Range_2nd.Enabled &&
+                pcmUsed |= (pin.Value.Range.Enabled && pin.Value.Range.SentenceType.Value == StepTableType.PCM);
+                pcmUsedPage2 |= (pin.Value.Range_2nd.Enabled &&
                           pin.Value.Range_2nd.SentenceType.Value == StepTableType.PCM);
             }
-            project.Sentences[StepTableType.TOR].Enabled = flag;
-            project.Sentences_Page2[StepTableType.TOR].Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag2;
-            project.Sentences[StepTableType.PCM].Enabled = flag3;
-            project.Sentences_Page2[StepTableType.PCM].Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag4;
+            project.Sentences[StepTableType.TOR].Enabled = torUsed;
+            project.Sentences_Page2[StepTableType.TOR].Enabled = option.ModeSwitch.Value == SwitchType.Enable & torUsedPage2;
+            project.Sentences[StepTableType.PCM].Enabled = pcmUsed;
+            project.Sentences_Page2[StepTableType.PCM].Enabled = option.ModeSwitch.Value == SwitchType.Enable & pcmUsedPage2;
         }
 
         #endregion Sentence
