@@ -112,18 +112,18 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     data[address++] = (byte)((current.Section.Value.EncodeData_EV.Length >> 8) & 0x7F);
                     // For a voice section with mute, the length field covers the encoded voice
                     // plus half the mute; otherwise it is half the mute alone.
-                    int num = ((current.Section.Value.SectionType == SectionType.Voice && current.Section.Value.Mute.Value > 0) ? (current.Section.Value.Mute.Value / 2 + current.Section.Value.EncodeData_EV.Length) : (current.Section.Value.Mute.Value / 2));
+                    int stepLength = ((current.Section.Value.SectionType == SectionType.Voice && current.Section.Value.Mute.Value > 0) ? (current.Section.Value.Mute.Value / 2 + current.Section.Value.EncodeData_EV.Length) : (current.Section.Value.Mute.Value / 2));
                     // A value of exactly 65536 or more is lowered by one, so 65536 becomes 65535.
                     // Larger values are not clamped, and bits above 14 are dropped by the masks
                     // below.
-                    num = ((num >= 65536) ? (num - 1) : num);
-                    data[address++] = (byte)((num >> 2) & 0xFF);
-                    data[address++] = (byte)((uint)((num >> 10) & 0x1F) | GetStepType(current));
-                    uint num2 = (uint)((current.Section.Value.EncodeData_EV.Length >> 1) & 0x01);
-                    uint num3 = (uint)((num >> 1) & 0x01);
-                    // Bit 4 holds bit 1 of num, bit 3 holds bit 1 of the voice length, and bit 0
+                    stepLength = ((stepLength >= 65536) ? (stepLength - 1) : stepLength);
+                    data[address++] = (byte)((stepLength >> 2) & 0xFF);
+                    data[address++] = (byte)((uint)((stepLength >> 10) & 0x1F) | GetStepType(current));
+                    uint voiceLengthBit1 = (uint)((current.Section.Value.EncodeData_EV.Length >> 1) & 0x01);
+                    uint stepLengthBit1 = (uint)((stepLength >> 1) & 0x01);
+                    // Bit 4 holds bit 1 of stepLength, bit 3 holds bit 1 of the voice length, and bit 0
                     // marks the end step.
-                    data[address++] = (byte)((num3 << 4) | (num2 << 3) | (current.IsEndStep ? 1u : 0u));
+                    data[address++] = (byte)((stepLengthBit1 << 4) | (voiceLengthBit1 << 3) | (current.IsEndStep ? 1u : 0u));
                     data[address++] = byte.MaxValue;
                     data[address++] = byte.MaxValue;
                 }
