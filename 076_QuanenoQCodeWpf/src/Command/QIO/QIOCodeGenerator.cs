@@ -29,12 +29,12 @@ namespace Quaneno.QCode.Wpf.Command.QIO
         /// </summary>
         protected string Generate_QIO_Table()
         {
-            string text2 = string.Empty;
+            string qioEntries = string.Empty;
             foreach (var pair in this.QioTable)
             {
-                text2 += $"{pair.Key.ToString("F")}:Q{pair.Value}, ";
+                qioEntries += $"{pair.Key.ToString("F")}:Q{pair.Value}, ";
             }
-            return "[" + text2.Trim(new char[] { ',', ' ' }) + "]";
+            return "[" + qioEntries.Trim(new char[] { ',', ' ' }) + "]";
         }
 
         /// <summary>
@@ -42,12 +42,12 @@ namespace Quaneno.QCode.Wpf.Command.QIO
         /// </summary>
         protected string Generate_PwmPins()
         {
-            string text2 = string.Empty;
+            string pinNames = string.Empty;
             foreach (var pin in this.PwmPins)
             {
-                text2 += pin.ToString("F") + ", ";
+                pinNames += pin.ToString("F") + ", ";
             }
-            return text2.Trim(new char[] { ',', ' ' });
+            return pinNames.Trim(new char[] { ',', ' ' });
         }
 
         public CodeDom.QCode.CodeSection Generate()
