@@ -58,14 +58,14 @@ namespace Quaneno.QCode.Wpf.Utils
                         // copy keeps the original path in the script.
                         if (assignStatement != null && assignStatement.InitExpression is CodeFileNameExpression fileNameExpression && CopyFile(file.FullPath, WorkingDirectory))
                         {
-                            string obj = fileNameExpression.FileName.ToString();
+                            string oldFileName = fileNameExpression.FileName.ToString();
                             string fileName = Path.GetFileName(file.FullPath);
-                            if (!string.Equals(obj, fileName, StringComparison.OrdinalIgnoreCase))
+                            if (!string.Equals(oldFileName, fileName, StringComparison.OrdinalIgnoreCase))
                             {
                                 // This is a plain text replacement over the whole script, so every
                                 // occurrence of the old name changes, including ones outside this
                                 // statement. For example, C:\snd\a.wav becomes a.wav everywhere.
-                                Content = Content.Replace(obj, fileName);
+                                Content = Content.Replace(oldFileName, fileName);
                             }
                         }
                     }
@@ -78,46 +78,46 @@ namespace Quaneno.QCode.Wpf.Utils
         /// returns whether the export succeeded. The folder becomes a relative prefix, so for
         /// "SPI0" the result is SPI0\name.
         /// </summary>
-        protected void RefactorIncludeFile(CodeStatement obj, string file, string folder, Func<string, string, bool> callBack)
+        protected void RefactorIncludeFile(CodeStatement statement, string file, string folder, Func<string, string, bool> callBack)
         {
             if (!File.Exists(file))
             {
                 return;
             }
-            string text = Path.Combine(WorkingDirectory, folder);
-            if (obj is CodeVariableAssignStatement)
+            string targetFolder = Path.Combine(WorkingDirectory, folder);
+            if (statement is CodeVariableAssignStatement)
             {
-                if (((CodeVariableAssignStatement)obj).InitExpression is CodeFileNameExpression fileNameExpression && callBack.Invoke(file, text))
+                if (((CodeVariableAssignStatement)statement).InitExpression is CodeFileNameExpression fileNameExpression && callBack.Invoke(file, targetFolder))
                 {
-                    string obj2 = fileNameExpression.FileName.ToString();
-                    string text2 = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
-                    if (!string.Equals(obj2, text2, StringComparison.OrdinalIgnoreCase))
+                    string oldPath = fileNameExpression.FileName.ToString();
+                    string newPath = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
+                    if (!string.Equals(oldPath, newPath, StringComparison.OrdinalIgnoreCase))
                     {
-                        Content = Content.Replace(obj2, text2);
+                        Content = Content.Replace(oldPath, newPath);
                     }
                 }
 
                 // This check is separate from the one above, so the callback can run again for the
                 // same file when both patterns match.
-                if (((CodeVariableAssignStatement)obj).InitExpression is CodeSnippetExpression snippetExpression && callBack.Invoke(file, text))
+                if (((CodeVariableAssignStatement)statement).InitExpression is CodeSnippetExpression snippetExpression && callBack.Invoke(file, targetFolder))
                 {
                     // The snippet text is trimmed so that surrounding whitespace does not count as
                     // a path difference.
-                    string text3 = snippetExpression.Value.Trim();
-                    string text4 = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
-                    if (!string.Equals(text3, text4, StringComparison.OrdinalIgnoreCase))
+                    string oldPath = snippetExpression.Value.Trim();
+                    string newPath = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
+                    if (!string.Equals(oldPath, newPath, StringComparison.OrdinalIgnoreCase))
                     {
-                        Content = Content.Replace(text3, text4);
+                        Content = Content.Replace(oldPath, newPath);
                     }
                 }
             }
-            else if (obj is CodeExpressionStatement && ((CodeExpressionStatement)obj).Expression is CodeFileNameExpression expressionFileName && callBack.Invoke(file, text))
+            else if (statement is CodeExpressionStatement && ((CodeExpressionStatement)statement).Expression is CodeFileNameExpression expressionFileName && callBack.Invoke(file, targetFolder))
             {
-                string obj3 = expressionFileName.FileName.ToString();
-                string text5 = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
-                if (!string.Equals(obj3, text5, StringComparison.OrdinalIgnoreCase))
+                string oldPath = expressionFileName.FileName.ToString();
+                string newPath = string.IsNullOrWhiteSpace(folder) ? Path.GetFileName(file) : (folder + "\\" + Path.GetFileName(file));
+                if (!string.Equals(oldPath, newPath, StringComparison.OrdinalIgnoreCase))
                 {
-                    Content = Content.Replace(obj3, text5);
+                    Content = Content.Replace(oldPath, newPath);
                 }
             }
         }
