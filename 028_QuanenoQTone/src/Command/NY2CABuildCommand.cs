@@ -514,19 +514,19 @@ namespace Quaneno.QTone.Command
 			// The step limit is taken from the Sounder table alone, yet it covers the enabled
 			// tables of both pages together. For example, with a maximum of 100, a first page with
 			// 70 steps and a second page with 40 fail.
-			int num = qToneProject.Sentences[StepTableType.Sounder].MaxStepCount;
-			int num2 = (from sentences in qToneProject.Sentences.Items
+			int maxStepCount = qToneProject.Sentences[StepTableType.Sounder].MaxStepCount;
+			int stepCount = (from sentences in qToneProject.Sentences.Items
 			where sentences.Value.Enabled
 			select sentences).Sum((KeyValuePair<StepTableType, NY2StepTable> sentences) => sentences.Value.Count) + (from sentences in qToneProject.Sentences_Page2.Items
 			where sentences.Value.Enabled
 			select sentences).Sum((KeyValuePair<StepTableType, NY2StepTable> sentences) => sentences.Value.Count);
-			if (num2 > num)
+			if (stepCount > maxStepCount)
 			{
 				this.TabItemFocus(window, MenuItemType.Sentences);
 				this.ReLoadEmpty(qToneProject, result);
 				MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0053, new object[]
 				{
-					Convert.ToString(num)
+					Convert.ToString(maxStepCount)
 				});
 				return false;
 			}
