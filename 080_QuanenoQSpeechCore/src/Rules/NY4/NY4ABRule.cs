@@ -1285,12 +1285,12 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             }
 
             // The option stays enabled only while some non-NORMAL combination is still selectable.
-            bool flag = false;
+            bool anyCombinationSelectable = false;
             foreach (var type in option.MatrixCombination.List.Where(value => value.Key != MatrixCombinationType.NORMAL && value.Value.Enabled))
             {
-                flag = true;
+                anyCombinationSelectable = true;
             }
-            option.MatrixCombination.Enabled = flag;
+            option.MatrixCombination.Enabled = anyCombinationSelectable;
         }
 
         /// <summary>
@@ -1696,7 +1696,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_TriggerFunctionRule(NY4Pin pin, NY4Option option)
         {
-            bool flag = pin.IO.Value == PinIoModeType.Input &&
+            bool isOkyKeyInput = pin.IO.Value == PinIoModeType.Input &&
                         ((option.Oky1Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky1Select.Key.Value)) ||
                          (option.Oky2Select.Value == SwitchType.Enable &&
@@ -1717,7 +1717,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                           (pin.PinType == RESET_PIN));
 
             var item = pin.InputOption.TriggerFunction;
-            item.Enabled = flag &&
+            item.Enabled = isOkyKeyInput &&
                            pin.InputOption.EdgeLoop.Value != SwitchType.Enable;
             if (!pin.InputOption.TriggerFunction.Enabled)
             {
@@ -1726,7 +1726,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
             var item2 = pin.InputOption_2nd.TriggerFunction;
             // The non-short-circuit '&' still gives the right boolean; all operands are evaluated.
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag &&
+            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
                             pin.InputOption_2nd.EdgeLoop.Value != SwitchType.Enable;
             if (!pin.InputOption_2nd.TriggerFunction.Enabled)
             {
@@ -1739,7 +1739,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_LevelSequentialRule(NY4Pin pin, NY4Option option)
         {
-            bool flag = ((option.Oky1Select.Value == SwitchType.Enable &&
+            bool isOkyKeyInput = ((option.Oky1Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky1Select.Key.Value)) ||
                          (option.Oky2Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky2Select.Key.Value))) &&
@@ -1753,14 +1753,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             !(option.ModeSwitch.Value == SwitchType.Enable && pin.PinType == option.ModeSwitch.Key.Value);
 
             var item = pin.InputOption.SentenceSeq;
-            item.Enabled = flag && pin.InputOption.LoopEnd.Value == SwitchType.Disable;
+            item.Enabled = isOkyKeyInput && pin.InputOption.LoopEnd.Value == SwitchType.Disable;
             if (!pin.InputOption.SentenceSeq.Enabled)
             {
                 pin.InputOption.SentenceSeq.Value = SwitchType.Disable;
             }
 
             var item2 = pin.InputOption_2nd.SentenceSeq;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag && pin.InputOption_2nd.LoopEnd.Value == SwitchType.Disable;
+            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && pin.InputOption_2nd.LoopEnd.Value == SwitchType.Disable;
             if (!pin.InputOption_2nd.SentenceSeq.Enabled)
             {
                 pin.InputOption_2nd.SentenceSeq.Value = SwitchType.Disable;
@@ -1805,7 +1805,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_LoopOnOffRule(NY4Pin pin, NY4Option option)
         {
-            bool flag = pin.IO.Value == PinIoModeType.Input &&
+            bool isFreeInput = pin.IO.Value == PinIoModeType.Input &&
                         !(option.MotorRecover1.Value == SwitchType.Enable &&
                           (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                         !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1822,14 +1822,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                           (pin.PinType == RESET_PIN));
 
             var item = pin.InputOption.LoopOnOff;
-            item.Enabled = flag && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
+            item.Enabled = isFreeInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
             pin.InputOption.LoopOnOff.Value = (!pin.InputOption.LoopOnOff.Enabled ||
                                                 pin.InputOption.LoopEnd.Value == SwitchType.Enable)
                 ? SwitchType.Disable
                 : pin.InputOption.LoopOnOff.Value;
 
             var item2 = pin.InputOption_2nd.LoopOnOff;
-            item2.Enabled = flag && pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
+            item2.Enabled = isFreeInput && pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
             pin.InputOption_2nd.LoopOnOff.Value = (!pin.InputOption_2nd.LoopOnOff.Enabled ||
                                                    pin.InputOption_2nd.LoopEnd.Value == SwitchType.Enable)
                 ? SwitchType.Disable
@@ -1842,7 +1842,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_LoopEndRule(NY4Pin pin, NY4Option option)
         {
-            bool flag = ((option.Oky1Select.Value == SwitchType.Enable &&
+            bool isOkyKeyInput = ((option.Oky1Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky1Select.Key.Value)) ||
                          (option.Oky2Select.Value == SwitchType.Enable &&
                           (pin.PinType == option.Oky2Select.Key.Value))) &&
@@ -1863,7 +1863,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                           (pin.PinType == RESET_PIN));
 
             var item = pin.InputOption.LoopEnd;
-            item.Enabled = flag && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
+            item.Enabled = isOkyKeyInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
             if (!pin.InputOption.LoopEnd.Enabled ||
                 pin.InputOption.LoopOnOff.Value == SwitchType.Enable)
             {
@@ -1871,7 +1871,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             }
 
             var item2 = pin.InputOption_2nd.LoopEnd;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & flag &&
+            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
                             pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
             if (!pin.InputOption_2nd.LoopEnd.Enabled ||
                 pin.InputOption_2nd.LoopOnOff.Value == SwitchType.Enable)
@@ -2173,7 +2173,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         public static void SentenceRangeRule(NY4Pin pin, QSpeechProject project, bool resetValue = false)
         {
             NY4Option option = (NY4Option)project.Option;
-            bool flag = !(option.ModeSwitch.Value == SwitchType.Enable &&
+            bool isFreePin = !(option.ModeSwitch.Value == SwitchType.Enable &&
                           (pin.PinType == option.ModeSwitch.Key.Value)) &&
                         !(option.PauseResume.Value == SwitchType.Enable &&
                           (pin.PinType == option.PauseResume.Key.Value)) &&
@@ -2185,7 +2185,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                           (pin.PinType == RESET_PIN)) &&
                         !(option.MotorRecover1.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover1.InputPin.Value || (pin.PinType == option.MotorRecover1.OutputPin.Value)))
                         && !(option.MotorRecover2.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover2.InputPin.Value || (pin.PinType == option.MotorRecover2.OutputPin.Value)));
-            pin.Range.Enabled = pin.IO.Value == PinIoModeType.Input && flag;
+            pin.Range.Enabled = pin.IO.Value == PinIoModeType.Input && isFreePin;
             SentenceRangeRule(pin.Range, project.Sentences, resetValue);
 
             pin.Range_2nd.Enabled = pin.Range.Enabled && option.ModeSwitch.Value == SwitchType.Enable;
