@@ -602,7 +602,7 @@ namespace Quaneno.QSpeech.Core
                 var muteDelays = new StringBuilder();
                 // Mute times under 4 become a single SDelay, raised to at least MIN_SDELAY. Times
                 // of 4 and up take the Delay path below.
-                if ((double)step.Section.Value.MuteTime < 4)
+                if ((double)step.Section.Value.MuteTime < MIN_DELAY)
                 {
                     var muteTime = step.Section.Value.MuteTime;
                     if (muteTime < MIN_SDELAY)
@@ -617,7 +617,7 @@ namespace Quaneno.QSpeech.Core
                     // ends with Delay(7.5).
                     var muteSeconds = step.Section.Value.MuteTime / 1000;
                     for (var index = 0; index < (int)((double)(muteSeconds / (float)MAX_DELAY)); ++index)
-                        muteDelays.Append($" Delay({((int)MAX_DELAY)}),");
+                        muteDelays.Append($" Delay({MAX_DELAY}),");
                     muteDelays.Append($" Delay({muteSeconds % (float)MAX_DELAY}),");
                 }
                 stringBuilder.Append(muteDelays);
