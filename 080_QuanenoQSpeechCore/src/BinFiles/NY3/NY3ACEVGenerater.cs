@@ -333,36 +333,36 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     SupportReadCodeChecksum = false
                 }
             };
-            var item = new QuanenoRiffToolInfo();
+            var toolInfo = new QuanenoRiffToolInfo();
             var fullVersion = new ProductVersion(BinFileFactory.QuanenoProductVersion.Major, BinFileFactory.QuanenoProductVersion.Minor, BinFileFactory.QuanenoProductVersion.Build, BinFileFactory.QuanenoProductVersion.Revision);
-            item.Tools.Add("Q-Speech " + (fullVersion).FullVersion);
-            ny3BinFile.ExternChunk.Add(item);
+            toolInfo.Tools.Add("Q-Speech " + (fullVersion).FullVersion);
+            ny3BinFile.ExternChunk.Add(toolInfo);
             AddExternChunkSupportCodeChecksum(ny3BinFile);
 
 
             // Only sections that have a file or a mute are listed; empty sections are skipped.
-            foreach (var item2 in project.VoiceSection.Items.Where((NY3Section section) => section.FileName != string.Empty || section.Mute.Value > 0))
+            foreach (var voiceSection in project.VoiceSection.Items.Where((NY3Section section) => section.FileName != string.Empty || section.Mute.Value > 0))
             {
                 ny3BinFile.VoiceSections.Add(new NY3VoiceSection
                 {
-                    FilePath = item2.Path.Value,
-                    FileName = item2.FileName,
-                    SampleRate = item2.SampleRate,
-                    PlaySpeed = (int)item2.PlaySpeed.Value,
-                    Factor = item2.Factor.Value.GetDescription(),
-                    SourceLength = item2.SourceData.Length,
-                    MuteLength = item2.Mute.Value,
-                    JumpRomSize = item2.EncodeData_EV.Length * 2 + item2.Mute.Value,
-                    TestJumpRomSize = item2.EncodeData_EV.Length * 2,
-                    SectionRomCount = item2.RomSize_EV / project.Chip.VoiceLengthAligment,
-                    RomSize = item2.RomSize_EV,
-                    OtpRomSize = item2.RomSize_OTP,
-                    BaseMute = (byte)item2.BaseMute
+                    FilePath = voiceSection.Path.Value,
+                    FileName = voiceSection.FileName,
+                    SampleRate = voiceSection.SampleRate,
+                    PlaySpeed = (int)voiceSection.PlaySpeed.Value,
+                    Factor = voiceSection.Factor.Value.GetDescription(),
+                    SourceLength = voiceSection.SourceData.Length,
+                    MuteLength = voiceSection.Mute.Value,
+                    JumpRomSize = voiceSection.EncodeData_EV.Length * 2 + voiceSection.Mute.Value,
+                    TestJumpRomSize = voiceSection.EncodeData_EV.Length * 2,
+                    SectionRomCount = voiceSection.RomSize_EV / project.Chip.VoiceLengthAligment,
+                    RomSize = voiceSection.RomSize_EV,
+                    OtpRomSize = voiceSection.RomSize_OTP,
+                    BaseMute = (byte)voiceSection.BaseMute
                 });
             }
-            foreach (var item3 in project.Sentences[StepTableType.OKY1])
+            foreach (var step in project.Sentences[StepTableType.OKY1])
             {
-                ny3BinFile.Sentences[StepTableType.OKY1].Add(GetStep(item3));
+                ny3BinFile.Sentences[StepTableType.OKY1].Add(GetStep(step));
             }
             var pin = project.Pins[PinType.PIN0] as NY3Pin;
             // A range of -1 is reported when power-on play is off or the IO pin is not an NY3Pin.
