@@ -377,9 +377,9 @@ namespace Quaneno.QSpeech.Core
         private void Generate_TR1(ref string data, NY3Pin pin, NY3Option option, bool reset)
         {
             var stringBuilder = new StringBuilder();
-            var str1 = string.Empty;
-            var str2 = string.Empty;
-            var str3 = string.Empty;
+            var releaseActions = string.Empty;
+            var offActions = string.Empty;
+            var irtActions = string.Empty;
             if (pin.IO.Value == PinIoModeType.Input && (option.PWMToggle.Value != SwitchType.Enable || option.PWMToggle.Key.Value != PinType.IO3))
             {
                 // With the OKY reset enabled, the sentence counter is set to 0xF before the
@@ -397,28 +397,28 @@ namespace Quaneno.QSpeech.Core
                     stringBuilder.Append($" Anti_Irrtrigger = {antiIrrtrigger},");
                 }
                 stringBuilder.Append($" Initial_IO, Sentence{(pin.Range.Value + 1)}");
-                str1 = "KeyPress.0 = 0";
+                releaseActions = "KeyPress.0 = 0";
                 if (option.AntiNoise.Value == SwitchType.Enable)
-                    str1 += ", TR1_Anti_Debounce";
+                    releaseActions += ", TR1_Anti_Debounce";
                 // In LowLevel_Rising mode the falling edge also stops playback and ends the
                 // sentence.
                 if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.LowLevel_Rising)
-                    str1 = "Stop, " + str1 + ", Sentence_End";
-                str2 = "Stop, Sentence_End";
-                str3 = "KeyPress.0 = 1";
+                    releaseActions = "Stop, " + releaseActions + ", Sentence_End";
+                offActions = "Stop, Sentence_End";
+                irtActions = "KeyPress.0 = 1";
             }
             data = data.Replace("{#TR1R}", string.Format("{0}", stringBuilder));
-            data = data.Replace("{#TR1F}", str1);
-            data = data.Replace("{#OFF1}", str2);
-            data = data.Replace("{#IRT1}", str3);
+            data = data.Replace("{#TR1F}", releaseActions);
+            data = data.Replace("{#OFF1}", offActions);
+            data = data.Replace("{#IRT1}", irtActions);
         }
 
         private void Generate_TR2(ref string data, NY3Pin pin, NY3Option option, bool reset)
         {
             var stringBuilder = new StringBuilder();
-            var str1 = string.Empty;
-            var str2 = string.Empty;
-            var str3 = string.Empty;
+            var releaseActions = string.Empty;
+            var offActions = string.Empty;
+            var irtActions = string.Empty;
             if (pin.IO.Value == PinIoModeType.Input && (option.PWMToggle.Value != SwitchType.Enable || option.PWMToggle.Key.Value != PinType.IO4))
             {
                 if (reset)
@@ -433,26 +433,26 @@ namespace Quaneno.QSpeech.Core
                     stringBuilder.Append($" Anti_Irrtrigger = {antiIrrtrigger},");
                 }
                 stringBuilder.Append($" Initial_IO, Sentence{(pin.Range.Value + 1)}");
-                str1 = "KeyPress.1 = 0";
+                releaseActions = "KeyPress.1 = 0";
                 if (option.AntiNoise.Value == SwitchType.Enable)
-                    str1 += ", TR2_Anti_Debounce";
+                    releaseActions += ", TR2_Anti_Debounce";
                 if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.LowLevel_Rising)
-                    str1 = "Stop, " + str1 + ", Sentence_End";
-                str2 = "Stop, Sentence_End";
-                str3 = "KeyPress.1 = 1";
+                    releaseActions = "Stop, " + releaseActions + ", Sentence_End";
+                offActions = "Stop, Sentence_End";
+                irtActions = "KeyPress.1 = 1";
             }
             data = data.Replace("{#TR2R}", string.Format("{0}", stringBuilder));
-            data = data.Replace("{#TR2F}", str1);
-            data = data.Replace("{#OFF2}", str2);
-            data = data.Replace("{#IRT2}", str3);
+            data = data.Replace("{#TR2F}", releaseActions);
+            data = data.Replace("{#OFF2}", offActions);
+            data = data.Replace("{#IRT2}", irtActions);
         }
 
         private void Generate_TR3(ref string data, NY3Pin pin, NY3Option option)
         {
             var stringBuilder = new StringBuilder();
-            var str1 = string.Empty;
-            var str2 = string.Empty;
-            var str3 = string.Empty;
+            var releaseActions = string.Empty;
+            var offActions = string.Empty;
+            var irtActions = string.Empty;
             if (pin.IO.Value == PinIoModeType.Input)
             {
                 // EdgeLoop takes precedence over the toggle-based key choice.
@@ -472,18 +472,18 @@ namespace Quaneno.QSpeech.Core
                 // Random mode loads the counter from RandomL. Otherwise each press advances to the
                 // next sentence.
                 stringBuilder.Append(pin.InputOption.TriggerFunction.Value == PinTriggerFunciton.Random ? " Initial_IO, Sentence_Counter = RandomL, Play_Sentence" : " Initial_IO, Sentence_Counter++, Play_Sentence");
-                str1 = "KeyPress.2 = 0";
+                releaseActions = "KeyPress.2 = 0";
                 if (option.AntiNoise.Value == SwitchType.Enable)
-                    str1 += ", TR3_Anti_Debounce";
+                    releaseActions += ", TR3_Anti_Debounce";
                 if (pin.InputOption.TriggerMode.UH.Value == PinTriggerMode2.LowLevel_Rising)
-                    str1 = "Stop, " + str1 + ", Sentence_End";
-                str2 = option.EdgeLoop.Value == SwitchType.Enable ? "Stop, Edge_Loop = 0, Sentence_End" : "Stop, Sentence_End";
-                str3 = "KeyPress.2 = 1";
+                    releaseActions = "Stop, " + releaseActions + ", Sentence_End";
+                offActions = option.EdgeLoop.Value == SwitchType.Enable ? "Stop, Edge_Loop = 0, Sentence_End" : "Stop, Sentence_End";
+                irtActions = "KeyPress.2 = 1";
             }
             data = data.Replace("{#TR3R}", string.Format("{0}", stringBuilder));
-            data = data.Replace("{#TR3F}", str1);
-            data = data.Replace("{#OFF3}", str2);
-            data = data.Replace("{#IRT3}", str3);
+            data = data.Replace("{#TR3F}", releaseActions);
+            data = data.Replace("{#OFF3}", offActions);
+            data = data.Replace("{#IRT3}", irtActions);
         }
 
         private void Generate_TR1_END(ref string data, NY3Pin pin, NY3Option option)
