@@ -70,9 +70,9 @@ namespace Quaneno.MIDIConverter.NY2
 				else
 				{
 					using FileStream input = new(configure.FilePath, FileMode.Open, FileAccess.Read);
-					using EncodeFileMemoryStream encodeFileMemoryStream2 = new(input);
-					byte[] buffer = new byte[encodeFileMemoryStream2.Length];
-					encodeFileMemoryStream2.Read(buffer, 0, buffer.Length);
+					using EncodeFileMemoryStream fileMemoryStream = new(input);
+					byte[] buffer = new byte[fileMemoryStream.Length];
+					fileMemoryStream.Read(buffer, 0, buffer.Length);
 					encodeFileMemoryStream = new EncodeFileMemoryStream(buffer, configure.FilePath);
 				}
 
@@ -185,33 +185,33 @@ namespace Quaneno.MIDIConverter.NY2
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
 			// Maps each channel seen to a dense index in order of first appearance. Its final
 			// count sets maxChannel.
-			Dictionary<int, int> dictionary = new();
+			Dictionary<int, int> channelIndices = new();
 			if (cMidiFile.TrackCount <= 0)
 				return MessageCode.NOTRACK;
 			m_lstDataList.Clear();
 			// True until the first tempo event is read. Only the first tempo in the file sets
 			// Tempo.
-			bool flag = true;
-			uint num = 0;
-			uint num2 = 0;
-			// num counts tracks processed; num2 is the track index passed to TrackDataList.
-			// Indices that return null are skipped, so num2 can run ahead of num.
-			while (num < cMidiFile.TrackCount)
+			bool isFirstTempo = true;
+			uint tracksRead = 0;
+			uint trackIndex = 0;
+			// tracksRead counts tracks processed; trackIndex is the track index passed to TrackDataList.
+			// Indices that return null are skipped, so trackIndex can run ahead of tracksRead.
+			while (tracksRead < cMidiFile.TrackCount)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-				List<IMidiEvent> list;
+				List<IMidiEvent> trackEvents;
 				while (true)
 				{
 					if (cancellationToken.IsCancellationRequested)
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-					list = cMidiFile.TrackDataList(num2);
-					if (list != null)
+					trackEvents = cMidiFile.TrackDataList(trackIndex);
+					if (trackEvents != null)
 						break;
-					num2++;
+					trackIndex++;
 				}
 
-				foreach (IMidiEvent eventInTrack in list)
+				foreach (IMidiEvent eventInTrack in trackEvents)
 				{
 					if (cancellationToken.IsCancellationRequested)
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
@@ -229,9 +229,9 @@ namespace Quaneno.MIDIConverter.NY2
 							// picks the output channel: first channel seen → 0, second → 1.
 							if (cMidiFile.Format == 0)
 							{
-								if (!dictionary.ContainsKey(midiNoteEvent.Channel))
-									dictionary[midiNoteEvent.Channel] = dictionary.Count;
-								midiConverterEvent.Channel = dictionary[midiNoteEvent.Channel];
+								if (!channelIndices.ContainsKey(midiNoteEvent.Channel))
+									channelIndices[midiNoteEvent.Channel] = channelIndices.Count;
+								midiConverterEvent.Channel = channelIndices[midiNoteEvent.Channel];
 								midiConverterEvent.Track = midiConverterEvent.Channel + 1;
 							}
 							else
@@ -239,10 +239,10 @@ namespace Quaneno.MIDIConverter.NY2
 								// In multi-track files the track index picks the channel: track 1
 								// → channel 0, track 2 → channel 1. Track numbers stay one above
 								// the channel.
-								midiConverterEvent.Channel = (int)num2 - 1;
-								if (!dictionary.ContainsKey(midiConverterEvent.Channel))
-									dictionary[midiConverterEvent.Channel] = dictionary.Count;
-								midiConverterEvent.Track = (int)num2;
+								midiConverterEvent.Channel = (int)trackIndex - 1;
+								if (!channelIndices.ContainsKey(midiConverterEvent.Channel))
+									channelIndices[midiConverterEvent.Channel] = channelIndices.Count;
+								midiConverterEvent.Track = (int)trackIndex;
 							}
 
 							midiConverterEvent.DeltaTime = midiNoteEvent.DeltaTime;
@@ -254,12 +254,12 @@ namespace Quaneno.MIDIConverter.NY2
 					{
 						if (((IMidiMetaEvent)eventInTrack).MetaEventType == E_MidiMetaSubEvents.eMME_Tempo)
 						{
-							if (flag)
+							if (isFirstTempo)
 							{
 								// Microseconds per beat become beats per minute: 500000 → 6E7 /
 								// 500000 = 120.
 								Tempo = (ushort)Math.Round(6E+07 / ((IMidiTempoEvent)eventInTrack).MicrosecondPerBeat);
-								flag = false;
+								isFirstTempo = false;
 							}
 						}
 						else if (((IMidiMetaEvent)eventInTrack).MetaEventType == E_MidiMetaSubEvents.eMME_Marcker)
@@ -275,26 +275,26 @@ namespace Quaneno.MIDIConverter.NY2
 									// New-format markers: the first part holds the kind and its
 									// digit, and the last part holds the channel. Texts that do
 									// not split into exactly five parts are dropped.
-									string[] array = midiMarkerEvent.Text.Split('-');
-									if (array.Length == 5)
+									string[] markerParts = midiMarkerEvent.Text.Split('-');
+									if (markerParts.Length == 5)
 									{
-										int num3;
+										int markerNumber;
 										if (midiMarkerEvent.Text.ToLower().StartsWith("t"))
 										{
 											// T1 selects EnvNote 1 and T2 selects EnvNote 0. Type
 											// "NT" applies only to a note starting at the marker
 											// time.
-											num3 = int.Parse(array[0][1].ToString());
-											if (num3 == 1)
+											markerNumber = int.Parse(markerParts[0][1].ToString());
+											if (markerNumber == 1)
 												midiConverterEvent.EnvNote = 1;
 											else
 											{
-												if (num3 != 2)
+												if (markerNumber != 2)
 													continue;
 												midiConverterEvent.EnvNote = 0;
 											}
 
-											midiConverterEvent.Channel = int.Parse(array[4]);
+											midiConverterEvent.Channel = int.Parse(markerParts[4]);
 											midiConverterEvent.Track = midiConverterEvent.Channel + 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "NT";
@@ -304,11 +304,11 @@ namespace Quaneno.MIDIConverter.NY2
 										{
 											// Only C1 is accepted. It sets Sustain on the note at
 											// the marker time.
-											num3 = int.Parse(array[0][1].ToString());
-											if (num3 != 1)
+											markerNumber = int.Parse(markerParts[0][1].ToString());
+											if (markerNumber != 1)
 												continue;
 											midiConverterEvent.Sustain = 1;
-											midiConverterEvent.Channel = int.Parse(array[4]);
+											midiConverterEvent.Channel = int.Parse(markerParts[4]);
 											midiConverterEvent.Track = midiConverterEvent.Channel + 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "S";
@@ -319,29 +319,29 @@ namespace Quaneno.MIDIConverter.NY2
 											// "Qn=Om" form: n (1..8) picks an OutputLed value
 											// through the table below, and m (1..5) picks the LED
 											// slot m-1. These markers always target channel 0.
-											string[] array2 = array[0].Split('=');
-											num3 = int.Parse(array2[0][1].ToString());
-											int num4 = int.Parse(array2[1][1].ToString());
-											if (num3 == 1)
+											string[] ledMarkerParts = markerParts[0].Split('=');
+											markerNumber = int.Parse(ledMarkerParts[0][1].ToString());
+											int ledNumber = int.Parse(ledMarkerParts[1][1].ToString());
+											if (markerNumber == 1)
 												midiConverterEvent.OutputLed = 4;
-											else if (num3 == 2)
+											else if (markerNumber == 2)
 												midiConverterEvent.OutputLed = 5;
-											else if (num3 == 3)
+											else if (markerNumber == 3)
 												midiConverterEvent.OutputLed = 2;
-											else if (num3 == 4)
+											else if (markerNumber == 4)
 												midiConverterEvent.OutputLed = 3;
-											else if (num3 == 5)
+											else if (markerNumber == 5)
 												midiConverterEvent.OutputLed = 6;
-											else if (num3 == 6)
+											else if (markerNumber == 6)
 												midiConverterEvent.OutputLed = 7;
-											else if (num3 == 7)
+											else if (markerNumber == 7)
 												midiConverterEvent.OutputLed = 0;
-											else if (num3 == 8)
+											else if (markerNumber == 8)
 												midiConverterEvent.OutputLed = 1;
 											midiConverterEvent.Channel = 0;
 											midiConverterEvent.Track = 1;
-											midiConverterEvent.LedNum = num4 - 1;
-											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = num4 - 1;
+											midiConverterEvent.LedNum = ledNumber - 1;
+											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = ledNumber - 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = midiMarkerEvent.Text;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "R";
@@ -350,17 +350,17 @@ namespace Quaneno.MIDIConverter.NY2
 										{
 											// E1 gives EnvCount 0 and E2 gives EnvCount 1, in
 											// reverse of the digit order.
-											num3 = int.Parse(array[0][1].ToString());
-											if (num3 == 1)
+											markerNumber = int.Parse(markerParts[0][1].ToString());
+											if (markerNumber == 1)
 												midiConverterEvent.EnvCount = 0;
 											else
 											{
-												if (num3 != 2)
+												if (markerNumber != 2)
 													continue;
 												midiConverterEvent.EnvCount = 1;
 											}
 
-											midiConverterEvent.Channel = int.Parse(array[4]);
+											midiConverterEvent.Channel = int.Parse(markerParts[4]);
 											midiConverterEvent.Track = midiConverterEvent.Channel + 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "NE";
@@ -370,29 +370,29 @@ namespace Quaneno.MIDIConverter.NY2
 										{
 											// "Bn=Om" form: brightness runs in reverse, B1 → 3
 											// down to B4 → 0. LED slot is m-1, on channel 0.
-											string[] array3 = array[0].Split('=');
-											num3 = int.Parse(array3[0][1].ToString());
-											int num5 = int.Parse(array3[1][1].ToString());
-											if (num3 == 1)
+											string[] brightnessMarkerParts = markerParts[0].Split('=');
+											markerNumber = int.Parse(brightnessMarkerParts[0][1].ToString());
+											int brightnessLedNumber = int.Parse(brightnessMarkerParts[1][1].ToString());
+											if (markerNumber == 1)
 												midiConverterEvent.LedLight = 3;
-											else if (num3 == 2)
+											else if (markerNumber == 2)
 												midiConverterEvent.LedLight = 2;
-											else if (num3 == 3)
+											else if (markerNumber == 3)
 												midiConverterEvent.LedLight = 1;
 											else
 											{
-												if (num3 != 4)
+												if (markerNumber != 4)
 													continue;
 												midiConverterEvent.LedLight = 0;
 											}
 
 											midiConverterEvent.Channel = 0;
 											midiConverterEvent.Track = 1;
-											midiConverterEvent.LedNum = num5 - 1;
+											midiConverterEvent.LedNum = brightnessLedNumber - 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "NB";
-											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = num5 - 1;
-											midiConverterEvent.OutputLed = num5 - 1;
+											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = brightnessLedNumber - 1;
+											midiConverterEvent.OutputLed = brightnessLedNumber - 1;
 											((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = midiMarkerEvent.Text;
 										}
 										else
@@ -409,32 +409,32 @@ namespace Quaneno.MIDIConverter.NY2
 										continue;
 									// Matching uses the lower-cased text; the original text is
 									// kept for the listing.
-									string text = midiMarkerEvent.Text.ToLower();
-									string text2 = midiMarkerEvent.Text;
-									string[] array4 = text.Split('=');
-									if (array4.Length > 1)
+									string markerValue = midiMarkerEvent.Text.ToLower();
+									string markerText = midiMarkerEvent.Text;
+									string[] keyAndValue = markerValue.Split('=');
+									if (keyAndValue.Length > 1)
 									{
-										string text3 = array4[0].Trim();
-										text = array4[1].Trim();
-										if (text3[0] == 't' || text3.Substring(0, 2) == "ch")
+										string markerKey = keyAndValue[0].Trim();
+										markerValue = keyAndValue[1].Trim();
+										if (markerKey[0] == 't' || markerKey.Substring(0, 2) == "ch")
 										{
-											if (text != string.Empty)
-												if (text == "a" || text == "d" || text == "8" || text == "16" || text == "fn" ||
-												    text == "fe" || text == "on" || text == "off" || text[0].CompareTo('o') == 0)
+											if (markerValue != string.Empty)
+												if (markerValue == "a" || markerValue == "d" || markerValue == "8" || markerValue == "16" || markerValue == "fn" ||
+												    markerValue == "fe" || markerValue == "on" || markerValue == "off" || markerValue[0].CompareTo('o') == 0)
 												{
 													// "tN=value" must have a single-digit N. That digit
 													// minus 1 is the LED slot, and only slots 0..4 are
 													// kept.
-													if (text3.Length > 2)
+													if (markerKey.Length > 2)
 														continue;
 													IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent
 													{
 														Time = eventInTrack.Time,
 														Channel = 0,
-														LedNum = System.Convert.ToInt16(text3[1].ToString()) - 1,
+														LedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1,
 														MarkerType = "O",
-														MarkerLedNum = System.Convert.ToInt16(text3[1].ToString()) - 1,
-														MarkerText = text2
+														MarkerLedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1,
+														MarkerText = markerText
 													};
 													midiConverterEvent.Track = midiConverterEvent.Channel + 1;
 													((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
@@ -444,7 +444,7 @@ namespace Quaneno.MIDIConverter.NY2
 													// "on1" → 0, "d" and "off1" → 1, ... "fe" and "on5"
 													// → 5; plain "on" → 6 and "off" → 7. Any other value
 													// drops the marker.
-													switch (text)
+													switch (markerValue)
 													{
 														case "on1":
 															midiConverterEvent.OutputLed = 0;
@@ -496,25 +496,25 @@ namespace Quaneno.MIDIConverter.NY2
 													continue;
 												}
 
-											if (text == "short" || text == "long" || text == "sl" || text == "nl")
+											if (markerValue == "short" || markerValue == "long" || markerValue == "sl" || markerValue == "nl")
 											{
-												// Channel markers are "chN" with one digit: text3[2]
+												// Channel markers are "chN" with one digit: markerKey[2]
 												// is the channel, and anything longer is skipped.
-												if (text3.Length > 3)
+												if (markerKey.Length > 3)
 													continue;
 												IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent
 												{
 													Time = eventInTrack.Time,
-													Channel = System.Convert.ToInt16(text3[2].ToString()),
-													Track = System.Convert.ToInt16(text3[2].ToString()) + 1,
-													MarkerChannel = (uint)System.Convert.ToInt16(text3[2].ToString())
+													Channel = System.Convert.ToInt16(markerKey[2].ToString()),
+													Track = System.Convert.ToInt16(markerKey[2].ToString()) + 1,
+													MarkerChannel = (uint)System.Convert.ToInt16(markerKey[2].ToString())
 												};
 												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "E";
-												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = text2;
+												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = markerText;
 												// "short"/"sl" give EnvCount 0 and "long"/"nl" give
 												// EnvCount 1. Type "E" applies from the marker time
 												// onward.
-												switch (text)
+												switch (markerValue)
 												{
 													case "short":
 														midiConverterEvent.EnvCount = 0;
@@ -534,22 +534,22 @@ namespace Quaneno.MIDIConverter.NY2
 
 												m_lstDataList.Add(midiConverterEvent);
 											}
-											else if (text == "square" || text == "timbre" || text == "patch")
+											else if (markerValue == "square" || markerValue == "timbre" || markerValue == "patch")
 											{
-												if (text3.Length > 3)
+												if (markerKey.Length > 3)
 													continue;
 												IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent
 												{
 													Time = eventInTrack.Time,
-													Channel = System.Convert.ToInt16(text3[2].ToString()),
-													Track = System.Convert.ToInt16(text3[2].ToString()) + 1,
-													MarkerChannel = (uint)System.Convert.ToInt16(text3[2].ToString())
+													Channel = System.Convert.ToInt16(markerKey[2].ToString()),
+													Track = System.Convert.ToInt16(markerKey[2].ToString()) + 1,
+													MarkerChannel = (uint)System.Convert.ToInt16(markerKey[2].ToString())
 												};
 												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "T";
-												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = text2;
+												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = markerText;
 												// "square" gives EnvNote 1; "timbre" and "patch"
 												// give EnvNote 0.
-												switch (text)
+												switch (markerValue)
 												{
 													case "square":
 														midiConverterEvent.EnvNote = 1;
@@ -566,43 +566,43 @@ namespace Quaneno.MIDIConverter.NY2
 
 												m_lstDataList.Add(midiConverterEvent);
 											}
-											else if (text == "sus" || text == "c" || text == "combine")
+											else if (markerValue == "sus" || markerValue == "c" || markerValue == "combine")
 											{
 												// "sus", "c" and "combine" all set Sustain 1 on the
 												// note starting exactly at the marker time.
 												IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent
 												{
 													Time = eventInTrack.Time,
-													Channel = System.Convert.ToInt16(text3[2].ToString()),
-													Track = System.Convert.ToInt16(text3[2].ToString()) + 1
+													Channel = System.Convert.ToInt16(markerKey[2].ToString()),
+													Track = System.Convert.ToInt16(markerKey[2].ToString()) + 1
 												};
-												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)System.Convert.ToInt16(text3[2].ToString());
+												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)System.Convert.ToInt16(markerKey[2].ToString());
 												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "S";
 												midiConverterEvent.Sustain = 1;
-												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = text2;
+												((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = markerText;
 												m_lstDataList.Add(midiConverterEvent);
 											}
 											else
 											{
-												if (text != string.Empty)
-													if (text[0].CompareTo('r') == 0)
+												if (markerValue != string.Empty)
+													if (markerValue[0].CompareTo('r') == 0)
 													{
 														// The "r" variants use type "R" or "NB", so they
 														// affect only the note at the marker's exact time,
 														// always on channel 0.
 														IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent();
-														if (text3.Length > 2)
+														if (markerKey.Length > 2)
 															continue;
 														midiConverterEvent.Time = eventInTrack.Time;
 														midiConverterEvent.Channel = 0;
 														midiConverterEvent.Track = midiConverterEvent.Channel + 1;
-														midiConverterEvent.LedNum = System.Convert.ToInt16(text3[1].ToString()) - 1;
+														midiConverterEvent.LedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1;
 														((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
-														((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = System.Convert.ToInt16(text3[1].ToString()) - 1;
-														((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = text2;
+														((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1;
+														((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = markerText;
 														if (((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum > 4 || ((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum == -1)
 															continue;
-														switch (text)
+														switch (markerValue)
 														{
 															case "ron1":
 																((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "R";
@@ -662,26 +662,26 @@ namespace Quaneno.MIDIConverter.NY2
 														continue;
 													}
 
-												if (text != string.Empty)
-													if (text[0].CompareTo('b') == 0)
+												if (markerValue != string.Empty)
+													if (markerValue[0].CompareTo('b') == 0)
 													{
 														// Plain "bN" brightness markers are type "B". They
 														// apply to every channel-0 note from the marker time
 														// onward.
 														IMidiConverterEvent midiConverterEvent = new MidiConverterMarkerEvent();
-														if (text3.Length <= 2)
+														if (markerKey.Length <= 2)
 														{
 															midiConverterEvent.Time = eventInTrack.Time;
 															midiConverterEvent.Channel = 0;
 															midiConverterEvent.Track = midiConverterEvent.Channel + 1;
-															midiConverterEvent.LedNum = System.Convert.ToInt16(text3[1].ToString()) - 1;
+															midiConverterEvent.LedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1;
 															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerChannel = (uint)midiConverterEvent.Channel;
 															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerType = "B";
-															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = System.Convert.ToInt16(text3[1].ToString()) - 1;
-															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = text2;
+															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum = System.Convert.ToInt16(markerKey[1].ToString()) - 1;
+															((IMidiConverterMarkerEvent)midiConverterEvent).MarkerText = markerText;
 															if (((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum > 4 || ((IMidiConverterMarkerEvent)midiConverterEvent).MarkerLedNum == -1)
 																continue;
-															switch (text)
+															switch (markerValue)
 															{
 																case "b1":
 																	midiConverterEvent.LedLight = 0;
@@ -710,16 +710,16 @@ namespace Quaneno.MIDIConverter.NY2
 					}
 				}
 
-				num++;
-				num2++;
+				tracksRead++;
+				trackIndex++;
 			}
 
 			if (cancellationToken.IsCancellationRequested)
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
 			// maxChannel is the highest dense channel index, so anything above 1 means three or
 			// more channels.
-			if (dictionary.Count != 0)
-				maxChannel = dictionary.Count - 1;
+			if (channelIndices.Count != 0)
+				maxChannel = channelIndices.Count - 1;
 			if (maxChannel > 1)
 				return MessageCode.OVER2TRACKS;
 			if (cancellationToken.IsCancellationRequested)
