@@ -740,119 +740,119 @@ namespace Quaneno.MIDIConverter.NY2
 				return MessageCode.OK;
 			if (cancellationToken.IsCancellationRequested)
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-			IMidiConverterEvent node = m_lstDataList[m_lstDataList.Count - 1];
-			IMidiConverterEvent node2 = m_lstDataList[m_lstDataList.Count - 1];
-			bool flag = false;
-			bool flag2 = false;
-			// Scans backwards for the last note-on of each channel. node and node2 start as the
+			IMidiConverterEvent channel0LastNoteOn = m_lstDataList[m_lstDataList.Count - 1];
+			IMidiConverterEvent channel1LastNoteOn = m_lstDataList[m_lstDataList.Count - 1];
+			bool channel0Found = false;
+			bool channel1Found = false;
+			// Scans backwards for the last note-on of each channel. channel0LastNoteOn and channel1LastNoteOn start as the
 			// last list entry, so a channel with no note-on compares against that entry.
-			for (int num = m_lstDataList.Count - 1; num > -1; num--)
+			for (int index = m_lstDataList.Count - 1; index > -1; index--)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-				IMidiConverterEvent midiConverterEvent = m_lstDataList[num];
+				IMidiConverterEvent midiConverterEvent = m_lstDataList[index];
 				if (midiConverterEvent.EventType == E_MidiConverterEvents.eMCE_Note)
 				{
 					IMidiConverterNoteEvent midiConverterNoteEvent = (IMidiConverterNoteEvent)midiConverterEvent;
 					if (midiConverterNoteEvent.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOn)
 					{
-						if (midiConverterNoteEvent.Channel == 0 && !flag)
+						if (midiConverterNoteEvent.Channel == 0 && !channel0Found)
 						{
-							node = midiConverterNoteEvent;
-							flag = true;
+							channel0LastNoteOn = midiConverterNoteEvent;
+							channel0Found = true;
 							continue;
 						}
 
-						if (midiConverterNoteEvent.Channel == 1 && !flag2)
+						if (midiConverterNoteEvent.Channel == 1 && !channel1Found)
 						{
-							node2 = midiConverterNoteEvent;
-							flag2 = true;
+							channel1LastNoteOn = midiConverterNoteEvent;
+							channel1Found = true;
 							continue;
 						}
 
-						if (flag && flag2)
+						if (channel0Found && channel1Found)
 							break;
 					}
 				}
 			}
 
-			bool flag3 = false;
-			bool flag4 = false;
+			bool track1Checked = false;
+			bool track2Checked = false;
 			// Only the last event of each track is looked at. It is removed if it is a note-off at
 			// or after that track's last note-on.
-			for (int num2 = m_lstDataList.Count - 1; num2 > -1; num2--)
+			for (int index = m_lstDataList.Count - 1; index > -1; index--)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-				IMidiConverterEvent midiConverterEvent2 = m_lstDataList[num2];
-				switch (midiConverterEvent2.Track)
+				IMidiConverterEvent lastEvent = m_lstDataList[index];
+				switch (lastEvent.Track)
 				{
 					case 1:
-						if (!flag3 && midiConverterEvent2.EventType == E_MidiConverterEvents.eMCE_Note &&
-						    ((IMidiConverterNoteEvent)midiConverterEvent2).NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && midiConverterEvent2.Time >= node.Time)
-							m_lstDataList.RemoveAt(num2);
-						flag3 = true;
+						if (!track1Checked && lastEvent.EventType == E_MidiConverterEvents.eMCE_Note &&
+						    ((IMidiConverterNoteEvent)lastEvent).NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && lastEvent.Time >= channel0LastNoteOn.Time)
+							m_lstDataList.RemoveAt(index);
+						track1Checked = true;
 						break;
 					case 2:
-						if (!flag4 && midiConverterEvent2.EventType == E_MidiConverterEvents.eMCE_Note &&
-						    ((IMidiConverterNoteEvent)midiConverterEvent2).NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff &&
-						    midiConverterEvent2.Time >= node2.Time)
-							m_lstDataList.RemoveAt(num2);
-						flag4 = true;
+						if (!track2Checked && lastEvent.EventType == E_MidiConverterEvents.eMCE_Note &&
+						    ((IMidiConverterNoteEvent)lastEvent).NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff &&
+						    lastEvent.Time >= channel1LastNoteOn.Time)
+							m_lstDataList.RemoveAt(index);
+						track2Checked = true;
 						break;
 				}
 
-				if (flag3 && flag4)
+				if (track1Checked && track2Checked)
 					break;
 			}
 
 			// Pads the channel that finishes earlier with a rest so both channels end together.
 			// Example: channel 0 ends at 1920 and channel 1 at 1440 → a channel-1 note-off at 1440
 			// with DeltaTime 480.
-			if (node.Time + node.DeltaTime > node2.Time + node2.DeltaTime)
+			if (channel0LastNoteOn.Time + channel0LastNoteOn.DeltaTime > channel1LastNoteOn.Time + channel1LastNoteOn.DeltaTime)
 			{
-				IMidiConverterEvent midiConverterEvent3 = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
+				IMidiConverterEvent channel1Rest = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 				{
 					EventType = E_MidiConverterEvents.eMCE_Note,
 					NoteEventType = E_MidiConverterNoteEvents.eMCNE_NoteOff,
-					Channel = node2.Channel,
-					Track = node2.Track,
+					Channel = channel1LastNoteOn.Channel,
+					Track = channel1LastNoteOn.Track,
 					NoteNumber = 15,
-					DeltaTime = node.Time + node.DeltaTime - (node2.Time + node2.DeltaTime),
-					Time = node2.Time + node2.DeltaTime
+					DeltaTime = channel0LastNoteOn.Time + channel0LastNoteOn.DeltaTime - (channel1LastNoteOn.Time + channel1LastNoteOn.DeltaTime),
+					Time = channel1LastNoteOn.Time + channel1LastNoteOn.DeltaTime
 				};
-				for (int num3 = m_lstDataList.Count - 1; num3 > -1; num3--)
+				for (int index = m_lstDataList.Count - 1; index > -1; index--)
 				{
 					if (cancellationToken.IsCancellationRequested)
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
 					// The rest is appended at the end and placed in order by the sort further
 					// down.
-					if (!(midiConverterEvent3.Time <= m_lstDataList[num3].Time))
+					if (!(channel1Rest.Time <= m_lstDataList[index].Time))
 					{
-						m_lstDataList.Add(midiConverterEvent3);
+						m_lstDataList.Add(channel1Rest);
 						break;
 					}
 				}
 			}
-			else if (node.Time + node.DeltaTime < node2.Time + node2.DeltaTime)
+			else if (channel0LastNoteOn.Time + channel0LastNoteOn.DeltaTime < channel1LastNoteOn.Time + channel1LastNoteOn.DeltaTime)
 			{
-				IMidiConverterEvent midiConverterEvent4 = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
+				IMidiConverterEvent channel0Rest = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 				{
 					EventType = E_MidiConverterEvents.eMCE_Note,
 					NoteEventType = E_MidiConverterNoteEvents.eMCNE_NoteOff,
-					Channel = node.Channel,
-					Track = node.Track,
+					Channel = channel0LastNoteOn.Channel,
+					Track = channel0LastNoteOn.Track,
 					NoteNumber = 15,
-					DeltaTime = node2.Time + node2.DeltaTime - (node.Time + node.DeltaTime),
-					Time = node.Time + node.DeltaTime
+					DeltaTime = channel1LastNoteOn.Time + channel1LastNoteOn.DeltaTime - (channel0LastNoteOn.Time + channel0LastNoteOn.DeltaTime),
+					Time = channel0LastNoteOn.Time + channel0LastNoteOn.DeltaTime
 				};
-				for (int num4 = m_lstDataList.Count - 1; num4 > -1; num4--)
+				for (int index = m_lstDataList.Count - 1; index > -1; index--)
 				{
 					if (cancellationToken.IsCancellationRequested)
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-					if (!(midiConverterEvent4.Time <= m_lstDataList[num4].Time))
+					if (!(channel0Rest.Time <= m_lstDataList[index].Time))
 					{
-						m_lstDataList.Add(midiConverterEvent4);
+						m_lstDataList.Add(channel0Rest);
 						break;
 					}
 				}
@@ -860,13 +860,13 @@ namespace Quaneno.MIDIConverter.NY2
 
 			if (cancellationToken.IsCancellationRequested)
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-			List<IMidiConverterEvent> list = new();
-			list.Clear();
+			List<IMidiConverterEvent> markerEvents = new();
+			markerEvents.Clear();
 			// Applies each marker to the note and rest events on its channel at or after its time.
 			// Markers are visited in list order, so a later marker overwrites what an earlier one
 			// set. "N…", "R" and "S" types need an exact time match.
-			list.AddRange(m_lstDataList.Where(t => t.EventType == E_MidiConverterEvents.eMCE_Marker).Cast<IMidiConverterMarkerEvent>());
-			foreach (IMidiConverterEvent midiConverterEvent5 in list)
+			markerEvents.AddRange(m_lstDataList.Where(t => t.EventType == E_MidiConverterEvents.eMCE_Marker).Cast<IMidiConverterMarkerEvent>());
+			foreach (IMidiConverterEvent markerEvent in markerEvents)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
@@ -875,135 +875,135 @@ namespace Quaneno.MIDIConverter.NY2
 					if (cancellationToken.IsCancellationRequested)
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
 					if (eventItem.EventType != E_MidiConverterEvents.eMCE_Marker && eventItem.EventType != E_MidiConverterEvents.eMCE_None &&
-					    midiConverterEvent5.Channel == eventItem.Channel && eventItem.Time >= midiConverterEvent5.Time)
+					    markerEvent.Channel == eventItem.Channel && eventItem.Time >= markerEvent.Time)
 					{
-						if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "O")
+						if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "O")
 						{
 							// Output LED markers ("O") affect only channel-0 note-ons. LedNum
 							// picks one of the five slots.
 							if (((IMidiConverterNoteEvent)eventItem).NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOn && eventItem.Channel == 0)
 							{
-								switch (midiConverterEvent5.LedNum)
+								switch (markerEvent.LedNum)
 								{
 									case 0:
-										eventItem.OutputLed1 = midiConverterEvent5.OutputLed;
+										eventItem.OutputLed1 = markerEvent.OutputLed;
 										break;
 									case 1:
-										eventItem.OutputLed2 = midiConverterEvent5.OutputLed;
+										eventItem.OutputLed2 = markerEvent.OutputLed;
 										break;
 									case 2:
-										eventItem.OutputLed3 = midiConverterEvent5.OutputLed;
+										eventItem.OutputLed3 = markerEvent.OutputLed;
 										break;
 									case 3:
-										eventItem.OutputLed4 = midiConverterEvent5.OutputLed;
+										eventItem.OutputLed4 = markerEvent.OutputLed;
 										break;
 									case 4:
-										eventItem.OutputLed5 = midiConverterEvent5.OutputLed;
+										eventItem.OutputLed5 = markerEvent.OutputLed;
 										break;
 								}
 
-								eventItem.LedNum = midiConverterEvent5.LedNum;
+								eventItem.LedNum = markerEvent.LedNum;
 							}
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "E")
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "E")
 						{
-							eventItem.EnvCount = midiConverterEvent5.EnvCount;
+							eventItem.EnvCount = markerEvent.EnvCount;
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "NE" && eventItem.Time == midiConverterEvent5.Time)
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "NE" && eventItem.Time == markerEvent.Time)
 						{
-							eventItem.EnvCount = midiConverterEvent5.EnvCount;
+							eventItem.EnvCount = markerEvent.EnvCount;
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "T")
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "T")
 						{
-							eventItem.EnvNote = midiConverterEvent5.EnvNote;
+							eventItem.EnvNote = markerEvent.EnvNote;
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "NT" && eventItem.Time == midiConverterEvent5.Time)
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "NT" && eventItem.Time == markerEvent.Time)
 						{
-							eventItem.EnvNote = midiConverterEvent5.EnvNote;
+							eventItem.EnvNote = markerEvent.EnvNote;
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "B")
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "B")
 						{
 							if (eventItem.Channel == 0)
 							{
-								switch (midiConverterEvent5.LedNum)
+								switch (markerEvent.LedNum)
 								{
 									case 0:
-										eventItem.LedLight1 = midiConverterEvent5.LedLight;
+										eventItem.LedLight1 = markerEvent.LedLight;
 										break;
 									case 1:
-										eventItem.LedLight2 = midiConverterEvent5.LedLight;
+										eventItem.LedLight2 = markerEvent.LedLight;
 										break;
 									case 2:
-										eventItem.LedLight3 = midiConverterEvent5.LedLight;
+										eventItem.LedLight3 = markerEvent.LedLight;
 										break;
 									case 3:
-										eventItem.LedLight4 = midiConverterEvent5.LedLight;
+										eventItem.LedLight4 = markerEvent.LedLight;
 										break;
 									case 4:
-										eventItem.LedLight5 = midiConverterEvent5.LedLight;
+										eventItem.LedLight5 = markerEvent.LedLight;
 										break;
 								}
 
-								eventItem.LedNum = midiConverterEvent5.LedNum;
+								eventItem.LedNum = markerEvent.LedNum;
 							}
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "NB" && eventItem.Time == midiConverterEvent5.Time)
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "NB" && eventItem.Time == markerEvent.Time)
 						{
 							if (eventItem.Channel == 0)
 							{
-								switch (midiConverterEvent5.LedNum)
+								switch (markerEvent.LedNum)
 								{
 									case 0:
-										eventItem.LedLight1 = midiConverterEvent5.LedLight;
+										eventItem.LedLight1 = markerEvent.LedLight;
 										break;
 									case 1:
-										eventItem.LedLight2 = midiConverterEvent5.LedLight;
+										eventItem.LedLight2 = markerEvent.LedLight;
 										break;
 									case 2:
-										eventItem.LedLight3 = midiConverterEvent5.LedLight;
+										eventItem.LedLight3 = markerEvent.LedLight;
 										break;
 									case 3:
-										eventItem.LedLight4 = midiConverterEvent5.LedLight;
+										eventItem.LedLight4 = markerEvent.LedLight;
 										break;
 									case 4:
-										eventItem.LedLight5 = midiConverterEvent5.LedLight;
+										eventItem.LedLight5 = markerEvent.LedLight;
 										break;
 								}
 
-								eventItem.LedNum = midiConverterEvent5.LedNum;
+								eventItem.LedNum = markerEvent.LedNum;
 							}
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "S" && eventItem.Time == midiConverterEvent5.Time)
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "S" && eventItem.Time == markerEvent.Time)
 						{
 							// A sustain/combine marker cannot land on a note at time 0, since
 							// there is no earlier note to join.
 							if (eventItem.Time == 0.0)
 								return MessageCode.NotCombineInFirstNote;
-							eventItem.Sustain = midiConverterEvent5.Sustain;
+							eventItem.Sustain = markerEvent.Sustain;
 						}
-						else if (((IMidiConverterMarkerEvent)midiConverterEvent5).MarkerType == "R" && eventItem.Time == midiConverterEvent5.Time &&
+						else if (((IMidiConverterMarkerEvent)markerEvent).MarkerType == "R" && eventItem.Time == markerEvent.Time &&
 						         eventItem.Channel == 0)
 						{
-							switch (midiConverterEvent5.LedNum)
+							switch (markerEvent.LedNum)
 							{
 								case 0:
-									eventItem.OutputLed1 = midiConverterEvent5.OutputLed;
+									eventItem.OutputLed1 = markerEvent.OutputLed;
 									break;
 								case 1:
-									eventItem.OutputLed2 = midiConverterEvent5.OutputLed;
+									eventItem.OutputLed2 = markerEvent.OutputLed;
 									break;
 								case 2:
-									eventItem.OutputLed3 = midiConverterEvent5.OutputLed;
+									eventItem.OutputLed3 = markerEvent.OutputLed;
 									break;
 								case 3:
-									eventItem.OutputLed4 = midiConverterEvent5.OutputLed;
+									eventItem.OutputLed4 = markerEvent.OutputLed;
 									break;
 								case 4:
-									eventItem.OutputLed5 = midiConverterEvent5.OutputLed;
+									eventItem.OutputLed5 = markerEvent.OutputLed;
 									break;
 							}
 
-							eventItem.LedNum = midiConverterEvent5.LedNum;
+							eventItem.LedNum = markerEvent.LedNum;
 						}
 					}
 				}
@@ -1011,596 +1011,596 @@ namespace Quaneno.MIDIConverter.NY2
 
 			if (cancellationToken.IsCancellationRequested)
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-			List<IMidiConverterEvent> list2 = new();
-			list2.Clear();
+			List<IMidiConverterEvent> pieces = new();
+			pieces.Clear();
 			// Note lengths are counted in 1/32-beat units. Example: Division 480 and DeltaTime 720
 			// → 720*32/480 = 48 units.
-			for (int num6 = 0; num6 < m_lstDataList.Count; num6++)
+			for (int index = 0; index < m_lstDataList.Count; index++)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-				bool flag5 = true;
-				bool flag6 = true;
-				if (m_lstDataList[num6].EventType == E_MidiConverterEvents.eMCE_Note)
+				bool splitPending = true;
+				bool isFirstPiece = true;
+				if (m_lstDataList[index].EventType == E_MidiConverterEvents.eMCE_Note)
 				{
 					// Any length that is not a whole number of 1/32-beat units stops the
 					// conversion with NOTQUANTIZE.
-					if (m_lstDataList[num6].DeltaTime * 32.0 % cMidiFile.Division != 0.0)
+					if (m_lstDataList[index].DeltaTime * 32.0 % cMidiFile.Division != 0.0)
 						return MessageCode.NOTQUANTIZE;
-					IMidiConverterNoteEvent midiConverterNoteEvent3 = (IMidiConverterNoteEvent)m_lstDataList[num6];
-					int num7 = (int)(((IMidiConverterNoteEvent)m_lstDataList[num6]).DeltaTime * 32.0 / cMidiFile.Division);
+					IMidiConverterNoteEvent noteEvent = (IMidiConverterNoteEvent)m_lstDataList[index];
+					int lengthUnits = (int)(((IMidiConverterNoteEvent)m_lstDataList[index]).DeltaTime * 32.0 / cMidiFile.Division);
 					// A zero length is treated as one unit.
-					if (num7 == 0)
-						num7 = 1;
+					if (lengthUnits == 0)
+						lengthUnits = 1;
 					// Lengths of 1, 2, 4 … 128 units stay as they are. Any other length is
 					// replaced by pieces from the largest power of two below it downward, with
 					// each later piece carrying Sustain 1. Example: 48 → 32 + 16; 200 → 128 + 64 +
 					// 8.
-					if (num7 != 32 && num7 != 16 && num7 != 8 && num7 != 4 && num7 != 2 && num7 != 1 && num7 != 64 && num7 != 128)
+					if (lengthUnits != 32 && lengthUnits != 16 && lengthUnits != 8 && lengthUnits != 4 && lengthUnits != 2 && lengthUnits != 1 && lengthUnits != 64 && lengthUnits != 128)
 					{
 						MidiConverterNoteEvent midiConverterNoteEvent;
-						double time = ((IMidiConverterNoteEvent)m_lstDataList[num6]).Time;
-						// flag5 keeps splitting until an exact power of two is left. flag6 is
+						double time = ((IMidiConverterNoteEvent)m_lstDataList[index]).Time;
+						// splitPending keeps splitting until an exact power of two is left. isFirstPiece is
 						// false after the first piece, so every later piece gets Sustain 1.
-						while (flag5)
-							switch (num7)
+						while (splitPending)
+							switch (lengthUnits)
 							{
 								case 1:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division / 32.0,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 2:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division / 16.0,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 4:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division / 8.0,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 8:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division / 4.0,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 16:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division / 2.0,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 32:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 64:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division * 2u,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								case 128:
 									midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 									{
 										DeltaTime = cMidiFile.Division * 4u,
 										Time = time,
-										EventType = m_lstDataList[num6].EventType,
-										Instrument = midiConverterNoteEvent3.Instrument,
-										NoteEventType = midiConverterNoteEvent3.NoteEventType,
-										NoteType = midiConverterNoteEvent3.NoteType,
-										Pitch = midiConverterNoteEvent3.Pitch,
-										Channel = m_lstDataList[num6].Channel,
-										Track = m_lstDataList[num6].Track,
-										EnvCount = m_lstDataList[num6].EnvCount,
-										EnvNote = m_lstDataList[num6].EnvNote,
-										LedLight = m_lstDataList[num6].LedLight,
-										LedLight1 = m_lstDataList[num6].LedLight1,
-										LedLight2 = m_lstDataList[num6].LedLight2,
-										LedLight3 = m_lstDataList[num6].LedLight3,
-										LedLight4 = m_lstDataList[num6].LedLight4,
-										LedLight5 = m_lstDataList[num6].LedLight5,
-										LedNum = m_lstDataList[num6].LedNum,
-										OutputLed = m_lstDataList[num6].OutputLed,
-										OutputLed1 = m_lstDataList[num6].OutputLed1,
-										OutputLed2 = m_lstDataList[num6].OutputLed2,
-										OutputLed3 = m_lstDataList[num6].OutputLed3,
-										OutputLed4 = m_lstDataList[num6].OutputLed4,
-										OutputLed5 = m_lstDataList[num6].OutputLed5,
-										Sustain = m_lstDataList[num6].Sustain
+										EventType = m_lstDataList[index].EventType,
+										Instrument = noteEvent.Instrument,
+										NoteEventType = noteEvent.NoteEventType,
+										NoteType = noteEvent.NoteType,
+										Pitch = noteEvent.Pitch,
+										Channel = m_lstDataList[index].Channel,
+										Track = m_lstDataList[index].Track,
+										EnvCount = m_lstDataList[index].EnvCount,
+										EnvNote = m_lstDataList[index].EnvNote,
+										LedLight = m_lstDataList[index].LedLight,
+										LedLight1 = m_lstDataList[index].LedLight1,
+										LedLight2 = m_lstDataList[index].LedLight2,
+										LedLight3 = m_lstDataList[index].LedLight3,
+										LedLight4 = m_lstDataList[index].LedLight4,
+										LedLight5 = m_lstDataList[index].LedLight5,
+										LedNum = m_lstDataList[index].LedNum,
+										OutputLed = m_lstDataList[index].OutputLed,
+										OutputLed1 = m_lstDataList[index].OutputLed1,
+										OutputLed2 = m_lstDataList[index].OutputLed2,
+										OutputLed3 = m_lstDataList[index].OutputLed3,
+										OutputLed4 = m_lstDataList[index].OutputLed4,
+										OutputLed5 = m_lstDataList[index].OutputLed5,
+										Sustain = m_lstDataList[index].Sustain
 									};
-									if (!flag6)
+									if (!isFirstPiece)
 										midiConverterNoteEvent.Sustain = 1;
-									list2.Add(midiConverterNoteEvent);
-									flag5 = false;
-									flag6 = true;
+									pieces.Add(midiConverterNoteEvent);
+									splitPending = false;
+									isFirstPiece = true;
 									continue;
 								default:
 									// Pieces are capped at 128 units (four beats). Time advances
 									// by each piece, so the pieces play back to back.
-									if (num7 > 128)
+									if (lengthUnits > 128)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division * 4u,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 128;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 128;
 										time += cMidiFile.Division * 4u;
 									}
-									else if (64 < num7 && num7 < 128)
+									else if (64 < lengthUnits && lengthUnits < 128)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division * 2u,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 64;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 64;
 										time += cMidiFile.Division * 2u;
 									}
-									else if (32 < num7 && num7 < 64)
+									else if (32 < lengthUnits && lengthUnits < 64)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 32;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 32;
 										time += cMidiFile.Division;
 									}
-									else if (16 < num7 && num7 < 32)
+									else if (16 < lengthUnits && lengthUnits < 32)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division / 2.0,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 16;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 16;
 										time += cMidiFile.Division / 2.0;
 									}
-									else if (8 < num7 && num7 < 16)
+									else if (8 < lengthUnits && lengthUnits < 16)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division / 4.0,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 8;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 8;
 										time += cMidiFile.Division / 4.0;
 									}
-									else if (4 < num7 && num7 < 8)
+									else if (4 < lengthUnits && lengthUnits < 8)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division / 8.0,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 4;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 4;
 										time += cMidiFile.Division / 8.0;
 									}
-									else if (2 < num7 && num7 < 4)
+									else if (2 < lengthUnits && lengthUnits < 4)
 									{
 										midiConverterNoteEvent = new MidiConverterNoteEvent(E_MidiConverterNoteEvents.eMCNE_NoteOff)
 										{
 											DeltaTime = cMidiFile.Division / 16.0,
 											Time = time,
-											EventType = m_lstDataList[num6].EventType,
-											Instrument = midiConverterNoteEvent3.Instrument,
-											NoteEventType = midiConverterNoteEvent3.NoteEventType,
-											NoteType = midiConverterNoteEvent3.NoteType,
-											Pitch = midiConverterNoteEvent3.Pitch,
-											Channel = m_lstDataList[num6].Channel,
-											Track = m_lstDataList[num6].Track,
-											EnvCount = m_lstDataList[num6].EnvCount,
-											EnvNote = m_lstDataList[num6].EnvNote,
-											LedLight = m_lstDataList[num6].LedLight,
-											LedLight1 = m_lstDataList[num6].LedLight1,
-											LedLight2 = m_lstDataList[num6].LedLight2,
-											LedLight3 = m_lstDataList[num6].LedLight3,
-											LedLight4 = m_lstDataList[num6].LedLight4,
-											LedLight5 = m_lstDataList[num6].LedLight5,
-											LedNum = m_lstDataList[num6].LedNum,
-											OutputLed = m_lstDataList[num6].OutputLed,
-											OutputLed1 = m_lstDataList[num6].OutputLed1,
-											OutputLed2 = m_lstDataList[num6].OutputLed2,
-											OutputLed3 = m_lstDataList[num6].OutputLed3,
-											OutputLed4 = m_lstDataList[num6].OutputLed4,
-											OutputLed5 = m_lstDataList[num6].OutputLed5,
-											Sustain = m_lstDataList[num6].Sustain
+											EventType = m_lstDataList[index].EventType,
+											Instrument = noteEvent.Instrument,
+											NoteEventType = noteEvent.NoteEventType,
+											NoteType = noteEvent.NoteType,
+											Pitch = noteEvent.Pitch,
+											Channel = m_lstDataList[index].Channel,
+											Track = m_lstDataList[index].Track,
+											EnvCount = m_lstDataList[index].EnvCount,
+											EnvNote = m_lstDataList[index].EnvNote,
+											LedLight = m_lstDataList[index].LedLight,
+											LedLight1 = m_lstDataList[index].LedLight1,
+											LedLight2 = m_lstDataList[index].LedLight2,
+											LedLight3 = m_lstDataList[index].LedLight3,
+											LedLight4 = m_lstDataList[index].LedLight4,
+											LedLight5 = m_lstDataList[index].LedLight5,
+											LedNum = m_lstDataList[index].LedNum,
+											OutputLed = m_lstDataList[index].OutputLed,
+											OutputLed1 = m_lstDataList[index].OutputLed1,
+											OutputLed2 = m_lstDataList[index].OutputLed2,
+											OutputLed3 = m_lstDataList[index].OutputLed3,
+											OutputLed4 = m_lstDataList[index].OutputLed4,
+											OutputLed5 = m_lstDataList[index].OutputLed5,
+											Sustain = m_lstDataList[index].Sustain
 										};
-										if (!flag6)
+										if (!isFirstPiece)
 											midiConverterNoteEvent.Sustain = 1;
-										list2.Add(midiConverterNoteEvent);
-										flag6 = false;
-										num7 -= 2;
+										pieces.Add(midiConverterNoteEvent);
+										isFirstPiece = false;
+										lengthUnits -= 2;
 										time += cMidiFile.Division / 16.0;
 									}
 
-									flag5 = true;
+									splitPending = true;
 									break;
 							}
 
 						// The original event is removed and the index stepped back so the loop
 						// does not skip the next entry. The pieces are added after the loop.
-						m_lstDataList.RemoveAt(num6);
-						num6--;
+						m_lstDataList.RemoveAt(index);
+						index--;
 					}
 				}
 			}
 
-			foreach (IMidiConverterEvent item in list2) m_lstDataList.Add(item);
+			foreach (IMidiConverterEvent item in pieces) m_lstDataList.Add(item);
 			// Sorting restores time order after the rests and split pieces were appended.
 			m_lstDataList.Sort(new MidiConverterEventComparer());
 			if (cancellationToken.IsCancellationRequested)
@@ -1608,17 +1608,17 @@ namespace Quaneno.MIDIConverter.NY2
 			// Finds the last sounding event: a note-on or a note-off with nonzero length. It then
 			// adds an End event for the other channel, placed after the final list entry. Its
 			// length is Division/16, which is two 1/32-beat units.
-			for (int num8 = m_lstDataList.Count - 1; num8 > -1; num8--)
+			for (int index = m_lstDataList.Count - 1; index > -1; index--)
 			{
 				if (cancellationToken.IsCancellationRequested)
 					throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-				IMidiConverterEvent midiConverterEvent7 = m_lstDataList[num8];
-				if (midiConverterEvent7.EventType == E_MidiConverterEvents.eMCE_Note)
+				IMidiConverterEvent trailingEvent = m_lstDataList[index];
+				if (trailingEvent.EventType == E_MidiConverterEvents.eMCE_Note)
 				{
-					IMidiConverterNoteEvent midiConverterNoteEvent4 = (IMidiConverterNoteEvent)midiConverterEvent7;
-					if (midiConverterNoteEvent4.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOn)
+					IMidiConverterNoteEvent trailingNoteEvent = (IMidiConverterNoteEvent)trailingEvent;
+					if (trailingNoteEvent.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOn)
 					{
-						if (midiConverterNoteEvent4.Channel == 0)
+						if (trailingNoteEvent.Channel == 0)
 						{
 							m_lstDataList.Add(new MidiConverterEvent
 							{
@@ -1632,7 +1632,7 @@ namespace Quaneno.MIDIConverter.NY2
 							break;
 						}
 
-						if (midiConverterNoteEvent4.Channel != 1)
+						if (trailingNoteEvent.Channel != 1)
 							break;
 						m_lstDataList.Add(new MidiConverterEvent
 						{
@@ -1646,9 +1646,9 @@ namespace Quaneno.MIDIConverter.NY2
 						break;
 					}
 
-					if (midiConverterNoteEvent4.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && midiConverterNoteEvent4.DeltaTime != 0.0)
+					if (trailingNoteEvent.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff && trailingNoteEvent.DeltaTime != 0.0)
 					{
-						if (midiConverterNoteEvent4.Channel == 0)
+						if (trailingNoteEvent.Channel == 0)
 						{
 							m_lstDataList.Add(new MidiConverterEvent
 							{
@@ -1662,7 +1662,7 @@ namespace Quaneno.MIDIConverter.NY2
 							break;
 						}
 
-						if (midiConverterNoteEvent4.Channel != 1)
+						if (trailingNoteEvent.Channel != 1)
 							break;
 						m_lstDataList.Add(new MidiConverterEvent
 						{
