@@ -1730,13 +1730,13 @@ namespace Quaneno.MIDIConverter.NY2
 				}
 			}
 
-			byte[] array = new byte[output.Length];
+			byte[] encodedBytes = new byte[output.Length];
 			output.Position = 0L;
-			output.Read(array, 0, array.Length);
+			output.Read(encodedBytes, 0, encodedBytes.Length);
 			if (isOutputT2xFile)
 			{
 				string path = Path.ChangeExtension(string.IsNullOrEmpty(outFilePath) ? filePath : outFilePath, FileType.NY2F.GetFileTypeExtension());
-				double val = 0.0;
+				double endTime = 0.0;
 				// Play time runs to the end of the last note event found scanning backwards, not
 				// to the End events.
 				for (int i = m_lstDataList.Count - 1; i > -1; i--)
@@ -1745,15 +1745,15 @@ namespace Quaneno.MIDIConverter.NY2
 						throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
 					if (m_lstDataList[i].EventType == E_MidiConverterEvents.eMCE_Note)
 					{
-						val = m_lstDataList[i].Time + m_lstDataList[i].DeltaTime;
+						endTime = m_lstDataList[i].Time + m_lstDataList[i].DeltaTime;
 						break;
 					}
 				}
 
 				// Ticks to milliseconds: 3840 ticks at Division 480 and 500000 µs per beat → 8
 				// beats * 500000 / 1000 = 4000 ms.
-				uint playTimeInMillisecond = (uint)(val / CMidiFile.Division * CMidiFile.MicrosecondPerBeat / 1000.0);
-				T2xFile source = new T2xFile(array.ToList(), array.ToList())
+				uint playTimeInMillisecond = (uint)(endTime / CMidiFile.Division * CMidiFile.MicrosecondPerBeat / 1000.0);
+				T2xFile source = new T2xFile(encodedBytes.ToList(), encodedBytes.ToList())
 				{
 					FileInfo =
 					{
@@ -1770,7 +1770,7 @@ namespace Quaneno.MIDIConverter.NY2
 
 			if (cancellationToken.IsCancellationRequested)
 				throw new FaultException<MessageCode>(MessageCode.CANCEL_ENCODING);
-			return new MelodyEncodeResult(array.ToList(), array.ToList(), Path.GetFileName(m_strMidiFilePathName), messages, T2COPCode.OutputSignalMessage);
+			return new MelodyEncodeResult(encodedBytes.ToList(), encodedBytes.ToList(), Path.GetFileName(m_strMidiFilePathName), messages, T2COPCode.OutputSignalMessage);
 		}
 
 		/// <summary>
@@ -1909,36 +1909,36 @@ namespace Quaneno.MIDIConverter.NY2
 				}
 				else if (midiConverterEvent.EventType == E_MidiConverterEvents.eMCE_None)
 				{
-					List<byte> list = T2COPCode.Mute(midiConverterEvent, midiConverterEvent.DeltaTime, CMidiFile.Division);
+					List<byte> restBytes = T2COPCode.Mute(midiConverterEvent, midiConverterEvent.DeltaTime, CMidiFile.Division);
 					// Every byte but the last is printed with no separator. The last byte shares
 					// its line with the event description.
-					for (int i = 0; i < list.Count; i++)
-						if (i == list.Count - 1)
+					for (int i = 0; i < restBytes.Count; i++)
+						if (i == restBytes.Count - 1)
 							streamWriter.WriteLine(
 								"{0:X}\t\tMute , Channel = {1}, Time = {2}, DeltaTime = {3}, NoteLength = {4} beats, Sustain = {5}, EnvCount = {6}, EndNote = {7}",
-								list[i], midiConverterEvent.Channel, midiConverterEvent.Time, midiConverterEvent.DeltaTime,
+								restBytes[i], midiConverterEvent.Channel, midiConverterEvent.Time, midiConverterEvent.DeltaTime,
 								midiConverterEvent.DeltaTime / CMidiFile.Division, midiConverterEvent.Sustain, midiConverterEvent.EnvCount,
 								midiConverterEvent.EndNote);
 						else
-							streamWriter.Write("{0:X}", list[i]);
+							streamWriter.Write("{0:X}", restBytes[i]);
 				}
 				else if (midiConverterEvent.EventType == E_MidiConverterEvents.eMCE_Note)
 				{
 					IMidiConverterNoteEvent midiConverterNoteEvent = (IMidiConverterNoteEvent)midiConverterEvent;
-					string text = CaculateLocation(midiConverterNoteEvent.Time);
-					streamWriter.WriteLine("\t\t{0}", text);
+					string location = CaculateLocation(midiConverterNoteEvent.Time);
+					streamWriter.WriteLine("\t\t{0}", location);
 					if (midiConverterNoteEvent.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOn)
 					{
-						List<byte> list2 = T2COPCode.Note(midiConverterNoteEvent, CMidiFile.Division,
+						List<byte> noteBytes = T2COPCode.Note(midiConverterNoteEvent, CMidiFile.Division,
 							encodeCh0NodePatch, encodeCh1NodePatch, CaculateLocation2(midiConverterNoteEvent.Time));
-						for (int j = 0; j < list2.Count; j++)
-							if (j == list2.Count - 1)
+						for (int j = 0; j < noteBytes.Count; j++)
+							if (j == noteBytes.Count - 1)
 							{
 								if (midiConverterEvent.Channel == 0)
 								{
 									streamWriter.WriteLine(
 										"{0:X}\tNote On , Channel = {1}, Pitch = {2}, Time = {3}, DeltaTime = {4}, NoteLength = {5} beats, Sustain = {6}, EnvCount = {7}, EndNote={8}",
-										list2[j], midiConverterNoteEvent.Channel, NotePitch(midiConverterNoteEvent), midiConverterNoteEvent.Time,
+										noteBytes[j], midiConverterNoteEvent.Channel, NotePitch(midiConverterNoteEvent), midiConverterNoteEvent.Time,
 										midiConverterNoteEvent.DeltaTime, midiConverterNoteEvent.DeltaTime / CMidiFile.Division,
 										midiConverterNoteEvent.Sustain, midiConverterEvent.EnvCount, midiConverterEvent.EndNote);
 									// Only channel-0 notes list their five LED slots with output
@@ -1953,54 +1953,54 @@ namespace Quaneno.MIDIConverter.NY2
 								{
 									streamWriter.WriteLine(
 										"{0:X}\t\tNote On , Channel = {1}, Pitch = {2}, Time = {3}, DeltaTime = {4}, NoteLength = {5} beats, Sustain = {6}, EnvCount = {7}, EndNote={8}",
-										list2[j], midiConverterNoteEvent.Channel, NotePitch(midiConverterNoteEvent), midiConverterNoteEvent.Time,
+										noteBytes[j], midiConverterNoteEvent.Channel, NotePitch(midiConverterNoteEvent), midiConverterNoteEvent.Time,
 										midiConverterNoteEvent.DeltaTime, midiConverterNoteEvent.DeltaTime / CMidiFile.Division,
 										midiConverterNoteEvent.Sustain, midiConverterEvent.EnvCount, midiConverterEvent.EndNote);
 								}
 							}
 							else
 							{
-								streamWriter.Write("{0:X}", list2[j]);
+								streamWriter.Write("{0:X}", noteBytes[j]);
 							}
 					}
 					else if (midiConverterNoteEvent.NoteEventType == E_MidiConverterNoteEvents.eMCNE_NoteOff)
 					{
-						List<byte> list3 = T2COPCode.Mute(midiConverterNoteEvent, midiConverterNoteEvent.DeltaTime, CMidiFile.Division);
+						List<byte> noteOffBytes = T2COPCode.Mute(midiConverterNoteEvent, midiConverterNoteEvent.DeltaTime, CMidiFile.Division);
 						if (midiConverterNoteEvent.DeltaTime > 0.0)
-							for (int k = 0; k < list3.Count; k++)
-								if (k == list3.Count - 1)
+							for (int k = 0; k < noteOffBytes.Count; k++)
+								if (k == noteOffBytes.Count - 1)
 									streamWriter.WriteLine(
 										"{0:X}\t\tMute , Channel = {1}, Time = {2}, DeltaTime = {3}, NoteLength = {4} beats, Sustain = {5}, EnvCount = {6}, EndNote = {7}",
-										list3[k], midiConverterNoteEvent.Channel, midiConverterNoteEvent.Time, midiConverterNoteEvent.DeltaTime,
+										noteOffBytes[k], midiConverterNoteEvent.Channel, midiConverterNoteEvent.Time, midiConverterNoteEvent.DeltaTime,
 										midiConverterNoteEvent.DeltaTime / CMidiFile.Division, midiConverterNoteEvent.Sustain,
 										midiConverterEvent.EnvCount, midiConverterEvent.EndNote);
 								else
-									streamWriter.Write("{0:X}", list3[k]);
+									streamWriter.Write("{0:X}", noteOffBytes[k]);
 					}
 				}
 				else if (midiConverterEvent.EventType == E_MidiConverterEvents.eMCE_End)
 				{
-					IMidiConverterEvent midiConverterEvent2 = midiConverterEvent;
-					List<byte> list4 = T2COPCode.End(midiConverterEvent2);
-					for (int l = 0; l < list4.Count; l++)
-						if (l == list4.Count - 1)
+					IMidiConverterEvent endEvent = midiConverterEvent;
+					List<byte> endBytes = T2COPCode.End(endEvent);
+					for (int l = 0; l < endBytes.Count; l++)
+						if (l == endBytes.Count - 1)
 						{
 							if (midiConverterEvent.Channel == 0)
 								streamWriter.WriteLine(
 									"{0:X}\ttEnd, Channel = {1}, Time = {2}, DeltaTime = {3}, NoteLength = {4} beats, Sustain = {5}, EnvCount = {6}, EndNote={7}",
-									list4[l], midiConverterEvent2.Channel, midiConverterEvent2.Time, midiConverterEvent2.DeltaTime,
-									midiConverterEvent2.DeltaTime / CMidiFile.Division, midiConverterEvent2.Sustain, midiConverterEvent.EnvCount,
+									endBytes[l], endEvent.Channel, endEvent.Time, endEvent.DeltaTime,
+									endEvent.DeltaTime / CMidiFile.Division, endEvent.Sustain, midiConverterEvent.EnvCount,
 									midiConverterEvent.EndNote);
 							else if (midiConverterEvent.Channel == 1)
 								streamWriter.WriteLine(
 									"{0:X}\t\tEnd, Channel = {1}, Time = {2}, DeltaTime = {3}, NoteLength = {4} beats, Sustain = {5}, EnvCount = {6}, EndNote={7}",
-									list4[l], midiConverterEvent2.Channel, midiConverterEvent2.Time, midiConverterEvent2.DeltaTime,
-									midiConverterEvent2.DeltaTime / CMidiFile.Division, midiConverterEvent2.Sustain, midiConverterEvent.EnvCount,
+									endBytes[l], endEvent.Channel, endEvent.Time, endEvent.DeltaTime,
+									endEvent.DeltaTime / CMidiFile.Division, endEvent.Sustain, midiConverterEvent.EnvCount,
 									midiConverterEvent.EndNote);
 						}
 						else
 						{
-							streamWriter.Write("{0:X}", list4[l]);
+							streamWriter.Write("{0:X}", endBytes[l]);
 						}
 				}
 
