@@ -855,9 +855,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < periodRatio; i++)
                     {
-                        string str1 = "10111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        bytes.Add(b1);
+                        string fullBlockStr = "10111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        bytes.Add(fullBlockByte);
                     }
                 }
                 else
@@ -904,9 +904,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < periodRatio; i++)
                     {
-                        string str1 = "10111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        bytes.Add(b1);
+                        string fullBlockStr = "10111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        bytes.Add(fullBlockByte);
                     }
                 }
             }
@@ -938,9 +938,9 @@ namespace Quaneno.Action.ActionConverter
                 }
                 for (int i = 0; i < countRatioVal; i++)
                 {
-                    string str1 = "01111111";
-                    byte b1 = Convert.ToByte(str1, 2);
-                    bytes.Add(b1);
+                    string fullBlockStr = "01111111";
+                    byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                    bytes.Add(fullBlockByte);
                 }
             }
             return bytes;
@@ -986,9 +986,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < durationRatio; i++)
                     {
-                        string str1 = "10111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        bytes.Add(b1);
+                        string fullBlockStr = "10111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        bytes.Add(fullBlockByte);
                     }
                 }
                 else
@@ -1033,9 +1033,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < durationRatio; i++)
                     {
-                        string str1 = "10111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        bytes.Add(b1);
+                        string fullBlockStr = "10111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        bytes.Add(fullBlockByte);
                     }
                 }
             }
@@ -1064,9 +1064,9 @@ namespace Quaneno.Action.ActionConverter
                 for (int i = 0; i < countRatioVal; i++)
                 {
                     // Each full 63-tick off block is 0x3F.
-                    string str1 = "00111111";
-                    byte b1 = Convert.ToByte(str1, 2);
-                    bytes.Add(b1);
+                    string fullBlockStr = "00111111";
+                    byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                    bytes.Add(fullBlockByte);
                 }
             }
             return bytes;
@@ -1110,21 +1110,21 @@ namespace Quaneno.Action.ActionConverter
             string line = ";";
             // Separator lines are ';' plus 112 characters, so the assembler treats them as
             // comments.
-            int num = 112;
-            for (int i = 0; i < num; i++)
+            int equalsRuleLength = 112;
+            for (int i = 0; i < equalsRuleLength; i++)
             {
                 line += "=";
             }
-            string line1 = ";";
-            int num1 = 112;
-            for (int i = 0; i < num1; i++)
+            string dashLine = ";";
+            int dashRuleLength = 112;
+            for (int i = 0; i < dashRuleLength; i++)
             {
-                line1 += "-";
+                dashLine += "-";
             }
             using StreamWriter writer = new(File.OpenWrite(filePath));
             writer.WriteLine(line);
             writer.WriteLine(";  " + _fullVersion);
-            writer.WriteLine(line1);
+            writer.WriteLine(dashLine);
             writer.WriteLine(";  Time Base = " + settings.TimeBase.ToString("F3") + " ms");
             writer.WriteLine($";  Frame Rate = {settings.FrameRate} Hz");
             writer.WriteLine(settings.Period ? ";  Period = On" : ";  Period = Off");
@@ -1145,14 +1145,14 @@ namespace Quaneno.Action.ActionConverter
                         // Level is shown rounded to 0.01 %.
                         double adjustVal = AlignToUnit(slice.Level, 0.01, RoundType.Round);
                         writer.WriteLine($";  Level = {adjustVal} %, Time = {slice.Time} ms, Length = {slice.Duration} ms");
-                        writer.WriteLine(line1);
+                        writer.WriteLine(dashLine);
                         foreach (DutySection section in slice.DutySections)
                         {
                             switch (section.Type)
                             {
                                 case DutySectionType.ActionMark:
                                     writer.WriteLine($";  Action Mark, Number = {section.ActionMark.Number}, Time = {section.Time} ms");
-                                    writer.WriteLine(line1);
+                                    writer.WriteLine(dashLine);
                                     string value = "";
                                     // Walks the bytes from last to first, so several bytes read as
                                     // one hex word. The first one printed drops its leading zero.
@@ -1165,7 +1165,7 @@ namespace Quaneno.Action.ActionConverter
                                     }
                                     writer.WriteLine("DW 0x" + value);
                                     if (slice.DutySections.IndexOf(section) != slice.DutySections.Count - 1)
-                                        writer.WriteLine(line1);
+                                        writer.WriteLine(dashLine);
                                     break;
                                 case DutySectionType.DutyOff:
                                 case DutySectionType.DutyOn:
@@ -1177,7 +1177,7 @@ namespace Quaneno.Action.ActionConverter
                                             writer.WriteLine($";  Duty On, Time = {time} ms, Length = {durationT} ms");
                                         else
                                             writer.WriteLine($";  Duty Off, Time = {time} ms, Length = {durationT} ms");
-                                        writer.WriteLine(line1);
+                                        writer.WriteLine(dashLine);
                                         writer.Write("DW ");
                                         for (int i = 0; i < section.Bytes.Count; i++)
                                         {
@@ -1192,9 +1192,9 @@ namespace Quaneno.Action.ActionConverter
                                             // Each byte is shown as its two-bit type in hex
                                             // followed by its six-bit count as two hex digits,
                                             // e.g. 0x54 ("01" + 20) prints as 0x114.
-                                            string str1 = Convert.ToInt32(str.Substring(0, 2), 2).ToString("X");
-                                            string str2 = Convert.ToInt32(str.Substring(2), 2).ToString("X2");
-                                            writer.Write("0x" + str1 + str2);
+                                            string typeHex = Convert.ToInt32(str.Substring(0, 2), 2).ToString("X");
+                                            string countHex = Convert.ToInt32(str.Substring(2), 2).ToString("X2");
+                                            writer.Write("0x" + typeHex + countHex);
                                             if ((i / 2 + 1) % 16 == 0)
                                             {
                                                 writer.Write("\r\n");
@@ -1210,7 +1210,7 @@ namespace Quaneno.Action.ActionConverter
                                             }
                                         }
                                         if (slice.DutySections.IndexOf(section) != slice.DutySections.Count - 1)
-                                            writer.WriteLine(line1);
+                                            writer.WriteLine(dashLine);
                                     }
                                     break;
                             }
@@ -1219,7 +1219,7 @@ namespace Quaneno.Action.ActionConverter
                         break;
                     case ActionDataSliceType.EndCode:
                         writer.WriteLine(";  End Code");
-                        writer.WriteLine(line1);
+                        writer.WriteLine(dashLine);
                         string value1 = "";
                         for (int i = slice.EndCodeBytes.Count - 1; i >= 0; i--)
                         {
@@ -1233,7 +1233,7 @@ namespace Quaneno.Action.ActionConverter
                         break;
                     case ActionDataSliceType.Information:
                         writer.WriteLine(";  File Type And Version");
-                        writer.WriteLine(line1);
+                        writer.WriteLine(dashLine);
                         string value2 = "";
                         for (int i = slice.InformationBytes.Count - 1; i >= 0; i--)
                         {
@@ -1272,13 +1272,13 @@ namespace Quaneno.Action.ActionConverter
         /// </summary>
         private double AlignToTimeBase(double Value, double TimeBase)
         {
-            double tmp0 = (int)(Value / TimeBase) * TimeBase;
-            double tmp1 = tmp0 + TimeBase;
+            double lowerMultiple = (int)(Value / TimeBase) * TimeBase;
+            double upperMultiple = lowerMultiple + TimeBase;
             double alignVal;
-            if (Value - tmp0 < tmp1 - Value)
-                alignVal = tmp0;
+            if (Value - lowerMultiple < upperMultiple - Value)
+                alignVal = lowerMultiple;
             else
-                alignVal = tmp1;
+                alignVal = upperMultiple;
             return alignVal;
         }
 
@@ -1713,11 +1713,11 @@ namespace Quaneno.Action.ActionConverter
             }
             double interval = 1.0 / settings.FrameRate * 1000.0;
             List<MultiActionDataSlice> multiActDataSlices = [];
-            foreach (MultiActionLevelChangeSection sec1 in multiActionLCSections)
+            foreach (MultiActionLevelChangeSection levelChangeSection in multiActionLCSections)
             {
-                double secStartTime = sec1.StartTime;
-                double secEndTime = sec1.EndTime;
-                double time = sec1.StartTime;
+                double secStartTime = levelChangeSection.StartTime;
+                double secEndTime = levelChangeSection.EndTime;
+                double time = levelChangeSection.StartTime;
                 while (time + interval <= secEndTime)
                 {
                     MultiActionDataSlice slice = new() { Time = time, Duration = interval };
@@ -2046,26 +2046,26 @@ namespace Quaneno.Action.ActionConverter
         /// </summary>
         private double AlignToUnit(double Value, double Unit, RoundType type)
         {
-            double tmp0 = (int)(Value / Unit) * Unit;
-            double tmp1 = tmp0 + Unit;
+            double lowerMultiple = (int)(Value / Unit) * Unit;
+            double upperMultiple = lowerMultiple + Unit;
             // The number of decimals is read from the unit's text form, e.g. 0.25 gives 2.
             if (Unit.ToString().Contains("."))
             {
                 string str = Unit.ToString();
                 int pos = str.IndexOf(".");
                 int count = str.Length - pos - 1;
-                tmp0 = (int)(Value * Math.Pow(10, count) / (Unit * Math.Pow(10, count))) * (Unit * Math.Pow(10, count));
-                tmp1 = (int)(Value * Math.Pow(10, count) / (Unit * Math.Pow(10, count)) + 1) * (Unit * Math.Pow(10, count));
-                tmp0 /= Math.Pow(10, count);
-                tmp1 /= Math.Pow(10, count);
+                lowerMultiple = (int)(Value * Math.Pow(10, count) / (Unit * Math.Pow(10, count))) * (Unit * Math.Pow(10, count));
+                upperMultiple = (int)(Value * Math.Pow(10, count) / (Unit * Math.Pow(10, count)) + 1) * (Unit * Math.Pow(10, count));
+                lowerMultiple /= Math.Pow(10, count);
+                upperMultiple /= Math.Pow(10, count);
             }
             double alignVal;
             if (type == RoundType.Round)
-                alignVal = Value - tmp0 < tmp1 - Value ? tmp0 : tmp1;
+                alignVal = Value - lowerMultiple < upperMultiple - Value ? lowerMultiple : upperMultiple;
             else if (type == RoundType.RoundDown)
-                alignVal = tmp0;
+                alignVal = lowerMultiple;
             else if (type == RoundType.RoundUp)
-                alignVal = tmp1;
+                alignVal = upperMultiple;
             else
                 alignVal = Value;
             return alignVal;
@@ -2315,15 +2315,15 @@ namespace Quaneno.Action.ActionConverter
             // Shortest run worth packing: 63 ticks, e.g. 31.5 ms at a 0.5 ms base.
             var periodDurationUnit = AlignToUnit((int)periodMaxDuration * settings.TimeBase, settings.TimeBase, RoundType.Round);
             List<MultiActionDataSlice> multiActDataSlices = [];
-            foreach (MultiActionLevelChangeSection sec1 in multiActionLCSections)
+            foreach (MultiActionLevelChangeSection levelChangeSection in multiActionLCSections)
             {
-                double secStartTime = sec1.StartTime;
-                double secEndTime = sec1.EndTime;
-                double secTimeLength = AlignToUnit(sec1.EndTime - sec1.StartTime, settings.TimeBase, RoundType.Round);
+                double secStartTime = levelChangeSection.StartTime;
+                double secEndTime = levelChangeSection.EndTime;
+                double secTimeLength = AlignToUnit(levelChangeSection.EndTime - levelChangeSection.StartTime, settings.TimeBase, RoundType.Round);
                 // A merged flat section of at least 63 ticks becomes one slice for its full
                 // length. Its pin levels are read one packing unit in, which is still inside the
                 // steady stretch.
-                if (settings.Period && sec1.IsHorizontal && sec1.IsLowHigh() && secTimeLength >= periodDurationUnit)
+                if (settings.Period && levelChangeSection.IsHorizontal && levelChangeSection.IsLowHigh() && secTimeLength >= periodDurationUnit)
                 {
                     MultiActionDataSlice slice = new() { Time = secStartTime, Duration = AlignToUnit(secEndTime - secStartTime, settings.TimeBase, RoundType.Round) };
                     foreach (IChannel ch in channels)
@@ -2736,8 +2736,8 @@ namespace Quaneno.Action.ActionConverter
                     stateBits = ps.Value + stateBits;
                     if (stateBits.Length == 8)
                     {
-                        byte b1 = Convert.ToByte(stateBits, 2);
-                        pinsBytes.Add(b1);
+                        byte pinsByte = Convert.ToByte(stateBits, 2);
+                        pinsBytes.Add(pinsByte);
                         stateBits = "";
                     }
                 }
@@ -2747,8 +2747,8 @@ namespace Quaneno.Action.ActionConverter
                     {
                         stateBits = "0" + stateBits;
                     }
-                    byte b1 = Convert.ToByte(stateBits, 2);
-                    pinsBytes.Add(b1);
+                    byte pinsByte = Convert.ToByte(stateBits, 2);
+                    pinsBytes.Add(pinsByte);
                 }
                 sectionBytes.AddRange(pinsBytes);
                 double maxDuration = (Math.Pow(2, 6) - 1);
@@ -2799,9 +2799,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < ratioVal; i++)
                     {
-                        string str1 = "10111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        sectionBytes.Add(b1);
+                        string fullBlockStr = "10111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        sectionBytes.Add(fullBlockByte);
                     }
                 }
                 else
@@ -2829,9 +2829,9 @@ namespace Quaneno.Action.ActionConverter
                     }
                     for (int i = 0; i < ratioInt; i++)
                     {
-                        string str1 = "01111111";
-                        byte b1 = Convert.ToByte(str1, 2);
-                        sectionBytes.Add(b1);
+                        string fullBlockStr = "01111111";
+                        byte fullBlockByte = Convert.ToByte(fullBlockStr, 2);
+                        sectionBytes.Add(fullBlockByte);
                     }
                 }
             }
