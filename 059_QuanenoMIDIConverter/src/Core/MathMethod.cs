@@ -70,18 +70,18 @@ namespace Quaneno.MIDIConverter.Core
         }
 
         //計算所有因數
-        internal static List<int> GetDivisor(int num)
+        internal static List<int> GetDivisor(int number)
         {
-            var tmpList =
+            var divisors =
                 new List<int>();
-            for (var i = 1; i <= num; i++)
+            for (var i = 1; i <= number; i++)
             {
-                if (num % i == 0)
+                if (number % i == 0)
                 {
-                    tmpList.Add(i);
+                    divisors.Add(i);
                 }
             }
-            return tmpList;
+            return divisors;
         }
 
         //計算最大公因數
