@@ -568,19 +568,19 @@ namespace Quaneno.ActionConverter.Action
                                         if (s.Bytes != null && s.Bytes.Count > 0)
                                         {
 
-                                            string b2 = "";
+                                            string markHex = "";
                                             // Mark, end and info pairs print with the last byte
                                             // first and unpadded. Example: {0x80, 0x03} prints DW
                                             // 0x380.
                                             for (int i = s.Bytes.Count - 1; i >= 0; i--)
                                             {
                                                 if (i == s.Bytes.Count - 1)
-                                                    b2 += s.Bytes[i].ToString("X");
+                                                    markHex += s.Bytes[i].ToString("X");
                                                 else
-                                                    b2 += s.Bytes[i].ToString("X2");
+                                                    markHex += s.Bytes[i].ToString("X2");
                                             }
 
-                                            writer.WriteLine("DW 0x" + b2);
+                                            writer.WriteLine("DW 0x" + markHex);
 
                                         }
                                         break;
@@ -620,16 +620,16 @@ namespace Quaneno.ActionConverter.Action
                             if (slice.Bytes != null && slice.Bytes.Count > 0)
                             {
 
-                                string b2 = "";
+                                string endCodeHex = "";
                                 for (int i = slice.Bytes.Count - 1; i >= 0; i--)
                                 {
                                     if (i == slice.Bytes.Count - 1)
-                                        b2 += slice.Bytes[i].ToString("X");
+                                        endCodeHex += slice.Bytes[i].ToString("X");
                                     else
-                                        b2 += slice.Bytes[i].ToString("X2");
+                                        endCodeHex += slice.Bytes[i].ToString("X2");
                                 }
 
-                                writer.WriteLine("DW 0x" + b2);
+                                writer.WriteLine("DW 0x" + endCodeHex);
 
                             }
 
@@ -640,16 +640,16 @@ namespace Quaneno.ActionConverter.Action
                             if (slice.Bytes != null && slice.Bytes.Count > 0)
                             {
 
-                                string b2 = "";
+                                string informationHex = "";
                                 for (int i = slice.Bytes.Count - 1; i >= 0; i--)
                                 {
                                     if (i == slice.Bytes.Count - 1)
-                                        b2 += slice.Bytes[i].ToString("X");
+                                        informationHex += slice.Bytes[i].ToString("X");
                                     else
-                                        b2 += slice.Bytes[i].ToString("X2");
+                                        informationHex += slice.Bytes[i].ToString("X2");
                                 }
 
-                                writer.WriteLine("DW 0x" + b2);
+                                writer.WriteLine("DW 0x" + informationHex);
 
                             }
                             break;
@@ -764,16 +764,16 @@ namespace Quaneno.ActionConverter.Action
                                             writer.WriteLine(string.Format(";  Action Mark, Number = {0}, Time = {1} ms", s.ActionMark.Number, s.ActionMark.Offset));
                                             writer.WriteLine(hyphens);
 
-                                            string b2 = "";
+                                            string markHex = "";
                                             for (int i = s.Bytes.Count - 1; i >= 0; i--)
                                             {
                                                 if (i == s.Bytes.Count - 1)
-                                                    b2 += s.Bytes[i].ToString("X");
+                                                    markHex += s.Bytes[i].ToString("X");
                                                 else
-                                                    b2 += s.Bytes[i].ToString("X2");
+                                                    markHex += s.Bytes[i].ToString("X2");
                                             }
 
-                                            writer.WriteLine("DW 0x" + b2);
+                                            writer.WriteLine("DW 0x" + markHex);
 
                                         }
                                         break;
@@ -831,16 +831,16 @@ namespace Quaneno.ActionConverter.Action
                                 writer.WriteLine(";  End Code");
                                 writer.WriteLine(hyphens);
 
-                                string b2 = "";
+                                string endCodeHex = "";
                                 for (int i = slice.Bytes.Count - 1; i >= 0; i--)
                                 {
                                     if (i == slice.Bytes.Count - 1)
-                                        b2 += slice.Bytes[i].ToString("X");
+                                        endCodeHex += slice.Bytes[i].ToString("X");
                                     else
-                                        b2 += slice.Bytes[i].ToString("X2");
+                                        endCodeHex += slice.Bytes[i].ToString("X2");
                                 }
 
-                                writer.WriteLine("DW 0x" + b2);
+                                writer.WriteLine("DW 0x" + endCodeHex);
 
                                 writer.WriteLine(equalSigns);
                             }
@@ -855,16 +855,16 @@ namespace Quaneno.ActionConverter.Action
                                 writer.WriteLine(";  File Type And Version");
                                 writer.WriteLine(hyphens);
 
-                                string b2 = "";
+                                string informationHex = "";
                                 for (int i = slice.Bytes.Count - 1; i >= 0; i--)
                                 {
                                     if (i == slice.Bytes.Count - 1)
-                                        b2 += slice.Bytes[i].ToString("X");
+                                        informationHex += slice.Bytes[i].ToString("X");
                                     else
-                                        b2 += slice.Bytes[i].ToString("X2");
+                                        informationHex += slice.Bytes[i].ToString("X2");
                                 }
 
-                                writer.WriteLine("DW 0x" + b2);
+                                writer.WriteLine("DW 0x" + informationHex);
 
                                 writer.WriteLine(equalSigns);
 
@@ -2528,24 +2528,24 @@ namespace Quaneno.ActionConverter.Action
                                 pinPlugSum = pinPlugSum * 2;
                                 for (int i = pinPlugSum; i < dutyBytes.Count; i = i + 2)
                                 {
-                                    byte subb1 = dutyBytes[i + 0];
-                                    byte subb2 = dutyBytes[i + 1];
+                                    byte dataByte = dutyBytes[i + 0];
+                                    byte controlByte = dutyBytes[i + 1];
 
-                                    string subs = System.Convert.ToString(subb1, 2);
-                                    if (subs.Length < 8)
-                                        subs = subs.PadLeft(8, '0');
+                                    string dataBits = System.Convert.ToString(dataByte, 2);
+                                    if (dataBits.Length < 8)
+                                        dataBits = dataBits.PadLeft(8, '0');
 
                                     int count = 0;
                                     // A control byte of 0 carries a plain count. For any other
                                     // control byte, the low nibble is taken and multiplied by 255.
-                                    if (subb2 == 0)
+                                    if (controlByte == 0)
                                     {
-                                        count = System.Convert.ToInt32(subs, 2);
+                                        count = System.Convert.ToInt32(dataBits, 2);
                                     }
                                     else
                                     {
-                                        string subb1s = subs.Substring(4);
-                                        count = System.Convert.ToInt32(subb1s, 2);
+                                        string lowNibbleBits = dataBits.Substring(4);
+                                        count = System.Convert.ToInt32(lowNibbleBits, 2);
                                         count = count * 255;
                                     }
 
@@ -2646,33 +2646,33 @@ namespace Quaneno.ActionConverter.Action
             {
                 bytes = new List<byte>();
 
-                List<byte> b2 = new List<byte>();
-                string b2Str = "";
+                List<byte> pinsBytes = new List<byte>();
+                string stateBits = "";
                 foreach (KeyValuePair<string, string> p in pinsState)
                 {
                     // Prepending puts the first pin in the lowest bit.
-                    b2Str = p.Value + b2Str;
-                    if (b2Str.Length == 8)
+                    stateBits = p.Value + stateBits;
+                    if (stateBits.Length == 8)
                     {
-                        byte subb2 = System.Convert.ToByte(b2Str, 2);
-                        b2.Add(subb2);
-                        b2.Add(1);
-                        b2Str = "";
+                        byte pinsByte = System.Convert.ToByte(stateBits, 2);
+                        pinsBytes.Add(pinsByte);
+                        pinsBytes.Add(1);
+                        stateBits = "";
                     }
                 }
 
-                if (b2Str != "")
+                if (stateBits != "")
                 {
-                    while (b2Str.Length % 8 != 0)
+                    while (stateBits.Length % 8 != 0)
                     {
-                        b2Str = "0" + b2Str;
+                        stateBits = "0" + stateBits;
                     }
-                    byte subb2 = System.Convert.ToByte(b2Str, 2);
-                    b2.Add(subb2);
-                    b2.Add(1);
+                    byte pinsByte = System.Convert.ToByte(stateBits, 2);
+                    pinsBytes.Add(pinsByte);
+                    pinsBytes.Add(1);
                 }
 
-                bytes.AddRange(b2);
+                bytes.AddRange(pinsBytes);
 
 
                 int max600 = (int)(Math.Pow(2, dataWidth) - 1);
@@ -3271,16 +3271,16 @@ namespace Quaneno.ActionConverter.Action
                                         writer.WriteLine(string.Format(";  Action Mark, Number = {0}, Time = {1} ms", s.ActionMark.Number, s.ActionMark.Offset));
                                         writer.WriteLine(hyphens);
 
-                                        string b2 = "";
+                                        string markHex = "";
                                         for (int i = s.Bytes.Count - 1; i >= 0; i--)
                                         {
                                             if (i == s.Bytes.Count - 1)
-                                                b2 += s.Bytes[i].ToString("X");
+                                                markHex += s.Bytes[i].ToString("X");
                                             else
-                                                b2 += s.Bytes[i].ToString("X2");
+                                                markHex += s.Bytes[i].ToString("X2");
                                         }
 
-                                        writer.WriteLine("DW 0x" + b2);
+                                        writer.WriteLine("DW 0x" + markHex);
 
                                         if (slice.DutySections.IndexOf(s) != slice.DutySections.Count - 1)
                                             writer.WriteLine(hyphens);
@@ -3298,16 +3298,16 @@ namespace Quaneno.ActionConverter.Action
                             writer.WriteLine(";  End Code");
                             writer.WriteLine(hyphens);
 
-                            string b = "";
+                            string endCodeHex = "";
                             for (int i = slice.EndCodeBytes.Count - 1; i >= 0; i--)
                             {
                                 if (i == slice.EndCodeBytes.Count - 1)
-                                    b += slice.EndCodeBytes[i].ToString("X");
+                                    endCodeHex += slice.EndCodeBytes[i].ToString("X");
                                 else
-                                    b += slice.EndCodeBytes[i].ToString("X2");
+                                    endCodeHex += slice.EndCodeBytes[i].ToString("X2");
                             }
 
-                            writer.WriteLine("DW 0x" + b);
+                            writer.WriteLine("DW 0x" + endCodeHex);
 
                             writer.WriteLine(equalSigns);
 
@@ -3318,16 +3318,16 @@ namespace Quaneno.ActionConverter.Action
                             writer.WriteLine(";  File Type And Version");
                             writer.WriteLine(hyphens);
 
-                            string b1 = "";
+                            string informationHex = "";
                             for (int i = slice.InformationBytes.Count - 1; i >= 0; i--)
                             {
                                 if (i == slice.InformationBytes.Count - 1)
-                                    b1 += slice.InformationBytes[i].ToString("X");
+                                    informationHex += slice.InformationBytes[i].ToString("X");
                                 else
-                                    b1 += slice.InformationBytes[i].ToString("X2");
+                                    informationHex += slice.InformationBytes[i].ToString("X2");
                             }
 
-                            writer.WriteLine("DW 0x" + b1);
+                            writer.WriteLine("DW 0x" + informationHex);
 
                             writer.WriteLine(equalSigns);
 
@@ -3633,11 +3633,11 @@ namespace Quaneno.ActionConverter.Action
                             {
                                 for (int i = 0; i < dutyOnBytes.Count; i += 2)
                                 {
-                                    byte b1 = dutyOnBytes[i];
-                                    byte b2 = dutyOnBytes[i + 1];
+                                    byte dataByte = dutyOnBytes[i];
+                                    byte controlByte = dutyOnBytes[i + 1];
 
-                                    int sw = System.Convert.ToInt32(b2);
-                                    int bw = System.Convert.ToInt32(b1);
+                                    int sw = System.Convert.ToInt32(controlByte);
+                                    int bw = System.Convert.ToInt32(dataByte);
                                     if (sw == 1)
                                         slice.TimeBaseCount = slice.TimeBaseCount + bw;
                                     else if (sw == 3)
@@ -3649,11 +3649,11 @@ namespace Quaneno.ActionConverter.Action
                             {
                                 for (int i = 0; i < dutyOffBytes.Count; i += 2)
                                 {
-                                    byte b1 = dutyOffBytes[i];
-                                    byte b2 = dutyOffBytes[i + 1];
+                                    byte dataByte = dutyOffBytes[i];
+                                    byte controlByte = dutyOffBytes[i + 1];
 
-                                    int sw = System.Convert.ToInt32(b2);
-                                    int bw = System.Convert.ToInt32(b1);
+                                    int sw = System.Convert.ToInt32(controlByte);
+                                    int bw = System.Convert.ToInt32(dataByte);
                                     if (sw == 0)
                                         slice.TimeBaseCount = slice.TimeBaseCount + bw;
                                     else if (sw == 3)
@@ -3797,11 +3797,11 @@ namespace Quaneno.ActionConverter.Action
                                         {
                                             for (int i = 0; i < xOffBytes.Count; i += 2)
                                             {
-                                                byte b1 = xOffBytes[i];
-                                                byte b2 = xOffBytes[i + 1];
+                                                byte dataByte = xOffBytes[i];
+                                                byte controlByte = xOffBytes[i + 1];
 
-                                                int sw = System.Convert.ToInt32(b2);
-                                                int bw = System.Convert.ToInt32(b1);
+                                                int sw = System.Convert.ToInt32(controlByte);
+                                                int bw = System.Convert.ToInt32(dataByte);
                                                 if (sw == 0)
                                                     slice.TimeBaseCount = slice.TimeBaseCount + bw;
                                                 else if (sw == 3)
@@ -3822,11 +3822,11 @@ namespace Quaneno.ActionConverter.Action
                                         {
                                             for (int i = 0; i < xOnBytes.Count; i += 2)
                                             {
-                                                byte b1 = xOnBytes[i];
-                                                byte b2 = xOnBytes[i + 1];
+                                                byte dataByte = xOnBytes[i];
+                                                byte controlByte = xOnBytes[i + 1];
 
-                                                int sw = System.Convert.ToInt32(b2);
-                                                int bw = System.Convert.ToInt32(b1);
+                                                int sw = System.Convert.ToInt32(controlByte);
+                                                int bw = System.Convert.ToInt32(dataByte);
                                                 if (sw == 1)
                                                     slice.TimeBaseCount = slice.TimeBaseCount + bw;
                                                 else if (sw == 3)
@@ -4128,21 +4128,21 @@ namespace Quaneno.ActionConverter.Action
                             {
                                 section.Duration = AlignToUnit(mark.Offset - section.Time, settings.TimeBase, RoundType.Round);
 
-                                DutySection i10 = new DutySection();
-                                i10.Type = DutySectionType.ActionMark;
-                                i10.Time = mark.Offset;
-                                i10.ActionMark = mark;
+                                DutySection actionMarkSection = new DutySection();
+                                actionMarkSection.Type = DutySectionType.ActionMark;
+                                actionMarkSection.Time = mark.Offset;
+                                actionMarkSection.ActionMark = mark;
 
-                                DutySection i11 = new DutySection();
-                                i11.Type = section.Type;
-                                i11.Time = mark.Offset;
-                                i11.Level = section.Level;
-                                i11.Duration = AlignToUnit(sectionEndTime - mark.Offset, settings.TimeBase, RoundType.Round);
+                                DutySection remainingSection = new DutySection();
+                                remainingSection.Type = section.Type;
+                                remainingSection.Time = mark.Offset;
+                                remainingSection.Level = section.Level;
+                                remainingSection.Duration = AlignToUnit(sectionEndTime - mark.Offset, settings.TimeBase, RoundType.Round);
 
-                                slice.DutySections.Insert(i + 1, i11);
+                                slice.DutySections.Insert(i + 1, remainingSection);
                                 // Inserted after the remainder at the same index, so the mark
                                 // lands first.
-                                slice.DutySections.Insert(i + 1, i10);
+                                slice.DutySections.Insert(i + 1, actionMarkSection);
 
 
                                 break;
@@ -4193,15 +4193,15 @@ namespace Quaneno.ActionConverter.Action
                                         {
                                             for (int i = 0; i < xOffBytes.Count; i += 2)
                                             {
-                                                byte b1 = xOffBytes[i];
-                                                byte b2 = xOffBytes[i + 1];
+                                                byte dataByte = xOffBytes[i];
+                                                byte controlByte = xOffBytes[i + 1];
                                                 int sw = 0;
-                                                if (b2 == 0)
-                                                    sw = System.Convert.ToInt32(b1);
-                                                else if (b2 == 3)
+                                                if (controlByte == 0)
+                                                    sw = System.Convert.ToInt32(dataByte);
+                                                else if (controlByte == 3)
                                                 {
                                                     // A period pair counts its low nibble × 255 units.
-                                                    string sBin = System.Convert.ToString(b1, 2);
+                                                    string sBin = System.Convert.ToString(dataByte, 2);
                                                     if (sBin.Length < 8)
                                                         sBin = sBin.PadLeft(8, '0');
                                                     string sRS2 = sBin.Substring(4);
@@ -4225,14 +4225,14 @@ namespace Quaneno.ActionConverter.Action
                                         {
                                             for (int i = 0; i < xOnBytes.Count; i += 2)
                                             {
-                                                byte b1 = xOnBytes[i];
-                                                byte b2 = xOnBytes[i + 1];
+                                                byte dataByte = xOnBytes[i];
+                                                byte controlByte = xOnBytes[i + 1];
                                                 int sw = 0;
-                                                if (b2 == 1)
-                                                    sw = System.Convert.ToInt32(b1);
-                                                else if (b2 == 3)
+                                                if (controlByte == 1)
+                                                    sw = System.Convert.ToInt32(dataByte);
+                                                else if (controlByte == 3)
                                                 {
-                                                    string sBin = System.Convert.ToString(b1, 2);
+                                                    string sBin = System.Convert.ToString(dataByte, 2);
                                                     if (sBin.Length < 8)
                                                         sBin = sBin.PadLeft(8, '0');
                                                     string sRS2 = sBin.Substring(4);
@@ -4307,13 +4307,13 @@ namespace Quaneno.ActionConverter.Action
             {
                 for (int i = 0; i < bytes.Count; i += 2)
                 {
-                    byte b1 = bytes[i];
-                    byte b2 = bytes[i + 1];
+                    byte dataByte = bytes[i];
+                    byte controlByte = bytes[i + 1];
 
-                    if (b2 == 0 || b2 == 1)
+                    if (controlByte == 0 || controlByte == 1)
                         offAllByteCount += bytes[i];
                     else
-                        offAllByteCount += (b1 - 32) * 255;
+                        offAllByteCount += (dataByte - 32) * 255;
                 }
             }
 
@@ -4805,19 +4805,19 @@ namespace Quaneno.ActionConverter.Action
                                 {
                                     section.Duration = AlignToUnit(mark.Offset - section.Time, timeBase, RoundType.Round);
 
-                                    DutySection i10 = new DutySection();
-                                    i10.Type = DutySectionType.ActionMark;
-                                    i10.Time = mark.Offset;
-                                    i10.ActionMark = mark;
+                                    DutySection actionMarkSection = new DutySection();
+                                    actionMarkSection.Type = DutySectionType.ActionMark;
+                                    actionMarkSection.Time = mark.Offset;
+                                    actionMarkSection.ActionMark = mark;
 
-                                    DutySection i11 = new DutySection();
-                                    i11.Type = section.Type;
-                                    i11.Time = mark.Offset;
-                                    i11.Level = section.Level;
-                                    i11.Duration = AlignToUnit(sectionEndTime - mark.Offset, timeBase, RoundType.Round);
+                                    DutySection remainingSection = new DutySection();
+                                    remainingSection.Type = section.Type;
+                                    remainingSection.Time = mark.Offset;
+                                    remainingSection.Level = section.Level;
+                                    remainingSection.Duration = AlignToUnit(sectionEndTime - mark.Offset, timeBase, RoundType.Round);
 
-                                    slice.DutySections.Insert(i + 1, i11);
-                                    slice.DutySections.Insert(i + 1, i10);
+                                    slice.DutySections.Insert(i + 1, remainingSection);
+                                    slice.DutySections.Insert(i + 1, actionMarkSection);
 
                                     break;
                                 }
