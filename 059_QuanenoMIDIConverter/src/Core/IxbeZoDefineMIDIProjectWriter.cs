@@ -266,8 +266,8 @@ namespace Quaneno.MIDIConverter.Core
             streamWriter.WriteLine($"D_MID_SubPatch\tEQU\t{config.SubPatchLimitCount}");
             streamWriter.WriteLine($"D_MID_InstNum\tEQU\t{convertedMidiInfo.InstrumentDict.Count}");
             streamWriter.WriteLine($"D_MID_DrumNum\tEQU\t{convertedMidiInfo.DrumNumberList.Count}");
-            var list = new List<Tuple<int, int>>();
-            var list2 = new List<string>();
+            var pitchRanges = new List<Tuple<int, int>>();
+            var envFileNames = new List<string>();
             // Percussion patches are skipped, so pitch ranges and envelope names come from melodic
             // sub-patches only.
             foreach (var patch in result.UsedPatches)
@@ -276,21 +276,21 @@ namespace Quaneno.MIDIConverter.Core
 
                 foreach (var subPatch in patch.SubPatches)
                 {
-                    list.Add(Tuple.Create(subPatch.BasePitch, subPatch.MaxPitch));
-                    list2.Add(subPatch.EnvFileName);
+                    pitchRanges.Add(Tuple.Create(subPatch.BasePitch, subPatch.MaxPitch));
+                    envFileNames.Add(subPatch.EnvFileName);
                 }
             }
 
             // Distinct envelope names in first-seen order; the Count() > 0 filter never removes a
             // group.
-            var list3 = (from x in list2 select x).GroupBy(x => x)
+            var usedEnvFileNames = (from x in envFileNames select x).GroupBy(x => x)
                 .Where(g => g.Count() > 0)
                 .Select(y => y.Key).ToList();
             var envFiles = config.EnvFiles.Select(env => env.Name).ToList();
             // Only envelopes that are both used and listed in the config are counted; a used name
             // missing from config.EnvFiles is not counted.
-            var list4 = list3.Intersect(envFiles).ToList();
-            streamWriter.WriteLine($"D_MID_EnvNum\tEQU\t{list4.Count}");
+            var countedEnvFileNames = usedEnvFileNames.Intersect(envFiles).ToList();
+            streamWriter.WriteLine($"D_MID_EnvNum\tEQU\t{countedEnvFileNames.Count}");
             // The two-sub-patch border values are written only when the limit is exactly 2.
             if (config.SubPatchLimitCount == 2)
             {
@@ -301,7 +301,7 @@ namespace Quaneno.MIDIConverter.Core
                 var borderPitch = 0xF;
                 // Distinct (base, max) pairs keep first-seen order, so the first two distinct
                 // pairs decide both pianos and the border.
-                var tupleList = (from x in list select x).GroupBy(x => x)
+                var tupleList = (from x in pitchRanges select x).GroupBy(x => x)
                     .Where(g => g.Count() > 0)
                     .Select(y => y.Key).ToList();
                 if (tupleList.Count != 0)
