@@ -213,38 +213,38 @@ namespace Quaneno.MIDIConverter.Core
                 lag = true;
             }
             var coef = new double[crossLen];
-            var i1 = 0;
-            for (; i1 < crossLen; i1++)
+            var sampleIndex = 0;
+            for (; sampleIndex < crossLen; sampleIndex++)
             {
                 attenuation -= fadeLevel;
                 if (attenuation < 0.0) attenuation = 0.0;
-                coef[i1] = attenuation;
+                coef[sampleIndex] = attenuation;
             }
             var outbf = new short[len];
-            i1 = 0;
-            for (; i1 < len - crossLen; i1++)
+            sampleIndex = 0;
+            for (; sampleIndex < len - crossLen; sampleIndex++)
             {
-                outbf[i1] = newBuff[i1];
+                outbf[sampleIndex] = newBuff[sampleIndex];
             }
             if (lag)
             {
-                for (; i1 <= len - 1; i1++)
+                for (; sampleIndex <= len - 1; sampleIndex++)
                 {
-                    double raise = newBuff[i1] * coef[i1 - (len - crossLen)];
-                    double fall = newBuff[i1 - (len - crossLen)] * (1 - coef[i1 - (len - crossLen)]);
+                    double raise = newBuff[sampleIndex] * coef[sampleIndex - (len - crossLen)];
+                    double fall = newBuff[sampleIndex - (len - crossLen)] * (1 - coef[sampleIndex - (len - crossLen)]);
                     double value = raise + fall;
-                    outbf[i1] = (short)value;
+                    outbf[sampleIndex] = (short)value;
                 }
             }
             else
             {
-                while (i1 <= len - 1)
+                while (sampleIndex <= len - 1)
                 {
-                    double raise = newBuff[i1] * coef[i1 - (len - crossLen)];
-                    double fall = newBuff[i1 - (crossLen)] * (1 - coef[i1 - (len - crossLen)]);
+                    double raise = newBuff[sampleIndex] * coef[sampleIndex - (len - crossLen)];
+                    double fall = newBuff[sampleIndex - (crossLen)] * (1 - coef[sampleIndex - (len - crossLen)]);
                     double value = raise + fall;
-                    outbf[i1] = (short)value;
-                    i1++;
+                    outbf[sampleIndex] = (short)value;
+                    sampleIndex++;
                 }
             }
             return GetWaveSection(loopStart, loopEnd, outbf);
