@@ -144,9 +144,9 @@ namespace Quaneno.Action
                                 {
                                     // ReorderIndexs maps a tile slot to the tile it reads, as a
                                     // row-major index of rows x stripCount.
-                                    var i1 = configure.ReorderIndexs[X * stripCount + Y];
-                                    Y = i1 % stripCount;
-                                    X = (i1 - Y) / stripCount;
+                                    var sourceIndex = configure.ReorderIndexs[X * stripCount + Y];
+                                    Y = sourceIndex % stripCount;
+                                    X = (sourceIndex - Y) / stripCount;
                                 }
 
                                 // Tile (X,Y) starts at X rows of tiles (stripCount x unit x unit
