@@ -1126,13 +1126,13 @@ namespace Quaneno.Action.ActionConverter
 
                                 // 0x80 with code 3 follows the pin bytes as the end marker. Unlike
                                 // the duty pin bytes, the pin bytes here carry no type code byte.
-                                string s1 = "1000";
-                                s1 += "0000";
-                                byte b1 = System.Convert.ToByte( s1, 2 );
+                                string endMarkerBits = "1000";
+                                endMarkerBits += "0000";
+                                byte endMarkerByte = System.Convert.ToByte( endMarkerBits, 2 );
 
                                 List<byte> byteArray = new List<byte>();
                                 byteArray.AddRange( pinsBytes );
-                                byteArray.Add( b1 );
+                                byteArray.Add( endMarkerByte );
                                 byteArray.Add( 3 );
                                 // The end slice's Bytes list is added to here, so it must already
                                 // exist on a new slice.
