@@ -94,8 +94,7 @@ namespace Quaneno.Action
         {
             // Returns null when the format has no entry or its entry is not of type T; callers
             // check for null and throw.
-            var result = configure.Configures.ContainsKey(configure.Format) ? configure.Configures[configure.Format] as T : default(T);
-            return result;
+            return configure.Configures.ContainsKey(configure.Format) ? configure.Configures[configure.Format] as T : default(T);
         }
 
         /// <summary>
