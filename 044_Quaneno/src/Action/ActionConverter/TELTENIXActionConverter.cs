@@ -1078,8 +1078,7 @@ namespace Quaneno.Action.ActionConverter
         private byte GetSingleChannelExtensionByte()
         {
             string str = "11000001";
-            byte b = Convert.ToByte(str, 2);
-            return b;
+            return Convert.ToByte(str, 2);
         }
         /// <summary>
         /// Mark byte: "111" followed by the number as five binary digits, with numbers above 31
@@ -1092,8 +1091,7 @@ namespace Quaneno.Action.ActionConverter
             string str = Convert.ToString(number, 2);
             str = str.PadLeft(_actionMarkNumberBits, '0');
             str = "111" + str;
-            byte b = Convert.ToByte(str, 2);
-            return b;
+            return Convert.ToByte(str, 2);
         }
 
 
