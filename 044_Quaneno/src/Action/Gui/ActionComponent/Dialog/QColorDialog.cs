@@ -2456,8 +2456,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
         /// <returns>Returns a integer value.</returns>
         private int GetIntValue(double Value)
         {
-            var intValue = (int)(Value + 0.5);
-            return intValue;
+            return (int)(Value + 0.5);
         }
 
         /// <summary>
@@ -2515,8 +2514,7 @@ namespace Quaneno.Action.Gui.ActionComponent.Dialog
             // Example with TimeBase 7.8125 and Value 20: down is 15.625 and up is 23.4375. The
             // distances are 4.375 and 3.4375, so 23.4375 is returned. With TimeBase 1, 12.5
             // returns 12.
-            var targetValue = (Value - downAlignValue) <= (upAlignValue - Value) ? downAlignValue : upAlignValue;
-            return targetValue;
+            return (Value - downAlignValue) <= (upAlignValue - Value) ? downAlignValue : upAlignValue;
         }
 
         /// <summary>
