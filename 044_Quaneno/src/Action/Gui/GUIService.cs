@@ -1384,8 +1384,7 @@ namespace Quaneno.Action.Gui
 				MinimumValueIndex = countNodeIndex;
 				MaximumValueIndex = countNodeIndex + 1;
 			}
-			LimitiedIndex LimitiedIndex = new (MinimumValueIndex, MaximumValueIndex);
-			return LimitiedIndex;
+			return new LimitiedIndex(MinimumValueIndex, MaximumValueIndex);
 		}
 
 		/// <summary>
@@ -1546,8 +1545,7 @@ namespace Quaneno.Action.Gui
 					}
 				}
 			}
-			DrawScaleProperties DrawProperties = new (ScaleValue, PixelsPerScale, 0);
-			return DrawProperties;
+			return new DrawScaleProperties(ScaleValue, PixelsPerScale, 0);
 		}
 
 		/// <summary>
@@ -1678,8 +1676,7 @@ namespace Quaneno.Action.Gui
 				}
 			}
 
-			DrawScaleProperties DrawScaleProperties = new (ScaleValue, PixelsPerScale, 0);
-			return DrawScaleProperties;
+			return new DrawScaleProperties(ScaleValue, PixelsPerScale, 0);
 		}
 
 		/// <summary>
@@ -1727,8 +1724,7 @@ namespace Quaneno.Action.Gui
 		/// </summary>
 		public static bool CanVerticalZoomIn(double Height, double PixelPerScale, double ValuePerScale, double CurrentRatio, double ZoomRatio, double TimeBase)
 		{
-			bool CanVerticalZoomIn = (PixelPerScale * CurrentRatio * ZoomRatio) / ValuePerScale * TimeBase > (Height / 8) ? false : true;
-			return CanVerticalZoomIn;
+			return (PixelPerScale * CurrentRatio * ZoomRatio) / ValuePerScale * TimeBase > (Height / 8) ? false : true;
 		}
 
 		/*************************************************************************
@@ -2853,8 +2849,7 @@ namespace Quaneno.Action.Gui
 		private static PathCurve GeneratePathCurve(IEnumerable<INode> nodes)
 		{
 			var dotList = nodes.Select(node => new Dot(node.Time, node.Level)).Cast<IDot>().ToList();
-			PathCurve path = new (dotList);
-			return path;
+			return new PathCurve(dotList);
 		}
 
 		/// <summary>
