@@ -275,8 +275,7 @@ namespace Quaneno.Action
             // TimeBase is not used; the step is always 0.5.
             double handleAlignTempDownValue = (int)(Value / 0.5) * 0.5;
             double handleAlignTempUpValue = handleAlignTempDownValue + 0.5;
-            double handleAlignResult = (Value - handleAlignTempDownValue) < (handleAlignTempUpValue - Value) ? handleAlignTempDownValue : handleAlignTempUpValue;
-            return handleAlignResult;
+            return (Value - handleAlignTempDownValue) < (handleAlignTempUpValue - Value) ? handleAlignTempDownValue : handleAlignTempUpValue;
         }
         #endregion
 
@@ -2138,8 +2137,7 @@ namespace Quaneno.Action
                 }
             }
 
-            PointF result = new PointF((float)x, (float)y);
-            return result;
+            return new PointF((float)x, (float)y);
         }
 
         /// <summary>
@@ -2189,8 +2187,7 @@ namespace Quaneno.Action
                 }
             }
 
-            SizeF result = new SizeF((float)width, (float)height);
-            return result;
+            return new SizeF((float)width, (float)height);
         }
 
         /// <summary>
