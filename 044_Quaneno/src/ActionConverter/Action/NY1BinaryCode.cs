@@ -39,8 +39,7 @@ namespace Quaneno.ActionConverter.Action
         /// </summary>
         public static Data End()
         {
-            Data data = new Data() { 0x01 };
-            return data;
+            return new Data() { 0x01 };
         }
 
         /// <summary>
