@@ -21,8 +21,7 @@ namespace Quaneno.ActionConverter.Action
             // example, 40% gives 255 − 102 = 153. This helper is not used by GenerateData.
             double curLevel = level * 255 / 100;
             curLevel = 255 - curLevel;
-            int oLevel = (int)Math.Round(curLevel, MidpointRounding.AwayFromZero);
-            return oLevel;
+            return (int)Math.Round(curLevel, MidpointRounding.AwayFromZero);
         }
         /// <summary>
         /// 產生轉換資料
