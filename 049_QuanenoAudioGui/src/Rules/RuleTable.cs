@@ -29,15 +29,13 @@ namespace Quaneno.Audio.Gui.Rules                                               
 		}
 		internal IRule GetOnValueChangeRule(ItemType item)                          {
 			if (!RuleTable_OnValueChange.ContainsKey(item)) {
-				IRule r = new NullRule();
-				return r;
+				return new NullRule();
 			}
 			return RuleTable_OnValueChange[item];
 		}
 		internal IRule GetBeforeValueChangeRule(ItemType item)                      {
 			if (!RuleTable_BeforeValueChange.ContainsKey(item)) {
-				IRule r = new NullRule();
-				return r;
+				return new NullRule();
 			}
 			return RuleTable_BeforeValueChange[item];
 		}
