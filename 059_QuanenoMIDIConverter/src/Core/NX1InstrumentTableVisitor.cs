@@ -437,8 +437,7 @@ namespace Quaneno.MIDIConverter.Core
             // Import external table.
             Formatter.PrintIncludeFile("TimberTab.h");
             Formatter.PrintNewLine(false);
-            long newTimbreTableArrayAddress = InstrumentTable(instTable);
-            return newTimbreTableArrayAddress;
+            return InstrumentTable(instTable);
         }
 
         protected virtual void VisitInstrumentTableConcreteAddress(AbstractInstrumentTable<NX1QMidiConfig
