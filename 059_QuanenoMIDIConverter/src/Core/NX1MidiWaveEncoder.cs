@@ -207,8 +207,7 @@ namespace Quaneno.MIDIConverter.Core
                         , outputStreamProvider, cancellationToken);
                     break;
             }
-            var result = VoiceEncodeManager.Encode(encodingConfigure) as EncodingResult;
-            return result;
+            return VoiceEncodeManager.Encode(encodingConfigure) as EncodingResult;
         }
     }
 }
