@@ -343,8 +343,7 @@ namespace Quaneno.MIDIConverter.Utils
             }
 
             var target = source & mask;
-            var result = target >> start << shift;
-            return result;
+            return target >> start << shift;
         }
 
         /// <summary>
