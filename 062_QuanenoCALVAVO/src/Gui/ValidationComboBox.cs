@@ -103,8 +103,7 @@ namespace Quaneno.CALVAVO.Gui
         {
             // Empty text always passes, so clearing is allowed. The rule is not anchored unless it
             // is written with ^ and $, so a partial match is enough.
-            var valid = text == string.Empty || string.IsNullOrEmpty(ValidationRule) || Regex.IsMatch(text, ValidationRule);
-            return valid;
+            return text == string.Empty || string.IsNullOrEmpty(ValidationRule) || Regex.IsMatch(text, ValidationRule);
         }
 
         #endregion Method(s)
