@@ -87,8 +87,7 @@ namespace Quaneno.CALVAVO.Gui
         {
             // An empty or null rule accepts everything; an unanchored rule accepts any text
             // containing a match.
-            var valid = text == string.Empty || string.IsNullOrEmpty(ValidationRule) || Regex.IsMatch(text, ValidationRule);
-            return valid;
+            return text == string.Empty || string.IsNullOrEmpty(ValidationRule) || Regex.IsMatch(text, ValidationRule);
         }
         #endregion Method(s)
     }
