@@ -1450,12 +1450,12 @@ namespace Quaneno.Action.Gui
 				// by 10 to that power drops below 10. Example: avrScale 3000 gives 10^3, which is
 				// 1000.
 				int i = 1;
-				bool flag = false;
-				while (!flag)
+				bool found = false;
+				while (!found)
 				{
 					if (avrScale / (Math.Pow(10, i)) < 10)
 					{
-						flag = true;
+						found = true;
 					}
 					else i++;
 				}
@@ -1606,12 +1606,12 @@ namespace Quaneno.Action.Gui
 			else
 			{
 				int i = 1;
-				bool flag = false;
-				while (!flag)
+				bool found = false;
+				while (!found)
 				{
 					if (avrScale / (Math.Pow(10,i)) < 10)
 					{
-						flag = true;
+						found = true;
 					}
 					else i++;
 				}
@@ -2577,12 +2577,12 @@ namespace Quaneno.Action.Gui
 			int n = CubicNodes.Count;
 			double CubicValue = 0;
 			int i = 0;
-			bool flag = false;
+			bool found = false;
 			i = 1;
-			while (!flag && i < n - 1)
+			while (!found && i < n - 1)
 			{
 				if (X < CubicNodes[i].Time)
-					flag = true;
+					found = true;
 				else i++;
 			}
 			CubicValue = f[i - 1] + (X - CubicNodes[i-1].Time) * (b[i - 1] + (X - CubicNodes[i - 1].Time) * (c[i - 1] + (X - CubicNodes[i - 1].Time) * d[i - 1]));
@@ -3324,19 +3324,19 @@ namespace Quaneno.Action.Gui
 				case SnapType.ToMarker:
 					if (channel.Marks.Count > 0)
 					{
-						bool flag = false;
+						bool snapped = false;
 						foreach (IMark mark in channel.Marks)
 						{
 							double MinValue = mark.Offset - 2 * snapScope;
 							double MaxValue = mark.Offset + 3 * snapScope;
 							if (MinValue <= offset && offset <= MaxValue)
 							{
-								flag = true;
+								snapped = true;
 								snapOffset = mark.Offset;
 								break;
 							}
 						}
-						if (!flag)
+						if (!snapped)
 							snapOffset = offset;
 					}
 					else
@@ -3348,19 +3348,19 @@ namespace Quaneno.Action.Gui
 				case SnapType.ToTurningPoint:
 					if (channel.Nodes.Count >= 2)
 					{
-						bool flag = false;
+						bool snapped = false;
 						foreach (INode node in channel.Nodes)
 						{
 							double MinValue = node.Time - 2 * snapScope;
 							double MaxValue = node.Time + 3 * snapScope;
 							if (MinValue <= offset && offset <= MaxValue)
 							{
-								flag = true;
+								snapped = true;
 								snapOffset = node.Time;
 								break;
 							}
 						}
-						if (!flag)
+						if (!snapped)
 							snapOffset = offset;
 					}
 					else
