@@ -36,14 +36,14 @@ namespace Quaneno.MIDIConverter.Core
       // gathered so far.
       if (verifyErrors.Count != 0)
       {
-        bool flag = false;
+        bool hasError = false;
         foreach (MidiConverterError error in verifyErrors)
         {
           m7XfileResult.AddMessage(error);
           if (!error.IsWarning)
-            flag = true;
+            hasError = true;
         }
-        if (flag)
+        if (hasError)
           return (MessageMidiConvertFullResult) m7XfileResult;
       }
       handler.ProgressChange(30);
@@ -82,16 +82,16 @@ namespace Quaneno.MIDIConverter.Core
       // nothing carries over from the previous song.
       this.EventStates = new List<NY7MidiEventConvertDataBase>();
       this.InsertInitialEvent();
-      bool flag = false;
+      bool hasError = false;
       this.LastPercussionNumber = -1;
       this.TimeLine = new TimeLine();
       foreach (MidiEvent convertedMidiEvent in this.MidiEventsInfo.ConvertedMidiEvents)
       {
         if (MidiEventServices.MidiEventCreate<NY7ConvertMidiEventData, NY7QMidiConfig>(this, convertedMidiEvent, this.Config).Execute() == MidiConvertResultCode.Error)
-          flag = true;
+          hasError = true;
       }
       this.AppendEndCodeEvent(this.TimeLine.LastEventTime);
-      return !flag ? MidiConvertResultCode.Success : MidiConvertResultCode.Error;
+      return !hasError ? MidiConvertResultCode.Success : MidiConvertResultCode.Error;
     }
 
     protected override void InsertInitialEvent()
@@ -109,8 +109,8 @@ namespace Quaneno.MIDIConverter.Core
     protected override void AppendEndCodeEvent(long lastEventTime)
     {
       // The end code is pushed later by the extra time from AdditionalEndCodeTime(60).
-      int num = this.AdditionalEndCodeTime(60);
-      EndCodeEventData endCodeEventData = new EndCodeEventData((int) this.SeparateTempoChange(lastEventTime, this.MidiEventsInfo.LastMidiEventTime) + num, MidiEventConvertType.EndCode);
+      int extraEndTime = this.AdditionalEndCodeTime(60);
+      EndCodeEventData endCodeEventData = new EndCodeEventData((int) this.SeparateTempoChange(lastEventTime, this.MidiEventsInfo.LastMidiEventTime) + extraEndTime, MidiEventConvertType.EndCode);
       this.EventStates.Add((NY7MidiEventConvertDataBase) endCodeEventData);
     }
 
