@@ -28,12 +28,12 @@ namespace Quaneno.MIDIConverter.Core
 
     public void PrintSeparator(params string[] texts)
     {
-      string text = string.Empty;
+      string separator = string.Empty;
       for (int index = 0; index < 60; ++index)
-        text += "=";
+        separator += "=";
       // The 60 '=' characters come first, then the texts joined with ", ", all written as one "; "
       // comment line.
-      this.PrintLineCommment(text + string.Join(", ", texts));
+      this.PrintLineCommment(separator + string.Join(", ", texts));
     }
 
     public void PrintOrgalign(int address)
@@ -53,8 +53,7 @@ namespace Quaneno.MIDIConverter.Core
       string str = string.Empty;
       for (int index = 0; index < offset; ++index)
         str += " ";
-      string text = str + comment;
-      this.StreamWriter.WriteLine(this.Comment(text));
+      this.StreamWriter.WriteLine(this.Comment(str + comment));
     }
 
     public void PrintLabel(string labelName)
@@ -69,8 +68,7 @@ namespace Quaneno.MIDIConverter.Core
       string str = string.Format("dw 0x{0:X3}", (object) data);
       if (comments.Length != 0)
         str += "\t\t";
-      string text = str + this.Comment(comments);
-      this.StreamWriter.WriteLine(text);
+      this.StreamWriter.WriteLine(str + this.Comment(comments));
     }
 
     public void PrintDwData(string address, params string[] comments)
@@ -78,8 +76,7 @@ namespace Quaneno.MIDIConverter.Core
       string str = "dw " + address;
       if (comments.Length != 0)
         str += "\t\t";
-      string text = str + this.Comment(comments);
-      this.StreamWriter.WriteLine(text);
+      this.StreamWriter.WriteLine(str + this.Comment(comments));
     }
 
     /// <summary>
@@ -117,10 +114,10 @@ namespace Quaneno.MIDIConverter.Core
     {
       // One octave per 12 pitches, lowered by one when above zero, for example 30 gives 30/12=2,
       // then 1.
-      int num = pitch / 12;
-      if (num > 0)
-        --num;
-      return num;
+      int octave = pitch / 12;
+      if (octave > 0)
+        --octave;
+      return octave;
     }
 
     public virtual string InstrumentName(int index, bool isPercussion)
