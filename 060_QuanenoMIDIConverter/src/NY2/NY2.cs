@@ -28,22 +28,22 @@ namespace Quaneno.MIDIConverter.NY2
             // MIDI numbering puts pitch 60 in octave 4 (60 / 12 - 1). Integer division truncates,
             // so pitches 0 to 11 give octave -1.
             var octave = (pitch / 12) - 1;
-            int[] array;
+            int[] octaves;
 
             // Each table lists octaves from highest to lowest, so index 0 is the top octave a
             // patch can play. Any other patch value throws.
             switch(patchMode)
             {
                 case PatchSettingType.Alto:
-                    array = new[] { 7, 6, 5, 4, 3, 2 };
+                    octaves = new[] { 7, 6, 5, 4, 3, 2 };
                     break;
 
                 case PatchSettingType.Lower:
-                    array = new[] { 6, 5, 4, 3, 2 };
+                    octaves = new[] { 6, 5, 4, 3, 2 };
                     break;
 
                 case PatchSettingType.Higher:
-                    array = new[] { 8, 7, 6, 5, 4, 3 };
+                    octaves = new[] { 8, 7, 6, 5, 4, 3 };
                     break;
 
                 default:
@@ -52,7 +52,7 @@ namespace Quaneno.MIDIConverter.NY2
 
             // With Lower, pitch 60 gives octave 4, which is index 2. With Alto, the same pitch
             // gives index 3.
-            var findIndex = Array.IndexOf(array, octave);
+            var findIndex = Array.IndexOf(octaves, octave);
 
             // An octave outside the table is clamped to an edge instead of failing. The tables
             // hold consecutive octaves, so a miss is either above the first entry or below the
@@ -62,7 +62,7 @@ namespace Quaneno.MIDIConverter.NY2
                 // Above the range maps to index 0 and below maps to the last index. For example,
                 // Lower with pitch 108 gives octave 8, which becomes 0. Lower with pitch 12 gives
                 // octave 0, which becomes 4.
-                findIndex = octave > array.Last() ? 0 : array.Length - 1;
+                findIndex = octave > octaves.Last() ? 0 : octaves.Length - 1;
             }
 
             return findIndex;
