@@ -34,20 +34,20 @@ namespace Quaneno.MIDIConverter.Core
         }
         streamWriter.WriteLine("ENDIF");
         streamWriter.WriteLine();
-        int num = 0;
+        int songIndex = 0;
         // Labels are numbered in list order, so they line up with the L_MIDI_n entries in the
         // address table above.
         foreach (IMidiInfoResult midiInfoResult in (IEnumerable<IMidiInfoResult>) midiFileInfo)
         {
           string filenanme = Services.RegenFileName(Path.GetFileNameWithoutExtension(midiInfoResult.FilePath));
-          streamWriter.WriteLine(string.Format("L_MIDI_{0}:", (object) num));
+          streamWriter.WriteLine(string.Format("L_MIDI_{0}:", (object) songIndex));
           // In encrypt mode the binary is pulled in with #includata instead of #include.
           streamWriter.WriteLine(config.IsEncrypt ? "\t#includata\t\"MIDI_lib\\" + IOUtils.CombineExtension(filenanme, FileType.BinaryFile) + "\"" : "\t#include\t\"MIDI_lib\\" + IOUtils.CombineExtension(filenanme, FileType.BinaryFile) + "\"");
           streamWriter.WriteLine("IF (MID_Repeat == ON)");
           // WriteLine uses the format overload here, so every {0} becomes the song index.
-          streamWriter.WriteLine("\tDW\tLow(L_MIDI_{0}), Mid(L_MIDI_{0}), High(L_MIDI_{0})", (object) num);
+          streamWriter.WriteLine("\tDW\tLow(L_MIDI_{0}), Mid(L_MIDI_{0}), High(L_MIDI_{0})", (object) songIndex);
           streamWriter.WriteLine("ENDIF");
-          ++num;
+          ++songIndex;
         }
       }
       streamWriter.WriteLine();
@@ -91,7 +91,7 @@ namespace Quaneno.MIDIConverter.Core
         string str = Convert.ToString(convertedMidiInfo.NoteSnOverlapDefine, 2).PadLeft(10, '0');
         streamWriter.WriteLine("D_MID_SNumOverlapCH\tEQU\tb'" + str + "'");
       }
-      int num;
+      int eventSize9;
       // Event sizes depend on the storage mode: SPI flash uses 3 for size 0 and 4 for size 7,
       // while the other mode uses 2 and 3.
       if (config.IsSPIFlash)
@@ -106,7 +106,7 @@ namespace Quaneno.MIDIConverter.Core
         streamWriter.WriteLine(string.Format("D_MID_EvtSize6\tEQU\t{0}", (object) 2));
         streamWriter.WriteLine(string.Format("D_MID_EvtSize7\tEQU\t{0}", (object) 4));
         streamWriter.WriteLine(string.Format("D_MID_EvtSize8\tEQU\t{0}", (object) 2));
-        num = 2;
+        eventSize9 = 2;
       }
       else
       {
@@ -122,10 +122,10 @@ namespace Quaneno.MIDIConverter.Core
         streamWriter.WriteLine(string.Format("D_MID_EvtSize6\tEQU\t{0}", (object) 2));
         streamWriter.WriteLine(string.Format("D_MID_EvtSize7\tEQU\t{0}", (object) 3));
         streamWriter.WriteLine(string.Format("D_MID_EvtSize8\tEQU\t{0}", (object) 2));
-        num = 2;
+        eventSize9 = 2;
       }
       // Sizes 9 through F are written the same way in both modes.
-      streamWriter.WriteLine(string.Format("D_MID_EvtSize9\tEQU\t{0}", (object) num));
+      streamWriter.WriteLine(string.Format("D_MID_EvtSize9\tEQU\t{0}", (object) eventSize9));
       streamWriter.WriteLine(string.Format("D_MID_EvtSizeA\tEQU\t{0}", (object) 2));
       streamWriter.WriteLine(string.Format("D_MID_EvtSizeB\tEQU\t{0}", (object) 2));
       streamWriter.WriteLine(string.Format("D_MID_EvtSizeC\tEQU\t{0}", (object) 2));
