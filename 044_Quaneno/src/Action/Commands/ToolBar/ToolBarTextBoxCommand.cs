@@ -103,14 +103,14 @@ namespace Quaneno.Action.Commands.ToolBar
 		{
 			get
 			{
-				bool flag = true;
+				bool enabled = true;
 				IMenuCommand command = menuCommand as IMenuCommand;
 				if (command != null)
 				{
-					flag &= command.IsEnabled;
+					enabled &= command.IsEnabled;
 				}
 
-				return flag;
+				return enabled;
 			}
 		}
 		#endregion
