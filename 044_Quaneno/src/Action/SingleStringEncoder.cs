@@ -324,7 +324,7 @@ namespace Quaneno.Action
 
                     for (var j = 0; j < signals.Count; j += 3)
                     {
-                        var flag = true;
+                        var unchanged = true;
 
                         for (var k = 0; k < 3; k++)
                         {
@@ -332,12 +332,12 @@ namespace Quaneno.Action
                             // the signal color data is recorded as local color data.
                             if (i == 0 || signals[j + k][i] != signals[j + k][i - 1])
                             {
-                                flag = false;
+                                unchanged = false;
                                 break;
                             }
                         }
 
-                        if (!flag)
+                        if (!unchanged)
                         {
                             var record = new List<byte>();
                             for (var k = 0; k < 3; k++)
