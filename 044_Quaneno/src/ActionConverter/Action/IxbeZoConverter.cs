@@ -3078,17 +3078,17 @@ namespace Quaneno.ActionConverter.Action
       string numStr = Convert.ToString(number, 2);
       if (numStr.Length < 8)
         numStr = numStr.PadLeft(8, '0');
-      string str1 = numStr.Substring(4);
-      str1 += "0000";
-      byte d1 = Convert.ToByte(str1, 2);
-      bytes.Add(d1);
+      string lowNibbleBits = numStr.Substring(4);
+      lowNibbleBits += "0000";
+      byte lowNibbleByte = Convert.ToByte(lowNibbleBits, 2);
+      bytes.Add(lowNibbleByte);
       string rev = _revision;
       byte data = Convert.ToByte(rev, 2);
       bytes.Add(data);
-      string str2 = numStr.Substring(0, 4);
-      str2 = "0000" + str2;
-      byte d2 = Convert.ToByte(str2, 2);
-      bytes.Add(d2);
+      string highNibbleBits = numStr.Substring(0, 4);
+      highNibbleBits = "0000" + highNibbleBits;
+      byte highNibbleByte = Convert.ToByte(highNibbleBits, 2);
+      bytes.Add(highNibbleByte);
       return bytes;
     }
     /// <summary>
@@ -3570,17 +3570,17 @@ namespace Quaneno.ActionConverter.Action
       string numStr = Convert.ToString(number, 2);
       if (numStr.Length < 8)
         numStr = numStr.PadLeft(8, '0');
-      string str1 = numStr.Substring(4);
-      str1 += "0000";
-      byte d1 = Convert.ToByte(str1, 2);
-      bytes.Add(d1);
+      string lowNibbleBits = numStr.Substring(4);
+      lowNibbleBits += "0000";
+      byte lowNibbleByte = Convert.ToByte(lowNibbleBits, 2);
+      bytes.Add(lowNibbleByte);
       string rev = _revision;
       byte data = Convert.ToByte(rev, 2);
       bytes.Add(data);
-      string str2 = numStr.Substring(0, 4);
-      str2 = "0000" + str2;
-      byte d2 = Convert.ToByte(str2, 2);
-      bytes.Add(d2);
+      string highNibbleBits = numStr.Substring(0, 4);
+      highNibbleBits = "0000" + highNibbleBits;
+      byte highNibbleByte = Convert.ToByte(highNibbleBits, 2);
+      bytes.Add(highNibbleByte);
       return bytes;
     }
     private List<byte> ConvertSlopeModeSingleChannelShortMarker(int number)
@@ -3621,17 +3621,17 @@ namespace Quaneno.ActionConverter.Action
       string lvStr = Convert.ToString((int)lvalue, 2);
       if (lvStr.Length < 8)
         lvStr = lvStr.PadLeft(8, '0');
-      string str1 = lvStr.Substring(4);
-      str1 += "0100";
-      byte d1 = Convert.ToByte(str1, 2);
-      bytes.Add(d1);
+      string lowNibbleBits = lvStr.Substring(4);
+      lowNibbleBits += "0100";
+      byte lowNibbleByte = Convert.ToByte(lowNibbleBits, 2);
+      bytes.Add(lowNibbleByte);
       string rev = _revision;
       byte data = Convert.ToByte(rev, 2);
       bytes.Add(data);
-      string str2 = lvStr.Substring(0, 4);
-      str2 = "0000" + str2;
-      byte d2 = Convert.ToByte(str2, 2);
-      bytes.Add(d2);
+      string highNibbleBits = lvStr.Substring(0, 4);
+      highNibbleBits = "0000" + highNibbleBits;
+      byte highNibbleByte = Convert.ToByte(highNibbleBits, 2);
+      bytes.Add(highNibbleByte);
       return bytes;
     }
     private List<byte> ConvertSlopeModeSingleChannelOutputLow()
@@ -3642,9 +3642,9 @@ namespace Quaneno.ActionConverter.Action
       byte opData = Convert.ToByte(opId, 2);
       bytes.Add(opData);
       // Level 0
-      string str1 = "00000010";
-      byte d1 = Convert.ToByte(str1, 2);
-      bytes.Add(d1);
+      string levelBits = "00000010";
+      byte levelByte = Convert.ToByte(levelBits, 2);
+      bytes.Add(levelByte);
       return bytes;
     }
     private List<byte> ConvertSlopeModeSingleChannelOutputHigh()
@@ -3655,9 +3655,9 @@ namespace Quaneno.ActionConverter.Action
       byte opData = Convert.ToByte(opId, 2);
       bytes.Add(opData);
       // Level high
-      string str1 = "00000011";
-      byte d1 = Convert.ToByte(str1, 2);
-      bytes.Add(d1);
+      string levelBits = "00000011";
+      byte levelByte = Convert.ToByte(levelBits, 2);
+      bytes.Add(levelByte);
       return bytes;
     }
     /// <summary>
@@ -3711,15 +3711,15 @@ namespace Quaneno.ActionConverter.Action
       if (slope >= 0)
       {
         slopeStr = Convert.ToString((int)slope, 2);
-        string str1 = Convert.ToString((int)slope, 16);
+        string slopeHex = Convert.ToString((int)slope, 16);
       }
       else
       {
         int slopeInt = (int)Math.Abs(slope);
-        int value1 = slopeInt ^ 0xFFFF;
-        value1 += 1;
-        slopeStr = Convert.ToString(value1, 2);
-        string str1 = Convert.ToString(value1, 16);
+        int twosComplement = slopeInt ^ 0xFFFF;
+        twosComplement += 1;
+        slopeStr = Convert.ToString(twosComplement, 2);
+        string slopeHex = Convert.ToString(twosComplement, 16);
       }
       if (slopeStr.Length < 16)
         slopeStr = slopeStr.PadLeft(16, '0');
@@ -3782,13 +3782,13 @@ namespace Quaneno.ActionConverter.Action
       string workBRStr = Convert.ToString(workBRInt, 2);
       if (workBRStr.Length < 12)
         workBRStr = workBRStr.PadLeft(12, '0');
-      string str1 = workBRStr.Substring(8);
-      str1 = "1000" + str1;
-      byte optMSB = Convert.ToByte(str1, 2);
+      string msbBits = workBRStr.Substring(8);
+      msbBits = "1000" + msbBits;
+      byte optMSB = Convert.ToByte(msbBits, 2);
       string rev = _revision;
       byte optId2MSN = Convert.ToByte(rev, 2);
-      string str2 = workBRStr.Substring(0, 8);
-      byte optId2LSB = Convert.ToByte(str2, 2);
+      string lsbBits = workBRStr.Substring(0, 8);
+      byte optId2LSB = Convert.ToByte(lsbBits, 2);
       bytes = new List<byte> { optId, optMSB, optId2MSN, optId2LSB };
       return bytes;
     }
@@ -4522,14 +4522,14 @@ namespace Quaneno.ActionConverter.Action
         string workBRStr = Convert.ToString(workBRInt, 2);
         if (workBRStr.Length < 11)
           workBRStr = workBRStr.PadLeft(11, '0');
-        string str1 = workBRStr.Substring(7);
-        str1 = "1000" + str1;
-        byte optMSB = Convert.ToByte(str1, 2);
+        string msbBits = workBRStr.Substring(7);
+        msbBits = "1000" + msbBits;
+        byte optMSB = Convert.ToByte(msbBits, 2);
         string rev = _revision;
         byte optId2MSN = Convert.ToByte(rev, 2);
-        string str2 = workBRStr.Substring(0, 7);
-        str2 = "0" + str2;
-        byte optId2LSB = Convert.ToByte(str2, 2);
+        string lsbBits = workBRStr.Substring(0, 7);
+        lsbBits = "0" + lsbBits;
+        byte optId2LSB = Convert.ToByte(lsbBits, 2);
         bytes = new List<byte> { optId, optMSB, optId2MSN, optId2LSB };
       }
       return bytes;
