@@ -380,9 +380,9 @@ namespace Quaneno.Action.ActionConverter
                                                     // The type code is printed as one hex digit and the
                                                     // value as two, giving one 12-bit looking word such
                                                     // as 0x1FF.
-                                                    string s1 = dslice.Bytes[ i + 1 ].ToString( "X1" );
-                                                    string s2 = dslice.Bytes[ i ].ToString( "X2" );
-                                                    sw.Write( "0x" + s1 + s2 );
+                                                    string typeHex = dslice.Bytes[ i + 1 ].ToString( "X1" );
+                                                    string valueHex = dslice.Bytes[ i ].ToString( "X2" );
+                                                    sw.Write( "0x" + typeHex + valueHex );
 
                                                     // Breaks the DW line after every 16 words. A new "DW
                                                     // " prefix is written only if more words follow.
@@ -414,9 +414,9 @@ namespace Quaneno.Action.ActionConverter
                                             {
                                                 for( int i = 0; i < dslice.Bytes.Count; i += 2 )
                                                 {
-                                                    string s1 = dslice.Bytes[ i + 1 ].ToString( "X1" );
-                                                    string s2 = dslice.Bytes[ i ].ToString( "X2" );
-                                                    sw.Write( "0x" + s1 + s2 );
+                                                    string typeHex = dslice.Bytes[ i + 1 ].ToString( "X1" );
+                                                    string valueHex = dslice.Bytes[ i ].ToString( "X2" );
+                                                    sw.Write( "0x" + typeHex + valueHex );
 
                                                     if( ( 1 + i / 2 ) % 16 == 0 )
                                                     {
@@ -441,18 +441,18 @@ namespace Quaneno.Action.ActionConverter
                                             sw.WriteLine( divider );
                                             if( dslice.Bytes != null )
                                             {
-                                                string s2 = "";
+                                                string markHex = "";
                                                 // Bytes are printed last to first, with the top byte
                                                 // unpadded. For example, the mark pair 5/2 prints as
                                                 // 0x205.
                                                 for( int i = dslice.Bytes.Count - 1; i >= 0; i -- )
                                                 {
                                                     if( i == dslice.Bytes.Count - 1 )
-                                                        s2 += dslice.Bytes[ i ].ToString( "X" );
+                                                        markHex += dslice.Bytes[ i ].ToString( "X" );
                                                     else
-                                                        s2 += dslice.Bytes[ i ].ToString( "X2" );
+                                                        markHex += dslice.Bytes[ i ].ToString( "X2" );
                                                 }
-                                                sw.WriteLine( "DW 0x" + s2 );
+                                                sw.WriteLine( "DW 0x" + markHex );
                                             }
                                             sw.WriteLine( separator );
                                             break;
@@ -693,9 +693,9 @@ namespace Quaneno.Action.ActionConverter
                                         sw.Write( "DW " );
                                         for( int i = 0; i < dslice.Bytes.Count; i += 2 )
                                         {
-                                            string s1 = dslice.Bytes[ i + 1 ].ToString( "X1" );
-                                            string s2 = dslice.Bytes[ i ].ToString( "X2" );
-                                            sw.Write( "0x" + s1 + s2 );
+                                            string typeHex = dslice.Bytes[ i + 1 ].ToString( "X1" );
+                                            string valueHex = dslice.Bytes[ i ].ToString( "X2" );
+                                            sw.Write( "0x" + typeHex + valueHex );
 
                                             if( ( 1 + i / 2 ) % 16 == 0 )
                                             {
@@ -716,15 +716,15 @@ namespace Quaneno.Action.ActionConverter
                                     {
                                         sw.WriteLine( string.Format( ";  Action Mark, Number = {0}, Time = {1} ms", dslice.Mark.Number, dslice.Mark.Offset ) );
                                         sw.WriteLine( divider );
-                                        string s2 = "";
+                                        string markHex = "";
                                         for( int i = dslice.Bytes.Count - 1; i >= 0; i -- )
                                         {
                                             if( i == dslice.Bytes.Count - 1 )
-                                                s2 += dslice.Bytes[ i ].ToString( "X" );
+                                                markHex += dslice.Bytes[ i ].ToString( "X" );
                                             else
-                                                s2 += dslice.Bytes[ i ].ToString( "X2" );
+                                                markHex += dslice.Bytes[ i ].ToString( "X2" );
                                         }
-                                        sw.WriteLine( "DW 0x" + s2 );
+                                        sw.WriteLine( "DW 0x" + markHex );
                                     }
                                 }
                             }
