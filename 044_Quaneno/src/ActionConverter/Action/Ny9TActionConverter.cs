@@ -1005,8 +1005,8 @@ namespace Quaneno.ActionConverter.Action
                                                 str = str.PadLeft(8, '0');
                                             }
 
-                                            string str2 = str.Substring(4);
-                                            value = System.Convert.ToInt32(str2, 2);
+                                            string lowNibbleBits = str.Substring(4);
+                                            value = System.Convert.ToInt32(lowNibbleBits, 2);
                                             value *= 0xff;
                                         }
                                         else
@@ -1039,8 +1039,8 @@ namespace Quaneno.ActionConverter.Action
                                                 str = str.PadLeft(8, '0');
                                             }
 
-                                            string str2 = str.Substring(4);
-                                            value = System.Convert.ToInt32(str2, 2);
+                                            string lowNibbleBits = str.Substring(4);
+                                            value = System.Convert.ToInt32(lowNibbleBits, 2);
                                             value *= 0xff;
                                         }
                                         else
@@ -1214,9 +1214,9 @@ namespace Quaneno.ActionConverter.Action
                                         {
                                             for (int b = 0; b < section.Bytes.Count; b += 2)
                                             {
-                                                var s1 = section.Bytes[b + 1].ToString("X1");
-                                                var s0 = section.Bytes[b].ToString("X2");
-                                                sw.Write("0x" + s1 + s0);
+                                                var typeHex = section.Bytes[b + 1].ToString("X1");
+                                                var valueHex = section.Bytes[b].ToString("X2");
+                                                sw.Write("0x" + typeHex + valueHex);
                                                 // Puts 16 words on each DW line and starts a new DW
                                                 // only when more words follow.
                                                 if ((b / 2 + 1) % 16 == 0)
@@ -1595,9 +1595,9 @@ namespace Quaneno.ActionConverter.Action
                                             sw.Write("DW ");
                                             for (int i = 0; i < section.Bytes.Count; i += 2)
                                             {
-                                                string s1 = section.Bytes[i + 1].ToString("X1");
-                                                string s0 = section.Bytes[i].ToString("X2");
-                                                sw.Write("0x" + s1 + s0);
+                                                string typeHex = section.Bytes[i + 1].ToString("X1");
+                                                string valueHex = section.Bytes[i].ToString("X2");
+                                                sw.Write("0x" + typeHex + valueHex);
                                                 if ((i / 2 + 1) % 16 == 0)
                                                 {
                                                     sw.Write("\r\n");
@@ -1640,9 +1640,9 @@ namespace Quaneno.ActionConverter.Action
                                 sw.Write("DW ");
                                 for (int i = 0; i < slice.Bytes.Count; i += 2)
                                 {
-                                    string s1 = slice.Bytes[i + 1].ToString("X1");
-                                    string s0 = slice.Bytes[i].ToString("X2");
-                                    sw.Write("0x" + s1 + s0);
+                                    string typeHex = slice.Bytes[i + 1].ToString("X1");
+                                    string valueHex = slice.Bytes[i].ToString("X2");
+                                    sw.Write("0x" + typeHex + valueHex);
                                     if ((i / 2 + 1) % 16 == 0)
                                     {
                                         sw.Write("\r\n");
