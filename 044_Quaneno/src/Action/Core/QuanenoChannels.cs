@@ -50,9 +50,9 @@ namespace Quaneno.Action.Core
                 SampleRate = this.SampleRate
             };
 
-            foreach (var item1 in Samples)
+            foreach (var sample in Samples)
             {
-                item.Samples.Add(item1);
+                item.Samples.Add(sample);
             }
 
             // The cast is needed because IAudioFile exposes Samples but not WavMarkers.
@@ -91,9 +91,9 @@ namespace Quaneno.Action.Core
                 SampleRate = this.SampleRate
             };
 
-            foreach (var item1 in Samples)
+            foreach (var sample in Samples)
             {
-                item.Samples.Add(item1);
+                item.Samples.Add(sample);
             }
 
             return item;
@@ -124,9 +124,9 @@ namespace Quaneno.Action.Core
                 SampleRate = this.SampleRate              
             };
 
-            foreach (var item1 in Samples)
+            foreach (var sample in Samples)
             {
-                item.Samples.Add(item1);
+                item.Samples.Add(sample);
             }
 
             return item;
@@ -161,9 +161,9 @@ namespace Quaneno.Action.Core
                 SampleRate = this.SampleRate
             };
 
-            foreach (var item1 in Samples)
+            foreach (var sample in Samples)
             {
-                item.Samples.Add(item1);
+                item.Samples.Add(sample);
             }
 
             foreach (var mark in SyncMarkers)
