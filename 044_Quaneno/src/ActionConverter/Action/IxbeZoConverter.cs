@@ -2979,8 +2979,8 @@ namespace Quaneno.ActionConverter.Action
         reservedStr = "001";
       string modeStr = "0000";
       string value = channelCountStr + reservedStr + modeStr;
-      byte data2 = Convert.ToByte(value, 2);
-      bytes.Add(data2);
+      byte settingsByte = Convert.ToByte(value, 2);
+      bytes.Add(settingsByte);
       return bytes;
     }
     /// <summary>
@@ -3128,8 +3128,8 @@ namespace Quaneno.ActionConverter.Action
       string rev = _revision;
       byte data = Convert.ToByte(rev, 2);
       bytes.Add(data);
-      byte data2 = Convert.ToByte(number);
-      bytes.Add(data2);
+      byte numberByte = Convert.ToByte(number);
+      bytes.Add(numberByte);
       return bytes;
     }
     /// <summary>
@@ -3515,16 +3515,16 @@ namespace Quaneno.ActionConverter.Action
               sw.WriteLine($"{splitter2}");
               break;
             case PwmIoSectionType.Duty:
-              string str0 = $";  CH Duty : Time = {section.StartTime.ToString()} ms, ";
+              string dutyLine = $";  CH Duty : Time = {section.StartTime.ToString()} ms, ";
               foreach (KeyValuePair<string, double> kv in section.StartLevels)
               {
-                double str00 = kv.Value;
-                str00 = (int)(str00 * 100) / 100d;
-                str0 += $"Ch{labelIndex[kv.Key]} = {str00.ToString("F2")} %";
+                double truncatedLevel = kv.Value;
+                truncatedLevel = (int)(truncatedLevel * 100) / 100d;
+                dutyLine += $"Ch{labelIndex[kv.Key]} = {truncatedLevel.ToString("F2")} %";
                 if (section.StartLevels.Keys.Last() != kv.Key)
-                  str0 += ", ";
+                  dutyLine += ", ";
               }
-              sw.WriteLine($"{str0}");
+              sw.WriteLine($"{dutyLine}");
               sw.WriteLine($"{splitter2}");
               break;
             case PwmIoSectionType.DeltaTime:
@@ -3834,8 +3834,8 @@ namespace Quaneno.ActionConverter.Action
           dutyLv = (int)(dutyLv + 0.5);
         if (dutyLv > 255)
           dutyLv = 255;
-        byte data2 = Convert.ToByte(dutyLv);
-        bytes = new List<byte> { opData, chData, data, data2 };
+        byte dutyByte = Convert.ToByte(dutyLv);
+        bytes = new List<byte> { opData, chData, data, dutyByte };
       }
       else if (level <= 0)
         bytes = ConvertOutputLow(channel);
@@ -4060,8 +4060,8 @@ namespace Quaneno.ActionConverter.Action
       bytes.Add(data);
       string channelCountStr = Convert.ToString(channelCount, 2).PadLeft(4, '0');
       channelCountStr += "0010";
-      byte data2 = Convert.ToByte(channelCountStr, 2);
-      bytes.Add(data2);
+      byte channelCountByte = Convert.ToByte(channelCountStr, 2);
+      bytes.Add(channelCountByte);
       return bytes;
     }
     private List<byte> ConvertSlopeModeSignalNumber(int channelCount)
@@ -4072,8 +4072,8 @@ namespace Quaneno.ActionConverter.Action
       bytes.Add(data);
       string channelCountStr = Convert.ToString(channelCount, 2).PadLeft(4, '0');
       channelCountStr += "0101";
-      byte data2 = Convert.ToByte(channelCountStr, 2);
-      bytes.Add(data2);
+      byte channelCountByte = Convert.ToByte(channelCountStr, 2);
+      bytes.Add(channelCountByte);
       return bytes;
     }
     /// <summary>
@@ -4230,8 +4230,8 @@ namespace Quaneno.ActionConverter.Action
           byte opid2 = Convert.ToByte(rev, 2);
           bytes.Add(opid2);
           string temp = levelFlags.Substring(levelFlags.Length - index);
-          byte data2 = Convert.ToByte(temp, 2);
-          bytes.Add(data2);
+          byte levelFlagsByte = Convert.ToByte(temp, 2);
+          bytes.Add(levelFlagsByte);
           levelFlags = levelFlags.Substring(0, levelFlags.Length - index);
         }
       }
@@ -4287,8 +4287,8 @@ namespace Quaneno.ActionConverter.Action
           byte opid2 = Convert.ToByte(rev, 2);
           bytes.Add(opid2);
           string temp = levelFlags.Substring(levelFlags.Length - index);
-          byte data2 = Convert.ToByte(temp, 2);
-          bytes.Add(data2);
+          byte levelFlagsByte = Convert.ToByte(temp, 2);
+          bytes.Add(levelFlagsByte);
           levelFlags = levelFlags.Substring(0, levelFlags.Length - index);
         }
       }
@@ -4421,14 +4421,14 @@ namespace Quaneno.ActionConverter.Action
       // The low nibble of the target shares a byte with the 4-bit channel number. The channel must
       // therefore stay within 0..15, which is the same limit as the 15-channel check.
       string mid = endLStr.Substring(endLStr.Length - 4, 4);
-      string str2 = ch + mid;
-      byte tl1 = Convert.ToByte(str2, 2);
+      string tl1Bits = ch + mid;
+      byte tl1 = Convert.ToByte(tl1Bits, 2);
       string sslopeStr = MSBStr.Substring(MSBStr.Length - 6, 2);
       byte msb = Convert.ToByte(sslopeStr, 2);
       string tend1 = MSBStr.Substring(MSBStr.Length - 4);
       string tend2 = endLStr.Substring(0, 4);
-      string str3 = tend1 + tend2;
-      byte tlMSB = Convert.ToByte(str3, 2);
+      string tlMsbBits = tend1 + tend2;
+      byte tlMSB = Convert.ToByte(tlMsbBits, 2);
       string lslopeStr = MSBStr.Substring(0, 2);
       byte lsb = Convert.ToByte(lslopeStr, 2);
       byte tlLSB = Convert.ToByte(LSBStr, 2);
@@ -4590,26 +4590,26 @@ namespace Quaneno.ActionConverter.Action
           switch (section.Type)
           {
             case PwmIoSectionType.Duty:
-              string str0 = $";  CH Duty : Time = {section.StartTime.ToString()} ms, ";
+              string dutyLine = $";  CH Duty : Time = {section.StartTime.ToString()} ms, ";
               foreach (KeyValuePair<string, double> kv in section.StartLevels)
               {
-                double str00 = kv.Value;
-                str00 = (int)(str00 * 100) / 100d;
-                str0 += $"Ch{labelIndex[kv.Key]} = {str00.ToString("F2")} %";
+                double truncatedLevel = kv.Value;
+                truncatedLevel = (int)(truncatedLevel * 100) / 100d;
+                dutyLine += $"Ch{labelIndex[kv.Key]} = {truncatedLevel.ToString("F2")} %";
                 if (section.StartLevels.Keys.Last() != kv.Key)
-                  str0 += ", ";
+                  dutyLine += ", ";
               }
-              sw.WriteLine($"{str0}");
+              sw.WriteLine($"{dutyLine}");
               sw.WriteLine($"{splitter2}");
-              string str2 = "";
+              string dutyWords = "";
               for (int j = 0; j < section.Bytes.Count; j += 2)
               {
                 string b = "0x" + section.Bytes[j].ToString("X2") + section.Bytes[j + 1].ToString("X2");
-                str2 += b;
+                dutyWords += b;
                 if (j + 2 < section.Bytes.Count)
-                  str2 += ", ";
+                  dutyWords += ", ";
               }
-              sw.WriteLine($"DW {str2}");
+              sw.WriteLine($"DW {dutyWords}");
               sw.WriteLine($"{splitter}");
               break;
             case PwmIoSectionType.EndCode:
@@ -4622,43 +4622,43 @@ namespace Quaneno.ActionConverter.Action
               }
               sw.WriteLine($";  End Code : Time = {section.StartTime} ms, {info}");
               sw.WriteLine($"{splitter2}");
-              string str3 = "";
+              string endCodeWords = "";
               for (int j = 0; j < section.Bytes.Count; j += 2)
               {
                 string b = "0x" + section.Bytes[j].ToString("X2") + section.Bytes[j + 1].ToString("X2");
-                str3 += b;
+                endCodeWords += b;
                 if (j + 2 < section.Bytes.Count)
-                  str3 += ", ";
+                  endCodeWords += ", ";
               }
-              sw.WriteLine($"DW {str3}");
+              sw.WriteLine($"DW {endCodeWords}");
               sw.WriteLine($"{splitter}");
               break;
             case PwmIoSectionType.Mark:
               sw.WriteLine($";  Marker : Time = {section.StartTime} ms, Ch = {section.Channel}, Num = {section.Mark.Number}");
               sw.WriteLine($"{splitter2}");
-              string str4 = "";
+              string markWords = "";
               for (int j = 0; j < section.Bytes.Count; j += 2)
               {
                 string b = "0x" + section.Bytes[j].ToString("X2") + section.Bytes[j + 1].ToString("X2");
-                str4 += b;
+                markWords += b;
                 if (j + 2 < section.Bytes.Count)
-                  str4 += ", ";
+                  markWords += ", ";
               }
-              sw.WriteLine($"DW {str4}");
+              sw.WriteLine($"DW {markWords}");
               sw.WriteLine($"{splitter}");
               break;
             case PwmIoSectionType.SignalNumber:
               sw.WriteLine($";  Signal Number : Num = {section.StartLevels.Count}");
               sw.WriteLine($"{splitter2}");
-              string str5 = "";
+              string signalNumberWords = "";
               for (int j = 0; j < section.Bytes.Count; j += 2)
               {
                 string b = "0x" + section.Bytes[j].ToString("X2") + section.Bytes[j + 1].ToString("X2");
-                str5 += b;
+                signalNumberWords += b;
                 if (j + 2 < section.Bytes.Count)
-                  str5 += ", ";
+                  signalNumberWords += ", ";
               }
-              sw.WriteLine($"DW {str5}");
+              sw.WriteLine($"DW {signalNumberWords}");
               sw.WriteLine($"{splitter}");
               break;
             default:
