@@ -26,7 +26,7 @@ namespace Quaneno.Tests
             // HwOptionNy8ViewModelBase's static constructor builds these tables before any NY8
             // editor opens; the view model names WPF types, so its entries are built here as it
             // builds them.
-            var source = File.ReadAllText(Path.Combine(Root(), Part + "HWOptionsNY8/ViewModel/HwOptionNy8ViewModelBase.3.cs"));
+            var source = File.ReadAllText(Path.Combine(Root(), Part + "HWOptionsNY8/ViewModel/HwOptionNy8ViewModelBase.StaticTables.cs"));
             var entries = Regex.Matches(source, @"new LvrConfig\(LvrVoltage\.(\w+), new bool\[\] \{([^}]*)\}, (true|false)\)").Cast<Match>().ToList();
             Assert.NotEmpty(entries);
             foreach (var entry in entries)
