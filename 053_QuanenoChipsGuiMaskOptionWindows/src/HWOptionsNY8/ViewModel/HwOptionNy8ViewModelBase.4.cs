@@ -1,8 +1,0 @@
-using Quaneno.Chips.Gui.MaskOptionWindows.Common;
-
-namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
-{
-    public partial class HwOptionNy8ViewModelBase : AbstractHwOptionViewModel
-    {
-    }
-}
