@@ -441,40 +441,40 @@ namespace Quaneno.Assembly.Chips
                 operand.BankWidth = int.Parse(attr.Value);
             }
 
-            var flag = GetOptionBool(node.Attribute("CheckAllSfrUnimp"));
-            if (flag != null)
+            var option = GetOptionBool(node.Attribute("CheckAllSfrUnimp"));
+            if (option != null)
             {
-                operand.CheckAllSfrUnimp = flag.Value;
+                operand.CheckAllSfrUnimp = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("CheckSomeSfrUnimp"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("CheckSomeSfrUnimp"));
+            if (option != null)
             {
-                operand.CheckSomeSfrUnimp = flag.Value;
+                operand.CheckSomeSfrUnimp = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("CheckBitUnimp"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("CheckBitUnimp"));
+            if (option != null)
             {
-                operand.CheckBitUnimp = flag.Value;
+                operand.CheckBitUnimp = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("CheckReadOnly"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("CheckReadOnly"));
+            if (option != null)
             {
-                operand.CheckReadOnly = flag.Value;
+                operand.CheckReadOnly = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("CheckWriteOnly"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("CheckWriteOnly"));
+            if (option != null)
             {
-                operand.CheckWriteOnly = flag.Value;
+                operand.CheckWriteOnly = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("CheckCrossingPage"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("CheckCrossingPage"));
+            if (option != null)
             {
-                operand.CheckCrossingPage = flag.Value;
+                operand.CheckCrossingPage = option.Value;
             }
-            flag = GetOptionBool(node.Attribute("NotCheckWidth"));
-            if (flag != null)
+            option = GetOptionBool(node.Attribute("NotCheckWidth"));
+            if (option != null)
             {
-                operand.NotCheckWidth = flag.Value;
+                operand.NotCheckWidth = option.Value;
             }
 
             return operand;
@@ -490,11 +490,11 @@ namespace Quaneno.Assembly.Chips
             {
                 return null;
             }
-            if (!bool.TryParse(attr.Value, out bool flag))
+            if (!bool.TryParse(attr.Value, out bool parsed))
             {
                 return null;
             }
-            return flag;
+            return parsed;
         }
 
         /// <summary>
