@@ -118,13 +118,13 @@ namespace Quaneno.Assembly.Asm.Service.details {
                     string reg = (string)noNameArgList[current++];
                     return new AsmSymbol() { Symbol = sym, Register = reg };
                 } else {
-                    List<String> list = new List<string>();
+                    List<String> registers = new List<string>();
                     while (current < noNameArgList.Count) {
-                        list.Add((string)noNameArgList[current]);
+                        registers.Add((string)noNameArgList[current]);
                         current++;
                     }
 
-                    return new AsmSymbol() { Symbol = sym, RegisterList = list };
+                    return new AsmSymbol() { Symbol = sym, RegisterList = registers };
                 }
             }
         }
@@ -257,14 +257,14 @@ namespace Quaneno.Assembly.Asm.Service.details {
         /// </summary>
         private void AddComplexType(string typeDescription) {
             if (CompilationDie == null) return;
-            var obj = this.compleTypeParser.Parse(typeDescription);
+            var parsed = this.compleTypeParser.Parse(typeDescription);
             CSymbol ss;
             AsmSymbol asmSym;
             var symbols = new List<int>();
-            if ((ss = obj as CSymbol) != null) {
+            if ((ss = parsed as CSymbol) != null) {
                 var indexNr = this._context.BinfileGenerator.GetSymbolIndex(ss.Name);
                 symbols.Add(indexNr);
-            } else if ((asmSym = obj as AsmSymbol) != null) {
+            } else if ((asmSym = parsed as AsmSymbol) != null) {
                 ss = asmSym.Symbol;
                 if (asmSym.RegisterList != null) {
                     foreach (var reg in asmSym.RegisterList) {
