@@ -40,8 +40,8 @@ namespace Quaneno.Assembly.Chips {
 		}
 
 		public bool HasINTE2(MaskRomId body) {
-			foreach (NY8RegisterXmlReg list in this.LoadIc(body).Registers) {
-				if (list.Name == "INTE2" || list.Name == "INTF2") {
+			foreach (NY8RegisterXmlReg reg in this.LoadIc(body).Registers) {
+				if (reg.Name == "INTE2" || reg.Name == "INTF2") {
 					return true;
 				}
 			}
@@ -53,15 +53,15 @@ namespace Quaneno.Assembly.Chips {
 		/// entry, so the document is not reparsed for it.
 		/// </summary>
 		public NY8RegisterXmlIc LoadIc(MaskRomId body) {
-			foreach (NY8RegisterXmlIc ny8RegisterXmlIc in this.cacheList) {
-				if (ny8RegisterXmlIc.Id != body) {
+			foreach (NY8RegisterXmlIc cached in this.cacheList) {
+				if (cached.Id != body) {
 					continue;
 				}
-				return ny8RegisterXmlIc;
+				return cached;
 			}
-			NY8RegisterXmlIc nY8RegisterXmlIc1 = this.LoadDataIcFromXml(body);
-			this.cacheList.Add(nY8RegisterXmlIc1);
-			return nY8RegisterXmlIc1;
+			NY8RegisterXmlIc loaded = this.LoadDataIcFromXml(body);
+			this.cacheList.Add(loaded);
+			return loaded;
 		}
 
 		private NY8RegisterXmlIc LoadDataIcFromXml(MaskRomId body) {
@@ -69,82 +69,82 @@ namespace Quaneno.Assembly.Chips {
 			using (Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quaneno.Assembly.Resource.ny8-register.xml")) {
 				xmlDocument.Load(manifestResourceStream);
 			}
-			NY8RegisterXmlIc nY8RegisterXmlIc = new NY8RegisterXmlIc();
+			NY8RegisterXmlIc ic = new NY8RegisterXmlIc();
 			XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
 			xmlNamespaceManager.AddNamespace("x", xmlDocument.DocumentElement.NamespaceURI);
 			// The chip is matched by its ToString() text against the ic name attribute, under the
 			// document's own default namespace bound to prefix "x".
-			XmlNode xmlNodes = xmlDocument.DocumentElement.SelectSingleNode(string.Format("/x:register-define/x:ic[@name='{0}']", body.ToString()), xmlNamespaceManager);
+			XmlNode icNode = xmlDocument.DocumentElement.SelectSingleNode(string.Format("/x:register-define/x:ic[@name='{0}']", body.ToString()), xmlNamespaceManager);
 			// Unknown chip: the returned object keeps its default Id, so later lookups of that
 			// chip miss the cache and reload the XML every time.
-			if (xmlNodes == null) {
-				return nY8RegisterXmlIc;
+			if (icNode == null) {
+				return ic;
 			}
-			nY8RegisterXmlIc.Id = body;
+			ic.Id = body;
 			// Hex values must carry a "0x" prefix; otherwise the field stays 0.
-			this.TryGetHexValue(xmlNodes.Attributes["max-sfr"], out nY8RegisterXmlIc.MaxSfr);
-			this.TryGetHexValue(xmlNodes.Attributes["max-user-ram"], out nY8RegisterXmlIc.MaxUserRam);
+			this.TryGetHexValue(icNode.Attributes["max-sfr"], out ic.MaxSfr);
+			this.TryGetHexValue(icNode.Attributes["max-user-ram"], out ic.MaxUserRam);
 			// bank and stk are required attributes here, since reading Value on a missing one
 			// throws.
-			int.TryParse(xmlNodes.Attributes["bank"].Value, out nY8RegisterXmlIc.Bank);
-			int.TryParse(xmlNodes.Attributes["stk"].Value, out nY8RegisterXmlIc.Stk);
-			foreach (XmlNode selectNode in xmlNodes.SelectNodes("x:register", xmlNamespaceManager)) {
-				NY8RegisterXmlReg nY8RegisterXmlReg = new NY8RegisterXmlReg();
-				XmlAttribute item = selectNode.Attributes["name"];
-				if (item != null) {
-					nY8RegisterXmlReg.Name = item.Value;
+			int.TryParse(icNode.Attributes["bank"].Value, out ic.Bank);
+			int.TryParse(icNode.Attributes["stk"].Value, out ic.Stk);
+			foreach (XmlNode regNode in icNode.SelectNodes("x:register", xmlNamespaceManager)) {
+				NY8RegisterXmlReg reg = new NY8RegisterXmlReg();
+				XmlAttribute attr = regNode.Attributes["name"];
+				if (attr != null) {
+					reg.Name = attr.Value;
 				}
-				item = selectNode.Attributes["page"];
-				if (item != null) {
-					nY8RegisterXmlReg.Page = item.Value;
+				attr = regNode.Attributes["page"];
+				if (attr != null) {
+					reg.Page = attr.Value;
 				}
-				item = selectNode.Attributes["address"];
+				attr = regNode.Attributes["address"];
 				// A missing or malformed address leaves Address at 0.
-				if (this.TryGetHexValue(selectNode.Attributes["address"], out int num)) {
-					nY8RegisterXmlReg.Address = num;
+				if (this.TryGetHexValue(regNode.Attributes["address"], out int address)) {
+					reg.Address = address;
 				}
-				item = selectNode.Attributes["access"];
+				attr = regNode.Attributes["access"];
 				// An absent access attribute means read-write; any unrecognized value leaves
 				// Access at its default.
-				if (item == null) {
-					nY8RegisterXmlReg.Access = SPageAccessRight.RW;
-				} else if (item.Value == "write-only") {
-					nY8RegisterXmlReg.Access = SPageAccessRight.WO;
-				} else if (item.Value == "partial-write-only") {
+				if (attr == null) {
+					reg.Access = SPageAccessRight.RW;
+				} else if (attr.Value == "write-only") {
+					reg.Access = SPageAccessRight.WO;
+				} else if (attr.Value == "partial-write-only") {
 					// Partial write-only is stored as both flags combined, so callers can test
 					// either bit.
-					nY8RegisterXmlReg.Access = SPageAccessRight.WO | SPageAccessRight.RW;
+					reg.Access = SPageAccessRight.WO | SPageAccessRight.RW;
 				}
-				foreach (XmlNode xmlElement in selectNode.SelectNodes("x:bit", xmlNamespaceManager)) {
+				foreach (XmlNode bitNode in regNode.SelectNodes("x:bit", xmlNamespaceManager)) {
 					// Bit stays null for registers without bit children, rather than an empty
 					// list.
-					if (nY8RegisterXmlReg.Bit == null) {
-						nY8RegisterXmlReg.Bit = new List<NY8RegisterXmlRegBit>();
+					if (reg.Bit == null) {
+						reg.Bit = new List<NY8RegisterXmlRegBit>();
 					}
-					NY8RegisterXmlRegBit nY8RegisterXmlRegBit = new NY8RegisterXmlRegBit {
-						Name = xmlElement.Attributes["name"].Value,
-						Offset = int.Parse(xmlElement.Attributes["offset"].Value)
+					NY8RegisterXmlRegBit bit = new NY8RegisterXmlRegBit {
+						Name = bitNode.Attributes["name"].Value,
+						Offset = int.Parse(bitNode.Attributes["offset"].Value)
 					};
-					nY8RegisterXmlReg.Bit.Add(nY8RegisterXmlRegBit);
+					reg.Bit.Add(bit);
 				}
-				nY8RegisterXmlIc.Registers.Add(nY8RegisterXmlReg);
+				ic.Registers.Add(reg);
 			}
-			foreach (XmlNode selectNode1 in xmlNodes.SelectNodes("x:ram", xmlNamespaceManager)) {
-				NY8RegisterXmlRam nY8RegisterXmlRam = new NY8RegisterXmlRam();
-				XmlAttribute item1 = selectNode1.Attributes["bank"];
+			foreach (XmlNode ramNode in icNode.SelectNodes("x:ram", xmlNamespaceManager)) {
+				NY8RegisterXmlRam ram = new NY8RegisterXmlRam();
+				XmlAttribute attr = ramNode.Attributes["bank"];
 				// "all" is stored as -1 to mean the range applies to every bank.
-				if (item1.Value == "all") {
-					nY8RegisterXmlRam.Bank = -1;
+				if (attr.Value == "all") {
+					ram.Bank = -1;
 				} else {
-					nY8RegisterXmlRam.Bank = int.Parse(item1.Value);
+					ram.Bank = int.Parse(attr.Value);
 				}
-				item1 = selectNode1.Attributes["start"];
-				nY8RegisterXmlRam.Start = StringUtils.ParseInteger(item1.Value, 1024);
-				item1 = selectNode1.Attributes["end"];
-				nY8RegisterXmlRam.End = StringUtils.ParseInteger(item1.Value, 1024);
-				nY8RegisterXmlIc.Ram.Add(nY8RegisterXmlRam);
+				attr = ramNode.Attributes["start"];
+				ram.Start = StringUtils.ParseInteger(attr.Value, 1024);
+				attr = ramNode.Attributes["end"];
+				ram.End = StringUtils.ParseInteger(attr.Value, 1024);
+				ic.Ram.Add(ram);
 			}
-			return nY8RegisterXmlIc;
+			return ic;
 		}
 
 		private bool TryGetHexValue(XmlAttribute attr, out int value) {
