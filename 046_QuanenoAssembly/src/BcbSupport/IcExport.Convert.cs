@@ -44,32 +44,32 @@ namespace Quaneno.Assembly.BcbSupport
 
         private static OperandCheckFlag GetCheckFlag(Operand operand)
         {
-            var flag = OperandCheckFlag.None;
+            var checkFlags = OperandCheckFlag.None;
             if (operand.CheckAllSfrUnimp)
             {
-                flag |= OperandCheckFlag.CHK_ERR_ON_ALL_UNIMP;
+                checkFlags |= OperandCheckFlag.CHK_ERR_ON_ALL_UNIMP;
             }
             if (operand.CheckSomeSfrUnimp)
             {
-                flag |= OperandCheckFlag.CHK_WRN_ON_SOME_UNIMP;
+                checkFlags |= OperandCheckFlag.CHK_WRN_ON_SOME_UNIMP;
             }
             if (operand.CheckBitUnimp)
             {
-                flag |= OperandCheckFlag.CHK_ERR_ON_BIT_UNIMP;
+                checkFlags |= OperandCheckFlag.CHK_ERR_ON_BIT_UNIMP;
             }
             if (operand.CheckReadOnly)
             {
-                flag |= OperandCheckFlag.CHK_ERR_ON_READ_ONLY;
+                checkFlags |= OperandCheckFlag.CHK_ERR_ON_READ_ONLY;
             }
             if (operand.CheckWriteOnly)
             {
-                flag |= OperandCheckFlag.CHK_ERR_ON_WRITE_ONLY;
+                checkFlags |= OperandCheckFlag.CHK_ERR_ON_WRITE_ONLY;
             }
             if (operand.CheckCrossingPage)
             {
-                flag |= OperandCheckFlag.CHK_ERR_ON_CROSSING_PAGE;
+                checkFlags |= OperandCheckFlag.CHK_ERR_ON_CROSSING_PAGE;
             }
-            return flag;
+            return checkFlags;
         }
     }
 }
