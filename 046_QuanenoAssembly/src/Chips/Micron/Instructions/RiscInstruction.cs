@@ -213,9 +213,9 @@ namespace Quaneno.Assembly.Chips.Micron.Instructions
             var sfrRule = Ic.Sfrs.Sfr[param].AccessRules;
             // Any bit marked '0' in the access rule, within the RAM bus width, makes the whole
             // register count as partially implemented.
-            for(int b = 0; b < Ic.MaskRom.RamBusWidth; b++)
+            for(int bit = 0; bit < Ic.MaskRom.RamBusWidth; bit++)
             {
-                if(sfrRule[b] == '0')
+                if(sfrRule[bit] == '0')
                 {
                     throw new OperandWarning(string.Format(ErrOperandSomeSfrUnimpStringFmt, index + 1, param));
                 }
@@ -254,9 +254,9 @@ namespace Quaneno.Assembly.Chips.Micron.Instructions
             int readyOnly = 0;
             // Counts read-only ('2') and write-only ('4') bits; the remaining codes are not
             // counted.
-            for(int b = 0; b < Ic.MaskRom.RamBusWidth; b++)
+            for(int bit = 0; bit < Ic.MaskRom.RamBusWidth; bit++)
             {
-                switch(sfrRule[b])
+                switch(sfrRule[bit])
                 {
                     case '0':
                     case '1':
