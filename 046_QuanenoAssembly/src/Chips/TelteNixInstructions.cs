@@ -1079,9 +1079,9 @@ namespace Quaneno.Assembly.Chips
                 // within a word BitConverter gives host byte order, low byte first on
                 // little-endian hosts. Example: width 12, two words, opcode 0xABCDEF gives 0xABC
                 // then 0xDEF, written as BC 0A EF 0D.
-                byte[] b = BitConverter.GetBytes((ushort)((opcode >> (int)(i * Ic.MaskRom.RomBusWidth)) & mask));
-                ret[byteLength - i * 2 - 2] = b[0];
-                ret[byteLength - i * 2 - 1] = b[1];
+                byte[] wordBytes = BitConverter.GetBytes((ushort)((opcode >> (int)(i * Ic.MaskRom.RomBusWidth)) & mask));
+                ret[byteLength - i * 2 - 2] = wordBytes[0];
+                ret[byteLength - i * 2 - 1] = wordBytes[1];
             }
 
             return ret;
