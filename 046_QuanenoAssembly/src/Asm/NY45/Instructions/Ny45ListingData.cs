@@ -55,17 +55,17 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions {
                 // Data must be non-null with an even length; each word prints as four hex digits,
                 // high nibble first.
                 for (int i = 0; i < Data.Length; i += 2) {
-                    ushort num = (ushort)((int)Data[i] | ((int)Data[i + 1] << 8));
-                    strb.AppendFormat("{0:X4} ", num);
+                    ushort word = (ushort)((int)Data[i] | ((int)Data[i + 1] << 8));
+                    strb.AppendFormat("{0:X4} ", word);
                 }
             } else {
                 for (int i = 0; i < Data.Length; i += 2) {
-                    ushort num = (ushort)((int)Data[i] | ((int)Data[i + 1] << 8));
+                    ushort word = (ushort)((int)Data[i] | ((int)Data[i + 1] << 8));
                     for (int j = 0; j < 4; j++) {
                         if (((relocMask[i / 2] >> ((3 - j) * 4)) & 0xf) > 0) {
                             strb.Append("r");
                         } else {
-                            int val = (num >> ((3 - j) * 4)) & 0xf;
+                            int val = (word >> ((3 - j) * 4)) & 0xf;
                             strb.AppendFormat("{0:X}", val);
                         }
                     }
