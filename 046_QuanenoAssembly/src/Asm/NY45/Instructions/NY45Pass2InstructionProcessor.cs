@@ -180,8 +180,8 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions
             {
                 var data = new Ny45ListingData(null);
                 var result = expr.EvalAsNumber(_context);
-                int num = GetInstParam(expr.Location, result);
-                num = CheckAndFixDataWordLength(expr.Location, num);
+                int word = GetInstParam(expr.Location, result);
+                word = CheckAndFixDataWordLength(expr.Location, word);
 
                 if (result.EvalSymbol != null)
                 {
@@ -196,8 +196,8 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions
                 }
 
                 var bytes = new byte[2];
-                bytes[0] = (byte)num;
-                bytes[1] = (byte)(num >> 8);
+                bytes[0] = (byte)word;
+                bytes[1] = (byte)(word >> 8);
                 _context.BinfileGenerator.AddData(srcLoc, bytes);
                 allBytes.AddRange(bytes);
                 data.Data = bytes;
