@@ -47,7 +47,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Statements
                     ((IErrorCollect) context).AddMessage(_sizeExpr.Location,
                         new AsmError(MessageCode.E11033));
                 }
-                var num = re.ResultAsNumber.Number;
+                var size = re.ResultAsNumber.Number;
                 // When no fill expression is given, the reserved space is filled with 0.
                 var fillNum = 0;
                 if (_fillExpr != null)
@@ -64,7 +64,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Statements
                     }
                     fillNum = re.ResultAsNumber.Number;
                 }
-                context.InstructionProcessor.AddRes(Location, num, fillNum);
+                context.InstructionProcessor.AddRes(Location, size, fillNum);
             }
         }
     }
