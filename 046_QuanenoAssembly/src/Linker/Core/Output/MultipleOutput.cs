@@ -53,10 +53,10 @@ namespace Quaneno.Assembly.Linker.Core.Output
             // null and are skipped.
             foreach (IOutputFile item in this._outputFiles)
             {
-                var num = item.GetLineNumberTable();
-                if (num != null)
+                var table = item.GetLineNumberTable();
+                if (table != null)
                 {
-                    return num;
+                    return table;
                 }
             }
 
