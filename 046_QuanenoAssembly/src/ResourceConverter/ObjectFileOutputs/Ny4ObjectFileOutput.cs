@@ -28,9 +28,9 @@ namespace Quaneno.Assembly.ResourceConverter.ObjectFileOutputs
         /// </summary>
         private void AddScaleTable(ElfFile elfFile, SectionName sectionName, IScale scaleTable)
         {
-            var item4 = new ScaleTable(sectionName);
-            elfFile.Add(item4);
-            item4.LoadScale(scaleTable.ID, scaleTable.Table);
+            var section = new ScaleTable(sectionName);
+            elfFile.Add(section);
+            section.LoadScale(scaleTable.ID, scaleTable.Table);
         }
     }
 }
