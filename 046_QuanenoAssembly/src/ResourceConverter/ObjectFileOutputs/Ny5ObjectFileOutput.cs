@@ -25,11 +25,11 @@ namespace Quaneno.Assembly.ResourceConverter.ObjectFileOutputs
 
         private void AddScaleTable(ElfFile elfFile, SectionName sectionName, IScale scaleTable)
         {
-            var item4 = new ScaleTable(sectionName);
-            elfFile.Add(item4);
+            var section = new ScaleTable(sectionName);
+            elfFile.Add(section);
             // Unlike the 4-bit writer, the scale id is also set on the section before loading.
-            item4.ScaleID = scaleTable.ID;
-            item4.LoadScale(scaleTable.ID, scaleTable.Table);
+            section.ScaleID = scaleTable.ID;
+            section.LoadScale(scaleTable.ID, scaleTable.Table);
         }
     }
 }
