@@ -44,7 +44,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
 
         public override IListingData AddBytes(ISrcLoc srcLoc, params IExpression[] expressions)
         {
-            var array = new TelteNixListingDataArray();
+            var listData = new TelteNixListingDataArray();
 
             // A single string operand is emitted one byte per character; only the low 8 bits of
             // each char are kept, so "AB" gives two bytes.
@@ -64,7 +64,7 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
                 {
                     var data = new TelteNixListingData();
                     data.Data = new byte[] { (byte)str[i] };
-                    array.Add(data);
+                    listData.Add(data);
                     _context.BinfileGenerator.AddData(srcLoc, new byte[] { (byte)str[i] });
                 }
             }
@@ -104,11 +104,11 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Instructions
 
                     var assData = (byte)(value & 0xff);
                     data.Data = new byte[] { assData };
-                    array.Add(data);
+                    listData.Add(data);
                     _context.BinfileGenerator.AddData(srcLoc, new byte[] { assData });
                 }
             }
-            return array;
+            return listData;
         }
 
         /// <summary>
