@@ -13,10 +13,10 @@ namespace Quaneno.Assembly.Chips
         internal static ChipFamily ConvertFamily(string value)
         {
             // ToUpper uses the current culture, so the result can differ between locales.
-            var value2 = value.ToUpper();
-            if (Enum.IsDefined(typeof(ChipFamily), value2))
+            var upper = value.ToUpper();
+            if (Enum.IsDefined(typeof(ChipFamily), upper))
             {
-                return (ChipFamily)Enum.Parse(typeof(ChipFamily), value2, true);
+                return (ChipFamily)Enum.Parse(typeof(ChipFamily), upper, true);
             }
             else
             {
