@@ -277,10 +277,10 @@ namespace Quaneno.Assembly.Chips.Icprofile
     private static bool? GetOptionBool(XAttribute attr)
     {
       if (attr == null) return null;
-      bool b;
-      if (!bool.TryParse(attr.Value, out b)) return null;
+      bool parsed;
+      if (!bool.TryParse(attr.Value, out parsed)) return null;
       
-      return b;
+      return parsed;
     }
 
     private static bool GetDefaultFalseOption(XAttribute attr)
