@@ -67,9 +67,9 @@ namespace Quaneno.Assembly.Chips
 
 		public bool TryGet(string mnemonic, out IRiscInstruction result)
 		{
-			IRiscInstImpl obj;
-			var ok = instructions.TryGetValue(mnemonic.ToLower(), out obj);
-			result = obj;
+			IRiscInstImpl instruction;
+			var ok = instructions.TryGetValue(mnemonic.ToLower(), out instruction);
+			result = instruction;
 			return ok;
 		}
 
