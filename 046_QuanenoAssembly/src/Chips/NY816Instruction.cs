@@ -195,8 +195,8 @@ namespace Quaneno.Assembly.Chips
         {
             if (inst.Operand.Count != num)
             {
-                int count1 = inst.Operand.Count;
-                ec.AddMessage(loc, MessageCode.E11236, count1.ToString(), num.ToString());
+                int operandCount = inst.Operand.Count;
+                ec.AddMessage(loc, MessageCode.E11236, operandCount.ToString(), num.ToString());
                 return false;
             }
             return true;
