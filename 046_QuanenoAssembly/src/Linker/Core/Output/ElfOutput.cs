@@ -118,15 +118,15 @@ namespace Quaneno.Assembly.Linker.Core.Output
         /// </summary>
         public ILineNumberResolver GetLineNumberTable()
         {
-            Quaneno.ElfFormat.ElfFile elffile2;
+            Quaneno.ElfFormat.ElfFile reloaded;
             using (var ms = new MemoryStream())
             {
                 this.elffile.Save(ms);
                 ms.Seek(0, SeekOrigin.Begin);
-                elffile2 = new ElfFile(ms);
+                reloaded = new ElfFile(ms);
             }
 
-            return new ElfLineNumberResolver(elffile2.LineNumber2);
+            return new ElfLineNumberResolver(reloaded.LineNumber2);
         }
 
         public void Save()
