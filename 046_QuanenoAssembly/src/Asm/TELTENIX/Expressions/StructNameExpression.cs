@@ -61,16 +61,16 @@ namespace Quaneno.Assembly.Asm.TELTENIX.Expressions
             // An unknown name and a name that is not a struct both report E11007.
             if (!context.ServiceProvider.GetService<ISymbolService>().TryLookupSymbol(context.ServiceProvider, symbolName, out symbol))
             {
-                var result2 = new EvalResult();
-                result2.SetMessage(MessageCode.E11007); // undefined variable
-                return result2;
+                var error = new EvalResult();
+                error.SetMessage(MessageCode.E11007); // undefined variable
+                return error;
             }
             var str = symbol as IStructSymbol;
             if (str == null)
             {
-                var result2 = new EvalResult();
-                result2.SetMessage(MessageCode.E11007); // undefined variable
-                return result2;
+                var error = new EvalResult();
+                error.SetMessage(MessageCode.E11007); // undefined variable
+                return error;
             }
             return str.GetOffset(name);
         }
