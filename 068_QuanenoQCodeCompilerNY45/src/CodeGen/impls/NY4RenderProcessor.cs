@@ -257,41 +257,41 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 
 			foreach (var pin in prog.IOPinMapping.DirectInputPins)
 			{
-				int value = 0;
+				int directKeyMask = 0;
 				if (directKeyOfPort.ContainsKey(pin.Port))
 				{
-					value = directKeyOfPort[pin.Port];
+					directKeyMask = directKeyOfPort[pin.Port];
 				}
 				// One bit per pin within its port. Pins 1 and 3 on port A give A_DKEY_EN = 0xA.
-				value |= (1 << pin.Feet);
-				directKeyOfPort[pin.Port] = value;
+				directKeyMask |= (1 << pin.Feet);
+				directKeyOfPort[pin.Port] = directKeyMask;
 
 				if (prog.Option.ShortDebouncePins.Any((o) => o.Name == pin.Name))
 				{
-					int value2 = 0;
+					int shortDebounceMask = 0;
 					if (shortDebounceKeyOfPort.ContainsKey(pin.Port))
 					{
-						value2 = shortDebounceKeyOfPort[pin.Port];
+						shortDebounceMask = shortDebounceKeyOfPort[pin.Port];
 					}
-					value2 |= (1 << pin.Feet);
-					shortDebounceKeyOfPort[pin.Port] = value2;
+					shortDebounceMask |= (1 << pin.Feet);
+					shortDebounceKeyOfPort[pin.Port] = shortDebounceMask;
 				}
 
 				if (pin.HighTrigger)
 				{
 					// Four-bit ports are assumed here, and the same 0xF is emitted for a port
 					// without high-trigger pins.
-					int value3 = 15;
+					int defaultState = 15;
 					if (defaultStateOfPort.ContainsKey(pin.Port))
 					{
-						value3 = defaultStateOfPort[pin.Port];
+						defaultState = defaultStateOfPort[pin.Port];
 					}
 
 					// Default state starts at 0xF, all four pins of the port idle high. Each
 					// high-trigger pin clears its bit, so pins 0 and 2 give 0xF ^ 0x5 = 0xA. The
 					// XOR assumes each pin appears once; a repeated pin would set the bit back.
-					value3 ^= (1 << pin.Feet);
-					defaultStateOfPort[pin.Port] = value3;
+					defaultState ^= (1 << pin.Feet);
+					defaultStateOfPort[pin.Port] = defaultState;
 				}
 			}
 
@@ -346,22 +346,22 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 				// recorded below.
 				if (inputPin != PinName.GND)
 				{
-					int value = 0;
+					int inputPinMask = 0;
 					if (portDirOfPort.ContainsKey(inputPin.Port))
 					{
-						value = portDirOfPort[inputPin.Port];
+						inputPinMask = portDirOfPort[inputPin.Port];
 					}
-					value |= (1 << inputPin.Feet);
-					portDirOfPort[inputPin.Port] = value;
+					inputPinMask |= (1 << inputPin.Feet);
+					portDirOfPort[inputPin.Port] = inputPinMask;
 				}
 
-				int value2 = 0;
+				int outputPinMask = 0;
 				if (portDataOfPort.ContainsKey(outputPin.Port))
 				{
-					value2 = portDataOfPort[outputPin.Port];
+					outputPinMask = portDataOfPort[outputPin.Port];
 				}
-				value2 |= (1 << outputPin.Feet);
-				portDataOfPort[outputPin.Port] = value2;
+				outputPinMask |= (1 << outputPin.Feet);
+				portDataOfPort[outputPin.Port] = outputPinMask;
 			}
 
 			foreach (var portName in new MicronPort[] { MicronPort.A, MicronPort.B })
@@ -1562,9 +1562,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
 				{
 					// User registers rN are paired into 16-bit names: r4 becomes x2l, r5 becomes
 					// x2h. The name must parse as a number once the r's are removed.
-					int num = StringUtils.ParseInteger(reg.Name.Replace("r", ""));
-					string name = "x" + (num / 2).ToString();
-					if (num % 2 == 0)
+					int registerNumber = StringUtils.ParseInteger(reg.Name.Replace("r", ""));
+					string name = "x" + (registerNumber / 2).ToString();
+					if (registerNumber % 2 == 0)
 					{
 						name += "l";
 					}
