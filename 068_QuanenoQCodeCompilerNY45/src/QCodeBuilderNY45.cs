@@ -666,22 +666,22 @@
              }
  
              string defaultValue = "0";
-             StringBuilder value1 = new StringBuilder(255);
-             StringBuilder value2 = new StringBuilder(255);
-             StringBuilder value3 = new StringBuilder(255);
+             StringBuilder promTotalText = new StringBuilder(255);
+             StringBuilder dromTotalText = new StringBuilder(255);
+             StringBuilder overDromText = new StringBuilder(255);
  
-             IniFile.GetPrivateProfileString("PROM", "Total", defaultValue, value1, 255, romFileName);
-             ProgramRomSizeInWord = StringUtils.ParseInteger(value1.ToString(), 1024);
+             IniFile.GetPrivateProfileString("PROM", "Total", defaultValue, promTotalText, 255, romFileName);
+             ProgramRomSizeInWord = StringUtils.ParseInteger(promTotalText.ToString(), 1024);
  
-             IniFile.GetPrivateProfileString("DROM", "Total", defaultValue, value2, 255, romFileName);
-             int totalRomSize = StringUtils.ParseInteger(value2.ToString(), 1024);
+             IniFile.GetPrivateProfileString("DROM", "Total", defaultValue, dromTotalText, 255, romFileName);
+             int totalRomSize = StringUtils.ParseInteger(dromTotalText.ToString(), 1024);
              DataRomSizeInWord = totalRomSize - ProgramRomSizeInWord;
  
-             IniFile.GetPrivateProfileString("OTHER", "OVERDROM", defaultValue, value3, 255, romFileName);
+             IniFile.GetPrivateProfileString("OTHER", "OVERDROM", defaultValue, overDromText, 255, romFileName);
  
              // When the assembler reports no room for checksum data, 8 words are added to the data
              // size so the size checks account for them.
-             if (string.Compare(value3.ToString(), "No ROM space for checksum data", true) == 0)
+             if (string.Compare(overDromText.ToString(), "No ROM space for checksum data", true) == 0)
              {
                  // 如果还有多余的16个字,则空出8个字给校验和用
                  DataRomSizeInWord = DataRomSizeInWord + 8;
