@@ -62,9 +62,9 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators {
     /// </summary>
     internal class PauseACreator : ICommandStepCreator {
         public IQCodeStep CreateStep( ReservedWordId keyword,  CommandStep node) {
-            // The "as" cast gives null for a non-number token, and num.Value then throws.
-            INumberToken num = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
-            return new StepPauseA() {Channel = new Operand(num.Value) {Location = ((IElement)num).Location}};
+            // The "as" cast gives null for a non-number token, and channelToken.Value then throws.
+            INumberToken channelToken = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
+            return new StepPauseA() {Channel = new Operand(channelToken.Value) {Location = ((IElement)channelToken).Location}};
         }
     }
 
@@ -73,8 +73,8 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators {
     /// </summary>
     internal class ResumeACreator : ICommandStepCreator {
         public IQCodeStep CreateStep( ReservedWordId keyword,  CommandStep node) {
-            INumberToken num = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
-            return new StepResumeA() {Channel =new Operand(num.Value) {Location = ((IElement)num).Location}};
+            INumberToken channelToken = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
+            return new StepResumeA() {Channel =new Operand(channelToken.Value) {Location = ((IElement)channelToken).Location}};
         }
     }
 
@@ -83,8 +83,8 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators {
     /// </summary>
     internal class StopACreator : ICommandStepCreator {
         public IQCodeStep CreateStep( ReservedWordId keyword,  CommandStep node) {
-            INumberToken num = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
-            return new StepStopA() {Channel =new Operand( num.Value){Location = ((IElement)num).Location}};
+            INumberToken channelToken = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
+            return new StepStopA() {Channel =new Operand( channelToken.Value){Location = ((IElement)channelToken).Location}};
         }
     }
 
@@ -93,8 +93,8 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators {
     /// </summary>
     internal class WaitAnCreator : ICommandStepCreator {
         public IQCodeStep CreateStep( ReservedWordId keyword, CommandStep node) {
-            INumberToken num = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
-            return new StepWaitAN() { Channel = new Operand(num.Value) { Location = ((IElement)num).Location } };
+            INumberToken channelToken = (node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken as INumberToken);
+            return new StepWaitAN() { Channel = new Operand(channelToken.Value) { Location = ((IElement)channelToken).Location } };
         }
     }
 
