@@ -121,12 +121,12 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
             public StepDoWhileBase Create(PrimitiveExpression lhs, ConditionalOpType opType,
                 PrimitiveExpression rhs)
             {
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(rhs, out num))
+                NumberModel compareValue;
+                if (!StepCreatorUtil.TryConvertToInt(rhs, out compareValue))
                     return null;
                 var comStep = new StepDoWhileMixCtrl()
                 {
-                    Value = new Operand(num.Value) { Location = num.Location },
+                    Value = new Operand(compareValue.Value) { Location = compareValue.Location },
                     OpType = opType,
                 };
                 return comStep;
@@ -138,12 +138,12 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
             public StepDoWhileBase Create(PrimitiveExpression lhs, ConditionalOpType opType,
                 PrimitiveExpression rhs)
             {
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(rhs, out num))
+                NumberModel compareValue;
+                if (!StepCreatorUtil.TryConvertToInt(rhs, out compareValue))
                     return null;
                 var comStep = new StepDoWhileIrRx
                 {
-                    Value = new Operand(num.Value) { Location = num.Location },
+                    Value = new Operand(compareValue.Value) { Location = compareValue.Location },
                     OpType = opType,
                 };
                 return comStep;
