@@ -111,12 +111,12 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
             public StepWhileBase Create(PrimitiveExpression lhs, ConditionalOpType opType,
                 PrimitiveExpression rhs)
             {
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(rhs, out num))
+                NumberModel compareValue;
+                if (!StepCreatorUtil.TryConvertToInt(rhs, out compareValue))
                     return null;
                 var comStep = new StepWhileMixCtrl()
                 {
-                    Value = new Operand(num.Value) { Location = num.Location },
+                    Value = new Operand(compareValue.Value) { Location = compareValue.Location },
                     OpType = opType,
                 };
                 return comStep;
@@ -128,12 +128,12 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.LoopStepCreators
             public StepWhileBase Create(PrimitiveExpression lhs, ConditionalOpType opType,
                 PrimitiveExpression rhs)
             {
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(rhs, out num))
+                NumberModel compareValue;
+                if (!StepCreatorUtil.TryConvertToInt(rhs, out compareValue))
                     return null;
                 var comStep = new StepWhileIrRx
                 {
-                    Value = new Operand(num.Value) { Location = num.Location },
+                    Value = new Operand(compareValue.Value) { Location = compareValue.Location },
                     OpType = opType,
                 };
                 return comStep;
