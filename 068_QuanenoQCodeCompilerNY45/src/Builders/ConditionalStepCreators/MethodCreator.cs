@@ -144,12 +144,12 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators
                 if (parameter.Expressions.Count() != 1)
                     return null;
                 var ex = parameter.Expressions.First();
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(ex, ExpressionStyle.Music, out num))
+                NumberModel channelNumber;
+                if (!StepCreatorUtil.TryConvertToInt(ex, ExpressionStyle.Music, out channelNumber))
                     return null;
                 var step = new StepConditionalActionCh()
                 {
-                    Channel = new Operand(num.Value) { Location = num.Location },
+                    Channel = new Operand(channelNumber.Value) { Location = channelNumber.Location },
                 };
                 return step;
             }
@@ -198,8 +198,8 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.ConditionalStepCreators
                 // The argument is checked as a Music-style integer, but the channel is stored from
                 // the raw expression.
                 var ex = parameter.Expressions.First();
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(ex, ExpressionStyle.Music, out num))
+                NumberModel channelNumber;
+                if (!StepCreatorUtil.TryConvertToInt(ex, ExpressionStyle.Music, out channelNumber))
                     return null;
                 var step = new StepConditionalVoice()
                 {
