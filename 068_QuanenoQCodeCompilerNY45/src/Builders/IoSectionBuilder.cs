@@ -103,9 +103,9 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
             // A second statement reports both locations and is dropped, so the first one wins.
             if(this.mapping.GetStatementNodes( NY45IoStatementType.IO_INPUT_RESISTOR )!= null )
             {
-                var obj = this.mapping.GetStatementNodes( NY45IoStatementType.IO_INPUT_RESISTOR );
+                var existingStatement = this.mapping.GetStatementNodes( NY45IoStatementType.IO_INPUT_RESISTOR );
                 context.AddError(assignStmt.Location, QCodeErrorId.ERR_MULTIPLE_DUFINED);
-                context.AddError(obj.Location, QCodeErrorId.ERR_MULTIPLE_DUFINED);
+                context.AddError(existingStatement.Location, QCodeErrorId.ERR_MULTIPLE_DUFINED);
                 return;
             }
 
