@@ -63,11 +63,11 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
 
         private bool setupDirectInput(ExpressionAssignStatement stmt)
         {
-            var num = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
-            if (num == null)
+            var pinCountToken = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
+            if (pinCountToken == null)
                 return false;
 
-            this.mapping.RequestDirectInputPins(num.Value);
+            this.mapping.RequestDirectInputPins(pinCountToken.Value);
             this.mapping.SetStatementNode(NY45IoStatementType.IOPIN_DIRECT, stmt);
             return true;
         }
