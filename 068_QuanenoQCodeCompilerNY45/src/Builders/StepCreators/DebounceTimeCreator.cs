@@ -21,15 +21,15 @@ namespace Quaneno.QCode.Compiler.NY45.Builders.StepCreators
             }
             else if (token is FloatNumberToken)
             {
-                var num = ((FloatNumberToken)token).ValueNumber;
+                var seconds = ((FloatNumberToken)token).ValueNumber;
                 // A float is taken as seconds and truncated, so 0.02 becomes 20000 microseconds.
-                step.TimeInUs = (int)(num * 1000000);
+                step.TimeInUs = (int)(seconds * 1000000);
             }
             else if (token is NumberToken)
             {
-                var num = ((NumberToken)token).Value;
+                var seconds = ((NumberToken)token).Value;
                 // An integer is taken as seconds, so 3 becomes 3000000 microseconds.
-                step.TimeInUs = num * 1000000;
+                step.TimeInUs = seconds * 1000000;
             }
             else
             {
