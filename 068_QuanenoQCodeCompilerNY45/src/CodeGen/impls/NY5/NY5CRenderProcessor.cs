@@ -66,7 +66,7 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY5
                 orgAddress = 1024;
             }
 
-            bool flag = false;
+            bool orgEmitted = false;
 
             // The MIDI table goes at the library origin, ahead of the runtime includes, whenever
             // any play-M, MR, MS or single-note feature is used.
@@ -76,12 +76,12 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls.NY5
                 this.brg.OutputDirective("org 0x" + orgAddress.ToString("X"));
                 this.brg.IncludeFile("_MidiTable.asm");
                 this.brg.OutputBlankLine();
-                flag = true;
+                orgEmitted = true;
             }
 
             // The org is emitted exactly once: here only if the MIDI branch did not already emit
             // it.
-            if (!flag)
+            if (!orgEmitted)
             {
                 this.brg.OutputDirective("org 0x" + orgAddress.ToString("X"));
             }
