@@ -52,20 +52,20 @@ namespace Quaneno.QCode.Compiler.NY45.Model.Steps
 
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            INyasmExpression b = null;
+            INyasmExpression level = null;
             if (IsBg1)
             {
-                b = FirmwareApi.BG1;
+                level = FirmwareApi.BG1;
             }
             else if (IsBg2)
             {
-                b = FirmwareApi.BG2;
+                level = FirmwareApi.BG2;
             }
             else
             {
-                b = FirmwareApi.FG;
+                level = FirmwareApi.FG;
             }
-            return new NyasmCommand("M_QCI_WaitPN", b);
+            return new NyasmCommand("M_QCI_WaitPN", level);
         }
 
         protected override IEnumerable<PathType> ForbiddenPaths => new[] {
