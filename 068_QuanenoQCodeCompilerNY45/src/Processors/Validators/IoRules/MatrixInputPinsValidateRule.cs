@@ -22,9 +22,9 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators.IoRules
             if (node != null) {
                 var expr = node.Expression as BinaryOperatorExpression;
                 if (expr != null) {
-                    var array1 = expr.Expressions.OfType<ArrayExpression>().First();
-                    if (array1 != null) {
-                        foreach (var p in array1.Expressions.OfType<PrimitiveExpression>()) {
+                    var inputPinArray = expr.Expressions.OfType<ArrayExpression>().First();
+                    if (inputPinArray != null) {
+                        foreach (var p in inputPinArray.Expressions.OfType<PrimitiveExpression>()) {
                             if (p.InnerToken is ReservedWordToken) {
                                 var rt = p.InnerToken as ReservedWordToken;
                                 if (rt.Id == ReservedWordId.GND) {
