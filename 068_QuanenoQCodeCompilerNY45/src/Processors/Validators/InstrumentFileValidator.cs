@@ -37,8 +37,8 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 				}
 				// Every i is removed before parsing, so the label must give 0 to 16, one wider
 				// than the envelope range; anything that does not parse is caught below.
-				int num = StringUtils.ParseInteger(inst.Label.ToLower().Replace("i", ""), 1024);
-				if (num < 0 || num > 16)
+				int instrumentNumber = StringUtils.ParseInteger(inst.Label.ToLower().Replace("i", ""), 1024);
+				if (instrumentNumber < 0 || instrumentNumber > 16)
 				{
 					ec.Add(inst.Location, QCodeErrorId.E_InstrumentDefinitionInvalidLabel);
 				}
@@ -47,10 +47,10 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 			{
 				ec.Add(inst.Location, QCodeErrorId.E_InstrumentDefinitionInvalidLabel);
 			}
-			string text = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(inst.FileName);
+			string resolvedPath = prog.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(inst.FileName);
 			// Internal instruments need no file on disk; the existence check uses the resolved
 			// path.
-			if (!inst.FileName.Equals(inst.InternalFileName) && !File.Exists(text))
+			if (!inst.FileName.Equals(inst.InternalFileName) && !File.Exists(resolvedPath))
 			{
 				ec.Add(inst.Location, QCodeErrorId.E_InstrumentDefinitionFileNotExist, Path.GetFileName(inst.FileName));
 			}
@@ -62,7 +62,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 					// see a set factor.
 					inst.Factor = VoiceEncodingFactor.Factor_1;
 				}
-				IEncodingResult encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(text, false, false));
+				IEncodingResult encodingResult = VoiceEncodeManager.IsFileSupportResult(new NY5FileConfig(resolvedPath, false, false));
 				if (encodingResult.Code == EncodingResultCode.WavInvalidRate)
 				{
 					ec.Add(inst.Location, QCodeErrorId.E_InstrumentInvalidInstrumentSampleRate);
