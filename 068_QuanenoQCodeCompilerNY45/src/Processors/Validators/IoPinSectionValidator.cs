@@ -31,7 +31,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 
             // Pins left after reserved ones, passed as the argument of every pin-count error
             // below, including the direct-input one.
-            int num = iopinSetting.Pins.Count() - iopinSetting.ReservedPins.Count();
+            int availablePinCount = iopinSetting.Pins.Count() - iopinSetting.ReservedPins.Count();
             // Matrix counts are compared only when both input and output counts were requested; a
             // matrix with either count at zero skips these checks.
             if (iopinSetting.RequestedMatrixInputPinCount > 0 && iopinSetting.RequestedMatrixOutputPinCount > 0)
@@ -50,7 +50,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 if (iopinSetting.RequestedMatrixInputPinCount != iopinSetting.Pins.Count(o => o.IsMatrixInput()))
                 {
                     ec.Add(iopinSetting.GetStatementNodes(NY45IoStatementType.IOPIN_MATRIX).Location,
-                            QCodeErrorId.INVALID_MATRIX_PIN_COUNT, num, "");
+                            QCodeErrorId.INVALID_MATRIX_PIN_COUNT, availablePinCount, "");
                 }
 
                 // When the matrix uses GND, one output line is GND rather than a real pin, so a
@@ -59,7 +59,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                     iopinSetting.MatrixUseGnd == false && iopinSetting.RequestedMatrixOutputPinCount != iopinSetting.Pins.Count(o => o.IsMatrixOutput()))
                 {
                     ec.Add(iopinSetting.GetStatementNodes(NY45IoStatementType.IOPIN_MATRIX).Location,
-                        QCodeErrorId.INVALID_MATRIX_PIN_COUNT, num, "");
+                        QCodeErrorId.INVALID_MATRIX_PIN_COUNT, availablePinCount, "");
                 }
             }
 
@@ -69,7 +69,7 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
                 // Direct-input mismatches reuse the matrix pin-count error id, reported at the
                 // direct-input statement.
                 ec.Add(iopinSetting.GetStatementNodes(NY45IoStatementType.IOPIN_DIRECT).Location,
-                        QCodeErrorId.INVALID_MATRIX_PIN_COUNT, num, "");
+                        QCodeErrorId.INVALID_MATRIX_PIN_COUNT, availablePinCount, "");
             }
 
             // More user output modes than output pins is an error; fewer is allowed, leaving the
