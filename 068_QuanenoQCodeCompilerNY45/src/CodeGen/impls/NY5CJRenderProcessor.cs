@@ -343,9 +343,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                         // (0x0 to 0x3).
                         if (count%16 == 0)
                         {
-                            String str4 = "@@_MELODYMARK_STATE_MENU" + count/16;
-                            sreglist.Add(str4);
-                            brg.OutputLabel(str4);
+                            String menuLabel = "@@_MELODYMARK_STATE_MENU" + count/16;
+                            sreglist.Add(menuLabel);
+                            brg.OutputLabel(menuLabel);
                             brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage.MELODYMARK_STATE1_PAGE);
                             brg.OutputCommand(AsmCommandNY45.MVMA, RegisterName.MELODYMARK_STATE1);
                         }
@@ -420,9 +420,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                     {
                         if (countptr%16 == 0)
                         {
-                            String str4 = "@@_MELODYMARK_STATE_MENU" + countptr/16;
-                            sreglist.Add(str4);
-                            brg.OutputLabel(str4);
+                            String menuLabel = "@@_MELODYMARK_STATE_MENU" + countptr/16;
+                            sreglist.Add(menuLabel);
+                            brg.OutputLabel(menuLabel);
                             brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage.MELODYMARK_STATE1_PAGE);
                             brg.OutputCommand(AsmCommandNY45.MVMA, RegisterName.MELODYMARK_STATE1);
                         }
@@ -711,9 +711,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                         brg.OutputLabel(string.Format("@@CH{0}_NOTE_ON", n));
                         brg.OutputCommand(AsmCommandNY45.MPG, RegisterPage.NOTEON_STATE2_PAGE);
                         brg.OutputCommand(AsmCommandNY45.MVMA, RegisterName.NOTEON_STATE2);
-                        foreach (var i1 in highs)
+                        foreach (var highNibble in highs)
                         {
-                            brg.OutputCommand(AsmCommandNY45.XCAJE, i1, string.Format("@@CH{0}_NOTEON_STATE_{1}", n, i1));
+                            brg.OutputCommand(AsmCommandNY45.XCAJE, highNibble, string.Format("@@CH{0}_NOTEON_STATE_{1}", n, highNibble));
                         }
                         brg.OutputCommand(AsmCommandNY45.XJMPMAIN, string.Format("@@CH{0}_NOTE_ON_RET", n));
                         brg.OutputBlankLine();
