@@ -35,8 +35,8 @@ namespace Quaneno.QCode.Compiler.NY45.Builders
             var arr = f.Children.OfType<Token>().ToList();
             // Operator tokens are dropped and the rest joined with commas, so a value written "a +
             // b" becomes "a,b".
-            var k = string.Join(",", arr.Where(o => !(o is Operator)).Select(o => o.OriginalText));
-            prog.Option.SetValue(f.Location, stmt.Location, stmt.Identifier.OriginalText, k, context.ErrorCollect);
+            var optionValue = string.Join(",", arr.Where(o => !(o is Operator)).Select(o => o.OriginalText));
+            prog.Option.SetValue(f.Location, stmt.Location, stmt.Identifier.OriginalText, optionValue, context.ErrorCollect);
         }
     }
 }
