@@ -33,24 +33,24 @@ namespace Quaneno.QCode.Compiler.NY45.Resources
 		/// </summary>
 		public virtual Resource CreateResource(IQCodeVoiceFile file)
 		{
-			string text = this.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(file.FileName.Text);
+			string resolvedPath = this.Context.ServiceProvider.GetService<IFindUserFileService>().FindUserFile(file.FileName.Text);
 			switch (file.FileType)
 			{
 			case QCodeVoiceFileType.TELREVAN:
-				return new SingleTelrevanResource(text);
+				return new SingleTelrevanResource(resolvedPath);
 			case QCodeVoiceFileType.NYW:
-				return new SingleNywResource(text);
+				return new SingleNywResource(resolvedPath);
 			case QCodeVoiceFileType.WAV:
-				return new SingleWavResource(text);
+				return new SingleWavResource(resolvedPath);
 			// V4X entries are told apart by the real file extension, compared lower-cased, so
 			// ".V5X" also maps to a V5x resource; any other extension breaks out and throws.
 			case QCodeVoiceFileType.V4X:
-				switch (Path.GetExtension(text).ToLower().Trim())
+				switch (Path.GetExtension(resolvedPath).ToLower().Trim())
 				{
 				case ".v4x":
-					return new SingleV4xResource(text);
+					return new SingleV4xResource(resolvedPath);
 				case ".v5x":
-					return new SingleV5xResource(text);
+					return new SingleV5xResource(resolvedPath);
 				}
 				break;
 			}
