@@ -50,25 +50,25 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 
 		private void CheckMidi(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, QCodeToneFile> keyValuePair in prog.ToneFiles)
+			foreach (KeyValuePair<string, QCodeToneFile> toneEntry in prog.ToneFiles)
 			{
-				AddAndCheck(ec, keyValuePair.Value.FileName, keyValuePair.Value.Location);
+				AddAndCheck(ec, toneEntry.Value.FileName, toneEntry.Value.Location);
 			}
 		}
 
 		private void CheckVio(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, QCodeActionFile> keyValuePair in prog.ActionFiles)
+			foreach (KeyValuePair<string, QCodeActionFile> actionEntry in prog.ActionFiles)
 			{
-				AddAndCheck(ec, keyValuePair.Value.FileName, keyValuePair.Value.Location);
+				AddAndCheck(ec, actionEntry.Value.FileName, actionEntry.Value.Location);
 			}
 		}
 
 		private void CheckVoice(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, IQCodeVoiceFile> keyValuePair in prog.VoiceFiles)
+			foreach (KeyValuePair<string, IQCodeVoiceFile> voiceEntry in prog.VoiceFiles)
 			{
-				AddAndCheck(ec, keyValuePair.Value.FileName.Text, keyValuePair.Value.FileName.Location);
+				AddAndCheck(ec, voiceEntry.Value.FileName.Text, voiceEntry.Value.FileName.Location);
 			}
 		}
 	}
