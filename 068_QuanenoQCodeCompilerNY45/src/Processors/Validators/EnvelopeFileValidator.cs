@@ -14,9 +14,9 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 	{
 		public void Validate(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, QCodeEnvelopeFile> keyValuePair in prog.EnvelopeFiles)
+			foreach (KeyValuePair<string, QCodeEnvelopeFile> envelopeEntry in prog.EnvelopeFiles)
 			{
-				ValidateFile(ec, prog, keyValuePair.Value);
+				ValidateFile(ec, prog, envelopeEntry.Value);
 			}
 		}
 
