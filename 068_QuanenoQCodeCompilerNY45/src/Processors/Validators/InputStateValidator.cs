@@ -12,9 +12,9 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 	{
 		public void Validate(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, IQCodeInputState> keyValuePair in prog.InputStates)
+			foreach (KeyValuePair<string, IQCodeInputState> inputStateEntry in prog.InputStates)
 			{
-				ValidateState(ec, prog, keyValuePair.Value);
+				ValidateState(ec, prog, inputStateEntry.Value);
 			}
 		}
 
