@@ -14,9 +14,9 @@ namespace Quaneno.QCode.Compiler.NY45.Processors.Validators
 	{
 		public void Validate(IErrorCollect ec, QCodeProgramOld prog)
 		{
-			foreach (KeyValuePair<string, IQCodeInstrumentFile> keyValuePair in prog.InstrumentFiles)
+			foreach (KeyValuePair<string, IQCodeInstrumentFile> instrumentEntry in prog.InstrumentFiles)
 			{
-				ValidateFile(ec, prog, keyValuePair.Value);
+				ValidateFile(ec, prog, instrumentEntry.Value);
 			}
 		}
 
