@@ -583,9 +583,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 string paths = "";
                 if (i == 0 && prog.noteOnCh0 == true)
                 {
-                    foreach (var keyValuePair in prog.NoteOnStates)
+                    foreach (var noteOnState in prog.NoteOnStates)
                     {
-                        QCodeMarkState state = keyValuePair.Value;
+                        QCodeMarkState state = noteOnState.Value;
                         for (int j = 0; j < state.Paths.Count; j++)
                         {
                             if (i == j)
@@ -601,9 +601,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 }
                 if (i == 1 && prog.noteOnCh1 == true)
                 {
-                    foreach (var keyValuePair in prog.NoteOnStates)
+                    foreach (var noteOnState in prog.NoteOnStates)
                     {
-                        QCodeMarkState state = keyValuePair.Value;
+                        QCodeMarkState state = noteOnState.Value;
                         for (int j = 0; j < state.Paths.Count; j++)
                         {
                             if (i == j)
@@ -619,9 +619,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 }
                 if (i == 2 && prog.noteOnCh2 == true)
                 {
-                    foreach (var keyValuePair in prog.NoteOnStates)
+                    foreach (var noteOnState in prog.NoteOnStates)
                     {
-                        QCodeMarkState state = keyValuePair.Value;
+                        QCodeMarkState state = noteOnState.Value;
                         for (int j = 0; j < state.Paths.Count; j++)
                         {
                             if (i == j)
@@ -637,9 +637,9 @@ namespace Quaneno.QCode.Compiler.NY45.CodeGen.impls
                 }
                 if (i == 3 && prog.noteOnCh3)
                 {
-                    foreach (var keyValuePair in prog.NoteOnStates)
+                    foreach (var noteOnState in prog.NoteOnStates)
                     {
-                        QCodeMarkState state = keyValuePair.Value;
+                        QCodeMarkState state = noteOnState.Value;
                         for (int j = 0; j < state.Paths.Count; j++)
                         {
                             if (i == j)
