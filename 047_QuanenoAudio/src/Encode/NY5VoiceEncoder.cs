@@ -27,55 +27,55 @@ namespace Quaneno.Audio.Encode
                 return new NY5SampleCountRomSizeConfig(sampleCount, config.Factor);
             }), new System.Func<IRawAudioSource, NY5FileRomSizeConfig, int>((Quaneno.Audio.Core.IRawAudioSource source, NY5FileRomSizeConfig config) =>
             {
-                int num = 100;
+                int factorDivisor = 100;
                 // This reads the outer configure rather than the lambda's config argument. Factors
                 // not listed keep the default of 100, which is the same as Fact13.
                 switch (configure.Factor)
                 {
                     case VoiceEncodingFactor.Fact13:
-                        num = 100;
+                        factorDivisor = 100;
                         break;
                     case VoiceEncodingFactor.Fact12:
-                        num = 150;
+                        factorDivisor = 150;
                         break;
                     case VoiceEncodingFactor.Fact11:
-                        num = 151;
+                        factorDivisor = 151;
                         break;
                     case VoiceEncodingFactor.Fact10:
-                        num = 152;
+                        factorDivisor = 152;
                         break;
                     case VoiceEncodingFactor.Fact9:
-                        num = 170;
+                        factorDivisor = 170;
                         break;
                     case VoiceEncodingFactor.Fact8:
-                        num = 171;
+                        factorDivisor = 171;
                         break;
                     case VoiceEncodingFactor.Fact7:
-                        num = 172;
+                        factorDivisor = 172;
                         break;
                     case VoiceEncodingFactor.Fact6:
-                        num = 220;
+                        factorDivisor = 220;
                         break;
                     case VoiceEncodingFactor.Fact5:
-                        num = 221;
+                        factorDivisor = 221;
                         break;
                     case VoiceEncodingFactor.Fact4:
-                        num = 222;
+                        factorDivisor = 222;
                         break;
                     case VoiceEncodingFactor.Fact3:
-                        num = 238;
+                        factorDivisor = 238;
                         break;
                     case VoiceEncodingFactor.Fact2:
-                        num = 239;
+                        factorDivisor = 239;
                         break;
                     case VoiceEncodingFactor.Fact1:
-                        num = 240;
+                        factorDivisor = 240;
                         break;
                 }
 
-                // Estimates the encoded length by scaling the sample count by 200/num. At Fact13
-                // (num 100) 1000 samples give 2000, and at Fact1 (num 240) they give 833.
-                return (int)(source.Format.SampleCount * 200.0 / num);
+                // Estimates the encoded length by scaling the sample count by 200/factorDivisor. At Fact13
+                // (factorDivisor 100) 1000 samples give 2000, and at Fact1 (factorDivisor 240) they give 833.
+                return (int)(source.Format.SampleCount * 200.0 / factorDivisor);
             }));
         }
 
@@ -143,9 +143,9 @@ namespace Quaneno.Audio.Encode
             {
                 return audioSource != null ? new EncodingResult(ex.Code, audioSource, null, ex.InnerException, ex.Parameter) : new EncodingResult(ex.Code, configure.FilePath, ex.InnerException, ex.Parameter);
             }
-            catch (System.Exception ex2)
+            catch (System.Exception exception)
             {
-                return audioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, audioSource, null, ex2) : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, ex2);
+                return audioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, audioSource, null, exception) : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, exception);
             }
         }
 
@@ -265,11 +265,11 @@ namespace Quaneno.Audio.Encode
             {
                 return audioSource != null ? new EncodingResult(ex.Code, audioSource, null, ex.InnerException, ex.Parameter) : new EncodingResult(ex.Code, oConfigure.FilePath, ex.InnerException, ex.Parameter);
             }
-            catch (System.Exception ex2)
+            catch (System.Exception exception)
             {
                 // Any other failure is reported as USER_CANCELED if cancellation was requested,
                 // and as PROCESSING_FAILED otherwise.
-                return audioSource != null ? new EncodingResult(oConfigure.Token.IsCancellationRequested ? EncodingResultCode.USER_CANCELED : EncodingResultCode.PROCESSING_FAILED, audioSource, null, ex2) : new EncodingResult(oConfigure.Token.IsCancellationRequested ? EncodingResultCode.USER_CANCELED : EncodingResultCode.PROCESSING_FAILED, configure.FilePath, ex2);
+                return audioSource != null ? new EncodingResult(oConfigure.Token.IsCancellationRequested ? EncodingResultCode.USER_CANCELED : EncodingResultCode.PROCESSING_FAILED, audioSource, null, exception) : new EncodingResult(oConfigure.Token.IsCancellationRequested ? EncodingResultCode.USER_CANCELED : EncodingResultCode.PROCESSING_FAILED, configure.FilePath, exception);
             }
             finally
             {
@@ -301,9 +301,9 @@ namespace Quaneno.Audio.Encode
                         // samples become 1002.
                         if (voiceSource.PCM16BitVector.Length % 2 != 0)
                         {
-                            short[] array = new short[voiceSource.PCM16BitVector.Length + 1];
-                            System.Buffer.BlockCopy(voiceSource.PCM16BitVector, 0, array, 0, voiceSource.PCM16BitVector.Length * 2);
-                            voiceSource.PCM16BitVector = array;
+                            short[] paddedSamples = new short[voiceSource.PCM16BitVector.Length + 1];
+                            System.Buffer.BlockCopy(voiceSource.PCM16BitVector, 0, paddedSamples, 0, voiceSource.PCM16BitVector.Length * 2);
+                            voiceSource.PCM16BitVector = paddedSamples;
                         }
 
                         // Both the original sample count and the padded length are passed. The
