@@ -608,7 +608,7 @@ namespace Quaneno.Audio.Encode.NY3
                                  if (cancellationToken.IsCancellationRequested)
                                      throw new FaultException<EncodingResultCode>(EncodingResultCode.CANCEL_ENCODING);
                                  
-                                 var flag = false;
+                                 var scaleFits = false;
                                  switch (item.Sign)
                                  {
                                      // Runs with a non-negative Sign take the 5-bit table with one
@@ -644,13 +644,13 @@ namespace Quaneno.Audio.Encode.NY3
                                          }
                                          
                                          if (eesSum.Count(ee => ee < errorLimit) > 0)
-                                             flag = true;
+                                             scaleFits = true;
 
                                          // When Qio output is enabled, a non-empty run is always
                                          // scale coded, even over the limit. Raw fallback only
                                          // happens without Qio, which keeps the sample count in
                                          // step with the Qio stream.
-                                         if (flag || (QioCoding && item.Count > 0))
+                                         if (scaleFits || (QioCoding && item.Count > 0))
                                          {
                                              scaleIndex = GetMinScaleIndex(eesSum, _bit5ScaleTypeConfig);
                                              var tempFrame = new FrameData
@@ -730,11 +730,11 @@ namespace Quaneno.Audio.Encode.NY3
                                              itemData.Add(eesItem);
                                              var count = eesSum.Count(ee => ee < errorLimit);
                                              if (count > 0)
-                                                 flag = true;
+                                                 scaleFits = true;
                                              // A frame is cut when the fit is lost after fitting,
                                              // or on the last sample. The frame keeps the samples
                                              // so far, including the one that broke the fit.
-                                             if (((count == 0) & flag) || (j == (item.Count - 1)))
+                                             if (((count == 0) & scaleFits) || (j == (item.Count - 1)))
                                              {
                                                  var minScaleIndex = GetMinScaleIndex(eesSum, _bit4ScaleTypeConfig);
                                                  var tempFrame = new FrameData
@@ -749,7 +749,7 @@ namespace Quaneno.Audio.Encode.NY3
                                                  // The error sums restart for the next frame inside
                                                  // the same run.
                                                  eesSum = new double[_bit4ScaleTypeConfig.MaxNumber];
-                                                 flag = false;
+                                                 scaleFits = false;
                                                  itemData.Clear();
                                              }
                                              else if (count == 0) //5bit
@@ -776,7 +776,7 @@ namespace Quaneno.Audio.Encode.NY3
 
                                                  tempFrameDatas[i].Add(tempFrame);
                                                  eesSum = new double[_bit4ScaleTypeConfig.MaxNumber];
-                                                 flag = false;
+                                                 scaleFits = false;
                                                  itemData.Clear();
                                              }
                                          }
@@ -1252,20 +1252,20 @@ namespace Quaneno.Audio.Encode.NY3
                             continue;
                         }
 
-                        var flag = false;
+                        var continuesSameDirection = false;
                         for (var j = i + 1; j < syncDatas[signalKey].Count; j++)
                         {
                             if (syncDatas[signalKey][j] != next)
                             {
-                                // flag marks a step that carries on in the same direction after
+                                // continuesSameDirection marks a step that carries on in the same direction after
                                 // the new plateau; otherwise the step is treated as a turn. Only
                                 // steps of exactly 2 are smoothed below.
-                                flag = (pre < next && syncDatas[signalKey][j] <= next) || (pre > next && syncDatas[signalKey][j] > next);
+                                continuesSameDirection = (pre < next && syncDatas[signalKey][j] <= next) || (pre > next && syncDatas[signalKey][j] > next);
                                 break;
                             }
                         }
 
-                        if (!flag)//连续重复区间后面不连续
+                        if (!continuesSameDirection)//连续重复区间后面不连续
                         {
                             byte val = 0;
                             if (count > 1)
@@ -1381,7 +1381,7 @@ namespace Quaneno.Audio.Encode.NY3
                             var signalOne = delay * syncDatas[signalKey][i] / 200;
                             var signalZero = delay - signalOne;
                             if (signalZero <= 0) signalZero = 0;
-                            var flag = false;
+                            var stopPulseEarly = false;
                             int posSi;
                             // A constant level is emitted once at the start of the plateau,
                             // followed by 0xF for the rest.
@@ -1426,10 +1426,10 @@ namespace Quaneno.Audio.Encode.NY3
                                             {
                                                 
                                                   if (syncDatas[signalKey][posSi + 1] == 0 || syncDatas[signalKey][posSi + 1] == 200)
-                                                    flag = true;
+                                                    stopPulseEarly = true;
                                             }
                                             pioDatas[signalKey].Add(val);
-                                            if (flag)
+                                            if (stopPulseEarly)
                                             {
                                                 posSi++;
                                                 break;
@@ -1439,7 +1439,7 @@ namespace Quaneno.Audio.Encode.NY3
                                             pioDatas[signalKey].Add(val);
                                     }
 
-                                    if (flag)
+                                    if (stopPulseEarly)
                                         break;
 
                                     for (var j = 0; posSi < syncRem + 1 && j < signalZero; j++, posSi++)
@@ -1451,10 +1451,10 @@ namespace Quaneno.Audio.Encode.NY3
                                             {
 
                                                 if (syncDatas[signalKey][posSi + 1] == 0 || syncDatas[signalKey][posSi + 1] == 200)
-                                                    flag = true;
+                                                    stopPulseEarly = true;
                                             }
                                             pioDatas[signalKey].Add(val);
-                                            if (flag)
+                                            if (stopPulseEarly)
                                             {
                                                 posSi++;
                                                 break;
