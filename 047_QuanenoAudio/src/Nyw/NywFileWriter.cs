@@ -416,34 +416,34 @@ namespace Quaneno.Audio.Nyw
             {
                 1,0//AudioFormat: PCM = 1
             };
-            int num = nyw.Channels;
-            lsits.Add((byte)num);
+            int fieldValue = nyw.Channels;
+            lsits.Add((byte)fieldValue);
             lsits.Add((byte)0);
 
-            num = nyw.SampleRate;
+            fieldValue = nyw.SampleRate;
             // Splits the value into four little-endian bytes. For example 44100 gives 0x44, 0xAC,
             // 0x00, 0x00. A negative value makes Convert.ToByte throw.
-            int temp = num % 65536;
-            int high = num / 65536;
+            int temp = fieldValue % 65536;
+            int high = fieldValue / 65536;
             lsits.Add(Convert.ToByte(temp % 256));
             lsits.Add(Convert.ToByte(temp / 256));
             lsits.Add(Convert.ToByte(high % 256));
             lsits.Add(Convert.ToByte(high / 256));
 
-            num = nyw.AverageBytesPerSecond;
-            temp = num % 65536;
-            high = num / 65536;
+            fieldValue = nyw.AverageBytesPerSecond;
+            temp = fieldValue % 65536;
+            high = fieldValue / 65536;
             lsits.Add(Convert.ToByte(temp % 256));
             lsits.Add(Convert.ToByte(temp / 256));
             lsits.Add(Convert.ToByte(high % 256));
             lsits.Add(Convert.ToByte(high / 256));
 
-            num = nyw.BlockAlign;
-            lsits.Add((byte)num);
+            fieldValue = nyw.BlockAlign;
+            lsits.Add((byte)fieldValue);
             lsits.Add(0x00); //文件块对齐bits
 
-            num = nyw.BitsPerSample;
-            lsits.Add((byte)num);
+            fieldValue = nyw.BitsPerSample;
+            lsits.Add((byte)fieldValue);
             lsits.Add(0x00);
 
             return lsits.ToArray();
