@@ -561,7 +561,7 @@ namespace Quaneno.Audio.Encode.NY3
                                                {
                                                    sHigh++;
                                                }
-                                               var flag = false;
+                                               var stopPulseEarly = false;
                                                // At 0% or 100% duty, only a single level code is
                                                // written at the start of the stretch. The rest of
                                                // the stretch gets 0x0F.
@@ -598,13 +598,13 @@ namespace Quaneno.Audio.Encode.NY3
                                                                {
                                                                    if ((syncDatas[signalKey][startIndex + 2] == 0) || (syncDatas[signalKey][startIndex + 2] == 100))
                                                                    {
-                                                                       flag = true;
+                                                                       stopPulseEarly = true;
                                                                    }
                                                                }
                                                                pioDatas[signalKey].AddRange(new byte[] { (byte)((j == 0) ? 0 : 0x0F), 0x0F });
                                                                j++;
                                                                startIndex++;
-                                                               if (flag)
+                                                               if (stopPulseEarly)
                                                                {
                                                                    startIndex++;
                                                                    break;
@@ -613,7 +613,7 @@ namespace Quaneno.Audio.Encode.NY3
                                                            }
                                                            pioDatas[signalKey].Add((byte)((j == 0) ? 0 : 0x0F));
                                                        }
-                                                       if (flag) break;
+                                                       if (stopPulseEarly) break;
                                                        // This loop writes the high phase the same way,
                                                        // using the 1<<channel code.
                                                        for (var j = 0; (startIndex < syncLength) && (j < sHigh); j++, startIndex++)
@@ -624,13 +624,13 @@ namespace Quaneno.Audio.Encode.NY3
                                                                {
                                                                    if ((syncDatas[signalKey][startIndex + 2] == 0) || (syncDatas[signalKey][startIndex + 2] == 100))
                                                                    {
-                                                                       flag = true;
+                                                                       stopPulseEarly = true;
                                                                    }
                                                                }
                                                                pioDatas[signalKey].AddRange(new byte[] { (byte)((j == 0) ? (1 << signalKey) : 0x0F), 0x0F });
                                                                j++;
                                                                startIndex++;
-                                                               if (flag)
+                                                               if (stopPulseEarly)
                                                                {
                                                                    startIndex++;
                                                                    break;
@@ -692,15 +692,15 @@ namespace Quaneno.Audio.Encode.NY3
                     }
                     else
                     {
-                        var flag = false;
+                        var codeWritten = false;
                         for (var j = 0; j < 2; j++)
                         {
                             if (newPioDatas[i + j] != 0x0F)
                             {
-                                if (!flag)
+                                if (!codeWritten)
                                 {
                                     resultDatas.Add(newPioDatas[i + j]);
-                                    flag = true;
+                                    codeWritten = true;
                                 }
                                 else
                                 {
@@ -708,7 +708,7 @@ namespace Quaneno.Audio.Encode.NY3
                                 }
                             }
                         }
-                        if (!flag)
+                        if (!codeWritten)
                         {
                             resultDatas.Add(0x0F);
                         }
