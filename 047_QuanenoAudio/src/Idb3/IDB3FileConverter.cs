@@ -138,23 +138,23 @@ namespace Quaneno.Audio.Idb3
 					var versionParts = version.Split('.');
 					if (versionParts.Length >= 1)
 					{
-						var b = int.TryParse(versionParts[0], NumberStyles.Any, new CultureInfo("en-US"), out major);
-						if (!b) { major = 1; }
+						var parsed = int.TryParse(versionParts[0], NumberStyles.Any, new CultureInfo("en-US"), out major);
+						if (!parsed) { major = 1; }
 					}
 					if (versionParts.Length >= 2)
 					{
-						var b = int.TryParse(versionParts[1], NumberStyles.Any, new CultureInfo("en-US"), out minor);
-						if (!b) { minor = 0; }
+						var parsed = int.TryParse(versionParts[1], NumberStyles.Any, new CultureInfo("en-US"), out minor);
+						if (!parsed) { minor = 0; }
 					}
 					if (versionParts.Length >= 3)
 					{
-						var b = int.TryParse(versionParts[2], NumberStyles.Any, new CultureInfo("en-US"), out build);
-						if (!b) { build = 0; }
+						var parsed = int.TryParse(versionParts[2], NumberStyles.Any, new CultureInfo("en-US"), out build);
+						if (!parsed) { build = 0; }
 					}
 					if (versionParts.Length >= 4)
 					{
-						var b = int.TryParse(versionParts[3], NumberStyles.Any, new CultureInfo("en-US"), out revision);
-						if (!b) { revision = 0; }
+						var parsed = int.TryParse(versionParts[3], NumberStyles.Any, new CultureInfo("en-US"), out revision);
+						if (!parsed) { revision = 0; }
 					}
 				}
 
