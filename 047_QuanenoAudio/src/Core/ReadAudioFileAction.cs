@@ -229,13 +229,13 @@ namespace Quaneno.Audio.Core
                                         }
 
                                         // 抑揚つきファイルかを判定する
-                                        using (var reader2 = ReaderFactory.GetEncodedAudioSourceReader(this.Stream, reader.Info.FileType.FileType))
+                                        using (var encodedReader = ReaderFactory.GetEncodedAudioSourceReader(this.Stream, reader.Info.FileType.FileType))
                                         {
                                             // Encoded sources are tried before raw ones. A null
                                             // reader means the stream is not that kind of source.
-                                            if (reader2 != null)
+                                            if (encodedReader != null)
                                             {
-                                                return new AudioSourceResult(reader2.EncodedSource);
+                                                return new AudioSourceResult(encodedReader.EncodedSource);
                                             }
                                         }
 
@@ -244,12 +244,12 @@ namespace Quaneno.Audio.Core
                                             return new AudioSourceResult(EncodingResultCode.CANCEL_ENCODING, path);
                                         }
 
-                                        using (var reader2 = ReaderFactory.GetRawAudioSourceReader(this.Stream, reader.Info.FileType.FileType, configure.IsReadFormat))
+                                        using (var rawReader = ReaderFactory.GetRawAudioSourceReader(this.Stream, reader.Info.FileType.FileType, configure.IsReadFormat))
                                         {
                                             // 抑揚なしファイルかを判定する
-                                            if (reader2 != null)
+                                            if (rawReader != null)
                                             {
-                                                return new AudioSourceResult(reader2.RawAudioSource);
+                                                return new AudioSourceResult(rawReader.RawAudioSource);
                                             }
                                         }
 
