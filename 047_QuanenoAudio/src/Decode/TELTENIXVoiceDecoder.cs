@@ -76,9 +76,9 @@ namespace Quaneno.Audio.Decode
                 var length = br.BaseStream.Length;
                 for (var i = 0; i < length; i++)
                 {
-                    var b = br.ReadByte();
-                    byteList.Add((byte) ((b & 0xF0) >> 4));
-                    byteList.Add((byte) (b & 0xF));
+                    var packedByte = br.ReadByte();
+                    byteList.Add((byte) ((packedByte & 0xF0) >> 4));
+                    byteList.Add((byte) (packedByte & 0xF));
                 }
                 var buffer = new MemoryStream(byteList.ToArray());
                 var scaleNumber = 0xff;
