@@ -512,16 +512,16 @@ namespace Quaneno.Audio.Encode.Core.NY6 {
             // A zero input starts with a flag that no shift can reproduce, so the loop runs
             // exactly once and the result caps to 0.
             var con1 = (xop > 0) ? 1 : ((xop < 0) ? -1 : Bit5Min);
-            var flag = con1;
+            var shiftedSign = con1;
 
             reg16 = 1;
-            while (con1 == flag) {
+            while (con1 == shiftedSign) {
                 xop <<= 1;
                 if (xop >= 0) {
-                    flag = 1;
+                    shiftedSign = 1;
                 }
                 else {
-                    flag = -1;
+                    shiftedSign = -1;
                 }
                 reg16--;
             }
