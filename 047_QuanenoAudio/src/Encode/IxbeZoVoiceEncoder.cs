@@ -689,10 +689,10 @@ namespace Quaneno.Audio.Encode
                 throw new Exception((rawAudioSource != null ? new EncodingResult(ex.Code, rawAudioSource, null, ex.InnerException, ex.Parameter)
                     : new EncodingResult(ex.Code, configure.FilePath, ex.InnerException, ex.Parameter)).Message);
             }
-            catch (Exception ex2)
+            catch (Exception exception)
             {
-                throw new Exception((rawAudioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, rawAudioSource, null, ex2)
-                    : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, ex2)).Message);
+                throw new Exception((rawAudioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, rawAudioSource, null, exception)
+                    : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, exception)).Message);
             }
             return result;
         }
@@ -714,10 +714,10 @@ namespace Quaneno.Audio.Encode
                 result = (rawAudioSource != null ? new EncodingResult(ex.Code, rawAudioSource, null, ex.InnerException, ex.Parameter)
                     : new EncodingResult(ex.Code, configure.FilePath, ex.InnerException, ex.Parameter));
             }
-            catch (Exception ex2)
+            catch (Exception exception)
             {
-                result = (rawAudioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, rawAudioSource, null, ex2)
-                    : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, ex2));
+                result = (rawAudioSource != null ? new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, rawAudioSource, null, exception)
+                    : new EncodingResult(EncodingResultCode.UNKNOWN_FILE_TYPE, configure.FilePath, exception));
             }
             return result;
         }
