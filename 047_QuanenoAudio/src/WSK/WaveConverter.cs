@@ -34,7 +34,7 @@ namespace Quaneno.Audio.WSK {
         /// <param name="ByteArray">The byte array.</param>
         public static Int32 ConverToInt32(Byte[] ByteArray) {
             // Byte i is shifted by 8*i, so index 0 is least significant: {0x10, 0x27} gives 10000.
-            return ByteArray.Select((t, b) => Convert.ToInt32(t) << (b * 8)).Sum();
+            return ByteArray.Select((t, index) => Convert.ToInt32(t) << (index * 8)).Sum();
         }
 
         /// <summary>
