@@ -108,16 +108,16 @@ namespace Quaneno.Audio.Mp3
 
                         // When only the format is requested, SampleDatas is an empty array rather
                         // than null.
-                        short[] array = new short[] { };
+                        short[] samples = new short[] { };
                         if (!isReadFormat)
                         {
                             // The array length is frames times channels, so it holds every
                             // interleaved short, and Read fills that many.
-                            array = new short[reader.Length / reader.BlockAlign * reader.WaveFormat.Channels];
-                            reader.Read(array, array.Length);
+                            samples = new short[reader.Length / reader.BlockAlign * reader.WaveFormat.Channels];
+                            reader.Read(samples, samples.Length);
                         }
 
-                        SampleDatas = array;
+                        SampleDatas = samples;
                     }
                 }
             }
