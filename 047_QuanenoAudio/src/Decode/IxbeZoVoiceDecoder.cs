@@ -332,12 +332,12 @@ namespace Quaneno.Audio.Decode
                 // the current position just past the header.
                 var data_ = reader.ReadBytes((int)((isTruncateData ? exDataLength : reader.BaseStream.Length) - reader.BaseStream.Position));
                 var dataList = new List<byte>();
-                foreach (var b in data_)
+                foreach (var packedByte in data_)
                 {
                     // Splits each byte into two nibbles, low nibble first. All later SPI parsing
                     // works on this nibble stream, where each nibble occupies one byte.
-                    dataList.Add((byte)(b & 0b_1111));
-                    dataList.Add((byte)((b >> 4) & 0b_1111));
+                    dataList.Add((byte)(packedByte & 0b_1111));
+                    dataList.Add((byte)((packedByte >> 4) & 0b_1111));
                 }
 
                 using (var reader_ = new BinaryReader(new MemoryStream(dataList.ToArray())))
