@@ -41,14 +41,14 @@ namespace Quaneno.Audio.Decode
                 DecodingResult result = new DecodingResult(null, 0);
 
                 result.SamplesPerSecond = configure.SamplesPerSecond;
-                IDecodingResult result1 = NY3BBVoiceDecoder.Decode(tmp);
+                IDecodingResult decoded = NY3BBVoiceDecoder.Decode(tmp);
 
-                if (!result1.Success)
+                if (!decoded.Success)
                 {
                     return result;
                 }
 
-                result.SampleDatas = result1.SampleDatas;
+                result.SampleDatas = decoded.SampleDatas;
                 result.Success = true;
                 return result;
             }
