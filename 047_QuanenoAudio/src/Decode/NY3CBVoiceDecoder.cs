@@ -34,14 +34,14 @@ namespace Quaneno.Audio.Decode
                 DecodingResult result = new DecodingResult(null, 0);
 
                 result.SamplesPerSecond = configure.SamplesPerSecond;
-                IDecodingResult result1 = NY3CBVoiceDecoder.Decode(configure.Data);
+                IDecodingResult decoded = NY3CBVoiceDecoder.Decode(configure.Data);
 
-                if (!result1.Success)
+                if (!decoded.Success)
                 {
                     return result;
                 }
 
-                result.SampleDatas = result1.SampleDatas;
+                result.SampleDatas = decoded.SampleDatas;
                 result.Success = true;
                 return result;
             }
@@ -106,8 +106,8 @@ namespace Quaneno.Audio.Decode
 
                             case 0xA:
                                 sign = -0x01;
-                                Byte b = binaryReader.ReadByte();
-                                scaleNumber = DataToScaleIndex(b, true);
+                                Byte scaleByte = binaryReader.ReadByte();
+                                scaleNumber = DataToScaleIndex(scaleByte, true);
                                 break;
                             case 0x0F:
                                 return new DecodingResult(null, 0)
