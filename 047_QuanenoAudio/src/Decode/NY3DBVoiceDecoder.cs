@@ -35,14 +35,14 @@ namespace Quaneno.Audio.Decode
                 result.SamplesPerSecond = configure.SamplesPerSecond;
                 // The static decode is shared with NY3PEVoiceDecoder, which passes its own chip
                 // series so the matching scale table is used.
-                IDecodingResult result1 = NY3DBVoiceDecoder.Decode(configure.Data, configure.QIoType, ChipSeries.NY3DB);
+                IDecodingResult decoded = NY3DBVoiceDecoder.Decode(configure.Data, configure.QIoType, ChipSeries.NY3DB);
 
-                if (!result1.Success)
+                if (!decoded.Success)
                 {
                     return result;
                 }
 
-                result.SampleDatas = result1.SampleDatas;
+                result.SampleDatas = decoded.SampleDatas;
                 result.Success = true;
                 return result;
             }
@@ -196,8 +196,8 @@ namespace Quaneno.Audio.Decode
                 case (-1):
                     // 5-bit codes: 15 maps to column 0 and the others to (code + 1) & 15; bit 4
                     // adds 0x200 as the positive sign for SimulatePWM.
-                    Int32 b = (data == 0xF) ? 0 : (data + 1) & 0x0F;
-                    var a = scaler[ScaleType.Bit5][scaleNumber, b];
+                    Int32 column = (data == 0xF) ? 0 : (data + 1) & 0x0F;
+                    var a = scaler[ScaleType.Bit5][scaleNumber, column];
                     return (Int16)(((data & 0x10) == 0x10) ? (a + 0x200) : a);
                 case (1):
                     return (Int16)(scaler[ScaleType.Bit6][scaleNumber, data] + 0x200);
