@@ -47,14 +47,14 @@ namespace Quaneno.Audio.Decode
                 DecodingResult result = new DecodingResult(null, 0);
 
                 result.SamplesPerSecond = configure.SamplesPerSecond;
-                IDecodingResult result1 = NY3LAVoiceDecoder.Decode(tmp, configure.OptionType);
+                IDecodingResult decoded = NY3LAVoiceDecoder.Decode(tmp, configure.OptionType);
 
-                if (!result1.Success)
+                if (!decoded.Success)
                 {
                     return result;
                 }
 
-                result.SampleDatas = result1.SampleDatas;
+                result.SampleDatas = decoded.SampleDatas;
                 result.Success = true;
                 return result;
             }
