@@ -32,14 +32,14 @@ namespace Quaneno.Audio.Decode
                 DecodingResult result = new DecodingResult(null, 0);
 
                 result.SamplesPerSecond = configure.SamplesPerSecond;
-                IDecodingResult result1 = NY3DBVoiceDecoder.Decode(configure.Data, configure.QIoType, ChipSeries.NY3PE);
+                IDecodingResult decoded = NY3DBVoiceDecoder.Decode(configure.Data, configure.QIoType, ChipSeries.NY3PE);
 
-                if (!result1.Success)
+                if (!decoded.Success)
                 {
                     return result;
                 }
 
-                result.SampleDatas = result1.SampleDatas;
+                result.SampleDatas = decoded.SampleDatas;
                 result.Success = true;
                 return result;
             }
