@@ -100,13 +100,13 @@ namespace Quaneno.Audio.Idb2
                 // A flat run stores its length as the target, split into chunks of at most 255
                 // ticks: 600 ticks gives 255, 255, 90.
                 if (slope == 0) {               // 水平線需特別處理
-                    int num = dT;
-                    while (num > 255) {
+                    int remaining = dT;
+                    while (remaining > 255) {
                         result.Add(new EnvelopeData(0, 255));
-                        num -= 255;
+                        remaining -= 255;
                         count++;
                     }
-                    result.Add(new EnvelopeData(0, num));
+                    result.Add(new EnvelopeData(0, remaining));
                     count++;
                     continue;
                 }
