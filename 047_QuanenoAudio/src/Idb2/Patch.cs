@@ -230,7 +230,7 @@ namespace Quaneno.Audio.Idb2
             {
                 return 0;
             }
-            int num = 0;
+            int bytesRead = 0;
             // A stream that cannot be read also gives 0, in the same way as an out-of-range
             // request.
             if (stream.CanRead)
@@ -242,11 +242,11 @@ namespace Quaneno.Audio.Idb2
                 // Reading always starts at the sample's start in the stream, and offset only
                 // chooses where the bytes land in array. Stream.Read may return fewer bytes than
                 // count.
-                num = stream.Read(array, offset, count);
+                bytesRead = stream.Read(array, offset, count);
                 stream.Position = pos;
-                return num;
+                return bytesRead;
             }
-            return num;
+            return bytesRead;
         }
     }
 }
