@@ -444,11 +444,11 @@ namespace Quaneno.Audio.Telrevan
                     if (new ChunkId[] { ChunkId.Action, ChunkId.Action_Encrypt }.Any(id => SelectChunk(chunk, id.GetDescription(), out _)))
                     {
                         var selectData = new QuanenoRiffTelrevanFileSyncActions(BinaryReader, chunk).Actions;
-                        foreach (var item2 in selectData)
+                        foreach (var actionEntry in selectData)
                         {
                             // Each stored index is turned back into its shared block instance, so
                             // repeated indexes give the same object.
-                            foreach (var index in item2.Value)
+                            foreach (var index in actionEntry.Value)
                                 Sync.Item2.SignalActionData.Add(blocks[index]);
                             break;
                         }
