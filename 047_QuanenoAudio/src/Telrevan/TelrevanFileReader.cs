@@ -324,10 +324,10 @@ namespace Quaneno.Audio.Telrevan
                     if (j > Format.SampleCount)
                         break;
 
-                    var num = (Byte) (code & 0xff);
+                    var syncValue = (Byte) (code & 0xff);
                     if (sync.InvertFlag == 1)
-                        num = (Byte) (100 - num);
-                    sync.Data.Add(num);
+                        syncValue = (Byte) (100 - syncValue);
+                    sync.Data.Add(syncValue);
                     counter++;
                 }
                 tmp += counter;
