@@ -95,9 +95,9 @@ namespace Quaneno.Audio.Encode
         internal override bool SubAnalyzeConfigure(XElement element) {
             if (!TryParse(element, "ADPCMSilence", out var sStr))
                 return false;
-            if (!bool.TryParse(sStr, out var b))
+            if (!bool.TryParse(sStr, out var silence))
                 return false;
-            _silence = b;
+            _silence = silence;
             return true;
         }
     }
