@@ -98,9 +98,9 @@ namespace Quaneno.Audio.Encode
         internal override bool SubAnalyzeConfigure(XElement element) {
             if (!TryParse(element, "SubbandSilence", out var sStr))
                 return false;
-            if (!bool.TryParse(sStr, out var b))
+            if (!bool.TryParse(sStr, out var silence))
                 return false;
-            _silence = b;
+            _silence = silence;
             return true;
         }
     }
