@@ -381,9 +381,9 @@ namespace Quaneno.Audio.Encode.NY3
                 tempDatas[i].Add((byte)(0x70 | frameDatas[i].DataList[frameDatas[i].DataList.Count - 1]));
             });
 
-            foreach (var b in tempDatas)
+            foreach (var frameBytes in tempDatas)
             {
-                data.AddRange(b);
+                data.AddRange(frameBytes);
             }
 
             alignmentAddressCount = data.Count;
