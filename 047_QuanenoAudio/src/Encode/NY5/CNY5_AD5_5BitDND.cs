@@ -4591,14 +4591,14 @@ namespace Quaneno.Audio.Encode.NY5
         private static short OptimumValueD(short value, int iScalerIndex, int bitMode, bool differential, System.Threading.CancellationToken cancellationToken)
         {
             short dif = 0;
-            var flag = false;
+            var found = false;
             short dimentionSize = (short)(bitMode == 5 ? FrameSize5Bit : 8);
             var scaleTable = bitMode == 5
                                  ? differential ? Scale.ScalerD5 : Scale.ScalerND5
                                  : differential ? Scale.ScalerD4 : Scale.ScalerND4;
             var temp = value < 0 ? (short)-value : value;
 
-            while (!flag && dif < dimentionSize)
+            while (!found && dif < dimentionSize)
             {
                 if (cancellationToken.IsCancellationRequested)
                 {
@@ -4607,7 +4607,7 @@ namespace Quaneno.Audio.Encode.NY5
 
                 if (temp < scaleTable[iScalerIndex, dif])
                 {
-                    flag = true;
+                    found = true;
                 }
                 else
                 {
@@ -4616,7 +4616,7 @@ namespace Quaneno.Audio.Encode.NY5
             }
             // No threshold exceeded |value|. dif ran one past the end and is brought back to the
             // largest magnitude.
-            if (!flag)
+            if (!found)
             {
                 dif--;
             }
