@@ -1046,9 +1046,9 @@ namespace Quaneno.Audio.Encode.Util
                 using var writer = new BinaryWriter(InputViewStream);
                 writer.Write(sampleDatas.Length);
                 writer.Write(samplesPerSecond);
-                var b = new byte[sampleDatas.Length * 2];
-                Buffer.BlockCopy(sampleDatas, 0, b, 0, b.Length);
-                writer.Write(b);
+                var sampleBytes = new byte[sampleDatas.Length * 2];
+                Buffer.BlockCopy(sampleDatas, 0, sampleBytes, 0, sampleBytes.Length);
+                writer.Write(sampleBytes);
             }
 
             /// <summary>
