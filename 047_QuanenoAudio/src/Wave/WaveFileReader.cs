@@ -154,8 +154,8 @@ namespace Quaneno.Audio.Wave
                     }
                     if (id == "labl" && size >= 4)
                     {
-                        var text = Encoding.Default.GetString(data, position + 12, size - 4).TrimEnd('\0');
-                        labels[BitConverter.ToInt32(data, position + 8)] = text;
+                        var labelText = Encoding.Default.GetString(data, position + 12, size - 4).TrimEnd('\0');
+                        labels[BitConverter.ToInt32(data, position + 8)] = labelText;
                     }
                     // Sub-chunks are padded to an even size.
                     position += 8 + size + (size & 1);
