@@ -144,12 +144,12 @@ namespace Quaneno.Audio.Wave
                     continue;
                 }
                 hasLabel = true;
-                var text = Encoding.Default.GetBytes(cuePoint.Label + "\0");
+                var labelBytes = Encoding.Default.GetBytes(cuePoint.Label + "\0");
                 writer.Write(Encoding.ASCII.GetBytes("labl"));
-                writer.Write(4 + text.Length);
+                writer.Write(4 + labelBytes.Length);
                 writer.Write(cuePoint.ID);
-                writer.Write(text);
-                if ((text.Length & 1) != 0)
+                writer.Write(labelBytes);
+                if ((labelBytes.Length & 1) != 0)
                 {
                     writer.Write((byte)0);
                 }
