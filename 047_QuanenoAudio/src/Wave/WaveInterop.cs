@@ -15,13 +15,13 @@ namespace Quaneno.Audio.Wave
         /// </summary>
         internal static int mmioStringToFOURCC(string sz, int wFlags)
         {
-            var text = (sz ?? string.Empty).PadRight(4).Substring(0, 4);
+            var fourCharacters = (sz ?? string.Empty).PadRight(4).Substring(0, 4);
             if ((wFlags & MMIO_TOUPPER) != 0)
             {
-                text = text.ToUpperInvariant();
+                fourCharacters = fourCharacters.ToUpperInvariant();
             }
 
-            var bytes = Encoding.ASCII.GetBytes(text);
+            var bytes = Encoding.ASCII.GetBytes(fourCharacters);
             return bytes[0] | (bytes[1] << 8) | (bytes[2] << 16) | (bytes[3] << 24);
         }
     }
