@@ -329,10 +329,10 @@ namespace Quaneno.Audio.Nyw
             long position = this.writer.Position;
             this.writer.WriteChunkHeader("elst", 0);
             result += this.writer.WriteStream(new MemoryStream(this.envListData(properties)));
-            long position2 = this.writer.Position;
+            long endPosition = this.writer.Position;
             this.writer.Position = position;
             result += this.writer.WriteChunkHeader("elst", result);
-            this.writer.Position = position2;
+            this.writer.Position = endPosition;
             return result;
         }
         internal int WritePropertiesChunk(NywFormat properties)
@@ -343,10 +343,10 @@ namespace Quaneno.Audio.Nyw
             // Each subchunk is an "iver" header with a 4-byte size followed by a 32-bit value.
             size += this.writer.WriteChunkHeader("iver", 4);
             size += this.writer.WriteValue32(properties.Version);
-            long position2 = this.writer.Position;
+            long endPosition = this.writer.Position;
             this.writer.Position = position;
             int result = this.writer.WriteListChunkHeader("info", size);
-            this.writer.Position = position2;
+            this.writer.Position = endPosition;
             // Returns the list header size plus the subchunk bytes, matching how the other
             // Write*Chunk methods report their totals.
             return result + size;
@@ -397,10 +397,10 @@ namespace Quaneno.Audio.Nyw
                 size += this.writer.WriteChunkHeader("itvl", 4);
                 size += this.writer.WriteValue32(Qformat.Interval);
             }
-            long position2 = this.writer.Position;
+            long endPosition = this.writer.Position;
             this.writer.Position = position;
             int result = this.writer.WriteListChunkHeader("info", size);
-            this.writer.Position = position2;
+            this.writer.Position = endPosition;
             return result + size;
         }    
 
