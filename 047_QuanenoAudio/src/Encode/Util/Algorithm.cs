@@ -1221,20 +1221,20 @@ namespace Quaneno.Audio.Encode.Util
                         // of only after one large read.
                         if (reader.BaseStream.Position + (1024 * 1024) <= rawDataLength)
                         {
-                            var b1 = new byte[1024 * 1024];
+                            var chunk = new byte[1024 * 1024];
                             // The stream position doubles as the byte offset into outData, because
                             // the view starts right after the 4-byte header. The cast to int
                             // limits the payload to under 2 GiB.
-                            int destinationOffset1 = (int)reader.BaseStream.Position;
-                            b1 = reader.ReadBytes(b1.Length);
-                            Buffer.BlockCopy(b1, 0, outData, destinationOffset1, b1.Length);
+                            int destinationOffset = (int)reader.BaseStream.Position;
+                            chunk = reader.ReadBytes(chunk.Length);
+                            Buffer.BlockCopy(chunk, 0, outData, destinationOffset, chunk.Length);
                         }
                         else if (rawDataLength - reader.BaseStream.Position > 0)
                         {
-                            var b2 = new byte[rawDataLength - reader.BaseStream.Position];
+                            var lastChunk = new byte[rawDataLength - reader.BaseStream.Position];
                             int destinationOffset = (int)reader.BaseStream.Position;
-                            b2 = reader.ReadBytes(b2.Length);
-                            Buffer.BlockCopy(b2, 0, outData, destinationOffset, b2.Length);
+                            lastChunk = reader.ReadBytes(lastChunk.Length);
+                            Buffer.BlockCopy(lastChunk, 0, outData, destinationOffset, lastChunk.Length);
                         }
                     }
                 }
