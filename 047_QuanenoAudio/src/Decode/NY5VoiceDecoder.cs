@@ -295,10 +295,10 @@ namespace Quaneno.Audio.Decode
                                                       });
                                 }
 
-                                var frameData2 = frameDataList[frameDataList.Count - 1];
+                                var fiveBitFrame = frameDataList[frameDataList.Count - 1];
 
-                                frameData2.DataList.Add((short) (data_H & 0x001F));
-                                frameData2.DataList.Add((short) ((data_H & 0x03E0) >> 5));
+                                fiveBitFrame.DataList.Add((short) (data_H & 0x001F));
+                                fiveBitFrame.DataList.Add((short) ((data_H & 0x03E0) >> 5));
 
                                 // In 5-bit mode a control sequence starts with a code of 0x10 in
                                 // the first word of the pair, three entries back. The last code
@@ -308,26 +308,26 @@ namespace Quaneno.Audio.Decode
                                 // switches to 5-bit.
                                 if (isEvenScaleCodeDataPos)
                                 {
-                                    if ((frameData2.DataList[frameData2.DataList.Count - 4] & 0x1f) == 0x10)
+                                    if ((fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 4] & 0x1f) == 0x10)
                                     {
                                         bool endChk = false;
-                                        if ((frameData2.DataList[frameData2.DataList.Count - 1] & 0x1f) == 0x2)
+                                        if ((fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x1f) == 0x2)
                                         {
                                             endChk = true;
                                         }
-                                        else if ((frameData2.DataList[frameData2.DataList.Count - 1] & 0x1f) == 0x6)
+                                        else if ((fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x1f) == 0x6)
                                         {
                                             endChk = true;
                                             encodingFactor = VoiceEncodingFactor.Bit13EncodingFactor_APCMCode13AscendingOrder;
 
                                         }
-                                        else if ((frameData2.DataList[frameData2.DataList.Count - 1] & 0x19) == 0x1)
+                                        else if ((fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x19) == 0x1)
                                         { 
                                             endChk = true;
-                                            encodingFactor = (frameData2.DataList[frameData2.DataList.Count - 1] & 0x2) == 0x2 ? VoiceEncodingFactor.Bit23EncodingFactor_DPCM5th : VoiceEncodingFactor.Bit22EncodingFactor_DPCM4th;
-                                            isPDM2Mode = (frameData2.DataList[frameData2.DataList.Count - 1] & 0x4) == 0x4;
+                                            encodingFactor = (fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x2) == 0x2 ? VoiceEncodingFactor.Bit23EncodingFactor_DPCM5th : VoiceEncodingFactor.Bit22EncodingFactor_DPCM4th;
+                                            isPDM2Mode = (fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x4) == 0x4;
                                         }
-                                        else if ((frameData2.DataList[frameData2.DataList.Count - 1] & 0x18) == 0x8)
+                                        else if ((fiveBitFrame.DataList[fiveBitFrame.DataList.Count - 1] & 0x18) == 0x8)
                                         {
                                             endChk = true;
                                             encodingFactor = VoiceEncodingFactor.Bit23EncodingFactor_DPCM5th;
@@ -339,8 +339,8 @@ namespace Quaneno.Audio.Decode
                                             // The 0x10 entry is removed first, at Count-4, so that
                                             // removing the last entry afterwards still finds the
                                             // right element.
-                                            frameData2.DataList.RemoveAt(frameData2.DataList.Count - 4);
-                                            frameData2.DataList.RemoveAt(frameData2.DataList.Count - 1);
+                                            fiveBitFrame.DataList.RemoveAt(fiveBitFrame.DataList.Count - 4);
+                                            fiveBitFrame.DataList.RemoveAt(fiveBitFrame.DataList.Count - 1);
                                             isEvenScaleCodeDataPos = true;
                                         }
                                     }
