@@ -210,23 +210,23 @@ namespace Quaneno.Audio.Encode.NY5
                         {
                             if ((prev - current) * (prev - current) == 4)
                             {
-                                int count2 = 1;
+                                int runLength = 1;
                                 for (int k = i + 1; k < sync.Value.Data.Count; k++)
                                 {
                                     if (sync.Value.Data[k] != current)
                                     {
                                         break;
                                     }
-                                    count2++;
+                                    runLength++;
                                 }
 
                                 // When the new level holds for 3 or more samples, the first third
                                 // of that run becomes the midpoint, and the scan then skips past
                                 // it.
-                                if (count2 > 2)
+                                if (runLength > 2)
                                 {
                                     var fillValue = (byte)((prev + current) / 2);
-                                    for (int k = i; k < i + count2 / 3; k++)
+                                    for (int k = i; k < i + runLength / 3; k++)
                                     {
                                         if (fillValue == 0)
                                         {
@@ -237,9 +237,9 @@ namespace Quaneno.Audio.Encode.NY5
                                             sync.Value.Data[k] = fillValue;
                                         }
                                     }
-                                    i = i + count2 / 3;
+                                    i = i + runLength / 3;
                                 }
-                                else if (count2 == 2)
+                                else if (runLength == 2)
                                 {
                                     var fillValue = (byte)((prev + current) / 2);
                                     if (fillValue == 0)
@@ -267,24 +267,24 @@ namespace Quaneno.Audio.Encode.NY5
                         // as the run is not at 0 or 200.
                         if ((prev - current) * (prev - current) == 4 && current != 0 && current != 200)
                         {
-                            int count2 = 1;
+                            int runLength = 1;
                             for (int k = i + 1; k < sync.Value.Data.Count; k++)
                             {
                                 if (sync.Value.Data[k] != current)
                                 {
                                     break;
                                 }
-                                count2++;
+                                runLength++;
                             }
 
                             var fillValue = (byte)((prev + current) / 2);
-                            for (int k = i; k < i + count2; k++)
+                            for (int k = i; k < i + runLength; k++)
                             {
                                 sync.Value.Data[k] = fillValue;
                             }
                             // i can end up one past the last index here, and Data[i] on the next
                             // line would then be out of range.
-                            i = i + count2;
+                            i = i + runLength;
                         }
 
                         prev = sync.Value.Data[i];
