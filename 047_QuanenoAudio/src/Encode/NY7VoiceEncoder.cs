@@ -692,13 +692,13 @@ namespace Quaneno.Audio.Encode
                     var bits = PermutationFramDataArray_PCM8(frames, configure.Token);
                     encodedBuffer.AddRange(bits);
                     // Whole-number percent of samples consumed, so 3200 of 16000 gives 20.
-                    int perc2 = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
+                    int percent = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
                     // Progress is reported only when the whole percent changes, which avoids
                     // repeated calls for the same value.
-                    if (perc != perc2)
+                    if (perc != percent)
                     {
-                        progress.ProgressChange(perc2);
-                        perc = perc2;
+                        progress.ProgressChange(percent);
+                        perc = percent;
                     }
                 }
 
@@ -762,11 +762,11 @@ namespace Quaneno.Audio.Encode
                     var frames = CompressFrame_PCM12(GetSubData(voice, bufferSize, ref sampleProcessedIndex), configure.Token).ToArray();
                     var bits = PermutationFramDataArray_PCM12(frames, configure.Token);
                     encodedBuffer.AddRange(bits);
-                    int perc2 = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
-                    if (perc != perc2)
+                    int percent = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
+                    if (perc != percent)
                     {
-                        progress.ProgressChange(perc2);
-                        perc = perc2;
+                        progress.ProgressChange(percent);
+                        perc = percent;
                     }
                 }
 
@@ -834,11 +834,11 @@ namespace Quaneno.Audio.Encode
                     var frames = CompressFrame_ADPCM6(frameData, configure.Token).ToArray();
                     var bits = PermutationFramDataArray_ADPCM6(frames, configure.Token);
                     encodedBuffer.AddRange(bits);
-                    int perc2 = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
-                    if (perc != perc2)
+                    int percent = sampleProcessedIndex * 100 / voice.SampleDatas.Length;
+                    if (perc != percent)
                     {
-                        progress.ProgressChange(perc2);
-                        perc = perc2;
+                        progress.ProgressChange(percent);
+                        perc = percent;
                     }
                 }
 
