@@ -616,8 +616,8 @@ namespace Quaneno.Audio.Idb2
 
         public void PrintDebugIdbTree()
         {
-            var visitor1 = new DebugVisitor();
-            _metaData.Accept(visitor1);
+            var visitor = new DebugVisitor();
+            _metaData.Accept(visitor);
         }
         #endregion
 
