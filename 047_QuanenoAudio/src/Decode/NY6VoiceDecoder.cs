@@ -319,7 +319,7 @@ namespace Quaneno.Audio.Decode
                         endSample += (BitConverter.ToUInt16(buffer, (pos + 1) * byteCount + 2) & 0xFF) << 8;
                         endSample += (BitConverter.ToUInt16(buffer, (pos + 1) * byteCount + 4) & 0x3F) << 16;
 
-                        byte version2 = (byte)((BitConverter.ToUInt16(buffer, pos * byteCount + 4) >> 6) & 0x3);
+                        byte typeCode = (byte)((BitConverter.ToUInt16(buffer, pos * byteCount + 4) >> 6) & 0x3);
 
                         byte[] _data = new byte[(endSample == 0 ? buffer.Length - pos * byteCount : (endSample + bitCount) * 2) - startSample * 2];
 
@@ -327,7 +327,7 @@ namespace Quaneno.Audio.Decode
                         // byte offset is (startSample + pos*entryWords)*2.
                         Buffer.BlockCopy(buffer, (startSample + pos * bitCount) * 2, _data, 0, _data.Length);
 
-                        list.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(version2), _data));
+                        list.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(typeCode), _data));
 
                         pos++;
                         if (endSample == 0) break;
