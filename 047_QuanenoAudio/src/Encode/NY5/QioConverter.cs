@@ -412,8 +412,8 @@ namespace Quaneno.Audio.Encode.NY5
 
             // The last Count % syncRate samples are set to the next fixed value. For example, 25
             // samples at rate 10 get 5 samples of nextQioData.
-            var rest2 = qioData.Count % syncRate;
-            for (int i = 1; i <= rest2; i++)
+            var tailLength = qioData.Count % syncRate;
+            for (int i = 1; i <= tailLength; i++)
             {
                 qioData[qioData.Count - i] =nextQioData;
             }
