@@ -746,19 +746,19 @@ namespace Quaneno.Audio.Encode.Util
                     if (!TryReadData(memoryMappedConfig, out int[] data)) return result;
 
                     var offset = 0;
-                    var data1 = new Dictionary<int, Dictionary<int, int>>();
+                    var pitchChangeRates = new Dictionary<int, Dictionary<int, int>>();
                     foreach (var sample in samplesPerSeconds)
                     {
-                        data1.Add(sample, new Dictionary<int, int>());
+                        pitchChangeRates.Add(sample, new Dictionary<int, int>());
                         for (var j = -12; j <= 12; j++)
                         {
                             // Reading past the end of data throws if the decoder returned fewer
                             // than 25 × Count values, and the catch then reports failure.
-                            data1[sample].Add(j, data[offset++]);
+                            pitchChangeRates[sample].Add(j, data[offset++]);
                         }
                     }
 
-                    result = Tuple.Create(true, data1);
+                    result = Tuple.Create(true, pitchChangeRates);
 
                     process.WaitForExit();
                     return result;
