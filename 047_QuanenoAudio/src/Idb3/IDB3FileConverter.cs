@@ -280,11 +280,11 @@ namespace Quaneno.Audio.Idb3
 
 							var sourceWavFileName = Path.GetFileName(fileInfo.Item1);
 
-							var subPatch2 = ConvertToXmlSubPatch(item, sourceWavFileName, sampleCount, resampleLoopInfo);
-							patch.SubPatches.Add(subPatch2);
+							var xmlSubPatch = ConvertToXmlSubPatch(item, sourceWavFileName, sampleCount, resampleLoopInfo);
+							patch.SubPatches.Add(xmlSubPatch);
 
-							var percentage2 = percentage + (k * subStep);
-							ConvertIdbSettings.RaiseProgressChanged(percentage2);
+							var subPatchPercentage = percentage + (k * subStep);
+							ConvertIdbSettings.RaiseProgressChanged(subPatchPercentage);
 						}
 					}
 					idb3Xml.Instruments.Add(patch);
@@ -374,8 +374,8 @@ namespace Quaneno.Audio.Idb3
 
 						var sourceWavFileName = Path.GetFileName(fileInfo.Item1);
 
-						var subPatch2 = ConvertToXmlSubPatch(perPatch.Content, sourceWavFileName, sampleCount, resampleLoopInfo);
-						patch.SubPatches.Add(subPatch2);
+						var xmlSubPatch = ConvertToXmlSubPatch(perPatch.Content, sourceWavFileName, sampleCount, resampleLoopInfo);
+						patch.SubPatches.Add(xmlSubPatch);
 
 						idb3Xml.Percussions.Add(patch);
 
