@@ -288,7 +288,7 @@ namespace Quaneno.Audio.Decode
                     samples.Add((short) (((data[j + 1] & 0xf) << 8) | (data[j + 2])));
                 }
 
-                List<short> list = new List<short>();
+                List<short> pcmSamples = new List<short>();
                 foreach (var sample in samples)
                 {
                     // 0xFFF ends the stream; otherwise the value is offset-binary, e.g. 0x800
@@ -300,12 +300,12 @@ namespace Quaneno.Audio.Decode
                     int value = sample & 0xfff;
                     value -= 2048;
                     value <<= 4;
-                    list.Add((short) value);
+                    pcmSamples.Add((short) value);
                 }
                 return new DecodingResult
                 {
                     Success = true,
-                    SampleDatas = list.ToArray()
+                    SampleDatas = pcmSamples.ToArray()
                 };
             }
         }
