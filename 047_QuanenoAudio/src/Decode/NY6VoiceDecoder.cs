@@ -99,7 +99,7 @@ namespace Quaneno.Audio.Decode
                  * structure
                  * will define for using
                  */
-                var list = new List<FrameData>();
+                var frames = new List<FrameData>();
                 var frameData = new FrameData();
 
                 /*
@@ -114,7 +114,7 @@ namespace Quaneno.Audio.Decode
                     if ((x & 0xFF) == 0x88 && frameData.DataList.Count != 0)
                     {
                         SetScale(frameData, x, frameData.DataList.Count + 3, 2, 5);
-                        list.Add(frameData);
+                        frames.Add(frameData);
                         break;
                     }
                        
@@ -136,7 +136,7 @@ namespace Quaneno.Audio.Decode
 
                     if (frameData.DataList.Count == 20)
                     {
-                        list.Add(frameData);
+                        frames.Add(frameData);
                         frameData = new FrameData();
                     }
                 }
@@ -144,7 +144,7 @@ namespace Quaneno.Audio.Decode
                 return new DecodingResult(null, 0)
                 {
                     Success = true,
-                    SampleDatas = new EncoderNy6_14Bit().Decode_ADPCM(list, 4, predictDly).ToArray()
+                    SampleDatas = new EncoderNy6_14Bit().Decode_ADPCM(frames, 4, predictDly).ToArray()
                 };
             }
 
@@ -177,7 +177,7 @@ namespace Quaneno.Audio.Decode
                  * structure
                  * will define for using
                  */
-                var list = new List<FrameData>();
+                var frames = new List<FrameData>();
                 var frameData = new FrameData();
 
                 /*
@@ -190,7 +190,7 @@ namespace Quaneno.Audio.Decode
                     if ((x & 0x3FF) == 0x210 && frameData.DataList.Count != 0)
                     {
                         SetScale(frameData, x, frameData.DataList.Count + 2, 2, 4);
-                        list.Add(frameData);
+                        frames.Add(frameData);
                         break;
                     }
 
@@ -201,7 +201,7 @@ namespace Quaneno.Audio.Decode
 
                     if (frameData.DataList.Count == 16)
                     {
-                        list.Add(frameData);
+                        frames.Add(frameData);
                         frameData = new FrameData();
                     }
                 }
@@ -209,7 +209,7 @@ namespace Quaneno.Audio.Decode
                 return new DecodingResult(null, 0)
                 {
                     Success = true,
-                    SampleDatas = new EncoderNy6_14Bit().Decode_ADPCM(list, 5, predictDly).ToArray()
+                    SampleDatas = new EncoderNy6_14Bit().Decode_ADPCM(frames, 5, predictDly).ToArray()
                 };
             }
 
@@ -277,7 +277,7 @@ namespace Quaneno.Audio.Decode
                  * structure
                  * will define for using
                  */
-                List<Tuple<VoiceEncodingFactor, byte[]>> list = new List<Tuple<VoiceEncodingFactor, byte[]>>();
+                List<Tuple<VoiceEncodingFactor, byte[]>> segments = new List<Tuple<VoiceEncodingFactor, byte[]>>();
 
                 int pos = 0;
                 if (isSpiFlash)
@@ -296,7 +296,7 @@ namespace Quaneno.Audio.Decode
                         byte[] _data = new byte[(stopPos == 0 ? buffer.Length : stopPos) - startPos];
                         Buffer.BlockCopy(buffer, startPos, _data, 0, _data.Length);
 
-                        list.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(_VEF), _data));
+                        segments.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(_VEF), _data));
 
                         pos++;
                         if (stopPos == 0) break;
@@ -327,7 +327,7 @@ namespace Quaneno.Audio.Decode
                         // byte offset is (startSample + pos*entryWords)*2.
                         Buffer.BlockCopy(buffer, (startSample + pos * bitCount) * 2, _data, 0, _data.Length);
 
-                        list.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(typeCode), _data));
+                        segments.Add(Tuple.Create(EncoderNy6_14Bit.VoiceEncodingFactorConverter.Convert(typeCode), _data));
 
                         pos++;
                         if (endSample == 0) break;
@@ -340,7 +340,7 @@ namespace Quaneno.Audio.Decode
                 var predictDelay = new short[] { 0, 0 };
                 var resultList = new List<short>();
                 VoiceEncodingFactor lastKey = VoiceEncodingFactor.Unknow;
-                foreach (var tuple in list)
+                foreach (var tuple in segments)
                 {
                     if (!COLLECTION.ContainsKey(tuple.Item1))
                     {
