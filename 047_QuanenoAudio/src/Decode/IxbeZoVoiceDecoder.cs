@@ -530,62 +530,62 @@ namespace Quaneno.Audio.Decode
 
         private static List<short> AnalyzeADPCM5(BinaryReader reader)
         {
-            var list = new List<byte>();
+            var codes = new List<byte>();
             var dataAtNibble = reader.ReadByte();
             // Bits 0-3 of the first nibble are the sign/high bits (bit 4) of the four 5-bit codes
             // that follow.
             for (var i = 0; i < 4; i++)
             {
                 //make element (size 8bit)				                   
-                list.Add((byte)(((dataAtNibble >> i) & 0b_1) << 4));
+                codes.Add((byte)(((dataAtNibble >> i) & 0b_1) << 4));
             }
             for (var i = 0; i < 4; i++)
             {
                 if (reader.BaseStream.Position < reader.BaseStream.Length)
-                    list[i] |= (byte)(reader.ReadByte() & 0b_1111);
+                    codes[i] |= (byte)(reader.ReadByte() & 0b_1111);
                 else
-                    list.RemoveAt(list.Count - 1);
+                    codes.RemoveAt(codes.Count - 1);
             }
 
             //combine (size 10bit)
             var results = new List<short>();
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < codes.Count; i++)
             {
                 // Packs code pairs into a word with the first code in bits 0-4 and the second in
                 // bits 5-9, the same layout as the ROM words.
-                if (i % 2 == 0) results.Add((short)(list[i] & 0b_0001_1111));
-                else results[i / 2] |= (short)((list[i] & 0b_0001_1111) << 5);
+                if (i % 2 == 0) results.Add((short)(codes[i] & 0b_0001_1111));
+                else results[i / 2] |= (short)((codes[i] & 0b_0001_1111) << 5);
             }
             return results;
         }
 
         private static List<short> AnalyzeADPCM4(BinaryReader reader)
         {
-            var list = new List<byte>();
+            var codes = new List<byte>();
             for (var i = 0; i < 5; i++)
             {
                 //make element (size 4bit)
                 if (reader.BaseStream.Position < reader.BaseStream.Length)
-                    list.Add((byte)(reader.ReadByte() & 0b_1111));
+                    codes.Add((byte)(reader.ReadByte() & 0b_1111));
             }
 
             //combine (size 10bit)
             var results = new List<short>();
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < codes.Count; i++)
             {
                 if (i < 4)
                 {
-                    if (i % 2 == 0) results.Add((short)(list[i] & 0b_1111));
-                    else results[i / 2] |= (short)((list[i] & 0b_1111) << 5);
+                    if (i % 2 == 0) results.Add((short)(codes[i] & 0b_1111));
+                    else results[i / 2] |= (short)((codes[i] & 0b_1111) << 5);
                 }
                 else
                 {
                     // The fifth nibble spreads its four bits into bits 4 and 9 of both words. This
                     // mirrors the ROM ADPCM4 layout, where those bits carry the third code.
-                    results[0] |= (short)((list[i] & 0b_001) << 4);
-                    results[0] |= (short)((list[i] & 0b_010) << 8);
-                    results[1] |= (short)((list[i] & 0b_100) << 2);
-                    results[1] |= (short)((list[i] & 0b_1000) << 6);
+                    results[0] |= (short)((codes[i] & 0b_001) << 4);
+                    results[0] |= (short)((codes[i] & 0b_010) << 8);
+                    results[1] |= (short)((codes[i] & 0b_100) << 2);
+                    results[1] |= (short)((codes[i] & 0b_1000) << 6);
                 }
             }
             return results;
