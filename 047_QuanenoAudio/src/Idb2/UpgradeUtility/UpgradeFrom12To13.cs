@@ -130,7 +130,7 @@ namespace Quaneno.Audio.Idb2.UpgradeUtility
                 //将包络分段
                 if (subPatch.ReleaseRange != null)
                 {
-                    var list = new List<AmplitudeNode>();
+                    var amplitudePoints = new List<AmplitudeNode>();
                     foreach (var node in subPatch.SynthesizedAmplitudePoints)
                     {
                         // Times are rounded half away from zero before comparing, so a node a
@@ -140,13 +140,13 @@ namespace Quaneno.Audio.Idb2.UpgradeUtility
                                 MidpointRounding.AwayFromZero))
                         {
                             adSectionNumber++;
-                            list.Add(node);
+                            amplitudePoints.Add(node);
                         }
                         if (Math.Round(node.Time, MidpointRounding.AwayFromZero) ==
                             Math.Round(subPatch.ReleaseRange.StartTime, MidpointRounding.AwayFromZero) && hasRelease)
                         {
                             envelopeSectionNumber++;
-                            list.Add(new AmplitudeNode(node.Time, node.Percentage, AmplitudeNodeType.Line));
+                            amplitudePoints.Add(new AmplitudeNode(node.Time, node.Percentage, AmplitudeNodeType.Line));
                         }
                         // A node exactly at the release start also lands here, so with a release
                         // it is written twice: once unshifted as sustain and once 20 later as
@@ -158,7 +158,7 @@ namespace Quaneno.Audio.Idb2.UpgradeUtility
                             releaseSectionNumber++;
                             // With a release, the release nodes are pushed 20 later so they come
                             // after the sustain node at the same time.
-                            list.Add(hasRelease ? new AmplitudeNode(node.Time + 20, node.Percentage, AmplitudeNodeType.Line) : new AmplitudeNode(node.Time, node.Percentage, AmplitudeNodeType.Line));
+                            amplitudePoints.Add(hasRelease ? new AmplitudeNode(node.Time + 20, node.Percentage, AmplitudeNodeType.Line) : new AmplitudeNode(node.Time, node.Percentage, AmplitudeNodeType.Line));
                         }
                     }
                     if (hasRelease)
@@ -166,9 +166,9 @@ namespace Quaneno.Audio.Idb2.UpgradeUtility
                         releaseSectionNumber++;
                         // The closing node repeats the last node's level 20 later, and the count
                         // covers it.
-                        list.Add(new AmplitudeNode(subPatch.SynthesizedAmplitudePoints.Last().Time + 20, subPatch.SynthesizedAmplitudePoints.Last().Percentage, AmplitudeNodeType.Line));
+                        amplitudePoints.Add(new AmplitudeNode(subPatch.SynthesizedAmplitudePoints.Last().Time + 20, subPatch.SynthesizedAmplitudePoints.Last().Percentage, AmplitudeNodeType.Line));
                     }
-                    subPatch.SynthesizedAmplitudePoints = list;
+                    subPatch.SynthesizedAmplitudePoints = amplitudePoints;
                     subPatch.ADSectionRange = new Range(0, adSectionNumber);
                     subPatch.SustainSectionRange = hasRelease ? new Range(subPatch.ADSectionRange.EndIndex, subPatch.ADSectionRange.EndIndex + envelopeSectionNumber) : null;
                     // Sections share boundary indices: AD is 0 to adSectionNumber, sustain starts
