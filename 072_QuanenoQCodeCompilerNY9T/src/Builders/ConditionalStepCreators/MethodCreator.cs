@@ -140,12 +140,12 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
                 // Zero or several arguments are rejected, not truncated.
                 if (parameter.Expressions.Count() != 1) return null;
 
-                NumberModel num;
+                NumberModel number;
 
                 //数値化できなかったらNG
-                if (!StepCreatorUtil.TryConvertToInt(parameter.Expressions.First(), style, out num)) return null;
+                if (!StepCreatorUtil.TryConvertToInt(parameter.Expressions.First(), style, out number)) return null;
 
-                return CreateStepInstance(num);
+                return CreateStepInstance(number);
             }
 
             protected abstract StepConditionalBase CreateStepInstance(NumberModel num);
