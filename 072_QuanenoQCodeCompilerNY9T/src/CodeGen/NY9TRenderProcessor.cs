@@ -243,7 +243,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             // run consecutively from A.
             Func<Pin, Int32> calculatePinNumber = o => 4 * ((Int32)o.Port - (Int32)MicronPort.A) + (o.Feet + 1);
 
-            var list = new List<Int32>();
+            var scanNumbersWithPaths = new List<Int32>();
             var pins = prog.IOPinMapping.Pins.Where(o => o.Usage == NY9TSpecialUsage.DIRECT_INPUT).Select((o, i) => new KeyValuePair<Int32, Pin>(i, o));
 
             foreach (var pin in pins)
@@ -256,7 +256,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 var no = calculatePinNumber(unit);
                 var press = new List<Int32>();
                 var release = new List<Int32>();
-                var flag = false;
+                var hasPaths = false;
 
                 foreach (var kv in prog.InputStates)
                 {
@@ -275,7 +275,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                             {
                                 press.Add(group);
                             }
-                            flag = true;
+                            hasPaths = true;
                         }
                         if (key.HasReleasePath)
                         {
@@ -284,14 +284,14 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                             {
                                 release.Add(group);
                             }
-                            flag = true;
+                            hasPaths = true;
                         }
                     }
                 }
 
-                if (flag)
+                if (hasPaths)
                 {
-                    list.Add(no);
+                    scanNumbersWithPaths.Add(no);
                     if (press.Count > 0)
                     {
                         brg.OutputComment(unit + " push down");
@@ -441,7 +441,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             // still resolve.
             for (var i = 1; i <= pinCount; i++)
             {
-                if (!list.Contains(i))
+                if (!scanNumbersWithPaths.Contains(i))
                 {
                     brg.OutputAlias("@@_TR" + i + "R", "@@MAIN");
                     brg.OutputAlias("@@_TR" + i + "F", "@@MAIN");
@@ -455,7 +455,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
             Func<Pin, Int32> calculatePinNumber = o => 4 * ((Int32)o.Port - (Int32)MicronPort.A) + (o.Feet + 1);
 
-            var list = new List<Int32>();
+            var scanNumbersWithPaths = new List<Int32>();
             var pins = prog.IOPinMapping.Pins.Where(o => o.Usage == NY9TSpecialUsage.TOUCH).Select((o, i) => new KeyValuePair<Int32, Pin>(i, o));
 
             foreach (var pin in pins)
@@ -467,7 +467,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 var no = calculatePinNumber(unit);
                 var press = new List<Int32>();
                 var release = new List<Int32>();
-                var flag = false;
+                var hasPaths = false;
 
                 foreach (var kv in prog.InputStates)
                 {
@@ -482,7 +482,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                             {
                                 press.Add(group);
                             }
-                            flag = true;
+                            hasPaths = true;
                         }
                         if (key.HasReleasePath)
                         {
@@ -491,14 +491,14 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                             {
                                 release.Add(group);
                             }
-                            flag = true;
+                            hasPaths = true;
                         }
                     }
                 }
 
-                if (flag)
+                if (hasPaths)
                 {
-                    list.Add(no);
+                    scanNumbersWithPaths.Add(no);
                     if (press.Count > 0)
                     {
                         brg.OutputComment(unit + " push down");
@@ -629,22 +629,22 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
             // chips, every pin of the body that supports the PA function receives them.
             if ((Int32)prog.Option.Body.Id == (Int32)MaskRomId.NY9T001A)
             {
-                if (!list.Contains(1))
+                if (!scanNumbersWithPaths.Contains(1))
                 {
                     brg.OutputAlias("@@Touch_Key_TR1R", "@@MAIN"); brg.OutputAlias("@@Touch_Key_TR1F", "@@MAIN");
                 }
 
-                if (!list.Contains(2))
+                if (!scanNumbersWithPaths.Contains(2))
                 {
                     brg.OutputAlias("@@Touch_Key_TR2R", "@@MAIN"); brg.OutputAlias("@@Touch_Key_TR2F", "@@MAIN");
                 }
 
-                if (!list.Contains(3))
+                if (!scanNumbersWithPaths.Contains(3))
                 {
                     brg.OutputAlias("@@Touch_Key_TR3R", "@@MAIN"); brg.OutputAlias("@@Touch_Key_TR3F", "@@MAIN");
                 }
 
-                if (!list.Contains(4))
+                if (!scanNumbersWithPaths.Contains(4))
                 {
                     brg.OutputAlias("@@Touch_Key_TR4R", "@@MAIN"); brg.OutputAlias("@@Touch_Key_TR4F", "@@MAIN");
                 }
@@ -659,7 +659,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                         // of the chip body that are not in the mapping.
                         var no = calculatePinNumber(new NY9TPin(unit.Port, unit.Feet));
 
-                        if (!list.Contains(no))
+                        if (!scanNumbersWithPaths.Contains(no))
                         {
                             brg.OutputAlias("@@Touch_Key_TR" + no + "R", "@@MAIN");
                             brg.OutputAlias("@@Touch_Key_TR" + no + "F", "@@MAIN");
@@ -2391,29 +2391,29 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
         private void renderBgPath1()
         {
-            var list = new List<Int32>();
+            var groups = new List<Int32>();
             foreach (var kv in prog.Bg1Paths)
             {
                 var pt = kv.Value;
                 // The high nibble of a background path id picks the group and the low nibble picks
                 // the entry within it. For example, id 0x12 is group 1, entry 2.
-                if (!list.Contains(pt.Id >> 4))
+                if (!groups.Contains(pt.Id >> 4))
                 {
-                    list.Add(pt.Id >> 4);
+                    groups.Add(pt.Id >> 4);
                 }
             }
 
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < groups.Count; i++)
             {
-                if (list.Count > 1)
+                if (groups.Count > 1)
                 {
-                    brg.OutputLabel("@@BGROUND1_" + list[i]);
+                    brg.OutputLabel("@@BGROUND1_" + groups[i]);
                 }
 
                 // With a single group, the dispatcher itself is @@BGROUND1 and selects by _TEMP1
                 // alone. With several groups, each group gets its own label, and an outer
                 // @@BGROUND1 first selects the group by _TEMP2.
-                if (list.Count == 1)
+                if (groups.Count == 1)
                 {
                     brg.OutputLabel("@@BGROUND1");
                 }
@@ -2424,7 +2424,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 foreach (var kv in prog.Bg1Paths)
                 {
                     var pt = kv.Value;
-                    if ((pt.Id >> 4) == list[i])
+                    if ((pt.Id >> 4) == groups[i])
                     {
                         brg.OutputCommand(AsmCommand.XCAJE, (pt.Id & 0xF), RenderFormat.FormatBgPathLabel(pt.Name));
                     }
@@ -2436,14 +2436,14 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 brg.OutputBlankLine();
             }
 
-            if (list.Count > 1)
+            if (groups.Count > 1)
             {
                 brg.OutputLabel("@@BGROUND1");
                 brg.OutputCommand(AsmCommand.MPG, RegisterPage._TEMP2_PAGE);
                 brg.OutputCommand(AsmCommand.MVMA, RegisterName._TEMP2);
-                for (var i = 0; i < list.Count; i++)
+                for (var i = 0; i < groups.Count; i++)
                 {
-                    brg.OutputCommand(AsmCommand.XCAJE, list[i], "@@BGROUND1_" + list[i]);
+                    brg.OutputCommand(AsmCommand.XCAJE, groups[i], "@@BGROUND1_" + groups[i]);
                 }
                 brg.OutputCommand(AsmCommand.XJMPMAIN, "@@BGROUND1_RET");
                 brg.OutputBlankLine();
@@ -2452,26 +2452,26 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
 
         private void renderBgPath2()
         {
-            var list = new List<Int32>();
+            var groups = new List<Int32>();
             foreach (var kv in prog.Bg2Paths)
             {
                 var pt = kv.Value;
-                if (!list.Contains(pt.Id >> 4))
+                if (!groups.Contains(pt.Id >> 4))
                 {
-                    list.Add(pt.Id >> 4);
+                    groups.Add(pt.Id >> 4);
                 }
             }
 
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < groups.Count; i++)
             {
-                if (list.Count > 1)
+                if (groups.Count > 1)
                 {
-                    brg.OutputLabel("@@BGROUND2_" + list[i]);
+                    brg.OutputLabel("@@BGROUND2_" + groups[i]);
                 }
 
                 // BG2 follows the same one-level or two-level layout as BG1. It reuses _TEMP1 and
                 // _TEMP2 under its own labels.
-                if (list.Count == 1)
+                if (groups.Count == 1)
                 {
                     brg.OutputLabel("@@BGROUND2");
                 }
@@ -2482,7 +2482,7 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 foreach (var kv in prog.Bg2Paths)
                 {
                     var pt = kv.Value;
-                    if ((pt.Id >> 4) == list[i])
+                    if ((pt.Id >> 4) == groups[i])
                     {
                         brg.OutputCommand(AsmCommand.XCAJE, pt.Id & 0xF, RenderFormat.FormatBgPathLabel(pt.Name));
                     }
@@ -2491,14 +2491,14 @@ namespace Quaneno.QCode.Compiler.NY9T.CodeGen
                 brg.OutputCommand(AsmCommand.XJMPMAIN, "@@BGROUND2_RET");
                 brg.OutputBlankLine();
             }
-            if (list.Count > 1)
+            if (groups.Count > 1)
             {
                 brg.OutputLabel("@@BGROUND2");
                 brg.OutputCommand(AsmCommand.MPG, RegisterPage._TEMP2_PAGE);
                 brg.OutputCommand(AsmCommand.MVMA, RegisterName._TEMP2);
-                for (var i = 0; i < list.Count; i++)
+                for (var i = 0; i < groups.Count; i++)
                 {
-                    brg.OutputCommand(AsmCommand.XCAJE, list[i], "@@BGROUND2_" + list[i]);
+                    brg.OutputCommand(AsmCommand.XCAJE, groups[i], "@@BGROUND2_" + groups[i]);
                 }
                 brg.OutputCommand(AsmCommand.XJMPMAIN, "@@BGROUND2_RET");
                 brg.OutputBlankLine();
