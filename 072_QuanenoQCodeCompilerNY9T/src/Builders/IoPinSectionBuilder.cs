@@ -104,13 +104,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 				return false;
 			}
 
-			var num = value.InnerToken as INumberToken;
-			if (num is null)
+			var pinCountToken = value.InnerToken as INumberToken;
+			if (pinCountToken is null)
 			{
 				return false;
 			}
 
-			mapping.RequestDirectInputPins(num.Value);
+			mapping.RequestDirectInputPins(pinCountToken.Value);
 			mapping.SetStatementNode(NY9TIoStatementType.IOPIN_DIRECT, stmt);
 			return true;
 		}
@@ -123,13 +123,13 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
 				return false;
 			}
 
-			var num = value.InnerToken as INumberToken;
-			if (num is null)
+			var pinCountToken = value.InnerToken as INumberToken;
+			if (pinCountToken is null)
 			{
 				return false;
 			}
 
-			mapping.RequestTouchPinCount(num.Value);
+			mapping.RequestTouchPinCount(pinCountToken.Value);
 			mapping.SetStatementNode(NY9TIoStatementType.IOPIN_TOUCH, stmt);
 			return true;
 		}
