@@ -28,24 +28,24 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
             // The step location spans both tokens through Merge, and the literal keeps its own
             // location.
             ReservedWordId id = lhs.Id;
-            int num = rhs.Value;
+            int value = rhs.Value;
 
             switch (id)
             {
                 // These operands set the base Type to SysVar, whereas ReservedAssignIdentifier
                 // sets NY9TType to SYSVAR.
                 case ReservedWordId.PAM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pam") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pam") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
                 case ReservedWordId.PBM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pbm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pbm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
                 case ReservedWordId.SYSVAR_PCM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pcm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pcm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
                 case ReservedWordId.PDM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pdm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pdm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
                 case ReservedWordId.PEM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pem") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pem") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
                 case ReservedWordId.PFM:
-                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pfm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(num) { Location = rhs.Location });
+                    return new StepVarAssign(lhs.Location.Merge(rhs.Location), new NY9TOperand("pfm") { Type = SymbolType.SysVar, Location = lhs.Location }, new NY9TOperand(value) { Location = rhs.Location });
 
                 // Any other reserved word gives null.
                 default:
