@@ -127,11 +127,11 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
             PrimitiveExpression e = expr as PrimitiveExpression;
             if (e == null) return new StepPortMask(PortMaskValueType.Invalid, expr.Location);
 
-            INumberToken num = e.InnerToken as INumberToken;
-            if(num != null){
+            INumberToken number = e.InnerToken as INumberToken;
+            if(number != null){
                 // A number other than 0 or 1 falls through and ends as ERROR.
-                if (num.Value == 0) return new StepPortMask(PortMaskValueType.Value0, num.Location);
-                if (num.Value == 1) return new StepPortMask(PortMaskValueType.Value1, num.Location);
+                if (number.Value == 0) return new StepPortMask(PortMaskValueType.Value0, number.Location);
+                if (number.Value == 1) return new StepPortMask(PortMaskValueType.Value1, number.Location);
             }
 
             //無指定 マジか?
