@@ -40,18 +40,18 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
                 {
                     // Strips x, h and l and parses the rest with the limit 1024 passed to
                     // ParseInteger.
-                    int num = StringUtils.ParseInteger(registerName.Replace("x", "").Replace("h", "").Replace("l", ""), 1024);
+                    int index = StringUtils.ParseInteger(registerName.Replace("x", "").Replace("h", "").Replace("l", ""), 1024);
 
                     // Each x register covers two r registers: x3h maps to r6 and x3l to r7.
-                    num *= 2;
+                    index *= 2;
 
                     if (registerName.ToLower().EndsWith("h"))
                     {
-                        return this.prog.registerMap["r" + num]; 
+                        return this.prog.registerMap["r" + index]; 
                     }
                     else
                     {
-                        return this.prog.registerMap["r" + (num + 1)]; 
+                        return this.prog.registerMap["r" + (index + 1)]; 
                     }
                 }
                 catch (Exception)
