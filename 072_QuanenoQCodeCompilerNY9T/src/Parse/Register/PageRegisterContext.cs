@@ -157,8 +157,8 @@ namespace Quaneno.QCode.Compiler.NY9T.Parse.Register
         internal bool reserveRegister(System.Collections.Generic.List<RegisterName> registers, System.Collections.Generic.List<RegisterName> priorityRegisters, out System.Collections.Generic.List<Register> result)
         {
             result = new System.Collections.Generic.List<Register>();
-            int num = this.pCapacity - this.pUsage + (this.capacity - this.usage);
-            if (registers.Count + priorityRegisters.Count <= num)
+            int freeCount = this.pCapacity - this.pUsage + (this.capacity - this.usage);
+            if (registers.Count + priorityRegisters.Count <= freeCount)
             {
                 for (int i = 0; i < registers.Count; i++)
                 {
