@@ -26,10 +26,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
             //演算子がだめならveto
             if (bine == null) return false;
 
-            var list = bine.Expressions.ToList();
+            var operands = bine.Expressions.ToList();
             // Assumes a binary expression always has at least two operands.
-            PrimitiveExpression lhs = list[0] as PrimitiveExpression;
-            PrimitiveExpression rhs = list[1] as PrimitiveExpression;
+            PrimitiveExpression lhs = operands[0] as PrimitiveExpression;
+            PrimitiveExpression rhs = operands[1] as PrimitiveExpression;
 
             //両辺プリミティブじゃないとだめぽ
             if (lhs == null) return false;
@@ -54,16 +54,16 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.ConditionalStepCreators
 
 
             //ここまで来たらあとはこれ用のbuilderに任せるだけ  けど聞いたことにしたいので生成したstepを保持してvetoしとく
-            IReservedCompareStepCreator b = GetCreator(rt.Id);
+            IReservedCompareStepCreator creator = GetCreator(rt.Id);
             // Every keyword currently gets null, so reaching this point always yields true with a
             // null step.
-            if (b == null)
+            if (creator == null)
             {
                 //ごめん生成できないじゃ済まないので白旗を上げる
                 return true;
             }
 
-            StepConditionalBase bare = b.Create(lhs, opType.Value, rhs);
+            StepConditionalBase bare = creator.Create(lhs, opType.Value, rhs);
             if (bare == null)
             {
                 //ごめん生成できないじゃ済まないので白旗を上げる
