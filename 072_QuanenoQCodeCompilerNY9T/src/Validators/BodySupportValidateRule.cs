@@ -19,18 +19,18 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
         public void Validate(IErrorCollect ec, QCodeOption option)
         {
             var s = provider.GetService<IIcBodySupportChecker>();
-            var b = option.Body;
+            var body = option.Body;
             // No body option means nothing to check, so no error is raised for an unset chip.
-            if (b is null) {return;}
-            var m = s.GetSupportStatus(b.Id);
+            if (body is null) {return;}
+            var m = s.GetSupportStatus(body.Id);
             if (m == IcSupportType.HasWarnings)
             {
-                ec.Add(option.Locations[OptionId.Body],QCodeWarningId.NoteQCodeBodyHasWarning,b.Id.ToString());
+                ec.Add(option.Locations[OptionId.Body],QCodeWarningId.NoteQCodeBodyHasWarning,body.Id.ToString());
             }
             else if (m == IcSupportType.NotSupported)
             {
                 // The second argument names the assembler the chip is unsupported for.
-                ec.Add(option.Locations[OptionId.Body],QCodeErrorId.QBodyNotSupportedW1,b.Id.ToString(),"NYASM");
+                ec.Add(option.Locations[OptionId.Body],QCodeErrorId.QBodyNotSupportedW1,body.Id.ToString(),"NYASM");
             }
         }
     }
