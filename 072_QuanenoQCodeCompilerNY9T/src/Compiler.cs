@@ -273,20 +273,20 @@ namespace Quaneno.QCode.Compiler.NY9T
                     }
                     else
                     {
-                        var b = Encoding.UTF8.GetBytes("\n");
-                        for(var i = 0; i < b.Length; i++)
+                        var newlineBytes = Encoding.UTF8.GetBytes("\n");
+                        for(var i = 0; i < newlineBytes.Length; i++)
                         {
-                            memoryPool.Add(b[i]);
+                            memoryPool.Add(newlineBytes[i]);
                         }
                         stream = new MemoryStream(memoryPool.ToArray());
                     }
                 }
                 else
                 {
-                    var b = Encoding.UTF8.GetBytes("\n");
-                    for(var i = 0; i < b.Length; i++)
+                    var newlineBytes = Encoding.UTF8.GetBytes("\n");
+                    for(var i = 0; i < newlineBytes.Length; i++)
                     {
-                        memoryPool.Add(b[i]);
+                        memoryPool.Add(newlineBytes[i]);
                     }
                     stream = new MemoryStream(memoryPool.ToArray());
                     
