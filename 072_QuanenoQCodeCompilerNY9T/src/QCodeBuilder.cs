@@ -625,19 +625,19 @@ namespace Quaneno.QCode.Compiler.NY9T
                 return false;
             }
 
-            string str = "0";
+            string defaultValue = "0";
             StringBuilder temp = new StringBuilder(255);
             StringBuilder temp1 = new StringBuilder(255);
             StringBuilder temp2 = new StringBuilder(255);
-            IniFile.GetPrivateProfileString("PROM", "Total", str, temp, 255, romFileName);
+            IniFile.GetPrivateProfileString("PROM", "Total", defaultValue, temp, 255, romFileName);
             ProgramRomSizeInWord = StringUtils.ParseInteger(temp.ToString(), 1024);
 
-            IniFile.GetPrivateProfileString("DROM", "Total", str, temp1, 255, romFileName);
+            IniFile.GetPrivateProfileString("DROM", "Total", defaultValue, temp1, 255, romFileName);
             int DromTotal = StringUtils.ParseInteger(temp1.ToString(), 1024);
 
             DataRomSizeInWord = DromTotal - ProgramRomSizeInWord;
 
-            IniFile.GetPrivateProfileString("OTHER", "OVERDROM", str, temp2, 255, romFileName);
+            IniFile.GetPrivateProfileString("OTHER", "OVERDROM", defaultValue, temp2, 255, romFileName);
             // When the assembler reports no room for checksum data, 8 words are added so the
             // overflow check counts that space.
             if (String.Compare(temp2.ToString(), "No ROM space for checksum data", true) == 0)
