@@ -21,20 +21,20 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
 
             // Only primitive expressions count, so the statement must be exactly two single
             // tokens.
-            List<IElement> list = node.Expressions.OfType<PrimitiveExpression>()
+            List<IElement> tokens = node.Expressions.OfType<PrimitiveExpression>()
                    .Select(x => x.InnerToken).ToList();
 
-            if (list.Count != 2)
+            if (tokens.Count != 2)
             {
                 return false;
             }
 
-            ReservedWordBitToken lhs = list[0] as ReservedWordBitToken;
+            ReservedWordBitToken lhs = tokens[0] as ReservedWordBitToken;
             if (lhs == null)
             {
                 return false;
             }
-            IKeywordToken rhs = list[1] as IKeywordToken;
+            IKeywordToken rhs = tokens[1] as IKeywordToken;
             if (rhs == null)
             {
                 return false;
