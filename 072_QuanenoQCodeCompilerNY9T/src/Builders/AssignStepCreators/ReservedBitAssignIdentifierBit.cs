@@ -21,22 +21,22 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
         {
             step = null;
 
-            List<IElement> list = node.Expressions.OfType<PrimitiveExpression>()
+            List<IElement> tokens = node.Expressions.OfType<PrimitiveExpression>()
                    .Select(x => x.InnerToken).ToList();
 
-            if (list.Count != 2)
+            if (tokens.Count != 2)
             {
                 return false;
             }
 
-            ReservedWordBitToken lhs = list[0] as ReservedWordBitToken;
+            ReservedWordBitToken lhs = tokens[0] as ReservedWordBitToken;
             if (lhs == null)
             {
                 return false;
             }
             // The right side must carry a bit index. A bare identifier is left to
             // ReservedBitAssignIdentifier.
-            IdentifierBitToken rhs = list[1] as IdentifierBitToken;
+            IdentifierBitToken rhs = tokens[1] as IdentifierBitToken;
             if (rhs == null)
             {
                 return false;
