@@ -23,20 +23,20 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.AssignStepCreators
 
             // Non-primitive expressions are dropped before the count, so statements that contain
             // them fail the count check.
-            List<IElement> list = node.Expressions.OfType<PrimitiveExpression>()
+            List<IElement> tokens = node.Expressions.OfType<PrimitiveExpression>()
                    .Select(x => x.InnerToken).ToList();
 
-            if (list.Count != 2)
+            if (tokens.Count != 2)
             {
                 return false;
             }
 
-            ReservedWordToken lhs = list[0] as ReservedWordToken;
+            ReservedWordToken lhs = tokens[0] as ReservedWordToken;
             if (lhs == null)
             {
                 return false;
             }
-            IKeywordToken rhs = list[1] as IKeywordToken;
+            IKeywordToken rhs = tokens[1] as IKeywordToken;
             if (rhs == null)
             {
                 return false;
