@@ -44,14 +44,14 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
             if (tokens.Count > 1)
             {
                 // region="XX","xxx"の場合
-                var str = new System.Text.StringBuilder();
+                var joinedValue = new System.Text.StringBuilder();
                 foreach (var t in tokens)
                 {
                     if (t is Operator) continue;
-                    str.Append("," + t.ToString());
+                    joinedValue.Append("," + t.ToString());
                 }
                 prog.Option.SetValue(tokens.First().Location.Merge(tokens.Last().Location), stmt.Location,
-                    stmt.Identifier.OriginalText, str.ToString().Substring(1), prog);
+                    stmt.Identifier.OriginalText, joinedValue.ToString().Substring(1), prog);
             }
             else
             {
@@ -72,38 +72,38 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders
                 optname = "touchkey";
             }
             var tokens = stmt.Children.OfType<Token>();
-            var list = new System.Collections.Generic.List<Token>();
-            var flg = false;
+            var valueTokens = new System.Collections.Generic.List<Token>();
+            var afterEquals = false;
             // Only tokens after the first "=" count as the value; the "=" itself is not added.
             foreach (var t in tokens)
             {
-                if(flg){
-                    list.Add(t);
+                if(afterEquals){
+                    valueTokens.Add(t);
                 }
                 if(t.OriginalText == "="){
-                    flg = true;
+                    afterEquals = true;
                 }
             }
             var name = stmt.Identifier.OriginalText;
             name = optname + " " + name;
-            if (list.Count > 1)
+            if (valueTokens.Count > 1)
             {
                 // region="XX","xxx"の場合
-                var str = new System.Text.StringBuilder();
-                foreach (var t in list)
+                var joinedValue = new System.Text.StringBuilder();
+                foreach (var t in valueTokens)
                 {
                     if (t is Operator) continue;
-                    str.Append("," + t.ToString());
+                    joinedValue.Append("," + t.ToString());
                 }
-                prog.Option.SetValue(list.First().Location.Merge(list.Last().Location), stmt.Location,
-                    name, str.ToString().Substring(1), prog);
+                prog.Option.SetValue(valueTokens.First().Location.Merge(valueTokens.Last().Location), stmt.Location,
+                    name, joinedValue.ToString().Substring(1), prog);
             }
             else
             {
-                // A sub-statement with no "=" or no value leaves list empty, and First() then
+                // A sub-statement with no "=" or no value leaves valueTokens empty, and First() then
                 // throws.
-                prog.Option.SetValue(list.First().Location, stmt.Location,
-                    name, list.First().OriginalText, prog);
+                prog.Option.SetValue(valueTokens.First().Location, stmt.Location,
+                    name, valueTokens.First().OriginalText, prog);
             }
         }
     }
