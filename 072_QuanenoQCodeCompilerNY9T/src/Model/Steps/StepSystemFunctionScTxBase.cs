@@ -66,10 +66,10 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       {
         if(option.IsOptionSet(OptionId.SERIAL_CONTROL_MODE))
         {
-          var list = (List<SerialControlMode>)option.GetValue(OptionId.SERIAL_CONTROL_MODE);
-          if(list.Count == 1)
+          var optionModes = (List<SerialControlMode>)option.GetValue(OptionId.SERIAL_CONTROL_MODE);
+          if(optionModes.Count == 1)
           {
-            mode = list[0];
+            mode = optionModes[0];
           }
         }
         else if(option.IsOptionSet(OptionId.SERIAL_DATA_READY) && option.IsOptionSet(OptionId.SERIAL_INTERRUPT))
@@ -112,17 +112,17 @@ namespace Quaneno.QCode.Compiler.NY9T.Model.Steps
       }
       else
       {
-        var list = (List<SerialControlMode>)option_mode;
+        var optionModes = (List<SerialControlMode>)option_mode;
         // A resolved mode must appear in the option list. An unresolved mode is an error only when
         // the list holds other than exactly one mode.
         if(mode != SerialControlMode.NOT_SET)
         {
-          if(!list.Contains(mode))
+          if(!optionModes.Contains(mode))
           {
             ec.Add(Location, QCodeErrorId.SERIAL_MODE_INCONSISTENT, mode.ToString());
           }
         }
-        else if(list.Count != 1)
+        else if(optionModes.Count != 1)
         {
           ec.Add(Location, QCodeErrorId.SERIAL_MODE_UNKNOWN);
         }
