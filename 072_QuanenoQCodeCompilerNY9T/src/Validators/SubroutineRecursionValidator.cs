@@ -187,59 +187,59 @@ namespace Quaneno.QCode.Compiler.NY9T.Validators
                 var pthSv = provider.GetService<IPathService>();
                 var macroSv = provider.GetService<IMacroService>();
                 var t_step = step as QCode.Compiler.NY9T.Model.Steps.StepConditionalBase;
-                var list = new List<Model.Steps.Step>();
+                var branchSteps = new List<Model.Steps.Step>();
 
                 if (t_step.TruePath != null)
                 {
                     if (pthSv.ContainsFgPath(t_step.TruePath.Text))
                     {
-                        list.AddRange(pthSv.GetFgPath(t_step.TruePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetFgPath(t_step.TruePath.Text).StepsImpl);
                     }
                     else if (pthSv.ContainsBg1Path(t_step.TruePath.Text))
                     {
-                        list.AddRange(pthSv.GetBg1Path(t_step.TruePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetBg1Path(t_step.TruePath.Text).StepsImpl);
                     }
                     else if (pthSv.ContainsBg2Path(t_step.TruePath.Text))
                     {
-                        list.AddRange(pthSv.GetBg2Path(t_step.TruePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetBg2Path(t_step.TruePath.Text).StepsImpl);
                     }
                     else if (macroSv.Contains(t_step.TruePath.Text))
                     {
-                        list.AddRange(macroSv.GetMacro(t_step.TruePath.Text).StepsImpl);
+                        branchSteps.AddRange(macroSv.GetMacro(t_step.TruePath.Text).StepsImpl);
                     }
                 }
                 else
                 {
                     // May throw if neither a true path nor true steps are present, since AddRange
                     // rejects null.
-                    list.AddRange(t_step.TrueSteps);
+                    branchSteps.AddRange(t_step.TrueSteps);
                 }
 
                 if (t_step.FalsePath != null)
                 {
                     if (pthSv.ContainsFgPath(t_step.FalsePath.Text))
                     {
-                        list.AddRange(pthSv.GetFgPath(t_step.FalsePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetFgPath(t_step.FalsePath.Text).StepsImpl);
                     }
                     else if (pthSv.ContainsBg1Path(t_step.FalsePath.Text))
                     {
-                        list.AddRange(pthSv.GetBg1Path(t_step.FalsePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetBg1Path(t_step.FalsePath.Text).StepsImpl);
                     }
                     else if (pthSv.ContainsBg2Path(t_step.FalsePath.Text))
                     {
-                        list.AddRange(pthSv.GetBg2Path(t_step.FalsePath.Text).StepsImpl);
+                        branchSteps.AddRange(pthSv.GetBg2Path(t_step.FalsePath.Text).StepsImpl);
                     }
                     else if (macroSv.Contains(t_step.FalsePath.Text))
                     {
-                        list.AddRange(macroSv.GetMacro(t_step.FalsePath.Text).StepsImpl);
+                        branchSteps.AddRange(macroSv.GetMacro(t_step.FalsePath.Text).StepsImpl);
                     }
                 }
                 else
                 {
-                    list.AddRange(t_step.FalseSteps);
+                    branchSteps.AddRange(t_step.FalseSteps);
                 }
 
-                return list;
+                return branchSteps;
             }
         }
 
