@@ -20,7 +20,7 @@ namespace Quaneno.QCode.Explorer.Models
         private static Regex labelRegex = new Regex("[Ll](?<id>[0-9]+)");
         public static LedSentenceCollection Load(VioModelCollection actionFiles, QCodeProgram prog)
         {
-            LedSentenceCollection list = new LedSentenceCollection();
+            LedSentenceCollection sentences = new LedSentenceCollection();
 
             // 查找浮点输出端.
             List<Pin> actionPins = new List<Pin>(prog.IOPinMapping.Pins
@@ -53,12 +53,12 @@ namespace Quaneno.QCode.Explorer.Models
                         }
                     }
 
-                    list.Add(lsent);
+                    sentences.Add(lsent);
                 }
             }
 
-            list.Sort();
-            return list;
+            sentences.Sort();
+            return sentences;
         }
 
         /// <summary>
