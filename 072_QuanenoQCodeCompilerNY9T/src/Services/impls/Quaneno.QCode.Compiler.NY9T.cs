@@ -137,14 +137,14 @@ namespace Quaneno.QCode.Compiler.NY9T.Services.impls
         {
             if (this.values.ContainsKey(pin))
             {
-                List<VdxEntry> list = this.values[pin];
+                List<VdxEntry> entries = this.values[pin];
                 VdxEntry item = new VdxEntry {
                     Label = actionLabel,
                     Location = location
                 };
-                if (!list.Contains(item))
+                if (!entries.Contains(item))
                 {
-                    list.Add(item);
+                    entries.Add(item);
                 }
             }
             else
