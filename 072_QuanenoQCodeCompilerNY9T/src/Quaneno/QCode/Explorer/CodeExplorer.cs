@@ -195,16 +195,16 @@ namespace Quaneno.QCode.Explorer
                             // Each port holds four feet; a null slot means that foot was never
                             // given a value and prints as x, an empty slot prints as 0.
                             var dicPortChannels = new Dictionary<MicronPort, string[]>();
-                            for (int i2 = 0; i2 < ledStep.ActChannels.Length; i2++)
+                            for (int pinIndex = 0; pinIndex < ledStep.ActChannels.Length; pinIndex++)
                             {
-                                var pin = pins[i2];
+                                var pin = pins[pinIndex];
 
                                 if (!dicPortChannels.ContainsKey(pin.Port))
                                 {
                                     dicPortChannels[pin.Port] = new string[4];
                                 }
 
-                                if (ledStep.ActChannels[i2] == -1)
+                                if (ledStep.ActChannels[pinIndex] == -1)
                                 {
                                     dicPortChannels[pin.Port][pin.Feet] = string.Empty;
                                 }
@@ -212,7 +212,7 @@ namespace Quaneno.QCode.Explorer
                                 {
                                     // The +1 reverses the i - 1 made by getVioModelChannel in the
                                     // loader, so stored index 0 refers to Channels[1].
-                                    dicPortChannels[pin.Port][pin.Feet] = ledStep.ActVio.Channels[ledStep.ActChannels[i2] + 1].Name;
+                                    dicPortChannels[pin.Port][pin.Feet] = ledStep.ActVio.Channels[ledStep.ActChannels[pinIndex] + 1].Name;
                                 }
                             }
 
