@@ -119,14 +119,14 @@ namespace Quaneno.QCode.Compiler.NY9T.Builders.StepCreators {
                 return (SerialControlMode)(-1);
             }
             // Mode keywords are matched without regard to case.
-            string text = reservedToken.OriginalText.ToLower();
-            if(text == "auto") {
+            string keyword = reservedToken.OriginalText.ToLower();
+            if(keyword == "auto") {
                 return SerialControlMode.Auto;
-            } else if(text == "ir_trigger") {
+            } else if(keyword == "ir_trigger") {
                 return SerialControlMode.IrTrigger;
-            } else if(text == "spi_like") {
+            } else if(keyword == "spi_like") {
                 return SerialControlMode.SPI;
-            } else if(text == "ny3") {
+            } else if(keyword == "ny3") {
                 return SerialControlMode.NY3;
             }
             return (SerialControlMode)(-1);
