@@ -16,10 +16,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 
         public Quaneno.QCode.Compiler.IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, Quaneno.QCode.Syntax.Steps.CommandStep node)
         {
-            INumberToken num = (node.Parameter.Expressions.First() as PrimitiveExpression).InnerToken as INumberToken;
+            INumberToken channel = (node.Parameter.Expressions.First() as PrimitiveExpression).InnerToken as INumberToken;
             return new StepSystemFunctionInstNoteOff()
             {
-                Channel = new Operand(num.Value) { Location = num.Location }
+                Channel = new Operand(channel.Value) { Location = channel.Location }
             };
         }
 
