@@ -15,11 +15,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 
         public Quaneno.QCode.Compiler.IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, Quaneno.QCode.Syntax.Steps.CommandStep node)
         {
-            INumberToken num = (INumberToken)(node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken);
+            INumberToken channel = (INumberToken)(node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken);
 
             return new StepSystemFunctionMuteOff()
             {
-                Channel = new Operand(num.Value) { Location = num.Location }
+                Channel = new Operand(channel.Value) { Location = channel.Location }
             };
         }
 
