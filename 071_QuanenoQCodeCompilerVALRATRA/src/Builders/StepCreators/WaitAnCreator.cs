@@ -18,13 +18,13 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
                 .First();
 
             // The channel must be a number token, since its Value and Location are read directly.
-            var num = expression.InnerToken as INumberToken;
+            var channel = expression.InnerToken as INumberToken;
 
             return new Model.Steps.StepWaitAN()
             {
-                Channel = new Operand(num.Value)
+                Channel = new Operand(channel.Value)
                 {
-                    Location = num.Location
+                    Location = channel.Location
                 }
             };
         }
