@@ -16,11 +16,11 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 
         public Quaneno.QCode.Compiler.IQCodeStep CreateStep(Quaneno.QCode.Syntax.ReservedWordId keyword, Quaneno.QCode.Syntax.Steps.CommandStep node)
         {
-            INumberToken num = (INumberToken)(node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken);
+            INumberToken thread = (INumberToken)(node.Parameter.Expressions.OfType<PrimitiveExpression>().First().InnerToken);
 
             return new StepSystemFunctionPause()
             {
-                Thread = new Operand(num.Value) { Location = num.Location }
+                Thread = new Operand(thread.Value) { Location = thread.Location }
             };
         }
 
