@@ -59,10 +59,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
             // throws.
             if (operands.Count >= 3)
             {
-                NumberToken num = (operands[2] as PrimitiveExpression).InnerToken as NumberToken;
-                if (num != null)
+                NumberToken channel = (operands[2] as PrimitiveExpression).InnerToken as NumberToken;
+                if (channel != null)
                 {
-                    step.Channel = new Operand(num.Value) { Location = num.Location };
+                    step.Channel = new Operand(channel.Value) { Location = channel.Location };
 
                 }
             }
