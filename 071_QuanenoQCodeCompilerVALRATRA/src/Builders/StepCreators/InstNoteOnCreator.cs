@@ -47,12 +47,12 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders.StepCreators
 
             if (operands.Count >= 4)
             {
-                NumberToken num = (operands[3] as PrimitiveExpression).InnerToken as NumberToken;
-                if (num != null)
+                NumberToken channel = (operands[3] as PrimitiveExpression).InnerToken as NumberToken;
+                if (channel != null)
                 {
                     // Only a plain integer sets the channel. A primitive holding any other token
                     // leaves it unset.
-                    step.Channel = num.Value;
+                    step.Channel = channel.Value;
                 }
             }
 
