@@ -71,10 +71,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
 
         private bool setupDirectInput(ExpressionAssignStatement stmt)
         {
-            var num = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
-            if (num == null || num.Value < 0)
+            var pinCount = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
+            if (pinCount == null || pinCount.Value < 0)
                 return false;
-            mapping.RequestDirectInputPins(num.Value);
+            mapping.RequestDirectInputPins(pinCount.Value);
             mapping.SetStatementNode(NY7IoStatementType.IOPIN_DIRECT, stmt);
             return true;
         }
