@@ -86,10 +86,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
                     // A repeat extension is skipped when the step already is a StepRepeatSet or
                     // when it has no number.
                     if (step is StepRepeatSet) continue;
-                    var num = ext.Children.OfType<INumberToken>().FirstOrDefault();
-                    if (num == null) continue;
+                    var repeatCount = ext.Children.OfType<INumberToken>().FirstOrDefault();
+                    if (repeatCount == null) continue;
                     step.Location = loc;
-                    step = new StepRepeatDecorator(step, num.Value);
+                    step = new StepRepeatDecorator(step, repeatCount.Value);
                 }
             }
 
