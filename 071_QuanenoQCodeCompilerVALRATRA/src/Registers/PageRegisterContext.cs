@@ -155,8 +155,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Registers
         internal bool reserveRegister(System.Collections.Generic.List<RegisterName> registers, System.Collections.Generic.List<RegisterName> priorityRegisters, out System.Collections.Generic.List<Register> result)
         {
             result = new System.Collections.Generic.List<Register>();
-            int num = this.pCapacity - this.pUsage + (this.capacity - this.usage);
-            if (registers.Count + priorityRegisters.Count <= num)
+            int freeSlots = this.pCapacity - this.pUsage + (this.capacity - this.usage);
+            if (registers.Count + priorityRegisters.Count <= freeSlots)
             {
                 for (int i = 0; i < registers.Count; i++)
                 {
