@@ -344,10 +344,10 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
         {
             get 
             {
-                object obj ;
-                if (optionValues.TryGetValue(OptionId.Timebase, out obj) && (IsOptionSet(OptionId.Timebase) || _timebaseInternalSetting <= 0))
+                object clockTimeBase ;
+                if (optionValues.TryGetValue(OptionId.Timebase, out clockTimeBase) && (IsOptionSet(OptionId.Timebase) || _timebaseInternalSetting <= 0))
                 {
-                    return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)obj);
+                    return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)clockTimeBase);
                 }
                 else
                 {
@@ -363,8 +363,8 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Model
                         // This path needs a chip to have been set, because the dictionary indexer
                         // throws when the key is absent. A chip with no timebase default gives a
                         // null, which the unboxing cast rejects.
-                        obj = getDefaultValue(OptionId.Timebase, (IMaskRom)optionValues[OptionId.BODY]);
-                        return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)obj);
+                        clockTimeBase = getDefaultValue(OptionId.Timebase, (IMaskRom)optionValues[OptionId.BODY]);
+                        return ClockTimeBaseUtil.ConvertToInt((ClockTimeBase)clockTimeBase);
                     }
                 }
             }
