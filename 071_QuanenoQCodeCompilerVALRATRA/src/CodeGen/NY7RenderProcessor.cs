@@ -272,9 +272,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.CodeGen
             {
                 if (targetIndex.Contains(i))
                 {
-                    var s1 = string.Format("T_QC_M{0}_Marker", i + 1);
-                    brg.OutputCommand("DW", string.Format("({0} >> 12 ) & 0xFFF", s1));
-                    brg.OutputCommand("DW", string.Format("{0} & 0xFFF", s1));
+                    var markerLabel = string.Format("T_QC_M{0}_Marker", i + 1);
+                    brg.OutputCommand("DW", string.Format("({0} >> 12 ) & 0xFFF", markerLabel));
+                    brg.OutputCommand("DW", string.Format("{0} & 0xFFF", markerLabel));
                 }
                 else
                 {
