@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Validators
             var body = prog.Body as IMicronMaskRom;
             if (body != null)
             {
-                foreach (var pin in pins.Where(p => !body.Pins.Any(b => b.Port == p.Name.Port && b.Feet == p.Name.Feet)))
+                foreach (var pin in pins.Where(p => !body.Pins.Any(bodyPin => bodyPin.Port == p.Name.Port && bodyPin.Feet == p.Name.Feet)))
                 {
                     ec.Add(pin.Location, QCodeErrorId.PinNameNotExist, pin.Name.ToString());
                 }
