@@ -21,9 +21,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA.InfoCollector.impls
                 var s = step as StepConditionalBase;
                 // Either branch of a conditional step may be null and is skipped when it is.
                 if(s.TrueSteps != null)
-                    foreach (var s2 in s.TrueSteps) VisitStep(s2);
+                    foreach (var branchStep in s.TrueSteps) VisitStep(branchStep);
                 if (s.FalseSteps != null) 
-                    foreach (var s2 in s.FalseSteps) VisitStep(s2);
+                    foreach (var branchStep in s.FalseSteps) VisitStep(branchStep);
             }else if(step is StepCollection)
             {
                 foreach (var s in (step as StepCollection).Steps) VisitStep(s);
