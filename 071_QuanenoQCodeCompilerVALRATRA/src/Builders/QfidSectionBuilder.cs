@@ -52,14 +52,14 @@ namespace Quaneno.QCode.Compiler.VALRATRA.Builders
                         if (pp.Children.OfType<ReservedWordToken>().Any())
                         {
                             var t = pp.Children.OfType<ReservedWordToken>().First();
-                            string text = t.Name;
+                            string upPath = t.Name;
                             // NULL gives an empty up path, while other reserved words keep their
                             // name.
                             if (t.Id == ReservedWordId.NULL)
                             {
-                                text = "";
+                                upPath = "";
                             }
-                            state.Paths.Add(new QCodeInputStatePath { UpPath = text, Location = t.Location });
+                            state.Paths.Add(new QCodeInputStatePath { UpPath = upPath, Location = t.Location });
                         }
                         else if (pp.Children.OfType<IdentifierToken>().Any())
                         {
