@@ -27,9 +27,9 @@ namespace Quaneno.QCode.Compiler.VALRATRA
             {
                 return false;
             }
-            Register tmp = (Register)obj;
+            Register other = (Register)obj;
             // Names compare without regard to case, so "R1" and "r1" are equal registers.
-            return Name.ToLower().Equals(tmp.Name.ToLower());
+            return Name.ToLower().Equals(other.Name.ToLower());
         }
 
         public override int GetHashCode()
