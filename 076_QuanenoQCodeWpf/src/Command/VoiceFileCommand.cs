@@ -226,42 +226,42 @@ namespace Quaneno.QCode.Wpf.Command
 			NoiseFilterEqOptimizerType optimize;
 			bool split;
 			bool mark;
-            object obj;
+            object optionValue;
 
 			if (args.ContainsKey("FACTOR"))
 			{
-				obj = args["FACTOR"];
-				if(obj is VoiceEncodingFactor)
+				optionValue = args["FACTOR"];
+				if(optionValue is VoiceEncodingFactor)
 				{
-					factor = (VoiceEncodingFactor)obj;
+					factor = (VoiceEncodingFactor)optionValue;
 					// PCM is written by name and other factors by integer value, as the visitor reads them.
 					LayoutManager.AddArg(list, factor == VoiceEncodingFactor.PCM ? "PCM" : String.Format("{0}", (int)factor));
 				}
 			}
 			if (args.ContainsKey("FRAMESIZE"))
 			{
-				obj = args["FRAMESIZE"];
-				if(obj is NY4VoiceFrameSize)
+				optionValue = args["FRAMESIZE"];
+				if(optionValue is NY4VoiceFrameSize)
 				{
-					frameSize = (NY4VoiceFrameSize)obj;
+					frameSize = (NY4VoiceFrameSize)optionValue;
 					LayoutManager.AddArg(list, frameSize == NY4VoiceFrameSize.Long ? "fl" : "fs");
 				}
 			}
 			if (args.ContainsKey("NOISEFILTER"))
 			{
-				obj = args["NOISEFILTER"];
-				if(obj is bool)
+				optionValue = args["NOISEFILTER"];
+				if(optionValue is bool)
 				{
-					noiseFilter = (bool)obj;
+					noiseFilter = (bool)optionValue;
 			
 					// The noise-filter argument is added only when OPTIMIZER is present too, so
 					// NOISEFILTER alone adds nothing, even "ni".
 					if (args.ContainsKey("OPTIMIZER"))
 					{
-						obj = args["OPTIMIZER"];
-						if(obj is NoiseFilterEqOptimizerType)
+						optionValue = args["OPTIMIZER"];
+						if(optionValue is NoiseFilterEqOptimizerType)
 						{
-							optimize = (NoiseFilterEqOptimizerType)obj;
+							optimize = (NoiseFilterEqOptimizerType)optionValue;
 							LayoutManager.AddArg(list, GetNoiseFilterAndOptimise(noiseFilter, optimize));
 						}
 					}
@@ -269,19 +269,19 @@ namespace Quaneno.QCode.Wpf.Command
 			}
 			if (args.ContainsKey("SPLIT"))
 			{
-				obj = args["SPLIT"];
-				if(obj is bool)
+				optionValue = args["SPLIT"];
+				if(optionValue is bool)
 				{
-					split = (bool)obj;
+					split = (bool)optionValue;
 					LayoutManager.AddArg(list, split ? "s" : null);
 				}
 			}
 			if (args.ContainsKey("MARK"))
 			{
-				obj = args["MARK"];
-				if(obj is bool)
+				optionValue = args["MARK"];
+				if(optionValue is bool)
 				{
-					mark = (bool)obj;
+					mark = (bool)optionValue;
 					LayoutManager.AddArg(list, mark ? "m" : null);
 				}
 			}
@@ -370,14 +370,14 @@ namespace Quaneno.QCode.Wpf.Command
 			bool noiseFilter;
 			NoiseFilterEqOptimizerType optimize;
 			bool split;
-            object obj;
+            object optionValue;
 
 			if (args.ContainsKey("FACTOR"))
 			{
-				obj = args["FACTOR"];
-				if(obj is VoiceEncodingFactor)
+				optionValue = args["FACTOR"];
+				if(optionValue is VoiceEncodingFactor)
 				{
-					factor = (VoiceEncodingFactor)obj;
+					factor = (VoiceEncodingFactor)optionValue;
 					// Written by its description (PCM, ADPCM4, ADPCM5), as the visitor reads it; ToString
 					// may give another name that shares the value.
 					LayoutManager.AddArg(list, factor.GetDescription());
@@ -385,17 +385,17 @@ namespace Quaneno.QCode.Wpf.Command
 			}
 			if (args.ContainsKey("NOISEFILTER"))
 			{
-				obj = args["NOISEFILTER"];
-				if(obj is bool)
+				optionValue = args["NOISEFILTER"];
+				if(optionValue is bool)
 				{
-					noiseFilter = (bool)obj;
+					noiseFilter = (bool)optionValue;
 			
 					if (args.ContainsKey("OPTIMIZER"))
 					{
-						obj = args["OPTIMIZER"];
-						if(obj is NoiseFilterEqOptimizerType)
+						optionValue = args["OPTIMIZER"];
+						if(optionValue is NoiseFilterEqOptimizerType)
 						{
-							optimize = (NoiseFilterEqOptimizerType)obj;
+							optimize = (NoiseFilterEqOptimizerType)optionValue;
 							LayoutManager.AddArg(list, GetNoiseFilterAndOptimise(noiseFilter, optimize));
 						}
 					}
@@ -403,10 +403,10 @@ namespace Quaneno.QCode.Wpf.Command
 			}
 			if (args.ContainsKey("SPLIT"))
 			{
-				obj = args["SPLIT"];
-				if(obj is bool)
+				optionValue = args["SPLIT"];
+				if(optionValue is bool)
 				{
-					split = (bool)obj;
+					split = (bool)optionValue;
 					LayoutManager.AddArg(list, split ? "s" : null);
 				}
 			}
@@ -435,33 +435,33 @@ namespace Quaneno.QCode.Wpf.Command
 			bool noiseFilter;
 			NoiseFilterEqOptimizerType optimize;
 			bool split;
-            object obj;
+            object optionValue;
 
 			if (options.ContainsKey("FACTOR"))
 			{
-				obj = options["FACTOR"];
-				if(obj is VoiceEncodingFactor)
+				optionValue = options["FACTOR"];
+				if(optionValue is VoiceEncodingFactor)
 				{
-					factor = (VoiceEncodingFactor)obj;
+					factor = (VoiceEncodingFactor)optionValue;
 					// Factor14_15 is passed as null, so no factor argument is written for it.
 					LayoutManager.AddArg(args, factor == VoiceEncodingFactor.Factor14_15 ? null : factor.GetDescription());
 				}
 			}
 			if (options.ContainsKey("NOISEFILTER"))
 			{
-				obj = options["NOISEFILTER"];
-				if(obj is bool)
+				optionValue = options["NOISEFILTER"];
+				if(optionValue is bool)
 				{
-					noiseFilter = (bool)obj;
+					noiseFilter = (bool)optionValue;
 					
 					// As with NY4 and NY6, the noise-filter argument needs both NOISEFILTER and
 					// OPTIMIZER.
 					if (options.ContainsKey("OPTIMIZER"))
 					{
-						obj = options["OPTIMIZER"];
-						if(obj is NoiseFilterEqOptimizerType)
+						optionValue = options["OPTIMIZER"];
+						if(optionValue is NoiseFilterEqOptimizerType)
 						{
-							optimize = (NoiseFilterEqOptimizerType)obj;
+							optimize = (NoiseFilterEqOptimizerType)optionValue;
 							LayoutManager.AddArg(args, GetNoiseFilterAndOptimise(noiseFilter, optimize));
 						}
 					}
@@ -469,10 +469,10 @@ namespace Quaneno.QCode.Wpf.Command
 			}
 			if (options.ContainsKey("SPLIT"))
 			{
-				obj = options["SPLIT"];
-				if(obj is bool)
+				optionValue = options["SPLIT"];
+				if(optionValue is bool)
 				{
-					split = (bool)obj;
+					split = (bool)optionValue;
 					LayoutManager.AddArg(args, split ? "s" : null);
 				}
 			}
