@@ -116,12 +116,12 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 		/// </summary>
 		private void dataGrid_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)
 		{
-			DataGrid obj = sender as DataGrid;
+			DataGrid senderGrid = sender as DataGrid;
 
 
 			var columns = new System.Collections.Generic.List<DataGridColumn>();
 
-			obj.CommitEdit();
+			senderGrid.CommitEdit();
 
 			foreach (DataGridCellInfo info in e.RemovedCells)
 			{
@@ -131,15 +131,15 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 				}
 				var cell = GetDataGridCell(info);
 				CencelCellPorperty(cell);
-				var row = obj.Items.IndexOf(info.Item);
+				var row = senderGrid.Items.IndexOf(info.Item);
 				if (row > -1)
 				{
-					cell = GetDataGridCell(new DataGridCellInfo(obj.Items[row], obj.Columns[0]));
+					cell = GetDataGridCell(new DataGridCellInfo(senderGrid.Items[row], senderGrid.Columns[0]));
 					CencelCellPorperty(cell);
 				}
 			}
 
-			foreach (DataGridCellInfo info in obj.SelectedCells)
+			foreach (DataGridCellInfo info in senderGrid.SelectedCells)
 			{
 				// Display index 0 is the row-header column, so it never marks its own column
 				// header as active.
@@ -150,7 +150,7 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 				}
 
 				// A row-header cell is highlighted only when it is the sole selected cell.
-				if (obj.SelectedCells.Count == 1 || info.Column.DisplayIndex > 0)
+				if (senderGrid.SelectedCells.Count == 1 || info.Column.DisplayIndex > 0)
 				{
 					var cell = GetDataGridCell(info);
 					SetSelectedCellPorperty(cell);
@@ -158,9 +158,9 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 
 				if (info.Column.DisplayIndex > 0)
 				{
-					var row = obj.Items.IndexOf(info.Item);
+					var row = senderGrid.Items.IndexOf(info.Item);
 					// Marks that row's first-column cell as the active row header.
-					var cell = GetDataGridCell(new DataGridCellInfo(obj.Items[row], obj.Columns[0]));
+					var cell = GetDataGridCell(new DataGridCellInfo(senderGrid.Items[row], senderGrid.Columns[0]));
 					if (cell != null)
 					{
 						cell.Background = this.ActoveHeadBackground;
@@ -170,7 +170,7 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 				}
 			}
 
-			foreach (var item in obj.Columns)
+			foreach (var item in senderGrid.Columns)
 			{
 				if (!columns.Contains(item) && item.HeaderStyle != this.HeaderStyle)
 				{
@@ -181,9 +181,9 @@ namespace Quaneno.QCode.Wpf.View.StateEditor
 
 		private void dataGrid_Loaded(object sender, RoutedEventArgs e)
 		{
-			DataGrid obj = sender as DataGrid;
+			DataGrid senderGrid = sender as DataGrid;
 			// Keeps the grid's original header style so deselected columns can be restored to it.
-			this.HeaderStyle = obj.ColumnHeaderStyle;
+			this.HeaderStyle = senderGrid.ColumnHeaderStyle;
 		}
 
 		private void dataGrid_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
