@@ -28,30 +28,30 @@ namespace Quaneno.QCode.Wpf
             sb.Append(Generate_Direct(used));
             if (args.ContainsKey(IoDirectTokens.INPUT))
             {
-                object obj = args[IoDirectTokens.INPUT];
-                if (obj is IOArgumentType)
+                object argValue = args[IoDirectTokens.INPUT];
+                if (argValue is IOArgumentType)
                 {
-                    IOArgumentType type = (IOArgumentType)obj;
+                    IOArgumentType type = (IOArgumentType)argValue;
                     sb.Append(", " + Generate_Input(type));
                 }
             }
 
             if (args.ContainsKey(IoDirectTokens.TRIGGER))
             {
-                object obj = args[IoDirectTokens.TRIGGER];
-                if (obj is  IOArgumentType)
+                object argValue = args[IoDirectTokens.TRIGGER];
+                if (argValue is  IOArgumentType)
                 {
-                    IOArgumentType type = (IOArgumentType)obj;
+                    IOArgumentType type = (IOArgumentType)argValue;
                     sb.Append(", " + Generate_Trigger(type));
                 }
             }
 
             if (args.ContainsKey(IoDirectTokens.INITIAL))
             {
-                object obj = args[IoDirectTokens.INITIAL];
-                if (obj is  IOArgumentType)
+                object argValue = args[IoDirectTokens.INITIAL];
+                if (argValue is  IOArgumentType)
                 {
-                    IOArgumentType type = (IOArgumentType)obj;
+                    IOArgumentType type = (IOArgumentType)argValue;
                     sb.Append(", " + Generate_Initial(type));
                 }
             }
