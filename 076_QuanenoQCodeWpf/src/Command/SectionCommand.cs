@@ -30,29 +30,29 @@ namespace Quaneno.QCode.Wpf.Command
             {
                 // Lock-free add: retry the combine until no other thread swapped the list in
                 // between.
-                EventHandler? eventHandler = _requerySuggestedLocal;
-                EventHandler? eventHandler2;
+                EventHandler? current = _requerySuggestedLocal;
+                EventHandler? previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref _requerySuggestedLocal, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _requerySuggestedLocal, updated, previous);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != previous);
                 CommandManager.RequerySuggested += value;
             }
             remove
             {
                 // Same compare-and-swap loop as add, so concurrent removes never lose a handler.
-                EventHandler? eventHandler = _requerySuggestedLocal;
-                EventHandler? eventHandler2;
+                EventHandler? current = _requerySuggestedLocal;
+                EventHandler? previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref _requerySuggestedLocal, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _requerySuggestedLocal, updated, previous);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != previous);
                 CommandManager.RequerySuggested -= value;
             }
         }
@@ -62,9 +62,9 @@ namespace Quaneno.QCode.Wpf.Command
             // Stays true if the service never calls back, so the command is then enabled.
             bool result = true;
 
-            this.Service.GetData((IProject? obj, Exception? e) =>
+            this.Service.GetData((IProject? project, Exception? e) =>
             {
-                result = CanRun(obj);
+                result = CanRun(project);
             });
 
             return result;
@@ -80,15 +80,15 @@ namespace Quaneno.QCode.Wpf.Command
             }
             // Waits for parsing first so the project read below reflects the current source.
             WaitParsing();
-            this.Service.GetData((IProject? obj, Exception? e) => {
-                if (obj?.CurrentChip != null)
+            this.Service.GetData((IProject? project, Exception? e) => {
+                if (project?.CurrentChip != null)
                 {
                     try
                     {
                         Mouse.OverrideCursor = Cursors.Wait;
                         // Set before Run, which reads CurrentProject with a null-forgiving
                         // operator.
-                        CurrentProject = obj;
+                        CurrentProject = project;
                         Run();
                     }
                     finally
