@@ -21,10 +21,10 @@ namespace Quaneno.QCode.Wpf.Command
             // ICBODYウィンドウを開きたいが、解析処理に時間がかかってしまうので、解析が終わるまで待機
             WaitParsing();
             // ICBODYウィンドウを開く
-            Service.GetData(delegate(Core.Project.IProject obj, Exception e)
+            Service.GetData(delegate(Core.Project.IProject project, Exception e)
             {
                 // With no chip in the project, the application's default chip is used.
-                MaskRomId id  = obj.CurrentChip == null ? ApplicationSetting.DefaultChip :  obj.CurrentChip.ChipType;
+                MaskRomId id  = project.CurrentChip == null ? ApplicationSetting.DefaultChip :  project.CurrentChip.ChipType;
 
                 var viewmodel = new ICBodyViewModel(ChipService)
                 {
