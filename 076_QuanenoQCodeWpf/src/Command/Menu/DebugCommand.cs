@@ -28,11 +28,11 @@ using Quaneno.QCode.Core.Service.Chip;
         public bool GetNeedBuild(IProject current)
         {
             var needsBuild = !HasBuild(current) || LayoutManager.Content.IsDirty;
-            Service.GetData((obj, e) =>
+            Service.GetData((project, e) =>
             {
                 var opts = new DownloadOptions();
 
-                opts.FilePath = obj.FileName;
+                opts.FilePath = project.FileName;
 
                 if (current.CurrentChip.Supports(QCodeFunction.PowerDetect) &&
                      !File.Exists(opts.dbgPath))             
