@@ -97,9 +97,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             bool ready = false;
             // Visibility is worked out from the current project inside the GetData callback; if
             // the callback never runs, ready stays false.
-            Service.GetData((obj, e) =>
+            Service.GetData((project, e) =>
             {
-                ready = IsVisible(obj);
+                ready = IsVisible(project);
             });
             return ready && Service.CanBuild && DeviceService.IceState.CanDownload && !Builder.IsBuilding && Debugger.CanDownload;
         }
@@ -178,9 +178,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
         public override bool CanExecute(object parameter)
         {
             bool ready = false;
-            Service.GetData((obj, e) =>
+            Service.GetData((project, e) =>
             {
-                ready = IsVisible(obj);
+                ready = IsVisible(project);
             });
             return ready && Service.CanBuild && DeviceService.IceState.CanDownload && !Builder.IsBuilding && Debugger.CanDownloadSPI;
         }
