@@ -190,9 +190,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             if (this.Service.IsNull) { return false; }
 
             bool result = false;
-            this.Service.GetData((obj, e) =>
+            this.Service.GetData((project, e) =>
             {
-                result = obj.CurrentChip != null;
+                result = project.CurrentChip != null;
             });
             return result;
         }
@@ -252,9 +252,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             if (this.Service.IsNull) { return false; }
 
             bool result = false;
-            this.Service.GetData((obj, e) =>
+            this.Service.GetData((project, e) =>
             {
-                result = obj.CurrentChip?.Family == Quaneno.Core.ChipFamily.IxbeZo;
+                result = project.CurrentChip?.Family == Quaneno.Core.ChipFamily.IxbeZo;
             });
             return result;
         }
