@@ -41,9 +41,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
         public void Open(string fileName)
         {
             // The current project is closed first; if Close returns false, nothing is opened.
-            Service.GetData((obj, e) =>
+            Service.GetData((project, e) =>
             {
-                if (Close(obj))
+                if (Close(project))
                 {
                     if (OpenFile(fileName))
                     {
@@ -172,9 +172,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             // ignored.
             if (parameter is CancelEventArgs args)
             {
-                Service.GetData((obj, ex) =>
+                Service.GetData((project, ex) =>
                 {
-                    if (Close(obj))
+                    if (Close(project))
                     {
                         // Services are disposed and settings saved only once closing is confirmed.
                         ViewModelLocator.Cleanup();
