@@ -25,9 +25,9 @@ namespace Quaneno.QCode.Wpf.Command.Menu
             bool result = false;
             if (!this.Service.IsNull)
             {
-                this.Service.GetData((obj, e) =>
+                this.Service.GetData((project, e) =>
                 {
-                    result = obj.QFID.Enabled;
+                    result = project.QFID.Enabled;
                 });
             }
             return result;
