@@ -261,9 +261,9 @@ namespace Quaneno.QCode.Wpf.Command
         {
             bool result = true;
             // The result stays true unless the callback passed to GetData runs and sets it.
-            this.Service.GetData((obj, e) =>
+            this.Service.GetData((project, e) =>
             {
-                result = this.CanExecute(obj, e);
+                result = this.CanExecute(project, e);
             });
             return result;
         }
