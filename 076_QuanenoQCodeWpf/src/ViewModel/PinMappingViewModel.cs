@@ -80,18 +80,18 @@ namespace Quaneno.QCode.Wpf.ViewModel
         {
             // The list is cleared first, so it stays empty when no chip is selected.
             Items.Clear();
-            DataService?.GetData((obj, a) =>
+            DataService?.GetData((project, a) =>
             {
-                if(obj?.CurrentChip != null)
+                if(project?.CurrentChip != null)
                 {
-                    IList<IoPin>     pins = obj.IoPinManager?.GetPinsByCapability((IOPinUsedType)0x2_0000_0002);
+                    IList<IoPin>     pins = project.IoPinManager?.GetPinsByCapability((IOPinUsedType)0x2_0000_0002);
                     
                     foreach(IoPin pin in pins)
                     {
                         Dictionary<string, object>  parameter;
                         // The parameter dictionary is not used here; only the returned use code
                         // sets the description.
-                        IOPinUsedType   type = obj.IoPinManager.GetPin(pin, out parameter);
+                        IOPinUsedType   type = project.IoPinManager.GetPin(pin, out parameter);
 
                         Items.Add(new PinModel() { Pin = pin, Description = Dic.ContainsKey(type) ? Dic[type] : "-" });
                     }
