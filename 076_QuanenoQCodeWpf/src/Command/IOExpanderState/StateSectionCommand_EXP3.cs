@@ -14,14 +14,14 @@ namespace Quaneno.QCode.Wpf.Command.IOExpanderState
     {
         public override bool CanExecute(object parameter)
         {
-            bool flag = false;
+            bool enabled = false;
             // The flag is read right after GetData returns, so the result relies on the callback
             // having run by then.
             this.Service.GetData((_project, exception) =>
             {
-                flag = _project?.IoExpander.EXP3.Enable == true;
+                enabled = _project?.IoExpander.EXP3.Enable == true;
             });
-            return flag;
+            return enabled;
         }
         public override void Execute(object parameter)
         {
