@@ -205,9 +205,9 @@ namespace Quaneno.QCode.Wpf.Command.QFID
 
         static CodeStatement CodegenTags(int index,int tagds)
         {
-            String num = tagds.ToString();
+            String tagsText = tagds.ToString();
 
-            return new CodeVariableAssignStatement(String.Format("QFID_Group{0}_Tags", index), new CodeSnippetExpression(num));
+            return new CodeVariableAssignStatement(String.Format("QFID_Group{0}_Tags", index), new CodeSnippetExpression(tagsText));
         }
 
         /// <summary>
