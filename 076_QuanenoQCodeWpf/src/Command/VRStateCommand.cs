@@ -180,14 +180,14 @@ namespace Quaneno.QCode.Wpf.Command
                 foreach (var state in vm.Items[i].GetData())
                 {
 
-                    State<string> state1 = new State<string>() { Name = state.Label };
+                    State<string> newState = new State<string>() { Name = state.Label };
 
                     foreach (string v in state.Values)
                     {
-                        state1.Pathes.Add(v);
+                        newState.Pathes.Add(v);
                     }
 
-                    item.States.Add(state1);
+                    item.States.Add(newState);
                 }
 
                 generator.States.Add(item);
@@ -243,11 +243,11 @@ namespace Quaneno.QCode.Wpf.Command
                     }
 
                     //狀態編輯區內
-                    foreach (QCPath item1 in collection)
+                    foreach (QCPath editedPath in collection)
                     {
                         // A renamed entry still claims its old name, since the rename edit above
                         // handles that statement.
-                        if (string.Compare(item1.HasRename ? item1.OrgValue : item1.Value, item.Name, true) == 0)
+                        if (string.Compare(editedPath.HasRename ? editedPath.OrgValue : editedPath.Value, item.Name, true) == 0)
                         {
                             hasContinue = true;
                             break;
