@@ -79,7 +79,7 @@ namespace Quaneno.QCode.Wpf.ViewModel.MarkState
             {
                 // The trimmed text of a newly added cell is created as a path in the collection
                 // selected in the path editor.
-                v.OnAddCell += (obj) => { PathModel.CreateQCPath(obj.Text.Trim(), PathModel.SelectedCollection); };
+                v.OnAddCell += (cell) => { PathModel.CreateQCPath(cell.Text.Trim(), PathModel.SelectedCollection); };
 
                 ItemSource.Add(new System.Windows.Controls.TabItem()
                 {
