@@ -34,9 +34,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.VR
 
             // Cells added in the grid are reported upward by their text, so the owner can register
             // the path name in its path editor.
-            GridModel.OnAddCell += (obj) =>
+            GridModel.OnAddCell += (cell) =>
             {
-                OnPathAdd?.Invoke(obj.Text);
+                OnPathAdd?.Invoke(cell.Text);
             };
         }
 
