@@ -250,9 +250,9 @@ namespace Quaneno.QCode.Wpf.ViewModel.VR
             // collections grow in step and share the same index.
             Items.Add(combo);
 
-            combo.OnPathAdd += (obj) =>
+            combo.OnPathAdd += (pathName) =>
             {
-                PathModel.CreateQCPath(obj, PathModel.Foreground);
+                PathModel.CreateQCPath(pathName, PathModel.Foreground);
             };
 
             ItemSource.Add(new TabItem()
