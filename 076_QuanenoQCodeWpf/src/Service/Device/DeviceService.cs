@@ -27,7 +27,7 @@ namespace Quaneno.QCode.Wpf.Service.Device
                     DeviceService.Release();
             };
             DeviceType = type;
-            Device.DeviceMessageEvent += (arg1, arg2) =>
+            Device.DeviceMessageEvent += (messageCode, message) =>
             {
                 // The message dialog is skipped once the user has turned it off for today. The
                 // handler always returns true either way.
@@ -37,7 +37,7 @@ namespace Quaneno.QCode.Wpf.Service.Device
                     // UI dispatcher.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        LimitedMessageWindowViewModel vm = new LimitedMessageWindowViewModel() { Text = arg2 };
+                        LimitedMessageWindowViewModel vm = new LimitedMessageWindowViewModel() { Text = message };
                         if (ShowDialogService.ShowDialog<View.Message.LimitedMessageWindow>(vm, true) == true)
                         {
                             ApplicationSetting.DisableTody = vm.DisabledToday;
