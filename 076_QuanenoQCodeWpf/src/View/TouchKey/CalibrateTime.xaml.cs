@@ -35,8 +35,8 @@ namespace Quaneno.QCode.Wpf.View.TouchKey
 		public static readonly DependencyProperty EnableCalibrateProperty = DependencyProperty.Register(nameof(EnableCalibrate), typeof(bool), typeof(CalibrateTime), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, EnableCalibrateCallBack));
 		private static void EnableCalibrateCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			bool e1 = (bool)e.NewValue;
-			(d as CalibrateTime).OnEnableCalibrate(e1);
+			bool enabled = (bool)e.NewValue;
+			(d as CalibrateTime).OnEnableCalibrate(enabled);
 		}
 		public bool EnableCalibrate
 		{
