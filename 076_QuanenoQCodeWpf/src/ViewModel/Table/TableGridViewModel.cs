@@ -306,8 +306,8 @@ namespace Quaneno.QCode.Wpf.ViewModel.Table
                 {
                     // Input is read as base 16, for example "1F" is 31. Text that is not hex
                     // throws and lands in the catch.
-                    var num = Convert.ToInt32(input, 16);
-                    if (num < Minimum || num > Maximum)
+                    var enteredValue = Convert.ToInt32(input, 16);
+                    if (enteredValue < Minimum || enteredValue > Maximum)
                     {
                         // A value out of range or not parseable puts back the old text and records
                         // no undo step.
