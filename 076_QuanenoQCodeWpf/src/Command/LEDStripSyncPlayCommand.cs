@@ -47,8 +47,8 @@ namespace Quaneno.QCode.Wpf.Command
             var pins = PinManager.GetPinsByCapability(IOPinUsedType.I2C_Data);
             for (int i = pins.Count - 1; i >= 0; i--)
             {
-                Dictionary<string, object> dictionary;
-                if (PinManager.GetPin(pins[i], out dictionary) == IOPinUsedType.LED_String)
+                Dictionary<string, object> pinArgs;
+                if (PinManager.GetPin(pins[i], out pinArgs) == IOPinUsedType.LED_String)
                 {
                     pins.RemoveAt(i);
                 }
