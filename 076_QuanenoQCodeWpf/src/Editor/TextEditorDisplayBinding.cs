@@ -35,15 +35,15 @@ namespace Quaneno.QCode.Wpf.Editor
         /// </summary>
         public String GetSelectedText()
         {
-            String str = String.Empty;
+            String selectedText = String.Empty;
             if (Selection != null)
             {
                 foreach (var segment in TextEdit.TextArea.Selection.Segments)
                 {
-                    str += TextEdit.Document.GetText(segment);
+                    selectedText += TextEdit.Document.GetText(segment);
                 }
             }
-            return str;
+            return selectedText;
         }
 
         public List<Breakpoint> Breakpoints
