@@ -243,7 +243,7 @@ namespace Quaneno.QCode.Wpf.Service.Completion
             if (InsightWindowFactory.TryCreate(items, area, convertToCompilerLang(currentCulture), out insight))
             {
                 // Clearing the field on close lets canShowWindow open completion again.
-                insight.Closed += new EventHandler((a, b) => this.insightWindow = null);
+                insight.Closed += new EventHandler((sender, e) => this.insightWindow = null);
                 this.insightWindow = insight;
                 this.insightWindow.Show();
             }
