@@ -118,10 +118,10 @@ namespace Quaneno.USBClassLibrary
             action |= ActionType.TurnON;
             USBProgressHandle handle = new USBProgressHandle(this.Handle, DownloadStatus.Prepare);
             // Only download, blank check, program, protect and verify take a progress slot. Each
-            // stage below takes slot num++, so with download and verify that is slot 0 of 2, then
+            // stage below takes slot stageIndex++, so with download and verify that is slot 0 of 2, then
             // slot 1 of 2.
             int progressCount = this.GetProgressCount(action);
-            int num = 0;
+            int stageIndex = 0;
             if (!this.DeviceExist)
                 return this.CreateDeviceResult(MessageCode.DEVICE_DISCONNECT, false);
             // This flag works as a device-wide busy lock. Every return from here on passes through
@@ -157,7 +157,7 @@ namespace Quaneno.USBClassLibrary
                 if ((action & ActionType.Download) == ActionType.Download)
                 {
                     handle.Status = DownloadStatus.Download;
-                    handle.Handle = new USBRangeProgressHandler(this.Handle, num++, progressCount);
+                    handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
                     IOTPDeviceResult iotpDeviceResult = this.Download(otp, buffer, handle);
                     if (!iotpDeviceResult.Success)
                         return (IDeviceResult)iotpDeviceResult;
@@ -173,7 +173,7 @@ namespace Quaneno.USBClassLibrary
                 if ((action & ActionType.BlankCheck) == ActionType.BlankCheck)
                 {
                     handle.Status = DownloadStatus.Blanking;
-                    handle.Handle = new USBRangeProgressHandler(this.Handle, num++, progressCount);
+                    handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
                     IOTPDeviceResult iotpDeviceResult = this.Blanking(otp, handle);
                     if (!iotpDeviceResult.Success)
                         return (IDeviceResult)iotpDeviceResult;
@@ -183,7 +183,7 @@ namespace Quaneno.USBClassLibrary
                 if ((action & ActionType.Program) == ActionType.Program)
                 {
                     handle.Status = DownloadStatus.Program;
-                    handle.Handle = new USBRangeProgressHandler(this.Handle, num++, progressCount);
+                    handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
                     IOTPDeviceResult iotpDeviceResult = this.Program(otp, buffer, writerConfig, (IProgressHandler)handle);
                     if (!iotpDeviceResult.Success)
                         return (IDeviceResult)iotpDeviceResult;
@@ -193,7 +193,7 @@ namespace Quaneno.USBClassLibrary
                 if ((action & ActionType.Verify) == ActionType.Verify)
                 {
                     handle.Status = DownloadStatus.Verify;
-                    handle.Handle = new USBRangeProgressHandler(this.Handle, num++, progressCount);
+                    handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
                     IOTPDeviceResult iotpDeviceResult = this.Verify(otp, buffer, (IProgressHandler)handle);
                     if (!iotpDeviceResult.Success)
                         return (IDeviceResult)iotpDeviceResult;
@@ -203,7 +203,7 @@ namespace Quaneno.USBClassLibrary
                 if ((action & ActionType.Protect) == ActionType.Protect)
                 {
                     handle.Status = DownloadStatus.Protected;
-                    handle.Handle = new USBRangeProgressHandler(this.Handle, num++, progressCount);
+                    handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
                     IOTPDeviceResult iotpDeviceResult = this.Protected(otp, (IProgressHandler)handle);
                     if (!iotpDeviceResult.Success)
                         return (IDeviceResult)iotpDeviceResult;
@@ -290,8 +290,8 @@ namespace Quaneno.USBClassLibrary
             // to 100. A failure leaves the bar where the timer stopped.
             Timer timer = new Timer(sender =>
             {
-                int num = progress;
-                progress = num + 1;
+                int previousProgress = progress;
+                progress = previousProgress + 1;
                 if (progress >= 100)
                     return;
                 handle.ProgressChange(progress);
@@ -314,10 +314,10 @@ namespace Quaneno.USBClassLibrary
                 if (buffer is IOtpBuffer otpBuffer && config.TrimFreqCounter != OtpUtils.CalcTrimCounter(otpBuffer.GetTrimFrequency(TrimType.Trim_1_AUTO)?.Frequency ?? 0.0))
                     return (IOTPDeviceResult)this.CreateOtpDeviceResult(MessageCode.OTP_CONFIG_TRIM_COUNT_NOT_MATCH, otp, false);
                 MessageCode message;
-                bool flag = this.com.Program(otp, buffer, out message);
-                if (flag)
+                bool programmed = this.com.Program(otp, buffer, out message);
+                if (programmed)
                     handle.ProgressChange(progress = 100);
-                return (IOTPDeviceResult)this.CreateOtpDeviceResult(message, otp, flag);
+                return (IOTPDeviceResult)this.CreateOtpDeviceResult(message, otp, programmed);
             }
             finally
             {
@@ -333,8 +333,8 @@ namespace Quaneno.USBClassLibrary
             // One step every 100 ms reaches 99 after about 9.9 s.
             Timer timer = new Timer(sender =>
             {
-                int num = progress;
-                progress = num + 1;
+                int previousProgress = progress;
+                progress = previousProgress + 1;
                 if (progress >= 100)
                     return;
                 handle.ProgressChange(progress);
@@ -384,8 +384,8 @@ namespace Quaneno.USBClassLibrary
             // slowest step.
             Timer timer = new Timer(sender =>
             {
-                int num = progress;
-                progress = num + 1;
+                int previousProgress = progress;
+                progress = previousProgress + 1;
                 if (progress >= 100)
                     return;
                 handle.ProgressChange(progress);
@@ -494,10 +494,10 @@ namespace Quaneno.USBClassLibrary
                 // The FPGA image fills 0–50 of the dialog's bar and the firmware image fills
                 // 51–100.
                 USBProgressHandle usbProgressHandle = new USBProgressHandle((IProgressHandler)new RangeProgressHandler(this.Handle, 0, 50), DownloadStatus.Download_Firmware);
-                bool flag = true;
+                bool downloaded = true;
                 if (fpga != null && fpga.Length != 0)
-                    flag = this.com.DownloadFPGA(fpga, usbProgressHandle, false);
-                if (flag && firmware != null && firmware.Length != 0)
+                    downloaded = this.com.DownloadFPGA(fpga, usbProgressHandle, false);
+                if (downloaded && firmware != null && firmware.Length != 0)
                 {
                     // The extra pause between the two images happens only when an FPGA image was
                     // actually sent.
@@ -509,9 +509,9 @@ namespace Quaneno.USBClassLibrary
                     RangeProgressHandler rangeProgressHandler = new RangeProgressHandler(this.Handle, 51, 100);
                     IProgressHandler progressHandler = (IProgressHandler)rangeProgressHandler;
                     progressHandle.Handle = (IProgressHandler)rangeProgressHandler;
-                    flag = com.DownloadFirmware(bytes, progressHandler);
+                    downloaded = com.DownloadFirmware(bytes, progressHandler);
                 }
-                return flag;
+                return downloaded;
             }
             catch (Exception)
             {
