@@ -538,12 +538,12 @@ namespace Quaneno.USBClassLibrary
                 handle = new USBProgressHandle(new RangeProgressHandler(Handle, 71, 98), DownloadStatus.Verify) { Max = 99 };
                 
                 
-                byte[] array;                
-                if (!_com.Read(out array, handle, cancellationToken))
+                byte[] readBack;                
+                if (!_com.Read(out readBack, handle, cancellationToken))
                     return cancellationToken.IsCancellationRequested ? CreateDeviceResult(MessageCode.CANCEL, false) : CreateDeviceResult(MessageCode.VERIFY_ERROR, false);
 
                 //verify
-                if (!_com.Verify(data, array)) return CreateDeviceResult(MessageCode.VERIFY_ERROR, false);
+                if (!_com.Verify(data, readBack)) return CreateDeviceResult(MessageCode.VERIFY_ERROR, false);
 
                 new USBProgressHandle(Handle, DownloadStatus.Verify).ProgressChange(100);
                 return CreateDeviceResult(MessageCode.DOWNLOAD_SUCCESS, true);
