@@ -214,12 +214,12 @@ namespace Quaneno.USBClassLibrary.USBClassBase
         private bool ResetPipe(string path)
         {
             bool bReturn = false;
-            IntPtr intPtr1 = USBKernel.CreateFile(path, true);
-            if (intPtr1 != IntPtr.Zero)
+            IntPtr pipeHandle = USBKernel.CreateFile(path, true);
+            if (pipeHandle != IntPtr.Zero)
             {
-                int num = 0;
-                bReturn = WIN32API.DeviceIoControl(intPtr1, (int)Constants.IOCTL_INTUSB_RESET_PIPE, IntPtr.Zero, 0, IntPtr.Zero, 0, out num, IntPtr.Zero);
-                WIN32API.CloseHandle(intPtr1);
+                int bytesReturned = 0;
+                bReturn = WIN32API.DeviceIoControl(pipeHandle, (int)Constants.IOCTL_INTUSB_RESET_PIPE, IntPtr.Zero, 0, IntPtr.Zero, 0, out bytesReturned, IntPtr.Zero);
+                WIN32API.CloseHandle(pipeHandle);
             }
             return bReturn;
         }
@@ -229,8 +229,8 @@ namespace Quaneno.USBClassLibrary.USBClassBase
             bool bReturn = false;
             // A new control handle is opened and closed for every request, so each request stands
             // alone and a failed open returns false.
-            IntPtr intPtr1 = USBKernel.CreateFile(Path_Control, true);
-            if (intPtr1 != IntPtr.Zero)
+            IntPtr controlHandle = USBKernel.CreateFile(Path_Control, true);
+            if (controlHandle != IntPtr.Zero)
             {
                 // The eight-byte setup header precedes the payload, so the buffer passed to the
                 // driver is the payload length plus eight; e.g. an 8-byte program chunk sends 16
@@ -260,19 +260,19 @@ namespace Quaneno.USBClassLibrary.USBClassBase
                 // reply back into it through one pointer.
                 fixed (byte* bpr = tempBuffer)
                 {
-                    IntPtr intPtr2 = new IntPtr(bpr);
-                    int num = 0;
+                    IntPtr requestBuffer = new IntPtr(bpr);
+                    int bytesReturned = 0;
                     bReturn = WIN32API.DeviceIoControl(
-                            intPtr1,
+                            controlHandle,
                             (int)Constants.IOCTL_INTUSB_STD_REQUEST,
-                            intPtr2,
+                            requestBuffer,
                             (int)length,
-                            intPtr2,
+                            requestBuffer,
                             (int)length,
-                            out num,
+                            out bytesReturned,
                             IntPtr.Zero);
                 }
-                WIN32API.CloseHandle(intPtr1);
+                WIN32API.CloseHandle(controlHandle);
             }
             return bReturn;
         }
