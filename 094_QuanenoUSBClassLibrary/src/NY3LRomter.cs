@@ -395,8 +395,8 @@ namespace Quaneno.USBClassLibrary
                 return false;
             }
             
-            bool flag = Kernel.Setup_Download_Flag();
-            if (!flag)
+            bool acquired = Kernel.Setup_Download_Flag();
+            if (!acquired)
             {
                 return false;
             }
@@ -445,9 +445,9 @@ namespace Quaneno.USBClassLibrary
         {
             // On failure the EV is built from four zero bytes, which Download and BinCompare treat
             // as an unknown chip.
-            if (!com.GetChipID(out byte[] b))
+            if (!com.GetChipID(out byte[] chipId))
                 return EvManager.GetEv(0,0,0,0,null);
-            return EvManager.GetEv(b[0],b[1],b[2],b[3],null);
+            return EvManager.GetEv(chipId[0],chipId[1],chipId[2],chipId[3],null);
         }
 
         public IDeviceResult BinCompare(IBinFile binFile, IConfigData config)
