@@ -388,12 +388,12 @@ namespace Quaneno.USBClassLibrary
                 return CreateDeviceResult(MessageCode.BIN_FILE_ERROR);
             }
 
-            IDeviceResult result2 = null;
+            IDeviceResult cancelResult = null;
 
-            result2 = Cancel(token);
-            if (result2 != null)
+            cancelResult = Cancel(token);
+            if (cancelResult != null)
             {
-                return result2;
+                return cancelResult;
             }
 
             CloseConditionMonitor();
@@ -406,10 +406,10 @@ namespace Quaneno.USBClassLibrary
                 return CreateDeviceResult(MessageCode.DEVICE_DISCONNECT);
             }
 
-            result2 = Cancel(token);
-            if (result2 != null)
+            cancelResult = Cancel(token);
+            if (cancelResult != null)
             {
-                return result2;
+                return cancelResult;
             }
 
             writeHandle.ProgressChange(2);
@@ -446,19 +446,19 @@ namespace Quaneno.USBClassLibrary
                     return BinFileFactory.CreateDeviceResult(getBufferResult, DeviceName, ChipInformationService.EV_ICE_HardwareName(ev.Family, false));
                 }
 
-                result2 = Cancel(token);
-                if (result2 != null)
+                cancelResult = Cancel(token);
+                if (cancelResult != null)
                 {
-                    return result2;
+                    return cancelResult;
                 }
 
                 //初始化各類對接指令集
                 GetCommand(ev);
 
-                result2 = Cancel(token);
-                if (result2 != null)
+                cancelResult = Cancel(token);
+                if (cancelResult != null)
                 {
-                    return result2;
+                    return cancelResult;
                 }
 
                 #region [ 警示！檢查 EV 及 BIN 檔不匹配 ]
