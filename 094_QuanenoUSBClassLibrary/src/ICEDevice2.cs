@@ -703,11 +703,11 @@ namespace Quaneno.USBClassLibrary
 
 				if (binFile.Chip.ChipFamily == ChipFamily.NY4)
 				{
-					var result2 = Bin.Utils.BinFileUtility.DownloadNY4EVWarning(binFile);
-					if (result2.Item1)
+					var evWarning = Bin.Utils.BinFileUtility.DownloadNY4EVWarning(binFile);
+					if (evWarning.Item1)
 					{
 						string name = string.Empty;
-						foreach (string key in result2.Item2.Keys)
+						foreach (string key in evWarning.Item2.Keys)
 						{
 							name += string.IsNullOrEmpty(name) ? key : " / " + key;
 						}
