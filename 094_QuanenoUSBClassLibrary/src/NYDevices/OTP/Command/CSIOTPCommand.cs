@@ -1707,17 +1707,17 @@ namespace Quaneno.USBClassLibrary.NYDevices.OTP.Command
                 Int32 trimCount = (result[13] << 8) | result[12];
                 Int32 trimFrequency = OtpUtils.CalcTrimFrequency(trimCount);
                 Int32 trimmedFrequency = (result[21] << 8) + result[20];
-                Byte[] result2;
-                if (kernel.DeviceRead_BULK(0x0a, out result2))
+                Byte[] statusReply;
+                if (kernel.DeviceRead_BULK(0x0a, out statusReply))
                 {
-                    if (result2[8] == 0x80 && result2[9] == 0x00)
+                    if (statusReply[8] == 0x80 && statusReply[9] == 0x00)
                     {
                         config = new OtpDeviceUploadConfigData(otpId, trimmedFrequency, trimFrequency, trimCount);
                         return true;
                     }
-                    if (result2[8] == 0x55)
+                    if (statusReply[8] == 0x55)
                     {
-                        Int32 l_Result = result2[9];
+                        Int32 l_Result = statusReply[9];
                     }
                 }
             }
