@@ -611,7 +611,7 @@ namespace Quaneno.USBClassLibrary
                 if (ChipInformationService.UseMcuTrimConfig(otp))
                 {
                     ms.WriteByte((byte)(otp.OtpDownloadInformation.TryGetOption("WRITER_Enter_Mode", out ulong value) ? (int)value : 0));
-                    ms.WriteByte((byte)(otp.OtpDownloadInformation.TryGetOption("WRITER_Program_Mode", out ulong value1) ? (int)value1 : 0));
+                    ms.WriteByte((byte)(otp.OtpDownloadInformation.TryGetOption("WRITER_Program_Mode", out ulong programMode) ? (int)programMode : 0));
                     ms.Write(BitConverter.GetBytes(offsets.Count), 0, 2);
                     foreach (var offset in offsets)
                     {
@@ -621,9 +621,9 @@ namespace Quaneno.USBClassLibrary
                         ms.Write(BitConverter.GetBytes((int)offset.Value), 0, 4);
                     }
                     ms.Position = 3252;
-                    var mtp1 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter1", out ulong value2) ? (int)value2 : 0));
-                    var mtp2 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter2", out ulong value3) ? (int)value3 : 0));
-                    var mtp3 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter3", out ulong value4) ? (int)value4 : 0));
+                    var mtp1 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter1", out ulong mtpParameter1) ? (int)mtpParameter1 : 0));
+                    var mtp2 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter2", out ulong mtpParameter2) ? (int)mtpParameter2 : 0));
+                    var mtp3 = BitConverter.GetBytes((uint)(otp.OtpDownloadInformation.TryGetOption("MTP_Parameter3", out ulong mtpParameter3) ? (int)mtpParameter3 : 0));
                     ms.Write(mtp1, 0, 4);
                     ms.Write(mtp2, 0, 4);
                     ms.Write(mtp3, 0, 4);
