@@ -75,8 +75,8 @@ namespace Quaneno.USBClassLibrary
             // when the flash already carries a compatible header. Each block descriptor is a
             // length word followed by a start word: Program at 1000, XIP at 1008, Data at 1016.
             reader.BaseStream.Position = 996;
-            var flag = reader.ReadUInt32() == BitConverter.ToUInt32(binBufferResult.Buffer.ToArray(), (int)SPI_FLASH_ID_ADDRESS);
-            if (flag) {
+            var headerMatches = reader.ReadUInt32() == BitConverter.ToUInt32(binBufferResult.Buffer.ToArray(), (int)SPI_FLASH_ID_ADDRESS);
+            if (headerMatches) {
                 reader.BaseStream.Position = 1016;
                 flashs[SPIFlashBlockType.Data].Length = reader.ReadUInt32();
                 flashs[SPIFlashBlockType.Data].Start = reader.ReadUInt32();
@@ -87,7 +87,7 @@ namespace Quaneno.USBClassLibrary
             DataBuffer[] datas;
             // With no recognised header, or with neither a Data nor an XIP block, block 0 is
             // written from the new setup alone.
-            if (!flag || (!flashs[SPIFlashBlockType.Data].HasBlock && !flashs[SPIFlashBlockType.XIP].HasBlock)) {
+            if (!headerMatches || (!flashs[SPIFlashBlockType.Data].HasBlock && !flashs[SPIFlashBlockType.XIP].HasBlock)) {
                 // Revisions up to 26 put the program in the last NX1_PROGRAM_MAX_SIZE bytes of
                 // flash. Later revisions put it at half the flash size. In both cases the region
                 // from that start to the end must hold NX1_PROGRAM_MAX_SIZE bytes. With an 8 MiB
@@ -215,9 +215,9 @@ namespace Quaneno.USBClassLibrary
             newHandle.ProgressChange(20);
             var flashs = Enum.GetValues(typeof(SPIFlashBlockType)).OfType<SPIFlashBlockType>().ToDictionary(type => type, type => new SPIFlashBlockInfo());
             reader.BaseStream.Position = 996;
-            var flag = reader.ReadUInt32() == BitConverter.ToUInt32(ev_S.Buffer.ToArray(), (int)SPI_FLASH_ID_ADDRESS);
+            var headerMatches = reader.ReadUInt32() == BitConverter.ToUInt32(ev_S.Buffer.ToArray(), (int)SPI_FLASH_ID_ADDRESS);
             newHandle.ProgressChange(30);
-            if (!flag) {
+            if (!headerMatches) {
                 return MessageCode.VERIFY_ERROR;
             }
             reader.BaseStream.Position = 1000;
