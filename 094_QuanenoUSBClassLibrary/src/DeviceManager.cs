@@ -80,8 +80,8 @@ namespace Quaneno.USBClassLibrary
 
         private static void ManagementWatcher_EventArrived(object sender, EventArrivedEventArgs e)
         {
-            var obj = (ManagementBaseObject)e.NewEvent.GetPropertyValue("TargetInstance");
-            var classID = obj.GetPropertyValue("ClassGuid");
+            var targetInstance = (ManagementBaseObject)e.NewEvent.GetPropertyValue("TargetInstance");
+            var classID = targetInstance.GetPropertyValue("ClassGuid");
 
             if (classID == null)
             {
@@ -94,7 +94,7 @@ namespace Quaneno.USBClassLibrary
             {
                 return;
             }
-            var device = new USBDeviceInfo(obj, clsID);
+            var device = new USBDeviceInfo(targetInstance, clsID);
             switch (e.NewEvent.ClassPath.ClassName)
             {
                 case "__InstanceDeletionEvent":
