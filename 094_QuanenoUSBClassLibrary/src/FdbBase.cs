@@ -487,7 +487,7 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
                     }
 
                     DataBuffer[] spiDatas = { new(spiBuffer, 0) };
-                    IDeviceResult spiResult2;
+                    IDeviceResult spiCompareResult;
 
                     if (bin.Chip.ChipFamily == ChipFamily.FAMILY_NY6)
                     {
@@ -499,7 +499,7 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
                         bool hasSupport = spiCommand.SupportSpiVdd(ev!, ref dataBuffer);
 
                         Command = new CSIFDBCommand_SPI(Kernel);
-                        spiResult2 = BinCompare(new Nnormal_Data_SPIFlash(this), ev!, spiBinFile!, spiBuffer, spiDatas);
+                        spiCompareResult = BinCompare(new Nnormal_Data_SPIFlash(this), ev!, spiBinFile!, spiBuffer, spiDatas);
 
                         if (!hasSupport)
                         {
@@ -511,12 +511,12 @@ public abstract class FdbBase : absDeviceBase, IFDBDevice, IBinCompareableDevice
                     }
                     else
                     {
-                        spiResult2 = BinCompare(new NX1_Data_SPIFlash(this), ev!, spiBinFile!, spiBuffer, spiDatas);
+                        spiCompareResult = BinCompare(new NX1_Data_SPIFlash(this), ev!, spiBinFile!, spiBuffer, spiDatas);
                     }
 
-                    if (!spiResult2.Success)
+                    if (!spiCompareResult.Success)
                     {
-                        return spiResult2;
+                        return spiCompareResult;
                     }
 
                     Command.LedSuccess();
