@@ -1067,11 +1067,11 @@ namespace Quaneno.USBClassLibrary
                     progressHandle.Status = DownloadStatus.Write;
                     progressHandle.Handle = new USBRangeProgressHandler(Handle, startProgress++, totalProgress);
 
-                    IOTPDeviceResult otpResult2 = this.StartOperation(binFile, config, chipBody, action, progressHandle);
+                    IOTPDeviceResult externalMemoryResult = this.StartOperation(binFile, config, chipBody, action, progressHandle);
 
-                    if(!otpResult2.Success)
+                    if(!externalMemoryResult.Success)
                     {
-                        return otpResult2;
+                        return externalMemoryResult;
                     }
                 }
         
