@@ -503,18 +503,18 @@ namespace Quaneno.USBClassLibrary
             }
             // Erase takes 0–33, write 34–66 and the read-back check 67–98 of this stage's bar; 100
             // is sent once the configuration is stored.
-            IProgressHandler progressHandler = new RangeProgressHandler(handle, 0, 33);
-            if (!com.Erase(otp, bytes.Length, progressHandler))
+            IProgressHandler eraseProgress = new RangeProgressHandler(handle, 0, 33);
+            if (!com.Erase(otp, bytes.Length, eraseProgress))
             {
                 return CreateOtpDeviceResult(MessageCode.ERASE_FAIL, otp, false);
             }
-            IProgressHandler progressHandler2 = new RangeProgressHandler(handle, 34, 66);
-            if (!com.Write(otp, bytes, progressHandler2))
+            IProgressHandler writeProgress = new RangeProgressHandler(handle, 34, 66);
+            if (!com.Write(otp, bytes, writeProgress))
             {
                 return CreateOtpDeviceResult(MessageCode.DOWNLOAD_FAIL, otp, false);
             }
-            IProgressHandler progressHandler3 = new RangeProgressHandler(handle, 67, 98);
-            if (!com.Verify(otp, bytes, progressHandler3))
+            IProgressHandler verifyProgress = new RangeProgressHandler(handle, 67, 98);
+            if (!com.Verify(otp, bytes, verifyProgress))
             {
                 return CreateOtpDeviceResult(MessageCode.VERIFY_ERROR, otp, false);
             }
