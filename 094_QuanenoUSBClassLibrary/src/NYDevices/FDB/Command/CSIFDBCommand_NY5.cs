@@ -87,10 +87,10 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                             if (wrterScaleTableLength > MAX_PACKET_SIZE_WRITE)
                                 wrterScaleTableLength = MAX_PACKET_SIZE_WRITE;
 
-                            byte[] buffer1 = new byte[wrterScaleTableLength];
-                            Array.Copy(DataScaleTable, offindex, buffer1, 0, wrterScaleTableLength);
+                            byte[] scaleTableChunk = new byte[wrterScaleTableLength];
+                            Array.Copy(DataScaleTable, offindex, scaleTableChunk, 0, wrterScaleTableLength);
 
-                            suss = Kernel.DeviceWrite_BULK(buffer1, 5000);
+                            suss = Kernel.DeviceWrite_BULK(scaleTableChunk, 5000);
                         }
                         if (suss)
                         {
