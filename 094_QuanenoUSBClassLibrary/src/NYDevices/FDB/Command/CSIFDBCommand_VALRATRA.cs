@@ -70,10 +70,10 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                                 if (wrterScaleTableLength > MAX_PACKET_SIZE_WRITE)
                                     wrterScaleTableLength = MAX_PACKET_SIZE_WRITE;
 
-                                byte[] buffer1 = new byte[wrterScaleTableLength];
-                                Array.Copy(DataScaleTable, offindex, buffer1, 0, wrterScaleTableLength);
+                                byte[] scaleTableChunk = new byte[wrterScaleTableLength];
+                                Array.Copy(DataScaleTable, offindex, scaleTableChunk, 0, wrterScaleTableLength);
 
-                                suss = Kernel.DeviceWrite_BULK(buffer1, 5000);
+                                suss = Kernel.DeviceWrite_BULK(scaleTableChunk, 5000);
 
                             }
                             if (suss)
@@ -191,15 +191,15 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                     int offindex = MAX_PACKET_SIZE_READ * nPacketIndex++;
                     int buffeLength = (DataLength - offindex) > MAX_PACKET_SIZE_READ ? MAX_PACKET_SIZE_READ : (DataLength - offindex);
 
-                    byte[] buffer1;
-                    suss = Kernel.DeviceRead_BULK((UInt32)buffeLength, out buffer1, -1, true, null);
+                    byte[] readPacket;
+                    suss = Kernel.DeviceRead_BULK((UInt32)buffeLength, out readPacket, -1, true, null);
                     if (suss)
                     {
                         int nDF_Num = buffeLength / ((16 + 1) * 2);
                         for (int i = 0; i < nDF_Num; i++)
                         {
-                            byte ScaleTable1 = buffer1[i * 34 + 32];
-                            byte ScaleTable2 = buffer1[i * 34 + 33];
+                            byte ScaleTable1 = readPacket[i * 34 + 32];
+                            byte ScaleTable2 = readPacket[i * 34 + 33];
 
                             int nCMD_Pos = 34 * i;
 
@@ -209,8 +209,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                                 // A word is 6 bits from the first byte and 6 from the second; its
                                 // top 4 bits share the high byte with the scale bits in bits 4-6
                                 // or 7 and up.
-                                int inputData = (buffer1[nCMD_Pos++] & 0x3f) << 6 | buffer1[nCMD_Pos++];
-                                int inputData2 = (buffer1[nCMD_Pos++] & 0x3f) << 6 | buffer1[nCMD_Pos++];
+                                int inputData = (readPacket[nCMD_Pos++] & 0x3f) << 6 | readPacket[nCMD_Pos++];
+                                int inputData2 = (readPacket[nCMD_Pos++] & 0x3f) << 6 | readPacket[nCMD_Pos++];
                                 datas[0].Data[nPacketIndex1++] = (byte)(inputData & 0x000000ff);
                                 datas[0].Data[nPacketIndex1++] = (byte)((inputData & 0x00000f00) >> 8 | ((ScaleTable1 & 0x07) << 4));
                                 datas[0].Data[nPacketIndex1++] = (byte)(inputData2 & 0x000000ff);
@@ -218,8 +218,8 @@ namespace Quaneno.USBClassLibrary.NYDevices.FDB.Command
                             }
                             for (int n = 0; n < 4; n++)
                             {
-                                int inputData = (buffer1[nCMD_Pos++] & 0x3f) << 6 | buffer1[nCMD_Pos++];
-                                int inputData2 = (buffer1[nCMD_Pos++] & 0x3f) << 6 | buffer1[nCMD_Pos++];
+                                int inputData = (readPacket[nCMD_Pos++] & 0x3f) << 6 | readPacket[nCMD_Pos++];
+                                int inputData2 = (readPacket[nCMD_Pos++] & 0x3f) << 6 | readPacket[nCMD_Pos++];
                                 datas[0].Data[nPacketIndex1++] = (byte)(inputData & 0x000000ff);
                                 datas[0].Data[nPacketIndex1++] = (byte)((inputData & 0x00000f00) >> 8 | ((ScaleTable2 & 0x07) << 4));
                                 datas[0].Data[nPacketIndex1++] = (byte)(inputData2 & 0x000000ff);
