@@ -207,7 +207,7 @@ namespace Quaneno.USBClassLibrary
 
             // power off before download/erase the OTP since 2023.01.23
             OtpCommand.PowerOff();
-            USBProgressHandle uSBProgressHandle = new USBProgressHandle(this.Handle, DownloadStatus.Prepare);
+            USBProgressHandle progressHandle = new USBProgressHandle(this.Handle, DownloadStatus.Prepare);
 
             var progressCount = GetProgressCount(action);
             var index = 0;
@@ -280,9 +280,9 @@ namespace Quaneno.USBClassLibrary
 
             if ((action & ActionType.Download) == ActionType.Download)
             {
-                uSBProgressHandle.Status = DownloadStatus.Download;
-                uSBProgressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
-                result = Download(otp, buffer, uSBProgressHandle);
+                progressHandle.Status = DownloadStatus.Download;
+                progressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
+                result = Download(otp, buffer, progressHandle);
                 if (!result.Success)
                 {
                     return result;
@@ -291,9 +291,9 @@ namespace Quaneno.USBClassLibrary
 
             if ((action & ActionType.External_Download) == ActionType.External_Download)
             {
-                uSBProgressHandle.Status = DownloadStatus.Download_SPI_Flash;
-                uSBProgressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
-                IOTPDeviceResult downloadSPIBinResult = this.DownloadSPIBin(otp, binFile, config, uSBProgressHandle, false);
+                progressHandle.Status = DownloadStatus.Download_SPI_Flash;
+                progressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
+                IOTPDeviceResult downloadSPIBinResult = this.DownloadSPIBin(otp, binFile, config, progressHandle, false);
                 if (!downloadSPIBinResult.Success)
                 {
                     return downloadSPIBinResult;
@@ -318,9 +318,9 @@ namespace Quaneno.USBClassLibrary
 
             if (OtpUtils.SupportOtpAction(action) || OtpUtils.SupportExternalMemoryAction(action))
             {
-                uSBProgressHandle.Status = DownloadStatus.Write;
-                uSBProgressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
-                IOTPDeviceResult operationResult = this.StartOperation(binFile, config, otp, action, uSBProgressHandle);
+                progressHandle.Status = DownloadStatus.Write;
+                progressHandle.Handle = new USBRangeProgressHandler(this.Handle, index++, progressCount);
+                IOTPDeviceResult operationResult = this.StartOperation(binFile, config, otp, action, progressHandle);
                 if (!operationResult.Success)
                 {
                     return operationResult;
