@@ -158,25 +158,25 @@ namespace Quaneno.USBClassLibrary
                 {
                     handle.Status = DownloadStatus.Download;
                     handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
-                    IOTPDeviceResult iotpDeviceResult = this.Download(otp, buffer, handle);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.Download(otp, buffer, handle);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if (cancellationToken.IsCancellationRequested)
                     return (IDeviceResult)this.CreateOtpDeviceResult(MessageCode.CANCEL, otp, false);
                 if ((action & ActionType.TurnON) == ActionType.TurnON)
                 {
-                    IOTPDeviceResult iotpDeviceResult = this.TurnON(otp, buffer, writerConfig);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.TurnON(otp, buffer, writerConfig);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if ((action & ActionType.BlankCheck) == ActionType.BlankCheck)
                 {
                     handle.Status = DownloadStatus.Blanking;
                     handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
-                    IOTPDeviceResult iotpDeviceResult = this.Blanking(otp, handle);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.Blanking(otp, handle);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if (cancellationToken.IsCancellationRequested)
                     return (IDeviceResult)this.CreateOtpDeviceResult(MessageCode.CANCEL, otp, false);
@@ -184,9 +184,9 @@ namespace Quaneno.USBClassLibrary
                 {
                     handle.Status = DownloadStatus.Program;
                     handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
-                    IOTPDeviceResult iotpDeviceResult = this.Program(otp, buffer, writerConfig, (IProgressHandler)handle);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.Program(otp, buffer, writerConfig, (IProgressHandler)handle);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if (cancellationToken.IsCancellationRequested)
                     return (IDeviceResult)this.CreateOtpDeviceResult(MessageCode.CANCEL, otp, false);
@@ -194,9 +194,9 @@ namespace Quaneno.USBClassLibrary
                 {
                     handle.Status = DownloadStatus.Verify;
                     handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
-                    IOTPDeviceResult iotpDeviceResult = this.Verify(otp, buffer, (IProgressHandler)handle);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.Verify(otp, buffer, (IProgressHandler)handle);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if (cancellationToken.IsCancellationRequested)
                     return (IDeviceResult)this.CreateOtpDeviceResult(MessageCode.CANCEL, otp, false);
@@ -204,21 +204,21 @@ namespace Quaneno.USBClassLibrary
                 {
                     handle.Status = DownloadStatus.Protected;
                     handle.Handle = new USBRangeProgressHandler(this.Handle, stageIndex++, progressCount);
-                    IOTPDeviceResult iotpDeviceResult = this.Protected(otp, (IProgressHandler)handle);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.Protected(otp, (IProgressHandler)handle);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if ((action & ActionType.RollingCode) == ActionType.RollingCode)
                 {
-                    IOTPDeviceResult iotpDeviceResult = this.WriteRollingCode(otp, writerConfig);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.WriteRollingCode(otp, writerConfig);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 if ((action & ActionType.Program_RollingCode) == ActionType.Program_RollingCode)
                 {
-                    IOTPDeviceResult iotpDeviceResult = this.ProgramRollingCode(otp);
-                    if (!iotpDeviceResult.Success)
-                        return (IDeviceResult)iotpDeviceResult;
+                    IOTPDeviceResult stageResult = this.ProgramRollingCode(otp);
+                    if (!stageResult.Success)
+                        return (IDeviceResult)stageResult;
                 }
                 return (IDeviceResult)this.CreateDeviceResult(MessageCode.SUCCESS, true);
             }
