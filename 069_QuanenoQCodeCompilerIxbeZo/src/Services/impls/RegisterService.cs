@@ -50,9 +50,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                 // Strips every "r" (not just a leading one) and parses the rest with 1024 as the
                 // fallback, so "r5" gives 5. A name that does not parse gives 1024 and raises
                 // maxRegister to 1024.
-                int num = StringUtils.ParseInteger(register.Name.Replace("r", ""), 1024);
-                if (num > maxRegister) {
-                    maxRegister = num;
+                int registerNumber = StringUtils.ParseInteger(register.Name.Replace("r", ""), 1024);
+                if (registerNumber > maxRegister) {
+                    maxRegister = registerNumber;
                 }
             }
         }
@@ -146,12 +146,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                             // "xNh"/"xNl" names a half of pair N. Pair N maps to register r(2N),
                             // so "x3h" is checked as "r6". An unparsable number becomes 1024 and
                             // then "r2048".
-                            var num = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", "")
+                            var registerNumber = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", "")
                                 .Replace("h", "").Replace("l", ""), 1024);
 
-                            num *= 2;
+                            registerNumber *= 2;
                             if (!registers.Any(o => string.Compare(o.Name,
-                                "r" + num, true) == 0))
+                                "r" + registerNumber, true) == 0))
                             {
                                 if (maxRegister == -1)
                                 {
@@ -187,10 +187,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Services.impls
                 case SymbolType.DFUREG8:
                 case SymbolType.UFUREG8: {
 
-                        var num = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", ""), 1024);
-                        num *= 2;
+                        var registerNumber = StringUtils.ParseInteger(op.RegisterValue.ToLower().Replace("x", ""), 1024);
+                        registerNumber *= 2;
                         if (!registers.Any(o => string.Compare(o.Name,
-                                "r" + num, true) == 0))
+                                "r" + registerNumber, true) == 0))
                         {
                             if (maxRegister == -1)
                             {
