@@ -223,10 +223,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
             PlayAStepWalker walker = new PlayAStepWalker(provider);
             provider.GetService<QCodeProgram>().Accept(walker);
 
-            // num gets bit (ch - 1) set for each channel whose highest mark is 16 or more; for
+            // markerNumCfg gets bit (ch - 1) set for each channel whose highest mark is 16 or more; for
             // example, channel 3 with mark 20 sets bit 2, giving 4.
-            int num = 0;
-            List<int> list = new List<int>();
+            int markerNumCfg = 0;
+            List<int> markedChannels = new List<int>();
             foreach (var ch in Info.SupportedActionChannels)
             {
                 // -1 means no PlayA step on this channel resolved to an action file.
@@ -235,23 +235,23 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
                 {
                     if (chNum >= 16)
                     {
-                        num |= 1 << (ch - 1);
+                        markerNumCfg |= 1 << (ch - 1);
                     }
 
-                    list.Add(ch);
+                    markedChannels.Add(ch);
                 }
             }
 
             defs.Add(new NyasmDefinition
             {
                 Name = "D_VIO_Marker",
-                Value = list.Select(ch => 1 << (ch - 1)).Sum().AsExpression(),
+                Value = markedChannels.Select(ch => 1 << (ch - 1)).Sum().AsExpression(),
             });
 
             defs.Add(new NyasmDefinition
             {
                 Name = "D_VIO_MarkerNumCfg",
-                Value = num.AsExpression(),
+                Value = markerNumCfg.AsExpression(),
             });
         }
 
