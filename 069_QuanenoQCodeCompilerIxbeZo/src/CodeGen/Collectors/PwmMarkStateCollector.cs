@@ -92,25 +92,25 @@ namespace Quaneno.QCode.Compiler.IxbeZo.CodeGen.Collectors
             defs.Add(new NyasmDefinition { Name = "D_QC_PioMinMark", Value = min.AsExpression() });
             defs.Add(new NyasmDefinition { Name = "D_QC_PioMaxMark", Value = max.AsExpression() });
 
-            foreach (var num in nums)
+            foreach (var markNumber in nums)
             {
-                var tableName = string.Format("T_QC_M{0}_PioMarker", num);
+                var tableName = string.Format("T_QC_M{0}_PioMarker", markNumber);
                 table.AddCode(new NyasmLabel(tableName));
                 foreach (var mark_state in pioMarkService.Items)
                 {
                     // A mark state with fewer paths than this mark number writes the placeholder
                     // pair, so every sub-table has one entry per mark state.
-                    if (num > mark_state.Paths.Count)
+                    if (markNumber > mark_state.Paths.Count)
                     {
                         table.AddCode(new NyasmCommand(AsmCommand.DW, new INyasmExpression[] { 768.AsExpression(), 0.AsExpression() }));
                         continue;
                     }
 
-                    var path = mark_state.Paths[num - 1];
+                    var path = mark_state.Paths[markNumber - 1];
                     // Each real path becomes two words. The first is the thread selector shifted
                     // into the high byte, OR'd with the label's middle byte. The second is the low
                     // two bits of High0, shifted left by 8, OR'd with the low byte.
-                    if (num <= mark_state.Paths.Count && !path.IsNoPath)
+                    if (markNumber <= mark_state.Paths.Count && !path.IsNoPath)
                     {
                         INyasmExpression pathLabel;
                         INyasmExpression fbg;
