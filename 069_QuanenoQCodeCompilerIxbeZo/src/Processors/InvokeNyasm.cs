@@ -329,7 +329,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
                         sub_types = new[] { ResourceType.MULTI_WAVE_ID };
                         break;
                 }
-                NyasmRomMarkItem item = nyRomMark.AllItems.FirstOrDefault(item1 => item1.Type == type);
+                NyasmRomMarkItem item = nyRomMark.AllItems.FirstOrDefault(markItem => markItem.Type == type);
                 if (item != null)
                 {
                     RomUsage mainunit = new RomUsage()
@@ -338,15 +338,15 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
                     };
                     mainunit.SetRomSizeInWord(item.SizeInWord);
                     romresult.AddUsage(mainunit);
-                    var subitem = nyRomMark.AllItems.Where(item1 => sub_types.Contains(item1.Type));
+                    var subitem = nyRomMark.AllItems.Where(markItem => sub_types.Contains(markItem.Type));
 
-                    foreach (var subitem1 in subitem)
+                    foreach (var subMarkItem in subitem)
                     {
                         RomUsage sub = new RomUsage()
                         {
-                            DisplayName = subitem1.DisplayName
+                            DisplayName = subMarkItem.DisplayName
                         };
-                        sub.SetRomSizeInWord(subitem1.SizeInWord);
+                        sub.SetRomSizeInWord(subMarkItem.SizeInWord);
                         mainunit.Add(sub);
                     }                    
                 }
@@ -383,21 +383,21 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
                     {
                         if (m.Success)
                         {
-                            string flag = m.Groups["NAME"].Value.ToLower();
+                            string boundary = m.Groups["NAME"].Value.ToLower();
                             int value = StringUtils.ParseInteger("0x" + m.Groups["value"].Value);
                             switch (m.Groups["PG"].Value)
                             {
                                 case "0":
-                                    if (flag == "start") range1Start = value;
-                                    else if (flag == "end") range1End = value;
+                                    if (boundary == "start") range1Start = value;
+                                    else if (boundary == "end") range1End = value;
                                     break;
                                 case "1":
-                                    if (flag == "start") range2Start = value;
-                                    else if (flag == "end") range2End = value;
+                                    if (boundary == "start") range2Start = value;
+                                    else if (boundary == "end") range2End = value;
                                     break;
                                 case "2":
-                                    if (flag == "start") range3Start = value;
-                                    else if (flag == "end") range3End = value;
+                                    if (boundary == "start") range3Start = value;
+                                    else if (boundary == "end") range3End = value;
                                     break;
                                 default:
                                     break;
