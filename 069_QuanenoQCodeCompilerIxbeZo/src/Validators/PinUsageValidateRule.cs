@@ -48,18 +48,18 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Validators {
                 if (node is ExpressionAssignStatement) {
                     var assign = node as ExpressionAssignStatement;
                     var expression = assign.Expression as BinaryOperatorExpression;
-                    var array1 = expression.Expressions.First() as ArrayExpression;
-                    var array2 = expression.Expressions.Last() as ArrayExpression;
-                    if (array1 != null) {
+                    var inputArray = expression.Expressions.First() as ArrayExpression;
+                    var outputArray = expression.Expressions.Last() as ArrayExpression;
+                    if (inputArray != null) {
                         // Only literal elements that are pin tokens are kept; other elements are
                         // silently ignored here.
-                        var pins1 = array1.Expressions.OfType<PrimitiveExpression>().Select(expr => (IElement)expr.InnerToken);
-                        this.InputPins.AddRange(pins1.OfType<PinToken>());
+                        var inputElements = inputArray.Expressions.OfType<PrimitiveExpression>().Select(expr => (IElement)expr.InnerToken);
+                        this.InputPins.AddRange(inputElements.OfType<PinToken>());
                     }
 
-                    if (array2 != null) {
-                        var pins2 = array2.Expressions.OfType<PrimitiveExpression>().Select(expr => (IElement)expr.InnerToken);
-                        this.OutputPins.AddRange(pins2.OfType<PinToken>());
+                    if (outputArray != null) {
+                        var outputElements = outputArray.Expressions.OfType<PrimitiveExpression>().Select(expr => (IElement)expr.InnerToken);
+                        this.OutputPins.AddRange(outputElements.OfType<PinToken>());
                     }
                 }
             }
