@@ -136,16 +136,16 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.LoopStepCreators
             {
                 // IRRX needs an integer right side; an identifier that cannot be converted to an
                 // int makes the whole condition unsupported.
-                NumberModel num;
-                if (!StepCreatorUtil.TryConvertToInt(rhs, out num))
+                NumberModel compareValue;
+                if (!StepCreatorUtil.TryConvertToInt(rhs, out compareValue))
                 {
                     return null;
                 }
                 return new StepWhileIrRx()
                 {
-                    Value = new Operand(num.Value)
+                    Value = new Operand(compareValue.Value)
                     {
-                        Location = num.Location
+                        Location = compareValue.Location
                     },
                     OpType = opType
                 };
