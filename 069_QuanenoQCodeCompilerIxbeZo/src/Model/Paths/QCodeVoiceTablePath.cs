@@ -44,9 +44,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Paths
 					case 1:
 						{
 							int x = 0;
-							string s1 = ",((mid0(T1_D0/4)/" + x;
-							string s2 = ",low(T1_D0/4))";
-							InstParameters.Add(s1 + s2);
+							string midPart = ",((mid0(T1_D0/4)/" + x;
+							string lowPart = ",low(T1_D0/4))";
+							InstParameters.Add(midPart + lowPart);
 							break;
 						}
 
@@ -57,19 +57,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Paths
 					case 3:
 						{
 							string a = StepList[i].InstList[0];
-							List<string> list = new List<string>();
+							List<string> modeLetters = new List<string>();
 							List<int> returnValue = new List<int>();
-							list.Add(StepList[i].InstList[1]);
-							list.Add(StepList[i].InstList[2]);
-							list.Add(StepList[i].InstList[3]);
-							list.Add(StepList[i].InstList[4]);
+							modeLetters.Add(StepList[i].InstList[1]);
+							modeLetters.Add(StepList[i].InstList[2]);
+							modeLetters.Add(StepList[i].InstList[3]);
+							modeLetters.Add(StepList[i].InstList[4]);
 							for (int j = 0; j < 4; j++)
 							{
 								// F maps to 1, Q to 2, X to 0; any other letter adds no value, so
 								// the list can hold fewer than four.
-								if (list[j].ToUpper() == "F") returnValue.Add(1);
-								if (list[j].ToUpper() == "Q") returnValue.Add(2);
-								if (list[j].ToUpper() == "X") returnValue.Add(0);
+								if (modeLetters[j].ToUpper() == "F") returnValue.Add(1);
+								if (modeLetters[j].ToUpper() == "Q") returnValue.Add(2);
+								if (modeLetters[j].ToUpper() == "X") returnValue.Add(0);
 							}
 							break;
 						}
