@@ -26,7 +26,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
         protected void BuildSubStep(IStep s, IQCodeStep target)
         {
             var cStep = s as Syntax.Steps.ConditionalStep;
-            var target1 = target as StepConditionalBase;
+            var conditionalTarget = target as StepConditionalBase;
             var children = ((Node)cStep).Children.OfType<IStep>().ToList();
             // Only one or two child steps are accepted, a true branch and an optional false
             // branch. Any other count leaves the target unchanged.
@@ -44,13 +44,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
                 if (substeps.Any())
                 {
                     foreach (var ss in substeps)
-                        target1.AddTruePathStep(ss);
+                        conditionalTarget.AddTruePathStep(ss);
                 }
                 else
-                    target1.AddTruePathStep();
+                    conditionalTarget.AddTruePathStep();
             }
             else
-                target1.TruePath = new NameModel(cStep.TruePath.Name, ((IElement)cStep.TruePath).Location);
+                conditionalTarget.TruePath = new NameModel(cStep.TruePath.Name, ((IElement)cStep.TruePath).Location);
             if (children.Count == 2)
             {
                 // If the false branch fails validation, the true branch already set above is kept.
@@ -61,13 +61,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
                     if (substeps.Any())
                     {
                         foreach (var ss in substeps)
-                            target1.AddFalsePathSteps(ss);
+                            conditionalTarget.AddFalsePathSteps(ss);
                     }
                     else
-                        target1.AddFalsePathSteps();
+                        conditionalTarget.AddFalsePathSteps();
                 }
                 else
-                    target1.FalsePath = pname;
+                    conditionalTarget.FalsePath = pname;
             }
         }
         /// <summary>
