@@ -179,37 +179,37 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
 
                 case ReservedWordId.I2cRx:
                     {
-                        var step2 = new StepI2cRx();
+                        var i2cRxStep = new StepI2cRx();
 
                         // Without a register tuple the single target is filled; otherwise the
                         // tuple operands are added in source order, high to low.
                         if (args.RegTuple == null)
                         {
-                            step2.TargetOperandsHighToLow.Add(args.Operand);
+                            i2cRxStep.TargetOperandsHighToLow.Add(args.Operand);
                         }
                         else
                         {
-                            step2.TargetOperandsHighToLow.AddRange(args.RegTupleOperands);
+                            i2cRxStep.TargetOperandsHighToLow.AddRange(args.RegTupleOperands);
                         }
 
-                        step = step2;
+                        step = i2cRxStep;
                     }
                     break;
 
                 case ReservedWordId.UartRx:
                     {
-                        var step2 = new StepUartRx();
+                        var uartRxStep = new StepUartRx();
 
                         if (args.RegTuple == null)
                         {
-                            step2.TargetOperandsHighToLow.Add(args.Operand);
+                            uartRxStep.TargetOperandsHighToLow.Add(args.Operand);
                         }
                         else
                         {
-                            step2.TargetOperandsHighToLow.AddRange(args.RegTupleOperands);
+                            uartRxStep.TargetOperandsHighToLow.AddRange(args.RegTupleOperands);
                         }
 
-                        step = step2;
+                        step = uartRxStep;
                     }
                     break;
 
@@ -217,75 +217,75 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
                 case ReservedWordId.ReadRx:
                 case ReservedWordId.IrRx:
                     {
-                        var step2 = new StepSystemFunctionReadRx();
+                        var readRxStep = new StepSystemFunctionReadRx();
 
                         // Tuple targets are reversed so that TargetOp0 gets the last, lowest-order
                         // register: with (a, b, c), Op0 is c, Op1 is b and Op2 is a.
                         if (args.RegTuple == null)
                         {
-                            step2.TargetOp0 = args.Operand;
+                            readRxStep.TargetOp0 = args.Operand;
                         }
                         else if (args.RegTupleOperands.Count == 1)
                         {
-                            step2.TargetOp0 = args.RegTupleOperands[0];
+                            readRxStep.TargetOp0 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 2)
                         {
-                            step2.TargetOp0 = args.RegTupleOperands[1];
-                            step2.TargetOp1 = args.RegTupleOperands[0];
+                            readRxStep.TargetOp0 = args.RegTupleOperands[1];
+                            readRxStep.TargetOp1 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 3)
                         {
-                            step2.TargetOp0 = args.RegTupleOperands[2];
-                            step2.TargetOp1 = args.RegTupleOperands[1];
-                            step2.TargetOp2 = args.RegTupleOperands[0];
+                            readRxStep.TargetOp0 = args.RegTupleOperands[2];
+                            readRxStep.TargetOp1 = args.RegTupleOperands[1];
+                            readRxStep.TargetOp2 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 4)
                         {
-                            step2.TargetOp0 = args.RegTupleOperands[3];
-                            step2.TargetOp1 = args.RegTupleOperands[2];
-                            step2.TargetOp2 = args.RegTupleOperands[1];
-                            step2.TargetOp3 = args.RegTupleOperands[0];
+                            readRxStep.TargetOp0 = args.RegTupleOperands[3];
+                            readRxStep.TargetOp1 = args.RegTupleOperands[2];
+                            readRxStep.TargetOp2 = args.RegTupleOperands[1];
+                            readRxStep.TargetOp3 = args.RegTupleOperands[0];
                         }
 
-                        step = step2;
+                        step = readRxStep;
                     }
                     break;
 
                 case ReservedWordId.ScRx:
                     {
-                        var step2 = new StepSystemFunctionScRx();
+                        var scRxStep = new StepSystemFunctionScRx();
 
                         // The same reversed mapping as the IR case, for up to four serial receive
                         // registers.
                         if (args.RegTuple == null)
                         {
-                            step2.Op0 = args.Operand;
+                            scRxStep.Op0 = args.Operand;
                         }
                         else if (args.RegTupleOperands.Count == 1)
                         {
-                            step2.Op0 = args.RegTupleOperands[0];
+                            scRxStep.Op0 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 2)
                         {
-                            step2.Op0 = args.RegTupleOperands[1];
-                            step2.Op1 = args.RegTupleOperands[0];
+                            scRxStep.Op0 = args.RegTupleOperands[1];
+                            scRxStep.Op1 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 3)
                         {
-                            step2.Op0 = args.RegTupleOperands[2];
-                            step2.Op1 = args.RegTupleOperands[1];
-                            step2.Op2 = args.RegTupleOperands[0];
+                            scRxStep.Op0 = args.RegTupleOperands[2];
+                            scRxStep.Op1 = args.RegTupleOperands[1];
+                            scRxStep.Op2 = args.RegTupleOperands[0];
                         }
                         else if (args.RegTupleOperands.Count == 4)
                         {
-                            step2.Op0 = args.RegTupleOperands[3];
-                            step2.Op1 = args.RegTupleOperands[2];
-                            step2.Op2 = args.RegTupleOperands[1];
-                            step2.Op3 = args.RegTupleOperands[0];
+                            scRxStep.Op0 = args.RegTupleOperands[3];
+                            scRxStep.Op1 = args.RegTupleOperands[2];
+                            scRxStep.Op2 = args.RegTupleOperands[1];
+                            scRxStep.Op3 = args.RegTupleOperands[0];
                         }
 
-                        step = step2;
+                        step = scRxStep;
                     }
                     break;
 
