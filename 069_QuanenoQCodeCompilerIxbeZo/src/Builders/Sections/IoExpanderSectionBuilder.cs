@@ -114,14 +114,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
 
         private void buildPinSetting(BuildContext context, IoExpanderModel model, PinToken pinToken, ExpressionAssignStatement stmt)
         {
-            var array = stmt.Expression as ArrayExpression;
-            if (array == null)
+            var cells = stmt.Expression as ArrayExpression;
+            if (cells == null)
             {
                 context.AddError(stmt.Location, QCodeErrorId.SyntaxError);
                 return;
             }
             var items = new List<IoExpPinSettingItem>();
-            foreach (var e in array.Expressions)
+            foreach (var e in cells.Expressions)
             {
                 var cell = e as BinaryOperatorExpression;
                 var key = cell == null ? null : cell.Expressions.First().Descendant().OfType<IToken>().FirstOrDefault(o => !(o is Trivia));
