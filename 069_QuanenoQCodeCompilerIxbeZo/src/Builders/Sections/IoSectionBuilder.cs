@@ -71,8 +71,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
         {
             mapping.SetStatementNode(IxbeZoIoStatementType.IO_RESISTOR, stmt);
 
-            var array = stmt.Expression as ArrayExpression;
-            if (array == null)
+            var cells = stmt.Expression as ArrayExpression;
+            if (cells == null)
             {
                 var word = (stmt.Expression as PrimitiveExpression)?.InnerToken as ReservedWordToken;
                 PullHighR all;
@@ -85,7 +85,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
                 return;
             }
 
-            foreach (var cell in array.Expressions)
+            foreach (var cell in cells.Expressions)
             {
                 var pair = cell as BinaryOperatorExpression;
                 var pinToken = pair == null ? null : pair.Expressions.First().Descendant().OfType<PinToken>().FirstOrDefault();
@@ -173,8 +173,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
         /// </summary>
         private void buildPinSetting(BuildContext context, PinToken targetPin, ExpressionAssignStatement stmt)
         {
-            var array = stmt.Expression as ArrayExpression;
-            if (array == null)
+            var cells = stmt.Expression as ArrayExpression;
+            if (cells == null)
             {
                 context.AddError(stmt.Location, QCodeErrorId.ERR_INVALID_STATEMENT);
                 return;
@@ -183,7 +183,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
             var pin = PinName.Get(targetPin.Port, targetPin.Feet);
             var setting = new PinIOSetting();
             var isInput = false;
-            foreach (var o in array.Expressions)
+            foreach (var o in cells.Expressions)
             {
                 var cell = o as BinaryOperatorExpression;
                 var key = cell == null ? null : cell.Expressions.First().Descendant().OfType<ReservedWordToken>().FirstOrDefault();
