@@ -15,19 +15,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// A constant wider than one bit is rejected, so a pin is only ever compared against a
 			// single bit.
-			return expr is BinaryEqualExpression b
-				&& (b.Op1.Type == SymbolType.Pin && b.Op2.Type == SymbolType.Num && b.Op2.BitWidth == 1
-					|| b.Op1.Type == SymbolType.Num && b.Op1.BitWidth == 1 && b.Op2.Type == SymbolType.Pin);
+			return expr is BinaryEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Pin && comparison.Op2.Type == SymbolType.Num && comparison.Op2.BitWidth == 1
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op1.BitWidth == 1 && comparison.Op2.Type == SymbolType.Pin);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryEqualExpression;
+			var comparison = expr as BinaryEqualExpression;
 			// CreateInstance normalises operand order so Op1 is always the pin and Op2 the
 			// constant, which is what Codegen relies on.
-			if (b.Op1.Type == SymbolType.Pin)
-				return new PinEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.Pin)
+				return new PinEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new PinEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new PinEqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
