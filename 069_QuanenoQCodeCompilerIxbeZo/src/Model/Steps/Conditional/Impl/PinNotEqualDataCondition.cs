@@ -14,19 +14,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// The same one-bit width rule as for equality applies, so either operand order is
 			// accepted only with a single-bit constant.
-			return expr is BinaryNotEqualExpression b
-				&& (b.Op1.Type == SymbolType.Pin && b.Op2.Type == SymbolType.Num && b.Op2.BitWidth == 1
-					|| b.Op1.Type == SymbolType.Num && b.Op1.BitWidth == 1 && b.Op2.Type == SymbolType.Pin);
+			return expr is BinaryNotEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Pin && comparison.Op2.Type == SymbolType.Num && comparison.Op2.BitWidth == 1
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op1.BitWidth == 1 && comparison.Op2.Type == SymbolType.Pin);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryNotEqualExpression;
+			var comparison = expr as BinaryNotEqualExpression;
 			// Swapping the operands keeps the pin in Op1, so Codegen never has to check which side
 			// holds it.
-			if (b.Op1.Type == SymbolType.Pin)
-				return new PinNotEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.Pin)
+				return new PinNotEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new PinNotEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new PinNotEqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
