@@ -12,18 +12,18 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		public override bool SupportsNY4plus => true;
 		protected override bool Supports(IBinaryCompareExpression expr)
 		{
-			return expr is BinaryNotEqualExpression b
-				&& (b.Op1.Type == SymbolType.Port && b.Op2.Type == SymbolType.Num
-					|| b.Op1.Type == SymbolType.Num && b.Op2.Type == SymbolType.Port);
+			return expr is BinaryNotEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Port && comparison.Op2.Type == SymbolType.Num
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op2.Type == SymbolType.Port);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryNotEqualExpression;
+			var comparison = expr as BinaryNotEqualExpression;
 			// Normalising the order lets Codegen read the port from Op1 unconditionally.
-			if (b.Op1.Type == SymbolType.Port)
-				return new PortNotEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.Port)
+				return new PortNotEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new PortNotEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new PortNotEqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
