@@ -15,19 +15,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// The constant must be one bit wide, otherwise another condition class has to handle
 			// the expression.
-			return expr is BinaryEqualExpression b
-				&& (b.Op1.Type == SymbolType.RegBit && b.Op2.Type == SymbolType.Num && b.Op2.BitWidth == 1
-					|| b.Op1.Type == SymbolType.Num && b.Op1.BitWidth == 1 && b.Op2.Type == SymbolType.RegBit);
+			return expr is BinaryEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.RegBit && comparison.Op2.Type == SymbolType.Num && comparison.Op2.BitWidth == 1
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op1.BitWidth == 1 && comparison.Op2.Type == SymbolType.RegBit);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryEqualExpression;
+			var comparison = expr as BinaryEqualExpression;
 			// The bit operand is moved to Op1, because Codegen reads both the register and its bit
 			// index from Op1.
-			if (b.Op1.Type == SymbolType.RegBit)
-				return new Reg8BitEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.RegBit)
+				return new Reg8BitEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new Reg8BitEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new Reg8BitEqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
