@@ -15,19 +15,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// The same one-bit constant rule as the equality form applies, so the two classes
 			// cover matching sets of expressions.
-			return expr is BinaryNotEqualExpression b
-				&& (b.Op1.Type == SymbolType.RegBit && b.Op2.Type == SymbolType.Num && b.Op2.BitWidth == 1
-					|| b.Op1.Type == SymbolType.Num && b.Op1.BitWidth == 1 && b.Op2.Type == SymbolType.RegBit);
+			return expr is BinaryNotEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.RegBit && comparison.Op2.Type == SymbolType.Num && comparison.Op2.BitWidth == 1
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op1.BitWidth == 1 && comparison.Op2.Type == SymbolType.RegBit);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryNotEqualExpression;
+			var comparison = expr as BinaryNotEqualExpression;
 			// Op1 always ends up as the register bit, so Codegen can take the register and bit
 			// index from it.
-			if (b.Op1.Type == SymbolType.RegBit)
-				return new Reg8BitNotEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.RegBit)
+				return new Reg8BitNotEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new Reg8BitNotEqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new Reg8BitNotEqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
