@@ -13,18 +13,18 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		public override bool SupportsNY4plus => true;
 		protected override bool Supports(IBinaryCompareExpression expr)
 		{
-			return expr is BinaryEqualExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Num
-					|| b.Op1.Type == SymbolType.Num && b.Op2.Type == SymbolType.Reg8);
+			return expr is BinaryEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Num
+					|| comparison.Op1.Type == SymbolType.Num && comparison.Op2.Type == SymbolType.Reg8);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryEqualExpression;
+			var comparison = expr as BinaryEqualExpression;
 			// Reordering puts the register in Op1 so Codegen can read RegisterValue from it.
-			if (b.Op1.Type == SymbolType.Reg8)
-				return new Reg8EqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			if (comparison.Op1.Type == SymbolType.Reg8)
+				return new Reg8EqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 			else
-				return new Reg8EqualDataCondition { Op1 = b.Op2, Op2 = b.Op1 };
+				return new Reg8EqualDataCondition { Op1 = comparison.Op2, Op2 = comparison.Op1 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
