@@ -15,12 +15,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// Both operands must be Reg8; a register compared with a constant goes to the data
 			// form instead.
-			return expr is BinaryEqualExpression b && (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Reg8);
+			return expr is BinaryEqualExpression comparison && (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Reg8);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryEqualExpression;
-			return new Reg8EqualReg8Condition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryEqualExpression;
+			return new Reg8EqualReg8Condition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
