@@ -14,13 +14,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// Only the register-on-the-left form matches. Swapping the sides would reverse the
 			// meaning, so a constant-first expression is not accepted here.
-			return expr is BinaryGreaterExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Num);
+			return expr is BinaryGreaterExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Num);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryGreaterExpression;
-			return new Reg8GreaterDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryGreaterExpression;
+			return new Reg8GreaterDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
