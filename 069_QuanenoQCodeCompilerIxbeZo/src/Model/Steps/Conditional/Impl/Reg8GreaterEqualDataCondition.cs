@@ -14,13 +14,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// The register must be on the left, since reversing the operands of an ordering
 			// comparison would change its result.
-			return expr is BinaryGreaterOrEqualExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Num);
+			return expr is BinaryGreaterOrEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Num);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryGreaterOrEqualExpression;
-			return new Reg8GreaterEqualDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryGreaterOrEqualExpression;
+			return new Reg8GreaterEqualDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
