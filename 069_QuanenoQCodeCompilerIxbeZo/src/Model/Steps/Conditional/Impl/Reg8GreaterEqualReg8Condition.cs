@@ -13,13 +13,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		protected override bool Supports(IBinaryCompareExpression expr)
 		{
 			// Operand order is kept as written because this comparison is not symmetric.
-			return expr is BinaryGreaterOrEqualExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Reg8);
+			return expr is BinaryGreaterOrEqualExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Reg8);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryGreaterOrEqualExpression;
-			return new Reg8GreaterEqualReg8Condition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryGreaterOrEqualExpression;
+			return new Reg8GreaterEqualReg8Condition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
