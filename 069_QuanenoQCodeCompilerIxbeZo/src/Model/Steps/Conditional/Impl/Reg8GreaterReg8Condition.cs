@@ -14,13 +14,13 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// Both operands must be Reg8, and they stay in the order written, since order decides
 			// the result.
-			return expr is BinaryGreaterExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Reg8);
+			return expr is BinaryGreaterExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Reg8);
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryGreaterExpression;
-			return new Reg8GreaterReg8Condition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryGreaterExpression;
+			return new Reg8GreaterReg8Condition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
