@@ -15,14 +15,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.Conditional.Impl
 		{
 			// A constant-first expression does not match this condition, because reordering would
 			// change the comparison.
-			return expr is BinaryLessExpression b
-				&& (b.Op1.Type == SymbolType.Reg8 && b.Op2.Type == SymbolType.Num);
+			return expr is BinaryLessExpression comparison
+				&& (comparison.Op1.Type == SymbolType.Reg8 && comparison.Op2.Type == SymbolType.Num);
 				
 		}
 		protected override IOperandCommand CreateInstance(IBinaryCompareExpression expr)
 		{
-			var b = expr as BinaryLessExpression;
-			return new Reg8LessDataCondition { Op1 = b.Op1, Op2 = b.Op2 };
+			var comparison = expr as BinaryLessExpression;
+			return new Reg8LessDataCondition { Op1 = comparison.Op1, Op2 = comparison.Op2 };
 		}
 		public override INyasmCode Codegen(IServiceProvider provider)
 		{
