@@ -24,12 +24,12 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         {
             var ioExpanderService = provider.GetService<IIoExpanderService>();
             var port = Lhs.RegisterValue.ConvertExpPxMToPort();
-            int a, b;
-            ioExpanderService.TryGetCodegenParam(port, out a, out b);
+            int expId, portId;
+            ioExpanderService.TryGetCodegenParam(port, out expId, out portId);
             // No variable-width argument is passed, unlike the non-M port macros.
             return new NyasmCommand("M_QCI_VarToEXPxm",
-                CodegenHelper.AsExpression(a),
-                CodegenHelper.AsExpression(b),
+                CodegenHelper.AsExpression(expId),
+                CodegenHelper.AsExpression(portId),
                 CodegenHelper.AsExpression(Rhs.RegisterValue));
         }
 
