@@ -22,11 +22,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         public INyasmCode Codegen(IServiceProvider provider)
         {
             var ioExpanderService = provider.GetService<IIoExpanderService>();
-            int a, b;
-            ioExpanderService.TryGetCodegenParam(Lhs.PortValue, out a, out b);
+            int expId, portId;
+            ioExpanderService.TryGetCodegenParam(Lhs.PortValue, out expId, out portId);
             return new NyasmCommand("M_QCI_VarToEXPx", FirmwareApi.Var4Bit,
-                CodegenHelper.AsExpression(a),
-                CodegenHelper.AsExpression(b),
+                CodegenHelper.AsExpression(expId),
+                CodegenHelper.AsExpression(portId),
                 CodegenHelper.AsExpression(Rhs.RegisterValue));
         }
 
