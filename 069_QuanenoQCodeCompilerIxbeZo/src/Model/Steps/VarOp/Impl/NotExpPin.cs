@@ -20,11 +20,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         public INyasmCode Codegen(IServiceProvider provider)
         {
             var ioExpanderService = provider.GetService<IIoExpanderService>();
-            int a, b;
-            ioExpanderService.TryGetCodegenParam(Op.PinValue.Port, out a, out b);
+            int expId, portId;
+            ioExpanderService.TryGetCodegenParam(Op.PinValue.Port, out expId, out portId);
             return new NyasmCommand("M_QCI_InvEXPxb",
-                CodegenHelper.AsExpression(a),
-                CodegenHelper.AsExpression(b),
+                CodegenHelper.AsExpression(expId),
+                CodegenHelper.AsExpression(portId),
                 CodegenHelper.AsExpression(Op.PinValue.Feet));
         }
 
