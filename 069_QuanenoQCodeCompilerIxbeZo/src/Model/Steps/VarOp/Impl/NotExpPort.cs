@@ -16,11 +16,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         public INyasmCode Codegen(IServiceProvider provider)
         {
             var ioExpanderService = provider.GetService<IIoExpanderService>();
-            int a, b;
-            ioExpanderService.TryGetCodegenParam(Op.PortValue, out a, out b);
+            int expId, portId;
+            ioExpanderService.TryGetCodegenParam(Op.PortValue, out expId, out portId);
             return new NyasmCommand("M_QCI_InvEXPx",
-                CodegenHelper.AsExpression(a),
-                CodegenHelper.AsExpression(b));
+                CodegenHelper.AsExpression(expId),
+                CodegenHelper.AsExpression(portId));
         }
 
         /// <summary>
