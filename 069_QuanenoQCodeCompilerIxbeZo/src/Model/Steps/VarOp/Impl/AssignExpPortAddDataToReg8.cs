@@ -19,16 +19,16 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 		public INyasmCode Codegen(IServiceProvider provider)
 		{
 			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
-			int s1, s2;
+			int expId, portId;
 			// Lhs always holds the port after CreateInstance has normalized the order, so only it
 			// needs expander parameters.
-			exp.TryGetCodegenParam(Lhs.PortValue, out s1, out s2);
+			exp.TryGetCodegenParam(Lhs.PortValue, out expId, out portId);
 			return new NyasmCommand(
 				"M_QCI_EXPxAddDat",
 				FirmwareApi.Var8Bit,
 				CodegenHelper.AsExpression(Target.RegisterValue),
-				CodegenHelper.AsExpression(s1),
-				CodegenHelper.AsExpression(s2),
+				CodegenHelper.AsExpression(expId),
+				CodegenHelper.AsExpression(portId),
 				CodegenHelper.AsExpression(Rhs.NumberValue));
 		}
 
