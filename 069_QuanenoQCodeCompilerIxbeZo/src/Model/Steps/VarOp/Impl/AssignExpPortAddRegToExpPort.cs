@@ -19,20 +19,20 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 		public INyasmCode Codegen(IServiceProvider provider)
 		{
 			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
-			int s1, s2, d1, d2;
+			int targetExpId, targetPortId, sourceExpId, sourcePortId;
 			// The target and the source port each need their own expander parameters; the register
 			// is passed through as is.
-			exp.TryGetCodegenParam(Target.PortValue, out s1, out s2);
-			exp.TryGetCodegenParam(Lhs.PortValue, out d1, out d2);
+			exp.TryGetCodegenParam(Target.PortValue, out targetExpId, out targetPortId);
+			exp.TryGetCodegenParam(Lhs.PortValue, out sourceExpId, out sourcePortId);
 			// Shares its macro with AssignExpPortAddReg8ToExpPort; the Var4Bit argument selects
 			// the 4-bit register form.
 			return new NyasmCommand(
 				"M_QCI_EXPyAddVar",
 				FirmwareApi.Var4Bit,
-				CodegenHelper.AsExpression(s1),
-				CodegenHelper.AsExpression(s2),
-				CodegenHelper.AsExpression(d1),
-				CodegenHelper.AsExpression(d2),
+				CodegenHelper.AsExpression(targetExpId),
+				CodegenHelper.AsExpression(targetPortId),
+				CodegenHelper.AsExpression(sourceExpId),
+				CodegenHelper.AsExpression(sourcePortId),
 				CodegenHelper.AsExpression(Rhs.RegisterValue));
 		}
 
