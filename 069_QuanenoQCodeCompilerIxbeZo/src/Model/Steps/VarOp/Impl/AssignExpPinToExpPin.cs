@@ -18,20 +18,20 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 		public INyasmCode Codegen(IServiceProvider provider)
 		{
 			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
-			int c1, c2, d1, d2;
-			// The return value of TryGetCodegenParam is ignored, so c1 and c2 are whatever the
+			int destExpId, destPortId, sourceExpId, sourcePortId;
+			// The return value of TryGetCodegenParam is ignored, so destExpId and destPortId are whatever the
 			// service writes to them even when no parameters are found for the port.
-			exp.TryGetCodegenParam(Lhs.PinValue.Port, out c1, out c2);
-			exp.TryGetCodegenParam(Rhs.PinValue.Port, out d1, out d2);
+			exp.TryGetCodegenParam(Lhs.PinValue.Port, out destExpId, out destPortId);
+			exp.TryGetCodegenParam(Rhs.PinValue.Port, out sourceExpId, out sourcePortId);
 			// Macro argument order is destination first: destination expander parameters and pin,
 			// then source expander parameters and pin.
 			return new NyasmCommand(
 				"M_QCI_EXPybToEXPxb",
-				CodegenHelper.AsExpression(c1),
-				CodegenHelper.AsExpression(c2),
+				CodegenHelper.AsExpression(destExpId),
+				CodegenHelper.AsExpression(destPortId),
 				CodegenHelper.AsExpression(Lhs.PinValue.Feet),
-				CodegenHelper.AsExpression(d1),
-				CodegenHelper.AsExpression(d2),
+				CodegenHelper.AsExpression(sourceExpId),
+				CodegenHelper.AsExpression(sourcePortId),
 				CodegenHelper.AsExpression(Rhs.PinValue.Feet));
 		}
 
