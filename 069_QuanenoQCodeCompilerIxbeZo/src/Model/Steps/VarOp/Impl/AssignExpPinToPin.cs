@@ -17,16 +17,16 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 		public INyasmCode Codegen(IServiceProvider provider)
 		{
 			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
-			int d1, d2;
+			int expId, portId;
 			// Only the source is on the expander, so only it needs expander parameters; the
 			// destination is passed as a plain port and pin.
-			exp.TryGetCodegenParam(Rhs.PinValue.Port, out d1, out d2);
+			exp.TryGetCodegenParam(Rhs.PinValue.Port, out expId, out portId);
 			return new NyasmCommand(
 				"M_QCI_EXPybToPxb",
 				CodegenHelper.AsExpression(Lhs.PinValue.Port),
 				CodegenHelper.AsExpression(Lhs.PinValue.Feet),
-				CodegenHelper.AsExpression(d1),
-				CodegenHelper.AsExpression(d2),
+				CodegenHelper.AsExpression(expId),
+				CodegenHelper.AsExpression(portId),
 				CodegenHelper.AsExpression(Rhs.PinValue.Feet));
 		}
 
