@@ -17,8 +17,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 		public INyasmCode Codegen(IServiceProvider provider)
 		{
 			IIoExpanderService exp = provider.GetService<IIoExpanderService>();
-			int d1, d2;
-			exp.TryGetCodegenParam(Rhs.PinValue.Port, out d1, out d2);
+			int expId, portId;
+			exp.TryGetCodegenParam(Rhs.PinValue.Port, out expId, out portId);
 			// Shares its macro with AssignExpPinToReg8Bit; the Var4Bit argument selects the 4-bit
 			// register form.
 			return new NyasmCommand(
@@ -26,8 +26,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
 				FirmwareApi.Var4Bit,
 				CodegenHelper.AsExpression(Lhs.RegisterValue),
 				CodegenHelper.AsExpression(Lhs.RegisterBitValue),
-				CodegenHelper.AsExpression(d1),
-				CodegenHelper.AsExpression(d2),
+				CodegenHelper.AsExpression(expId),
+				CodegenHelper.AsExpression(portId),
 				CodegenHelper.AsExpression(Rhs.PinValue.Feet));
 		}
 
