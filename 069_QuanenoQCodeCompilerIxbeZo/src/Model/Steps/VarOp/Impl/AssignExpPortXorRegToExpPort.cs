@@ -22,19 +22,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps.VarOp.Impl
         /// <summary>
         /// The first pair of parameters addresses the target port and the second pair the source
         /// port, so the two ports may differ. The return values of TryGetCodegenParam are ignored,
-        /// which leaves a1, a2, b1 and b2 as whatever the service writes to them.
+        /// which leaves targetExpId, targetPortId, sourceExpId and sourcePortId as whatever the service writes to them.
         /// </summary>
         public INyasmCode Codegen(IServiceProvider provider)
         {
             var ioExpanderService = provider.GetService<IIoExpanderService>();
-            int a1, a2, b1, b2;
-            ioExpanderService.TryGetCodegenParam(Target.PortValue, out a1, out a2);
-            ioExpanderService.TryGetCodegenParam(Lhs.PortValue, out b1, out b2);
+            int targetExpId, targetPortId, sourceExpId, sourcePortId;
+            ioExpanderService.TryGetCodegenParam(Target.PortValue, out targetExpId, out targetPortId);
+            ioExpanderService.TryGetCodegenParam(Lhs.PortValue, out sourceExpId, out sourcePortId);
             return new NyasmCommand("M_QCI_EXPyXorVar", FirmwareApi.Var4Bit,
-                CodegenHelper.AsExpression(a1),
-                CodegenHelper.AsExpression(a2),
-                CodegenHelper.AsExpression(b1),
-                CodegenHelper.AsExpression(b2),
+                CodegenHelper.AsExpression(targetExpId),
+                CodegenHelper.AsExpression(targetPortId),
+                CodegenHelper.AsExpression(sourceExpId),
+                CodegenHelper.AsExpression(sourcePortId),
                 CodegenHelper.AsExpression(Rhs.RegisterValue));
         }
 
