@@ -35,11 +35,11 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             var ec = new ThreadSafeErrorCollect(provider.GetService<IErrorCollect>());
             var progressManager = new MultiTaskProgressProvider(progress ?? new NullProgressHandler());
 
-            var list = new List<Task>();
-            list.AddRange(actionFileTasks(ec, provider, cancel, progressManager));
-            list.AddRange(aioTasks(ec, provider, cancel, progressManager));
+            var tasks = new List<Task>();
+            tasks.AddRange(actionFileTasks(ec, provider, cancel, progressManager));
+            tasks.AddRange(aioTasks(ec, provider, cancel, progressManager));
 
-            foreach (var t in list)
+            foreach (var t in tasks)
             {
                 if (cancel.IsCancellationRequested) break;
                 try
@@ -61,7 +61,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
         {
             var finder = provider.GetService<IFindUserFileService>();
             var files = provider.GetService<IActionFileService>();
-            var list = new List<Task>();
+            var tasks = new List<Task>();
             foreach (var item in files.ActionFiles)
             {
                 var file = item.Item2;
@@ -81,28 +81,28 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
                     || mode.HasFlag(QCodeActionFile.ActionPlayMode.PlayVix);
 
                 if (vix)
-                    list.Add(create(ec, provider, cancel, progress.CreateWrapperHandlerForTask(), file, path, false));
+                    tasks.Add(create(ec, provider, cancel, progress.CreateWrapperHandlerForTask(), file, path, false));
                 if (vdx)
-                    list.Add(create(ec, provider, cancel, progress.CreateWrapperHandlerForTask(), file, path, true));
+                    tasks.Add(create(ec, provider, cancel, progress.CreateWrapperHandlerForTask(), file, path, true));
             }
-            return list;
+            return tasks;
         }
 
         private IEnumerable<Task> aioTasks(IErrorCollect ec, IServiceProvider provider, CancellationToken cancel, MultiTaskProgressProvider progress)
         {
             var aio = provider.GetService<IActionService>();
-            var list = new List<Task>();
+            var tasks = new List<Task>();
             foreach (var cfg in aio.Configs.Where(c => aio.IsMulti(c)))
             {
                 if (cfg.Items.Any(i => i.HasOutput()))
-                    list.Add(EncodeAioMultiTask.Create(ec, progress.CreateWrapperHandlerForTask(), provider, cfg, cancel));
+                    tasks.Add(EncodeAioMultiTask.Create(ec, progress.CreateWrapperHandlerForTask(), provider, cfg, cancel));
             }
             foreach (var cfg in aio.Configs.Where(c => aio.IsSingle(c)))
             {
                 if (cfg.Items.Any() && cfg.Items.First().HasOutput())
-                    list.Add(EncodeAioSingleTask.Create(ec, progress.CreateWrapperHandlerForTask(), provider, cfg, cancel));
+                    tasks.Add(EncodeAioSingleTask.Create(ec, progress.CreateWrapperHandlerForTask(), provider, cfg, cancel));
             }
-            return list;
+            return tasks;
         }
 
         private static Task create(IErrorCollect ec, IServiceProvider provider, CancellationToken cancel, IProgressHandler progress, QCodeActionFile file, string path, bool vdx)
