@@ -65,24 +65,24 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
 
         public override INyasmCode codegen(IServiceProvider provider)
         {
-            var list = new List<INyasmExpression>();
+            var arguments = new List<INyasmExpression>();
             foreach (var op in Targets)
             {
                 if (op.Type == SymbolType.BitArray)
                 {
-                    list.Add(CodegenHelper.AsExpression(op.RegisterValue + "l"));
-                    list.Add(CodegenHelper.AsExpression(op.RegisterValue + "h"));
+                    arguments.Add(CodegenHelper.AsExpression(op.RegisterValue + "l"));
+                    arguments.Add(CodegenHelper.AsExpression(op.RegisterValue + "h"));
                 }
                 else
                 {
-                    list.Add(CodegenHelper.AsExpression(op.RegisterValue));
+                    arguments.Add(CodegenHelper.AsExpression(op.RegisterValue));
                 }
             }
-            while (list.Count < 4)
+            while (arguments.Count < 4)
             {
-                list.Add(FirmwareApi.RamNoUsed);
+                arguments.Add(FirmwareApi.RamNoUsed);
             }
-            return new NyasmCommand(FirmwareApi.ReadIrRx, list);
+            return new NyasmCommand(FirmwareApi.ReadIrRx, arguments);
         }
 
         /// <summary>
