@@ -30,7 +30,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers.Collectors
 			// BG2.
 			CodegenHelper.NeedRpt5(optionService.Body);
 			
-			var list = new List<RegisterGroupIxbeZo>();
+			var groups = new List<RegisterGroupIxbeZo>();
 			
 			if (subroutineService.Subroutines.Any(ss => ss.UsedInFg))
 			{
@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers.Collectors
 				regs.Add(RegisterName.SUB_FG_RPT1);
 				regs.Add(RegisterName.SUB_FG_RPT2);
 				regs.Add(RegisterName.SUB_FG_RPT3);
-				list.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_FG_PAGE, regs.ToArray()));
+				groups.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_FG_PAGE, regs.ToArray()));
 			}
 			if (subroutineService.Subroutines.Any(ss => ss.UsedInBg1))
 			{
@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers.Collectors
 				regs.Add(RegisterName.SUB_BG1_RPT1);
 				regs.Add(RegisterName.SUB_BG1_RPT2);
 				regs.Add(RegisterName.SUB_BG1_RPT3);
-				list.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_BG1_PAGE, regs.ToArray()));
+				groups.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_BG1_PAGE, regs.ToArray()));
 			}
 			if (subroutineService.Subroutines.Any(ss => ss.UsedInBg2))
 			{
@@ -58,10 +58,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers.Collectors
 				regs.Add(RegisterName.SUB_BG2_RPT1);
 				regs.Add(RegisterName.SUB_BG2_RPT2);
 				regs.Add(RegisterName.SUB_BG2_RPT3);
-				list.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_BG2_PAGE, regs.ToArray()));
+				groups.Add(new RegisterGroupIxbeZo(RegisterPage.SUB_BG2_PAGE, regs.ToArray()));
 			}
 			
-			return list;
+			return groups;
 		}
 	}
 }
