@@ -26,14 +26,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors.Registers
 		public IEnumerable<RegisterGroupIxbeZo> Collect(IServiceProvider provider)
 		{
 			// Concatenates every collector's groups into one list, keeping collector order.
-			var list = new List<RegisterGroupIxbeZo>();
+			var groups = new List<RegisterGroupIxbeZo>();
 			
 			foreach (var collector in this.collectors)
 			{
-				list.AddRange(collector.Collect(provider));
+				groups.AddRange(collector.Collect(provider));
 			}
 			
-			return list;
+			return groups;
 		}
 	}
 }
