@@ -100,24 +100,24 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders
         {
             var comp = node as CompositeStep;
             if (comp == null) return null;
-            var list = new List<Step>();
+            var builtSteps = new List<Step>();
             foreach (var step in comp.Steps)
             {
                 var st = _root.BuildStep(step);
                 st.Location = step.Location;
-                list.Add(st);
+                builtSteps.Add(st);
             }
             var extRepeat = comp.Extensions.OfType<StepExtensionRepeat>().FirstOrDefault();
             if (extRepeat == null)
             {
                 var ret = new StepCollection();
-                ret.Steps.AddRange(list);
+                ret.Steps.AddRange(builtSteps);
                 return ret;
             }
             else
             {
                 var ret = new StepRepeatSet() { Repeat = extRepeat.Children.OfType<INumberToken>().First().Value };
-                ret.Steps.AddRange(list);
+                ret.Steps.AddRange(builtSteps);
                 return ret;
             }
         }
