@@ -20,19 +20,19 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
         {
             step = null;
 
-            var list = node.Expressions.OfType<PrimitiveExpression>().Select(x => x.InnerToken).ToList();
-            if (list.Count != 2)
+            var tokens = node.Expressions.OfType<PrimitiveExpression>().Select(x => x.InnerToken).ToList();
+            if (tokens.Count != 2)
             {
                 return false;
             }
 
-            var bitLeft = list[0] as ReservedWordBitToken;
+            var bitLeft = tokens[0] as ReservedWordBitToken;
             if (bitLeft == null)
             {
                 return false;
             }
 
-            var bitRight = list[1] as ReservedWordBitToken;
+            var bitRight = tokens[1] as ReservedWordBitToken;
             if (bitRight == null)
             {
                 return false;
