@@ -23,22 +23,22 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.AssignStepCreators
 
             // Non-primitive expressions are dropped before counting, so a statement whose
             // primitives number two still reaches the type checks below.
-            var list = node.Expressions.OfType<PrimitiveExpression>().Select(x => x.InnerToken).ToList();
+            var tokens = node.Expressions.OfType<PrimitiveExpression>().Select(x => x.InnerToken).ToList();
 
-            if (list.Count != 2)
+            if (tokens.Count != 2)
             {
                 return false;
             }
 
             // Order matters: the bit must come first and the number second, so a number assigned
             // to a bit is not matched here.
-            var reservedBitToken = list[0] as ReservedWordBitToken;
+            var reservedBitToken = tokens[0] as ReservedWordBitToken;
             if (reservedBitToken == null)
             {
                 return false;
             }
 
-            var numberToken = list[1] as INumberToken;
+            var numberToken = tokens[1] as INumberToken;
             if (numberToken == null)
             {
                 return false;
