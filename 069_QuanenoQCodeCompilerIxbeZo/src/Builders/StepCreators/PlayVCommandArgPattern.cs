@@ -65,143 +65,143 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.StepCreators
 
         private IQCodeStep CreatePlayVR1(PlayVParamCollector visitor)
         {
-            var list = visitor.Args;
+            var args = visitor.Args;
             var i = 0;
 
             Operand ch = null;
             // A leading number is taken as the channel and moves the index past it; otherwise the
             // channel is left at the step default.
-            if (list[0].Type == PlayParamVisitor.ParamType.Number)
+            if (args[0].Type == PlayParamVisitor.ParamType.Number)
             {
-                ch = new Operand(list[0].Number.Value) { Location = list[0].Number.Location };
+                ch = new Operand(args[0].Number.Value) { Location = args[0].Number.Location };
                 i++;
             }
 
-            var a1 = new StepSystemFunctionPlayVR1(_sMode);
-            if (ch != null) a1.Channel = ch;
+            var step = new StepSystemFunctionPlayVR1(_sMode);
+            if (ch != null) step.Channel = ch;
             // Assumes at least one argument remains after the channel.
-            if (list[i].Name != null)
+            if (args[i].Name != null)
             {
-                a1.VoiceName = list[i].Name.Text;
+                step.VoiceName = args[i].Name.Text;
                 ++i;
             }
-            if (i < list.Count)
+            if (i < args.Count)
             {
-                var reg = list[i].IdPair;
+                var reg = args[i].IdPair;
                 // Takes up to two registers for speed; any beyond the second are ignored.
-                if (reg.Count >= 1) a1.PlaySpeedOp1 = StepCreatorUtil.CreateRegOperand(reg[0]);
-                if (reg.Count >= 2) a1.PlaySpeedOp2 = StepCreatorUtil.CreateRegOperand(reg[1]);
+                if (reg.Count >= 1) step.PlaySpeedOp1 = StepCreatorUtil.CreateRegOperand(reg[0]);
+                if (reg.Count >= 2) step.PlaySpeedOp2 = StepCreatorUtil.CreateRegOperand(reg[1]);
             }
 
             // -1 for start and end means no start or end position was given.
-            a1.PlayStart = -1;
-            a1.PlayEnd = -1;
+            step.PlayStart = -1;
+            step.PlayEnd = -1;
 
-            return a1;
+            return step;
         }
 
         private IQCodeStep CreatePlayVR2(PlayVParamCollector visitor)
         {
-            var list = visitor.Args;
+            var args = visitor.Args;
             var i = 0;
 
             Operand ch = null;
-            if (list[0].Type == PlayParamVisitor.ParamType.Number)
+            if (args[0].Type == PlayParamVisitor.ParamType.Number)
             {
-                ch = new Operand(list[0].Number.Value) { Location = list[0].Number.Location };
+                ch = new Operand(args[0].Number.Value) { Location = args[0].Number.Location };
                 i++;
             }
 
-            var a2 = new StepSystemFunctionPlayVR2(_sMode);
-            if (ch != null) a2.Channel = ch;
+            var step = new StepSystemFunctionPlayVR2(_sMode);
+            if (ch != null) step.Channel = ch;
 
             // The register tuple is required here; only the speed number after it is optional.
-            var reg = list[i].IdPair;
+            var reg = args[i].IdPair;
             // Up to four registers are copied in order; extra ones are ignored.
-            if (reg.Count >= 1) a2.Op1 = StepCreatorUtil.CreateRegOperand(reg[0]);
-            if (reg.Count >= 2) a2.Op2 = StepCreatorUtil.CreateRegOperand(reg[1]);
-            if (reg.Count >= 3) a2.Op3 = StepCreatorUtil.CreateRegOperand(reg[2]);
-            if (reg.Count >= 4) a2.Op4 = StepCreatorUtil.CreateRegOperand(reg[3]);
-            if (list[i].Increment) a2.AutoIncrement = true;
+            if (reg.Count >= 1) step.Op1 = StepCreatorUtil.CreateRegOperand(reg[0]);
+            if (reg.Count >= 2) step.Op2 = StepCreatorUtil.CreateRegOperand(reg[1]);
+            if (reg.Count >= 3) step.Op3 = StepCreatorUtil.CreateRegOperand(reg[2]);
+            if (reg.Count >= 4) step.Op4 = StepCreatorUtil.CreateRegOperand(reg[3]);
+            if (args[i].Increment) step.AutoIncrement = true;
             ++i;
-            if (i < list.Count)
+            if (i < args.Count)
             {
-                a2.PlaySpeed = list[i].Number.Value;
+                step.PlaySpeed = args[i].Number.Value;
             }
 
-            a2.PlayStart = -1;
-            a2.PlayEnd = -1;
+            step.PlayStart = -1;
+            step.PlayEnd = -1;
 
-            return a2;
+            return step;
         }
 
         private IQCodeStep CreatePlayVR3(PlayVParamCollector visitor)
         {
-            var list = visitor.Args;
+            var args = visitor.Args;
             var i = 0;
 
             Operand ch = null;
-            if (list[0].Type == PlayParamVisitor.ParamType.Number)
+            if (args[0].Type == PlayParamVisitor.ParamType.Number)
             {
-                ch = new Operand(list[0].Number.Value) { Location = list[0].Number.Location };
+                ch = new Operand(args[0].Number.Value) { Location = args[0].Number.Location };
                 i++;
             }
 
-            var a3 = new StepSystemFunctionPlayVR3(_sMode);
-            if (ch != null) a3.Channel = ch;
-            if (i < list.Count)
+            var step = new StepSystemFunctionPlayVR3(_sMode);
+            if (ch != null) step.Channel = ch;
+            if (i < args.Count)
             {
-                var reg = list[i].IdPair;
-                if (reg.Count >= 1) a3.Op1 = StepCreatorUtil.CreateRegOperand(reg[0]);
-                if (reg.Count >= 2) a3.Op2 = StepCreatorUtil.CreateRegOperand(reg[1]);
-                if (reg.Count >= 3) a3.Op3 = StepCreatorUtil.CreateRegOperand(reg[2]);
-                if (reg.Count >= 4) a3.Op4 = StepCreatorUtil.CreateRegOperand(reg[3]);
-                if (list[i].Increment) a3.AutoIncrement = true;
+                var reg = args[i].IdPair;
+                if (reg.Count >= 1) step.Op1 = StepCreatorUtil.CreateRegOperand(reg[0]);
+                if (reg.Count >= 2) step.Op2 = StepCreatorUtil.CreateRegOperand(reg[1]);
+                if (reg.Count >= 3) step.Op3 = StepCreatorUtil.CreateRegOperand(reg[2]);
+                if (reg.Count >= 4) step.Op4 = StepCreatorUtil.CreateRegOperand(reg[3]);
+                if (args[i].Increment) step.AutoIncrement = true;
                 ++i;
             }
-            if (i < list.Count)
+            if (i < args.Count)
             {
                 // The second tuple after the first register group supplies the speed registers.
-                var kw = list[i].IdPair;
-                if (kw.Count >= 1) a3.PlaySpeedOp1 = StepCreatorUtil.CreateRegOperand(kw[0]);
-                if (kw.Count >= 2) a3.PlaySpeedOp2 = StepCreatorUtil.CreateRegOperand(kw[1]);
+                var kw = args[i].IdPair;
+                if (kw.Count >= 1) step.PlaySpeedOp1 = StepCreatorUtil.CreateRegOperand(kw[0]);
+                if (kw.Count >= 2) step.PlaySpeedOp2 = StepCreatorUtil.CreateRegOperand(kw[1]);
             }
 
-            a3.PlayStart = -1;
-            a3.PlayEnd = -1;
+            step.PlayStart = -1;
+            step.PlayEnd = -1;
 
-            return a3;
+            return step;
         }
 
 		private IQCodeStep CreatePlayVRaw(PlayVParamCollector visitor)
 		{
-		    var list = visitor.Args;
+		    var args = visitor.Args;
 		    var i = 0;
 
 		    Operand ch = null;
-		    if (list[0].Type == PlayParamVisitor.ParamType.Number)
+		    if (args[0].Type == PlayParamVisitor.ParamType.Number)
 		    {
-		        ch = new Operand(list[0].Number.Value) { Location = list[0].Number.Location };
+		        ch = new Operand(args[0].Number.Value) { Location = args[0].Number.Location };
 		        i++;
 		    }
 
-            var a = new StepSystemFunctionPlayV(_sMode);
-		    if (ch != null) a.Channel = ch;
-		    if (list[i].Name != null)
+            var step = new StepSystemFunctionPlayV(_sMode);
+		    if (ch != null) step.Channel = ch;
+		    if (args[i].Name != null)
 		    {
                 // Here the name model itself is stored, not only its text as in the R1 form.
-                a.VoiceName = list[i].Name;
+                step.VoiceName = args[i].Name;
 		        ++i;
 		    }
-		    if (i < list.Count)
+		    if (i < args.Count)
 		    {
-                a.Speed = list[i].Number.Value;
+                step.Speed = args[i].Number.Value;
 		    }
 
-            a.PlayStart = -1;
-            a.PlayEnd = -1;
+            step.PlayStart = -1;
+            step.PlayEnd = -1;
 
-		    return a;
+		    return step;
 		}
     }
 }
