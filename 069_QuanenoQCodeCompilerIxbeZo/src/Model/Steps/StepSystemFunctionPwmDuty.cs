@@ -250,24 +250,24 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 
             var pio = provider.GetService<IPioService>();
-            PWMFrameRate fr2;
+            PWMFrameRate pioFrameRate;
             if (this.useHwPwm)
             {
                 // On-chip hardware PWM frame rates are configured only for PortB and PortD.
                 if (this.Pin.PinValue.Port == MicronPort.PortB)
                 {
-                    fr2 = pio.HwPwmPBFrameRate;
+                    pioFrameRate = pio.HwPwmPBFrameRate;
                 }
                 else if (this.Pin.PinValue.Port == MicronPort.PortD)
                 {
-                    fr2 = pio.HwPwmPDFrameRate;
+                    pioFrameRate = pio.HwPwmPDFrameRate;
                 }
                 else
                 {
                     return 0;
                 }
 
-                switch (fr2)
+                switch (pioFrameRate)
                 {
                     case PWMFrameRate.C7800HZ:
                         return 255;
@@ -279,8 +279,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 
             // Software PWM limits: 61 Hz allows 63, 122 Hz allows 31, and 244 Hz allows 15.
-            fr2 = pio.SwPwmFrameRate;
-            switch (fr2)
+            pioFrameRate = pio.SwPwmFrameRate;
+            switch (pioFrameRate)
             {
                 case PWMFrameRate.C61HZ:
                     return 63;
