@@ -386,23 +386,23 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
             }
 
             var pio = provider.GetService<IPioService>();
-            PWMFrameRate fr2;
+            PWMFrameRate pioFrameRate;
             if (this.useHwPwm)
             {
                 if (this.Pin.PinValue.Port == MicronPort.PortB)
                 {
-                    fr2 = pio.HwPwmPBFrameRate;
+                    pioFrameRate = pio.HwPwmPBFrameRate;
                 }
                 else if (this.Pin.PinValue.Port == MicronPort.PortD)
                 {
-                    fr2 = pio.HwPwmPDFrameRate;
+                    pioFrameRate = pio.HwPwmPDFrameRate;
                 }
                 else
                 {
                     return 0;
                 }
 
-                switch (fr2)
+                switch (pioFrameRate)
                 {
                     case PWMFrameRate.C7800HZ:
                         return 255;
@@ -413,8 +413,8 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 }
             }
 
-            fr2 = pio.SwPwmFrameRate;
-            switch (fr2)
+            pioFrameRate = pio.SwPwmFrameRate;
+            switch (pioFrameRate)
             {
                 case PWMFrameRate.C61HZ:
                     return 63;
