@@ -306,10 +306,10 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                 exps.Add(CodegenHelper.AsExpression(retH.RegisterValue));
             } else
             {
-                var re1 = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "l");
-                var re2 = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "h");
-                exps.Add(re1);
-                exps.Add(re2);
+                var lowHalf = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "l");
+                var highHalf = CodegenHelper.AsExpression((retL ?? retM).RegisterValue + "h");
+                exps.Add(lowHalf);
+                exps.Add(highHalf);
                 exps.AddRange(testK(retH));
             }
 
