@@ -205,14 +205,14 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Model.Steps
                             int repeatIndex = o.Repeat.Index;
                             // M_QCI_PlayV(para0, para1, para2, 遠端檔名, para4, para5, para6, para7, para8, para9, para10, para11)
                             //如果該檔案是音樂的話，後面子名稱/檔名就需要明確指出 E.G. 15 --> 15_0, 15_1
-                            var currentParam2 = new List<INyasmExpression>(args);
+                            var repeatParam = new List<INyasmExpression>(args);
 
-                            currentParam2[4] = CodegenHelper.AsExpression(string.Format("{0}_{1}", args.ToList()[4].ToString(), repeatIndex));
+                            repeatParam[4] = CodegenHelper.AsExpression(string.Format("{0}_{1}", args.ToList()[4].ToString(), repeatIndex));
 
                             code.AddCode(
                                 new NyasmCommand(
                                     "M_QCI_PlayV",
-                                    currentParam2));
+                                    repeatParam));
                             break;
                         default:
                             break;
