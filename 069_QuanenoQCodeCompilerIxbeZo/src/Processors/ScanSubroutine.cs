@@ -29,7 +29,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             var subService = provider.GetService<ISubroutineService>();
 
             // FG
-            foreach (var step in from o in pathService.Paths.Cast<QCodePath>().SelectMany(o => o.StepsImpl, (a, b) => new { path = a, step = b })
+            foreach (var step in from o in pathService.Paths.Cast<QCodePath>().SelectMany(o => o.StepsImpl, (path, step) => new { path = path, step = step })
                                  where o.step.Type == StepType.SUBROUTINE
                                  select o.step)
             {
@@ -40,7 +40,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             }
 
             // BG1
-            foreach (var step in from o in pathService.Bg1Paths.Cast<QCodeBgPath1>().SelectMany(o => o.StepsImpl, (a, b) => new { bg1 = a, step = b })
+            foreach (var step in from o in pathService.Bg1Paths.Cast<QCodeBgPath1>().SelectMany(o => o.StepsImpl, (bg1, step) => new { bg1 = bg1, step = step })
                                  where o.step.Type == StepType.SUBROUTINE
                                  select o.step)
             {
@@ -49,7 +49,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
             }
 
             // BG2
-            foreach (var step in from o in pathService.Bg2Paths.Cast<QCodeBgPath2>().SelectMany(o => o.StepsImpl, (a, b) => new { bg2 = a, step = b })
+            foreach (var step in from o in pathService.Bg2Paths.Cast<QCodeBgPath2>().SelectMany(o => o.StepsImpl, (bg2, step) => new { bg2 = bg2, step = step })
                                  where o.step.Type == StepType.SUBROUTINE
                                  select o.step)
             {
@@ -71,7 +71,7 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Processors
 
             // Sentences
             var sentenceService = provider.GetService<ISentenceService>();
-            foreach (var step in from o in sentenceService.Sentences.Cast<QCodeSentence>().SelectMany(sentence => sentence.StepsImpl, (a, b) => new { sentence = a, step = b })
+            foreach (var step in from o in sentenceService.Sentences.Cast<QCodeSentence>().SelectMany(sentence => sentence.StepsImpl, (sentence, step) => new { sentence = sentence, step = step })
                                  where o.step.Type == StepType.SUBROUTINE
                                  select o.step)
             {
