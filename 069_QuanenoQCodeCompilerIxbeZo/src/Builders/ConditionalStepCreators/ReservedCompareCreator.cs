@@ -56,15 +56,15 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
             if (creator == null)
                 return true;
 
-            var step2 = creator.Create(lhs, opType.Value, rhs);
-            if (step2 == null)
+            var conditionalStep = creator.Create(lhs, opType.Value, rhs);
+            if (conditionalStep == null)
                 return true;
 
             // Branch sub-steps are attached before the step is handed out, so the caller only ever
             // receives a fully built step.
-            BuildSubStep(node, step2);
+            BuildSubStep(node, conditionalStep);
 
-            step = step2;
+            step = conditionalStep;
             return true;
         }
 
