@@ -56,9 +56,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
                 stpStep.TruePath = stpStep.FalsePath;
                 stpStep.FalsePath = temp;
 
-                var temp2 = stpStep.TrueSteps;
+                var trueSteps = stpStep.TrueSteps;
                 stpStep.TrueSteps = stpStep.FalseSteps;
-                stpStep.FalseSteps = temp2;
+                stpStep.FalseSteps = trueSteps;
 
                 // After the swap, a condition that had no false branch would have no true branch.
                 // An empty true branch is added so that the step still has one.
