@@ -51,9 +51,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
                 stpStep.TruePath = stpStep.FalsePath;
                 stpStep.FalsePath = temp;
 
-                var temp2 = stpStep.TrueSteps;
+                var trueSteps = stpStep.TrueSteps;
                 stpStep.TrueSteps = stpStep.FalseSteps;
-                stpStep.FalseSteps = temp2;
+                stpStep.FalseSteps = trueSteps;
 
                 // An empty true branch is added when the swap left the step without one.
                 if (stpStep.TruePath == null && stpStep.TrueSteps == null)
