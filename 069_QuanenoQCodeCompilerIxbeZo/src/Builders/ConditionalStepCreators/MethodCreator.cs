@@ -52,9 +52,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
 
                 // Negation is done by swapping the true and false branches, both the paths and the
                 // step lists, instead of adding an inverted step.
-                var temp = stpStep.TruePath;
+                var truePath = stpStep.TruePath;
                 stpStep.TruePath = stpStep.FalsePath;
-                stpStep.FalsePath = temp;
+                stpStep.FalsePath = truePath;
 
                 var trueSteps = stpStep.TrueSteps;
                 stpStep.TrueSteps = stpStep.FalseSteps;
