@@ -47,9 +47,9 @@ namespace Quaneno.QCode.Compiler.IxbeZo.Builders.ConditionalStepCreators
                 var stpStep = createBareStep(uoe.Expression as RegBitValueExpression, node);
 
                 // Negation swaps the true and false branches, both the paths and the step lists.
-                var temp = stpStep.TruePath;
+                var truePath = stpStep.TruePath;
                 stpStep.TruePath = stpStep.FalsePath;
-                stpStep.FalsePath = temp;
+                stpStep.FalsePath = truePath;
 
                 var trueSteps = stpStep.TrueSteps;
                 stpStep.TrueSteps = stpStep.FalseSteps;
