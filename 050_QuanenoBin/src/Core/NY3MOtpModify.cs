@@ -79,19 +79,19 @@ namespace Quaneno.Bin.Core
             this.OtpBuffer[540] = (byte) (this.OtpBuffer[540] & 0xe1);
             this.OtpBuffer[540] = (byte) (this.OtpBuffer[540] | 8);
             // Read from the view file, so it sees bit 0 of byte 512 as the file had it.
-            bool flag = (this.ViewBinFile.OtpBuffer[512] & 1) == 1;
+            bool byte512Bit0Set = (this.ViewBinFile.OtpBuffer[512] & 1) == 1;
             this.OtpBuffer[0x21d] = (byte) (this.OtpBuffer[0x21d] & 240);
             if (new[] { ChipGeneration.NY3PD0x, ChipGeneration.NY3UD0x }.Any(generation => generation == body.Generation))
             {
                 ByteBuffer otpBuffer = this.OtpBuffer;
                 // The low nibble of 0x21d becomes 10 or 4 on PD0x/UD0x and 5 or 10 on the others,
                 // chosen by bit 0 of byte 512.
-                otpBuffer[0x21d] = (byte) (otpBuffer[0x21d] | ((byte) (flag ? 10 : 4)));
+                otpBuffer[0x21d] = (byte) (otpBuffer[0x21d] | ((byte) (byte512Bit0Set ? 10 : 4)));
             }
             else
             {
                 ByteBuffer otpBuffer = this.OtpBuffer;
-                otpBuffer[0x21d] = (byte) (otpBuffer[0x21d] | ((byte) (flag ? 5 : 10)));
+                otpBuffer[0x21d] = (byte) (otpBuffer[0x21d] | ((byte) (byte512Bit0Set ? 5 : 10)));
             }
             if (new[] { ChipGeneration.NY3PD0x, ChipGeneration.NY3UD0x }.Any(generation => generation == body.Generation))
             {
