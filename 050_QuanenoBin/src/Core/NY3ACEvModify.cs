@@ -198,14 +198,14 @@ namespace Quaneno.Bin.Core
 			// 2 cleared for type 1.
 			for ( int i = 0; i < r; i++ )
 			{
-				byte value1 = this.ViewBinFile.EvBuffer[5 + i * 8];
+				byte blockByte5 = this.ViewBinFile.EvBuffer[5 + i * 8];
 
 				if ( tempType == 0 )
-					value1 = ( byte )( value1 | 0x06 );
+					blockByte5 = ( byte )( blockByte5 | 0x06 );
 				else
-					value1 = ( byte )( ( value1 & 0xFB ) | 0x02 );
+					blockByte5 = ( byte )( ( blockByte5 & 0xFB ) | 0x02 );
 
-				this.EvBuffer[5 + i * 8] = value1;
+				this.EvBuffer[5 + i * 8] = blockByte5;
 			}
 
 
@@ -239,16 +239,16 @@ namespace Quaneno.Bin.Core
 			// e.g. 0x37 becomes 0xF3.
 			for ( int i = 0x2400; i < this.EvBuffer.Length; i++ )
 			{
-				byte value1 = ( byte )( this.ViewBinFile.EvBuffer[i] & 0xF0 );
-				byte value2 = ( byte )( this.ViewBinFile.EvBuffer[i] & 0x0F );
+				byte highNibble = ( byte )( this.ViewBinFile.EvBuffer[i] & 0xF0 );
+				byte lowNibble = ( byte )( this.ViewBinFile.EvBuffer[i] & 0x0F );
 
-				if ( value1 == 0x70 )
-					value1 = 0xF0;
+				if ( highNibble == 0x70 )
+					highNibble = 0xF0;
 
-				if ( value2 == 0x07 )
-					value2 = 0x0F;
+				if ( lowNibble == 0x07 )
+					lowNibble = 0x0F;
 
-				this.EvBuffer[i] = ( byte )( ( value2 << 4 ) + ( value1 >> 4 ) );
+				this.EvBuffer[i] = ( byte )( ( lowNibble << 4 ) + ( highNibble >> 4 ) );
 			}
 			#endregion
 		}
