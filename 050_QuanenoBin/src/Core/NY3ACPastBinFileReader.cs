@@ -147,17 +147,17 @@ namespace Quaneno.Bin.Core
                 {
                     foreach (var step in Sentences[StepTableType.OKY1].OfType<NY3ACStep>())
                     {
-                        byte[] array = Enumerable.Repeat<byte>(255, 8).ToArray<byte>();
+                        byte[] recordBytes = Enumerable.Repeat<byte>(255, 8).ToArray<byte>();
                         // All-0xFF 8-byte records are skipped, so each step takes the next
                         // non-blank record.
-                        while (array.Length == 8 && array.All((byte item) => item == byte.MaxValue))
+                        while (recordBytes.Length == 8 && recordBytes.All((byte item) => item == byte.MaxValue))
                         {
-                            array = re.ReadBytes(8);
+                            recordBytes = re.ReadBytes(8);
                         }
-                        if (array.Length < 8) break;
+                        if (recordBytes.Length < 8) break;
                         // The low 10 bits of the first word are counted in 128-byte units; a value
                         // of 3 gives 384.
-                        var size = (BitConverter.ToUInt16(array, 0) & 0x3FF) << 7;
+                        var size = (BitConverter.ToUInt16(recordBytes, 0) & 0x3FF) << 7;
 
                         // Only the first step seen for each section fills the table; later steps
                         // that point to the same section are ignored.
