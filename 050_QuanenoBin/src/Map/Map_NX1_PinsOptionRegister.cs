@@ -13,7 +13,7 @@ namespace Quaneno.Bin.Map
         {
             // These are 40 pins: PA0 to PA15, PB0 to PB15 and PC0 to PC7. There are no PD pins
             // here, unlike on NX1EF, so a lookup for a PD pin throws.
-            PinType[] array = new PinType[]
+            PinType[] pins = new PinType[]
             {
                 PinType.PA0, PinType.PA1, PinType.PA2, PinType.PA3, PinType.PA4, PinType.PA5, PinType.PA6, PinType.PA7,
                 PinType.PA8, PinType.PA9, PinType.PA10, PinType.PA11, PinType.PA12, PinType.PA13, PinType.PA14, PinType.PA15,
@@ -22,9 +22,9 @@ namespace Quaneno.Bin.Map
                 PinType.PC0, PinType.PC1, PinType.PC2, PinType.PC3, PinType.PC4, PinType.PC5, PinType.PC6, PinType.PC7
             };
 
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < pins.Length; i++)
             {
-                PinType pin = array[i];
+                PinType pin = pins[i];
                 // The indexer is used instead of Add, so a duplicated pin in the array would
                 // replace the earlier entry rather than throw.
                 this[pin] = new Map_NX1_OptionRegister();
