@@ -13,7 +13,7 @@ namespace Quaneno.Bin.Map
         {
             // These are 48 pins: PA0 to PA15, PB0 to PB15, PC0 to PC7 and PD0 to PD7. A pin that
             // is not listed gets no entry, so a lookup for it throws KeyNotFoundException.
-            PinType[] array = new PinType[]
+            PinType[] pins = new PinType[]
             {
                 PinType.PA0, PinType.PA1, PinType.PA2, PinType.PA3, PinType.PA4, PinType.PA5, PinType.PA6, PinType.PA7,
                 PinType.PA8, PinType.PA9, PinType.PA10, PinType.PA11, PinType.PA12, PinType.PA13, PinType.PA14, PinType.PA15,
@@ -22,9 +22,9 @@ namespace Quaneno.Bin.Map
                 PinType.PC0, PinType.PC1, PinType.PC2, PinType.PC3, PinType.PC4, PinType.PC5, PinType.PC6, PinType.PC7,
                 PinType.PD0, PinType.PD1, PinType.PD2, PinType.PD3, PinType.PD4, PinType.PD5, PinType.PD6, PinType.PD7
             };
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < pins.Length; i++)
             {
-                PinType pin = array[i];
+                PinType pin = pins[i];
                 // A new instance is made for each pin, so the pins never share a register object.
                 base[pin] = new Map_NX1EF_OptionRegister();
             }
