@@ -142,7 +142,7 @@ namespace Quaneno.Bin.Core
             long position = this.BinaryReader.BaseStream.Position;
             // This is the byte sum of EvData with uint wrap-around. Only the low 24 bits are kept
             // below, so a sum of 0x01234567 becomes "234567".
-            uint checksum = ((IEnumerable<byte>)this.EvData).Aggregate(0U, (current, b) => current + (uint)b);
+            uint checksum = ((IEnumerable<byte>)this.EvData).Aggregate(0U, (sum, evByte) => sum + (uint)evByte);
             string description;
             if (this.FormatVar >= 3)
             {
@@ -280,35 +280,35 @@ namespace Quaneno.Bin.Core
                 midiSection.Value.SectionId = sectionId;
                 sectionId++;
             }
-            foreach (var voiceSection2 in voiceSections.Where(voiceSection => voiceSection.Value.RomSize == 0))
+            foreach (var zeroSizeVoiceSection in voiceSections.Where(voiceSection => voiceSection.Value.RomSize == 0))
             {
-                voiceSection2.Value.SectionId = sectionId;
+                zeroSizeVoiceSection.Value.SectionId = sectionId;
                 sectionId++;
             }
             this._voiceSectionSorts = new List<Tuple<int, NY2VoiceSection>>();
             // VoiceSections and MidiSections are ordered by section number. SetSentence relies on
             // this order through _voiceSectionSorts and _midiSectionSorts to turn a section number
             // into a list index.
-            foreach (var keyValuePair2 in from pair in voiceSections orderby pair.Key select pair)
+            foreach (var voiceSectionPair in from pair in voiceSections orderby pair.Key select pair)
             {
-                this._voiceSectionSorts.Add(Tuple.Create(keyValuePair2.Key, keyValuePair2.Value));
+                this._voiceSectionSorts.Add(Tuple.Create(voiceSectionPair.Key, voiceSectionPair.Value));
             }
-            foreach (var voiceSection3 in this._voiceSectionSorts)
+            foreach (var sortedVoiceSection in this._voiceSectionSorts)
             {
-                this.VoiceSections.Add(voiceSection3.Item2);
+                this.VoiceSections.Add(sortedVoiceSection.Item2);
                 // UsedRom is the sum of the RomSize values of every voice and melody section,
                 // including zero-size ones.
-                usedRom += voiceSection3.Item2.RomSize;
+                usedRom += sortedVoiceSection.Item2.RomSize;
             }
             this._midiSectionSorts = new List<Tuple<int, MidiSection>>();
-            foreach (var keyValuePair in from pair in midiSections orderby pair.Key select pair)
+            foreach (var midiSectionPair in from pair in midiSections orderby pair.Key select pair)
             {
-                this._midiSectionSorts.Add(Tuple.Create(keyValuePair.Key, keyValuePair.Value));
+                this._midiSectionSorts.Add(Tuple.Create(midiSectionPair.Key, midiSectionPair.Value));
             }
-            foreach (var midiSection2 in this._midiSectionSorts)
+            foreach (var sortedMidiSection in this._midiSectionSorts)
             {
-                this.MidiSections.Add(midiSection2.Item2);
-                usedRom += midiSection2.Item2.RomSize;
+                this.MidiSections.Add(sortedMidiSection.Item2);
+                usedRom += sortedMidiSection.Item2.RomSize;
             }
             this.QToneBinFileInfo = new NY2BinFileBaseInfo
             {
