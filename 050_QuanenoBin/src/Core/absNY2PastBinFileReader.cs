@@ -319,15 +319,15 @@ namespace Quaneno.Bin.Core
             // recommended for the ROM used so far, which is why this must come after usedRom is
             // complete.
             int voiceAlignment = Chip.IsMaskChip ? MaskRomManager.GetBody(Chip.MaskPN).VoiceAlignment : MaskRomManager.GetBody(BinFileManager.RecommendedMask(this.ChipSeries, usedRom, false)).VoiceAlignment;
-            foreach (var voiceSection4 in this.VoiceSections)
+            foreach (var voiceSection in this.VoiceSections)
             {
                 // Integer division truncates, so a RomSize of 1000 with an alignment of 256 gives
                 // a SectionRomCount of 3.
-                voiceSection4.SectionRomCount = voiceSection4.RomSize / voiceAlignment;
+                voiceSection.SectionRomCount = voiceSection.RomSize / voiceAlignment;
             }
-            foreach (var midiSection3 in this.MidiSections)
+            foreach (var midiSection in this.MidiSections)
             {
-                midiSection3.SectionRomCount = midiSection3.RomSize / voiceAlignment;
+                midiSection.SectionRomCount = midiSection.RomSize / voiceAlignment;
             }
             this.BinaryReader.BaseStream.Position = position;
         }
