@@ -52,18 +52,18 @@ namespace Quaneno.Bin.Core
 				{
 					continue;
 				}
-				Pin pin2 = pin.Value as Pin;
-				if (pin2 != null)
+				Pin currentPin = pin.Value as Pin;
+				if (currentPin != null)
 				{
 					switch (option.Value)
 					{
 					case PinInputType.CDS_K330:
 						// The replacement keeps the same input type and digital value but has no
 						// text.
-						pin2.Option[OptionItem.PinInputType] = new Option<PinInputType>(PinInputType.CDS_K330, option.Digital, null, OptionItem.PinInputType);
+						currentPin.Option[OptionItem.PinInputType] = new Option<PinInputType>(PinInputType.CDS_K330, option.Digital, null, OptionItem.PinInputType);
 						break;
 					case PinInputType.K330:
-						pin2.Option[OptionItem.PinInputType] = new Option<PinInputType>(PinInputType.K330, option.Digital, null, OptionItem.PinInputType);
+						currentPin.Option[OptionItem.PinInputType] = new Option<PinInputType>(PinInputType.K330, option.Digital, null, OptionItem.PinInputType);
 						break;
 					}
 				}
