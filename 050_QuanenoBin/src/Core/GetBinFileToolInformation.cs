@@ -56,8 +56,8 @@ namespace Quaneno.Bin.Core
 
                 if (info != null)
                 {
-                    QuanenoRiffToolInfo info2 = new QuanenoRiffToolInfo(binaryReader, info);
-                    quanenoTools = info2.Tools;
+                    QuanenoRiffToolInfo toolInfo = new QuanenoRiffToolInfo(binaryReader, info);
+                    quanenoTools = toolInfo.Tools;
                 }
                 binaryReader.Close();
                 binaryReader = null;
