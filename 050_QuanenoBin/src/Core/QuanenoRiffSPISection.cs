@@ -156,13 +156,13 @@ namespace Quaneno.Bin.Core
             {
                 // ExtraData must be non-null for versions above 8, or this line throws.
                 ret += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
-                var position2 = writer.BaseStream.Position;
+                var endPosition = writer.BaseStream.Position;
                 writer.BaseStream.Position = position;
                 // Back-fills the size with ret, which counts every byte written for this record,
                 // including the leading Alignment and RomSize. That matches the reader, which
                 // measures from the start of the record.
                 writer.WriteValue32(ret);
-                writer.BaseStream.Position = position2;
+                writer.BaseStream.Position = endPosition;
             }
 
             return ret;
@@ -198,11 +198,11 @@ namespace Quaneno.Bin.Core
                 // unique, the match is unambiguous.
                 if (COLLECTION.ContainsValue(value))
                 {
-                    foreach (var keyValuePair in COLLECTION)
+                    foreach (var entry in COLLECTION)
                     {
-                        if (keyValuePair.Value == value)
+                        if (entry.Value == value)
                         {
-                            return keyValuePair.Key;
+                            return entry.Key;
                         }
                     }
                 }
@@ -236,11 +236,11 @@ namespace Quaneno.Bin.Core
             {
                 if (COLLECTION.ContainsValue(value))
                 {
-                    foreach (var keyValuePair in COLLECTION)
+                    foreach (var entry in COLLECTION)
                     {
-                        if (keyValuePair.Value == value)
+                        if (entry.Value == value)
                         {
-                            return keyValuePair.Key;
+                            return entry.Key;
                         }
                     }
                 }
@@ -383,10 +383,10 @@ namespace Quaneno.Bin.Core
             ret += writer.WriteValue32(section.Padding);
             ret += writer.WriteValue64(section.RomSize);
             ret += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
-            var position2 = writer.BaseStream.Position;
+            var endPosition = writer.BaseStream.Position;
             writer.BaseStream.Position = position;
             writer.WriteValue32(ret);
-            writer.BaseStream.Position = position2;
+            writer.BaseStream.Position = endPosition;
 
             return ret;
         }
