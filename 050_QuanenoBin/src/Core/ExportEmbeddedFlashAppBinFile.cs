@@ -123,9 +123,9 @@ namespace Quaneno.Bin.Core
                     // reused by its index rather than stored again.
                     var history = outBinFile.ModifyData.Where(modifyData => modifyData.Value.Item1 == startAddress && modifyData.Value.Item2.Length == buffer.Length && !(buffer.Where((t, index) => t != modifyData.Value.Item2[index]).Any()));
                     int historyId = int.MinValue;
-                    foreach (var history1 in history)
+                    foreach (var storedRange in history)
                     {
-                        historyId = history1.Key;
+                        historyId = storedRange.Key;
                         break;
                     }
                     foreach (var tuple in pair.Value.Item1)
