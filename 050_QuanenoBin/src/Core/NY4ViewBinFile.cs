@@ -143,16 +143,16 @@ namespace Quaneno.Bin.Core
             // Both mode keys are always present in the result. The Second entry stays empty when
             // Sentences_2nd is null.
             var result = new Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>>() { { SentencesModeType.First, new Dictionary<StepTableType, List<T>>() }, { SentencesModeType.Second, new Dictionary<StepTableType, List<T>>() } };
-            foreach (var sentencesModeType1 in Sentences)
+            foreach (var table in Sentences)
             {
-                result[SentencesModeType.First].Add(sentencesModeType1.Key, sentencesModeType1.Value.OfType<T>().ToList());
+                result[SentencesModeType.First].Add(table.Key, table.Value.OfType<T>().ToList());
             }
 
             if (Sentences_2nd != null)
             {
-                foreach (var sentencesModeType2 in Sentences_2nd)
+                foreach (var table in Sentences_2nd)
                 {
-                    result[SentencesModeType.Second].Add(sentencesModeType2.Key, sentencesModeType2.Value.OfType<T>().ToList());
+                    result[SentencesModeType.Second].Add(table.Key, table.Value.OfType<T>().ToList());
                 }
             }
             return result;
