@@ -135,7 +135,7 @@ namespace Quaneno.Bin.Core
                         // internal-oscillator check passes.
                         if (new[] { OscillatorClockType.M20_8, OscillatorClockType.M19_2, OscillatorClockType.M14_4, OscillatorClockType.M13_6 }.All(osc => osc != oscillatorClock.Value) || divider.Value == DivideType.T11)
                         {
-                            var tuples1 = new List<Tuple<OscillatorClockType, DivideType, OscillatorClockType>>()
+                            var dividerTable = new List<Tuple<OscillatorClockType, DivideType, OscillatorClockType>>()
                             {
                                 Tuple.Create(OscillatorClockType.M16, DivideType.T11,OscillatorClockType.M16),
                                 Tuple.Create(OscillatorClockType.M16, DivideType.T12,OscillatorClockType.M8),
@@ -150,7 +150,7 @@ namespace Quaneno.Bin.Core
                             };
                             // Only M16 and M32 have divider rows. Any other clock, or a divider
                             // not listed, keeps the raw clock value.
-                            foreach (var tuple in tuples1)
+                            foreach (var tuple in dividerTable)
                             {
                                 if (oscillatorClock.Value == tuple.Item1 && divider.Value == tuple.Item2)
                                 {
