@@ -151,11 +151,11 @@ namespace Quaneno.Bin.Core
                             numMap.Add(MicronPinFunction.INTE_6, 5);
                             numMap.Add(MicronPinFunction.INTE_7, 6);
                             //INT = External Interrupt 0 [INT(n)]
-                            foreach (var num in numMap)
+                            foreach (var interruptEntry in numMap)
                             {
-                                if (definitionPin.Supports(num.Key))
+                                if (definitionPin.Supports(interruptEntry.Key))
                                 {
-                                    currentPin.Option.Add(OptionItem.INT_Number, num.Value, num.Value);
+                                    currentPin.Option.Add(OptionItem.INT_Number, interruptEntry.Value, interruptEntry.Value);
                                     break;
                                 }
                             }
