@@ -118,9 +118,9 @@ namespace Quaneno.Configure.Core
             value = default;
 
             // Returns the first match in list order; later chunks of the same type are ignored.
-            foreach (var obj in ExternalChunkList.OfType<T>())
+            foreach (var chunk in ExternalChunkList.OfType<T>())
             {
-                value = obj;
+                value = chunk;
                 return true;
             }
 
