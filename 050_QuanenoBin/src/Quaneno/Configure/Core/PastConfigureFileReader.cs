@@ -232,10 +232,10 @@ namespace Quaneno.Configure.Core
 			// The name field is at most 8 bytes and ends at the first zero byte.
 			for (int i = 0; i < 8; i++)
 			{
-				byte b = BinaryReader.ReadByte();
-				if (b == 0)
+				byte nameByte = BinaryReader.ReadByte();
+				if (nameByte == 0)
 					break;
-				bytes.Add(b);
+				bytes.Add(nameByte);
 			}
 			// "NY" is added before the trimmed name before the lookup, so the file stores the body
 			// name without that prefix.
