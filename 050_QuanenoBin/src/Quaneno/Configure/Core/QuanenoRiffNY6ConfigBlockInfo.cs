@@ -88,10 +88,10 @@ namespace Quaneno.Configure.Core
             newPos += writer.WriteValue8(PinTypeConverter.Convert(PackageTestModeOutputPin));
             // The name is stored by the id's description text, which is the same text the reader
             // passes to MaskRomManager.GetBody.
-            var b = Encoding.UTF8.GetBytes(RecommendMaskPN.GetDescription());
+            var maskNameBytes = Encoding.UTF8.GetBytes(RecommendMaskPN.GetDescription());
             // A 4-byte length prefix, so the reader knows how many name bytes follow.
-            newPos += writer.WriteValue32(b.Length);
-            newPos += writer.Write(b, 0, b.Length);
+            newPos += writer.WriteValue32(maskNameBytes.Length);
+            newPos += writer.Write(maskNameBytes, 0, maskNameBytes.Length);
             return newPos;
         }
         #endregion
