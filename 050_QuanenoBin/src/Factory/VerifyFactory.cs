@@ -107,9 +107,9 @@ namespace Quaneno.Bin.Factory
                     { "16Hz", "16 Hz" }
                 };
                 // Both the first and second sentence sets are handled the same way.
-                foreach (var dictionary in new[] { configure.QSpeechBinFile.Sentences, configure.QSpeechBinFile.Sentences_2nd })
+                foreach (var sentenceSet in new[] { configure.QSpeechBinFile.Sentences, configure.QSpeechBinFile.Sentences_2nd })
                 {
-                    foreach (var item in dictionary)
+                    foreach (var item in sentenceSet)
                     {
                         foreach (var step in item.Value.OfType<NY3BaseStep>())
                         {
