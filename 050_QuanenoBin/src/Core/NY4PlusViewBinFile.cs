@@ -258,7 +258,7 @@ namespace Quaneno.Bin.Core
         /// <returns></returns>
         public override Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>> GetSentences<T>()
         {
-            Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>> dictionary = new Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>>()
+            Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>> result = new Dictionary<SentencesModeType, Dictionary<StepTableType, List<T>>>()
             {
                 { SentencesModeType.First, new Dictionary<StepTableType, List<T>>() },
                 { SentencesModeType.Second, new Dictionary<StepTableType, List<T>>() },
@@ -267,7 +267,7 @@ namespace Quaneno.Bin.Core
 
             foreach (var table in Sentences)
             {
-                dictionary[SentencesModeType.First].Add(table.Key, table.Value.OfType<T>().ToList());
+                result[SentencesModeType.First].Add(table.Key, table.Value.OfType<T>().ToList());
             }
 
             // The second sentence set is used only with dual tables; without it the Second entry
@@ -276,10 +276,10 @@ namespace Quaneno.Bin.Core
             {
                 foreach (var table in Sentences_2nd)
                 {
-                    dictionary[SentencesModeType.Second].Add(table.Key, table.Value.OfType<T>().ToList());
+                    result[SentencesModeType.Second].Add(table.Key, table.Value.OfType<T>().ToList());
                 }
             }
-            return dictionary;
+            return result;
         }
 
 
