@@ -48,7 +48,7 @@ namespace Quaneno.Bin.Core {
       foreach (var variable in QToneBinFile.Pin_Sentence.Where(pin_Sentence => BaseViewBinFile.Pins.ContainsKey(pin_Sentence.Key)))
         GetPin(variable.Key)?.SetRange(variable.Value, SentencesModeType.First);
       // Lvr0 is forced to Low and Lvr1 to Lvr4 to High, replacing any value read earlier.
-      var dictionary = new Dictionary<OptionItem, LvrType> {
+      var lvrLevels = new Dictionary<OptionItem, LvrType> {
         {
           OptionItem.Lvr0,
           LvrType.Low
@@ -70,15 +70,15 @@ namespace Quaneno.Bin.Core {
           LvrType.High
         }
       };
-      foreach (var keyValuePair in dictionary) {
-        if (BaseViewBinFile.Option.ContainsKey(keyValuePair.Key))
-          BaseViewBinFile.Option.Remove(keyValuePair.Key);
+      foreach (var lvrLevel in lvrLevels) {
+        if (BaseViewBinFile.Option.ContainsKey(lvrLevel.Key))
+          BaseViewBinFile.Option.Remove(lvrLevel.Key);
         var option = BaseViewBinFile.Option;
-        var key = keyValuePair.Key;
-        var value = keyValuePair.Value;
+        var key = lvrLevel.Key;
+        var value = lvrLevel.Value;
         // The flag is 1 only for the Low entry, so only Lvr0 gets 1.
-        var i = keyValuePair.Value == LvrType.Low ? 1 : 0;
-        option.Add(key, value, i, null);
+        var digital = lvrLevel.Value == LvrType.Low ? 1 : 0;
+        option.Add(key, value, digital, null);
       }
 
       // Removing before adding keeps the key from being added twice.
