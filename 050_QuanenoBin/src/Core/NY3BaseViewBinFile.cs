@@ -127,11 +127,11 @@ namespace Quaneno.Bin.Core
                 };
             // Sentences must be non-null; a null second set leaves the Second entry as an empty
             // map.
-            foreach (KeyValuePair<StepTableType, List<IStep>> keyValuePair in Sentences)
-                sentences[SentencesModeType.First].Add(keyValuePair.Key, keyValuePair.Value.OfType<T>().ToList());
+            foreach (KeyValuePair<StepTableType, List<IStep>> table in Sentences)
+                sentences[SentencesModeType.First].Add(table.Key, table.Value.OfType<T>().ToList());
             if (Sentences_2nd != null)
-                foreach (KeyValuePair<StepTableType, List<IStep>> keyValuePair in Sentences_2nd)
-                    sentences[SentencesModeType.Second].Add(keyValuePair.Key, keyValuePair.Value.OfType<T>().ToList());
+                foreach (KeyValuePair<StepTableType, List<IStep>> table in Sentences_2nd)
+                    sentences[SentencesModeType.Second].Add(table.Key, table.Value.OfType<T>().ToList());
             return sentences;
         }
 
