@@ -231,10 +231,10 @@ namespace Quaneno.Bin.Core
                 // entries.
                 if (COLLECTION.ContainsValue(value))
                 {
-                    foreach (KeyValuePair<StepTableType, byte> keyValuePair in COLLECTION)
+                    foreach (KeyValuePair<StepTableType, byte> entry in COLLECTION)
                     {
-                        if (keyValuePair.Value == value)
-                            return keyValuePair.Key;
+                        if (entry.Value == value)
+                            return entry.Key;
                     }
                 }
                 return DEFAULT_VALUE;
