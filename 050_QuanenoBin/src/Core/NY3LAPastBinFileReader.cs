@@ -172,12 +172,12 @@ namespace Quaneno.Bin.Core
 						{
 							// ToDictionary collects the changes first, because writing to
 							// OutputSignal while enumerating its keys would throw.
-							foreach (var keyValuePair in step.OutputSignal
+							foreach (var replacement in step.OutputSignal
 								.Keys
 								.Where(pinType => collection.ContainsKey(step.OutputSignal[pinType]))
 								.ToDictionary(pinType => pinType, pinType => collection[step.OutputSignal[pinType]]))
 							{
-								step.OutputSignal[keyValuePair.Key] = keyValuePair.Value;
+								step.OutputSignal[replacement.Key] = replacement.Value;
 							}
 						}
 					}
