@@ -66,36 +66,36 @@ namespace Quaneno.Bin.Core
 			}
 
 			#region Chunk ID : 1
-			foreach (var v in VoiceSections)
-				v.FileName = ReadString();
+			foreach (var voiceSection in VoiceSections)
+				voiceSection.FileName = ReadString();
 			#endregion
 
 			#region Chunk Id : 3
-			foreach (var v in VoiceSections)
-				v.SourceLength = ReadUInt32(3);
+			foreach (var voiceSection in VoiceSections)
+				voiceSection.SourceLength = ReadUInt32(3);
 			#endregion
 			#region Chunk Id : 4
-			foreach (var v in VoiceSections)
-				v.SampleRate = (int)ReadUInt32(3);
+			foreach (var voiceSection in VoiceSections)
+				voiceSection.SampleRate = (int)ReadUInt32(3);
 			#endregion
 			#region Chunk Id : 5
-			foreach (var v in VoiceSections)
-				v.Factor = ReadString();
+			foreach (var voiceSection in VoiceSections)
+				voiceSection.Factor = ReadString();
 			#endregion
 			#region Chunk Id : 6
-			foreach (var v in VoiceSections)
-				v.BaseMute = ReadByte();
+			foreach (var voiceSection in VoiceSections)
+				voiceSection.BaseMute = ReadByte();
 			#endregion
 			#region Chunk Id : 7
 			// Each step carries five output strings, in the order OKY1, IO1, IO2, IO3, IO4.
 			// Trimming removes padding.
-			foreach (var v in Sentences[StepTableType.OKY1].Cast<NY3LAStep>())
+			foreach (var step in Sentences[StepTableType.OKY1].Cast<NY3LAStep>())
 			{
-				v.OutputSignal[PinType.OKY1] = ReadString().Trim();
-				v.OutputSignal[PinType.IO1] = ReadString().Trim();
-				v.OutputSignal[PinType.IO2] = ReadString().Trim();
-				v.OutputSignal[PinType.IO3] = ReadString().Trim();
-				v.OutputSignal[PinType.IO4] = ReadString().Trim();
+				step.OutputSignal[PinType.OKY1] = ReadString().Trim();
+				step.OutputSignal[PinType.IO1] = ReadString().Trim();
+				step.OutputSignal[PinType.IO2] = ReadString().Trim();
+				step.OutputSignal[PinType.IO3] = ReadString().Trim();
+				step.OutputSignal[PinType.IO4] = ReadString().Trim();
 			}
 			#endregion
 			#region Chunk Id : 8
