@@ -92,7 +92,7 @@ public class QuanenoRiffQRemoteBinFileInfo : ExternalRiffFormatSerializable
 	    {
 		    // Runs on success and failure alike; a null field after a failed read replaces the
 		    // pending exception with this same format error.
-		    object[] val = new object[]
+		    object[] requiredValues = new object[]
 		    {
 			    this.QRemoteBinFileInfo.QRemoteBinFileFormatVer,
 			    this.QRemoteBinFileInfo.SelectedCode,
@@ -104,7 +104,7 @@ public class QuanenoRiffQRemoteBinFileInfo : ExternalRiffFormatSerializable
 			    this.QRemoteBinFileInfo.ModifyCustomCode,
 			    this.QRemoteBinFileInfo.ModifyKeyDataCode
 		    };
-		    if (val.Any((object obj) => obj == null)) throw this.ErrorMessageException;
+		    if (requiredValues.Any((object obj) => obj == null)) throw this.ErrorMessageException;
 	    }
     }
     
@@ -183,7 +183,7 @@ public class QuanenoRiffQRemoteBinFileInfo : ExternalRiffFormatSerializable
 		    }
 		    finally
 		    {
-			    object[] val = {
+			    object[] requiredValues = {
 				    this.BinFileBaseInfo.QRemoteBinFileFormatVer,
 				    this.BinFileBaseInfo.SelectedCode,
 				    this.BinFileBaseInfo.KeyNumber,
@@ -193,7 +193,7 @@ public class QuanenoRiffQRemoteBinFileInfo : ExternalRiffFormatSerializable
 				    this.BinFileBaseInfo.SectionProtocol
 			    };
 			    // This predicate is always false, so this check never throws.
-			    if (val.Any(obj => false)) throw this.ErrorMessageException;
+			    if (requiredValues.Any(obj => false)) throw this.ErrorMessageException;
 		    }
 	    }
 	    
