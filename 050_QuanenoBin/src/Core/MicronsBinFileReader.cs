@@ -78,7 +78,7 @@ namespace Quaneno.Bin.Core
             // Keeps only the view pins whose PinType text equals a defined pin's Port followed by
             // Feet, for example Port "PA" and Feet 3 give "PA3". Every matched pin key is removed
             // from the working list, so whatever remains in keys had no definition on this chip.
-            foreach (var matchKeyPins in Pins.SelectMany(definitionPin => BaseViewBinFile.Pins, (definitionPin, pin) => new { definitionPin, pin }).Where(b => b.pin.Value.GetOption<PinType>(OptionItem.PinType).Text == $"{b.definitionPin.Port}{b.definitionPin.Feet}").Select(b => b.pin))
+            foreach (var matchKeyPins in Pins.SelectMany(definitionPin => BaseViewBinFile.Pins, (definitionPin, pin) => new { definitionPin, pin }).Where(pair => pair.pin.Value.GetOption<PinType>(OptionItem.PinType).Text == $"{pair.definitionPin.Port}{pair.definitionPin.Feet}").Select(pair => pair.pin))
             {
                 keys.Remove(matchKeyPins.Key);
             }
