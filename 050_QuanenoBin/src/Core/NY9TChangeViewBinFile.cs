@@ -123,7 +123,7 @@ namespace Quaneno.Bin.Core
                 // Start by excluding every pin, then keep those whose PinType text equals the
                 // body's port followed by its pin number, e.g. port "PA" and feet 3 gives "PA3".
                 var excludePins = this.Pins.Select(pin => pin.Key).ToList();
-                foreach (var definitionPinAndPin in this.MicronMaskRom.Pins.SelectMany(definitionPin => this.Pins, (definitionPin, pin) => new { definitionPin, pin }).Where(b => b.pin.Value.GetOption<Core.Options.PinType>(OptionItem.PinType).Text == string.Format(@"{0}{1}", b.definitionPin.Port, b.definitionPin.Feet)).Select(b => b.pin))
+                foreach (var definitionPinAndPin in this.MicronMaskRom.Pins.SelectMany(definitionPin => this.Pins, (definitionPin, pin) => new { definitionPin, pin }).Where(pair => pair.pin.Value.GetOption<Core.Options.PinType>(OptionItem.PinType).Text == string.Format(@"{0}{1}", pair.definitionPin.Port, pair.definitionPin.Feet)).Select(pair => pair.pin))
                 {
                     excludePins.Remove(definitionPinAndPin.Key);
                 }
