@@ -1077,7 +1077,7 @@ namespace Quaneno.Bin.Core
 
 			// Sums every byte as an unsigned value. Only the low 24 bits are shown, as six hex
 			// digits. For example, 0x1234567 is shown as "234567".
-			var eVChecksum = EvData.Aggregate((uint)0, (current, b) => current + b);
+			var eVChecksum = EvData.Aggregate((uint)0, (sum, evByte) => sum + evByte);
 
 			BinaryReader.BaseStream.Position = oldPosition;
 
