@@ -62,12 +62,12 @@ namespace Quaneno.Bin.Utils
 				// Only the first pin-count entry is used as the template for the offsets and
 				// lengths to copy from the input file; with no entries nothing is added and the
 				// pin count stays empty.
-				foreach (var keyValuePair in testCode.Item3)
+				foreach (var pinCountEntry in testCode.Item3)
 				{
 					var dic = new Dictionary<uint, byte[]>();
-					codeCount = keyValuePair.Value.Count;
-					paddingDatas.AddRange(BitConverter.GetBytes(keyValuePair.Value.Count));
-					foreach (var pair in keyValuePair.Value)
+					codeCount = pinCountEntry.Value.Count;
+					paddingDatas.AddRange(BitConverter.GetBytes(pinCountEntry.Value.Count));
+					foreach (var pair in pinCountEntry.Value)
 					{
 						// An offset or length beyond the input file ends the process with false
 						// and writes nothing.
