@@ -265,21 +265,21 @@ namespace Quaneno.Bin.Core
 			{
 				return new ByteBuffer(0L);
 			}
-			Tuple<string, bool> tuple = Tuple.Create<string, bool>("nx1_boot_block", true);
+			Tuple<string, bool> bootBlockResource = Tuple.Create<string, bool>("nx1_boot_block", true);
 			// Revision 0 or below uses VerA, 1..2 uses VerB, and anything higher uses the default
 			// block. Only the default block gets its byte-mode bit patched.
 			if (this.Revision <= 0)
 			{
-				tuple = Tuple.Create<string, bool>("nx1_boot_block_VerA", false);
+				bootBlockResource = Tuple.Create<string, bool>("nx1_boot_block_VerA", false);
 			}
 			else if ((int)this.Revision <= 2)
 			{
-				tuple = Tuple.Create<string, bool>("nx1_boot_block_VerB", false);
+				bootBlockResource = Tuple.Create<string, bool>("nx1_boot_block_VerB", false);
 			}
 			// The resource array is patched directly, not copied. The 1024-byte target means the
 			// resource must not be longer than that.
-			byte[] bootBlock = Properties.Resources.ResourceManager.GetObject(tuple.Item1) as byte[];
-			if (bootBlock != null && tuple.Item2)
+			byte[] bootBlock = Properties.Resources.ResourceManager.GetObject(bootBlockResource.Item1) as byte[];
+			if (bootBlock != null && bootBlockResource.Item2)
 			{
 				if (byteMode == 4)
 				{
