@@ -48,13 +48,13 @@ namespace Quaneno.Bin.Core
 		{
 			get
 			{
-				var list = base.ErrorObject.ToList();
-				list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range[stepTableType]).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].Range).Cast<object>());
-				list.AddRange(new object[] {
+				var errorObjects = base.ErrorObject.ToList();
+				errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range[stepTableType]).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].Range).Cast<object>());
+				errorObjects.AddRange(new object[] {
 					this.POP_Sentence.Range,
 				});
-				return list.ToArray();
+				return errorObjects.ToArray();
 			}
 		}
 	}
