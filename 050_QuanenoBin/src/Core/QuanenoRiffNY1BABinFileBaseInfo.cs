@@ -79,22 +79,22 @@ namespace Quaneno.Bin.Core
 		{
 			get
 			{
-				var list = base.ErrorObject.ToList();
-				list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range[stepTableType]).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].Range).Cast<object>());
+				var errorObjects = base.ErrorObject.ToList();
+				errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range[stepTableType]).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].Range).Cast<object>());
 				// The error list groups values by kind rather than in stream order, and both POP
 				// sets come last.
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].StepTableType).Cast<object>());
-				list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range_2nd[stepTableType]).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence_2nd[pinType].Range).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence_2nd[pinType].StepTableType).Cast<object>());
-				list.AddRange(new object[] {
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence[pinType].StepTableType).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => this.Range_2nd[stepTableType]).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence_2nd[pinType].Range).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => this.Pin_Sentence_2nd[pinType].StepTableType).Cast<object>());
+				errorObjects.AddRange(new object[] {
 					this.POP_Sentence.Range,
 					this.POP_Sentence.StepTableType,
 					this.POP_Sentence_2nd.Range,
 					this.POP_Sentence_2nd.StepTableType,
 				});
-				return list.ToArray();
+				return errorObjects.ToArray();
 			}
 		}
 
