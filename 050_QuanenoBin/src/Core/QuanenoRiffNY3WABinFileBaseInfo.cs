@@ -49,13 +49,13 @@ namespace Quaneno.Bin.Core {
 		/// </summary>
 		protected override object[] ErrorObject {
 			get {
-				List<object> list = base.ErrorObject.ToList();
-				list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(delegate(StepTableType stepTableType) { return this.Range[stepTableType]; }).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(delegate(PinType pinType) { return this.Pin_Sentence[pinType].Range; }).Cast<object>());
-				list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(delegate(StepTableType stepTableType) { return this.Range_2nd[stepTableType]; }).Cast<object>());
-				list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(delegate(PinType pinType) { return this.Pin_Sentence_2nd[pinType].Range; }).Cast<object>());
-				list.AddRange(new object[] { this.POP_Sentence.Range, this.POP_Sentence_2nd.Range });
-				return list.ToArray();
+				List<object> errorObjects = base.ErrorObject.ToList();
+				errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(delegate(StepTableType stepTableType) { return this.Range[stepTableType]; }).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(delegate(PinType pinType) { return this.Pin_Sentence[pinType].Range; }).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(delegate(StepTableType stepTableType) { return this.Range_2nd[stepTableType]; }).Cast<object>());
+				errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(delegate(PinType pinType) { return this.Pin_Sentence_2nd[pinType].Range; }).Cast<object>());
+				errorObjects.AddRange(new object[] { this.POP_Sentence.Range, this.POP_Sentence_2nd.Range });
+				return errorObjects.ToArray();
 			}
 		}
 	}
