@@ -91,14 +91,14 @@ namespace Quaneno.Bin.Core
         {
             get
             {
-                var list = base.ErrorObject.ToList();
-                list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => (object)Range[stepTableType]));
-                list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence[pinType]).Range));
-                list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence[pinType]).StepTableType));
-                list.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => (object)Range_2nd[stepTableType]));
-                list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence_2nd[pinType]).Range));
-                list.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence_2nd[pinType]).StepTableType));
-                list.AddRange(new object[]
+                var errorObjects = base.ErrorObject.ToList();
+                errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => (object)Range[stepTableType]));
+                errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence[pinType]).Range));
+                errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence[pinType]).StepTableType));
+                errorObjects.AddRange(ChipSeriesFactory.StepTableTypes(ChipSeries).Select(stepTableType => (object)Range_2nd[stepTableType]));
+                errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence_2nd[pinType]).Range));
+                errorObjects.AddRange(ChipSeriesFactory.PinTypes(ChipSeries).Select(pinType => (object)((NYRange)Pin_Sentence_2nd[pinType]).StepTableType));
+                errorObjects.AddRange(new object[]
                 {
                     ((NYRange)POP_Sentence).Range,
                     ((NYRange)POP_Sentence).StepTableType,
@@ -106,7 +106,7 @@ namespace Quaneno.Bin.Core
                     ((NYRange)POP_Sentence_2nd).StepTableType,
                 });
 
-                return list.ToArray();
+                return errorObjects.ToArray();
             }
         }
 
