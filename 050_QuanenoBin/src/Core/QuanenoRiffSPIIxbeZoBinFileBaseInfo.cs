@@ -31,14 +31,14 @@ namespace Quaneno.Bin.Core
         {
             get
             {
-                var list = base.ErrorObject.ToList();
+                var errorObjects = base.ErrorObject.ToList();
 
-                list.Add(BinFileInfo.FrameRate);
-                list.Add(BinFileInfo.TimeBase);
-                list.Add(BinFileInfo.Alignment);
-                list.Add(BinFileInfo.MaxRomSize);
+                errorObjects.Add(BinFileInfo.FrameRate);
+                errorObjects.Add(BinFileInfo.TimeBase);
+                errorObjects.Add(BinFileInfo.Alignment);
+                errorObjects.Add(BinFileInfo.MaxRomSize);
 
-                return list.ToArray();
+                return errorObjects.ToArray();
             }
         }
 
