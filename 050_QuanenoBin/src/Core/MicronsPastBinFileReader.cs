@@ -74,12 +74,12 @@ namespace Quaneno.Bin.Core
             byte[] buffer = this.ReadHiByte(0x0200, this.InformationBlockShift == 0 ? 2 : 3);
             if (buffer.Length < 4)
             {
-                List<byte> list = buffer.ToList();
+                List<byte> paddedBytes = buffer.ToList();
                 for (int i = 0; i < 4 - buffer.Length; i++)
                 {
-                    list.Add(0x00);
+                    paddedBytes.Add(0x00);
                 }
-                buffer = list.ToArray();
+                buffer = paddedBytes.ToArray();
             }
             else if (buffer.Length > 4)
             {
