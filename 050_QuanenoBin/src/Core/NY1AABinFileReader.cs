@@ -42,9 +42,9 @@ namespace Quaneno.Bin.Core
 		protected override void SpecialOptionSetting()
 		{
 			base.SpecialOptionSetting();
-			List<Tuple<OptionItem, OptionItem, NYRange>> list = new List<Tuple<OptionItem, OptionItem, NYRange>>();
-			list.Add(Tuple.Create(OptionItem.POP_Sentence, OptionItem.POP_Sentence_StepTableType, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence)));
-			foreach (Tuple<OptionItem, OptionItem, NYRange> item in list)
+			List<Tuple<OptionItem, OptionItem, NYRange>> rangeOptions = new List<Tuple<OptionItem, OptionItem, NYRange>>();
+			rangeOptions.Add(Tuple.Create(OptionItem.POP_Sentence, OptionItem.POP_Sentence_StepTableType, GetObject<NYRange>((object)NorriTecBinFile.POP_Sentence)));
+			foreach (Tuple<OptionItem, OptionItem, NYRange> item in rangeOptions)
 			{
 				// When there is no POP sentence range, both the range and the digital value
 				// default to 0. The step table type defaults to OKY1, with digital value 1 only
