@@ -36,10 +36,10 @@ namespace Quaneno.Bin.Core {
       base.SpecialOptionSetting();
       // Each tuple pairs a range option with its step-table option; a missing range yields 0 and
       // step table OKY1.
-      var list = new List<Tuple<OptionItem, OptionItem, NYRange>> {
+      var rangeOptions = new List<Tuple<OptionItem, OptionItem, NYRange>> {
         Tuple.Create(OptionItem.POP_Sentence, OptionItem.POP_Sentence_StepTableType, GetObject<NYRange>(QToneBinFile.POP_Sentence))
       };
-      foreach (var variable in list) {
+      foreach (var variable in rangeOptions) {
         BaseViewBinFile.Option.Add(variable.Item1, variable.Item3?.Range ?? 0, variable.Item3?.Range ?? 0, null);
         // The flag is 1 only when the step table is OKY1.
         BaseViewBinFile.Option.Add(variable.Item2, variable.Item3?.StepTableType ?? StepTableType.OKY1, variable.Item3?.StepTableType == StepTableType.OKY1 ? 1 : 0, null);
