@@ -204,7 +204,7 @@ namespace Quaneno.Bin.Core
             long MaskBodyID = GetMaskBodyId;
             NY3MaskRom maskRom = (NY3MaskRom)MaskRomManager.GetBody(Chip.IsMaskChip ? Chip.MaskPN : BinFileManager.RecommendedMask(ChipSeries, MaskBodyID, false));
             int sectionAlign = maskRom.VoiceAlignment;
-            Dictionary<int, Tuple<int, int>> list = new Dictionary<int, Tuple<int, int>>();
+            Dictionary<int, Tuple<int, int>> scannedSections = new Dictionary<int, Tuple<int, int>>();
 
             // For versions 2.0 to 2.20 the section start addresses are recovered by scanning the
             // EV data, since the stored sizes cannot be relied on.
@@ -240,11 +240,11 @@ namespace Quaneno.Bin.Core
                         }
                         // When several steps use the same section, only the first occurrence is
                         // recorded.
-                        if (!list.ContainsKey(step.SectionIndex))
-                            list.Add(step.SectionIndex, Tuple.Create(section, 0));
+                        if (!scannedSections.ContainsKey(step.SectionIndex))
+                            scannedSections.Add(step.SectionIndex, Tuple.Create(section, 0));
                     }
                 }
-                CalculateSectionRomSize(list);
+                CalculateSectionRomSize(scannedSections);
             }
 
             for (int indexVoiceSection = 0; indexVoiceSection < VoiceSections.Count; indexVoiceSection++)
@@ -256,9 +256,9 @@ namespace Quaneno.Bin.Core
                 VoiceSections[indexVoiceSection].JumpRomSize = VoiceSections[indexVoiceSection].RomSize + VoiceSections[indexVoiceSection].MuteLength;
                 // A size computed from the scan wins over the stored one, except for sections
                 // whose stored size is zero.
-                if (list.ContainsKey(indexVoiceSection) && list[indexVoiceSection].Item2 != 0 && VoiceSections[indexVoiceSection].TestJumpRomSize != 0)
+                if (scannedSections.ContainsKey(indexVoiceSection) && scannedSections[indexVoiceSection].Item2 != 0 && VoiceSections[indexVoiceSection].TestJumpRomSize != 0)
                 {
-                    VoiceSections[indexVoiceSection].RomSize = list[indexVoiceSection].Item2;
+                    VoiceSections[indexVoiceSection].RomSize = scannedSections[indexVoiceSection].Item2;
                 }
                 else if (VoiceSections[indexVoiceSection].RomSize % sectionAlign != 0)
                 {
