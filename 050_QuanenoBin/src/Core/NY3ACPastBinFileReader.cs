@@ -232,26 +232,26 @@ namespace Quaneno.Bin.Core
             SetFrequencyOption();
 
             // 調整每個區段之結尾
-            foreach (var i in Sentences)
+            foreach (var table in Sentences)
             {
                 // The sentence number starts at 1 and goes up after each step whose end flag is
                 // set, so consecutive steps up to an end step share one number.
                 var sentenceIndex = 0;
-                for (int j = 0; j < i.Value.Count; j++)
+                for (int j = 0; j < table.Value.Count; j++)
                 {
-                    var item = (NY3ACStep)i.Value[j];
-                    item.Sentence = sentenceIndex + 1;
+                    var step = (NY3ACStep)table.Value[j];
+                    step.Sentence = sentenceIndex + 1;
 
                     // The end flag is bit 0 of byte 5 in the j-th 8-byte EvData record. Every step
                     // table reads from the same records from index 0.
                     if ((EvData[j * 8 + 5] & 0x01) == 1)
                     {
                         sentenceIndex += 1;
-                        item.IsEnd = true;
+                        step.IsEnd = true;
                     }
                     else
                     {
-                        item.IsEnd = false;
+                        step.IsEnd = false;
                     }
                 }
             }
