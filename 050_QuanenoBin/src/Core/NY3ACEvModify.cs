@@ -102,14 +102,14 @@ namespace Quaneno.Bin.Core
 			if ( freq[3] > 4 )
 				freq[2]++;
 
-			int d = 10000;
+			int placeValue = 10000;
 			int romFreq = 0;
 			// The first three digits form a value in tens, e.g. 4, 5, 1 gives 45100; only exact
 			// keys of the table below match.
 			for ( int i = 0; i < 3; i++ )
 			{
-				romFreq = romFreq + ( freq[i] * d );
-				d = d / 10;
+				romFreq = romFreq + ( freq[i] * placeValue );
+				placeValue = placeValue / 10;
 			}
 
 			Dictionary<int, byte> gainIdList;
