@@ -34,8 +34,8 @@ namespace Quaneno.Bin.Core
 			this.EvBuffer = new WordBuffer( this.ViewBinFile.EvBuffer );
 			// Pairs of words are processed; for each, the top three bits of the even word move
 			// down to bits 10 to 12 of the odd word.
-			long n = Convert.ToInt64( Math.Ceiling( this.EvBuffer.Length / 4.0 ) );
-			for ( long i = 0; i < n; i++ )
+			long pairCount = Convert.ToInt64( Math.Ceiling( this.EvBuffer.Length / 4.0 ) );
+			for ( long i = 0; i < pairCount; i++ )
 			{
                 // The odd word is touched only when it lies inside the buffer, so a trailing lone
                 // word is just masked to 13 bits.
