@@ -15,9 +15,9 @@ namespace Quaneno.Bin.Core
         internal OptionList GetOption(byte[] datas, ChipSeries chipSeries)
         {
             OptionList optionList = new OptionList();
-            foreach (KeyValuePair<OptionItem, BaseRegister> i in this)
+            foreach (KeyValuePair<OptionItem, BaseRegister> entry in this)
             {
-                optionList.Add(i.Key, i.Value.GetOption(datas, chipSeries, i.Key));
+                optionList.Add(entry.Key, entry.Value.GetOption(datas, chipSeries, entry.Key));
             }
 
             return optionList;
@@ -30,9 +30,9 @@ namespace Quaneno.Bin.Core
         internal OptionList GetOption(ushort[] datas, ChipSeries chipSeries)
         {
             OptionList optionList = new OptionList();
-            foreach (KeyValuePair<OptionItem, BaseRegister> i in this)
+            foreach (KeyValuePair<OptionItem, BaseRegister> entry in this)
             {
-                optionList.Add(i.Key, i.Value.GetOption(datas, chipSeries, i.Key));
+                optionList.Add(entry.Key, entry.Value.GetOption(datas, chipSeries, entry.Key));
             }
 
             return optionList;
