@@ -34,11 +34,11 @@ public class QuanenoRiffNY9TQCodeInformation : ExternalRiffFormatSerializable
         OutputSinkType.Clear();
         // Every pin starts as low output level, input direction and constant sink, so all three
         // maps share the same keys and count.
-        foreach (var s in ChipSeriesFactory.PinTypes(id))
+        foreach (var pinType in ChipSeriesFactory.PinTypes(id))
         {
-            OutputInitial.Add(s, OutputInitialType.Low);
-            Direction.Add(s, PinIoModeType.Input);
-            OutputSinkType.Add(s, SinkCurrentType.Constant);
+            OutputInitial.Add(pinType, OutputInitialType.Low);
+            Direction.Add(pinType, PinIoModeType.Input);
+            OutputSinkType.Add(pinType, SinkCurrentType.Constant);
         }
     }
 
