@@ -26,10 +26,10 @@ namespace Quaneno.Bin.Core
                 Range.Add(stepTableType, -1);
                 Range_2nd.Add(stepTableType, -1);
             }
-            foreach (PinType t in ChipSeriesFactory.PinTypes(BinFileInfo.ChipSeries))
+            foreach (PinType pinType in ChipSeriesFactory.PinTypes(BinFileInfo.ChipSeries))
             {
-                Pin_Sentence.Add(t, new NYRange());
-                Pin_Sentence_2nd.Add(t, new NYRange());
+                Pin_Sentence.Add(pinType, new NYRange());
+                Pin_Sentence_2nd.Add(pinType, new NYRange());
             }
             // MatrixSentenceTypes is a virtual member read from the base constructor, so overrides
             // must not depend on fields set in the derived constructor; returning an empty array
