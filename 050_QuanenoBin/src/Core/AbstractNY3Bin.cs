@@ -21,10 +21,10 @@ namespace Quaneno.Bin.Core
                 Range_2nd.Add(stepTableType, -1);
             }
 
-            foreach (PinType t in ChipSeriesFactory.PinTypes(BinFileInfo.ChipSeries))
+            foreach (PinType pinType in ChipSeriesFactory.PinTypes(BinFileInfo.ChipSeries))
             {
-                Pin_Sentence.Add(t, new NYRange());
-                Pin_Sentence_2nd.Add(t, new NYRange());
+                Pin_Sentence.Add(pinType, new NYRange());
+                Pin_Sentence_2nd.Add(pinType, new NYRange());
             }
         }
 
