@@ -180,15 +180,15 @@ namespace Quaneno.Bin.Core
 				{
 					if (value != null)
 					{
-						foreach (var m in value)
+						foreach (var entry in value)
 						{
-							if (!_option.ContainsKey(m.Key))
+							if (!_option.ContainsKey(entry.Key))
 							{
-								_option.Add(m.Key, m.Value);
+								_option.Add(entry.Key, entry.Value);
 							}
 							else
 							{
-								_option[m.Key] = m.Value;
+								_option[entry.Key] = entry.Value;
 							}
 						}
 					}
@@ -211,35 +211,35 @@ namespace Quaneno.Bin.Core
 				{
 					if (value != null)
 					{
-						foreach (var m in value)
+						foreach (var pinEntry in value)
 						{
-							if (!_pins.ContainsKey(m.Key))
+							if (!_pins.ContainsKey(pinEntry.Key))
 							{
-								_pins.Add(m.Key, m.Value);
+								_pins.Add(pinEntry.Key, pinEntry.Value);
 							}
 							else
 							{
-								if (_pins[m.Key] == null)
+								if (_pins[pinEntry.Key] == null)
 								{
-									_pins[m.Key] = m.Value;
+									_pins[pinEntry.Key] = pinEntry.Value;
 								}
 								else
 								{
-									if (m.Value is Pin pin)
+									if (pinEntry.Value is Pin pin)
 									{
 										if (pin.Option != null)
 										{
-											foreach (var o in pin.Option)
+											foreach (var optionEntry in pin.Option)
 											{
 												// Assumes the stored value is also a Pin; any other
 												// IOption type here throws an InvalidCastException.
-												if (!((Pin)_pins[m.Key]).Option.ContainsKey(o.Key))
+												if (!((Pin)_pins[pinEntry.Key]).Option.ContainsKey(optionEntry.Key))
 												{
-													((Pin)_pins[m.Key]).Option.Add(o.Key, o.Value);
+													((Pin)_pins[pinEntry.Key]).Option.Add(optionEntry.Key, optionEntry.Value);
 												}
 												else
 												{
-													((Pin)_pins[m.Key]).Option[o.Key] = o.Value;
+													((Pin)_pins[pinEntry.Key]).Option[optionEntry.Key] = optionEntry.Value;
 												}
 											}
 										}
