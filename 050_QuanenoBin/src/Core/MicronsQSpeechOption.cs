@@ -1079,11 +1079,11 @@ namespace Quaneno.Bin.Core
             // option property is packed without any further code. GetProperties() does not
             // guarantee an order, so each option must write only its own bits for the result to be
             // the same whatever the order.
-            foreach (var l in
+            foreach (var option in
                 typeof(MicronsQSpeechOption).GetProperties()
-                    .Select(x => x.GetValue(this, null))
+                    .Select(property => property.GetValue(this, null))
                     .OfType<absListOption>())
-                l.GetValue(datas);
+                option.GetValue(datas);
             // The caller gets a new array on every call. No state is kept between calls.
             return datas;
         }
