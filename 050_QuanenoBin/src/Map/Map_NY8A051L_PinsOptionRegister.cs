@@ -26,13 +26,13 @@ namespace Quaneno.Bin.Map
 
             // PB0, PB1 and PB2 offer no small sink option on this chip. PB3 to PB5 keep whatever
             // their registers define.
-            foreach (PinType p in new PinType[] {
+            foreach (PinType pin in new PinType[] {
                 PinType.PB0,
                 PinType.PB1,
                 PinType.PB2,
             })
             {
-                this.Remove(p, OptionItem.SmallSink);
+                this.Remove(pin, OptionItem.SmallSink);
             }
         }
 
