@@ -28,7 +28,7 @@ namespace Quaneno.Bin.Map
 
             // This list must stay the complement of the overridden pins. A pin added here loses
             // the small sink option its register defines.
-            foreach (PinType p in new PinType[] {
+            foreach (PinType pin in new PinType[] {
                 PinType.PA0,
                 PinType.PA1,
                 PinType.PA2,
@@ -40,7 +40,7 @@ namespace Quaneno.Bin.Map
                 PinType.PB7,
             })
             {
-                this.Remove(p, OptionItem.SmallSink);
+                this.Remove(pin, OptionItem.SmallSink);
             }
         }
 
