@@ -70,11 +70,11 @@ namespace Quaneno.Configure.Core
             /// </summary>
             internal static OscillatorClockType Convert(byte value)
             {
-                foreach (var r in COLLECTION)
+                foreach (var entry in COLLECTION)
                 {
-                    if (r.Value.Item1 == value)
+                    if (entry.Value.Item1 == value)
                     {
-                        return r.Key;
+                        return entry.Key;
                     }
                 }
 
@@ -116,11 +116,11 @@ namespace Quaneno.Configure.Core
                 // This check is redundant with the loop below, but it makes the fallback explicit.
                 if (COLLECTION.ContainsValue(value))
                 {
-                    foreach (var r in COLLECTION)
+                    foreach (var entry in COLLECTION)
                     {
-                        if (r.Value == value)
+                        if (entry.Value == value)
                         {
-                            return r.Key;
+                            return entry.Key;
                         }
                     }
                 }
