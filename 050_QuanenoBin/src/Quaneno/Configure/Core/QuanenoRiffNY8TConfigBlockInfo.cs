@@ -53,11 +53,11 @@ namespace Quaneno.Configure.Core
 
             internal static OscillatorClockType Convert(byte value)
             {
-                foreach (var r in COLLECTION)
+                foreach (var entry in COLLECTION)
                 {
-                    if (r.Value.Item1 == value)
+                    if (entry.Value.Item1 == value)
                     {
-                        return r.Key;
+                        return entry.Key;
                     }
                 }
                 return DEFAULT_VALUE;
