@@ -50,7 +50,7 @@ namespace Quaneno.Bin.Factory
             // range.
             if (startIndex + inBytes.Length > bytes.Count) return false;
 
-            return !inBytes.Where((t, i) => bytes[i + startIndex] != t).Any();
+            return !inBytes.Where((idByte, index) => bytes[index + startIndex] != idByte).Any();
         }
 
         internal static bool CheckBinId(this System.IO.Stream stream, BinId type, int startIndex = 0)
@@ -67,7 +67,7 @@ namespace Quaneno.Bin.Factory
             if (startIndex + inBytes.Length > stream.Length) return false;
 
             stream.Position = startIndex;
-            var result = inBytes.Any(t => stream.ReadByte() != t);
+            var result = inBytes.Any(idByte => stream.ReadByte() != idByte);
             stream.Position = stop_position;
 
             return !result;
