@@ -623,9 +623,9 @@ namespace Quaneno.Bin.Core
 
             // Only pins that the view file actually has receive a range. Dictionary entries for
             // other pins are skipped.
-            foreach (var item in from x in QSpeechBinFile.Pin_Sentence
-                                 where BaseViewBinFile.Pins.ContainsKey(x.Key)
-                                 select x)
+            foreach (var item in from pinSentence in QSpeechBinFile.Pin_Sentence
+                                 where BaseViewBinFile.Pins.ContainsKey(pinSentence.Key)
+                                 select pinSentence)
             {
                 ((Pin)BaseViewBinFile.Pins[item.Key]).SetRange(item.Value, SentencesModeType.First);
             }
