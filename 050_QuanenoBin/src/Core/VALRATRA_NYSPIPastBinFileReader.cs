@@ -114,7 +114,7 @@ namespace Quaneno.Bin.Core
                                 {
                                     continue;
                                 }
-                                if (endCode.Where((t, i) => t != data[data.Count - endCode.Count + i]).Any())
+                                if (endCode.Where((endByte, index) => endByte != data[data.Count - endCode.Count + index]).Any())
                                 {
                                     continue;
                                 }
@@ -143,7 +143,7 @@ namespace Quaneno.Bin.Core
                                 {
                                     continue;
                                 }
-                                if (endCode.Where((t, i) => t != pcm12TestCode[pcm12TestCode.Length - endCode.Count + i]).Any())
+                                if (endCode.Where((endByte, index) => endByte != pcm12TestCode[pcm12TestCode.Length - endCode.Count + index]).Any())
                                 {
                                     continue;
                                 }
@@ -157,7 +157,7 @@ namespace Quaneno.Bin.Core
                                 {
                                     continue;
                                 }
-                                if (endCode.Where((t, i) => t != data[data.Count - endCode.Count + i]).Any())
+                                if (endCode.Where((endByte, index) => endByte != data[data.Count - endCode.Count + index]).Any())
                                 {
                                     continue;
                                 }
