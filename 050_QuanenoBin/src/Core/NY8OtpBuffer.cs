@@ -108,10 +108,10 @@ namespace Quaneno.Bin.Core
         /// </summary>
         public TrimFrequency GetTrimFrequency(TrimType trimType)
         {
-            double t = 0.0d;
+            double tolerance = 0.0d;
             if (trimType == TrimType.IVRC)
             {
-                if (TargetOtp?.TryGetTrimTolerance(trimType, out t) ?? false)
+                if (TargetOtp?.TryGetTrimTolerance(trimType, out tolerance) ?? false)
                 {
                     int frequency = this.HighFrequency;
                     if ((new OtpId[] { OtpId.NY8B064GS, OtpId.NY8A064GS }).Any(item => OtpManager.GetRealSameGroup(item).Contains(TargetOtp.Id)))
@@ -126,29 +126,29 @@ namespace Quaneno.Bin.Core
 
                     // TrimOffset is a percentage. For example, 9765 Hz with +2.5 gives
                     // 9765*102.5/100 ≈ 10009.1.
-                    return new TrimFrequency(frequency * (100.0d + TrimOffset) / 100.0d, t);
+                    return new TrimFrequency(frequency * (100.0d + TrimOffset) / 100.0d, tolerance);
                 }
             }
             else if (trimType == TrimType.FVRC)
             {
-                if (TargetOtp?.TryGetTrimTolerance(trimType, out t) ?? false)
+                if (TargetOtp?.TryGetTrimTolerance(trimType, out tolerance) ?? false)
                 {
                     // Uses a fixed 32-byte option layout (byte 12 of it) regardless of
                     // OptionSizeByByte. When bit 0 is clear, the tolerance is forced to 1.0.
                     if (TargetOtp.Id == OtpId.NY8A054C && (this[Length - 32 + 12] & 0x0001) == 0)
-                        t = 1.0d;
-                    return new TrimFrequency(8192.0d, t);
+                        tolerance = 1.0d;
+                    return new TrimFrequency(8192.0d, tolerance);
                 }
             }
             else if (trimType == TrimType.VRC)
             {
-                if (TargetOtp?.TryGetTrimTolerance(trimType, out t) ?? false)
+                if (TargetOtp?.TryGetTrimTolerance(trimType, out tolerance) ?? false)
                 {
                     if ((new OtpId[] { OtpId.NY8B064GS, OtpId.NY8A064GS }).Any(item => OtpManager.GetRealSameGroup(item).Contains(TargetOtp.Id)))
                     {
                         if (TargetOtp.OtpDownloadInformation?.VHRCTrimInformation != null)
                         {
-                            return new TrimFrequency(TargetOtp.OtpDownloadInformation.VHRCTrimInformation.GetFrequency(this.ToArray(), OptionStartAddressByWord), t);
+                            return new TrimFrequency(TargetOtp.OtpDownloadInformation.VHRCTrimInformation.GetFrequency(this.ToArray(), OptionStartAddressByWord), tolerance);
                         }
                     }
 
@@ -156,7 +156,7 @@ namespace Quaneno.Bin.Core
                     // An unknown mux value falls back to entry 0 so the table lookup cannot throw.
                     if (!NEBULIZER_FREQUENCY_COLLECTION.ContainsKey(muxControl))
                         muxControl = 0;
-                    return new TrimFrequency(NEBULIZER_FREQUENCY_COLLECTION[muxControl].Item1, t);
+                    return new TrimFrequency(NEBULIZER_FREQUENCY_COLLECTION[muxControl].Item1, tolerance);
                 }
             }
             return null;
