@@ -51,13 +51,13 @@ namespace Quaneno.Bin.Core
 
         public TrimFrequency GetTrimFrequency(TrimType trimType)
         {
-            double t = 0.0d;
+            double tolerance = 0.0d;
             if (trimType == TrimType.IVRC)
             {
-                if (TargetOtp?.TryGetTrimTolerance(trimType, out t) ?? false)
+                if (TargetOtp?.TryGetTrimTolerance(trimType, out tolerance) ?? false)
                 {
                     // For example, with offset -1.0 the target is 8385*99/100 = 8301.15 Hz.
-                    return new TrimFrequency(8385.0d * (100.0d + TrimOffset) / 100.0d, t);
+                    return new TrimFrequency(8385.0d * (100.0d + TrimOffset) / 100.0d, tolerance);
                 }
             }
             return null;
