@@ -41,14 +41,14 @@ namespace Quaneno.Bin.Core
 
         public TrimFrequency GetTrimFrequency(TrimType trimType)
         {
-            double t = 0.0d;
+            double tolerance = 0.0d;
             if (trimType == TrimType.IVRC)
             {
-                if (TargetOtp?.TryGetTrimTolerance(trimType, out t) ?? false)
+                if (TargetOtp?.TryGetTrimTolerance(trimType, out tolerance) ?? false)
                 {
                     // Fixed 7812 Hz base, scaled by TrimOffset percent. For example, +5 gives
                     // 8202.6 Hz.
-                    return new TrimFrequency(7812.0d * (100.0d + TrimOffset) / 100.0d, t);
+                    return new TrimFrequency(7812.0d * (100.0d + TrimOffset) / 100.0d, tolerance);
                 }
             }
             return null;
