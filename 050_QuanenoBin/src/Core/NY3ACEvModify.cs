@@ -173,7 +173,7 @@ namespace Quaneno.Bin.Core
 
 			// Counts leading 8-byte blocks until the first block that is all 0xFF, at most 256
 			// blocks; blocks after an empty one are not counted.
-			int r = 0;
+			int blockCount = 0;
 			for ( int i = 0; i < 0x100; i++ )
 			{
 				bool foundNotEmpty = false;
@@ -190,13 +190,13 @@ namespace Quaneno.Bin.Core
 				if ( !foundNotEmpty )
 					break;
 
-				r++;
+				blockCount++;
 			}
 
 			byte tempType = ( byte )( ( this.ViewBinFile.EvBuffer[0x2103] & 0x10 ) >> 4 );
 			// Byte 5 of each counted block gets bits 1 and 2 set for type 0, or bit 1 set and bit
 			// 2 cleared for type 1.
-			for ( int i = 0; i < r; i++ )
+			for ( int i = 0; i < blockCount; i++ )
 			{
 				byte blockByte5 = this.ViewBinFile.EvBuffer[5 + i * 8];
 
