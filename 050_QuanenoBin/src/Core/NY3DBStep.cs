@@ -28,7 +28,7 @@ namespace Quaneno.Bin.Core
             // The table is rebuilt on every call, so each option always reflects the step's
             // current property values. An OutputSignal without an entry for one of the listed pins
             // throws here for any requested item, not just that pin's.
-            Dictionary<OptionItem, BaseOption> d = new Dictionary<OptionItem, BaseOption>
+            Dictionary<OptionItem, BaseOption> options = new Dictionary<OptionItem, BaseOption>
             {
                 { OptionItem.SentenceIndex, new Option<int>(Sentence, Sentence) },
                 { OptionItem.StepType, new Option<byte>(SectionType, SectionType) },
@@ -42,14 +42,14 @@ namespace Quaneno.Bin.Core
                 { OptionItem.IO3輸出訊號, new Option<string>(OutputSignal[PinType.IO3]) },
                 { OptionItem.WAITEBKY輸入訊號是, new Option<string>(Invert) }
             };
-            if (!d.ContainsKey(optionItem))
+            if (!options.ContainsKey(optionItem))
             {
                 return false;
             }
 
             // A type mismatch, such as asking for Option<int> on a string entry, gives null and
             // false rather than throwing.
-            result = d[optionItem] as Option<T>;
+            result = options[optionItem] as Option<T>;
             return result != null;
         }
     }
