@@ -26,7 +26,7 @@ namespace Quaneno.Bin.Core
             result = null;
             // Only OKY1, OKY2 and IO2 appear here, matching PinTypes. Asking for an IO1 or IO3
             // signal returns false.
-            Dictionary<OptionItem, BaseOption> d = new Dictionary<OptionItem, BaseOption>
+            Dictionary<OptionItem, BaseOption> options = new Dictionary<OptionItem, BaseOption>
             {
                 { OptionItem.SentenceIndex, new Option<int>(Sentence, Sentence) },
                 { OptionItem.StepType, new Option<byte>(SectionType, SectionType) },
@@ -38,14 +38,14 @@ namespace Quaneno.Bin.Core
                 { OptionItem.IO2輸出訊號, new Option<string>(OutputSignal[PinType.IO2]) },
                 { OptionItem.WAITEBKY輸入訊號是, new Option<string>(Invert) }
             };
-            if (!d.ContainsKey(optionItem))
+            if (!options.ContainsKey(optionItem))
             {
                 return false;
             }
 
             // The as cast turns a wrong generic type into null, so the caller sees false instead
             // of an exception.
-            result = d[optionItem] as Option<T>;
+            result = options[optionItem] as Option<T>;
             return result != null;
         }
     }
