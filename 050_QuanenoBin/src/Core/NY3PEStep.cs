@@ -20,7 +20,7 @@ namespace Quaneno.Bin.Core
             result = null;
             // This step has no WAITEBKY input entry, so that item returns false. Building the
             // table reads OutputSignal for OKY1, IO2 and OKY2, so all three must be present.
-            Dictionary<OptionItem, BaseOption> d = new Dictionary<OptionItem, BaseOption>
+            Dictionary<OptionItem, BaseOption> options = new Dictionary<OptionItem, BaseOption>
             {
                 { OptionItem.SentenceIndex, new Option<int>(Sentence, Sentence) },
                 { OptionItem.StepType, new Option<byte>(SectionType, SectionType) },
@@ -31,13 +31,13 @@ namespace Quaneno.Bin.Core
                 { OptionItem.IO2輸出訊號, new Option<string>(OutputSignal[PinType.IO2]) },
                 { OptionItem.OKY2輸出訊號, new Option<string>(OutputSignal[PinType.OKY2]) }
             };
-            if (!d.ContainsKey(optionItem))
+            if (!options.ContainsKey(optionItem))
             {
                 return false;
             }
 
             // A mismatched T yields null here, and the method then returns false.
-            result = d[optionItem] as Option<T>;
+            result = options[optionItem] as Option<T>;
             return result != null;
         }
     }
