@@ -24,7 +24,7 @@ namespace Quaneno.Bin.Core
             result = null;
             // The signal keys are OKY1, IO1 and IO2, the same pins as PinTypes. OKY2 and IO3
             // lookups return false.
-            Dictionary<OptionItem, BaseOption> d = new Dictionary<OptionItem, BaseOption>
+            Dictionary<OptionItem, BaseOption> options = new Dictionary<OptionItem, BaseOption>
             {
                 { OptionItem.SentenceIndex, new Option<int>(Sentence, Sentence) },
                 { OptionItem.StepType, new Option<byte>(SectionType, SectionType) },
@@ -36,14 +36,14 @@ namespace Quaneno.Bin.Core
                 { OptionItem.IO2輸出訊號, new Option<string>(OutputSignal[PinType.IO2]) },
                 { OptionItem.WAITEBKY輸入訊號是, new Option<string>(Invert) }
             };
-            if (!d.ContainsKey(optionItem))
+            if (!options.ContainsKey(optionItem))
             {
                 return false;
             }
 
             // The as cast returns null when T does not match the stored option type, and that
             // makes the result false.
-            result = d[optionItem] as Option<T>;
+            result = options[optionItem] as Option<T>;
             return result != null;
         }
     }
