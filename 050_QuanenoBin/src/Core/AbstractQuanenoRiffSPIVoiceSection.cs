@@ -79,11 +79,11 @@ internal abstract class AbstractQuanenoRiffSPIVoiceSection<T> : AbstractQuanenoR
     /// </summary>
     protected override long Serialize(RiffFileWriter writer, T section, int formatVersion)
     {
-        long r = writer.WriteString(section.FileName);
-        r += writer.WriteValue32(section.SampleRate);
-        r += writer.WriteValue32(section.PlaySpeed);
-        r += writer.WriteString(section.Factor);
-        r += writer.WriteValue64(section.RomSize);
+        long bytesWritten = writer.WriteString(section.FileName);
+        bytesWritten += writer.WriteValue32(section.SampleRate);
+        bytesWritten += writer.WriteValue32(section.PlaySpeed);
+        bytesWritten += writer.WriteString(section.Factor);
+        bytesWritten += writer.WriteValue64(section.RomSize);
 
         var beginExtraPosition = 0;
         if (formatVersion > 1)
@@ -91,27 +91,27 @@ internal abstract class AbstractQuanenoRiffSPIVoiceSection<T> : AbstractQuanenoR
             beginExtraPosition = (int) writer.BaseStream.Position;
             // A zero placeholder is written here and patched below with the record length, which
             // is known only after ExtraData is written.
-            r += writer.WriteValue32(0);
+            bytesWritten += writer.WriteValue32(0);
         }
 
         if (formatVersion > 8)
         {
-            r += writer.WriteValue32(section.Alignment);
-            r += writer.WriteValue32(section.Padding);
-            r += writer.WriteValue64(section.PlayTime);
+            bytesWritten += writer.WriteValue32(section.Alignment);
+            bytesWritten += writer.WriteValue32(section.Padding);
+            bytesWritten += writer.WriteValue64(section.PlayTime);
         }
 
         if (formatVersion > 1)
         {
-            r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+            bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
             var position = writer.BaseStream.Position;
             // The size is patched in place, then the stream returns to the record's end so that
             // the next record follows directly.
             writer.BaseStream.Position = beginExtraPosition;
-            writer.WriteValue32(r);
+            writer.WriteValue32(bytesWritten);
             writer.BaseStream.Position = position;
         }
 
-        return r;
+        return bytesWritten;
     }
 }
