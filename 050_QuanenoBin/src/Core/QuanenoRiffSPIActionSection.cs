@@ -79,10 +79,10 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected override long Serialize(RiffFileWriter writer, SpiActionSection section, int formatVersion)
         {
-            long r = writer.WriteString(section.FileName);
-            r += writer.WriteString(section.Name);
-            r += writer.WriteString(section.Label);
-            r += writer.WriteValue64(section.RomSize);
+            long bytesWritten = writer.WriteString(section.FileName);
+            bytesWritten += writer.WriteString(section.Name);
+            bytesWritten += writer.WriteString(section.Label);
+            bytesWritten += writer.WriteValue64(section.RomSize);
 
             var beginExtraPosition = 0;
             if (formatVersion > 8)
@@ -90,24 +90,24 @@ namespace Quaneno.Bin.Core
                 beginExtraPosition = (int) writer.BaseStream.Position;
                 // A zero placeholder is written here; it is overwritten with the full record
                 // length after ExtraData.
-                r += writer.WriteValue32(0);
-                r += writer.WriteValue32(section.Alignment);
-                r += writer.WriteValue32(section.Padding);
-                r += writer.WriteValue64(section.PlayTime);
+                bytesWritten += writer.WriteValue32(0);
+                bytesWritten += writer.WriteValue32(section.Alignment);
+                bytesWritten += writer.WriteValue32(section.Padding);
+                bytesWritten += writer.WriteValue64(section.PlayTime);
             }
 
             if (formatVersion > 8)
             {
-                r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+                bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
                 var position = writer.BaseStream.Position;
                 // The stream seeks back to patch the size, then restores the end position so that
                 // following records are not overwritten.
                 writer.BaseStream.Position = beginExtraPosition;
-                writer.WriteValue32(r);
+                writer.WriteValue32(bytesWritten);
                 writer.BaseStream.Position = position;
             }
 
-            return r;
+            return bytesWritten;
         }
     }
 }
