@@ -81,12 +81,12 @@ namespace Quaneno.Bin.Core
         protected override long Serialize(RiffFileWriter writer, SpiCyberonVoiceRecognitionSection section,
             int formatVersion)
         {
-            long r = writer.WriteString(section.FileName);
-            r += writer.WriteValue32(section.Alignment);
-            r += writer.WriteValue8(section.Adapt == Options.SwitchType.Enabled);
-            r += writer.WriteString(section.FileChecksum);
-            r += writer.WriteString(section.FileUser);
-            r += writer.WriteValue64(section.RomSize);
+            long bytesWritten = writer.WriteString(section.FileName);
+            bytesWritten += writer.WriteValue32(section.Alignment);
+            bytesWritten += writer.WriteValue8(section.Adapt == Options.SwitchType.Enabled);
+            bytesWritten += writer.WriteString(section.FileChecksum);
+            bytesWritten += writer.WriteString(section.FileUser);
+            bytesWritten += writer.WriteValue64(section.RomSize);
 
             var beginExtraPosition = 0;
             if (formatVersion > 8)
@@ -94,23 +94,23 @@ namespace Quaneno.Bin.Core
                 beginExtraPosition = (int) writer.BaseStream.Position;
                 // A zero placeholder is written first and patched after ExtraData with the total
                 // record length.
-                r += writer.WriteValue32(0);
-                r += writer.WriteValue32(section.Padding);
+                bytesWritten += writer.WriteValue32(0);
+                bytesWritten += writer.WriteValue32(section.Padding);
             }
 
 
             if (formatVersion > 8)
             {
-                r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+                bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
                 var position = writer.BaseStream.Position;
                 // The stream seeks back to write the size, then returns to the end so that the
                 // next record appends after this one.
                 writer.BaseStream.Position = beginExtraPosition;
-                writer.WriteValue32(r);
+                writer.WriteValue32(bytesWritten);
                 writer.BaseStream.Position = position;
             }
 
-            return r;
+            return bytesWritten;
         }
     }
 }
