@@ -68,8 +68,8 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected override long Serialize(RiffFileWriter writer, SpiRecordSection section, int formatVersion)
         {
-            long r = writer.WriteValue32(section.Alignment);
-            r += writer.WriteValue64(section.RomSize);
+            long bytesWritten = writer.WriteValue32(section.Alignment);
+            bytesWritten += writer.WriteValue64(section.RomSize);
 
             var beginExtraPosition = 0;
 
@@ -78,22 +78,22 @@ namespace Quaneno.Bin.Core
                 beginExtraPosition = (int) writer.BaseStream.Position;
                 // A zero placeholder is written here and patched below with the full record
                 // length.
-                r += writer.WriteValue32(0);
-                r += writer.WriteValue32(section.Padding);
+                bytesWritten += writer.WriteValue32(0);
+                bytesWritten += writer.WriteValue32(section.Padding);
             }
 
             if (formatVersion > 8)
             {
-                r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+                bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
                 var position = writer.BaseStream.Position;
                 // The stream seeks back to write the size, then returns to the end so that
                 // following records are placed after this one.
                 writer.BaseStream.Position = beginExtraPosition;
-                writer.WriteValue32(r);
+                writer.WriteValue32(bytesWritten);
                 writer.BaseStream.Position = position;
             }
 
-            return r;
+            return bytesWritten;
         }
     }
 }
