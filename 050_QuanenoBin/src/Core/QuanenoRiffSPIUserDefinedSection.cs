@@ -69,9 +69,9 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected override long Serialize(RiffFileWriter writer, SpiUserDefinedSection section, int formatVersion)
         {
-            long r = writer.WriteString(section.FileName);
-            r += writer.WriteValue32(section.Alignment);
-            r += writer.WriteValue64(section.RomSize);
+            long bytesWritten = writer.WriteString(section.FileName);
+            bytesWritten += writer.WriteValue32(section.Alignment);
+            bytesWritten += writer.WriteValue64(section.RomSize);
 
             var beginExtraPosition = 0;
             if (formatVersion > 8)
@@ -79,22 +79,22 @@ namespace Quaneno.Bin.Core
                 beginExtraPosition = (int) writer.BaseStream.Position;
                 // A zero placeholder is written here and patched with the record length after
                 // ExtraData.
-                r += writer.WriteValue32(0);
-                r += writer.WriteValue32(section.Padding);
+                bytesWritten += writer.WriteValue32(0);
+                bytesWritten += writer.WriteValue32(section.Padding);
             }
 
             if (formatVersion > 8)
             {
-                r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+                bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
                 var position = writer.BaseStream.Position;
                 // The stream seeks back to patch the size, then restores the end so that the next
                 // record follows directly.
                 writer.BaseStream.Position = beginExtraPosition;
-                writer.WriteValue32(r);
+                writer.WriteValue32(bytesWritten);
                 writer.BaseStream.Position = position;
             }
 
-            return r;
+            return bytesWritten;
         }
     }
 }
