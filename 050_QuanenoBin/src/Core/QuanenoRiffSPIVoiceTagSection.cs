@@ -73,8 +73,8 @@ namespace Quaneno.Bin.Core
         /// </summary>
         protected override long Serialize(RiffFileWriter writer, SpiVoiceTagSection section, int formatVersion)
         {
-            long r = writer.WriteValue32(section.Alignment);
-            r += writer.WriteValue64(section.RomSize);
+            long bytesWritten = writer.WriteValue32(section.Alignment);
+            bytesWritten += writer.WriteValue64(section.RomSize);
 
             var beginExtraPosition = 0;
             if (formatVersion > 8)
@@ -82,24 +82,24 @@ namespace Quaneno.Bin.Core
                 beginExtraPosition = (int) writer.BaseStream.Position;
                 // A zero is written here as a placeholder and patched below once the full record
                 // length, including ExtraData, is known.
-                r += writer.WriteValue32(0);
-                r += writer.WriteValue32(section.Padding);
+                bytesWritten += writer.WriteValue32(0);
+                bytesWritten += writer.WriteValue32(section.Padding);
             }
 
 
             if (formatVersion > 8)
             {
-                r += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
+                bytesWritten += writer.Write(section.ExtraData, 0, section.ExtraData.Length);
                 var position = writer.BaseStream.Position;
                 // Seeking back to patch the size, then returning to the end, keeps later records
                 // written after this one. The stored value is the running byte count from the
                 // first field.
                 writer.BaseStream.Position = beginExtraPosition;
-                writer.WriteValue32(r);
+                writer.WriteValue32(bytesWritten);
                 writer.BaseStream.Position = position;
             }
 
-            return r;
+            return bytesWritten;
         }
     }
 }
