@@ -70,13 +70,13 @@ internal class NY7BinFileReader : MicronsWordBinFileReader {
         var target = MaskRomManager.GetBody(BaseViewBinFile.Chip.MaskPN) as IMicronMaskRom;
         // Pins without a PinIOMode option are ignored for both the reset and the infrared checks.
         foreach (var pinInfo in BaseViewBinFile.Pins) {
-            if (pinInfo.Value.TryGetOption<PinIoModeType>(OptionItem.PinIOMode, out var x)) {
-                if (x.Value == PinIoModeType.Reset) {
+            if (pinInfo.Value.TryGetOption<PinIoModeType>(OptionItem.PinIOMode, out var ioMode)) {
+                if (ioMode.Value == PinIoModeType.Reset) {
                     BaseViewBinFile.Option.Add(OptionItem.ExternalReset, SwitchType.Enabled, 1L);
                 }
 
                 if (target is not null
-                    && x.Value == PinIoModeType.IrTx
+                    && ioMode.Value == PinIoModeType.IrTx
                     && pinInfo.Value.TryGetOption<PinType>(OptionItem.PinType, out var pin)) {
                     // The chip pin is matched by its text, port followed by foot, for example "A"
                     // and 3 give "A3". Only the first matching chip pin decides: if it supports
