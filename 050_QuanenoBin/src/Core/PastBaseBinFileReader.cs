@@ -603,10 +603,10 @@ namespace Quaneno.Bin.Core
                             // Bits 7–5 of 0x210E are moved to bits 6–4, and a full 0x70 counts as
                             // 0. They are combined with bits 7–5 of 0x2118, so for example
                             // 0x20|0x40 gives 0x10|2 = 0x12. Combinations with no case leave NONE.
-                            byte t1 = (byte)((ReadByte(0x210E, true) & 0xE0) >> 1);
-                            t1 = t1 == 0x70 ? (byte)0 : t1;
-                            byte t2 = (byte)((ReadByte(0x2118, true) & 0xE0) >> 5);
-                            switch (t1 | t2)
+                            byte highCode = (byte)((ReadByte(0x210E, true) & 0xE0) >> 1);
+                            highCode = highCode == 0x70 ? (byte)0 : highCode;
+                            byte lowCode = (byte)((ReadByte(0x2118, true) & 0xE0) >> 5);
+                            switch (highCode | lowCode)
                             {
                                 case 0:
                                     chipSeries = ChipSeries.NA5_EX;
