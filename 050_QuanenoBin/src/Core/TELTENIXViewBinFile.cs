@@ -82,15 +82,15 @@ namespace Quaneno.Bin.Core {
             }
 
             {
-                // s keeps the first option found among ExpandUsedRom and UsedRom, because Any
+                // usedRom keeps the first option found among ExpandUsedRom and UsedRom, because Any
                 // stops at the first match.
-                Option<long> s = null;
+                Option<long> usedRom = null;
                 // This ROM usage check applies only to the NY8A062F_1 group at revision Z, and it
                 // runs before the buffer exists, so it can fail even with no OTP data.
                 if (OtpManager.GetRealSameGroup(OtpId.NY8A062F_1).Contains(this.Chip.OtpPN) &&
-                    revision == ChipRevision.Z && new OptionItem[] { OptionItem.ExpandUsedRom, OptionItem.UsedRom}.Any(item => this.TryGetOption(item, out s)))
+                    revision == ChipRevision.Z && new OptionItem[] { OptionItem.ExpandUsedRom, OptionItem.UsedRom}.Any(item => this.TryGetOption(item, out usedRom)))
                 {
-                    if (s?.Value > _otp.RomSizeInByte)
+                    if (usedRom?.Value > _otp.RomSizeInByte)
                     {
                         return new BinBufferResult(BinBufferErrorCode.BUFFER_OVER_ROMSIZE);
                     }
