@@ -44,9 +44,9 @@ namespace Quaneno.Bin.Core
             var options = this.Where(pin => PinDatas.ContainsKey(pin.Key)).ToDictionary(pin => pin.Key, pin => pin.Value.GetOption(PinDatas[pin.Key]));
             foreach (var pin in options)
             {
-                if (pin.Value.TryGetValue(OptionItem.QSpeech_Debounce, out BaseOption baseOption1))
+                if (pin.Value.TryGetValue(OptionItem.QSpeech_Debounce, out BaseOption debounceOption))
                 {
-                    if ((baseOption1 as Option<DebounceType>)?.Value == DebounceType.Short)
+                    if ((debounceOption as Option<DebounceType>)?.Value == DebounceType.Short)
                     {
                         // Replaces the Short value. The Add call assumes OptionList accepts a key
                         // that is already present. The second argument is 1 for Long and 2 for
