@@ -939,19 +939,19 @@ namespace Quaneno.Bin.Core
             this.BinaryReader.BaseStream.Position = stepIndex * 16 + 6;
             // Bit 2 is inverted: a set bit gives type 0 (voice) and a clear bit gives type 1
             // (melody). The same byte also holds the end bit, the mute bit and the speed nibble.
-            var d10 = (this.BinaryReader.ReadByte() >> 2) & 0x01;
+            var invertedType = (this.BinaryReader.ReadByte() >> 2) & 0x01;
             this.BinaryReader.BaseStream.Position = position;
-            return (byte)(d10 ^ 0x01);
+            return (byte)(invertedType ^ 0x01);
         }
 
         private byte GetSectionType(byte stepIndex)
         {
             long position = this.BinaryReader.BaseStream.Position;
             this.BinaryReader.BaseStream.Position = stepIndex * 8 + 3;
-            var d10 = (this.BinaryReader.ReadByte() >> 2) & 0x01;
+            var invertedType = (this.BinaryReader.ReadByte() >> 2) & 0x01;
             this.BinaryReader.BaseStream.Position = position;
 
-            return (byte)(d10 ^ 0x01);
+            return (byte)(invertedType ^ 0x01);
         }
 
         /// <summary>
