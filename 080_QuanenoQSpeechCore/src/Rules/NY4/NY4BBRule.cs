@@ -31,8 +31,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// matrix. ModeSwitch is enabled only if at least one pin survives.
         /// </summary>
         public static void OPTION_ModeSwitchRule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -58,7 +58,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             option.ModeSwitch.Enabled = inputPins.Count > 0;
-            foreach (var pinType in array) {
+            foreach (var pinType in candidatePins) {
                 // When no pin survives, the current key is still kept in the list, so the dropdown
                 // never ends up empty and the stored value stays displayable.
                 if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.ModeSwitch.Key.Value)) {
@@ -107,8 +107,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// itself against is excluded from the removal, so its own current key stays a candidate.
         /// </summary>
         public static void OPTION_Oky1SelectRule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -131,7 +131,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             option.Oky1Select.Enabled = inputPins.Count > 0;
-            foreach (var pinType in array) {
+            foreach (var pinType in candidatePins) {
                 if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.Oky1Select.Key.Value)) {
                     if (!option.Oky1Select.Key.List.ContainsKey(pinType)) option.Oky1Select.Key.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                 }
@@ -150,8 +150,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// Enabled is always set to false here, regardless of how many pins are free.
         /// </summary>
         public static void OPTION_Oky2SelectRule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -174,7 +174,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             option.Oky2Select.Enabled = false;
-            foreach (var pinType in array) {
+            foreach (var pinType in candidatePins) {
                 if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.Oky2Select.Key.Value)) {
                     if (!option.Oky2Select.Key.List.ContainsKey(pinType)) option.Oky2Select.Key.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                 }
@@ -231,8 +231,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// For that reason it is enabled only when more than one candidate pin is free.
         /// </summary>
         public static void OPTION_MotorRecover1Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_SeneorInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_SeneorInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover2.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover2.InputPin.Value)) inputPins.Remove(option.MotorRecover2.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover2.OutputPin.Value)) inputPins.Remove(option.MotorRecover2.OutputPin.Value);
@@ -267,8 +267,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// MotorRecover2_MotorOutput list.
         /// </summary>
         public static void OPTION_MotorRecover2Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_MotorOutput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_MotorOutput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -299,8 +299,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// unconditionally, so input and output can never pick the same pin.
         /// </summary>
         public static void OPTION_MotorRecover1_InputPin_Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_SeneorInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_SeneorInput);
+            var inputPins = new List<PinType>(candidatePins);
 
             if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
             if (option.MotorRecover2.Value == SwitchType.Off) {
@@ -329,7 +329,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             // When the feature cannot be enabled, its Value is forced to On, which releases both
             // of its pins for the other functions.
             if (option.MotorRecover1.Enabled) {
-                foreach (var pinType in array) {
+                foreach (var pinType in candidatePins) {
                     if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.MotorRecover1.InputPin.Value)) {
                         if (!option.MotorRecover1.InputPin.List.ContainsKey(pinType)) option.MotorRecover1.InputPin.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                     }
@@ -354,8 +354,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// Sensor input list for motor 2. This motor's own output pin is always excluded.
         /// </summary>
         public static void OPTION_MotorRecover2_InputPin_Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_SeneorInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_SeneorInput);
+            var inputPins = new List<PinType>(candidatePins);
 
             if (inputPins.Contains(option.MotorRecover2.OutputPin.Value)) inputPins.Remove(option.MotorRecover2.OutputPin.Value);
             if (option.MotorRecover1.Value == SwitchType.Off) {
@@ -382,7 +382,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             if (option.MotorRecover2.Enabled) {
-                foreach (var pinType in array) {
+                foreach (var pinType in candidatePins) {
                     if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.MotorRecover2.InputPin.Value)) {
                         if (!option.MotorRecover2.InputPin.List.ContainsKey(pinType)) option.MotorRecover2.InputPin.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                     }
@@ -405,8 +405,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// Output pin list for motor 1. This motor's own input pin is always excluded.
         /// </summary>
         public static void OPTION_MotorRecover1_OutputPin_Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_MotorOutput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover1_MotorOutput);
+            var inputPins = new List<PinType>(candidatePins);
 
             if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
             if (option.MotorRecover2.Value == SwitchType.Off) {
@@ -433,7 +433,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             if (option.MotorRecover1.Enabled) {
-                foreach (var pinType in array) {
+                foreach (var pinType in candidatePins) {
                     if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.MotorRecover1.OutputPin.Value)) {
                         if (!option.MotorRecover1.OutputPin.List.ContainsKey(pinType)) option.MotorRecover1.OutputPin.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                     }
@@ -456,8 +456,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// Output pin list for motor 2. This motor's own input pin is always excluded.
         /// </summary>
         public static void OPTION_MotorRecover2_OutputPin_Rule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_MotorOutput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType.MotorRecover2_MotorOutput);
+            var inputPins = new List<PinType>(candidatePins);
 
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
@@ -484,7 +484,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             if (option.MotorRecover2.Enabled) {
-                foreach (var pinType in array) {
+                foreach (var pinType in candidatePins) {
                     if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.MotorRecover2.OutputPin.Value)) {
                         if (!option.MotorRecover2.OutputPin.List.ContainsKey(pinType)) option.MotorRecover2.OutputPin.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                     }
@@ -634,8 +634,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// functions, excluding its own key.
         /// </summary>
         public static void OPTION_PauseResumeRule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -658,7 +658,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
             }
             ClearMatrixCombinationPins(option, inputPins);
             option.PauseResume.Enabled = inputPins.Count > 0;
-            foreach (var pinType in array) {
+            foreach (var pinType in candidatePins) {
                 if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.PauseResume.Key.Value)) {
                     if (!option.PauseResume.Key.List.ContainsKey(pinType)) option.PauseResume.Key.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                 }
@@ -717,8 +717,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// the OKY and pause keys are not filtered out.
         /// </summary>
         public static void OPTION_TestModeRule(NY4Option option) {
-            var array = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
-            var inputPins = new List<PinType>(array);
+            var candidatePins = OptionFactory.GetList<PinType>(ChipSeries.NY4BB, ItemType. ModeSwitchInput);
+            var inputPins = new List<PinType>(candidatePins);
             if (option.MotorRecover1.Value == SwitchType.Off) {
                 if (inputPins.Contains(option.MotorRecover1.InputPin.Value)) inputPins.Remove(option.MotorRecover1.InputPin.Value);
                 if (inputPins.Contains(option.MotorRecover1.OutputPin.Value)) inputPins.Remove(option.MotorRecover1.OutputPin.Value);
@@ -734,7 +734,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
                 if (inputPins.Contains(RESET_PIN)) inputPins.Remove(RESET_PIN);
             }
             option.TestMode.Enabled = inputPins.Count > 0;
-            foreach (var pinType in array) {
+            foreach (var pinType in candidatePins) {
                 if (inputPins.Contains(pinType) || (inputPins.Count == 0 && pinType == option.TestMode.Key.Value)) {
                     if (!option.TestMode.Key.List.ContainsKey(pinType)) option.TestMode.Key.List[pinType] = new BaseOption<PinType>(pinType, true, ChipSeries.NY4BB);
                 }
@@ -1375,8 +1375,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// </summary>
         public static void ClearMatrixCombinationPins(NY4Option option, List<PinType> list) {
             if (option.MatrixCombination.Value != MatrixCombinationType.None) {
-                PinType[] array = GetMatrixCombinationPins(option.MatrixCombination.Value, option.MatrixGnd.Value);
-                foreach (var item in array.Where(list.Contains)) {
+                PinType[] matrixPins = GetMatrixCombinationPins(option.MatrixCombination.Value, option.MatrixGnd.Value);
+                foreach (var item in matrixPins.Where(list.Contains)) {
                     list.Remove(item);
                 }
             }
@@ -1387,26 +1387,26 @@ namespace Quaneno.QSpeech.Core.Rules.NY4 {
         /// ClearMatrixCombinationPins); None occupies no pin.
         /// </summary>
         internal static PinType[] GetMatrixCombinationPins(MatrixCombinationType type, SwitchType matrixGnd) {
-            PinType[] array = new PinType[0];
+            PinType[] matrixPins = new PinType[0];
             switch (type) {
-                case MatrixCombinationType.S1_3: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 }; break;
-                case MatrixCombinationType.S1_3_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                case MatrixCombinationType.S1_3_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_3: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S1_3_c4: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S1_3_c5: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
                 // The c4_c5 combinations already include B7 (the reset pin), so matrix ground
                 // is not considered for them.
-                case MatrixCombinationType.S1_3_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                case MatrixCombinationType.S1_4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 }; break;
-                case MatrixCombinationType.S1_4_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                case MatrixCombinationType.S1_4_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                case MatrixCombinationType.S1_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                case MatrixCombinationType.S2_4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 }; break;
-                case MatrixCombinationType.S2_4_c4: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
-                case MatrixCombinationType.S2_4_c5: array = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
-                case MatrixCombinationType.S2_4_c4_c5: array = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_3_c4_c5: matrixPins = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_4: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S1_4_c4: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S1_4_c5: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S1_4_c4_c5: matrixPins = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S2_4: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 }; break;
+                case MatrixCombinationType.S2_4_c4: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 }; break;
+                case MatrixCombinationType.S2_4_c5: matrixPins = matrixGnd == SwitchType.Off ? new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3 } : new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
+                case MatrixCombinationType.S2_4_c4_c5: matrixPins = new PinType[] { PinType.P_A0, PinType.P_A1, PinType.P_A2, PinType.P_B6, PinType.P_A5, PinType.P_A4, PinType.P_A3, PinType.P_B7 }; break;
                 default:
                     break;
             }
-            return array;
+            return matrixPins;
         }
 
         /// <summary>
