@@ -31,12 +31,12 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             }
             // Returns 29, or 31 when the output type resolves to the zero enum value. That
             // includes power-on play being on, where the type stays None.
-            var num = 29;
+            var stepOutputIo = 29;
             if ((int)type == 0)
             {
-                num += 2;
+                stepOutputIo += 2;
             }
-            return num;
+            return stepOutputIo;
         }
 
         private int GetValue_Sink0(NY3Pin pin)
@@ -170,21 +170,21 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
         {
             FillStartTable(data, 0, ADDRESS_SENTENCE_TABLE_OKY2, ADDRESS_STEP_AND_VOICE_ROM);
             GenerateStartTable(data, 0, project.Sentences.Items[StepTableType.OKY1].SentenceCollection);
-            var flag = ADDRESS_STEP_AND_VOICE_ROM;
+            var powerOnStartAddress = ADDRESS_STEP_AND_VOICE_ROM;
             var prgOption = project.Option as NY3Option;
             if (prgOption != null && prgOption.PowerOnPlay.Value == SwitchType.Off)
             {
                 // With power-on play off, the power-on table points at the first step of the first
                 // sentence, so at least one sentence with a step must exist.
-                flag = (int)project.Sentences.Items[StepTableType.OKY1].SentenceCollection[0][0].Address;
+                powerOnStartAddress = (int)project.Sentences.Items[StepTableType.OKY1].SentenceCollection[0][0].Address;
             }
-            base.GenerateStartTable(data, ADDRESS_SENTENCE_TABLE_POP, flag);
+            base.GenerateStartTable(data, ADDRESS_SENTENCE_TABLE_POP, powerOnStartAddress);
         }
 
         protected override void GenerateScaleCode(byte[] data, QSpeechProject project)
         {
             // Two fixed 16-byte tables are written back to back from 0x300 to 0x31F.
-            var array = new byte[]
+            var firstScaleTable = new byte[]
             {
                 0x10,
                 0x07,
@@ -203,7 +203,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 0x1F,
                 0x1F
             };
-            var array2 = new byte[]
+            var secondScaleTable = new byte[]
             {
                 0x10,
                 0x01,
@@ -222,14 +222,14 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 0x1F,
                 0x1F
             };
-            var num = 0x300;
+            var address = 0x300;
             for (var i = 0; i < 0x10; i++)
             {
-                data[num++] = array[i];
+                data[address++] = firstScaleTable[i];
             }
             for (var j = 0; j < 0x10; j++)
             {
-                data[num++] = array2[j];
+                data[address++] = secondScaleTable[j];
             }
         }
 
@@ -244,26 +244,26 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                 from sentence in kvp.Value.SentenceCollection
                 select sentence)
             {
-                foreach (var item2 in item)
+                foreach (var step in item)
                 {
-                    item2.Address = ADDRESS_STEP_AND_VOICE_ROM + list.Count;
-                    if ((int)item2.Section.Value.SectionType != 0)
+                    step.Address = ADDRESS_STEP_AND_VOICE_ROM + list.Count;
+                    if ((int)step.Section.Value.SectionType != 0)
                     {
-                        var array = GenerateVoiceStep(item2);
+                        var voiceStep = GenerateVoiceStep(step);
                         // The end flag goes on the voice step only when no mute step follows;
                         // otherwise the mute step carries it.
-                        array[2] = (byte)(0xF + (item2.IsEndStep && item2.Section.Value.Mute.Value <= 0 ? 0x10 : 0x0));
-                        array[3] = (byte)(GetStepOutput_IO(project));
+                        voiceStep[2] = (byte)(0xF + (step.IsEndStep && step.Section.Value.Mute.Value <= 0 ? 0x10 : 0x0));
+                        voiceStep[3] = (byte)(GetStepOutput_IO(project));
                         var prgOption = project.Option as NY3Option;
                         if (prgOption != null)
                         {
-                            array[4] = PlaySpeedTable[prgOption.PlaySpeed.Value];
+                            voiceStep[4] = PlaySpeedTable[prgOption.PlaySpeed.Value];
                         }
-                        list.AddRange(array);
+                        list.AddRange(voiceStep);
                     }
-                    if (item2.Section.Value.Mute.Value > 0)
+                    if (step.Section.Value.Mute.Value > 0)
                     {
-                        int flag = item2.Section.Value.Mute.Value;
+                        int muteLength = step.Section.Value.Mute.Value;
                         var prgOption2 = project.Option as NY3Option;
                         if (prgOption2 != null)
                         {
@@ -271,11 +271,11 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                             // The mute length and play speed are passed by reference so they can
                             // be adjusted to fit the OTP limits before the mute step is built; the
                             // project option itself is not changed.
-                            GetOTPFitMute(ref flag, ref playSpeed);
-                            var array2 = GenerateMuteStep(flag, playSpeed);
-                            array2[2] = (byte)(0xF + (item2.IsEndStep ? 0x10 : 0x0));
-                            array2[3] = (byte)(GetStepOutput_IO(project));
-                            list.AddRange(array2);
+                            GetOTPFitMute(ref muteLength, ref playSpeed);
+                            var muteStep = GenerateMuteStep(muteLength, playSpeed);
+                            muteStep[2] = (byte)(0xF + (step.IsEndStep ? 0x10 : 0x0));
+                            muteStep[3] = (byte)(GetStepOutput_IO(project));
+                            list.AddRange(muteStep);
                         }
                     }
                 }
