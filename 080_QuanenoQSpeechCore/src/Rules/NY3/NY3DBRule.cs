@@ -305,13 +305,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         public static void OPTION_AntiNoiseDebounceRule(QSpeechProject project)
         {
             var option = (NY3Option)project.Option;
-            var flag = option.InternalFeedback.Value == InternalFeedbackType.Disable;
+            var antiNoiseAllowed = option.InternalFeedback.Value == InternalFeedbackType.Disable;
             foreach (var item in OptionFactory.GetPins<NY3Pin>(project.Pins))
             {
-                if (item.Value.InputOption.Debounce.Value == DebounceType.Disable) { flag = false; break; }
-                if (option.ModeSwitch.Value == SwitchType.On && item.Value.InputOption_2nd.Debounce.Value == DebounceType.Disable) { flag = false; break; }
+                if (item.Value.InputOption.Debounce.Value == DebounceType.Disable) { antiNoiseAllowed = false; break; }
+                if (option.ModeSwitch.Value == SwitchType.On && item.Value.InputOption_2nd.Debounce.Value == DebounceType.Disable) { antiNoiseAllowed = false; break; }
             }
-            option.AntiNoise.Enabled = flag;
+            option.AntiNoise.Enabled = antiNoiseAllowed;
             if (!option.AntiNoise.Enabled) option.AntiNoise.Value = SwitchType.Off;
         }
 
@@ -550,14 +550,14 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             // as it was. A locked sink current is always 8 mA.
             if (pin.PinType == PinType.IO1_SentenceSelection || pin.PinType == PinType.IO3_SentenceSelection || pin.PinType == PinType.OTP)
             {
-                var flag = pin.OutputOption.OutputType.Value == PinOutputType.Pulse || pin.OutputOption.OutputType.Value == PinOutputType.NMOS_GND
+                var outputTypeAllowsSink = pin.OutputOption.OutputType.Value == PinOutputType.Pulse || pin.OutputOption.OutputType.Value == PinOutputType.NMOS_GND
                     || pin.OutputOption.OutputType.Value == PinOutputType.PMOS_multi_Shot || pin.OutputOption.OutputType.Value == PinOutputType.PMOS_OnOff || pin.OutputOption.OutputType.Value == PinOutputType.PMOS_noFA || pin.OutputOption.OutputType.Value == PinOutputType.PWM;
-                pin.OutputOption.SinkCurrent.Enabled = pin.IO.Value == PinIoModeType.Output & flag;
+                pin.OutputOption.SinkCurrent.Enabled = pin.IO.Value == PinIoModeType.Output & outputTypeAllowsSink;
             }
             if (pin.PinType == PinType.IO2_SentenceSelection || pin.PinType == PinType.IO5_OKYSentence)
             {
-                var flag = pin.OutputOption.OutputType.Value == PinOutputType.Pulse || pin.OutputOption.OutputType.Value == PinOutputType.NMOS_GND;
-                pin.OutputOption.SinkCurrent.Enabled = pin.IO.Value == PinIoModeType.Output & flag;
+                var outputTypeAllowsSink = pin.OutputOption.OutputType.Value == PinOutputType.Pulse || pin.OutputOption.OutputType.Value == PinOutputType.NMOS_GND;
+                pin.OutputOption.SinkCurrent.Enabled = pin.IO.Value == PinIoModeType.Output & outputTypeAllowsSink;
             }
             if (!pin.OutputOption.SinkCurrent.Enabled) pin.OutputOption.SinkCurrent.Value = SinkCurrentType.mA_8;
         }
@@ -696,15 +696,15 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             // Reset is locked when IO1 to IO3 and the other one of IO0/IO5 are all outputs. IO1
             // and IO3 also count when used as the mode-switch key. This assumes IO0 to IO3 and IO5
             // all exist in project.Pins.
-            var flag = (project.Pins[PinType.IO1_SentenceSelection].IO.Value == PinIoModeType.Output || option.ModeSwitch.CheckKey(SwitchType.On, PinType.IO1_SentenceSelection))
+            var resetLocked = (project.Pins[PinType.IO1_SentenceSelection].IO.Value == PinIoModeType.Output || option.ModeSwitch.CheckKey(SwitchType.On, PinType.IO1_SentenceSelection))
                 && project.Pins[PinType.IO2_SentenceSelection].IO.Value == PinIoModeType.Output
                 && (project.Pins[PinType.IO3_SentenceSelection].IO.Value == PinIoModeType.Output || option.ModeSwitch.CheckKey(SwitchType.On, PinType.IO3_SentenceSelection));
-            if (pin.PinType == PinType.IO0_ModeSwitch) flag = flag && project.Pins[PinType.IO5_OKYSentence].IO.Value == PinIoModeType.Output;
-            if (pin.PinType == PinType.IO5_OKYSentence) flag = flag && project.Pins[PinType.IO0_ModeSwitch].IO.Value == PinIoModeType.Output;
+            if (pin.PinType == PinType.IO0_ModeSwitch) resetLocked = resetLocked && project.Pins[PinType.IO5_OKYSentence].IO.Value == PinIoModeType.Output;
+            if (pin.PinType == PinType.IO5_OKYSentence) resetLocked = resetLocked && project.Pins[PinType.IO0_ModeSwitch].IO.Value == PinIoModeType.Output;
             // Reset is offered only on input pins whose trigger function is Restart and that are
             // not used by one-wire or as the motor sensor. A locked reset becomes Disable under
             // one-wire and Enable otherwise.
-            pin.InputOption.Reset.Enabled = pin.IO.Value == PinIoModeType.Input && !flag && pin.InputOption.TriggerFunction.Value == PinTriggerFunciton.Restart &&
+            pin.InputOption.Reset.Enabled = pin.IO.Value == PinIoModeType.Input && !resetLocked && pin.InputOption.TriggerFunction.Value == PinTriggerFunciton.Restart &&
                 new List<Tuple<SwitchType, PinType[]>>() { Tuple.Create(option.OneWire.Value, new PinType[] { PinType.IO0_ModeSwitch, PinType.IO5_OKYSentence }), Tuple.Create(option.MotorRecover.Value, new PinType[] { option.MotorRecover.InputPin.Value }) }
                 .All(item => item.Item1 != SwitchType.On || item.Item2.All(type => type != pin.PinType));
             if (!pin.InputOption.Reset.Enabled)
@@ -949,10 +949,10 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         /// </summary>
         public static void OutputSignalRule(ChipSeries series, Option_Sentence sentence, NY3Option option, NY3Pin pin)
         {
-            var flag = new Dictionary<PinType, InternalFeedbackType[]> { { PinType.OTP, new InternalFeedbackType[] { InternalFeedbackType.EnableWithSpecialSentence_External, InternalFeedbackType.Enable } },
+            var outputSignalEnabled = new Dictionary<PinType, InternalFeedbackType[]> { { PinType.OTP, new InternalFeedbackType[] { InternalFeedbackType.EnableWithSpecialSentence_External, InternalFeedbackType.Enable } },
                             { PinType.IO5_OKYSentence, new InternalFeedbackType[] { InternalFeedbackType.EnableWithoutWithSS_External } } }
             .Any(item => item.Key == pin.PinType && item.Value.Any(type => type == option.InternalFeedback.Value)) || pin.IO.Value == PinIoModeType.Output;
-            pin.OutputSignalEnabled = flag;
+            pin.OutputSignalEnabled = outputSignalEnabled;
             foreach (var step in sentence.Items.Keys.SelectMany(table => sentence[table]))
             {
                 if (pin.PinType == PinType.IO5_OKYSentence)
