@@ -1358,8 +1358,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_IOModeRule(NY4Pin pin, NY4Option option)
         {
-            var item = pin.IO;
-            item.Enabled = !(option.ModeSwitch.Value == SwitchType.Enable &&
+            var ioMode = pin.IO;
+            ioMode.Enabled = !(option.ModeSwitch.Value == SwitchType.Enable &&
                              (pin.PinType == option.ModeSwitch.Key.Value)) &&
                            !(option.PauseResume.Value == SwitchType.Enable &&
                              (pin.PinType == option.PauseResume.Key.Value)) &&
@@ -1402,8 +1402,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         public static void PIN_OutputTypeRule(NY4Pin pin, QSpeechProject project)
         {
             NY4Option option = (NY4Option)project.Option;
-            var item = pin.OutputOption.OutputType;
-            item.Enabled = pin.IO.Value == PinIoModeType.Output &&
+            var outputType = pin.OutputOption.OutputType;
+            outputType.Enabled = pin.IO.Value == PinIoModeType.Output &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType ==
                               option.MotorRecover1.InputPin.Value)) &&
@@ -1428,8 +1428,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_InputTypeRule(NY4Pin pin, NY4Option option, QSpeechProject project)
         {
-            var item = pin.InputOption.InputType;
-            item.Enabled = pin.IO.Value == PinIoModeType.Input && !(option.MotorRecover1.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
+            var inputType = pin.InputOption.InputType;
+            inputType.Enabled = pin.IO.Value == PinIoModeType.Input && !(option.MotorRecover1.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover2.InputPin.Value)) &&
                            !(option.MotorRecover1.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover1.OutputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable && (pin.PinType == option.MotorRecover2.OutputPin.Value)) &&
@@ -1456,10 +1456,10 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_EL(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.TriggerMode.EL;
+            var triggerModeEL = pin.InputOption.TriggerMode.EL;
             // EL is blocked while sentence sequence is on together with either edge loop off or
             // toggle on.
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            triggerModeEL.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1485,9 +1485,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_UH(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.TriggerMode.UH;
+            var triggerModeUH = pin.InputOption.TriggerMode.UH;
             // UH and RI are blocked by edge loop or toggle, unlike EL.
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            triggerModeUH.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1512,8 +1512,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_RI(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.TriggerMode.RI;
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            var triggerModeRI = pin.InputOption.TriggerMode.RI;
+            triggerModeRI.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1549,8 +1549,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_2nd_EL(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption_2nd.TriggerMode.EL;
-            item.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
+            var triggerModeEL = pin.InputOption_2nd.TriggerMode.EL;
+            triggerModeEL.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
                            pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
@@ -1577,8 +1577,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_2nd_UH(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption_2nd.TriggerMode.UH;
-            item.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
+            var triggerModeUH = pin.InputOption_2nd.TriggerMode.UH;
+            triggerModeUH.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
                            pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
@@ -1604,8 +1604,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_TriggerModeRule_2nd_RI(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption_2nd.TriggerMode.RI;
-            item.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
+            var triggerModeRI = pin.InputOption_2nd.TriggerMode.RI;
+            triggerModeRI.Enabled = option.ModeSwitch.Value == SwitchType.Enable &&
                            pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
@@ -1635,8 +1635,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_DebounceRule(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.Debounce;
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            var debounce = pin.InputOption.Debounce;
+            debounce.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1661,8 +1661,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         /// </summary>
         public static void PIN_ToggleOnOffRule(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.Toggle;
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            var toggle = pin.InputOption.Toggle;
+            toggle.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1716,17 +1716,17 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                         !(option.Reset.Value == SwitchType.Enable &&
                           (pin.PinType == RESET_PIN));
 
-            var item = pin.InputOption.TriggerFunction;
-            item.Enabled = isOkyKeyInput &&
+            var triggerFunction = pin.InputOption.TriggerFunction;
+            triggerFunction.Enabled = isOkyKeyInput &&
                            pin.InputOption.EdgeLoop.Value != SwitchType.Enable;
             if (!pin.InputOption.TriggerFunction.Enabled)
             {
                 pin.InputOption.TriggerFunction.Value = PinTriggerFunciton.Normal;
             }
 
-            var item2 = pin.InputOption_2nd.TriggerFunction;
+            var triggerFunction2nd = pin.InputOption_2nd.TriggerFunction;
             // The non-short-circuit '&' still gives the right boolean; all operands are evaluated.
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
+            triggerFunction2nd.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
                             pin.InputOption_2nd.EdgeLoop.Value != SwitchType.Enable;
             if (!pin.InputOption_2nd.TriggerFunction.Enabled)
             {
@@ -1752,15 +1752,15 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                         !(option.PauseResume.Value == SwitchType.Enable && pin.PinType == option.PauseResume.Key.Value) &&
             !(option.ModeSwitch.Value == SwitchType.Enable && pin.PinType == option.ModeSwitch.Key.Value);
 
-            var item = pin.InputOption.SentenceSeq;
-            item.Enabled = isOkyKeyInput && pin.InputOption.LoopEnd.Value == SwitchType.Disable;
+            var sentenceSeq = pin.InputOption.SentenceSeq;
+            sentenceSeq.Enabled = isOkyKeyInput && pin.InputOption.LoopEnd.Value == SwitchType.Disable;
             if (!pin.InputOption.SentenceSeq.Enabled)
             {
                 pin.InputOption.SentenceSeq.Value = SwitchType.Disable;
             }
 
-            var item2 = pin.InputOption_2nd.SentenceSeq;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && pin.InputOption_2nd.LoopEnd.Value == SwitchType.Disable;
+            var sentenceSeq2nd = pin.InputOption_2nd.SentenceSeq;
+            sentenceSeq2nd.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && pin.InputOption_2nd.LoopEnd.Value == SwitchType.Disable;
             if (!pin.InputOption_2nd.SentenceSeq.Enabled)
             {
                 pin.InputOption_2nd.SentenceSeq.Value = SwitchType.Disable;
@@ -1769,8 +1769,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
 
         public static void PIN_EdgeLoopRule(NY4Pin pin, NY4Option option)
         {
-            var item = pin.InputOption.EdgeLoop;
-            item.Enabled = pin.IO.Value == PinIoModeType.Input &&
+            var edgeLoop = pin.InputOption.EdgeLoop;
+            edgeLoop.Enabled = pin.IO.Value == PinIoModeType.Input &&
                            !(option.MotorRecover1.Value == SwitchType.Enable &&
                              (pin.PinType == option.MotorRecover1.InputPin.Value)) &&
                            !(option.MotorRecover2.Value == SwitchType.Enable &&
@@ -1821,15 +1821,15 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                         !(option.Reset.Value == SwitchType.Enable &&
                           (pin.PinType == RESET_PIN));
 
-            var item = pin.InputOption.LoopOnOff;
-            item.Enabled = isFreeInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
+            var loopOnOff = pin.InputOption.LoopOnOff;
+            loopOnOff.Enabled = isFreeInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
             pin.InputOption.LoopOnOff.Value = (!pin.InputOption.LoopOnOff.Enabled ||
                                                 pin.InputOption.LoopEnd.Value == SwitchType.Enable)
                 ? SwitchType.Disable
                 : pin.InputOption.LoopOnOff.Value;
 
-            var item2 = pin.InputOption_2nd.LoopOnOff;
-            item2.Enabled = isFreeInput && pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
+            var loopOnOff2nd = pin.InputOption_2nd.LoopOnOff;
+            loopOnOff2nd.Enabled = isFreeInput && pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
             pin.InputOption_2nd.LoopOnOff.Value = (!pin.InputOption_2nd.LoopOnOff.Enabled ||
                                                    pin.InputOption_2nd.LoopEnd.Value == SwitchType.Enable)
                 ? SwitchType.Disable
@@ -1862,16 +1862,16 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                         !(option.Reset.Value == SwitchType.Enable &&
                           (pin.PinType == RESET_PIN));
 
-            var item = pin.InputOption.LoopEnd;
-            item.Enabled = isOkyKeyInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
+            var loopEnd = pin.InputOption.LoopEnd;
+            loopEnd.Enabled = isOkyKeyInput && pin.InputOption.EdgeLoop.Value == SwitchType.Enable;
             if (!pin.InputOption.LoopEnd.Enabled ||
                 pin.InputOption.LoopOnOff.Value == SwitchType.Enable)
             {
                 pin.InputOption.LoopEnd.Value = SwitchType.Disable;
             }
 
-            var item2 = pin.InputOption_2nd.LoopEnd;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
+            var loopEnd2nd = pin.InputOption_2nd.LoopEnd;
+            loopEnd2nd.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput &&
                             pin.InputOption_2nd.EdgeLoop.Value == SwitchType.Enable;
             if (!pin.InputOption_2nd.LoopEnd.Enabled ||
                 pin.InputOption_2nd.LoopOnOff.Value == SwitchType.Enable)
@@ -1887,9 +1887,9 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
         public static void PIN_OKYResetOnOffRule(NY4Pin pin, QSpeechProject project)
         {
             NY4Option option = (NY4Option)project.Option;
-            // flag is true when every pin outside the function set is non-input. The OKY exemption
+            // noOtherInputPin is true when every pin outside the function set is non-input. The OKY exemption
             // applies only to the pin being ruled, so the other OKY key still counts.
-            bool flag = project.Pins.Where(item => !(option.Oky1Select.Value == SwitchType.Enable &&
+            bool noOtherInputPin = project.Pins.Where(item => !(option.Oky1Select.Value == SwitchType.Enable &&
                           item.Key == option.Oky1Select.Key.Value && (pin.PinType == item.Key)) &&
                         !(option.Oky2Select.Value == SwitchType.Enable &&
                           item.Key == option.Oky2Select.Key.Value && (pin.PinType == item.Key)) &&
@@ -1925,17 +1925,17 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
                         !(option.Reset.Value == SwitchType.Enable &&
                           (pin.PinType == RESET_PIN));
 
-            var item = pin.InputOption.Reset;
+            var reset = pin.InputOption.Reset;
             // TriggerFunction is compared through its int value with SwitchType.Enable; the two
             // enums are matched by number.
-            item.Enabled = isOkyKeyInput && !flag && (int)pin.InputOption.TriggerFunction.Value != (int)SwitchType.Enable;
+            reset.Enabled = isOkyKeyInput && !noOtherInputPin && (int)pin.InputOption.TriggerFunction.Value != (int)SwitchType.Enable;
             if (!pin.InputOption.Reset.Enabled)
             {
                 pin.InputOption.Reset.Value = SwitchType.Disable;
             }
 
-            var item2 = pin.InputOption_2nd.Reset;
-            item2.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && !flag && (int)pin.InputOption_2nd.TriggerFunction.Value != (int)SwitchType.Enable;
+            var reset2nd = pin.InputOption_2nd.Reset;
+            reset2nd.Enabled = option.ModeSwitch.Value == SwitchType.Enable & isOkyKeyInput && !noOtherInputPin && (int)pin.InputOption_2nd.TriggerFunction.Value != (int)SwitchType.Enable;
             if (!pin.InputOption_2nd.Reset.Enabled)
             {
                 pin.InputOption_2nd.Reset.Value = SwitchType.Disable;
@@ -1974,13 +1974,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY4
             NY4Option option = project.Option as NY4Option;
             if (option != null)
             {
-                Option_Sentence item = project.Sentences_Page2;
-                item.Enabled = (new[]
+                Option_Sentence sentencesPage2 = project.Sentences_Page2;
+                sentencesPage2.Enabled = (new[]
                 {
                     option.Oky1Select.Value,
                     option.Oky2Select.Value,
                     option.PowerOnPlay_2nd.Value
-                }.Any(item2 => item2 == SwitchType.Enable) || project.Pins.Any(pin => pin.Value.IO.Enabled && pin.Value.IO.Value == PinIoModeType.Input)) &&
+                }.Any(item => item == SwitchType.Enable) || project.Pins.Any(pin => pin.Value.IO.Enabled && pin.Value.IO.Value == PinIoModeType.Input)) &&
                                option.ModeSwitch.Value == SwitchType.Enable;
             }
         }
