@@ -497,46 +497,46 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 
 			// Inversion masks: PA0..PA3 and PB0, PB1, PB2, PB4 map to bits 0x1..0x8 when the
 			// output type is IOEX. Example: PA0 and PA2 set to IOEX give PA_QIO_INVERT = 0x5.
-			Int32 a = 0, b = 0;
+			Int32 paQioInvert = 0, pbQioInvert = 0;
 			foreach (KeyValuePair<PinType, NY4Pin> kvp in pins)
 			{
 				if (kvp.Key == PinType.PA0 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					a += 0x1;
+					paQioInvert += 0x1;
 				}
 				if (kvp.Key == PinType.PA1 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					a += 0x2;
+					paQioInvert += 0x2;
 				}
 				if (kvp.Key == PinType.PA2 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					a += 0x4;
+					paQioInvert += 0x4;
 				}
 				if (kvp.Key == PinType.PA3 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					a += 0x8;
+					paQioInvert += 0x8;
 				}
 
 				if (kvp.Key == PinType.PB0 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					b += 0x1;
+					pbQioInvert += 0x1;
 				}
 				if (kvp.Key == PinType.PB1 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					b += 0x2;
+					pbQioInvert += 0x2;
 				}
 				if (kvp.Key == PinType.PB2 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					b += 0x4;
+					pbQioInvert += 0x4;
 				}
 				if (kvp.Key == PinType.PB4 && kvp.Value.OutputOption.OutputType.Value == PinOutputType.IOEX)
 				{
-					b += 0x8;
+					pbQioInvert += 0x8;
 				}
 			}
 
-			data = data.Replace("{#PA_QIO_INVERT}", $"0x{a:X}");
-			data = data.Replace("{#PB_QIO_INVERT}", $"0x{b:X}");
+			data = data.Replace("{#PA_QIO_INVERT}", $"0x{paQioInvert:X}");
+			data = data.Replace("{#PB_QIO_INVERT}", $"0x{pbQioInvert:X}");
 		}
 
 		/// <summary>
@@ -1168,43 +1168,43 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 		{
 			// The signals dictionary is indexed directly for every PA and PB key, so it must hold
 			// all eight keys. pins is checked with ContainsKey before it is indexed.
-			Int32 a = 0
+			Int32 pa6Hz = 0
 				+ (signals[PinType.PA0].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PA0) && signals[PinType.PA0].Enabled && pins[PinType.PA0].Enabled ? 1 : 0)
 				+ (signals[PinType.PA1].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PA1) && signals[PinType.PA1].Enabled && pins[PinType.PA1].Enabled ? 2 : 0)
 				+ (signals[PinType.PA2].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PA2) && signals[PinType.PA2].Enabled && pins[PinType.PA2].Enabled ? 4 : 0)
 				+ (signals[PinType.PA3].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PA3) && signals[PinType.PA3].Enabled && pins[PinType.PA3].Enabled ? 8 : 0);
-			Int32 b = 0
+			Int32 pa3Hz = 0
 				+ (signals[PinType.PA0].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PA0) && signals[PinType.PA0].Enabled && pins[PinType.PA0].Enabled ? 1 : 0)
 				+ (signals[PinType.PA1].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PA1) && signals[PinType.PA1].Enabled && pins[PinType.PA1].Enabled ? 2 : 0)
 				+ (signals[PinType.PA2].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PA2) && signals[PinType.PA2].Enabled && pins[PinType.PA2].Enabled ? 4 : 0)
 				+ (signals[PinType.PA3].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PA3) && signals[PinType.PA3].Enabled && pins[PinType.PA3].Enabled ? 8 : 0);
-			Int32 c = 0
+			Int32 pa1_5Hz = 0
 				+ (signals[PinType.PA0].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PA0) && signals[PinType.PA0].Enabled && pins[PinType.PA0].Enabled ? 1 : 0)
 				+ (signals[PinType.PA1].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PA1) && signals[PinType.PA1].Enabled && pins[PinType.PA1].Enabled ? 2 : 0)
 				+ (signals[PinType.PA2].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PA2) && signals[PinType.PA2].Enabled && pins[PinType.PA2].Enabled ? 4 : 0)
 				+ (signals[PinType.PA3].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PA3) && signals[PinType.PA3].Enabled && pins[PinType.PA3].Enabled ? 8 : 0);
-			Int32 d = 0
+			Int32 pb6Hz = 0
 				+ (signals[PinType.PB0].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PB0) && signals[PinType.PB0].Enabled && pins[PinType.PB0].Enabled ? 1 : 0)
 				+ (signals[PinType.PB1].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PB1) && signals[PinType.PB1].Enabled && pins[PinType.PB1].Enabled ? 2 : 0)
 				+ (signals[PinType.PB2].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PB2) && signals[PinType.PB2].Enabled && pins[PinType.PB2].Enabled ? 4 : 0)
 				+ (signals[PinType.PB4].Value == StepOutputSignalType.LED_SinkSignal_60 && pins.ContainsKey(PinType.PB4) && signals[PinType.PB4].Enabled && pins[PinType.PB4].Enabled ? 8 : 0);
-			Int32 e = 0
+			Int32 pb3Hz = 0
 				+ (signals[PinType.PB0].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PB0) && signals[PinType.PB0].Enabled && pins[PinType.PB0].Enabled ? 1 : 0)
 				+ (signals[PinType.PB1].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PB1) && signals[PinType.PB1].Enabled && pins[PinType.PB1].Enabled ? 2 : 0)
 				+ (signals[PinType.PB2].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PB2) && signals[PinType.PB2].Enabled && pins[PinType.PB2].Enabled ? 4 : 0)
 				+ (signals[PinType.PB4].Value == StepOutputSignalType.LED_SinkSignal_30 && pins.ContainsKey(PinType.PB4) && signals[PinType.PB4].Enabled && pins[PinType.PB4].Enabled ? 8 : 0);
-			Int32 f = 0
+			Int32 pb1_5Hz = 0
 				+ (signals[PinType.PB0].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PB0) && signals[PinType.PB0].Enabled && pins[PinType.PB0].Enabled ? 1 : 0)
 				+ (signals[PinType.PB1].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PB1) && signals[PinType.PB1].Enabled && pins[PinType.PB1].Enabled ? 2 : 0)
 				+ (signals[PinType.PB2].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PB2) && signals[PinType.PB2].Enabled && pins[PinType.PB2].Enabled ? 4 : 0)
 				+ (signals[PinType.PB4].Value == StepOutputSignalType.LED_SinkSignal_15 && pins.ContainsKey(PinType.PB4) && signals[PinType.PB4].Enabled && pins[PinType.PB4].Enabled ? 8 : 0);
 			// When no pin flashes, an empty string is returned. GetStep then also leaves out
 			// Flash_INIT and StopBG1.
-			if (a > 0 || b > 0 || c > 0 || d > 0 || e > 0 || f > 0)
+			if (pa6Hz > 0 || pa3Hz > 0 || pa1_5Hz > 0 || pb6Hz > 0 || pb3Hz > 0 || pb1_5Hz > 0)
 			{
-				return $" PA_6Hz = 0x{a:X}, PB_6Hz = 0x{d:X}," +
-					$" PA_3Hz = 0x{b:X}, PB_3Hz = 0x{e:X}," +
-					$" PA_1_5Hz = 0x{c:X}, PB_1_5Hz = 0x{f:X},";
+				return $" PA_6Hz = 0x{pa6Hz:X}, PB_6Hz = 0x{pb6Hz:X}," +
+					$" PA_3Hz = 0x{pa3Hz:X}, PB_3Hz = 0x{pb3Hz:X}," +
+					$" PA_1_5Hz = 0x{pa1_5Hz:X}, PB_1_5Hz = 0x{pb1_5Hz:X},";
 			}
 			return string.Empty;
 		}
