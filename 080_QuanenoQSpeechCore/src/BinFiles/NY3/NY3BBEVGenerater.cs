@@ -79,25 +79,25 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
 
 			for (int i = 0; i < data.GetLength(0); i++)
 			{
-				byte[] array = new byte[data.GetLength(1)];
+				byte[] row = new byte[data.GetLength(1)];
 
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < row.Length; j++)
 				{
-					array[j] = data[i, j];
+					row[j] = data[i, j];
 				}
 
 				// Each row is rotated left by one byte: the first byte moves to the end, e.g. row
 				// [a,b,c] becomes [b,c,a].
-				byte item = array[0];
+				byte firstByte = row[0];
 
-				for (int j = 1; j < array.Length; j++)
+				for (int j = 1; j < row.Length; j++)
 				{
-					array[j - 1] = array[j];
+					row[j - 1] = row[j];
 				}
 
-				array[array.Length - 1] = item;
+				row[row.Length - 1] = firstByte;
 
-				scaleData.AddRange(array);
+				scaleData.AddRange(row);
 			}
 
 			return scaleData.ToArray();
