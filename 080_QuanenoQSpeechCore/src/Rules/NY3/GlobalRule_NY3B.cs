@@ -254,29 +254,29 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         /// </summary>
         public static bool IsQIO1(NY3Step step, PinType pin)
         {
-            int num = 0;
+            int holderCount = 0;
 
             if (step.OutputSignal.ContainsKey(PinType.Pin2) && IsQIO1(step.OutputSignal[PinType.Pin2].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
             if (step.OutputSignal.ContainsKey(PinType.Pin4) && IsQIO1(step.OutputSignal[PinType.Pin4].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
             if (step.OutputSignal.ContainsKey(PinType.Pin5) && IsQIO1(step.OutputSignal[PinType.Pin5].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
-            if (num == 1 && IsQIO1(step.OutputSignal[pin].Value))
+            if (holderCount == 1 && IsQIO1(step.OutputSignal[pin].Value))
             {
                 return false;
             }
 
-            return num > 0;
+            return holderCount > 0;
         }
 
         /// <summary>
@@ -284,29 +284,29 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         /// </summary>
         public static bool IsQIO2(NY3Step step, PinType pin)
         {
-            int num = 0;
+            int holderCount = 0;
 
             if (step.OutputSignal.ContainsKey(PinType.Pin2) && IsQIO2(step.OutputSignal[PinType.Pin2].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
             if (step.OutputSignal.ContainsKey(PinType.Pin4) && IsQIO2(step.OutputSignal[PinType.Pin4].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
             if (step.OutputSignal.ContainsKey(PinType.Pin5) && IsQIO2(step.OutputSignal[PinType.Pin5].Value))
             {
-                num += 1;
+                holderCount += 1;
             }
 
-            if (num == 1 && IsQIO2(step.OutputSignal[pin].Value))
+            if (holderCount == 1 && IsQIO2(step.OutputSignal[pin].Value))
             {
                 return false;
             }
 
-            return num > 0;
+            return holderCount > 0;
         }
 
         /// <summary>
