@@ -24,15 +24,15 @@ namespace Quaneno.QSpeech.Core.Collection
 			};
 			// One array instance is stored under four keys. Changing its contents changes the
 			// choices for all four settings at once.
-			object[] array = new object[]
+			object[] tableTypes = new object[]
 			{
 				StepTableType.Sentence,
 				StepTableType.Triangle
 			};
-			base[ItemType.Sentence] = array;
-			base[ItemType.SentenceTable] = array;
-			base[ItemType.StepTable] = array;
-			base[ItemType.SectionTable] = array;
+			base[ItemType.Sentence] = tableTypes;
+			base[ItemType.SentenceTable] = tableTypes;
+			base[ItemType.StepTable] = tableTypes;
+			base[ItemType.SectionTable] = tableTypes;
 			// There are two entries, one per table type in the shared array above. Keep the
 			// lengths matched if a table type is added.
 			base[ItemType.MAXSentenceCount] = new object[] { 256, 256 };
