@@ -37,11 +37,11 @@ namespace Quaneno.QSpeech.Core.Factory
         public static PinsCollection GetPins(this ChipSeries series, RulesTable rules, bool ruleEnable = true)
         {
             // A series without a Pins list yields null, not an empty collection.
-            PinType[] array = series.GetList<PinType>(ItemType.Pins);
-            if (array != null)
+            PinType[] pinTypes = series.GetList<PinType>(ItemType.Pins);
+            if (pinTypes != null)
             {
                 PinsCollection pins = new PinsCollection(series, rules, ruleEnable);
-                foreach (PinType type in array)
+                foreach (PinType type in pinTypes)
                 {
                     if (series.GetChipType() == ChipType.NY4Series)
                     {
@@ -65,10 +65,10 @@ namespace Quaneno.QSpeech.Core.Factory
             {
                 List<StepTableType> list = new List<StepTableType>(OPTION[series].GetItems<StepTableType>(ItemType.Sentence));
                 int[] items = OPTION[series].GetItems<int>(ItemType.MAXSentenceCount);
-                int num = list.IndexOf(stepTableType);
-                if (num > -1 && num < items.Length)
+                int index = list.IndexOf(stepTableType);
+                if (index > -1 && index < items.Length)
                 {
-                    return items[num];
+                    return items[index];
                 }
             }
             return 0;
@@ -80,10 +80,10 @@ namespace Quaneno.QSpeech.Core.Factory
             {
                 List<StepTableType> list = new List<StepTableType>(OPTION[series].GetItems<StepTableType>(ItemType.Sentence));
                 int[] items = OPTION[series].GetItems<int>(ItemType.MAXStepCount);
-                int num = list.IndexOf(stepTableType);
-                if (num > -1 && num < items.Length)
+                int index = list.IndexOf(stepTableType);
+                if (index > -1 && index < items.Length)
                 {
-                    return items[num];
+                    return items[index];
                 }
                 // Unlike the sentence count, a step-table type that is not listed falls back to
                 // the first limit. An empty limits array throws here.
