@@ -23,7 +23,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         {
             
             //自身聲音檔修改時編碼
-            bool flag = false;
+            bool reencoded = false;
             // Empty, nothing-type and virtual-path sections carry no audio, so they never trigger
             // a re-encode.
             if (Step.Section.Value != null && Step.Section.Value.SectionType != SectionType.Mute && !Step.Section.Value.IsVirtualPath)
@@ -37,7 +37,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                     {
                         // The flag is set only inside the loop, so with no voice sections it stays
                         // false and the pin refresh below still runs.
-                        flag = true;
+                        reencoded = true;
                         // Locking each section keeps its cancel, encode or clear steps together
                         // against other users of the same section.
                         lock (section)
@@ -66,7 +66,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             }
 
             // The pin refresh and ROM total run only when nothing was re-encoded.
-            if (!flag)
+            if (!reencoded)
             {
                 //所有PIN的修改
                 foreach (var item in Project.Pins)
@@ -390,7 +390,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         public override void Excuse()
         {
             //自身聲音檔修改時編碼
-            bool flag = false;
+            bool reencoded = false;
             if (Step.Section.Value != null && Step.Section.Value.SectionType != SectionType.Mute && !Step.Section.Value.IsVirtualPath)
             {
                 QIoType ioType = GetQIOType(Project);
@@ -398,7 +398,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
                 {
                     foreach (NY3Section section in Project.VoiceSection.Items)
                     {
-                        flag = true;
+                        reencoded = true;
                         lock (section)
                         {
                             section.Configure?.Cancel();
@@ -418,7 +418,7 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
             }
 
             // The pin refresh and ROM total run only when no section was re-encoded.
-            if (!flag)
+            if (!reencoded)
             {
                 //所有PIN的修改
                 foreach (var item in Project.Pins)
