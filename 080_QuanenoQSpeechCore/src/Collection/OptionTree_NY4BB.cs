@@ -30,15 +30,15 @@ namespace Quaneno.QSpeech.Core.Collection
 			};
 			// A single array instance is shared by the Sentence, SentenceTable, StepTable and
 			// SectionTable keys. Edits to one affect all four.
-			object[] array = new object[]
+			object[] tableTypes = new object[]
 			{
 				StepTableType.Sentence,
 				StepTableType.Triangle
 			};
-			base[ItemType.Sentence] = array;
-			base[ItemType.SentenceTable] = array;
-			base[ItemType.StepTable] = array;
-			base[ItemType.SectionTable] = array;
+			base[ItemType.Sentence] = tableTypes;
+			base[ItemType.SentenceTable] = tableTypes;
+			base[ItemType.StepTable] = tableTypes;
+			base[ItemType.SectionTable] = tableTypes;
 			base[ItemType.MAXSentenceCount] = new object[] { 256, 256 };
 			// The step limit is 5000 per table type, five times the NY4AB limit. There are two
 			// entries to match the two table types.
