@@ -1456,18 +1456,18 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 				return String.Format("{0}", TRnF);
 			}
 
-			int value2 = 0;
+			int stateRow = 0;
 
-			// value2 picks which Key{n}_{0,1,2} state row is active while the key plays: 2 for
+			// stateRow picks which Key{n}_{0,1,2} state row is active while the key plays: 2 for
 			// toggle or loop on/off, 1 for level trigger, 0 otherwise. It must match the rows
 			// written by Get_InputState_Pin.
 			if (inputOption.Toggle.Value == SwitchType.OFF || inputOption.LoopOnOff.Value == SwitchType.OFF)
 			{
-				value2 = 2;
+				stateRow = 2;
 			}
 			else if (inputOption.TriggerMode.RI.Value == PinTriggerMode3.LEVEL)
 			{
-				value2 = 1;
+				stateRow = 1;
 			}
 
 			// Pressing another key resets an OKY index when that OKY's Reset option is OFF; the
@@ -1488,7 +1488,7 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY4
 				}
 			}
 
-			TRnF.Append(string.Format(" Stop, Key{0}_{1}_{2}, KeyID={0}", value, value2, ModeString[(int)type]));
+			TRnF.Append(string.Format(" Stop, Key{0}_{1}_{2}, KeyID={0}", value, stateRow, ModeString[(int)type]));
 
 			TRnF.Append(inputOption.EdgeLoop.Value == SwitchType.OFF ? ", KeyFlag=0x3" : ", KeyFlag.0=1");
 			TRnF.Append(", IO_State_INIT");
