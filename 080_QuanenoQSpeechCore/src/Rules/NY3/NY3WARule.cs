@@ -354,8 +354,8 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
             // N1 has no sentence range while mode switch is OFF. The bitwise & evaluates both
             // sides, which gives the same result as && for bool.
-            bool b = (option.ModeSwitch.Value != SwitchType.OFF || pin.PinType != PinType.N1);
-            pin.Range.Enabled = (pin.IO.Value == PinIoModeType.Input & b);
+            bool rangeAllowed = (option.ModeSwitch.Value != SwitchType.OFF || pin.PinType != PinType.N1);
+            pin.Range.Enabled = (pin.IO.Value == PinIoModeType.Input & rangeAllowed);
             SentenceRangeRule(pin.Range, project.Sentences);
 
             pin.Range_2nd.Enabled = (pin.Range.Enabled && option.ModeSwitch.Value == SwitchType.OFF);
