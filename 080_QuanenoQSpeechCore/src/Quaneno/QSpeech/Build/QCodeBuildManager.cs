@@ -212,11 +212,11 @@ namespace Quaneno.QSpeech.Build
                             {
                                 disableQioSourceIndexList.Add(i);
                             }
-                            for (byte b = 0; b <= qioSourceMap[section].DefaultIfEmpty().Max(); b++)
+                            for (byte sourceIndex = 0; sourceIndex <= qioSourceMap[section].DefaultIfEmpty().Max(); sourceIndex++)
                             {
-                                if (!qioSourceMap[section].Contains(b))
+                                if (!qioSourceMap[section].Contains(sourceIndex))
                                 {
-                                    enableQioSourceIndexList.Add(b);
+                                    enableQioSourceIndexList.Add(sourceIndex);
                                 }
                             }
                             disableQioSourceIndexList.Sort();
