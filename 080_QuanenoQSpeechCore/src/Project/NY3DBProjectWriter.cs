@@ -23,27 +23,27 @@ namespace Quaneno.QSpeech.Core.Project
 
             for (int index = 0; index < this.QSpeechProject.Sentences[StepTableType.OKY1].Count; index++)
             {
-                var item = this.QSpeechProject.Sentences[StepTableType.OKY1][index];
+                var step = this.QSpeechProject.Sentences[StepTableType.OKY1][index];
 
                 // Sentence number and order are stored zero-based and written one-based. For
                 // example, SentenceNO 0 is written as "1".
-                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Sentence", $"{item.SentenceNO + 1}");
-                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Order", $"{item.SentenceIndex + 1}");
+                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Sentence", $"{step.SentenceNO + 1}");
+                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Order", $"{step.SentenceIndex + 1}");
                 // A row with no section gets an empty Section entry, so the row keeps all its
                 // keys.
-                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Section", item.Section.Value != null ? item.Section.Value.Label : string.Empty);
+                SetValue("OKY1Sentence", $"OKY1Row{index + 1}Section", step.Section.Value != null ? step.Section.Value.Label : string.Empty);
 
                 // Each row writes one entry per output pin. The key suffix names the pin and is
                 // renamed later through SentenceEntryReplace.
-                this.GetOKY1OutputSignal(item, "OKY1Sentence", $"OKY1Row{index + 1}OKY1");
-                this.GetOKY2OutputSignal(item, "OKY1Sentence", $"OKY1Row{index + 1}OKY2");
-                this.GetIO1OutputSignal(item, "OKY1Sentence", $"OKY1Row{index + 1}IO1");
-                this.GetIO2OutputSignal(item, "OKY1Sentence", $"OKY1Row{index + 1}IO2");
-                this.GetIO3OutputSignal(item, "OKY1Sentence", $"OKY1Row{index + 1}IO3");
+                this.GetOKY1OutputSignal(step, "OKY1Sentence", $"OKY1Row{index + 1}OKY1");
+                this.GetOKY2OutputSignal(step, "OKY1Sentence", $"OKY1Row{index + 1}OKY2");
+                this.GetIO1OutputSignal(step, "OKY1Sentence", $"OKY1Row{index + 1}IO1");
+                this.GetIO2OutputSignal(step, "OKY1Sentence", $"OKY1Row{index + 1}IO2");
+                this.GetIO3OutputSignal(step, "OKY1Sentence", $"OKY1Row{index + 1}IO3");
 
                 // Play speed is written as its integer value, not its name.
-                this.SetValue<PlaySpeed>("OKY1Sentence", $"OKY1Row{index + 1}SampleRate", item.PlaySpeed, ValueType.Integer);
-                this.SetValue<StepInvertType>("OKY1Sentence", $"OKY1Row{index + 1}Invert", item.Invert);
+                this.SetValue<PlaySpeed>("OKY1Sentence", $"OKY1Row{index + 1}SampleRate", step.PlaySpeed, ValueType.Integer);
+                this.SetValue<StepInvertType>("OKY1Sentence", $"OKY1Row{index + 1}Invert", step.Invert);
             }
 
             // This range value is written as stored, with no one-based offset.
@@ -60,20 +60,20 @@ namespace Quaneno.QSpeech.Core.Project
 
             for (int index = 0; index < this.QSpeechProject.Sentences[StepTableType.OKY2].Count; index++)
             {
-                var item = this.QSpeechProject.Sentences[StepTableType.OKY2][index];
+                var step = this.QSpeechProject.Sentences[StepTableType.OKY2][index];
 
-                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Sentence", $"{item.SentenceNO + 1}");
-                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Order", $"{item.SentenceIndex + 1}");
-                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Section", item.Section.Value != null ? item.Section.Value.Label : string.Empty);
+                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Sentence", $"{step.SentenceNO + 1}");
+                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Order", $"{step.SentenceIndex + 1}");
+                SetValue("OKY2Sentence", $"OKY2Row{index + 1}Section", step.Section.Value != null ? step.Section.Value.Label : string.Empty);
 
-                this.GetOKY1OutputSignal(item, "OKY2Sentence", $"OKY2Row{index + 1}OKY1");
-                this.GetOKY2OutputSignal(item, "OKY2Sentence", $"OKY2Row{index + 1}OKY2");
-                this.GetIO1OutputSignal(item, "OKY2Sentence", $"OKY2Row{index + 1}IO1");
-                this.GetIO2OutputSignal(item, "OKY2Sentence", $"OKY2Row{index + 1}IO2");
-                this.GetIO3OutputSignal(item, "OKY2Sentence", $"OKY2Row{index + 1}IO3");
+                this.GetOKY1OutputSignal(step, "OKY2Sentence", $"OKY2Row{index + 1}OKY1");
+                this.GetOKY2OutputSignal(step, "OKY2Sentence", $"OKY2Row{index + 1}OKY2");
+                this.GetIO1OutputSignal(step, "OKY2Sentence", $"OKY2Row{index + 1}IO1");
+                this.GetIO2OutputSignal(step, "OKY2Sentence", $"OKY2Row{index + 1}IO2");
+                this.GetIO3OutputSignal(step, "OKY2Sentence", $"OKY2Row{index + 1}IO3");
 
-                this.SetValue<PlaySpeed>("OKY2Sentence", $"OKY2Row{index + 1}SampleRate", item.PlaySpeed, ValueType.Integer);
-                this.SetValue<StepInvertType>("OKY2Sentence", $"OKY2Row{index + 1}Invert", item.Invert);
+                this.SetValue<PlaySpeed>("OKY2Sentence", $"OKY2Row{index + 1}SampleRate", step.PlaySpeed, ValueType.Integer);
+                this.SetValue<StepInvertType>("OKY2Sentence", $"OKY2Row{index + 1}Invert", step.Invert);
             }
 
             // The IO pin ranges share the OKY2 section with the OKY2 step table. Each is written
@@ -127,20 +127,20 @@ namespace Quaneno.QSpeech.Core.Project
 
             for (int index = 0; index < this.QSpeechProject.Sentences_Page2[StepTableType.OKY1].Count; index++)
             {
-                var item = this.QSpeechProject.Sentences_Page2[StepTableType.OKY1][index];
+                var step = this.QSpeechProject.Sentences_Page2[StepTableType.OKY1][index];
 
-                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Sentence", $"{item.SentenceNO + 1}");
-                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Order", $"{item.SentenceIndex + 1}");
-                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Section", item.Section.Value != null ? item.Section.Value.Label : string.Empty);
+                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Sentence", $"{step.SentenceNO + 1}");
+                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Order", $"{step.SentenceIndex + 1}");
+                SetValue("OKY1Sentence_2nd", $"OKY1Row{index + 1}Section", step.Section.Value != null ? step.Section.Value.Label : string.Empty);
 
-                this.GetOKY1OutputSignal(item, "OKY1Sentence_2nd", $"OKY1Row{index + 1}OKY1");
-                this.GetOKY2OutputSignal(item, "OKY1Sentence_2nd", $"OKY1Row{index + 1}OKY2");
-                this.GetIO1OutputSignal(item, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO1");
-                this.GetIO2OutputSignal(item, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO2");
-                this.GetIO3OutputSignal(item, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO3");
+                this.GetOKY1OutputSignal(step, "OKY1Sentence_2nd", $"OKY1Row{index + 1}OKY1");
+                this.GetOKY2OutputSignal(step, "OKY1Sentence_2nd", $"OKY1Row{index + 1}OKY2");
+                this.GetIO1OutputSignal(step, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO1");
+                this.GetIO2OutputSignal(step, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO2");
+                this.GetIO3OutputSignal(step, "OKY1Sentence_2nd", $"OKY1Row{index + 1}IO3");
 
-                this.SetValue<PlaySpeed>("OKY1Sentence_2nd", $"OKY1Row{index + 1}SampleRate", item.PlaySpeed, ValueType.Integer);  
-                this.SetValue<StepInvertType>("OKY1Sentence_2nd", $"OKY1Row{index + 1}Invert", item.Invert);
+                this.SetValue<PlaySpeed>("OKY1Sentence_2nd", $"OKY1Row{index + 1}SampleRate", step.PlaySpeed, ValueType.Integer);  
+                this.SetValue<StepInvertType>("OKY1Sentence_2nd", $"OKY1Row{index + 1}Invert", step.Invert);
             }
 
             // This range is written as stored, with no one-based offset.
@@ -155,20 +155,20 @@ namespace Quaneno.QSpeech.Core.Project
 
             for (int index = 0; index < this.QSpeechProject.Sentences_Page2[StepTableType.OKY2].Count; index++)
             {
-                var item = this.QSpeechProject.Sentences_Page2[StepTableType.OKY2][index];
+                var step = this.QSpeechProject.Sentences_Page2[StepTableType.OKY2][index];
 
-                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Sentence", $"{item.SentenceNO + 1}");
-                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Order", $"{item.SentenceIndex + 1}");
-                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Section", item.Section.Value != null ? item.Section.Value.Label : string.Empty);
+                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Sentence", $"{step.SentenceNO + 1}");
+                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Order", $"{step.SentenceIndex + 1}");
+                SetValue("OKY2Sentence_2nd", $"OKY2Row{index + 1}Section", step.Section.Value != null ? step.Section.Value.Label : string.Empty);
 
-                this.GetOKY1OutputSignal(item, "OKY2Sentence_2nd", $"OKY2Row{index + 1}OKY1");
-                this.GetOKY2OutputSignal(item, "OKY2Sentence_2nd", $"OKY2Row{index + 1}OKY2");
-                this.GetIO1OutputSignal(item, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO1");
-                this.GetIO2OutputSignal(item, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO2");
-                this.GetIO3OutputSignal(item, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO3");
+                this.GetOKY1OutputSignal(step, "OKY2Sentence_2nd", $"OKY2Row{index + 1}OKY1");
+                this.GetOKY2OutputSignal(step, "OKY2Sentence_2nd", $"OKY2Row{index + 1}OKY2");
+                this.GetIO1OutputSignal(step, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO1");
+                this.GetIO2OutputSignal(step, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO2");
+                this.GetIO3OutputSignal(step, "OKY2Sentence_2nd", $"OKY2Row{index + 1}IO3");
 
-                this.SetValue<PlaySpeed>("OKY2Sentence_2nd", $"OKY2Row{index + 1}SampleRate", item.PlaySpeed, ValueType.Integer);
-                this.SetValue<StepInvertType>("OKY2Sentence_2nd", $"OKY2Row{index + 1}Invert", item.Invert);
+                this.SetValue<PlaySpeed>("OKY2Sentence_2nd", $"OKY2Row{index + 1}SampleRate", step.PlaySpeed, ValueType.Integer);
+                this.SetValue<StepInvertType>("OKY2Sentence_2nd", $"OKY2Row{index + 1}Invert", step.Invert);
             }
 
             // The IO ranges of the second page are written one-based, as on the first page.
