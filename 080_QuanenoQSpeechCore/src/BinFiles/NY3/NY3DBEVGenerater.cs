@@ -280,17 +280,17 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                     // record and no address.
                     step.Address = ADDRESS_STEP_AND_VOICE_ROM + offset + datas.Count;
 
-                    var item = new byte[8];
+                    var stepRecord = new byte[8];
 
-                    item[0] = 0x1F;
-                    item[1] = 0x1F;
-                    item[2] = (byte)this.GetStepOutput_QIO(step);
+                    stepRecord[0] = 0x1F;
+                    stepRecord[1] = 0x1F;
+                    stepRecord[2] = (byte)this.GetStepOutput_QIO(step);
                     // Bit 4 of byte 2 marks the last step. Bits 0 to 3 hold the QIO mask, whose
                     // maximum is 1+2+4+8 = 15, so the two never collide.
-                    item[2] += step.IsEndStep ? (byte)(1 << 4) : (byte)0;
+                    stepRecord[2] += step.IsEndStep ? (byte)(1 << 4) : (byte)0;
 
-                    item[3] = (byte)this.GetStepOutput_IO(step);
-                    item[4] = this.PlaySpeedTable[step.PlaySpeed.Value];
+                    stepRecord[3] = (byte)this.GetStepOutput_IO(step);
+                    stepRecord[4] = this.PlaySpeedTable[step.PlaySpeed.Value];
 
                     if (step.Section.Value.SectionType == SectionType.Voice)
                     {
@@ -298,12 +298,12 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                         // 5/5/3 bits over bytes 5 to 7. Example: a section at 0x3080 gives 0x3000,
                         // which encodes as 0x00, 0x03, 0x00. Sections therefore need to start on
                         // such a boundary for the encoding to be exact.
-                        item[5] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 7 & 0x1F);
-                        item[6] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 12 & 0x1F);
-                        item[7] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 17 & 0x7);
+                        stepRecord[5] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 7 & 0x1F);
+                        stepRecord[6] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 12 & 0x1F);
+                        stepRecord[7] = (byte)((step.Section.Value.Address - ADDRESS_SENTENCE_TABLE_OKY2) >> 17 & 0x7);
 
                         // Bit 3 of byte 7 flags a voice record. The mute branch leaves it clear.
-                        item[7] += 1 << 3;
+                        stepRecord[7] += 1 << 3;
                     }
                     else
                     {
@@ -312,15 +312,15 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
                         // yields 0xFF780.
                         var actionAddress = 0x100000 - step.Section.Value.Mute.Value - ADDRESS_SENTENCE_TABLE_OKY2;
 
-                        item[5] = (byte)((actionAddress >> 7) & 0x1F);
-                        item[6] = (byte)((actionAddress >> 12) & 0x1F);
-                        item[7] = (byte)((actionAddress >> 17) & 0x7);
+                        stepRecord[5] = (byte)((actionAddress >> 7) & 0x1F);
+                        stepRecord[6] = (byte)((actionAddress >> 12) & 0x1F);
+                        stepRecord[7] = (byte)((actionAddress >> 17) & 0x7);
                     }
 
                     // Bit 4 of byte 7 is set when Invert is Off.
-                    item[7] += (byte)(((int)step.Invert.Value == (int)StepInvertType.None ? 1 : 0) << 4);
+                    stepRecord[7] += (byte)(((int)step.Invert.Value == (int)StepInvertType.None ? 1 : 0) << 4);
 
-                    datas.AddRange(item);
+                    datas.AddRange(stepRecord);
                 }
 
                 if (sentence.Count > 0)
