@@ -822,13 +822,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
 
         internal static void ResetRangeList_POP(QSpeechProject project, bool page2)
         {
-            var item = page2 ? project.Sentences_Page2.POPSentence : project.Sentences.POPSentence;
-            var table = page2 ? project.Sentences_Page2[item.SentenceType.Value] : project.Sentences[item.SentenceType.Value];
+            var popSentence = page2 ? project.Sentences_Page2.POPSentence : project.Sentences.POPSentence;
+            var table = page2 ? project.Sentences_Page2[popSentence.SentenceType.Value] : project.Sentences[popSentence.SentenceType.Value];
             int index = table.SentenceCollection.Count;
             // Slot for power-on play is capacity minus 1: 127 or 63. 63 is also what
             // SENTENCE_POP_RangeRule passes.
             var maxCount_IO = table.MaxSentenceCount < 64 ? index : table.MaxSentenceCount - 1;
-            ResetRangeList(PinType.PowerOnPlay, item, maxCount_IO, index, table.MaxSentenceCount);
+            ResetRangeList(PinType.PowerOnPlay, popSentence, maxCount_IO, index, table.MaxSentenceCount);
         }
 
         /// <summary>
