@@ -743,13 +743,13 @@ namespace Quaneno.QSpeech.Core.Rules.NY3
         /// </summary>
         public static void SentenceRule(QSpeechProject project)
         {
-            var item = project.Option as NY3Option;
+            var option = project.Option as NY3Option;
 
-            if (item != null)
+            if (option != null)
             {
                 var isAvailableToCahangePowerOn = new[]
                 {
-                    item.PowerOnPlay.Value
+                    option.PowerOnPlay.Value
                 }.Any(value => value == SwitchType.On) || project.Pins.Any(pin => pin.Value.IO.Value == PinIoModeType.Input);
 
                 project.Sentences.Enabled = isAvailableToCahangePowerOn;
