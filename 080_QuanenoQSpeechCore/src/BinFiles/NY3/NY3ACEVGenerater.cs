@@ -100,30 +100,30 @@ namespace Quaneno.QSpeech.Core.BinFiles.NY3
             {
                 while (enumerator.MoveNext())
                 {
-                    var current = enumerator.Current;
-                    current.Address = address;
+                    var step = enumerator.Current;
+                    step.Address = address;
                     // The section address is doubled, then bits 7..14 go here and bits 15..16 into
                     // the low two bits of the next byte. For example, address 0x12345 doubles to
                     // 0x2468A, giving 0x8D here and 0x02 below.
-                    data[address++] = (byte)((current.Section.Value.Address * 2 >> 7) & 0xFF);
+                    data[address++] = (byte)((step.Section.Value.Address * 2 >> 7) & 0xFF);
                     // The low two bits of the length are masked off here because bit 1 is stored
                     // separately in byte 5, and those two bits hold the address's high bits.
-                    data[address++] = (byte)((uint)(current.Section.Value.EncodeData_EV.Length & 0xFC) | ((current.Section.Value.Address * 2 >> 15) & 0x03));
-                    data[address++] = (byte)((current.Section.Value.EncodeData_EV.Length >> 8) & 0x7F);
+                    data[address++] = (byte)((uint)(step.Section.Value.EncodeData_EV.Length & 0xFC) | ((step.Section.Value.Address * 2 >> 15) & 0x03));
+                    data[address++] = (byte)((step.Section.Value.EncodeData_EV.Length >> 8) & 0x7F);
                     // For a voice section with mute, the length field covers the encoded voice
                     // plus half the mute; otherwise it is half the mute alone.
-                    int stepLength = ((current.Section.Value.SectionType == SectionType.Voice && current.Section.Value.Mute.Value > 0) ? (current.Section.Value.Mute.Value / 2 + current.Section.Value.EncodeData_EV.Length) : (current.Section.Value.Mute.Value / 2));
+                    int stepLength = ((step.Section.Value.SectionType == SectionType.Voice && step.Section.Value.Mute.Value > 0) ? (step.Section.Value.Mute.Value / 2 + step.Section.Value.EncodeData_EV.Length) : (step.Section.Value.Mute.Value / 2));
                     // A value of exactly 65536 or more is lowered by one, so 65536 becomes 65535.
                     // Larger values are not clamped, and bits above 14 are dropped by the masks
                     // below.
                     stepLength = ((stepLength >= 65536) ? (stepLength - 1) : stepLength);
                     data[address++] = (byte)((stepLength >> 2) & 0xFF);
-                    data[address++] = (byte)((uint)((stepLength >> 10) & 0x1F) | GetStepType(current));
-                    uint voiceLengthBit1 = (uint)((current.Section.Value.EncodeData_EV.Length >> 1) & 0x01);
+                    data[address++] = (byte)((uint)((stepLength >> 10) & 0x1F) | GetStepType(step));
+                    uint voiceLengthBit1 = (uint)((step.Section.Value.EncodeData_EV.Length >> 1) & 0x01);
                     uint stepLengthBit1 = (uint)((stepLength >> 1) & 0x01);
                     // Bit 4 holds bit 1 of stepLength, bit 3 holds bit 1 of the voice length, and bit 0
                     // marks the end step.
-                    data[address++] = (byte)((stepLengthBit1 << 4) | (voiceLengthBit1 << 3) | (current.IsEndStep ? 1u : 0u));
+                    data[address++] = (byte)((stepLengthBit1 << 4) | (voiceLengthBit1 << 3) | (step.IsEndStep ? 1u : 0u));
                     data[address++] = byte.MaxValue;
                     data[address++] = byte.MaxValue;
                 }
