@@ -132,8 +132,8 @@ namespace Quaneno.QSound.Service
                 foreach (short i in section)
                 {
                     int spl = (int)i;
-                    byte[] array = BitConverter.GetBytes((short)spl);
-                    wavWr.WriteData(array, 0, 2);
+                    byte[] sampleBytes = BitConverter.GetBytes((short)spl);
+                    wavWr.WriteData(sampleBytes, 0, 2);
                 }
                 wavWr.Close();
                 windowsMediaPlayer.URL = tempPath;
