@@ -612,12 +612,12 @@ namespace Quaneno.QSound.Gui.Dialog.DemoDialog.ViewModels
                 int defaultIndex = -1;
                 for (int i = 0; i < Bandwidths.Count; i++)
                 {
-                    var b = Bandwidths[i];
+                    var bandwidth = Bandwidths[i];
 
                     // A bandwidth missing from the dictionary is treated as not selectable.
-                    b.IsSelectable = bandwidthDict.ContainsKey(b.Value) ? bandwidthDict[b.Value] : false;
+                    bandwidth.IsSelectable = bandwidthDict.ContainsKey(bandwidth.Value) ? bandwidthDict[bandwidth.Value] : false;
 
-                    if (b.Value == defaultBandwidth)
+                    if (bandwidth.Value == defaultBandwidth)
                     {
                         defaultIndex = i;
                     }
