@@ -40,9 +40,9 @@ namespace Quaneno.QCode.Syntax
                 // which records an error for digit strings beyond int range.
                 if (match.Groups[2].Success)
                 {                    
-                    double value1;
-                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value1))
-                        rslt.ValueInHz = value1;
+                    double decimalHz;
+                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalHz))
+                        rslt.ValueInHz = decimalHz;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);
 
@@ -52,9 +52,9 @@ namespace Quaneno.QCode.Syntax
                 }
                 else
                 {
-                    int value2;
-                    if (int.TryParse(match.Groups[1].Value, out value2))
-                        rslt.Value = value2;
+                    int integerHz;
+                    if (int.TryParse(match.Groups[1].Value, out integerHz))
+                        rslt.Value = integerHz;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);
 
