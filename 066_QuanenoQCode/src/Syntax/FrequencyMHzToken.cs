@@ -38,9 +38,9 @@ namespace Quaneno.QCode.Syntax
                 // A plain integer goes through int parsing.
                 if (match.Groups[2].Success)
                 {
-                    double value1;
-                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value1))
-                        rslt.ValueInMHz = value1;
+                    double decimalMHz;
+                    if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out decimalMHz))
+                        rslt.ValueInMHz = decimalMHz;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);
                                         
@@ -49,9 +49,9 @@ namespace Quaneno.QCode.Syntax
                 }
                 else
                 {
-                    int value2;
-                    if (int.TryParse(match.Groups[1].Value, out value2))
-                        rslt.Value = value2;
+                    int integerMHz;
+                    if (int.TryParse(match.Groups[1].Value, out integerMHz))
+                        rslt.Value = integerMHz;
                     else
                         ec.Add(location, QCodeErrorId.PARSE_ERROR);                    
                     
