@@ -7,10 +7,10 @@ namespace Quaneno.QCode.Syntax
         public NumberToken(string text, Location location)
             : base(text, location)
         {
-            int num;
+            int parsedValue;
             // If parsing fails, Value stays 0.
-            if (StringUtils.TryParseInteger(text, out num)) { 
-                this.Value = num;
+            if (StringUtils.TryParseInteger(text, out parsedValue)) { 
+                this.Value = parsedValue;
             }
         }
 
