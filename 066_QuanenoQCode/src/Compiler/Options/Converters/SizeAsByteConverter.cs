@@ -18,44 +18,44 @@ namespace Quaneno.QCode.Compiler.Options.Converters {
 				return false;
 			}
 
-			var num = StringUtils.ParseInteger(match.Groups["NUM"].Value, 1024);
+			var size = StringUtils.ParseInteger(match.Groups["NUM"].Value, 1024);
 			var unit = match.Groups["UNIT"].Value;
 			switch(unit.ToLower()) {
 				case "kb":
 					// Multiplication is int arithmetic; "2gb" gives 2 * 1073741824, which exceeds
 					// int range and is not checked here.
-					num *= 1024;
+					size *= 1024;
 					break;
 				case "mb":
-					num *= 1024 * 1024;
+					size *= 1024 * 1024;
 					break;
 				case "gb":
-					num *= 1024 * 1024 * 1024;
+					size *= 1024 * 1024 * 1024;
 					break;
 
 				// Bit units divide by 8 with truncation, so "12bit" gives 1 and "4bit" gives 0.
 				case "bit":
-					num /= 8;
+					size /= 8;
 					break;
 				// Multiplying before dividing keeps precision, for example "1kbit" gives 1024 / 8
 				// = 128.
 				case "kbit":
-					num *= 1024;
-					num /= 8;
+					size *= 1024;
+					size /= 8;
 					break;
 				case "mbit":
-					num *= 1024 * 1024;
-					num /= 8;
+					size *= 1024 * 1024;
+					size /= 8;
 					break;
 				case "gbit":
-					num *= 1024 * 1024 * 1024;
-					num /= 8;
+					size *= 1024 * 1024 * 1024;
+					size /= 8;
 					break;
 
 				case "b":
 					break;
 			}
-			result = num;
+			result = size;
 			return true;
 		}
 	}
