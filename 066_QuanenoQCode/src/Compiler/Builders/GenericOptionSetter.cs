@@ -52,12 +52,12 @@ namespace Quaneno.QCode.Compiler.Builders
                 return;
             }
 
-            object val;
+            object converted;
             // On a failed conversion the converter is expected to report its own error, so nothing
             // is added to the map.
-            if (converter.TryConvertFrom(value, valLoc,ec, out val))
+            if (converter.TryConvertFrom(value, valLoc,ec, out converted))
             {
-                optionMap.Add(optId,new T() { NameLocation = nameLoc, Value = val, ValueLocation = valLoc });                                                
+                optionMap.Add(optId,new T() { NameLocation = nameLoc, Value = converted, ValueLocation = valLoc });                                                
             }
             
         }
