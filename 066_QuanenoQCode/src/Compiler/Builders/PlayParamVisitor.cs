@@ -59,10 +59,10 @@ namespace Quaneno.QCode.Compiler.Builders
                 }
                 else if (op.Id == Syntax.OperatorId.AT)
                 {
-                    var val = op.Expression as Syntax.PrimitiveExpression;
-                    if (val?.InnerToken is Syntax.NumberToken)
+                    var primitive = op.Expression as Syntax.PrimitiveExpression;
+                    if (primitive?.InnerToken is Syntax.NumberToken)
                     {
-                        BitEnable = new NameModel(((Syntax.NumberToken)val.InnerToken).OriginalText, node.Location);
+                        BitEnable = new NameModel(((Syntax.NumberToken)primitive.InnerToken).OriginalText, node.Location);
                         return;
                     }
                 }
