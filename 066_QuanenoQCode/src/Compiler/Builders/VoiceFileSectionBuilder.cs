@@ -67,8 +67,8 @@ namespace Quaneno.QCode.Compiler.Builders
                         _context.AddError(Factor.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                         _context.AddError(token.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                     }
-                    var val = (Syntax.TypedToken<Quaneno.Core.VoiceEncodingFactor>)token;
-                    Factor = new VoiceFactorModel(val.Value, token.Location);
+                    var factorToken = (Syntax.TypedToken<Quaneno.Core.VoiceEncodingFactor>)token;
+                    Factor = new VoiceFactorModel(factorToken.Value, token.Location);
                 }
                 else if (token is Syntax.TypedToken<Quaneno.Core.NY4VoiceFrameSize>)
                 {
@@ -77,8 +77,8 @@ namespace Quaneno.QCode.Compiler.Builders
                         _context.AddError(Ny4FrameSize.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                         _context.AddError(token.Location, QCodeErrorId.INVALID_OPTION_DUPLICATE);
                     }
-                    var val =((Syntax.TypedToken<Quaneno.Core.NY4VoiceFrameSize>)token).Value;
-                    Ny4FrameSize = new VoiceFrameSizeModel(val, token.Location);
+                    var frameSize =((Syntax.TypedToken<Quaneno.Core.NY4VoiceFrameSize>)token).Value;
+                    Ny4FrameSize = new VoiceFrameSizeModel(frameSize, token.Location);
                 }
                 else if (token is Syntax.VoiceSplitToken)
                 {
@@ -163,25 +163,25 @@ namespace Quaneno.QCode.Compiler.Builders
                 }
                 else if (keys[0].Id == Syntax.ReservedWordId.VOICE_INTERPOLATION)
                 {
-                    var num = node.Children.OfType<Syntax.NumberToken>().FirstOrDefault();
-                    if (num == null)
+                    var interpolationValue = node.Children.OfType<Syntax.NumberToken>().FirstOrDefault();
+                    if (interpolationValue == null)
                     {
                         _context.AddError(node.Location, QCodeErrorId.PARSE_ERROR);
                         return;
                     }
 
-                    SetNoiseFilterEq(keys[0], num);
+                    SetNoiseFilterEq(keys[0], interpolationValue);
                 }
                 else if (keys[0].Id == Syntax.ReservedWordId.VOICE_BANDWIDTH)
                 {
-                    var num = node.Children.OfType<Syntax.NumberToken>().FirstOrDefault();
-                    if (num == null)
+                    var bandwidthValue = node.Children.OfType<Syntax.NumberToken>().FirstOrDefault();
+                    if (bandwidthValue == null)
                     {
                         _context.AddError(node.Location, QCodeErrorId.PARSE_ERROR);
                         return;
                     }
 
-                    SetBandwidth(node, num);
+                    SetBandwidth(node, bandwidthValue);
 
 
                 }
