@@ -28,26 +28,26 @@ namespace Quaneno.QCode.Syntax.Parser
         {
             var match = _idBitRegex.Match(text);
             var bit = 0;
-            var str = text;
+            var name = text;
             if (match.Success)
             {
                 // A digit run too large for int fails to parse, and the bit falls back to 0.
                 if (!int.TryParse(match.Groups[2].Value, out bit))
                     bit = 0;
-                str = match.Groups[1].Value;
+                name = match.Groups[1].Value;
             }
 
             ReservedWordId keyId;
             // Keyword lookup is per section and case-insensitive, because the text is lowered
             // first.
-            if (_keywordMap.TryGetValue(currentSection, str.ToLower(), out keyId))
+            if (_keywordMap.TryGetValue(currentSection, name.ToLower(), out keyId))
             {
                 if (match.Success)
-                    return new ReservedWordBitToken(text, str, keyId, bit, location);
+                    return new ReservedWordBitToken(text, name, keyId, bit, location);
                 return new ReservedWordToken(text, keyId, location);
             }
             if (match.Success)
-                return new IdentifierBitToken(text, str, bit, location);
+                return new IdentifierBitToken(text, name, bit, location);
             return new IdentifierToken(text, location);
         }
 
