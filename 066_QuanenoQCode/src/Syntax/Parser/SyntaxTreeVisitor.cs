@@ -1822,15 +1822,15 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitSigned_number([NotNull] QCodeParser.Signed_numberContext context)
         {
-            var num = CreateNumberExpr(context.NUMBER());
+            var number = CreateNumberExpr(context.NUMBER());
 
             if (context.SUB() != null)
             {
                 return syntaxBuilder.CreateNode<UnaryOperatorExpression>
-                    (VisitTerminal(context.SUB()), num);
+                    (VisitTerminal(context.SUB()), number);
             }
 
-            return num;
+            return number;
         }
 
         public override IElement VisitSpi_flash_section([NotNull] QCodeParser.Spi_flash_sectionContext context)
@@ -2323,15 +2323,15 @@ namespace Quaneno.QCode.Syntax.Parser
 
         public override IElement VisitVar_rhs_number([NotNull] QCodeParser.Var_rhs_numberContext context)
         {
-            var num = CreateNumberExpr(context.NUMBER());
+            var number = CreateNumberExpr(context.NUMBER());
 
             if (context.SUB() != null)
             {
                 return syntaxBuilder.CreateNode<UnaryOperatorExpression>
-                    (VisitTerminal(context.SUB()), num);
+                    (VisitTerminal(context.SUB()), number);
             }
 
-            return num;
+            return number;
         }
 
         public override IElement VisitVar_rhs_pin([NotNull] QCodeParser.Var_rhs_pinContext context)
