@@ -120,21 +120,21 @@ namespace Quaneno.QCode.Syntax.Transform.details
             dontCareMask = 0;
             value = 0;
 
-            foreach (var num in context.id_num())
+            foreach (var entry in context.id_num())
             {
-                var str = num.GetText();
+                var entryText = entry.GetText();
 
-                if (str.Equals("x", StringComparison.OrdinalIgnoreCase))
+                if (entryText.Equals("x", StringComparison.OrdinalIgnoreCase))
                 {
                     dontCareMask = dontCareMask << 1;
                     value = value << 1;
                 }
-                else if (str == "1")
+                else if (entryText == "1")
                 {
                     dontCareMask = (dontCareMask << 1) | 1;
                     value = (value << 1) | 1;
                 }
-                else if (str == "0")
+                else if (entryText == "0")
                 {
                     dontCareMask = (dontCareMask << 1) | 1;
                     value = value << 1;
@@ -259,8 +259,8 @@ namespace Quaneno.QCode.Syntax.Transform.details
 
             foreach (var p in idPairCtx.id_port())
             {
-                string str = p.GetText();
-                splitIds.Add(str);
+                string idText = p.GetText();
+                splitIds.Add(idText);
                 hasPort |= (p.PORT() != null);
             }
 
