@@ -21,12 +21,12 @@ namespace Quaneno.QCode.Compiler.NY6.Services.impls
 		{
 			if (!(obj is VdxEntry))
 				return false;
-			var flag = obj as VdxEntry;
+			var other = obj as VdxEntry;
 			// Labels match case-insensitively, but the location must be the same object, so one
 			// label set from two places counts as two entries.
-			if (string.Compare (Label, flag.Label, true) != 0)
+			if (string.Compare (Label, other.Label, true) != 0)
 				return false;
-			if (!object.ReferenceEquals (Location, flag.Location))
+			if (!object.ReferenceEquals (Location, other.Location))
 				return false;
 			return true;
 		}
@@ -74,10 +74,10 @@ namespace Quaneno.QCode.Compiler.NY6.Services.impls
 		{
 			// Duplicate label and location pairs are dropped; the first entry added stays first.
 			if (values.ContainsKey (pin)) {
-				var list1 = values [pin];
+				var entries = values [pin];
 				var ent = new VdxEntry (){ Label = actionLabel, Location = location };
-				if (!list1.Contains (ent)) {
-					list1.Add (ent);
+				if (!entries.Contains (ent)) {
+					entries.Add (ent);
 				}
 			} else {
 				values [pin] = new List<VdxEntry> ();
