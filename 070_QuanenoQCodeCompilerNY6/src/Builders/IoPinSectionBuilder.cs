@@ -64,10 +64,10 @@ namespace Quaneno.QCode.Compiler.NY6.Builders
 
         private bool setupDirectInput(ExpressionAssignStatement stmt)
         {
-            var num = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
-            if (num == null)
+            var pinCount = (stmt.Expression as PrimitiveExpression)?.InnerToken as INumberToken;
+            if (pinCount == null)
                 return false;
-            mapping.RequestDirectInputPins(num.Value);
+            mapping.RequestDirectInputPins(pinCount.Value);
             mapping.SetStatementNode(NY6IoStatementType.IOPIN_DIRECT, stmt);
             return true;
         }
