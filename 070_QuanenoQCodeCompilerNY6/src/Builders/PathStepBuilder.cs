@@ -86,10 +86,10 @@ namespace Quaneno.QCode.Compiler.NY6.Builders
                 {
                     // A repeat set repeats itself, and a repeat without a number is ignored.
                     if (step is StepRepeatSet) continue;
-                    var num = ext.Children.OfType<INumberToken>().FirstOrDefault();
-                    if (num == null) continue;
+                    var repeatCount = ext.Children.OfType<INumberToken>().FirstOrDefault();
+                    if (repeatCount == null) continue;
                     step.Location = loc;
-                    step = new StepRepeatDecorator(step, num.Value);
+                    step = new StepRepeatDecorator(step, repeatCount.Value);
                 }
             }
 
