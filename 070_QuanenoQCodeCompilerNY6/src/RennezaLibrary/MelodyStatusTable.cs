@@ -145,7 +145,7 @@ namespace Quaneno.QCode.Compiler.NY6.RennezaLibrary
         {
             // Marks are kept only when the highest usable mark is above 15. For 15 or less, every
             // range entry is dropped below.
-            bool b = mark > 0xf ? true : false;
+            bool keepMarks = mark > 0xf ? true : false;
             // Starts at -1 so that the first entry enumerated, the return label, is skipped and
             // keeps its isUse value.
             int n = -1;
@@ -181,7 +181,7 @@ namespace Quaneno.QCode.Compiler.NY6.RennezaLibrary
             }
             // Removing the entries also means Start and FindIsExist have nothing to work on
             // afterwards.
-            if (!b)
+            if (!keepMarks)
             {
                 // This cannot be undone without calling Init again. Running SetMode again with a
                 // larger mark does not bring the entries back.
