@@ -28,7 +28,7 @@ namespace Quaneno.QCode.Compiler.NY6
         /// </summary>
         protected override IEnumerable<QCodeMessage> DoFilter(IEnumerable<QCodeMessage> source, IServiceProvider provider)
         {
-            var flag = false;
+            var ramExhausted = false;
 
             foreach (var msg in source)
             {
@@ -36,13 +36,13 @@ namespace Quaneno.QCode.Compiler.NY6
                 if (msg.Message.ToLower().Contains("there is no enough ram to allocate"))
                 {
                     // The flag is never reset, so suppression lasts for the rest of the sequence.
-                    flag = true;                    
+                    ramExhausted = true;                    
                     string error = provider.GetService<IMessageProvider>().GetMessage(QCodeErrorId.StatusMachineError);
                     // Each exhaustion message becomes a separate error with no source location,
                     // prefixed so it is treated as a user error.
                     yield return new QCodeError(Quaneno.QCode.Syntax.Location.NO_LOCATION, AsmMessageFilterKeepClientAsm.UserErrorPrefix + error, QCodeErrorId.StatusMachineError);
                 }
-                else if (flag && msg.Message.ToLower().Contains("undefined symbol"))
+                else if (ramExhausted && msg.Message.ToLower().Contains("undefined symbol"))
                 { 
                 }
                 else
