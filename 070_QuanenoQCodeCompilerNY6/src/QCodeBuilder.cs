@@ -1031,10 +1031,10 @@ namespace Quaneno.QCode.Compiler.NY6
             var asm = System.Reflection.Assembly.GetEntryAssembly();
             if (asm != null)
             {
-                var obj = asm.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
-                if (obj != null && obj.Length > 0)
+                var attributes = asm.GetCustomAttributes(typeof(QuanenoProductNameAttribute), true);
+                if (attributes != null && attributes.Length > 0)
                 {
-                    var single_obj = obj[0] as QuanenoProductNameAttribute;
+                    var single_obj = attributes[0] as QuanenoProductNameAttribute;
                     if (single_obj != null)
                     {
                         return single_obj.ProductName;
