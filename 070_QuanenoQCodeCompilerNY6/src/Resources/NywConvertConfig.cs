@@ -9,11 +9,11 @@ namespace Quaneno.QCode.Compiler.NY6.Resources
 		public override bool Equals (object obj)
 		{
 			// A null or foreign object fails here, before the base comparison runs.
-			NywConvertConfig obj1 = obj as NywConvertConfig;
-			if (obj1 == null) {
+			NywConvertConfig other = obj as NywConvertConfig;
+			if (other == null) {
 				return false;
 			}
-			if (this.EnableSplit != obj1.EnableSplit) {
+			if (this.EnableSplit != other.EnableSplit) {
 				return false;
 			}
 			return base.Equals (obj);
