@@ -381,17 +381,17 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 return true;
                             }
 
-                            Dictionary<int, byte?> dictionary2 = new Dictionary<int, byte?>();
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary2));
+                            Dictionary<int, byte?> bit1Registers = new Dictionary<int, byte?>();
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, bit1Registers));
                             // Bit 1 is tested as bit 4 of the port 15 value copied into slot 1.
                             // The accumulator is put back before the test, so the test does not
                             // rely on it.
                             instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary2));
-                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary2), null, 1);
-                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary2), null, 0);
-                            instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, dictionary2), instruction.Constant, 4, true);
-                            return dictionary2.Values.All((byte? value) => value.HasValue);
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, bit1Registers));
+                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, bit1Registers), null, 1);
+                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, bit1Registers), null, 0);
+                            instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, bit1Registers), instruction.Constant, 4, true);
+                            return bit1Registers.Values.All((byte? value) => value.HasValue);
                         case 2:
                             if (Config.OneToOneConvert)
                             {
@@ -399,17 +399,17 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 return true;
                             }
 
-                            Dictionary<int, byte?> dictionary3 = new Dictionary<int, byte?>();
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary3));
+                            Dictionary<int, byte?> bit2Registers = new Dictionary<int, byte?>();
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, bit2Registers));
                             instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
-                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dictionary3));
+                            instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, bit2Registers));
                             // Bit 2 is tested as bit 6 of the complemented port copy, because the
                             // target bit has the opposite polarity.
-                            instruction.QuanenoInstructions.Add(IrType.COMR, ReadNewDynamicRegisters(1, instruction, dictionary3), null, 1);
-                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, 1);
-                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary3), null, 0);
-                            instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, dictionary3), instruction.Constant, 6, true);
-                            return dictionary3.Values.All((byte? value) => value.HasValue);
+                            instruction.QuanenoInstructions.Add(IrType.COMR, ReadNewDynamicRegisters(1, instruction, bit2Registers), null, 1);
+                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, bit2Registers), null, 1);
+                            instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, bit2Registers), null, 0);
+                            instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, bit2Registers), instruction.Constant, 6, true);
+                            return bit2Registers.Values.All((byte? value) => value.HasValue);
                         case 6:
                         case 7:
                             instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, instruction.Register, instruction.Constant, instruction.Bit, true);
@@ -435,57 +435,57 @@ namespace Quaneno.BelnoRen.Core.Rule
                     return true;
                 }
 
-                Dictionary<int, byte?> dictionary = new Dictionary<int, byte?>();
+                Dictionary<int, byte?> dynamicRegisters = new Dictionary<int, byte?>();
                 // Slot 0 is saved only when the instruction writes to the register or the
                 // accumulator. Otherwise no accumulator restore is emitted later.
                 if (IsLoadRRegister(instruction) || IsLoadACCRegister(instruction))
                 {
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dictionary));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters));
                 }
 
                 // Status is saved to slot 3 before anything changes it. Slot 3 is used again both
                 // to restore status and for the final BTRSS.
                 instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0);
-                instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, dictionary));
-                instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(1, instruction, dictionary));
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, dynamicRegisters));
+                instruction.QuanenoInstructions.Add(IrType.CLRR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters));
                 // Register 8 bit 5 goes to slot 1 bit 0. Register 8 bits 7 and 6 are kept through
                 // 0xC0.
                 instruction.QuanenoInstructions.Add(IrType.BTRSC, 8, null, 5);
-                instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 0);
+                instruction.QuanenoInstructions.Add(IrType.BSR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 0);
                 instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0);
                 instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0xC0);
-                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 1);
+                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 1);
                 instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
-                instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dictionary));
+                instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dynamicRegisters));
                 instruction.QuanenoInstructions.Add(IrType.CLRA);
                 // Port bit 4 maps to slot 1 bit 1 (value 2), and a clear port bit 6 maps to slot 1
                 // bit 2 (value 4). This is the reverse of the mapping used when writing back.
-                instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(2, instruction, dictionary), null, 4);
+                instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(2, instruction, dynamicRegisters), null, 4);
                 instruction.QuanenoInstructions.Add(IrType.IORIA, null, 2);
-                instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(2, instruction, dictionary), null, 6);
+                instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(2, instruction, dynamicRegisters), null, 6);
                 instruction.QuanenoInstructions.Add(IrType.IORIA, null, 4);
-                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 1);
+                instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 1);
                 // Status must be restored before the original operation runs, so the operation
                 // sees the saved flags.
                 if (IsLoadStatusRegister(instruction))
                 {
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dynamicRegisters), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 3);
                 }
                 if (IsLoadACCRegister(instruction))
                 {
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary), null, 1);
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), null, 1);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), null, 0);
                 }
                 // DECRSZ and INCRSZ are emitted as DECR or INCR on slot 1. The skip is handled
                 // later by testing slot 3.
                 if (IsLoadRRegister(instruction) && IsDECINCRSZInstruction(instruction))
                 {
-                    instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, dictionary), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
+                    instruction.QuanenoInstructions.Add(instruction.IsInstruction(IrType.INCRSZ) ? IrType.INCR : IrType.DECR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
                 }
                 else
                 {
-                    instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, dictionary), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
+                    instruction.QuanenoInstructions.Add(instruction.NewIrType ?? instruction.IrType, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), instruction.Constant, instruction.NewBit ?? instruction.Bit, true);
                 }
                 if (IsLoadRRegister(instruction))
                 {
@@ -494,7 +494,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     if (IsChangeStatus(instruction))
                     {
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 3, null, 0);
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, dictionary));
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(3, instruction, dynamicRegisters));
                     }
                     instruction.QuanenoInstructions.Add(IrType.IOSTR, 15);
                     // 131, 64, 20, 32, 192 and 31 are the decimal forms of 0x83, 0x40, 0x14, 0x20,
@@ -502,41 +502,41 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // to port 15 and register 8 in the same way.
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 131);
                     instruction.QuanenoInstructions.Add(IrType.IORIA, null, 8);
-                    instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(1, instruction, dictionary), null, 2);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 2);
                     instruction.QuanenoInstructions.Add(IrType.IORIA, null, 64);
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dictionary), null, 1);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 1);
                     instruction.QuanenoInstructions.Add(IrType.IORIA, null, 20);
                     instruction.QuanenoInstructions.Add(IrType.IOST, 15);
                     // Slot 1 bit 0 goes to bit 5 (32) of the value built in slot 2.
                     instruction.QuanenoInstructions.Add(IrType.CLRA);
-                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.IORIA, null, 32);
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dictionary));
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, dynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, dynamicRegisters), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 192);
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, dictionary), null, 1);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, dynamicRegisters), null, 1);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0);
                     instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 31);
-                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, dynamicRegisters), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 8);
-                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, dynamicRegisters), null, 0);
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 3);
                     // The in-place SWAPR is emitted only when the earlier accumulator restore has
                     // not already swapped slot 0.
                     if (!IsLoadACCRegister(instruction))
                     {
-                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary), null, 1);
+                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), null, 1);
                     }
-                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dictionary), null, 0);
+                    instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, dynamicRegisters), null, 0);
                     // The skip test reads the status saved in slot 3. Bit 2 is checked after all
                     // the restore steps, so those steps cannot disturb it.
                     if (IsDECINCRSZInstruction(instruction))
                     {
                         //DECRSZ 或 INCRSZ 需要再检查下条指令
-                        instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(3, instruction, dictionary), null, 2);
+                        instruction.QuanenoInstructions.Add(IrType.BTRSS, ReadNewDynamicRegisters(3, instruction, dynamicRegisters), null, 2);
                     }
                 }
-                return dictionary.Values.All((byte? value) => value.HasValue);
+                return dynamicRegisters.Values.All((byte? value) => value.HasValue);
             }
             catch
             {
