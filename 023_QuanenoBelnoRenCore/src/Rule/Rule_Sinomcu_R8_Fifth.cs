@@ -178,10 +178,10 @@ namespace Quaneno.BelnoRen.Core.Rule
                                     }
                                     else
                                     {
-                                        Dictionary<int, byte?> result2 = new Dictionary<int, byte?>();
-                                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, result2), null, null, false, false);
+                                        Dictionary<int, byte?> translatestatus = new Dictionary<int, byte?>();
+                                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, translatestatus), null, null, false, false);
                                         instruction.QuanenoInstructions.Add(IrType.MOVR, (byte)3, null, (byte)0, false, false);
-                                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, result2), null, null, false, false);
+                                        instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, translatestatus), null, null, false, false);
                                         instruction.QuanenoInstructions.Add(IrType.IOSTR, (byte)15, null, null, false, false);
                                         if ((instruction.NewIrType ?? instruction.IrType) == IrType.BCR)
                                         {
@@ -196,11 +196,11 @@ namespace Quaneno.BelnoRen.Core.Rule
                                         }
 
                                         instruction.QuanenoInstructions.Add(IrType.IOST, (byte)15, null, null, true, false);
-                                        instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, result2), null, (byte)0, false, false);
+                                        instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, translatestatus), null, (byte)0, false, false);
                                         instruction.QuanenoInstructions.Add(IrType.MOVAR, (byte)3, null, null, false, false);
-                                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, result2), null, (byte)1, false, false);
-                                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, result2), null, (byte)0, false, false);
-                                        result = result2.Values.All(value => value != null);
+                                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, translatestatus), null, (byte)1, false, false);
+                                        instruction.QuanenoInstructions.Add(IrType.SWAPR, ReadNewDynamicRegisters(0, instruction, translatestatus), null, (byte)0, false, false);
+                                        result = translatestatus.Values.All(value => value != null);
                                     }
                                     break;
                                 case 7:
