@@ -22,7 +22,7 @@ namespace Quaneno.BelnoRen.Core
             try
             {
                 object[] Attributes = type.GetType().GetField(type.ToString()).GetCustomAttributes(typeof(ChipInformationAttribute), false);
-                return (from obj in Attributes.Cast<ChipInformationAttribute>().ToList() select obj.FamilyType as FamilyType?).ToList().Count > 0 ? ((from obj in Attributes.Cast<ChipInformationAttribute>().ToList() select obj.FamilyType as FamilyType?).ToList())[0] : null;
+                return (from attribute in Attributes.Cast<ChipInformationAttribute>().ToList() select attribute.FamilyType as FamilyType?).ToList().Count > 0 ? ((from attribute in Attributes.Cast<ChipInformationAttribute>().ToList() select attribute.FamilyType as FamilyType?).ToList())[0] : null;
             }
             catch
             {
