@@ -846,7 +846,7 @@ namespace Quaneno.BelnoRen.Core
                     InfoData.AddRange(memoBytes);
 
                     var regex = new Regex("^(.*):(.*)");
-                    var regex2 = new Regex(@"^\[(.*)\](.*)");
+                    var legacyRegex = new Regex(@"^\[(.*)\](.*)");
                     // Once a single entry falls back to the "[key]value" form, legacy stays true
                     // for every later entry in the file.
                     var legacy = false;
@@ -861,7 +861,7 @@ namespace Quaneno.BelnoRen.Core
                             var match = regex.Match(data);
                             if (!match.Success)
                             {
-                                match = regex2.Match(data);
+                                match = legacyRegex.Match(data);
                                 legacy = true;
                             }
                             if (match.Success)
