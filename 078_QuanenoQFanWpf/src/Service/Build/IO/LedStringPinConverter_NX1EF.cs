@@ -47,8 +47,8 @@ namespace Quaneno.QFan.Wpf.Service.Build.IO
                 }
             }
 
-            foreach (var item2 in pins)
-                m.Add(GetPinID(item2.Key), item2.Value);
+            foreach (var pin in pins)
+                m.Add(GetPinID(pin.Key), pin.Value);
 
             return true;
         }
