@@ -67,8 +67,8 @@ namespace Quaneno.QFan.Wpf.Service.Build.IO
             }
 
             // Pin order follows dictionary enumeration, not pin number.
-            foreach (var item2 in pins)
-                m.Add(GetPinID(item2.Key), item2.Value);
+            foreach (var pin in pins)
+                m.Add(GetPinID(pin.Key), pin.Value);
 
             return true;
         }
