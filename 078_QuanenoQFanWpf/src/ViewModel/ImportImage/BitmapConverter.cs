@@ -215,14 +215,14 @@ namespace Quaneno.QFan.Wpf.ViewModel.ImportImage
         /// <summary>
         /// Averages the channels, then quantises the average. An empty sequence divides by zero.
         /// </summary>
-        private Color Blend(IEnumerable<Color> array)
+        private Color Blend(IEnumerable<Color> colors)
         {
             var rSum = 0;
             var gSum = 0;
             var bSum = 0;
             var alphaSum = 0;
-            var count = array.Count();
-            foreach (var color in array)
+            var count = colors.Count();
+            foreach (var color in colors)
             {
                 rSum = rSum + color.R;
                 gSum = gSum + color.G;
