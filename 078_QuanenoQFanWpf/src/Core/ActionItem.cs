@@ -103,9 +103,9 @@ namespace Quaneno.QFan.Wpf.Core
 			}
 		}
 
-		private void RaiseOnVixenChangedEvent(VixenResult obj)
+		private void RaiseOnVixenChangedEvent(VixenResult result)
 		{
-			this.OnVixenChanged?.Invoke(obj);
+			this.OnVixenChanged?.Invoke(result);
 		}
 
 		/// <summary>
