@@ -56,27 +56,27 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             // Fills the readout with "-" before any picture is loaded.
             this.CurrentLedChanged(null);
 
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                this.Circle.Chip = obj.Chip;
-                this.Circle.PicService = obj.PicService;
-                this.Circle.Pic = obj.PicService.CurrentPicture;
+                this.Circle.Chip = item.Chip;
+                this.Circle.PicService = item.PicService;
+                this.Circle.Pic = item.PicService.CurrentPicture;
 
-                this.Grid.PicService = obj.PicService;
-                this.Grid.Pic = obj.PicService.CurrentPicture;
+                this.Grid.PicService = item.PicService;
+                this.Grid.Pic = item.PicService.CurrentPicture;
 
                 // Subscribed on every load and never removed, so earlier items keep their
                 // handlers.
-                obj.OnChipChanged += (DataItem e) =>
+                item.OnChipChanged += (DataItem e) =>
                 {
                     this.Circle.Chip = e.Chip;
                 };
             };
         }
 
-        private void CurrentLedChanged(CoordinateBase obj) {
+        private void CurrentLedChanged(CoordinateBase coordinate) {
             // "-" marks no LED under the cursor, or no picture yet.
-            if (obj == null || this.Circle.Pic == null) {
+            if (coordinate == null || this.Circle.Pic == null) {
                 this.LED = "-";
                 this.RES = "-";
                 this.R = "-";
@@ -86,12 +86,12 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             }
 
             // Indices shown as 1-based; for example, LED index 0 is displayed as "1".
-            this.LED = string.Format("{0}", obj.LED + 1);
-            this.RES = string.Format("{0}", obj.Resolution + 1);
+            this.LED = string.Format("{0}", coordinate.LED + 1);
+            this.RES = string.Format("{0}", coordinate.Resolution + 1);
 
             // The picture is indexed by resolution first and LED second. The circle's picture is
             // read for both editors; both are given the same CurrentPicture on load.
-            Color color = this.Circle.Pic[obj.Resolution, obj.LED];
+            Color color = this.Circle.Pic[coordinate.Resolution, coordinate.LED];
 
             // A fully transparent colour counts as off, so it is shown as 0,0,0 whatever its RGB
             // bytes are.
