@@ -46,16 +46,16 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             }
         }
 
-        private void CurrentItem_OnChipChanged(DataItem obj) {
+        private void CurrentItem_OnChipChanged(DataItem item) {
             // Only clamps downward. A count below the new chip's maximum is kept, for example 12
             // stays 12 when the maximum is 16, but drops to 8 when it is 8.
-            if (this.LEDCount > obj.Chip.MaxLEDCount) {
-                this.LEDCount = obj.Chip.MaxLEDCount;
+            if (this.LEDCount > item.Chip.MaxLEDCount) {
+                this.LEDCount = item.Chip.MaxLEDCount;
             }
         }
 
-        private void OnLedCountChanged(int obj) {
-            this.LEDCount = obj;
+        private void OnLedCountChanged(int count) {
+            this.LEDCount = count;
         }
 
         /// <summary>
