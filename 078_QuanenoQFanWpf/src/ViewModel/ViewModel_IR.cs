@@ -48,30 +48,30 @@ namespace Quaneno.QFan.Wpf.ViewModel {
         private ChipPin _RX_Pin = new ChipPin(Quaneno.Core.MicronPort.None, 1);
 
         public ViewModel_IR(DataService service) {
-            service.OnChipChange += (DataItem obj) =>
+            service.OnChipChange += (DataItem item) =>
             {
-                Enabled = obj.Chip.SupportIR;
+                Enabled = item.Chip.SupportIR;
                 // Reruns the pin check so that a pin the new chip does not have is replaced.
                 Initailize();
             };
 
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                Load(obj);
+                Load(item);
             };
         }
 
-        private void Load(DataItem obj) {
-            Current = obj;
-            Enabled = obj.Chip.SupportIR;
+        private void Load(DataItem item) {
+            Current = item;
+            Enabled = item.Chip.SupportIR;
             // Initailize runs before RX_Bit and CRC are restored so that the restored values are
             // checked against the new pin list.
             Initailize();
-            RX_Enabled = obj.RX_Enabled;
+            RX_Enabled = item.RX_Enabled;
             // Setting Bit also rebuilds CRC_List, so CRC is restored after it and checked against
             // the matching list.
-            Bit = obj.RX_Bit;
-            CRC = obj.CRC;
+            Bit = item.RX_Bit;
+            CRC = item.CRC;
         }
 
         private DataItem Current {
