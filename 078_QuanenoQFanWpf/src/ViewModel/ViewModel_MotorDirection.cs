@@ -17,10 +17,10 @@ namespace Quaneno.QFan.Wpf.ViewModel
         {
             // Each project load replaces Current and pushes the stored direction into the
             // property. Current must be assigned first, because the setter writes back into it.
-            service.OnLoad += obj =>
+            service.OnLoad += item =>
             {
-                Current = obj;
-                MotorDirection = obj.MotorDirection;
+                Current = item;
+                MotorDirection = item.MotorDirection;
             };
         }
 
