@@ -31,7 +31,7 @@ namespace Quaneno.QFan.Wpf.ViewModel
             // Title is computed on read, so it is refreshed whenever the project changes or a file
             // loads.
             service.OnProjectChange += (title) => { RaisePropertyChanged("Title"); };
-            service.OnLoad += (obj) => { RaisePropertyChanged("Title"); };
+            service.OnLoad += (item) => { RaisePropertyChanged("Title"); };
         }
 
         public DataService Service { get; }
