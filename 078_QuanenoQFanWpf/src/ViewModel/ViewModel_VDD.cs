@@ -15,17 +15,17 @@ namespace Quaneno.QFan.Wpf.ViewModel {
         private ChipFamily _Family = ChipFamily.NY5;
 
         public ViewModel_VDD(DataService service) {
-            service.OnChipChange += (DataItem obj) =>
+            service.OnChipChange += (DataItem item) =>
             {
-                this.Family = obj.Chip.Family;
+                this.Family = item.Chip.Family;
             };
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                this.Current = obj;
+                this.Current = item;
                 // The stored voltage is read before Family is set, since raising Value re-runs the
                 // getter, which replaces a voltage the family does not support.
-                var vdd = obj.VDD;
-                this.Family = obj.Chip.Family;
+                var vdd = item.VDD;
+                this.Family = item.Chip.Family;
                 this.Value = vdd;
             };
         }
