@@ -18,10 +18,10 @@ namespace Quaneno.QFan.Wpf.ViewModel.StatusBar
         {
             builder.RomSizeChanged += (size) => RomSize = size;
             builder.SpiSizeChanged += (size) => SpiSize = size;
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                obj.ActionService.TotalTimeChanged += (time) => TotalTime = time;
-                TotalTime = obj.ActionService.TotalTime;
+                item.ActionService.TotalTimeChanged += (time) => TotalTime = time;
+                TotalTime = item.ActionService.TotalTime;
                 RomSize = 0;
                 SpiSize = 0;
             };
