@@ -18,15 +18,15 @@ namespace Quaneno.QFan.Wpf.ViewModel
 
         public ViewModel_ExrernalPath(DataService service)
         {
-            service.OnChipChange += (obj) => { Enabled = obj.Chip.SupportExternalPath; };
-            service.OnLoad += (obj) =>
+            service.OnChipChange += (item) => { Enabled = item.Chip.SupportExternalPath; };
+            service.OnLoad += (item) =>
             {
                 // Current is set before the other properties, because their setters write to it;
                 // Enabled is only shown and not stored.
-                Current = obj;
-                Enabled = obj.Chip.SupportExternalPath;
-                Enable_External_Path = obj.Enable_External_Path;
-                External_Path = obj.External_Path;
+                Current = item;
+                Enabled = item.Chip.SupportExternalPath;
+                Enable_External_Path = item.Enable_External_Path;
+                External_Path = item.External_Path;
             };
         }
 
