@@ -25,11 +25,11 @@ namespace Quaneno.QFan.Wpf.ViewModel.ActionTable
 
         public SentenceTableViewModel(DataService service)
         {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                Item = obj;
-                obj.ActionService.ImportSentences += (e) => Refresh(SelectedIndex);
-                Refresh(obj.ActionService.Sentences.Count > 0 ? 0 : -1);
+                Item = item;
+                item.ActionService.ImportSentences += (e) => Refresh(SelectedIndex);
+                Refresh(item.ActionService.Sentences.Count > 0 ? 0 : -1);
             };
         }
 
