@@ -25,9 +25,9 @@ namespace Quaneno.QFan.Wpf.ViewModel.ActionTable
 
         public StepTableViewModel(DataService service)
         {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                Item = obj;
+                Item = item;
                 Current = null;
             };
         }
