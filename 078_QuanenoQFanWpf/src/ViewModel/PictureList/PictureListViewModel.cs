@@ -17,9 +17,9 @@ namespace Quaneno.QFan.Wpf.ViewModel.PictureList
 
         public PictureListViewModel(DataService service)
         {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                Item = obj;
+                Item = item;
                 Refresh();
             };
         }
