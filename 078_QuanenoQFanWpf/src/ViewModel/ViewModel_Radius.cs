@@ -10,9 +10,9 @@ namespace Quaneno.QFan.Wpf.ViewModel {
         private PictureService _Service;
 
         public ViewModel_Radius(DataService service) {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                this.Service = obj.PicService;
+                this.Service = item.PicService;
             };
         }
 
