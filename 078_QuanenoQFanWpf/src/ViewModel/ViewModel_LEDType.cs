@@ -18,18 +18,18 @@ namespace Quaneno.QFan.Wpf.ViewModel {
             this.Data0 = new ViewModel_LedData0(service);
             this.Data1 = new ViewModel_LedData1(service);
 
-            service.OnChipChange += (DataItem obj) =>
+            service.OnChipChange += (DataItem item) =>
             {
                 this.Initialize();
                 this.RaiseVisible();
             };
 
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                this.Current = obj;
+                this.Current = item;
                 // Mode is set before Initialize so that a saved mode the chip lacks is replaced
                 // with the first supported one.
-                this.Mode = obj.Mode;
+                this.Mode = item.Mode;
                 this.Initialize();
             };
         }
