@@ -15,20 +15,20 @@ namespace Quaneno.QFan.Wpf.ViewModel {
         private ObservableCollection<int> _Items;
 
         public ViewModel_OSC(DataService service) {
-            service.OnChipChange += (DataItem obj) =>
+            service.OnChipChange += (DataItem item) =>
             {
-                this.Family = obj.Chip.Family;
+                this.Family = item.Chip.Family;
             };
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
-                this.Current = obj;
+                this.Current = item;
                 // The stored frequency is read before Family is set, since raising Value re-runs
                 // the getter, which replaces a frequency the new list does not hold.
-                var osc = obj.OSC;
-                this.Family = obj.Chip.Family;
+                var osc = item.OSC;
+                this.Family = item.Chip.Family;
                 this.Value = osc;
-                this.NX12M = obj.Chip.MIC;
-                this.LvrVoltage = obj.LvrVoltage;
+                this.NX12M = item.Chip.MIC;
+                this.LvrVoltage = item.LvrVoltage;
             };
         }
 
