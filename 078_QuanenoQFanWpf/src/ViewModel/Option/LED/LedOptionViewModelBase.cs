@@ -14,11 +14,11 @@ namespace Quaneno.QFan.Wpf.ViewModel.Option.LED
 
         protected LedOptionViewModelBase(DataService service)
         {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
                 Current = null;
-                Value = Read(obj);
-                Current = obj;
+                Value = Read(item);
+                Current = item;
             };
         }
 
