@@ -15,11 +15,11 @@ namespace Quaneno.QFan.Wpf.ViewModel
 
         public ViewModel_Resolution(DataService service)
         {
-            service.OnLoad += (DataItem obj) =>
+            service.OnLoad += (DataItem item) =>
             {
                 Current = null;
-                Value = obj.PicService.Resolution;
-                Current = obj;
+                Value = item.PicService.Resolution;
+                Current = item;
             };
         }
 
