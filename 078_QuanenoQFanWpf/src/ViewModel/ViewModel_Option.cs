@@ -29,14 +29,14 @@ namespace Quaneno.QFan.Wpf.ViewModel
         public ViewModel_Option(DataService service)
         {
             ChipBrowser = new ICBodyCommand(service);
-            service.OnLoad += (obj) =>
+            service.OnLoad += (item) =>
             {
                 // Current is set before the other properties, because their setters write to it.
-                Current = obj;
-                ClientName = obj.ClientName;
-                Chip = obj.Chip.ToString();
-                PowerOnDelay = obj.PowerOnDelay;
-                ImageType = obj.ImageType;
+                Current = item;
+                ClientName = item.ClientName;
+                Chip = item.Chip.ToString();
+                PowerOnDelay = item.PowerOnDelay;
+                ImageType = item.ImageType;
             };
         }
 
@@ -66,9 +66,9 @@ namespace Quaneno.QFan.Wpf.ViewModel
             }
         }
 
-        void OnChipChanged(DataItem obj)
+        void OnChipChanged(DataItem item)
         {
-            Chip = obj.Chip.ToString();
+            Chip = item.Chip.ToString();
         }
 
         public string ClientName
