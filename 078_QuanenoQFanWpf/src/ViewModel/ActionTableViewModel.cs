@@ -33,18 +33,18 @@ namespace Quaneno.QFan.Wpf.ViewModel
             // table shows.
             Sentence.SelectedChanged += (e) => { Steps.Current = e; };
 
-            service.OnLoad += (obj) =>
+            service.OnLoad += (item) =>
             {
                 // These services belong to the loaded data, so they are replaced on each load and
                 // stay null until the first load.
-                ActService = obj.ActionService;
-                PicService = obj.PicService;
+                ActService = item.ActionService;
+                PicService = item.PicService;
 
                 // Enable flag is set first, then the values; the POP and POPSentence setters write
                 // back to ActService, which must already be the new one.
-                EnbalePOP = obj.Chip.SupportPOP;
-                POP = obj.ActionService.POP;
-                POPSentence = obj.ActionService.POPSentence;
+                EnbalePOP = item.Chip.SupportPOP;
+                POP = item.ActionService.POP;
+                POPSentence = item.ActionService.POPSentence;
             };
 
             // A chip change only re-evaluates whether POP is offered; the stored POP values are
