@@ -21,13 +21,13 @@ namespace Quaneno.QFan.Wpf.Model
             OnLoad?.Invoke(Current);
         }
 
-        private void Current_OnPropertyChanged(DataItem arg1, string arg2)
+        private void Current_OnPropertyChanged(DataItem item, string propertyName)
         {
             // Forwards only Chip and ProjectChange changes; other property names are ignored.
-            if (arg2 == nameof(DataItem.Chip))
-                OnChipChange?.Invoke(arg1);
-            if (arg2 == nameof(DataItem.ProjectChange))
-                OnProjectChange?.Invoke(arg1.ProjectChange);
+            if (propertyName == nameof(DataItem.Chip))
+                OnChipChange?.Invoke(item);
+            if (propertyName == nameof(DataItem.ProjectChange))
+                OnProjectChange?.Invoke(item.ProjectChange);
         }
 
         public event Action<DataItem> OnLoad;
