@@ -88,15 +88,15 @@ namespace Quaneno.QFan.Wpf.ViewModel.ICBody
         /// </summary>
         public static string Get_PWM_IO(IMicronMaskRom micronMaskRom)
         {
-            int count01 = 0;
+            int pwmPinCount = 0;
             foreach (var pin in micronMaskRom.Pins)
             {
                 if (pin.Supports(MicronPinFunction.PwmPin))
                 {
-                    count01++;
+                    pwmPinCount++;
                 }
             }
-            return count01 > 0 ? count01.ToString() : "-";
+            return pwmPinCount > 0 ? pwmPinCount.ToString() : "-";
         }
         public string RAM { get; }
         public string EF { get; }
