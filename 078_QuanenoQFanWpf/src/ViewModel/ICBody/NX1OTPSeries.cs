@@ -16,15 +16,15 @@ namespace Quaneno.QFan.Wpf.ViewModel.ICBody
             IO = micronMaskRom.Pins.Count.ToString();
             SPI = string.Format("{0} / {1}", micronMaskRom.Supports(HardwareFunction.Spi0) ? "V" : "-", micronMaskRom.Supports(HardwareFunction.Spi1) ? "V" : "-");
             Timer = micronMaskRom.Supports(HardwareFunction.Timer2) ? "2" : (micronMaskRom.Supports(HardwareFunction.Timer3) ? "3" : "-");
-            int count01 = 0;
+            int pwmPinCount = 0;
             foreach (var pin in micronMaskRom.Pins)
             {
                 if (pin.Supports(MicronPinFunction.PwmPin))
                 {
-                    count01++;
+                    pwmPinCount++;
                 }
             }
-            PWMIO = (count01 > 0) ? count01.ToString() : "-";
+            PWMIO = (pwmPinCount > 0) ? pwmPinCount.ToString() : "-";
             ADC12 = "-";
             if (micronMaskRom.Supports(HardwareFunction.Adc8))
             {
