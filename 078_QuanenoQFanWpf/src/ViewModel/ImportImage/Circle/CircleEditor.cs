@@ -239,11 +239,11 @@ namespace Quaneno.QFan.Wpf.ViewModel.ImportImage.Circle
 
             // True when the point falls within an LED band rather than the gap after it, e.g.
             // width 4 and spacing 1: offset 13 gives 13 % 5 = 3, inside.
-            bool a1 = (r - InRadius) % (LedWidth + Spacing) <= (LedWidth);
+            bool inBand = (r - InRadius) % (LedWidth + Spacing) <= (LedWidth);
 
             int row = (int)Math.Floor((r - InRadius) / (LedWidth + Spacing));
             // A negative row means the point is inside InRadius.
-            if (row >= LedCount || row < 0 || !a1)
+            if (row >= LedCount || row < 0 || !inBand)
             {
                 return null;
             }
