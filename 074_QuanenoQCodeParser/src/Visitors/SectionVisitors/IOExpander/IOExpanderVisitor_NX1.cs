@@ -314,11 +314,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         /// </summary>
         void EXP0_Matrix(CodeVariableAssignStatement stmt)
         {
-            var array = stmt.InitExpression as CodeArrayInitializerExpression;
+            var pinLists = stmt.InitExpression as CodeArrayInitializerExpression;
             CodeArrayInitializerExpression inputExpression, outputExpression;
-            if (array != null &&
-                (inputExpression = array.Initializers[0] as CodeArrayInitializerExpression) != null &&
-                (outputExpression = array.Initializers[1] as CodeArrayInitializerExpression) != null)
+            if (pinLists != null &&
+                (inputExpression = pinLists.Initializers[0] as CodeArrayInitializerExpression) != null &&
+                (outputExpression = pinLists.Initializers[1] as CodeArrayInitializerExpression) != null)
             {
                 Matrix(inputExpression, outputExpression, ParseInfo.IoExpander.EXP0);
             }
@@ -443,11 +443,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         /// </summary>
         void EXP1_Matrix(CodeVariableAssignStatement stmt)
         {
-            var array = stmt.InitExpression as CodeArrayInitializerExpression;
+            var pinLists = stmt.InitExpression as CodeArrayInitializerExpression;
             CodeArrayInitializerExpression inputExpression, outputExpression;
-            if (array != null &&
-                (inputExpression = array.Initializers[0] as CodeArrayInitializerExpression) != null &&
-                (outputExpression = array.Initializers[1] as CodeArrayInitializerExpression) != null)
+            if (pinLists != null &&
+                (inputExpression = pinLists.Initializers[0] as CodeArrayInitializerExpression) != null &&
+                (outputExpression = pinLists.Initializers[1] as CodeArrayInitializerExpression) != null)
             {
                 Matrix(inputExpression, outputExpression, ParseInfo.IoExpander.EXP1);
             }
@@ -516,11 +516,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         }
         void EXP2_Matrix(CodeVariableAssignStatement stmt)
         {
-            var array = stmt.InitExpression as CodeArrayInitializerExpression;
+            var pinLists = stmt.InitExpression as CodeArrayInitializerExpression;
             CodeArrayInitializerExpression inputExpression, outputExpression;
-            if (array != null &&
-                (inputExpression = array.Initializers[0] as CodeArrayInitializerExpression) != null &&
-                (outputExpression = array.Initializers[1] as CodeArrayInitializerExpression) != null)
+            if (pinLists != null &&
+                (inputExpression = pinLists.Initializers[0] as CodeArrayInitializerExpression) != null &&
+                (outputExpression = pinLists.Initializers[1] as CodeArrayInitializerExpression) != null)
             {
                 Matrix(inputExpression, outputExpression, ParseInfo.IoExpander.EXP2);
             }
@@ -589,11 +589,11 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
         }
         void EXP3_Matrix(CodeVariableAssignStatement stmt)
         {
-            var array = stmt.InitExpression as CodeArrayInitializerExpression;
+            var pinLists = stmt.InitExpression as CodeArrayInitializerExpression;
             CodeArrayInitializerExpression inputExpression, outputExpression;
-            if (array != null &&
-                (inputExpression = array.Initializers[0] as CodeArrayInitializerExpression) != null &&
-                (outputExpression = array.Initializers[1] as CodeArrayInitializerExpression) != null)
+            if (pinLists != null &&
+                (inputExpression = pinLists.Initializers[0] as CodeArrayInitializerExpression) != null &&
+                (outputExpression = pinLists.Initializers[1] as CodeArrayInitializerExpression) != null)
             {
                 Matrix(inputExpression, outputExpression, ParseInfo.IoExpander.EXP3);
             }
@@ -726,10 +726,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.IOExpander
 
             // A value that is not an array adds no options. The pin then keeps its existing use,
             // and defaults are filled in later.
-            CodeArrayInitializerExpression array = stmt.InitExpression as CodeArrayInitializerExpression;
-            if (array != null)
+            CodeArrayInitializerExpression pinOptions = stmt.InitExpression as CodeArrayInitializerExpression;
+            if (pinOptions != null)
             {
-                foreach (CodeExpression expr in array.Initializers)
+                foreach (CodeExpression expr in pinOptions.Initializers)
                 {
                     IOPinUsedType value;
 
