@@ -276,12 +276,12 @@ namespace Quaneno.QCode.Parser.Visitors
                 match = Regex.Match(text, @"^Diff0\s*:\s*(?<value>(.+))$", RegexOptions.IgnoreCase);
                 if (match.Success)
                 {
-                    uint s;
+                    uint diffCount;
                     // Diff counts must be whole numbers from 10 to 2000000 inclusive; a negative
                     // or non-numeric value fails TryParse and is reported the same way.
-                    if (uint.TryParse(match.Result("${value}"), out s) && (s >= 10 && s <= 2000000))
+                    if (uint.TryParse(match.Result("${value}"), out diffCount) && (diffCount >= 10 && diffCount <= 2000000))
                     {
-                        touch.DiffCount0 = s;
+                        touch.DiffCount0 = diffCount;
                     }
                     else
                     {
@@ -292,10 +292,10 @@ namespace Quaneno.QCode.Parser.Visitors
                 match = Regex.Match(text, @"^Diff1\s*:\s*(?<value>(.+))$", RegexOptions.IgnoreCase);
                 if (match.Success)
                 {
-                    uint s;
-                    if (uint.TryParse(match.Result("${value}"), out s) && (s >= 10 && s <= 2000000))
+                    uint diffCount;
+                    if (uint.TryParse(match.Result("${value}"), out diffCount) && (diffCount >= 10 && diffCount <= 2000000))
                     {
-                        touch.DiffCount1 = s;
+                        touch.DiffCount1 = diffCount;
                     }
                     else
                     {
