@@ -44,31 +44,31 @@ namespace Quaneno.QCode.Parser.Visitors
                             continue;
                         }
 
-                        bool b = false;
+                        bool invalidLabel = false;
                         // The label must be "I" followed by a decimal number without leading
                         // zeros, in any case, and in the range 0..15. For example "I3" passes,
                         // while "I03" and "I16" both give error 407.
                         if ( Regex.IsMatch( label, "^(I(0|[1-9][0-9]*))$", RegexOptions.IgnoreCase ) )
                         {
-                            var num = 0;
-                            if ( int.TryParse( label.Substring( 1, label.Length - 1 ), NumberStyles.Number, null, out num ) )
+                            var instrumentNumber = 0;
+                            if ( int.TryParse( label.Substring( 1, label.Length - 1 ), NumberStyles.Number, null, out instrumentNumber ) )
                             {
-                                if ( num < 0 || num > 15 )
+                                if ( instrumentNumber < 0 || instrumentNumber > 15 )
                                 {
-                                    b = true;
+                                    invalidLabel = true;
                                 }
                             }
                             else
                             {
-                                b = true;
+                                invalidLabel = true;
                             }
                         }
                         else
                         {
-                            b = true;
+                            invalidLabel = true;
                         }
 
-                        if ( b )
+                        if ( invalidLabel )
                         {
                             // A bad label is reported but does not stop the entry; on NY5 it is
                             // still recorded under that label.
