@@ -40,31 +40,31 @@ namespace Quaneno.QCode.Parser.Visitors
                             continue;
                         }
 
-                        bool b = false;
+                        bool invalidLabel = false;
                         // Same label rule as instruments but with the prefix "E": "E0" through
                         // "E15", no leading zeros, any case. A failure gives error 5 but the file
                         // is still recorded.
                         if ( Regex.IsMatch( label, "^(E(0|[1-9][0-9]*))$", RegexOptions.IgnoreCase ) )
                         {
-                            var num = 0;
-                            if ( int.TryParse( label.Substring( 1, label.Length - 1 ), NumberStyles.Number, null, out num ) )
+                            var envelopeNumber = 0;
+                            if ( int.TryParse( label.Substring( 1, label.Length - 1 ), NumberStyles.Number, null, out envelopeNumber ) )
                             {
-                                if ( num < 0 || num > 15 )
+                                if ( envelopeNumber < 0 || envelopeNumber > 15 )
                                 {
-                                    b = true;
+                                    invalidLabel = true;
                                 }
                             }
                             else
                             {
-                                b = true;
+                                invalidLabel = true;
                             }
                         }
                         else
                         {
-                            b = true;
+                            invalidLabel = true;
                         }
 
-                        if ( b )
+                        if ( invalidLabel )
                         {
                             Error( 5, s );
                         }
