@@ -197,16 +197,16 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1EF
                     return;
                 }
 
-                int num;
-                if (int.TryParse(value, out num))
+                int crc;
+                if (int.TryParse(value, out crc))
                 {
-                    switch (num)
+                    switch (crc)
                     {
                         case 2:
                         case 4:
                         case 8:
                             {
-                                ParseInfo.Options.IR.CRC = num;
+                                ParseInfo.Options.IR.CRC = crc;
                                 return;
                             }
 
