@@ -44,10 +44,10 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY4 {
 				if (Regex.IsMatch(value, @"((^((PULL\-HIGH)|P)[ \t]*([ \t]*:[ \t]*(W|S))?)$)" +
 				                         @"|(^((floating)|f)$)", RegexOptions.IgnoreCase)) {
 					IoPin pin = ParseInfo.IoPinManager.GetPinByCapability(IOPinUsedType.Reset);
-					Dictionary<string, object> value1;
+					Dictionary<string, object> pinArguments;
 					// The reset pin must still be free; a pin already taken by another use is
 					// reported instead of overwritten.
-					if (ParseInfo.IoPinManager.GetPin(pin, out value1) != IOPinUsedType.None) {
+					if (ParseInfo.IoPinManager.GetPin(pin, out pinArguments) != IOPinUsedType.None) {
 						Owner.ERROR_PIN_HAS_USED(stmt, pin);
 						return;
 					}
