@@ -28,14 +28,14 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1 {
 			Visit(stmt => {
 				string strValue;
 				if (GetValue(stmt, out strValue)) {
-					string value1;
+					string fullPath;
 					// The path is resolved against the script's working directory and must point
 					// to an existing file before it is stored.
-					if (!SectionVisitor.GetFullFilePath(strValue, Owner.Visitor.WorkingDirectory, out value1)
-					    || !File.Exists(value1)) {
+					if (!SectionVisitor.GetFullFilePath(strValue, Owner.Visitor.WorkingDirectory, out fullPath)
+					    || !File.Exists(fullPath)) {
 						ERROR_INVALID_VALUE(stmt);
 					} else {
-						ParseInfo.Options.AudioFilter = value1;
+						ParseInfo.Options.AudioFilter = fullPath;
 					}
 				}
 			}, Tokens_CustomFilter.Audio_Filter);
