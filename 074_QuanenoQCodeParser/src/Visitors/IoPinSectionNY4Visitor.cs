@@ -245,8 +245,8 @@ namespace Quaneno.QCode.Parser.Visitors
                                 var key = match.Result( "${state}" );
                                 pinargs[ IoDirectTokens.INITIAL ] = _dict.ContainsKey( key ) ? _dict[ key ] : IOArgumentType.FALL;
 
-                                var key1 = match.Result( "${busy}" );
-                                pinargs[ IoDirectTokens.BUSY ] = _dict.ContainsKey( key1 ) ? _dict[ key1 ] : IOArgumentType.FALL;
+                                var busyKey = match.Result( "${busy}" );
+                                pinargs[ IoDirectTokens.BUSY ] = _dict.ContainsKey( busyKey ) ? _dict[ busyKey ] : IOArgumentType.FALL;
 
                                 ishaserror = false;
                                 break;
