@@ -373,16 +373,16 @@ namespace Quaneno.QCode.Parser.Visitors
                 if (ParseInfo.QFID.Groups.ContainsKey(index) && ParseInfo.QFID.Groups[index] != null
                     && CodeVariableAssignStmtService.GetValue(stmt, out value))
                 {
-                    Match match2 = Regex.Match(value, @"^((?<id>ID)|(?<all>(ID\s*\+\s*Input)|(Input\s*\+\s*ID)))$", RegexOptions.IgnoreCase);
-                    if (match2.Success)
+                    Match modeMatch = Regex.Match(value, @"^((?<id>ID)|(?<all>(ID\s*\+\s*Input)|(Input\s*\+\s*ID)))$", RegexOptions.IgnoreCase);
+                    if (modeMatch.Success)
                     {
-                        if (IsMatch(match2.Groups[1].Value, "Disable"))
+                        if (IsMatch(modeMatch.Groups[1].Value, "Disable"))
                         {
                             ParseInfo.QFID.Groups[index].Mode = QFIDGroupMode.Disable;
                             return true;
                         }
                         // "ID + Input" in either order selects All. Plain "ID" selects ID mode.
-                        if (match2.Groups["all"].Success)
+                        if (modeMatch.Groups["all"].Success)
                         {
                             ParseInfo.QFID.Groups[index].Mode = QFIDGroupMode.All;
                             return true;
