@@ -300,20 +300,20 @@ namespace Quaneno.QCode.Parser.Visitors
         {
             foreach (var stmt in CurrentSection.Statements)
             {
-                var stmt2 = stmt as CodeVariableAssignStatement;
-                if (stmt2 != null)
+                var assignStmt = stmt as CodeVariableAssignStatement;
+                if (assignStmt != null)
                 {
-                    if (IsMatch(stmt2.Name, "Matrix"))
+                    if (IsMatch(assignStmt.Name, "Matrix"))
                     {
-                        Matrix(stmt2);
+                        Matrix(assignStmt);
                     }
-                    else if (IsMatch(stmt2.Name, "Input_Resistor"))
+                    else if (IsMatch(assignStmt.Name, "Input_Resistor"))
                     {
-                        this.VisitResistor(stmt2);
+                        this.VisitResistor(assignStmt);
                     }
                     else
                     {
-                        VisitArgumentStatement(stmt2);
+                        VisitArgumentStatement(assignStmt);
                     }
                 }
                 else
