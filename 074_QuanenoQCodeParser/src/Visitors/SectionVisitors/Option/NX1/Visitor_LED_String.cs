@@ -133,17 +133,17 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         private void LED_Code0(CodeVariableAssignStatement stmt)
         {
-            LEDStringCode enum0;
-            if (CodeVariableAssignStmtService.GetEnum(stmt, out enum0))
+            LEDStringCode code;
+            if (CodeVariableAssignStmtService.GetEnum(stmt, out code))
             {
                 // CODE0 accepts Code0 to Code3 and CODE1 accepts Code3 to Code6, so Code3 is the
                 // only value valid for both.
-                if (enum0 == LEDStringCode.H300_L900
-                    || enum0 == LEDStringCode.H400_L800
-                    || enum0 == LEDStringCode.H500_L700
-                    || enum0 == LEDStringCode.H600_L600)
+                if (code == LEDStringCode.H300_L900
+                    || code == LEDStringCode.H400_L800
+                    || code == LEDStringCode.H500_L700
+                    || code == LEDStringCode.H600_L600)
                 {
-                    ParseInfo.LEDStrip.SingleString.CODE0 = enum0;
+                    ParseInfo.LEDStrip.SingleString.CODE0 = code;
                 }
                 else
                 {
@@ -158,15 +158,15 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NX1
 
         private void LED_Code1(CodeVariableAssignStatement stmt)
         {
-            LEDStringCode enum0;
-            if (CodeVariableAssignStmtService.GetEnum(stmt, out enum0))
+            LEDStringCode code;
+            if (CodeVariableAssignStmtService.GetEnum(stmt, out code))
             {
-                if (enum0 == LEDStringCode.H600_L600
-                    || enum0 == LEDStringCode.H700_L500
-                    || enum0 == LEDStringCode.H800_L400
-                    || enum0 == LEDStringCode.H900_L300)
+                if (code == LEDStringCode.H600_L600
+                    || code == LEDStringCode.H700_L500
+                    || code == LEDStringCode.H800_L400
+                    || code == LEDStringCode.H900_L300)
                 {
-                    ParseInfo.LEDStrip.SingleString.CODE1 = enum0;
+                    ParseInfo.LEDStrip.SingleString.CODE1 = code;
                 }
                 else
                 {
