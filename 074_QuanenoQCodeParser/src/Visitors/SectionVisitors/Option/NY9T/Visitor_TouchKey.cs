@@ -51,22 +51,22 @@ namespace Quaneno.QCode.Parser.Visitors.SectionVisitors.Option.NY9T
             {
                 bool found_error = false;
 
-                var indexOf1 = v.IndexOf('{');
-                var indexOf2 = v.IndexOf('}');
-                if (indexOf1 == -1 || indexOf2 == -1)
+                var openBrace = v.IndexOf('{');
+                var closeBrace = v.IndexOf('}');
+                if (openBrace == -1 || closeBrace == -1)
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
                 }
                 // The first '{' must come before the first '}'. Text outside the braces is
                 // ignored.
-                if (indexOf1 >= indexOf2)
+                if (openBrace >= closeBrace)
                 {
                     ERROR_INVALID_VALUE(stmt);
                     return;
                 }
                 // Empty entries are dropped, so "{}" or "{,}" is accepted and changes nothing.
-                var vs = v.Substring(indexOf1 + 1, indexOf2 - indexOf1 - 1)
+                var vs = v.Substring(openBrace + 1, closeBrace - openBrace - 1)
                           .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var val in vs)
                 {
