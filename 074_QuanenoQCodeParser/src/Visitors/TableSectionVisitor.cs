@@ -44,25 +44,25 @@ namespace Quaneno.QCode.Parser.Visitors
                             CodeExpressionCollection initializers = (initializer as CodeArrayInitializerExpression).Initializers;
                             for (int rowIndex = 0; rowIndex < initializers.Count; rowIndex++)
                             {
-                                CodeExpression expr2 = initializers[rowIndex];
+                                CodeExpression rowExpr = initializers[rowIndex];
                                 // At most 256 rows (index 0 to 255); each row past that gives code
                                 // 902 and is skipped.
                                 if (rowIndex > 255)
                                 {
-                                    Error(902, expr2);
+                                    Error(902, rowExpr);
                                     continue;
                                 }
-                                if (expr2 is CodeArrayInitializerExpression)
+                                if (rowExpr is CodeArrayInitializerExpression)
                                 {
-                                    CodeExpressionCollection initializers2 = (expr2 as CodeArrayInitializerExpression).Initializers;
+                                    CodeExpressionCollection cells = (rowExpr as CodeArrayInitializerExpression).Initializers;
                                     // Columns only grow, to the widest row so far, capped at 256;
                                     // e.g. rows of 3 then 5 items leave 5 columns, and the first
                                     // row keeps its two trailing cells empty.
-                                    for (int i = table.Columns.Count; i < initializers2.Count; i++)
+                                    for (int i = table.Columns.Count; i < cells.Count; i++)
                                     {
                                         if (i > 255)
                                         {
-                                            Error(902, initializers2[i]);
+                                            Error(902, cells[i]);
                                         }
                                         else
                                         {
@@ -70,22 +70,22 @@ namespace Quaneno.QCode.Parser.Visitors
                                         }
                                     }
                                     DataRow row = table.NewRow();
-                                    for (int columnIndex = 0; (columnIndex < initializers2.Count) && (columnIndex < table.Columns.Count); columnIndex++)
+                                    for (int columnIndex = 0; (columnIndex < cells.Count) && (columnIndex < table.Columns.Count); columnIndex++)
                                     {
                                         // Cells that are not primitive values are left empty
                                         // without an error.
-                                        if (initializers2[columnIndex] is CodePrimitiveExpression)
+                                        if (cells[columnIndex] is CodePrimitiveExpression)
                                         {
                                             // The parsed number is a double and is truncated
                                             // toward zero, so 3.9 is stored as 3.
-                                            int value = (int)(double)((CodePrimitiveExpression)initializers2[columnIndex]).Value;
+                                            int value = (int)(double)((CodePrimitiveExpression)cells[columnIndex]).Value;
                                             if ((value >= ParseInfo.CurrentChip.MinTableValue) && (value <= ParseInfo.CurrentChip.MaxTableValue))
                                             {
                                                 // e.g. 255 is stored as "FF".
                                                 row[columnIndex] = value.ToString("X");
                                                 continue;
                                             }
-                                            ERROR_INVALID_VALUE(initializers2[columnIndex], "Table");
+                                            ERROR_INVALID_VALUE(cells[columnIndex], "Table");
                                             // An out-of-range value is reported with code 103 and
                                             // stored as "0" so the row stays complete.
                                             row[columnIndex] = "0";
