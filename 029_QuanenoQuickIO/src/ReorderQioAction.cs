@@ -45,11 +45,11 @@ namespace Quaneno.Quick_IO
             // would read a slot it had already overwritten.
             this.SetUndoValue();
             var syncs = new Dictionary<int, Tuple<TelrevanSync, ISignalActionBlock[]>>();
-            foreach (var num in this.SelectSyncIndex)
+            foreach (var indexPair in this.SelectSyncIndex)
             {
                 // The action blocks are copied into an array, so later edits to the source list do
                 // not change this snapshot.
-                syncs.Add(num.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[num.Value].Clone(), this.ViewModel.TelrevanFile.Syncs[num.Value].SignalActionData.ToArray()));
+                syncs.Add(indexPair.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[indexPair.Value].Clone(), this.ViewModel.TelrevanFile.Syncs[indexPair.Value].SignalActionData.ToArray()));
             }
 
             this.Chnage(syncs);
@@ -61,17 +61,17 @@ namespace Quaneno.Quick_IO
 
         protected void SetUndoValue()
         {
-            foreach (var num in SelectSyncIndex)
+            foreach (var indexPair in SelectSyncIndex)
             {
-                this.UndoSyncs.Add(num.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[num.Key].Clone(), this.ViewModel.TelrevanFile.Syncs[num.Key].SignalActionData.ToArray()));
+                this.UndoSyncs.Add(indexPair.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[indexPair.Key].Clone(), this.ViewModel.TelrevanFile.Syncs[indexPair.Key].SignalActionData.ToArray()));
             }
         }
 
         protected void SetRedoValue()
         {
-            foreach (var num in SelectSyncIndex)
+            foreach (var indexPair in SelectSyncIndex)
             {
-                this.RedoSyncs.Add(num.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[num.Key].Clone(), this.ViewModel.TelrevanFile.Syncs[num.Key].SignalActionData.ToArray()));
+                this.RedoSyncs.Add(indexPair.Key, Tuple.Create(this.ViewModel.TelrevanFile.Syncs[indexPair.Key].Clone(), this.ViewModel.TelrevanFile.Syncs[indexPair.Key].SignalActionData.ToArray()));
             }
             this.ViewModel.Editing.Value = true;
         }
