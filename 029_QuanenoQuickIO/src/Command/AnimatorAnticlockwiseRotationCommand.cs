@@ -38,9 +38,9 @@ namespace Quaneno.Quick_IO.Command
         /// <param name="parameter">パラメータ</param>
         public override void Execute(object parameter)
         {
-            // Only the square of side num, the smaller of the two counts, is rotated; cells
-            // outside it keep their place. With 3 segments and 5 commons, num is 3.
-            int num = Enumerable.Min(new List<int>() { ViewModel.AnimatorViewModel.SegmentCount.Value, ViewModel.AnimatorViewModel.CommonCount.Value });
+            // Only the square of side squareSide, the smaller of the two counts, is rotated; cells
+            // outside it keep their place. With 3 segments and 5 commons, squareSide is 3.
+            int squareSide = Enumerable.Min(new List<int>() { ViewModel.AnimatorViewModel.SegmentCount.Value, ViewModel.AnimatorViewModel.CommonCount.Value });
             ObservableCollection<AnimatorCoordinate> coordinates = new ObservableCollection<AnimatorCoordinate>();
             // A new collection is always built and assigned, so points whose common or segment
             // falls outside the current counts are dropped.
@@ -48,11 +48,11 @@ namespace Quaneno.Quick_IO.Command
             {
                 for (int j = 0; j < ViewModel.AnimatorViewModel.SegmentCount.Value; ++j)
                 {
-                    if (i < num && j < num)
+                    if (i < squareSide && j < squareSide)
                     {
-                        // Rotation maps the source cell (common j, segment num-1-i) to (i, j).
-                        // With num 3, the source (0, 2) lands at (0, 0).
-                        if (AnimatorWindow.FocusPoint.Coordinates.Value.Any(coordinate => coordinate.Common == j && coordinate.Segment == num - i - 1))
+                        // Rotation maps the source cell (common j, segment squareSide-1-i) to (i, j).
+                        // With squareSide 3, the source (0, 2) lands at (0, 0).
+                        if (AnimatorWindow.FocusPoint.Coordinates.Value.Any(coordinate => coordinate.Common == j && coordinate.Segment == squareSide - i - 1))
                         {
                             coordinates.Add(new AnimatorCoordinate(i, j));
                         }
