@@ -361,9 +361,9 @@ namespace Quaneno.Quick_IO.Gui
                     if(_ellipseAction.MoveCoordinate!=null)
                     {
                         // The loop leaves i at the index of the node being dragged. Later steps
-                        // index the collection and its neighbours with i, so they rely on flag
+                        // index the collection and its neighbours with i, so they rely on nodeFound
                         // being true.
-                        bool flag=false;//节点修改标致
+                        bool nodeFound=false;//节点修改标致
                         bool isStartOrEnd=false;//是否为起始点或最终点
                         long startEndOrEndVal=0;//起始点或最终点原样本地址
                         int i;
@@ -372,7 +372,7 @@ namespace Quaneno.Quick_IO.Gui
                         {
                             if(CoordinateCollection[i].Equals(_ellipseAction.MoveCoordinate))
                             {
-                                flag=true;
+                                nodeFound=true;
                                 if(i==0||i==CoordinateCollection.Count - 1)
                                 {
                                     isStartOrEnd=true;
@@ -388,7 +388,7 @@ namespace Quaneno.Quick_IO.Gui
                                 }
                             }
                         }
-                        if(flag)
+                        if(nodeFound)
                         {
                             //判断是否是起始节点或最终节点
                             if(!isStartOrEnd && Math.Round(point.X - _synthesizeHRulerProperties.StartOffset, 4, MidpointRounding.AwayFromZero) >= 0){
