@@ -116,9 +116,9 @@ namespace Quaneno.Quick_IO {
             ViewModel.TelrevanFile.ChangedSyncs();
             // The clipboard is filled only after all syncs are edited; false means the data is not
             // kept once the application exits.
-            var obj = new System.Windows.DataObject();
-            obj.SetData("Quick-IO", data);
-            System.Windows.Clipboard.SetDataObject(obj, false);
+            var dataObject = new System.Windows.DataObject();
+            dataObject.SetData("Quick-IO", data);
+            System.Windows.Clipboard.SetDataObject(dataObject, false);
 
             this.CopyRedoSyncs();
             return true;
