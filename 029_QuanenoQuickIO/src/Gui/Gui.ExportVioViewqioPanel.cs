@@ -117,14 +117,14 @@ namespace Quaneno.Quick_IO.Gui
     /// </summary>
     private static void AnyChange(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      var obj = sender as ExportVioViewqioPanel;
+      var panel = sender as ExportVioViewqioPanel;
 
       if (e.Property == SampleCountProperty)
       {
-        obj?.SampleDatasChnage();
+        panel?.SampleDatasChnage();
       }
 
-      obj?.SyncChnage();
+      panel?.SyncChnage();
     }
 
     private void SampleDatasChnage()
