@@ -146,16 +146,16 @@ namespace Quaneno.Quick_IO.Gui
                         ActionIndex.Add(j);
                         break;
                     }
-                bool b = false;
+                bool orderChanged = false;
                 // Enabled only when some row holds a different sync than the file has at that
                 // position.
                 for(int i = 0; i < ActionIndex.Count; ++i)
                     if(ActionIndex[i] != i)
                     {
-                        b = true;
+                        orderChanged = true;
                         break;
                     }
-                return b;
+                return orderChanged;
             }
         }
         public class ReorderQioMoveUpCommand : AbstractCommand
