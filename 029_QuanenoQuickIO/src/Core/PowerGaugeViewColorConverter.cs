@@ -123,10 +123,10 @@ namespace Quaneno.Quick_IO.Core
                     }
 
                     // 画像を見ながらHSVの取得
-                    GuiFactory.CalculateHSV(h, s, v, fxy, fx, this.PointCollection[i].X, this.PointCollection[i].Y, overPoint, this.CirclePaletteColorType, width, out var hue2, out var saturation2, out var value2);
+                    GuiFactory.CalculateHSV(h, s, v, fxy, fx, this.PointCollection[i].X, this.PointCollection[i].Y, overPoint, this.CirclePaletteColorType, width, out var pointHue, out var pointSaturation, out var pointValue);
 
                     // 指定した座標からHSVをRGBに変換.
-                    brush.GradientStops.Add(new GradientStop(GuiCalculateUtil.HSVToRGB(hue2 / 360, saturation2, value2), sum / sumLength));
+                    brush.GradientStops.Add(new GradientStop(GuiCalculateUtil.HSVToRGB(pointHue / 360, pointSaturation, pointValue), sum / sumLength));
                 }
 
                 return brush;
