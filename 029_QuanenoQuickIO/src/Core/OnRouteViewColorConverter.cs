@@ -153,10 +153,10 @@ namespace Quaneno.Quick_IO.Core
                     }
 
                     // 画像を見ながらHSVの取得
-                    GuiFactory.CalculateHSV(h, s, v, fxy, fx, this.PointCollection[i == this.PointCollection.Count ? 0 : i].X, this.PointCollection[i == this.PointCollection.Count ? 0 : i].Y, overPoint, this.CirclePaletteColorType, radius * 2, out var hue2, out var saturation2, out var value2);
+                    GuiFactory.CalculateHSV(h, s, v, fxy, fx, this.PointCollection[i == this.PointCollection.Count ? 0 : i].X, this.PointCollection[i == this.PointCollection.Count ? 0 : i].Y, overPoint, this.CirclePaletteColorType, radius * 2, out var pointHue, out var pointSaturation, out var pointValue);
 
                     // 指定した座標からHSVをRGBに変換.
-                    brush.GradientStops.Add(new GradientStop(GuiCalculateUtil.HSVToRGB(hue2 / 360, saturation2, value2), i == this.PointCollection.Count ? 1.0 : sum / sumLength));
+                    brush.GradientStops.Add(new GradientStop(GuiCalculateUtil.HSVToRGB(pointHue / 360, pointSaturation, pointValue), i == this.PointCollection.Count ? 1.0 : sum / sumLength));
                 }
 
                 return brush;
