@@ -190,7 +190,7 @@ namespace Quaneno.Quick_IO.Factory
                 {
                     if (distance >= lists[j])
                     {
-                        double value1 = 0;
+                        double ringValue = 0;
 
                         // Every threshold in lists must exist as a key in multiValueArrays, or the
                         // indexer throws.
@@ -200,16 +200,16 @@ namespace Quaneno.Quick_IO.Factory
                         {
                             if (angleRotation >= localKVArray[i].Key)
                             {
-                                value1 = (localKVArray[i - 1].Value - localKVArray[i].Value) / (localKVArray[i - 1].Key - localKVArray[i].Key) * (angleRotation - localKVArray[i].Key) + localKVArray[i].Value;
+                                ringValue = (localKVArray[i - 1].Value - localKVArray[i].Value) / (localKVArray[i - 1].Key - localKVArray[i].Key) * (angleRotation - localKVArray[i].Key) + localKVArray[i].Value;
 
-                                if (value1 > maxValue)
+                                if (ringValue > maxValue)
                                 {
-                                    value1 = maxValue;
+                                    ringValue = maxValue;
                                 }
 
-                                if (value1 < minValue)
+                                if (ringValue < minValue)
                                 {
-                                    value1 = minValue;
+                                    ringValue = minValue;
                                 }
 
                                 break;
@@ -221,7 +221,7 @@ namespace Quaneno.Quick_IO.Factory
                         // the largest threshold, that ring's value is used as is.
                         if (j != 0)
                         {
-                            double value2 = 0;
+                            double outerRingValue = 0;
 
                             localKVArray = multiValueArrays[lists[j - 1]];
 
@@ -229,16 +229,16 @@ namespace Quaneno.Quick_IO.Factory
                             {
                                 if (angleRotation >= localKVArray[i].Key)
                                 {
-                                    value2 = (localKVArray[i - 1].Value - localKVArray[i].Value) / (localKVArray[i - 1].Key - localKVArray[i].Key) * (angleRotation - localKVArray[i].Key) + localKVArray[i].Value;
+                                    outerRingValue = (localKVArray[i - 1].Value - localKVArray[i].Value) / (localKVArray[i - 1].Key - localKVArray[i].Key) * (angleRotation - localKVArray[i].Key) + localKVArray[i].Value;
 
-                                    if (value2 > maxValue)
+                                    if (outerRingValue > maxValue)
                                     {
-                                        value2 = maxValue;
+                                        outerRingValue = maxValue;
                                     }
 
-                                    if (value2 < minValue)
+                                    if (outerRingValue < minValue)
                                     {
-                                        value2 = minValue;
+                                        outerRingValue = minValue;
                                     }
 
                                     break;
@@ -247,11 +247,11 @@ namespace Quaneno.Quick_IO.Factory
 
                             // Example: thresholds 200 and 100, values 0.4 and 0.8, distance 150
                             // gives (0.4 - 0.8) / (200 - 100) * (150 - 100) + 0.8 = 0.6.
-                            localValue = (value2 - value1) / (lists[j - 1] - lists[j]) * (distance - lists[j]) + value1;
+                            localValue = (outerRingValue - ringValue) / (lists[j - 1] - lists[j]) * (distance - lists[j]) + ringValue;
                         }
                         else
                         {
-                            localValue = value1;
+                            localValue = ringValue;
                         }
 
                         if (localValue > maxValue)
