@@ -132,10 +132,10 @@ namespace Quaneno.Quick_IO.Util
                 // Finds the interval holding i; values at or past the last inner point use the
                 // final interval.
                 int index = 1;
-                bool f2 = false;
-                while (!f2 && index < l - 1)
+                bool intervalFound = false;
+                while (!intervalFound && index < l - 1)
                 {
-                    if (i < pointCollection[index].X) f2 = true;
+                    if (i < pointCollection[index].X) intervalFound = true;
                     else index++;
                 }
                 // Horner form of y0 + w*dx + d*dx^2 + a*dx^3 for the interval.
