@@ -104,9 +104,9 @@ namespace Quaneno.Quick_IO.Core
         if (File.Exists(_PowerIOFilePath))
           try
           {
-            var File2 = new IniFile(_PowerIOFilePath);
-            File2.Read();
-            filePathList.AddRange(File2.Sections.SelectMany(section => section.Value, (section, step) => step.Key));
+            var legacyIniFile = new IniFile(_PowerIOFilePath);
+            legacyIniFile.Read();
+            filePathList.AddRange(legacyIniFile.Sections.SelectMany(section => section.Value, (section, step) => step.Key));
           }
           catch
           {
