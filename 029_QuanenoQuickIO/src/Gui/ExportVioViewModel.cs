@@ -377,34 +377,34 @@ namespace Quaneno.Quick_IO.Gui
 				// 0 and last to round(SampleCount*2000/rate)-1. Example: 3 samples at 1000 Hz give
 				// round(6)-1=5 over 2, a factor of 2.5. A SampleCount of 1 divides by zero.
 				double sampingDoubixPeriod = (double)(Convert.ToInt32(Math.Round(((AbstractRawAudioSource)ViewModel.TelrevanFile).Format.SampleCount * 2000.0 / ((AbstractRawAudioSource)ViewModel.TelrevanFile).Format.SamplesPerSecond, MidpointRounding.AwayFromZero)) - 1) / (double)(((AbstractRawAudioSource)ViewModel.TelrevanFile).Format.SampleCount - 1);
-				List<Mark> marks2 = new List<Mark>();
+				List<Mark> rescaledMarks = new List<Mark>();
 				foreach (Mark mark in ((AbstractRawAudioSource)ViewModel.TelrevanFile).Marks)
 				{
 					// Rounded half away from zero, then clamped into uint range so
 					// Convert.ToUInt32 cannot throw on the result.
-					double y2 = Math.Round(mark.Position * sampingDoubixPeriod, MidpointRounding.AwayFromZero);
-					if (y2 > (double)uint.MaxValue)
+					double scaledPosition = Math.Round(mark.Position * sampingDoubixPeriod, MidpointRounding.AwayFromZero);
+					if (scaledPosition > (double)uint.MaxValue)
 					{
-						y2 = uint.MaxValue;
+						scaledPosition = uint.MaxValue;
 					}
-					if (y2 < 0.0)
+					if (scaledPosition < 0.0)
 					{
-						y2 = 0.0;
+						scaledPosition = 0.0;
 					}
-					uint position = Convert.ToUInt32(y2);
+					uint position = Convert.ToUInt32(scaledPosition);
 					// Only marks strictly after the last kept one are added, so marks that
 					// collapse onto the same or an earlier position after rescaling are dropped
 					// and the list stays strictly increasing.
-					if (marks2.Count == 0)
+					if (rescaledMarks.Count == 0)
 					{
-						marks2.Add(new Mark(position, mark.Number));
+						rescaledMarks.Add(new Mark(position, mark.Number));
 					}
-					else if (marks2[marks2.Count - 1].Position < position)
+					else if (rescaledMarks[rescaledMarks.Count - 1].Position < position)
 					{
-						marks2.Add(new Mark(position, mark.Number));
+						rescaledMarks.Add(new Mark(position, mark.Number));
 					}
 				}
-				foreach (Mark mark in marks2)
+				foreach (Mark mark in rescaledMarks)
 				{
 					channelActionMarksElement.AppendChild(WriterMark(xmlDoc, mark));
 				}
