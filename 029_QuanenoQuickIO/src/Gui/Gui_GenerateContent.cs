@@ -498,16 +498,16 @@ namespace Quaneno.Quick_IO.Gui
                 {
                     // Row labels start at the start pin plus the segment count. Example: pin 0
                     // with 8 segments numbers the rows 8, 9, 10 and so on.
-                    string content2 = $"{this.StartPin + i + this.SegmentCount}";
+                    string rowLabel = $"{this.StartPin + i + this.SegmentCount}";
                     double fontSize = 12;
-                    System.Windows.Media.FormattedText formattedText = new System.Windows.Media.FormattedText(content2, System.Globalization.CultureInfo.CurrentUICulture, System.Windows.FlowDirection.LeftToRight, Settings.FontTypeface, fontSize, System.Windows.Media.Brushes.Black, VisualTreeHelper.GetDpi(content).PixelsPerDip);
+                    System.Windows.Media.FormattedText formattedText = new System.Windows.Media.FormattedText(rowLabel, System.Globalization.CultureInfo.CurrentUICulture, System.Windows.FlowDirection.LeftToRight, Settings.FontTypeface, fontSize, System.Windows.Media.Brushes.Black, VisualTreeHelper.GetDpi(content).PixelsPerDip);
                     // Each label's font shrinks by 0.1 from 12 until its text height plus 2 fits
                     // the row, but it never goes below roughly 2. The smallest size found is then
                     // used for every label so that they all match.
                     while (segmentHeight < formattedText.Height + 2 && fontSize >= 2)
                     {
                         fontSize -= 0.1;
-                        formattedText = new System.Windows.Media.FormattedText(content2, System.Globalization.CultureInfo.CurrentUICulture, System.Windows.FlowDirection.LeftToRight, Settings.FontTypeface, fontSize, System.Windows.Media.Brushes.Black, VisualTreeHelper.GetDpi(content).PixelsPerDip);
+                        formattedText = new System.Windows.Media.FormattedText(rowLabel, System.Globalization.CultureInfo.CurrentUICulture, System.Windows.FlowDirection.LeftToRight, Settings.FontTypeface, fontSize, System.Windows.Media.Brushes.Black, VisualTreeHelper.GetDpi(content).PixelsPerDip);
                     }
                     fontSizeCollection.Add(fontSize);
                 }
