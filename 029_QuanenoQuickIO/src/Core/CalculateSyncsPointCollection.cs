@@ -120,13 +120,13 @@ namespace Quaneno.Quick_IO.Core
                             {
                                 // Starts are 0 and 255 because Level is cast to byte. Stopping
                                 // early at 100 and 0 treats 100 as the top level.
-                                byte max = 0, min2 = 255;
+                                byte max = 0, minLevel = 255;
                                 int maxI = 0, minI = 0;
                                 for(int j = 0; j < tempData.Count; j++)
                                 {
-                                    if (tempData[j].Level < min2)
+                                    if (tempData[j].Level < minLevel)
                                     {
-                                        min2 = (byte)tempData[j].Level;
+                                        minLevel = (byte)tempData[j].Level;
                                         minI = j;
                                     }
                                     if (tempData[j].Level > max)
@@ -134,13 +134,13 @@ namespace Quaneno.Quick_IO.Core
                                         max = (byte)tempData[j].Level;
                                         maxI = j;
                                     }
-                                    if (max == 100 && min2 == 0)
+                                    if (max == 100 && minLevel == 0)
                                         break;
                                 }
                                 // The pair is emitted in the order the extremes occur, so the line
                                 // follows the real rise or fall.
-                                tempOffsets = maxI < minI ? new byte[] { max, min2 } :
-                                                            new byte[] { min2, max };
+                                tempOffsets = maxI < minI ? new byte[] { max, minLevel } :
+                                                            new byte[] { minLevel, max };
                             }
                         }
                         else
