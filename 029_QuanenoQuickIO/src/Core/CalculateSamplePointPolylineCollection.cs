@@ -98,20 +98,20 @@ namespace Quaneno.Quick_IO.Core
                             tempOffset = new double[] { (temData[0] >= 0 ? temData[0] / (double)short.MaxValue * 100 : temData[0] / (double)short.MinValue * -100) };
                         else
                         {
-                            short max = short.MinValue, min2 = short.MaxValue;
+                            short max = short.MinValue, minSample = short.MaxValue;
                             foreach (short item in temData)
                             {
-                                if (item < min2)
-                                    min2 = item;
+                                if (item < minSample)
+                                    minSample = item;
                                 if (item > max)
                                     max = item;
                                 // Once both extremes are reached, no later sample can change the
                                 // pair.
-                                if (max == short.MaxValue && min2 == short.MinValue)
+                                if (max == short.MaxValue && minSample == short.MinValue)
                                     break;
                             }
                             tempOffset = new double[] { (max >= 0 ? max / (double)short.MaxValue * 100 : max / (double)short.MinValue * -100) ,
-                                                        (min2 >= 0 ? min2 / (double)short.MaxValue * 100 : min2 / (double)short.MinValue * -100) };
+                                                        (minSample >= 0 ? minSample / (double)short.MaxValue * 100 : minSample / (double)short.MinValue * -100) };
                         }
                     }
                     else
