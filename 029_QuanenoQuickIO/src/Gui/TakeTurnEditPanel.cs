@@ -307,12 +307,12 @@ namespace Quaneno.Quick_IO.Gui
                         // alone.
                         if (args.ChangedButton == MouseButton.Right) return;
 
-                        if (userControl.Content is Canvas canvas2)
+                        if (userControl.Content is Canvas markerCanvas)
                         {
                             // The focused marker enters drag mode. Mouse-up is watched through the
                             // global hook so that a release outside this control still ends the
                             // drag.
-                            foreach (TakeTurnEditPolygon polygon in canvas2.Children.OfType<TakeTurnEditPolygon>()
+                            foreach (TakeTurnEditPolygon polygon in markerCanvas.Children.OfType<TakeTurnEditPolygon>()
                                          .Where(polygon => (bool)polygon.GetValue(TakeTurnEditPolygon.SelectFocusProperty)))
                             {
                                 EditModePolygon = polygon;
