@@ -138,9 +138,9 @@ namespace Quaneno.Quick_IO.Gui
 			{
 				if (newValue)
 				{
-					foreach (ExportVioTelrevanSyncViewModel sync2 in Syncs)
+					foreach (ExportVioTelrevanSyncViewModel syncEntry in Syncs)
 					{
-						sync2.Select.Value = true;
+						syncEntry.Select.Value = true;
 					}
 				}
 				else if (Syncs.All((ExportVioTelrevanSyncViewModel sync) => sync.Select.Value))
