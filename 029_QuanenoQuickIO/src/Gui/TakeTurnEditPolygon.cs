@@ -136,35 +136,35 @@ namespace Quaneno.Quick_IO.Gui
             canvas.Children.Add(rectangle);
 
 
-            Polygon polygon1 = new Polygon();
+            Polygon rampTriangle = new Polygon();
             // Right-pointing triangle from x 2 to 12 and y 14 to 28, inside the same area the
             // block uses.
-            polygon1.SetValue(Polygon.PointsProperty, new PointCollection()
+            rampTriangle.SetValue(Polygon.PointsProperty, new PointCollection()
                 {
                     new Point(2,14),
                     new Point(2,28),
                     new Point(12,21),
                     new Point(2,14)
                 });
-            polygon1.SetValue(Shape.StrokeProperty, Brushes.Black);
-            polygon1.SetValue(Shape.StrokeThicknessProperty, 1.0);
-            polygon1.SetBinding(Shape.FillProperty, new Binding()
+            rampTriangle.SetValue(Shape.StrokeProperty, Brushes.Black);
+            rampTriangle.SetValue(Shape.StrokeThicknessProperty, 1.0);
+            rampTriangle.SetBinding(Shape.FillProperty, new Binding()
             {
                 Path = new PropertyPath(nameof(Brush)),
                 Source = this,
                 Mode = BindingMode.OneWay,
             });
 
-            polygon1.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+            rampTriangle.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
             // Not reversed, so the ramp shows only while GradualChange is true.
-            polygon1.SetBinding(VisibilityProperty, new Binding()
+            rampTriangle.SetBinding(VisibilityProperty, new Binding()
             {
                 Converter = new QuanenoBooleanToVisibilityConverter(),
                 Path = new PropertyPath(nameof(GradualChange)),
                 Source = this,
                 Mode = BindingMode.OneWay,
             });
-            canvas.Children.Add(polygon1);
+            canvas.Children.Add(rampTriangle);
 
 
 
