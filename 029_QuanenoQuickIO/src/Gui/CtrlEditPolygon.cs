@@ -53,28 +53,28 @@ namespace Quaneno.Quick_IO.Gui
         {
             Canvas canvas = new Canvas();
 
-            Polygon polygon1 = new Polygon();
+            Polygon hexagon = new Polygon();
             // The outline spans 0..17 across and 0..23 down; the width of 17 is the one
             // TextToLeftConverter centres against.
-            polygon1.SetValue(Polygon.PointsProperty, new PointCollection() { new Point(8, 0), new Point(0, 5), new Point(0, 19), new Point(8, 23), new Point(17, 19), new Point(17, 5) });
-            polygon1.SetBinding(Polygon.StrokeProperty, new Binding() { Source = this, Mode = BindingMode.OneWay, Path = new PropertyPath("Fill") });
-            polygon1.SetValue(Polygon.StrokeThicknessProperty, 1d);
-            polygon1.SetValue(Polygon.FillProperty, Brushes.Transparent);
-            polygon1.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
-            polygon1.SetValue(Polygon.StrokeThicknessProperty, 1d);
-            polygon1.SetValue(UIElement.SnapsToDevicePixelsProperty, false);
-            canvas.Children.Add(polygon1);
+            hexagon.SetValue(Polygon.PointsProperty, new PointCollection() { new Point(8, 0), new Point(0, 5), new Point(0, 19), new Point(8, 23), new Point(17, 19), new Point(17, 5) });
+            hexagon.SetBinding(Polygon.StrokeProperty, new Binding() { Source = this, Mode = BindingMode.OneWay, Path = new PropertyPath("Fill") });
+            hexagon.SetValue(Polygon.StrokeThicknessProperty, 1d);
+            hexagon.SetValue(Polygon.FillProperty, Brushes.Transparent);
+            hexagon.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+            hexagon.SetValue(Polygon.StrokeThicknessProperty, 1d);
+            hexagon.SetValue(UIElement.SnapsToDevicePixelsProperty, false);
+            canvas.Children.Add(hexagon);
 
-            Polygon polygon2 = new Polygon();
+            Polygon innerRectangle = new Polygon();
             // Inner rectangle between y 5 and 19, matching the hexagon's vertical edges.
-            polygon2.SetValue(Polygon.PointsProperty, new PointCollection() { new Point(0, 5), new Point(0, 19), new Point(17, 19), new Point(17, 5) });
-            polygon2.SetBinding(Polygon.StrokeProperty, new Binding() { Source = this, Mode = BindingMode.OneWay, Path = new PropertyPath("Fill") });
-            polygon2.SetValue(Polygon.StrokeThicknessProperty, 1d);
-            polygon2.SetValue(Polygon.FillProperty, Brushes.Transparent);
-            polygon2.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
-            polygon2.SetValue(Polygon.StrokeThicknessProperty, 1d);
-            polygon2.SetValue(UIElement.SnapsToDevicePixelsProperty, false);
-            canvas.Children.Add(polygon2);
+            innerRectangle.SetValue(Polygon.PointsProperty, new PointCollection() { new Point(0, 5), new Point(0, 19), new Point(17, 19), new Point(17, 5) });
+            innerRectangle.SetBinding(Polygon.StrokeProperty, new Binding() { Source = this, Mode = BindingMode.OneWay, Path = new PropertyPath("Fill") });
+            innerRectangle.SetValue(Polygon.StrokeThicknessProperty, 1d);
+            innerRectangle.SetValue(Polygon.FillProperty, Brushes.Transparent);
+            innerRectangle.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+            innerRectangle.SetValue(Polygon.StrokeThicknessProperty, 1d);
+            innerRectangle.SetValue(UIElement.SnapsToDevicePixelsProperty, false);
+            canvas.Children.Add(innerRectangle);
 
             TextBlock textBlock = new TextBlock();
             textBlock.SetBinding(TextBlock.TextProperty, new Binding() { Source = this, Mode = BindingMode.OneWay, Path = new PropertyPath("Number"), Converter = new TextToStringConverter() });
