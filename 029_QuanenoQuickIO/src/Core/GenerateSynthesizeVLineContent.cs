@@ -156,9 +156,9 @@ namespace Quaneno.Quick_IO.Core
 						{
 							// Halfway value between the previous and current line, using integer
 							// division, so a step of 5 after 10 gives 12.
-							int newIncrement1 = preIncrement + (increment - preIncrement) / 2;
+							int halfwayIncrement = preIncrement + (increment - preIncrement) / 2;
 
-							offset = top - step * newIncrement1;
+							offset = top - step * halfwayIncrement;
 
 							if
 							(
@@ -166,27 +166,27 @@ namespace Quaneno.Quick_IO.Core
 								&& Math.Round(bottom - offset, 4, MidpointRounding.AwayFromZero) >= 0.0
 							)
 							{
-								Polyline rule1 = new Polyline();
+								Polyline halfwayTick = new Polyline();
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Shape.StrokeProperty,
 									Brushes.Navy
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Shape.StrokeThicknessProperty,
 									1.0
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Shape.StrokeMiterLimitProperty,
 									1.0
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Polyline.PointsProperty,
 									new PointCollection()
@@ -196,25 +196,25 @@ namespace Quaneno.Quick_IO.Core
 									}
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Canvas.TopProperty,
 									offset
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									Canvas.LeftProperty,
 									0.0
 								);
 
-								rule1.SetValue
+								halfwayTick.SetValue
 								(
 									RenderOptions.EdgeModeProperty,
 									EdgeMode.Aliased
 								);
 
-								synthesize.Children.Add(rule1);
+								synthesize.Children.Add(halfwayTick);
 							}
 						}
 
