@@ -78,7 +78,7 @@ namespace Quaneno.Quick_IO.Core
                     Text = GuiFactory.GetText(ViewType),
                     Foreground = new SolidColorBrush(Colors.White)
                 };
-                var formatText1 = new FormattedText(
+                var captionText = new FormattedText(
                     testTextBlock.Text,
                     CultureInfo.CurrentUICulture,
                     FlowDirection.LeftToRight,
@@ -90,13 +90,13 @@ namespace Quaneno.Quick_IO.Core
                 // pixels.
                 var top = Size.Height - RulerProperties.ScaleLength - 3.0;
                 testTextBlock.SetValue(Canvas.LeftProperty, 1.0);
-                testTextBlock.SetValue(Canvas.TopProperty, top - formatText1.Height);
+                testTextBlock.SetValue(Canvas.TopProperty, top - captionText.Height);
                 canvas.Children.Add(testTextBlock);
 
                 var endPos = Size.Width - RulerProperties.EndOffset;
                 var per = (Size.Width - RulerProperties.TotalOffset) / RulerProperties.Range;
                 var actTop = Size.Height - RulerProperties.ScaleLength;
-                var startPos = 1.0 + formatText1.Width;
+                var startPos = 1.0 + captionText.Width;
                 var textBlocks = new List<TextBlock>();
                 int LastCeilValue = -1;
                 double LastDRatio = -1;
