@@ -234,9 +234,9 @@ namespace Quaneno.Quick_IO
             var selectSyncIndexs = new ObservableCollection<int>(this.ViewModel.SelectSyncIndexs.Value);
             // Selected indices at or above the new count are dropped. If none remain, channel 0 is
             // selected so the selection is never empty.
-            foreach (var list in selectSyncIndexs.Where(list => list >= count).ToList())
+            foreach (var syncIndex in selectSyncIndexs.Where(syncIndex => syncIndex >= count).ToList())
             {
-                selectSyncIndexs.Remove(list);
+                selectSyncIndexs.Remove(syncIndex);
             }
 
             if (selectSyncIndexs.Count == 0)
