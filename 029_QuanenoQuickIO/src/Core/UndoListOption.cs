@@ -17,10 +17,10 @@ namespace Quaneno.Quick_IO.Core
         {
             Format = format;
             List = new Dictionary<T, BaseOption<T>>();
-            foreach (var list in lists)
+            foreach (var choice in lists)
             {
                 // Duplicate choices throw on Add, because the choices are dictionary keys.
-                List.Add(list, new BaseOption<T>(list,true, Format is null ? GuiFactory.GetText(list) : GuiFactory.GetText(list, Format)));
+                List.Add(choice, new BaseOption<T>(choice,true, Format is null ? GuiFactory.GetText(choice) : GuiFactory.GetText(choice, Format)));
             }
         }
 
@@ -28,9 +28,9 @@ namespace Quaneno.Quick_IO.Core
         {
             Format = format;
             List = new Dictionary<T, BaseOption<T>>();
-            foreach (var list in lists)
+            foreach (var choice in lists)
             {
-                List.Add(list, new BaseOption<T>(list,true, Format is null ? GuiFactory.GetText(list) : GuiFactory.GetText(list, Format)));
+                List.Add(choice, new BaseOption<T>(choice,true, Format is null ? GuiFactory.GetText(choice) : GuiFactory.GetText(choice, Format)));
             }
         }
 
@@ -39,9 +39,9 @@ namespace Quaneno.Quick_IO.Core
         /// </summary>
         public override void LanguageChange()
         {
-            foreach (var list in List)
+            foreach (var choice in List)
             {
-                list.Value.Text = Format is null ? GuiFactory.GetText(list.Key) : GuiFactory.GetText(list.Key, Format);
+                choice.Value.Text = Format is null ? GuiFactory.GetText(choice.Key) : GuiFactory.GetText(choice.Key, Format);
             }
             base.LanguageChange();
         }
