@@ -15,9 +15,9 @@ namespace Quaneno.Quick_IO.Core
         internal PointsObservableCollection(IEnumerable<Point> lists)
         {
             Clear();
-            foreach (var list in lists)
+            foreach (var point in lists)
             {
-                Add(list);
+                Add(point);
             }
         }
 
