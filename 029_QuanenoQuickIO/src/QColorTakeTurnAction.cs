@@ -195,9 +195,9 @@ namespace Quaneno.Quick_IO
             // end; channels missing from the file are skipped.
             for (int i = ViewModel.Selected.StartAddress; i < ViewModel.Selected.EndAddress + 1; i++)
             {
-                foreach (var item in ViewModel.SelectSyncIndexs.Value.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)))
+                foreach (var selectedSyncIndex in ViewModel.SelectSyncIndexs.Value.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)))
                 {
-                    ViewModel.TelrevanFile.Syncs[item].SignalActionData[i] = block;
+                    ViewModel.TelrevanFile.Syncs[selectedSyncIndex].SignalActionData[i] = block;
                 }
             }
 
