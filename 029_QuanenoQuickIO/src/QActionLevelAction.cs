@@ -21,9 +21,9 @@ namespace Quaneno.Quick_IO
             Dictionary<int, ISignalActionBlock> blocks = ViewModel.SelectSyncIndexs.Value.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)).ToDictionary(syncIndex => syncIndex, syncIndex => (ISignalActionBlock)new QActionLevelSignalActionBlock((byte)ViewModel.LevelViewModel.Level.Value, ViewModel.LevelViewModel.Delay.Value, ViewModel.LevelViewModel.Time.Value, ViewModel.Selected.StartAddress, ViewModel.Selected.EndAddress));
             for (int i = ViewModel.Selected.StartAddress; i < ViewModel.Selected.EndAddress + 1; i++)
             {
-                foreach (var item in ViewModel.SelectSyncIndexs.Value.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex) && blocks.ContainsKey(syncIndex)))
+                foreach (var selectedSyncIndex in ViewModel.SelectSyncIndexs.Value.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex) && blocks.ContainsKey(syncIndex)))
                 {
-                    ViewModel.TelrevanFile.Syncs[item].SignalActionData[i] = blocks[item];
+                    ViewModel.TelrevanFile.Syncs[selectedSyncIndex].SignalActionData[i] = blocks[selectedSyncIndex];
                 }
             }
             ViewModel.Editing.Value = true;
