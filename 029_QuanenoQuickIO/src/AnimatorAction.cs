@@ -166,9 +166,9 @@ namespace Quaneno.Quick_IO
 
             for (int i = ViewModel.Selected.StartAddress; i < ViewModel.Selected.EndAddress + 1; i++)
             {
-                foreach (var item in SelectSyncIndex.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)))
+                foreach (var selectedSyncIndex in SelectSyncIndex.Where(syncIndex => ViewModel.TelrevanFile.Syncs.ContainsKey(syncIndex)))
                 {
-                    ViewModel.TelrevanFile.Syncs[item].SignalActionData[i] = block;
+                    ViewModel.TelrevanFile.Syncs[selectedSyncIndex].SignalActionData[i] = block;
                 }
             }
 
