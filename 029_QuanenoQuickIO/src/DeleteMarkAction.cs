@@ -22,20 +22,20 @@ namespace Quaneno.Quick_IO
 
             CopyMark(UndoMarks);
             UndoLastNumber = ViewModel.MarkEditViewModel.LastNumber;
-            var list = ViewModel.TelrevanFile.Marks.ToList();
+            var marks = ViewModel.TelrevanFile.Marks.ToList();
             // Only the first mark equal to Mark is removed, so duplicates survive. If nothing
             // matches, the list is just re-sorted.
-            for (var i = 0; i < list.Count; i++)
+            for (var i = 0; i < marks.Count; i++)
             {
-                if (list[i].Equals(Mark))
+                if (marks[i].Equals(Mark))
                 {
-                    list.RemoveAt(i);
+                    marks.RemoveAt(i);
                     break;
                 }
             }
             
-            list.Sort();
-            ViewModel.TelrevanFile.Marks = new System.Collections.ObjectModel.ObservableCollection<Mark>(list);
+            marks.Sort();
+            ViewModel.TelrevanFile.Marks = new System.Collections.ObjectModel.ObservableCollection<Mark>(marks);
             CopyMark(RedoMarks);
             // Deleting leaves LastNumber unchanged, so the next insert continues from it.
             RedoLastNumber = ViewModel.MarkEditViewModel.LastNumber;
