@@ -55,12 +55,12 @@ namespace Quaneno.Quick_IO
                 number = Number;
             }
 
-            var list = ViewModel.TelrevanFile.Marks.ToList();
-            list.Add(new Mark((uint)(Address == int.MinValue ? ViewModel.Selected.StartAddress : Address), number));
+            var marks = ViewModel.TelrevanFile.Marks.ToList();
+            marks.Add(new Mark((uint)(Address == int.MinValue ? ViewModel.Selected.StartAddress : Address), number));
 
-            list.Sort();
+            marks.Sort();
 
-            ViewModel.TelrevanFile.Marks = new System.Collections.ObjectModel.ObservableCollection<Mark>(list);
+            ViewModel.TelrevanFile.Marks = new System.Collections.ObjectModel.ObservableCollection<Mark>(marks);
             CopyMark(RedoMarks);
 
             ViewModel.MarkEditViewModel.LastNumber = number;
