@@ -50,8 +50,8 @@ namespace Quaneno.Quick_IO
         private void UnRedoAction(IEnumerable<Mark> marks , ushort lastNumber)
         {
             ViewModel.MarkEditViewModel.LastNumber = lastNumber;
-            var list = marks.Select(mark => mark.Clone()).ToList();
-            ViewModel.TelrevanFile.Marks = new ObservableCollection<Mark>(list);
+            var clonedMarks = marks.Select(mark => mark.Clone()).ToList();
+            ViewModel.TelrevanFile.Marks = new ObservableCollection<Mark>(clonedMarks);
             ViewModel.TelrevanFile.ChangedMarks();
         }
     }
