@@ -156,7 +156,7 @@ namespace Quaneno.Quick_IO
             // Per-channel progress is mapped into the 10 to 90 percent span of the overall
             // handler.
             var multiTaskProcessProvider = new MultiTaskProgressProvider(telrevanFile.Syncs.Count, new RangeProgressHandler(handler, 10, 90));
-            foreach (var keyValuePair in telrevanFile.Syncs)
+            foreach (var syncEntry in telrevanFile.Syncs)
             {
                 if (cancellationToken.IsCancellationRequested)
                 {
@@ -169,14 +169,14 @@ namespace Quaneno.Quick_IO
                     // point. For example, if the last point is at 999 and the new length is 2000,
                     // rate is 1999 / 999 ≈ 2.001, so a point at 500 moves to 1001. The channel
                     // must have at least one turning point.
-                    var rate = (telrevanFile.SampleDatas.Length - 1.0) / keyValuePair.Value.DataTurningPoints[keyValuePair.Value.DataTurningPoints.Count - 1].Sample;
+                    var rate = (telrevanFile.SampleDatas.Length - 1.0) / syncEntry.Value.DataTurningPoints[syncEntry.Value.DataTurningPoints.Count - 1].Sample;
                     var nodes = new List<TelrevanNode>();
                     bool allOnOrOff = false;
-                    for (int i = 0; i < keyValuePair.Value.DataTurningPoints.Count; i++)
+                    for (int i = 0; i < syncEntry.Value.DataTurningPoints.Count; i++)
                     {
                         if (nodes.Count == 0)
                         {
-                            nodes.Add(keyValuePair.Value.DataTurningPoints[i].Clone());
+                            nodes.Add(syncEntry.Value.DataTurningPoints[i].Clone());
                             allOnOrOff = true;
                         }
                         else
@@ -184,37 +184,37 @@ namespace Quaneno.Quick_IO
                             // Two turning points one sample apart form a hard step. The step stays
                             // one sample wide in the new scale instead of being stretched into a
                             // ramp.
-                            if (Math.Abs(keyValuePair.Value.DataTurningPoints[i].Sample - keyValuePair.Value.DataTurningPoints[i - 1].Sample) == 1)
+                            if (Math.Abs(syncEntry.Value.DataTurningPoints[i].Sample - syncEntry.Value.DataTurningPoints[i - 1].Sample) == 1)
                             {
                                 // When the previous point was itself the far side of a step, it
                                 // has not been placed yet. Its scaled position is added first, so
                                 // the level holds until then.
                                 if (!allOnOrOff)
                                 {
-                                    var offSample = Convert.ToInt32(Math.Round(keyValuePair.Value.DataTurningPoints[i - 1].Sample * rate, MidpointRounding.AwayFromZero));
+                                    var offSample = Convert.ToInt32(Math.Round(syncEntry.Value.DataTurningPoints[i - 1].Sample * rate, MidpointRounding.AwayFromZero));
                                     // Nodes are added only if they come strictly after the last
                                     // node and lie inside the new length. Points that round onto
                                     // an earlier or equal sample are dropped, which keeps the list
                                     // strictly increasing.
                                     if (offSample > nodes[nodes.Count - 1].Sample && offSample < telrevanFile.SampleDatas.Length)
                                     {
-                                        nodes.Add(new TelrevanNode(offSample, keyValuePair.Value.DataTurningPoints[i - 1].Level));
+                                        nodes.Add(new TelrevanNode(offSample, syncEntry.Value.DataTurningPoints[i - 1].Level));
                                     }
                                 }
                                 if (nodes[nodes.Count - 1].Sample + 1 < telrevanFile.SampleDatas.Length)
                                 {
-                                    nodes.Add(new TelrevanNode(nodes[nodes.Count - 1].Sample + 1, keyValuePair.Value.DataTurningPoints[i].Level));
+                                    nodes.Add(new TelrevanNode(nodes[nodes.Count - 1].Sample + 1, syncEntry.Value.DataTurningPoints[i].Level));
                                 }
                                 allOnOrOff = false;
                             }
                             else
                             {
-                                var xSample = Convert.ToInt32(Math.Round(keyValuePair.Value.DataTurningPoints[i].Sample * rate, MidpointRounding.AwayFromZero));
+                                var xSample = Convert.ToInt32(Math.Round(syncEntry.Value.DataTurningPoints[i].Sample * rate, MidpointRounding.AwayFromZero));
                                 // A non-step point is placed at its scaled position. The same
                                 // ordering and bounds rule applies as for step points.
                                 if (xSample > nodes[nodes.Count - 1].Sample && xSample < telrevanFile.SampleDatas.Length)
                                 {
-                                    nodes.Add(new TelrevanNode(xSample, keyValuePair.Value.DataTurningPoints[i].Level));
+                                    nodes.Add(new TelrevanNode(xSample, syncEntry.Value.DataTurningPoints[i].Level));
                                 }
                                 allOnOrOff = true;
                             }
@@ -224,10 +224,10 @@ namespace Quaneno.Quick_IO
                     // final level there.
                     if (nodes[nodes.Count - 1].Sample != telrevanFile.SampleDatas.Length - 1)
                     {
-                        nodes.Add(new TelrevanNode(telrevanFile.SampleDatas.Length - 1, keyValuePair.Value.DataTurningPoints[keyValuePair.Value.DataTurningPoints.Count - 1].Level));
+                        nodes.Add(new TelrevanNode(telrevanFile.SampleDatas.Length - 1, syncEntry.Value.DataTurningPoints[syncEntry.Value.DataTurningPoints.Count - 1].Level));
                     }
                     AlgorithmUtil.ArrangeNodes(nodes);
-                    telrevanFile.Syncs[keyValuePair.Key].DataTurningPoints = nodes;
+                    telrevanFile.Syncs[syncEntry.Key].DataTurningPoints = nodes;
                     //resample signal blocks
                     var signalActions = new ISignalActionBlock[telrevanFile.SampleDatas.Length].ToList();
                     for (int i = 0; i < signalActions.Count; i++)
@@ -235,9 +235,9 @@ namespace Quaneno.Quick_IO
                         // Each new sample takes the action block of the nearest old sample, found
                         // by i / rate rounded. For example, with rate 2.0, new samples 4 and 5
                         // read old samples 2 and 3 (2.5 rounds away from zero).
-                        signalActions[i] = keyValuePair.Value.SignalActionData[Convert.ToInt32(Math.Round(i / rate, MidpointRounding.AwayFromZero))];
+                        signalActions[i] = syncEntry.Value.SignalActionData[Convert.ToInt32(Math.Round(i / rate, MidpointRounding.AwayFromZero))];
                     }
-                    telrevanFile.Syncs[keyValuePair.Key].SignalActionData = signalActions;
+                    telrevanFile.Syncs[syncEntry.Key].SignalActionData = signalActions;
                 }
                 if (telrevanFile.Format.SamplesPerSecond != newSampleRate)
                 {
@@ -245,7 +245,7 @@ namespace Quaneno.Quick_IO
                     // one, using integer arithmetic, so the result truncates. For example, 551 at
                     // 44100 becomes 275 at 22050. newSampleRate still holds the previous rate,
                     // because it was read from the clone before its format was replaced.
-                    keyValuePair.Value.Rate = (telrevanFile.Format.SamplesPerSecond * keyValuePair.Value.Rate) / newSampleRate;
+                    syncEntry.Value.Rate = (telrevanFile.Format.SamplesPerSecond * syncEntry.Value.Rate) / newSampleRate;
                 }
                 statusHandler.ProgressChange(100);
             }
@@ -311,19 +311,19 @@ namespace Quaneno.Quick_IO
             telrevanFile.SampleDatas = sampleDatas;
             telrevanFile.Format = format;
             telrevanFile.CuePoints = cuePoints;
-            foreach (var keyValuePair in telrevanFile.Syncs)
+            foreach (var syncEntry in telrevanFile.Syncs)
             {
-                if (syncs.ContainsKey(keyValuePair.Key))
+                if (syncs.ContainsKey(syncEntry.Key))
                 {
-                    keyValuePair.Value.DataTurningPoints = syncs[keyValuePair.Key].Select(point => { return point.Clone(); }).ToList();
+                    syncEntry.Value.DataTurningPoints = syncs[syncEntry.Key].Select(point => { return point.Clone(); }).ToList();
                 }
-                if (signalActionBlocks.ContainsKey(keyValuePair.Key))
+                if (signalActionBlocks.ContainsKey(syncEntry.Key))
                 {
-                    keyValuePair.Value.SignalActionData = signalActionBlocks[keyValuePair.Key].ToList();
+                    syncEntry.Value.SignalActionData = signalActionBlocks[syncEntry.Key].ToList();
                 }
-                if (rate.ContainsKey(keyValuePair.Key))
+                if (rate.ContainsKey(syncEntry.Key))
                 {
-                    keyValuePair.Value.Rate = rate[keyValuePair.Key];
+                    syncEntry.Value.Rate = rate[syncEntry.Key];
                 }
             }
             telrevanFile.Marks.Clear();
