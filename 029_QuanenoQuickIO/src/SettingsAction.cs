@@ -68,24 +68,24 @@ namespace Quaneno.Quick_IO
                 this.UndoSignalNumber = QioSignalNumber.Four;
             }
 
-            var list = new List<int>();
-            foreach (var item in this.ViewModel.TelrevanFile.Syncs)
+            var fileSyncIndexes = new List<int>();
+            foreach (var syncEntry in this.ViewModel.TelrevanFile.Syncs)
             {
                 // The file stores Rate as samples per tick, while the view model holds ticks per
                 // second. At 44100 Hz a stored rate of 441 becomes 100.
-                this.UndoSyncs[item.Key].Rate.Value = (int)(((SpeechAudioFormatInfo)(this.ViewModel.TelrevanFile as AbstractRawAudioSource).Format).SamplesPerSecond / item.Value.Rate);
-                this.UndoSyncs[item.Key].Status.Value = item.Value.InvertFlag;
+                this.UndoSyncs[syncEntry.Key].Rate.Value = (int)(((SpeechAudioFormatInfo)(this.ViewModel.TelrevanFile as AbstractRawAudioSource).Format).SamplesPerSecond / syncEntry.Value.Rate);
+                this.UndoSyncs[syncEntry.Key].Status.Value = syncEntry.Value.InvertFlag;
                 var nodeCollect = new ObservableCollection<TelrevanNode>();
-                foreach (var gammaPoint in item.Value.Gamma.Points)
+                foreach (var gammaPoint in syncEntry.Value.Gamma.Points)
                 {
                     nodeCollect.Add(new TelrevanNode(gammaPoint.X, gammaPoint.Y));
                 }
-                this.UndoSyncs[item.Key].Gamma.Value = nodeCollect;
-                this.UndoSyncs[item.Key].Color.Value = new SolidColorBrush(Color.FromRgb(item.Value.Color.R, item.Value.Color.G, item.Value.Color.B));
-                this.UndoSyncs[item.Key].Group.Value = item.Value.Group;
-                var gammaData = item.Value.Gamma.Datas.ToDictionary(data => data.Key, data => data.Value);
-                this.UndoDatas[item.Key] = gammaData;
-                list.Add(item.Key);
+                this.UndoSyncs[syncEntry.Key].Gamma.Value = nodeCollect;
+                this.UndoSyncs[syncEntry.Key].Color.Value = new SolidColorBrush(Color.FromRgb(syncEntry.Value.Color.R, syncEntry.Value.Color.G, syncEntry.Value.Color.B));
+                this.UndoSyncs[syncEntry.Key].Group.Value = syncEntry.Value.Group;
+                var gammaData = syncEntry.Value.Gamma.Datas.ToDictionary(data => data.Key, data => data.Value);
+                this.UndoDatas[syncEntry.Key] = gammaData;
+                fileSyncIndexes.Add(syncEntry.Key);
             }
 
             // Slots the file has no channel for get default settings: rate 80, not inverted, a
@@ -93,7 +93,7 @@ namespace Quaneno.Quick_IO
             // apply.
             for (var i = 0; i < this.RedoSyncs.Count; i++)
             {
-                if (list.IndexOf(i) == -1)
+                if (fileSyncIndexes.IndexOf(i) == -1)
                 {
                     this.UndoSyncs[i].Rate.Value = 80;
                     this.UndoSyncs[i].Status.Value = false;
