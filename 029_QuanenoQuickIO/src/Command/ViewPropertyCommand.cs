@@ -57,10 +57,10 @@ namespace Quaneno.Quick_IO.Command
                     ViewModel.Propertys.Clear();
                     // Each property text of the block at the start address becomes one row: the
                     // key goes to Task and the value to Duration.
-                    foreach (var item in ViewModel.TelrevanFile.Syncs[key].SignalActionData[ViewModel.Selected.StartAddress]
+                    foreach (var propertyText in ViewModel.TelrevanFile.Syncs[key].SignalActionData[ViewModel.Selected.StartAddress]
                                  .PropertyTexts)
                     {
-                        ViewModel.Propertys.Add(new Core.Property { Task = item.Key, Duration = item.Value });
+                        ViewModel.Propertys.Add(new Core.Property { Task = propertyText.Key, Duration = propertyText.Value });
                     }
 
                     // The dialog is modal and centred on its owner, so the finally block runs only
