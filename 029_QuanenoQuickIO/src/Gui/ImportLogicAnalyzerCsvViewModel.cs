@@ -253,11 +253,11 @@ namespace Quaneno.Quick_IO.Gui
             int counter = 0;
             // Channels are renumbered from 0 in the order logic.Signals enumerates them, whatever
             // keys the file used.
-            foreach (var item in logic.Signals)
+            foreach (var signal in logic.Signals)
             {
                 // Any nonzero level becomes 255, so imported data has only the two levels 0 and
                 // 255.
-                Signals.Add(counter, (from point in item.Value select new Point(
+                Signals.Add(counter, (from point in signal.Value select new Point(
                     point.X,
                     point.Y == 0 ? 0 : 255)
                     ).ToList());
