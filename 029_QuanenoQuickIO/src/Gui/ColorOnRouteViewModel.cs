@@ -47,9 +47,9 @@ public class ColorOnRouteViewModel : ColorPowerGaugeViewModel
         // Copy each point into a new collection so the saved undo value holds its own snapshot,
         // not the live ColorPoints.Value collection that later edits would change.
         ObservableCollection<System.Windows.Point> points = new ObservableCollection<System.Windows.Point>();
-        foreach (var item in ColorPoints.Value) 
+        foreach (var colorPoint in ColorPoints.Value) 
         {
-            points.Add(new System.Windows.Point(item.X, item.Y));
+            points.Add(new System.Windows.Point(colorPoint.X, colorPoint.Y));
         }
         // Every option is committed before the action is built, since QColorOnRouteAction is
         // created from ViewModel and reads the settings from there.
