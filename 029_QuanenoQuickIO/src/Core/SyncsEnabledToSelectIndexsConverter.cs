@@ -34,22 +34,22 @@ namespace Quaneno.Quick_IO.Core
                     return DefaultValue;
                 }
                 var booleans = (ObservableCollection<Boolean>)values[0];
-                var list = new ObservableCollection<Int32>();
+                var selectedIndexes = new ObservableCollection<Int32>();
                 // Exactly 32 flags are read. A shorter collection throws and falls back to the
                 // default.
                 for (Int32 i = 0; i < 32; i++)
                 {
                     if (booleans[i])
                     {
-                        list.Add(i);
+                        selectedIndexes.Add(i);
                     }
                 }
                 // Returning the cached instance when the indexes are the same keeps the target
                 // from seeing a new collection on every flag change.
-                if (TempCollection is null || TempCollection.Count != list.Count || TempCollection.Any(temp => list.IndexOf(temp) == -1))
+                if (TempCollection is null || TempCollection.Count != selectedIndexes.Count || TempCollection.Any(temp => selectedIndexes.IndexOf(temp) == -1))
                 {
-                    TempCollection = list;
-                    return list;
+                    TempCollection = selectedIndexes;
+                    return selectedIndexes;
                 }
                 return TempCollection;
             }
