@@ -28,12 +28,12 @@ namespace Quaneno.Quick_IO.Gui
 
         public MarkEditViewModel(ViewModel viewModel)
         {
-            var list = new List<ushort>();
+            var numbers = new List<ushort>();
             // Offers 1 through MaxNumber, so 0 is never a choice; the loop stops at 255 and cannot
             // wrap a ushort.
             for (ushort index = 1; index <= MaxNumber; index++)
-                list.Add(index);
-            Number = new UndoListOption<ushort>(1, true, list.ToArray(), "D3");
+                numbers.Add(index);
+            Number = new UndoListOption<ushort>(1, true, numbers.ToArray(), "D3");
             ViewModel = viewModel;
         }
 
