@@ -32,7 +32,7 @@ namespace Quaneno.Quick_IO.Gui
         {
             get
             {
-                var list = new List<int>
+                var sampleRates = new List<int>
                 {
                     48000,
                     44100,
@@ -44,9 +44,9 @@ namespace Quaneno.Quick_IO.Gui
                 // Adds 22000 down to 5000 in 500 steps, 35 entries, after the six fixed high
                 // rates.
                 for (int index = 22000; index >= 5000; index -= 500)
-                    list.Add(index);
-                list.Add(3800);
-                return list;
+                    sampleRates.Add(index);
+                sampleRates.Add(3800);
+                return sampleRates;
             }
         }
 
