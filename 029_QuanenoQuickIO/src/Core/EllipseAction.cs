@@ -119,12 +119,12 @@ namespace Quaneno.Quick_IO.Core
                         // A new collection is returned so bindings to the old instance see a
                         // changed reference and rebuild; the original is still changed in place
                         // too.
-                        var list = new System.Collections.ObjectModel.ObservableCollection<TelrevanNode>();
+                        var nodes = new System.Collections.ObjectModel.ObservableCollection<TelrevanNode>();
                         foreach(var temp in collection)
                         {
-                            list.Add(temp);
+                            nodes.Add(temp);
                         }
-                        return list;
+                        return nodes;
                     }
                 }
             }
@@ -170,12 +170,12 @@ namespace Quaneno.Quick_IO.Core
             _move = null;
             // Always returns a new collection, even when nothing moved, to force bound views to
             // refresh.
-            var list = new System.Collections.ObjectModel.ObservableCollection<TelrevanNode>();
+            var nodes = new System.Collections.ObjectModel.ObservableCollection<TelrevanNode>();
             foreach (var temp in collection)
             {
-                list.Add(temp);
+                nodes.Add(temp);
             }
-            return list;
+            return nodes;
         }
 
         /// <summary>
