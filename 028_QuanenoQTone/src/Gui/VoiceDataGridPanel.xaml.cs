@@ -306,11 +306,11 @@ namespace Quaneno.QTone.Gui
                         var lists = ((ListRuleOption<PlaySpeed>)((NY2VoiceSection)nyData.SelectedCells[0].Item).PlaySpeed).List.
                             ToArray();
 
-                        var flag = false;
+                        var foundCurrent = false;
 
                         for (var h = lists.Length - 1; h >= 0; h--)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ((NY2VoiceSection)nyData.SelectedCells[0].Item).PlaySpeed.Value = lists[h].Key;
                                 return;
@@ -318,18 +318,18 @@ namespace Quaneno.QTone.Gui
 
                             if (lists[h].Key == ((NY2VoiceSection)nyData.SelectedCells[0].Item).PlaySpeed.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     }
                     else
                     {
-                        var flag = false;
+                        var foundCurrent = false;
                         var cell = nyData.SelectedCells[0];
 
                         foreach (var col in ((ListRuleOption<PlaySpeed>)((NY2VoiceSection)cell.Item).PlaySpeed).List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ((NY2VoiceSection)nyData.SelectedCells[0].Item).PlaySpeed.Value = col.Key;
                                 return;
@@ -337,7 +337,7 @@ namespace Quaneno.QTone.Gui
 
                             if (col.Key == ((NY2VoiceSection)nyData.SelectedCells[0].Item).PlaySpeed.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     }
@@ -351,11 +351,11 @@ namespace Quaneno.QTone.Gui
                         // Copied into an array so it can be walked backwards by index.
                         var lists = factors.Select(factor => Tuple.Create(factor.Key, factor.Value)).ToArray();
 
-                        var flag = false;
+                        var foundCurrent = false;
 
                         for (var h = lists.Length - 1; h >= 0; h--)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ((NY2VoiceSection)nyData.SelectedCells[0].Item).Factor.Value = lists[h].Item1;
                                 return;
@@ -363,18 +363,18 @@ namespace Quaneno.QTone.Gui
 
                             if (lists[h].Item1 == ((NY2VoiceSection)nyData.SelectedCells[0].Item).Factor.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     }
                     else
                     {
-                        var flag = false;
+                        var foundCurrent = false;
                         var cell = nyData.SelectedCells[0];
 
                         foreach (var col in ((ListRuleOption<VoiceEncodingFactor>)((NY2VoiceSection)cell.Item).Factor).List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ((NY2VoiceSection)nyData.SelectedCells[0].Item).Factor.Value = col.Key;
                                 return;
@@ -382,7 +382,7 @@ namespace Quaneno.QTone.Gui
 
                             if (col.Key == ((NY2VoiceSection)nyData.SelectedCells[0].Item).Factor.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     }
