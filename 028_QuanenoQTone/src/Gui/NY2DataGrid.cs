@@ -355,17 +355,17 @@ namespace Quaneno.QTone.Gui
                             }
                             return;
                         }
-                        bool flag = false;
+                        bool foundCurrent = false;
                         foreach (KeyValuePair<PlaySpeed, BaseOption<PlaySpeed>> observableDictionary in ny2Step.PlaySpeed.List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ny2Step.PlaySpeed.Value = observableDictionary.Key;
                                 return;
                             }
                             if (observableDictionary.Key == ny2Step.PlaySpeed.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     };
@@ -393,17 +393,17 @@ namespace Quaneno.QTone.Gui
                             }
                             return;
                         }
-                        bool flag = false;
+                        bool foundCurrent = false;
                         foreach (KeyValuePair<EnvelopeLengthType, BaseOption<EnvelopeLengthType>> observableDictionary in ny2Step.EnvelopeLength.List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ny2Step.EnvelopeLength.Value = observableDictionary.Key;
                                 return;
                             }
                             if (observableDictionary.Key == ny2Step.EnvelopeLength.Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     };
@@ -437,17 +437,17 @@ namespace Quaneno.QTone.Gui
                         return;
                     }
                     {
-                        bool flag = false;
+                        bool foundCurrent = false;
                         foreach (KeyValuePair<StepOutputSignalType, BaseOption<StepOutputSignalType>> observableDictionary in ny2Step.OutputSignal[pinType].List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 ny2Step.OutputSignal[pinType].Value = observableDictionary.Key;
                                 return;
                             }
                             if (observableDictionary.Key == ny2Step.OutputSignal[pinType].Value)
                             {
-                                flag = true;
+                                foundCurrent = true;
                             }
                         }
                     }
