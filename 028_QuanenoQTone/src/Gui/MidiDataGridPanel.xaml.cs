@@ -232,28 +232,28 @@ namespace Quaneno.QTone.Gui {
                     // array so it can be walked backwards.
                     var values = new KeyValuePair<PlayTempo, BaseOption<PlayTempo>>[((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.List.Count];
                     ((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.List.CopyTo(values, 0);
-                    var flag = false;
+                    var foundCurrent = false;
                     for (int i = values.Length - 1; i >= 0; i--) {
-                        if (flag) {
+                        if (foundCurrent) {
                             ((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.Value = values[i].Key;
                             return;
                         }
 
                         if (values[i].Key == ((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.Value) {
-                            flag = true;
+                            foundCurrent = true;
                         }
                     }
                 } else {
-                    var flag = false;
+                    var foundCurrent = false;
                     var cell = grid.SelectedCells[0];
                     foreach (var item in ((NY2MidiSection)cell.Item).PlayTempo.List) {
-                        if (flag) {
+                        if (foundCurrent) {
                             ((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.Value = item.Key;
                             return;
                         }
 
                         if (item.Key == ((NY2MidiSection)grid.SelectedCells[0].Item).PlayTempo.Value) {
-                            flag = true;
+                            foundCurrent = true;
                         }
                     }
                 }
