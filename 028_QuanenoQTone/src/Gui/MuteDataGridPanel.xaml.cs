@@ -141,28 +141,28 @@ namespace Quaneno.QTone.Gui {
                     // cell is used.
                     var values = new KeyValuePair<PlayTempo, BaseOption<PlayTempo>>[((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.List.Count];
                     ((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.List.CopyTo(values, 0);
-                    var flag = false;
+                    var foundCurrent = false;
                     for (int i = values.Length - 1; i >= 0; i--) {
-                        if (flag) {
+                        if (foundCurrent) {
                             ((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.Value = values[i].Key;
                             return;
                         }
 
                         if (values[i].Key == ((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.Value) {
-                            flag = true;
+                            foundCurrent = true;
                         }
                     }
                 } else {
-                    var flag = false;
+                    var foundCurrent = false;
                     var cell = grid.SelectedCells[0];
                     foreach (var item in ((NY2MuteSection)cell.Item).PlayTempo.List) {
-                        if (flag) {
+                        if (foundCurrent) {
                             ((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.Value = item.Key;
                             return;
                         }
 
                         if (item.Key == ((NY2MuteSection)grid.SelectedCells[0].Item).PlayTempo.Value) {
-                            flag = true;
+                            foundCurrent = true;
                         }
                     }
                 }
