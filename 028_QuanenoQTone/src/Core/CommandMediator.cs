@@ -334,11 +334,11 @@ namespace Quaneno.QTone.Core
             // Collapsed, never to Hidden.
             var v = new BooleanToVisibilityConverter();
 
-            var b = (int)value == 0;
+            var visible = (int)value == 0;
             if (IsReversed)
-                b = !b;
+                visible = !visible;
 
-            return v.Convert(b, targetType, parameter, culture);
+            return v.Convert(visible, targetType, parameter, culture);
         }
     }
 
@@ -462,13 +462,13 @@ namespace Quaneno.QTone.Core
                     targetType != typeof(bool))
                     return DefaultValue;
 
-                var b = (bool)values[0];
+                var selector = (bool)values[0];
                 var tf = (bool)values[1];
                 var ff = (bool)values[2];
 
                 // When the selector is true the third value is returned, and when it is false the
                 // second. The order is reversed from what the names might suggest.
-                return b ? ff : tf;
+                return selector ? ff : tf;
             }
             catch (Exception)
             {
