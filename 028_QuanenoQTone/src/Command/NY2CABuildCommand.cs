@@ -31,10 +31,10 @@ namespace Quaneno.QTone.Command
 		protected override bool SentencesSentenceFail(Window window, QToneProject qToneProject, BuildRemoveResult result)
 		{
 			NY2Option nY2Option = qToneProject.Option as NY2Option;
-			bool result2;
+			bool passed;
 			if (nY2Option == null)
 			{
-				result2 = false;
+				passed = false;
 			}
 			else
 			{
@@ -96,8 +96,8 @@ namespace Quaneno.QTone.Command
 							break;
 						}
 						}
-						result2 = false;
-						return result2;
+						passed = false;
+						return passed;
 					}
 					// Marking runs only after the -1 check above, so an empty entry never reaches
 					// the indexing below.
@@ -172,8 +172,8 @@ namespace Quaneno.QTone.Command
 									this.GetPinTypeName(current3.Key),
 									string.Empty
 								});
-								result2 = false;
-								return result2;
+								passed = false;
+								return passed;
 							}
 							if (this.SentencesUsedStatus.ContainsKey(current3.Value.SentenceType.Value) && this.SentencesUsedStatus[current3.Value.SentenceType.Value].Count > current3.Value.Value)
 							{
@@ -182,9 +182,9 @@ namespace Quaneno.QTone.Command
 						}
 					}
 				}
-				result2 = true;
+				passed = true;
 			}
-			return result2;
+			return passed;
 		}
 
 		/// <summary>
@@ -195,10 +195,10 @@ namespace Quaneno.QTone.Command
 		protected override bool Sentences_2ndSentenceFail(Window window, QToneProject qToneProject, BuildRemoveResult result)
 		{
 			NY2Option nY2Option = qToneProject.Option as NY2Option;
-			bool result2;
+			bool passed;
 			if (nY2Option == null)
 			{
-				result2 = false;
+				passed = false;
 			}
 			else
 			{
@@ -259,8 +259,8 @@ namespace Quaneno.QTone.Command
 								break;
 							}
 							}
-							result2 = false;
-							return result2;
+							passed = false;
+							return passed;
 						}
 						switch (current.Value.PinType)
 						{
@@ -324,8 +324,8 @@ namespace Quaneno.QTone.Command
 									this.GetPinTypeName(current3.Key),
 									" (2nd Mode)"
 								});
-								result2 = false;
-								return result2;
+								passed = false;
+								return passed;
 							}
 							if (this.SentencesUsedStatus_2nd.ContainsKey(current3.Value.SentenceType.Value) && this.SentencesUsedStatus_2nd[current3.Value.SentenceType.Value].Count > current3.Value.Value)
 							{
@@ -338,14 +338,14 @@ namespace Quaneno.QTone.Command
 				// been marked. This keeps its unused-sentence scan from seeing incomplete marks.
 				if (!this.POP_JUMP_SentenceFail(window, qToneProject, result))
 				{
-					result2 = false;
+					passed = false;
 				}
 				else
 				{
-					result2 = true;
+					passed = true;
 				}
 			}
-			return result2;
+			return passed;
 		}
 
 		/// <summary>
