@@ -74,10 +74,10 @@ namespace Quaneno.QTone.Command
                                                                                                                                                     // Copies the loop variable so each queued delegate
                                                                                                                                                     // captures its own window entry and not a shared
                                                                                                                                                     // one.
-                                                                                                                                                    var window1 = window;
+                                                                                                                                                    var capturedWindow = window;
                                                                                                                                                     window.Key.Dispatcher.BeginInvoke( new System.Action( delegate
                                                                                                                                                                                                     {
-                                                                                                                                                                                                        window1.Value.CultureInfo = new CultureInfo( args.CultureInfo.LCID );
+                                                                                                                                                                                                        capturedWindow.Value.CultureInfo = new CultureInfo( args.CultureInfo.LCID );
                                                                                                                                                                                                     } ), System.Windows.Threading.DispatcherPriority.Send );
                                                                                                                                                 }
                                                                                                                                             } ), System.Windows.Threading.DispatcherPriority.Send );
