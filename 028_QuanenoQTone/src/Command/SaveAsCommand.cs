@@ -27,15 +27,15 @@ namespace Quaneno.QTone.Command {
 
             // Saving is refused while any voice or MIDI section is still encoding. Only the first
             // encoding section is reported, because the loop returns on its first pass.
-            var enumerable = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
-            foreach (var voiceSection in enumerable) {
+            var encodingVoiceSections = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
+            foreach (var voiceSection in encodingVoiceSections) {
                 MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                     new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                 return;
             }
 
-            var enumerable1 = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
-            foreach (var voiceSection in enumerable1) {
+            var encodingMidiSections = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
+            foreach (var voiceSection in encodingMidiSections) {
                 MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                     new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                 return;
