@@ -36,16 +36,16 @@ namespace Quaneno.QTone.Command {
                 // half-typed cell.
                 GuiFactory.CancelUiEdit(window);
 
-                var enumerable = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
-                foreach (var voiceSection in enumerable) {
+                var encodingVoiceSections = ViewModel.QToneProject.VoiceSection.Items.OfType<NY2VoiceSection>().Where(section => section.IsEncodeing);
+                foreach (var voiceSection in encodingVoiceSections) {
                     MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                         new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                     ViewModel.AllowDrop = true;
                     return;
                 }
 
-                var enumerable1 = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
-                foreach (var voiceSection in enumerable1) {
+                var encodingMidiSections = ViewModel.QToneProject.MidiSection.Items.OfType<NY2MidiSection>().Where(section => section.IsEncodeing);
+                foreach (var voiceSection in encodingMidiSections) {
                     MessageBoxFactory.MessageBoxShow(ErrorCode.W0101,
                         new object[] { voiceSection.Label, Path.GetFileName(voiceSection.Path.Value) });
                     ViewModel.AllowDrop = true;
