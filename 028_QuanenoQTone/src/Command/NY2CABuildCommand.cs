@@ -38,20 +38,20 @@ namespace Quaneno.QTone.Command
 			}
 			else
 			{
-				IEnumerator<KeyValuePair<PinType, IPin>> enumerator = (from pin in qToneProject.Pins
+				IEnumerator<KeyValuePair<PinType, IPin>> pinEnumerator = (from pin in qToneProject.Pins
 				where pin.Value.Range.Enabled
 				select pin).GetEnumerator();
-				while (enumerator.MoveNext())
+				while (pinEnumerator.MoveNext())
 				{
-					KeyValuePair<PinType, IPin> current = enumerator.Current;
+					KeyValuePair<PinType, IPin> pinEntry = pinEnumerator.Current;
 					// A value of -1 means no sentence is assigned. The tab is focused and empties
 					// are reloaded before the message box is shown, so the user sees the page the
 					// error refers to.
-					if (current.Value.Range.Value == -1)
+					if (pinEntry.Value.Range.Value == -1)
 					{
 						this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 						this.ReLoadEmpty(qToneProject, result);
-						switch (current.Value.PinType)
+						switch (pinEntry.Value.PinType)
 						{
 						case PinType.Buzzer1:
 						case PinType.Buzzer2:
@@ -60,7 +60,7 @@ namespace Quaneno.QTone.Command
 						{
 							MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 							{
-								current.Value.PinType.GetDescription(),
+								pinEntry.Value.PinType.GetDescription(),
 								string.Empty
 							});
 							break;
@@ -68,7 +68,7 @@ namespace Quaneno.QTone.Command
 						case PinType.OKY1:
 						case PinType.YOUON1:
 						{
-							NY2Pin nY2Pin = current.Value as NY2Pin;
+							NY2Pin nY2Pin = pinEntry.Value as NY2Pin;
 							if (nY2Pin != null)
 							{
 								// When the key matrix is active, these pins act as part of the
@@ -78,7 +78,7 @@ namespace Quaneno.QTone.Command
 								{
 									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 									{
-										this.GetPinTypeName(current.Value.PinType),
+										this.GetPinTypeName(pinEntry.Value.PinType),
 										this.GetPinTypeName(PinType.Matrix),
 										string.Empty
 									});
@@ -87,7 +87,7 @@ namespace Quaneno.QTone.Command
 								{
 									MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0025, new object[]
 									{
-										this.GetPinTypeName(current.Value.PinType),
+										this.GetPinTypeName(pinEntry.Value.PinType),
 										nY2Pin.InputOption.TriggerFunction.List[nY2Pin.InputOption.TriggerFunction.Value].Text,
 										string.Empty
 									});
@@ -101,7 +101,7 @@ namespace Quaneno.QTone.Command
 					}
 					// Marking runs only after the -1 check above, so an empty entry never reaches
 					// the indexing below.
-					switch (current.Value.PinType)
+					switch (pinEntry.Value.PinType)
 					{
 					// OKY1 marks every Sounder sentence from 0 up to and including its value, not
 					// just one. For example, a value of 2 marks entries 0, 1 and 2. This happens
@@ -110,9 +110,9 @@ namespace Quaneno.QTone.Command
 					case PinType.OKY1:
 						if (this.SentencesUsedStatus.ContainsKey(StepTableType.Sounder))
 						{
-							if (this.SentencesUsedStatus[StepTableType.Sounder].Count > qToneProject.Pins[current.Value.PinType].Range.Value)
+							if (this.SentencesUsedStatus[StepTableType.Sounder].Count > qToneProject.Pins[pinEntry.Value.PinType].Range.Value)
 							{
-								for (int i = 0; i < qToneProject.Pins[current.Value.PinType].Range.Value + 1; i++)
+								for (int i = 0; i < qToneProject.Pins[pinEntry.Value.PinType].Range.Value + 1; i++)
 								{
 									this.SentencesUsedStatus[StepTableType.Sounder][i] = true;
 								}
@@ -125,9 +125,9 @@ namespace Quaneno.QTone.Command
 					case PinType.LED2:
 						// The Count check guards the indexer. A value that is at least the table
 						// size marks nothing and raises no error here.
-						if (this.SentencesUsedStatus.ContainsKey(qToneProject.Pins[current.Value.PinType].Range.SentenceType.Value) && this.SentencesUsedStatus[qToneProject.Pins[current.Value.PinType].Range.SentenceType.Value].Count > qToneProject.Pins[current.Value.PinType].Range.Value)
+						if (this.SentencesUsedStatus.ContainsKey(qToneProject.Pins[pinEntry.Value.PinType].Range.SentenceType.Value) && this.SentencesUsedStatus[qToneProject.Pins[pinEntry.Value.PinType].Range.SentenceType.Value].Count > qToneProject.Pins[pinEntry.Value.PinType].Range.Value)
 						{
-							this.SentencesUsedStatus[qToneProject.Pins[current.Value.PinType].Range.SentenceType.Value][qToneProject.Pins[current.Value.PinType].Range.Value] = true;
+							this.SentencesUsedStatus[qToneProject.Pins[pinEntry.Value.PinType].Range.SentenceType.Value][qToneProject.Pins[pinEntry.Value.PinType].Range.Value] = true;
 						}
 						break;
 					// YOUON1 marks a prefix of the External table in the same way that OKY1 marks
@@ -135,9 +135,9 @@ namespace Quaneno.QTone.Command
 					case PinType.YOUON1:
 						if (this.SentencesUsedStatus.ContainsKey(StepTableType.External))
 						{
-							if (this.SentencesUsedStatus[StepTableType.External].Count > qToneProject.Pins[current.Value.PinType].Range.Value)
+							if (this.SentencesUsedStatus[StepTableType.External].Count > qToneProject.Pins[pinEntry.Value.PinType].Range.Value)
 							{
-								for (int j = 0; j < qToneProject.Pins[current.Value.PinType].Range.Value + 1; j++)
+								for (int j = 0; j < qToneProject.Pins[pinEntry.Value.PinType].Range.Value + 1; j++)
 								{
 									this.SentencesUsedStatus[StepTableType.External][j] = true;
 								}
@@ -150,34 +150,34 @@ namespace Quaneno.QTone.Command
 				// combination. Cells outside it are ignored, even when they are enabled.
 				if (nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 				{
-					IEnumerator<KeyValuePair<PinType, IPin>> enumerator2 = (from pin in qToneProject.Pins
+					IEnumerator<KeyValuePair<PinType, IPin>> rowEnumerator = (from pin in qToneProject.Pins
 					where GuiFactory.GetMatrixCombinationToRows(nY2Option.MatrixCombination.Value).Any((PinType row) => row == pin.Value.PinType)
 					select pin).GetEnumerator();
-					while (enumerator2.MoveNext())
+					while (rowEnumerator.MoveNext())
 					{
-						KeyValuePair<PinType, IPin> current2 = enumerator2.Current;
-						IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> enumerator3 = (from matrixRange in current2.Value.MatrixRange
+						KeyValuePair<PinType, IPin> rowPin = rowEnumerator.Current;
+						IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> cellEnumerator = (from matrixRange in rowPin.Value.MatrixRange
 						where matrixRange.Value.Enabled && GuiFactory.GetMatrixCombinationTocCloums(nY2Option.MatrixCombination.Value).Any((PinType coloum) => coloum == matrixRange.Key)
 						select matrixRange).GetEnumerator();
-						while (enumerator3.MoveNext())
+						while (cellEnumerator.MoveNext())
 						{
-							KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> current3 = enumerator3.Current;
-							if (current3.Value.Value == -1)
+							KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> cell = cellEnumerator.Current;
+							if (cell.Value.Value == -1)
 							{
 								this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 								this.ReLoadEmpty(qToneProject, result);
 								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 								{
-									this.GetPinTypeName(current2.Value.PinType),
-									this.GetPinTypeName(current3.Key),
+									this.GetPinTypeName(rowPin.Value.PinType),
+									this.GetPinTypeName(cell.Key),
 									string.Empty
 								});
 								passed = false;
 								return passed;
 							}
-							if (this.SentencesUsedStatus.ContainsKey(current3.Value.SentenceType.Value) && this.SentencesUsedStatus[current3.Value.SentenceType.Value].Count > current3.Value.Value)
+							if (this.SentencesUsedStatus.ContainsKey(cell.Value.SentenceType.Value) && this.SentencesUsedStatus[cell.Value.SentenceType.Value].Count > cell.Value.Value)
 							{
-								this.SentencesUsedStatus[current3.Value.SentenceType.Value][current3.Value.Value] = true;
+								this.SentencesUsedStatus[cell.Value.SentenceType.Value][cell.Value.Value] = true;
 							}
 						}
 					}
@@ -207,17 +207,17 @@ namespace Quaneno.QTone.Command
 				// the mode switch is set to.
 				if (nY2Option.ModeSwitch.Value == SwitchType.Disable)
 				{
-					IEnumerator<KeyValuePair<PinType, IPin>> enumerator = (from pin in qToneProject.Pins
+					IEnumerator<KeyValuePair<PinType, IPin>> pinEnumerator = (from pin in qToneProject.Pins
 					where pin.Value.Range_2nd.Enabled
 					select pin).GetEnumerator();
-					while (enumerator.MoveNext())
+					while (pinEnumerator.MoveNext())
 					{
-						KeyValuePair<PinType, IPin> current = enumerator.Current;
-						if (current.Value.Range_2nd.Value == -1)
+						KeyValuePair<PinType, IPin> pinEntry = pinEnumerator.Current;
+						if (pinEntry.Value.Range_2nd.Value == -1)
 						{
 							this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 							this.ReLoadEmpty(qToneProject, result);
-							switch (current.Value.PinType)
+							switch (pinEntry.Value.PinType)
 							{
 							case PinType.Buzzer1:
 							case PinType.Buzzer2:
@@ -226,7 +226,7 @@ namespace Quaneno.QTone.Command
 							{
 								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0033, new object[]
 								{
-									current.Value.PinType.GetDescription(),
+									pinEntry.Value.PinType.GetDescription(),
 									" (2nd Mode)"
 								});
 								break;
@@ -234,14 +234,14 @@ namespace Quaneno.QTone.Command
 							case PinType.OKY1:
 							case PinType.YOUON1:
 							{
-								NY2Pin nY2Pin = current.Value as NY2Pin;
+								NY2Pin nY2Pin = pinEntry.Value as NY2Pin;
 								if (nY2Pin != null)
 								{
 									if (nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 									{
 										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 										{
-											this.GetPinTypeName(current.Value.PinType),
+											this.GetPinTypeName(pinEntry.Value.PinType),
 											this.GetPinTypeName(PinType.Matrix),
 											" (2nd Mode)"
 										});
@@ -250,7 +250,7 @@ namespace Quaneno.QTone.Command
 									{
 										MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0025, new object[]
 										{
-											this.GetPinTypeName(current.Value.PinType),
+											this.GetPinTypeName(pinEntry.Value.PinType),
 											nY2Pin.InputOption.TriggerFunction.List[nY2Pin.InputOption.TriggerFunction.Value].Text,
 											" (2nd Mode)"
 										});
@@ -262,14 +262,14 @@ namespace Quaneno.QTone.Command
 							passed = false;
 							return passed;
 						}
-						switch (current.Value.PinType)
+						switch (pinEntry.Value.PinType)
 						{
 						case PinType.OKY1:
 							if (this.SentencesUsedStatus_2nd.ContainsKey(StepTableType.Sounder))
 							{
-								if (this.SentencesUsedStatus_2nd[StepTableType.Sounder].Count > qToneProject.Pins[current.Value.PinType].Range_2nd.Value)
+								if (this.SentencesUsedStatus_2nd[StepTableType.Sounder].Count > qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value)
 								{
-									for (int i = 0; i < qToneProject.Pins[current.Value.PinType].Range_2nd.Value + 1; i++)
+									for (int i = 0; i < qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value + 1; i++)
 									{
 										this.SentencesUsedStatus_2nd[StepTableType.Sounder][i] = true;
 									}
@@ -280,17 +280,17 @@ namespace Quaneno.QTone.Command
 						case PinType.Buzzer2:
 						case PinType.LED1:
 						case PinType.LED2:
-							if (this.SentencesUsedStatus_2nd.ContainsKey(qToneProject.Pins[current.Value.PinType].Range_2nd.SentenceType.Value) && this.SentencesUsedStatus_2nd[qToneProject.Pins[current.Value.PinType].Range_2nd.SentenceType.Value].Count > qToneProject.Pins[current.Value.PinType].Range_2nd.Value)
+							if (this.SentencesUsedStatus_2nd.ContainsKey(qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.SentenceType.Value) && this.SentencesUsedStatus_2nd[qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.SentenceType.Value].Count > qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value)
 							{
-								this.SentencesUsedStatus_2nd[qToneProject.Pins[current.Value.PinType].Range_2nd.SentenceType.Value][qToneProject.Pins[current.Value.PinType].Range_2nd.Value] = true;
+								this.SentencesUsedStatus_2nd[qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.SentenceType.Value][qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value] = true;
 							}
 							break;
 						case PinType.YOUON1:
 							if (this.SentencesUsedStatus_2nd.ContainsKey(StepTableType.External))
 							{
-								if (this.SentencesUsedStatus_2nd[StepTableType.External].Count > qToneProject.Pins[current.Value.PinType].Range_2nd.Value)
+								if (this.SentencesUsedStatus_2nd[StepTableType.External].Count > qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value)
 								{
-									for (int j = 0; j < qToneProject.Pins[current.Value.PinType].Range_2nd.Value + 1; j++)
+									for (int j = 0; j < qToneProject.Pins[pinEntry.Value.PinType].Range_2nd.Value + 1; j++)
 									{
 										this.SentencesUsedStatus_2nd[StepTableType.External][j] = true;
 									}
@@ -302,34 +302,34 @@ namespace Quaneno.QTone.Command
 				}
 				if (nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 				{
-					IEnumerator<KeyValuePair<PinType, IPin>> enumerator2 = (from pin in qToneProject.Pins
+					IEnumerator<KeyValuePair<PinType, IPin>> rowEnumerator = (from pin in qToneProject.Pins
 					where GuiFactory.GetMatrixCombinationToRows(nY2Option.MatrixCombination.Value).Any((PinType row) => row == pin.Value.PinType)
 					select pin).GetEnumerator();
-					while (enumerator2.MoveNext())
+					while (rowEnumerator.MoveNext())
 					{
-						KeyValuePair<PinType, IPin> current2 = enumerator2.Current;
-						IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> enumerator3 = (from matrixRange in current2.Value.MatrixRange_2nd
+						KeyValuePair<PinType, IPin> rowPin = rowEnumerator.Current;
+						IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> cellEnumerator = (from matrixRange in rowPin.Value.MatrixRange_2nd
 						where matrixRange.Value.Enabled && GuiFactory.GetMatrixCombinationTocCloums(nY2Option.MatrixCombination.Value).Any((PinType coloum) => coloum == matrixRange.Key)
 						select matrixRange).GetEnumerator();
-						while (enumerator3.MoveNext())
+						while (cellEnumerator.MoveNext())
 						{
-							KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> current3 = enumerator3.Current;
-							if (current3.Value.Value == -1)
+							KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> cell = cellEnumerator.Current;
+							if (cell.Value.Value == -1)
 							{
 								this.TabItemFocus(window, MenuItemType.Alone_Matrix);
 								this.ReLoadEmpty(qToneProject, result);
 								MessageBoxFactory.MessageBoxShow(window, ErrorCode.E011B, new object[]
 								{
-									this.GetPinTypeName(current2.Value.PinType),
-									this.GetPinTypeName(current3.Key),
+									this.GetPinTypeName(rowPin.Value.PinType),
+									this.GetPinTypeName(cell.Key),
 									" (2nd Mode)"
 								});
 								passed = false;
 								return passed;
 							}
-							if (this.SentencesUsedStatus_2nd.ContainsKey(current3.Value.SentenceType.Value) && this.SentencesUsedStatus_2nd[current3.Value.SentenceType.Value].Count > current3.Value.Value)
+							if (this.SentencesUsedStatus_2nd.ContainsKey(cell.Value.SentenceType.Value) && this.SentencesUsedStatus_2nd[cell.Value.SentenceType.Value].Count > cell.Value.Value)
 							{
-								this.SentencesUsedStatus_2nd[current3.Value.SentenceType.Value][current3.Value.Value] = true;
+								this.SentencesUsedStatus_2nd[cell.Value.SentenceType.Value][cell.Value.Value] = true;
 							}
 						}
 					}
@@ -475,38 +475,38 @@ namespace Quaneno.QTone.Command
 				});
 				return false;
 			}
-			using (IEnumerator<KeyValuePair<StepTableType, NY2StepTable>> enumerator = (from sentences in qToneProject.Sentences.Items
+			using (IEnumerator<KeyValuePair<StepTableType, NY2StepTable>> tableEnumerator = (from sentences in qToneProject.Sentences.Items
 			where sentences.Value.Enabled
 			select sentences).Where((KeyValuePair<StepTableType, NY2StepTable> sentences) => sentences.Value.SentenceCount > sentences.Value.MaxSentenceCount).GetEnumerator())
 			{
-				KeyValuePair<StepTableType, NY2StepTable> current;
-				if (enumerator.MoveNext())
+				KeyValuePair<StepTableType, NY2StepTable> overLimitTable;
+				if (tableEnumerator.MoveNext())
 				{
-					current = enumerator.Current;
+					overLimitTable = tableEnumerator.Current;
 					this.TabItemFocus(window, MenuItemType.Sentences);
 					this.ReLoadEmpty(qToneProject, result);
 					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, new object[]
 					{
-						Convert.ToString(current.Value.MaxSentenceCount)
+						Convert.ToString(overLimitTable.Value.MaxSentenceCount)
 					});
 					return false;
 				}
 			}
 			// The filters run in the reverse order from the first-mode query, but they select the
 			// same entries: enabled tables over their sentence limit.
-			using (IEnumerator<KeyValuePair<StepTableType, NY2StepTable>> enumerator2 = (from sentences in qToneProject.Sentences_Page2.Items
+			using (IEnumerator<KeyValuePair<StepTableType, NY2StepTable>> page2Enumerator = (from sentences in qToneProject.Sentences_Page2.Items
 			where sentences.Value.SentenceCount > sentences.Value.MaxSentenceCount
 			select sentences).Where((KeyValuePair<StepTableType, NY2StepTable> sentences) => sentences.Value.Enabled).GetEnumerator())
 			{
-				KeyValuePair<StepTableType, NY2StepTable> current2;
-				if (enumerator2.MoveNext())
+				KeyValuePair<StepTableType, NY2StepTable> page2OverLimitTable;
+				if (page2Enumerator.MoveNext())
 				{
-					current2 = enumerator2.Current;
+					page2OverLimitTable = page2Enumerator.Current;
 					this.TabItemFocus(window, MenuItemType.Sentences_2nd);
 					this.ReLoadEmpty(qToneProject, result);
 					MessageBoxFactory.MessageBoxShow(window, ErrorCode.E0052, new object[]
 					{
-						Convert.ToString(current2.Value.MaxSentenceCount)
+						Convert.ToString(page2OverLimitTable.Value.MaxSentenceCount)
 					});
 					return false;
 				}
@@ -546,26 +546,26 @@ namespace Quaneno.QTone.Command
 			// above validate.
 			if (nY2Option != null && nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable)
 			{
-				IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> enumerator = (from pin in qToneProject.Pins
+				IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> cellEnumerator = (from pin in qToneProject.Pins
 				where GuiFactory.GetMatrixCombinationToRows(nY2Option.MatrixCombination.Value).Any((PinType row) => row == pin.Value.PinType)
 				select pin).SelectMany((KeyValuePair<PinType, IPin> pin) => from matrixRange in pin.Value.MatrixRange
 				where matrixRange.Value.Enabled && GuiFactory.GetMatrixCombinationTocCloums(nY2Option.MatrixCombination.Value).Any((PinType coloum) => coloum == matrixRange.Key)
 				select matrixRange).Where((KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> matrixRange) => !matrixRange.Value.SentenceList.Contains(matrixRange.Value.Value)).GetEnumerator();
-				while (enumerator.MoveNext())
+				while (cellEnumerator.MoveNext())
 				{
-					KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> current = enumerator.Current;
-					current.Value.Value = -1;
+					KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> staleCell = cellEnumerator.Current;
+					staleCell.Value.Value = -1;
 				}
 			}
 			if (nY2Option != null && nY2Option.ModeSwitch.Value == SwitchType.Disable)
 			{
-				IEnumerator<KeyValuePair<PinType, IPin>> enumerator2 = (from pin in qToneProject.Pins
+				IEnumerator<KeyValuePair<PinType, IPin>> pinEnumerator = (from pin in qToneProject.Pins
 				where !pin.Value.Range_2nd.SentenceList.Contains(pin.Value.Range_2nd.Value) || !pin.Value.Range_2nd.Enabled
 				select pin).GetEnumerator();
-				while (enumerator2.MoveNext())
+				while (pinEnumerator.MoveNext())
 				{
-					KeyValuePair<PinType, IPin> current2 = enumerator2.Current;
-					qToneProject.Pins[current2.Key].Range_2nd.Value = -1;
+					KeyValuePair<PinType, IPin> stalePin = pinEnumerator.Current;
+					qToneProject.Pins[stalePin.Key].Range_2nd.Value = -1;
 				}
 				// Unlike the pins above, pop and jump entries are reset only while they are
 				// enabled.
@@ -582,15 +582,15 @@ namespace Quaneno.QTone.Command
 			// Disable.
 			if (nY2Option != null && nY2Option.MatrixCombination.Value != MatrixCombinationType.Disable && nY2Option.ModeSwitch.Value == SwitchType.Disable)
 			{
-				IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> enumerator3 = (from pin in qToneProject.Pins
+				IEnumerator<KeyValuePair<PinType, RuleOption_PinSentenceRange<int>>> cellEnumerator = (from pin in qToneProject.Pins
 				where GuiFactory.GetMatrixCombinationToRows(nY2Option.MatrixCombination.Value).Any((PinType row) => row == pin.Value.PinType)
 				select pin).SelectMany((KeyValuePair<PinType, IPin> pin) => from matrixRange in pin.Value.MatrixRange_2nd
 				where matrixRange.Value.Enabled && GuiFactory.GetMatrixCombinationTocCloums(nY2Option.MatrixCombination.Value).Any((PinType coloum) => coloum == matrixRange.Key)
 				select matrixRange).Where((KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> matrixRange) => !matrixRange.Value.SentenceList.Contains(matrixRange.Value.Value)).GetEnumerator();
-				while (enumerator3.MoveNext())
+				while (cellEnumerator.MoveNext())
 				{
-					KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> current3 = enumerator3.Current;
-					current3.Value.Value = -1;
+					KeyValuePair<PinType, RuleOption_PinSentenceRange<int>> staleCell = cellEnumerator.Current;
+					staleCell.Value.Value = -1;
 				}
 			}
 		}
