@@ -120,16 +120,16 @@ namespace Quaneno.QTone.Factory
                                 Column currentHeader = viewModel.SentenceColumn[pinType][column];
                                 if (currentHeader.PinType != null && viewModel.QToneProject.Pins.ContainsKey((PinType)currentHeader.PinType))
                                 {
-                                    NY2Pin pin2 = viewModel.QToneProject.Pins[(PinType)currentHeader.PinType] as NY2Pin;
-                                    if (pin2 != null)
+                                    NY2Pin outputPin = viewModel.QToneProject.Pins[(PinType)currentHeader.PinType] as NY2Pin;
+                                    if (outputPin != null)
                                     {
-                                        if ((!currentHeader.BindingEnabledTarget && pin2.OutputSignalEnabled) || (currentHeader.BindingEnabledTarget && pin2.OutputSignalEnabled2))
+                                        if ((!currentHeader.BindingEnabledTarget && outputPin.OutputSignalEnabled) || (currentHeader.BindingEnabledTarget && outputPin.OutputSignalEnabled2))
                                         {
                                             header += "," + EnumEx.GetDescription(column);
                                             // signalPin is filled in the same order as the header
                                             // columns, so each row's signal cells line up with
                                             // their header names.
-                                            signalPin.Add(pin2.PinType);
+                                            signalPin.Add(outputPin.PinType);
                                         }
                                     }
                                 }
