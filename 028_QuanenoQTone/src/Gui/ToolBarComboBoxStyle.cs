@@ -103,13 +103,13 @@ namespace Quaneno.QTone.Gui {
 				factory.AddHandler( UIElement.MouseDownEvent, new MouseButtonEventHandler( OnGridMouseDown ) );
 				// The second column is 0* wide with a 14 px minimum, so it stays exactly as wide
 				// as the arrow and the first column takes the rest.
-				FrameworkElementFactory factory2 = new FrameworkElementFactory( typeof( ColumnDefinition ) );
+				FrameworkElementFactory arrowColumn = new FrameworkElementFactory( typeof( ColumnDefinition ) );
 
-				factory2.SetValue( ColumnDefinition.MinWidthProperty, (double) 14 );
-				factory2.SetValue( ColumnDefinition.WidthProperty, new GridLength( 0, GridUnitType.Star ) );
+				arrowColumn.SetValue( ColumnDefinition.MinWidthProperty, (double) 14 );
+				arrowColumn.SetValue( ColumnDefinition.WidthProperty, new GridLength( 0, GridUnitType.Star ) );
 
 				factory.AppendChild( new FrameworkElementFactory( typeof( ColumnDefinition ) ) );
-				factory.AppendChild( factory2 );
+				factory.AppendChild( arrowColumn );
 
 				// Border, toggle button, content presenter and popup are added in this order;
 				// later children are drawn on top of earlier ones in the same cell.
