@@ -26,11 +26,11 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Single.UndoRedo
             {
                 // Index is a position in Owner.Items, so the item list must keep the same order
                 // between push and undo.
-                PWMSignalCell item0 = Owner.Items[item.Index];
+                PWMSignalCell cell = Owner.Items[item.Index];
                 // Setting FileLabel before Signal makes the cell recheck its colour twice; the
                 // final colour depends on both values.
-                item0.FileLabel = item.NewFileLabel;
-                item0.Signal = item.NewSignal;
+                cell.FileLabel = item.NewFileLabel;
+                cell.Signal = item.NewSignal;
             }
         }
 
@@ -40,9 +40,9 @@ namespace Quaneno.Gui.Wpf.Dialog.PWMIO.ViewModel.IxbeZo.Signal.Single.UndoRedo
             // with the last entry's old values rather than the first.
             foreach (SignalData item in Data)
             {
-                PWMSignalCell item0 = Owner.Items[item.Index];
-                item0.FileLabel = item.FileLabel;
-                item0.Signal = item.Signal;
+                PWMSignalCell cell = Owner.Items[item.Index];
+                cell.FileLabel = item.FileLabel;
+                cell.Signal = item.Signal;
             }
         }
 
