@@ -23,9 +23,9 @@ namespace Quaneno.Gui.Wpf
             {
                 InputBindings.Clear();
 
-                if (args.NewValue is ByteProvider obj)
+                if (args.NewValue is ByteProvider byteProvider)
                 {
-                    foreach (var Command in obj.Commands)
+                    foreach (var Command in byteProvider.Commands)
                     {
                         // Commands without a gesture or without a command object cannot form a key
                         // binding and are skipped.
