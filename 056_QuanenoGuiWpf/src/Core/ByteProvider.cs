@@ -1185,13 +1185,13 @@ namespace Quaneno.Gui.Wpf.Core
             public override void Execute(object parameter)
             {
                 if (!this.CanExecute(parameter)) { return; }
-                var text = string.Empty;
+                var filePath = string.Empty;
                 if (string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly)
                 {
                     var outFileDialog = new SaveFileDialog() { Title = Messages["SaveAs"] };
                     if (outFileDialog.ShowDialog(this.Window) == true)
                     {
-                        text = outFileDialog.FileName;
+                        filePath = outFileDialog.FileName;
                     }
                     else
                     {
@@ -1199,21 +1199,21 @@ namespace Quaneno.Gui.Wpf.Core
                     }
                     // A path that SystemInfo reports as protected is refused for
                     // non-administrators before anything is written.
-                    if (!string.IsNullOrEmpty(text) && SystemInfo.AreAccessRulesProtected(text) && !SystemInfo.IsUserAdministrator)
+                    if (!string.IsNullOrEmpty(filePath) && SystemInfo.AreAccessRulesProtected(filePath) && !SystemInfo.IsUserAdministrator)
                     {
                         this.MessageBoxShow(Messages["E000A"], MessageBoxImage.Hand);
                         return;
                     }
                 }
                 //ファイル保存
-                if (this.ByteProvider.Save(false, text))
+                if (this.ByteProvider.Save(false, filePath))
                 {
                     this.MessageBoxShow(Messages["I0000"], MessageBoxImage.Asterisk);
                     // FilePath changes only after a successful save, so a failed save keeps the
                     // old name.
-                    if (!string.IsNullOrEmpty(text))
+                    if (!string.IsNullOrEmpty(filePath))
                     {
-                        this.ByteProvider.FilePath = text;
+                        this.ByteProvider.FilePath = filePath;
                     }
                 }
                 else
@@ -1250,27 +1250,27 @@ namespace Quaneno.Gui.Wpf.Core
                 {
                     datas.FileName = this.ByteProvider.FilePath;
                 }
-                var text = string.Empty;
+                var filePath = string.Empty;
                 if (datas.ShowDialog(this.Window) == true)
                 {
-                    text = datas.FileName;
+                    filePath = datas.FileName;
                 }
                 else
                 {
                     return;
                 }
-                if (!string.IsNullOrEmpty(text) && SystemInfo.AreAccessRulesProtected(text) && !SystemInfo.IsUserAdministrator)
+                if (!string.IsNullOrEmpty(filePath) && SystemInfo.AreAccessRulesProtected(filePath) && !SystemInfo.IsUserAdministrator)
                 {
                     this.MessageBoxShow(Messages["E000A"], MessageBoxImage.Hand);
                     return;
                 }
                 //ファイル保存
-                if (this.ByteProvider.Save(false, text))
+                if (this.ByteProvider.Save(false, filePath))
                 {
                     this.MessageBoxShow(Messages["I0000"], MessageBoxImage.Asterisk);
-                    if (!string.IsNullOrEmpty(text))
+                    if (!string.IsNullOrEmpty(filePath))
                     {
-                        this.ByteProvider.FilePath = text;
+                        this.ByteProvider.FilePath = filePath;
                     }
                 }
                 else
@@ -1306,7 +1306,7 @@ namespace Quaneno.Gui.Wpf.Core
                 if (this.ByteProvider.IsSave() && MessageBoxShow(
                     string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly ? Messages["W0001"] : string.Format(Messages["W0000"], this.ByteProvider.FilePath), MessageBoxImage.Exclamation, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    var text = string.Empty;
+                    var filePath = string.Empty;
                     // The file name is asked for only when the buffer has no path or must be saved
                     // under a new name.
                     if (string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly)
@@ -1314,7 +1314,7 @@ namespace Quaneno.Gui.Wpf.Core
                         var outFileDialog = new SaveFileDialog() { Title = Messages["SaveAs"] };
                         if (outFileDialog.ShowDialog(this.Window) == true)
                         {
-                            text = outFileDialog.FileName;
+                            filePath = outFileDialog.FileName;
                         }
                         else
                         {
@@ -1322,14 +1322,14 @@ namespace Quaneno.Gui.Wpf.Core
                             // replaced.
                             return;
                         }
-                        if (!string.IsNullOrEmpty(text) && SystemInfo.AreAccessRulesProtected(text) && !SystemInfo.IsUserAdministrator)
+                        if (!string.IsNullOrEmpty(filePath) && SystemInfo.AreAccessRulesProtected(filePath) && !SystemInfo.IsUserAdministrator)
                         {
                             this.MessageBoxShow(Messages["E000A"], MessageBoxImage.Hand);
                             return;
                         }
                     }
                     //ファイル保存
-                    if (this.ByteProvider.Save(false, text))
+                    if (this.ByteProvider.Save(false, filePath))
                     {
                         this.MessageBoxShow(Messages["I0000"], MessageBoxImage.Asterisk);
                     }
@@ -1370,26 +1370,26 @@ namespace Quaneno.Gui.Wpf.Core
                 if (this.ByteProvider.IsSave() && MessageBoxShow(
                     string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly ? Messages["W0001"] : string.Format(Messages["W0000"], this.ByteProvider.FilePath), MessageBoxImage.Exclamation, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    var text = string.Empty;
+                    var filePath = string.Empty;
                     if (string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly)
                     {
                         var outFileDialog = new SaveFileDialog() { Title = Messages["SaveAs"] };
                         if (outFileDialog.ShowDialog(this.Window) == true)
                         {
-                            text = outFileDialog.FileName;
+                            filePath = outFileDialog.FileName;
                         }
                         else
                         {
                             return;
                         }
-                        if (!string.IsNullOrEmpty(text) && SystemInfo.AreAccessRulesProtected(text) && !SystemInfo.IsUserAdministrator)
+                        if (!string.IsNullOrEmpty(filePath) && SystemInfo.AreAccessRulesProtected(filePath) && !SystemInfo.IsUserAdministrator)
                         {
                             this.MessageBoxShow(Messages["E000A"], MessageBoxImage.Hand);
                             return;
                         }
                     }
                     //ファイル保存
-                    if (this.ByteProvider.Save(false, text))
+                    if (this.ByteProvider.Save(false, filePath))
                     {
                         this.MessageBoxShow(Messages["I0000"], MessageBoxImage.Asterisk);
                     }
@@ -1402,10 +1402,10 @@ namespace Quaneno.Gui.Wpf.Core
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 if (openFileDialog.ShowDialog(Window) == true)
                 {
-                    var text = openFileDialog.FileName;
-                    if (!string.IsNullOrEmpty(text))
+                    var filePath = openFileDialog.FileName;
+                    if (!string.IsNullOrEmpty(filePath))
                     {
-                        this.ByteProvider.OpenFile(text);
+                        this.ByteProvider.OpenFile(filePath);
                     }
                 }
             }
@@ -2546,7 +2546,7 @@ namespace Quaneno.Gui.Wpf.Core
                     string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly ? Messages["W0001"] : string.Format(Messages["W0000"], this.ByteProvider.FilePath),
                     this.ToolName, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                 {
-                    var text = string.Empty;
+                    var filePath = string.Empty;
                     // A Save As dialog is shown when there is no path or the file must be saved
                     // under a new name.
                     if (string.IsNullOrEmpty(this.ByteProvider.FilePath) || this.ByteProvider.SaveAsOnly)
@@ -2554,20 +2554,20 @@ namespace Quaneno.Gui.Wpf.Core
                         var outFileDialog = new SaveFileDialog() { Title = Messages["SaveAs"] };
                         if (outFileDialog.ShowDialog(this.Window) == true)
                         {
-                            text = outFileDialog.FileName;
+                            filePath = outFileDialog.FileName;
                         }
                         else
                         {
                             return;
                         }
-                        if (!string.IsNullOrEmpty(text) && SystemInfo.AreAccessRulesProtected(text) && !SystemInfo.IsUserAdministrator)
+                        if (!string.IsNullOrEmpty(filePath) && SystemInfo.AreAccessRulesProtected(filePath) && !SystemInfo.IsUserAdministrator)
                         {
                             this.MessageBoxShow(Messages["E000A"], MessageBoxImage.Hand);
                             return;
                         }
                     }
                     //ファイル保存
-                    if (this.ByteProvider.Save(true, text))
+                    if (this.ByteProvider.Save(true, filePath))
                     {
                         this.MessageBoxShow(Messages["I0000"], MessageBoxImage.Asterisk);
                     }
