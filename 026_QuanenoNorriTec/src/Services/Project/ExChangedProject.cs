@@ -621,7 +621,7 @@ namespace Quaneno.NorriTec.Services.Project
         private void IcSeriesChangeSections()
         {
             var length = 0.0;
-            var num = 0;
+            var handledSectionCount = 0;
 
             foreach (var srcSection in srcProject.Sections)
             {
@@ -638,7 +638,7 @@ namespace Quaneno.NorriTec.Services.Project
                 // names.
                 if (targetSection1 == null)
                 {
-                    num++;
+                    handledSectionCount++;
                     targetSection1 = new DefaultSection(srcSection.Name);
                     targetSection1.IsMute = srcSection.IsMute;
                     foreach (var pin in ChipInfo.Io.Pins)
@@ -745,7 +745,7 @@ namespace Quaneno.NorriTec.Services.Project
                     }
                 }
                 ((IProjectHandle)targetProject).InitailizeChannelOnOff();
-                ++num;
+                ++handledSectionCount;
             }
         }
 
