@@ -274,14 +274,14 @@ namespace Quaneno.NorriTec.Project
                 {
                     if (item.Name == "OKY")
                     {
-                        foreach (ISentenceGroup item2 in item.SentenceGroup)
+                        foreach (ISentenceGroup okyGroup in item.SentenceGroup)
                         {
-                            if (item2.Name == "OKY_Page0")
+                            if (okyGroup.Name == "OKY_Page0")
                             {
-                                if (item2.Sentences.Count > 0)
+                                if (okyGroup.Sentences.Count > 0)
                                 {
-                                    ISentence newSen = new DefaultSentence(item2.Sentences[0].Name);
-                                    foreach (IStep step in item2.Sentences[0].Steps)
+                                    ISentence newSen = new DefaultSentence(okyGroup.Sentences[0].Name);
+                                    foreach (IStep step in okyGroup.Sentences[0].Steps)
                                         newSen.AddStep(step);
                                     sentenceGroup0.Sentences.Add(newSen);
                                 }
