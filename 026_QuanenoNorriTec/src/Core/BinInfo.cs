@@ -285,9 +285,9 @@ namespace Quaneno.NorriTec.Core {
                 try {
                     var tmp = ProductInfo.ProductVersion.Replace(" ", "");
                     var index = tmp.IndexOf('.');
-                    var a = tmp.Substring(0, index);
-                    var b = tmp.Substring(index + 1, 2);
-                    return (int.Parse(a) * 100 + int.Parse(b)) > 141 ? System.Text.Encoding.UTF8 : System.Text.Encoding.Default;
+                    var major = tmp.Substring(0, index);
+                    var minor = tmp.Substring(index + 1, 2);
+                    return (int.Parse(major) * 100 + int.Parse(minor)) > 141 ? System.Text.Encoding.UTF8 : System.Text.Encoding.Default;
                 } catch (Exception) {
                     return System.Text.Encoding.UTF8;
                 }
