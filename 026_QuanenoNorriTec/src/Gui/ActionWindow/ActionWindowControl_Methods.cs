@@ -1251,12 +1251,12 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
             // and leaves selectedNodes as it was.
             if (iDataObject.GetDataPresent(typeof(Quaneno.Action.Core.SeriableChannelList).FullName))
             {
-                Action.Core.SeriableChannelList obj = new Action.Core.SeriableChannelList();
-                obj = (iDataObject.GetData(format) as Quaneno.Action.Core.SeriableChannelList);
+                Action.Core.SeriableChannelList pastedList = new Action.Core.SeriableChannelList();
+                pastedList = (iDataObject.GetData(format) as Quaneno.Action.Core.SeriableChannelList);
                 selectedNodes.Clear();
-                for (int i = 0; i < obj.Count; i++)
+                for (int i = 0; i < pastedList.Count; i++)
                 {
-                    selectedNodes.Add(obj[i]);
+                    selectedNodes.Add(pastedList[i]);
                 }
             }
             else
