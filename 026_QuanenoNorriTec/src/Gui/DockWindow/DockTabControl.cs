@@ -300,11 +300,11 @@ namespace Quaneno.NorriTec.Gui.DockWindow
         }
         private void SwapElements(int firstID, int secondID)
         {
-            int a = ElementList.FindIndex(x => x.ID == firstID);
-            int b = ElementList.FindIndex(x => x.ID == secondID);
-            Element temp = ElementList[a];
-            ElementList[a] = ElementList[b];
-            ElementList[b] = temp;
+            int firstIndex = ElementList.FindIndex(x => x.ID == firstID);
+            int secondIndex = ElementList.FindIndex(x => x.ID == secondID);
+            Element temp = ElementList[firstIndex];
+            ElementList[firstIndex] = ElementList[secondIndex];
+            ElementList[secondIndex] = temp;
         }
         #endregion
         #region 接口
