@@ -1446,10 +1446,10 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
         private bool ContainPage(string Name)
         {
             bool result = false;
-            foreach(object obj in this.TabPages)
+            foreach(object page in this.TabPages)
             {
                 // Every element of TabPages is a TabPage, so the cast does not yield null here.
-                if((obj as TabPage).Name==Name)
+                if((page as TabPage).Name==Name)
                 {
                     result=true;
                     break;
