@@ -818,12 +818,12 @@ namespace Quaneno.NorriTec.Gui.SectionManager
                 ISection sectionTemp = new DefaultSection(itemCopy.Name);
                 // Makes new channels, but the node objects are added by reference, so the copy and
                 // the source share their nodes.
-                foreach (IChannel item0 in itemCopy.Channels)
+                foreach (IChannel sourceChannel in itemCopy.Channels)
                 {
-                    IChannel NewChannel = new DefaultChannel(item0.Name);
-                    for (int i = 0; i < item0.Nodes.Count; i++)
+                    IChannel NewChannel = new DefaultChannel(sourceChannel.Name);
+                    for (int i = 0; i < sourceChannel.Nodes.Count; i++)
                     {
-                        NewChannel.Nodes.Add(item0.Nodes[i]); 
+                        NewChannel.Nodes.Add(sourceChannel.Nodes[i]); 
                     }
                     sectionTemp.Channels.Add(NewChannel);
                 } 
@@ -1093,12 +1093,12 @@ namespace Quaneno.NorriTec.Gui.SectionManager
             items.Clear(); 
             foreach (string item in names)
             {
-                foreach (SectionItem item2 in tempSectionItems)
+                foreach (SectionItem sectionItem in tempSectionItems)
                 {
-                    if (item2.Name == item)
+                    if (sectionItem.Name == item)
                     {
-                        tempSectionItems.Remove(item2);
-                        items.Add(item2); 
+                        tempSectionItems.Remove(sectionItem);
+                        items.Add(sectionItem); 
                         break; 
                     }
                 }
