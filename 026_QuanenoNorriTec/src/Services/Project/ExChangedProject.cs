@@ -625,36 +625,36 @@ namespace Quaneno.NorriTec.Services.Project
 
             foreach (var srcSection in srcProject.Sections)
             {
-                ISection targetSection1 = null;
-                foreach (var section2 in targetProject.Sections)
+                ISection targetSection = null;
+                foreach (var existingSection in targetProject.Sections)
                 {
-                    if (string.Compare(srcSection.Name, section2.Name, true) != 0)
+                    if (string.Compare(srcSection.Name, existingSection.Name, true) != 0)
                         continue;
-                    targetSection1 = section2;
+                    targetSection = existingSection;
                     break;
                 }
                 // A section that does not exist in the target is created with one channel for
                 // every target pin. The channels are filled from the source channels with the same
                 // names.
-                if (targetSection1 == null)
+                if (targetSection == null)
                 {
                     handledSectionCount++;
-                    targetSection1 = new DefaultSection(srcSection.Name);
-                    targetSection1.IsMute = srcSection.IsMute;
+                    targetSection = new DefaultSection(srcSection.Name);
+                    targetSection.IsMute = srcSection.IsMute;
                     foreach (var pin in ChipInfo.Io.Pins)
                     {
                         IChannel channel = new DefaultChannel(pin.Name);
-                        targetSection1.Channels.Add(channel);
+                        targetSection.Channels.Add(channel);
                     }
-                    ((IProjectHandle)targetProject).AddSection(targetSection1);
-                    foreach (var section4 in targetSection1.Channels)
+                    ((IProjectHandle)targetProject).AddSection(targetSection);
+                    foreach (var targetChannel in targetSection.Channels)
                     {
-                        foreach (var channel3 in srcSection.Channels)
+                        foreach (var srcChannel in srcSection.Channels)
                         {
-                            if (string.Compare(section4.Name, channel3.Name, true) == 0)
+                            if (string.Compare(targetChannel.Name, srcChannel.Name, true) == 0)
                             {
                                 // The node objects are shared with the source section, not cloned.
-                                section4.Nodes.AddRange(channel3.Nodes);
+                                targetChannel.Nodes.AddRange(srcChannel.Nodes);
                                 break;
                             }
                         }
@@ -662,7 +662,7 @@ namespace Quaneno.NorriTec.Services.Project
                     length = srcSection.Length;
                     // A target channel with no matching source data gets a flat zero curve from 0
                     // to the source section length, so every channel has at least two nodes.
-                    foreach (var selection in targetSection1.Channels)
+                    foreach (var selection in targetSection.Channels)
                     {
                         if (selection.Nodes.Count != 0)
                             continue;
@@ -671,17 +671,17 @@ namespace Quaneno.NorriTec.Services.Project
                     }
                     continue;
                 }
-                foreach (var channel4 in srcSection.Channels)
+                foreach (var srcChannel in srcSection.Channels)
                 {
-                    foreach (var channel3 in targetSection1.Channels)
+                    foreach (var targetChannel in targetSection.Channels)
                     {
-                        if (string.Compare(channel3.Name, channel4.Name, true) != 0)
+                        if (string.Compare(targetChannel.Name, srcChannel.Name, true) != 0)
                             continue;
                         // Existing target channels that have a matching source channel have their
                         // curve replaced. Channels with no match keep their old nodes until the
                         // trimming below.
-                        channel3.Nodes.Clear();
-                        channel3.Nodes.AddRange(channel4.Nodes);
+                        targetChannel.Nodes.Clear();
+                        targetChannel.Nodes.AddRange(srcChannel.Nodes);
                         break;
                     }
                 }
@@ -693,43 +693,43 @@ namespace Quaneno.NorriTec.Services.Project
                 {
                     if (channel.Nodes.Count < 2)
                         continue;
-                    var itemy = channel.Nodes[channel.Nodes.Count - 1];
-                    if (itemy.Time > min)
-                        min = itemy.Time;
+                    var lastNode = channel.Nodes[channel.Nodes.Count - 1];
+                    if (lastNode.Time > min)
+                        min = lastNode.Time;
                 }
-                foreach (var channel in targetSection1.Channels)
+                foreach (var channel in targetSection.Channels)
                 {
                     if (channel.Nodes.Count < 2)
                         continue;
-                    var itemy = channel.Nodes[channel.Nodes.Count - 1];
+                    var lastNode = channel.Nodes[channel.Nodes.Count - 1];
                     // When a channel ends early, it is extended at level 0 to min. If its last
                     // level is not 0, an extra node is first added at the same time with level 0,
                     // so the output drops at once instead of ramping down.
-                    if (itemy.Time < min)
+                    if (lastNode.Time < min)
                     {
-                        if (Math.Abs(itemy.Level) > 0.0)
-                            channel.Nodes.Add(new GeneralNode(itemy.Time, 0.0));
-                        var item = new GeneralNode(min, 0.0);
-                        channel.Nodes.Add(item);
+                        if (Math.Abs(lastNode.Level) > 0.0)
+                            channel.Nodes.Add(new GeneralNode(lastNode.Time, 0.0));
+                        var endNode = new GeneralNode(min, 0.0);
+                        channel.Nodes.Add(endNode);
                         continue;
                     }
                     // Here the channel ends after min. The scan walks back to the last node at or
                     // before min and drops every node after that point.
-                    if (itemy.Time <= min)
+                    if (lastNode.Time <= min)
                         continue;
                     for (var index = channel.Nodes.Count - 1; index >= 0; --index)
                     {
-                        var itemx = channel.Nodes[index];
-                        if (itemx.Time > min)
+                        var node = channel.Nodes[index];
+                        if (node.Time > min)
                             continue;
-                        if (itemx.Time < min)
+                        if (node.Time < min)
                         {
-                            var itemx2 = channel.Nodes[index + 1];
+                            var nextNode = channel.Nodes[index + 1];
                             // This is linear interpolation at time min between the last node at or
                             // before min and the node after it. For example, nodes at (2.0, 10)
                             // and (6.0, 30) with min 3.0 give 10 + 20 × 1.0 / 4.0 = 15.
-                            var y = itemx.Level + (itemx2.Level - itemx.Level) * (min - itemx.Time) /
-                                    (itemx2.Time - itemx.Time);
+                            var y = node.Level + (nextNode.Level - node.Level) * (min - node.Time) /
+                                    (nextNode.Time - node.Time);
                             channel.Nodes.Insert(index + 1, new GeneralNode(min, y));
                             // If the inserted node is already the last one, there is nothing after
                             // it to remove.
