@@ -96,42 +96,42 @@ namespace Quaneno.NorriTec.Commands.Menu
 				{
 					qColorDialogSettings.CustomColors.Add(customColor);
 				}
-				QColorDialogSettings qColorDialogSettings3 = (Gui.FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.DrawQColor(qColorDialogSettings);
+				QColorDialogSettings editedDialogSettings = (Gui.FormSingleton.MainForm.TabManagerControl.SelectedTab as DesignTabPage).SectionEditor.CurrentSection.DrawQColor(qColorDialogSettings);
 				// A null result means the dialog produced nothing to store, and the project is
 				// left untouched.
-				if (qColorDialogSettings3 != null)
+				if (editedDialogSettings != null)
 				{
-					Generator.QColorSettings qColorSettings3 = new Generator.QColorSettings();
-					qColorSettings3.Name = qColorDialogSettings3.Name;
-					qColorSettings3.Loop = qColorDialogSettings3.Loop;
-					qColorSettings3.Length = qColorDialogSettings3.SelectedRange.End - qColorDialogSettings3.SelectedRange.Start;
-					qColorSettings3.Ratios.RedRatio = qColorDialogSettings3.Ratios.RedRatio;
-					qColorSettings3.Ratios.GreenRatio = qColorDialogSettings3.Ratios.GreenRatio;
-					qColorSettings3.Ratios.BlueRatio = qColorDialogSettings3.Ratios.BlueRatio;
-					qColorSettings3.Offsets.RedOffset = qColorDialogSettings3.Offsets.RedOffset;
-					qColorSettings3.Offsets.GreenOffset = qColorDialogSettings3.Offsets.GreenOffset;
-					qColorSettings3.Offsets.BlueOffset = qColorDialogSettings3.Offsets.BlueOffset;
+					Generator.QColorSettings editedSettings = new Generator.QColorSettings();
+					editedSettings.Name = editedDialogSettings.Name;
+					editedSettings.Loop = editedDialogSettings.Loop;
+					editedSettings.Length = editedDialogSettings.SelectedRange.End - editedDialogSettings.SelectedRange.Start;
+					editedSettings.Ratios.RedRatio = editedDialogSettings.Ratios.RedRatio;
+					editedSettings.Ratios.GreenRatio = editedDialogSettings.Ratios.GreenRatio;
+					editedSettings.Ratios.BlueRatio = editedDialogSettings.Ratios.BlueRatio;
+					editedSettings.Offsets.RedOffset = editedDialogSettings.Offsets.RedOffset;
+					editedSettings.Offsets.GreenOffset = editedDialogSettings.Offsets.GreenOffset;
+					editedSettings.Offsets.BlueOffset = editedDialogSettings.Offsets.BlueOffset;
 					// On the way back every pin must map to a stored name, blank ones included. A
 					// pin that does not map is reported with code 0.
-					if (Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.RedPin) != string.Empty)
+					if (Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.RedPin) != string.Empty)
 					{
-						qColorSettings3.Pins.RedPin = Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.RedPin);
+						editedSettings.Pins.RedPin = Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.RedPin);
 					}
 					else
 					{
 						ExceptionHandler.Throw(0);
 					}
-					if (Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.GreenPin) != string.Empty)
+					if (Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.GreenPin) != string.Empty)
 					{
-						qColorSettings3.Pins.GreenPin = Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.GreenPin);
+						editedSettings.Pins.GreenPin = Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.GreenPin);
 					}
 					else
 					{
 						ExceptionHandler.Throw(0);
 					}
-					if (Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.BluePin) != string.Empty)
+					if (Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.BluePin) != string.Empty)
 					{
-						qColorSettings3.Pins.BluePin = Core.ChipSpecification.GetPinName(qColorDialogSettings3.Pins.BluePin);
+						editedSettings.Pins.BluePin = Core.ChipSpecification.GetPinName(editedDialogSettings.Pins.BluePin);
 					}
 					else
 					{
@@ -140,21 +140,21 @@ namespace Quaneno.NorriTec.Commands.Menu
 					// Mark offsets come back measured from the start of the selected range and are
 					// stored relative to it, e.g. offset 35 with a range starting at 20 is stored
 					// as 15.
-					foreach (IColorMark colorMark in qColorDialogSettings3.ColorMarks)
+					foreach (IColorMark colorMark in editedDialogSettings.ColorMarks)
 					{
-						IColorMark iColorMark2 = new HexagonColorMark();
-						iColorMark2.ID = colorMark.ID;
-						iColorMark2.Type = colorMark.Type;
-						iColorMark2.Offset = colorMark.Offset - qColorDialogSettings3.SelectedRange.Start;
-						iColorMark2.Color = colorMark.Color;
-						qColorSettings3.Marks.Add(iColorMark2);
+						IColorMark storedMark = new HexagonColorMark();
+						storedMark.ID = colorMark.ID;
+						storedMark.Type = colorMark.Type;
+						storedMark.Offset = colorMark.Offset - editedDialogSettings.SelectedRange.Start;
+						storedMark.Color = colorMark.Color;
+						editedSettings.Marks.Add(storedMark);
 					}
-					foreach (Color customColor2 in qColorDialogSettings3.CustomColors)
+					foreach (Color dialogCustomColor in editedDialogSettings.CustomColors)
 					{
-						qColorSettings3.CustomColors.Add(customColor2);
+						editedSettings.CustomColors.Add(dialogCustomColor);
 					}
 					// The new settings object replaces the section's stored entry as a whole.
-					ProjectServices.RefreshQColorSettings(qColorSettings3);
+					ProjectServices.RefreshQColorSettings(editedSettings);
 				}
 			}
 		}
