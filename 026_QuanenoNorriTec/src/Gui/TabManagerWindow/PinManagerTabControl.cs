@@ -575,26 +575,26 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                         }
                         break;
                     case PinTypes.IO:
-                        IoOptionPanel panel3 = new IoOptionPanel();
-                        panel3.Name = iOKYName;
-                        panel3.Size = panelPage.Size;
-                        panel3.Dock = DockStyle.Fill;
-                        panel3.ContentChanged += DoContentChanged;
-                        panelPage.Controls.Add(panel3);
-                        pinPanels.Add(panel3);
+                        IoOptionPanel ioPanel = new IoOptionPanel();
+                        ioPanel.Name = iOKYName;
+                        ioPanel.Size = panelPage.Size;
+                        ioPanel.Dock = DockStyle.Fill;
+                        ioPanel.ContentChanged += DoContentChanged;
+                        panelPage.Controls.Add(ioPanel);
+                        pinPanels.Add(ioPanel);
                         break;
                     case PinTypes.O:
                         // O3 is the only output pin that can act as a mode-switch input, so it
                         // gets its own panel type.
                         if (string.Compare(iOKYName, "O3", true) == 0)
                         {
-                            SwitchModeIoOptionPanel panel2 = new SwitchModeIoOptionPanel();
-                            panel2.Name = iOKYName;
-                            panel2.Size = panelPage.Size;
-                            panel2.Dock = DockStyle.Fill;
-                            panel2.ContentChanged += DoContentChanged;
-                            panelPage.Controls.Add(panel2);
-                            pinPanels.Add(panel2);
+                            SwitchModeIoOptionPanel switchModePanel = new SwitchModeIoOptionPanel();
+                            switchModePanel.Name = iOKYName;
+                            switchModePanel.Size = panelPage.Size;
+                            switchModePanel.Dock = DockStyle.Fill;
+                            switchModePanel.ContentChanged += DoContentChanged;
+                            panelPage.Controls.Add(switchModePanel);
+                            pinPanels.Add(switchModePanel);
                         }
                         else
                         {
@@ -616,17 +616,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 
             if (!ProjectServices.CurrentProject.IcName.ToString().Contains("03A") && !ProjectServices.CurrentProject.IcName.ToString().Contains("03B") && !nY1OptionInfo.Io5.IsNormalMode) { TabPages.Add(modePage); }
 
-            ModeOptionPanel panel4 = new ModeOptionPanel();
-            panel4.Name = modePageText;
-            panel4.Size = modePage.Size;
-            panel4.Dock = DockStyle.Fill;
-            panel4.ContentChanged += DoContentChanged;
+            ModeOptionPanel modePanel = new ModeOptionPanel();
+            modePanel.Name = modePageText;
+            modePanel.Size = modePage.Size;
+            modePanel.Dock = DockStyle.Fill;
+            modePanel.ContentChanged += DoContentChanged;
 
-            if (!ProjectServices.CurrentProject.IcName.ToString().Contains("03A") && !ProjectServices.CurrentProject.IcName.ToString().Contains("03B") && !nY1OptionInfo.Io5.IsNormalMode) { modePage.Controls.Add(panel4); }
+            if (!ProjectServices.CurrentProject.IcName.ToString().Contains("03A") && !ProjectServices.CurrentProject.IcName.ToString().Contains("03B") && !nY1OptionInfo.Io5.IsNormalMode) { modePage.Controls.Add(modePanel); }
 
             // The mode panel is registered even when its page is hidden. GetPanelBy can then still
             // find it, and Set2ndModePage can attach it later without building it again.
-            pinPanels.Add(panel4);
+            pinPanels.Add(modePanel);
 
             // hasInternalPage survives a reload, so an internal page that was opened earlier is
             // rebuilt whenever the pin panels are recreated.
