@@ -305,8 +305,8 @@ namespace Quaneno.NorriTec.Project
                 {
                     ISentenceGroup sentenceGroup = new DefaultSentenceGroup(pinName + "_Page0");
                     script.SentenceGroup.Add(sentenceGroup);
-                    ISentenceGroup sentenceGroup2 = new DefaultSentenceGroup(pinName + "_Page1");
-                    script.SentenceGroup.Add(sentenceGroup2);
+                    ISentenceGroup page1Group = new DefaultSentenceGroup(pinName + "_Page1");
+                    script.SentenceGroup.Add(page1Group);
                 }
             }
 
@@ -761,17 +761,17 @@ namespace Quaneno.NorriTec.Project
                         for (int index = 0; index < sentenceGroup.Sentences.Count; index++)
                         {
                             ISentence sentence = sentenceGroup.Sentences[index];
-                            for (int index2 = 0; index2 < index; index2++)
+                            for (int earlierIndex = 0; earlierIndex < index; earlierIndex++)
                             {
-                                ISentence sentence2 = sentenceGroup.Sentences[index2];
-                                if (sentence2.Name == sentence.Name)
+                                ISentence earlierSentence = sentenceGroup.Sentences[earlierIndex];
+                                if (earlierSentence.Name == sentence.Name)
                                 {
 
                                     isDoRecorrect = true;
 
                                     foreach (IStep step in sentence.Steps)
                                     {
-                                        sentence2.Steps.Add(step);
+                                        earlierSentence.Steps.Add(step);
                                     }
 
                                     sentenceGroup.Sentences.RemoveAt(index);
@@ -812,12 +812,12 @@ namespace Quaneno.NorriTec.Project
                 if (!isExist)
                 {
                     IScript popScript = new DefaultScript("POP");
-                    ISentenceGroup sentence0 = new DefaultSentenceGroup("POP_Page0");
-                    popScript.SentenceGroup.Add(sentence0);
+                    ISentenceGroup page0 = new DefaultSentenceGroup("POP_Page0");
+                    popScript.SentenceGroup.Add(page0);
                     if (!projectFile.Settings.Io5.IsNormalMode)
                     {
-                        ISentenceGroup sentence1 = new DefaultSentenceGroup("POP_Page1");
-                        popScript.SentenceGroup.Add(sentence1);
+                        ISentenceGroup page1 = new DefaultSentenceGroup("POP_Page1");
+                        popScript.SentenceGroup.Add(page1);
                     }
 
                     projectFile.Pins.Add(popScript);
