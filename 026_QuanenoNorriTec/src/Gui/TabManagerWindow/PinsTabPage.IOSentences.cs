@@ -84,15 +84,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						}
 						// Unlike OKY_Page0, this looks up a script named "POP" and its "POP_Page0"
 						// group by name, not by index.
-						foreach (IScript script2 in this.projectData.Pins)
+						foreach (IScript popScript in this.projectData.Pins)
 						{
-							if (script2.Name == "POP")
+							if (popScript.Name == "POP")
 							{
-								foreach (ISentenceGroup sentenceGroup2 in script2.SentenceGroup)
+								foreach (ISentenceGroup popPage0 in popScript.SentenceGroup)
 								{
-									if (sentenceGroup2.Name == "POP_Page0")
+									if (popPage0.Name == "POP_Page0")
 									{
-										if (sentenceGroup2.Sentences.Count > 0)
+										if (popPage0.Sentences.Count > 0)
 										{
 											list.Add(this.sentencesMax.ToString());
 										}
@@ -185,11 +185,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-								IScript script2 = enumerator.Current;
-								if (script2.Name == "OKY")
+								IScript okyScript = enumerator.Current;
+								if (okyScript.Name == "OKY")
 								{
-									this.editedSentenceCount = script2.SentenceGroup[0].Sentences.Count;
-									if (script2.SentenceGroup[0].EndSentenceName == "0")
+									this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+									if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 									{
 										for (int l = 1; l <= this.editedSentenceCount; l++)
 										{
@@ -198,7 +198,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else if (this.editedSentenceCount > this.sentencesMax - 1)
 									{
-										if (Convert.ToInt32(script2.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+										if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 										{
 											list.Add(this.sentencesMax + " (OKY)");
 										}
@@ -244,11 +244,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script3 = enumerator.Current;
-							if (script3.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script3.SentenceGroup[0].Sentences.Count;
-								if (script3.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int i = 1; i <= this.editedSentenceCount; i++)
 									{
@@ -257,7 +257,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
 								{
-									if (Convert.ToInt32(script3.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 									{
 										list.Add((this.sentencesMax - 2) + " (OKY)");
 									}
@@ -290,11 +290,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script4 = enumerator.Current;
-							if (script4.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script4.SentenceGroup[0].Sentences.Count;
-								if (script4.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int l = 1; l <= this.editedSentenceCount; l++)
 									{
@@ -303,7 +303,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
 								{
-									if (Convert.ToInt32(script4.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 									{
 										list.Add((this.sentencesMax - 1) + " (OKY)");
 									}
@@ -339,11 +339,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script5 = enumerator.Current;
-							if (script5.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script5.SentenceGroup[0].Sentences.Count;
-								if (script5.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int o = 1; o <= this.editedSentenceCount; o++)
 									{
@@ -352,7 +352,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
 								{
-									if (Convert.ToInt32(script5.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 									{
 										list.Add(this.sentencesMax + " (OKY)");
 									}
@@ -394,12 +394,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script6 = enumerator.Current;
-									if (script6.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script6.SentenceGroup[0].Sentences.Count;
-										if (script6.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int i = 1; i <= this.editedSentenceCount; i++)
 											{
@@ -408,7 +408,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script6.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY)");
 											}
@@ -440,12 +440,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script16 = enumerator.Current;
-									if (script16.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script16.SentenceGroup[0].Sentences.Count;
-										if (script16.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -454,7 +454,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script16.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY2)");
 											}
@@ -486,12 +486,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script7 = enumerator.Current;
-									if (script7.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script7.SentenceGroup[0].Sentences.Count;
-										if (script7.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -500,7 +500,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script7.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY)");
 											}
@@ -530,12 +530,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script8 = enumerator.Current;
-									if (script8.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script8.SentenceGroup[0].Sentences.Count;
-										if (script8.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int o = 1; o <= this.editedSentenceCount; o++)
 											{
@@ -544,7 +544,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script8.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY2)");
 											}
@@ -578,12 +578,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script9 = enumerator.Current;
-									if (script9.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script9.SentenceGroup[0].Sentences.Count;
-										if (script9.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int r = 1; r <= this.editedSentenceCount; r++)
 											{
@@ -592,7 +592,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script9.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY)");
 											}
@@ -624,12 +624,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script10 = enumerator.Current;
-									if (script10.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 32;
-										this.editedSentenceCount = script10.SentenceGroup[0].Sentences.Count;
-										if (script10.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int u = 1; u <= this.editedSentenceCount; u++)
 											{
@@ -638,7 +638,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script10.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY2)");
 											}
@@ -713,15 +713,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								break;
 							}
 						}
-						foreach (IScript script2 in this.projectData.Pins)
+						foreach (IScript popScript in this.projectData.Pins)
 						{
-							if (script2.Name == "POP")
+							if (popScript.Name == "POP")
 							{
-								foreach (ISentenceGroup sentenceGroup2 in script2.SentenceGroup)
+								foreach (ISentenceGroup popPage0 in popScript.SentenceGroup)
 								{
-									if (sentenceGroup2.Name == "POP_Page0")
+									if (popPage0.Name == "POP_Page0")
 									{
-										if (sentenceGroup2.Sentences.Count > 0)
+										if (popPage0.Sentences.Count > 0)
 										{
 											list.Add(this.sentencesMax.ToString());
 										}
@@ -750,12 +750,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						}
 						// foreach ends at the first OKY script through its break. The outer break
 						// then leaves the case, matching the enumerator form used elsewhere.
-						foreach (IScript script2 in this.projectData.Pins)
+						foreach (IScript okyScript in this.projectData.Pins)
 						{
-							if (script2.Name == "OKY")
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script2.SentenceGroup[0].Sentences.Count;
-								if (script2.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int l = 1; l <= this.editedSentenceCount; l++)
 									{
@@ -764,7 +764,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
 								{
-									if (Convert.ToInt32(script2.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 									{
 										list.Add((this.sentencesMax - 1) + " (OKY)");
 									}
@@ -795,12 +795,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								break;
 							}
 						}
-						foreach (IScript script3 in this.projectData.Pins)
+						foreach (IScript okyScript in this.projectData.Pins)
 						{
-							if (script3.Name == "OKY")
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script3.SentenceGroup[0].Sentences.Count;
-								if (script3.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int o = 1; o <= this.editedSentenceCount; o++)
 									{
@@ -809,7 +809,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
 								{
-									if (Convert.ToInt32(script3.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 									{
 										list.Add(this.sentencesMax + " (OKY)");
 									}
@@ -839,12 +839,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							break;
 						}
-						foreach (IScript script4 in this.projectData.Pins)
+						foreach (IScript okyScript in this.projectData.Pins)
 						{
-							if (script4.Name == "OKY")
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script4.SentenceGroup[1].Sentences.Count;
-								if (script4.SentenceGroup[1].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
 									for (int i = 1; i <= this.editedSentenceCount; i++)
 									{
@@ -853,7 +853,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
 								{
-									if (Convert.ToInt32(script4.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
+									if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
 									{
 										list.Add((this.sentencesMax - 1) + " (OKY)");
 									}
@@ -884,12 +884,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								break;
 							}
 						}
-						foreach (IScript script5 in this.projectData.Pins)
+						foreach (IScript okyScript in this.projectData.Pins)
 						{
-							if (script5.Name == "OKY")
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script5.SentenceGroup[1].Sentences.Count;
-								if (script5.SentenceGroup[1].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
 									for (int r = 1; r <= this.editedSentenceCount; r++)
 									{
@@ -898,7 +898,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
 								{
-									if (Convert.ToInt32(script5.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
+									if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
 									{
 										list.Add(this.sentencesMax + " (OKY)");
 									}
@@ -944,11 +944,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script6 = enumerator.Current;
-							if (script6.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script6.SentenceGroup[0].Sentences.Count;
-								if (script6.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int o = 1; o <= this.editedSentenceCount; o++)
 									{
@@ -957,7 +957,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
 								{
-									if (Convert.ToInt32(script6.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 									{
 										list.Add((this.sentencesMax - 2) + " (OKY)");
 									}
@@ -990,11 +990,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script7 = enumerator.Current;
-							if (script7.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script7.SentenceGroup[0].Sentences.Count;
-								if (script7.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int i = 1; i <= this.editedSentenceCount; i++)
 									{
@@ -1003,7 +1003,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
 								{
-									if (Convert.ToInt32(script7.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 									{
 										list.Add((this.sentencesMax - 1) + " (OKY)");
 									}
@@ -1039,11 +1039,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script8 = enumerator.Current;
-							if (script8.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script8.SentenceGroup[0].Sentences.Count;
-								if (script8.SentenceGroup[0].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
 									for (int o = 1; o <= this.editedSentenceCount; o++)
 									{
@@ -1052,7 +1052,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
 								{
-									if (Convert.ToInt32(script8.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+									if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 									{
 										list.Add(this.sentencesMax + " (OKY)");
 									}
@@ -1087,11 +1087,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script9 = enumerator.Current;
-							if (script9.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script9.SentenceGroup[1].Sentences.Count;
-								if (script9.SentenceGroup[1].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
 									for (int i = 1; i <= this.editedSentenceCount; i++)
 									{
@@ -1100,7 +1100,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
 								{
-									if (Convert.ToInt32(script9.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
+									if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
 									{
 										list.Add((this.sentencesMax - 2) + " (OKY)");
 									}
@@ -1133,11 +1133,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script10 = enumerator.Current;
-							if (script10.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script10.SentenceGroup[1].Sentences.Count;
-								if (script10.SentenceGroup[1].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
 									for (int i = 1; i <= this.editedSentenceCount; i++)
 									{
@@ -1146,7 +1146,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
 								{
-									if (Convert.ToInt32(script10.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
+									if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
 									{
 										list.Add((this.sentencesMax - 1) + " (OKY)");
 									}
@@ -1182,11 +1182,11 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 						{
 							while (enumerator.MoveNext())
 							{
-							IScript script11 = enumerator.Current;
-							if (script11.Name == "OKY")
+							IScript okyScript = enumerator.Current;
+							if (okyScript.Name == "OKY")
 							{
-								this.editedSentenceCount = script11.SentenceGroup[1].Sentences.Count;
-								if (script11.SentenceGroup[1].EndSentenceName == "0")
+								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
 									for (int o = 1; o <= this.editedSentenceCount; o++)
 									{
@@ -1195,7 +1195,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
 								{
-									if (Convert.ToInt32(script11.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
+									if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
 									{
 										list.Add(this.sentencesMax + " (OKY)");
 									}
@@ -1234,12 +1234,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script11 = enumerator.Current;
-									if (script11.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script11.SentenceGroup[0].Sentences.Count;
-										if (script11.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int o = 1; o <= this.editedSentenceCount; o++)
 											{
@@ -1248,7 +1248,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script11.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY)");
 											}
@@ -1278,12 +1278,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script13 = enumerator.Current;
-									if (script13.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script13.SentenceGroup[0].Sentences.Count;
-										if (script13.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -1292,7 +1292,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script13.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY2)");
 											}
@@ -1324,12 +1324,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script12 = enumerator.Current;
-									if (script12.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script12.SentenceGroup[0].Sentences.Count;
-										if (script12.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int i = 1; i <= this.editedSentenceCount; i++)
 											{
@@ -1338,7 +1338,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script12.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY)");
 											}
@@ -1368,12 +1368,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script16 = enumerator.Current;
-									if (script16.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script16.SentenceGroup[0].Sentences.Count;
-										if (script16.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -1382,7 +1382,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script16.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY2)");
 											}
@@ -1414,12 +1414,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script14 = enumerator.Current;
-									if (script14.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script14.SentenceGroup[0].Sentences.Count;
-										if (script14.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
+										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int o = 1; o <= this.editedSentenceCount; o++)
 											{
@@ -1428,7 +1428,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script14.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(okyScript.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY)");
 											}
@@ -1460,12 +1460,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script15 = enumerator.Current;
-									if (script15.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script15.SentenceGroup[0].Sentences.Count;
-										if (script15.SentenceGroup[0].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
+										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
 											for (int r = 1; r <= this.editedSentenceCount; r++)
 											{
@@ -1474,7 +1474,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script15.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[0].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY2)");
 											}
@@ -1506,12 +1506,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script17 = enumerator.Current;
-									if (script17.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script17.SentenceGroup[1].Sentences.Count;
-										if (script17.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int i = 1; i <= this.editedSentenceCount; i++)
 											{
@@ -1520,7 +1520,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script17.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY)");
 											}
@@ -1550,12 +1550,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script18 = enumerator.Current;
-									if (script18.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script18.SentenceGroup[1].Sentences.Count;
-										if (script18.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
+										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -1564,7 +1564,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
 										{
-											if (Convert.ToInt32(script18.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 3)
 											{
 												list.Add((this.sentencesMax - 2) + " (OKY2)");
 											}
@@ -1596,12 +1596,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script19 = enumerator.Current;
-									if (script19.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script19.SentenceGroup[1].Sentences.Count;
-										if (script19.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int i = 1; i <= this.editedSentenceCount; i++)
 											{
@@ -1610,7 +1610,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script19.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY)");
 											}
@@ -1640,12 +1640,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script20 = enumerator.Current;
-									if (script20.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script20.SentenceGroup[1].Sentences.Count;
-										if (script20.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
+										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int l = 1; l <= this.editedSentenceCount; l++)
 											{
@@ -1654,7 +1654,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
 										{
-											if (Convert.ToInt32(script20.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 2)
 											{
 												list.Add((this.sentencesMax - 1) + " (OKY2)");
 											}
@@ -1686,12 +1686,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script21 = enumerator.Current;
-									if (script21.Name == "OKY")
+									IScript okyScript = enumerator.Current;
+									if (okyScript.Name == "OKY")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script21.SentenceGroup[1].Sentences.Count;
-										if (script21.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
+										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int o = 1; o <= this.editedSentenceCount; o++)
 											{
@@ -1700,7 +1700,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script21.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(okyScript.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY)");
 											}
@@ -1732,12 +1732,12 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 							{
 								while (enumerator.MoveNext())
 								{
-									IScript script22 = enumerator.Current;
-									if (script22.Name == "OKY2")
+									IScript oky2Script = enumerator.Current;
+									if (oky2Script.Name == "OKY2")
 									{
 										this.sentencesMax = 16;
-										this.editedSentenceCount = script22.SentenceGroup[1].Sentences.Count;
-										if (script22.SentenceGroup[1].EndSentenceName == "0")
+										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
+										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
 											for (int r = 1; r <= this.editedSentenceCount; r++)
 											{
@@ -1746,7 +1746,7 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
 										{
-											if (Convert.ToInt32(script22.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
+											if (Convert.ToInt32(oky2Script.SentenceGroup[1].EndSentenceName) > this.sentencesMax - 1)
 											{
 												list.Add(this.sentencesMax + " (OKY2)");
 											}
