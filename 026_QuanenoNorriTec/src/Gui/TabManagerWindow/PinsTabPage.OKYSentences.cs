@@ -81,19 +81,19 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             // is never looked at and limit is unchanged by it.
                                             if (projectData.Settings.Io3.IsInput)
                                             {
-                                                foreach (IScript o2 in projectData.Pins)
+                                                foreach (IScript io1Script in projectData.Pins)
                                                 {
-                                                    if (o2.Name == "IO1")
+                                                    if (io1Script.Name == "IO1")
                                                     {
-                                                        foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                        foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                         {
-                                                            if (o3.Name == "IO1_Page0")
+                                                            if (io1Page.Name == "IO1_Page0")
                                                             {
                                                                 // An end sentence named exactly "0" counts as no end
                                                                 // sentence. Any other value, null included, counts
                                                                 // as one and sets limit. The match is on the string,
                                                                 // not a number, so "00" would also set limit.
-                                                                if (o3.EndSentenceName != "0")
+                                                                if (io1Page.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
                                                                 }
@@ -112,15 +112,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             // check alone.
                                             if (projectData.Settings.EnPowerOnPlay)
                                             {
-                                                foreach (IScript o4 in projectData.Pins)
+                                                foreach (IScript popScript in projectData.Pins)
                                                 {
-                                                    if (o4.Name == "POP")
+                                                    if (popScript.Name == "POP")
                                                     {
-                                                        foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                        foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                         {
-                                                            if (o5.Name == "POP_Page0")
+                                                            if (popPage.Name == "POP_Page0")
                                                             {
-                                                                if (o5.EndSentenceName != "0")
+                                                                if (popPage.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
                                                                 }
@@ -190,15 +190,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                         {
                                             if (projectData.Settings.Io3.IsInput)
                                             {
-                                                foreach (IScript o2 in projectData.Pins)
+                                                foreach (IScript io1Script in projectData.Pins)
                                                 {
-                                                    if (o2.Name == "IO1")
+                                                    if (io1Script.Name == "IO1")
                                                     {
-                                                        foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                        foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                         {
-                                                            if (o3.Name == "IO1_Page0")
+                                                            if (io1Page.Name == "IO1_Page0")
                                                             {
-                                                                if (o3.EndSentenceName != "0")
+                                                                if (io1Page.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
                                                                 }
@@ -214,17 +214,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             // limit but never clears a true already set by IO1.
                                             if (projectData.Settings.Io4.IsInput)
                                             {
-                                                foreach (IScript o21 in projectData.Pins)
+                                                foreach (IScript io2Script in projectData.Pins)
                                                 {
                                                     // This stops at the first pin named IO2. A missing
                                                     // IO2_Page0 group leaves limit unchanged.
-                                                    if (o21.Name == "IO2")
+                                                    if (io2Script.Name == "IO2")
                                                     {
-                                                        foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                        foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                         {
-                                                            if (o31.Name == "IO2_Page0")
+                                                            if (io2Page.Name == "IO2_Page0")
                                                             {
-                                                                if (o31.EndSentenceName != "0")
+                                                                if (io2Page.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
                                                                 }
@@ -237,15 +237,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             }
                                             if (projectData.Settings.EnPowerOnPlay)
                                             {
-                                                foreach (IScript o4 in projectData.Pins)
+                                                foreach (IScript popScript in projectData.Pins)
                                                 {
-                                                    if (o4.Name == "POP")
+                                                    if (popScript.Name == "POP")
                                                     {
-                                                        foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                        foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                         {
-                                                            if (o5.Name == "POP_Page0")
+                                                            if (popPage.Name == "POP_Page0")
                                                             {
-                                                                if (o5.EndSentenceName != "0")
+                                                                if (popPage.EndSentenceName != "0")
                                                                 {
                                                                     limit = true;
                                                                 }
@@ -301,15 +301,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -322,15 +322,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page0")
+                                                                if (io2Page.Name == "IO2_Page0")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -343,15 +343,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -400,15 +400,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -421,15 +421,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page0")
+                                                                if (io2Page.Name == "IO2_Page0")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -442,15 +442,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -519,15 +519,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 // only, matching the reserve of 2.
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -540,15 +540,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -602,17 +602,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
                                                                 // Page 1 looks only at IO1's page-1 group. An end
                                                                 // sentence on IO1_Page0 has no effect on this page.
-                                                                if (o3.Name == "IO1_Page1")
+                                                                if (io1Page.Name == "IO1_Page1")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -625,16 +625,16 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
                                                                 // Only POP's page-1 group affects page 1 here.
-                                                                if (o5.Name == "POP_Page1")
+                                                                if (popPage.Name == "POP_Page1")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -693,15 +693,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -716,15 +716,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 // normal mode.
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page0")
+                                                                if (io2Page.Name == "IO2_Page0")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -737,15 +737,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -792,17 +792,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
                                                                 // Only the page-1 groups of IO1, IO2 and POP are
                                                                 // read for this page.
-                                                                if (o3.Name == "IO1_Page1")
+                                                                if (io1Page.Name == "IO1_Page1")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -815,17 +815,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
                                                                 // An end sentence on IO2_Page0 does not cap page 1;
                                                                 // only IO2_Page1 is read.
-                                                                if (o31.Name == "IO2_Page1")
+                                                                if (io2Page.Name == "IO2_Page1")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -838,15 +838,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page1")
+                                                                if (popPage.Name == "POP_Page1")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -901,15 +901,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -922,15 +922,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page0")
+                                                                if (io2Page.Name == "IO2_Page0")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -943,15 +943,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -997,17 +997,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
                                                                 // The page-1 check looks for IO1_Page1 by name. The
                                                                 // first group with that name is used.
-                                                                if (o3.Name == "IO1_Page1")
+                                                                if (io1Page.Name == "IO1_Page1")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1020,15 +1020,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page1")
+                                                                if (io2Page.Name == "IO2_Page1")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1041,15 +1041,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page1")
+                                                                if (popPage.Name == "POP_Page1")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1094,15 +1094,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
-                                                                if (o3.Name == "IO1_Page0")
+                                                                if (io1Page.Name == "IO1_Page0")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1115,15 +1115,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page0")
+                                                                if (io2Page.Name == "IO2_Page0")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1136,15 +1136,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page0")
+                                                                if (popPage.Name == "POP_Page0")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1191,17 +1191,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                             {
                                                 if (projectData.Settings.Io3.IsInput)
                                                 {
-                                                    foreach (IScript o2 in projectData.Pins)
+                                                    foreach (IScript io1Script in projectData.Pins)
                                                     {
-                                                        if (o2.Name == "IO1")
+                                                        if (io1Script.Name == "IO1")
                                                         {
-                                                            foreach (ISentenceGroup o3 in o2.SentenceGroup)
+                                                            foreach (ISentenceGroup io1Page in io1Script.SentenceGroup)
                                                             {
                                                                 // The group is found by name, so IO1's groups can be
                                                                 // in any order.
-                                                                if (o3.Name == "IO1_Page1")
+                                                                if (io1Page.Name == "IO1_Page1")
                                                                 {
-                                                                    if (o3.EndSentenceName != "0")
+                                                                    if (io1Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1214,15 +1214,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.Io4.IsInput)
                                                 {
-                                                    foreach (IScript o21 in projectData.Pins)
+                                                    foreach (IScript io2Script in projectData.Pins)
                                                     {
-                                                        if (o21.Name == "IO2")
+                                                        if (io2Script.Name == "IO2")
                                                         {
-                                                            foreach (ISentenceGroup o31 in o21.SentenceGroup)
+                                                            foreach (ISentenceGroup io2Page in io2Script.SentenceGroup)
                                                             {
-                                                                if (o31.Name == "IO2_Page1")
+                                                                if (io2Page.Name == "IO2_Page1")
                                                                 {
-                                                                    if (o31.EndSentenceName != "0")
+                                                                    if (io2Page.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
@@ -1235,15 +1235,15 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
                                                 }
                                                 if (projectData.Settings.EnPowerOnPlay)
                                                 {
-                                                    foreach (IScript o4 in projectData.Pins)
+                                                    foreach (IScript popScript in projectData.Pins)
                                                     {
-                                                        if (o4.Name == "POP")
+                                                        if (popScript.Name == "POP")
                                                         {
-                                                            foreach (ISentenceGroup o5 in o4.SentenceGroup)
+                                                            foreach (ISentenceGroup popPage in popScript.SentenceGroup)
                                                             {
-                                                                if (o5.Name == "POP_Page1")
+                                                                if (popPage.Name == "POP_Page1")
                                                                 {
-                                                                    if (o5.EndSentenceName != "0")
+                                                                    if (popPage.EndSentenceName != "0")
                                                                     {
                                                                         limit = true;
                                                                     }
