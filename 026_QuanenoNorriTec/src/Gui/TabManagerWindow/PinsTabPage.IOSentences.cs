@@ -132,9 +132,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									// sentence is offered.
 									if (script.SentenceGroup[0].EndSentenceName == "0")
 									{
-										for (int i = 1; i <= this.editedSentenceCount; i++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(i + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 									else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -151,17 +151,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else
 										{
-											for (int j = 1; j <= this.editedSentenceCount; j++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(j + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 									}
 									else
 									{
-										for (int k = 1; k <= this.editedSentenceCount; k++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(k + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 									break;
@@ -191,9 +191,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 									if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 									{
-										for (int l = 1; l <= this.editedSentenceCount; l++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(l + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 									else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -204,17 +204,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										}
 										else
 										{
-											for (int m = 1; m <= this.editedSentenceCount; m++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(m + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 									}
 									else
 									{
-										for (int n = 1; n <= this.editedSentenceCount; n++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(n + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 									break;
@@ -250,9 +250,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int i = 1; i <= this.editedSentenceCount; i++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(i + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -263,17 +263,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int j = 1; j <= this.editedSentenceCount; j++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(j + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int k = 1; k <= this.editedSentenceCount; k++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(k + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -296,9 +296,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int l = 1; l <= this.editedSentenceCount; l++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(l + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -309,17 +309,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int m = 1; m <= this.editedSentenceCount; m++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(m + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int n = 1; n <= this.editedSentenceCount; n++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(n + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -345,9 +345,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int o = 1; o <= this.editedSentenceCount; o++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(o + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -358,17 +358,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int p = 1; p <= this.editedSentenceCount; p++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(p + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int q = 1; q <= this.editedSentenceCount; q++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(q + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -401,9 +401,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int i = 1; i <= this.editedSentenceCount; i++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(i + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -414,17 +414,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int j = 1; j <= this.editedSentenceCount; j++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(j + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int k = 1; k <= this.editedSentenceCount; k++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(k + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -447,9 +447,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -460,17 +460,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -493,9 +493,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -506,17 +506,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -537,9 +537,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int o = 1; o <= this.editedSentenceCount; o++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(o + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -550,17 +550,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int p = 1; p <= this.editedSentenceCount; p++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(p + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int q = 1; q <= this.editedSentenceCount; q++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(q + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -585,9 +585,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int r = 1; r <= this.editedSentenceCount; r++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(r + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -598,17 +598,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int s = 1; s <= this.editedSentenceCount; s++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(s + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int t = 1; t <= this.editedSentenceCount; t++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(t + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -631,9 +631,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int u = 1; u <= this.editedSentenceCount; u++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(u + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -644,17 +644,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int v = 1; v <= this.editedSentenceCount; v++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(v + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int w = 1; w <= this.editedSentenceCount; w++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(w + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -757,9 +757,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int l = 1; l <= this.editedSentenceCount; l++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(l + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -770,17 +770,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int m = 1; m <= this.editedSentenceCount; m++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(m + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int n = 1; n <= this.editedSentenceCount; n++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(n + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -802,9 +802,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int o = 1; o <= this.editedSentenceCount; o++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(o + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -815,17 +815,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int p = 1; p <= this.editedSentenceCount; p++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(p + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int q = 1; q <= this.editedSentenceCount; q++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(q + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -846,9 +846,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
-									for (int i = 1; i <= this.editedSentenceCount; i++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(i + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -859,17 +859,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int j = 1; j <= this.editedSentenceCount; j++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(j + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int k = 1; k <= this.editedSentenceCount; k++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(k + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -891,9 +891,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
-									for (int r = 1; r <= this.editedSentenceCount; r++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(r + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -904,17 +904,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int s = 1; s <= this.editedSentenceCount; s++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(s + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int t = 1; t <= this.editedSentenceCount; t++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(t + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -950,9 +950,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int o = 1; o <= this.editedSentenceCount; o++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(o + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -963,17 +963,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int p = 1; p <= this.editedSentenceCount; p++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(p + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int q = 1; q <= this.editedSentenceCount; q++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(q + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -996,9 +996,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int i = 1; i <= this.editedSentenceCount; i++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(i + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1009,17 +1009,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int j = 1; j <= this.editedSentenceCount; j++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(j + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int k = 1; k <= this.editedSentenceCount; k++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(k + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -1045,9 +1045,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 								if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 								{
-									for (int o = 1; o <= this.editedSentenceCount; o++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(o + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1058,17 +1058,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int p = 1; p <= this.editedSentenceCount; p++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(p + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int q = 1; q <= this.editedSentenceCount; q++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(q + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -1093,9 +1093,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
-									for (int i = 1; i <= this.editedSentenceCount; i++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(i + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -1106,17 +1106,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int j = 1; j <= this.editedSentenceCount; j++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(j + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int k = 1; k <= this.editedSentenceCount; k++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(k + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -1139,9 +1139,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
-									for (int i = 1; i <= this.editedSentenceCount; i++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(i + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1152,17 +1152,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int j = 1; j <= this.editedSentenceCount; j++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(j + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int k = 1; k <= this.editedSentenceCount; k++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(k + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -1188,9 +1188,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 								this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 								if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 								{
-									for (int o = 1; o <= this.editedSentenceCount; o++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(o + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1201,17 +1201,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 									}
 									else
 									{
-										for (int p = 1; p <= this.editedSentenceCount; p++)
+										for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 										{
-											list.Add(p + " (OKY)");
+											list.Add(sentenceNumber + " (OKY)");
 										}
 									}
 								}
 								else
 								{
-									for (int q = 1; q <= this.editedSentenceCount; q++)
+									for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 									{
-										list.Add(q + " (OKY)");
+										list.Add(sentenceNumber + " (OKY)");
 									}
 								}
 								break;
@@ -1241,9 +1241,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int o = 1; o <= this.editedSentenceCount; o++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(o + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -1254,17 +1254,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int p = 1; p <= this.editedSentenceCount; p++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(p + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int q = 1; q <= this.editedSentenceCount; q++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(q + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1285,9 +1285,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -1298,17 +1298,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -1331,9 +1331,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int i = 1; i <= this.editedSentenceCount; i++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(i + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1344,17 +1344,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int j = 1; j <= this.editedSentenceCount; j++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(j + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int k = 1; k <= this.editedSentenceCount; k++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(k + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1375,9 +1375,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1388,17 +1388,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -1421,9 +1421,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[0].Sentences.Count;
 										if (okyScript.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int o = 1; o <= this.editedSentenceCount; o++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(o + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1434,17 +1434,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int p = 1; p <= this.editedSentenceCount; p++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(p + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int q = 1; q <= this.editedSentenceCount; q++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(q + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1467,9 +1467,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[0].Sentences.Count;
 										if (oky2Script.SentenceGroup[0].EndSentenceName == "0")
 										{
-											for (int r = 1; r <= this.editedSentenceCount; r++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(r + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1480,17 +1480,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int s = 1; s <= this.editedSentenceCount; s++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(s + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int t = 1; t <= this.editedSentenceCount; t++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(t + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -1513,9 +1513,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int i = 1; i <= this.editedSentenceCount; i++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(i + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -1526,17 +1526,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int j = 1; j <= this.editedSentenceCount; j++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(j + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int k = 1; k <= this.editedSentenceCount; k++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(k + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1557,9 +1557,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
 										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 3)
@@ -1570,17 +1570,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -1603,9 +1603,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int i = 1; i <= this.editedSentenceCount; i++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(i + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1616,17 +1616,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int j = 1; j <= this.editedSentenceCount; j++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(j + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int k = 1; k <= this.editedSentenceCount; k++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(k + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1647,9 +1647,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
 										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int l = 1; l <= this.editedSentenceCount; l++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(l + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 2)
@@ -1660,17 +1660,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int m = 1; m <= this.editedSentenceCount; m++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(m + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int n = 1; n <= this.editedSentenceCount; n++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(n + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
@@ -1693,9 +1693,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = okyScript.SentenceGroup[1].Sentences.Count;
 										if (okyScript.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int o = 1; o <= this.editedSentenceCount; o++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(o + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1706,17 +1706,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int p = 1; p <= this.editedSentenceCount; p++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(p + " (OKY)");
+													list.Add(sentenceNumber + " (OKY)");
 												}
 											}
 										}
 										else
 										{
-											for (int q = 1; q <= this.editedSentenceCount; q++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(q + " (OKY)");
+												list.Add(sentenceNumber + " (OKY)");
 											}
 										}
 										break;
@@ -1739,9 +1739,9 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 										this.editedSentenceCount = oky2Script.SentenceGroup[1].Sentences.Count;
 										if (oky2Script.SentenceGroup[1].EndSentenceName == "0")
 										{
-											for (int r = 1; r <= this.editedSentenceCount; r++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(r + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										else if (this.editedSentenceCount > this.sentencesMax - 1)
@@ -1752,17 +1752,17 @@ namespace Quaneno.NorriTec.Gui.TabManagerWindow
 											}
 											else
 											{
-												for (int s = 1; s <= this.editedSentenceCount; s++)
+												for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 												{
-													list.Add(s + " (OKY2)");
+													list.Add(sentenceNumber + " (OKY2)");
 												}
 											}
 										}
 										else
 										{
-											for (int t = 1; t <= this.editedSentenceCount; t++)
+											for (int sentenceNumber = 1; sentenceNumber <= this.editedSentenceCount; sentenceNumber++)
 											{
-												list.Add(t + " (OKY2)");
+												list.Add(sentenceNumber + " (OKY2)");
 											}
 										}
 										break;
