@@ -13,11 +13,11 @@ namespace Quaneno.NorriTec.Core
 
         public DefaultStep()
         {
-            foreach (var str in Enum.GetNames(typeof (PinNames)))
+            foreach (var pinName in Enum.GetNames(typeof (PinNames)))
             {
-                if (!EnableOutputs.ContainsKey(str))
+                if (!EnableOutputs.ContainsKey(pinName))
                 {
-                    EnableOutputs.Add(str, true);
+                    EnableOutputs.Add(pinName, true);
                 }
             }
         }
@@ -27,21 +27,21 @@ namespace Quaneno.NorriTec.Core
             this.isMute = isMute;
             if (isMute)
             {
-                foreach (var str in Enum.GetNames(typeof (PinNames)))
+                foreach (var pinName in Enum.GetNames(typeof (PinNames)))
                 {
-                    if (!EnableOutputs.ContainsKey(str))
+                    if (!EnableOutputs.ContainsKey(pinName))
                     {
-                        EnableOutputs.Add(str, false);
+                        EnableOutputs.Add(pinName, false);
                     }
                 }
             }
             else
             {
-                foreach (var str in Enum.GetNames(typeof (PinNames)))
+                foreach (var pinName in Enum.GetNames(typeof (PinNames)))
                 {
-                    if (!EnableOutputs.ContainsKey(str))
+                    if (!EnableOutputs.ContainsKey(pinName))
                     {
-                        EnableOutputs.Add(str, true);
+                        EnableOutputs.Add(pinName, true);
                     }
                 }
             }
@@ -67,9 +67,9 @@ namespace Quaneno.NorriTec.Core
             set
             {
                 isMute = value;
-                foreach (var str in Enum.GetNames(typeof (PinNames)))
+                foreach (var pinName in Enum.GetNames(typeof (PinNames)))
                 {
-                    EnableOutputs[str] = !value;
+                    EnableOutputs[pinName] = !value;
                 }
             }
         }
