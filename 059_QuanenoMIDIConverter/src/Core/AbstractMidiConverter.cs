@@ -196,17 +196,17 @@ namespace Quaneno.MIDIConverter.Core
             var result = new InstrumentDatabaseFileFormat();
             var inctFile = instrumentDatabaseFile.ReadIdbFile();
 
-            foreach(var item in inctFile.Instruments)
+            foreach(var instrument in inctFile.Instruments)
             {
                 // Instruments with no sub-patches produce no patch at all.
-                if(item.SubPatches.Count == 0)
+                if(instrument.SubPatches.Count == 0)
                     continue;
                 var subPatchs = new List<SubPatchDataBase>();
-                foreach(var subPatch in item.SubPatches)
+                foreach(var subPatch in instrument.SubPatches)
                 {
                     // Name is the cleaned instrument name plus base pitch, for example "Grand
                     // Piano" at 60 gives "Grand_Piano_60".
-                    var collectionName = $"{AbstractMidiConverter<T, V>.NamingRuleRegex.Replace(item.Name, "_")}_{subPatch.BasePitch}";
+                    var collectionName = $"{AbstractMidiConverter<T, V>.NamingRuleRegex.Replace(instrument.Name, "_")}_{subPatch.BasePitch}";
                     foreach(var subPatchData in subPatchs)
                     {
                         // Appends "_1" until no earlier sub-patch name contains this one, for
@@ -221,7 +221,7 @@ namespace Quaneno.MIDIConverter.Core
                     var sourcefileInfo = inctFile.SourceFiles.FirstOrDefault(source => source.Name == subPatch.SourceFile);
                     var encodingFactor = GetEncodingFactor(subPatch.EncodingMode);
 
-                    var subPatchData2 = new SubPatchDataBase(collectionName)
+                    var instrumentSubPatch = new SubPatchDataBase(collectionName)
                     {
                         BasePitch = int.Parse(subPatch.BasePitch),
                         MinPitch = int.Parse(subPatch.MinPitch),
@@ -238,27 +238,27 @@ namespace Quaneno.MIDIConverter.Core
                         Vibrato = GetVibratoConfig(subPatch),
                         EnvFileName = subPatch.EnvFile
                     };
-                    subPatchs.Add(subPatchData2);
+                    subPatchs.Add(instrumentSubPatch);
                 }
-                var patch = new IdbFileV2Patch(item.Number, item.Name, subPatchs, false);
+                var patch = new IdbFileV2Patch(instrument.Number, instrument.Name, subPatchs, false);
                 result.InstrumentPatches.Add(patch);
             }
 
-            foreach(var item2 in inctFile.Percussions)
+            foreach(var percussion in inctFile.Percussions)
             {
-                if(item2.SubPatches.Count == 0)
+                if(percussion.SubPatches.Count == 0)
                     continue;
                 var drumSubPatchs = new List<SubPatchDataBase>();
                 // All sub-patches of one percussion share this name, suffixed with _P and the drum
                 // number, for example "Kick_P36".
-                var patchName = $"{AbstractMidiConverter<T, V>.NamingRuleRegex.Replace(item2.Name, "_")}_P{item2.Number}";
-                foreach(var subPatch in item2.SubPatches)
+                var patchName = $"{AbstractMidiConverter<T, V>.NamingRuleRegex.Replace(percussion.Name, "_")}_P{percussion.Number}";
+                foreach(var subPatch in percussion.SubPatches)
                 {
                     var sourcefileInfo = inctFile.SourceFiles.FirstOrDefault(source => source.Name == subPatch.SourceFile);
                     var encodingFactor = GetEncodingFactor(subPatch.EncodingMode);
-                    var subPatchData3 = new SubPatchDataBase(patchName)
+                    var drumSubPatch = new SubPatchDataBase(patchName)
                     {
-                        BasePitch = item2.Number,
+                        BasePitch = percussion.Number,
                         MinPitch = 0,
                         MaxPitch = 0,
                         Idb2FilePath = instrumentDatabaseFile,
@@ -272,18 +272,18 @@ namespace Quaneno.MIDIConverter.Core
                         ADSR = subPatch.ADSR,
                         Vibrato = subPatch.Vibrato
                     };
-                    drumSubPatchs.Add(subPatchData3);
+                    drumSubPatchs.Add(drumSubPatch);
                 }
-                var item3 = new IdbFileV2Patch(item2.Number, patchName, drumSubPatchs, true);
-                result.PercussionPatches.Add(item3);
+                var percussionPatch = new IdbFileV2Patch(percussion.Number, patchName, drumSubPatchs, true);
+                result.PercussionPatches.Add(percussionPatch);
             }
 
             // A database without env files leaves the result list empty.
             if(inctFile.EnvFiles != null)
             {
-                foreach(var item4 in inctFile.EnvFiles)
+                foreach(var envFile in inctFile.EnvFiles)
                 {
-                    result.EnvFiles.Add(item4);
+                    result.EnvFiles.Add(envFile);
                 }
             }
             return result;
