@@ -34,65 +34,65 @@ namespace Quaneno.MIDIConverter.Core
                 // rule, so channel never splits those groups.
                 if (comp != 0) return comp;
                 //拡張テーブル
-                NoteOnEventInfo v1 = x as NoteOnEventInfo;
-                NoteOnEventInfo v2 = y as NoteOnEventInfo;
+                NoteOnEventInfo noteOnX = x as NoteOnEventInfo;
+                NoteOnEventInfo noteOnY = y as NoteOnEventInfo;
                 //ノートオンの時は、ノートNo >ベロシティ>　デュレーションの優先度でソート
-                if (v1 != null && v2 != null)
+                if (noteOnX != null && noteOnY != null)
                 {
                     // Two note-ons on the same tick and channel fall back to note number, then
                     // velocity, then length, all ascending, so their order is repeatable.
-                    comp = v1.NoteNumber.CompareTo(v2.NoteNumber);
+                    comp = noteOnX.NoteNumber.CompareTo(noteOnY.NoteNumber);
                     if (comp != 0) return comp;
-                    comp = v1.Velocity.CompareTo(v2.Velocity);
+                    comp = noteOnX.Velocity.CompareTo(noteOnY.Velocity);
                     if (comp != 0) return comp;
-                    comp = v1.NoteLength.CompareTo(v2.NoteLength);
+                    comp = noteOnX.NoteLength.CompareTo(noteOnY.NoteLength);
                     if (comp != 0) return comp;
                 }
                 //ノートオフの時は、ノートNo >ベロシティ>　デュレーションの優先度でソート
-                NoteOffEventSet v4 = x as NoteOffEventSet;
-                NoteOffEventSet v5 = y as NoteOffEventSet;
-                if (v4 != null && v5 != null)
+                NoteOffEventSet noteOffX = x as NoteOffEventSet;
+                NoteOffEventSet noteOffY = y as NoteOffEventSet;
+                if (noteOffX != null && noteOffY != null)
                 {
                     // Note-offs use the same ascending tie-break as note-ons.
-                    comp = v4.NoteNumber.CompareTo(v5.NoteNumber);
+                    comp = noteOffX.NoteNumber.CompareTo(noteOffY.NoteNumber);
                     if (comp != 0) return comp;
-                    comp = v4.Velocity.CompareTo(v5.Velocity);
+                    comp = noteOffX.Velocity.CompareTo(noteOffY.Velocity);
                     if (comp != 0) return comp;
-                    comp = v4.NoteLength.CompareTo(v5.NoteLength);
+                    comp = noteOffX.NoteLength.CompareTo(noteOffY.NoteLength);
                     if (comp != 0) return comp;
                 }
                 //C-ON
-                ControlChangeEvent v6 = x as ControlChangeEvent;
-                ControlChangeEvent v7 = y as ControlChangeEvent;
-                if (v6 != null && v7 != null)
+                ControlChangeEvent ccEventX = x as ControlChangeEvent;
+                ControlChangeEvent ccEventY = y as ControlChangeEvent;
+                if (ccEventX != null && ccEventY != null)
                 {
                     // Control changes sort by controller number first. Values are compared only
                     // when both events are main volume, so the smaller volume goes first.
-                    comp = v6.Controller.CompareTo(v7.Controller);
+                    comp = ccEventX.Controller.CompareTo(ccEventY.Controller);
                     if (comp != 0) return comp;
                     //ボリュームの時は、ControllerおよびControllerValueの順で比較する
-                    if (v6.Controller == MidiController.MainVolume && v7.Controller == MidiController.MainVolume)
+                    if (ccEventX.Controller == MidiController.MainVolume && ccEventY.Controller == MidiController.MainVolume)
                     {
                         //値の小さいものを優先する
-                        comp = v6.ControllerValue.CompareTo(v7.ControllerValue);
+                        comp = ccEventX.ControllerValue.CompareTo(ccEventY.ControllerValue);
                         if (comp != 0) return comp;
                     }
                 }
                 //メタイベント
-                MetaEvent v9 = x as MetaEvent;
-                MetaEvent v10 = y as MetaEvent;
-                if (v9 != null && v10 != null)
+                MetaEvent metaEventX = x as MetaEvent;
+                MetaEvent metaEventY = y as MetaEvent;
+                if (metaEventX != null && metaEventY != null)
                 {
                     //メタイベントコードの大きい方が優先
-                    comp = v10.MetaEventType.CompareTo(v9.MetaEventType);
+                    comp = metaEventY.MetaEventType.CompareTo(metaEventX.MetaEventType);
                     if (comp != 0) return comp;
                     //インサートコードの時は、マーカー番号の昇順
-                    TextEvent v11 = v9 as TextEvent;
-                    TextEvent v12 = v10 as TextEvent;
+                    TextEvent textEventX = metaEventX as TextEvent;
+                    TextEvent textEventY = metaEventY as TextEvent;
                     if (
-                        v11 != null && v12 != null &&
-                        InsertMarker.TryParse(v11.Text, out InsertMarker m1) &&
-                        InsertMarker.TryParse(v12.Text, out InsertMarker m2)
+                        textEventX != null && textEventY != null &&
+                        InsertMarker.TryParse(textEventX.Text, out InsertMarker m1) &&
+                        InsertMarker.TryParse(textEventY.Text, out InsertMarker m2)
                         )
                     {
                         // Insert markers are ordered by ascending marker number only when both
