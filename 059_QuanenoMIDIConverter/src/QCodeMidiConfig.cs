@@ -94,9 +94,9 @@ public class QCodeMidiConfig
             // ChipFamily becomes E0039.
             this.ChipFamily = (ChipFamily)0xFF;
             var chipFamily = midiConfigFileElement.Element("ChipFamily");
-            if (chipFamily != null && Enum.TryParse(chipFamily.Value, out ChipFamily v))
+            if (chipFamily != null && Enum.TryParse(chipFamily.Value, out ChipFamily parsedChipFamily))
             {
-                this.ChipFamily = v;
+                this.ChipFamily = parsedChipFamily;
             }
 
             // Note that the file's text is parsed by Enum.TryParse, which also accepts numbers, so
@@ -111,33 +111,33 @@ public class QCodeMidiConfig
             // SystemClock, the flags and SPIAccessMode keep their previous values when absent or
             // unparsable; only the FIFO counts and format version are reset to defaults first.
             var systemClock = midiConfigFileElement.Element("SystemClock");
-            if (systemClock != null && int.TryParse(systemClock.Value, out var v2))
+            if (systemClock != null && int.TryParse(systemClock.Value, out var parsedSystemClock))
             {
-                this.SystemClock = v2;
+                this.SystemClock = parsedSystemClock;
             }
 
             var codeSizeOptimization = midiConfigFileElement.Element("CodeSizeOptimization");
-            if (codeSizeOptimization != null && bool.TryParse(codeSizeOptimization.Value, out var v3))
+            if (codeSizeOptimization != null && bool.TryParse(codeSizeOptimization.Value, out var parsedCodeSizeOptimization))
             {
-                this.CodeSizeOptimization = v3;
+                this.CodeSizeOptimization = parsedCodeSizeOptimization;
             }
 
             var pitchBendFixedFactor = midiConfigFileElement.Element("PitchBendFixedFactor");
-            if (pitchBendFixedFactor != null && bool.TryParse(pitchBendFixedFactor.Value, out var v4))
+            if (pitchBendFixedFactor != null && bool.TryParse(pitchBendFixedFactor.Value, out var parsedPitchBendFixedFactor))
             {
-                this.PitchBendFixedFactor = v4;
+                this.PitchBendFixedFactor = parsedPitchBendFixedFactor;
             }
 
             var nY5Compatibl = midiConfigFileElement.Element("NY5Compatible");
-            if (nY5Compatibl != null && bool.TryParse(nY5Compatibl.Value, out var v5))
+            if (nY5Compatibl != null && bool.TryParse(nY5Compatibl.Value, out var parsedNY5Compatible))
             {
-                this.NY5Compatible = v5;
+                this.NY5Compatible = parsedNY5Compatible;
             }
 
             var spiAccessMode = midiConfigFileElement.Element("SpiAccessMode");
-            if (spiAccessMode != null && Enum.TryParse(spiAccessMode.Value, out SpiAccessMode v6))
+            if (spiAccessMode != null && Enum.TryParse(spiAccessMode.Value, out SpiAccessMode parsedSpiAccessMode))
             {
-                this.SPIAccessMode = v6;
+                this.SPIAccessMode = parsedSpiAccessMode;
             }
 
             // Missing or non-integer count gives 0; no range is checked, so negative values pass.
