@@ -20,18 +20,18 @@ namespace Quaneno.MIDIConverter.NY7V2
             {
                 // The bend range defaults to 2 semitones until a range setting for this channel
                 // appears.
-                int num = 2;
+                int semitoneNumber = 2;
                 foreach (PitchWheelRangeSetting pwSetting in Conversion.MidiEventsInfo.PitchWheelRangeSettings)
                 {
                     // Range settings at or before the bend's tick apply to it.
                     if (_pitchWheelChangeEvent.AbsoluteTime >= pwSetting.AbsoluteTime && _pitchWheelChangeEvent.Channel == pwSetting.Channel)
                     {
-                        num = pwSetting.SemitoneNumber;
+                        semitoneNumber = pwSetting.SemitoneNumber;
                     }
                 }
                 Conversion.TimeLine = Conversion.UpdateTimeLine(Conversion.TimeLine, _pitchWheelChangeEvent.AbsoluteTime);
                 Conversion.AppendDeltaTimeEvent((int)Conversion.TimeLine.DeltaTime);
-                Conversion.EventStates.Add(new PitchBendEventData(_pitchWheelChangeEvent, num, MidiEventConvertType.PitchBend, Config));
+                Conversion.EventStates.Add(new PitchBendEventData(_pitchWheelChangeEvent, semitoneNumber, MidiEventConvertType.PitchBend, Config));
             }
             return MidiConvertResultCode.Success;
         }
