@@ -97,7 +97,7 @@ namespace Quaneno.MIDIConverter.NY7V2
         {
             usedPatch = null;
             patchContent = null;
-            bool flag = false;
+            bool subPatchFound = false;
 
             foreach (PatchChangeEvent patch in Conversion.MidiEventsInfo.PatchChangeEvents)
             {
@@ -115,13 +115,13 @@ namespace Quaneno.MIDIConverter.NY7V2
 
                     // The flag is reset for each patch change so that only a match in the final
                     // patch counts.
-                    flag = false;
+                    subPatchFound = false;
                     foreach (SubPatchDataBase sub in usedPatch.SubPatches)
                     {
                         // If ranges overlap, the last matching sub-patch wins.
                         if (pitch >= sub.MinPitch && pitch <= sub.MaxPitch)
                         {
-                            flag = true;
+                            subPatchFound = true;
                             patchContent = sub;
 
                             if (!usedPatch.SubPatches.Contains(sub))
@@ -138,7 +138,7 @@ namespace Quaneno.MIDIConverter.NY7V2
 
             // No patch change before the note gives E0003; a patch with no range covering the
             // pitch gives E0000.
-            if (!flag)
+            if (!subPatchFound)
             {
                 if (usedPatch == null)
                 {
