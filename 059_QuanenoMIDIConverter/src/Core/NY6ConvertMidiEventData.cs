@@ -48,10 +48,10 @@ namespace Quaneno.MIDIConverter.Core
             foreach (NY6MidiInfoProvider midiFile in MidiFiles.OfType<NY6MidiInfoProvider>())
             {
                 MidiEventsInfo = midiFile;
-                foreach (int num in midiFile.OverLimitedRealChannelNoteList)
+                foreach (int overLimitedRealChannel in midiFile.OverLimitedRealChannelNoteList)
                 {
                     // W0005 is raised once for each over-limit real channel in the file.
-                    ErrorHandler.AddError(MidiErrorCode.W0005, midiFile.Name + ".mid", null, 0, new object[] { num });
+                    ErrorHandler.AddError(MidiErrorCode.W0005, midiFile.Name + ".mid", null, 0, new object[] { overLimitedRealChannel });
                 }
                 // The limit passed here is 6 MIDI channels.
                 AddWarningOutOfMaxMidiChannel(midiFile, 6);
