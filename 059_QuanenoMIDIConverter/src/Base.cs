@@ -244,22 +244,22 @@ namespace Quaneno.MIDIConverter
 					{
 						// The vibrato depth is doubled and rounded up to whole semitone steps. The
 						// shared setting keeps the largest value seen across all patches.
-						int v = (int)Math.Ceiling((double)(pb.PatchBase.VibratoRange * 2) / ConversionSettings.SemitoneScale);
-						if (v > ConversionSettings.VibratoSemitone)
+						int vibratoSemitone = (int)Math.Ceiling((double)(pb.PatchBase.VibratoRange * 2) / ConversionSettings.SemitoneScale);
+						if (vibratoSemitone > ConversionSettings.VibratoSemitone)
 						{
-							ConversionSettings.VibratoSemitone = v;
+							ConversionSettings.VibratoSemitone = vibratoSemitone;
 						}
 					}
 				}
 			}
 
 			// Percussion patches get the same release check, but no vibrato check.
-			foreach (IdbFileV2Patch str in idb2.PercussionPatches)
+			foreach (IdbFileV2Patch percussionPatch in idb2.PercussionPatches)
 			{
-				if ((str.Content.PatchBase.ReleaseSectionRange == null) &&
-					(str.Content.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.HeadTail))
+				if ((percussionPatch.Content.PatchBase.ReleaseSectionRange == null) &&
+					(percussionPatch.Content.PatchBase.UsedWaveMode != PatchBase.SourceWaveMode.HeadTail))
 				{
-					var error = new Md3ConverterError("The release section of pecussion have to be set in advance : " + "Patch_" + str.Id, false);
+					var error = new Md3ConverterError("The release section of pecussion have to be set in advance : " + "Patch_" + percussionPatch.Id, false);
 					errorMessage.Errors.Add(error);
 					isOk = false;
 				}
