@@ -91,11 +91,11 @@ namespace Quaneno.MIDIConverter
 			//ドラムチャンネルはMIDIのノートナンバーでパッチ検索
 			if (noteOn.Channel == 10)
 			{
-				foreach (IdbFileV2Patch str in idbPatches.PercussionPatches)
+				foreach (IdbFileV2Patch drumPatch in idbPatches.PercussionPatches)
 				{
-					if (str != null && noteOn.NoteNumber == str.Id)
+					if (drumPatch != null && noteOn.NoteNumber == drumPatch.Id)
 					{
-						return str.Content;
+						return drumPatch.Content;
 					}
 				}
 			}
