@@ -129,10 +129,10 @@ namespace Quaneno.MIDIConverter
 			// ascending order.
 			UsedPatchCount = usedPatches.Count;
 
-			foreach (IdbFileV2Patch str in usedPatches)
+			foreach (IdbFileV2Patch usedPatch in usedPatches)
 			{
-				if (str.IsPercussion) DrumNumberList.Add(str.Id);
-				else InstrumentNumberList.Add(str.Id);
+				if (usedPatch.IsPercussion) DrumNumberList.Add(usedPatch.Id);
+				else InstrumentNumberList.Add(usedPatch.Id);
 			}
 
 			DrumNumberList.Sort((x, y) => x.CompareTo(y));
