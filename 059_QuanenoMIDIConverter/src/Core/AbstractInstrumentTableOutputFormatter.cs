@@ -50,10 +50,10 @@ namespace Quaneno.MIDIConverter.Core
 
     public void PrintLineCommment(int offset, string comment)
     {
-      string str = string.Empty;
+      string padding = string.Empty;
       for (int index = 0; index < offset; ++index)
-        str += " ";
-      this.StreamWriter.WriteLine(this.Comment(str + comment));
+        padding += " ";
+      this.StreamWriter.WriteLine(this.Comment(padding + comment));
     }
 
     public void PrintLabel(string labelName)
@@ -65,18 +65,18 @@ namespace Quaneno.MIDIConverter.Core
     {
       // Hex is padded to at least three digits, for example 10 becomes "dw 0x00A"; wider values
       // are not cut short.
-      string str = string.Format("dw 0x{0:X3}", (object) data);
+      string line = string.Format("dw 0x{0:X3}", (object) data);
       if (comments.Length != 0)
-        str += "\t\t";
-      this.StreamWriter.WriteLine(str + this.Comment(comments));
+        line += "\t\t";
+      this.StreamWriter.WriteLine(line + this.Comment(comments));
     }
 
     public void PrintDwData(string address, params string[] comments)
     {
-      string str = "dw " + address;
+      string line = "dw " + address;
       if (comments.Length != 0)
-        str += "\t\t";
-      this.StreamWriter.WriteLine(str + this.Comment(comments));
+        line += "\t\t";
+      this.StreamWriter.WriteLine(line + this.Comment(comments));
     }
 
     /// <summary>
