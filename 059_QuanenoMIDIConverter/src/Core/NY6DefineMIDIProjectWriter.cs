@@ -27,10 +27,10 @@ namespace Quaneno.MIDIConverter.Core
         // starts at n*3 words; 2 songs give 6 entries.
         for (int index = 0; index < count; ++index)
         {
-          string str = string.Format("MIDI_{0}", (object) index);
-          streamWriter.WriteLine("\tDW\t(Low L_" + str + ")");
-          streamWriter.WriteLine("\tDW\t(Mid L_" + str + ")");
-          streamWriter.WriteLine("\tDW\t(High L_" + str + ")");
+          string midiLabel = string.Format("MIDI_{0}", (object) index);
+          streamWriter.WriteLine("\tDW\t(Low L_" + midiLabel + ")");
+          streamWriter.WriteLine("\tDW\t(Mid L_" + midiLabel + ")");
+          streamWriter.WriteLine("\tDW\t(High L_" + midiLabel + ")");
         }
         streamWriter.WriteLine("ENDIF");
         streamWriter.WriteLine();
@@ -88,8 +88,8 @@ namespace Quaneno.MIDIConverter.Core
         streamWriter.WriteLine(string.Format("D_MID_DrumNum\tEQU\t{0}", (object) convertedMidiInfo.DrumNumberList.Count));
         // Written as 10 binary digits with leading zeros, for example 5 becomes b'0000000101'; a
         // value wider than 10 bits is not cut short.
-        string str = Convert.ToString(convertedMidiInfo.NoteSnOverlapDefine, 2).PadLeft(10, '0');
-        streamWriter.WriteLine("D_MID_SNumOverlapCH\tEQU\tb'" + str + "'");
+        string overlapBits = Convert.ToString(convertedMidiInfo.NoteSnOverlapDefine, 2).PadLeft(10, '0');
+        streamWriter.WriteLine("D_MID_SNumOverlapCH\tEQU\tb'" + overlapBits + "'");
       }
       int eventSize9;
       // Event sizes depend on the storage mode: SPI flash uses 3 for size 0 and 4 for size 7,
