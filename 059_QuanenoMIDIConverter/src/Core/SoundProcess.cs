@@ -111,7 +111,7 @@ namespace Quaneno.MIDIConverter.Core
             amplitudeNodeList.Last().Time += msPerSample;
             for (var i = 0; i < buffer.Length; i++)
             {
-                var b = 0;
+                var sample = 0;
                 // Zero samples stay zero and skip the envelope lookup.
                 if (buffer[i] != 0)
                 {
@@ -122,16 +122,16 @@ namespace Quaneno.MIDIConverter.Core
                     {
                         // Rounds half away from zero, then clamps to the 16-bit range so gains
                         // above 100% cannot wrap.
-                        b = (int)((buffer[i] * per) + 0.5);
-                        if (b > 32767) b = 32767;
+                        sample = (int)((buffer[i] * per) + 0.5);
+                        if (sample > 32767) sample = 32767;
                     }
                     else
                     {
-                        b = (int)((buffer[i] * per) - 0.5);
-                        if (b < -32768) b = -32768;
+                        sample = (int)((buffer[i] * per) - 0.5);
+                        if (sample < -32768) sample = -32768;
                     }
                 }
-                buff.Add((short)b);
+                buff.Add((short)sample);
             }
             OutputShortData = buff.ToArray();
         }
