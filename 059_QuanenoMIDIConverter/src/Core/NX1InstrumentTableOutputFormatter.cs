@@ -44,10 +44,10 @@ namespace Quaneno.MIDIConverter.Core
         {
             string extern1 = isExtern ? "extern " : string.Empty;
             string const1 = isConst ? "const " : string.Empty;
-            string array = isArray ? "[]" : string.Empty;
+            string arraySuffix = isArray ? "[]" : string.Empty;
 
             // For example, ("UINT8", "Tbl", true, true, true) gives "extern const UINT8 Tbl[];".
-            string output = extern1 + const1 + type + " " + variableName + array + ";";
+            string output = extern1 + const1 + type + " " + variableName + arraySuffix + ";";
             Stream.WriteLine(output);
         }
 
