@@ -176,29 +176,29 @@ namespace Quaneno.MIDIConverter.Formatter
 
             // The octave keeps only 3 bits and the mapped pitch 4 bits, so values outside those
             // widths wrap.
-            ushort value1 =
+            ushort maxPitchWord =
                 (ushort)(
                 (modeH << 9 & 0x200) |
                 (last << 8 & 0x100) |
                 (Pitch(realMaxPitch) << 4 & 0xF0) |
                 (maxPitch & 0x7)
                 );
-            PrintDwData(value1,
+            PrintDwData(maxPitchWord,
                 string.Format("max pitch: {0}{1}({2})", PitchConvertTable.GetPitchText(realMaxPitch), isPercussion ? maxPitch : maxPitch + 1, realMaxPitch),
                 string.Format("Last: {0}", last));
 
-            ushort value2 =
+            ushort minPitchWord =
                 (ushort)(
                 (Pitch(realMinPitch) << 4 & 0xF0) |
                 (minPitch & 0x7)
                 );
-            PrintDwData(value2,
+            PrintDwData(minPitchWord,
                 string.Format("min pitch: {0}{1}({2})", PitchConvertTable.GetPitchText(realMinPitch), isPercussion ? minPitch : minPitch + 1, realMinPitch));
 
             // Bit 8 (0x100) is always set; the comment reports it as Interpolation 1.
-            int value3 =
+            int modeWord =
                 ((ushort)((modeT << 9) & 0x200) | 0x100 | tailAudioSourceEncodeMode << 6 & 0xC0 | headAudioSourceEncodeMode << 4 & 0x30);
-            PrintDwData(value3,
+            PrintDwData(modeWord,
                 string.Format("Mode: {0} Interpolation: {1} T-DEC: {2} H-DEC: {3}", patchBase.UsedWaveMode, 1, tailAudioSourceEncodeMode, headAudioSourceEncodeMode));
         }
 
