@@ -48,8 +48,8 @@ namespace Quaneno.MIDIConverter.Core
                     // write.
                     AudioManager.Write(m6xFile, memoryStream);
 
-                    var array = memoryStream.ToArray();
-                    stream.Write(array, 0, array.Length);
+                    var fileBytes = memoryStream.ToArray();
+                    stream.Write(fileBytes, 0, fileBytes.Length);
                 }
             }            
         }
@@ -134,8 +134,8 @@ namespace Quaneno.MIDIConverter.Core
                     }
                     AudioManager.Write(m6xFile, memoryStream);
 
-                    var array = memoryStream.ToArray();
-                    stream.Write(array, 0, array.Length);
+                    var fileBytes = memoryStream.ToArray();
+                    stream.Write(fileBytes, 0, fileBytes.Length);
                 }
             }
         }
