@@ -48,8 +48,8 @@ namespace Quaneno.MIDIConverter.Core
                 {
                     var t8LxFile = new T8lxFile(writer.DataListInByte);
                     AudioManager.Write(t8LxFile, memory);
-                    var array = memory.ToArray();
-                    stream.Write(array, 0, array.Length);
+                    var fileBytes = memory.ToArray();
+                    stream.Write(fileBytes, 0, fileBytes.Length);
                 }
             }
         }
