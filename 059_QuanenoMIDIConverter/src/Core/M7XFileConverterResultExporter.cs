@@ -104,8 +104,8 @@ namespace Quaneno.MIDIConverter.Core
                     // stream gets the whole file in a single write.
                     AudioManager.Write(m7xFile, memoryStream);
 
-                    var array = memoryStream.ToArray();
-                    stream.Write(array, 0, array.Length);
+                    var fileBytes = memoryStream.ToArray();
+                    stream.Write(fileBytes, 0, fileBytes.Length);
                 }
             }
         }
