@@ -89,8 +89,8 @@ namespace Quaneno.MIDIConverter.Core {
                         mnxFile.ExternChunk.Add(new QuanenoRiffToolVersionLimitInfo() { ToolName = pair.Key.GetDescription(), Version = pair.Value });
                     }
                     AudioManager.Write(mnxFile, memory);
-                    var array = memory.ToArray();
-                    stream.Write(array, 0, array.Length);
+                    var fileBytes = memory.ToArray();
+                    stream.Write(fileBytes, 0, fileBytes.Length);
                 }
             }
         }
