@@ -23,7 +23,7 @@ namespace Quaneno.MIDIConverter.Core
             // Groups 1 to 8 cover pitches 24 to 119, 12 per group; e.g. i=1, j=0 gives pitch 24.
             for (int i = 1; i <= 8; i++)
             {
-                List<int> list = new List<int>(12);
+                List<int> groupValues = new List<int>(12);
                 for (int j = 0; j < 12; j++)
                 {
                     int basePitch = (i + 1) * 12 + j;
@@ -36,14 +36,14 @@ namespace Quaneno.MIDIConverter.Core
                     if ((minPitch <= basePitch) && (basePitch <= maxPitch))
                     {
                         int value = CalculateTimeCounterValueOfFreqTable(basePitch, config.ConvertedMidiInfo.UsedPitchbend, content);
-                        list.Add(value);
+                        groupValues.Add(value);
                     }
                     else
                     {
-                        list.Add(0);
+                        groupValues.Add(0);
                     }
                 }
-                FreqGroup group = new FreqGroup(list);
+                FreqGroup group = new FreqGroup(groupValues);
                 FreqGroups.Add(group);
             }
         }
