@@ -11,12 +11,12 @@ namespace Quaneno.MIDIConverter.Core
             // Eight groups filled with zeros; a drum uses the single DrumFreqValue instead.
             for (int i = 0; i < 8; i++)
             {
-                System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>(12);
+                System.Collections.Generic.List<int> groupValues = new System.Collections.Generic.List<int>(12);
                 for (int j = 0; j < Services.GetPitchCount; j++)
                 {
-                    list.Add(0);
+                    groupValues.Add(0);
                 }
-                FreqGroup group = new FreqGroup(list);
+                FreqGroup group = new FreqGroup(groupValues);
                 FreqGroups.Add(group);
             }
         }
