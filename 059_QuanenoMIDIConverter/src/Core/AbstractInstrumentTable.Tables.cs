@@ -127,7 +127,7 @@ namespace Quaneno.MIDIConverter.Core
                 // Argument order must match the placeholders of the chosen message: number, file
                 // name, then location fields and pitch name only when a location exists, and the
                 // description last.
-                List<object> list = new List<object>()
+                List<object> messageArgs = new List<object>()
                 {
                     string.Format("{0:D3}", Number),
                     System.IO.Path.GetFileName(FileName)
@@ -135,14 +135,14 @@ namespace Quaneno.MIDIConverter.Core
 
                 if (Location != null)
                 {
-                    list.Add(Location.Channel);
-                    list.Add(Location.Measure);
-                    list.Add(Location.Beat);
-                    list.Add(Location.Tick);
+                    messageArgs.Add(Location.Channel);
+                    messageArgs.Add(Location.Measure);
+                    messageArgs.Add(Location.Beat);
+                    messageArgs.Add(Location.Tick);
                     // NotePitch is only read when a location is present.
-                    list.Add(Utils.Services.GetPitchName(NotePitch));
+                    messageArgs.Add(Utils.Services.GetPitchName(NotePitch));
                 }
-                list.Add(Description);
+                messageArgs.Add(Description);
 
                 // Warning codes replace the error codes but keep the same argument layout.
                 if (IsWarning)
@@ -152,7 +152,7 @@ namespace Quaneno.MIDIConverter.Core
                       Collection.MidiErrorCode.MIDIWarningFileHasConvertedPlusMessage);
                 }
 
-                return Utils.MessageServices.GetMaessage(code, list.ToArray());
+                return Utils.MessageServices.GetMaessage(code, messageArgs.ToArray());
             }
         }
         public override string FullDescription => this.Description;
@@ -164,26 +164,26 @@ namespace Quaneno.MIDIConverter.Core
             Collection.MidiErrorCode code = (Location != null ?
                 Collection.MidiErrorCode.MIDIFileErrorLocationMessage :
                 Collection.MidiErrorCode.MIDIFileErrorMessage);
-            List<object> list = new List<object>()
+            List<object> messageArgs = new List<object>()
             {
                 string.Format("{0:D3}", Number)
             };
             if (Location != null)
             {
-                list.Add(Location.Channel);
-                list.Add(Location.Measure);
-                list.Add(Location.Beat);
-                list.Add(Location.Tick);
-                list.Add(Utils.Services.GetPitchName(NotePitch));
+                messageArgs.Add(Location.Channel);
+                messageArgs.Add(Location.Measure);
+                messageArgs.Add(Location.Beat);
+                messageArgs.Add(Location.Tick);
+                messageArgs.Add(Utils.Services.GetPitchName(NotePitch));
             }
-            list.Add(Description);
+            messageArgs.Add(Description);
             if (IsWarning)
             {
                 code = (Location != null ?
                   Collection.MidiErrorCode.MIDIWarningLocationMessage :
                   Collection.MidiErrorCode.MIDIWarningMessage);
             }
-            return Utils.MessageServices.GetMaessage(code, list.ToArray());
+            return Utils.MessageServices.GetMaessage(code, messageArgs.ToArray());
         }
     }
     /// <summary>
