@@ -90,12 +90,12 @@ namespace Quaneno.MIDIConverter.Core
         /// <param name="isPercussion"></param>
         public void SubPatchInfoTable(NX1PatchTable subPatch, NxVariableName variableName, bool isPercussion)
         {
-            var array = Struct.ToByteArray(new NX1SubPatchTable(subPatch.PatchBase, isPercussion) {
+            var timbreParameterBytes = Struct.ToByteArray(new NX1SubPatchTable(subPatch.PatchBase, isPercussion) {
                 PcmAddress = subPatch.PcmAddress, UlawAddress = subPatch.UlawAddress, EnvAddress = subPatch.EnvAddress
             }.TimberParameter);
             // Stores the offset of the written sub patch so the later address table can point to
             // it; this must run before PrintTimbreTableArray.
-            subPatch.Address = this.PrintTimbreIndexArray(string.Empty, array);
+            subPatch.Address = this.PrintTimbreIndexArray(string.Empty, timbreParameterBytes);
         }
 
         /// <summary>
