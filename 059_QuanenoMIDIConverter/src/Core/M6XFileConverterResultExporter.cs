@@ -36,12 +36,12 @@ namespace Quaneno.MIDIConverter.Core
                 {
                     // CodeSizeOptimization is copied from the config so the container records it.
                     var m6xFile = new M6xFile(rawDataWriter.DataListInByte, null) { FileInfo = { IsSPIFlash = true, CodeSizeOptimization = config.CodeSizeOptimization } };
-                    foreach (var keyValuePair in Result.MinVersion)
+                    foreach (var toolVersion in Result.MinVersion)
                     {
                         m6xFile.ExternChunk.Add(new QuanenoRiffToolVersionLimitInfo
                         {
-                            ToolName = keyValuePair.Key.GetDescription(),
-                            Version = keyValuePair.Value
+                            ToolName = toolVersion.Key.GetDescription(),
+                            Version = toolVersion.Value
                         });
                     }
                     // The container is built in memory and then copied to the target stream in one
@@ -124,12 +124,12 @@ namespace Quaneno.MIDIConverter.Core
                 using (var memoryStream = new MemoryStream())
                 {
                     var m6xFile = new M6xFile(rawDataWriter.DataListInByte, null) { FileInfo = { CodeSizeOptimization = config.CodeSizeOptimization } };
-                    foreach (var keyValuePair in Result.MinVersion)
+                    foreach (var toolVersion in Result.MinVersion)
                     {
                         m6xFile.ExternChunk.Add(new QuanenoRiffToolVersionLimitInfo
                         {
-                            ToolName = keyValuePair.Key.GetDescription(),
-                            Version = keyValuePair.Value
+                            ToolName = toolVersion.Key.GetDescription(),
+                            Version = toolVersion.Value
                         });
                     }
                     AudioManager.Write(m6xFile, memoryStream);
