@@ -92,12 +92,12 @@ namespace Quaneno.MIDIConverter.Core
                 using (var memoryStream = new MemoryStream())
                 {
                     var m7xFile = new M7xFile(rawDataWriter.DataListInByte, null);
-                    foreach (var keyValuePair in Result.MinVersion)
+                    foreach (var toolVersion in Result.MinVersion)
                     {
                         m7xFile.ExternChunk.Add(new QuanenoRiffToolVersionLimitInfo
                         {
-                            ToolName = keyValuePair.Key.GetDescription(),
-                            Version = keyValuePair.Value
+                            ToolName = toolVersion.Key.GetDescription(),
+                            Version = toolVersion.Value
                         });
                     }
                     // The container is written to memory first and then copied, so the target
