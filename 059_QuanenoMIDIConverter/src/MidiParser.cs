@@ -101,12 +101,12 @@ namespace Quaneno.MIDIConverter
             {
                 var over = new List<MidiLocation>();
 
-                foreach (var keyValuePair in _midiInfo.OverMaxChannelNote)
+                foreach (var overNote in _midiInfo.OverMaxChannelNote)
                 {
                     over.Add(ConvertHelp.CalculateMidiLocation(_midiInfo.TimeSignatures,
                                                                _midiInfo.DeltaTicksPerQuarterNote,
-                                                               keyValuePair.Value.Channel,
-                                                               keyValuePair.Value.AbsoluteTime));
+                                                               overNote.Value.Channel,
+                                                               overNote.Value.AbsoluteTime));
                 }
                 return over;
             }
