@@ -167,14 +167,14 @@ namespace Quaneno.MIDIConverter.Formatter
         /// </summary>
         private int Octave(int pitch)
         {
-            int o = pitch / 12;
+            int octave = pitch / 12;
 
-            if (o > 0)
+            if (octave > 0)
             {
-                o = o - 1;
+                octave = octave - 1;
             }
 
-            return o;
+            return octave;
         }
 
         /// <summary>
