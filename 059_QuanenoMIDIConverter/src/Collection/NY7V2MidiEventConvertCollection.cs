@@ -47,8 +47,8 @@ namespace Quaneno.MIDIConverter.Collection {
                 }
                 else {
                     if (conv is Quaneno.MIDIConverter.Core.NoteOffEventSet) {
-                        var o = conv as Quaneno.MIDIConverter.Core.NoteOffEventSet;
-                        return new Quaneno.MIDIConverter.NY7V2.NoteOffEventDataConvert(conversion, o, config);
+                        var noteOffEventSet = conv as Quaneno.MIDIConverter.Core.NoteOffEventSet;
+                        return new Quaneno.MIDIConverter.NY7V2.NoteOffEventDataConvert(conversion, noteOffEventSet, config);
                     }
                     else {
                         // A NoteOn event that is neither a NoteOnEventInfo nor a NoteOffEventSet
