@@ -25,8 +25,8 @@ namespace Quaneno.MIDIConverter {
         /// is called.
         /// </summary>
         public NY6InstrumentTableVisitor(string outputFileName) {
-            Stream s = new FileStream(outputFileName, FileMode.Create, FileAccess.Write, FileShare.None);
-            this._formatter = new NY6InstrumentTableOutputFormatter(s);
+            Stream stream = new FileStream(outputFileName, FileMode.Create, FileAccess.Write, FileShare.None);
+            this._formatter = new NY6InstrumentTableOutputFormatter(stream);
             this._outputInstFileFolderPath = Path.Combine(Path.GetDirectoryName(outputFileName), NY6InstrumentTableVisitor.InstFolderName);
             if (!Directory.Exists(this._outputInstFileFolderPath)) Directory.CreateDirectory(this._outputInstFileFolderPath);
         }
