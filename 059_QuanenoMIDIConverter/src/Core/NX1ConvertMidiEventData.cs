@@ -98,12 +98,12 @@ namespace Quaneno.MIDIConverter.Core
                 {
                     using (RawDataLength rawData = new RawDataLength())
                     {
-                        foreach (NX1MidiEventConvertDataBase s in this.EventStates)
+                        foreach (NX1MidiEventConvertDataBase eventState in this.EventStates)
                         {
                             if (Config.IsSPIFlash)
-                                s.ConvertToSPIChip(rawData, IdbFile.InstrumentPatches, IdbFile.PercussionPatches, Config);
+                                eventState.ConvertToSPIChip(rawData, IdbFile.InstrumentPatches, IdbFile.PercussionPatches, Config);
                             else
-                                s.ConvertToChip(rawData, IdbFile.InstrumentPatches, IdbFile.PercussionPatches, Config);
+                                eventState.ConvertToChip(rawData, IdbFile.InstrumentPatches, IdbFile.PercussionPatches, Config);
                         }
                         // The index only advances for files that were added, so output names stay
                         // consecutive: MIDI0_EVENTS, MIDI1_EVENTS, and so on.
