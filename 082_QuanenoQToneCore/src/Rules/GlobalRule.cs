@@ -58,24 +58,24 @@ namespace Quaneno.QTone.Core.Rules
                 }
             }
 
-            bool flag;
+            bool alignmentUnchanged;
             if (chip.RecommedIC != recommedIC)
             {
                 // Both chips are cast to NY2MaskRom; a body of another type would give null and
                 // throw here.
                 int? voiceAlignment = (MaskRomManager.GetBody(chip.RecommedIC.GetDescription()) as Quaneno.Core.NY2MaskRom).VoiceAlignment;
-                int? voiceAlignment2 = (MaskRomManager.GetBody(recommedIC.GetDescription()) as Quaneno.Core.NY2MaskRom).VoiceAlignment;
+                int? newVoiceAlignment = (MaskRomManager.GetBody(recommedIC.GetDescription()) as Quaneno.Core.NY2MaskRom).VoiceAlignment;
                 // Nullable equality done by hand: equal only when both are null or both hold the
                 // same value.
-                flag = (voiceAlignment.GetValueOrDefault() == voiceAlignment2.GetValueOrDefault()) && voiceAlignment.HasValue == voiceAlignment2.HasValue;
+                alignmentUnchanged = (voiceAlignment.GetValueOrDefault() == newVoiceAlignment.GetValueOrDefault()) && voiceAlignment.HasValue == newVoiceAlignment.HasValue;
             }
             else
             {
-                flag = true;
+                alignmentUnchanged = true;
             }
             chip.RecommedIC = recommedIC;
             chip.RecommedIC_RomSize = recommedIC_RomSize;
-            return flag;
+            return alignmentUnchanged;
         }
 
         /// <summary>
@@ -91,13 +91,13 @@ namespace Quaneno.QTone.Core.Rules
             // because the test is strict less-than. The list must not be empty, as list[0] is read
             // first.
             PlayTempo[] list = OptionFactory.GetList<PlayTempo>(series, ItemType.PlayTempo);
-            int num = 2147483647;
+            int smallestDifference = 2147483647;
             PlayTempo result = list[0];
             foreach (PlayTempo option in list)
             {
-                if (Math.Abs((int)option - playTempo) < num)
+                if (Math.Abs((int)option - playTempo) < smallestDifference)
                 {
-                    num = Math.Abs((int)option - playTempo);
+                    smallestDifference = Math.Abs((int)option - playTempo);
                     result = option;
                 }
             }
@@ -300,13 +300,13 @@ namespace Quaneno.QTone.Core.Rules
         public static PlaySpeed GetPlaySpeed(ChipSeries series, int sampleRate)
         {
             PlaySpeed[] speedList = OptionFactory.GetList<PlaySpeed>(series, ItemType.PlaySpeed);
-            int num = int.MaxValue;
+            int smallestDifference = int.MaxValue;
             PlaySpeed result = speedList[0];
             foreach (PlaySpeed option in speedList)
             {
-                if (Math.Abs((int)option - sampleRate) < num)
+                if (Math.Abs((int)option - sampleRate) < smallestDifference)
                 {
-                    num = Math.Abs((int)option - sampleRate);
+                    smallestDifference = Math.Abs((int)option - sampleRate);
                     result = option;
                 }
             }
