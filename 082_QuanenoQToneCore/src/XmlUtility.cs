@@ -151,18 +151,18 @@ namespace Quaneno.QTone.Core
             }
             // Enum.Parse throws on an unknown name and never returns null, so a bad name escapes
             // as an exception rather than a false result.
-            object obj = Enum.Parse(typeof(T), value);
-            if (obj == null)
+            object parsed = Enum.Parse(typeof(T), value);
+            if (parsed == null)
             {
                 return false;
             }
             // With rules on, a value outside the option's allowed list is rejected and the option
             // keeps its current value.
-            if (option.RuleEnable && !option.List.ContainsKey((T)obj))
+            if (option.RuleEnable && !option.List.ContainsKey((T)parsed))
             {
                 return false;
             }
-            option.Value = (T)obj;
+            option.Value = (T)parsed;
             return true;
         }
 
@@ -184,17 +184,17 @@ namespace Quaneno.QTone.Core
                 return false;
             }
 
-            object obj = Enum.Parse(typeof(T), value);
-            if (obj == null)
+            object parsed = Enum.Parse(typeof(T), value);
+            if (parsed == null)
             {
                 return false;
             }
 
-            if (option.RuleEnable && !option.List.ContainsKey((T)obj))
+            if (option.RuleEnable && !option.List.ContainsKey((T)parsed))
             {
                 return false;
             }
-            option.Value = (T)obj;
+            option.Value = (T)parsed;
             return true;
         }
 
