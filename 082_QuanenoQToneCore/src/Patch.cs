@@ -87,11 +87,11 @@ namespace Quaneno.QTone.Core
             {
                 // The nodes are sorted in a copy and written back, so the same collection instance
                 // is kept and its bindings are not broken.
-                CurveNode[] array = Items.Value.ToArray();
-                Array.Sort(array, comparison);
+                CurveNode[] sortedNodes = Items.Value.ToArray();
+                Array.Sort(sortedNodes, comparison);
 
                 Items.Value.Clear();
-                foreach (var item in array)
+                foreach (var item in sortedNodes)
                 {
                     Items.Value.Add(item);
                 }
