@@ -163,17 +163,17 @@ namespace Quaneno.QTone.Core
 
         protected override void GenerateOption(byte[] data, QToneProject project)
         {
-            NY2Option item = project.Option as NY2Option;
-            Dictionary<PinType, NY2Pin> dictionary = project.Pins.ToDictionary<KeyValuePair<PinType, IPin>, PinType, NY2Pin>(pin => pin.Key, pin => pin.Value as NY2Pin);
+            NY2Option option = project.Option as NY2Option;
+            Dictionary<PinType, NY2Pin> pins = project.Pins.ToDictionary<KeyValuePair<PinType, IPin>, PinType, NY2Pin>(pin => pin.Key, pin => pin.Value as NY2Pin);
             // Option bytes are written only when every pin in the project maps to an NY2Pin. If
             // any pin has a different type, or the option is not an NY2Option, the whole 0x2100
             // block is left untouched.
-            if ((item != null) && !dictionary.Any<KeyValuePair<PinType, NY2Pin>>(pin => pin.Value == null))
+            if ((option != null) && !pins.Any<KeyValuePair<PinType, NY2Pin>>(pin => pin.Value == null))
             {
                 // Bit 0 of 0x2100 is always set. The input-type bit patterns for the VOICE pin are
                 // repeated at bits 6-7 for IO1 and at bits 1-2 of 0x2101 for IO2.
                 data[0x2100] = 1;
-                switch (dictionary[PinType.P0].InputOption.InputType.Value)
+                switch (pins[PinType.P0].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2100] = (byte) (data[0x2100] | 2);
@@ -191,21 +191,21 @@ namespace Quaneno.QTone.Core
                         data[0x2100] = (byte) (data[0x2100] | 4);
                         break;
                 }
-                if (item.NoiseTrigger.Value == SwitchType.OFF)
+                if (option.NoiseTrigger.Value == SwitchType.OFF)
                 {
                     data[0x2100] = (byte) (data[0x2100] | 8);
                 }
                 // Bit 0x10 is set unless internal feedback is OFF and targets the VOICE pin. The
                 // same inverted test gives bits 2 and 3 of 0x2109 for IO1 and IO2.
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P0))
+                if ((option.InternalFeedback.Value == SwitchType.ON) || (option.InternalFeedback.Key.Value != PinType.P0))
                 {
                     data[0x2100] = (byte) (data[0x2100] | 0x10);
                 }
-                if (dictionary[PinType.P1].IO.Value == PinIoModeType.Output)
+                if (pins[PinType.P1].IO.Value == PinIoModeType.Output)
                 {
                     data[0x2100] = (byte) (data[0x2100] | 0x20);
                 }
-                switch (dictionary[PinType.P1].InputOption.InputType.Value)
+                switch (pins[PinType.P1].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2100] = (byte) (data[0x2100] | 0x40);
@@ -224,11 +224,11 @@ namespace Quaneno.QTone.Core
                         break;
                 }
                 data[0x2101] = 0;
-                if (dictionary[PinType.P2].IO.Value == PinIoModeType.Output)
+                if (pins[PinType.P2].IO.Value == PinIoModeType.Output)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 1);
                 }
-                switch (dictionary[PinType.P2].InputOption.InputType.Value)
+                switch (pins[PinType.P2].InputOption.InputType.Value)
                 {
                     case PinInputType.NotInput:
                         data[0x2101] = (byte) (data[0x2101] | 2);
@@ -246,98 +246,98 @@ namespace Quaneno.QTone.Core
                         data[0x2101] = (byte) (data[0x2101] | 4);
                         break;
                 }
-                if (item.PowerOnPlay.Value == SwitchType.OFF)
+                if (option.PowerOnPlay.Value == SwitchType.OFF)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 8);
                 }
-                if (dictionary[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (pins[PinType.P0].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x10);
                 }
-                if (dictionary[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (pins[PinType.P0].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x20);
                 }
-                if (dictionary[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (pins[PinType.P0].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x40);
                 }
-                if (dictionary[PinType.P0].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (pins[PinType.P0].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2101] = (byte) (data[0x2101] | 0x80);
                 }
                 data[0x2102] = 0;
-                if (dictionary[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (pins[PinType.P1].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 1);
                 }
-                if (dictionary[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (pins[PinType.P1].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 2);
                 }
-                if (dictionary[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (pins[PinType.P1].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 4);
                 }
-                if (dictionary[PinType.P1].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (pins[PinType.P1].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 8);
                 }
-                if (dictionary[PinType.P2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
+                if (pins[PinType.P2].InputOption.TriggerMode.EL.Value == PinTriggerMode1.BothEdges)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x10);
                 }
-                if (dictionary[PinType.P2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
+                if (pins[PinType.P2].InputOption.TriggerMode.UH.Value == PinTriggerMode2.HIGH)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x20);
                 }
-                if (dictionary[PinType.P2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
+                if (pins[PinType.P2].InputOption.TriggerMode.RI.Value == PinTriggerMode3.InputCounting)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x40);
                 }
-                if (dictionary[PinType.P2].InputOption.Debounce.Value == DebounceType.DebounceEnable)
+                if (pins[PinType.P2].InputOption.Debounce.Value == DebounceType.DebounceEnable)
                 {
                     data[0x2102] = (byte) (data[0x2102] | 0x80);
                 }
                 data[0x2103] = 0;
-                if (item.ToggleOnOff.Value == SwitchType.OFF)
+                if (option.ToggleOnOff.Value == SwitchType.OFF)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 8);
                 }
-                if (item.LoopOnOff.Value == SwitchType.OFF)
+                if (option.LoopOnOff.Value == SwitchType.OFF)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x10);
                 }
-                if (item.EdgeLoop.Value == SwitchType.OFF)
+                if (option.EdgeLoop.Value == SwitchType.OFF)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x20);
                 }
-                if (item.ToggleOnOff.Key.Value == PinType.P1)
+                if (option.ToggleOnOff.Key.Value == PinType.P1)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x40);
                 }
-                if (item.ToggleOnOff.Key.Value == PinType.P2)
+                if (option.ToggleOnOff.Key.Value == PinType.P2)
                 {
                     data[0x2103] = (byte) (data[0x2103] | 0x80);
                 }
                 data[0x2104] = 0;
-                if (item.AlarmSnooze.Value == SwitchType.OFF)
+                if (option.AlarmSnooze.Value == SwitchType.OFF)
                 {
                     data[0x2104] = (byte) (data[0x2104] | 1);
                 }
-                if (item.VoiceSelect.Value == SwitchType.OFF)
+                if (option.VoiceSelect.Value == SwitchType.OFF)
                 {
                     data[0x2104] = (byte) (data[0x2104] | 2);
                 }
-                if (dictionary[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.TriggerSensor)
+                if (pins[PinType.P0].InputOption.TriggerFunction.Value == PinTriggerFunciton.TriggerSensor)
                 {
                     data[0x2104] = (byte) (data[0x2104] | 4);
                 }
                 // The voice range is shifted into bits 3-7, so only ranges 0-31 fit. A range of -1
                 // becomes 0xFF, and after the shift and byte cast it sets all five bits.
-                data[0x2104] = (byte) (data[0x2104] | ((byte) ((dictionary[PinType.P0].Range.Value == -1) ? 0xff : dictionary[PinType.P0].Range.Value) << 3));
+                data[0x2104] = (byte) (data[0x2104] | ((byte) ((pins[PinType.P0].Range.Value == -1) ? 0xff : pins[PinType.P0].Range.Value) << 3));
                 data[0x2105] = 2;
-                if (dictionary[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.Enable)
+                if (pins[PinType.P0].InputOption.Reset.Value == OKYResetSwitch.Enable)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 1);
                 }
@@ -347,26 +347,26 @@ namespace Quaneno.QTone.Core
                 }
                 // Bit 3 follows the Tone2 patch, but when Tone2PatchAsTone1 is OFF it follows the
                 // Tone1 patch instead.
-                if ((item.Tone2PatchAsTone1.Value == SwitchType.OFF) ? (project.Tone1Patch.PatchSetting.Value == PatchSettingType.DynamicPatch) : (project.Tone2Patch.PatchSetting.Value == PatchSettingType.DynamicPatch))
+                if ((option.Tone2PatchAsTone1.Value == SwitchType.OFF) ? (project.Tone1Patch.PatchSetting.Value == PatchSettingType.DynamicPatch) : (project.Tone2Patch.PatchSetting.Value == PatchSettingType.DynamicPatch))
                 {
                     data[0x2105] = (byte) (data[0x2105] | 8);
                 }
-                if (dictionary[PinType.P1].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
+                if (pins[PinType.P1].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 0x10);
                 }
-                if (dictionary[PinType.P2].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
+                if (pins[PinType.P2].OutputOption.ConnectType.Value == ConnectType.OpenDrain)
                 {
                     data[0x2105] = (byte) (data[0x2105] | 0x20);
                 }
                 data[0x2105] = (byte) (data[0x2105] | 0x40);
                 data[0x2105] = (byte) (data[0x2105] | 0x80);
                 data[0x2106] = 0;
-                if (item.PWM.Value == PWMTypes.PWM)
+                if (option.PWM.Value == PWMTypes.PWM)
                 {
                     data[0x2106] = (byte) (data[0x2106] | 1);
                 }
-                switch (dictionary[PinType.P1].OutputOption.OutputType.Value)
+                switch (pins[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.NotAllowedOutput:
                     case PinOutputType.Constant_Low:
@@ -396,7 +396,7 @@ namespace Quaneno.QTone.Core
                         break;
                 }
                 data[0x2107] = 0;
-                switch (dictionary[PinType.P1].OutputOption.OutputType.Value)
+                switch (pins[PinType.P1].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.TempoIndex:
                         data[0x2107] = (byte) (data[0x2107] | 1);
@@ -414,7 +414,7 @@ namespace Quaneno.QTone.Core
                         data[0x2107] = (byte) (data[0x2107] | 8);
                         break;
                 }
-                switch (dictionary[PinType.P2].OutputOption.OutputType.Value)
+                switch (pins[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.NotAllowedOutput:
                     case PinOutputType.Constant_Low:
@@ -432,12 +432,12 @@ namespace Quaneno.QTone.Core
                         data[0x2107] = (byte) (data[0x2107] | 0x40);
                         break;
                 }
-                if (item.LVR.Value == SwitchType.ON)
+                if (option.LVR.Value == SwitchType.ON)
                 {
                     data[0x2107] = (byte) (data[0x2107] | 0x20);
                 }
                 data[0x2108] = 0;
-                switch (dictionary[PinType.P2].OutputOption.OutputType.Value)
+                switch (pins[PinType.P2].OutputOption.OutputType.Value)
                 {
                     case PinOutputType.CP:
                         data[0x2108] = (byte) (data[0x2108] | 1);
@@ -463,43 +463,43 @@ namespace Quaneno.QTone.Core
                         data[0x2108] = (byte) (data[0x2108] | 0x20);
                         break;
                 }
-                if ((item.PowerOnPlay.Value == SwitchType.OFF) && (item.PowerOnLoop.Value == SwitchType.OFF))
+                if ((option.PowerOnPlay.Value == SwitchType.OFF) && (option.PowerOnLoop.Value == SwitchType.OFF))
                 {
                     data[0x2108] = (byte) (data[0x2108] | 0x40);
                 }
-                if (item.LevelSequential.Value == SwitchType.OFF)
+                if (option.LevelSequential.Value == SwitchType.OFF)
                 {
                     data[0x2108] = (byte) (data[0x2108] | 0x80);
                 }
                 // 0x2109 starts from a fixed 0xF2 base. The masks below clear bit 4 or 5 for IO1
                 // and bit 6 or 7 for IO2, so this assignment must stay ahead of them.
                 data[0x2109] = 0xf2;
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P1))
+                if ((option.InternalFeedback.Value == SwitchType.ON) || (option.InternalFeedback.Key.Value != PinType.P1))
                 {
                     data[0x2109] = (byte) (data[0x2109] | 4);
                 }
-                if ((item.InternalFeedback.Value == SwitchType.ON) || (item.InternalFeedback.Key.Value != PinType.P2))
+                if ((option.InternalFeedback.Value == SwitchType.ON) || (option.InternalFeedback.Key.Value != PinType.P2))
                 {
                     data[0x2109] = (byte) (data[0x2109] | 8);
                 }
-                if (dictionary[PinType.P1].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
+                if (pins[PinType.P1].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xef);
                 }
-                else if (dictionary[PinType.P1].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
+                else if (pins[PinType.P1].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xdf);
                 }
-                if (dictionary[PinType.P2].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
+                if (pins[PinType.P2].OutputOption.OutputType.Value == PinOutputType.NotAllowedOutput)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0xbf);
                 }
-                else if (dictionary[PinType.P2].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
+                else if (pins[PinType.P2].OutputOption.OutputType.Value == PinOutputType.ACTIVE)
                 {
                     data[0x2109] = (byte) (data[0x2109] & 0x7f);
                 }
                 data[0x210a] = 0xfe;
-                if (dictionary[PinType.P1].OutputOption.ConnectType.Value != ConnectType.Digital)
+                if (pins[PinType.P1].OutputOption.ConnectType.Value != ConnectType.Digital)
                 {
                     data[0x210a] = (byte) (data[0x210a] | 1);
                 }
@@ -507,12 +507,12 @@ namespace Quaneno.QTone.Core
                 // buffer already held.
                 data[0x2117] = (byte) (data[0x2117] & 0x6f);
                 data[0x2118] = 0x3f;
-                if (item.LVR.Value == SwitchType.OFF)
+                if (option.LVR.Value == SwitchType.OFF)
                 {
                     data[0x2118] = (byte) (data[0x2118] | 0xc0);
                 }
                 data[0x2119] = 15;
-                if (item.LVR.Value == SwitchType.OFF)
+                if (option.LVR.Value == SwitchType.OFF)
                 {
                     data[0x2119] = (byte) (data[0x2119] | 240);
                 }
