@@ -117,8 +117,8 @@ namespace Quaneno.QTone.Core
         {
             // Sums are kept as long so large images cannot overflow before being masked to 24
             // bits.
-            return (int)((evdatas.Aggregate<byte, long>(0, (current, evdata) => (current + evdata)))
-                            + ((otpdatas.Aggregate<byte, long>(0, (current, otpdata) => (current + otpdata))))) & 0xFFFFFF;
+            return (int)((evdatas.Aggregate<byte, long>(0, (sum, evdata) => (sum + evdata)))
+                            + ((otpdatas.Aggregate<byte, long>(0, (sum, otpdata) => (sum + otpdata))))) & 0xFFFFFF;
         }
 
         protected virtual byte[] GenerateAudioData(QToneProject project, int address)
