@@ -15,11 +15,11 @@ namespace Quaneno.QTone.Core.Rules
 
         public override void Excuse()
         {
-            if (Project.Option is NY2Option nY2Option)
+            if (Project.Option is NY2Option option)
             {
-                NY2BARule.SENTENCE_POPSentences_Rule(Project,nY2Option);
-                NY2BARule.OPTION_PowerOnLoop_Rule(nY2Option);
-                NY2BARule.OPTION_AlarmSnooze_Rule(nY2Option);
+                NY2BARule.SENTENCE_POPSentences_Rule(Project,option);
+                NY2BARule.OPTION_PowerOnLoop_Rule(option);
+                NY2BARule.OPTION_AlarmSnooze_Rule(option);
             }
         }
     }
