@@ -44,12 +44,12 @@ namespace Quaneno.QTone.Core.Rules
             l.Reverse();
             // The XOR keeps only chips of the other OTP kind than chip.IsOTP states, as the shown
             // condition reads.
-            foreach (ICBody iCBody in l.Where(body => chip.IsOTP ^ ChipSeriesFactory.IsOTPChip(body)))
+            foreach (ICBody candidate in l.Where(body => chip.IsOTP ^ ChipSeriesFactory.IsOTPChip(body)))
             {
                 // Each candidate overwrites the result, so if none fits, the last candidate tried
                 // is kept; if none qualifies at all, NY2D001A with size 0 stays.
-                recommedIC = iCBody;
-                recommedIC_RomSize = getRomSizeMethod(iCBody);
+                recommedIC = candidate;
+                recommedIC_RomSize = getRomSizeMethod(candidate);
                 // Stops at the first chip whose ROM holds the used amount, e.g. used 3000 with
                 // sizes 2048 then 4096 picks the 4096 chip.
                 if (chip.RecommedIC_RomUsed <= recommedIC_RomSize)
