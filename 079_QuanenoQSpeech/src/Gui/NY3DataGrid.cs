@@ -343,7 +343,7 @@ namespace Quaneno.QSpeech.Gui
                     var item   = dataGrid.SelectedCells[0].Item as NY3Step;
                     if (list == null || item == null)
                         return;
-                    var sections = list.Select(list1 => list1.Value).ToList();
+                    var sections = list.Select(entry => entry.Value).ToList();
                     // up_down true walks the list from the end, so each press moves to the
                     // previous entry; a null section starts at the last entry. The first entry has
                     // no predecessor and is left as is.
@@ -358,11 +358,11 @@ namespace Quaneno.QSpeech.Gui
                         }
                         else
                         {
-                            var flag = false;
+                            var foundCurrent = false;
                             for (var index = sections.Count - 1; index >= 0; index--)
                             {
                                 // 다음 단락 할당
-                                if (flag)
+                                if (foundCurrent)
                                 {
                                     item.Section.Value = sections[index];
 
@@ -370,7 +370,7 @@ namespace Quaneno.QSpeech.Gui
                                 }
                                 // 선택되있는 단락 비교
                                 if (sections[index].Equals(item.Section.Value))
-                                    flag = true;
+                                    foundCurrent = true;
                             }
                         }
                     }
@@ -386,17 +386,17 @@ namespace Quaneno.QSpeech.Gui
                         }
                         else
                         {
-                            var flag = false;
+                            var foundCurrent = false;
                             foreach (var section in sections)
                             {
-                                if (flag)
+                                if (foundCurrent)
                                 {
                                     item.Section.Value = section;
 
                                     return;
                                 }
                                 if (section.Equals(item.Section.Value))
-                                    flag = true;
+                                    foundCurrent = true;
                             }
                         }
                     }
@@ -414,11 +414,11 @@ namespace Quaneno.QSpeech.Gui
                         // The options are copied into an array so they can be walked backwards by
                         // index.
                         item.Invert.List.CopyTo(listOption, 0);
-                        var flag = false;
+                        var foundCurrent = false;
                         for (var index = listOption.Length - 1; index >= 0; index--)
                         {
                             // 다음 신호형태 할당
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.Invert.Value = listOption[index].Key;
 
@@ -426,23 +426,23 @@ namespace Quaneno.QSpeech.Gui
                             }
                             // 선택되있는 신호형태 비교
                             if (listOption[index].Key == item.Invert.Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     else
                     {
                         // 상단이동
-                        var flag = false;
+                        var foundCurrent = false;
                         foreach (var listItem in item.Invert.List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.Invert.Value = listItem.Key;
 
                                 return;
                             }
                             if (listItem.Key == item.Invert.Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     break;
@@ -457,33 +457,33 @@ namespace Quaneno.QSpeech.Gui
                         // 하단이동
                         var listOption = new KeyValuePair<PlaySpeed, BaseOption<PlaySpeed>>[item.PlaySpeed.List.Count];
                         item.PlaySpeed.List.CopyTo(listOption, 0);
-                        var flag = false;
+                        var foundCurrent = false;
                         for (var index = listOption.Length - 1; index >= 0; index--)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.PlaySpeed.Value = listOption[index].Key;
 
                                 return;
                             }
                             if (listOption[index].Key == item.PlaySpeed.Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     else
                     {
                         // 상단이동
-                        var flag = false;
+                        var foundCurrent = false;
                         foreach (var listItem in item.PlaySpeed.List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.PlaySpeed.Value = listItem.Key;
 
                                 return;
                             }
                             if (listItem.Key == item.PlaySpeed.Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     break;
@@ -507,11 +507,11 @@ namespace Quaneno.QSpeech.Gui
                         // 하단이동
                         var listOption = new KeyValuePair<StepOutputSignalType, BaseOption<StepOutputSignalType>>[item.OutputSignal[pinType].List.Count];
                         item.OutputSignal[pinType].List.CopyTo(listOption, 0);
-                        var flag = false;
+                        var foundCurrent = false;
                         for (var index = listOption.Length - 1; index >= 0; index--)
                         {
                             // 다음 신호형태 할당
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.OutputSignal[pinType].Value = listOption[index].Key;
 
@@ -519,23 +519,23 @@ namespace Quaneno.QSpeech.Gui
                             }
                             // 선택되있는 신호형태 비교
                             if (listOption[index].Key == item.OutputSignal[pinType].Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     else
                     {
                         // 상단이동
-                        var flag = false;
+                        var foundCurrent = false;
                         foreach (var listItem in item.OutputSignal[pinType].List)
                         {
-                            if (flag)
+                            if (foundCurrent)
                             {
                                 item.OutputSignal[pinType].Value = listItem.Key;
 
                                 return;
                             }
                             if (listItem.Key == item.OutputSignal[pinType].Value)
-                                flag = true;
+                                foundCurrent = true;
                         }
                     }
                     break;
