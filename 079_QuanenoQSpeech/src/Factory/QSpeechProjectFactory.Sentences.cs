@@ -73,20 +73,20 @@ namespace Quaneno.QSpeech.Factory
         {
             // A range that is enabled but whose value is no longer among its sentences is reset to
             // -1. Disabled ranges keep their value.
-            foreach (var s in Enum.GetValues(typeof(PinType))
+            foreach (var stalePinType in Enum.GetValues(typeof(PinType))
                 .Cast<PinType>()
                 .Where(pinType => project.Pins.ContainsKey(pinType))
                 .Where(pinType => !project.Pins[pinType].Range.SentenceList.Contains(project.Pins[pinType].Range.Value) && project.Pins[pinType].Range.Enabled))
-                project.Pins[s].Range.Value = -1;
+                project.Pins[stalePinType].Range.Value = -1;
 
             if (!project.Sentences.POPSentence.SentenceList.Contains(project.Sentences.POPSentence.Value) && project.Sentences.POPSentence.Enabled)
                 project.Sentences.POPSentence.Value = -1;
 
-            foreach (var s in Enum.GetValues(typeof(PinType))
+            foreach (var stalePinType in Enum.GetValues(typeof(PinType))
                 .Cast<PinType>()
                 .Where(pinType => project.Pins.ContainsKey(pinType))
                 .Where(pinType => !project.Pins[pinType].Range_2nd.SentenceList.Contains(project.Pins[pinType].Range_2nd.Value) && project.Pins[pinType].Range_2nd.Enabled))
-                project.Pins[s].Range_2nd.Value = -1;
+                project.Pins[stalePinType].Range_2nd.Value = -1;
 
             if (!project.Sentences_Page2.POPSentence.SentenceList.Contains(project.Sentences_Page2.POPSentence.Value) && project.Sentences_Page2.POPSentence.Enabled)
                 project.Sentences_Page2.POPSentence.Value = -1;
@@ -223,7 +223,7 @@ namespace Quaneno.QSpeech.Factory
                             // A step with no section gets blank output-signal cells. The count
                             // still matches outputSignalToPinTypeOrders, so every row has as many
                             // fields as the header.
-                            fields.AddRange(step.Section?.Value == null ? new string[outputSignalToPinTypeOrders.Count] : outputSignalToPinTypeOrders.Select(list => !step.OutputSignal.ContainsKey(list) ? string.Empty : ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[list]).List[((ListRuleOption<StepOutputSignalType>)step.OutputSignal[list]).Value].Text));
+                            fields.AddRange(step.Section?.Value == null ? new string[outputSignalToPinTypeOrders.Count] : outputSignalToPinTypeOrders.Select(signalPin => !step.OutputSignal.ContainsKey(signalPin) ? string.Empty : ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalPin]).List[((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalPin]).Value].Text));
                             fields.AddRange(
                                 viewModel.SentenceColumn[pinType]
                                     .Where(column => column.Value.Visibility == Visibility.Visible && column.Key == ColumnType.Invert &&
@@ -329,9 +329,9 @@ namespace Quaneno.QSpeech.Factory
                     // Header names are matched without regard to case and with surrounding spaces
                     // trimmed. The first match wins, so a repeated header name is ignored after
                     // its first occurrence.
-                    foreach (var column1 in columnNames)
+                    foreach (var columnName in columnNames)
                     {
-                        if (column1.ToLower().Trim() == column.Key.GetDescription().ToLower())
+                        if (columnName.ToLower().Trim() == column.Key.GetDescription().ToLower())
                         {
                             columnsIndex.Add(column.Key, new Tuple<int, Tuple<string, string>>(i, new Tuple<string, string>(column.Value.Title, string.Empty)));
                             found = false;
@@ -467,7 +467,7 @@ namespace Quaneno.QSpeech.Factory
                         try
                         {
                             var found = false;
-                            foreach (var list in step.PlaySpeed.List.Where(list => list.Value.Text == columnsIndex[ColumnType.PlaySpeed].Item2.Item2)) { step.PlaySpeed.Value = list.Key; found = true; break; }
+                            foreach (var option in step.PlaySpeed.List.Where(option => option.Value.Text == columnsIndex[ColumnType.PlaySpeed].Item2.Item2)) { step.PlaySpeed.Value = option.Key; found = true; break; }
                             if (!found)
                             {
                                 messages.Add(MessageFactory.GetMessage(ErrorCode.IsNullOrEmptyInputValue, lineCount, columnsIndex[ColumnType.PlaySpeed].Item2.Item1));
@@ -493,7 +493,7 @@ namespace Quaneno.QSpeech.Factory
                                 try
                                 {
                                     var found = false;
-                                    foreach (var list in ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalType.Value]).List.Where(list => list.Value.Text == columnsIndex[column].Item2.Item2)) { ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalType.Value]).Value = list.Key; found = true; break; }
+                                    foreach (var option in ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalType.Value]).List.Where(option => option.Value.Text == columnsIndex[column].Item2.Item2)) { ((ListRuleOption<StepOutputSignalType>)step.OutputSignal[signalType.Value]).Value = option.Key; found = true; break; }
                                     if (!found)
                                     {
                                         messages.Add(MessageFactory.GetMessage(ErrorCode.IsNullOrEmptyInputValue, lineCount, columnsIndex[column].Item2.Item1));
@@ -522,7 +522,7 @@ namespace Quaneno.QSpeech.Factory
                         try
                         {
                             var found = false;
-                            foreach (var list in step.Invert.List.Where(list => list.Value.Text == columnsIndex[ColumnType.Invert].Item2.Item2)) { step.Invert.Value = list.Key; found = true; break; }
+                            foreach (var option in step.Invert.List.Where(option => option.Value.Text == columnsIndex[ColumnType.Invert].Item2.Item2)) { step.Invert.Value = option.Key; found = true; break; }
                             if (!found)
                             {
                                 messages.Add(MessageFactory.GetMessage(ErrorCode.IsNullOrEmptyInputValue, lineCount, columnsIndex[ColumnType.Invert].Item2.Item1));
@@ -538,7 +538,7 @@ namespace Quaneno.QSpeech.Factory
             }
             // Messages are joined one per line. The first result is true only when no row produced
             // a message.
-            var message = messages.Aggregate(string.Empty, (current, list) => current + (string.IsNullOrEmpty(current) ? list : "\n" + list));
+            var message = messages.Aggregate(string.Empty, (current, line) => current + (string.IsNullOrEmpty(current) ? line : "\n" + line));
             return new Tuple<bool, string>(messages.Count == 0, message);
         }
 
