@@ -222,7 +222,7 @@ namespace Quaneno.QSpeech.Gui
                 }
             }
 
-            var config2 = config as CellEditEndingConfig;
+            var editEndingConfig = config as CellEditEndingConfig;
 
             //Check add
             if (QSpeeechSections != null && QSpeeechSections.Count > 0)
@@ -231,7 +231,7 @@ namespace Quaneno.QSpeech.Gui
                 // the config value wins over the stored MuteLength, which was captured when
                 // editing began. After adding, MuteLength is refreshed from the new last row so
                 // the next commit compares against it.
-                if ((config2?.MuteLength ?? this.MuteLength) != QSpeeechSections[QSpeeechSections.Count - 1].Mute.Value)
+                if ((editEndingConfig?.MuteLength ?? this.MuteLength) != QSpeeechSections[QSpeeechSections.Count - 1].Mute.Value)
                 {
                     new AddVoiceCommand(this.DataContext as ViewModel).Execute(this);
                     MuteLength = QSpeeechSections[QSpeeechSections.Count - 1].Mute.Value;
