@@ -62,15 +62,15 @@ namespace Quaneno.QSpeech.Factory
         /// </summary>
         internal static void ChangeTabItem(this DependencyObject window, MenuItemType type)
         {
-            var tabControlPageViews = from d in
+            var tabControlPageViews = from boundTab in
                                           (from tabItem in DependencyFactory.GetChildOfTypes<SpecialTabItem>(window)
                                            select new
                                            {
                                                tabItem,
                                                binding = BindingOperations.GetBinding(tabItem, SpecialTabItem.SourceProperty)
                                            })
-                                      where d.binding != null && (MenuItemType)d.binding.ConverterParameter == type
-                                      select d.tabItem;
+                                      where boundTab.binding != null && (MenuItemType)boundTab.binding.ConverterParameter == type
+                                      select boundTab.tabItem;
 
             foreach (var tabControlPageView in tabControlPageViews)
             {
@@ -84,15 +84,15 @@ namespace Quaneno.QSpeech.Factory
         /// </summary>
         internal static void InitializationPinTabItem(this DependencyObject window)
         {
-            var tabControlPageViews = from d in
+            var tabControlPageViews = from boundTab in
                                           (from tabItem in DependencyFactory.GetChildOfTypes<SpecialTabItem>(window)
                                            select new
                                            {
                                                tabItem,
                                                binding = BindingOperations.GetBinding(tabItem, SpecialTabItem.SourceProperty)
                                            })
-                                      where d.binding != null && (MenuItemType)d.binding.ConverterParameter == MenuItemType.Options
-                                      select d.tabItem;
+                                      where boundTab.binding != null && (MenuItemType)boundTab.binding.ConverterParameter == MenuItemType.Options
+                                      select boundTab.tabItem;
 
             foreach (var tabControlPageView in tabControlPageViews)
             {
