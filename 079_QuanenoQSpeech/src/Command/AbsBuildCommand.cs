@@ -190,9 +190,9 @@ namespace Quaneno.QSpeech.Command {
                             binding =
                         BindingOperations.GetBinding(textBoxGroupBox, TextBoxGroupBox.TextProperty)
                         }
-                        into d
-                            where d.binding != null && d.binding.Path.Path.IndexOf("Info.Client.Value", System.StringComparison.Ordinal) != -1
-                            select d.textBoxGroupBox.GetFirstChildOfTypes<TextBox>()) {
+                        into boundBox
+                            where boundBox.binding != null && boundBox.binding.Path.Path.IndexOf("Info.Client.Value", System.StringComparison.Ordinal) != -1
+                            select boundBox.textBoxGroupBox.GetFirstChildOfTypes<TextBox>()) {
                         // The text box is made focusable first, because Focus does nothing on an
                         // element that cannot take focus.
                         textBox.Focusable = true;
@@ -378,9 +378,9 @@ namespace Quaneno.QSpeech.Command {
                         binding = BindingOperations.GetBinding(tabItem, SpecialTabItem.SourceProperty)
 
                     }
-                    into d
-                        where d.binding != null && (MenuItemType)d.binding.ConverterParameter == type
-                        select d.tabItem)
+                    into boundTab
+                        where boundTab.binding != null && (MenuItemType)boundTab.binding.ConverterParameter == type
+                        select boundTab.tabItem)
             {
                 tabControl.Focus();
                 window.UpdateLayout();
