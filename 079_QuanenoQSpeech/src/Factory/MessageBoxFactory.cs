@@ -95,7 +95,7 @@ namespace Quaneno.QSpeech.Factory
         {
             // Each code becomes one line, with the same parameters applied to every message. A
             // code with no text shows as a placeholder line instead of an empty one.
-            var errorMessageList = types.Select(type => new { type, message = MessageFactory.GetMessage(type, parameter) }).Select(d => !string.IsNullOrEmpty(d.message) ? StringHeadToUpper(MessageFactory.GetMessage(d.type, parameter)) : StringHeadToUpper(string.Format("{0} not error message string.", d.type))).ToList();
+            var errorMessageList = types.Select(type => new { type, message = MessageFactory.GetMessage(type, parameter) }).Select(entry => !string.IsNullOrEmpty(entry.message) ? StringHeadToUpper(MessageFactory.GetMessage(entry.type, parameter)) : StringHeadToUpper(string.Format("{0} not error message string.", entry.type))).ToList();
             // The icon comes only from the first code, so an empty array throws, and the order of
             // codes decides the icon.
             return MessageBox.Show(string.Join("\n", errorMessageList), Forms.Application.ProductName, messageBoxButton, types[0].GetMessageBoxImage());
@@ -112,7 +112,7 @@ namespace Quaneno.QSpeech.Factory
         {
             // Works the same as the overload without an owner, but the box is attached to the
             // owner window.
-            var errorMessageList = types.Select(type => new { type, message = MessageFactory.GetMessage(type, parameter) }).Select(d => !string.IsNullOrEmpty(d.message) ? StringHeadToUpper(MessageFactory.GetMessage(d.type, parameter)) : StringHeadToUpper(string.Format("{0} not error message string.", d.type))).ToList();
+            var errorMessageList = types.Select(type => new { type, message = MessageFactory.GetMessage(type, parameter) }).Select(entry => !string.IsNullOrEmpty(entry.message) ? StringHeadToUpper(MessageFactory.GetMessage(entry.type, parameter)) : StringHeadToUpper(string.Format("{0} not error message string.", entry.type))).ToList();
             // The icon comes only from the first code, so an empty array throws.
             return MessageBox.Show(owner, string.Join("\n", errorMessageList), Forms.Application.ProductName, messageBoxButton, types[0].GetMessageBoxImage());
         }
