@@ -16,34 +16,34 @@ namespace Quaneno.QSpeech.Collection
         {
             this[ChipSeries.SCC] = new object[] { };
 
-            object[] d;
+            object[] sharedArray;
 
-            // AY8910, AY8914 and YM2149 share one single-pair array through d.
-            this[ChipSeries.AY8910] = d = this[ChipSeries.AY8914] = new object[] {
+            // AY8910, AY8914 and YM2149 share one single-pair array through sharedArray.
+            this[ChipSeries.AY8910] = sharedArray = this[ChipSeries.AY8914] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptOky1),
             };
 
-            this[ChipSeries.YM2149] = d;
+            this[ChipSeries.YM2149] = sharedArray;
 
-            this[ChipSeries.SCCI] = d = this[ChipSeries.YM2610B] = new object[] { };
-            this[ChipSeries.YM2608] = d;
+            this[ChipSeries.SCCI] = sharedArray = this[ChipSeries.YM2610B] = new object[] { };
+            this[ChipSeries.YM2608] = sharedArray;
             this[ChipSeries.SEG1] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptIo),
             };
             // SEG2, SEG3 and YM2203C share this array; OKY goes to the Oky1 pin and O1 to the Io
             // pin.
-            this[ChipSeries.SEG2] = d = this[ChipSeries.SEG3] = new object[] {
+            this[ChipSeries.SEG2] = sharedArray = this[ChipSeries.SEG3] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.OKY,PinType.QsprptOky1),
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptIo),
             };
-            this[ChipSeries.YM2203C] = d;
+            this[ChipSeries.YM2203C] = sharedArray;
             this[ChipSeries.AYSGS] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptIo),
                 new Tuple<ColumnType,PinType>( ColumnType.O2,PinType.QsprptOkyM),
             };
             // YM2610C and YMF262 share this array, and YM2413 picks up the same instance on the
             // next line, so the order of these two statements matters.
-            this[ChipSeries.YM2610C] = d = this[ChipSeries.YMF262] = new object[] {
+            this[ChipSeries.YM2610C] = sharedArray = this[ChipSeries.YMF262] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptIo),
                 new Tuple<ColumnType,PinType>( ColumnType.O2,PinType.QsprptOkyM),
                 new Tuple<ColumnType,PinType>( ColumnType.O3,PinType.QsprptOky1),
@@ -61,8 +61,8 @@ namespace Quaneno.QSpeech.Collection
                 new Tuple<ColumnType,PinType>( ColumnType.O3,PinType.QsprptScci),
                 new Tuple<ColumnType,PinType>( ColumnType.O4,PinType.QsprptOky2),
             };
-            // YM2612 and YM3438 share one array; d holds it afterwards but is not read again.
-            this[ChipSeries.YM2612] = d = this[ChipSeries.YM3438] = new object[] {
+            // YM2612 and YM3438 share one array; sharedArray holds it afterwards but is not read again.
+            this[ChipSeries.YM2612] = sharedArray = this[ChipSeries.YM3438] = new object[] {
                 new Tuple<ColumnType,PinType>( ColumnType.O1,PinType.QsprptIo),
                 new Tuple<ColumnType,PinType>( ColumnType.O2,PinType.QsprptOkyM),
                 new Tuple<ColumnType,PinType>( ColumnType.O3,PinType.QsprptScci),
