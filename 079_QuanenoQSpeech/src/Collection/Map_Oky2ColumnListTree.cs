@@ -13,21 +13,21 @@ namespace Quaneno.QSpeech.Collection
         public Map_Oky2ColumnListTree()
         {
             this[ChipSeries.SCC] = new object[] { };
-            object[] d;
-            // Chained assignment stores one array instance under both keys and keeps it in d, so
+            object[] sharedArray;
+            // Chained assignment stores one array instance under both keys and keeps it in sharedArray, so
             // an edit to that array's contents shows up for every series that shares it.
-            this[ChipSeries.AY8910] = d = this[ChipSeries.AY8914] = new object[] { };
-            this[ChipSeries.YM2149] = d;
-            this[ChipSeries.SCCI] = d = this[ChipSeries.YM2610B] = new object[] { };
-            this[ChipSeries.YM2608] = d;
+            this[ChipSeries.AY8910] = sharedArray = this[ChipSeries.AY8914] = new object[] { };
+            this[ChipSeries.YM2149] = sharedArray;
+            this[ChipSeries.SCCI] = sharedArray = this[ChipSeries.YM2610B] = new object[] { };
+            this[ChipSeries.YM2608] = sharedArray;
             this[ChipSeries.SEG1] = new object[] { };
-            this[ChipSeries.SEG2] = d = this[ChipSeries.SEG3] = new object[] { };
-            this[ChipSeries.YM2203C] = d;
+            this[ChipSeries.SEG2] = sharedArray = this[ChipSeries.SEG3] = new object[] { };
+            this[ChipSeries.YM2203C] = sharedArray;
             this[ChipSeries.AYSGS] = new object[] { };
-            // d is reassigned here, so the later YM2610C line shares the YMF262 array, not the
+            // sharedArray is reassigned here, so the later YM2610C line shares the YMF262 array, not the
             // SCCI one.
-            this[ChipSeries.YMF262] = d = new object[] { };
-            this[ChipSeries.YM2610C] = d;
+            this[ChipSeries.YMF262] = sharedArray = new object[] { };
+            this[ChipSeries.YM2610C] = sharedArray;
             // These two lines read back the entry set just above, so they must stay after it.
             this[ChipSeries.YM2413] = this[ChipSeries.YM2610C];
             this[ChipSeries.ES8278] = this[ChipSeries.YM2610C];
@@ -35,8 +35,8 @@ namespace Quaneno.QSpeech.Collection
                 ColumnType.Step, ColumnType.Sentence, ColumnType.Order, ColumnType.Section, ColumnType.PlaySpeed,
                 ColumnType.O1, ColumnType.O2, ColumnType.O3, ColumnType.O4,
             };
-            // Same instance for YM2612 and YM3438; d is not read again in this constructor.
-            this[ChipSeries.YM2612] = d = this[ChipSeries.YM3438] = new object[]{
+            // Same instance for YM2612 and YM3438; sharedArray is not read again in this constructor.
+            this[ChipSeries.YM2612] = sharedArray = this[ChipSeries.YM3438] = new object[]{
                 ColumnType.Step, ColumnType.Sentence, ColumnType.Order, ColumnType.Section, ColumnType.PlaySpeed,
                 ColumnType.O1, ColumnType.O2, ColumnType.O3, ColumnType.O4, ColumnType.O5, ColumnType.Invert,
             };
