@@ -113,9 +113,9 @@ namespace Quaneno.QSpeech.Core
                 // text, or no open device, gives Undefined.
                 mciSendString("status " + ALIAS + " mode", retVal, retVal.Capacity, IntPtr.Zero);
 
-                var str = $"{retVal}";
+                var modeText = $"{retVal}";
                 return (from PlayState state in Enum.GetValues(typeof(PlayState))
-                    where state.GetDescription() == str select state)
+                    where state.GetDescription() == modeText select state)
                     .DefaultIfEmpty(PlayState.Undefined).First();
             }
         }
