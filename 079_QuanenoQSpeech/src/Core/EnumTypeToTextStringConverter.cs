@@ -62,9 +62,9 @@ namespace Quaneno.QSpeech.Core
 		public override object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
 		{
 			// Throws InvalidCastException when value is not a string or null.
-			var str = (string)value;
+			var shownText = (string)value;
 
-			if (IDictionaryList == null || str == null)
+			if (IDictionaryList == null || shownText == null)
 				return null;
 			try
 			{
@@ -73,7 +73,7 @@ namespace Quaneno.QSpeech.Core
 				foreach (DictionaryEntry pair in IDictionaryList)
 				{
 					var ioptionBase = pair.Value as IOptionBase;
-					if ((ioptionBase == null ? string.Format("{0}", pair.Value) == str : ioptionBase.Text == str))
+					if ((ioptionBase == null ? string.Format("{0}", pair.Value) == shownText : ioptionBase.Text == shownText))
 						return new[] { pair.Key, IDictionaryList };
 				}
 			}
