@@ -131,11 +131,11 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
         /// </summary>
         protected override void Load(string filePath)
         {
-            NY9UBMaskRom nY9UBMaskRom = _maskRom;
+            NY9UBMaskRom sourceRom = _maskRom;
             if (!string.IsNullOrEmpty(filePath))
             {
                 IConfigureFile configureFile = ConfigureFileManager.Read(filePath).ConfigureFile;
-                if (!(configureFile is NY9UBConfigureFile nY9UBConfigureFile))
+                if (!(configureFile is NY9UBConfigureFile ny9UbFile))
                 {
                     // Rejects files that are not NY9UB configuration files, before any state is
                     // changed.
@@ -145,18 +145,18 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
                 // Loads into a fresh mask ROM body for the same id, so a file that fails to parse
                 // leaves _maskRom and the rows untouched.
                 IMicronMaskRom maskRom = (IMicronMaskRom)MaskRomManager.GetBody(_maskRom.Id);
-                if (maskRom.Family != nY9UBConfigureFile.ChipFamily)
+                if (maskRom.Family != ny9UbFile.ChipFamily)
                 {
                     throw new ArgumentException(string.Format(MessageService.GetMessageString("E0001"), MessageService.Replace("NY9UB")));
                 }
 
-                if (ConfigBlockConverter.LoadFrom(nY9UBConfigureFile.Data, ref maskRom) == false)
+                if (ConfigBlockConverter.LoadFrom(ny9UbFile.Data, ref maskRom) == false)
                 {
                     throw new ArgumentException(MessageService.GetMessageString("E0000"));
                 }
 
-                nY9UBMaskRom = maskRom as NY9UBMaskRom;
-                if (nY9UBMaskRom == null)
+                sourceRom = maskRom as NY9UBMaskRom;
+                if (sourceRom == null)
                 {
                     throw new ArgumentException(MessageService.GetMessageString("E0000"));
                 }
@@ -167,15 +167,15 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
             }
 
             // Rows must exist before the visibility and T-Scan flags below are applied.
-            CreateIoModelGroup(nY9UBMaskRom);
+            CreateIoModelGroup(sourceRom);
 
-            TxOptionVm.TxOption = nY9UBMaskRom.TxOption;
-            RxOptionVm.RxOption = nY9UBMaskRom.RxOption;
+            TxOptionVm.TxOption = sourceRom.TxOption;
+            RxOptionVm.RxOption = sourceRom.RxOption;
 
-            KeyScanFreqVm.KeyScanFreq = nY9UBMaskRom.KeyScanFreq;
-            LvdVm.LvdVoltage = nY9UBMaskRom.LvdVoltage;
-            LvrVm.LvrEnable = nY9UBMaskRom.LvrEnable;
-            LvrVm.LvrVoltage = nY9UBMaskRom.LvrVoltage;
+            KeyScanFreqVm.KeyScanFreq = sourceRom.KeyScanFreq;
+            LvdVm.LvdVoltage = sourceRom.LvdVoltage;
+            LvrVm.LvrEnable = sourceRom.LvrEnable;
+            LvrVm.LvrVoltage = sourceRom.LvrVoltage;
             // The LVR voltage selector is always hidden on this screen, although the voltage is
             // still loaded and saved.
             LvrVm.VoltageVisibility = Visibility.Collapsed;
@@ -184,29 +184,29 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY9UB.ViewModel
             SystemClockVm.LowClockText = SystemClock8M;
             // Only Hz8000k maps to Low. Every other stored clock shows as High, and Save writes
             // High back as Hz16000k.
-            SystemClockVm.SystemClock = nY9UBMaskRom.SystemClock == SystemClock.Hz8000k ? SysClock.Low : SysClock.High;
+            SystemClockVm.SystemClock = sourceRom.SystemClock == SystemClock.Hz8000k ? SysClock.Low : SysClock.High;
 
-            RxDataDumpVm.RxDataDump = nY9UBMaskRom.RxDataDump;
+            RxDataDumpVm.RxDataDump = sourceRom.RxDataDump;
 
-            TxSlewRateVm.TxSlewRate = nY9UBMaskRom.TxSlewRate;
+            TxSlewRateVm.TxSlewRate = sourceRom.TxSlewRate;
 
             // The TX-to-PD.0 switch is shown only for NY9UAK.
             TxToPD0Vm.ControlVisibility =
-                nY9UBMaskRom.Id == MaskRomId.NY9UAK ? Visibility.Visible : Visibility.Collapsed;
+                sourceRom.Id == MaskRomId.NY9UAK ? Visibility.Visible : Visibility.Collapsed;
             TxToPD0Vm.DefaultOption = OptionSwitch.Disable;
             TxToPD0Vm.HeaderText = "IR TX to PD.0";
             TxToPD0Vm.IsEnable = true;
-            TxToPD0Vm.Option = nY9UBMaskRom.TxToPD0;
+            TxToPD0Vm.Option = sourceRom.TxToPD0;
 
             // NY9UAJ and NY9UAK hide the I/O block and show the wake-up column instead. The two
             // visibilities are always opposite.
-            IoVisibility = nY9UBMaskRom.Id == MaskRomId.NY9UAJ
-                           || nY9UBMaskRom.Id == MaskRomId.NY9UAK
+            IoVisibility = sourceRom.Id == MaskRomId.NY9UAJ
+                           || sourceRom.Id == MaskRomId.NY9UAK
                                ? Visibility.Collapsed
                                : Visibility.Visible;
 
-            WakeupColumnVisibility = nY9UBMaskRom.Id == MaskRomId.NY9UAJ
-                                     || nY9UBMaskRom.Id == MaskRomId.NY9UAK
+            WakeupColumnVisibility = sourceRom.Id == MaskRomId.NY9UAJ
+                                     || sourceRom.Id == MaskRomId.NY9UAK
                                          ? Visibility.Visible
                                          : Visibility.Collapsed;
         }
