@@ -237,15 +237,15 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
 
             if (OscFrequencyVm.HighOsc == OscMode.OSC_LIC)
             {
-                Dictionary<IrcFreq, LvrConfig[]> tmp;
+                Dictionary<IrcFreq, LvrConfig[]> freqTable;
                 // A chip id without a table keeps the LVR state set by the base class.
-                if (!LvrIrcTableMapping.TryGetValue(_maskRom.Id, out tmp))
+                if (!LvrIrcTableMapping.TryGetValue(_maskRom.Id, out freqTable))
                 {
                     return;
                 }
 
-                LvrConfig[] tmp2;
-                if (!tmp.TryGetValue(OscFrequencyVm.HighIrcFreqWithDividerVm.HighIrcFreq, out tmp2))
+                LvrConfig[] lvrConfigs;
+                if (!freqTable.TryGetValue(OscFrequencyVm.HighIrcFreqWithDividerVm.HighIrcFreq, out lvrConfigs))
                 {
                     // Frequency not in the table: all eleven levels are enabled, except the first
                     // at 16384 Hz with a 2T clock, and Lvr12 becomes the default.
@@ -265,13 +265,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                     // Each frequency row has two entries per divider, 2T first and then 4T; for
                     // example divider value 2 with 4T gives index 2*2+1 = 5.
                     int index = (int)OscFrequencyVm.HighIrcFreqWithDividerVm.FreqDivider * 2 + (OscFrequencyVm.InstructionClock == InstructionClockSelection.Clk4T ? 1 : 0);
-                    LvrConfig tmp3 = tmp2[index];
+                    LvrConfig lvrConfig = lvrConfigs[index];
 
-                    LvrVm.SetLvrEnable(tmp3.EnableTable);
+                    LvrVm.SetLvrEnable(lvrConfig.EnableTable);
 
-                    LvrVm.LvrVoltage = tmp3.DefaultLvr;
-                    LvrVm.DefaultVoltage = tmp3.DefaultLvr;
-                    LvrVm.WarningVoltage = tmp3.WarningLvr;
+                    LvrVm.LvrVoltage = lvrConfig.DefaultLvr;
+                    LvrVm.DefaultVoltage = lvrConfig.DefaultLvr;
+                    LvrVm.WarningVoltage = lvrConfig.WarningLvr;
                 }
 
                 OscFrequencyVm.HighIrcFreqWithDividerVm.HighIRCFrequencyText = GetHighIRCFrequencyText();
@@ -286,17 +286,17 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
         {
             if (mode == OscMode.OSC_LIC)
             {
-                Dictionary<IrcFreq, LvrConfig[]> tmp;
-                if (!LvrIrcTableMapping.TryGetValue(_maskRom.Id, out tmp))
+                Dictionary<IrcFreq, LvrConfig[]> freqTable;
+                if (!LvrIrcTableMapping.TryGetValue(_maskRom.Id, out freqTable))
                 {
                     return new LvrConfig(LvrVoltage.VlvrEnd, null, true);
                 }
 
-                LvrConfig[] tmp2;
-                if (tmp.TryGetValue(freq, out tmp2))
+                LvrConfig[] lvrConfigs;
+                if (freqTable.TryGetValue(freq, out lvrConfigs))
                 {
                     int index = (int)_maskRom.FreqDivider * 2 + (instructionClock == InstructionClockSelection.Clk4T ? 1 : 0);
-                    return tmp2[index];
+                    return lvrConfigs[index];
                 }
 
                 return new LvrConfig(LvrVoltage.VlvrEnd, null, true);
