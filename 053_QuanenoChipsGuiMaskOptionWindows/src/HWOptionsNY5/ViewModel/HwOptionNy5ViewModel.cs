@@ -148,8 +148,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY5.ViewModel
                         MessageService.Replace("NY5")));
                 }
 
-                var body1 = ConfigBlockConverter.LoadFrom(configFile.Data, ref body);
-                if (!body1)
+                var loaded = ConfigBlockConverter.LoadFrom(configFile.Data, ref body);
+                if (!loaded)
                 {
                     throw new ArgumentException(MessageService.GetMessageString("E0000"));
                 }
