@@ -686,8 +686,8 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
         void SetOptionEnabelStatusByOptionSelect(object item,OptionSelect select,bool isEnabled,int index = 0)
         {
             var disableItem = item as CustomThreeOptionViewModel;
-            var disableItem1 = item as CustomFiveOptionViewModel;
-            if (disableItem == null && disableItem1 == null)
+            var fiveOptionItem = item as CustomFiveOptionViewModel;
+            if (disableItem == null && fiveOptionItem == null)
             {
                 return;
             }
@@ -709,13 +709,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                             disableItem.OptionOneTooltip = null;
                     }
 
-                    if (disableItem1 != null)
+                    if (fiveOptionItem != null)
                     {
-                        disableItem1.OptionOneEnabled = isEnabled;
+                        fiveOptionItem.OptionOneEnabled = isEnabled;
                         if (!isEnabled)
-                            disableItem1.OptionOneTooltip = reason;
+                            fiveOptionItem.OptionOneTooltip = reason;
                         else
-                            disableItem1.OptionOneTooltip = null;
+                            fiveOptionItem.OptionOneTooltip = null;
                         
                     }
 
@@ -730,13 +730,13 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                             disableItem.OptionTwoTooltip = null;
                     }
 
-                    if (disableItem1 != null)
+                    if (fiveOptionItem != null)
                     {
-                        disableItem1.OptionTwoEnabled = isEnabled;
+                        fiveOptionItem.OptionTwoEnabled = isEnabled;
                         if (!isEnabled)
-                            disableItem1.OptionTwoTooltip = reason;
+                            fiveOptionItem.OptionTwoTooltip = reason;
                         else
-                            disableItem1.OptionTwoTooltip = null;
+                            fiveOptionItem.OptionTwoTooltip = null;
                     }
                     break;
                 case OptionSelect.OptionThree:
@@ -749,35 +749,35 @@ namespace Quaneno.Chips.Gui.MaskOptionWindows.HWOptionsNY8.ViewModel
                             disableItem.OptionThreeTooltip = null;
                     }
 
-                    if (disableItem1 != null)
+                    if (fiveOptionItem != null)
                     {
-                        disableItem1.OptionThreeEnabled = isEnabled;
+                        fiveOptionItem.OptionThreeEnabled = isEnabled;
                         if (!isEnabled)
-                            disableItem1.OptionThreeTooltip = reason;
+                            fiveOptionItem.OptionThreeTooltip = reason;
                         else
-                            disableItem1.OptionThreeTooltip = null;
+                            fiveOptionItem.OptionThreeTooltip = null;
                     }
                     break;
                 // Three-option controls have no fourth or fifth option, so only the five-option
                 // control is updated here.
                 case OptionSelect.OptionFour:
-                    if (disableItem1 != null)
+                    if (fiveOptionItem != null)
                     {
-                        disableItem1.OptionFourEnabled = isEnabled;
+                        fiveOptionItem.OptionFourEnabled = isEnabled;
                         if (!isEnabled)
-                            disableItem1.OptionFourTooltip = reason;
+                            fiveOptionItem.OptionFourTooltip = reason;
                         else
-                            disableItem1.OptionFourTooltip = null;
+                            fiveOptionItem.OptionFourTooltip = null;
                     }
                     break;
                 case OptionSelect.OptionFive:
-                    if (disableItem1 != null)
+                    if (fiveOptionItem != null)
                     {
-                        disableItem1.OptionFiveEnabled = isEnabled;
+                        fiveOptionItem.OptionFiveEnabled = isEnabled;
                         if (!isEnabled)
-                            disableItem1.OptionFiveTooltip = reason;
+                            fiveOptionItem.OptionFiveTooltip = reason;
                         else
-                            disableItem1.OptionFiveTooltip = null;
+                            fiveOptionItem.OptionFiveTooltip = null;
                     }
                     break;
             }
