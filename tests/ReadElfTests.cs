@@ -57,6 +57,21 @@ namespace Quaneno.Tests
             Assert.Matches(@"name +: wide", output);
         }
 
+        [Fact]
+        public void MainPrintsTheHeadersForTheShortHeadersOption()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".o");
+            var file = new ElfFile();
+            file.Add(new TextSection("resource", true));
+            file.Save(path);
+
+            string output = ConsoleRun.Main("readelf", "Quaneno.ReadElf.Program", "-e", path);
+
+            Assert.Contains("ELF Header:", output);
+            Assert.Contains("There are no program headers in this file.", output);
+            Assert.Contains("resource", output);
+        }
+
         /// <summary>
         /// A base type whose byte size is written as ULEB128 (300 = AC 02), then its name.
         /// </summary>

@@ -45,7 +45,7 @@ namespace Quaneno.ReadElf
         public bool SectionDetails;
 
         /// <summary>
-        /// Headers is never read by PrepareCommand.
+        /// PrepareCommand reads Headers together with FileHeader, SegmentHeader and SectionHeader.
         /// </summary>
         [CmdArg("-e")]
         [CmdArg("--headers")]
@@ -68,10 +68,6 @@ namespace Quaneno.ReadElf
         [CmdHelp("Display the relocations (if present)")]
         public bool Reloc;
         
-        /// <summary>
-        /// Shares "-e" with Headers; which field a bare "-e" sets depends on CommandLineReader.
-        /// </summary>
-        [CmdArg("-e")]
         [CmdArg("--expr-table")]
         [CmdHelp("Display experssion table (NY-format)")]
         public bool Expression;

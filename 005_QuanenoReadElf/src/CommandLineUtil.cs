@@ -18,7 +18,7 @@ namespace Quaneno.ReadElf
             CommandCollection result = new CommandCollection();
             List<IElfFileCommand> commands = result.ElfCommand;
 
-            if(cmdModel.SectionHeader)
+            if(cmdModel.SectionHeader || cmdModel.Headers)
                 commands.Add(new SectionsCommand());
             if (cmdModel.Symbol)
                 commands.Add(new SymbolCommand());
@@ -28,9 +28,9 @@ namespace Quaneno.ReadElf
                 commands.Add(new ExprCommand());
             if(cmdModel.Note)
                 commands.Add(new NoteCommand());
-            if(cmdModel.FileHeader)
+            if(cmdModel.FileHeader || cmdModel.Headers)
                 commands.Add(new FileHeaderCommand());
-            if (cmdModel.SegmentHeader)
+            if (cmdModel.SegmentHeader || cmdModel.Headers)
                 commands.Add(new SegmentCommand());
 
             // DwarfAllCommand already runs info, line and macro, so the single DWARF commands are
