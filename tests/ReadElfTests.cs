@@ -4,6 +4,7 @@ using Quaneno.ElfFormat;
 using Quaneno.ElfFormat.Core;
 using Quaneno.ElfFormat.DwarfFormat;
 using Quaneno.ElfFormat.Sections;
+using Quaneno.ElfFormat.Sections.Note;
 using Xunit;
 
 namespace Quaneno.Tests
@@ -70,6 +71,21 @@ namespace Quaneno.Tests
             Assert.Contains("ELF Header:", output);
             Assert.Contains("There are no program headers in this file.", output);
             Assert.Contains("resource", output);
+        }
+
+        [Fact]
+        public void NoteOfAnUnknownTypeKeepsItsTypeCodeWhenSavedAgain()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".o");
+            var file = new ElfFile();
+            var note = new NoteSection();
+            file.Add(note);
+            note.Add(new StringNoteItem { Name = "vendor", Description = "x", Type = 7 });
+            file.Save(path);
+
+            byte[] again = ((NoteSection)new ElfFile(path).GetSection(SectionName.Note)[0]).GetBytes();
+
+            Assert.Equal(7, BitConverter.ToInt32(again, 8));
         }
 
         /// <summary>

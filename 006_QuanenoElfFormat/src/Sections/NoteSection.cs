@@ -72,6 +72,7 @@ namespace Quaneno.ElfFormat.Sections
                     (long)nameSize + descSize > ms.Length - ms.Position)
                     throw new InvalidDataException("Note entry size exceeds the section data.");
                 INoteItem item = NoteItemFactory.GetNoteItem(type);
+                item.Type = type;
                 byte[] nd = new byte[nameSize];
                 br.Read(nd, 0, nameSize);
                 item.NameData = nd;
