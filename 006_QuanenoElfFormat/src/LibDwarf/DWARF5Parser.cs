@@ -127,7 +127,7 @@ namespace Quaneno.ElfFormat.LibDwarf
             IntPtr err;
 
             ResultType ret = LibdwarfWrapper.dwarf_debug_addr_table(dbg, 0, out addrTableHandle, out _, out _, out _,
-                                                                    out _, out tableCount, out err);
+                                                                    out _, out tableCount, out _, out err);
 
             //DW_DLV_NO_ENTRY을 받고,  이는 .debug_addr section이 없는 파일이라는 뜻이다
             if (ret == ResultType.DW_DLV_NO_ENTRY)

@@ -334,6 +334,7 @@ namespace Quaneno.ElfFormat.LibDwarf
             IntPtr dbg,
             UInt32 sectionOffset,
             out IntPtr tableHeader,
+            out IntPtr length,
             out IntPtr version,
             out IntPtr addressSize,
             out UInt32 atAddrBase,
