@@ -286,6 +286,25 @@ namespace Quaneno.Tests
             File.Delete(PathInfoUtils.GetConfigPath(NyChipFamily.Nx1A));
             Assert.True(File.Exists(Path.Combine(PathInfoUtils.GetProjectDirectory(NyChipFamily.Nx1A), "Hello.wav")));
         }
+
+        /// <summary>
+        /// The export command on an imported VALRATRA project whose Option section sets the PWM
+        /// current: the line keeps a value, Large as the NY5 and IxbeZo exports write it.
+        /// </summary>
+        [Fact]
+        public void ExportWritesAPwmCurrentValueForAnImportedNy7Project()
+        {
+            var projectService = new ProjectService();
+            string qc = Path.Combine(NewDirectory(), "Song.qc");
+            File.WriteAllText(qc, "[Option]\nICBody = NY7P021A\nPWM Current = Normal\n\n[Path]\nPowerOn:PowerOn\n");
+            Assert.True(projectService.ImportProject(NyChipFamily.Ny7A, qc));
+            var config = new ProjectConfig { OtpId = NyOtpId.Ny7P021A, ToolConfig = new ToolConfigFile(), Account = AccountTypes.EndUser, Option = (AbstractQcOption)projectService.GetProjectOption(NyChipFamily.Ny7A) };
+
+            Assert.True(projectService.ExportProject(config, qc, out _));
+            File.Delete(PathInfoUtils.GetConfigPath(NyChipFamily.Ny7A));
+            Assert.Contains("PWM Current = Large", File.ReadAllLines(qc).Select(l => l.Trim()));
+        }
+
         /// <summary>
         /// A drop on the audio list (the explorer's List&lt;string&gt; or a file manager's paths)
         /// goes to the data service's AddAudio, which adds the paths the audio service accepts.

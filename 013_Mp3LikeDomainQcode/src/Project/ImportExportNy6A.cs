@@ -230,9 +230,9 @@ namespace Mp3Like.Domain.Qcode.Project
                 // 建置QC檔資訊
                 QCodeInfo qCodeInfo = GetQCodeInfo(decryptFilePath);
 
-                // An empty PWM string is passed down. Where a PwmCurrent option already exists, it
-                // is replaced with an empty value.
-                string pwmString = string.Empty;
+                // "Large" is passed down, as the NY5 and IxbeZo exports do. Where a PwmCurrent option
+                // already exists, it is replaced with this value.
+                string pwmString = "Large";
                 string projectDirectory = ProjectDirectory;
                 if (string.IsNullOrEmpty(projectDirectory))
                 {

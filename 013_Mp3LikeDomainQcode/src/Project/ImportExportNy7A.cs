@@ -110,7 +110,7 @@ namespace Mp3Like.Domain.Qcode.Project
             {
                 var replaceItems = new List<IComplexReplaceItem>();
                 var qCodeInfo = GetQCodeInfo(decryptFilePath);
-                var option = string.Empty;
+                var option = "Large";
                 
                 //設定專案路徑
                 var projectDirectory = ProjectDirectory;
