@@ -66,11 +66,8 @@ namespace Quaneno.BelnoRen.Core.Collection
                 // Get description property of the enumerator
                 return (value as Enum).GetDescription();
             }
-            // Unlike the type-keyed overload, this fallback returns the ItemType name rather than
-            // the value's own text. A null value therefore does not throw here. In the type-keyed
-            // overload a null reference value reaches value.ToString() and throws
-            // NullReferenceException.
-            return type.ToString();
+            // Like the type-keyed overload, a value that is not an enumerator shows its own text.
+            return value.ToString();
         }
         #endregion
     }
