@@ -9,10 +9,9 @@ namespace Quaneno.BelnoRen.Core {
         
         public override void OptionSetting(NY8MaskRom sourceMaskRom, NY8MaskRom targetMaskRom) {
             
-            targetMaskRom.Use_TMx_HRC = (sourceMaskRom.Id != Quaneno.Core.MaskRomId.NY8A052F_2) ? Quaneno.Core.OptionSwitch.Disable : sourceMaskRom.Use_TMx_HRC;
-            // The K base assigns Use_TMx_HRC again from the source, and that assignment overwrites
-            // the value set just above.
+            // The K base assigns Use_TMx_HRC from the source, so the forced value is set after it.
             base.OptionSetting(sourceMaskRom, targetMaskRom);
+            targetMaskRom.Use_TMx_HRC = (sourceMaskRom.Id != Quaneno.Core.MaskRomId.NY8A052F_2) ? Quaneno.Core.OptionSwitch.Disable : sourceMaskRom.Use_TMx_HRC;
             base.AddCompatibleBody(sourceMaskRom, targetMaskRom, Quaneno.Core.MaskRomId.NY8A052F_2);
         }
     }
