@@ -251,18 +251,18 @@ namespace Quaneno.BelnoRen.Core.Rule
                         // position before the IORAR.
                         instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2, instruction, newRegisters), null, 1, false, false);
                         instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2, instruction, newRegisters), null, 1, false, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVR, 14, null, 0, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 239, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, newRegisters), null, 0, false, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 14, null, null, false, false);
                         //  Rotate Function
                         instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(1, instruction, newRegisters), null, 0, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 16, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, newRegisters), null, null, false, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVR, 14, null, 0, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVR, 15, null, 0, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 239, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newRegisters), null, 0, false, false);
-                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 14, null, null, false, false);
+                        instruction.QuanenoInstructions.Add(IrType.MOVAR, 15, null, null, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, newRegisters), null, 0, false, false);
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, 3, null, null, false, false);
                         // When the accumulator is the destination, only the second SWAPR is
