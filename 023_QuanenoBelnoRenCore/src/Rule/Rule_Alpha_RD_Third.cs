@@ -242,10 +242,10 @@ namespace Quaneno.BelnoRen.Core.Rule
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, loadIndices));
 						instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2, instruction, loadIndices), null, 0X01);
 						instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(2, instruction, loadIndices), null, 0X01);
-						instruction.QuanenoInstructions.Add(IrType.MOVR, 0X0F, null, 0X00);
+						instruction.QuanenoInstructions.Add(IrType.MOVR, 0X0E, null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0XEF);
 						instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, loadIndices), null, 0X00);
-						instruction.QuanenoInstructions.Add(IrType.MOVAR, 0X0F);
+						instruction.QuanenoInstructions.Add(IrType.MOVAR, 0X0E);
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(1, instruction, loadIndices), null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0X80);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(2, instruction, loadIndices));
@@ -254,15 +254,15 @@ namespace Quaneno.BelnoRen.Core.Rule
 						instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0XF7);
 						instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(2, instruction, loadIndices), null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.IOSTR, 0X0C);
-						// The bit 4 of 0x0E is taken from bit 5 of the result: rotating right once
+						// The bit 4 of 0x0F is taken from bit 5 of the result: rotating right once
 						// puts it at 0x10, where the 0x10 mask picks it out.
 						instruction.QuanenoInstructions.Add(IrType.RRR, ReadNewDynamicRegisters(1, instruction, loadIndices), null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0X10);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, loadIndices));
-						instruction.QuanenoInstructions.Add(IrType.MOVR, 0X0E, null, 0X00);
+						instruction.QuanenoInstructions.Add(IrType.MOVR, 0X0F, null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.MOVIA, null, 0XEF);
 						instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, loadIndices), null, 0X00);
-						instruction.QuanenoInstructions.Add(IrType.MOVAR, 0X0E);
+						instruction.QuanenoInstructions.Add(IrType.MOVAR, 0X0F);
 						instruction.QuanenoInstructions.Add(IrType.MOVR, ReadNewDynamicRegisters(3, instruction, loadIndices), null, 0X00);
 						instruction.QuanenoInstructions.Add(IrType.MOVAR, 0X03);
 						// When the instruction loaded the accumulator, W must keep the result. So
