@@ -58,13 +58,13 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 14, bit: 0);
 
                         // 239 is 0xEF and clears bit 4. The BTRSC/IORIA pair that follows sets bit
-                        // 4 again only when bit 6 of the saved accumulator is set, so bit 6 of the
-                        // value is mirrored into bit 4 of register 14.
+                        // 4 again only when bit 0 of the saved accumulator is set, so bit 0 of the
+                        // value, where the read path packs it, is mirrored into bit 4 of register 14.
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC,
                                                             register: ReadNewDynamicRegisters(0, instruction, valueOfNewDynamicRegister),
-                                                            bit: 6);
+                                                            bit: 0);
                         instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
                         instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 14);
@@ -72,7 +72,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 15, bit: 0);
 
                         // Register 15 is given the same treatment as register 14 but is driven by
-                        // the same bit 6, so both registers end up with identical bit 4.
+                        // bit 6.
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                         instruction.QuanenoInstructions.Add(IrType.BTRSC,
@@ -513,15 +513,15 @@ namespace Quaneno.BelnoRen.Core.Rule
                             }
 
                             // The write-back splits the result in slot 1 back into the emulated
-                            // bits, reversing the packing above: bit 6 goes to bit 4 of registers
-                            // 14 and 15, and bit 7 goes to bit 6 of I/O-control 15.
+                            // bits, reversing the packing above: bit 0 goes to bit 4 of register 14,
+                            // bit 6 to bit 4 of register 15, and bit 7 to bit 6 of I/O-control 15.
                             instruction.QuanenoInstructions.Add(IrType.MOVR, 14, bit: 0);
 
                             instruction.QuanenoInstructions.Add(IrType.ANDIA, constant: 239);
 
                             instruction.QuanenoInstructions.Add(IrType.BTRSC,
                                 register: ReadNewDynamicRegisters(1, instruction, valueOfNewDynamicRegister),
-                                bit: 6);
+                                bit: 0);
                             instruction.QuanenoInstructions.Add(IrType.IORIA, constant: 16);
 
                             instruction.QuanenoInstructions.Add(IrType.MOVAR, register: 14);
