@@ -41,7 +41,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                         instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 192, null); //STATUS<2>&<1>-0
                         instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, registerNumber), null, 5); //STATUS<5>
                         instruction.QuanenoInstructions.Add(IrType.IORIA, null, 8, null); //STATUS<1>-1
-                        instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(0, instruction, registerNumber), null, null);
+                        instruction.QuanenoInstructions.Add(IrType.MOVWF, ReadNewDynamicRegisters(1, instruction, registerNumber), null, null);
                         instruction.QuanenoInstructions.Add(IrType.MOVR, 8, null, 0); //STATUS
                         // Clearing with mask 55 keeps only the bits that are not merged back, and
                         // the IORAR that follows ORs the saved bits back in from slot 1.
