@@ -55,7 +55,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, 5);
                     instruction.QuanenoInstructions.Add(IrType.IORWI, null, (ushort)8, null);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, dynamicMapping), null, null);
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, dynamicMapping), null, null);
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
                     // Clears both the masked bits and bit 3 from register 0x08. For example, a
                     // Mask of 0x30 gives 0xFF - 0x30 - 8 = 0xC7; the byte cast wraps the value
