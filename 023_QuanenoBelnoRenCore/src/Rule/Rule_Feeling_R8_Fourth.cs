@@ -48,7 +48,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     instruction.QuanenoInstructions.Add(IrType.BTRSC, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters), null, 5);
                     instruction.QuanenoInstructions.Add(IrType.IORLW, null, 0b00001000);
 
-                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(0, instruction, newDynamicRegisters));
+                    instruction.QuanenoInstructions.Add(IrType.MOVAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters));
 
                     instruction.QuanenoInstructions.Add(IrType.MOVR, 0x08, null, 0);
 
@@ -56,8 +56,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                     // the remapped bits come from slot 1.
                     instruction.QuanenoInstructions.Add(IrType.ANDLW, null, 0b01110111);
 
-                    // This reads slot 1, but this branch never wrote slot 1. Callers should know
-                    // this before relying on it.
+                    // Slot 1 holds the remapped value stored above.
                     instruction.QuanenoInstructions.Add(IrType.IORAR, ReadNewDynamicRegisters(1, instruction, newDynamicRegisters), null, 0);
 
                     instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x08, null, null, isMainInstruction: true);
