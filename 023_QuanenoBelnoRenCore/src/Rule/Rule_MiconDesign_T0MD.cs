@@ -89,13 +89,13 @@ namespace Quaneno.BelnoRen.Core.Rule {
                 instruction.QuanenoInstructions.Add(IrType.MOVAR, 0x0c);
                 instruction.QuanenoInstructions.Add(
                     IrType.MOVR,
-                    ReadNewDynamicRegisters(1, instruction, newAddress),
+                    ReadNewDynamicRegisters(0, instruction, newAddress),
                     null,
                     0
                 );
-                // Same transform as the static path: ORing 0x10 and masking with 0x3F leaves the
-                // low six bits with bit 4 set.
-                instruction.QuanenoInstructions.Add(IrType.IORIA, null, 0x10);
+                // Same transform as the static path: XORing 0x10 and masking with 0x3F flips bit
+                // 4 and keeps the low six bits of the saved value.
+                instruction.QuanenoInstructions.Add(IrType.XORIA, null, 0x10);
                 instruction.QuanenoInstructions.Add(IrType.ANDIA, null, 0x3F);
             }
             instruction.QuanenoInstructions.Add(
