@@ -104,7 +104,7 @@ namespace Quaneno.BelnoRen.Core.Rule
                                 constant: 0x7D);
                             instruction.QuanenoInstructions.Add(
                                 IrType.IORIA,
-                                constant: (ushort)rkinRegister);
+                                constant: (ushort)((((bits) & 0x01) != 0 ? (1 << 7) : 0) | (1 << 1)));
                             instruction.QuanenoInstructions.Add(
                                 IrType.SFUN,
                                 10);
