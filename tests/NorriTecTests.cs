@@ -126,6 +126,31 @@ namespace Quaneno.Tests
             ProjectServices.CloseProject();
             Assert.True(File.Exists(Path.ChangeExtension(file, ".bin")));
         }
+
+        /// <summary>
+        /// The external ROM header carries the project's options: the light-dimming flag of the
+        /// BInf block (marker FF 04, length 1, then the flag) comes from the project settings.
+        /// </summary>
+        [Fact]
+        public void ExternalRomWritesLightDimmingOption()
+        {
+            var file = NewProjectFile();
+            CreateProject(true, true);
+            ProjectServices.SaveAsProject(file);
+            try
+            {
+                var projectFile = new NY1BinFile(file).ProjectFile;
+                projectFile.Settings.EnLightDimming = true;
+                var dataRom = new NY1DataRom(projectFile.IcName, 0, projectFile.Sections);
+                Assert.True(new NY1ExternalRom(projectFile, dataRom, 0).GetBinaryCode(out var data, projectFile));
+                int at = Enumerable.Range(26, data.Count - 29).First(i => data[i] == 0xff && data[i + 1] == 0x04 && data[i + 2] == 0x01);
+                Assert.Equal(1, data[at + 3]);
+            }
+            finally
+            {
+                ProjectServices.CloseProject();
+            }
+        }
     }
 }
 

@@ -69,11 +69,11 @@ namespace Quaneno.NorriTec.Generator {
                 // Product Information                
                 ProductInfo = this.GetProductInfo(),
             };
+            // Option Data
+            binInfo.OptionInfo = projectFile.Settings;
             // The tables are serialised here, so anything set on binInfo after this line is not
             // part of data.
             data.AddRange(binInfo.GetBinaryCode());
-            // Option Data
-            binInfo.OptionInfo = projectFile.Settings;
             
             // Length counts only the bytes produced by this call.
             this.Length = data.Count;
