@@ -133,6 +133,15 @@ namespace Miviria.Config.Ny4.ViewModel
             get { return _ios; }
         }
 
+        /// <summary>
+        /// The function the page shows for the pin at index in the ROM's pin list, which Save has
+        /// not yet written to the ROM.
+        /// </summary>
+        internal static Function CurrentFunction(int index)
+        {
+            return _ios[index].Function;
+        }
+
         public override string DisplayName
         {
             get { return "3. I/O"; }

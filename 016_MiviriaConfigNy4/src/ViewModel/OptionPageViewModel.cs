@@ -238,11 +238,11 @@ namespace Miviria.Config.Ny4.ViewModel
                     throw new ArgumentOutOfRangeException();
             }
 
-            // This reads pin types in the ROM; the wizard saves the option page before the I/O
-            // page, so these may still be the values from before this session's I/O edits.
+            // This reads pin types as the I/O page holds them: the wizard saves the option page
+            // before the I/O page, so the ROM may still hold the types from before this session.
             foreach (NY4MicronPin pin in rom.Pins)
             {
-                if (pin.Supports(MicronPinFunction.IR_Transmit) && pin.Type == MicronPinType.InputOutput)
+                if (pin.Supports(MicronPinFunction.IR_Transmit) && IoPageViewModel.CurrentFunction(rom.Pins.IndexOf(pin)) == Function.InputOutput)
                 {
                     // If an IR-capable pin is plain I/O, the page's IR choices are replaced with
                     // Low and F38_46.
