@@ -242,9 +242,9 @@ namespace Miviria.ValneBex.ResourceManager
                                     SplitSectionInfo info = encodedData.SplitSections[i];
                                     if (info.Type == NywSection.SectionType.Voice)
                                     {
-                                        // A section without a ReplacePath is encoded data and owns
+                                        // A section from the encode list is encoded data and owns
                                         // its own output.
-                                        if (String.IsNullOrEmpty(info.ReplacePath))
+                                        if (encodedData.NeedEncodeSplitSections.Contains(info))
                                         {
                                             if (!outFileReference.ContainsKey(i))
                                             {
@@ -260,7 +260,7 @@ namespace Miviria.ValneBex.ResourceManager
                                             // and adds its sub number to each of them.
                                             for (int k = 0; k < (encodedData as NywEncodedData).SplitSections.Count; k++)
                                             {
-                                                if (String.IsNullOrEmpty((encodedData as NywEncodedData).SplitSections[k].ReplacePath) && String.Compare(Path.GetFileName((encodedData as NywEncodedData).SplitSections[k].FilePath), fileName, true) == 0)
+                                                if ((encodedData as NywEncodedData).NeedEncodeSplitSections.Contains((encodedData as NywEncodedData).SplitSections[k]) && String.Compare(Path.GetFileName((encodedData as NywEncodedData).SplitSections[k].FilePath), fileName, true) == 0)
                                                 {
                                                     if (!outFileReference.ContainsKey(k))
                                                     {
@@ -289,7 +289,7 @@ namespace Miviria.ValneBex.ResourceManager
                                     }
                                     else if (info.Type == NywSection.SectionType.Voice)
                                     {
-                                        if (String.IsNullOrEmpty(info.ReplacePath))
+                                        if (encodedData.NeedEncodeSplitSections.Contains(info))
                                         {
                                             writer.WriteLine("; {0:000}\tVoice\t{1} ({2}ms)", i, info.FilePath, (int)(info.SampleCount * 1000F / voiceInfo.SampleRate));
                                         }
@@ -298,7 +298,7 @@ namespace Miviria.ValneBex.ResourceManager
                                             string fileName = Path.GetFileName(info.FilePath);
                                             foreach (SplitSectionInfo splitInfo2 in encodedData.SplitSections)
                                             {
-                                                if (String.IsNullOrEmpty(splitInfo2.ReplacePath))
+                                                if (encodedData.NeedEncodeSplitSections.Contains(splitInfo2))
                                                 {
                                                     string sourceName = Path.GetFileName(splitInfo2.FilePath);
                                                     if (String.Compare(fileName, sourceName, true) == 0)
@@ -323,10 +323,10 @@ namespace Miviria.ValneBex.ResourceManager
                                     {
                                         writer.WriteLine("{0}_Sub{1}:", voiceInfo.Label, id);
                                     }
-                                    // FilePath is used as the include target. For encoded
-                                    // sections, PostProcessForConvertNywFile has already deleted
-                                    // the original split file.
-                                    writer.WriteLine("#includata \"{0}\"", encodedData.SplitSections[pair.Key].FilePath);
+                                    // ReplacePath is used as the include target: for encoded
+                                    // sections, PostProcessForConvertNywFile has moved the output
+                                    // there and deleted the original split file.
+                                    writer.WriteLine("#includata \"{0}\"", encodedData.SplitSections[pair.Key].ReplacePath);
                                     writer.WriteLine();
                                 }
                                 writer.WriteLine();
