@@ -151,6 +151,28 @@ namespace Quaneno.Tests
                 ProjectServices.CloseProject();
             }
         }
+
+        /// <summary>
+        /// Undo or redo of a record in which no channel has a before or after state (a Draw with no
+        /// channel picked) keeps the action window's length (ActionWindowControl.DataUndo).
+        /// </summary>
+        [Fact]
+        public void UndoWithoutChannelStateKeepsSignalLength()
+        {
+            var channel = new Quaneno.Action.Core.DefaultChannel { Label = "A", Name = "A" };
+            channel.Nodes.Add(new Quaneno.Action.Core.GeneralNode(0, 0));
+            channel.Nodes.Add(new Quaneno.Action.Core.GeneralNode(1000, 50));
+            var section = new Quaneno.Action.Core.DefaultSection("Sec1");
+            section.Channels.Add(channel);
+            var window = new Quaneno.NorriTec.Gui.ActionWindow.ActionWindowControl();
+            Assert.True(window.LoadData(section));
+            foreach (var name in new[] { "DataUndo", "DataRedo" })
+            {
+                window.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(window, new object[] { new System.Collections.Generic.Dictionary<string, Quaneno.NorriTec.Gui.BeforeAfter>() });
+                Assert.Equal(1000, window.SignalLength);
+            }
+        }
     }
 }
 

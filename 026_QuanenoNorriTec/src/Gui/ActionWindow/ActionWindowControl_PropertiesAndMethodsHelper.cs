@@ -624,7 +624,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
             if (actionChannelGroup != null)
             {
                 double oldLength = sectionData.Length;
-                double newLength = 0;
+                double newLength = oldLength;
                 foreach (KeyValuePair<string, BeforeAfter> kvp in changeDics)
                 {
                     if (kvp.Value != null)
@@ -633,8 +633,8 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
                         {
                             INode startNode = kvp.Value.Before.Nodes[0];
                             // The length comes from the last entry in the dictionary that has a
-                            // Before state. With none, newLength stays 0 and the scale is set to
-                            // 0.
+                            // Before state. With none, newLength stays the current length and the
+                            // scale is kept.
                             newLength = kvp.Value.Before.Nodes[kvp.Value.Before.Nodes.Count - 1].Time - startNode.Time;
                         }
                     }
@@ -700,7 +700,7 @@ namespace Quaneno.NorriTec.Gui.ActionWindow
             if (actionChannelGroup != null)
             {
                 double oldLength = sectionData.Length;
-                double newLength = 0;
+                double newLength = oldLength;
                 foreach (KeyValuePair<string, BeforeAfter> kvp in changeDics)
                 {
                     if (kvp.Value != null)
