@@ -173,6 +173,27 @@ namespace Quaneno.Tests
                 Assert.Equal(1000, window.SignalLength);
             }
         }
+
+        /// <summary>
+        /// The section name box of the Section Properties dialog takes letters.
+        /// </summary>
+        [Fact]
+        public void SectionNameBoxTakesLetters()
+        {
+            CreateProject(true, false);
+            try
+            {
+                var dialog = new Quaneno.NorriTec.Gui.Dialog.SectionPropertiesDialog("Sec1");
+                var box = dialog.Controls.OfType<System.Windows.Forms.TextBox>().Single();
+                var key = new System.Windows.Forms.KeyPressEventArgs('a');
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { key });
+                Assert.False(key.Handled);
+            }
+            finally
+            {
+                ProjectServices.CloseProject();
+            }
+        }
     }
 }
 

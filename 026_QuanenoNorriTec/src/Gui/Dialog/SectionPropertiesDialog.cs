@@ -234,7 +234,7 @@ namespace Quaneno.NorriTec.Gui.Dialog
         /// <param name="e">KeyPress参数</param>
         private void sectionNameTextBox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (!Char.IsNumber(e.KeyChar) && e.KeyChar != '\b' && e.KeyChar != '\r') //如果输入的不是数字键，也不是回车键、Backspace键，则取消该输入
+            if (!Char.IsLetterOrDigit(e.KeyChar) && e.KeyChar != '_' && e.KeyChar != '\b' && e.KeyChar != '\r') //如果输入的不是字母、数字、下划线，也不是回车键、Backspace键，则取消该输入
             {
                 e.Handled = true;
                 return;
