@@ -194,6 +194,19 @@ namespace Quaneno.Tests
                 ProjectServices.CloseProject();
             }
         }
+
+        /// <summary>
+        /// Offset pushing the first selected node above 100 where its right neighbour is a spline
+        /// node clamps it on the spline from that node on (GuiHandler.DrawOffset2).
+        /// </summary>
+        [Fact]
+        public void OffsetClampsFirstNodeBeforeSplineNode()
+        {
+            var nodes = new System.Collections.Generic.List<Quaneno.Action.Core.INode> { new Quaneno.Action.Core.GeneralNode(0, 80), new Quaneno.Action.Core.GeneralNode(500, 20, Quaneno.Action.Core.NodeType.CubicSpline), new Quaneno.Action.Core.GeneralNode(1000, 80) };
+            var result = Quaneno.NorriTec.Gui.GuiHandler.DrawOffset2(nodes, new Quaneno.Action.Gui.ActionComponent.Range(0, 1000), 30, out _);
+            Assert.All(result.Nodes, n => Assert.InRange(n.Level, 0, 100));
+            Assert.Contains(result.Nodes, n => n.Level == 100 && n.Time > 0 && n.Time < 500);
+        }
     }
 }
 

@@ -1942,7 +1942,7 @@ namespace Quaneno.NorriTec.Gui
                                 int nextRegularNodeIndex = -1;
                                 if (node.Type == Quaneno.Action.Core.NodeType.General)
                                 {
-                                    prevRegularNodeIndex = i - 1;
+                                    prevRegularNodeIndex = i;
                                     for (int j = prevRegularNodeIndex + 1; j < offsetNodes.Count; j++)
                                     {
                                         if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == offsetNodes.Count - 1)
@@ -1954,7 +1954,7 @@ namespace Quaneno.NorriTec.Gui
                                 }
                                 else if (tempNode.Type == Quaneno.Action.Core.NodeType.General)
                                 {
-                                    nextRegularNodeIndex = i;
+                                    nextRegularNodeIndex = i + 1;
                                     for (int j = nextRegularNodeIndex - 1; j >= 0; j--)
                                     {
                                         if (offsetNodes[j].Type == Quaneno.Action.Core.NodeType.General || j == 0)
