@@ -132,6 +132,25 @@ namespace Quaneno.Tests
         }
 
         [Fact]
+        public void RedoneMarkMoveMarksTheFileChanged()
+        {
+            var file = ProjectService.Open(MakeWave());
+            Quaneno.QSound.FormSingleton.Initialize();
+            Quaneno.QSound.FormSingleton.WaveComponent.OpenFile(file);
+            var cue = new Quaneno.Audio.Wave.WaveCue.WaveCuePoint(8000, 8000);
+            file.CuePoints.Add(cue);
+            cue.Position = cue.SampleOffset = 9000;
+            new Quaneno.QSound.Command.MenuCommandMoveMark(cue, 8000).Run();
+
+            file.UndoManager.Undo();
+            Assert.False(file.IsFileChange);
+            file.UndoManager.Redo();
+
+            Assert.Equal(9000, cue.SampleOffset);
+            Assert.True(file.IsFileChange);
+        }
+
+        [Fact]
         public void AlgorithmChoiceIsKeptByTheSoundConfigure()
         {
             // The Algorithm Type box selects by the value the configure reads back.

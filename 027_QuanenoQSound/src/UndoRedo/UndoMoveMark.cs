@@ -20,6 +20,7 @@ namespace Quaneno.QSound.UndoRedo
         {
             _modifyCue.Cue.Position = _modifyCue.NewValue;
             _modifyCue.Cue.SampleOffset = _modifyCue.NewValue;
+            CurrentFile.IsFileChange = true;
             FormSingleton.WaveComponent.ModifyMarks();
             FormSingleton.SplitPreviewComponent.UpdateItem();
         }
