@@ -10,7 +10,7 @@ namespace Quaneno.QTone.Collection
     using Tuple_ColumnIsPin = System.Tuple<Quaneno.QTone.Core.ColumnType, Quaneno.Bin.Core.Options.PinType>;
 
     /// <summary>
-    /// Only NY2C has pairs for this pin type, the same five as under EA_8254.
+    /// Only NY2C has pairs for this pin type, the same five as the Oky1 table.
     /// </summary>
     internal class Map_Oky2ColumnToPinTypComparisonListTree : Dictionary<ChipSeries, Object[]>
     {
