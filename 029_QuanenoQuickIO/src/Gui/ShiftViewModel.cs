@@ -44,8 +44,8 @@ namespace Quaneno.Quick_IO.Gui
         {
             if (!IsIinitialization)
                 return;
-            Length.Cancel();
             ViewType.Cancel();
+            Length.Cancel();
             IsIinitialization = false;
         }
 
@@ -64,8 +64,8 @@ namespace Quaneno.Quick_IO.Gui
         internal void Iinitialization()
         {
             IsIinitialization = true;
-            Length.Cancel();
             ViewType.Cancel();
+            Length.Cancel();
             // In sample view the restored length is clamped to one second either way, plus or
             // minus SamplesPerSecond.
             if(ViewType.Value is Core.ViewType.Sample)
