@@ -241,22 +241,22 @@ namespace Quaneno.Quick_IO
           break;
         case ColorType.BRG:
           colorAssignment = new RGBColor(
-            (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0], (byte) selectSyncIndexs[1]);
-          offset = new[]
-          {
-            ViewModel.ColorOnRouteViewModel.ThirdOffset.Value,
-            ViewModel.ColorOnRouteViewModel.FirstOffset.Value,
-            ViewModel.ColorOnRouteViewModel.SecondOffset.Value
-          };
-          break;
-        case ColorType.GBR:
-          colorAssignment = new RGBColor(
             (byte) selectSyncIndexs[1], (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0]);
           offset = new[]
           {
             ViewModel.ColorOnRouteViewModel.SecondOffset.Value,
             ViewModel.ColorOnRouteViewModel.ThirdOffset.Value,
             ViewModel.ColorOnRouteViewModel.FirstOffset.Value
+          };
+          break;
+        case ColorType.GBR:
+          colorAssignment = new RGBColor(
+            (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0], (byte) selectSyncIndexs[1]);
+          offset = new[]
+          {
+            ViewModel.ColorOnRouteViewModel.ThirdOffset.Value,
+            ViewModel.ColorOnRouteViewModel.FirstOffset.Value,
+            ViewModel.ColorOnRouteViewModel.SecondOffset.Value
           };
           break;
         case ColorType.BGR:
