@@ -204,22 +204,22 @@ namespace Quaneno.Quick_IO
           break;
         case ColorType.BRG:
           colorAssignment = new RGBColor(
-            (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0], (byte) selectSyncIndexs[1]);
-          offset = new[]
-          {
-            ViewModel.ColorPowerGaugeViewModel.ThirdOffset.Value,
-            ViewModel.ColorPowerGaugeViewModel.FirstOffset.Value,
-            ViewModel.ColorPowerGaugeViewModel.SecondOffset.Value
-          };
-          break;
-        case ColorType.GBR:
-          colorAssignment = new RGBColor(
             (byte) selectSyncIndexs[1], (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0]);
           offset = new[]
           {
             ViewModel.ColorPowerGaugeViewModel.SecondOffset.Value,
             ViewModel.ColorPowerGaugeViewModel.ThirdOffset.Value,
             ViewModel.ColorPowerGaugeViewModel.FirstOffset.Value
+          };
+          break;
+        case ColorType.GBR:
+          colorAssignment = new RGBColor(
+            (byte) selectSyncIndexs[2], (byte) selectSyncIndexs[0], (byte) selectSyncIndexs[1]);
+          offset = new[]
+          {
+            ViewModel.ColorPowerGaugeViewModel.ThirdOffset.Value,
+            ViewModel.ColorPowerGaugeViewModel.FirstOffset.Value,
+            ViewModel.ColorPowerGaugeViewModel.SecondOffset.Value
           };
           break;
         case ColorType.BGR:
