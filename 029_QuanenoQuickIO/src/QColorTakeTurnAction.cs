@@ -128,22 +128,22 @@ namespace Quaneno.Quick_IO
                     break;
 
                 case ColorType.BRG:
-                    backColor = new RGBColor((byte)list[2], (byte)list[0], (byte)list[1]);
-                    backOffset = new int[]
-                    {
-                        ViewModel.ColorTakeTurnViewModel.ThirdOffset.Value,
-                        ViewModel.ColorTakeTurnViewModel.FirstOffset.Value,
-                        ViewModel.ColorTakeTurnViewModel.SecondOffset.Value,
-                    };
-                    break;
-
-                case ColorType.GBR:
                     backColor = new RGBColor((byte)list[1], (byte)list[2], (byte)list[0]);
                     backOffset = new int[]
                     {
                         ViewModel.ColorTakeTurnViewModel.SecondOffset.Value,
                         ViewModel.ColorTakeTurnViewModel.ThirdOffset.Value,
                         ViewModel.ColorTakeTurnViewModel.FirstOffset.Value,
+                    };
+                    break;
+
+                case ColorType.GBR:
+                    backColor = new RGBColor((byte)list[2], (byte)list[0], (byte)list[1]);
+                    backOffset = new int[]
+                    {
+                        ViewModel.ColorTakeTurnViewModel.ThirdOffset.Value,
+                        ViewModel.ColorTakeTurnViewModel.FirstOffset.Value,
+                        ViewModel.ColorTakeTurnViewModel.SecondOffset.Value,
                     };
                     break;
 
