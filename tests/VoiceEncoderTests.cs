@@ -321,5 +321,17 @@ namespace Quaneno.Tests
             var command = new Quaneno.VoiceEncoder.Command.Menu_LanguageCommand(null);
             Assert.False(command.CanExecute(null));
         }
+
+        /// <summary>
+        /// An option's shown text follows the value chosen for it.
+        /// </summary>
+        [Fact]
+        public void OptionTextFollowsTheChosenValue()
+        {
+            // As the ViewModel makes its Optimizer option; the rule itself needs the window.
+            var optimizer = new GuiListOption<NoiseFilterEqOptimizerType>(NoiseFilterEqOptimizerType.Optimizer3, true, Quaneno.VoiceEncoder.Core.ItemType.Optimizer, new Quaneno.VoiceEncoder.Rules.GuiRulesTable(null), true) { StopRule = true };
+            optimizer.Value = NoiseFilterEqOptimizerType.Plus1;
+            Assert.Equal("+1 Sharp", optimizer.Text);
+        }
     }
 }

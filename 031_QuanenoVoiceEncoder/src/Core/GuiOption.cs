@@ -55,7 +55,7 @@ namespace Quaneno.VoiceEncoder.Core
                     // The before-change hook runs while _value still holds the old value.
                     OnBeforeValueChanged(previous, value);
                     _value = value;
-                    Text = _chipSeries == ChipSeries.Unknow ? OptionFactory.GetOptionText<T>(_chipSeries, value) : OptionFactory.GetOptionText<T>(value);
+                    Text = _chipSeries != ChipSeries.Unknow ? OptionFactory.GetOptionText<T>(_chipSeries, value) : OptionFactory.GetOptionText<T>(value);
                     OnValueChanged(previous, _value);
                 }
                 catch (System.Exception e)
