@@ -94,5 +94,23 @@ namespace Quaneno.Tests
             // res 2 and res 3 reserve 4 and 6 bytes on this word ROM, so v3 sits at 10.
             Assert.Equal(10, new Quaneno.ElfFormat.ElfFile(obj).Symtab.Find("v3").Value);
         }
+
+        [Fact]
+        public void SharedSegmentAlignsTheSecondObjectsSection()
+        {
+            var script = Write("s.spc", "MEMORY\n{\n    PROG: start=$800, size=$1000;\n}\nSEGMENTS\n{\n    code: load=PROG, define=yes;\n}\n");
+            var objs = new[] { "\tsegment\t\"code\"\na1:\n\tNOP\n", "\tsegment\t\"code\"\n\tORGALIGN\t64\nb1:\n\tNOP\n" }.Select((text, i) =>
+            {
+                var obj = Path.Combine(dir, i + ".o");
+                Assert.Equal(0, new Quaneno.Assembly.Cmd.Runner(new LineWriter()).Run(new[] { "-p", "NY4B105A", "-o", obj, Write(i + ".asm", text) }));
+                return obj;
+            }).ToArray();
+            var output = Path.Combine(dir, "out");
+
+            Assert.Equal(0, new Quaneno.Linker.Lib.Runner(new LineWriter()).Run(new[] { "-p", "NY4B105A", "-s", script, "-M", "-o", output }.Concat(objs).ToArray()));
+
+            // The second object's section starts on its 64-word boundary, after the first one's word.
+            Assert.Contains(File.ReadAllLines(output + ".map"), l => l.Contains("code") && l.Contains("offset:0x440"));
+        }
     }
 }

@@ -454,12 +454,12 @@ namespace Quaneno.Assembly.Linker.Core
 
             ISegmentImp seg = GetSegment(configSeg, memory);
 
+            // Offset within the whole segment, across all object files, so padding follows the
+            // sections of earlier objects too.
+            int addr = 0;
             foreach (IObjFile objFile in objs)
             {
                 ISection[] sections = objFile.GetSectionByName(seg.Name, configSeg.Omission);
-                // Offset restarts at zero for each object file, so padding is computed per object,
-                // not across the whole segment.
-                int addr = 0;
                 foreach (ISection section in sections)
                 {
                     if (section.GetAlignment() > 0)
