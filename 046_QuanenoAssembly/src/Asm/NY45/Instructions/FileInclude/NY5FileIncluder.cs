@@ -78,16 +78,16 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions.FileInclude
         }
 
         /// <summary>
-        /// The flag is set even when this file has no D table, so a later file's D table is never
-        /// added; only the first included file supplies it.
+        /// The first included file that has a D table supplies it; files without one leave the
+        /// slot open.
         /// </summary>
         void AddScaleD(INY5VoiceFile voiceFile)
         {
             if (_hasScaleD)
                 return;
-            _hasScaleD = true;
             if (voiceFile.ScaleD == null)
                 return;
+            _hasScaleD = true;
             var scale = voiceFile.ScaleD;
             _context.BinfileGenerator.AddScale(SectionName.P5Scale, scale.ID, scale.Table);
         }
@@ -96,9 +96,9 @@ namespace Quaneno.Assembly.Asm.NY45.Instructions.FileInclude
         {
             if (_hasScaleNd)
                 return;
-            _hasScaleNd = true;
             if (voiceFile.ScaleND == null)
                 return;
+            _hasScaleNd = true;
             var scale = voiceFile.ScaleND;
             _context.BinfileGenerator.AddScale(SectionName.N5Scale, scale.ID, scale.Table);
         }
