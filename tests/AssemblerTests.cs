@@ -112,5 +112,14 @@ namespace Quaneno.Tests
             // The second object's section starts on its 64-word boundary, after the first one's word.
             Assert.Contains(File.ReadAllLines(output + ".map"), l => l.Contains("code") && l.Contains("offset:0x440"));
         }
+
+        private Quaneno.Assembly.BuildConfig BuildConfig() =>
+            new Quaneno.Assembly.BuildConfig { IcBody = Quaneno.Core.MaskRomId.NY4B105A, OutputDir = dir, FinalOutputName = "out" };
+
+        [Fact]
+        public void BuildManagerWithNoSourceReturnsAResult()
+        {
+            Assert.Empty(Quaneno.Assembly.AssemblyManager.Build(new List<string>(), "", BuildConfig()).Messages);
+        }
     }
 }

@@ -55,6 +55,13 @@ namespace Quaneno.Assembly.Manager
             }
             
             var linkResult = Link();
+            // Nothing to link (no source, or cancelled before any was assembled) gives an empty
+            // result with no messages.
+            if (linkResult == null)
+            {
+                return new Result(new AssemblyResult());
+            }
+
             // A failed link still returns a Result, but only after its partial outputs are
             // deleted.
             if (!linkResult.Success)
@@ -277,7 +284,7 @@ namespace Quaneno.Assembly.Manager
                 linker.AddFile(_setting.CbFileName);
             }
 
-            // No objects means no link and a null result, which Build then dereferences.
+            // No objects means no link and a null result.
             if (ret == null) return null;
 
             if (!ret.Success)
