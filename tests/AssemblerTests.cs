@@ -117,6 +117,18 @@ namespace Quaneno.Tests
             new Quaneno.Assembly.BuildConfig { IcBody = Quaneno.Core.MaskRomId.NY4B105A, OutputDir = dir, FinalOutputName = "out" };
 
         [Fact]
+        public void BuildManagerPassesMacroPreScanToTheAssembler()
+        {
+            var config = BuildConfig();
+            config.PreScanMacro = true;
+            var src = Write("f.asm", "start:\n\tld\t5\n\tJMP\tstart\nld\tMACRO\tv\n\tMVLA\tv\n\tENDM\n");
+
+            var result = Quaneno.Assembly.AssemblyManager.Build(new List<string> { src }, "", config);
+
+            Assert.True(result.Success, string.Join("\n", result.Messages));
+        }
+
+        [Fact]
         public void BuildManagerWithNoSourceReturnsAResult()
         {
             Assert.Empty(Quaneno.Assembly.AssemblyManager.Build(new List<string>(), "", BuildConfig()).Messages);

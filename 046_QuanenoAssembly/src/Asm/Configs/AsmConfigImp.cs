@@ -31,8 +31,7 @@ namespace Quaneno.Assembly.Asm.Configs
             IcBody = config.IcBody;
             NoCfgBlk = config.NoCfgBlk;
             UnlockRsvMem = config.UnlockRsvMem;
-            // Macro pre-scan starts switched off here, whatever the wrapped config says.
-            PreScanMacro = false;
+            PreScanMacro = config.PreScanMacro;
             ExternDefinition = new Dictionary<string, int>(config.ExternDefinition);
             ErrorMessageService = config.ErrorMessageService ?? new Quaneno.Assembly.Service.details.ErrorMessageService();
             CancelSource = CancellationTokenSource.CreateLinkedTokenSource(config.CancelToken);
